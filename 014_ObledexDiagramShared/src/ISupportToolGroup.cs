@@ -1,0 +1,10 @@
+namespace Obledex.Diagram.Shared
+{
+    /// <summary>
+    /// Exposes the tool toolbar group.
+    /// </summary>
+    public interface ISupportToolGroup
+    {
+        ToolGroup Tool { get; }
+    }
+}

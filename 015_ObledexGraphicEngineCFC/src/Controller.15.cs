@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using DevExpress.Utils.Extensions;
+using DevExpress.XtraEditors;
+using Diagram.NET;
+using Dalssoft.DiagramNet;
+using Dalssoft.DiagramNet.Designer;
+using Dalssoft.DiagramNet.Printing;
+using Obledex.GraphicEngine.CFC.Properties;
+using Obledex.GraphicEngine.CFC.UiComponent;
+using SolsaVel.Common.Utility;
+using SolsaVel.Common.Utility.StringUtility;
+using SolsaVel.Programming.CFC;
+using SolsaVel.Programming.CFC.Command;
+using SolsaVel.Programming.CFC.Command.Variable;
+using SolsaVel.Programming.CFC.Command.Variable.BlockProperty;
+using SolsaVel.Programming.CFC.Command.Variable.SetVariableName;
+using SolsaVel.Programming.CFC.Command.Variable.SetVariableValue;
+using SolsaVel.Programming.CFC.DataType;
+using SolsaVel.Programming.CFC.GraphicObject;
+using SolsaVel.Programming.CFC.Monitoring;
+using SolsaVel.Programming.CFC.Property;
+using SolsaVel.Programming.CFC.Property.IoMapping;
+using SolsaVel.Programming.CFC.Property.VariableProperty;
+using SolsaVel.Programming.CFC.UndoManager;
+using SolsaVel.Programming.MultiLanguage;
+using Application = PelreLin.DIAStudio.Programming.Utility.Application;
+using Clipboard = System.Windows.Forms.Clipboard;
+using Image = System.Drawing.Image;
+using LogLevel = PelreLin.DIAStudio.Programming.Utility.Log.Level;
+using SpecifyDeviceResult = PelreLin.DIAStudio.Programming.Utility.Profile.ProfileManager.SpecifyDeviceResult;
+using Obledex.GraphicEngine.CFC.UiComponent.Dialog.ImportSymbolFile;
+using KdTree;
+using KdTree.Math;
+
+using PelreLin.DIAStudio.Programming.Utility;
+using Label = SolsaVel.Programming.CFC.GraphicObject.Label;
+using PelreLin.DIAStudio.Tag;
+using SolsaVel.Common.Utility.CurrentTime;
+using PelreLin.DIAStudio.Programming.Utility.Communication.CmmOnline;
+using SolsaVel.Programming.CFC.Property.OnlineMonitoring;
+using SolsaVel.Programming.CFC.CFCUiCommon;
+using SolsaVel.Programming.CFC.DataType.VariableClassDataType;
+using Obledex.GraphicEngine.CFC.UiComponent.Dialog;
+using Obledex.GraphicEngine.CFC.UiComponent.Dialog.SingleVariableMonitoring;
+using SolsaVel.Programming.CFC.Command.Variable.VariableValueOperation;
+using PelreLin.Component.Common.UI.Controls;
+using SolsaVel.Programming.CFC.Utility;
+using PlcOnlineInfo = Obledex.GraphicEngine.CFC.PlcOnlineInfo;
+using SolsaVel.Programming.CFC.Command.MonitorInformation;
+
+namespace Obledex.GraphicEngine.CFC
+{
+    public partial class Controller : PropertyObservable, IGraphicParent, IDisposable
+    {
+        #region Function Blokc
+
+        /// <summary>
+        /// 更新輸入輸出時的值
+        /// </summary>
+        /// <param name="varObjs"></param>
+        private void UpdateVariableStatus(IEnumerable<IFBDObject> varObjs)
+        {
+            // Recording is paused so that refreshing the shown status of each input and output
+            // adds no undo steps; the user never made these changes and should not be able to undo
+            // them.
+            _undoList.StopRecording();
+            foreach (IFBDObject obj in varObjs)
+            {
+                bUpdateFbInform.UpdateCurrentVariableStatus(obj);
+            }
+            // Recording resumes only after the whole loop, so the entire refresh stays out of undo
+            // history. If UpdateCurrentVariableStatus throws, this line is skipped and recording
+            // stays paused.
+            _undoList.StartRecording();
+            // The redraw comes after recording resumes so the designer paints the refreshed values
+            // in one pass rather than once per object.
+            _cfcGraphicControl.Designer.RequireRedraw(RedrawObject.Selected, true);
+        }
+        #endregion
+
+        internal static Point GetCenterPoint(Rectangle rectangle)
+        {
+            // Integer division truncates toward zero. For X=10 and Width=5 the centre is 12, not
+            // 12.5. A negative odd width or height truncates toward the origin.
+            return new Point(rectangle.X + rectangle.Width / 2, rectangle.Y + rectangle.Height / 2);
+        }
+
+        internal enum ClipboardType
+        {
+            None = 0,
+            Editor = 1,
+            Graphic = 2,
+        }
+
+        public enum Direction
+        {
+            UP = 0,
+            DOWN = 1,
+            LEFT = 2,
+            RIGHT = 3,
+        }
+
+        public enum SearchGraphics
+        {
+            ALL = 0,
+            AVAILABLE_IN_PIN = 1,
+            AVAILABLE_OUT_PIN = 2,
+        }
+
+        /// <summary>
+        /// A parameterless callback type for work passed to the UI thread.
+        /// </summary>
+        private delegate void UICallBack();
+    }
+}

@@ -1,0 +1,12 @@
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// DISABLE is 0, so a default-initialized value reads as disabled.
+    /// </summary>
+    public enum AhModuleStatus
+    {
+        DISABLE = 0,
+        RUN = 1,
+        STOP = 2,
+    }
+}

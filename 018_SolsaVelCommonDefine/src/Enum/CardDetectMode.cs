@@ -1,0 +1,11 @@
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// Manual takes the implicit value 1, following AutoDetect at 0.
+    /// </summary>
+    public enum CardDetectMode : int
+    {
+        AutoDetect = 0,
+        Manual 
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace SolsaVel.Common.Define.Enum
+{
+    public enum CommunicationAction
+    {
+        /// <summary>
+        /// Download and Scan take 1 and 2 by position after Upload.
+        /// </summary>
+        Upload = 0,
+        Download,
+        Scan
+    }
+}

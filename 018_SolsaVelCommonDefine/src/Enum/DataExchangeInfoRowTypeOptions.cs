@@ -1,0 +1,11 @@
+namespace SolsaVel.Common.Define.Enum
+{
+    public enum DataExchangeInfoRowTypeOptions
+    {
+        /// <summary>
+        /// Read is 0 by default, so an unset row type reads as Read.
+        /// </summary>
+        Read,
+        Write
+    }
+}

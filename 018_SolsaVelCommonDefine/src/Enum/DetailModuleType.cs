@@ -1,0 +1,50 @@
+using SolsaVel.Common.Define.Language;
+using SolsaVel.Common.Utility.Extension.EnumExtension;
+using System.ComponentModel.DataAnnotations;
+
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// Display names come from the UserInterface resources and so follow the UI language, while the
+    /// primary keyword is a fixed string that stays the same in every language. Power uses the
+    /// keyword PWR, not its member name, so a keyword lookup must use PWR.
+    /// </summary>
+    public enum DetailModuleType
+    {
+        [Display(Name = nameof(UserInterface.Unknown), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("Unknown")]
+        Unknown = 0,
+
+        [Display(Name = nameof(UserInterface.CPU), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("CPU")]
+        CPU,
+
+        [Display(Name = nameof(UserInterface.PWR), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("PWR")]
+        Power,
+
+        [Display(Name = nameof(UserInterface.DIO), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("DIO")]
+        DIO,
+
+        [Display(Name = nameof(UserInterface.AIO), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("AIO")]
+        AIO,
+
+        [Display(Name = nameof(UserInterface.NIO), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("NIO")]
+        NIO,
+
+        [Display(Name = nameof(UserInterface.MIO), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("MIO")]
+        MIO,
+
+        [Display(Name = nameof(UserInterface.PIO), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("PIO")]
+        PIO,
+
+        [Display(Name = nameof(UserInterface.COMM_CARD), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("COMM_CARD")]
+        COMM_CARD,
+
+        [Display(Name = nameof(UserInterface.TIO), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("TIO")]
+        TIO,
+
+        [Display(Name = nameof(UserInterface.EBD), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("EBD")]
+        EBD,
+
+        [Display(Name = nameof(UserInterface.MBD), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("MBD")]
+        MBD,
+    }
+}

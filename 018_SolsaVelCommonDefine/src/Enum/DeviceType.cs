@@ -1,0 +1,43 @@
+using SolsaVel.Common.Utility.Extension.EnumExtension;
+using System.ComponentModel.DataAnnotations;
+
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// The first three members have fixed values; the rest number by position from 3, so inserting
+    /// a member shifts DVP_ES2_EX2 and everything after it. Display and keyword texts match each
+    /// other.
+    /// </summary>
+    public enum DeviceType
+    {
+        [Display(Name = "AS Series"), PrimaryKeywordAttribute("AS Series")]
+        AS_Series = 0,
+
+        [Display(Name = "AH Series"), PrimaryKeywordAttribute("AH Series")]
+        AH_Series = 1,
+
+        [Display(Name = "Standard ModbusTCP Device"), PrimaryKeywordAttribute("Standard ModbusTCP Device")]
+        Standard_ModbusTCP = 2,
+
+        [Display(Name = "DVP ES2/EX2/SA2/SX2"), PrimaryKeywordAttribute("DVP ES2/EX2/SA2/SX2")]
+        DVP_ES2_EX2,
+
+        [Display(Name = "DVP EH3/SV2/SE"), PrimaryKeywordAttribute("DVP EH3/SV2/SE")]
+        DVP_EH3_SV2_SE,
+
+        [Display(Name = "IFD Series"), PrimaryKeywordAttribute("IFD Series")]
+        IFD_Series,
+
+        [Display(Name = "DVP 15MC/50MC Series"), PrimaryKeywordAttribute("DVP 15MC/50MC Series")]
+        DVP_MC_Series,
+
+        [Display(Name = "DVP-ES3 Series"), PrimaryKeywordAttribute("DVP-ES3 Series")]
+        DVP_ES3_Series,
+
+        [Display(Name = "Others"), PrimaryKeywordAttribute("Others")]
+        Others,
+
+        [Display(Name = "Empty"), PrimaryKeywordAttribute("Empty")]
+        Empty,
+    }
+}

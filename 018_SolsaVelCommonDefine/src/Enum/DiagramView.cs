@@ -1,0 +1,9 @@
+namespace SolsaVel.Common.Define.Enum
+{
+    public enum DiagramView
+    {
+        None,
+        NetworkView,
+        DeviceView,
+    }
+}

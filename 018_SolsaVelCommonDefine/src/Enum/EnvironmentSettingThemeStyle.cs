@@ -1,0 +1,20 @@
+using SolsaVel.Common.Define.Language;
+using SolsaVel.Common.Utility.Extension.EnumExtension;
+using System.ComponentModel.DataAnnotations;
+
+
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// The keyword is the skin name passed to the theme library, separate from the localized label
+    /// shown to the user.
+    /// </summary>
+    public enum EnvironmentSettingThemeStyle
+    {
+        [Display(Name = nameof(UserInterface.ThemeStyleDark), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("Visual Studio 2013 Dark")]
+        Dark = 0,
+
+        [Display(Name = nameof(UserInterface.ThemeStyleLight), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("Visual Studio 2013 Blue")]
+        Light = 1,
+    }
+}

@@ -1,0 +1,11 @@
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// Ethernet takes 1 by position.
+    /// </summary>
+    public enum ExternalExecuteInterface : int
+    {
+        RS232 = 0,
+        Ethernet
+    }
+}

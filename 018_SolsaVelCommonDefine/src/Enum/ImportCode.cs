@@ -1,0 +1,11 @@
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// Explicit values 0 and 1.
+    /// </summary>
+    public enum ImportCode
+    {
+        IMPORT_FILES = 0x00,
+        IMPORT_FROM_DIR = 0x01,
+    }
+}

@@ -1,0 +1,31 @@
+using SolsaVel.Common.Utility.Extension.EnumExtension;
+
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// Keywords are fixed strings; IO_Link's keyword is IO-Link with a hyphen, not the member name.
+    /// </summary>
+    public enum InterfaceType : int
+    {
+        [PrimaryKeywordAttribute("COM")]
+        COM,
+
+        [PrimaryKeywordAttribute("Ethernet")]
+        Ethernet,
+
+        [PrimaryKeywordAttribute("MII")]
+        MII,
+
+        [PrimaryKeywordAttribute("USB")]
+        USB,
+
+        [PrimaryKeywordAttribute("CAN")]
+        CAN,
+
+        [PrimaryKeywordAttribute("FunctionCardSlot")]
+        FunctionCardSlot,
+
+        [PrimaryKeywordAttribute("IO-Link")]
+        IO_Link,
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// Middle is 0 and is the default.
+    /// </summary>
+    public enum ModulePosition
+    {
+        Middle=0,   // midlle
+        Left,       // left
+        Right       // right
+    }
+}

@@ -1,0 +1,40 @@
+using SolsaVel.Common.Define.Language;
+using System.ComponentModel.DataAnnotations;
+using System;
+using DevExpress.Utils;
+
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// Values 0-5 describe a module's online link and 7-10 its run state. 6 sits between them. Keep
+    /// the numbers fixed, since they are written out explicitly.
+    /// </summary>
+    public enum ModuleState
+    {
+        /// <summary>
+        /// OFFLINE, ISCUT and the run/stop members have no Display attribute, so no UserInterface
+        /// resource name exists for them.
+        /// </summary>
+        OFFLINE = 0,   //offline      
+        [Display(ResourceType = typeof(UserInterface), Name = "ModuleState_Normal")]
+        ONLINE = 1,  //device is online       
+        [Display(ResourceType = typeof(UserInterface), Name = "ModuleState_Error")]
+        ONLINE_ERROR = 2,  //online error module      
+        /// <summary>
+        /// The resource key must match the UserInterface entry exactly as spelled, even though it
+        /// differs from the member name.
+        /// </summary>
+        [Display(ResourceType = typeof(UserInterface), Name = "ModuleState_Waring")]
+        ONLINE_WARNING = 3,  //online warning module  
+        [Display(ResourceType = typeof(UserInterface), Name = "ModuleState_DifferentConfiguration")]
+        ONLINE_NOMATCH = 4,  //Different configuration online       
+        [Display(ResourceType = typeof(UserInterface), Name = "ModuleState_NoConfiguration")]
+        ONLINE_NOCONFIG = 5,  //Not configured to the project     
+        ISCUT = 6, //is cut
+
+        RUN = 7,  // is run
+        STOP = 8,  // is stop
+        RUN_ERROR = 9,  // run error
+        STOP_ERROR = 10,  // stop error
+    }
+}

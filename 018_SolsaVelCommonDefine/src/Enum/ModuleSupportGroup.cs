@@ -1,0 +1,16 @@
+using SolsaVel.Common.Define.Language;
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// Implicit values are 0, 1 and 2. Main_and_Extend_Both covers both of the other groups.
+    /// </summary>
+    public enum ModuleSupportGroup
+    {
+        Main,
+        Extend,
+        Main_and_Extend_Both
+    }
+}

@@ -1,0 +1,15 @@
+using SolsaVel.Common.Define.Language;
+using System;
+
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// Explicit values 0-2. Add new types after HMI to keep the existing numbers.
+    /// </summary>
+    public enum ModuleType : int
+    {
+        PLC = 0,
+        Inverter = 1,
+        HMI=2
+    }
+}

@@ -1,0 +1,33 @@
+using SolsaVel.Common.Define.Language;
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// Each member's Display name is a UserInterface resource key.
+    /// </summary>
+    public enum OperatingMode
+    {
+        /// <summary>
+        /// Inactive
+        /// </summary>
+        [Display(Name = "Inactive", ResourceType = typeof(UserInterface))]
+        Inactive = 0,
+        /// <summary>
+        /// DO
+        /// </summary>
+        [Display(Name = "DigitalOutput", ResourceType = typeof(UserInterface))]
+        DigitalOutput = 1,
+        /// <summary>
+        /// DI
+        /// </summary>
+        [Display(Name = "DigitalInput", ResourceType = typeof(UserInterface))]
+        DigitalInput = 2,
+        /// <summary>
+        /// Fix Mode
+        /// </summary>
+        [Display(Name = "FixMode", ResourceType = typeof(UserInterface))]
+        FixedMode = 3,
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// Implicit values run 0-3 in tree depth order, Vendor first and ProductName last.
+    /// </summary>
+    public enum ProductListNodeType : int
+    {
+        Vendor,
+        ProductType,
+        ProductSeries,
+        ProductName
+    }
+}

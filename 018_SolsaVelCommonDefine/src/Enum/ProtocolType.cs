@@ -1,0 +1,43 @@
+using SolsaVel.Common.Define.Language;
+using System;
+using SolsaVel.Common.Utility.Extension;
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
+using System.ComponentModel.DataAnnotations;
+
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// Display names have no ResourceType, so each name is used as literal text. The PrimaryKeyword
+    /// strings here match the display names.
+    /// </summary>
+    public enum ProtocolType
+    {
+        [Display(Name = "Unknown")]
+        [PrimaryKeyword("Unknown")]
+        Unknown = 0,
+        [Display(Name = "Modbus")]
+        [PrimaryKeyword("Modbus")]
+        Modbus = 1,
+        [Display(Name = "Modbus TCP")]
+        [PrimaryKeyword("Modbus TCP")]
+        ModbusTCP = 2,
+        [Display(Name = "EtherNet/IP")]
+        [PrimaryKeyword("EtherNet/IP")]
+        EtherNetIp = 3,
+        [Display(Name = "EtherCAT")]
+        [PrimaryKeyword("EtherCAT")]
+        EtherCAT = 4,
+        [Display(Name = "CANopen")]
+        [PrimaryKeyword("CANopen")]
+        CANopen = 5,
+        [Display(Name = "DeviceNet")]
+        [PrimaryKeyword("DeviceNet")]
+        DeviceNet = 6,
+        /// <summary>
+        /// IO_Link is 7. A new protocol needs the next free number to avoid a duplicate value.
+        /// </summary>
+        [Display(Name = "IO-Link")]
+        [PrimaryKeyword("IO-Link")]
+        IO_Link =7,
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace SolsaVel.Common.Define.Enum
+{
+    /// <summary>
+    /// NotFinished (0) means the scan is still running. The other two values report the result.
+    /// </summary>
+    public enum ScanDeviceStatus : int
+    {
+        NotFinished = 0,
+
+        HasDevice = 1,
+
+        HasntDevice = 2,
+    }
+}

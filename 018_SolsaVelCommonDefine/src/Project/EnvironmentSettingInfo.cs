@@ -1,0 +1,86 @@
+using SolsaVel.Common.Define.Enum;
+using SolsaVel.Common.Utility.Extension;
+using Newtonsoft.Json;
+using System.ComponentModel.DataAnnotations;
+using System.IO;
+
+namespace SolsaVel.Common.Define.Project
+{
+    /// <summary>
+    /// Lazily loaded singleton of environment settings, saved to and read from a JSON file.
+    /// </summary>
+    public sealed class EnvironmentSettingInfo
+    {
+        private EnvironmentSettingInfo(bool b)
+        {
+            this.ColorPickInfo = new ColorPickInfo(b);
+            this.GeneralInfo = new GeneralInfo(b);
+            this.InternationalInfo = new InternationalInfo(b);
+        }
+
+        [JsonConstructor]
+        private EnvironmentSettingInfo()
+        {
+        }
+
+        /// <summary>
+        /// The finalizer saves the singleton, not this object. It runs on the finalizer thread at
+        /// an unpredictable time.
+        /// </summary>
+        ~EnvironmentSettingInfo()
+        {
+            // Reading Instance here can load or create the singleton when it is null.
+            var strSetting = EnvironmentSettingInfo.Instance.SerializeObject();
+            ENVIRONMENT_FILE_PATH.WriteTextWheneverDirectoryExistsOrNot(strSetting);
+        }
+
+        private static readonly string ENVIRONMENT_FILE = "EnvironmentSettingInfo.dat";
+        private static readonly string ENVIRONMENT_FILE_PATH = Path.Combine(ProjectInfo.PROJECT_DATA_PATH, "Setting", ENVIRONMENT_FILE);
+
+        private static EnvironmentSettingInfo _instance = null;
+        public static EnvironmentSettingInfo Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    if (File.Exists(ENVIRONMENT_FILE_PATH))
+                    {
+                        // This settings object is built but never passed to DeserializeObject, so
+                        // it has no effect on loading.
+                        var jsonSetting = new JsonSerializerSettings
+                        {
+                            Formatting = Formatting.Indented,
+                            PreserveReferencesHandling = PreserveReferencesHandling.Objects,
+                            TypeNameHandling = TypeNameHandling.All
+                        };
+                        var strSetting = File.ReadAllText(ENVIRONMENT_FILE_PATH);
+                        try
+                        {
+                            // Realigning OldLanguage with NewLanguage makes a freshly loaded
+                            // instance start with no pending language change.
+                            _instance = strSetting.DeserializeObject<EnvironmentSettingInfo>();
+                            _instance.InternationalInfo.OldLanguage = _instance.InternationalInfo.NewLanguage;
+                        }
+                        catch
+                        {
+                            // If the file cannot be parsed, or a null InternationalInfo makes the
+                            // next line throw, defaults are used and the bad file is not read
+                            // again.
+                            _instance = new EnvironmentSettingInfo(true);
+                        }
+                    }
+                    else
+                    {
+                        _instance = new EnvironmentSettingInfo(true);
+                    }
+                }
+                return _instance;
+            }
+        }
+
+        public ColorPickInfo ColorPickInfo { get; set; }
+        public GeneralInfo GeneralInfo { get; set; }
+        public InternationalInfo InternationalInfo { get; set; }
+    }
+}

@@ -1,0 +1,113 @@
+using SolsaVel.Common.Utility.Extension;
+using SolsaVel.Common.Define.Exception;
+using SolsaVel.Common.Define.Enum;
+
+namespace SolsaVel.Common.Define.Protocol.Communication
+{
+    public static class MapAhSeries
+    {
+        /// <summary>
+        /// A module supports redundant mode only when its ID equals the primary keyword of one of
+        /// these four module codes. Matching is exact and case-sensitive.
+        /// </summary>
+        public static bool IsModuleIdSupportRundantdantMode(string moduleId)
+        {
+            string ah10EN = ModuleMachineCode.AH10EN.GetPrimaryKeyword();
+            string ah15EN = ModuleMachineCode.AH15EN.GetPrimaryKeyword();
+            string ah10SCM = ModuleMachineCode.AH10SCM.GetPrimaryKeyword();
+            string ah15SCM = ModuleMachineCode.AH15SCM.GetPrimaryKeyword();
+
+            if (moduleId == ah10EN || moduleId == ah15EN || moduleId == ah10SCM || moduleId == ah15SCM)
+                return true;
+
+            return false;
+        }
+
+        /// <summary>
+        /// A main rack counts as redundant for rack IDs 5, 6 and 7; an extension rack only for 5
+        /// and 6.
+        /// </summary>
+        public static bool IsRundantRack(bool isMainRack, int rackId)
+        {
+            if (isMainRack)
+            {
+                if (rackId == 5 || rackId == 6 || rackId == 7)
+                    return true;
+                return false;
+            }
+            else
+            {
+                if ((rackId == 5 || rackId == 6))
+                    return true;
+                return false;
+            }
+        }
+
+        public static bool IsAhEmc(short code)
+        {
+            // The codes are compared as signed shorts. These three values are below 0x8000, so
+            // they match directly.
+            if (code == (short)0x60C3 || code == (short)0x60C4 || code == (short)0x60C5)
+                return true;
+            return false;
+        }
+
+        public static bool IsAh5x0(short code)
+        {
+            // Cast to ushort because 0xE000 to 0xE007 are negative when read as a short, so a
+            // signed comparison would never match.
+            ushort convertCode = (ushort)code;
+            if (convertCode >= 0xE000 && convertCode <= 0xE007)
+                return true;
+            return false;
+        }
+
+        /// <summary>
+        /// Returns the slot count for a rack ID. Any ID not listed, including 4 on a non-EMC main
+        /// rack, gives 0.
+        /// </summary>
+        public static int GetSlotNumber(bool isAhEmc, bool isMainRack, int rackId)
+        {
+            if (!isAhEmc)
+            {
+                if (isMainRack)
+                {
+                    switch (rackId)
+                    {
+                        case 0: return 12;
+                        case 1: return 8;
+                        case 2: return 6;
+                        case 3: return 4;
+                        case 5: return 8;
+                        case 6: return 6;
+                        case 7: return 4;
+                        default: return 0;
+                    }
+                }
+                else
+                {
+                    switch (rackId)
+                    {
+                        case 1: return 8;
+                        case 2: return 6;
+                        case 5: return 8;
+                        case 6: return 6;
+                        default: return 0;
+                    }
+                }
+            }
+            else
+            {
+                // For EMC racks the main/extension flag is ignored, and rack 3 has 0 slots.
+                switch (rackId)
+                {
+                    case 3: return 0;
+                    case 4: return 3;
+                    case 5: return 5;
+                    case 6: return 7;
+                    default: return 0;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using SolsaVel.Common.Interface.DescriptionFile;
+using SolsaVel.Common.Interface.DeviceBase;
+
+namespace SolsaVel.Common.Interface.Communication
+{
+    /// <summary>
+    /// The AS version, with the same shape as AhStructureGetLabelName and the same lack of checks
+    /// or copies.
+    /// </summary>
+    public class AsStructureGetLabelName
+    {
+        public AsStructureGetLabelName(int plcLabelParamN, IParameterInfo param, IDdfParameterValue valueParam)
+        {
+            this.PlcLabelParamN = plcLabelParamN;
+            this.Param = param;
+            this.ValueParam = valueParam;
+        }
+
+        public int PlcLabelParamN { get; set; }
+
+        public IParameterInfo Param { get; set; }
+
+        public IDdfParameterValue ValueParam { get; set; }
+    }
+}

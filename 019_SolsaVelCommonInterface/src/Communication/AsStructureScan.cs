@@ -1,0 +1,35 @@
+using SolsaVel.Common.Define.Enum;
+using SolsaVel.Common.Interface.DescriptionFile;
+using SolsaVel.Common.Interface.DeviceBase;
+
+namespace SolsaVel.Common.Interface.Communication
+{
+    /// <summary>
+    /// The AS check data plus the function card box type that is used while scanning.
+    /// </summary>
+    public class AsStructureScan : AsStructureGetDeviceDataAndCheck
+    {
+        public AsStructureScan(
+            string cpuCode,
+            string productInfoName,
+            string currentDdfVersion,
+            string configuredCpuLabelName,
+            int plcLabelParamN,
+            IParameterInfo param,
+            IDdfParameterValue valueParam,
+            FunctionCardBoxType functionCardBoxType
+            ) : base(
+                cpuCode,
+                productInfoName,
+                currentDdfVersion,
+                configuredCpuLabelName,
+                plcLabelParamN,
+                param,
+                valueParam)
+        {
+            this.FunctionCardBoxType = functionCardBoxType;
+        }
+
+        public FunctionCardBoxType FunctionCardBoxType { get; set; }
+    }
+}

@@ -1,0 +1,38 @@
+namespace SolsaVel.Common.Interface.DescriptionFile.EDS
+{
+    /// <summary>
+    /// Source of a connection's data format; Empty means parsing failed.
+    /// </summary>
+    public enum ConnectionManager_ConnectionN_Format
+    {
+        /// <summary>
+        ///     {FAILED}
+        /// </summary>
+        Empty = 0,
+
+        /// <summary>
+        ///     {Param*}
+        /// </summary>
+        ParamN,
+
+        /// <summary>
+        ///     {Assem*}
+        /// </summary>
+        AssemN,
+
+        /// <summary>
+        ///     {ProxyAssem*}
+        /// </summary>
+        ProxyAssemN,
+
+        /// <summary>
+        ///     {AssemExa*}
+        /// </summary>
+        AssemExaN,
+
+        /// <summary>
+        ///     {Array*}
+        /// </summary>
+        ArrayN
+    }
+}

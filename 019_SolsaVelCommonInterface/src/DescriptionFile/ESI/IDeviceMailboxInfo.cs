@@ -1,0 +1,7 @@
+namespace SolsaVel.Common.Interface.DescriptionFile.ESI
+{
+    public interface IDeviceMailboxInfo
+    {
+        IDeviceCoeInfo Coe { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolsaVel.Common.Interface.DescriptionFile.ESI
+{
+    public interface IModuleMailboxInfo
+    {
+        IModuleCoeInfo Coe { get; }
+    }
+}

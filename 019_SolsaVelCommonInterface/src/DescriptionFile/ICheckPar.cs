@@ -1,0 +1,8 @@
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface ICheckPar
+    {
+        string Name { get; }
+
+    }
+}

@@ -1,0 +1,11 @@
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IComboPar
+    {
+        ushort Id { get; }
+        string Name { get; }
+        string Index { get; }
+        string ItemGrpNo { get; }
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IDeviceRange
+    {
+        IDeviceRangeItem InputDeviceRange { get; }
+
+        IDeviceRangeItem OutputDeviceRange { get; }
+
+    }
+}

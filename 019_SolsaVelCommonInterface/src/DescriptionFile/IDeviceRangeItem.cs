@@ -1,0 +1,11 @@
+using SolsaVel.Common.Define.Enum;
+
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IDeviceRangeItem
+    {
+        DataType Type { get; }
+        long Size { get; }
+        long FillSize { get; }
+    }
+}

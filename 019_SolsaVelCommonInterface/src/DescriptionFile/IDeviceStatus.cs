@@ -1,0 +1,8 @@
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IDeviceStatus
+    {
+        uint PortIndex { get; }
+        INormalExchangeItem NormalExchangeItem { get; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IEds
+    {
+        ushort Id { get; }
+        ushort VendCode { get; }
+        ushort ProdType { get; }
+        ushort ProdCode { get; }
+        ushort MajRev { get; }
+        ushort MinRev { get; }
+
+    }
+}

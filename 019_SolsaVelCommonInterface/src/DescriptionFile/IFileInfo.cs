@@ -1,0 +1,9 @@
+using SolsaVel.Common.Define.Enum;
+
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IFileInfo
+    {
+        FileTypeCode Type { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+	/// <summary>
+	/// Gives access to the CSV information.
+	/// </summary>
+	public interface IIIoT
+    {
+        ICsvInfo CSV { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using SolsaVel.Common.Define.Enum;
+
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IInstallRestrictions
+    {
+        bool SupportRack { get; }
+        ModulePosition Position { get; }
+        ModuleSupportGroup SupportGroup { get; }
+        bool SupportRTUMode { get; }
+    }
+}

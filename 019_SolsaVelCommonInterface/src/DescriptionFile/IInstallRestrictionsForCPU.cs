@@ -1,0 +1,10 @@
+using SolsaVel.Common.Define.Enum;
+
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IInstallRestrictionsForCPU
+    {
+        long RSlotCount { get; }
+        long LSlotCount { get; }
+    }
+}

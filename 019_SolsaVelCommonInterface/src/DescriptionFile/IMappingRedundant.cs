@@ -1,0 +1,8 @@
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IMappingRedundant
+    {
+        ushort Id { get; }
+        string ModuleId { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IParamMenu
+    {
+        long Id { get; }
+        string Name { get; }
+        List<IParamRW> ParamRwList { get; }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IProduct
+    {
+        IProductInformation ProductInformation { get; }
+    }
+}

@@ -1,0 +1,14 @@
+using SolsaVel.Common.Define.Enum;
+
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IProductDescription
+    {
+        string Name { get; }
+        DataUnit DataUnit { get; }
+        long WordBegin { get; }
+        long BitBegin { get; }
+        long Length { get; }
+
+    }
+}

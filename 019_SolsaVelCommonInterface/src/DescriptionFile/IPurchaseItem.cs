@@ -1,0 +1,10 @@
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IPurchaseItem
+    {
+        uint Id { get; }
+        string Name { get; }
+        string DescrName { get; }
+        string DetailName { get; }
+    }
+}

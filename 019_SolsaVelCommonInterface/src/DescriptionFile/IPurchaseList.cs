@@ -1,0 +1,9 @@
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IPurchaseList
+    {
+        IPurchase Relay { get;  }
+        IPurchase Transistor { get;  }
+
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface IPurchaseType
+    {
+        uint Count { get; }
+        List<IPurchaseItem> PurchaseItemList { get; }
+    }
+}

@@ -1,0 +1,10 @@
+using SolsaVel.Common.Define.Enum;
+
+namespace SolsaVel.Common.Interface.DescriptionFile
+{
+    public interface ISupportProtocol
+    {
+        ushort Id { get; }
+        ProtocolType ProtocolType { get; }
+    }
+}

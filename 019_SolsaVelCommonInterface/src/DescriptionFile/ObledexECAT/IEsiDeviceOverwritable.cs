@@ -1,0 +1,14 @@
+namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+{
+    /// <summary>
+    /// Marks a restriction block that may either override the device description file or leave it
+    /// untouched.
+    /// </summary>
+    public interface IEsiDeviceOverwritable
+    {
+        /// <summary>
+        /// true：這筆restriction不進行覆寫。
+        /// </summary>
+        bool UseOriginalSettingOfEsi { get; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+{
+    /// <summary>
+    /// Decides which lookup a number restriction uses. NotDefined means no grouping key was read.
+    /// </summary>
+    public enum NumberRestrictionGroupBy
+    {
+        NotDefined = 0,
+        ProfileNo = 1,
+        DeviceGroupName = 2,
+        NoRestriction = 3
+    }
+}

@@ -1,0 +1,21 @@
+namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+{
+    /// <summary>
+    /// 用戶定義設備過濾機制
+    /// </summary>
+    public enum UndefinedDeviceHandlingMode
+    {
+        /// <summary>
+        /// {deltaecat.xml: IncludeMode}
+        /// 即使裝置未在 deltaecat.xml 定義也加以顯示
+        /// </summary>
+        Include = 0,
+
+
+        /// <summary>
+        /// {deltaecat.xml: WhiteListMode}
+        /// 只顯示在 Restrictions 中定義的裝置
+        /// </summary>
+        Exclude = 1
+    }
+}

@@ -1,0 +1,48 @@
+using SolsaVel.Common.Define.Enum;
+using System.Net;
+
+namespace SolsaVel.Common.Interface.ProjectConverter
+{
+    /// <summary>
+    /// Holds one exchange block. All values are kept in host byte order; HwEx swaps the bytes only
+    /// when reading or writing the file.
+    /// </summary>
+    public sealed class HwExBlockInfo
+    {
+        public bool Enable { get; set; }
+
+        public uint IntervalTime { get; set; }
+
+        public ushort TimeOut { get; set; }
+
+        /// <summary>
+        /// Stored as a uint, but only the low 16 bits survive a save and load.
+        /// </summary>
+        public uint StationAddr { get; set; }
+
+        /// <summary>
+        /// Used only when the port protocol is Modbus TCP master; otherwise it stays null.
+        /// </summary>
+        public IPAddress RemoteIp { get; set; }
+
+        public DeviceType DeviceTypeCode { get; set; }
+
+        public uint InAddress { get; set; }
+
+        public uint ReadAddress { get; set; }
+
+        public ushort ReadAmount { get; set; }
+
+        public ushort ReadFunctionCode { get; set; }
+
+        public uint OutAddress { get; set; }
+
+        public uint WriteAddress { get; set; }
+
+        public ushort WriteAmount { get; set; }
+
+        public ushort WriteFunctionCode { get; set; }
+
+        public ushort AddrType { get; set; }
+    }
+}

@@ -1,0 +1,53 @@
+using SolsaVel.Common.Interface.DescriptionFile;
+using SolsaVel.ProjectFile.V0008;
+
+namespace SolsaVel.DescriptionFile.Structure
+{
+    /// <summary>
+    /// Data exchange area for one port. Area code, address and connection limit stay as unparsed
+    /// strings.
+    /// </summary>
+    sealed class DataExchange : IDataExchange
+    {
+        #region Public Constructors
+
+        public DataExchange()
+        { }
+
+        #endregion Public Constructors
+
+        #region Public Properties
+
+        /// <summary>
+        /// DataExchage 的 Id 屬性。
+        /// </summary>
+        public ushort Id { get; set; }
+
+        /// <summary>
+        /// DataExchage 的 Name 屬性。
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// DataExchage 的 AreaCode 屬性。
+        /// </summary>
+        public string AreaCode { get; set; }
+
+        /// <summary>
+        /// DataExchage 的 Address 屬性。
+        /// </summary>
+        public string Address { get; set; }
+
+        /// <summary>
+        /// DataExchage 的 ProtocolType 屬性。
+        /// </summary>
+        public ProtocolType ProtocolType { get; set; }
+
+        /// <summary>
+        /// DataExchage 的 MaxConnections 屬性。
+        /// </summary>
+        public string MaxConnections { get; set; }
+
+        #endregion Public Properties
+    }
+}

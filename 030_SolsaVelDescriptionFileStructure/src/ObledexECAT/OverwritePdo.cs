@@ -1,0 +1,50 @@
+using SolsaVel.Common.Interface.DescriptionFile.ObledexECAT;
+using SolsaVel.Common.Interface.DescriptionFile.ESI;
+using System;
+using System.Collections.Generic;
+
+namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
+{
+    /// <summary>
+    /// One overridden PDO: its index and its entry list.
+    /// </summary>
+    public sealed class OverwritePdo : IOverwritePdo, ICloneable
+    {
+        public OverwritePdo(PdoMappingType pdoType)
+        {
+            // A single PDO is either receive or transmit. Undefined and Both are rejected.
+            if (pdoType == PdoMappingType.Undefined || pdoType == PdoMappingType.Both)
+            {
+                throw new ArgumentException("Only support TxPdo and RxPdo");
+            }
+            Type = pdoType;
+            EntryList = new List<OverwritePdoEntry>();
+        }
+
+        /// <summary>
+        /// Deep copy. Each entry must implement ICloneable, or the cast throws.
+        /// </summary>
+        public OverwritePdo(OverwritePdo pdo)
+        {
+            Type = pdo.Type;
+            Index = pdo.Index;
+            List<IOverwritePdoEntry> list = new List<IOverwritePdoEntry>();
+            foreach (IOverwritePdoEntry item in pdo.EntryList)
+            {
+                list.Add((IOverwritePdoEntry)((ICloneable)item).Clone());
+            }
+            EntryList = list;
+        }
+
+        public PdoMappingType Type { get; }
+
+        public ulong Index { get; set; }
+
+        public IReadOnlyList<IOverwritePdoEntry> EntryList { get; set; }
+
+        public object Clone()
+        {
+            return new OverwritePdo(this);
+        }
+    }
+}

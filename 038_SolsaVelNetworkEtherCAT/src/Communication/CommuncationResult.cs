@@ -1,0 +1,12 @@
+namespace SolsaVel.Network.EtherCAT.Communication
+{
+    public enum CommuncationResult
+    {
+        None,
+        Success,
+        /// <summary>
+        /// None means no result has been set yet, which is different from Failure.
+        /// </summary>
+        Failure
+    }
+}

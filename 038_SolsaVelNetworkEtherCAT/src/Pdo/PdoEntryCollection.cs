@@ -1,0 +1,18 @@
+using SolsaVel.Common.Utility;
+using System;
+
+namespace SolsaVel.Network.EtherCAT.Pdo
+{
+    /// <summary>
+    /// Entries of one PDO; PdoId ties the list back to the PdoInfo that owns it.
+    /// </summary>
+    public class PdoEntryCollection : ObservableCollectionEx<PdoEntryInfo>
+    {
+        internal PdoEntryCollection(Guid pdoId)
+        {
+            this.PdoId = pdoId;
+        }
+
+        public Guid PdoId { get; }
+    }
+}

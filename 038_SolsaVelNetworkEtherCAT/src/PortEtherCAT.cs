@@ -1,0 +1,53 @@
+using SolsaVel.Common.Utility;
+using SolsaVel.ProjectFile.V0008;
+
+namespace SolsaVel.Network.EtherCAT
+{
+    /// <summary>
+    /// One port of a device, with a physical type and an observable link; the link can only be set
+    /// from this assembly.
+    /// </summary>
+    public class PortEtherCAT : PropertyObservable
+    {
+        public PortEtherCAT(PhysicsType physicsType, Port port, string label)
+        {
+            PhysicsType = physicsType;
+            Port = port;
+            Label = label;
+        }
+
+        public PhysicsType PhysicsType { get; }
+        public bool Input => Port == Port.INPUT;
+        /// <summary>
+        /// Both MII variants count as MII; EBUS and unavailable ports do not.
+        /// </summary>
+        public bool IsMII => PhysicsType == PhysicsType.EMII || PhysicsType == PhysicsType.ERMII;
+        public bool IsEbus => PhysicsType == PhysicsType.EEBUS;
+        public bool IsAvailable => PhysicsType != PhysicsType.ENOT_AVAILABLE;
+        public Port Port { get; }
+        /// <summary>
+        /// The port number is the underlying enum value of Port.
+        /// </summary>
+        public int PortNo => (int)Port;
+        public string Label { get; }
+
+        private ConnectTo _connectTo;
+
+        public ConnectTo ConnectTo
+        {
+            get => _connectTo;
+            internal set
+            {
+                if (_connectTo == value)
+                    return;
+                _connectTo = value;
+                OnPropertyChanged(nameof(ConnectTo));
+            }
+        }
+
+        public override string ToString()
+        {
+            return Port.ToString() + " (" + PhysicsType.ToString() + ")";
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace SolsaVel.Network.ProjectConverter.ECAT.Struct
+{
+    /// <summary>
+    /// Protocol a node uses.
+    /// </summary>
+    public enum NodeProtocol
+    {
+        BASE,
+        EIP,
+        ECAT
+    }  
+}

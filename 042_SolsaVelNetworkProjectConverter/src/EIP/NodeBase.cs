@@ -1,0 +1,9 @@
+using System;
+
+namespace SolsaVel.Network.ProjectConverter.EIP
+{
+    [Serializable]
+    internal class NodeBase
+    {
+    }
+}

@@ -1,0 +1,20 @@
+namespace SolsaVel.Tools.LCWizard.Common
+{
+    /// <summary>
+    /// The command of CR201 commander in AS02LC-A module.
+    /// </summary>
+    internal enum As02LcCalibrationCR201Command
+    {
+        /// <summary>
+        /// Values are explicit and not in declaration order, so the listed order says nothing about
+        /// the codes.
+        /// </summary>
+        ChannelCalibrationFirstPoint = 1,
+        ChannelSubTareWeight = 100,
+        ChannelClearSubTareWeight = 101,
+        ChannelZero = 102,
+        OpenAdjustCalibrationFunction = 98,
+        CloseAdjustCalibrationFunction = 99,
+        WriteFlashSettingFunction = 0x6001,
+    }
+}

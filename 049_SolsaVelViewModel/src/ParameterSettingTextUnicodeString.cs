@@ -1,0 +1,115 @@
+namespace SolsaVel.ViewModel
+{
+    #region using directives
+
+    using SolsaVel.Common.CustomUI;
+    using SolsaVel.Common.Interface.DescriptionFile;
+    using SolsaVel.Common.Interface.DeviceBase;
+    using SolsaVel.Common.Utility.Extension;
+    using SolsaVel.Define.Enum;
+    using SolsaVel.Language;
+    using SolsaVel.Network.DeviceBase;
+
+    using System.Windows.Forms;
+    
+    #endregion using directives
+
+    /// <summary>
+    /// Text-edit row for a string stored as UTF-16 little-endian hex bytes.
+    /// </summary>
+    public class ParameterSettingTextUnicodeString : VM_ParameterSetting
+    {
+        private readonly IParameterInfo _parameter;
+        private readonly ModuleBase _moduleBase;
+
+        /// <summary>
+        /// Without a module there is no PLC label check, so empty text is allowed.
+        /// </summary>
+        public ParameterSettingTextUnicodeString(IDdfParameterValue ddfParameterValue)
+            : this(null, ddfParameterValue)
+        { 
+        }
+        
+        public ParameterSettingTextUnicodeString(ModuleBase moduleBase, IDdfParameterValue ddfParameterValue)
+            : base(ddfParameterValue)
+        { 
+            _moduleBase = moduleBase;
+            _parameter = ddfParameterValue.Parameter;
+            ControlType = ControlType.TextEdit;
+            FieldType = FieldType.UNICODE;
+        }
+
+        public override string Name
+        {
+            get
+            {
+                return _parameter.Name;
+            }
+        }
+        
+        public override object SetValue
+        {
+            get
+            {
+                return DdfParameterValue.GetValue();
+            }
+            set
+            {
+                // The parameter used as the PLC label must not be blank; such input is refused
+                // with a warning and nothing is stored.
+                if (_moduleBase != null && _moduleBase.FieldBus.HardwareConfiguration.ParameterBehavior.GetPLCLabelParamN() == DdfParameterValue.Param_N && string.IsNullOrWhiteSpace(value.ToString()))
+                {
+                    MyRestrictMessageBox.ShowDialog(Message.PlcLabelCannotEmpty,
+                        Common.Warning,
+                        MessageBoxButtons.OK,
+                        MessageBoxIcon.Warning,
+                        MessageBoxDefaultButton.Button1);
+                    return;
+                }
+                // Encoding.Unicode uses two bytes per character, little-endian: "A" gives 41 00.
+                string newValue = System.Text.Encoding.Unicode.GetBytes(value.ToString()).ByteArrayToHexString();
+                DdfParameterValue.SetValue(newValue);
+                
+            }
+        }
+        public override string Unit
+        {
+            get { return string.Empty; }
+        }
+        public override object Default
+        {
+            get { return DdfParameterValue.Default; }
+        }
+        public override string Minimum
+        {
+            get { return "-"; }
+        }
+        public override string Maximum
+        {
+            get { return "-"; }
+        }
+        public override int ParamN
+        {
+            get { return _parameter.Id; }
+        }
+
+        public override string Type
+        {
+            get { return _parameter.Type; }
+        }
+
+        /// <summary>
+        /// Same label rule as the setter, but it returns false instead of showing a dialog.
+        /// </summary>
+        public override bool Validate(object value)
+        {
+            if (_moduleBase != null && _moduleBase.FieldBus.HardwareConfiguration.ParameterBehavior.GetPLCLabelParamN() == DdfParameterValue.Param_N && string.IsNullOrWhiteSpace(value.ToString()))
+            {
+                return false;
+            }
+            string newValue = System.Text.Encoding.Unicode.GetBytes(value.ToString()).ByteArrayToHexString();
+
+            return DdfParameterValue.ValidateValue(newValue);
+        }
+    }
+}

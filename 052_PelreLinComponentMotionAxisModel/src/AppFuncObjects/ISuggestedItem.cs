@@ -1,0 +1,34 @@
+namespace PelreLin.Component.Motion.Axis.Model.AppFuncObjects
+{
+    /// <summary>
+    /// Order sets the numeric values from zero; inserting a member shifts every later value.
+    /// </summary>
+    public enum ImgId : int
+    {
+        Keyword,
+        DataType,
+        Global,
+        Local,
+        API,
+        Function,
+        DUT,
+        Array,
+        LD_Pou,
+        ST_Pou,
+        SFC_Pou,
+        CFC_Pou,
+        FB,
+        Method,
+        Namespace
+    }
+
+    /// <summary>
+    /// One entry in an identifier suggestion list.
+    /// </summary>
+    public interface ISuggestedItem
+    {
+        ImgId ImageId { get; }
+        string Name { get; }
+        string Description { get; }
+    }
+}

@@ -1,0 +1,21 @@
+using PelreLin.Component.Common.Utils.Interface;
+
+namespace PelreLin.Component.Motion.Axis.Model.DataChangedAction
+{
+    /// <summary>
+    /// Values are explicit, so they stay stable if members are reordered.
+    /// </summary>
+    public enum AxisActionType : int
+    {
+        AxisSettingAdd = 1,
+        AxisSettingRemove = 2,
+        AxisSettingTypeChanged = 3,
+        AxisSettingContentChanged = 4,
+        AxisSettingParamChanged = 5
+    }
+
+    public interface IAxisChangedAction : IDataChangeAction
+    {
+        AxisActionType GetAction();
+    }
+}

@@ -1,0 +1,41 @@
+using PelreLin.DranoVel.Solradex.Function.Configuration;
+using PelreLin.DranoVel.Solradex.Plugin;
+using System.Linq;
+
+namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
+{
+   public class ConfigVelocityControlLoopViewPlugin : ISolradexPluginView, ISolradexPlugin
+   {
+      /// <summary>
+      /// Lookup name for this view. Callers must request it by exactly this string.
+      /// </summary>
+      public string Name
+      {
+         get { return "SolradexConfigVelocityControlLoop"; }
+      }
+
+      public object GetView(params object[] param)
+      {
+         ConfigVelocityControlLoop configVelocityControlLoop = null;
+
+         // Arguments may come in any order. If several match, the last one wins; if none does, the
+         // view model is given null.
+         if (param != null && param.Count() > 0)
+         {
+            foreach (var p in param)
+            {
+               if (p is ConfigVelocityControlLoop)
+               {
+                  configVelocityControlLoop = p as ConfigVelocityControlLoop;
+               }
+            }
+         }
+
+         var configVelocityControlLoopView = new ConfigVelocityControlLoopView();
+         var configVelocityControlLoopViewModel = new ConfigVelocityControlLoopViewModel(configVelocityControlLoop);
+         configVelocityControlLoopView.DataContext = configVelocityControlLoopViewModel;
+
+         return configVelocityControlLoopView;
+      }
+   }
+}

@@ -1,0 +1,12 @@
+namespace PelreLin.DranoVel.CommonComponentAdapter
+{
+    public enum CommuncationResult
+    {
+        /// <summary>
+        /// None comes first, so it is this enum's default value.
+        /// </summary>
+        None,
+        Success,
+        Failure,
+    }
+}

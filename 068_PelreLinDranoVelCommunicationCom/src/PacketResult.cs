@@ -1,0 +1,14 @@
+namespace PelreLin.DranoVel.Communication.CommProcessMgr
+{
+    /// <summary>
+    /// NONE is -1 so it stays apart from every real result, which starts at 0.
+    /// </summary>
+    public enum PacketResult : int
+    {
+        NONE = -1, //尚未執行的狀態
+        SUCCESS = 0,
+        BUSY = 1,
+        DRIVER_ERROR = 2, //Commgr.DLL的錯誤;如COMM_ERROR_ ...共有31種狀況
+        COMMUNICATION_ERROR = 3, //通訊過程的回應異常錯誤
+    }
+}

@@ -1,0 +1,15 @@
+namespace PelreLin.DranoVel.Communication.CommProcessMgr
+{
+    /// <summary>
+    /// 1 and 2 combine to 3, which is read plus write protection. Invaild is 4, after the last real
+    /// state.
+    /// </summary>
+    public enum PasswordLockStatus : int
+    {
+        Unlock = 0,
+        ReadProtection = 1,
+        WriteProtection = 2,
+        ReadWriteProtection = 3,
+        Invaild = 4,
+    }
+}

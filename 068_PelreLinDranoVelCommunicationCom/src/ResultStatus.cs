@@ -1,0 +1,13 @@
+namespace PelreLin.DranoVel.Communication.CommProcessMgr
+{
+    /// <summary>
+    /// Failure is 0, so a default value reads as Failure, not None.
+    /// </summary>
+    public enum ResultStatus
+    {
+        Failure = 0x0000,
+        Success = 0x0001,
+        Aborted = 0x0002,
+        None = -1,
+    }
+}

@@ -1,0 +1,5 @@
+using PelreLin.DranoVel.Communication.Setup.SerialPort;
+
+namespace PelreLin.DranoVel.Communication.UI.Setup
+{
+}

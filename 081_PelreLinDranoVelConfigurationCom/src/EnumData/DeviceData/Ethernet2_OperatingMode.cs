@@ -1,0 +1,15 @@
+namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData
+{
+    /// <summary>
+    /// 乙太網路2功能卡的 GUI_FW_ESNE1_Ethernet_Port - O3E03x
+    /// </summary>
+    public enum Ethernet2_OperatingMode
+    {
+        /// <summary>
+        /// Single EIP port is 0 and double EIP port is 1, the values stored in the port parameter.
+        /// </summary>
+        SingleEipPort,
+
+        DoubleEipPort,
+    }
+}

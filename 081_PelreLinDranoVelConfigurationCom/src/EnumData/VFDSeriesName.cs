@@ -1,0 +1,27 @@
+using System.ComponentModel;
+
+namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
+{
+    /// <summary>
+    /// Description holds the displayed series name, and for VFD_MPD it names two products.
+    /// </summary>
+    public enum VFDSeriesName
+    {
+        [Description("VFD-EL")]
+        VFD_EL,
+
+        [Description("MPD/MP300")]
+        VFD_MPD,
+
+        [Description("EB3000")]
+        VFD_EB3000,
+
+        [Description("VP3000")]
+        VFD_VP3000,
+
+        [Description("AFE3000")]
+        VFD_AFE3000,
+    }
+
+    
+}

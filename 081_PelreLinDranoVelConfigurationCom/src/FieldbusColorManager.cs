@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Media;
+using PelreLin.DranoVel.ProjectFile.Latest;
+
+namespace PelreLin.DranoVel.Configuration.CommonModel
+{
+    /// <summary>
+    /// Maps each fieldbus type to an ARGB colour string and back, for drawing.
+    /// </summary>
+    public static class FieldbusColorManager
+    {
+        /// <summary>
+        /// Fieldbus && Mapped Color dictionary
+        /// </summary>
+        public static Dictionary<FieldbusType, string> FieldbusMappedColorDic { get; private set; }
+
+        private static BrushConverter BrushConverter { get; set; }
+
+        /// <summary>
+        /// Each key is added once; a new FieldbusType value needs its own entry here or the lookups
+        /// below throw.
+        /// </summary>
+        static FieldbusColorManager()
+        {
+            if (FieldbusMappedColorDic == null)
+            {
+                FieldbusMappedColorDic = new Dictionary<FieldbusType, string>();
+                FieldbusMappedColorDic.Add(FieldbusType.CAN_OPEN, "#FF008800");
+                FieldbusMappedColorDic.Add(FieldbusType.COM_SYS, "#FFFFFF00");
+                FieldbusMappedColorDic.Add(FieldbusType.COMMUNICATION_CARD, "#FFFFA500");
+                FieldbusMappedColorDic.Add(FieldbusType.DELTA_CAN, "#FFE6B800");
+                FieldbusMappedColorDic.Add(FieldbusType.ETHERNET_IP, "#FFFF0000");
+                FieldbusMappedColorDic.Add(FieldbusType.MODBUS, "#FF0000FF");
+                // NON uses the same colour as ETHERNET_IP, so the reverse lookup returns whichever
+                // of the two the dictionary yields first.
+                FieldbusMappedColorDic.Add(FieldbusType.NON, "#FFFF0000");
+                FieldbusMappedColorDic.Add(FieldbusType.POWER_LINK, "#FF800080");
+                FieldbusMappedColorDic.Add(FieldbusType.PROFIBUS_DP, "#FFFF00FF");
+                FieldbusMappedColorDic.Add(FieldbusType.PROTOCOL_CARD, "#FFA9A9A9");
+                FieldbusMappedColorDic.Add(FieldbusType.PROTOCOL_CARD_POWER_LINK , "#FFFFFFFF");
+            }
+
+            BrushConverter = new BrushConverter();
+        }
+
+        /// <summary>
+        /// Get color from fieldbustype
+        /// </summary>
+        /// <param name="curFieldbus">fieldbus type</param>
+        /// <returns>brush color</returns>
+        public static Brush GetColorFromFieldbus(FieldbusType curFieldbus)
+        {
+            // A type without an entry throws KeyNotFoundException.
+            return (Brush)BrushConverter.ConvertFromString(FieldbusMappedColorDic[curFieldbus]);
+        }
+
+        /// <summary>
+        /// Get fieldbustype from brush color
+        /// </summary>
+        /// <param name="brushPara">brush</param>
+        /// <returns>fieldbus type</returns>
+        public static FieldbusType GetFieldbusTypeFromColor(Brush brushPara)
+        {
+            FieldbusType? fieldbusType = null;
+            // Only SolidColorBrush can match; any other brush or a null brush throws when
+            // brush.Color is read.
+            SolidColorBrush brush = brushPara as SolidColorBrush;
+            foreach (var fielBusColorItem in FieldbusMappedColorDic)
+            {
+                SolidColorBrush fielbusBrush = (SolidColorBrush)BrushConverter.ConvertFromString(fielBusColorItem.Value);
+                if (fielbusBrush.Color == brush.Color && fielbusBrush.Opacity == brush.Opacity)
+                {
+                    fieldbusType = fielBusColorItem.Key;
+                    break;
+                }
+            }
+
+            // When no colour matches, reading Value on the null result throws
+            // InvalidOperationException.
+            return fieldbusType.Value;
+        }
+    }
+}

@@ -1,0 +1,660 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Reflection;
+using System.Xml.Linq;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework.Globalization;
+
+namespace PelreLin.DranoVel.Configuration.CommonModel
+{
+    /// <summary>
+    /// define network protocol .
+    /// </summary>
+    public enum AttributeType
+    {
+        /// <summary>
+        /// The Description text is the access label shown for the parameter.
+        /// </summary>
+        [Description("R/W")]
+        ReadWrite = 0x00,
+
+        [Description("R")]
+        Read = 0X01,
+
+        /// <summary>
+        /// NoDisplay and UnKnown carry no Description, so they have no access label.
+        /// </summary>
+        NoDisplay = 0x02,
+
+        //無法得知參數讀寫之屬性
+        UnKnown = 0x03
+    }
+
+    public static class CANopenInfo
+    {
+        /// <summary>
+        /// Valid CANopen slave station range, 1 to 64 inclusive.
+        /// </summary>
+        public const int PLC_Slave_Station_Min = 1;
+        public const int PLC_Slave_Station_Max = 64;
+    }
+
+    public enum CIPDeviceType : int
+    {
+        GenericDevice = 0x0000,
+
+        GeneralPurposeDiscreteIO = 0x0007,
+
+        GeneralPurposeAnalogIO = 0x000A,
+
+        CommunicationAdapter = 0x000C,
+
+        ProgrammableLogicController = 0x000E,
+
+        /// <summary>
+        /// Backplane and Unknown are listed here as plain decimals, apart from the hex codes above
+        /// them.
+        /// </summary>
+        Backplane = 100,
+
+        Unknown = 101,
+    }
+
+    public enum Configured : ushort
+    {
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_CONFIGURED_NO")]
+        No = 0x0000,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_CONFIGURED_CONFIGURED")]
+        Configured = 0x0004
+    }
+
+    public enum DeviceProduct
+    {
+        Controller,
+        AS300,
+        AH500,
+        DVP_ES2,
+
+        //add ASDAB2/A2
+        Servo,
+        ASDA_A2,
+        ASDA_B2,
+        //add ASDAB2/A2 end
+        //add VFDE
+        VFD,
+        VFD_C,
+        VFD_C_Card,
+        VFD_MH,
+        VFD_MS,
+        VFD_MH_MS_Card,
+        //add VFDE end
+        //add DT series
+        DT,
+        DTA,
+        DTB,
+        DTC,
+        DTD,
+        DTE,
+        DTK,
+        DTV,
+        DT3,
+        //add DT series end
+        Generic,
+        Unknown
+    }
+
+    public static class DLRSupervisorCapable
+    {
+        /// <summary>
+        /// These strings are compared with the supervisor-capable entry of an EDS file, so their
+        /// spelling must match the file text.
+        /// </summary>
+        public const string EDS_SUPERVISOR_CAPABLE_YES = "Yes";
+        public const string EDS_SUPERVISOR_CAPABLE_NO = "No";
+    }
+
+    public enum DLRSupervisorMode : int
+    {
+        [LanguageKeyAttribute("NWC_EIP_PARAM_ENUM_DLRSUPERVISORMODE_DISABLE")]
+        Disable = 0,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_ENUM_DLRSUPERVISORMODE_ENABLE")]
+        Enable = 1
+    }
+
+    public enum Duplex : byte
+    {
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_DUPLEX_HALF")]
+        Half = 0x00,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_DUPLEX_FULL")]
+        Full = 0x02
+    }
+
+    public enum EIPCommAdapterProdCode : int
+    {
+        Unknown = 0,
+
+        /// <summary>
+        /// Codes mix decimal and hex. For example, 260 is 0x0104 and 17683 is 0x4513.
+        /// </summary>
+        MS300_CMM_EIP01 = 260,
+
+        MS300_CMM_EIP03 = 17683,
+
+        C_SERIES_CMC_EIP01 = 0x0204,
+
+        C_SERIES_CMC_EIP02 = 0x4530,
+
+        CH2000_SERIES_CMC_EIP02 = 0x4534,
+
+        SCM_FEN02 = 0x4101,
+
+        MH300_CMM_EIP01 = 0x4500,
+
+        //EIP-03 模組
+        MH300_CMM_EIP03 = 0x4510
+    }
+
+    public static class EIPEDS_SECTION
+    {
+        /// <summary>
+        /// Section names must match the EDS section headers exactly, including spaces and case.
+        /// </summary>
+        public const string EDS_SECTION_File = "File";
+        public const string EDS_SECTION_Device = "Device";
+        public const string EDS_SECTION_Device_Classification = "Device Classification";
+
+        public const string EDS_SECTION_Params = "Params";
+        public const string EDS_SECTION_Groups = "Groups";
+
+        public const string EDS_SECTION_Assembly = "Assembly";
+        public const string EDS_SECTION_Connection_Manager = "Connection Manager";
+
+        public const string EDS_SECTION_DLR_Class = "DLR Class";
+        public const string EDS_SECTION_TCPIP_Interface_Class = "TCP/IP Interface Class";
+        public const string EDS_SECTION_Ethernet_Link_Class = "Ethernet Link Class";
+        public const string EDS_SECTION_Identity_Class = "Identity Class";
+        public const string EDS_SECTION_Message_Router_Class = "Message Router Class";
+        /// <summary>
+        /// This name uses an underscore where the other class sections use a space.
+        /// </summary>
+        public const string EDS_SECTION_QoS_Class = "QoS_Class";
+    }
+
+    public enum HardwareFault : byte
+    {
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_HARDWAREFAULT_NODETECTED")]
+        NoDetected = 0x00,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_HARDWAREFAULT_HARDWAREFAULT")]
+        HardwareFault = 0x40
+    }
+
+    /// <summary>
+    /// Connection Information Interface
+    /// </summary>
+    public interface IConnectionInfo
+    {
+        string ID { set; get; }
+        string NetworkNumber { set; get; }
+        string RackID { set; get; }
+        string ModuleID { set; get; }
+        string FunctionCardSlotIndex { set; get; }
+        int PortID { set; get; }
+        FieldbusType? FieldbusType { set; get; }
+        NetworkInfoCollection ConnectedPortInfoCollection { set; get; }
+    }
+
+    /// <summary>
+    /// Get Network Project File
+    /// </summary>
+    public interface INetworkFileInfo
+    {
+        void AppendXml(object directorySource);
+        void LoadXml(object directorySource);
+
+        void Load(object structure);
+        object GetProjectstructure();
+    }
+
+    /// <summary>
+    /// NetworkInfo
+    /// </summary>
+    public interface INetworkInfoManager
+    {
+        Dictionary<int, NetworkInfoCollection> NetworkInfoCollectionDict { get; }
+
+        bool IsSupportFieldbusType(FieldbusType fieldbusType);
+
+    }
+
+    /// <summary>
+    /// Define a network module's information
+    /// </summary>
+    public interface INetworkModule
+    {
+        string SlotID { set; get; }
+        string ModuleName { set; get; }
+        string PortID { set; get; }
+        FieldbusType FieldbusType { set; get; }
+        List<NetworkFunctionCardInfo> NetworkFunctionCardInfoList { set; get; }
+
+    }
+
+    /// <summary>
+    /// Define a module's information
+    /// </summary>
+    public interface INetworkTreeNodeManager : PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable.IDataExTableInfo
+    {
+        XElement AppendSpecifyDeviceConnectionInfo(object inTargetDeviceID);
+
+        void ParseSpecifyDeviceConnectionInfo(XElement xElement);
+    }
+
+    /// <summary>
+    /// IP-Configuration type
+    /// </summary>
+    public enum IPConfiguredType : uint
+    {
+        [LanguageKeyAttribute("NWC_EIP_PARAM_ENUM_IPCONFIGTYPE_STATIC")]
+        Static = 0x0000,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_ENUM_IPCONFIGTYPE_BOOTP")]
+        BOOTP = 0x0001,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_ENUM_IPCONFIGTYPE_DHCP")]
+        DHCP = 0x0002
+    }
+
+    /// <summary>
+    /// ToolNode Function
+    ///
+    /// </summary>
+    public static class IToolNodeFunctionKey
+    {
+        public const string ITOOLNODE_PARASETTING = "ParameterSetting";
+        public const string ITOOLNODE_HWCONFIG = "HWCONFIG";
+    }
+
+    /// <summary>
+    /// Internal State of module
+    /// </summary>
+    public enum InternalState : ushort
+    {
+        /// <summary>
+        /// States step by 0x10, so each code sits in bits 4 to 7 of the status word.
+        /// </summary>
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_INTERNALSTATUS_SELFTESTING")]
+        SelfTesting = 0X0000,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_INTERNALSTATUS_FIRMWAREUPDATE")]
+        FirmwareUpdate = 0X0010,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_INTERNALSTATUS_IOFAULT")]
+        IOFault = 0X0020,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_INTERNALSTATUS_NOIO")]
+        NOIO = 0X0030,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_INTERNALSTATUS_NONVOLATILECONFIGURATIONBAD")]
+        NonVolatileConfigurationBad = 0X0040,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_INTERNALSTATUS_MAJORFAULT")]
+        MajorFault = 0X0050,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_INTERNALSTATUS_RUNMODE")]
+        RunMode = 0X0060,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_INTERNALSTATUS_IDLEMODE")]
+        IdleMode = 0X0070
+    }
+
+    /// <summary>
+    /// LinkStatus
+    /// </summary>
+    public enum LinkStatus : byte
+    {
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_LINKSTATUS_INACTIVE")]
+        Inactive = 0x00,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_LINKSTATUS_ACTIVE")]
+        Active = 0x01
+    }
+
+    /// <summary>
+    /// MajorFault of module
+    /// </summary>
+    public enum MajorFault : ushort
+    {
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_FAULT_NONE")]
+        None = 0X0000,
+
+        /// <summary>
+        /// Major fault flags are bits 10 and 11. For example, 0x0400 | 0x0800 = 0x0C00 gives the
+        /// combined value.
+        /// </summary>
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_FAULT_RECOVERABLEFAULT")]
+        RecoverableFault = 0X0400,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_FAULT_UNRECOVERABLEFAULT")]
+        UnrecoverableFault = 0X0800,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_FAULT_RECOVERABLEUNRECOVERABLEFAULT")]
+        RecoverableUnrecoverableFault = 0X0C00
+    }
+
+    /// <summary>
+    /// MinorFault of module
+    /// </summary>
+    public enum MinorFault : ushort
+    {
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_FAULT_NONE")]
+        None = 0X0000,
+
+        /// <summary>
+        /// Minor fault flags are bits 8 and 9. For example, 0x0100 | 0x0200 = 0x0300 gives the
+        /// combined value.
+        /// </summary>
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_FAULT_RECOVERABLEFAULT")]
+        RecoverableFault = 0X0100,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_FAULT_UNRECOVERABLEFAULT")]
+        UnrecoverableFault = 0X0200,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_FAULT_RECOVERABLEUNRECOVERABLEFAULT")]
+        RecoverableUnrecoverableFault = 0X0300
+    }
+
+    /// <summary>
+    /// Network Negotiation Status
+    /// </summary>
+    public enum NegotiationStatus : byte
+    {
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_NEGOTISTIONSTATUS_INPROGRESS")]
+        InProgress = 0x00,
+
+        /// <summary>
+        /// Values step by 4, so the status occupies bits 2 to 4 of its byte.
+        /// </summary>
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_NEGOTISTIONSTATUS_FAILED")]
+        Failed = 0x04,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_NEGOTISTIONSTATUS_SPEEDDETECTED")]
+        SpeedDetected = 0x08,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_NEGOTISTIONSTATUS_SUCCESS")]
+        Success = 0x0C,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_NEGOTISTIONSTATUS_FORCED")]
+        Forced = 0x10
+    }
+
+    /// <summary>
+    /// 網路狀態列舉宣告
+    /// </summary>
+    public enum NetworkStatus
+    {
+        /// <summary>
+        /// The members take implicit values 0 to 4 in declaration order, and the trailing comments
+        /// record them, so the order must not change.
+        /// </summary>
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_NETWORKSTATUS_NORMAL")]
+        Normal,   //0x00
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_NETWORKSTATUS_RINGFAULT")]
+        RingFault,   //0x01
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_NETWORKSTATUS_UNEXPECTEDLOOPDETECTED")]
+        UnexpectedLoopDetected,  //0x02
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_NETWORKSTATUS_PARTIALNETWORKFAULT")]
+        PartialNetworkFault,  //0x03
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_NETWORKSTATUS_RAPIDFAULTRESTORECYCLE")]
+        RapidFaultRestoreCycle   //0x04
+    }
+
+    /// <summary>
+    /// Network-Topology
+    /// </summary>
+    public enum NetworkTopology
+    {
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_NETWORKTOPOLOGY_LINEAR")]
+        Linear,
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_NETWORKTOPOLOGY_RING")]
+        Ring
+    }
+
+    /// <summary>
+    /// Nw Related Para Addr
+    /// </summary>
+    public enum NwRelatedParasAddress
+    {
+        /// <summary>
+        /// PLC 相關 Para define
+        /// </summary>
+        PLC_STATIONID1_ADDR = 0x0050,
+        /// <summary>
+        /// Address layouts follow per-device parameter tables. Gaps such as 0x0051 after the
+        /// address and 0x0058 onward lie outside this set.
+        /// </summary>
+        PLC_STATIONID1_BAUDRATE = 0x0052,
+        PLC_STATIONID1_CUSTOM_BAUDRATE = 0x0053,
+
+        PLC_STATIONID1_DATABIT = 0x0054,
+        PLC_STATIONID1_PARITYBIT = 0x0055,
+        PLC_STATIONID1_STOPBIT = 0x0056,
+        PLC_STATIONID1_COMM_MODE = 0x0057,
+
+        /// <summary>
+        /// Station 2 repeats the station 1 layout offset by 0x10.
+        /// </summary>
+        PLC_STATIONID2_ADDR = 0x0060,
+        PLC_STATIONID2_BAUDRATE = 0x0062,
+        PLC_STATIONID2_CUSTOM_BAUDRATE = 0x0063,
+
+        PLC_STATIONID2_DATABIT = 0x0064,
+        PLC_STATIONID2_PARITYBIT = 0x0065,
+        PLC_STATIONID2_STOPBIT = 0x0066,
+        PLC_STATIONID2_COMM_MODE = 0x0067,
+        //  CAN
+        PLC_FCOPM_CAN_WORKMODE = 0x00CF,
+        PLC_CAN_STATIONID = 0x00D0,
+        PLC_CAN_BITRATE = 0x00D7,
+        //	系統-網路
+        //	IP
+        PLC_IP_ADDR = 0x8000,
+        /// <summary>
+        /// IP, mask and gateway are two registers apart, so each value spans two 16-bit registers.
+        /// </summary>
+        PLC_IP_MASK = 0x8002,
+        PLC_GATEWAY = 0x8004,
+        PLC_IP_CONF = 0x8007,
+        //  AS300
+        AS300_FC1_MODBUS_ADDR = 0x00B2,
+        AS300_FC1_MODBUS_BAUDRATE = 0x00B4,
+        AS300_FC1_MODBUS_DATABIT = 0x00B5,
+        AS300_FC1_MODBUS_PARITYBIT = 0x00B6,
+        AS300_FC1_MODBUS_STOPBIT = 0x00B7,
+        AS300_FC1_MODBUS_COMM_MODE = 0x00B8,
+        //  同上 FC2
+        AS300_FC2_MODBUS_ADDR = 0x00C2,
+        AS300_FC2_MODBUS_BAUDRATE = 0x00C4,
+        AS300_FC2_MODBUS_DATABIT = 0x00C5,
+        AS300_FC2_MODBUS_PARITYBIT = 0x00C6,
+        AS300_FC2_MODBUS_STOPBIT = 0x00C7,
+        AS300_FC2_MODBUS_COMM_MODE = 0x00C8,
+
+        //  FC2 FEN02 IP Conf
+        AS300_FEN02_IP_ADDR = 0x4080,
+        AS300_FEN02_IP_MASK = 0x4082,
+        AS300_FEN02_IP_GATEWAY = 0x4084,
+        AS300_FEN02_IP_CONF = 0x4087,
+
+        //  AS Series SCM-ETN01 IP Conf
+        AS_SERIES_SCM_IP_ADDR = 0x0040,
+        AS_SERIES_SCM_IP_MASK = 0x0042,
+        AS_SERIES_SCM_IP_GATEWAY = 0x0044,
+        AS_SERIES_SCM_IP_CONF = 0x0047,
+
+        //  ES2 DVPEN02 IP Conf
+        DVP_EN02_IP_ADDR = 0x1202,
+        DVP_EN02_IP_MASK = 0x1204,
+        DVP_EN02_GATEWAY = 0x1206,
+        /// <summary>
+        /// For this card the configuration register comes before the address block, unlike the
+        /// other IP groups.
+        /// </summary>
+        DVP_EN02_IP_CONF = 0x1201,
+
+        //  ASDA-A2 / ASDA-B2
+        A2B2_STATIONID_ADDR = 0x0300,
+        A2B2_STATIONID_BAUDRATE = 0x0302,
+        A2B2_STATIONID_PROTOCOL = 0x0304,
+        A2B2_SERIES_MODBUS_INTERFACE = 0x030A,
+
+        //	ASDA-A3 / ASDA-B3
+        A3B3_STATIONID_ADDR = 0x0300,
+        A3B3_STATIONID_BAUDRATE = 0x0302,
+        A3B3_STATIONID_PROTOCOL = 0x0304,
+
+        //	VFD(VFD-E)
+        VFD_STATIONID_ADDR = 0x0900,
+        VFD_CAN_ADDR = 0x0924,
+        VFD_CAN_BITRATE = 0x0925,
+        VFD_MODBUS_BAUDRATE = 0x0901,
+        VFD_MODBUS_PROTOCOL = 0x0904,
+
+        //	VFD-E表格式,只處理MODBUS透過下列:
+        //	VFD(VFD-E)
+        VFD_MPD_MODBUS_STATIONID = 0x0900,    //VFD_STATIONID_ADDR,  SAME ADDRESS AS ABOVE ONE
+        VFD_MPD_MODBUS2_BAUDRATE = 0x0905,
+        VFD_MPD_MODBUS2_PROTOCOL = 0x0908,
+        VFD_EB_MODBUS_PROTOCOL = 0x0902,
+
+        //	VFD(VFD-E+EIP)
+        VFD_COMM_CARD_SET = 0x095B,
+
+        VFD_COMM_CARD_FREQ = 0x0014,
+        VFD_COMM_CARD_OPER = 0x0015,
+        VFD_COMM_CARD_DECODE_WAY = 0x091E,
+
+        VFD_COMM_CARD_IP_CONF = 0x094B,
+        /// <summary>
+        /// Each IP octet has its own register, in order ADS1 to ADS4, then mask and gateway.
+        /// </summary>
+        VFD_COMM_CARD_IP_ADS1 = 0x094C,
+        VFD_COMM_CARD_IP_ADS2 = 0x094D,
+        VFD_COMM_CARD_IP_ADS3 = 0x094E,
+        VFD_COMM_CARD_IP_ADS4 = 0x094F,
+
+        VFD_COMM_CARD_IP_MASK1 = 0x0950,
+        VFD_COMM_CARD_IP_MASK2 = 0x0951,
+        VFD_COMM_CARD_IP_MASK3 = 0x0952,
+        VFD_COMM_CARD_IP_MASK4 = 0x0953,
+
+        VFD_COMM_CARD_IP_GWAY1 = 0x0954,
+        VFD_COMM_CARD_IP_GWAY2 = 0x0955,
+        VFD_COMM_CARD_IP_GWAY3 = 0x0956,
+        VFD_COMM_CARD_IP_GWAY4 = 0x0957,
+
+        //  VFD(VP3000)
+        VFD_VP3000_STATIONID_ADDR = 0x1581,
+        VFD_VP3000_MODBUS_BAUDRATE = 0x1582,
+        VFD_VP3000_MODBUS_PROTOCOL = 0x1583,
+        VFD_VP3000_CAN_ADDR = 0x1591,
+        VFD_VP3000_CAN_BITRATE = 0x1592,
+        VFD_VP3000_CARD_SET = 0x15D1,
+        /// <summary>
+        /// Here the IP configuration register comes after CARD_SET in name order but at a lower
+        /// address.
+        /// </summary>
+        VFD_VP3000_CARD_IP_CONF = 0x15C1,
+        VFD_VP3000_CARD_IP_ADS1 = 0x15C2,
+        VFD_VP3000_CARD_IP_ADS2 = 0x15C3,
+        VFD_VP3000_CARD_IP_ADS3 = 0x15C4,
+        VFD_VP3000_CARD_IP_ADS4 = 0x15C5,
+        VFD_VP3000_CARD_IP_MASK1 = 0x15C6,
+        VFD_VP3000_CARD_IP_MASK2 = 0x15C7,
+        VFD_VP3000_CARD_IP_MASK3 = 0x15C8,
+        VFD_VP3000_CARD_IP_MASK4 = 0x15C9,
+        VFD_VP3000_CARD_IP_GWAY1 = 0x15CA,
+        VFD_VP3000_CARD_IP_GWAY2 = 0x15CB,
+        VFD_VP3000_CARD_IP_GWAY3 = 0x15CC,
+        VFD_VP3000_CARD_IP_GWAY4 = 0x15CD,
+
+        //	VFD(AFE3000)
+        VFD_AFE3000_STATIONID_ADDR = 0x0323,
+        VFD_AFE3000_MODBUS_BAUDRATE = 0x0324,
+        VFD_AFE3000_MODBUS_PROTOCOL = 0x0327,
+        /// <summary>
+        /// The CAN address and bitrate sit below CARD_SET in this device's table.
+        /// </summary>
+        VFD_AFE3000_CAN_ADDR = 0x0308,
+        VFD_AFE3000_CAN_BITRATE = 0x0307,
+        VFD_AFE3000_CARD_SET = 0x0306,
+        VFD_AFE3000_CARD_IP_CONF = 0x0311,
+        VFD_AFE3000_CARD_IP_ADS1 = 0x0312,
+        VFD_AFE3000_CARD_IP_ADS2 = 0x0313,
+        VFD_AFE3000_CARD_IP_ADS3 = 0x0314,
+        VFD_AFE3000_CARD_IP_ADS4 = 0x0315,
+        VFD_AFE3000_CARD_IP_MASK1 = 0x0316,
+        VFD_AFE3000_CARD_IP_MASK2 = 0x0317,
+        VFD_AFE3000_CARD_IP_MASK3 = 0x0318,
+        VFD_AFE3000_CARD_IP_MASK4 = 0x0319,
+        VFD_AFE3000_CARD_IP_GWAY1 = 0x031A,
+        VFD_AFE3000_CARD_IP_GWAY2 = 0x031B,
+        VFD_AFE3000_CARD_IP_GWAY3 = 0x031C,
+        VFD_AFE3000_CARD_IP_GWAY4 = 0x031D,
+        //	TC Series
+        TC_SERIES_RS485_ADDR = 0x1071,
+        TC_SERIES_RS485_COMM_MODE = 0x1072,
+        TC_SERIES_RS485_BAUDRATE = 0x1073,
+        TC_SERIES_RS485_DATABIT = 0x1074,
+        TC_SERIES_RS485_PARITYBIT = 0x1075,
+        TC_SERIES_RS485_STOPBIT = 0x1076,
+    }
+
+    /// <summary>
+    /// Owned
+    /// </summary>
+    public enum Owned : ushort
+    {
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_OWNED_NO")]
+        No = 0x0000,
+
+        [LanguageKeyAttribute("NWC_EIP_PARAM_VALUE_OWNED_OWNED")]
+        Owned = 0x0001
+    }
+
+    /// <summary>
+    /// Plc_PortId
+    /// </summary>
+    public enum Plc_PortId
+    {
+        PLC_COM1 = 1,
+        PLC_COM2 = 2,
+        PLC_ETHERNET1 = 3,
+        PLC_USB = 4,
+        /// <summary>
+        /// PLC_CANOPEN is an alias of PLC_ASFEN02 and equals 5, so the two share one value and
+        /// cannot be told apart by value.
+        /// </summary>
+        PLC_CANOPEN = PLC_ASFEN02,
+        PLC_ETHERNET2 = 6,
+        PLC_ASFEN02 = 5
+    }
+
+    /// <summary>
+    /// PortType
+    /// </summary>
+    public enum PortType
+    {
+        /// <summary>
+        /// Values 0 to 2 are explicit, so new members can be added without shifting the existing
+        /// ones.
+        /// </summary>
+        IN = 0,
+        IN_OUT = 1,
+        OUT = 2
+    }
+}

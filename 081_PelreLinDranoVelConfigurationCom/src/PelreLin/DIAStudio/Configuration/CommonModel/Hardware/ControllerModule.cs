@@ -1,0 +1,55 @@
+using System;
+using PelreLin.DIAStudio.Configuration.CommonModel.EnumData;
+using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DIAStudio.Product.DDF;
+
+namespace PelreLin.DIAStudio.Configuration.CommonModel.Hardware
+{
+    /// <summary>
+    /// A controller module built from a device description or as a dummy slot. Disposal goes to the
+    /// base class once.
+    /// </summary>
+    public class ControllerModule : ControllerModuleBase, IDisposable
+    {
+        #region IDisposable Support
+        private bool disposedValue = false; // To detect redundant calls
+        public ControllerModule(DeviceDescription ddf)
+            :base(ddf)
+        {
+
+        }
+
+        public ControllerModule(DUMMY_MODULE_TYPE dummyType)
+            : base(dummyType)
+        {
+
+        }
+        /// <summary>
+        /// The base is disposed on both paths, including from the finalizer, and the flag guards
+        /// against repeated calls.
+        /// </summary>
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!disposedValue)
+            {
+                base.Dispose();
+
+                disposedValue = true;
+            }
+        }
+
+        ~ControllerModule()
+        {
+            // Do not change this code. Put cleanup code in Dispose(bool disposing) above.
+            Dispose(false);
+        }
+
+        // This code added to correctly implement the disposable pattern.
+        public void Dispose()
+        {
+            // Do not change this code. Put cleanup code in Dispose(bool disposing) above.
+            Dispose(true);
+        }
+        #endregion
+    }
+}

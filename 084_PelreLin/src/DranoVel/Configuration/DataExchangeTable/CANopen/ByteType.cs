@@ -1,0 +1,8 @@
+namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
+{
+    public enum ByteType
+    {
+        LowByte,
+        HighByte
+    }
+}

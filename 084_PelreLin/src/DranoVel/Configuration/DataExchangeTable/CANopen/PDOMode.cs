@@ -1,0 +1,8 @@
+namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
+{
+    public enum PDOMode
+    {
+        RxPDO,
+        TxPDO
+    }
+}

@@ -1,0 +1,8 @@
+namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
+{
+    public enum VariableTableEnum
+    {
+        TagName,
+        Address
+    }
+}

@@ -1,0 +1,9 @@
+namespace PelreLin.DranoVel.Configuration.DataExchangeTable
+{
+    public enum OnlineStatus
+    {
+        OK,
+        FAIL,
+        NONE
+    }
+}

@@ -1,0 +1,28 @@
+using PelreLin.DIAStudio.UIFramework.Commands;
+
+namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+{
+    /// <summary>
+    /// Forwards the shell's Redo command to the topology view model; the view model's CanExecute
+    /// decides whether the menu item is enabled.
+    /// </summary>
+    public class RedoCommandHandler : ICommandHandler
+    {
+        private NetworkTopologyViewModel vm;
+
+        public RedoCommandHandler(NetworkTopologyViewModel vm)
+        {
+            this.vm = vm;
+        }
+
+        public void Run(CommandViewModel command)
+        {
+            vm.RedoCommand.Execute(null);
+        }
+
+        public void Update(CommandViewModel command)
+        {
+            command.IsEnabled = vm.RedoCommand.CanExecute(null);
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using PelreLin.DranoVel.Solradex.MachineLanguage;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.Commgr;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Base.Module;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model.Command;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model.Controller;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.Core.Modularization;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework.UserControls.Base;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
+{
+    /// <summary>
+    /// Interaction logic for NetworkScanView.xaml
+    /// </summary>
+    public partial class NetworkScanView : UserControl
+    {
+        private NetworkScanViewModel networkScanViewModel = null;
+
+        /// <summary>
+        /// 取得視圖模型
+        /// </summary>
+        public NetworkScanViewModel ViewModel { get { return networkScanViewModel; } }
+
+        public NetworkScanView()
+        {
+            InitializeComponent();
+            // The view creates and owns its view model; ViewModel returns this same instance, so
+            // callers see the object the XAML binds to.
+            networkScanViewModel = new NetworkScanViewModel();
+            this.DataContext = networkScanViewModel;
+        }
+        /// <summary>
+        /// Takes the fieldbus types offered for the scan, the project device and the communication
+        /// manager, and passes them unchanged to the view model.
+        /// </summary>
+        public NetworkScanView(ObservableCollection<FieldbusType> supportedFieldbus, IDevice projDevice, CommProcessManager commProcessManager)
+        {
+            InitializeComponent();
+            // The view model is built before DataContext is set, so bindings resolve against the
+            // configured instance rather than a default one.
+            networkScanViewModel = new NetworkScanViewModel(supportedFieldbus, projDevice, commProcessManager);
+            this.DataContext = networkScanViewModel;
+
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+
+namespace PelreLin.DranoVel.ErrorCodeDefinition
+{
+	/// <summary>
+	/// Holds no members, so creating an instance has no effect.
+	/// </summary>
+	public class EC_Service
+    {
+        public EC_Service()
+		{
+
+		}
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace PelreLin.DranoVel.Programming.Converter.ISP
+{
+  internal static class NativeMethods
+  {
+    #region UnzipConverter
+    /// <summary>
+    /// Strings are marshalled as ANSI; BestFitMapping off with ThrowOnUnmappableChar makes paths
+    /// with unmappable characters throw instead of silently changing.
+    /// </summary>
+    [DllImport("ISPProjectUnZipper.dll", EntryPoint = "UnZipISPProject", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi, ThrowOnUnmappableChar = true, BestFitMapping = false)]
+    public static extern void UnZipISPProject(string inputFileName, string outputFileName);
+    #endregion UnzipConverter
+  }
+}

@@ -1,0 +1,53 @@
+using System;
+using PelreLin.DranoVel.EtherCATComponentAdapter;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+
+namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
+{
+    public class IOMapMessage
+    {
+        public IOMapMessage()
+        {
+        }
+
+        /// <summary>
+        /// The module label shown in the error list depends on the mapping type; types other than
+        /// PDO and parameter get the general IOMapping label.
+        /// </summary>
+        public void AddErrorListItem(ErrorListItemType errorType, string description, string position, IOMappingType ioMappingType)
+        {
+            string module = null;
+            switch (ioMappingType)
+            {
+                case IOMappingType.PdoMapping:
+                    module = UIFrameworkManager.LanguageManager.GetString("HWC_IOMAP_ETHERCAT_IOMAPPING");
+                    break;
+                case IOMappingType.ParameterMapping:
+                    module = UIFrameworkManager.LanguageManager.GetString("HWC_IOMAP_HARDWARE_IOMAPPING");
+                    break;
+                default:
+                    module = UIFrameworkManager.LanguageManager.GetString("HWC_IOMAP_IOMAPPING");
+                    break;
+            }
+            // Entries go to the compile error list, and its pane is shown each time so the user
+            // sees the new item.
+            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Compile, errorType, description, module, position);
+            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+        }
+
+        /// <summary>
+        /// Thin wrappers around LogService so mapping code logs through one place.
+        /// </summary>
+        public void WriteErrorLog(object message, Exception ex)
+        {
+            LogService.Error(message, ex);
+        }
+
+        public void WriteInfoLog(object message)
+        {
+            LogService.Info(message);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
+{
+    /// <summary>
+    /// Offline is explicitly zero, so it is the default value.
+    /// </summary>
+    public enum EcatModuleState
+    {
+        Offline = 0,
+        Online
+    }
+}

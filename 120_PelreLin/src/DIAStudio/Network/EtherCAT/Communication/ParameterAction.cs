@@ -1,0 +1,12 @@
+namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
+{
+    /// <summary>
+    /// Direction of a parameter transfer, or None.
+    /// </summary>
+    public enum ParameterAction
+    {
+        None,
+        Read,
+        Write
+    }
+}

@@ -1,0 +1,22 @@
+namespace PelreLin.DIAStudio.Network.EtherCAT.HotConnect
+{
+    /// <summary>
+    /// Group membership and identification data.
+    /// </summary>
+    public interface IGroup
+    {
+        string GroupName { get; }
+
+
+        bool IsGroupMaster { get; }
+
+
+        /// <summary>
+        /// Identification value, read together with IdentificationOffset.
+        /// </summary>
+        ushort IdentificationValue { get; set; }
+
+
+        ulong IdentificationOffset { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
+{
+    /// <summary>
+    /// Creates a rule manager bound to one network.
+    /// </summary>
+    public interface ICustomizedEtherCATRuleManagerFactory
+    {
+        ICustomizedEtherCATRuleManager CreateInstance(Network network);
+    }
+}

@@ -1,0 +1,871 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows;
+using System.Windows.Interop;
+using System.Xml.Linq;
+using Caliburn.Micro;
+using PelreLin.DIAStudio.AddressFunction;
+using PelreLin.DIAStudio.AddressFunction.Model;
+using PelreLin.DIAStudio.Auxiliary.Function.Updater;
+using PelreLin.DIAStudio.Common.Utility;
+using PelreLin.DIAStudio.Communication;
+using PelreLin.DIAStudio.Communication.CommProcessAS;
+using PelreLin.DIAStudio.Communication.CommProcessMgr;
+using PelreLin.DIAStudio.Communication.Commgr;
+using PelreLin.DIAStudio.Communication.Commgr.Beans;
+using PelreLin.DIAStudio.Communication.Commgr.Excetions;
+using PelreLin.DIAStudio.Communication.Commgr.Platform;
+using PelreLin.DIAStudio.Communication.CommProcessMgr.Adaptor;
+using PelreLin.DIAStudio.Communication.CommProcessMgr.Task;
+using PelreLin.DIAStudio.Configuration.ModuleSetting.Model;
+using PelreLin.DIAStudio.Core;
+using PelreLin.DIAStudio.Core.Add;
+using PelreLin.DIAStudio.Core.Check;
+using PelreLin.DIAStudio.Core.Copy;
+using PelreLin.DIAStudio.Core.Generic;
+using PelreLin.DIAStudio.Interface;
+using PelreLin.DIAStudio.IntelliSense;
+using PelreLin.DIAStudio.IO;
+using PelreLin.DIAStudio.IspProgramming.Project;
+using PelreLin.DIAStudio.MessageDialog;
+using PelreLin.DIAStudio.PositionPlanTable.Function;
+using PelreLin.DIAStudio.Product.Device;
+using PelreLin.DIAStudio.Product.DDF;
+using PelreLin.DIAStudio.Product.DescriptionFile;
+using PelreLin.DIAStudio.Programming.Compilation;
+using PelreLin.DIAStudio.Programming.Compilation.Common;
+using PelreLin.DIAStudio.Programming.Compilation.Common.Model;
+using PelreLin.DIAStudio.Programming.Compilation.Function.Compile;
+using PelreLin.DIAStudio.Programming.Compilation.IspSystem;
+using PelreLin.DIAStudio.Programming.Library.Function.LibManager;
+using PelreLin.DIAStudio.Programming.LibraryUI.View.Library;
+using PelreLin.DIAStudio.Programming.Project;
+using PelreLin.DIAStudio.Programming.Project.Function;
+using PelreLin.DIAStudio.Programming.Project.Function.TagConfiguration;
+using PelreLin.DIAStudio.Programming.Project.Function.UpdateDevice;
+using PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager;
+using PelreLin.DIAStudio.Programming.Project.UI.View.Resource;
+using PelreLin.DIAStudio.Programming.Project.UI.View.UpdateDevice;
+using PelreLin.DIAStudio.Programming.Project.UI.ViewModel;
+using PelreLin.DIAStudio.Programming.Project.UI.ViewModel.Resource;
+using PelreLin.DIAStudio.Programming.UI.Utility.Controls;
+using PelreLin.DIAStudio.Programming.UI.Utility.Controls.TagAssignment;
+using PelreLin.DIAStudio.Programming.Utility;
+using PelreLin.DIAStudio.Programming.Utility.Function;
+using PelreLin.DIAStudio.Programming.Utility.Helper;
+using PelreLin.DIAStudio.Programming.Utility.Xml;
+using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DIAStudio.Security;
+using PelreLin.DIAStudio.Security.Cryption;
+using PelreLin.DIAStudio.Security.Models;
+using PelreLin.DIAStudio.Security.UI;
+using PelreLin.DIAStudio.Security.UI.Utility;
+using PelreLin.DIAStudio.Security.Zip;
+using PelreLin.DIAStudio.Security.Zlib;
+using PelreLin.DIAStudio.Tag.Function;
+using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DIAStudio.UIFramework.Commands;
+using PelreLin.DIAStudio.UIFramework.Events;
+using PelreLin.DIAStudio.UIFramework.Modules.Layout;
+using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
+using PelreLin.DIAStudio.UIFramework.Modules.Option;
+using PelreLin.DIAStudio.UIFramework.Modules.Properties;
+using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
+using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DIAStudio.UIFramework.WinForm.SysButton;
+using PelreLin.DIAStudio.Plc.Devices.Threading;
+using PelreLin.DIAStudio.Plc.Function.Backup;
+using PelreLin.DIAStudio.Plc.Function.EtherCAT;
+using PelreLin.DIAStudio.Plc.Function.FileDownload;
+using PelreLin.DIAStudio.Plc.Helper;
+using PelreLin.DIAStudio.Plc.Interface;
+using PelreLin.DIAStudio.Plc.Model;
+using PelreLin.DIAStudio.Plc.UI.ViewModels;
+using PelreLin.DIAStudio.Plc.Utils;
+using PelreLin.DIAStudio.Plc.Utils.MessageDialogResourceHelper;
+using PelreLin.DIAStudio.PLC.Devices;
+using PelreLin.DIAStudio.Programming.Checker;
+using PelreLin.DIAStudio.Programming.Compilation.IspSystem.IspSystemConstant;
+using PelreLin.DIAStudio.Programming.Project.UI.View.Frame;
+using PelreLin.DIAStudio.Programming.Project.UI.ViewModel.Frame;
+using PelreLin.DIAStudio.SignalIO.IOMapping.UI;
+using PelreLin.DIAStudio.VariableTable;
+using SolsaVel.Common.Utility;
+using PelreLin.DIAStudio.DevExpressExtension.Controls;
+using PelreLin.DIAStudio.Product.Project;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
+
+namespace PelreLin.DIAStudio.PLC
+{
+    public abstract partial class DVP : PLCDeviceBase, IGnuCCompile, IBuildEvent, IFindReplace, IBatchReplaceRegister
+    {
+        #region CommunicationProcessAction
+        /// <summary>
+        /// Leaving online goes three ways: debug mode and online-edit mode each have their own exit
+        /// path, chosen by whether the link is still up, and plain online mode just switches state
+        /// and icon.
+        /// </summary>
+        public override void Offline()
+        {
+            // Force check runs before any state change, because releasing forced bits needs the
+            // device still online.
+            if (IoC.Get<IOptionGeneralSetting>().IsShowUnlockForceOnOffHint)
+            {
+                CheckMonitorForceState();
+            }
+
+            if (DeviceInfoObject.IsDebugMode)
+            {
+                // While connected, the debug manager stops debugging and goes offline itself; only
+                // when the link is already gone is the offline state set here before debugging is
+                // stopped.
+                if (IsCommgrConnected())
+                {
+                    debugManager.StopDebugAndOffline();
+                }
+                else
+                {
+                    // EtherCAT is told first so its online view is cleared before the device state
+                    // and icon change.
+                    PlcEtherCAT?.OnlineChange(false);
+                    SetToOffline();
+                    ChangeToOfflineIcon();
+                    debugManager.StopDebugWhenDisconnected();
+                }
+            }
+            else if (DeviceInfoObject.IsOnlineEditMode)
+            {
+                if (IsCommgrConnected())
+                {
+                    // A connected online-edit session must be left through the edit function so it
+                    // can finish with the device before going offline.
+                    ispCompilationFunction.OnlineEditFunction.LeaveOnlineEditModeAndOffline();
+                }
+                else
+                {
+                    PlcEtherCAT?.OnlineChange(false);
+                    SetToOffline();
+                    ChangeToOfflineIcon();
+                    ispCompilationFunction.OnlineEditFunction.LeaveOnlineEditModeWhenDisconnected();
+                }
+            }
+            else
+            {
+                PlcEtherCAT?.OnlineChange(false);
+                SetToOffline();
+                ChangeToOfflineIcon();
+            }
+        }
+        #endregion CommunicationProcessAction
+
+        // For DVP
+        public override List<ICheckItem> GetCheckItemsBeforeClose()
+        {
+            // Empty list means nothing needs confirming before close.
+            var checkItems = new List<ICheckItem>();
+
+            ICheckItem checkItem = null;
+            if (IsModuleInForceStatus(out checkItem))
+            {
+                checkItems.Add(checkItem);
+            }
+                        
+            return checkItems;
+        }
+
+        public override void ExecuteCheckItemsBeforeClose(Dictionary<ICheckItem, bool> checkItemDict)
+        {
+            if (checkItemDict != null && checkItemDict.Any())
+            {
+                foreach (ICheckItem item in checkItemDict.Keys)
+                {
+                    if (checkItemDict[item] == true)
+                    {                        
+                        switch (item.CheckItemType)
+                        {
+                            case CheckItemType.ForceStatusCheck:
+                                // The handler is added on every confirmed force check, so repeated
+                                // calls would add it again and fire it more than once per release.
+                                CommunicationProcessMgr.OnFinishAllForceCancelEvent +=
+                                    CommunicationProcessMgr_OnFinishAllForceCancelEvent;
+                                // Release is asynchronous; IsFinishedExecutionBeforClose is set
+                                // only from the completion event, not here.
+                                CommunicationProcessMgr?.ExeReleaseAllForceBitValue();
+                                break;                            
+                            default:
+                                break;
+                        }
+                    }
+                }
+            }
+        }
+
+        protected void CommunicationProcessMgr_OnFinishAllForceCancelEvent(string arg1, ResultStatus arg2)
+        {
+            // Set even on failure so closing is not blocked; a failed result is only logged.
+            IsFinishedExecutionBeforClose = true;
+
+            if (arg2 != ResultStatus.SUCCESS)
+            {
+                LogService.Error(Name + " CommunicationProcessMgr_OnFinishAllForceCancelEvent result is " + arg2);
+            }                
+        }
+
+        /// <summary>
+        /// Returns true only when the force table has entries and the device is online; an offline
+        /// device with forced entries yields false and no check item.
+        /// </summary>
+        protected bool IsModuleInForceStatus(out ICheckItem checkItem)
+        {
+            checkItem = null;
+            bool isReleased = false;
+            var temp = deviceInfoObject?.MonitorAdaptor?.GetForceTable();
+            if (temp?.Any() == true)
+            {
+                if (deviceInfoObject?.IsOnline ?? false)
+                {
+                    //Confirm to release all force && restore original value
+                    var confirmationMessage =
+                        UIFrameworkManager.LanguageManager.GetString(@"CMS_MONITOR_MSG_CONFIRM_RELEASE_ALL_FORCE_STATUS");
+                    checkItem = new CheckItem(CheckItemType.ForceStatusCheck, confirmationMessage);
+                    isReleased = true;
+                }
+            }
+            
+            return isReleased;
+        }
+
+        protected void CheckMonitorForceState()
+        {
+            ICheckItem checkItem;
+            if (IsModuleInForceStatus(out checkItem))
+            {
+                var temp = deviceInfoObject?.MonitorAdaptor?.GetForceTable();
+                string title = UIFrameworkManager.LanguageManager.GetString(@"BOP_Warning");
+                // The force table is read again just before asking, so a table that emptied
+                // meanwhile skips the prompt.
+                if (temp?.Any() == true && MessageBoxService.Show(checkItem.Message, title,
+                        null, MessageBoxButton.YesNo, MessageBoxImage.Warning, ButtonType.OkCancel) == MessageBoxResult.Yes)
+                {
+                    CommunicationProcessMgr?.ExeReleaseAllForceBitValue();
+                }
+            }
+        }
+        #region DownloadUploadAction
+
+        public override void StartDownloadToDevice()
+        {
+            downloadManager.StartDownloadToDeviceAsync();
+        }
+
+       
+        public override void StopDownloadToDevice()
+        {
+            downloadManager.StopDownloadToDevice();
+        }
+
+        public override void StartUploadFromDevice()
+        {
+            uploadManager.StartUploadFromDeviceAsync();
+        }
+
+        public override void StopUploadFromDevice()
+        {
+            uploadManager.StopUploadFromDevice();
+        }
+
+        /// <summary>
+        /// Null managers are skipped quietly; the start/stop methods above do not check and need
+        /// the managers set.
+        /// </summary>
+        public override void InitialUploadItem()
+        {
+            if (uploadManager != null)
+            {
+                uploadManager.InitialUploadItem();
+            }
+        }
+
+        public override void InitialDownloadItem()
+        {
+            if (downloadManager != null)
+            {
+                downloadManager.InitialDownloadItem();
+            }
+        }
+        #endregion DownloadUploadAction
+
+        #region FileProcessAction
+
+        public override void AppendDeviceXml(XElement source)
+        {
+            base.AppendDeviceXml(source);
+        }
+
+        public override void LoadDeviceXml(XElement source)
+        {
+            base.LoadDeviceXml(source);
+        }
+
+        public override XElement Clone()
+        {
+            try
+            {
+                var clone = base.Clone();
+                // A null base clone becomes an "Empty" element, the same value returned when any
+                // append throws.
+                if (clone == null) return new XElement("Empty");
+                clone.Add(AppendProgrammingProject());
+                clone.Add(AppendPositionPlanTable());
+                clone.Add(AppendMonitorTable());
+                clone.Add(AppendAddressEditManager());
+
+                return clone;
+            }
+            catch (Exception exception)
+            {
+                ErrorProcessor.Record(exception);
+                return new XElement(@"Empty");
+            }
+        }
+
+        public override XElement CloneSpecificData()
+        {
+            var clone = base.CloneSpecificData();
+            clone.Add(AppendProgrammingProject());
+            clone.Add(AppendPositionPlanTable());
+            clone.Add(AppendMonitorTable());
+            clone.Add(AppendAddressEditManager());
+
+            // EtherCAT data is added only for products whose DDF serial number supports it; the
+            // cast assumes DDF is a DeviceDescription.
+            if (PlcEtherCAT.IsSupportPlcECATByDdfSerialNumber(((DeviceDescription)DDF).Product.SerialNumber))
+            {
+                clone.Add(AppendEtherCAT());
+            }
+
+
+            //append data exchange table
+            clone.Add(AppendDataExchangeTable());
+            //append network topology
+            var networkTopology = AppendNetworkTopology();
+            if (networkTopology != null)
+            {
+                clone.Add(networkTopology);
+            }
+            return clone;
+        }
+
+        public override void RecoverSpecificData(XElement source)
+        {
+            var treeNodeItem = DeviceTreeNode;
+
+            IUpdateDeviceProgrammingManager updateDeviceProgrammingManager;
+            // Must run before the base recovery reads source, since it can convert AS series data
+            // for the DVP ES3 target; its report is shown only after everything is loaded.
+            var isAsToDvpES3 = TryUpdateASSeriesToDVPES3Series(source,
+                out updateDeviceProgrammingManager);
+
+            base.RecoverSpecificData(source);
+
+            // Passing true marks this parse as the specific-data recovery path, unlike Recover
+            // below.
+            ParseProgrammingProject(source.Element("project"), true);
+            ParsePositionPlanTable(source.Element("PositionPlanningTable"));
+            ParseMonitorTable(source.Element("MonitorTableManager"));
+            ParseAddressEditManager(source.Element("AddressEdit"));
+
+            // Runs after the parsed data so the IO mapping variable names are synced against the
+            // restored project.
+            LoadHardwareConfig();
+
+            if (PlcEtherCAT.IsSupportPlcECATByDdfSerialNumber(((DeviceDescription)DDF).Product.SerialNumber))
+            {
+                LoadTempEtherCAT(source.Element(PlcEtherCAT.NODE_NAME), isAsToDvpES3);
+            }
+
+            if (isAsToDvpES3)
+            {
+                OutputUpdateDeviceReport(updateDeviceProgrammingManager.GetReportMessages());
+            }
+        }
+        public override void Recover(XElement data)
+        {
+            base.Recover(data);
+
+            ParseProgrammingProject(data.Element("project"));
+            ParsePositionPlanTable(data.Element("PositionPlanningTable"));
+            ParseMonitorTable(data.Element("MonitorTableManager"));
+            ParseAddressEditManager(data.Element("AddressEdit"));
+            if (PlcEtherCAT.IsSupportPlcECATByDdfSerialNumber(((DeviceDescription)DDF).Product.SerialNumber))
+            {
+                LoadTempEtherCAT(data.Element(PlcEtherCAT.NODE_NAME));
+            }
+            LoadHardwareConfig();
+        }
+
+        public override IEnumerable<(string DeviceType, string InstallPath)> GetAllEsiInstallPath()
+            => PlcEtherCAT?.GetAllEsiInstallPath() ?? Enumerable.Empty<(string DeviceType, string InstallPath)>();
+
+        public override string GetTagDeviceTypeIdx()
+        {
+            // Device type index written into the generated tag configuration file.
+            return 6.ToString();
+        }
+
+        public override void GenerateSymbolConfigFile(string filePath, string projectName, string extFileName, bool saveFileNameAsID = false)
+        {
+            var tagConfigWriter = new TagConfigurationGenerator(ProgrammingProjectFunction.ProgrammingProject, new IspVarTypeSizer(ProgrammingProjectFunction.ProgrammingProject));
+            string savePath = @"";
+            if (saveFileNameAsID)
+            {
+                // Path is built with a literal backslash, e.g. filePath "C:\out", Name "PLC1", ext
+                // "csv" gives "C:\out\PLC1.csv".
+                savePath = filePath + "\\" + ID + "." + extFileName;
+            }
+            else
+            {
+                savePath = filePath + "\\" + Name + "." + extFileName;
+            }
+            tagConfigWriter.GenerateTagConfigurationFile(Name, projectName, savePath, false, GetTagDeviceTypeIdx());
+        }
+
+        public override void Save(string fullPath)
+        {
+            try
+            {
+                var doc = new XDocument(new XDeclaration("1.0", "utf-8", "yes"),
+                    new XComment("Plc device file"));
+
+                //Save plc .plc files
+                var root = new XElement(NodeName);
+                doc.Add(root);
+                AppendDeviceXml(root);
+                // A named mutex is system-wide, so two processes saving under the same name write
+                // the .plc and side files one at a time instead of interleaving.
+                using (Mutex mutex = new Mutex(false, mutextName))
+                {
+                    try
+                    {
+                        //保存： mutex.WaitOne()阻止当前线程，直到当前 WaitHandle 收到信号。
+                        if (mutex.WaitOne())
+                        {
+                            // The .plc file is written first; every later side file (.prog,
+                            // .inivals, .dpnt, monitor table, address edits, EtherCAT) shares the
+                            // same base path, so a failure partway leaves the earlier files
+                            // already updated.
+                            doc.Save(fullPath + ".plc");
+                            SaveProgrammingProject(fullPath);
+                            // Initial values are saved only from a compiled state; an uncompiled
+                            // project deletes any stale .inivals so it cannot be paired with a
+                            // program it no longer matches.
+                            SaveInitialValue(fullPath);   
+                            SaveMotionConfiguration(fullPath);
+                            SaveMonitorTable(fullPath);
+                            SaveAddressFunction(fullPath);
+
+                            if (PlcEtherCAT.IsSupportPlcECATByDdfSerialNumber(((DeviceDescription)DDF).Product.SerialNumber))
+                            {
+                                SaveEtherCAT(fullPath);
+                            }
+
+                        }
+                    }
+                    finally
+                    {
+                        /*
+                         * 强制 释放mutex
+                         Mutex类可能会重叠使用锁。这样，线程将被阻塞，因为互斥体由同一线程持有。
+                         会触发发生"ApplicationException: Object synchronization method was called from an unsynchronized block of code."错误
+                        */
+                        mutex.ReleaseMutex();
+                    }
+                }
+             
+            }
+            catch (Exception e)
+            {
+                ErrorProcessor.Record(e);
+
+                MessageBoxService.Show(@"Save File Error!!! Please retry.",
+                    UIFrameworkManager.LanguageManager.GetString(@"EPT_INFO"), @"",
+                    MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.Ok);
+            }
+        }
+
+        public override void Load(Project_Device projectDevice)
+        {
+            var treeNodeItem = DeviceTreeNode;
+            var fullPath = projectDevice.AbsolutePath;
+            try
+            {
+                base.Load(projectDevice);
+                // When the programming part is not loaded from XML, only the base device data is
+                // loaded.
+                if (!projectDevice.IsProgrammingNotLoadFromXML)
+                {
+                    LoadProgrammingProject(fullPath);
+                    LoadMotionConfiguration(fullPath);
+                    LoadInitialValue(fullPath);
+                    // FirstOrDefault is dereferenced directly; a missing node (e.g. a different UI
+                    // language string) throws and the whole load is recorded as a project
+                    // exception.
+                    treeNodeItem.Nodes.FirstOrDefault(treeNodeItem2 => treeNodeItem2.DisplayName.Equals(UIFrameworkManager.LanguageManager.GetString("PRG_Programming"))).IsExpanded = false;
+                    LoadMonitorTable(fullPath);
+                    treeNodeItem.Nodes.FirstOrDefault(treeNodeItem2 => treeNodeItem2.DisplayName.Equals(UIFrameworkManager.LanguageManager.GetString("CMS_Commission"))).IsExpanded = false;
+                    LoadAddressFunction(fullPath);
+                    LoadHardwareConfig();
+
+                    if (PlcEtherCAT.IsSupportPlcECATByDdfSerialNumber(((DeviceDescription)DDF).Product.SerialNumber))
+                    {
+                        LoadEtherCAT(fullPath);
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                // Errors are collected rather than thrown so other devices in the project can
+                // still load.
+                IoC.Get<IProjectExceptionManager>().AddException(@"PLC", e, false);
+            }
+        }
+
+        public override void Load(string fullPath)
+        {
+            var treeNodeItem = DeviceTreeNode;
+            try
+            {
+                base.Load(fullPath);
+
+                LoadProgrammingProject(fullPath);
+                LoadMotionConfiguration(fullPath);
+                LoadInitialValue(fullPath);
+                treeNodeItem.Nodes.FirstOrDefault(treeNodeItem2 => treeNodeItem2.DisplayName.Equals(UIFrameworkManager.LanguageManager.GetString("PRG_Programming"))).IsExpanded = false;
+                LoadMonitorTable(fullPath);
+                treeNodeItem.Nodes.FirstOrDefault(treeNodeItem2 => treeNodeItem2.DisplayName.Equals(UIFrameworkManager.LanguageManager.GetString("CMS_Commission"))).IsExpanded = false;
+                LoadAddressFunction(fullPath);
+                LoadHardwareConfig();
+            }
+            catch (Exception e)
+            {
+                IoC.Get<IProjectExceptionManager>().AddException(@"PLC", e, false);
+            }
+        }
+
+        #region Programming
+
+        protected virtual void SaveMotionConfiguration(string fullPath)
+        {
+            SavePositionPlanTable(fullPath);
+        }
+
+        #region SaveMotionConfiguration
+
+        /// <summary>
+        /// 匯出運動設定檔
+        /// </summary>
+        protected void SavePositionPlanTable(string fullPath)
+        {
+            CryptionService.EncryptXml(this.positionPlanTableFunction.PositionPlanTableManager.SaveOritationToXML(), fullPath + @".dpnt");
+        }
+
+        protected XElement AppendPositionPlanTable()
+        {
+            return this.positionPlanTableFunction.PositionPlanTableManager.SaveOritationToXML().Descendants(@"PositionPlanningTable").First();
+        }
+        #endregion
+
+        #region SaveInitialValue
+        protected XDocument GetProgFileXml()
+        {
+            var progFile = new XDocument(new XDeclaration("1.0", "utf-8", "yes"));
+            // The project name is forced to the device name before export so the saved program
+            // matches the file it is saved under.
+            ProgrammingProjectFunction.ProgrammingProject.ContentHeader.Name = Name;//转存之前先保证检测项目的名称与保存文件的名称一致
+            var project = ProgrammingProjectFunction.ProgrammingProject.GetXml();
+            // This filter uses the shared key object list, while AppendProgrammingProject uses its
+            // own filter list.
+            ProgrammingProjectFunction.ProgrammingProject.CheckAndRemoveGlobalID(PLCopenXMLTag.KeyObjNames, project);
+
+            ProgrammingProjectFunction.ProgrammingProject.CheckAndRemoveXMLAttribute(PLCopenXMLTag.CFC_IgnoreXMLAttributes, project, PLCopenXMLTag.CFC);
+
+            //Security XML
+            var securityXml = XmlConverter.ToXElement<PlcSecurityData>(SecurityManager.SecurityData);
+            project.Add(securityXml);
+
+            (IspCompilationFunction.IspCompilationManager as IspCompilationManager).AllocationResourceManager.AppendXml(project);
+
+            //地址注解
+            XElement addressCommentXml = this.AddressFunction.AddressCommentManager.GetXml();
+            project.Add(addressCommentXml);
+
+            //專案選項
+            XElement compilerOptionXml = ProgrammingProjectFunction.GetCompilerOptionXml();
+            project.Add(compilerOptionXml);
+
+            progFile.Add(project);
+            // Appended after the project goes into the document; since the document holds the
+            // element itself, later additions still appear in the output.
+            ProgrammingProjectFunction.PouTreeNodeManager.AppendXml(project, Name);
+            return progFile;
+        }
+
+        protected void SaveInitialValue(string fullPath)
+        {
+            //产生InitialValues file
+            string initialValuePath = Path.Combine(fullPath + ".inivals");
+            if (ispCompilationFunction.IspCompilationManager.IsCompiled)
+            {
+                if (ispCompilationFunction.IspCompilationManager.InitialValueByteArray != null)
+                {
+                    File.WriteAllBytes(initialValuePath, ispCompilationFunction.IspCompilationManager.InitialValueByteArray);
+                }
+            }
+            else
+            {
+                if (File.Exists(initialValuePath))
+                {
+                    File.Delete(initialValuePath);
+                }
+            }
+            return;
+        }
+
+        #endregion
+        protected void SaveProgrammingProject(string fullPath)
+        {
+            try
+            {
+                var progFile = GetProgFileXml();
+                // Called with the XML text and false before the temp files are written.
+                FileUtility.TrySaveFileProgrammingProjectForAutoTest(progFile.ToString(), false);
+
+                //先创建对应的文件夹
+                var tempFolder = Path.Combine(FileUtility.GetTempFilePath(), @"Save", ID.ToString());
+                if (!Directory.CreateDirectory(tempFolder).Exists)
+                {
+                    LogService.Warn($@"[AS][SaveProgrammingProject] Create directory: {tempFolder} is not exist");
+                    return;
+                }
+                //再将对应的数据保存为XML格式                
+                string xmlTempFile = Path.Combine(tempFolder, Name + @".xml");
+                progFile.Save(xmlTempFile);
+                
+                if (!File.Exists(xmlTempFile))
+                {
+                    LogService.Warn($@"[AS][SaveProgrammingProject] Save file: {xmlTempFile} is not exist");
+                    return;
+                }
+
+                #region 压缩文件
+                var zipFilePath = Path.Combine(tempFolder, @"SaveTemp.zip");
+                var zipConfig = ZipService.CreateZipConfig();
+                zipConfig.ZipName = zipFilePath;
+                zipConfig.Selection = tempFolder;
+                zipConfig.ZipType = ZipType.ZipFile;
+                zipConfig.ZipFiles.Add(xmlTempFile);
+                zipConfig.CompressionLevel = CompressionLevel.BestCompression;
+                ZipService.Zip(zipConfig);
+                #endregion
+
+                using (var fileStream = File.OpenRead(zipFilePath))
+                {
+                    var zipBytes = new byte[fileStream.Length];
+                    // A zero-byte read skips writing .prog and .diaobj without any warning.
+                    if (fileStream.Read(zipBytes, 0, zipBytes.Length) > 0)
+                    {
+         
+                        #region 写入.prog			                
+                        var projectFileHeaderGenerator = new ProjectFileHeaderGenerator(ProgrammingProjectFunction.ProgrammingProject, ProgrammingProjectFunction.DeviceInfoObject, SecurityManager.SecurityData, ispCompilationFunction.IspCompilationManager);
+
+                        // The zipped XML is wrapped with a header built from the project, security
+                        // data and compilation state.
+                        var saveData = projectFileHeaderGenerator.GetProjectSaveData(zipBytes, true);
+                        File.WriteAllBytes(Path.Combine(fullPath + ".prog"), saveData);
+                        #endregion
+
+                        #region 写入.diaobj
+                        // .diaobj is derived from the .prog bytes and written only when execution
+                        // code exists, i.e. after a compile.
+                        if (ispCompilationFunction.IspCompilationManager.ExecutionCode != null)
+                        {
+                            var diaObjData = projectFileHeaderGenerator.GetHMISaveData(saveData);
+                            File.WriteAllBytes(Path.Combine(fullPath + @".diaobj"), diaObjData);
+                        }
+                        #endregion
+                    }
+                }
+
+                SaveIlForUserToProject(fullPath, tempFolder,ispCompilationFunction.IspCompilationManager.IlCodeForUser);
+
+                // The temp folder is removed only on success; an exception before this leaves it
+                // behind.
+                FileUtility.DeleteDirectory(tempFolder);
+
+            }
+            catch (Exception ex)
+            {
+                LogService.Error("[AS][SaveProgrammingProject] Exception occurs", ex);
+                MessageBoxService.Show(@"Save File Error!!! Please retry.",
+                  UIFrameworkManager.LanguageManager.GetString(@"EPT_INFO"), @"",
+                    MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.Ok);
+            }
+        }
+
+        protected XElement AppendProgrammingProject()
+        {
+            ProgrammingProjectFunction.ProgrammingProject.ContentHeader.Name = Name;//转存之前先保证检测项目的名称与保存文件的名称一致
+            var project = ProgrammingProjectFunction.ProgrammingProject.GetXml();
+
+            ProgrammingProjectFunction.PouTreeNodeManager.AppendXml(project, Name);
+
+            // Key and value are the same; the dictionary serves only as a set of element names
+            // whose global IDs are stripped.
+            var filterItems = new Dictionary<string, string>
+            {
+                [PLCopenXMLTag.EmptyObject] = PLCopenXMLTag.EmptyObject,
+                [PLCopenXMLTag.Contact] = PLCopenXMLTag.Contact,
+                [PLCopenXMLTag.Coil] = PLCopenXMLTag.Coil,
+                [PLCopenXMLTag.RegionLogicCommand] = PLCopenXMLTag.RegionLogicCommand,
+                ["VirtualFolder"] = "VirtualFolder",
+                ["VirtualPou"] = "VirtualPou",
+                [PLCopenXMLTag.Block] = PLCopenXMLTag.Block
+            };
+
+            ProgrammingProjectFunction.ProgrammingProject.CheckAndRemoveGlobalID(filterItems, project);
+
+            ProgrammingProjectFunction.ProgrammingProject.CheckAndRemoveXMLAttribute(PLCopenXMLTag.CFC_IgnoreXMLAttributes, project, PLCopenXMLTag.CFC);
+
+            // Library projects add their own extra tree data on top of the common append above.
+            if (ProgrammingProjectFunction.PouTreeNodeManager is LibProjPouTreeNodeManager)
+                (ProgrammingProjectFunction.PouTreeNodeManager as LibProjPouTreeNodeManager).AppendXml(project);
+
+
+            //Security XML
+            var securityXml = XmlConverter.ToXElement<PlcSecurityData>(SecurityManager.SecurityData);
+            project.Add(securityXml);
+
+            ispCompilationFunction.IspCompilationManager.AppendXml(project);
+
+            XElement addressCommentXml = this.AddressFunction.AddressCommentManager.GetXml();
+            project.Add(addressCommentXml);
+
+            XElement compilerOptionXml = ProgrammingProjectFunction.GetCompilerOptionXml();
+            project.Add(compilerOptionXml);
+            return project;
+        }
+        #endregion Programming
+
+        #region LoadAddressFunction
+
+        protected void LoadAddressFunction(string fullPath)
+        {
+            this.AddressFunction.AddressCommentManager.LoadCommentFile(fullPath);
+            this.AddressFunction.AddressEditManager.LoadEditFile(fullPath);
+        }
+
+        #endregion
+
+        #region ParseAddressFunction
+        protected void ParseAddressEditManager(XElement data)
+        {
+            if (data != null)
+            {
+                this.AddressFunction.AddressEditManager.LoadXml(data);
+            }
+        }
+
+        #endregion
+
+        #region SaveAddressFunction
+        protected void SaveAddressFunction(string fullPath)
+        {
+            this.AddressFunction.AddressEditManager.SaveCommentToXML(fullPath);
+        }
+        protected XElement AppendAddressCommentManager()
+        {
+            return this.AddressFunction.AddressCommentManager.GetXml();
+        }
+
+        protected XElement AppendAddressEditManager()
+        {
+            return this.AddressFunction.AddressEditManager.GetXml();
+        }
+        #endregion
+
+        #region EtherCAT
+
+        private XElement AppendEtherCAT()
+        {
+            XElement plcEcatElement = new XElement(PlcEtherCAT.NODE_NAME);
+            // The empty element is built before the null check so callers always get a node to
+            // add.
+            if (PlcEtherCAT == null)
+            {
+                return plcEcatElement;
+            }
+
+            if(IOMappingManager != null && IOMappingManager.EtherCATIOMappingManager != null)
+            {
+                IOMappingManager.EtherCATIOMappingManager.SaveIoMapping();
+            }
+
+            // EtherCAT data for cloning is written to the project temp folder and only its path is
+            // stored in the XML, so the clone depends on that folder still existing.
+            string tempFolder = PlcResource.ProjectDirectory + @"\temp";
+            PlcEtherCAT.Save(tempFolder);
+
+            plcEcatElement.Add(new XAttribute("Path", tempFolder));
+            return plcEcatElement;
+        }
+
+        #region HardwareConfig
+
+        protected void LoadHardwareConfig()
+        {
+            // IO Mapping 檔初始化時存在，同步一下實際帶入的變數名稱
+            this.HardwareConfiguration.RestoreModulesIOMappingVariable();
+        }
+
+        protected void SaveHardwareConfig(string fullPath)
+        {
+            this.HardwareConfiguration.SaveHWCfgToXML(fullPath);
+        }
+        #endregion
+
+        //CAT 文件夹内容的保存与导出
+        private void SaveEtherCAT(string fullPath)
+        {
+            if (PlcEtherCAT != null)
+            {
+               
+                // The IO mapping is saved before the EtherCAT data so the saved configuration
+                // includes the current mapping.
+                IOMappingManager.EtherCATIOMappingManager.SaveIoMapping();
+
+                PlcEtherCAT.Save(fullPath);
+            }
+        }
+
+        private void LoadEtherCAT(string fullPath)
+        {
+            // The IO mapping is reloaded only when the EtherCAT load reports success.
+            if (PlcEtherCAT.Load(fullPath))
+            {
+                IOMappingManager.EtherCATIOMappingManager.LoadIoMapping();
+            }
+
+        }
+
+        #endregion
+        #endregion FileProcessAction
+    }
+}

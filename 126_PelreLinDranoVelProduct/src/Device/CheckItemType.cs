@@ -1,0 +1,11 @@
+namespace PelreLin.DranoVel.Product.Device
+{
+    /// <summary>
+    /// Kinds of check item. None is declared second, so it is not the default value (0).
+    /// </summary>
+    public enum CheckItemType
+    {
+        IOMappingReleaseAll,
+        None,
+    }
+}

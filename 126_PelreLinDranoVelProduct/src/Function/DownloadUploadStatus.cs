@@ -1,0 +1,12 @@
+namespace PelreLin.DranoVel.Product.Function
+{
+    /// <summary>
+    /// Transfer state polled from the device. It is read together with DownloadUploadErrorCode.
+    /// </summary>
+    public enum DownloadUploadStatus
+    {
+        DONE,
+        BUSY,
+        ERROR
+    }
+}

@@ -1,0 +1,11 @@
+namespace PelreLin.DranoVel.Product.Function
+{
+    /// <summary>
+    /// Password page kinds, with fixed values 0 and 1.
+    /// </summary>
+    public enum PasswordPageType
+    {
+        PWD_PAGE_PROG = 0, // programing
+        PWD_PAGE_NORMAL = 1, // normal operation
+    }
+}

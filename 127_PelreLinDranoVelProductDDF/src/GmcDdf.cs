@@ -1,0 +1,10 @@
+namespace PelreLin.DranoVel.Product.DDF
+{
+    /// <summary>
+    /// Empty placeholder type that does not derive from DeviceDescription.
+    /// </summary>
+    public class GmcDdf
+    {
+        public GmcDdf() { }
+    }
+}

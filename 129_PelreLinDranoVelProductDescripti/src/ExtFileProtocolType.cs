@@ -1,0 +1,21 @@
+namespace PelreLin.DranoVel.Product.DescriptionFile
+{
+    /// <summary>
+    /// Specifies the protocol type of external file.
+    /// </summary>
+    public enum ExtFileProtocolType
+    {
+        /// <summary>
+        /// Unknown
+        /// </summary>
+        Unknown = -1,
+        /// <summary>
+        /// EtherNet/IP
+        /// </summary>
+        EtherNetIP,
+        /// <summary>
+        /// CAN open
+        /// </summary>
+        CANopen
+    }
+}

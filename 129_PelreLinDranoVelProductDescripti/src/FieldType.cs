@@ -1,0 +1,166 @@
+using System;
+
+namespace PelreLin.DranoVel.Product.DescriptionFile
+{
+    /// <summary>
+    /// The type of a parameter in ddf, indicating how to parse value and how to display on form.
+    /// </summary>
+    public enum FieldType
+    {
+        /// <summary>
+        /// Null
+        /// </summary>
+        Null = -1,
+        /// <summary>
+        /// Values 1 to 7 are numeric display formats. Their numbers follow on from Binary = 1.
+        /// </summary>
+        Binary = 1,
+        Octal,
+        Decimal,
+        Hexadecimal,
+        /// <summary>
+        /// Values are implicit, so inserting a member here shifts every later number up to
+        /// StringSingle.
+        /// </summary>
+        SinglePrecisionFloatingPointNumber,
+        FloatingPointNumber,
+        DoublePrecisionFloatingPointNumber,
+
+        /// <summary>
+        /// StringSingle is pinned at 15, so 8 to 14 are unused.
+        /// </summary>
+        StringSingle = 15,
+        /// <summary>
+        /// A text string that is editable, validating the field value upon submission, send to write in password format with masking.(Enter other than password)
+        /// </summary>
+        Password = 16,
+        /// <summary>
+        /// IP Display. Ex: 192.168.1.5
+        /// </summary>
+        IPAddress = 17,
+        /// <summary>
+        /// A checkbox object. Used for bit definition but each bit only have ON/OFF state.
+        /// </summary>
+        Checkbox = 18,
+        /// <summary>
+        /// Time string(hh:mm:ss) on form.
+        /// </summary>
+        Time = 19,
+        /// <summary>
+        /// Date string(yyyy/mm/dd) on form.
+        /// </summary>
+        Date = 20,
+        /// <summary>
+        /// Number 22 is not assigned.
+        /// </summary>
+        Combobox = 21,
+        /// <summary>
+        /// A unsigned short(16bit) on form.
+        /// Used to send a 16 bit value that will be broken up into individual channel works in ranges 0-15, 16-31, 32-47,48-63
+        /// </summary>
+        BitParameter = 23,
+        /// <summary>
+        /// MAC Display. Ex: 112233-445566
+        /// </summary>
+        MACAddress = 24,
+        /// <summary>
+        /// A combobox on form and a write value on submission.
+        /// </summary>
+        TimeZoneCombobox = 25,
+        /// <summary>
+        /// A number string representing base64 on form, and a write value on submission.
+        /// </summary>
+        StringBase64 = 26,
+        /// <summary>
+        /// A text string that is editable, validating the field value upon submission, send to write in password format with masking.(Base64 format)
+        /// </summary>
+        PasswordBase64 = 27,
+        /// <summary>
+        /// Number 29 is not assigned.
+        /// </summary>
+        StringMuti = 28,
+        /// <summary>
+        /// A text string that can contain by following unicode.
+        /// UTF-8 / UTF-16 / UTF-32 / UTF-32 big endian / ISO 8859-15(Latin-9)
+        /// </summary>
+        StringUnicode = 30,
+        /// <summary>
+        /// The names are kept as spelled, because renaming a member would change its string form
+        /// when parsed or written by name.
+        /// </summary>
+        ComboboxItmeFromOther = 31,
+        /// <summary>
+        /// Both values are explicit, so reordering these two members keeps their numbers.
+        /// </summary>
+        ComboboxItemShare = 32,
+
+        #region MS, not effect to current version.
+        /// <summary>
+        /// Values from 100 are explicit, so members may be added or reordered without shifting
+        /// numbers.
+        /// </summary>
+        DataExchangeStartAddressD = 100,
+        DataExchangeLengthD = 101,
+        DataExchangeStartAddressM = 102,
+        DataExchangeLengthM = 103,
+        CPUModuleDProductStartAddress = 104,
+        IOModuleRegisterProductStartAddress = 105,
+        DataExchangeWordLength = 106,
+        CPUModuleMProductStartAddress = 107,
+        IOModuleCoilProductStartAddress = 108,
+        DataExchangeBitLength = 109,
+        BitNumberParameter = 110,
+        /// <summary>
+        /// 112 is not assigned in this range.
+        /// </summary>
+        BitStateParameter = 111,
+        WordNumberParameter = 113,
+        WordStateParameter = 114,
+        ValueParameter = 115,
+        NumberParameter = 116,
+        LengthParameter = 117,
+        LatchedDeviceStartAddress = 118,
+        LatchedDeviceFinalAddress = 119,
+        SocketFunctionAddressParameter = 120,
+        SocketFunctionLengthParameter = 121,
+        UserNameParameter = 122,
+        PasswordParameterReadOnly = 123,
+        ContactStatus = 124,
+        BitRTUCorrespondingParameter = 125,
+        BitLengthParameter = 126,
+        /// <summary>
+        /// 128 to 131, 134 and 135 are not assigned.
+        /// </summary>
+        LREALParameter = 127,
+        /// <summary>
+        /// Used in SETUP page.
+        /// </summary>
+        BEGIN_IP_PARAMETER = 132,
+        /// <summary>
+        /// Used in SETUP page.
+        /// </summary>
+        END_IP_PARAMETER = 133,
+        /// <summary>
+        /// Used in SETUP page.
+        /// A combobox on form and a write value on submission.
+        /// </summary>
+        MONTH_PARAMETER = 136,
+        /// <summary>
+        /// Used in SETUP page.
+        /// Time string(yyyy/mm/dd) on form.
+        /// </summary>
+        DATE_PARAMETER = 137,
+        /// <summary>
+        /// Used in SETUP page.
+        /// </summary>
+        UserNameParameterCustom = 138,
+        /// <summary>
+        /// These members have explicit numbers, so their order does not matter.
+        /// </summary>
+        PasswordParameterCustom = 139,
+        CertificateParameterCustom = 140,
+        SpecialCheckParameterA = 141,
+        SpecialCheckParameterB = 142
+        #endregion
+    }
+}

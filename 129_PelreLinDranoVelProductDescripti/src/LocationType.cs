@@ -1,0 +1,21 @@
+namespace PelreLin.DranoVel.Product.DescriptionFile
+{
+    /// <summary>
+    /// Specifies the location type.
+    /// </summary>
+    public enum LocationType
+    {
+        /// <summary>
+        /// Above line.
+        /// </summary>
+        AboveLine,
+        /// <summary>
+        /// Below line.
+        /// </summary>
+        BelowLine,
+        /// <summary>
+        /// Others.
+        /// </summary>
+        Others
+    }
+}

@@ -1,0 +1,39 @@
+using System.ComponentModel;
+
+namespace PelreLin.DranoVel.Product.DescriptionFile
+{
+    /// <summary>
+    /// Specifies the parameter type for extraction.
+    /// </summary>
+    public enum ParameterType
+    {
+        /// <summary>
+        /// The Description text is separate from the member name. A lookup by the description
+        /// string must use these exact texts.
+        /// </summary>
+        [Description("UnsignedBit_u1")]
+        U1 = 0,
+        [Description("UnsignedChar_u8")]
+        U8 = 1,
+        [Description("SignedShort_s16")]
+        S16 = 2,
+        [Description("UnsignedShort_u16")]
+        U16 = 3,
+        [Description("SignedLong_s32")]
+        S32 = 4,
+        [Description("UnsignedLong_u32")]
+        U32 = 5,
+        /// <summary>
+        /// Fl32 and Fl64 carry the word "Signed" in their descriptions, unlike the integer types.
+        /// </summary>
+        [Description("SignedFloat_fl32")]
+        Fl32 = 6,
+        [Description("SignedFloatDouble_fl64")]
+        Fl64 = 7,
+        /// <summary>
+        /// Unknown
+        /// </summary>
+        [Description("None")]
+        None = 8,
+    }
+}

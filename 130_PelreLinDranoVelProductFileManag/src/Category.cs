@@ -1,0 +1,85 @@
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Mvvm;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace PelreLin.DranoVel.Product.FileManager
+{
+    /// <summary>
+    /// 大类
+    /// </summary>
+    public class Category : ViewModelBase
+    {
+        string Multilang_KEY_DEVREPOS_EXPAND_NEXT_LEVEL = PelreLin.DranoVel.UIFramework.TranslateMarkup.TranslationString("Multilang_KEY_DEVREPOS_EXPAND_NEXT_LEVEL");
+        string CANOPEN = DranoVel.UIFramework.TranslateMarkup.TranslationString("DEVREPOS_CANOPENS");
+        string EtherNetIP = DranoVel.UIFramework.TranslateMarkup.TranslationString("DEVREPOS_EtherNetIPS");
+        #region 属性,默认取消所有安装
+        /// <summary>
+        /// 是否被选中要安装
+        /// </summary>
+        public bool? IsSelected { get => GetProperty(() => IsSelected); set => SetProperty(() => IsSelected, value); }
+
+        private bool canBeSelectedToUninstall = true;
+        public bool CanBeSelectedToUninstall => canBeSelectedToUninstall;
+
+        /// <summary>
+        /// 大系列的显示名称
+        /// </summary>
+        public string Name { get; private set; }
+
+        /// <summary>
+        /// 通讯类型
+        /// </summary>
+        public ProductClass ProdClass { get; private set; }
+
+        /// <summary>
+        /// 大系列下面的子系列列表
+        /// </summary>
+        public List<Series> SeriesList { get; private set; }
+
+        public FileFormat FileFormat { get; private set; }
+        #endregion
+
+        #region 其他方法
+        /// <summary>
+        /// This is the only way to change CanBeSelectedToUninstall, which starts as true.
+        /// </summary>
+        public void SetCanBeSelectedToUninstall(bool rlt)
+        {
+            canBeSelectedToUninstall = rlt;
+        }
+        #endregion
+
+        #region 私有事件
+        /// <summary>
+        /// 大系列属性发生变化时，如果是IsSelected变化，则将子级小系列设置相同的值
+        /// </summary>
+        private void Category_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(IsSelected))
+            {
+                // Pushes the category's value down to every series, including null.
+                SetSeriesIsSelected(this.SeriesList, this.IsSelected);
+            }
+        }
+
+        /// <summary>
+        /// 设置小系列下的子级的勾选情况
+        /// </summary>
+        /// <param name="seriesList"></param>
+        /// <param name="isSelected"></param>
+        private void SetSeriesIsSelected(List<Series> seriesList, bool? isSelected)
+        {
+            // SeriesList must be set before IsSelected changes. A null list throws here, and an
+            // empty one does nothing.
+            if (seriesList.Any())
+            {
+                seriesList.ForEach(x =>
+                {
+                    x.IsSelected = isSelected;
+                });
+            }
+        }
+        #endregion
+    }
+}

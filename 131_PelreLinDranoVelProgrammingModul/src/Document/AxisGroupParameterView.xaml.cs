@@ -1,0 +1,37 @@
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
+using System.Collections.ObjectModel;
+using System.Windows.Controls;
+
+namespace PelreLin.DranoVel.Programming.Modules.Document
+{
+	/// <summary>
+	/// Axis group parameter panel with an empty context menu; GetCommandHandler returns null for
+	/// every command.
+	/// </summary>
+	public class AxisGroupParameterViewModel : DocumentPanelViewModel, ICommandRerouter
+	{
+		private ObservableCollection<ICommandModel> contextMenuCommands;
+		public ObservableCollection<ICommandModel> ContextMenuCommands
+		{
+			get
+			{
+				// The list is made on first read, so the getter never returns null.
+				if (contextMenuCommands == null)
+				{
+					contextMenuCommands = new ObservableCollection<ICommandModel>();
+				}
+				return contextMenuCommands;
+			}
+		}
+		public AxisGroupParameterViewModel()
+		{
+		}
+
+		public ICommandHandler GetCommandHandler(CommandViewModel command)
+		{
+			return null;
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.UIFramework.Commands;
+using System.Collections.ObjectModel;
+using System.Windows.Controls;
+
+namespace PelreLin.DranoVel.Programming.Modules.Document
+{
+	/// <summary>
+	/// Cross reference panel built on the device panel base, with an empty context menu and no
+	/// handlers.
+	/// </summary>
+	public class CrossReferenceViewModel : DeviceDocumentPanelViewModel, ICommandRerouter
+	{
+		private ObservableCollection<ICommandModel> contextMenuCommands;
+		public ObservableCollection<ICommandModel> ContextMenuCommands
+		{
+			get
+			{
+				// The list is made on first read, so the getter never returns null.
+				if (contextMenuCommands == null)
+				{
+					contextMenuCommands = new ObservableCollection<ICommandModel>();
+				}
+				return contextMenuCommands;
+			}
+		}
+		public CrossReferenceViewModel()
+		{
+		}
+
+		public ICommandHandler GetCommandHandler(CommandViewModel command)
+		{
+			return null;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace PelreLin.DranoVel.Programming.Address.Usage
+{
+    public interface IAddressUsageFunction
+    {
+        void ScanUsingInfoEvent(Object sender, ScanUsageEventArgs args);
+    }
+
+    public enum UsageCategory
+    {
+        Programming = 0,
+        Hardware = 1,
+        NetWork = 2,
+        Others = 9,
+    }
+}

@@ -1,0 +1,28 @@
+using PelreLin.DranoVel.Programming.CFCDevelopEditor;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.CfcPI;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Programming.Utility.Pattern;
+using Obledex.GraphicEngine.CFC.UiComponent;
+using Obledex.GraphicEngine.CFC.UIMenuItem;
+using SolsaVel.Programming.CFC.GraphicObject;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.UIFramework;
+using Dalssoft.DiagramNet;
+
+namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
+{
+    /// <summary>
+    /// Variable-scope command that applies binary to every box showing the same expression. It is
+    /// hidden for string variables unless the name is a valid address.
+    /// </summary>
+    class ButtonOnlineSetVariableFormat_Binary : ButtonOnlineSetVariableFormat_Auto
+    {
+        internal ButtonOnlineSetVariableFormat_Binary(CFCEditViewModel cfcViewModel) : base(cfcViewModel)
+        {
+        }
+
+        protected override DisplayFormat BaseFormat => DisplayFormat.Binary;
+
+        public override string Caption => UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatBinary");  
+    }
+}

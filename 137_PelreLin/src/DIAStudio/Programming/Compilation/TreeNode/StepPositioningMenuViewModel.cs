@@ -1,0 +1,19 @@
+#region using directive
+
+using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DIAStudio.UIFramework.Commands;
+using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
+
+#endregion using directive
+
+namespace PelreLin.DIAStudio.Programming.Compilation.TreeNode
+{
+    public class StepPositioningMenuViewModel : ContextMenuViewModel
+    {
+        public StepPositioningMenuViewModel()
+        {
+            // The step positioning node's context menu offers only the shared property command.
+            this.ContextMenuCommands.Add(UIFrameworkManager.CommandManager.GetCommand(typeof(PropertyCommand)));
+        }
+    }
+}

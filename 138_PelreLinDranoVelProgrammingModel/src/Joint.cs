@@ -1,0 +1,18 @@
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.PFC;
+using System.Collections.Generic;
+namespace PelreLin.DranoVel.Programming.Model
+{
+    public class Joint
+    {
+        public bool bSel;
+
+        public List<Part> merge;
+        public List<Part> branch;
+
+        public Joint()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.ObjectModel;
+using PelreLin.DIAStudio.Tag; 
+
+namespace PelreLin.DIAStudio.Programming.Project.Function
+{
+    /// <summary>
+    /// Lists variables for import for the set product type and series.
+    /// </summary>
+    public interface IImportSearchTagManager
+    {
+        string ProductType { get; set; }
+        string ProductSeries { get; set; }
+
+        void GetVarList(ObservableCollection<VarScope> varScopeList, ObservableCollection<Variable> varlist);
+    }
+}

@@ -1,0 +1,16 @@
+using PelreLin.DIAStudio.Programming.Address.Comment;
+using PelreLin.DIAStudio.Undo;
+
+namespace PelreLin.DIAStudio.Programming.Project.Function
+{
+    /// <summary>
+    /// Exports register comments to CSV and imports them, with undo support.
+    /// </summary>
+    public interface IRegCmtImportManager
+    {
+        UndoableActionManager UndoActionManager { get; set; }
+
+        void WriteRegCmtToCsvFile(string filePath, System.Collections.ObjectModel.ObservableCollection<AddressComment> addressCommentList);
+        void ReadCsvFileToRegCmt(string filePath, AddressCommentManager addressCommentManager);
+    }
+}

@@ -1,0 +1,11 @@
+namespace PelreLin.DIAStudio.Programming.Project.Function.Notify
+{
+    /// <summary>
+    /// Whether a notification is local or global.
+    /// </summary>
+    public enum Scope
+    {
+        Local,
+        Global
+    }
+}

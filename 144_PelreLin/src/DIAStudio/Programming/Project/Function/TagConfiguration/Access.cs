@@ -1,0 +1,12 @@
+namespace PelreLin.DIAStudio.Programming.Project.Function.TagConfiguration
+{
+    /// <summary>
+    /// Access direction of a tag.
+    /// </summary>
+    public enum Access
+    {
+        Read,
+        Write,
+        ReadWrite
+    }
+}

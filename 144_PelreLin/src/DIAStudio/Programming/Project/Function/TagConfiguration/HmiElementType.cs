@@ -1,0 +1,11 @@
+namespace PelreLin.DIAStudio.Programming.Project.Function.TagConfiguration
+{
+    /// <summary>
+    /// Element kinds an HMI tag can map to.
+    /// </summary>
+    public enum HmiElementType
+    {
+        BOOL,
+        WORD
+    }
+}

@@ -1,0 +1,28 @@
+using PelreLin.DIAStudio.Programming.Project.Function.Communication.CopyTag;
+using PelreLin.DIAStudio.Programming.Project.Type;
+using PelreLin.DIAStudio.Programming.Utility.Exceptions;
+using PelreLin.DIAStudio.Tag.Parser.TypeParser;
+using PelreLin.DIAStudio.Tag.Type;
+
+namespace PelreLin.DIAStudio.Programming.Project.Function.TagConfiguration
+{
+    /// <summary>
+    /// Gives sizes and member offsets of tag types, in bytes or words.
+    /// </summary>
+    public interface ITagTypeSizer
+    {       
+        int GetTypeSizeInBytes(string name, BaseType baseType);
+        int GetTypeSizeInBytes(BaseType baseType);
+        int GetTypeSizeInWords(BaseType baseType);
+        bool IsBoolType(BaseType baseType);
+        bool IsKindOfType(BaseType baseType, ElementaryDataType datatype);
+        Offset GetOffSet(string name, StructType type, string member);
+        Offset GetOffSet(StructType type, string member);
+        /// <summary>
+        /// Byte size for the special tag types supported over OPC UA.
+        /// </summary>
+        int GetSpecialTagSupportTypeByteSizeOPCUA(BaseType baseType);
+        Offset GetOffSet(POU fb, string member);
+        ProgrammingProject ProgrammingProject { get; set; }  
+    }
+}

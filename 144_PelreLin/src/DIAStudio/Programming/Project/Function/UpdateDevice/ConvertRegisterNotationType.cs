@@ -1,0 +1,12 @@
+namespace PelreLin.DIAStudio.Programming.Project.Function.UpdateDevice
+{
+    /// <summary>
+    /// Direction of the register number conversion.
+    /// </summary>
+    public enum ConvertRegisterNotationType
+    {
+        DecimalToOct,
+        OctToDecimal,
+        NonConvert = 9999
+    }
+}

@@ -1,0 +1,12 @@
+namespace PelreLin.DIAStudio.Programming.Project.Function.UpdateDevice
+{
+    /// <summary>
+    /// Outcome of converting one item.
+    /// </summary>
+    public enum UpdateDeviceConvertResult
+    {
+        NotConvert,
+        Converted,
+        ConvertFail
+    }
+}

@@ -1,0 +1,19 @@
+using PelreLin.DIAStudio.Programming.Project.Type;
+using PelreLin.DIAStudio.Programming.Utility.Language;
+using PelreLin.DIAStudio.Tag.Parser;
+
+namespace PelreLin.DIAStudio.Programming.Project
+{
+    /// <summary>
+    /// Creates program units and SFC parts in a given language.
+    /// </summary>
+    public interface IProgrammingFactory
+    {
+        VarTypeParser VarTypeParser { get; }
+
+        POU GetPOU(string name, PouType pouType, ProgrammingLanguage language);
+        SfcAction GetAction(string name, ProgrammingLanguage language);
+        Transition GetTransition(string name, ProgrammingLanguage language);
+        Method GetMethod(string name, ProgrammingLanguage language);
+    }
+}

@@ -1,0 +1,25 @@
+namespace PelreLin.DIAStudio.Programming.Project
+{
+    /// <summary>
+    /// Name, folder, kind and creation state of a programming project.
+    /// </summary>
+    public interface IProgrammingProjectInfo
+    {
+        string ProjectName { get; set; }
+        string ProjectDriectory { get; set; }
+        ProgrammingProjectType ProjectType { get; set; }
+        StateOfCreateProgrammingProject State { get; set; }
+    }
+
+    public enum ProgrammingProjectType
+    {
+        StandardProject,
+        LibraryProject
+    }
+
+    public enum StateOfCreateProgrammingProject
+    {
+        Created,
+        Loaded
+    }
+}

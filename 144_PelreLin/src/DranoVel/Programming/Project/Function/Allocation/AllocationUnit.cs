@@ -1,0 +1,56 @@
+namespace PelreLin.DranoVel.Programming.Project.Function.Allocation
+{
+    /// <summary>
+    /// Hands out consecutive addresses as the location prefix followed by a running number that
+    /// grows by the requested size.
+    /// </summary>
+    public class AllocationUnit
+    {
+        private int currentNumber;
+
+        private int lowerBound;
+
+        private int upperBound;
+
+        private string location = string.Empty;
+
+        public AllocationUnit()
+        {
+        }
+
+        /// <summary>
+        /// Returns the address before advancing, with no check against upperBound. With
+        /// currentNumber 10 and size 4 the result is location + "10", and the next call starts at
+        /// 14.
+        /// </summary>
+        public string AllocationWithSize(int size)
+        {
+            var result = location + currentNumber;
+
+            currentNumber += size;
+
+            return result;            
+        }
+
+        /// <summary>
+        /// Fails without advancing when the block would pass upperBound. A block ending exactly on
+        /// upperBound is accepted: currentNumber 8, size 2, upperBound 10 succeeds and leaves
+        /// currentNumber at 10.
+        /// </summary>
+        public bool TryAllocateWitSize(int size, out string result)
+        {
+            if (currentNumber + size > upperBound)
+            {
+                result = string.Empty;
+
+                return false;
+            }
+
+            result = location + currentNumber;
+
+            currentNumber += size;
+
+            return true;
+        }  
+    }
+}

@@ -1,0 +1,58 @@
+using System.Xml.Linq;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
+using PelreLin.DranoVel.Programming.Project.Resources.Strings;
+using PelreLin.DranoVel.Programming.Resources;
+using PelreLin.DranoVel.Programming.Utility.Validation;
+using PelreLin.DranoVel.Programming.Utility.Xml;
+using PelreLin.DranoVel.UIFramework.Mvvm;
+
+namespace PelreLin.DranoVel.Programming.Project.GraphObject.Common
+{
+    /// <summary>
+    /// Named object that has only an output point. Connector is the counterpart that has only an
+    /// input point.
+    /// </summary>
+    public class Continuation:BaseGraphObject,ILDObject,IFBDObject,ISFCObject
+    {
+        private string name;
+        private ConnectionPointOut connectionOut;
+
+        public Continuation(string name, int localId)
+        {
+            this.name = name;
+            LocalId = localId;
+        }
+
+        public string Name
+        {
+            get { return name; }
+            set { name = value; }
+        }
+
+        public ConnectionPointOut ConnectionOut
+        {
+            get { return connectionOut; }
+            set { connectionOut = value; }
+        }
+
+        #region BaseGraphObject
+        public override void AppendXml(XElement source)
+        {
+            XElement xCont = new XElement(PLCopenXMLTag.Continuation);
+            AppendBaseGraphObjectXmlInfo(xCont);
+            // Name must be non-null here, because XAttribute rejects a null value.
+            xCont.Add(new XAttribute(PLCopenXMLTag.Name,name));
+            // The output point is optional and is left out when null.
+            if (connectionOut != null)
+            {
+                connectionOut.AppendXml(xCont);
+            }
+            source.Add(xCont);
+        }
+
+        public override void ParseXml(XElement source)
+        {
+        }
+        #endregion BaseGraphObject
+    }
+}

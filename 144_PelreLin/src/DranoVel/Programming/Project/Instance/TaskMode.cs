@@ -1,0 +1,30 @@
+using System.ComponentModel;
+using PelreLin.DranoVel.UIFramework.Globalization;
+
+namespace PelreLin.DranoVel.Programming.Project.Instance
+{
+    /// <summary>
+    /// No explicit values: any stored numeric value depends on this member order.
+    /// </summary>
+    public enum TaskMode
+    {
+        [Description("Cyclic")]
+        [LanguageKey("PRG_TaskCyclic")]
+        Cyclic,
+        [Description("Freewheeling")]
+        [LanguageKey("PRG_TaskFreewheeling")]
+        Freewheeling,
+        [Description("Event")]
+        [LanguageKey("PRG_TaskEvent")]
+        Event,
+        [Description("Initial")]
+        [LanguageKey("PRG_TaskInitial")]
+        Initial,
+        /// <summary>
+        /// This member's language key uses a BOP_ prefix, unlike the PRG_ keys of the others.
+        /// </summary>
+        [Description("Motion")]
+        [LanguageKey("BOP_Motion")]
+        Motion
+    }
+}

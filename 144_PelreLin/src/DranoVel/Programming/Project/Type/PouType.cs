@@ -1,0 +1,39 @@
+using PelreLin.DranoVel.Core.User;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using System;
+using System.ComponentModel;
+
+namespace PelreLin.DranoVel.Programming.Project.Type
+{
+    /// <summary>
+    /// Labels come from LanguageKey on the first four-member group and C_RESOURCE; the rest carry
+    /// only Description, partly holding resource-style keys.
+    /// </summary>
+    public enum PouType
+    {
+        [LanguageKey("PRG_Program")]
+        PROGRAM,
+
+        [LanguageKey("PRG_FunctionBlock")]
+        FUNCTION_BLOCK,
+
+        [LanguageKey("PRG_Function")]
+        FUNCTION,
+
+        [Description("CLASS")]
+        CLASS,
+
+        [LanguageKey("PRG_C_Resource")]
+        C_RESOURCE,
+        [Description("C_ADDRESS_MAP")]
+        C_ADDRESS_MAP,
+        [Description("PRG_Block")]
+        INLINE_BLOCK,
+        [Description("PRG_FOLDER")]
+        FOLDER,
+        [Description("PRG_Method")]
+        METHOD,
+        [Description("PRG_Interface")]
+        INTERFACE,
+    }
+}

@@ -1,0 +1,26 @@
+using System.Xml.Linq;
+using PelreLin.DIAStudio.Programming.Project.Type;
+using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
+using PelreLin.DIAStudio.Tag;
+namespace PelreLin.DIAStudio.Programming.Project.UI.Function
+{
+    /// <summary>
+    /// Adds imported global variable sheets, data types and program units to the project tree.
+    /// </summary>
+    public interface IGlobalVarAndDutImport
+    {
+        void AddVarWorkSheetToProjectTree(GlobalVarWorkSheet varWorkSheet);
+
+        void AddDutToProjectTree(DataType dut);
+
+        /// <summary>
+        /// Takes the source document alongside the unit; the flag marks units imported from a
+        /// library.
+        /// </summary>
+        void AddPouToProjectTree(XDocument doc, POU pou2, bool IsLibraryPou=false);
+
+        void SetApplyToFollowing(bool bApply);
+
+        void SetApplyToFollowingVariableName(bool bApply);
+    }
+}

@@ -1,0 +1,9 @@
+namespace PelreLin.DIAStudio.Programming.Project.UI.Menu
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class InterfaceNodeMenuViewModel
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using PelreLin.DIAStudio.Programming.Project.UI.Module.Task;
+
+namespace PelreLin.DIAStudio.Programming.Project.UI.Option
+{
+    /// <summary>
+    /// The interface of Device option.
+    /// </summary>
+    public interface IDeviceOption
+    {
+        /// <summary>
+        /// Records how many times the given type is in use for this device.
+        /// </summary>
+        void SetTypeUsageCount(string SelectType, int Count);
+
+        /// <summary>
+        /// Provides a view model of the selected task.
+        /// </summary>
+        ItemViewModel ItemData { get; set; }
+    }
+}

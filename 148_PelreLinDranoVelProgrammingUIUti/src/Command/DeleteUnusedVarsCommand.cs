@@ -1,0 +1,25 @@
+using PelreLin.DranoVel.UIFramework.Commands;
+using System.Windows.Input;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using gongsdk = PelreLin.DranoVel.Programming.Utility.GongSdk;
+using PelreLin.DranoVel.Localization;
+
+namespace PelreLin.DranoVel.Programming.UI.Utility.Command
+{
+    public class DeleteUnusedVarsCommand : CommandBases
+    {
+        public override string GroupKey
+        {
+            get { return "PRG_Program"; }
+        }
+        /// <summary>
+        /// Only a label key is set, with no icon and no shortcut.
+        /// </summary>
+        protected override void OnInitializeCommand()
+        {
+            base.OnInitializeCommand();
+            this.Key = "PRG_DeleteUnusedVar";
+            this.IsCanChangeKeyGesture = false;
+        }
+    }
+}

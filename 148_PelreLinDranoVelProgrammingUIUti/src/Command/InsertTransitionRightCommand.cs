@@ -1,0 +1,29 @@
+using PelreLin.DranoVel.UIFramework.Commands;
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using gongsdk = PelreLin.DranoVel.Programming.Utility.GongSdk;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
+
+namespace PelreLin.DranoVel.Programming.UI.Utility.Command
+{
+    public class InsertTransitionRightCommand : CommandBases
+    {
+        public override string GroupKey
+        {
+            get { return "PRG_Program"; }
+        }
+        protected override void OnInitializeCommand()
+        {
+            base.OnInitializeCommand();
+
+            this.Key = "PRG_TransitionRight";
+            this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri(SFCIconPath.PRG_TransitionRight));
+            // Shift+F2 pairs with Ctrl+Shift+F2 on InsertTransitionLeftCommand; Ctrl marks the
+            // left variant.
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.F2, ModifierKeys.Shift) }));
+        }
+    }
+}

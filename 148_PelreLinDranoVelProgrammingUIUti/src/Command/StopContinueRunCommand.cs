@@ -1,0 +1,23 @@
+using System;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
+using System.Windows.Media.Imaging;
+
+namespace PelreLin.DranoVel.Programming.UI.Utility.Command
+{
+    /// <summary>
+    /// Stops continuous run while debugging. StartContinueRunCommand is its counterpart.
+    /// </summary>
+    public class StopContinueRunCommand : CommandBases
+    {
+        public override string GroupKey => "PRG_Program";
+
+        protected override void OnInitializeCommand()
+        {
+            base.OnInitializeCommand();
+            Key = "PRG_ContinueRun_Stop";
+            IsCanChangeKeyGesture = false;
+            Glyph = new BitmapImage(new Uri(CommonPath.PRG_ContinueRun_Stop)); 
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System.Windows.Input;
+using PelreLin.DIAStudio.UIFramework.Commands;
+using PelreLin.DIAStudio.UIFramework.Helpers;
+
+namespace PelreLin.DIAStudio.Programming.UI.Utility.Command
+{
+    public class RemoveAddressVariableCommand : CommandBases
+    {
+        public override string GroupKey
+        {
+            get
+            {
+                return "PRG_Program";
+            }
+        }
+
+        protected override void OnInitializeCommand()
+        {
+            base.OnInitializeCommand();
+            // Fixed key and non-changeable gesture keep Alt+D bound to this command regardless of
+            // user shortcut settings.
+            Key = "PRG_VAR_REMOVE_ADDRESS";
+            IsCanChangeKeyGesture = false;
+            // The gesture is passed through the helper rather than assigned directly, so it is
+            // registered against this command.
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(
+                this,
+                new MultiHotKey(new KeyGesture[]
+                {
+                    new KeyGesture(Key.D, ModifierKeys.Alt),
+                }));
+        }
+    }
+}

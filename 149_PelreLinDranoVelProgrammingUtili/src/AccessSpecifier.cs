@@ -1,0 +1,13 @@
+namespace PelreLin.DranoVel.Programming.Utility
+{
+    /// <summary>
+    /// The four basic C# access levels; combined levels such as protected internal have no member.
+    /// </summary>
+    public enum AccessSpecifier
+    {
+        PUBLIC,
+        PRIVATE,
+        PROTECTED,
+        INTERNAL
+    }
+}

@@ -1,0 +1,27 @@
+namespace PelreLin.DranoVel.Programming.Utility.Conversion {
+
+/// <summary>
+/// Values are explicit, so reordering members keeps their numbers. TryGetDisplayString has no case
+/// for Auto and returns false for it.
+/// </summary>
+public enum DisplayFormat
+{
+	[UIFramework.Globalization.LanguageKeyAttribute("PRG_DisplayFormatDecimal")]
+	Decimal = 0,
+	[UIFramework.Globalization.LanguageKeyAttribute("PRG_DisplayFormatUnsignDecimal")]
+	UnsignDecimal = 1,
+	[UIFramework.Globalization.LanguageKeyAttribute("PRG_DisplayFormatBinary")]
+	Binary = 2,
+	[UIFramework.Globalization.LanguageKeyAttribute("PRG_DisplayFormatHexadecimal")]
+	Hexadecimal = 3,
+	[UIFramework.Globalization.LanguageKeyAttribute("PRG_DisplayFormatFloatingPoint")]
+	GeneralFloating = 4,
+	[UIFramework.Globalization.LanguageKeyAttribute("PRG_DisplayFormatScientificFloatingPoint")]
+	ScientificFloating = 5,
+	[UIFramework.Globalization.LanguageKeyAttribute("PRG_DisplayFormatASCII")]
+	ASCII = 6,
+	[UIFramework.Globalization.LanguageKeyAttribute("PRG_DisplayFormatAutomatic")]
+	Auto = 7
+}
+
+}

@@ -1,0 +1,16 @@
+namespace PelreLin.DranoVel.Programming.Utility.Debug
+{
+    /// <summary>
+    /// None is 0 and is the default.
+    /// </summary>
+    public enum ElementType
+    {
+        None,
+        FBName,
+        FBInstance,
+        FBJump,
+        Transition,
+        Action,
+        InlineBlock
+    }
+}

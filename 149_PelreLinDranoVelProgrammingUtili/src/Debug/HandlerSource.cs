@@ -1,0 +1,14 @@
+namespace PelreLin.DranoVel.Programming.Utility.Debug
+{
+    /// <summary>
+    /// None is 0 and is the default.
+    /// </summary>
+    public enum HandlerSource
+    {
+        None,
+        Compile,
+        RegisterUsage,
+        VariableUsage,
+        FindAll
+    }
+}

@@ -1,0 +1,11 @@
+namespace PelreLin.DranoVel.Programming.Utility.Debug
+{
+    /// <summary>
+    /// Program is 0 and is the default.
+    /// </summary>
+    public enum Position
+    {
+        Program,
+        VariableTable
+    }
+}

@@ -1,0 +1,15 @@
+namespace PelreLin.DranoVel.Programming.Utility.Debug
+{
+    /// <summary>
+    /// Values are implicit, starting at 0 with GlobalVarWorkSheet.
+    /// </summary>
+    public enum ProgrammingViewManagerType
+    {
+        GlobalVarWorkSheet,
+        LoalVarWorkSheet,
+        POU,
+        DUT,
+        SfcElement,
+        Method
+    }
+}

@@ -1,0 +1,19 @@
+namespace PelreLin.DranoVel.Programming.Utility.Error
+{
+    /// <summary>
+    /// None is 0 and is the default.
+    /// </summary>
+    public enum SourceType
+    {
+        None,
+        Dut,
+        Pou,
+        LocalVar,
+        GlobalVar,
+        Task,
+        Library,
+        PositionPlanTable,
+        AxisSetting,
+        EtherCatTopology
+    }
+}

@@ -1,0 +1,41 @@
+using System.ComponentModel;
+
+using PelreLin.DranoVel.UIFramework.Globalization;
+
+namespace PelreLin.DranoVel.Programming.Utility.Language
+{
+    /// <summary>
+    /// Members take implicit values 0 to 8 in declaration order, so inserting or reordering shifts
+    /// every later value.
+    /// </summary>
+    public enum ProgrammingLanguage
+    {
+        [Description("LD")]
+        [LanguageKey("PRG_LD")]
+        LD,
+        [Description("FBD")]
+        [LanguageKey("PRG_FBD")]
+        FBD,
+        [Description("SFC")]
+        [LanguageKey("PRG_SFC")]
+        SFC,
+        [Description("ST")]
+        [LanguageKey("PRG_ST")]
+        ST,
+        [Description("IL")]
+        [LanguageKey("PRG_IL")]
+        IL,
+        [Description("CFC")]
+        [LanguageKey("PRG_CFC")]
+        CFC,
+        [Description("LUA")]
+        [LanguageKey("PRG_LUA")]
+        LUA,
+        [Description("MSM")]
+        [LanguageKey("PRG_MSM")]
+        MSM,
+        [Description("C")]
+        [LanguageKey("PRG_C")]
+        C
+    }
+}

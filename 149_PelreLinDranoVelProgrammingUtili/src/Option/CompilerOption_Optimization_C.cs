@@ -1,0 +1,15 @@
+namespace PelreLin.DranoVel.Programming.Utility.Option
+{
+    /// <summary>
+    /// Each Level_n is stored as n+1, so None (0) stays distinct from Level_0 (1). To get the level
+    /// number, subtract 1.
+    /// </summary>
+    public enum CompilerOption_Optimization_C
+    {
+        None = 0,
+        Level_0 = 1,
+        Level_1 = 2,
+        Level_2 = 3,
+        Level_3 = 4
+    }
+}

@@ -1,0 +1,13 @@
+namespace PelreLin.DranoVel.Programming.Utility.Option
+{
+    /// <summary>
+    /// None is 0 and is the default. LoadPreviousSetting is 3.
+    /// </summary>
+    public enum ProgrammingMode_C
+    {
+        None = 0,
+        Insertion = 1,
+        Overwrite = 2,
+        LoadPreviousSetting = 3
+    }
+}

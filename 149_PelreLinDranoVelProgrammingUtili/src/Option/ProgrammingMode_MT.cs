@@ -1,0 +1,14 @@
+namespace PelreLin.DranoVel.Programming.Utility.Option
+{
+    /// <summary>
+    /// Add and Insertion are distinct values here (1 and 2), unlike the Insertion/Overwrite pair in
+    /// the other mode enums.
+    /// </summary>
+    public enum ProgrammingMode_MT
+    {
+        None = 0,
+        Add = 1,
+        Insertion = 2,
+        LoadPreviousSetting = 3
+    }
+}

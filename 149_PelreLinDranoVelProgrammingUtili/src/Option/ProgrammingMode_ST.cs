@@ -1,0 +1,14 @@
+namespace PelreLin.DranoVel.Programming.Utility.Option
+{
+    /// <summary>
+    /// None is 0 and is the default of an uninitialized field. LoadPreviousSetting (3) names a
+    /// choice, not an edit mode.
+    /// </summary>
+    public enum ProgrammingMode_ST
+    {
+        None = 0,
+        Insertion = 1,
+        Overwrite = 2,
+        LoadPreviousSetting = 3
+    }
+}

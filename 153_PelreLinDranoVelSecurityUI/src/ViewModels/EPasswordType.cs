@@ -1,0 +1,11 @@
+namespace PelreLin.DranoVel.Security.UI.ViewModels
+{
+    /// <summary>
+    /// The implicit values 0 and 1 follow declaration order.
+    /// </summary>
+    public enum EPasswordType
+    {
+        Set,
+        Check
+    }
+}

@@ -1,0 +1,238 @@
+namespace PelreLin.DranoVel.Tag.Type
+{
+    /// <summary>
+    /// 基礎類型
+    /// </summary>
+    public enum ElementaryDataType : byte
+    {
+        /// <summary>
+        /// Boolean type
+        /// </summary>
+        BOOL,
+
+        /// <summary>
+        /// Byte type
+        /// </summary>
+        BYTE,
+
+        /// <summary>
+        /// WORD type
+        /// </summary>
+        WORD,
+
+        /// <summary>
+        /// DWORD type
+        /// </summary>
+        DWORD,
+
+        /// <summary>
+        /// LWORD type
+        /// </summary>
+        LWORD,
+
+        /// <summary>
+        /// Signed Short Integer type
+        /// </summary>
+        SINT,
+
+        /// <summary>
+        /// Integer type
+        /// </summary>
+        INT,
+
+        /// <summary>
+        /// Double Integer type
+        /// </summary>
+        DINT,
+
+        /// <summary>
+        /// Long Integer type
+        /// </summary>
+        LINT,
+
+        /// <summary>
+        /// Unsigned Short Integer type
+        /// </summary>
+        USINT,
+
+        /// <summary>
+        /// Unsigned Integer type
+        /// </summary>
+        UINT,
+
+        /// <summary>
+        /// Unsigned Double Integer type
+        /// </summary>
+        UDINT,
+
+        /// <summary>
+        /// Unsigned Long Integer type
+        /// </summary>
+        ULINT,
+
+        /// <summary>
+        /// Real type
+        /// </summary>
+        REAL,
+
+        /// <summary>
+        /// LReal type
+        /// </summary>
+        LREAL,
+
+        /// <summary>
+        /// single precision floating point number
+        /// </summary>
+        REAL48,
+
+        /// <summary>
+        /// String type
+        /// </summary>
+        STRING,
+
+        /// <summary>
+        /// Wide String type, Unicode format.
+        /// </summary>
+        WSTRING,
+
+        /// <summary>
+        /// Timer type
+        /// </summary>
+        TIMER,
+
+        /// <summary>
+        /// Counter type
+        /// </summary>
+        COUNTER,
+
+        /// <summary>
+        /// Step type
+        /// </summary>
+        STEP,
+
+        /// <summary>
+        /// Time type,單位是ms
+        /// </summary>
+        TIME,
+
+        /// <summary>
+        /// Long Int Time type, 單位是ns
+        /// </summary>
+        LTIME,
+
+        /// <summary>
+        /// Since 1992-01-01T00:00:00Z, valid until 2136-02-07T06:28:15Z.
+        /// </summary>
+        DATE,
+
+        /// <summary>
+        /// Same as DATE but with higher precision.
+        /// </summary>
+        LDATE,
+
+        /// <summary>
+        /// Hours since 00:00:00Z, valid until 24:00:00Z.
+        /// </summary>
+        TOD,
+
+        /// <summary>
+        /// Same as TOD but with higher precision.
+        /// </summary>
+        LTOD,
+
+        /// <summary>
+        /// Since 1992-01-01T00:00:00Z, valid until 2136-02-07T06:28:15Z.
+        /// </summary>
+        DT,
+
+        /// <summary>
+        /// Same as DT but with higher precision.
+        /// </summary>
+        LDT,
+
+        /// <summary>
+        /// Pointer data type
+        /// </summary>
+        POINTER,
+
+        /// <summary>
+        /// Tag pointer type
+        /// </summary>
+        T_POINTER,
+
+        /// <summary>
+        /// Comment Pointer type
+        /// </summary>
+        C_POINTER,
+
+        /// <summary>
+        /// Hardware Comment Pointer type
+        /// </summary>
+        HC_POINTER,
+
+        /// <summary>
+        /// Any Elementary data type or user-defined one dimension array type, 任意的ElementaryType類型變數，或是一維陣列型態變數
+        /// </summary>
+        ANY,
+
+        /// <summary>
+        /// user-defined data type(except for derived), 任意使用者定義的類型
+        /// </summary>
+        ANY_DERIVED,
+
+        /// <summary>
+        /// IEC Elementary Type
+        /// </summary>
+        ANY_ELEMENTARY,
+
+        /// <summary>
+        /// ANY_NUM, ANY_DURATION and ANY_BIT
+        /// </summary>
+        ANY_MAGNITUDE,
+
+        /// <summary>
+        /// ANY_REAL and ANY_INT.
+        /// </summary>
+        ANY_NUM,
+
+        /// <summary>
+        /// REAL, REAL48 & LREAL
+        /// </summary>
+        ANY_REAL,
+
+        /// <summary>
+        /// SINT, INT, DINT, LINT, USINT, UINT, UDINT and ULINT
+        /// </summary>
+        ANY_INT,
+
+        /// <summary>
+        /// 可以為BOOL, BYTE, WORD, DWORD, LWORD的BIT類型
+        /// </summary>
+        ANY_BIT,
+
+        /// <summary>
+        /// 可以為STRING或WSTRING
+        /// </summary>
+        ANY_STRING,
+
+        /// <summary>
+        /// DATE, TIME_OF_DAY, and DATE_AND_TIME defined in IEC 61131-3.
+        /// </summary>
+        ANY_DATE,
+
+        /// <summary>
+        /// Time or Long Time Duration.
+        /// </summary>
+        ANY_DURATION,
+
+        /// <summary>
+        /// Void return type of function.
+        /// </summary>
+        VOID,
+
+        /// <summary>
+        /// ArrayType
+        /// </summary>
+        ARRAY
+    }
+}

@@ -1,0 +1,11 @@
+namespace PelreLin.DIAStudio.Tc.Function.Tool.TemperatureMonitor
+{
+    /// <summary>
+    /// Chooses the editor shown for a value: numeric text entry or a combo box.
+    /// </summary>
+    public enum ValueTemplateType
+    {
+        TextIntEdit,
+        ComboBoxEdit
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace PelreLin.DIAStudio.Tc.Function.Tool.TemperatureProgramPlanning.Interface
+{
+    /// <summary>
+    /// Lets a program-planning panel be refreshed and report its selected items for upload or
+    /// download.
+    /// </summary>
+    public interface ITcDocumentPanelExtension
+    {
+        void RefreshView();
+
+        IEnumerable<string> UploadDownloadSelectItmeInfo();
+    }
+}

@@ -1,0 +1,26 @@
+using PelreLin.DranoVel.UIFramework.Globalization;
+
+namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
+{
+    /// <summary>
+    /// 編譯器的類型。
+    /// </summary>
+    public enum ErrorListType
+    {
+        /// <summary>
+        /// Items reported by the precompile stage.
+        /// </summary>
+        [LanguageKey("PRG_PRECOMPILER")]
+        PreCompiler = 0,
+        /// <summary>
+        /// Items reported by the compile stage.
+        /// </summary>
+        [LanguageKey("PRG_Compile")]
+        Compiler=1,
+        /// <summary>
+        /// Items that cover both the precompile and compile stages.
+        /// </summary>
+        [LanguageKey("PRG_PRECOMPILE_COMPILE")]
+        PreCompilerAndCompiler=2
+    }
+}

@@ -1,0 +1,25 @@
+namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
+{
+    /// <summary>
+    /// 錯誤訊息對象的預設選項。
+    /// </summary>
+    public enum ButtonType
+    {
+        /// <summary>
+        /// The button that takes the initial focus in a message box.
+        /// </summary>
+        OK = 0,
+        /// <summary>
+        /// Focus the Yes button.
+        /// </summary>
+        Yes = 1,
+        /// <summary>
+        /// Focus the No button.
+        /// </summary>
+        No = 2,
+        /// <summary>
+        /// Focus the Cancel button.
+        /// </summary>
+        Cancel = 3
+    }
+}

@@ -1,0 +1,10 @@
+    namespace PelreLin.DranoVel.Web
+    {
+        /// <summary>
+        /// Carries only a topic string, matching the Topic property on ForumPost.
+        /// </summary>
+        public class TopicModel
+        {
+            public string Topic { get; set; }
+        }
+    }

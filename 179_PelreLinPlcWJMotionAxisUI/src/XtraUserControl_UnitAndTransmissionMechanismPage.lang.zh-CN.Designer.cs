@@ -1,0 +1,6 @@
+namespace PelreLin.Plc.WJ.Motion.Axis.UI
+{
+    partial class XtraUserControl_UnitAndTransmissionMechanismPage
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System.CodeDom;
+using System.CodeDom.Compiler;
+using EcEniEngine.Pack;
+
+namespace EcEniEngine
+{
+    internal class EcTemplate
+    {
+        public EcTemplate()
+        {
+        }
+    }
+}

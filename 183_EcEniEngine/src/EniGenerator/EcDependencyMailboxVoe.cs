@@ -1,0 +1,16 @@
+namespace EcEniEngine.EniGenerator
+{
+    internal class EcDependencyMailboxVoe
+    {
+        public EcInfoMailboxVoe Information { get; set; }
+
+        public EcDependencyMailboxVoe(EcInfoMailboxVoe info)
+        {
+            Information = info;
+        }
+
+        public void Update()
+        {
+        }
+    }
+}
