@@ -87,6 +87,38 @@ namespace RoutingTreeLib {
     [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)]
     public virtual extern string GetParentCode();
+    
+    public virtual extern void add_SelChanged(_DRoutingTreeEvents_SelChangedEventHandler handler);
+    
+    public virtual extern void remove_SelChanged(_DRoutingTreeEvents_SelChangedEventHandler handler);
+    
+    public virtual extern void add_DoubleClick(_DRoutingTreeEvents_DoubleClickEventHandler handler);
+    
+    public virtual extern void remove_DoubleClick(_DRoutingTreeEvents_DoubleClickEventHandler handler);
+    
+    public virtual extern void add_Add(_DRoutingTreeEvents_AddEventHandler handler);
+    
+    public virtual extern void remove_Add(_DRoutingTreeEvents_AddEventHandler handler);
+    
+    public virtual extern void add_Delete(_DRoutingTreeEvents_DeleteEventHandler handler);
+    
+    public virtual extern void remove_Delete(_DRoutingTreeEvents_DeleteEventHandler handler);
+    
+    public virtual extern void add_Duplicate(_DRoutingTreeEvents_DuplicateEventHandler handler);
+    
+    public virtual extern void remove_Duplicate(_DRoutingTreeEvents_DuplicateEventHandler handler);
+    
+    public virtual extern void add_DisplayConfig(_DRoutingTreeEvents_DisplayConfigEventHandler handler);
+    
+    public virtual extern void remove_DisplayConfig(_DRoutingTreeEvents_DisplayConfigEventHandler handler);
+    
+    public virtual extern void add_SimulatorStart(_DRoutingTreeEvents_SimulatorStartEventHandler handler);
+    
+    public virtual extern void remove_SimulatorStart(_DRoutingTreeEvents_SimulatorStartEventHandler handler);
+    
+    public virtual extern void add_SimulatorStop(_DRoutingTreeEvents_SimulatorStopEventHandler handler);
+    
+    public virtual extern void remove_SimulatorStop(_DRoutingTreeEvents_SimulatorStopEventHandler handler);
   }
   
   /// <summary>

@@ -601,8 +601,28 @@ namespace RoutingTreeLib {
       this.m_ConnectionPointContainer = ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(ContainerObject));
     }
     
+    /// <summary>
+    /// Unadvises every sink still connected and releases the connection point.
+    /// </summary>
+    private void ReleaseSinks() {
+      lock (this) {
+        if ((this.m_ConnectionPoint != null)) {
+          foreach (_DRoutingTreeEvents_SinkHelper EventSink_Obj in this.m_aEventSinkHelpers) {
+            this.m_ConnectionPoint.Unadvise(EventSink_Obj.m_dwCookie);
+          }
+          System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+          this.m_ConnectionPoint = null;
+          this.m_aEventSinkHelpers = null;
+        }
+      }
+    }
+    
+    ~_DRoutingTreeEvents_EventProvider() {
+      this.ReleaseSinks();
+    }
+    
     public void Dispose() {
-      this.Finalize();
+      this.ReleaseSinks();
       System.GC.SuppressFinalize(this);
     }
   }

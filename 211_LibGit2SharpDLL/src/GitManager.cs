@@ -20,9 +20,8 @@ namespace LibGit2SharpDLL
 
             using (var repo = new Repository(repoPath))
             {
-                Func<string, Tree> SourceTree = (str) => repo.ObjectDatabase.CreateTree(new TreeDefinition {
-                            {"file.txt", OdbHelper.CreateBlob(repo, str), Mode.NonExecutableFile}
-                    });
+                Func<string, Tree> SourceTree = (str) => repo.ObjectDatabase.CreateTree(new TreeDefinition()
+                            .Add("file.txt", OdbHelper.CreateBlob(repo, str), Mode.NonExecutableFile));
                 Tree oldTree = null;
                 Tree newTree = null;
 

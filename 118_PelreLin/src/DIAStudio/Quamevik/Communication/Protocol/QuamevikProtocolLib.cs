@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using PelreLin.DranoVel.Quamevik.Communication.Protocol;
 
 namespace PelreLin.DIAStudio.Quamevik.Communication.Protocol
 {

@@ -1,4 +1,5 @@
 using System;
+using PelreLin.DranoVel.Quamevik.Communication.Protocol;
 
 namespace PelreLin.DIAStudio.Quamevik.Communication.Protocol
 {

@@ -1,0 +1,11 @@
+namespace PelreLin.DranoVel.CommonComponentAdapter
+{
+    public enum ComponentErrorListItemType
+    {
+        None,
+        Information,
+        Warning,
+        Error,
+        Info = Information,
+    }
+}

@@ -1,0 +1,5 @@
+namespace Dalnezo.Types {
+	/// <summary>A qualified name, the value of an MFNode whose value is a QName.</summary>
+	public class QName {
+	}
+}

@@ -1,0 +1,21 @@
+// Stand-in for WPF's MessageBox (PresentationFramework), which Mono does not ship: the message
+// goes to standard error, and as nobody is there to answer, the box counts as acknowledged.
+[assembly: System.Reflection.AssemblyVersion("4.0.0.0")]
+
+namespace System.Windows
+{
+    public enum MessageBoxResult
+    {
+        None = 0,
+        OK = 1,
+    }
+
+    public static class MessageBox
+    {
+        public static MessageBoxResult Show(string messageBoxText)
+        {
+            Console.Error.WriteLine(messageBoxText);
+            return MessageBoxResult.OK;
+        }
+    }
+}
