@@ -781,19 +781,19 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
             ushort paramTableCount = 4;
             writer.Write(IPAddress.HostToNetworkOrder((Int16)paramTableCount));
 
-            writer.Write(IPAddress.HostToNetworkOrder((Int16)ParamTableItems.Set_SamplingPeriod));
+            writer.Write(IPAddress.HostToNetworkOrder((Int16)SampleParamItems.SamplingPeriod));
             writer.Write(IPAddress.HostToNetworkOrder((Int16)GeneralValueTypes.Integer));
             writer.Write(IPAddress.HostToNetworkOrder((Int32)samplingConfig.SamplingPeriod));
 
-            writer.Write(IPAddress.HostToNetworkOrder((Int16)ParamTableItems.Set_SamplingDotsMax));
+            writer.Write(IPAddress.HostToNetworkOrder((Int16)SampleParamItems.SamplingDotsMax));
             writer.Write(IPAddress.HostToNetworkOrder((Int16)GeneralValueTypes.Integer));
             writer.Write(IPAddress.HostToNetworkOrder((Int32)samplingConfig.SamplingDotCount));
 
-            writer.Write(IPAddress.HostToNetworkOrder((Int16)ParamTableItems.Set_UseRingBuffer));
+            writer.Write(IPAddress.HostToNetworkOrder((Int16)SampleParamItems.UseRingBuffer));
             writer.Write(IPAddress.HostToNetworkOrder((Int16)GeneralValueTypes.ShortInteger));
             writer.Write(IPAddress.HostToNetworkOrder((Int16)samplingConfig.RingBufferConfig));
 
-            writer.Write(IPAddress.HostToNetworkOrder((Int16)ParamTableItems.Set_TriggeredSamplingRegister));
+            writer.Write(IPAddress.HostToNetworkOrder((Int16)SampleParamItems.TriggeredSamplingRegister));
             writer.Write(IPAddress.HostToNetworkOrder((Int16)GeneralValueTypes.Integer));
             writer.Write(IPAddress.HostToNetworkOrder((Int32)samplingConfig.TriggeredSamplingRegister));
 

@@ -3,17 +3,6 @@ using System.Collections.Generic;
 
 namespace PelreLin.DranoVel.Communication.ScopeProtocol
 {
-    public enum ScopeExceptionType
-    {
-        Scope_DataTracer,
-        Scope_DataLogger,
-        Modbus_Library,
-        Modbus_ErrorCode, 
-    }
-
-    public delegate string GetTracerMsgHandler(ScopeDTracerLangMsgKey langMsgKey);
-    public delegate string GetLoggerMsgHandler(ScopeDLoggerLangMsgKey langMsgKey);
-
     /// <summary>
     /// Carries the subsystem that failed, the raw message key and a localized message; the base
     /// Message only names the key enum and its value, so it stays readable with no provider
@@ -48,6 +37,14 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
             // Placeholders in the provider text must match the parameters given, else
             // String.Format throws a FormatException from inside this constructor.
             this.MsgInCurrentLanguage = String.Format(msg, parameters);
+        }
+
+        public ScopeApException(string msg, params string[] parameters)
+            : base(String.Format(msg, parameters))
+        {
+            ExceptionType = ScopeExceptionType.PlainText;
+            LangMsgKey = msg;
+            this.MsgInCurrentLanguage = Message;
         }
 
         public ScopeApException(ScopeDLoggerLangMsgKey msgKey, params string[] parameters)

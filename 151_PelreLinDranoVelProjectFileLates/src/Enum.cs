@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.ProjectFile.Base;
 using System.ComponentModel.DataAnnotations;
 
 namespace PelreLin.DranoVel.ProjectFile.Latest

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using PelreLin.DranoVel.Security.Models;
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Security.Cryption;
 
 namespace PelreLin.DranoVel.ProjectFile.Latest
@@ -214,7 +212,7 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                 // receives the full relativePath with its ".." parts. For example, base C:\a\b
                 // with "..\x" gives C:\a here, and GetFullPath then yields C:\x. A null parent,
                 // such as at a drive root, throws.
-                preDirectoryName = Directory.GetParent(preDirectoryName).FullName;
+                preDirectoryName = System.IO.Directory.GetParent(preDirectoryName).FullName;
             }
 
             var dstPath = Path.GetFullPath(Path.Combine(preDirectoryName, relativePath));
@@ -223,7 +221,7 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
 
         private bool IsDirectory(string path)
         {
-            if (!Directory.Exists(path))
+            if (!System.IO.Directory.Exists(path))
             {
                 return false;
             }

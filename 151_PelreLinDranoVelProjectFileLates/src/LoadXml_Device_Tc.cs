@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
-using PelreLin.DranoVel.Security.Models;
 using PelreLin.DranoVel.IO;
 using System.Linq;
-using PelreLin.DranoVel.Core;
 
 namespace PelreLin.DranoVel.ProjectFile.Latest
 {

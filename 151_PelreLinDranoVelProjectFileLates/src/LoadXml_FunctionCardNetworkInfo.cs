@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Linq;
-using PelreLin.DranoVel.Security.Models;
 using PelreLin.DranoVel.IO;
 
 namespace PelreLin.DranoVel.ProjectFile.Latest
@@ -40,7 +39,7 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                 FieldbusType dstFiledBusType;
                 // An absent or unrecognised FieldbusType falls back to Unknown, matched
                 // case-insensitively.
-                _projectFunctionCard.FieldbusType = Enum.TryParse(_functionCardElement.Attribute("FieldbusType")?.Value, true, out dstFiledBusType) ? dstFiledBusType : FieldbusType.Unknown;
+                _projectFunctionCard.FieldbusType = Enum.TryParse(_functionCardElement.Attribute("FieldbusType")?.Value, true, out dstFiledBusType) ? dstFiledBusType : FieldbusType.UnKnown;
                 // Unlike FieldbusType, InterfaceType must be present and valid. A null value or an
                 // unknown name throws, and the method returns false.
                 _projectFunctionCard.InterfaceType = (InterfaceType)(Enum.Parse(typeof(InterfaceType), _functionCardElement.Attribute("InterfaceType")?.Value));

@@ -41,7 +41,7 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
                 else
                 {
                     // A file without a Solution element gets a new Guid as its ContentID.
-                    _projectSolution.ContentID = Guid.NewGuid();
+                    _projectSolution.ContentID = Guid.NewGuid().ToString();
                 }
                 string soluionDirectory = Path.GetDirectoryName(_fullPath);
                 LoadXml_Project doc1 = new LoadXml_Project(_projectSolution, xmlSolution, doc);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using PelreLin.DranoVel.Common.Interface;
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.IO;
 

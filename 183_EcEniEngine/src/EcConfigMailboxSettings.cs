@@ -4,20 +4,6 @@ using System.Xml.XPath;
 
 namespace EcEniEngine
 {
-    /// <summary>Port number</summary>
-    /// <remarks><b>API</b>: Exposed API structure.</remarks>
-    public enum EcPortNumber
-    {
-        /// <summary>
-        /// EPortUndef is the default value, and it is what Parse returns for unknown names.
-        /// </summary>
-        EPortUndef,
-        EPortA,
-        EPortB,
-        EPortC,
-        EPortD,
-    };
-
     /// <summary>Internal helper functions to handle the port number type.</summary>
     internal static class EcPortNumberHelper
     {

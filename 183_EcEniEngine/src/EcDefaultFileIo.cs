@@ -191,7 +191,7 @@ namespace EcEniEngine
             }
             catch (Exception ex)
             {
-                LogManager.GlobalLogger.LogMsg(LogMsg.ENI_FILEIO_ESI_ADD, path, ex.Message);
+                LogManager.GlobalLogger.LogMsg(LogMsg.EWrnAddingEsiFileFailed, path, ex.Message);
             }
 
             return false;
@@ -233,7 +233,7 @@ namespace EcEniEngine
             }
             catch (Exception ex)
             {
-                LogManager.GlobalLogger.LogMsg(LogMsg.ENI_FILEIO_REFERENCE_ADD, reference, esiName, ex.Message);
+                LogManager.GlobalLogger.LogMsg(LogMsg.EWrnAddingEsiReferenceFailed, reference, esiName, ex.Message);
             }
 
             return false;
@@ -279,7 +279,7 @@ namespace EcEniEngine
             }
             catch (Exception ex)
             {
-                LogManager.GlobalLogger.LogMsg(LogMsg.ENI_FILEIO_ESI_DELETE, path, ex.Message);
+                LogManager.GlobalLogger.LogMsg(LogMsg.EWrnDeletingEsiFileFailed, path, ex.Message);
             }
 
             return false;
@@ -336,7 +336,7 @@ namespace EcEniEngine
             }
             catch (Exception ex)
             {
-                LogManager.GlobalLogger.LogMsg(LogMsg.ENI_FILEIO_ESI_COPY, sourceFileName, ex.Message);
+                LogManager.GlobalLogger.LogMsg(LogMsg.EWrnExportingEsiFileFailed, sourceFileName, ex.Message);
             }
 
             return false;
@@ -357,7 +357,7 @@ namespace EcEniEngine
             }
             catch (Exception e)
             {
-                LogManager.GlobalLogger.LogMsg(LogLevel.Debug, e.Message);
+                LogManager.GlobalLogger.LogMsg(LogLevel.EDebug, e.Message);
             }
             return false;       
         }
@@ -415,7 +415,7 @@ namespace EcEniEngine
             }
             catch (Exception ex)
             {
-                LogManager.GlobalLogger.LogMsg(LogMsg.ENI_EMI_DELETE, path, ex.Message);
+                LogManager.GlobalLogger.LogMsg(LogMsg.EWrnDeletingEmiFileFailed, path, ex.Message);
             }
 
             return false;

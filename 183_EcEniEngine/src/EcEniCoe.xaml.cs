@@ -7,29 +7,6 @@ using DraneZa.Logger;
 
 namespace EcEniEngine
 {
-    /// <summary> Helper class to retreive string representations of the CoE access flags </summary>
-    public static class EcEniCoeOdAccessFlagsHelper
-    {
-        /// <summary> Returns readable access rights </summary>
-        /// <param name="input">CoE access flags</param>
-        /// <returns>Readable string with access rights. E.q. "RW" for read/write access.</returns>
-        public static string GetName(this EcEniCoeOdAccessFlags input)
-        {
-            // Only the three plain access values have labels. Any other or combined flag value
-            // falls through to "--".
-            switch (input)
-            {
-                case EcEniCoeOdAccessFlags.EReadOnly:
-                    return "RO";
-                case EcEniCoeOdAccessFlags.EWriteOnly:
-                    return "WO";
-                case EcEniCoeOdAccessFlags.EReadWrite:
-                    return "RW";
-                default: return "--";
-            }
-        }
-    }
-
     /// <summary> Provides helper methods to convert CoE OD data types from and to their names </summary>
     /// <example>
     /// Parse an OD datatype:<code>

@@ -801,7 +801,7 @@ namespace EcEniEngine
                     {
                         if (tryOnly)
                         {
-                            ConfigDevice.EniEngine.Notify(EcEniEngineCode.EErrDuplicatePdoEntryWasFound, new object[] { slave.Type, pdo.Name, entry.Index, entry.Subindex.GetValueOrDefault() });
+                            ConfigDevice.EniEngine.Notify(EcEniEngineCode.EWrnDuplicatePdoEntry, new object[] { slave.Type, pdo.Name, entry.Index, entry.Subindex.GetValueOrDefault() });
                             return true;
                         }
 
@@ -1908,7 +1908,7 @@ namespace EcEniEngine
                     if (parentIndex >= subSlaves.Count) continue;
 
                     parentSlave = subSlaves[parentIndex];
-                    parentTreePortIdx = EcEniEngine.EniGenerator.EcEniPortUtility.MapPortIdxEsi2Node((int)firstSubDevice.PreviousPortNo.Value);
+                    parentTreePortIdx = EcEniPortUtility.MapPortIdxEsi2Node((int)firstSubDevice.PreviousPortNo.Value);
                     if (parentTreePortIdx < 0) continue;
                 }
 

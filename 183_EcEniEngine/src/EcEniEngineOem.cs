@@ -1,5 +1,5 @@
 using DraneZa;
-using EcEniEngineApp;
+using static EcEniEngine.EcEniEngineApp;
 using System.Security.Cryptography;
 using EcEniEngine.EniGenerator;
 

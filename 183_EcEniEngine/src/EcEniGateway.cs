@@ -355,7 +355,7 @@ namespace EcEniEngine
             return false;
         }
 
-        internal void NotifyObjectChanged(EObjectType type, object[] data)
+        internal void NotifyObjectChanged(EObjectType type, params object[] data)
         {
             if (DisableNotifyObjectChanged)
                 return;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using EcEniEngine.Resources;
 
 namespace EcEniEngine
 {
@@ -177,7 +176,7 @@ namespace EcEniEngine
 			// OdSubIndex 5 ties the load action to the "IODD File" sub-entry, the fifth one added
 			// in ReadOdEntries.
 			var odActions = new List<EcEniGatewayDevice.OdAction>(new EcEniGatewayDevice.OdAction[] {
-				{ new EcEniGatewayDevice.OdAction(){ Name = EcEniGatewayDevice.EGatewayAction.ELoadModuleDataFile, OdIndex = 0x8000, OdSubIndex = 5, AddInfo = new Dictionary<String, String> { {"Name", "IODD"}, {"Extensions", "*.xml"}}} },
+				new EcEniGatewayDevice.OdAction(){ Name = EcEniGatewayDevice.EGatewayAction.ELoadModuleDataFile, OdIndex = 0x8000, OdSubIndex = 5, AddInfo = new Dictionary<String, String> { {"Name", "IODD"}, {"Extensions", "*.xml"}}},
 			});
 			return (odActions.ToArray());
 		}

@@ -178,13 +178,13 @@ namespace EcEniEngine
             var isRw = esiAccess.AccessFlags == EcInfoOdAccessFlags.ERw || esiAccess.AccessFlags == EcInfoOdAccessFlags.ERo;
             // With a restriction such as PreOp, an ERw entry becomes EReadOnly or ENoAccess in Op,
             // depending on the read restriction.
-            if (esiAccess.ReadRestrictions != EcInfoOdAccessRestrictions.None)
+            if (esiAccess.ReadRestrictions != EcInfoOdAccessRestrictions.ENoRestrictions)
             {
                 isRw &= canRead;
             }
 
             var isWrw = esiAccess.AccessFlags == EcInfoOdAccessFlags.ERw || esiAccess.AccessFlags == EcInfoOdAccessFlags.EWo;
-            if (esiAccess.WriteRestrictions != EcInfoOdAccessRestrictions.None)
+            if (esiAccess.WriteRestrictions != EcInfoOdAccessRestrictions.ENoRestrictions)
             {
                 isWrw &= canWrite;
             }

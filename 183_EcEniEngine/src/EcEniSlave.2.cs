@@ -10,8 +10,6 @@ using EcEniEngine.Xml.Esi;
 using System.Xml.XPath;
 using System.Xml;
 using EcEniEngine;
-using EcEniEngine.Xml.Esi.Base;
-using EcEniEngine.Xml.Esi.DataType;
 using System.Collections.ObjectModel;
 
 namespace EcEniEngine
@@ -166,7 +164,7 @@ namespace EcEniEngine
 
             public static EcEsiConfigSlave LoadNoCache(EcEsiConfigDevice device, byte[] bytes)
             {
-                EcEsiFile esiFile = new EcEsiFile();
+                Xsd.Esi.EcEsiFile esiFile = new Xsd.Esi.EcEsiFile();
                 return esiFile.Load(device, bytes, true);
             }
 
@@ -202,7 +200,7 @@ namespace EcEniEngine
             {
                 using (MemoryStream ms = new MemoryStream())
                 {
-                    EcEsiFile esiFile = new EcEsiFile();
+                    Xsd.Esi.EcEsiFile esiFile = new Xsd.Esi.EcEsiFile();
                     if (!esiFile.Save(esiSlave, ms, true, compress)) return null;
                     return ms.ToArray();
                 }

@@ -301,8 +301,8 @@ namespace EcEniEngine {
                     subEntry.Name = eniOdEntry.Name;
                     subEntry.SubIndex = eniOdEntry.SubIndex;
                     subEntry.Value = EcTypeConverter.ConvertOdEntryValue(eniOdEntry, eniOdEntry.Value);
-                    subEntry.MinValue = eniOdEntry.MinValue.Type != EcEniOdDataType.EUndefined ? EcTypeConverter.ConvertOdEntryValue(eniOdEntry, eniOdEntry.MinValue) : null;
-                    subEntry.MaxValue = eniOdEntry.MinValue.Type != EcEniOdDataType.EUndefined ? EcTypeConverter.ConvertOdEntryValue(eniOdEntry, eniOdEntry.MaxValue) : null;
+                    subEntry.MinValue = eniOdEntry.MinValue.Type != EcEniOdDataType.EUnknown ? EcTypeConverter.ConvertOdEntryValue(eniOdEntry, eniOdEntry.MinValue) : null;
+                    subEntry.MaxValue = eniOdEntry.MinValue.Type != EcEniOdDataType.EUnknown ? EcTypeConverter.ConvertOdEntryValue(eniOdEntry, eniOdEntry.MaxValue) : null;
                     subEntry.Unit = UnitHelper.ConvertUnit(eniOdEntry.Unit);
                     subEntry.EnumValues = EcTypeConverter.ConvertEnumConstants(eniOdEntry);
                     subEntry.ValueAsString = EcTypeConverter.ConvertOdEntryToString(eniOdEntry);
@@ -1218,7 +1218,7 @@ namespace EcEniEngine {
                 CompleteAccess = initCmd.CompleteAccess,
                 Id = initCmd.Id,
             };
-            foreach (ETransition type in initCmd.Transition) {
+            foreach (EcEniSlaveInitCmd.ETransition type in initCmd.Transition) {
                 newInit.Transition.Add((EcTransitionType)type);
             }
 
@@ -1251,7 +1251,7 @@ namespace EcEniEngine {
             initCmdXml.CompleteAccess = initCmd.CompleteAccess;
             initCmdXml.Id = initCmd.Id;
             initCmdXml.Transition.Clear();
-            foreach (ETransition type in initCmd.Transition) {
+            foreach (EcEniSlaveInitCmd.ETransition type in initCmd.Transition) {
                 initCmdXml.Transition.Add((EcTransitionType)type);
             }
             Slave.Device.UpdateDependencies();

@@ -182,7 +182,7 @@ namespace EcEniEngine
             foreach (var kvp in orgCoeIndices)
             {
                 // find corresponding slotToIndex entry
-                var stp = slotToIndexList.FirstOrDefault(m => m.SlotNr == slotNr && m.DependOn == (kvp.Value.DependOnSlot ? EcConfigSlotModulePairList.SlotToIndex.EDependOn.Slot : EcConfigSlotModulePairList.SlotToIndex.EDependOn.Module));
+                var stp = slotToIndexList.FirstOrDefault(m => m.SlotNr == slotNr && m.DependOn == (kvp.Value.DependOnSlot ? EcConfigSlotModulePairList.SlotToIndex.EDependOn.ESlot : EcConfigSlotModulePairList.SlotToIndex.EDependOn.EGroup));
                 if (stp == null)
                     continue;
 
@@ -415,8 +415,8 @@ namespace EcEniEngine
                 foreach (var kvp in orgCoeIndices)
                 {
                     // find corresponding slotToIndex entry
-                    var srcStp = srcSlotToIndexList.FirstOrDefault(m => m.SlotNr == src.Nr && m.DependOn == (kvp.Value.DependOnSlot ? EcConfigSlotModulePairList.SlotToIndex.EDependOn.Slot : EcConfigSlotModulePairList.SlotToIndex.EDependOn.Module));
-                    var dstStp = dstSlotToIndexList.FirstOrDefault(m => m.SlotNr == dst.Nr && m.DependOn == (kvp.Value.DependOnSlot ? EcConfigSlotModulePairList.SlotToIndex.EDependOn.Slot : EcConfigSlotModulePairList.SlotToIndex.EDependOn.Module));
+                    var srcStp = srcSlotToIndexList.FirstOrDefault(m => m.SlotNr == src.Nr && m.DependOn == (kvp.Value.DependOnSlot ? EcConfigSlotModulePairList.SlotToIndex.EDependOn.ESlot : EcConfigSlotModulePairList.SlotToIndex.EDependOn.EGroup));
+                    var dstStp = dstSlotToIndexList.FirstOrDefault(m => m.SlotNr == dst.Nr && m.DependOn == (kvp.Value.DependOnSlot ? EcConfigSlotModulePairList.SlotToIndex.EDependOn.ESlot : EcConfigSlotModulePairList.SlotToIndex.EDependOn.EGroup));
                     if (srcStp == null || dstStp == null)
                         continue;
 

@@ -207,7 +207,7 @@ namespace EcEniEngine
             Slave.SlaveConfig.Information.SmWatchdog = settings.SmWatchdog;
 
             // Only two stored states can result from this line, EPolling or EInterrupt.
-            Slave.SlaveConfig.Settings.MailboxStateMode = settings.MailboxPollingMode ? EniGenerator.EcMboxStateModeType.EPolling : EniGenerator.EcMboxStateModeType.EInterrupt;
+            Slave.SlaveConfig.Settings.MailboxStateMode = settings.MailboxPollingMode ? EniGenerator.EcMboxStateModeType.EPolling : EniGenerator.EcMboxStateModeType.EMboxState;
             Slave.SlaveConfig.Settings.MailboxPollPeriod = settings.MailboxPollingPeriod;
 
             Slave.SlaveConfig.Settings.MailBoxInputSize = settings.MailBoxInputSize;

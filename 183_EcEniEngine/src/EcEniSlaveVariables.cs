@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using EcEniEngine.EniGenerator;
-using Logger = DraneZa.Logger;
 
 namespace EcEniEngine
 {

@@ -8,8 +8,6 @@ using System.Xml.Schema;
 using System.Xml.XPath;
 using EcEniEngine.Xml.Esi;
 using DeviceRow = EcEniEngine.EcEsiCacheDb.DeviceRow;
-using PhysicsRow = EcEniEngine.EcEsiCacheDb.PhysicsRow;
-using SyncManRow = EcEniEngine.EcEsiCacheDb.SyncManRow;
 using GroupRow = EcEniEngine.EcEsiCacheDb.GroupRow;
 using VendorRow = EcEniEngine.EcEsiCacheDb.VendorRow;
 using FileRow = EcEniEngine.EcEsiCacheDb.FileRow;

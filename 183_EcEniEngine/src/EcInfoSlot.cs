@@ -8,20 +8,6 @@ using System.Xml;
 namespace EcEniEngine
 {
     /// <summary>
-    /// Tree view presentation of a slot.
-    /// </summary>
-    /// <exclude />
-    internal enum EcTreeviewType : uint
-    {
-        /// <summary>
-        /// ESlotgroup is 0, so it is both the default value and the fallback for unknown names.
-        /// </summary>
-        ESlotgroup = 0,
-        ESlot = 1,
-        EPdo = 2
-    };
-
-    /// <summary>
     /// Helper class for EcTreeviewType to provide conversion from type to string and vice versa.
     /// </summary>
     /// <exclude />

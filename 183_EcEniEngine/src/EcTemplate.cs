@@ -1,6 +1,5 @@
 using System.CodeDom;
 using System.CodeDom.Compiler;
-using EcEniEngine.Pack;
 
 namespace EcEniEngine
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Schema;
 
-using EcEni;
 
 namespace EcEniEngine
 {
@@ -34,58 +33,8 @@ namespace EcEniEngine
         EUnknown
     }
 
-    internal enum EcPortNumber:int
-    {
-        EPortUndef,
-        EPortA,
-        EPortB,
-        EPortC,
-        EPortD
-    }
 
-    internal enum EcVersionCheckType : int
-    {
-        ENone,
-        EEq,
-        ELwEq,
-        EHwEq,
-        EEqOrG,
-        ELwEqHwEqOrG,
-        EHwEqLwEqOrG
-    }
 
-    internal enum EcSyncManagerType : int
-    {
-        EUndefined,
-        EMboxOut,
-        EMboxIn,
-        EOutputs,
-        EInputs,
-    }
-
-    internal enum EcFmmuType : int
-    {
-        EUndefined,
-        EOutputs,
-        EInputs,
-        EMboxstate
-    }
-
-    internal enum EcPdoType:int
-    {
-        EInput,
-        EOutput,
-        EBoth,
-        ESafetyParaMapping
-    ,
-    }
-
-    internal enum EcTreeviewType : int
-    {
-        ESlotgroup,
-        ESlot,
-        EPdo
-    }
 
     internal interface IEcInfoInitCommand
     {
@@ -94,47 +43,6 @@ namespace EcEniEngine
         byte[] Data { get; set; }
         string Comment { get; set; }
         string Type { get; }
-    }
-
-    internal enum ECmdId : int
-    {
-        EUndefined,
-        EPdLogical,
-        EPdFixed,
-        EDcRecvTime,
-        EDcSystemTime1,
-        EDcSystemTime2,
-        EDcSystemTimeDifference,
-        EAlStatus,
-        EMboxState,
-        ETraceData
-    }
-
-    internal enum EcCommandType : int
-    {
-        ENop,
-        EAprd,
-        EApwr,
-        EAprw,
-        EFprd,
-        EFpwr,
-        EFprw,
-        EBrd,
-        EBwr,
-        EBrw,
-        ELrd,
-        ELwr,
-        ELrw,
-        EArmw,
-        EFrmw
-    }
-
-    internal enum EcPdoEntrySwapDataType : int
-    {
-        ENoSwap,
-        ESwapHbLb,
-        ESwapHwLw,
-        ESwapBoth
     }
 
     internal enum EcRequiresType : int
@@ -154,78 +62,6 @@ namespace EcEniEngine
         EFprd
 	}
 
-    internal enum EcMboxStateModeType : int
-    {
-        EMboxState,
-        EPolling
-    }
-
-    /// <summary>
-    /// These indices start at port D, not port A, so they do not line up with EcPortNumber or
-    /// EcEniPort.
-    /// </summary>
-    internal enum EcEniPortIdx : int
-    {
-        EPortDIdx,
-        EPortBIdx,
-        EPortCIdx
-    }
-
-    /// <summary>
-    /// Explicit values, including -1 for undefined, mean these cannot be cast to or from
-    /// EcPortNumber directly.
-    /// </summary>
-    internal enum EcEniPort : int
-    {
-        EPortUndef = -1,
-        EPortA = 10,
-        EPortB = 11,
-        EPortC = 12,
-        EPortD = 13,
-        EPortBackplane = 187
-    }
-
-    internal enum EcEniPortPhysics : int
-    {
-        EUnused,
-        EEbus,
-        EEthernet,
-        EBackplane,
-        EHotConnect
-    }
-
-    public enum EcInfoOdCategory : int
-    { 
-        EOptional,
-        EMandatory,
-        EConditional
-    }
-
-    public enum EcInfoOdAccessFlags : int
-    {
-        ERo,
-        ERw,
-        EWo
-    }
-
-    public enum EcInfoOdPdoMapping : int
-    {
-        ENone,
-        ETxPdo,
-        ERxPdo,
-        ETxOrRxPdo
-    }
-
-    public enum EcInfoOdAccessRestrictions : int
-    {
-        ENoRestrictions,
-        EPreOp,
-        EPreOpSafeOp,
-        EPreOpOp,
-        ESafeOp,
-        ESafeOpOp,
-        EOp
-    }
 
     internal enum EcInfoProfileId : int
     {
@@ -378,28 +214,6 @@ namespace EcEniEngine
 	{
         IEcInfoInitCommand GetInformation();
 	}
-
-    /// <summary>
-    /// Value 3 is not defined; casting 3 gives an unnamed value rather than EUnknown.
-    /// </summary>
-    internal enum EEoeFrameType : int
-    {
-        EUnknown = -1,
-        EFragmentRequest = 0,
-        ETimestampResponse = 1,
-        EIpParameterRequest = 2,
-        ESetMacAddressFilterRequest = 4,
-    }
-
-    /// <summary>
-    /// Each member is the start address of a two-byte register, as the trailing comments give.
-    /// </summary>
-    internal enum EcEscReg : UInt16
-    {
-        EAlControl = 0x0120,			// AL Control (0x0120 - 0x0121)
-        EAlStatus = 0x0130,			// AL Status (0x0130 - 0x0131)
-        EAlStatusCode = 0x0134,			// AL Status Code (0x0134 - 0x0135)
-    }
 
     /// <summary>
     /// Bit values are combined with bitwise OR by EcSoeIdnDataBlock.EncodeInternal and tested with

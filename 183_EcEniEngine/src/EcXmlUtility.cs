@@ -11,7 +11,7 @@ using EcEniEngine.Xml.Esi;
 
 namespace EcEniEngine
 {
-    public class EcXmlUtility
+    public static class EcXmlUtility
     {
         public enum EOsPlatform
         {
@@ -22,7 +22,7 @@ namespace EcEniEngine
         }
 
 
-        public static string ToHexBinary(byte[] data)
+        public static string ToHexBinary(this byte[] data)
         {
             if (data == null)
             {
@@ -41,7 +41,7 @@ namespace EcEniEngine
         /// </summary>
         /// <param name="val">Number ot convert to String</param>
         /// <returns>String with hexadecimal number</returns>
-        public static string ToHexDec(uint val)
+        public static string ToHexDec(this uint val)
         {
             string retStr = "#x" + val.ToString("x");
             return retStr;

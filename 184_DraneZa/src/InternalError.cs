@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using DraneZa.Logger;
 
-namespace DraneZa
+namespace DraneZa.Logger
 {
     /// <summary>
     /// Derives from ArgumentException so callers that catch argument errors also catch internal

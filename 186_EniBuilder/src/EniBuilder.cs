@@ -1,4 +1,5 @@
 using System.IO;
+using PelreLin.DranoVel.Network.EtherCAT;
 
 namespace EniBuilder
 {

@@ -170,25 +170,25 @@ namespace EniBuilder
             switch (code)
             {
                 case 0:
-                    EniBuilder.Instance.Logger.LogMsg(Logger.LogLevel.Debug, "EniEngine: " + string.Format(
+                    EniBuilder.Instance.Logger.LogMsg(Logger.LogLevel.EDebug, "EniEngine: " + string.Format(
                         EcEniEngineCodeHelper.GetName(code), args));
                     break;
                 default:
                     if ((int)code >= 200
                         && (int)code < 300)
                     {
-                        EniBuilder.Instance.Logger.LogMsg(Logger.LogLevel.Info, "EniEngine: " + string.Format(
+                        EniBuilder.Instance.Logger.LogMsg(Logger.LogLevel.EInfo, "EniEngine: " + string.Format(
                             EcEniEngineCodeHelper.GetName(code), args));
                         break;
                     }
                     if ((int)code >= 300
                         && (int)code < 400)
                     {
-                        EniBuilder.Instance.Logger.LogMsg(Logger.LogLevel.Warning, "EniEngine: " + string.Format(
+                        EniBuilder.Instance.Logger.LogMsg(Logger.LogLevel.EWarn, "EniEngine: " + string.Format(
                             EcEniEngineCodeHelper.GetName(code), args));
                         break;
                     }
-                    EniBuilder.Instance.Logger.LogMsg(Logger.LogLevel.Error, "EniEngine: " + string.Format(
+                    EniBuilder.Instance.Logger.LogMsg(Logger.LogLevel.EError, "EniEngine: " + string.Format(
                         EcEniEngineCodeHelper.GetName(code), args));
                     // Only codes of 400 and above, or those outside the named ranges, add to the
                     // error count that makes Startup stop after device generation.

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Xml.XPath;
 
 using EcEniEngine;
+using EcEniEngine.Xml.Ebi;
 using static EcEniEngine.EcEniSlaveInitCmd;
 using DraneZa.Logger;
 

@@ -5,9 +5,9 @@ using System.IO;
 using System.Linq;
 using System.Text;
 
+using Ionic;
 using Ionic.Zip;  // library source: http://dotnetzip.codeplex.com/releases/view/36436
 
-using Delta;
 using PelreLin.DranoVel.Security.Cryption;
 
 namespace PelreLin.DranoVel.Security.Zip 
@@ -369,7 +369,7 @@ namespace PelreLin.DranoVel.Security.Zip
             FileSelector fileSelector = new FileSelector("*.*", true);
             // In Entire mode, files are selected recursively under the folder in cfg.Selection;
             // otherwise the explicit cfg.ZipFiles list is used.
-            foreach (string filename in (cfg.ZipType == ZipAll.Entire) ? fileSelector.SelectFiles(entrySelect, true) : cfg.ZipFiles.AsReadOnly())
+            foreach (string filename in (cfg.ZipType == ZipType.Entire) ? fileSelector.SelectFiles(entrySelect, true) : cfg.ZipFiles.AsReadOnly())
             {
                 if (extensions.Length == 0 || !extensions.Any(ext => filename.EndsWith(ext)))
                 {

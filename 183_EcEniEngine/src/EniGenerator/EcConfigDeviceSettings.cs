@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 
-using EcEniEngine.EniGenerator.Helpers;
-using R = DraneZa.Resource;
 
 namespace EcEniEngine.EniGenerator
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using R = DraneZa.Resource;
 
 namespace EcEniEngine.EniGenerator
 {

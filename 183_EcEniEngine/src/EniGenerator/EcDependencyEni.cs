@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;
-using EcEniEngine.Resources.DraneZaCS;
 
 namespace EcEniEngine.EniGenerator
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Schema;
-using EcEniEngine.ExternalXml;
 
 namespace EcEniEngine.EniGenerator
 {

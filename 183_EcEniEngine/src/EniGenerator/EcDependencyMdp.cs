@@ -524,7 +524,7 @@ namespace EcEniEngine.EniGenerator
                 // and start pdo adjustment _after_ the first sm (lookup for SM2 and SM3).
                 // However, since we are not able to apply drag & drop for CAN slots in TC2, we can revert the pdo types
                 // in the path above. This simplification is legal, because sm assignments are _fixed_ on masters and not dynamic.
-                eniEngine.Notify(type == EcPdoType.EOutput ? EcEniEngineCode.EErrNoInputsFoundInMdpSm : EcEniEngineCode.EErrNoOutputsFoundInMdpSm, Configuration.Settings.PhysAddr);
+                eniEngine.Notify(type == EcPdoType.EOutput ? EcEniEngineCode.EErrCreateAlignPdoUndefInSyncMgr : EcEniEngineCode.EErrCreateAlignPdoUndefOutSyncMgr, Configuration.Settings.PhysAddr);
                 // Null tells AlignPdoGroups to add no padding for this group.
                 return null;
             }

@@ -1244,7 +1244,7 @@ namespace EcEniEngine.EniGenerator
 
             // Check if the scanned slave is able to provide mailbox communication and the Slaves.Config.Settings.xml file doesn't state mailbox polling
             if (Mailbox != null &&
-                Configuration.Settings.MailboxStateMode == EcMailboxStateModeType.Fmmu &&
+                Configuration.Settings.MailboxStateMode == EcMboxStateModeType.EMboxState &&
                 fmmu.Type == EcFmmuType.EMboxstate)
             {
                 // The status bit address is a bit offset, moved up by 0x48000000 bits. The start
@@ -1343,7 +1343,7 @@ namespace EcEniEngine.EniGenerator
                 // a zero physical start and length, and with the SM flag clear.
                 if (smIdx == -1)
                 {
-                    eeniEngineApp.Notify(fmmu.Type == EcFmmuType.EOutputs ? EcEniEngineCode.EWrnNoSyncMgrForFmmuOut : EcEniEngineCode.EWrnNoSyncMgrForFmmuIn, Configuration.Settings.PhysAddr);
+                    eeniEngineApp.Notify(fmmu.Type == EcFmmuType.EOutputs ? EcEniEngineCode.EWrnOutSyncMgrNotDef : EcEniEngineCode.EWrnInSyncMgrNotDef, Configuration.Settings.PhysAddr);
                 }
             }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EcEniEngine.Xml.Eni;
 using System.Xml.Serialization;
 using System.Xml;
 using Pdo = EcEniEngine.Xml.Eni.EcEniPdo;
@@ -11,6 +10,8 @@ using EcEniEngine.Xml.Esi;
 
 namespace EcEniEngine.EniGenerator
 {
+    using EcEniEngine.Xml.Eni;
+
     internal class EcEniFileGenerator
     {
         /// <summary>

@@ -31,7 +31,7 @@ namespace EcEniEngine.EniGenerator
 
         public static string GetName(this EcEniPortPhysics input)
         {
-            DraneZa.Logger.InternalError.AssertArgument((input >= EcEniPortPhysics.EUsed) && (input <= EcEniPortPhysics.EEmergency),
+            DraneZa.Logger.InternalError.AssertArgument((input >= EcEniPortPhysics.EUnused) && (input <= EcEniPortPhysics.EHotConnect),
                                                             "GetName: Unknown port physics!");
             switch (input)
             {
@@ -50,7 +50,7 @@ namespace EcEniEngine.EniGenerator
 
         public static char GetId(this EcEniPortPhysics input)
         {
-            DraneZa.Logger.InternalError.AssertArgument((input >= EcEniPortPhysics.EUsed) && (input <= EcEniPortPhysics.EEmergency),
+            DraneZa.Logger.InternalError.AssertArgument((input >= EcEniPortPhysics.EUnused) && (input <= EcEniPortPhysics.EHotConnect),
                 "GetId: Unknown port physics!");
             switch (input)
             {

@@ -1,4 +1,3 @@
-using EcEniEngine.EniGenerator.Base.Fileformats;
 using EcEniEngine.Xml.Esi;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EcEniEngine.EniGenerator.Configuration.EniGen.Utils;
 using DraneZa;
 using System.Diagnostics;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using EcEniEngine.Helpers;
 
 namespace EcEniEngine.EniGenerator
 {

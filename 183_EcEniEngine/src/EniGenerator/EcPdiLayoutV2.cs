@@ -647,7 +647,7 @@ namespace EcEniEngine.EniGenerator
                 return false;
             }
 
-            if (Configuration.Settings.ProcessImageLayout != EcConfigDeviceSettings.EProcessImageLayout.eProcessImageLayoutDefault)
+            if (Configuration.Settings.ProcessImageLayout != EcConfigDeviceSettings.EProcessImageLayout.EDefaultLayout)
             {
                 return false;
             }

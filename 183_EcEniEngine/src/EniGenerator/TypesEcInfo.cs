@@ -1,6 +1,5 @@
 using EcEniEngine.EniGenerator.Base.Helpers;
 using EcEniEngine.Xml.Esi;
-using EcEniEngine.EniGenerator.Base.Fileformats;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -493,7 +492,7 @@ namespace EcEniEngine.EniGenerator
             {
                 // Mailbox state checking at runtime follows what the ESI mailbox declares; without
                 // a mailbox the settings are left untouched.
-                serInfo.SlaveConfiguration.Settings.MailboxStateMode = Mailbox.MboxStateSupported ? EcMboxStateModeType.ECheckRunMbxState : EcMboxStateModeType.EIgnoreRunMbxState;
+                serInfo.SlaveConfiguration.Settings.MailboxStateMode = Mailbox.MboxStateSupported ? EcMboxStateModeType.EMboxState : EcMboxStateModeType.EPolling;
                 serInfo.SlaveConfiguration.Settings.MboxStateSupported = Mailbox.MboxStateSupported;
             }
             Dc = EcInfoDc.DeserializeXml(serInfo, this);

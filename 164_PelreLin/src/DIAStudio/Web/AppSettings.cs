@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Web
+namespace PelreLin.DranoVel.Web
 {
     using Service;
 
@@ -75,6 +75,16 @@ namespace PelreLin.DIAStudio.Web
         /// <summary>
         /// Gets or sets a value indicating URI of user details API
         /// </summary>
+        /// <summary>
+        /// Gets the application's client id, redirect URL and API scopes for sign-in; the client
+        /// id and redirect URL come from the program's configuration file.
+        /// </summary>
+        public static string CientId = System.Configuration.ConfigurationManager.AppSettings["ClientId"];
+
+        public static string RedirectURL = System.Configuration.ConfigurationManager.AppSettings["RedirectURL"];
+
+        public static string[] Scopes = { ApiScopesString };
+
         public static string UserApiURI = Decryptor.Decrypt("FF8D95AECA18424D8A0AAA360BFEDB7A948B8DA1LN03E94E116923D9F3660DCF850BA8134ADCAE75A0A971C429CEF9CE018472E60A4CA7A");
     }
 }

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Web
+namespace PelreLin.DranoVel.Web
 {
     using System;
     using System.Configuration;

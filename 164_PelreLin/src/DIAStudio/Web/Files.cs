@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Web
+namespace PelreLin.DranoVel.Web
 {
     using System;
     using System.Collections.Generic;
@@ -7,8 +7,8 @@ namespace PelreLin.DIAStudio.Web
     using System.Net.Http.Headers;
     using System.Threading.Tasks;
     using Authentication;
-    using PelreLin.DIAStudio.Web.Interface;
-    using global::DIAStudio.Web.Common;
+    using PelreLin.DranoVel.Web.Interface;
+    using global::PelreLin.DranoVel.Web.Models;
     using Newtonsoft.Json;
 
     /// <summary>

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DIAStudio.Web.Common;
+using PelreLin.DranoVel.Web.Models;
 
-namespace PelreLin.DIAStudio.Web
+namespace PelreLin.DranoVel.Web
 {
   /// <summary>
   /// Contract for posting to the support forum and reading its topics.

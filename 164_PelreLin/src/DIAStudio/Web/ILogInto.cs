@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 
-namespace PelreLin.DIAStudio.Web
+namespace PelreLin.DranoVel.Web
 {
     /// <summary>
     /// Contract for signing a user in or out for a given client ID.

@@ -1,9 +1,9 @@
-using DIAStudio.Web.Common;
+using PelreLin.DranoVel.Web.Models;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace PelreLin.DIAStudio.Web
+namespace PelreLin.DranoVel.Web
 {
     /// <summary>
     /// Contract for reading user details, subscriptions, bouquets, release notes and server time.

@@ -21,6 +21,8 @@
 
             public string UserName { get; set; }
 
+            public string UserRegion { get; set; }
+
             public byte[] Attachment { get; set; }
 
             public string AttachmentName { get; set; }

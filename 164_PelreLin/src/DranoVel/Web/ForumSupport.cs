@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using DranoVel.Web.Common;
+using PelreLin.DranoVel.Web.Models;
 using Newtonsoft.Json;
 using PelreLin.DranoVel.Web.Interface;
 using PelreLin.DranoVel.Web.Authentication;

@@ -1,5 +1,5 @@
 using PelreLin.DranoVel.Web.Authentication;
-using DranoVel.Web.Common;
+using PelreLin.DranoVel.Web.Models;
 using Microsoft.Identity.Client;
 using Newtonsoft.Json;
 using System;
@@ -186,25 +186,24 @@ namespace PelreLin.DranoVel.Web
 
                 if (useEmbeddedBrowser)
                 {
-                    // The window is created before the MSAL call so that the redirect callbacks
-                    // can close it on either outcome.
+                    // The window is created before the MSAL call and closed when the call ends,
+                    // on either outcome.
                     var embeddedView = new EmbeddedBrowserWindow();
 
-                    result = await app.AcquireTokenInteractive(scopes)
-                        .WithPrompt(Prompt.ForceLogin)
-                        .WithSystemWebViewOptions(new SystemWebViewOptions()
-                        {
-                            BrowserRedirectError = ctx =>
+                    try
+                    {
+                        result = await app.AcquireTokenInteractive(scopes)
+                            .WithPrompt(Prompt.ForceLogin)
+                            .WithSystemWebViewOptions(new SystemWebViewOptions()
                             {
-                                embeddedView.Close();
-                            },
-                            BrowserRedirectSuccess = ctx =>
-                            {
-                                embeddedView.Close();
-                            },
-                            OpenBrowserAsync = OpenWithEmbeddedViewAsync(embeddedView)
-                        })
-                        .ExecuteAsync().ConfigureAwait(false);
+                                OpenBrowserAsync = OpenWithEmbeddedViewAsync(embeddedView)
+                            })
+                            .ExecuteAsync().ConfigureAwait(false);
+                    }
+                    finally
+                    {
+                        embeddedView.Dispatcher.Invoke(embeddedView.Close);
+                    }
                 }
                 else
                 {

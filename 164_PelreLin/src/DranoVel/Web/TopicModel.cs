@@ -6,5 +6,7 @@
         public class TopicModel
         {
             public string Topic { get; set; }
+
+            public int LanguageId { get; set; }
         }
     }

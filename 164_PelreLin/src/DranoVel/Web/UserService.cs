@@ -5,7 +5,7 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using System.Web;
 using System.Net;
-using DranoVel.Web.Common;
+using PelreLin.DranoVel.Web.Models;
 using Newtonsoft.Json;
 using static PelreLin.DranoVel.Web.Authentication.UserManagementAPIToken;
 

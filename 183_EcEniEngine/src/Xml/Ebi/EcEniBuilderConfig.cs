@@ -10,7 +10,6 @@ using EcEniEngine.Xml.Esi;
 using DraneZa.Logger;
 using EcEniEngine.EniGenerator;
 #if _ANDROID_
-using android.util;
 #endif
 
 #if WIN32 && !_MONO_ && !_ANDROID_
@@ -51,7 +50,7 @@ namespace EcEniEngine.Xml.Ebi
         public bool LoadConfiguration(StringReader stringReader, bool ignoreEbiSchema = false)
         {
             var schemaErrorHandler = new EcSchemaErrorHandler();
-            XmlSchemaSet[] xmlSchema = EcEsiCache.Instance.GetSchema(EcEsiCache.ESchemaType.EInput);
+            XmlSchemaSet[] xmlSchema = EcSchema.Instance.GetSchema(EcSchema.ESchemaType.EInput);
 
             foreach (XmlSchemaSet schema in xmlSchema)
             {
@@ -160,7 +159,7 @@ namespace EcEniEngine.Xml.Ebi
         public bool LoadConfiguration(string filename, bool ignoreEbiSchema = false)
         {
             var schemaErrorHandler = new EcSchemaErrorHandler();
-            XmlSchemaSet[] xmlSchema = EcEsiCache.Instance.GetSchema(EcEsiCache.ESchemaType.EInput);
+            XmlSchemaSet[] xmlSchema = EcSchema.Instance.GetSchema(EcSchema.ESchemaType.EInput);
 
             foreach (XmlSchemaSet schema in xmlSchema)
             {

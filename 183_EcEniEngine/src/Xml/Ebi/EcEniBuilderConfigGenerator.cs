@@ -167,7 +167,7 @@ namespace EcEniEngine.Xml.Ebi
                 }
                 else
                 {
-                    cyclicTaskDict["CycleTime"] = cyclicTask.CycleTime.ToString(CultureInfo.CurrentCulture);
+                    cyclicTaskDict["CycleTime"] = cyclicTask.CycleTime?.ToString(CultureInfo.CurrentCulture);
                     cyclicTaskDict["Comment"] = cyclicTask.Comment;
                 }
                 _config.Device.CyclicTasks.Add(cyclicTaskDict);

@@ -1,5 +1,4 @@
 using System.Xml;
-using EcEniEngineApi;
 
 namespace EcEniEngine.Xml.Eni
 {

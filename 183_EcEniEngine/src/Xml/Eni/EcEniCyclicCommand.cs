@@ -1,7 +1,6 @@
 #region using directives
 using System.Collections.Generic;
 using System.Xml;
-using EcEniEngineApi;
 #endregion
 
 namespace EcEniEngine.Xml.Eni

@@ -7,7 +7,6 @@ using System.Xml.Schema;
 using System.Xml.XPath;
 using EcEniEngine.EniGenerator;
 using EcEniEngine.Xml.Esi;
-using EcEniEngineInterface;
 
 namespace EcEniEngine.Xml.Eni
 {
@@ -41,7 +40,7 @@ namespace EcEniEngine.Xml.Eni
         /// <param name="slave"></param>
         /// <param name="eniParserSlave"></param>
         /// <param name="pdoType"></param>
-        private void MergePdos(EcEniSlave slave, EcEniParserSlave eniParserSlave, EcPdoType pdoType)
+        private void MergePdos(EcEniEngine.EcEniSlave slave, EcEniParserSlave eniParserSlave, EcPdoType pdoType)
         {
             EcInfoSlave slaveInformation = slave.SlaveConfig.Information;
             EcConfigSlaveSettings slaveSettings = slave.SlaveConfig.Settings;
@@ -244,8 +243,8 @@ namespace EcEniEngine.Xml.Eni
 
             List<EcEniParserSlave> eniParserSlaveList = eniParser.SlaveList;
             var changedAddresses = new List<uint>();
-            var newSlaveList = new List<EcEniSlave>();
-            var slaveDict = new Dictionary<EcEniParserSlave, EcEniSlave>();
+            var newSlaveList = new List<EcEniEngine.EcEniSlave>();
+            var slaveDict = new Dictionary<EcEniParserSlave, EcEniEngine.EcEniSlave>();
 
             // fetch all slave infos from cache; remember EcSlaves for easy lookup;
             // create EcSlaves also for slaves only found in terminal only settings (used later)
@@ -254,7 +253,7 @@ namespace EcEniEngine.Xml.Eni
                 // First pass: creates every device before any of them are configured, so later
                 // steps (hot-connect counting, copy links) can look up any device through
                 // slaveDict.
-                EcEniSlave slave = EcEniSlave.CreateSlave(_device, eniSlave.VendorId, eniSlave.ProductCode,
+                EcEniEngine.EcEniSlave slave = EcEniEngine.EcEniSlave.CreateSlave(_device, eniSlave.VendorId, eniSlave.ProductCode,
                                                           eniSlave.RevisionNo, null, false);
                 if (EcEniEngineDefaults.ActivateInspectorHandling)
                 {
@@ -317,8 +316,8 @@ namespace EcEniEngine.Xml.Eni
                     // ESsc; with any PDO it is ESafety.
                     slaveSettings.SafetyDeviceType = eniSlave.InputPdoList.Count == 0 &&
                                                      eniSlave.OutputPdoList.Count == 0
-                                                         ? EcConfigSlaveSettings.ESafetyDeviceType.ESsc
-                                                         : EcConfigSlaveSettings.ESafetyDeviceType.ESafety;
+                                                         ? EcConfigSlaveSettings.ESafetyDeviceType.ESafetySlave
+                                                         : EcConfigSlaveSettings.ESafetyDeviceType.ESafetyMaster;
                 }
 
                 // add to list
@@ -334,7 +333,7 @@ namespace EcEniEngine.Xml.Eni
             // assign PDOs
             foreach (EcEniParserSlave eniSlave in eniParserSlaveList)
             {
-                EcEniSlave slave = slaveDict[eniSlave];
+                EcEniEngine.EcEniSlave slave = slaveDict[eniSlave];
                 EcConfigSlaveSettings slaveSettings = slave.SlaveConfig.Settings;
                 EcInfoSlave slaveInformation = slave.SlaveConfig.Information;
 
@@ -551,7 +550,7 @@ namespace EcEniEngine.Xml.Eni
             return true;
         }
 
-        private void OpBuildTree(List<EcEniSlave> slaveList)
+        private void OpBuildTree(List<EcEniEngine.EcEniSlave> slaveList)
         {
             if (slaveList == null)
                 return;

@@ -7,14 +7,14 @@ using System.Xml.Schema;
 using System.Xml.XPath;
 using EcEniEngine.EniGenerator;
 using EcEniEngine.Xml.Esi;
-using EcEniImport;
+using static EcEniEngine.Xml.Eni.EcEniImport;
 
 namespace EcEniEngine.Xml.Eni
 {
     // parser for extended network information file format
     internal class EcEniParser
     {
-        public EcEniFile EniFile { get; private set; }
+        public EcEniEngine.EcEniFile EniFile { get; private set; }
 
         public List<EcEniParserSlave> SlaveList { get; private set; }
         public List<EcEniParserSlave.CopyInfo> CopyInfos { get; private set; }
@@ -30,7 +30,7 @@ namespace EcEniEngine.Xml.Eni
         /// Every list starts empty and the format defaults to EEni, so a parser that reads nothing
         /// still exposes empty lists rather than null ones.
         /// </summary>
-        public EcEniParser(EcEniFile eniFile)
+        public EcEniParser(EcEniEngine.EcEniFile eniFile)
         {
             // A failed argument assertion leaves the object without its lists.
             if (DraneZa.Logger.InternalError.AssertArgument(eniFile != null, "EcEniParser: eniFile is null")) return;
@@ -73,7 +73,7 @@ namespace EcEniEngine.Xml.Eni
             // Collects errors from every schema pass so that, once no schema is left, the stored
             // error can be reported with its line and column.
             var schemaErrorHandler = new EcSchemaErrorHandler();
-            var schemaSets = EcEsiCache.Instance.GetSchema(EcEsiCache.ESchemaType.EConfig);
+            var schemaSets = EcSchema.Instance.GetSchema(EcSchema.ESchemaType.EConfig);
             foreach (var schemaSet in schemaSets)
             {
                 var xmlReaderSettings = new XmlReaderSettings

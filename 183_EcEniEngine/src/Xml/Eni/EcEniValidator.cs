@@ -26,7 +26,7 @@ namespace EcEniEngine.Xml.Eni
         {
             // A throwaway file object is used only to hold what the parser reads; schema checking
             // is turned off.
-            EcEniFile eniFile = new EcEniFile(null, null);
+            EcEniEngine.EcEniFile eniFile = new EcEniEngine.EcEniFile(null, null);
             EcEniParser parser = 
                 new EcEniParser(eniFile)
                     {

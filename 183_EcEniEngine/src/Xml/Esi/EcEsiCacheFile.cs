@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.XPath;
-using Logger = DraneZa.Logger;
 
 namespace EcEniEngine.Xml.Esi
 {
@@ -61,7 +60,7 @@ namespace EcEniEngine.Xml.Esi
 		public List<Device> Devices { get; private set; }
 		public List<string> References { get; private set; }
 
-		private readonly EcEsiSchemaErrorHandler _esiSchemaErrorHandler;
+		private readonly EcSchemaErrorHandler _esiSchemaErrorHandler;
 
 		/// <summary>
 		/// Throws ArgumentNullException when esiEngine is null; Reset later uses it to create the
@@ -72,7 +71,7 @@ namespace EcEniEngine.Xml.Esi
             if (Logger.InternalError.AssertArgument(esiEngine != null, "EcEsiFile: eniEngine is null"))
                 throw new ArgumentNullException("esiEngine");
 			EsiEngine = esiEngine;
-			_esiSchemaErrorHandler = new EcEsiSchemaErrorHandler();
+			_esiSchemaErrorHandler = new EcSchemaErrorHandler();
 		}
 
 		#region Cache file parsing

@@ -6,7 +6,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.XPath;
-using EcEniEngine.XmlIo;
 using DraneZa.Logger;
 
 namespace EcEniEngine.Xml.Esi
@@ -976,7 +975,7 @@ namespace EcEniEngine.Xml.Esi
             }
 
 
-            private readonly EcEsiSchemaErrorHandler _esiSchemaErrorHandler = new EcEsiSchemaErrorHandler();
+            private readonly EcSchemaErrorHandler _esiSchemaErrorHandler = new EcSchemaErrorHandler();
 
             private static readonly EcNodeCache NodeCache = new EcNodeCache();
 

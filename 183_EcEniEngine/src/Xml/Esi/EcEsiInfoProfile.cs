@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Xml;
 using System.Xml.XPath;
 
-using EcEniEngine.Lookups;
 
 namespace EcEniEngine.Xml.Esi
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Xml.XPath;
-using EcEniEngine.XmlResources;
 using DraneZa;
 
 namespace EcEniEngine.Xml.Esi

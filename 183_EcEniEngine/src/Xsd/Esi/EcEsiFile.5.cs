@@ -1,4 +1,3 @@
-using EcEniGeneral;
 using EcEniEngine.Xml;
 using EcEniEngine.Xml.Esi;
 using EcEniEngine.Xsd.Generated;

@@ -38,6 +38,14 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         }
 
         /// <summary>
+        /// The level by its log name ("DBG", "INF", "WRN"; anything else is "ERR").
+        /// </summary>
+        public void SetLogLevel(string logLevel)
+        {
+            Logger.SetLogLevel(LogLevelHelper.Parse(LogLevel.EInfo, logLevel));
+        }
+
+        /// <summary>
         /// Levels not listed in the switch leave the current log level unchanged.
         /// </summary>
         public void SetLogLevel(Level logLevel)

@@ -1,6 +1,6 @@
 using System;
 
-namespace PelreLin.DIAStudio.Web.Authentication {
+namespace PelreLin.DranoVel.Web.Authentication {
     /// <summary>
     /// Process-wide token cache shared by all token client instances; the fields are not
     /// synchronized.

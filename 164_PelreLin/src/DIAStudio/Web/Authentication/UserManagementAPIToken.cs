@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 
-namespace PelreLin.DIAStudio.Web.Authentication
+namespace PelreLin.DranoVel.Web.Authentication
 {
     /// <summary>
     /// Gets and caches a client-credentials access token for the identity resource used by the user

@@ -1,9 +1,9 @@
 using System.Threading.Tasks;
-using DIAStudio.Web.Common;
+using PelreLin.DranoVel.Web.Models;
 using System.Net.Http;
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.Web.Interface
+namespace PelreLin.DranoVel.Web.Interface
 {
     /// <summary>
     /// Contract for resolving app IDs and reporting app usage and heartbeats.

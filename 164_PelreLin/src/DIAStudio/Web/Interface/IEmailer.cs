@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Net.Mail;
 using System.Threading.Tasks;
-using DIAStudio.Web.Common;
+using PelreLin.DranoVel.Web.Models;
 
-namespace PelreLin.DIAStudio.Web.Interface
+namespace PelreLin.DranoVel.Web.Interface
 {
   /// <summary>
   /// Contract for sending e-mail; the int result comes back from the implementation.

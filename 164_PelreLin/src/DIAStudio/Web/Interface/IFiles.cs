@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
-using DIAStudio.Web.Common;
+using PelreLin.DranoVel.Web.Models;
 
-namespace PelreLin.DIAStudio.Web.Interface
+namespace PelreLin.DranoVel.Web.Interface
 {
     /// <summary>
     /// Contract for listing, downloading, sharing and uploading user files on storage.

@@ -1,6 +1,6 @@
-using DIAStudio.Web.Common;
-using PelreLin.DIAStudio.Web.Authentication;
-using PelreLin.DIAStudio.Web.Interface;
+using PelreLin.DranoVel.Web.Models;
+using PelreLin.DranoVel.Web.Authentication;
+using PelreLin.DranoVel.Web.Interface;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -8,7 +8,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
-namespace PelreLin.DIAStudio.Web.Service
+namespace PelreLin.DranoVel.Web.Service
 {
     /// <summary>
     /// Client for the rating endpoints of the user API; every call gets a bearer token from

@@ -1,5 +1,5 @@
 using PelreLin.DranoVel.Web.Interface;
-using DranoVel.Web.Common;
+using PelreLin.DranoVel.Web.Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using DranoVel.Web.Common;
+using PelreLin.DranoVel.Web.Models;
 using System;
 using System.Collections.Generic;
 using System.IO;

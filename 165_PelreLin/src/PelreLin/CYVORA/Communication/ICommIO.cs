@@ -15,9 +15,8 @@ namespace PelreLin.CYVORA.Communication
         int CheckSumOffset { get; set; }
         byte[] Send(byte[] data);
         byte[] Send(List<byte> data);
-        (Status, byte[]) Recv(int readSize, int calcCheckSumStartIndex, int calcCheckSumEndIndex);
-        (Status, byte[]) Recv(int readSize);
-        (Status, byte[]) RawToServiceData(Status status, byte[] rawData);
+        (Status status, byte[] readBuf) Recv(int readSize);
+        (Status status, byte[] serviceData) RawToServiceData(Status status, byte[] rawData);
         Status SendAndRecv(byte[] sendData, int readSize, out byte[] readBuf, int delayAfterSend = 0, int readPollingDelay = 0);
         /// <summary>
         /// This overload also returns the framed bytes that were actually sent.

@@ -259,7 +259,7 @@ namespace PelreLin.CYVORA.Communication
         /// This allocates a fresh buffer of readSize bytes; on a short read the unfilled tail stays
         /// zero.
         /// </summary>
-        public (Status, byte[]) Recv(int readSize, int pollingDelay = 0)
+        public (Status status, byte[] readBuf) Recv(int readSize, int pollingDelay = 0)
         {
             byte[] buf = new byte[readSize];
             var status = Recv(ref buf, readSize, pollingDelay);

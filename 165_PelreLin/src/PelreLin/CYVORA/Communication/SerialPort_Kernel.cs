@@ -6,7 +6,9 @@ using System.Runtime.InteropServices;
 using System.Threading;
 
 using PInvokeSerialPort;
-using static PInvokeSerialPort.Win32PInvoke;
+using PInvokeSerialPort.Win32PInvoke;
+using static PInvokeSerialPort.Win32PInvoke.Win32Com;
+using Handshake = System.IO.Ports.Handshake;
 
 
 
@@ -321,7 +323,9 @@ namespace PelreLin.CYVORA.Communication
 					if (readSize == 0)
 						readSize = BytesToRead;
 
-					return Recv(ref readBuf, readSize, readPollingDelay);
+					var received = Recv(readSize, readPollingDelay);
+					readBuf = received.readBuf;
+					return received.status;
 				}
 			}
 			else

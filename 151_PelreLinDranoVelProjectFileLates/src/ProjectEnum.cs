@@ -1,0 +1,262 @@
+namespace PelreLin.DranoVel.ProjectFile.Latest
+{
+    // The kinds that the project files store by name. Where a part above has an enum of the same
+    // name that it converts these to, the members follow it in the same order.
+
+    public enum ProductClassCode : byte
+    {
+        Plc = 1,
+        Tc = 2,
+        Solradex = 3,
+        Hmi = 4,
+        Tp = 5,
+        Vfd = 6,
+        Dpq = 7,
+        Ies = 8,
+        Dmv = 9,
+        Gmc = 10,
+        Dpm = 11,
+        Pac = 12,
+        Unknown = 255
+    }
+
+    public enum HWProductFunction
+    {
+        CPU,
+        DIO,
+        AIO,
+        NIO,
+        MIO,
+        PIO,
+        TIO,
+        RIO,
+        MBD,
+        EBD,
+        PMBD,
+        PWR,
+        MIO_CPU,
+        Comm_Card,
+        ACServoDrive,
+        Inverter,
+        Unknown
+    }
+
+    public enum DUMMY_MODULE_TYPE
+    {
+        ADD_POWER_ICON = 0,
+        ADD_MODULE_ICON,
+        ADD_RACK_ICON,
+        NOT_DUMMY,
+    }
+
+    public enum CfgFieldbusType
+    {
+        CANOpen = 0x00,
+        EIP = 0x01,
+        DeviceNet = 0x02,
+        UnKnown = 0x03
+    }
+
+    public enum FieldbusType
+    {
+        CANopen,
+        DeviceNet,
+        DmcNet,
+        EtherCAT,
+        EtherNetIP,
+        Modbus,
+        ModbusTcp,
+        ProfiBus,
+        Profinet,
+        SensorNetwork,
+        UnKnown
+    }
+
+    public enum InterfaceType
+    {
+        COM,
+        Ethernet,
+        MII,
+        USB,
+        CAN,
+        FunctionCardSlot,
+        IO_Link
+    }
+
+    public enum ConnectorInterfaceType
+    {
+        ETHERNET = 0,
+        SERIAL_PORT = 1,
+        COMMGR = 2
+    }
+
+    public enum ProtocolType
+    {
+        Modbus_RTU,
+        Modbus_ASCII,
+        Modbus_TCP,
+        EthernetIP,
+        Custom_Protocol,
+        COMMGR_RTU
+    }
+
+    public enum ElectronicKeying
+    {
+        DISABLE_KEYING = 0,
+        COMPATIABLE_KEYING = 1,
+        EXACT_MATCH = 2
+    }
+
+    public enum Multicast
+    {
+        MULTICAST = 0,
+        POINT_TO_POINT = 1
+    }
+
+    public enum PortSegmentStatus
+    {
+        IsNotPortSegment,
+        IsPortSegment
+    }
+
+    public enum ConfigureDataType
+    {
+        Unknown,
+        Byte,
+        Word,
+        DWord,
+        LWord
+    }
+
+    public enum PlcDataTracerMode
+    {
+        Auto,
+        Trigger,
+        Sync
+    }
+
+    public enum PlcDataLoggerMode
+    {
+        Auto,
+        Record
+    }
+
+    public enum ChannelGroupType
+    {
+        Default,
+        Customize,
+        Standard,
+        Monitor,
+        MonitorScope,
+        VariableScope
+    }
+
+    public enum ChannelDataType
+    {
+        Xy,
+        Xyz
+    }
+
+    public enum DeviceChannelType
+    {
+        DeviceData,
+        Expression
+    }
+
+    public enum LineType
+    {
+        SolidLine,
+        DottedLine,
+        Scatter
+    }
+
+    public enum MainWorkSheetType
+    {
+        Plc,
+        PlcDefinition,
+        Pou,
+        LD,
+        Global,
+        GVL,
+        Variable,
+        EmNetworkEditor
+    }
+
+    public enum CompareOperatorType
+    {
+        MoreThan,
+        LessThan,
+        Equal,
+        NotEqual,
+        ClosedInterval,
+        ExceptClosedInterval
+    }
+
+    public enum BitType
+    {
+        BOOL
+    }
+
+    public enum BitWordType
+    {
+        BOOL,
+        WORD
+    }
+
+    public enum BitDwordType
+    {
+        BOOL,
+        DWORD
+    }
+
+    public enum BoolStatus
+    {
+        ON,
+        OFF,
+        Rising_Edge_Triggered,
+        Falling_Edge_Triggered,
+        Rising_Or_Falling_Edge_Triggered
+    }
+
+    public enum OscilloscopeSamplingType
+    {
+        Fastest,
+        UserDefine
+    }
+
+    public enum OscilloscopeCompareType
+    {
+        Bool,
+        Value
+    }
+
+    public enum OscilloscopeCompareValueType
+    {
+        Word,
+        DWord,
+        Real,
+        LWord,
+        LReal,
+        UINT,
+        UDINT,
+        ULINT,
+        DINT,
+        USINT,
+        BYTE,
+        SINT,
+        INT,
+        LINT
+    }
+
+    public enum LoggerSamplingType
+    {
+        Timing,
+        Trigger
+    }
+
+    public enum LoggerSampledMode
+    {
+        Stop,
+        Continue
+    }
+}

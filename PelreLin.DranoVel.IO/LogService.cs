@@ -1,0 +1,37 @@
+using System;
+using System.Diagnostics;
+
+namespace PelreLin.DranoVel.IO
+{
+    /// <summary>
+    /// The suite's log. Each message goes to the trace listeners with its level as category, so
+    /// the program's .config decides where it is written.
+    /// </summary>
+    public static class LogService
+    {
+        public static void Debug(object message)
+        {
+            Trace.WriteLine(message, "DEBUG");
+        }
+
+        public static void Info(object message)
+        {
+            Trace.WriteLine(message, "INFO");
+        }
+
+        public static void Warn(object message)
+        {
+            Trace.WriteLine(message, "WARN");
+        }
+
+        public static void Error(object message)
+        {
+            Trace.WriteLine(message, "ERROR");
+        }
+
+        public static void Error(object message, Exception exception)
+        {
+            Trace.WriteLine(message + Environment.NewLine + exception, "ERROR");
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System.Diagnostics;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace PelreLin.DranoVel
+{
+    /// <summary>
+    /// Waiting helpers.
+    /// </summary>
+    public static class Time
+    {
+        /// <summary>
+        /// Waits the given milliseconds; with doEvents the window messages are handled meanwhile.
+        /// </summary>
+        public static void Delay_ms(int milliseconds, bool doEvents = false)
+        {
+            if (!doEvents)
+            {
+                Thread.Sleep(milliseconds);
+                return;
+            }
+            var watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < milliseconds)
+            {
+                Application.DoEvents();
+                Thread.Sleep(1);
+            }
+        }
+    }
+}

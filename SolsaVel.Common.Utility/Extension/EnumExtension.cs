@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
+using System.Reflection;
+
+namespace SolsaVel.Common.Utility.Extension
+{
+    /// <summary>
+    /// Enum helpers: display names, fixed keywords (PrimaryKeyword) and parsing.
+    /// </summary>
+    public static class EnumExtension
+    {
+        /// <summary>
+        /// A fixed text for an enum member that stays the same in every language.
+        /// </summary>
+        [AttributeUsage(AttributeTargets.Field)]
+        public sealed class PrimaryKeywordAttribute : Attribute
+        {
+            public PrimaryKeywordAttribute(string keyword)
+            {
+                Keyword = keyword;
+            }
+
+            public string Keyword { get; }
+        }
+
+        private static FieldInfo GetField(System.Enum value)
+        {
+            return value.GetType().GetField(value.ToString());
+        }
+
+        public static List<T> GetEnumList<T>() where T : struct
+        {
+            return System.Enum.GetValues(typeof(T)).Cast<T>().ToList();
+        }
+
+        /// <summary>
+        /// The Display name of the member (read from its resource when it has one), else the member name.
+        /// </summary>
+        public static string GetDisplayName(this System.Enum value)
+        {
+            var display = GetField(value)?.GetCustomAttribute<DisplayAttribute>();
+            return display?.GetName() ?? value.ToString();
+        }
+
+        /// <summary>
+        /// The PrimaryKeyword of the member, else the member name.
+        /// </summary>
+        public static string GetPrimaryKeyword(this System.Enum value)
+        {
+            return GetField(value)?.GetCustomAttribute<PrimaryKeywordAttribute>()?.Keyword ?? value.ToString();
+        }
+
+        public static bool IsEnumPrimaryKeyword<T>(this string keyword) where T : struct
+        {
+            return GetEnumList<T>().Any(x => ((System.Enum)(object)x).GetPrimaryKeyword() == keyword);
+        }
+
+        /// <summary>
+        /// The member whose PrimaryKeyword is the keyword; an unknown keyword throws ArgumentException.
+        /// </summary>
+        public static T GetEnumValueFromPrimaryKeyword<T>(this string keyword) where T : struct
+        {
+            foreach (var item in GetEnumList<T>())
+            {
+                if (((System.Enum)(object)item).GetPrimaryKeyword() == keyword)
+                {
+                    return item;
+                }
+            }
+            throw new ArgumentException($"{keyword} is no primary keyword of {typeof(T).Name}");
+        }
+
+        /// <summary>
+        /// Parses a member name or number, ignoring case.
+        /// </summary>
+        public static T ChangeToEnum<T>(this string value) where T : struct
+        {
+            return (T)System.Enum.Parse(typeof(T), value.Trim(), true);
+        }
+    }
+}

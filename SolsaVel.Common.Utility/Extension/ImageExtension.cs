@@ -1,0 +1,27 @@
+using System.Drawing;
+using System.IO;
+
+namespace SolsaVel.Common.Utility.Extension
+{
+    public static class ImageExtension
+    {
+        /// <summary>
+        /// The bitmap held in the bytes of an image file.
+        /// </summary>
+        public static Bitmap GetImage(this byte[] imageData)
+        {
+            using (var stream = new MemoryStream(imageData))
+            {
+                return new Bitmap(stream);
+            }
+        }
+
+        /// <summary>
+        /// The bitmap of the image file at the path, read without keeping the file open.
+        /// </summary>
+        public static Bitmap GetImage(this string filePath)
+        {
+            return File.ReadAllBytes(filePath).GetImage();
+        }
+    }
+}

@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace SolsaVel.Common.Utility.IO
+{
+    /// <summary>
+    /// An INI file held in memory: [Section] lines and Key=Value lines, kept in file order. The
+    /// file is read when the object is made (if it exists) and written by SaveToFile.
+    /// </summary>
+    public class Ini
+    {
+        private readonly List<KeyValuePair<string, List<KeyValuePair<string, string>>>> _sections =
+            new List<KeyValuePair<string, List<KeyValuePair<string, string>>>>();
+
+        public Ini(string fileName)
+        {
+            FileName = fileName;
+            LoadFile(null);
+        }
+
+        public string FileName { get; }
+
+        /// <summary>
+        /// Reads the file (the own one when fileName is null); false when it does not exist.
+        /// </summary>
+        public bool LoadFile(string fileName)
+        {
+            var path = fileName ?? FileName;
+            if (!File.Exists(path))
+            {
+                return false;
+            }
+            _sections.Clear();
+            List<KeyValuePair<string, string>> keys = null;
+            foreach (var rawLine in File.ReadAllLines(path, Encoding.UTF8))
+            {
+                var line = rawLine.Trim();
+                if (line.Length == 0 || line.StartsWith(";") || line.StartsWith("#"))
+                {
+                    continue;
+                }
+                if (line.StartsWith("[") && line.EndsWith("]"))
+                {
+                    keys = GetSection(line.Substring(1, line.Length - 2).Trim(), true);
+                    continue;
+                }
+                var separator = line.IndexOf('=');
+                if (keys == null || separator < 0)
+                {
+                    continue;
+                }
+                keys.Add(new KeyValuePair<string, string>(line.Substring(0, separator).Trim(), line.Substring(separator + 1).Trim()));
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Writes all sections to the file (the own one when fileName is null).
+        /// </summary>
+        public bool SaveToFile(string fileName)
+        {
+            var path = fileName ?? FileName;
+            var directory = Path.GetDirectoryName(path);
+            if (!string.IsNullOrEmpty(directory))
+            {
+                Directory.CreateDirectory(directory);
+            }
+            var text = new StringBuilder();
+            foreach (var section in _sections)
+            {
+                text.Append('[').Append(section.Key).Append(']').AppendLine();
+                foreach (var key in section.Value)
+                {
+                    text.Append(key.Key).Append('=').Append(key.Value).AppendLine();
+                }
+                text.AppendLine();
+            }
+            File.WriteAllText(path, text.ToString(), Encoding.UTF8);
+            return true;
+        }
+
+        public string[] GetAllSectionNames() => _sections.Select(x => x.Key).ToArray();
+
+        public string[] GetAllKeys(string section) => GetSection(section, false)?.Select(x => x.Key).ToArray() ?? new string[0];
+
+        public void RemoveSection(string section)
+        {
+            _sections.RemoveAll(x => string.Equals(x.Key, section, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public string ReadString(string section, string key, string defaultValue)
+        {
+            var keys = GetSection(section, false);
+            var index = keys?.FindIndex(x => string.Equals(x.Key, key, StringComparison.OrdinalIgnoreCase)) ?? -1;
+            return index < 0 ? defaultValue : keys[index].Value;
+        }
+
+        /// <summary>
+        /// As ReadString, but at most size - 1 characters, as a buffer of that size holds.
+        /// </summary>
+        public string ReadString(string section, string key, string defaultValue, int size)
+        {
+            var value = ReadString(section, key, defaultValue);
+            return value != null && value.Length > size - 1 ? value.Substring(0, Math.Max(0, size - 1)) : value;
+        }
+
+        public int ReadInteger(string section, string key, int defaultValue)
+        {
+            return int.TryParse(ReadString(section, key, null), out var value) ? value : defaultValue;
+        }
+
+        public bool ReadBoolean(string section, string key, bool defaultValue)
+        {
+            var value = ReadString(section, key, null);
+            if (value == null)
+            {
+                return defaultValue;
+            }
+            if (bool.TryParse(value, out var result))
+            {
+                return result;
+            }
+            return int.TryParse(value, out var number) ? number != 0 : defaultValue;
+        }
+
+        public void WriteString(string section, string key, string value)
+        {
+            var keys = GetSection(section, true);
+            var index = keys.FindIndex(x => string.Equals(x.Key, key, StringComparison.OrdinalIgnoreCase));
+            var entry = new KeyValuePair<string, string>(key, value);
+            if (index < 0)
+            {
+                keys.Add(entry);
+            }
+            else
+            {
+                keys[index] = entry;
+            }
+        }
+
+        public void WriteInteger(string section, string key, int value) => WriteString(section, key, value.ToString());
+
+        private List<KeyValuePair<string, string>> GetSection(string section, bool create)
+        {
+            var found = _sections.FirstOrDefault(x => string.Equals(x.Key, section, StringComparison.OrdinalIgnoreCase));
+            if (found.Value == null && create)
+            {
+                found = new KeyValuePair<string, List<KeyValuePair<string, string>>>(section, new List<KeyValuePair<string, string>>());
+                _sections.Add(found);
+            }
+            return found.Value;
+        }
+    }
+}

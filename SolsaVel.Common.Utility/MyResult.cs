@@ -1,0 +1,57 @@
+namespace SolsaVel.Common.Utility
+{
+    /// <summary>
+    /// The outcome of an operation: Result tells success, ErrorMessage why it failed.
+    /// </summary>
+    public class MyResult
+    {
+        public bool Result { get; set; }
+
+        public string ErrorMessage { get; set; }
+
+        public static MyResult OK()
+        {
+            return new MyResult { Result = true };
+        }
+
+        public static MyResult Failure(string errorMessage)
+        {
+            return new MyResult { Result = false, ErrorMessage = errorMessage };
+        }
+
+        /// <summary>
+        /// A failure with several messages, one a line.
+        /// </summary>
+        public static MyResult Failure(System.Collections.Generic.IEnumerable<string> errorMessages)
+        {
+            return Failure(string.Join(System.Environment.NewLine, errorMessages));
+        }
+    }
+
+    /// <summary>
+    /// A result that carries the value of a successful operation in ReturnValue.
+    /// </summary>
+    public class MyResult<T> : MyResult
+    {
+        public T ReturnValue { get; set; }
+
+        public static MyResult<T> OK(T returnValue)
+        {
+            return new MyResult<T> { Result = true, ReturnValue = returnValue };
+        }
+
+        public static new MyResult<T> Failure(string errorMessage)
+        {
+            return new MyResult<T> { Result = false, ErrorMessage = errorMessage };
+        }
+
+        public static MyResult<T> Failure(System.Exception exception)
+        {
+            return Failure(exception.Message);
+        }
+
+        public static MyResult<T> Good(T returnValue) => OK(returnValue);
+
+        public static MyResult<T> Bad(string errorMessage) => Failure(errorMessage);
+    }
+}

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace SolsaVel.Common.Utility
+{
+    /// <summary>
+    /// Number ranges: a Section is StartValue and Length, a RangeSection is Min and Max (both
+    /// included).
+    /// </summary>
+    public static class RangeUtility
+    {
+        public class Section
+        {
+            public Section(uint startValue, uint length)
+            {
+                StartValue = startValue;
+                Length = length;
+            }
+
+            public uint StartValue { get; }
+
+            public uint Length { get; }
+        }
+
+        public class RangeSection
+        {
+            public RangeSection(uint min, uint max)
+            {
+                Min = min;
+                Max = max;
+            }
+
+            public uint Min { get; }
+
+            public uint Max { get; }
+        }
+
+        /// <summary>
+        /// A section is legal when it overlaps none of the sections given.
+        /// </summary>
+        public static bool IsLegalSection(IEnumerable<Section> sections, Section section)
+        {
+            return sections.All(x => (ulong)section.StartValue + section.Length <= x.StartValue
+                                     || (ulong)x.StartValue + x.Length <= section.StartValue);
+        }
+    }
+}
