@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using System.Windows.Input;
+using PelreLin.DranoVel.UIFramework.Extension;
+
+namespace PelreLin.DranoVel.UIFramework.Commands
+{
+    /// <summary>A menu, toolbar or context menu entry: its text (from Key), glyph, gesture and command.</summary>
+    public class CommandViewModel : UIViewModelBase, ICommandModel
+    {
+        private ICommand command;
+        private object commandParameter;
+        private KeyGesture keyGesture;
+        private bool isEnabled = true;
+        private object toolTip;
+
+        public ICommand Command
+        {
+            get { return command; }
+            set { Set(ref command, value); }
+        }
+
+        public object CommandParameter
+        {
+            get { return commandParameter; }
+            set { Set(ref commandParameter, value); }
+        }
+
+        public KeyGesture KeyGesture
+        {
+            get { return keyGesture; }
+            set { Set(ref keyGesture, value); }
+        }
+
+        public bool IsEnabled
+        {
+            get { return isEnabled; }
+            set { Set(ref isEnabled, value); }
+        }
+
+        public object ToolTip
+        {
+            get { return toolTip; }
+            set { Set(ref toolTip, value); }
+        }
+
+        public object Owner { get; set; }
+
+        public ICommandExtension Extension { get; set; }
+
+        public IList<ICommandModel> Commands { get; set; }
+
+        public bool IsSubItem { get; set; }
+
+        public bool IsSeparator { get; set; }
+
+        public bool IsToolbarItem { get; set; }
+    }
+}

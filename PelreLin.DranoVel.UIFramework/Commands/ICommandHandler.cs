@@ -1,0 +1,9 @@
+namespace PelreLin.DranoVel.UIFramework.Commands
+{
+    public interface ICommandHandler
+    {
+        void Run(CommandViewModel command);
+
+        void Update(CommandViewModel command);
+    }
+}

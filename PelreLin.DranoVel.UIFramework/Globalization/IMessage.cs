@@ -1,0 +1,6 @@
+namespace PelreLin.DranoVel.UIFramework.Globalization
+{
+    public interface IMessage
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace PelreLin.DranoVel.UIFramework
+{
+    /// <summary>The application's shell (its main view model).</summary>
+    public interface IShell
+    {
+    }
+}

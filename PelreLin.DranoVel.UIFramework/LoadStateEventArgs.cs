@@ -1,0 +1,30 @@
+using System;
+
+namespace PelreLin.DranoVel.UIFramework
+{
+    /// <summary>A step of a long load, with the language key of the text shown meanwhile.</summary>
+    public class LoadStateEventArgs : EventArgs
+    {
+        public LoadStateEventArgs(LoadState state, string key)
+        {
+            State = state;
+            Key = key;
+        }
+
+        public LoadState State { get; }
+
+        public string Key { get; }
+    }
+
+    public enum LoadState
+    {
+        LoadBegin,
+        LoadComplete
+    }
+
+    /// <summary>Something that reports the steps of its long loads.</summary>
+    public interface ILoadStateInfo
+    {
+        event EventHandler<LoadStateEventArgs> LoadStateEvent;
+    }
+}

@@ -1,0 +1,6 @@
+namespace PelreLin.DranoVel.UIFramework.Modules.ComboBox
+{
+    public class Item
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
+{
+    /// <summary>The severity of an error list item; the error list counts and filters by it.</summary>
+    public enum ErrorListItemType
+    {
+        Error,
+        Warning,
+        Info,
+        Information,
+        Message
+    }
+}

@@ -1,0 +1,10 @@
+namespace PelreLin.DranoVel.UIFramework.Modules.UpdateDeviceReport
+{
+    public class UpdateDeviceReportSummary
+    {
+    }
+
+    public class UpdateDeviceReportChartData
+    {
+    }
+}
