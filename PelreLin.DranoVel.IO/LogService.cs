@@ -19,6 +19,11 @@ namespace PelreLin.DranoVel.IO
             Trace.WriteLine(message, "INFO");
         }
 
+        public static void InfoFormat(string format, params object[] args)
+        {
+            Info(string.Format(format, args));
+        }
+
         public static void Warn(object message)
         {
             Trace.WriteLine(message, "WARN");

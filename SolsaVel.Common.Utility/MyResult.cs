@@ -9,6 +9,8 @@ namespace SolsaVel.Common.Utility
 
         public string ErrorMessage { get; set; }
 
+        public static implicit operator bool(MyResult result) => result != null && result.Result;
+
         public static MyResult OK()
         {
             return new MyResult { Result = true };

@@ -4,7 +4,7 @@ using System.Linq;
 namespace SolsaVel.Common.Utility
 {
     /// <summary>
-    /// Number ranges: a Section is StartValue and Length, a RangeSection is Min and Max (both
+    /// Number ranges: a Section is StartValue and Length, a RangeSection is StartValue and EndValue (both
     /// included).
     /// </summary>
     public static class RangeUtility
@@ -24,15 +24,15 @@ namespace SolsaVel.Common.Utility
 
         public class RangeSection
         {
-            public RangeSection(uint min, uint max)
+            public RangeSection(uint startValue, uint endValue)
             {
-                Min = min;
-                Max = max;
+                StartValue = startValue;
+                EndValue = endValue;
             }
 
-            public uint Min { get; }
+            public uint StartValue { get; }
 
-            public uint Max { get; }
+            public uint EndValue { get; }
         }
 
         /// <summary>

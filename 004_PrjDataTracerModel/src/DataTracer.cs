@@ -328,7 +328,7 @@ namespace Prj_DataTracer.Model
 
             ScopeChannel channel = mgr.AddOneChannel(channelType, compositeName, lineColor);
             uint deviceAddr = 0;
-            BeginAddrDevPair.TypesOfRegister deviceType = BeginAddrDevPair.TypesOfRegister.Boolean;
+            BeginAddrDevPair.TypesOfRegister deviceType = BeginAddrDevPair.TypesOfRegister.BoolRegister;
             if (!DevAddrConverter.IsLegalDeviceName(deviceName, ref deviceAddr, ref deviceType))
                 throw new Exception("cannot recognize device (" + deviceName + ")");
 
@@ -1232,7 +1232,7 @@ namespace Prj_DataTracer.Model
 
         public static int MaxDevice = 20;
         /// <summary>
-        /// The AS, AH_H and AH_E series always pass. AH_B asks the CPU for its module number and
+        /// The AS and AH motion series always pass. AH5X1 asks the CPU for its module number and
         /// firmware version, and passes only for the listed module IDs at or above the matching
         /// minimum version. Every other series fails. configFromISP must already be set.
         /// </summary>
@@ -1240,11 +1240,13 @@ namespace Prj_DataTracer.Model
         {
             bool canSupport = false;
             if (
-             configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.PLC_MACHINE_SERIES_AS ||
-             configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.PLC_MACHINE_SERIES_AH_H ||
-             configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.PLC_MACHINE_SERIES_AH_E)
+             configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AS300Series ||
+             configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AS200Series ||
+             configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AS100Series ||
+             configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.ASMotionSeries ||
+             configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AHMotionSeries)
                 canSupport = true;
-            else if (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.PLC_MACHINE_SERIES_AH_B)
+            else if (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AH5X1Series)
             {
                 // 0x4229 cmd, 
                 // CpuModue 與對應 firmware
@@ -1263,18 +1265,19 @@ namespace Prj_DataTracer.Model
 
                 switch (machineID)
                 {
-                    case PLC_MACHINE_ID.PLC_MACHINE_ID_HR:
-                    case PLC_MACHINE_ID.PLC_MACHINE_ID_PR:
-                    case PLC_MACHINE_ID.PLC_MACHINE_ID_HRI:
-                    case PLC_MACHINE_ID.PLC_MACHINE_ID_PRI:
+                    case PLC_MACHINE_ID.AHCPU560_EN2:
                         {
                             supportedRImodule = true;
                             break;
                         }
-                    case PLC_MACHINE_ID.PLC_MACHINE_ID_CPU:
-                    case PLC_MACHINE_ID.PLC_MACHINE_ID_H:
-                    case PLC_MACHINE_ID.PLC_MACHINE_ID_P:
-                    case PLC_MACHINE_ID.PLC_MACHINE_ID_HS:
+                    case PLC_MACHINE_ID.AHCPU501_RS2:
+                    case PLC_MACHINE_ID.AHCPU511_RS2:
+                    case PLC_MACHINE_ID.AHCPU521_RS2:
+                    case PLC_MACHINE_ID.AHCPU531_RS2:
+                    case PLC_MACHINE_ID.AHCPU501_EN:
+                    case PLC_MACHINE_ID.AHCPU511_EN:
+                    case PLC_MACHINE_ID.AHCPU521_EN:
+                    case PLC_MACHINE_ID.AHCPU531_EN:
                         {
                             supportedRModule = true;
                             break;
@@ -1577,7 +1580,7 @@ namespace Prj_DataTracer.Model
                 RWIniFile rwIni = new RWIniFile();
                 configFromISP.IspLanguage = rwIni.ReadValue("PRJ_DATA", "LANG", iniPath).Trim();
 
-                PLC_MACHINE_ID machineID = PLC_MACHINE_ID.PLC_MACHINE_ID_UNKNOWN;
+                PLC_MACHINE_ID machineID = PLC_MACHINE_ID.NotDefined;
                 try
                 {
                     // The CPU value is hex without a prefix; "1A" becomes "0x1A" and then 26.

@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Directory = System.IO.Directory;
 
 namespace PelreLin.DranoVel.Product.DescriptionFile
 {

@@ -5,7 +5,7 @@ using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.DescriptionFile.Eds.Models;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.Resources;
+using PelreLin.DIAStudio.Resources;
 
 namespace PelreLin.DranoVel.Product.DescriptionFile
 {

@@ -6,6 +6,7 @@ using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using System.Xml.Linq;
+using Directory = System.IO.Directory;
 
 namespace PelreLin.DranoVel.Product.DescriptionFile
 {
@@ -99,7 +100,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
                 }
 
             }
-            else if (_edsType == FieldbusType.EthernetIP)
+            else if (_edsType == FieldbusType.EtherNetIP)
             {
                 foreach (var prodClass in prodVendor.ProdClassList)
                 {
@@ -121,7 +122,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
             Utility.SetNullableAttributeValue(prodClassXml, "ClassName", prodClass.ClassName);
 
             //EIP Only
-            if (_edsType == FieldbusType.EthernetIP)
+            if (_edsType == FieldbusType.EtherNetIP)
             {
                 // 寫入 ProdClassCode
                 Utility.SetNullableAttributeValue(prodClassXml, "ProdClassCode", prodClass.ProdClassCode);
@@ -162,7 +163,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
                     // 寫入Incomplete
                     Utility.SetNullableAttributeValue(edsXml, "Incomplete", edsCAN.Incomplete);
 
-                }else if (_edsType == FieldbusType.EthernetIP && eds is EdsEIPModel)
+                }else if (_edsType == FieldbusType.EtherNetIP && eds is EdsEIPModel)
                 {
                     var edsEIP = eds as EdsEIPModel;
 

@@ -1,5 +1,5 @@
 using System.IO;
-using PelreLin.DranoVel.Resources;
+using PelreLin.DIAStudio.Resources;
 
 namespace PelreLin.DranoVel.Product.DescriptionFile
 {

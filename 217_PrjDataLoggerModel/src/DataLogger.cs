@@ -5,6 +5,7 @@ using OscilloscopeBase.CustomizedException;
 using OscilloscopeBase.General;
 using OscilloscopeBase.Model;
 using OscilloscopeBase.Model.DataClass;
+using OscilloscopeBase.Model.DataClass.DataLogger;
 using OscilloscopeBase.Utilities;
 
 using System;
@@ -264,7 +265,7 @@ namespace Prj_DataLogger.Model
         public DataLogger(ChartPlotter plotter)
         {
             plotter.Legend.Visibility = System.Windows.Visibility.Hidden;
-            mgr = new ScopeChannelMgr(plotter, AvailableHorizAxis.Oscilloscope);
+            mgr = new ScopeChannelMgr(plotter, AvailableHorizAxis.DateTimeAxis);
             deviceMap = new OrderedDictionary();
             // Interval of 1 ms with AutoReset false; the real pacing comes from the elapsed-time
             // checks inside timer_Tick.
@@ -1074,7 +1075,7 @@ namespace Prj_DataLogger.Model
             int[] wordValues = null;
             float[] floatValues = null;
 
-            int errorCode = getProt.ParseFunc42xxAct0007Resp(getSampleValueResp, ref boolValues, ref wordValues, ref floatValues);
+            getProt.ParseFunc42xxAct0007Resp(getSampleValueResp, ref boolValues, ref wordValues, ref floatValues);
 
             var sortedList = deviceMap.Values.Cast<ScopeDevice>().OrderBy(entry => entry.DeviceInfo.DeviceIndex).ToList();
             int current = 0;
@@ -1141,7 +1142,7 @@ namespace Prj_DataLogger.Model
             comMgr.Close();
 
             RegisterValue[] values = null;
-            int errorCode = getProt.ParseFunc42xxAct000EResp(getSampleValueResp, ref values);
+            getProt.ParseFunc42xxAct000EResp(getSampleValueResp, ref values);
 
             var sortedList = deviceMap.Values.Cast<ScopeDevice>().OrderBy(entry => entry.DeviceInfo.DeviceIndex).ToList();
             int current = 0;
@@ -1447,21 +1448,22 @@ namespace Prj_DataLogger.Model
         }
 
         /// <summary>
-        /// The AS300, AH500, AH200 and AHExtern series are always accepted. The OTF_ABPLC_DECS
+        /// The AS and AH motion series are always accepted. The AH5X1
         /// series asks the CPU for its module version and accepts it only at a minimum version that
         /// depends on the machine ID. Every other series is refused.
         /// </summary>
         private bool CheckIfSupportScopeFunction()
         {
             bool scopeFunBtn_Enabled = false;
-            if (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.M07_AS300 ||
-                configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.M07_AH500 ||
-                configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.M07_AH200 ||
-                configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.M07_AHExtern)
+            if (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AS300Series ||
+                configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AS200Series ||
+                configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AS100Series ||
+                configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.ASMotionSeries ||
+                configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AHMotionSeries)
             {
                 scopeFunBtn_Enabled = true;
             }
-            else if (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.OTF_ABPLC_DECS)
+            else if (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AH5X1Series)
             {
                 byte[] getReqPacket = OscilloscopeBase.Communication.ProtocolProcess.AHPacketHandler_0x4229.GetInstance().GenReq(1).Packet;
                 var comMgr = GetComMgr();
@@ -1477,17 +1479,17 @@ namespace Prj_DataLogger.Model
                 bool useA7 = true;
                 switch (configFromISP.PlcMachineID)
                 {
-                    case PLC_MACHINE_ID.MACHINE_ID_AH10BN:
-                    case PLC_MACHINE_ID.MACHINE_ID_AH20BN:
-                    case PLC_MACHINE_ID.MACHINE_ID_AH30BN:
-                    case PLC_MACHINE_ID.MACHINE_ID_AH50BN:
+                    case PLC_MACHINE_ID.AHCPU560_EN2:
                         useN7 = true;
                         break;
-                    case PLC_MACHINE_ID.MACHINE_ID_A7_MN:
-                    case PLC_MACHINE_ID.MACHINE_ID_A7_HN:
-
-                    case PLC_MACHINE_ID.MACHINE_ID_A7_DN:
-                    case PLC_MACHINE_ID.MACHINE_ID_A7_PN:
+                    case PLC_MACHINE_ID.AHCPU501_RS2:
+                    case PLC_MACHINE_ID.AHCPU511_RS2:
+                    case PLC_MACHINE_ID.AHCPU521_RS2:
+                    case PLC_MACHINE_ID.AHCPU531_RS2:
+                    case PLC_MACHINE_ID.AHCPU501_EN:
+                    case PLC_MACHINE_ID.AHCPU511_EN:
+                    case PLC_MACHINE_ID.AHCPU521_EN:
+                    case PLC_MACHINE_ID.AHCPU531_EN:
                         useA7 = true;
                         break;
                 }
@@ -1739,11 +1741,11 @@ namespace Prj_DataLogger.Model
 
                 configFromISP.IspLanguage = rw.ReadValue("PRJ_DATA", "LANG", isp_iniFilePath).Trim();
 
-                PLC_MACHINE_ID pmi = PLC_MACHINE_ID.MACHINE_ID_UNKNOW;
+                PLC_MACHINE_ID pmi = PLC_MACHINE_ID.NotDefined;
                 try
                 {
                     // The CPU entry is hex without a prefix. Values that cannot be parsed leave
-                    // MACHINE_ID_UNKNOW; a number that parses but matches no name still casts,
+                    // NotDefined; a number that parses but matches no name still casts,
                     // because Enum.Parse accepts numeric strings.
                     string machineIDHexStr = "0x" + rw.ReadValue("PRJ_DATA", "CPU", isp_iniFilePath).Trim();
                     UInt16 uiPlcMachineID = Convert.ToUInt16(machineIDHexStr, 16);
@@ -1755,12 +1757,12 @@ namespace Prj_DataLogger.Model
                 }
                 configFromISP.PlcMachineID = pmi;
 
-                DataLogger.MaxDevice = ((configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.M07_AS300) ||
-                                         (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.M07_AH500) ||
-                                         (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.M07_AH200)) ? 10 : 20;
-                DataLogger.Max_Total_Sample_Points = ((configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.M07_AS300) ||
-                                                        (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.M07_AH500) ||
-                                                        (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.M07_AH200)) ?
+                DataLogger.MaxDevice = ((configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AS300Series) ||
+                                         (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AS200Series) ||
+                                         (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AS100Series)) ? 10 : 20;
+                DataLogger.Max_Total_Sample_Points = ((configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AS300Series) ||
+                                                        (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AS200Series) ||
+                                                        (configFromISP.PlcMachineSeries == PLC_MACHINE_SERIES.AS100Series)) ?
                         SMALL_AMOUNT_SAMPLE_POINTS : LARGE_AMOUNT_SAMPLE_POINTS;
 
                 configFromISP.DriverID = rw.ReadValue("COM_MAN", "DRIVER_ID", isp_iniFilePath).Trim();

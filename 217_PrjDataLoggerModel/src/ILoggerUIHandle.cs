@@ -1,4 +1,5 @@
 using OscilloscopeBase.Model;
+using OscilloscopeBase.Model.DataClass.DataLogger;
 
 namespace Prj_DataLogger.Model
 {

@@ -1,8 +1,7 @@
 using System;
 using OscilloscopeBase.Communication;
-using OscilloscopeBase.Communication.ComInterface.Protocol.ProtocolTemplate2010;
-using OscilloscopeBase.Communication.UartConnectionInfo;
 using OscilloscopeBase.Model;
+using OscilloscopeBase.Model.DataClass.DataLogger;
 
 namespace Prj_DataLogger.Model
 {

@@ -81,7 +81,7 @@ namespace SolsaVel.Common.Utility.Extension
         /// <summary>
         /// Deletes the folder with all it holds, read-only files too.
         /// </summary>
-        public static void Delete(string path)
+        public static void Delete(this string path)
         {
             foreach (var file in Directory.GetFiles(path, "*", SearchOption.AllDirectories))
             {

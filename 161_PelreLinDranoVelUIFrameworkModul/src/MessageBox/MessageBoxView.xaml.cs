@@ -52,7 +52,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
         case ButtonType.Yes:
           YesButton.Focus();
           break;
-        case ButtonType.NO:
+        case ButtonType.No:
           NoButton.Focus();
           break;
         case ButtonType.Cancel:

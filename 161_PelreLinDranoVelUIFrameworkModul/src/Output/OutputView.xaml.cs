@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Caliburn.Micro;
-using PelreLin.DranoVel.UIFramework.Windows.BarModule.Manager;
 using ICSharpCode.AvalonEdit;
 using System;
 using System.ComponentModel.Composition;

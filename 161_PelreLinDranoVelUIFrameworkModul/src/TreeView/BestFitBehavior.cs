@@ -2,7 +2,6 @@ using System;
 using System.Collections.Specialized;
 using System.Windows;
 using DevExpress.Mvvm.UI.Interactivity;
-using DevExpress.Mvvm.UI.Interactivity.Internal;
 using DevExpress.Xpf.Grid;
 
 namespace PelreLin.DranoVel.UIFramework.Modules.TreeView

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using OscilloscopeBase.CommonSetting;
 using System.Windows;
 using System.ComponentModel;
 
@@ -106,7 +105,25 @@ namespace OscilloscopeBase.CustomizedException
 
         Msg_FieldCannotBeEmpty,
 
-        Msg_FWNotSupportFunction
+        Msg_FWNotSupportFunction,
+
+        // Keys of the data logger program's own messages.
+        MSG_AskReturnToRecordingMode,
+        MSG_CFC_WritingComplete,
+        MSG_CompleteDownloadingToMemoryCard,
+        MSG_MachineHaveSamplingObj_YN,
+        MSG_NoRecordExist,
+        MSG_OptionFile_Error,
+        MSG_ParamGetComplete,
+        MSG_ParamNotSetYet,
+        MSG_ParamNotSetYet_YN,
+        MSG_ParamSetComplete,
+        MSG_Recording_MaybeHaveNoRecords,
+        MSG_SamplingComplete,
+        MSG_SamplingPeriodCannotBeZero,
+        MSG_UnsupportScopeFunction,
+        MSG_Uploading,
+        MSG_Warning
     }
 
     #endregion // End of [.NET Multi-Language Stuffs for DataLogger]
@@ -176,7 +193,32 @@ namespace OscilloscopeBase.CustomizedException
         Msg_TriggConf_InvalidTriggValue,
 
         Msg_TriggDeviceMustComeFromSampleSource,
-        Msg_PlcOfPrjAndConnectedPlcNotMatch
+        Msg_PlcOfPrjAndConnectedPlcNotMatch,
+
+        // Keys of the data tracer program's own messages.
+        ConfirmMsgTitle,
+        DataParseError,
+        OnlineGotoStopButEmptyParam,
+        OnlinePageLinkedNotEqualOverride,
+        PacketDownloadConfigOK,
+        PacketParamsIsEmpty,
+        PacketUploadParamsOK,
+        TheCpuCannotSupportNewScopeFunction,
+        TriggerConditionNoneExist,
+        TryDownloadSampleConfigButNoOneDefineSample,
+        DT_PROTOCOL_CONNECT_ERR,
+        DT_PROTOCOL_103_ERR,
+        DT_PROTOCOL_201_ERR,
+        DT_PROTOCOL_202_ERR,
+        DT_PROTOCOL_203_ERR,
+        DT_PROTOCOL_204_ERR,
+        DT_PROTOCOL_205_ERR,
+        DT_PROTOCOL_206_ERR,
+        DT_PROTOCOL_207_ERR,
+        DT_PROTOCOL_208_ERR,
+        DT_PROTOCOL_209_ERR,
+        DT_PROTOCOL_211_ERR,
+        DT_PROTOCOL_212_ERR
     }
 
     #endregion // End of [.NET Multi-Language Stuffs for DataTracer]

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using OscilloscopeBase.CommonSetting;
 using System.Media;
 using System.Runtime.CompilerServices;
 using OscilloscopeBase.CustomizedException;

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Windows;
-using OscilloscopeBase.CommonSetting;
 using OscilloscopeBase.General;
 using OscilloscopeBase.CustomizedException;
 using Microsoft.Research.DynamicDataDisplay;

@@ -20,7 +20,7 @@ namespace OscilloscopeBase.Model
     /// </summary>
     public class ScopeChannel
     {
-        public enum ScopeChannelType { ScopeChannelBool, ScopeChannelNumeric }
+        public enum ScopeChannelType { ScopeChannelBool, ScopeChannelNumeric, digital = ScopeChannelBool, analog = ScopeChannelNumeric, BoolType = ScopeChannelBool, DoubleType = ScopeChannelNumeric }
         public enum DisplaySelectableDataTypes { DefaultSelfType, BOOL, WORD, DWORD, LWORD, INT, DINT, LINT, REAL, LREAL }
         /// <summary>
         /// Capacity of both ring buffers and the threshold for MaxCapacityIsFull. It is static and
@@ -121,6 +121,11 @@ namespace OscilloscopeBase.Model
         }
 
         public int ChannelNo { set; get; }
+
+        /// <summary>
+        /// The name a channel is found by in ScopeChannelMgr's name-based calls.
+        /// </summary>
+        public string Name { set; get; }
 
         public bool IsParent
         {
@@ -291,6 +296,14 @@ namespace OscilloscopeBase.Model
             }
             this.AddOneDot(x, y);
         }
+        /// <summary>
+        /// Adds one dot after the last one, at the next dot number or the current time.
+        /// </summary>
+        public void AddOneDot(double y)
+        {
+            this.AddOneDot(false, new HorizontalDateTimeAxis().ConvertToDouble(System.DateTime.Now), y);
+        }
+
         public void AddOneDot(double x, double y)
         {
             this.rawPoints.Add(new Point(x, y));

@@ -95,6 +95,38 @@ namespace OscilloscopeBase.Model
             return tmp;
         }
 
+        /// <summary>
+        /// Names of the channels in the name-based calls.
+        /// </summary>
+        public static class ChannelNames
+        {
+            public const string ParentChannel = "ParentChannel";
+        }
+
+        private int lastChannelNo = 0;
+
+        /// <summary>
+        /// Adds a channel found by its name; it takes the next channel number.
+        /// </summary>
+        public ScopeChannel AddOneChannel(ScopeChannel.ScopeChannelType channelType, string channelName, Color lineColor)
+        {
+            ScopeChannel channel = AddOneChannel(channelType, ++lastChannelNo, lineColor);
+            channel.Name = channelName;
+            return channel;
+        }
+
+        public ScopeChannel FindChannel(string channelName)
+        {
+            return channelName == ChannelNames.ParentChannel ? parentChannel : pool.Find(c => c.Name == channelName);
+        }
+
+        public void RemoveChannel(string channelName)
+        {
+            ScopeChannel channel = FindChannel(channelName);
+            if (channel != null)
+                RemoveChannel(channel.ChannelNo);
+        }
+
         public ScopeChannel FindChannel(int channelNo)
         {
             for (int i = 0; i < pool.Count; i++)

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 
-using OscilloscopeBase.General.DeviceInfo;
+using static OscilloscopeBase.General.DeviceInfo;
 
 namespace OscilloscopeBase.Model
 {

@@ -10,8 +10,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile.Eds.Models
     public class ProdClassModel : IDataModel
     {
         /// <summary>
-        /// The meaning of parentId depends on EdsType: for CANopenMaster it is a category id, and
-        /// for EtherNetIPScanner it is a vendor id. The other parent field stays 0.
+        /// The meaning of parentId depends on EdsType: for CANopen it is a category id, and for
+        /// EtherNetIP it is a vendor id. The other parent field stays 0.
         /// </summary>
         public ProdClassModel(EdsDbModel edsDb, int parentId)
         {
@@ -20,11 +20,11 @@ namespace PelreLin.DranoVel.Product.DescriptionFile.Eds.Models
 
             switch (edsDb.EdsType)
             {
-                case FieldbusType.CANopenMaster:
+                case FieldbusType.CANopen:
                     ParentCategoryId = parentId;
                     break;
 
-                case FieldbusType.EtherNetIPScanner:
+                case FieldbusType.EtherNetIP:
                     ParentProdVendorId = parentId;
                     break;
 

@@ -10,6 +10,7 @@ namespace OscilloscopeBase.Model.DataClass
         NotDefined,
         AS300Series,
         AS200Series,
+        AS100Series,
         ASMotionSeries,
         AHMotionSeries,
         AH5X1Series,
@@ -38,6 +39,7 @@ namespace OscilloscopeBase.Model.DataClass
         AS320T,
         AS320P,
         AS300N,
+        CDA_J = 0x7000,
         // AS-200 Series
         AS228T = 0x3010,
         AS228P,
@@ -45,11 +47,34 @@ namespace OscilloscopeBase.Model.DataClass
         AS218TX,
         AS218PX,
         AS218RX,
+        AS218RX_Z,
+
+        // AS-100 Series
+        AS132T = 0x3020,
+        AS132P,
+        AS132R,
+        AS148T,
+        AS148P,
+        AS148R,
+        AS164T,
+        AS164P,
+        AS164R,
+        AS128TX,
+        AS128PX = 0x3030,
+        AS128RX,
+
+        // ES3 Series
+        DVP_ES3 = 0x3800,
+        DVP_EX3,
+        DVP_SV3,
+        DVP_SX3,
+        ES3_Simulator = 0x8004,
 
         // AS Simulator
         AS300_Simulator = 0x3050,
         AS200_Simulator,
         AS500_Simulator,
+        AS100_Simulator,
 
         // AS-500
         AS508E_A = 0x3100,

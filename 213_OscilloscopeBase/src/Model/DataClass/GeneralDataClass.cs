@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using System;
 using System.Windows;
-using OscilloscopeBase.CommonSetting;
 using OscilloscopeBase.General;
 using OscilloscopeBase.CustomizedException;
 using Microsoft.Research.DynamicDataDisplay;
@@ -51,7 +50,14 @@ namespace OscilloscopeBase.Model
         LongInteger,        //8 bytes
         Real,               //4 bytes
         LongReal,           //8 bytes
-        String
+        String,
+
+        // The same types under the tracer's names.
+        Int16 = ShortInteger,
+        Int32 = Integer,
+        Int64 = LongInteger,
+        Float = Real,
+        Double = LongReal
     }
 
     #endregion

@@ -5,8 +5,8 @@ using System.Threading;
 using OscilloscopeBase.General;
 using OscilloscopeBase.Model.DataClass;
 using OscilloscopeBase.Model.DataClass.DataLogger;
-using OscilloscopeBase.Model.DataClass.DataLogger.DataLoggerProtocol;
-using OscilloscopeBase.General.DeviceInfo;
+using static OscilloscopeBase.Model.DataClass.DataLogger.DataLoggerProtocol;
+using static OscilloscopeBase.General.DeviceInfo;
 
 namespace OscilloscopeBase.Model.TaskQueProcess
 {

@@ -5,8 +5,8 @@ using System.Threading;
 using OscilloscopeBase.General;
 using OscilloscopeBase.Model.DataClass;
 using OscilloscopeBase.Model.DataClass.DataTracer;
-using OscilloscopeBase.Model.DataClass.DataTracer.DataTracerProtocol;
-using OscilloscopeBase.General.DeviceInfo;
+using static OscilloscopeBase.Model.DataClass.DataTracer.DataTracerProtocol;
+using static OscilloscopeBase.General.DeviceInfo;
 
 namespace OscilloscopeBase.Model.TaskQueProcess
 {

@@ -3,6 +3,7 @@ using System.Diagnostics;
 
 // All evaluate methods
 namespace PelreLin.DIAStudio.Performance {
+    using IO = PelreLin.DranoVel.IO;
     /// <summary>
     /// 評估用的類別
     /// </summary>

@@ -6,6 +6,7 @@ using Microsoft.Win32;
 using PelreLin.DIAStudio.Resources;
 
 namespace PelreLin.DIAStudio.RegInfo {
+    using IO = PelreLin.DranoVel.IO;
     /// <summary>
     /// Registry lookups and the suite's data and log folders. Every getter that returns a folder
     /// also creates it when it is missing, so reading a path writes to disk.

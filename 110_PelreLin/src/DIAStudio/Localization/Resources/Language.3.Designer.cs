@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Localization.Resources {
+namespace PelreLin.DranoVel.Localization.Resources {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>

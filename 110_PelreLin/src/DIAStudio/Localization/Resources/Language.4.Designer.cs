@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Localization.Resources {
+namespace PelreLin.DranoVel.Localization.Resources {
     public partial class Language {
 
         public static string PRG_E_LD_CONVERT_HWCONFIG_FUNC_CARD {

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Localization.Resources {
+namespace PelreLin.DranoVel.Localization.Resources {
     using System;
     
     

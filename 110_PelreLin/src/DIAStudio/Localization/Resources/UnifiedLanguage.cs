@@ -1,7 +1,7 @@
 using System.Resources;
-using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Globalization;
 
-namespace PelreLin.DIAStudio.Localization.Resources
+namespace PelreLin.DranoVel.Localization.Resources
 {
     public class UnifiedLanguage : LanguageResourceBase
     {
@@ -13,7 +13,7 @@ namespace PelreLin.DIAStudio.Localization.Resources
         {
             // The base name must match the embedded Language resource's manifest name, or lookups
             // throw MissingManifestResourceException.
-            this.stringResource = new ResourceManager("PelreLin.DIAStudio.Localization.Resources.Language", typeof(UnifiedLanguage).Assembly);
+            this.stringResource = new ResourceManager("PelreLin.DranoVel.Localization.Resources.Language", typeof(UnifiedLanguage).Assembly);
         }
     }
 }

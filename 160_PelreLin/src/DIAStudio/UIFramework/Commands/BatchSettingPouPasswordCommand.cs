@@ -1,3 +1,5 @@
+using PelreLin.DranoVel.UIFramework.Commands;
+
 namespace PelreLin.DIAStudio.UIFramework.Commands
 {
     public class BatchSettingPouPasswordCommand : CommandBases

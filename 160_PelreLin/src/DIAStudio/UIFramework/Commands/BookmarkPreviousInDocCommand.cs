@@ -1,4 +1,5 @@
-using PelreLin.DIAStudio.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Helpers;
 using System;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;

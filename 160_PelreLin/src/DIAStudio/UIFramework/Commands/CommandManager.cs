@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.UIFramework.Commands;
 using System;
 using System.Collections;
 using System.Collections.Generic;

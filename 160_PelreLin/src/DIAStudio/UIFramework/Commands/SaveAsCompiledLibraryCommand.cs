@@ -1,3 +1,5 @@
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
 using System;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;

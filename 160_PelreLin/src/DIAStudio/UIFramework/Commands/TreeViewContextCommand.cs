@@ -1,4 +1,5 @@
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System.Windows;
 
 namespace PelreLin.DIAStudio.UIFramework.Commands

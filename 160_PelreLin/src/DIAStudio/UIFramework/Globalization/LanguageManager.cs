@@ -1,7 +1,8 @@
 using Caliburn.Micro;
-using PelreLin.DIAStudio.Core;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

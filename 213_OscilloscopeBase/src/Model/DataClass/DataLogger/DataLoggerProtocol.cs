@@ -5,14 +5,11 @@ using System.Text;
 using System.IO;
 using System.Runtime.InteropServices;
 
-using OscilloscopeBase.General.DeviceInfo;
+using static OscilloscopeBase.General.DeviceInfo;
 using OscilloscopeBase.Properties;
 using OscilloscopeBase.Helper;
 using OscilloscopeBase.Utilities;
-using OscilloscopeBase.ViewModel;
-using OscilloscopeBase.DeviceCommunicationView;
 using OscilloscopeBase.General;
-using OscilloscopeBase.Models;
 using OscilloscopeBase.CustomizedException;
 using OscilloscopeBase.Communication;
 
@@ -763,8 +760,8 @@ namespace OscilloscopeBase.Model.DataClass.DataLogger
                 if (valueTyp == GeneralValueTypes.ShortInteger)
                 {
                     Int16 value = (Int16)helper.ReverseBytes(reader.ReadUInt16());
-                    // Any nonzero value is taken as Use.
-                    if (item == SampleParamItems.UseRingBuffer) { re.RingBufferConfig = (value == 0) ? (LoggerSamplingConfig.UseRingBuffer.NoUse) : (LoggerSamplingConfig.UseRingBuffer.Use); }
+                    // Any nonzero value keeps sampling when the memory card is full.
+                    if (item == SampleParamItems.UseRingBuffer) { re.RingBufferConfig = (value == 0) ? (LoggerSamplingConfig.UseRingBuffer.StopSamplingWhenMemoryCardFull) : (LoggerSamplingConfig.UseRingBuffer.KeepOnSamplingEvenIfMemoryCardFull); }
                 }
                 else if (valueTyp == GeneralValueTypes.Integer)
                 {

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using System;
 using System.Windows;
-using OscilloscopeBase.CommonSetting;
 using OscilloscopeBase.General;
 using OscilloscopeBase.CustomizedException;
 using System.Linq;

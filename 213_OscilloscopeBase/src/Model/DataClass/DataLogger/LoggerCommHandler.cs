@@ -1,9 +1,7 @@
 using System;
 using OscilloscopeBase.Communication;
 using OscilloscopeBase.General;
-using OscilloscopeBase.General.DeviceInfo;
-using OscilloscopeBase.Model.DataClass.DataLogger.ProtocolFunc.V2;
-using OscilloscopeBase.Model.DataClass.DataLogger.ProtocolFunc.V1;
+using static OscilloscopeBase.General.DeviceInfo;
 
 
 namespace OscilloscopeBase.Model.DataClass.DataLogger

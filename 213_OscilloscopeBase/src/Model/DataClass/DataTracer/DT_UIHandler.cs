@@ -1,8 +1,6 @@
-using OscilloscopeBase.Model.WindowsForm;
 using System.Windows;
 using OscilloscopeBase.CustomizedException;
 using OscilloscopeBase.General;
-using OscilloscopeBase.View;
 using System;
 
 namespace OscilloscopeBase.Model.DataClass.DataTracer {

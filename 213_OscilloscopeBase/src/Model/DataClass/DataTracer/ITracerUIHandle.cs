@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using OscilloscopeBase.CommonSetting;
 using OscilloscopeBase.General;
 using OscilloscopeBase.CustomizedException;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System;
-using OscilloscopeBase.General.Extension;
-using OscilloscopeBase.General.DeviceInfo;
+using static OscilloscopeBase.General.DeviceInfo;
 using OscilloscopeBase.Communication;
 using OscilloscopeBase.General;
 
@@ -24,7 +23,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
         #region 数据和设备参数表
 
         private DataTracerProtocol.ParamTableDef parameterTable = new DataTracerProtocol.ParamTableDef();
-        private ConfigAndRuleFromISP configAndRuleFromISP = null;
+        private ConfigFromISP configAndRuleFromISP = null;
 
         /// <summary>
         /// The protocol version is recomputed from the parameter table on every call, so every
@@ -52,7 +51,7 @@ namespace OscilloscopeBase.Model.DataClass.DataTracer
         /// </summary>
         /// <param name="configAndRuleFromISP"></param>
         /// <param name="comMgr">通信管理对象(通过此对象和固件通信)</param>
-        public void Init(ConfigAndRuleFromISP configAndRuleFromISP, ScopeComMgr comMgr)
+        public void Init(ConfigFromISP configAndRuleFromISP, ScopeComMgr comMgr)
         {
             this.configAndRuleFromISP = configAndRuleFromISP;
             // Init replaces the default table built at field initialisation. Until Init runs, the

@@ -1,6 +1,5 @@
 using System;
-using OscilloscopeBase.General.DeviceInfo;
-using OscilloscopeBase.General.Extension;
+using static OscilloscopeBase.General.DeviceInfo;
 
 namespace OscilloscopeBase.Model.DataClass.DataTracer
 {

@@ -1,13 +1,13 @@
-using PelreLin.DIAStudio.Common.Utility;
-using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Product.DescriptionFile.Models;
+using PelreLin.DranoVel.Common.Utility;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.Product.DescriptionFile
+namespace PelreLin.DranoVel.Product.DescriptionFile
 {
     /// <summary>
     /// Reads device description files, either encrypted .ddf or plain .xml, into models. Each

@@ -490,10 +490,10 @@ namespace PelreLin.DranoVel.UIFramework.Modules.BookMark
         {
             Project_BookmarkItem project_bookmarkitem = new Project_BookmarkItem
             {
-                ContentId = bookMarkItem.ContentId,
+                ContentId = bookMarkItem.ContentId?.ToString(),
                 Location = bookMarkItem.Location,
                 Comment = bookMarkItem.Comment,
-                Line = bookMarkItem.Line,
+                Line = bookMarkItem.Line ?? 0,
                 IsExpanded = bookMarkItem.IsExpanded,
                 IsVisible = bookMarkItem.IsVisible,
                 IsEnable = bookMarkItem.IsEnable

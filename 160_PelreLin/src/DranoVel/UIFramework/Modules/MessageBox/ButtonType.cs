@@ -20,6 +20,14 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
         /// <summary>
         /// Focus the Cancel button.
         /// </summary>
-        Cancel = 3
+        Cancel = 3,
+        /// <summary>
+        /// No button named: the message box focuses OK.
+        /// </summary>
+        Default,
+        /// <summary>
+        /// No button named: the message box focuses OK.
+        /// </summary>
+        System
     }
 }

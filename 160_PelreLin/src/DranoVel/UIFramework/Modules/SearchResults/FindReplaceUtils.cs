@@ -1,9 +1,3 @@
-using PelreLin.DranoVel.Core.SollaNia;
-using PelreLin.DranoVel.Core.SollaNia.Model;
-using PelreLin.DranoVel.Core.SollaNia.ProgrammingModel;
-using PelreLin.DranoVel.Core.SollaNia.SymbolTableModel;
-using PelreLin.DranoVel.Core.ModuleSupport;
-using PelreLin.DranoVel.Core.ProductDescriptionFile;
 using System;
 using System.Linq;
 using System.Windows;
@@ -15,7 +9,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.SearchResults
         public static bool HasMatchLookAt(IFindReplaceInfo info, string tokenText, bool IsLadder = true)
         {
             // With no filter, every found token counts as a hit.
-            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.None)
+            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.All)
                 return true;
 
             // The match-case option only switches between case-sensitive and case-insensitive

@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.UIFramework.Globalization;
-using PelreLin.DranoVel.UIFramework.Modules.Events;
 using System.Windows.Input;
 
 namespace PelreLin.DranoVel.UIFramework.Modules.StatusBar

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.UIFramework.Modules.Events;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.ComponentModel;

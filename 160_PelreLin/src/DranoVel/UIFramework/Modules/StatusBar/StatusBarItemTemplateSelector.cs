@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.UIFramework.Profiles;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,12 +1,8 @@
-using PelreLin.DranoVel.UIFramework.Profiles;
-using PelreLin.DranoVel.UIFramework.Server;
 using System.Collections.Generic;
 
 namespace PelreLin.DranoVel.UIFramework.Modules.StatusBar
 {
-    using Controls;
     using PelreLin.DranoVel.UIFramework.Mvvm;
-    using ProjectFile;
     using Commands;
     using System.Collections.Specialized;
 

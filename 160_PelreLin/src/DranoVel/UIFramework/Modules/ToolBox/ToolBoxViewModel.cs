@@ -1,15 +1,11 @@
 using System.Windows;
 using System.Windows.Input;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
-using PelreLin.DranoVel.UIFramework.Modules.MenuRibbon;
-using PelreLin.DranoVel.UIFramework.Modules.Toolbars;
 
 namespace PelreLin.DranoVel.UIFramework.Modules.ToolBox
 {
     using PelreLin.DranoVel.UIFramework.Commands;
-    using PelreLin.DranoVel.UIFramework.Controls;
     using PelreLin.DranoVel.UIFramework.Mvvm;
-    using PelreLin.DranoVel.UIFramework.Profiles;
     using PelreLin.DranoVel.UIFramework.Modules.Layout;
     using PelreLin.DranoVel.UIFramework.Modules.TabView;
     using System;

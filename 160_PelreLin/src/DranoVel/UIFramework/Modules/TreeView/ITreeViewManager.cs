@@ -95,5 +95,10 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
         /// </summary>
         /// <param name="state">是否已開啟。</param>
         void SetSolutionLoaded(bool state);
+
+        /// <summary>
+        /// Fits the tree view's columns to their content.
+        /// </summary>
+        void BestFitTreeViewColumns();
     }
 }

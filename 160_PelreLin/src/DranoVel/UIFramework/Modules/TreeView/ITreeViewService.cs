@@ -73,5 +73,10 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
         /// </summary>
         /// <param name="fontsize">字型大小。</param>
         void SetProjectTreeFontSize(double fontsize);
+
+        /// <summary>
+        /// Fits the tree view's columns to their content.
+        /// </summary>
+        void BestFitColumns();
     }
 }

@@ -4,7 +4,6 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
-using PelreLin.DranoVel.UIFramework.Modules.Tabbar;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

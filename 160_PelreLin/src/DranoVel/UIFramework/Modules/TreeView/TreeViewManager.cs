@@ -254,6 +254,11 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
             isSolutionLoaded = state;
         }
 
+        public void BestFitTreeViewColumns()
+        {
+            TreeViewService?.BestFitColumns();
+        }
+
         public bool? CompareViewHandle { get; set; }
 
         public void Dispose()

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Core.Interface;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using System;

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace SolsaVel.Common.Utility.Extension
+{
+    public static class StringExtension
+    {
+        public static bool Contains(this string text, string value, StringComparison comparisonType)
+        {
+            return text.IndexOf(value, comparisonType) >= 0;
+        }
+
+        /// <summary>
+        /// Reverses the byte order of a hex string, two digits a byte: "1234" gives "3412".
+        /// </summary>
+        public static string ByteSwap(this string hex)
+        {
+            var bytes = new List<string>();
+            for (var i = 0; i + 1 < hex.Length; i += 2)
+            {
+                bytes.Add(hex.Substring(i, 2));
+            }
+            bytes.Reverse();
+            return string.Concat(bytes);
+        }
+
+        /// <summary>
+        /// The parameter numbers of a list such as "1,3,5-7" (commas, semicolons or spaces between
+        /// them, a dash for a range).
+        /// </summary>
+        public static List<uint> SplitParamNoToList(this string text)
+        {
+            var result = new List<uint>();
+            foreach (var item in text.Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var range = item.Split('-');
+                var first = uint.Parse(range[0].Trim());
+                var last = range.Length > 1 ? uint.Parse(range[1].Trim()) : first;
+                for (var number = first; number <= last; number++)
+                {
+                    result.Add(number);
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The float whose IEEE 754 bit pattern the hex string holds, e.g. "3F800000" is 1.
+        /// </summary>
+        public static float ConvertIEEE754HexStringToFloat(this string hex)
+        {
+            return BitConverter.ToSingle(BitConverter.GetBytes(Convert.ToUInt32(hex.Trim(), 16)), 0);
+        }
+
+        public static double ConvertIEEE754HexStringToDouble(this string hex)
+        {
+            return BitConverter.Int64BitsToDouble((long)Convert.ToUInt64(hex.Trim(), 16));
+        }
+
+        public static bool HasItem<T>(this IEnumerable<T> items)
+        {
+            return items != null && items.Any();
+        }
+
+        /// <summary>
+        /// Two upper-case hex digits a byte, without separators.
+        /// </summary>
+        public static string ByteArrayToHexString(this byte[] bytes)
+        {
+            var text = new StringBuilder(bytes.Length * 2);
+            foreach (var b in bytes)
+            {
+                text.Append(b.ToString("X2"));
+            }
+            return text.ToString();
+        }
+
+        /// <summary>
+        /// The bits from..to (both included, 0 = lowest) of the value, shifted down.
+        /// </summary>
+        public static int GetBitRangeValue(this uint value, int from, int to)
+        {
+            var width = to - from + 1;
+            var mask = width >= 32 ? uint.MaxValue : (1u << width) - 1;
+            return (int)((value >> from) & mask);
+        }
+
+        public static ulong ReverseBytes(this ulong value)
+        {
+            return ((ulong)((uint)value).ReverseBytes() << 32) | ((uint)(value >> 32)).ReverseBytes();
+        }
+    }
+
+    /// <summary>
+    /// Folder name parts.
+    /// </summary>
+    public static class FolderExtension
+    {
+        /// <summary>
+        /// The suffix that makes Windows Explorer show a folder as the Windows Security item, so
+        /// that its files stay out of the user's sight.
+        /// </summary>
+        public const string WINDOWS_SECURITY = ".{2559a1f2-21d7-11d4-bdaf-00c04f60b9f0}";
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for DevExpress Utils: a point with float coordinates.
+using System.Drawing;
+
+namespace DevExpress.Utils
+{
+    public struct PointFloat
+    {
+        public PointFloat(float x, float y)
+        {
+            X = x;
+            Y = y;
+        }
+
+        public float X { get; set; }
+        public float Y { get; set; }
+
+        public PointF ToPointF() => new PointF(X, Y);
+    }
+}

@@ -1,0 +1,49 @@
+// Stand-in for DevExpress XtraBars: a toolbar or menu bar of a bar manager, shown as a tool strip in the dock control of its side.
+namespace DevExpress.XtraBars
+{
+    public enum BarDockStyle
+    {
+        None,
+        Left,
+        Top,
+        Right,
+        Bottom,
+        Standalone
+    }
+
+    public class Bar
+    {
+        bool visible = true;
+
+        public Bar() { }
+
+        public Bar(BarManager manager) { Manager = manager; }
+
+        public BarManager Manager { get; internal set; }
+        public string BarName { get; set; } = string.Empty;
+        public string Text { get; set; } = string.Empty;
+        public BarDockStyle DockStyle { get; set; } = BarDockStyle.Top;
+        public int DockCol { get; set; }
+        public int DockRow { get; set; }
+        public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
+        public BarOptions OptionsBar { get; } = new BarOptions();
+        public System.Drawing.Point FloatLocation { get; set; }
+        public LinksInfo LinksPersistInfo { get; } = new LinksInfo();
+
+        public bool Visible
+        {
+            get { return visible; }
+            set { if (visible == value) return; visible = value; Manager?.BuildBars(); }
+        }
+    }
+
+    public class BarOptions
+    {
+        public bool AllowQuickCustomization { get; set; } = true;
+        public bool DisableCustomization { get; set; }
+        public bool DrawDragBorder { get; set; } = true;
+        public int MinHeight { get; set; }
+        public bool MultiLine { get; set; }
+        public bool UseWholeRow { get; set; }
+    }
+}

@@ -1,0 +1,92 @@
+// Stand-in for DevExpress XtraBars: a command of a bar or menu; a click raises ItemClick. Changes are told to the
+// tool strip items that show it.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+
+namespace DevExpress.XtraBars
+{
+    public enum BarItemVisibility
+    {
+        Always,
+        Never,
+        OnlyInCustomizing,
+        OnlyInRuntime
+    }
+
+    public class BarItem : Component
+    {
+        string caption = string.Empty;
+        bool enabled = true;
+        BarItemVisibility visibility;
+
+        public event ItemClickEventHandler ItemClick;
+        internal event EventHandler Changed;
+
+        public BarItem()
+        {
+            ImageOptions.Changed += (s, e) => OnChanged();
+        }
+
+        public BarManager Manager { get; set; }
+        public string Name { get; set; } = string.Empty;
+        public int Id { get; set; } = -1;
+        public object Tag { get; set; }
+        public BarShortcut ItemShortcut { get; set; }
+        public string Hint { get; set; } = string.Empty;
+        public BarItemImageOptions ImageOptions { get; } = new BarItemImageOptions();
+
+        public string Caption
+        {
+            get { return caption; }
+            set { caption = value ?? string.Empty; OnChanged(); }
+        }
+
+        public bool Enabled
+        {
+            get { return enabled; }
+            set { if (enabled == value) return; enabled = value; OnChanged(); }
+        }
+
+        public BarItemVisibility Visibility
+        {
+            get { return visibility; }
+            set { if (visibility == value) return; visibility = value; OnChanged(); }
+        }
+
+        internal bool IsVisible => visibility == BarItemVisibility.Always || visibility == BarItemVisibility.OnlyInRuntime;
+
+        protected void OnChanged() => Changed?.Invoke(this, EventArgs.Empty);
+
+        public void PerformClick()
+        {
+            PerformClick(null);
+        }
+
+        internal void PerformClick(BarItemLink link)
+        {
+            if (!Enabled) return;
+            OnClick(link);
+        }
+
+        protected virtual void OnClick(BarItemLink link)
+        {
+            ItemClick?.Invoke(this, new ItemClickEventArgs(this, link));
+        }
+    }
+
+    public class BarItemImageOptions
+    {
+        Image image;
+        Image largeImage;
+        int imageIndex = -1;
+        int largeImageIndex = -1;
+
+        internal event EventHandler Changed;
+
+        public Image Image { get { return image; } set { image = value; Changed?.Invoke(this, EventArgs.Empty); } }
+        public Image LargeImage { get { return largeImage; } set { largeImage = value; Changed?.Invoke(this, EventArgs.Empty); } }
+        public int ImageIndex { get { return imageIndex; } set { imageIndex = value; Changed?.Invoke(this, EventArgs.Empty); } }
+        public int LargeImageIndex { get { return largeImageIndex; } set { largeImageIndex = value; Changed?.Invoke(this, EventArgs.Empty); } }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for DevExpress XtraBars: the place of an item in a bar or menu.
+namespace DevExpress.XtraBars
+{
+    public class BarItemLink
+    {
+        public BarItemLink(BarItem item, bool beginGroup)
+        {
+            Item = item;
+            BeginGroup = beginGroup;
+        }
+
+        public BarItem Item { get; }
+        public bool BeginGroup { get; set; }
+        public BarItemPaintStyle PaintStyle { get; set; }
+    }
+}

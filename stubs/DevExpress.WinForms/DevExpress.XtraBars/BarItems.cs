@@ -1,0 +1,43 @@
+// Stand-in for DevExpress XtraBars: the kinds of bar items: check item, sub-menu, static text.
+using System;
+
+namespace DevExpress.XtraBars
+{
+    public class BarCheckItem : BarItem
+    {
+        bool isChecked;
+
+        public event ItemClickEventHandler CheckedChanged;
+
+        public bool Checked
+        {
+            get { return isChecked; }
+            set
+            {
+                if (isChecked == value) return;
+                isChecked = value;
+                OnChanged();
+                CheckedChanged?.Invoke(this, new ItemClickEventArgs(this, null));
+            }
+        }
+
+        /// <summary>A click toggles the check, then raises ItemClick.</summary>
+        protected override void OnClick(BarItemLink link)
+        {
+            Checked = !Checked;
+            base.OnClick(link);
+        }
+    }
+
+    public class BarSubItem : BarItem
+    {
+        public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
+        public LinksInfo LinksPersistInfo { get; } = new LinksInfo();
+
+        public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
+    }
+
+    public class BarStaticItem : BarItem
+    {
+    }
+}

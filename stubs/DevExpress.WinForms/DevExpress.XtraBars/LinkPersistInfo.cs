@@ -1,0 +1,58 @@
+// Stand-in for DevExpress XtraBars: how the designer lists the items of a bar or menu; turned into item links when the bar is built.
+using System.Collections.ObjectModel;
+
+namespace DevExpress.XtraBars
+{
+    public class LinkPersistInfo
+    {
+        public LinkPersistInfo(BarItem item) : this(item, false) { }
+
+        public LinkPersistInfo(BarItem item, bool beginGroup)
+        {
+            Item = item;
+            BeginGroup = beginGroup;
+        }
+
+        /// <summary>A link whose paint style the user settings override.</summary>
+        public LinkPersistInfo(BarLinkUserDefines userDefine, BarItem item, BarItemPaintStyle paintStyle) : this(item, false)
+        {
+            UserDefine = userDefine;
+            PaintStyle = paintStyle;
+        }
+
+        public BarLinkUserDefines UserDefine { get; }
+        public BarItemPaintStyle PaintStyle { get; }
+
+        public BarItem Item { get; }
+        public bool BeginGroup { get; }
+    }
+
+    public class LinksInfo : Collection<LinkPersistInfo>
+    {
+        public void AddRange(LinkPersistInfo[] links)
+        {
+            foreach (LinkPersistInfo link in links) Add(link);
+        }
+
+        internal void AppendTo(BarItemLinkCollection links)
+        {
+            foreach (LinkPersistInfo info in this)
+                if (info.Item != null) links.Add(info.Item, info.BeginGroup).PaintStyle = info.PaintStyle;
+        }
+    }
+
+    [System.Flags]
+    public enum BarLinkUserDefines
+    {
+        None = 0,
+        PaintStyle = 1
+    }
+
+    public enum BarItemPaintStyle
+    {
+        Standard,
+        Caption,
+        CaptionGlyph,
+        CaptionInMenu
+    }
+}

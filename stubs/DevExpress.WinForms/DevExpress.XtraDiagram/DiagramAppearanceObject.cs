@@ -1,0 +1,24 @@
+// Stand-in for DevExpress XtraDiagram: the look of a diagram item: colours, font, text placement and border.
+using System.Drawing;
+using DevExpress.Utils;
+
+namespace DevExpress.XtraDiagram
+{
+    public class DiagramAppearanceObject : AppearanceObject
+    {
+        Color borderColor = Color.Empty;
+        int borderSize = 1;
+
+        public Color BorderColor
+        {
+            get { return borderColor; }
+            set { if (borderColor == value) return; borderColor = value; OnChanged(); }
+        }
+
+        public int BorderSize
+        {
+            get { return borderSize; }
+            set { if (borderSize == value) return; borderSize = value; OnChanged(); }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for DevExpress XtraEditors.Controls: how a picture fills its editor.
+namespace DevExpress.XtraEditors.Controls
+{
+    public enum PictureSizeMode
+    {
+        Clip,
+        Stretch,
+        Zoom
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for DevExpress XtraEditors.Repository: the settings of an editor with buttons.
+using DevExpress.XtraEditors.Controls;
+
+namespace DevExpress.XtraEditors.Repository
+{
+    public class RepositoryItemButtonEdit : RepositoryItemTextEdit
+    {
+        TextEditStyles textEditStyle;
+
+        public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
+
+        public TextEditStyles TextEditStyle
+        {
+            get { return textEditStyle; }
+            set { textEditStyle = value; OnPropertiesChanged(); }
+        }
+    }
+}

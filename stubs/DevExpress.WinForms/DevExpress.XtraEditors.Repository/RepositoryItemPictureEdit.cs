@@ -1,0 +1,11 @@
+// Stand-in for DevExpress XtraEditors.Repository: the settings of a picture editor.
+using DevExpress.XtraEditors.Controls;
+
+namespace DevExpress.XtraEditors.Repository
+{
+    public class RepositoryItemPictureEdit : RepositoryItem
+    {
+        public PictureSizeMode SizeMode { get; set; }
+        public string NullText { get; set; } = string.Empty;
+    }
+}

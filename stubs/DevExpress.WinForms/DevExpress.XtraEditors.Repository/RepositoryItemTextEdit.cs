@@ -1,0 +1,46 @@
+// Stand-in for DevExpress XtraEditors.Repository: the settings of a text editor.
+using DevExpress.XtraEditors.Mask;
+
+namespace DevExpress.XtraEditors.Repository
+{
+    public class RepositoryItemTextEdit : RepositoryItem
+    {
+        string nullText = string.Empty;
+        string nullValuePrompt = string.Empty;
+        char passwordChar;
+
+        public MaskProperties Mask { get; } = new MaskProperties();
+        public bool UseReadOnlyAppearance { get; set; } = true;
+        public int MaxLength { get; set; }
+
+        public event DevExpress.XtraEditors.Controls.CustomDisplayTextEventHandler CustomDisplayText;
+
+        /// <summary>The text that shows a value: its own text, unless a CustomDisplayText handler gives another.</summary>
+        internal string GetDisplayText(object value, string text)
+        {
+            var e = new DevExpress.XtraEditors.Controls.CustomDisplayTextEventArgs(value, text);
+            CustomDisplayText?.Invoke(this, e);
+            return e.DisplayText;
+        }
+        public bool NullValuePromptShowForEmptyValue { get; set; }
+
+        /// <summary>The grey text shown while the editor is empty.</summary>
+        public string NullValuePrompt
+        {
+            get { return nullValuePrompt; }
+            set { nullValuePrompt = value ?? string.Empty; OnPropertiesChanged(); }
+        }
+
+        public string NullText
+        {
+            get { return nullText; }
+            set { nullText = value ?? string.Empty; OnPropertiesChanged(); }
+        }
+
+        public char PasswordChar
+        {
+            get { return passwordChar; }
+            set { passwordChar = value; OnPropertiesChanged(); }
+        }
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for DevExpress XtraEditors: a text label, a plain WinForms label.
+using System.Windows.Forms;
+using DevExpress.Utils;
+
+namespace DevExpress.XtraEditors
+{
+    public class LabelControl : Label
+    {
+        LabelAutoSizeMode autoSizeMode;
+
+        public LabelControl()
+        {
+            AutoSize = true;
+            Appearance.Changed += (s, e) =>
+            {
+                AppearanceObjectApplier.Apply(Appearance, this);
+                Image = Appearance.Image;
+                ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+                if (Image != null) Padding = new Padding(Image.Width + 4, 0, 0, 0);
+            };
+        }
+
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public ImageAlignToText ImageAlignToText { get; set; }
+
+        /// <summary>Vertical: the width stays and the height follows the wrapped text; None: fixed size.</summary>
+        public LabelAutoSizeMode AutoSizeMode
+        {
+            get { return autoSizeMode; }
+            set
+            {
+                autoSizeMode = value;
+                AutoSize = value == LabelAutoSizeMode.Default || value == LabelAutoSizeMode.Horizontal;
+                if (value == LabelAutoSizeMode.Vertical) Height = GetPreferredSize(new System.Drawing.Size(Width, 0)).Height;
+            }
+        }
+        public object StyleController { get; set; }
+    }
+}

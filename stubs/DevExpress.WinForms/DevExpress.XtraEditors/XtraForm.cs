@@ -1,0 +1,9 @@
+// Stand-in for DevExpress XtraEditors: a form, a plain WinForms form.
+using System.Windows.Forms;
+
+namespace DevExpress.XtraEditors
+{
+    public class XtraForm : Form
+    {
+    }
+}

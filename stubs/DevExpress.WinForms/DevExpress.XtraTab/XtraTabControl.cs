@@ -1,0 +1,47 @@
+// Stand-in for DevExpress XtraTab: a tab control and its pages, plain WinForms ones.
+using System.Windows.Forms;
+using DevExpress.Utils;
+
+namespace DevExpress.XtraTab
+{
+    public class XtraTabControl : TabControl
+    {
+        DefaultBoolean showTabHeader = DefaultBoolean.Default;
+
+        public new AppearanceObject Appearance { get; } = new AppearanceObject();
+
+        /// <summary>False hides the tab strip, leaving only the selected page.</summary>
+        public DefaultBoolean ShowTabHeader
+        {
+            get { return showTabHeader; }
+            set
+            {
+                showTabHeader = value;
+                bool show = value != DefaultBoolean.False;
+                base.Appearance = show ? TabAppearance.Normal : TabAppearance.FlatButtons;
+                ItemSize = show ? new System.Drawing.Size(0, 0) : new System.Drawing.Size(0, 1);
+                SizeMode = show ? TabSizeMode.Normal : TabSizeMode.Fixed;
+            }
+        }
+
+        public new DefaultBoolean RightToLeftLayout
+        {
+            get { return base.RightToLeftLayout ? DefaultBoolean.True : DefaultBoolean.False; }
+            set { base.RightToLeftLayout = value == DefaultBoolean.True; }
+        }
+
+        public void BeginUpdate() => SuspendLayout();
+
+        public void EndUpdate() => ResumeLayout();
+
+        public XtraTabPage SelectedTabPage
+        {
+            get { return SelectedTab as XtraTabPage; }
+            set { SelectedTab = value; }
+        }
+    }
+
+    public class XtraTabPage : TabPage
+    {
+    }
+}

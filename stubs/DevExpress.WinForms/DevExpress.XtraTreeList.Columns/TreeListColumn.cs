@@ -1,0 +1,81 @@
+// Stand-in for DevExpress XtraTreeList.Columns: a column of the tree list, bound to a field of the node records.
+using System.ComponentModel;
+using DevExpress.Utils;
+
+namespace DevExpress.XtraTreeList.Columns
+{
+    public class TreeListColumn : Component
+    {
+        string caption = string.Empty;
+        string fieldName = string.Empty;
+        int visibleIndex = -1;
+        int width = 75;
+
+        public TreeListColumn()
+        {
+            OptionsColumn.Changed += (s, e) => TreeList?.LayoutChanged();
+            OptionsFilter.Changed += (s, e) => TreeList?.LayoutChanged();
+        }
+
+        [Browsable(false)]
+        public TreeList TreeList { get; internal set; }
+        public string Name { get; set; } = string.Empty;
+        public object Tag { get; set; }
+        public TreeListOptionsColumn OptionsColumn { get; } = new TreeListOptionsColumn();
+        public TreeListOptionsColumnFilter OptionsFilter { get; } = new TreeListOptionsColumnFilter();
+        public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
+        public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
+        public ShowButtonModeEnum ShowButtonMode { get; set; }
+        public DevExpress.XtraEditors.Repository.RepositoryItem ColumnEdit { get; set; }
+        public int AbsoluteIndex => TreeList == null ? -1 : TreeList.Columns.IndexOf(this);
+
+        public string Caption
+        {
+            get { return caption; }
+            set { caption = value ?? string.Empty; TreeList?.LayoutChanged(); }
+        }
+
+        /// <summary>The text shown in the header: the caption, else the field name.</summary>
+        public string GetCaption() => caption.Length > 0 ? caption : fieldName;
+
+        public string FieldName
+        {
+            get { return fieldName; }
+            set { fieldName = value ?? string.Empty; TreeList?.LayoutChanged(); }
+        }
+
+        public int Width
+        {
+            get { return width; }
+            set { width = value < 0 ? 0 : value; TreeList?.LayoutChanged(); }
+        }
+
+        public bool Visible
+        {
+            get { return visibleIndex >= 0; }
+            set
+            {
+                if (Visible == value) return;
+                VisibleIndex = value ? int.MaxValue : -1;
+            }
+        }
+
+        public int VisibleIndex
+        {
+            get { return visibleIndex; }
+            set
+            {
+                if (TreeList == null) { visibleIndex = value < 0 ? -1 : value; return; }
+                TreeList.SetColumnVisibleIndex(this, value);
+            }
+        }
+
+        internal void SetVisibleIndexCore(int index) => visibleIndex = index;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) TreeList?.Columns.Remove(this);
+            base.Dispose(disposing);
+        }
+    }
+}

@@ -1,0 +1,90 @@
+// Stand-in for DevExpress XtraTreeList.Painter: draws the headers, indicators and rows laid out by the view info;
+// the custom-draw events may draw an element instead.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.Utils;
+using DevExpress.Utils.Drawing;
+using DevExpress.XtraTreeList.Nodes;
+using DevExpress.XtraTreeList.ViewInfo;
+
+namespace DevExpress.XtraTreeList.Painter
+{
+    public class TreeListPainter : IDisposable
+    {
+        readonly TreeList treeList;
+
+        public TreeListPainter(TreeList treeList)
+        {
+            this.treeList = treeList;
+        }
+
+        public void Draw(Graphics g, TreeListViewInfo viewInfo)
+        {
+            var cache = new GraphicsCache(g);
+            g.Clear(treeList.BackColor);
+            foreach (ColumnInfo ci in viewInfo.ColumnsInfo)
+            {
+                if (ci.Bounds.Height == 0) break;
+                ControlPaint.DrawButton(g, ci.Bounds, ButtonState.Normal);
+                TextRenderer.DrawText(g, ci.Column.GetCaption(), treeList.Font, ci.Bounds, treeList.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+            }
+            foreach (RowInfo row in viewInfo.RowsInfo)
+            {
+                TreeListNode node = row.Node;
+                bool focused = node == treeList.FocusedNode;
+                if (viewInfo.IndicatorWidth > 0) DrawIndicator(cache, new Rectangle(row.Bounds.X, row.Bounds.Y, viewInfo.IndicatorWidth, row.Bounds.Height), node, focused);
+                Color textColor = focused ? SystemColors.HighlightText : treeList.ForeColor;
+                for (int i = 0; i < viewInfo.ColumnsInfo.Count; i++)
+                {
+                    ColumnInfo ci = viewInfo.ColumnsInfo[i];
+                    var cell = new Rectangle(ci.Bounds.X, row.Bounds.Y, ci.Bounds.Width, row.Bounds.Height);
+                    if (i == 0)
+                    {
+                        int indent = node.Level * viewInfo.LevelWidth;
+                        if (node.HasChildren) DrawButton(cache, new Rectangle(cell.X + indent + 2, cell.Y + (cell.Height - 9) / 2, 9, 9), node);
+                        indent += viewInfo.LevelWidth;
+                        cell = new Rectangle(cell.X + indent, cell.Y, Math.Max(0, cell.Width - indent), cell.Height);
+                    }
+                    AppearanceObject appearance = treeList.GetCellAppearance(node, ci.Column);
+                    if (focused)
+                    {
+                        appearance.BackColor = SystemColors.Highlight;
+                        appearance.ForeColor = textColor;
+                    }
+                    var e = new CustomDrawNodeCellEventArgs(cache, cell, appearance, node, ci.Column, treeList.GetNodeDisplayText(node, ci.Column));
+                    treeList.RaiseCustomDrawNodeCell(e);
+                    if (e.Handled) continue;
+                    if (!appearance.BackColor.IsEmpty)
+                        using (var back = new SolidBrush(appearance.BackColor)) g.FillRectangle(back, cell);
+                    TextRenderer.DrawText(g, e.CellText, appearance.Font ?? treeList.Font, cell, appearance.ForeColor.IsEmpty ? textColor : appearance.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+                }
+            }
+        }
+
+        void DrawButton(GraphicsCache cache, Rectangle button, TreeListNode node)
+        {
+            var e = new CustomDrawNodeButtonEventArgs(cache, button, new AppearanceObject(), node);
+            treeList.RaiseCustomDrawNodeButton(e);
+            if (e.Handled) return;
+            Graphics g = cache.Graphics;
+            g.DrawRectangle(Pens.Gray, button);
+            g.DrawLine(Pens.Black, button.X + 2, button.Y + 4, button.Right - 2, button.Y + 4);
+            if (!node.Expanded) g.DrawLine(Pens.Black, button.X + 4, button.Y + 2, button.X + 4, button.Bottom - 2);
+        }
+
+        void DrawIndicator(GraphicsCache cache, Rectangle bounds, TreeListNode node, bool focused)
+        {
+            var e = new CustomDrawNodeIndicatorEventArgs(cache, bounds, new AppearanceObject(), node);
+            treeList.RaiseCustomDrawNodeIndicator(e);
+            if (e.Handled) return;
+            ControlPaint.DrawButton(cache.Graphics, bounds, ButtonState.Flat);
+            string text = focused && e.Info.DisplayText.Length == 0 ? "\u25B6" : e.Info.DisplayText;
+            TextRenderer.DrawText(cache.Graphics, text, treeList.Font, bounds, treeList.ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for DevExpress XtraTreeList: how the tree list behaves.
+using System.ComponentModel;
+using DevExpress.Utils.Controls;
+
+namespace DevExpress.XtraTreeList
+{
+    public class TreeListOptionsBehavior : BaseTreeListOptions
+    {
+        bool editable = true;
+
+        [DefaultValue(true)]
+        public bool Editable
+        {
+            get { return editable; }
+            set { if (editable == value) return; editable = value; BooleanChanged(nameof(Editable), value); }
+        }
+
+        bool autoScrollOnSorting = true;
+
+        [DefaultValue(true)]
+        public bool AutoScrollOnSorting
+        {
+            get { return autoScrollOnSorting; }
+            set { if (autoScrollOnSorting == value) return; autoScrollOnSorting = value; BooleanChanged(nameof(AutoScrollOnSorting), value); }
+        }
+
+        bool smartMouseHover = true;
+
+        [DefaultValue(true)]
+        public bool SmartMouseHover
+        {
+            get { return smartMouseHover; }
+            set { if (smartMouseHover == value) return; smartMouseHover = value; BooleanChanged(nameof(SmartMouseHover), value); }
+        }
+    }
+}

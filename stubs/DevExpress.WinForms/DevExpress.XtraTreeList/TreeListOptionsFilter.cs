@@ -1,0 +1,39 @@
+// Stand-in for DevExpress XtraTreeList: the tree list's filter options.
+using System.ComponentModel;
+using DevExpress.Utils;
+using DevExpress.Utils.Controls;
+
+namespace DevExpress.XtraTreeList
+{
+    public class TreeListOptionsFilter : BaseTreeListOptions
+    {
+        FilterMode filterMode;
+        DefaultBoolean allowAutoFilterConditionChange = DefaultBoolean.Default;
+
+        [DefaultValue(FilterMode.Default)]
+        public FilterMode FilterMode
+        {
+            get { return filterMode; }
+            set
+            {
+                if (filterMode == value) return;
+                var old = filterMode;
+                filterMode = value;
+                OnChanged(new BaseOptionChangedEventArgs(nameof(FilterMode), old, value));
+            }
+        }
+
+        [DefaultValue(DefaultBoolean.Default)]
+        public DefaultBoolean AllowAutoFilterConditionChange
+        {
+            get { return allowAutoFilterConditionChange; }
+            set
+            {
+                if (allowAutoFilterConditionChange == value) return;
+                var old = allowAutoFilterConditionChange;
+                allowAutoFilterConditionChange = value;
+                OnChanged(new BaseOptionChangedEventArgs(nameof(AllowAutoFilterConditionChange), old, value));
+            }
+        }
+    }
+}

@@ -1,0 +1,33 @@
+// Stand-in for DevExpress Xpf.Bars: a toolbar, docked where its DockInfo says, showing the linked items.
+using System.Collections.ObjectModel;
+using System.Windows;
+
+namespace DevExpress.Xpf.Bars
+{
+    public class Bar : FrameworkContentElement
+    {
+        public BarDockInfo DockInfo { get; set; }
+
+        public ObservableCollection<BarItemLinkBase> ItemLinks { get; } = new ObservableCollection<BarItemLinkBase>();
+    }
+
+    public class BarDockInfo : DependencyObject
+    {
+        public BarContainerType ContainerType { get; set; }
+    }
+
+    public enum BarContainerType
+    {
+        Top
+    }
+
+    public class BarItemLinkBase : FrameworkContentElement
+    {
+    }
+
+    /// <summary>Shows the bar item of the name in a bar.</summary>
+    public class BarButtonItemLink : BarItemLinkBase
+    {
+        public string BarItemName { get; set; }
+    }
+}

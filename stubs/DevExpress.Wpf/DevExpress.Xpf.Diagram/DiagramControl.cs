@@ -1,0 +1,34 @@
+// Stand-in for DevExpress Xpf.Diagram: the diagram canvas control; item types that saved diagrams may hold are registered with it.
+using System;
+using System.Collections.Generic;
+using System.Windows.Controls;
+using DevExpress.Xpf.Bars;
+
+namespace DevExpress.Xpf.Diagram
+{
+    public class DiagramControl : Control
+    {
+        public static DiagramItemTypeRegistrator ItemTypeRegistrator { get; } = new DiagramItemTypeRegistrator();
+
+        protected virtual IEnumerable<IBarManagerControllerAction> CreateContextMenu() => new IBarManagerControllerAction[0];
+
+        protected virtual IEnumerable<IBarManagerControllerAction> CreateContextToolBar() => new IBarManagerControllerAction[0];
+
+        /// <summary>No menu opens when the diagram gives neither menu nor toolbar actions.</summary>
+        protected override void OnContextMenuOpening(ContextMenuEventArgs e)
+        {
+            if (CreateContextMenu() == null && CreateContextToolBar() == null) e.Handled = true;
+            base.OnContextMenuOpening(e);
+        }
+    }
+
+    public class DiagramItemTypeRegistrator
+    {
+        readonly HashSet<Type> types = new HashSet<Type>();
+
+        public void Register(params Type[] itemTypes)
+        {
+            foreach (Type type in itemTypes) types.Add(type);
+        }
+    }
+}

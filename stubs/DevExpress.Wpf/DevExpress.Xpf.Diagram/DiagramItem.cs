@@ -1,0 +1,58 @@
+// Stand-in for DevExpress Xpf.Diagram: the items of a diagram: shapes, images, containers, content items and connectors.
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using DevExpress.Diagram.Core;
+
+namespace DevExpress.Xpf.Diagram
+{
+    public class DiagramItem : Control
+    {
+        public DiagramBindingCollection Bindings { get; } = new DiagramBindingCollection();
+        public bool IsSelected { get; set; }
+    }
+
+    public class DiagramShape : DiagramItem
+    {
+        public static readonly DependencyProperty StrokeProperty =
+            DependencyProperty.Register(nameof(Stroke), typeof(Brush), typeof(DiagramShape));
+        public static readonly DependencyProperty StrokeThicknessProperty =
+            DependencyProperty.Register(nameof(StrokeThickness), typeof(double), typeof(DiagramShape), new PropertyMetadata(1.0));
+
+        public Brush Stroke
+        {
+            get { return (Brush)GetValue(StrokeProperty); }
+            set { SetValue(StrokeProperty, value); }
+        }
+
+        public double StrokeThickness
+        {
+            get { return (double)GetValue(StrokeThicknessProperty); }
+            set { SetValue(StrokeThicknessProperty, value); }
+        }
+
+        public string Content { get; set; }
+    }
+
+    public class DiagramImage : DiagramItem
+    {
+    }
+
+    public class DiagramContainer : DiagramItem
+    {
+    }
+
+    public class DiagramContentItem : DiagramItem
+    {
+        public object Content { get; set; }
+    }
+
+    public class DiagramConnector : DiagramItem
+    {
+        public string Content { get; set; }
+    }
+
+    public class ScaleCanvas : Canvas
+    {
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for DevExpress Xpf.Grid: a column of a grid or tree list, bound to a field of the rows.
+using System.Windows;
+
+namespace DevExpress.Xpf.Grid
+{
+    public class ColumnBase : FrameworkContentElement
+    {
+        public string FieldName { get; set; }
+        public object Header { get; set; }
+    }
+
+    public class GridColumn : ColumnBase
+    {
+    }
+}

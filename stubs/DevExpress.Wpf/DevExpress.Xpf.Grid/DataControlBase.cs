@@ -1,0 +1,67 @@
+// Stand-in for DevExpress Xpf.Grid: base of the grid and tree list: the rows of ItemsSource, the columns and bands, and the view.
+using System.Collections;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Automation.Peers;
+using System.Windows.Controls;
+using System.Windows.Markup;
+
+namespace DevExpress.Xpf.Grid
+{
+    [ContentProperty("Columns")]
+    public class DataControlBase : Control
+    {
+        public static readonly DependencyProperty ItemsSourceProperty =
+            DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(DataControlBase));
+
+        DataViewBase view;
+
+        public object ItemsSource
+        {
+            get { return GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        public ObservableCollection<ColumnBase> Columns { get; } = new ObservableCollection<ColumnBase>();
+        public ObservableCollection<GridControlBand> Bands { get; } = new ObservableCollection<GridControlBand>();
+
+        public DataViewBase View
+        {
+            get { return view; }
+            set
+            {
+                if (view != null) view.DataControl = null;
+                view = value;
+                if (view != null) view.DataControl = this;
+            }
+        }
+
+        public event ItemsSourceChangedEventHandler ItemsSourceChanged;
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property == ItemsSourceProperty)
+            {
+                ItemsSourceChanged?.Invoke(this, new ItemsSourceChangedEventArgs(e.OldValue, e.NewValue));
+            }
+        }
+
+        IList Rows => (ItemsSource as IEnumerable)?.Cast<object>().ToList() ?? new System.Collections.Generic.List<object>();
+
+        public int VisibleRowCount => Rows.Count;
+
+        /// <summary>The item shown in the row; row handles count the rows from 0.</summary>
+        public object GetRow(int rowHandle)
+        {
+            IList rows = Rows;
+            return rowHandle >= 0 && rowHandle < rows.Count ? rows[rowHandle] : null;
+        }
+
+        public RowData GetRowData(int rowHandle) => new RowData(rowHandle, GetRow(rowHandle));
+
+        /// <summary>The control's automation peer, created on first use.</summary>
+        protected AutomationPeer AutomationPeer => UIElementAutomationPeer.CreatePeerForElement(this);
+    }
+}

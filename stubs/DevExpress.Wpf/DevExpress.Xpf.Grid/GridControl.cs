@@ -1,0 +1,21 @@
+// Stand-in for DevExpress Xpf.Grid: the data grid and the tree list.
+using DevExpress.Xpf.Grid.Native;
+
+namespace DevExpress.Xpf.Grid
+{
+    public class GridControl : DataControlBase
+    {
+        public GridControl()
+        {
+        }
+
+        /// <summary>A grid made for a detail element; the stand-in shows no details, so the element is not kept.</summary>
+        public GridControl(IDataControlOriginationElement dataControlOriginationElement)
+        {
+        }
+    }
+
+    public class TreeListControl : DataControlBase
+    {
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for AvalonEdit: an entry of a completion list: the text it completes and its description (text or content).
+namespace ICSharpCode.AvalonEdit.CodeCompletion
+{
+    public interface ICompletionData
+    {
+        string Text { get; }
+
+        object Description { get; }
+    }
+}
