@@ -448,7 +448,13 @@ namespace EcEniEngine
         /// 
         /// No method available to use these constants in pages of resource pool.
         /// </summary>
-        EErrParsingFileFailed = 430
+        EErrParsingFileFailed = 430,
+
+        /// <summary>
+        /// A slave of the network configuration names a device that no ESI file describes.
+        /// </summary>
+        [TranslationsBase("No ESI device found for slave {0} (Vendor ID {1}, Product Code {2}, Revision No {3}).")]
+        EErrCreateSlaveEsiHasNoDevice
         #endregion
     }
 }

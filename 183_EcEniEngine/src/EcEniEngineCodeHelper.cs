@@ -162,6 +162,8 @@ namespace EcEniEngine
                 case EcEniEngineCode.EErrParsingFileFailed:
                     // {1} is the kind of file and {2} is the parser's message.
                     return "Slave '{0}': Parsing {1} file failed: {2}.";
+                case EcEniEngineCode.EErrCreateSlaveEsiHasNoDevice:
+                    return "No ESI device found for slave {0} (Vendor ID {1}, Product Code {2}, Revision No {3}).";
             }
             // Codes without a case fall back to "Unknown". It has no placeholders, so any
             // arguments passed with it are not printed.

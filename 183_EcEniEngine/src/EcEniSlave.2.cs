@@ -455,6 +455,7 @@ namespace EcEniEngine
         public EcEniSlaveSettings SettingsData { get; private set; }
         public EcEniSlavePdo PdosData { get; private set; }
         public EcEniSlaveVariables VariablesData { get; private set; }
+        public EcEniSlaveXml XmlSlaveData { get; private set; }
         public List<InitCmd> InitCmds { get; private set; }
         public EcEniSlavePatch PatchData { get; private set; }
         public EcEniGateway Gateway { get; private set; }
@@ -801,6 +802,7 @@ namespace EcEniEngine
             AoeData = EcEniSlaveAoe.Create(this);
             PdosData = EcEniSlavePdo.Create(this);
             VariablesData = EcEniSlaveVariables.Create(this);
+            XmlSlaveData = EcEniSlaveXml.Create(this);
 
             // Check other features
             if (SlaveConfig.Information.Mailbox != null && SlaveConfig.Information.Mailbox.Voe != null) Features.Add(EFeature.EVoe);

@@ -808,6 +808,7 @@ namespace EcEniEngine
             public uint PdoIndex { get; set; }
             public uint PdoEntryIndex { get; set; }
             public uint PdoEntrySubIndex { get; set; }
+            public uint SortingOrder { get; set; }
 
             public EcEniSlavePdo.Pdo Pdo { get; set; }
             public EcEniSlavePdo.PdoEntry PdoEntry { get; set; }

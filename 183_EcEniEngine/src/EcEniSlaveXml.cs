@@ -7,6 +7,7 @@ namespace EcEniEngine
 	using System.Xml;
 	using System.Xml.XPath;
 	using DraneZa;
+	using EcEniEngine.EniGenerator;
 
 	public partial class EcEniSlaveXml
 	{
@@ -231,7 +232,7 @@ namespace EcEniEngine
 		/// </summary>
 		internal void GenerateInitCommands(XmlData.Item item)
 		{
-			List<EcInfoCoEInitCommand> initCmds = new List<EcInfoCoEInitCommand>();
+			List<EcInfoCoeInitCommand> initCmds = new List<EcInfoCoeInitCommand>();
 			GenerateInitCommands(item, initCmds);
 
 			RemoveInitCommands(item);
@@ -246,11 +247,11 @@ namespace EcEniEngine
 		{
 			foreach (XmlData.InitCmd ecInitCmd in item.InitCmds)
 			{
-				foreach (EcInfoCoEInitCommand initCmd in m_Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands)
+				foreach (EcInfoCoeInitCommand initCmd in m_Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands)
 				{
 					if (initCmd.Index == ecInitCmd.Index && initCmd.SubIndex == ecInitCmd.SubIndex)
 					{
-						m_Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Remove(initCmd);
+						m_Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Remove(initCmd);
 						// Leaving the loop right after Remove is required, because going on with a
 						// foreach over a changed list throws.
 						break;
@@ -261,11 +262,11 @@ namespace EcEniEngine
 
 		internal void RemoveInitCommandsForInterface(uint index, uint subindex)
 		{
-			foreach (EcInfoCoEInitCommand initCmd in m_Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands)
+			foreach (EcInfoCoeInitCommand initCmd in m_Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands)
 			{
 				if (initCmd.Index == index && initCmd.SubIndex == subindex)
 				{
-					m_Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Remove(initCmd);	
+					m_Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Remove(initCmd);	
 					// Returning right after Remove keeps the foreach from running on over the
 					// changed list. Only the first match is removed.
 					return;
@@ -275,13 +276,13 @@ namespace EcEniEngine
 
 		internal void RemoveAllInitCommands()
 		{
-			m_Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Clear();
+			m_Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Clear();
 		}
 		#endregion
 		#region Add Generated Init Commands
-		internal void AddGeneratedInitCommands(List<EcInfoCoEInitCommand> initCmds)
+		internal void AddGeneratedInitCommands(List<EcInfoCoeInitCommand> initCmds)
 		{
-			m_Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.AddRange(initCmds);
+			m_Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.AddRange(initCmds);
 		}
 		#endregion
 		#region Generate Init Commands
@@ -291,11 +292,11 @@ namespace EcEniEngine
 		/// dictionary value. For the reference form, the subindex is the position in the entry's
 		/// SubEntries list. The bytes of all values are joined in order.
 		/// </summary>
-		internal void GenerateInitCommands(XmlData.Item item, List<EcInfoCoEInitCommand> initCmds)
+		internal void GenerateInitCommands(XmlData.Item item, List<EcInfoCoeInitCommand> initCmds)
 		{
 			foreach (XmlData.InitCmd ecInitCmd in item.InitCmds)
 			{
-                EcInfoCoEInitCommand initCmd = new EcInfoCoEInitCommand
+                EcInfoCoeInitCommand initCmd = new EcInfoCoeInitCommand
                 {
                     Fixed = true,
                     Ccs = 0x01,
@@ -397,7 +398,7 @@ namespace EcEniEngine
 		/// Order matters: the same commands in a different order compare unequal. Only index,
 		/// subindex, comment and data are compared. Ccs, transition and CompleteAccess are ignored.
 		/// </summary>
-		internal static bool InitCmdsEquals(List<EcInfoCoEInitCommand> initCmds1, List<EcInfoCoEInitCommand> initCmds2)
+		internal static bool InitCmdsEquals(List<EcInfoCoeInitCommand> initCmds1, List<EcInfoCoeInitCommand> initCmds2)
 		{
 			string initCmdStr1 = initCmds1.Aggregate("", (current, initCmd) => current + InitCmdToHash(initCmd));
 			string initCmdStr2 = initCmds2.Aggregate("", (current, initCmd) => current + InitCmdToHash(initCmd));
@@ -406,11 +407,11 @@ namespace EcEniEngine
 		}
 
 		/// <summary>
-		/// Converts a EcInfoCoEInitCommand to string for hashing
+		/// Converts a EcInfoCoeInitCommand to string for hashing
 		/// </summary>
 		/// <param name="initCmd">The InitCmd.</param>
 		/// <returns>A string.</returns>
-		private static string InitCmdToHash(EcInfoCoEInitCommand initCmd)
+		private static string InitCmdToHash(EcInfoCoeInitCommand initCmd)
 		{
 			return "" + initCmd.Index + initCmd.SubIndex + initCmd.Comment + EcTypeConverter.ConvertByteArrayToString(initCmd.Data);
 		}

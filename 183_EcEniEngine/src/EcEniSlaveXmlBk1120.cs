@@ -1,4 +1,5 @@
 using System;
+using EcEniEngine.EniGenerator;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -227,7 +228,7 @@ namespace EcEniEngine
                 // one per terminal.
                 for (int i = 0; i < count + 1; ++i)
                 {
-                    var coeInitCommand = new EcInfoCoEInitCommand
+                    var coeInitCommand = new EcInfoCoeInitCommand
                     {
                         Fixed = true, Index = 0x4012, SubIndex = (uint) (i + 1), Ccs = 2
                     };
@@ -248,7 +249,7 @@ namespace EcEniEngine
                 }
 
                 {
-                    var coeInitCommand = new EcInfoCoEInitCommand
+                    var coeInitCommand = new EcInfoCoeInitCommand
                     {
                         Fixed = true, Index = 0x4012, SubIndex = 0, Ccs = 2
                     };
@@ -873,7 +874,7 @@ namespace EcEniEngine
 
                         chanNo++;
 
-                        EcInfoPdo pdo = new EcInfoPdo(k == 0 ? EcPdoType.PE : EcPdoType.PA)
+                        EcInfoPdo pdo = new EcInfoPdo(k == 0 ? EcPdoType.EInput : EcPdoType.EOutput)
                         {
                             Index = currentPdoIndex,
                             Name = $"Terminal {idx + 1} ({terminal.Abbreviation}).{channel.Name}",
@@ -890,7 +891,7 @@ namespace EcEniEngine
                         }
 
                         var nr = EcInfoSyncManager.LookupFirstOf(slave.SlaveConfig.Information.SyncManagers,
-                            k == 0 ? EcSyncManagerType.Inputs : EcSyncManagerType.Outputs);
+                            k == 0 ? EcSyncManagerType.EInputs : EcSyncManagerType.EOutputs);
                         if (nr > 0)
                         {
                             pdo.Sm = (uint) nr;
@@ -982,7 +983,7 @@ namespace EcEniEngine
             /// </summary>
             private static void AddAlignmentPdo(EcEniSlave slave, EcPdoType type, uint idx, string name, uint bitLen)
             {
-                var pdos = type == EcPdoType.PE ? slave.SlaveConfig.Settings.InputPdos : slave.SlaveConfig.Settings.OutputPdos;
+                var pdos = type == EcPdoType.EInput ? slave.SlaveConfig.Settings.InputPdos : slave.SlaveConfig.Settings.OutputPdos;
 
                 EcInfoPdo pdo = new EcInfoPdo(type)
                 {
@@ -994,7 +995,7 @@ namespace EcEniEngine
                 };
 
                 var nr = EcInfoSyncManager.LookupFirstOf(slave.SlaveConfig.Information.SyncManagers,
-                    type == EcPdoType.PE ? EcSyncManagerType.Inputs : EcSyncManagerType.Outputs);
+                    type == EcPdoType.EInput ? EcSyncManagerType.EInputs : EcSyncManagerType.EOutputs);
                 if (nr > 0)
                 {
                     pdo.Sm = (uint) nr;
@@ -1049,7 +1050,7 @@ namespace EcEniEngine
                         // per-terminal 0x1A00/0x1600 sequence, and they are added after every
                         // terminal PDO.
                         AddAlignmentPdo(slave,
-                            i == 0 ? EcPdoType.PE : EcPdoType.PA,
+                            i == 0 ? EcPdoType.EInput : EcPdoType.EOutput,
                             i == 0 ? 0x1B01u : 0x1701u,
                             name + ".Align",
                             16 - (uint) diffSum);

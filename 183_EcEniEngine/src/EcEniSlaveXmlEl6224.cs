@@ -4,6 +4,7 @@ namespace EcEniEngine
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using EcEniEngine.EniGenerator;
     using System.Linq.Expressions;
     using System.Runtime.CompilerServices;
     using System.Xml;

@@ -1,4 +1,5 @@
 using System;
+using EcEniEngine.EniGenerator;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -962,18 +963,18 @@ namespace EcEniEngine
             foreach (var station in _slave.FilterData.FilterCollection)
             {
                 if (station.Name.Equals("EL6731")) continue;
-                foreach (var initCmd in _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands)
+                foreach (var initCmd in _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands)
                 {
                     // The command index is 0x8000 + 16 × (Id − 2). Id 2 gives 0x8000 and Id 3
                     // gives 0x8010. An existing command for the station is removed even when the
                     // station is now marked Remove, so removed stations lose their command.
                     if (initCmd.Index != (0x8000 + 16 * (station.Id - 2)) || initCmd.SubIndex != 0) continue;
-                    _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Remove(initCmd);
+                    _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Remove(initCmd);
                     break;
                 }
                 if (station.FilterChildrenCollection[0].FilterSettings[0].SubEntries[6].ValueAsString.Equals("1")) continue;
 
-                var newInitCmd = new EcInfoCoEInitCommand()
+                var newInitCmd = new EcInfoCoeInitCommand()
                 {
                     Fixed = true,
                     CompleteAccess = true,
@@ -990,7 +991,7 @@ namespace EcEniEngine
 
                 // An empty parameter set is not sent.
                 if ((newInitCmd.Data == null) || (newInitCmd.Data.Length <= 0)) continue;
-                _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Add(newInitCmd);
+                _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Add(newInitCmd);
             }
         }
 
@@ -1003,15 +1004,15 @@ namespace EcEniEngine
                 var gsdParser = new GsdParser();
                 gsdParser.ParseGsd(station.FilterChildrenCollection[0].FilterSettings[0].SubEntries[8].ValueAsString);
 
-                foreach (var initCmd in _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands)
+                foreach (var initCmd in _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands)
                 {
                     if (initCmd.Index != (0x8001 + 16 * (station.Id - 2)) || initCmd.SubIndex != 0) continue;
-                    _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Remove(initCmd);
+                    _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Remove(initCmd);
                     break;
                 }
                 if (station.FilterChildrenCollection[0].FilterSettings[0].SubEntries[6].ValueAsString.Equals("1")) continue;
 
-                var newInitCmd = new EcInfoCoEInitCommand()
+                var newInitCmd = new EcInfoCoeInitCommand()
                 {
                     Fixed = true,
                     CompleteAccess = true,
@@ -1029,7 +1030,7 @@ namespace EcEniEngine
                 // When the GSD provides no const data, GetData80X1 still returns its 7 header
                 // bytes, so the command is still added.
                 if ((newInitCmd.Data == null) || (newInitCmd.Data.Length <= 0)) continue;
-                _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Add(newInitCmd);
+                _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Add(newInitCmd);
             }
         }
 
@@ -1041,16 +1042,16 @@ namespace EcEniEngine
                 var gsdParser = new GsdParser();
                 gsdParser.ParseGsd(station.FilterChildrenCollection[0].FilterSettings[0].SubEntries[8].ValueAsString);
 
-                foreach (var initCmd in _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands)
+                foreach (var initCmd in _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands)
                 {
                     if (initCmd.Index != (0x8002 + 16 * (station.Id - 2)) || initCmd.SubIndex != 0) continue;
-                    _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Remove(initCmd);
+                    _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Remove(initCmd);
                     break;
                 }
                 if (station.FilterChildrenCollection[0].FilterSettings[0].SubEntries[6].ValueAsString.Equals("1")) continue;
 
 
-                var newInitCmd = new EcInfoCoEInitCommand()
+                var newInitCmd = new EcInfoCoeInitCommand()
                 {
                     Fixed = true,
                     CompleteAccess = true,
@@ -1066,7 +1067,7 @@ namespace EcEniEngine
                 };
                 // Unlike the 80X0 and 80X1 commands, this one is added even when no modules are
                 // selected and Data is null.
-                _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Add(newInitCmd);
+                _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Add(newInitCmd);
             }
         }
 

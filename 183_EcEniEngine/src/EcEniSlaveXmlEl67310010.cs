@@ -2,6 +2,7 @@ namespace EcEniEngine
 {
 	using System.Collections.Generic;
 	using System.Linq;
+	using EcEniEngine.EniGenerator;
 
 	internal class EcEniSlaveXmlEl67310010 : EcEniSlaveXml.XmlSlave
 	{
@@ -212,14 +213,14 @@ namespace EcEniEngine
 
 		public bool ReadAndActivatedV2()
 		{
-			var generatedInitCmds = new List<EcInfoCoEInitCommand>();
+			var generatedInitCmds = new List<EcInfoCoeInitCommand>();
 			_slave.GenerateInitCommands(_slave.XmlDataItem, generatedInitCmds);
 
 			_slave.GenerateInitCommands(_slave.XmlDataItem);
 
 			// Init commands are replaced only when they differ from the freshly generated set.
 			// This keeps an unchanged configuration unchanged.
-			if (!EcEniSlaveXml.InitCmdsEquals(_slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands, generatedInitCmds))
+			if (!EcEniSlaveXml.InitCmdsEquals(_slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands, generatedInitCmds))
 			{
 				_slave.RemoveInitCommands(_slave.XmlDataItem);
 				_slave.AddGeneratedInitCommands(generatedInitCmds);

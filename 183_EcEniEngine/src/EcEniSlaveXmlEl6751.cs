@@ -1,4 +1,5 @@
 using System;
+using EcEniEngine.EniGenerator;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
@@ -2054,7 +2055,7 @@ namespace EcEniEngine
                         continue;
 
                     ++idCount;
-                    var initCmdTx = new EcInfoCoEInitCommand
+                    var initCmdTx = new EcInfoCoeInitCommand
                     {
                         Fixed = true,
                         CompleteAccess = true,
@@ -2072,9 +2073,9 @@ namespace EcEniEngine
                     // GetPdoData0X80Xx always writes at least the count, so this check never drops
                     // the command, even for a module without PDOs.
                     if (initCmdTx.Data != null && initCmdTx.Data.Length > 0)                    
-                        _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Add(initCmdTx);
+                        _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Add(initCmdTx);
                  
-                    var initCmdRx = new EcInfoCoEInitCommand
+                    var initCmdRx = new EcInfoCoeInitCommand
                     {
                         Fixed = true,
                         CompleteAccess = true,
@@ -2090,7 +2091,7 @@ namespace EcEniEngine
                     };
 
                     if (initCmdRx.Data != null && initCmdRx.Data.Length > 0)
-                        _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Add(initCmdRx);                    
+                        _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Add(initCmdRx);                    
                 }
             }
         }
@@ -2111,7 +2112,7 @@ namespace EcEniEngine
                     {
                         ++idCount;
 
-                        var hInitCmd = new EcInfoCoEInitCommand
+                        var hInitCmd = new EcInfoCoeInitCommand
                         {
                             Fixed = true,
                             CompleteAccess = true,
@@ -2124,7 +2125,7 @@ namespace EcEniEngine
                         };
 
                         if (hInitCmd.Data != null && hInitCmd.Data.Length > 0)
-                            _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Add(hInitCmd);
+                            _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Add(hInitCmd);
 
                         Generate8001Interface(module);
                     }
@@ -2135,7 +2136,7 @@ namespace EcEniEngine
                         continue;
      
                     ++idCount;
-                    var hInitCmd = new EcInfoCoEInitCommand
+                    var hInitCmd = new EcInfoCoeInitCommand
                     {
                         Fixed = true,
                         CompleteAccess = true,
@@ -2148,7 +2149,7 @@ namespace EcEniEngine
                     };
 
                     if (hInitCmd.Data != null && hInitCmd.Data.Length > 0)
-                        _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Add(hInitCmd);
+                        _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Add(hInitCmd);
                 }
             }
         }
@@ -2164,7 +2165,7 @@ namespace EcEniEngine
 
             if (module.FilterChildrenCollection.Count > 1 && module.FilterChildrenCollection[1].FilterChildrenCollection.Count > 0)
             {
-                var hInitCmd = new EcInfoCoEInitCommand
+                var hInitCmd = new EcInfoCoeInitCommand
                 {
                     Fixed = true,
                     CompleteAccess = true,
@@ -2177,7 +2178,7 @@ namespace EcEniEngine
                 };
 
                 if (hInitCmd.Data != null && hInitCmd.Data.Length > 0)
-                    _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Add(hInitCmd);
+                    _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Add(hInitCmd);
             }
         }
 
@@ -2393,7 +2394,7 @@ namespace EcEniEngine
                     if (module.FilterChildrenCollection[3].FilterChildrenCollection.Count == 0)
                         continue;
 
-                    var initCmdTx = new EcInfoCoEInitCommand
+                    var initCmdTx = new EcInfoCoeInitCommand
                     {
                         Fixed = true,
                         CompleteAccess = true,
@@ -2409,7 +2410,7 @@ namespace EcEniEngine
                     };
 
                     if (initCmdTx.Data != null && initCmdTx.Data.Length > 0)
-                        _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Add(initCmdTx);                    
+                        _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Add(initCmdTx);                    
                 }
             }
         }

@@ -1,6 +1,7 @@
 #region UsingDirectives
 
 using System;
+using EcEniEngine.EniGenerator;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -718,26 +719,26 @@ namespace EcEniEngine
         {
             var filter = _slave.FilterData.FilterCollection[0];
             // Remove 0x8006 and 0x8008 if maybe found
-            foreach (var tempCmd in _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands)
+            foreach (var tempCmd in _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands)
             {
                 // Each loop breaks right after Remove, so the collection isn't enumerated after it
                 // changes; only the first match is removed.
                 if (tempCmd.Index == 0x8006 && tempCmd.SubIndex == 0)
                 {
-                    _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Remove(tempCmd);
+                    _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Remove(tempCmd);
                     break;
                 }
             }
-            foreach (var tempCmd in _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands)
+            foreach (var tempCmd in _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands)
             {
                 if (tempCmd.Index == 0x8008 && tempCmd.SubIndex == 0)
                 {
-                    _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Remove(tempCmd);
+                    _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Remove(tempCmd);
                     break;
                 }
             }
 
-            var item8006 = new EcInfoCoEInitCommand
+            var item8006 = new EcInfoCoeInitCommand
             {
                 Fixed = true,
                 CompleteAccess = true,
@@ -752,9 +753,9 @@ namespace EcEniEngine
             // word, so in practice it is added even with no channels.
             if ((item8006.Data != null) && (item8006.Data.Length > 0))
             {
-                _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Add(item8006);
+                _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Add(item8006);
             }
-            var item8008 = new EcInfoCoEInitCommand
+            var item8008 = new EcInfoCoeInitCommand
             {
                 Fixed = true,
                 CompleteAccess = true,
@@ -767,7 +768,7 @@ namespace EcEniEngine
             };
             if ((item8008.Data != null) && (item8008.Data.Length > 0))
             {
-                _slave.Slave.SlaveConfig.Information.Mailbox.CoE.CoEInitCommands.Add(item8008);
+                _slave.Slave.SlaveConfig.Information.Mailbox.Coe.CoEInitCommands.Add(item8008);
             }
         }
 

@@ -118,7 +118,14 @@ namespace EcEniEngine
             db.AddGeneralRow(LanguageTagKey, esiLanguageTag);
 
             var esiEngine = CreateEsiEngine(eniEngine);
-            foreach (string esiName in IoManager.GetEsiSet().OrderBy(n => n, StringComparer.OrdinalIgnoreCase))
+            HashSet<string> esiSet = IoManager.GetEsiSet();
+            if (esiSet == null)
+            {
+                // The ESI folder cannot be read: the cache is built empty.
+                eniEngine.Notify(EcEniEngineCode.EErrReadingEsiDirectoryFailed, (IoManager as EcDefaultFileIo)?.EsiPath);
+                esiSet = new HashSet<string>();
+            }
+            foreach (string esiName in esiSet.OrderBy(n => n, StringComparer.OrdinalIgnoreCase))
             {
                 Stream stream = IoManager.GetReadEsiStream(esiName);
                 if (stream == null)

@@ -54,7 +54,7 @@ namespace EcEniEngine
         /// </summary>
         /// <param name="val">Number ot convert to String</param>
         /// <returns>String with hexadecimal number</returns>
-        public static string ToHexDec(ulong val)
+        public static string ToHexDec(this ulong val)
         {
             string retStr = "#x" + val.ToString("x");
             return retStr;
@@ -351,7 +351,7 @@ namespace EcEniEngine
         /// <param name="serInfo">Serialization context (optional)</param>
         /// <param name="node">Serialized xml data (optional)</param>
         /// <returns>The parsed number or UInt32.MaxValue if an exception occured</returns>
-        public static uint ParseHexUInt32(string str, IEcSerializationInfo serInfo, XPathNavigator node = null)
+        public static uint ParseHexUInt32(string str, IEcSerializationInfo serInfo = null, XPathNavigator node = null)
         {
             var b = ParseHexUInt32B(str, serInfo, node);
             if (!b.HasValue)
@@ -366,7 +366,7 @@ namespace EcEniEngine
         /// <param name="serInfo">Serialization context (optional)</param>
         /// <param name="node">Serialized xml data (optional)</param>
         /// <returns>The parsed number or null if an exception occured</returns>
-        public static uint? ParseHexUInt32B(string str, IEcSerializationInfo serInfo, XPathNavigator node = null)
+        public static uint? ParseHexUInt32B(string str, IEcSerializationInfo serInfo = null, XPathNavigator node = null)
         {
             if (str == null)
                 return null;
@@ -474,7 +474,7 @@ namespace EcEniEngine
         /// </summary>
         /// <param name="serInfo">Serialization context (optional)</param>
         /// <returns>The parsed number or UInt64.MaxValue if an exception occured</returns>
-        public static UInt64 ParseHexUInt64(string str, IEcSerializationInfo serInfo, XPathNavigator node = null)
+        public static UInt64 ParseHexUInt64(string str, IEcSerializationInfo serInfo = null, XPathNavigator node = null)
         {
             if (str == null)
                 return UInt64.MaxValue;

@@ -2,6 +2,7 @@ using System;
 using EcEniEngine;
 using EcEniEngine.Xml.Ebi;
 using DraneZa;
+using Logger = DraneZa.Logger;
 
 
 namespace EniBuilder

@@ -108,7 +108,7 @@ namespace EniBuilderCSharp
         public void SetLogLevel(string logLevel)
         {
             // The level string is parsed with Info as the fallback level.
-            Logger.SetLogLevel(LogLevelHelper.Parse(LogLevel.Info, logLevel));
+            Logger.SetLogLevel(LogLevelHelper.Parse(LogLevel.EInfo, logLevel));
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace EniBuilderCSharp
         public void HandleEniEngineNotification(EcEniEngineCode code, params object[] args)
         {
             // skip info texts
-            if (code != EcEniEngineCode.ECEERR_INFO && (int)code < 200)
+            if (code != EcEniEngineCode.EDebug && (int)code < 200)
             {
                 // Codes below 200 are dropped unless they are ECEERR_INFO.
                 return;
@@ -127,23 +127,23 @@ namespace EniBuilderCSharp
 
             // ECEERR_INFO goes to Info, 200 to 299 to Verbose, 300 to 399 to Warning, and
             // everything else to Error. Only the Error band is counted in _errors.
-            if (code == EcEniEngineCode.ECEERR_INFO)
+            if (code == EcEniEngineCode.EDebug)
             {
-                Instance.Logger.LogMsg(LogLevel.Info, "EniEngine: " + String.Format(EcEniEngineCodeHelper.GetName(code), args));
+                Instance.Logger.LogMsg(LogLevel.EInfo, "EniEngine: " + String.Format(EcEniEngineCodeHelper.GetName(code), args));
             }
             else if ((int)code >= 200 &&
                      (int)code < 300)
             {
-                Instance.Logger.LogMsg(LogLevel.Verbose, "EniEngine: " + String.Format(EcEniEngineCodeHelper.GetName(code), args));
+                Instance.Logger.LogMsg(LogLevel.EDebug, "EniEngine: " + String.Format(EcEniEngineCodeHelper.GetName(code), args));
             }
             else if ((int)code >= 300 &&
                      (int)code < 400)
             {
-                Instance.Logger.LogMsg(LogLevel.Warning, "EniEngine: " + String.Format(EcEniEngineCodeHelper.GetName(code), args)); 
+                Instance.Logger.LogMsg(LogLevel.EWarn, "EniEngine: " + String.Format(EcEniEngineCodeHelper.GetName(code), args)); 
             }
             else
             {
-                Instance.Logger.LogMsg(LogLevel.Error, "EniEngine: " + String.Format(EcEniEngineCodeHelper.GetName(code), args)); 
+                Instance.Logger.LogMsg(LogLevel.EError, "EniEngine: " + String.Format(EcEniEngineCodeHelper.GetName(code), args)); 
                 // GenerateEni checks this counter after the device is built.
                 _errors++;
             }
@@ -213,7 +213,7 @@ namespace EniBuilderCSharp
                                 EcEniSlave eniSlave = device.CreateSlave(slaveNode.VendorId, slaveNode.ProductCode, esiDevice.RevisionNo);
                                 if (eniSlave != null)
                                 {
-                                    if (eniSlave.SettingsData.Settings.CheckRevisionNo == EcEniSlaveSettings.CheckType.Ignore)
+                                    if (eniSlave.SettingsData.Settings.CheckRevisionNo == EcEniSlaveSettings.CheckType.ENone)
                                     {
                                         slaveNode.RevisionNo = esiDevice.RevisionNo;
                                         break;
@@ -222,7 +222,7 @@ namespace EniBuilderCSharp
                                     // CheckMajorOnly compares only the upper 16 bits. For example,
                                     // configured 0x00120005 and library 0x00120003 both give
                                     // 0x0012, so the library revision is taken.
-                                    if (eniSlave.SettingsData.Settings.CheckRevisionNo == EcEniSlaveSettings.CheckType.CheckMajorOnly &&
+                                    if (eniSlave.SettingsData.Settings.CheckRevisionNo == EcEniSlaveSettings.CheckType.EHwEq &&
                                         (UInt16)(slaveNode.RevisionNo >> 16) == (UInt16)(esiDevice.RevisionNo >> 16))
                                     {
                                         slaveNode.RevisionNo = esiDevice.RevisionNo;
@@ -232,7 +232,7 @@ namespace EniBuilderCSharp
                                     // CheckMinorOnly compares only the lower 16 bits. For example,
                                     // configured 0x00130003 and library 0x00120003 both give
                                     // 0x0003, so the library revision is taken.
-                                    if (eniSlave.SettingsData.Settings.CheckRevisionNo == EcEniSlaveSettings.CheckType.CheckMinorOnly &&
+                                    if (eniSlave.SettingsData.Settings.CheckRevisionNo == EcEniSlaveSettings.CheckType.ELwEq &&
                                         (UInt16)(slaveNode.RevisionNo) == (UInt16)(esiDevice.RevisionNo))
                                     {
                                         slaveNode.RevisionNo = esiDevice.RevisionNo;
@@ -255,7 +255,7 @@ namespace EniBuilderCSharp
                 else
                 {
                     // not found
-                    device.AppInstance.EniEngine.Notify(EcEniEngineCode.AL_STAT_DEV_NOT_IN_LIB, slaveNode.StationAddress, slaveNode.VendorId,
+                    device.AppInstance.EniEngine.Notify(EcEniEngineCode.EErrCreateSlaveEsiHasNoDevice, slaveNode.StationAddress, slaveNode.VendorId,
                                                                       slaveNode.ProductCode, slaveNode.RevisionNo);
                     // One unknown device aborts the whole build. GenerateEni then returns false
                     // and no file is written.
@@ -357,7 +357,7 @@ namespace EniBuilderCSharp
                         return null;
                     }
                     
-                    if (devicePort.Name == EcEniSlave.SlavePort.PortName.PortNameUnknown)
+                    if (devicePort.Name == EcEniSlave.SlavePort.PortName.EPortA)
                     {
                         LogSlaveError(slave, "Previous port is invalid (possible entries are: B, C, D).");
                         return null;
@@ -374,9 +374,9 @@ namespace EniBuilderCSharp
             // VerifyUpdateDependencies calls run in Check mode.
             if (EcEniEngineDefaults.EnableAutoRenamingDuplicateVariables)
             {
-                device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.Force;
+                device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.EDefault;
                 device.VerifyUpdateDependencies(false);
-                device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.Check;
+                device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.ENoVerifications;
                 device.VerifyUniqueVariableNames(device.Slaves, false);
             }
 
@@ -665,10 +665,10 @@ namespace EniBuilderCSharp
             Logger = new LogManager();
 
                 FileLogger fileLogger = new FileLogger(EcEniFile.GlobalIoManager.GetLogFileName(), false, 0);
-                fileLogger.SetLogLevel(LogLevel.Info);
+                fileLogger.SetLogLevel(LogLevel.EInfo);
                 Logger.RegisterLogger(fileLogger);
                 ConsoleLogger consoleLogger = new ConsoleLogger();
-                consoleLogger.SetLogLevel(LogLevel.Verbose);
+                consoleLogger.SetLogLevel(LogLevel.EDebug);
                 Logger.RegisterLogger(consoleLogger);
 
         }
@@ -684,7 +684,7 @@ namespace EniBuilderCSharp
             if (slaveNode.DcInfo != null)
             {
                 // check if DC and DC operation modes are supported
-                if (!slave.IsSupported(EcEniSlave.EFeature.Dc))
+                if (!slave.IsSupported(EcEniSlave.EFeature.EDc))
                 {
                     LogSlaveError(slave, "No DC or DC operation modes available.");
                     return false;
@@ -845,7 +845,7 @@ namespace EniBuilderCSharp
                     // The default is the first sync manager whose type matches the PDO direction.
                     // Its position in SyncManagers is used as the index. For a list ordered [A, B,
                     // Output, Input], an output PDO gets 2.
-                    EcEniSlavePdo.SyncManager sm = slave.PdosData.SyncManagers.FirstOrDefault(s => s.Type == (pdo.IsOutput ? EcEniSlavePdo.SyncManager.EType.Output : EcEniSlavePdo.SyncManager.EType.Input));
+                    EcEniSlavePdo.SyncManager sm = slave.PdosData.SyncManagers.FirstOrDefault(s => s.Type == (pdo.IsOutput ? EcEniSlavePdo.ESyncManagerType.EOutputs : EcEniSlavePdo.ESyncManagerType.EInputs));
                     if (sm == null)
                     {
                         Logger.LogError($"Slave PhysAddr={slave.Address}: SyncManager not found for ExcludePdo/Remove/Entry[{id}]");
@@ -878,7 +878,7 @@ namespace EniBuilderCSharp
         /// </summary>
         private bool ParsePdoList(EcEniSlave slave, EcEbiSlave slaveNode)
         {
-            bool mdpSupported = slave.IsSupported(EcEniSlave.EFeature.Mdp);
+            bool mdpSupported = slave.IsSupported(EcEniSlave.EFeature.EMdp);
 
             // Remove PDOs during "Pdo/Remove"
             int id = 0;
@@ -1038,7 +1038,7 @@ namespace EniBuilderCSharp
         /// </summary>
         private bool GeneratePdoIndex(Dictionary<string, string> dictionary, string tag, int i, EcEniSlave slave, EcEbiSlave slaveNode, ref UInt32 pdoIndex, ref UInt32 pdoEntryIndex, bool pdoEntryIsOptional = false)
         {
-            bool mdpSupported = slave.IsSupported(EcEniSlave.EFeature.Mdp);
+            bool mdpSupported = slave.IsSupported(EcEniSlave.EFeature.EMdp);
             if (!mdpSupported)
             {
                 return true;
@@ -1331,7 +1331,7 @@ namespace EniBuilderCSharp
         /// </summary>
         private bool ParseMdpList(EcEniSlave slave, EcEbiSlave slaveNode)
         {
-            if (!slave.IsSupported(EcEniSlave.EFeature.Mdp))
+            if (!slave.IsSupported(EcEniSlave.EFeature.EMdp))
             {
                 // Slave does not support MDP. Therefore no MDP parameters should appear
                 return true;
@@ -1443,9 +1443,9 @@ namespace EniBuilderCSharp
                 // update. Check mode is restored before it.
                 if (EcEniEngineDefaults.EnableAutoRenamingDuplicateVariables)
                 {
-                    slave.Device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.Force;
+                    slave.Device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.EDefault;
                     slave.Device.VerifyUpdateDependencies(false);
-                    slave.Device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.Check;                
+                    slave.Device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.ENoVerifications;                
 
                     EcEniSlave[] s = new EcEniSlave[1];
                     s[0] = slave;
@@ -1511,7 +1511,7 @@ namespace EniBuilderCSharp
         /// </summary>
         private bool GenerateInitCmdIndex(Dictionary<string, string> dictionary, string tag, int i, EcEniSlave slave, EcEbiSlave slaveNode, ref UInt32 initCmdIndex)
         {
-            if (!slave.IsSupported(EcEniSlave.EFeature.Mdp))
+            if (!slave.IsSupported(EcEniSlave.EFeature.EMdp))
             {
                 return true;
             }
@@ -1543,7 +1543,7 @@ namespace EniBuilderCSharp
 
         private bool ParseInitCmdList(EcEniSlave slave, EcEbiSlave slaveNode)
         {
-            if (!slave.IsSupported(EcEniSlave.EFeature.InitCmds))
+            if (!slave.IsSupported(EcEniSlave.EFeature.ECoe))
             {
                 // Slave does not support InitCmds. Therefore no InitCmds parameters should appear
                 return true;
@@ -1645,7 +1645,7 @@ namespace EniBuilderCSharp
                 foreach (string s in transitions)
                 {
                     ETransition transitionTmp = ETransitionHelper.Parse(s);
-                    if (transitionTmp != ETransition.Unknown)
+                    if (transitionTmp != ETransition.EUndef)
                     {
                         initCmd.Transition.Add(transitionTmp);
                     }
@@ -1748,7 +1748,7 @@ namespace EniBuilderCSharp
 
         private bool ParseSoeInitCmdList(EcEniSlave slave, EcEbiSlave slaveNode)
         {
-            if (!slave.IsSupported(EcEniSlave.EFeature.Soe))
+            if (!slave.IsSupported(EcEniSlave.EFeature.ESoe))
             {
                 // Slave does not support SoeInitCmds. Therefore no SoeInitCmds parameters should appear
                 return true;
@@ -1834,7 +1834,7 @@ namespace EniBuilderCSharp
                 foreach (string s in transitions)
                 {
                     ETransition transition = ETransitionHelper.Parse(s);
-                    if (transition != ETransition.Unknown)
+                    if (transition != ETransition.EUndef)
                     {
                         initCmd.Transition.Add(transition);
                     }
@@ -1970,7 +1970,7 @@ namespace EniBuilderCSharp
         /// </summary>
         private bool ParseEoeParameters(EcEniSlave slave, EcEbiSlave slaveNode)
         {
-            if (!slave.IsSupported(EcEniSlave.EFeature.Eoe))
+            if (!slave.IsSupported(EcEniSlave.EFeature.EEoe))
             {
                 // Slave does not support Eoe. Therefore no Eoe parameters should appear
                 return true;
@@ -2109,7 +2109,7 @@ namespace EniBuilderCSharp
             {
                 // DisableLRW is applied only when the slave supports the LRD/LWR service, but the
                 // settings are written in both cases.
-                if (slave.IsSupported(EcEniSlave.EFeature.LrdLwrService))
+                if (slave.IsSupported(EcEniSlave.EFeature.EChangeProcessDataMode))
                 {
                     slave.SettingsData.Settings.UseLrdLwr = disableLrwService;
                 }
@@ -2244,7 +2244,7 @@ namespace EniBuilderCSharp
         /// </summary>
         private bool ParseTypeSpecificParameters(EcEniSlave slave, EcEbiSlave slaveNode)
         {
-            if (!EcEniEngineDefaults.EnableXmlSlaveSupport)
+            if (!EcEniEngineDefaults.EnableGatewaySlavesSupport)
             {
                 // don't show anything if the XML slave support should be ignored
                 return true;
@@ -2557,15 +2557,15 @@ namespace EniBuilderCSharp
                     // current mode and logs a warning.
                     if (masterNode.DcInfo.DcMode.Equals("BusShift"))
                     {
-                        device.SettingsData.DcMode = EcEniDevice.SettingsDcMode.Bus;
+                        device.SettingsData.DcMode = EcEniDevice.SettingsDcMode.EDcModeBusShift;
                     }
                     else if (masterNode.DcInfo.DcMode.Equals("MasterShift"))
                     {
-                        device.SettingsData.DcMode = EcEniDevice.SettingsDcMode.Master;
+                        device.SettingsData.DcMode = EcEniDevice.SettingsDcMode.EDcModeMasterShift;
                     }
                     else if (masterNode.DcInfo.DcMode.Equals("ExternalSync"))
                     {
-                        device.SettingsData.DcMode = EcEniDevice.SettingsDcMode.External;
+                        device.SettingsData.DcMode = EcEniDevice.SettingsDcMode.EDcModeExternalSync;
                     }
                     else
                     {

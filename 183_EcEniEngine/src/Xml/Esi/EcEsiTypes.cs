@@ -190,13 +190,14 @@ namespace EcEniEngine.Xml.Esi
         EOp
     }
 
+    // Same numbers as EniGenerator's EcSyncManagerType, which casts these values directly.
     public enum EcEsiSyncManagerType : int
     {
-        EUndefined,
         EMboxOut,
         EMboxIn,
         EOutputs,
-        EInputs
+        EInputs,
+        EUndefined
     }
 
     public enum EEsiTreeviewType : int

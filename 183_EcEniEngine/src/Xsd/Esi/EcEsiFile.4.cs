@@ -299,7 +299,7 @@ namespace EcEniEngine.Xsd.Esi
 
 			foreach (EcEsiInfoOdProperty property in properties)
 			{
-				NameType[] tmp = ConvertNameType(property.Desc);
+				NameType[] tmp = property.Desc != null ? ConvertNameType(new EcEsiText(property.Desc)) : null;
 
 				var item = new PropertyType
 				{
@@ -332,7 +332,7 @@ namespace EcEniEngine.Xsd.Esi
 				EcEsiInfoOdProperty item = new EcEsiInfoOdProperty()
 				{
 					Value = property.Value,
-					Desc = tmp,
+					Desc = EcEsiText.Get(tmp),
 					Name = property.Name
 				};
 

@@ -524,5 +524,55 @@ namespace EcEniEngine.Xsd.Esi
 			}
 		}
 
+	
+		private EcEsiInfoOdAccessFlags ConvertAccessFlags(string accessFlags)
+		{
+			switch (accessFlags)
+			{
+				case "wo":
+					return EcEsiInfoOdAccessFlags.EWo;
+				case "rw":
+					return EcEsiInfoOdAccessFlags.ERw;
+				default:
+					return EcEsiInfoOdAccessFlags.ERo;
+			}
+		}
+
+		private static string ConvertAccessFlags(EcEsiInfoOdAccessFlags accessFlags) => EcSciFile.ConvertAccessFlags(accessFlags);
+
+		private static AccessTypeReadRestrictions ConvertReadRestrictions(EcEsiInfoOdAccessRestrictions restrictions) => EcSciFile.ConvertReadRestrictions(restrictions);
+
+		private static AccessTypeWriteRestrictions ConvertWriteRestrictions(EcEsiInfoOdAccessRestrictions restrictions) => EcSciFile.ConvertWriteRestrictions(restrictions);
+
+		private EcEsiInfoOdAccessRestrictions ConvertReadRestrictions(AccessTypeReadRestrictions restrictions)
+		{
+			return ConvertRestrictions(restrictions.ToString());
+		}
+
+		private EcEsiInfoOdAccessRestrictions ConvertWriteRestrictions(AccessTypeWriteRestrictions restrictions)
+		{
+			return ConvertRestrictions(restrictions.ToString());
+		}
+
+		private static EcEsiInfoOdAccessRestrictions ConvertRestrictions(string restrictions)
+		{
+			switch (restrictions)
+			{
+				case "PreOP":
+					return EcEsiInfoOdAccessRestrictions.EPreOp;
+				case "PreOP_SafeOP":
+					return EcEsiInfoOdAccessRestrictions.EPreOpSafeOp;
+				case "PreOP_OP":
+					return EcEsiInfoOdAccessRestrictions.EPreOpOp;
+				case "SafeOP":
+					return EcEsiInfoOdAccessRestrictions.ESafeOp;
+				case "SafeOP_OP":
+					return EcEsiInfoOdAccessRestrictions.ESafeOpOp;
+				case "OP":
+					return EcEsiInfoOdAccessRestrictions.EOp;
+				default:
+					return EcEsiInfoOdAccessRestrictions.ENoRestrictions;
+			}
+		}
 	}
 }

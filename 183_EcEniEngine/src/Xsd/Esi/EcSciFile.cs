@@ -2394,7 +2394,7 @@ namespace EcEniEngine.Xsd.Esi
 		/// </summary>
 		/// <param name="accessFlags">the access flags to convert.</param>
 		/// <returns>the converted access flags.</returns>
-		private string ConvertAccessFlags(EcEsiInfoOdAccessFlags accessFlags)
+		internal static string ConvertAccessFlags(EcEsiInfoOdAccessFlags accessFlags)
 		{
 			switch (accessFlags)
 			{
@@ -2417,7 +2417,7 @@ namespace EcEniEngine.Xsd.Esi
 		/// </summary>
 		/// <param name="restrictions">the write restrictions to convert.</param>
 		/// <returns>the converted write restrictions.</returns>
-		private AccessTypeWriteRestrictions ConvertWriteRestrictions(EcEsiInfoOdAccessRestrictions restrictions)
+		internal static AccessTypeWriteRestrictions ConvertWriteRestrictions(EcEsiInfoOdAccessRestrictions restrictions)
 		{
 			switch (restrictions)
 			{
@@ -2444,7 +2444,7 @@ namespace EcEniEngine.Xsd.Esi
 		/// </summary>
 		/// <param name="restrictions">the read restrictions to convert.</param>
 		/// <returns>the converted read restrictions.</returns>
-		private AccessTypeReadRestrictions ConvertReadRestrictions(EcEsiInfoOdAccessRestrictions restrictions)
+		internal static AccessTypeReadRestrictions ConvertReadRestrictions(EcEsiInfoOdAccessRestrictions restrictions)
 		{
 			switch (restrictions)
 			{

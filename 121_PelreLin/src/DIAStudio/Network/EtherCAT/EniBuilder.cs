@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using EcEniEngine;
-using EcEniEngine.EcEniFile;
-using EcMasterFunc;
+using static EcEniEngine.EcEniFile;
+using PelreLin.DranoVel.Network.EtherCAT;
 using System.IO;
 
 namespace PelreLin.DIAStudio.Network.EtherCAT

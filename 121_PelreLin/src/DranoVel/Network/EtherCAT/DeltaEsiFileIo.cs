@@ -224,7 +224,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             catch (Exception e)
             {
                 // Failures are logged at debug level only and reported as false.
-                LogManager.GlobalLogger.LogMsg(LogLevel.Debug, e.Message);
+                LogManager.GlobalLogger.LogMsg(LogLevel.EDebug, e.Message);
             }
 
             return false;

@@ -19,6 +19,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT
     /// </summary>
     public class EniBuilderBase
     {
+        /// <summary>Whether a config value must be present (the config readers take "optional").</summary>
+        private static class IsRequired { public const bool MANDATORY = false, OPTIONAL = true; }
+
         public EcEniFile EniFile { get; protected set; }
 
         public LogManager Logger { get; protected set; }
@@ -52,17 +55,14 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         {
             switch (logLevel)
             {
-                case Level.DISABLE:
-                    Logger.SetLogLevel(LogLevel.LOG_OFF);
+                case Level.Debug:
+                    Logger.SetLogLevel(LogLevel.EDebug);
                     break;
-                case Level.TRACE:
-                    Logger.SetLogLevel(LogLevel.LOG_DEBUG);
+                case Level.Info:
+                    Logger.SetLogLevel(LogLevel.EInfo);
                     break;
-                case Level.INFO:
-                    Logger.SetLogLevel(LogLevel.LOG_INFO);
-                    break;
-                case Level.ERROR:
-                    Logger.SetLogLevel(LogLevel.LOG_ERROR);
+                case Level.Error:
+                    Logger.SetLogLevel(LogLevel.EError);
                     break;
             }
         }
@@ -114,7 +114,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                             if (slave == null)
                                 continue;
                             if (slave.SettingsData.Settings.CheckRevisionNo ==
-                                EcEniEngine.EcEniSlaveSettings.CheckType.Equal)
+                                EcEniEngine.EcEniSlaveSettings.CheckType.EEq)
                             {
                                 // This overwrites RevisionNo on the caller's config node, so the
                                 // slave created below and any later reuse of cfg see the
@@ -123,14 +123,14 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                                 break;
                             }
                             else if (slave.SettingsData.Settings.CheckRevisionNo ==
-                                     EcEniEngine.EcEniSlaveSettings.CheckType.MajorRevision &&
+                                     EcEniEngine.EcEniSlaveSettings.CheckType.EHwEq &&
                                      (ushort) (slaveNode.RevisionNo >> 16) == (ushort) (esiDevice.RevisionNo >> 16))
                             {
                                 slaveNode.RevisionNo = esiDevice.RevisionNo;
                                 break;
                             }
                             else if (slave.SettingsData.Settings.CheckRevisionNo ==
-                                     EcEniEngine.EcEniSlaveSettings.CheckType.MinorRevision &&
+                                     EcEniEngine.EcEniSlaveSettings.CheckType.ELwEq &&
                                      (ushort) slaveNode.RevisionNo == (ushort) esiDevice.RevisionNo)
                             {
                                 slaveNode.RevisionNo = esiDevice.RevisionNo;
@@ -148,7 +148,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 // returned.
                 if (!slaveToConfigure.IsEsiInfoValid)
                 {
-                    device.AppInstance.EniEngine.Notify(EcEniEngineCode.CREATE_SLAVE_ESI_HAS_NO_DEVICE,
+                    device.AppInstance.EniEngine.Notify(EcEniEngineCode.EErrCreateSlaveEsiHasNoDevice,
                         slaveNode.StationAddress, slaveNode.VendorId, slaveNode.ProductCode, slaveNode.RevisionNo);
                     return null;
                 }
@@ -223,7 +223,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 }
 
                 // Port INVALID_SHORT exists on the slave but cannot be used as a link source.
-                if (prevPort.Name == EcEniSlave.SlavePort.PortName.INVALID_SHORT)
+                if (prevPort.Name == EcEniSlave.SlavePort.PortName.EPortA)
                 {
                     EcEniBuilderConfig.LogError(slaveNode, "Previous port is invalid (possible entries are: B, C, D).");
                     return null;
@@ -237,9 +237,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             // run in FULL mode.
             if (EcEniEngineDefaults.EnableAutoRenamingDuplicateVariables)
             {
-                device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.FULL;
+                device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.EDefault;
                 device.VerifyUpdateDependencies();
-                device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.NONE;
+                device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.ENoVerifications;
                 device.VerifyUniqueVariableNames(device.Slaves);
             }
 
@@ -593,10 +593,10 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             // The second argument false is passed to the FileLogger constructor; its effect is
             // defined by FileLogger.
             var fileLogger = new FileLogger(EcEniFile.GlobalIoManager.GetLogFileName(), false);
-            fileLogger.SetLogLevel(LogLevel.LOG_DEBUG);
+            fileLogger.SetLogLevel(LogLevel.EDebug);
             Logger.RegisterLogger(fileLogger);
             var consoleLogger = new ConsoleLogger();
-            consoleLogger.SetLogLevel(LogLevel.LOG_INFO);
+            consoleLogger.SetLogLevel(LogLevel.EInfo);
             Logger.RegisterLogger(consoleLogger);
         }
 
@@ -611,7 +611,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             // exist, otherwise configuration fails.
             if (slaveNode.DcInfo != null)
             {
-                if (!slave.IsSupported(EcEniSlave.EFeature.DC))
+                if (!slave.IsSupported(EcEniSlave.EFeature.EDc))
                 {
                     EcEniBuilderConfig.LogError(slaveNode, "No DC or DC operation modes available.");
                     return false;
@@ -777,9 +777,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                     if (slave.PdosData.SyncManagers == null)
                         return false;
                     EcEniSlavePdo.SyncManager SM = slave.PdosData.SyncManagers.FirstOrDefault(s => s.Type ==
-                        (UInt32)(pdo.IsOutput
-                            ? EcEniSlavePdo.SyncManagerType.OUTPUT
-                            : EcEniSlavePdo.SyncManagerType.INPUT));
+                        (pdo.IsOutput
+                            ? EcEniSlavePdo.ESyncManagerType.EOutputs
+                            : EcEniSlavePdo.ESyncManagerType.EInputs));
                     if (SM == null)
                     {
                         EcEniBuilderConfig.LogError(slaveNode, "SyncManager not found for ExcludePdo/Remove/Entry[{0}]", i);
@@ -814,7 +814,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         /// </summary>
         private bool ParsePdoList(EcEniSlave slave, EcEbiSlave slaveNode)
         {
-            bool supportsMdp = slave.IsSupported(EcEniSlave.EFeature.MDP);
+            bool supportsMdp = slave.IsSupported(EcEniSlave.EFeature.EMdp);
             int i = 0;
             foreach (Dictionary<string, string> pdoNode in slaveNode.Pdos.DataToRemove)
             {
@@ -967,7 +967,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         private bool GeneratePdoIndex(Dictionary<string, string> dictionary, string tag, int i, EcEniSlave slave,
             EcEbiSlave slaveNode, ref uint pdoIndex, ref uint pdoEntryIndex, bool pdoEntryIsOptional = false)
         {
-            if (!slave.IsSupported(EcEniSlave.EFeature.MDP))
+            if (!slave.IsSupported(EcEniSlave.EFeature.EMdp))
             {
                 return true;
             }
@@ -1359,7 +1359,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         /// </summary>
         private bool ParseMdpList(EcEniSlave slave, EcEbiSlave slaveNode)
         {
-            if (!slave.IsSupported(EcEniSlave.EFeature.MDP))
+            if (!slave.IsSupported(EcEniSlave.EFeature.EMdp))
             {
                 return true;
             }
@@ -1463,9 +1463,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 // after a FULL update pass.
                 if (EcEniEngineDefaults.EnableAutoRenamingDuplicateVariables)
                 {
-                    slave.Device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.FULL;
+                    slave.Device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.EDefault;
                     slave.Device.VerifyUpdateDependencies();
-                    slave.Device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.NONE;
+                    slave.Device.UpdateDependencyMode = EcEniDevice.EUpdateDependencyMode.ENoVerifications;
                     slave.Device.VerifyUniqueVariableNames(new[]{slave});
                 }
 
@@ -1526,7 +1526,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         private bool GenerateInitCmdIndex(Dictionary<string, string> dictionary, string tag, int i, EcEniSlave slave,
             EcEbiSlave slaveNode, ref uint initCmdIndex)
         {
-            if (!slave.IsSupported(EcEniSlave.EFeature.MDP))
+            if (!slave.IsSupported(EcEniSlave.EFeature.EMdp))
             {
                 return true;
             }
@@ -1564,7 +1564,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         /// </summary>
         private bool ParseInitCmdList(EcEniSlave slave, EcEbiSlave slaveNode)
         {
-            if (!slave.IsSupported(EcEniSlave.EFeature.COE))
+            if (!slave.IsSupported(EcEniSlave.EFeature.ECoe))
             {
                 return true;
             }
@@ -1667,7 +1667,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 foreach (string transition in transitions.Split(';'))
                 {
                     EcEniSlaveInitCmd.ETransition eTransition = EcEniSlaveInitCmd.ETransitionHelper.Parse(transition);
-                    if (eTransition != EcEniSlaveInitCmd.ETransition.NONE)
+                    if (eTransition != EcEniSlaveInitCmd.ETransition.EUndef)
                     {
                         newInitCmd.Transition.Add(eTransition);
                     }
@@ -1776,7 +1776,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         /// </summary>
         private bool ParseSoeInitCmdList(EcEniSlave slave, EcEbiSlave slaveNode)
         {
-            if (!slave.IsSupported(EcEniSlave.EFeature.SOE))
+            if (!slave.IsSupported(EcEniSlave.EFeature.ESoe))
             {
                 return true;
             }
@@ -1853,7 +1853,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 foreach (string transition in transitions.Split(';'))
                 {
                     EcEniSlaveInitCmd.ETransition eTransition = EcEniSlaveInitCmd.ETransitionHelper.Parse(transition);
-                    if (eTransition != EcEniSlaveInitCmd.ETransition.NONE)
+                    if (eTransition != EcEniSlaveInitCmd.ETransition.EUndef)
                     {
                         newInitCmd.Transition.Add(eTransition);
                     }
@@ -2030,7 +2030,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         /// </summary>
         private bool ParseEoeParameters(EcEniSlave slave, EcEbiSlave slaveNode)
         {
-            if (!slave.IsSupported(EcEniSlave.EFeature.EOE))
+            if (!slave.IsSupported(EcEniSlave.EFeature.EEoe))
             {
                 return true;
             }
@@ -2167,7 +2167,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             {
                 // DisableLRW changes UseLrdLwr only on FMMU slaves, but the settings are written
                 // in every case.
-                if (slave.IsSupported(EcEniSlave.EFeature.FMMU))
+                if (slave.IsSupported(EcEniSlave.EFeature.EChangeProcessDataMode))
                 {
                     slave.SettingsData.Settings.UseLrdLwr = disableLrw;
                 }
@@ -2320,7 +2320,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             int i = 0;
             if (slaveNode.TypeSpecific.Settings.Count > 0)
             {
-                if (!gwDevice.GatewayIsSupported(EcEniEngine.EcEniGatewayDevice.EGatewayFeature.GATEWAY_OD))
+                if (!gwDevice.GatewayIsSupported(EcEniEngine.EcEniGatewayDevice.EGatewayFeature.EOdEntries))
                 {
                     return false;
                 }
@@ -2399,7 +2399,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             i = 0;
             if (slaveNode.TypeSpecific.Inputs.Count > 0)
             {
-                if (!gwDevice.GatewayIsSupported(EcEniEngine.EcEniGatewayDevice.EGatewayFeature.GATEWAY_ASSIGN))
+                if (!gwDevice.GatewayIsSupported(EcEniEngine.EcEniGatewayDevice.EGatewayFeature.ESlotModuleData))
                 {
                     return false;
                 }
@@ -2463,7 +2463,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             i = 0;
             if (slaveNode.TypeSpecific.Outputs.Count > 0)
             {
-                if (!gwDevice.GatewayIsSupported(EcEniEngine.EcEniGatewayDevice.EGatewayFeature.GATEWAY_ASSIGN))
+                if (!gwDevice.GatewayIsSupported(EcEniEngine.EcEniGatewayDevice.EGatewayFeature.ESlotModuleData))
                 {
                     return false;
                 }
@@ -2544,15 +2544,15 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 {
                     if (masterNode.DcInfo.DcMode.Equals("BusShift"))
                     {
-                        device.SettingsData.DcMode = EcEniDevice.SettingsDcMode.BUS_SHIFT;
+                        device.SettingsData.DcMode = EcEniDevice.SettingsDcMode.EDcModeBusShift;
                     }
                     else if (masterNode.DcInfo.DcMode.Equals("MasterShift"))
                     {
-                        device.SettingsData.DcMode = EcEniDevice.SettingsDcMode.MASTER_SHIFT;
+                        device.SettingsData.DcMode = EcEniDevice.SettingsDcMode.EDcModeMasterShift;
                     }
                     else if (masterNode.DcInfo.DcMode.Equals("ExternalSync"))
                     {
-                        device.SettingsData.DcMode = EcEniDevice.SettingsDcMode.EXTERNAL_SYNC;
+                        device.SettingsData.DcMode = EcEniDevice.SettingsDcMode.EDcModeExternalSync;
                     }
                     else
                     {
