@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DIAStudio.Resources;
 
 namespace RefreshIndexTable

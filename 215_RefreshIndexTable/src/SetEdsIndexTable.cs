@@ -146,7 +146,7 @@ namespace RefreshIndexTable
             var isSucceeded = true;
 
             //取得要搜尋的最上層路徑資訊
-            var dirInfo = new DirectoryInfo(savedPath.Replace(@"\Index_Table\ProdCatalog.edsit", string.Empty));
+            var dirInfo = new DirectoryInfo(Path.GetDirectoryName(Path.GetDirectoryName(savedPath)));
 
             // Get EDS list
             var edsList = new List<EdsInfo>();
@@ -162,7 +162,7 @@ namespace RefreshIndexTable
             {
                 // Only CANopen file names of length 36 or 38 are indexed, searched in all
                 // subfolders; EIP reads only the top folder.
-                var filesCAN = dirInfo.GetFiles("*.eds", SearchOption.AllDirectories).Where(x => { return x.FullName.Split('\\').Last().Length == 36 || x.FullName.Split('\\').Last().Length == 38; });
+                var filesCAN = dirInfo.GetFiles("*.eds", SearchOption.AllDirectories).Where(x => { return x.Name.Length == 36 || x.Name.Length == 38; });
                 files = filesCAN;
             }
 

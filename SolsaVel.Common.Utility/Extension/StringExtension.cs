@@ -91,6 +91,27 @@ namespace SolsaVel.Common.Utility.Extension
         {
             return ((ulong)((uint)value).ReverseBytes() << 32) | ((uint)(value >> 32)).ReverseBytes();
         }
+
+        /// <summary>
+        /// Each pair of hex digits is one character code.
+        /// </summary>
+        public static string ConvertHexStringToAsciiString(this string hex)
+        {
+            var text = new StringBuilder(hex.Length / 2);
+            for (int i = 0; i + 1 < hex.Length; i += 2)
+            {
+                text.Append((char)Convert.ToByte(hex.Substring(i, 2), 16));
+            }
+            return text.ToString();
+        }
+
+        /// <summary>
+        /// The last length characters (the whole text when it is shorter).
+        /// </summary>
+        public static string Right(this string text, int length)
+        {
+            return text.Length <= length ? text : text.Substring(text.Length - length);
+        }
     }
 
     /// <summary>

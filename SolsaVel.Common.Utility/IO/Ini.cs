@@ -24,18 +24,34 @@ namespace SolsaVel.Common.Utility.IO
         public string FileName { get; }
 
         /// <summary>
+        /// An INI held only in memory, read from the text given.
+        /// </summary>
+        public static MyResult<Ini> LoadText(string text)
+        {
+            var ini = new Ini(null);
+            ini.Parse(text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None));
+            return MyResult<Ini>.OK(ini);
+        }
+
+        /// <summary>
         /// Reads the file (the own one when fileName is null); false when it does not exist.
         /// </summary>
         public bool LoadFile(string fileName)
         {
             var path = fileName ?? FileName;
-            if (!File.Exists(path))
+            if (path == null || !File.Exists(path))
             {
                 return false;
             }
+            Parse(File.ReadAllLines(path, Encoding.UTF8));
+            return true;
+        }
+
+        private void Parse(IEnumerable<string> lines)
+        {
             _sections.Clear();
             List<KeyValuePair<string, string>> keys = null;
-            foreach (var rawLine in File.ReadAllLines(path, Encoding.UTF8))
+            foreach (var rawLine in lines)
             {
                 var line = rawLine.Trim();
                 if (line.Length == 0 || line.StartsWith(";") || line.StartsWith("#"))
@@ -54,7 +70,6 @@ namespace SolsaVel.Common.Utility.IO
                 }
                 keys.Add(new KeyValuePair<string, string>(line.Substring(0, separator).Trim(), line.Substring(separator + 1).Trim()));
             }
-            return true;
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 namespace PelreLin.DranoVel.Communication.Application
 {
-	using Communication.Protocol.QipLib;
+	using static Communication.Protocol.QipLib;
 	using Communication.Setup.Modbus;
 	using PelreLin.DranoVel.IO;
 	using System;

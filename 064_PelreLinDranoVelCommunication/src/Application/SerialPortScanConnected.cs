@@ -1,6 +1,6 @@
 namespace PelreLin.DranoVel.Communication.Application
 {
-	using PelreLin.DranoVel.Communication.Protocol.QipLib;
+	using static PelreLin.DranoVel.Communication.Protocol.QipLib;
 	using PelreLin.DranoVel.Communication.Setup.Modbus;
 	using PelreLin.DranoVel.ProjectFile.Latest;
 	using System;
@@ -145,7 +145,7 @@ namespace PelreLin.DranoVel.Communication.Application
                         foreach (var format in this.Setup.Spec.SupportedFormat)
                         {
                             // The pairing of ASCII with 7 data bits is skipped and never tried.
-                            if ((protocol == ProtocolType.ASCII && format.DataBits == 7))
+                            if ((protocol == ProtocolType.Modbus_ASCII && format.DataBits == 7))
                             {
                                 continue;
                             }

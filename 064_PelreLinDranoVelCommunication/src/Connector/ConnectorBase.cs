@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using PelreLin.DranoVel.Handler;
+using PelreLin.DIAStudio.Handler;
 using PelreLin.DranoVel.Security;
 using System.Collections.Generic;
 using System.ComponentModel;

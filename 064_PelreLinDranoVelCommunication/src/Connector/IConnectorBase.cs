@@ -1,6 +1,6 @@
 namespace PelreLin.DranoVel.Communication.Connector
 {
-    using PelreLin.DranoVel.Handler;
+    using PelreLin.DIAStudio.Handler;
     using System;
 
     /// <summary>

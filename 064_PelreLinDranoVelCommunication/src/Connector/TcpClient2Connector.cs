@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Threading;
 using PelreLin.DranoVel.Threading;
 using System.Windows.Forms;
-using DranoVel.Communication;
 
 namespace PelreLin.DranoVel.Communication.Connector
 {

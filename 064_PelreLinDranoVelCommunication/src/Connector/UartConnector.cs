@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Communication.Connector
     /// <summary>
     /// The transceiver of data in uart way.
     /// </summary>
-    public class UartConnector : ConnectorBase
+    public class UartConnector : ConnectorBase, IConnector
     {
         /// <summary>
         /// The read buffer size.

@@ -1,4 +1,4 @@
-using PelreLin.DranoVel.Communication.Protocol.QipLib;
+using static PelreLin.DranoVel.Communication.Protocol.QipLib;
 
 namespace PelreLin.DranoVel.Communication.CommProcessUtility.Structure
 {
@@ -134,17 +134,17 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility.Structure
         {
             DeviceName = string.Empty;
             Version = string.Empty;
-            Compatibility = CompatibilityCheckMode.AllowUncorrespondUseItor;
-            CompatibilityRule = CompatibilityCheckRule.ShouldSame;
+            Compatibility = CompatibilityCheckMode.PartiallyCompatible;
+            CompatibilityRule = 0;
             // This goes through the setter, which keeps the empty string as it is.
             Password = string.Empty;
             FileSize = 0;
             AllParameters = string.Empty;
-            // Only direct parameters are downloaded unless the caller asks for all of them.
-            DownloadSetting = DownloadRulesSetting.OnlyDirectParameter;
+            // No download rule is set unless the caller asks for one.
+            DownloadSetting = DownloadRulesSetting.DisableAll;
             IP = "192.168.1.5";
             Station = 1;
-            TriggerSetting = TriggerParameterBackup.Download;
+            TriggerSetting = TriggerParameterBackup.None;
             // Zero means every device is downloaded, not none.
             ExecutedDevice = 0;
         }

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Communication.Log;
 using PelreLin.DranoVel.IO;
 using System;
 

@@ -19,7 +19,7 @@ namespace PelreLin.DranoVel.Communication.Protocol
         /// The enum name with underscores turned into spaces, e.g. Driver_CommGr becomes "Driver
         /// CommGr".
         /// </summary>
-        private string type= ProtocolType.Driver_CommGr.ToString().Replace(@"_", @" ") ;
+        private string type= ProtocolType.COMMGR_RTU.ToString().Replace(@"_", @" ") ;
         public override string Type
         {
             get
@@ -59,7 +59,7 @@ namespace PelreLin.DranoVel.Communication.Protocol
             if (rxBuffer.Length == 0)        //收封包数量为0，重收封包
             {
                 resultLength = 0;
-                return ResultType.WAITING_FOR_RESPONE;
+                return ResultType.IncompleteData;
             }
 
             // A chunk that would overflow the 12000-byte buffer throws away everything collected
@@ -70,7 +70,7 @@ namespace PelreLin.DranoVel.Communication.Protocol
                 this.totalLength = 0;
                 this.startIndex = 0;
                 resultLength = 0;
-                return ResultType.WAITING_FOR_RESPONE;
+                return ResultType.IncompleteData;
             }
 
             if (length > 0)
@@ -91,37 +91,37 @@ namespace PelreLin.DranoVel.Communication.Protocol
                 {
                     resultBuffer = new byte[resultLength - 2];
                     Array.Copy(decodeBuffer, 2, resultBuffer, 0, resultBuffer.Length);
-                    result = ResultType.APPEND_COMPLETE;
+                    result = ResultType.CompleteData;
                 }
                 else if(decodeBuffer[0] == 0x01 && decodeBuffer[1] == 0x07)    //Response Alive driver
                 {
                     resultBuffer = new byte[resultLength - 2];
                     Array.Copy(decodeBuffer, 2, resultBuffer, 0, resultBuffer.Length);
-                    result = ResultType.APPEND_COMPLETE;
+                    result = ResultType.CompleteData;
                 }
                 else if (decodeBuffer[0] == 0x01 && decodeBuffer[1] == 0x08)    //Response  driver stop
                 {
                     resultBuffer = new byte[resultLength - 2];
                     Array.Copy(decodeBuffer, 2, resultBuffer, 0, resultBuffer.Length);
-                    result = ResultType.APPEND_COMPLETE;
+                    result = ResultType.CompleteData;
                 }
                 else if ((decodeBuffer[0] & (byte)0x80) != 0)        //Exception Command
                 {
                     if (resultLength - 2 < 2)
                     {
                         resultBuffer = null;
-                        return ResultType.WAITING_FOR_RESPONE;
+                        return ResultType.IncompleteData;
                     }
                     resultBuffer = new byte[resultLength - 2];
                     Array.Copy(decodeBuffer, 2, resultBuffer, 0, resultBuffer.Length);
                     exceptionCode = resultBuffer[1];
 
-                    result = ResultType.EXCEPTION;
+                    result = ResultType.ExceptionData;
                 }
                 else
                 {
                     resultBuffer = null;
-                    return ResultType.WAITING_FOR_RESPONE;
+                    return ResultType.IncompleteData;
                 }
                 //清除封包收集資訊
                 this.totalLength = 0;
@@ -129,7 +129,7 @@ namespace PelreLin.DranoVel.Communication.Protocol
                 return result;
             }
             resultBuffer = null;
-            return ResultType.WAITING_FOR_RESPONE;
+            return ResultType.IncompleteData;
         }
 
         public override int Encode(byte[] source, int sendLength, out byte[] destination)

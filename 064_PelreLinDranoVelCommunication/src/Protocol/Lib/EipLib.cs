@@ -166,7 +166,7 @@ namespace PelreLin.DranoVel.Communication.Protocol.Lib
 
             // The encapsulation status is checked only after all layers have been parsed, so a
             // failed reply must still be long enough to parse.
-            if (messageRouterResponse.GeneralStatus != CipGeneralStatusCode.Success || eipResponse.Status != EipStatusType.Success)
+            if (messageRouterResponse.GeneralStatus != GeneratStatusType.Success || eipResponse.Status != EipStatusType.Success)
             {
                 return false;
             }
@@ -212,7 +212,7 @@ namespace PelreLin.DranoVel.Communication.Protocol.Lib
 
             // Success also requires that the reply's service is ForwardClose, so the reply to some
             // other request on the same session is not taken as a close.
-            if (cipResponse.GeneralStatus != CipGeneralStatusCode.Success || cipResponse.Service != CipServiceType.ForwardClose)
+            if (cipResponse.GeneralStatus != GeneratStatusType.Success || cipResponse.Service != CipServiceType.ForwardClose)
             {
                 return false;
             }
@@ -267,7 +267,7 @@ namespace PelreLin.DranoVel.Communication.Protocol.Lib
             cipResponse = new CipResponsePacket(sendUnitDataResponse.CommonPacket.DataItem.Data);
             // The service code must be the GetAttributeSingle reply, so a success status for some
             // other service is not mistaken for the requested attribute.
-            if (cipResponse.GeneralStatus != CipGeneralStatusCode.Success || cipResponse.Service != CipServiceType.GetAttributeSingleReply)
+            if (cipResponse.GeneralStatus != GeneratStatusType.Success || cipResponse.Service != CipServiceType.GetAttributeSingleReply)
             {
                 return false;
             }
@@ -300,7 +300,7 @@ namespace PelreLin.DranoVel.Communication.Protocol.Lib
             cipResponse = new CipResponsePacket(sendUnitDataResponse.CommonPacket.DataItem.Data);
             // The service code must be the SetAttributeSingle reply, so a success status for some
             // other service is not taken as confirming the write.
-            if (cipResponse.GeneralStatus != CipGeneralStatusCode.Success || cipResponse.Service != CipServiceType.SetAttributeSingleReply)
+            if (cipResponse.GeneralStatus != GeneratStatusType.Success || cipResponse.Service != CipServiceType.SetAttributeSingleReply)
             {
                 return false;
             }
@@ -349,7 +349,7 @@ namespace PelreLin.DranoVel.Communication.Protocol.Lib
 
             // Unlike the other connected readers, this one accepts any service code as long as the
             // general status is success.
-            if (cipResponseData.GeneralStatus != CipGeneralStatusCode.Success)
+            if (cipResponseData.GeneralStatus != GeneratStatusType.Success)
             {
                 return false;
             }
@@ -393,7 +393,7 @@ namespace PelreLin.DranoVel.Communication.Protocol.Lib
             CipResponsePacket cipResponseData = new CipResponsePacket(sendUnitDataResponse.CommonPacket.DataItem.Data);
             // Only a GetAttributeAll reply with success counts; the reply's data is not returned,
             // only whether the read succeeded.
-            if (cipResponseData.GeneralStatus != CipGeneralStatusCode.Success || cipResponseData.Service != CipServiceType.GetAttributeAllReply)
+            if (cipResponseData.GeneralStatus != GeneratStatusType.Success || cipResponseData.Service != CipServiceType.GetAttributeAllReply)
             {
                 return false;
             }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 
-namespace PelreLin.DIAStudio.Communication.Protocol.CIP
+namespace PelreLin.DranoVel.Communication.Protocol.CIP
 {
   public class SendRRDataRequestPacket
   {

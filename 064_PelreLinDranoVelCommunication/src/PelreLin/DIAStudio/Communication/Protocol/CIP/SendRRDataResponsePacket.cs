@@ -1,6 +1,6 @@
 using System;
 
-namespace PelreLin.DIAStudio.Communication.Protocol.CIP
+namespace PelreLin.DranoVel.Communication.Protocol.CIP
 {
   public class SendRRDataResponsePacket : SendRRDataRequestPacket
   {

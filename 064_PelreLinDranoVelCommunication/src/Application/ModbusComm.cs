@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using PelreLin.DranoVel.Communication.Connector;
+using PelreLin.DranoVel.Communication.Protocol;
+using static PelreLin.DranoVel.Communication.Protocol.QipLib;
+
+namespace PelreLin.DranoVel.Communication.Application
+{
+    /// <summary>
+    /// A Modbus master on a connector: each request is framed by the protocol, sent, and the reply
+    /// is awaited for at most ReceiveTimeout milliseconds.
+    /// </summary>
+    public class ModbusComm : IDisposable
+    {
+        private const byte ReadHoldingRegisters = 0x03;
+        private const byte WriteSingleRegister = 0x06;
+        private const byte ReportServerId = 0x11;
+
+        public ModbusComm(IConnectorBase connector, ModbusProtocolBase protocol)
+        {
+            Connector = connector;
+            Protocol = protocol;
+        }
+
+        public IConnectorBase Connector { get; set; }
+
+        public ModbusProtocolBase Protocol { get; set; }
+
+        public int ReceiveTimeout { get; set; } = 1000;
+
+        public bool IsConnected => Connector.IsConnected;
+
+        public void Connect()
+        {
+            Connector.Open();
+        }
+
+        public void Disconnect()
+        {
+            Connector.Close();
+        }
+
+        public void Dispose()
+        {
+            Connector.Dispose();
+        }
+
+        /// <summary>
+        /// Sends a request (station number and PDU) and gives the reply in the same form; returns
+        /// the length of the reply, 0 when none came in time.
+        /// </summary>
+        public int SendAndReceive(byte[] sendAdu, int length, out byte[] receiveAdu)
+        {
+            receiveAdu = null;
+            lock (Connector)
+            {
+                Connector.ClearBuffer();
+                int frameLength = Protocol.Encode(sendAdu, length, out byte[] frame);
+                Connector.Send(frame, frameLength);
+
+                var watch = Stopwatch.StartNew();
+                while (watch.ElapsedMilliseconds < ReceiveTimeout)
+                {
+                    int received = Connector.Receive(out byte[] buffer, 0);
+                    if (received == 0)
+                    {
+                        Thread.Sleep(1);
+                        continue;
+                    }
+                    var result = Protocol.Decode(buffer, received, out receiveAdu, out int resultLength, out int exceptionCode);
+                    if (result == ResultType.CompleteData || result == ResultType.ExceptionData)
+                    {
+                        return resultLength;
+                    }
+                    if (result == ResultType.ErrorData)
+                    {
+                        return 0;
+                    }
+                }
+                return 0;
+            }
+        }
+
+        /// <summary>
+        /// Reads one holding register.
+        /// </summary>
+        public bool TryGetWord(int address, out short value, out byte exceptionCode)
+        {
+            value = 0;
+            var request = new byte[] { (byte)Protocol.StationNumber, ReadHoldingRegisters, (byte)(address >> 8), (byte)address, 0, 1 };
+            if (!TryRequest(request, out byte[] reply, out exceptionCode) || reply.Length < 5)
+            {
+                return false;
+            }
+            value = (short)((reply[3] << 8) | reply[4]);
+            return true;
+        }
+
+        /// <summary>
+        /// Writes one holding register.
+        /// </summary>
+        public bool TrySetValue(int address, int value, out byte exceptionCode)
+        {
+            var request = new byte[] { (byte)Protocol.StationNumber, WriteSingleRegister, (byte)(address >> 8), (byte)address, (byte)(value >> 8), (byte)value };
+            return TryRequest(request, out _, out exceptionCode);
+        }
+
+        /// <summary>
+        /// Reads one object, or from it the basic or regular set, of the device identification.
+        /// </summary>
+        public bool TryDeviceIdentify(DeviceIdCode deviceId, ObjectIdCode objectId, out Dictionary<string, string> result, out byte status)
+        {
+            result = new Dictionary<string, string>();
+            int length = ReadDeviceIdentifyRequest((byte)Protocol.StationNumber, deviceId, objectId, out byte[] request);
+            status = 0;
+            if (SendAndReceive(request, length, out byte[] reply) == 0)
+            {
+                return false;
+            }
+            return TryDeviceIdentifyResponse(reply, out _, ref result, out _, out _, out _, out status);
+        }
+
+        /// <summary>
+        /// The server id report (function 0x11): device id, vendor id, product class, product code
+        /// and firmware version as words, and the run status.
+        /// </summary>
+        public bool TryReadDeviceId(out short deviceId, out short vendorId, out short productClass, out short productCode, out short firmwareVersion, out byte status)
+        {
+            deviceId = vendorId = productClass = productCode = firmwareVersion = 0;
+            status = 0;
+            var request = new byte[] { (byte)Protocol.StationNumber, ReportServerId };
+            if (!TryRequest(request, out byte[] reply, out _) || reply.Length < 14)
+            {
+                return false;
+            }
+            deviceId = (short)((reply[3] << 8) | reply[4]);
+            vendorId = (short)((reply[5] << 8) | reply[6]);
+            productClass = (short)((reply[7] << 8) | reply[8]);
+            productCode = (short)((reply[9] << 8) | reply[10]);
+            firmwareVersion = (short)((reply[11] << 8) | reply[12]);
+            status = reply[13];
+            return true;
+        }
+
+        private bool TryRequest(byte[] request, out byte[] reply, out byte exceptionCode)
+        {
+            exceptionCode = 0;
+            if (SendAndReceive(request, request.Length, out reply) == 0)
+            {
+                return false;
+            }
+            if ((reply[1] & 0x80) != 0)
+            {
+                exceptionCode = reply[2];
+                return false;
+            }
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// Makes the Modbus master of a connector and a protocol.
+    /// </summary>
+    public static class CommunicationHelper
+    {
+        public static ModbusComm CreateCommunication(IConnectorBase connector, ModbusProtocolBase protocol, int receiveTimeout)
+        {
+            return new ModbusComm(connector, protocol) { ReceiveTimeout = receiveTimeout };
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.InteropServices;
+
+namespace PelreLin.DranoVel.Communication.CommProcessUtility
+{
+    /// <summary>
+    /// Byte helpers of the communication processes: packed structures to and from frame bytes in
+    /// a given byte order, byte swapping, splitting and the CRC of the frames.
+    /// </summary>
+    public static class CommProcessUtilies
+    {
+        /// <summary>
+        /// The structure held in data, whose multi-byte fields are little-endian when
+        /// isLittleEndian, else big-endian.
+        /// </summary>
+        public static T ToStructure<T>(byte[] data, bool isLittleEndian)
+        {
+            var bytes = new byte[Marshal.SizeOf(typeof(T))];
+            Array.Copy(data, bytes, Math.Min(data.Length, bytes.Length));
+            SwapFields(typeof(T), bytes, 0, isLittleEndian);
+            var handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+            try
+            {
+                return (T)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(T));
+            }
+            finally
+            {
+                handle.Free();
+            }
+        }
+
+        /// <summary>
+        /// The bytes of a structure, its multi-byte fields little-endian when isLittleEndian, else
+        /// big-endian.
+        /// </summary>
+        public static byte[] ToByteArray<T>(T structure, bool isLittleEndian)
+        {
+            var bytes = new byte[Marshal.SizeOf(typeof(T))];
+            var handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+            try
+            {
+                Marshal.StructureToPtr(structure, handle.AddrOfPinnedObject(), false);
+            }
+            finally
+            {
+                handle.Free();
+            }
+            SwapFields(typeof(T), bytes, 0, isLittleEndian);
+            return bytes;
+        }
+
+        public static ushort ReverseBytes(ushort value)
+        {
+            return (ushort)((value >> 8) | (value << 8));
+        }
+
+        public static uint ReverseBytes(uint value)
+        {
+            return (value >> 24) | ((value >> 8) & 0xFF00) | ((value << 8) & 0xFF0000) | (value << 24);
+        }
+
+        /// <summary>
+        /// Splits data into pieces of the given size; the last piece may be shorter.
+        /// </summary>
+        public static IEnumerable<byte[]> FragmentPacket(byte[] data, int size)
+        {
+            for (int offset = 0; offset < data.Length; offset += size)
+            {
+                var piece = new byte[Math.Min(size, data.Length - offset)];
+                Array.Copy(data, offset, piece, 0, piece.Length);
+                yield return piece;
+            }
+        }
+
+        /// <summary>
+        /// The Modbus CRC-16 of length bytes of data from offset.
+        /// </summary>
+        public static int CalculateCRC(byte[] data, int length, int offset)
+        {
+            ushort crc = 0xFFFF;
+            for (int i = offset; i < offset + length; i++)
+            {
+                crc ^= data[i];
+                for (int bit = 0; bit < 8; bit++)
+                {
+                    crc = (crc & 1) != 0 ? (ushort)((crc >> 1) ^ 0xA001) : (ushort)(crc >> 1);
+                }
+            }
+            return crc;
+        }
+
+        /// <summary>
+        /// Reverses the bytes of every multi-byte field, nested structures included, when the
+        /// wanted order is not the machine's.
+        /// </summary>
+        private static void SwapFields(Type type, byte[] bytes, int start, bool isLittleEndian)
+        {
+            if (isLittleEndian == BitConverter.IsLittleEndian)
+            {
+                return;
+            }
+            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                int offset = start + Marshal.OffsetOf(type, field.Name).ToInt32();
+                var fieldType = field.FieldType.IsEnum ? Enum.GetUnderlyingType(field.FieldType) : field.FieldType;
+                if (fieldType.IsPrimitive)
+                {
+                    int size = Marshal.SizeOf(fieldType);
+                    if (size > 1)
+                    {
+                        Array.Reverse(bytes, offset, size);
+                    }
+                }
+                else if (fieldType.IsValueType)
+                {
+                    SwapFields(fieldType, bytes, offset, isLittleEndian);
+                }
+            }
+        }
+    }
+}

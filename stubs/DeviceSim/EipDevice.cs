@@ -1,0 +1,242 @@
+// Stand-in for an EtherNet/IP adapter on 127.0.0.1: on TCP it registers sessions, answers List
+// Identity, opens a class 3 connection (Forward Open) and answers Get Attribute All of the
+// identity object over it; on UDP it answers the List Identity broadcast of a network scan.
+// Words are little-endian, as in the encapsulation.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace DeviceSim
+{
+    public class EipDevice : IDisposable
+    {
+        private const uint SessionHandle = 0x00010001;
+        private const uint ConnectionId = 0x00020002;
+        private readonly TcpListener listener;
+        private readonly UdpClient udp;
+
+        public EipDevice(int port = 44818)
+        {
+            listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            new Thread(AcceptLoop) { IsBackground = true }.Start();
+            udp = new UdpClient(new IPEndPoint(IPAddress.Any, port));
+            new Thread(ScanLoop) { IsBackground = true }.Start();
+        }
+
+        public ushort VendorId { get; set; } = 799;
+        public ushort DeviceType { get; set; } = 12;
+        public ushort ProductCode { get; set; } = 5;
+        public byte MajorRevision { get; set; } = 1;
+        public byte MinorRevision { get; set; } = 2;
+        public uint SerialNumber { get; set; } = 0x0A0B0C0D;
+        public string ProductName { get; set; } = "Adapter";
+
+        public void Dispose()
+        {
+            listener.Stop();
+            udp.Close();
+        }
+
+        private void ScanLoop()
+        {
+            try
+            {
+                while (true)
+                {
+                    var sender = new IPEndPoint(IPAddress.Any, 0);
+                    var request = udp.Receive(ref sender);
+                    if (request.Length >= 24 && BitConverter.ToUInt16(request, 0) == 0x63)
+                    {
+                        var data = ListIdentity();
+                        var frame = new List<byte>(new ArraySegment<byte>(request, 0, 24));
+                        frame[2] = (byte)data.Length;
+                        frame[3] = (byte)(data.Length >> 8);
+                        frame.AddRange(data);
+                        udp.Send(frame.ToArray(), frame.Count, sender);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // The socket was closed.
+            }
+        }
+
+        private void AcceptLoop()
+        {
+            try
+            {
+                while (true)
+                {
+                    var client = listener.AcceptTcpClient();
+                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                }
+            }
+            catch (SocketException)
+            {
+                // The listener was stopped.
+            }
+        }
+
+        private void Serve(TcpClient client)
+        {
+            using (client)
+            using (var stream = client.GetStream())
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var header = Read(stream, 24);
+                        var data = Read(stream, BitConverter.ToUInt16(header, 2));
+                        var reply = Answer(BitConverter.ToUInt16(header, 0), data);
+                        if (reply == null)
+                        {
+                            continue;
+                        }
+                        var frame = new List<byte>();
+                        frame.AddRange(BitConverter.GetBytes(BitConverter.ToUInt16(header, 0)));
+                        frame.AddRange(BitConverter.GetBytes((ushort)reply.Length));
+                        frame.AddRange(BitConverter.GetBytes(SessionHandle));
+                        frame.AddRange(new byte[4]);
+                        frame.AddRange(new ArraySegment<byte>(header, 12, 12));
+                        frame.AddRange(reply);
+                        stream.Write(frame.ToArray(), 0, frame.Count);
+                    }
+                }
+                catch (IOException)
+                {
+                    // The client closed the session.
+                }
+            }
+        }
+
+        private byte[] Answer(ushort command, byte[] data)
+        {
+            switch (command)
+            {
+                case 0x65: // RegisterSession
+                    return data;
+                case 0x63: // ListIdentity
+                    return ListIdentity();
+                case 0x6F: // SendRRData: an unconnected message router request
+                    return SendRRData(data);
+                case 0x70: // SendUnitData: a request on the connection
+                    return SendUnitData(data);
+                default:   // UnRegisterSession and the rest get no reply
+                    return null;
+            }
+        }
+
+        private byte[] ListIdentity()
+        {
+            var item = new List<byte>();
+            item.AddRange(BitConverter.GetBytes((ushort)1));       // protocol version
+            item.AddRange(BitConverter.GetBytes((ushort)2));       // sin_family
+            item.AddRange(BitConverter.GetBytes((ushort)44818));   // sin_port
+            item.AddRange(new byte[] { 127, 0, 0, 1 });            // sin_addr
+            item.AddRange(new byte[8]);
+            item.AddRange(Identity());
+            item.Add(3);                                           // state
+            var result = new List<byte>();
+            result.AddRange(BitConverter.GetBytes((ushort)1));     // item count
+            result.AddRange(BitConverter.GetBytes((ushort)0x0C));  // list identity item
+            result.AddRange(BitConverter.GetBytes((ushort)item.Count));
+            result.AddRange(item);
+            return result.ToArray();
+        }
+
+        private byte[] Identity()
+        {
+            var result = new List<byte>();
+            result.AddRange(BitConverter.GetBytes(VendorId));
+            result.AddRange(BitConverter.GetBytes(DeviceType));
+            result.AddRange(BitConverter.GetBytes(ProductCode));
+            result.Add(MajorRevision);
+            result.Add(MinorRevision);
+            result.AddRange(BitConverter.GetBytes((ushort)0));    // status
+            result.AddRange(BitConverter.GetBytes(SerialNumber));
+            result.Add((byte)ProductName.Length);
+            result.AddRange(Encoding.ASCII.GetBytes(ProductName));
+            return result.ToArray();
+        }
+
+        private byte[] SendRRData(byte[] data)
+        {
+            // interface handle (4), timeout (2), item count (2), null address item (4), data item
+            int offset = 6 + 2 + 4;
+            var request = new byte[BitConverter.ToUInt16(data, offset + 2)];
+            Array.Copy(data, offset + 4, request, 0, request.Length);
+            byte service = request[0];
+            var answer = new List<byte> { (byte)(service | 0x80), 0, 0, 0 };
+            if (service == 0x54) // Forward Open: the connection ids, serials and packet intervals
+            {
+                int body = 2 + request[1] * 2;
+                answer.AddRange(BitConverter.GetBytes(ConnectionId));
+                answer.AddRange(BitConverter.GetBytes(ConnectionId + 1));
+                answer.AddRange(new ArraySegment<byte>(request, body + 10, 8));
+                answer.AddRange(BitConverter.GetBytes(BitConverter.ToUInt32(request, body + 22)));
+                answer.AddRange(BitConverter.GetBytes(BitConverter.ToUInt32(request, body + 28)));
+                answer.AddRange(new byte[] { 0, 0 });
+            }
+            return Cpf(data, 0x00, new byte[0], 0xB2, answer.ToArray());
+        }
+
+        private byte[] SendUnitData(byte[] data)
+        {
+            // the connected data item holds a sequence count before the request
+            int offset = 6 + 2;
+            int addressLength = BitConverter.ToUInt16(data, offset + 2);
+            int dataOffset = offset + 4 + addressLength;
+            int length = BitConverter.ToUInt16(data, dataOffset + 2);
+            var request = new byte[length];
+            Array.Copy(data, dataOffset + 4, request, 0, length);
+            byte service = request[2];
+            var answer = new List<byte>(new ArraySegment<byte>(request, 0, 2)) { (byte)(service | 0x80), 0 };
+            if (service == 0x01 && request[5] == 0x01) // Get Attribute All of the identity object
+            {
+                answer.AddRange(new byte[] { 0, 0 });
+                answer.AddRange(Identity());
+                answer.Add(3);
+            }
+            else
+            {
+                answer.AddRange(new byte[] { 0x08, 0 }); // service not supported
+            }
+            return Cpf(data, 0xA1, BitConverter.GetBytes(ConnectionId + 1), 0xB1, answer.ToArray());
+        }
+
+        private static byte[] Cpf(byte[] request, ushort addressType, byte[] address, ushort dataType, byte[] payload)
+        {
+            var result = new List<byte>(new ArraySegment<byte>(request, 0, 6)); // interface handle, timeout
+            result.AddRange(BitConverter.GetBytes((ushort)2));
+            result.AddRange(BitConverter.GetBytes(addressType));
+            result.AddRange(BitConverter.GetBytes((ushort)address.Length));
+            result.AddRange(address);
+            result.AddRange(BitConverter.GetBytes(dataType));
+            result.AddRange(BitConverter.GetBytes((ushort)payload.Length));
+            result.AddRange(payload);
+            return result.ToArray();
+        }
+
+        private static byte[] Read(Stream stream, int count)
+        {
+            var buffer = new byte[count];
+            for (int read = 0; read < count;)
+            {
+                int n = stream.Read(buffer, read, count - read);
+                if (n == 0)
+                {
+                    throw new IOException("Connection closed");
+                }
+                read += n;
+            }
+            return buffer;
+        }
+    }
+}
