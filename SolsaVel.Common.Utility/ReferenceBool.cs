@@ -1,10 +1,31 @@
 namespace SolsaVel.Common.Utility
 {
     /// <summary>
-    /// A bool shared by reference, e.g. a cancel flag that a running task reads while the caller sets it.
+    /// A bool shared by reference (a cancel flag, a display switch); observers hear each change.
     /// </summary>
-    public class ReferenceBool
+    public class ReferenceBool : PropertyObservable
     {
-        public bool Value { get; set; }
+        private bool _Value;
+
+        public ReferenceBool()
+        {
+        }
+
+        public ReferenceBool(bool value)
+        {
+            _Value = value;
+        }
+
+        public bool Value
+        {
+            get { return _Value; }
+            set
+            {
+                if (_Value == value)
+                    return;
+                _Value = value;
+                OnPropertyChanged();
+            }
+        }
     }
 }

@@ -14,7 +14,7 @@ using System.Reflection;
 
 namespace SolsaVel.DescriptionFile.Manager
 {
-    public static class DeltaEtherCATReader
+    public static class ObledexEtherCATReader
     {
         private static readonly string RELATIVE_PATH = @"Data/Description File/DeltaEcat/";
         private static readonly string DEFAULT_FOLDER_PATH;
@@ -31,7 +31,7 @@ namespace SolsaVel.DescriptionFile.Manager
         /// taken from the current directory, so the two can differ when the process starts
         /// elsewhere.
         /// </summary>
-        static DeltaEtherCATReader()
+        static ObledexEtherCATReader()
         {
             DEFAULT_FOLDER_PATH = ProjectInfo.DESCRIPTION_PATH_DELTA_ETHERCAT;
             FolderPath = DEFAULT_FOLDER_PATH;
@@ -292,12 +292,12 @@ namespace SolsaVel.DescriptionFile.Manager
             }
             return false;
         }
-        private static MyResult<IDeltaEtherCAT> LoadDeltaECAT()
+        private static MyResult<IObledexEtherCAT> LoadDeltaECAT()
         {
             var parseResult = DeltaEtherCATParser.GetDeltaEtherCAT(FullPath);
             if (!parseResult.Result)
             {
-                return MyResult<IDeltaEtherCAT>.Failure(parseResult.ErrorMessage);
+                return MyResult<IObledexEtherCAT>.Failure(parseResult.ErrorMessage);
             }
             foreach (var masterDevice in parseResult.ReturnValue.MasterDevices)
             {
@@ -313,7 +313,7 @@ namespace SolsaVel.DescriptionFile.Manager
                 }
             }
 
-            return MyResult<IDeltaEtherCAT>.OK(parseResult.ReturnValue);
+            return MyResult<IObledexEtherCAT>.OK(parseResult.ReturnValue);
         }
         private static MyResult CheckEsiDevice(ISlaveDevice device, IDeviceCustomizedSetting revision, IDevice esiFirstRevision)
         {

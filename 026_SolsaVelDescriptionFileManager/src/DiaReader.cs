@@ -1,5 +1,5 @@
 using SolsaVel.Common.Interface.DescriptionFile;
-using SolsaVel.Common.Interface.DescriptionFile.ObledexECAT;
+using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.DescriptionFile.EDS;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.Common.Interface.ProductList;
@@ -332,9 +332,9 @@ namespace SolsaVel.DescriptionFile.Manager
                             Bitmap seriesImage,
                             string prodName,
                             Bitmap prodImage,
-                            Common.Interface.DescriptionFile.ESI.IEsiDevice esiDevice,
+                            (Common.Interface.DescriptionFile.ESI.IEsiDevice esiDevice,
                             string prodDesc,
-                            DescriptionFileStatus isLock
+                            DescriptionFileStatus isLock)
                         ) = EsiDbOperator.GetUnInstallInfo(esiDeviceId);
 
                         esiUninstallInfo.FileName = fileName;
@@ -378,8 +378,8 @@ namespace SolsaVel.DescriptionFile.Manager
                             string prodSeries,
                             string prodName,
                             List<(Image productIcon, string productText)> productIdList,
-                            Image vendorLogo,
-                            bool isLock
+                            (Image vendorLogo,
+                            bool isLock)
                         ) = IoddDbOperator.GetUninstallInfo(ioddDeviceId);
 
                         ioddUninstallInfo.DiaDeviceId = diaDeviceId;
@@ -720,7 +720,7 @@ namespace SolsaVel.DescriptionFile.Manager
             return DdfReader.GetDeviceType(ddfDeviceId);
         }
 
-        public static ProjectFile.V0008.DeviceType GetDeviceType(string cpuCode)
+        public static Define.Enum.DeviceType GetDeviceType(string cpuCode)
         {
             return DdfReader.GetDeviceType(cpuCode);
         }
@@ -868,7 +868,7 @@ namespace SolsaVel.DescriptionFile.Manager
         /// <summary>
         /// 取得CPU屬於何種類型的CPU
         /// </summary>
-        public static ProjectFile.V0008.DeviceType GetCpuDeviceTypeByCpuCode(string cpuCode)
+        public static Define.Enum.DeviceType GetCpuDeviceTypeByCpuCode(string cpuCode)
         {
             return DdfReader.GetCpuDeviceTypeByCpuCode(cpuCode);
         }
@@ -1895,7 +1895,7 @@ namespace SolsaVel.DescriptionFile.Manager
             return false;
         }
 
-        private static bool CopyFileToAssignedFolder(FileTypeCode fileType, IFile fileInfo, string targetFolderName, DescriptionFileStatus isLock)
+        private static bool CopyFileToAssignedFolder(FileTypeCode fileType, Common.Interface.DescriptionFile.IFile fileInfo, string targetFolderName, DescriptionFileStatus isLock)
         {
             if (fileInfo == null)
             {

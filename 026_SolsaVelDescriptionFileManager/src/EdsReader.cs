@@ -1,5 +1,4 @@
 using SolsaVel.Common.Interface.DescriptionFile.EDS;
-using SolsaVel.Common.Interface.Network;
 using SolsaVel.Common.Interface.ProductList;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;

@@ -2,18 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using SolsaVel.Common.Interface.Medusa.Esi;
 using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile.Xml;
 using SolsaVel.DescriptionFile.Xml.ESI;
 using SolsaVel.DescriptionFile.Structure.ESI;
-using SolsaVel.DescriptionFile.Structure.ESI.GroupName;
 using SolsaVel.DescriptionFile.RepositoryOperator;
 using SolsaVel.DescriptionFile.Parser.ESI;
-using SolsaVel.Define.Extension;
-using SolsaVel.Define.Object;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
-using SolsaVel.Common.Interface.Medusa.TransportDesc;
 
 namespace SolsaVel.DescriptionFile.Manager
 {
@@ -527,12 +522,12 @@ namespace SolsaVel.DescriptionFile.Manager
             Physics = productInfo.Item4,
             ProductCode = productInfo.Item6,
             ProductDescription = productInfo.Item7,
-            ProductImage = productInfo.Rest.Item1,
-            ProductName = productInfo.Rest.Item2,
-            ProductRevisionNo = productInfo.Rest.Item3,
-            VendorId = productInfo.Rest.Item4,
-            VendorImage = productInfo.Rest.Item5,
-            VendorName = productInfo.Rest.Item6,
+            ProductImage = productInfo.Rest.Item1.Item1,
+            ProductName = productInfo.Rest.Item1.Item2,
+            ProductRevisionNo = productInfo.Rest.Item1.Item3,
+            VendorId = productInfo.Rest.Item1.Item4,
+            VendorImage = productInfo.Rest.Item1.Item5,
+            VendorName = productInfo.Rest.Item1.Item6,
             HasSubDevice = productInfo.Item5
          };
 
@@ -708,7 +703,7 @@ namespace SolsaVel.DescriptionFile.Manager
 
          var warningLogs = new List<string>();
 
-         var getEsiDeviceResult = EsiParser.GetEsiDevice(esiFilePath, esiDevice, ref warningLogs);
+         var getEsiDeviceResult = EsiParser.GetEsiDevice(esiFilePath, esiDevice, out warningLogs);
 
          if (!getEsiDeviceResult.Result)
          {

@@ -380,8 +380,8 @@ namespace SolsaVel.DescriptionFile.Manager
                         var limitResult = GetLimitByBaseDataType(objectBase.Type);
                         if (limitResult.Result)
                         {
-                            objInfo.MaxValue = limitResult.ReturnValue.MaximumValue;
-                            objInfo.MinValue = limitResult.ReturnValue.MinimumValue;
+                            objInfo.MaxValue = limitResult.ReturnValue.maxValue;
+                            objInfo.MinValue = limitResult.ReturnValue.minValue;
                         }
 
                         objectBase.Info = objInfo;

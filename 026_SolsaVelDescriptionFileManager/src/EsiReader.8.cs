@@ -136,8 +136,8 @@ namespace SolsaVel.DescriptionFile.Manager
                             var baseDataTypeRange = GetLimitByBaseDataType(subItem.Type.Name);
                             if (baseDataTypeRange.Result)
                             {
-                                objectBaseInfo.MaxValue = baseDataTypeRange.ReturnValue.DataMax;
-                                objectBaseInfo.MinValue = baseDataTypeRange.ReturnValue.DataMin;
+                                objectBaseInfo.MaxValue = baseDataTypeRange.ReturnValue.maxValue;
+                                objectBaseInfo.MinValue = baseDataTypeRange.ReturnValue.minValue;
                             }
 
                             tempSubObject2.Info = objectBaseInfo;
@@ -162,8 +162,8 @@ namespace SolsaVel.DescriptionFile.Manager
                     var baseDataTypeRange = GetLimitByBaseDataType(item.Type.Name);
                     if (baseDataTypeRange.Result)
                     {
-                        objectBaseInfo.MaxValue = baseDataTypeRange.ReturnValue.DataMax;
-                        objectBaseInfo.MinValue = baseDataTypeRange.ReturnValue.DataMin;
+                        objectBaseInfo.MaxValue = baseDataTypeRange.ReturnValue.maxValue;
+                        objectBaseInfo.MinValue = baseDataTypeRange.ReturnValue.minValue;
                     }
 
                     tempSubObject.Info = objectBaseInfo;
@@ -223,8 +223,8 @@ namespace SolsaVel.DescriptionFile.Manager
             var baseDataTypeRange = GetLimitByBaseDataType(objectBase.Type);
             if (baseDataTypeRange.Result)
             {
-                objectInfo.MaxValue = baseDataTypeRange.ReturnValue.DataMax;
-                objectInfo.MinValue = baseDataTypeRange.ReturnValue.DataMin;
+                objectInfo.MaxValue = baseDataTypeRange.ReturnValue.maxValue;
+                objectInfo.MinValue = baseDataTypeRange.ReturnValue.minValue;
             }
 
             //enum data 
@@ -260,8 +260,8 @@ namespace SolsaVel.DescriptionFile.Manager
 
             if (resultInfo.Result)
             {
-                maxValue = resultInfo.ReturnValue.DataMax;
-                minValue = resultInfo.ReturnValue.DataMin;
+                maxValue = resultInfo.ReturnValue.maxValue;
+                minValue = resultInfo.ReturnValue.minValue;
             }
 
             // The keys run from LBound to LBound + Elements - 1. For example, LBound 1 with 4

@@ -7,6 +7,7 @@ using SolsaVel.DescriptionFile.RepositoryOperator;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using IDevice = SolsaVel.Common.Interface.DescriptionFile.ESI.IDevice;
 
 namespace SolsaVel.DescriptionFile.Manager
 {

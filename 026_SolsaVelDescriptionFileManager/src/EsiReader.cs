@@ -13,10 +13,13 @@ using SolsaVel.DescriptionFile.RepositoryOperator;
 using SolsaVel.DescriptionFile.Xml.ESI;
 using SolsaVel.Define.Project;
 using SolsaVel.DescriptionFile.Structure.ESI;
+using GroupType = SolsaVel.DescriptionFile.Xml.ESI.GroupType;
+using NameType = SolsaVel.DescriptionFile.Xml.ESI.NameType;
+using VendorType = SolsaVel.DescriptionFile.Xml.ESI.VendorType;
 
 namespace SolsaVel.DescriptionFile.Manager
 {
-    public static class EsiReader
+    public static partial class EsiReader
     {
         /// <summary>
         /// XML 是否為 EthercatInfo 格式

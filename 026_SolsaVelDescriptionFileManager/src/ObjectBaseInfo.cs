@@ -13,7 +13,7 @@ namespace SolsaVel.DescriptionFile.Manager
     /// </summary>
     public class ObjectBaseInfo : IObjectInfo
     {
-        public ObjectBaseInfo(ObjectDataType infoType)
+        public ObjectBaseInfo(ObjectDataType infoType = ObjectDataType.Normal)
         {
             InfoType = infoType;
             ArrayIndexInfo = new Dictionary<uint, ArrayItemInfo>();

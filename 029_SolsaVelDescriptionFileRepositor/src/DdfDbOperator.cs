@@ -9,7 +9,7 @@ using SolsaVel.Define.Enum;
 using SolsaVel.Define.Project;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.DescriptionFile.Repository.TableWrite;
-using SolsaVel.DescriptionFile.Repository.TableWrite.DB;
+using static SolsaVel.DescriptionFile.Repository.TableWrite.DB;
 using SolsaVel.DescriptionFile.Structure;
 using SolsaVel.ProjectFile.V0008;
 using System;

@@ -8,6 +8,7 @@ using System.Linq;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.DescriptionFile.Repository.TableWrite;
+using TableWrite = SolsaVel.DescriptionFile.Repository.TableWrite;
 
 namespace SolsaVel.DescriptionFile.RepositoryOperator
 {

@@ -60,7 +60,7 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
                 FileName = fileName,
                 IconContents = edsInfo.Device.IconContents,
                 IsNetworkModule = edsInfo.DeviceClassification.ClasseList.SelectMany(x => x.ClassificationList).Any(
-                    x => x.ClassificationField == ClassificationField.NetworkChapter),
+                    x => x.ClassificationField == ClassificationField.EtherNetIP),
                 Lock = isLock ? 1 : 0
             };
             Database.EDS_W_Devices.Add(r);

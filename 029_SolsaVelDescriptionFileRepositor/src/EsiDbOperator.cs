@@ -10,10 +10,13 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.DescriptionFile.Parser.ESI;
 using SolsaVel.DescriptionFile.Repository.TableWrite;
-using SolsaVel.DescriptionFile.Repository.TableWrite.DB;
+using static SolsaVel.DescriptionFile.Repository.TableWrite.DB;
 using SolsaVel.DescriptionFile.Structure.ESI;
 using SolsaVel.DescriptionFile.Xml.ESI;
 using SolsaVel.Define.Project;
+using GroupType = SolsaVel.DescriptionFile.Xml.ESI.GroupType;
+using NameType = SolsaVel.DescriptionFile.Xml.ESI.NameType;
+using VendorType = SolsaVel.DescriptionFile.Xml.ESI.VendorType;
 
 namespace SolsaVel.DescriptionFile.RepositoryOperator
 {
@@ -164,7 +167,7 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
             // that RemoveEsi deletes.
             var resultPath = GetEsiFilePathByEsiDeviceId(esiDeviceId);
             var folderName = GetEsiFolderName(esiDeviceId);
-            Database.RemoveEsi(esiDeviceId);
+            DB.RemoveEsi(esiDeviceId);
 
             // Folders whose name starts with the default description folder are never deleted from
             // disk; only their database row goes.
@@ -191,7 +194,7 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
 
         public static void ResetAll()
         {
-            Database.ClearAllEsi();
+            DB.ClearAllEsi();
         }
 
         public static string GenerateFolderName()

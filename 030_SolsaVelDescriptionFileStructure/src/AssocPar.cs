@@ -80,5 +80,8 @@ namespace SolsaVel.DescriptionFile.Structure
         }
 
         #endregion Private Properties
+
+        // Members of the interface that the file does not set.
+        public ushort DstGroupNo { get; set; }
     }
 }

@@ -91,5 +91,8 @@ namespace SolsaVel.DescriptionFile.Structure
         public string NameCHS { get; set; }
 
         #endregion Public Properties
+
+        // Members of the interface that the file does not set.
+        public string BitAttr { get; set; }
     }
 }

@@ -3,6 +3,7 @@ namespace SolsaVel.DescriptionFile.Structure
     using System.Collections.Generic;
     using System.Globalization;
     using SolsaVel.Common.Interface.DescriptionFile;
+    using SolsaVel.Define.Enum;
     using SolsaVel.ProjectFile.V0008;
 
     /// <summary>

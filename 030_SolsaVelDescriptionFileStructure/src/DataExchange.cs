@@ -1,4 +1,5 @@
 using SolsaVel.Common.Interface.DescriptionFile;
+using SolsaVel.Define.Enum;
 using SolsaVel.ProjectFile.V0008;
 
 namespace SolsaVel.DescriptionFile.Structure
@@ -49,5 +50,14 @@ namespace SolsaVel.DescriptionFile.Structure
         public string MaxConnections { get; set; }
 
         #endregion Public Properties
+
+        // Members of the interface that the file does not set.
+        public string Connections { get; set; }
+
+        public string DupData { get; set; }
+
+        public string ReadFunc { get; set; }
+
+        public string WriteFunc { get; set; }
     }
 }

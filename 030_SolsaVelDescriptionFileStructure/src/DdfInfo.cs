@@ -32,7 +32,7 @@ namespace SolsaVel.DescriptionFile.Structure
 
         public FileTypeCode Type
         {
-            get { return FileTypeCode.Ddf; }
+            get { return FileTypeCode.DDF; }
         }
 
         public string FilePath { get; }

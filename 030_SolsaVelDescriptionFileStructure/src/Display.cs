@@ -26,5 +26,8 @@ namespace SolsaVel.DescriptionFile.Structure
         public string Label { get; set; }
 
         #endregion Public Properties
+
+        // Members of the interface that the file does not set.
+        public string Lable { get; set; }
     }
 }

@@ -45,5 +45,8 @@ namespace SolsaVel.DescriptionFile.Structure
         public byte MinRev { get; set; }
 
         #endregion Public Properties
+
+        // Members of the interface that the file does not set.
+        public ushort Id { get; set; }
     }
 }

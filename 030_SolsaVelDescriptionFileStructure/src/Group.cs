@@ -51,5 +51,10 @@ namespace SolsaVel.DescriptionFile.Structure
         public string NameCHS { get; set; }
 
         public List<ISub1Group> Sub1GroupList { get; set; }
+
+        // Members of the interface that the file does not set.
+        public string AdvParamNo { get; set; }
+
+        public string HidParamNo { get; set; }
     }
 }

@@ -31,5 +31,10 @@ namespace SolsaVel.DescriptionFile.Structure
         public ModuleSupportGroup SupportGroup { get; set; }
 
         #endregion Public Properties
+
+        // Members of the interface that the file does not set.
+        public bool SupportRTUMode { get; set; }
+
+        public bool SupportRack { get; set; }
     }
 }

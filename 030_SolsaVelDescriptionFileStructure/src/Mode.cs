@@ -17,7 +17,7 @@ namespace SolsaVel.DescriptionFile.Structure
         public Mode()
         {
             PhysicalPortList = new List<IPhysicalPort>();
-            ProtocolTypeList = new List<ProjectFile.V0008.ProtocolType>();
+            ProtocolTypeList = new List<Define.Enum.ProtocolType>();
             DataExchangeMenuList = new List<IDataExchangeMenu>();
             ParamMenuList = new List<IParamMenu>();
             // The input and output ranges inside DeviceRange are still null.
@@ -42,7 +42,7 @@ namespace SolsaVel.DescriptionFile.Structure
 
         public IReadOnlyList<IPhysicalPort> PhysicalPortList { get; set; }
 
-        public IReadOnlyList<ProjectFile.V0008.ProtocolType> ProtocolTypeList { get; set; }
+        public IReadOnlyList<Define.Enum.ProtocolType> ProtocolTypeList { get; set; }
 
         public IReadOnlyList<IDataExchangeMenu> DataExchangeMenuList { get; set; }
 
@@ -63,5 +63,8 @@ namespace SolsaVel.DescriptionFile.Structure
         public IReadOnlyList<string> GroupAttributeList { get; set; }
 
         #endregion Public Properties
+
+        // Members of the interface that the file does not set.
+        public List<INormalExchangeItem> NormalExchangeIuputList { get; set; }
     }
 }

@@ -28,5 +28,12 @@ namespace SolsaVel.DescriptionFile.Structure
 
         public string ParamNo { get; set; }
         #endregion Public Properties
+
+        // Members of the interface that the file does not set.
+        public string Address { get; set; }
+
+        public string Checksum { get; set; }
+
+        public string WriteLimit { get; set; }
     }
 }

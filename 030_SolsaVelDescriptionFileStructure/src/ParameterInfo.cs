@@ -133,5 +133,8 @@ namespace SolsaVel.DescriptionFile.Structure
         public List<IBitPar> BitParList { get; set; }
 
         public string RangeMax { get; set; }
+
+        // Members of the interface that the file does not set.
+        public string ParamAttr { get; set; }
     }
 }

@@ -135,5 +135,92 @@ namespace SolsaVel.DescriptionFile.Structure
         /// Read-only for outside callers, just like ProdFuncNameList.
         /// </summary>
         public IReadOnlyList<IProductHWDescr> HWDescrList { get; internal set; }
+
+        // Members of the interface that the file does not set.
+        public long ASReadBeginAddr { get; set; }
+
+        public long ASWriteBeginAddr { get; set; }
+
+        public string CheckUnit { get; set; }
+
+        public long DEReadLen { get; set; }
+
+        public long DEReadLenMax { get; set; }
+
+        public long DEReadLenMin { get; set; }
+
+        public long DEWriteLen { get; set; }
+
+        public long DEWriteLenMax { get; set; }
+
+        public long DEWriteLenMin { get; set; }
+
+        public string ExtCard { get; set; }
+
+        public string ExtModLink { get; set; }
+
+        public string FieldDevice { get; set; }
+
+        public string HighSpeedMod { get; set; }
+
+        public string HighSpeedModQuan { get; set; }
+
+        public string IOPoint { get; set; }
+
+        public string InDataDescQuan { get; set; }
+
+        public string InstMainRack { get; set; }
+
+        public string LSlotQuan { get; set; }
+
+        public string LatAddrPath { get; set; }
+
+        public string LocationType { get; set; }
+
+        public string MaxParamLength { get; set; }
+
+        public string NodeType { get; set; }
+
+        public string OutDataDescQuan { get; set; }
+
+        public string ProdAxisNum { get; set; }
+
+        public string ProdClassName { get; set; }
+
+        public string ProdGroup { get; set; }
+
+        public string ProdHeight { get; set; }
+
+        public string ProdIcon { get; set; }
+
+        public string ProdLength { get; set; }
+
+        public string ProdParamBak { get; set; }
+
+        public string ProdProgAble { get; set; }
+
+        public string ProdSpecName { get; set; }
+
+        public string ProdWeight { get; set; }
+
+        public string ProdaliasLen { get; set; }
+
+        public string RSlotQuan { get; set; }
+
+        public string RackType { get; set; }
+
+        public string Relay { get; set; }
+
+        public string SetupPos { get; set; }
+
+        public DataType SupportInReg { get; set; }
+
+        public DataType SupportOutReg { get; set; }
+
+        public string TaskTypePath { get; set; }
+
+        public string Transistor { get; set; }
+
+        public string VarAddrPath { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using SolsaVel.Common.Interface.DescriptionFile;
+using SolsaVel.Define.Enum;
 using SolsaVel.ProjectFile.V0008;
 
 namespace SolsaVel.DescriptionFile.Structure

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using SolsaVel.Common.Interface.DescriptionFile;
 
 namespace SolsaVel.DescriptionFile.Structure
@@ -27,5 +28,30 @@ namespace SolsaVel.DescriptionFile.Structure
 
         #endregion Public Property
 
+
+        // Members of the interface that the file does not set.
+        public IEnumerable<IDataExchange> DataExchangeList { get; set; }
+
+        public IEnumerable<IEds> EdsList { get; set; }
+
+        public IInstallRestrictions InstallRestrictions { get; set; }
+
+        public IInstallRestrictionsForCPU InstallRestrictionsForCPU { get; set; }
+
+        public IMachineCode MachineCode { get; set; }
+
+        public IEnumerable<IMappingRedundant> MappingRedundantList { get; set; }
+
+        public IEnumerable<IMode> ModeList { get; set; }
+
+        public IParamComm ParamComm { get; set; }
+
+        public IEnumerable<IParamRW> ParamRWList { get; set; }
+
+        public IPurchaseList PurchaseList { get; set; }
+
+        public IEnumerable<ISlot> SlotList { get; set; }
+
+        public IEnumerable<ISupportBackplane> SupportBackplaneList { get; set; }
     }
 }

@@ -45,7 +45,7 @@ namespace FileManager
 
         private readonly string _sourceDataPath;
 
-        private readonly static string PROJECT_DATA_PATH = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Example Vendor", "HWCONFIG");
+        private readonly static string PROJECT_DATA_PATH = SolsaVel.Define.Project.ProjectInfo.PROJECT_DATA_PATH;
 
 
 

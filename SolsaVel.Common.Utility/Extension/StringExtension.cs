@@ -65,19 +65,6 @@ namespace SolsaVel.Common.Utility.Extension
         }
 
         /// <summary>
-        /// Two upper-case hex digits a byte, without separators.
-        /// </summary>
-        public static string ByteArrayToHexString(this byte[] bytes)
-        {
-            var text = new StringBuilder(bytes.Length * 2);
-            foreach (var b in bytes)
-            {
-                text.Append(b.ToString("X2"));
-            }
-            return text.ToString();
-        }
-
-        /// <summary>
         /// The bits from..to (both included, 0 = lowest) of the value, shifted down.
         /// </summary>
         public static int GetBitRangeValue(this uint value, int from, int to)
@@ -112,6 +99,23 @@ namespace SolsaVel.Common.Utility.Extension
         {
             return text.Length <= length ? text : text.Substring(text.Length - length);
         }
+    }
+
+    public static class ByteExtension
+    {
+        /// <summary>
+        /// Two upper-case hex digits a byte, without separators.
+        /// </summary>
+        public static string ByteArrayToHexString(this byte[] bytes)
+        {
+            var text = new StringBuilder(bytes.Length * 2);
+            foreach (var b in bytes)
+            {
+                text.Append(b.ToString("X2"));
+            }
+            return text.ToString();
+        }
+
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using static SolsaVel.Define.Enum;
+using SolsaVel.Define.Enum;
 
 #pragma warning disable CA1416
 namespace AutoImportDescriptionFile
@@ -223,7 +223,7 @@ namespace AutoImportDescriptionFile
                 var eipFiles = Directory.GetFiles(eipFolder, "*.eds", SearchOption.AllDirectories);
                 foreach (var item in eipFiles)
                 {
-                    result.Add((FileTypeCode.Rockwell_EIP_EDS, item));
+                    result.Add((FileTypeCode.EDS, item));
                 }
             }
             var esiFolder = System.IO.Path.Combine(importedFolder, "Description File", "ESI", "User");
@@ -236,7 +236,7 @@ namespace AutoImportDescriptionFile
                     // counts any XML file, so its answer can be true while the recorded count is
                     // 0.
                     if (EsiReader.CheckFileIsEtherCATInfo(item))
-                        result.Add((FileTypeCode.EtherCAT_ESI, item));
+                        result.Add((FileTypeCode.ESI, item));
                 }
             }
             var ioddFolder = System.IO.Path.Combine(importedFolder, "Description File", "IODD", "User");
@@ -335,17 +335,17 @@ namespace AutoImportDescriptionFile
 
         private static void GetImportedFileNameFromIni(string iniPath, string sectionNo)
         {
-            // Any unmatched string maps to Unknow.
+            // Any unmatched string maps to None.
             FileTypeCode ConvertFileTypeCodeFromString(string type)
             {
                 switch (type)
                 {
-                    case "EIP_EDS": return FileTypeCode.Rockwell_EIP_EDS;
-                    case "ESI": return FileTypeCode.EtherCAT_ESI;
+                    case "EDS": return FileTypeCode.EDS;
+                    case "ESI": return FileTypeCode.ESI;
                     case "IODD": return FileTypeCode.IODD;
                 }
 
-                return FileTypeCode.Unknow;
+                return FileTypeCode.None;
             }
             try
             {

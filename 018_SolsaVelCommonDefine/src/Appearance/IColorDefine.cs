@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace SolsaVel.Common.Define.Appearance
+namespace SolsaVel.Define.Appearance
 {
     /// <summary>
     /// Each member is one named role in the color scheme, so adding a member here obliges every

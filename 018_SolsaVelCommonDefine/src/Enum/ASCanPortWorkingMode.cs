@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Values run 0 to 3 in declaration order, so inserting a member shifts every later value.

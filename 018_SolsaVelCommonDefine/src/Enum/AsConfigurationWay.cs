@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Non-zero members use fixed sixteen-bit patterns; NONE is the zero default.

@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     public enum Condition : int
     {
@@ -13,5 +13,14 @@ namespace SolsaVel.Common.Define.Enum
         Less,
         GreaterOrEqual,
         LessOrEqual,
+        // Names that the DDF parameter associations use for the same conditions.
+        BETWEEN = Between,
+        NOT_BETWEEN = NotBetween,
+        EQUAL = Equal,
+        NOT_EQUAL = NotEqual,
+        GREAT_THAN = Greater,
+        LESS_THAN = Less,
+        GREAT_EQUAL = GreaterOrEqual,
+        LESS_EQUAL = LessOrEqual,
     }
 }

@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     public enum Control
     {
@@ -9,6 +9,12 @@ namespace SolsaVel.Common.Define.Enum
         Disable,
         Enable,
         Hide,
-        Show
+        Show,
+        // Names that the DDF parameter associations use; COMBO switches a combo group.
+        DISABLE = Disable,
+        ENABLE = Enable,
+        HIDDEN = Hide,
+        SHOW = Show,
+        COMBO,
     }
 }

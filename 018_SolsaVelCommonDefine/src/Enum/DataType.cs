@@ -1,7 +1,7 @@
-using SolsaVel.Common.Utility.Extension.EnumExtension;
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
 using System.ComponentModel.DataAnnotations;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Display and the primary keyword hold the same prefix text, so any edit to one should match

@@ -1,6 +1,6 @@
 using System;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Unknown is last, so adding a unit before it changes its value.
@@ -11,6 +11,8 @@ namespace SolsaVel.Common.Define.Enum
         Bit,
         BitOrWord,
         DWord,
-        Unknown
+        Unknown,
+        // Names that the EDS parser uses: the same values, and the kinds it adds.
+        Byte = 100,
     }
 }

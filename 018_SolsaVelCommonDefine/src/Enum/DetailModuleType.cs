@@ -1,8 +1,8 @@
-using SolsaVel.Common.Define.Language;
-using SolsaVel.Common.Utility.Extension.EnumExtension;
+using SolsaVel.Define.Language;
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
 using System.ComponentModel.DataAnnotations;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Display names come from the UserInterface resources and so follow the UI language, while the
@@ -46,5 +46,16 @@ namespace SolsaVel.Common.Define.Enum
 
         [Display(Name = nameof(UserInterface.MBD), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("MBD")]
         MBD,
+
+        // Combined module of a CPU and its I/O (a dotted ProdFuncName), reported CPU first or I/O first.
+        NIO7CPU,
+        NIO7,
+        BspecCdp021,
+        // Names that the DDF parser uses.
+        NONE = Unknown,
+        PWR = Power,
+        MBD_XD,
+        MBD_Network,
+        IO_12Din_4Door_Ext,
     }
 }

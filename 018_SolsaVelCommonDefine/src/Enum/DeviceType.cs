@@ -1,7 +1,7 @@
-using SolsaVel.Common.Utility.Extension.EnumExtension;
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
 using System.ComponentModel.DataAnnotations;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// The first three members have fixed values; the rest number by position from 3, so inserting
@@ -39,5 +39,21 @@ namespace SolsaVel.Common.Define.Enum
 
         [Display(Name = "Empty"), PrimaryKeywordAttribute("Empty")]
         Empty,
+
+        // The series of the older project files and description files that the converters and
+        // the description database name.
+        AS,
+        AH,
+        DVP,
+        DVP2,
+        DVP4,
+        DVP8,
+        DVP12,
+        DVP14,
+        DVP15,
+        DVP16,
+        DVP24,
+        Unsupported,
+        Unknown,
     }
 }

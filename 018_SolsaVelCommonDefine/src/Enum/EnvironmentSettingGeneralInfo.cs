@@ -1,7 +1,7 @@
-using SolsaVel.Common.Define.Language;
+using SolsaVel.Define.Language;
 using System.ComponentModel.DataAnnotations;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Labels come from the UserInterface resources, so they follow the current language.

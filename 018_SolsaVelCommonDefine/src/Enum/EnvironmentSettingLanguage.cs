@@ -1,9 +1,9 @@
-using SolsaVel.Common.Define.Language;
-using SolsaVel.Common.Utility.Extension.EnumExtension;
+using SolsaVel.Define.Language;
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
 using System.ComponentModel.DataAnnotations;
 
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Each keyword is a culture name such as en-US, suitable for building a CultureInfo; the
@@ -18,6 +18,9 @@ namespace SolsaVel.Common.Define.Enum
         ChineseTraditional = 1,
 
         [Display(Name = nameof(UserInterface.ChineseSimplified), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("zh-CN")]
-        ChineseSimplified = 2
+        ChineseSimplified = 2,
+        // Names that the IODD parser uses for the same languages.
+        TraditionalChinese = ChineseTraditional,
+        SimplifiedChinese = ChineseSimplified
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Single bits 0x0001 through 0x0020 combine as flags; Reserve covers the remaining bits of a

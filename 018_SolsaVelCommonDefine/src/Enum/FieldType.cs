@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// The values are fixed codes and not consecutive; members without an initializer take the
@@ -36,6 +36,28 @@ namespace SolsaVel.Common.Define.Enum
         TextEdit_Password,
 
         ButtonEdit_RTUBitValueAddress = 125,
-        TextEdit_RTUBitValueLength = 126
+        TextEdit_RTUBitValueLength = 126,
+        PrefixString,
+        TagName,
+        // Names that the DDF parameter values use for the same field types.
+        String = TextEdit_String,
+        Ipv4Address = TextEdit_Ip,
+        MacAddress = TextEdit_Mac,
+        Unicode = TextEdit_UnicodeString,
+        BASE64 = TextEdit_Password_Base64,
+        timezone = Combobox_TimeZone,
+        DropDownList = Combobox,
+        HWConfigDropDownList = Combobox_NoRepeat,
+        Text = Memo_String,
+        StringLan = 200,
+        STRING_L,
+        STRINGG,
+        Group,
+        ObjectReference,
+        DiscoverDevice,
+        PortmappingButton,
+        PortmappingButtonEX,
+        LookUpEDS_Button,
+        upButton,
     }
 }

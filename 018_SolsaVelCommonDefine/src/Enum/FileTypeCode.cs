@@ -1,6 +1,6 @@
 using System;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Each file type is its own bit, so several can be combined in one value.
@@ -10,8 +10,9 @@ namespace SolsaVel.Common.Define.Enum
     {
         None = 0
         ,DDF = 1 << 0
-        ,EIP_EDS = 1 << 1
+        ,EDS = 1 << 1
         ,ESI = 1 << 2
         ,IODD = 1 << 3
+        ,DESC = 1 << 4
     }
 }

@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// RELEASE is 0xFFFF, apart from the 0 and 1 of OFF and ON.

@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// The value is row index times 2 plus column index, all zero-based; Row3_Column2 is 2*2+1 = 5.

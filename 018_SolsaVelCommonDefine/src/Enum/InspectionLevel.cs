@@ -1,9 +1,9 @@
-using SolsaVel.Common.Define.Language;
-using SolsaVel.Common.Utility.Extension.EnumExtension;
+using SolsaVel.Define.Language;
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
 using System.ComponentModel.DataAnnotations;
 
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Labels come from the UserInterface resources; NoCheck is the zero default.

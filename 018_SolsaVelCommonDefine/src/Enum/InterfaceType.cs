@@ -1,6 +1,6 @@
-using SolsaVel.Common.Utility.Extension.EnumExtension;
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Keywords are fixed strings; IO_Link's keyword is IO-Link with a hyphen, not the member name.

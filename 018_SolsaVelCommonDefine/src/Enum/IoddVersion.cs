@@ -1,7 +1,7 @@
-using SolsaVel.Common.Utility.Extension.EnumExtension;
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
 using System.ComponentModel.DataAnnotations;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// ALL is 0 and reads its label from the resources; the version values are 0x10 and 0x11.

@@ -1,6 +1,6 @@
-using SolsaVel.Common.Utility.Extension.EnumExtension;
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Each keyword is the enum value written as four uppercase hex digits, for example AS02LC

@@ -1,6 +1,6 @@
-using SolsaVel.Common.Utility.Extension.EnumExtension;
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// The keywords match the member names; values number from 0 by position.
@@ -24,5 +24,7 @@ namespace SolsaVel.Common.Define.Enum
 
         [PrimaryKeywordAttribute("Power")]
         Power,
+        [PrimaryKeywordAttribute("StandAlone")]
+        StandAlone,
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Middle is 0 and is the default.
@@ -9,6 +9,7 @@ namespace SolsaVel.Common.Define.Enum
     {
         Middle=0,   // midlle
         Left,       // left
-        Right       // right
+        Right,       // right
+        Bottom
     }
 }

@@ -1,9 +1,8 @@
-using SolsaVel.Common.Define.Language;
+using SolsaVel.Define.Language;
 using System.ComponentModel.DataAnnotations;
 using System;
-using DevExpress.Utils;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Values 0-5 describe a module's online link and 7-10 its run state. 6 sits between them. Keep

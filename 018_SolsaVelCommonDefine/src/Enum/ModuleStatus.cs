@@ -1,9 +1,9 @@
-using SolsaVel.Common.Define.Language;
+using SolsaVel.Define.Language;
 using System;
 using System.ComponentModel.DataAnnotations;
 using SolsaVel.Common.Utility.Extension;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Implicit values give STOP 0 and RUN 1. Reordering the members swaps them.

@@ -1,8 +1,8 @@
-using SolsaVel.Common.Define.Language;
+using SolsaVel.Define.Language;
 using System;
 using System.ComponentModel.DataAnnotations;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// The numbers 0-2 are explicit, and each name is looked up in the UserInterface resources.

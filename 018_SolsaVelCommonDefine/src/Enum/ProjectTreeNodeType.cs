@@ -1,7 +1,7 @@
-using SolsaVel.Common.Define.Language;
+using SolsaVel.Define.Language;
 using System;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Only ProjectName is numbered explicitly. Station is 1 through Module at 6, so inserting a

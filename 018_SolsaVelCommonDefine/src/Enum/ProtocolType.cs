@@ -1,10 +1,10 @@
-using SolsaVel.Common.Define.Language;
+using SolsaVel.Define.Language;
 using System;
 using SolsaVel.Common.Utility.Extension;
 using static SolsaVel.Common.Utility.Extension.EnumExtension;
 using System.ComponentModel.DataAnnotations;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Display names have no ResourceType, so each name is used as literal text. The PrimaryKeyword
@@ -39,5 +39,13 @@ namespace SolsaVel.Common.Define.Enum
         [Display(Name = "IO-Link")]
         [PrimaryKeyword("IO-Link")]
         IO_Link =7,
+        // The roles of the data exchange tables of the older project files.
+        Master,
+        Ethernet,
+        ModbusMaster,
+        ModbusTcpMaster,
+        // Names that the readers use for the same values.
+        IOLink = IO_Link,
+        DEFAULT = Unknown,
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Register is 0 and Coil is 1 by position.

@@ -3,7 +3,7 @@ using SolsaVel.Common.Utility.Extension;
 using static SolsaVel.Common.Utility.Extension.EnumExtension;
 using System.ComponentModel.DataAnnotations;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Members up to Multiple_Register_Hex are numbered implicitly. X_Coil is 1, E_Register is 16,

@@ -1,6 +1,6 @@
 using System;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// NotFinished (0) means the scan is still running. The other two values report the result.

@@ -1,8 +1,8 @@
-using SolsaVel.Common.Define.Language;
+using SolsaVel.Define.Language;
 using System;
 using System.ComponentModel.DataAnnotations;
 
-namespace SolsaVel.Common.Define.Enum
+namespace SolsaVel.Define.Enum
 {
     /// <summary>
     /// Values are device codes in hex. The DVP group is 0x50-0x54, AS is 0x3050-0x3052 and AH is

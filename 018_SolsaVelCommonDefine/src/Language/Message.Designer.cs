@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Define.Language {
+namespace SolsaVel.Define.Language {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -26,7 +26,7 @@ namespace SolsaVel.Common.Define.Language {
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("SolsaVel.Common.Define.Language.Message", typeof(Message).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("SolsaVel.Define.Language.Message", typeof(Message).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -1,14 +1,14 @@
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Drawing;
-using SolsaVel.Common.Define.Protocol.HWCONFIG;
+using SolsaVel.Define.Protocol.HWCONFIG;
 
-namespace SolsaVel.Common.Define.Project
+namespace SolsaVel.Define.Project
 {
     /// <summary>
     /// Stores the display color of one protocol. Both properties are settable so that JSON

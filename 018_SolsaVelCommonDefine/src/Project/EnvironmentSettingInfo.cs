@@ -1,10 +1,10 @@
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 using SolsaVel.Common.Utility.Extension;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 using System.IO;
 
-namespace SolsaVel.Common.Define.Project
+namespace SolsaVel.Define.Project
 {
     /// <summary>
     /// Lazily loaded singleton of environment settings, saved to and read from a JSON file.

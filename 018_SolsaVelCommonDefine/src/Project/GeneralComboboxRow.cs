@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
-namespace SolsaVel.Common.Define.Project
+namespace SolsaVel.Define.Project
 {
     /// <summary>
     /// One general-setting row shown as a combo box. The values are typed as theme styles, but they

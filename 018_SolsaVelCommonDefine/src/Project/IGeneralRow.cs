@@ -1,6 +1,6 @@
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
-namespace SolsaVel.Common.Define.Project
+namespace SolsaVel.Define.Project
 {
     /// <summary>
     /// A single settings row holding a type, a current value and a default, each of which is

@@ -1,4 +1,4 @@
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DeviceBase;
 

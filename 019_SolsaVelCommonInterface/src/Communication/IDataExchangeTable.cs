@@ -1,5 +1,6 @@
 using SolsaVel.ProjectFile.V0008;
 using SolsaVel.Common.Utility;
+using SolsaVel.Define.Enum;
 
 namespace SolsaVel.Common.Interface.Communication
 {

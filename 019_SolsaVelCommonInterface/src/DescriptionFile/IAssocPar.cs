@@ -1,4 +1,4 @@
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
 namespace SolsaVel.Common.Interface.DescriptionFile
 {
@@ -10,13 +10,13 @@ namespace SolsaVel.Common.Interface.DescriptionFile
     {
         ushort Id { get; }
         string SrcParamNo { get; }
-        ushort SrcBitNo { get; }
+        ushort? SrcBitNo { get; }
         Condition Condition { get; }
         ushort SrcValue1 { get; }
         ushort SrcValue2 { get; }
         ushort DstGroupNo { get; }
         string DstParamNo { get; }
-        ushort DstBitNo { get; }
+        ushort? DstBitNo { get; }
         /// <summary>
         /// Nullable, so an entry may name no combo group.
         /// </summary>

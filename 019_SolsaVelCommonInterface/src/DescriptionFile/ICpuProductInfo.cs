@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
 namespace SolsaVel.Common.Interface.DescriptionFile
 {
@@ -7,10 +7,10 @@ namespace SolsaVel.Common.Interface.DescriptionFile
     {
         string Vendor { get; }
         string ProductType { get; }
-        string ProductSeries { get; }
+        RoughProductSeries ProductSeries { get; }
         string ProductName { get; }
         string Description { get; }
-        long DeviceId { get; }
+        int DeviceId { get; }
         List<ProtocolType> ProtocolTypeList { get; }
     }
 }

@@ -1,12 +1,12 @@
 using System;
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
 namespace SolsaVel.Common.Interface.DescriptionFile
 {
     /// <summary>
     /// Equatable device identity, so two descriptions of the same device can be compared.
     /// </summary>
-    public interface IDdfDevice : IEquatable<IDdfDevice>, IFileInfo
+    public interface IDdfDevice : IEquatable<IDdfDevice>, IDevice
     {
 
         string VendorCode { get; }

@@ -4,7 +4,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile
     /// Root of a parsed device description file, with one settable section for each part of the
     /// file.
     /// </summary>
-    public interface IDdfInfo
+    public interface IDdfInfo : IFile
     {
         IBasic Basic { get; set; }
 

@@ -6,8 +6,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile
         ushort VendCode { get; }
         ushort ProdType { get; }
         ushort ProdCode { get; }
-        ushort MajRev { get; }
-        ushort MinRev { get; }
+        byte MajRev { get; }
+        byte MinRev { get; }
 
     }
 }

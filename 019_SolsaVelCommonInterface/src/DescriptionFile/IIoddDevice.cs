@@ -1,12 +1,12 @@
 using System;
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
 namespace SolsaVel.Common.Interface.DescriptionFile
 {
     /// <summary>
     /// Identity taken from a device description file of the IODD type.
     /// </summary>
-    public interface IIoddDevice : IFileInfo
+    public interface IIoddDevice : IDevice
     {
         IoddVersion Version { get; }
 

@@ -1,4 +1,4 @@
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 using System.Collections.Generic;
 
 namespace SolsaVel.Common.Interface.DescriptionFile
@@ -9,15 +9,15 @@ namespace SolsaVel.Common.Interface.DescriptionFile
         ModuleMode ModuleMode { get; }
 
         string GroupAttribute { get; }
-        List<IPhysicalPort> PhysicalPortList { get; }
-        List<ProtocolType> ProtocolTypeList { get; }
-        List<IDataExchangeMenu> DataExchangeMenuList { get; }
-        List<IParamMenu> ParamMenuList { get; }
+        IReadOnlyList<IPhysicalPort> PhysicalPortList { get; }
+        IReadOnlyList<Define.Enum.ProtocolType> ProtocolTypeList { get; }
+        IReadOnlyList<IDataExchangeMenu> DataExchangeMenuList { get; }
+        IReadOnlyList<IParamMenu> ParamMenuList { get; }
 
         IDeviceRange DeviceRange { get; }
 
         List<INormalExchangeItem> NormalExchangeIuputList { get; }
-        List<INormalExchangeItem> NormalExchangeOutputList { get; }
+        IReadOnlyList<INormalExchangeItem> NormalExchangeOutputList { get; }
 
         IEnumerable<IDeviceStatus> DeviceStatusList { get; }
 

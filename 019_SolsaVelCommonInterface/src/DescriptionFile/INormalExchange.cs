@@ -4,7 +4,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile
 {
     public interface INormalExchange
     {
-        List<INormalExchangeItem> InputList { get; set; }
-        List<INormalExchangeItem> OutputList { get; set; }
+        IReadOnlyList<INormalExchangeItem> InputList { get; set; }
+        IReadOnlyList<INormalExchangeItem> OutputList { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile
     {
         long Id { get; }
         string Name { get; }
-        List<IParamRW> ParamRwList { get; }
+        IReadOnlyList<IParamRW> ParamRwList { get; }
 
     }
 }

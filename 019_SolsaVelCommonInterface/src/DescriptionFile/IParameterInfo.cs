@@ -8,6 +8,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile
     /// </summary>
     public interface IParameterInfo
     {
+        IBitComboPar BitComboPar { get; }
+
         ushort Id { get; }
         string Name { get; }
         string Type { get; }

@@ -1,4 +1,4 @@
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 using System;
 using System.Collections.Generic;
 
@@ -8,8 +8,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile
     {
         ushort Id { get; }
         InterfaceType Type { get; }
-        List<IDataExchange> DataExchangeList { get; }
-        List<ISupportProtocol> SupportProtocolList { get; }
-        List<IFunctionCard> FunctionCardList { get; }
+        IReadOnlyList<IDataExchange> DataExchangeList { get; }
+        IReadOnlyList<ISupportProtocol> SupportProtocolList { get; }
+        IReadOnlyList<IFunctionCard> FunctionCardList { get; }
     }
 }

@@ -1,4 +1,4 @@
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
 namespace SolsaVel.Common.Interface.DescriptionFile
 {
@@ -6,7 +6,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile
     {
         string VendorCode { get; }
         string ProdClass { get; }
-        DeviceType ProdSeries { get; }
+        RoughProductSeries ProdSeries { get; }
         string ProdType { get; }
         string ProdCode { get; }
         string ProdGroup { get; }

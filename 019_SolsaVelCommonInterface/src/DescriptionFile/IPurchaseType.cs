@@ -5,6 +5,6 @@ namespace SolsaVel.Common.Interface.DescriptionFile
     public interface IPurchaseType
     {
         uint Count { get; }
-        List<IPurchaseItem> PurchaseItemList { get; }
+        IReadOnlyList<IPurchaseItem> PurchaseItemList { get; }
     }
 }

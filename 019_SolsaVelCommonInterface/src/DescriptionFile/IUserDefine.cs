@@ -4,6 +4,10 @@ namespace SolsaVel.Common.Interface.DescriptionFile
 {
     public interface IUserDefine
     {
+        IPLC PLC { get; set; }
+
+        IVFD VFD { get; }
+
         IEnumerable<IDataExchange> DataExchangeList { get; }
 
         IEnumerable<IEds> EdsList { get; }

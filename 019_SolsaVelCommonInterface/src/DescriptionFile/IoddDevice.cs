@@ -1,4 +1,4 @@
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
 namespace SolsaVel.Common.Interface.DescriptionFile
 {
@@ -16,7 +16,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile
         /// The constructor parameters are in the order version, vendor, device, product, which
         /// differs from the property order. Callers must pass vendorId before deviceId.
         /// </summary>
-        public IoddDevice(IoddVersion iODDVersion, uint vendorId, uint deviceId, string productId)
+        public IoddDevice(IoddVersion iODDVersion, uint vendorId, uint deviceId, string productId = null)
         {
             this.Version = iODDVersion;
             this.VendorId = vendorId;

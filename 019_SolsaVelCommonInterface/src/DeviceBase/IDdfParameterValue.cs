@@ -1,4 +1,4 @@
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 using System;
 using System.ComponentModel;
 using SolsaVel.Common.Interface.DescriptionFile;
@@ -18,8 +18,8 @@ namespace SolsaVel.Common.Interface.DeviceBase
         uint Param_N { get; }
         string Value { get; }
         bool Visible { get; set; }
-        bool Enable { get; set; }
-        string ComboGrpNo { get; set; }
+        bool Enabled { get; set; }
+        System.Collections.Generic.Dictionary<string, string> ComboGrpNoMap { get; }
         FieldType FieldType { get; }
         string Type { get; }
         string Address { get; }

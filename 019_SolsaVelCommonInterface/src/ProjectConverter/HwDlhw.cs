@@ -1,7 +1,7 @@
 using SolsaVel.Common.Communication.Protocol.AS;
-using SolsaVel.Common.Define;
-using SolsaVel.Common.Define.Enum;
-using SolsaVel.Common.Define.Language;
+using SolsaVel.Define;
+using SolsaVel.Define.Enum;
+using SolsaVel.Define.Language;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;

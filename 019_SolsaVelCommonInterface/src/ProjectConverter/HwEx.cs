@@ -1,5 +1,5 @@
-using SolsaVel.Common.Define.Enum;
-using SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf;
+using SolsaVel.Define.Enum;
+using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using System;

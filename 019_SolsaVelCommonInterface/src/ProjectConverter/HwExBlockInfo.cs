@@ -1,4 +1,4 @@
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 using System.Net;
 
 namespace SolsaVel.Common.Interface.ProjectConverter

@@ -1,4 +1,4 @@
-using SolsaVel.ProjectFile.V0008;
+using SolsaVel.Define.Enum;
 
 namespace SolsaVel.Common.Interface.ProjectConverter
 {

@@ -1,4 +1,4 @@
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 using System.Collections.Generic;
 
 namespace SolsaVel.Common.Interface.ProjectConverter

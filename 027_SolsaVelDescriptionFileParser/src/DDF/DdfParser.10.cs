@@ -10,7 +10,6 @@ using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Define.Code.DescriptionFile;
 using SolsaVel.Define.Enum;
 using SolsaVel.DescriptionFile.Structure;
 using SolsaVel.DescriptionFile.Structure.DDF.UserDefine.Mapping;
@@ -56,7 +55,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
 
             List<uint> normalExchangeList = null;
 
-            if (deviceRangeInOut == DeviceRangeInOut.InputRange)
+            if (deviceRangeInOut == DeviceRangeInOut.Input)
                 normalExchangeList = normalMapping.NormalExchangeInput;
             else
                 normalExchangeList = normalMapping.NormalExchangeOutput;
@@ -71,7 +70,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
                 string wordBegin;
                 string length;
 
-                if (deviceRangeInOut == DeviceRangeInOut.InputRange)
+                if (deviceRangeInOut == DeviceRangeInOut.Input)
                 {
                     var tempDefine = relatedData.NormalExchangeInputList.FirstOrDefault(x => x.ItemId == id);
                     // On the first id with no matching definition, the items built so far are

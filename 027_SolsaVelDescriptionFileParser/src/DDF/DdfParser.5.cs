@@ -1,10 +1,7 @@
-using SolsaVel.Common.Interface.Converter.DDF;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define.Enum;
-using SolsaVel.DescriptionFile.Parser.DDF.Define;
-using SolsaVel.DescriptionFile.Parser.DDF.Utility;
 using SolsaVel.DescriptionFile.Structure;
 using SolsaVel.ProjectFile.V0008;
 using System;

@@ -2,7 +2,6 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
-using SolsaVel.DescriptionFile.Structure.DDF.Common;
 using SolsaVel.DescriptionFile.Structure.DDF.UserDefine.Mapping;
 using SolsaVel.DescriptionFile.Structure.DDF.UserDefine.XML;
 using SolsaVel.ProjectFile.V0008;

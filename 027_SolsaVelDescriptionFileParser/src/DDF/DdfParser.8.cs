@@ -8,11 +8,14 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
     using Common.Utility;
     using Common.Utility.Extension;
     using Define;
-    using Interface.DescriptionFile;
+    using Common.Interface.DescriptionFile;
     using ProjectFile.V0008;
     using Structure;
     using Structure.DDF.UserDefine.Mapping;
     using Structure.DDF.UserDefine.XML;
+    using DataExchangeMenu = SolsaVel.DescriptionFile.Structure.DDF.UserDefine.XML.DataExchangeMenu;
+    using ParamMenu = SolsaVel.DescriptionFile.Structure.DDF.UserDefine.XML.ParamMenu;
+    using InterfaceType = SolsaVel.Define.Enum.InterfaceType;
     using System;
     using System.Collections.Generic;
     //******************************************

@@ -4,7 +4,7 @@ using System.Linq;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.DescriptionFile.Structure;
-using SolsaVel.DescriptionFile.Structure.DataTable;
+using SolsaVel.Define.Enum;
 using SolsaVel.DescriptionFile.Structure.DDF.UserDefine.Mapping;
 using SolsaVel.ProjectFile.V0008;
 using Mapping = SolsaVel.DescriptionFile.Structure.DDF.UserDefine.Mapping.Mapping;

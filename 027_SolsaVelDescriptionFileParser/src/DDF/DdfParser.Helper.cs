@@ -9,11 +9,9 @@ using DSDFEnum = SolsaVel.Define.Enum;
 using CommonIntf = SolsaVel.Common.Interface.DescriptionFile;
 using CommonUtil = SolsaVel.Common.Utility;
 using DSDFStruct = SolsaVel.DescriptionFile.Structure;
-using DEsmCat = ObledexEtherCAT.Structure;
 using Structure = SolsaVel.DescriptionFile.Structure;
-using SolsaVel.Utility;
 using DFEnum = SolsaVel.Define.Enum;
-using SolsaVel.Common.Define;
+using SolsaVel.Define;
 using SolsaVel.Common.Interface.DescriptionFile;
 
 namespace SolsaVel.DescriptionFile.Parser.DDF
@@ -338,13 +336,13 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
 
                             break;
                         }
-                    case nameof(CommonIntf.IPurchaseList.PurchaseList):
+                    case nameof(CommonIntf.IUserDefine.PurchaseList):
                         {
                             var xmlResult = GetDdfUserDefinePurchaseList(child);
 
                             if (xmlResult.Result == false)
                             {
-                                return CommonUtil.MyResult<DSDFStruct.PLC>.Failure(paramErrorMsg + "-> [" + nameof(CommonIntf.IPurchaseList.PurchaseList) + "] "
+                                return CommonUtil.MyResult<DSDFStruct.PLC>.Failure(paramErrorMsg + "-> [" + nameof(CommonIntf.IUserDefine.PurchaseList) + "] "
                                     + xmlResult.ErrorMessage);
                             }
 
@@ -352,12 +350,12 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
                         }
                         break;
 
-                    case nameof(CommonIntf.IParamComm.ParamComm):
+                    case nameof(CommonIntf.IUserDefine.ParamComm):
                         {
                             var xmlResult = GetDdfUserDefineParamComm(child);
                             if (xmlResult.Result == false)
                             {
-                                return CommonUtil.MyResult<DSDFStruct.PLC>.Failure(paramErrorMsg + "-> [" + nameof(CommonIntf.IParamComm.ParamComm) + "] "
+                                return CommonUtil.MyResult<DSDFStruct.PLC>.Failure(paramErrorMsg + "-> [" + nameof(CommonIntf.IUserDefine.ParamComm) + "] "
                                     + xmlResult.ErrorMessage);
                             }
 

@@ -579,6 +579,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
             if (includeImage)
             {
                 string iconFileName = Path.GetFileNameWithoutExtension(ddfInfo.FilePath);
+                _iconFolderPath = Path.GetDirectoryName(ddfInfo.FilePath);
 
                 // 開啟檔案資料(模擬頁面 Icon)
                 ddfBasic.SimulateIcon = LoadIcon("ProdSimIcon", iconFileName);

@@ -11,8 +11,10 @@ using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 
 
-using DeltaEtherCAT_Library;
-using SolsaVel.DescriptionFile.Structure.DeltaECAT;
+using ObledexEtherCAT_Library;
+using ModuleType = ObledexEtherCAT_Library.ModuleType;
+using NameType = ObledexEtherCAT_Library.NameType;
+using SolsaVel.DescriptionFile.Structure.ObledexECAT;
 using SolsaVel.DescriptionFile.Structure.ESI;
 
 
@@ -54,12 +56,12 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
         /// Loads the XML and resolves every external reference path to a full path. Results are
         /// discarded, and any path error is only logged, so this step never fails the load.
         /// </summary>
-        public static MyResult<DeltaEtherCAT_Library.DeltaEtherCAT> CheckDeltaEtherCATXmlFileAndGetDeltaEtherCAT(string filePath)
+        public static MyResult<ObledexEtherCAT_Library.ObledexEtherCAT> CheckDeltaEtherCATXmlFileAndGetDeltaEtherCAT(string filePath)
         {
-            var loadResult = DeltaEtherCATXmlHandler.GetDeltaEtherCAT(filePath);
+            var loadResult = ObledexEtherCATXmlHandler.GetObledexEtherCAT(filePath);
             if (!loadResult.Result)
             {
-                return MyResult<DeltaEtherCAT_Library.DeltaEtherCAT>.Failure(loadResult.ErrorMessage);
+                return MyResult<ObledexEtherCAT_Library.ObledexEtherCAT>.Failure(loadResult.ErrorMessage);
             }
 
             var root = Path.GetDirectoryName(filePath);
@@ -107,10 +109,10 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 Log.Debug(e.Message);
             }
 
-            return MyResult<DeltaEtherCAT_Library.DeltaEtherCAT>.OK(loadResult.ReturnValue);
+            return MyResult<ObledexEtherCAT_Library.ObledexEtherCAT>.OK(loadResult.ReturnValue);
         }
 
-        public static MyResult<IDeltaEtherCAT> GetDeltaEtherCAT(string filePath)
+        public static MyResult<IObledexEtherCAT> GetDeltaEtherCAT(string filePath)
         {
             Stopwatch stopWatch = new Stopwatch();
             stopWatch.Start();
@@ -176,24 +178,24 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
             return false;
         }
 
-        public MyResult<IDeltaEtherCAT> Parse()
+        public MyResult<IObledexEtherCAT> Parse()
         {
             if (!File.Exists(filePath))
             {
-                return MyResult<IDeltaEtherCAT>.Failure($"Cannot found : {filePath}");
+                return MyResult<IObledexEtherCAT>.Failure($"Cannot found : {filePath}");
             }
 
-            MyResult<DeltaEtherCAT_Library.DeltaEtherCAT> MyExpress = CheckDeltaEtherCATXmlFileAndGetDeltaEtherCAT(filePath);
+            MyResult<ObledexEtherCAT_Library.ObledexEtherCAT> MyExpress = CheckDeltaEtherCATXmlFileAndGetDeltaEtherCAT(filePath);
 
             if (!MyExpress.Result)
             {
-                return MyResult<IDeltaEtherCAT>.Failure(MyExpress.ErrorMessage);
+                return MyResult<IObledexEtherCAT>.Failure(MyExpress.ErrorMessage);
             }
 
-            DeltaEtherCAT_Library.DeltaEtherCAT deltaEtherCATESIDescription = MyExpress.ReturnValue;
+            ObledexEtherCAT_Library.ObledexEtherCAT deltaEtherCATESIDescription = MyExpress.ReturnValue;
             string root = Path.GetDirectoryName(filePath);
             Dictionary<string, IRestriction> commonRestrictionByName = ParseCommonRestriction(root, deltaEtherCATESIDescription);
-            IDeltaEtherCAT deltaEtherCAT = new Structure.DeltaECAT.DeltaEtherCAT(deltaEtherCATESIDescription.Version);
+            IObledexEtherCAT deltaEtherCAT = new Structure.ObledexECAT.ObledexEtherCAT(deltaEtherCATESIDescription.Version);
             List<IMasterDevice> masterDevices = new List<IMasterDevice>();
             if (MyExpress.Result)
             {
@@ -203,13 +205,13 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                     var parseMasterDeviceResult = ParseEtherCATMaster(root, masterXmlType, commonRestrictionByName);
                     if (!parseMasterDeviceResult.Result)
                     {
-                        return MyResult<IDeltaEtherCAT>.Failure(parseMasterDeviceResult.ErrorMessage);
+                        return MyResult<IObledexEtherCAT>.Failure(parseMasterDeviceResult.ErrorMessage);
                     }
                     masterDevices.Add(parseMasterDeviceResult.ReturnValue);
                 }
             }
             deltaEtherCAT.MasterDevices = masterDevices;
-            return MyResult<IDeltaEtherCAT>.OK(deltaEtherCAT);
+            return MyResult<IObledexEtherCAT>.OK(deltaEtherCAT);
         }
 
         static bool TryParseHexToUint(string hex, out uint parsed)
@@ -296,7 +298,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
         }
 
         MyResult<IRestriction> ParseRestriction(string root,
-            DeltaEtherCAT_Library.RestrictionBaseType restriction)
+            ObledexEtherCAT_Library.RestrictionBaseType restriction)
         {
             MyResult<INumberRestriction> restrictionResult = ParseNumberRestriction(restriction.NumberRestriction);
             if (!restrictionResult.Result)
@@ -369,15 +371,15 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
 
             switch (restriction.UndefinedGroup)
             {
-                case DeltaEtherCAT_Library.RestrictionBaseTypeUndefinedGroup.USE_FALLBACK:
-                    return MyResult<IRestriction>.OK(new Structure.DeltaECAT.Restriction(Enumerable.Empty<string>(),
+                case ObledexEtherCAT_Library.RestrictionBaseTypeUndefinedGroup.USE_FALLBACK:
+                    return MyResult<IRestriction>.OK(new Structure.ObledexECAT.Restriction(Enumerable.Empty<string>(),
                         groups, info, restrictionResult.ReturnValue, UndefinedDeviceHandlingMode.USE_FALLBACK_SETTING));
                 default:
-                    return MyResult<IRestriction>.OK(new Structure.DeltaECAT.Restriction(Enumerable.Empty<string>(),
+                    return MyResult<IRestriction>.OK(new Structure.ObledexECAT.Restriction(Enumerable.Empty<string>(),
                         groups, info, restrictionResult.ReturnValue, UndefinedDeviceHandlingMode.UNDEFINED_GROUP));
             }
         }
-        MyResult<IMasterDevice> ParseEtherCATMaster(string root, DeltaEtherCAT_Library.DeltaEtherCATMaster masterInfo, Dictionary<string, IRestriction> commonRestrictionByName)
+        MyResult<IMasterDevice> ParseEtherCATMaster(string root, ObledexEtherCAT_Library.ObledexEtherCATMaster masterInfo, Dictionary<string, IRestriction> commonRestrictionByName)
         {
             if (!TryParseHexToUint(masterInfo.ProdCode, out uint prodCode))
             {
@@ -482,7 +484,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
             return MyResult<IMasterDevice>.OK(new MasterDevice(prodCode, masterInfo.Name, restrictionByVersion));
         }
 
-        MyResult<IRestriction> ParseRestrictionWithBasedRestriction(string root, DeltaEtherCAT_Library.RestrictionBaseType restriction,
+        MyResult<IRestriction> ParseRestrictionWithBasedRestriction(string root, ObledexEtherCAT_Library.RestrictionBaseType restriction,
             IRestriction basedRestriction, string basedName)
         {
             MyResult<INumberRestriction> numberRestrictionResult = ParseNumberRestriction(restriction.NumberRestriction, basedRestriction.NumberRestriction, basedName);
@@ -551,11 +553,11 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
 
             switch (restriction.UndefinedGroup)
             {
-                case DeltaEtherCAT_Library.RestrictionBaseTypeUndefinedGroup.USE_FALLBACK:
-                    return MyResult<IRestriction>.OK(new Structure.DeltaECAT.Restriction(Enumerable.Empty<string>(),
+                case ObledexEtherCAT_Library.RestrictionBaseTypeUndefinedGroup.USE_FALLBACK:
+                    return MyResult<IRestriction>.OK(new Structure.ObledexECAT.Restriction(Enumerable.Empty<string>(),
                         groups, info, numberRestrictionResult.ReturnValue, UndefinedDeviceHandlingMode.USE_FALLBACK_SETTING));
                 default:
-                    return MyResult<IRestriction>.OK(new Structure.DeltaECAT.Restriction(Enumerable.Empty<string>(),
+                    return MyResult<IRestriction>.OK(new Structure.ObledexECAT.Restriction(Enumerable.Empty<string>(),
                         groups, info, numberRestrictionResult.ReturnValue, UndefinedDeviceHandlingMode.UNDEFINED_GROUP));
             }
         }
@@ -594,7 +596,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                     return MyResult<INumberRestriction>.OK(new NumberRestriction(true));
             }
             
-            var parseResult = ParseNumberRestrictionGroups(numberRestrictionXml.Items.OfType<GroupNumberRestrictionWithName>(), numberRestrictionXml.Items.OfType<DeltaEtherCAT_Library.NumberRestrictionTypeUndefinedGroup>().FirstOrDefault(), out List<IGroupNumberRestriction> groups, out IGroupNumberRestriction undinedGroup);
+            var parseResult = ParseNumberRestrictionGroups(numberRestrictionXml.Items.OfType<GroupNumberRestrictionWithName>(), numberRestrictionXml.Items.OfType<ObledexEtherCAT_Library.NumberRestrictionTypeUndefinedGroup>().FirstOrDefault(), out List<IGroupNumberRestriction> groups, out IGroupNumberRestriction undinedGroup);
             if (!parseResult.Result)
             {
                 return MyResult<INumberRestriction>.Failure(parseResult.ErrorMessage);
@@ -621,7 +623,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
             foreach (var gp in restrictionsGroupRootsXml)
             {
                 var gpCount = gp.Items.OfType<CountType>();
-                var gpIdRange = gp.Items.OfType<DeltaEtherCAT_Library.IdRangeType>();
+                var gpIdRange = gp.Items.OfType<ObledexEtherCAT_Library.IdRangeType>();
                 var gpNoConstraint = gp.Items.OfType<bool>();
                 var parseGroupResult = ParseNumberRestrictionGroup(gp.Name1, gpCount, gpIdRange, gpNoConstraint, gp.GroupName, gp.SubGroup, gp.Name);
                 if (!parseGroupResult.Result)
@@ -635,7 +637,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
             // here.
             var undefinedArray = restrictionUndefinedXml.Items;
             var undefinedCount = undefinedArray.OfType<CountType>();
-            var undefinedIdRange = undefinedArray.OfType<DeltaEtherCAT_Library.IdRangeType>();
+            var undefinedIdRange = undefinedArray.OfType<ObledexEtherCAT_Library.IdRangeType>();
             var undefinedNoConstraint = undefinedArray.OfType<bool>();
             // The undefined group is parsed like any named group but under the fixed name
             // "Undefined", with no device groups, sub-groups or localized names.
@@ -648,7 +650,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
             return MyResult.OK();
         }
 
-        MyResult<GroupNumberRestriction> ParseNumberRestrictionGroup(string groupName, IEnumerable<CountType> counts, IEnumerable<DeltaEtherCAT_Library.IdRangeType> idRanges, IEnumerable<bool> noConstraint, IEnumerable<string> deviceGroup, IEnumerable<GroupNumberRestrictionWithName> subGroupsXml, IEnumerable<NameType> namesXml)
+        MyResult<GroupNumberRestriction> ParseNumberRestrictionGroup(string groupName, IEnumerable<CountType> counts, IEnumerable<ObledexEtherCAT_Library.IdRangeType> idRanges, IEnumerable<bool> noConstraint, IEnumerable<string> deviceGroup, IEnumerable<GroupNumberRestrictionWithName> subGroupsXml, IEnumerable<NameType> namesXml)
         {
             int maxLen = -1;
             int minLen = -1;
@@ -656,7 +658,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
             // max become -1 with no sections.
             if (noConstraint.Any(x => x))
             {
-                return MyResult<GroupNumberRestriction>.OK(new Structure.DeltaECAT.GroupNumberRestriction(groupName, -1, -1, Enumerable.Empty<RangeUtility.Section>(), true));
+                return MyResult<GroupNumberRestriction>.OK(new Structure.ObledexECAT.GroupNumberRestriction(groupName, -1, -1, Enumerable.Empty<RangeUtility.Section>(), true));
             }
             // With several count elements only the last one's min and max are kept.
             foreach (var count in counts)
@@ -697,7 +699,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 foreach (var sub in subGroupsXml)
                 {
                     var subGroupCounts = sub.Items.OfType<CountType>();
-                    IEnumerable<DeltaEtherCAT_Library.IdRangeType> subGroupIdRanges = sub.Items.OfType<DeltaEtherCAT_Library.IdRangeType>();
+                    IEnumerable<ObledexEtherCAT_Library.IdRangeType> subGroupIdRanges = sub.Items.OfType<ObledexEtherCAT_Library.IdRangeType>();
                     IEnumerable<bool> subGroupNoConstraints = sub.Items.OfType<bool>();
                     var subGroupParseResult = ParseNumberRestrictionGroup(sub.Name1, subGroupCounts, subGroupIdRanges, subGroupNoConstraints, sub.GroupName, sub.SubGroup, sub.Name);
                     if (!subGroupParseResult.Result)
@@ -707,12 +709,12 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                     subGroupRestrictions.Add(subGroupParseResult.ReturnValue);
                 }
             }
-            return MyResult<GroupNumberRestriction>.OK(new Structure.DeltaECAT.GroupNumberRestriction(groupName,
+            return MyResult<GroupNumberRestriction>.OK(new Structure.ObledexECAT.GroupNumberRestriction(groupName,
                     minLen, maxLen, validRangeSections, false, subGroupRestrictions, validLcidNameValue, deviceGroup));
         }
 
         MyResult<ISlaveDevice> ParseDevice(string root,
-            DeltaEtherCAT_Library.DeviceOverwriteType currentVersionDevices, IRestriction basedRestriction = null, string basedName = null)
+            ObledexEtherCAT_Library.DeviceOverwriteType currentVersionDevices, IRestriction basedRestriction = null, string basedName = null)
         {
             uint vendorID;
             uint productCode;
@@ -740,7 +742,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
             {
                 case ItemsChoiceType2.None:
                     {
-                        return MyResult<ISlaveDevice>.OK(new Structure.DeltaECAT.SlaveDevice(currentVersionDevices.Name,
+                        return MyResult<ISlaveDevice>.OK(new Structure.ObledexECAT.SlaveDevice(currentVersionDevices.Name,
                        vendorID,
                        productCode,
                        new Dictionary<uint, IDeviceCustomizedSetting>(), currentVersionDevices.CBAxis));
@@ -764,7 +766,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                                                       currentVersionDevices.VendorID +
                                                       ", ProductCode:" + currentVersionDevices.ProductCode + ") 沒有繼承對象");
                         }
-                        return MyResult<ISlaveDevice>.OK(new Structure.DeltaECAT.SlaveDevice(baseOperate, basedName));
+                        return MyResult<ISlaveDevice>.OK(new Structure.ObledexECAT.SlaveDevice(baseOperate, basedName));
                     }
                 case ItemsChoiceType2.ExternalReference:
                     {
@@ -791,7 +793,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                                 {
                                     return MyResult<ISlaveDevice>.Failure(parseResult.ErrorMessage);
                                 }
-                                return MyResult<ISlaveDevice>.OK(new Structure.DeltaECAT.SlaveDevice(currentVersionDevices.Name,
+                                return MyResult<ISlaveDevice>.OK(new Structure.ObledexECAT.SlaveDevice(currentVersionDevices.Name,
                                         vendorID, productCode, parseResult.ReturnValue, currentVersionDevices.CBAxis));
                             }
                             return MyResult<ISlaveDevice>.Failure("reference setting of ESI device(VendorID:" +
@@ -816,7 +818,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                             return MyResult<ISlaveDevice>.Failure(parseCustomizedSettingResult.ErrorMessage);
                         }
 
-                        return MyResult<ISlaveDevice>.OK(new Structure.DeltaECAT.SlaveDevice(currentVersionDevices.Name,
+                        return MyResult<ISlaveDevice>.OK(new Structure.ObledexECAT.SlaveDevice(currentVersionDevices.Name,
                    vendorID,
                    productCode,
                    parseCustomizedSettingResult.ReturnValue, currentVersionDevices.CBAxis));
@@ -852,7 +854,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 }
                 else
                 {
-                    parseRxPdoFixedSetting = ParsePdos(PdoMappingType.RxPdo, module.RxPdos.Items.OfType<DeltaEtherCAT_Library.DeltaPdoType>(), module.RxPdos.Readonly, module.RxPdos.Items.OfType<bool>().Any(x => x), true);
+                    parseRxPdoFixedSetting = ParsePdos(PdoMappingType.RxPdo, module.RxPdos.Items.OfType<ObledexEtherCAT_Library.ObledexPdoType>(), module.RxPdos.Readonly, module.RxPdos.Items.OfType<bool>().Any(x => x), true);
                 }
                 if (!parseRxPdoFixedSetting.Result)
                 {
@@ -865,7 +867,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 }
                 else
                 {
-                    parseRxPdoFixedSetting = ParsePdos(PdoMappingType.TxPdo, module.TxPdos.Items.OfType<DeltaEtherCAT_Library.DeltaPdoType>(), module.TxPdos.Readonly, module.TxPdos.Items.OfType<bool>().Any(x => x), true);
+                    parseRxPdoFixedSetting = ParsePdos(PdoMappingType.TxPdo, module.TxPdos.Items.OfType<ObledexEtherCAT_Library.ObledexPdoType>(), module.TxPdos.Readonly, module.TxPdos.Items.OfType<bool>().Any(x => x), true);
                 }
                 if (!parseRxPdoFixedSetting.Result)
                 {
@@ -878,7 +880,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                     return MyResult<Dictionary<uint, IDeviceCustomizedSetting>>.Failure(parseInitCmdResult.ErrorMessage);
                 }
                 var initCmd = parseInitCmdResult.ReturnValue;
-                var moduleCustomizedSetting = new Structure.DeltaECAT.ModuleCustomizedSetting(ident, module.Name,
+                var moduleCustomizedSetting = new Structure.ObledexECAT.ModuleCustomizedSetting(ident, module.Name,
                     rxPdoFixedSetting, txPdoFixedSetting, initCmd, module.CBAxis);
                 deviceModuleList.Add(moduleCustomizedSetting);
             }
@@ -914,16 +916,16 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 }
 
                 string defaultOpMode = string.IsNullOrWhiteSpace(currentVersionSetting.OpModes.DefaultOpMode) ? string.Empty : currentVersionSetting.OpModes.DefaultOpMode;
-                Structure.DeltaECAT.OverwriteOpModes fixedSettingOfOpMode;
+                Structure.ObledexECAT.OverwriteOpModes fixedSettingOfOpMode;
                 // A true flag means "keep ESI op modes"; otherwise at least one explicit op mode
                 // string is required.
                 if (currentVersionSetting.OpModes.Items.OfType<bool>().Any(x => x))
                 {
-                    fixedSettingOfOpMode = new Structure.DeltaECAT.OverwriteOpModes(true, defaultOpMode);
+                    fixedSettingOfOpMode = new Structure.ObledexECAT.OverwriteOpModes(true, defaultOpMode);
                 }
                 else if (currentVersionSetting.OpModes.Items.OfType<string>().Any())
                 {
-                    fixedSettingOfOpMode = new Structure.DeltaECAT.OverwriteOpModes(currentVersionSetting.OpModes.Items.OfType<string>(), defaultOpMode);
+                    fixedSettingOfOpMode = new Structure.ObledexECAT.OverwriteOpModes(currentVersionSetting.OpModes.Items.OfType<string>(), defaultOpMode);
                 }
                 else
                 {
@@ -936,7 +938,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 }
                 else
                 {
-                    parseRxPdoFixedSetting = ParsePdos(PdoMappingType.RxPdo, currentVersionSetting.RxPdos.Items.OfType<DeltaEtherCAT_Library.DeltaPdoType>(), currentVersionSetting.RxPdos.Readonly, currentVersionSetting.RxPdos.Items.OfType<bool>().Any(x => x), false);
+                    parseRxPdoFixedSetting = ParsePdos(PdoMappingType.RxPdo, currentVersionSetting.RxPdos.Items.OfType<ObledexEtherCAT_Library.ObledexPdoType>(), currentVersionSetting.RxPdos.Readonly, currentVersionSetting.RxPdos.Items.OfType<bool>().Any(x => x), false);
                 }
                 if (!parseRxPdoFixedSetting.Result)
                 {
@@ -949,7 +951,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 }
                 else
                 {
-                    parseRxPdoFixedSetting = ParsePdos(PdoMappingType.TxPdo, currentVersionSetting.TxPdos.Items.OfType<DeltaEtherCAT_Library.DeltaPdoType>(), currentVersionSetting.TxPdos.Readonly, currentVersionSetting.TxPdos.Items.OfType<bool>().Any(x => x), false);
+                    parseRxPdoFixedSetting = ParsePdos(PdoMappingType.TxPdo, currentVersionSetting.TxPdos.Items.OfType<ObledexEtherCAT_Library.ObledexPdoType>(), currentVersionSetting.TxPdos.Readonly, currentVersionSetting.TxPdos.Items.OfType<bool>().Any(x => x), false);
                 }
                 if (!parseRxPdoFixedSetting.Result)
                 {
@@ -963,7 +965,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 }
                 var initCmd = parseInitCmdResult.ReturnValue;
 
-                var deviceCustomizedSetting = new Structure.DeltaECAT.DeviceCustomizedSetting(revisionNumber, fixedSettingOfOpMode, rxPdoFixedSetting, txPdoFixedSetting,
+                var deviceCustomizedSetting = new Structure.ObledexECAT.DeviceCustomizedSetting(revisionNumber, fixedSettingOfOpMode, rxPdoFixedSetting, txPdoFixedSetting,
                     initCmd, currentVersionSetting.IOMapping, rangeSections, isCANopenBuilderAxis, deviceModuleList
                   );
                 // Dictionary.Add throws if two entries share a revision number.
@@ -991,7 +993,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
 
                 // ReturnValue is used without checking the load result, so a file that fails to
                 // load makes this throw.
-                var referenceSetting = DeltaEtherCATXmlHandler.GetDeltaECATSlaveSetting(fullPath).ReturnValue;
+                var referenceSetting = ObledexEtherCATXmlHandler.GetSlaveSetting(fullPath).ReturnValue;
 
                 result = ParsingCustomizedSettingByRevisions(referenceSetting.Version,
                     referenceSetting.Modules ?? Enumerable.Empty<ModuleType>(), vendorID, productCode, cBAxis);
@@ -1006,27 +1008,27 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
             return result;
         }
 
-        MyResult<IOverwritePdos> ParsePdos(PdoMappingType pdoMappingType, IEnumerable<DeltaEtherCAT_Library.DeltaPdoType> deltaPdoType, bool isReadonly, bool useOriginalSettingOfEsi, bool isModule)
+        MyResult<IOverwritePdos> ParsePdos(PdoMappingType pdoMappingType, IEnumerable<ObledexEtherCAT_Library.ObledexPdoType> deltaPdoType, bool isReadonly, bool useOriginalSettingOfEsi, bool isModule)
         {
 
             // "Use ESI original" ignores any listed PDOs, keeping only the mapping type and
             // read-only flag.
             if (useOriginalSettingOfEsi)
             {
-                return MyResult<IOverwritePdos>.OK(new Structure.DeltaECAT.OverwritePdos(pdoMappingType,
+                return MyResult<IOverwritePdos>.OK(new Structure.ObledexECAT.OverwritePdos(pdoMappingType,
                    useOriginalSettingOfEsi, isReadonly)); ;
             }
-            List<Structure.DeltaECAT.OverwritePdo> fixedSetting = new List<Structure.DeltaECAT.OverwritePdo>();
+            List<Structure.ObledexECAT.OverwritePdo> fixedSetting = new List<Structure.ObledexECAT.OverwritePdo>();
             if (deltaPdoType != null)
             {
                 foreach (var dt in deltaPdoType)
                 {
-                    Structure.DeltaECAT.OverwritePdo setting = new Structure.DeltaECAT.OverwritePdo(pdoMappingType);
+                    Structure.ObledexECAT.OverwritePdo setting = new Structure.ObledexECAT.OverwritePdo(pdoMappingType);
                     setting.Index = ESI.EsiConvert.ParseHexDecValue(dt.Index.Value);
-                    List<Structure.DeltaECAT.OverwritePdoEntry> settings = new List<Structure.DeltaECAT.OverwritePdoEntry>();
+                    List<Structure.ObledexECAT.OverwritePdoEntry> settings = new List<Structure.ObledexECAT.OverwritePdoEntry>();
                     foreach (var entry in dt.Entry)
                     {
-                        Structure.DeltaECAT.OverwritePdoEntry entrySetting = new Structure.DeltaECAT.OverwritePdoEntry();
+                        Structure.ObledexECAT.OverwritePdoEntry entrySetting = new Structure.ObledexECAT.OverwritePdoEntry();
                         // The name with LCID 1033 is preferred, then the first name; with no names
                         // the entry name is empty.
                         var nameZhTW = entry.Name.FirstOrDefault(x => x.LcId == 1033);
@@ -1099,7 +1101,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                     fixedSetting.Add(setting);
                 }
             }
-            return MyResult<IOverwritePdos>.OK(new Structure.DeltaECAT.OverwritePdos(pdoMappingType, fixedSetting, isReadonly));
+            return MyResult<IOverwritePdos>.OK(new Structure.ObledexECAT.OverwritePdos(pdoMappingType, fixedSetting, isReadonly));
         }
 
         MyResult<IOverwriteInitCmds> ParseInitCmds(VersionTypeInitCmds initCmdsXml, bool isModule)
@@ -1107,14 +1109,14 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
             // Items null yields an empty command list, not "use ESI original".
             if (initCmdsXml.Items == null)
             {
-                return MyResult<IOverwriteInitCmds>.OK(new Structure.DeltaECAT.OverwriteInitCmds(Enumerable.Empty<SolsaVel.Common.Interface.DescriptionFile.GarriRa.IDeviceOverwriteInitCmdInfo>(), initCmdsXml.Readonly));
+                return MyResult<IOverwriteInitCmds>.OK(new Structure.ObledexECAT.OverwriteInitCmds(Enumerable.Empty<SolsaVel.Common.Interface.DescriptionFile.GarriRa.IDeviceOverwriteInitCmdInfo>(), initCmdsXml.Readonly));
             }
             var isReadonly = initCmdsXml.Readonly;
             // A true flag means the ESI init commands are used as they are; any listed commands
             // are ignored.
             if (initCmdsXml.Items.OfType<bool>().Any(x => x))
             {
-                return MyResult<IOverwriteInitCmds>.OK(new Structure.DeltaECAT.OverwriteInitCmds(true, initCmdsXml.Readonly));
+                return MyResult<IOverwriteInitCmds>.OK(new Structure.ObledexECAT.OverwriteInitCmds(true, initCmdsXml.Readonly));
             }
 
             var initCmds = initCmdsXml.Items.OfType<VersionTypeInitCmdsInitCmd>();
@@ -1127,13 +1129,13 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel deletable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Deny;
                 switch (cmd.Writable)
                 {
-                    case DeltaEtherCAT_Library.ModifiableLevel.Allow:
+                    case ObledexEtherCAT_Library.ModifiableLevel.Allow:
                         writable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Allow;
                         break;
-                    case DeltaEtherCAT_Library.ModifiableLevel.AllowWithNotication:
+                    case ObledexEtherCAT_Library.ModifiableLevel.AllowWithNotication:
                         writable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.AllowWithNotication;
                         break;
-                    case DeltaEtherCAT_Library.ModifiableLevel.Deny:
+                    case ObledexEtherCAT_Library.ModifiableLevel.Deny:
                         writable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Deny;
                         break;
                     default:
@@ -1141,19 +1143,19 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 }
                 switch (cmd.Deletable)
                 {
-                    case DeltaEtherCAT_Library.ModifiableLevel.Allow:
+                    case ObledexEtherCAT_Library.ModifiableLevel.Allow:
                         deletable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Allow;
                         break;
-                    case DeltaEtherCAT_Library.ModifiableLevel.AllowWithNotication:
+                    case ObledexEtherCAT_Library.ModifiableLevel.AllowWithNotication:
                         deletable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.AllowWithNotication;
                         break;
-                    case DeltaEtherCAT_Library.ModifiableLevel.Deny:
+                    case ObledexEtherCAT_Library.ModifiableLevel.Deny:
                         deletable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Deny;
                         break;
                     default:
                         break;
                 }
-                Structure.DeltaECAT.DeviceOverwriteInitCmdInfo cmdInfo = new Structure.DeltaECAT.DeviceOverwriteInitCmdInfo(writable, deletable);
+                Structure.ObledexECAT.DeviceOverwriteInitCmdInfo cmdInfo = new Structure.ObledexECAT.DeviceOverwriteInitCmdInfo(writable, deletable);
                 cmdInfo.Index = (uint)ESI.EsiConvert.ParseHexDecValue(cmd.Index.Value);
                 cmdInfo.SlotIndexIncrement = null;
                 cmdInfo.SlotGroupIndexIncrement = null;
@@ -1188,22 +1190,22 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 {
                     switch (transition)
                     {
-                        case DeltaEtherCAT_Library.VersionTypeInitCmdsInitCmdTransition.IP:
+                        case ObledexEtherCAT_Library.VersionTypeInitCmdsInitCmdTransition.IP:
                             transitions.Add(ProjectFile.V0008.Transition.IP);
                             continue;
-                        case DeltaEtherCAT_Library.VersionTypeInitCmdsInitCmdTransition.PI:
+                        case ObledexEtherCAT_Library.VersionTypeInitCmdsInitCmdTransition.PI:
                             transitions.Add(ProjectFile.V0008.Transition.PI);
                             continue;
-                        case DeltaEtherCAT_Library.VersionTypeInitCmdsInitCmdTransition.PS:
+                        case ObledexEtherCAT_Library.VersionTypeInitCmdsInitCmdTransition.PS:
                             transitions.Add(ProjectFile.V0008.Transition.PS);
                             continue;
-                        case DeltaEtherCAT_Library.VersionTypeInitCmdsInitCmdTransition.SO:
+                        case ObledexEtherCAT_Library.VersionTypeInitCmdsInitCmdTransition.SO:
                             transitions.Add(ProjectFile.V0008.Transition.SO);
                             continue;
-                        case DeltaEtherCAT_Library.VersionTypeInitCmdsInitCmdTransition.SP:
+                        case ObledexEtherCAT_Library.VersionTypeInitCmdsInitCmdTransition.SP:
                             transitions.Add(ProjectFile.V0008.Transition.SP);
                             continue;
-                        case DeltaEtherCAT_Library.VersionTypeInitCmdsInitCmdTransition.OS:
+                        case ObledexEtherCAT_Library.VersionTypeInitCmdsInitCmdTransition.OS:
                             transitions.Add(ProjectFile.V0008.Transition.OS);
                             continue;
                         default:
@@ -1213,7 +1215,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 cmdInfo.TransitionList = transitions;
                 cmds.Add(cmdInfo);
             }
-            return MyResult<IOverwriteInitCmds>.OK(new Structure.DeltaECAT.OverwriteInitCmds(cmds, initCmdsXml.Readonly));
+            return MyResult<IOverwriteInitCmds>.OK(new Structure.ObledexECAT.OverwriteInitCmds(cmds, initCmdsXml.Readonly));
         }
 
         /// <summary>
@@ -1221,7 +1223,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
         /// them as a base. A failed one is logged and left out, so restrictions based on it are
         /// skipped later. Add throws on a duplicate name.
         /// </summary>
-        private Dictionary<string, IRestriction> ParseCommonRestriction(string root, DeltaEtherCAT_Library.DeltaEtherCAT deltaEtherCATXmlRoot)
+        private Dictionary<string, IRestriction> ParseCommonRestriction(string root, ObledexEtherCAT_Library.ObledexEtherCAT deltaEtherCATXmlRoot)
         {
             Dictionary<string, IRestriction> repository = new Dictionary<string, IRestriction>();
             if (deltaEtherCATXmlRoot.CommonRestrictions == null || !deltaEtherCATXmlRoot.CommonRestrictions.Any())
@@ -1244,7 +1246,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
         /// Collects the reference file paths of devices whose first item choice is
         /// ExternalReference.
         /// </summary>
-        internal static IEnumerable<string> GetReferenceFileNames(DeltaEtherCAT_Library.RestrictionBaseTypeGroup group)
+        internal static IEnumerable<string> GetReferenceFileNames(ObledexEtherCAT_Library.RestrictionBaseTypeGroup group)
         {
             return group.Device.Where(a => a.ItemsElementName.Any() && a.ItemsElementName.FirstOrDefault() == ItemsChoiceType2.ExternalReference).SelectMany(b => b.Items.OfType<string>());
         }

@@ -286,7 +286,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
         /// <param name="minValue">minValue of EDS UINT</param>
         /// <param name="maxValue">maxValue of EDS UINT</param>
         /// <returns>EDS UINT(Unsigned 16bit integer) value</returns>
-        public static MyResult<ushort> ToEdsUint(string value, ushort minValue = 0, ushort maxValue = 65535)
+        public static MyResult<ushort> ToEdsUint(this string value, ushort minValue = 0, ushort maxValue = 65535)
         {
             value = value?.Trim().ToLowerInvariant();
             if (string.IsNullOrWhiteSpace(value))
@@ -330,7 +330,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
         /// <param name="minValue">minValue of EDS UDINT</param>
         /// <param name="maxValue">maxValue of EDS UDINT</param>
         /// <returns>EDS UDINT(Unsigned 32bit integer) value</returns>
-        public static MyResult<uint> ToEdsUdint(string value, uint minValue = 0, uint maxValue = 4294967295)
+        public static MyResult<uint> ToEdsUdint(this string value, uint minValue = 0, uint maxValue = 4294967295)
         {
             value = value?.Trim().ToLowerInvariant();
             if (string.IsNullOrWhiteSpace(value))
@@ -686,7 +686,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
         ///<param name="minValue">minValue of EDS DWORD</param>
         /// <param name="maxValue">maxValue of EDS DWORD</param>
         /// <returns>EDS DWORD(Bit string - 32bit) value</returns>
-        public static MyResult<uint> ToEdsDword(string value, uint minValue = 0, uint maxValue = 4294967295)
+        public static MyResult<uint> ToEdsDword(this string value, uint minValue = 0, uint maxValue = 4294967295)
         {
             value = value?.Trim().ToLowerInvariant();
             if (string.IsNullOrWhiteSpace(value))
@@ -869,7 +869,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
         /// Range: 0 to 255 bytes
         /// </param>
         /// <returns>EDS STRING(7-bit ASCII text string with 1 byte per character) value</returns>
-        public static MyResult<string> ToEdsString(string value)
+        public static MyResult<string> ToEdsString(this string value)
         {
             // The value must already be trimmed and non-null. Leading spaces before the opening
             // quote make it fail, and null throws instead of returning a failure.
@@ -1156,7 +1156,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
         /// Gets the str array of the specified value divided by ","
         /// </summary>
         /// <returns>The str array of the specified value divided by ","</returns>
-        public static IReadOnlyList<string> GetFieldList(string value)
+        public static IReadOnlyList<string> GetFieldList(this string value)
         {
             // Quote parity: an even count means the scan is outside a quoted field.
             int quotationCount = 0; // Ensure each quote pairing is enclosed
@@ -2337,7 +2337,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
         /// DATE_AND_TIME do not. A type missing from both lists throws, so a new DataType member
         /// must be added here.
         /// </summary>
-        public static bool IsNumericDataType(DataType dataType)
+        public static bool IsNumericDataType(this DataType dataType)
         {
             switch (dataType)
             {
@@ -2405,7 +2405,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             }
         }
 
-        public static bool IsModule(string value)
+        public static bool IsModule(this string value)
         {
             // Exact, case-sensitive match. Null throws.
             return value.Equals("Module");
@@ -2435,7 +2435,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
         /// Validates an EDS EPATH string
         /// </summary>
         /// <returns>The EPATH without its enclosing double quotes</returns>
-        public static MyResult<string> ToEdsEpath(string value)
+        public static MyResult<string> ToEdsEpath(this string value)
         {
             // The EPATH must be a quoted string. The quotes are removed before the tokens are
             // checked.
@@ -2557,7 +2557,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
         /// <summary>
         /// Exact, case-sensitive match on the trimmed, unquoted path.
         /// </summary>
-        public static bool IsEpathSymbolAnsi(string epath)
+        public static bool IsEpathSymbolAnsi(this string epath)
         {
             return epath.Equals("SYMBOL_ANSI");
         }
@@ -2566,7 +2566,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
         /// Gets the size of the specified value
         /// </summary>
         /// <returns>The size of the specified value</returns>
-        public static MyResult<int> GetLogicalValueByteSize(byte value)
+        public static MyResult<int> GetLogicalValueByteSize(this byte value)
         {
             // The low two bits select the value size: 0 gives 1 byte, 1 gives 2 and 2 gives 4. 3
             // is rejected. For example 0x25 & 3 = 1, so 2 bytes.
@@ -2583,7 +2583,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             }
         }
 
-        public static bool IsLogicalSegment(byte value)
+        public static bool IsLogicalSegment(this byte value)
         {
             // The top three bits give the segment type. A value of 1 covers bytes 0x20 to 0x3F.
             int seg = value >> 5;
@@ -2591,7 +2591,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
         }
 
 
-        public static MyResult<SolsaVel.Common.Interface.DescriptionFile.EDS.LogicalType> GetLogicalType(byte value)
+        public static MyResult<SolsaVel.Common.Interface.DescriptionFile.EDS.LogicalType> GetLogicalType(this byte value)
         {
             //logicalValueType
             switch (value >> 2 & 7)
@@ -2617,7 +2617,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             return MyResult<LogicalType>.Failure("Can't find match LogicalType");
         }
 
-        public static bool IsEpathModular(string epath)
+        public static bool IsEpathModular(this string epath)
         {
             // Case-sensitive substring test. Any token containing "SLOT" counts as modular.
             return epath.Contains("SLOT");

@@ -1,11 +1,9 @@
 using SolsaVel.Common.Interface;
 using SolsaVel.Common.Interface.DescriptionFile.EDS;
-using SolsaVel.Common.Interface.DescriptionFile.EDS.Assembly;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility.IO;
 using SolsaVel.DescriptionFile.Structure.EDS;
-using SolsaVel.DescriptionFile.Structure.EDS.Assembly;
 using SolsaVel.Define;
 using SolsaVel.Language;
 using System;

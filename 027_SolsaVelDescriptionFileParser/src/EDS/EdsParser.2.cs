@@ -3,7 +3,6 @@ using System.Linq;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility.IO;
-using SolsaVel.Common.Utility.IO.Interface;
 using SolsaVel.DescriptionFile.Structure.EDS;
 
 namespace SolsaVel.DescriptionFile.Parser.EDS

@@ -10,13 +10,8 @@ using SolsaVel.DescriptionFile.Structure.EDS;
 
 namespace SolsaVel.DescriptionFile.Parser.EDS
 {
-    public static class EdsParser
+    public static partial class EdsParser
     {
-        /// <summary>
-        /// This is shared static state, so parsing is not reentrant across threads.
-        /// </summary>
-        private static Ini _edsIni;
-
         /// <summary>
         /// Parses the [Assembly] section into an Assembly structure, or returns a failure message
         /// of the form "[Assembly] - key - reason". Numbers must be unique within each kind, and
@@ -33,11 +28,11 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                 return MyResult<SolsaVel.DescriptionFile.Structure.EDS.Assembly>.OK(null);
             }
 
-            SolsaVel.DescriptionFile.Structure.EDS.Assembly assemblyEntry = new PLC.DescriptionFile.Structure.EDS.Assembly();
+            SolsaVel.DescriptionFile.Structure.EDS.Assembly assemblyEntry = new SolsaVel.DescriptionFile.Structure.EDS.Assembly();
 
             // The common object-class keys are parsed first, and any failure stops the whole
             // section.
-            MyResult commonResult = GetCommonObjectClassEntry(assemblyEntry, entryName, keys);
+            MyResult commonResult = GetCommonObjectClassEntry<SolsaVel.DescriptionFile.Structure.EDS.Assembly>(assemblyEntry, entryName, keys);
             if (!commonResult.Result)
             {
                 return MyResult<SolsaVel.DescriptionFile.Structure.EDS.Assembly>.Failure(commonResult.ErrorMessage);

@@ -27,7 +27,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             var port = new Port();
 
             // Common - ObjectClassEntry
-            var r = GetCommonObjectClassEntry(port, sectionName, entrys);
+            var r = GetCommonObjectClassEntry<Port>(port, sectionName, entrys);
             // Common object class keys are read first. Any failure there stops the parse before
             // any PortN entry is looked at.
             if (!r.Result) return MyResult<Port>.Failure(r.ErrorMessage);
@@ -125,7 +125,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             var connectionManager = new ConnectionManager();
 
             // Common - ObjectClassEntry
-            var r = GetCommonObjectClassEntry(connectionManager, sectionName, entrys);
+            var r = GetCommonObjectClassEntry<ConnectionManager>(connectionManager, sectionName, entrys);
             if (!r.Result) return MyResult<ConnectionManager>.Failure(r.ErrorMessage);
 
             // The connection kinds are parsed in a fixed order. When several are broken, only the

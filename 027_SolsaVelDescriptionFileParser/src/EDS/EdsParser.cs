@@ -17,7 +17,16 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
     public static partial class EdsParser
     {
         #region 全域變數
+        /// <summary>
+        /// This is shared static state, so parsing is not reentrant across threads.
+        /// </summary>
         static Ini _edsIni = null;
+
+        /// <summary>
+        /// The EtherNet/IP vendor code of the program's own devices; their icons are files next to
+        /// the EDS file instead of the icon contents in it.
+        /// </summary>
+        public const ushort OBLEDEX_EDS_VENDOR_CODE = 0x0FFF;
         static string _filePath = null;
         #endregion
 

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Numerics;
 using System.Text;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.DescriptionFile.Parser.IoLink;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.DescriptionFile.Xml.ESI.CoE;
 using SolsaVel.DescriptionFile.Xml.ESI.Mailbox;

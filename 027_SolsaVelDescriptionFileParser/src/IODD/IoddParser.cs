@@ -1,11 +1,6 @@
 using SolsaVel.Common.Interface.DescriptionFile.IODD;
-using SolsaVel.Common.Interface.Project.Module;
-using SolsaVel.Common.Interface.Validator;
-using SolsaVel.Common.Parser;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utils;
 using SolsaVel.Define.Enum;
-using SolsaVel.Define.Utility;
 using SolsaVel.DescriptionFile.Structure.IODD;
 using System;
 using System.IO;

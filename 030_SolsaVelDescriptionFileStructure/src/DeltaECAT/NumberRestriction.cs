@@ -1,11 +1,11 @@
 using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.RangeUtility;
+using static SolsaVel.Common.Utility.RangeUtility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace SolsaVel.DescriptionFile.Structure.DeltaECAT
+namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
 {
     /// <summary>
     /// Count and station-address limits, looked up by device group name or by profile number as
@@ -15,13 +15,13 @@ namespace SolsaVel.DescriptionFile.Structure.DeltaECAT
     {
         private readonly NumberRestrictionGroupBy _groupBy;
         /// <summary>
-        /// Shared result for NoDef lookups: NoConstraint is true and min, max are -1, so every
+        /// Shared result for NoRestriction lookups: NoConstraint is true and min, max are -1, so every
         /// count and address check against it passes.
         /// </summary>
         private static readonly IGroupNumberRestriction NoConstraintRestriction = new GroupNumberRestriction("NoConstraint", -1, -1, Enumerable.Empty<Section>(), true);
 
         public NumberRestriction(bool noRestriction)
-            : this(-1, -1, Enumerable.Empty<IGroupNumberRestriction>(), new Dictionary<int, IGroupNumberRestriction>(), NoConstraintRestriction, NumberRestrictionGroupBy.NoDef)
+            : this(-1, -1, Enumerable.Empty<IGroupNumberRestriction>(), new Dictionary<int, IGroupNumberRestriction>(), NoConstraintRestriction, NumberRestrictionGroupBy.NoRestriction)
         {
             NoRestriction = noRestriction;
         }
@@ -128,7 +128,7 @@ namespace SolsaVel.DescriptionFile.Structure.DeltaECAT
                         }
                         break;
                     }
-                case NumberRestrictionGroupBy.NoDef:
+                case NumberRestrictionGroupBy.NoRestriction:
                     {
                         return NoConstraintRestriction;
                     }

@@ -2,7 +2,7 @@ using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace SolsaVel.DescriptionFile.Structure.DeltaECAT
+namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
 {
     /// <summary>
     /// Operation-mode override for a device. When UseOriginalSettingOfEsi is true, OpModes is

@@ -20,14 +20,14 @@ namespace SolsaVel.DescriptionFile.Structure.EDS
         {
 
         }
-        public IBasic Basic { get; set; }
+        public SolsaVel.Common.Interface.DescriptionFile.EDS.IBasic Basic { get; set; }
 
         /// <summary>
         /// Fully qualified because System.IO.File is also in scope here.
         /// </summary>
         public SolsaVel.Common.Interface.DescriptionFile.EDS.IFile File { get; set; }
 
-        public IDevice Device { get; set; }
+        public SolsaVel.Common.Interface.DescriptionFile.EDS.IDevice Device { get; set; }
 
         public IDeviceClassification DeviceClassification { get; set; }
 
@@ -45,7 +45,7 @@ namespace SolsaVel.DescriptionFile.Structure.EDS
         /// <summary>
         /// Fixed to Eds so callers can tell the file kind without a type check.
         /// </summary>
-        public FileTypeCode Type => FileTypeCode.Eds;
+        public FileTypeCode Type => FileTypeCode.EDS;
 
         public string FilePath { get; set; }
     }

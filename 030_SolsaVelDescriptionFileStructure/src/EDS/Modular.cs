@@ -13,7 +13,7 @@ namespace SolsaVel.DescriptionFile.Structure.EDS
         {
             this.ModularType = modularType;
 
-            if (this.ModularType == ModularType.Rack)
+            if (this.ModularType == ModularType.Chassis)
             {
                 this.Width = new Width();
                 this.RackList = new List<IRackN>();

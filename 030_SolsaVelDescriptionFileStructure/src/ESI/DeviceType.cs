@@ -11,9 +11,9 @@ namespace SolsaVel.DescriptionFile.Structure.ESI
         {
             // By default product codes must match exactly, the revision must be at least the
             // described one, and the serial number is not checked.
-            CheckProductCode = CheckProductCode.Equal;
-            CheckRevisionNo = CheckRevisionNo.GreaterOrEqual;
-            CheckSerialNo = CheckSerialNo.Ignored;
+            CheckProductCode = CheckProductCode.EQ;
+            CheckRevisionNo = CheckRevisionNo.EQ_OR_G;
+            CheckSerialNo = CheckSerialNo.NONE;
         }
 
         public string Value { get; set; }

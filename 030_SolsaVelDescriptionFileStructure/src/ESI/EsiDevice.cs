@@ -10,7 +10,7 @@ namespace SolsaVel.DescriptionFile.Structure.ESI
     /// </summary>
     public class EsiDevice : IEsiDevice
     {
-        public FileTypeCode Type => FileTypeCode.EsiDevice;
+        public FileTypeCode Type => FileTypeCode.ESI;
 
         public uint VendorId { get; set; }
         public uint ProductCode { get; set; }

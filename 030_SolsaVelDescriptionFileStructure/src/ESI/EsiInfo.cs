@@ -34,7 +34,7 @@ namespace SolsaVel.DescriptionFile.Structure.ESI
         /// <summary>
         /// Fixed to Esi so callers can tell the file kind without a type check.
         /// </summary>
-        public FileTypeCode Type { get { return FileTypeCode.Esi; } }
+        public FileTypeCode Type { get { return FileTypeCode.ESI; } }
 
         /// <summary>
         /// 记录当前文件对应的路径

@@ -13,7 +13,7 @@ namespace SolsaVel.DescriptionFile.Structure.ESI
         {
             // Undefined means the file gave no mapping value. Access stays null until it is
             // assigned.
-            PdoMapping = PdoMappingType.Undefined;
+            PdoMapping = PdoMappingType.None;
         }
         #region IFlagInfo Members
         public IFlagAccess Access { get; set;  }

@@ -1,7 +1,6 @@
 #region Using Directives
 
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
-using SolsaVel.Common.Interface.Project;
 
 #endregion
 

@@ -9,13 +9,13 @@ namespace SolsaVel.DescriptionFile.Structure.ESI
     /// </summary>
     public sealed class ObjectInfoTypeType : IObjectInfoTypeType
     {
-        public ObjectInfoTypeType(ObjectInfoType objectInfoType)
+        public ObjectInfoTypeType(Common.Interface.DescriptionFile.ESI.ObjectInfoType objectInfoType)
         {
             this.ObjectInfoType = objectInfoType;
             this.SubItemList = new List<IObjectInfoTypeSubItem>();
         }
 
-        public ObjectInfoType ObjectInfoType { get; }
+        public Common.Interface.DescriptionFile.ESI.ObjectInfoType ObjectInfoType { get; }
 
         public string DefaultString { get; set; }
 

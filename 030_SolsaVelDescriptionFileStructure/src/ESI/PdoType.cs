@@ -13,7 +13,7 @@ namespace SolsaVel.DescriptionFile.Structure.ESI
         {
             // Rejects both an enum value of 0 and NotSpecified, so every instance has a real
             // direction.
-            if (pdoType == 0 || pdoType == PdoMappingType.NotSpecified)
+            if (pdoType == 0 || pdoType == PdoMappingType.None)
             {
                 throw new ArgumentException("Only support TxPdo and RxPdo");
             }

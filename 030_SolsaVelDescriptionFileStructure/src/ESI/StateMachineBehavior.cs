@@ -24,30 +24,30 @@ namespace SolsaVel.DescriptionFile.Structure.ESI
                     StartToSafeop == null ||
                     StartToSafeopNoSync == null)
                 {
-                    return BehaviorType.None;
+                    return BehaviorType.NONE;
                 }
 
                 if (StartToInit.Value)
                 {
-                    return BehaviorType.StartToInit;
+                    return BehaviorType.INIT;
                 }
 
                 if (StartToPreop.Value)
                 {
-                    return BehaviorType.StartToPreop;
+                    return BehaviorType.PreOp;
                 }
 
                 if (StartToSafeop.Value)
                 {
-                    return BehaviorType.StartToSafeop;
+                    return BehaviorType.SafeOp;
                 }
 
                 if (StartToSafeopNoSync.Value)
                 {
-                    return BehaviorType.StartToSafeopNoSync;
+                    return BehaviorType.SafeOpNoSync;
                 }
 
-                return BehaviorType.StartToOp;
+                return BehaviorType.OP;
             }
         }
 

@@ -18,7 +18,7 @@ namespace SolsaVel.DescriptionFile.Structure.IODD
 
         public FileTypeCode Type
         {
-            get { return FileTypeCode.Iodd; }
+            get { return FileTypeCode.IODD; }
         }
 
         public IOLinkDeviceDescription_t IoddModel { get; set; }

@@ -1,6 +1,6 @@
-using SolsaVel.Common.Interface.DescriptionFile.ObledexECAT;
+using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
-using SolsaVel.Common.Utility.RangeUtility;
+using static SolsaVel.Common.Utility.RangeUtility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

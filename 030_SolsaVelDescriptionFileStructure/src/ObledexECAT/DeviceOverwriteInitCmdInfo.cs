@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SolsaVel.Common.Interface.DescriptionFile.ObledexECAT;
+using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.DescriptionFile.Structure.ESI;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SolsaVel.Common.Interface.DescriptionFile.ObledexECAT;
+using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.DescriptionFile.Structure.ESI;
 
 namespace SolsaVel.DescriptionFile.Structure.ObledexECAT

@@ -1,5 +1,5 @@
 using System;
-using SolsaVel.Common.Interface.DescriptionFile.ObledexECAT;
+using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.DescriptionFile.Structure.ESI;
 
 namespace SolsaVel.DescriptionFile.Structure.ObledexECAT

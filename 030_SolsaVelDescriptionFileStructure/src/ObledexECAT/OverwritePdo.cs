@@ -1,4 +1,4 @@
-using SolsaVel.Common.Interface.DescriptionFile.ObledexECAT;
+using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using System;
 using System.Collections.Generic;
@@ -12,8 +12,8 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
     {
         public OverwritePdo(PdoMappingType pdoType)
         {
-            // A single PDO is either receive or transmit. Undefined and Both are rejected.
-            if (pdoType == PdoMappingType.Undefined || pdoType == PdoMappingType.Both)
+            // A single PDO is either receive or transmit. None and TxOrRxPdo are rejected.
+            if (pdoType == PdoMappingType.None || pdoType == PdoMappingType.TxOrRxPdo)
             {
                 throw new ArgumentException("Only support TxPdo and RxPdo");
             }

@@ -1,4 +1,4 @@
-using SolsaVel.Common.Interface.DescriptionFile.ObledexECAT;
+using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Utility;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,7 @@
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Common.Define.Exception;
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
-namespace SolsaVel.Common.Define.Protocol.Communication
+namespace SolsaVel.Define.Protocol.Communication
 {
     public static class MapAhSeries
     {

@@ -1,12 +1,12 @@
-namespace SolsaVel.Common.Define.Protocol.HWCONFIG {
-  using SolsaVel.Common.Define.Appearance;
-  using SolsaVel.Common.Define.Enum;
+namespace SolsaVel.Define.Protocol.HWCONFIG {
+  using SolsaVel.Define.Appearance;
+  using SolsaVel.Define.Enum;
   using System;
   using System.Collections.Generic;
   using System.Drawing;
 
   /// <summary>
-  /// Maps each fieldbus protocol to its display colour, with Color.Empty for Empty or any protocol
+  /// Maps each fieldbus protocol to its display colour, with Color.Empty for Unknown or any protocol
   /// not listed.
   /// </summary>
   public static class MapProtocolToColor {
@@ -30,7 +30,7 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG {
     }
 
     public static Color GetDefaultColorByProtocolType(ProtocolType protocolType) {
-      if (protocolType == ProtocolType.Empty)
+      if (protocolType == ProtocolType.Unknown)
         return Color.Empty;
 
       // Any protocol missing from the dictionary makes the lookup throw, which is turned into

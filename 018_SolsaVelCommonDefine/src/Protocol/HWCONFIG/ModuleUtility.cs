@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Define.Protocol.HWCONFIG {
+namespace SolsaVel.Define.Protocol.HWCONFIG {
   public static class ModuleUtility {
     /// <summary>
     /// True only for bid 0x01 with sid 0x00; every other pair is not the main module.

@@ -18,5 +18,16 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         [EnumExtension.PrimaryKeyword("ProxyAssemExa")] ProxyAssemExaN = 3,
         [EnumExtension.PrimaryKeyword("ProxiedAssem")] ProxiedAssemN = 4,
         [EnumExtension.PrimaryKeyword("ProxiedAssemExa")] ProxiedAssemExaN = 5,
+        // Names that the EDS parser uses: the same values, and the kinds it adds.
+        Assem = AssemN,
+        AssemExa = AssemExaN,
+        AssemNExa = AssemExaN,
+        Normal = AssemN,
+        ProxyAssem = ProxyAssemN,
+        ProxyAssemExa = ProxyAssemExaN,
+        ProxiedAssem = ProxiedAssemN,
+        ProxiedAssemExa = ProxiedAssemExaN,
+        AssemblyRef1 = 6,
+        AssemblyRef2 = 7,
     }
 }

@@ -44,5 +44,11 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         ///     {ConstructedParam*}
         /// </summary>
         ConstructedParamN,
+        // Names that the EDS parser uses: the same values, and the kinds it adds.
+        Param = ParamN,
+        ConstructedParam = ConstructedParamN,
+        AssemNExa = AssemExaN,
+        VariantNExa = VariantExaN,
+        Custom = 100,
     }
 }

@@ -79,6 +79,12 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// <summary>
         ///     {Reserved}
         /// </summary>
-        Additions
+        Additions,
+        // Names that the EDS parser uses: the same values, and the kinds it adds.
+        None = Empty,
+        ArrayN = Array,
+        ConstantString = 100,
+        ConstantValue = 101,
+        Other = 102,
     }
 }

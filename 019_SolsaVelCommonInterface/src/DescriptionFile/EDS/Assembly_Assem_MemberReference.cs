@@ -43,6 +43,13 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// <summary>
         ///     {Reserved}
         /// </summary>
-        Additions
+        Additions,
+        // Name that the readers use for the same value.
+        Param = ParamN,
+        // Member kinds that the parser adds: an empty member, a reserved one, a path and a DWORD.
+        Null = 100,
+        Reserved = 101,
+        Path = 102,
+        DWord = 103,
     }
 }

@@ -16,6 +16,10 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// <summary>
         /// BYTE Array[8] Exa
         /// </summary>
-        AssemExaN
+        AssemExaN,
+        // Names that the EDS parser uses: the same values, and the kinds it adds.
+        Params = ParamN,
+        AssemByAddress = 100,
+        AssemBySize = 101,
     }
 }

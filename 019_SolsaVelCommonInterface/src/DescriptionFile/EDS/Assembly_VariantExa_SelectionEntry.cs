@@ -8,6 +8,11 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         ParamN = 0,
         AssemN,
         AssemExaN,
-        ArrayN        
+        ArrayN,
+        // Names that the EDS parser uses: the same values, and the kinds it adds.
+        Params = ParamN,
+        Array = ArrayN,
+        AssemByAddress = 100,
+        AssemBySize = 101,
     }
 }

@@ -14,6 +14,9 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// <summary> 
         /// UDINT Exa
         /// </summary>
-        AssemN
+        AssemN,
+        // Names that the EDS parser uses: the same values, and the kinds it adds.
+        Assem = AssemN,
+        Param = ParamN,
     }
 }

@@ -48,6 +48,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// Marks a classification owned by a vendor; its content is in
         /// VendorID_VendorSpecificField.
         /// </summary>
-        [EnumExtension.PrimaryKeyword("Vendor_Specific")] Vendor_Specific
+        [EnumExtension.PrimaryKeyword("Vendor_Specific")] Vendor_Specific,
+        // Name that the parser uses for the same value.
+        VendorSpecific = Vendor_Specific
     }
 }

@@ -33,6 +33,16 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// <summary>
         ///     {Array*}
         /// </summary>
-        ArrayN
+        ArrayN,
+        // Names that the readers use: Hex is a literal format, the others the same values.
+        Param = ParamN,
+        Assem = AssemN,
+        Hex,
+        // Names that the EDS parser uses: the same values, and the kinds it adds.
+        Assemble = AssemN,
+        ExAssemble = AssemExaN,
+        ProxyAssemble = ProxyAssemN,
+        Array = ArrayN,
+        ErrorPath = Empty,
     }
 }

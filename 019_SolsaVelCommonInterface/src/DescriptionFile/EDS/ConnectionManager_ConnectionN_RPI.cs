@@ -18,6 +18,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// <summary>
         ///     {Param*}
         /// </summary>
-        ParamN
+        ParamN,
+        // Names that the readers use for the same values.
+        Fixed = UDINT,
     }
 }

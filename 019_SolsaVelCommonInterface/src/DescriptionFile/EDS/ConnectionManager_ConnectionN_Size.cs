@@ -23,6 +23,10 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// <summary>
         ///     {ProxyParam*}
         /// </summary>
-        ProxyParamN
+        ProxyParamN,
+        // Names that the readers use for the same values.
+        None = Empty,
+        Fixed = UINT,
+        Param = ParamN,
     }
 }

@@ -10,7 +10,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
 	{
 		public FileTypeCode Type
 		{
-			get { return FileTypeCode.Eds; }
+			get { return FileTypeCode.EDS; }
 		}
 		public ushort VendCode { get; set; }
 		public ushort ProdType { get; set; }

@@ -24,6 +24,9 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// <summary>
         /// {VariantExa*}
         /// </summary>
-        VariantExaN
+        VariantExaN,
+        // Names that the EDS parser uses: the same values, and the kinds it adds.
+        ParamN = UINT,
+        ProxyParamN = ProxyN,
     }
 }

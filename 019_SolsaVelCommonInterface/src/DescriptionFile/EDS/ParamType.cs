@@ -1,4 +1,4 @@
-using SolsaVel.Common.Utility.Extension.EnumExtension;
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
 
 namespace SolsaVel.Common.Interface.DescriptionFile.EDS
 {
@@ -25,5 +25,15 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
 
         [PrimaryKeyword("ProxiedConstructedParam")]
         ProxiedConstructedParamN = 5,
+        // Names that the EDS parser uses: the same values, and the kinds it adds.
+        Param = ParamN,
+        ProxyParam = ProxyParamN,
+        ProxiedParam = ProxiedParamN,
+        ConstructedParam = ConstructedParamN,
+        ProxyParamExa = ProxyConstructedParamN,
+        ProxiedParamExa = ProxiedConstructedParamN,
+        DeviceParam = 100,
+        ParamRef = 101,
+        Selector = 102,
     }
 }

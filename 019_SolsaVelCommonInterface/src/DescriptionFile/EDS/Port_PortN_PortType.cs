@@ -55,6 +55,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// <summary>
         /// Catches any port type that the named values do not cover.
         /// </summary>
-        OTHERS = 10
+        OTHERS = 10,
+        // Names that the EDS parser uses: the same values, and the kinds it adds.
+        ETHERNET = TCP,
     }
 }

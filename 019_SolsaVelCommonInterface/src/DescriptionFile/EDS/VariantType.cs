@@ -1,4 +1,4 @@
-using SolsaVel.Common.Utility.Extension.EnumExtension;
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
 
 namespace SolsaVel.Common.Interface.DescriptionFile.EDS
 {
@@ -12,5 +12,9 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
 
         [PrimaryKeyword("VariantExa")]
         VariantExaN = 1,
+        // Names that the EDS parser uses: the same values, and the kinds it adds.
+        Variant = VariantN,
+        VariantExa = VariantExaN,
+        VariantNExa = VariantExaN,
     }
 }

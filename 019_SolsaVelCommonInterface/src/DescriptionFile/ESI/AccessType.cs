@@ -14,6 +14,10 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         RW = 1,
 
         [Display(Name = "WO")]
-        WO = 2
+        WO = 2,
+        /// <summary>
+        /// The file gave no access value.
+        /// </summary>
+        Undefined = 3
     }
 }

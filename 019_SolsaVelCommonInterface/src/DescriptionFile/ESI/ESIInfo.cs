@@ -39,6 +39,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// </summary>
         [Display(Name = "RX TX")]
         TxOrRxPdo = 3,
+        // Name that the readers use for the same value.
+        PDO_UNDEFINED = None,
     }
 
 
@@ -89,6 +91,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
     {
         Hex = 0,
         Decimal = 1,
+        // Names that the readers use for the same values.
+        Hexadecimal = Hex,
     }
 
 
@@ -135,6 +139,10 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// Sub-Item Name Information.
         /// </summary>
         SubItem = 3,
+        // Names that the readers use for the same values.
+        Default = DefaultString,
+        Sequence = SequenceData,
+        Range = SequenceValue,
     }
 
 
@@ -157,6 +165,9 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// Defines the Array object.
         /// </summary>
         Array,
+        // Names that the readers use for the same values.
+        NormalType = Normal,
+        ARRAY = Array,
     }
 
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using SolsaVel.Common.Utility.RangeUtility;
+using static SolsaVel.Common.Utility.RangeUtility;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// 裝置客製化設定

@@ -1,6 +1,6 @@
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// 裝置初始化指令覆寫資訊_定義

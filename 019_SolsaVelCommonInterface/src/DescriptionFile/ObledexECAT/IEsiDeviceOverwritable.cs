@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// Marks a restriction block that may either override the device description file or leave it

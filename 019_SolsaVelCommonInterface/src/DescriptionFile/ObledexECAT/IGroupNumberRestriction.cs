@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.RangeUtility;
+using static SolsaVel.Common.Utility.RangeUtility;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// A count and address limit for one group of slave devices; groups can nest through
@@ -97,7 +97,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
         /// checked against undefinedGroupNumberRestriction, and each failure adds a line to
         /// errorMessages.
         /// </summary>
-        MyResult CompileRange(Dictionary<string, IEnumerable<(string name, uint slaveAddress)>> slaveAddrInfoByGroupName, IGroupNumberRestriction undefinedGroupNumberRestriction, out List<string> errorMessages);
+        MyResult CompileRange(Dictionary<string, IEnumerable<(string displayName, uint fullAddress)>> slaveAddrInfoByGroupName, IGroupNumberRestriction undefinedGroupNumberRestriction, out List<string> errorMessages);
 
 
         /// <summary>

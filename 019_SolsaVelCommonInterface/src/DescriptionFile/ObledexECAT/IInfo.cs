@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// Task-level restriction info that can be inherited, or skipped so the description file's own

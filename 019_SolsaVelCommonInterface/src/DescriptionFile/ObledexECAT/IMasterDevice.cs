@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SolsaVel.Common.Utility;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// One master device, identified by product code, with its restriction sets keyed by firmware

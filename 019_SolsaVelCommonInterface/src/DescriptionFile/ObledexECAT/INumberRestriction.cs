@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SolsaVel.Common.Utility;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// Slave count and address limits for a master, grouped either by profile number or by device

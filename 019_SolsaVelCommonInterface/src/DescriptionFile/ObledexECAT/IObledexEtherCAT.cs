@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// Root of the master description data; each master device carries its own restrictions per

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// 裝置 OpModes 覆寫資訊

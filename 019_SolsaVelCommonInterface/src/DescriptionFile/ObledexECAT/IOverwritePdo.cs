@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Resources;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// PDO 覆寫資訊

@@ -1,6 +1,6 @@
 using System;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// Pdo Entry 覆寫資訊

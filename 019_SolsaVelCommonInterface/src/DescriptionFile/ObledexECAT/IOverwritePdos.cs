@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// PDO 覆寫資訊

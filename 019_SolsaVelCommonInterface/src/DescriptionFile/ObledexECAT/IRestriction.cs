@@ -4,7 +4,7 @@ using System.ComponentModel.DataAnnotations;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.Common.Utility;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// deltaecat.xml -> Master/RestrictionsByFWVer/Restriction

@@ -1,6 +1,6 @@
 using System;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// Identifies a slave by vendor ID and product code; equality is expected to compare these two

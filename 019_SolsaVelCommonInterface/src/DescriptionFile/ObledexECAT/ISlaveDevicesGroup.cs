@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// Devices belonging to one slave device group.

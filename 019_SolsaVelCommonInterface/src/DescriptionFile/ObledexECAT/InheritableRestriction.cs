@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// Restriction data that may come from a parent definition; InheritPath lists where it came

@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// Who may change an entry: User allows the end user, Internal allows the tool only, No allows
@@ -8,6 +8,11 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
     {
         User = 0,
         Internal = 1,
-        No = 2
+        No = 2,
+        // Names that the rule files and readers use for the same levels.
+        Allow = User,
+        AllowWithNotication = Internal,
+        MultistepAuthorization = Internal,
+        Deny = No,
     }
 }

@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// Decides which lookup a number restriction uses. NotDefined means no grouping key was read.

@@ -1,4 +1,4 @@
-namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
+namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
 {
     /// <summary>
     /// 用戶定義設備過濾機制
@@ -16,6 +16,10 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ObledexECAT
         /// {deltaecat.xml: WhiteListMode}
         /// 只顯示在 Restrictions 中定義的裝置
         /// </summary>
-        Exclude = 1
+        Exclude = 1,
+        // Names that the rule parser uses: the fallback setting shows undefined devices, the
+        // undefined group leaves them out unless its own rules take them.
+        USE_FALLBACK_SETTING = Include,
+        UNDEFINED_GROUP = Exclude
     }
 }

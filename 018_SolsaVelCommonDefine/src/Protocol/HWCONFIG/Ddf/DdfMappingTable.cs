@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 using SolsaVel.Common.Utility.Extension;
 
-namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
+namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
 {
     public static class DdfMappingTable
     {
@@ -86,6 +86,11 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
                     throw new ArgumentException("Unknown DeviceType");
             }
         }
+
+        /// <summary>
+        /// The series of a CPU by its code, which is the device type code of its series.
+        /// </summary>
+        public static DeviceType GetDeviceTypeByCpuCode(string cpuCode) => GetRemoteDeviceTypeByDeviceTypeCode(cpuCode);
 
         public static DeviceType GetRemoteDeviceTypeByDeviceTypeCode(string deviceTypeCode)
         {
@@ -351,10 +356,10 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
 
         public AddressInfo Max { get; }
 
-        public AddressInterval(AddressInfo min, AddressInfo max)
+        public AddressInterval(AddressInfo from, AddressInfo to)
         {
-            Min = min;
-            Max = max;
+            Min = from;
+            Max = to;
         }
     }
 
@@ -370,10 +375,10 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
         public uint Min { get; }
 
 
-        public Quantity(uint min, uint max)
+        public Quantity(uint minQuantity, uint maxQuantity)
         {
-            Min = min;
-            Max = max;
+            Min = minQuantity;
+            Max = maxQuantity;
         }
     }
 
@@ -435,7 +440,7 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
 
         public string GetRegisterType(bool hasDescription = true) => hasDescription ? this.RegisterInfo.Type.GetDisplayName() : RegisterInfo.RegisterNameAbbr;
 
-        public string GetShowAddress() => this.RegisterInfo.GetDeviceAddressDescription(Value.Integer, Value.Decimal, DisplayType.Integer);
+        public string GetShowAddress() => this.RegisterInfo.GetDeviceAddressDescription(Value.Integer, Value.Decimal, 0);
     }
 
 
@@ -524,7 +529,7 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
 
             switch (rowType)
             {
-                case DataExchangeInfoRowTypeOptions.ReadInfo:
+                case DataExchangeInfoRowTypeOptions.Read:
                     //ReadType
 
                     if (useSyncRWNotSupportAnd && (registerClass == RegisterClass.Coil && isSyncReadWrite))

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
 
-namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
+namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
 {
     /// <summary>
     /// Protocol Registers Definition for DVP-Multi-Motion Controller Series (MC Series)

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
 
-namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
+namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
 {
     /// <summary>
     /// Protocol Registers Definition for standard DVP series
@@ -178,7 +178,7 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
             // 0x9000–0xA70F, or 0x1710 (5904) words, numbered 0x1000–0x270F. Adding the first 4096
             // words gives 10000 D words (0x0000–0x270F). X, Y and M are identical to the
             // EH3/SV2/SE table, so a change to those areas has to be made in both dictionaries.
-            Info_DVP_ES2_EX2_SA2_SX2 = new DeviceRegistersInfoDvpSeries(DeviceType.DVP_ES2_EX2_SA2_SX2,
+            Info_DVP_ES2_EX2_SA2_SX2 = new DeviceRegistersInfoDvpSeries(DeviceType.DVP_ES2_EX2,
                                                                         registersInfo_DVP_ES2_EX2_SA2_SX2);
 
             // Registers: DVP_ES3
@@ -396,7 +396,7 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
                 }
             };
 
-            // The ES3 table is stored under DeviceType.DVP_ES3_EX3_SA3_SX3, although the property
+            // The ES3 table is stored under DeviceType.DVP_ES3_Series, although the property
             // is named Info_DVP_ES3_Series. In this table the bit areas allow 0x0100 (256) per
             // transfer and most word areas allow 0x0064 (100). C_Register allows 256, and
             // HC_Register allows 0x0032 (50). SM, SR, HC_Coil, HC_Register and E are marked
@@ -406,7 +406,7 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
             // 0xE000–0xE1FF (512), C at 0xF000–0xF1FF and HC at 0xFC00–0xFCFF (256). M_Coil and
             // D_Register both start at 0x0000, with D covering 0x752F + 1 = 30000 words. X and Y
             // keep the octal representation but move to 0x6000 and 0xA000.
-            Info_DVP_ES3_Series = new DeviceRegistersInfoDvpSeries(DeviceType.DVP_ES3_EX3_SA3_SX3,
+            Info_DVP_ES3_Series = new DeviceRegistersInfoDvpSeries(DeviceType.DVP_ES3_Series,
                                                                    registersInfos_DVP_ES3);
         }
 
@@ -425,13 +425,13 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
         public static DeviceRegistersInfoDvpSeries Info_DVP_EH3_SV2_SE { get; }
 
         /// <summary>
-        /// Shared map for DeviceType.DVP_ES2_EX2_SA2_SX2, which has 10000 D words. It is set only
+        /// Shared map for DeviceType.DVP_ES2_EX2, which has 10000 D words. It is set only
         /// by the static constructor.
         /// </summary>
         public static DeviceRegistersInfoDvpSeries Info_DVP_ES2_EX2_SA2_SX2 { get; }
 
         /// <summary>
-        /// Shared map for DeviceType.DVP_ES3_EX3_SA3_SX3, even though the name mentions only ES3.
+        /// Shared map for DeviceType.DVP_ES3_Series, even though the name mentions only ES3.
         /// It is set only by the static constructor.
         /// </summary>
         public static DeviceRegistersInfoDvpSeries Info_DVP_ES3_Series { get; }

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
-namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
+namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
 {
     /// <summary>
     /// Register table for a Modbus device. Each register type is paired with its address format,
@@ -31,7 +31,7 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
             };
             // Built once in the static constructor and shared through Info_Standard_ModbusTCP, so
             // every caller sees the same table.
-            Info_Standard_ModbusTCP = new DeviceRegistersInfoModbus(DeviceType.Modbus, registers);
+            Info_Standard_ModbusTCP = new DeviceRegistersInfoModbus(DeviceType.Standard_ModbusTCP, registers);
         }
 
         public DeviceRegistersInfoModbus(DeviceType deviceType, IReadOnlyDictionary<RegisterType, RegisterInfo> registersInfo) : base(deviceType, registersInfo)

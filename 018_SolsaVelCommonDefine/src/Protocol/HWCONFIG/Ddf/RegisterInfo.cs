@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
-namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
+namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
 {
     /// <summary>
     /// Describes one register type: its class, unit, how many can be exchanged, whether the master
@@ -12,19 +12,19 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
     /// </summary>
     public class RegisterInfo
     {
-        public RegisterInfo(RegisterType type, RegisterClass registerClass, DataType dataType, DataUnit unit, Quantity quantity, bool canBeReadFromMaster, bool canBeWrittenByMaster, IReadOnlyList<AddressInterval> intervals)
+        public RegisterInfo(RegisterType type, RegisterClass regClass, DataType dataType, DataUnit unit, Quantity dataExchangeQuantity, bool isReadable, bool isWritable, IReadOnlyList<AddressInterval> addressIntervals)
         { 
             Type = type;
-            ExchangeQuantity = quantity;
-            RegisterClass = registerClass;
+            ExchangeQuantity = dataExchangeQuantity;
+            RegisterClass = regClass;
             DataType = dataType;
             _unit = unit;
-            CanBeReadFromMaster = canBeReadFromMaster;
-            CanBeWrittenByMaster = canBeWrittenByMaster;
-            Intervals = intervals;
+            CanBeReadFromMaster = isReadable;
+            CanBeWrittenByMaster = isWritable;
+            Intervals = addressIntervals;
             // Decimal (bit) addresses are supported only when the last interval's maximum has a
             // nonzero decimal part. If intervals is empty, Last() throws.
-            SupportsDecimalNumber = intervals.Last().Max.Decimal > 0 ? true : false;
+            SupportsDecimalNumber = addressIntervals.Last().Max.Decimal > 0 ? true : false;
             var separatorIndex = Type.GetDisplayName().IndexOf(" ");
             // The abbreviation is the display name up to its first space. For example, "X (Input)"
             // gives "X". A name with no space, or one that starts with a space, is used whole.

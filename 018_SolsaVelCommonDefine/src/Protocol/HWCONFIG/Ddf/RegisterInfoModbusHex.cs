@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
-namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
+namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
 {
     /// <summary>
     /// Modbus register types whose addresses are shown in uppercase hex with no abbreviation.

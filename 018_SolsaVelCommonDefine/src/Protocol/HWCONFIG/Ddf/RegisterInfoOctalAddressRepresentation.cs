@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 
-namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
+namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
 {
     /// <summary>
     /// Register types whose addresses are shown in octal. It keeps the abbreviation that the base
@@ -11,7 +11,7 @@ namespace SolsaVel.Common.Define.Protocol.HWCONFIG.Ddf
     /// </summary>
     public sealed class RegisterInfoOctalAddressRepresentation : RegisterInfo
     {
-        public RegisterInfoOctalAddressRepresentation(RegisterType type, RegisterClass registerClass, DataType dataType, DataUnit unit, Quantity quantity, bool canBeReadFromMaster, bool canBeWrittenByMaster, IReadOnlyList<AddressInterval> intervals) : base(type, registerClass, dataType, unit, quantity, canBeReadFromMaster, canBeWrittenByMaster, intervals)
+        public RegisterInfoOctalAddressRepresentation(RegisterType type, RegisterClass regClass, DataType dataType, DataUnit unit, Quantity dataExchangeQuantity, bool isReadable, bool isWritable, IReadOnlyList<AddressInterval> addressIntervals) : base(type, regClass, dataType, unit, dataExchangeQuantity, isReadable, isWritable, addressIntervals)
         {
 
         }

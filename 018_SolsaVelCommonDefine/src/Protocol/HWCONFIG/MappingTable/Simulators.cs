@@ -1,5 +1,5 @@
-namespace SolsaVel.Common.Define.Protocol.HWCONFIG.MappingTable {
-  using SolsaVel.Common.Define.Enum;
+namespace SolsaVel.Define.Protocol.HWCONFIG.MappingTable {
+  using SolsaVel.Define.Enum;
   using System;
 
   public static class Simulators {

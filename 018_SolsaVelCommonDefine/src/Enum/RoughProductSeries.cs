@@ -1,0 +1,30 @@
+using static SolsaVel.Common.Utility.Extension.EnumExtension;
+
+namespace SolsaVel.Define.Enum
+{
+    /// <summary>
+    /// The product series of a DDF file (its ProdSeries), told apart by the series token in it.
+    /// The keyword is the text stored in the description database.
+    /// </summary>
+    public enum RoughProductSeries
+    {
+        [PrimaryKeyword("NONE")]
+        NONE = 0,
+        [PrimaryKeyword("AS")]
+        AS,
+        [PrimaryKeyword("AH")]
+        AH,
+        [PrimaryKeyword("IFD")]
+        IFD,
+        [PrimaryKeyword("DVP")]
+        DVP,
+        [PrimaryKeyword("MCS-MK")]
+        MCS_MK,
+        [PrimaryKeyword("MCS-QUAMEVIK")]
+        MCS_QUAMEVIK,
+        [PrimaryKeyword("Adapter")]
+        Adapter,
+        [PrimaryKeyword("Unknown")]
+        Unknown
+    }
+}

@@ -1,0 +1,21 @@
+namespace SolsaVel.ProjectFile.V0008
+{
+    /// <summary>
+    /// An EtherCAT state transition, named by the first letters of its states (I = Init, P = PreOP,
+    /// S = SafeOP, O = OP, B = Bootstrap) as in the ESI file.
+    /// </summary>
+    public enum Transition
+    {
+        IP,
+        PI,
+        PS,
+        SP,
+        SO,
+        OS,
+        SI,
+        OP,
+        OI,
+        IB,
+        BI
+    }
+}
