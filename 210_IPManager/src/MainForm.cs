@@ -66,7 +66,7 @@ namespace IPManager
             string[] cl = Environment.GetCommandLineArgs();
             try
             {
-                language = cl[1];
+                language = cl[1].Split(',')[0].Replace("Lang=", "");
             }
             catch (Exception)
             {
@@ -607,7 +607,7 @@ namespace IPManager
                         {
                             while (!fileStream.EndOfStream)
                             {
-                                Delta.IO.Csv csv = new Delta.IO.Csv();
+                                Obledex.IO.Csv csv = new Obledex.IO.Csv();
                                 csv.getline(fileStream.ReadLine());
 
                                 if (!checkMAC(csv.getfield(0)))
@@ -950,7 +950,7 @@ namespace IPManager
                 if (File.Exists(path + "\\IPManager.ini"))
                     File.Delete(path + "\\IPManager.ini");
 
-                Delta.IO.Ini mIni = new Delta.IO.Ini(path +  "\\IPManager.ini");
+                Obledex.IO.Ini mIni = new Obledex.IO.Ini(path +  "\\IPManager.ini");
 
                 mIni.Write("Vendor", "SubMask", submask);
                 mIni.Write("Vendor", "Gateway", gateway);
@@ -973,7 +973,7 @@ namespace IPManager
         /// for three rows. It stays null when no row is written. Rows whose columns are all blank
         /// are skipped and do not advance the counter.
         /// </summary>
-        private void WriteMappingList(Delta.IO.Ini ini)
+        private void WriteMappingList(Obledex.IO.Ini ini)
         {
             string mapListStr = null;
             int cnt = 0;
@@ -1010,7 +1010,7 @@ namespace IPManager
                 if (!File.Exists(path + "\\IPManager.ini"))
                     return;
 
-                Delta.IO.Ini mIni = new Delta.IO.Ini(path + "\\IPManager.ini");               
+                Obledex.IO.Ini mIni = new Obledex.IO.Ini(path + "\\IPManager.ini");               
 
                 if(check(mIni.ReadString("Vendor", "SubMask", "", 1024)))
                     submask = mIni.ReadString("Vendor", "SubMask", "", 1024);
@@ -1052,7 +1052,7 @@ namespace IPManager
         /// into "0", "1", "2" and a trailing empty entry, which is skipped. Inserting 2, then 1,
         /// then 0 at index 0 leaves the rows as 0, 1, 2.
         /// </summary>
-        private void ReadMappingList(Delta.IO.Ini ini)
+        private void ReadMappingList(Obledex.IO.Ini ini)
         {
             string[] mapList = ini.ReadString("MappingList", "Mapping", "", 1024).Split(','); ;
 

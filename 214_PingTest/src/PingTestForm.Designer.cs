@@ -36,6 +36,7 @@ namespace PingTest {
       this.columnHeader2 = new System.Windows.Forms.ColumnHeader();
       this.columnHeader3 = new System.Windows.Forms.ColumnHeader();
       this.bt_AddNewIp = new System.Windows.Forms.Button();
+      this.bt_Clear = new System.Windows.Forms.Button();
       this.cB_HideDeadHosts = new System.Windows.Forms.CheckBox();
       this.bt_StartScanning = new System.Windows.Forms.Button();
       this.lb_To = new System.Windows.Forms.Label();
@@ -78,6 +79,14 @@ namespace PingTest {
       resources.ApplyResources(this.bt_AddNewIp, "bt_AddNewIp");
       this.bt_AddNewIp.Name = "bt_AddNewIp";
       this.bt_AddNewIp.UseVisualStyleBackColor = true;
+      this.bt_AddNewIp.Click += new System.EventHandler(this.bt_AddNewIp_Click);
+      // 
+      // bt_Clear
+      // 
+      resources.ApplyResources(this.bt_Clear, "bt_Clear");
+      this.bt_Clear.Name = "bt_Clear";
+      this.bt_Clear.UseVisualStyleBackColor = true;
+      this.bt_Clear.Click += new System.EventHandler(this.bt_Clear_Click);
       // 
       // cB_HideDeadHosts
       // 
@@ -163,6 +172,7 @@ namespace PingTest {
       this.Controls.Add(this.lb_To);
       this.Controls.Add(this.lb_From);
       this.Controls.Add(this.bt_AddNewIp);
+      this.Controls.Add(this.bt_Clear);
       this.Controls.Add(this.cB_HideDeadHosts);
       this.Controls.Add(this.listView1);
       this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
@@ -183,6 +193,7 @@ namespace PingTest {
     private Label lb_To;
     private Label lb_From;
     private Button bt_AddNewIp;
+    private Button bt_Clear;
     private CheckBox cB_HideDeadHosts;
     private IPAddressControl ipEdit_To;
     private IPAddressControl ipEdit_From;

@@ -122,6 +122,9 @@ namespace PingTest {
     /// </summary>
     private void showIpAddress() {
       string[] strTemp = networkInterface.ToString().Split('.');
+      // An adapter without an IPv4 address leaves no range to suggest.
+      if (strTemp.Length != 4)
+        return;
 
       this.ipEdit_From.Text = strTemp[0] + "." + strTemp[1] + "." + strTemp[2] + "." + "1";
       this.ipEdit_To.Text = strTemp[0] + "." + strTemp[1] + "." + strTemp[2] + "." + "254";
@@ -156,6 +159,11 @@ namespace PingTest {
       uint fromIPAddress = BitConverter.ToUInt32(IPAddress.Parse(this.ipEdit_From.Text).GetAddressBytes().Reverse().ToArray(), 0);
 
       uint toIPAddress = BitConverter.ToUInt32(IPAddress.Parse(this.ipEdit_To.Text).GetAddressBytes().Reverse().ToArray(), 0);
+      // A range that ends before it starts holds no address to scan.
+      if (toIPAddress < fromIPAddress) {
+        setElementEnable(true);
+        return;
+      }
 
       uint totalPrintIPAddress = 0;
       totalPrintIPAddress = toIPAddress - fromIPAddress;
@@ -580,6 +588,8 @@ namespace PingTest {
         string ipAddress = addNewIpForm.AddIPAddress();
         List<string> pingIPAddressList = new List<string>();
         pingIPAddressList.Add(ipAddress);
+        // A stop of an earlier scan must not cancel this ping.
+        this.cts = new CancellationTokenSource();
         // This pings on the UI thread and resets totalIpNumber to 1 for the single address.
         PingIPAddress(pingIPAddressList);
       }

@@ -5,9 +5,31 @@ namespace DevExpress.LookAndFeel
 {
     public class UserLookAndFeel : IDisposable
     {
+        string skinName = "DevExpress Style";
+
+        public UserLookAndFeel() { }
+
+        public UserLookAndFeel(object ownerControl)
+        {
+            OwnerControl = ownerControl;
+        }
+
         public static UserLookAndFeel Default { get; } = new UserLookAndFeel();
 
+        public object OwnerControl { get; }
+        public bool UseDefaultLookAndFeel { get; set; } = true;
+        public bool UseWindowsXPTheme { get; set; }
+
+        /// <summary>The skin's name; a change is told through StyleChanged.</summary>
+        public string SkinName
+        {
+            get { return skinName; }
+            set { if (skinName == value) return; skinName = value; OnStyleChanged(); }
+        }
+
         public event EventHandler StyleChanged;
+
+        internal void RaiseStyleChanged() => OnStyleChanged();
 
         protected virtual void OnStyleChanged()
         {

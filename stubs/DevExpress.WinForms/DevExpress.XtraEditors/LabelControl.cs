@@ -7,6 +7,7 @@ namespace DevExpress.XtraEditors
     public class LabelControl : Label
     {
         LabelAutoSizeMode autoSizeMode;
+        DevExpress.XtraEditors.Controls.BorderStyles borderStyle;
 
         public LabelControl()
         {
@@ -35,5 +36,16 @@ namespace DevExpress.XtraEditors
             }
         }
         public object StyleController { get; set; }
+
+        public new DevExpress.XtraEditors.Controls.BorderStyles BorderStyle
+        {
+            get { return borderStyle; }
+            set
+            {
+                borderStyle = value;
+                base.BorderStyle = value == DevExpress.XtraEditors.Controls.BorderStyles.NoBorder || value == DevExpress.XtraEditors.Controls.BorderStyles.Default
+                    ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle;
+            }
+        }
     }
 }

@@ -126,6 +126,7 @@ namespace DevExpress.XtraTreeList
         public event GetCustomNodeCellStyleEventHandler NodeCellStyle;
         public event GetCustomNodeCellEditEventHandler CustomNodeCellEdit;
         public event PopupMenuShowingEventHandler PopupMenuShowing;
+        public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
         public event CustomDrawNodeCellEventHandler CustomDrawNodeCell;
         public event CustomDrawNodeButtonEventHandler CustomDrawNodeButton;
         public event CustomDrawNodeIndicatorEventHandler CustomDrawNodeIndicator;
@@ -395,7 +396,11 @@ namespace DevExpress.XtraTreeList
             object value = node.GetValue(column);
             string text = Convert.ToString(value) ?? string.Empty;
             var textEdit = column.ColumnEdit as DevExpress.XtraEditors.Repository.RepositoryItemTextEdit;
-            return textEdit == null ? text : textEdit.GetDisplayText(value, text);
+            if (textEdit != null) text = textEdit.GetDisplayText(value, text);
+            if (CustomColumnDisplayText == null) return text;
+            var e = new CustomColumnDisplayTextEventArgs(node, column, value, text);
+            CustomColumnDisplayText(this, e);
+            return e.DisplayText;
         }
         #endregion
 

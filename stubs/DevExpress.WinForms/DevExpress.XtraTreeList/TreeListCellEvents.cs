@@ -53,4 +53,20 @@ namespace DevExpress.XtraTreeList
     }
 
     public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
+
+    public class CustomColumnDisplayTextEventArgs : NodeEventArgs
+    {
+        public CustomColumnDisplayTextEventArgs(TreeListNode node, TreeListColumn column, object value, string displayText) : base(node)
+        {
+            Column = column;
+            Value = value;
+            DisplayText = displayText;
+        }
+
+        public TreeListColumn Column { get; }
+        public object Value { get; }
+        public string DisplayText { get; set; }
+    }
+
+    public delegate void CustomColumnDisplayTextEventHandler(object sender, CustomColumnDisplayTextEventArgs e);
 }

@@ -1,0 +1,30 @@
+// Stand-in for DevExpress XtraEditors.Repository: the settings and the choices of a radio group.
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.Reflection;
+using DevExpress.XtraEditors.Controls;
+
+namespace DevExpress.XtraEditors.Repository
+{
+    public class RepositoryItemRadioGroup : RepositoryItem
+    {
+        public RepositoryItemRadioGroup()
+        {
+            Items.Changed += (s, e) => OnPropertiesChanged();
+        }
+
+        public RadioGroupItemCollection Items { get; } = new RadioGroupItemCollection();
+        public BorderStyles BorderStyle { get; set; }
+
+        /// <summary>Adds one choice per value of the enum, captioned by its Display name where it has one.</summary>
+        public void AddEnum<TEnum>()
+        {
+            foreach (object value in Enum.GetValues(typeof(TEnum)))
+            {
+                FieldInfo field = typeof(TEnum).GetField(value.ToString());
+                string caption = field?.GetCustomAttribute<DisplayAttribute>()?.GetName() ?? value.ToString();
+                Items.Add(new RadioGroupItem(value, caption));
+            }
+        }
+    }
+}
