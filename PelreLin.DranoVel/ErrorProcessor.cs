@@ -8,6 +8,11 @@ namespace PelreLin.DranoVel
     /// </summary>
     public static class ErrorProcessor
     {
+        /// <summary>
+        /// Lets communication managers record their traffic as well.
+        /// </summary>
+        public static bool IsEnableDebugMode { get; set; }
+
         public static void Record(Exception exception)
         {
             LogService.Error(exception.Message, exception);
@@ -16,6 +21,11 @@ namespace PelreLin.DranoVel
         public static void Record(string message)
         {
             LogService.Error(message);
+        }
+
+        public static void Record(string message, byte[] data)
+        {
+            LogService.Error(message + " " + BitConverter.ToString(data ?? new byte[0]));
         }
     }
 }

@@ -8,6 +8,12 @@ namespace PelreLin.DranoVel.Programming.Utility
         PUBLIC,
         PRIVATE,
         PROTECTED,
-        INTERNAL
+        INTERNAL,
+        Public = PUBLIC,
+        Private = PRIVATE,
+        Protected = PROTECTED,
+        Internal = INTERNAL,
+        Global,
+        Local
     }
 }

@@ -64,7 +64,7 @@ namespace PelreLin.DranoVel.Programming.Utility
 
             RegexOptions regExOptions = RegexOptions.None;
             // An upward search scans right to left unless ForceLeftToRight is set.
-            if (info.SearchDirection == SearchDirection.DirectionUp && !ForceLeftToRight)
+            if (info.SearchDirection == SearchDirection.Up && !ForceLeftToRight)
             {
                 regExOptions |= RegexOptions.RightToLeft;
             }
@@ -123,7 +123,7 @@ namespace PelreLin.DranoVel.Programming.Utility
             Regex srcCompareText = null;
 
             RegexOptions regExOptions = RegexOptions.None;
-            if (info.SearchDirection == SearchDirection.DirectionUp && !ForceLeftToRight)
+            if (info.SearchDirection == SearchDirection.Up && !ForceLeftToRight)
             {
                 regExOptions |= RegexOptions.RightToLeft;
             }

@@ -411,7 +411,7 @@ namespace PelreLin.DranoVel.Tag
             }
 
             string devicePrefix = info.CurrentDevice + " " + this.Name;
-            ProgrammingViewManagerType type = ProgrammingViewManagerType.DataType;
+            ProgrammingViewManagerType type = ProgrammingViewManagerType.DUT;
 
             Regex searchStringRegex = StringMatch.GetRegEx(info, true);
             string stString = this.codeSection;
@@ -442,7 +442,7 @@ namespace PelreLin.DranoVel.Tag
                             // The absolute offset into the code section is the start of the
                             // current line plus the match index within that line.
                             int offset = startIndex + match.Index;
-                            var position = Position.Code;
+                            var position = Position.Program;
                             // Line numbers are 1-based, counting from the first line of the code
                             // section.
                             var dutLine = lineNumber;
@@ -454,7 +454,7 @@ namespace PelreLin.DranoVel.Tag
                             };
                             // Each result is labelled as device, DUT name, line word and line
                             // number. It shows the trimmed line as its preview.
-                            ProgrammingFindResultInfo result = new ProgrammingFindResultInfo(string.Format("{0} {1} ({2}) ", devicePrefix, stringLine, lineNumber), lineString.Trim(), null)
+                            ProgrammingFindResultInfo result = new ProgrammingFindResultInfo(string.Format("{0} {1} ({2}) ", devicePrefix, stringLine, lineNumber), lineString.Trim(), null, null)
                             {
                                 ProgrammingViewManagerType = type,
                                 ProgramLocation = location,
@@ -505,7 +505,7 @@ namespace PelreLin.DranoVel.Tag
 
             string text = this.CodeSection;
             string devicePrefix = info.CurrentDevice + " " + this.Name;
-            ProgrammingViewManagerType type = ProgrammingViewManagerType.DataType;
+            ProgrammingViewManagerType type = ProgrammingViewManagerType.DUT;
 
             int startIndex = 0;
 
@@ -526,7 +526,7 @@ namespace PelreLin.DranoVel.Tag
                         foreach (Match match in replaceStringRegex.Matches(lineString))
                         {
                             int offset = startIndex + match.Index;
-                            var position = Position.Code;
+                            var position = Position.Program;
                             var dutLine = lineNumber;
                             ProgramLocation location = new ProgramLocation(dutName, stFilePath, dutLine, stFileId)
                             {
@@ -534,7 +534,7 @@ namespace PelreLin.DranoVel.Tag
                                 TextOffset = offset,
                                 TextLength = match.Length
                             };
-                            ProgrammingFindResultInfo result = new ProgrammingFindResultInfo(string.Format("{0} {1} ({2}) ", devicePrefix, stringLine, lineNumber), lineString.Trim(), null)
+                            ProgrammingFindResultInfo result = new ProgrammingFindResultInfo(string.Format("{0} {1} ({2}) ", devicePrefix, stringLine, lineNumber), lineString.Trim(), null, null)
                             {
                                 ProgrammingViewManagerType = type,
                                 ProgramLocation = location,

@@ -27,6 +27,11 @@ namespace SolsaVel.Common.Utility.Extension
             return ushort.Parse(TrimHexPrefix(value), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
         }
 
+        public static uint ConvertHexStringToUInt32(this string value)
+        {
+            return uint.Parse(TrimHexPrefix(value), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+        }
+
         /// <summary>
         /// Two hex digits a byte, in string order.
         /// </summary>

@@ -79,5 +79,23 @@ namespace SolsaVel.Common.Utility.Extension
         {
             return (T)System.Enum.Parse(typeof(T), value.Trim(), true);
         }
+
+        /// <summary>
+        /// The member with this number (an undefined number gives the number itself).
+        /// </summary>
+        public static T ChangeToEnum<T>(this ushort value) where T : struct
+        {
+            return (T)System.Enum.ToObject(typeof(T), value);
+        }
+
+        /// <summary>
+        /// The member whose PrimaryKeyword is the last four hex digits of the product code (e.g.
+        /// "0001000000000401" or "0x0401" -> "0401"); an unknown code throws ArgumentException.
+        /// </summary>
+        public static T GetEnumValueFromProductCode<T>(this string productCode) where T : struct
+        {
+            var code = productCode.Trim();
+            return code.Substring(Math.Max(0, code.Length - 4)).ToUpperInvariant().GetEnumValueFromPrimaryKeyword<T>();
+        }
     }
 }

@@ -59,6 +59,19 @@ namespace SolsaVel.Common.Utility.Extension
             return BitConverter.Int64BitsToDouble((long)Convert.ToUInt64(hex.Trim(), 16));
         }
 
+        /// <summary>
+        /// The hex string of the IEEE 754 bit pattern, e.g. 1f gives "3F800000".
+        /// </summary>
+        public static string ToIEEE754HexString(this float value)
+        {
+            return BitConverter.ToUInt32(BitConverter.GetBytes(value), 0).ToString("X8");
+        }
+
+        public static string ToIEEE754HexString(this double value)
+        {
+            return BitConverter.DoubleToInt64Bits(value).ToString("X16");
+        }
+
         public static bool HasItem<T>(this IEnumerable<T> items)
         {
             return items != null && items.Any();
@@ -90,6 +103,14 @@ namespace SolsaVel.Common.Utility.Extension
                 text.Append((char)Convert.ToByte(hex.Substring(i, 2), 16));
             }
             return text.ToString();
+        }
+
+        /// <summary>
+        /// Six pairs of hex digits joined by ':' or '-', e.g. "00:18:23:0A:BC:01".
+        /// </summary>
+        public static bool IsValidMacAddress(this string text)
+        {
+            return text != null && System.Text.RegularExpressions.Regex.IsMatch(text, "^[0-9A-Fa-f]{2}([:-][0-9A-Fa-f]{2}){5}$");
         }
 
         /// <summary>

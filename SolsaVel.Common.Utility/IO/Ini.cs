@@ -36,7 +36,7 @@ namespace SolsaVel.Common.Utility.IO
         /// <summary>
         /// Reads the file (the own one when fileName is null); false when it does not exist.
         /// </summary>
-        public bool LoadFile(string fileName)
+        public bool LoadFile(string fileName = null)
         {
             var path = fileName ?? FileName;
             if (path == null || !File.Exists(path))
@@ -83,6 +83,15 @@ namespace SolsaVel.Common.Utility.IO
             {
                 Directory.CreateDirectory(directory);
             }
+            File.WriteAllText(path, GetFullText(), Encoding.UTF8);
+            return true;
+        }
+
+        /// <summary>
+        /// All sections as the text of an INI file.
+        /// </summary>
+        public string GetFullText()
+        {
             var text = new StringBuilder();
             foreach (var section in _sections)
             {
@@ -93,8 +102,7 @@ namespace SolsaVel.Common.Utility.IO
                 }
                 text.AppendLine();
             }
-            File.WriteAllText(path, text.ToString(), Encoding.UTF8);
-            return true;
+            return text.ToString();
         }
 
         public string[] GetAllSectionNames() => _sections.Select(x => x.Key).ToArray();

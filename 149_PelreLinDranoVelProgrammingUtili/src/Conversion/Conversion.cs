@@ -1947,7 +1947,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Conversion
                 value = value.Substring(3);
                 // The digit limit given to the check is the numeric value of the size enum times
                 // four.
-                if (NumericPattern.IsValidDecimal(value, Convert.ToInt32(size) * 4))
+                if (NumericPattern.IsValidDecimal(value, Convert.ToInt32(size) * 4, false))
                 {
                     // A "10#" literal is always parsed as unsigned, so a minus sign fails here
                     // regardless of oldFormat.

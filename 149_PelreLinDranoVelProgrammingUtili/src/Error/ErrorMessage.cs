@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Core.Services;
 using PelreLin.DranoVel.Handler;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Globalization;

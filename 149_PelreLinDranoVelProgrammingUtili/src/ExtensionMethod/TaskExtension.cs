@@ -43,7 +43,7 @@ namespace PelreLin.DranoVel.Programming.Utility.ExtensionMethod
         /// <param name="thread">The thead.</param>
         /// <param name="tcs">The TaskCompletionSource.</param>
         /// <returns>The task.</returns>
-        public static Task CreateTask(Thread thread, TaskCompletionSource<object> tcs)
+        public static Task CreateTask(this Thread thread, TaskCompletionSource<object> tcs)
         {
             return TaskEx.Run(thread, tcs);
         }

@@ -5,9 +5,10 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 using Caliburn.Micro;
-using PelreLin.DranoVel.Interface;
-using PelreLin.DranoVel.RegInfo;
 using PelreLin.DranoVel.Security.Zip;
+using PelreLin.DIAStudio.Interface;
+using PelreLin.DIAStudio.RegInfo;
+using Ionic.Zip;
 
 namespace PelreLin.DranoVel.Programming.Utility.Function
 {

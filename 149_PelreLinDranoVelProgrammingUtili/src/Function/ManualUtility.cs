@@ -1,7 +1,7 @@
 namespace PelreLin.DranoVel.Programming.Utility.Function
 {
-    using PelreLin.DranoVel.Resources;
     using System.Globalization;
+    using PelreLin.DranoVel.Resources;
 
     /// <summary>
     /// The static manul utility.

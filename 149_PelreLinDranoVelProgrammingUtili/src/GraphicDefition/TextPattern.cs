@@ -3,8 +3,8 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Media;
-using PelreLin.DranoVel.Framework.CoreControl;
 using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Programming.Model;
 
 namespace PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 

@@ -9,7 +9,6 @@ using Caliburn.Micro;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.UIFramework.XMLDocument;
 
 namespace PelreLin.DranoVel.Programming.Utility.Option
 {

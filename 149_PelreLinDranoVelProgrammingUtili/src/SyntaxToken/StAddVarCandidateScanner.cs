@@ -90,7 +90,7 @@ namespace PelreLin.DranoVel.Programming.Utility.SyntaxToken
         /// <param name="context">包含程式碼資訊。</param>
         public override void EnterFuncBlockStatement([NotNull] StParser.FuncBlockStatementContext context)
         {
-            StParser.IdentifierContext currentIdentifier = context.identifier();
+            StParser.IdentifierContext[] currentIdentifier = context.identifier();
             IToken start = context.Start;
 
             // Only the first token of the statement is recorded; its text is taken as it stands.

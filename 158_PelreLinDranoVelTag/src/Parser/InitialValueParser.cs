@@ -728,7 +728,7 @@ namespace PelreLin.DranoVel.Tag.Parser
                                 //gets the value (eg: "arXScaleRobot_1" (String23(BaseInitialValue) value is arXScaleRobot_1 (stringvalue)
                                 string value = assignmentSplit.ElementAtOrDefault(1);
                                 //checks if the variable name is valid or its an empty string
-                                if (!varName.IsValidVarNameCheck() || string.IsNullOrEmpty(value))
+                                if (!Helper.ValidationNameHelper.IsValidVarNameCheck(varName) || string.IsNullOrEmpty(value))
                                 {
                                     structValue = null;
                                     return false;

@@ -182,7 +182,7 @@ namespace PelreLin.DranoVel.Tag.Parser
             }
             // Non-empty names must pass tag-name validation; an empty string falls through and
             // becomes a derived type.
-            if(typeString != string.Empty && !string.IsNullOrWhiteSpace(ValidationNameHelper.GetNameError(typeString, ActivityType.TAG)))
+            if(typeString != string.Empty && !string.IsNullOrWhiteSpace(ValidationNameHelper.GetNameError(typeString)))
             {
                 baseType = null;
                 return false;

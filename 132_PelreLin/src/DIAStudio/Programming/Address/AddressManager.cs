@@ -52,6 +52,8 @@ namespace PelreLin.DIAStudio.Programming.Address
         /// <summary>
         /// XD實作為指標(DDDDP或XDDDDP)會佔雙字，等同XD實作為LWORD
         /// </summary>
-        XD = 6
+        XD = 6,
+        None = 7,
+        RBIT = 8
     }
 }

@@ -1,5 +1,4 @@
-using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Core.Log;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Usage;
 using System;
 using System.Collections.Generic;

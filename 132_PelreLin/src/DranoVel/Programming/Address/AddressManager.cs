@@ -1,14 +1,13 @@
+using PelreLin.DranoVel.Utility;
+using PelreLin.DIAStudio.Programming.Address.Comment;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Core.Log;
 using PelreLin.DranoVel.Programming.Address.Comment;
 using PelreLin.DranoVel.Programming.Address.Option;
-using PelreLin.DranoVel.Programming.Address.Request;
 using PelreLin.DranoVel.Programming.Address.Usage;
-using PelreLin.DranoVel.Programming.Instance;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Utility;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -920,7 +919,7 @@ namespace PelreLin.DranoVel.Programming.Address
         {
             if (baseType is ElementaryType)
             {
-                if ((baseType as ElementaryType).DataType == ElementaryDataType.Bool)
+                if ((baseType as ElementaryType).DataType == ElementaryDataType.BOOL)
                 {
                     return true;
                 }

@@ -1,7 +1,5 @@
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Core;
-using PelreLin.DranoVel.Core.Log;
-using PelreLin.DranoVel.Programming.Address.Request;
-using PelreLin.DranoVel.Programming.Instance;
 using System;
 using System.Collections.Generic;
 using System.Linq;

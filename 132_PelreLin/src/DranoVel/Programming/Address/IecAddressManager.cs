@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
-using PelreLin.DranoVel.Programming.Utitlity.XML;
 using System.ComponentModel.Composition.Hosting;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Core;

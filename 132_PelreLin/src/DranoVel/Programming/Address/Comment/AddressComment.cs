@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Programming.Address.Comment;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

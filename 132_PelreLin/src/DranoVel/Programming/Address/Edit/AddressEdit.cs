@@ -1,3 +1,5 @@
+using PelreLin.DIAStudio.Programming.Address.Edit;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -8,7 +10,6 @@ using System.Windows;
 using PelreLin.DranoVel.Undo;
 using PelreLin.DranoVel.Undo.UndoableAction;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.Interface;
 
 namespace PelreLin.DranoVel.Programming.Address.Edit
 {
@@ -223,7 +224,7 @@ namespace PelreLin.DranoVel.Programming.Address.Edit
                 Conversion.TrySingedDecimalToByteArray(this.NextEdit.ActualValue, currentBitSizeEnum, out secondPartBytes);
 
                 String OutVal;
-                Conversion.TryByteArrayToSingedDecimal(new[] { firstPartBytes[0], firstPartBytes[1], secondPartBytes[0], secondPartBytes[1] }, BitSize.Bit_32, out OutVal);
+                Conversion.TryByteArrayToSingedDecimal(new[] { firstPartBytes[0], firstPartBytes[1], secondPartBytes[0], secondPartBytes[1] }, BitSize.Bit32, out OutVal);
 
                 return OutVal;
             }
@@ -238,7 +239,7 @@ namespace PelreLin.DranoVel.Programming.Address.Edit
                 Conversion.TrySingedDecimalToByteArray("0", currentBitSizeEnum, out secondPartBytes);
 
                 String OutVal;
-                Conversion.TryByteArrayToSingedDecimal(new[] { firstPartBytes[0], firstPartBytes[1], secondPartBytes[0], secondPartBytes[1] }, BitSize.Bit_32, out OutVal);
+                Conversion.TryByteArrayToSingedDecimal(new[] { firstPartBytes[0], firstPartBytes[1], secondPartBytes[0], secondPartBytes[1] }, BitSize.Bit32, out OutVal);
 
                 return OutVal;
             }
@@ -276,14 +277,14 @@ namespace PelreLin.DranoVel.Programming.Address.Edit
                     if (NextEdit != null)
                     {
                         System.Byte[] bytearray;
-                        if (Conversion.TrySingedDecimalToByteArray(editValue, BitSize.Bit_32, out bytearray))
+                        if (Conversion.TrySingedDecimalToByteArray(editValue, BitSize.Bit32, out bytearray))
                         {
                             var SecondPart = new[] { bytearray[2], bytearray[3] };
                             var FirstPart = new[] { bytearray[0], bytearray[1] };
                             String OutVal;
-                            Conversion.TryByteArrayToSingedDecimal(SecondPart, BitSize.Bit_16, out OutVal);
+                            Conversion.TryByteArrayToSingedDecimal(SecondPart, BitSize.Bit16, out OutVal);
                             NextEdit.ActualValue = OutVal;
-                            Conversion.TryByteArrayToSingedDecimal(FirstPart, BitSize.Bit_16, out this.actualValue);
+                            Conversion.TryByteArrayToSingedDecimal(FirstPart, BitSize.Bit16, out this.actualValue);
                             base.RaisePropertyChanged("EditValue");
                         }
                     }

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Programming.Address.Edit;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Undo;

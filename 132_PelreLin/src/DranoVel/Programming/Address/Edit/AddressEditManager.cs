@@ -1,4 +1,4 @@
-using PelreLin.DranoVel.Interface;
+using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.UIFramework;

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Programming.Address.OnLine;
 using System.Collections.Generic;
 namespace PelreLin.DranoVel.Programming.Address.OnLine
 {

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Programming.Address;
 using System;
 using System.Collections.Generic;
 

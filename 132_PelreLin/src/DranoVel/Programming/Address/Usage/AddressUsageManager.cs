@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Utility.Debug;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using System;

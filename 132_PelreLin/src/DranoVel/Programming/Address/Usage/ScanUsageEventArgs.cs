@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Core.Data;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using System;
 using System.Collections.Generic;

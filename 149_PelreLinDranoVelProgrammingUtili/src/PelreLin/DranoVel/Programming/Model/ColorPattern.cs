@@ -49,6 +49,7 @@ namespace PelreLin.DranoVel.Programming.Model
             EnabledText = new SolidColorBrush(Colors.Black);
             // DisabledText is DarkGreen, the same colour as ActiveCommentText, not grey.
             DisabledText = new SolidColorBrush(Colors.DarkGreen);
+            DefaultStroke = new SolidColorBrush(Colors.Black);
             EnabledStroke = new SolidColorBrush(Colors.Black);
 
             HitArrowStrock = new SolidColorBrush(Colors.Black);
@@ -117,6 +118,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
         public static SolidColorBrush EnabledText = new SolidColorBrush(Colors.Black);
         public static SolidColorBrush DisabledText = new SolidColorBrush(Colors.DarkGreen);
+        public static SolidColorBrush DefaultStroke = new SolidColorBrush(Colors.Black);
         public static SolidColorBrush EnabledStroke = new SolidColorBrush(Colors.Black);
 
         public static SolidColorBrush HitArrowStrock = new SolidColorBrush(Colors.Black);

@@ -1,4 +1,6 @@
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Simulation;
+using PelreLin.DranoVel.Tag.Type;
 
 namespace PelreLin.DIAStudio.Tag.Simulation
 {

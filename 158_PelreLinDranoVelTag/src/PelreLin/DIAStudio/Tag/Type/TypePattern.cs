@@ -1,4 +1,5 @@
 using PelreLin.DIAStudio.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Tag.Type;
 
 namespace PelreLin.DIAStudio.Tag.Type
 {
@@ -71,11 +72,11 @@ namespace PelreLin.DIAStudio.Tag.Type
 
         public static ElementaryType typePointer = new ElementaryType(ElementaryDataType.POINTER);
 
-        public static ElementaryType typeTPointer = new ElementaryType(ElementaryDataType.TPOINTER);
+        public static ElementaryType typeTPointer = new ElementaryType(ElementaryDataType.T_POINTER);
 
-        public static ElementaryType typeCPointer = new ElementaryType(ElementaryDataType.CPOINTER);
+        public static ElementaryType typeCPointer = new ElementaryType(ElementaryDataType.C_POINTER);
 
-        public static ElementaryType typeHCPointer = new ElementaryType(ElementaryDataType.HCPOINTER);
+        public static ElementaryType typeHCPointer = new ElementaryType(ElementaryDataType.HC_POINTER);
 
         /// <summary>
         /// Union types are kept as plain names rather than ElementaryType instances, so none of the
