@@ -74,6 +74,18 @@ namespace CAEX_ClassModel
 
         public MemberAttribute Unit => Attr("Unit");
 
+        /// <summary>The names from the outermost enclosing attribute down to this one, joined by '/'.</summary>
+        public string AttributePath
+        {
+            get
+            {
+                string path = Name.Value;
+                for (XmlElement parent = Node.ParentNode as XmlElement; parent != null && parent.Name == "Attribute"; parent = parent.ParentNode as XmlElement)
+                    path = parent.GetAttribute("Name") + "/" + path;
+                return path;
+            }
+        }
+
         /// <summary>The text of the Value child element.</summary>
         public string Value
         {

@@ -27,6 +27,17 @@ namespace CAEX_ClassModel
         {
             return new MemberElement<T>(Element, name);
         }
+
+        /// <summary>Model objects of the same XML node are the same object, however often a list is read.</summary>
+        public override bool Equals(object obj)
+        {
+            return obj is TypeBase other && other.Node == Node;
+        }
+
+        public override int GetHashCode()
+        {
+            return Node.GetHashCode();
+        }
     }
 
     /// <summary>An XML attribute of a model object; an absent attribute reads as null.</summary>

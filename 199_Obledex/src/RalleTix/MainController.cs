@@ -1,7 +1,7 @@
 using Obledex.Solradex.Dfu;
 using Obledex.Communication.Connector;
-using Delta.CSharp;
-using Delta.Windows.Mvc;
+using Obledex.CSharp;
+using Obledex.Windows.Mvc;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.ObjectModel;

@@ -1,10 +1,17 @@
 using System;
-using Delta.General;
+using System.IO;
+using Obledex.General;
 using System.Windows.Forms;
 namespace RalleTix
 {
     static class Program
     {
+        /// <summary>
+        /// Where a run without a window (a controller with no dispatcher) writes "Pass" or "Fail"
+        /// and its log.
+        /// </summary>
+        public static string OutputFilePath = Path.Combine(Application.StartupPath, "Output.txt");
+
         /// <summary>
         /// The main entry point for the application.
         /// </summary>

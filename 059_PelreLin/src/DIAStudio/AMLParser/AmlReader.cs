@@ -6,8 +6,8 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using PelreLin.DIAStudio.AMLParser.Model;
-using Dalnezo.CoreLibrary;
+using PelreLin.DranoVel.AMLParser;
+using PelreLin.DranoVel.AMLParser.Model;
 
 namespace PelreLin.DIAStudio.AMLParser
 {

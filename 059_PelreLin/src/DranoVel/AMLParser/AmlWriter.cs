@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Dalnezo.Xml;
 using CAEX_ClassModel;
+using PelreLin.DIAStudio.AMLParser;
 using PelreLin.DranoVel.AMLParser.Model;
 using System;
 using Dalnezo.Types;

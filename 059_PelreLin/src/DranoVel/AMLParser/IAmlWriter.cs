@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CAEX_ClassModel;
 using PelreLin.DranoVel.AMLParser.Model;
 using System;
-using Dalnezo.Xml;
 
 namespace PelreLin.DranoVel.AMLParser
 {

@@ -1,4 +1,3 @@
-using Delta;
 using Obledex.Communication;
 using System;
 using System.Threading;

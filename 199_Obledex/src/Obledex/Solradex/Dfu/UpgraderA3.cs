@@ -170,10 +170,10 @@ namespace Obledex.Solradex.Dfu
             string modelPath = null;
             string seriesPath = null;
             modelPath = Application.StartupPath;
-            modelPath += @"\ConfigId.xml";
+            modelPath = Path.Combine(modelPath, "ConfigId.xml");
             LoadConfig(modelPath, ref modelDictionary);
             seriesPath = Application.StartupPath;
-            seriesPath += @"\ConfigSeries.xml";
+            seriesPath = Path.Combine(seriesPath, "ConfigSeries.xml");
             LoadConfig(seriesPath, ref seriesDictionary);
 
             //for CMP file
@@ -687,7 +687,7 @@ namespace Obledex.Solradex.Dfu
             this.dfuComm.Connector.Send(frame, frame.Length, 0);
         }
 
-        protected byte[] CreateTiBootDataArray(TiBootText tiBoot, List<StartEndSector> conditionSectorList)
+        protected byte[] CreateTiBootDataArray(TiBootText tiBoot, List<StartEndSector> conditionSectorList = null)
         {
             byte[] tiBootBin;
             StringBuilder sbTiBoot = new StringBuilder();

@@ -1,11 +1,10 @@
-using Delta.General;
 using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Xml;
 using System.Xml.Schema;
-using Delta.IO;
+using Obledex.IO;
 using System.Collections.Generic;
 
 namespace Obledex.Solradex.Dfu

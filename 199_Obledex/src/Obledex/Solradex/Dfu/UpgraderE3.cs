@@ -8,7 +8,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
-using Delta.IO;
+using Obledex.IO;
 using System.IO;
 
 namespace Obledex.Solradex.Dfu

@@ -1,8 +1,4 @@
-using Obledex.Canopen;
 using Obledex.IO;
-using Obledex.MCTool;
-using Obledex.MCTool.UC;
-using Obledex.XML;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Obledex.Solradex.Dfu;
+using RalleTix;
+using Xunit;
+
+/// <summary>
+/// The firmware update tool in a working folder of the test's own, where the serial ports COM1
+/// (a plain adapter) and COM2 (a drive's USB serial port) stand as the WMI stand-in lists them.
+/// </summary>
+public class RalleTixTests : IDisposable
+{
+    private const ushort DeviceId = 1;   // model "M" in ConfigId.xml
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "ralletix-" + Guid.NewGuid().ToString("N"));
+    private readonly string previousFolder = Environment.CurrentDirectory;
+
+    public RalleTixTests()
+    {
+        Ui.AsProgram("RalleTix.exe");
+        Directory.CreateDirectory(folder);
+        Environment.CurrentDirectory = folder;
+        Port("COM1", "SCI");
+        Port("COM2", "USB-VID_05DD&PID_0603");
+    }
+
+    public void Dispose()
+    {
+        Environment.CurrentDirectory = previousFolder;
+        Directory.Delete(folder, true);
+    }
+
+    /// <summary>A serial port as the WMI stand-in lists it: a link COM<n> into a folder named after its PnP ID.</summary>
+    private void Port(string name, string pnpDeviceId)
+    {
+        Directory.CreateDirectory(Path.Combine(folder, pnpDeviceId));
+        System.Diagnostics.Process.Start("ln", string.Format("-s \"{0}/{1}/tty\" {0}/{2}", folder, pnpDeviceId, name)).WaitForExit();
+    }
+
+    private static Ui Window() => new Ui(typeof(FrmMain), () => new FrmMain());
+
+    private static string[] Ports(Ui ui) => ui.Run(() => ui.Control<ComboBox>("cbPort").Items.Cast<Port>().Select(p => p.Id).ToArray());
+
+    [Fact]
+    public void StartListsTheSerialPortsAndPicksTheFirst()
+    {
+        using (Ui ui = new Ui(typeof(FrmMain)))
+        {
+            Ui.Until(() => Ports(ui).Length == 2);
+            Assert.Equal(new[] { "COM1", "COM2" }, Ports(ui));
+            Assert.Equal(0, ui.Run(() => ui.Control<ComboBox>("cbPort").SelectedIndex));
+            Assert.Equal("SOLRADEX Firmware Update Tool 1.33.3", ui.Run(() => ui.Form.Text));
+        }
+    }
+
+    [Fact]
+    public void ImagesOfEachKnownKindLoad()
+    {
+        using (Ui ui = Window())
+        {
+            foreach (string kind in new[] { "A3", "B3", "V3", "H3", "E3" })
+            {
+                string image = FirmwareImage.Write(folder, kind, DeviceId);
+                ui.Run(() => ((FrmMain)ui.Form).LoadImage(image));
+                Assert.Equal(image, ui.Run(() => ui.Control<TextBox>("tbFile").Text));
+                Assert.Matches("^Check sum: [0-9A-F]{8}$", ui.Run(() => ui.Control<Label>("lbCheckSum").Text));
+                Assert.Equal(kind, ui.Run(() => ((MainController)Ui.Field(ui.Form, "controller")).Dfu.Name));
+            }
+        }
+    }
+
+    [Fact]
+    public void AFileOfAnUnknownKindIsRefused()
+    {
+        string image = FirmwareImage.Write(folder, "B3", DeviceId, "xyz");
+        using (Ui ui = Window())
+        {
+            ui.Form.BeginInvoke(new Action(() => ((FrmMain)ui.Form).LoadImage(image)));
+            Assert.Equal("This version of this file is not compatible with the version of tool, please upgrade tool.", Ui.Answer(DialogResult.OK));
+            Assert.Equal("", ui.Run(() => ui.Control<TextBox>("tbFile").Text));
+            Assert.False(ui.Run(() => ui.Control<Button>("btnStart").Enabled));
+        }
+    }
+
+    [Fact]
+    public void WithoutAWindowAFailedUpdateWritesFailAndWhatWasFoundToTheResultFile()
+    {
+        string output = Path.Combine(folder, "result.txt");
+        typeof(FrmMain).Assembly.GetType("RalleTix.Program").GetField("OutputFilePath").SetValue(null, output);
+        MainController controller = new MainController(null);
+        controller.CreateDfuModel("B3");
+        controller.LoadImgFile(FirmwareImage.Write(folder, "B3", DeviceId));
+        controller.open_flag = true;
+        controller.RefreshPortList();
+        Assert.Equal("COM2", controller.SelectedPort.Id);
+
+        File.Delete(Path.Combine(folder, "COM2"));
+        controller.StartUpgrade();
+
+        string[] lines = File.ReadAllLines(output);
+        Assert.Equal("Fail", lines[0]);
+        Assert.Equal("Obledex.Solradex.Dfu.DfuException: Communications Port (COM2) does not exist.", lines[1]);
+        Assert.Contains("tmpPort = SCI", lines);
+    }
+}
