@@ -1,16 +1,9 @@
 // Stand-in for DevExpress WinForms: namespaces that part 200's files import but take no type from.
-namespace DevExpress.Data { }
-namespace DevExpress.Data.Filtering { }
 namespace DevExpress.Data.Helpers { }
 namespace DevExpress.Data.Native { }
-namespace DevExpress.Utils.Behaviors { }
-namespace DevExpress.Utils.Drawing { }
 namespace DevExpress.Utils.Text.Internal { }
 namespace DevExpress.Utils.Paint { }
 namespace DevExpress.XtraEditors.Columns { }
-namespace DevExpress.XtraEditors.DXErrorProvider { }
-namespace DevExpress.XtraEditors.Popup { }
-namespace DevExpress.XtraEditors.Repository { }
 namespace DevExpress.XtraEditors.SpinEditors.Design { }
 namespace DevExpress.XtraPrinting.Shape { }
 namespace DevExpress.XtraPrinting.Native { }

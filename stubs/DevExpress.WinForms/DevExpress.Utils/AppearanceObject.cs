@@ -51,6 +51,13 @@ namespace DevExpress.Utils
 
         public Brush GetBackBrush(DevExpress.Utils.Drawing.GraphicsCache cache) => new SolidBrush(backColor.IsEmpty ? SystemColors.Window : backColor);
 
+        /// <summary>The size of the text in this appearance's font; width 0 means no wrapping width.</summary>
+        public SizeF CalcTextSize(Graphics g, StringFormat format, string text, int width)
+        {
+            Font f = Font ?? SystemFonts.DefaultFont;
+            return width > 0 ? g.MeasureString(text, f, width, format) : g.MeasureString(text, f, PointF.Empty, format);
+        }
+
         /// <summary>The string layout that the text options ask for.</summary>
         public StringFormat GetStringFormat()
         {

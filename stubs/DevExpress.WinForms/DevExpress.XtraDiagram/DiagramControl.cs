@@ -61,7 +61,7 @@ namespace DevExpress.XtraDiagram
         }
 
         /// <summary>The top-most selectable item under a point of the control, searched inside containers too.</summary>
-        public DiagramItem FindItemAt(Point point)
+        DiagramItem FindItemAt(Point point)
         {
             var p = new PointF(point.X / zoomFactor, point.Y / zoomFactor);
             return Find(Items, p);

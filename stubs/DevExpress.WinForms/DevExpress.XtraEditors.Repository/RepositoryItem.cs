@@ -19,6 +19,7 @@ namespace DevExpress.XtraEditors.Repository
         internal event EventHandler PropertiesChanged;
 
         public string Name { get; set; } = string.Empty;
+        public object Tag { get; set; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public bool AllowFocused { get; set; } = true;
         public bool AutoHeight { get; set; } = true;

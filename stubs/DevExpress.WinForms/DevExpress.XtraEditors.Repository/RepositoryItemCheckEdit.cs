@@ -6,6 +6,12 @@ namespace DevExpress.XtraEditors.Repository
         string caption = string.Empty;
 
         public DevExpress.Utils.HorzAlignment GlyphAlignment { get; set; }
+        public object DisplayValueChecked { get; set; }
+        public object DisplayValueUnchecked { get; set; }
+
+        public event System.EventHandler CheckedChanged;
+
+        internal void RaiseCheckedChanged(object editor) => CheckedChanged?.Invoke(editor, System.EventArgs.Empty);
 
         public string Caption
         {

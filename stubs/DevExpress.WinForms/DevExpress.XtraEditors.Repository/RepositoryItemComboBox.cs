@@ -8,6 +8,18 @@ namespace DevExpress.XtraEditors.Repository
         public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
         public DevExpress.XtraEditors.Controls.ShowDropDown ShowDropDown { get; set; } = DevExpress.XtraEditors.Controls.ShowDropDown.SingleClick;
 
+        public bool AutoComplete { get; set; } = true;
+        public bool ImmediatePopup { get; set; }
+        public bool CaseSensitiveSearch { get; set; }
+        public bool HotTrackItems { get; set; } = true;
+        public int DropDownRows { get; set; } = 7;
+        public DevExpress.Utils.AppearanceObject AppearanceDropDown { get; } = new DevExpress.Utils.AppearanceObject();
+
+        /// <summary>The name under which the editor class is registered (see Registrator.EditorRegistrationInfo).</summary>
+        public virtual string EditorTypeName => "ComboBoxEdit";
+
+        public virtual string GetDisplayText(DevExpress.Utils.FormatInfo format, object editValue) => editValue == null ? string.Empty : editValue.ToString();
+
         public void BeginUpdate() => Items.BeginUpdate();
 
         public void EndUpdate() => Items.EndUpdate();

@@ -6,6 +6,9 @@ namespace DevExpress.XtraEditors.Repository
         int minimum;
         int maximum = 100;
 
+        public int Step { get; set; } = 10;
+        public bool ShowTitle { get; set; }
+
         public int Minimum { get { return minimum; } set { minimum = value; OnPropertiesChanged(); } }
         public int Maximum { get { return maximum; } set { maximum = value; OnPropertiesChanged(); } }
     }

@@ -11,6 +11,24 @@ namespace DevExpress.XtraEditors.Repository
 
         public MaskProperties Mask { get; } = new MaskProperties();
         public bool UseReadOnlyAppearance { get; set; } = true;
+        public ContextImageOptions ContextImageOptions { get; } = new ContextImageOptions();
+
+        /// <summary>Takes over the other text editor's settings.</summary>
+        public void Assign(RepositoryItemTextEdit source)
+        {
+            BeginInit();
+            ReadOnly = source.ReadOnly;
+            NullText = source.NullText;
+            NullValuePrompt = source.NullValuePrompt;
+            PasswordChar = source.PasswordChar;
+            MaxLength = source.MaxLength;
+            UseReadOnlyAppearance = source.UseReadOnlyAppearance;
+            Mask.EditMask = source.Mask.EditMask;
+            Mask.MaskType = source.Mask.MaskType;
+            ContextImageOptions.Image = source.ContextImageOptions.Image;
+            Appearance.Assign(source.Appearance);
+            EndInit();
+        }
         public int MaxLength { get; set; }
 
         public event DevExpress.XtraEditors.Controls.CustomDisplayTextEventHandler CustomDisplayText;
@@ -42,5 +60,19 @@ namespace DevExpress.XtraEditors.Repository
             get { return passwordChar; }
             set { passwordChar = value; OnPropertiesChanged(); }
         }
+
+        bool useSystemPasswordChar;
+
+        public bool UseSystemPasswordChar
+        {
+            get { return useSystemPasswordChar; }
+            set { useSystemPasswordChar = value; OnPropertiesChanged(); }
+        }
+    }
+
+    /// <summary>The image shown before an editor's text.</summary>
+    public class ContextImageOptions
+    {
+        public System.Drawing.Image Image { get; set; }
     }
 }

@@ -47,6 +47,7 @@ namespace DevExpress.XtraEditors
         {
             if (!store.Updating) EditValue = Checked;
             base.OnCheckedChanged(e);
+            properties.RaiseCheckedChanged(this);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace DevExpress.XtraEditors
         public event ChangingEventHandler EditValueChanging;
         public event EventHandler Popup;
 
-        protected virtual RepositoryItemComboBox CreateRepositoryItem() => new RepositoryItemComboBox();
+        protected virtual RepositoryItemComboBox CreateRepositoryItem() => DevExpress.XtraEditors.Registrator.EditorRegistrationInfo.Default.CreateRepositoryItem(EditorTypeName) as RepositoryItemComboBox ?? new RepositoryItemComboBox();
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public RepositoryItemComboBox Properties => properties;
@@ -46,7 +46,7 @@ namespace DevExpress.XtraEditors
 
         void ShowValue(object value)
         {
-            int index = Items.IndexOf(value);
+            int index = value == null ? -1 : Items.IndexOf(value);
             if (index >= 0) SelectedIndex = index;
             else
             {
@@ -88,13 +88,78 @@ namespace DevExpress.XtraEditors
         public void ShowPopup()
         {
             if (IsPopupOpen || properties.ReadOnly) return;
-            popup = new DevExpress.XtraEditors.Popup.PopupListBoxForm(this);
+            DoShowPopup();
+        }
+
+        /// <summary>Opens the list window; a subclass may wrap or skip it.</summary>
+        protected virtual void DoShowPopup()
+        {
+            if (IsPopupOpen) return;
+            popup = new DevExpress.XtraEditors.Popup.ComboBoxPopupListBoxForm(this);
             popup.FormClosed += (s, e) => { popup.Dispose(); popup = null; };
             popup.Show(FindForm());
             Popup?.Invoke(this, EventArgs.Empty);
+            OnPopupShown();
         }
 
-        public void ClosePopup() => popup?.Close();
+        protected virtual void OnPopupShown()
+        {
+        }
+
+        public void ClosePopup() => DoClosePopup(PopupCloseMode.Normal);
+
+        protected virtual void DoClosePopup(PopupCloseMode closeMode) => popup?.Close();
+
+        /// <summary>Takes the value chosen in the popup when it is accepted.</summary>
+        protected virtual void UpdateEditValueOnClose(PopupCloseMode closeMode, bool acceptValue, object newValue, object oldValue)
+        {
+            if (acceptValue) EditValue = newValue;
+        }
+
+        /// <summary>Shows the current items in the open popup.</summary>
+        public void RefreshPopup()
+        {
+            if (!IsPopupOpen) return;
+            popup.Close();
+            DoShowPopup();
+        }
+
+        public DevExpress.XtraEditors.Popup.ComboBoxPopupListBoxForm GetPopupEditForm() => popup as DevExpress.XtraEditors.Popup.ComboBoxPopupListBoxForm;
+
+        public virtual bool EditorContainsFocus => ContainsFocus;
+
+        public virtual string EditorTypeName => "ComboBoxEdit";
+
+        protected virtual bool AllowAutoSearchSelectionLength => true;
+
+        protected virtual bool AllowSelectAllOnPopupClose => true;
+
+        protected virtual bool AllowSelectOnPopupSelectedIndexChanged => true;
+
+        /// <summary>Moves the selection by delta items (mouse wheel, arrow keys).</summary>
+        protected virtual void ScrollValue(int delta, bool cycle)
+        {
+            if (Items.Count == 0) return;
+            int index = SelectedIndex + delta;
+            if (cycle) index = ((index % Items.Count) + Items.Count) % Items.Count;
+            SelectedIndex = Math.Max(0, Math.Min(Items.Count - 1, index));
+        }
+
+        /// <summary>The index of the first item from startIndex that starts with the text, or -1.</summary>
+        protected virtual int FindItem(string text, bool autoComplete, int startIndex)
+        {
+            return FindString(text, startIndex - 1);
+        }
+
+        protected virtual void OnEditorKeyDown(KeyEventArgs e)
+        {
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            OnEditorKeyDown(e);
+        }
 
         public bool IsPopupOpen => popup != null;
 

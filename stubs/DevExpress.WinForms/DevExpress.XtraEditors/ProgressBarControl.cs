@@ -16,6 +16,7 @@ namespace DevExpress.XtraEditors
             {
                 Minimum = properties.Minimum;
                 Maximum = properties.Maximum;
+                Step = properties.Step;
             };
         }
 

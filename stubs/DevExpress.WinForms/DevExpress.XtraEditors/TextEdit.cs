@@ -72,6 +72,22 @@ namespace DevExpress.XtraEditors
             ReadOnly = properties.ReadOnly;
             MaxLength = properties.MaxLength > 0 ? properties.MaxLength : 32767;
             PasswordChar = properties.PasswordChar;
+            UseSystemPasswordChar = properties.UseSystemPasswordChar;
+        }
+
+        DevExpress.Utils.SuperToolTip superTip;
+        ToolTip superTipToolTip;
+
+        /// <summary>The tooltip shown over the editor.</summary>
+        public DevExpress.Utils.SuperToolTip SuperTip
+        {
+            get { return superTip; }
+            set
+            {
+                superTip = value;
+                if (superTipToolTip == null) superTipToolTip = new ToolTip();
+                superTipToolTip.SetToolTip(this, value?.ToString());
+            }
         }
 
         /// <summary>Validates the editor as on leaving it; false when a Validating handler cancelled.</summary>

@@ -32,7 +32,7 @@ namespace DevExpress.XtraGrid.Columns
             set { visibleIndex = value; visible = value >= 0; }
         }
 
-        public string GetCaption() => Caption.Length > 0 ? Caption : FieldName;
+        internal string GetCaption() => Caption.Length > 0 ? Caption : FieldName;
     }
 
     public class OptionsColumn

@@ -27,7 +27,6 @@ namespace DevExpress.XtraTreeList.Columns
         public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
         public ShowButtonModeEnum ShowButtonMode { get; set; }
         public DevExpress.XtraEditors.Repository.RepositoryItem ColumnEdit { get; set; }
-        public int AbsoluteIndex => TreeList == null ? -1 : TreeList.Columns.IndexOf(this);
 
         public string Caption
         {
@@ -36,7 +35,7 @@ namespace DevExpress.XtraTreeList.Columns
         }
 
         /// <summary>The text shown in the header: the caption, else the field name.</summary>
-        public string GetCaption() => caption.Length > 0 ? caption : fieldName;
+        internal string GetCaption() => caption.Length > 0 ? caption : fieldName;
 
         public string FieldName
         {

@@ -20,8 +20,6 @@ namespace DevExpress.XtraTreeList.Columns
 
         public TreeListColumn ColumnByFieldName(string fieldName) => this.FirstOrDefault(c => c.FieldName == fieldName);
 
-        public TreeListColumn ColumnByName(string name) => this.FirstOrDefault(c => c.Name == name);
-
         public void AddRange(TreeListColumn[] columns)
         {
             foreach (var column in columns) Add(column);
@@ -31,13 +29,6 @@ namespace DevExpress.XtraTreeList.Columns
         {
             var column = new TreeListColumn { FieldName = fieldName, Caption = fieldName };
             Add(column);
-            return column;
-        }
-
-        public TreeListColumn AddVisible(string fieldName)
-        {
-            var column = AddField(fieldName);
-            column.Visible = true;
             return column;
         }
 

@@ -21,12 +21,6 @@ namespace DevExpress.XtraTreeList.Nodes
         public TreeListNode FirstNode => nodes.Count == 0 ? null : nodes[0];
         public TreeListNode LastNode => nodes.Count == 0 ? null : nodes[nodes.Count - 1];
 
-        /// <summary>Adds an unbound node with the given cell values, in column order.</summary>
-        public TreeListNode Add(params object[] nodeData)
-        {
-            return TreeList.AppendNode(nodeData, ParentNode);
-        }
-
         public int IndexOf(TreeListNode node) => nodes.IndexOf(node);
 
         internal void AddNode(TreeListNode node)

@@ -26,6 +26,9 @@ namespace DevExpress.XtraTreeList.Painter
             foreach (ColumnInfo ci in viewInfo.ColumnsInfo)
             {
                 if (ci.Bounds.Height == 0) break;
+                var header = new ColumnHeaderCustomDrawEventArgs(cache, ci.Bounds, ci.Column.AppearanceHeader, ci.Column);
+                treeList.RaiseCustomDrawColumnHeader(header);
+                if (header.Handled) continue;
                 ControlPaint.DrawButton(g, ci.Bounds, ButtonState.Normal);
                 TextRenderer.DrawText(g, ci.Column.GetCaption(), treeList.Font, ci.Bounds, treeList.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
             }

@@ -128,12 +128,14 @@ namespace DevExpress.XtraTreeList
         public event PopupMenuShowingEventHandler PopupMenuShowing;
         public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
         public event CustomDrawNodeCellEventHandler CustomDrawNodeCell;
+        public event CustomDrawColumnHeaderEventHandler CustomDrawColumnHeader;
         public event CustomDrawNodeButtonEventHandler CustomDrawNodeButton;
         public event CustomDrawNodeIndicatorEventHandler CustomDrawNodeIndicator;
         public event BeforeDragNodeEventHandler BeforeDragNode;
         public event CalcNodeDragImageIndexEventHandler CalcNodeDragImageIndex;
         public event FocusedColumnChangedEventHandler FocusedColumnChanged;
 
+        internal void RaiseCustomDrawColumnHeader(ColumnHeaderCustomDrawEventArgs e) => CustomDrawColumnHeader?.Invoke(this, e);
         internal void RaiseCustomDrawNodeCell(CustomDrawNodeCellEventArgs e) => CustomDrawNodeCell?.Invoke(this, e);
         internal void RaiseCustomDrawNodeButton(CustomDrawNodeButtonEventArgs e) => CustomDrawNodeButton?.Invoke(this, e);
         internal void RaiseCustomDrawNodeIndicator(CustomDrawNodeIndicatorEventArgs e) => CustomDrawNodeIndicator?.Invoke(this, e);
@@ -407,18 +409,6 @@ namespace DevExpress.XtraTreeList
         #region nodes
         TreeListNode CreateNode() => new TreeListNode(++lastNodeId, nodes);
 
-        /// <summary>Adds an unbound node whose values are given in column order.</summary>
-        public TreeListNode AppendNode(object nodeData, TreeListNode parentNode)
-        {
-            var node = CreateNode();
-            (parentNode == null ? nodes : parentNode.Nodes).AddNode(node);
-            var values = nodeData as object[];
-            if (values != null)
-                for (int i = 0; i < values.Length && i < columns.Count; i++) node.SetValue(columns[i], values[i]);
-            OnNodesChanged();
-            return node;
-        }
-
         public void ClearNodes()
         {
             ClearAllNodes();
@@ -672,8 +662,6 @@ namespace DevExpress.XtraTreeList
         #endregion
 
         #region editing
-        public bool IsEditorShown => activeEditor != null;
-
         /// <summary>Opens a text box on the focused cell when the cell may be edited.</summary>
         public void ShowEditor()
         {
@@ -698,6 +686,13 @@ namespace DevExpress.XtraTreeList
                 box.Items.AddRange(combo.Items.ToArray());
                 box.SelectedItem = node.GetValue(column);
                 box.SelectionChangeCommitted += (s, e) => combo.RaiseEditValueChanged(box);
+                activeEditor = box;
+            }
+            else if (edit.RepositoryItem is DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit)
+            {
+                var check = (DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit)edit.RepositoryItem;
+                var box = new CheckBox { Checked = node.GetValue(column) is bool && (bool)node.GetValue(column), BackColor = BackColor };
+                box.CheckedChanged += (s, e) => check.RaiseCheckedChanged(box);
                 activeEditor = box;
             }
             else activeEditor = new TextBox { Text = GetNodeDisplayText(node, column) };
@@ -725,6 +720,8 @@ namespace DevExpress.XtraTreeList
             object old = focusedNode.GetValue(focusedColumn);
             var box = activeEditor as ComboBox;
             if (box != null) { focusedNode.SetValue(focusedColumn, box.SelectedItem); return true; }
+            var check = activeEditor as CheckBox;
+            if (check != null) { focusedNode.SetValue(focusedColumn, check.Checked); return true; }
             object value = activeEditor.Text;
             if (old != null && !(old is string))
             {

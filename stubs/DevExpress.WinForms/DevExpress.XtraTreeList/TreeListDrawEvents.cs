@@ -111,4 +111,17 @@ namespace DevExpress.XtraTreeList
     }
 
     public delegate void FocusedColumnChangedEventHandler(object sender, FocusedColumnChangedEventArgs e);
+
+    public class ColumnHeaderCustomDrawEventArgs : CustomDrawEventArgs
+    {
+        public ColumnHeaderCustomDrawEventArgs(GraphicsCache cache, Rectangle bounds, AppearanceObject appearance, TreeListColumn column)
+            : base(cache, bounds, appearance)
+        {
+            Column = column;
+        }
+
+        public TreeListColumn Column { get; }
+    }
+
+    public delegate void CustomDrawColumnHeaderEventHandler(object sender, ColumnHeaderCustomDrawEventArgs e);
 }

@@ -7,6 +7,8 @@ namespace DevExpress.Xpf.Grid
     {
         public string FieldName { get; set; }
         public object Header { get; set; }
+        public DataTemplate CellTemplate { get; set; }
+        public bool ReadOnly { get; set; }
     }
 
     public class GridColumn : ColumnBase

@@ -39,12 +39,29 @@ namespace DevExpress.Xpf.Grid
 
         public event ItemsSourceChangedEventHandler ItemsSourceChanged;
 
+        public static readonly DependencyProperty SelectedItemProperty =
+            DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(DataControlBase));
+
+        public object SelectedItem
+        {
+            get { return GetValue(SelectedItemProperty); }
+            set { SetValue(SelectedItemProperty, value); }
+        }
+
+        public event SelectedItemChangedEventHandler SelectedItemChanged;
+
+        public AutoGenerateColumnsMode AutoGenerateColumns { get; set; }
+
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
             if (e.Property == ItemsSourceProperty)
             {
                 ItemsSourceChanged?.Invoke(this, new ItemsSourceChangedEventArgs(e.OldValue, e.NewValue));
+            }
+            else if (e.Property == SelectedItemProperty)
+            {
+                SelectedItemChanged?.Invoke(this, new SelectedItemChangedEventArgs(e.OldValue, e.NewValue));
             }
         }
 

@@ -1,4 +1,3 @@
-using DevExpress.Xpf.Core.Serialization;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.Native;
 using System.Windows;

@@ -7,7 +7,6 @@ using System.Text;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Diagram.Core;
-using DevExpress.Diagram.Core.Native;
 using DevExpress.Mvvm.Native;
 using DevExpress.Xpf.Diagram;
 using System.Windows;

@@ -1,0 +1,17 @@
+// Stand-in for DevExpress Xpf.Bars: a toolbar holding its items, and the container that lays toolbars out.
+using System.Collections.ObjectModel;
+using System.Windows.Controls;
+using System.Windows.Markup;
+
+namespace DevExpress.Xpf.Bars
+{
+    [ContentProperty("Items")]
+    public class ToolBarControl : Control
+    {
+        public ObservableCollection<BarItem> Items { get; } = new ObservableCollection<BarItem>();
+    }
+
+    public class BarContainerControl : ItemsControl
+    {
+    }
+}

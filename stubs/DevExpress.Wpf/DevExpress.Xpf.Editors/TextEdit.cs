@@ -1,0 +1,58 @@
+// Stand-in for DevExpress Xpf.Editors: a text editor whose edit value is its text; it is validated when it loses the keyboard focus.
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace DevExpress.Xpf.Editors
+{
+    public class TextEdit : TextBox
+    {
+        public static readonly DependencyProperty EditValueProperty =
+            DependencyProperty.Register(nameof(EditValue), typeof(object), typeof(TextEdit),
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((TextEdit)d).Text = e.NewValue?.ToString()));
+
+        public object EditValue
+        {
+            get { return GetValue(EditValueProperty); }
+            set { SetValue(EditValueProperty, value); }
+        }
+
+        public event ValidationEventHandler Validate;
+
+        public event CustomDisplayTextEventHandler CustomDisplayText;
+
+        /// <summary>Raises Validate for the typed text; an accepted text becomes the edit value.</summary>
+        public bool DoValidate()
+        {
+            var args = new ValidationEventArgs(Text);
+            Validate?.Invoke(this, args);
+            if (args.IsValid)
+            {
+                EditValue = args.Value;
+                var display = new CustomDisplayTextEventArgs(EditValue, Text);
+                CustomDisplayText?.Invoke(this, display);
+                if (display.Handled) Text = display.DisplayText;
+            }
+            ToolTip = args.IsValid ? null : args.ErrorContent;
+            return args.IsValid;
+        }
+
+        protected override void OnLostKeyboardFocus(KeyboardFocusChangedEventArgs e)
+        {
+            base.OnLostKeyboardFocus(e);
+            DoValidate();
+        }
+    }
+
+    public class PasswordBoxEdit : TextEdit
+    {
+    }
+
+    public class MemoEdit : TextEdit
+    {
+        public MemoEdit()
+        {
+            AcceptsReturn = true;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in for DevExpress Xpf.Editors: the arguments of an editor's Validate event.
+using System.Windows;
+using DevExpress.XtraEditors.DXErrorProvider;
+
+namespace DevExpress.Xpf.Editors
+{
+    public delegate void ValidationEventHandler(object sender, ValidationEventArgs e);
+
+    public class ValidationEventArgs : RoutedEventArgs
+    {
+        public ValidationEventArgs(object value)
+        {
+            Value = value;
+        }
+
+        public object Value { get; }
+        public bool IsValid { get; set; } = true;
+        public ErrorType ErrorType { get; set; }
+        public object ErrorContent { get; set; }
+    }
+
+    public delegate void CustomDisplayTextEventHandler(object sender, CustomDisplayTextEventArgs e);
+
+    public class CustomDisplayTextEventArgs : RoutedEventArgs
+    {
+        public CustomDisplayTextEventArgs(object editValue, string displayText)
+        {
+            EditValue = editValue;
+            DisplayText = displayText;
+        }
+
+        public object EditValue { get; }
+        public string DisplayText { get; set; }
+    }
+}
