@@ -94,14 +94,14 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                 {
                     mappingCRTableAddressDic = new Dictionary<int, CRTableStartAddress>()
                     {
-                        {1, CRTableStartAddress.TABLE_1},
-                        {2, CRTableStartAddress.TABLE_2},
-                        {3, CRTableStartAddress.TABLE_3},
-                        {4, CRTableStartAddress.TABLE_4},
-                        {5, CRTableStartAddress.TABLE_5},
-                        {6, CRTableStartAddress.TABLE_6},
-                        {7, CRTableStartAddress.TABLE_7},
-                        {8, CRTableStartAddress.TABLE_8},
+                        {1, CRTableStartAddress.Table1},
+                        {2, CRTableStartAddress.Table2},
+                        {3, CRTableStartAddress.Table3},
+                        {4, CRTableStartAddress.Table4},
+                        {5, CRTableStartAddress.Table5},
+                        {6, CRTableStartAddress.Table6},
+                        {7, CRTableStartAddress.Table7},
+                        {8, CRTableStartAddress.Table8},
                     };
 
                 }
@@ -122,14 +122,14 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                 {
                     mappingTableAddressDic = new Dictionary<int, TableStartAddress>()
                     {
-                        {1, TableStartAddress.TABLE_1},
-                        {2, TableStartAddress.TABLE_2},
-                        {3, TableStartAddress.TABLE_3},
-                        {4, TableStartAddress.TABLE_4},
-                        {5, TableStartAddress.TABLE_5},
-                        {6, TableStartAddress.TABLE_6},
-                        {7, TableStartAddress.TABLE_7},
-                        {8, TableStartAddress.TABLE_8},
+                        {1, TableStartAddress.Table1},
+                        {2, TableStartAddress.Table2},
+                        {3, TableStartAddress.Table3},
+                        {4, TableStartAddress.Table4},
+                        {5, TableStartAddress.Table5},
+                        {6, TableStartAddress.Table6},
+                        {7, TableStartAddress.Table7},
+                        {8, TableStartAddress.Table8},
 
                     };
 
@@ -303,31 +303,31 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             UInt16 tableCommand = 0;
             switch (address)
             {
-                case CRTableStartAddress.START_ADDRESS:
+                case CRTableStartAddress.Unknown:
                     tableCommand = 0;
                     break;
-                case CRTableStartAddress.TABLE_1:
+                case CRTableStartAddress.Table1:
                     tableCommand = 0x5000;
                     break;
-                case CRTableStartAddress.TABLE_2:
+                case CRTableStartAddress.Table2:
                     tableCommand = 0x5001;
                     break;
-                case CRTableStartAddress.TABLE_3:
+                case CRTableStartAddress.Table3:
                     tableCommand = 0x5002;
                     break;
-                case CRTableStartAddress.TABLE_4:
+                case CRTableStartAddress.Table4:
 					tableCommand = 0x5003;
 					break;
-                case CRTableStartAddress.TABLE_5:
+                case CRTableStartAddress.Table5:
 					tableCommand = 0x5004;
 					break;
-                case CRTableStartAddress.TABLE_6:
+                case CRTableStartAddress.Table6:
 					tableCommand = 0x5005;
 					break;
-                case CRTableStartAddress.TABLE_7:
+                case CRTableStartAddress.Table7:
 					tableCommand = 0x5006;
 					break;
-                case CRTableStartAddress.TABLE_8:
+                case CRTableStartAddress.Table8:
                     tableCommand = 0x5007;
                     break;
             }

@@ -53,7 +53,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
         /// </summary>
         private Boolean IsAbleToPutInQueue(MainAction curMainAction)
         {
-            bool flag = (mainActionDictionary[curMainAction].CurThreadState != ThreadState.ThreadRunning);
+            bool flag = (mainActionDictionary[curMainAction].CurThreadState != CommProcessMgr.ThreadState.Running);
 
             if (flag)
             {
@@ -136,8 +136,8 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             pauseEvent_FromUserControl.WaitOne(Timeout.Infinite);
             SubAction nextSubAction = SubAction.Sub_NoAction;
 
-            // PROGRESS_START fires on every step, not only the first.
-            mainActionDictionary[CurrentMainAct].InvokeAsyncOnProgressEvent(ProgressStatus.PROGRESS_START, 0);
+            // Begin fires on every step, not only the first.
+            mainActionDictionary[CurrentMainAct].InvokeAsyncOnProgressEvent(ProgressStatus.Begin, 0);
 
             Record(CurrentSubAct.ToString());
             switch (CurrentSubAct)
@@ -145,13 +145,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                 case SubAction.Success:
                     // The progress event is raised before SubActionStop, because that call clears
                     // CurrentMainAct.
-                    mainActionDictionary[this.CurrentMainAct].InvokeAsyncOnProgressEvent(ProgressStatus.PROGRESS_FINISH, 0);
-                    subActionDictionary[CurrentSubAct].DynamicInvoke(new object[] { ResultStatus.COMM_SUCCEED });
+                    mainActionDictionary[this.CurrentMainAct].InvokeAsyncOnProgressEvent(ProgressStatus.Completed, 0);
+                    subActionDictionary[CurrentSubAct].DynamicInvoke(new object[] { ResultStatus.Success });
                     SubActionStop();
                     break;
                 case SubAction.Failure:
-                    mainActionDictionary[this.CurrentMainAct].InvokeAsyncOnProgressEvent(ProgressStatus.PROGRESS_END, 0);
-                    subActionDictionary[CurrentSubAct].DynamicInvoke(new object[] { ResultStatus.COMM_FAILED });
+                    mainActionDictionary[this.CurrentMainAct].InvokeAsyncOnProgressEvent(ProgressStatus.Completed, 0);
+                    subActionDictionary[CurrentSubAct].DynamicInvoke(new object[] { ResultStatus.Failure });
                     SubActionStop();
                     break;
                 case SubAction.SubTestCase3:
@@ -230,7 +230,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                     subActionDictionary.Add(SubAction.Success, (Action<ResultStatus>)this.dispatch_FinishTestCase1_Add);
                     subActionDictionary.Add(SubAction.Failure, (Action<ResultStatus>)this.dispatch_FinishTestCase1_Add);
                     // This relies on CurrentMainAct still being set by the scheduler.
-                    mainActionDictionary[CurrentMainAct].InvokeAsyncOnProgressEvent(ProgressStatus.PROGERSS_SETTTING, 6);
+                    mainActionDictionary[CurrentMainAct].InvokeAsyncOnProgressEvent(ProgressStatus.Running, 6);
                     SubActionStart(SubAction.Sub_Initial);
                     break;
                 case MainAction.TestCase2_Add:
@@ -478,12 +478,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             {
                 //! 如果讀到右方沒有module，直接結束；否則讀其他資訊
                 if (moduleCount == 0)
-                    finish_ScanModule(ResultStatus.COMM_SUCCEED);
+                    finish_ScanModule(ResultStatus.Success);
                 else
                     dispatch_ReadModuleIOTotalCount(moduleCount);
             }
             else
-                finish_ScanModule(ResultStatus.COMM_FAILED);
+                finish_ScanModule(ResultStatus.Failure);
         }
 
         private void dispatch_ReadModuleIOTotalCount(short moduleCount)
@@ -495,7 +495,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             if (success)
                 dispatch_SecondProtocolReadRightModule(moduleCount, countX, countY);
             else
-                finish_ScanModule(ResultStatus.COMM_FAILED);
+                finish_ScanModule(ResultStatus.Failure);
         }
 
         /// <summary>
@@ -511,11 +511,11 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                     moduleList.Add((DVPModuleName)moduleName);
 				else
 				{
-					finish_ScanModule(ResultStatus.COMM_FAILED);
+					finish_ScanModule(ResultStatus.Failure);
 					return;
 				}
             }
-            finish_ScanModule(ResultStatus.COMM_SUCCEED, moduleList, countX, countY);
+            finish_ScanModule(ResultStatus.Success, moduleList, countX, countY);
         }
 
         // 使用2代協議寫入CR2I讀出來數值判斷右側模組型態
@@ -535,7 +535,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
 
                 if (!success)
                 {
-                    finish_ScanModule(ResultStatus.COMM_FAILED);
+                    finish_ScanModule(ResultStatus.Failure);
                     return;
                 }
 
@@ -543,9 +543,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                 if (Enum.IsDefined(typeof(DVPModuleName), (DVPModuleName)moduleName))
                     moduleList.Add((DVPModuleName)moduleName);
                 else
-                    moduleList.Add(DVPModuleName.DVP_UNKNOWN_MODULE);
+                    moduleList.Add(DVPModuleName.Unknown);
             }
-            finish_ScanModule(ResultStatus.COMM_SUCCEED, moduleList, countX, countY);
+            finish_ScanModule(ResultStatus.Success, moduleList, countX, countY);
         }
 
         // 2代協議
@@ -565,7 +565,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             if (success)
                 dispatch_WriteResistanceTableStartAddress_Second(downloadTableStruct);
             else
-                finish_DownloadRegisitanceTable(ResultStatus.COMM_FAILED);
+                finish_DownloadRegisitanceTable(ResultStatus.Failure);
         }
 
         private void dispatch_WriteResistanceTableStartAddress_Second(UpDownloadResistanceTable downloadTableStruct)
@@ -581,7 +581,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             if (success)
                 dispatch_SetTemperatureDataFormat_Second(downloadTableStruct);
             else
-                finish_DownloadRegisitanceTable(ResultStatus.COMM_FAILED);
+                finish_DownloadRegisitanceTable(ResultStatus.Failure);
         }
 
         private void dispatch_SetTemperatureDataFormat_Second(UpDownloadResistanceTable downloadTableStruct)
@@ -608,7 +608,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                     dispatch_WriteMultiResistance_Second(downloadTableStruct);
             }
             else
-                finish_DownloadRegisitanceTable(ResultStatus.COMM_FAILED);
+                finish_DownloadRegisitanceTable(ResultStatus.Failure);
         }
 
         private void dispatch_WriteMultiResistance_Second(UpDownloadResistanceTable downloadTableStruct)
@@ -626,7 +626,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                 bool success = WriteTwoCR(downloadTableStruct.ModuleNum, numberCR, resistanceArray, out response);
                 if (!success)
                 {
-                    finish_DownloadRegisitanceTable(ResultStatus.COMM_FAILED);
+                    finish_DownloadRegisitanceTable(ResultStatus.Failure);
                     return;
                 }
             }
@@ -643,9 +643,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
 
             bool success = WriteSingleCR(downloadTableStruct.ModuleNum, numberCR, tableStartAddress, out exceptionCode);
             if (success)
-                finish_DownloadRegisitanceTable(ResultStatus.COMM_SUCCEED);
+                finish_DownloadRegisitanceTable(ResultStatus.Success);
             else
-                finish_DownloadRegisitanceTable(ResultStatus.COMM_FAILED);
+                finish_DownloadRegisitanceTable(ResultStatus.Failure);
         }
 
         // 第一代
@@ -670,7 +670,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                     dispatch_WriteMultiResistance(downloadTableStruct, (Int16)(startAddress + 3));
             }
             else
-                finish_DownloadRegisitanceTable(ResultStatus.COMM_FAILED);
+                finish_DownloadRegisitanceTable(ResultStatus.Failure);
         }
 
         private void dispatch_WriteMultiResistance(UpDownloadResistanceTable downloadTableStruct, Int16 startAddress)
@@ -684,7 +684,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                 //! 如果無法寫入該數值，直接回傳失敗
                 if (!success)
                 {
-                    finish_DownloadRegisitanceTable(ResultStatus.COMM_FAILED);
+                    finish_DownloadRegisitanceTable(ResultStatus.Failure);
                     return;
                 }
                 // Each float spans two 16-bit registers.
@@ -734,9 +734,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             //! 嘗試寫入要下載的表格的啟用標籤，並且依據有無成功回傳成功或失敗
             success = modbusComm.TrySetValue(disableFlagAddress, data, out exception);
             if (!success)
-                finish_DownloadRegisitanceTable(ResultStatus.COMM_FAILED);
+                finish_DownloadRegisitanceTable(ResultStatus.Failure);
             else
-                finish_DownloadRegisitanceTable(ResultStatus.COMM_SUCCEED);
+                finish_DownloadRegisitanceTable(ResultStatus.Success);
         }
         
         //second
@@ -755,13 +755,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             if (success)
                 dispatch_ReadTemperatureDataFormat_Second(uploadTableStruct);
             else
-                finish_UploadRegistanceTable(ResultStatus.COMM_FAILED, null);
+                finish_UploadRegistanceTable(ResultStatus.Failure, null);
         }
 
         private void dispatch_ReadTemperatureDataFormat_Second(UpDownloadResistanceTable uploadTableStruct)
         {
             byte numberCR = 0x25;
-            short originalTemperature, gap, temperatureCount;
+            short originalTemperature, gap = 0, temperatureCount = 0;
 
             bool success = ReadSingleCR(uploadTableStruct.ModuleNum, numberCR, out originalTemperature) &&
                             ReadSingleCR(uploadTableStruct.ModuleNum, numberCR, out gap) &&
@@ -775,12 +775,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                 uploadTableStruct.TemperatureCount = temperatureCount;
 
                 if (temperatureCount == 0x00)
-                    finish_UploadRegistanceTable(ResultStatus.COMM_SUCCEED, uploadTableStruct);
+                    finish_UploadRegistanceTable(ResultStatus.Success, uploadTableStruct);
                 else
                     dispatch_ReadMultiRegistance_Second(uploadTableStruct);
             }
             else
-                finish_UploadRegistanceTable(ResultStatus.COMM_FAILED, null);
+                finish_UploadRegistanceTable(ResultStatus.Failure, null);
         }
 
         private void dispatch_ReadMultiRegistance_Second(UpDownloadResistanceTable table)
@@ -808,12 +808,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                 }
                 else
                 {
-                    finish_UploadRegistanceTable(ResultStatus.COMM_FAILED, null);
+                    finish_UploadRegistanceTable(ResultStatus.Failure, null);
                     return;
                 }
             }
             table.Resistance = registanceList;
-            finish_UploadRegistanceTable(ResultStatus.COMM_SUCCEED, table);
+            finish_UploadRegistanceTable(ResultStatus.Success, table);
         }
 
         // 第一代
@@ -838,12 +838,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                 uploadTableStruct.TemperatureCount = temperatureCount;
 
                 if (temperatureCount == 0x00)
-                    finish_UploadRegistanceTable(ResultStatus.COMM_SUCCEED, uploadTableStruct);
+                    finish_UploadRegistanceTable(ResultStatus.Success, uploadTableStruct);
                 else
                     dispatch_ReadMultiRegistance(uploadTableStruct, startAddress);
             }
             else
-                finish_UploadRegistanceTable(ResultStatus.COMM_FAILED, null);
+                finish_UploadRegistanceTable(ResultStatus.Failure, null);
         }
 
         private void dispatch_ReadMultiRegistance(UpDownloadResistanceTable table, Int16 startAddress)
@@ -859,7 +859,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                 success = modbusComm.TryGetByteArray(startAddress, 4, out bytes, out exception, false);
                 if (!success)
                 {
-                    finish_UploadRegistanceTable(ResultStatus.COMM_FAILED, null);
+                    finish_UploadRegistanceTable(ResultStatus.Failure, null);
                     return;
                 }
 
@@ -869,7 +869,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             }
 
             table.Resistance = registanceList;
-            finish_UploadRegistanceTable(ResultStatus.COMM_SUCCEED, table);
+            finish_UploadRegistanceTable(ResultStatus.Success, table);
         }
 
         /// <summary>
@@ -962,7 +962,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
         {
             List<Object> RetTestCaseData = new List<object>();
 
-            if (resultStatus == ResultStatus.COMM_SUCCEED)
+            if (resultStatus == ResultStatus.Success)
             {
                 RetTestCaseData.Add("");
                 RetTestCaseData.Add(resultStatus);
@@ -983,7 +983,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
         {
             List<Object> RetTestCaseData = new List<object>();
 
-            if (resultStatus == ResultStatus.COMM_SUCCEED)
+            if (resultStatus == ResultStatus.Success)
             {
                 RetTestCaseData.Add(this.testCaseDataTemplate2.IntTest);
                 RetTestCaseData.Add("");
@@ -1006,7 +1006,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
         public void dispatch_FinishTestCase3_Add(ResultStatus resultStatus)
         {
             List<Object> RetTestCaseData = new List<object>();
-            if (resultStatus == ResultStatus.COMM_SUCCEED)
+            if (resultStatus == ResultStatus.Success)
             {
                 RetTestCaseData.Add(testCaseDataTemplate3);
                 RetTestCaseData.Add("");
@@ -1054,9 +1054,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
             bool success = ReadDeviceStatus(out deviceStatus);
 
             if (success)
-                finish_ReadDeviceOperationStatus(deviceStatus, ResultStatus.COMM_SUCCEED);
+                finish_ReadDeviceOperationStatus(deviceStatus, ResultStatus.Success);
             else
-                finish_ReadDeviceOperationStatus(CPUStatus.DVP_Unknown, ResultStatus.COMM_FAILED);
+                finish_ReadDeviceOperationStatus(CPUStatus.DVP_Unknown, ResultStatus.Failure);
         }
 
         // finish job handler
@@ -1078,13 +1078,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessDVP.Process
                 // status is the one read before the write.
                 if (deviceStatus == CPUStatus.DVP_Stopped && SetDeviceRunning())
                 {
-                    finish_SetDeviceRun(deviceStatus, ResultStatus.COMM_SUCCEED);
+                    finish_SetDeviceRun(deviceStatus, ResultStatus.Success);
                 }
                 else
-                    finish_SetDeviceRun(deviceStatus, ResultStatus.COMM_RESPONSE_WRONG);
+                    finish_SetDeviceRun(deviceStatus, ResultStatus.Failure);
             }
             else
-                finish_SetDeviceRun(deviceStatus, ResultStatus.COMM_FAILED);
+                finish_SetDeviceRun(deviceStatus, ResultStatus.Failure);
         }
 
         private void finish_SetDeviceRun(CPUStatus status, ResultStatus result)

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Communication.AHProtocol;
 using PelreLin.DranoVel.IO;
 
 namespace PelreLin.DranoVel.Communication.CommProcessMgr

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using PelreLin.DranoVel.Core.IO;
-using PelreLin.DranoVel.Communication.CommProcess;
 using PelreLin.DranoVel.Communication.Commgr;
 using Math = System.Math;
-using PelreLin.DranoVel.Communication.Utility.CANopenMgr;
 
 namespace PelreLin.DranoVel.Communication.CommProcessMgr
 {

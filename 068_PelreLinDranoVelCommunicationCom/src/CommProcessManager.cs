@@ -1,6 +1,4 @@
 using Google.Protobuf;
-using Delta.Scada.Entities.WebAPIForDIADevice;
-using PelreLin.DranoVel.Communication.ModuleSetting;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,15 +6,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using System.Text.RegularExpressions;
-using PelreLin.DranoVel.Communication.Protocol.QipLib;
+using static PelreLin.DranoVel.Communication.Protocol.QipLib;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
-using PelreLin.DranoVel.Communication.Protocol.ModbusRTUMaster;
-using PelreLin.DranoVel.Communication.Wrapper.DVPSX2.Communication.DataMatrix;
 using PelreLin.DranoVel.Communication.Record;
 using System.Security.Cryptography;
 using System.Reflection;
 using PelreLin.DranoVel.Communication.CommProcessMgr.Base;
-using PelreLin.DranoVel.Communication.Protocol.EthercatMasterWrapper.Coe.CanOpenNetworkInfo;
 using System.Security.Policy;
 using PelreLin.DranoVel.Communication.CommProcessUtility.Structure;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
@@ -439,8 +434,6 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
 
         public Progress Progress { get; set; }
 
-        public CommProcessUtilies CommProcessUtility { get; set; }
-
         public IDevicAddrOption deviceAddrOption { get; set; }
 
 
@@ -451,7 +444,6 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             // InitialCommThread is virtual and called from the base constructor. A derived
             // override runs before the derived constructor body, so fields that body sets are
             // still at their defaults inside the override.
-            this.CommProcessUtility = new CommProcessUtilies();
             InitialCommThread();
         }
 
@@ -1061,10 +1053,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         /// <returns></returns>
         public virtual bool IsScanRunning() { return false; }
 
-        public virtual void ExeDownloadDataExchangeTableByCANopen(PelreLin.DranoVel.Communication.CommProcessUtility.CANopenNetwork CanNetInfo) { }
+        public virtual void ExeDownloadDataExchangeTableByCANopen(CANopenNetwork CanNetInfo) { }
         public virtual void ExeUpDataExchangeTableByCANopen(String deviceID) { }
-        public virtual void ExeSendSDO(ref PelreLin.DranoVel.Communication.CommProcessUtility.CoE.SDO message) { }
-        public virtual void ExeSendParamSDO(ref PelreLin.DranoVel.Communication.CommProcessUtility.CoE.SDO message) { }
+        public virtual void ExeSendSDO(ref SDO message) { }
+        public virtual void ExeSendParamSDO(ref SDO message) { }
         public virtual void ExeOnlineByCANopen() { }
         public virtual void ExeGetWorkingMode() { }
         public virtual void ExeSetWorkingMode(PelreLin.DranoVel.Product.DescriptionFile.WorkingMode mode, CANopenMaster master) { }

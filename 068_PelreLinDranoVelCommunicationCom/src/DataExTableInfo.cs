@@ -981,7 +981,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
                     }
                     return GetSlavePortIndex(MasterSlavePortIndex);
                 }
-                public string GetRemoteDeviceType() => GetRemoteDeviceType(RemoteDeviceType: RemoteDeviceType);
+                public string GetRemoteDeviceType() => GetRemoteDeviceType(RemoteDeviceType);
             }
             #endregion
         }
@@ -1154,7 +1154,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
 
                     return GetPortNumber();
                 }
-                public string GetRemoteDeviceType() => GetRemoteDeviceType(RemoteDeviceType: RemoteDeviceType);
+                public string GetRemoteDeviceType() => GetRemoteDeviceType(RemoteDeviceType);
                 public string GetIPAddress() => new IPAddress(IPAddress).ToString();
             }
             #endregion
@@ -1303,7 +1303,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
                 /// <summary>
                 /// Unlike the first layout, the port index is a ushort field named MasterSlavePort.
                 /// </summary>
-                public int GetPortNumber() => GetSlavePortIndex(MasterSlavePortIndex: MasterSlavePort);
+                public int GetPortNumber() => GetSlavePortIndex(MasterSlavePort);
                 /// <summary>
                 /// 給PLC內部讀取資料用
                 /// </summary>
@@ -1325,7 +1325,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
 
                     return GetPortNumber();
                 }
-                public string GetRemoteDeviceType() => GetRemoteDeviceType(RemoteDeviceType: (ulong)RemoteType);
+                public string GetRemoteDeviceType() => GetRemoteDeviceType((ulong)RemoteType);
 
                 public string GetIPAddress() => new IPAddress(IPAddress).ToString();
             }

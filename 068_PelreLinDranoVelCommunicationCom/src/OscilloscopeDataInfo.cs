@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Core.IO;
-using PelreLin.DranoVel.Core.Math;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
+using Tracer = PelreLin.DranoVel.Communication.ScopeProtocol.Tracer;
+using Logger = PelreLin.DranoVel.Communication.ScopeProtocol.Logger;
 
 namespace PelreLin.DranoVel.Communication.CommProcessMgr
 {

@@ -15,7 +15,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
         /// The structure held in data, whose multi-byte fields are little-endian when
         /// isLittleEndian, else big-endian.
         /// </summary>
-        public static T ToStructure<T>(byte[] data, bool isLittleEndian)
+        public static T ToStructure<T>(this byte[] data, bool isLittleEndian)
         {
             var bytes = new byte[Marshal.SizeOf(typeof(T))];
             Array.Copy(data, bytes, Math.Min(data.Length, bytes.Length));
@@ -35,7 +35,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
         /// The bytes of a structure, its multi-byte fields little-endian when isLittleEndian, else
         /// big-endian.
         /// </summary>
-        public static byte[] ToByteArray<T>(T structure, bool isLittleEndian)
+        public static byte[] ToByteArray<T>(this T structure, bool isLittleEndian)
         {
             var bytes = new byte[Marshal.SizeOf(typeof(T))];
             var handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
@@ -64,20 +64,22 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
         /// <summary>
         /// Splits data into pieces of the given size; the last piece may be shorter.
         /// </summary>
-        public static IEnumerable<byte[]> FragmentPacket(byte[] data, int size)
+        public static List<byte[]> FragmentPacket(this byte[] data, int size)
         {
+            var pieces = new List<byte[]>();
             for (int offset = 0; offset < data.Length; offset += size)
             {
                 var piece = new byte[Math.Min(size, data.Length - offset)];
                 Array.Copy(data, offset, piece, 0, piece.Length);
-                yield return piece;
+                pieces.Add(piece);
             }
+            return pieces;
         }
 
         /// <summary>
         /// The Modbus CRC-16 of length bytes of data from offset.
         /// </summary>
-        public static int CalculateCRC(byte[] data, int length, int offset)
+        public static uint CalculateCRC(this byte[] data, int length, int offset = 0)
         {
             ushort crc = 0xFFFF;
             for (int i = offset; i < offset + length; i++)
@@ -89,6 +91,53 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
                 }
             }
             return crc;
+        }
+
+        /// <summary>
+        /// The two's complement of the sum of length bytes of data, kept to 16 bits.
+        /// </summary>
+        public static ushort CalculateLRC(byte[] data, int length)
+        {
+            int sum = 0;
+            for (int i = 0; i < length; i++)
+            {
+                sum += data[i];
+            }
+            return (ushort)(-sum);
+        }
+
+        /// <summary>
+        /// Swaps the two bytes of each word in place (device words are high byte first); an odd
+        /// length cannot be swapped and gives false.
+        /// </summary>
+        public static bool SwapByteArray(ref byte[] data)
+        {
+            if (data == null || data.Length % 2 != 0)
+            {
+                return false;
+            }
+            for (int i = 0; i < data.Length; i += 2)
+            {
+                byte high = data[i];
+                data[i] = data[i + 1];
+                data[i + 1] = high;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Swaps the two words of each 4-byte value in place.
+        /// </summary>
+        public static void SwapWord(ref byte[] data)
+        {
+            for (int i = 0; i + 3 < data.Length; i += 4)
+            {
+                byte low0 = data[i], low1 = data[i + 1];
+                data[i] = data[i + 2];
+                data[i + 1] = data[i + 3];
+                data[i + 2] = low0;
+                data[i + 3] = low1;
+            }
         }
 
         /// <summary>

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using PelreLin.DranoVel.Communication.Protocol.QipLib;
+using static PelreLin.DranoVel.Communication.Protocol.QipLib;
 using PelreLin.DranoVel.Communication.Record;
 using PelreLin.DranoVel.Communication.Setup;
 using PelreLin.DranoVel.Communication.Tunnel.AS.Protocol;
 using PelreLin.DranoVel.IO;
 
-using ExceptionCode = PelreLin.DranoVel.Communication.Protocol.ModbusLib.Modbus.ExceptionCode;
 
 namespace PelreLin.DranoVel.Communication.Tunnel.AS
 {
@@ -1806,7 +1805,7 @@ namespace PelreLin.DranoVel.Communication.Tunnel.AS
 
             // dataLength is always 0x0A, whatever the length of the assembled data.
             var isSuccess = this._setup.ModbusComm.TryCheckDeviceCompatibility(
-                addressType: CheckDeviceCompatibilityAddressType.DataLength1ByteStart40xC4,
+                addressType: CheckDeviceCompatibilityAddressType.CompatibilityCheckMode,
                 dataLength: 0x0A,
                 data: data.ToArray(),
                 checkResult: out checkResult,

@@ -69,7 +69,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                     // A port counts only if its default item is itself Ethernet; having some
                     // Ethernet item is not enough on its own.
                     if (port.HasEthernetPortItem() &&
-                        port.DefaultPortItem.Interface == ProjectFile.Latest.InterfaceType.Ethernet)
+                        port.DefaultPortItem.Interface == InterfaceType.Ethernet)
                     {
                         portItem = port.DefaultPortItem;
                     }

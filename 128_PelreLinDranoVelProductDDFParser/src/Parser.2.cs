@@ -1,5 +1,3 @@
-using PrideTor.Type.Parameter;
-using PrideTor.Type.Register;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using System;
 using System.Collections.Generic;
@@ -25,7 +23,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// <param name="parameterGroupList"></param>
         /// <param name="languageType">語言種類</param>
         /// <returns>常數已DDFDefine.cs為準</returns>
-        public short GetParameterGroupList(string version, out List<Group> parameterGroupList, LanguageType languageType = LanguageType.EN)
+        public short GetParameterGroupList(string version, out List<Group> parameterGroupList, DescriptionFile.LanguageType languageType = DescriptionFile.LanguageType.EN_US)
         {
             try
             {
@@ -361,7 +359,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// <param name="parameterXml">參數內容XML</param>
         /// <param name="languageType">0為英文，1為繁中, 2為簡中</param>
         /// <returns>常數已DDFDefine.cs為準</returns>
-        public short GetAllParamofGroupContent(string version, out XElement parameterXml, LanguageType languageType = LanguageType.EN)
+        public short GetAllParamofGroupContent(string version, out XElement parameterXml, DescriptionFile.LanguageType languageType = DescriptionFile.LanguageType.EN_US)
         {
             try
             {
@@ -624,7 +622,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// <param name="parameterXml">參數內容XML</param>
         /// <param name="languageType">0為英文，1為繁中, 2為簡中</param>
         /// <returns>常數已DDFDefine.cs為準</returns>
-        public short GetFFTP01AllParamofGroupContent(string version, out XElement parameterXml, LanguageType languageType = LanguageType.EN)
+        public short GetFFTP01AllParamofGroupContent(string version, out XElement parameterXml, DescriptionFile.LanguageType languageType = DescriptionFile.LanguageType.EN_US)
         {
             try
             {
@@ -844,7 +842,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// <param name="userDefineXml">使用者定義部分XML</param>
         /// <param name="languageType">0為英文，1為繁中, 2為簡中</param>
         /// <returns>若為true則成失敗</returns>
-        public bool GetFFTP01UserDefineContent(string version, out XElement userDefineXml, LanguageType languageType = LanguageType.EN)
+        public bool GetFFTP01UserDefineContent(string version, out XElement userDefineXml, DescriptionFile.LanguageType languageType = DescriptionFile.LanguageType.EN_US)
         {
             bool success = true;
 

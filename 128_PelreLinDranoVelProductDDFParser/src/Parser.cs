@@ -111,7 +111,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// <param name="commInfo">CommunicationNode</param>
         /// <param name="languageType">0為英文，1為繁中, 2為簡中</param>
         /// <returns>回傳變數值</returns>
-        public short GetCommunicationInfo(string version, out CommunicationInfo commInfo, LanguageType languageType = LanguageType.EN)
+        public short GetCommunicationInfo(string version, out CommunicationInfo commInfo, DescriptionFile.LanguageType languageType = DescriptionFile.LanguageType.EN_US)
         {
             try
             {
@@ -259,7 +259,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// <param name="versionXml">傳回正確版本DDF</param>
         /// <param name="languageType">0為英文，1為繁中, 2為簡中</param>
         /// <returns>內部程式碼</returns>
-        public short GetVersionNodeContent(string nodeName, string version, out XElement versionXml, LanguageType languageType = LanguageType.EN)
+        public short GetVersionNodeContent(string nodeName, string version, out XElement versionXml, DescriptionFile.LanguageType languageType = DescriptionFile.LanguageType.EN_US)
         {
             try
             {
@@ -518,7 +518,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// <param name="value">回傳結果</param>
         /// <param name="languageType">0為英文，1為繁中, 2為簡中</param>
         /// <returns>常數已DDFDefine.cs為準</returns>
-        public short GetValueofAttrByXpath(string version, string xpath, string attribute, out string value, LanguageType languageType = LanguageType.EN)
+        public short GetValueofAttrByXpath(string version, string xpath, string attribute, out string value, DescriptionFile.LanguageType languageType = DescriptionFile.LanguageType.EN_US)
         {
             try
             {
@@ -593,7 +593,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// <param name="nodeXML">回傳整理後的元素</param>
         /// <param name="languageType">0為英文，1為繁中, 2為簡中</param>
         /// <returns>常數已DDFDefine.cs為準</returns>
-        public short GetNodeContentByXpath(string version, string xpath, out XElement nodeXML, LanguageType languageType = LanguageType.EN)
+        public short GetNodeContentByXpath(string version, string xpath, out XElement nodeXML, DescriptionFile.LanguageType languageType = DescriptionFile.LanguageType.EN_US)
         {
             try
             {
@@ -680,7 +680,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         private short FindMatchedContent(string nodeName,
                                         string version,
                                         ref XElement versionXml,
-                                        LanguageType languageType = LanguageType.EN)
+                                        DescriptionFile.LanguageType languageType = DescriptionFile.LanguageType.EN_US)
         {
             try
             {
@@ -705,7 +705,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
 
                 switch (languageType)
                 {
-                    case LanguageType.EN:
+                    case DescriptionFile.LanguageType.EN_US:
                         {
                             if (mainNodeDDFContenByVersion_ENG.ContainsKey(key))
                             {
@@ -738,7 +738,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                         }
                         break;
 
-                    case LanguageType.CHT:
+                    case DescriptionFile.LanguageType.ZH_TW:
                         {
                             if (mainNodeDDFContenByVersion_CHT.ContainsKey(key))
                             {
@@ -767,7 +767,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                         }
                         break;
 
-                    case LanguageType.CHS:
+                    case DescriptionFile.LanguageType.ZH_CN:
                         {
                             if (mainNodeDDFContenByVersion_CHS.ContainsKey(key))
                             {
@@ -844,7 +844,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// <param name="xElem">需要修改的XML元素</param>
         /// <param name="languageType">指定的语言类型</param>
         /// <returns>成功返回true，失败返回false</returns>
-        public static bool XmlContentChangedLanguage(ref XElement xElem, LanguageType languageType)
+        public static bool XmlContentChangedLanguage(ref XElement xElem, DescriptionFile.LanguageType languageType)
         {
             try
             {
@@ -858,7 +858,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
 
                     switch (languageType)
                     {
-                        case LanguageType.EN:
+                        case DescriptionFile.LanguageType.EN_US:
                             {
                                 // English keeps the text and stores a trimmed copy in
                                 // "<attr>_ENG", so later code can read the English name whatever
@@ -870,7 +870,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                             }
                             break;
 
-                        case LanguageType.CHT:
+                        case DescriptionFile.LanguageType.ZH_TW:
                             {
                                 foreach (XAttribute attr in NameAttr)
                                 {
@@ -889,7 +889,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
                             }
                             break;
 
-                        case LanguageType.CHS:
+                        case DescriptionFile.LanguageType.ZH_CN:
                             {
                                 foreach (XAttribute attr in NameAttr)
                                 {

@@ -131,15 +131,15 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// </summary>
         public bool HasSerialPortItem()
         {
-            if (PortItems.Exists(item => item.Interface.Equals(ProjectFile.Latest.InterfaceType.RS232)))
+            if (PortItems.Exists(item => item.Interface.Equals(InterfaceType.Rs232)))
             {
                 return true;
             }
-            if (PortItems.Exists(item => item.Interface.Equals(ProjectFile.Latest.InterfaceType.RS422)))
+            if (PortItems.Exists(item => item.Interface.Equals(InterfaceType.Rs422)))
             {
                 return true;
             }
-            if (PortItems.Exists(item => item.Interface.Equals(ProjectFile.Latest.InterfaceType.RS485)))
+            if (PortItems.Exists(item => item.Interface.Equals(InterfaceType.Rs485)))
             {
                 return true;
             }
@@ -147,7 +147,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         }
         public bool HasEthernetPortItem()
         {
-            if (PortItems.Exists(item => item.Interface.Equals(ProjectFile.Latest.InterfaceType.Ethernet)))
+            if (PortItems.Exists(item => item.Interface.Equals(InterfaceType.Ethernet)))
             {
                 return true;
             }
@@ -155,7 +155,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         }
         public bool HasUsbPortItem()
         {
-            if (PortItems.Exists(item => item.Interface.Equals(ProjectFile.Latest.InterfaceType.USB)))
+            if (PortItems.Exists(item => item.Interface.Equals(InterfaceType.Usb)))
             {
                 return true;
             }

@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Product.DescriptionFile;
-using PelreLin.DranoVel.Product.DescriptionFile.ProdInfo.Parameter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +13,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
     /// </summary>
     public class PortItem
     {
-        private ProjectFile.Latest.InterfaceType? interFace;
+        private InterfaceType? interFace;
         private IAProtocolType? protocol;
         private int? maxResponseTime;
         private int? rtuMappingNum;
@@ -36,7 +35,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         private string defGateway;
         private bool dataExchMaster;
 
-        public ProjectFile.Latest.InterfaceType? Interface
+        public InterfaceType? Interface
         {
             get
             {
@@ -190,7 +189,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
             // Dashes are removed before enum parsing, e.g. "RS-485" becomes "RS485".
             string interfaceStr = ItemNode?.Attribute("InterfaceType")?.Value?.Replace("-", "");
             string protocolStr = ItemNode?.Attribute("ProtocolType")?.Value?.Replace("-", "");
-            interFace = NullableEnum.TryParse(interfaceStr, true, out interFace) ? interFace : default(ProjectFile.Latest.InterfaceType?);
+            interFace = NullableEnum.TryParse(interfaceStr, true, out interFace) ? interFace : default(InterfaceType?);
             protocol = NullableEnum.TryParse(protocolStr, true, out protocol) ? protocol : default(IAProtocolType?);
 
             int value;

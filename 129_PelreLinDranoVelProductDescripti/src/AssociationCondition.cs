@@ -36,6 +36,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// <summary>
         /// ≤
         /// </summary>
-        SmallThanOrEqualTo
+        SmallThanOrEqualTo,
+        // Conditions of the load-cell module's associations (LC wizard).
+        EG, NEG, EQ, NE, GT, ST, GE, SE
     }
 }

@@ -24,6 +24,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// <summary>
         /// Show the parameter in the form
         /// </summary>
-        Show
+        Show,
+        // Actions of the load-cell module's associations (LC wizard).
+        READONLY, READWRITE, INVISIBLE, VISIBLE, GROUP
     }
 }

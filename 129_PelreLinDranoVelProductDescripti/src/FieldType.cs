@@ -160,7 +160,12 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         PasswordParameterCustom = 139,
         CertificateParameterCustom = 140,
         SpecialCheckParameterA = 141,
-        SpecialCheckParameterB = 142
+        SpecialCheckParameterB = 142,
         #endregion
+
+        // Field types of the load-cell module's parameters (LC wizard).
+        BYTE, WORD, DWORD, ANYBASE1, ANYBASECHOICE, RELATIVE, REPEATSTART, ASCII, UTF8, CHOICE, TABLE,
+        BITTABLEDWORD, HEXI2, HEXI4, INCRSIGN, INTEGER, INTEGER2, INTEGER4, UINTEGER, UINTEGER2, UINTEGER4,
+        IP, FLOAT, YORN, BitField, Double, Float, RealNum, UPointPosition
     }
 }

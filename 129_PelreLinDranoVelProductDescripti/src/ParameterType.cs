@@ -35,5 +35,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// </summary>
         [Description("None")]
         None = 8,
+        // Value types of the load-cell module's parameters (LC wizard).
+        Short, UShort, Int, UInt, Float,
     }
 }

@@ -72,6 +72,27 @@ namespace SolsaVel.Common.Utility.Extension
             return BitConverter.DoubleToInt64Bits(value).ToString("X16");
         }
 
+        /// <summary>
+        /// The text as a UTF-8 field of the given byte length, cut or padded with zeros; with
+        /// isByteSwap the two bytes of each word change places, as the controller's words hold them.
+        /// </summary>
+        public static byte[] ConvertToUtf8Bytes(this string text, int length, bool isByteSwap = true)
+        {
+            byte[] field = new byte[length];
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text ?? string.Empty);
+            Array.Copy(bytes, field, Math.Min(bytes.Length, length));
+            if (isByteSwap)
+            {
+                for (int i = 0; i + 1 < length; i += 2)
+                {
+                    byte b = field[i];
+                    field[i] = field[i + 1];
+                    field[i + 1] = b;
+                }
+            }
+            return field;
+        }
+
         public static bool HasItem<T>(this IEnumerable<T> items)
         {
             return items != null && items.Any();

@@ -1,5 +1,6 @@
 // Stand-in for a controller on Modbus TCP: a server on 127.0.0.1 that keeps holding registers
-// and answers read (0x03), write single (0x06) and write multiple (0x10) requests from them, and
+// and answers read (0x03), write single (0x06) and write multiple (0x10) requests from them,
+// keeps coils for read coils (0x01) and write single coil (0x05), and
 // read device identification (0x2B / 0x0E) from its identification objects;
 // other functions get the exception "illegal function".
 using System;
@@ -14,6 +15,7 @@ namespace DeviceSim
     {
         private readonly TcpListener listener;
         private readonly ushort[] registers = new ushort[65536];
+        private readonly bool[] coils = new bool[65536];
 
         public ModbusTcpDevice(int port = 0, byte unitId = 1)
         {
@@ -94,10 +96,32 @@ namespace DeviceSim
 
         private byte[] Answer(byte[] pdu)
         {
+            if (pdu.Length < 5)
+            {
+                Array.Resize(ref pdu, 5);
+            }
             int address = (pdu[1] << 8) | pdu[2];
             int value = (pdu[3] << 8) | pdu[4];
             switch (pdu[0])
             {
+                case 0x01:
+                    var status = new byte[2 + (value + 7) / 8];
+                    status[0] = 0x01;
+                    status[1] = (byte)(status.Length - 2);
+                    lock (coils)
+                    {
+                        for (int i = 0; i < value; i++)
+                        {
+                            if (coils[address + i])
+                            {
+                                status[2 + i / 8] |= (byte)(1 << (i % 8));
+                            }
+                        }
+                    }
+                    return status;
+                case 0x05:
+                    lock (coils) { coils[address] = value == 0xFF00; }
+                    return pdu;
                 case 0x03:
                     var read = new byte[2 + value * 2];
                     read[0] = 0x03;

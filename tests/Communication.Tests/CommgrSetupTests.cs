@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Communication.Tests
 {
+    [Collection("Communication manager port 8895")]
     public class CommgrSetupTests
     {
         [Fact]

@@ -17,6 +17,9 @@ namespace PelreLin.DranoVel.Communication.Application
         private const byte ReadHoldingRegisters = 0x03;
         private const byte WriteSingleRegister = 0x06;
         private const byte ReportServerId = 0x11;
+        private const byte ReadCoils = 0x01;
+        private const byte WriteSingleCoil = 0x05;
+        private const byte WriteMultipleRegisters = 0x10;
 
         public ModbusComm(IConnectorBase connector, ModbusProtocolBase protocol)
         {
@@ -108,6 +111,84 @@ namespace PelreLin.DranoVel.Communication.Application
         }
 
         /// <summary>
+        /// Writes the bytes to consecutive holding registers, two bytes a register: high byte
+        /// first when isBigEndian, else the two bytes of each register are swapped first.
+        /// </summary>
+        public bool TrySetValue(int address, byte[] data, out byte exceptionCode, bool isBigEndian)
+        {
+            var bytes = (byte[])data.Clone();
+            if (!isBigEndian)
+            {
+                SwapWordBytes(bytes);
+            }
+            int count = (bytes.Length + 1) / 2;
+            var request = new List<byte> { (byte)Protocol.StationNumber, WriteMultipleRegisters, (byte)(address >> 8), (byte)address, (byte)(count >> 8), (byte)count, (byte)(count * 2) };
+            request.AddRange(bytes);
+            if (bytes.Length % 2 != 0)
+            {
+                request.Add(0);
+            }
+            return TryRequest(request.ToArray(), out _, out exceptionCode);
+        }
+
+        /// <summary>
+        /// Reads length bytes from consecutive holding registers: high byte first when
+        /// isBigEndian, else the two bytes of each register swapped.
+        /// </summary>
+        public bool TryGetByteArray(int address, int length, out byte[] data, out byte exceptionCode, bool isBigEndian)
+        {
+            data = null;
+            int count = (length + 1) / 2;
+            var request = new byte[] { (byte)Protocol.StationNumber, ReadHoldingRegisters, (byte)(address >> 8), (byte)address, (byte)(count >> 8), (byte)count };
+            if (!TryRequest(request, out byte[] reply, out exceptionCode) || reply.Length < 3 + length)
+            {
+                return false;
+            }
+            data = new byte[length];
+            Array.Copy(reply, 3, data, 0, length);
+            if (!isBigEndian)
+            {
+                SwapWordBytes(data);
+            }
+            return true;
+        }
+
+        private static void SwapWordBytes(byte[] bytes)
+        {
+            for (int i = 0; i + 1 < bytes.Length; i += 2)
+            {
+                byte high = bytes[i];
+                bytes[i] = bytes[i + 1];
+                bytes[i + 1] = high;
+            }
+        }
+
+        /// <summary>
+        /// Reads count coils; the reply's status bytes, eight coils a byte.
+        /// </summary>
+        public bool TryGetCoilStatus(int address, int count, out byte[] data, out byte exceptionCode)
+        {
+            data = null;
+            var request = new byte[] { (byte)Protocol.StationNumber, ReadCoils, (byte)(address >> 8), (byte)address, (byte)(count >> 8), (byte)count };
+            if (!TryRequest(request, out byte[] reply, out exceptionCode) || reply.Length < 3 || reply.Length < 3 + reply[2])
+            {
+                return false;
+            }
+            data = new byte[reply[2]];
+            Array.Copy(reply, 3, data, 0, data.Length);
+            return true;
+        }
+
+        /// <summary>
+        /// Sets or clears one coil.
+        /// </summary>
+        public bool TrySetCoil(int address, bool value, out byte exceptionCode)
+        {
+            var request = new byte[] { (byte)Protocol.StationNumber, WriteSingleCoil, (byte)(address >> 8), (byte)address, (byte)(value ? 0xFF : 0x00), 0x00 };
+            return TryRequest(request, out _, out exceptionCode);
+        }
+
+        /// <summary>
         /// Reads one object, or from it the basic or regular set, of the device identification.
         /// </summary>
         public bool TryDeviceIdentify(DeviceIdCode deviceId, ObjectIdCode objectId, out Dictionary<string, string> result, out byte status)
@@ -142,6 +223,53 @@ namespace PelreLin.DranoVel.Communication.Application
             firmwareVersion = (short)((reply[11] << 8) | reply[12]);
             status = reply[13];
             return true;
+        }
+
+        /// <summary>
+        /// Reads number bytes of the device status area from address (QIP 0x14).
+        /// </summary>
+        public bool TryReadDeviceStatus(int address, int number, out byte[] result, out byte exceptionCode)
+        {
+            result = null;
+            exceptionCode = 0;
+            int length = ReadDeviceStatusRequest((byte)Protocol.StationNumber, address, number, out byte[] request);
+            if (SendAndReceive(request, length, out byte[] reply) == 0)
+            {
+                return false;
+            }
+            return TryReadDeviceStatusResponse(reply, out _, out result, out _, out exceptionCode);
+        }
+
+        /// <summary>
+        /// Writes data into the device parameter file from startAddress (QIP 0x17); the device
+        /// answers how many bytes it wrote.
+        /// </summary>
+        public bool TryWriteDeviceParameterFile(int numberOfWrittenData, int startAddress, byte[] data, out int numberOfActualWrittenData, out byte exceptionCode)
+        {
+            numberOfActualWrittenData = 0;
+            exceptionCode = 0;
+            int length = WriteDeviceParameterFile((byte)Protocol.StationNumber, numberOfWrittenData, startAddress, data, out byte[] request);
+            if (SendAndReceive(request, length, out byte[] reply) == 0)
+            {
+                return false;
+            }
+            return QipLib.TryWriteDeviceParameterFile(reply, out _, out numberOfActualWrittenData, out exceptionCode);
+        }
+
+        /// <summary>
+        /// Sends the compatibility table from addressType (QIP 0x18); the device answers the check
+        /// result.
+        /// </summary>
+        public bool TryCheckDeviceCompatibility(CheckDeviceCompatibilityAddressType addressType, ushort dataLength, byte[] data, out ushort checkResult, out byte exceptionCode)
+        {
+            checkResult = 0;
+            exceptionCode = 0;
+            int length = CheckDeviceCompatibility((byte)Protocol.StationNumber, (ushort)addressType, dataLength, data, out byte[] request);
+            if (SendAndReceive(request, length, out byte[] reply) == 0)
+            {
+                return false;
+            }
+            return QipLib.TryCheckDeviceCompatibility(reply, out _, out checkResult, out exceptionCode);
         }
 
         private bool TryRequest(byte[] request, out byte[] reply, out byte exceptionCode)

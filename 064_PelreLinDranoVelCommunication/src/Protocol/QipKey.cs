@@ -2,7 +2,7 @@ using System;
 
 namespace PelreLin.DranoVel.Communication.Protocol
 {
-    internal static class QipKey
+    public static class QipKey
     {
         public static bool Decrypt(byte[] command, int len)
         {

@@ -1,13 +1,13 @@
-using PelreLin.DIAStudio.Communication;
-using PelreLin.DIAStudio.Communication.CommProcessUtility;
-using PelreLin.DIAStudio.Communication.ScopeProtocol;
+using PelreLin.DranoVel.Communication;
+using PelreLin.DranoVel.Communication.CommProcessUtility;
+using PelreLin.DranoVel.Communication.ScopeProtocol;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.InteropServices;
 
-namespace PelreLin.DIAStudio.Communication.CommProcessMgr
+namespace PelreLin.DranoVel.Communication.CommProcessMgr
 {
     [Serializable]
     [StructLayout(LayoutKind.Sequential, Pack = 1)]

@@ -4,7 +4,7 @@ using System.IO.Hashing;
 using System.Linq;
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.Communication.CommProcessMgr
+namespace PelreLin.DranoVel.Communication.CommProcessMgr
 {
     public static class PhysicalModuleExtensions
     {

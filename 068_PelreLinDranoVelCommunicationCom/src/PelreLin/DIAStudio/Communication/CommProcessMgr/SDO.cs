@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.Communication.CommProcessMgr
+namespace PelreLin.DranoVel.Communication.CommProcessMgr
 {
     /// <summary>
     /// Holds one CANopen service-data request: which object of which node is read or written, and

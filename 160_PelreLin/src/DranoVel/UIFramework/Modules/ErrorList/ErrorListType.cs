@@ -21,6 +21,8 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         /// Items that cover both the precompile and compile stages.
         /// </summary>
         [LanguageKey("PRG_PRECOMPILE_COMPILE")]
-        PreCompilerAndCompiler=2
+        PreCompilerAndCompiler=2,
+        [LanguageKey("BOP_ErrorList")]
+        Main
     }
 }

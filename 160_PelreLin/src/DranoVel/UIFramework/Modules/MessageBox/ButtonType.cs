@@ -28,6 +28,14 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
         /// <summary>
         /// No button named: the message box focuses OK.
         /// </summary>
-        System
+        System,
+        /// <summary>
+        /// A plain message (load-cell wizard): focused like Default.
+        /// </summary>
+        Normal,
+        /// <summary>
+        /// A question to confirm (load-cell wizard): focused like Default.
+        /// </summary>
+        Confirm
     }
 }

@@ -1,0 +1,8 @@
+namespace PelreLin.DranoVel.Communication.CommProcessMgr
+{
+    public enum CommErrorInformation
+    {
+        TimeOut,
+        ErrorFromCommunicationModule,
+    }
+}

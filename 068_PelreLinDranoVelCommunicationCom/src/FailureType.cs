@@ -1,0 +1,7 @@
+namespace PelreLin.DranoVel.Communication.CommProcessMgr
+{
+    public enum FailureType
+    {
+        None,
+    }
+}

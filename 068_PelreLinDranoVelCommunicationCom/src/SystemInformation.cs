@@ -1,0 +1,6 @@
+namespace PelreLin.DranoVel.Communication.CommProcessMgr
+{
+    public class SystemInformation
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PelreLin.DranoVel.Communication.CommProcessUtility
+{
+    public class UploadProgOption
+    {
+    }
+}

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Programming.Address;
+
+namespace PelreLin.DranoVel.Communication.MonitorAdaptor
+{
+    /// <summary>
+    /// Connects the monitored views (observers) to a device's communication manager: holds the
+    /// online state, hands on the manager's write results and notifies the observers.
+    /// </summary>
+    public class MonitorAdaptor : ISubject
+    {
+        private readonly List<IObserver> observers = new List<IObserver>();
+        private CommProcessManager communicationProcessMgr;
+        private bool isOnline;
+
+        public event Action OnLineStatusChanged;
+
+        public event Action<string, ResultStatus> OnFinishSetWordValueEvent;
+
+        public event Action<string, ResultStatus> OnFinishSetBitValueEvent;
+
+        public event Func<string, string> OnGetIecAddressToAhAddressEvent;
+
+        public AddressManager AddressManager { get; set; }
+
+        public CommProcessManager CommunicationProcessMgr
+        {
+            get { return this.communicationProcessMgr; }
+            set
+            {
+                if (this.communicationProcessMgr != null)
+                {
+                    this.communicationProcessMgr.OnFinishSetWordValueEvent -= this.FinishSetWordValue;
+                    this.communicationProcessMgr.OnFinishSetBitValueEvent -= this.FinishSetBitValue;
+                }
+                this.communicationProcessMgr = value;
+                if (value != null)
+                {
+                    value.OnFinishSetWordValueEvent += this.FinishSetWordValue;
+                    value.OnFinishSetBitValueEvent += this.FinishSetBitValue;
+                }
+            }
+        }
+
+        public bool IsOnline
+        {
+            get { return this.isOnline; }
+            set
+            {
+                if (this.isOnline != value)
+                {
+                    this.isOnline = value;
+                    this.OnLineStatusChanged?.Invoke();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The device address of an IEC address, as the project's address manager answers it;
+        /// null when nothing answers.
+        /// </summary>
+        public string GetIecAddressToAhAddressEvent(string iecAddress)
+        {
+            return this.OnGetIecAddressToAhAddressEvent?.Invoke(iecAddress);
+        }
+
+        public void RegisterObserver(IObserver observer)
+        {
+            lock (this.observers)
+            {
+                if (!this.observers.Contains(observer))
+                {
+                    this.observers.Add(observer);
+                    observer.AddToMonitor();
+                }
+            }
+        }
+
+        public void RemoveObserver(IObserver observer)
+        {
+            lock (this.observers)
+            {
+                this.observers.Remove(observer);
+            }
+        }
+
+        public void NotifyObservers()
+        {
+            IObserver[] current;
+            lock (this.observers)
+            {
+                current = this.observers.ToArray();
+            }
+            foreach (var observer in current)
+            {
+                observer.Update();
+            }
+        }
+
+        private void FinishSetWordValue(string errorMsg, ResultStatus status)
+        {
+            this.OnFinishSetWordValueEvent?.Invoke(errorMsg, status);
+        }
+
+        private void FinishSetBitValue(string errorMsg, ResultStatus status)
+        {
+            this.OnFinishSetBitValueEvent?.Invoke(errorMsg, status);
+        }
+    }
+}
