@@ -1,5 +1,4 @@
 using PelreLin.Component.Common.Utils.Interface;
-using KdTreeLib;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Dalssoft.DiagramNet;
-using Dalssoft.DiagramNet.Designer;
+using static Dalssoft.DiagramNet.Designer;
 using SolsaVel.Common.Utility;
 using SolsaVel.Programming.CFC;
 using SolsaVel.Programming.CFC.DataChangedAction;

@@ -6,7 +6,7 @@ using SolsaVel.Programming.CFC.DataChangedAction;
 using SolsaVel.Programming.CFC.GraphicObject;
 using SolsaVel.Programming.CFC.UndoManager;
 using Dalssoft.DiagramNet;
-using Dalssoft.DiagramNet.Designer;
+using static Dalssoft.DiagramNet.Designer;
 using DevExpress.Utils.Controls;
 using PelreLin.Component.Common.Utils.Interface;
 using System;

@@ -1,5 +1,5 @@
 using Dalssoft.DiagramNet;
-using Dalssoft.DiagramNet.Designer;
+using static Dalssoft.DiagramNet.Designer;
 using Obledex.GraphicEngine.CFC.Enums;
 using Obledex.GraphicEngine.CFC.GeneralHandler;
 using Obledex.GraphicEngine.CFC.Intellisense;

@@ -6,6 +6,8 @@ using DevExpress.Utils.Drawing;
 
 namespace DevExpress.XtraEditors
 {
+    public delegate void ListBoxDrawItemEventHandler(object sender, ListBoxDrawItemEventArgs e);
+
     public class ListBoxDrawItemEventArgs : System.EventArgs
     {
         public ListBoxDrawItemEventArgs(GraphicsCache cache, AppearanceObject appearance, Rectangle bounds, object item, DrawItemState state)

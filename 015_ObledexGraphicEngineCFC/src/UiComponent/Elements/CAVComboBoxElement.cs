@@ -1,7 +1,6 @@
 using Obledex.GraphicEngine.CFC.UndoManager;
 using SolsaVel.Programming.CFC.UndoManager;
 using Dalssoft.DiagramNet;
-using Dalssoft.DiagramNet.Design;
 using SolsaVel.Programming.CFC.GraphicObject;
 using SolsaVel.Programming.CFC.View.LogicDesigner.Canvas;
 using SolsaVel.Programming.GraphicEngine.CFC.GraphicObject;
