@@ -19,6 +19,11 @@ namespace PelreLin.DranoVel.IO
             Trace.WriteLine(message, "INFO");
         }
 
+        public static void Info(object message, Exception exception)
+        {
+            Trace.WriteLine(message + Environment.NewLine + exception, "INFO");
+        }
+
         public static void InfoFormat(string format, params object[] args)
         {
             Info(string.Format(format, args));

@@ -19,7 +19,8 @@ namespace PelreLin.DranoVel.UIFramework
     public enum LoadState
     {
         LoadBegin,
-        LoadComplete
+        LoadComplete,
+        OnceLoad
     }
 
     /// <summary>Something that reports the steps of its long loads.</summary>

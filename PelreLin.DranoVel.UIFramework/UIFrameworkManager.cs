@@ -66,5 +66,15 @@ namespace PelreLin.DranoVel.UIFramework
         }
 
         public static WeakEventHandlerManager WeakEventHandlerManager { get; } = new WeakEventHandlerManager();
+
+        public static LoadingDecoratorManager LoadingDecoratorManager { get; } = new LoadingDecoratorManager();
+
+        /// <summary>
+        /// Any other manager that the shell has registered in its container.
+        /// </summary>
+        public static T GetManager<T>()
+        {
+            return IoC.Get<T>();
+        }
     }
 }

@@ -1,5 +1,7 @@
 using SolsaVel.Common.Communication.Connector;
+using System.Collections.Generic;
 using SolsaVel.Common.Communication.Protocol.Modbus;
+using SolsaVel.Common.Communication.Protocol.QIP;
 
 namespace SolsaVel.Common.Communication
 {
@@ -16,6 +18,8 @@ namespace SolsaVel.Common.Communication
         }
 
         public ModbusPacketFactory ModbusPacketFactory { get; } = new ModbusPacketFactory();
+
+        public QipPacketFactory QipPacketFactory { get; } = new QipPacketFactory();
 
         public IConnector GetConnector()
         {
@@ -49,6 +53,14 @@ namespace SolsaVel.Common.Communication
         {
             _connector.Send(packet);
             return _connector.Receive();
+        }
+
+        /// <summary>
+        /// Every reply to the last broadcast packet, with the address of its sender.
+        /// </summary>
+        public List<(string sourceAddress, byte[] PacketBytes)> ReceiveAllBroadcastWithSourceAddress()
+        {
+            return _connector.ReceiveAll();
         }
     }
 }

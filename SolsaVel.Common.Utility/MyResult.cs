@@ -9,6 +9,13 @@ namespace SolsaVel.Common.Utility
 
         public string ErrorMessage { get; set; }
 
+        /// <summary>
+        /// Details that go with the error, e.g. the lowest and highest value allowed.
+        /// </summary>
+        public string ErrorInfo1 { get; set; }
+
+        public string ErrorInfo2 { get; set; }
+
         public static implicit operator bool(MyResult result) => result != null && result.Result;
 
         public static MyResult OK()

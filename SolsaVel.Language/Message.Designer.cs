@@ -82,5 +82,371 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("SizeOutOfRange", resourceCulture);
             }
         }
+        
+        public static string ERROR_CODE {
+            get {
+                return ResourceManager.GetString("ERROR_CODE", resourceCulture);
+            }
+        }
+        
+        public static string IpConflict {
+            get {
+                return ResourceManager.GetString("IpConflict", resourceCulture);
+            }
+        }
+        
+        public static string NoFilePath {
+            get {
+                return ResourceManager.GetString("NoFilePath", resourceCulture);
+            }
+        }
+        
+        public static string NoPassword {
+            get {
+                return ResourceManager.GetString("NoPassword", resourceCulture);
+            }
+        }
+        
+        public static string PasswordNotMatch {
+            get {
+                return ResourceManager.GetString("PasswordNotMatch", resourceCulture);
+            }
+        }
+        
+        public static string RestoreFileNotExist {
+            get {
+                return ResourceManager.GetString("RestoreFileNotExist", resourceCulture);
+            }
+        }
+        
+        public static string StationIdError {
+            get {
+                return ResourceManager.GetString("StationIdError", resourceCulture);
+            }
+        }
+        
+        public static string ThisDeviceNoBackup {
+            get {
+                return ResourceManager.GetString("ThisDeviceNoBackup", resourceCulture);
+            }
+        }
+        
+        public static string error0X0001 {
+            get {
+                return ResourceManager.GetString("error0X0001", resourceCulture);
+            }
+        }
+        
+        public static string error0X0002 {
+            get {
+                return ResourceManager.GetString("error0X0002", resourceCulture);
+            }
+        }
+        
+        public static string error0X0003 {
+            get {
+                return ResourceManager.GetString("error0X0003", resourceCulture);
+            }
+        }
+        
+        public static string error0X0004 {
+            get {
+                return ResourceManager.GetString("error0X0004", resourceCulture);
+            }
+        }
+        
+        public static string error0X0005 {
+            get {
+                return ResourceManager.GetString("error0X0005", resourceCulture);
+            }
+        }
+        
+        public static string error0X0006 {
+            get {
+                return ResourceManager.GetString("error0X0006", resourceCulture);
+            }
+        }
+        
+        public static string error0X0007 {
+            get {
+                return ResourceManager.GetString("error0X0007", resourceCulture);
+            }
+        }
+        
+        public static string error0X0008 {
+            get {
+                return ResourceManager.GetString("error0X0008", resourceCulture);
+            }
+        }
+        
+        public static string error0X0009 {
+            get {
+                return ResourceManager.GetString("error0X0009", resourceCulture);
+            }
+        }
+        
+        public static string error0X1000 {
+            get {
+                return ResourceManager.GetString("error0X1000", resourceCulture);
+            }
+        }
+        
+        public static string error0X1001 {
+            get {
+                return ResourceManager.GetString("error0X1001", resourceCulture);
+            }
+        }
+        
+        public static string error0X1002 {
+            get {
+                return ResourceManager.GetString("error0X1002", resourceCulture);
+            }
+        }
+        
+        public static string error0X1003 {
+            get {
+                return ResourceManager.GetString("error0X1003", resourceCulture);
+            }
+        }
+        
+        public static string error0X1004 {
+            get {
+                return ResourceManager.GetString("error0X1004", resourceCulture);
+            }
+        }
+        
+        public static string error0X1005 {
+            get {
+                return ResourceManager.GetString("error0X1005", resourceCulture);
+            }
+        }
+        
+        public static string error0X1006 {
+            get {
+                return ResourceManager.GetString("error0X1006", resourceCulture);
+            }
+        }
+        
+        public static string error0X1007 {
+            get {
+                return ResourceManager.GetString("error0X1007", resourceCulture);
+            }
+        }
+        
+        public static string error0X1008 {
+            get {
+                return ResourceManager.GetString("error0X1008", resourceCulture);
+            }
+        }
+        
+        public static string error0X1009 {
+            get {
+                return ResourceManager.GetString("error0X1009", resourceCulture);
+            }
+        }
+        
+        public static string error0X100A {
+            get {
+                return ResourceManager.GetString("error0X100A", resourceCulture);
+            }
+        }
+        
+        public static string error0X1010 {
+            get {
+                return ResourceManager.GetString("error0X1010", resourceCulture);
+            }
+        }
+        
+        public static string error0X1011 {
+            get {
+                return ResourceManager.GetString("error0X1011", resourceCulture);
+            }
+        }
+        
+        public static string error0X1100 {
+            get {
+                return ResourceManager.GetString("error0X1100", resourceCulture);
+            }
+        }
+        
+        public static string error0X1101 {
+            get {
+                return ResourceManager.GetString("error0X1101", resourceCulture);
+            }
+        }
+        
+        public static string error0X1102 {
+            get {
+                return ResourceManager.GetString("error0X1102", resourceCulture);
+            }
+        }
+        
+        public static string error0X1103 {
+            get {
+                return ResourceManager.GetString("error0X1103", resourceCulture);
+            }
+        }
+        
+        public static string error0X1104 {
+            get {
+                return ResourceManager.GetString("error0X1104", resourceCulture);
+            }
+        }
+        
+        public static string error0X1105 {
+            get {
+                return ResourceManager.GetString("error0X1105", resourceCulture);
+            }
+        }
+        
+        public static string error0X1106 {
+            get {
+                return ResourceManager.GetString("error0X1106", resourceCulture);
+            }
+        }
+        
+        public static string error0X1107 {
+            get {
+                return ResourceManager.GetString("error0X1107", resourceCulture);
+            }
+        }
+        
+        public static string error0X1201 {
+            get {
+                return ResourceManager.GetString("error0X1201", resourceCulture);
+            }
+        }
+        
+        public static string error0X2000 {
+            get {
+                return ResourceManager.GetString("error0X2000", resourceCulture);
+            }
+        }
+        
+        public static string error0X2001 {
+            get {
+                return ResourceManager.GetString("error0X2001", resourceCulture);
+            }
+        }
+        
+        public static string error0X2002 {
+            get {
+                return ResourceManager.GetString("error0X2002", resourceCulture);
+            }
+        }
+        
+        public static string error0X2003 {
+            get {
+                return ResourceManager.GetString("error0X2003", resourceCulture);
+            }
+        }
+        
+        public static string error0X2004 {
+            get {
+                return ResourceManager.GetString("error0X2004", resourceCulture);
+            }
+        }
+        
+        public static string error0X2005 {
+            get {
+                return ResourceManager.GetString("error0X2005", resourceCulture);
+            }
+        }
+        
+        public static string error0X2006 {
+            get {
+                return ResourceManager.GetString("error0X2006", resourceCulture);
+            }
+        }
+        
+        public static string error0XC701 {
+            get {
+                return ResourceManager.GetString("error0XC701", resourceCulture);
+            }
+        }
+        
+        public static string error0XC702 {
+            get {
+                return ResourceManager.GetString("error0XC702", resourceCulture);
+            }
+        }
+        
+        public static string error0XC703 {
+            get {
+                return ResourceManager.GetString("error0XC703", resourceCulture);
+            }
+        }
+        
+        public static string error0XC704 {
+            get {
+                return ResourceManager.GetString("error0XC704", resourceCulture);
+            }
+        }
+        
+        public static string error0XC705 {
+            get {
+                return ResourceManager.GetString("error0XC705", resourceCulture);
+            }
+        }
+        
+        public static string error0XC706 {
+            get {
+                return ResourceManager.GetString("error0XC706", resourceCulture);
+            }
+        }
+        
+        public static string error0XC708 {
+            get {
+                return ResourceManager.GetString("error0XC708", resourceCulture);
+            }
+        }
+        
+        public static string error0XC70A {
+            get {
+                return ResourceManager.GetString("error0XC70A", resourceCulture);
+            }
+        }
+        
+        public static string error0XC70B {
+            get {
+                return ResourceManager.GetString("error0XC70B", resourceCulture);
+            }
+        }
+        
+        public static string CannotFindEIPTagFromIsp {
+            get {
+                return ResourceManager.GetString("CannotFindEIPTagFromIsp", resourceCulture);
+            }
+        }
+        
+        public static string DataTypeWrong {
+            get {
+                return ResourceManager.GetString("DataTypeWrong", resourceCulture);
+            }
+        }
+        
+        public static string InputDataTypeError {
+            get {
+                return ResourceManager.GetString("InputDataTypeError", resourceCulture);
+            }
+        }
+        
+        public static string InputValue {
+            get {
+                return ResourceManager.GetString("InputValue", resourceCulture);
+            }
+        }
+        
+        public static string NotSupportChangedValue {
+            get {
+                return ResourceManager.GetString("NotSupportChangedValue", resourceCulture);
+            }
+        }
+        
+        public static string ValueExceedsTheRange {
+            get {
+                return ResourceManager.GetString("ValueExceedsTheRange", resourceCulture);
+            }
+        }
     }
 }

@@ -40,5 +40,131 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("ChangeDdfVersionFail", resourceCulture);
             }
         }
+        
+        public static string Address {
+            get {
+                return ResourceManager.GetString("Address", resourceCulture);
+            }
+        }
+        
+        public static string DateTime {
+            get {
+                return ResourceManager.GetString("DateTime", resourceCulture);
+            }
+        }
+        
+        public static string ErrorCode {
+            get {
+                return ResourceManager.GetString("ErrorCode", resourceCulture);
+            }
+        }
+        
+        public static string IpAddress {
+            get {
+                return ResourceManager.GetString("IpAddress", resourceCulture);
+            }
+        }
+        
+        public static string Module {
+            get {
+                return ResourceManager.GetString("Module", resourceCulture);
+            }
+        }
+        
+        public static string ModuleName {
+            get {
+                return ResourceManager.GetString("ModuleName", resourceCulture);
+            }
+        }
+        
+        public static string None {
+            get {
+                return ResourceManager.GetString("None", resourceCulture);
+            }
+        }
+        
+        public static string ParamRestore {
+            get {
+                return ResourceManager.GetString("ParamRestore", resourceCulture);
+            }
+        }
+        
+        public static string Parameter {
+            get {
+                return ResourceManager.GetString("Parameter", resourceCulture);
+            }
+        }
+        
+        public static string Property {
+            get {
+                return ResourceManager.GetString("Property", resourceCulture);
+            }
+        }
+        
+        public static string Value {
+            get {
+                return ResourceManager.GetString("Value", resourceCulture);
+            }
+        }
+        
+        public static string AllParameter {
+            get {
+                return ResourceManager.GetString("AllParameter", resourceCulture);
+            }
+        }
+        
+        public static string DataExchange {
+            get {
+                return ResourceManager.GetString("DataExchange", resourceCulture);
+            }
+        }
+        
+        public static string DataType {
+            get {
+                return ResourceManager.GetString("DataType", resourceCulture);
+            }
+        }
+        
+        public static string Input {
+            get {
+                return ResourceManager.GetString("Input", resourceCulture);
+            }
+        }
+        
+        public static string Max {
+            get {
+                return ResourceManager.GetString("Max", resourceCulture);
+            }
+        }
+        
+        public static string Min {
+            get {
+                return ResourceManager.GetString("Min", resourceCulture);
+            }
+        }
+        
+        public static string Multicast {
+            get {
+                return ResourceManager.GetString("Multicast", resourceCulture);
+            }
+        }
+        
+        public static string Output {
+            get {
+                return ResourceManager.GetString("Output", resourceCulture);
+            }
+        }
+        
+        public static string TransferFormat {
+            get {
+                return ResourceManager.GetString("TransferFormat", resourceCulture);
+            }
+        }
+        
+        public static string TriggerMode {
+            get {
+                return ResourceManager.GetString("TriggerMode", resourceCulture);
+            }
+        }
     }
 }

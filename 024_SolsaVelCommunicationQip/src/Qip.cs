@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using SolsaVel.Common.Communication;
 using SolsaVel.Common.Communication.Connector;
 using SolsaVel.Common.Communication.Protocol.QIP;
+using PelreLin.DranoVel.Communication.Protocol;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;

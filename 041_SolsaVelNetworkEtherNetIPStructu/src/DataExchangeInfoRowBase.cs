@@ -10,6 +10,7 @@ using SolsaVel.Define.Enum;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.Language;
 using SolsaVel.ProjectFile.V0008;
+using DataExchangeInfoRowTypeOptions = SolsaVel.ProjectFile.V0008.DataExchangeInfoRowTypeOptions;
 using SolsaVel.Common.CustomUI;
 
 namespace SolsaVel.Network.EtherNetIP.Structure

@@ -1,5 +1,6 @@
 using SolsaVel.Common.Utility;
 using SolsaVel.ProjectFile.V0008;
+using DeviceType = SolsaVel.Define.Enum.DeviceType;
 using System.ComponentModel;
 
 namespace SolsaVel.Network.EtherNetIP.Structure

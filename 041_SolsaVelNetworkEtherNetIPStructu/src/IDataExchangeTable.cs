@@ -3,6 +3,7 @@ using System.ComponentModel;
 using SolsaVel.Common.Interface.DescriptionFile.EDS;
 using SolsaVel.Common.Utility;
 using SolsaVel.ProjectFile.V0008;
+using DeviceType = SolsaVel.Define.Enum.DeviceType;
 
 namespace SolsaVel.Network.EtherNetIP.Structure
 {

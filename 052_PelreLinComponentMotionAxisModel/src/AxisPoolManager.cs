@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
-using PelreLin.Component.Motion.Axis.Model.DescriptionFile;
 using PelreLin.Component.Motion.Axis.Model.FileManager;
 using SolsaVel.Common.Utility;
 using PelreLin.Designer.Application.Package.Common;

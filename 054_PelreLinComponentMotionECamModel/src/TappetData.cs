@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection;
+using static PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection;
 namespace PelreLin.Component.Motion.ECam.Model
 {
     /// <summary>

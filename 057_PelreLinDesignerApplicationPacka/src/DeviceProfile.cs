@@ -33,6 +33,11 @@ namespace PelreLin.Designer.Application.Package.Common
 		/// <summary>
 		/// C2000系列 VFD-C2000Plus \ VFD-CH2000
 		/// </summary>
-		VFD_C2000
+		VFD_C2000,
+		/// <summary>
+		/// Profiles that the electronic cam managers of the Corner and DVP series give their cams.
+		/// </summary>
+		DVP51XX,
+		DVP24EH00R3
 	}
 }

@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Setup;
 using PelreLin.DranoVel.Programming.Address;
+using Addressing = PelreLin.DranoVel.Programming.Address.Addressing;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using System;
@@ -153,7 +154,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
         {
             // Underscore separators are stripped only for binary and hex input, so "1010_0101" and
             // "A5_5A" parse while decimal text keeps any underscore and then fails to parse.
-            if (format == DisplayFormat.Binary || format == DisplayFormat.Hex)
+            if (format == DisplayFormat.Binary || format == DisplayFormat.Hexadecimal)
             {
                 currValue = currValue.Replace(BitConversion.UNDERDASH_SYMBOL, "");
             }
@@ -201,7 +202,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
         public bool TrySetRegisterValue(string register, string currValue, DisplayFormat format, DisplayBit type, int floatingCount = 0, int stringLength = 0, bool isIecDecimalPlace = false)
         {
             bool result = false;
-            if (format == DisplayFormat.Binary || format == DisplayFormat.Hex)
+            if (format == DisplayFormat.Binary || format == DisplayFormat.Hexadecimal)
             {
                 currValue = currValue.Replace(BitConversion.UNDERDASH_SYMBOL, "");
             }
@@ -214,7 +215,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                 registerDataInfoList.Clear();
 
                 // For string format
-                if (format == DisplayFormat.ASCII && type == DisplayBit.Word16 && stringLength > 0)
+                if (format == DisplayFormat.ASCII && type == DisplayBit.WORD && stringLength > 0)
                 {
                     // String writes take this path only for ASCII shown as 16-bit words with a
                     // positive length. Any other ASCII write goes through TryGetRegisterDataInfo
@@ -245,7 +246,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                         registerDataInfoList.Add(registerDataInfo);
                         // Bit and word writes use different send calls and different finish
                         // events, so each branch clears and checks its own success flag.
-                        if (type == DisplayBit.Bit)
+                        if (type == DisplayBit.BOOL)
                         {
                             monitorAdaptor.CommunicationProcessMgr.ExeSetBitValue(registerDataInfoList);
                             isWriteBitSuccess = false;
@@ -283,7 +284,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
             // character counts more than once toward stringLength.
             int orgStringByteCount = Encoding.Default.GetByteCount(currValue); // 字串原本長度
             registerDataInfoList.Clear();
-            if (type == DisplayBit.Word16 && format == DisplayFormat.ASCII && stringLength > 0)
+            if (type == DisplayBit.WORD && format == DisplayFormat.ASCII && stringLength > 0)
             {
                 if (orgStringByteCount > stringLength)
                 {
@@ -416,7 +417,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                     {
                         // Word and bit entries go into separate lists because each kind has its
                         // own send call. Words are sent before bits.
-                        if (regInfo.DisplayBit != DisplayBit.Bit)
+                        if (regInfo.DisplayBit != DisplayBit.BOOL)
                         {
                             registerDataInfoList.Add(registerDataInfo);
                         }
@@ -478,13 +479,13 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                 else if (newValue.StartsWith("10#"))
                 {
                     newValue = newValue.Substring(3);
-                    newFormat = DisplayFormat.UDec;
+                    newFormat = DisplayFormat.UnsignDecimal;
                     result = true;
                 }
                 else if (newValue.StartsWith("16#"))
                 {
                     newValue = newValue.Substring(3);
-                    newFormat = DisplayFormat.Hex;
+                    newFormat = DisplayFormat.Hexadecimal;
                     result = true;
                 }
             }
@@ -537,7 +538,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                 int size1Count = 0, size2Count = 0, size3Count = 0, size4Count = 0;
                 switch (size)
                 {
-                    case DisplayBit.Bit:
+                    case DisplayBit.BOOL:
                         // Non-short-circuit '|' is used, so every comparison runs. Only TRUE,
                         // FALSE (any case), "0" and "1" are accepted; "01" and other values are
                         // rejected.
@@ -557,7 +558,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                             info.setRegisterValueInt(short.Parse(settingVar));
                         }
                         break;
-                    case DisplayBit.Word8:
+                    case DisplayBit.BYTE:
                         size1Count = 1;
                         // Formats listed with no parse leave result false, so an unsupported
                         // format for this size is rejected rather than written.
@@ -569,7 +570,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                             case DisplayFormat.BCD:
                             case DisplayFormat.OCT:
                                 break;
-                            case DisplayFormat.Dec:
+                            case DisplayFormat.Decimal:
                                 result = sbyte.TryParse(settingVar, out sbyteTemp);
                                 if (result)
                                 {
@@ -579,14 +580,14 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                                     info.setRegisterValueHex(BitConverter.GetBytes(sbyteTemp), size1Count);
                                 }
                                 break;
-                            case DisplayFormat.UDec:
+                            case DisplayFormat.UnsignDecimal:
                                 result = byte.TryParse(settingVar, out byteTemp);
                                 if (result)
                                 {
                                     info.setRegisterValueHex(BitConverter.GetBytes(byteTemp), size1Count);
                                 }
                                 break;
-                            case DisplayFormat.Hex:
+                            case DisplayFormat.Hexadecimal:
                                 result = TryGetHexToByteArray(settingVar, size1Count, out byteArrayTemp);
                                 if (result)
                                 {
@@ -602,7 +603,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                                 break;
                         }
                         break;
-                    case DisplayBit.Word16:
+                    case DisplayBit.WORD:
                         size2Count = 2;
                         switch (format)
                         {
@@ -610,21 +611,21 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                             case DisplayFormat.DoubleFloat:
                             case DisplayFormat.BCD:
                                 break;
-                            case DisplayFormat.Dec:
+                            case DisplayFormat.Decimal:
                                 result = short.TryParse(settingVar, out shortTemp);
                                 if (result)
                                 {
                                     info.setRegisterValueHex(BitConverter.GetBytes(shortTemp), size2Count);
                                 }
                                 break;
-                            case DisplayFormat.UDec:
+                            case DisplayFormat.UnsignDecimal:
                                 result = ushort.TryParse(settingVar, out ushortTemp);
                                 if (result)
                                 {
                                     info.setRegisterValueHex(BitConverter.GetBytes(ushortTemp), size2Count);
                                 }
                                 break;
-                            case DisplayFormat.Hex:
+                            case DisplayFormat.Hexadecimal:
                                 result = TryGetHexToByteArray(settingVar, size2Count, out byteArrayTemp);
                                 if (result)
                                 {
@@ -641,7 +642,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                             case DisplayFormat.ASCII:
                                 // This case passes the raw setValue, while the 32-bit case passes
                                 // settingVar. The two are the same string in this method.
-                                result = PelreLin.DranoVel.Programming.Utility.Conversion.Conversion.TryASCIIToByteArray(setValue, PelreLin.DranoVel.Programming.Utility.Conversion.BitSize.Size16, out byteArrayTemp);
+                                result = PelreLin.DranoVel.Programming.Utility.Conversion.Conversion.TryASCIIToByteArray(setValue, PelreLin.DranoVel.Programming.Utility.Conversion.BitSize.Bit16, out byteArrayTemp);
                                 if (result)
                                 {
                                     info.setRegisterValueHex(byteArrayTemp, size2Count);
@@ -649,28 +650,28 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                                 break;
                         }
                         break;
-                    case DisplayBit.Word32:
+                    case DisplayBit.DWORD:
                         size3Count = 4;
                         switch (format)
                         {
                             case DisplayFormat.BCD:
                             case DisplayFormat.OCT:
                                 break;
-                            case DisplayFormat.Dec:
+                            case DisplayFormat.Decimal:
                                 result = int.TryParse(settingVar, out intTemp);
                                 if (result)
                                 {
                                     info.setRegisterValueHex(BitConverter.GetBytes(intTemp), size3Count);
                                 }
                                 break;
-                            case DisplayFormat.UDec:
+                            case DisplayFormat.UnsignDecimal:
                                 result = uint.TryParse(settingVar, out uintTemp);
                                 if (result)
                                 {
                                     info.setRegisterValueHex(BitConverter.GetBytes(uintTemp), size3Count);
                                 }
                                 break;
-                            case DisplayFormat.Hex:
+                            case DisplayFormat.Hexadecimal:
                                 result = TryGetHexToByteArray(settingVar, size3Count, out byteArrayTemp);
                                 if (result)
                                 {
@@ -695,7 +696,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                                 }
                                 break;
                             case DisplayFormat.ASCII:
-                                result = PelreLin.DranoVel.Programming.Utility.Conversion.Conversion.TryASCIIToByteArray(settingVar, PelreLin.DranoVel.Programming.Utility.Conversion.BitSize.Size32, out byteArrayTemp);
+                                result = PelreLin.DranoVel.Programming.Utility.Conversion.Conversion.TryASCIIToByteArray(settingVar, PelreLin.DranoVel.Programming.Utility.Conversion.BitSize.Bit32, out byteArrayTemp);
                                 if (result)
                                 {
                                     info.setRegisterValueHex(byteArrayTemp, size3Count);
@@ -703,7 +704,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                                 break;
                         }
                         break;
-                    case DisplayBit.Word64:
+                    case DisplayBit.LWORD:
                         size4Count = 8;
                         switch (format)
                         {
@@ -711,21 +712,21 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                             case DisplayFormat.BCD:
                             case DisplayFormat.OCT:
                                 break;
-                            case DisplayFormat.Dec:
+                            case DisplayFormat.Decimal:
                                 result = long.TryParse(settingVar, out longTemp);
                                 if (result)
                                 {
                                     info.setRegisterValueHex(BitConverter.GetBytes(longTemp), size4Count);
                                 }
                                 break;
-                            case DisplayFormat.UDec:
+                            case DisplayFormat.UnsignDecimal:
                                 result = ulong.TryParse(settingVar, out ulongTemp);
                                 if (result)
                                 {
                                     info.setRegisterValueHex(BitConverter.GetBytes(ulongTemp), size4Count);
                                 }
                                 break;
-                            case DisplayFormat.Hex:
+                            case DisplayFormat.Hexadecimal:
                                 // The literal 8 here matches size4Count.
                                 result = TryGetHexToByteArray(settingVar, 8, out byteArrayTemp);
                                 if (result)
@@ -782,12 +783,12 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                 else if (tempValue.StartsWith("10#"))
                 {
                     tempValue = tempValue.Substring(3);
-                    tempFormat = DisplayFormat.UDec;
+                    tempFormat = DisplayFormat.UnsignDecimal;
                 }
                 else if (tempValue.StartsWith("16#"))
                 {
                     tempValue = tempValue.Substring(3);
-                    tempFormat = DisplayFormat.Hex;
+                    tempFormat = DisplayFormat.Hexadecimal;
                 }
             }
             return ValidateSetValue(tempValue, tempFormat, size, isIecDecimalPlace);
@@ -810,13 +811,13 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
             string value = format != DisplayFormat.ASCII ? setValue.ToUpper() : setValue;
             switch (size)
             {
-                case DisplayBit.Bit:
+                case DisplayBit.BOOL:
                     if (value == "TRUE" | value == "FALSE" | value == "0" | value == "1")
                     {
                         result = true;
                     }
                     break;
-                case DisplayBit.Word8:
+                case DisplayBit.BYTE:
                     size1Count = 1;
                     switch (format)
                     {
@@ -826,13 +827,13 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                         case DisplayFormat.BCD:
                         case DisplayFormat.OCT:
                             break;
-                        case DisplayFormat.Dec:
+                        case DisplayFormat.Decimal:
                             result = sbyte.TryParse(value, out sbyteTemp);
                             break;
-                        case DisplayFormat.UDec:
+                        case DisplayFormat.UnsignDecimal:
                             result = byte.TryParse(value, out byteTemp);
                             break;
-                        case DisplayFormat.Hex:
+                        case DisplayFormat.Hexadecimal:
                             result = TryGetHexToByteArray(value, size1Count, out byteArrayTemp);
                             break;
                         case DisplayFormat.Binary:
@@ -840,7 +841,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                             break;
                     }
                     break;
-                case DisplayBit.Word16:
+                case DisplayBit.WORD:
                     size2Count = 2;
                     switch (format)
                     {
@@ -848,13 +849,13 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                         case DisplayFormat.DoubleFloat:
                         case DisplayFormat.BCD:
                             break;
-                        case DisplayFormat.Dec:
+                        case DisplayFormat.Decimal:
                             result = short.TryParse(value, out shortTemp);
                             break;
-                        case DisplayFormat.UDec:
+                        case DisplayFormat.UnsignDecimal:
                             result = ushort.TryParse(value, out ushortTemp);
                             break;
-                        case DisplayFormat.Hex:
+                        case DisplayFormat.Hexadecimal:
                             result = TryGetHexToByteArray(value, size2Count, out byteArrayTemp);
                             break;
                         case DisplayFormat.Binary:
@@ -862,7 +863,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                             break;
                     }
                     break;
-                case DisplayBit.Word32:
+                case DisplayBit.DWORD:
                     size3Count = 4;
                     switch (format)
                     {
@@ -870,13 +871,13 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                         case DisplayFormat.BCD:
                         case DisplayFormat.OCT:
                             break;
-                        case DisplayFormat.Dec:
+                        case DisplayFormat.Decimal:
                             result = int.TryParse(value, out intTemp);
                             break;
-                        case DisplayFormat.UDec:
+                        case DisplayFormat.UnsignDecimal:
                             result = uint.TryParse(value, out uintTemp);
                             break;
-                        case DisplayFormat.Hex:
+                        case DisplayFormat.Hexadecimal:
                             result = TryGetHexToByteArray(value, size3Count, out byteArrayTemp);
                             break;
                         case DisplayFormat.Binary:
@@ -889,7 +890,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                             break;
                     }
                     break;
-                case DisplayBit.Word64:
+                case DisplayBit.LWORD:
                     size4Count = 8;
                     switch (format)
                     {
@@ -897,13 +898,13 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                         case DisplayFormat.BCD:
                         case DisplayFormat.OCT:
                             break;
-                        case DisplayFormat.Dec:
+                        case DisplayFormat.Decimal:
                             result = long.TryParse(value, out longTemp);
                             break;
-                        case DisplayFormat.UDec:
+                        case DisplayFormat.UnsignDecimal:
                             result = ulong.TryParse(value, out ulongTemp);
                             break;
-                        case DisplayFormat.Hex:
+                        case DisplayFormat.Hexadecimal:
                             result = TryGetHexToByteArray(value, size4Count, out byteArrayTemp);
                             break;
                         case DisplayFormat.Binary:
@@ -1058,7 +1059,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
         {
             // Any status other than SUCCESS counts as a failed write. The error message is not
             // used.
-            if(status == ResultStatus.SUCCESS)
+            if(status == ResultStatus.Success)
             {
                 isWriteWordSuccess = true;
             }
@@ -1076,7 +1077,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
         /// </summary>
         private void OnFinishSetBitValue(string errorMsg, ResultStatus status)
         {
-            if(status == ResultStatus.SUCCESS)
+            if(status == ResultStatus.Success)
             {
                 isWriteBitSuccess = true;
             }

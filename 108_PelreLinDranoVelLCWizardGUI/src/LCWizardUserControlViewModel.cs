@@ -10,7 +10,6 @@ using PelreLin.DranoVel.DevExpressExtension;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PelreLin.DranoVel.UIFramework.Common;
 using System.IO;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.LCWizard.GUI.Properties;
 using PelreLin.DranoVel.LCWizard.Interface;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.UIFramework;

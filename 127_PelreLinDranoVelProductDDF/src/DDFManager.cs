@@ -24,7 +24,7 @@ namespace PelreLin.DranoVel.Product.DDF
                     //Device Data Path (Registry)
                     string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DeviceData");
 
-                    if (!Directory.Exists(path))
+                    if (!System.IO.Directory.Exists(path))
                     {
                         // Only reached when no DeviceData folder sits beside the program. The
                         // WOW6432Node key is tried before the plain key, and the result stays null

@@ -5,6 +5,7 @@ using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using System;
+using LanguageType = PelreLin.DranoVel.Product.DescriptionFile.LanguageType;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -59,6 +60,12 @@ namespace PelreLin.DranoVel.Product.DDF
         /// DDF 解析
         /// </summary>
         public Parser.Parser Parser { get; private set; }
+
+        public string ProductType => DdfManager.TryGetDevice(QIPCode, out DeviceModel device) ? device.ProdType : null;
+
+        public string ProductSeries => DdfManager.TryGetDevice(QIPCode, out DeviceModel device) ? device.ProdSeries : null;
+
+        public string ProductClass => DdfManager.TryGetDevice(QIPCode, out DeviceModel device) ? device.ProdClassCode : null;
         #endregion
 
         /// <summary>
@@ -124,7 +131,7 @@ namespace PelreLin.DranoVel.Product.DDF
 
             // The product class and product code are combined into a file name, and the device
             // record found for it chooses the subclass below.
-            if (!DdfManager.TryGetDdfFilePath(DdfManager.GetDdfName(productClass, productCode), out path, out device))
+            if (!DdfManager.TryGetDdfFilePath(DdfManager.GetDdfName((ProjectFile.Latest.ProductClassCode)Convert.ToByte(productClass, 16), productCode), out path, out device))
             {
                 // When the lookup fails, path may not be set to a usable value, so the logged name
                 // can be empty.
@@ -134,17 +141,17 @@ namespace PelreLin.DranoVel.Product.DDF
 
             // Every class listed here except the default gets a subclass; any other product class
             // throws rather than returning null.
-            switch (device.ProductClass)
+            switch ((ProductClassCode)device.ProductClass)
             {
-                case ProductClassCode.PLC:
+                case ProductClassCode.Plc:
                     return new PlcDdf(path, ddfVersion);
-                case ProductClassCode.TC:
+                case ProductClassCode.Tc:
                     return new TcDdf(path, ddfVersion);
-                case ProductClassCode.SOLRADEX:
+                case ProductClassCode.Solradex:
                     return new SolradexDdf(path, ddfVersion);
-                case ProductClassCode.VFD:
+                case ProductClassCode.Vfd:
                     return new VfdDdf(path, ddfVersion);
-                case ProductClassCode.MS:
+                case ProductClassCode.Gmc:
                     return new QuamevikDdf(path, ddfVersion);
                 default:
                     throw new NotImplementedException("Undefined DDF type " + path);
@@ -203,7 +210,7 @@ namespace PelreLin.DranoVel.Product.DDF
 
         }
 
-        public XElement ReadCommunicationData(LanguageType languageType = LanguageType.en_US)
+        public XElement ReadCommunicationData(LanguageType languageType = LanguageType.EN_US)
         {
             try
             {
@@ -227,7 +234,7 @@ namespace PelreLin.DranoVel.Product.DDF
                 return null;
             }
         }
-        public CommunicationInfo ReadCommunicationInfo(LanguageType languageType = LanguageType.en_US)
+        public CommunicationInfo ReadCommunicationInfo(LanguageType languageType = LanguageType.EN_US)
         {
             CommunicationInfo communicationInfo;
             // This method has no try/catch, unlike the Read methods, so parser exceptions reach
@@ -235,7 +242,7 @@ namespace PelreLin.DranoVel.Product.DDF
             Parser.GetCommunicationInfo(CurrentVersion, out communicationInfo, languageType);
             return communicationInfo;
         }
-        public XElement ReadParameterData(LanguageType languageType = LanguageType.en_US)
+        public XElement ReadParameterData(LanguageType languageType = LanguageType.EN_US)
         {
             try
             {
@@ -262,7 +269,7 @@ namespace PelreLin.DranoVel.Product.DDF
         /// </summary>
         /// <param name="languageType"></param>
         /// <returns></returns>
-        public XElement ReadFFTP01ParameterData(LanguageType languageType = LanguageType.en_US)
+        public XElement ReadFFTP01ParameterData(LanguageType languageType = LanguageType.EN_US)
         {
             
             try
@@ -288,7 +295,7 @@ namespace PelreLin.DranoVel.Product.DDF
             }
         }
 
-        public XElement ReadOscilloscopeData(LanguageType languageType = LanguageType.en_US)
+        public XElement ReadOscilloscopeData(LanguageType languageType = LanguageType.EN_US)
         {
             try
             {
@@ -311,7 +318,7 @@ namespace PelreLin.DranoVel.Product.DDF
             }
         }
 
-        public XElement ReadMonitorData(LanguageType languageType = LanguageType.en_US)
+        public XElement ReadMonitorData(LanguageType languageType = LanguageType.EN_US)
         {
             try
             {

@@ -1,5 +1,6 @@
 using PelreLin.DranoVel.Product.DDF.Parser;
 using System;
+using LanguageType = PelreLin.DranoVel.Product.DescriptionFile.LanguageType;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -438,7 +439,7 @@ namespace PelreLin.DranoVel.Product.DDF
         /// <returns></returns>
         public static List<AddDeviceInfo> GetAddDeviceInfoByProtocol(ExtFileProtocolType protocolType, string protocolFileName, out WorkingMode workingMode)
         {
-            workingMode = WorkingMode.Unknow;
+            workingMode = WorkingMode.Unknown;
             List<AddDeviceInfo> lstInfo = new List<AddDeviceInfo>();
             IEnumerable<XElement> devices = from el in LoadXElement.Descendants(NodeAttrName.Document)
                                             where el.Attribute("Title")?.Value == protocolFileName &&
@@ -455,7 +456,7 @@ namespace PelreLin.DranoVel.Product.DDF
                     if (!String.IsNullOrEmpty(el.Attribute("WorkMode")?.Value?.Trim()))
                     {
                         if (!Enum.TryParse<WorkingMode>(el.Attribute("WorkMode")?.Value?.Trim(), out workingMode))
-                            workingMode = WorkingMode.Unknow;
+                            workingMode = WorkingMode.Unknown;
                     }
                 }
             }
@@ -471,7 +472,7 @@ namespace PelreLin.DranoVel.Product.DDF
         /// <returns></returns>
         public static List<DeviceInfo> GetDeviceInfoByProtocol(ExtFileProtocolType protocolType, string protocolFileName, out WorkingMode workingMode)
         {
-            workingMode = WorkingMode.Unknow;
+            workingMode = WorkingMode.Unknown;
             List<DeviceInfo> lstInfo = new List<DeviceInfo>();
             IEnumerable<XElement> devices = from el in LoadXElement.Descendants(NodeAttrName.Document)
                                             where el.Attribute("Title")?.Value == protocolFileName &&
@@ -488,7 +489,7 @@ namespace PelreLin.DranoVel.Product.DDF
                     if (!String.IsNullOrEmpty(el.Attribute("WorkMode")?.Value?.Trim()))
                     {
                         if (!Enum.TryParse<WorkingMode>(el.Attribute("WorkMode")?.Value?.Trim(), out workingMode))
-                            workingMode = WorkingMode.Unknow;
+                            workingMode = WorkingMode.Unknown;
                     }
                 }
             }
@@ -530,7 +531,7 @@ namespace PelreLin.DranoVel.Product.DDF
                         // is read from the same version.
                         DeviceDescription device = DDFManager.CreateDDFByFullProductCode(productClass, productCode, version) as DeviceDescription;
                         String xpath = "//Exception//OrigVersion//Error";
-                        device.Parser.GetNodeContentByXpath(version, xpath, out errCodeXml, LanguageType.en_US);
+                        device.Parser.GetNodeContentByXpath(version, xpath, out errCodeXml, LanguageType.EN_US);
                         deviceErrorCodes.ProductType = devices.First().Attribute(NodeAttrName.Prodtype).Value.Trim();
                         deviceErrorCodes.ErrorCodeXml = errCodeXml;
                     }
@@ -552,7 +553,7 @@ namespace PelreLin.DranoVel.Product.DDF
         /// </summary>
         /// <param name="serialNumbers"></param>
         /// <returns></returns>
-        public static Dictionary<string, DeviceErrorCodes> GetProductTypeAndErrorCodeBySerialNumber(HashSet<string> serialNumbers, LanguageType langType = LanguageType.en_US)
+        public static Dictionary<string, DeviceErrorCodes> GetProductTypeAndErrorCodeBySerialNumber(HashSet<string> serialNumbers, LanguageType langType = LanguageType.EN_US)
         {
             try
             {
@@ -609,7 +610,7 @@ namespace PelreLin.DranoVel.Product.DDF
                 // A null DDF from the cast throws here, and the catch returns null instead of a
                 // list.
                 deviceErrorCodes.ProductType = device.ProductType;
-                device.Parser.GetNodeContentByXpath(version, xpath, out errarCodeXml, LanguageType.en_US);
+                device.Parser.GetNodeContentByXpath(version, xpath, out errarCodeXml, LanguageType.EN_US);
                 deviceErrorCodes.ErrorCodeXml = errarCodeXml;
 
                 deviceErrorsCodesList.Add(deviceErrorCodes);
@@ -619,7 +620,7 @@ namespace PelreLin.DranoVel.Product.DDF
                 {
                     // ProductClass is compared as a four-digit hex string, built the same way as
                     // in the serial-number lookups.
-                    if (device.ProductClass == ((byte)ProductClassCode.AC_Drive).ToString("X4")) //only AC drive call this mothed to get AS model(other's model in common may cause conflict )
+                    if (device.ProductClass == ((byte)ProductClassCode.Vfd).ToString("X4")) //only AC drive call this mothed to get AS model(other's model in common may cause conflict )
                     {
                         deviceErrorsCodesList = GetErrorCodeXmlOfDevices(deviceErrorsCodesList, NodeAttrName.Series, "AS"); //add only all of AS model's error codes
                     }
@@ -639,7 +640,7 @@ namespace PelreLin.DranoVel.Product.DDF
         /// <param name="version"></param>
         /// <param name="langType"></param>
         /// <returns></returns>
-        public static List<DeviceErrorCodes> GetErrorCodesRelatedToDeviceByProdClassProdCode(string prodClass, string prodCode, string version, LanguageType langType = LanguageType.en_US)
+        public static List<DeviceErrorCodes> GetErrorCodesRelatedToDeviceByProdClassProdCode(string prodClass, string prodCode, string version, LanguageType langType = LanguageType.EN_US)
         {
             List<DeviceErrorCodes> deviceErrorsCodesList = new List<DeviceErrorCodes>();
             DeviceErrorCodes deviceErrorCodes = new DeviceErrorCodes();
@@ -649,13 +650,13 @@ namespace PelreLin.DranoVel.Product.DDF
                 string xpath = "//Exception//OrigVersion//Error";
                 DeviceDescription device = DDFManager.CreateDDFByFullProductCode(prodClass, prodCode, version) as DeviceDescription;
                 deviceErrorCodes.ProductType = device.ProductType;
-                device.Parser.GetNodeContentByXpath(version, xpath, out errarCodeXml, LanguageType.en_US);
+                device.Parser.GetNodeContentByXpath(version, xpath, out errarCodeXml, LanguageType.EN_US);
                 deviceErrorCodes.ErrorCodeXml = errarCodeXml;
 
                 deviceErrorsCodesList.Add(deviceErrorCodes);
                 if (device.ProductSeries.ToUpper().Contains("AS"))  //SOLRADEX
                 {
-                    if (device.ProductClass == ((byte)ProductClassCode.AC_Drive).ToString("X4")) //only AC drive call this mothed to get AS model(other's model in common may cause conflict )
+                    if (device.ProductClass == ((byte)ProductClassCode.Vfd).ToString("X4")) //only AC drive call this mothed to get AS model(other's model in common may cause conflict )
                     {
                         deviceErrorsCodesList = GetErrorCodeXmlOfDevices(deviceErrorsCodesList, NodeAttrName.Series, "AS", langType); //add only all of AS model's error codes
                     }
@@ -673,7 +674,7 @@ namespace PelreLin.DranoVel.Product.DDF
         /// <param name="devicesErrorCodeList">devices Error Code List</param>
         /// <param name="layerNodeName">for example Series name</param>
         /// <param name="nameValue">As</param>
-        private static List<DeviceErrorCodes> GetErrorCodeXmlOfDevices(List<DeviceErrorCodes> devicesErrorCodeList, string layerNodeName, string nameValue, LanguageType languageType = LanguageType.en_US)
+        private static List<DeviceErrorCodes> GetErrorCodeXmlOfDevices(List<DeviceErrorCodes> devicesErrorCodeList, string layerNodeName, string nameValue, LanguageType languageType = LanguageType.EN_US)
         {
             string xpath = "//Exception//OrigVersion//Error";
             XElement errarCodeXml = null;

@@ -369,10 +369,10 @@ namespace PelreLin.DranoVel.Product.DDF
                             break;
                         // zh_TW reads the "_CHT" attribute and zh_CN reads "_CHS", for example
                         // ProdDescrName_CHT.
-                        case LanguageType.zh_TW:
+                        case LanguageType.zh_tw:
                             attrNameLang = attrName + "_CHT";
                             break;
-                        case LanguageType.zh_CN:
+                        case LanguageType.zh_cn:
                             attrNameLang = attrName + "_CHS";
                             break;
                         default:

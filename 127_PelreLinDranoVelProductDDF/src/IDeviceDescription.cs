@@ -3,6 +3,7 @@ using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using System;
+using LanguageType = PelreLin.DranoVel.Product.DescriptionFile.LanguageType;
 using System.Collections.Generic;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
@@ -38,16 +39,16 @@ namespace PelreLin.DranoVel.Product.DDF
         /// <summary>
         /// 回傳ddf
         /// </summary>
-        XElement ReadCommunicationData(LanguageType languageType = LanguageType.en_US);
+        XElement ReadCommunicationData(LanguageType languageType = LanguageType.EN_US);
         /// <summary>
         /// 回傳Communication node可使用的ChipType與ProtocolType
         /// </summary>
         /// <returns></returns>
-        CommunicationInfo ReadCommunicationInfo(LanguageType languageType = LanguageType.en_US);
+        CommunicationInfo ReadCommunicationInfo(LanguageType languageType = LanguageType.EN_US);
         /// <summary>
         /// 回傳ddf
         /// </summary>
-        XElement ReadParameterData(LanguageType languageType = LanguageType.en_US);
+        XElement ReadParameterData(LanguageType languageType = LanguageType.EN_US);
         /// <summary>
         /// 照片資訊
         /// </summary>

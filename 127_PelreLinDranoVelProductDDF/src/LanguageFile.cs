@@ -33,9 +33,9 @@ namespace PelreLin.DranoVel.Product.DDF
             set
             {
                 // Assigning a folder that does not exist creates it.
-                if (File.IsExist_Folder(value) == false)
+                if (System.IO.Directory.Exists(value) == false)
                 {
-                    File.CreateFolder(value);
+                    System.IO.Directory.CreateDirectory(value);
                 }
                 rootFolder = value;
             }
@@ -66,7 +66,7 @@ namespace PelreLin.DranoVel.Product.DDF
         }
         public bool IsExist(string language)
         {
-            bool result = File.IsExist_File(rootFolder + language + fileSubPath);
+            bool result = System.IO.File.Exists(rootFolder + language + fileSubPath);
             return result;
         }
 

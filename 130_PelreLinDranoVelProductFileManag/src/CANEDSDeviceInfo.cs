@@ -436,6 +436,24 @@ namespace PelreLin.DranoVel.Product.FileManager
         }
 
         /// <summary>
+        /// An installed file as the index lists it (an Eds element).
+        /// </summary>
+        public CANEDSDeviceInfo(XElement edsEl)
+        {
+            bool isUserImport = TypeHelper.ConvertToBool(edsEl.Attribute("UserImport")?.Value);
+            this.FileFormat = FileFormat.EDS_CANopen;
+            this.FileName = edsEl.Attribute("FileName")?.Value;
+            this.FilePath = EdsManager.GetCANEdsPath(this.FileName, isUserImport, TypeHelper.ConvertToBool(edsEl.Attribute("Incomplete")?.Value));
+            this.Name = edsEl.Attribute("ProdName")?.Value;
+            this.Versions = edsEl.Attribute("Version")?.Value;
+            this.VendorID = edsEl.Attribute("VendorID")?.Value;
+            this.DeviceType = edsEl.Attribute("DeviceType")?.Value;
+            this.ProductCode = edsEl.Attribute("ProductCode")?.Value;
+            this.Revision = edsEl.Attribute("RevisionNumber")?.Value;
+            this.ExternalImagePath_FrontView = EdsManager.GetCANImagePath(this.FileName.ToUpper().Replace(".EDS", string.Empty) + ".png", isUserImport, true);
+        }
+
+        /// <summary>
         /// 非设备信息的专用类属性（ents,brand,device）,载入时生成类
         /// </summary>
         /// <param name="name"></param>

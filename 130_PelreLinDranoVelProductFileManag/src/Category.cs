@@ -1,5 +1,6 @@
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -39,6 +40,22 @@ namespace PelreLin.DranoVel.Product.FileManager
 
         public FileFormat FileFormat { get; private set; }
         #endregion
+
+        /// <summary>
+        /// A category of the installed library with its series, subseries and devices.
+        /// </summary>
+        public Category(ProdCateModel prodCate)
+        {
+            Name = prodCate.Name;
+            FileFormat = FileFormat.DDF;
+            SeriesList = prodCate.SeriesList.Select(s =>
+            {
+                var series = new Series { Category = this, Name = s.Name, DeviceList = s.DeviceList.Select(d => (IDeviceInfo)new DDFDeviceInfo(d)).ToList() };
+                series.SubseriesList = s.SubseriesList.Select(ss => new Subseries { Series = series, Name = ss.Name, DeviceList = ss.DeviceList.Select(d => (IDeviceInfo)new DDFDeviceInfo(d)).ToList() }).ToList();
+                return series;
+            }).ToList();
+            PropertyChanged += Category_PropertyChanged;
+        }
 
         #region 其他方法
         /// <summary>

@@ -75,9 +75,32 @@ namespace PelreLin.DranoVel.Product.FileManager
                 // FileName and FullQIPCode always hold the same value, which can differ from
                 // OuterFileName, the name of the file the user picked.
                 this.FileName = this.FullQIPCode = prodClassCodeString + ".ddf";
-                this.ExternalImagePath_FrontView = DdfManager.GetDeviceImagePath(prodClassCodeString, ImageType.Front);
-                this.ExternalImagePath_SideView = DdfManager.GetDeviceImagePath(prodClassCodeString, ImageType.Side);
+                this.ExternalImagePath_FrontView = DdfManager.GetDeviceImagePath(prodClassCodeString, ImageType.FrontView);
+                this.ExternalImagePath_SideView = DdfManager.GetDeviceImagePath(prodClassCodeString, ImageType.SideView);
             }
+        }
+
+        /// <summary>
+        /// Builds a node for one installed device, from its record in the device list.
+        /// </summary>
+        public DDFDeviceInfo(DeviceModel device)
+        {
+            DdfManager.TryGetDdfFilePath(device.DdfName, out string path, out _);
+            this.FilePath = path;
+            this.FileFormat = FileFormat.DDF;
+            this.VendorName = VENDOR_COMPANY;
+            this.ProductCategory = device.ProdCate;
+            this.ProductClass = EnumParser.ParseProductClass(device.ProdClass);
+            this.ProductSeriesName = device.ProdSeries;
+            this.ProductSeries = EnumParser.ParseProductSeries(this.ProductSeriesName);
+            this.ProductSubseriesName = device.ProdSubseries;
+            this.ProductSubseries = EnumParser.ParseProductSubseries(this.ProductSubseriesName);
+            this.Name = device.ProdType;
+            this.Revision = device.DDFContentVer;
+            this.ProductCode = device.ProdCode;
+            this.FileName = this.FullQIPCode = device.DdfName + ".ddf";
+            this.ExternalImagePath_FrontView = DdfManager.GetDeviceImagePath(device.DdfName, ImageType.FrontView, device.IsUserImport);
+            this.ExternalImagePath_SideView = DdfManager.GetDeviceImagePath(device.DdfName, ImageType.SideView, device.IsUserImport);
         }
 
         /// <summary>

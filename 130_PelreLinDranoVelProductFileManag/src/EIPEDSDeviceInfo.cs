@@ -89,7 +89,8 @@ namespace PelreLin.DranoVel.Product.FileManager
             OuterFileName = filePath.Split('\\').LastOrDefault();
             // Any readable Device Classification entry marks the file supported, not just an
             // EtherNetIP one; the EtherNetIP match only ends the loop early.
-            if (edsParser.ReadSection(filePath, "Device Classification", ref deviceClassificationList) == true)
+            edsParser.ReadSection(filePath, "Device Classification", ref deviceClassificationList);
+            if (deviceClassificationList != null)
             {
                 string categoryStr = string.Empty;
                 if (deviceClassificationList?.Count > 0)
@@ -290,6 +291,25 @@ namespace PelreLin.DranoVel.Product.FileManager
             this.Name = name;
             this.FileFormat = FileFormat.EDS_EIP;
             Devices = new List<IDeviceInfo>();
+        }
+
+        /// <summary>
+        /// An installed file as the index lists it (an Eds element of a class node).
+        /// </summary>
+        public EIPEDSDeviceInfo(XElement edsEl)
+        {
+            bool isUserImport = TypeHelper.ConvertToBool(edsEl.Attribute("UserImport")?.Value);
+            this.FileFormat = FileFormat.EDS_EIP;
+            this.FileName = edsEl.Attribute("FileName")?.Value;
+            this.FilePath = EdsManager.GetEIPEdsPath(this.FileName, isUserImport);
+            this.Name = edsEl.Attribute("ProdName")?.Value;
+            this.Versions = $"{edsEl.Attribute("MajRev")?.Value}.{edsEl.Attribute("MinRev")?.Value}";
+            this.attrList = new Dictionary<string, string>();
+            foreach (var key in new[] { "ProdName", "ProdCode", "MajRev", "MinRev", "DefineSlotsInRack", "Width" })
+            {
+                this.attrList.Add(key, edsEl.Attribute(key)?.Value);
+            }
+            this.ExternalImagePath_FrontView = EdsManager.GetEIPImagePath(this.FileName.Replace(".eds", string.Empty) + ".png", isUserImport, true);
         }
         #endregion CANOPEN
         #endregion Constructors

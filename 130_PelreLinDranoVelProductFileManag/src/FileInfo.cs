@@ -73,7 +73,7 @@ namespace PelreLin.DranoVel.Product.FileManager
         {
             // Recomputed on every read: the enum description is used as a language key, so the
             // text follows the current language.
-            get { return UIFrameworkManager.LanguageManager.GetString(this.FileErrorType.GetDescription()); }
+            get { return UIFrameworkManager.LanguageManager.GetString(this.FileErrorType.GetLanguageKey()); }
         }
     }
   }

@@ -34,8 +34,8 @@ namespace PelreLin.DranoVel.SignalIO
         /// <summary>
         /// Null is the first member, so an unset AxisType field defaults to it.
         /// </summary>
-        Null,
-        Numeric,
+        DefaultSetting,
+        Numerical,
         DateTime,
         TimeSpan,
     }
@@ -81,6 +81,7 @@ namespace PelreLin.DranoVel.SignalIO
     public enum CenterAxesPanelMode
     {
         PositionPlanTable,
-        Defalut
+        Defalut,
+        None
     }
 }

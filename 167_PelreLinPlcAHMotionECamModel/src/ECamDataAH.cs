@@ -1,5 +1,7 @@
 using PelreLin.Component.Motion.ECam.Model;
+using PelreLin.Plc.AH.Motion.ECam.Model.FileManager;
 using System.Collections.Generic;
+using System.Xml;
 
 namespace PelreLin.Plc.AH.Motion.ECam.Model
 {
@@ -7,6 +9,16 @@ namespace PelreLin.Plc.AH.Motion.ECam.Model
     {
         public ECamDataAH(ECamManagerAH eCamMgr) : base(eCamMgr)
         {
+        }
+
+        public override XmlElement ToXmlElement(XmlDocument document)
+        {
+            return new ECamDataAHFileWriter(this).ToXmlElement(document);
+        }
+
+        public override void FromXmlElement(XmlElement element)
+        {
+            new ECamDataAHFileReader(this).FromXmlElement(element);
         }
 
         protected override void DoCreateDefaultControlPoints()

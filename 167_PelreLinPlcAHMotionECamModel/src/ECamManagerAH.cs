@@ -10,7 +10,7 @@ namespace PelreLin.Plc.AH.Motion.ECam.Model
         {
             // This runs after the base constructor, so the base constructor still sees the
             // previous Profile.
-            Profile = DeviceProfile.AH;
+            Profile = DeviceProfile.AHMotion;
         }
 
         /// <summary>

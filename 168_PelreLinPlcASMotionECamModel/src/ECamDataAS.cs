@@ -3,10 +3,8 @@ using System.Xml;
 using System.Xml.Serialization;
 using PelreLin.Component.Motion.ECam.Model;
 using PelreLin.Component.Common.Utils;
-using PelreLin.Component.Common.Utils.ServerType;
 using PelreLin.Component.Motion.ECam.Model.CurveAlgorithm;
 using PelreLin.Component.Motion.ECam.Model.Interface;
-using PelreLin.Component.Common.Utils.DataSource;
 
 
 namespace PelreLin.Plc.AS.Motion.ECam.Model

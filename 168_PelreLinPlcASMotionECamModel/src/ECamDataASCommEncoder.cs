@@ -1,4 +1,5 @@
 using PelreLin.Component.Common.Utils;
+using PelreLin.Component.Motion.ECam.Model;
 using PelreLin.Component.Motion.ECam.Model.CommunicationStruct;
 using SolsaVel.Common.Utility.Extension;
 using System;

@@ -2,11 +2,7 @@ using System.ComponentModel.DataAnnotations;
 using PelreLin.Component.Motion.ECam.Model;
 using PelreLin.Designer.Application.Package.Common;
 using PelreLin.Component.Common.Utils;
-using PelreLin.Component.Common.Utils.AppRes;
-using PelreLin.Component.Common.Utils.Ext;
-using PelreLin.Component.Common.Utils.ServerType;
 using PelreLin.Component.Common.Utils.Interface;
-using PelreLin.Component.Common.Utils.Flags;
 using PelreLin.Plc.AS.Motion.ECam.Model.FileManager;
 using PelreLin.Component.Motion.ECam.Model.Interface;
 

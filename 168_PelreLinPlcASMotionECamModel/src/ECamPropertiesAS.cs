@@ -4,11 +4,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Xml;
 using PelreLin.Component.Motion.ECam.Model;
 using PelreLin.Component.Common.Utils;
-using PelreLin.Component.Common.Utils.AppRes;
-using PelreLin.Component.Common.Utils.ServerType;
 using PelreLin.Component.Common.Utils.Interface;
-using PelreLin.Component.Common.Utils.Flags;
-using PelreLin.Component.Common.Utils.CustomizeControl;
 using PelreLin.Component.Motion.ECam.Model.CurveAlgorithm;
 
 namespace PelreLin.Plc.AS.Motion.ECam.Model

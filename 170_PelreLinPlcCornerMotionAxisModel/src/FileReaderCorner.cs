@@ -1,7 +1,6 @@
 using PelreLin.Component.Motion.Axis.Model.FileManager;
 using System.Xml;
 using PelreLin.Component.Motion.Axis.Model;
-using PelreLin.Component.Common.Utils.ErrorResourceHelper;
 
 namespace PelreLin.Plc.Corner.Motion.Axis.Model
 {

@@ -41,6 +41,12 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     [GeneratedCode("xsd", "4.8.3928.0")]
     public class VendorType
     {
+        [XmlElement("Id")]
+        public string Id { get; set; }
+
+        [XmlElement("Name")]
+        public NameType[] Name { get; set; }
+
         [XmlElement("ImageData16x14", typeof(byte[]), DataType = "hexBinary")]
         [XmlElement("ImageFile16x14", typeof(string))]
         [XmlChoiceIdentifier("ItemElementName")]
@@ -57,6 +63,11 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     {
         ImageData16x14,
         ImageFile16x14,
+        // The names the parser (ImageFile) and the database operator (Image, ImageData, Type) use.
+        ImageFile = ImageFile16x14,
+        Image = ImageFile16x14,
+        ImageData = ImageData16x14,
+        Type,
     }
 
     [Serializable()]
@@ -67,7 +78,7 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     public class EtherCATInfoDescriptions
     {
         [XmlArrayItem("Group", IsNullable = false)]
-        public GroupType[] Groups { get; set; }
+        public EtherCATInfoDescriptionsGroup[] Groups { get; set; }
 
         [XmlArrayItem("Device", IsNullable = false)]
         public EtherCATInfoDescriptionsDevice[] Devices { get; set; }
@@ -82,6 +93,15 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     [GeneratedCode("xsd", "4.8.3928.0")]
     public class GroupType
     {
+        [XmlElement("Type")]
+        public string Type { get; set; }
+
+        [XmlElement("Name")]
+        public NameType[] Name { get; set; }
+
+        [XmlElement("Comment")]
+        public NameType[] Comment { get; set; }
+
         [XmlElement("ImageData16x14", typeof(byte[]), DataType = "hexBinary")]
         [XmlElement("ImageFile16x14", typeof(string))]
         [XmlChoiceIdentifier("ItemElementName")]
@@ -98,6 +118,11 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     {
         ImageData16x14,
         ImageFile16x14,
+        // The names the parser (ImageFile) and the database operator (Image, ImageData, Type) use.
+        ImageFile = ImageFile16x14,
+        Image = ImageFile16x14,
+        ImageData = ImageData16x14,
+        Type,
     }
 
     [Serializable()]
@@ -115,6 +140,60 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     [GeneratedCode("xsd", "4.8.3928.0")]
     public class DeviceType
     {
+        [XmlAttribute("Crc32")]
+        public string Crc32 { get; set; }
+
+        [XmlAttribute("Physics")]
+        public string Physics { get; set; }
+
+        [XmlAttribute("Invisible")]
+        public bool Invisible { get; set; }
+
+        [XmlIgnore]
+        public bool InvisibleSpecified { get; set; }
+
+        [XmlElement("Type")]
+        public DeviceTypeType Type { get; set; }
+
+        [XmlElement("HideType")]
+        public DeviceTypeHideType[] HideType { get; set; }
+
+        [XmlElement("SubDevice")]
+        public DeviceTypeSubDevice[] SubDevice { get; set; }
+
+        [XmlElement("Name")]
+        public NameType[] Name { get; set; }
+
+        [XmlElement("URL")]
+        public NameType[] URL { get; set; }
+
+        [XmlElement("GroupType")]
+        public string GroupType { get; set; }
+
+        [XmlElement("Fmmu")]
+        public DeviceTypeFmmu[] Fmmu { get; set; }
+
+        [XmlElement("Sm")]
+        public DeviceTypeSM[] Sm { get; set; }
+
+        [XmlElement("RxPdo")]
+        public PdoType[] RxPdo { get; set; }
+
+        [XmlElement("TxPdo")]
+        public PdoType[] TxPdo { get; set; }
+
+        [XmlElement("Mailbox")]
+        public DeviceTypeMailbox Mailbox { get; set; }
+
+        [XmlElement("Dc")]
+        public DeviceTypeDC Dc { get; set; }
+
+        [XmlElement("Slots")]
+        public DeviceTypeSlots Slots { get; set; }
+
+        [XmlElement("Info")]
+        public InfoType Info { get; set; }
+
         [XmlElement("ImageData16x14", typeof(byte[]), DataType = "hexBinary")]
         [XmlElement("ImageFile16x14", typeof(string))]
         [XmlChoiceIdentifier("ItemElementName")]
@@ -134,6 +213,11 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     {
         ImageData16x14,
         ImageFile16x14,
+        // The names the parser (ImageFile) and the database operator (Image, ImageData, Type) use.
+        ImageFile = ImageFile16x14,
+        Image = ImageFile16x14,
+        ImageData = ImageData16x14,
+        Type,
     }
 
     [Serializable()]
@@ -181,6 +265,27 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     [GeneratedCode("xsd", "4.8.3928.0")]
     public class ModuleType
     {
+        [XmlElement("Type")]
+        public ModuleTypeType Type { get; set; }
+
+        [XmlElement("Name")]
+        public NameType[] Name { get; set; }
+
+        [XmlElement("RxPdo")]
+        public PdoType[] RxPdo { get; set; }
+
+        [XmlElement("TxPdo")]
+        public PdoType[] TxPdo { get; set; }
+
+        [XmlElement("SafetyParaMapping")]
+        public PdoType[] SafetyParaMapping { get; set; }
+
+        [XmlElement("Mailbox")]
+        public ModuleTypeMailbox Mailbox { get; set; }
+
+        [XmlElement("DcOpModeName")]
+        public string DcOpModeName { get; set; }
+
         [XmlElement("ImageData16x14", typeof(byte[]), DataType = "hexBinary")]
         [XmlElement("ImageFile16x14", typeof(string))]
         [XmlChoiceIdentifier("ItemElementName")]
@@ -199,6 +304,8 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     {
         ImageData16x14,
         ImageFile16x14,
+        // The name the parser uses for ImageFile16x14.
+        ImageFile = ImageFile16x14,
     }
 
     /// <summary>
@@ -218,6 +325,21 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
         [XmlElement("DiagFile", typeof(string))]
         [XmlElement("DiagMessages", typeof(DiagnosticsType))]
         public object[] Items1 { get; set; }
+
+        [XmlElement("ProfileNo")]
+        public int ProfileNo { get; set; }
+
+        [XmlIgnore]
+        public bool ProfileNoSpecified { get; set; }
+
+        [XmlElement("AddInfo")]
+        public int AddInfo { get; set; }
+
+        [XmlIgnore]
+        public bool AddInfoSpecified { get; set; }
+
+        [XmlElement("ChannelInfo")]
+        public ProfileTypeChannelInfo[] Items { get; set; }
     }
 
     [Serializable()]
@@ -226,6 +348,26 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     [GeneratedCode("xsd", "4.8.3928.0")]
     public class ObjectType
     {
+        [XmlElement("Index")]
+        public ObjectTypeIndex Index { get; set; }
+
+        [XmlElement("Name")]
+        public NameType[] Name { get; set; }
+
+        [XmlElement("Comment")]
+        public NameType[] Comment { get; set; }
+
+        [XmlElement("Type")]
+        public string Type { get; set; }
+
+        [XmlElement("BitSize")]
+        public int BitSize { get; set; }
+
+        [XmlElement("Info")]
+        public ObjectInfoType Info { get; set; }
+
+        [XmlElement("Flags")]
+        public ObjectTypeFlags Flags { get; set; }
     }
 
     [Serializable()]
@@ -277,13 +419,19 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     public class SubItemTypeFlagsAccess
     {
         [XmlAttribute()]
-        public string ReadRestrictions { get; set; }
+        public AccessTypeReadRestrictions ReadRestrictions { get; set; }
 
         [XmlAttribute()]
-        public string WriteRestrictions { get; set; }
+        public AccessTypeWriteRestrictions WriteRestrictions { get; set; }
 
         [XmlText()]
         public string Value { get; set; }
+
+        [XmlIgnore]
+        public bool ReadRestrictionsSpecified { get; set; }
+
+        [XmlIgnore]
+        public bool WriteRestrictionsSpecified { get; set; }
     }
 
     [Serializable()]
@@ -301,8 +449,15 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     [GeneratedCode("xsd", "4.8.3928.0")]
     public enum SubItemTypeFlagsPdoMapping
     {
-        T,
+        None,
         R,
+        RX,
+        X,
+        RW,
+        rw,
+        rWX,
+        rwX,
+        T,
         TR,
         RT,
         t,

@@ -3,7 +3,6 @@ using SolsaVel.Common.Communication.Connector;
 using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.Communication.Protocol.Modbus;
 using SolsaVel.Common.Interface.Communication;
-using SolsaVel.Common.Interface.ConfigData;
 using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Utility;
@@ -64,6 +63,7 @@ namespace SolsaVel.Communication.IfdSeries
             // The out value is created before anything can fail, so callers always receive an
             // object even on failure.
             asSeriesUploadInfo = new AsSeriesInfo();
+            asSeriesUploadInfo.CpuSlotInfo = new AsSeriesSlotInfo { ParameterInfoList = new List<ParameterInfo>() };
             try
             {
                 // The connection is opened only when not already open; on success and on failure

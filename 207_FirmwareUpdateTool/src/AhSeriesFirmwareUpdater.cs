@@ -1,6 +1,6 @@
 using SolsaVel.Common.Communication.Connector;
 using SolsaVel.Communication.AhSeries;
-using SolsaVel.Common.Define.Enum;
+using SolsaVel.Define.Enum;
 using FirmwareUpdateTool.Properties;
 using System;
 using System.Diagnostics;

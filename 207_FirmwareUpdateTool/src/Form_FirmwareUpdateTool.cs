@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Reflection;
 
-using SolsaVel.Common.Define;
+using SolsaVel.Define;
 
 using DevExpress.XtraEditors;
 using DevExpress.LookAndFeel;

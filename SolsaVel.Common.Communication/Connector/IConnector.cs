@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace SolsaVel.Common.Communication.Connector
 {
     /// <summary>
@@ -17,5 +19,10 @@ namespace SolsaVel.Common.Communication.Connector
         /// The next reply frame; an empty array when none came in time.
         /// </summary>
         byte[] Receive();
+
+        /// <summary>
+        /// Every reply that came in time (to a broadcast), with the address of its sender.
+        /// </summary>
+        List<(string sourceAddress, byte[] PacketBytes)> ReceiveAll();
     }
 }

@@ -1,18 +1,20 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace SolsaVel.Common.Communication.Connector
 {
     /// <summary>
-    /// Modbus master on a transport: a frame [slave id, function, data...] goes out in a Modbus TCP
-    /// header and comes back the same way; an unanswered frame is sent again TryResendCount times.
+    /// Modbus master on a transport: a frame [slave id, function, data...] goes out behind a Modbus
+    /// TCP header and comes back the same way; an unanswered frame is sent again TryResendCount
+    /// times.
     /// </summary>
     public class ModbusMaster : IConnector
     {
         private ushort _transactionId;
         private byte[] _lastFrame;
 
-        private ModbusMaster(short slaveId, TcpClientConnector connector, int tryResendCount)
+        private ModbusMaster(short slaveId, ModbusTransport connector, int tryResendCount)
         {
             SlaveId = slaveId;
             Connector = connector;
@@ -21,13 +23,18 @@ namespace SolsaVel.Common.Communication.Connector
 
         public short SlaveId { get; }
 
-        public TcpClientConnector Connector { get; }
+        public ModbusTransport Connector { get; }
 
         public int TryResendCount { get; }
 
         public static ModbusMaster GetModbusTCP(short slaveId, string ip, int port, int readTimeout, int tryResendCount)
         {
             return new ModbusMaster(slaveId, new TcpClientConnector(ip, port, readTimeout), tryResendCount);
+        }
+
+        public static ModbusMaster GetModbusUDPBroadcast(short slaveId, string localIp, int port, int readTimeout, int tryResendCount)
+        {
+            return new ModbusMaster(slaveId, new UdpBroadcastConnector(localIp, port, readTimeout), tryResendCount);
         }
 
         public bool IsConnected()
@@ -64,11 +71,10 @@ namespace SolsaVel.Common.Communication.Connector
             {
                 try
                 {
-                    byte[] header = Connector.Read(6);
-                    byte[] frame = Connector.Read((header[4] << 8) | header[5]);
+                    byte[] frame = Connector.ReadFrame();
                     // A late answer to an earlier try is skipped.
-                    if (header[0] == (byte)(_transactionId >> 8) && header[1] == (byte)_transactionId)
-                        return frame;
+                    if (frame.Length >= 6 && frame[0] == (byte)(_transactionId >> 8) && frame[1] == (byte)_transactionId)
+                        return Body(frame);
                 }
                 catch (IOException)
                 {
@@ -77,6 +83,24 @@ namespace SolsaVel.Common.Communication.Connector
                     Send(_lastFrame);
                 }
             }
+        }
+
+        public List<(string sourceAddress, byte[] PacketBytes)> ReceiveAll()
+        {
+            var replies = new List<(string sourceAddress, byte[] PacketBytes)>();
+            foreach (var reply in Connector.ReadAllFrames())
+            {
+                if (reply.frame.Length >= 6)
+                    replies.Add((reply.sourceAddress, Body(reply.frame)));
+            }
+            return replies;
+        }
+
+        private static byte[] Body(byte[] frame)
+        {
+            byte[] body = new byte[frame.Length - 6];
+            Array.Copy(frame, 6, body, 0, body.Length);
+            return body;
         }
     }
 }

@@ -1,4 +1,4 @@
-using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 
@@ -7,7 +7,7 @@ namespace SolsaVel.Common.Communication.Connector
     /// <summary>
     /// A TCP stream to IP:Port; reads wait at most ReadTimeout milliseconds.
     /// </summary>
-    public class TcpClientConnector
+    public class TcpClientConnector : ModbusTransport
     {
         private TcpClient _client;
         private NetworkStream _stream;
@@ -25,12 +25,12 @@ namespace SolsaVel.Common.Communication.Connector
 
         public int ReadTimeout { get; }
 
-        public bool IsConnected()
+        public override bool IsConnected()
         {
             return _client != null && _client.Connected;
         }
 
-        public void Open()
+        public override void Open()
         {
             Close();
             _client = new TcpClient();
@@ -39,7 +39,7 @@ namespace SolsaVel.Common.Communication.Connector
             _stream.ReadTimeout = ReadTimeout;
         }
 
-        public void Close()
+        public override void Close()
         {
             _stream?.Dispose();
             _client?.Close();
@@ -47,15 +47,27 @@ namespace SolsaVel.Common.Communication.Connector
             _client = null;
         }
 
-        public void Write(byte[] data)
+        public override void Write(byte[] frame)
         {
-            _stream.Write(data, 0, data.Length);
+            _stream.Write(frame, 0, frame.Length);
         }
 
-        /// <summary>
-        /// Exactly count bytes; IOException when the time runs out or the peer closes.
-        /// </summary>
-        public byte[] Read(int count)
+        public override byte[] ReadFrame()
+        {
+            byte[] header = Read(6);
+            byte[] body = Read((header[4] << 8) | header[5]);
+            byte[] frame = new byte[6 + body.Length];
+            header.CopyTo(frame, 0);
+            body.CopyTo(frame, 6);
+            return frame;
+        }
+
+        public override List<(string sourceAddress, byte[] frame)> ReadAllFrames()
+        {
+            return new List<(string sourceAddress, byte[] frame)> { (IP, ReadFrame()) };
+        }
+
+        private byte[] Read(int count)
         {
             byte[] buffer = new byte[count];
             for (int read = 0; read < count;)

@@ -88,6 +88,11 @@ namespace SolsaVel.Common.Utility.Extension
             return (T)System.Enum.ToObject(typeof(T), value);
         }
 
+        public static T ChangeToEnum<T>(this int value) where T : struct
+        {
+            return (T)System.Enum.ToObject(typeof(T), value);
+        }
+
         /// <summary>
         /// The member whose PrimaryKeyword is the last four hex digits of the product code (e.g.
         /// "0001000000000401" or "0x0401" -> "0401"); an unknown code throws ArgumentException.

@@ -14,6 +14,11 @@ namespace SolsaVel.Common.Utility.Extension
             {
                 return MyResult.Failure("File not found: " + sourceFileName);
             }
+            // Without overwrite an existing target is kept (the IODD import copies its file twice).
+            if (!overwrite && File.Exists(destFileName))
+            {
+                return MyResult.OK();
+            }
             Path.GetDirectoryName(destFileName).CreateAndSetEveryone();
             File.Copy(sourceFileName, destFileName, overwrite);
             File.SetAttributes(destFileName, File.GetAttributes(destFileName) & ~FileAttributes.ReadOnly);

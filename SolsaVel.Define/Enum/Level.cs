@@ -7,9 +7,11 @@ namespace SolsaVel.Define.Enum
     {
         Debug,
         Info,
+        INFO = Info,
         Warn,
         Warning,
         Error,
+        Exception,
         Fatal
     }
 }

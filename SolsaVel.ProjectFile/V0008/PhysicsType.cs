@@ -11,6 +11,11 @@ namespace SolsaVel.ProjectFile.V0008
         None = 0,
         MII = 1 << 0,
         EBUS = 1 << 1,
-        MII_FastHotConnect = 1 << 2
+        MII_FastHotConnect = 1 << 2,
+        // The letters of an ESI Physics attribute: Y (MII), H (MII, fast hot connect), K (E-Bus), none.
+        B = MII,
+        W = MII_FastHotConnect,
+        Word = EBUS,
+        D = None
     }
 }

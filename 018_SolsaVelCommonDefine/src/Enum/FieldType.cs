@@ -59,5 +59,12 @@ namespace SolsaVel.Define.Enum
         PortmappingButtonEX,
         LookUpEDS_Button,
         upButton,
+        // Field types that the axis parameters of the motion components use.
+        Directive,
+        OriginalDirective,
+        ActualOriginalDirective,
+        HexIntegral,
+        HexOxIntegral,
+        TFWVL,
     }
 }

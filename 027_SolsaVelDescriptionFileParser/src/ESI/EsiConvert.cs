@@ -9,8 +9,6 @@ using System.Numerics;
 using System.Text;
 using SolsaVel.ProjectFile.V0008;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
-using SolsaVel.DescriptionFile.Xml.ESI.CoE;
-using SolsaVel.DescriptionFile.Xml.ESI.Mailbox;
 
 namespace SolsaVel.DescriptionFile.Parser.ESI
 {
@@ -20,7 +18,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
         /// Missing, unparsable or zero LcId falls back to 1033. The name text is passed through
         /// unchanged, including null.
         /// </summary>
-        public static (string value, int lcid) GetNameByNameType(NameType nameType)
+        public static (string nameValue, int langId) GetNameByNameType(NameType nameType)
         {
             int lcid = 0;
             var result = int.TryParse(nameType.LcId, out var tLcid);

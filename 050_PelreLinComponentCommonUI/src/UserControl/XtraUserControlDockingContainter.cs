@@ -1,7 +1,6 @@
 using DevExpress.XtraSplashScreen;
 using System.ComponentModel;
 using System.Windows.Forms;
-using PelreLin.Component.Common.UI.ValueEditorRepository;
 using PelreLin.Component.Common.MultiLangMsg;
 
 namespace PelreLin.Component.Common.UI.UserControl

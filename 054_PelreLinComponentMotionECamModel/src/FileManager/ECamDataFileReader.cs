@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Xml;
 using PelreLin.Component.Common.Utils;
 using PelreLin.Component.Motion.ECam.Model.TappetPoint;
-using PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection;
+using static PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection;
 
 namespace PelreLin.Component.Motion.ECam.Model.FileManager {
 

@@ -1,6 +1,6 @@
 using System.Xml;
 using PelreLin.Component.Common.Utils;
-using PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection;
+using static PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection;
 
 namespace PelreLin.Component.Motion.ECam.Model.FileManager {
     public abstract class ECamDataFileWriter {

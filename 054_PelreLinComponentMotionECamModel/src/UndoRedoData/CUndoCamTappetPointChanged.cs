@@ -1,5 +1,5 @@
 using PelreLin.Component.Common.Utils;
-using PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection;
+using static PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection;
 using System;
 
 namespace PelreLin.Component.Motion.ECam.Model.UndoRedoData

@@ -192,7 +192,7 @@ namespace PelreLin.DranoVel.Communication.UI.Scan
 
                 // Shows the cancelled message and the not-found status in place of the earlier
                 // match.
-                this.DisaplayResult(false, SerialPortScanErrors.DetectionStopped);
+                this.DisaplayResult(false, SerialPortScanErrors.Cancel);
                 if (CommSettingHasBeenChanged != null)
                     CommSettingHasBeenChanged(true);
             }
@@ -299,7 +299,7 @@ namespace PelreLin.DranoVel.Communication.UI.Scan
 
             // DetectionStopped means the user cancelled, so listeners hear nothing then, but the
             // flags and message below are still updated.
-            if (error != SerialPortScanErrors.DetectionStopped)
+            if (error != SerialPortScanErrors.Cancel)
             {
                 if (this.OnAutoDetectFinishedEvent != null)
                     this.OnAutoDetectFinishedEvent(result, deviceInfo);
@@ -330,15 +330,15 @@ namespace PelreLin.DranoVel.Communication.UI.Scan
             {
                 this.MessageRow1 = UIFrameworkManager.LanguageManager.GetString("BOP_SUCCESSFUL");
             }
-            else if (error == SerialPortScanErrors.DetectionStopped)
+            else if (error == SerialPortScanErrors.Cancel)
             {
                 this.MessageRow1 = UIFrameworkManager.LanguageManager.GetString("BOP_Cancel");
             }
-            else if (error == SerialPortScanErrors.CableBroken)
+            else if (error == SerialPortScanErrors.UnPlug)
             {
                 this.MessageRow1 = UIFrameworkManager.LanguageManager.GetString("COM_COMMUNICATION_CABLE_BROKEN_ERROR");
             }
-            else if (error == SerialPortScanErrors.ComPortIsConnected)
+            else if (error == SerialPortScanErrors.AccessDeny)
             {
                 this.MessageRow1 = UIFrameworkManager.LanguageManager.GetString("COM_COM_PORT_CONNECTED_WARNING");
             }

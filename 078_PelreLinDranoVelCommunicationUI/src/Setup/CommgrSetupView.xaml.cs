@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Validation;
 using PelreLin.DranoVel.UIFramework;
 using DevExpress.XtraEditors.DXErrorProvider;
 

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 
-using PelreLin.DranoVel.UIFramework.ConnectionStatusView;
 
 namespace PelreLin.DranoVel.Communication.UI.Setup
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Validation;
 using DevExpress.XtraEditors.DXErrorProvider;
 
 using PelreLin.DranoVel.UIFramework;

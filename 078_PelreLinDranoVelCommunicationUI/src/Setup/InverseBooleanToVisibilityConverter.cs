@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 
 using PelreLin.DranoVel.Communication.Commgr;
-using PelreLin.DranoVel.Communication.Commgr.EventArg;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 
 namespace PelreLin.DranoVel.Communication.UI.Setup

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Validation;
 using DevExpress.XtraEditors.DXErrorProvider;
 
 using PelreLin.DranoVel.UIFramework;

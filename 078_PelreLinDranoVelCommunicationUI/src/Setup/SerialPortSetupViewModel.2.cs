@@ -132,8 +132,8 @@ namespace PelreLin.DranoVel.Communication.UI.Setup
         {
             get
             {
-                if ((Protocol == ProtocolType.RTU) ||
-                    (Protocol == ProtocolType.TCP))
+                if ((Protocol == ProtocolType.Modbus_RTU) ||
+                    (Protocol == ProtocolType.Modbus_TCP))
                 {
                     DataBits = 8;
                     return new int[] { 8 };

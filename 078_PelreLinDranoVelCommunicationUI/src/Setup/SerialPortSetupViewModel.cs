@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Communication.Setup.SerialPort;
 
 namespace PelreLin.DranoVel.Communication.UI.Setup
 {

@@ -89,7 +89,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
         /// <param name="chNo">Channel No. which used to distanguish which channel the paramterlist belongs to.</param>
         /// <param name="parameters">Lc parameter list for one channel</param>
         /// <param name="isMeasurementFuncAvilable">isMeasurementFuncAvilable</param>
-        public ParamMeasurementItem(int chNo, List<ILCParameterItem> parameters, bool isMeasurementFuncAvilable)
+        public ParamMeasurementItem(int chNo, List<ILCParameterItem> parameters, bool isMeasurementFuncAvilable = true)
         {
             ChannelNo = chNo;
             Parameters = parameters;

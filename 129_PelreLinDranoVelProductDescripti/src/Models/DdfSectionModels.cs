@@ -250,5 +250,15 @@ namespace PelreLin.DranoVel.Product.DescriptionFile.Models
         public string FWVer { get; internal set; }
         public List<ErrorItemModel> WarningItems { get; }
         public List<ErrorItemModel> ErrorItems { get; }
+
+        /// <summary>
+        /// The device record whose description file holds this section.
+        /// </summary>
+        public DeviceModel DeviceInfo { get; private set; }
+
+        public void SetDeviceInfo(DeviceModel device)
+        {
+            DeviceInfo = device;
+        }
     }
 }

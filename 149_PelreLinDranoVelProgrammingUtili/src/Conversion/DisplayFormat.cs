@@ -21,7 +21,12 @@ public enum DisplayFormat
 	[UIFramework.Globalization.LanguageKeyAttribute("PRG_DisplayFormatASCII")]
 	ASCII = 6,
 	[UIFramework.Globalization.LanguageKeyAttribute("PRG_DisplayFormatAutomatic")]
-	Auto = 7
+	Auto = 7,
+	// Formats that the register write (WriteRegValueAdaptor) takes.
+	Float = 8,
+	DoubleFloat = 9,
+	BCD = 10,
+	OCT = 11
 }
 
 }

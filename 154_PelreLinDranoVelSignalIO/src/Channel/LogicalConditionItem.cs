@@ -55,7 +55,7 @@ namespace PelreLin.DranoVel.SignalIO.Channel
             bool conditionResult;
             switch (CompareOperator)
             {
-                case ValueCheckerOperatorType.GreaterThan:
+                case ValueCheckerOperatorType.MoreThan:
                     // double.CompareTo sorts NaN below every number. A NaN sample is therefore
                     // never greater, but it is less than any non-NaN limit.
                     conditionResult = value.CompareTo(CompareValue) == 1;
@@ -65,17 +65,17 @@ namespace PelreLin.DranoVel.SignalIO.Channel
                     conditionResult = value.CompareTo(CompareValue) == -1;
                     break;
 
-                case ValueCheckerOperatorType.EqualTo:
+                case ValueCheckerOperatorType.Equal:
                     // The comparison is exact with no tolerance. Unlike ==, Equals treats NaN as
                     // equal to NaN.
                     conditionResult = value.Equals(CompareValue);
                     break;
 
-                case ValueCheckerOperatorType.NotEqualTo:
+                case ValueCheckerOperatorType.NotEqual:
                     conditionResult = !value.Equals(CompareValue);
                     break;
 
-                case ValueCheckerOperatorType.RisingEdgeTo:
+                case ValueCheckerOperatorType.RisingEdge:
                     // True only on the sample that first rises above the limit. With a limit of 5,
                     // the samples 4, 6, 7 give false, true, false.
                     bool compareResultAsRising = value.CompareTo(CompareValue) == 1;
@@ -85,7 +85,7 @@ namespace PelreLin.DranoVel.SignalIO.Channel
                     _lastConditionResult = compareResultAsRising;
                     break;
 
-                case ValueCheckerOperatorType.FallEdgeTo:
+                case ValueCheckerOperatorType.FallingEdge:
                     // With a limit of 5, the samples 6, 4, 3 give false, true, false. The first
                     // sample after a reset is always false.
                     bool compareResultAsFalling = value.CompareTo(CompareValue) == -1;

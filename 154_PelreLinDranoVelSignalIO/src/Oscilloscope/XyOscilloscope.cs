@@ -17,7 +17,6 @@ using PelreLin.DranoVel.SignalIO.Channel;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-using PelreLin.DranoVel.UIFramework.Modules.ProgressBar;
 #endregion // Using Directives
 
 namespace PelreLin.DranoVel.SignalIO.Oscilloscope
@@ -402,7 +401,7 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
             {
                 string messageBody = ex.Message;
                 string messageTitle = UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning");
-                MessageBoxService.Show(messageBody, messageTitle, "", MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.Blue0);
+                MessageBoxService.Show(messageBody, messageTitle, "", MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.OK);
 
                 return false;
             }
@@ -502,7 +501,7 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
             {
                 string messageBody = ex.Message;
                 string messageTitle = UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning");
-                MessageBoxService.Show(messageBody, messageTitle, "", MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.Blue0);
+                MessageBoxService.Show(messageBody, messageTitle, "", MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.OK);
 
                 return false;
             }

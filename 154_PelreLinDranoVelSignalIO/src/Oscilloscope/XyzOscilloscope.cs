@@ -26,6 +26,8 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
         /// 預設為320000
         /// </summary>
         public int Capacity{ get { return capacity; } }
+
+        public override int MaxChannelNumber { get; internal set; }
         #endregion
 
         #region Constructor
@@ -188,6 +190,13 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
         #region Public method of inherits member from OscilloscopeBase
         public override void AppendXml(XElement source)
         {
+        }
+
+        public override void SaveAsXml(string filePath)
+        {
+            XElement element = new XElement(NODE_NAME);
+            AppendXml(element);
+            element.Save(filePath + ".xml");
         }
 
         public static XyzOscilloscope ParseXML(XElement source)

@@ -425,7 +425,7 @@ namespace PelreLin.DranoVel.SignalIO.Sequence
                 {
                     // Only Peak counts samples here. In Single mode the timer armed below decides,
                     // whatever values arrive in the meantime.
-                    if (StopCondCaptureType == StopCondCaptureType.Peak)
+                    if (StopCondCaptureType == StopCondCaptureType.Points)
                     {
                         _conditionCount++;
                         // The sample that met the condition set the count to 0, so the event fires
@@ -443,7 +443,7 @@ namespace PelreLin.DranoVel.SignalIO.Sequence
                     switch (CompareOperatorType)
                     {
                         //檢查值是否 >設定值
-                        case ValueCheckerOperatorType.Greater:
+                        case ValueCheckerOperatorType.MoreThan:
                             if (value.CompareTo(CompareYValue) == 1)
                             {
                                 _isCompareSatisfied = true;
@@ -451,7 +451,7 @@ namespace PelreLin.DranoVel.SignalIO.Sequence
                             break;
 
                         //檢查值是否 <設定值
-                        case ValueCheckerOperatorType.Less:
+                        case ValueCheckerOperatorType.LessThan:
                             if (value.CompareTo(CompareYValue) == -1)
                             {
                                 _isCompareSatisfied = true;
@@ -480,7 +480,7 @@ namespace PelreLin.DranoVel.SignalIO.Sequence
                         // value > CompareYValue, and the XOR-AND holds only when the previous
                         // sample was not above and this one is. With CompareYValue 5, samples 4
                         // then 6 satisfy the condition; 6 then 7 do not.
-                        case ValueCheckerOperatorType.Range:
+                        case ValueCheckerOperatorType.RisingEdge:
 
                             if (value.CompareTo(CompareYValue) == 1)
                                 isHighLevel = true;
@@ -500,7 +500,7 @@ namespace PelreLin.DranoVel.SignalIO.Sequence
                             _isLastCompareHighLevel = isHighLevel;
                             break;
 
-                        case ValueCheckerOperatorType.NotRange:
+                        case ValueCheckerOperatorType.FallingEdge:
                             if (value.CompareTo(CompareYValue) == -1)
                                 isHighLevel = true;
 
@@ -530,7 +530,7 @@ namespace PelreLin.DranoVel.SignalIO.Sequence
                     {
                         _conditionCount = 0;
                         _timer.Interval = DelayTime;
-                        _timer.Enabled = (StopCondCaptureType == StopCondCaptureType.Single);
+                        _timer.Enabled = (StopCondCaptureType == StopCondCaptureType.Time);
                     }
                 }
             }

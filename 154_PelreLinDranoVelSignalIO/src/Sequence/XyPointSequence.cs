@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using MathNet.Numerics.LinearAlgebra.Double.Solvers;
 using PelreLin.DranoVel.SignalIO.Sequence;
 
-using PelreLin.DranoVel.Mathematics.Numerics.Regression.Simple;
 
 namespace PelreLin.DranoVel.SignalIO.Sequence
 {
@@ -271,7 +270,7 @@ namespace PelreLin.DranoVel.SignalIO.Sequence
             // XY check.
             SequenceDataType dataType = (SequenceDataType)Enum.Parse(typeof(SequenceDataType), srcDataType.Value);
 
-            if (dataType != SequenceDataType.XY)
+            if (dataType != SequenceDataType.Xy)
                 throw new Exception("Xml is not xy sequence");
 
             string name = srcName.Value;

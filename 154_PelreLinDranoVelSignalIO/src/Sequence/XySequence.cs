@@ -103,19 +103,19 @@ namespace PelreLin.DranoVel.SignalIO.Sequence
         /// Only XValues, YValues and the gain variants below take a snapshot under the lock; the
         /// Select casts run later, when the caller enumerates.
         /// </summary>
-        IEnumerable<IComparable> IXySequence.XValues => GetXRange(sequenceStartIndex, count).Select(x => (IComparable)x);
+        IEnumerable<IComparable> IXySequence.XValues => GetXRange(0, count).Select(x => (IComparable)x);
 
-        IEnumerable<IComparable> IXySequence.YValues => GetYRange(sequenceStartIndex, count).Select(y => (IComparable)y);
+        IEnumerable<IComparable> IXySequence.YValues => GetYRange(0, count).Select(y => (IComparable)y);
 
         /// <summary>
         /// The unboxing cast (double)(object)y only succeeds when TY is double; for any other TY,
         /// enumerating throws InvalidCastException.
         /// </summary>
-        IEnumerable<IComparable> IXySequence.YValuesWithGain => GetYRange(sequenceStartIndex, count).Select(y => (IComparable)y).Select(y => (IComparable)((double)(object)y * Gain));
+        IEnumerable<IComparable> IXySequence.YValuesWithGain => GetYRange(0, count).Select(y => (IComparable)y).Select(y => (IComparable)((double)(object)y * Gain));
 
-        public IEnumerable<TX> XValues => GetXRange(sequenceStartIndex, count);
+        public IEnumerable<TX> XValues => GetXRange(0, count);
 
-        public IEnumerable<TY> YValues => GetYRange(sequenceStartIndex, count);
+        public IEnumerable<TY> YValues => GetYRange(0, count);
 
         public void Append(TX xData, TY yData)
         {

@@ -6,7 +6,6 @@ using SolsaVel.Common.Interface.DeviceBase;
 using System.Collections.Generic;
 using SolsaVel.Common.Utility;
 using PelreLin.Component.Common.MultiLangMsg;
-using PelreLin.Component.Common.Utils.ErrorResourceHelper;
 using System.Linq;
 
 namespace PelreLin.Plc.Corner.Motion.Axis.Model.Errors

@@ -17,7 +17,7 @@ namespace PelreLin.Plc.DVP.Motion.ECam.Model.FileManager
         {
         }
 
-        public void ResotreECamData(ECamData ecamData, IECamNode node, bool isImport)
+        public void ResotreECamData(ECamData ecamData, IECamNode node, bool isForceRestore)
         {
             var ecamProperties = _Manager.Properties as ECamProperties;
 
@@ -30,7 +30,7 @@ namespace PelreLin.Plc.DVP.Motion.ECam.Model.FileManager
 
             // Basic settings are restored before the control points, so a setting mismatch is
             // reported before any point is read.
-            RestoreBasicSettingProperties_ISP(ecamData, node, isImport, false);
+            RestoreBasicSettingProperties_ISP(ecamData, node, isForceRestore, false);
 
             var controlPointTable = node.GetControlPointTable();
             var controlPointList = new List<ControlPoint>();

@@ -30,6 +30,8 @@ namespace DevExpress.Utils.Menu
         internal void OnClick() => Click?.Invoke(this, EventArgs.Empty);
     }
 
+    public enum DXMenuItemPriority { Low, Normal, High }
+
     public class DXMenuItemCollection : Collection<DXMenuItem>
     {
     }

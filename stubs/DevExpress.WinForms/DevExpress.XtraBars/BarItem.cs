@@ -34,6 +34,7 @@ namespace DevExpress.XtraBars
         public object Tag { get; set; }
         public BarShortcut ItemShortcut { get; set; }
         public string Hint { get; set; } = string.Empty;
+        public DevExpress.XtraBars.Ribbon.RibbonItemStyles RibbonStyle { get; set; }
         public BarItemImageOptions ImageOptions { get; } = new BarItemImageOptions();
 
         public string Caption

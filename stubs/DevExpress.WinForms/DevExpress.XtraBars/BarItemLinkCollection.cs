@@ -12,7 +12,7 @@ namespace DevExpress.XtraBars
 
         public BarItemLink Add(BarItem item, bool beginGroup)
         {
-            var link = new BarItemLink(item, beginGroup);
+            var link = item is BarSubItem ? new BarSubItemLink(item, beginGroup) : item is BarButtonItem ? new BarButtonItemLink(item, beginGroup) : new BarItemLink(item, beginGroup);
             Add(link);
             return link;
         }

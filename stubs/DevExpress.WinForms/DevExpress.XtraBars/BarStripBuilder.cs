@@ -34,6 +34,7 @@ namespace DevExpress.XtraBars
             }
             if (link.PaintStyle == BarItemPaintStyle.CaptionGlyph) stripItem.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
             else if (link.PaintStyle == BarItemPaintStyle.Caption) stripItem.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            stripItem.Tag = link;
             Update(stripItem, item);
             item.Changed += (s, e) => Update(stripItem, item);
             return stripItem;

@@ -19,6 +19,17 @@ namespace DevExpress.Xpf.Editors
 
         public event ValidationEventHandler Validate;
 
+        public MaskType MaskType { get; set; }
+
+        /// <summary>The text as shown.</summary>
+        public string DisplayText => Text;
+
+        /// <summary>True while the last validation refused the text.</summary>
+        public bool HasValidationError { get; private set; }
+
+        /// <summary>Raised for the Up and Down keys; unless handled, a number in the text steps by one.</summary>
+        public event SpinEventHandler Spin;
+
         public event CustomDisplayTextEventHandler CustomDisplayText;
 
         /// <summary>Raises Validate for the typed text; an accepted text becomes the edit value.</summary>
@@ -34,7 +45,21 @@ namespace DevExpress.Xpf.Editors
                 if (display.Handled) Text = display.DisplayText;
             }
             ToolTip = args.IsValid ? null : args.ErrorContent;
+            HasValidationError = !args.IsValid;
             return args.IsValid;
+        }
+
+        protected override void OnPreviewKeyDown(KeyEventArgs e)
+        {
+            base.OnPreviewKeyDown(e);
+            if (e.Key != Key.Up && e.Key != Key.Down) return;
+            var args = new SpinEventArgs(e.Key == Key.Up);
+            Spin?.Invoke(this, args);
+            if (!args.Handled && decimal.TryParse(Text, out decimal number))
+            {
+                Text = (number + (args.IsSpinUp ? 1 : -1)).ToString();
+            }
+            e.Handled = true;
         }
 
         protected override void OnLostKeyboardFocus(KeyboardFocusChangedEventArgs e)

@@ -40,6 +40,11 @@ namespace DevExpress.Xpf.Grid
 
         public event FocusedRowChangedEventHandler FocusedRowChanged;
 
+        /// <summary>Brings the row into view; the stand-in shows all rows, so there is nothing to scroll.</summary>
+        public void ScrollIntoView(int rowHandle)
+        {
+        }
+
         public bool AllowDragDrop { get; set; }
         public bool ShowDragDropHint { get; set; }
     }

@@ -1,6 +1,6 @@
 using DevExpress.XtraEditors;
 using SolsaVel.Common.CustomUI;
-using SolsaVel.Common.Define;
+using SolsaVel.Define;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;

@@ -1,5 +1,4 @@
 using SolsaVel.Common.Communication.Structure;
-using SolsaVel.Common.Define.Extension;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Communication.EzConfig;

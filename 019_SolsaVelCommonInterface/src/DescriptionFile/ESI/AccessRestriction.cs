@@ -18,6 +18,9 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
 
         SafeOP_OP = 4,
 
-        OP = 5
+        OP = 5,
+        None = 6,
+        Unknown = 7,
+        SaveOP = 8
     }
 }

@@ -18,6 +18,9 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// <summary>
         /// The file gave no access value.
         /// </summary>
-        Undefined = 3
+        Undefined = 3,
+        ro = RO,
+        rw = RW,
+        wo = WO
     }
 }

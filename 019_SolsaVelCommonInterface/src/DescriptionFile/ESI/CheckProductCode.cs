@@ -13,6 +13,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// <summary>
         /// None checking to ProductCode
         /// </summary>
-        NONE = 1
+        NONE = 1,
+        EVEN = 2,
+        NotEqual = 3
     }
 }

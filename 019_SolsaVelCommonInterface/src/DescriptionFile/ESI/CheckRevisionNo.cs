@@ -38,6 +38,13 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// <summary>
         /// HiGher EQual to RevisionNo (high word) and LoWer EQual or Greater to RevisionNo (0xFFFF)
         /// </summary>
-        HW_EQ_LW_EQ_OR_G = 6
+        HW_EQ_LW_EQ_OR_G = 6,
+        None = NONE,
+        equalOrGreater = 7,
+        equiOrGreater = 8,
+        greaterOrEqual = 9,
+        greaterOrEqui = 10,
+        Even = 11,
+        NotEqual = 12
     }
 }

@@ -13,6 +13,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// <summary>
         /// EQual to SerialNo
         /// </summary>
-        EQ = 1
+        EQ = 1,
+        EVEN = 2,
+        NotEqual = 3
     }
 }

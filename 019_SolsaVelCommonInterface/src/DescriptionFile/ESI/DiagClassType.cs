@@ -9,6 +9,9 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
 
         Warning = 1,
 
-        Information = 2
+        Information = 2,
+        MESSAGE = 3,
+        WARNING = 4,
+        EVENT = 5
     }
 }

@@ -41,6 +41,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         TxOrRxPdo = 3,
         // Name that the readers use for the same value.
         PDO_UNDEFINED = None,
+        RxAndTxPdo = TxOrRxPdo,
     }
 
 
@@ -60,6 +61,9 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// swap alone.
         /// </summary>
         Swap_HB_LB_HW_LW = 3,
+        BYTE = Swap_HB_LB,
+        WORD = Swap_HW_LW,
+        DWORD = Swap_HB_LB_HW_LW,
     }
 
 
@@ -143,6 +147,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         Default = DefaultString,
         Sequence = SequenceData,
         Range = SequenceValue,
+        DefaultData = SequenceData,
+        DefaultValue = SequenceValue,
     }
 
 

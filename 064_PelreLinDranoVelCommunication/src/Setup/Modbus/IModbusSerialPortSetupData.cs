@@ -15,6 +15,7 @@ namespace PelreLin.DranoVel.Communication.Setup.Modbus
         byte StationNumber { get; set; }
         string PortName { get; set; }
         ProtocolType Protocol { get; set; }
+        int ReceiveTimeOut { get; set; }
     }
 
     public class ModbusSerialPortSetupData : IModbusSerialPortSetupData
@@ -41,6 +42,7 @@ namespace PelreLin.DranoVel.Communication.Setup.Modbus
         public byte StationNumber { get; set; }
         public string PortName { get; set; }
         public ProtocolType Protocol { get; set; }
+        public int ReceiveTimeOut { get; set; }
 
         /// <summary>
         /// Takes over every setting of source.
@@ -54,6 +56,12 @@ namespace PelreLin.DranoVel.Communication.Setup.Modbus
             StationNumber = source.StationNumber;
             PortName = source.PortName;
             Protocol = source.Protocol;
+            ReceiveTimeOut = source.ReceiveTimeOut;
+        }
+
+        public ModbusSerialPortSetupData Clone()
+        {
+            return (ModbusSerialPortSetupData)MemberwiseClone();
         }
     }
 }

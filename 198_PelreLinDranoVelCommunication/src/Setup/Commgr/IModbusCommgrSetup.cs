@@ -8,7 +8,7 @@ namespace PelreLin.DranoVel.Communication.Setup.Commgr
     /// <summary>
     /// The settings of a Modbus line that goes through a driver of the communication manager.
     /// </summary>
-    public interface IModbusCommgrSetupData
+    public interface IModbusCommgrSetupData : System.ComponentModel.INotifyPropertyChanged
     {
         string DriverName { get; set; }
         int StationNumber { get; set; }

@@ -1,4 +1,4 @@
-using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.IO;
 using SciChart.Charting.Model.DataSeries;
 using System;
 using System.Linq;

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Media;
 using PelreLin.DranoVel.SignalIO.Channel;
-using PelreLin.DranoVel.SignalIO.DataSeriesControl;
+using PelreLin.DIAStudio.SignalIO.DataSeriesControl;
 using PelreLin.DranoVel.SignalIO.PointMarker;
 using PelreLin.DranoVel.SignalIO.RenderableSeries;
 using PelreLin.DranoVel.SignalIO.Sequence;
@@ -153,7 +153,7 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
 			// These updates run on the thread that raised the event, not through InvokeOnUiThread.
 			switch (sequenceChangedEventArgs.SequenceChangedAction)
 			{
-				case SequenceChangedAction.CountIncreasing:
+				case SequenceChangedAction.Append:
 					{
 						// Reads the last ChangeCount points with gain applied. For example, a
 						// count of 3 appends the three newest samples.
@@ -168,19 +168,19 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
 
 						break;
 					}
-				case SequenceChangedAction.UpdateDuringRun:
+				case SequenceChangedAction.Insert:
 					{
 						var x = sequence.GetX(sequenceChangedEventArgs.ChangeStartIndex);
 						var y = sequence.GetY(sequenceChangedEventArgs.ChangeStartIndex);
 						dataSeries.Insert(sequenceChangedEventArgs.ChangeStartIndex, x, y);
 						break;
 					}
-				case SequenceChangedAction.DataRemove:
+				case SequenceChangedAction.Remove:
 					{
 						dataSeries.RemoveAt(sequenceChangedEventArgs.ChangeStartIndex);
 						break;
 					}
-				case SequenceChangedAction.DataChange:
+				case SequenceChangedAction.Replace:
 					{
 						// The old point is removed and the new one inserted at the same index, so
 						// it keeps its place in the curve.
@@ -191,12 +191,12 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
 						dataSeries.Insert(sequenceChangedEventArgs.ChangeStartIndex, x, y);
 						break;
 					}
-				case SequenceChangedAction.DataClear:
+				case SequenceChangedAction.Reset:
 					{
 						dataSeries.Clear();
 						break;
 					}
-				case SequenceChangedAction.GainChange:
+				case SequenceChangedAction.Gain:
 					// The series is rebuilt only when the gain's runtime type equals the
 					// sequence's Y type. Otherwise the event is ignored and the old points stay on
 					// screen.

@@ -12,10 +12,11 @@ using System.Windows.Interactivity;
 using System.Windows.Media;
 using Obledex.ChartControl.CustomModifier;
 using PelreLin.DranoVel.SignalIO.Channel;
-using PelreLin.DranoVel.SignalIO.DataSeriesControl;
+using PelreLin.DIAStudio.SignalIO.DataSeriesControl;
 using PelreLin.DranoVel.SignalIO.Oscilloscope.Axis;
-using PelreLin.DranoVel.SignalIO.Oscilloscope.Behavior;
-using PelreLin.DranoVel.SignalIO.Oscilloscope.XyViewSModifier;
+using PelreLin.DIAStudio.SignalIO.Oscilloscope.Axis;
+using PelreLin.DIAStudio.SignalIO.Oscilloscope.Behavior;
+using PelreLin.DIAStudio.SignalIO.Oscilloscope.XyViewSModifier;
 using PelreLin.DranoVel.SignalIO.RenderableSeries;
 using PelreLin.DranoVel.UIFramework;
 using SciChart.Charting;
@@ -26,7 +27,6 @@ using SciChart.Charting.Visuals.Axes.LabelProviders;
 using SciChart.Charting.Visuals.RenderableSeries;
 using SciChart.Core;
 using SciChart.Data.Model;
-using SciChart.Drawing.Utility;
 using SciChart.Charting.Visuals.PointMarkers;
 using SciChart.Charting.HistoryManagers;
 using System.Threading.Tasks;
@@ -127,7 +127,7 @@ namespace PelreLin.DranoVel.SignalIO.Oscilloscope
         private AxisType xAxisType;
         private AxisType yAxisType;
 
-        private CenterAxesPanelMode centerAxesPanelMode = CenterAxesPanelMode.AxesCenter;
+        private CenterAxesPanelMode centerAxesPanelMode = CenterAxesPanelMode.Defalut;
 
         private bool isAutoTracking;
 

@@ -1,5 +1,5 @@
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.SignalIO.Oscilloscope.XyViewSModifier;
+using PelreLin.DIAStudio.SignalIO.Oscilloscope.XyViewSModifier;
 using SciChart.Charting.ChartModifiers;
 using SciChart.Charting.Model.DataSeries;
 using SciChart.Charting.Visuals.RenderableSeries;

@@ -7,11 +7,9 @@ using System.Windows.Shapes;
 using SciChart.Charting;
 using SciChart.Charting.ChartModifiers;
 using SciChart.Charting.Numerics.CoordinateCalculators;
-using SciChart.Charting.Utility;
 using SciChart.Charting.Visuals;
 using SciChart.Charting.Visuals.Axes;
 using SciChart.Charting.Visuals.RenderableSeries;
-using SciChart.Core.Framework;
 using SciChart.Core.Utility.Mouse;
 using SciChart.Drawing;
 

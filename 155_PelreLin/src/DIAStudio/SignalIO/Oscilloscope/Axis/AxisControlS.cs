@@ -1,4 +1,6 @@
-using PelreLin.DIAStudio.SignalIO.ValueConverter;
+using PelreLin.DranoVel.SignalIO;
+using PelreLin.DranoVel.SignalIO.Oscilloscope.Axis;
+using PelreLin.DranoVel.SignalIO.ValueConverter;
 using SciChart.Charting.Visuals.Axes;
 using SciChart.Data.Model;
 using System;
@@ -98,7 +100,7 @@ namespace PelreLin.DIAStudio.SignalIO.Oscilloscope.Axis
             this.axisBase = axisBase;
             if (axisBase is NumericAxis)
             {
-                this.AxisType = AxisType.Numeric;
+                this.AxisType = AxisType.Numerical;
             }
             else if (axisBase is TimeSpanAxis)
             {
@@ -108,7 +110,7 @@ namespace PelreLin.DIAStudio.SignalIO.Oscilloscope.Axis
             {
                 this.AxisType = AxisType.DateTime;
             }
-            else this.AxisType = AxisType.NotDefine;
+            else this.AxisType = AxisType.DefaultSetting;
         }
 
         public void SetVisible(bool isShow)
@@ -140,7 +142,7 @@ namespace PelreLin.DIAStudio.SignalIO.Oscilloscope.Axis
             // edge, e.g. range 0.5..10 (width 9.5) with last 20 gives 10.5..20.
             switch (AxisType)
             {
-                case AxisType.Numeric:
+                case AxisType.Numerical:
                     // A value that is neither double nor Int32 leaves last and diff at 0, giving
                     // the range 0..0.
                     double last = 0, diff = 0;
@@ -175,7 +177,7 @@ namespace PelreLin.DIAStudio.SignalIO.Oscilloscope.Axis
 
         public void SetVisibleRange(System.IComparable min, System.IComparable max)
         {
-            if (this.AxisType == AxisType.Numeric)
+            if (this.AxisType == AxisType.Numerical)
             {
                 // Each bound is read separately; a bound that is neither double nor Int32 falls
                 // back to 0.
@@ -224,7 +226,7 @@ namespace PelreLin.DIAStudio.SignalIO.Oscilloscope.Axis
         {
             // Same bound conversion as SetVisibleRange, but a null bound clears the limit instead
             // of defaulting.
-            if (this.AxisType == AxisType.Numeric)
+            if (this.AxisType == AxisType.Numerical)
             {
                 double d2 = 0, d1 = 0;
                 if (min is double)

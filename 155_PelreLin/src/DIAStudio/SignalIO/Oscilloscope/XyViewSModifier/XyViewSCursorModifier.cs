@@ -2,14 +2,13 @@ using SciChart.Charting.ChartModifiers;
 using SciChart.Charting.Visuals;
 using SciChart.Charting.Visuals.Axes;
 using SciChart.Charting.Visuals.RenderableSeries;
-using SciChart.Core.Framework;
 using SciChart.Core.Utility.Mouse;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.IO;
 using System.Windows.Input;
 
 namespace PelreLin.DIAStudio.SignalIO.Oscilloscope.XyViewSModifier

@@ -1,0 +1,9 @@
+namespace PelreLin.Component.Common.Utils.Error
+{
+    public enum ErrorType
+    {
+        None,
+        Warning,
+        Error
+    }
+}

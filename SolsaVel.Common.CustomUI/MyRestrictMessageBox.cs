@@ -1,0 +1,21 @@
+using System.Windows.Forms;
+
+namespace SolsaVel.Common.CustomUI
+{
+    /// <summary>
+    /// The message box of the configurator: a modal message with the buttons, icon and default
+    /// button given.
+    /// </summary>
+    public static class MyRestrictMessageBox
+    {
+        public static DialogResult ShowDialog(string text)
+        {
+            return MessageBox.Show(text);
+        }
+
+        public static DialogResult ShowDialog(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
+        {
+            return MessageBox.Show(text, caption, buttons, icon, defaultButton);
+        }
+    }
+}

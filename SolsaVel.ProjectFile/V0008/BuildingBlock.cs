@@ -1,0 +1,57 @@
+using System;
+
+namespace SolsaVel.ProjectFile.V0008
+{
+    /// <summary>
+    /// Where an item stands in a station: node, rack, slot and module, and for a network port the
+    /// port, its protocol and the function card port.
+    /// </summary>
+    public class BuildingBlock
+    {
+        public BuildingBlock()
+        {
+        }
+
+        public BuildingBlock(BuildingBlock source)
+        {
+            NodeId = source.NodeId;
+            RackId = source.RackId;
+            ModuleId = source.ModuleId;
+            SlotIndex = source.SlotIndex;
+            PortId = source.PortId;
+            Protocol = source.Protocol;
+            FunctionCardPhysicalPortId = source.FunctionCardPhysicalPortId;
+        }
+
+        public Guid NodeId { get; set; }
+
+        public Guid RackId { get; set; }
+
+        public Guid ModuleId { get; set; }
+
+        public int SlotIndex { get; set; }
+
+        public int? PortId { get; set; }
+
+        public SolsaVel.Define.Enum.ProtocolType Protocol { get; set; }
+
+        public int? FunctionCardPhysicalPortId { get; set; }
+
+        public override bool Equals(object obj)
+        {
+            return obj is BuildingBlock other
+                && NodeId == other.NodeId
+                && RackId == other.RackId
+                && ModuleId == other.ModuleId
+                && SlotIndex == other.SlotIndex
+                && PortId == other.PortId
+                && Protocol == other.Protocol
+                && FunctionCardPhysicalPortId == other.FunctionCardPhysicalPortId;
+        }
+
+        public override int GetHashCode()
+        {
+            return NodeId.GetHashCode() ^ RackId.GetHashCode() ^ ModuleId.GetHashCode() ^ SlotIndex ^ (PortId ?? -1);
+        }
+    }
+}

@@ -1,0 +1,82 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace SolsaVel.ProjectFile.V0008
+{
+    /// <summary>
+    /// What the remote side of a data exchange row is.
+    /// </summary>
+    public enum DataExchangeRemoteRowType
+    {
+        Default,
+        Plc,
+        Tag,
+        Vfd,
+        Rtu,
+        AsRtu,
+        GeneralDevice,
+        RemoteAxisRow,
+        Structure,
+        Other
+    }
+
+    /// <summary>
+    /// The device area that the local start address of a data exchange row lies in; the display
+    /// name is the prefix of such an address (D100).
+    /// </summary>
+    public enum EthernetIPLocalAddressType
+    {
+        [Display(Name = "D")]
+        DM
+    }
+
+    /// <summary>
+    /// How the run/idle header goes with the data of a connection.
+    /// </summary>
+    public enum TransferFormat
+    {
+        Word,
+        Unsigned,
+        NativeSigned
+    }
+
+    /// <summary>
+    /// The connection timeout: codes 0 to 7 double it from 4 to 512 seconds.
+    /// </summary>
+    public enum Timeout
+    {
+        Timeout4Second,
+        Timeout8Second,
+        Timeout16Second,
+        Timeout32Second,
+        Timeout64Second,
+        Timeout128Second,
+        Timeout256Second,
+        Timeout512Second,
+        Frames_1
+    }
+
+    /// <summary>
+    /// Whether the connection path carries a port segment.
+    /// </summary>
+    public enum PortSegementEnable
+    {
+        Off,
+        Segement
+    }
+
+    /// <summary>
+    /// Which value of a connection a config data item holds.
+    /// </summary>
+    public enum ConfigDataType
+    {
+        Data,
+        DataRange,
+        IntegralType,
+        UInt16,
+        Quantity,
+        ConfigInstance,
+        InputInstance,
+        OutputInstance,
+        ConfigSize
+    }
+}
