@@ -1,0 +1,11 @@
+namespace SolsaVel.Common.Utility
+{
+    /// <summary>
+    /// The state a view or tree is shown in: editable offline, or connected to the device.
+    /// </summary>
+    public enum UiState
+    {
+        Normal,
+        Online
+    }
+}
