@@ -1,7 +1,9 @@
-// Stand-in for an EtherNet/IP adapter on 127.0.0.1: on TCP it registers sessions, answers List
-// Identity, opens a class 3 connection (Forward Open) and answers Get Attribute All of the
-// identity object over it; on UDP it answers the List Identity broadcast of a network scan.
-// Words are little-endian, as in the encapsulation.
+// Stand-in for an EtherNet/IP adapter on 127.0.0.1: on TCP it registers and unregisters sessions,
+// answers List Identity, opens and closes class 3 connections (Forward_Open, Forward_Close) and
+// answers over them Get Attribute All of the identity object and Set_Attribute_Single of the
+// Configuration Control attribute of its TCP/IP Interface objects (instances 1 and 2, one per
+// Ethernet port), which it keeps as written; on UDP it answers the List Identity broadcast of a
+// network scan. Words are little-endian, as in the encapsulation.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,12 +16,17 @@ namespace DeviceSim
 {
     public class EipDevice : IDisposable
     {
-        private const uint SessionHandle = 0x00010001;
-        private const uint ConnectionId = 0x00020002;
+        public const int DefaultPort = 44818;
+        private const byte StatusSuccess = 0x00, StatusConnectionFailure = 0x01, StatusPathUnknown = 0x05,
+            StatusServiceNotSupported = 0x08, StatusInvalidValue = 0x09, StatusAttributeNotSupported = 0x14;
         private readonly TcpListener listener;
         private readonly UdpClient udp;
+        private readonly Dictionary<int, uint> configurationControl = new Dictionary<int, uint> { { 1, 0 }, { 2, 0 } };
+        private readonly Dictionary<uint, uint> connections = new Dictionary<uint, uint>();
+        private readonly Random random = new Random();
+        private int nextSession;
 
-        public EipDevice(int port = 44818)
+        public EipDevice(int port = DefaultPort)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
@@ -35,6 +42,13 @@ namespace DeviceSim
         public byte MinorRevision { get; set; } = 2;
         public uint SerialNumber { get; set; } = 0x0A0B0C0D;
         public string ProductName { get; set; } = "Adapter";
+
+        /// <summary>Configuration Control of a port: 0 static address, 1 BOOTP, 2 DHCP.</summary>
+        public uint ConfigurationControl(int instance)
+        {
+            lock (configurationControl)
+                return configurationControl[instance];
+        }
 
         public void Dispose()
         {
@@ -81,6 +95,10 @@ namespace DeviceSim
             {
                 // The listener was stopped.
             }
+            catch (ObjectDisposedException)
+            {
+                // The listener was stopped.
+            }
         }
 
         private void Serve(TcpClient client)
@@ -93,16 +111,22 @@ namespace DeviceSim
                     while (true)
                     {
                         var header = Read(stream, 24);
+                        var command = BitConverter.ToUInt16(header, 0);
                         var data = Read(stream, BitConverter.ToUInt16(header, 2));
-                        var reply = Answer(BitConverter.ToUInt16(header, 0), data);
+                        var session = command == 0x65 ? (uint)Interlocked.Increment(ref nextSession) : BitConverter.ToUInt32(header, 4);
+                        if (command == 0x66) // UnRegisterSession: no reply, the session ends
+                        {
+                            return;
+                        }
+                        var reply = Answer(command, data);
                         if (reply == null)
                         {
                             continue;
                         }
                         var frame = new List<byte>();
-                        frame.AddRange(BitConverter.GetBytes(BitConverter.ToUInt16(header, 0)));
+                        frame.AddRange(BitConverter.GetBytes(command));
                         frame.AddRange(BitConverter.GetBytes((ushort)reply.Length));
-                        frame.AddRange(BitConverter.GetBytes(SessionHandle));
+                        frame.AddRange(BitConverter.GetBytes(session));
                         frame.AddRange(new byte[4]);
                         frame.AddRange(new ArraySegment<byte>(header, 12, 12));
                         frame.AddRange(reply);
@@ -112,6 +136,10 @@ namespace DeviceSim
                 catch (IOException)
                 {
                     // The client closed the session.
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The device was disposed.
                 }
             }
         }
@@ -128,7 +156,7 @@ namespace DeviceSim
                     return SendRRData(data);
                 case 0x70: // SendUnitData: a request on the connection
                     return SendUnitData(data);
-                default:   // UnRegisterSession and the rest get no reply
+                default:   // the rest get no reply
                     return null;
             }
         }
@@ -173,17 +201,33 @@ namespace DeviceSim
             var request = new byte[BitConverter.ToUInt16(data, offset + 2)];
             Array.Copy(data, offset + 4, request, 0, request.Length);
             byte service = request[0];
-            var answer = new List<byte> { (byte)(service | 0x80), 0, 0, 0 };
+            int body = 2 + request[1] * 2;
+            byte status = StatusSuccess;
+            var response = new List<byte>();
             if (service == 0x54) // Forward Open: the connection ids, serials and packet intervals
             {
-                int body = 2 + request[1] * 2;
-                answer.AddRange(BitConverter.GetBytes(ConnectionId));
-                answer.AddRange(BitConverter.GetBytes(ConnectionId + 1));
-                answer.AddRange(new ArraySegment<byte>(request, body + 10, 8));
-                answer.AddRange(BitConverter.GetBytes(BitConverter.ToUInt32(request, body + 22)));
-                answer.AddRange(BitConverter.GetBytes(BitConverter.ToUInt32(request, body + 28)));
-                answer.AddRange(new byte[] { 0, 0 });
+                uint otId = (uint)random.Next(1, int.MaxValue);
+                uint toId = BitConverter.ToUInt32(request, body + 6);
+                lock (connections)
+                    connections[otId] = toId;
+                response.AddRange(BitConverter.GetBytes(otId));
+                response.AddRange(BitConverter.GetBytes(toId));
+                response.AddRange(new ArraySegment<byte>(request, body + 10, 8));
+                response.AddRange(BitConverter.GetBytes(BitConverter.ToUInt32(request, body + 22)));
+                response.AddRange(BitConverter.GetBytes(BitConverter.ToUInt32(request, body + 28)));
+                response.AddRange(new byte[] { 0, 0 });
             }
+            else if (service == 0x4E) // Forward Close: the serials
+            {
+                response.AddRange(new ArraySegment<byte>(request, body + 2, 8));
+                response.AddRange(new byte[] { 0, 0 });
+            }
+            else
+            {
+                status = StatusServiceNotSupported;
+            }
+            var answer = new List<byte> { (byte)(service | 0x80), 0, status, 0 };
+            answer.AddRange(response);
             return Cpf(data, 0x00, new byte[0], 0xB2, answer.ToArray());
         }
 
@@ -192,23 +236,54 @@ namespace DeviceSim
             // the connected data item holds a sequence count before the request
             int offset = 6 + 2;
             int addressLength = BitConverter.ToUInt16(data, offset + 2);
+            uint otId = BitConverter.ToUInt32(data, offset + 4);
             int dataOffset = offset + 4 + addressLength;
             int length = BitConverter.ToUInt16(data, dataOffset + 2);
             var request = new byte[length];
             Array.Copy(data, dataOffset + 4, request, 0, length);
             byte service = request[2];
+            int pathAt = 4;
+            int pathEnd = pathAt + request[3] * 2;
+            uint toId;
+            bool open;
+            lock (connections)
+                open = connections.TryGetValue(otId, out toId);
             var answer = new List<byte>(new ArraySegment<byte>(request, 0, 2)) { (byte)(service | 0x80), 0 };
-            if (service == 0x01 && request[5] == 0x01) // Get Attribute All of the identity object
+            byte status = StatusSuccess;
+            var response = new List<byte>();
+            if (!open)
             {
-                answer.AddRange(new byte[] { 0, 0 });
-                answer.AddRange(Identity());
-                answer.Add(3);
+                status = StatusConnectionFailure;
+            }
+            else if (service == 0x01 && request[pathAt + 1] == 0x01) // Get Attribute All of the identity object
+            {
+                response.AddRange(Identity());
+                response.Add(3);
+            }
+            else if (service != 0x10) // only Set_Attribute_Single besides
+            {
+                status = StatusServiceNotSupported;
+            }
+            else if (request[pathAt + 1] != 0xF5 || !configurationControl.ContainsKey(request[pathAt + 3]))
+            {
+                status = StatusPathUnknown;
+            }
+            else if (request[pathAt + 5] != 3)
+            {
+                status = StatusAttributeNotSupported;
             }
             else
             {
-                answer.AddRange(new byte[] { 0x08, 0 }); // service not supported
+                uint value = BitConverter.ToUInt32(request, pathEnd);
+                if ((value & 0x0F) > 2)
+                    status = StatusInvalidValue;
+                else
+                    lock (configurationControl)
+                        configurationControl[request[pathAt + 3]] = value;
             }
-            return Cpf(data, 0xA1, BitConverter.GetBytes(ConnectionId + 1), 0xB1, answer.ToArray());
+            answer.AddRange(new byte[] { status, 0 });
+            answer.AddRange(response);
+            return Cpf(data, 0xA1, BitConverter.GetBytes(toId), 0xB1, answer.ToArray());
         }
 
         private static byte[] Cpf(byte[] request, ushort addressType, byte[] address, ushort dataType, byte[] payload)

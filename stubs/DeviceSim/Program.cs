@@ -1,6 +1,9 @@
-// Stand-in device program: "DeviceSim modbus-tcp [port]" serves a Modbus TCP controller and
-// "DeviceSim eip" an EtherNet/IP adapter on 127.0.0.1, until Enter is pressed.
+// Stand-in device program, serving on 127.0.0.1 until Enter is pressed:
+// "DeviceSim modbus-tcp [port]": a Modbus TCP controller (port 502 by default).
+// "DeviceSim eip [port]": an EtherNet/IP adapter (port 44818 by default).
+// "DeviceSim scope v1|v2 [port]": a controller's data tracer and logger (port 502 by default).
 using System;
+using System.Net;
 
 namespace DeviceSim
 {
@@ -8,18 +11,28 @@ namespace DeviceSim
     {
         public static int Main(string[] args)
         {
-            if (args.Length == 1 && args[0] == "eip")
+            if (args.Length > 1 && args[0] == "scope")
             {
-                using (new EipDevice())
+                using (var controller = new ScopeController(IPAddress.Loopback, args.Length > 2 ? int.Parse(args[2]) : 502, args[1] == "v2"))
                 {
-                    Console.WriteLine("EtherNet/IP adapter on 127.0.0.1:44818");
+                    Console.WriteLine("Scope controller (" + args[1] + ") on 127.0.0.1:" + controller.Port);
+                    Console.ReadLine();
+                }
+                return 0;
+            }
+            if (args.Length > 0 && args[0] == "eip")
+            {
+                int port = args.Length > 1 ? int.Parse(args[1]) : EipDevice.DefaultPort;
+                using (new EipDevice(port))
+                {
+                    Console.WriteLine("EtherNet/IP adapter on 127.0.0.1:" + port);
                     Console.ReadLine();
                 }
                 return 0;
             }
             if (args.Length < 1 || args[0] != "modbus-tcp")
             {
-                Console.WriteLine("usage: DeviceSim modbus-tcp [port] | DeviceSim eip");
+                Console.WriteLine("usage: DeviceSim modbus-tcp [port] | eip [port] | scope v1|v2 [port]");
                 return 1;
             }
             using (var device = new ModbusTcpDevice(args.Length > 1 ? int.Parse(args[1]) : 502))

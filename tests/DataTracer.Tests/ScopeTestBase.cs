@@ -1,6 +1,6 @@
 using System;
 using System.Net;
-using DeviceStandIn;
+using DeviceSim;
 using OscilloscopeBase.Communication;
 
 namespace DataTracer.Tests

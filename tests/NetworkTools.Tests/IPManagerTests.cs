@@ -5,7 +5,7 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Windows.Forms;
-using DeviceStandIn;
+using DeviceSim;
 using IPManager;
 using Xunit;
 
@@ -157,7 +157,7 @@ namespace NetworkTools.Tests
         public void IPModeIsSetOnTheDevice()
         {
             WriteIni(Mac + ",127.0.0.1,1");
-            using (EtherNetIPDevice device = new EtherNetIPDevice(IPAddress.Loopback, EtherNetIPDevice.DefaultPort))
+            using (EipDevice device = new EipDevice(EipDevice.DefaultPort))
             using (UiProgram app = new UiProgram(() => new MainForm()))
             {
                 ListView list = app.Control<ListView>("listView2");

@@ -11,7 +11,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 
-namespace DeviceStandIn
+namespace DeviceSim
 {
     public sealed class ScopeController : IDisposable
     {
