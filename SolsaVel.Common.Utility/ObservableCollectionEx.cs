@@ -24,6 +24,16 @@ namespace SolsaVel.Common.Utility
             ResetBindings();
         }
 
+        public void RemoveRange(IEnumerable<T> items)
+        {
+            bool raise = RaiseCollectionChangedEvents;
+            RaiseCollectionChangedEvents = false;
+            foreach (T item in items)
+                Remove(item);
+            RaiseCollectionChangedEvents = raise;
+            ResetBindings();
+        }
+
         public void ResetBindings()
         {
             OnPropertyChanged(new PropertyChangedEventArgs("Count"));

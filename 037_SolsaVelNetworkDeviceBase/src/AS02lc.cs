@@ -1,3 +1,4 @@
+using RoughProductSeries = SolsaVel.Define.Enum.RoughProductSeries;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.ProjectFile.V0008;

@@ -1,3 +1,4 @@
+using RoughProductSeries = SolsaVel.Define.Enum.RoughProductSeries;
 using SolsaVel.DescriptionFile.DdfParameter;
 using SolsaVel.ProjectFile.V0008;
 using System;

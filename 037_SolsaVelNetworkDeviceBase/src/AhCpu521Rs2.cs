@@ -1,3 +1,4 @@
+using RoughProductSeries = SolsaVel.Define.Enum.RoughProductSeries;
 namespace SolsaVel.Network.DeviceBase
 {
     using System;

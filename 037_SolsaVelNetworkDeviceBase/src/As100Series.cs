@@ -1,3 +1,4 @@
+using RoughProductSeries = SolsaVel.Define.Enum.RoughProductSeries;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,3 +1,4 @@
+using RoughProductSeries = SolsaVel.Define.Enum.RoughProductSeries;
 #region using directives
 
 using System;

@@ -1,3 +1,5 @@
+using DataExchangeMode = SolsaVel.Define.Enum.DataExchangeMode;
+using ProtocolType = SolsaVel.Define.Enum.ProtocolType;
 using System.Linq;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Utility;

@@ -1,3 +1,4 @@
+using DeviceType = SolsaVel.Define.Enum.DeviceType;
 using System.ComponentModel;
 using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Utility;

@@ -1,3 +1,5 @@
+using ProtocolType = SolsaVel.Define.Enum.ProtocolType;
+using RoughProductSeries = SolsaVel.Define.Enum.RoughProductSeries;
 namespace SolsaVel.Network.DeviceBase
 {
     using SolsaVel.Common.Utility.Extension;

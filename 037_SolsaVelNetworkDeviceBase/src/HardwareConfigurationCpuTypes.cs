@@ -19,7 +19,7 @@ namespace SolsaVel.Network.DeviceBase
         {
         }
 
-        public AhCpu500Rs2(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.ProjectFile.V0008.RoughProductSeries hostDevice)
+        public AhCpu500Rs2(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.Define.Enum.RoughProductSeries hostDevice)
             : base(deviceId, isMainModule, isGroupMaster, hostDevice)
         {
         }
@@ -67,7 +67,7 @@ namespace SolsaVel.Network.DeviceBase
         {
         }
 
-        public AhCpu501En(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.ProjectFile.V0008.RoughProductSeries hostDevice)
+        public AhCpu501En(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.Define.Enum.RoughProductSeries hostDevice)
             : base(deviceId, isMainModule, isGroupMaster, hostDevice)
         {
         }
@@ -114,7 +114,7 @@ namespace SolsaVel.Network.DeviceBase
         {
         }
 
-        public AhCpu510Rs2(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.ProjectFile.V0008.RoughProductSeries hostDevice)
+        public AhCpu510Rs2(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.Define.Enum.RoughProductSeries hostDevice)
             : base(deviceId, isMainModule, isGroupMaster, hostDevice)
         {
 
@@ -155,7 +155,7 @@ namespace SolsaVel.Network.DeviceBase
         {
         }
 
-        public AhCpu511En(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.ProjectFile.V0008.RoughProductSeries hostDevice)
+        public AhCpu511En(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.Define.Enum.RoughProductSeries hostDevice)
             : base(deviceId, isMainModule, isGroupMaster, hostDevice)
         {
         }
@@ -200,7 +200,7 @@ namespace SolsaVel.Network.DeviceBase
         {
         }
 
-        public AhCpu520Rs2(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.ProjectFile.V0008.RoughProductSeries hostDevice)
+        public AhCpu520Rs2(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.Define.Enum.RoughProductSeries hostDevice)
             : base(deviceId, isMainModule, isGroupMaster, hostDevice)
         {
         }

@@ -17,7 +17,7 @@ namespace SolsaVel.Network.DeviceBase
         {
         }
 
-        public Ah10En(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.ProjectFile.V0008.RoughProductSeries hostDevice)
+        public Ah10En(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.Define.Enum.RoughProductSeries hostDevice)
             : base(deviceId, isMainModule, isGroupMaster, hostDevice)
         {
         }
@@ -45,7 +45,7 @@ namespace SolsaVel.Network.DeviceBase
         {
         }
 
-        public Ah15En(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.ProjectFile.V0008.RoughProductSeries hostDevice)
+        public Ah15En(int deviceId, bool isMainModule, bool isGroupMaster, SolsaVel.Define.Enum.RoughProductSeries hostDevice)
             : base(deviceId, isMainModule, isGroupMaster, hostDevice)
         {
         }

@@ -13,7 +13,7 @@ namespace SolsaVel.Network.DeviceBase
             int deviceId,
             bool isMainModule,
             bool isGroupMaster,
-            ProjectFile.V0008.RoughProductSeries hostDevice
+            SolsaVel.Define.Enum.RoughProductSeries hostDevice
         )
         {
             // The name is upper-cased once here so every Contains test below is case-insensitive

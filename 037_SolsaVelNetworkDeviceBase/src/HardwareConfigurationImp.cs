@@ -1,3 +1,4 @@
+using DataExchangeInfoRowTypeOptions = SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions;
 using SolsaVel.Common.Communication.Protocol.DNP3;
 using SolsaVel.Common.Interface;
 using SolsaVel.Common.Interface.Communication;

@@ -1,3 +1,4 @@
+using DeviceType = SolsaVel.Define.Enum.DeviceType;
 using SolsaVel.Common.Interface.Communication;
 using SolsaVel.ProjectFile.V0008;
 using System.ComponentModel;

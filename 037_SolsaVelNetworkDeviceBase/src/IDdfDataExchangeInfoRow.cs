@@ -1,3 +1,4 @@
+using DataExchangeInfoRowTypeOptions = SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions;
 using SolsaVel.Define.Enum;
 using SolsaVel.ProjectFile.V0008;
 

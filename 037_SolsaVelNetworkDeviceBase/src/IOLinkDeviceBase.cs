@@ -27,13 +27,13 @@ namespace SolsaVel.Network.DeviceBase
 
         public abstract string DeviceName { get; }
 
-        public abstract SolsaVel.ProjectFile.V0008.OperatingMode OperatingMode { get; set; }
+        public abstract SolsaVel.Define.Enum.OperatingMode OperatingMode { get; set; }
 
-        public abstract SolsaVel.ProjectFile.V0008.PortCycle PortCycle { get; set; }
+        public abstract SolsaVel.Define.Enum.PortCycle PortCycle { get; set; }
 
         public abstract SolsaVel.ProjectFile.V0008.DIDOType DIDOType { get; set; }
 
-        public abstract SolsaVel.ProjectFile.V0008.InspectionLevel InspectionLevel { get; set; }
+        public abstract SolsaVel.Define.Enum.InspectionLevel InspectionLevel { get; set; }
 
         public abstract SolsaVel.ProjectFile.V0008.DataStorage DataStorage { get; set; }
 

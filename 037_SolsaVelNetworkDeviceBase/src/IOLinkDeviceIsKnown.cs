@@ -1359,8 +1359,8 @@ namespace SolsaVel.Network.DeviceBase
             }
         }
 
-        private ProjectFile.V0008.OperatingMode _operatingMode;
-        public override ProjectFile.V0008.OperatingMode OperatingMode
+        private SolsaVel.Define.Enum.OperatingMode _operatingMode;
+        public override SolsaVel.Define.Enum.OperatingMode OperatingMode
         {
             get
             {
@@ -1373,8 +1373,8 @@ namespace SolsaVel.Network.DeviceBase
             }
         }
 
-        private ProjectFile.V0008.PortCycle _portCycle;
-        public override ProjectFile.V0008.PortCycle PortCycle
+        private SolsaVel.Define.Enum.PortCycle _portCycle;
+        public override SolsaVel.Define.Enum.PortCycle PortCycle
         {
             get
             {
@@ -1387,8 +1387,8 @@ namespace SolsaVel.Network.DeviceBase
             }
         }
 
-        private ProjectFile.V0008.InspectionLevel _inspectionLevel;
-        public override ProjectFile.V0008.InspectionLevel InspectionLevel
+        private SolsaVel.Define.Enum.InspectionLevel _inspectionLevel;
+        public override SolsaVel.Define.Enum.InspectionLevel InspectionLevel
         {
             get
             {

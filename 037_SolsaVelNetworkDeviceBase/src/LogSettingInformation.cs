@@ -1,3 +1,4 @@
+using RegisterType = SolsaVel.Define.Enum.RegisterType;
 using SolsaVel.ProjectFile.V0008;
 using System;
 using System.Collections.Generic;

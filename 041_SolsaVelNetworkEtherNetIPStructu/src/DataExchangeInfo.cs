@@ -244,11 +244,11 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 			// device kind is compared strictly.
 			if (this.RemoteRowType == DataExchangeRemoteRowType.GeneralDevice)
 			{
-				this.EdsCompareRule = EdsCompareRule.Ignore;
+				this.EdsCompareRule = EdsCompareRule.Disable;
 			}
 			else
 			{
-				this.EdsCompareRule = EdsCompareRule.Strict;
+				this.EdsCompareRule = EdsCompareRule.BothNonZero;
 			}
 
 			this.InitialProperty();
@@ -476,7 +476,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 				// General devices do not call ChangeConnection here, so their connection, rows and
 				// config data stay as they were built.
 				this.RemoteRowType = DataExchangeRemoteRowType.GeneralDevice;
-				this.EdsCompareRule = EdsCompareRule.Ignore;
+				this.EdsCompareRule = EdsCompareRule.Disable;
 			}
 			else
 			{
@@ -531,7 +531,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 				}
 				else
 				{
-					trriger = TriggerMode.Cyclic;
+					trriger = TriggerMode.CyclicTransfer;
 				}
 
 				string leadingMessage = AdapterUserDefineName + " " + Language.UserInterface.IpAddress + ":" +
@@ -651,10 +651,10 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 					Assembly_Assem_MemberReference target = member.ReferenceField;
 					switch (target)
 					{
-						case Assembly_Assem_MemberReference.IAssem:
+						case Assembly_Assem_MemberReference.AssemN:
 							ImplementConfigData(member.Reference as IAssemN);
 							break;
-						case Assembly_Assem_MemberReference.IParam:
+						case Assembly_Assem_MemberReference.ParamN:
 							IParamN iParam = member.Reference as IParamN;
 							int size = member.Size ?? iParam.DataSize;
 							int dataIndex = bitOffset / 8;
@@ -704,8 +704,8 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 						// Fixed Integer and Byte members carry no uploaded value. They only move
 						// the offsets and the entry index forward, which keeps them in step with
 						// the entries CreateConfigData made for them.
-						case Assembly_Assem_MemberReference.Integer:
-						case Assembly_Assem_MemberReference.Byte:
+						case Assembly_Assem_MemberReference.DWord:
+						case Assembly_Assem_MemberReference.Null:
 							int byteSize = member.Size ?? 0;
 							bitOffset += byteSize;
 							bitStartIndex += byteSize;
@@ -753,7 +753,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 							ImplementConfigData(iassem);
 						}
 						break;
-					case ConnectionManager_ConnectionN_Format.None:
+					case ConnectionManager_ConnectionN_Format.Empty:
 						//無設定就不用做事
 						break;
 				}
@@ -817,7 +817,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 							RecursivePacketConfigData(iassem);
 						}
 						break;
-					case ConnectionManager_ConnectionN_Format.None:
+					case ConnectionManager_ConnectionN_Format.Empty:
 						//當TargetConfigFormat為FORMAT=NONE,若Row的類型為RemoteRowType_VFD時需依照TtoO及OtoT Format展開成為Config Data.
 						if (this.RemoteRowType == DataExchangeRemoteRowType.Vfd)
 						{
@@ -910,10 +910,10 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 					Assembly_Assem_MemberReference target = member.ReferenceField;
 					switch (target)
 					{
-						case Assembly_Assem_MemberReference.IAssem:
+						case Assembly_Assem_MemberReference.AssemN:
 							RecursivePacketConfigData(member.Reference as IAssemN);
 							break;
-						case Assembly_Assem_MemberReference.IParam:
+						case Assembly_Assem_MemberReference.ParamN:
 							var iParam = member.Reference as IParamN;
 							if (iParam.DataType != DataType.Raw)
 							{
@@ -997,7 +997,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 							// the index stays aligned with CreateConfigData.
 							configCount++;
 							break;
-						case Assembly_Assem_MemberReference.Integer:
+						case Assembly_Assem_MemberReference.DWord:
 							{
 								int bits = 0;
 								if (member.Size == null)
@@ -1080,7 +1080,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 						// adding to tempValue, so they fill the pending byte with zeros. For
 						// example, a 4-bit value followed by a 4-bit Byte member writes one byte
 						// whose upper half is zero.
-						case Assembly_Assem_MemberReference.Byte:
+						case Assembly_Assem_MemberReference.Null:
 							count += member.Size.Value;
 							if (count % 8 == 0)
 							{
@@ -1134,7 +1134,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 				{
 				   (LogicalType.ConnectionPoint, 2, InputInstance.Value),
 				   (LogicalType.ConnectionPoint, 1, OutputInstance.Value),
-				   (LogicalType.InstanceId, 1, ConfigInstance.Value)
+				   (LogicalType.InstanceID, 1, ConfigInstance.Value)
 				};
 
 				if (EdsInfo.Params == null)
@@ -1197,7 +1197,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 								try
 								{
 									value = value.Replace(" ", string.Empty);
-									temp = StringExtension.ConvertHexStringToBytes(value);
+									temp = value.ConvertHexStringToBytes();
 								}
 								catch
 								{
@@ -1234,7 +1234,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 						this.CreateConfigData(iassem);
 					}
 					break;
-				case ConnectionManager_ConnectionN_Format.None:
+				case ConnectionManager_ConnectionN_Format.Empty:
 					if (this.RemoteRowType == DataExchangeRemoteRowType.Vfd)
 					{
 						var toIAssem = this.SelectConnection.TtoOFormat as IAssemN;
@@ -1296,24 +1296,24 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 				Assembly_Assem_MemberReference target = member.ReferenceField;
 				switch (target)
 				{
-					case Assembly_Assem_MemberReference.IAssem:
+					case Assembly_Assem_MemberReference.AssemN:
 						CreateConfigData(member.Reference as IAssemN);
 						break;
-					case Assembly_Assem_MemberReference.IParam:
+					case Assembly_Assem_MemberReference.ParamN:
 						var param = member.Reference as IParamN;
 						var data = new ConfigData(ConfigDataType.Data, param, this.ShowConfigDataLog);
 						this.ConfigDataList.Add(data);
 						break;
 					// A fixed Integer member becomes an entry locked to its Reference value. A
 					// Byte member becomes an entry locked to 0.
-					case Assembly_Assem_MemberReference.Integer:
+					case Assembly_Assem_MemberReference.DWord:
 						var data2 = new ConfigData(ConfigDataType.Data, Convert.ToDecimal(member.Reference),
 							Convert.ToDecimal(member.Reference), Convert.ToDecimal(member.Reference),
 							this.ShowConfigDataLog);
 
 						this.ConfigDataList.Add(data2);
 						break;
-					case Assembly_Assem_MemberReference.Byte:
+					case Assembly_Assem_MemberReference.Null:
 						var data3 = new ConfigData(ConfigDataType.Data, 0, 0, 0,
 							this.ShowConfigDataLog);
 
@@ -1392,21 +1392,21 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 			{
 				InputInstance = this.InitialInstance(ConfigDataType.InputInstance, LogicalType.ConnectionPoint, 2);
 				OutputInstance = this.InitialInstance(ConfigDataType.OutputInstance, LogicalType.ConnectionPoint, 1);
-				ConfigInstance = this.InitialInstance(ConfigDataType.ConfigInstance, LogicalType.InstanceId, 1);
+				ConfigInstance = this.InitialInstance(ConfigDataType.ConfigInstance, LogicalType.InstanceID, 1);
 			}
 
 			// The OtoT RPI takes priority. The TtoO RPI is used only when OtoT has none. A fixed
 			// number locks the RPI to that value, and anything else falls back to a default of
 			// 20000 with a range of 1000 to 10000000.
-			if (this.SelectConnection.OtoTRPIField == ConnectionManager_ConnectionN_RPI.None)
+			if (this.SelectConnection.OtoTRPIField == ConnectionManager_ConnectionN_RPI.Empty)
 			{
-				if (this.SelectConnection.TtoORPIField == ConnectionManager_ConnectionN_RPI.Number)
+				if (this.SelectConnection.TtoORPIField == ConnectionManager_ConnectionN_RPI.UDINT)
 				{
 					this.Rpi = new ConfigData(ConfigDataType.ConfigInstance, Convert.ToDecimal(this.SelectConnection.TtoORPI),
 						Convert.ToDecimal(this.SelectConnection.TtoORPI), Convert.ToDecimal(this.SelectConnection.TtoORPI),
 						this.ShowConfigDataLog);
 				}
-				else if (this.SelectConnection.TtoORPIField == ConnectionManager_ConnectionN_RPI.Param_Param)
+				else if (this.SelectConnection.TtoORPIField == ConnectionManager_ConnectionN_RPI.ParamN)
 				{
 					this.Rpi = new ConfigData(ConfigDataType.ConfigInstance, this.SelectConnection.TtoORPI as IParamN,
 										this.ShowConfigDataLog);
@@ -1416,13 +1416,13 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 					this.Rpi = new ConfigData(ConfigDataType.ConfigInstance, 20000, 10000000, 1000, this.ShowConfigDataLog);
 				}
 			}
-			else if (this.SelectConnection.OtoTRPIField == ConnectionManager_ConnectionN_RPI.Number)
+			else if (this.SelectConnection.OtoTRPIField == ConnectionManager_ConnectionN_RPI.UDINT)
 			{
 				this.Rpi = new ConfigData(ConfigDataType.ConfigInstance, Convert.ToDecimal(this.SelectConnection.OtoTRPI),
 					Convert.ToDecimal(this.SelectConnection.OtoTRPI), Convert.ToDecimal(this.SelectConnection.OtoTRPI),
 					this.ShowConfigDataLog);
 			}
-			else if (this.SelectConnection.OtoTRPIField == ConnectionManager_ConnectionN_RPI.Param_Param)
+			else if (this.SelectConnection.OtoTRPIField == ConnectionManager_ConnectionN_RPI.ParamN)
 			{
 				this.Rpi = new ConfigData(ConfigDataType.ConfigInstance, this.SelectConnection.OtoTRPI as IParamN,
 							   this.ShowConfigDataLog);
@@ -1434,7 +1434,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 
 			switch (this.SelectConnection.TargetConfigSizeField)
 			{
-				case ConnectionManager_ConnectionN_Size.KeywordInUseN:
+				case ConnectionManager_ConnectionN_Size.None:
 					// When the size is tied to a config assembly, it is the total of the member
 					// bit widths divided by 8. For example, members of 16, 8 and 8 bits give 4.
 					// Members with no size are not counted.
@@ -1460,7 +1460,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 
 					this.ConfigSize = new ConfigData(ConfigDataType.ConfigSize, defaultValue, defaultValue, defaultValue, this.ShowConfigDataLog);
 					break;
-				case ConnectionManager_ConnectionN_Size.Number:
+				case ConnectionManager_ConnectionN_Size.UINT:
 					this.ConfigSize = new ConfigData(ConfigDataType.ConfigSize,
 						Convert.ToDecimal(this.SelectConnection.TargetConfigSize),
 						Convert.ToDecimal(this.SelectConnection.TargetConfigSize),
@@ -1493,20 +1493,20 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 			var bitList = Convert.ToString(this.SelectConnection.TriggerAndTransport.GetBitRangeValue(16, 18), 2).PadLeft(3, '0');
 			if (bitList.Substring(2, 1) == "1")
 			{
-				this.TriggerMode = SolsaVel.ProjectFile.V0008.TriggerMode.Cyclic;
+				this.TriggerMode = SolsaVel.ProjectFile.V0008.TriggerMode.CyclicTransfer;
 			}
 			else if (bitList.Substring(1, 1) == "1")
 			{
-				this.TriggerMode = SolsaVel.ProjectFile.V0008.TriggerMode.ChangeOfState;
+				this.TriggerMode = SolsaVel.ProjectFile.V0008.TriggerMode.ChangeBaseTheDataTransmission;
 			}
 			else if (bitList.Substring(0, 1) == "1")
 			{
-				this.TriggerMode = SolsaVel.ProjectFile.V0008.TriggerMode.Application;
+				this.TriggerMode = SolsaVel.ProjectFile.V0008.TriggerMode.StateChange;
 			}
 			else
 			{
 				//Default setting
-				this.TriggerMode = SolsaVel.ProjectFile.V0008.TriggerMode.Cyclic;
+				this.TriggerMode = SolsaVel.ProjectFile.V0008.TriggerMode.CyclicTransfer;
 			}
 
 			if (EdsInfo.IsGeneralDevice() == true)
@@ -1527,16 +1527,16 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 			switch (this.SelectConnection.ConnectionParameters.GetBitRangeValue(21, 22))
 			{
 				case 0x01:
-					this.Multicast = Multicast.Multicast;
+					this.Multicast = Multicast.MulticastOnly;
 					break;
 				case 0x02:
-					this.Multicast = Multicast.PointToPoint;
+					this.Multicast = Multicast.PointToPointOnly;
 					break;
 				case 0x03:
-					this.Multicast = Multicast.PointToPoint;
+					this.Multicast = Multicast.PointToPointOnly;
 					break;
 				default:
-					this.Multicast = Multicast.PointToPoint;
+					this.Multicast = Multicast.PointToPointOnly;
 					break;
 			}
 		}
@@ -1645,7 +1645,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 		/// </summary>
 		private bool IsConfigDataZero()
 		{
-			if (this.SelectConnection.TargetConfigFormatField == Common.Interface.DescriptionFile.EDS.ConnectionManager_ConnectionN_Format.None)
+			if (this.SelectConnection.TargetConfigFormatField == Common.Interface.DescriptionFile.EDS.ConnectionManager_ConnectionN_Format.Empty)
 			{
 				return true;
 			}

@@ -140,12 +140,12 @@ namespace SolsaVel.Network.EtherNetIP.Structure
                     if (Regex.Match(value, pattern, RegexOptions.IgnoreCase).Success)
                     {
                         List<RegisterType> registerTypeList = EnumExtension.GetEnumList<RegisterType>();
-                        RegisterType registerType = RegisterType.X1;
+                        RegisterType registerType = RegisterType.X;
 
                         foreach (var type in registerTypeList)
                         {
                             // The register type is chosen by sharing the address type's primary
-                            // keyword. If none matches, X1 is used as the fallback.
+                            // keyword. If none matches, X is used as the fallback.
                             if (type.GetPrimaryKeyword().Equals(addressType.GetPrimaryKeyword()))
                             {
                                 registerType = type;
@@ -162,7 +162,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
                         foreach (var interval in intervals)
                         {
                             decimal decAddress;
-                            if (!decimal.TryParse(value.TrimStart(key), out decAddress))
+                            if (!decimal.TryParse(value.TrimStart(key.ToCharArray()), out decAddress))
                             {
                                 myResult.ErrorInfo1 = $"{key}{intervals.Min(x => x.Min.Integer)}";
                                 myResult.ErrorInfo2 = $"{key}{intervals.Min(x => x.Max.Integer)}";
@@ -607,7 +607,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
                         this.RemoteStartAddressType = addressType.Key;
 
                         decimal decAddress;
-                        if (!decimal.TryParse(value.TrimStart(key), out decAddress))
+                        if (!decimal.TryParse(value.TrimStart(key.ToCharArray()), out decAddress))
                         {
                             // The shown lower bound is clamped to 0, because the stored minimum
                             // may be negative while a typed address cannot be.
@@ -713,7 +713,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 
             // Only a connection-format config yields an assembly. Any other format leaves the
             // address type dictionary empty, and the remote type getter then always returns 0.
-            if (configFormatField == ConnectionManager_ConnectionN_Format.ConnectionFormats)
+            if (configFormatField == ConnectionManager_ConnectionN_Format.AssemN)
             {
                 return configFormat as IAssemN;
             }

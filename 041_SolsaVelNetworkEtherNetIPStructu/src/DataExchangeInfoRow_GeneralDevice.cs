@@ -19,7 +19,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
         {
             // TtoO rows take the target-to-originator size and format; every other row type takes
             // the originator-to-target pair.
-            if (rowType == DataExchangeInfoRowTypeOptions.TtoO)
+            if (rowType == DataExchangeInfoRowTypeOptions.Input)
             {
                 this.SetQuantity(connectionNBase.TtoOSizeField,
                                  connectionNBase.TtoOSize,
@@ -54,7 +54,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
         /// </summary>
         public override string GetRemoteAddress()
         {
-            if (this.RowType == DataExchangeInfoRowTypeOptions.TtoO)
+            if (this.RowType == DataExchangeInfoRowTypeOptions.Input)
             {
                 return "Input";
             }

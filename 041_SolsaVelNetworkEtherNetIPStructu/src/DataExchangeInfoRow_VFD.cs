@@ -95,7 +95,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
             // AssemblyN member sizes are summed in bits and then divided by 8, so 12 bits give a
             // quantity of 1. Otherwise the DataSize of each value entry is summed without any
             // division, and entries with no IParamN add nothing.
-            if (connectionNBase.TargetConfigFormatField == ConnectionManager_ConnectionN_Format.AssemblyN)
+            if (connectionNBase.TargetConfigFormatField == ConnectionManager_ConnectionN_Format.AssemN)
             {
                 if (rowType == DataExchangeInfoRowTypeOptions.Output)
                 {

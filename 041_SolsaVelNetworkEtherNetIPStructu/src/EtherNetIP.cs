@@ -376,7 +376,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 
             foreach (var item in groupN.ParameterProxyParameterOrVariantList)
             {
-                if (item.ParameterProxyParameterOrVariantField != Groups_GroupN_ParameterProxyParameterOrVariant.ParameterProxy)
+                if (item.ParameterProxyParameterOrVariantField != Groups_GroupN_ParameterProxyParameterOrVariant.ParamN)
                 {
                     continue;
                 }
@@ -385,7 +385,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
                 // groups, this returns the first, active occurrence rather than this group's own
                 // item.
                 var parameter = this.DeviceParameterValue.FirstOrDefault(
-                    x => x.No == item.Number);
+                    x => x.No == (item.Member as IParamNBase)?.Number.ToString());
                 if (parameter is not null)
                 {
                     results.Add(parameter);
@@ -416,7 +416,7 @@ namespace SolsaVel.Network.EtherNetIP.Structure
                 {
                     var parameterLists = group.ParameterProxyParameterOrVariantList
                         .Where(x => x.ParameterProxyParameterOrVariantField ==
-                        Groups_GroupN_ParameterProxyParameterOrVariant.ParameterProxy)
+                        Groups_GroupN_ParameterProxyParameterOrVariant.ParamN)
                         .Select(x => x.Member)
                         .Cast<IParamN>();
 
@@ -425,11 +425,11 @@ namespace SolsaVel.Network.EtherNetIP.Structure
                         DeviceParameterItem parameterItem = null;
                         if (!(item.EnumN is null))
                         {
-                            parameterItem = new DeviceParameterItem_DropdownMenu(item, groupN: group.GroupNameString);
+                            parameterItem = new DeviceParameterItem_DropdownMenu(item, groupName: group.GroupNameString);
                         }
                         else
                         {
-                            parameterItem = new DeviceParameterItem(item, groupN: group.GroupNameString);
+                            parameterItem = new DeviceParameterItem(item, groupName: group.GroupNameString);
                         }
 
                         // && binds tighter than ||, so the parameter is disabled when its link

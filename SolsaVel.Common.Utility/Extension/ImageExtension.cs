@@ -23,5 +23,19 @@ namespace SolsaVel.Common.Utility.Extension
         {
             return File.ReadAllBytes(filePath).GetImage();
         }
+
+        /// <summary>
+        /// A copy of the image drawn into a square of the given side, e.g. 16 for a list icon.
+        /// </summary>
+        public static Bitmap ResizeImage(this Image image, int size)
+        {
+            var bitmap = new Bitmap(size, size);
+            using (var graphics = Graphics.FromImage(bitmap))
+            {
+                graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+                graphics.DrawImage(image, 0, 0, size, size);
+            }
+            return bitmap;
+        }
     }
 }

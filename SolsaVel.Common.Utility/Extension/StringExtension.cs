@@ -158,6 +158,19 @@ namespace SolsaVel.Common.Utility.Extension
             return text.ToString();
         }
 
+        /// <summary>
+        /// Swaps the two bytes of each word in place, and returns the same array.
+        /// </summary>
+        public static byte[] ByteArraySwap(this byte[] bytes)
+        {
+            for (var i = 0; i + 1 < bytes.Length; i += 2)
+            {
+                var b = bytes[i];
+                bytes[i] = bytes[i + 1];
+                bytes[i + 1] = b;
+            }
+            return bytes;
+        }
     }
 
     /// <summary>

@@ -7,7 +7,8 @@ namespace SolsaVel.ProjectFile.V0008
     {
         None,
         MajorOnly,
-        BothNonZero
+        BothNonZero,
+        Disable
     }
 
     /// <summary>

@@ -139,6 +139,13 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         WORD_2 = 0x81,
         WORD_ARRAY = 0x82,
         WORD_BIT_STRING = 0x83,
+        STRING3 = 0x84,
+        STRING4 = 0x85,
+        STRING5 = 0x86,
+        STRING6 = 0x87,
+        FLOAT = 0x88,
+        DOUBLE = 0x89,
+        Raw = 0x8A,
         VOID = Empty,
         Void = Empty,
         Time_OfDay = TIME_OF_DAY
