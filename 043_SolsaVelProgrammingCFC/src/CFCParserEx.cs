@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Linq;
 using SolsaVel.Programming.CFC.GraphicObject;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 using System.Collections.Generic;
 using System.Linq;
 namespace SolsaVel.Programming.CFC

@@ -1,15 +1,12 @@
 using PelreLin.Component.Common.Utils.Interface;
-using PelreLin.DIAStudio.Programming.Address.Usage;
+using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Utility.EventArg;
-using PelreLin.DIAStudio.Programming.Utility.Language;
-using PelreLin.DIAStudio.Programming.Utility.Pattern;
-using PelreLin.DIAStudio.Programming.Utility.Service;
-using PelreLin.DIAStudio.Programming.Utility.UsageService;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.Utils.HA.APCommon;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Utility.EventArg;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.Programming.Utility.Pattern;
+using PelreLin.DranoVel.Programming.Utility.Xml;
+using PelreLin.DranoVel.Tag.Type;
 using SolsaVel.Common.Utility;
 using SolsaVel.Programming.CFC.Binding;
 using SolsaVel.Programming.CFC.Command;
@@ -760,7 +757,7 @@ namespace SolsaVel.Programming.CFC
                 ad.UsingItemGuid = variable.GlobalId;
                 // ad.Line is still at its default here; the location gets its real position from
                 // MainLocation below.
-                ad.Location = new PelreLin.DIAStudio.Programming.Utility.Debug.ProgramLocation(pouInfo.Name, memberName, ad.Line, ad.UsingItemGuid);
+                ad.Location = new PelreLin.DranoVel.Programming.Utility.Debug.ProgramLocation(pouInfo.Name, memberName, ad.Line, ad.UsingItemGuid);
 
                 if (block != null)
                 {

@@ -184,6 +184,18 @@ namespace SolsaVel.Programming.MultiLanguage {
             }
         }
         
+        public static string PRG_CFC_InVariable {
+            get {
+                return ResourceManager.GetString("PRG_CFC_InVariable", resourceCulture);
+            }
+        }
+        
+        public static string PRG_CFC_OutVariable {
+            get {
+                return ResourceManager.GetString("PRG_CFC_OutVariable", resourceCulture);
+            }
+        }
+        
         public static string PRG_CFC_MENU_RISING_FALLING_SETTING {
             get {
                 return ResourceManager.GetString("PRG_CFC_MENU_RISING_FALLING_SETTING", resourceCulture);

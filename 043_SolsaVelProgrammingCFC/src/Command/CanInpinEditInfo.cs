@@ -2,7 +2,7 @@ using SolsaVel.Programming.CFC.Command;
 using SolsaVel.Programming.CFC.DataChangedAction;
 using SolsaVel.Programming.CFC.GraphicObject;
 using PelreLin.Component.Common.Utils.Interface;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 
 namespace SolsaVel.Programming.CFC.Command
 {

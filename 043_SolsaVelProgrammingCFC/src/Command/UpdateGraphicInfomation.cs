@@ -1,7 +1,7 @@
 using SolsaVel.Programming.CFC.DataChangedAction;
 using SolsaVel.Programming.CFC.GraphicObject;
 using PelreLin.Component.Common.Utils.Interface;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 using System;
 using System.Collections.Generic;
 using System.Linq;

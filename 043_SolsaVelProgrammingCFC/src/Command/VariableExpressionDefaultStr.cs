@@ -1,6 +1,6 @@
 using SolsaVel.Programming.CFC.Command;
 using SolsaVel.Programming.CFC.GraphicObject;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 
 namespace SolsaVel.Programming.CFC.Command
 {

@@ -4,15 +4,15 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
+using PelreLin.DranoVel.Programming.Utility.Xml;
 using System.Collections.Specialized;
 using SolsaVel.Programming.CFC.Command;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 using SolsaVel.Common.Utility;
 
 namespace SolsaVel.Programming.CFC.GraphicObject
 {
-     public class Block : BaseGraphObject, IFBDObject
+     public class Block : BaseGraphObject, IFBDObject, IGraphObjWithComment
      {
          #region data member
 

@@ -8,7 +8,7 @@ namespace SolsaVel.Programming.CFC.GraphicObject
 
     using Command;
 
-    using PelreLin.DIAStudio.Programming.Utility.Xml;
+    using PelreLin.DranoVel.Programming.Utility.Xml;
 
     using Newtonsoft.Json;
 

@@ -11,8 +11,8 @@ namespace SolsaVel.Programming.CFC.GraphicObject
     using Command;
     using Common.Utility;
 
-    using PelreLin.DIAStudio.Programming.Utility.Xml;
-    using PelreLin.DIAStudio.Tag.Type;
+    using PelreLin.DranoVel.Programming.Utility.Xml;
+    using PelreLin.DranoVel.Tag.Type;
 
     using Newtonsoft.Json;
 

@@ -1,5 +1,4 @@
-using PelreLin.DIAStudio.Programming.Utility.Common.Objects;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
+using PelreLin.DranoVel.Programming.Utility.Xml;
 using System;
 
 namespace SolsaVel.Programming.CFC.GraphicObject

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 using SolsaVel.Programming.CFC.Command;
 
 namespace SolsaVel.Programming.CFC.GraphicObject

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using SolsaVel.Common.Utility;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 
 namespace SolsaVel.Programming.CFC.GraphicObject
 {

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml.Linq;
-using Obledex.GraphicEngine.Control;
 using SolsaVel.Common.Utility;
 using SolsaVel.Programming.CFC.Command;
 using SolsaVel.Programming.MultiLanguage;
 using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
+using PelreLin.DranoVel.Programming.Utility.Xml;
 using Newtonsoft.Json;
-using ComponentType = SolsaVel.Programming.CFC.GraphicObject.ComponentType;
 using IPinBase = SolsaVel.Programming.CFC.GraphicObject.IPinBase;
 
 namespace SolsaVel.Programming.CFC.GraphicObject
@@ -20,7 +18,7 @@ namespace SolsaVel.Programming.CFC.GraphicObject
     /// modifiers, two comment lists and a single right-side output pin. It round-trips through
     /// PLCopen XML and copies itself via the copy constructor.
     /// </summary>
-    public class InVariable : BaseGraphObject, IFBDObject, IGraphObjWithComment, IPinCanSetNegated, IPinDrawRectangleType
+    public class InVariable : BaseGraphObject, IFBDObject, IGraphObjWithComment, IPinBase, IPinCanSetNegated, IPinDrawRectangleType
     {
         private bool negated = false;
 
@@ -52,7 +50,7 @@ namespace SolsaVel.Programming.CFC.GraphicObject
 
         private ConnectionPointOut connectionOut;
 
-        private List<PelreLin.DIAStudio.Tag.Type.BaseType> typeList = new List<PelreLin.DIAStudio.Tag.Type.BaseType>();
+        private List<PelreLin.DranoVel.Tag.Type.BaseType> typeList = new List<PelreLin.DranoVel.Tag.Type.BaseType>();
 
         private ObservableCollection<Comment> commentList = new ObservableCollection<Comment>();
 
@@ -120,8 +118,8 @@ namespace SolsaVel.Programming.CFC.GraphicObject
             // symbol strings, monitor flags, DrawRectType, ConnectionOut and ConnectionList keep
             // their defaults in the copy.
             this.expressionDefine = copy.expressionDefine;
-            List<PelreLin.DIAStudio.Tag.Type.BaseType> list = copy.typeList.Select(type => type.DeepCopy()).ToList();
-            this.typeList = new List<PelreLin.DIAStudio.Tag.Type.BaseType>(list);
+            List<PelreLin.DranoVel.Tag.Type.BaseType> list = copy.typeList.Select(type => type.DeepCopy()).ToList();
+            this.typeList = new List<PelreLin.DranoVel.Tag.Type.BaseType>(list);
             List<Comment> comments = copy.commentList.Select(comment => comment.DeepCopy()).ToList();
             this.commentList = new ObservableCollection<Comment>(comments);
             // The copy constructor does not call RegisterEvent, so the handlers are attached here
@@ -161,16 +159,16 @@ namespace SolsaVel.Programming.CFC.GraphicObject
             set { this.connectionList = value; }
         }
 
-        public IEnumerable<PelreLin.DIAStudio.Tag.Type.BaseType> TypeList
+        public IEnumerable<PelreLin.DranoVel.Tag.Type.BaseType> TypeList
         {
             get { return this.typeList; }
         }
 
-        public IEnumerable<PelreLin.DIAStudio.Tag.Type.BaseType> ConnectPinTypeList
+        public IEnumerable<PelreLin.DranoVel.Tag.Type.BaseType> ConnectPinTypeList
         {
             get
             {
-                List<PelreLin.DIAStudio.Tag.Type.BaseType> list = new List<PelreLin.DIAStudio.Tag.Type.BaseType>();
+                List<PelreLin.DranoVel.Tag.Type.BaseType> list = new List<PelreLin.DranoVel.Tag.Type.BaseType>();
                 foreach (IPinBase pin in this.connectionList)
                 {
                     list.AddRange(pin.TypeList);
@@ -459,7 +457,7 @@ namespace SolsaVel.Programming.CFC.GraphicObject
         /// Replaces, not adds: the list ends with at most one type, and passing null leaves it
         /// empty.
         /// </summary>
-        public void AddPinType(PelreLin.DIAStudio.Tag.Type.BaseType type)
+        public void AddPinType(PelreLin.DranoVel.Tag.Type.BaseType type)
         {
             this.typeList.Clear();
             if (type != null)

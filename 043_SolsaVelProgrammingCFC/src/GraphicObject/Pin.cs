@@ -8,8 +8,8 @@ namespace SolsaVel.Programming.CFC.GraphicObject
 
     using Command;
 
-    using PelreLin.DIAStudio.Programming.Utility.Xml;
-    using PelreLin.DIAStudio.Tag.Type;
+    using PelreLin.DranoVel.Programming.Utility.Xml;
+    using PelreLin.DranoVel.Tag.Type;
 
     using Newtonsoft.Json;
 

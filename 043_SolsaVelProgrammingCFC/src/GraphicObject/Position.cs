@@ -1,6 +1,6 @@
 using System;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
+using PelreLin.DranoVel.Programming.Utility.Xml;
 using Newtonsoft.Json;
 
 namespace SolsaVel.Programming.CFC.GraphicObject

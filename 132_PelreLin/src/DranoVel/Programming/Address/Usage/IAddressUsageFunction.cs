@@ -12,6 +12,7 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
         Programming = 0,
         Hardware = 1,
         NetWork = 2,
+        AddressDevice = 3,
         Others = 9,
     }
 }
