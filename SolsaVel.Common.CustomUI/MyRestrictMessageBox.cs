@@ -13,6 +13,11 @@ namespace SolsaVel.Common.CustomUI
             return MessageBox.Show(text);
         }
 
+        public static DialogResult ShowDialog(string text, string caption)
+        {
+            return MessageBox.Show(text, caption);
+        }
+
         public static DialogResult ShowDialog(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
             return MessageBox.Show(text, caption, buttons, icon, defaultButton);

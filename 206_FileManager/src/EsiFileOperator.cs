@@ -8,6 +8,7 @@ using SolsaVel.DescriptionFile.Xml.ESI;
 using SolsaVel.Define.Enum;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
+using IDevice = SolsaVel.Common.Interface.DescriptionFile.IDevice;
 using System.IO;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
@@ -364,7 +365,7 @@ namespace FileManager
                 var externalFilePathList = myViewModel.ExternalFilePathList;
                 var vendorType = myViewModel.EsiVendorType;
                 var groupTypes = myViewModel.EsiGroupTypeList;
-                var result = DiaReader.InstallEsiDeviceList(filePath, externalFilePathList, vendorType, groupTypes, myViewModel.EsiDeviceTypeList, false);
+                var result = DiaReader.InstallEsiDeviceList(filePath, externalFilePathList, vendorType, groupTypes, myViewModel.EsiDeviceTypeList, SolsaVel.Define.Project.DescriptionFileStatus.NotLocked);
 
                 if (!result.Result)
                 {

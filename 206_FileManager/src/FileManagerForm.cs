@@ -462,7 +462,7 @@ namespace FileManager
         private void RadioGroup_Import_SelectedIndexChanged(object sender, EventArgs e)
         {
             this.FileOperator.FileList.Clear();
-            if (this.radioGroup_Import.SelectedIndex.ChangeToEnum<FileManagerEnum.ImportCode>() == FileManagerEnum.ImportCode.File)
+            if (this.radioGroup_Import.SelectedIndex.ChangeToEnum<FileManagerEnum.ImportCode>() == FileManagerEnum.ImportCode.IMPORT_FILES)
             {
                 this.simpleButton_BrowseFolder.Enabled = false;
                 this.textEdit_directory.Enabled = false;
@@ -720,7 +720,7 @@ namespace FileManager
                     {
                         DrawNodeCell();
                     }
-                    else if (e.Column.FieldName.Equals(nameof(ColumnHandlerGridModel.Name)))
+                    else if (e.Column.FieldName.Equals(nameof(ViewModuleBase.Name)))
                     {
                         DrawNodeCell();
                     }
@@ -1020,7 +1020,7 @@ namespace FileManager
                     }
                     break;
 
-                case nameof(ColumnHandlerGridModel.Message):
+                case nameof(ViewModuleBase.Message):
                     {
                         switch (node.FileStatus)
                         {
@@ -1077,7 +1077,7 @@ namespace FileManager
                     }
                     break;
 
-                case nameof(ColumnHandlerGridModel.Message):
+                case nameof(ViewModuleBase.Message):
                     {
                         switch (node.FileStatus)
                         {
@@ -1104,6 +1104,30 @@ namespace FileManager
                     e.RepositoryItem = this._repositoryItemText;
                     break;
             }
+        }
+
+        /// <summary>
+        /// The check column's header carries the check-all box, at the spot that MouseUp hit-tests,
+        /// showing the state recorded in RepositoryItemCheckEditCheckAll.Tag (none: mixed).
+        /// </summary>
+        private void TreeList1_CustomDrawColumnHeader(object sender, ColumnHeaderCustomDrawEventArgs e)
+        {
+            if (e.Column == null || e.Column.FieldName != "IsChecked")
+            {
+                return;
+            }
+            ControlPaint.DrawButton(e.Graphics, e.Bounds, ButtonState.Normal);
+            var rect = new Rectangle(e.Bounds.Left + 21, DPI.LogicalToDeviceUnits(e.Bounds.Top + 3), DPI.LogicalToDeviceUnits(22), DPI.LogicalToDeviceUnits(18));
+            var box = new Rectangle(rect.X, rect.Y + (rect.Height - 13) / 2, 13, 13);
+            if (this.RepositoryItemCheckEditCheckAll.Tag is bool isAllChecked)
+            {
+                ControlPaint.DrawCheckBox(e.Graphics, box, isAllChecked ? ButtonState.Checked : ButtonState.Normal);
+            }
+            else
+            {
+                ControlPaint.DrawMixedCheckBox(e.Graphics, box, ButtonState.Checked);
+            }
+            e.Handled = true;
         }
 
         private void TreeList1_MouseUp(object sender, MouseEventArgs e)

@@ -11,7 +11,6 @@ using DevExpress.Utils.Extensions;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
-using FileManagerEnum;
 using Ookii.Dialogs.WinForms;
 using System;
 using System.Collections.Generic;
@@ -21,6 +20,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using TEConcept.IOLink.IODD.Types;
+using static FileManager.FileManagerEnum;
 
 namespace FileManager
 {
@@ -251,7 +251,7 @@ namespace FileManager
                         {
                             // Maps the parser's version enum to the library's one; any value other
                             // than 1.0.1 counts as 1.1.
-                            var version = ioddInfo.IoddModel.DeviceBasicInfo.IoddVersion == IODDVersion._1_0_1 ? IoddVersion.V1_0_1 : IoddVersion.V1_1;
+                            var version = ioddInfo.IoddModel.DeviceBasicInfo.IoddVersion == IODDVersion._1_0_1 ? IoddVersion.V10 : IoddVersion.V11;
                             // A device matches only when version, device ID and vendor ID are all
                             // equal.
                             if (dev.Version == version && dev.DeviceId == ioddInfo.IoddModel.DeviceBasicInfo.DeviceId && dev.VendorId == ioddInfo.IoddModel.DeviceBasicInfo.VendorId)
@@ -423,7 +423,7 @@ namespace FileManager
                     {
                         if (file is IIoddInfo ioddInfo)
                         {
-                            var iodd = new IoddDevice(ioddInfo.IoddModel.DeviceBasicInfo.IoddVersion == IODDVersion._1_0_1 ? IoddVersion.V1_0_1 : IoddVersion.V1_1,
+                            var iodd = new IoddDevice(ioddInfo.IoddModel.DeviceBasicInfo.IoddVersion == IODDVersion._1_0_1 ? IoddVersion.V10 : IoddVersion.V11,
                                                       (uint)ioddInfo.IoddModel.DeviceBasicInfo.VendorId,
                                                       ioddInfo.IoddModel.DeviceBasicInfo.DeviceId);
                             reloadModuleList.Add(iodd);

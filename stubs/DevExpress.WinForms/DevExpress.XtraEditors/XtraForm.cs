@@ -5,5 +5,11 @@ namespace DevExpress.XtraEditors
 {
     public class XtraForm : Form
     {
+        public XtraForm()
+        {
+            IconOptions = new FormIconOptions(this);
+        }
+
+        public FormIconOptions IconOptions { get; }
     }
 }

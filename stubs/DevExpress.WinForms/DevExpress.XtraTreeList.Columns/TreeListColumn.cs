@@ -1,4 +1,5 @@
 // Stand-in for DevExpress XtraTreeList.Columns: a column of the tree list, bound to a field of the node records.
+using System;
 using System.ComponentModel;
 using DevExpress.Utils;
 
@@ -46,7 +47,16 @@ namespace DevExpress.XtraTreeList.Columns
         public int Width
         {
             get { return width; }
-            set { width = value < 0 ? 0 : value; TreeList?.LayoutChanged(); }
+            set { width = Math.Max(value, minWidth); TreeList?.LayoutChanged(); }
+        }
+
+        int minWidth;
+
+        /// <summary>The narrowest the column may be; a narrower column is widened to it.</summary>
+        public int MinWidth
+        {
+            get { return minWidth; }
+            set { minWidth = value < 0 ? 0 : value; if (width < minWidth) Width = minWidth; }
         }
 
         public bool Visible

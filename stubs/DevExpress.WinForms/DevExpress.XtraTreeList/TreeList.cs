@@ -155,6 +155,15 @@ namespace DevExpress.XtraTreeList
         public NotifyingCollection<StyleFormatCondition> FormatConditions { get; } = new NotifyingCollection<StyleFormatCondition>();
         public TreeListFormatRuleCollection FormatRules { get; } = new TreeListFormatRuleCollection();
         public TreeListViewInfo ViewInfo => viewInfo;
+
+        bool alwaysExpanded;
+
+        /// <summary>Keeps every node expanded.</summary>
+        public bool AlwaysExpanded
+        {
+            get { return alwaysExpanded; }
+            set { alwaysExpanded = value; if (value) ExpandAll(); }
+        }
         public TreeListColumnCollection Columns => columns;
         public List<TreeListColumn> VisibleColumns => visibleColumns;
         public TreeListNodes Nodes => nodes;
@@ -507,6 +516,15 @@ namespace DevExpress.XtraTreeList
         {
             get { return focusedNode; }
             set { SetFocusedNodeCore(value); }
+        }
+
+        public void SetFocusedNode(TreeListNode node) => FocusedNode = node;
+
+        /// <summary>The node shown at the index among the shown (expanded) rows, or null.</summary>
+        public TreeListNode GetNodeByVisibleIndex(int visibleIndex)
+        {
+            var list = GetVisibleNodes();
+            return visibleIndex >= 0 && visibleIndex < list.Count ? list[visibleIndex] : null;
         }
 
         void SetFocusedNodeCore(TreeListNode node)

@@ -35,5 +35,15 @@ namespace DevExpress.XtraTreeList
                 OnChanged(new BaseOptionChangedEventArgs(nameof(AllowAutoFilterConditionChange), old, value));
             }
         }
+
+        bool expandNodesOnFiltering;
+
+        /// <summary>Expands the parents of the nodes that a filter leaves shown.</summary>
+        [DefaultValue(false)]
+        public bool ExpandNodesOnFiltering
+        {
+            get { return expandNodesOnFiltering; }
+            set { if (expandNodesOnFiltering == value) return; expandNodesOnFiltering = value; OnChanged(new BaseOptionChangedEventArgs(nameof(ExpandNodesOnFiltering), !value, value)); }
+        }
     }
 }

@@ -77,5 +77,15 @@ namespace DevExpress.XtraTreeList
             get { return treeLineStyle; }
             set { if (treeLineStyle == value) return; var old = treeLineStyle; treeLineStyle = value; OnChanged(new DevExpress.Utils.BaseOptionChangedEventArgs(nameof(TreeLineStyle), old, value)); }
         }
+
+        bool allowHorizontalMerge;
+
+        /// <summary>Lets neighbouring cells of a row that show the same text be drawn as one.</summary>
+        [DefaultValue(false)]
+        public bool AllowHorizontalMerge
+        {
+            get { return allowHorizontalMerge; }
+            set { if (allowHorizontalMerge == value) return; allowHorizontalMerge = value; BooleanChanged(nameof(AllowHorizontalMerge), value); }
+        }
     }
 }

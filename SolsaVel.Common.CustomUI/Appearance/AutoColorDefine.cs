@@ -1,0 +1,22 @@
+using System.Drawing;
+
+namespace SolsaVel.Common.CustomUI.Appearance
+{
+    /// <summary>
+    /// The colours the configurator paints with, named by their use.
+    /// </summary>
+    public static class AutoColorDefine
+    {
+        /// <summary>
+        /// The colours of the current skin.
+        /// </summary>
+        public static class FromSkin
+        {
+            public static Color CANNOT_EDIT_BACK => Color.FromArgb(235, 235, 235);
+
+            public static Color SELECTED => Color.FromArgb(255, 236, 179);
+
+            public static Color TEXT_WARNING => Color.FromArgb(214, 120, 0);
+        }
+    }
+}

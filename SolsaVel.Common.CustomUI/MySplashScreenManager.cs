@@ -1,0 +1,20 @@
+using DevExpress.XtraSplashScreen;
+
+namespace SolsaVel.Common.CustomUI
+{
+    /// <summary>
+    /// Shows and closes the configurator's wait window around long work.
+    /// </summary>
+    public static class MySplashScreenManager
+    {
+        public static void ShowForm(string caption, string description = "")
+        {
+            SplashScreenManager.ShowDefaultWaitForm(caption, description);
+        }
+
+        public static void CloseForm()
+        {
+            SplashScreenManager.CloseDefaultWaitForm();
+        }
+    }
+}
