@@ -176,8 +176,8 @@ namespace PelreLin.DIAStudio.EtherCATComponentAdapter.Database.Project
         {
             // The other paths are built from these two roots. For example, DATABASE_PATH is <data
             // root>\Data\HWCONFIG.json.
-            PROJECT_DATA_PATH = PelreLin.DIAStudio.Resources.DeviceData.GetESILibFolderPath();
-            PROJECT_DATA_PATH_USER = PelreLin.DIAStudio.Resources.DeviceData.GetESILibFolderUserPath();
+            PROJECT_DATA_PATH = PelreLin.DIAStudio.Resources.DeviceData.GetDeviceDataPath();
+            PROJECT_DATA_PATH_USER = PelreLin.DIAStudio.Resources.DeviceData.GetDeviceDataUserPath();
             DEFAULT_PROJECT_PATH = Path.Combine(PROJECT_DATA_PATH, "Projects");
             LAYOUT_XML_FILE_PATH = Path.Combine(PROJECT_DATA_PATH, "Setting", LAYOUT_XML_FILE);
 
@@ -290,7 +290,7 @@ namespace PelreLin.DIAStudio.EtherCATComponentAdapter.Database.Project
             {
                 // This is outside the try block, so a failure to create the folder reaches the
                 // caller.
-                PelreLin.DIAStudio.IO.Directory.CreateDirectory(tokenPath);
+                PelreLin.DranoVel.IO.Directory.CreateDirectory(tokenPath);
             }
 
             // Read errors are logged and count as not in auto-test mode.
@@ -307,7 +307,7 @@ namespace PelreLin.DIAStudio.EtherCATComponentAdapter.Database.Project
             }
             catch (Exception ex)
             {
-                PelreLin.DIAStudio.IO.LogService.Error(ex.Message);
+                PelreLin.DranoVel.IO.LogService.Error(ex.Message);
             }
             return isAutoTest;
         }

@@ -25,14 +25,17 @@ namespace SolsaVel.Define.Project
         public static readonly string DESCRIPTION_FOLDER_DEFAULT = "Default";
         public static readonly string DESCRIPTION_FOLDER_USER = "User";
 
-        public static readonly string DATABASE_VERSION = "1.0.0.251";
+        public static readonly string DATABASE_VERSION = ProjectInfoInitParameters.DatabaseVersion ?? "1.0.0.251";
+
+        public static bool IsAutoTestMode { get; private set; }
+        public static event EventHandler AutoTestModeChanged;
 
         static ProjectInfo()
         {
             // <ProgramData>\Contoso Controls\HWCONFIG, the folder that the launchers fill. Windows
             // sets %ProgramData%; elsewhere (Mono) the start command sets it to the data root.
             var programData = Environment.GetEnvironmentVariable("ProgramData");
-            PROJECT_DATA_PATH = Path.Combine(string.IsNullOrEmpty(programData) ? Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) : programData, "Contoso Controls", "HWCONFIG");
+            PROJECT_DATA_PATH = ProjectInfoInitParameters.ProjectDataPath ?? Path.Combine(string.IsNullOrEmpty(programData) ? Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) : programData, "Contoso Controls", "HWCONFIG");
             DATA_PATH = Path.Combine(PROJECT_DATA_PATH, "Data");
             DATABASE_PATH = Path.Combine(DATA_PATH, "HWCONFIG.json");
             DESCRIPTION_PATH = Path.Combine(DATA_PATH, "Description File");
@@ -49,6 +52,12 @@ namespace SolsaVel.Define.Project
         public static string GetDescriptionPathEsi(DescriptionFileStatus status)
         {
             return DESCRIPTION_PATH_ESI;
+        }
+
+        public static void SetAutoTestMode(bool isAutoTest)
+        {
+            IsAutoTestMode = isAutoTest;
+            AutoTestModeChanged?.Invoke(null, EventArgs.Empty);
         }
 
         public static string GetDescriptionPathEsi(bool isLock)

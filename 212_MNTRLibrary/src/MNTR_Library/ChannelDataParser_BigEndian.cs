@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
 using Timer = System.Timers.Timer;
-using PelreLin.DIAStudio.Communication.Protocol;
+using PelreLin.CYVORA.Communication;
 
 namespace MNTR_Library
 {

@@ -1,4 +1,4 @@
-using PelreLin.DIAStudio.Communication.Protocol;
+using PelreLin.CYVORA.Communication;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using PelreLin.CYVORA.Communication;
-using MNTR_Library_Framework.Packet;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -182,7 +182,7 @@ namespace MNTR_Library
         /// Through MNTR handler to dealing recv data. (use timeout to polling)
         /// </summary>
         /// <param name="data"></param>
-        public (Status status, byte[] ackData) Recv(int readSize, int pollingDelay = 0)
+        public (Status status, byte[] readBuf) Recv(int readSize, int pollingDelay = 0)
         {
             if (!isScopeMode)
             {

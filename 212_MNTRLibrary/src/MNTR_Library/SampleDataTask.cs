@@ -1,5 +1,4 @@
 using PelreLin.CYVORA.Communication;
-using PelreLin.CYVORA.Communication.ModbusAsciiSerialPortPrototype;
 using Multimedia;
 using System;
 using System.Collections.Generic;

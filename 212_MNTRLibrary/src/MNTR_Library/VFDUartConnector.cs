@@ -1,9 +1,9 @@
-using PelreLin.DIAStudio.Communication.Connector;
+using PelreLin.DranoVel.Communication.Connector;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO.Ports;
-using PelreLin.DIAStudio.WinOS;
+using PelreLin.DranoVel.WinOS;
 using PelreLin.CYVORA.Communication;
 
 /*

@@ -5,7 +5,6 @@ using System.Linq;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.ProcessVFD.Process;
 using PelreLin.DranoVel.Communication.SecondProtocol;
-using PelreLin.DranoVel.Communication.TunnelUtility.Utility;
 
 namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
 {

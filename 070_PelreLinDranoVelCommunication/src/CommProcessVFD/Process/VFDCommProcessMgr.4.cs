@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
-using PelreLin.DranoVel.Communication.CommProcessUtility.FileHandler;
 using PelreLin.DranoVel.Communication.ProcessVFD.Process;
 using PelreLin.DranoVel.Communication.SecondProtocol;
 using PelreLin.DranoVel.Communication.Tunnel.AS;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.CommProcessMgr.CoreImplemention;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.UIFramework;

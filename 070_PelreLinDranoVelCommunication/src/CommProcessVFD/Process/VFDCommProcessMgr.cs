@@ -24,7 +24,6 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
         private byte exception;
         private string DownloadLastErrorMsg;
 
-        private enum SupportFunc_Flag { Q_Activate, D_Activate, T_Activate, C_Activate, ST_Activate, K_Activate, X_Activate, Y_Activate, M_Activate }
 
         private VFDCommProcessMgr.SupportFunc_Flag PLCFuncFlag;
 
@@ -587,11 +586,11 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
         /// <summary>
         /// MainAction
         /// </summary>
-        private MainAction CurrentMainAct = MainAction.MainAct_Nothing;
+        private MainAction CurrentMainAct = MainAction.Main_NoAction;
         /// <summary>
         /// SubAction
         /// </summary>
-        private SubAction CurrentSubAct = SubAction.SubAct_Nothing;
+        private SubAction CurrentSubAct = SubAction.Sub_NoAction;
 
         private List<bool> ListThread_Control;
 
@@ -600,168 +599,6 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
         #endregion
 
         #region Schedule Execution List
-        #region Action Enums
-
-        /// <summary>
-        /// 功能主方法
-        /// </summary>
-        private enum MainAction
-        {
-            MainAct_Nothing,
-
-            MainAct_Run,
-            MainAct_Stop,
-            MainAct_Information,
-            MainAct_ResetMode,
-            MainAct_ProgramCleanMode,
-            MainAct_PasswordSetting,
-            MainAct_PasswordChange,
-            MainAct_PasswordCancel,
-            MainAct_PLCIDSet,
-            MainAct_PLCIDVerify,
-            MainAct_PLCIDCancel,
-            MainAct_DownloadProgramAndSourceCode,
-            MainAct_UploadProgramAndSourceCode,
-            MainAct_StartMonitor,
-            
-            MainAct_SetValue,
-            MainAct_SetValueList,
-            MainAct_GetValue,
-            MainAct_GetValueList,
-
-            MainAct_SetBitValue,
-            MainAct_SetBitValueList,
-            MainAct_GetBitValue,
-            MainAct_GetBitValueList,
-
-            MainAct_RegisterRisingTrigger,
-            MainAct_RegisterFallingTrigger,
-
-            MainAct_CompareChecksum,
-            MainAct_EnterOnlineMode,
-        }
-
-        /// <summary>
-        /// 功能子方法
-        /// </summary>
-        private enum SubAction
-        {
-            SubAct_Nothing,
-
-            #region SubAct_DownloadProgramAndSourceCode
-            SubAct_DownloadBeforeWork,
-            SubAct_DownloadCompareMachineID,
-            SubAct_DownloadProgramAndSrcData,
-            SubAct_DownloadAfterWork,
-            #endregion
-
-            #region SubAct_UploadProgramAndSourceCode
-            SubAct_UploadBeforeWork,
-            SubAct_UploadCompareMachineID,
-            SubAct_UploadAllSasData,
-            SubAct_UploadAfterWork,
-            #endregion
-
-            #region SubAct_Information
-            SubAct_ReadMachineID,
-            #endregion
-
-            #region SubAct_Run
-            SubAct_RunBeforeWork,
-            #endregion
-
-            #region SubAct_Stop
-            SubAct_StopBeforeWork,
-            #endregion
-
-            #region SubAct_PasswordSetting
-            SubAct_PasswordBeforeWork,
-            SubAct_PasswordSettingCommand,
-            #endregion
-
-            #region SubAct_PasswordChange
-            SubAct_PasswordChangeCommand,
-            #endregion
-
-            #region SubAct_PasswordCancel
-            SubAct_PasswordCancelCommand,
-            #endregion
-
-            #region SubAct_PLCIDSet
-            SubAct_PLCIDSetCommand,
-            #endregion
-
-            #region SubAct_PLCIDVerify
-            SubAct_PLCIDVerifyCommand,
-            #endregion
-
-            #region SubAct_PLCIDCancel
-            SubAct_PLCIDCancelCommand,
-            #endregion
-
-            #region SubAct_ResetModule
-            SubAct_ResetModuleBeforeWork,
-            #endregion
-
-            #region SubAct_ProgramClean
-            SubAct_ProgramCleanModuleBeforeWork,
-            #endregion
-
-            #region SubAct_SetValue
-            SubAct_SetValue,
-            #endregion
-
-            #region SubAct_SetValueList
-            SubAct_SetValueList,
-            #endregion
-
-            #region SubAct_GetValue
-            SubAct_GetValue,
-            #endregion
-
-            #region SubAct_GetValueList
-            SubAct_GetValueList,
-            #endregion
-
-            #region SubAct_RegisterRisingTrigger
-            SubAct_RegisterRisingTrigger,
-            #endregion
-
-            #region SubAct_RegisterFallingTrigger
-
-            SubAct_RegisterFallingTrigger,
-
-            #endregion
-
-            #region SubAct_SetBitValue
-            SubAct_SetBitValue,
-            #endregion
-
-            #region SubAct_SetBitValueList
-            SubAct_SetBitValueList,
-            #endregion
-
-            #region SubAct_GetBitValue
-            SubAct_GetBitValue,
-            #endregion
-
-            #region SubAct_GetBitValueList
-            SubAct_GetBitValueList,
-            #endregion
-
-            #region SubAct_CompareChecksum
-            SubAct_CompareChecksum,
-            #endregion
-
-            #region SubAct_EnterOnlineMode
-            SubAct_EnterOnlineMode,
-            #endregion
-
-            #region SubAct_StartMonitor
-            SubAct_StartMonitor,
-            #endregion
-        }
-        #endregion
 
         /// <summary>
         /// 行程依PLC程序需求，以及行程前與行程後是否需要做特殊事件

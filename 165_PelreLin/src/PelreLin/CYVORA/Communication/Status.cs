@@ -11,7 +11,16 @@ namespace PelreLin.CYVORA.Communication
         Timeout = 1,
         CRC_Error = 2,
         Exception = 3,
-        NA = 4
+        NA = 4,
+
+        // The names that the monitor library (MNTR_Library) reads the same results under.
+        OK = Pass,
+        Ok = Pass,
+        Success = Pass,
+        NORMAL = Pass,
+        Failure = Timeout,
+        ERROR_TIMEOUT = Timeout,
+        Error = CRC_Error
     }
     
 }

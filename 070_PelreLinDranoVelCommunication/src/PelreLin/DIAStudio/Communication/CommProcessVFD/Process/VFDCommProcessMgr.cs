@@ -2,12 +2,12 @@ using System;
 using System.Text;
 using System.Linq;
 
-using PelreLin.DIAStudio.Communication;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.SecondProtocol;
-using PelreLin.DIAStudio.Communication.ProcessVFD.Process;
+using PelreLin.DranoVel.Communication;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.SecondProtocol;
+using PelreLin.DranoVel.Communication.ProcessVFD.Process;
 
-namespace PelreLin.DIAStudio.Communication.CommProcessVFD.Process
+namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
 {
     /// <summary>
     /// Communication Process管理器
