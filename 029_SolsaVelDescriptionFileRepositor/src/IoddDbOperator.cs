@@ -35,7 +35,7 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
             IOLinkDeviceDescription_t ioddModel = ioddInfo.IoddModel;
             var existDevice = Database.IODD_W_Devices.FirstOrDefault(x => x.VendorId == ioddModel.DeviceBasicInfo.VendorId &&
                                                                           x.DeviceId == ioddModel.DeviceBasicInfo.DeviceId &&
-                                                                          x.ProfileRevision.Equals(ioddModel.DeviceBasicInfo.IoddVersion.ToString()));
+                                                                          x.ProfileRevision.Equals(GetProfileRevision(ioddModel.DeviceBasicInfo.IoddVersion)));
             // An existing row with the same vendor, device and IODD version is replaced, and its
             // Lock flag overrides the isLock argument so a locked entry stays locked after
             // re-import.
@@ -54,7 +54,7 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
                 Id = autoId,
                 VendorId = ioddModel.DeviceBasicInfo.VendorId,
                 DeviceId = (int)ioddModel.DeviceBasicInfo.DeviceId,
-                ProfileRevision = ioddModel.DeviceBasicInfo.IoddVersion.ToString(),
+                ProfileRevision = GetProfileRevision(ioddModel.DeviceBasicInfo.IoddVersion),
                 FileName = Path.GetFileName(ioddInfo.FilePath),
                 VendorName = ioddModel.DeviceBasicInfo.VendorName,
                 DeviceFamily = ioddModel.DeviceBasicInfo.DeviceFamily,
@@ -192,6 +192,11 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
 
             return (vendorName, vendorWebsite);
         }
+
+        /// <summary>
+        /// The profile revision is stored as IoddVersion's keyword (V10/V11), the form its readers parse.
+        /// </summary>
+        private static string GetProfileRevision(IODDVersion ioddVersion) => (ioddVersion == IODDVersion._1_0_1 ? IoddVersion.V10 : IoddVersion.V11).ToString();
 
         /// <summary>
         /// Example: vendor 11, device 11, revision "1.0" gives "DEVICE-IO-Link-11-11-1.0".
@@ -352,7 +357,7 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
                     if ((deviceRow != null) && (deviceRow.DeviceId == iODDInfo.DeviceBasicInfo.DeviceId)
                                             && (deviceRow.VendorId == iODDInfo.DeviceBasicInfo.VendorId))
                     {
-                        if (deviceRow.ProfileRevision == iODDInfo.DeviceBasicInfo.IoddVersion.ToString())
+                        if (deviceRow.ProfileRevision == GetProfileRevision(iODDInfo.DeviceBasicInfo.IoddVersion))
                         {
                             return true;
                         }

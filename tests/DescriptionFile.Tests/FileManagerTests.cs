@@ -7,9 +7,10 @@ using Xunit;
 namespace DescriptionFile.Tests
 {
     /// <summary>
-    /// Drives FileManager's form the way its welcome state does: EDS and ESI files installed, read
+    /// Drives FileManager's form the way its welcome state does: EDS, ESI and IODD files installed, read
     /// back from the database into the removal list, and the last one uninstalled.
     /// </summary>
+    [Collection("ProgramData")]
     public class FileManagerTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "FileManager." + Guid.NewGuid().ToString("N"));
@@ -21,7 +22,12 @@ namespace DescriptionFile.Tests
 
         public void Dispose()
         {
-            Directory.Delete(root, true);
+            // The data folder is fixed for the process by the first test that reads it, which may
+            // be another class's; it is emptied so that no later test finds this one's files.
+            foreach (var folder in new[] { root, SolsaVel.Define.Project.ProjectInfo.PROJECT_DATA_PATH }.Where(Directory.Exists))
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         private static string[] ListedNames(FileManagerForm form)
@@ -46,7 +52,9 @@ namespace DescriptionFile.Tests
             {
                 (FileManagerEnum.FileType.EDS, "adapter.eds", DescriptionFiles.Eds, "Adapter"),
                 (FileManagerEnum.FileType.ESI, "slave.xml", DescriptionFiles.Esi, "IO-Slave (IO Slave 16DI)"),
+                (FileManagerEnum.FileType.IODD, "sensor.xml", DescriptionFiles.Iodd, "Distance Sensor"),
             };
+            DescriptionFiles.WriteIoddStandardDefinitions(SolsaVel.Define.Project.ProjectInfo.DATA_PATH);
             using (var form = new FileManagerForm(new FileManagerInformation()))
             {
                 foreach (var (fileType, fileName, text, deviceName) in files)
@@ -64,8 +72,8 @@ namespace DescriptionFile.Tests
                 }
 
                 form.FileOperator.Uninstall(form.IsNeedToUpdateProductList);
-                ListRemovable(form, FileManagerEnum.FileType.ESI);
-                Assert.DoesNotContain("IO-Slave (IO Slave 16DI)", ListedNames(form));
+                ListRemovable(form, FileManagerEnum.FileType.IODD);
+                Assert.DoesNotContain("Distance Sensor", ListedNames(form));
                 ListRemovable(form, FileManagerEnum.FileType.EDS);
                 Assert.Contains("Adapter", ListedNames(form));
             }

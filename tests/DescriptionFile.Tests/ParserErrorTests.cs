@@ -8,6 +8,7 @@ namespace DescriptionFile.Tests
     /// <summary>
     /// The parsers' answers to files that they cannot read.
     /// </summary>
+    [Collection("ProgramData")]
     public class ParserErrorTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "DescriptionFile." + Guid.NewGuid().ToString("N"));
