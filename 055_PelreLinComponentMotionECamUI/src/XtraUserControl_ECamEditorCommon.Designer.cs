@@ -1,3 +1,5 @@
+using PelreLin.Component.Common.MultiLangMsg;
+
 namespace PelreLin.Component.Motion.ECam.UI
 {
     partial class XtraUserControl_ECamEditorCommon

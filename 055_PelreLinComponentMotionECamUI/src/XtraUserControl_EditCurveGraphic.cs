@@ -1,5 +1,6 @@
 using DevExpress.XtraCharts;
 using System;
+using TappetPoint = PelreLin.Component.Motion.ECam.Model.TappetPoint;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -525,13 +526,13 @@ namespace PelreLin.Component.Motion.ECam.UI
                     }
                     else if (_vModel.ViewController.EditMode == GraphicEditMode.InsertNodeMode)
                     {
-                        DiagramCoordinates sender = (_curveDiagram as XYDiagram2D).PointToDiagram(e.Location);
-                        _vModel.InsertNodeControlPointAt(new Vector(sender.NumericalArgument, sender.NumericalValue));
+                        DiagramCoordinates coordinates = (_curveDiagram as XYDiagram2D).PointToDiagram(e.Location);
+                        _vModel.InsertNodeControlPointAt(new Vector(coordinates.NumericalArgument, coordinates.NumericalValue));
                     }
                     else if (_vModel.ViewController.EditMode == GraphicEditMode.InsertLineMode)
                     {
-                        DiagramCoordinates sender = (_curveDiagram as XYDiagram2D).PointToDiagram(e.Location);
-                        _vModel.InsertALine(new Vector(sender.NumericalArgument, sender.NumericalValue));
+                        DiagramCoordinates coordinates = (_curveDiagram as XYDiagram2D).PointToDiagram(e.Location);
+                        _vModel.InsertALine(new Vector(coordinates.NumericalArgument, coordinates.NumericalValue));
                     }
                     else if (_vModel.ViewController.EditMode == GraphicEditMode.RemoveNodeMode)
                     {
@@ -543,8 +544,8 @@ namespace PelreLin.Component.Motion.ECam.UI
                     }
                     else if (_vModel.ViewController.EditMode == GraphicEditMode.AddTappetMode)
                     {
-                        DiagramCoordinates sender = (_curveDiagram as XYDiagram2D).PointToDiagram(e.Location);
-                        _vModel.AddNodeTappetData(new Vector(sender.NumericalArgument, sender.NumericalValue));
+                        DiagramCoordinates coordinates = (_curveDiagram as XYDiagram2D).PointToDiagram(e.Location);
+                        _vModel.AddNodeTappetData(new Vector(coordinates.NumericalArgument, coordinates.NumericalValue));
                     }
                 }
             }
@@ -892,8 +893,8 @@ namespace PelreLin.Component.Motion.ECam.UI
 
             if (e.KeyCode == Keys.C)
             {
-                DiagramCoordinates sender = (_curveDiagram as XYDiagram2D).PointToDiagram(MouseMoveLocation);
-                _vModel.InsertNodeControlPointAt(new Vector(sender.NumericalArgument, sender.NumericalValue));
+                DiagramCoordinates coordinates = (_curveDiagram as XYDiagram2D).PointToDiagram(MouseMoveLocation);
+                _vModel.InsertNodeControlPointAt(new Vector(coordinates.NumericalArgument, coordinates.NumericalValue));
                 _vModel.ViewController.EditMode = GraphicEditMode.InsertNodeMode;
                 this.Cursor = Cursors.Cross;
                 return;
@@ -901,8 +902,8 @@ namespace PelreLin.Component.Motion.ECam.UI
 
             if (e.KeyCode == Keys.L)
             {
-                DiagramCoordinates sender = (_curveDiagram as XYDiagram2D).PointToDiagram(MouseMoveLocation);
-                _vModel.InsertALine(new Vector(sender.NumericalArgument, sender.NumericalValue));
+                DiagramCoordinates coordinates = (_curveDiagram as XYDiagram2D).PointToDiagram(MouseMoveLocation);
+                _vModel.InsertALine(new Vector(coordinates.NumericalArgument, coordinates.NumericalValue));
                 _vModel.ViewController.EditMode = GraphicEditMode.InsertLineMode;
                 this.Cursor = Cursors.Cross;
                 return;
@@ -912,8 +913,8 @@ namespace PelreLin.Component.Motion.ECam.UI
             {
                 if (!_vModel.IsSupportTappetPoint) return;
 
-                DiagramCoordinates sender = (_curveDiagram as XYDiagram2D).PointToDiagram(MouseMoveLocation);
-                _vModel.AddNodeTappetData(new Vector(sender.NumericalArgument, sender.NumericalValue));
+                DiagramCoordinates coordinates = (_curveDiagram as XYDiagram2D).PointToDiagram(MouseMoveLocation);
+                _vModel.AddNodeTappetData(new Vector(coordinates.NumericalArgument, coordinates.NumericalValue));
                 _vModel.ViewController.EditMode = GraphicEditMode.AddTappetMode;
                 this.Cursor = Cursors.Cross;
                 return;

@@ -21,7 +21,7 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
         private ViewModel_ECamController _Controller = null;
         private ChartType _ChartType;
         private ViewModel_EditCurveGraphicMenuItem vm_MenuItem = null;
-        private ECamDataProperties.ChartProperties chartProp;       
+        private Model.ECamDataProperties.ChartProperties chartProp;       
         private ObservableCollectionEx<VM_ChartTappetGroup> _TappetGroup = new ObservableCollectionEx<VM_ChartTappetGroup>();
 
         private System.Guid ParentGid = System.Guid.NewGuid();

@@ -90,13 +90,13 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
         private NodeTappetData _nodeTpData;
         private VM_ChartTappetGroup _vmTpGroup;
 
-        internal VM_ChartSeriesTappetPoint(VM_ChartTappetGroup vmTpGroup, NodeTappetData nodeTpData)
+        internal VM_ChartSeriesTappetPoint(VM_ChartTappetGroup parentVm, NodeTappetData nodeTpData)
         {
             _nodeTpData = nodeTpData;
             // The parent group id is copied once here and never follows the group afterwards.
-            ParentGId = vmTpGroup.GId;
+            ParentGId = parentVm.GId;
 
-            _vmTpGroup = vmTpGroup;
+            _vmTpGroup = parentVm;
             // Detached again in Dispose. An undisposed point keeps receiving node updates.
             this._nodeTpData.PropertyChanged += UpdatePoint_OnPropertyChange;
         }

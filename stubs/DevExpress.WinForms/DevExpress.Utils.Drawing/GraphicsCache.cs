@@ -19,6 +19,22 @@ namespace DevExpress.Utils.Drawing
 
         public void DrawImage(Image image, Rectangle bounds) => Graphics.DrawImage(image, bounds);
 
+        public void DrawString(string text, Font font, Brush brush, Point location) => Graphics.DrawString(text, font, brush, location);
+
+        public void FillRectangle(Color color, Rectangle bounds)
+        {
+            using (var brush = new SolidBrush(color)) Graphics.FillRectangle(brush, bounds);
+        }
+
+        public void DrawImage(Image image, Point location) => Graphics.DrawImage(image, location);
+
+        public void DrawEllipse(Pen pen, Rectangle bounds) => Graphics.DrawEllipse(pen, bounds);
+
+        public void DrawRectangle(Rectangle bounds, Color color, int thickness)
+        {
+            using (var pen = new Pen(color, thickness)) Graphics.DrawRectangle(pen, bounds);
+        }
+
         public SizeF CalcTextSize(string text, Font font) => Graphics.MeasureString(text ?? string.Empty, font);
     }
 }

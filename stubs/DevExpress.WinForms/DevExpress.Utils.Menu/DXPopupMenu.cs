@@ -27,7 +27,30 @@ namespace DevExpress.Utils.Menu
         public object Tag { get; set; }
         public Image Image { get; set; }
 
+        DXMenuItemImageOptions imageOptions;
+
+        public DXMenuItemImageOptions ImageOptions => imageOptions ?? (imageOptions = new DXMenuItemImageOptions(this));
+
         internal void OnClick() => Click?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>The images of a menu item: Image is the item's Image; a vector image is kept but not drawn.</summary>
+    public class DXMenuItemImageOptions
+    {
+        readonly DXMenuItem owner;
+
+        internal DXMenuItemImageOptions(DXMenuItem owner)
+        {
+            this.owner = owner;
+        }
+
+        public Image Image
+        {
+            get { return owner.Image; }
+            set { owner.Image = value; }
+        }
+
+        public DevExpress.Utils.Svg.SvgImage SvgImage { get; set; }
     }
 
     public enum DXMenuItemPriority { Low, Normal, High }

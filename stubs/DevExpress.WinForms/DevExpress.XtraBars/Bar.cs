@@ -11,6 +11,27 @@ namespace DevExpress.XtraBars
         Standalone
     }
 
+    [System.Flags]
+    public enum BarCanDockStyle
+    {
+        None = 0,
+        Floating = 1,
+        Left = 2,
+        Top = 4,
+        Right = 8,
+        Bottom = 16,
+        Standalone = 32,
+        All = 63
+    }
+
+    public enum BarAutoPopupMode
+    {
+        Default,
+        All,
+        OnlyMenu,
+        None
+    }
+
     public class Bar
     {
         bool visible = true;
@@ -23,6 +44,9 @@ namespace DevExpress.XtraBars
         public string BarName { get; set; } = string.Empty;
         public string Text { get; set; } = string.Empty;
         public BarDockStyle DockStyle { get; set; } = BarDockStyle.Top;
+        public StandaloneBarDockControl StandaloneBarDockControl { get; set; }
+        public BarCanDockStyle CanDockStyle { get; set; } = BarCanDockStyle.All;
+        public System.Drawing.Size FloatSize { get; set; }
         public int DockCol { get; set; }
         public int DockRow { get; set; }
         public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
@@ -42,6 +66,8 @@ namespace DevExpress.XtraBars
         public bool AllowQuickCustomization { get; set; } = true;
         public bool DisableCustomization { get; set; }
         public bool DrawDragBorder { get; set; } = true;
+        public bool DrawBorder { get; set; } = true;
+        public BarAutoPopupMode AutoPopupMode { get; set; }
         public int MinHeight { get; set; }
         public bool MultiLine { get; set; }
         public bool UseWholeRow { get; set; }

@@ -14,7 +14,7 @@ namespace DevExpress.XtraBars
         OnlyInRuntime
     }
 
-    public class BarItem : Component
+    public class BarItem : Component, System.Windows.Forms.IBindableComponent
     {
         string caption = string.Empty;
         bool enabled = true;
@@ -30,6 +30,18 @@ namespace DevExpress.XtraBars
 
         public BarManager Manager { get; set; }
         public string Name { get; set; } = string.Empty;
+
+        System.Windows.Forms.ControlBindingsCollection dataBindings;
+        System.Windows.Forms.BindingContext bindingContext;
+
+        /// <summary>Binds item properties (Enabled, Down, ...) to a data source, as a control's bindings do.</summary>
+        public System.Windows.Forms.ControlBindingsCollection DataBindings => dataBindings ?? (dataBindings = new System.Windows.Forms.ControlBindingsCollection(this));
+
+        public System.Windows.Forms.BindingContext BindingContext
+        {
+            get { return bindingContext ?? (bindingContext = new System.Windows.Forms.BindingContext()); }
+            set { bindingContext = value; }
+        }
         public int Id { get; set; } = -1;
         public object Tag { get; set; }
         public BarShortcut ItemShortcut { get; set; }

@@ -89,7 +89,7 @@ namespace DevExpress.XtraBars
                 dock.SuspendLayout();
                 foreach (Control strip in dock.Controls.OfType<ToolStrip>().ToList()) { dock.Controls.Remove(strip); strip.Dispose(); }
                 int extent = 0;
-                foreach (Bar bar in Bars.Where(b => b.Visible && b.DockStyle == dock.BarSide).OrderByDescending(b => b.DockRow))
+                foreach (Bar bar in Bars.Where(b => b.Visible && (b.StandaloneBarDockControl != null ? b.StandaloneBarDockControl == dock : b.DockStyle == dock.BarSide)).OrderByDescending(b => b.DockRow))
                 {
                     if (bar.ItemLinks.Count == 0) bar.LinksPersistInfo.AppendTo(bar.ItemLinks);
                     var strip = new ToolStrip { Dock = dock.Dock == DockStyle.Left || dock.Dock == DockStyle.Right ? DockStyle.Fill : dock.Dock, GripStyle = ToolStripGripStyle.Hidden, Text = bar.Text };

@@ -27,6 +27,13 @@ namespace DevExpress.XtraBars
                 stripItem = dropDown;
             }
             else if (item is BarStaticItem) stripItem = new ToolStripLabel();
+            else if (item is BarEditItem)
+            {
+                var edit = (BarEditItem)item;
+                var combo = new ToolStripComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = edit.EditWidth };
+                combo.SelectedIndexChanged += (s, e) => edit.EditValue = combo.SelectedItem;
+                stripItem = combo;
+            }
             else
             {
                 stripItem = new ToolStripButton();
@@ -47,9 +54,20 @@ namespace DevExpress.XtraBars
             stripItem.Enabled = item.Enabled;
             stripItem.Visible = item.IsVisible;
             stripItem.Image = item.ImageOptions.Image;
+            var combo = stripItem as ToolStripComboBox;
+            var edit = item as BarEditItem;
+            var comboItems = edit?.Edit as DevExpress.XtraEditors.Repository.RepositoryItemComboBox;
+            if (combo != null && comboItems != null)
+            {
+                combo.Items.Clear();
+                foreach (object entry in comboItems.Items) combo.Items.Add(entry);
+                combo.SelectedItem = edit.EditValue;
+            }
             var button = stripItem as ToolStripButton;
             var check = item as BarCheckItem;
             if (button != null && check != null) button.Checked = check.Checked;
+            var push = item as BarButtonItem;
+            if (button != null && push != null) button.Checked = push.Down;
         }
 
         public static ContextMenuStrip CreateMenu(BarItemLinkCollection links)

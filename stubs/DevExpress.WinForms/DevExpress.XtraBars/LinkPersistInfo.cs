@@ -20,6 +20,15 @@ namespace DevExpress.XtraBars
             PaintStyle = paintStyle;
         }
 
+        /// <summary>A link with user settings; with Width, the width of the item's editor.</summary>
+        public LinkPersistInfo(BarLinkUserDefines userDefine, BarItem item, string keyTip, bool visible, bool mostRecentlyUsed, bool userVisible, int width) : this(item, false)
+        {
+            UserDefine = userDefine;
+            Width = width;
+        }
+
+        public int Width { get; }
+
         public BarLinkUserDefines UserDefine { get; }
         public BarItemPaintStyle PaintStyle { get; }
 
@@ -37,7 +46,11 @@ namespace DevExpress.XtraBars
         internal void AppendTo(BarItemLinkCollection links)
         {
             foreach (LinkPersistInfo info in this)
-                if (info.Item != null) links.Add(info.Item, info.BeginGroup).PaintStyle = info.PaintStyle;
+            {
+                if (info.Item == null) continue;
+                links.Add(info.Item, info.BeginGroup).PaintStyle = info.PaintStyle;
+                if ((info.UserDefine & BarLinkUserDefines.Width) != 0 && info.Item is BarEditItem edit) edit.EditWidth = info.Width;
+            }
         }
     }
 
@@ -45,7 +58,8 @@ namespace DevExpress.XtraBars
     public enum BarLinkUserDefines
     {
         None = 0,
-        PaintStyle = 1
+        PaintStyle = 1,
+        Width = 2
     }
 
     public enum BarItemPaintStyle

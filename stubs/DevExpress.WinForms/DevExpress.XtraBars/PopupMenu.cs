@@ -16,6 +16,11 @@ namespace DevExpress.XtraBars
             container.Add(this);
         }
 
+        public PopupMenu(BarManager manager)
+        {
+            Manager = manager;
+        }
+
         public event CancelEventHandler BeforePopup;
 
         public BarManager Manager { get; set; }
@@ -31,6 +36,13 @@ namespace DevExpress.XtraBars
         }
 
         public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
+
+        /// <summary>The menu's caption is never drawn here; the flag is kept.</summary>
+        public bool ShowCaption { get; set; }
+
+        public void BeginUpdate() { }
+
+        public void EndUpdate() { }
 
         public void ClearLinks() => ItemLinks.Clear();
 

@@ -8,3 +8,13 @@ namespace DevExpress.XtraEditors.Controls
         Zoom
     }
 }
+
+namespace DevExpress.XtraEditors.Controls
+{
+    public enum CameraMenuItemVisibility
+    {
+        Auto,
+        Always,
+        Never
+    }
+}

@@ -7,5 +7,6 @@ namespace DevExpress.XtraEditors.Repository
     {
         public PictureSizeMode SizeMode { get; set; }
         public string NullText { get; set; } = string.Empty;
+        public CameraMenuItemVisibility ShowCameraMenuItem { get; set; }
     }
 }
