@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using FileManager;
 using Xunit;
 
@@ -78,5 +79,77 @@ namespace DescriptionFile.Tests
                 Assert.Contains("Adapter", ListedNames(form));
             }
         }
-    }
+    
+        /// <summary>
+        /// Clicks the button with the given text in the next modal dialog (message box or folder browser) that opens.
+        /// </summary>
+        private static void Answer(string buttonText)
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                var button = Application.OpenForms.Cast<Form>().Where(form => form.Modal)
+                    .SelectMany(form => Descendants(form)).OfType<Button>()
+                    .FirstOrDefault(candidate => candidate.Text.Replace("&", "") == buttonText);
+                if (button != null)
+                {
+                    timer.Dispose();
+                    button.PerformClick();
+                }
+            };
+            timer.Start();
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
+        }
+
+        private static void Click(FileManagerForm form, string handler)
+        {
+            typeof(FileManagerForm).GetMethod(handler, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(form, new object[] { form, EventArgs.Empty });
+        }
+
+        [Fact]
+        public void Folder_IsInstalled_ThenResetToEmptyAndToDefault()
+        {
+            var folder = Path.Combine(root, "folder");
+            DescriptionFiles.Write(Path.Combine(folder, "sub", "adapter.eds"), DescriptionFiles.Eds);
+            DescriptionFiles.Write(Path.Combine(folder, "notes.txt"), "not a description file");
+            var defaultData = Path.Combine(Application.StartupPath, "Data");
+            using (var form = new FileManagerForm(new FileManagerInformation()))
+            {
+                form.SetFileOperator(FileManagerEnum.FileType.EDS);
+                form.FileOperator.UpdateProgress = value => { };
+                // The dialog opens at the folder chosen last time, and OK takes it.
+                var settings = typeof(FileManagerForm).Assembly.GetType("FileManager.Properties.Settings");
+                settings.GetProperty("EDS_FOLDER_PATH").SetValue(settings.GetProperty("Default").GetValue(null), folder);
+                Answer("OK");
+                Assert.Equal(folder, form.FileOperator.BrowseFolder_Click(new Ookii.Dialogs.WinForms.VistaFolderBrowserDialog()));
+                Assert.Equal(new[] { Path.Combine(folder, "sub", "adapter.eds") }, form.FileOperator.FileList);
+                form.FileOperator.CreateInstallTreeList(form.treeList1, form.ModuleInUsedList, out _);
+                Assert.True(form.FileOperator.Install(form.IsNeedToUpdateProductList, form.ReloadModuleList).Result);
+                var saved = File.ReadAllText(SolsaVel.Define.Project.ProjectInfo.DATABASE_PATH);
+
+                Answer("Yes");
+                Click(form, "SimpleButton_ResetToEmpty_Click");
+                ListRemovable(form, FileManagerEnum.FileType.EDS);
+                Assert.DoesNotContain("Adapter", ListedNames(form));
+
+                // The default data is the database saved while the adapter was installed.
+                DescriptionFiles.Write(Path.Combine(defaultData, "HWCONFIG.json"), saved);
+                try
+                {
+                    Answer("Yes");
+                    Click(form, "SimpleButton_ResetToDefault_Click");
+                }
+                finally
+                {
+                    Directory.Delete(defaultData, true);
+                }
+                Assert.Equal(saved, File.ReadAllText(SolsaVel.Define.Project.ProjectInfo.DATABASE_PATH));
+            }
+        }
+}
 }
