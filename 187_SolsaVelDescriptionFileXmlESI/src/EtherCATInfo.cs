@@ -64,10 +64,10 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
         ImageData16x14,
         ImageFile16x14,
         // The names the parser (ImageFile) and the database operator (Image, ImageData, Type) use.
+        Type,
         ImageFile = ImageFile16x14,
         Image = ImageFile16x14,
         ImageData = ImageData16x14,
-        Type,
     }
 
     [Serializable()]
@@ -119,10 +119,10 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
         ImageData16x14,
         ImageFile16x14,
         // The names the parser (ImageFile) and the database operator (Image, ImageData, Type) use.
+        Type,
         ImageFile = ImageFile16x14,
         Image = ImageFile16x14,
         ImageData = ImageData16x14,
-        Type,
     }
 
     [Serializable()]
@@ -214,10 +214,10 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
         ImageData16x14,
         ImageFile16x14,
         // The names the parser (ImageFile) and the database operator (Image, ImageData, Type) use.
+        Type,
         ImageFile = ImageFile16x14,
         Image = ImageFile16x14,
         ImageData = ImageData16x14,
-        Type,
     }
 
     [Serializable()]

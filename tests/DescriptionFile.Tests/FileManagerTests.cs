@@ -8,7 +8,7 @@ using Xunit;
 namespace DescriptionFile.Tests
 {
     /// <summary>
-    /// Drives FileManager's form the way its welcome state does: EDS, ESI and IODD files installed, read
+    /// Drives FileManager's form the way its welcome state does: EDS, ESI, IODD and DDF files installed, read
     /// back from the database into the removal list, and the last one uninstalled.
     /// </summary>
     [Collection("ProgramData")]
@@ -54,13 +54,21 @@ namespace DescriptionFile.Tests
                 (FileManagerEnum.FileType.EDS, "adapter.eds", DescriptionFiles.Eds, "Adapter"),
                 (FileManagerEnum.FileType.ESI, "slave.xml", DescriptionFiles.Esi, "IO-Slave (IO Slave 16DI)"),
                 (FileManagerEnum.FileType.IODD, "sensor.xml", DescriptionFiles.Iodd, "Distance Sensor"),
+                (FileManagerEnum.FileType.DDF, "00011601.ddf", DescriptionFiles.Ddf, "AS16AP-T"),
             };
             DescriptionFiles.WriteIoddStandardDefinitions(SolsaVel.Define.Project.ProjectInfo.DATA_PATH);
             using (var form = new FileManagerForm(new FileManagerInformation()))
             {
                 foreach (var (fileType, fileName, text, deviceName) in files)
                 {
-                    DescriptionFiles.Write(Path.Combine(root, "files", fileName), text);
+                    if (fileType == FileManagerEnum.FileType.DDF)
+                    {
+                        DescriptionFiles.WriteDdf(Path.Combine(root, "files", fileName), text);
+                    }
+                    else
+                    {
+                        DescriptionFiles.Write(Path.Combine(root, "files", fileName), text);
+                    }
                     form.SetFileOperator(fileType);
                     form.FileOperator.UpdateProgress = value => { };
                     form.FileOperator.FileList.Add(Path.Combine(root, "files", fileName));
@@ -73,8 +81,8 @@ namespace DescriptionFile.Tests
                 }
 
                 form.FileOperator.Uninstall(form.IsNeedToUpdateProductList);
-                ListRemovable(form, FileManagerEnum.FileType.IODD);
-                Assert.DoesNotContain("Distance Sensor", ListedNames(form));
+                ListRemovable(form, FileManagerEnum.FileType.DDF);
+                Assert.DoesNotContain("AS16AP-T", ListedNames(form));
                 ListRemovable(form, FileManagerEnum.FileType.EDS);
                 Assert.Contains("Adapter", ListedNames(form));
             }

@@ -51,11 +51,11 @@ namespace SolsaVel.Define.Enum
         NIO7CPU,
         NIO7,
         BspecCdp021,
-        // Names that the DDF parser uses.
-        NONE = Unknown,
-        PWR = Power,
         MBD_XD,
         MBD_Network,
         IO_12Din_4Door_Ext,
+        // Names that the DDF parser uses.
+        NONE = Unknown,
+        PWR = Power,
     }
 }

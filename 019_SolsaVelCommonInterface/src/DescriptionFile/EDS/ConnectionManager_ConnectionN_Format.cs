@@ -35,9 +35,9 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// </summary>
         ArrayN,
         // Names that the readers use: Hex is a literal format, the others the same values.
+        Hex,
         Param = ParamN,
         Assem = AssemN,
-        Hex,
         // Names that the EDS parser uses: the same values, and the kinds it adds.
         Assemble = AssemN,
         ExAssemble = AssemExaN,
