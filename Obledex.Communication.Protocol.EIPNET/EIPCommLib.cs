@@ -170,7 +170,7 @@ namespace Obledex.Communication.Protocol.EIPNET
         /// general status stands at offset 24, after the items, the sequence count, the reply
         /// service and a reserved byte.
         /// </summary>
-        private EncapsReply SendConnected(SessionInfo si, int seqCnt, byte service, byte[] path, byte[] data)
+        protected EncapsReply SendConnected(SessionInfo si, int seqCnt, byte service, byte[] path, byte[] data)
         {
             if (!si.Connected)
                 return null;

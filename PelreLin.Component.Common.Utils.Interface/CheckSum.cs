@@ -35,6 +35,41 @@ namespace PelreLin.Component.Common.Utils
         }
 
         /// <summary>
+        /// The CRC-16 (Modbus: polynomial 0xA001, start 0xFFFF) of the data.
+        /// </summary>
+        public static ushort GetCrc16(IEnumerable<byte> data)
+        {
+            ushort crc = 0xFFFF;
+            foreach (byte b in data)
+            {
+                crc ^= b;
+                for (int bit = 0; bit < 8; bit++)
+                    crc = (crc & 1) != 0 ? (ushort)((crc >> 1) ^ 0xA001) : (ushort)(crc >> 1);
+            }
+            return crc;
+        }
+
+        /// <summary>
+        /// The sum of the data read as unsigned words of wordSize bytes (big-endian unless
+        /// littleEndian; a short last word is padded with zeros), kept to 32 bits.
+        /// </summary>
+        public static uint ToUint(this byte[] data, int wordSize, bool littleEndian = false)
+        {
+            uint sum = 0;
+            for (int i = 0; i < data.Length; i += wordSize)
+            {
+                uint word = 0;
+                for (int j = 0; j < wordSize; j++)
+                {
+                    int k = littleEndian ? i + wordSize - 1 - j : i + j;
+                    word = (word << 8) | (k < data.Length ? data[k] : 0u);
+                }
+                sum = unchecked(sum + word);
+            }
+            return sum;
+        }
+
+        /// <summary>
         /// The sum of the bytes, kept to 16 bits.
         /// </summary>
         public static ushort To2ByteUShort(this IEnumerable<byte> data)
@@ -48,6 +83,20 @@ namespace PelreLin.Component.Common.Utils
 
     public static class ComputationMethod
     {
+        /// <summary>
+        /// The greatest common divisor (Euclid); GCD(0, 0) is 0.
+        /// </summary>
+        public static ulong GCD(ulong a, ulong b)
+        {
+            while (b != 0)
+            {
+                ulong rest = a % b;
+                a = b;
+                b = rest;
+            }
+            return a;
+        }
+
         /// <summary>
         /// The fraction numerator/denominator nearest to the value whose terms fit in a uint,
         /// found by continued fractions; e.g. 0.75 gives 3/4.

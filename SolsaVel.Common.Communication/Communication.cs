@@ -1,5 +1,7 @@
 using SolsaVel.Common.Communication.Connector;
 using System.Collections.Generic;
+using SolsaVel.Common.Communication.Protocol.AH;
+using SolsaVel.Common.Communication.Protocol.DVP;
 using SolsaVel.Common.Communication.Protocol.Modbus;
 using SolsaVel.Common.Communication.Protocol.QIP;
 
@@ -20,6 +22,10 @@ namespace SolsaVel.Common.Communication
         public ModbusPacketFactory ModbusPacketFactory { get; } = new ModbusPacketFactory();
 
         public QipPacketFactory QipPacketFactory { get; } = new QipPacketFactory();
+
+        public AhPacketFactory AhPacketFactory { get; set; } = new AhPacketFactory();
+
+        public DVPSecondProtocolPacketFactory DVPSecondProtocolPacketFactory { get; } = new DVPSecondProtocolPacketFactory();
 
         public IConnector GetConnector()
         {

@@ -17,5 +17,7 @@ namespace SolsaVel.Common.Logger
         public static void Debug(string message) => Write(Level.Debug, message);
 
         public static void Error(string message) => Write(Level.Error, message);
+
+        public static void Warn(string message) => Write(Level.Warn, message);
     }
 }

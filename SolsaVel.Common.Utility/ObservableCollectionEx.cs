@@ -46,5 +46,12 @@ namespace SolsaVel.Common.Utility
             if (RaiseCollectionChangedEvents)
                 base.OnCollectionChanged(e);
         }
+
+        public void SwapItems(int index1, int index2)
+        {
+            var item1 = this[index1];
+            this[index1] = this[index2];
+            this[index2] = item1;
+        }
     }
 }

@@ -43,5 +43,22 @@ namespace SolsaVel.Common.Utility
             return sections.All(x => (ulong)section.StartValue + section.Length <= x.StartValue
                                      || (ulong)x.StartValue + x.Length <= section.StartValue);
         }
+
+        public static bool IsIntersectWith(Section a, Section b)
+        {
+            return a.Length != 0 && b.Length != 0
+                && (ulong)a.StartValue < (ulong)b.StartValue + b.Length
+                && (ulong)b.StartValue < (ulong)a.StartValue + a.Length;
+        }
+
+        /// <summary>
+        /// A section is legal when it lies inside the range and overlaps none of the sections given.
+        /// </summary>
+        public static bool IsLegalSection(Section range, IEnumerable<Section> sections, Section section)
+        {
+            return section.StartValue >= range.StartValue
+                && (ulong)section.StartValue + section.Length <= (ulong)range.StartValue + range.Length
+                && IsLegalSection(sections, section);
+        }
     }
 }

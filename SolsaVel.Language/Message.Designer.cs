@@ -443,9 +443,141 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string ECAT_ExceedMaxSize {
+            get {
+                return ResourceManager.GetString("ECAT_ExceedMaxSize", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_NoData {
+            get {
+                return ResourceManager.GetString("ECAT_NoData", resourceCulture);
+            }
+        }
+        
+        public static string NoPlcID {
+            get {
+                return ResourceManager.GetString("NoPlcID", resourceCulture);
+            }
+        }
+        
         public static string ValueExceedsTheRange {
             get {
                 return ResourceManager.GetString("ValueExceedsTheRange", resourceCulture);
+            }
+        }
+        
+        public static string AsCpuOlderFirmwareBugPreventionMessage1 {
+            get {
+                return ResourceManager.GetString("AsCpuOlderFirmwareBugPreventionMessage1", resourceCulture);
+            }
+        }
+        
+        public static string AtLeastUsername {
+            get {
+                return ResourceManager.GetString("AtLeastUsername", resourceCulture);
+            }
+        }
+        
+        public static string CannotFindCertificate {
+            get {
+                return ResourceManager.GetString("CannotFindCertificate", resourceCulture);
+            }
+        }
+        
+        public static string DataExchangeFull {
+            get {
+                return ResourceManager.GetString("DataExchangeFull", resourceCulture);
+            }
+        }
+        
+        public static string Dnp3DataExchangeHasDuplicateRemoteNodeNumber {
+            get {
+                return ResourceManager.GetString("Dnp3DataExchangeHasDuplicateRemoteNodeNumber", resourceCulture);
+            }
+        }
+        
+        public static string Dnp3NoXDataPointSetOverlapsFollowing {
+            get {
+                return ResourceManager.GetString("Dnp3NoXDataPointSetOverlapsFollowing", resourceCulture);
+            }
+        }
+        
+        public static string FileNameDuplicate {
+            get {
+                return ResourceManager.GetString("FileNameDuplicate", resourceCulture);
+            }
+        }
+        
+        public static string Host1And2CanNotOnTheSameSubnet {
+            get {
+                return ResourceManager.GetString("Host1And2CanNotOnTheSameSubnet", resourceCulture);
+            }
+        }
+        
+        public static string HostNMaskIsInvalid {
+            get {
+                return ResourceManager.GetString("HostNMaskIsInvalid", resourceCulture);
+            }
+        }
+        
+        public static string InvalidSubnetMask {
+            get {
+                return ResourceManager.GetString("InvalidSubnetMask", resourceCulture);
+            }
+        }
+        
+        public static string IoddVersionSupported {
+            get {
+                return ResourceManager.GetString("IoddVersionSupported", resourceCulture);
+            }
+        }
+        
+        public static string LoadDataExchangeFailed {
+            get {
+                return ResourceManager.GetString("LoadDataExchangeFailed", resourceCulture);
+            }
+        }
+        
+        public static string LoadDataExchangeModeFailed {
+            get {
+                return ResourceManager.GetString("LoadDataExchangeModeFailed", resourceCulture);
+            }
+        }
+        
+        public static string OverMaxDataExchangeCount {
+            get {
+                return ResourceManager.GetString("OverMaxDataExchangeCount", resourceCulture);
+            }
+        }
+        
+        public static string PortIsInUse {
+            get {
+                return ResourceManager.GetString("PortIsInUse", resourceCulture);
+            }
+        }
+        
+        public static string SlaveAddressMustSameWithFuncCard_Format {
+            get {
+                return ResourceManager.GetString("SlaveAddressMustSameWithFuncCard_Format", resourceCulture);
+            }
+        }
+        
+        public static string UsernameDuplicate {
+            get {
+                return ResourceManager.GetString("UsernameDuplicate", resourceCulture);
+            }
+        }
+        
+        public static string ValueRange {
+            get {
+                return ResourceManager.GetString("ValueRange", resourceCulture);
+            }
+        }
+        
+        public static string XxxIsOutOfRange_Format {
+            get {
+                return ResourceManager.GetString("XxxIsOutOfRange_Format", resourceCulture);
             }
         }
     }

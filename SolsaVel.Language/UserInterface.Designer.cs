@@ -166,5 +166,101 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("TriggerMode", resourceCulture);
             }
         }
+        
+        public static string AnalogInputChanneln {
+            get {
+                return ResourceManager.GetString("AnalogInputChanneln", resourceCulture);
+            }
+        }
+        
+        public static string AnalogOutputChanneln {
+            get {
+                return ResourceManager.GetString("AnalogOutputChanneln", resourceCulture);
+            }
+        }
+        
+        public static string BluetoothGateway {
+            get {
+                return ResourceManager.GetString("BluetoothGateway", resourceCulture);
+            }
+        }
+        
+        public static string CardnF2ADChannelmInput {
+            get {
+                return ResourceManager.GetString("CardnF2ADChannelmInput", resourceCulture);
+            }
+        }
+        
+        public static string CardnF2DAChannelmOutput {
+            get {
+                return ResourceManager.GetString("CardnF2DAChannelmOutput", resourceCulture);
+            }
+        }
+        
+        public static string DataPointLength {
+            get {
+                return ResourceManager.GetString("DataPointLength", resourceCulture);
+            }
+        }
+        
+        public static string DigitalInput {
+            get {
+                return ResourceManager.GetString("DigitalInput", resourceCulture);
+            }
+        }
+        
+        public static string DigitalOutput {
+            get {
+                return ResourceManager.GetString("DigitalOutput", resourceCulture);
+            }
+        }
+        
+        public static string FirmwareVersionTextWhenOffline {
+            get {
+                return ResourceManager.GetString("FirmwareVersionTextWhenOffline", resourceCulture);
+            }
+        }
+        
+        public static string HWC_PARAM_DEV_MAPPING {
+            get {
+                return ResourceManager.GetString("HWC_PARAM_DEV_MAPPING", resourceCulture);
+            }
+        }
+        
+        public static string HardwareVersionTextWhenOffline {
+            get {
+                return ResourceManager.GetString("HardwareVersionTextWhenOffline", resourceCulture);
+            }
+        }
+        
+        public static string LocalStartAddress {
+            get {
+                return ResourceManager.GetString("LocalStartAddress", resourceCulture);
+            }
+        }
+        
+        public static string MacAddressTextWhenOffline {
+            get {
+                return ResourceManager.GetString("MacAddressTextWhenOffline", resourceCulture);
+            }
+        }
+        
+        public static string RemoteNodeNo {
+            get {
+                return ResourceManager.GetString("RemoteNodeNo", resourceCulture);
+            }
+        }
+        
+        public static string RemoteNodeQuantity {
+            get {
+                return ResourceManager.GetString("RemoteNodeQuantity", resourceCulture);
+            }
+        }
+        
+        public static string SerialNumberTextWhenOffline {
+            get {
+                return ResourceManager.GetString("SerialNumberTextWhenOffline", resourceCulture);
+            }
+        }
     }
 }

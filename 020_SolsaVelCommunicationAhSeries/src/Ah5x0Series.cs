@@ -3,15 +3,11 @@ using System.IO;
 using System.Linq;
 using SolsaVel.Common.Communication.Connector;
 using SolsaVel.Common.Interface.DescriptionFile;
-using SolsaVel.Common.Interface.Report;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Communication.Protocol.AH;
 using SolsaVel.Common.Interface.Communication;
-using SolsaVel.Common.Interface.Graphic.CustomModbus;
 using SolsaVel.Common.Communication;
-using SolsaVel.Common.Communication.Protocol.ModbusTCP;
-using Language = SolsaVel.Language.Language;
 
 namespace SolsaVel.Communication.AhSeries
 {

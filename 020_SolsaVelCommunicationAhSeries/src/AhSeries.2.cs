@@ -76,7 +76,7 @@ namespace SolsaVel.Communication.AhSeries
                     }
 
                     // controller stop
-                    if (!this.SetOperationStatus(slaveID, OperationStatus.Stop))
+                    if (!this.SetOperationStatus(slaveID, OperationStatus.STOP))
                     {
                         return false;
                     }
@@ -102,7 +102,7 @@ namespace SolsaVel.Communication.AhSeries
                                 var moduleId = ahSeriesSlotInfo.AhSlotConfigData.ModuleId;
                                 // The ID is looked up as four hex digits; for example, 0x1A2
                                 // becomes "01A2".
-                                if (!MapAhSeries.IsModuleIdSupportRedundantMode(moduleId.ToString("X4")))
+                                if (!MapAhSeries.IsModuleIdSupportRundantdantMode(moduleId.ToString("X4")))
                                 {
                                     return this.CommunicationFailedOrCancelled(Language.ModuleNoSupportRedundantMode + ahSeriesSlotInfo.ModuleName);
                                 }
@@ -213,7 +213,7 @@ namespace SolsaVel.Communication.AhSeries
                         }
 
                         // controller stop
-                        if (!this.SetOperationStatus(slaveID, OperationStatus.Stop))
+                        if (!this.SetOperationStatus(slaveID, OperationStatus.STOP))
                         {
                             return false;
                         }
@@ -246,7 +246,7 @@ namespace SolsaVel.Communication.AhSeries
                     var isMainRack = rackInfo.RackNo == 1;
                     var powerData = (ushort)0;
                     if (!MapAhSeries.IsAhEmc(ahSeriesDownloadInfo.AhSystemData.CPUModuleNo) &&
-                        MapAhSeries.IsRedundantRack(isMainRack, rackInfo.RackId))
+                        MapAhSeries.IsRundantRack(isMainRack, rackInfo.RackId))
                     {
                         // For a redundant rack on a non-EMC CPU, both power IDs go into one word:
                         // the first in the high byte and the second in the low byte. For example,
@@ -636,7 +636,7 @@ namespace SolsaVel.Communication.AhSeries
                     // user agrees.
                     if (MyRestrictMessageBox.ShowDialog(Language.RecoverRunStatus, SolsaVel.Language.Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
                     {
-                        if (!this.SetOperationStatus(context.slaveID, OperationStatus.Run, 0, 0, true))
+                        if (!this.SetOperationStatus(context.slaveID, OperationStatus.RUN, 0, 0, true))
                         {
                             return false;
                         }

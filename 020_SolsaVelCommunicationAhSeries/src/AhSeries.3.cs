@@ -206,7 +206,7 @@ namespace SolsaVel.Communication.AhSeries
                                     var isMaster = (rackCount == 1);
                                     isAhEmc = MapAhSeries.IsAhEmc(ahSeriesInfo.AhSystemData.CPUModuleNo);
                                     var slotNumber = MapAhSeries.GetSlotNumber(isAhEmc, isMaster, ahRackInfo.RackId);
-                                    var isRedundantRack = !isAhEmc && MapAhSeries.IsRedundantRack(isMaster, ahRackInfo.RackId);
+                                    var isRedundantRack = !isAhEmc && MapAhSeries.IsRundantRack(isMaster, ahRackInfo.RackId);
 
                                     //dual cpu fw behind with prime version
                                     if (isAh500 && isRedundantRack && !ahDualCoreFwBehindWithPrime)
@@ -444,7 +444,7 @@ namespace SolsaVel.Communication.AhSeries
                                         isAhEmc = MapAhSeries.IsAhEmc(ahSeriesInfo.AhSystemData.CPUModuleNo);
                                         var slotNumber = MapAhSeries.GetSlotNumber(isAhEmc, isMaster, ahRackInfo.RackId);
                                         // Unlike Step 3, this check does not exclude EMC CPUs.
-                                        var isRedundantRack = MapAhSeries.IsRedundantRack(isMaster, ahRackInfo.RackId);
+                                        var isRedundantRack = MapAhSeries.IsRundantRack(isMaster, ahRackInfo.RackId);
 
                                         var cpuSlot = br.ReadUInt16().ReverseBytes();
                                         //Parsing POWER slot
@@ -758,7 +758,7 @@ namespace SolsaVel.Communication.AhSeries
                             bw.Write((byte)0x06);
                             // The Stop and Run frames differ only in the command byte and the
                             // final byte.
-                            if (status == OperationStatus.Stop)
+                            if (status == OperationStatus.STOP)
                             {
                                 bw.Write((byte)0x00);
                                 bw.Write((byte)0x01);

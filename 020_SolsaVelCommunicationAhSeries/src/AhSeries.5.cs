@@ -523,14 +523,14 @@ namespace SolsaVel.Communication.AhSeries
             {
               // Each block is requested only when its data type is known. The response is read in
               // the same input-then-output order, so the two steps must stay in step.
-              if (ahStructure.InputDataType != DataTypes.UNKNOWN)
+              if (ahStructure.InputDataType != DataType.NONE)
               {
                 inputAddress = ahStructure.InputBeginAddress;
                 inputLen = ahStructure.InputLength;
                 binaryWriter.Write(inputAddress.ReverseBytes());
                 binaryWriter.Write(inputLen.ReverseBytes());
               }
-              if (ahStructure.OutputDataType != DataTypes.UNKNOWN)
+              if (ahStructure.OutputDataType != DataType.NONE)
               {
                 outputAddress = ahStructure.OutputBeginAddress;
                 outputLen = ahStructure.OutputLength;
@@ -550,7 +550,7 @@ namespace SolsaVel.Communication.AhSeries
           {
             using (BinaryReader binaryReader2 = new BinaryReader(memoryStream2))
             {
-              if (ahStructure.InputDataType != DataTypes.UNKNOWN)
+              if (ahStructure.InputDataType != DataType.NONE)
               {
                 // Each block in the response begins with its own word count, followed by that many
                 // big-endian words.
@@ -567,7 +567,7 @@ namespace SolsaVel.Communication.AhSeries
                 }
                 ahSeriesModuleStatusInfo.RegisterInfoList.Add(inputInfo);
               }
-              if (ahStructure.OutputDataType != DataTypes.UNKNOWN)
+              if (ahStructure.OutputDataType != DataType.NONE)
               {
                 AhSeriesRegisterInfo OuputInfo = new AhSeriesRegisterInfo()
                 {

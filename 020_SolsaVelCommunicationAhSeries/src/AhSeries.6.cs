@@ -6,24 +6,17 @@ using System.Threading;
 
 using SolsaVel.Common;
 using SolsaVel.Common.Interface.Communication;
-using SolsaVel.Common.Interface.Event;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.ProjectFile;
 using SolsaVel.Common.CustomUI;
-using SolsaVel.Communication.AhSeries.SubCommand;
-using SolsaVel.Communication.AhSeries.Util;
 using SolsaVel.Common.Communication;
 using SolsaVel.Common.Communication.Protocol.AH;
 using SolsaVel.Common.Communication.Protocol.Modbus;
 using SolsaVel.Define.Enum;
 using SolsaVel.Common.Interface.DescriptionFile;
 using System.Linq.Expressions;
-using SolsaVel.Communication.AhSeries.ProjectFile;
 using SolsaVel.Communication.EtherCAT;
-using SolsaVel.Common.Utility.DBLight;
 using SolsaVel.Language;
-using SolsaVel.Communication.AhSeries.DownloadPorject;
 
 namespace SolsaVel.Communication.AhSeries
 {

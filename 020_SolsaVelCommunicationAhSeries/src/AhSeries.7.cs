@@ -71,7 +71,7 @@ namespace SolsaVel.Communication.AhSeries
                         return CommunicationFailedOrCancelled(Language.CancelDownload);
                     }
 
-                    if (!SetOperationStatus(slaveID, OperationStatus.Stop, 0, 0, false))
+                    if (!SetOperationStatus(slaveID, OperationStatus.STOP, 0, 0, false))
                     {
                         return false;
                     }

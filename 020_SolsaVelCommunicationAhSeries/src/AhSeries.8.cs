@@ -4,7 +4,6 @@ using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Communication.EtherCAT;
-using SolsaVel.ProjectFile.V0008.Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;

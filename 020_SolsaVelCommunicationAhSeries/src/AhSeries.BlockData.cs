@@ -64,7 +64,7 @@ namespace SolsaVel.Communication.AhSeries
                 // sent explicitly, with a short pause before the access code is requested.
                 if (systemData.CPUModuleStatus == Define.Enum.ModuleStatus.NORUN)
                 {
-                    if (Common.CustomUI.MyRestrictMessageBox.ShowDialog(Language.TempStopStatus, PLC.Language.Common.Confirm, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.No)
+                    if (Common.CustomUI.MyRestrictMessageBox.ShowDialog(Language.TempStopStatus, SolsaVel.Language.Common.Confirm, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.No)
                     {
                         return CommunicationFailedOrCancelled(Language.CancelDownload);
                     }
@@ -312,7 +312,7 @@ namespace SolsaVel.Communication.AhSeries
             }
             else if (!string.IsNullOrEmpty(ahStructureGetDeviceDataAndCheck.PlcId))
             {
-                LastErrorMessage = PLC.Language.Message.NoPlcID;
+                LastErrorMessage = SolsaVel.Language.Message.NoPlcID;
                 return false;
             }
 
@@ -383,7 +383,7 @@ namespace SolsaVel.Communication.AhSeries
                 // on an exception.
                 do
                 {
-                    if (!GetScanStatus(slaveID, ref scanStatus, checkIfSafeMode: true))
+                    if (!GetScanStatus(slaveID, ref scanStatus, isMdp: true))
                     {
                         throw new Exception("Get scan status failure");
                     }

@@ -32,7 +32,6 @@ namespace SolsaVel.Communication.AhSeries
 
 		protected internal readonly Common.Communication.Communication Communication;
 
-		public static readonly int MAX_READ_PARAMETER_WORD_COUNT;
 
 		public string LastErrorMessage { get; protected set; } = string.Empty;
 
@@ -159,7 +158,7 @@ namespace SolsaVel.Communication.AhSeries
 						// This depends only on the CPU, so it has the same value for every rack.
 						var isEmc = MapAhSeries.IsAhEmc(ahSeriesScanInfo.AhSystemData.CPUModuleNo);
 						var slotNumber = MapAhSeries.GetSlotNumber(isEmc, isMainRack, (int)rackData.RackId);
-						var isRedundantRack = !isEmc && MapAhSeries.IsRedundantRack(isMainRack, (int)rackData.RackId);
+						var isRedundantRack = !isEmc && MapAhSeries.IsRundantRack(isMainRack, (int)rackData.RackId);
 						// Old firmware only fails the scan when a redundant rack is actually
 						// found. An AH5x0 without a redundant rack still scans.
 						if (isAh5x0 && isRedundantRack && !isFirmwareEnough) {
@@ -301,7 +300,7 @@ namespace SolsaVel.Communication.AhSeries
 					
 					var isEmc = MapAhSeries.IsAhEmc(ahSeriesUploadInfo.AhSystemData.CPUModuleNo);
 					var slotNumber = MapAhSeries.GetSlotNumber(isEmc, isMainRack, (int)rackInfo.RackId);
-					var isRedundantRack = !isEmc && MapAhSeries.IsRedundantRack(isMainRack, (int)rackInfo.RackId);
+					var isRedundantRack = !isEmc && MapAhSeries.IsRundantRack(isMainRack, (int)rackInfo.RackId);
 					if (!isRedundantRack)
 					{
 						var powerInfoData = new AhSeriesPowerInfo {	PowerId = Communication.AhPacketFactory.ResponseBlock.PowerId};

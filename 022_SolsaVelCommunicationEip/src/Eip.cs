@@ -296,16 +296,16 @@ namespace SolsaVel.Communication.Eip
             bool allStatus = true;
             switch (type)
             {
-                case EipParameterGroupType.IDENTIFICATION:
+                case EipParameterGroupType.ModuleStatus:
                     allStatus = ReadModuleStatus(etherNetIP, eipCommLib, si, eipParameterGroup, ref sequenceCnt);
                     break;
-                case EipParameterGroupType.NETWORK_SYSTEM:
+                case EipParameterGroupType.IpSetting:
                     allStatus = ReadIpSetting(etherNetIP, eipCommLib, si, eipParameterGroup, ref sequenceCnt);
                     break;
-                case EipParameterGroupType.PORT_MONITORING:
+                case EipParameterGroupType.PortStatus:
                     allStatus = ReadPortStatus(etherNetIP, eipCommLib, si, eipParameterGroup, ref sequenceCnt);
                     break;
-                case EipParameterGroupType.DLR_CONFIGURATION:
+                case EipParameterGroupType.Dlr:
                     allStatus = ReadDlr(etherNetIP, eipCommLib, si, eipParameterGroup, ref sequenceCnt);
                     break;
                 default:
@@ -339,9 +339,9 @@ namespace SolsaVel.Communication.Eip
 
             switch (eipParameterGroup.GroupType)
             {
-                case EipParameterGroupType.NETWORK_SYSTEM:
+                case EipParameterGroupType.IpSetting:
                     return WriteIpSetting(eipParameterGroup, etherNetIP);
-                case EipParameterGroupType.DLR_CONFIGURATION:
+                case EipParameterGroupType.Dlr:
                     return WriteDlr(eipParameterGroup, etherNetIP);
             }
 
@@ -355,7 +355,7 @@ namespace SolsaVel.Communication.Eip
         /// <param name="productName">產品名稱</param>
         /// <param name="eipOnlineInfo">通訊資訊</param>
         /// <returns>是否成功</returns>
-        public bool PreOnlineCompare(string edsId, string productName, out EipOnlineInfo eipOnlineInfo)
+        public bool PreOnlineCompare(string edsId, string productName, ref EipOnlineInfo eipOnlineInfo)
         {
             eipOnlineInfo = new EipOnlineInfo();
 

@@ -59,7 +59,7 @@ namespace SolsaVel.Network.DeviceBase
         /// <summary>
         /// Device Error Status IList
         /// </summary>
-        public IEnumerable<PLC.Common.Interface.DescriptionFile.IDeviceStatus> DeviceStatusList
+        public IEnumerable<Common.Interface.DescriptionFile.IDeviceStatus> DeviceStatusList
             => GetModeInformation().DeviceStatusList;
 
         /// <summary>
@@ -72,10 +72,10 @@ namespace SolsaVel.Network.DeviceBase
                 // Counts only IoLink-type physical ports of the mode matching _moduleMode. With no
                 // matching mode the count is 0, which gives the constructor a master with zero
                 // ports.
-                PLC.Common.Interface.DescriptionFile.IMode foundMode = DdfInfo.UserDefine.PLC.ModeList.FirstOrDefault((x => x.ModuleMode == this._moduleMode));
+                Common.Interface.DescriptionFile.IMode foundMode = DdfInfo.UserDefine.PLC.ModeList.FirstOrDefault((x => x.ModuleMode == this._moduleMode));
                 if (foundMode != null)
                 {
-                    return foundMode.PhysicalPortList.Where((x => x.Type == PLC.ProjectFile.V0008.InterfaceType.IoLink)).Count();
+                    return foundMode.PhysicalPortList.Where((x => x.Type == Define.Enum.InterfaceType.IO_Link)).Count();
                 }
                 return 0;
             }
@@ -125,7 +125,7 @@ namespace SolsaVel.Network.DeviceBase
             // other property name returns without changes.
             if (e.PropertyName.Equals("ProcessDataInputWordLength"))
             {
-                PLC.Common.Interface.DeviceBase.IDdfParameterValue ddfParameterValue = this.DdfParameterValueList.FirstOrDefault((x => (int)x.Param_N == (int)As04Sil.Input_Size_Parameter_No));
+                Common.Interface.DeviceBase.IDdfParameterValue ddfParameterValue = this.DdfParameterValueList.FirstOrDefault((x => (int)x.Param_N == (int)As04Sil.Input_Size_Parameter_No));
                 if (ddfParameterValue == null)
                     return;
                 // Writes the length as an uppercase hex string, e.g. 10 words becomes "A". If the
@@ -136,7 +136,7 @@ namespace SolsaVel.Network.DeviceBase
             {
                 if (!e.PropertyName.Equals("ProcessDataOutputWordLength"))
                     return;
-                PLC.Common.Interface.DeviceBase.IDdfParameterValue ddfParameterValue = this.DdfParameterValueList.FirstOrDefault((x => (int)x.Param_N == (int)As04Sil.Output_Size_Parameter_No));
+                Common.Interface.DeviceBase.IDdfParameterValue ddfParameterValue = this.DdfParameterValueList.FirstOrDefault((x => (int)x.Param_N == (int)As04Sil.Output_Size_Parameter_No));
                 if (ddfParameterValue == null)
                     return;
                 ddfParameterValue.SetValue(this.IoLinkMaster.ProcessDataOutputWordLength.ToString("X"));

@@ -144,7 +144,7 @@ namespace SolsaVel.Network.DeviceBase
                 case 615:               // Function Card RTU Group
                     // Only an RTU group change refreshes the toolbar. Start delay and baud rate
                     // only rebuild the RTU group.
-                    RelatedToolbarParameterChangedNotify();
+                    RelatedToolbarParameterChangedNotify.Invoke();
                     ChangeRTUGroup(false);
                     break;
                 case 617:               // Function Card RTU Start Delay
@@ -152,7 +152,7 @@ namespace SolsaVel.Network.DeviceBase
                     ChangeRTUGroup(false);
                     break;
                 case 4:                 // 開機時IO Module Config設定模式
-                    IoAllocationSettingWhenPowerOnChanged(GetIoAllocationSettingWhenPowerOnMode());
+                    IoAllocationSettingWhenPowerOnChanged.Invoke(GetIoAllocationSettingWhenPowerOnMode());
                     break;
             }
         }
@@ -194,7 +194,7 @@ namespace SolsaVel.Network.DeviceBase
         {
             var icWidth = 18f;
             var icHeight = Image.Height;
-            var extendHeight = PLC.Define.Appearance.AppearanceDefine.MODULE_HEIGHT - PLC.Define.Appearance.AppearanceDefine.PADDING_SIZE - PLC.Define.Appearance.AppearanceDefine.PADDING_SIZE;
+            var extendHeight = Define.Appearance.AppearanceDefine.MODULE_HEIGHT - Define.Appearance.AppearanceDefine.PADDING_SIZE - Define.Appearance.AppearanceDefine.PADDING_SIZE;
             var marginLeft = 25f;
             // Scales the fixed 25 and 18 pixel offsets by extendHeight / image height. For
             // example, an extendHeight of 50 on a 100-pixel image gives X 12.5 and Width 9.

@@ -9,7 +9,6 @@ using SolsaVel.Network.DeviceBase.Protocols.HWCONFIG;
 using SolsaVel.Network.DeviceBase.Protocols.HWCONFIG.DataExchange.Dnp3;
 using SolsaVel.Define;
 using SolsaVel.Define.Enum;
-using SolsaVel.Define.Information.DataExchange;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.Language;
 using SolsaVel.ProjectFile.V0008;

@@ -46,7 +46,7 @@ namespace SolsaVel.Network.DeviceBase
             {
                 _isConnectedMaster = value;
                 var pkt = new AhRedundantPacket { PacketType = AhRedundantPacket.RedundantPacketType.ConnectedMasterStatusChanged, Status = _isConnectedMaster };
-                ChangeRedundancyEventNotify(pkt);
+                ChangeRedundancyEventNotify.Invoke(pkt);
             }
         }
         bool _isConnectedFiberOpticCable = true;
@@ -58,7 +58,7 @@ namespace SolsaVel.Network.DeviceBase
             {
                 _isConnectedFiberOpticCable = value;
                 var pkt = new AhRedundantPacket { PacketType = AhRedundantPacket.RedundantPacketType.FiberOpticCableStatusChanged, Status = _isConnectedFiberOpticCable };
-                ChangeRedundancyEventNotify(pkt);
+                ChangeRedundancyEventNotify.Invoke(pkt);
             }
         }
         #endregion
@@ -195,12 +195,12 @@ namespace SolsaVel.Network.DeviceBase
                 if (IsRedundant)
                 {
                     pkt.Status = true;
-                    ChangeRedundancyEventNotify(pkt);
+                    ChangeRedundancyEventNotify.Invoke(pkt);
                 }
                 else
                 {
                     pkt.Status = false;
-                    ChangeRedundancyEventNotify(pkt);
+                    ChangeRedundancyEventNotify.Invoke(pkt);
                 }
             }
         }

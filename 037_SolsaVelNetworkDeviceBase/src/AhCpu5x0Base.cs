@@ -1,10 +1,9 @@
+using DataExchangeInfoRowTypeOptions = SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions;
 using SolsaVel.Common.Communication;
 using SolsaVel.Common.Communication.Protocol.AH;
-using SolsaVel.Common.Interface.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
-using SolsaVel.Define.Protocol.HWCONFIG.General;
 using SolsaVel.DescriptionFile.DdfParameter;
 using SolsaVel.Language;
 using SolsaVel.ProjectFile.V0008;

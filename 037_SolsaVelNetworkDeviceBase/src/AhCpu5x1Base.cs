@@ -1,5 +1,4 @@
 using SolsaVel.Common.Communication.Protocol.AH;
-using SolsaVel.Common.Interface.Utility;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define.Enum;
 using SolsaVel.DescriptionFile.DdfParameter;

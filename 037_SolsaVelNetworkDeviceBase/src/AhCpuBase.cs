@@ -118,6 +118,24 @@ namespace SolsaVel.Network.DeviceBase
             return parameters;
         }
 
+        /// <summary>
+        /// The same areas as GetCpuParameterInfoList, in the form the AS communication takes;
+        /// areas with no match are left out.
+        /// </summary>
+        public List<Common.Communication.Protocol.AS.ParameterInfo> GetAsCpuParameterInfoList()
+        {
+            return this.GetCpuParameterInfoList()
+                .Where(x => x != null)
+                .Select(x => new Common.Communication.Protocol.AS.ParameterInfo
+                {
+                    Id = x.Id,
+                    AreaCode = x.AreaCode,
+                    WordCount = x.WordCount,
+                    DataList = x.DataList
+                })
+                .ToList();
+        }
+
         public ParameterInfo GetCpuParameterInfo(string areaCode)
         {
             // Returns null when the area code is not defined for this CPU.

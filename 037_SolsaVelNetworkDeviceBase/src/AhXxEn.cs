@@ -1,9 +1,7 @@
 using RoughProductSeries = SolsaVel.Define.Enum.RoughProductSeries;
 using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.Interface;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Common.Utility.Structure;
 using SolsaVel.Language;
 using SolsaVel.ProjectFile.V0008;
 using System.Collections.Generic;
@@ -33,6 +31,11 @@ namespace SolsaVel.Network.DeviceBase
         const uint HOST_2_MODE_PARAM_N = 5;
         const uint HOST_2_IP_PARAM_N = 6;
         const uint HOST_2_MASK_PARAM_N = 7;
+
+        /// <summary>
+        /// A module of this family offers no builder unless its model names one.
+        /// </summary>
+        public virtual Builder[] SupportBuilder => new Builder[] { };
 
         public Builder[] CurrentSupportBuilder => this.SupportBuilder;
 

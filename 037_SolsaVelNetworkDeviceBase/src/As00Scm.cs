@@ -1,10 +1,11 @@
+using DataExchangeInfoRowTypeOptions = SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions;
 using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.Common.Interface.ProductList;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.ExternalExecute;
+using static SolsaVel.Common.Utility.ExternalExecute;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Appearance;
 using SolsaVel.Define.Enum;

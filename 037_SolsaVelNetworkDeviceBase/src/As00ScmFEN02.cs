@@ -1,9 +1,7 @@
 using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DeviceBase;
-using SolsaVel.Common.Interface.DeviceRangeRule;
 using SolsaVel.Common.Interface.ProductList;
-using SolsaVel.Common.Utility.Collections;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.DescriptionFile.DdfParameter;
 using SolsaVel.DescriptionFile.Manager;

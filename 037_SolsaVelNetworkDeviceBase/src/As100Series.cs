@@ -129,7 +129,7 @@ namespace SolsaVel.Network.DeviceBase
             return new List<Define.Enum.FunctionCardBoxType> { Define.Enum.FunctionCardBoxType.FunctionCardBox };
         }
 
-        public override IList<(int doaVisibilityId, bool visible)> IsDataExchangeTableVisible(ushort physicalPortId,
+        public override IList<(int paramN, bool isVisible)> IsDataExchangeTableVisible(ushort physicalPortId,
             Define.Enum.FunctionCardSlotType? slotType)
         {
             var doaVisibilityList = new List<(int doaVisibilityId, bool visible)>();

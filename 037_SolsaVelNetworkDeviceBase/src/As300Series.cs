@@ -1,16 +1,11 @@
 namespace SolsaVel.Network.DeviceBase
 {
-    using SolsaVel.Builder;
     using SolsaVel.Common.Interface;
     using SolsaVel.Common.Interface.DeviceBase;
-    using SolsaVel.Common.Interface.DeviceConfiguration;
-    using SolsaVel.Common.Interface.DevicePartConfiguration.HWCONFIG;
     using SolsaVel.Common.Logger;
     using SolsaVel.Common.Utility;
     using SolsaVel.Common.Utility.Extension;
-    using SolsaVel.Common.Utility.Serializer;
     using SolsaVel.Define.Appearance;
-    using SolsaVel.Define.Converter;
     using SolsaVel.Define.Enum;
     using SolsaVel.Define.Protocol.HWCONFIG;
     using SolsaVel.DescriptionFile.DdfParameter;
@@ -389,7 +384,7 @@ namespace SolsaVel.Network.DeviceBase
             switch (ddfParameterValue.Param_N)
             {
                 case 4:
-                    this.IoAllocationSettingWhenPowerOnChanged(this.GetIoAllocationSettingWhenPowerOnMode());
+                    this.IoAllocationSettingWhenPowerOnChanged.Invoke(this.GetIoAllocationSettingWhenPowerOnMode());
                     break;
                 case 0:
                 case 106:
@@ -406,7 +401,7 @@ namespace SolsaVel.Network.DeviceBase
                 case 615:
                     // The toolbar is notified before the RTU group is rebuilt with false, while
                     // 600, 617 and 625 rebuild it with true.
-                    this.RelatedToolbarParameterChangedNotify();
+                    this.RelatedToolbarParameterChangedNotify.Invoke();
                     this.ChangeRTUGroup(false);
                     break;
                 case 600:

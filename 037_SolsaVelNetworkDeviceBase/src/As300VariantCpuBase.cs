@@ -1,3 +1,4 @@
+using DataExchangeInfoRowTypeOptions = SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,11 +1,9 @@
 namespace SolsaVel.Network.DeviceBase
 {
     using SolsaVel.Common.Utility;
-    using SolsaVel.Common.Utility.DynamicLink;
     using SolsaVel.Common.Utility.Extension;
     using SolsaVel.Define.Enum;
     using SolsaVel.Define.Protocol.HWCONFIG;
-    using SolsaVel.Define.Protocol.HWCONFIG.Parameters;
     using SolsaVel.ProjectFile.V0008;
 
     /// <summary>

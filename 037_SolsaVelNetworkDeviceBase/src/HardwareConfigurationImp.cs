@@ -14,6 +14,7 @@ using SolsaVel.Define.Enum;
 using SolsaVel.Define.Project;
 using SolsaVel.Define.Protocol;
 using SolsaVel.Define.Protocol.Communication;
+using SolsaVel.Define.Protocol.HWCONFIG;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.Define.Protocol.HWCONFIG.MappingTable;
 using SolsaVel.DescriptionFile.DdfParameter;
@@ -26,7 +27,7 @@ using SolsaVel.Network.DeviceBase.Protocols;
 using SolsaVel.Network.DeviceBase.Protocols.HWCONFIG.DataExchange.Dnp3;
 using SolsaVel.Network.DeviceBase.Protocols.HWCONFIG.NormalExchange;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.ProjectFile.V0008.Dnp3;
+using static SolsaVel.ProjectFile.V0008.Dnp3;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -1171,7 +1172,7 @@ namespace SolsaVel.Network.DeviceBase
 
         #region Methods
 
-        public bool SetValues(IEnumerable<(uint Param_No, string Value, bool UseConditionalSwap)> parameterList)
+        public bool SetValues(IEnumerable<(uint paramN, string value, bool isRevert)> parameterList)
         {
             return _parameterDataCreator.SetValues(parameterList);
         }

@@ -1,5 +1,4 @@
 using SolsaVel.Common.Communication;
-using SolsaVel.Common.Communication.Option;
 using SolsaVel.Common.Interface;
 
 namespace SolsaVel.Network.DeviceBase

@@ -1,6 +1,5 @@
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.IO;
-using SolsaVel.Define.Base;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Project;
 using SolsaVel.Define.Protocol.HWCONFIG.IOLink;

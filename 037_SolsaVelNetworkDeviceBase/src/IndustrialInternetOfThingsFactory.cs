@@ -4,7 +4,6 @@ using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.Cryptography;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility.IO;
 using SolsaVel.Define.Enum;

@@ -1,12 +1,8 @@
 using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.Communication.Protocol.AH;
-using SolsaVel.Common.Interface.Module;
-using SolsaVel.Common.Interface.ProjectFile.Structuralize.V0008;
-using SolsaVel.Common.Interface.TabPages;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define;
-using SolsaVel.Define.DataStructure;
 using SolsaVel.Define.Enum;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
@@ -403,7 +399,7 @@ namespace SolsaVel.Network.DeviceBase
                         {
                             var ioddModel = ioLinkDeviceIsKnown.IoddModel;
                             // Any IODD version other than V11 is recorded as V10.
-                            var ioddDevice = new IoddDevice((ioddModel.DeviceBasicInfo.IoddVersion == TEConcept.IOLink.IODD.Types.IODDVersion.V11) ? IoddVersion.V11 : IoddVersion.V10,
+                            var ioddDevice = new IoddDevice((ioddModel.DeviceBasicInfo.IoddVersion == TEConcept.IOLink.IODD.Types.IODDVersion._1_1) ? IoddVersion.V11 : IoddVersion.V10,
                                                             (uint)ioddModel.DeviceBasicInfo.VendorId, (uint)ioddModel.DeviceBasicInfo.DeviceId);
 
                             deviceList.Add(ioddDevice);

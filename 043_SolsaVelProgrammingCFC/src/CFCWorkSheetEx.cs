@@ -1,6 +1,6 @@
 using PelreLin.Component.Common.Utils.Interface;
 using PelreLin.DranoVel.Programming.Address.Usage;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Programming.Utility.Language;

@@ -373,7 +373,7 @@ namespace PelreLin.Component.Motion.Axis.Model
         /// Sizes are in bytes. TFWVL is checked first and gives 32 for every type. Unlisted types
         /// give 0, so they take up no bytes in the buffer.
         /// </summary>
-        public static uint GetParamSize(IDdfParameterValue param)
+        public static uint GetParamSize(this IDdfParameterValue param)
         {
             if (param.FieldType == FieldType.TFWVL)
             {

@@ -35,9 +35,10 @@ namespace PelreLin.Designer.Application.Package.Common
 		/// </summary>
 		VFD_C2000,
 		/// <summary>
-		/// Profiles that the electronic cam managers of the Corner and DVP series give their cams.
+		/// Profiles that the electronic cam managers of the Corner, DVP and AS series give their cams.
 		/// </summary>
 		DVP51XX,
-		DVP24EH00R3
+		DVP24EH00R3,
+		ASDA_A2_SNK_PROFILE
 	}
 }

@@ -8,6 +8,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         Failure = 0x0000,
         Success = 0x0001,
         Aborted = 0x0002,
+        Connection,
+        NoSupport,
+        Unknown,
         None = -1,
     }
 }

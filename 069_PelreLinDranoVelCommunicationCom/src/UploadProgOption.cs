@@ -2,5 +2,8 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
 {
     public class UploadProgOption
     {
+        public string PrjPLCID { get; set; } = string.Empty;
+
+        public string PrjPLCPWD { get; set; } = string.Empty;
     }
 }

@@ -67,13 +67,13 @@ namespace PelreLin.DranoVel.Communication.Eip
                 case EipParameterGroupType.ModuleStatus:
                     success = ReadModuleStatus(eipCommLib, si, eipParameterGroup, ref seqCnt);
                     break;
-                case EipParameterGroupType.IPSetting:
+                case EipParameterGroupType.IpSetting:
                     success = ReadIpSetting(eipCommLib, si, eipParameterGroup, ref seqCnt);
                     break;
                 case EipParameterGroupType.PortStatus:
                     success = ReadPortStatus(eipCommLib, si, eipParameterGroup, ref seqCnt);
                     break;
-                case EipParameterGroupType.DlrInformation:
+                case EipParameterGroupType.Dlr:
                     success = ReadDlr(eipCommLib, si, eipParameterGroup, ref seqCnt);
                     break;
                 default:
@@ -104,10 +104,10 @@ namespace PelreLin.DranoVel.Communication.Eip
 
             switch (type)
             {
-                case EipParameterGroupType.IPSetting:
+                case EipParameterGroupType.IpSetting:
                     return WriteIpSetting(downloadValue);
 
-                case EipParameterGroupType.DlrInformation:
+                case EipParameterGroupType.Dlr:
                     return WriteDlr(downloadValue);
 
                 default:
@@ -134,28 +134,28 @@ namespace PelreLin.DranoVel.Communication.Eip
 
             if (encapsReply_get_DlrParam == null)
             {
-                LastErrorMessage.Add((Level.ERROR, "Failed to get identity object."));
+                LastErrorMessage.Add((Level.Error, "Failed to get identity object."));
                 return false;
             }
             var tmp_encapsReply_get_DlrParam_data = encapsReply_get_DlrParam.EncapsData;
 
             if (tmp_encapsReply_get_DlrParam_data == null)
             {
-                LastErrorMessage.Add((Level.ERROR, "The DLR parameter is empty."));
+                LastErrorMessage.Add((Level.Error, "The DLR parameter is empty."));
                 return false;
             }
 
             // tmp_encapsReply_get_DlrParam_data service
             if (tmp_encapsReply_get_DlrParam_data[22] != 0x81 || tmp_encapsReply_get_DlrParam_data[23] != 0x00)
             {
-                LastErrorMessage.Add((Level.ERROR, "Failed to get DLR Parameter"));
+                LastErrorMessage.Add((Level.Error, "Failed to get DLR Parameter"));
                 return false;
             }
 
             // tmp_encapsReply_get_DlrParam_data status
             if (tmp_encapsReply_get_DlrParam_data[24] != 0x00 || tmp_encapsReply_get_DlrParam_data[25] != 0x00)
             {
-                LastErrorMessage.Add((Level.ERROR, "Failed to get DLR parameter status."));
+                LastErrorMessage.Add((Level.Error, "Failed to get DLR parameter status."));
                 return false;
             }
 
@@ -326,24 +326,24 @@ namespace PelreLin.DranoVel.Communication.Eip
                 seqCnt++;
                 if (encapsReply_getInterfaceSpeed == null)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "COM_TIMEOUT"));
+                    LastErrorMessage.Add((Level.Error, "COM_TIMEOUT"));
                     return false;
                 }
                 var tmp_encapsReply_getInterfaceSpeed_data = encapsReply_getInterfaceSpeed.EncapsData;
                 if (tmp_encapsReply_getInterfaceSpeed_data == null)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "COM_TIMEOUT"));
+                    LastErrorMessage.Add((Level.Error, "COM_TIMEOUT"));
                     return false;
                 }
                 // 0x8E is the reply service code expected for these attribute reads.
                 if (tmp_encapsReply_getInterfaceSpeed_data[22] != 0x8E || tmp_encapsReply_getInterfaceSpeed_data[23] != 0x00)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "Fail get interface speed service."));
+                    LastErrorMessage.Add((Level.Error, "Fail get interface speed service."));
                     return false;
                 }
                 if (tmp_encapsReply_getInterfaceSpeed_data[24] != 0x00 || tmp_encapsReply_getInterfaceSpeed_data[25] != 0x00)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "Failed to get interface speed status."));
+                    LastErrorMessage.Add((Level.Error, "Failed to get interface speed status."));
                     return false;
                 }
 
@@ -358,17 +358,17 @@ namespace PelreLin.DranoVel.Communication.Eip
                 var tmp_encapsReply_getInterfaceFlag_data = encapsReply_getInterfaceFlag?.EncapsData;
                 if (tmp_encapsReply_getInterfaceFlag_data == null)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "Failed to get interface flag data."));
+                    LastErrorMessage.Add((Level.Error, "Failed to get interface flag data."));
                     return false;
                 }
                 if (tmp_encapsReply_getInterfaceFlag_data[22] != 0x8E || tmp_encapsReply_getInterfaceFlag_data[23] != 0x00)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "Failed to get interface flag service."));
+                    LastErrorMessage.Add((Level.Error, "Failed to get interface flag service."));
                     return false;
                 }
                 if (tmp_encapsReply_getInterfaceFlag_data[24] != 0x00 || tmp_encapsReply_getInterfaceFlag_data[25] != 0x00)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "Failed to get interface flag status."));
+                    LastErrorMessage.Add((Level.Error, "Failed to get interface flag status."));
                     return false;
                 }
 
@@ -422,24 +422,24 @@ namespace PelreLin.DranoVel.Communication.Eip
                 seqCnt++;
                 if (encapsReply_getLinkConfiguredMode == null)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "COM_TIMEOUT"));
+                    LastErrorMessage.Add((Level.Error, "COM_TIMEOUT"));
                     return false;
                 }
                 var tmp_encapsReply_getLinkConfiguredMode_data = encapsReply_getLinkConfiguredMode.EncapsData;
                 if (tmp_encapsReply_getLinkConfiguredMode_data == null)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "COM_TIMEOUT"));
+                    LastErrorMessage.Add((Level.Error, "COM_TIMEOUT"));
                     return false;
                 }
                 if (tmp_encapsReply_getLinkConfiguredMode_data[22] != 0x8E || tmp_encapsReply_getLinkConfiguredMode_data[23] != 0x00)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "Failed to Get IP status service"));
+                    LastErrorMessage.Add((Level.Error, "Failed to Get IP status service"));
                     return false;
                 }
 
                 if (tmp_encapsReply_getLinkConfiguredMode_data[24] != 0x00 || tmp_encapsReply_getLinkConfiguredMode_data[25] != 0x00)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "Failed to Get IP status status"));
+                    LastErrorMessage.Add((Level.Error, "Failed to Get IP status status"));
                     return false;
                 }
 
@@ -450,18 +450,18 @@ namespace PelreLin.DranoVel.Communication.Eip
                 var tmp_encapsReply_getLinkCurrentConfigured_data = encapsReply_getLinkCurrentConfigured?.EncapsData;
                 if (tmp_encapsReply_getLinkCurrentConfigured_data == null)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "COM_TIMEOUT"));
+                    LastErrorMessage.Add((Level.Error, "COM_TIMEOUT"));
                     return false;
                 }
                 if (tmp_encapsReply_getLinkCurrentConfigured_data[22] != 0x8E || tmp_encapsReply_getLinkCurrentConfigured_data[23] != 0x00)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "Failed to get interface config service"));
+                    LastErrorMessage.Add((Level.Error, "Failed to get interface config service"));
                     return false;
                 }
 
                 if (tmp_encapsReply_getLinkCurrentConfigured_data[24] != 0x00 || tmp_encapsReply_getLinkCurrentConfigured_data[25] != 0x00)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "Failed to get interface config status"));
+                    LastErrorMessage.Add((Level.Error, "Failed to get interface config status"));
                     return false;
                 }
 
@@ -476,18 +476,18 @@ namespace PelreLin.DranoVel.Communication.Eip
                 var tmp_encapsReply_getLinkDNSName_data = encapsReply_getLinkDNSName?.EncapsData;
                 if (tmp_encapsReply_getLinkDNSName_data == null)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "COM_TIMEOUT"));
+                    LastErrorMessage.Add((Level.Error, "COM_TIMEOUT"));
                     return false;
                 }
                 if (tmp_encapsReply_getLinkDNSName_data[22] != 0x8E || tmp_encapsReply_getLinkDNSName_data[23] != 0x00)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "Failed to get host name service"));
+                    LastErrorMessage.Add((Level.Error, "Failed to get host name service"));
                     return false;
                 }
 
                 if (tmp_encapsReply_getLinkDNSName_data[24] != 0x00 || tmp_encapsReply_getLinkDNSName_data[25] != 0x00)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "Failed to get host name status"));
+                    LastErrorMessage.Add((Level.Error, "Failed to get host name status"));
                     return false;
                 }
 
@@ -500,7 +500,7 @@ namespace PelreLin.DranoVel.Communication.Eip
                         int tmp_linkModeIdLen = BitConverter.ToInt16(tmp_encapsReply_getLinkDNSName_data, 26);
                         if (tmp_linkModeIdLen > 32)
                         {
-                            LastErrorMessage.Add((Level.ERROR, "Host name length is greater than 32 char."));
+                            LastErrorMessage.Add((Level.Error, "Host name length is greater than 32 char."));
                             return false;
                         }
                         strLinkDnsName = Encoding.Default.GetString(tmp_encapsReply_getLinkDNSName_data, 28, tmp_linkModeIdLen);
@@ -665,21 +665,21 @@ namespace PelreLin.DranoVel.Communication.Eip
 
             if (encapsReply_getIdentityObject == null)
             {
-                LastErrorMessage.Add((Level.ERROR, "COM_TIMEOUT"));
+                LastErrorMessage.Add((Level.Error, "COM_TIMEOUT"));
                 return false;
             }
             var tmp_device_get_IdentityObject_data = encapsReply_getIdentityObject.EncapsData;
 
             if (tmp_device_get_IdentityObject_data == null)
             {
-                LastErrorMessage.Add((Level.ERROR, "COM_TIMEOUT"));
+                LastErrorMessage.Add((Level.Error, "COM_TIMEOUT"));
                 return false;
             }
 
             tmp_device_get_IdentityObject_data = tmp_device_get_IdentityObject_data.Skip(22).ToArray(); //remove 22 byte Encapsulation header
             if (tmp_device_get_IdentityObject_data[0] != 0x81 || tmp_device_get_IdentityObject_data[1] != 0x00)
             {
-                LastErrorMessage.Add((Level.ERROR, "Service code isn't 0x8100"));
+                LastErrorMessage.Add((Level.Error, "Service code isn't 0x8100"));
                 return false;
             }
 
@@ -687,7 +687,7 @@ namespace PelreLin.DranoVel.Communication.Eip
             {
                 // A nonzero status is translated into a name and description for the error list.
                 var errInfo = EipCommunication.ReadStatus(BitConverter.ToUInt16(tmp_device_get_IdentityObject_data, 2));
-                LastErrorMessage.Add((Level.ERROR, errInfo.Name + " | " + errInfo.Description));
+                LastErrorMessage.Add((Level.Error, errInfo.Name + " | " + errInfo.Description));
                 return false;
             }
 
@@ -712,7 +712,7 @@ namespace PelreLin.DranoVel.Communication.Eip
             int tmp_productNameLen = tmp_device_get_IdentityObject_data[18];
             if (tmp_productNameLen > 32)
             {
-                LastErrorMessage.Add((Level.ERROR, "The length of product's name is greater than 32 characters."));
+                LastErrorMessage.Add((Level.Error, "The length of product's name is greater than 32 characters."));
                 return false;
             }
             if (tmp_productNameLen > 0)
@@ -796,14 +796,14 @@ namespace PelreLin.DranoVel.Communication.Eip
             eipCommLib = new EipCommunication();
             if (eipCommLib.RegisterSession(ref si, ipAddress) == false)
             {
-                LastErrorMessage.Add((Level.ERROR, "COM_TIMEOUT"));
+                LastErrorMessage.Add((Level.Error, "COM_TIMEOUT"));
                 return false;
             }
 
 
             if (eipCommLib.ForwardOpen(ref si, 0) == false)
             {
-                LastErrorMessage.Add((Level.ERROR, "COM_TIMEOUT"));
+                LastErrorMessage.Add((Level.Error, "COM_TIMEOUT"));
                 return false;
             }
 
@@ -857,7 +857,7 @@ namespace PelreLin.DranoVel.Communication.Eip
                 seqCnt++;
                 if (encapsReply == null)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "COM_TIMEOUT"));
+                    LastErrorMessage.Add((Level.Error, "COM_TIMEOUT"));
                     return false;
                 }
             }
@@ -880,7 +880,7 @@ namespace PelreLin.DranoVel.Communication.Eip
                 seqCnt++;
                 if (encapsReply == null)
                 {
-                    LastErrorMessage.Add((Level.ERROR, "COM_TIMEOUT"));
+                    LastErrorMessage.Add((Level.Error, "COM_TIMEOUT"));
                     return false;
                 }
                 if (encapsReply != null)

@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.Definitions;
 using PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.EnumData;
 using PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.Model;
-using PelreLin.DranoVel.Core.Logging;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.ProjectFile.Latest;

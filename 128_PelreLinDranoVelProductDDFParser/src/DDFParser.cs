@@ -46,6 +46,7 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
 
         [Description("HCTL")]
         Hctl = 9,
+        CustomIP1, CustomIP2, Public
     }
 
     /// <summary>

@@ -26,6 +26,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// </summary>
         Show,
         // Actions of the load-cell module's associations (LC wizard).
-        READONLY, READWRITE, INVISIBLE, VISIBLE, GROUP
+        READONLY, READWRITE, INVISIBLE, VISIBLE, GROUP,
+        Normal, Value
     }
 }

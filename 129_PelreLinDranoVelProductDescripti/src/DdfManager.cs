@@ -125,6 +125,66 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
             return DeviceDb.ProdCateList.Where(c => devices.Any(d => d.ProdCategory == c.ProdCategory));
         }
 
+        /// <summary>
+        /// The devices that can go with the main device: those of its series, of the given category,
+        /// node type and setup position (All: any), and of the given product functions (null: any),
+        /// grouped by product function; the main device itself is left out.
+        /// </summary>
+        public static Dictionary<HWProductFunction, List<DeviceModel>> GetRelatedModules(DeviceModel mainDevice, ProdCate prodCategory, ProductNodeType nodeType,
+            SetupPosition setupPosition, List<HWProductFunction> productFunctions, List<string> excludedDdfNames)
+        {
+            return DeviceDb.DeviceList
+                .Where(d => d != mainDevice && d.ProdSeries == mainDevice.ProdSeries && d.ProdCategory == prodCategory && d.ProductNodeType == nodeType)
+                .Where(d => setupPosition == SetupPosition.All || d.SetupPosition == setupPosition)
+                .Where(d => productFunctions == null || productFunctions.Contains(d.ProductFunction))
+                .Where(d => excludedDdfNames == null || !excludedDdfNames.Contains(d.DdfName))
+                .GroupBy(d => d.ProductFunction)
+                .ToDictionary(g => g.Key, g => g.ToList());
+        }
+
+        public static bool TryGetDeviceByProdType(string prodType, out DeviceModel device)
+        {
+            device = DeviceDb.DeviceList.Find(f => string.Equals(f.ProdType, prodType, StringComparison.OrdinalIgnoreCase));
+            return device != null;
+        }
+
+        public static bool TryGetDeviceBySerialNumber(string serialNumber, out DeviceModel device)
+        {
+            device = DeviceDb.DeviceList.Find(f => string.Equals(f.SerialNumber, serialNumber, StringComparison.OrdinalIgnoreCase));
+            return device != null;
+        }
+
+        /// <summary>The devices of the node type.</summary>
+        public static IEnumerable<DeviceModel> FilterWith(IEnumerable<DeviceModel> devices, ProductNodeType nodeType)
+        {
+            return devices.Where(d => d.ProductNodeType == nodeType);
+        }
+
+        /// <summary>Puts the device into another series, as the product lists name it.</summary>
+        public static void SetProdSeries(DeviceModel device, string prodSeries)
+        {
+            device.ProdSeries = prodSeries;
+        }
+
+        /// <summary>Whether the device of the product code (its serial number or product code) has the product function.</summary>
+        public static bool IsType(string productCode, HWProductFunction productFunction)
+        {
+            return TryGetDeviceByProductCode(productCode, out DeviceModel device) && device.ProductFunction == productFunction;
+        }
+
+        /// <summary>Whether the device of the product code (its serial number or product code) is of the node type.</summary>
+        public static bool IsType(string productCode, ProductNodeType nodeType)
+        {
+            return TryGetDeviceByProductCode(productCode, out DeviceModel device) && device.ProductNodeType == nodeType;
+        }
+
+        private static bool TryGetDeviceByProductCode(string productCode, out DeviceModel device)
+        {
+            device = DeviceDb.DeviceList.Find(f => string.Equals(f.SerialNumber, productCode, StringComparison.OrdinalIgnoreCase)
+                || string.Equals(f.ProdCode, productCode, StringComparison.OrdinalIgnoreCase));
+            return device != null;
+        }
+
         public static bool TryGetDevice(string ddfName, out DeviceModel device)
         {
             device = DeviceDb.DeviceList.Find(f => string.Equals(f.DdfName, ddfName, StringComparison.OrdinalIgnoreCase));

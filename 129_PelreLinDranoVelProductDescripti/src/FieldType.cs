@@ -166,6 +166,17 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         // Field types of the load-cell module's parameters (LC wizard).
         BYTE, WORD, DWORD, ANYBASE1, ANYBASECHOICE, RELATIVE, REPEATSTART, ASCII, UTF8, CHOICE, TABLE,
         BITTABLEDWORD, HEXI2, HEXI4, INCRSIGN, INTEGER, INTEGER2, INTEGER4, UINTEGER, UINTEGER2, UINTEGER4,
-        IP, FLOAT, YORN, BitField, Double, Float, RealNum, UPointPosition
+        IP, FLOAT, YORN, BitField, Double, Float, RealNum, UPointPosition,
+        // Field types of the device parameters (parameter setting).
+        ADCPoint, ADCTable, Any, AnyString, AsciiStr, BCD, BXM, Bit, Boolean, Byte, CMDDataExport, DWord, DeviceID,
+        Enum16_B, Enum32_B, Enum8, EnumString, EthernetMACAddress, FTPConnect, FTPFileManagement,
+        FTPFileZillaConnect, FileTransfer, FunctionButton, GroupName, GroupName4, HexBCD, HexBit, HexByte, HexWord,
+        Hid_Double, Hid_EnumString, Hid_Float, Hid_String_64, HiddenString, HiddenString_Dec, IP_Address,
+        IP_Class_B, IP_Class_C, Int16, Int16_B, Int24, Int32, Int32_B, Int32_W, Int64, Int8, IntegerString,
+        IntelliDrawName, Long, NFSDirectory, NFSDirectoryFile, NvMemory, ParameterName, PasswordSpecific,
+        PasswordVerify, PieChart, RIOMonitorData, Record, RemoteIO, RingBuffer, SDWord, SLong, SafetyValidationpeed,
+        ScriptSequence16Bytes, ScriptSequence24Bytes, ScriptSequence32Bytes, ScriptSequence39Bytes, Section,
+        ServoUnitsMaxSpeed, SingleRIOContent, String, UByte, UDWord, UIntegerString, ULong, UWord, UnitName,
+        VirtuallGroupPage, VirtuallTabPage, Word
     }
 }

@@ -16,6 +16,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// <summary>
         /// Show the schematic view of the product.
         /// </summary>
-        SchematicView
+        SchematicView,
+        Unit1
     }
 }

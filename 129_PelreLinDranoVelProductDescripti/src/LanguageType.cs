@@ -21,6 +21,10 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// 簡體中文
         /// </summary>
         [Description("CHS")]
-        ZH_CN = 2
+        ZH_CN = 2,
+        /// <summary>
+        /// No language matched: the texts without a language suffix.
+        /// </summary>
+        ab = 3
     }
 }

@@ -37,5 +37,6 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         None = 8,
         // Value types of the load-cell module's parameters (LC wizard).
         Short, UShort, Int, UInt, Float,
+        Int32_W
     }
 }

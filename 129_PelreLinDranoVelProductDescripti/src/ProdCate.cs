@@ -46,6 +46,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// Unknown. This value not be used in DescFile. Only used in Json data.
         /// </summary>
         [Description("Unknown")]
-        Unknown = 7
+        Unknown = 7,
+        [Description("General")]
+        General = 8
     }
 }

@@ -28,6 +28,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// <summary>
         /// Simulator
         /// </summary>
-        Simulator = 9
+        Simulator = 9,
+        Unit = 4
     }
 }

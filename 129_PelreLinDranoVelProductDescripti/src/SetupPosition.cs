@@ -13,6 +13,10 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// Right is 0, so a default-initialized value reads as Right, not Unknown.
         /// </summary>
         Right = 0,
-        Left = 1
+        Left = 1,
+        /// <summary>
+        /// Any position, for filters only.
+        /// </summary>
+        All = 2
     }
 }

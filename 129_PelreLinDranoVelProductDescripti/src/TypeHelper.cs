@@ -102,6 +102,14 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
             return ToEnum(prodFuncName?.Replace('.', '_'), HWProductFunction.Unknown);
         }
 
+        /// <summary>
+        /// The language of a culture name such as "zh-TW"; ab when none matches.
+        /// </summary>
+        public static LanguageType ToLanguage(this string cultureName)
+        {
+            return ToEnum(cultureName?.Replace('-', '_'), LanguageType.ab);
+        }
+
         public static ProductNodeType ToNodeType(int nodeType)
         {
             return ToEnum(nodeType, ProductNodeType.Unknown);

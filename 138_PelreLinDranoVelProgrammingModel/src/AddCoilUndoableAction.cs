@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Undo.UndoableAction;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.Programming.Model.Interface;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

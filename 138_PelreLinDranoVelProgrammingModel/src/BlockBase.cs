@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using System.Windows;
-using PelreLin.DranoVel.Programming.Utility.Setting;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Address;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using PelreLin.DranoVel.Programming.Utility.JSON.Model;
 using System.Reflection;
 
 namespace PelreLin.DranoVel.Programming.Model

@@ -6,8 +6,7 @@ using System.Windows.Controls;
 
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Context;
-using PelreLin.DranoVel.Context.Base;
+using GraphicDefition = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
-using PelreLin.DranoVel.Programming.Utility.Container;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using static PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

@@ -51,6 +51,7 @@ namespace PelreLin.DranoVel.Programming.Model
         INSTR_FUNCTION_BLOCK = 1 << 2,
         INSTR_FUNCTION = 1 << 3,
         INSTR_INLINE_BLOCK = 1 << 4,
+        INSTR_ERROR,
     }
 
     public enum MOVE_DIRECTION : int
@@ -121,6 +122,8 @@ namespace PelreLin.DranoVel.Programming.Model
         TT_ASCEND,
 
         TT_DESCEND,
+        TRIGGER_NONE,
+        TRIGGER_TYPE_NONE,
     }
 
     /// <summary>

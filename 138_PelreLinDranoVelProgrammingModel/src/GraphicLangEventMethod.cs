@@ -20,39 +20,11 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <returns></returns>
     public delegate bool IsIntelliSenseContentExistHandler();
 
-    /// <summary>
-    /// Called when the current editing address is monitorable for IntelliSense content.
-    /// IntelliSense 在此對物件監控設定
-    /// </summary>
-    public delegate bool IsMonitorableAddressHandler(string addressString);
 
-    /// <summary>
-    /// Called when the current editing address is monitorable for object type.
-    /// IntelliSense 在此對物件type 判斷監控設定
-    /// </summary>
-    public delegate bool IsMonitorableTypeHandler(BaseType type);
 
-    /// <summary>
-    /// 上層是否可以編輯
-    /// </summary>
-    public delegate bool IsOnlineHandler();
 
-    /// <summary>
-    /// 啟用Pin在Online的姿態
-    /// </summary>
-    public delegate void OnlineFoldingOutBooleanHandler(Rect area, long networkID, long objID, OBJECT_TYPE type, string tagName, string address, bool state);
 
-    /// <summary>
-    /// The return value says whether the address can hold a comment; the ref flag separately
-    /// reports whether that comment may be edited.
-    /// </summary>
-    public delegate bool IsCommentAvailableHandler(string address, ref bool isCanEdit);
 
-    /// <summary>
-    /// 啟用Pin在Online的姿態
-    /// </summary>
-    public delegate void OnlineFoldingOutValueHandler(Rect area, long networkID, long objID, OBJECT_TYPE type, string tagName, string address, string value, DisplayFormat defaultDispFormat,
-                                                                            DisplayBit defaultDispSize, DisplayFormat dispFormat, DisplayBit dispSize, BaseType dataType, string lastEditValue);
 
     /// <summary>
     /// 執行動作事件時,不可進行更動
@@ -82,57 +54,24 @@ namespace PelreLin.DranoVel.Programming.Model
     /// Context queries with no arguments; the host answers them from its current editing state.
     /// </summary>
     public delegate bool IsPouMemberHandler();
-    public delegate bool IsDeviceDisplayOctHandler();
 
     /// <summary>
     /// True when a variable with this name exists as an axis variable.
     /// </summary>
     public delegate bool TryGetAxisVariableByNameHandler(string varName);
 
-    /// <summary>
-    /// 在Online Mode時更新Label panel 座標用
-    /// </summary>
-    public delegate void LostActiveLineFocusHandler();
 
-    /// <summary>
-    /// 選取Network後, 帶動上層選取與左方網路清單
-    /// </summary>
-    public delegate void SelectNetworkHandler(Utility.GraphicDefition.IObject obj);
 
-    /// <summary>
-    /// 複製或剪下物件
-    /// </summary>
-    /// <param name="objID">物件ID</param>
-    public delegate void SelectNetworkObjectHandler(long objID);
 
     /// <summary>
     /// 更新UI
     /// </summary>
     public delegate void UpdateContentHandler();
 
-    /// <summary>
-    /// 取得指定指令群是否為OR-BLOCK;若TRUE則表示為OR-BLOCK；反之則否
-    /// </summary>
-    public delegate bool TryGetLogicCommandInfoByNameHandler(string instructionName, ref int inputAmount, ref List<string> pinsName, ref List<List<BaseType>> inputTypes, ref bool isOrBlock);
 
-    /// <summary>
-    /// Fills the ref list with the block's parameters and returns false when the name is not a
-    /// known logic command.
-    /// </summary>
-    public delegate bool TryGetLogicCommandParametersByNameHandler(string name, ref List<BlockParameter> parameter);
 
-    /// <summary>
-    /// Follows the TryGet pattern: dataType is only meaningful when the call returns true.
-    /// </summary>
-    public delegate bool TryGetDutHandler(string typeName, out DataType dataType);
 
-    /// <summary>
-    /// Walks the element path in nextElements inside the structured type and returns the variable
-    /// at its end.
-    /// </summary>
-    public delegate Variable TryGetDutLastElementHandler(DataType dutType, string[] nextElements);
 
-    public delegate bool TryGetFbPouByNameHandler(string name);
 
     /// <summary>
     /// Resolves input into the canonical POU name; name is only valid when the call returns true.
@@ -145,14 +84,9 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public delegate bool TryGetFbPouAttrByNameHandler(string fbName, out bool isDeltaLib);
 
-    public delegate bool TryGetFunctionPouByNameHandler(string name);
 
     public delegate bool TryGetFunctionPouNameHandler(string input, out string name);
 
-    /// <summary>
-    /// 提供Display Selector定義顯示格式
-    /// </summary>
-    public delegate bool TryGetDefaultDisplayFormatHandler(ElementaryType elementaryType, ref DisplayBit displayBit, ref DisplayFormat displayFormat);
 
     /// <summary>
     /// Returns a manual key for the named item, so help can be opened for it.
@@ -166,15 +100,8 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public delegate bool TryGetCompareCommandByNameHandler(string name);
 
-    /// <summary>
-    /// Unlike the function and method variants, this one takes extra library information to tell
-    /// function blocks with the same name apart.
-    /// </summary>
-    public delegate bool TryGetFbPouParametersByNameHandler(string name, ref List<BlockParameter> inputs, ref List<BlockParameter> outputs, out bool IsReplace,string LibraryInfo);
 
-    public delegate bool TryGetFunctionPouParametersByNameHandler(string name, ref List<BlockParameter> inputs, ref List<BlockParameter> outputs, out bool IsReplace);
 
-    public delegate bool TryGetFbMethodParametersByNameHandler(string name, ref List<BlockParameter> inputs, ref List<BlockParameter> outputs, out bool IsReplace);
 
     /// <summary>
     /// Called when the parameter is FB variable. Then the data type of the pin is UDT
@@ -191,16 +118,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public delegate Variable TryGetVarInLocalHandler(string varName);
 
-    /// <summary>
-    /// The address is written back only on success; the same signature as the member of
-    /// IMonitorEventObject lets one host method serve both.
-    /// </summary>
-    public delegate bool TryGetVarAddressInLocalAndGlobalScopeHandler(string varName, ref string address);
 
-    /// <summary>
-    /// Extends the address lookup by also returning the variable's data type through ref.
-    /// </summary>
-    public delegate bool TryGetVarAddressTypeInLocalAndGlobalScopeHandler(string varName, ref string address, ref BaseType dataType);
 
     /// <summary>
     /// 自動完成，會去抓取RegisterFormat的子變數的資料
@@ -222,10 +140,6 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public delegate bool IsValidDataTypeAddressHandler(BaseType dataType, string address);
 
-    /// <summary>
-    /// 再各區域與全域provide變數
-    /// </summary>
-    public delegate bool TryGetVarInLocalAndGlobalByAddressHandler(string address, ref string varName);
 
     /// <summary>
     /// Looks up by name in both scopes, where the ByAddress variants look up by address.
@@ -238,10 +152,6 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public delegate bool TryHotkeyTriggerHandler(KeyEventArgs e);
 
-    /// <summary>
-    /// 客戶端再進行Degub時, 傳內部變數或之間變數物件
-    /// </summary>
-    public delegate bool TryGetVarInstanceInLocalAndGlobalByAddressHandler(string address, ref Variable variable);
 
     /// <summary>
     /// 客戶端檢查PLC是否為運轉中
@@ -254,17 +164,9 @@ namespace PelreLin.DranoVel.Programming.Model
     public delegate bool TryGetDisplayString(string value, BaseType dataType, ref DisplayFormat defaultDispFormat, ref DisplayBit defaultDispSize,
                                                                                  DisplayFormat dispFormat, DisplayBit dispSize, int floatCount, ref string displayString);
 
-    /// <summary>
-    /// Maps an API name to its number; apiNumber is only valid when the call returns true.
-    /// </summary>
-    public delegate bool TryGetApiNumberByNameHandler(string apiName, out int apiNumber);
 
     public delegate bool TryGetApiByNameHandler(string name);
 
-    /// <summary>
-    /// Fills info by ref for the named API and returns false when the name is unknown.
-    /// </summary>
-    public delegate bool TryGetApiInfoByNameHandler(string apiName, ref BlockInfo info);
 
     /// <summary>
     /// Asks the host to open the named function block for tracing.
@@ -278,26 +180,13 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public delegate bool TryGetVarAddressAndTypeWithSourceAndVarNameHandler(string sourceAndVarName, out string address, out BaseType type);
 
-    /// <summary>
-    /// Called when subscript exist, get the comment from Var db.
-    /// </summary>
-    public delegate string TryGetCommentByAddressHandler(string address);
 
-    /// <summary>
-    /// Called when editor text change and the type is subscript.
-    /// should set the comment back to TagDB
-    /// </summary>
-    public delegate void TrySetCommentHandler(string address, string comment);
 
     /// <summary>
     /// The id is passed as object, so the host decides how to interpret it.
     /// </summary>
     public delegate bool IsPouExistHandler(object globalId);
 
-    /// <summary>
-    /// Lets the host react to rejected user input without receiving any details.
-    /// </summary>
-    public delegate void SendInvalidInputNotificationHandler();
 
     /// <summary>
     /// 當再Editor編輯時, 提供Source Sync Symbol的事件
@@ -320,15 +209,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public delegate void StartVerticalLineHandler(object sender, MouseButtonEventArgs e);
 
-    /// <summary>
-    /// True when the dragged data comes from the library, so a drop can be accepted.
-    /// </summary>
-    public delegate bool IsDragDropLibraryDataHandler(DragEventArgs e);
 
-    /// <summary>
-    /// Tells whether the POU being edited is a function block.
-    /// </summary>
-    public delegate bool IsFunctionBlockHandler();
 
     #region Block Update Handler 區域
     /// <summary>
@@ -362,11 +243,6 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public delegate Size UpdateRemainingNetworksHandler(long networkID);
 
-    /// <summary>
-    /// Decides whether a block of instObjType may be inserted at the current hit; isInBranch
-    /// relaxes or tightens that check for a branch.
-    /// </summary>
-    public delegate bool IsValidBlockInsertionHandler(NetworkCanvasData network, BlockBase currBlock, HIT_TYPE currObjHitType, OBJECT_TYPE instObjType, bool isInBranch = false);
 
     /// <summary>
     /// True when a drag may land on an insertion arrow.
@@ -378,22 +254,12 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public delegate bool IsEnumDefinedHandler(string typeName, string enumType);
 
-    /// <summary>
-    /// Shows the arrows where an object of the source type may be dropped.
-    /// </summary>
-    public delegate void ShowAllowedDraggingArrowHandler(long currObjID, OBJECT_TYPE srcObjType);
 
     /// <summary>
     /// Checks whether the instruction is allowed as a function block instruction.
     /// </summary>
     public delegate bool IsValidFBInstructionsForASHandler(string instruction);
 
-    /// <summary>
-    /// Carries everything the editor overlay needs, including the accepted types for validation;
-    /// isUserTrigger tells user actions apart from programmatic updates.
-    /// </summary>
-    public delegate void UpdateActiveEditorHandler(long objID, OBJECT_TYPE objType, string text, string referenceName, Rect edtArea,
-        VerticalAlignment textVAlignment, HorizontalAlignment textAlignment, List<BaseType> acceptVarTypeList, bool isUserTrigger = false);
 
     /// <summary>
     /// Asks the host to refresh its visible device list.
@@ -417,45 +283,17 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public delegate void PasteBlockHandler(long nwID, long blockID, HIT_TYPE hitType);
 
-    /// <summary>
-    /// 出現 ActiveLine 和有 operator focus時, 要update其區域（context menu) 
-    /// </summary>
-    public delegate void UpdateActiveLineHandler(long networkID, long objID, OBJECT_TYPE objType, HIT_TYPE hitType, System.Windows.Rect hightlightArea);
 
-    /// <summary>
-    /// isVisible defaults to true, so callers must pass false to hide the line.
-    /// </summary>
-    public delegate void UpdateActiveDefaultLineHandler(long networkID, long objID, OBJECT_TYPE objType, HIT_TYPE hitType, Rect hightlightArea, bool isVisible = true);
 
-    /// <summary>
-    /// Area is the region to highlight in the network.
-    /// </summary>
-    public delegate void UpdateActiveAreaShapeHandler(long networkID, Rect area);
 
-    /// <summary>
-    /// 需要addpin/del pin的命令
-    /// </summary>
-    public delegate void UpdateActiveShapeHandler(long networkID, long objID, OBJECT_TYPE objType, Rect hightlightArea, string referenceName, bool isReadOnly = false);
 
     /// <summary>
     /// 是否有註解
     /// </summary>
     public delegate bool IsShowRegisterCommentHandler();
 
-    /// <summary>
-    /// Checks whether an object may be appended after the tail object of the network.
-    /// </summary>
-    public delegate bool IsValidNetworkTailInsertionHandler(HIT_TYPE tailObjHitType, OBJECT_TYPE instObjType);
 
-    /// <summary>
-    /// True when the value is accepted as an object name.
-    /// </summary>
-    public delegate bool IsValidObjectNameHandler(string value);
 
-    /// <summary>
-    /// 輸入的位址是否合法
-    /// </summary>
-    public delegate bool IsValidUserKeyinVarAddressHandler(string addressString);
 
     /// <summary>
     /// Lets typing on an object with its hit area start instruction input.
@@ -467,10 +305,6 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public delegate bool IsShowActiveShapeBlockHandler();
 
-    /// <summary>
-    /// True when the POU being edited is a transition.
-    /// </summary>
-    public delegate bool IsTransitionHandler();
 
     /// <summary>
     /// True when the named POU is an SFC POU.

@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Programming.Utility.LDUtility;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
 using System.Windows;

@@ -1,15 +1,11 @@
 using PelreLin.DranoVel.Programming.Address;
-using PelreLin.DranoVel.Programming.GraphicUtil;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Programming.Utility.LDUtility;
 using PelreLin.DranoVel.Programming.Utility.Option;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Common;
 using PelreLin.DranoVel.UIFramework.Extension;
-using PelreLin.DranoVel.UIFramework.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,6 +49,7 @@ namespace PelreLin.DranoVel.Programming.Model
         public enum PARSER_ALGORITHM
         {
             INOUT_LINK = 0,
+            PARSER_COMPLIER,
         };
 
 

@@ -5,12 +5,8 @@ namespace PelreLin.DranoVel.Programming.Model
     using System.Linq;
     using System.Windows;
 
-    using PelreLin.DranoVel.Core.Exception;
     using PelreLin.DranoVel.Programming.Address.Usage;
     using PelreLin.DranoVel.Programming.GraphicLangModel;
-    using PelreLin.DranoVel.Programming.Project.BLL.Instruction;
-    using PelreLin.DranoVel.Programming.Project.Compile;
-    using PelreLin.DranoVel.Programming.Project.UI.Module.Graph.Networks.NetworkArea.SelectionAreaContainer;
     using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
     using PelreLin.DranoVel.Programming.Utility;
     using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;

@@ -2,23 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using PelreLin.DranoVel.Core.Log;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Option;
-using PelreLin.DranoVel.Programming.Utility.UserComment;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.GraphicLangModel.Result;
-using PelreLin.DranoVel.Programming.GraphicLangModel.ObjectIdentifier;
-using PelreLin.DranoVel.Programming.Model.WcfSimulation;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Undo;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
-using DevExpress.Xpf.Core.ServerMode.Native;
-using PelreLin.DranoVel.Programming.Address.Usage.Record;
+using GraphicDefition = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

@@ -17,7 +17,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Input;
 using System.Xml.Linq;
-using ProgrammingDef;
+using static PelreLin.DranoVel.Programming.Model.ProgrammingDef;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

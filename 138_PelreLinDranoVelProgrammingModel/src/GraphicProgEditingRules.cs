@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.Utility;
 using GDE = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Programming.Utility.PFC;
 using System.Collections.Generic;
 namespace PelreLin.DranoVel.Programming.Model
 {

@@ -2,6 +2,7 @@ using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.Utility.Option;
 using System.Windows;
+using GraphicDefition = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

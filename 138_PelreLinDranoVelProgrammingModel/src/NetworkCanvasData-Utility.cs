@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using System.Windows;
-using CoreUtility = PelreLin.DranoVel.Core.Utility;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

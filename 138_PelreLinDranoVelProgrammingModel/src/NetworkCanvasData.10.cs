@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using PelreLin.DranoVel.UIFramework.Modules.Properties;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using System.Windows.Controls;
 using System.Xml.Linq;
@@ -9,11 +8,7 @@ using PelreLin.DranoVel.Programming.Address;
 using System.Windows.Media;
 using System.Windows.Markup;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
-using PelreLin.DranoVel.Programming.Model.DataInfo;
 using System.Windows.Controls.Primitives;
-using PelreLin.DranoVel.Programming.Tag;
-using PelreLin.DranoVel.Programming.AddressManger.Model;
-using PelreLin.DranoVel.Programming.AddressManger;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 
 namespace PelreLin.DranoVel.Programming.Model

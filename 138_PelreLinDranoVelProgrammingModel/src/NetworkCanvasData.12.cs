@@ -7,7 +7,6 @@ using System.Windows.Documents;
 
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.Address.Model;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Programming.Utility;
 

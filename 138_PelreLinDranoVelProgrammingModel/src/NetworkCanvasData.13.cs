@@ -4,17 +4,14 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Ink;
 
-using PelreLin.DranoVel.Programming.AddressModel;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Programming.Address.GMAccess.FormsSupport;
 
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Core.DragDrop;
-using PelreLin.DranoVel.Programming.Address.DataTypes;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

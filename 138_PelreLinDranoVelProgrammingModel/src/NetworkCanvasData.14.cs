@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Programming.Common;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Option;
@@ -12,8 +11,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Input;
-using PelreLin.DranoVel.Programming.GraphicLang;
-using PelreLin.DranoVel.Programming.Utility.Object;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

@@ -1,26 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PelreLin.DranoVel.Programming.Utility.UndoRedo;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.Utility.Function;
-using PelreLin.DranoVel.Programming.Utility.DrawingManagement;
-using PelreLin.DranoVel.Programming.Utility.FileObject;
 using PelreLin.DranoVel.Programming.Utility.Option;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Tag.Model;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using System.Windows.Input;
-using PelreLin.DranoVel.Programming.Utility.IFrameworkUtility;
 using Point = System.Windows.Point;
-using PelreLin.DranoVel.Programming.Utility.Graph.Function;
-using PelreLin.DranoVel.Programming.Utility.FileObject.Function;
-using PelreLin.DranoVel.Programming.Model.BlockParts.FBIODataType;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

@@ -1,6 +1,3 @@
-using PelreLin.DranoVel.Programming.Compiler.Common;
-using PelreLin.DranoVel.Programming.Compiler.Data.Service;
-using PelreLin.DranoVel.Programming.Davis.Compiler.Code;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using System;

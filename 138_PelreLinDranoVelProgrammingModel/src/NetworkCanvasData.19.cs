@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using PelreLin.DranoVel.Programming.Address;
-using PelreLin.DranoVel.Programming.BasicElement;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 

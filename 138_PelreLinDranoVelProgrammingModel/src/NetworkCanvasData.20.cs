@@ -1,8 +1,5 @@
 using PelreLin.DranoVel.Programming.Address;
-using PelreLin.DranoVel.Programming.GraphicLangModel.Common;
-using PelreLin.DranoVel.Programming.Utility.Extension;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Programming.Utility.ModelDefinition;
 using PelreLin.DranoVel.Tag;
 using System.Collections.Generic;
 using System.Windows;

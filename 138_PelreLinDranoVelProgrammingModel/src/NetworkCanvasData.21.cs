@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Programming.Utility.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,8 +6,6 @@ using System.Windows;
 using System.Xml.Serialization;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Programming.Address;
-using PelreLin.DranoVel.Programming.Utility.GraphicDefition.EventObjects;
-using PelreLin.DranoVel.Programming.Utility.GraphicDefition.Monitor;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

@@ -9,7 +9,6 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Utility;
 using System.Windows.Documents;
-using PelreLin.DranoVel.Programming.GraphicLangMachineInterface;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

@@ -1,16 +1,10 @@
 #region Using Directives
 
-using PelreLin.DranoVel.Programming.Address.Model;
-using PelreLin.DranoVel.Programming.Conversion;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using System;
 using System.Collections.Generic;
-using PelreLin.DranoVel.Core.Services;
-using PelreLin.DranoVel.Programming.Conversion.Model;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.Model.Event;
-using PelreLin.DranoVel.Programming.Utility.CustomControl;
 using PelreLin.DranoVel.Tag.Type;
 using System.Linq;
 using System.Drawing;

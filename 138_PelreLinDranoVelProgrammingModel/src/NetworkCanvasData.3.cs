@@ -1,10 +1,7 @@
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.Instructions;
-using PelreLin.DranoVel.Programming.Option;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.Utility.Option;
-using PelreLin.DranoVel.UIFramework.Modules.OptionSettings;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using System;
 using System.Collections.Generic;

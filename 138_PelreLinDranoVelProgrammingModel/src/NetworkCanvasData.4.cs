@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PelreLin.DranoVel.Model;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Programming.Utility.ProgramBlock;
 using PelreLin.DranoVel.Tag;
 using DevExpress.Xpf.Editors;
 

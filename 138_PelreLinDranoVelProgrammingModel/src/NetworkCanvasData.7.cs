@@ -3,21 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using PelreLin.DranoVel.Core.IEC61131.SemanticAnalysis;
-using PelreLin.DranoVel.Core.Service.Log;
 using PelreLin.DranoVel.Programming.Address.Usage;
-using PelreLin.DranoVel.Programming.FunctionPou;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.Model.GraphicLDConvert;
-using PelreLin.DranoVel.Programming.Model.LDCompiling.Text;
-using PelreLin.DranoVel.Programming.StructPou;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.Utility.Pattern;
 using PelreLin.DranoVel.Programming.Utility.SyntaxToken;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.UIFramework.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

@@ -7,9 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Core;
-using Pub = PelreLin.DranoVel.PublicSequenceType;
 using dev = DevExpress.Xpf.Core;
-using PelreLin.DranoVel.Programming.Common;
 using PelreLin.DranoVel.UIFramework;
 using System.Windows.Media.Effects;
 using PelreLin.DranoVel.Programming.Utility;
@@ -18,8 +16,6 @@ using PelreLin.DranoVel.Tag;
 using System.Windows.Documents;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.Utility.Pattern;
-using SelneRio.DranoVel.Programming.Library.Utility;
-using PelreLin.DranoVel.Programming.Library.Class;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

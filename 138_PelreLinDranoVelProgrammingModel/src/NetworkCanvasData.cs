@@ -1,6 +1,4 @@
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Programming.GraphicLangModel.Model;
-using PelreLin.DranoVel.Programming.GraphicLangModel.View;
 using System.Windows;
 using PelreLin.DranoVel.Programming.Utility;
 

@@ -1,18 +1,9 @@
-using PelreLin.DranoVel.Programming.Address.IEC1131;
-using PelreLin.DranoVel.Programming.Address.IEC1131.Variable;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
-using PelreLin.DranoVel.Programming.Utility.ExceptionHandler;
-using PelreLin.DranoVel.Programming.Utility.Utils;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Tag.App;
-using PelreLin.DranoVel.Tag.Comment;
-using PelreLin.DranoVel.Tag.RelayProxy;
-using PelreLin.DranoVel.Tag.Tag;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Tag.Type.Burned;
-using PelreLin.DranoVel.Tag.Type.ModulePackage;
 
 using System.Windows;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

@@ -11,3 +11,22 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public delegate void UpdateIntelliSenseContentHandler( ObjEditorBase sender, Rect edtArea, List<BaseType> types, string inputText, SearchLogicType searchLogicType = SearchLogicType.And );
 }
+
+namespace PelreLin.DranoVel.IntelliSense.Module
+{
+    // Kept below the IntelliSense part: the model's editor delegate names it.
+    /// <summary>
+    /// Values double as keys into IntelliSenseTextBox's search logic list, so renumbering them
+    /// means changing its add order too.
+    /// </summary>
+    public enum SearchLogicType
+    {
+        IspGraphicLang = 0,
+        OnlyFbInstance = 1,
+        OnlySFCName = 2,
+        OnlyStepVariable = 3,
+        OnlyHCPointer = 4,
+        ApiBlockName = 5,
+        And = 6,
+    }
+}

@@ -1,17 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using PelreLin.DranoVel.Programming.Address.Address;
 using PelreLin.DranoVel.Programming.Address.Usage;
-using PelreLin.DranoVel.Programming.FeatureService;
 using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Programming.Utility.Function;
-using PelreLin.DranoVel.Programming.Utility.Service;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Tag.AddressManager;
-using PelreLin.DranoVel.Tag.ProjectStructure.IspSoft;
 using PelreLin.DranoVel.Tag.Type;
 
 namespace PelreLin.DranoVel.Programming.Model

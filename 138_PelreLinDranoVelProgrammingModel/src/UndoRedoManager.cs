@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.Model
 {

@@ -38,7 +38,22 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         Comm_Card,
         ACServoDrive,
         Inverter,
-        Unknown
+        Unknown,
+        DIGITAL_IO_UNIT,
+        ANALOG_IO_UNIT,
+        NETWORK,
+        POSITION,
+        POWER_SUPPLY,
+        SPEC_SRDT,
+        General_Input,
+        Pul_DirectionInput,
+        General_Output,
+        Pul_DirectionOutput,
+        AX,
+        DX,
+        TXany,
+        AXIS,
+        PW
     }
 
     public enum DUMMY_MODULE_TYPE

@@ -15,7 +15,8 @@ namespace PelreLin.DranoVel.SignalIO
     // 自動設定範圍方式
     public enum AutoRangeType
     {
-        Once, Always, Never
+        Once, Always, Never,
+        Loose, Tight, MinAndMaxValue
     }
 
     // 設定資料改變Sequence的方式
@@ -38,6 +39,7 @@ namespace PelreLin.DranoVel.SignalIO
         Numerical,
         DateTime,
         TimeSpan,
+        AutoRange, LinearAxis
     }
 
     /// <summary>

@@ -41,13 +41,19 @@ namespace PelreLin.Plc.AS.Motion.ECam.Model
             [Display(Name = "ASDAFileMode", ResourceType = typeof(ResourceECamAS))]
             [Description("ASDA File Mode")]
             ASDAFileMode,
+
+            // The mode of a legacy ISP cam file; FileReaderAS imports only this one, as ASDAFileMode.
+            FixedPatternMode = 2,
         }
 
         public enum ECamCurveAS
         {
             [Display(Name = "Polynomial", ResourceType = typeof(ResourceECamAS))]
             [Description("Polynomial")]
-            Polynomial
+            Polynomial,
+
+            // The curve id that a legacy ISP cam file gives every point after the first.
+            PlcCurve = 4
         }
 
         /// <summary>

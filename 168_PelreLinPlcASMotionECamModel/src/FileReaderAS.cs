@@ -51,7 +51,7 @@ namespace PelreLin.Plc.AS.Motion.ECam.Model
         /// <summary>
         /// Accepts only fixed pattern mode with no periodic or password setting, a master range of
         /// exactly 0 to 360, a slave range inside int, and a slave maximum above the master
-        /// minimum. The ref mode becomes NormalMode as soon as the first check passes, even if a
+        /// minimum. The ref mode becomes ASDAFileMode as soon as the first check passes, even if a
         /// later check fails.
         /// </summary>
         protected override bool IsSettingPropertyValid_ISP(IECamNode node, ref int ecamMode,
@@ -67,7 +67,7 @@ namespace PelreLin.Plc.AS.Motion.ECam.Model
                 return false;
             }
 
-            ecamMode = (int)ECamPropertiesAS.ECamModeAS.NormalMode;
+            ecamMode = (int)ECamPropertiesAS.ECamModeAS.ASDAFileMode;
             if (masterMin != 0 || masterMax != 360)
             {
                 return false;

@@ -65,7 +65,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model
         {
             // When coming from no axis type, the node and product binding are cleared before
             // initialization.
-            if (fromAxisType == (int)AxisType.NoneType)
+            if (fromAxisType == (int)Model.AxisType.NoneType)
             {
                 this.NodeID = 0;
                 this.UpdateServoProductReferenceInformation(null);

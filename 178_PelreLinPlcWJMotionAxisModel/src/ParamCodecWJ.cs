@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SolsaVel.Common.Interface.DeviceBase.Descriptors;
 using PelreLin.Component.Motion.Axis.Model;
 using SolsaVel.DescriptionFile.DdfParameter;
 using SolsaVel.Common.Interface.DeviceBase;

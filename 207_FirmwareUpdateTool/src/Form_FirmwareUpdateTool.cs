@@ -9,6 +9,8 @@ using SolsaVel.Define;
 using DevExpress.XtraEditors;
 using DevExpress.LookAndFeel;
 
+using Auxiliary;
+
 namespace FirmwareUpdateTool
 {
     /// <summary>
@@ -62,6 +64,8 @@ namespace FirmwareUpdateTool
         /// </summary>
         private DevExpress.XtraEditors.LabelControl labelAppVersion;
         private DevExpress.XtraEditors.SimpleButton buttonRefreshModuleInfo;
+
+        public Form_FirmwareUpdateTool(FirmwareUpdateModel updateModel) : this(FirmwareUpdateTool.Properties.Resources.ResourceManager.GetString("AppName"), updateModel) { }
 
         public Form_FirmwareUpdateTool(string title, FirmwareUpdateModel updateModel)
         {

@@ -13,6 +13,17 @@ namespace PelreLin.DranoVel.UIFramework.Commands
         private bool isEnabled = true;
         private object toolTip;
 
+        public CommandViewModel()
+        {
+        }
+
+        /// <summary>An entry of the display name that runs the command.</summary>
+        public CommandViewModel(string displayName, ICommand command)
+        {
+            DisplayName = displayName;
+            this.command = command;
+        }
+
         public ICommand Command
         {
             get { return command; }

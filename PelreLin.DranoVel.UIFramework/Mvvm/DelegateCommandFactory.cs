@@ -21,6 +21,12 @@ namespace PelreLin.DranoVel.UIFramework.Mvvm
         {
             return new DelegateCommand<T>(execute, canExecute);
         }
+
+        /// <summary>A command of a parameter that can always run; WPF requeries it with the command manager either way.</summary>
+        public static ICommand<T> Create<T>(Action<T> execute, bool useCommandManager)
+        {
+            return Create(execute);
+        }
     }
 
     /// <summary>

@@ -27,6 +27,11 @@ namespace PelreLin.DranoVel.UIFramework.Mvvm
             return true;
         }
 
+        protected bool Set<T>(ref T field, T value, Action changedCallback, [CallerMemberName] string propertyName = null)
+        {
+            return SetProperty(ref field, value, propertyName, changedCallback);
+        }
+
         protected bool SetProperty<T>(ref T field, T value, string propertyName, Action changedCallback = null)
         {
             if (!Set(ref field, value, propertyName))

@@ -51,6 +51,11 @@ namespace SolsaVel.Common.Utility.Extension
             return (ushort)((value >> 8) | (value << 8));
         }
 
+        public static short ReverseBytes(this short value)
+        {
+            return (short)((ushort)value).ReverseBytes();
+        }
+
         public static uint ReverseBytes(this uint value)
         {
             return (value >> 24) | ((value >> 8) & 0xFF00) | ((value << 8) & 0xFF0000) | (value << 24);

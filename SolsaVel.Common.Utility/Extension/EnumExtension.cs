@@ -88,9 +88,22 @@ namespace SolsaVel.Common.Utility.Extension
             return (T)System.Enum.ToObject(typeof(T), value);
         }
 
+        public static T ChangeToEnum<T>(this byte value) where T : struct
+        {
+            return (T)System.Enum.ToObject(typeof(T), value);
+        }
+
         public static T ChangeToEnum<T>(this int value) where T : struct
         {
             return (T)System.Enum.ToObject(typeof(T), value);
+        }
+
+        /// <summary>
+        /// The member of T with the same number as this member of another enum.
+        /// </summary>
+        public static T ChangeToEnum<T>(this System.Enum value) where T : struct
+        {
+            return (T)System.Enum.ToObject(typeof(T), Convert.ToInt64(value));
         }
 
         /// <summary>

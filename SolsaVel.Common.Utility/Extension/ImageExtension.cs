@@ -37,5 +37,23 @@ namespace SolsaVel.Common.Utility.Extension
             }
             return bitmap;
         }
+
+        /// <summary>
+        /// A copy of the image drawn with this opacity (0 transparent, 1 opaque).
+        /// </summary>
+        public static Bitmap TransparentImage(this Bitmap image, float opacity)
+        {
+            var result = new Bitmap(image.Width, image.Height);
+            using (var graphics = Graphics.FromImage(result))
+            {
+                var matrix = new System.Drawing.Imaging.ColorMatrix { Matrix33 = opacity };
+                using (var attributes = new System.Drawing.Imaging.ImageAttributes())
+                {
+                    attributes.SetColorMatrix(matrix);
+                    graphics.DrawImage(image, new Rectangle(0, 0, image.Width, image.Height), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, attributes);
+                }
+            }
+            return result;
+        }
     }
 }

@@ -10,5 +10,13 @@ namespace SolsaVel.Common.Utility.Extension
         {
             return $"{value >> 24}.{(value >> 16) & 0xFF}.{(value >> 8) & 0xFF}.{value & 0xFF}";
         }
+
+        /// <summary>
+        /// The value in binary, padded with zeros to digits, e.g. 2 with 4 digits gives "0010".
+        /// </summary>
+        public static string IntToBinString(this int value, int digits)
+        {
+            return System.Convert.ToString(value, 2).PadLeft(digits, '0');
+        }
     }
 }

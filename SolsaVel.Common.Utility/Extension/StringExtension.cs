@@ -141,10 +141,73 @@ namespace SolsaVel.Common.Utility.Extension
         {
             return text.Length <= length ? text : text.Substring(text.Length - length);
         }
+
+        /// <summary>
+        /// Writes the four octets of a dotted IPv4 address into bytes from offset on.
+        /// </summary>
+        public static void IpStringToByteArray(this string ip, byte[] bytes, int offset)
+        {
+            var octets = ip.Split('.');
+            for (var i = 0; i < 4; i++)
+            {
+                bytes[offset + i] = byte.Parse(octets[i]);
+            }
+        }
+
+        /// <summary>
+        /// The words of a hex text, four digits each, the first word first.
+        /// </summary>
+        public static List<ushort> ConvertHexStringToWords(this string hex)
+        {
+            var words = new List<ushort>();
+            var text = hex.Length % 4 == 0 ? hex : hex.PadLeft((hex.Length + 3) / 4 * 4, '0');
+            for (int i = 0; i < text.Length; i += 4)
+            {
+                words.Add(System.Convert.ToUInt16(text.Substring(i, 4), 16));
+            }
+            return words;
+        }
+
+        public static string ConvertStringToBase64(this string text)
+        {
+            return System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(text));
+        }
+
+        /// <summary>
+        /// The text without the prefix, if it starts with it.
+        /// </summary>
+        public static string TrimStart(this string text, string prefix)
+        {
+            return text.StartsWith(prefix, StringComparison.Ordinal) ? text.Substring(prefix.Length) : text;
+        }
     }
 
     public static class ByteExtension
     {
+        /// <summary>
+        /// The bit (0 or 1) at that position.
+        /// </summary>
+        public static int GetBitFromByte(this byte value, int bit)
+        {
+            return (value >> bit) & 1;
+        }
+
+        /// <summary>
+        /// The count bits from the start bit on, as a number.
+        /// </summary>
+        public static int GetBitFromByteRange(this byte value, int start, int count)
+        {
+            return (value >> start) & ((1 << count) - 1);
+        }
+
+        /// <summary>
+        /// Four bytes as a dotted IPv4 address, the first byte first.
+        /// </summary>
+        public static string IpAddressByteToString(this byte[] bytes)
+        {
+            return string.Join(".", bytes);
+        }
+
         /// <summary>
         /// Two upper-case hex digits a byte, without separators.
         /// </summary>
@@ -159,6 +222,21 @@ namespace SolsaVel.Common.Utility.Extension
         }
 
         /// <summary>
+        /// The bytes cut into pieces of size bytes (the last one may be shorter).
+        /// </summary>
+        public static List<byte[]> FragmentPacket(this byte[] bytes, uint size)
+        {
+            var pieces = new List<byte[]>();
+            for (long offset = 0; offset < bytes.Length; offset += size)
+            {
+                var piece = new byte[Math.Min(size, bytes.Length - offset)];
+                Array.Copy(bytes, offset, piece, 0, piece.Length);
+                pieces.Add(piece);
+            }
+            return pieces;
+        }
+
+        /// <summary>
         /// Swaps the two bytes of each word in place, and returns the same array.
         /// </summary>
         public static byte[] ByteArraySwap(this byte[] bytes)
@@ -170,6 +248,22 @@ namespace SolsaVel.Common.Utility.Extension
                 bytes[i + 1] = b;
             }
             return bytes;
+        }
+
+        /// <summary>
+        /// The words (byte pairs) of the data in the opposite order.
+        /// </summary>
+        public static byte[] WordReverse(this byte[] bytes)
+        {
+            var result = new byte[bytes.Length];
+            for (int i = 0; i + 1 < bytes.Length; i += 2)
+            {
+                result[bytes.Length - 2 - i] = bytes[i];
+                result[bytes.Length - 1 - i] = bytes[i + 1];
+            }
+            if (bytes.Length % 2 != 0)
+                result[0] = bytes[bytes.Length - 1];
+            return result;
         }
     }
 

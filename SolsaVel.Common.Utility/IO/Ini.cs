@@ -135,6 +135,23 @@ namespace SolsaVel.Common.Utility.IO
             return int.TryParse(ReadString(section, key, null), out var value) ? value : defaultValue;
         }
 
+        /// <summary>
+        /// The value read as the type of defaultValue (a number, bool or string); defaultValue
+        /// when the key is missing or does not parse as that type.
+        /// </summary>
+        public object ReadAnyBasicType(string section, string key, object defaultValue)
+        {
+            var value = ReadString(section, key, null);
+            try
+            {
+                return value == null ? defaultValue : Convert.ChangeType(value.Trim(), defaultValue.GetType(), System.Globalization.CultureInfo.InvariantCulture);
+            }
+            catch (Exception)
+            {
+                return defaultValue;
+            }
+        }
+
         public bool ReadBoolean(string section, string key, bool defaultValue)
         {
             var value = ReadString(section, key, null);

@@ -12,6 +12,8 @@ namespace SolsaVel.Define.Enum
         Warning,
         Error,
         Exception,
-        Fatal
+        Fatal,
+        // Members that the network device model names.
+        None = 7,
     }
 }

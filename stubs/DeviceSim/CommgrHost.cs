@@ -39,6 +39,7 @@ namespace DeviceSim
         }
 
         public bool IsInstalled => true;
+        public bool IsRunning => true;
         public bool HasMonitorDriverInfo => true;
         public string[] DriverNames => drivers.Select(d => d.DriverName).ToArray();
         public event EventHandler DriverInfoChanged;

@@ -2,6 +2,9 @@
 // "DeviceSim modbus-tcp [port]": a Modbus TCP controller (port 502 by default).
 // "DeviceSim eip [port]": an EtherNet/IP adapter (port 44818 by default).
 // "DeviceSim scope v1|v2 [port]": a controller's data tracer and logger (port 502 by default).
+// "DeviceSim ah-motion [port]": a motion controller with a servo drive (port 502 by default), behind
+// the communication manager (port 8895, driver 1).
+// "DeviceSim ah [port]": an AH/AS series controller, protocol 0x42 over Modbus TCP (port 502 by default).
 using System;
 using System.Net;
 
@@ -20,6 +23,18 @@ namespace DeviceSim
                 }
                 return 0;
             }
+            if (args.Length > 0 && args[0] == "ah-motion")
+            {
+                using (var controller = new AhMotionController(args.Length > 1 ? int.Parse(args[1]) : 502))
+                using (var manager = new CommgrHost())
+                {
+                    // The controller is reached through the communication manager's driver 1.
+                    manager.AddDriver(new PelreLin.DranoVel.Communication.Driver.CommgrDriver { DriverName = "Ethernet1", DriverId = 1, DriverType = PelreLin.DranoVel.Communication.Commgr.CommgrDriverType.Ethernet }, "127.0.0.1:" + controller.Port);
+                    Console.WriteLine("Motion controller with a servo drive on 127.0.0.1:" + controller.Port + ", communication manager on 127.0.0.1:" + CommgrHost.ManagerPort);
+                    Console.ReadLine();
+                }
+                return 0;
+            }
             if (args.Length > 0 && args[0] == "eip")
             {
                 int port = args.Length > 1 ? int.Parse(args[1]) : EipDevice.DefaultPort;
@@ -30,9 +45,18 @@ namespace DeviceSim
                 }
                 return 0;
             }
+            if (args.Length > 0 && args[0] == "ah")
+            {
+                using (var controller = new AhDevice(args.Length > 1 ? int.Parse(args[1]) : 502))
+                {
+                    Console.WriteLine("AH/AS controller on 127.0.0.1:" + controller.Port);
+                    Console.ReadLine();
+                }
+                return 0;
+            }
             if (args.Length < 1 || args[0] != "modbus-tcp")
             {
-                Console.WriteLine("usage: DeviceSim modbus-tcp [port] | eip [port] | scope v1|v2 [port]");
+                Console.WriteLine("usage: DeviceSim modbus-tcp [port] | eip [port] | scope v1|v2 [port] | ah-motion [port] | ah [port]");
                 return 1;
             }
             using (var device = new ModbusTcpDevice(args.Length > 1 ? int.Parse(args[1]) : 502))

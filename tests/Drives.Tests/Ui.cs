@@ -18,13 +18,13 @@ sealed class Ui : IDisposable
     private readonly Thread thread;
     public Form Form { get; }
 
-    /// <summary>Runs the program's Main, or the form it creates when one is given.</summary>
-    public Ui(Type formType, Func<Form> create = null)
+    /// <summary>Runs the program's Main (with args when given), or the form it creates when one is given.</summary>
+    public Ui(Type formType, Func<Form> create = null, string[] args = null)
     {
         thread = new Thread(() =>
         {
             if (create == null)
-                formType.Assembly.EntryPoint.Invoke(null, null);
+                formType.Assembly.EntryPoint.Invoke(null, args == null ? null : new object[] { args });
             else
                 Application.Run(create());
         });

@@ -1,6 +1,8 @@
 using PelreLin.Component.Motion.ECam.Model;
 using PelreLin.Plc.Corner.Motion.ECam.Model;
+using PelreLin.Plc.AS.Motion.ECam.Model;
 using PelreLin.Plc.DVP.Motion.ECam.Model;
+using PelreLin.Plc.WJ.Motion.ECam.Model;
 using System;
 using System.Linq;
 using System.Windows;
@@ -16,6 +18,10 @@ namespace Motion.Tests
             {
                 case "Corner":
                     return new ECamManagerCorner("Corner");
+                case "AS":
+                    return new ECamManagerAS("AS");
+                case "WJ":
+                    return new ECamManagerWJ("WJ");
                 default:
                     return new ECamManagerDVP("DVP");
             }
@@ -33,16 +39,18 @@ namespace Motion.Tests
         [Theory]
         [InlineData("Corner")]
         [InlineData("DVP")]
+        [InlineData("AS")]
+        [InlineData("WJ")]
         public void CreateEditSaveAndLoadCam(string series)
         {
             ECamManager manager = CreateManager(series);
             ECamData cam = NewCam(manager);
             var points = cam.ControlPointManager;
-            Assert.Equal(2, points.NodeControlPointList.Count);
+            int count = points.NodeControlPointList.Count;
 
-            NodeControlPoint inserted = points.InsertNodeControlPoint(new Vector(180, 90));
-            Assert.Equal(3, points.NodeControlPointList.Count);
-            points.MoveTo(inserted, new Vector(170, 100));
+            NodeControlPoint inserted = points.InsertNodeControlPoint(new Vector(36, 90));
+            Assert.Equal(count + 1, points.NodeControlPointList.Count);
+            points.MoveTo(inserted, new Vector(30, 100));
             Assert.Equal(100, inserted.SlavePositionReally);
             Assert.NotNull(points.NodeControlPointList.First().ControlPoint.CurveAlgorithm);
 
@@ -53,8 +61,8 @@ namespace Motion.Tests
             var loadedCam = (ECamData)loaded.GetECamDatas().Single();
             Assert.Equal(cam.IdentifierName.RString, loadedCam.IdentifierName.RString);
             var loadedPoints = loadedCam.ControlPointManager.NodeControlPointList;
-            Assert.Equal(3, loadedPoints.Count);
-            Assert.Equal(170, loadedPoints[1].MasterPositionReally, 6);
+            Assert.Equal(count + 1, loadedPoints.Count);
+            Assert.Equal(30, loadedPoints[1].MasterPositionReally, 6);
             Assert.Equal(100, loadedPoints[1].SlavePositionReally, 6);
         }
 

@@ -8,6 +8,17 @@ namespace SolsaVel.Define.Enum
         AS_Remote_Communication = 0,
         Obledex_Special_Driver_And_AS_Remote_Mode,
         CANopen_DS301,
-        Obledex_Special_Driver_And_CANopen_DS301_mode
+        Obledex_Special_Driver_And_CANopen_DS301_mode,
+        // Members that the network device model names.
+        CANopen = 4,
+        CANopenDS301 = CANopen_DS301,
+        CANopenMaster = 5,
+        Canopen_FcOPM = 6,
+        Canopen_Speed_Optimize = 7,
+        MASTER = 8,
+        Normal_As300 = 9,
+        Normal_MasterSlave = 10,
+        RTU = 11,
+        SLAVE = 12,
     }
 }

@@ -6,6 +6,9 @@ namespace SolsaVel.Define.Enum
     public enum CardDetectMode : int
     {
         AutoDetect = 0,
-        Manual 
+        Manual,
+        // Members that the network device model names.
+        Auto = AutoDetect,
+        DetectCardAfterModuleTypeSetting = 2,
     }
 }

@@ -22,5 +22,12 @@ namespace SolsaVel.Define.Enum
         LESS_THAN = Less,
         GREAT_EQUAL = GreaterOrEqual,
         LESS_EQUAL = LessOrEqual,
+        // Members that the network device model names.
+        GraterThan = 8,
+        LessThan = 9,
+        Match = 10,
+        NoLessLimit = 11,
+        NoMatch = 12,
+        NoMoreLimit = 13,
     }
 }

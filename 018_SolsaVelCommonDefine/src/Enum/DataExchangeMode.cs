@@ -7,6 +7,12 @@ namespace SolsaVel.Define.Enum
         /// </summary>
         ProgramControl = 0,
         PLCRun,
-        AlwaysEnable
+        AlwaysEnable,
+        // Members that the network device model names.
+        Auto = 3,
+        BlockMode = 4,
+        Continuous = 5,
+        Master = 6,
+        Polling = 7,
     }
 }

@@ -79,6 +79,14 @@ namespace SolsaVel.Define.Enum
         /// NONE sits at 0xffff, clear of the positional range, and carries an empty keyword.
         /// </summary>
         [Display(Name = ""), PrimaryKeywordAttribute("")]
-        NONE = 0xffff
+        NONE = 0xffff,
+        // Members that the network device model names.
+        ARRAYOFBYTE = 65536,
+        DT = 65537,
+        DataBlock = 65538,
+        F = 65539,
+        Null = NONE,
+        UWORD = 65540,
+        WORD = 65541,
     }
 }

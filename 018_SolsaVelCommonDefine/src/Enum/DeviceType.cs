@@ -55,5 +55,19 @@ namespace SolsaVel.Define.Enum
         DVP24,
         Unsupported,
         Unknown,
+        // Members that the network device model names.
+        ACS500 = 23,
+        AH500 = 24,
+        AHCPU560 = 25,
+        AHCPU5x0 = 26,
+        AHCPU5x1 = 27,
+        AS300 = 28,
+        CANopenMasterSlave20 = 29,
+        EtherCAT_Slave = 30,
+        L2DNPSLAVE = 31,
+        ModbusStandard = 32,
+        Null = 33,
+        Unknown2 = 34,
+        Variable = 35,
     }
 }

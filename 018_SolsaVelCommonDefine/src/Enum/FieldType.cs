@@ -66,5 +66,21 @@ namespace SolsaVel.Define.Enum
         HexIntegral,
         HexOxIntegral,
         TFWVL,
+        // Members that the network device model names.
+        ASCII = 216,
+        BIT32 = 217,
+        Certification = 218,
+        Decimal = 219,
+        GBK = 220,
+        HEX_B256 = 221,
+        Hex = 222,
+        IP = 223,
+        Mail = 224,
+        Radio = 225,
+        RegisterDev = 226,
+        StringA = 227,
+        UTF8 = 228,
+        UTF8_NS = 229,
+        UnicodeString = 230,
     }
 }

@@ -13,6 +13,8 @@ namespace SolsaVel.Define.Enum
         ,EDS = 1 << 1
         ,ESI = 1 << 2
         ,IODD = 1 << 3
-        ,DESC = 1 << 4
+        ,DESC = 1 << 4,
+        // Members that the network device model names.
+        Iodd = IODD,
     }
 }

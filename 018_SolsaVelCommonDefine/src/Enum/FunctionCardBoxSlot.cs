@@ -11,6 +11,14 @@ namespace SolsaVel.Define.Enum
         UpSlot = 0,
 
         [Display(Name = "FunctionCard2")]
-        DownSlot
+        DownSlot,
+        // Members that the network device model names.
+        A = 2,
+        B = 3,
+        FunctionCardSlot1 = 4,
+        Left = 5,
+        RightSlot = 6,
+        Slot0 = 7,
+        Slot1 = 8,
     }
 }

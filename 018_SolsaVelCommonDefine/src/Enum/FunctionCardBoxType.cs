@@ -17,5 +17,24 @@ namespace SolsaVel.Define.Enum
 
         [PrimaryKeywordAttribute("AS-FPFN02")]
         FPFN02CardBox = 3,
+        // Members that the network device model names.
+        AS218 = 4,
+        AsFEN01 = 5,
+        AsFEN02 = 6,
+        AsFFTP01 = 7,
+        AsFOPC02 = 8,
+        AsFPFN02 = 9,
+        AsFPFN03 = 10,
+        Common = 11,
+        DSub15Pin_09166 = 12,
+        DSub9Pin_8_1 = 13,
+        DSub9Pin_8_2 = 14,
+        DSub9Pin_8_35 = 15,
+        DSub9Pin_8_36 = 16,
+        FEN01 = 17,
+        FunctionCardBox = 18,
+        MODEL_AS00SCM = 19,
+        Type0 = 20,
+        Type1 = 21,
     }
 }

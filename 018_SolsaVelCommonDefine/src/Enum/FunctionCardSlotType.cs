@@ -34,5 +34,21 @@ namespace SolsaVel.Define.Enum
 
         [Display(Name = "AS-FPFN02"), PrimaryKeywordAttribute("AS-FPFN02")]
         AS_FPFN02 = 2000108,
+        // Members that the network device model names.
+        AS00COP_M = 2000109,
+        AsFCM01 = 2000110,
+        AsFCM02 = 2000111,
+        AsFCM03 = 2000112,
+        AsFCM04 = 2000113,
+        AsFCOM = 2000114,
+        AsFMD21 = 2000115,
+        DSub15Pin_09166 = 2000116,
+        NoAssigned = 2000117,
+        NoExtensionCard = 2000118,
+        Slot0_AS300_RTU1 = 2000119,
+        Slot8_Modbus1 = 2000120,
+        Slot8_Modbus2 = 2000121,
+        Slot8_Modbus35 = 2000122,
+        Unknown = 2000123,
     }
 }

@@ -27,5 +27,7 @@ namespace SolsaVel.Define.Enum
 
         [PrimaryKeywordAttribute("IO-Link")]
         IO_Link,
+        // Members that the network device model names.
+        Ethernet100M = 7,
     }
 }

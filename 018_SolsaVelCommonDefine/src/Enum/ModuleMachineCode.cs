@@ -43,5 +43,8 @@ namespace SolsaVel.Define.Enum
         AHCPU500RS2 = 0xE006,
         [PrimaryKeywordAttribute("E007")]
         AHCPU500EN = 0xE007,
+        // Members that the network device model names.
+        another_auxiliary_card = 57352,
+        auxiliary_card = 57353,
     }
 }

@@ -26,5 +26,17 @@ namespace SolsaVel.Define.Enum
         Power,
         [PrimaryKeywordAttribute("StandAlone")]
         StandAlone,
+        // Members that the network device model names.
+        Free = 7,
+        GroupMaster = 8,
+        MainModuleOnAH500 = 9,
+        MainModuleOnAS200 = 10,
+        MainModuleOnAS300Fen02 = 11,
+        Master = 12,
+        MasterOn300 = 13,
+        MasterOrPLC = 14,
+        NormalModule = 15,
+        NormalModuleOnAHBasedBoard = 16,
+        TypeP = 17,
     }
 }

@@ -10,6 +10,14 @@ namespace SolsaVel.Define.Enum
         Middle=0,   // midlle
         Left,       // left
         Right,       // right
-        Bottom
+        Bottom,
+        // Members that the network device model names.
+        DC = 4,
+        First = 5,
+        SFC = 6,
+        Second = 7,
+        TypeXFor3Axis = 8,
+        Xalia = 9,
+        XaliaSlave = 10,
     }
 }

@@ -34,6 +34,9 @@ namespace SolsaVel.Define.Enum
         RUN = 7,  // is run
         STOP = 8,  // is stop
         RUN_ERROR = 9,  // run error
-        STOP_ERROR = 10,  // stop error
+        STOP_ERROR = 10,  // stop error,
+        // Members that the network device model names.
+        Disable = 11,
+        DisableWithErrorMsg = 12,
     }
 }

@@ -10,6 +10,8 @@ namespace SolsaVel.Define.Enum
     {
         PLC = 0,
         Inverter = 1,
-        HMI=2
+        HMI=2,
+        // Members that the network device model names.
+        Bottom = 3,
     }
 }

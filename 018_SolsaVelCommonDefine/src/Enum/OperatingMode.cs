@@ -29,5 +29,13 @@ namespace SolsaVel.Define.Enum
         /// </summary>
         [Display(Name = "FixMode", ResourceType = typeof(UserInterface))]
         FixedMode = 3,
+        // Members that the network device model names.
+        DI = DigitalInput,
+        DO = DigitalOutput,
+        IOLink_mode = 4,
+        None = 5,
+        SIO = 6,
+        Standard_IO_mode_DI = 7,
+        Standard_IO_mode_DO = 8,
     }
 }

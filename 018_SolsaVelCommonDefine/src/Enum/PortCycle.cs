@@ -17,6 +17,10 @@ namespace SolsaVel.Define.Enum
         /// This resource key must exist in UserInterface under this exact name.
         /// </summary>
         [Display(Name = "MessageSynchronization", ResourceType = typeof(UserInterface))]
-        MessageSynchronization = 2
+        MessageSynchronization = 2,
+        // Members that the network device model names.
+        A = 3,
+        IPT_1_8_ms = 4,
+        TM1 = 5,
     }
 }

@@ -47,5 +47,23 @@ namespace SolsaVel.Define.Enum
         // Names that the readers use for the same values.
         IOLink = IO_Link,
         DEFAULT = Unknown,
+        // Members that the network device model names.
+        AS = 12,
+        ASCII = 13,
+        Ascii = 14,
+        COMMON = 15,
+        DNP3Master = 16,
+        Dnp3 = 17,
+        EtherCat = EtherCAT,
+        EtherNetIP = EtherNetIp,
+        Ethernet_IP = EtherNetIp,
+        ModbusTcp = ModbusTCP,
+        Modbus_RTU = 18,
+        Modbus_TCP = ModbusTCP,
+        None = Unknown,
+        ObledexConfig = 19,
+        RTU = 20,
+        Rs485 = 21,
+        Rtu = 22,
     }
 }

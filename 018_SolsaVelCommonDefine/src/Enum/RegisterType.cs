@@ -139,6 +139,18 @@ namespace SolsaVel.Define.Enum
         IEC_Memory_Bit,
         [Display(Name = "%MW")]
         [PrimaryKeyword("Memory Word")]
-        IEC_Memory_Word
+        IEC_Memory_Word,
+        // Members that the network device model names.
+        AS_Device = 36,
+        AnalogInput = 37,
+        AnalogOuput = 38,
+        Bit = 39,
+        CoilInput = 40,
+        CoilOutput = 41,
+        HR = 42,
+        Io = 43,
+        MW = 44,
+        Unknow = Unknown,
+        _Y_0x38 = 45,
     }
 }

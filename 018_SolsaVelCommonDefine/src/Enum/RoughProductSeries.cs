@@ -25,6 +25,13 @@ namespace SolsaVel.Define.Enum
         [PrimaryKeyword("Adapter")]
         Adapter,
         [PrimaryKeyword("Unknown")]
-        Unknown
+        Unknown,
+        // Members that the network device model names.
+        AH500 = 9,
+        AS200 = 10,
+        AS300_AH300 = 11,
+        CX2 = 12,
+        EtherCAT_Slave = 13,
+        Firefly_GIMv3 = 14,
     }
 }

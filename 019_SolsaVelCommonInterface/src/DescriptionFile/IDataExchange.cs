@@ -19,5 +19,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile
         string Connections { get; }
         string DupData { get; }
 
+
+        string MaxConnections { get; }
     }
 }

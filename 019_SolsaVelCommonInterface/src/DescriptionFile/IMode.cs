@@ -21,5 +21,9 @@ namespace SolsaVel.Common.Interface.DescriptionFile
 
         IEnumerable<IDeviceStatus> DeviceStatusList { get; }
 
+
+        IReadOnlyList<INormalExchangeItem> NormalExchangeInputList { get; }
+
+        IReadOnlyList<string> GroupAttributeList { get; }
     }
 }

@@ -11,5 +11,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile
         long WordBegin { get; }
         long BitBegin { get; }
         long Length { get; }
+
+        string NameENG { get; }
     }
 }

@@ -50,5 +50,11 @@ namespace SolsaVel.Common.Interface.DeviceBase
 
         void SetSetNValue(int setN, string value);
 
+
+        string[] UserComments { get; }
+
+        void ResetUserComments();
+
+        IParameterDeviceMappingInformation MappingInformation { get; set; }
     }
 }

@@ -9,11 +9,16 @@ namespace SolsaVel.Common.Interface.ProjectConverter
     /// </summary>
     public sealed class HwExBlockInfo
     {
-        public bool Enable { get; set; }
+        public bool Enabled { get; set; }
+
+        /// <summary>
+        /// Reads and writes in one request.
+        /// </summary>
+        public bool RwEnabled { get; set; }
 
         public uint IntervalTime { get; set; }
 
-        public ushort TimeOut { get; set; }
+        public ushort Timeout { get; set; }
 
         /// <summary>
         /// Stored as a uint, but only the low 16 bits survive a save and load.
@@ -44,5 +49,12 @@ namespace SolsaVel.Common.Interface.ProjectConverter
         public ushort WriteFunctionCode { get; set; }
 
         public ushort AddrType { get; set; }
+
+        /// <summary>
+        /// The address types of the read and the write side, where a CPU keeps them apart.
+        /// </summary>
+        public ushort ReadType { get; set; }
+
+        public ushort WriteType { get; set; }
     }
 }

@@ -19,5 +19,10 @@ namespace SolsaVel.Common.Interface.ProjectConverter
         public string MasterDeviceType { get; set; }
 
         public List<HwExPortInfo> PortList { get; set; }
+
+        /// <summary>
+        /// Whether the information was read from a parameter file rather than from the controller.
+        /// </summary>
+        public bool IsFromParaFile { get; set; }
     }
 }

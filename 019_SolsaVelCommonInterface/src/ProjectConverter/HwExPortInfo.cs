@@ -24,6 +24,11 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 
         public bool IsAutoScan { get; set; }
 
+        /// <summary>
+        /// The number of connections the port holds.
+        /// </summary>
+        public int Count { get; set; }
+
         public List<HwExBlockInfo> BlockList { get; set; }
     }
 }

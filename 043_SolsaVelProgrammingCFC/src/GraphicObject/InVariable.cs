@@ -6,7 +6,7 @@ using System.Xml.Linq;
 using SolsaVel.Common.Utility;
 using SolsaVel.Programming.CFC.Command;
 using SolsaVel.Programming.MultiLanguage;
-using PelreLin.DIAStudio.Programming.Address;
+using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using Newtonsoft.Json;
 using IPinBase = SolsaVel.Programming.CFC.GraphicObject.IPinBase;

@@ -5,6 +5,7 @@ namespace PelreLin.Component.Motion.Axis.Model.EnumDef
     /// </summary>
     public enum DataTypeDef : int
     {
-        DT_Int32 = 3
+        DT_Int32 = 3,
+        WRITE_EXT = 4
     }
 }

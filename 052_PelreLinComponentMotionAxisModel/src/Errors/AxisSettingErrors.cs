@@ -91,5 +91,10 @@ namespace PelreLin.Component.Motion.Axis.Model.Errors
         }
 
         public AxisSetting AxisSettingPtr { get; }
+
+        /// <summary>
+        /// The message of the exception that a failed calculation gave, if any.
+        /// </summary>
+        public string ErrorLog { get; set; }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using PelreLin.DranoVel.Communication.Connector;
 using PelreLin.DranoVel.Communication.Protocol;
@@ -20,6 +21,7 @@ namespace PelreLin.DranoVel.Communication.Application
         private const byte ReadCoils = 0x01;
         private const byte WriteSingleCoil = 0x05;
         private const byte WriteMultipleRegisters = 0x10;
+        private const byte WriteMultipleCoils = 0x0F;
 
         public ModbusComm(IConnectorBase connector, ModbusProtocolBase protocol)
         {
@@ -137,8 +139,15 @@ namespace PelreLin.DranoVel.Communication.Application
         /// </summary>
         public bool TryGetByteArray(int address, int length, out byte[] data, out byte exceptionCode, bool isBigEndian)
         {
+            return TryGetByteArray(address, (length + 1) / 2, length, out data, out exceptionCode, isBigEndian);
+        }
+
+        /// <summary>
+        /// Reads count holding registers and gives the first length bytes of them, ordered as above.
+        /// </summary>
+        public bool TryGetByteArray(int address, int count, int length, out byte[] data, out byte exceptionCode, bool isBigEndian)
+        {
             data = null;
-            int count = (length + 1) / 2;
             var request = new byte[] { (byte)Protocol.StationNumber, ReadHoldingRegisters, (byte)(address >> 8), (byte)address, (byte)(count >> 8), (byte)count };
             if (!TryRequest(request, out byte[] reply, out exceptionCode) || reply.Length < 3 + length)
             {
@@ -149,6 +158,26 @@ namespace PelreLin.DranoVel.Communication.Application
             if (!isBigEndian)
             {
                 SwapWordBytes(data);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Writes the bytes as TrySetValue does, in pieces of at most maxByteLength bytes, each to
+        /// the registers after the last; stops at the first piece that fails.
+        /// </summary>
+        public bool TrySetValueByMaxLen(int maxByteLength, int address, byte[] data, out byte exceptionCode, bool isBigEndian)
+        {
+            exceptionCode = 0;
+            int pieceLength = maxByteLength & ~1;
+            for (int offset = 0; offset < data.Length; offset += pieceLength)
+            {
+                var piece = new byte[Math.Min(pieceLength, data.Length - offset)];
+                Array.Copy(data, offset, piece, 0, piece.Length);
+                if (!TrySetValue(address + offset / 2, piece, out exceptionCode, isBigEndian))
+                {
+                    return false;
+                }
             }
             return true;
         }
@@ -186,6 +215,17 @@ namespace PelreLin.DranoVel.Communication.Application
         {
             var request = new byte[] { (byte)Protocol.StationNumber, WriteSingleCoil, (byte)(address >> 8), (byte)address, (byte)(value ? 0xFF : 0x00), 0x00 };
             return TryRequest(request, out _, out exceptionCode);
+        }
+
+        /// <summary>
+        /// Sets count coils from the bytes, eight coils a byte, the lowest bit first.
+        /// </summary>
+        public bool TrySetCoils(int address, byte[] data, int count, out byte exceptionCode)
+        {
+            int byteCount = (count + 7) / 8;
+            var request = new List<byte> { (byte)Protocol.StationNumber, WriteMultipleCoils, (byte)(address >> 8), (byte)address, (byte)(count >> 8), (byte)count, (byte)byteCount };
+            request.AddRange(data.Take(byteCount));
+            return TryRequest(request.ToArray(), out _, out exceptionCode);
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
+using ProductNodeType = PelreLin.DranoVel.Product.DescriptionFile.ProductNodeType;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

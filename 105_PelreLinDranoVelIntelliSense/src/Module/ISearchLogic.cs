@@ -13,18 +13,4 @@ namespace PelreLin.DranoVel.IntelliSense.Module
         bool TryGetMatchedItems(string prefix, IEnumerable<BaseType> targetTypes, ref List<T> matchedItems);
         bool IsMemberStringExisted(string varName);
     }
-
-    /// <summary>
-    /// Values double as keys into IntelliSenseTextBox's search logic list, so renumbering them
-    /// means changing its add order too.
-    /// </summary>
-    public enum SearchLogicType
-    {
-        IspGraphicLang = 0,
-        OnlyFbInstance = 1,
-        OnlySFCName = 2,
-        OnlyStepVariable = 3,
-        OnlyHCPointer = 4,
-        ApiBlockName = 5,
-    }
 }

@@ -7,7 +7,7 @@ using System.Xml.Linq;
 
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Product.Function;
-using PelreLin.DranoVel.Interface;
+using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Product.Interface;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;
@@ -16,6 +16,7 @@ using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.IO;
+using PelreLin.DIAStudio.IO;
 
 namespace PelreLin.DranoVel.Product.Device
 {
@@ -154,7 +155,7 @@ namespace PelreLin.DranoVel.Product.Device
                 ProductClass = this.DeviceDescription.Product.ProductClass,
                 ProductCode = this.DeviceDescription.Product.ProdCode,
                 CurrentVersion = this.DeviceDescription.CurrentVersion,
-                ID = this.ID
+                ID = this.ID?.ToString()
             };
             return projectDevice;
         }
@@ -227,7 +228,7 @@ namespace PelreLin.DranoVel.Product.Device
             }
         }
 
-        public virtual IEnumerable<(string EsiFileName, string EsiInstallPath)> GetAllEsiInstallPath()
+        public virtual IEnumerable<(string device, string path)> GetAllEsiInstallPath()
         {
             return Enumerable.Empty<(string EsiFileName, string EsiInstallPath)>();
         }
@@ -453,20 +454,20 @@ namespace PelreLin.DranoVel.Product.Device
 
         public void ShowErrorMessage(string errorMessage, string functionName)
         {
-            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.BuildOutput, ErrorListItemType.Error_Msg, errorMessage, functionName, this.Name, string.Empty));
+            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.BuildOutput, ErrorListItemType.Error, errorMessage, functionName, this.Name, string.Empty));
             // Every message also brings the build output list to the front.
             UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
         }
 
         public void ShowWarningMessage(string warningMessage, string functionName)
         {
-            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.BuildOutput, ErrorListItemType.Warning_Msg, warningMessage, functionName, this.Name, string.Empty));
+            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.BuildOutput, ErrorListItemType.Warning, warningMessage, functionName, this.Name, string.Empty));
             UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
         }
 
         public void ShowInfoMessage(string infoMessage, string functionName)
         {
-            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.BuildOutput, ErrorListItemType.Information_Msg, infoMessage, functionName, this.Name, string.Empty));
+            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.BuildOutput, ErrorListItemType.Information, infoMessage, functionName, this.Name, string.Empty));
             UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
         }
         #endregion Message

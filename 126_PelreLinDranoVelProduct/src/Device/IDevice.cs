@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.IO;
+using PelreLin.DIAStudio.IO;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Communication;

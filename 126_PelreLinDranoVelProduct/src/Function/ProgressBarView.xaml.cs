@@ -62,7 +62,7 @@ namespace PelreLin.DranoVel.Product.Function
 
     public ProgressBarView(IList<ITransmissionStatus> handleList)
     {
-      Title = Language.BOP_DOWNLOAD_PROGRESS;
+      Title = PelreLin.DranoVel.Localization.Resources.Language.BOP_DOWNLOAD_PROGRESS;
       Height = 400;
       Width = 500;
       Owner = Application.Current.MainWindow;

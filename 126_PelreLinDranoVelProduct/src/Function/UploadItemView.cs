@@ -19,7 +19,7 @@ namespace PelreLin.DranoVel.Product.Function
             InitializeComponent();
         }
 
-        public UploadItemView(System.Collections.Generic.IList<PelreLin.DranoVel.Product.UploadItem> uploadItems) : this()
+        public UploadItemView(System.Collections.Generic.IList<PelreLin.DranoVel.Product.Function.UploadItem> uploadItems) : this()
         {
             // Set raises change notification, so the tree picks up the list after
             // InitializeComponent.
@@ -40,7 +40,7 @@ namespace PelreLin.DranoVel.Product.Function
     public class UploadItemViewModel : NotifyPropertyChanged
     {
         #region Private Fileds
-        private System.Collections.Generic.IList<PelreLin.DranoVel.Product.UploadItem> _uploadItems;
+        private System.Collections.Generic.IList<PelreLin.DranoVel.Product.Function.UploadItem> _uploadItems;
         #endregion
 
         #region Public Properties

@@ -62,6 +62,12 @@ namespace PelreLin.DranoVel.Product.DescriptionFile.Models
 
         public string ProdCate { get; internal set; }
         public string ProdClass { get; internal set; }
+
+        /// <summary>The product class as its four-digit code.</summary>
+        public string ProdClassCode => TypeHelper.ToProdClassCode(ProdClass);
+
+        public PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode ProductClass => TypeHelper.ToProdClass(ProdClass);
+
         public string ProdCode { get; internal set; }
         public string ProdGroup { get; internal set; }
         public string ProdLevel { get; internal set; }
@@ -145,6 +151,16 @@ namespace PelreLin.DranoVel.Product.DescriptionFile.Models
         public string MonitorMapping { get; internal set; }
         public string MonitorValue { get; internal set; }
         public OscilloscopeModel Oscilloscope { get; internal set; }
+
+        public ProjectFile.Latest.HWProductFunction ProductFunction { get => TypeHelper.ToProdFunc(ProdFuncName); }
+
+        /// <summary>
+        /// The product description in the given language; the one without a language suffix for ab.
+        /// </summary>
+        public string GetProdDescrName(LanguageType lang)
+        {
+            return lang == LanguageType.ab ? ProdDescrName : this.GetMultiLangDict("ProdDescrName")[lang];
+        }
     }
 
     /// <summary>

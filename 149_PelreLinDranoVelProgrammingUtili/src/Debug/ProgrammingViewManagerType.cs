@@ -10,6 +10,8 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
         POU,
         DUT,
         SfcElement,
-        Method
+        Method,
+        Function,
+        PLCLadderEditorVM,
     }
 }

@@ -22,5 +22,9 @@ namespace PelreLin.DranoVel.Programming.Utility.Option
         /// 固定圖素寬度
         /// </summary>
         FixedPixelWidth = 3,
+        Default,
+        Manual,
+        Monospace,
+        Proportional,
     }
 }

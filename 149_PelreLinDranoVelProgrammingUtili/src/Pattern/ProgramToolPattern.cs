@@ -62,6 +62,10 @@ namespace PelreLin.DranoVel.Programming.Utility.Pattern
         /// </summary>
         OP_CUSTOM_LDP_LDF_IN_PROGRAM = 0x00000000100000000,
         OP_CUSTOM_ONLY_TRIGGER_NOT = 0x00000000200000000,
-        OP_CUSTOM_LDIP_LDIF = 0x00000000400000000
+        OP_CUSTOM_LDIP_LDIF = 0x00000000400000000,
+        LD_MENU_UNDO,
+        LD_TOOL_BLOCK_FB_TRIGGER,
+        LD_TOOL_JUMP,
+        LD_TOOL_R_C_D_R_S,
     }
 }

@@ -28,6 +28,7 @@ namespace PelreLin.DranoVel.Communication.Commgr
     public interface ICommgrHelper
     {
         bool IsInstalled { get; }
+        bool IsRunning { get; }
         bool HasMonitorDriverInfo { get; }
         string[] DriverNames { get; }
         event EventHandler DriverInfoChanged;

@@ -10,6 +10,7 @@ using Infralution.Localization;
 using DevExpress.XtraSplashScreen;
 using SolsaVel.Common.Communication.Connector;
 using SolsaVel.Common.Communication;
+using SolsaVel.Common.CustomUI;
 using DevExpress.XtraEditors;
 
 namespace ServoAutoGainTuning

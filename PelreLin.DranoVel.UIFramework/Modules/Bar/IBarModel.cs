@@ -59,5 +59,6 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Bar
 
     public interface IBarManager
     {
+        void Refresh();
     }
 }

@@ -113,6 +113,8 @@ namespace SolsaVel.Common.Communication.Protocol.AS
     /// </summary>
     public class ParameterInfo
     {
+        public int Id { get; set; }
+        public ushort AreaCode { get; set; }
         public uint BeginAddr { get; set; }
         public ushort WordCount { get; set; }
         public List<ushort> DataList { get; set; }

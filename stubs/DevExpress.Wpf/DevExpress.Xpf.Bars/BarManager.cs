@@ -1,5 +1,6 @@
 // Stand-in for DevExpress Xpf.Bars: the host of bars and bar items around its content.
 using System.Collections.ObjectModel;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace DevExpress.Xpf.Bars
@@ -9,5 +10,12 @@ namespace DevExpress.Xpf.Bars
         public ObservableCollection<BarItem> Items { get; } = new ObservableCollection<BarItem>();
 
         public ObservableCollection<Bar> Bars { get; } = new ObservableCollection<Bar>();
+
+        public static readonly DependencyProperty DXContextMenuProperty =
+            DependencyProperty.RegisterAttached("DXContextMenu", typeof(PopupMenu), typeof(BarManager));
+
+        public static void SetDXContextMenu(DependencyObject element, PopupMenu value) => element.SetValue(DXContextMenuProperty, value);
+
+        public static PopupMenu GetDXContextMenu(DependencyObject element) => (PopupMenu)element.GetValue(DXContextMenuProperty);
     }
 }

@@ -9,6 +9,8 @@ namespace DevExpress.Xpf.Bars
     public class ToolBarControl : Control
     {
         public ObservableCollection<BarItem> Items { get; } = new ObservableCollection<BarItem>();
+
+        public BarItemDisplayMode BarItemDisplayMode { get; set; }
     }
 
     public class BarContainerControl : ItemsControl

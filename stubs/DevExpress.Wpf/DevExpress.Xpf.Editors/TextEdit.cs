@@ -5,8 +5,15 @@ using System.Windows.Input;
 
 namespace DevExpress.Xpf.Editors
 {
-    public class TextEdit : TextBox
+    public class TextEditBase : TextBox
     {
+    }
+
+    public class TextEdit : TextEditBase
+    {
+        /// <summary>The element that edits the text: the text box itself.</summary>
+        public FrameworkElement EditCore => this;
+
         public static readonly DependencyProperty EditValueProperty =
             DependencyProperty.Register(nameof(EditValue), typeof(object), typeof(TextEdit),
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((TextEdit)d).Text = e.NewValue?.ToString()));
@@ -71,6 +78,11 @@ namespace DevExpress.Xpf.Editors
 
     public class PasswordBoxEdit : TextEdit
     {
+        public string Password
+        {
+            get { return Text; }
+            set { Text = value; }
+        }
     }
 
     public class MemoEdit : TextEdit

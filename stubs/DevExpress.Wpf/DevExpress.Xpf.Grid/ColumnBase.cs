@@ -9,9 +9,15 @@ namespace DevExpress.Xpf.Grid
         public object Header { get; set; }
         public DataTemplate CellTemplate { get; set; }
         public bool ReadOnly { get; set; }
+        public bool Visible { get; set; } = true;
+        public double Width { get; set; }
     }
 
     public class GridColumn : ColumnBase
+    {
+    }
+
+    public class TreeListColumn : ColumnBase
     {
     }
 }

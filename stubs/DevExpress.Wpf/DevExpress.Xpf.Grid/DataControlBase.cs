@@ -69,6 +69,15 @@ namespace DevExpress.Xpf.Grid
 
         public int VisibleRowCount => Rows.Count;
 
+        /// <summary>The item of the focused row.</summary>
+        public object CurrentItem
+        {
+            get { return View?.FocusedRow; }
+            set { if (View != null) View.FocusedRow = value; }
+        }
+
+        public bool ShowLoadingPanel { get; set; }
+
         /// <summary>The item shown in the row; row handles count the rows from 0.</summary>
         public object GetRow(int rowHandle)
         {

@@ -8,6 +8,40 @@ namespace DevExpress.Xpf.Grid
     {
         public DataControlBase DataControl { get; internal set; }
 
+        /// <summary>The editor open in the focused cell; the stand-in draws no cells, so none is open.</summary>
+        public FrameworkElement ActiveEditor { get; private set; }
+
+        /// <summary>Opens the focused cell's editor; the stand-in draws no cells, so there is none to open.</summary>
+        public void ShowEditor()
+        {
+        }
+
+        /// <summary>The column whose cell holds the element; the stand-in draws no cells, so none is found.</summary>
+        public ColumnBase GetColumnByTreeElement(DependencyObject d)
+        {
+            return null;
+        }
+
+        /// <summary>The cell that holds the element; the stand-in draws no cells, so none is found.</summary>
+        public DependencyObject GetCellElementByTreeElement(DependencyObject d)
+        {
+            return null;
+        }
+
+        /// <summary>The handle of the focused row (its index), -1 when none is focused.</summary>
+        public int FocusedRowHandle
+        {
+            get
+            {
+                for (int i = 0; DataControl != null && i < DataControl.VisibleRowCount; i++)
+                {
+                    if (Equals(DataControl.GetRow(i), FocusedRow)) return i;
+                }
+                return -1;
+            }
+            set { FocusedRow = DataControl?.GetRow(value); }
+        }
+
         /// <summary>The element that shows the cell; the stand-in draws no cells, so none is found.</summary>
         public FrameworkElement GetCellElementByRowHandleAndColumn(int rowHandle, ColumnBase column)
         {
@@ -65,9 +99,45 @@ namespace DevExpress.Xpf.Grid
 
     public class TableView : DataViewBase
     {
+        public bool AllowEditing { get; set; } = true;
+        public bool AutoWidth { get; set; }
+        public bool ShowGroupPanel { get; set; } = true;
+        public bool ShowTotalSummary { get; set; }
+        public BestFitArea BestFitArea { get; set; }
+
+        /// <summary>The first row shown; the stand-in shows all rows, so it only keeps the index.</summary>
+        public int TopRowIndex { get; set; }
+
+        /// <summary>The selected rows: the focused one.</summary>
+        public System.Collections.IList SelectedRows => FocusedRow == null ? new object[0] : new[] { FocusedRow };
+
+        public event CustomCellAppearanceEventHandler CustomCellAppearance;
+        public event ShowingEditorEventHandler ShowingEditor;
+        public event DevExpress.Xpf.Core.DragRecordOverEventHandler DragRecordOver;
+        public event DevExpress.Xpf.Core.CompleteRecordDragDropEventHandler CompleteRecordDragDrop;
+
+        /// <summary>Sizes the columns to their content; the stand-in draws no cells, so the widths stay.</summary>
+        public void BestFitColumns()
+        {
+        }
     }
 
     public class TreeListView : DataViewBase
     {
+        /// <summary>Expands the nodes down to the level; the stand-in shows all rows, so there is nothing to expand.</summary>
+        public void ExpandToLevel(int level)
+        {
+        }
+
+        public event TreeList.TreeListNodeFilterEventHandler CustomNodeFilter;
+        public event CustomCellAppearanceEventHandler CustomCellAppearance;
+    }
+
+    public enum BestFitArea
+    {
+        None,
+        Header,
+        Rows,
+        All
     }
 }

@@ -13,6 +13,13 @@ namespace DevExpress.Xpf.Grid
         public GridControl(IDataControlOriginationElement dataControlOriginationElement)
         {
         }
+
+        public System.Collections.ObjectModel.ObservableCollection<GridSummaryItem> TotalSummary { get; } = new System.Collections.ObjectModel.ObservableCollection<GridSummaryItem>();
+
+        /// <summary>Redraws the row; the stand-in draws no cells, so there is nothing to redraw.</summary>
+        public void RefreshRow(int rowHandle)
+        {
+        }
     }
 
     public class TreeListControl : DataControlBase

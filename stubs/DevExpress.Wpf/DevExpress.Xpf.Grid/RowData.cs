@@ -11,5 +11,6 @@ namespace DevExpress.Xpf.Grid
 
         public int RowHandle { get; }
         public object Row { get; }
+        public bool IsFocused { get; set; }
     }
 }

@@ -304,7 +304,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                 // Connection status is reported only when the coil write succeeds.
                 if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TrySetCoil(regAddressHex, true, out exception))
                 {
-                    this.InvokeAsyncOnFinishEvent(OnFinishSetPLCRunEvent, CPUStatus.Run, ResultStatus.Connection);
+                    this.InvokeAsyncOnFinishEvent(OnFinishSetPLCRunEvent, CPUStatus.RUN, ResultStatus.Connection);
 
                 }
                 else
@@ -316,14 +316,14 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     {
                         // A first status byte of 0x30 is reported as Stop, and any other value as
                         // Run.
-                        CPUStatus CurrentStatus = value[0] == 0x30 ? CPUStatus.Stop : CPUStatus.Run;
+                        CPUStatus CurrentStatus = value[0] == 0x30 ? CPUStatus.STOP : CPUStatus.RUN;
                         this.InvokeAsyncOnFinishEvent(OnFinishSetPLCRunEvent, CurrentStatus, ResultStatus.NoSupport);
                     }
                     else
                     {
                         // Both the write and the read-back failed, so the state is reported as
                         // Unknown.
-                        this.InvokeAsyncOnFinishEvent(OnFinishSetPLCRunEvent, CPUStatus.Unknown, ResultStatus.NoSupport);
+                        this.InvokeAsyncOnFinishEvent(OnFinishSetPLCRunEvent, CPUStatus.UNKNOWN, ResultStatus.NoSupport);
                     }
                 }
 
@@ -347,7 +347,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
 
                 if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TrySetCoil(regAddressHex, false, out exception))
                 {
-                    this.InvokeAsyncOnFinishEvent(OnFinishSetPLCStopEvent, CPUStatus.Stop, ResultStatus.Connection);
+                    this.InvokeAsyncOnFinishEvent(OnFinishSetPLCStopEvent, CPUStatus.STOP, ResultStatus.Connection);
 
                 }
                 else
@@ -355,12 +355,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     byte[] value;
                     if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetCoilStatus(regAddressHex, 1, out value, out exception))
                     {
-                        CPUStatus CurrentStatus = value[0] == 0x30 ? CPUStatus.Stop : CPUStatus.Run;
+                        CPUStatus CurrentStatus = value[0] == 0x30 ? CPUStatus.STOP : CPUStatus.RUN;
                         this.InvokeAsyncOnFinishEvent(OnFinishSetPLCStopEvent, CurrentStatus, ResultStatus.NoSupport);
                     }
                     else
                     {
-                        this.InvokeAsyncOnFinishEvent(OnFinishSetPLCStopEvent, CPUStatus.Unknown, ResultStatus.NoSupport);
+                        this.InvokeAsyncOnFinishEvent(OnFinishSetPLCStopEvent, CPUStatus.UNKNOWN, ResultStatus.NoSupport);
                     }
                 }
 
@@ -512,7 +512,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         regAddressHex = VFDCommRegAddressBase.RelayD(1001);
                         byte VersionException;
                         byte[] HighLowbyteArray;
-                        if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, DataLength: 2, out HighLowbyteArray, out VersionException, ReverseOrder: false))
+                        if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, 2, out HighLowbyteArray, out VersionException, false))
                         {
                             short VerNumber = BitConverter.ToInt16(HighLowbyteArray, 0);
                             // Only the top 3 bits, selected by the 0xE000 mask, are passed to
@@ -550,7 +550,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         regAddressHex = VFDCommRegAddressBase.RelayD(1024);
                         byte exception;
                         byte[] HighLowbyteArray;
-                        if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, DataLength: 2, out HighLowbyteArray, out exception, ReverseOrder: false))
+                        if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, 2, out HighLowbyteArray, out exception, false))
                         {
                             // A first byte of 0x02 or 0x03 marks the link as USB. Every other
                             // value is treated as a serial port.
@@ -689,7 +689,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         byte[] HighLowbyteArray1;
                         // Reads six bytes, which is three words starting at D1010: average,
                         // minimum and maximum scan time in that order.
-                        if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, DataLength: 6, out HighLowbyteArray1, out exception1, ReverseOrder: false))
+                        if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, 6, out HighLowbyteArray1, out exception1, false))
                         {
                             // Raw values are in tenths. For example, a raw 25 becomes "2.5".
                             float Get_CalScanTime = (float)(Convert.ToSingle(BitConverter.ToInt16(HighLowbyteArray1, 0)) * 0.1);
@@ -718,7 +718,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         byte[] HighLowbyteArray2;
                         // Six bytes are read, but only the third word, at byte offset 4, is used
                         // as the station number.
-                        if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, DataLength: 6, out HighLowbyteArray2, out exception2, ReverseOrder: false))
+                        if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, 6, out HighLowbyteArray2, out exception2, false))
                         {
                             short StationID = BitConverter.ToInt16(HighLowbyteArray2, 4);
                             PLCsysData.StationID = StationID;
@@ -738,7 +738,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         regAddressHex = VFDCommRegAddressBase.RelayD(1005);
                         byte exception3;
                         byte[] HighLowbyteArray3;
-                        if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, DataLength: 2, out HighLowbyteArray3, out exception3, ReverseOrder: false))
+                        if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, 2, out HighLowbyteArray3, out exception3, false))
                         {
                             short FirmwareDate = BitConverter.ToInt16(HighLowbyteArray3, 0);
                             // Formats the value as 5 digits with zero padding, then shows the
@@ -806,7 +806,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                 regAddressHex = VFDCommRegAddressBase.RelayD(1137);
                                 byte exception3;
                                 byte[] HighLowbyteArray3;
-                                if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, DataLength: 2, out HighLowbyteArray3, out exception3, ReverseOrder: false))
+                                if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, 2, out HighLowbyteArray3, out exception3, false))
                                 {
                                     // The signed word is reinterpreted as unsigned, so 0xFFFF
                                     // becomes 65535 instead of -1.

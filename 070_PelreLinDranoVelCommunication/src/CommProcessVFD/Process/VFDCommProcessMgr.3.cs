@@ -162,7 +162,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
 
                 case SubAction.Failure:
                     InvokeAsyncOnFinishEvent<string>(OnFinishPLCIDCancelEvent, exceptionCode,
-                                        ResultStatus.AbnormalOccurs);
+                                        ResultStatus.Failure);
 
                     CheckMainAction();
                     break;
@@ -170,7 +170,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
 
                 default:
                     InvokeAsyncOnFinishEvent<string>(OnFinishPLCIDCancelEvent, "",
-                                         ResultStatus.NoMessage);
+                                         ResultStatus.Unknown);
                     CheckMainAction();
                     break;
             }
@@ -446,7 +446,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                 this.DLStartPos = 0;
                                 this.DLCodeSize = 0;
 
-                                if (ProjectDownloadOption.PrjByteCodeSize >= this.DVP_DL_MAX_SIZE)
+                                if (ProjectDownloadOption.PrjByteCodeSize >= DVP_DL_MAX_SIZE)
                                 {
                                     this.DLCodeSize = DVP_DL_MAX_SIZE;
                                 }
@@ -696,7 +696,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     // message object.
                     this.DownloadLastErrorMsg = "0202.0006";
                     InvokeSyncOnProgressEvent(OnProgressProgramByteCodeWriteToFlashEvent,
-                                                   ProgressStatus.FinishReport, 100, 100);
+                                                   ProgressStatus.Completed, 100, 100);
                     // The completion progress report is sent synchronously, and the short pause
                     // comes before the finish event, which is raised asynchronously.
                     Thread.Sleep(10);
@@ -715,7 +715,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     this.ProjectDownloadErrorMessage.DownloadLastErrorMsg = this.DownloadLastErrorMsg;
                     InvokeAsyncOnFinishEvent<DownloadErrorMessage>(OnFinishDownloadProgramEvent,
                                                                    this.ProjectDownloadErrorMessage,
-                                                                   ResultStatus.AbnormalOccurs);
+                                                                   ResultStatus.Failure);
                     CheckMainAction();
                     break;
 

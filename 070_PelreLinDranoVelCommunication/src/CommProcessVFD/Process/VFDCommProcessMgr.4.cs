@@ -582,7 +582,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         ProjectUploadResult.ResizeUploadByteCode(UpLoadEndCodePt);
                         Array.Copy(TmpBytecode, 0, ProjectUploadResult.UploadByteCode, 0, UpLoadEndCodePt);
 
-                        InvokeAsyncOnFinishEvent(OnFinishUploadProgramEvent, ProjectUploadResult, ResultStatus._SUCCESS);
+                        InvokeAsyncOnFinishEvent(OnFinishUploadProgramEvent, ProjectUploadResult, ResultStatus.Success);
 
                         CheckMainAction();
                     }
@@ -630,7 +630,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         // The finish event reports exceptionCode as the error; it must be set on
                         // every path that leads here.
                         ProjectUploadResult.UploadLastErrorMsg = exceptionCode;
-                        InvokeAsyncOnFinishEvent(OnFinishUploadProgramEvent, ProjectUploadResult, ResultStatus._ERROR);
+                        InvokeAsyncOnFinishEvent(OnFinishUploadProgramEvent, ProjectUploadResult, ResultStatus.Failure);
                         CheckMainAction();
                     }
                     break;
@@ -723,11 +723,11 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     RunSubAction();
                     break;
                 case SubAction.Success:
-                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueEvent, CommunicationMsg, ResultStatus._SUCCESS);
+                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueEvent, CommunicationMsg, ResultStatus.Success);
                     CheckMainAction();
                     break;
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueEvent, CommunicationMsg, ResultStatus._ERROR);
+                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueEvent, CommunicationMsg, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 default:

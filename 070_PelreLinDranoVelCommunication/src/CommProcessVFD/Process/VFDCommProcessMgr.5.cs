@@ -706,13 +706,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                 ByteLength = (ushort)((CurrentSection_EndPost - CurrentSection_SendPt + 1) * 2);
                             }
                         }
-                        if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, ByteLength, out buffer, out temp, true))
+                        if (IProcessManagerConfiguration.ModbusSetup.ModbusComm.TryGetByteArray(regAddressHex, ByteLength, out buffer, out temp, false))
                         {
                             // The word count passed to the unpacker is the byte length halved, so
                             // it always matches the size of the request just made.
                             if (WordRegUnpack.UnpackContinueReadRegisterWord(buffer, CurrentSection_DevType, CurrentSection_SendPt, (ushort)(ByteLength / 2), ref MonitorWordDictionary))
                             {
-                                OnProgressWordMonitorRegisterMethod1Event?.Invoke(ProgressStatus.Progress, ++CurProgressCount, TotalProgressCount);
+                                OnProgressWordMonitorRegisterMethod1Event?.Invoke(ProgressStatus.Running, ++CurProgressCount, TotalProgressCount);
                                 CurrentSection_SendPt += SendPtAddend;
 
                                 // A range is done once the send point reaches or passes its

@@ -151,7 +151,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         {
                             #region progress_code
 
-                            OnProgressSetWordValueMethod1Event(ProgressStatus.INPROGRESS, ++CurProgressCount, TotalProgressCount);
+                            OnProgressSetWordValueMethod1Event(ProgressStatus.Running, ++CurProgressCount, TotalProgressCount);
 
                             #endregion
 
@@ -209,12 +209,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     break;
 
                 case SubAction.Success:
-                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueListEvent, exceptionCode, ResultStatus.SUCCESS);
+                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueListEvent, exceptionCode, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueListEvent, exceptionCode, ResultStatus.FAILURE);
+                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueListEvent, exceptionCode, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
@@ -331,7 +331,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                             {
                                 #region progress_code
 
-                                OnProgressBitMonitorRegisterMethod1Event(ProgressStatus.INPROGRESS, ++CurProgressCount, TotalProgressCount);
+                                OnProgressBitMonitorRegisterMethod1Event(ProgressStatus.Running, ++CurProgressCount, TotalProgressCount);
 
                                 #endregion
 
@@ -385,12 +385,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     break;
 
                 case SubAction.Success:
-                    InvokeAsyncOnFinishEvent(OnFinishReadBitValueListEvent, MonitorBitDictionary, ResultStatus.SUCCESS);
+                    InvokeAsyncOnFinishEvent(OnFinishReadBitValueListEvent, MonitorBitDictionary, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishReadBitValueListEvent, MonitorBitDictionary, ResultStatus.FAILURE);
+                    InvokeAsyncOnFinishEvent(OnFinishReadBitValueListEvent, MonitorBitDictionary, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
@@ -499,7 +499,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         {
                             #region progress_code
 
-                            OnProgressSetBitValueMethod1Event(ProgressStatus.INPROGRESS, ++CurProgressCount, TotalProgressCount);
+                            OnProgressSetBitValueMethod1Event(ProgressStatus.Running, ++CurProgressCount, TotalProgressCount);
 
                             #endregion
 
@@ -545,12 +545,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     break;
 
                 case SubAction.Success:
-                    InvokeAsyncOnFinishEvent(OnFinishSetBitValueListEvent, exceptionCode, ResultStatus.SUCCESS);
+                    InvokeAsyncOnFinishEvent(OnFinishSetBitValueListEvent, exceptionCode, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishSetBitValueListEvent, exceptionCode, ResultStatus.FAILURE);
+                    InvokeAsyncOnFinishEvent(OnFinishSetBitValueListEvent, exceptionCode, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
@@ -624,12 +624,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     }
 
                 case SubAction.Sub_NoAction:
-                    InvokeAsyncOnFinishEvent(OnFinishRegisterRisingTriggerEvent, CommunicationMsg, ResultStatus.SUCCESS);
+                    InvokeAsyncOnFinishEvent(OnFinishRegisterRisingTriggerEvent, CommunicationMsg, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishRegisterRisingTriggerEvent, CommunicationMsg, ResultStatus.FAILURE);
+                    InvokeAsyncOnFinishEvent(OnFinishRegisterRisingTriggerEvent, CommunicationMsg, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
@@ -700,12 +700,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     }
 
                 case SubAction.Sub_NoAction:
-                    InvokeAsyncOnFinishEvent(OnFinishRegisterFallingTriggerEvent, CommunicationMsg, ResultStatus.SUCCESS);
+                    InvokeAsyncOnFinishEvent(OnFinishRegisterFallingTriggerEvent, CommunicationMsg, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishRegisterFallingTriggerEvent, CommunicationMsg, ResultStatus.FAILURE);
+                    InvokeAsyncOnFinishEvent(OnFinishRegisterFallingTriggerEvent, CommunicationMsg, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
@@ -724,14 +724,14 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     // so an empty watch list raises no event.
                     if (MonitorBitDictionary.Count > 0 || MonitorWordDictionary.Count > 0)
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishMonitorRegisterEvent, ResultStatus.SUCCESS);
+                        InvokeAsyncOnFinishEvent(OnFinishMonitorRegisterEvent, ResultStatus.Success);
                     }
 
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishMonitorRegisterEvent, ResultStatus.FAILURE);
+                    InvokeAsyncOnFinishEvent(OnFinishMonitorRegisterEvent, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
@@ -806,12 +806,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     break;
 
                 case SubAction.Success:
-                    InvokeAsyncOnFinishEvent(OnFinishCompareChecksumEvent, null, ResultStatus.SUCCESS);
+                    InvokeAsyncOnFinishEvent(OnFinishCompareChecksumEvent, null, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishCompareChecksumEvent, null, ResultStatus.FAILURE);
+                    InvokeAsyncOnFinishEvent(OnFinishCompareChecksumEvent, null, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
@@ -893,7 +893,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
             // These set flags that the dispatch loop reads. CheckAction hands control back to the
             // main-action scheduler, and RunSubAction runs the current action's next sub-step
             // again.
-            ListThread_Control[(int)ThreadControl.CheckAction] = true;
+            ListThread_Control[(int)Thread_Control.Check_NextMainAct] = true;
         }
 
         /// <summary>
@@ -901,7 +901,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
         /// </summary>
         protected void StopCheckMainAction()
         {
-            ListThread_Control[(int)ThreadControl.CheckAction] = false;
+            ListThread_Control[(int)Thread_Control.Check_NextMainAct] = false;
         }
 
         /// <summary>
@@ -909,7 +909,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
         /// </summary>
         protected void RunSubAction()
         {
-            ListThread_Control[(int)ThreadControl.RunSubAction] = true;
+            ListThread_Control[(int)Thread_Control.Execute_NextSubAct] = true;
         }
 
         /// <summary>
@@ -917,7 +917,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
         /// </summary>
         protected void StopSubAction()
         {
-            ListThread_Control[(int)ThreadControl.RunSubAction] = false;
+            ListThread_Control[(int)Thread_Control.Execute_NextSubAct] = false;
         }
 
         #endregion
@@ -994,7 +994,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
             if (ListThread_Control == null)
             {
                 ListThread_Control = new List<bool>();
-                for (int i = 0; i < (int)ThreadControl.ListMax; i++)
+                for (int i = 0; i < (int)Thread_Control.LastThread_Control; i++)
                 {
                     ListThread_Control.Add(false);
                 }
@@ -1013,7 +1013,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
             if (ListThread_Flag == null)
             {
                 ListThread_Flag = new List<bool>();
-                for (int i = 0; i < (int)ThreadFlag.ThreadMax; i++)
+                for (int i = 0; i < (int)Thread_Flag.LastFlag; i++)
                 {
                     ListThread_Flag.Add(false);
                 }

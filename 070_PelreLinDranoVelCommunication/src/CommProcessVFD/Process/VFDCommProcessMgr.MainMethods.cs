@@ -499,7 +499,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
             this.SendErrorEventToAllSubscriper();
             this.InitialCommThread();
 
-            InvokeAsyncOnCommunicationErrorEvent(OnTimeOutEvent, "Time out from Device", CommErrorInformation.COMM_ERROR_TIMEOUT);
+            InvokeAsyncOnCommunicationErrorEvent(OnTimeOutEvent, "Time out from Device", CommErrorInformation.TimeOut);
         }
 
         #region Check PLC support function
@@ -948,7 +948,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                 // DLStartPos only advances after a successful write, so a failed chunk is never
                 // counted in the progress report.
                 DLStartPos += DLCodeSize;
-                base.InvokeSyncOnProgressEvent(this.OnProgressProgramByteCodeWriteToMemEvent, ProgressStatus.UPDATING, DLStartPos, ProjectDownloadOption.PrjByteCodeSize);
+                base.InvokeSyncOnProgressEvent(this.OnProgressProgramByteCodeWriteToMemEvent, ProgressStatus.Running, DLStartPos, ProjectDownloadOption.PrjByteCodeSize);
 
                 // When the remaining size reaches zero, the download moves on to the step that
                 // disables the P register flag.

@@ -1042,13 +1042,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                 // The whole buffer is written from offset 0, in pieces of at most
                 // ASMaximumDownloadLength bytes.
                 if (!this._asCommunication.TryProgramWrite(slaveId, accessCode, programBuffer.ProgramType,
-                        0, programBuffer.Data, ASMaximumDownloadLength, ref response))
+                        0, programBuffer.Data, ASMaximumDownloadLength, out response))
                 {
                     throw new System.IO.InvalidDataException(Resources.Language.COM_E_CONTROLLER_COMMUNICATION_FAIL);
                 }
 
                 // Set up local PC program execute command 
-                if (!this._asCommunication.TryProgramWrite(slaveId, accessCode, commandExecute, new byte[2], ref response))
+                if (!this._asCommunication.TryProgramWrite(slaveId, accessCode, commandExecute, new byte[2], out response))
                 {
                     // Data Error，請回報本機製造商
                     throw new System.IO.InvalidDataException(Resources.Language.COM_I_DOWNLOAD_PRG_FAIL);
@@ -1069,7 +1069,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         return;
                     }
 
-                    if (!this._asCommunication.TryProgramWrite(slaveId, accessCode, commandQueryProgress, ref progressData, ref response))
+                    if (!this._asCommunication.TryProgramWrite(slaveId, accessCode, commandQueryProgress, out progressData, out response))
                     {
                         throw new System.IO.InvalidDataException(Resources.Language.COM_E_CONTROLLER_COMMUNICATION_FAIL);
                     }
@@ -1145,13 +1145,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                 }
 
                 if (!this._asCommunication.TryProgramWrite(slaveId, accessCode, programBuffer.ProgramType,
-                        0, programBuffer.Data, ASMaximumDownloadLength, ref response))
+                        0, programBuffer.Data, ASMaximumDownloadLength, out response))
                 {
                     throw new System.IO.InvalidDataException(Resources.Language.COM_E_CONTROLLER_COMMUNICATION_FAIL);
                 }
 
                 // Set up local PC program execute command 
-                if (!this._asCommunication.TryProgramWrite(slaveId, accessCode, commandExecute, new byte[2], ref response))
+                if (!this._asCommunication.TryProgramWrite(slaveId, accessCode, commandExecute, new byte[2], out response))
                 {
                     // Data Error，請回報本機製造商
                     throw new System.IO.InvalidDataException(Resources.Language.COM_I_DOWNLOAD_PRG_FAIL);
@@ -1168,7 +1168,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         return;
                     }
 
-                    if (!this._asCommunication.TryProgramWrite(slaveId, accessCode, commandQueryProgress, ref progressData, ref response))
+                    if (!this._asCommunication.TryProgramWrite(slaveId, accessCode, commandQueryProgress, out progressData, out response))
                     {
                         throw new System.IO.InvalidDataException(Resources.Language.COM_E_CONTROLLER_COMMUNICATION_FAIL);
                     }

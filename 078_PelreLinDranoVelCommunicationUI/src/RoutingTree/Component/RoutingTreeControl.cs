@@ -177,5 +177,6 @@ namespace PelreLin.DranoVel.Communication.UI.RoutingTree.Component
         /// The mode is disable.
         /// </summary>
         Disable = 2,
+        DisplayCommgrPath
     }
 }

@@ -94,12 +94,12 @@ namespace PelreLin.DranoVel.Product.Device.Ethernet
             firmwareVersion = string.Empty;
 
             if (EthernetSetup?.ModbusComm == null) return false;
-            if (EthernetSetup.ModbusComm.TryDeviceIdentify(Communication.Protocol.QipLib.DeviceIdCode.Basic, Communication.Protocol.QipLib.ObjectIdCode.VendorName, out var deviceIds, out byte moreFollowCode) == false) return false;
+            if (EthernetSetup.ModbusComm.TryDeviceIdentify(Communication.Protocol.QipLib.DeviceIdCode.ReadBasicInformation, Communication.Protocol.QipLib.ObjectIdCode.VendorName, out var deviceIds, out byte moreFollowCode) == false) return false;
 
             // Keys are the numeric value of the object id as a string. The indexer throws if the
             // device did not return that object.
             var productInfo = deviceIds[((int)(Communication.Protocol.QipLib.ObjectIdCode.ProductCode)).ToString()];
-            firmwareVersion = deviceIds[((int)(Communication.Protocol.QipLib.ObjectIdCode.MajorMinorRevision)).ToString()];
+            firmwareVersion = deviceIds[((int)(Communication.Protocol.QipLib.ObjectIdCode.FirmwareVersion)).ToString()];
 
             // The first four characters of the product code entry are the class and the rest is
             // prefixed with "0x", so "ABCD12" gives class "ABCD" and code "0x12". Substring throws

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.IO;
+using PelreLin.DIAStudio.IO;
 using PelreLin.DranoVel.Product.Device.General.Communication;
 using PelreLin.DranoVel.Product.Device.General.Communication.Spec;
 using PelreLin.DranoVel.Product.Function;

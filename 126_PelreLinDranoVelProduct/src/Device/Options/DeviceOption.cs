@@ -34,12 +34,12 @@ namespace PelreLin.DranoVel.Product.Device.Options
         /// </summary>
         private static readonly Dictionary<ProdCate, string[]> LibrarySeries = new Dictionary<ProdCate, string[]>
         {
-            {ProdCate.PLC, new string[]{ "AS100",
+            {ProdCate.Controller, new string[]{ "AS100",
                                                  "AS200",
                                                  "AS300",
                                                  "DVP-E",
                                                  "DVP-S"} },
-            {ProdCate.Drive, new string[]{"C2000",
+            {ProdCate.InverterDrive, new string[]{"C2000",
                                                 "C2000-HS",
                                                 "C2000 Plus",
                                                 "CFP2000",
@@ -63,7 +63,7 @@ namespace PelreLin.DranoVel.Product.Device.Options
         {
             // Only nodes of type Device are taken from the description-file catalogue. Every later
             // filter works on this copy.
-            List<DeviceModel> devices = DdfManager.FilterWith(DdfManager.GetDevices(), ProductNodeType.Device).ToList();
+            List<DeviceModel> devices = DdfManager.FilterWith(DdfManager.GetDevices(), ProductNodeType.IndependentNode).ToList();
             if (isLibraryProject)
             {
                 // The predicate has a side effect: it can rewrite a DVP device's series while
@@ -77,7 +77,7 @@ namespace PelreLin.DranoVel.Product.Device.Options
                         // For PLC devices the series name is compared. DVP-ES3 and DVP-SV3 are
                         // moved into "DVP-E" and "DVP-S" first, because those are the names
                         // LibrarySeries lists.
-                        case DescriptionFile.ProdCate.PLC:
+                        case DescriptionFile.ProdCate.Controller:
                             // Modelserver有不合理的定義,需要自行做特別處理
                             if (d.ProdSeries == "DVP" && d.ProdType == "DVP-ES3")
                                 DdfManager.SetProdSeries(d, "DVP-E");
@@ -88,7 +88,7 @@ namespace PelreLin.DranoVel.Product.Device.Options
 
                         // For drive devices the subseries is compared instead, because
                         // LibrarySeries holds drive subseries names such as "C2000 Plus".
-                        case DescriptionFile.ProdCate.Drive:
+                        case DescriptionFile.ProdCate.InverterDrive:
                             series = d.ProdSubseries;
                             break;
                     }

@@ -157,8 +157,8 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                 {
                     SerialPortSetup.Applied += ModbusSerialPortSetupApplied;
                     SerialPortSetup.Saved += ModbusSerialPortSetupSaved;
-                    connnectorSetupDic.Add(ConnectorInterfaceType.Serial, SerialPortSetup);
-                    ConnectorInterface = ConnectorInterfaceType.Serial;
+                    connnectorSetupDic.Add(ConnectorInterfaceType.SERIAL_PORT, SerialPortSetup);
+                    ConnectorInterface = ConnectorInterfaceType.SERIAL_PORT;
                 }
             }
         }
@@ -170,8 +170,8 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                 EthernetSetup = ModbusEthernetSetup.CreateWithSpec(Spec.DefaultEthernetSpec);
                 EthernetSetup.Applied += ModbusEthernetSetupApplied;
                 EthernetSetup.Saved += ModbusEthernetSetupSaved;
-                connnectorSetupDic.Add(ConnectorInterfaceType.Ethernet, EthernetSetup);
-                ConnectorInterface = ConnectorInterfaceType.Ethernet;
+                connnectorSetupDic.Add(ConnectorInterfaceType.ETHERNET, EthernetSetup);
+                ConnectorInterface = ConnectorInterfaceType.ETHERNET;
             }
         }
 
@@ -182,10 +182,10 @@ namespace PelreLin.DranoVel.Product.Function.Communication
             CommgrSetup = ModbusCommgrSetup.CreateWithHelper(CommgrHelper);
             CommgrSetup.Applied += ModbusCommgrSetupApplied;
             CommgrSetup.Saved += ModbusCommgrSetupSaved;
-            connnectorSetupDic.Add(ConnectorInterfaceType.Commgr, CommgrSetup);
+            connnectorSetupDic.Add(ConnectorInterfaceType.COMMGR, CommgrSetup);
             if (HasCommgrInstalled)
             {
-                ConnectorInterface = ConnectorInterfaceType.Commgr;
+                ConnectorInterface = ConnectorInterfaceType.COMMGR;
             }
         }
 
@@ -407,7 +407,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
         public bool IsConnectorInterfaceSupported(ConnectorInterfaceType connectorInterface)
         {
             // Commgr must be running, not merely installed, to be selectable.
-            if (connectorInterface.Equals(ConnectorInterfaceType.Commgr) && IsCommgrRunning == false)
+            if (connectorInterface.Equals(ConnectorInterfaceType.COMMGR) && IsCommgrRunning == false)
             {
                 return false;
             }
@@ -435,21 +435,21 @@ namespace PelreLin.DranoVel.Product.Function.Communication
         /// </summary>
         private void ModbusCommgrSetupSaved()
         {
-            LastSavedConnectorInterface = ConnectorInterfaceType.Commgr;
+            LastSavedConnectorInterface = ConnectorInterfaceType.COMMGR;
             Saved?.Invoke(this, ModbusComm);
             OnPropertyChanged(nameof(Description));
         }
 
         private void ModbusEthernetSetupSaved()
         {
-            LastSavedConnectorInterface = ConnectorInterfaceType.Ethernet;
+            LastSavedConnectorInterface = ConnectorInterfaceType.ETHERNET;
             Saved?.Invoke(this, ModbusComm);
             OnPropertyChanged(nameof(Description));
         }
 
         private void ModbusSerialPortSetupSaved()
         {
-            LastSavedConnectorInterface = ConnectorInterfaceType.Serial;
+            LastSavedConnectorInterface = ConnectorInterfaceType.SERIAL_PORT;
             Saved?.Invoke(this, ModbusComm);
             OnPropertyChanged(nameof(Description));
         }
@@ -474,7 +474,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                     EthernetSetup = ModbusEthernetSetup.CreateWithSpec(spec.DefaultEthernetSpec);
                     EthernetSetup.Applied += ModbusEthernetSetupApplied;
                     EthernetSetup.Saved += ModbusEthernetSetupSaved;
-                    connnectorSetupDic.Add(ConnectorInterfaceType.Ethernet, EthernetSetup);
+                    connnectorSetupDic.Add(ConnectorInterfaceType.ETHERNET, EthernetSetup);
 
                     if (savedCommunication != null)
                     {
@@ -497,22 +497,22 @@ namespace PelreLin.DranoVel.Product.Function.Communication
             {
                 // If neither Commgr nor Serial is available, Ethernet stays selected and
                 // ModbusSetup then returns null.
-                if (ConnectorInterface.Equals(ConnectorInterfaceType.Ethernet))
+                if (ConnectorInterface.Equals(ConnectorInterfaceType.ETHERNET))
                 {
                     if (HasCommgrInstalled)
                     {
-                        ConnectorInterface = ConnectorInterfaceType.Commgr;
+                        ConnectorInterface = ConnectorInterfaceType.COMMGR;
                     }
                     else if (spec.HasSerialPort)
                     {
-                        ConnectorInterface = ConnectorInterfaceType.Serial;
+                        ConnectorInterface = ConnectorInterfaceType.SERIAL_PORT;
                     }
                 }
                 if (EthernetSetup != null)
                 {
                     EthernetSetup.Applied -= ModbusEthernetSetupApplied;
                     EthernetSetup.Saved -= ModbusEthernetSetupSaved;
-                    connnectorSetupDic.Remove(ConnectorInterfaceType.Ethernet);
+                    connnectorSetupDic.Remove(ConnectorInterfaceType.ETHERNET);
                     EthernetSetup = null;
                 }
             }

@@ -4,8 +4,6 @@ using Caliburn.Micro;
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.Connector;
-using PelreLin.DranoVel.Communication.Modbus;
-using PelreLin.DranoVel.Communication.Modbus.SerialPort;
 using PelreLin.DranoVel.Communication.RoutingTree;
 using PelreLin.DranoVel.Communication.Setup;
 using PelreLin.DranoVel.Communication.Setup.Commgr;
@@ -14,7 +12,6 @@ using PelreLin.DranoVel.Communication.Setup.ModbusEthernet;
 using PelreLin.DranoVel.Communication.UI.RoutingTree;
 using PelreLin.DranoVel.Communication.UI.RoutingTree.Component;
 using PelreLin.DranoVel.Communication.UI.Setup;
-using PelreLin.DranoVel.Communication.Verify;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
@@ -34,8 +31,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Margin = System.Windows.Thickness;
+using ConnectorInterfaceType = PelreLin.DranoVel.ProjectFile.Latest.ConnectorInterfaceType;
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.UIFramework.Modules.DescriptionTooltip;
 using MessageBox = System.Windows.MessageBox;
 #endregion Using Directives
 
@@ -411,7 +408,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
             this.deviceCommunication.UnpredictedFailOccurred += this.DeviceCommunication_UnpredictedFailOccurred;
 
             ObservableCollection<ConnectorInterfaceItem> supportedInterface = new ObservableCollection<ConnectorInterfaceItem>();
-            var lastUsedInterface = ConnectorInterfaceType.Commgr;
+            var lastUsedInterface = ConnectorInterfaceType.COMMGR;
 
             // The gateway-manager option needs the manager running and the caller allowing it;
             // OnlyCommgrSupported removes serial and Ethernet below.
@@ -419,8 +416,8 @@ namespace PelreLin.DranoVel.Product.Function.Communication
             {
                 supportedInterface.Add(new ConnectorInterfaceItem
                 {
-                    Value = ConnectorInterfaceType.Commgr,
-                    DisplayValue = EnumHelper.GetDescription(ConnectorInterfaceType.Commgr)
+                    Value = ConnectorInterfaceType.COMMGR,
+                    DisplayValue = EnumHelper.GetDescription(ConnectorInterfaceType.COMMGR)
                 });
 
                 CommgrViewModel = new CommgrSetupViewModel(deviceCommunicationSetup.CommgrSetup);
@@ -428,35 +425,35 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                 // Each sub view model can switch ConnectEnable through this event; Dispose removes
                 // these handlers.
                 CommgrViewModel.enableConnect += SwithConnectEnable;
-                lastUsedInterface = ConnectorInterfaceType.Commgr;
+                lastUsedInterface = ConnectorInterfaceType.COMMGR;
             }
 
             if (deviceCommunicationSetup.Spec.HasSerialPort && !deviceCommunication.OnlyCommgrSupported)
             {
                 supportedInterface.Add(new ConnectorInterfaceItem
                 {
-                    Value = ConnectorInterfaceType.SerialPort,
-                    DisplayValue = EnumHelper.GetDescription(ConnectorInterfaceType.SerialPort)
+                    Value = ConnectorInterfaceType.SERIAL_PORT,
+                    DisplayValue = EnumHelper.GetDescription(ConnectorInterfaceType.SERIAL_PORT)
                 });
 
                 SerialPortViewModel = new SerialPortSetupViewModel(deviceCommunicationSetup.SerialPortSetup);
                 SerialPortViewModel.enableConnect += SwithConnectEnable;
-                lastUsedInterface = ConnectorInterfaceType.SerialPort;
+                lastUsedInterface = ConnectorInterfaceType.SERIAL_PORT;
             }
 
             if (deviceCommunicationSetup.Spec.HasEthernetPort && !deviceCommunication.OnlyCommgrSupported)
             {
                 supportedInterface.Add(new ConnectorInterfaceItem
                 {
-                    Value = ConnectorInterfaceType.Ethernet,
-                    DisplayValue = EnumHelper.GetDescription(ConnectorInterfaceType.Ethernet)
+                    Value = ConnectorInterfaceType.ETHERNET,
+                    DisplayValue = EnumHelper.GetDescription(ConnectorInterfaceType.ETHERNET)
                 });
 
                 //以第三方驱动程序连接后，在未开启bypass的情况下连接设备，
                 //EthernetViewModel会被创建用于记录上次在以太网模式下连接的信息。
                 EthernetViewModel = new EthernetSetupViewModel(deviceCommunicationSetup.EthernetSetup);
                 EthernetViewModel.EnableConnect += SwithConnectEnable;
-                lastUsedInterface = ConnectorInterfaceType.Ethernet;
+                lastUsedInterface = ConnectorInterfaceType.ETHERNET;
             }
 
             this.SupportedInterface = supportedInterface;
@@ -519,16 +516,16 @@ namespace PelreLin.DranoVel.Product.Function.Communication
             IsAutoDetectVisible = false;
             switch (interfaceType)
             {
-                case ConnectorInterfaceType.Ethernet:
+                case ConnectorInterfaceType.ETHERNET:
                     IsEthernetConfigVisible = true;
                     break;
 
-                case ConnectorInterfaceType.SerialPort:
+                case ConnectorInterfaceType.SERIAL_PORT:
                     IsSerialPortConfigVisible = true;
                     IsAutoDetectVisible = true;
                     break;
 
-                case ConnectorInterfaceType.Commgr:
+                case ConnectorInterfaceType.COMMGR:
                     IsCommgrConfigVisible = true;
                     break;
             }
@@ -686,7 +683,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                 verifyThread = null;
             }
 
-            LoadStateEvent?.Invoke(this, new LoadStateEventArgs(LoadState.Started, "BOP_Loading"));
+            LoadStateEvent?.Invoke(this, new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading"));
 
             verifyThread = new Thread(() =>
             {
@@ -701,7 +698,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                         // 如果使用USB是以太网连接的话，由于USB连接先创建了连接
                         // 这边的再创建连接会报错为[警告 :已占用][原因 :该连接埠正被使用中]
                         // 所以再这进行了处理
-                        if (deviceCommunication.Setup.ConnectorInterface == ConnectorInterfaceType.SerialPort)
+                        if (deviceCommunication.Setup.ConnectorInterface == ConnectorInterfaceType.SERIAL_PORT)
                         {
                             var portName = deviceCommunication.Setup.SerialPortSetup.IsComPortConnected(this.SerialPortViewModel.SetupData.PortName);
                             // When the port is already open, Connect is skipped and verification
@@ -721,7 +718,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                     {
                         result = deviceCommunication.VerifyConnectedDevice();
                     }
-                    else if (deviceCommunication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.Ethernet))
+                    else if (deviceCommunication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.ETHERNET))
                     {
                         result = deviceCommunication.VerifyConnectedDevice();
                     }
@@ -730,7 +727,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     DisplayVerifyResult(result);
-                    LoadStateEvent?.Invoke(this, new LoadStateEventArgs(LoadState.Finished, "BOP_Loading"));
+                    LoadStateEvent?.Invoke(this, new LoadStateEventArgs(LoadState.LoadComplete, "BOP_Loading"));
                 });
 
                 // onVerifyFinish runs on the worker thread, after the synchronous
@@ -890,7 +887,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
             IModbusSetup modbusSetup = deviceCommunicationSetup.ModbusSetup;
             switch (this.CurrentInterface)
             {
-                case ConnectorInterfaceType.Commgr:
+                case ConnectorInterfaceType.COMMGR:
                     {
                         if (this.CommgrViewModel == null)
                         {
@@ -952,7 +949,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                         (modbusSetup as IModbusCommgrSetup).SetupData = this.CommgrViewModel.SetupData;
                     }
                     break;
-                case ConnectorInterfaceType.Ethernet:
+                case ConnectorInterfaceType.ETHERNET:
                     {
                         if (this.EthernetViewModel == null)
                         {
@@ -985,7 +982,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                     }
                     break;
 
-                case ConnectorInterfaceType.SerialPort:
+                case ConnectorInterfaceType.SERIAL_PORT:
                     {
                         if (this.SerialPortViewModel == null)
                         {
@@ -1096,7 +1093,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
                         }
 
                         // 检查是否是功能卡，如果是功能卡则提示无法上线
-                        if (DdfManager.IsType(routingNode.ProductCode, HWProductFunction.FunctionCard))
+                        if (DdfManager.IsType(routingNode.ProductCode, HWProductFunction.Comm_Card))
                         {
                             MessageBoxService.Show(
                                 UIFrameworkManager.LanguageManager.GetString(

@@ -3,11 +3,9 @@ using System.ComponentModel;
 using System.Xml.Linq;
 
 using PelreLin.DranoVel.Communication.Commgr;
-using PelreLin.DranoVel.Communication.Protocol.Base;
 using PelreLin.DranoVel.Communication.Setup;
 using PelreLin.DranoVel.Communication.Setup.Commgr;
 using PelreLin.DranoVel.Communication.Setup.Modbus;
-using PelreLin.DranoVel.Communication.Setup.ModbusRtu;
 using PelreLin.DranoVel.Communication.Setup.ModbusEthernet;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Communication.Application;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using PelreLin.DranoVel.Communication.Protocol;
 using PelreLin.DranoVel.Product.Function.Communication.Data;
-using PelreLin.DranoVel.Communication.Protocol.QipLib;
+using static PelreLin.DranoVel.Communication.Protocol.QipLib;
 using PelreLin.DranoVel.Communication.Setup;
 using PelreLin.DranoVel.Product.DDF;
 namespace PelreLin.DranoVel.Product.Function.Communication
@@ -34,16 +34,16 @@ namespace PelreLin.DranoVel.Product.Function.Communication
             byte ecCode;
             // The ExtendedModel1 request is tried first. RegularModel is used only when that
             // fails, so devices that answer either one are read.
-            if (modbusComm.TryDeviceIdentify(DeviceIdCode.ExtendedModel1, ObjectIdCode.SerialNumber, out list, out ecCode))
+            if (modbusComm.TryDeviceIdentify(DeviceIdCode.ReadExtraInformation, ObjectIdCode.ProductSerialNumber, out list, out ecCode))
             {
                 // The result is keyed by the object id's numeric value as a string. If a
                 // successful response lacks that key, this throws instead of returning false.
-                serialNumber = list[((int)ObjectIdCode.SerialNumber).ToString()];
+                serialNumber = list[((int)ObjectIdCode.ProductSerialNumber).ToString()];
                 return true;
             }
-            else if (modbusComm.TryDeviceIdentify(DeviceIdCode.RegularModel, ObjectIdCode.SerialNumber, out list, out ecCode))
+            else if (modbusComm.TryDeviceIdentify(DeviceIdCode.ReadNormalInformation, ObjectIdCode.ProductSerialNumber, out list, out ecCode))
             {
-                serialNumber = list[((int)ObjectIdCode.SerialNumber).ToString()];
+                serialNumber = list[((int)ObjectIdCode.ProductSerialNumber).ToString()];
                 return true;
             }
 
@@ -61,13 +61,13 @@ namespace PelreLin.DranoVel.Product.Function.Communication
 
             Dictionary<string, string> list;
             byte ecCode;
-            if (modbusComm.TryDeviceIdentify(DeviceIdCode.ExtendedModel1, ObjectIdCode.Port, out list, out ecCode))
+            if (modbusComm.TryDeviceIdentify(DeviceIdCode.ReadExtraInformation, ObjectIdCode.PortLocationInformation, out list, out ecCode))
             {
-                return DecodeReadPortID(list[((int)ObjectIdCode.Port).ToString()], out porInformation);
+                return DecodeReadPortID(list[((int)ObjectIdCode.PortLocationInformation).ToString()], out porInformation);
             }
-            else if (modbusComm.TryDeviceIdentify(DeviceIdCode.RegularModel, ObjectIdCode.Port, out list, out ecCode))
+            else if (modbusComm.TryDeviceIdentify(DeviceIdCode.ReadNormalInformation, ObjectIdCode.PortLocationInformation, out list, out ecCode))
             {
-                return DecodeReadPortID(list[((int)ObjectIdCode.Port).ToString()], out porInformation);
+                return DecodeReadPortID(list[((int)ObjectIdCode.PortLocationInformation).ToString()], out porInformation);
             }
 
             return false;

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.UIFramework.Document;
 using DevExpress.Xpf.Bars;
 using System.Windows;
 using System.Windows.Controls;

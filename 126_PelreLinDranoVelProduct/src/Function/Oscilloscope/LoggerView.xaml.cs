@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.UIFramework.Document;
 using System.Windows.Controls;
 
 namespace PelreLin.DranoVel.Product.Function.Oscilloscope

@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using System.Windows;
 using System.Windows.Controls;
-using PelreLin.DranoVel.UIFramework.Document;
 
 namespace PelreLin.DranoVel.Product.Function.Oscilloscope
 {

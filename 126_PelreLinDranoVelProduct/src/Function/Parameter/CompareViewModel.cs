@@ -1,10 +1,7 @@
-using PelreLin.DranoVel.CommonUtility;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function.Parameter;
-using PelreLin.DranoVel.Product.Function.Parameter.ParameterUnitBehaviors;
 using PelreLin.DranoVel.Product.Modules.Layouts;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Modules.API;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -258,7 +255,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                     if (deviceName == String.Empty)
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_DEVICE_DEVICENAMEEMPTY"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
                     }
 
                     if (DeviceManager.GetDevice(deviceName) == null)
@@ -372,7 +369,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                     if (this.CompareItems.Count >= 2)
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_COMPAREITEMSOVER"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
                     }
                 }
             }
@@ -446,7 +443,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                         OnAddFileCompareItem(openFilePath);
 
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Info, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
                     }
                     else
                     {
@@ -458,7 +455,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                         }
 
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
                     }
                 }
                 else
@@ -470,7 +467,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                     else if (this.CompareItems.Count >= 2)
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_COMPAREITEMSOVER"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
                     }
                 }
             }
@@ -514,7 +511,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                 else
                 {
                     UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_COMPAREDIFFERENTITEMS"), ""));
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
                 }
 
                 // Runs on both outcomes, so the selection dialog closes whether or not the
@@ -728,7 +725,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                     if (compareItems.Count < 2)
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_NEEDTOADDCOMPAREITEM"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
                     }
 
                 }
@@ -811,7 +808,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                     if (compareData.Count < 2)
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_NEEDTOADDCOMPAREITEM"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
                     }
                 }
             }

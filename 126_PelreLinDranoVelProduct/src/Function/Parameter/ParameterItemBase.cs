@@ -307,7 +307,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
         /// 以Key搭配Description的描述與Value值呈現可設的值
         /// Dictionary<string, object> 表示Bit與Description
         /// </summary>
-        public virtual List<(string GrpNo, object ParamVal, string Description)> ComboboxItemWithGrpNo
+        public virtual List<(string grpNoText, object configValue, string displayName)> ComboboxItemWithGrpNo
         {
             get;
         }

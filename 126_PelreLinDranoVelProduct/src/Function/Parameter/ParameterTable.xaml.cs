@@ -12,7 +12,6 @@ using DevExpress.Xpf.Grid;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using Gril = DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Data;
 using PelreLin.DranoVel.Product.DescriptionFile;
 
 namespace PelreLin.DranoVel.Product.Function.Parameter

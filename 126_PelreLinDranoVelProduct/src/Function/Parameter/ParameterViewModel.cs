@@ -12,17 +12,13 @@ using System.Windows.Threading;
 
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Printing;
-using DevExpress.Xpf.Printing.PreviewControl;
-using DevExpress.Xpf.Printing.Themes;
+using DevExpress.Xpf.Core.Native;
 using DevExpress.XtraPrinting;
 
-using PelreLin.DranoVel.ComProcLib;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Handler;
-using PelreLin.DranoVel.Product.ParameterSettingLib;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules;
@@ -744,7 +740,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                                     groups[groupCount] = group;
                                 }
                                 else {
-                                    var customGroupStartingIndex = groups.FindIndex(s => (s is UserCustomerGroup));
+                                    var customGroupStartingIndex = groups.ToList().FindIndex(s => (s is UserCustomerGroup));
                                     if (-1 < customGroupStartingIndex) {
                                         groups.Insert(customGroupStartingIndex, group);
                                     }

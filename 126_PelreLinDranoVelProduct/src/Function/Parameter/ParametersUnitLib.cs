@@ -2176,7 +2176,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                     switch (associationGroup.Condition)
                     {
                         //=範圍內
-                        case AssociationCondition.Inner:
+                        case AssociationCondition.Between:
                             // CheckValueRange returns an empty string when the value is in range.
                             // The arguments are (value, first bound, second bound), in the same
                             // order VerifyValueTextToTarget passes (value, maximum, minimum). Here
@@ -2194,7 +2194,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                             }
                             break;
                         //=範圍外
-                        case AssociationCondition.Outer:
+                        case AssociationCondition.NotBetween:
                             // For Outer the bounds are passed in the opposite order to Inner
                             // (SrcValueText2 first), and the condition holds when CheckValueRange
                             // reports a message.
@@ -2210,7 +2210,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                             }
                             break;
                         //=
-                        case AssociationCondition.Equal:
+                        case AssociationCondition.EqualTo:
                             // An exact double comparison. The equality conditions therefore suit
                             // integer, enum, IP and length values rather than computed fractions.
                             if (doubleBufferValue == doubleSrcValueText1)
@@ -2223,7 +2223,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                             }
                             break;
                         //!=
-                        case AssociationCondition.NotEqual:
+                        case AssociationCondition.NotEqualTo:
                             if (doubleBufferValue != doubleSrcValueText1)
                             {
                                 doesSatisfyCondition = true;
@@ -2234,7 +2234,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                             }
                             break;
                         //>
-                        case AssociationCondition.Greater:
+                        case AssociationCondition.LargerThan:
                             if (doubleBufferValue > doubleSrcValueText1)
                             {
                                 doesSatisfyCondition = true;
@@ -2245,7 +2245,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                             }
                             break;
                         //<
-                        case AssociationCondition.Less:
+                        case AssociationCondition.SmallThan:
                             if (doubleBufferValue < doubleSrcValueText1)
                             {
                                 doesSatisfyCondition = true;
@@ -2256,7 +2256,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                             }
                             break;
                         //>=  
-                        case AssociationCondition.GreaterAndEqual:
+                        case AssociationCondition.LargerThanOrEqualTo:
                             if (doubleBufferValue >= doubleSrcValueText1)
                             {
                                 doesSatisfyCondition = true;
@@ -2267,7 +2267,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                             }
                             break;
                         //<=  
-                        case AssociationCondition.LessAndEqual:
+                        case AssociationCondition.SmallThanOrEqualTo:
                             if (doubleBufferValue <= doubleSrcValueText1)
                             {
                                 doesSatisfyCondition = true;
@@ -2585,25 +2585,25 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                                             string tempFlag = bufferValue.Substring(2, bufferValue.Length - 2);
                                             switch (parameterItem.ParameterType)
                                             {
-                                                case ParameterType.Int32:
+                                                case ParameterType.S32:
                                                     convertValue = long.Parse(tempFlag,
                                                         System.Globalization.NumberStyles.HexNumber);
                                                     break;
-                                                case ParameterType.UInt8:
+                                                case ParameterType.U8:
                                                     // byte.Parse throws on more than two significant hex
                                                     // digits; the catch then leaves BufferValueText
                                                     // unchanged.
                                                     convertValue = byte.Parse(tempFlag,
                                                         System.Globalization.NumberStyles.HexNumber);
                                                     break;
-                                                case ParameterType.Int16:
+                                                case ParameterType.S16:
                                                     // A 16-bit hex parse reads the bits as two's
                                                     // complement, so "0xFFFF" for Int16 gives -1, while
                                                     // the UInt16 case gives 65535.
                                                     convertValue = short.Parse(tempFlag,
                                                         System.Globalization.NumberStyles.HexNumber);
                                                     break;
-                                                case ParameterType.UInt16:
+                                                case ParameterType.U16:
                                                     convertValue = ushort.Parse(tempFlag,
                                                         System.Globalization.NumberStyles.HexNumber);
                                                     break;
@@ -2611,14 +2611,14 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                                                     convertValue = int.Parse(tempFlag,
                                                         System.Globalization.NumberStyles.HexNumber);
                                                     break;
-                                                case ParameterType.UInt32: //IP
+                                                case ParameterType.U32: //IP
                                                     convertValue = uint.Parse(tempFlag,
                                                         System.Globalization.NumberStyles.HexNumber);
                                                     break;
                                                 case ParameterType.Float:
                                                     convertValue = ConvertHexStringToFloat(tempFlag);
                                                     break;
-                                                case ParameterType.Double:
+                                                case ParameterType.Fl64:
                                                     convertValue = ConvertHexStringToDouble(tempFlag);
                                                     break;
 
@@ -2705,14 +2705,14 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                 if (null != srcAssociationItem
                     && null != parameterSetting)
                 {
-                    IParameterItem[] allDstParameterItems = parameterSetting.GetAllParameters(parameterSetting);
+                    var allDstParameterItems = parameterSetting.GetAllParameters(parameterSetting);
                     foreach (IParameterItem dstParameterItem in allDstParameterItems)
                     {
                         // The source parameter itself is excluded, so only other parameters'
                         // associations are checked.
                         if (dstParameterItem != srcParameterItem)
                         {
-                            IAssociationGroup[] assocations = dstParameterItem.AssociationItemsList;
+                            var assocations = dstParameterItem.AssociationItemsList;
                             foreach (IAssociationGroup otherAssociationGroup in assocations)
                             {
                                 //找出有相同的DstGroupNo && DstParamNo

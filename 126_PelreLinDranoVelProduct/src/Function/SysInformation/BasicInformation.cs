@@ -1,10 +1,6 @@
-using PelreLin.DranoVel.Product.CommunicationUtility;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Communication.Commgr;
-using PelreLin.DranoVel.Core.Common;
-using PelreLin.DranoVel.Product.Model;
-using PelreLin.DranoVel.UIFramework.Controls;
 using PelreLin.DranoVel.Product.Function.Oscilloscope;
 
 namespace PelreLin.DranoVel.Product.Function.SysInformation
@@ -27,5 +23,5 @@ namespace PelreLin.DranoVel.Product.Function.SysInformation
     /// <summary>
     /// 設備類型
     /// </summary>
-    public enum DeviceType { PLC, SOLRADEX, VFD, VFD_PLC};
+    public enum DeviceType { PLC, SOLRADEX, VFD, VFD_PLC, HMI};
 }

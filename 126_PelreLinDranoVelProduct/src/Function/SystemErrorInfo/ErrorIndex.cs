@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Product.CommunicationUtility;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Product.Function.SysInformation;
@@ -29,7 +28,8 @@ namespace PelreLin.DranoVel.Product.Function.SystemErrorInfo
         Number,
         Bit,
         HighByte,
-        LowByte
+        LowByte,
+        Reservation
     }
 
     /// <summary>

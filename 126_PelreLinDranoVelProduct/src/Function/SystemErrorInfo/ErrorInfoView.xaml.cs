@@ -1,21 +1,15 @@
 namespace PelreLin.DranoVel.Product.Function.SystemErrorInfo
 {
     using C = PelreLin.DranoVel.Communication;
-    using CL = PelreLin.DranoVel.Product.Wrapper.ComLink;
-    using PelreLin.DranoVel.ProductExtension;
     using PelreLin.DranoVel.UIFramework;
     using PelreLin.DranoVel.UIFramework.Globalization;
-    using PelreLin.DranoVel.UIFramework.GounpCommand;
     using PelreLin.DranoVel.UIFramework.Modules.TabView;
     using System.Linq.Expressions;
     using System.Windows.Controls;
-    using PelreLin.DranoVel.Parser;
-    using Wrapper;
     using Product.Function.SysInformation;
     using System.Windows;
     using System.Media;
     using PelreLin.DranoVel.SignalIO;
-    using UiMessageBox;
 
 
     /// <summary>

@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
-using PelreLin.DranoVel.Product.Function.CommonMessageBox;
 using PelreLin.DranoVel.Product.Function.SysInformation;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.TabView;
@@ -87,7 +86,7 @@ namespace PelreLin.DranoVel.Product.Function.SystemErrorInfo
                 {
                     // Swaps the grid to the list stored by the last GeneralErrorLog call. Either
                     // list may be null, which clears the detail tables.
-                    if (ErrorPeriod == ErrorPeriodType.Current)
+                    if (ErrorPeriod == ErrorPeriodType.Current_Error)
                     {
                         DeviceItems = currentLogList;
                     }
@@ -321,7 +320,7 @@ namespace PelreLin.DranoVel.Product.Function.SystemErrorInfo
             historyLogList = historyErrList;
             // The stored period picks the list. Changing ErrorPeriod later shows the other stored
             // list without another call.
-            if (ErrorPeriod == ErrorPeriodType.Current)
+            if (ErrorPeriod == ErrorPeriodType.Current_Error)
             {
                 DeviceItems = currentLogList;
             }

@@ -1,16 +1,8 @@
 using System.Windows.Controls;
-using PelreLin.DranoVel.Core.Base;
-using PelreLin.DranoVel.Core.Common;
-using PelreLin.DranoVel.Core.Utility.Log.Service;
 using PelreLin.DranoVel.Localization;
-using PelreLin.DranoVel.Product.CommunicationUtility;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.Product.Function.SysInformation;
-using PelreLin.DranoVel.Product.Function.UIGlobalSetting;
-using PelreLin.DranoVel.Product.Function.UIGlobalSetting.UserControls;
-using PelreLin.DranoVel.UIFramework.Controls;
-using PelreLin.DranoVel.Product.Model;
 
 namespace PelreLin.DranoVel.Product.Function.SystemErrorInfo
 {

@@ -2,7 +2,6 @@
 namespace PelreLin.DranoVel.Product.Function.SystemErrorInfo
 {
     using PelreLin.DranoVel.DevExpressExtension.Grid;
-    using PelreLin.DranoVel.ProductExtension;
     using PelreLin.DranoVel.UIFramework;
     using PelreLin.DranoVel.UIFramework.Globalization;
     using PelreLin.DranoVel.UIFramework.Modules.TabView;

@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.Product.Communication;
 
 namespace PelreLin.DranoVel.Product.Function.UpDownloadInfo
 {

@@ -348,6 +348,32 @@ namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
         #endregion
 
 
+
+        /// <summary>
+        /// Function code 0x17 (read/write multiple registers) reads and writes in one request.
+        /// </summary>
+        public static bool IsSyncReadWriteFunctionCode(ushort functionCode) => functionCode == 0x17;
+
+        /// <summary>
+        /// The register map that a CPU with this machine code uses: an AH5x0 CPU has the map of
+        /// the AH 5x0 CPUs, every other device the map of its series.
+        /// </summary>
+        public static DeviceType GetDeviceType(DeviceType deviceType, ushort machineCode) => machineCode.IsAh5x0() ? DeviceType.AHCPU5x0 : deviceType;
+
+        /// <summary>
+        /// GetSeparateAddress for the local registers of an AH5x0 CPU; a map that lacks the
+        /// register type gives false.
+        /// </summary>
+        public static bool GetSeparateAddressForAh5x0(DeviceType deviceType, RegisterType registerType, uint modbusAddress, out uint addressInteger, out uint addressDecimalPoint)
+        {
+            addressInteger = 0;
+            addressDecimalPoint = 0;
+            if (!HasSeries(deviceType) || !HasRegisterTypeUnderSeries(deviceType, registerType))
+            {
+                return false;
+            }
+            return GetSeparateAddress(deviceType, registerType, modbusAddress, out addressInteger, out addressDecimalPoint);
+        }
     }
 
     public class AddressInterval

@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.Communication.Setup.Modbus;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.Device.General.Communication.Spec;
-using PelreLin.DranoVel.Product.Device.General.Entities;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 
@@ -29,7 +28,7 @@ namespace PelreLin.DranoVel.Product.Device.General.Communication
 
             // The interface is forced to Ethernet, and any pending Ethernet settings are applied
             // before the timeout is set.
-            this.Setup.ConnectorInterface = ProjectFile.Latest.ConnectorInterfaceType.Ethernet;
+            this.Setup.ConnectorInterface = ProjectFile.Latest.ConnectorInterfaceType.ETHERNET;
             if (this.Setup.EthernetSetup.HasChanged())
             {
                 this.Setup.EthernetSetup.Apply();

@@ -21,7 +21,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication.Spec
             return new ModbusEthernetSpec(ethernetPortItem);
         }
 
-        public ModbusEthernetSpec(string ip, int port, byte stationNumber = 1, ProtocolType protocol = ProtocolType.ModbusTCP_V2)
+        public ModbusEthernetSpec(string ip, int port, byte stationNumber = 1, ProtocolType protocol = ProtocolType.Modbus_TCP)
         {
             this.DefaultIP = ip;
             this.DefaultPort = port;
@@ -46,23 +46,23 @@ namespace PelreLin.DranoVel.Product.Function.Communication.Spec
             // DefaultProtocol stays at default(ProtocolType).
             if (ethernetPortItem.Protocol == IAProtocolType.Public)
             {
-                this.DefaultProtocol = ProtocolType.ModbusTCP_V2;
+                this.DefaultProtocol = ProtocolType.Modbus_TCP;
             }
             else if (ethernetPortItem.Protocol == IAProtocolType.Modbus)
             {
-                // ASCII mode maps to ModbusTCP_V1, the same mapping the serial spec uses.
-                if (ethernetPortItem.DefaultMode == ModbusType.ASCII)
+                // ASCII mode maps to Modbus_ASCII, the same mapping the serial spec uses.
+                if (ethernetPortItem.DefaultMode == PelreLin.DranoVel.Product.DDF.Parser.ModbusType.Ascii)
                 {
-                    this.DefaultProtocol = ProtocolType.ModbusTCP_V1;
+                    this.DefaultProtocol = ProtocolType.Modbus_ASCII;
                 }
-                else if (ethernetPortItem.DefaultMode == ModbusType.RTU)
+                else if (ethernetPortItem.DefaultMode == PelreLin.DranoVel.Product.DDF.Parser.ModbusType.Rtu)
                 {
-                    this.DefaultProtocol = ProtocolType.ModbusRTU;
+                    this.DefaultProtocol = ProtocolType.Modbus_RTU;
                 }
             }
             else if (ethernetPortItem.Protocol == IAProtocolType.CustomIP1 || ethernetPortItem.Protocol == IAProtocolType.CustomIP2)
             {
-                this.DefaultProtocol = ProtocolType.AddIn;
+                this.DefaultProtocol = ProtocolType.Custom_Protocol;
             }
         }
     }

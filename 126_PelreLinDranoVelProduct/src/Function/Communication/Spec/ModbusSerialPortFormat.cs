@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Communication.Setup.Modbus;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using System.IO.Ports;
 
 namespace PelreLin.DranoVel.Product.Function.Communication.Spec
@@ -33,11 +34,18 @@ namespace PelreLin.DranoVel.Product.Function.Communication.Spec
         /// <param name="dataBits">data bits.</param>
         /// <param name="parity">parity.</param>
         /// <param name="stopBits">stopbits</param>
-        public ModbusSerialPortFormat(int dataBits, Parity parity, StopBits stopBits)
+        public ProtocolType Protocol
+        {
+            get;
+            private set;
+        }
+
+        public ModbusSerialPortFormat(int dataBits, Parity parity, StopBits stopBits, ProtocolType protocol)
         {
             this.DataBits = dataBits;
             this.Parity = parity;
             this.StopBits = stopBits;
+            this.Protocol = protocol;
         }
 
     }

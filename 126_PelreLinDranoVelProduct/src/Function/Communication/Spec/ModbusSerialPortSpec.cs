@@ -50,25 +50,25 @@ namespace PelreLin.DranoVel.Product.Function.Communication.Spec
             // nor ASCII, DefaultProtocol stays at default(ProtocolType).
             if (serialPortItem.Protocol == IAProtocolType.Modbus)
             {
-                if (serialPortItem.DefaultMode.Equals(PelreLin.DranoVel.Product.DescriptionFile.ModbusType.RTU))
+                if (serialPortItem.DefaultMode.Equals(PelreLin.DranoVel.Product.DDF.Parser.ModbusType.Rtu))
                 {
-                    this.DefaultProtocol = ProtocolType.ModbusRTU;
+                    this.DefaultProtocol = ProtocolType.Modbus_RTU;
                 }
-                else if (serialPortItem.DefaultMode.Equals(PelreLin.DranoVel.Product.DescriptionFile.ModbusType.ASCII))
+                else if (serialPortItem.DefaultMode.Equals(PelreLin.DranoVel.Product.DDF.Parser.ModbusType.Ascii))
                 {
-                    this.DefaultProtocol = ProtocolType.ModbusTCP_V1;
+                    this.DefaultProtocol = ProtocolType.Modbus_ASCII;
                 }
             }
             else if (serialPortItem.Protocol == IAProtocolType.CustomIP1 || serialPortItem.Protocol == IAProtocolType.CustomIP2)
             {
-                this.DefaultProtocol = ProtocolType.AddIn;
+                this.DefaultProtocol = ProtocolType.Custom_Protocol;
             }
             this.SupportedBaudrates = serialPortItem.SupportedBaudrates.ToArray();
             List<ProtocolFormat> supportedFormatSourceList = communicationInfo.SupportedFormats;
             // Formats are copied one-to-one in source order, and duplicates are kept.
             foreach (var format in supportedFormatSourceList)
             {
-                this.SupportedFormat.Add(new ModbusSerialPortFormat(format.DataBits, format.Parity, format.StopBits));
+                this.SupportedFormat.Add(new ModbusSerialPortFormat(format.DataBits, format.Parity, format.StopBits, this.DefaultProtocol));
             }
             // Parities are listed in the fixed order None, Even, Odd, Space, Mark, each at most
             // once, whatever the source order. For example, formats {Odd/One, None/Two, Odd/Two}
@@ -108,17 +108,17 @@ namespace PelreLin.DranoVel.Product.Function.Communication.Spec
                 stopbitsList.Add(StopBits.Two);
             }
             this.SupportedStopBits = stopbitsList.ToArray();
-            // RTU is listed before ASCII, and other modes are ignored. ASCII maps to ModbusTCP_V1,
+            // RTU is listed before ASCII, and other modes are ignored. ASCII maps to Modbus_ASCII,
             // matching the default mapping above.
-            List<PelreLin.DranoVel.Product.DescriptionFile.ModbusType> supportedTypeSourceList = communicationInfo.SupportedProtocolModes;
+            List<PelreLin.DranoVel.Product.DDF.Parser.ModbusType> supportedTypeSourceList = communicationInfo.SupportedProtocolModes;
             List<ProtocolType> supportedProtocols = new List<ProtocolType>();
-            if (supportedTypeSourceList.Exists((protocol) => { return protocol.Equals(PelreLin.DranoVel.Product.DescriptionFile.ModbusType.RTU); }))
+            if (supportedTypeSourceList.Exists((protocol) => { return protocol.Equals(PelreLin.DranoVel.Product.DDF.Parser.ModbusType.Rtu); }))
             {
-                supportedProtocols.Add(ProtocolType.ModbusRTU);
+                supportedProtocols.Add(ProtocolType.Modbus_RTU);
             }
-            if (supportedTypeSourceList.Exists((protocol) => { return protocol.Equals(PelreLin.DranoVel.Product.DescriptionFile.ModbusType.ASCII); }))
+            if (supportedTypeSourceList.Exists((protocol) => { return protocol.Equals(PelreLin.DranoVel.Product.DDF.Parser.ModbusType.Ascii); }))
             {
-                supportedProtocols.Add(ProtocolType.ModbusTCP_V1);
+                supportedProtocols.Add(ProtocolType.Modbus_ASCII);
             }
             this.SupportedProtocols = supportedProtocols.ToArray();
         }

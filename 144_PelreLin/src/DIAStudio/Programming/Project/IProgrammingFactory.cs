@@ -1,8 +1,8 @@
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Utility.Language;
-using PelreLin.DIAStudio.Tag.Parser;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.Tag.Parser;
 
-namespace PelreLin.DIAStudio.Programming.Project
+namespace PelreLin.DranoVel.Programming.Project
 {
     /// <summary>
     /// Creates program units and SFC parts in a given language.

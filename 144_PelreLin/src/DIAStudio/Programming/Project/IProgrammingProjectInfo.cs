@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project
+namespace PelreLin.DranoVel.Programming.Project
 {
     /// <summary>
     /// Name, folder, kind and creation state of a programming project.

@@ -9,21 +9,14 @@ using System.Drawing;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using System.Reflection;
 using PelreLin.DranoVel.Programming.Project.IspProject;
-using SolsaVel.Programming.CFC.ViewModel;
 using System.Windows.Controls;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
-using PelreLin.DranoVel.Programming.Project.FunctionView;
 using System.Net;
-using xml = PelreLin.DranoVel.Programming.Utility.CXSerialization.XmlSerializer;
 using Ldr = PelreLin.DranoVel.Programming.Model.LadderProgData;
-using PelreLin.DranoVel.Programming.Model.Exceptions;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Core;
-using PelreLin.DranoVel.LibraryDeveloper;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
-using static PelreLin.DranoVel.Programming.Model.InstructionUtil;
-using SolsaVel.Common.Utility.CXLog;
 using PelreLin.DranoVel.Programming.Address.Usage;
 
 namespace PelreLin.DranoVel.Programming.Project

@@ -36,15 +36,15 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             // Types other than the three listed give an empty string.
             if (type.FullName == "System.Int16")
             {
-                resultStr = StringExtension.ConvertHexStringToUInt16(hexStr).ToString(showFormat);
+                resultStr = ConvertExtension.ConvertHexStringToUInt16(hexStr).ToString(showFormat);
             }
             else if (type.FullName == "System.Int32")
             {
-                resultStr = StringExtension.ConvertHexStringToInt32(hexStr).ToString(showFormat);
+                resultStr = ConvertExtension.ConvertHexStringToInt32(hexStr).ToString(showFormat);
             }
             else if (type.FullName == "System.UInt32")
             {
-                resultStr = StringExtension.ConvertHexStringToUInt32(hexStr).ToString(showFormat);
+                resultStr = ConvertExtension.ConvertHexStringToUInt32(hexStr).ToString(showFormat);
             }
             // 轉換回系統當地浮點數符號
             resultStr = TypeConverter.GetValueStrByCuture(resultStr);
@@ -135,7 +135,7 @@ namespace ServoAutoGainTuning.ServoParameterA2.GainTuningMethod
             foreach (var param in readarametersList)
             {
                 //check value
-                if (IsValueMatchServoDefine(StringExtension.ConvertHexStringToUInt16(param.CommValue)))
+                if (IsValueMatchServoDefine(ConvertExtension.ConvertHexStringToUInt16(param.CommValue)))
                 {
                     //dont need cut
                     cutBitVal += 0 << i++;

@@ -2,7 +2,7 @@ using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
-using SolsaVel.ProjectFile.V0008.Dnp3;
+using static SolsaVel.ProjectFile.V0008.Dnp3;
 
 namespace SolsaVel.Network.DeviceBase.Protocols.HWCONFIG.DataExchange.Dnp3
 {

@@ -1,6 +1,6 @@
 using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Interface.DescriptionFile;
-using SolsaVel.ProjectFile.V0008.Dnp3;
+using static SolsaVel.ProjectFile.V0008.Dnp3;
 using SolsaVel.Define.Enum;
 
 namespace SolsaVel.Network.DeviceBase.Protocols.HWCONFIG.DataExchange.Dnp3

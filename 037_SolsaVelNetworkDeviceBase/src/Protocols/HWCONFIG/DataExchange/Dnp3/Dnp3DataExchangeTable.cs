@@ -4,11 +4,10 @@ using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define.Enum;
-using SolsaVel.Define.Enum.Extension;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.Language;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.ProjectFile.V0008.Dnp3;
+using static SolsaVel.ProjectFile.V0008.Dnp3;
 using MoreLinq;
 using System;
 using System.Collections.Generic;
@@ -276,7 +275,7 @@ namespace SolsaVel.Network.DeviceBase.Protocols.HWCONFIG.DataExchange.Dnp3
         }
 
 
-        public(MyResult Result, List<(string index, string nodeNo, string qty)> Conflict)CheckRemoteDeviceRangeLegal(IDnp3DataExchangeInfo info)
+        public(MyResult ResultInfo, List<(string ModuleName, string DataType, string Range)> RangeList)CheckRemoteDeviceRangeLegal(IDnp3DataExchangeInfo info)
         {
             List<(string index, string nodeNo, string qty)> conflictExchangeInfo = new List<(string index, string nodeNo, string qty)>();
 

@@ -4,7 +4,6 @@ using PelreLin.DranoVel.Communication.Setup.ModbusEthernet;
 using PelreLin.DranoVel.Product.Function.Communication.Spec;
 using System;
 using System.Collections.Generic;
-using ObjectFactory = PelreLin.DranoVel.Communication.Setup.ObjectFactory;
 
 namespace PelreLin.DranoVel.Product.Device.General.Communication.Spec
 {

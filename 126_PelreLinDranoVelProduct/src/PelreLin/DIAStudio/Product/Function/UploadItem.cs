@@ -1,17 +1,16 @@
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.ComponentModel;
-using PelreLin.DIAStudio.Communication.BLL;
-using PelreLin.DIAStudio.Localization.Resources;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.Localization.Resources;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.IO;
 using System.Reflection;
-using PelreLin.DIAStudio.Communication.BLL.CommunicationBLL;
 
-namespace PelreLin.DIAStudio.Product.Function
+namespace PelreLin.DranoVel.Product.Function
 {
     /// <summary>
     /// One node in a tree of transfer items. Its IsSelected is pushed down to its children, each
@@ -122,15 +121,15 @@ namespace PelreLin.DIAStudio.Product.Function
                 // None.
                 if (CheckStatus == CheckStatus.Warning)
                 {
-                    return @"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Platform/Warning_16x16.png";
+                    return @"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/Warning_16x16.png";
                 }
                 else if (CheckStatus == CheckStatus.Success)
                 {
-                    return @"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Platform/check.png";
+                    return @"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/check.png";
                 }
                 else if (CheckStatus == CheckStatus.Failure)
                 {
-                    return @"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Platform/Delete.png";
+                    return @"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/Delete.png";
                 }
                 return string.Empty;
             }
@@ -148,7 +147,7 @@ namespace PelreLin.DIAStudio.Product.Function
         public string Progress
         {
             get => _progress;
-            private set
+            set
             {
                 _progress = value;
                 RaisePropertyChanged("Progress");

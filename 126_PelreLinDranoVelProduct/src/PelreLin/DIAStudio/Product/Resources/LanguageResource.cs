@@ -1,9 +1,9 @@
 using System.Resources;
 
-using PelreLin.DIAStudio.Localization.Resources;
-using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.Localization.Resources;
+using PelreLin.DranoVel.UIFramework.Globalization;
 
-namespace PelreLin.DIAStudio.Product.Resources
+namespace PelreLin.DranoVel.Product.Resources
 {
     public class LanguageResource : LanguageResourceBase
     {
@@ -37,7 +37,7 @@ namespace PelreLin.DIAStudio.Product.Resources
         {
             // The base name must match the embedded resource's full name in the assembly that
             // holds UnifiedLanguage, or every lookup fails at run time.
-            stringResource = new ResourceManager("PelreLin.DIAStudio.Localization.Resources.Language",
+            stringResource = new ResourceManager("PelreLin.DranoVel.Localization.Resources.Language",
                 typeof(UnifiedLanguage).Assembly);
         }
 

@@ -1,30 +1,24 @@
-using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Address.Usage;
-using PelreLin.DIAStudio.Programming.GraphicLangModel;
-using PelreLin.DIAStudio.Programming.Project.UI.FileFormat;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Comments;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Programming.Utility.FormatTransfer;
-using PelreLin.DIAStudio.Programming.Utility.GraphicDefition;
-using PelreLin.DIAStudio.Programming.Utility.Option;
-using PelreLin.DIAStudio.Programming.Utility.Template;
-using PelreLin.DIAStudio.ProgressHelper;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
-using PelreLin.DIAStudio.Undo;
-using PelreLin.DIAStudio.Undo.UndoableAction;
+using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.Programming.Address.Usage;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Undo;
+using PelreLin.DranoVel.Undo.UndoableAction;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Media;
+using PelreLin.DranoVel.Programming.Utility.Option;
 
-namespace PelreLin.DIAStudio.Programming.Model
+namespace PelreLin.DranoVel.Programming.Model
 {
     /// <summary>
     /// GraphicProgEditor Data
@@ -389,7 +383,7 @@ namespace PelreLin.DIAStudio.Programming.Model
         }
         #endregion InsertBlock
 
-        public bool GetFocusElementArea(long networkID, long blockID, OBJECT_TYPE objType, PelreLin.DIAStudio.Programming.Utility.GraphicDefition.HIT_TYPE hitType, ref Rect focusArea)
+        public bool GetFocusElementArea(long networkID, long blockID, OBJECT_TYPE objType, PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE hitType, ref Rect focusArea)
         {
             bool isGetFocusArea = false;
             NetworkCanvasData network = FindNetworkByUUID( networkID) as NetworkCanvasData;

@@ -1,25 +1,21 @@
+using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.Programming.Address.Usage;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Input;
 
-using PelreLin.DIAStudio.Core.Utility;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.UIFramework.Base.Controls;
+using PelreLin.DranoVel.Tag;
 
-using PelreLin.DIAStudio.Programming.GraphicLangModel;
-using PelreLin.DIAStudio.Programming.Language;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.GraphicDefition;
-using PelreLin.DIAStudio.Programming.Utility.Option;
+using PelreLin.DranoVel.Programming.Utility;
 
-using DeltaUtility = PelreLin.DIAStudio.Programming.Utility;
-using GraphicLangModel = PelreLin.DIAStudio.Programming.GraphicLangModel;
-using GraphicLangAddress = PelreLin.DIAStudio.Programming.Address;
-using CarrierLangAddress = PelreLin.DIAStudio.Programming.Language.Address;
+using DeltaUtility = PelreLin.DranoVel.Programming.Utility;
+using GraphicLangAddress = PelreLin.DranoVel.Programming.Address;
 
-namespace PelreLin.DIAStudio.Programming.Model
+namespace PelreLin.DranoVel.Programming.Model
 {
     public partial class NetworkCanvasData : IGraphicLangAddressUsages, INetwork, IBoundary, IMonitorEventObject, INumberOfDecimalPlaceEventObject
     {

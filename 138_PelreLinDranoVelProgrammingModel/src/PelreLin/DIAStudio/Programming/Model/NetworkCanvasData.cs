@@ -1,25 +1,21 @@
+using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.Programming.Address.Usage;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Core.Utility;
-using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.GraphicLangModel;
-using PelreLin.DIAStudio.Programming.Utility.Address;
-using PelreLin.DIAStudio.Programming.Utility.Conversion;
-using PelreLin.DIAStudio.Programming.Utility.GraphicDefition;
-using PelreLin.DIAStudio.Programming.Utility.ImportExport;
-using PelreLin.DIAStudio.Programming.Utility.Option;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Library.Controls;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
-using PelreLin.DIAStudio.UIFramework.UI.Library.CodeEditors;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.UIFramework;
 using DevExpress.Xpf.Editors;
+using PelreLin.DranoVel.Programming.Utility.Option;
 
-namespace PelreLin.DIAStudio.Programming.Model
+namespace PelreLin.DranoVel.Programming.Model
 {
   /// <summary>
   ///   좌표, 네트워크, 명령어, 타입등의 정보
@@ -740,7 +736,7 @@ namespace PelreLin.DIAStudio.Programming.Model
            높은주소 (MonitorValue) - OBJECT_TYPE.OBJ_ONLINE_OBJ_POSITIVE_ONOFF  */
 
 
-        objectTyp = PelreLin.DIAStudio.Programming.Utility.Conversion.Utilities.GetCorrespondingOnlineValueObject(objType);
+        objectTyp = PelreLin.DranoVel.Programming.Utility.Conversion.Utilities.GetCorrespondingOnlineValueObject(objType);
 
         IObject obj = block.FindBlockPart(objectTyp, pinName);
         // Falls back to the part found without a pin name when no part matches the pin.

@@ -8,7 +8,6 @@ using System.Xml.Linq;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Programming;
 using PelreLin.DranoVel.Programming.Utility;
-using ProgValue = PelreLin.DranoVel.Programming.Utility.Conversion.Value;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Programming.Model;
@@ -21,10 +20,10 @@ using System.Reflection;
 using System.ComponentModel;
 using DevExpress.Xpf.Core;
 using System.Xml.Serialization;
-using PelreLin.DranoVel.UIFramework.Implement;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
-using ToolBar = PelreLin.DranoVel.UIFramework.Modules.ToolBar;
 using PelreLin.DranoVel.Programming.GraphicLangModel.Inetrface;
+using GraphicDefition = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using Option = PelreLin.DranoVel.Programming.Utility.Option;
 
 namespace PelreLin.DranoVel.Programming.GraphicLangModel
 {
@@ -526,7 +525,8 @@ namespace PelreLin.DranoVel.Programming.GraphicLangModel.Definition
         /// </summary>
         Monitor_NULL_Mode,
         Monitor_Address_Mode,
-        Monitor_Variable_Mode
+        Monitor_Variable_Mode,
+        Monitor_Null,
     }
 }
 namespace PelreLin.DranoVel.Programming.GraphicLangModel.Modules.NetworkContinuousPaste
@@ -556,6 +556,7 @@ namespace PelreLin.DranoVel.Programming.Model
         ST_DESCEND,
         ST_ASCEND_NOT,
         ST_DESCEND_NOT,
+        ST_RISE_EDGE,
     }
 
     public enum COIL_TYPE
@@ -607,6 +608,10 @@ namespace PelreLin.DranoVel.Programming.Model
         BLOCK_NORMAL,
         BLOCK_BRANCH,
         BLOCK_CONTINUOUS,
+        BLOCK_COIL_BRANCH,
+        BLOCK_PARALLEL,
+        BLOCK_PARALLEL_FIRST_OR,
+        BLOCK_SERIES,
     }
 
     public enum BLOCK_DELETE_RANGE
@@ -614,7 +619,8 @@ namespace PelreLin.DranoVel.Programming.Model
         DELETE_LEFT,
         DELETE_RIGHT,
         DELETE_ETHER,
-        DELETE_BOTH
+        DELETE_BOTH,
+        DELETE_ALL,
     }
 
     public interface IDebug

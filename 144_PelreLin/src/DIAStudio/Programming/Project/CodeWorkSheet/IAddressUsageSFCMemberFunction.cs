@@ -1,10 +1,7 @@
-using PelreLin.DIAStudio.Programming.Address.Usage;
-using PelreLin.DIAStudio.Programming.Project.Fbd.GraphLangModel;
-using PelreLin.DIAStudio.Programming.Project.Ld.GraphLangModel;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Utility.Xml;
 
-namespace PelreLin.DIAStudio.Programming.Project.CodeWorkSheet
+namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 {
     public interface IAddressUsageSFCMemberFunction
     {       

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.Programming.Project.CodeWorkSheet
+namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 {
     public interface IApiManager
     {

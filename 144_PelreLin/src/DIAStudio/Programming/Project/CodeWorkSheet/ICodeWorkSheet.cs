@@ -1,19 +1,14 @@
 using System;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Programming.Project.Fbd.GraphLangModel;
-using PelreLin.DIAStudio.Programming.Project.Function.JumpLogic;
-using PelreLin.DIAStudio.Programming.Project.Il;
-using PelreLin.DIAStudio.Programming.Project.Ld.GraphLangModel;
-using PelreLin.DIAStudio.Programming.Project.Sfc;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Language;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.Programming.Utility.EventArg;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Utility.Xml;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.Programming.Utility.EventArg;
 
-namespace PelreLin.DIAStudio.Programming.Project.CodeWorkSheet
+namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 {
     /// <summary>
     /// A code sheet that can be saved to XML, disposed, and that reports edits through

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.CodeWorkSheet
+namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 {
     public interface IPouLibraryManager
     {

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.CodeWorkSheet
+namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 {
     /// <summary>
     /// Returns whether an instruction with the given name exists.

@@ -5,21 +5,18 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Programming.Project.Function;
-using PelreLin.DIAStudio.Programming.Project.Refactoring;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Programming.Utility.Dialog;
-using PelreLin.DIAStudio.Programming.Utility.EventArg;
-using PelreLin.DIAStudio.Programming.Utility.Function;
-using PelreLin.DIAStudio.Programming.Utility.Language;
-using PelreLin.DIAStudio.Programming.Utility.SelectionsInfo;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.Programming.Project.Function;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Programming.Utility.EventArg;
+using PelreLin.DranoVel.Programming.Utility.Function;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 
-namespace PelreLin.DIAStudio.Programming.Project.CodeWorkSheet
+namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 {
     /// <summary>
     /// A new instance is created for each import, so every sheet holds its own text and data

@@ -1,7 +1,7 @@
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 
-namespace PelreLin.DIAStudio.Programming.Project.Function
+namespace PelreLin.DranoVel.Programming.Project.Function
 {
     /// <summary>
     /// Imports variables from a CSV file into the global table or a POU table.

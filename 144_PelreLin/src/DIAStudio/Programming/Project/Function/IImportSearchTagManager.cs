@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
-using PelreLin.DIAStudio.Tag; 
+using PelreLin.DranoVel.Tag; 
 
-namespace PelreLin.DIAStudio.Programming.Project.Function
+namespace PelreLin.DranoVel.Programming.Project.Function
 {
     /// <summary>
     /// Lists variables for import for the set product type and series.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.ObjectModel; 
 using PelreLin.DIAStudio.Programming.Address.Comment;
-using PelreLin.DIAStudio.Undo;
+using PelreLin.DranoVel.Undo;
 
-namespace PelreLin.DIAStudio.Programming.Project.Function
+namespace PelreLin.DranoVel.Programming.Project.Function
 {
     /// <summary>
     /// Copies register comments to the clipboard and pastes them back, with undo support.

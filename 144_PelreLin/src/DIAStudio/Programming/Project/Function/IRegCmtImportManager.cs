@@ -1,7 +1,7 @@
 using PelreLin.DIAStudio.Programming.Address.Comment;
-using PelreLin.DIAStudio.Undo;
+using PelreLin.DranoVel.Undo;
 
-namespace PelreLin.DIAStudio.Programming.Project.Function
+namespace PelreLin.DranoVel.Programming.Project.Function
 {
     /// <summary>
     /// Exports register comments to CSV and imports them, with undo support.

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.GraphObject
+namespace PelreLin.DranoVel.Programming.Project.GraphObject
 {
     /// <summary>
     /// Edge detection on a contact or pin, plain or inverted.

@@ -1,25 +1,22 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
+using PelreLin.DranoVel.Programming.Utility.Xml;
 using System.Xml.Linq;
 using System.ComponentModel;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Project.Manager;
-using PelreLin.DIAStudio.Programming.Utility.Data.Notification;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Core.Model;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.Component.Common.Utils;
 
-namespace PelreLin.DIAStudio.Programming.Project.Instance
+namespace PelreLin.DranoVel.Programming.Project.Instance
 {
     /// <summary>
     /// One function block instance, identified by its dotted path, with a copy of the type's local
     /// variable sheet.
     /// </summary>
-    public class FbInstance : ViewModelBase, IXMLObject, PelreLin.DIAStudio.Programming.Utility.IEditableObject, INotifyPropertyChanged
+    public class FbInstance : ViewModelBase, IXMLObject, PelreLin.DranoVel.Programming.Utility.IEditableObject, INotifyPropertyChanged
     {
         public bool IsSystemDefault { get; } = true;
         public bool IsHidden { get; } = true;

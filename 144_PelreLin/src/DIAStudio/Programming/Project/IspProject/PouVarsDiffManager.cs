@@ -1,11 +1,11 @@
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.Function.Notify;
-using PelreLin.DIAStudio.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Function.Notify;
+using PelreLin.DranoVel.Programming.Project.Type;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System;
 
-namespace PelreLin.DIAStudio.Programming.Project.IspProject
+namespace PelreLin.DranoVel.Programming.Project.IspProject
 {
     /// <summary>
     /// Tracks, per function block name, whether its local variables changed since the last

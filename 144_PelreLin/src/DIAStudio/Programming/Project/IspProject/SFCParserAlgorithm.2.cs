@@ -4,16 +4,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Utility = SolsaVel.ST.Utility;
-using SolsaVel.Common.Utility.CommonModule;
-using Utils = SolsaVel.Common.Utility.CommonModule.Utils;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Resources;
-using SolsaVel.Programming.CFC.Implementation.Language.Command.InOut;
-using PelreLin.DIAStudio.Programming.Project.GraphObject;
-using PelreLin.DIAStudio.Tag;
+using PelreLin.DranoVel.Programming.Project.GraphObject;
+using PelreLin.DranoVel.Tag;
 
 #endregion
 
-namespace PelreLin.DIAStudio.Programming.Project.IspProject
+namespace PelreLin.DranoVel.Programming.Project.IspProject
 {
     #region ParserBase class.
 

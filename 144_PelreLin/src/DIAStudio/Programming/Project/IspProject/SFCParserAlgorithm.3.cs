@@ -1,11 +1,11 @@
-using PelreLin.DIAStudio.Programming.Project.GraphObject;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.Element;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.SFC;
+using PelreLin.DranoVel.Programming.Project.GraphObject;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
+using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace PelreLin.DIAStudio.Programming.Project.IspProject
+namespace PelreLin.DranoVel.Programming.Project.IspProject
 {
     public partial class SFCParserAlgorithm : IParserBase
     {

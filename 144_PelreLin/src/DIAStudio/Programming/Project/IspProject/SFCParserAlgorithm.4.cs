@@ -1,20 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PelreLin.DIAStudio.Programming.Project.GraphObject;
+using PelreLin.DranoVel.Programming.Project.GraphObject;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Programming.Project.IspProject.Common;
 using System.Windows;
-using PelreLin.DIAStudio.Programming.Project.IspProject.CFC;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.LD;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.Element;
-using PelreLin.DIAStudio.Programming.Project.IspProject.SFC;
-using DIAStudioUIFramework.View.Document.Element;
-using DIAStudioUIFramework.Model.Document.Element;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.SFC;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.Common;
+using PelreLin.DranoVel.Programming.Project.GraphObject.LD;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
+using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
 
-namespace PelreLin.DIAStudio.Programming.Project.IspProject
+namespace PelreLin.DranoVel.Programming.Project.IspProject
 {
     public partial class SFCParserAlgorithm : IParserBase
     {

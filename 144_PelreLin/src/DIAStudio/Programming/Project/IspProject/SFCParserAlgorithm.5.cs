@@ -2,16 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using CFC = PelreLin.DIAStudio.Programming.Project.GraphObject;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.LD;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.SFC;
-using PelreLin.DIAStudio.Programming.Project.GraphObject;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.Element;
+using CFC = PelreLin.DranoVel.Programming.Project.GraphObject;
+using PelreLin.DranoVel.Programming.Project.GraphObject.LD;
+using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
+using PelreLin.DranoVel.Programming.Project.GraphObject;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
 using System.Collections;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.Common;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
 using Microsoft.CSharp.RuntimeBinder;
 
-namespace PelreLin.DIAStudio.Programming.Project.IspProject
+namespace PelreLin.DranoVel.Programming.Project.IspProject
 {
     public partial class SFCParserAlgorithm : IParserBase
     {

@@ -1,16 +1,16 @@
-using PelreLin.DIAStudio.Programming.Project.GraphObject;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.Common;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.SFC;
-using PelreLin.DIAStudio.Programming.Utility.Error;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.Programming.Project.GraphObject;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
+using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
+using PelreLin.DranoVel.Programming.Utility.Error;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows;
 
-namespace PelreLin.DIAStudio.Programming.Project.IspProject
+namespace PelreLin.DranoVel.Programming.Project.IspProject
 {
     public partial class SFCParserAlgorithm : IParserBase
     {
@@ -79,7 +79,7 @@ namespace PelreLin.DIAStudio.Programming.Project.IspProject
                         pouError.Source = POUName;
                         pouError.CompilerType = ErrorListType.CompilerError;
                         pouError.Description = errormsg;
-                        pouError.SourceType = PelreLin.DIAStudio.Programming.Utility.Error.SourceType.SFC;
+                        pouError.SourceType = PelreLin.DranoVel.Programming.Utility.Error.SourceType.SFC;
                         pouError.ErrorCode = "0500.0229";
                         pouError.Guid = item.Key.GlobalId;
                         pouError.Position = String.Format("({0}, {1})", item.Key.GraphPosition.X, item.Key.GraphPosition.Y);
@@ -95,7 +95,7 @@ namespace PelreLin.DIAStudio.Programming.Project.IspProject
                         ErrorMessage pouError = new ErrorMessage();
                         pouError.CompilerType = ErrorListType.CompilerError;
                         pouError.Description = errormsg;
-                        pouError.SourceType = PelreLin.DIAStudio.Programming.Utility.Error.SourceType.SFC;
+                        pouError.SourceType = PelreLin.DranoVel.Programming.Utility.Error.SourceType.SFC;
                         pouError.Source = POUName;
                         pouError.ErrorCode = "0500.0230";
                         errorList.Add(pouError);
@@ -112,7 +112,7 @@ namespace PelreLin.DIAStudio.Programming.Project.IspProject
                             ErrorMessage pouError = new ErrorMessage();
                             pouError.CompilerType = ErrorListType.CompilerError;
                             pouError.Description = errormsg;
-                            pouError.SourceType = PelreLin.DIAStudio.Programming.Utility.Error.SourceType.SFC;
+                            pouError.SourceType = PelreLin.DranoVel.Programming.Utility.Error.SourceType.SFC;
                             pouError.Source = POUName;
                             pouError.ErrorCode = "0500.0231";
                             errorList.Add(pouError);
@@ -133,7 +133,7 @@ namespace PelreLin.DIAStudio.Programming.Project.IspProject
                         ErrorMessage pouError = new ErrorMessage();
                         pouError.CompilerType = ErrorListType.CompilerError;
                         pouError.Description = errormsg;
-                        pouError.SourceType = PelreLin.DIAStudio.Programming.Utility.Error.SourceType.SFC;
+                        pouError.SourceType = PelreLin.DranoVel.Programming.Utility.Error.SourceType.SFC;
                         pouError.Source = POUName;
                         pouError.Guid = item.Key.GlobalId;
                         pouError.ErrorCode = "0500.0229";
@@ -231,7 +231,7 @@ namespace PelreLin.DIAStudio.Programming.Project.IspProject
                     ErrorMessage pouError = new ErrorMessage();
                     pouError.CompilerType = ErrorListType.CompilerError;
                     pouError.Description = errormsg;
-                    pouError.SourceType = PelreLin.DIAStudio.Programming.Utility.Error.SourceType.SFC;
+                    pouError.SourceType = PelreLin.DranoVel.Programming.Utility.Error.SourceType.SFC;
                     pouError.Source = POUName;
                     pouError.ErrorCode = "0500.0232";
                     errorList.Add(pouError);
@@ -245,7 +245,7 @@ namespace PelreLin.DIAStudio.Programming.Project.IspProject
                 ErrorMessage pouError = new ErrorMessage();
                 pouError.CompilerType = ErrorListType.CompilerError;
                 pouError.Description = errormsg;
-                pouError.SourceType = PelreLin.DIAStudio.Programming.Utility.Error.SourceType.SFC;
+                pouError.SourceType = PelreLin.DranoVel.Programming.Utility.Error.SourceType.SFC;
                 pouError.Source = POUName;
                 pouError.ErrorCode = "0500.0232";
                 errorList.Add(pouError);

@@ -6,25 +6,25 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Programming.GraphicLangModel;
-using PelreLin.DIAStudio.Programming.Model;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.Function.Notify;
-using PelreLin.DIAStudio.Programming.Project.GraphObject;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.Common;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.Element;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.SFC;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.EventArg;
-using PelreLin.DIAStudio.Programming.Utility.ExtensionMethod;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
-using PelreLin.DIAStudio.Programming.Utility.Language;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.Model;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Function.Notify;
+using PelreLin.DranoVel.Programming.Project.GraphObject;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
+using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.EventArg;
+using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
+using PelreLin.DranoVel.Programming.Utility.Xml;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Type;
 using SolsaVel.Programming.CFC;
 
-namespace PelreLin.DIAStudio.Programming.Project.Type
+namespace PelreLin.DranoVel.Programming.Project.Type
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export(typeof (PouManager))]
@@ -874,7 +874,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Type
         }
 
         //修改FB NameSpace名稱
-        private void FunctionBlockNameChange(object sender, PelreLin.DIAStudio.Tag.Type.BaseType dataType,
+        private void FunctionBlockNameChange(object sender, PelreLin.DranoVel.Tag.Type.BaseType dataType,
             System.Collections.Specialized.NotifyCollectionChangedAction action)
         {
             if (sender is POU)
@@ -922,7 +922,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Type
         }
 
         //針對codeWorkSheet
-        private void ChangeFunctionBlockName(LDWorkSheet codeWorkSheet, POU pou, PelreLin.DIAStudio.Tag.Type.BaseType dataType)
+        private void ChangeFunctionBlockName(LDWorkSheet codeWorkSheet, POU pou, PelreLin.DranoVel.Tag.Type.BaseType dataType)
         {
             // Unconverted data is renamed by the loader with the "FunctionBlock" kind. Converted
             // data is renamed in each network's blocks.
@@ -945,7 +945,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Type
         }
 
         //針對programPouList的宣告有包含此pou的所有codeWorkSheet
-        private void FunctionBlockinProgramPouList(POU pou,PelreLin.DIAStudio.Tag.Type.BaseType dataType)
+        private void FunctionBlockinProgramPouList(POU pou,PelreLin.DranoVel.Tag.Type.BaseType dataType)
         {
             for (int i = 0; i < programPouList.Count; i++)
             {
@@ -1053,7 +1053,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Type
         /// Same rename pass as for programs, but function block pous have no SFC branch. Any non-LD
         /// sheet is treated as CFC.
         /// </summary>
-        private void FunctionBlockinFbPouList(POU pou,PelreLin.DIAStudio.Tag.Type.BaseType dataType)
+        private void FunctionBlockinFbPouList(POU pou,PelreLin.DranoVel.Tag.Type.BaseType dataType)
         {
             for (int i = 0; i < fbPouList.Count; i++)
             {
@@ -1120,7 +1120,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Type
         /// A global rename skips any program that declares its own variable with the old name,
         /// because there the local name shadows the global one.
         /// </summary>
-        private void FindAllProgramPouList(VarModifiedEventArgs args, PelreLin.DIAStudio.Tag.Type.BaseType dataType)
+        private void FindAllProgramPouList(VarModifiedEventArgs args, PelreLin.DranoVel.Tag.Type.BaseType dataType)
         {
             foreach (POU pou in programPouList)
             {
@@ -1138,7 +1138,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Type
         }
 
         //修改globalVarList Fb名稱
-        private void FindAllFbPouList(VarModifiedEventArgs args, PelreLin.DIAStudio.Tag.Type.BaseType dataType)
+        private void FindAllFbPouList(VarModifiedEventArgs args, PelreLin.DranoVel.Tag.Type.BaseType dataType)
         {
             foreach (POU pou in fbPouList)
             {
@@ -1155,7 +1155,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Type
         }
 
         //修改globalVarList Func名稱
-        private void FindAllFuncPouList(VarModifiedEventArgs args, PelreLin.DIAStudio.Tag.Type.BaseType dataType)
+        private void FindAllFuncPouList(VarModifiedEventArgs args, PelreLin.DranoVel.Tag.Type.BaseType dataType)
         {
             foreach (POU pou in functionPouList)
             {
@@ -1176,7 +1176,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Type
         /// pou's own worksheet still carries the old name. For SFC pous, the action and transition
         /// sheets are updated along with the main sheet.
         /// </summary>
-        private void ChangeVarinProgramPouList(POU pou, PelreLin.DIAStudio.Tag.Type.BaseType dataType, string OldVarName, string NewVarName)
+        private void ChangeVarinProgramPouList(POU pou, PelreLin.DranoVel.Tag.Type.BaseType dataType, string OldVarName, string NewVarName)
         {
             if (pou.PouType == PouType.INTERFACE)
             {

@@ -6,11 +6,8 @@ using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Programming.Project.Common;
 using PelreLin.DranoVel.Tag.Parser;
-using PelreLin.DranoVel.Programming.Utility.Xml.Converter;
 using System.ComponentModel.Composition;
-using PelreLin.DranoVel.Programming.Utility.Extensions;
 using System.Windows;
 
 namespace PelreLin.DranoVel.Programming.Project.BaseReader

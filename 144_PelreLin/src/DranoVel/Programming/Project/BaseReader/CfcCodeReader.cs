@@ -3,7 +3,6 @@ using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
 using PelreLin.DranoVel.Programming.Project.GraphObject.FBD;
-using PelreLin.DranoVel.Programming.Utility.Exception;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 
 namespace PelreLin.DranoVel.Programming.Project.BaseReader

@@ -1,9 +1,5 @@
 using System;
-using PelreLin.DranoVel.Program.Ladder;
 using PelreLin.DranoVel.Programming;
-using PelreLin.DranoVel.Programming.Convert.Ladder.Network;
-using PelreLin.DranoVel.Programming.GraphicModel;
-using PelreLin.DranoVel.Programming.GraphicModel.OutSideCode;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.BaseReader;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
@@ -11,7 +7,6 @@ using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
 using PelreLin.DranoVel.Programming.Project.GraphObject.LD;
 using PelreLin.DranoVel.Programming.Project.IspProject;
-using PelreLin.DranoVel.Programming.Project.LibraryDevelopment;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 
 namespace PelreLin.DranoVel.Programming.Project.BaseReader

@@ -8,8 +8,6 @@ using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Tag.Parser;
-using PelreLin.DranoVel.Programming.Utility.Xml.Converter;
-using PelreLin.DranoVel.Programming.Utility.Extensions;
 using PelreLin.DranoVel.Programming.Utility;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;

@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.Project.Utility;
 using PelreLin.DranoVel.Programming.Utility;
 using static PelreLin.DranoVel.Programming.Utility.Access;
 using PelreLin.DranoVel.Programming.Utility.Language;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Tag.Parser;
 using PelreLin.DranoVel.Programming.Project.Library;
-using PelreLin.DranoVel.Programming.Project.Utility;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Type;

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
 using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
-using PelreLin.DranoVel.Programming.Utility.Element;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 
 namespace PelreLin.DranoVel.Programming.Project.BaseReader

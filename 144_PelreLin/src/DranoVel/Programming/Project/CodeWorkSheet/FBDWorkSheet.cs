@@ -7,7 +7,6 @@ using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using System.Xml.Linq;
-using PelreLin.DranoVel.World;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
 using PelreLin.DranoVel.Tag.Type;
 

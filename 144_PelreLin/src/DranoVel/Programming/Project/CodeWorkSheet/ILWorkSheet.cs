@@ -5,7 +5,6 @@ using SolsaVel.Common.Utility;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.World;
 
 namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 {

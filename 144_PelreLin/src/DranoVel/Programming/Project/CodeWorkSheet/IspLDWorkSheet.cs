@@ -6,7 +6,6 @@ using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Security;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.World;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

@@ -6,7 +6,6 @@ using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.World;
 
 namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 {

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Programming.Project.XmlTraverse;
-using PelreLin.DranoVel.Programming.Project.GraphicLangModel;
 
 namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet 
 {

@@ -1,7 +1,6 @@
 namespace PelreLin.DranoVel.Programming.Project.Instance
 {
     using SolsaVel.Common.Utility.Extension;
-    using PelreLin.DranoVel.Programming.Utility.Enum;
     using PelreLin.DranoVel.Programming.Utility.EventArg;
     using PelreLin.DranoVel.Programming.Utility.Xml;
     using PelreLin.DranoVel.UIFramework.Mvvm;

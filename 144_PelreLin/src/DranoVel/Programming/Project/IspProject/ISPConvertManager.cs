@@ -1,13 +1,3 @@
-using PelreLin.DranoVel.Tag.Model;
-using DranoVel.DP.AddressGenerator;
-using DranoVel.DP.AddressGenerator.TreeNodes;
-using DranoVel.DP.Core;
-using DranoVel.DP.GraphicLangModel;
-using DranoVel.DP.GraphicLangModel.Model;
-using DranoVel.DP.Project;
-using DranoVel.DP.Tag;
-using DranoVel.DP.Tag.Model;
-using DranoVel.Programming.Project.PLCOpen;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System.Text;
 using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
 using System.Diagnostics;
-using PelreLin.DranoVel.Programming.Project.Sequence;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.Programming.Utility.Error;

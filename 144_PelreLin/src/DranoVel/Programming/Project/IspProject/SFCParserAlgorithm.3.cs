@@ -6,7 +6,6 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
 {
     using PelreLin.DranoVel.Programming.Project.GraphObject;
     using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
-    using GraphUtility;
     using System.Collections.Generic;
 
     public partial class SFCParserAlgorithm : IParserBase

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SolsaVel.Common.Utility.Cascading;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
 using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
-using PelreLin.DranoVel.Programming.Project.IspProject.DataType;
 using PelreLin.DranoVel.Programming.Utility;
 
 namespace PelreLin.DranoVel.Programming.Project.IspProject

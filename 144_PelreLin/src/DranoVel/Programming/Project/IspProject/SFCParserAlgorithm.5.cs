@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using PelreLin.DranoVel.Programming.Common.General;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
 using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
-using PelreLin.DranoVel.Programming.Project.IspProject.Macro;
-using PelreLin.DranoVel.Programming.Project.IspProject.TaskMapping;
 
 namespace PelreLin.DranoVel.Programming.Project.IspProject
 {

@@ -8,18 +8,10 @@ using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Programming.Utility.Function;
-using PelreLin.DranoVel.Security.Acl;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.GraphicLangModel.Function;
-using PelreLin.DranoVel.Programming.Utility.Message;
-using SolsaVel.Programming.CFC.Element;
-using PelreLin.DranoVel.UIFramework.ToolTip;
-using PelreLin.DranoVel.UIFramework.ToolTip.DataSource;
 using PelreLin.DranoVel.Tag;
-using SolsaVel.Programming.CFC.Element.Data;
-using PelreLin.DranoVel.Programming.GraphicLangModel.VisualElement;
 
 namespace PelreLin.DranoVel.Programming.Project.Library
 {

@@ -8,7 +8,6 @@ using PelreLin.DranoVel.Programming.Project.GraphObject.FBD;
 using PelreLin.DranoVel.Programming.Project.GraphObject.LD;
 using PelreLin.DranoVel.Programming.Project.Translation.LD;
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.Project.Utility;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.Tag;
 using System;

@@ -1,12 +1,6 @@
-using PelreLin.DranoVel.Core.User;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
 using PelreLin.DranoVel.Programming.Project.Header;
-using PelreLin.DranoVel.Programming.Project.Log;
-using PelreLin.DranoVel.Programming.Project.TaskConfig;
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.Project.Type.TypeInstance;
-using PelreLin.DranoVel.Programming.Project.Type.TypeTemplate;
-using PelreLin.DranoVel.Programming.Project.Type.Var;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using System;
 

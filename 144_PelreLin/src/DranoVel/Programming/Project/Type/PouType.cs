@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Core.User;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using System;
 using System.ComponentModel;

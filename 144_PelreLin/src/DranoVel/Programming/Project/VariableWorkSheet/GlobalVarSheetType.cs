@@ -1,5 +1,3 @@
-using PelreLin.DranoVel.Programming.Utility.Language.CPlus;
-using PelreLin.DranoVel.Programming.Utility.Language.LDef;
 
 namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
 {

@@ -23,6 +23,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         [LanguageKey("PRG_PRECOMPILE_COMPILE")]
         PreCompilerAndCompiler=2,
         [LanguageKey("BOP_ErrorList")]
-        Main
+        Main,
+        BuildOutput, DranoVel, Show, System
     }
 }

@@ -36,6 +36,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
         /// <summary>
         /// A question to confirm (load-cell wizard): focused like Default.
         /// </summary>
-        Confirm
+        Confirm,
+        None, Retry
     }
 }

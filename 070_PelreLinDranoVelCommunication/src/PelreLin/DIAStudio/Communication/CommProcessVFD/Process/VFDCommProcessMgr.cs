@@ -41,11 +41,11 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                             // The other bits are ignored.
                             if ((checkPLCIDStatusBuf[0] & 0x01) == 0x01)
                             {
-                                PLCsysData.AH_PLC_State = ControllerState.RUNNING;
+                                PLCsysData.AH_PLC_State = ControllerState.Run;
                             }
                             else
                             {
-                                PLCsysData.AH_PLC_State = ControllerState.STOP;
+                                PLCsysData.AH_PLC_State = ControllerState.Stop;
                             }
                         }
                     }
@@ -118,20 +118,20 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                 case SubAction.Success:
                     // On success the event carries the RUN/STOP state captured in Sub_Initial
                     // rather than an error code.
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishProgramCleanEvent, PLCsysData.AH_PLC_State.ToString(), ResultStatus.SUCCESS);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishProgramCleanEvent, PLCsysData.AH_PLC_State.ToString(), ResultStatus.Success);
                     this.CheckMainAction();
                     break;
 
                 case SubAction.Failure:
                     // Failure reports the last error code set during the job.
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishProgramCleanEvent, exceptionCode, ResultStatus.FAILURE);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishProgramCleanEvent, exceptionCode, ResultStatus.Failure);
                     this.CheckMainAction();
                     break;
 
                 default:
-                    // Any step this job does not handle reports NOT_RUNNING with an empty code and
+                    // Any step this job does not handle reports Unknown with an empty code and
                     // hands control back through CheckMainAction.
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishProgramCleanEvent, "", ResultStatus.NOT_RUNNING);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishProgramCleanEvent, "", ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -156,7 +156,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                             CurrentSubAct = SubAction.Failure;
                             exceptionCode = "0200.0006";
                         }
-                        if (passwordInformation.RetryStatus == PasswordRetry.Exist)
+                        if (passwordInformation.RetryStatus == PasswordRetry.Enable)
                         {
                             if (!PLCFuncFlag.SupportPWDCount)
                             {
@@ -206,7 +206,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     if (PLCsysData.PasswdLock == 0x00)
                     {
                         //設定試錯次數
-                        if (passwordInformation.RetryStatus == PasswordRetry.Exist)
+                        if (passwordInformation.RetryStatus == PasswordRetry.Enable)
                         {
                             Array.Clear(SendDataBuf, 0, 210);
                             byte[] SendBuf = null;
@@ -294,17 +294,17 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     break;
 
                 case SubAction.Success:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordSettingEvent, "", ResultStatus.SUCCESS);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordSettingEvent, "", ResultStatus.Success);
                     this.CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordSettingEvent, exceptionCode, ResultStatus.FAILURE);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordSettingEvent, exceptionCode, ResultStatus.Failure);
                     this.CheckMainAction();
                     break;
 
                 default:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordSettingEvent, "", ResultStatus.NOT_RUNNING);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordSettingEvent, "", ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -338,7 +338,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                         // When a retry limit is requested but the device lacks the counter
                         // feature, the job fails with 0202.0014. This overrides any earlier
                         // result.
-                        if (passwordInformation.RetryStatus == PasswordRetry.Exist)
+                        if (passwordInformation.RetryStatus == PasswordRetry.Enable)
                         {
                             if (!PLCFuncFlag.SupportPWDCount)
                             {
@@ -390,7 +390,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     if (PLCsysData.PasswdLock == 0x00)
                     {
                         //設定試錯次數
-                        if (passwordInformation.RetryStatus == PasswordRetry.Exist)
+                        if (passwordInformation.RetryStatus == PasswordRetry.Enable)
                         {
                             Array.Clear(SendDataBuf, 0, 210);
                             byte[] SendBuf = null;
@@ -463,7 +463,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                                 // The retry limit is written between the unlock and the new
                                 // password. If that write fails, the step is set to Failure, but
                                 // the password write below still runs and decides the final step.
-                                if (passwordInformation.RetryStatus == PasswordRetry.Exist)
+                                if (passwordInformation.RetryStatus == PasswordRetry.Enable)
                                 {
                                     Array.Clear(SendDataBuf, 0, 210);
                                     SendDataBuf[0] = (byte)passwordInformation.RetryTimes;
@@ -553,17 +553,17 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     break;
 
                 case SubAction.Success:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordChangeEvent, "", ResultStatus.SUCCESS);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordChangeEvent, "", ResultStatus.Success);
                     this.CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordChangeEvent, exceptionCode, ResultStatus.FAILURE);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordChangeEvent, exceptionCode, ResultStatus.Failure);
                     this.CheckMainAction();
                     break;
 
                 default:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordChangeEvent, "", ResultStatus.NOT_RUNNING);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordChangeEvent, "", ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -634,17 +634,17 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     break;
 
                 case SubAction.Success:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordCancelEvent, "", ResultStatus.SUCCESS);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordCancelEvent, "", ResultStatus.Success);
                     this.CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordCancelEvent, exceptionCode, ResultStatus.FAILURE);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordCancelEvent, exceptionCode, ResultStatus.Failure);
                     this.CheckMainAction();
                     break;
 
                 default:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordCancelEvent, "", ResultStatus.NOT_RUNNING);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPasswordCancelEvent, "", ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -757,17 +757,17 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     break;
 
                 case SubAction.Success:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPLCIDSettingEvent, "", ResultStatus.SUCCESS);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPLCIDSettingEvent, "", ResultStatus.Success);
                     this.CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPLCIDSettingEvent, exceptionCode, ResultStatus.FAILURE);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPLCIDSettingEvent, exceptionCode, ResultStatus.Failure);
                     this.CheckMainAction();
                     break;
 
                 default:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPLCIDSettingEvent, "", ResultStatus.NOT_RUNNING);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPLCIDSettingEvent, "", ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -879,17 +879,17 @@ namespace PelreLin.DranoVel.Communication.CommProcessVFD.Process
                     break;
 
                 case SubAction.Success:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPLCIDCompareEvent, "", ResultStatus.SUCCESS);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPLCIDCompareEvent, "", ResultStatus.Success);
                     this.CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPLCIDCompareEvent, exceptionCode, ResultStatus.FAILURE);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPLCIDCompareEvent, exceptionCode, ResultStatus.Failure);
                     this.CheckMainAction();
                     break;
 
                 default:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishPLCIDCompareEvent, "", ResultStatus.NOT_RUNNING);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishPLCIDCompareEvent, "", ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 
-namespace PelreLin.DIAStudio.Configuration.CommonModel.Hardware
+namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
 {
     /// <summary>
     /// Element and attribute names read from the hardware configuration XML. Each class below walks
@@ -288,7 +288,7 @@ namespace PelreLin.DIAStudio.Configuration.CommonModel.Hardware
         {
             public ObservableCollection<CfgRemoteRack> rackLists;
 
-            public PelreLin.DIAStudio.ProjectFile.Latest.CfgFieldbusType fieldBusType = PelreLin.DIAStudio.ProjectFile.Latest.CfgFieldbusType.UnKnown;
+            public PelreLin.DranoVel.ProjectFile.Latest.CfgFieldbusType fieldBusType = PelreLin.DranoVel.ProjectFile.Latest.CfgFieldbusType.UnKnown;
 
             public CfgRemoteRackList(XElement src)
             {

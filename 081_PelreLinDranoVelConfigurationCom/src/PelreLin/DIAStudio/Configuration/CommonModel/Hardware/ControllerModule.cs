@@ -1,9 +1,9 @@
 using System;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.Product.DDF;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.Product.DDF;
 
-namespace PelreLin.DIAStudio.Configuration.CommonModel.Hardware
+namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
 {
     /// <summary>
     /// A controller module built from a device description or as a dummy slot. Disposal goes to the

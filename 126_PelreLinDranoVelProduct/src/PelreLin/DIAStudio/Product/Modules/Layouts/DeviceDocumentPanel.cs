@@ -1,15 +1,15 @@
 #region using
 
 using System;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.Handler;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Handler;
 
 #endregion
 
-namespace PelreLin.DIAStudio.Product.Modules.Layouts
+namespace PelreLin.DranoVel.Product.Modules.Layouts
 {
     public class DeviceDocumentPanel : DocumentPanelViewModel
     {

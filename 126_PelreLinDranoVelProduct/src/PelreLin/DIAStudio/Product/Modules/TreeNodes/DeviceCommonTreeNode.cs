@@ -1,19 +1,17 @@
 using System.Collections.Generic;
 using System.Windows;
 
-using PelreLin.DIAStudio.Product.Function.Communication;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.UIFramework.UIViewModelConverters;
-using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.BribeLor.Modules.Solution.ProjectElements;
-using PelreLin.DIAStudio.BribeLor.Modules.Solution;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.Product.Function.Communication;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.Product;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.BribeLor.Modules.Solution;
 
-namespace PelreLin.DIAStudio.Product.Modules.TreeNodes
+namespace PelreLin.DranoVel.Product.Modules.TreeNodes
 {
     public static class DeviceCommonTreeNode
     {

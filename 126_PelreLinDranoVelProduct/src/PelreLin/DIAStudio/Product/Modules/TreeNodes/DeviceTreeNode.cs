@@ -6,18 +6,19 @@ using System.Windows.Media.Imaging;
 using System.Xml.Linq;
 
 using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.DescriptionFile.Models;
-using PelreLin.DIAStudio.Product.Function.Communication;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.DescriptionFile.Models;
+using PelreLin.DranoVel.Product.Function.Communication;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using DevExpress.Xpf.Editors;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 
 #endregion
 
-namespace PelreLin.DIAStudio.Product.Modules.TreeNodes
+namespace PelreLin.DranoVel.Product.Modules.TreeNodes
 {
     public class DeviceTreeNode : TreeNodeItem
     {

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.BaseProject.Type
+namespace PelreLin.DranoVel.Programming.Project.BaseProject.Type
 {
     /// <summary>
     /// Remembers the last file used so dialogs can open in its folder.

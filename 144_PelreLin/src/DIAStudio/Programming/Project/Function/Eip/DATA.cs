@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.Function.Eip
+namespace PelreLin.DranoVel.Programming.Project.Function.Eip
 {
     /// <summary>
     /// Byte offsets in one tag record; TAG_END gives its size of 64.

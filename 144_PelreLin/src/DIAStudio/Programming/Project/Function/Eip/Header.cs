@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.Function.Eip
+namespace PelreLin.DranoVel.Programming.Project.Function.Eip
 {
     /// <summary>
     /// Byte offsets in the tag data header; TAGDATA_END gives its total size of 32.

@@ -1,8 +1,8 @@
-using PelreLin.DIAStudio.Tag;
+using PelreLin.DranoVel.Tag;
 using System;
 using System.Collections.Specialized;
 
-namespace PelreLin.DIAStudio.Programming.Project.Function.Notify
+namespace PelreLin.DranoVel.Programming.Project.Function.Notify
 {
     /// <summary>
     /// Describes adding, removing or replacing a data type, using the collection-change action

@@ -1,8 +1,8 @@
-using PelreLin.DIAStudio.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.Type;
 using System;
 using System.Collections.Specialized;
 
-namespace PelreLin.DIAStudio.Programming.Project.Function.Notify
+namespace PelreLin.DranoVel.Programming.Project.Function.Notify
 {
     /// <summary>
     /// Describes adding, removing or replacing a POU, using the collection-change action values.

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.Function.Notify
+namespace PelreLin.DranoVel.Programming.Project.Function.Notify
 {
     /// <summary>
     /// Whether a notification is local or global.

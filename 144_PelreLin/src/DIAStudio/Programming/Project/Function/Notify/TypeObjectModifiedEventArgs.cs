@@ -1,7 +1,7 @@
-using PelreLin.DIAStudio.Tag;
+using PelreLin.DranoVel.Tag;
 using System;
 
-namespace PelreLin.DIAStudio.Programming.Project.Function.Notify
+namespace PelreLin.DranoVel.Programming.Project.Function.Notify
 {
     /// <summary>
     /// Raised when a named type object is renamed; it carries both names so listeners can find

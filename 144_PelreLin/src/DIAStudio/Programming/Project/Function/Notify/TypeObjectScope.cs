@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.Function.Notify
+namespace PelreLin.DranoVel.Programming.Project.Function.Notify
 {
     /// <summary>
     /// Kind of type object a notification is about.

@@ -1,7 +1,7 @@
-using PelreLin.DIAStudio.Tag;
+using PelreLin.DranoVel.Tag;
 using System;
 
-namespace PelreLin.DIAStudio.Programming.Project.Function.Notify
+namespace PelreLin.DranoVel.Programming.Project.Function.Notify
 {
     /// <summary>
     /// Describes adding or removing a variable, along with the scope and owner name it belongs to.
@@ -12,7 +12,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Function.Notify
         private string owner;
         private Variable variable;
 
-        public VarAddRemoveEventArgs(PelreLin.DIAStudio.Tag.Scope scope, string owner, Variable variable)
+        public VarAddRemoveEventArgs(PelreLin.DranoVel.Tag.Scope scope, string owner, Variable variable)
         {
             this.scope = scope;
             this.owner = owner;

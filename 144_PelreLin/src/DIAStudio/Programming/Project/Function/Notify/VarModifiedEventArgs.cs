@@ -1,7 +1,7 @@
-using PelreLin.DIAStudio.Tag;
+using PelreLin.DranoVel.Tag;
 using System;
 
-namespace PelreLin.DIAStudio.Programming.Project.Function.Notify
+namespace PelreLin.DranoVel.Programming.Project.Function.Notify
 {
     /// <summary>
     /// Describes a variable rename. The owner is read from the variable when the event is built, so
@@ -15,7 +15,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Function.Notify
         private string oldVarName;
         private string newVarName;
 
-        public VarModifiedEventArgs(PelreLin.DIAStudio.Tag.Scope scope,Variable variable,string oldVarName,string newVarName)
+        public VarModifiedEventArgs(PelreLin.DranoVel.Tag.Scope scope,Variable variable,string oldVarName,string newVarName)
         {
             this.scope = scope;
             this.variable = variable;

@@ -1,7 +1,7 @@
-using PelreLin.DIAStudio.Tag;
+using PelreLin.DranoVel.Tag;
 using System;
 
-namespace PelreLin.DIAStudio.Programming.Project.Function.Notify
+namespace PelreLin.DranoVel.Programming.Project.Function.Notify
 {
     /// <summary>
     /// Reports which property of a variable changed, by the property's name.

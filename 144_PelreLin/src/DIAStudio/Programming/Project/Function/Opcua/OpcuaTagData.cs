@@ -2,13 +2,13 @@ using System;
 using System.Text;
 using System.Runtime.InteropServices;
 using System.Collections.ObjectModel;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.Programming.Project.Function.TagConfiguration;
-using PelreLin.DIAStudio.Programming.Project.Type;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.Programming.Project.Function.TagConfiguration;
+using PelreLin.DranoVel.Programming.Project.Type;
 using System.Linq;
 
-namespace PelreLin.DIAStudio.Programming.Project.Function.Opcua
+namespace PelreLin.DranoVel.Programming.Project.Function.Opcua
 {
     /// <summary>
     /// Builds one tag table per call: a 32-byte header followed by one 64-byte record per variable,
@@ -177,7 +177,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Function.Opcua
             Array.Copy(tmp, 0, codeDataBuf.CodeData, (int)Header.TAGDATA_CHK, tmp.Length);
         }
 
-        private void AllocateTagByte(System.Collections.ObjectModel.ObservableCollection<PelreLin.DIAStudio.Tag.Variable> varWorkSheetList, int startPt)
+        private void AllocateTagByte(System.Collections.ObjectModel.ObservableCollection<PelreLin.DranoVel.Tag.Variable> varWorkSheetList, int startPt)
         {
             for (int i = 0; i < varWorkSheetList.Count(); i++)
             {

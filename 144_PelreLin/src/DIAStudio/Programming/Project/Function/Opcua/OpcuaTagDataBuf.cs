@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.Function.Opcua
+namespace PelreLin.DranoVel.Programming.Project.Function.Opcua
 {
     /// <summary>
     /// Holds the finished table bytes and their length; CodeLen is set to match CodeData.Length.

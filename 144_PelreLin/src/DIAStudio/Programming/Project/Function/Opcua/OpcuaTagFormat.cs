@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.Function.Opcua
+namespace PelreLin.DranoVel.Programming.Project.Function.Opcua
 {
     /// <summary>
     /// Header values kept while the table is built; the checksum is filled in last.

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.Function.TagConfiguration
+namespace PelreLin.DranoVel.Programming.Project.Function.TagConfiguration
 {
     /// <summary>
     /// Element kinds an HMI tag can map to.

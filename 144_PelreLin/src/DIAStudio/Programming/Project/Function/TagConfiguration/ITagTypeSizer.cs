@@ -1,10 +1,7 @@
-using PelreLin.DIAStudio.Programming.Project.Function.Communication.CopyTag;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Utility.Exceptions;
-using PelreLin.DIAStudio.Tag.Parser.TypeParser;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Tag.Type;
 
-namespace PelreLin.DIAStudio.Programming.Project.Function.TagConfiguration
+namespace PelreLin.DranoVel.Programming.Project.Function.TagConfiguration
 {
     /// <summary>
     /// Gives sizes and member offsets of tag types, in bytes or words.

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Utility.Error;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Utility.Error;
 
-namespace PelreLin.DIAStudio.Programming.Project.Function.UpdateDevice
+namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
 {
     /// <summary>
     /// Converts register notation, tasks and APIs when a project moves to another device, and

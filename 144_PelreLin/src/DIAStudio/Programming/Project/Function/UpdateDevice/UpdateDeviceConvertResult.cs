@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.Function.UpdateDevice
+namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
 {
     /// <summary>
     /// Outcome of converting one item.

@@ -1,17 +1,17 @@
-using PelreLin.DIAStudio.Programming.Project.GraphObject;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.FBD;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.LD;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.Parser;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Programming.Project.GraphObject;
+using PelreLin.DranoVel.Programming.Project.GraphObject.FBD;
+using PelreLin.DranoVel.Programming.Project.GraphObject.LD;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Parser;
+using PelreLin.DranoVel.Tag.Type;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
-namespace PelreLin.DIAStudio.Programming.Project.Translation.LD
+namespace PelreLin.DranoVel.Programming.Project.Translation.LD
 {
     public class ToSTAction : LDBaseAction
     {
@@ -73,7 +73,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Translation.LD
 
         #region   methods
 
-        public override void ContactAction(PelreLin.DIAStudio.Programming.Project.GraphObject.LD.Contact contact, LdSematicParser parser)
+        public override void ContactAction(PelreLin.DranoVel.Programming.Project.GraphObject.LD.Contact contact, LdSematicParser parser)
         {
             Variable addedVar = null;
             string text = contact.Variable;
@@ -127,7 +127,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Translation.LD
             contact.PutAttachedData(parsedVar);
         }
 
-        public override void CoilAction(PelreLin.DIAStudio.Programming.Project.GraphObject.LD.Coil coil, LdSematicParser parser)
+        public override void CoilAction(PelreLin.DranoVel.Programming.Project.GraphObject.LD.Coil coil, LdSematicParser parser)
         {
             StringBuilder text = new StringBuilder();
             switch (coil.StorageModifier)
@@ -150,7 +150,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Translation.LD
             coil.PutAttachedData(text.ToString());
         }
 
-        public override void MacroAction(PelreLin.DIAStudio.Programming.Project.GraphObject.LD.Macro macro, LdSematicParser parser)
+        public override void MacroAction(PelreLin.DranoVel.Programming.Project.GraphObject.LD.Macro macro, LdSematicParser parser)
         {
             switch (macro.Type)
             {
@@ -168,7 +168,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Translation.LD
             }
         }
 
-        public override void BlockAction(PelreLin.DIAStudio.Programming.Project.GraphObject.FBD.Block block, LdSematicParser parser)
+        public override void BlockAction(PelreLin.DranoVel.Programming.Project.GraphObject.FBD.Block block, LdSematicParser parser)
         {
             Type.POU typePou = null;
             var blockInstanceName = block.TypeName;
@@ -243,7 +243,7 @@ namespace PelreLin.DIAStudio.Programming.Project.Translation.LD
             varIn.PutAttachedData(string.Join(",\n", varItemList));
         }
 
-        public override void OutVariablesMarcoAction(PelreLin.DIAStudio.Programming.Project.GraphObject.FBD.OutVariablesMarco outVariables, LdSematicParser parser)
+        public override void OutVariablesMarcoAction(PelreLin.DranoVel.Programming.Project.GraphObject.FBD.OutVariablesMarco outVariables, LdSematicParser parser)
         {
             Type.POU typePou = null;
             Block block = (parser.GetStackElementAt(0)) as Block;
@@ -350,14 +350,14 @@ namespace PelreLin.DIAStudio.Programming.Project.Translation.LD
             varOut.PutAttachedData(string.Join(",\n", varItemList));
         }
 
-        public override void LeftPowerRailAction(PelreLin.DIAStudio.Programming.Project.GraphObject.LD.LeftPowerRail leftPowerRail, LdSematicParser parser)
+        public override void LeftPowerRailAction(PelreLin.DranoVel.Programming.Project.GraphObject.LD.LeftPowerRail leftPowerRail, LdSematicParser parser)
         {
             // This header is the anchor GetTextPositionMap searches for; its exact text must match
             // the pattern built there.
             stCode.Append(string.Format("\n// ##### NetworkIdx {0} #####\n", this.networkIdx));
         }
 
-        public override void RightPowerRailAction(PelreLin.DIAStudio.Programming.Project.GraphObject.LD.RightPowerRail rightPowerRail, LdSematicParser parser)
+        public override void RightPowerRailAction(PelreLin.DranoVel.Programming.Project.GraphObject.LD.RightPowerRail rightPowerRail, LdSematicParser parser)
         {
             StringBuilder text = new StringBuilder();
             Stack<string> statements;

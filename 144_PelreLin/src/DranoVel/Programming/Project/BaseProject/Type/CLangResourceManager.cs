@@ -1,12 +1,9 @@
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Localization.Implement;
-using PelreLin.DranoVel.Localization.Interface;
 using PelreLin.DranoVel.Programming.Project.Extension;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using PelreLin.DranoVel.Programming.Utility.Xml;
-using PelreLin.DranoVel.UIFramework.Service.Relationship;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -6,7 +6,6 @@ using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.UIFramework.WeakEvent;
 
 namespace PelreLin.DranoVel.Programming.Project.Function.Notify
 {

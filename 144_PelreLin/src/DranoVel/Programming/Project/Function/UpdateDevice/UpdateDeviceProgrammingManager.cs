@@ -1,6 +1,5 @@
 namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
 {
-    using SolsaVel.Common.Utility.Message;
     using PelreLin.DranoVel.Programming.Address;
     using PelreLin.DranoVel.Programming.GraphicLangModel;
     using PelreLin.DranoVel.Programming.Project.BaseReader;

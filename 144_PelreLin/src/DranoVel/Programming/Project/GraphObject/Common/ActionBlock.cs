@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
-using PelreLin.DranoVel.Programming.Project.Resources.Strings;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.UIFramework.Mvvm;

@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using PelreLin.DranoVel.Programming.Project.Resources.Strings;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 

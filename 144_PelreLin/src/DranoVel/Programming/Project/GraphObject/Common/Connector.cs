@@ -1,8 +1,6 @@
 using System.Xml.Linq;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
-using PelreLin.DranoVel.Programming.Project.Resources.Strings;
 using PelreLin.DranoVel.Programming.Resources;
-using PelreLin.DranoVel.Programming.Utility.Validation;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 

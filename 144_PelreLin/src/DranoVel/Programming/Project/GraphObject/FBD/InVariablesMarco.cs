@@ -7,7 +7,6 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.FBD
     using PelreLin.DranoVel.Programming.GraphicLangModel;
     using PelreLin.DranoVel.Programming.Model;
     using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
-    using PelreLin.DranoVel.Programming.Project.GraphObject.Common.Standard;
     using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
     using PelreLin.DranoVel.Programming.Utility;
     using PelreLin.DranoVel.Programming.Utility.Xml;

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Project.GraphicLangModel;
 using PelreLin.DranoVel.Programming.Utility.Xml;
-using PelreLin.DranoVel.Programming.Utility.Xml.Data;
 
 namespace PelreLin.DranoVel.Programming.Project.GraphObject.FBD
 {

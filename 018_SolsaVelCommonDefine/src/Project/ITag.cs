@@ -1,9 +1,0 @@
-namespace SolsaVel.Define.Project
-{
-    /// <summary>
-    /// An item of the project that can be shown as a tag.
-    /// </summary>
-    public interface ITag
-    {
-    }
-}

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+
+namespace SolsaVel.Common.Communication.Connector
+{
+    /// <summary>
+    /// A link to a device through the communication manager on this computer (TCP port 8895): each
+    /// frame goes out behind the manager's head (function 0000 "send to device", driver ID, the
+    /// device's IPv4 address and port, high bytes first), and the manager's answer (0100 and the
+    /// device's reply) comes back.
+    /// </summary>
+    public class COMMGR : IConnector
+    {
+        private const int ManagerPort = 8895;
+        private readonly ushort _driverID;
+        private readonly uint _ipAddressNumber;
+        private readonly ushort _remotePort;
+        private readonly int _receiveTimeoutMs;
+        private TcpClient _client;
+        private NetworkStream _stream;
+
+        public COMMGR(ushort driverID, uint ipAddressNumber, ushort remotePort, int receiveTimeoutMs)
+        {
+            _driverID = driverID;
+            _ipAddressNumber = ipAddressNumber;
+            _remotePort = remotePort;
+            _receiveTimeoutMs = receiveTimeoutMs;
+        }
+
+        public bool IsConnected => _client != null && _client.Connected;
+
+        bool IConnector.IsConnected() => IsConnected;
+
+        /// <summary>
+        /// A manager that does not answer leaves the link closed.
+        /// </summary>
+        public void Open()
+        {
+            Close();
+            try
+            {
+                _client = new TcpClient();
+                _client.Connect(IPAddress.Loopback, ManagerPort);
+                _stream = _client.GetStream();
+                _stream.ReadTimeout = _receiveTimeoutMs;
+            }
+            catch (SocketException)
+            {
+                Close();
+            }
+        }
+
+        public void Close()
+        {
+            _stream?.Dispose();
+            _client?.Close();
+            _stream = null;
+            _client = null;
+        }
+
+        public void Send(byte[] frame)
+        {
+            byte[] packet = new byte[10 + frame.Length];
+            packet[2] = (byte)(_driverID >> 8);
+            packet[3] = (byte)_driverID;
+            for (int i = 0; i < 4; i++)
+                packet[4 + i] = (byte)(_ipAddressNumber >> (24 - 8 * i));
+            packet[8] = (byte)(_remotePort >> 8);
+            packet[9] = (byte)_remotePort;
+            frame.CopyTo(packet, 10);
+            _stream.Write(packet, 0, packet.Length);
+        }
+
+        /// <summary>
+        /// The device's reply without the manager's head; empty when none came in time.
+        /// </summary>
+        public byte[] Receive()
+        {
+            byte[] buffer = new byte[4096];
+            int length;
+            try
+            {
+                length = _stream.Read(buffer, 0, buffer.Length);
+            }
+            catch (IOException)
+            {
+                return new byte[0];
+            }
+            if (length <= 2)
+                return new byte[0];
+            byte[] reply = new byte[length - 2];
+            Array.Copy(buffer, 2, reply, 0, reply.Length);
+            return reply;
+        }
+
+        public List<(string sourceAddress, byte[] PacketBytes)> ReceiveAll()
+        {
+            return new List<(string sourceAddress, byte[] PacketBytes)> { (new IPAddress(BitConverter.GetBytes(IPAddress.HostToNetworkOrder((int)_ipAddressNumber))).ToString(), Receive()) };
+        }
+    }
+}

@@ -1,0 +1,47 @@
+namespace SolsaVel.Common.Communication.Protocol.IO_Link
+{
+    /// <summary>
+    /// What a scan of the IO-Link master found on one port: whether a device answers there, and
+    /// the identity the device reported.
+    /// </summary>
+    public class ScanPortInfo
+    {
+        public byte PortIndex { get; set; }
+
+        public ScanStatus ScanStatus { get; set; } = new ScanStatus();
+
+        public ScanInformation ScanInformation { get; set; } = new ScanInformation();
+    }
+
+    public class ScanStatus
+    {
+        public ScanDeviceStatus DeviceStatus { get; set; }
+    }
+
+    /// <summary>
+    /// The state of a port during a scan.
+    /// </summary>
+    public enum ScanDeviceStatus
+    {
+        NoSlave = 0,
+        Slave = 1,
+        Scanning = 2,
+        HaveDevice = Slave,
+    }
+
+    /// <summary>
+    /// The identity of the device on a port.
+    /// </summary>
+    public class ScanInformation
+    {
+        public byte PortIndex { get; set; }
+
+        public uint VendorId { get; set; }
+
+        public uint DeviceId { get; set; }
+
+        public byte RevisionId { get; set; }
+
+        public string ProductId { get; set; } = string.Empty;
+    }
+}

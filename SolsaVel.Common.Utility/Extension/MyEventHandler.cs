@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+
+namespace SolsaVel.Common.Utility.Extension
+{
+    /// <summary>
+    /// An event whose handlers are kept per subscriber, so a subscriber can take all of its
+    /// handlers off at once.
+    /// </summary>
+    public class MyEventHandler<T>
+    {
+        private readonly List<(object subscriber, Action<T> handler)> _handlers = new List<(object subscriber, Action<T> handler)>();
+
+        public bool Subscribe(object subscriber, Action<T> handler)
+        {
+            _handlers.Add((subscriber, handler));
+            return true;
+        }
+
+        public void Unsubscribe(object subscriber)
+        {
+            _handlers.RemoveAll(x => ReferenceEquals(x.subscriber, subscriber));
+        }
+
+        public void Invoke(T args)
+        {
+            if (GlobalMyEventHandlerNotify.IsStopNotify())
+                return;
+            foreach (var item in _handlers.ToArray())
+            {
+                item.handler(args);
+            }
+        }
+    }
+
+    /// <summary>
+    /// An event without arguments, handlers kept per subscriber; it is silent while notifications
+    /// are suspended globally.
+    /// </summary>
+    public class MyEventHandler
+    {
+        private readonly List<(object subscriber, Action handler)> _handlers = new List<(object subscriber, Action handler)>();
+
+        public bool Subscribe(object subscriber, Action handler)
+        {
+            _handlers.Add((subscriber, handler));
+            return true;
+        }
+
+        public void Unsubscribe(object subscriber)
+        {
+            _handlers.RemoveAll(x => ReferenceEquals(x.subscriber, subscriber));
+        }
+
+        public void Invoke()
+        {
+            if (GlobalMyEventHandlerNotify.IsStopNotify())
+                return;
+            foreach (var item in _handlers.ToArray())
+            {
+                item.handler();
+            }
+        }
+    }
+
+    /// <summary>
+    /// An event that keeps notifying while notifications are suspended globally; it can be
+    /// suspended on its own, and can raise itself with the argument of a trigger function.
+    /// </summary>
+    public class MyEventHandlerTWithoutGlobalSuspend<T>
+    {
+        private readonly List<(object subscriber, Action<T> handler)> _handlers = new List<(object subscriber, Action<T> handler)>();
+
+        private Func<T> _triggerParameter;
+
+        private int _suspendCount;
+
+        public bool Subscribe(object subscriber, Action<T> handler)
+        {
+            _handlers.Add((subscriber, handler));
+            return true;
+        }
+
+        public void Unsubscribe(object subscriber)
+        {
+            _handlers.RemoveAll(x => ReferenceEquals(x.subscriber, subscriber));
+        }
+
+        public void SuspendNotify()
+        {
+            _suspendCount++;
+        }
+
+        public void ResumeNotify()
+        {
+            if (_suspendCount > 0)
+                _suspendCount--;
+        }
+
+        public void SetTriggerParameter(Func<T> triggerParameter)
+        {
+            _triggerParameter = triggerParameter;
+        }
+
+        /// <summary>
+        /// Raises the event with the value of the trigger function, if one is set.
+        /// </summary>
+        public void Trigger()
+        {
+            if (_triggerParameter != null)
+                Invoke(_triggerParameter());
+        }
+
+        public void Invoke(T index)
+        {
+            if (_suspendCount > 0)
+                return;
+            foreach (var item in _handlers.ToArray())
+            {
+                item.handler(index);
+            }
+        }
+    }
+}

@@ -1,0 +1,44 @@
+namespace SolsaVel.Common.Utility
+{
+    /// <summary>
+    /// The outside programs the suite starts.
+    /// </summary>
+    public static class ExternalExecute
+    {
+        public enum Soft
+        {
+            ECAT_BUILDER,
+            EIP_BUILDER,
+            CANOPEN_BUILDER,
+            CANopenBuilder = CANOPEN_BUILDER,
+            CANopenBuilderWithFcopm,
+            COPM_BUILDER,
+            DEVICENET_BUILDER,
+            DEVNET_BUILDER = DEVICENET_BUILDER,
+            DOP100,
+            ECATSUITE,
+            ET_FW_UPD,
+            LC_WIZARD,
+            PFB_BUILDER,
+            PWCAT,
+            SCM_BUILDER,
+            SCMSoft,
+        }
+    }
+
+    /// <summary>
+    /// An outside builder program a device supports, with the name it is shown under.
+    /// </summary>
+    public class Builder
+    {
+        public Builder(ExternalExecute.Soft externalBuilder, string showName)
+        {
+            ExternalBuilder = externalBuilder;
+            ShowName = showName;
+        }
+
+        public ExternalExecute.Soft ExternalBuilder { get; }
+
+        public string ShowName { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolsaVel.Define
+{
+    /// <summary>
+    /// A physical port of a function card slot.
+    /// </summary>
+    public class PortBase
+    {
+    }
+}

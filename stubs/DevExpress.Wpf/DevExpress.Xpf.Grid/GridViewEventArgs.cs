@@ -1,0 +1,27 @@
+// Stand-in for DevExpress Xpf.Grid: the data of a table view's cell-appearance and in-place-editor requests.
+using System.Windows;
+
+namespace DevExpress.Xpf.Grid
+{
+    public delegate void CustomCellAppearanceEventHandler(object sender, CustomCellAppearanceEventArgs e);
+
+    /// <summary>Asks for the value of an appearance property (Property) of a cell; a handler sets Result and Handled.</summary>
+    public class CustomCellAppearanceEventArgs : RoutedEventArgs
+    {
+        public int RowHandle { get; set; }
+        public ColumnBase Column { get; set; }
+        public DependencyProperty Property { get; set; }
+        public object Result { get; set; }
+    }
+
+    public delegate void ShowingEditorEventHandler(object sender, ShowingEditorEventArgs e);
+
+    /// <summary>Raised before a cell's editor opens; Cancel keeps it closed.</summary>
+    public class ShowingEditorEventArgs : RoutedEventArgs
+    {
+        public int RowHandle { get; set; }
+        public ColumnBase Column { get; set; }
+        public object Row { get; set; }
+        public bool Cancel { get; set; }
+    }
+}

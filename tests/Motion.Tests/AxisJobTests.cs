@@ -1,0 +1,158 @@
+using PelreLin.Component.Motion.Axis.Model;
+using PelreLin.Plc.Corner.Motion.Axis.Model;
+using PelreLin.Plc.Corner.Motion.Axis.Model.Errors;
+using PelreLin.Plc.DVP.Motion.Axis.Model;
+using PelreLin.Plc.WJ.Motion.Axis.Model;
+using SolsaVel.Common.Interface.DeviceBase;
+using SolsaVel.DescriptionFile.DdfParameter;
+using SolsaVel.DescriptionFile.Structure;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Motion.Tests
+{
+    public class AxisJobTests
+    {
+        /// <summary>
+        /// The axis parameters of a description file: one u32 parameter (limits in hex, as in the
+        /// file) for each Para_ property of the series' binding group, named as it binds them,
+        /// after `reserved` unnamed ones and padded with unnamed ones to `count`; all of them are
+        /// sent to the controller.
+        /// </summary>
+        private static List<IDdfParameterValue> Parameters<TBinding>(int reserved, int count)
+        {
+            var names = Enumerable.Repeat("", reserved)
+                .Concat(typeof(TBinding).GetProperties().Where(x => x.Name.StartsWith("Para_")).Select(x => x.Name.Substring(5)))
+                .ToList();
+            names.AddRange(Enumerable.Repeat("", System.Math.Max(0, count - names.Count)));
+            return names.Select((name, i) => (IDdfParameterValue)new DdfParameterValue(new ParameterInfo
+            {
+                Id = (ushort)(i + 1), NameENG = name, Type = "u32", Field = "TextEdit_Decimal", FieldAttr = "0",
+                Min = "0", Max = "000F4240", Default = name == "GearBoxInputC" || name == "GearBoxOutputD" ? "1" : "0",
+            }, "Axis", false)).ToList();
+        }
+
+        private class DescriptionLoader<TBinding> : AxisDescriptionLoaderPlc
+        {
+            private readonly int _Reserved, _Count;
+
+            public DescriptionLoader(int reserved = 0, int count = 0)
+            {
+                _Reserved = reserved;
+                _Count = count;
+            }
+
+            public override IEnumerable<IDdfParameterValue> GetAllParameterListFromDdf() => Parameters<TBinding>(_Reserved, _Count);
+
+            public override IEnumerable<uint> GetShowParameterNoList() => new uint[0];
+
+            public override IEnumerable<uint> GetCommunicationParameterNoList() => Parameters<TBinding>(_Reserved, _Count).Select(x => x.Param_N);
+        }
+
+        private class PoolCorner : AxisPoolManagerCorner
+        {
+            public PoolCorner() : base("W3A") { }
+
+            protected override IAxisDescriptionLoader CreateDescriptionFileLoader() => new DescriptionLoader<GroupItem_ParaBindingCorner>();
+        }
+
+        // Create a virtual axis, set its travel (B pulses over a pitch of 5), check it, delete it.
+        [Fact]
+        public void CreateEditAndDeleteCornerAxis()
+        {
+            var manager = new PoolCorner();
+            var axis = (AxisSettingCorner)manager.CreateAxis();
+            axis.IdentifierName.RString = "Axis_1";
+            manager.AddNewAxis(axis);
+            axis.AxisType.Value = (int)CornerAxisType.Virtual_Axis;
+            Assert.Same(axis, manager.GetAxes().Single());
+
+            axis.Compile();
+            Assert.Contains(axis.GetCompileErrors().GetList(), e => e is MotorResolutionCalculatorError);
+
+            axis.GroupItemBinding.Para_PulseCountsOfTravelB.SetValidValue("10000");
+            axis.GroupItemBinding.Para_CircumferenceOrPitch.SetValidValue("5");
+            axis.GroupItemBinding.Para_ModuloMaxPos.SetValidValue("100");
+            Assert.Equal(2000, axis.GetStrokeValue().Item2);
+            axis.Compile();
+            Assert.Empty(axis.GetCompileErrors().GetList());
+
+            manager.DeleteAxis(axis);
+            Assert.Empty(manager.GetAxes());
+        }
+
+        private class PoolDVP : AxisPoolManagerDVP
+        {
+            public PoolDVP() : base("DVPES3") { }
+
+            protected override IAxisDescriptionLoader CreateDescriptionFileLoader() => new DescriptionLoader<GroupItem_ParaBindingDVP>();
+        }
+
+        // Create two axes, set the mode of one, send the pool as the controller block and read it back.
+        [Fact]
+        public void CreateEditAndDownloadDVPAxes()
+        {
+            var manager = new PoolDVP();
+            foreach (var name in new[] { "X", "Y" })
+            {
+                var axis = manager.CreateAxis();
+                axis.IdentifierName.RString = name;
+                manager.AddNewAxis(axis);
+            }
+            var y = (AxisSettingDVP)manager.GetAxes().Last();
+            Assert.Equal(2, y.Id.Value);
+            y.GroupItemBinding.Para_AxisMode.SetValidValue("2");
+            Assert.Equal(2, y.AxisType.Value);
+
+            byte[] block = manager.CreateCommunicationDataFromObject();
+            var controller = new PoolDVP();
+            controller.RestoreCommunicationDataToObject(block);
+            var restored = controller.GetAxes().Cast<AxisSettingDVP>().ToList();
+            Assert.Equal(new[] { "X", "Y" }, restored.Select(x => x.IdentifierName.RString));
+            Assert.Equal("2", restored[1].GroupItemBinding.Para_AxisMode.GetValue());
+
+            block[70] ^= 0xFF;
+            Assert.ThrowsAny<System.Exception>(() => new PoolDVP().RestoreCommunicationDataToObject(block));
+        }
+
+        // The controller block holds a 16-byte header and then per axis its index, sizes and
+        // 32-byte name over the first reserved parameters, then the parameters themselves.
+        private class PoolWJ : AxisPoolManagerWJ
+        {
+            public PoolWJ() : base("DVP15MC")
+            {
+                Configuration.ParsingXmlStr("<DeviceInformation><Properties IsEtherCatMachine=\"1\" SupportMaxGroupNumber=\"8\"/></DeviceInformation>");
+            }
+
+            protected override IAxisDescriptionLoader CreateDescriptionFileLoader() => new DescriptionLoader<GroupItem_ParaBindingWJ>(14, 54);
+        }
+
+        // Create an EtherCAT axis, make it virtual, map a cyclic value, send the pool to the controller and read it back.
+        [Fact]
+        public void CreateEditAndDownloadWJAxes()
+        {
+            var manager = new PoolWJ();
+            var axis = (AxisSettingECATWJ)manager.CreateAxis();
+            axis.IdentifierName.RString = "Spindle";
+            manager.AddNewAxis(axis);
+            var binding = (GroupItem_ParaBindingWJ)axis.GroupItemsMgr.GetGroupItemByPropName(nameof(GroupItem_ParaBindingWJ));
+            binding.Para_AxisType.SetValidValue("1");
+            Assert.Equal((int)AxisPropertiesWJ.SingleAxisType.Virtual_Axis, axis.AxisType.Value);
+            binding.Para_HomingMethod.SetValidValue("35");
+            var cyclic = (GroupItem_CyclicCommunicationData)axis.GroupItemsMgr.GetGroupItemByPropName(nameof(GroupItem_CyclicCommunicationData));
+            cyclic._IsTorqueChecked = true;
+
+            byte[] block = manager.CreateCommunicationDataFromObject();
+            Assert.Equal(0x6077, (block[16 + 204] << 8) | block[16 + 205]);
+            var controller = new PoolWJ();
+            controller.RestoreCommunicationDataToObject(block);
+            var restored = (AxisSettingWJ)controller.GetAxes().Single();
+            Assert.Equal("Spindle", restored.IdentifierName.RString);
+            Assert.Equal("35", ((GroupItem_ParaBindingWJ)restored.GroupItemsMgr.GetGroupItemByPropName(nameof(GroupItem_ParaBindingWJ))).Para_HomingMethod.GetValue());
+
+            manager.DeleteAxis(axis);
+            Assert.Empty(manager.GetAxes());
+        }
+    }
+}
