@@ -40,11 +40,14 @@ namespace Prj_DataTracer.View
             tracer.SetUIHandler(this);
             if (args.Length > 0)
                 tracer.SetComMgrConfigAndDeviceTable(args[0]);
-            if (args.Length > 1)
-                TakeHostData(tracer.IspConfig, new ScopeIPC_Client(args[1]).GetData(ScopeIPCProtocolCmds.GetISPSoftData));
-            tracer.DevAddrConverter = GetDevAddrConverter(tracer.IspConfig);
             if (tracer.IspConfig != null)
+            {
+                if (args.Length > 1)
+                    tracer.IspConfig.TakeHostData(new ScopeIPC_Client(args[1]).GetData(ScopeIPCProtocolCmds.GetISPSoftData));
+                System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(tracer.IspConfig.ScopeAppLang);
                 deviceTable.ItemsSource = tracer.IspConfig.DeviceTable;
+            }
+            tracer.DevAddrConverter = GetDevAddrConverter(tracer.IspConfig);
 
             online.Click += (s, e) => tracer.ToDo = online.IsChecked == true ? DataTracer.TracerToDo.TracerToDo_Online : DataTracer.TracerToDo.TracerToDo_Offline;
             autoMode.Click += (s, e) => tracer.ToDo = autoMode.IsChecked == true ? DataTracer.TracerToDo.TracerToDo_SwitchToAutoMode : DataTracer.TracerToDo.TracerToDo_Stop;
@@ -60,8 +63,8 @@ namespace Prj_DataTracer.View
             buttons.Children.Add(NewButton("Upload", () => tracer.ToDo = DataTracer.TracerToDo.TracerToDo_UploadSampleParams));
             buttons.Children.Add(NewButton("Add channel", AddChannel));
             buttons.Children.Add(NewButton("Remove channel", RemoveChannel));
-            buttons.Children.Add(NewButton("Separate", () => tracer.AutoSeparateChannels()));
-            buttons.Children.Add(NewButton("Merge", () => tracer.AutoMergeChannels()));
+            buttons.Children.Add(NewButton("Separate", () => { tracer.AutoSeparateChannels(); tracer.RedrawChart(); }));
+            buttons.Children.Add(NewButton("Merge", () => { tracer.AutoMergeChannels(); tracer.RedrawChart(); }));
             buttons.Children.Add(NewButton("Fit", () => FitToScopeView(null)));
             buttons.Children.Add(new Label { Content = "Sampling period (ms)" });
             buttons.Children.Add(samplingPeriod);
@@ -75,18 +78,6 @@ namespace Prj_DataTracer.View
             panel.Children.Add(plotter);
             Content = panel;
             OnOfflineUIBehavior();
-        }
-
-        /// <summary>The host's settings replace those read from the project's files.</summary>
-        private static void TakeHostData(ConfigFromISP config, ScopeIPCRespData hostData)
-        {
-            if (config == null || !hostData.HasResp_ISPSoftData)
-                return;
-            config.DriverName = hostData.PLC_DriverName;
-            config.DriverID = hostData.PLC_DriverID;
-            config.PLC_IP = hostData.PLC_IP;
-            config.IspLanguage = hostData.ISPSoft_Language;
-            config.PlcMachineID = (PLC_MACHINE_ID)Convert.ToUInt16(hostData.PLC_MachineID, 16);
         }
 
         /// <summary>The address converter of the controller's series.</summary>
@@ -144,7 +135,9 @@ namespace Prj_DataTracer.View
 
         public void SetViewport(double yMin, double yMax)
         {
-            plotter.FitToView();
+            DataRect visible = plotter.Viewport.Visible;
+            if (yMax >= yMin)
+                plotter.Viewport.Visible = new DataRect(visible.XMin, yMin, visible.Width, yMax - yMin);
         }
 
         public void ShowMessage(string msg)

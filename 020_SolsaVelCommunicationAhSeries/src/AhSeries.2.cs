@@ -76,7 +76,7 @@ namespace SolsaVel.Communication.AhSeries
                     }
 
                     // controller stop
-                    if (!this.SetOperationStatus(slaveID, OperationStatus.STOP))
+                    if (!this.SetOperationStatusOnAllModules(slaveID, OperationStatus.STOP))
                     {
                         return false;
                     }
@@ -213,7 +213,7 @@ namespace SolsaVel.Communication.AhSeries
                         }
 
                         // controller stop
-                        if (!this.SetOperationStatus(slaveID, OperationStatus.STOP))
+                        if (!this.SetOperationStatusOnAllModules(slaveID, OperationStatus.STOP))
                         {
                             return false;
                         }

@@ -428,7 +428,7 @@ namespace SolsaVel.Network.DeviceBase
                         var dataExchangeInfoUI
                             = new DdfDataExchangeInfo(++curID)
                             {
-                                IsEnabled = Convert.ToBoolean(dataExchange.Enabled),
+                                IsEnabled = Convert.ToBoolean(dataExchange.Enable),
                                 SlaveAddress = dataExchange.StationId,
                             };
 
@@ -832,7 +832,7 @@ namespace SolsaVel.Network.DeviceBase
 
             // The notification is sent after the slot and tables are updated, so listeners see the
             // final state.
-            _functionCardBox.SlotChangedNotify
+            _functionCardBox.SlotChangedNotify.Invoke
                 (new SlotChangedEventArgs
                 {
                     FunctionCardPhysicalPortId = physicalPortId,

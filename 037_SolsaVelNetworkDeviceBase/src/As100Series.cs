@@ -83,7 +83,7 @@ namespace SolsaVel.Network.DeviceBase
         {
             // Catalogs are all products listed for this CPU's product code, minus every EtherCAT
             // variant.
-            var deviceViewProductInfo = DiaReader.GetDeviceViewProductListByCpuProductCode(ProtocolType.Normal, DdfInfo.Basic.Device.ProdCode);
+            var deviceViewProductInfo = DiaReader.GetDeviceViewProductListByCpuProductCode(Define.Enum.ProtocolType.Normal, DdfInfo.Basic.Device.ProdCode);
 
             List<Common.Interface.ProductList.IDeviceViewProductInfo> filterList = new List<Common.Interface.ProductList.IDeviceViewProductInfo>();
 

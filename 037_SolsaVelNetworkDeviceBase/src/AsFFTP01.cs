@@ -177,7 +177,7 @@ namespace SolsaVel.Network.DeviceBase
                     val = int.Parse(paramValue.Value, NumberStyles.HexNumber);
 
                 // Consider all common name certification files as U8 fields
-                if (paramValue.FieldType == FieldType.Certification)
+                if (paramValue.FieldType == Define.Enum.FieldType.Certification)
                 {
                     // Certificate file contents are added to the parameter's own value before
                     // weighting, so replacing a file changes the checksum even when the parameter
@@ -288,7 +288,7 @@ namespace SolsaVel.Network.DeviceBase
                     var parameterValue = ddfParameterValueList.FirstOrDefault(x => x.Param_N == paramNo);
 
                     // Only enabled, visible text fields are treated as user names.
-                    if (parameterValue.FieldType != FieldType.Text || !parameterValue.Enabled || !parameterValue.Visible)
+                    if (parameterValue.FieldType != Define.Enum.FieldType.Text || !parameterValue.Enabled || !parameterValue.Visible)
                         continue;
 
                     usernames.Add(parameterValue.GetValue());
@@ -332,7 +332,7 @@ namespace SolsaVel.Network.DeviceBase
                 {
                     var parameterValue = ddfParameterValueList.FirstOrDefault(x => x.Param_N == paramNo);
 
-                    if (parameterValue.FieldType != FieldType.Text || !parameterValue.Enabled || !parameterValue.Visible)
+                    if (parameterValue.FieldType != Define.Enum.FieldType.Text || !parameterValue.Enabled || !parameterValue.Visible)
                         continue;
 
                     usernames.Add(parameterValue.GetValue());

@@ -1878,9 +1878,9 @@ namespace SolsaVel.Network.DeviceBase
 
                     var dataExchange = new DdfDataExchangeInfo(currentTableCount)
                     {
-                        IsEnabled = block.Enabled,
+                        IsEnabled = block.Enable,
                         UpdateCycle = block.IntervalTime,
-                        ConnectionTimeout = block.Timeout,
+                        ConnectionTimeout = block.TimeOut,
                         IsSupportReadWriteSynchronization = DdfMappingTable.IsSyncReadWriteFunctionCode(block.ReadFunctionCode),
                         SlaveAddress = block.StationAddr,
                     };

@@ -32,7 +32,7 @@ namespace SolsaVel.Network.DeviceBase
             // 确认是否有设备
             var portIndex = scanInfo.PortIndex;
 
-            if( scanPortInfo.ScanStatus.DeviceStatus == ScanDeviceStatus.HaveDevice )
+            if( scanPortInfo.ScanStatus.DeviceStatus == ScanDeviceStatus.HasDevice )
             {
                 // The revision must map to a defined IoddVersion before the cast below is
                 // meaningful.

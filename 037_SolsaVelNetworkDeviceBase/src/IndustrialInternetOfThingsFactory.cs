@@ -4,6 +4,7 @@ using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
+using SolsaVel.Common.Utility.Cryptography;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility.IO;
 using SolsaVel.Define.Enum;
@@ -390,7 +391,7 @@ namespace SolsaVel.Network.DeviceBase
                                 var logData = new LogRowData(recordic.ID)
                                 {
                                     Name = recordic.Name,
-                                    RegisterType = (ProjectFile.V0008.RegisterType)recordic.RegisterType,
+                                    RegisterType = (Define.Enum.RegisterType)recordic.RegisterType,
                                     RegisterAddress = { Value = recordic.RegisterAddress },
                                     DataType = (ProjectFile.V0008.Format)recordic.DataType,
                                     DecimalPlaces = { Value = recordic.DecimalPlaces }

@@ -399,7 +399,7 @@ namespace SolsaVel.Network.DeviceBase
                         {
                             var ioddModel = ioLinkDeviceIsKnown.IoddModel;
                             // Any IODD version other than V11 is recorded as V10.
-                            var ioddDevice = new IoddDevice((ioddModel.DeviceBasicInfo.IoddVersion == TEConcept.IOLink.IODD.Types.IODDVersion._1_1) ? IoddVersion.V11 : IoddVersion.V10,
+                            var ioddDevice = new Common.Interface.DescriptionFile.IoddDevice((ioddModel.DeviceBasicInfo.IoddVersion == TEConcept.IOLink.IODD.Types.IODDVersion._1_1) ? IoddVersion.V11 : IoddVersion.V10,
                                                             (uint)ioddModel.DeviceBasicInfo.VendorId, (uint)ioddModel.DeviceBasicInfo.DeviceId);
 
                             deviceList.Add(ioddDevice);

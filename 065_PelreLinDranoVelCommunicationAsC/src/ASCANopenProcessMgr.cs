@@ -8,7 +8,7 @@ using PelreLin.DranoVel.Core;
 using BitConverter = System.BitConverter;
 using Byte = System.Byte;
 using String = System.String;
-using PelreLin.DranoVel.Delta;
+using WorkingMode = PelreLin.DranoVel.Product.DescriptionFile.WorkingMode;
 namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 {
     /// <summary>

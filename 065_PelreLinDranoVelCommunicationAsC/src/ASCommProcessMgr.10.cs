@@ -95,7 +95,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         {
                             // The Start progress event is raised only on this path. When the
                             // labels match, ReadParameter is entered without it.
-                            this.InvokeAsyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, ProgressStatus.Start, this.progress.Value, this.progress.MaxValue);
+                            this.InvokeSyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.Begin, this.progress.Value, this.progress.MaxValue);
                             this.CurrentSubAct = SubAction.PrepareUploadDataEx;
                         }
                         else
@@ -297,7 +297,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                         // Progress is raised once for each block read, so the
                                         // total number of blocks across all cards must fit within
                                         // MaxValue.
-                                        this.InvokeAsyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
+                                        this.InvokeSyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
                                         // deserialize or deencoding of data
                                         ParameterReadResponse parameterReadResponse = new ParameterReadResponse();
                                         var res = parameterReadResponse.UnpackData(receiveData);
@@ -329,7 +329,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                     byte[] asciiData = CommProcessUtilies.ToByteArray((object)ioModuleDataReadRequest, isUseBigEndian_TransData);
                                     if (asCommunication.Send4254Func(this.SlaveID, asciiData, out receiveData))
                                     {
-                                        this.InvokeAsyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
+                                        this.InvokeSyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
                                         // deserialize or deencoding of data
                                         FromToResponse fromToResponse = new FromToResponse();
                                         var res = fromToResponse.UnpackData(receiveData);
@@ -356,7 +356,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                             byte[] transData = bytes.ToArray();
                             asDataExTableInfo.SetDataExInfo(transData, tmp);
                         }
-                        this.asDataExTableInfo.DataExTableInfoList[this.asDataExTableInfo.CurListIndex].ResultStatus = ResultStatus.success;
+                        this.asDataExTableInfo.DataExTableInfoList[this.asDataExTableInfo.CurListIndex].ResultStatus = ResultStatus.Success;
                         // When this was the last card, the upload finishes as Success. Otherwise
                         // the next card is prepared.
                         this.asDataExTableInfo.CurListIndex++;
@@ -373,10 +373,10 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
                 case SubAction.Success:
                     {
-                        this.InvokeAsyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, ProgressStatus.Finish, this.progress.MaxValue, this.progress.MaxValue);
+                        this.InvokeSyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.Completed, this.progress.MaxValue, this.progress.MaxValue);
                         // The full list is handed to the finish handler, carrying each card's own
                         // success, fail or noAction status.
-                        this.InvokeAsyncOnFinishEvent(OnFinishUploadDataExchangeTableEvent, asDataExTableInfo.DeviceID, asDataExTableInfo.DataExTableInfoList, ResultStatus.success);
+                        this.InvokeAsyncOnFinishEvent(OnFinishUploadDataExchangeTableEvent, asDataExTableInfo.DeviceID, asDataExTableInfo.DataExTableInfoList, ResultStatus.Success);
                         this.CheckMainAction();
                     }
                     break;
@@ -392,14 +392,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // label prompt, ends the whole upload and reports a null list.
                         if (index < this.asDataExTableInfo.DataExTableInfoList.Count && this.asDataExTableInfo.DataExTableInfoList[index].IsAlreadyUsed)
                         {
-                            this.asDataExTableInfo.DataExTableInfoList[index].ResultStatus = ResultStatus.fail;
+                            this.asDataExTableInfo.DataExTableInfoList[index].ResultStatus = ResultStatus.Failure;
                             this.CurrentSubAct = SubAction.PrepareUploadDataEx;
                             this.RunSubAction();
                         }
                         else
                         {
-                            this.InvokeAsyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, ProgressStatus.Incomplete, this.progress.Value, this.progress.MaxValue);
-                            this.InvokeAsyncOnFinishEvent(OnFinishUploadDataExchangeTableEvent, asDataExTableInfo.DeviceID, (List<DataExTableInfo>)null, ResultStatus.fail);
+                            this.InvokeSyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.Aborted, this.progress.Value, this.progress.MaxValue);
+                            this.InvokeAsyncOnFinishEvent(OnFinishUploadDataExchangeTableEvent, asDataExTableInfo.DeviceID, (List<DataExTableInfo>)null, ResultStatus.Failure);
                             this.CheckMainAction();
                         }
                     }
@@ -413,14 +413,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // not below Count, so the upload ends with NoAction and a null list.
                         if (index < this.asDataExTableInfo.DataExTableInfoList.Count && this.asDataExTableInfo.DataExTableInfoList[index].IsAlreadyUsed)
                         {
-                            this.asDataExTableInfo.DataExTableInfoList[index].ResultStatus = ResultStatus.noAction;
+                            this.asDataExTableInfo.DataExTableInfoList[index].ResultStatus = ResultStatus.Unknown;
                             this.CurrentSubAct = SubAction.PrepareUploadDataEx;
                             this.RunSubAction();
                         }
                         else
                         {
-                            this.InvokeAsyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, ProgressStatus.NoAction, this.progress.Value, this.progress.MaxValue);
-                            this.InvokeAsyncOnFinishEvent(OnFinishUploadDataExchangeTableEvent, asDataExTableInfo.DeviceID, (List<DataExTableInfo>)null, ResultStatus.noAction);
+                            this.InvokeSyncOnProgressEvent(OnProgressUploadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.None, this.progress.Value, this.progress.MaxValue);
+                            this.InvokeAsyncOnFinishEvent(OnFinishUploadDataExchangeTableEvent, asDataExTableInfo.DeviceID, (List<DataExTableInfo>)null, ResultStatus.Unknown);
                             this.CheckMainAction();
                         }
                     }

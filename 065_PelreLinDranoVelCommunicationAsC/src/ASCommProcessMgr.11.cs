@@ -4,7 +4,6 @@ using System.Linq;
 
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Core.EventArgs;
 
 using PelreLin.DranoVel.Communication.Tunnel.AS;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
@@ -453,14 +452,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         if (_listIdx < asDataExTableInfo.DataExTableInfoList.Count &&
                             asDataExTableInfo.DataExTableInfoList[_listIdx].IsAlreadyUsed == true)
                         {
-                            asDataExTableInfo.DataExTableInfoList[_listIdx].ResultStatus = ResultStatus.Interrupt;
+                            asDataExTableInfo.DataExTableInfoList[_listIdx].ResultStatus = ResultStatus.Aborted;
                             CurrentSubAct = SubAction.PrepareDownloadDataEx;
                             RunSubAction();
                             break;
                         }
 
 
-                        InvokeAsyncOnFinishEvent(OnFinishDataExchangeTableOnlineEvent, asDataExTableInfo.DataExTableInfoList, ResultStatus.Interrupt);
+                        InvokeAsyncOnFinishEvent(OnFinishDataExchangeTableOnlineEvent, asDataExTableInfo.DataExTableInfoList, ResultStatus.Aborted);
 
                         CheckMainAction();
                     }

@@ -261,7 +261,7 @@ public partial class ASCommProcessMgr : AHProtocol_ProcessMgr
                         // CommProcUtil.ReverseBytes and doubled. A count of 256 reports 512 bytes
                         // written to flash.
                         ByteCodeWriteToFlashLengthProgress = (int)CommProcUtil.ReverseBytes(br.ReadUInt32()) * 2;
-                        InvokeAsyncOnProgressEvent(OnProgressProgramByteCodeWriteToFlashEvent, ProgressStatus.Updated, ByteCodeWriteToFlashLengthProgress, ProjectDownloadOption.PrjByteCodeSize);
+                        InvokeSyncOnProgressEvent(OnProgressProgramByteCodeWriteToFlashEvent, ProgressStatus.Running, ByteCodeWriteToFlashLengthProgress, ProjectDownloadOption.PrjByteCodeSize);
                         // This state keeps polling itself until the reported length reaches the
                         // project byte-code size. Only then is the closing request sent.
                         if (ByteCodeWriteToFlashLengthProgress < ProjectDownloadOption.PrjByteCodeSize)
@@ -441,7 +441,7 @@ public partial class ASCommProcessMgr : AHProtocol_ProcessMgr
                         // This works like the byte-code poll: the doubled count is compared with
                         // PrjSourceCodeSize, and the state repeats until that size is reached.
                         SourceCodeWriteToFlashLengthProgress = (int)CommProcUtil.ReverseBytes(br.ReadUInt32()) * 2;
-                        InvokeAsyncOnProgressEvent(OnProgressProgramSourceCodeWriteToFlashEvent, ProgressStatus.Updated, SourceCodeWriteToFlashLengthProgress, ProjectDownloadOption.PrjSourceCodeSize);
+                        InvokeSyncOnProgressEvent(OnProgressProgramSourceCodeWriteToFlashEvent, ProgressStatus.Running, SourceCodeWriteToFlashLengthProgress, ProjectDownloadOption.PrjSourceCodeSize);
                         if (SourceCodeWriteToFlashLengthProgress < ProjectDownloadOption.PrjSourceCodeSize)
                             CurrentSubAct = SubAction.Download_Send0002_SC;
                         else
@@ -482,7 +482,7 @@ public partial class ASCommProcessMgr : AHProtocol_ProcessMgr
                     break;
                 }
             case SubAction.Sub_NoAction:
-                InvokeAsyncOnFinishEvent(OnFinishDownloadProgramEvent, DownloadLastErrorMsg, ResultStatus.Success);
+                InvokeAsyncOnFinishEvent(OnFinishDownloadProgramEvent, new DownloadErrorMessage { DownloadLastErrorMsg = DownloadLastErrorMsg }, ResultStatus.Success);
                 CheckMainAction();
                 break;
             case SubAction.Failure:
@@ -492,13 +492,13 @@ public partial class ASCommProcessMgr : AHProtocol_ProcessMgr
                     // whatever DownLoadCode currently holds, and its result is ignored.
                     byte[] Data = new byte[4] { 0, 1, DownLoadCode[0], DownLoadCode[1] };
                     asCommunication.Send4228Func(SlaveID, Data, out ResultData);
-                    InvokeAsyncOnFinishEvent(OnFinishDownloadProgramEvent, DownloadLastErrorMsg, ResultStatus.Failure);
+                    InvokeAsyncOnFinishEvent(OnFinishDownloadProgramEvent, new DownloadErrorMessage { DownloadLastErrorMsg = DownloadLastErrorMsg }, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 }
             default:
                 // Unknown states report failure with whatever error text was last set.
-                InvokeAsyncOnFinishEvent(OnFinishDownloadProgramEvent, DownloadLastErrorMsg, ResultStatus.Failure);
+                InvokeAsyncOnFinishEvent(OnFinishDownloadProgramEvent, new DownloadErrorMessage { DownloadLastErrorMsg = DownloadLastErrorMsg }, ResultStatus.Failure);
                 CheckMainAction();
                 break;
         }

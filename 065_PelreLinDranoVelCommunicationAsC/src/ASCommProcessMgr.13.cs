@@ -317,9 +317,9 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                             // which is compared against the total byte code size.
                             PositionPlanTable_WriteToFlashLengthProgress = (int)CommProcUtil.ReverseBytes(br.ReadUInt32()) * 2;
 
-                            InvokeAsyncOnProgressEvent(
+                            InvokeSyncOnProgressEvent(
                                 OnProgressPositionTableWriteToFlashEvent,
-                                ProgressStatus.OnlyOneEvent,
+                                ProgressStatus.Running,
                                 PositionPlanTable_WriteToFlashLengthProgress,
                                 PPTDownloadOption.PositionPlanTableByteCodeSize);
 
@@ -602,8 +602,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                 UploadLastErrorMsg = "0202.0009"; // No position table data.
                                 CurrentSubAct = SubAction.Sub_NoAction;
 
-                                InvokeAsyncOnProgressEvent(OnProgressPositionTableUploadEvent,
-                                                            ProgressStatus.OnlyOneEvent,
+                                InvokeSyncOnProgressEvent(OnProgressPositionTableUploadEvent,
+                                                            ProgressStatus.Running,
                                                             PPTUploadResult.UploadByteCode.Length,
                                                             PPTUploadResult.UploadByteCode.Length);
 
@@ -632,8 +632,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         {
                             UploadLastErrorMsg = "0202.0009"; // No position table data.
                             CurrentSubAct = SubAction.Sub_NoAction;
-                            InvokeAsyncOnProgressEvent(OnProgressPositionTableUploadEvent,
-                                                       ProgressStatus.OnlyOneEvent,
+                            InvokeSyncOnProgressEvent(OnProgressPositionTableUploadEvent,
+                                                       ProgressStatus.Running,
                                                        PPTUploadResult.UploadByteCode.Length,
                                                        PPTUploadResult.UploadByteCode.Length);
                         }

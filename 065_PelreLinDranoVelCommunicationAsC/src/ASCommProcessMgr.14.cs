@@ -299,7 +299,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // Doubling it turns it into bytes; for example, 100 gives 200 bytes of
                         // progress.
                         ByteCodeWriteToFlashLengthProgress = (int)CommProcUtil.ReverseBytes(bnReader.ReadUInt32()) * 2;
-                        InvokeAsyncOnProgressEvent(OnProgressEIPTagDataWriteToFlashEvent, ProgressStatus.Progressing, ByteCodeWriteToFlashLengthProgress, ProjectEIPDownloadOption.PrjByteCodeSize);
+                        InvokeSyncOnProgressEvent(OnProgressEIPTagDataWriteToFlashEvent, ProgressStatus.Running, ByteCodeWriteToFlashLengthProgress, ProjectEIPDownloadOption.PrjByteCodeSize);
 
                         // The loop ends once the reported progress reaches or passes the project
                         // byte-code size.
@@ -588,14 +588,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                     break;
                 case SubAction.Sub_NoAction:
-                    InvokeAsyncOnFinishEvent(OnFinishLogReadEvent, logType, "", logInfoList,ResultStatus.Inconclusive);
+                    InvokeAsyncOnFinishEvent(OnFinishLogReadEvent, logType, "", logInfoList,ResultStatus.Unknown);
                     CheckMainAction();
 
                     break;
                 default:
                     // Steps that are not expected still finish the job, as Inconclusive, so a
                     // caller waiting on the event is not left hanging.
-                    InvokeAsyncOnFinishEvent(OnFinishLogReadEvent, logType, "", logInfoList,ResultStatus.Inconclusive);
+                    InvokeAsyncOnFinishEvent(OnFinishLogReadEvent, logType, "", logInfoList,ResultStatus.Unknown);
                     CheckMainAction();
 
                     break;
@@ -668,7 +668,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishLogClearEvent, logType, "",ResultStatus.Inconclusive);
+                    InvokeAsyncOnFinishEvent(OnFinishLogClearEvent, logType, "",ResultStatus.Unknown);
                     CheckMainAction();
                     break;
             }
@@ -686,7 +686,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.Sub_NoAction:
                     // Success is reached only when the checksums match, and DownloadLastErrorMsg
                     // carries the consistency text, not an error code.
-                    InvokeAsyncOnFinishEvent(OnFinishCompareChecksumEvent, DownloadLastErrorMsg,ResultStatus.Success);
+                    InvokeAsyncOnFinishEvent(OnFinishCompareChecksumEvent, new List<string> { DownloadLastErrorMsg },ResultStatus.Success);
                     CheckMainAction();
                     break;
 
@@ -722,7 +722,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishCompareChecksumEvent, DownloadLastErrorMsg,ResultStatus.Failure);
+                    InvokeAsyncOnFinishEvent(OnFinishCompareChecksumEvent, new List<string> { DownloadLastErrorMsg },ResultStatus.Failure);
                     CheckMainAction();
                     break;
 

@@ -125,7 +125,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     {
                         // Progress reports the count of entries sent so far, which is i, against
                         // the total.
-                        this.InvokeAsyncOnProgressEvent(OnProgressSetWordValueEvent, CommProcessMgr.ProgressStatus.Successful, i, this.PrepareToSetValueData.Count);
+                        this.InvokeSyncOnProgressEvent(OnProgressSetWordValueEvent, CommProcessMgr.ProgressStatus.Completed, i, this.PrepareToSetValueData.Count);
                         if (i < this.PrepareToSetValueData.Count)
                         {
                             // Adding 20 gives the same value as i, because the loop can only stop
@@ -151,7 +151,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.Sub_NoAction:
                     // CommunicationMsg is empty here on a normal finish, because Sub_Initial
                     // cleared it.
-                    this.InvokeAsyncOnFinishEvent<string>(OnFinishSetWordValueEvent, this.CommunicationMsg, CommProcessMgr.ResultStatus.Successful);
+                    this.InvokeAsyncOnFinishEvent<string>(OnFinishSetWordValueEvent, this.CommunicationMsg, CommProcessMgr.ResultStatus.Success);
                     this.CheckMainAction();
                     break;
                 case SubAction.Failure:
@@ -261,7 +261,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     byte[] responseData = null;
                     if (this.asCommunication.Send4204Func(this.SlaveID, command, out responseData))
                     {
-                        this.InvokeAsyncOnProgressEvent(OnProgressSetWordValueMethod1Event, CommProcessMgr.ProgressStatus.Successful, i, this.PrepareToSetValueDataMethod1.Count);
+                        this.InvokeSyncOnProgressEvent(OnProgressSetWordValueMethod1Event, CommProcessMgr.ProgressStatus.Completed, i, this.PrepareToSetValueDataMethod1.Count);
                         if (i < this.PrepareToSetValueDataMethod1.Count)
                         {
                             // Equals i for the same reason as in the non-Method1 path: a short
@@ -282,7 +282,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.RunSubAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    this.InvokeAsyncOnFinishEvent<string>(OnFinishSetWordValueMethod1Event, this.CommunicationMsg, CommProcessMgr.ResultStatus.Successful);
+                    this.InvokeAsyncOnFinishEvent<string>(OnFinishSetWordValueMethod1Event, this.CommunicationMsg, CommProcessMgr.ResultStatus.Success);
                     this.CheckMainAction();
                     break;
                 case SubAction.Failure:
@@ -357,7 +357,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // Progress is raised as soon as the send succeeds, before the response is
                         // unpacked, so a progress report can still be followed by a Failure
                         // finish.
-                        this.InvokeAsyncOnProgressEvent(OnProgressWordMonitorRegisterEvent, CommProcessMgr.ProgressStatus.Successful, i, this.PrepareToReadValueData.Count);
+                        this.InvokeSyncOnProgressEvent(OnProgressWordMonitorRegisterEvent, CommProcessMgr.ProgressStatus.Completed, i, this.PrepareToReadValueData.Count);
                         if (WordRegUnpack.Unpack4202(responseData, readRegisterNameList,ref MonitorWordDictionary))
                         {
                             if (i < this.PrepareToReadValueData.Count)
@@ -386,7 +386,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.Sub_NoAction:
                     // The event receives the live MonitorWordDictionary, not a copy, so the next
                     // job's Clear empties what a handler may still hold.
-                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.WordRegisterEntry>>(OnFinishWordMonitorRegisterEvent, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Successful);
+                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.WordRegisterEntry>>(OnFinishWordMonitorRegisterEvent, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Success);
                     this.FinishMonitoringWordRegister = true;
                     this.CheckMainAction();
                     break;
@@ -461,7 +461,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     byte[] responseData = null;
                     if (this.asCommunication.Send4202Func(this.SlaveID, command, out responseData))
                     {
-                        this.InvokeAsyncOnProgressEvent(OnProgressWordMonitorRegisterMethod1Event, CommProcessMgr.ProgressStatus.Successful, i, this.PrepareToReadValueDataMethod1.Count);
+                        this.InvokeSyncOnProgressEvent(OnProgressWordMonitorRegisterMethod1Event, CommProcessMgr.ProgressStatus.Completed, i, this.PrepareToReadValueDataMethod1.Count);
                         if (WordRegUnpack.Unpack4202(responseData, readRegisterNameList, ref MonitorWordDictionary))
                         {
                             if (i < this.PrepareToReadValueDataMethod1.Count)
@@ -486,7 +486,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 case SubAction.Sub_NoAction:
-                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.WordRegisterEntry>>(OnFinishWordMonitorRegisterMethod1Event, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Successful);
+                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.WordRegisterEntry>>(OnFinishWordMonitorRegisterMethod1Event, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Success);
                     this.FinishMonitoringWordRegister = true;
                     this.CheckMainAction();
                     break;
@@ -551,7 +551,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     byte[] responseData;
                     if (this.asCommunication.Send4203Func(this.SlaveID, command, out responseData))
                     {
-                        this.InvokeAsyncOnProgressEvent(OnProgressSetBitValueEvent, CommProcessMgr.ProgressStatus.Successful, i, this.PrepareToSetBitValueData.Count);
+                        this.InvokeSyncOnProgressEvent(OnProgressSetBitValueEvent, CommProcessMgr.ProgressStatus.Completed, i, this.PrepareToSetBitValueData.Count);
                         if (i < this.PrepareToSetBitValueData.Count)
                         {
                             // Equals i, since the loop only stops short of 20 at the end of the
@@ -572,7 +572,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.RunSubAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    this.InvokeAsyncOnFinishEvent<string>(OnFinishSetBitValueEvent, this.CommunicationMsg, CommProcessMgr.ResultStatus.Successful);
+                    this.InvokeAsyncOnFinishEvent<string>(OnFinishSetBitValueEvent, this.CommunicationMsg, CommProcessMgr.ResultStatus.Success);
                     this.CheckMainAction();
                     break;
                 case SubAction.Failure:
@@ -631,7 +631,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     byte[] responseData;
                     if (this.asCommunication.Send4203Func(this.SlaveID, command, out responseData))
                     {
-                        this.InvokeAsyncOnProgressEvent(OnProgressSetBitValueMethod1Event, CommProcessMgr.ProgressStatus.Successful, i, this.PrepareToSetBitValueDataMethod1.Count);
+                        this.InvokeSyncOnProgressEvent(OnProgressSetBitValueMethod1Event, CommProcessMgr.ProgressStatus.Completed, i, this.PrepareToSetBitValueDataMethod1.Count);
                         if (i < this.PrepareToSetBitValueDataMethod1.Count)
                         {
                             this.PrepareToSetBitValueDataStartPos = this.PrepareToSetBitValueDataStartPos + 20;
@@ -650,7 +650,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.RunSubAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    this.InvokeAsyncOnFinishEvent<string>(OnFinishSetBitValueMethod1Event, this.CommunicationMsg, CommProcessMgr.ResultStatus.Successful);
+                    this.InvokeAsyncOnFinishEvent<string>(OnFinishSetBitValueMethod1Event, this.CommunicationMsg, CommProcessMgr.ResultStatus.Success);
                     this.CheckMainAction();
                     break;
                 case SubAction.Failure:
@@ -710,7 +710,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                     if (this.asCommunication.Send4201Func(this.SlaveID, command, out responseData))
                     {
-                        this.InvokeAsyncOnProgressEvent(OnProgressBitMonitorRegisterEvent, CommProcessMgr.ProgressStatus.Successful, i, this.PrepareToReadBitValueData.Count);
+                        this.InvokeSyncOnProgressEvent(OnProgressBitMonitorRegisterEvent, CommProcessMgr.ProgressStatus.Completed, i, this.PrepareToReadBitValueData.Count);
                         // The names must follow the same order as the request so the unpacked
                         // values match their registers.
                         if (BitRegUnpack.Unpack4201(responseData, readRegisterNameList, ref MonitorBitDictionary))
@@ -740,7 +740,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     // The flag is set before the finish event is raised, so a handler already sees
                     // the monitor as finished.
                     this.FinishMonitoringBitRegister = true;
-                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.BitRegisterEntry>>(OnFinishBitMonitorRegisterEvent, this.MonitorBitDictionary, CommProcessMgr.ResultStatus.Successful); 
+                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.BitRegisterEntry>>(OnFinishBitMonitorRegisterEvent, this.MonitorBitDictionary, CommProcessMgr.ResultStatus.Success); 
                     this.CheckMainAction();
                     break;
                 case SubAction.Failure:

@@ -6,77 +6,15 @@ using System.Diagnostics;
 using System.IO;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
-using PelreLin.DranoVel.Communication.Scope;
-using PelreLin.DranoVel.Core.ProjectManagement;
 using PelreLin.DranoVel.Communication.CommProcessUtility.Structure;
-using PelreLin.DranoVel.Communication.CommProcessMgr.Structure;
 using PelreLin.DranoVel.Communication.Tunnel.AS;
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Communication.Scope.Structure;
-using PelreLin.DranoVel.Core.ADOController;
 
 
 namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 {
     public partial class ASCommProcessMgr : AHProtocol_ProcessMgr
     {
-        private enum SubAction
-        {
-            Sub_Initial,
-            Sub_NoAction,
-            ReadAbusState,
-            ClearErrorStatus,
-            SendParameters,
-            CheckOutData,
-            SetupParameters,
-            MoveRawData8159,
-            MoveRawData8157,
-            ExecCommand3807,
-            ExecCommand3603,
-            ExecCommand380b,
-            ExecCommand3601,
-            ExecRawData8948,
-            ExecCommand8e00,
-            ExecCommand8e01,
-            ReadBitValue,
-            ReadMemoryRegister,
-            ReadCoilRegister,
-            WriteCoilRegister,
-            ReadResult,
-            ForceRegisterSetReset,
-            ForceRegisterAllCancel,
-            ReadForceBitTable,
-            DeleteMoveBitRegister,
-            AddMoveBitRegister,
-            WriteCoilRegisterToSignalBit,
-            WriteCoilRegisterToClearSignalBit,
-            WriteCoilRegisterToContinuous,
-            WriteCoilRegisterToContinuousWithHalfSecond,
-            Success,
-            CommunicationFailure,
-            AssessCodeAccessed,
-            CPUNotIdle,
-            PLCIsBusy,
-            NoError,
-            MoveErrors,
-            Failure,
-            SetBreakPoint,
-            SetResetBreakPoint,
-            StopDebug,
-            GetLockStatus,
-            GetDownloadCode,
-            StartDebugMode,
-            ReleaseDownloadCode,
-            AccessCodeHasBeenTaken,
-            HasLocked,
-            Exception,
-            InvalidResponse,
-            CommunicationFail,
-            NoResposneData,
-            PullLow,
-            PullHigh,
-            SetRstBreakpoint
-        };
 
         /// <summary>
         /// Reads bit register values in batches of at most 35 names per request and gathers them in
@@ -138,7 +76,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // Progress is reported as soon as the send succeeds, before the reply is
                         // unpacked. tempCount is the number of registers covered so far, counting
                         // this batch.
-                        InvokeAsyncOnProgressEvent(this.OnProgressBitMonitorRegisterMethod1Event, ProgressStatus.Update, tempCount, this.PrepareToReadBitValueDataMethod1.Count);
+                        InvokeAsyncOnProgressEvent(this.OnProgressBitMonitorRegisterMethod1Event, ProgressStatus.Running, tempCount, this.PrepareToReadBitValueDataMethod1.Count);
 
                         if (BitRegUnpack.Unpack4201(result, tempSendNameList, ref MonitorBitDictionary))
                         {
@@ -174,12 +112,12 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     // On failure the values already gathered from earlier batches are dropped, so
                     // a caller never receives a partial result.
                     MonitorBitDictionary.Clear();
-                    InvokeAsyncOnFinishEvent(this.OnFinishBitMonitorRegisterMethod1Event, MonitorBitDictionary, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishBitMonitorRegisterMethod1Event, MonitorBitDictionary, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 default:
                     MonitorBitDictionary.Clear();
-                    InvokeAsyncOnFinishEvent(this.OnFinishBitMonitorRegisterMethod1Event, MonitorBitDictionary, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishBitMonitorRegisterMethod1Event, MonitorBitDictionary, ResultStatus.Failure);
                     CheckMainAction();
                     break;
             }
@@ -264,11 +202,11 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(this.OnFinishForceBitValueEvent, exceptionCode, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishForceBitValueEvent, exceptionCode, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 default:
-                    InvokeAsyncOnFinishEvent(this.OnFinishForceBitValueEvent, "", ResultStatus.Ignore);
+                    InvokeAsyncOnFinishEvent(this.OnFinishForceBitValueEvent, "", ResultStatus.Unknown);
                     CheckMainAction();
                     break;
             }
@@ -311,11 +249,11 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(this.OnFinishAllForceCancelEvent, exceptionCode, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishAllForceCancelEvent, exceptionCode, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 default:
-                    InvokeAsyncOnFinishEvent(this.OnFinishAllForceCancelEvent, "", ResultStatus.Ignore);
+                    InvokeAsyncOnFinishEvent(this.OnFinishAllForceCancelEvent, "", ResultStatus.Unknown);
                     CheckMainAction();
                     break;
             }
@@ -450,18 +388,18 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.currentReadAmountDevice = 0;
                     this.currentStartAddress = 0;
                     this.FinishMonitoringForceTable = true;
-                    InvokeAsyncOnFinishEvent(this.OnFinishForceCoilTableEvent, exceptionCode, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishForceCoilTableEvent, exceptionCode, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
                     this.FinishMonitoringForceTable = true;
                     this.FinishForceBitTableRegister();
-                    InvokeAsyncOnFinishEvent(this.OnFinishForceCoilTableEvent, "", ResultStatus.Ignore);
+                    InvokeAsyncOnFinishEvent(this.OnFinishForceCoilTableEvent, "", ResultStatus.Unknown);
                     CheckMainAction();
                     break;
                 default:
                     this.FinishMonitoringForceTable = true;
-                    InvokeAsyncOnFinishEvent(this.OnFinishForceCoilTableEvent, "", ResultStatus.Ignore);
+                    InvokeAsyncOnFinishEvent(this.OnFinishForceCoilTableEvent, "", ResultStatus.Unknown);
                     CheckMainAction();
                     break;
             }
@@ -526,7 +464,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(this.OnFinishRegisterRisingTriggerEvent, CommunicationMsg, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishRegisterRisingTriggerEvent, CommunicationMsg, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 default:
@@ -592,7 +530,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(this.OnFinishRegisterFallingTriggerEvent, CommunicationMsg, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishRegisterFallingTriggerEvent, CommunicationMsg, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 default:
@@ -723,27 +661,27 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
                 case SubAction.HasLocked :
-                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0011", ResultStatus.Fail); // 0200.0011: Device is password-locked. Please input password in Controller.
+                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0011", ResultStatus.Failure); // 0200.0011: Device is password-locked. Please input password in Controller.
                     CheckMainAction();
                     break;
                 case SubAction.Exception:
-                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, exceptionCode, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, exceptionCode, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 case SubAction.InvalidResponse:
-                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0012", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0012", ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 case SubAction.CommunicationFail:
-                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0007", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0007", ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 case SubAction.AccessCodeHasBeenTaken:  
-                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0201.0001", ResultStatus.Fail); // As-series not support PC CCLink
+                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0201.0001", ResultStatus.Failure); // As-series not support PC CCLink
                     CheckMainAction();
                     break;
                 case SubAction.NoResposneData:
-                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0019", ResultStatus.Fail);  // "0200.0019: There is no response of controller for download RUN mode."
+                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0019", ResultStatus.Failure);  // "0200.0019: There is no response of controller for download RUN mode."
                     CheckMainAction();
                     break;
                 default:
@@ -827,22 +765,22 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
                 case SubAction.Exception:
                     ResetFlagHasTriggeredStopContinueRun();
-                    InvokeAsyncOnFinishEvent(this.OnFinishStopDebugEvent, exceptionCode, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishStopDebugEvent, exceptionCode, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 case SubAction.InvalidResponse:
                     ResetFlagHasTriggeredStopContinueRun();
-                    InvokeAsyncOnFinishEvent(this.OnFinishStopDebugEvent, "0200.0012", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishStopDebugEvent, "0200.0012", ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 case SubAction.CommunicationFail :
                     ResetFlagHasTriggeredStopContinueRun();
-                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0007", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0007", ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 case SubAction.NoResposneData:
                     ResetFlagHasTriggeredStopContinueRun();
-                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0019", ResultStatus.Fail);  // "0200.0019: There is no response of controller for download RUN mode."
+                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0019", ResultStatus.Failure);  // "0200.0019: There is no response of controller for download RUN mode."
                     CheckMainAction();
                     break;
                 default:
@@ -938,22 +876,22 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
                 case SubAction.Exception:
-                    InvokeAsyncOnFinishEvent(act, exceptionCode, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(act, exceptionCode, ResultStatus.Failure);
                     this.SetRstBreakPoint = false;
                     CheckMainAction();
                     break;
                 case SubAction.InvalidResponse:
-                    InvokeAsyncOnFinishEvent(act, "0200.0012", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(act, "0200.0012", ResultStatus.Failure);
                     this.SetRstBreakPoint = false;
                     CheckMainAction();
                     break;
                 case SubAction.CommunicationFail:
-                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0007", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0007", ResultStatus.Failure);
                     this.SetRstBreakPoint = false;
                     CheckMainAction();
                     break;
                 case SubAction.NoResposneData:
-                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0019", ResultStatus.Fail);  // "0200.0019: There is no response of controller for download RUN mode."
+                    InvokeAsyncOnFinishEvent(this.OnFinishStartDebugEvent, "0200.0019", ResultStatus.Failure);  // "0200.0019: There is no response of controller for download RUN mode."
                     this.SetRstBreakPoint = false;
                     CheckMainAction();
                     break;

@@ -3,7 +3,6 @@ using System.Linq;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
 using PelreLin.DranoVel.Communication.Tunnel.AS;
-using PelreLin.DranoVel.Core.Trace;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor;
@@ -109,7 +108,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishExtMonSettingEvent, ResultStatus.NoAction);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishExtMonSettingEvent, ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
                 // Unexpected sub-actions raise no event; control just returns to the main action.
@@ -205,7 +204,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerAutoModeSettingEvent, ResultStatus.NoAction);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerAutoModeSettingEvent, ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
                 default:
@@ -299,7 +298,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerAutoModeSettingEvent, ResultStatus.NoAction);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerAutoModeSettingEvent, ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
                 default:
@@ -404,7 +403,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerTriggerModeSettingEvent, ResultStatus.NoAction);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerTriggerModeSettingEvent, ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
                 default:
@@ -512,7 +511,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerRecordModeSettingEvent, ResultStatus.NoAction);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerRecordModeSettingEvent, ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
                 default:
@@ -619,7 +618,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    if (OnFinishExtMonUploadEvent != null) OnFinishExtMonUploadEvent(this.extMonDeviceValues, this.exceptionCode, ResultStatus.NoAction);
+                    if (OnFinishExtMonUploadEvent != null) OnFinishExtMonUploadEvent(this.extMonDeviceValues, this.exceptionCode, ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
                 default:
@@ -688,7 +687,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
                 case SubAction.Sub_NoAction:
                     this.InvokeAsyncOnFinishEvent<RegisterValue[]>(
-                        this.OnFinishTracerAutoModeUploadEvent, this.tracerDeviceValues, ResultStatus.NoAction);
+                        this.OnFinishTracerAutoModeUploadEvent, this.tracerDeviceValues, ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
                 default:
@@ -755,7 +754,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
                 case SubAction.Sub_NoAction:
                     this.InvokeAsyncOnFinishEvent<RegisterValue[]>(
-                        this.OnFinishLoggerAutoModeUploadEvent, this.loggerDeviceValues, ResultStatus.NoAction);
+                        this.OnFinishLoggerAutoModeUploadEvent, this.loggerDeviceValues, ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
                 default:

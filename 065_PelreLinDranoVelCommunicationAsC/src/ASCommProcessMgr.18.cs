@@ -6,10 +6,8 @@ using System.Threading;
 using System.Diagnostics;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Tunnel.AS;
-using PelreLin.DranoVel.Communication.CommProcessUtil;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
 using PelreLin.DranoVel.Communication.Commgr;
-using PelreLin.DranoVel.Core.Data;
 using PelreLin.DranoVel.IO;
 
 namespace PelreLin.DranoVel.Communication.AsCommProcessMgr

@@ -2,12 +2,12 @@ using System;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.Communication.CommProcessUtility.Structure;
-using PelreLin.DranoVel.Communication.Protocol.QipLib;
+using static PelreLin.DranoVel.Communication.Protocol.QipLib;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.Setup;
-using WorkingMode = PelreLin.DranoVel.Delta.WorkingMode;
+using WorkingMode = PelreLin.DranoVel.Product.DescriptionFile.WorkingMode;
 using PelreLin.DranoVel.Communication.Tunnel.AS;
 using System.Security.Permissions;
 
@@ -75,7 +75,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         {
             this.GetWorkingMode = true;
         }
-        public override void ExeSetWorkingMode(WorkingMode mode)
+        public override void ExeSetWorkingMode(WorkingMode mode, CANopenMaster master)
         {
             // The mode is stored only when the CANopen manager exists. The flag is raised either
             // way.
@@ -108,7 +108,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             // The communication thread is reset first. SUCCESS is then always reported, with an
             // empty payload.
             this.InitialCommThread();
-            this.InvokeAsyncOnFinishEvent(OnStopAllCommunicationFunction, "", ResultStatus.SUCCESS);
+            this.InvokeAsyncOnFinishEvent(OnStopAllCommunicationFunction, "", ResultStatus.Success);
         }
 
         //to confirm Scope could connect to a matched PC Tool
@@ -131,11 +131,11 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 // Any verify result, including Others, is reported as SUCCESS. Only a missing
                 // configuration reports FAILURE.
                 VerifyCommgrResultType verifyResult = this.processManagerConfiguration.VerifyCommgrCommunication();
-                this.InvokeAsyncOnFinishEvent(this.OnFinishVerifyCommgrCommunicationEvent, verifyResult, ResultStatus.SUCCESS);
+                this.InvokeAsyncOnFinishEvent(this.OnFinishVerifyCommgrCommunicationEvent, verifyResult, ResultStatus.Success);
             }
             else
             {
-                this.InvokeAsyncOnFinishEvent(this.OnFinishVerifyCommgrCommunicationEvent, VerifyCommgrResultType.Others, ResultStatus.FAILURE);
+                this.InvokeAsyncOnFinishEvent(this.OnFinishVerifyCommgrCommunicationEvent, VerifyCommgrResultType.Others, ResultStatus.Failure);
             }
         }
         #endregion EecuteCommand
@@ -189,21 +189,21 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         //wartp_9_10
                         if (recv[5] == 0x00 && recv[6] == 0x01)
                         {
-                            this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCRunEvent, CPUStatus.RUN, ResultStatus.SUCCESS);
+                            this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCRunEvent, CPUStatus.RUN, ResultStatus.Success);
                         }
                         else if (recv[5] == 0x00 && recv[6] == 0x02)
                         {
-                            this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCRunEvent, CPUStatus.STOP, ResultStatus.SUCCESS);
+                            this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCRunEvent, CPUStatus.STOP, ResultStatus.Success);
                         }
                         else
                         {
-                            this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCRunEvent, CPUStatus.UNKNOWN, ResultStatus.SUCCESS);
+                            this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCRunEvent, CPUStatus.UNKNOWN, ResultStatus.Success);
                         }
 
                     }
                     else
                     {
-                        this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCRunEvent, CPUStatus.UNKNOWN, ResultStatus.FAILURE);
+                        this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCRunEvent, CPUStatus.UNKNOWN, ResultStatus.Failure);
                     }
 
                     // Control returns to CheckMainAction whether the send succeeded or not.
@@ -248,21 +248,21 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         //wartp_9_9
                         if (recv[5] == 0x00 && recv[6] == 0x01)
                         {
-                            this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCStopEvent, CPUStatus.RUN, ResultStatus.SUCCESS);
+                            this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCStopEvent, CPUStatus.RUN, ResultStatus.Success);
                         }
                         else if (recv[5] == 0x00 && recv[6] == 0x02)
                         {
-                            this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCStopEvent, CPUStatus.STOP, ResultStatus.SUCCESS);
+                            this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCStopEvent, CPUStatus.STOP, ResultStatus.Success);
                         }
                         else
                         {
-                            this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCStopEvent, CPUStatus.UNKNOWN, ResultStatus.SUCCESS);
+                            this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCStopEvent, CPUStatus.UNKNOWN, ResultStatus.Success);
                         }
 
                     }
                     else
                     {
-                        this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCStopEvent, CPUStatus.UNKNOWN, ResultStatus.FAILURE);
+                        this.InvokeAsyncOnFinishEvent(this.OnFinishSetPLCStopEvent, CPUStatus.UNKNOWN, ResultStatus.Failure);
                     }
 
                     this.CheckMainAction();
@@ -303,13 +303,13 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // byte 1 of the reply.
                         eipNSStatus = (EtherNetIPNSStatusType)Enum.ToObject(typeof(EtherNetIPNSStatusType), readStr[1]);
                         eipMSStatus = (EtherNetIPMSStatusType)Enum.ToObject(typeof(EtherNetIPMSStatusType), readStr[1]);
-                        this.InvokeAsyncOnFinishEvent<EtherNetIPNSStatusType, EtherNetIPMSStatusType>(this.OnFinishGetEIPSignalEvent, eipNSStatus, eipMSStatus, ResultStatus.SUCCESS);
+                        this.InvokeAsyncOnFinishEvent<EtherNetIPNSStatusType, EtherNetIPMSStatusType>(this.OnFinishGetEIPSignalEvent, eipNSStatus, eipMSStatus, ResultStatus.Success);
                     }
 
                     else
                     {
                         readStr = new byte[2] { 0x00, 0x00 };
-                        this.InvokeAsyncOnFinishEvent<EtherNetIPNSStatusType, EtherNetIPMSStatusType>(this.OnFinishGetEIPSignalEvent, eipNSStatus, eipMSStatus, ResultStatus.FAILURE);
+                        this.InvokeAsyncOnFinishEvent<EtherNetIPNSStatusType, EtherNetIPMSStatusType>(this.OnFinishGetEIPSignalEvent, eipNSStatus, eipMSStatus, ResultStatus.Failure);
                     }
 
                     CheckMainAction();
@@ -379,11 +379,11 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // 32767 is still below int.MaxValue.
                         ScanTimeMax = _ScanTimeMax1 * 65536 + _ScanTimeMax2;                       
 
-                        this.InvokeAsyncOnFinishEvent(this.OnFinishReadDeviceStatusEvent, Sts, HasCBFlag, HasExCBFlag, ScanTime, ScanTimeMax, ResultStatus.SUCCESS);
+                        this.InvokeAsyncOnFinishEvent(this.OnFinishReadDeviceStatusEvent, Sts, HasCBFlag, HasExCBFlag, ScanTime, ScanTimeMax, ResultStatus.Success);
                     }
                     else
                     {
-                        this.InvokeAsyncOnFinishEvent(this.OnFinishReadDeviceStatusEvent, Sts, HasCBFlag, HasExCBFlag, ScanTime, ScanTimeMax, ResultStatus.FAILURE);
+                        this.InvokeAsyncOnFinishEvent(this.OnFinishReadDeviceStatusEvent, Sts, HasCBFlag, HasExCBFlag, ScanTime, ScanTimeMax, ResultStatus.Failure);
                     }
                     this.CheckMainAction();
                     break;
@@ -482,12 +482,12 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     this.RunSubAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishGetControllerInformation, this.SystemData, "", ResultStatus.SUCCESS);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishGetControllerInformation, this.SystemData, "", ResultStatus.Success);
                     this.CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishGetControllerInformation, this.SystemData, "", ResultStatus.FAILURE);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishGetControllerInformation, this.SystemData, "", ResultStatus.Failure);
                     break;
 
 

@@ -5,15 +5,14 @@ using System.Collections.Generic;
 using System.Text;
 using PelreLin.DranoVel.Communication.Protocol;
 using PelreLin.DranoVel.Communication;
-using PelreLin.DranoVel.Communication.Protocol.BootLoader;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
-using PelreLin.DranoVel.Communication.Protocol.ModBus;
-using PelreLin.DranoVel.Communication.Protocol.QipLib;
+using static PelreLin.DranoVel.Communication.Protocol.QipLib;
 using PelreLin.DranoVel.Communication.Commgr;
-using PelreLin.DranoVel.Communication.Commgr.CaptureMethod;
-using PelreLin.DranoVel.Communication.Commgr.Tunnel;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
+using Tracer = PelreLin.DranoVel.Communication.ScopeProtocol.Tracer;
+using Logger = PelreLin.DranoVel.Communication.ScopeProtocol.Logger;
+using SystemInformation = PelreLin.DranoVel.Communication.CommProcessMgr.SystemInformation;
 using PelreLin.DranoVel.Communication.CommProcessUtility.Structure;
 
 
@@ -227,10 +226,10 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         /// </summary>
         public override event Action<ProgressStatus, int, int> OnProgressIOModuleScanEvent;
 
-        public override event Action<IOModuleDataInfo, ResultStatus> OnFinishEIP_RTU_IOModuleScanEvent;
-        public override event Action<ProgressStatus, int, int> OnProgressEIP_RTU_IOModuleScanEvent;
+        public override event Action<IOModuleDataInfo, object, ResultStatus> OnFinishEIP_RTU_IOModuleScanEvent;
+        public override event Action<ProgressStatus, object, int, int> OnProgressEIP_RTU_IOModuleScanEvent;
         public override event Action<bool, int, int> OnParameterDownloadEvent;
-        public override event Action<ResultStatus> OnFinishParameterDownloadEvent;
+        public event Action<ResultStatus> OnFinishParameterDownloadEvent;
 
         public override event Action<bool, int, int> OnParameterUploadEvent;
         public override event Action<List<ParameterDataInfo.CPUParameter>, ResultStatus> OnFinishParameterUploadEvent;
@@ -247,11 +246,11 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
         public override event Action<List<DataExTableInfo>, ResultStatus> OnFinishDataExchangeTableOnlineEvent;
 
-        public override event Action<string, List<DataExTableInfo>, ResultStatus> OnFinishDownloadDataExchangeTableEvent;
-        public override event Action<ProgressStatus, int, int> OnProgressDownloadDataExchangeTableEvent;
+        public override event Action<string, List<DataExTableInfo>, ResultStatus, FailureType> OnFinishDownloadDataExchangeTableEvent;
+        public override event Action<ProgressStatus, object, int, int> OnProgressDownloadDataExchangeTableEvent;
         public override event Action<string, List<DataExTableInfo>, ResultStatus> OnFinishUploadDataExchangeTableEvent;
-        public override event Action<ProgressStatus, int, int> OnProgressUploadDataExchangeTableEvent;
-        public override event Func<DataExTableInfo.FieldbusType, int> GetCurrentMaxIOConnectionsEvent;
+        public override event Action<ProgressStatus, object, int, int> OnProgressUploadDataExchangeTableEvent;
+        public override event Func<string, DataExTableInfo, int> GetCurrentMaxIOConnectionsEvent;
 
         /// <summary>
         /// Reports progress as the current byte-code write length value held by the manager.
@@ -274,7 +273,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             return DownloadLastErrorMsg;
         }
 
-        public override event Action<string, ResultStatus> OnFinishDownloadProgramEvent;
+        public override event Action<DownloadErrorMessage, ResultStatus> OnFinishDownloadProgramEvent;
         public override event Action<ProgressStatus, int, int> OnProgressProgramByteCodeWriteToMemEvent;
         public override event Action<ProgressStatus, int, int> OnProgressProgramByteCodeWriteToFlashEvent;
         public override event Action<ProgressStatus, int, int> OnProgressProgramSourceCodeWriteToMemEvent;
@@ -297,7 +296,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         public override event Action<string, ResultStatus> OnFinishAllForceCancelEvent;
         public override event Action<string, ResultStatus> OnFinishForceCoilTableEvent;
 
-        public override event Action<string, ResultStatus> OnFinishCompareChecksumEvent;
+        public override event Action<List<string>, ResultStatus> OnFinishCompareChecksumEvent;
 
         public override event Action<string, ResultStatus> OnFinishWriteFileRegisterEvent;
         public override event Action<ProgressStatus, int, int> OnProgressWriteFileRegisterEvent;
@@ -351,13 +350,13 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         public override event Action<UInt16, ResultOnlineEditStatus> OnWriteOnlineChangeCodeToFlashEvent;
 
         public override event Action<ResultStatus> OnFinishTracerAutoModeSettingEvent;
-        public override event Action<ResultStatus> OnFinishExtMonSettingEvent;
+        public event Action<ResultStatus> OnFinishExtMonSettingEvent;
         public override event Action<ResultStatus> OnFinishTracerTriggerModeSettingEvent;
-        public override event Action<RegMappingValueType, ResultStatus> OnFinishTracerTriggeredUploadEvent;
+        public override event Action<ResultStatus> OnFinishTracerTriggeredUploadEvent;
         public override event Action<RegisterValue[], ResultStatus> OnFinishTracerAutoModeUploadEvent;
-        public override event Action<List<ScopeProtocol.ExtendedMonitor.ExtMonRegValue[]>, String, ResultStatus> OnFinishExtMonUploadEvent;
+        public event Action<List<ScopeProtocol.ExtendedMonitor.ExtMonRegValue[]>, String, ResultStatus> OnFinishExtMonUploadEvent;
 
-        public override event Action<bool[], byte[], short[], int[], long[], float[], double[], int> OnTracerTriggeredUploadEvent;
+        public override event Action<bool[], short[], int[], long[], float[], double[], int> OnTracerTriggeredUploadEvent;
         public override event Action<Tracer.ActionOrState, ResultStatus> OnFinishTracerStateSettingEvent;
         public override event Action<DateTime[], int> OnTracerTriggeredUploadTimeEvent;
 
@@ -372,18 +371,18 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
         public override event Action<string, ResultStatus> OnFinishScanByCANopenEvent;
         public override event Action<CANopenMaster, ResultStatus> OnFinishMasterInfoByCANopenEvent;
-        public override event Action<UInt32, IdentityObject, ResultStatus> OnFinishSlaveInfoByCANopenEvent;
+        public override event Action<UInt32, IdentityObject, IdentityObjectExistence, ResultStatus> OnFinishSlaveInfoByCANopenEvent;
         public override event Action<string, ResultStatus> OnFinishSendSdoEvent;
         public override event Action<object, string, ResultStatus> OnFinishDownloadByCANopenEvent;
         public override event Action<string, ResultStatus> OnFinishOnlineByCANopenEvent;
 
-        public override event Action<Delta.WorkingMode, string, ResultStatus> OnFinishGetWorkingMode;
+        public override event Action<PelreLin.DranoVel.Product.DescriptionFile.WorkingMode, string, ResultStatus> OnFinishGetWorkingMode;
         public override event Action<string, ResultStatus> OnFinishSetWorkingMode;
 
         public override event Action<string, string, ResultStatus> OnFinishDownloadParamBackupFile;
         public override event Action<string, ResultStatus> OnStopAllCommunicationFunction;
 
-        public override event Action<Setup.VerifyCommgrResultType, ResultStatus> OnFinishVerifyCommgrCommunicationEvent;
+        public override event Action<VerifyCommgrResultType, ResultStatus> OnFinishVerifyCommgrCommunicationEvent;
 
         public override event Action<string, CommErrorInformation> OnTimeOutEvent;
         public override event Action<string, CommErrorInformation> OnDisconnectCOMMGREvent;

@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using System;
-using ConnectionRefCounter = PelreLin.DranoVel.Communication.CommProcessMgr.ConnectionRefCounter;
 namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 {
     public partial class ASCommProcessMgr : AHProtocol_ProcessMgr

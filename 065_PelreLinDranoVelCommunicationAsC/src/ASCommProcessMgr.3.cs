@@ -94,9 +94,9 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                 case SubAction.ReadLocalIOTableHeader:
                     // Start reports the current progress value rather than zero. Every later step
                     // reports the next value after Increment.
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                         OnProgressIOModuleScanEvent,
-                        ProgressStatus.Start,
+                        ProgressStatus.Begin,
                         progress.Value,
                         progress.MaxValue
                         );
@@ -140,7 +140,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                 case SubAction.ReadLocalIOTableData:
                     Byte[] response_Data_4252 = null;
                     //progress
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                         OnProgressIOModuleScanEvent,
                         ProgressStatus.Running,
                         progress.Increment(),
@@ -183,7 +183,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                     // mapping covers all local modules.
                     asIOModuleDataInfo.SetCPUAddressMapping(1, 1);
 
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                         OnProgressIOModuleScanEvent,
                         ProgressStatus.Running,
                         progress.Increment(),
@@ -246,7 +246,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                 case SubAction.ReadLocalIOConfigurationHeader:
                     //progress
                     byte[] response_4252_ReadLocalIOConfigurationHeader = null;
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                         OnProgressIOModuleScanEvent,
                         ProgressStatus.Running,
                         progress.Increment(),
@@ -283,7 +283,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                 case SubAction.ReadLocalIOConfiguration:
                     byte[] response_Data_CPU4252 = null;
                     //progress
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                         OnProgressIOModuleScanEvent,
                         ProgressStatus.Running,
                         progress.Increment(),
@@ -314,7 +314,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
 
 
                     }
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                     OnProgressIOModuleScanEvent,
                     ProgressStatus.Running,
                     progress.Increment(),
@@ -365,7 +365,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                 //=========[Auto detection (1)]=========
                 //取得系統參數--CARD1片數
                 case SubAction.AutoDetectAct_CPU_FunctionCard1:
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                         OnProgressIOModuleScanEvent,
                         ProgressStatus.Running,
                         progress.Increment(),
@@ -407,7 +407,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                     break;
                 //=========[取得系統參數--CARD2片數]=========
                 case SubAction.AutoDetectAct_CPU_FunctionCard2:
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                     OnProgressIOModuleScanEvent,
                     ProgressStatus.Running,
                     progress.Increment(),
@@ -446,7 +446,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
 
                 //=========[取得系統參數--FCOPM MODE]=========
                 case SubAction.AutoDetectAct_CPU_FCOPM_MODE:
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                     OnProgressIOModuleScanEvent,
                     ProgressStatus.Running,
                     progress.Increment(),
@@ -483,7 +483,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                     break;
                 //=========[Autodetect機種&片數 (2) - SCM模式下]=========
                 case SubAction.AutoDetectAct_SCM_FunctionCard:
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                     OnProgressIOModuleScanEvent,
                     ProgressStatus.Running,
                     progress.Increment(),
@@ -529,7 +529,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                         }
                     }//END: foreach (PhysicalModule cpuModule in asIOModuleDataInfo.CPUModuleList.ToList().FindAll(cpuModule => cpuModule.ConfigData.moduleID == 0x0401))
 
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                     OnProgressIOModuleScanEvent,
                     ProgressStatus.Running,
                     progress.Increment(),
@@ -584,9 +584,9 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                 case SubAction.Success:
                     // Success always reports the maximum progress value, so the progress display
                     // completes however many steps were actually counted.
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                         OnProgressIOModuleScanEvent,
-                        ProgressStatus.Finish,
+                        ProgressStatus.Completed,
                         progress.MaxValue,
                         progress.MaxValue
                         );
@@ -598,9 +598,9 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                 case SubAction.Failure:
                     // The interrupt report keeps the current progress value, which shows how far
                     // the scan got.
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                         OnProgressIOModuleScanEvent,
-                        ProgressStatus.Interrupt,
+                        ProgressStatus.Aborted,
                         progress.Value,
                         progress.MaxValue
                         );
@@ -608,13 +608,13 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr {
                     CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    InvokeAsyncOnProgressEvent(
+                    InvokeSyncOnProgressEvent(
                         OnProgressIOModuleScanEvent,
-                        ProgressStatus.NoAction,
+                        ProgressStatus.None,
                         progress.Value,
                         progress.MaxValue
                         );
-                    InvokeAsyncOnFinishEvent(OnFinishIOModuleScanEvent, null, ResultStatus.NoAction);
+                    InvokeAsyncOnFinishEvent(OnFinishIOModuleScanEvent, null, ResultStatus.Unknown);
                     CheckMainAction();
                     break;
                 // Any state this scan does not handle goes straight back to the main action check,

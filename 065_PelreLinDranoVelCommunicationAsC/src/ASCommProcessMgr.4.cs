@@ -61,7 +61,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
           {
             // Progress starts here rather than at the initial step, so the SysDataRead step
             // reports no progress.
-            InvokeAsyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, ProgressStatus.Status_Start, progress.Value, progress.MaxValue);
+            InvokeSyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, eipRtuScanGuid, ProgressStatus.Begin, progress.Value, progress.MaxValue);
             byte[] douta = null;
             ReadLocalIOTableHeaderV2Request0x4252 request = new ReadLocalIOTableHeaderV2Request0x4252();
             request.BID = 0x0001;
@@ -96,7 +96,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         case SubAction.ReadLocalIOTableData:
           {
             byte[] douta = null;
-            InvokeAsyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, ProgressStatus.Status_Process, progress.Increment(), progress.MaxValue);
+            InvokeSyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, eipRtuScanGuid, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
             // Module numbers start at 1, and each section starts right after the modules of the
             // previous one. Example: sections of 3 and 2 ask for modules 1–3 and then 4–5.
             int module_index = 0x01;
@@ -149,7 +149,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         case SubAction.ReadLocalIOConfigurationHeaderV2:
           {
             byte[] douta = null;
-            InvokeAsyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, ProgressStatus.Status_Process, progress.Increment(), progress.MaxValue);
+            InvokeSyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, eipRtuScanGuid, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
             ReadLocalIOConfigurationHeaderV2Request0x4252 request = new ReadLocalIOConfigurationHeaderV2Request0x4252();
             request.BID = 0x0001;
@@ -177,7 +177,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         case SubAction.ReadLocalIOConfiguration:
           {
             byte[] douta = null;
-            InvokeAsyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, ProgressStatus.Status_Process, progress.Increment(), progress.MaxValue);
+            InvokeSyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, eipRtuScanGuid, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
             // The bound is inclusive because module numbers are 1-based up to MPUModuleAmount.
             // When the amount is 0 or less, no request is sent.
             for (int module_index = 0x01; module_index <= asIOModuleDataInfo.MPUModuleAmount; module_index++)
@@ -215,24 +215,24 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         case SubAction.Success:
           // Success reports full progress and finishes with the collected module info. Failure and
           // NoAction finish with null.
-          InvokeAsyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, ProgressStatus.Status_Success, progress.MaxValue, progress.MaxValue);
-          InvokeAsyncOnFinishEvent<IOModuleDataInfo>(OnFinishEIP_RTU_IOModuleScanEvent, asIOModuleDataInfo, ResultStatus.Success);
+          InvokeSyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, eipRtuScanGuid, ProgressStatus.Completed, progress.MaxValue, progress.MaxValue);
+          InvokeAsyncOnFinishEvent<IOModuleDataInfo, object>(OnFinishEIP_RTU_IOModuleScanEvent, asIOModuleDataInfo, eipRtuScanGuid, ResultStatus.Success);
           CheckMainAction();
           break;
         #endregion
 
         #region Failure
         case SubAction.Failure:
-          InvokeAsyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, ProgressStatus.Status_Fail, progress.Value, progress.MaxValue);
-          InvokeAsyncOnFinishEvent<IOModuleDataInfo>(OnFinishEIP_RTU_IOModuleScanEvent, null, ResultStatus.Failure);
+          InvokeSyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, eipRtuScanGuid, ProgressStatus.Aborted, progress.Value, progress.MaxValue);
+          InvokeAsyncOnFinishEvent<IOModuleDataInfo, object>(OnFinishEIP_RTU_IOModuleScanEvent, null, eipRtuScanGuid, ResultStatus.Failure);
           CheckMainAction();
           break;
         #endregion
 
         #region Sub_NoAction
         case SubAction.Sub_NoAction:
-          InvokeAsyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, ProgressStatus.NoStatus, progress.Value, progress.MaxValue);
-          InvokeAsyncOnFinishEvent<IOModuleDataInfo>(OnFinishEIP_RTU_IOModuleScanEvent, null, ResultStatus.NoResult);
+          InvokeSyncOnProgressEvent(OnProgressEIP_RTU_IOModuleScanEvent, eipRtuScanGuid, ProgressStatus.None, progress.Value, progress.MaxValue);
+          InvokeAsyncOnFinishEvent<IOModuleDataInfo, object>(OnFinishEIP_RTU_IOModuleScanEvent, null, eipRtuScanGuid, ResultStatus.Unknown);
           CheckMainAction();
           break;
         #endregion
@@ -496,7 +496,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
         #region Sub_NoAction
         case SubAction.Sub_NoAction:
-          InvokeAsyncOnFinishEvent(OnFinishParameterDownloadEvent, ResultStatus.NoResult);
+          InvokeAsyncOnFinishEvent(OnFinishParameterDownloadEvent, ResultStatus.Unknown);
           CheckMainAction();
           break;
         #endregion
@@ -715,7 +715,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
         #region Sub_NoAction
         case SubAction.Sub_NoAction:
-          InvokeAsyncOnFinishEvent<List<ParameterDataInfo.CPUParameter>>(OnFinishParameterUploadEvent, null, ResultStatus.NoResult);
+          InvokeAsyncOnFinishEvent<List<ParameterDataInfo.CPUParameter>>(OnFinishParameterUploadEvent, null, ResultStatus.Unknown);
           CheckMainAction();
           break;
         #endregion

@@ -26,7 +26,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.ReadLocalIOTableHeader:
                     // The first report keeps the current progress value, and each later step
                     // advances it with Increment.
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.Running, progress.Value, progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.Running, progress.Value, progress.MaxValue);
                     var requestReadLocalIOTableHeader = new ReadLocalIOTableHeaderRequest0x4258();
                     var requestReadLocalIOTableHeaderisLittleEndian = BitConverter.IsLittleEndian;
                     // The host byte order is passed to the serializer. The same flag is used to
@@ -70,7 +70,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     byte[] dataReceiveReadLocalIOTableData = null;
 
                     // Progress advances once per sub-action, not once per request.
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.InProgess, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     #region Query MPU
                     int cpuNoTemp = 1;
@@ -113,7 +113,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     asIOModuleDataInfo.SetCPUAddressMapping(1, 1); //關鍵, 上層UI只能用CPU Device#的觀念, 讓MPU等於Device 1
                     #endregion
 
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.InProgess, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     #region Query RTU
                     var cpuNo = 2;  //MPU離開1, RTU自2開始
@@ -179,7 +179,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                 case SubAction.ReadLocalIOConfigurationHeader:
                     byte[] dataReceiveReadIOConfigurationHeader = null;
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.InProgess, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
                     // 1. prepare 0x4258 send data package
                     var requestReadLocalIOConfigurationHeader = new ReadLocalIOConfigurationHeaderRequest0x4258();
                     var isLittleEndianReadLocalIOConfigurationHeader = BitConverter.IsLittleEndian;
@@ -212,7 +212,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.ReadLocalIOConfiguration:
                     byte[] dataReceiveReadLocalIOConfigurationPara = null;
 
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.InProgess, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     #region Query Resource M1~Live0                    
                     // MPU modules are numbered from 1 up to MPUModuleAmount inclusive. If that
@@ -246,7 +246,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     }
                     #endregion
 
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.InProgess, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     #region Query RTU Manager
                     // This must restart at the same value the table-data loop used. SetRTUParaData
@@ -301,7 +301,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                 case SubAction.Success:
                     // Progress is reported as complete by sending MaxValue as the value.
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.Done, progress.MaxValue, progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.Completed, progress.MaxValue, progress.MaxValue);
                     // The collected data is passed as IOModuleDataInfo. CheckMainAction is called
                     // afterwards so the main action can go on.
                     InvokeAsyncOnFinishEvent(OnFinishModuleSettingUploadEIPEvent, (IOModuleDataInfo)asIOModuleDataInfo, ResultStatus.Success);
@@ -310,7 +310,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                 case SubAction.Failure:
                     // 3. Inform UI comm Failure
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.Failure, progress.Value, progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEIPEvent, ProgressStatus.Aborted, progress.Value, progress.MaxValue);
                     // On failure a null result is sent, so handlers must check the status before
                     // using the data.
                     InvokeAsyncOnFinishEvent(OnFinishModuleSettingUploadEIPEvent, (IOModuleDataInfo)null, ResultStatus.Failure);

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.IO.Ports;
 using PelreLin.DranoVel.Communication.Tunnel.AS;
-using PelreLin.DranoVel.Communication.ASCommProtocol;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 
@@ -593,7 +592,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    InvokeAsyncOnFinishEvent(OnFinishPLCResetEvent, "", ResultStatus.NoAction);
+                    InvokeAsyncOnFinishEvent(OnFinishPLCResetEvent, "", ResultStatus.Unknown);
                     CheckMainAction();
                     break;
                 default:
@@ -750,7 +749,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 default:
                     // Any state not handled above ends the operation with a NoAction result, so
                     // the caller still gets a finish event.
-                    InvokeAsyncOnFinishEvent(OnFinishProgramCleanEvent, "", ResultStatus.NoAction);
+                    InvokeAsyncOnFinishEvent(OnFinishProgramCleanEvent, "", ResultStatus.Unknown);
                     CheckMainAction();
                     break;
             }
@@ -825,7 +824,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishPasswordSettingEvent, "", ResultStatus.NoAction);
+                    InvokeAsyncOnFinishEvent(OnFinishPasswordSettingEvent, "", ResultStatus.Unknown);
                     CheckMainAction();
                     break;
             }

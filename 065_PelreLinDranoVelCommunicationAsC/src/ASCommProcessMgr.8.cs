@@ -195,7 +195,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 default:
                     // A sub-action this flow does not handle reports an executing status rather
                     // than a result, then still hands control back through CheckMainAction.
-                    InvokeAsyncOnFinishEvent(OnFinishPasswordChangeEvent, "", ResultStatus.executing);
+                    InvokeAsyncOnFinishEvent(OnFinishPasswordChangeEvent, "", ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -274,7 +274,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishPasswordCancelEvent, "", ResultStatus.executing);
+                    InvokeAsyncOnFinishEvent(OnFinishPasswordCancelEvent, "", ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -351,7 +351,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishPasswordCompareEvent, "", ResultStatus.executing);
+                    InvokeAsyncOnFinishEvent(OnFinishPasswordCompareEvent, "", ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -420,7 +420,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishAskPositionPasswordEvent, PasswordLockStatus.FailureLock, ResultStatus.executing);
+                    InvokeAsyncOnFinishEvent(OnFinishAskPositionPasswordEvent, PasswordLockStatus.FailureLock, ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -496,7 +496,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishPLCIDSettingEvent, "", ResultStatus.executing);
+                    InvokeAsyncOnFinishEvent(OnFinishPLCIDSettingEvent, "", ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -572,7 +572,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishPLCIDCancelEvent, "", ResultStatus.executing);
+                    InvokeAsyncOnFinishEvent(OnFinishPLCIDCancelEvent, "", ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -648,7 +648,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishPLCIDCompareEvent, "", ResultStatus.executing);
+                    InvokeAsyncOnFinishEvent(OnFinishPLCIDCompareEvent, "", ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -722,7 +722,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishSystemTimeReadEvent, string.Empty, systemTimeInfo, ResultStatus.executing);
+                    InvokeAsyncOnFinishEvent(OnFinishSystemTimeReadEvent, string.Empty, systemTimeInfo, ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }
@@ -791,7 +791,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishSystemTimeSetEvent, string.Empty, ResultStatus.executing);
+                    InvokeAsyncOnFinishEvent(OnFinishSystemTimeSetEvent, string.Empty, ResultStatus.Unknown);
                     this.CheckMainAction();
                     break;
             }

@@ -255,7 +255,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                 }
                                 else
                                 {
-                                    this.asDataExTableInfo.DataExTableInfoList[curIndex].ResultStatus = ResultStatus.Status_1;
+                                    this.asDataExTableInfo.DataExTableInfoList[curIndex].ResultStatus = ResultStatus.Success;
                                     this.asDataExTableInfo.CurListIndex++;
                                     // Verify codes match, so the table counts as done with
                                     // Status_1 without a write; the run ends with Success only
@@ -377,7 +377,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                         // Progress is reported per written block; any failed send
                                         // stops the loop at once and hands control to Failure,
                                         // leaving later blocks unwritten.
-                                        InvokeAsyncOnProgressEvent(OnProgressDownloadDataExchangeTableEvent, ProgressStatus.Status_1, this.progress.Increment(), this.progress.MaxValue);
+                                        InvokeSyncOnProgressEvent(OnProgressDownloadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
                                     }
                                     else
                                     {
@@ -399,7 +399,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                                     if (this.asCommunication.Send4253Func(this.SlaveID, writeParameterData, out writeParameterRes))
                                     {
-                                        InvokeAsyncOnProgressEvent(OnProgressDownloadDataExchangeTableEvent, ProgressStatus.Status_1, this.progress.Increment(), this.progress.MaxValue);
+                                        InvokeSyncOnProgressEvent(OnProgressDownloadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
                                     }
                                     else
                                     {
@@ -435,7 +435,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         {
                             // The finish request closes the write for this table; only after it
                             // succeeds is the table marked Status_1 and the index advanced.
-                            this.asDataExTableInfo.DataExTableInfoList[this.asDataExTableInfo.CurListIndex].ResultStatus = ResultStatus.Status_1;
+                            this.asDataExTableInfo.DataExTableInfoList[this.asDataExTableInfo.CurListIndex].ResultStatus = ResultStatus.Success;
                             this.asDataExTableInfo.CurListIndex++;
                             if (this.asDataExTableInfo.CurListIndex >= this.asDataExTableInfo.DataExTableInfoList.Count)
                             {
@@ -459,8 +459,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                     // Progress is forced to its maximum so the final report shows completion even
                     // if fewer steps were counted.
-                    InvokeAsyncOnProgressEvent(OnProgressDownloadDataExchangeTableEvent, ProgressStatus.Status_3, this.progress.MaxValue, this.progress.MaxValue);
-                    InvokeAsyncOnFinishEvent(OnFinishDownloadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, this.asDataExTableInfo.DataExTableInfoList, ResultStatus.Status_1);
+                    InvokeSyncOnProgressEvent(OnProgressDownloadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.Completed, this.progress.MaxValue, this.progress.MaxValue);
+                    InvokeAsyncOnFinishEvent(OnFinishDownloadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, this.asDataExTableInfo.DataExTableInfoList, ResultStatus.Success, FailureType.None);
                     CheckMainAction();
 
                     break;
@@ -477,14 +477,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // check) ends the whole download.
                         if ((curIndex < this.asDataExTableInfo.DataExTableInfoList.Count) && this.asDataExTableInfo.DataExTableInfoList[curIndex].IsAlreadyUsed)
                         {
-                            this.asDataExTableInfo.DataExTableInfoList[curIndex].ResultStatus = ResultStatus.Status_0;
+                            this.asDataExTableInfo.DataExTableInfoList[curIndex].ResultStatus = ResultStatus.Failure;
                             CurrentSubAct = SubAction.PrepareDownloadDataEx;
                             RunSubAction();
                         }
                         else
                         {
-                            InvokeAsyncOnProgressEvent(OnProgressDownloadDataExchangeTableEvent, ProgressStatus.Status_2, this.progress.Value, this.progress.MaxValue);
-                            InvokeAsyncOnFinishEvent(OnFinishDownloadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, this.asDataExTableInfo.DataExTableInfoList, ResultStatus.Status_0);
+                            InvokeSyncOnProgressEvent(OnProgressDownloadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.Aborted, this.progress.Value, this.progress.MaxValue);
+                            InvokeAsyncOnFinishEvent(OnFinishDownloadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, this.asDataExTableInfo.DataExTableInfoList, ResultStatus.Failure, FailureType.None);
                             CheckMainAction();
                         }
                     }
@@ -499,14 +499,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // StatusF_1.
                         if ((curIndex < this.asDataExTableInfo.DataExTableInfoList.Count) && this.asDataExTableInfo.DataExTableInfoList[curIndex].IsAlreadyUsed)
                         {
-                            this.asDataExTableInfo.DataExTableInfoList[curIndex].ResultStatus = ResultStatus.StatusF_1;
+                            this.asDataExTableInfo.DataExTableInfoList[curIndex].ResultStatus = ResultStatus.None;
                             CurrentSubAct = SubAction.PrepareDownloadDataEx;
                             RunSubAction();
                         }
                         else
                         {
-                            InvokeAsyncOnProgressEvent(OnProgressDownloadDataExchangeTableEvent, ProgressStatus.StatusF_1, this.progress.Value, this.progress.MaxValue);
-                            InvokeAsyncOnFinishEvent(OnFinishDownloadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, this.asDataExTableInfo.DataExTableInfoList, ResultStatus.StatusF_1);
+                            InvokeSyncOnProgressEvent(OnProgressDownloadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, ProgressStatus.None, this.progress.Value, this.progress.MaxValue);
+                            InvokeAsyncOnFinishEvent(OnFinishDownloadDataExchangeTableEvent, this.asDataExTableInfo.DeviceID, this.asDataExTableInfo.DataExTableInfoList, ResultStatus.None, FailureType.None);
                             CheckMainAction();
                         }
                     }

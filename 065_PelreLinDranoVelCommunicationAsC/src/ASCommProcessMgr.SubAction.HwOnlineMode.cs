@@ -348,7 +348,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                     // Start is reported with the current progress value. Each later step raises it
                     // through progress.Increment().
-                    base.InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Start, progress.Value, progress.MaxValue);
+                    base.InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Begin, progress.Value, progress.MaxValue);
 
 
                     WriteIOTableCodeRequest writeIOTableCodeReq = new WriteIOTableCodeRequest();
@@ -375,7 +375,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.WriteLocalIOTableHeader:
                     byte[] writeLocalIOTableHeader_RecvData = null;
 
-                    base.InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Processing, progress.Increment(), progress.MaxValue);
+                    base.InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
 
                     // udpate count variable before sending writing command
@@ -432,7 +432,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     // list items 4 to 6.
                     int mpuCPUModeStartIndex = 0;
 
-                    base.InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Processing, progress.Increment(), progress.MaxValue);
+                    base.InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     // 1. Write MPU Data
                     mpuModuleStartNo = 1;
@@ -475,7 +475,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         mpuCPUModeStartIndex = mpuCPUModeStartIndex + moduleAmount;
                     }
 
-                    base.InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Processing, progress.Increment(), progress.MaxValue);
+                    base.InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     // 2. Write RTU Data
                     int rtuModeStartIndex = 2;    // RTU starts from No.2
@@ -533,7 +533,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     byte[] writeLocalIOConfigurationReq = null;
 
 
-                    base.InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Processing, progress.Increment(), progress.MaxValue);
+                    base.InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     int mpuIndex;
                     // With a null CPUModuleList, the lifted comparison is false and no MPU
@@ -565,7 +565,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         }
                     }
 
-                    base.InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Processing, progress.Increment(), progress.MaxValue);
+                    base.InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     int rtuRemoteIndex = 2;
                     foreach (var rtuGroup in asHwOnlineDataInfo.ASIOModuleDataInfo.RTUGroupList ?? Enumerable.Empty<RTUGroup>())
@@ -617,7 +617,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     // group. For example, 5 MPU modules and groups of 3 and 2 give 10.
                     ushort moduleCount = 0;
 
-                    base.InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Processing, progress.Increment(), progress.MaxValue);
+                    base.InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
 
                     if (asHwOnlineDataInfo.ASIOModuleDataInfo.CPUModuleList?.Count > 0)
@@ -722,7 +722,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // fails.
                         if (QueryDLStatusResp.checkingStatus == 1)
                         {
-                            base.InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Processing, progress.Increment(), progress.MaxValue);
+                            base.InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
                             CurrentSubAct = SubAction.Success;
                         }
                         else
@@ -794,7 +794,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 #region SubAction.Success
                 case SubAction.Success:
                     // Progress is reported as complete by passing MaxValue as the current value.
-                    base.InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Success, progress.MaxValue, progress.MaxValue);
+                    base.InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Completed, progress.MaxValue, progress.MaxValue);
 
 
                             // After a successful write, the IO table code is read again.
@@ -810,10 +810,10 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     // asHwOnlineDataInfo, so a new instance must be assigned before this state
                     // machine runs again.
                     asHwOnlineDataInfo = null;
-                    base.InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Failed, progress.Value, progress.MaxValue);
-                    // The finish event reports ResultStatus.No with null system and module data,
+                    base.InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Aborted, progress.Value, progress.MaxValue);
+                    // The finish event reports ResultStatus.Failure with null system and module data,
                     // so handlers must accept nulls on failure.
-                    base.InvokeAsyncOnFinishEvent(OnFinishHwOnlineModeEvent, null as SystemInformation, null as IOModuleDataInfo, ResultStatus.No);
+                    base.InvokeAsyncOnFinishEvent(OnFinishHwOnlineModeEvent, null as SystemInformation, null as IOModuleDataInfo, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 #endregion
@@ -827,7 +827,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     // the counter to 0. Plain polling calls report nothing.
                     if(asHwOnlineDataInfo.curCounter == 0)
                     {
-                        base.InvokeAsyncOnFinishEvent(OnFinishHwOnlineModeEvent, asHwOnlineDataInfo.ASSystemInformation as SystemInformation, asHwOnlineDataInfo.ASIOModuleDataInfo as IOModuleDataInfo, ResultStatus.Yes);
+                        base.InvokeAsyncOnFinishEvent(OnFinishHwOnlineModeEvent, asHwOnlineDataInfo.ASSystemInformation as SystemInformation, asHwOnlineDataInfo.ASIOModuleDataInfo as IOModuleDataInfo, ResultStatus.Success);
                     }
                     //檢查是否經中斷的標記，若有中斷則再初始化
                     if (asHwOnlineDataInfo.isStartHwOnlineMode)

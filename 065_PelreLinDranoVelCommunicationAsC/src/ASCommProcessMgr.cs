@@ -10,6 +10,8 @@
  using PelreLin.DranoVel.Communication.ScopeProtocol.Tracer;
  using PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor;
  using PelreLin.DranoVel.Communication.ScopeProtocol.Logger;
+ using Tracer = PelreLin.DranoVel.Communication.ScopeProtocol.Tracer;
+ using Logger = PelreLin.DranoVel.Communication.ScopeProtocol.Logger;
  using PelreLin.DranoVel.Communication.CommProcessMgr;
  using PelreLin.DranoVel.Communication.Commgr;
  using PelreLin.DranoVel.Communication.Tunnel.AS;
@@ -38,6 +40,7 @@
         private SystemTimeInfo systemTimeInfo;
         private List<LogInformation> logInfoList;
         private ASIOModuleDataInfo asIOModuleDataInfo;
+        private object eipRtuScanGuid;
         /// <summary>
         /// Created at declaration, so it is an empty list rather than null until it is filled.
         /// </summary>
@@ -793,8 +796,9 @@
             // already been raised.
             ErrorProcessor.Record(System.Reflection.MethodBase.GetCurrentMethod().Name);
         }
-        public override void ExeEIP_RTU_IOModuleScan(bool scanParameter)
+        public override void ExeEIP_RTU_IOModuleScan(bool scanParameter, Object guid)
         {
+            eipRtuScanGuid = guid;
             asIOModuleDataInfo = new ASIOModuleDataInfo(scanParameter);
             // Unlike the other requests in this region, this one raises no control flag and calls
             // RTU_IOModuleScan directly from here.

@@ -91,7 +91,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 case SubAction.ReadLocalIOTableHeader:
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Preparing, progress.Value, progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Begin, progress.Value, progress.MaxValue);
                     // Requests and replies are converted using the host byte order.
                     bool isLittleEndian = BitConverter.IsLittleEndian;
                     var requestReadLocalIOTableHeader = new ReadLocalIOTableHeaderRequest0x4258();
@@ -140,7 +140,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     byte[] rxReadLocalIOTableData = null;
 
                     //CPU####################################################################
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Process, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
                     var setNoCPU = 1;
 
                     foreach (var item in asIOModuleDataInfo.MPUSectionAmount)
@@ -176,7 +176,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     asIOModuleDataInfo.SetCPUAddressMapping(1, 1);
 
                     //RTU####################################################################
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Process, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
                     // Remote unit numbering starts at 2, after the local CPU, which is number 1.
                     var setCPUID = 2;
 
@@ -234,7 +234,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.ReadLocalIOConfigurationHeader:
                     byte[] rxReadLocalIOConfigurationHeader = null;
 
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Process, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
                     bool isLittleEndian4258 = BitConverter.IsLittleEndian;
                     var requestReadLocalIOConfigurationHeader = new ReadLocalIOConfigurationHeaderRequest0x4258();
                     var txReadLocalIOConfigurationHeaderData = CommProcessUtilies.ToByteArray(requestReadLocalIOConfigurationHeader, isLittleEndian4258);
@@ -266,7 +266,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.ReadLocalIOConfiguration:
                     byte[] rxReadLocalIOConfiguration = null;
 
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Process, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     //CPU
                     for (int i = 1; i <= asIOModuleDataInfo.MPUModuleAmount; i = i + 1)
@@ -292,7 +292,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         }
                     }
 
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Process, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
                     var id = 2;
 
                     //RTU
@@ -341,7 +341,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.Success:
                     // On success, progress is forced to its maximum regardless of how many steps
                     // were counted.
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Complete, progress.MaxValue, progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Completed, progress.MaxValue, progress.MaxValue);
 
                     InvokeAsyncOnFinishEvent<IOModuleDataInfo>(OnFinishModuleSettingUploadEvent, asIOModuleDataInfo, ResultStatus.Success);
 
@@ -349,7 +349,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Failure, progress.Value, progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingUploadEvent, ProgressStatus.Aborted, progress.Value, progress.MaxValue);
 
                     // On failure, no module data is handed to the finish handler.
                     InvokeAsyncOnFinishEvent<IOModuleDataInfo>(OnFinishModuleSettingUploadEvent, null, ResultStatus.Failure);
@@ -421,7 +421,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     {
                         // Preparing is reported only on the confirmed-different-label path; a
                         // matching label goes straight to the first write.
-                        InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Preparing, progress.Value, progress.MaxValue);
+                        InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Begin, progress.Value, progress.MaxValue);
                         CurrentSubAct = SubAction.WriteIOTableCode;
                     }
                     else
@@ -434,7 +434,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.WriteIOTableCode:
                     byte[] rxWriteIOTableCode = null;
 
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Process, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
                     // An index at or beyond RTUAmount, including an RTUAmount of zero, ends the
                     // download with NoAction instead of sending anything.
                     if (asIOModuleDataInfo.CurRTUIndex < asIOModuleDataInfo.RTUAmount)
@@ -472,7 +472,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.WriteLocalIOTableHeader:
                     byte[] rxWriteLocalIOTableHeader = null;
 
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Process, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     // The table is rebuilt as 15 zero entries, and only the current unit's slot is
                     // filled. CurRTUIndex must therefore stay below 15, or the indexer throws.
@@ -517,7 +517,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.WriteLocalIOTableData:
                     byte[] rxWriteLocalIOTableData = null;
 
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Process, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     var requestWriteLocalIOTableData = new WriteLocalIOTableDataRequest();
 
@@ -574,7 +574,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.WriteLocalIOConfiguration:
                     byte[] rxWriteLocalIOConfiguration = null;
 
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Process, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     var setNo4 = 2 + asIOModuleDataInfo.CurRTUIndex;
                     var rtuGroup4 = asIOModuleDataInfo.RTUGroupList[asIOModuleDataInfo.CurRTUIndex];
@@ -615,7 +615,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     ushort ioConfigQuantity = 0;
                     byte[] ioConfigChecksum = Enumerable.Repeat((byte)0x00, 2).ToArray();
 
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Process, progress.Increment(), progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                     // If there is no group list or the index is past its end, the header is still
                     // sent, with quantity 0 and a two-byte zero checksum.
@@ -685,7 +685,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                         if (responseQueryDownloadingStatus.checkingStatus == 0x01)
                         {
-                            InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Process, progress.Increment(), progress.MaxValue);
+                            InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, progress.Increment(), progress.MaxValue);
 
                             // The next remote unit is started only after the controller accepts
                             // the current one. The whole write sequence repeats per unit, from
@@ -716,14 +716,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 case SubAction.Success:
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Complete, progress.MaxValue, progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Completed, progress.MaxValue, progress.MaxValue);
                     InvokeAsyncOnFinishEvent(OnFinishModuleSettingDownloadEIPEvent, ResultStatus.Success);
 
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Failure, progress.Value, progress.MaxValue);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.Aborted, progress.Value, progress.MaxValue);
                     InvokeAsyncOnFinishEvent(OnFinishModuleSettingDownloadEIPEvent, ResultStatus.Failure);
 
                     CheckMainAction();
@@ -731,8 +731,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                 case SubAction.Sub_NoAction:
                     // NoAction is reported with the current progress, because nothing was written.
-                    InvokeAsyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.NoAction, progress.Value, progress.MaxValue);
-                    InvokeAsyncOnFinishEvent(OnFinishModuleSettingDownloadEIPEvent, ResultStatus.NoAction);
+                    InvokeSyncOnProgressEvent(OnProgressModuleSettingDownloadEIPEvent, ProgressStatus.None, progress.Value, progress.MaxValue);
+                    InvokeAsyncOnFinishEvent(OnFinishModuleSettingDownloadEIPEvent, ResultStatus.Unknown);
 
                     CheckMainAction();
                     break;

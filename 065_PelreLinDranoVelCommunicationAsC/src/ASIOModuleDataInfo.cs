@@ -1,16 +1,9 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.CommProcessUtility.FrameReader;
-using PelreLin.DranoVel.Communication.CommProcessUtility.MgrInterface;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
-using PelreLin.DranoVel.CommunicationCore.ScopeConverterTools;
-using PelreLin.DranoVel.CommunicationCore.ScopeProtocolSystemInformationService;
-using PelreLin.DranoVel.CoreLib.Constants;
+using PelreLin.DranoVel.Communication.Tunnel.AS;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using PelreLin.LogCenter;
-using PelreLin.DranoVel.CoreLib.Tools;
-using PelreLin.DranoVel.CoreLib.Constants.LogCenter;
  
 namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 {  
@@ -19,6 +12,13 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
     /// </summary> 
   public partial class ASIOModuleDataInfo : IOModuleDataInfo
   { 
+    public enum FunctionCard : uint
+    {
+        CARD1 = 0x107,
+        CARD2 = 0x109,
+        CARD2_FCOPM_MODE = 0xCF,
+    }
+
     /// <summary> 
     /// Gets the fragment module's amount.
     /// </summary>

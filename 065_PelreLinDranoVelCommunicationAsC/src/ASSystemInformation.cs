@@ -4,6 +4,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 	using System.Collections;
 	using System.Collections.Generic;
 	using PelreLin.DranoVel.Communication.CommProcessMgr;
+	using PelreLin.DranoVel.Communication.Tunnel.AS;
 
 	/// <summary>
 	/// Maps a raw SystemDataReadResponse onto the properties of SystemInformation.

@@ -17,6 +17,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// Show the schematic view of the product.
         /// </summary>
         SchematicView,
-        Unit1
+        Unit1,
+        Small
     }
 }

@@ -25,6 +25,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// <summary>
         /// No language matched: the texts without a language suffix.
         /// </summary>
-        ab = 3
+        ab = 3,
+        Default = ab
     }
 }

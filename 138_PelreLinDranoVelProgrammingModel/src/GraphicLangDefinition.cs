@@ -51,7 +51,7 @@ namespace PelreLin.DranoVel.Programming.Model
         INSTR_FUNCTION_BLOCK = 1 << 2,
         INSTR_FUNCTION = 1 << 3,
         INSTR_INLINE_BLOCK = 1 << 4,
-        INSTR_ERROR,
+        INSTR_ERROR = 1 << 5,
     }
 
     public enum MOVE_DIRECTION : int

@@ -53,7 +53,10 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         DX,
         TXany,
         AXIS,
-        PW
+        PW,
+        None,
+        ApplicationIO,
+        Project
     }
 
     public enum DUMMY_MODULE_TYPE

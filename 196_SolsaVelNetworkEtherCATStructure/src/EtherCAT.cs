@@ -8,20 +8,33 @@ namespace SolsaVel.Network.EtherCAT.Structure {
         /// it.
         /// </summary>
         public EtherCAT(int deviceId) {
+            _deviceId = deviceId;
             DeviceInfo = DiaReader.GetEsiDeviceInfo(deviceId);
         }
+
+        private readonly int _deviceId;
 
         /// <summary>
         /// Copies the DeviceInfo reference, so a clone shares the same description object rather
         /// than looking it up again.
         /// </summary>
         private EtherCAT(EtherCAT etherCAT) {
+            _deviceId = etherCAT._deviceId;
             DeviceInfo = etherCAT.DeviceInfo;
         }
 
         public IDevice DeviceInfo {
             get;
             private set;
+        }
+
+        /// <summary>
+        /// Reads the description of the device again (after the description files changed) and
+        /// returns its device number.
+        /// </summary>
+        public int Reload() {
+            DeviceInfo = DiaReader.GetEsiDeviceInfo(_deviceId);
+            return _deviceId;
         }
 
         public EtherCAT Clone() {

@@ -191,7 +191,7 @@ namespace FirmwareUpdateTool
             ushort accessCode = 0;
             // Keeps one connection open across all steps; the finally block closes it and clears
             // the flag on every exit.
-            _ahSeries.IsKeepConnection = true;
+            _ahSeries.IsKeepCommunication = true;
             var success = false;
             try
             {
@@ -367,7 +367,7 @@ namespace FirmwareUpdateTool
                 }
 
                 _ahSeries.Close();
-                _ahSeries.IsKeepConnection = false;
+                _ahSeries.IsKeepCommunication = false;
             }
 
             // Reached only when every step succeeded and no cancel was seen.

@@ -39,13 +39,16 @@ namespace Prj_DataLogger.View
             logger.SetUIHandler(this);
             if (args.Length > 0)
                 logger.SetComMgrConfigAndDeviceTable(args[0]);
-            if (args.Length > 1)
-                TakeHostData(logger.IspConfig, new ScopeIPC_Client(args[1]).GetData(ScopeIPCProtocolCmds.GetISPSoftData));
+            if (logger.IspConfig != null)
+            {
+                if (args.Length > 1)
+                    logger.IspConfig.TakeHostData(new ScopeIPC_Client(args[1]).GetData(ScopeIPCProtocolCmds.GetISPSoftData));
+                System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(logger.IspConfig.ScopeAppLang);
+                deviceTable.ItemsSource = logger.IspConfig.DeviceTable;
+            }
             PLC_MACHINE_SERIES series = logger.IspConfig == null ? PLC_MACHINE_SERIES.NotDefined : logger.IspConfig.PlcMachineSeries;
             logger.DevAddrConverter = series == PLC_MACHINE_SERIES.AHMotionSeries || series == PLC_MACHINE_SERIES.AH5X1Series ? new AHMotionDevAddrConverter()
                 : series == PLC_MACHINE_SERIES.ES3Series ? (IDevAddrConverter)new ES3DevAddrConverter() : new AS300DevAddrConverter();
-            if (logger.IspConfig != null)
-                deviceTable.ItemsSource = logger.IspConfig.DeviceTable;
 
             online.Click += (s, e) => logger.ToDo = online.IsChecked == true ? DataLogger.LoggerToDo.LoggerToDo_Online : DataLogger.LoggerToDo.LoggerToDo_Offline;
             recording.Click += (s, e) => logger.ToDo = recording.IsChecked == true ? DataLogger.LoggerToDo.LoggerToDo_SwitchToRecordingMode : DataLogger.LoggerToDo.LoggerToDo_SwitchToStop;
@@ -59,8 +62,8 @@ namespace Prj_DataLogger.View
             buttons.Children.Add(NewButton("Download", () => logger.ToDo = DataLogger.LoggerToDo.LoggerToDo_DownloadSampleParams));
             buttons.Children.Add(NewButton("Upload", () => logger.ToDo = DataLogger.LoggerToDo.LoggerToDo_UploadSampleParams));
             buttons.Children.Add(NewButton("Add channel", AddChannel));
-            buttons.Children.Add(NewButton("Separate", () => logger.AutoSeparateChannels()));
-            buttons.Children.Add(NewButton("Merge", () => logger.AutoMergeChannels()));
+            buttons.Children.Add(NewButton("Separate", () => { logger.AutoSeparateChannels(); logger.RedrawChart(); }));
+            buttons.Children.Add(NewButton("Merge", () => { logger.AutoMergeChannels(); logger.RedrawChart(); }));
             buttons.Children.Add(NewButton("Fit", () => FitToScopeView(null)));
             buttons.Children.Add(new Label { Content = "Sampling period (s)" });
             buttons.Children.Add(samplingPeriod);
@@ -76,18 +79,6 @@ namespace Prj_DataLogger.View
             panel.Children.Add(plotter);
             Content = panel;
             OnOfflineUIBehavior();
-        }
-
-        /// <summary>The host's settings replace those read from the project's files.</summary>
-        private static void TakeHostData(ConfigFromISP config, ScopeIPCRespData hostData)
-        {
-            if (config == null || !hostData.HasResp_ISPSoftData)
-                return;
-            config.DriverName = hostData.PLC_DriverName;
-            config.DriverID = hostData.PLC_DriverID;
-            config.PLC_IP = hostData.PLC_IP;
-            config.IspLanguage = hostData.ISPSoft_Language;
-            config.PlcMachineID = (PLC_MACHINE_ID)Convert.ToUInt16(hostData.PLC_MachineID, 16);
         }
 
         private static Button NewButton(string text, Action action)
@@ -123,7 +114,9 @@ namespace Prj_DataLogger.View
 
         public void SetViewport(double yMin, double yMax)
         {
-            plotter.FitToView();
+            DataRect visible = plotter.Viewport.Visible;
+            if (yMax >= yMin)
+                plotter.Viewport.Visible = new DataRect(visible.XMin, yMin, visible.Width, yMax - yMin);
         }
 
         public void ShowMessage(string msg)

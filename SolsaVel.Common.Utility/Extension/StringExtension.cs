@@ -157,7 +157,7 @@ namespace SolsaVel.Common.Utility.Extension
         /// <summary>
         /// The words of a hex text, four digits each, the first word first.
         /// </summary>
-        public static List<ushort> ConvertHexStringToWords(this string hex)
+        public static ushort[] ConvertHexStringToWords(this string hex)
         {
             var words = new List<ushort>();
             var text = hex.Length % 4 == 0 ? hex : hex.PadLeft((hex.Length + 3) / 4 * 4, '0');
@@ -165,7 +165,7 @@ namespace SolsaVel.Common.Utility.Extension
             {
                 words.Add(System.Convert.ToUInt16(text.Substring(i, 4), 16));
             }
-            return words;
+            return words.ToArray();
         }
 
         public static string ConvertStringToBase64(this string text)

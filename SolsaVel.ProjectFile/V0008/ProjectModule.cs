@@ -13,7 +13,7 @@ namespace SolsaVel.ProjectFile.V0008
     {
         public Guid Guid { get; set; }
 
-        public Guid SyncId { get; set; }
+        public SolsaVel.Common.Utility.ReferenceInt SyncId { get; set; }
 
         public ProjectHardwareConfguration ProjectHardwareConfiguration { get; set; }
 
@@ -40,13 +40,13 @@ namespace SolsaVel.ProjectFile.V0008
 
         public string DdfVersion { get; set; }
 
-        public ushort ProdCode { get; set; }
+        public string ProdCode { get; set; }
 
         public ProjectDeviceRange DeviceRange { get; set; } = new ProjectDeviceRange();
 
         public ProjectIoLinkMaster IoLinkMaster { get; set; } = new ProjectIoLinkMaster();
 
-        public bool Enable { get; set; }
+        public bool? Enable { get; set; }
 
         public bool IsPowerModule { get; set; }
 
@@ -383,7 +383,7 @@ namespace SolsaVel.ProjectFile.V0008
 
     public class ProjectEipDeviceParameter
     {
-        public uint No { get; set; }
+        public string No { get; set; }
 
         public string Name { get; set; }
 

@@ -36,6 +36,8 @@ namespace Microsoft.Research.DynamicDataDisplay
 
         public GeneralAxis MainHorizontalAxis { get; set; }
 
+        public Viewport2D Viewport { get; } = new Viewport2D();
+
         /// <summary>Shows all data; the stand-in draws nothing, so there is no view to fit.</summary>
         public void FitToView()
         {

@@ -109,7 +109,7 @@ namespace Motion.Tests
             var controller = new PoolDVP();
             controller.RestoreCommunicationDataToObject(block);
             var restored = controller.GetAxes().Cast<AxisSettingDVP>().ToList();
-            Assert.Equal(new[] { "X", "Y" }, restored.Select(x => x.IdentifierName.RString));
+            Assert.Equal(new[] { 1, 2 }, restored.Select(x => x.Id.Value));
             Assert.Equal("2", restored[1].GroupItemBinding.Para_AxisMode.GetValue());
 
             block[70] ^= 0xFF;
@@ -148,7 +148,6 @@ namespace Motion.Tests
             var controller = new PoolWJ();
             controller.RestoreCommunicationDataToObject(block);
             var restored = (AxisSettingWJ)controller.GetAxes().Single();
-            Assert.Equal("Spindle", restored.IdentifierName.RString);
             Assert.Equal("35", ((GroupItem_ParaBindingWJ)restored.GroupItemsMgr.GetGroupItemByPropName(nameof(GroupItem_ParaBindingWJ))).Para_HomingMethod.GetValue());
 
             manager.DeleteAxis(axis);

@@ -6,6 +6,9 @@ namespace SolsaVel.Define.Enum
         /// Read is 0 by default, so an unset row type reads as Read.
         /// </summary>
         Read,
-        Write
+        Write,
+        // Names that the network device model uses for the two directions.
+        ModuleToRemoteDevice = Write,
+        RemoteDeviceToModule = Read,
     }
 }

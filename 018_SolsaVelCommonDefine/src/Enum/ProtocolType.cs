@@ -65,5 +65,6 @@ namespace SolsaVel.Define.Enum
         RTU = 20,
         Rs485 = 21,
         Rtu = 22,
+        Normal = 23,
     }
 }

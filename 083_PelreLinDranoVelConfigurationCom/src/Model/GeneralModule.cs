@@ -111,7 +111,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModelVFD.Model
             // The first four characters of the product code go to the first argument and the rest
             // to the second, so "ABCD123" becomes "ABCD" and "123". Codes shorter than four
             // characters throw.
-            var ddf = DeviceDescription.CreateDDFByFullProductCode(productCode.Substring(0, 4),
+            var ddf = Product.DDF.DeviceDescription.CreateDDFByFullProductCode(productCode.Substring(0, 4),
                 productCode.Substring(4), ddfVersion);
 
             // This runs before the card and axis loops, which look up existing CardList and

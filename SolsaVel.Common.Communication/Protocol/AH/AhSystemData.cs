@@ -15,7 +15,7 @@ namespace SolsaVel.Common.Communication.Protocol.AH
         private const int Length = 142;
         private string _lastError = string.Empty;
 
-        public short CPUModuleNo { get; set; }
+        public ushort CPUModuleNo { get; set; }
         public ushort CPUModuleVer { get; set; }
         public ModuleStatus CPUModuleStatus { get; set; }
         public ushort LockInfo { get; set; }
@@ -35,7 +35,7 @@ namespace SolsaVel.Common.Communication.Protocol.AH
             }
             var full = new byte[Math.Max(Length, data.Length)];
             Array.Copy(data, full, data.Length);
-            CPUModuleNo = (short)Word(full, 0);
+            CPUModuleNo = Word(full, 0);
             CPUModuleVer = Word(full, 2);
             CPUModuleStatus = (ModuleStatus)Word(full, 4);
             LockInfo = Word(full, 54);

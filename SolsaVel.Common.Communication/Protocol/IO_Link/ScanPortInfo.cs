@@ -1,3 +1,5 @@
+using SolsaVel.Define.Enum;
+
 namespace SolsaVel.Common.Communication.Protocol.IO_Link
 {
     /// <summary>
@@ -16,17 +18,6 @@ namespace SolsaVel.Common.Communication.Protocol.IO_Link
     public class ScanStatus
     {
         public ScanDeviceStatus DeviceStatus { get; set; }
-    }
-
-    /// <summary>
-    /// The state of a port during a scan.
-    /// </summary>
-    public enum ScanDeviceStatus
-    {
-        NoSlave = 0,
-        Slave = 1,
-        Scanning = 2,
-        HaveDevice = Slave,
     }
 
     /// <summary>

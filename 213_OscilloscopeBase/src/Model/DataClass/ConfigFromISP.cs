@@ -204,5 +204,20 @@ namespace OscilloscopeBase.Model.DataClass
                 return table;
             }
         }
+
+        /// <summary>
+        /// The host's settings, asked over its named pipe, replace those read from the project's
+        /// files; a reply that lacks any of them changes nothing.
+        /// </summary>
+        public void TakeHostData(ScopeIPC.ScopeIPCRespData hostData)
+        {
+            if (!hostData.HasResp_ISPSoftData)
+                return;
+            DriverName = hostData.PLC_DriverName;
+            DriverID = hostData.PLC_DriverID;
+            PLC_IP = hostData.PLC_IP;
+            IspLanguage = hostData.ISPSoft_Language;
+            PlcMachineID = (PLC_MACHINE_ID)Convert.ToUInt16(hostData.PLC_MachineID, 16);
+        }
     }
 }

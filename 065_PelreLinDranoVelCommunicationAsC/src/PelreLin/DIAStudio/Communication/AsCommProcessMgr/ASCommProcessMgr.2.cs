@@ -3,22 +3,18 @@ using System.Collections;
 using System.Linq;
 using System.Resources;
 
-using PelreLin.DIAStudio.Delta;
-using PelreLin.DIAStudio.Communication;
-using PelreLin.DIAStudio.Communication.Commgr;
-using PelreLin.DIAStudio.Communication.Utility;
-using PelreLin.DIAStudio.Communication.ScopeProtocol;
-using PelreLin.DIAStudio.Communication.ScopeProtocol.Tracer;
-using PelreLin.DIAStudio.Communication.ScopeProtocol.Logger;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication;
+using PelreLin.DranoVel.Communication.Commgr;
+using PelreLin.DranoVel.Communication.ScopeProtocol;
+using PelreLin.DranoVel.Communication.ScopeProtocol.Tracer;
+using PelreLin.DranoVel.Communication.ScopeProtocol.Logger;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
 
-using PelreLin.UI.COMMUNICATION;
-using PelreLin.DIAStudio.Communication.Commgr.as1;
-using PelreLin.DIAStudio.Communication.Tunnel.AS;
+using PelreLin.DranoVel.Communication.Tunnel.AS;
 
-namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
+namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 {
-    public partial class ASCommProcessMgr : PelreLin.DIAStudio.Communication.CommProcessMgr.AHProtocol_ProcessMgr
+    public partial class ASCommProcessMgr : PelreLin.DranoVel.Communication.CommProcessMgr.AHProtocol_ProcessMgr
     {
         #region dispatch
         //=================================================================================================//
@@ -78,12 +74,12 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
                         {
                             // A progress event is raised for every part, not only the last, so
                             // listeners get data incrementally, keyed by the device index.
-                            InvokeAsyncOnProgressEvent(OnTracerTriggeredUploadEvent, o_validity, o_dataLength, o_data16, o_data32, o_data64, o_dataF, o_dataD, oscilloscopeDataInfo.UploadIndex);
+                            InvokeAsyncOnProgressEvent(OnTracerTriggeredUploadEvent, o_validity, o_data16, o_data32, o_data64, o_dataF, o_dataD, oscilloscopeDataInfo.UploadIndex);
                             CurrentSubAct = SubAction.Tracer_UploadTriggeredDeviceValue;
                         }
                         else if (o_uploadState == 0) // it was the last part of specific device data, and must send success event to caller
                         {
-                            InvokeAsyncOnProgressEvent(OnTracerTriggeredUploadEvent, o_validity, o_dataLength, o_data16, o_data32, o_data64, o_dataF, o_dataD, oscilloscopeDataInfo.UploadIndex);
+                            InvokeAsyncOnProgressEvent(OnTracerTriggeredUploadEvent, o_validity, o_data16, o_data32, o_data64, o_dataF, o_dataD, oscilloscopeDataInfo.UploadIndex);
 
                             // The index moves on only after a device's last part arrives. For
                             // example, with 3 devices, finishing index 2 gives 3, which equals
@@ -142,15 +138,15 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
                 case SubAction.Success:
                     // The finish event carries the tracer's register value type so listeners can
                     // interpret the typed arrays they received.
-                    InvokeAsyncOnFinishEvent(OnFinishTracerTriggeredUploadEvent, oscilloscopeDataInfo.TracerSampConf.RegMappingValueType, ResultStatus.Success);
+                    InvokeAsyncOnFinishEvent(OnFinishTracerTriggeredUploadEvent, ResultStatus.Success);
                     CheckMainAction();
                     break;
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishTracerTriggeredUploadEvent, oscilloscopeDataInfo.TracerSampConf.RegMappingValueType, ResultStatus.Failure);
+                    InvokeAsyncOnFinishEvent(OnFinishTracerTriggeredUploadEvent, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    InvokeAsyncOnFinishEvent(OnFinishTracerTriggeredUploadEvent, oscilloscopeDataInfo.TracerSampConf.RegMappingValueType, ResultStatus.NoAction);
+                    InvokeAsyncOnFinishEvent(OnFinishTracerTriggeredUploadEvent, ResultStatus.Unknown);
                     CheckMainAction();
                     break;
                 default:
@@ -315,7 +311,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    InvokeAsyncOnFinishEvent(OnFinishLoggerTriggeredUploadEvent, ResultStatus.NoAction);
+                    InvokeAsyncOnFinishEvent(OnFinishLoggerTriggeredUploadEvent, ResultStatus.Unknown);
                     CheckMainAction();
                     break;
                 default:
@@ -362,7 +358,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    InvokeAsyncOnFinishEvent(OnFinishTracerStateSettingEvent, tracerState, ResultStatus.NoAction);
+                    InvokeAsyncOnFinishEvent(OnFinishTracerStateSettingEvent, tracerState, ResultStatus.Unknown);
                     CheckMainAction();
                     break;
                 default:
@@ -410,7 +406,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
                     CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    InvokeAsyncOnFinishEvent(OnFinishLoggerStateSettingEvent, oscilloscopeDataInfo.LoggerState, loggerState, ResultStatus.NoAction);
+                    InvokeAsyncOnFinishEvent(OnFinishLoggerStateSettingEvent, oscilloscopeDataInfo.LoggerState, loggerState, ResultStatus.Unknown);
                     CheckMainAction();
                     break;
                 default:
@@ -447,7 +443,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
                         iobj = s.IdentityObj;
                     }
                     // Every slave found raises its own event. The scan keeps going until Done.
-                    InvokeAsyncOnFinishEvent<UInt32, IdentityObject>(OnFinishSlaveInfoByCANopenEvent, slaveId, iobj, ResultStatus.Success);
+                    InvokeAsyncOnFinishEvent(OnFinishSlaveInfoByCANopenEvent, slaveId, iobj, new IdentityObjectExistence(), ResultStatus.Success);
                     RunSubAction();
                     break;
                 case ASCANopenProcessMgr.Result.Done:

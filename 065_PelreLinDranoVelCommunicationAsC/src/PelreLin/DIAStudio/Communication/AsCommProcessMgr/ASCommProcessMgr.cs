@@ -5,24 +5,24 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.CommProcessUtility;
-using PelreLin.DIAStudio.Communication.ScopeProtocol.ExtendedMonitor;
-using PelreLin.DIAStudio.Communication.ScopeProtocol.Logger;
-using PelreLin.DIAStudio.Communication.ScopeProtocol.Tracer;
-using PelreLin.DIAStudio.Core;
-using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.CommProcessUtility;
+using PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor;
+using PelreLin.DranoVel.Communication.ScopeProtocol.Logger;
+using PelreLin.DranoVel.Communication.ScopeProtocol.Tracer;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.IO;
 
 #endregion
 
-namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
+namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 {
     /// <summary>
     /// AS-series process manager. Each Exe method stores its request data in fields first and
     /// raises the matching task flag last, so whatever reads the flag finds its inputs already in
     /// place. Keep that order when adding tasks.
     /// </summary>
-    public class ASCommProcessMgr : AHProtocol_ProcessMgr
+    public partial class ASCommProcessMgr : AHProtocol_ProcessMgr
     {
         public override void ExeControllerDownloadModuleSettingEIP(IOModuleDataInfo ioModuleDataInfo)
         {
@@ -55,7 +55,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
         /// the existing info as offline.
         /// </summary>
         public override void ExeControllerHwOnlineMode(bool isStartHwOnlineMode, IOModuleDataInfo ioModuleDataInfo,
-            bool isEnableDebugMsg, int scanFrequency = 0)
+            bool isEnableDebugMsg, int scanFrequency = 0, bool isOnlineFirst = true, bool isAutoScheduleNext = true)
         {
             // The debug-message setting is applied on both start and stop, before the branch.
             if (asCommunication != null) asCommunication.IsEnableDebugMsg = isEnableDebugMsg;
@@ -66,6 +66,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
                 asHwOnlineDataInfo.ASIOModuleDataInfo.RTUGroupList = ioModuleDataInfo.RTUGroupList;
                 asHwOnlineDataInfo.isStartHwOnlineMode = true;
                 asHwOnlineDataInfo.ScanFrequency = scanFrequency;
+                asHwOnlineDataInfo.isOnlineFirst = isOnlineFirst;
                 progress = new Progress(7);
                 ControllerHwOnlineMode = true;
                 ErrorProcessor.Record(MethodInfo.GetCurrentMethod().Name + ", Online");
@@ -156,7 +157,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
             ControllerPasswordCancel = true;
         }
 
-        public override void ExeControllerPasswordComparison(string password)
+        public override void ExeControllerPasswordComparison(string password, string pLCId = null)
         {
             passwordInformation.Password = password;
             ControllerPasswordComparison = true;
@@ -259,7 +260,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
                             //爲了下載RTU_MSmod Card的連線數設定
                             if (item.DataExInfo.MaxIOConnections == 0)
                                 item.DataExInfo.MaxIOConnections =
-                                    GetCurrentMaxIOConnectionsEvent?.Invoke(DataExTableInfo.FieldbusType.Modbus) ??
+                                    GetCurrentMaxIOConnectionsEvent?.Invoke(deviceID, item) ??
                                     0;
                             break;
                         case DataExTableInfo.FieldbusType.ModbusTcp:
@@ -277,8 +278,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
 
                             if (item.DataExInfo.MaxIOConnections == 0)
                                 item.DataExInfo.MaxIOConnections =
-                                    GetCurrentMaxIOConnectionsEvent?.Invoke(
-                                        DataExTableInfo.FieldbusType.ModbusTcp) ?? 0;
+                                    GetCurrentMaxIOConnectionsEvent?.Invoke(deviceID, item) ?? 0;
                             break;
                         case DataExTableInfo.FieldbusType.EtherNetIp:
                             var curEIPInfo = item.DataExInfo as DataExTableInfo.EIPInfo;
@@ -294,8 +294,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
 
                             if (item.DataExInfo.MaxIOConnections == 0)
                                 item.DataExInfo.MaxIOConnections =
-                                    GetCurrentMaxIOConnectionsEvent?.Invoke(
-                                        DataExTableInfo.FieldbusType.EtherNetIp) ?? 0;
+                                    GetCurrentMaxIOConnectionsEvent?.Invoke(deviceID, item) ?? 0;
                             break;
                     }
 
@@ -324,22 +323,21 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
                     case DataExTableInfo.FieldbusType.Modbus:
                         if (item.DataExInfo.MaxIOConnections == 0)
                             item.DataExInfo.MaxIOConnections =
-                                GetCurrentMaxIOConnectionsEvent?.Invoke(DataExTableInfo.FieldbusType.Modbus) ?? 0;
+                                GetCurrentMaxIOConnectionsEvent?.Invoke(deviceID, item) ?? 0;
                         totalDataBytes += ASDataExTableInfo.FRAGMENT_DATA_LENGTH /
                                           item.DataExInfo.MaxIOConnections;
                         break;
                     case DataExTableInfo.FieldbusType.ModbusTcp:
                         if (item.DataExInfo.MaxIOConnections == 0)
                             item.DataExInfo.MaxIOConnections =
-                                GetCurrentMaxIOConnectionsEvent?.Invoke(
-                                    DataExTableInfo.FieldbusType.ModbusTcp) ?? 0;
+                                GetCurrentMaxIOConnectionsEvent?.Invoke(deviceID, item) ?? 0;
                         totalDataBytes += ASDataExTableInfo.FRAGMENT_DATA_LENGTH /
                                           item.DataExInfo.MaxIOConnections;
                         break;
                     case DataExTableInfo.FieldbusType.EtherNetIp:
                         if (item.DataExInfo.MaxIOConnections == 0)
                             item.DataExInfo.MaxIOConnections =
-                                GetCurrentMaxIOConnectionsEvent?.Invoke(DataExTableInfo.FieldbusType.EtherNetIp) ??
+                                GetCurrentMaxIOConnectionsEvent?.Invoke(deviceID, item) ??
                                 0;
                         totalDataBytes += ASDataExTableInfo.FRAGMENT_DATA_LENGTH /
                                           item.DataExInfo.MaxIOConnections;
@@ -753,7 +751,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
             ControllerDownloadTracerAutoModeSetting = true;
         }
 
-        public override void ExeExtMonSetting(OscilloscopeDataInfo info)
+        public void ExeExtMonSetting(OscilloscopeDataInfo info)
         {
             oscilloscopeDataInfo = info;
             ControllerDownloadExtMonSetting = true;
@@ -777,7 +775,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
             ControllerDownloadLoggerRecordModeSetting = true;
         }
 
-        public override void ExeTracerUploadDeviceValue()
+        public override void ExeTracerUploadDeviceValue(bool oscilloscopeMonitorON)
         {
             ControllerUploadTracerDeviceValue = true;
         }
@@ -787,7 +785,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
         /// by a previous run, even when monitoring is being turned off. Turning off does not lower
         /// ControllerUploadExtMonDeviceValue here.
         /// </summary>
-        public override void ExeExtMonUploadDeviceValue(bool oscilloscopeMonitorON)
+        public void ExeExtMonUploadDeviceValue(bool oscilloscopeMonitorON)
         {
             exceptionCode = "";
             extMonDeviceValuesQueueBuffer =
@@ -799,7 +797,7 @@ namespace PelreLin.DIAStudio.Communication.AsCommProcessMgr
             }
         }
 
-        public override void ExeLoggerUploadDeviceValue()
+        public override void ExeLoggerUploadDeviceValue(bool oscilloscopeMonitorON)
         {
             ControllerUploadLoggerDeviceValue = true;
         }

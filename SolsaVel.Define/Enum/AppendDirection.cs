@@ -1,0 +1,19 @@
+namespace SolsaVel.Define.Enum
+{
+    /// <summary>
+    /// Where a module goes relative to a rack or to another module: at its left or right, in
+    /// front of or behind it, at the tail or bottom of the rack, or after the group master or
+    /// slave it follows.
+    /// </summary>
+    public enum AppendDirection
+    {
+        Left,
+        Right,
+        Front,
+        Behind,
+        Tail,
+        Bottom,
+        FollowGroupMaster,
+        FollowSlave,
+    }
+}

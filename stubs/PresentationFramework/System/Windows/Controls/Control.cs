@@ -1,0 +1,15 @@
+// Stand-in for WPF's controls (PresentationFramework), which Mono does not ship: the base classes
+// of the chart's controls, so the models that hold a chart can be built and run; nothing is drawn.
+namespace System.Windows
+{
+    public class FrameworkElement : UIElement
+    {
+    }
+}
+
+namespace System.Windows.Controls
+{
+    public class Control : FrameworkElement
+    {
+    }
+}
