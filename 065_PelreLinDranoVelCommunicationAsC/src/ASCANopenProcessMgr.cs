@@ -365,7 +365,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             if (CurrentSubAct == SubCANopenAction.NoAction)
             {
                 ErrorResult = Result.None;
-                WorkMode = WorkingMode.Invalid;
+                WorkMode = WorkingMode.Unknown;
                 CurrentSubAct = SubCANopenAction.GetWorkingMode;
             }
 
@@ -523,7 +523,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     return DownloadPdo(info.Slaves[IndexCurrentSlave].RxPdos[IndexCurrentRxPdo], info.Slaves[IndexCurrentSlave].NodeId);
                 case SubCANopenAction.DownloadPdoMapping:
                     RequestedDataType = SubCANopenAction.DownloadPdoMapping;
-                    PDO pdo = CurrentPdoType == PdoDirection.Rx ? info.Slaves[IndexCurrentSlave].RxPdos[IndexCurrentRxPdo] : info.Slaves[IndexCurrentSlave].TxPdos[IndexCurrentTxPdo];
+                    PDO pdo = CurrentPdoType == PdoDirection.RxPDO ? info.Slaves[IndexCurrentSlave].RxPdos[IndexCurrentRxPdo] : info.Slaves[IndexCurrentSlave].TxPdos[IndexCurrentTxPdo];
                     return DownloadPdoMapping(pdo, info.Slaves[IndexCurrentSlave].NodeId);
                 case SubCANopenAction.DownloadTxPDO:
                     RequestedDataType = SubCANopenAction.DownloadTxPDO;
@@ -718,7 +718,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             }
             else
             {
-                workingMode = WorkingMode.Invalid;
+                workingMode = WorkingMode.Unknown;
                 return isOK;
             }
         }
@@ -728,7 +728,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         }
         private Result CheckWorkingModeForScanning()
         {
-            WorkingMode mode = WorkingMode.Invalid;
+            WorkingMode mode = WorkingMode.Unknown;
             if (!CommunicateToGetWorkingMode(out mode))
             {
                 CurrentSubAct = SubCANopenAction.NoAction;
@@ -752,7 +752,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         }
         private Result CheckWorkingModeForExecution()
         {
-            WorkingMode tmpWorkingMode = WorkingMode.Invalid;
+            WorkingMode tmpWorkingMode = WorkingMode.Unknown;
             bool result = CommunicateToGetWorkingMode(out tmpWorkingMode);
             CurrentSubAct = SubCANopenAction.NoAction;
             if (!result)
@@ -1396,7 +1396,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             bool isLittleEndian = BitConverter.IsLittleEndian;
             int dataLength = (int)DataSize.DownloadPdo;
             byte[] data = new byte[dataLength];
-            int pdoIndex = pdo.PdoType == PdoDirection.Rx ? IndexCurrentRxPdo : IndexCurrentTxPdo;
+            int pdoIndex = pdo.PdoType == PdoDirection.RxPDO ? IndexCurrentRxPdo : IndexCurrentTxPdo;
             Pack1Byte(ref data, ApplyNewMsgIndex(), (int)RequestedDownloadPdoProperties.MsgIndex);
             data[(int)RequestedDownloadPdoProperties.FuncitonCode] = (byte)CANopenFuncCode.SetPdo;
             Pack1Byte(ref data, nodeId, (int)RequestedDownloadPdoProperties.NodeID);
@@ -1430,7 +1430,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             bool isLittleEndian = BitConverter.IsLittleEndian;
             int dataLength = (int)DataSize.DownloadPdoMapping;
             byte[] data = new byte[dataLength];
-            int pdoIndex = pdo.PdoType == PdoDirection.Rx ? IndexCurrentRxPdo : IndexCurrentTxPdo;
+            int pdoIndex = pdo.PdoType == PdoDirection.RxPDO ? IndexCurrentRxPdo : IndexCurrentTxPdo;
 
 
             Pack1Byte(ref data, ApplyNewMsgIndex(), (int)RequestedDownloadPdoMappping.MsgIndex);
@@ -1625,12 +1625,12 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             if (slave.EnableDataExchangement && IndexCurrentRxPdo < slave.RxPdos.Count)
             {
                 CurrentSubAct = SubCANopenAction.DownloadRxPDO;
-                CurrentPdoType = PdoDirection.Rx;
+                CurrentPdoType = PdoDirection.RxPDO;
             }
             else if (slave.EnableDataExchangement && IndexCurrentTxPdo < slave.TxPdos.Count)
             {
                 CurrentSubAct = SubCANopenAction.DownloadTxPDO;
-                CurrentPdoType = PdoDirection.Tx;
+                CurrentPdoType = PdoDirection.TxPDO;
             }
             else
             {
@@ -1653,33 +1653,33 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 if (IndexCurrentRxPdo < slave.RxPdos.Count)
                 {
                     CurrentSubAct = SubCANopenAction.DownloadRxPDO;
-                    CurrentPdoType = PdoDirection.Rx;
+                    CurrentPdoType = PdoDirection.RxPDO;
                 }
                 else
                 {
                     // After the last Rx PDO, the Tx branch runs. IndexCurrentTxPdo may point at a
                     // disabled or missing PDO here, because GetIndexPdo is not applied to it.
                     CurrentSubAct = SubCANopenAction.DownloadTxPDO;
-                    CurrentPdoType = PdoDirection.Tx;
+                    CurrentPdoType = PdoDirection.TxPDO;
                 }
             }
             return Result.InProcess;
         }
         private Result LoadDataOfDownloadPdoMapping(CANopenSlave slave, List<CANopenSlave> allSlaves)
         {
-            if (CurrentPdoType == PdoDirection.Rx)
+            if (CurrentPdoType == PdoDirection.RxPDO)
             {
                 IndexCurrentRxPdo++;
                 IndexCurrentRxPdo = GetIndexPdo(IndexCurrentRxPdo, slave.RxPdos);
                 if (IndexCurrentRxPdo < slave.RxPdos.Count)
                 {
                     CurrentSubAct = SubCANopenAction.DownloadRxPDO;
-                    CurrentPdoType = PdoDirection.Rx;
+                    CurrentPdoType = PdoDirection.RxPDO;
                 }
                 else
                 {
                     CurrentSubAct = SubCANopenAction.DownloadTxPDO;
-                    CurrentPdoType = PdoDirection.Tx;
+                    CurrentPdoType = PdoDirection.TxPDO;
                 }
             }
             else
@@ -1689,7 +1689,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 if (IndexCurrentTxPdo < slave.TxPdos.Count)
                 {
                     CurrentSubAct = SubCANopenAction.DownloadTxPDO;
-                    CurrentPdoType = PdoDirection.Tx;
+                    CurrentPdoType = PdoDirection.TxPDO;
                 }
                 else if (slave.InitSdos.Count > 0)
                 {
@@ -1727,7 +1727,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 if (IndexCurrentTxPdo < slave.TxPdos.Count)
                 {
                     CurrentSubAct = SubCANopenAction.DownloadTxPDO;
-                    CurrentPdoType = PdoDirection.Tx;
+                    CurrentPdoType = PdoDirection.TxPDO;
                 }
                 else if (slave.InitSdos.Count > 0)
                 {

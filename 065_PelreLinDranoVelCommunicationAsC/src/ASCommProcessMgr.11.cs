@@ -75,7 +75,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                         CurrentSubAct = SubAction.GetChecksum;
                                         break;
                                     }
-                                case DataExTableInfo.FieldbusType.Ethernet_IP:
+                                case DataExTableInfo.FieldbusType.EtherNetIP:
                                     {
                                         // Any table marked Ethernet_IP must hold an EIPInfo.
                                         // Otherwise the "as" cast gives null and the next line
@@ -128,7 +128,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                                 var _lob = _listOfByte[i];
 
-                                if (asDataExTableInfo.DataExTableInfoList[_listIdx].Fieldbus == DataExTableInfo.FieldbusType.Ethernet_IP)
+                                if (asDataExTableInfo.DataExTableInfoList[_listIdx].Fieldbus == DataExTableInfo.FieldbusType.EtherNetIP)
                                 {
                                     // In this branch Fieldbus is only CC_Link or ProfiBUS_DP, so
                                     // this Ethernet_IP adjustment is never taken here. beginWord
@@ -150,7 +150,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                             noOfWords = Convert.ToUInt16(_lobByte.Length / 2)
                                         };
 
-                                        if (asDataExTableInfo.DataExTableInfoList[_listIdx].Fieldbus == DataExTableInfo.FieldbusType.Ethernet_IP)
+                                        if (asDataExTableInfo.DataExTableInfoList[_listIdx].Fieldbus == DataExTableInfo.FieldbusType.EtherNetIP)
                                         {
                                             _dataReq.beginningWord = (UInt32)(beginWord + bufStep);
                                         }
@@ -291,7 +291,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         }
 
                         #region Ethernet/IP
-                        if (asDataExTableInfo.DataExTableInfoList[_listIdx].Fieldbus == DataExTableInfo.FieldbusType.Ethernet_IP)
+                        if (asDataExTableInfo.DataExTableInfoList[_listIdx].Fieldbus == DataExTableInfo.FieldbusType.EtherNetIP)
                         {
                             #region Request
                             // The version/type block is read as a fixed 4 words from the start of
@@ -345,7 +345,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         }
 
                         #region Ethernet/IP
-                        if (asDataExTableInfo.DataExTableInfoList[_listIdx].Fieldbus == DataExTableInfo.FieldbusType.Ethernet_IP)
+                        if (asDataExTableInfo.DataExTableInfoList[_listIdx].Fieldbus == DataExTableInfo.FieldbusType.EtherNetIP)
                         {
                             #region Request
                             UInt16 readWords;

@@ -455,7 +455,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                 logCount = asSystemInformation.DownloadLogAmount;
                                 logReqCmd[1] = 0x01;
                                 break;
-                            case LogType.Change:
+                            case LogType.PLC_Status:
                                 logLength = 8;
                                 logCount = asSystemInformation.PLCChangeLogAmount;
                                 logReqCmd[1] = 0x02;
@@ -631,7 +631,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         case LogType.Download:
                             clearLogCmd[1] = 0x01;
                             break;
-                        case LogType.Change:
+                        case LogType.PLC_Status:
                             clearLogCmd[1] = 0x02;
                             break;
                         default:

@@ -39,14 +39,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     // Settings are only written after the tracer confirms it is stopped; if the
                     // reply reports any other state, the process ends as a failure without
                     // changing parameters.
-                    RequestMsg = tph.GenFunc42xxAct8000ReqPacket(PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.Stop);
+                    RequestMsg = tph.GenFunc42xxAct8000ReqPacket(PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.ActSt_Stop);
 
                     if (asCommunication.Send42A1Func(
                         this.SlaveID,
                         RequestMsg,
                         out ResponseMsg))
                     {
-                        if (tph.ParseFunc42xxAct8000Resp(ResponseMsg) == PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.Stop)
+                        if (tph.ParseFunc42xxAct8000Resp(ResponseMsg) == PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.ActSt_Stop)
                         {
                             this.CurrentSubAct = SubAction.Tracer_DownloadExtMonParameter;
                         }
@@ -142,14 +142,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                     // Stopping first gives the device a known state before the monitored device
                     // list is replaced.
-                    RequestMsg = tph.GenFunc42xxAct8000ReqPacket(PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.Stop);
+                    RequestMsg = tph.GenFunc42xxAct8000ReqPacket(PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.ActSt_Stop);
 
                     if (asCommunication.Send42A1Func(
                         this.SlaveID,
                         RequestMsg,
                         out ResponseMsg))
                     {
-                        if (tph.ParseFunc42xxAct8000Resp(ResponseMsg) == PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.Stop)
+                        if (tph.ParseFunc42xxAct8000Resp(ResponseMsg) == PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.ActSt_Stop)
                         {
                             this.CurrentSubAct = SubAction.Tracer_DownloadMonitorDevice;
                         }
@@ -236,14 +236,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                     // The logger must confirm Stop before its device list and sampling settings
                     // are replaced; any other reported state fails the process.
-                    RequestMsg = lph.GenFunc42xxAct0000ReqPacket(PelreLin.DranoVel.Communication.ScopeProtocol.Logger.ActionOrState.Stop);
+                    RequestMsg = lph.GenFunc42xxAct0000ReqPacket(PelreLin.DranoVel.Communication.ScopeProtocol.Logger.ActionOrState.ActSt_Stop);
 
                     if (asCommunication.Send42A1Func(
                         this.SlaveID,
                         RequestMsg,
                         out ResponseMsg))
                     {
-                        if (lph.ParseFunc42xxAct0000Resp(ResponseMsg).LoggerState == PelreLin.DranoVel.Communication.ScopeProtocol.Logger.ActionOrState.Stop)
+                        if (lph.ParseFunc42xxAct0000Resp(ResponseMsg).LoggerState == PelreLin.DranoVel.Communication.ScopeProtocol.Logger.ActionOrState.ActSt_Stop)
                         {
                             this.CurrentSubAct = SubAction.Logger_DownloadMonitorDevice;
                         }
@@ -329,14 +329,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             {
                 case SubAction.Sub_Initial:
 
-                    RequestMsg = tph.GenFunc42xxAct8000ReqPacket(PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.Stop);
+                    RequestMsg = tph.GenFunc42xxAct8000ReqPacket(PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.ActSt_Stop);
 
                     if (asCommunication.Send42A1Func(
                         this.SlaveID,
                         RequestMsg,
                         out ResponseMsg))
                     {
-                        if (tph.ParseFunc42xxAct8000Resp(ResponseMsg) == PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.Stop)
+                        if (tph.ParseFunc42xxAct8000Resp(ResponseMsg) == PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.ActSt_Stop)
                         {
                             this.CurrentSubAct = SubAction.Tracer_DownloadMonitorDevice;
                         }
@@ -434,14 +434,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             {
                 case SubAction.Sub_Initial:
 
-                    RequestMsg = lph.GenFunc42xxAct0000ReqPacket(PelreLin.DranoVel.Communication.ScopeProtocol.Logger.ActionOrState.Stop);
+                    RequestMsg = lph.GenFunc42xxAct0000ReqPacket(PelreLin.DranoVel.Communication.ScopeProtocol.Logger.ActionOrState.ActSt_Stop);
 
                     if (asCommunication.Send42A1Func(
                         this.SlaveID,
                         RequestMsg,
                         out ResponseMsg))
                     {
-                        if (lph.ParseFunc42xxAct0000Resp(ResponseMsg).LoggerState == PelreLin.DranoVel.Communication.ScopeProtocol.Logger.ActionOrState.Stop)
+                        if (lph.ParseFunc42xxAct0000Resp(ResponseMsg).LoggerState == PelreLin.DranoVel.Communication.ScopeProtocol.Logger.ActionOrState.ActSt_Stop)
                         {
                             this.CurrentSubAct = SubAction.Logger_DownloadMonitorDevice;
                         }

@@ -74,12 +74,12 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         /// </summary>
         protected void CheckMainAction()
         {
-            this.ListThread_Control[(int)ThreadControl.CheckMainAction_Execute] = true;
+            this.ListThread_Control[(int)ThreadControlInfo.CheckNextMainAct] = true;
         }
 
         protected void StopCheckMainAction()
         {
-            this.ListThread_Control[(int)ThreadControl.CheckMainAction_Execute] = false;
+            this.ListThread_Control[(int)ThreadControlInfo.CheckNextMainAct] = false;
         }
 
         /// <summary>
@@ -87,12 +87,12 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         /// </summary>
         protected void RunSubAction()
         {
-            this.ListThread_Control[(int)ThreadControl.RunSubAction_Execute] = true;
+            this.ListThread_Control[(int)ThreadControlInfo.ExecuteNextSubAct] = true;
         }
 
         protected void StopSubAction()
         {
-            this.ListThread_Control[(int)ThreadControl.RunSubAction_Execute] = false;
+            this.ListThread_Control[(int)ThreadControlInfo.ExecuteNextSubAct] = false;
         }
 
 
@@ -185,7 +185,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             if (ListThread_Control == null)
             {
                 ListThread_Control = new List<Boolean>();
-                for (int i = 0; i < (int)ThreadControl.ControlBoxAmount; i++)
+                for (int i = 0; i < (int)ThreadControlInfo.LastThread_Control; i++)
                 {
                     ListThread_Control.Add(false);
                 }
@@ -209,7 +209,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             if (ListThread_Flag == null)
             {
                 ListThread_Flag = new List<Boolean>();
-                for (int i = 0; i < (int)ThreadFlag.FlagBoxAmount; i++)
+                for (int i = 0; i < (int)ThreadFlagInfo.LastFlag; i++)
                 {
                     ListThread_Flag.Add(false);
                 }

@@ -91,7 +91,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     UserAction? ret = OnDiffLabelNameEvent?.Invoke(UserAction.NoAction);
                     // A null result means no handler is attached; that case, like Status_2, goes
                     // on with the download despite the label mismatch.
-                    if (ret == UserAction.Status_2 || ret == null)
+                    if (ret == UserAction.Continue || ret == null)
                     {
                         CurrentSubAct = SubAction.PrepareDownloadDataEx;
                     }

@@ -121,7 +121,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 // while the code is computed without it.
                 if (isNeedIngoreLabelName)
                 {
-                    DataExTableInfo.EIPInfo.ASData tmpAsData2 = tmpAsData.DeepClone();
+                    DataExTableInfo.EIPInfo.ASData tmpAsData2 = tmpAsData.ToByteArray(isLittleEndian).ToStructure<DataExTableInfo.EIPInfo.ASData>(isLittleEndian);
                     Array.Clear(tmpAsData2.LabelName, 0, tmpAsData2.LabelName.Length);
                     byte[] tmpAsDataByte = tmpAsData2.ToByteArray(isLittleEndian);
                     var tmpVerifyCode = CommProcessUtilies.CalculateLRC(tmpAsDataByte, tmpAsDataByte.Length);
@@ -245,17 +245,17 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             beginningWord = 0x00000000;
             switch (FieldbusData.Fieldbus)
             {
-                case DataExTableInfo.FieldbusType.CANopen:
+                case DataExTableInfo.FieldbusType.Modbus:
                     
                     var tmpModbusInfo1_1 = FieldbusData.DataExInfo as DataExTableInfo.ModbusInfo;
-                    var tmpPacketData1_1 = FieldbusData.PackData<DataExTableInfo.ModbusInfo.Data>(tmpModbusInfo1_1.DataList, tmpModbusInfo1_1.MaxIOConnections, (int)tmpModbusInfo1_1.StartMode).FragmentPacket(FRAGMENT_DATA_LENGTH);//for CANOpen
+                    var tmpPacketData1_1 = FieldbusData.PackData<DataExTableInfo.ModbusInfo.Data>(tmpModbusInfo1_1.DataList, tmpModbusInfo1_1.MaxIOConnections, (int)tmpModbusInfo1_1.StartMode).FragmentPacket(FRAGMENT_DATA_LENGTH);//for Modbus
                     packetDataList.Add(tmpPacketData1_1);
-                    areaCode = (ushort)ASDataExTableInfo.AreaCodeType.AS_SERIALS;//for CANOpen
+                    areaCode = (ushort)ASDataExTableInfo.AreaCodeType.AS_SERIALS;//for Modbus
                     // The CPU branch maps CARD1 to a COM port and COM1 or COM2 to a CAN card port.
                     // A master port number other than 1 or 2 leaves beginningWord at 0.
                     if (FieldbusData.IsCPUorNIO)
                     {
-                        if (FieldbusData.FunCard == DataExTableInfo.FunCardType.CARD1)
+                        if (FieldbusData.FunCard == DataExTableInfo.FunCardType.None)
                         {
                             if (tmpModbusInfo1_1.MasterPortNumber == 1)
                             {
@@ -266,22 +266,22 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                 beginningWord = (ushort)PortType.CPU_COM2;
                             }
                         }
-                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.COM1)
+                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.CARD1)
                         {
                             beginningWord = (ushort)PortType.CPU_CARD1;
                         }
-                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.COM2)
+                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.CARD2)
                         {
                             beginningWord = (ushort)PortType.CPU_CARD2;
                         }
                     }
                     else
                     {
-                        if (FieldbusData.FunCard == DataExTableInfo.FunCardType.COM1)//CANopen only for Card
+                        if (FieldbusData.FunCard == DataExTableInfo.FunCardType.CARD1)//a NIO table is only on a card
                         {
                             beginningWord = (ushort)PortType.NIO_CARD1;
                         }
-                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.COM2)
+                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.CARD2)
                         {
                             beginningWord = (ushort)PortType.NIO_CARD2;
                         }
@@ -293,7 +293,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         }
                     }
                     break;
-                case DataExTableInfo.FieldbusType.ModbusTCP:
+                case DataExTableInfo.FieldbusType.ModbusTcp:
 
                     var tmpModbusInfo2_1 = FieldbusData.DataExInfo as DataExTableInfo.ModbusTCPInfo;
                     var tmpPacketData2_1 = FieldbusData.PackData<DataExTableInfo.ModbusTCPInfo.Data>(tmpModbusInfo2_1.DataList, tmpModbusInfo2_1.MaxIOConnections, (int)tmpModbusInfo2_1.StartMode).FragmentPacket(FRAGMENT_DATA_LENGTH);//for Modbus TCP
@@ -302,7 +302,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 
                     if (FieldbusData.IsCPUorNIO)
                     {
-                        if (FieldbusData.FunCard == DataExTableInfo.FunCardType.CARD1)
+                        if (FieldbusData.FunCard == DataExTableInfo.FunCardType.None)
                         {
                             // For Modbus TCP only master port 3 yields the Ethernet port. In every
                             // other case, including NIO, beginningWord stays 0.
@@ -311,15 +311,13 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                 beginningWord = (ushort)PortType.CPU_ETHERNET;
                             }
                         }
-                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.CARD2)
+                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.FEN02)
                         {
                             beginningWord = (ushort)PortType.CPU_FEN02;
                         }
                     }
                     break;
-                case DataExTableInfo.FieldbusType.EtherCAT:
-                    break;
-                case DataExTableInfo.FieldbusType.EthernetModbusSerial://now areacode unification
+                case DataExTableInfo.FieldbusType.EtherNetIP://now areacode unification
                     List<DataExTableInfo.EIPInfo.ASData> tmpList = (FieldbusData.DataExInfo as DataExTableInfo.EIPInfo).DataList as List<DataExTableInfo.EIPInfo.ASData>;
                     ushort tmpMaxIOConnections = (FieldbusData.DataExInfo as DataExTableInfo.EIPInfo).IOTableVersionType.maxConn;
                     byte[] packData = FieldbusData.PackData<DataExTableInfo.EIPInfo.ASData>(tmpList, tmpMaxIOConnections);
@@ -345,7 +343,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             }
         }
         /// <summary>
-        /// Unpacks uploaded table bytes back into the DataExInfo of the given fieldbus. For CANopen
+        /// Unpacks uploaded table bytes back into the DataExInfo of the given fieldbus. For Modbus
         /// and Modbus TCP, the first byte of the second tuple item is taken as the maximum
         /// connection count.
         /// </summary>
@@ -353,15 +351,15 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         {
             switch (FieldbusData.Fieldbus)
             {
-                case DataExTableInfo.FieldbusType.CANopen:
+                case DataExTableInfo.FieldbusType.Modbus:
                     {
-                        var tmpRes = FieldbusData.UnpackData<DataExTableInfo.ModbusInfo.Data>(data);//for CANOpen
+                        var tmpRes = FieldbusData.UnpackData<DataExTableInfo.ModbusInfo.Data>(data);//for Modbus
                         var tmpData = tmpRes.Item1;
                         byte tmpMaxIOConnections = tmpRes.Item2[0];
                         (FieldbusData.DataExInfo as DataExTableInfo.ModbusInfo).SetData(tmpData, tmpMaxIOConnections);//Set (FieldbusData copy value from tmpData)
                     }
                     break;
-                case DataExTableInfo.FieldbusType.ModbusTCP:
+                case DataExTableInfo.FieldbusType.ModbusTcp:
                     {
                         var tmpRes = FieldbusData.UnpackData<DataExTableInfo.ModbusTCPInfo.Data>(data);//for Modbus TCP
                         var tmpData = tmpRes.Item1;
@@ -369,9 +367,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         (FieldbusData.DataExInfo as DataExTableInfo.ModbusTCPInfo).SetData(tmpData, tmpMaxIOConnections);//Set (FieldbusData copy value from tmpData)
                     }
                     break;
-                case DataExTableInfo.FieldbusType.EtherCAT:
-                    break;
-                case DataExTableInfo.FieldbusType.EthernetModbusSerial://now areacode unification
+                case DataExTableInfo.FieldbusType.EtherNetIP://now areacode unification
                     // For EIP only the data list is replaced; VerifyCodeRecord and the other
                     // fields stay as they were.
                     List<DataExTableInfo.EIPInfo.ASData> tmpData2 = FieldbusData.UnpackData<DataExTableInfo.EIPInfo.ASData>(data).Item1;

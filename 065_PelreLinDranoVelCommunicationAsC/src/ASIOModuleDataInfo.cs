@@ -19,6 +19,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         CARD2_FCOPM_MODE = 0xCF,
     }
 
+    public ASIOModuleDataInfo(bool scanParameter = false) : base(scanParameter) { }
+
     /// <summary> 
     /// Gets the fragment module's amount.
     /// </summary>

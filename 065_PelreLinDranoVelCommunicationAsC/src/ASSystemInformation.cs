@@ -99,11 +99,11 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 			var plcIdData = lockInformation[0];
 			var passwordData = lockInformation[1];
 
-			var plcIdLock = PLCIDLockStatus.Unknow;
+			var plcIdLock = PLCIDLockStatus.Invaild;
 			if (plcIdData == 0x00)
 				plcIdLock = PLCIDLockStatus.Unlock;
 			else if (plcIdData == 0x01)
-				plcIdLock = PLCIDLockStatus.Locked;
+				plcIdLock = PLCIDLockStatus.Lock;
 
 			// Any password byte other than 0x00, 0x01 or 0x10 maps to Unknow. Note that 0x10 is
 			// sixteen, not two.

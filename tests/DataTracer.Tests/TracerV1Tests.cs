@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Windows.Media;
 using OscilloscopeBase.General;
+using OscilloscopeBase.Model;
 using Prj_DataTracer.Model;
 using Xunit;
 
@@ -10,8 +12,6 @@ namespace DataTracer.Tests
     [Collection("controller")]
     public class TracerV1Tests : ScopeTestBase
     {
-        private readonly DataTracerProtocol protocol = new DataTracerProtocol();
-
         public TracerV1Tests() : base(false)
         {
         }
@@ -19,34 +19,31 @@ namespace DataTracer.Tests
         [Fact]
         public void DownloadsAndUploadsAddressesSamplingAndTriggeredValues()
         {
-            Assert.False(protocol.ParseFunc42xxAct8008Resp(Exchange(protocol.GenFunc42xxAct8008ReqPacket())).IsSupported());
+            Assert.False(new DataTracerProtocol().ParseFunc42xxAct8008Resp(Exchange(new DataTracerProtocol().GenFunc42xxAct8008ReqPacket())).IsSupported());
 
-            protocol.ParseFunc42xxAct8001Resp(Exchange(protocol.GenFunc42xxAct8001ReqPacket(new uint[] { 0x1001 }, new uint[] { 200, 300 }, new uint[] { 400 })));
-            uint[] bits = null, words = null, reals = null;
-            protocol.ParseFunc42xxAct8003Resp(Exchange(protocol.GenFunc42xxAct8003ReqPacket()), ref bits, ref words, ref reals);
-            Assert.Equal(new uint[] { 0x1001 }, bits);
-            Assert.Equal(new uint[] { 200, 300 }, words);
-            Assert.Equal(new uint[] { 400 }, reals);
+            var tracer = NewTracer();
+            ScopeChannel speed = tracer.AddDataDevice(DeviceInfo.DeviceDataType.Word, 1, "Speed", "D200", Colors.Blue);
+            ScopeChannel start = tracer.AddDataDevice(DeviceInfo.DeviceDataType.Boolean, 2, "Start", "M1", Colors.Blue);
+            tracer.CalcDeviceIndex();
+            tracer.DownloadDeviceAddr_V1(new[] { new RegisterData { Type = DeviceInfo.DeviceDataType.Boolean, Addr = 1 }, new RegisterData { Type = DeviceInfo.DeviceDataType.Word, Addr = 200 } });
+            RegisterData[] uploaded = null;
+            tracer.UploadDeviceAddr_V1(ref uploaded);
+            Assert.Equal(new uint[] { 1, 200 }, uploaded.Select(d => d.Addr));
 
             TracerSamplingConfig config = new TracerSamplingConfig { SamplingPeriod = 10, RegisterIndex = 1, TriggerPosition = 5 };
             config.TriggerCondition.SetNumericTypeCondition(DeviceInfo.DeviceDataType.Int32, TracerTriggerCondition.NumericCompareOp.MoreThan, 100, 0);
-            protocol.ParseFunc42xxAct8002Resp(Exchange(protocol.GenFunc42xxAct8002ReqPacket(config)));
-            Assert.Equal(0, config.CompareTo(protocol.ParseFunc42xxAct8004Resp(Exchange(protocol.GenFunc42xxAct8004ReqPacket()))));
+            tracer.DownloadSampleParam_V1(config);
+            Assert.Equal(0, config.CompareTo(tracer.UploadSampleParam_V1()));
 
-            protocol.ParseFunc42xxAct8000Resp(Exchange(protocol.GenFunc42xxAct8000ReqPacket(DataTracerProtocol.TracerActionOrState.ActSt_TriggerModeRun)));
-            Assert.Equal(DataTracerProtocol.TracerActionOrState.ActSt_TriggerModeRun,
-                protocol.ParseFunc42xxAct8000Resp(Exchange(protocol.GenFunc42xxAct8000ReqPacket(DataTracerProtocol.TracerActionOrState.Act_GetTracerState))));
+            tracer.SwitchStateTo(DataTracerProtocol.TracerActionOrState.ActSt_TriggerModeRun);
+            Assert.Equal(DataTracerProtocol.TracerActionOrState.ActSt_TriggerModeRun, tracer.GetMachineState());
 
-            // Device index 1 is the first word device (address 200): records 200, 201, ...
-            bool[] bitRecords = null;
-            int[] wordRecords = null;
-            float[] realRecords = null;
-            int remain = -1;
-            Assert.Equal(10, protocol.ParseFunc42xxAct8005Resp(Exchange(protocol.GenFunc42xxAct8005ReqPacket(1)), DeviceInfo.DeviceDataType.Int32, ref bitRecords, ref wordRecords, ref realRecords, ref remain));
-            Assert.Equal(Enumerable.Range(200, 10), wordRecords.Select(v => (int)v));
-            Assert.Equal(0, remain);
-
-            Assert.Equal(DateTime.Now.Date, protocol.ParseFunc42xxAct8006Resp(Exchange(protocol.GenFunc42xxAct8006ReqPacket())).Date);
+            // Records of the bit at an odd address alternate; those of a word count up from its address.
+            tracer.UploadTriggeredDeviceValue_V1();
+            Assert.Equal(Enumerable.Range(0, 10).Select(r => r % 2 == 0 ? 1.0 : 0.0), start.GetOriginalPoints().Select(p => p.Y));
+            Assert.Equal(Enumerable.Range(200, 10).Select(v => (double)v), speed.GetOriginalPoints().Select(p => p.Y));
+            Assert.Equal(10, tracer.FindChannel("ParentChannel").GetDotCnt());
+            Assert.Equal(DateTime.Now.Date, tracer.UploadCurrentTriggeredTime().Date);
         }
     }
 }

@@ -1,4 +1,6 @@
 using PelreLin.Component.Motion.Axis.Model;
+using PelreLin.Component.Motion.Axis.Model.GroupViewItem;
+using PelreLin.Plc.AH.Motion.Axis.Model;
 using PelreLin.Plc.Corner.Motion.Axis.Model;
 using PelreLin.Plc.Corner.Motion.Axis.Model.Errors;
 using PelreLin.Plc.DVP.Motion.Axis.Model;
@@ -149,6 +151,31 @@ namespace Motion.Tests
             controller.RestoreCommunicationDataToObject(block);
             var restored = (AxisSettingWJ)controller.GetAxes().Single();
             Assert.Equal("35", ((GroupItem_ParaBindingWJ)restored.GroupItemsMgr.GetGroupItemByPropName(nameof(GroupItem_ParaBindingWJ))).Para_HomingMethod.GetValue());
+
+            manager.DeleteAxis(axis);
+            Assert.Empty(manager.GetAxes());
+        }
+    }
+
+        private class PoolAH : AxisPoolManagerAH
+        {
+            public PoolAH() : base("AH10EMC") { }
+
+            protected override IAxisDescriptionLoader CreateDescriptionFileLoader() => new DescriptionLoader<object>(0, 3);
+        }
+
+        // Create an axis, edit a parameter of its parameter page, delete it.
+        [Fact]
+        public void CreateEditAndDeleteAHAxis()
+        {
+            var manager = new PoolAH();
+            var axis = (AxisSettingAH)manager.CreateAxis();
+            manager.AddNewAxis(axis);
+            axis.SetModified(false);
+            var page = (GroupItem_ParameterSetting)axis.GroupItemsMgr.GetGroupItemByPropName(nameof(GroupItem_ParameterSetting));
+            page.DdfParameterList.Last().SetValidValue("7");
+            Assert.True(axis.IsModified.Value);
+            Assert.Equal("7", axis.ParameterItemsMgr.GetParameterItemByIndex(3).GetValue());
 
             manager.DeleteAxis(axis);
             Assert.Empty(manager.GetAxes());

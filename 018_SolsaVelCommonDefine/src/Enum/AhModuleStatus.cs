@@ -8,5 +8,8 @@ namespace SolsaVel.Define.Enum
         DISABLE = 0,
         RUN = 1,
         STOP = 2,
+        Enable,
+        Disable,
+        TemporaryRun,
     }
 }

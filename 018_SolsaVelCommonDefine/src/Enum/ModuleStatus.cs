@@ -11,6 +11,10 @@ namespace SolsaVel.Define.Enum
     public enum ModuleStatus : int
     {
         STOP,
-        RUN
+        RUN,
+        Disable,
+        NORUN,
+        Maintenance,
+        TempStop
     }
 }

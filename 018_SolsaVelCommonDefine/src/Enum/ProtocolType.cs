@@ -66,5 +66,8 @@ namespace SolsaVel.Define.Enum
         Rs485 = 21,
         Rtu = 22,
         Normal = 23,
+        EIP_MODBUS_TCP,
+        EIP_MODBUS_RTU,
+        DNP3,
     }
 }

@@ -49,6 +49,16 @@ namespace SolsaVel.Common.Interface.Communication
         public string ConfiguredCpuLabelName { get; set; }
 
         /// <summary>
+        /// The PLC ID to send when the CPU is ID-locked.
+        /// </summary>
+        public string PlcId { get; set; }
+
+        /// <summary>
+        /// The PLC password to send when the CPU is password-protected; asked for when empty.
+        /// </summary>
+        public string PlcPassword { get; set; }
+
+        /// <summary>
         /// CPU label structure
         /// </summary>
         public AhStructureGetLabelName AhStructureGetLabelName { get; set; }

@@ -1,5 +1,6 @@
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DeviceBase;
+using System;
 
 namespace SolsaVel.Common.Interface.Communication
 {
@@ -7,7 +8,7 @@ namespace SolsaVel.Common.Interface.Communication
     /// Groups a label parameter count with its parameter info and value. None of them are checked
     /// or copied.
     /// </summary>
-    public class AhStructureGetLabelName
+    public class AhStructureGetLabelName : IParamLabelName
     {
         public AhStructureGetLabelName(int plcLabelParamN, IParameterInfo param, IDdfParameterValue valueParam)
         {
@@ -17,6 +18,10 @@ namespace SolsaVel.Common.Interface.Communication
         }
 
         public int PlcLabelParamN { get; set; }
+
+        public ushort ParamAddress => Convert.ToUInt16(this.Param.Address, 16);
+
+        public uint ValueParamSize => ValueParam.Size;
 
         public IParameterInfo Param { get; set; }
 

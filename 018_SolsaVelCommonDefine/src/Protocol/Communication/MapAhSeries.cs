@@ -42,23 +42,48 @@ namespace SolsaVel.Define.Protocol.Communication
             }
         }
 
-        public static bool IsAhEmc(short code)
+        public static bool IsAhEmc(ushort code)
         {
-            // The codes are compared as signed shorts. These three values are below 0x8000, so
-            // they match directly.
-            if (code == (short)0x60C3 || code == (short)0x60C4 || code == (short)0x60C5)
+            if (code == 0x60C3 || code == 0x60C4 || code == 0x60C5)
                 return true;
             return false;
         }
 
-        public static bool IsAh5x0(short code)
+        public static bool IsAh5x0(ushort code)
         {
-            // Cast to ushort because 0xE000 to 0xE007 are negative when read as a short, so a
-            // signed comparison would never match.
-            ushort convertCode = (ushort)code;
-            if (convertCode >= 0xE000 && convertCode <= 0xE007)
+            if (code >= 0xE000 && code <= 0xE007)
                 return true;
             return false;
+        }
+
+        /// <summary>
+        /// AHCPU530/520/510/500-EN: the odd codes 0xE001 to 0xE007.
+        /// </summary>
+        public static bool IsAh5x0EN(ushort code)
+        {
+            return code == 0xE001 || code == 0xE003 || code == 0xE005 || code == 0xE007;
+        }
+
+        /// <summary>
+        /// The AHCPU5x1 family, 0xE008 to 0xE011: 501/511/521/531 in RS2, EN and DNP3 models and
+        /// AHCPU560-EN2, as the network model derives them all from the 5x1 CPU.
+        /// </summary>
+        public static bool IsAh5x1(ushort code)
+        {
+            return code >= 0xE008 && code <= 0xE011;
+        }
+
+        /// <summary>
+        /// AHCPU501/511/521/531-EN: 0xE00A to 0xE00D.
+        /// </summary>
+        public static bool IsAh5x1EN(ushort code)
+        {
+            return code >= 0xE00A && code <= 0xE00D;
+        }
+
+        public static bool IsAh560(ushort code)
+        {
+            return code == 0xE00E;
         }
 
         /// <summary>

@@ -620,7 +620,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
                 case ASCANopenProcessMgr.Result.FailedCommunication:
                     // On failure the mode is reported as UNKNOWN, not a stale WorkMode value.
-                    InvokeAsyncOnFinishEvent(OnFinishGetWorkingMode, WorkingMode.UNKNOWN, "0200.0007", ResultStatus.Failure);
+                    InvokeAsyncOnFinishEvent(OnFinishGetWorkingMode, WorkingMode.Unknown, "0200.0007", ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 default:

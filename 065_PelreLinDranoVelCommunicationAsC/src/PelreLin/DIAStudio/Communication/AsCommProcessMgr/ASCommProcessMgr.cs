@@ -210,7 +210,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 new DataExTableInfo(DataExTableInfo.FieldbusType.Modbus, true, DataExTableInfo.FunCardType.AS),
                 new DataExTableInfo(DataExTableInfo.FieldbusType.Modbus, true, DataExTableInfo.FunCardType.AS),
                 new DataExTableInfo(DataExTableInfo.FieldbusType.ModbusTcp, true, DataExTableInfo.FunCardType.AS),
-                new DataExTableInfo(DataExTableInfo.FieldbusType.EtherNetIp, true, DataExTableInfo.FunCardType.AS)
+                new DataExTableInfo(DataExTableInfo.FieldbusType.EtherNetIP, true, DataExTableInfo.FunCardType.AS)
             };
             allFieldbus[0].DataExInfo.SetData(1);
             allFieldbus[1].DataExInfo.SetData(2);
@@ -280,7 +280,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                                 item.DataExInfo.MaxIOConnections =
                                     GetCurrentMaxIOConnectionsEvent?.Invoke(deviceID, item) ?? 0;
                             break;
-                        case DataExTableInfo.FieldbusType.EtherNetIp:
+                        case DataExTableInfo.FieldbusType.EtherNetIP:
                             var curEIPInfo = item.DataExInfo as DataExTableInfo.EIPInfo;
                             var foundEIPMatch =
                                 curDataExTableInfoList.Find(
@@ -334,7 +334,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         totalDataBytes += ASDataExTableInfo.FRAGMENT_DATA_LENGTH /
                                           item.DataExInfo.MaxIOConnections;
                         break;
-                    case DataExTableInfo.FieldbusType.EtherNetIp:
+                    case DataExTableInfo.FieldbusType.EtherNetIP:
                         if (item.DataExInfo.MaxIOConnections == 0)
                             item.DataExInfo.MaxIOConnections =
                                 GetCurrentMaxIOConnectionsEvent?.Invoke(deviceID, item) ??
