@@ -8,7 +8,7 @@ namespace PelreLin.Component.Common.UI
     /// Base of the view models behind the component's user controls: the control listens here
     /// for refresh requests and online-state changes (see XtraUserControlBase.SetModel).
     /// </summary>
-    public abstract class ViewModelBase : PropertyObservable, IViewModel
+    public abstract class ViewModelBase : PropertyObservable, IViewModel, IMultiLanguageControl
     {
         public event Action<int, object> RefreshControlsEventHandler;
 
@@ -33,7 +33,27 @@ namespace PelreLin.Component.Common.UI
         {
         }
 
+        /// <summary>
+        /// Disposing releases what the view model subscribed (DisposeEvent).
+        /// </summary>
         public virtual void Dispose()
+        {
+            DisposeEvent();
+        }
+
+        protected virtual void DisposeEvent()
+        {
+        }
+
+        /// <summary>
+        /// Reloads the texts after the language changed (MultiLanguageImplement).
+        /// </summary>
+        public void MultiLangeUpdate()
+        {
+            MultiLanguageImplement();
+        }
+
+        protected virtual void MultiLanguageImplement()
         {
         }
     }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
+using PelreLin.DranoVel.Communication.CommProcessUtility.Structure;
 using PelreLin.DranoVel.Communication.Tunnel.AS;
 
 namespace PelreLin.DranoVel.Communication.AsCommProcessMgr

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
 
 namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 {
@@ -386,19 +387,19 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.Sub_NoAction:
                     // The event receives the live MonitorWordDictionary, not a copy, so the next
                     // job's Clear empties what a handler may still hold.
-                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.WordRegisterEntry>>(OnFinishWordMonitorRegisterEvent, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Success);
+                    this.InvokeAsyncOnFinishEvent<Dictionary<string, WordRegisterEntry>>(OnFinishWordMonitorRegisterEvent, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Success);
                     this.FinishMonitoringWordRegister = true;
                     this.CheckMainAction();
                     break;
                 case SubAction.Failure:
                     this.FinishMonitoringBitRegister = true;
                     this.MonitorBitDictionary.Clear();
-                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.WordRegisterEntry>>(OnFinishWordMonitorRegisterEvent, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Failure); 
+                    this.InvokeAsyncOnFinishEvent<Dictionary<string, WordRegisterEntry>>(OnFinishWordMonitorRegisterEvent, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Failure); 
                     this.CheckMainAction();
                     break;
                 default:
                     this.MonitorWordDictionary.Clear();
-                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.WordRegisterEntry>>(OnFinishWordMonitorRegisterEvent, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Failure);
+                    this.InvokeAsyncOnFinishEvent<Dictionary<string, WordRegisterEntry>>(OnFinishWordMonitorRegisterEvent, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Failure);
                     this.FinishMonitoringWordRegister = true;
                     this.CheckMainAction();
                     break;
@@ -486,19 +487,19 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     break;
 
                 case SubAction.Sub_NoAction:
-                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.WordRegisterEntry>>(OnFinishWordMonitorRegisterMethod1Event, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Success);
+                    this.InvokeAsyncOnFinishEvent<Dictionary<string, WordRegisterEntry>>(OnFinishWordMonitorRegisterMethod1Event, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Success);
                     this.FinishMonitoringWordRegister = true;
                     this.CheckMainAction();
                     break;
                 case SubAction.Failure:
                     this.FinishMonitoringBitRegister = true;
                     this.MonitorBitDictionary.Clear();
-                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.WordRegisterEntry>>(OnFinishWordMonitorRegisterMethod1Event, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Failure); 
+                    this.InvokeAsyncOnFinishEvent<Dictionary<string, WordRegisterEntry>>(OnFinishWordMonitorRegisterMethod1Event, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Failure); 
                     this.CheckMainAction();
                     break;
                 default:
                     this.MonitorWordDictionary.Clear();
-                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.WordRegisterEntry>>(OnFinishWordMonitorRegisterMethod1Event, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Failure);
+                    this.InvokeAsyncOnFinishEvent<Dictionary<string, WordRegisterEntry>>(OnFinishWordMonitorRegisterMethod1Event, this.MonitorWordDictionary, CommProcessMgr.ResultStatus.Failure);
                     this.FinishMonitoringWordRegister = true;
                     this.CheckMainAction();
                     break;
@@ -740,7 +741,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     // The flag is set before the finish event is raised, so a handler already sees
                     // the monitor as finished.
                     this.FinishMonitoringBitRegister = true;
-                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.BitRegisterEntry>>(OnFinishBitMonitorRegisterEvent, this.MonitorBitDictionary, CommProcessMgr.ResultStatus.Success); 
+                    this.InvokeAsyncOnFinishEvent<Dictionary<string, BitRegisterEntry>>(OnFinishBitMonitorRegisterEvent, this.MonitorBitDictionary, CommProcessMgr.ResultStatus.Success); 
                     this.CheckMainAction();
                     break;
                 case SubAction.Failure:
@@ -748,13 +749,13 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     // On failure the dictionary is emptied before the event, so handlers get an
                     // empty result and no partial batches.
                     this.MonitorBitDictionary.Clear();
-                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.BitRegisterEntry>>(OnFinishBitMonitorRegisterEvent, this.MonitorBitDictionary, CommProcessMgr.ResultStatus.Failure); 
+                    this.InvokeAsyncOnFinishEvent<Dictionary<string, BitRegisterEntry>>(OnFinishBitMonitorRegisterEvent, this.MonitorBitDictionary, CommProcessMgr.ResultStatus.Failure); 
                     this.CheckMainAction();
                     break;
                 default:
                     this.FinishMonitoringBitRegister = true;
                     this.MonitorBitDictionary.Clear();
-                    this.InvokeAsyncOnFinishEvent<Dictionary<string, CommProcessUtility.BitRegisterEntry>>(OnFinishBitMonitorRegisterEvent, this.MonitorBitDictionary, CommProcessMgr.ResultStatus.Failure); 
+                    this.InvokeAsyncOnFinishEvent<Dictionary<string, BitRegisterEntry>>(OnFinishBitMonitorRegisterEvent, this.MonitorBitDictionary, CommProcessMgr.ResultStatus.Failure); 
                     this.CheckMainAction();
                     break;
             }

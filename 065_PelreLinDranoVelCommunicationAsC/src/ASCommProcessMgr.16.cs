@@ -76,7 +76,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // Progress is reported as soon as the send succeeds, before the reply is
                         // unpacked. tempCount is the number of registers covered so far, counting
                         // this batch.
-                        InvokeAsyncOnProgressEvent(this.OnProgressBitMonitorRegisterMethod1Event, ProgressStatus.Running, tempCount, this.PrepareToReadBitValueDataMethod1.Count);
+                        InvokeSyncOnProgressEvent(this.OnProgressBitMonitorRegisterMethod1Event, ProgressStatus.Running, tempCount, this.PrepareToReadBitValueDataMethod1.Count);
 
                         if (BitRegUnpack.Unpack4201(result, tempSendNameList, ref MonitorBitDictionary))
                         {

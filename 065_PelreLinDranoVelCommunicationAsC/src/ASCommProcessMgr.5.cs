@@ -110,7 +110,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         Byte[] writeIOTableCodeResponse = null;
 
                         //傳送進度信息
-                        InvokeAsyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Value, this.progress.MaxValue);
+                        InvokeSyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Value, this.progress.MaxValue);
 
                         WriteIOTableCodeRequest writeIOTableCodeRequest = new WriteIOTableCodeRequest();
                         writeIOTableCodeRequest.ioTableCode = this.asIOModuleDataInfo.CalculateIOTableCode();
@@ -137,7 +137,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         Byte[] localIOTableHeaderResponse = null;
 
                         //傳送進度信息
-                        InvokeAsyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
+                        InvokeSyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
 
                         #region Analytic CPU modules & RTU modules
 
@@ -195,7 +195,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         int sectionAmount = 0;
 
                         //傳送進度信息
-                        InvokeAsyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
+                        InvokeSyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
 
                         #region MPU CPUS. Each CPU work as the individual...
 
@@ -244,7 +244,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         #endregion
 
                         //傳送進度信息
-                        InvokeAsyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
+                        InvokeSyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
 
                         #region RTU modules under each RTUGroup.
 
@@ -307,7 +307,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         Byte[] localIOConfigurationResponse = null;
 
                         //傳送進度信息
-                        InvokeAsyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
+                        InvokeSyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
 
                         #region CPU modules under the main CPU head. Module no starts from 1
 
@@ -344,7 +344,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         #endregion
 
                         //傳送進度信息
-                        InvokeAsyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
+                        InvokeSyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
 
                         #region RTU modules under each RTUGroup. Hence, module no is based on each RTU Group RTU modules module no.
 
@@ -396,7 +396,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         UInt16 ioModuleQuantity = 0;
 
                         //傳送進度信息
-                        InvokeAsyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
+                        InvokeSyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
 
                         #region IO module quantity
 
@@ -516,7 +516,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                             // until it reads 1 or a send fails.
                             if (queryDownloadingStatusReceive.checkingStatus == 1)
                             {
-                                InvokeAsyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
+                                InvokeSyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Running, this.progress.Increment(), this.progress.MaxValue);
                                 // Holds 50 ms between the last mid-step progress report and the
                                 // End report posted by Success.
                                 Thread.Sleep(50);
@@ -540,7 +540,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     {
                         // End always reports the full maximum, whatever number of increments was
                         // actually made.
-                        InvokeAsyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Completed, this.progress.MaxValue, this.progress.MaxValue);
+                        InvokeSyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Completed, this.progress.MaxValue, this.progress.MaxValue);
                         InvokeAsyncOnFinishEvent(this.OnFinishModuleSettingDownloadEvent, ResultStatus.Success);
                         this.CheckMainAction();
                         break;
@@ -549,7 +549,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.Failure:
                     {
                         // Abort reports the progress reached when the failure happened.
-                        InvokeAsyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Aborted, this.progress.Value, this.progress.MaxValue);
+                        InvokeSyncOnProgressEvent(this.OnProgressModuleSettingDownloadEvent, ProgressStatus.Aborted, this.progress.Value, this.progress.MaxValue);
                         InvokeAsyncOnFinishEvent(this.OnFinishModuleSettingDownloadEvent, ResultStatus.Failure);
 
                         this.CheckMainAction();

@@ -1,5 +1,6 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
+using PelreLin.DranoVel.Communication.Tunnel.AS;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

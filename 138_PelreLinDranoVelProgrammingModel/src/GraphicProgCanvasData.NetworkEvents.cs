@@ -328,6 +328,18 @@ namespace PelreLin.DranoVel.Programming.Model
             eventObject?.OnInvalidInputNotificationHandler(detailMessage);
         }
 
+        public event SelectNetworkObjectHandler OnSelectNetworkObjectEvent;
+
+        public void OnSelectNetworkObject(long objID)
+        {
+            OnSelectNetworkObjectEvent?.Invoke(objID);
+        }
+
+        public Rect OnGetDisplayAreaHandler()
+        {
+            return eventObject.OnGetDisplayAreaHandler();
+        }
+
         public long OnCopySelectedBlockHandler()
         {
             return eventObject.CopySelectedBlock();

@@ -4,7 +4,8 @@
 // "DeviceSim scope v1|v2 [port]": a controller's data tracer and logger (port 502 by default).
 // "DeviceSim ah-motion [port]": a motion controller with a servo drive (port 502 by default), behind
 // the communication manager (port 8895, driver 1).
-// "DeviceSim ah [port]": an AH/AS series controller, protocol 0x42 over Modbus TCP (port 502 by default).
+// "DeviceSim ah [port]": an AH/AS series controller, protocol 0x42 over Modbus TCP (port 502 by default),
+// with its racks and modules for scan, upload and download of the station.
 using System;
 using System.Net;
 
@@ -47,7 +48,7 @@ namespace DeviceSim
             }
             if (args.Length > 0 && args[0] == "ah")
             {
-                using (var controller = new AhDevice(args.Length > 1 ? int.Parse(args[1]) : 502))
+                using (var controller = new AhStation(args.Length > 1 ? int.Parse(args[1]) : 502))
                 {
                     Console.WriteLine("AH/AS controller on 127.0.0.1:" + controller.Port);
                     Console.ReadLine();

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Microsoft.Research.DynamicDataDisplay;
 using OscilloscopeBase.General;
 using OscilloscopeBase.Model;
 using OscilloscopeBase.Model.DataClass.DataLogger;
@@ -7,7 +8,7 @@ using Xunit;
 
 namespace DataTracer.Tests
 {
-    /// <summary>The data logger's exchanges with a V2 controller.</summary>
+    /// <summary>The data logger with a V2 controller.</summary>
     [Collection("controller")]
     public class LoggerTests : ScopeTestBase
     {
@@ -23,8 +24,12 @@ namespace DataTracer.Tests
             DataLoggerProtocol.ParamTableDef table = protocol.ParseFunc42xxAct0008Resp(Exchange(protocol.GenFunc42xxAct0008ReqPacket()));
             Assert.True(table.IsSupported());
 
+            Prj_DataLogger.Model.DataLogger logger = new Prj_DataLogger.Model.DataLogger(new ChartPlotter());
             RegisterData[] devices = { new RegisterData { Type = DeviceInfo.DeviceDataType.Type_DWord, Addr = 500 } };
-            protocol.ParseFunc42xxAct0009Resp(Exchange(protocol.GenFunc42xxAct0009ReqPacket(devices)));
+            logger.DownloadDeviceAddr_V2(devices);
+            RegisterData[] uploaded = null;
+            logger.UploadDeviceAddr_V2(ref uploaded);
+            Assert.Equal(500u, uploaded.Single().Addr);
 
             LoggerSamplingConfig config = new LoggerSamplingConfig
             {
@@ -33,16 +38,17 @@ namespace DataTracer.Tests
                 RingBufferConfig = LoggerSamplingConfig.UseRingBuffer.StopSamplingWhenMemoryCardFull,
                 TriggeredSamplingRegister = 0x1005
             };
-            protocol.ParseFunc42xxAct000AResp(Exchange(protocol.GenFunc42xxAct000AReqPacket(config)));
-            LoggerSamplingConfig read = protocol.ParseFunc42xxAct000CResp(Exchange(protocol.GenFunc42xxAct000CReqPacket()));
+            logger.DownloadSampleParam_V2(config);
+            LoggerSamplingConfig read = logger.UploadSampleParam_V2();
             Assert.Equal(2u, read.SamplingPeriod);
             Assert.Equal(100u, read.SamplingDotCount);
             Assert.Equal(LoggerSamplingConfig.UseRingBuffer.StopSamplingWhenMemoryCardFull, read.RingBufferConfig);
             Assert.Equal(0x1005u, read.TriggeredSamplingRegister);
 
-            DataLoggerProtocol.LoggerInfo info = protocol.ParseFunc42xxAct0000Resp(Exchange(protocol.GenFunc42xxAct0000ReqPacket(DataLoggerProtocol.LoggerActionOrState.ActSt_RecordingMode)));
-            Assert.Equal(DataLoggerProtocol.LoggerActionOrState.ActSt_RecordingMode, info.LoggerState);
+            protocol.ParseFunc42xxAct0000Resp(Exchange(protocol.GenFunc42xxAct0000ReqPacket(DataLoggerProtocol.LoggerActionOrState.ActSt_RecordingMode)));
+            Assert.Equal(DataLoggerProtocol.LoggerActionOrState.ActSt_RecordingMode, logger.GetMachineState().LoggerState);
 
+            // The records arrive on the window's thread, which Mono has not: read as the logger reads them.
             bool[] bits = null;
             short[] words = null;
             int[] dwords = null;

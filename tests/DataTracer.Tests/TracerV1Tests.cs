@@ -25,7 +25,7 @@ namespace DataTracer.Tests
             ScopeChannel speed = tracer.AddDataDevice(DeviceInfo.DeviceDataType.Word, 1, "Speed", "D200", Colors.Blue);
             ScopeChannel start = tracer.AddDataDevice(DeviceInfo.DeviceDataType.Boolean, 2, "Start", "M1", Colors.Blue);
             tracer.CalcDeviceIndex();
-            tracer.DownloadDeviceAddr_V1(new[] { new RegisterData { Type = DeviceInfo.DeviceDataType.Boolean, Addr = 1 }, new RegisterData { Type = DeviceInfo.DeviceDataType.Word, Addr = 200 } });
+            tracer.DownloadDeviceAddr_V1(tracer.DeviceMap.Values.Cast<ScopeDevice>().Select(d => new RegisterData { Type = d.DeviceInfo.DataType, Addr = d.DeviceInfo.Addr }).ToArray());
             RegisterData[] uploaded = null;
             tracer.UploadDeviceAddr_V1(ref uploaded);
             Assert.Equal(new uint[] { 1, 200 }, uploaded.Select(d => d.Addr));

@@ -155,7 +155,6 @@ namespace Motion.Tests
             manager.DeleteAxis(axis);
             Assert.Empty(manager.GetAxes());
         }
-    }
 
         private class PoolAH : AxisPoolManagerAH
         {

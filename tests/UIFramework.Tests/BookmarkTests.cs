@@ -1,5 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework.Modules.BookMark;
 using Xunit;
 
@@ -46,6 +49,34 @@ namespace UIFramework.Tests
 
             Assert.Equal(document.ContentId.ToString(), saved.ContentId);
             Assert.Equal(new[] { 1, 4 }, saved.BookmarkItemList.Select(x => x.Line));
+        }
+    }
+
+        [Fact]
+        public void TheProjectsBookmarksAreSavedAndReadBack()
+        {
+            var manager = new BookMarkManager();
+            Guid document = Guid.NewGuid();
+            IBookMarkItem main = manager.GetItem("Main", document);
+            Assert.Same(main, manager.GetItem("Main", document));
+            ((BookMarkItem)main).AddChildItem(new BookMarkItem(document, "Main", 7, null));
+            ((BookMarkItem)main).AddChildItem(new BookMarkItem(document, "Main", 3, null));
+
+            var project = new XElement("Project", new XElement("BookMarkManager"));
+            manager.AppendXml(project.Element("BookMarkManager"));
+
+            var reopened = new BookMarkManager();
+            reopened.Load(project.Element("BookMarkManager"));
+            Assert.Equal(new int?[] { 3, 7 }, reopened.GetItemsByID(document).Single().ChildItems.Select(x => x.Line));
+
+            // The project file's reader finds the same bookmarks.
+            string path = Path.GetTempFileName();
+            project.Save(path);
+            var saved = new Project_Bookmark();
+            Assert.True(new LoadXml_Bookmark(saved, path).LoadXmlBookmark());
+            File.Delete(path);
+            Assert.Equal(document.ToString(), saved.BookmarkItemList.Single().ContentId);
+            Assert.Equal(new[] { 3, 7 }, saved.BookmarkItemList.Single().BookmarkItemList.Select(x => x.Line));
         }
     }
 }

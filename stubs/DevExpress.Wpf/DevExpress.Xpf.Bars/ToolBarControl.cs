@@ -11,6 +11,10 @@ namespace DevExpress.Xpf.Bars
         public ObservableCollection<BarItem> Items { get; } = new ObservableCollection<BarItem>();
 
         public BarItemDisplayMode BarItemDisplayMode { get; set; }
+
+        public bool AllowCustomizationMenu { get; set; } = true;
+
+        public bool AllowQuickCustomization { get; set; } = true;
     }
 
     public class BarContainerControl : ItemsControl

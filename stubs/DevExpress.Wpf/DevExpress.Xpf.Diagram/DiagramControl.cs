@@ -6,8 +6,11 @@ using DevExpress.Xpf.Bars;
 
 namespace DevExpress.Xpf.Diagram
 {
+    [System.Windows.Markup.ContentProperty("Items")]
     public class DiagramControl : Control
     {
+        public System.Collections.ObjectModel.ObservableCollection<DiagramItem> Items { get; } = new System.Collections.ObjectModel.ObservableCollection<DiagramItem>();
+
         public static DiagramItemTypeRegistrator ItemTypeRegistrator { get; } = new DiagramItemTypeRegistrator();
 
         protected virtual IEnumerable<IBarManagerControllerAction> CreateContextMenu() => new IBarManagerControllerAction[0];

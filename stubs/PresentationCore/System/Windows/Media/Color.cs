@@ -24,8 +24,6 @@ namespace System.Windows.Media
 
         public static Color Green => Color.FromArgb(0xFF, 0x00, 0x80, 0x00);
 
-        public static Color Red => Color.FromArgb(0xFF, 0xFF, 0x00, 0x00);
-
         public static Color YellowGreen => Color.FromArgb(0xFF, 0x9A, 0xCD, 0x32);
     }
 }

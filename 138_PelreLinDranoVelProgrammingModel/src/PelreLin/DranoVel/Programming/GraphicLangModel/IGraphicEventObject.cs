@@ -246,6 +246,10 @@ namespace PelreLin.DranoVel.Programming.GraphicLangModel
         /// filled in.
         /// </summary>
         bool OnGetViewportHorizontalInfoHandler(ref double viewContentHorizontalOffset, ref double viewportWidth, ref double zoomValue);
+        /// <summary>
+        /// The part of the canvas that the editor's scroll viewer shows.
+        /// </summary>
+        Rect OnGetDisplayAreaHandler();
         ProgrammingDef.ONLINE_MODE OnGetOnlineModeHandler();
         bool OnTryGetDefaultDisplayFormatHandler(ElementaryType elementaryType, ref DisplayBit displayBit, ref DisplayFormat displayFormat);
         /// <summary>

@@ -1,0 +1,116 @@
+using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Repository;
+using SolsaVel.Common.Utility;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace PelreLin.Component.Common.UI.ViewModel
+{
+    /// <summary>
+    /// One entry of a combo: Id is its position, Index the value it stands for (as text) and Name
+    /// the text shown.
+    /// </summary>
+    public class VM_GraphicComboParItem
+    {
+        public ushort Id { get; set; }
+
+        public string Index { get; set; }
+
+        public string Name { get; set; }
+    }
+
+    /// <summary>
+    /// Base of the view models bound to a combo: the entries (ComboParList), the chosen one
+    /// (CurrentValue), shown and set by name through EditValue.
+    /// </summary>
+    public class VM_GraphicComboParEx : PropertyObservable, IMultiLanguageControl, IDisposable
+    {
+        private VM_GraphicComboParItem _CurrentValue;
+
+        protected List<VM_GraphicComboParItem> ComboParList { get; } = new List<VM_GraphicComboParItem>();
+
+        public VM_GraphicComboParItem CurrentValue
+        {
+            get { return _CurrentValue; }
+            set
+            {
+                _CurrentValue = value;
+                OnPropertyChanged(nameof(EditValue));
+            }
+        }
+
+        /// <summary>
+        /// The value (Index) of the chosen entry; -1 with none.
+        /// </summary>
+        public int SelectedIndex
+        {
+            get { return int.TryParse(CurrentValue?.Index, out int index) ? index : -1; }
+        }
+
+        public virtual IEnumerable<string> DisplayValues
+        {
+            get { return ComboParList.Select(x => x.Name).ToList(); }
+        }
+
+        public virtual object EditValue
+        {
+            get { return CurrentValue?.Name; }
+            set { CurrentValue = ComboParList.FirstOrDefault(x => x.Name == value?.ToString()); }
+        }
+
+        public void BindingComboPar(ComboBoxEdit comboBox, bool isEnable)
+        {
+            if (comboBox == null) return;
+            comboBox.Properties.Items.Clear();
+            foreach (var name in DisplayValues)
+                comboBox.Properties.Items.Add(name);
+            comboBox.DataBindings.Add("EditValue", this, "EditValue", false, DataSourceUpdateMode.OnPropertyChanged);
+            comboBox.Enabled = isEnable;
+        }
+
+        /// <summary>
+        /// A bar item is no control, so its value and the view model's are kept equal by their
+        /// change events.
+        /// </summary>
+        public void BindingRepositoryItemComboPar(BarEditItem barEditItem, bool isEnable)
+        {
+            if (barEditItem == null) return;
+            var repositoryItem = barEditItem.Edit as RepositoryItemComboBox;
+            if (repositoryItem != null)
+            {
+                repositoryItem.Items.Clear();
+                foreach (var name in DisplayValues)
+                    repositoryItem.Items.Add(name);
+            }
+            barEditItem.EditValue = EditValue;
+            barEditItem.EditValueChanged += (sender, e) => EditValue = barEditItem.EditValue;
+            PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(EditValue))
+                    barEditItem.EditValue = EditValue;
+            };
+            barEditItem.Enabled = isEnable;
+        }
+
+        public void MultiLangeUpdate()
+        {
+            MultiLanguageImplement();
+        }
+
+        protected virtual void MultiLanguageImplement()
+        {
+        }
+
+        protected virtual void DisposeEvent()
+        {
+        }
+
+        public void Dispose()
+        {
+            DisposeEvent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Media;
+using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+
+namespace PelreLin.DranoVel.Programming.Model
+{
+    /// <summary>
+    /// In-place editor of a symbol (variable or address).
+    /// </summary>
+    public class ObjSymbolEditor : ObjCommonEditor
+    {
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for DevExpress Xpf.Bars: a bar item that holds an editor of the given settings and its value.
+using System.Windows;
+using DevExpress.Xpf.Editors.Settings;
+
+namespace DevExpress.Xpf.Bars
+{
+    public class BarEditItem : BarItem
+    {
+        public static readonly DependencyProperty EditValueProperty =
+            DependencyProperty.Register(nameof(EditValue), typeof(object), typeof(BarEditItem), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public object EditValue
+        {
+            get => GetValue(EditValueProperty);
+            set => SetValue(EditValueProperty, value);
+        }
+
+        public BaseEditSettings EditSettings { get; set; }
+
+        public double EditWidth { get; set; }
+    }
+}
