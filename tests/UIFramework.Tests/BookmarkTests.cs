@@ -50,7 +50,6 @@ namespace UIFramework.Tests
             Assert.Equal(document.ContentId.ToString(), saved.ContentId);
             Assert.Equal(new[] { 1, 4 }, saved.BookmarkItemList.Select(x => x.Line));
         }
-    }
 
         [Fact]
         public void TheProjectsBookmarksAreSavedAndReadBack()

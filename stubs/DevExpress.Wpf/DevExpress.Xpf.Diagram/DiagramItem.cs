@@ -45,6 +45,8 @@ namespace DevExpress.Xpf.Diagram
     public class DiagramContentItem : DiagramItem
     {
         public object Content { get; set; }
+
+        public System.Windows.DataTemplate ContentTemplate { get; set; }
     }
 
     public class DiagramConnector : DiagramItem

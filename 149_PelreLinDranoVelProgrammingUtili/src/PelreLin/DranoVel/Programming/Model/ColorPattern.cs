@@ -138,5 +138,15 @@ namespace PelreLin.DranoVel.Programming.Model
         public static SolidColorBrush MouseEnterFill = new SolidColorBrush(Color.FromArgb(30, 0, 0, 255));
         public static SolidColorBrush SolidBrushToggleON = new SolidColorBrush(Colors.SkyBlue);
         public static SolidColorBrush SolidBrushToggleOFF = new SolidColorBrush(Colors.DarkGray);
+
+        /// <summary>
+        /// Both brushes paint the same colour (two nulls count as the same).
+        /// </summary>
+        public static bool IsSameColor(SolidColorBrush brush1, SolidColorBrush brush2)
+        {
+            if (brush1 == null || brush2 == null)
+                return brush1 == brush2;
+            return brush1.Color == brush2.Color;
+        }
     }
 }

@@ -1,0 +1,274 @@
+using System;
+using System.Collections.Generic;
+using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+
+namespace PelreLin.DranoVel.Programming.Model
+{
+    /// <summary>
+    /// Helpers of the ladder model: IDs, and the hit areas of a block with the insert direction
+    /// that each of them stands for.
+    /// </summary>
+    public static class Utilities
+    {
+        #region ID
+
+        /// <summary>
+        /// A new unique ID for an object of a network.
+        /// </summary>
+        public static long GetUUID()
+        {
+            return GuidToLong(Guid.NewGuid());
+        }
+
+        public static Guid LongToGuid(long value)
+        {
+            return PelreLin.DranoVel.Programming.Utility.Debug.Utility.LongToGuid(value);
+        }
+
+        public static long GuidToLong(Guid value)
+        {
+            return PelreLin.DranoVel.Programming.Utility.Debug.Utility.GuidToLong(value);
+        }
+
+        #endregion
+
+        #region Instruction
+
+        public static bool OnIsTypeExisted(INSTRUCTION_TYPE instrs, INSTRUCTION_TYPE type)
+        {
+            return (instrs & type) != 0;
+        }
+
+        /// <summary>
+        /// The object type of the block that an instruction of this kind is drawn as.
+        /// </summary>
+        public static OBJECT_TYPE GetObjectType(INSTRUCTION_TYPE instr)
+        {
+            if (OnIsTypeExisted(instr, INSTRUCTION_TYPE.INSTR_INLINE_BLOCK))
+                return OBJECT_TYPE.OBJECT_INLINE_BLOCK;
+            if (OnIsTypeExisted(instr, INSTRUCTION_TYPE.INSTR_FUNCTION_BLOCK))
+                return OBJECT_TYPE.OBJECT_FUNCTION_BLOCK;
+            if (OnIsTypeExisted(instr, INSTRUCTION_TYPE.INSTR_FUNCTION))
+                return OBJECT_TYPE.OBJECT_FUNCTION;
+            if (OnIsTypeExisted(instr, INSTRUCTION_TYPE.INSTR_COMMAND_BLOCK))
+                return OBJECT_TYPE.OBJECT_COMMAND_BLOCK;
+            return OBJECT_TYPE.OBJECT_API_BLOCK;
+        }
+
+        #endregion
+
+        #region Variable name
+
+        /// <summary>
+        /// An element of an array: the name ends with an index.
+        /// </summary>
+        public static bool IsArray(string varName)
+        {
+            return !string.IsNullOrEmpty(varName) && varName.TrimEnd().EndsWith("]") && varName.IndexOf('[') > 0;
+        }
+
+        /// <summary>
+        /// The name without the leading '@' of a direct variable reference.
+        /// </summary>
+        public static string GetVariableNameWithoutAt(string varName)
+        {
+            return varName == null ? null : varName.TrimStart('@');
+        }
+
+        #endregion
+
+        #region Geometry
+
+        public static double GetDistance(double x1, double y1, double x2, double y2)
+        {
+            return Math.Sqrt((x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1));
+        }
+
+        #endregion
+
+        #region Hit type and direction
+
+        // The hit areas of a block are named HT_<kind>_<side>_LINE_RECT; <kind> comes from the
+        // object type of the block.
+        private static readonly KeyValuePair<string, string>[] HitKinds =
+        {
+            new KeyValuePair<string, string>("INLINE", "INLINE_BLOCK"),
+            new KeyValuePair<string, string>("TRI_FB", "TRIGGER"),
+            new KeyValuePair<string, string>("TRIGGER", "TRIGGER"),
+            new KeyValuePair<string, string>("CONTACT", "SWITCH"),
+            new KeyValuePair<string, string>("COIL", "COIL"),
+            new KeyValuePair<string, string>("JUMP", "JUMP"),
+            new KeyValuePair<string, string>("JMP", "JUMP"),
+            new KeyValuePair<string, string>("FUNCTION_BLOCK", "FB"),
+            new KeyValuePair<string, string>("FB", "FB"),
+            new KeyValuePair<string, string>("FUNCTION", "FC"),
+            new KeyValuePair<string, string>("FC", "FC"),
+            new KeyValuePair<string, string>("COMMAND", "LOGIC_CMD"),
+            new KeyValuePair<string, string>("LOGICCMD", "LOGIC_CMD"),
+        };
+
+        private static string GetHitKind(OBJECT_TYPE objType)
+        {
+            string name = objType.ToString();
+            if (name.Contains("BRANCH"))
+                return "BRANCH";
+            foreach (var kind in HitKinds)
+            {
+                if (name.Contains(kind.Key))
+                    return kind.Value;
+            }
+            return "BLOCK";
+        }
+
+        private static HIT_TYPE ParseHitType(string name)
+        {
+            HIT_TYPE hitType;
+            return Enum.TryParse(name, out hitType) ? hitType : HIT_TYPE.HT_NULL;
+        }
+
+        /// <summary>
+        /// The hit area of a block of objType on the side that direction names.
+        /// </summary>
+        public static HIT_TYPE GetHitType(OBJECT_TYPE objType, INSERT_DIRECTION direction)
+        {
+            string kind = GetHitKind(objType);
+            if (kind == "BRANCH")
+            {
+                switch (direction)
+                {
+                    case INSERT_DIRECTION.BRANCH_DIRECTION_NEXT:
+                    case INSERT_DIRECTION.RIGHT:
+                    case INSERT_DIRECTION.ID_RIGHT:
+                    case INSERT_DIRECTION.INSERT_RIGHT_PIN:
+                        return HIT_TYPE.HT_BRANCH_RIGHT_RECT;
+                    case INSERT_DIRECTION.TOP:
+                    case INSERT_DIRECTION.MOVE_TOP:
+                        return HIT_TYPE.HT_BRANCH_UP_DIRECTION;
+                    case INSERT_DIRECTION.BRANCH_DIRECTION_PARALLEL:
+                    case INSERT_DIRECTION.BOTTOM:
+                    case INSERT_DIRECTION.INSERT_BRANCH_BOTTOM:
+                        return HIT_TYPE.HT_BRANCH_DOWN_DIRECTION;
+                    case INSERT_DIRECTION.INSERT_LEFT_PIN:
+                    case INSERT_DIRECTION.MOVE_LEFT:
+                    case INSERT_DIRECTION.INSERT_IN_DIRECT:
+                    case INSERT_DIRECTION.INSERT_DIRECTION_IN:
+                        return HIT_TYPE.HT_BRANCH_LEFT_RECT;
+                    default:
+                        return HIT_TYPE.HT_BRANCH;
+                }
+            }
+
+            switch (direction)
+            {
+                case INSERT_DIRECTION.BLOCK_BODY:
+                case INSERT_DIRECTION.INSERT_BODY:
+                case INSERT_DIRECTION.INSERT_FULL_INSTRUCTION:
+                    return ParseHitType("HT_" + kind);
+                case INSERT_DIRECTION.BLOCK_INAME:
+                    return HIT_TYPE.HT_INST_NAME;
+                case INSERT_DIRECTION.RIGHT:
+                case INSERT_DIRECTION.ID_RIGHT:
+                case INSERT_DIRECTION.ID_ADD:
+                case INSERT_DIRECTION.INSERT_RIGHT_PIN:
+                case INSERT_DIRECTION.BRANCH_DIRECTION_NEXT:
+                    return ParseHitType("HT_" + kind + "_RIGHT_LINE_RECT");
+                case INSERT_DIRECTION.TOP:
+                case INSERT_DIRECTION.MOVE_TOP:
+                    return ParseHitType("HT_" + kind + "_UP_LINE_RECT");
+                case INSERT_DIRECTION.BOTTOM:
+                case INSERT_DIRECTION.INSERT_BRANCH_BOTTOM:
+                case INSERT_DIRECTION.BRANCH_DIRECTION_PARALLEL:
+                    return ParseHitType("HT_" + kind + "_DOWN_LINE_RECT");
+                case INSERT_DIRECTION.INSERT_LEFT_PIN:
+                case INSERT_DIRECTION.MOVE_LEFT:
+                case INSERT_DIRECTION.INSERT_IN_DIRECT:
+                case INSERT_DIRECTION.INSERT_DIRECTION_IN:
+                    return ParseHitType("HT_" + kind + "_LEFT_LINE_RECT");
+                default:
+                    return HIT_TYPE.HT_NULL;
+            }
+        }
+
+        /// <summary>
+        /// The hit area below the block that hitType belongs to.
+        /// </summary>
+        public static HIT_TYPE GetHitDownType(HIT_TYPE hitType)
+        {
+            string name = hitType.ToString();
+            foreach (string side in new[] { "_TOP_RIGHT_LINE_RECT", "_BOTTOM_RIGHT_LINE_RECT", "_LEFT_LINE_RECT", "_RIGHT_LINE_RECT", "_UP_LINE_RECT" })
+            {
+                if (name.EndsWith(side))
+                    return ParseHitType(name.Substring(0, name.Length - side.Length) + "_DOWN_LINE_RECT");
+            }
+            return hitType;
+        }
+
+        public static bool IsBranchHitType(HIT_TYPE hitType)
+        {
+            return hitType.ToString().Contains("BRANCH");
+        }
+
+        /// <summary>
+        /// The insert direction that a hit area stands for: right of the block, above it, below it,
+        /// or indented below it (its left side). With isLineRectOnly only the line areas give a
+        /// direction; else a hit on the block itself inserts in its place.
+        /// </summary>
+        public static INSERT_DIRECTION GetDirection(HIT_TYPE hitType, bool isLineRectOnly = false)
+        {
+            string name = hitType.ToString();
+            if (name.EndsWith("_RIGHT_LINE_RECT") && !name.EndsWith("_BOTTOM_RIGHT_LINE_RECT") && !name.EndsWith("_TOP_RIGHT_LINE_RECT")
+                || name == "HT_BRANCH_RIGHT_RECT" || name == "HT_BRANCH_RIGHT_HORIZENTAL_RECT")
+                return INSERT_DIRECTION.INSERT_RI_DIRECT;
+            if (name.EndsWith("_UP_LINE_RECT") || name.EndsWith("_TOP_RIGHT_LINE_RECT") || name == "HT_BRANCH_UP_DIRECTION")
+                return INSERT_DIRECTION.INSERT_UP_DIRECT;
+            if (name.EndsWith("_DOWN_LINE_RECT") || name.EndsWith("_BOTTOM_RIGHT_LINE_RECT") || name == "HT_BRANCH_DOWN_DIRECTION")
+                return INSERT_DIRECTION.INSERT_DN_DIRECT;
+            if (name.EndsWith("_LEFT_LINE_RECT") || name == "HT_BRANCH_LEFT_RECT" || name == "HT_BRANCH_LEFT_HORIZENTAL_RECT")
+                return INSERT_DIRECTION.INSERT_IN_DIRECT;
+            if (!isLineRectOnly && name.StartsWith("HT_") && hitType != HIT_TYPE.HT_NULL)
+                return INSERT_DIRECTION.INSERT_BODY;
+            return INSERT_DIRECTION.INSERT_DIRECTION_NONE;
+        }
+
+        /// <summary>
+        /// A side of a vertical line as a place in a row: the top end is the first part, the
+        /// bottom end the last.
+        /// </summary>
+        public static INSERT_DIRECTION GetHorizentalDirection(INSERT_DIRECTION verticalDirection)
+        {
+            if (IsFirstSide(verticalDirection))
+                return INSERT_DIRECTION.INSERT_UP;
+            if (IsLastSide(verticalDirection))
+                return INSERT_DIRECTION.INSERT_DOWN;
+            return INSERT_DIRECTION.INSERT_NONE;
+        }
+
+        /// <summary>
+        /// A side of a horizontal line as a place in a column: the top end is the first branch,
+        /// the bottom end the last.
+        /// </summary>
+        public static INSERT_DIRECTION GetVerticalDirection(INSERT_DIRECTION direction)
+        {
+            if (IsFirstSide(direction))
+                return INSERT_DIRECTION.INSERT_LEFT;
+            if (IsLastSide(direction))
+                return INSERT_DIRECTION.INSERT_RIGHT;
+            return INSERT_DIRECTION.INSERT_NONE;
+        }
+
+        private static bool IsFirstSide(INSERT_DIRECTION direction)
+        {
+            return direction == INSERT_DIRECTION.INSERT_TOP || direction == INSERT_DIRECTION.TOP || direction == INSERT_DIRECTION.INSERT_UP
+                || direction == INSERT_DIRECTION.INSERT_UP_DIRECT || direction == INSERT_DIRECTION.INSERT_LEFT || direction == INSERT_DIRECTION.LEFT;
+        }
+
+        private static bool IsLastSide(INSERT_DIRECTION direction)
+        {
+            return direction == INSERT_DIRECTION.INSERT_BOTTOM || direction == INSERT_DIRECTION.BOTTOM || direction == INSERT_DIRECTION.INSERT_DOWN
+                || direction == INSERT_DIRECTION.INSERT_DN_DIRECT || direction == INSERT_DIRECTION.INSERT_RIGHT || direction == INSERT_DIRECTION.RIGHT;
+        }
+
+        #endregion
+    }
+}
