@@ -30,78 +30,78 @@ namespace PelreLin.Component.Common.MultiLangMsg
             set { resourceCulture = value; }
         }
 
-        public static string A_16 => ResourceManager.GetString("A_16", resourceCulture);
+        public static global::System.Drawing.Image A_16 => (global::System.Drawing.Image)ResourceManager.GetObject("A_16", resourceCulture);
 
-        public static string Alarm_Highlight_16 => ResourceManager.GetString("Alarm_Highlight_16", resourceCulture);
+        public static global::System.Drawing.Image Alarm_Highlight_16 => (global::System.Drawing.Image)ResourceManager.GetObject("Alarm_Highlight_16", resourceCulture);
 
-        public static string Area_Highlight_16 => ResourceManager.GetString("Area_Highlight_16", resourceCulture);
+        public static global::System.Drawing.Image Area_Highlight_16 => (global::System.Drawing.Image)ResourceManager.GetObject("Area_Highlight_16", resourceCulture);
 
-        public static string BOP_Add_16 => ResourceManager.GetString("BOP_Add_16", resourceCulture);
+        public static global::System.Drawing.Image BOP_Add_16 => (global::System.Drawing.Image)ResourceManager.GetObject("BOP_Add_16", resourceCulture);
 
-        public static string BOP_Delete_16 => ResourceManager.GetString("BOP_Delete_16", resourceCulture);
+        public static global::System.Drawing.Image BOP_Delete_16 => (global::System.Drawing.Image)ResourceManager.GetObject("BOP_Delete_16", resourceCulture);
 
-        public static string BOP_Export_16 => ResourceManager.GetString("BOP_Export_16", resourceCulture);
+        public static global::System.Drawing.Image BOP_Export_16 => (global::System.Drawing.Image)ResourceManager.GetObject("BOP_Export_16", resourceCulture);
 
-        public static string BOP_Import_16 => ResourceManager.GetString("BOP_Import_16", resourceCulture);
+        public static global::System.Drawing.Image BOP_Import_16 => (global::System.Drawing.Image)ResourceManager.GetObject("BOP_Import_16", resourceCulture);
 
-        public static string BOP_Redo_16 => ResourceManager.GetString("BOP_Redo_16", resourceCulture);
+        public static global::System.Drawing.Image BOP_Redo_16 => (global::System.Drawing.Image)ResourceManager.GetObject("BOP_Redo_16", resourceCulture);
 
-        public static string BOP_Undo_16 => ResourceManager.GetString("BOP_Undo_16", resourceCulture);
+        public static global::System.Drawing.Image BOP_Undo_16 => (global::System.Drawing.Image)ResourceManager.GetObject("BOP_Undo_16", resourceCulture);
 
-        public static string CMS_SettingSetting_16 => ResourceManager.GetString("CMS_SettingSetting_16", resourceCulture);
+        public static global::System.Drawing.Image CMS_SettingSetting_16 => (global::System.Drawing.Image)ResourceManager.GetObject("CMS_SettingSetting_16", resourceCulture);
 
-        public static string CtTable_16 => ResourceManager.GetString("CtTable_16", resourceCulture);
+        public static global::System.Drawing.Image CtTable_16 => (global::System.Drawing.Image)ResourceManager.GetObject("CtTable_16", resourceCulture);
 
-        public static string InserLine_16 => ResourceManager.GetString("InserLine_16", resourceCulture);
+        public static global::System.Drawing.Image InserLine_16 => (global::System.Drawing.Image)ResourceManager.GetObject("InserLine_16", resourceCulture);
 
-        public static string InsertTp => ResourceManager.GetString("InsertTp", resourceCulture);
+        public static global::System.Drawing.Image InsertTp => (global::System.Drawing.Image)ResourceManager.GetObject("InsertTp", resourceCulture);
 
-        public static string J_16 => ResourceManager.GetString("J_16", resourceCulture);
+        public static global::System.Drawing.Image J_16 => (global::System.Drawing.Image)ResourceManager.GetObject("J_16", resourceCulture);
 
-        public static string Mm_16 => ResourceManager.GetString("Mm_16", resourceCulture);
+        public static global::System.Drawing.Image Mm_16 => (global::System.Drawing.Image)ResourceManager.GetObject("Mm_16", resourceCulture);
 
-        public static string P_16 => ResourceManager.GetString("P_16", resourceCulture);
+        public static global::System.Drawing.Image P_16 => (global::System.Drawing.Image)ResourceManager.GetObject("P_16", resourceCulture);
 
-        public static string TpTable_16 => ResourceManager.GetString("TpTable_16", resourceCulture);
+        public static global::System.Drawing.Image TpTable_16 => (global::System.Drawing.Image)ResourceManager.GetObject("TpTable_16", resourceCulture);
 
-        public static string V_16 => ResourceManager.GetString("V_16", resourceCulture);
+        public static global::System.Drawing.Image V_16 => (global::System.Drawing.Image)ResourceManager.GetObject("V_16", resourceCulture);
 
-        public static string _2 => ResourceManager.GetString("_2", resourceCulture);
+        public static global::System.Drawing.Image _2 => (global::System.Drawing.Image)ResourceManager.GetObject("_2", resourceCulture);
 
-        public static string _3 => ResourceManager.GetString("_3", resourceCulture);
+        public static global::System.Drawing.Image _3 => (global::System.Drawing.Image)ResourceManager.GetObject("_3", resourceCulture);
 
-        public static string add_32x32 => ResourceManager.GetString("add_32x32", resourceCulture);
+        public static global::System.Drawing.Image add_32x32 => (global::System.Drawing.Image)ResourceManager.GetObject("add_32x32", resourceCulture);
 
-        public static string add_32x321 => ResourceManager.GetString("add_32x321", resourceCulture);
+        public static global::System.Drawing.Image add_32x321 => (global::System.Drawing.Image)ResourceManager.GetObject("add_32x321", resourceCulture);
 
-        public static string arrow_16 => ResourceManager.GetString("arrow_16", resourceCulture);
+        public static global::System.Drawing.Image arrow_16 => (global::System.Drawing.Image)ResourceManager.GetObject("arrow_16", resourceCulture);
 
-        public static string cancel_32x32 => ResourceManager.GetString("cancel_32x32", resourceCulture);
+        public static global::System.Drawing.Image cancel_32x32 => (global::System.Drawing.Image)ResourceManager.GetObject("cancel_32x32", resourceCulture);
 
-        public static string cancel_32x321 => ResourceManager.GetString("cancel_32x321", resourceCulture);
+        public static global::System.Drawing.Image cancel_32x321 => (global::System.Drawing.Image)ResourceManager.GetObject("cancel_32x321", resourceCulture);
 
         public static string hide => ResourceManager.GetString("hide", resourceCulture);
 
-        public static string lock_16 => ResourceManager.GetString("lock_16", resourceCulture);
+        public static global::System.Drawing.Image lock_16 => (global::System.Drawing.Image)ResourceManager.GetObject("lock_16", resourceCulture);
 
-        public static string negative_invert_16x16 => ResourceManager.GetString("negative_invert_16x16", resourceCulture);
+        public static global::System.Drawing.Image negative_invert_16x16 => (global::System.Drawing.Image)ResourceManager.GetObject("negative_invert_16x16", resourceCulture);
 
-        public static string negative_off_16x16 => ResourceManager.GetString("negative_off_16x16", resourceCulture);
+        public static global::System.Drawing.Image negative_off_16x16 => (global::System.Drawing.Image)ResourceManager.GetObject("negative_off_16x16", resourceCulture);
 
-        public static string negative_on_16x16 => ResourceManager.GetString("negative_on_16x16", resourceCulture);
+        public static global::System.Drawing.Image negative_on_16x16 => (global::System.Drawing.Image)ResourceManager.GetObject("negative_on_16x16", resourceCulture);
 
-        public static string no_arrow_16x16 => ResourceManager.GetString("no_arrow_16x16", resourceCulture);
+        public static global::System.Drawing.Image no_arrow_16x16 => (global::System.Drawing.Image)ResourceManager.GetObject("no_arrow_16x16", resourceCulture);
 
-        public static string positive_invert_16x16 => ResourceManager.GetString("positive_invert_16x16", resourceCulture);
+        public static global::System.Drawing.Image positive_invert_16x16 => (global::System.Drawing.Image)ResourceManager.GetObject("positive_invert_16x16", resourceCulture);
 
-        public static string positive_off_16x16 => ResourceManager.GetString("positive_off_16x16", resourceCulture);
+        public static global::System.Drawing.Image positive_off_16x16 => (global::System.Drawing.Image)ResourceManager.GetObject("positive_off_16x16", resourceCulture);
 
-        public static string positive_on_16x16 => ResourceManager.GetString("positive_on_16x16", resourceCulture);
+        public static global::System.Drawing.Image positive_on_16x16 => (global::System.Drawing.Image)ResourceManager.GetObject("positive_on_16x16", resourceCulture);
 
-        public static string redo_32x32 => ResourceManager.GetString("redo_32x32", resourceCulture);
+        public static global::System.Drawing.Image redo_32x32 => (global::System.Drawing.Image)ResourceManager.GetObject("redo_32x32", resourceCulture);
 
         public static string show => ResourceManager.GetString("show", resourceCulture);
 
-        public static string undo_32x32 => ResourceManager.GetString("undo_32x32", resourceCulture);
+        public static global::System.Drawing.Image undo_32x32 => (global::System.Drawing.Image)ResourceManager.GetObject("undo_32x32", resourceCulture);
     }
 }

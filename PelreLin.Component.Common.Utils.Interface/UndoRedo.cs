@@ -93,6 +93,16 @@ namespace PelreLin.Component.Common.Utils
             OnPropertyChanged(nameof(RedoSize));
         }
 
+        /// <summary>
+        /// Drops the last undo step without undoing it (for a change that did not happen).
+        /// </summary>
+        public void PopLastUndo()
+        {
+            if (_UndoStack.Count > 0)
+                _UndoStack.Pop();
+            OnPropertyChanged(nameof(UndoSize));
+        }
+
         public int UndoSize()
         {
             return _UndoStack.Count;

@@ -1,6 +1,7 @@
 using SolsaVel.Common.Communication.Connector;
 using System.Collections.Generic;
 using SolsaVel.Common.Communication.Protocol.AH;
+using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.Communication.Protocol.DVP;
 using SolsaVel.Common.Communication.Protocol.Modbus;
 using SolsaVel.Common.Communication.Protocol.QIP;
@@ -24,6 +25,8 @@ namespace SolsaVel.Common.Communication
         public QipPacketFactory QipPacketFactory { get; } = new QipPacketFactory();
 
         public AhPacketFactory AhPacketFactory { get; set; } = new AhPacketFactory();
+
+        public AsPacketFactory AsPacketFactory { get; } = new AsPacketFactory();
 
         public DVPSecondProtocolPacketFactory DVPSecondProtocolPacketFactory { get; } = new DVPSecondProtocolPacketFactory();
 

@@ -34,6 +34,20 @@ namespace SolsaVel.Common.Utility
             ResetBindings();
         }
 
+        /// <summary>
+        /// Replaces the content with the given items, with one reset notice at the end.
+        /// </summary>
+        public void ReplaceAll(IEnumerable<T> items)
+        {
+            bool raise = RaiseCollectionChangedEvents;
+            RaiseCollectionChangedEvents = false;
+            Clear();
+            foreach (T item in items)
+                Add(item);
+            RaiseCollectionChangedEvents = raise;
+            ResetBindings();
+        }
+
         public void ResetBindings()
         {
             OnPropertyChanged(new PropertyChangedEventArgs("Count"));

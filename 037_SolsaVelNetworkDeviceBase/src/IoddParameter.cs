@@ -29,6 +29,7 @@ namespace SolsaVel.Network.DeviceBase
             {
                 case VariableModel_t variableModel:
                     Index = (ushort)variableModel.Index;
+                    _variable = variableModel.Variable;
                     break;
                 case ButtonModel_t buttonModel:
                     Index = (ushort)buttonModel.Index;
@@ -46,7 +47,6 @@ namespace SolsaVel.Network.DeviceBase
         public IoddParameter(Variable_t variable, int parentId)
             : this(new VariableModel_t(variable), parentId)
         {
-            _variable = variable;
         }
 
         public int ID { get; }

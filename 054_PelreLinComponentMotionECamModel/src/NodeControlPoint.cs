@@ -254,6 +254,18 @@ namespace PelreLin.Component.Motion.ECam.Model
             next.SlaveAccelerationReally = 0;
         }
 
+        /// <summary>
+        /// Whether a segment next to the one this point starts (the one ending here, or the one the
+        /// next point starts) is a straight line.
+        /// </summary>
+        public bool IsAdjacentNodeHasLineCurve()
+        {
+            NodeControlPoint previous = _Manager.NodeControlPointList.GetPrevious(this);
+            NodeControlPoint next = _Manager.NodeControlPointList.GetNext(this);
+            return CurveController.IsCurvePolynomialLine(previous?.CurveInfoReally)
+                || CurveController.IsCurvePolynomialLine(next?.CurveInfoReally);
+        }
+
         public void Dispose()
         {
         }

@@ -753,28 +753,28 @@ namespace PelreLin.Component.Motion.ECam.UI
             Image forwardImg, reverseImg;
             forwardImg = reverseImg = ResourceComponentECamUIMsg.no_arrow_16x16;
 
-            if (tptData.PassInPositiveDirection == TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.On)
+            if (tptData.PassInPositiveDirection == TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetOn)
             {
                 forwardImg = ResourceComponentECamUIMsg.positive_on_16x16;
             }
-            else if (tptData.PassInPositiveDirection == TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.Off)
+            else if (tptData.PassInPositiveDirection == TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetOff)
             {
                 forwardImg = ResourceComponentECamUIMsg.positive_off_16x16;
             }
-            else if (tptData.PassInPositiveDirection == TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.Invert)
+            else if (tptData.PassInPositiveDirection == TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetInvert)
             {
                 forwardImg = ResourceComponentECamUIMsg.positive_invert_16x16;
             }
 
-            if (tptData.PassInNegativeDirection == TappetPoint.TappetTypeCollection.ECamTappetPassNegativeDirection.Off)
+            if (tptData.PassInNegativeDirection == TappetPoint.TappetTypeCollection.ECamTappetPassNegativeDirection.TappetOff)
             {
                 reverseImg = ResourceComponentECamUIMsg.negative_off_16x16;
             }
-            else if (tptData.PassInNegativeDirection == TappetPoint.TappetTypeCollection.ECamTappetPassNegativeDirection.On)
+            else if (tptData.PassInNegativeDirection == TappetPoint.TappetTypeCollection.ECamTappetPassNegativeDirection.TappetOn)
             {
                 reverseImg = ResourceComponentECamUIMsg.negative_on_16x16;
             }
-            else if (tptData.PassInNegativeDirection == TappetPoint.TappetTypeCollection.ECamTappetPassNegativeDirection.Invert)
+            else if (tptData.PassInNegativeDirection == TappetPoint.TappetTypeCollection.ECamTappetPassNegativeDirection.TappetInvert)
             {
                 reverseImg = ResourceComponentECamUIMsg.negative_invert_16x16;
             }

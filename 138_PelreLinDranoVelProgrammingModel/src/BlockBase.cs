@@ -659,7 +659,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// list. A normal block found at top level is not returned. If nothing matches, the result
         /// is null and the index equals the part count.
         /// </summary>
-        public BlockBase FindTopParent(BlockBase block, ref int groupInParentIndex)
+        public BlockBase FindTopParent(BlockBase block, out int groupInParentIndex)
         {
             BlockBase topParent = null;
             groupInParentIndex = 0;

@@ -1,22 +1,27 @@
-using System;
 using System.Collections.Generic;
-using System.Windows;
-using System.Windows.Media;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.Model
 {
     /// <summary>
-    /// Blocks in series.
+    /// Blocks in series: its parts follow each other on one line.
     /// </summary>
     public class BlockContinuousData : BlockBase
     {
-        public BlockContinuousData(long id, List<ObjectBase> parts, OBJECT_TYPE objectType)
+        public override BLOCK_TYPE BlockType
         {
-            ID = id;
-            BlockParts = parts;
+            get { return BLOCK_TYPE.BLOCK_CONTINUOUS; }
+        }
+
+        /// <summary>
+        /// A coil, jump or other end object closes the row.
+        /// </summary>
+        public bool IsExistedTailObject { get; set; }
+
+        public BlockContinuousData(long id, List<ObjectBase> parts, OBJECT_TYPE objectType)
+            : base(id, parts, objectType)
+        {
             ObjectType = objectType;
         }
     }

@@ -525,7 +525,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 LayoutCalculator.OnGetSymbolModeEvent += OnGetSymbolModeHandler;
 
             if (LayoutCalculator.DeleteNetworkBranchCount == 0)
-                LayoutCalculator.OnDeleteNetworkBranchEvent += OnDeleteNetworkBranchByNetworkIndexHandler;
+                LayoutCalculator.OnDeleteNetworkBranchEvent += OnDeleteNetworkBranchHandler;
 
             if (LayoutCalculator.IsOutLinkBlockEventCount == 0)
                 LayoutCalculator.OnIsOutLinkBlockEvent += IsOutLinkBlockHandler;
@@ -545,7 +545,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 LayoutCalculator.OnGetSymbolModeEvent -= OnGetSymbolModeHandler;
 
             if (LayoutCalculator.DeleteNetworkBranchCount > 0)
-                LayoutCalculator.OnDeleteNetworkBranchEvent -= OnDeleteNetworkBranchByNetworkIndexHandler;
+                LayoutCalculator.OnDeleteNetworkBranchEvent -= OnDeleteNetworkBranchHandler;
 
             if (LayoutCalculator.IsOutLinkBlockEventCount > 0)
                 this.LayoutCalculator.OnIsOutLinkBlockEvent -= this.IsOutLinkBlockHandler;

@@ -328,6 +328,63 @@ namespace PelreLin.DranoVel.Programming.Model
             eventObject?.OnInvalidInputNotificationHandler(detailMessage);
         }
 
+        public bool OnTryGetFbPouNameHandler(string input, out string fbName)
+        {
+            fbName = string.Empty;
+            return eventObject != null && eventObject.OnTryGetFbPouNameHandler(input, out fbName);
+        }
+
+        public bool OnTryGetFunctionPouNameHandler(string input, out string functionName)
+        {
+            functionName = string.Empty;
+            return eventObject != null && eventObject.OnTryGetFunctionPouNameHandler(input, out functionName);
+        }
+
+        public bool OnGetViewportHorizontalInfoHandler(ref double viewContentHorizontalOffset, ref double viewportWidth, ref double zoomValue)
+        {
+            return eventObject != null && eventObject.OnGetViewportHorizontalInfoHandler(ref viewContentHorizontalOffset, ref viewportWidth, ref zoomValue);
+        }
+
+        /// <summary>
+        /// Selects the network and brings it into view.
+        /// </summary>
+        public void OnFocusOnNetwork(NetworkCanvasData network)
+        {
+            if (network == null)
+                return;
+            SelectNetworkByUUID(network.ID);
+            eventObject?.MoveToFoundNetwork(network.BackgroundItems[0]);
+        }
+
+        public bool IsValidNetworkIndex(int networkIndex)
+        {
+            return networkIndex >= 0 && networkIndex < this.networks.Count;
+        }
+
+        public bool IsNetworkEnabled(long networkID)
+        {
+            return (FindNetworkByUUID(networkID) as NetworkCanvasData)?.Enabled ?? false;
+        }
+
+        public void EnableNetwork(long networkID)
+        {
+            SetNetworkEnabled(networkID, true);
+        }
+
+        public void DisableNetwork(long networkID)
+        {
+            SetNetworkEnabled(networkID, false);
+        }
+
+        private void SetNetworkEnabled(long networkID, bool isEnabled)
+        {
+            NetworkCanvasData network = FindNetworkByUUID(networkID) as NetworkCanvasData;
+            if (network == null || network.Enabled == isEnabled)
+                return;
+            network.Enabled = isEnabled;
+            OnContentModifiedByOperation();
+        }
+
         public event SelectNetworkObjectHandler OnSelectNetworkObjectEvent;
 
         public void OnSelectNetworkObject(long objID)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
@@ -11,7 +12,17 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// Base of the in-place editors of a network.
     /// </summary>
-    public class ObjEditorBase : ObjectTextBase
+    public class ObjEditorBase : ObjectSymbolBase
     {
+        public ObjEditorBase(long id, string text, bool isEnable)
+            : base(id, text, isEnable)
+        {
+        }
+
+        public ObjEditorBase(Dictionary<int, System.Drawing.Color> colors, long id, string text, bool isEnable)
+            : base(id, text, isEnable)
+        {
+            this.colors = colors;
+        }
     }
 }

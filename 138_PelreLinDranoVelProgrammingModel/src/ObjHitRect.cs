@@ -13,10 +13,31 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public class ObjHitRect : ObjectBase, IRendering
     {
+        /// <summary>
+        /// The area that is highlighted when the hit area takes the focus.
+        /// </summary>
+        public event System.Windows.Input.MouseButtonEventHandler OnObjHitSelectEvent;
+        public event IsDragDropLibraryDataHandler OnIsDragDropLibraryDataEvent;
+        public event IsAllowHitOnArrowHandler OnIsAllowHitOnRectArrowEvent;
+        public event StartVerticalLineHandler OnStartVerticalLineEvent;
+        public event EventHandler OnStopVerticalLineEvent;
+        public event EventHandler OnShowAllowedHoverRectByVerticalLineEvent;
+        public event HideAllDraggingArrowHandler OnHideAllDraggingArrowEvent;
+        public event ConnectVerticalLineHandler OnConnectVerticalLineEvent;
+
         public ObjHitRect(long id, HIT_TYPE hitType)
         {
             ID = id;
             HitType = hitType;
+            ObjectType = OBJECT_TYPE.OBJ_HIT_RECT;
+        }
+
+        /// <summary>
+        /// A drag left the area: it loses its hover look.
+        /// </summary>
+        public void DragLeave()
+        {
+            Fill = InactiveFillBrush();
         }
 
         public void RenderCanvas(DrawingContext drawingContext, bool isRealtimeSynchronization = true)

@@ -13,6 +13,9 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public class ObjNetworkBodyFolding : ObjectBase, IRendering
     {
+        /// <summary>The network (or its comment) is folded.</summary>
+        public bool IsFoldingIn { get; set; }
+
         public ObjNetworkBodyFolding(Dictionary<int, System.Drawing.Color> colors, long id, double x, double y, double width, double height)
         {
             ID = id;

@@ -13,6 +13,11 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public class ObjNetworkHead : ObjectBase, IRendering
     {
+        /// <summary>The number of the network, shown in the head.</summary>
+        public int Number { get; set; }
+
+        public bool IsBookmark { get; set; }
+
         public ObjNetworkHead(Dictionary<int, System.Drawing.Color> colors, long id, double x, double y, double width, double height)
         {
             ID = id;

@@ -13,6 +13,9 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public class ObjOnlineBoolean : ObjOnlineObjBase
     {
+        public event IsOnlineHandler OnIsOnlineEvent;
+        public event IsOnlineHandler OnIsEnabledNetworkEvent;
+
         public ObjOnlineBoolean(long id)
             : base(id)
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
@@ -13,5 +14,9 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public class ObjSymbolEditor : ObjCommonEditor
     {
+        public ObjSymbolEditor(long id, string text, bool isEnable)
+            : base(id, text, isEnable)
+        {
+        }
     }
 }

@@ -57,6 +57,9 @@ namespace PelreLin.DranoVel.Programming.Model
         public event System.Windows.Input.MouseEventHandler MouseMove;
         public event System.Windows.Input.MouseButtonEventHandler PreviewMouseLeftButtonDown;
         public event System.Windows.Input.MouseButtonEventHandler PreviewMouseRightButtonDown;
+        public event System.Windows.Input.MouseButtonEventHandler PreviewMouseDown;
+        public event System.Windows.Input.MouseEventHandler PreviewMouseMove;
+        public event System.Windows.DragEventHandler PreviewDrop;
 
         #endregion - Public Events -
 
@@ -162,7 +165,13 @@ namespace PelreLin.DranoVel.Programming.Model
 
         #region - HighlightArea -
 
-        public virtual Rect HighlightArea { get; set; }
+        public Rect highlightArea;
+
+        public virtual Rect HighlightArea
+        {
+            get { return highlightArea; }
+            set { highlightArea = value; }
+        }
         #endregion - HighlightArea -
 
         #region - SelectedBrush -

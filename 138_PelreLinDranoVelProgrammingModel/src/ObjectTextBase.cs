@@ -5,16 +5,24 @@ using System.Windows.Media;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Type;
 
 namespace PelreLin.DranoVel.Programming.Model
 {
     /// <summary>
-    /// Base of the drawn objects that carry a text.
+    /// Base of the drawn objects that carry a text: it asks the network for variables and for
+    /// the number of decimal places it shows.
     /// </summary>
     public class ObjectTextBase : ObjectBase, ITextProperty
     {
         protected string text;
         protected Dictionary<int, System.Drawing.Color> colors;
+
+        /// <summary>
+        /// The area of an inline text while it is edited.
+        /// </summary>
+        public Rect InlineBoundary;
 
         public virtual string Text
         {
@@ -26,6 +34,28 @@ namespace PelreLin.DranoVel.Programming.Model
 
         public bool IsEnable { get; set; }
 
+        public Guid CompilerRefGuid { get; set; }
+
+        public List<BaseType> AcceptVarTypeList { get; set; }
+
+        public Brush Foreground { get; set; }
+
+        /// <summary>
+        /// The stroke that the text has when it is not marked; a marked text gets it back.
+        /// </summary>
+        public Brush DefaultStrok { get; set; }
+
+        public double FontSize { get; set; } = TextPattern.TextHeight;
+
+        public bool IsShowMouseOver { get; set; }
+
+        public int DecimalPlace { get; set; }
+
+        public INumberOfDecimalPlaceEventObject NumberOfDecimalPlaceEventObject { get; set; }
+
+        public event TryGetVarInLocalHandler OnTryGetVarInLocalEvent;
+        public event TryGetVarInGlobalHandler OnTryGetVarInGlobalEvent;
+
         public ObjectTextBase() { }
 
         public ObjectTextBase(Dictionary<int, System.Drawing.Color> colors, long id, string text, bool isEnable)
@@ -34,6 +64,25 @@ namespace PelreLin.DranoVel.Programming.Model
             ID = id;
             this.text = text;
             IsEnable = isEnable;
+        }
+
+        public Variable OnTryGetVarInLocalHandler(string varName)
+        {
+            return OnTryGetVarInLocalEvent?.Invoke(varName);
+        }
+
+        public Variable OnTryGetVarInGlobalHandler(string varName)
+        {
+            return OnTryGetVarInGlobalEvent?.Invoke(varName);
+        }
+
+        /// <summary>
+        /// The number of decimal places that the network shows; the last known one without a
+        /// network.
+        /// </summary>
+        public int OnGetNumberOfDecimalPlaceHandler()
+        {
+            return NumberOfDecimalPlaceEventObject?.OnGetNumberOfDecimalPlaceHandler() ?? DecimalPlace;
         }
 
         public virtual void RenderCanvas(DrawingContext drawingContext, bool isRealtimeSynchronization = true)

@@ -10,19 +10,54 @@ namespace PelreLin.DranoVel.Programming.Model
     /// The WPF element that shows one drawn object of a network: it draws its rendering object and
     /// takes the mouse for it.
     /// </summary>
-    public class ShapeBase : Shape, IDisposable
+    public class ShapeBase : Shape, IObject, IBoundary, IRendering, IObjectParent, IDisposable
     {
-        public IRendering RenderingObj { get; private set; }
+        public IRendering RenderingObj { get; set; }
 
-        public long ID => (RenderingObj as IObject)?.ID ?? 0;
+        // The object's values are copied onto the shape when it is made (DynamicCopy).
+        public long ID { get; set; }
 
-        public OBJECT_TYPE ObjectType => (RenderingObj as IObject)?.ObjectType ?? default(OBJECT_TYPE);
+        public long UID => (RenderingObj as IObject)?.UID ?? 0;
 
-        public bool IsReadOnly => (RenderingObj as IObject)?.IsReadOnly ?? false;
+        public OBJECT_TYPE ObjectType { get; set; }
+
+        public bool IsReadOnly { get; set; }
+
+        public SolidColorBrush SelectedBrush { get; set; }
+        public SolidColorBrush UnSelectedBrush { get; set; }
+        public SolidColorBrush EnabledForegroundBrush { get; set; }
+        public SolidColorBrush DisabledForegroundBrush { get; set; }
+
+        /// <summary>The shape stands on the network's canvas at the object's place.</summary>
+        public double X
+        {
+            get { return System.Windows.Controls.Canvas.GetLeft(this); }
+            set { System.Windows.Controls.Canvas.SetLeft(this, value); }
+        }
+
+        public double Y
+        {
+            get { return System.Windows.Controls.Canvas.GetTop(this); }
+            set { System.Windows.Controls.Canvas.SetTop(this, value); }
+        }
+
+        public double XExtendEnd { get; set; }
+
+        public Rect HighlightArea { get; set; }
+
+        public INetwork ParentNetwork { get; set; }
+
+        public OBJECT_TYPE ParentObjectType { get; set; }
 
         public ShapeBase(IRendering renderingObj)
         {
             RenderingObj = renderingObj;
+            if (renderingObj is IObject)
+            {
+                ID = (renderingObj as IObject).ID;
+                ObjectType = (renderingObj as IObject).ObjectType;
+                IsReadOnly = (renderingObj as IObject).IsReadOnly;
+            }
             if (renderingObj is ObjectBase obj)
             {
                 obj.RenderingShape = this;

@@ -56,7 +56,10 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         PW,
         None,
         ApplicationIO,
-        Project
+        Project,
+        VFD_M,
+        VFD_CARD,
+        VFD_BLANK_CARD
     }
 
     public enum DUMMY_MODULE_TYPE

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using PelreLin.Component.Common.Model;
 using PelreLin.Component.Common.MultiLangMsg;
 using PelreLin.Component.Common.UI;
 using PelreLin.Component.Motion.ECam.Model;

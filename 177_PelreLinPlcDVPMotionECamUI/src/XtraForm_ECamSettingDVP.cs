@@ -4,7 +4,6 @@ namespace PelreLin.Plc.DVP.Motion.ECam.UI
     using DevExpress.XtraEditors.DXErrorProvider;
     using Component.Common.UI;
     using Component.Common.MultiLangMsg;
-    using Component.Common.MultiLangMsg.Extension;
     using PelreLin.Plc.DVP.Motion.ECam.UI.ViewModel;
 
     /// <summary>

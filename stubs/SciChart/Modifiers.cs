@@ -30,7 +30,6 @@ namespace SciChart.Charting.ChartModifiers
         AllSeries,
         AllVisibleSeries,
         SelectedSeries,
-        UnselectedSeries,
     }
 
     public enum ShowTooltipOptions

@@ -7,7 +7,7 @@ using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Utility;
 using SolsaVel.Communication.AhSeries;
 using SolsaVel.DescriptionFile.DdfParameter;
-using SolsaVel.DescriptionFile.Structure;
+using ParameterInfo = SolsaVel.DescriptionFile.Structure.ParameterInfo;
 using Xunit;
 
 namespace StationComm.Tests
@@ -29,7 +29,7 @@ namespace StationComm.Tests
                 var label = Encoding.Unicode.GetBytes("CPU");
                 for (int i = 0; i < label.Length; i += 2)
                     controller[256, 1 + i / 2] = (ushort)(label[i] << 8 | label[i + 1]);
-                var labelParam = new ParameterInfo { Id = 1, Address = "0", Type = "u8", Size = "8", Field = "TextEdit_String" };
+                var labelParam = new ParameterInfo { Id = 1, Address = "0", Type = "u8", Size = "8", Field = "TextEdit_String", FieldAttr = "0" };
                 var labelValue = new DdfParameterValue(labelParam, "AHCPU501-EN", false);
                 var ah = new AhSeries(ModbusMaster.GetModbusTCP(0, "127.0.0.1", controller.Port, 1000, 1));
 

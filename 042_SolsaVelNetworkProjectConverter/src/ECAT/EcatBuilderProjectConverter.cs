@@ -1,5 +1,4 @@
 using SolsaVel.Network.ProjectConverter.ECAT.Struct;
-using SolsaVel.Network.ProjectConverter.ECAT.Utility;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,7 +20,7 @@ namespace SolsaVel.Network.ProjectConverter.ECAT
         /// </summary>
         private readonly Dictionary<(int, int), SolsaVel.Common.Utility.IO.Ini> _nodeIdMappingIniDataTable;
 
-        private Network _legacyNetworkStruct;
+        private Struct.Network _legacyNetworkStruct;
         private Dictionary<uint, IEnumerable<(string, int, string, string, int, int, int, (string, string))>> _legacyIOMappingInfoStruct;
 
         public EcatBuilderProjectConverter(string ecatFilePath)

@@ -1,4 +1,3 @@
-using SolsaVel.Network.DeviceBase.EIPSupport;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

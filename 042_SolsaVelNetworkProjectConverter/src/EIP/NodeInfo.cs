@@ -1,4 +1,3 @@
-using SolsaVel.Common.Utility.ExtensionMethod;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using DeviceType = SolsaVel.Define.Enum.DeviceType;
 using System;
 using System.IO;
 using SolsaVel.Common.Interface.ProjectConverter;
@@ -6,10 +7,6 @@ using SolsaVel.Define;
 using SolsaVel.Language;
 using SolsaVel.Network.ProjectConverter.HWCONFIG.ParameterRW;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.ProjectFile.V0008.DLHW;
-using SolsaVel.ProjectFile.V0008.EX;
-using SolsaVel.ProjectFile.V0008.HW;
-using SolsaVel.ProjectFile.V0008.ISP;
 
 namespace SolsaVel.Network.ProjectConverter.HWCONFIG
 {

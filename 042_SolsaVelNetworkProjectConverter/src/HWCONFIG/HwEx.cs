@@ -1,3 +1,4 @@
+using DeviceType = SolsaVel.Define.Enum.DeviceType;
 using SolsaVel.Common.Interface.ProjectConverter;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;

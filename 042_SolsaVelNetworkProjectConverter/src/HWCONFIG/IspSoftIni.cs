@@ -5,7 +5,6 @@ using SolsaVel.Common.Utility.IO;
 using SolsaVel.Define.Enum;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
-using SolsaVel.Network.DeviceBase.Defines;
 using SolsaVel.ProjectFile.V0008;
 using System;
 using System.IO;

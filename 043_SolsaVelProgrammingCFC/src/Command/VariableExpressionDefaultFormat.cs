@@ -14,5 +14,7 @@ namespace SolsaVel.Programming.CFC.Command
         /// id not support expression
         /// </summary>
         Ignore,
+        Number,
+        Symbol,
     }
 }

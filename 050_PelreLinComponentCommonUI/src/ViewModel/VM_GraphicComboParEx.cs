@@ -15,7 +15,7 @@ namespace PelreLin.Component.Common.UI.ViewModel
     /// </summary>
     public class VM_GraphicComboParItem
     {
-        public ushort Id { get; set; }
+        public int Id { get; set; }
 
         public string Index { get; set; }
 
@@ -23,42 +23,27 @@ namespace PelreLin.Component.Common.UI.ViewModel
     }
 
     /// <summary>
-    /// Base of the view models bound to a combo: the entries (ComboParList), the chosen one
-    /// (CurrentValue), shown and set by name through EditValue.
+    /// Base of the view models bound to a combo: the names it offers (DisplayValues) and the one
+    /// chosen (EditValue), and the binding of both to an editor.
     /// </summary>
-    public class VM_GraphicComboParEx : PropertyObservable, IMultiLanguageControl, IDisposable
+    public abstract class VM_GraphicComboPar : PropertyObservable, IMultiLanguageControl, IDisposable
     {
-        private VM_GraphicComboParItem _CurrentValue;
+        public abstract IEnumerable<string> DisplayValues { get; }
 
-        protected List<VM_GraphicComboParItem> ComboParList { get; } = new List<VM_GraphicComboParItem>();
-
-        public VM_GraphicComboParItem CurrentValue
-        {
-            get { return _CurrentValue; }
-            set
-            {
-                _CurrentValue = value;
-                OnPropertyChanged(nameof(EditValue));
-            }
-        }
+        public abstract object EditValue { get; set; }
 
         /// <summary>
-        /// The value (Index) of the chosen entry; -1 with none.
+        /// Handler for the changes of what the value is shown from: the editor reads EditValue
+        /// again.
         /// </summary>
-        public int SelectedIndex
+        public void RefreshEditValue(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            get { return int.TryParse(CurrentValue?.Index, out int index) ? index : -1; }
+            RefreshEditValueImp();
         }
 
-        public virtual IEnumerable<string> DisplayValues
+        protected virtual void RefreshEditValueImp()
         {
-            get { return ComboParList.Select(x => x.Name).ToList(); }
-        }
-
-        public virtual object EditValue
-        {
-            get { return CurrentValue?.Name; }
-            set { CurrentValue = ComboParList.FirstOrDefault(x => x.Name == value?.ToString()); }
+            OnPropertyChanged(nameof(EditValue));
         }
 
         public void BindingComboPar(ComboBoxEdit comboBox, bool isEnable)
@@ -111,6 +96,46 @@ namespace PelreLin.Component.Common.UI.ViewModel
         public void Dispose()
         {
             DisposeEvent();
+        }
+    }
+
+    /// <summary>
+    /// A combo of a fixed list of entries (ComboParList): the chosen one (CurrentValue) is shown
+    /// and set by name through EditValue.
+    /// </summary>
+    public class VM_GraphicComboParEx : VM_GraphicComboPar
+    {
+        private VM_GraphicComboParItem _CurrentValue;
+
+        protected List<VM_GraphicComboParItem> ComboParList { get; } = new List<VM_GraphicComboParItem>();
+
+        public VM_GraphicComboParItem CurrentValue
+        {
+            get { return _CurrentValue; }
+            set
+            {
+                _CurrentValue = value;
+                OnPropertyChanged(nameof(EditValue));
+            }
+        }
+
+        /// <summary>
+        /// The value (Index) of the chosen entry; -1 with none.
+        /// </summary>
+        public int SelectedIndex
+        {
+            get { return int.TryParse(CurrentValue?.Index, out int index) ? index : -1; }
+        }
+
+        public override IEnumerable<string> DisplayValues
+        {
+            get { return ComboParList.Select(x => x.Name).ToList(); }
+        }
+
+        public override object EditValue
+        {
+            get { return CurrentValue?.Name; }
+            set { CurrentValue = ComboParList.FirstOrDefault(x => x.Name == value?.ToString()); }
         }
     }
 }

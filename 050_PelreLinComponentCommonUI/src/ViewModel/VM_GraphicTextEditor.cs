@@ -51,6 +51,55 @@ namespace PelreLin.Component.Common.UI.ViewModel
         {
         }
 
+        /// <summary>
+        /// The errors of the last check.
+        /// </summary>
+        public ErrorsManager ErrorMgr
+        {
+            get { return errorMsg; }
+        }
+
+        /// <summary>
+        /// Handler for the changes of what the value is shown from: the editor reads EditValue
+        /// again.
+        /// </summary>
+        public void RefreshEditValue(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            RefreshEditValue();
+        }
+
+        public void RefreshEditValue()
+        {
+            RefreshEditValueImp();
+        }
+
+        protected virtual void RefreshEditValueImp()
+        {
+            OnPropertyChanged(nameof(EditValue));
+        }
+
+        /// <summary>
+        /// Binds the editor to EditValue; with isNumberOnly the editor takes only what the mask
+        /// (EditMask) admits, from when it is entered. The hint shows when the mouse enters it.
+        /// </summary>
+        public virtual void BindingTextEditor(DevExpress.XtraEditors.TextEdit textEditor, bool isNumberOnly = false)
+        {
+            if (textEditor == null) return;
+            textEditor.DataBindings.Add("EditValue", this, "EditValue");
+            if (isNumberOnly && EditMask != string.Empty)
+            {
+                textEditor.Enter += (sender, e) =>
+                {
+                    textEditor.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.RegEx;
+                    textEditor.Properties.Mask.EditMask = EditMask;
+                };
+            }
+            if (Hint != string.Empty)
+            {
+                textEditor.MouseEnter += (sender, e) => textEditor.SuperTip = TextEditSuperTips.CreateHintTips(Hint);
+            }
+        }
+
         protected abstract void DisposeEvent();
 
         public void Dispose()

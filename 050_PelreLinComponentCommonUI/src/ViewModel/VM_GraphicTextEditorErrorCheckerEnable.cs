@@ -74,7 +74,7 @@ namespace PelreLin.Component.Common.UI.ViewModel
             }
         }
 
-        public void BindingTextEditor(DevExpress.XtraEditors.TextEdit textEditor, bool tipsEnabled)
+        public override void BindingTextEditor(DevExpress.XtraEditors.TextEdit textEditor, bool tipsEnabled)
         {
             if (textEditor == null) return;
             // The default update mode is OnValidation, so the value reaches the model when the

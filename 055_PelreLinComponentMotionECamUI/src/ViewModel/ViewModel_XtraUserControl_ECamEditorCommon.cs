@@ -476,7 +476,7 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
             // The value is re-read from the data instead of the event args, which is what lets
             // RefreshOnlineMode pass nulls.
             bool isOnline = _Controller.ECamData.IsOnline.Value;
-            this.SetOnlineState(isOnline);
+            this.InformOnlineState(isOnline);
         }
         #endregion public method
     }

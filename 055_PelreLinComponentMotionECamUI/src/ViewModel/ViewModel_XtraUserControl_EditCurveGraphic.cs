@@ -358,7 +358,7 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
         }
 
         /// <summary>
-        /// Move notifications are passed on only while the controller is in View mode; other edit
+        /// Move notifications are passed on only while the controller is in select mode; other edit
         /// modes ignore them.
         /// </summary>
         internal void SelectNodeMoved(object selectNode)
@@ -367,7 +367,7 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
             {
                 return;
             }
-            if(this._Controller.EditMode != EditModeEnum.View)
+            if(this._Controller.EditMode != GraphicEditMode.SeleceNodeMode)
             {
                 return;
             }

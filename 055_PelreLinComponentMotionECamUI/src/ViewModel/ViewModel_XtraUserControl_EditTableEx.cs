@@ -22,7 +22,7 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
 
             // Requires ECamProperties. Any other properties type makes the next line throw.
             var pro = _Controller.ECamData.SuperManager.Properties as ECamProperties;
-            this.TableProperties = pro.CamTableProperties;
+            this.TableProperties = pro.TableProperties;
             // This is read only at construction, so a later change to the property does not show
             // in this view model.
             this.IsFixedMasterPosition = pro.ControlPointProperties.IsFixedMasterPosition;

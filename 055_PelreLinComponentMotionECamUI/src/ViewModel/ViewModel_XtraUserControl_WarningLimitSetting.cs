@@ -37,7 +37,7 @@ namespace PelreLin.Component.Motion.ECam.UI.ViewModel
             _eCamData = ecamData;
             // The cast yields null when Properties is not ECamProperties, and the visibility
             // checks below then throw; ecamData itself must not be null here.
-            _tableProperties = (ecamData.SuperManager.Properties as ECamProperties)?.CamTableProperties;
+            _tableProperties = (ecamData.SuperManager.Properties as ECamProperties)?.TableProperties;
 
             // Editors are created only for visible columns, so every editor field and public
             // property may be null and callers must allow for that.

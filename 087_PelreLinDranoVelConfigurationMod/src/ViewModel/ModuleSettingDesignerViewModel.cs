@@ -4,7 +4,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.BaseVFD.ViewModel
     using PelreLin.DranoVel.UIFramework.Commands;
     using PelreLin.DranoVel.UIFramework.Modules.Layout;
     using ModelVFD;
-    using Mvvm;
+    using UIFramework.Mvvm;
     using ProjectFile.Latest;
     using System;
     using System.Linq;

@@ -26,7 +26,19 @@ public enum DisplayFormat
 	Float = 8,
 	DoubleFloat = 9,
 	BCD = 10,
-	OCT = 11
+	OCT = 11,
+	// Not a format: puts back each object's own default format.
+	DEFAULT = 12,
+	// Names that the ladder model uses for the formats above.
+	IEC = Auto,
+	DEC = GeneralFloating,
+	SDEC = ScientificFloating,
+	UDEC = UnsignDecimal,
+	RADIX2 = Binary,
+	Display_Bin = Binary,
+	Display_Dec = Decimal,
+	Display_Float = GeneralFloating,
+	Display_STRH = ASCII
 }
 
 }

@@ -11,6 +11,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
         FBJump,
         Transition,
         Action,
-        InlineBlock
+        InlineBlock,
+        Other
     }
 }

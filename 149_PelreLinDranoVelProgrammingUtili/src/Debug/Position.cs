@@ -6,6 +6,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
     public enum Position
     {
         Program,
-        VariableTable
+        VariableTable,
+        None
     }
 }

@@ -13,5 +13,9 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
         Method,
         Function,
         PLCLadderEditorVM,
+        FB,
+        FBD,
+        ClassicSFC,
+        VariableTableView,
     }
 }

@@ -14,6 +14,8 @@ namespace PelreLin.DranoVel.Programming.Utility.Error
         Library,
         PositionPlanTable,
         AxisSetting,
-        EtherCatTopology
+        EtherCatTopology,
+        SFC,
+        ByGraphic
     }
 }

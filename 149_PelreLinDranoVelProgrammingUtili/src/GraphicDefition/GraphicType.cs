@@ -74,6 +74,7 @@ namespace PelreLin.DranoVel.Programming.Utility.GraphicDefition
         Right = 0x00003900,
         TOP = 0x00003A00,
         Up = 0x00003B00,
+        CONTACT_INSERT_RIGHT = 0x00003C00,
 
     };
 

@@ -478,6 +478,7 @@ namespace PelreLin.DranoVel.Programming.Utility.GraphicDefition
         UP_LINE_LEFT_SUB1,
         UP_LINE_RIGHT,
         UP_LINE_RIGHT_SUB1,
+        UNKOWN,
 
     };
 }

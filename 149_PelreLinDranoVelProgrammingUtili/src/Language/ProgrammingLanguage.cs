@@ -36,6 +36,9 @@ namespace PelreLin.DranoVel.Programming.Utility.Language
         MSM,
         [Description("C")]
         [LanguageKey("PRG_C")]
-        C
+        C,
+        [Description("STL")]
+        STL,
+        SFC_C
     }
 }

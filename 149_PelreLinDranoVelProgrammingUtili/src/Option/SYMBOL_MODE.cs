@@ -30,5 +30,6 @@ namespace PelreLin.DranoVel.Programming.Utility.Option
         Symbol = 0x0098,
         TEXT_ONLY = 0x00A0,
         Uppercase = 0x00A8,
+        CHINESE = 0x00B0,
     }
 }

@@ -233,6 +233,17 @@ namespace PelreLin.DranoVel.Tag.Type
         /// <summary>
         /// ArrayType
         /// </summary>
-        ARRAY
+        ARRAY,
+        // Kinds of pin that the ladder model tells apart from the types above.
+        Reference,
+        In_Out,
+        POU_Instance,
+        // Names that the ladder model uses for the types above.
+        ELEM_BOOL = BOOL,
+        ELEM_TIME = TIME,
+        ELEM_DTIME = LTIME,
+        Pointer = POINTER,
+        TPOINTER = T_POINTER,
+        CPOINTER = C_POINTER
     }
 }

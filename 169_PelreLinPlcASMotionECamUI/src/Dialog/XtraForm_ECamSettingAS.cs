@@ -9,8 +9,6 @@ using DevExpress.XtraEditors.DXErrorProvider;
 
 using PelreLin.Component.Common.MultiLangMsg;
 using PelreLin.Component.Common.UI;
-using PelreLin.Plc.AS.Motion.ECam.UI.Common;
-using PelreLin.Plc.AS.Motion.ECam.UI.Model;
 using PelreLin.Plc.AS.Motion.ECam.UI.ViewModel;
 
 #endregion

@@ -25,14 +25,14 @@ namespace PelreLin.Plc.Corner.Motion.ECam.UI.DialogViewModel
 
         public bool PolynomialStyleChecked
         {
-            get { return this.options.Output == CompileOption.OutputStyle.Polynomial; }
+            get { return this.options.Output == CompileOption.OutputStyle.PolynomialStyle; }
             // Only a true value is acted on. A radio button being unchecked sends false, which is
             // ignored, so exactly one style stays selected.
             set
             {
                 if (value == true)
                 {
-                    this.options.Output = CompileOption.OutputStyle.Polynomial;
+                    this.options.Output = CompileOption.OutputStyle.PolynomialStyle;
                     // Raises change only for this property; the other two checked properties are
                     // not notified when the style switches away from them.
                     this.OnPropertyChanged("PolynomialStyleChecked");
@@ -41,24 +41,24 @@ namespace PelreLin.Plc.Corner.Motion.ECam.UI.DialogViewModel
         }
         public bool OneDimensionalPointArrayStyleChecked
         {
-            get { return this.options.Output == CompileOption.OutputStyle.OneDimensionalPointArray; }
+            get { return this.options.Output == CompileOption.OutputStyle.OneDimensionalPointArrayStyle; }
             set
             {
                 if (value == true)
                 {
-                    this.options.Output = CompileOption.OutputStyle.OneDimensionalPointArray;
+                    this.options.Output = CompileOption.OutputStyle.OneDimensionalPointArrayStyle;
                     this.OnPropertyChanged("OneDimensionalPointArrayStyleChecked");
                 }
             }
         }
         public bool TwoDimensionalPointArrayStyleChecked
         {
-            get { return this.options.Output == CompileOption.OutputStyle.TwoDimensionalPointArray; }
+            get { return this.options.Output == CompileOption.OutputStyle.TwoDimensionalPointArrayStyle; }
             set
             {
                 if (value == true)
                 {
-                    this.options.Output = CompileOption.OutputStyle.TwoDimensionalPointArray;
+                    this.options.Output = CompileOption.OutputStyle.TwoDimensionalPointArrayStyle;
                     this.OnPropertyChanged("TwoDimensionalPointArrayStyleChecked");
                 }
             }

@@ -132,13 +132,13 @@ namespace PelreLin.Plc.Corner.Motion.ECam.UI.ViewModel
 				throw new Exception(Vm_SlaveStartPosition.ErrorMgr.GetList().First().FullDescription);
 			if (Vm_SlaveEndPosition.ErrorMgr.GetList().Count() > 0)
 				throw new Exception(Vm_SlaveEndPosition.ErrorMgr.GetList().First().FullDescription);
-			if (vm_CompileFormat.OutSyle.Equals(CompileOption.OutputStyle.Compact))
+			if (vm_CompileFormat.OutSyle.Equals(CompileOption.OutputStyle.OneDimensionalPointArrayStyle))
 			{
 				if (vmTextEdit_Element.ErrorMgr.GetList().Count() > 0)
 					throw new Exception(vmTextEdit_Element.ErrorMgr.GetList().First().FullDescription);
 			}
 
-			if (vm_CompileFormat.OutSyle.Equals(CompileOption.OutputStyle.Normal))
+			if (vm_CompileFormat.OutSyle.Equals(CompileOption.OutputStyle.TwoDimensionalPointArrayStyle))
 			{
 				if (vmTextEdit_Element2.ErrorMgr.GetList().Count() > 0)
 					throw new Exception(vmTextEdit_Element2.ErrorMgr.GetList().First().FullDescription);
@@ -206,12 +206,12 @@ namespace PelreLin.Plc.Corner.Motion.ECam.UI.ViewModel
 			// Only the element of the chosen output style is written. The other keeps its previous
 			// value.
 			CamData.CompileOption.Output = vm_CompileFormat.OutSyle;
-			if (CamData.CompileOption.Output.Equals(CompileOption.OutputStyle.Compact))
+			if (CamData.CompileOption.Output.Equals(CompileOption.OutputStyle.OneDimensionalPointArrayStyle))
 			{
 				uint.TryParse(vmTextEdit_Element.EditValue.ToString(), out uint element);
 				CamData.CompileOption.Element = element;
 			}
-			if (CamData.CompileOption.Output.Equals(CompileOption.OutputStyle.Normal))
+			if (CamData.CompileOption.Output.Equals(CompileOption.OutputStyle.TwoDimensionalPointArrayStyle))
 			{
 				uint.TryParse(vmTextEdit_Element2.EditValue.ToString(), out uint element2);
 				CamData.CompileOption.Element2 = element2;

@@ -1,9 +1,5 @@
-using SolsaVel.Common.ResourceDll;
-using PelreLin.Component.Common.UIHandler;
-using PelreLin.Component.Motion.ECam.Model.Handler;
 using PelreLin.Component.Motion.ECam.UI.ViewModel;
 using PelreLin.Plc.Corner.Motion.ECam.Model;
-using PelreLin.Plc.Corner.Motion.ECam.UI.View;
 using PelreLin.Component.Common.UI.ViewModel;
 using System.Windows.Forms;
 using ECamModel = PelreLin.Component.Motion.ECam.Model;

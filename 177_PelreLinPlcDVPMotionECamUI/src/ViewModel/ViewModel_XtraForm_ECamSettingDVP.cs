@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using SolsaVel.Common.Utility;
-using PelreLin.Component.Common.Interface;
 using PelreLin.Component.Common.MultiLangMsg;
 using PelreLin.Component.Common.UI;
 using PelreLin.Component.Common.UI.ViewModel;
 using PelreLin.Component.Common.Utils;
 using PelreLin.Component.Common.Utils.Error;
+using PelreLin.Component.Common.Utils.Interface;
 using PelreLin.Component.Motion.ECam.Model;
 using PelreLin.Component.Motion.ECam.UI.ViewModel;
 using PelreLin.Plc.DVP.Motion.ECam.Model;
@@ -41,6 +41,35 @@ namespace PelreLin.Plc.DVP.Motion.ECam.UI.ViewModel
         private VM_GraphicTextEditor vm_SlaveEndPosition;
         // 警告設定
         private ViewModel_XtraUserControl_WarningLimitSetting vm_WarningLimitSetting;
+
+        /// <summary>
+        /// One editor per field, filled from the cam. The slave start and end check each other;
+        /// isCamPageEdit says whether the cam page of the dialog is shown.
+        /// </summary>
+        internal ViewModel_XtraForm_ECamSettingDVP(ECamDataDVP ecamData, bool isCamPageEdit)
+        {
+            CamData = ecamData;
+            Manager = ecamData.SuperManager;
+            IsCamPageEdit = isCamPageEdit;
+
+            var idChecker = ((Manager as IComponentManager).AppImpFuncObj as ECamAppImpFuncObject).IdentifierCheckHelper;
+            vm_IdentifierName = new VM_GraphicTextEditorIdentifierModifyErrorChecker(ResourceGeneral.IdentifierName, idChecker, CamData.IdentifierName.RString);
+            vm_CamIdModify = new VM_GraphicComboPar_CamIdModify(Manager, CamData);
+
+            var valDis = (Manager.Properties as ECamProperties).ValueDisplay;
+            vm_MasterStartPosition = new VM_GraphicTextEditorDouble(CamData.MinMasterPosition, 0d, 2147483647d, valDis.CompareRoundNumberMasterPosition);
+            vm_MasterEndPosition = new VM_GraphicTextEditorDoubleErrorChecker(ResourceECam.MasterEndPosition, CamData.MaxMasterPosition, 1, 2147483647d, valDis.CompareRoundNumberMasterPosition);
+            vm_SlaveStartPosition = new VM_GraphicTextEditorDoubleErrorChecker(ResourceECam.SlaveStartPosition, CamData.MinSlavePosition, -2147483648d, 2147483647d, valDis.CompareRoundNumberSlavePosition);
+            vm_SlaveEndPosition = new VM_GraphicTextEditorDoubleErrorChecker(ResourceECam.SlaveEndPosition, CamData.MaxSlavePosition, -2147483648d, 2147483647d, valDis.CompareRoundNumberSlavePosition);
+
+            vm_SlaveStartPosition.DoCheckError += () => CheckSlaveRangeValidation(vm_SlaveStartPosition);
+            vm_SlaveStartPosition.DoAfterEditValueSetted += () => vm_SlaveEndPosition?.RefreshEditValue();
+            vm_SlaveEndPosition.DoCheckError += () => CheckSlaveRangeValidation(vm_SlaveEndPosition);
+            vm_SlaveEndPosition.DoAfterEditValueSetted += () => vm_SlaveStartPosition?.RefreshEditValue();
+
+            vm_WarningLimitSetting = new ViewModel_XtraUserControl_WarningLimitSetting(ecamData);
+        }
+
         public virtual void Dispose()
         {
             vm_IdentifierName?.Dispose();

@@ -7,6 +7,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         Warning,
         Info,
         Information,
-        Message
+        Message,
+        Failed
     }
 }

@@ -20,6 +20,26 @@ namespace SolsaVel.Common.Communication.Protocol.AS
         public ushort IOConfigQuantity { get; set; }
 
         public AsSeriesSlotInfo CpuSlotInfo { get; set; }
+
+        public AsSystemData AsSystemData { get; set; } = new AsSystemData();
+
+        public string LabelName { get; set; }
+
+        /// <summary>
+        /// Whether the CPU label of the controller is compared with the configured one.
+        /// </summary>
+        public bool IsNeedToCompareLabelName { get; set; }
+
+        /// <summary>
+        /// How the remote I/O is configured (0x4258 area 0007).
+        /// </summary>
+        public ushort ConfigurationWay { get; set; }
+
+        public uint IOTableCode { get; set; }
+
+        public AsSeriesModuleEnable ModuleEnable { get; set; } = new AsSeriesModuleEnable();
+
+        public TagRawData TagRawData { get; set; } = new TagRawData();
     }
 
     public class AsSeriesRackInfo
@@ -36,7 +56,7 @@ namespace SolsaVel.Common.Communication.Protocol.AS
 
         public ushort PowerModuleId { get; set; }
 
-        public List<AsSeriesSlotInfo> SlotInfoList { get; } = new List<AsSeriesSlotInfo>();
+        public List<AsSeriesSlotInfo> SlotInfoList { get; set; } = new List<AsSeriesSlotInfo>();
     }
 
     public class AsSeriesSlotInfo
@@ -70,6 +90,8 @@ namespace SolsaVel.Common.Communication.Protocol.AS
         public byte DOutLength { get; set; }
         public ushort Buffer1DStartNo { get; set; }
         public ushort Buffer2DStartNo { get; set; }
+        public ModuleStatus ModuleStatus { get; set; }
+        public ModuleErrorCode ModuleErrorCode { get; set; }
     }
 
     public class AsDataExchange

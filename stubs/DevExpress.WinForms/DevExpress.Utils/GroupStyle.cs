@@ -5,7 +5,8 @@ namespace DevExpress.Utils
     {
         Default,
         Light,
-        Title
+        Title,
+        Card
     }
 
     public enum GroupElementLocation

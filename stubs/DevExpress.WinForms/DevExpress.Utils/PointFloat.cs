@@ -13,7 +13,5 @@ namespace DevExpress.Utils
 
         public float X { get; set; }
         public float Y { get; set; }
-
-        public PointF ToPointF() => new PointF(X, Y);
     }
 }

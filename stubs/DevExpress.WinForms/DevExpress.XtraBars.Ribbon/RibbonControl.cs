@@ -149,7 +149,7 @@ namespace DevExpress.XtraBars.Ribbon
         public bool ShowCaptions { get; set; } = true;
     }
 
-    public enum RibbonControlStyle { Default, Office2007, Office2010, Office2013, Office2019, Microsoft365 }
+    public enum RibbonControlStyle { Default, Microsoft365 }
 
     public enum CommandLayout { Classic, Simplified }
 

@@ -10,7 +10,6 @@ namespace DevExpress.XtraBars
     {
         Always,
         Never,
-        OnlyInCustomizing,
         OnlyInRuntime
     }
 

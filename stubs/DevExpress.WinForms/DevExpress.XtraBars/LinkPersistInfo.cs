@@ -66,7 +66,6 @@ namespace DevExpress.XtraBars
     {
         Standard,
         Caption,
-        CaptionGlyph,
-        CaptionInMenu
+        CaptionGlyph
     }
 }

@@ -5,7 +5,7 @@ namespace DevExpress.XtraCharts
 
     public enum DashStyle { Empty, Solid, Dash, Dot, DashDot, DashDotDot }
 
-    public enum MarkerKind { Circle, Square, Diamond, Triangle, Cross }
+    public enum MarkerKind { Circle, Square, Cross }
 
     public enum ChartTitleDockStyle { Top, Bottom, Left, Right }
 
@@ -13,7 +13,7 @@ namespace DevExpress.XtraCharts
 
     public enum ScaleMode { Automatic, Manual, Continuous }
 
-    public enum NumericGridAlignment { Ones, Tens, Hundreds, Thousands, Millions, Billions, Custom }
+    public enum NumericGridAlignment { Ones, Custom }
 
-    public enum ProcessEmptyPointsMode { Skip, Zero, Connect, Interpolate }
+    public enum ProcessEmptyPointsMode { Skip, Zero, Connect }
 }

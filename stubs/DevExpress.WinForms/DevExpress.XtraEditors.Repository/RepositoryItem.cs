@@ -21,8 +21,12 @@ namespace DevExpress.XtraEditors.Repository
         public string Name { get; set; } = string.Empty;
         public object Tag { get; set; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
+        /// <summary>How the editor looks while it is disabled.</summary>
+        public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
         public bool AllowFocused { get; set; } = true;
         public bool AutoHeight { get; set; } = true;
+        public bool Enabled { get; set; } = true;
+        public DevExpress.XtraEditors.Controls.EditValueChangedFiringMode EditValueChangedFiringMode { get; set; }
 
         public bool ReadOnly
         {

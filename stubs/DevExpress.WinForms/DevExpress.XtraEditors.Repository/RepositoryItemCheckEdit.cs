@@ -1,6 +1,11 @@
 // Stand-in for DevExpress XtraEditors.Repository: the settings of a check editor.
 namespace DevExpress.XtraEditors.Repository
 {
+    public class CheckBoxOptions
+    {
+        public DevExpress.XtraEditors.Controls.CheckBoxStyle Style { get; set; }
+    }
+
     public class RepositoryItemCheckEdit : RepositoryItem
     {
         string caption = string.Empty;
@@ -8,6 +13,11 @@ namespace DevExpress.XtraEditors.Repository
         public DevExpress.Utils.HorzAlignment GlyphAlignment { get; set; }
         public object DisplayValueChecked { get; set; }
         public object DisplayValueUnchecked { get; set; }
+
+        public CheckBoxOptions CheckBoxOptions { get; } = new CheckBoxOptions();
+
+        /// <summary>Check editors of one parent with the same index (0 or more) act as one radio group; -1 for none.</summary>
+        public int RadioGroupIndex { get; set; } = -1;
 
         public event System.EventHandler CheckedChanged;
 

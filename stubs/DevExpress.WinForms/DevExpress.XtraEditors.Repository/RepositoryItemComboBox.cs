@@ -6,6 +6,8 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemComboBox : RepositoryItemButtonEdit
     {
         public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
+        /// <summary>How the drop-down items look while the editor is disabled.</summary>
+        public DevExpress.Utils.AppearanceObject AppearanceItemDisabled { get; } = new DevExpress.Utils.AppearanceObject();
         public DevExpress.XtraEditors.Controls.ShowDropDown ShowDropDown { get; set; } = DevExpress.XtraEditors.Controls.ShowDropDown.SingleClick;
 
         public bool AutoComplete { get; set; } = true;
@@ -33,6 +35,14 @@ namespace DevExpress.XtraEditors.Repository
         internal event System.EventHandler Changed;
 
         public void BeginUpdate() => lockCount++;
+
+        public void AddRange(System.Collections.ICollection items)
+        {
+            BeginUpdate();
+            foreach (object item in items)
+                Add(item);
+            EndUpdate();
+        }
 
         public void EndUpdate()
         {

@@ -11,6 +11,10 @@ namespace DevExpress.XtraEditors.Repository
 
         public MaskProperties Mask { get; } = new MaskProperties();
         public bool UseReadOnlyAppearance { get; set; } = true;
+        /// <summary>The Enter key validates the editor, as leaving it does.</summary>
+        public bool ValidateOnEnterKey { get; set; }
+        /// <summary>The editor beeps on input its mask refuses.</summary>
+        public bool BeepOnError { get; set; }
         public ContextImageOptions ContextImageOptions { get; } = new ContextImageOptions();
 
         /// <summary>Takes over the other text editor's settings.</summary>

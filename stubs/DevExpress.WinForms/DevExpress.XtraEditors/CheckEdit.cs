@@ -45,6 +45,10 @@ namespace DevExpress.XtraEditors
 
         protected override void OnCheckedChanged(EventArgs e)
         {
+            if (Checked && properties.RadioGroupIndex >= 0 && Parent != null)
+                foreach (Control sibling in Parent.Controls)
+                    if (sibling != this && sibling is CheckEdit other && other.Properties.RadioGroupIndex == properties.RadioGroupIndex)
+                        other.Checked = false;
             if (!store.Updating) EditValue = Checked;
             base.OnCheckedChanged(e);
             properties.RaiseCheckedChanged(this);

@@ -6,7 +6,6 @@ namespace DevExpress.XtraEditors
         Normal,
         Cancel,
         Immediate,
-        ButtonClick,
-        CloseUpKey
+        ButtonClick
     }
 }

@@ -51,6 +51,13 @@ namespace DevExpress.XtraEditors
         }
 
         /// <summary>Text that does not pass the mask keeps the focus in the editor.</summary>
+        protected override void OnKeyDown(System.Windows.Forms.KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (e.KeyCode == System.Windows.Forms.Keys.Enter && Properties.ValidateOnEnterKey)
+                DoValidate();
+        }
+
         protected override void OnValidating(CancelEventArgs e)
         {
             if (!properties.Mask.Accepts(Text)) e.Cancel = true;

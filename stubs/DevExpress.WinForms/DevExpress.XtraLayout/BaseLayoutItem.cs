@@ -29,6 +29,9 @@ namespace DevExpress.XtraLayout
         public bool AllowHotTrack { get; set; } = true;
         public LayoutControlGroup Parent { get; internal set; }
 
+        /// <summary>Whether the item is shown: it is not hidden and it lies in a group.</summary>
+        public bool Visible => Visibility != LayoutVisibility.Never && Parent != null;
+
         public LayoutVisibility Visibility
         {
             get { return visibility; }

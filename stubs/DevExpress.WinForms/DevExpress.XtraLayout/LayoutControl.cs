@@ -17,6 +17,7 @@ namespace DevExpress.XtraLayout
 
         public bool AllowCustomization { get; set; } = true;
         public OptionsCustomizationForm OptionsCustomizationForm { get; } = new OptionsCustomizationForm();
+        public LayoutControlOptionsView OptionsView { get; } = new LayoutControlOptionsView();
 
         public LayoutControlGroup Root
         {
@@ -84,6 +85,11 @@ namespace DevExpress.XtraLayout
                 TextRenderer.DrawText(g, item.Text, Font, textBounds, ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
             }
         }
+    }
+
+    public class LayoutControlOptionsView
+    {
+        public bool FitControlsToDisplayAreaHeight { get; set; } = true;
     }
 
     public class OptionsCustomizationForm

@@ -6,7 +6,6 @@ namespace DevExpress.XtraLayout
     public enum SplitterItemResizeMode
     {
         Default,
-        OnlyAdjacentControls,
         AllControls
     }
 

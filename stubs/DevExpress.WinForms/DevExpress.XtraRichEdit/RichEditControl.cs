@@ -140,7 +140,7 @@ namespace DevExpress.XtraRichEdit
 
     public enum RichEditViewType { PrintLayout, Draft, Simple }
 
-    public enum DocumentLayoutUnit { Document, Twip, Pixel }
+    public enum DocumentLayoutUnit { Document, Pixel }
 
     public class PopupMenuShowingEventArgs : EventArgs
     {

@@ -43,5 +43,29 @@ namespace DevExpress.XtraTab
 
     public class XtraTabPage : TabPage
     {
+        TabControl hiddenFrom;
+
+        /// <summary>Whether the page's tab is shown: a hidden page leaves its tab control until shown again.</summary>
+        public bool PageVisible
+        {
+            get { return hiddenFrom == null; }
+            set
+            {
+                if (value == PageVisible) return;
+                if (!value && Parent is TabControl owner)
+                {
+                    hiddenFrom = owner;
+                    owner.TabPages.Remove(this);
+                }
+                else if (value)
+                {
+                    hiddenFrom.TabPages.Add(this);
+                    hiddenFrom = null;
+                }
+            }
+        }
+
+        /// <summary>The image shown on the page's tab.</summary>
+        public DevExpress.XtraEditors.Repository.ContextImageOptions ImageOptions { get; } = new DevExpress.XtraEditors.Repository.ContextImageOptions();
     }
 }

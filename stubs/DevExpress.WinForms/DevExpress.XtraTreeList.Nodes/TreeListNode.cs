@@ -100,6 +100,12 @@ namespace DevExpress.XtraTreeList.Nodes
             return TreeList.GetNodeDisplayText(this, column as TreeListColumn ?? TreeList.Columns.ColumnByFieldName(TreeList.GetFieldName(column)));
         }
 
+        public void CollapseAll()
+        {
+            Expanded = false;
+            foreach (TreeListNode child in Nodes) child.CollapseAll();
+        }
+
         public void ExpandAll()
         {
             Expanded = true;

@@ -19,7 +19,6 @@ namespace DevExpress.XtraTreeList.Nodes
         public int Count => nodes.Count;
         public TreeListNode this[int index] => nodes[index];
         public TreeListNode FirstNode => nodes.Count == 0 ? null : nodes[0];
-        public TreeListNode LastNode => nodes.Count == 0 ? null : nodes[nodes.Count - 1];
 
         public int IndexOf(TreeListNode node) => nodes.IndexOf(node);
 
@@ -27,12 +26,6 @@ namespace DevExpress.XtraTreeList.Nodes
         {
             node.Owner = this;
             nodes.Add(node);
-        }
-
-        internal void InsertNode(int index, TreeListNode node)
-        {
-            node.Owner = this;
-            nodes.Insert(index, node);
         }
 
         public void Remove(TreeListNode node)

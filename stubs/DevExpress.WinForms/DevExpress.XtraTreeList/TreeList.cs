@@ -355,6 +355,9 @@ namespace DevExpress.XtraTreeList
                         if (key != null && key != DBNull.Value && !byKey.ContainsKey(key)) byKey[key] = node;
                         pending.Add(new KeyValuePair<TreeListNode, object>(node, Data.GetValue(record, ParentFieldName)));
                     }
+                    if (ChildListFieldName.Length > 0)
+                        foreach (var entry in pending.ToList())
+                            AddChildListNodes(entry.Key);
                     foreach (var entry in pending)
                     {
                         TreeListNode parent = null;
@@ -372,6 +375,55 @@ namespace DevExpress.XtraTreeList
             }
             TreeListNode refocus = focusedRecord == null ? null : dataRecords.FirstOrDefault(p => p.Value == focusedRecord).Key;
             SetFocusedNodeCore(refocus ?? nodes.FirstNode);
+        }
+
+        /// <summary>
+        /// The name of the record property whose list gives the record's child nodes (each child
+        /// record again by this property); empty for none.
+        /// </summary>
+        public string ChildListFieldName
+        {
+            get { return childListFieldName; }
+            set { childListFieldName = value ?? string.Empty; if (Data.List != null) RefreshDataSource(); }
+        }
+
+        string childListFieldName = string.Empty;
+
+        void AddChildListNodes(TreeListNode node)
+        {
+            var children = Data.GetValue(node.DataRecord, ChildListFieldName) as IEnumerable;
+            if (children == null) return;
+            foreach (object record in children)
+            {
+                var child = CreateNode();
+                child.DataRecord = record;
+                dataRecords[child] = record;
+                node.Nodes.AddNode(child);
+                AddChildListNodes(child);
+            }
+        }
+
+        /// <summary>The number of nodes at all levels.</summary>
+        public int AllNodesCount => GetAllNodes().Count();
+
+        /// <summary>The first node (at any level) whose value in the field equals the given one; null for none.</summary>
+        public TreeListNode FindNodeByFieldValue(string fieldName, object value)
+        {
+            return GetAllNodes().FirstOrDefault(n => Equals(n.GetValue(fieldName), value)
+                || (n.GetValue(fieldName) != null && value != null && Convert.ToString(n.GetValue(fieldName)) == Convert.ToString(value)));
+        }
+
+        /// <summary>Draws the node again with the current values of its record.</summary>
+        public void RefreshNode(TreeListNode node)
+        {
+            if (node != null) Invalidate();
+        }
+
+        /// <summary>Takes the value of the open editor into its cell and closes the editor.</summary>
+        public void EndCurrentEdit()
+        {
+            PostEditor();
+            CloseEditor();
         }
 
         public object GetDataRecordByNode(TreeListNode node)
@@ -685,7 +737,7 @@ namespace DevExpress.XtraTreeList
         {
             TreeListNode node = focusedNode;
             TreeListColumn column = focusedColumn ?? visibleColumns.FirstOrDefault();
-            if (activeEditor != null || node == null || column == null || !OptionsBehavior.Editable || !column.OptionsColumn.AllowEdit || column.OptionsColumn.ReadOnly) return;
+            if (activeEditor != null || node == null || column == null || !OptionsBehavior.Editable || OptionsBehavior.ReadOnly || !column.OptionsColumn.AllowEdit || column.OptionsColumn.ReadOnly) return;
             var cancel = new CancelEventArgs();
             ShowingEditor?.Invoke(this, cancel);
             if (cancel.Cancel) return;

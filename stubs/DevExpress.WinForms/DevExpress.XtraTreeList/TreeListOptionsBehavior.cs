@@ -32,5 +32,23 @@ namespace DevExpress.XtraTreeList
             get { return smartMouseHover; }
             set { if (smartMouseHover == value) return; smartMouseHover = value; BooleanChanged(nameof(SmartMouseHover), value); }
         }
+
+        bool readOnly = false;
+
+        [DefaultValue(false)]
+        public bool ReadOnly
+        {
+            get { return readOnly; }
+            set { if (readOnly == value) return; readOnly = value; BooleanChanged(nameof(ReadOnly), value); }
+        }
+
+        bool populateServiceColumns = false;
+
+        [DefaultValue(false)]
+        public bool PopulateServiceColumns
+        {
+            get { return populateServiceColumns; }
+            set { if (populateServiceColumns == value) return; populateServiceColumns = value; BooleanChanged(nameof(PopulateServiceColumns), value); }
+        }
     }
 }

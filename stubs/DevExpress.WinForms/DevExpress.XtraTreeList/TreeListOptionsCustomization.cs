@@ -32,5 +32,32 @@ namespace DevExpress.XtraTreeList
             get { return allowSort; }
             set { if (allowSort == value) return; allowSort = value; BooleanChanged(nameof(AllowSort), value); }
         }
+
+        bool allowBandMoving = true;
+
+        [DefaultValue(true)]
+        public bool AllowBandMoving
+        {
+            get { return allowBandMoving; }
+            set { if (allowBandMoving == value) return; allowBandMoving = value; BooleanChanged(nameof(AllowBandMoving), value); }
+        }
+
+        bool showBandsInCustomizationForm = true;
+
+        [DefaultValue(true)]
+        public bool ShowBandsInCustomizationForm
+        {
+            get { return showBandsInCustomizationForm; }
+            set { if (showBandsInCustomizationForm == value) return; showBandsInCustomizationForm = value; BooleanChanged(nameof(ShowBandsInCustomizationForm), value); }
+        }
+
+        bool allowQuickHideColumns = true;
+
+        [DefaultValue(true)]
+        public bool AllowQuickHideColumns
+        {
+            get { return allowQuickHideColumns; }
+            set { if (allowQuickHideColumns == value) return; allowQuickHideColumns = value; BooleanChanged(nameof(AllowQuickHideColumns), value); }
+        }
     }
 }

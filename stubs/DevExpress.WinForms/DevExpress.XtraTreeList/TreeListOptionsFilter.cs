@@ -45,5 +45,14 @@ namespace DevExpress.XtraTreeList
             get { return expandNodesOnFiltering; }
             set { if (expandNodesOnFiltering == value) return; expandNodesOnFiltering = value; OnChanged(new BaseOptionChangedEventArgs(nameof(ExpandNodesOnFiltering), !value, value)); }
         }
+
+        bool allowFilterEditor = true;
+
+        [DefaultValue(true)]
+        public bool AllowFilterEditor
+        {
+            get { return allowFilterEditor; }
+            set { if (allowFilterEditor == value) return; allowFilterEditor = value; BooleanChanged(nameof(AllowFilterEditor), value); }
+        }
     }
 }

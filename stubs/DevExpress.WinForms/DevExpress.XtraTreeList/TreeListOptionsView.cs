@@ -87,5 +87,14 @@ namespace DevExpress.XtraTreeList
             get { return allowHorizontalMerge; }
             set { if (allowHorizontalMerge == value) return; allowHorizontalMerge = value; BooleanChanged(nameof(AllowHorizontalMerge), value); }
         }
+
+        bool autoWidth = true;
+
+        [DefaultValue(true)]
+        public bool AutoWidth
+        {
+            get { return autoWidth; }
+            set { if (autoWidth == value) return; autoWidth = value; BooleanChanged(nameof(AutoWidth), value); }
+        }
     }
 }

@@ -11,6 +11,15 @@ namespace DevExpress.Xpf.Diagram
     {
         public System.Collections.ObjectModel.ObservableCollection<DiagramItem> Items { get; } = new System.Collections.ObjectModel.ObservableCollection<DiagramItem>();
 
+        public double ZoomFactor { get; set; } = 1;
+
+        /// <summary>The stand-in draws nothing: its view is where it is, so the scrolling calls below keep it so.</summary>
+        public void ScrollToPoint(System.Windows.Point point, System.Windows.HorizontalAlignment horizontalAlignment, System.Windows.VerticalAlignment verticalAlignment) { }
+
+        public void AlignPage(System.Windows.HorizontalAlignment horizontalAlignment, System.Windows.VerticalAlignment verticalAlignment) { }
+
+        public void BringItemsIntoView(IEnumerable<DiagramItem> items, DevExpress.Diagram.Core.BringIntoViewMode mode) { }
+
         public static DiagramItemTypeRegistrator ItemTypeRegistrator { get; } = new DiagramItemTypeRegistrator();
 
         protected virtual IEnumerable<IBarManagerControllerAction> CreateContextMenu() => new IBarManagerControllerAction[0];

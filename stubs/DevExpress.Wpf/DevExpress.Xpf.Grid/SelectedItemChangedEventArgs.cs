@@ -20,8 +20,6 @@ namespace DevExpress.Xpf.Grid
     public enum AutoGenerateColumnsMode
     {
         None,
-        AddNew,
-        KeepOld,
-        RemoveOld
+        AddNew
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the TEConcept IO-Link/IODD library: reads IODD files (IO-Link device descriptions,
 // IODD 1.0.1 and 1.1) into IOLinkDeviceDescription_t.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -165,7 +166,7 @@ namespace TEConcept.IOLink.IODD
             var physicalLayer = root.Descendants().FirstOrDefault(x => x.Name.LocalName == "PhysicalLayer");
             var features = Child(Child(body, "DeviceFunction"), "Features");
             uint.TryParse(Attribute(physicalLayer, "minCycleTime"), out var minCycleTime);
-            return new IOLinkDeviceDescription_t
+            var description = new IOLinkDeviceDescription_t
             {
                 DeviceBasicInfo = new DeviceBasicInfo_t
                 {
@@ -178,9 +179,161 @@ namespace TEConcept.IOLink.IODD
                     IoddVersion = version,
                     MinCycleTime = minCycleTime,
                     DataStorageSupported = string.Equals(Attribute(features, "dataStorage"), "true", StringComparison.OrdinalIgnoreCase),
-                    DeviceVariantCollection = variants
+                    DeviceVariantCollection = variants,
+                    VendorUrl = Attribute(identity, "vendorURL"),
+                    SioSupported = string.Equals(Attribute(physicalLayer, "sioSupported"), "true", StringComparison.OrdinalIgnoreCase),
+                    IsduSupported = true
                 }
             };
+            ReadFunction(Child(body, "DeviceFunction"), texts, description);
+            return description;
+        }
+
+        private static IEnumerable<XElement> Children(XElement element, string name) => element?.Elements().Where(x => x.Name.LocalName == name) ?? Enumerable.Empty<XElement>();
+
+        /// <summary>
+        /// Reads the variables, the process data and the events of the device.
+        /// </summary>
+        private static void ReadFunction(XElement function, TextLanguage_t texts, IOLinkDeviceDescription_t description)
+        {
+            var datatypes = Children(Child(function, "DatatypeCollection"), "Datatype").Where(x => Attribute(x, "id") != null).ToDictionary(x => Attribute(x, "id"));
+            var variablesById = new Dictionary<string, Variable_t>();
+            // The variables are offered under one menu.
+            var parameterMenu = new Models.MenuModel_t { Name = new Text_t { Value = "Parameter" } };
+            foreach (var element in Children(Child(function, "VariableCollection"), "Variable"))
+            {
+                ushort.TryParse(Attribute(element, "index"), out var index);
+                var variable = new Variable_t
+                {
+                    Index = index,
+                    Name = Text(Child(element, "Name"), texts),
+                    AccessRights = ReadAccess(Attribute(element, "accessRights")),
+                    Datatype = ReadDatatype(element, datatypes, texts)
+                };
+                if (variable.Datatype == null)
+                {
+                    continue;
+                }
+                description.VariableCollection.Variables.Add(variable);
+                variablesById[Attribute(element, "id") ?? string.Empty] = variable;
+                parameterMenu.Children.Add(new Models.VariableModel_t(variable));
+            }
+            if (parameterMenu.CanExpand())
+            {
+                description.Menus.Add(parameterMenu);
+            }
+            foreach (var element in Children(Child(function, "ProcessDataCollection"), "ProcessData"))
+            {
+                var processData = new ProcessData_t { Id = Attribute(element, "id") };
+                var condition = Child(element, "Condition");
+                if (condition != null)
+                {
+                    processData.Condition.Value = Attribute(condition, "value");
+                    if (variablesById.TryGetValue(Attribute(condition, "variableId") ?? string.Empty, out var conditionVariable))
+                    {
+                        description.VariableCollection.ProcessDataCondition = conditionVariable;
+                    }
+                }
+                processData.ProcessDataIn = ReadProcessData(Child(element, "ProcessDataIn"), datatypes, texts);
+                processData.ProcessDataOut = ReadProcessData(Child(element, "ProcessDataOut"), datatypes, texts);
+                description.ProcessDataCollection.Items.Add(processData);
+            }
+            foreach (var element in Children(Child(function, "EventCollection"), "Event"))
+            {
+                ushort.TryParse(Attribute(element, "code"), out var code);
+                var type = Attribute(element, "type");
+                description.EventCollection.Events.Add(new Event_t
+                {
+                    Code = code,
+                    EventType = type == "Error" ? EventType.Error : type == "Warning" ? EventType.Warning : EventType.Notification,
+                    Name = Text(Child(element, "Name"), texts),
+                    Description = Text(Child(element, "Description"), texts)
+                });
+            }
+        }
+
+        private static Access ReadAccess(string accessRights)
+        {
+            switch (accessRights)
+            {
+                case "ro": return Access.ReadOnly;
+                case "wo": return Access.WriteOnly;
+                case "rw": return Access.ReadWrite;
+                default: return Access.Unknown;
+            }
+        }
+
+        private static ProcessDataInOut_t ReadProcessData(XElement element, Dictionary<string, XElement> datatypes, TextLanguage_t texts)
+        {
+            if (element == null)
+            {
+                return null;
+            }
+            ushort.TryParse(Attribute(element, "bitLength"), out var bitLength);
+            return new ProcessDataInOut_t
+            {
+                Id = Attribute(element, "id"),
+                BitLength = bitLength,
+                Name = Text(Child(element, "Name"), texts),
+                Datatype = ReadDatatype(element, datatypes, texts)
+            };
+        }
+
+        /// <summary>
+        /// The data type an element holds (Datatype, SimpleDatatype) or refers to (DatatypeRef);
+        /// null for a type the model does not handle.
+        /// </summary>
+        private static Datatypes.Datatype_t ReadDatatype(XElement element, Dictionary<string, XElement> datatypes, TextLanguage_t texts)
+        {
+            var type = Child(element, "Datatype") ?? Child(element, "SimpleDatatype");
+            var reference = Child(element, "DatatypeRef");
+            if (type == null && reference != null)
+            {
+                datatypes.TryGetValue(Attribute(reference, "datatypeId") ?? string.Empty, out type);
+            }
+            if (type == null)
+            {
+                return null;
+            }
+            ushort.TryParse(Attribute(type, "bitLength"), out var bitLength);
+            Datatypes.Datatype_t datatype;
+            switch (Attribute(type, "type"))
+            {
+                case "BooleanT":
+                    datatype = new Datatypes.Boolean_t();
+                    break;
+                case "UIntegerT":
+                    datatype = new Datatypes.UInteger_t { BitLength = bitLength };
+                    break;
+                case "IntegerT":
+                    datatype = new Datatypes.Integer_t { BitLength = bitLength };
+                    break;
+                case "RecordT":
+                    var record = new Datatypes.Record_t { BitLength = bitLength };
+                    foreach (var item in Children(type, "RecordItem"))
+                    {
+                        byte.TryParse(Attribute(item, "subindex"), out var subindex);
+                        ushort.TryParse(Attribute(item, "bitOffset"), out var bitOffset);
+                        var itemType = ReadDatatype(item, datatypes, texts);
+                        if (itemType != null)
+                        {
+                            record.Items.Add(new RecordItem_t { Subindex = subindex, BitOffset = bitOffset, Name = Text(Child(item, "Name"), texts), Datatype = itemType });
+                        }
+                    }
+                    datatype = record;
+                    break;
+                default:
+                    return null;
+            }
+            foreach (var single in Children(type, "SingleValue"))
+            {
+                datatype.SingleValues.Add(new Datatypes.SingleValue_t { Value = Attribute(single, "value"), Name = Text(Child(single, "Name"), texts) });
+            }
+            foreach (var range in Children(type, "ValueRange"))
+            {
+                datatype.ValueRanges.Add(new Datatypes.ValueRange_t { LowerValue = Attribute(range, "lowerValue"), UpperValue = Attribute(range, "upperValue") });
+            }
+            return datatype;
         }
     }
 }

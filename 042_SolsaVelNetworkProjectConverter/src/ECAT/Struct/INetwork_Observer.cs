@@ -1,3 +1,5 @@
+using SolsaVel.Common.Interface.ProjectConverter.Eip;
+
 namespace SolsaVel.Network.ProjectConverter.ECAT.Struct
 {
     public interface INetwork_Observer

@@ -17,7 +17,7 @@ namespace TEConcept.IOLink.IODD.Models
 
     public abstract class AbstractModelBase_t : ITreeElement
     {
-        protected List<AbstractModelBase_t> Children { get; } = new List<AbstractModelBase_t>();
+        protected internal List<AbstractModelBase_t> Children { get; } = new List<AbstractModelBase_t>();
 
         public Text_t Name { get; internal set; }
 
@@ -96,11 +96,14 @@ namespace TEConcept.IOLink.IODD.Models
         public VariableModel_t(Variable_t variable)
             : base(variable.Datatype, variable.AccessRights)
         {
+            Variable = variable;
             Index = variable.Index;
             Name = variable.Name;
         }
 
         public int Index { get; }
+
+        public Variable_t Variable { get; }
     }
 
     public class ButtonModel_t : AbstractParameterBase_t

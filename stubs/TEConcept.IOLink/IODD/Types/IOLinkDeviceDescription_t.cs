@@ -12,8 +12,8 @@ namespace TEConcept.IOLink.IODD.Types
     /// </summary>
     public enum IODDVersion
     {
-        _1_0_1,
-        _1_1
+        _1_0_1 = 0x10,
+        _1_1 = 0x11
     }
 
     public enum Languages

@@ -14,7 +14,7 @@ namespace SolsaVel.Network.ProjectConverter.ECAT.Struct.ESIPaser
     using System.Xml;
     using System.Xml.Schema;
     using System.Xml.XPath;
-    using static Network.ProjectConverter.ECAT.Struct.ESIPaser.Utility;
+    using static SolsaVel.Network.ProjectConverter.ECAT.Struct.ESIPaser.Utility;
 
     using LOG = SolsaVel.Common.Logger.Log;
 

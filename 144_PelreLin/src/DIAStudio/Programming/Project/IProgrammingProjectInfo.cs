@@ -14,7 +14,8 @@ namespace PelreLin.DranoVel.Programming.Project
     public enum ProgrammingProjectType
     {
         StandardProject,
-        LibraryProject
+        LibraryProject,
+        SystemLibrary
     }
 
     public enum StateOfCreateProgrammingProject

@@ -207,7 +207,7 @@ namespace PelreLin.DranoVel.Programming.Project
         /// <summary>
         /// Address Comment Manager
         /// </summary>
-        public Address.Comment.AddressCommentManager AddressCommentManager { get; set; }
+        public PelreLin.DIAStudio.Programming.Address.Comment.AddressCommentManager AddressCommentManager { get; set; }
 
         /// <summary>
         /// Variable SubComment Manager
@@ -408,7 +408,7 @@ namespace PelreLin.DranoVel.Programming.Project
                 };
                 // Blocks for FBs not written in CFC start with the instance name "???" until one
                 // is assigned.
-                if (pou.CodeLanguage != ProgrammingLanguage.Cfc)
+                if (pou.CodeLanguage != ProgrammingLanguage.CFC)
                 {
                     blockInfo.InstanceName = "???";
                 }
@@ -416,13 +416,13 @@ namespace PelreLin.DranoVel.Programming.Project
                 {
                     CfcPinInfo pinInfo = new CfcPinInfo();
                     pinInfo.Expression = VariableExpressionDefaultStr.GetExpression(blockInfo.VarExpDefaultFormat);
-                    if (var.VariableClass.Equals(VarScope.VarInput))
+                    if (var.VariableClass.Equals(VarScope.VAR_INPUT))
                     {
-                        pinInfo.PinAttr = CfcPinInfo.PinAttribute.InPut;
+                        pinInfo.PinAttr = CfcPinInfo.PinAttribute.Input;
                     }
-                    else if (var.VariableClass.Equals(VarScope.VarInOut))
+                    else if (var.VariableClass.Equals(VarScope.VAR_IN_OUT))
                     {
-                        pinInfo.PinAttr = CfcPinInfo.PinAttribute.InOut;
+                        pinInfo.PinAttr = CfcPinInfo.PinAttribute.Inout;
                         // Pointer-like in-out pins default to a numeric expression instead of a
                         // symbol.
                         if (var.DataType.ToString().Equals("POINTER") || var.DataType.ToString().Equals("C_POINTER") ||
@@ -431,9 +431,9 @@ namespace PelreLin.DranoVel.Programming.Project
                             pinInfo.Expression = VariableExpressionDefaultStr.GetExpression(VariableExpressionDefaultFormat.Number);
                         }
                     }
-                    else if (var.VariableClass.Equals(VarScope.VarOutput))
+                    else if (var.VariableClass.Equals(VarScope.VAR_OUTPUT))
                     {
-                        pinInfo.PinAttr = CfcPinInfo.PinAttribute.OutPut;
+                        pinInfo.PinAttr = CfcPinInfo.PinAttribute.Output;
                     }
                     else
                     {
@@ -1439,8 +1439,8 @@ namespace PelreLin.DranoVel.Programming.Project
             if (pou != null)
             {
                 VarWorkSheet varWorkSheet = pou.PouInterface.GetVarWorkSheet();
-                IEnumerable<Variable> variableInput = varWorkSheet.VariableWorkSheet.Where(x => x.VariableClass == VarScope.VarInput || x.VariableClass == VarScope.VarInOut);
-                IEnumerable<Variable> variableOutput = varWorkSheet.VariableWorkSheet.Where(x => x.VariableClass == VarScope.VarOutput);
+                IEnumerable<Variable> variableInput = varWorkSheet.VariableWorkSheet.Where(x => x.VariableClass == VarScope.VAR_INPUT || x.VariableClass == VarScope.VAR_IN_OUT);
+                IEnumerable<Variable> variableOutput = varWorkSheet.VariableWorkSheet.Where(x => x.VariableClass == VarScope.VAR_OUTPUT);
                 directInputVariableNames = new string[variableInput.Count()];
                 directOutputVariableNames = new string[variableOutput.Count()];
                 int i = 0;

@@ -12,7 +12,6 @@ using PelreLin.DranoVel.Programming.Project.IspProject;
 using System.Windows.Controls;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using System.Net;
-using Ldr = PelreLin.DranoVel.Programming.Model.LadderProgData;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Core;
 using System.Runtime.InteropServices;
@@ -504,7 +503,7 @@ namespace PelreLin.DranoVel.Programming.Project
         /// Finds the first element whose runtime type equals type exactly. On failure, index is -1
         /// and the result is false.
         /// </summary>
-        private bool TryGetConvertData(List<IspConvertData> list, Type type, out int index)
+        private bool TryGetConvertData(List<IspConvertData> list, System.Type type, out int index)
         {
             bool isFind = false;
             int i = -1;
@@ -771,7 +770,7 @@ namespace PelreLin.DranoVel.Programming.Project
               Utility.GraphicDefition.INSERT_DIRECTION direction, NetworkCanvasData currNetwork, ref BlockBase parentBlock, BlockBase currBlock, String value = EMPTY_STR, params object[] ExtraData)
         {
             BlockBase newBlock = null;
-            System.Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+            System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                         typeof(PelreLin.DranoVel.Programming.Model.CONTACT_TYPE), typeof(string), typeof(Guid), typeof(bool) };
             Guid pasteguid = Guid.Empty;
             MethodInfo method;
@@ -824,7 +823,7 @@ namespace PelreLin.DranoVel.Programming.Project
               Utility.GraphicDefition.INSERT_DIRECTION direction, NetworkCanvasData currNetwork, ref BlockBase parentBlock, BlockBase currBlock, String value = EMPTY_STR, params object[] ExtraData)
         {
             BlockBase newBlock = null;
-            System.Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+            System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                         typeof(PelreLin.DranoVel.Programming.Model.CONTACT_TYPE), typeof(string), typeof(Guid), typeof(bool)};
             Guid pasteguid = Guid.Empty;
             MethodInfo method;
@@ -870,7 +869,7 @@ namespace PelreLin.DranoVel.Programming.Project
                               String value = EMPTY_STR, params object[] ExtraData)
         {
             BlockBase newBlock = null;
-            Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+            System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                 typeof(PelreLin.DranoVel.Programming.Model.COIL_TYPE), typeof(string), typeof(Guid), typeof(bool)};
             Guid pasteguid = Guid.Empty;
             MethodInfo method;
@@ -925,7 +924,7 @@ namespace PelreLin.DranoVel.Programming.Project
               Utility.GraphicDefition.INSERT_DIRECTION direction, NetworkCanvasData currNetwork, ref BlockBase parentBlock, BlockBase currBlock, String value = EMPTY_STR, params object[] ExtraData)
         {
             BlockBase newBlock = null;
-            System.Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+            System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                         typeof(PelreLin.DranoVel.Programming.Model.COIL_TYPE), typeof(string), typeof(Guid), typeof(bool)};
             Guid pasteguid = Guid.Empty;
             MethodInfo method;
@@ -976,7 +975,7 @@ namespace PelreLin.DranoVel.Programming.Project
               Utility.GraphicDefition.INSERT_DIRECTION direction, NetworkCanvasData currNetwork, ref BlockBase parentBlock, BlockBase currBlock, String value = EMPTY_STR, params object[] ExtraData)
         {
             BlockBase newBlock = null;
-            System.Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+            System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                         typeof(string), typeof(Guid), typeof(bool)};
             Guid pasteguid = Guid.Empty;
             MethodInfo method;
@@ -1020,7 +1019,7 @@ namespace PelreLin.DranoVel.Programming.Project
               Utility.GraphicDefition.INSERT_DIRECTION direction, NetworkCanvasData currNetwork, ref BlockBase parentBlock, BlockBase currBlock, String value = EMPTY_STR, params object[] ExtraData)
         {
             BlockBase newBlock = null;
-            System.Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+            System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                         typeof(string), typeof(Guid), typeof(bool)};
             Guid pasteguid = Guid.Empty;
             MethodInfo method;
@@ -1096,7 +1095,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     }
 
                     MethodInfo method = null;
-                    Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+                    System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                                     typeof(BlockInfo), typeof(Guid), typeof(bool) };
 
                     if (IsMethodExist(currNetwork, blockType, typelist, out method))
@@ -1244,7 +1243,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     }
 
                     MethodInfo method = null;
-                    Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+                    System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                                     typeof(BlockInfo), typeof(Guid), typeof(bool) };
 
                     if (IsMethodExist(currNetwork, blockType, typelist, out method))
@@ -1495,7 +1494,7 @@ namespace PelreLin.DranoVel.Programming.Project
               Utility.GraphicDefition.INSERT_DIRECTION direction, NetworkCanvasData currNetwork, ref BlockBase parentBlock, BlockBase currBlock, String value = EMPTY_STR, params object[] ExtraData)
         {
             BlockBase newBlock = null;
-            System.Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+            System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                          typeof(string), typeof(Guid), typeof(bool) };
             Guid pasteguid = Guid.Empty;
             MethodInfo method;
@@ -1544,7 +1543,7 @@ namespace PelreLin.DranoVel.Programming.Project
               Utility.GraphicDefition.INSERT_DIRECTION direction, NetworkCanvasData currNetwork, ref BlockBase parentBlock, BlockBase currBlock, String value = EMPTY_STR, params object[] ExtraData)
         {
             BlockBase newBlock = null;
-            System.Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+            System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                          typeof(string), typeof(Guid), typeof(bool) };
             Guid pasteguid = Guid.Empty;
             MethodInfo method;
@@ -1588,7 +1587,7 @@ namespace PelreLin.DranoVel.Programming.Project
        Utility.GraphicDefition.INSERT_DIRECTION direction, NetworkCanvasData currNetwork, ref BlockBase parentBlock, BlockBase currBlock, int triggerType, string variable, params object[] ExtraData)
         {
             BlockBase newBlock = null;
-            System.Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+            System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                          typeof(PelreLin.DranoVel.Programming.Model.TRIGGER_TYPE), typeof(Guid), typeof(bool) };
             Guid pasteguid = Guid.Empty;
             MethodInfo method;
@@ -1633,7 +1632,7 @@ namespace PelreLin.DranoVel.Programming.Project
       Utility.GraphicDefition.INSERT_DIRECTION direction, NetworkCanvasData currNetwork, ref BlockBase parentBlock, BlockBase currBlock, int triggerType, string variable, params object[] ExtraData)
         {
             BlockBase newBlock = null;
-            System.Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+            System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                          typeof(PelreLin.DranoVel.Programming.Model.TRIGGER_TYPE), typeof(Guid), typeof(bool) };
             Guid pasteguid = Guid.Empty;
             MethodInfo method;
@@ -2006,7 +2005,7 @@ namespace PelreLin.DranoVel.Programming.Project
       Utility.GraphicDefition.INSERT_DIRECTION direction, NetworkCanvasData currNetwork, ref BlockBase parentBlock, BlockBase currBlock, int triggerType, string variable, params object[] ExtraData)
         {
             BlockBase newBlock = null;
-            System.Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+            System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                          typeof(PelreLin.DranoVel.Programming.Model.TRIGGER_TYPE), typeof(string), typeof(Guid), typeof(bool) };
             Guid pasteguid = Guid.Empty;
             MethodInfo method;
@@ -2049,7 +2048,7 @@ namespace PelreLin.DranoVel.Programming.Project
     Utility.GraphicDefition.INSERT_DIRECTION direction, NetworkCanvasData currNetwork, ref BlockBase parentBlock, BlockBase currBlock, int triggerType, string variable, params object[] ExtraData)
         {
             BlockBase newBlock = null;
-            System.Type[] typelist = new Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
+            System.Type[] typelist = new System.Type[] { typeof(BlockBase).MakeByRefType(), typeof(BlockBase), typeof(Utility.GraphicDefition.INSERT_DIRECTION),
                          typeof(PelreLin.DranoVel.Programming.Model.TRIGGER_TYPE), typeof(string), typeof(Guid), typeof(bool) };
             Guid pasteguid = Guid.Empty;
             MethodInfo method;

@@ -14,5 +14,8 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
         NetWork = 2,
         AddressDevice = 3,
         Others = 9,
+        Normal,
+        Read,
+        DirectUse,
     }
 }

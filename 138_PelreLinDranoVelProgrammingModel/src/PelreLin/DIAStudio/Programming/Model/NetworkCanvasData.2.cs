@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Programming.Utility.Option;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;

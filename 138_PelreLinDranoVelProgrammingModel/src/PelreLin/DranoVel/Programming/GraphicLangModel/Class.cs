@@ -449,7 +449,7 @@ namespace PelreLin.DranoVel.Programming.GraphicLangModel
         /// LibraryInfo is always assigned because it is an out parameter; see IsLibraryItemHanlder
         /// for the text it carries.
         /// </summary>
-        bool IsLibraryItem(out string LibraryInfo, bool getNamespace);
+        bool IsLibraryItem(out string LibraryInfo, bool getNamespace = false);
     }
 }
 namespace PelreLin.DranoVel.Programming.GraphicLangModel.Inetrface

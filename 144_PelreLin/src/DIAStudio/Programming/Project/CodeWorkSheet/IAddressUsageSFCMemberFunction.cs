@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 

@@ -1,4 +1,5 @@
 using PelreLin.DIAStudio.Programming.Address.Comment;
+using PelreLin.DranoVel.Programming.Address.Comment;
 using PelreLin.DranoVel.Undo;
 
 namespace PelreLin.DranoVel.Programming.Project.Function

@@ -3,8 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Utility = SolsaVel.ST.Utility;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
+using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
 using PelreLin.DranoVel.Tag;
 
 #endregion

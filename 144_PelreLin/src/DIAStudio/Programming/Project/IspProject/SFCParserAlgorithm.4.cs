@@ -13,9 +13,6 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
 {
     public partial class SFCParserAlgorithm : IParserBase
     {
-        private ISFCObject[] CodeBody = null;
-        private Dictionary<ISFCObject, List<ISFCObject>> relateTable = null;
-        private Dictionary<ISFCObject, List<ColumnData>> CompleteSearchTable = null;
 
         #region [Private Method]
         /// <summary>

@@ -17,7 +17,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
     {
     }
 
-    public class MacroBlockData : BaseGraphObject, IColumnListData, IConnectionPointIn
+    public class MacroBlockData : BaseGraphObject, ISFCObject, IColumnListData, IConnectionPointIn
     {
         private bool parserFinished = true;
 

@@ -77,7 +77,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                         string errormsg = String.Format(UIFrameworkManager.LanguageManager.GetString("PRG_E_SFC_BRANCH_UNBALANCE"));
                         ErrorMessage pouError = new ErrorMessage();
                         pouError.Source = POUName;
-                        pouError.CompilerType = ErrorListType.CompilerError;
+                        pouError.CompilerType = ErrorListType.Compiler;
                         pouError.Description = errormsg;
                         pouError.SourceType = PelreLin.DranoVel.Programming.Utility.Error.SourceType.SFC;
                         pouError.ErrorCode = "0500.0229";
@@ -93,7 +93,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                         string errormsg = String.Format(UIFrameworkManager.LanguageManager.GetString("PRG_E_SFC_PROCESS_NOT_ONLY"));
 
                         ErrorMessage pouError = new ErrorMessage();
-                        pouError.CompilerType = ErrorListType.CompilerError;
+                        pouError.CompilerType = ErrorListType.Compiler;
                         pouError.Description = errormsg;
                         pouError.SourceType = PelreLin.DranoVel.Programming.Utility.Error.SourceType.SFC;
                         pouError.Source = POUName;
@@ -110,7 +110,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                             string errormsg = String.Format(UIFrameworkManager.LanguageManager.GetString("PRG_E_SFC_COMPILER_PARSER_ERROR"));
 
                             ErrorMessage pouError = new ErrorMessage();
-                            pouError.CompilerType = ErrorListType.CompilerError;
+                            pouError.CompilerType = ErrorListType.Compiler;
                             pouError.Description = errormsg;
                             pouError.SourceType = PelreLin.DranoVel.Programming.Utility.Error.SourceType.SFC;
                             pouError.Source = POUName;
@@ -131,7 +131,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                         string errormsg = String.Format(UIFrameworkManager.LanguageManager.GetString("PRG_E_SFC_BRANCH_UNBALANCE"));
 
                         ErrorMessage pouError = new ErrorMessage();
-                        pouError.CompilerType = ErrorListType.CompilerError;
+                        pouError.CompilerType = ErrorListType.Compiler;
                         pouError.Description = errormsg;
                         pouError.SourceType = PelreLin.DranoVel.Programming.Utility.Error.SourceType.SFC;
                         pouError.Source = POUName;
@@ -229,7 +229,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                     string errormsg = String.Format(UIFrameworkManager.LanguageManager.GetString("PRG_E_SFC_COMPILER_PARSER_ERROR_1"));
 
                     ErrorMessage pouError = new ErrorMessage();
-                    pouError.CompilerType = ErrorListType.CompilerError;
+                    pouError.CompilerType = ErrorListType.Compiler;
                     pouError.Description = errormsg;
                     pouError.SourceType = PelreLin.DranoVel.Programming.Utility.Error.SourceType.SFC;
                     pouError.Source = POUName;
@@ -243,7 +243,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                 string errormsg = String.Format(UIFrameworkManager.LanguageManager.GetString("PRG_E_SFC_COMPILER_PARSER_ERROR_1"));
 
                 ErrorMessage pouError = new ErrorMessage();
-                pouError.CompilerType = ErrorListType.CompilerError;
+                pouError.CompilerType = ErrorListType.Compiler;
                 pouError.Description = errormsg;
                 pouError.SourceType = PelreLin.DranoVel.Programming.Utility.Error.SourceType.SFC;
                 pouError.Source = POUName;

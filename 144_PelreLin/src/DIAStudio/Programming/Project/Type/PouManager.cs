@@ -638,14 +638,14 @@ namespace PelreLin.DranoVel.Programming.Project.Type
                 // last Body under pousNode are taken as its output, which holds only while
                 // AppendXml adds its element at the end. The C text is emptied, and both lock
                 // attributes are set to "True", which is the text bool.ToString gives.
-                if (xmlRemoveOptions.Tags.Count > 0 && pou.CodeLanguage == ProgrammingLanguage.CPlusPlus)
+                if (xmlRemoveOptions.Tags.Count > 0 && pou.CodeLanguage == ProgrammingLanguage.C)
                 {
                    
                     if (xmlRemoveOptions.isSupportTag(pou.CodeLanguage.ToString()))
                     {
                         pou.AppendXml(pousNode);
                         XElement work = pousNode.Descendants(PLCopenXMLTag.POU).LastOrDefault();
-                        pousNode.Descendants(PLCopenXMLTag.Body).LastOrDefault().Element(PLCopenXMLTag.C).Value = string.Empty; // 空值用於清空body
+                        pousNode.Descendants(PLCopenXMLTag.Body).LastOrDefault().Element(PLCopenXMLTag.CLanguageTag).Value = string.Empty; // 空值用於清空body
                         work.Attribute(PLCopenXMLTag.ForeverLock).Value = true.ToString();
                         work.Attribute(PLCopenXMLTag.SourceLock).Value = true.ToString();
                     }

@@ -10,6 +10,7 @@ using PelreLin.DranoVel.Programming.Project.IspProject;
 using PelreLin.DranoVel.Programming.Utility.Error;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using System.Xml.Linq;
+using Comment = PelreLin.DranoVel.Programming.Project.GraphObject.Common.Comment;
 
 namespace PelreLin.DranoVel.Programming.Project.BaseProject
 {

@@ -113,7 +113,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
             // it held before, which may be null.
             if (!string.IsNullOrEmpty(progId))
             {
-                project.ContentHeader.SecurityInfo = new Security();
+                project.ContentHeader.SecurityInfo = new Header.Security();
                 project.ContentHeader.SecurityInfo.ProgID = contentHeader.Element(PLCopenXMLTag.Security).Attribute(PLCopenXMLTag.ProgID)?.Value;
                 // Only ProgID is checked, so SubRoutineID, ProjectPassword and
                 // ProjectPasswordCount may each be null.

@@ -28,7 +28,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
                 { PLCopenXMLTag.Motion, GlobalVarSheetType.Motion },
                 { PLCopenXMLTag.Ecam, GlobalVarSheetType.Ecam },
                 { PLCopenXMLTag.HardwareConfiguration, GlobalVarSheetType.HwConfig },
-                { PLCopenXMLTag.C, GlobalVarSheetType.C },
+                { PLCopenXMLTag.CLanguageTag, GlobalVarSheetType.C },
                 { PLCopenXMLTag.EtherCAT,GlobalVarSheetType.EtherCAT },
                 { PLCopenXMLTag.Opcua, GlobalVarSheetType.Opcua },
             };
@@ -159,9 +159,9 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
                     {
                         Variable variable = this.variableReader.ReadVariable(varElement);
                         // Variables in EIP tables never keep the Constant qualifier.
-                        if (gVarWorkSheet is EipGlobalVarWorkSheet && variable.VariableQualifiers.Contains(VarQualifier.Constant))
+                        if (gVarWorkSheet is EipGlobalVarWorkSheet && variable.VariableQualifiers.Contains(VarQualifier.CONSTANT))
                         {
-                            variable.VariableQualifiers.Remove(VarQualifier.Constant);
+                            variable.VariableQualifiers.Remove(VarQualifier.CONSTANT);
                         }
                         gVarWorkSheet.AddVariable(variable);
                     }

@@ -8,6 +8,7 @@ using PelreLin.DranoVel.Programming.Project.GraphObject.FBD;
 using System.ComponentModel.Composition;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
 using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.Programming.Utility.Language;
 
 namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 {
@@ -126,6 +127,20 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
         {
             throw new NotSupportedException();
         } 
+
+        public object DataSource { get; set; }
+
+        /// <summary>
+        /// A CFC sheet is written the same way for a block instance, so the flag changes nothing.
+        /// </summary>
+        public void SetFbInstanceFlag(bool isFbInstance)
+        {
+        }
+
+        public void Dispose()
+        {
+            this.ProjectModified = null;
+        }
 
         #endregion
 

@@ -118,7 +118,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                             int global = offset + match.Index;
                             int lineNum = lineNumber;
                             ProgramLocation location = new ProgramLocation(sourceName, memberName, lineNum, guidPou);
-                            location.Position = Position.Text;
+                            location.Position = Position.Program;
                             location.TextOffset = global;
                             location.TextLength = match.Length;
 
@@ -237,7 +237,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                             int global              = offset + match.Index;
                             int lineNum             = lineNumber;
                             ProgramLocation location = new ProgramLocation(sourceName, memberName, lineNum, guidPou);
-                            location.Position       = Position.Text;
+                            location.Position       = Position.Program;
                             location.TextOffset     = global;
                             location.TextLength     = match.Length;
 

@@ -79,7 +79,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
             Regex regex = StringMatch.GetRegEx(info, true);
             List<IBaseGraphObject> baseGraphObjects = null;
             // direct
-            if (info.SearchDirection.Equals(SearchDirection.Forwards))
+            if (info.SearchDirection.Equals(SearchDirection.Down))
             {
                 // Forwards search walks graphics in topology order; backwards walks the same list
                 // reversed, so result order follows the search direction.

@@ -27,6 +27,8 @@ using System.ComponentModel.Composition;
 using System.Text.RegularExpressions;
 using System.Windows;
 using SearchValueType = PelreLin.DranoVel.UIFramework.Modules.SearchResults.ProgrammingLookAtMode;
+using Coil = PelreLin.DranoVel.Programming.Project.GraphObject.LD.Coil;
+using Comment = PelreLin.DranoVel.Programming.Project.GraphObject.Common.Comment;
 
 namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 {
@@ -467,6 +469,14 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
             {
                 ProjectModified(this, new ProjectModifiedEventArgs(value));
             }
+        }
+
+        /// <summary>
+        /// Copying is not supported for ladder worksheets, as for SFC ones.
+        /// </summary>
+        public ICodeWorkSheet DeepCopy()
+        {
+            throw new NotSupportedException();
         }
 
         /// <summary>
@@ -2226,7 +2236,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
             {
                 foreach (var item in result)
                 {
-                    if (item.ElementType != ElementType.FunctionBlock)
+                    if (item.ElementType != ElementType.FBName)
                     {
                         removeOption.Add(item);
                     }
@@ -2237,7 +2247,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 
                 foreach (var item in result)
                 {
-                    if (item.ElementType == ElementType.FunctionBlock || item.ElementType == ElementType.Other)
+                    if (item.ElementType == ElementType.FBName || item.ElementType == ElementType.Other)
                     {
                         removeOption.Add(item);
                     }
@@ -2478,7 +2488,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                     // Labels, titles and comments are searched only in ALL mode and never during
                     // batch replace. Replacing changes the stored network data in place, and the
                     // result shows the replaced text.
-                    if (info.ProgrammingLookAtMode == SearchValueType.ALL)
+                    if (info.ProgrammingLookAtMode == SearchValueType.All)
                     {
                         string networkLocation = currentDevice + " " + UIFrameworkManager.LanguageManager.GetString("PRG_Network") + " (" + (locationNetwork + 1) + ")";
                         #region Network Label
@@ -2835,7 +2845,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                 if (typeNameResultInfo != null)
                 {
                     typeNameResultInfo.BlockName = GetBlockName(convertdata);
-                    typeNameResultInfo.ElementType = ElementType.FunctionBlock;
+                    typeNameResultInfo.ElementType = ElementType.FBName;
                     findedResult.Add(typeNameResultInfo);
                 }
 
@@ -2877,7 +2887,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                     }
                     else
                     {
-                        instanceNameResultInfo.ElementType = ElementType.FunctionBlockInstance;
+                        instanceNameResultInfo.ElementType = ElementType.FBInstance;
                     }
                     instanceNameResultInfo.TypeName = block.TypeName;
                     findedResult.Add(instanceNameResultInfo);

@@ -607,7 +607,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function
                     // An enum item without an explicit value yields 0, and the constant is always
                     // typed as UINT.
                     value = arg.ItemValue.GetValueOrDefault().ToString();
-                    type = new ElementaryType(ElementaryDataType.Uint);
+                    type = new ElementaryType(ElementaryDataType.UINT);
                     return true;
                 }
             }
@@ -859,12 +859,12 @@ namespace PelreLin.DranoVel.Programming.Project.Function
                 {
                     if (TryGetAddressWithExtraBitValue(address, bitValue, type, out address))
                     {
-                        type = new ElementaryType(ElementaryDataType.Bool);
+                        type = new ElementaryType(ElementaryDataType.BOOL);
                         return true;
                     }
                     else if (string.IsNullOrWhiteSpace(address))
                     {
-                        type = new ElementaryType(ElementaryDataType.Bool);
+                        type = new ElementaryType(ElementaryDataType.BOOL);
                         return true;
                     }
                 }
@@ -879,43 +879,43 @@ namespace PelreLin.DranoVel.Programming.Project.Function
                         {
                             switch (elementaryType.DataType)
                             {
-                                case ElementaryDataType.Sint:
-                                case ElementaryDataType.Usint:
-                                case ElementaryDataType.Byte:
+                                case ElementaryDataType.SINT:
+                                case ElementaryDataType.USINT:
+                                case ElementaryDataType.BYTE:
                                     // [ 20200623 ] 真正解法應是把dut item的資料型態一起帶回來，因為有些是回bool型態有些回byte型態，這邊先暫時限縮
                                     if (bitValue >= 0 && bitValue <= 7)
                                     {
-                                        type = new ElementaryType(ElementaryDataType.Bool);
+                                        type = new ElementaryType(ElementaryDataType.BOOL);
                                     }
 
                                     break;
 
-                                case ElementaryDataType.Int:
-                                case ElementaryDataType.Uint:
-                                case ElementaryDataType.Word:
+                                case ElementaryDataType.INT:
+                                case ElementaryDataType.UINT:
+                                case ElementaryDataType.WORD:
                                     if (bitValue >= 0 && bitValue <= 15)
                                     {
-                                        type = new ElementaryType(ElementaryDataType.Bool);
+                                        type = new ElementaryType(ElementaryDataType.BOOL);
                                     }
 
                                     break;
 
-                                case ElementaryDataType.DInt:
-                                case ElementaryDataType.UDint:
-                                case ElementaryDataType.DWord:
+                                case ElementaryDataType.DINT:
+                                case ElementaryDataType.UDINT:
+                                case ElementaryDataType.DWORD:
                                     if (bitValue >= 0 && bitValue <= 31)
                                     {
-                                        type = new ElementaryType(ElementaryDataType.Bool);
+                                        type = new ElementaryType(ElementaryDataType.BOOL);
                                     }
 
                                     break;
 
-                                case ElementaryDataType.LInt:
-                                case ElementaryDataType.ULint:
-                                case ElementaryDataType.LWord:
+                                case ElementaryDataType.LINT:
+                                case ElementaryDataType.ULINT:
+                                case ElementaryDataType.LWORD:
                                     if (bitValue >= 0 && bitValue <= 63)
                                     {
-                                        type = new ElementaryType(ElementaryDataType.Bool);
+                                        type = new ElementaryType(ElementaryDataType.BOOL);
                                     }
 
                                     break;

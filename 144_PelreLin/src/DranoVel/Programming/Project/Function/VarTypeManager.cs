@@ -390,7 +390,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function
                 BaseType baseType = enumDUT.BaseType;
                 if (baseType is EnumType && (baseType as EnumType).TryGetEnumValueByName(enumMember.LayerVariables[1].BaseName, out EnumValue enumValue))
                 {
-                    type = new ElementaryType(ElementaryDataType.Dint);
+                    type = new ElementaryType(ElementaryDataType.DINT);
 
                     return true;
                 }

@@ -1,6 +1,8 @@
 using SolsaVel.Programming.CFC;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Utility;
+using GraphicDefition = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using Option = PelreLin.DranoVel.Programming.Utility.Option;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -956,13 +958,13 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                         }
                         else if (ConvertDataList[i] is CoilData)
                         {
-                            COIL_TYPE CoilType = COIL_TYPE.NORMAL_COIL;
+                            COIL_TYPE CoilType = COIL_TYPE.CT_OUT;
 
                             // In transition mode every coil becomes a transmission coil, whatever
                             // type the data holds.
                             if (this.IsTransition)
                             {
-                                CoilType = COIL_TYPE.TRANSMISSION_COIL;
+                                CoilType = COIL_TYPE.CT_OUT_TRANSITION;
                             }
                             else
                             {
@@ -1004,7 +1006,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                             // UP_EDGE.
                             typeProperty.AddRange(ConvertDataList[i].GetDataType().Split(','));
 
-                            TRIGGER_TYPE triggerType = TRIGGER_TYPE.UP_EDGE;
+                            TRIGGER_TYPE triggerType = TRIGGER_TYPE.TT_ASCEND;
 
                             if (typeProperty != null && typeProperty.Count > 1)
                             {
@@ -1020,7 +1022,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                             if (ConvertDataList[i].ToString().StartsWith("OnFB")) { function = true; }
 
                             // Bug #37884 修改CFC IsOnFnClicked 狀態陳述方式
-                            if (graphModelBase.OnIsFunctionBlockHandler() && triggerType == TRIGGER_TYPE.UP_EDGE)
+                            if (graphModelBase.OnIsFunctionBlockHandler() && triggerType == TRIGGER_TYPE.TT_ASCEND)
                             {
                                 // Trigger Box右鍵選單新增On FB (Program code)
                                 function = true;
@@ -1831,7 +1833,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
         {
             // Assembly.LoadFile needs an absolute path. _Namespace must be the full type name, not
             // just a namespace.
-            Type findAssemblyClass = Assembly.LoadFile(_DllFilePath).GetType(_Namespace);
+            System.Type findAssemblyClass = Assembly.LoadFile(_DllFilePath).GetType(_Namespace);
             if (findAssemblyClass != null)
             {
                 MethodInfo invoke = findAssemblyClass.GetMethod(MethodName);

@@ -209,7 +209,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
 
                             ErrorMessage errorMsg = new ErrorMessage()
                             {
-                                CompilerType = ErrorListType.Build,
+                                CompilerType = ErrorListType.BuildOutput,
                                 Description = errorMesg,
                                 SourceType = SourceType.ByGraphic,
                                 ErrorItem = source,

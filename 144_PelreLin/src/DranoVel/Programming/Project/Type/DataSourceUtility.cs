@@ -14,24 +14,24 @@ namespace PelreLin.DranoVel.Programming.Project.Type
             string displayName = "";
             // Method is tested before POU, so an object that is both gets the method's full name,
             // not the POU's.
-            if (dataSource is global::PelreLin.DranoVel.Programming.Address.Method)
+            if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.Method)
             {
-                displayName = (dataSource as global::PelreLin.DranoVel.Programming.Address.Method).FullName;
+                displayName = (dataSource as global::PelreLin.DranoVel.Programming.Project.Type.Method).FullName;
             }
-            else if (dataSource is global::PelreLin.DranoVel.Programming.Address.POU)
+            else if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.POU)
             {
-                displayName = (dataSource as global::PelreLin.DranoVel.Programming.Address.POU).FullName;
+                displayName = (dataSource as global::PelreLin.DranoVel.Programming.Project.Type.POU).FullName;
             }
-            else if (dataSource is global::PelreLin.DranoVel.Programming.Address.SfcAction)
+            else if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.SfcAction)
             {
-                var sfcActionDataSource = dataSource as global::PelreLin.DranoVel.Programming.Address.SfcAction;
+                var sfcActionDataSource = dataSource as global::PelreLin.DranoVel.Programming.Project.Type.SfcAction;
                 // Actions and transitions are qualified by their owner, e.g. owner "Main" and
                 // action "Act1" give "Main.Act1".
                 displayName = sfcActionDataSource.Owner.Name + "." + sfcActionDataSource.Name;
             }
-            else if (dataSource is global::PelreLin.DranoVel.Programming.Address.Transition)
+            else if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.Transition)
             {
-                var transitionDataSource = dataSource as global::PelreLin.DranoVel.Programming.Address.Transition;
+                var transitionDataSource = dataSource as global::PelreLin.DranoVel.Programming.Project.Type.Transition;
                 displayName = transitionDataSource.Owner.Name + "." + transitionDataSource.Name;
             }
 
@@ -43,11 +43,11 @@ namespace PelreLin.DranoVel.Programming.Project.Type
             // Anything not a method, action or transition opens in FBD, including a POU, an
             // unrecognised type and null.
             ProgrammingViewManagerType programmingType = ProgrammingViewManagerType.FBD;
-            if (dataSource is global::PelreLin.DranoVel.Programming.Address.Method)
+            if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.Method)
             {
                 programmingType = ProgrammingViewManagerType.Method;
             }
-            else if (dataSource is global::PelreLin.DranoVel.Programming.Address.SfcAction || dataSource is global::PelreLin.DranoVel.Programming.Address.Transition)
+            else if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.SfcAction || dataSource is global::PelreLin.DranoVel.Programming.Project.Type.Transition)
             {
                 programmingType = ProgrammingViewManagerType.ClassicSFC;
             }
@@ -62,22 +62,22 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         public static string GetProgrammingLocationSourceName(object dataSource)
         {
             string name = "";
-            if (dataSource is global::PelreLin.DranoVel.Programming.Address.Method)
+            if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.Method)
             {
                 // A method with no owner yields an empty string rather than null.
-                name = (dataSource as global::PelreLin.DranoVel.Programming.Address.Method).MethodOwner?.Name ?? string.Empty;
+                name = (dataSource as global::PelreLin.DranoVel.Programming.Project.Type.Method).MethodOwner?.Name ?? string.Empty;
             }
-            else if (dataSource is global::PelreLin.DranoVel.Programming.Address.POU)
+            else if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.POU)
             {
-                name = (dataSource as global::PelreLin.DranoVel.Programming.Address.POU).Name;
+                name = (dataSource as global::PelreLin.DranoVel.Programming.Project.Type.POU).Name;
             }
-            else if (dataSource is global::PelreLin.DranoVel.Programming.Address.SfcAction)
+            else if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.SfcAction)
             {
-                name = (dataSource as global::PelreLin.DranoVel.Programming.Address.SfcAction).Owner.Name;
+                name = (dataSource as global::PelreLin.DranoVel.Programming.Project.Type.SfcAction).Owner.Name;
             }
-            else if (dataSource is global::PelreLin.DranoVel.Programming.Address.Transition)
+            else if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.Transition)
             {
-                name = (dataSource as global::PelreLin.DranoVel.Programming.Address.Transition).Owner.Name;
+                name = (dataSource as global::PelreLin.DranoVel.Programming.Project.Type.Transition).Owner.Name;
             }
 
             return name;
@@ -90,22 +90,22 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         public static string GetProgrammingLocationMemberName(object dataSource)
         {
             string name = "";
-            if (dataSource is global::PelreLin.DranoVel.Programming.Address.Method)
+            if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.Method)
             {
-                name = (dataSource as global::PelreLin.DranoVel.Programming.Address.Method).Name;
+                name = (dataSource as global::PelreLin.DranoVel.Programming.Project.Type.Method).Name;
             }
-            else if (dataSource is global::PelreLin.DranoVel.Programming.Address.POU)
+            else if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.POU)
             {
                 // A POU is its own location, so it has no member part.
                 name = "";
             }
-            else if (dataSource is global::PelreLin.DranoVel.Programming.Address.SfcAction)
+            else if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.SfcAction)
             {
-                name = (dataSource as global::PelreLin.DranoVel.Programming.Address.SfcAction).Name;
+                name = (dataSource as global::PelreLin.DranoVel.Programming.Project.Type.SfcAction).Name;
             }
-            else if (dataSource is global::PelreLin.DranoVel.Programming.Address.Transition)
+            else if (dataSource is global::PelreLin.DranoVel.Programming.Project.Type.Transition)
             {
-                name = (dataSource as global::PelreLin.DranoVel.Programming.Address.Transition).Name;
+                name = (dataSource as global::PelreLin.DranoVel.Programming.Project.Type.Transition).Name;
             }
 
             return name;

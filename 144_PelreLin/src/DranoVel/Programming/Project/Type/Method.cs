@@ -58,7 +58,6 @@ namespace PelreLin.DranoVel.Programming.Project.Type
             }
         }
 
-        public string LibraryVersionInfo { get; set; }
 
         /// <summary>
         /// The compile form carries only the attributes and body, without the interface variables

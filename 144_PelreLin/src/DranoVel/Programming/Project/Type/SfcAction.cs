@@ -50,7 +50,7 @@ namespace PelreLin.DranoVel.Programming.Project.Type
 			this.codeBody.CodeWorkSheet.DataSource = this;
 			this.codeBody.ProjectModified += ProjectModifiedEventHandler;
 			// Each action carries a local variable of derived type "Action" under its own name.
-			actionVar = new Variable(name, new DerivedType("Action"), VarScope.Local);
+			actionVar = new Variable(name, new DerivedType("Action"), VarScope.VAR);
 			IsSystemDefault = false;
 		}
 		~SfcAction()
@@ -287,12 +287,12 @@ namespace PelreLin.DranoVel.Programming.Project.Type
 			}
 			if (codeBody?.CodeWorkSheet != null)
 			{
-				if (codeBody?.CodeLanguage == ProgrammingLanguage.Structuredtext)
+				if (codeBody?.CodeLanguage == ProgrammingLanguage.ST)
 				{
 					STWorkSheet sTWorkSheet = codeBody?.CodeWorkSheet as STWorkSheet;
 					IEnumerable<ProgrammingFindResultInfo> enumerable = sTWorkSheet.FindAll(info)?.OfType<ProgrammingFindResultInfo>();
 					if (enumerable != null)
-						enumerable.Where((ProgrammingFindResultInfo x) => x.ProgrammingViewManagerType == ProgrammingViewManagerType.Local);
+						enumerable.Where((ProgrammingFindResultInfo x) => x.ProgrammingViewManagerType == ProgrammingViewManagerType.LoalVarWorkSheet);
 					list.AddRange(enumerable);
 				}
 				if (codeBody?.CodeLanguage == ProgrammingLanguage.C)
@@ -303,7 +303,7 @@ namespace PelreLin.DranoVel.Programming.Project.Type
 				{
 					LDWorkSheet lDWorkSheet = codeBody?.CodeWorkSheet as LDWorkSheet;
 					IEnumerable<ProgrammingFindResultInfo> enumerable4 = lDWorkSheet.FindAll(info)?.OfType<ProgrammingFindResultInfo>();
-					IEnumerable<ProgrammingFindResultInfo> obj = ((enumerable4 != null) ? enumerable4.Where((ProgrammingFindResultInfo x) => x.ProgrammingViewManagerType == ProgrammingViewManagerType.Local) : null);
+					IEnumerable<ProgrammingFindResultInfo> obj = ((enumerable4 != null) ? enumerable4.Where((ProgrammingFindResultInfo x) => x.ProgrammingViewManagerType == ProgrammingViewManagerType.LoalVarWorkSheet) : null);
 					// Member names of local-variable hits in ladder code are recorded in the
 					// caller's LocalVariableNames.
 					info.ProgrammingLookAtInfo.LocalVariableNames.AddRange((IEnumerable<string>)((obj != null) ? obj.Select((ProgrammingFindResultInfo x) => x.ProgramLocation.MemberName) : null));

@@ -38,7 +38,7 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         {
             this.name = name;
             // The variable shares the transition's name, with type "Transition" and local scope.
-            this.transVar = new Variable(name, new DerivedType("Transition"), VarScope.Locals);
+            this.transVar = new Variable(name, new DerivedType("Transition"), VarScope.VAR);
 
             this.codeBody = codeBody;
             // The worksheet points back to this transition, and Dispose clears that link.

@@ -36,7 +36,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
                 int cDataExchangeStartNumber = CDataExchangeAddressInfo.RangeCollection[0].LowerBound;
 
                 XElement header = GetXElement();
-                header.Add(new XAttribute(PLCopenXMLTag.Type, PLCopenXMLTag.C));
+                header.Add(new XAttribute(PLCopenXMLTag.Type, PLCopenXMLTag.CLanguageTag));
                 header.Add(new XAttribute(PLCopenXMLTag.CDataExchangeStartNumber, cDataExchangeStartNumber.ToString()));
                 source.Add(header);
             }

@@ -17,15 +17,15 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
         /// </summary>
         private static readonly Dictionary<VarScope, string> varListXMLTagMapping = new Dictionary<VarScope, string>()
                                                             {
-                                                                { VarScope.Local, PLCopenXMLTag.LocalVars },
-                                                                { VarScope.Input, PLCopenXMLTag.InputVars },
-                                                                { VarScope.InOut, PLCopenXMLTag.InOutVars },
-                                                                { VarScope.Output, PLCopenXMLTag.OutputVars },
-                                                                { VarScope.Global, PLCopenXMLTag.GlobalVars },
-                                                                { VarScope.Temporary, PLCopenXMLTag.TempVars },
-                                                                { VarScope.Access, PLCopenXMLTag.AccessVars },
-                                                                { VarScope.External, PLCopenXMLTag.ExternalVars },
-                                                                { VarScope.Config, PLCopenXMLTag.ConfigVars }
+                                                                { VarScope.VAR, PLCopenXMLTag.LocalVars },
+                                                                { VarScope.VAR_INPUT, PLCopenXMLTag.InputVars },
+                                                                { VarScope.VAR_IN_OUT, PLCopenXMLTag.InOutVars },
+                                                                { VarScope.VAR_OUTPUT, PLCopenXMLTag.OutputVars },
+                                                                { VarScope.VAR_GLOBAL, PLCopenXMLTag.GlobalVars },
+                                                                { VarScope.VAR_TEMP, PLCopenXMLTag.TempVars },
+                                                                { VarScope.VAR_ACCESS, PLCopenXMLTag.AccessVars },
+                                                                { VarScope.VAR_EXTERNAL, PLCopenXMLTag.ExternalVars },
+                                                                { VarScope.VAR_CONFIG, PLCopenXMLTag.ConfigVars }
                                                             };
 
         /// <summary>

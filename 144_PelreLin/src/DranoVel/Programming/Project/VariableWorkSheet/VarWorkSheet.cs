@@ -263,7 +263,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
         /// <returns>Variables in input or inout variable scope.</returns>
         public IEnumerable<Variable> GetInputAndInOutVariables()
         {
-            return this.variableWorkSheet.Where(v => v.VariableClass == VarScope.Input || v.VariableClass == VarScope.InOut);
+            return this.variableWorkSheet.Where(v => v.VariableClass == VarScope.VAR_INPUT || v.VariableClass == VarScope.VAR_IN_OUT);
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
         /// <returns>Variables in InOut variable scope.</returns>
         public IEnumerable<Variable> GetInOutVariables()
         {
-            return this.variableWorkSheet.Where(v => v.VariableClass == VarScope.InOut);
+            return this.variableWorkSheet.Where(v => v.VariableClass == VarScope.VAR_IN_OUT);
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
         /// <returns>Variables in Input variable scope.</returns>
         public IEnumerable<Variable> GetInputVariables()
         {
-            return this.variableWorkSheet.Where(v => v.VariableClass == VarScope.Input);
+            return this.variableWorkSheet.Where(v => v.VariableClass == VarScope.VAR_INPUT);
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
         /// <returns>Variables in output variables scope.</returns>
         public IEnumerable<Variable> GetOutputVariables()
         {
-            return this.variableWorkSheet.Where(v => v.VariableClass == VarScope.Output);
+            return this.variableWorkSheet.Where(v => v.VariableClass == VarScope.VAR_OUTPUT);
         }
 
         /// <summary>
@@ -299,7 +299,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
         /// <returns>Variables in var variables scope.</returns>
         public IEnumerable<Variable> GetVarVariables()
         {
-            return this.variableWorkSheet.Where(v => v.VariableClass == VarScope.Local);
+            return this.variableWorkSheet.Where(v => v.VariableClass == VarScope.VAR);
         }
 
         /// <summary>
@@ -429,7 +429,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
                 addUsingInfo.Location.SourceName = var.VarWorkSheetName;
                 // MainLocation is the zero-based row of the variable in this sheet.
                 addUsingInfo.Location.MainLocation = this.variableWorkSheet.IndexOf(var);
-                addUsingInfo.Location.Position = Position.Declaration;
+                addUsingInfo.Location.Position = Position.VariableTable;
                 addUsingInfo.Location.LocationShowingKey = "PRG_VarLine";
                 addUsingInfo.Location.StartLocation = 0;
                 addUsingInfo.Location.MemberName = var.Name;
@@ -578,7 +578,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
                     {
                         ProgramLocation location = new ProgramLocation(this.Name, name, i, Guid.Empty)
                         {
-                            Position = Position.Declaration
+                            Position = Position.VariableTable
                         };
                         // Rows are shown one-based, so the variable at index 0 appears as row 1.
                         var programmingFindResultInfo = new ProgrammingFindResultInfo(allString + " " + rowStr + " (" + (i + 1) + ") " + this.GetVariableRowString(var))
@@ -764,7 +764,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
                     {
                         ProgramLocation location = new ProgramLocation(this.Name, variableList[i].Name, i, Guid.Empty)
                         {
-                            Position = Position.Declaration
+                            Position = Position.VariableTable
                         };
                         string duplicatedInfo = string.Empty;
                         if (isSymbolDeclared)
@@ -798,7 +798,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
             }
             else
             {
-                return ProgrammingViewManagerType.GVL;
+                return ProgrammingViewManagerType.GlobalVarWorkSheet;
             }
         }
         #endregion

@@ -115,7 +115,15 @@ namespace PelreLin.DranoVel.UIFramework.Modules.SearchResults
         /// <summary>
         /// Searches inside a range rather than moving up or down.
         /// </summary>
-        InSide
+        InSide,
+
+        TOP,
+
+        BOTTOM,
+
+        Current,
+
+        Next
     }
 
     /// <summary>
@@ -139,7 +147,9 @@ namespace PelreLin.DranoVel.UIFramework.Modules.SearchResults
         /// 目前的專案。
         /// </summary>
         [LanguageKey("BOP_CURRENTPROJECT")]
-        CurrentProject = 2
+        CurrentProject = 2,
+
+        NORMAL = CurrentDocument
     }
 
     /// <summary>
@@ -164,5 +174,26 @@ namespace PelreLin.DranoVel.UIFramework.Modules.SearchResults
         /// </summary>
         [LanguageKey("BOP_INSTRUCTIONS")]
         Instructions = 2,
+
+        ProgrammingEditor = 3,
+
+        IODeclaration = 4,
+
+        Variable = VariableName,
+
+        OnlyVariable = VariableName,
+
+        OnlyBlock = Instructions,
+        Expession = 5,
+        InstanceName = 6,
+        TypeName = 7,
+        Reference = 8,
+        ST = 9,
+        Global = 10,
+        Local = 11,
+        None = 12,
+        CurrentWorkSheet = 13,
+        AssociatedWorkSheets = 14,
+        OnlyAddress = 15,
     }
 }

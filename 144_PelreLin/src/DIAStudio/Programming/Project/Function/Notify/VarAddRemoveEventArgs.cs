@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Notify
         private string owner;
         private Variable variable;
 
-        public VarAddRemoveEventArgs(PelreLin.DranoVel.Tag.Scope scope, string owner, Variable variable)
+        public VarAddRemoveEventArgs(Scope scope, string owner, Variable variable)
         {
             this.scope = scope;
             this.owner = owner;

@@ -15,7 +15,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Notify
         private string oldVarName;
         private string newVarName;
 
-        public VarModifiedEventArgs(PelreLin.DranoVel.Tag.Scope scope,Variable variable,string oldVarName,string newVarName)
+        public VarModifiedEventArgs(Scope scope,Variable variable,string oldVarName,string newVarName)
         {
             this.scope = scope;
             this.variable = variable;

@@ -476,19 +476,19 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Opcua
                     case ElementaryDataType.BOOL:
                         dataTypeID = 193;
                         break;
-                    case ElementaryDataType.INT16:
+                    case ElementaryDataType.INT:
                         dataTypeID = 195;
                         break;
-                    case ElementaryDataType.INT32:
+                    case ElementaryDataType.DINT:
                         dataTypeID = 196;
                         break;
-                    case ElementaryDataType.UINT16:
+                    case ElementaryDataType.UINT:
                         dataTypeID = 202;
                         break;
-                    case ElementaryDataType.Real:
+                    case ElementaryDataType.REAL:
                         dataTypeID = 210;
                         break;
-                    case ElementaryDataType.LReal:
+                    case ElementaryDataType.LREAL:
                         dataTypeID = 211;
                         break;
                     default:

@@ -95,7 +95,7 @@ namespace PelreLin.DranoVel.Programming.Project.Translation.LD
                     typeParser.TryGetVariableTableType("F_TRIG", out baseType);
                     if (baseType != null)
                     {
-                        addedVar = new Variable(instanceName, baseType, VarScope.External);
+                        addedVar = new Variable(instanceName, baseType, VarScope.VAR_EXTERNAL);
                     }
                     if (AddImplicitInstance != null)
                     {
@@ -110,7 +110,7 @@ namespace PelreLin.DranoVel.Programming.Project.Translation.LD
                     typeParser.TryGetVariableTableType("R_TRIG", out baseType);
                     if (baseType != null)
                     {
-                        addedVar = new Variable(instanceName, baseType, VarScope.External);
+                        addedVar = new Variable(instanceName, baseType, VarScope.VAR_EXTERNAL);
                     }
                     if (AddImplicitInstance != null)
                     {
@@ -189,7 +189,7 @@ namespace PelreLin.DranoVel.Programming.Project.Translation.LD
             }
 
             // 由Pou IEC中取得所需的變數宣告
-            List<Variable> varList = typePou.PouInterface.GetVarWorkSheet().VariableWorkSheet.Where(n => (n.VariableClass == VarScope.Input || n.VariableClass == VarScope.Document_In)).ToList();
+            List<Variable> varList = typePou.PouInterface.GetVarWorkSheet().VariableWorkSheet.Where(n => (n.VariableClass == VarScope.VAR_INPUT || n.VariableClass == VarScope.Document_In)).ToList();
 
             // 將對應的變數值，傳入對應的GrapObject中，以成為ST語法
             string varName = null;
@@ -266,12 +266,12 @@ namespace PelreLin.DranoVel.Programming.Project.Translation.LD
             }
 
             // 由Pou IEC中取得所需的變數宣告
-            List<Variable> outVarList = typePou.PouInterface.GetVarWorkSheet().VariableWorkSheet.Where(n => (n.VariableClass == VarScope.Output)).ToList();
+            List<Variable> outVarList = typePou.PouInterface.GetVarWorkSheet().VariableWorkSheet.Where(n => (n.VariableClass == VarScope.VAR_OUTPUT)).ToList();
             if (typePou.ReturnType != null)
             {
                 // A function's return value is placed first as "RET", matching the first output
                 // pin of the box.
-                outVarList.Insert(0, new Variable("RET", typePou.ReturnType, VarScope.Output));
+                outVarList.Insert(0, new Variable("RET", typePou.ReturnType, VarScope.VAR_OUTPUT));
             }
 
             // 將對應的變數值，傳入對應的GrapObject中，以成為ST語法
@@ -885,7 +885,7 @@ namespace PelreLin.DranoVel.Programming.Project.Translation.LD
             Variable variable = new Variable(
                     implicitVariableName,
                     bool_type,
-                    VarScope.temporary);
+                    VarScope.VAR_TEMP);
 
             if (AddImplicitInstance != null)
             {
@@ -913,7 +913,7 @@ namespace PelreLin.DranoVel.Programming.Project.Translation.LD
                     Variable variable = new Variable(
                         powerTempVarName,
                         bool_type,
-                        VarScope.temporary);
+                        VarScope.VAR_TEMP);
 
                     AddImplicitInstance?.Invoke(variable);
                 }

@@ -139,7 +139,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseProject.Type
 
             filePathList = null;
 
-            if (Directory.CheckExistAndCreateDirectory(folder) == false)
+            if (PelreLin.DranoVel.IO.Directory.CheckExistAndCreateDirectory(folder) == false)
                 return false;
 
             ObservableCollection<POU> tempResourceList = (this.cResourceList);

@@ -18,7 +18,6 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Eip
         private TagDataBuf codeDataBuf = new TagDataBuf();
         private ITagTypeSizer tagTypeSizer;
         private TagFormat tagFormat = new TagFormat();
-        private CommProcessUtilies commProcessUtilies = new CommProcessUtilies();
         private int devType;
         private int devIndex;
         private int bitIndex;
@@ -210,7 +209,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Eip
 
             Array.Copy(this.codeDataBuf.CodeData, 8, temp, 0, this.codeDataBuf.CodeLen - 8);
 
-            this.tagFormat.DataCheckSum = this.commProcessUtilies.NewCheckSum(ref temp, (this.codeDataBuf.CodeLen - 8), 4, true);
+            this.tagFormat.DataCheckSum = CommProcessUtilies.NewCheckSum(ref temp, (this.codeDataBuf.CodeLen - 8), 4, true);
 
             byte[] tempCheckSum = BitConverter.GetBytes(this.tagFormat.DataCheckSum);
             Array.Copy(tempCheckSum, 0, this.codeDataBuf.CodeData, 4, tempCheckSum.Length);

@@ -294,7 +294,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.TagConfiguration
 			memberElement.Add(new XAttribute(TagConfigurationTag.Type, TransferTypeFormat(variable.DataType.ToString())));
 			// Struct and union members are always marked as local scope, whatever their
 			// declaration.
-			memberElement.Add(new XAttribute(TagConfigurationTag.VarType, VarScope.Local));
+			memberElement.Add(new XAttribute(TagConfigurationTag.VarType, VarScope.VAR));
 			return memberElement;
 		}
 

@@ -373,7 +373,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
                     // global variable worksheets.
                     if (itemType != null && globarVarTypes.Contains(itemType.Value) || itemType == null)
                     {
-                        this.ConvertRegisterNotationForVariables(item.Elements(PLCopenXMLTag.Variable), item.Attribute(PLCopenXMLTag.Name)?.Value, SourceType.GlobalVariable);
+                        this.ConvertRegisterNotationForVariables(item.Elements(PLCopenXMLTag.Variable), item.Attribute(PLCopenXMLTag.Name)?.Value, SourceType.GlobalVar);
                     }
                 }
             }
@@ -526,7 +526,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
                     var itemType = item.Attribute(PLCopenXMLTag.Type);
                     if (itemType != null && globarVarTypes.Contains(itemType.Value) || itemType == null)
                     {
-                        this.ConvertRegisterNotationForVariables_DVP1DVP2ToDVP3(item.Elements(PLCopenXMLTag.Variable), item.Attribute(PLCopenXMLTag.Name)?.Value, SourceType.GlobalVariable);
+                        this.ConvertRegisterNotationForVariables_DVP1DVP2ToDVP3(item.Elements(PLCopenXMLTag.Variable), item.Attribute(PLCopenXMLTag.Name)?.Value, SourceType.GlobalVar);
                     }
                 }
             }
@@ -549,7 +549,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
                     {
                         foreach (var itf in interfaceCollection)
                         {
-                            this.ConvertRegisterNotationForVariables_DVP1DVP2ToDVP3(itf.Elements(PLCopenXMLTag.LocalVars).Elements(PLCopenXMLTag.Variable), mPouName, SourceType.LocalVariable);
+                            this.ConvertRegisterNotationForVariables_DVP1DVP2ToDVP3(itf.Elements(PLCopenXMLTag.LocalVars).Elements(PLCopenXMLTag.Variable), mPouName, SourceType.LocalVar);
                         }
                     }
                 }
@@ -928,7 +928,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
                     string memberName = GetSFCMemberName(pou, block);
                     // The summary type is FB only when the POU type attribute equals the function
                     // block tag. Every other POU reports as POU.
-                    var summaryType = pouType == PLCopenXMLTag.FunctionBlock ? UpdateDeviceReportSummaryType.FB : UpdateDeviceReportSummaryType.POU;
+                    var summaryType = pouType == PLCopenXMLTag.FunctionBlock ? UpdateDeviceReportSummaryType.FunctionBlocks : UpdateDeviceReportSummaryType.Programs;
 
                     // Offset is the position in the rewritten text. Length is the length of the
                     // replacement, or of the original text for warnings.
@@ -937,7 +937,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
                         Description = description,
                         ItemType = sourceType,
                         Source = pouName,
-                        SourceType = SourceType.POU,
+                        SourceType = SourceType.Pou,
                         SummaryType = summaryType,
                         Member = memberName,
                         Offset = textIndex,
@@ -1191,8 +1191,8 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
                 {
                     this.ReportMessages.Add(new UpdateDeviceReportMessage()
                     {
-                        SummaryType = UpdateDeviceReportSummaryType.Task,
-                        SourceType = SourceType.TaskConfiguration,
+                        SummaryType = UpdateDeviceReportSummaryType.Tasks,
+                        SourceType = SourceType.Task,
                         Description = oldTask.Attribute(PLCopenXMLTag.Name).Value,
                         ItemType = errorListItemType,
                         Source = pou.Attribute(PLCopenXMLTag.Name).Value
@@ -1323,7 +1323,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
             // POU name, or null when the transition is outside a POU or the POU has no name.
             var pou = transition.Ancestors(PLCopenXMLTag.POU).FirstOrDefault()?.Attribute(PLCopenXMLTag.Name)?.Value;
             var globalId = GetOrCreateElementGlobalID(transition.Attribute(PLCopenXMLTag.GlobalID));
-            var message = this.GetBasicReportMessage(UpdateDeviceReportSummaryType.POU, status, SourceType.POU, pou, description);
+            var message = this.GetBasicReportMessage(UpdateDeviceReportSummaryType.Programs, status, SourceType.Pou, pou, description);
             message.Guid = globalId;
             message.Position = position;
             this.ReportMessages.Add(message);
@@ -1340,7 +1340,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
             // missing Interface leaves the list null, and the list is then ignored.
             var variables = interfaceElement?.Descendants(PLCopenXMLTag.Variable);
             // The POU element must carry a Name attribute.
-            this.ConvertRegisterNotationForVariables(variables, pouElement.Attribute(PLCopenXMLTag.Name).Value, SourceType.LocalVariable);
+            this.ConvertRegisterNotationForVariables(variables, pouElement.Attribute(PLCopenXMLTag.Name).Value, SourceType.LocalVar);
         }
 
         /// <summary>
@@ -1401,7 +1401,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
         /// <returns>The update device report message object</returns>
         private UpdateDeviceReportMessage GetVariableReportMessage(ErrorListItemType messageType, string source, SourceType sourceType, int line, string description)
         {
-            UpdateDeviceReportMessage message = this.GetBasicReportMessage(UpdateDeviceReportSummaryType.Variable, messageType, sourceType, source, description);
+            UpdateDeviceReportMessage message = this.GetBasicReportMessage(UpdateDeviceReportSummaryType.Variables, messageType, sourceType, source, description);
             message.Line = line;
             // Both Line and Position carry the row index.
             message.Position = line.ToString();
@@ -1591,7 +1591,7 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
                 msg_Key = "PRG_E_TASK_EXTERNAL_" + dvp2as_task_map[taskName].Lang_key;
                 errorCode = dvp2as_task_map[taskName].ErrorCode;
 
-                var summaryType_InPOU = UpdateDeviceReportSummaryType.Task;
+                var summaryType_InPOU = UpdateDeviceReportSummaryType.Tasks;
                 var listItemType = ErrorListItemType.Warning;
                 var errorItemName = pou.Name;
 
@@ -1911,17 +1911,17 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
         private UpdateDeviceReportMessage GetReportMessageForLD(POU pou, ErrorListItemType messageType, string description, string memberName)
         {
             // PROGRAM reports as POU, FUNCTION_BLOCK as FB, and any other POU type as Task.
-            var summaryType = UpdateDeviceReportSummaryType.Task;
+            var summaryType = UpdateDeviceReportSummaryType.Tasks;
             if (pou.PouType == PouType.PROGRAM)
             {
-                summaryType = UpdateDeviceReportSummaryType.POU;
+                summaryType = UpdateDeviceReportSummaryType.Programs;
             }
             else if (pou.PouType == PouType.FUNCTION_BLOCK)
             {
-                summaryType = UpdateDeviceReportSummaryType.FB;
+                summaryType = UpdateDeviceReportSummaryType.FunctionBlocks;
             }
 
-            UpdateDeviceReportMessage message = this.GetBasicReportMessage(summaryType, messageType, SourceType.POU, pou.Name, description);
+            UpdateDeviceReportMessage message = this.GetBasicReportMessage(summaryType, messageType, SourceType.Pou, pou.Name, description);
             message.Member = memberName;
             return message;
         }
@@ -1944,14 +1944,14 @@ namespace PelreLin.DranoVel.Programming.Project.Function.UpdateDevice
                 var pouName = pou.Attribute(PLCopenXMLTag.Name).Value;
                 var pouType = pou.Attribute(PLCopenXMLTag.POUType).Value;
                 string memberName = GetSFCMemberName(pou, bodyInST);
-                var summaryType = pouType == PLCopenXMLTag.FunctionBlock ? UpdateDeviceReportSummaryType.FB : UpdateDeviceReportSummaryType.POU;
+                var summaryType = pouType == PLCopenXMLTag.FunctionBlock ? UpdateDeviceReportSummaryType.FunctionBlocks : UpdateDeviceReportSummaryType.Programs;
 
                 this.ReportMessages.Add(new UpdateDeviceReportMessage()
                 {
                     Description = description,
                     ItemType = messageType,
                     Source = pouName,
-                    SourceType = SourceType.POU,
+                    SourceType = SourceType.Pou,
                     SummaryType = summaryType,
                     Member = memberName,
                     Position = address,

@@ -1,6 +1,5 @@
 using System.Xml.Linq;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
-using PelreLin.DranoVel.Programming.Resources;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 

@@ -11,7 +11,7 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.LD
     /// Ladder coil element: holds its modifiers, connections and the variable it writes, and
     /// serializes itself as a coil element in project XML.
     /// </summary>
-    public class Coil : BaseGraphObject, IGraphicLangAddressUsages
+    public class Coil : BaseGraphObject, ILDObject, IGraphicLangAddressUsages
     {
         #region Fields
 

@@ -11,7 +11,7 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.LD
     /// Ladder contact element: holds its modifiers, connections and the variable it reads, and
     /// serializes itself as a contact element in project XML.
     /// </summary>
-    public class Contact : BaseGraphObject, IGraphicLangAddressUsages
+    public class Contact : BaseGraphObject, ILDObject, IGraphicLangAddressUsages
     {
         #region Fields
 

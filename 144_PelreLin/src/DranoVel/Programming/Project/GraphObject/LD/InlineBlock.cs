@@ -13,7 +13,7 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.LD
     /// Ladder block that embeds structured-text code, serialized as a block element whose body
     /// holds the ST source.
     /// </summary>
-    public class InlineBlock : BaseGraphObject, IGraphicLangAddressUsages
+    public class InlineBlock : BaseGraphObject, ILDObject, IGraphicLangAddressUsages
     {
         #region Fields
 

@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.LD
     /// Ladder region logic command, serialized with its command type and execution order and, for
     /// edge commands, a variable.
     /// </summary>
-    public class RegionLogicCommand : BaseGraphObject, IGraphicLangAddressUsages
+    public class RegionLogicCommand : BaseGraphObject, ILDObject, IGraphicLangAddressUsages
     {
         #region Fields
 

@@ -6,7 +6,7 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.LD
     /// <summary>
     /// A vertical connecting line, written as an empty element with no id or position.
     /// </summary>
-    public class VerticalLine : BaseGraphObject, ILDObject
+    public class VerticalLine : BaseGraphObject, ILDObject, ISFCObject
     {
         public VerticalLine()
         {

@@ -18,7 +18,7 @@ namespace PelreLin.Component.Common.UI.ViewModel
         private int editedValueMax;
         private int editedValueMin;
 
-        private List<ErrorItem> checkErrorList = new List<ErrorItem>();
+        private List<IErrorItem> checkErrorList = new List<IErrorItem>();
 
         public VM_GraphicTextEditTransferConf(string name) : base(name)
         {

@@ -1,7 +1,7 @@
-using PelreLin.DIAStudio.BribeLor.Modules.Shell.ViewModels;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Extension;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
@@ -17,7 +17,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace PelreLin.DIAStudio.BribeLor.Modules.Shell.Views
+namespace PelreLin.DranoVel.BribeLor.Modules.Shell.Views
 {
     public partial class ShellView : UserControl
     {

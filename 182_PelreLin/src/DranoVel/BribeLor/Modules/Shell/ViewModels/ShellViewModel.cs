@@ -15,6 +15,7 @@ using PelreLin.DranoVel.DranoVel.Common.Modules.Interface;
 using PelreLin.DranoVel.DranoVel.Common.Modules.EventArgs;
 using PelreLin.DranoVel.DranoVel.Common.Modules.Enum;
 using PelreLin.DranoVel.BribeLor.Commands;
+using PelreLin.DIAStudio.BribeLor.Commands;
 using PelreLin.DranoVel.BribeLor.Modules.Option;
 using PelreLin.DranoVel.BribeLor.Modules.Solution;
 using PelreLin.DranoVel.BribeLor.Modules.WorkspaceManager;

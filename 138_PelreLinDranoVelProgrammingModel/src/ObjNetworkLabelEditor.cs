@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Media;
+using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+
+namespace PelreLin.DranoVel.Programming.Model
+{
+    /// <summary>
+    /// Editor of the label of a network.
+    /// </summary>
+    public class ObjNetworkLabelEditor : ObjCommonEditor
+    {
+        public event EventHandler OnEmptyLabelEvent;
+
+        /// <summary>
+        /// An empty label tells the network to hide its label line; true when the label is empty.
+        /// </summary>
+        public bool CheckEmptyContent()
+        {
+            if (!string.IsNullOrWhiteSpace(Text))
+                return false;
+            OnEmptyLabelEvent?.Invoke(this, EventArgs.Empty);
+            return true;
+        }
+
+        public ObjNetworkLabelEditor(Dictionary<int, System.Drawing.Color> colors, long id, double x, double y, double width, double height, bool isEnable)
+            : base(colors, id, string.Empty, isEnable)
+        {
+            X = x;
+            Y = y;
+            Width = width;
+            Height = height;
+        }
+    }
+}

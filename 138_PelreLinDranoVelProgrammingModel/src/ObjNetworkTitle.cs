@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Media;
+using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+
+namespace PelreLin.DranoVel.Programming.Model
+{
+    /// <summary>
+    /// The caption before the title of a network.
+    /// </summary>
+    public class ObjNetworkTitle : ObjectTextBase
+    {
+        public ObjNetworkTitle(Dictionary<int, System.Drawing.Color> colors, long id, double x, double y, double width, double height, string text)
+            : base(colors, id, text, true)
+        {
+            X = x;
+            Y = y;
+            Width = width;
+            Height = height;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Media;
+using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+
+namespace PelreLin.DranoVel.Programming.Model
+{
+    /// <summary>
+    /// A trigger (edge detection).
+    /// </summary>
+    public class ObjTrigger : ObjOnlineBoolean
+    {
+        public TRIGGER_TYPE TriggerType { get; set; }
+
+        public bool IsEnable { get; set; }
+
+        public ObjTrigger(long id, TRIGGER_TYPE triggerType, bool isEnable)
+            : base(id)
+        {
+            TriggerType = triggerType;
+            IsEnable = isEnable;
+        }
+    }
+}
