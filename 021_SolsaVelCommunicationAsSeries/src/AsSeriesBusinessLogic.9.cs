@@ -4,7 +4,6 @@ using SolsaVel.Common.Communication.Protocol;
 using SolsaVel.Common.Communication.Protocol.AH;
 using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.CustomUI;
-using SolsaVel.Common.Language;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
@@ -17,7 +16,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using MyLanguage = SolsaVel.Common.Language.Language;
+using MyLanguage = SolsaVel.Communication.AsSeries.Language;
 
 namespace SolsaVel.Communication.AsSeries
 {

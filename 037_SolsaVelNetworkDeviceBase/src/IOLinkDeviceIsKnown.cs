@@ -1290,7 +1290,7 @@ namespace SolsaVel.Network.DeviceBase
             var parameterList = deviceIsKnown.ModifiedParameterList;
 
             var x = new IoddDevice(deviceIsKnown.Version, deviceIsKnown.VendorId, deviceIsKnown.DeviceId, deviceIsKnown.DeviceName);
-            var y = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.Iodd, x);
+            var y = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IODD, x);
             if (!y.Result)
             {
                 throw new InvalidOperationException();

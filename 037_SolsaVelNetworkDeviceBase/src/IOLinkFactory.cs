@@ -56,7 +56,7 @@ namespace SolsaVel.Network.DeviceBase
                     productId = DiaReader.GetIoddProductIdIfScanProductIdIsEmpty(sptIoddVersion, scanInfo.VendorId, scanInfo.DeviceId);
                 }
                 var ioddDevice = new IoddDevice(sptIoddVersion, scanInfo.VendorId, scanInfo.DeviceId, productId);
-                var returnResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.Iodd, ioddDevice);
+                var returnResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IODD, ioddDevice);
                 if (returnResult.Result)
                 {
                     return new IOLinkDeviceIsKnown(portIndex, returnResult.ReturnValue, productId);
@@ -66,7 +66,7 @@ namespace SolsaVel.Network.DeviceBase
                 if (sptIoddVersion == IoddVersion.Version1_1)
                 {
                     var ioddDevice1 = new IoddDevice(IoddVersion.Version1_0, scanInfo.VendorId, scanInfo.DeviceId, productId);
-                    var returnResult1 = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.Iodd, ioddDevice1);
+                    var returnResult1 = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IODD, ioddDevice1);
                     if (returnResult1.Result)
                     {
                         var iol = new IOLinkDeviceIsKnown(portIndex, returnResult1.ReturnValue, productId)
@@ -123,7 +123,7 @@ namespace SolsaVel.Network.DeviceBase
                     var sptIoddVersion = (IoddVersion) deviceSetting.RevisionId.ChangeToEnum<IoddVersion>();
 
                     var ioddDevice = new IoddDevice(sptIoddVersion, (uint) deviceSetting.VendorId, deviceSetting.DeviceId, deviceSetting.ProductId);
-                    var deviceIdResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.Iodd, ioddDevice);
+                    var deviceIdResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IODD, ioddDevice);
                     if (deviceIdResult.Result)
                     {
                         ioLinkDeviceBase = new IOLinkDeviceIsKnown(deviceSetting.PortIndex, deviceIdResult.ReturnValue, deviceSetting.ProductId);
@@ -153,7 +153,7 @@ namespace SolsaVel.Network.DeviceBase
                         if (ioddDevice.Version == IoddVersion.Version1_1)
                         {
                             ioddDevice = new IoddDevice(IoddVersion.Version1_0, (uint) deviceSetting.VendorId, deviceSetting.DeviceId, deviceSetting.ProductId);
-                            deviceIdResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.Iodd, ioddDevice);
+                            deviceIdResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IODD, ioddDevice);
 
                             if (deviceIdResult.Result)
                             {

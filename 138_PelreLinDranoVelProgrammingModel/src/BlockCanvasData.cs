@@ -26,6 +26,8 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         public int InlineBlockIndex { get; set; }
 
+        public event GetSymbolModeHandler OnGetSymbolModeEvent;
+
         /// <summary>
         /// The break point stands on the figure of the block.
         /// </summary>
@@ -73,6 +75,36 @@ namespace PelreLin.DranoVel.Programming.Model
         public IObject FindBlockPart(OBJECT_TYPE objType, string referenceName)
         {
             return BlockParts.FirstOrDefault(part => part.ObjectType == objType && (part as ITextProperty)?.ReferenceName == referenceName);
+        }
+
+        /// <summary>
+        /// The part of objType that belongs to the pin pinTypeID.
+        /// </summary>
+        public IObject FindBlockPart(OBJECT_TYPE objType, long pinTypeID)
+        {
+            return BlockParts.FirstOrDefault(part => part.ObjectType == objType && PinTypeIDOf(part) == pinTypeID);
+        }
+
+        /// <summary>
+        /// The part of objType that the compiler knows by compilerRefGuid.
+        /// </summary>
+        public IObject FindBlockPart(OBJECT_TYPE objType, Guid compilerRefGuid)
+        {
+            return BlockParts.FirstOrDefault(part => part.ObjectType == objType
+                && ((part as ObjectTextBase)?.CompilerRefGuid ?? (part as ObjOnlineValue)?.CompilerRefGuid) == compilerRefGuid);
+        }
+
+        private static long? PinTypeIDOf(IObject part)
+        {
+            if (part is ObjAddressInfo)
+                return (part as ObjAddressInfo).PinTypeID;
+            if (part is ObjBlockInVarEditor)
+                return (part as ObjBlockInVarEditor).PinTypeID;
+            if (part is ObjBlockOutVarEditor)
+                return (part as ObjBlockOutVarEditor).PinTypeID;
+            if (part is ObjOnlineValue)
+                return (part as ObjOnlineValue).PinTypeID;
+            return null;
         }
 
         public IEnumerable<IObject> FindBlockParts(OBJECT_TYPE objType, HIT_TYPE hitType)
@@ -166,6 +198,124 @@ namespace PelreLin.DranoVel.Programming.Model
 
         #endregion
 
+        #region Address usage
+
+        private readonly List<IGraphicLangAddressUsageInfo> allRegisterUsageList = new List<IGraphicLangAddressUsageInfo>();
+
+        // The parts that show each device (address), for monitoring what is on screen.
+        private readonly Dictionary<string, List<IObject>> visibleDevices = new Dictionary<string, List<IObject>>();
+
+        /// <summary>
+        /// The addresses that the block uses, as recorded last.
+        /// </summary>
+        public List<IGraphicLangAddressUsageInfo> AllRegisterUsageList
+        {
+            get { return new List<IGraphicLangAddressUsageInfo>(allRegisterUsageList); }
+        }
+
+        public void AppendRegisterUsageInRecord(IObject obj, long networkIndex, long objectID, string objectName, string address)
+        {
+            allRegisterUsageList.Add(new RegisterUsageInfo(obj, networkIndex, objectID, objectName, address));
+        }
+
+        public void AppendRegisterUsageInRecord(IObject obj, long networkIndex, long objectID, string objectName, List<string> addresses)
+        {
+            allRegisterUsageList.Add(new RegisterUsageInfo(obj, networkIndex, objectID, objectName, addresses));
+        }
+
+        public void RemoveRegisterUsageInRecord(string address)
+        {
+            allRegisterUsageList.RemoveAll(info => (info as RegisterUsageInfo)?.Addresses?.Contains(address) == true);
+        }
+
+        public void ClearAllRegisterUsageInRecord()
+        {
+            allRegisterUsageList.Clear();
+        }
+
+        public void AppendVisibleDeviceInRecord(string address, IObject obj)
+        {
+            if (string.IsNullOrEmpty(address))
+                return;
+            List<IObject> objs;
+            if (!visibleDevices.TryGetValue(address, out objs))
+            {
+                objs = new List<IObject>();
+                visibleDevices.Add(address, objs);
+            }
+            if (!objs.Contains(obj))
+                objs.Add(obj);
+        }
+
+        public void ClearAllVisibleDeviceObjectsInRecord()
+        {
+            visibleDevices.Clear();
+        }
+
+        private static bool IsInArea(IObject obj, Rect area)
+        {
+            IBoundary boundary = obj as IBoundary;
+            return boundary != null && area.IntersectsWith(new Rect(boundary.X, boundary.Y, Math.Max(boundary.Width, 0), Math.Max(boundary.Height, 0)));
+        }
+
+        /// <summary>
+        /// Adds the devices of the block that stand in visibleArea, with their parts.
+        /// </summary>
+        public void UpdateVisibleDevice(Rect visibleArea, ref Dictionary<string, List<IObject>> visibleDeviceList)
+        {
+            foreach (var device in visibleDevices)
+            {
+                foreach (IObject obj in device.Value.Where(o => IsInArea(o, visibleArea)))
+                {
+                    List<IObject> objs;
+                    if (!visibleDeviceList.TryGetValue(device.Key, out objs))
+                    {
+                        objs = new List<IObject>();
+                        visibleDeviceList.Add(device.Key, objs);
+                    }
+                    objs.Add(obj);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Redraws the device parts that stand in visibleArea (their monitored values).
+        /// </summary>
+        public void RefreshVisibleDeviceList(Rect visibleArea)
+        {
+            foreach (IObject obj in visibleDevices.Values.SelectMany(objs => objs).Where(o => IsInArea(o, visibleArea)))
+            {
+                (obj as ObjectBase)?.InvalidateVisual();
+            }
+        }
+
+        public void RefreshVisibleObjects(Rect displayArea)
+        {
+            foreach (ObjectBase part in BlockParts.Where(p => IsInArea(p, displayArea)))
+            {
+                part.InvalidateVisual();
+            }
+        }
+
+        public void RefreshAddressComments(Rect displayArea)
+        {
+            foreach (ObjSymbolAddressComment comment in BlockParts.OfType<ObjSymbolAddressComment>().Where(p => IsInArea(p, displayArea)))
+            {
+                comment.InvalidateVisual();
+            }
+        }
+
+        public void RefreshDecimalPlace(int decimalPlace)
+        {
+            foreach (ObjectTextBase text in BlockParts.OfType<ObjectTextBase>())
+            {
+                text.DecimalPlace = decimalPlace;
+                text.InvalidateVisual();
+            }
+        }
+
+        #endregion
+
         #region Instruction
 
         public string BlockName()
@@ -189,19 +339,126 @@ namespace PelreLin.DranoVel.Programming.Model
             return block != null && block.EN_Enabled && block.ENO_Enabled;
         }
 
-        public CONTACT_TYPE ContactType(BlockCanvasData block)
+        public bool EqualFBName(string name)
         {
-            return (CONTACT_TYPE)(block.FindBlockShapePart() as ObjContact).TriggerCondition;
+            return string.Equals(BlockName(), name, StringComparison.OrdinalIgnoreCase);
         }
 
-        public COIL_TYPE CoilType(BlockCanvasData block)
+        /// <summary>
+        /// The instance name of a function block.
+        /// </summary>
+        public string FBInstanceName()
         {
-            return (block.FindBlockShapePart() as ObjCoil).CoilType;
+            return BlockParts.OfType<ObjBlockInstEditor>().FirstOrDefault()?.FullText ?? string.Empty;
         }
 
-        public TRIGGER_TYPE TriggerType(BlockCanvasData block)
+        /// <summary>
+        /// The values of the pins, by the pin that the compiler knows.
+        /// </summary>
+        public Dictionary<Guid, string> PinsValue()
         {
-            IObject shape = block.FindBlockShapePart();
+            Dictionary<Guid, string> values = new Dictionary<Guid, string>();
+            foreach (ObjectTextBase pin in BlockParts.Where(part => part is ObjBlockInVarEditor || part is ObjBlockOutVarEditor))
+            {
+                values[pin.CompilerRefGuid] = pin.Text;
+            }
+            return values;
+        }
+
+        public void PinsNameInputValue(Dictionary<string, string> values)
+        {
+            foreach (ObjBlockInVarEditor pin in BlockParts.OfType<ObjBlockInVarEditor>())
+            {
+                values[pin.ReferencePinName ?? string.Empty] = pin.Text;
+            }
+        }
+
+        public void PinsNameOutputValue(Dictionary<string, string> values)
+        {
+            foreach (ObjBlockOutVarEditor pin in BlockParts.OfType<ObjBlockOutVarEditor>())
+            {
+                values[pin.ReferencePinName ?? string.Empty] = pin.Text;
+            }
+        }
+
+        /// <summary>
+        /// The instruction of the block with the values that its pins hold now.
+        /// </summary>
+        public BlockInfo GetBlockInfo()
+        {
+            ObjBlock block = FindBlockShapePart() as ObjBlock;
+            if (block == null)
+                return new BlockInfo(BlockName(), true, true);
+            BlockInfo info = new BlockInfo(block.BlockName, block.EN_Enabled, block.ENO_Enabled)
+            {
+                OwnerName = block.OwnerName,
+                IsOutputQ = block.IsOutputQ,
+                IsPulse = block.IsPulse,
+            };
+            Dictionary<string, string> inputValues = new Dictionary<string, string>();
+            Dictionary<string, string> outputValues = new Dictionary<string, string>();
+            PinsNameInputValue(inputValues);
+            PinsNameOutputValue(outputValues);
+            foreach (BlockParameter input in block.GetInputBlockParameters())
+            {
+                BlockParameter param = new BlockParameter(input);
+                string value;
+                if (inputValues.TryGetValue(input.Name, out value))
+                    param.Value = value;
+                info.InputVariableList.Add(param);
+            }
+            foreach (BlockParameter output in block.GetOutputBlockParameters())
+            {
+                BlockParameter param = new BlockParameter(output);
+                string value;
+                if (outputValues.TryGetValue(output.Name, out value))
+                    param.Value = value;
+                info.OutputVariableList.Add(param);
+            }
+            return info;
+        }
+
+        public void ChangeContactType(CONTACT_TYPE contactType)
+        {
+            ObjContact contact = FindBlockShapePart() as ObjContact;
+            if (contact == null)
+                return;
+            contact.TriggerCondition = (int)contactType;
+            contact.InvalidateVisual();
+        }
+
+        public void ChangeCoilType(COIL_TYPE coilType)
+        {
+            ObjCoil coil = FindBlockShapePart() as ObjCoil;
+            if (coil == null)
+                return;
+            coil.CoilType = coilType;
+            coil.InvalidateVisual();
+        }
+
+        public void ChangeTriggerType(TRIGGER_TYPE triggerType)
+        {
+            IObject shape = FindBlockShapePart();
+            if (shape is ObjTrigger)
+                (shape as ObjTrigger).TriggerType = triggerType;
+            else if (shape is ObjFbTrigger)
+                (shape as ObjFbTrigger).TriggerType = triggerType;
+            (shape as ObjectBase)?.InvalidateVisual();
+        }
+
+        public CONTACT_TYPE ContactType(BlockBase block)
+        {
+            return (CONTACT_TYPE)((block as BlockCanvasData).FindBlockShapePart() as ObjContact).TriggerCondition;
+        }
+
+        public COIL_TYPE CoilType(BlockBase block)
+        {
+            return ((block as BlockCanvasData).FindBlockShapePart() as ObjCoil).CoilType;
+        }
+
+        public TRIGGER_TYPE TriggerType(BlockBase block)
+        {
+            IObject shape = (block as BlockCanvasData).FindBlockShapePart();
             if (shape is ObjTrigger)
                 return (shape as ObjTrigger).TriggerType;
             if (shape is ObjFbTrigger)

@@ -26,6 +26,19 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         public Visibility FoldingOutVisibility { get; set; }
 
+        /// <summary>
+        /// The area of the line that takes hits: the line widened to BRANCH_HITLINE_HEIGHT.
+        /// </summary>
+        public Rect HitRect
+        {
+            get
+            {
+                double width = Math.Max(Width, BlockSize.BRANCH_HITLINE_HEIGHT);
+                double height = Math.Max(Height, BlockSize.BRANCH_HITLINE_HEIGHT);
+                return new Rect(X - (width - Width) / 2, Y - (height - Height) / 2, width, height);
+            }
+        }
+
         public ObjBranchLine(long id, HIT_TYPE hitType, bool isEnable)
         {
             ID = id;

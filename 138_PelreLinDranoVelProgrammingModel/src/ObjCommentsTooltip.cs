@@ -34,7 +34,7 @@ namespace PelreLin.DranoVel.Programming.Model
             Content = this.text;
         }
 
-        public void SetToolTip(string symbolName, string symbolComment, string address, string addressComment, BaseType dataType)
+        public void SetToolTip(string symbolName, string symbolComment, string address, string addressComment, object dataType)
         {
             List<string> lines = new List<string>();
             if (!string.IsNullOrEmpty(symbolName))

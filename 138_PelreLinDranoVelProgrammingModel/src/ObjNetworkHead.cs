@@ -14,7 +14,7 @@ namespace PelreLin.DranoVel.Programming.Model
     public class ObjNetworkHead : ObjectBase, IRendering
     {
         /// <summary>The number of the network, shown in the head.</summary>
-        public int Number { get; set; }
+        public long Number { get; set; }
 
         public bool IsBookmark { get; set; }
 

@@ -23,6 +23,43 @@ namespace PelreLin.DranoVel.Programming.Model
 
         public string ReferencePinName { get; set; }
 
+        public string ReferenceName { get; set; }
+
+        /// <summary>
+        /// The value that the user typed last into the value.
+        /// </summary>
+        public string LastEditValue { get; set; }
+
+        /// <summary>
+        /// An enum value is shown by its name, taken from SourceEnumString.
+        /// </summary>
+        public bool IsShowForceEnumValue { get; set; }
+
+        public string SourceEnumString { get; set; }
+
+        /// <summary>
+        /// The text without the radix prefix of its display format (16#, 2#).
+        /// </summary>
+        public string NonPrefixText
+        {
+            get
+            {
+                string value = Text ?? string.Empty;
+                int index = value.IndexOf('#');
+                return index < 0 ? value : value.Substring(index + 1);
+            }
+        }
+
+        public event TryGetVarInLocalAndGlobalHandler OnTryGetVarInLocalAndGlobalEvent;
+        public event TryGetDisplayString OnTryGetDisplayStringEvent;
+        public event TryGetDefaultDisplayFormatHandler OnTryGetDefaultDisplayFormatEvent;
+        public event IsOnlineHandler OnIsOnlineEvent;
+        public event IsOnlineHandler OnIsEnabledNetworkEvent;
+        public event GetNumberOfDecimalPlace OnGetNumberOfDecimalPlaceEvent;
+        public event IsEnumDefinedHandler OnIsEnumDefinedEvent;
+        public event GetEnumValueHandler OnGetEnumValueEvent;
+        public event GetEnumDefinedHandler OnGetEnumDefinedEvent;
+
         public ObjOnlineValue(long id, Guid compilerRefGuid, long pinTypeID, BlockParameter parameter, HorizontalAlignment alignment)
             : base(id)
         {

@@ -47,6 +47,8 @@ namespace PelreLin.DranoVel.Programming.Model
 
         public double FontSize { get; set; } = TextPattern.TextHeight;
 
+        public FontWeight FontWeight { get; set; } = FontWeights.Normal;
+
         public bool IsShowMouseOver { get; set; }
 
         public int DecimalPlace { get; set; }
@@ -55,6 +57,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
         public event TryGetVarInLocalHandler OnTryGetVarInLocalEvent;
         public event TryGetVarInGlobalHandler OnTryGetVarInGlobalEvent;
+        public event GetNumberOfDecimalPlace OnGetNumberOfDecimalPlaceEvent;
 
         public ObjectTextBase() { }
 
@@ -82,7 +85,9 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         public int OnGetNumberOfDecimalPlaceHandler()
         {
-            return NumberOfDecimalPlaceEventObject?.OnGetNumberOfDecimalPlaceHandler() ?? DecimalPlace;
+            if (NumberOfDecimalPlaceEventObject != null)
+                return NumberOfDecimalPlaceEventObject.OnGetNumberOfDecimalPlaceHandler();
+            return OnGetNumberOfDecimalPlaceEvent?.Invoke() ?? DecimalPlace;
         }
 
         public virtual void RenderCanvas(DrawingContext drawingContext, bool isRealtimeSynchronization = true)

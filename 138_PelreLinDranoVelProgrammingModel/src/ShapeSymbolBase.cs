@@ -115,6 +115,14 @@ namespace PelreLin.DranoVel.Programming.Model
             BindingRenderingEvents(RenderingObj as IObject);
         }
 
+        /// <summary>
+        /// The colours of the network that the shape stands in.
+        /// </summary>
+        public System.Collections.Generic.Dictionary<int, System.Drawing.Color> GetColorsHandler()
+        {
+            return (ParentNetwork as NetworkCanvasData)?.GetColorsHandler();
+        }
+
         public override void Dispose()
         {
             // Clearing the public events drops references to host subscribers so a disposed shape

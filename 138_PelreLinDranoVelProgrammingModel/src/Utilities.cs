@@ -26,18 +26,26 @@ namespace PelreLin.DranoVel.Programming.Model
             return PelreLin.DranoVel.Programming.Utility.Debug.Utility.LongToGuid(value);
         }
 
-        public static long GuidToLong(Guid value)
+        public static long GuidToLong(this Guid value)
         {
             return PelreLin.DranoVel.Programming.Utility.Debug.Utility.GuidToLong(value);
+        }
+
+        /// <summary>
+        /// The object as T, or null when it is no T.
+        /// </summary>
+        public static T To<T>(this object obj) where T : class
+        {
+            return obj as T;
         }
 
         #endregion
 
         #region Instruction
 
-        public static bool OnIsTypeExisted(INSTRUCTION_TYPE instrs, INSTRUCTION_TYPE type)
+        public static bool OnIsTypeExisted(int instrs, INSTRUCTION_TYPE type)
         {
-            return (instrs & type) != 0;
+            return (instrs & (int)type) != 0;
         }
 
         /// <summary>
@@ -45,13 +53,13 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         public static OBJECT_TYPE GetObjectType(INSTRUCTION_TYPE instr)
         {
-            if (OnIsTypeExisted(instr, INSTRUCTION_TYPE.INSTR_INLINE_BLOCK))
+            if (OnIsTypeExisted((int)instr, INSTRUCTION_TYPE.INSTR_INLINE_BLOCK))
                 return OBJECT_TYPE.OBJECT_INLINE_BLOCK;
-            if (OnIsTypeExisted(instr, INSTRUCTION_TYPE.INSTR_FUNCTION_BLOCK))
+            if (OnIsTypeExisted((int)instr, INSTRUCTION_TYPE.INSTR_FUNCTION_BLOCK))
                 return OBJECT_TYPE.OBJECT_FUNCTION_BLOCK;
-            if (OnIsTypeExisted(instr, INSTRUCTION_TYPE.INSTR_FUNCTION))
+            if (OnIsTypeExisted((int)instr, INSTRUCTION_TYPE.INSTR_FUNCTION))
                 return OBJECT_TYPE.OBJECT_FUNCTION;
-            if (OnIsTypeExisted(instr, INSTRUCTION_TYPE.INSTR_COMMAND_BLOCK))
+            if (OnIsTypeExisted((int)instr, INSTRUCTION_TYPE.INSTR_COMMAND_BLOCK))
                 return OBJECT_TYPE.OBJECT_COMMAND_BLOCK;
             return OBJECT_TYPE.OBJECT_API_BLOCK;
         }
@@ -188,6 +196,15 @@ namespace PelreLin.DranoVel.Programming.Model
                 default:
                     return HIT_TYPE.HT_NULL;
             }
+        }
+
+        /// <summary>
+        /// The hit area of a group of blocks (a branch or blocks in series) on the side that
+        /// direction names.
+        /// </summary>
+        public static HIT_TYPE GetHitType(BLOCK_TYPE blockType, INSERT_DIRECTION direction)
+        {
+            return GetHitType(blockType == BLOCK_TYPE.BLOCK_BRANCH ? OBJECT_TYPE.OBJ_BRANCH_BLOCK : OBJECT_TYPE.OBJ_BLOCK, direction);
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Core.MarkupExt;
 using PelreLin.DranoVel.Product.Interface;
 using PelreLin.DranoVel.SmartSensor.Ld.Language;
 

@@ -34,8 +34,6 @@ namespace SciChart.Charting.Visuals
     {
         ObservableCollection<IRenderableSeries> RenderableSeries { get; }
 
-        AxisCollection YAxes { get; }
-
         AxisBase XAxis { get; set; }
 
         AxisBase YAxis { get; }

@@ -64,5 +64,18 @@ namespace StationComm.Tests
                 Assert.Equal(new uint[] { 200, 201 }, slot.AhMsToDDataList.Select(m => m.DNumber));
             }
         }
+
+        [Fact]
+        public void ScanOfAnotherCpuIsRefused()
+        {
+            using (var controller = new AhStation { CpuCode = 0xE00B })
+            {
+                var labelParam = new ParameterInfo { Id = 1, Address = "0", Type = "u8", Size = "8", Field = "TextEdit_String", FieldAttr = "0" };
+                var ah = new AhSeries(ModbusMaster.GetModbusTCP(0, "127.0.0.1", controller.Port, 1000, 1));
+
+                Assert.False(ah.Scan(0, new AhStructureGetDeviceDataAndCheck("E00A", "AHCPU501-EN", "01.00.00", "CPU", 1, labelParam, new DdfParameterValue(labelParam, "AHCPU501-EN", false)), null, out _, new ReferenceBool(), false));
+                Assert.Contains("does not match", ah.LastErrorMessage);
+            }
+        }
     }
 }

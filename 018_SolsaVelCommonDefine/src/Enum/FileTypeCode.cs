@@ -13,8 +13,6 @@ namespace SolsaVel.Define.Enum
         ,EDS = 1 << 1
         ,ESI = 1 << 2
         ,IODD = 1 << 3
-        ,DESC = 1 << 4,
-        // Members that the network device model names.
-        Iodd = IODD,
+        ,DESC = 1 << 4
     }
 }

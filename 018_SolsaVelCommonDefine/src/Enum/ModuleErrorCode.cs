@@ -9,6 +9,8 @@ namespace SolsaVel.Define.Enum
     {
         NONE = 0,
         WARNING = 1,
-        ERROR = 2
+        ERROR = 2,
+        None = NONE,
+        Error = ERROR,
     }
 }

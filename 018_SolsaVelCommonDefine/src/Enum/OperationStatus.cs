@@ -11,6 +11,7 @@ namespace SolsaVel.Define.Enum
         /// <summary>
         /// 0xFFFF is 65535. It sits outside the 0-2 range used for the known states.
         /// </summary>
-        UNKNOWN = 0xFFFF
+        UNKNOWN = 0xFFFF,
+        Stop = STOP,
     }
 }

@@ -1,5 +1,6 @@
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DeviceBase;
+using System;
 
 namespace SolsaVel.Common.Interface.Communication
 {
@@ -7,7 +8,7 @@ namespace SolsaVel.Common.Interface.Communication
     /// The AS version, with the same shape as AhStructureGetLabelName and the same lack of checks
     /// or copies.
     /// </summary>
-    public class AsStructureGetLabelName
+    public class AsStructureGetLabelName : IParamLabelName
     {
         public AsStructureGetLabelName(int plcLabelParamN, IParameterInfo param, IDdfParameterValue valueParam)
         {
@@ -17,6 +18,10 @@ namespace SolsaVel.Common.Interface.Communication
         }
 
         public int PlcLabelParamN { get; set; }
+
+        public ushort ParamAddress => Convert.ToUInt16(this.Param.Address, 16);
+
+        public uint ValueParamSize => ValueParam.Size;
 
         public IParameterInfo Param { get; set; }
 

@@ -30,7 +30,7 @@ namespace PelreLin.DranoVel.Programming.LibraryDeveloper.Base
         /// null dependent-library manager leaves LibraryNode null.
         /// </summary>
         public Library(ILibraryInformation information,
-            ILibraryManager dependentLibraries) : base()
+            ILibraryManager dependentLibraries = null) : base()
         {
             this.dependentLibraries = dependentLibraries;
             this.information = information;

@@ -15,7 +15,7 @@ namespace PelreLin.DranoVel.Programming.LibraryDeveloper.Base
         private ObservableCollection<ILibraryObject> libraries = new ObservableCollection<ILibraryObject>();
         private ReadOnlyObservableCollection<ILibraryObject> readOnlyLibraries;
 
-        public LibraryRepository(ILibraryLoader libraryLoader)
+        public LibraryRepository(ILibraryLoader libraryLoader = null)
         {
             this.libraryLoader = libraryLoader;
             // The read-only view wraps the same collection, so adds and removes on the private

@@ -39,6 +39,15 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
            base(position, content, toolTip, doubleClick)
         {
         }
+
+        /// <summary>
+        /// A hit whose whole text is its content, with no separate position; the caller sets
+        /// ProgramLocation.
+        /// </summary>
+        public ProgrammingFindResultInfo(string content) :
+           base(string.Empty, content, null, null)
+        {
+        }
         #endregion
     }
     public static class ProgrammingFindResultInfoExtensions

@@ -187,7 +187,7 @@ namespace PelreLin.DranoVel.Programming.Utility.ExtensionMethod
         /// </summary>
         /// <param name="sText">The string.</param>
         /// <returns>Returns converted string.</returns>
-        public static string DeOpenCloseChar(string sText)
+        public static string DeOpenCloseChar(this string sText)
         {
             if (!string.IsNullOrEmpty(sText))
             {

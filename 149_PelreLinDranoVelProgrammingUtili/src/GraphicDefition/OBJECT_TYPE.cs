@@ -681,5 +681,6 @@ namespace PelreLin.DranoVel.Programming.Utility.GraphicDefition
         OBJ_COIL_CONTROL,
         OBJ_FLIP_FLOP,
         OBJ_VERTICAL_LINE,
+        OBJ_BLOCK_INSTANCE_EDITOR,
     };
 }

@@ -1,7 +1,5 @@
-using PelreLin.DranoVel.Core.Driver;
-using PelreLin.DranoVel.Product.Device.Plugin;
-using PelreLin.DranoVel.SignalIO;
-using PelreLin.DranoVel.SignalIO.Resource;
+using PelreLin.DIAStudio;
+using PelreLin.DranoVel.SignalIO.Channel;
 using System;
 using System.Drawing;
 

@@ -72,10 +72,16 @@ namespace SolsaVel.Common.Communication.Protocol.AS
     }
 
     /// <summary>
-    /// An entry of a module's error log.
+    /// An entry of a module's error log; the CPU's log also names the module (rack, slot, code).
     /// </summary>
     public class AsErrorLogItem
     {
+        public int BID { get; set; }
+
+        public int SID { get; set; }
+
+        public ushort ModuleID { get; set; }
+
         public ushort ErrorCode { get; set; }
 
         public DateTime? DateTime { get; set; }

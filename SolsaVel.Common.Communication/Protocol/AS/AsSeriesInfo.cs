@@ -106,6 +106,7 @@ namespace SolsaVel.Common.Communication.Protocol.AS
         public byte Reserved { get; set; }
         public byte AutoScanEnable { get; set; }
         public ushort Checksum { get; set; }
+        public bool IsDownload { get; set; }
     }
 
     public class AsDataExchangeItem

@@ -9,7 +9,6 @@ namespace DevExpress.XtraBars
     public enum BarButtonStyle
     {
         Default,
-        DropDown,
         Check,
         CheckDropDown
     }

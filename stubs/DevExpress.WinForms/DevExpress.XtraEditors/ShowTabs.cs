@@ -4,7 +4,6 @@ namespace DevExpress.XtraEditors
     public enum ShowTabs
     {
         All,
-        RGBModel,
-        HSBModel
+        RGBModel
     }
 }

@@ -25,13 +25,6 @@ namespace DevExpress.XtraTreeList.Columns
             foreach (var column in columns) Add(column);
         }
 
-        public TreeListColumn AddField(string fieldName)
-        {
-            var column = new TreeListColumn { FieldName = fieldName, Caption = fieldName };
-            Add(column);
-            return column;
-        }
-
         protected override void InsertItem(int index, TreeListColumn item)
         {
             int visibleIndex = item.VisibleIndex;

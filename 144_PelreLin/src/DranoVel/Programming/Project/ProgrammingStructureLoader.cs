@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PelreLin.DranoVel.Programming.Utility;
+using GraphicDefition = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.Model;
 using System.Windows;
 using System.Drawing;

@@ -38,7 +38,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
         {
             // Only names already present in fbList are marked; blocks added after the last
             // RecordFbList stay unknown until it runs again.
-            if (args.Scope == ScopeType.LOCAL && fbList.ContainsKey(args.Owner))
+            if (args.Scope == Scope.Local && fbList.ContainsKey(args.Owner))
             {
                 fbList[args.Owner] = true;
             }

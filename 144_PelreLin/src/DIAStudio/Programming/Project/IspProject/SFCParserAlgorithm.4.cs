@@ -424,7 +424,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
         /// keeps each column's height in column order. For example, heights 3, 5 and 2 give Row 5,
         /// Column 3 and RowList [3, 5, 2].
         /// </summary>
-        private void CalculateMarcoBlockInfo(MacroBlockData macroBlock, bool IsCreatVerticalLine)
+        private void CalculateMarcoBlockInfo(MacroBlockData macroBlock, bool IsCreatVerticalLine = true)
         {
             int MaxColumn = 0;
             for (int i = 0; i < macroBlock.ColumnContent.Count; i++)

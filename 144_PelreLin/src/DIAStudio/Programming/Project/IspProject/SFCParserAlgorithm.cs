@@ -157,13 +157,13 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
             {
                 if (item is BaseGraphObject)
                 {
-                    if (!(item is Comment))
+                    if (!(item is GraphObject.Common.Comment))
                     {
                         (item as BaseGraphObject).IsEnable = false;
                     }
                     else
                     {
-                        (item as Comment).IsEnable = true;
+                        (item as GraphObject.Common.Comment).IsEnable = true;
                     }
                 }
             }

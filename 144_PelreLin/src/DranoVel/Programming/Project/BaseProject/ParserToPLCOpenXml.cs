@@ -310,7 +310,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseProject
 
                     CurrentDataItem = GetSubMarcoBlockObjectByGuid(currentObject, macroBlock, ref layerCount);
           
-                    columnData.AddColumnData(macroBlock);
+                    columnData.AddColumnData(macroBlock, CodeBody);
 
                     int ConnectInCounter = 0;
                     GetConnectInCount(macroBlock.ColumnContent, ref ConnectInCounter);
@@ -346,7 +346,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseProject
                 }
                 else
                 {
-                    columnData.AddColumnData(currentObject);
+                    columnData.AddColumnData(currentObject, CodeBody);
 
                     // Ordinary objects (steps, transitions) are expected to have a single
                     // ConnectionIn to follow upward.
@@ -476,7 +476,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseProject
                         macroBlock.ColumnContent.AddRange(item.Value);
                         CalculateMarcoBlockInfo(macroBlock);
 
-                        columnData.AddColumnData(macroBlock);
+                        columnData.AddColumnData(macroBlock, CodeBody);
 
                         ParallelBranchGuid = ((dynamic)item.Key).ConnectionIn.GlobalId;
                         // Get resource Layer start 
@@ -568,7 +568,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseProject
                     }
                     macroBlockData.ColumnContent[i].ClearColumnData();
 
-                    macroBlockData.ColumnContent[i].AddColumnDataRange(Buffer.ToArray());
+                    macroBlockData.ColumnContent[i].AddColumnDataRange(Buffer.ToArray(), CodeBody);
 
                     Buffer.Clear();
                 }

@@ -19,7 +19,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
         /// </summary>
         public Comment ReadCommentElement(XElement commentElement)
         {
-            return new Comment()
+            return new Comment(0)
             {
                 Height = elementObjectReader.ReadHeight(commentElement),
                 Width = elementObjectReader.ReadWidth(commentElement),

@@ -5,6 +5,7 @@ using PelreLin.DranoVel.Programming.Utility.Pattern;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using SolsaVel.Programming.CFC;
+using EditorParameter = SolsaVel.Programming.CFC.EditorParameter;
 using SolsaVel.Programming.CFC.GraphicObject;
 using SolsaVel.Programming.CFC.UndoManager;
 using System;
@@ -65,7 +66,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 
             // In Auto order mode execution order ids are recomputed first so the ids shown in
             // results and used for locations match the current diagram.
-            if (worksheet.EditorParameters.OrderMode.Equals(EditorParameter.OrderMode.Auto))
+            if (worksheet.EditorParameters.OrderMode.Equals(EditorParameter.OrderMode.AutoDataFlow))
             {
                 // Execution Order mode is: 1:Auto
                 worksheet.AutoOrder();
@@ -210,7 +211,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
             {
                 return results;
             }
-            if (worksheet.EditorParameters.OrderMode.Equals(EditorParameter.OrderMode.Auto))
+            if (worksheet.EditorParameters.OrderMode.Equals(EditorParameter.OrderMode.AutoDataFlow))
             {
                 // Execution Order mode is: Auto
                 worksheet.AutoOrder();

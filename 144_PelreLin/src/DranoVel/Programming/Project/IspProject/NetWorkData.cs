@@ -86,7 +86,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
             longId++;
             Label aLabel = new Label(longId++, this.Label);
 
-            Comment aComment = new Comment(longId);
+            GraphObject.Common.Comment aComment = new GraphObject.Common.Comment(longId);
             aComment.Content = this.Comment;
 
             aNetwork.LocalId = networkId;

@@ -40,7 +40,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                 int Orientation = i == marcoItem.ConnectionInList.Count - 1 ? 1 : i == 0 ? 0 : -1;
                 // ContentIndex is passed by ref, so each branch continues numbering where the
                 // previous branch stopped rather than starting again at 1.
-                GetColumninData(preValue, outValue, Orientation, ref ContentIndex, out ParallelMergeObj, orientation: true, AutoFix: AutoFix, level0Orientation: true);
+                GetColumninData(preValue, outValue, Orientation, ref ContentIndex, out ParallelMergeObj, true, AutoFix, true);
                 if (ParallelMergeObj != null)
                     Console.WriteLine("i : {0} , Guid = {1}", i, ParallelMergeObj.GlobalId);
                 #endregion
@@ -98,7 +98,7 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
                 if (currentMergToulObj.Count > 1)
                 {
                     mergeColumnDataFromTable(currentMergToulObj, AutoFix);
-                    ParallelMergeObj = IntegrateIntoMacroBlock(currentMergToulObj, ParallelMergeObj, width: -2, MacroBlock: ref currentMacroBlock, AutoFix: AutoFix);
+                    ParallelMergeObj = IntegrateIntoMacroBlock(currentMergToulObj, ParallelMergeObj, -2, ref currentMacroBlock, AutoFix, true);
                     if (ParallelMergeObj == null)
                     {
                         // The block may already be recorded in PendingTable, so this check avoids

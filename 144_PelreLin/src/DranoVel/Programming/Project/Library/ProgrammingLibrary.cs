@@ -26,7 +26,7 @@ namespace PelreLin.DranoVel.Programming.Project.Library
         private readonly System.Windows.Media.Imaging.BitmapImage unionIcon = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_Union.ico"));
         private readonly System.Windows.Media.Imaging.BitmapImage fbIcon = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_FunctionBlock.ico"));
         private readonly System.Windows.Media.Imaging.BitmapImage funcIcon = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/Icons.16x16.SharpReport.Function.png"));
-        public ProgrammingLibrary(ILibraryInformation information,  ProgrammingProject project, ProgrammingLibraryManager dependentLibraries, XElement TemplateLayout = null)
+        public ProgrammingLibrary(ILibraryInformation information,  ProgrammingProject project, ProgrammingLibraryManager dependentLibraries = null, XElement TemplateLayout = null)
             : base(information, dependentLibraries)
         {
             this.project = project;

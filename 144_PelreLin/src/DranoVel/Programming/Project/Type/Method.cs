@@ -58,7 +58,6 @@ namespace PelreLin.DranoVel.Programming.Project.Type
             }
         }
 
-
         /// <summary>
         /// The compile form carries only the attributes and body, without the interface variables
         /// or documentation written by AppendXml.

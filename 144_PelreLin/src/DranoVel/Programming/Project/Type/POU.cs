@@ -223,6 +223,7 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         public bool IsReplace { get; set; }
         public bool IsReadOnly { get; set; }
         public string LibraryVersionInfo { get; set; }
+        public Security.Models.SecurityInfo SecurityInfo { get; set; } = new Security.Models.SecurityInfo();
 
         /// <summary>
         /// The function's return type, kept in its interface.
@@ -284,6 +285,11 @@ namespace PelreLin.DranoVel.Programming.Project.Type
             pou.Add(new XAttribute(PLCopenXMLTag.IsEnableRename, IsEnableRename));
             pou.Add(new XAttribute(PLCopenXMLTag.NameSpace, NameSpace ?? string.Empty));
             pou.Add(new XAttribute(PLCopenXMLTag.IsUsedNameSpace, IsUsedNameSpace));
+            if (SecurityInfo != null && SecurityInfo.HasPassword)
+            {
+                pou.Add(new XAttribute(PLCopenXMLTag.HasPassword, true));
+                pou.Add(new XAttribute(PLCopenXMLTag.Password, SecurityInfo.Password ?? string.Empty));
+            }
             pouInterface?.AppendXml(pou);
             codeBody?.AppendXml(pou);
             actionManager?.AppendXml(pou);

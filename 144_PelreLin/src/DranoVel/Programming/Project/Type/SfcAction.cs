@@ -274,7 +274,7 @@ namespace PelreLin.DranoVel.Programming.Project.Type
 				return list;
 			}
 			string member = info.CurrentDevice + " " + Name;
-			string matchPattern = StringMatch.GetRegEx(info, false, "");
+			string matchPattern = StringMatch.GetRegEx(info, false, "").ToString();
 			// The owner's local variable sheet is searched only in the current-worksheet and
 			// associated-worksheets modes.
 			if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.CurrentWorkSheet || info.ProgrammingLookAtMode == ProgrammingLookAtMode.AssociatedWorkSheets)

@@ -6,7 +6,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.SearchResults
 {
     public static class FindReplaceUtils
     {
-        public static bool HasMatchLookAt(IFindReplaceInfo info, string tokenText, bool IsLadder = true)
+        public static bool HasMatchLookAt(this IFindReplaceInfo info, string tokenText, bool IsLadder = true)
         {
             // With no filter, every found token counts as a hit.
             if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.All)
