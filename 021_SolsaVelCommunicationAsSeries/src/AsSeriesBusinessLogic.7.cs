@@ -17,6 +17,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Message = SolsaVel.Language.Message;
 
 namespace SolsaVel.Communication.AsSeries
 {

@@ -12,6 +12,7 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Protocol.Communication;
 using SolsaVel.Define.Protocol.HWCONFIG;
+using MappingTable = SolsaVel.Define.Protocol.HWCONFIG.MappingTable;
 using SolsaVel.ProjectFile.V0008;
 
 namespace SolsaVel.Communication.AsSeries

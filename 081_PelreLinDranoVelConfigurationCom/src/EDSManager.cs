@@ -37,7 +37,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
             string edsPath = null;
             switch (fieldbusType)
             {
-                case FieldbusType.CAN_OPEN:
+                case FieldbusType.CANopen:
                     edsPath = EdsManager.GetCANEdsPath(edsName + ".eds");
                     if (!File.Exists(edsPath))
                     {
@@ -45,7 +45,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
                     }
 
                     break;
-                case FieldbusType.ETHERNET_IP:
+                case FieldbusType.EtherNetIP:
                     edsPath = EdsManager.GetEIPEdsPath(edsName + ".eds");
                     if (!File.Exists(edsPath))
                     {
@@ -129,11 +129,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
             string imgPath = Path.Combine(" ", " ");
             switch (fieldbusType)
             {
-                case FieldbusType.ETHERNET_IP:
+                case FieldbusType.EtherNetIP:
                     imgPath = EdsManager.GetEIPImagePath(edsName + ".png");
                     break;
 
-                case FieldbusType.CAN_OPEN:
+                case FieldbusType.CANopen:
                     imgPath = GetCANopenEdsDevImageByName(edsName);
                     break;
             }
@@ -245,11 +245,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         {
             switch (fieldbusType)
             {
-                case FieldbusType.CAN_OPEN:
+                case FieldbusType.CANopen:
                     return EDSParser.ReadMultiKeyInCANopen(
                          edsFilePath, ref section, ref key, ref value);
 
-                case FieldbusType.ETHERNET_IP:
+                case FieldbusType.EtherNetIP:
                     return EDSParser.ReadMultiKeyInEip(
                      edsFilePath, ref section, ref key, ref value);
 
@@ -275,11 +275,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
 
             switch (fieldbusType)
             {
-                case FieldbusType.CAN_OPEN:
+                case FieldbusType.CANopen:
                     return EDSParser.ReadMultiKeyInCANopen(
                          edsFilePath, ref tmpSectionList, ref key, ref value);
 
-                case FieldbusType.ETHERNET_IP:
+                case FieldbusType.EtherNetIP:
                     return EDSParser.ReadMultiKeyInEip(
                      edsFilePath, ref tmpSectionList, ref key, ref value);
 

@@ -5,10 +5,8 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Diagram;
 
 
-using PelreLin.DranoVel.UIFramework.DataObject;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.UIFramework.Common;
 using PelreLin.DranoVel.Product.DDF.Parser;
 
 using System.Windows.Interactivity;

@@ -1065,7 +1065,7 @@ namespace PelreLin.DranoVel.Programming.Model
             return false;
         }
 
-        private static bool CheckBlockCanvasDataExist(BlockCanvasData block)
+        private bool CheckBlockCanvasDataExist(BlockCanvasData block)
         {
             if (block == null)
             {
@@ -1074,7 +1074,7 @@ namespace PelreLin.DranoVel.Programming.Model
             return true;
         }
 
-        private static bool GetIsUserHitToEditorMode(MouseButtonEventArgs eventArgs)
+        private bool GetIsUserHitToEditorMode(MouseButtonEventArgs eventArgs)
         {
             if (eventArgs == null || eventArgs.Source == null)
             {

@@ -16,6 +16,11 @@ namespace PelreLin.DranoVel.Programming.Model
     {
         public INSTRUCTION_TYPE InstructionType { get; set; }
 
+        /// <summary>
+        /// The name stays hidden whatever the display mode.
+        /// </summary>
+        public bool IsForceHidden { get; set; }
+
         public ObjBlockNameEditor(Dictionary<int, System.Drawing.Color> colors, long id, string text, bool isEnable, INSTRUCTION_TYPE instr)
             : base(colors, id, text, isEnable)
         {

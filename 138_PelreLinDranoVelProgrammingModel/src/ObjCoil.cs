@@ -25,5 +25,24 @@ namespace PelreLin.DranoVel.Programming.Model
         }
 
         public bool IsEnable { get; set; }
+
+        /// <summary>
+        /// The IL instruction of the coil.
+        /// </summary>
+        public string Instruction
+        {
+            get
+            {
+                switch (CoilType)
+                {
+                    case COIL_TYPE.CT_SET:
+                        return InstructionPattern.COIL_SET;
+                    case COIL_TYPE.CT_RST:
+                        return InstructionPattern.COIL_RST;
+                    default:
+                        return InstructionPattern.COIL_OUT;
+                }
+            }
+        }
     }
 }

@@ -19,6 +19,11 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         public event OnHitNetworkBgEditorHandler OnHitNetworkBgEditorEvent;
 
+        /// <summary>
+        /// The symbol that the editor stood on before.
+        /// </summary>
+        public long PreSymbolID { get; set; }
+
         public void OnHitNetworkBgEditor(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             OnHitNetworkBgEditorEvent?.Invoke(ID, sender, e);

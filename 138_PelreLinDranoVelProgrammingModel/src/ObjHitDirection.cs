@@ -14,6 +14,10 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public class ObjHitDirection : ObjectBase, IRendering
     {
+        public event IsDragDropLibraryDataHandler OnIsDragDropLibraryDataEvent;
+        public event IsAllowHitOnDirectionArrowHandler OnIsAllowHitOnDirectionArrowEvent;
+        public event HitOnArrowHandler OnHitOnArrowEvent;
+
         public ObjHitDirection(long id, HIT_TYPE hitType)
         {
             ID = id;

@@ -19,6 +19,7 @@ namespace PelreLin.DranoVel.Programming.Model
         public event System.Windows.Input.MouseButtonEventHandler OnObjHitSelectEvent;
         public event IsDragDropLibraryDataHandler OnIsDragDropLibraryDataEvent;
         public event IsAllowHitOnArrowHandler OnIsAllowHitOnRectArrowEvent;
+        public event HitOnArrowHandler OnHitOnArrowEvent;
         public event StartVerticalLineHandler OnStartVerticalLineEvent;
         public event EventHandler OnStopVerticalLineEvent;
         public event EventHandler OnShowAllowedHoverRectByVerticalLineEvent;

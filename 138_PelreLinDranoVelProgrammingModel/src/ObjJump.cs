@@ -21,6 +21,11 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         public int JumpType { get; set; }
 
+        public string Instruction
+        {
+            get { return InstructionPattern.JUMP; }
+        }
+
         public ObjJump(long id, bool isEnable)
         {
             ID = id;

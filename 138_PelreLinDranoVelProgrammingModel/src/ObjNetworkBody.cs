@@ -288,7 +288,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// <returns>Brush.</returns>
         public override System.Windows.Media.SolidColorBrush ActiveFillBrush()
         {
-            return PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ENUM_LD_COLOR.ACTIVE_FILL);
+            return ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.ACTIVE_FILL);
         }
 
         /// <summary>
@@ -297,7 +297,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// <returns>Brush.</returns>
         public override System.Windows.Media.SolidColorBrush InactiveFillBrush()
         {
-            return PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ENUM_LD_COLOR.INACTIVE_FILL);
+            return ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.INACTIVE_FILL);
         }
 
         /// <summary>
@@ -306,7 +306,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// <returns>Brush.</returns>
         public override System.Windows.Media.SolidColorBrush DisableActiveFillBrush()
         {
-            return PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ENUM_LD_COLOR.DISABLE_ACTIVE_FILL);
+            return ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.DISABLE_ACTIVE_FILL);
         }
 
         /// <summary>
@@ -315,7 +315,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// <returns>Brush.</returns>
         public override System.Windows.Media.SolidColorBrush DisableInactiveFillBrush()
         {
-            return PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ENUM_LD_COLOR.DISABLE_INACTIVE_FILL);
+            return ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.DISABLE_INACTIVE_FILL);
         }
         #endregion property method
         #endregion Public Method

@@ -14,6 +14,11 @@ namespace PelreLin.DranoVel.Programming.Model
         public bool IsBreakPoint { get; set; }
 
         /// <summary>
+        /// The area that was highlighted when the figure was drawn last.
+        /// </summary>
+        public Rect ConnectionHighlightRect { get; set; }
+
+        /// <summary>
         /// The height of the wire through the figure.
         /// </summary>
         public double LineY

@@ -18,6 +18,25 @@ namespace PelreLin.DranoVel.Programming.Model
 
         public bool IsEnable { get; set; }
 
+        /// <summary>
+        /// The IL instruction of the trigger.
+        /// </summary>
+        public string Instruction
+        {
+            get
+            {
+                switch (TriggerType)
+                {
+                    case TRIGGER_TYPE.TT_ASCEND:
+                        return InstructionPattern.TRIGGER_ASCEND;
+                    case TRIGGER_TYPE.TT_DESCEND:
+                        return InstructionPattern.TRIGGER_DESCEND;
+                    default:
+                        return InstructionPattern.TRIGGER_NOT;
+                }
+            }
+        }
+
         public ObjTrigger(long id, TRIGGER_TYPE triggerType, bool isEnable)
             : base(id)
         {

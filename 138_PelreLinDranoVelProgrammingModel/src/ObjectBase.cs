@@ -544,7 +544,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
         public virtual System.Windows.Media.SolidColorBrush DisableStrokeBrush()
         {
-            return PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ENUM_LD_COLOR.ActiveHL);
+            return ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.ActiveHL);
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public class ObjectTextBase : ObjectBase, ITextProperty
     {
-        protected string text;
+        protected internal string text;
         protected Dictionary<int, System.Drawing.Color> colors;
 
         /// <summary>

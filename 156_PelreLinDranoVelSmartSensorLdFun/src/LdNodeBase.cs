@@ -13,7 +13,7 @@ namespace PelreLin.DranoVel.SmartSensor.Ld.Function
 {
     /// <summary>
     /// The base of the smart sensor's function nodes: it reads online and connection state from
-    /// the device that it is given, and holds the device's resources.
+    /// the device that it is given and its communication, and holds the device's resources.
     /// </summary>
     public abstract class LdNodeBase : NotifyPropertyChangedModel, IToolNode, IDisposable
     {
@@ -34,7 +34,7 @@ namespace PelreLin.DranoVel.SmartSensor.Ld.Function
 
         public virtual object PasswordWindows { get; protected set; }
 
-        public virtual bool IsConnected => device != null && device.IsConnected;
+        public virtual bool IsConnected => device != null && device.Communication != null && device.Communication.IsConnected;
 
         public virtual bool IsOnline => device != null && device.IsOnLine;
 

@@ -1,13 +1,15 @@
+using PelreLin.DranoVel.Product.Function.Communication;
+
 namespace PelreLin.DranoVel.Product.Interface
 {
     /// <summary>
-    /// A device that its function nodes reach over Modbus: whether it is online and whether the
-    /// connected device was verified.
+    /// A device that its function nodes reach over Modbus: its communication and whether it is
+    /// online.
     /// </summary>
     public interface IModbusDevice
     {
-        bool IsOnLine { get; }
+        IDeviceCommunication Communication { get; }
 
-        bool IsConnected { get; }
+        bool IsOnLine { get; }
     }
 }

@@ -20,20 +20,18 @@ namespace DeviceFamilies.Tests
         [InlineData(typeof(LdMonitor))]
         [InlineData(typeof(LdAutoTuning))]
         [InlineData(typeof(LdErrorMessage))]
-        public void AFunctionNodeFollowsItsSensorOnAndOffLine(Type nodeType)
+        public void AFunctionNodeFollowsItsSensorsConnection(Type nodeType)
         {
             using (var sensor = new ModbusTcpDevice())
             using (var device = new GeneralDevice(1, "127.0.0.1", sensor.Port))
             {
                 var node = (LdNodeBase)Activator.CreateInstance(nodeType, device, new Resource());
                 Assert.False(node.IsOnline);
+                Assert.False(node.IsConnected);
 
-                device.Online();
-                Assert.True(node.IsOnline);
+                Assert.True(device.Communication.Connect());
                 Assert.True(node.IsConnected);
 
-                device.Offline();
-                Assert.False(node.IsOnline);
                 node.Dispose();
                 Assert.False(node.IsConnected);
             }

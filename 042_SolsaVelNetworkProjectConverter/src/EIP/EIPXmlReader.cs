@@ -8,6 +8,7 @@ namespace SolsaVel.Network.ProjectConverter.EIP
     using System.Text.RegularExpressions;
 
     using SolsaVel.Common.Utility;
+    using SolsaVel.Network.ProjectConverter.ECAT.Xml;
 
     internal static class EipXmlReader
     {

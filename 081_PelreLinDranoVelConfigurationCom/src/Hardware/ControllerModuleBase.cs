@@ -14,7 +14,6 @@ using PelreLin.DranoVel.Product.DescriptionFile;
 using DDF = PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Messaging;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 
 namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware

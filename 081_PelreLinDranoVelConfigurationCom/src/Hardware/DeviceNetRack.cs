@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.ProjectFile.Emitter;
 using PelreLin.DranoVel.ProjectFile.Latest;
 
 namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware

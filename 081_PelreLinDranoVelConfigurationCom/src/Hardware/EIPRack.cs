@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.ProjectFile.Emitter;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using System;
 

@@ -1,8 +1,5 @@
-using PelreLin.DranoVel.Configuration.Common.UndoRedo;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
-using PelreLin.DranoVel.Configuration.CommonModel.FieldbusModel;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.UIFramework.Common;
 using System;
 using System.Windows;
 

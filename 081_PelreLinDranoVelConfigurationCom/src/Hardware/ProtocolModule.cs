@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PelreLin.DranoVel.ProductManager;
-using PelreLin.DranoVel.ProjectFile.Product.HardwareConfiguration;
 
 namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
 {

@@ -1,7 +1,5 @@
-using PelreLin.DranoVel.ProjectFile.Product.HardwareConfiguration;
 using PelreLin.DranoVel.ProjectFile.Latest;
 
-using PM = PelreLin.DranoVel.ProjectFile.Product;
 
 namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-using PelreLin.DranoVel.ProjectFile.Product.HardwareConfiguration;
 
 namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
 {

@@ -1,13 +1,11 @@
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.ProjectFile.Latest.Configuration.CommonModel.HWModel;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.UIFramework.Utils.Modules;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

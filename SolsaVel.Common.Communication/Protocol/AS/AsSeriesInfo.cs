@@ -44,10 +44,10 @@ namespace SolsaVel.Common.Communication.Protocol.AS
 
     public class AsSeriesRackInfo
     {
-        public AsSeriesRackInfo(int bid, byte moduleAmount)
+        public AsSeriesRackInfo(int bid, int moduleAmount)
         {
             BID = bid;
-            ModuleAmount = moduleAmount;
+            ModuleAmount = (byte)moduleAmount;
         }
 
         public int BID { get; }

@@ -3,6 +3,8 @@ using System.Windows;
 
 namespace DevExpress.Xpf.Editors
 {
+    public delegate void EditValueChangedEventHandler(object sender, EditValueChangedEventArgs e);
+
     public class EditValueChangedEventArgs : RoutedEventArgs
     {
         public EditValueChangedEventArgs(object oldValue, object newValue)

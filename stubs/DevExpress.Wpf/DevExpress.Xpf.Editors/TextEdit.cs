@@ -16,7 +16,15 @@ namespace DevExpress.Xpf.Editors
 
         public static readonly DependencyProperty EditValueProperty =
             DependencyProperty.Register(nameof(EditValue), typeof(object), typeof(TextEdit),
-                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((TextEdit)d).Text = e.NewValue?.ToString()));
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((TextEdit)d).OnEditValueChanged(e)));
+
+        public event EditValueChangedEventHandler EditValueChanged;
+
+        private void OnEditValueChanged(DependencyPropertyChangedEventArgs e)
+        {
+            Text = e.NewValue?.ToString();
+            EditValueChanged?.Invoke(this, new EditValueChangedEventArgs(e.OldValue, e.NewValue));
+        }
 
         public object EditValue
         {

@@ -11,6 +11,8 @@ namespace DevExpress.Xpf.Grid
         public bool ReadOnly { get; set; }
         public bool Visible { get; set; } = true;
         public double Width { get; set; }
+        public DevExpress.Xpf.Editors.Settings.BaseEditSettings EditSettings { get; set; }
+        public System.Windows.Data.BindingBase Binding { get; set; }
     }
 
     public class GridColumn : ColumnBase

@@ -113,6 +113,12 @@ namespace DevExpress.Xpf.Grid
 
         public event CustomCellAppearanceEventHandler CustomCellAppearance;
         public event ShowingEditorEventHandler ShowingEditor;
+        public event EditorEventHandler ShownEditor;
+        public event EditorEventHandler HiddenEditor;
+        public event GridCellValidationEventHandler ValidateCell;
+
+        /// <summary>The grid that the view lays out.</summary>
+        public GridControl Grid => DataControl as GridControl;
         public event DevExpress.Xpf.Core.DragRecordOverEventHandler DragRecordOver;
         public event DevExpress.Xpf.Core.CompleteRecordDragDropEventHandler CompleteRecordDragDrop;
 

@@ -20,6 +20,11 @@ namespace DevExpress.Xpf.Grid
         public void RefreshRow(int rowHandle)
         {
         }
+
+        /// <summary>Rereads the rows; the stand-in draws no cells, so there is nothing to redraw.</summary>
+        public void RefreshData()
+        {
+        }
     }
 
     public class TreeListControl : DataControlBase

@@ -1,5 +1,4 @@
 using System;
-using PelreLin.DranoVel.Core.MVVM;
 namespace PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable
 {
     /// <summary>

@@ -1,6 +1,6 @@
-using PelreLin.DIAStudio.Product.DDF.Parser;
+using PelreLin.DranoVel.Product.DDF.Parser;
 
-namespace PelreLin.DIAStudio.Tc
+namespace PelreLin.DranoVel.Tc
 {
     /// <summary>
     /// 通訊功能提供本體的資訊

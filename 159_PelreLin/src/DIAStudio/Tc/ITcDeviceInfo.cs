@@ -1,10 +1,10 @@
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Tc.Function.Communication;
-using PelreLin.DIAStudio.Tc.Function.Parameter;
-using PelreLin.DIAStudio.Tc.Product;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Tc.Function.Communication;
+using PelreLin.DranoVel.Tc.Function.Parameter;
+using PelreLin.DranoVel.Tc.Product;
 using System;
 
-namespace PelreLin.DIAStudio.Tc
+namespace PelreLin.DranoVel.Tc
 {
     /// <summary>
     /// 提供Function裝置資訊

@@ -1,9 +1,8 @@
-using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.Modules.TreeNodes;
-using PelreLin.DIAStudio.Tc.Product;
-using PelreLin.DIAStudio.Interface;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Modules.TreeNodes;
+using PelreLin.DranoVel.Tc.Product;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,13 +12,13 @@ using System.Diagnostics;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.Security.Cryption;
-using PelreLin.DIAStudio.Tc.GUI;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.Product.Function;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.Security.Cryption;
+using PelreLin.DranoVel.Tc.GUI;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.Product.Function;
 
-namespace PelreLin.DIAStudio.Tc.Device
+namespace PelreLin.DranoVel.Tc.Device
 {
     /// <summary>
     /// Base for temperature-controller devices; persists its function nodes to an encrypted XML
@@ -240,7 +239,7 @@ namespace PelreLin.DIAStudio.Tc.Device
             }
 
             // A missing file leaves the device unchanged, with no error reported.
-            if (PelreLin.DIAStudio.IO.File.IsExist_File(fixPath))
+            if (PelreLin.DranoVel.IO.File.IsExist_File(fixPath))
             {
                 XDocument xDoc = CryptionService.DecryptXml(fixPath);
 

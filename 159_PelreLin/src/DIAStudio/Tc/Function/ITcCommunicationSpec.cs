@@ -1,7 +1,7 @@
-using PelreLin.DIAStudio.Communication.Setup;
-using PelreLin.DIAStudio.Communication.Setup.Modbus;
+using PelreLin.DranoVel.Communication.Setup;
+using PelreLin.DranoVel.Communication.Setup.Modbus;
 
-namespace PelreLin.DIAStudio.Tc.Function
+namespace PelreLin.DranoVel.Tc.Function
 {
     /// <summary>
     /// Communication spec whose standard settings are Modbus serial-port parameters.

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Tc.Product
+namespace PelreLin.DranoVel.Tc.Product
 {
     /// <summary>
     /// 0 means the state has not been read yet.

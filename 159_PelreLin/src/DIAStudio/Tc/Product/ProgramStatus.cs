@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Tc.Product
+namespace PelreLin.DranoVel.Tc.Product
 {
     /// <summary>
     /// 程式執行及停止

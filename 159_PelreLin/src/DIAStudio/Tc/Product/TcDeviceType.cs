@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Tc.Product
+namespace PelreLin.DranoVel.Tc.Product
 {
     /// <summary>
     /// Stored as short; TC_Unknow is -1, so it stays apart from the models numbered from 0.

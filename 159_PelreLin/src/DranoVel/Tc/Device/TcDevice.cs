@@ -15,21 +15,12 @@ namespace PelreLin.DranoVel.Tc.Device
     using PelreLin.DranoVel.IO;
     using PelreLin.DranoVel.Product.DDF;
     using PelreLin.DranoVel.Product.Device;
-    using PelreLin.DranoVel.Product.Device.Controller.ControllerForm;
     using PelreLin.DranoVel.Product.Function;
     using PelreLin.DranoVel.Product.Function.Communication;
-    using PelreLin.DranoVel.Product.Function.Communication.ComportSetup;
-    using PelreLin.DranoVel.Product.Function.ProjectInfo;
-    using PelreLin.DranoVel.Product.Function.SystemInformationManager.Info;
-    using PelreLin.DranoVel.Product.Function.Tool;
     using PelreLin.DranoVel.Product.Function.UpDownloadInfo;
-    using PelreLin.DranoVel.Product.Modules.BarObjectList;
-    using PelreLin.DranoVel.Product.Modules.ProcessLine;
-    using PelreLin.DranoVel.Product.Modules.ProjectListInformation;
     using PelreLin.DranoVel.Product.Modules.TreeNodes;
     using PelreLin.DranoVel.Tc.Function;
     using PelreLin.DranoVel.Tc.Function.Communication;
-    using PelreLin.DranoVel.Tc.Function.IPSetting;
     using PelreLin.DranoVel.Tc.Function.Parameter;
     using PelreLin.DranoVel.Tc.Function.Tool;
     using PelreLin.DranoVel.UIFramework;
@@ -37,11 +28,6 @@ namespace PelreLin.DranoVel.Tc.Device
     using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
     using PelreLin.DranoVel.UIFramework.Modules.TreeView;
     using PelreLin.DranoVel.Tc.Product;
-    using PelreLin.DranoVel.UIFramework.Modules.BarObjectsView;
-    using PelreLin.DranoVel.Product.Modules.SelectDevice;
-    using PelreLin.DranoVel.Tc.Function.IPSetting.IOSource;
-    using PelreLin.DranoVel.UIFramework.Modules.ProgressBar;
-    using PelreLin.DranoVel.UIFramework.Modules.ProgressBarInfo;
 
 
     /// <summary>

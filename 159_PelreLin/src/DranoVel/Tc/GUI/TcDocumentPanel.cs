@@ -1,17 +1,12 @@
 using PelreLin.DranoVel.Handler;
-using PelreLin.DranoVel.Product.Modules.DevicePackages;
 using PelreLin.DranoVel.Product.Modules.Layouts;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Action;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.UIFramework.Modules.ViewModels;
 using System;
 using System.Windows.Input;
-using PelreLin.DranoVel.UIFramework.Device;
-using PelreLin.DranoVel.UIFramework.Modules.DialogView;
 
 namespace PelreLin.DranoVel.Tc.GUI
 {

@@ -140,6 +140,59 @@ namespace PelreLin.DranoVel.Programming.Model
         public static SolidColorBrush SolidBrushToggleOFF = new SolidColorBrush(Colors.DarkGray);
 
         /// <summary>
+        /// The colours of the ladder editor by their use; a name _200H_r_g_b is that colour.
+        /// </summary>
+        public enum ENUM_LD_COLOR
+        {
+            RGB_NONE,
+            LD_CLR_BLACK,
+            GREEN,
+            ACTIVE_FILL,
+            INACTIVE_FILL,
+            DISABLE_ACTIVE_FILL,
+            DISABLE_INACTIVE_FILL,
+            ActiveHL,
+            RGB_SELECTION,
+            C_BackgroundSelection,
+            C_DrawingHighlight,
+            C_LineDragging,
+            RGB_ASG_FALLING,
+            _200H_63_133_255,
+            _200H_255_78_0,
+        }
+
+        public static SolidColorBrush ToMediaColorBrush(this ENUM_LD_COLOR color)
+        {
+            switch (color)
+            {
+                case ENUM_LD_COLOR.LD_CLR_BLACK:
+                    return SolidBrushBlack;
+                case ENUM_LD_COLOR.GREEN:
+                    return new SolidColorBrush(Colors.Green);
+                case ENUM_LD_COLOR.ACTIVE_FILL:
+                case ENUM_LD_COLOR.ActiveHL:
+                    return ActiveBlock;
+                case ENUM_LD_COLOR.DISABLE_ACTIVE_FILL:
+                    return InactiveEditor;
+                case ENUM_LD_COLOR.RGB_SELECTION:
+                case ENUM_LD_COLOR.C_BackgroundSelection:
+                    return MouseEnterFill;
+                case ENUM_LD_COLOR.C_DrawingHighlight:
+                    return HitArrowFillHighlight;
+                case ENUM_LD_COLOR.C_LineDragging:
+                    return ActiveLine;
+                case ENUM_LD_COLOR.RGB_ASG_FALLING:
+                    return InvalidStroke;
+                case ENUM_LD_COLOR._200H_63_133_255:
+                    return new SolidColorBrush(Color.FromRgb(63, 133, 255));
+                case ENUM_LD_COLOR._200H_255_78_0:
+                    return new SolidColorBrush(Color.FromRgb(255, 78, 0));
+                default:
+                    return SolidBrushTransparent;
+            }
+        }
+
+        /// <summary>
         /// Both brushes paint the same colour (two nulls count as the same).
         /// </summary>
         public static bool IsSameColor(SolidColorBrush brush1, SolidColorBrush brush2)

@@ -1,8 +1,8 @@
-namespace PelreLin.DIAStudio.Tc.Function.Communication
+namespace PelreLin.DranoVel.Tc.Function.Communication
 {
-    using PelreLin.DIAStudio.Communication.Setup.Modbus;
-    using PelreLin.DIAStudio.Product.Function.Communication;
-    using PelreLin.DIAStudio.Tc.Product;
+    using PelreLin.DranoVel.Communication.Setup.Modbus;
+    using PelreLin.DranoVel.Product.Function.Communication;
+    using PelreLin.DranoVel.Tc.Product;
     using System;
     using System.ComponentModel;
 

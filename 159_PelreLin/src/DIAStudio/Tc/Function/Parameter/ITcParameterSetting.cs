@@ -1,10 +1,10 @@
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
 using System.Windows;
 
-namespace PelreLin.DIAStudio.Tc.Function.Parameter
+namespace PelreLin.DranoVel.Tc.Function.Parameter
 {
     /// <summary>
     /// Parameter table for a device, looked up by id or by Modbus address.

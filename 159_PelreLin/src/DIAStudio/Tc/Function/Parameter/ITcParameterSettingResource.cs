@@ -1,6 +1,6 @@
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.Tc.Function.Parameter
+namespace PelreLin.DranoVel.Tc.Function.Parameter
 {
     /// <summary>
     /// 參數設定表相關功能提供本體的資訊

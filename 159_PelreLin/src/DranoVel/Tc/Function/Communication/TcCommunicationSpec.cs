@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Communication.Core;
 using PelreLin.DranoVel.Communication.Setup;
 using PelreLin.DranoVel.Communication.Setup.Modbus;
 using PelreLin.DranoVel.Communication.Setup.ModbusEthernet;

@@ -1,7 +1,4 @@
 using PelreLin.DranoVel.Core;
-using PelreLin.DranoVel.Core.Modbus.Master.Mgr;
-using PelreLin.DranoVel.Manager;
-using PelreLin.DranoVel.Page.Model;
 using PelreLin.DranoVel.Communication.Setup;
 using PelreLin.DranoVel.Communication.Setup.Modbus;
 using PelreLin.DranoVel.ProjectFile.Latest;

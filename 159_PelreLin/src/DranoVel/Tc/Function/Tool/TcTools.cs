@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Product.Collections;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Security;
 using PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor;

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Tc.Function.Tool.TemperatureMonitor
+namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
 {
     /// <summary>
     /// Groups of monitor fields; All and AllSetupArea are separate members.

@@ -1,6 +1,6 @@
-using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Globalization;
 
-namespace PelreLin.DIAStudio.Tc.Function.Tool.TemperatureMonitor
+namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
 {
     /// <summary>
     /// TC回傳的錯誤碼

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Tc.Function.Tool.TemperatureMonitor
+namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
 {
     /// <summary>
     /// Chooses the editor shown for a value: numeric text entry or a combo box.

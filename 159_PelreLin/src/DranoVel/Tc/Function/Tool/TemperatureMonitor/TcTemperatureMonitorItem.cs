@@ -1,6 +1,5 @@
 namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
 {
-    using PelreLin.DranoVel.Communication.Configure.Properties;
     using PelreLin.DranoVel.Handler;
     using PelreLin.DranoVel.IO;
     using PelreLin.DranoVel.Product.Function.Communication;

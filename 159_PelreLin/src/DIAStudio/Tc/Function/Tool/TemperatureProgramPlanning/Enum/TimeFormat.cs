@@ -1,6 +1,6 @@
-using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Globalization;
 
-namespace PelreLin.DIAStudio.Tc.Function.Tool.TemperatureProgramPlanning.Enum
+namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Enum
 {
     /// <summary>
     /// Unit of step time in a program plan; 0 is seconds and 1 is minutes.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.Tc.Function.Tool.TemperatureProgramPlanning.Interface
+namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Interface
 {
     /// <summary>
     /// Lets a program-planning panel be refreshed and report its selected items for upload or

@@ -1,12 +1,12 @@
-using PelreLin.DIAStudio.Tc.Function.Tool.TemperatureProgramPlanning.Enum;
-using PelreLin.DIAStudio.Tc.Function.Tool.TemperatureProgramPlanning.Models;
-using PelreLin.DIAStudio.UIFramework.Helpers;
+using PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Enum;
+using PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models;
+using PelreLin.DranoVel.UIFramework.Helpers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.Tc.Function.Tool.TemperatureProgramPlanning.Interface
+namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Interface
 {
     public interface IXMLInfo
     {

@@ -1,16 +1,16 @@
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.Tc.Function.Parameter;
-using PelreLin.DIAStudio.Tc.Function.Tool.TemperatureProgramPlanning.Enum;
-using PelreLin.DIAStudio.Tc.Function.Tool.TemperatureProgramPlanning.Interface;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.Tc.Function.Parameter;
+using PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Enum;
+using PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Interface;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.Tc.Function.Tool.TemperatureProgramPlanning.Models
+namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
 {
     public class TcProgramPlanRow : ViewModelBase, ITcProgramPlanRow, IXMLInfo
     {

@@ -1,7 +1,4 @@
 using PelreLin.DranoVel.Tc.Function.Communication;
-using PelreLin.DranoVel.Tc.Function.ModbusMap.TC;
-using PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.Setting;
-using PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor.TCTemperatureMonitor_View;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;

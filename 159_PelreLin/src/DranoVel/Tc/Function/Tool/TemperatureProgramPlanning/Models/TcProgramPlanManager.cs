@@ -1,13 +1,11 @@
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product;
-using PelreLin.DranoVel.Product.DescriptionFile.DDFV3.Parameter.Latest.BSpecialParameter;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Tc.Function.Parameter;
 using PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Enum;
 using PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Interface;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Controls.ParameterEditor;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Mvvm;

@@ -1,22 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using PelreLin.DranoVel.Core.Message;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.Product.TcCommProtocol.Message;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Product.TcCommProtocol.Model;
 using DevExpress.Xpf.Charts;
 using DevExpress.Xpf.Grid;
 using ChartControl = DevExpress.Xpf.Charts.ChartControl;
-using PelreLin.DranoVel.Tc.Common.Util;
-using PelreLin.DranoVel.Tc.Function.Function;
-using PelreLin.DranoVel.Tc.Function.ViewModel;
-using PelreLin.DranoVel.Tc.Function.View.Common;
-using PelreLin.DranoVel.Tc.Configuration.Service;
-using PelreLin.DranoVel.Tc.Configuration.Model;
-using PelreLin.DranoVel.Tc.Function.Tool.TCDiagram.View;
-using PelreLin.DranoVel.Tc.Function.Tool.Common.Deivce;
-using PelreLin.DranoVel.Tc.Common.Constant;
 using System.Windows.Threading;
 
 namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.View

@@ -1,0 +1,7 @@
+// Stand-in for DevExpress Xpf.Editors.Settings: the settings of a drop-down editor in a bar item or grid column.
+namespace DevExpress.Xpf.Editors.Settings
+{
+    public class ComboBoxEditSettings : BaseEditSettings
+    {
+    }
+}

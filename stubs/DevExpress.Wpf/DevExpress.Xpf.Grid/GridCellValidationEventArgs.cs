@@ -1,0 +1,20 @@
+// Stand-in for DevExpress Xpf.Grid: the value typed into a cell, which a ValidateCell handler accepts or refuses.
+using DevExpress.Xpf.Editors;
+
+namespace DevExpress.Xpf.Grid
+{
+    public delegate void GridCellValidationEventHandler(object sender, GridCellValidationEventArgs e);
+
+    public class GridCellValidationEventArgs : ValidationEventArgs
+    {
+        public GridCellValidationEventArgs(object value, int rowHandle, ColumnBase column) : base(value)
+        {
+            RowHandle = rowHandle;
+            Column = column;
+        }
+
+        public int RowHandle { get; }
+
+        public ColumnBase Column { get; }
+    }
+}
