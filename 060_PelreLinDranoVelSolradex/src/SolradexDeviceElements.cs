@@ -1,10 +1,7 @@
-using PelreLin.DranoVel.Solradex.Communication;
 using PelreLin.DranoVel.Solradex.Product;
 using PelreLin.DranoVel.Communication.Connector;
-using PelreLin.DranoVel.Communication.Device;
 using PelreLin.DranoVel.Communication.Protocol;
 using PelreLin.DranoVel.Communication.UI;
-using PelreLin.DranoVel.Communication.UI.ConnectionForm;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function.Oscilloscope;
 using PelreLin.DranoVel.Product.Function.Parameter;

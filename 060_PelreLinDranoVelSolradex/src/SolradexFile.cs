@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.IO;
 using System;
 using System.IO;
 using PelreLin.DranoVel.IO;

@@ -20,10 +20,7 @@ using System.Reflection;
 using System.Threading;
 using System.Xml.Linq;
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Solradex.Function.Parameter.Model;
-using PelreLin.DranoVel.Solradex.Function.Monitor.Mode;
 using PelreLin.DranoVel.Solradex.Function.Io;
-using PelreLin.DranoVel.Solradex.Function.Io.Digital;
 
 namespace PelreLin.DranoVel.Solradex
 {

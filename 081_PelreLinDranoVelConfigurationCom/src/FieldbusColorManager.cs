@@ -26,19 +26,10 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
             if (FieldbusMappedColorDic == null)
             {
                 FieldbusMappedColorDic = new Dictionary<FieldbusType, string>();
-                FieldbusMappedColorDic.Add(FieldbusType.CAN_OPEN, "#FF008800");
-                FieldbusMappedColorDic.Add(FieldbusType.COM_SYS, "#FFFFFF00");
-                FieldbusMappedColorDic.Add(FieldbusType.COMMUNICATION_CARD, "#FFFFA500");
-                FieldbusMappedColorDic.Add(FieldbusType.DELTA_CAN, "#FFE6B800");
-                FieldbusMappedColorDic.Add(FieldbusType.ETHERNET_IP, "#FFFF0000");
-                FieldbusMappedColorDic.Add(FieldbusType.MODBUS, "#FF0000FF");
-                // NON uses the same colour as ETHERNET_IP, so the reverse lookup returns whichever
-                // of the two the dictionary yields first.
-                FieldbusMappedColorDic.Add(FieldbusType.NON, "#FFFF0000");
-                FieldbusMappedColorDic.Add(FieldbusType.POWER_LINK, "#FF800080");
-                FieldbusMappedColorDic.Add(FieldbusType.PROFIBUS_DP, "#FFFF00FF");
-                FieldbusMappedColorDic.Add(FieldbusType.PROTOCOL_CARD, "#FFA9A9A9");
-                FieldbusMappedColorDic.Add(FieldbusType.PROTOCOL_CARD_POWER_LINK , "#FFFFFFFF");
+                FieldbusMappedColorDic.Add(FieldbusType.CANopen, "#FF008800");
+                FieldbusMappedColorDic.Add(FieldbusType.EtherNetIP, "#FFFF0000");
+                FieldbusMappedColorDic.Add(FieldbusType.Modbus, "#FF0000FF");
+                FieldbusMappedColorDic.Add(FieldbusType.ProfiBus, "#FFFF00FF");
             }
 
             BrushConverter = new BrushConverter();

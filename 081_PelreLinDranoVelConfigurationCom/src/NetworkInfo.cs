@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using System;
 using System.Collections.Generic;
 

@@ -9,6 +9,10 @@ using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.Device.Options;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
+using LanguageType = PelreLin.DranoVel.Product.DescriptionFile.LanguageType;
+using ExtFileProtocolType = PelreLin.DranoVel.Product.DescriptionFile.ExtFileProtocolType;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 
 namespace PelreLin.DranoVel.Configuration.CommonModel
 {
@@ -45,10 +49,10 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
 
         private NetworkInfo GetNetworkInfo(string name, PortItem portItem)
         {
-            // Protocol names that match no FieldbusType name, ignoring case, map to UserControl.
+            // Protocol names that match no FieldbusType name, ignoring case, map to UnKnown.
             if (!Enum.TryParse(portItem.Protocol.ToString(), true, out FieldbusType fieldbusType))
             {
-                fieldbusType = FieldbusType.UserControl;
+                fieldbusType = FieldbusType.UnKnown;
             }
 
             var networkInfo = new NetworkInfo
@@ -96,7 +100,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
 
         private bool TryParseEIPEdsBasicInfo(string edsName, out FieldbusType fieldbusType, out string prodType, out int maxInst)
         {
-            fieldbusType = FieldbusType.UserControl;
+            fieldbusType = FieldbusType.UnKnown;
             prodType = null;
             maxInst = 0;
 
@@ -114,7 +118,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
             foreach (var key in EDSManager.GetAllKeys(edsPath, "Device Classification"))
             {
                 // A failed Enum.TryParse overwrites the out value with default(FieldbusType), so
-                // if no entry parses, the result is that default rather than UserControl.
+                // if no entry parses, the result is that default rather than UnKnown.
                 // UserControl remains only when the section has no keys. Numeric strings also
                 // parse, and the first entry that parses wins.
                 if (Enum.TryParse(EDSManager.GetString(edsPath, "Device Classification", key), true, out fieldbusType))
@@ -137,7 +141,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         {
             // This is kept for IsSupportFieldbusType. If the parser yields null, the dictionary
             // stays empty.
-            ddf.Parser.GetCommunicationInfo(ddf.CurrentVersion, out _communicationInfo, LanguageType.English);
+            ddf.Parser.GetCommunicationInfo(ddf.CurrentVersion, out _communicationInfo, LanguageType.EN_US);
 
             //這裡需要判斷所有支援的介面
             if (_communicationInfo != null)
@@ -174,7 +178,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
             // Inverters other than the three listed subseries get only the default port item.
             bool IsAddDefaultPortOnly()
             {
-                if (ddf.Product.ProdCategory == ProdCate.INVERTER
+                if (TypeHelper.ToProdCate(ddf.Product.ProdCate) == ProdCate.InverterDrive
                     && !string.Equals(ddf.Product.ProdSubseries, EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_A3_M))
                     && !string.Equals(ddf.Product.ProdSubseries, EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_B3_M))
                     && !string.Equals(ddf.Product.ProdSubseries, EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_B2_B)))
@@ -199,17 +203,17 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
                 {
                     if (!Enum.TryParse(portItem.Protocol.ToString(), true, out FieldbusType fieldbusType))
                     {
-                        fieldbusType = FieldbusType.UserControl;
+                        fieldbusType = FieldbusType.UnKnown;
                     }
 
                     //有EIP，查看是否與這個為不一樣的類型
                     if (portItem.Interface.Value == InterfaceType.Ethernet1)
                     {
-                        if (networkInfo.FieldbusType == FieldbusType.ModbusTCP && fieldbusType == FieldbusType.EtherNetIP)
+                        if (networkInfo.FieldbusType == FieldbusType.ModbusTcp && fieldbusType == FieldbusType.EtherNetIP)
                         {
                             return false;
                         }
-                        else if (networkInfo.FieldbusType == FieldbusType.EtherNetIP && fieldbusType == FieldbusType.ModbusTCP)
+                        else if (networkInfo.FieldbusType == FieldbusType.EtherNetIP && fieldbusType == FieldbusType.ModbusTcp)
                         {
                             return false;
                         }
@@ -235,7 +239,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
                     {
                         if (!Enum.TryParse(item.Protocol.ToString(), true, out FieldbusType fieldbusInfo))
                         {
-                            fieldbusInfo = FieldbusType.UserControl;
+                            fieldbusInfo = FieldbusType.UnKnown;
                         }
 
                         if (IsDuplicatePortItem(item))
@@ -296,20 +300,20 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
                     eachNetworkInfo.DefaultStationInfo = eachNetworkInfo.StationInfo;
                     // The CANopen baud text is fixed by product category. Other categories leave
                     // StationSubInfo unchanged.
-                    if (ddf.Product.ProdCategory == ProdCate.INVERTER)
+                    if (TypeHelper.ToProdCate(ddf.Product.ProdCate) == ProdCate.InverterDrive)
                     {
                         eachNetworkInfo.StationSubInfo = "500k";
                     }
-                    else if (ddf.Product.ProdCategory == ProdCate.HMI)
+                    else if (TypeHelper.ToProdCate(ddf.Product.ProdCate) == ProdCate.HMI)
                     {
                         eachNetworkInfo.StationSubInfo = "1000k";
                     }
-                    else if (ddf.Product.ProdCategory == ProdCate.PLC)
+                    else if (TypeHelper.ToProdCate(ddf.Product.ProdCate) == ProdCate.Controller)
                     {
                         eachNetworkInfo.StationSubInfo = "125k";
                     }
                     break;
-                case FieldbusType.ModbusTCP:
+                case FieldbusType.ModbusTcp:
                     eachNetworkInfo.StationInfo = isEmptyStationNumber ? string.Empty : portItem.DefaultStationNumber.ToString();
                     eachNetworkInfo.DefaultStationInfo = eachNetworkInfo.StationInfo;
                     eachNetworkInfo.IPAddress = portItem.DefaultIPNumber ?? string.Empty;
@@ -410,8 +414,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
                     {
                         foreach (var item2 in item.PortItems)
                         {
-                            FieldbusType type = FieldbusType.UserControl;
-                            type = Enum.TryParse(item2.Protocol.ToString(), true, out type) ? type : FieldbusType.UserControl;
+                            FieldbusType type = FieldbusType.UnKnown;
+                            type = Enum.TryParse(item2.Protocol.ToString(), true, out type) ? type : FieldbusType.UnKnown;
 
                             if (type == fieldbusType)
                             {

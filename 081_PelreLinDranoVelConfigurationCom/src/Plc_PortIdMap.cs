@@ -9,7 +9,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         /// </summary>
         public static byte MasterPortIdToIndex(Plc_PortId portId, FieldbusType fieldbusType)
         {
-            if (fieldbusType == FieldbusType.CANopenMaster)
+            if (fieldbusType == FieldbusType.CANopen)
             {
                 return portId == Plc_PortId.PLC_COM2 ? (byte)1 : (byte)0;
             }

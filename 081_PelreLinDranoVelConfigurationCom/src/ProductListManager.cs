@@ -1,7 +1,8 @@
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Handler;
+using IDeviceDescription = PelreLin.DranoVel.Product.DDF.IDeviceDescription;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -76,6 +77,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
                         ProductCode = device.ProdCode,
                         LastestVersion = device.LatestVer,
                         SetupPosition = device.SetupPosition,
+                        ProdFuncName = device.ProdFuncName,
                         ProductDescriptionLangDict = device.ProdDescrNames,
                         AllowDrag = true,
                         IsEnableToolTip = false,

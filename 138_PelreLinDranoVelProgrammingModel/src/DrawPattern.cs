@@ -33,13 +33,13 @@ namespace PelreLin.DranoVel.Programming.Model
         /// 線的筆刷屬性。
         /// 筆刷的顏色、寬度、端點、圖案。
         /// </summary>
-        public static Pen shapePen = new Pen(ActiveText, StrokeThickness);
+        public static Pen shapePen = new Pen(ColorPattern.ActiveText, StrokeThickness);
 
         /// <summary>
         /// 線的背景色。
         /// 筆刷的顏色、寬度、端點、圖案。
         /// </summary>
-        public static Pen backgroundPen = new Pen(ActiveBlock, StrokeThickness);
+        public static Pen backgroundPen = new Pen(ColorPattern.ActiveBlock, StrokeThickness);
 
         /// <summary>
         /// 線的長度(實線部分為5、空白部分為5)

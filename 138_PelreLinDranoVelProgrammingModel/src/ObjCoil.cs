@@ -26,6 +26,11 @@ namespace PelreLin.DranoVel.Programming.Model
 
         public bool IsEnable { get; set; }
 
+        public Rect CoilTypeEditArea
+        {
+            get { return GetTypeEditArea(); }
+        }
+
         /// <summary>
         /// The IL instruction of the coil.
         /// </summary>

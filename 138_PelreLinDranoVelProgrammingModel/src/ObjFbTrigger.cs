@@ -18,6 +18,11 @@ namespace PelreLin.DranoVel.Programming.Model
 
         public bool IsEnable { get; set; }
 
+        public Rect TriggerTypeEditArea
+        {
+            get { return GetTypeEditArea(); }
+        }
+
         /// <summary>
         /// The IL instruction of the trigger.
         /// </summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Media;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
@@ -32,6 +33,16 @@ namespace PelreLin.DranoVel.Programming.Model
         public double SegmentLen
         {
             get { return (this.Width - BlockSize.OBJECT_TRIGGER_ELEM_WIDTH) / 2; }
+        }
+
+        /// <summary>
+        /// The area where the type of the figure is edited: the symbol between the wire stubs,
+        /// a unit larger up and down.
+        /// </summary>
+        protected Rect GetTypeEditArea()
+        {
+            double width = this.Width - (2 * SegmentLen) - 1;
+            return new Rect(Math.Max(this.X + SegmentLen + 1, 0), Math.Max(this.Y - 1, 0), Math.Max(width, 0), Math.Max(this.Height + 2, 0));
         }
 
         /// <summary>The left two fifths of the wire.</summary>

@@ -1,5 +1,4 @@
 // Stand-in for the KdTree library: points of a fixed dimension with a value each, and the nearest-neighbour search.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -16,7 +16,6 @@ using SciChart.Charting.Visuals.Axes;
 using SciChart.Charting.Visuals.Axes.LabelProviders;
 using SciChart.Charting.Visuals.PointMarkers;
 using SciChart.Charting.Visuals.RenderableSeries;
-using SciChart.Core.Utility.Mouse;
 using SciChart.Data.Model;
 using SciChart.Drawing.Common;
 

@@ -1,5 +1,4 @@
 // Stand-in for System.Windows.Interactivity: a behaviour attached to one element through Interaction.GetBehaviors.
-using System;
 
 namespace System.Windows.Interactivity
 {

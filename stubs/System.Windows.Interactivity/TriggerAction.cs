@@ -1,5 +1,4 @@
 // Stand-in for System.Windows.Interactivity: an action run by a trigger on its associated element.
-using System;
 
 namespace System.Windows.Interactivity
 {

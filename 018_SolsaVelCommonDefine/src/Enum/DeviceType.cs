@@ -69,5 +69,16 @@ namespace SolsaVel.Define.Enum
         Null = 33,
         Unknown2 = 34,
         Variable = 35,
+        Local,
+        Remote_Device,
+        Plc,
+        FieldBus,
+        TextDisplay,
+        ObledexRTU,
+        None,
+        AhFunctionCardBox,
+        A1FunctionCardBox,
+        A2FunctionCardBox,
+        X2FunctionCardBox,
     }
 }

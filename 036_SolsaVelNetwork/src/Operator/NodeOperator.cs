@@ -6,7 +6,6 @@ using SolsaVel.Common.Interface;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.Common.Interface.ProjectConverter;
-using SolsaVel.Common.Interface.Tag;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility.IO;
@@ -24,7 +23,7 @@ using IIoLinkDeviceProcessData = SolsaVel.Network.DeviceBase.IIOLinkDeviceProces
 using As04Sil = SolsaVel.Network.DeviceBase.As04Sil;
 using IFunctionCardBox = SolsaVel.Network.DeviceBase.IFunctionCardBox;
 using ISource = SolsaVel.Common.Communication.ConnectorSource.ConnectorSource;
-using DeviceType = SolsaVel.ProjectFile.V0008.DeviceType;
+using DeviceType = SolsaVel.Define.Enum.DeviceType;
 using TagType = SolsaVel.ProjectFile.V0008.TagType;
 
 namespace SolsaVel.Network.Operator

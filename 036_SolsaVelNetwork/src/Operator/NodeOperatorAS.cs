@@ -10,11 +10,8 @@ using SolsaVel.Common.Communication.Protocol.IndustrialInternetOfThings;
 using SolsaVel.Common.Communication.Protocol.IO_Link;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface.Communication;
-using SolsaVel.Common.Interface.DataType.Manager;
 using SolsaVel.Common.Interface.DescriptionFile;
-using SolsaVel.Common.Interface.DescriptionFileManager;
 using SolsaVel.Common.Interface.DeviceBase;
-using SolsaVel.Common.Interface.Network;
 using SolsaVel.Common.Interface.ProjectFile;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
@@ -24,19 +21,16 @@ using SolsaVel.Communication.AsSeries;
 using SolsaVel.Communication.IfdSeries;
 using SolsaVel.DeviceRule.OperationInterface;
 using SolsaVel.Define.Enum;
-using SolsaVel.Define.Network;
 using SolsaVel.Define.Project;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.ProjectConverter;
-using SolsaVel.Network.ProjectConverter.V0008;
 using SolsaVel.Network.Structure;
 using SolsaVel.ProjectFile.V0008;
 using MoreLinq;
 using BuildingBlock = SolsaVel.ProjectFile.V0008.BuildingBlock;
-using Network = SolsaVel.Common.Interface.Network;
 
 namespace SolsaVel.Network.Operator
 {

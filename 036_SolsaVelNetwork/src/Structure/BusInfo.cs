@@ -2,6 +2,7 @@ using SolsaVel.Common.Utility;
 using System;
 using System.Drawing;
 using SolsaVel.ProjectFile.V0008;
+using SolsaVel.Define.Enum;
 
 namespace SolsaVel.Network.Structure
 {

@@ -10,7 +10,6 @@ using SolsaVel.Define.Enum;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.DeviceBase.Extension;
 
 namespace SolsaVel.Network.Structure
 {

@@ -1,4 +1,5 @@
 using SolsaVel.Common.Communication.Protocol;
+using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using System;

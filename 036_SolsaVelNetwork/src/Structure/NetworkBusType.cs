@@ -1,6 +1,5 @@
 using SolsaVel.Common.Utility;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.DeviceBase.Utility;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
 using System;

@@ -31,7 +31,7 @@ namespace SolsaVel.Network.Structure
             int deviceId,
             IMessageBoxService messageBoxService,
             bool isMasterNode,
-            ProjectFile.V0008.RoughProductSeries hostDevice,
+            Define.Enum.RoughProductSeries hostDevice,
             Common.Communication.ConnectorSource.ConnectorSetting masterNodeConnectorSetting) : base(selfId, deviceId, messageBoxService, isMasterNode, hostDevice, masterNodeConnectorSetting)
         {
             RackInfoList = new List<VirtualRack>();

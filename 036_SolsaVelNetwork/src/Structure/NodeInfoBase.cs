@@ -4,6 +4,7 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Communication.ConnectorSource;
 using SolsaVel.Common.Communication.Protocol;
+using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Define.Enum;
 using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Interface.DescriptionFile;

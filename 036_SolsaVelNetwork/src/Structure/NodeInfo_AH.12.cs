@@ -1,19 +1,14 @@
 using SolsaVel.Common.Communication.Protocol.AH;
 using SolsaVel.Common.Communication.Protocol.AS;
-using SolsaVel.Common.Define.SceneProject.Device;
 using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.ProjectConverter;
-using SolsaVel.Common.Utility.Parser.CompareEngine;
-using SolsaVel.Common.Define;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.ProjectConverter.CX;
 using SolsaVel.Network.ProjectConverter.HWCONFIG;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.ProjectFile.V0008.Ax;
 using System;
 using System.IO;
 using System.Linq;
@@ -27,8 +22,6 @@ using SolsaVel.DeviceRule;
 using SolsaVel.DeviceRule.OperationInterface;
 using SolsaVel.DeviceRule.DeviceRangeInterface;
 using SolsaVel.Network.ProjectConverter;
-using Core = SolsaVel.ProjectFile.V0008.Core;
-using DataTypeInfo = SolsaVel.Common.Define.Protocol.Common.DataTypeInfo;
 using Timer = System.Timers.Timer;
 
 namespace SolsaVel.Network.Structure

@@ -8,7 +8,6 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.DescriptionFile.Manager;
-using SolsaVel.Network.AH;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.ProjectFile.V0008;
 using System;
@@ -22,7 +21,6 @@ namespace SolsaVel.Network.Structure
 {
     public partial class NodeInfo_AH : NodeInfoBase
     {
-        private static readonly Dictionary<int, bool> _InstallRestrictionForMasterRackInRedundantMode = new Dictionary<int, bool>();
 
         private bool LoadDdfParameterValue(ModuleBase moduleBase, ModuleBlock moduleBlock)
         {

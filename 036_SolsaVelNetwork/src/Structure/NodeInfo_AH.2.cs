@@ -4,27 +4,18 @@ using SolsaVel.Common.Interface.ProjectConverter;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Communication.AhSeries.TypeDef.CommandCode;
-using SolsaVel.Communication.AhSeries.TypeDef.RequestPacket;
-using SolsaVel.Communication.AhSeries.TypeDef.ResponsePacket;
-using SolsaVel.Communication.AhSeries.TypeDef.ResponsePacket.ParaType;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Define.Enum;
-using SolsaVel.Define.Protocol.CFGP;
 using SolsaVel.Define.Protocol.HWCONFIG;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.Structure.Protocol.CFGP;
-using SolsaVel.Network.Utility;
-using SolsaVel.Network.Utility.Extension;
 using SolsaVel.Network.ProjectConverter.HWCONFIG;
 using SolsaVel.ProjectFile.V0008;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using static SolsaVel.Network.Structure.Protocol.CFGP.AhPacketSynch;
 using DlhwRack = SolsaVel.Common.Interface.ProjectConverter.Rack;
 
 namespace SolsaVel.Network.Structure

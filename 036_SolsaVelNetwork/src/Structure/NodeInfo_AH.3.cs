@@ -15,9 +15,6 @@ using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.ProjectConverter.HWCONFIG;
 using SolsaVel.ProjectFile.V0008;
 using DataType = SolsaVel.Define.Enum.DataType;
-using ConnectorSource = SolsaVel.Common.Communication.ConnectorSource.ConnectorSource;
-using ObledexRTU = SolsaVel.Network.DeviceBase.ObledexRTU;
-using EntityRack = SolsaVel.Network.Structure.EntityNodeMainFunction.HardwareConfiguration.PlcUnit.EntityRack;
 
 namespace SolsaVel.Network.Structure
 {

@@ -13,7 +13,6 @@ using SolsaVel.Define.Enum;
 using SolsaVel.Define.Protocol.Communication;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.Structure.Unit.FieldBus;
 using SolsaVel.ProjectFile.V0008;
 
 namespace SolsaVel.Network.Structure

@@ -5,13 +5,8 @@ namespace SolsaVel.Network.Structure {
     using System.Linq;
     using SolsaVel.Common.Communication.Protocol;
     using SolsaVel.Common.Communication.Protocol.AH;
-    using SolsaVel.Common.SystemData;
-    using SolsaVel.Common.Utility.Converter;
     using SolsaVel.Common.Utility.Extension;
-    using SolsaVel.Language.Component.ResourcesWarper.Compile;
-    using SolsaVel.Project.Relation.Path;
     using SolsaVel.ProjectFile.V0008;
-    using SolsaVel.ProjectFile.V0008.DeviceMethod;
 
     public partial class NodeInfo_AH : NodeInfoBase
     {

@@ -19,7 +19,7 @@ namespace SolsaVel.Network.Structure
    /// Layout of one controller node: its racks, held in list order, and the modules in their slots.
    /// Every rack or module change below ends with a redundant-rack sync or a redraw notice.
    /// </summary>
-   public class NodeInfo_AH : NodeInfoBase
+   public partial class NodeInfo_AH : NodeInfoBase
    {
       /// <summary>
       /// Static, so it is shared by every node in the process. It maps a device id to whether that

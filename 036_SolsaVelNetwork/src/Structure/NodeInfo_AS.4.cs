@@ -4,6 +4,7 @@ using System.Linq;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.ProjectFile.V0008;
+using SolsaVel.Define.Enum;
 using SolsaVel.Common.Utility;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Common.Interface.DescriptionFile;

@@ -1,5 +1,4 @@
 using SolsaVel.Common.Communication.Protocol.AS;
-using SolsaVel.Common.CustomUI.FromCommon.Models.Selections;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.Common.Utility;
@@ -7,7 +6,6 @@ using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
-using SolsaVel.Language.Resource;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.ProjectFile.V0008;
 using System;

@@ -4,6 +4,7 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.ProjectFile.V0008;
+using SolsaVel.Define.Enum;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,7 +9,6 @@ using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.Structure.GuidExtensions;
 using SolsaVel.ProjectFile.V0008;
 using System;
 using System.Collections;

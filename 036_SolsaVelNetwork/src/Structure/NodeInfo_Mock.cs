@@ -1,8 +1,8 @@
 using SolsaVel.Common.Communication;
 using SolsaVel.Common.Communication.ConnectorSource;
-using SolsaVel.Common.Interface.Structure;
 using SolsaVel.Common.Utility;
 using SolsaVel.ProjectFile.V0008;
+using SolsaVel.Define.Enum;
 using System.Collections.Generic;
 using System.Linq;
 using System;

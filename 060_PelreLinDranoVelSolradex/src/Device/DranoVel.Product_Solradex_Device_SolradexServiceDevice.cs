@@ -1,9 +1,9 @@
+using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.Solradex.Function;
 using PelreLin.DranoVel.Solradex.Product;
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.Application;
 using PelreLin.DranoVel.Communication.Connector;
-using PelreLin.DranoVel.Interface;
 using PelreLin.DranoVel.Product.Device;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,5 @@
+using PelreLin.DIAStudio.IO;
+using PelreLin.DIAStudio.Interface;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -25,7 +27,6 @@ using PelreLin.DranoVel.Solradex.Function.SystemErrInfo;
 using PelreLin.DranoVel.Solradex.Function.Tuning;
 using PelreLin.DranoVel.Solradex.GUI;
 using PelreLin.DranoVel.Solradex.Product;
-using PelreLin.DranoVel.Interface;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Localization.Resources;
 using PelreLin.DranoVel.Product.DDF;

@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Linq;
-using PelreLin.DranoVel.Product.Function.Modbus;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.Solradex.Function.Parameter;
 using PelreLin.DranoVel.Product.Function;

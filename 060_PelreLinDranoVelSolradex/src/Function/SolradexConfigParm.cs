@@ -1,5 +1,3 @@
-using PelreLin.DranoVel.Core.Function.Modbus;
-using PelreLin.DranoVel.Product.Function.Modbus;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Solradex.Function.Parameter;
 using PelreLin.DranoVel.Handler;

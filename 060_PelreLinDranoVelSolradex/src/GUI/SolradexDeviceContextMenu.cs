@@ -4,8 +4,6 @@ using System;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System.Windows;
-using PelreLin.DranoVel.Core.Transaction;
-using PelreLin.DranoVel.Product.Transactions;
 using PelreLin.DranoVel.Localization;
 
 namespace PelreLin.DranoVel.Solradex.GUI

@@ -56,7 +56,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Converters
 
                     // The opposite of the warning converter: when [1] is false and the match is
                     // not NO_MATCH, the warning shows and the button is disabled.
-                    return old && match != StatusIndicator.STATUS_MATCH.NO_MATCH;
+                    return old && match != StatusIndicator.STATUS_MATCH.MISMATCH;
 
                 }
             }

@@ -67,7 +67,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Converters
 
                     // Visible only when values[1] is false and the match is anything but NO_MATCH.
                     // For example, (not NO_MATCH, false, true, false) gives Visible.
-                    if (!old && match != StatusIndicator.STATUS_MATCH.NO_MATCH)
+                    if (!old && match != StatusIndicator.STATUS_MATCH.MISMATCH)
                     {
                         return Visibility.Visible;
                     }

@@ -47,7 +47,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Converters
             else if (parameter.ToString() == "Match")
             {
                 // Only NO_MATCH gets an icon; every other match state shows nothing.
-                if ((StatusIndicator.STATUS_MATCH)value == StatusIndicator.STATUS_MATCH.NO_MATCH)
+                if ((StatusIndicator.STATUS_MATCH)value == StatusIndicator.STATUS_MATCH.MISMATCH)
                 {
                     imagePath = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Hardware/Lamp/HWC_Mismatch_16x16.png"));
                 }

@@ -118,7 +118,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.DragDrop
                         // slot's support list.
                         if (prodListItem.ProdFuncName == ProductLatest.HWProductFunction.FUNCTION_CARD.ToString())
                         {
-                            if (curVirRack.RackType == EnumRackType.PLC_LOCAL &&
+                            if (curVirRack.RackType == EnumRackType.VIRTUAL_MAIN &&
                                 e.OriginalSource is DiagramImage)
                             {
                                 int slot = 0;
@@ -142,7 +142,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.DragDrop
                                 }
                             }
                         }
-                        else if (curVirRack.RackType == EnumRackType.PLC_LOCAL)
+                        else if (curVirRack.RackType == EnumRackType.VIRTUAL_MAIN)
                         {
                             // The inner placeholder accepts only a CPU.
                             if (curControllerModule.DummyType == ProductLatest.DUMMY_MODULE_TYPE.DUMMY_INNER)
@@ -166,7 +166,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.DragDrop
                                     || prodListItem.ProdFuncName == ProductLatest.HWProductFunction.AXA.ToString()
                                     )
                                 {
-                                    if (prodListItem.SetupPosition == SetupPosition.RIGHT)
+                                    if (prodListItem.SetupPosition == SetupPosition.Right)
                                     {
                                         e.Effects = DragDropEffects.Move;
                                     }
@@ -182,7 +182,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.DragDrop
                                     || prodListItem.ProdFuncName == ProductLatest.HWProductFunction.AI.ToString()
                                     || prodListItem.ProdFuncName == ProductLatest.HWProductFunction.DXA.ToString())
                                 {
-                                    if (prodListItem.SetupPosition == SetupPosition.LEFT)
+                                    if (prodListItem.SetupPosition == SetupPosition.Left)
                                     {
                                         e.Effects = DragDropEffects.Move;
                                     }
@@ -196,7 +196,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.DragDrop
                             // SetupPosition check, plus AS04SIL-A only on CANopen.
                             if (prodListItem.ProdFuncName == ProductLatest.HWProductFunction.DI.ToString()
                                 || prodListItem.ProdFuncName == ProductLatest.HWProductFunction.DO.ToString()
-                                || (curVirRack.FieldBusType == ProductLatest.FieldbusType.CANOPEN
+                                || (curVirRack.FieldBusType == ProductLatest.FieldbusType.CANopen
                                     && prodListItem.DisplayName == this.MODULE_NAME_AS04SIL_A))
                             {
                                 e.Effects = DragDropEffects.Move;

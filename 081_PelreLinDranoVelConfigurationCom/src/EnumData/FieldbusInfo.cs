@@ -45,13 +45,13 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
 
             switch (fieldbus)
             {
-                case ProductLatest.FieldbusType.CANOPEN:
+                case ProductLatest.FieldbusType.CANopen:
                     nioPartNum = _CANopen_NIO_PART_NUM;
                     break;
-                case ProductLatest.FieldbusType.EIP:
+                case ProductLatest.FieldbusType.EtherNetIP:
                     nioPartNum = _EtherNetIP_NIO_PART_NUM;
                     break;
-                case ProductLatest.FieldbusType.ECAT:
+                case ProductLatest.FieldbusType.EtherCAT:
                     nioPartNum = _EtherCAT_NIO_PART_NUM;
                     break;
                 default:

@@ -1,5 +1,5 @@
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
-using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.DDF;
 
 namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
 {

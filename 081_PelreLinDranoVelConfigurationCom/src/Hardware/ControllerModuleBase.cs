@@ -270,7 +270,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 //當再次才載module information，且可視為地空模組時，進行功能卡資訊的設置
                 //但也避免單純change selectedDeviceModel當下，function card會被幫忙換掉⇒所以增加條件
                 moduleInfo = tmpModuleInfo;
-                if (moduleInfo.DeviceDescription.Product.IsExtCardAble)
+                if (moduleInfo.DeviceDescription.Product.ExtCard != 0)
                 {
                     if (ModuleType == HWProductFunction.NWC || ModuleType == HWProductFunction.GW)
                     {
@@ -423,11 +423,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 RegisterType outType = RegisterType.Unknown;
                 // A SupportInReg text that is not a RegisterType name (case-insensitive) falls
                 // back to NA.
-                RegInputType = Enum.TryParse(ModuleDDFHWInfo.SupportInReg, true, out outType) ? (RegisterType)outType : RegisterType.NA;
+                RegInputType = Enum.TryParse(ModuleDDFHWInfo.SupportInReg, true, out outType) ? (RegisterType)outType : RegisterType.Unknown;
                 RegInputAddressLength = ModuleDDFHWInfo.DeviceDescription.Product.DEReadLen;
 
                 outType = RegisterType.Unknown;
-                RegOutputType = Enum.TryParse(ModuleDDFHWInfo.SupportOutReg, true, out outType) ? (RegisterType)outType : RegisterType.NA;
+                RegOutputType = Enum.TryParse(ModuleDDFHWInfo.SupportOutReg, true, out outType) ? (RegisterType)outType : RegisterType.Unknown;
                 RegOutputAddressLength = ModuleDDFHWInfo.DeviceDescription.Product.DEWriteLen;
 
                 GeneralRegisterDataXml = ModuleDDFHWInfo.GetGeneralRegisterDataXml();
@@ -1211,7 +1211,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             // Priority: a mismatch first, then an error, then a warning. The hint is cleared only
             // when both indicators are hidden or normal; any other combination keeps the previous
             // message.
-            if (statusIndicator.StatusMatch == StatusIndicator.STATUS_MATCH.DISMATCH)
+            if (statusIndicator.StatusMatch == StatusIndicator.STATUS_MATCH.MISMATCH)
             {
                 if (transparency < 1)
                 {
@@ -1831,7 +1831,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         }
         private void LanguageManager_LanguageChanged(object sender, EventArgs e)
         {
-            if (sender is UIFramework.Globalization.LanguageManager lmgr)
+            if (sender is PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager lmgr)
             {
                 LanguageType cultureNameAsEnm;
                 // The culture name must match a LanguageType once "-" is replaced by "_" (for

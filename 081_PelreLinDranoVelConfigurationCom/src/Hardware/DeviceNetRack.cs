@@ -15,7 +15,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         /// </summary>
         public DeviceNetRack(string mainDevicePartNumberu):base(mainDevicePartNumberu)
         {
-            this.FieldBusType = FieldbusType.ANYBUS_DEVICENET_SCANNER;
+            this.FieldBusType = FieldbusType.DeviceNet;
         }
 
         protected virtual void Dispose(bool disposing)

@@ -16,7 +16,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         /// </summary>
         public EIPRack(string mainDevicePartNumberu) : base(mainDevicePartNumberu)
         {
-            this.FieldBusType = FieldbusType.ETHERNET_IP_SCANNER;
+            this.FieldBusType = FieldbusType.EtherNetIP;
         }
         protected virtual void Dispose(bool disposing)
         {

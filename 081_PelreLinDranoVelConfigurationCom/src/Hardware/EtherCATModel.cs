@@ -1,5 +1,6 @@
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using System;
 using System.Windows;
 

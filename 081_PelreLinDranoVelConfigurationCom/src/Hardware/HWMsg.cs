@@ -58,13 +58,13 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         }
 
         /// <summary>
-        /// Adds the item to the COMPILE error list and then brings that list's layout forward so
+        /// Adds the item to the Compiler error list and then brings that list's layout forward so
         /// the user sees it.
         /// </summary>
         public void MessageToErrorList(ErrorListItemType itemType, string description, string program, string position = "")
         {
-            this.ErrorListManager.AddItem(ErrorListType.COMPILE, itemType, description, program, position);
-            this.ErrorListManager.ShowLayout(ErrorListType.COMPILE);
+            this.ErrorListManager.AddItem(ErrorListType.Compiler, itemType, description, program, position, string.Empty);
+            this.ErrorListManager.ShowLayout(ErrorListType.Compiler);
         }
 
         /// <summary>
@@ -80,17 +80,17 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             MessageBoxImage image = MessageBoxImage.None;
             string caption        = "";
 
-            if (itemType == ErrorListItemType.WARN)
+            if (itemType == ErrorListItemType.Warning)
             {
                 image   = MessageBoxImage.Exclamation;
                 caption = UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning");
             }
-            else if (itemType == ErrorListItemType.INFORM)
+            else if (itemType == ErrorListItemType.Information)
             {
                 image   = MessageBoxImage.Information;
                 caption = UIFrameworkManager.LanguageManager.GetString("EPT_INFO");
             }
-            else if (itemType == ErrorListItemType.ERROR)
+            else if (itemType == ErrorListItemType.Error)
             {
                 image   = MessageBoxImage.Error;
                 caption = UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxError");

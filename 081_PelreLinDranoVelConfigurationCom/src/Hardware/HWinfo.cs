@@ -141,9 +141,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         /// </summary>
         private void LanguageManager_LanguageChanged(object sender, EventArgs e)
         {
-            if (sender is PelreLin.DranoVel.UIFramework.Globalization.LanguageManager)
+            if (sender is PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager)
             {
-                CultureInfo currentCulture = (sender as PelreLin.DranoVel.UIFramework.Globalization.LanguageManager).CurrentCulture;
+                CultureInfo currentCulture = (sender as PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager).CurrentCulture;
                 this.languageType = TypeHelper.ToLanguage(currentCulture.Name);
             }
         }
@@ -242,7 +242,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         {
             try
             {
-                if (this.DDF.Product.IsExtCardAble == false)
+                if (this.DDF.Product.ExtCard == 0)
                 {
                     return null;
                 }
@@ -327,7 +327,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         {
             try
             {
-                if (this.DDF.Product.IsExtCardAble == false)
+                if (this.DDF.Product.ExtCard == 0)
                 {
                     return null;
                 }

@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         public ModbusTcpRack(string mainDevicePartNumberu)
             : base(mainDevicePartNumberu)
         {
-            FieldBusType = PelreLin.DranoVel.ProjectFile.Latest.FieldbusType.ModbusTCP;
+            FieldBusType = PelreLin.DranoVel.ProjectFile.Latest.FieldbusType.ModbusTcp;
         }
 
         #region IDisposable Support

@@ -253,9 +253,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         {
             // Only these three buses get a stored maximum. SetMaxRemoteRackAmountByFieldbus
             // ignores any other bus, and so does the trimming it triggers.
-            DicMaxRemoteRackAmount.Add(FieldbusType.FIELDBUSTYPE_CANOPEN, 15);
-            DicMaxRemoteRackAmount.Add(FieldbusType.FIELDBUSTYPE_EIP, 15);
-            DicMaxRemoteRackAmount.Add(FieldbusType.FIELDBUSTYPE_DEVICENET, 15);
+            DicMaxRemoteRackAmount.Add(FieldbusType.CANopen, 15);
+            DicMaxRemoteRackAmount.Add(FieldbusType.EtherNetIP, 15);
+            DicMaxRemoteRackAmount.Add(FieldbusType.DeviceNet, 15);
         }
 
 
@@ -267,7 +267,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 // instance.
                 MainRack = new VirtualRack(this.hwInfo.mainDevicePartNumber, CanConfigPowerModule, CanConfigLeftSideModuleOfCPU);
                 //監聽 DdfIoAllocationSettingWhenPowerOnChanged
-                IControllerModuleBase cpuModule = MainRack.ModuleLists.FirstOrDefault(x => x.ModuleType == HWProductFunction.PRODUCT_FUNCTION_CPU);
+                IControllerModuleBase cpuModule = MainRack.ModuleLists.FirstOrDefault(x => x.ModuleType == HWProductFunction.CPU);
                 if (cpuModule != null)
                 {
                     // The initial CPU is hooked here. CPUs added later are hooked in
@@ -341,27 +341,27 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             // Each bus handler is attached before its add-rack icon rack is inserted. That way the
             // icon's add-click and remove-click events get wired by the handler.
             CANopenRackList.CollectionChanged += CanopenRackList_CollectionChanged;
-            InsertAddRackIconToLastInRemoteRackByFieldBus(FieldbusType.FIELDBUSTYPE_CANOPEN);
+            InsertAddRackIconToLastInRemoteRackByFieldBus(FieldbusType.CANopen);
 
             EIPRackList.CollectionChanged += EipRackList_CollectionChanged;
-            InsertAddRackIconToLastInRemoteRackByFieldBus(FieldbusType.FIELDBUSTYPE_EIP);
+            InsertAddRackIconToLastInRemoteRackByFieldBus(FieldbusType.EtherNetIP);
 
             ModbusTcpRackList.CollectionChanged += ModbusTcpRackList_CollectionChanged;
-            InsertAddRackIconToLastInRemoteRackByFieldBus(FieldbusType.FIELDBUSTYPE_MODBUSTCP);
+            InsertAddRackIconToLastInRemoteRackByFieldBus(FieldbusType.ModbusTcp);
 
             DeviceNetRackList.CollectionChanged += DeviceNetRackList_CollectionChanged;
-            InsertAddRackIconToLastInRemoteRackByFieldBus(FieldbusType.FIELDBUSTYPE_DEVICENET);
+            InsertAddRackIconToLastInRemoteRackByFieldBus(FieldbusType.DeviceNet);
 
             // Each insert above already rebuilt RackList for its own bus. This final call decides
             // which bus the view starts on. Products without remote racks pass FIELDBUSTYPE_NONE,
             // which leaves RemoteRackList unassigned.
             if (HasRemoteRack)
             {
-                UpdateRackListForUIWhenChangeDisplayRemoteRackListOrNetwork(FieldbusType.FIELDBUSTYPE_CANOPEN);
+                UpdateRackListForUIWhenChangeDisplayRemoteRackListOrNetwork(FieldbusType.CANopen);
             }
             else
             {
-                UpdateRackListForUIWhenChangeDisplayRemoteRackListOrNetwork(FieldbusType.FIELDBUSTYPE_NONE);
+                UpdateRackListForUIWhenChangeDisplayRemoteRackListOrNetwork(FieldbusType.UnKnown);
             }
         }
 
@@ -437,7 +437,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                     // RackList and is forwarded.
                     foreach (DeviceNetRack oneDeviceNet in e.NewItems.OfType<DeviceNetRack>())
                     {
-                        oneDeviceNet.FieldBusType = FieldbusType.FIELDBUSTYPE_DEVICENET;
+                        oneDeviceNet.FieldBusType = FieldbusType.DeviceNet;
                         oneDeviceNet.Event_VRModuleLists_CollectionChanged += DeviceNetRack_ModuleLists_CollectionChanged;
                         oneDeviceNet.Event_OnClickToAddNewRemoteRack += DeviceNetRack_OnClickToAddOneRack;
                         oneDeviceNet.Event_OnClickToRemoveRemoteRack += RemoteRack_OnClickToRemoveRack;
@@ -459,8 +459,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                     break;
             }
             // Rebuilds RackList for this bus even when another bus is currently displayed.
-            UpdateRackListContent(FieldbusType.FIELDBUSTYPE_DEVICENET);
-            CheckToAddOrRemoveAddRackIcon(FieldbusType.FIELDBUSTYPE_DEVICENET, e);
+            UpdateRackListContent(FieldbusType.DeviceNet);
+            CheckToAddOrRemoveAddRackIcon(FieldbusType.DeviceNet, e);
             Method_Event_DeviceNetRackList_CollectionChanged(sender, e);
         }
 
@@ -471,7 +471,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 case NotifyCollectionChangedAction.Add:
                     foreach (CANopenRack oneCanopen in e.NewItems.OfType<CANopenRack>())
                     {
-                        oneCanopen.FieldBusType = FieldbusType.FIELDBUSTYPE_CANOPEN;
+                        oneCanopen.FieldBusType = FieldbusType.CANopen;
                         oneCanopen.Event_VRModuleLists_CollectionChanged += CANopenRack_ModuleLists_CollectionChanged;
                         oneCanopen.Event_OnClickToAddNewRemoteRack += CANOpenRack_OnClickToAddOneRack;
                         oneCanopen.Event_OnClickToRemoveRemoteRack += RemoteRack_OnClickToRemoveRack;
@@ -500,8 +500,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                     }
                     break;
             }
-            UpdateRackListContent(FieldbusType.FIELDBUSTYPE_CANOPEN);
-            CheckToAddOrRemoveAddRackIcon(FieldbusType.FIELDBUSTYPE_CANOPEN, e);
+            UpdateRackListContent(FieldbusType.CANopen);
+            CheckToAddOrRemoveAddRackIcon(FieldbusType.CANopen, e);
             Method_Event_CanopenRackList_CollectionChanged(sender, e);
         }
 
@@ -512,7 +512,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 case NotifyCollectionChangedAction.Add:
                     foreach (EIPRack oneEIP in e.NewItems.OfType<EIPRack>())
                     {
-                        oneEIP.FieldBusType = FieldbusType.FIELDBUSTYPE_EIP;
+                        oneEIP.FieldBusType = FieldbusType.EtherNetIP;
                         oneEIP.Event_VRModuleLists_CollectionChanged += EIPRack_ModuleLists_CollectionChanged;
                         oneEIP.Event_OnClickToAddNewRemoteRack += EIPRack_OnClickToAddOneRack;
                         oneEIP.Event_OnClickToRemoveRemoteRack += RemoteRack_OnClickToRemoveRack;
@@ -533,8 +533,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                     }
                     break;
             }
-            UpdateRackListContent(FieldbusType.FIELDBUSTYPE_EIP);
-            CheckToAddOrRemoveAddRackIcon(FieldbusType.FIELDBUSTYPE_EIP, e);
+            UpdateRackListContent(FieldbusType.EtherNetIP);
+            CheckToAddOrRemoveAddRackIcon(FieldbusType.EtherNetIP, e);
             Method_Event_EipRackList_CollectionChanged(sender, e);
         }
 
@@ -545,7 +545,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 case NotifyCollectionChangedAction.Add:
                     foreach (ModbusTcpRack oneModbus in e.NewItems.OfType<ModbusTcpRack>())
                     {
-                        oneModbus.FieldBusType = FieldbusType.FIELDBUSTYPE_MODBUSTCP;
+                        oneModbus.FieldBusType = FieldbusType.ModbusTcp;
                         oneModbus.Event_VRModuleLists_CollectionChanged += ModbusTcpRack_ModuleLists_CollectionChanged;
                         oneModbus.Event_OnClickToAddNewRemoteRack += ModbusTcpRack_OnClickToAddOneRack;
                         oneModbus.Event_OnClickToRemoveRemoteRack += RemoteRack_OnClickToRemoveRack;
@@ -566,8 +566,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                     }
                     break;
             }
-            UpdateRackListContent(FieldbusType.FIELDBUSTYPE_MODBUSTCP);
-            CheckToAddOrRemoveAddRackIcon(FieldbusType.FIELDBUSTYPE_MODBUSTCP, e);
+            UpdateRackListContent(FieldbusType.ModbusTcp);
+            CheckToAddOrRemoveAddRackIcon(FieldbusType.ModbusTcp, e);
             Method_Event_ModbusTcpRackList_CollectionChanged(sender, e);
         }
 
@@ -581,22 +581,22 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         {
             isExist = false;
             ObservableCollection<IVirtualRack> rackCollection = null;
-            if (fieldBusType == FieldbusType.FIELDBUSTYPE_CANOPEN)
+            if (fieldBusType == FieldbusType.CANopen)
             {
                 rackCollection = CANopenRackList;
                 isExist = true;
             }
-            else if (fieldBusType == FieldbusType.FIELDBUSTYPE_DEVICENET)
+            else if (fieldBusType == FieldbusType.DeviceNet)
             {
                 rackCollection = DeviceNetRackList;
                 isExist = true;
             }
-            else if (fieldBusType == FieldbusType.FIELDBUSTYPE_EIP)
+            else if (fieldBusType == FieldbusType.EtherNetIP)
             {
                 rackCollection = EIPRackList;
                 isExist = true;
             }
-            else if (fieldBusType == FieldbusType.FIELDBUSTYPE_MODBUSTCP)
+            else if (fieldBusType == FieldbusType.ModbusTcp)
             {
                 rackCollection = ModbusTcpRackList;
                 isExist = true;
@@ -842,19 +842,19 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         IVirtualRack CreateDummyRackByFieldBus(FieldbusType busType)
         {
             IVirtualRack newAddrack = null;
-            if (busType == FieldbusType.FIELDBUSTYPE_CANOPEN)
+            if (busType == FieldbusType.CANopen)
             {
                 newAddrack = new CANopenRack(null);
             }
-            else if (busType == FieldbusType.FIELDBUSTYPE_DEVICENET)
+            else if (busType == FieldbusType.DeviceNet)
             {
                 newAddrack = new DeviceNetRack(null);
             }
-            else if (busType == FieldbusType.FIELDBUSTYPE_EIP)
+            else if (busType == FieldbusType.EtherNetIP)
             {
                 newAddrack = new EIPRack(null);
             }
-            else if (busType == FieldbusType.FIELDBUSTYPE_MODBUSTCP)
+            else if (busType == FieldbusType.ModbusTcp)
             {
                 newAddrack = new ModbusTcpRack(null);
             }
@@ -965,7 +965,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             {
                 amount = DicMaxRemoteRackAmount[fieldbus];
 
-                if (fieldbus == FieldbusType.FIELDBUSTYPE_EIP &&
+                if (fieldbus == FieldbusType.EtherNetIP &&
                     MainRack != null && MainRack.MainDeviceModule != null &&
                     MainRack.MainDeviceModule.DDF != null)
                 {
@@ -1086,7 +1086,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             {
                 MainRack.SyncOnLineStatusAndModuleArrangement(OnLineReadbackConfig.ProtocolRackList.ProtocolMainRack, IoAllocationMode);
 
-                if (fieldbusType == FieldbusType.FIELDBUSTYPE_CANOPEN)
+                if (fieldbusType == FieldbusType.CANopen)
                 {
                     bool isExist;
                     ObservableCollection<IVirtualRack> busRackList = RetRemoteRackInstaceByType(fieldbusType, out isExist);
@@ -1141,11 +1141,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 string partNumber = null;
                 switch (fieldbus)
                 {
-                    case FieldbusType.FIELDBUSTYPE_CANOPEN:
+                    case FieldbusType.CANopen:
                         partNumber = "AS-FCOPM";
                         break;
 
-                    case FieldbusType.FIELDBUSTYPE_EIP:
+                    case FieldbusType.EtherNetIP:
                         partNumber = "AS-FEN02"; //eip预设为AS-FEN02
                         break;
 
@@ -1303,14 +1303,14 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             {
                 // Only CANopen and EIP limits are re-evaluated when the main rack's function card
                 // changes. Modbus TCP and DeviceNet limits are left unchanged.
-                MainRackMainDevice_ConfirmRemoteRackAmount(module, FieldbusType.FIELDBUSTYPE_CANOPEN);
-                MainRackMainDevice_ConfirmRemoteRackAmount(module, FieldbusType.FIELDBUSTYPE_EIP);
+                MainRackMainDevice_ConfirmRemoteRackAmount(module, FieldbusType.CANopen);
+                MainRackMainDevice_ConfirmRemoteRackAmount(module, FieldbusType.EtherNetIP);
             }
         }
 
         void MainRackMainDevice_ConfirmRemoteRackAmount(IControllerModuleBase module, FieldbusType checkFieldbusType)
         {
-            if (module != null && module.ModuleType == HWProductFunction.PRODUCT_FUNCTION_CPU &&
+            if (module != null && module.ModuleType == HWProductFunction.CPU &&
                 module.IsSupportExtenCard &&
                 module.FunctionCardManager != null &&
                 module.NetworkInfoManager != null &&
@@ -1366,7 +1366,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 case NotifyCollectionChangedAction.Add:
                     foreach (IControllerModuleBase oneModule in e.NewItems.OfType<IControllerModuleBase>())
                     {
-                        if (oneModule.ModuleType == HWProductFunction.PRODUCT_FUNCTION_CPU)
+                        if (oneModule.ModuleType == HWProductFunction.CPU)
                         {
                             oneModule.DdfIoAllocationSettingWhenPowerOnChanged += UpdateIoAllocationSetting;
                         }
@@ -1377,7 +1377,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 case NotifyCollectionChangedAction.Remove:
                     foreach (IControllerModuleBase oneModule in e.OldItems.OfType<IControllerModuleBase>())
                     {
-                        if (oneModule.ModuleType == HWProductFunction.PRODUCT_FUNCTION_CPU)
+                        if (oneModule.ModuleType == HWProductFunction.CPU)
                         {
                             oneModule.DdfIoAllocationSettingWhenPowerOnChanged -= UpdateIoAllocationSetting;
                         }
@@ -1549,15 +1549,15 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             IVirtualRack virtualRemoteRack = null;
             switch (fieldbus)
             {
-                case FieldbusType.FIELDBUSTYPE_CANOPEN:
+                case FieldbusType.CANopen:
                     virtualRemoteRack = new CANopenRack(RTUPartNumber);
                     break;
 
-                case FieldbusType.FIELDBUSTYPE_EIP:
+                case FieldbusType.EtherNetIP:
                     virtualRemoteRack = new EIPRack(RTUPartNumber);
                     break;
 
-                case FieldbusType.FIELDBUSTYPE_MODBUSTCP:
+                case FieldbusType.ModbusTcp:
                     virtualRemoteRack = new ModbusTcpRack(RTUPartNumber);
                     break;
 
@@ -1669,22 +1669,22 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
 
         void CANOpenRack_OnClickToAddOneRack(IVirtualRack srcRack)
         {
-            RemoteRack_OnClickToAddOneRack(srcRack, FieldbusType.FIELDBUSTYPE_CANOPEN);
+            RemoteRack_OnClickToAddOneRack(srcRack, FieldbusType.CANopen);
         }
 
         void DeviceNetRack_OnClickToAddOneRack(IVirtualRack srcRack)
         {
-            RemoteRack_OnClickToAddOneRack(srcRack, FieldbusType.FIELDBUSTYPE_DEVICENET);
+            RemoteRack_OnClickToAddOneRack(srcRack, FieldbusType.DeviceNet);
         }
 
         void EIPRack_OnClickToAddOneRack(IVirtualRack srcRack)
         {
-            RemoteRack_OnClickToAddOneRack(srcRack, FieldbusType.FIELDBUSTYPE_EIP);
+            RemoteRack_OnClickToAddOneRack(srcRack, FieldbusType.EtherNetIP);
         }
 
         void ModbusTcpRack_OnClickToAddOneRack(IVirtualRack srcRack)
         {
-            RemoteRack_OnClickToAddOneRack(srcRack, FieldbusType.FIELDBUSTYPE_MODBUSTCP);
+            RemoteRack_OnClickToAddOneRack(srcRack, FieldbusType.ModbusTcp);
         }
 
         /// <summary>
@@ -1711,7 +1711,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                     string errMsg = (SZ_RTU_SHOW_WARNINGMSG_REMOVE + " \r\n" + SZ_HW_MSG_MAX_RTU_AMOUNT);
 
                     // The error list entry is posted once, before any rack is removed.
-                    HWMsg.MessageToErrorList(ErrorListItemType.ERROR_LIST_ITEM_ERROR,
+                    HWMsg.MessageToErrorList(ErrorListItemType.Error,
                              errMsg,
                              UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"),
                              hwInfo.mainDeviceProjectTreeNodeDisplayName);
@@ -1777,10 +1777,10 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 }
             }
 
-            RemoveRemoteRack(FieldbusType.FIELDBUSTYPE_CANOPEN, CANopenRackList);
-            RemoveRemoteRack(FieldbusType.FIELDBUSTYPE_EIP, EIPRackList);
-            RemoveRemoteRack(FieldbusType.FIELDBUSTYPE_MODBUSTCP, ModbusTcpRackList);
-            RemoveRemoteRack(FieldbusType.FIELDBUSTYPE_DEVICENET, DeviceNetRackList);
+            RemoveRemoteRack(FieldbusType.CANopen, CANopenRackList);
+            RemoveRemoteRack(FieldbusType.EtherNetIP, EIPRackList);
+            RemoveRemoteRack(FieldbusType.ModbusTcp, ModbusTcpRackList);
+            RemoveRemoteRack(FieldbusType.DeviceNet, DeviceNetRackList);
         }
 
         #endregion End Event Handle
@@ -1808,7 +1808,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
 
                 if (MainRack != null)
                 {
-                    IControllerModuleBase cpuModule = MainRack.ModuleLists.FirstOrDefault(x => x.ModuleType == HWProductFunction.PRODUCT_FUNCTION_CPU);
+                    IControllerModuleBase cpuModule = MainRack.ModuleLists.FirstOrDefault(x => x.ModuleType == HWProductFunction.CPU);
                     if (cpuModule != null)
                     {
                         cpuModule.DdfIoAllocationSettingWhenPowerOnChanged -= UpdateIoAllocationSetting;

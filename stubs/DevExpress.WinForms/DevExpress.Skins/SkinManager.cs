@@ -1,6 +1,5 @@
 // Stand-in for DevExpress Skins: the elements of a skin, found by product and name; each keeps its own margins.
 using System.Collections.Generic;
-using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 
 namespace DevExpress.Skins

@@ -1,6 +1,4 @@
 // Stand-in for DevExpress Utils: a point with float coordinates.
-using System.Drawing;
-
 namespace DevExpress.Utils
 {
     public struct PointFloat

@@ -1,5 +1,4 @@
 // Stand-in for DevExpress XtraBars: the kinds of bar items: check item, sub-menu, static text.
-using System;
 
 namespace DevExpress.XtraBars
 {

@@ -1,6 +1,5 @@
 // Stand-in for DevExpress XtraEditors: the settings of a color editor and of the color dialog it opens.
 using System;
-using DevExpress.XtraEditors;
 
 namespace DevExpress.XtraEditors.Repository
 {

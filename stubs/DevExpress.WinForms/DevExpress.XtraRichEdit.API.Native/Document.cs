@@ -1,9 +1,7 @@
 // Stand-in for DevExpress XtraRichEdit API: the text of a RichEditControl as a document of character
 // positions, ranges, paragraphs (one per line) and custom marks.
-using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
 
 namespace DevExpress.XtraRichEdit.API.Native
 {

@@ -1,6 +1,5 @@
 // Stand-in for DevExpress XtraTreeList.Nodes.Operations: walks every node of a tree list, parents before children.
 using System;
-using DevExpress.XtraTreeList.Nodes;
 
 namespace DevExpress.XtraTreeList.Nodes.Operations
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
-using Delta;
 using PelreLin.DranoVel.Communication.Driver;
 using PelreLin.DranoVel.Communication.Setup.Modbus;
 using PelreLin.DranoVel.Solradex.Communication.Protocol;

@@ -30,7 +30,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
         /// <summary>
         /// Download and Upload walk this list in the order it is filled in the constructor.
         /// </summary>
-        private List<Product.Function.Parameter.IParameterItem> parms = new List<Product.Function.Parameter.IParameterItem>();
+        private List<DranoVel.Product.Function.Parameter.IParameterItem> parms = new List<DranoVel.Product.Function.Parameter.IParameterItem>();
 
 
         public PolarityEnabled PolarityEnabled
@@ -191,18 +191,18 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
 
         public void Download()
         {
-            foreach (Product.Function.Parameter.IParameterItem item in parms)
+            foreach (DranoVel.Product.Function.Parameter.IParameterItem item in parms)
             {
-                Product.Function.Parameter.IParameterItem parm = item;
+                DranoVel.Product.Function.Parameter.IParameterItem parm = item;
                 SolradexParameterSetting.SetValue(ref parm, true);
             }
         }
 
         public void Upload()
         {
-            foreach (Product.Function.Parameter.IParameterItem item in parms)
+            foreach (DranoVel.Product.Function.Parameter.IParameterItem item in parms)
             {
-                Product.Function.Parameter.IParameterItem parm = item;
+                DranoVel.Product.Function.Parameter.IParameterItem parm = item;
                 SolradexParameterSetting.GetValue(ref parm, true);
             }
 

@@ -33,7 +33,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
         private SolradexParameter MonitoringParm => SolradexParameterSetting.GetParameter(0, 3) as SolradexParameter;
 
 
-        private List<Product.Function.Parameter.IParameterItem> parms = new List<Product.Function.Parameter.IParameterItem>();
+        private List<DranoVel.Product.Function.Parameter.IParameterItem> parms = new List<DranoVel.Product.Function.Parameter.IParameterItem>();
 
         private MonItemCollection monItems = new MonItemCollection();
 
@@ -137,18 +137,18 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
 
         public void Download()
         {
-            foreach (Product.Function.Parameter.IParameterItem item in parms)
+            foreach (DranoVel.Product.Function.Parameter.IParameterItem item in parms)
             {
-                Product.Function.Parameter.IParameterItem parm = item;
+                DranoVel.Product.Function.Parameter.IParameterItem parm = item;
                 SolradexParameterSetting.SetValue(ref parm, true);
             }
         }
 
         public void Upload()
         {
-            foreach (Product.Function.Parameter.IParameterItem item in parms)
+            foreach (DranoVel.Product.Function.Parameter.IParameterItem item in parms)
             {
-                Product.Function.Parameter.IParameterItem parm = item;
+                DranoVel.Product.Function.Parameter.IParameterItem parm = item;
                 SolradexParameterSetting.GetValue(ref parm, true);
             }
         }

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Solradex.Function.Parameter;
-using PelreLin.DranoVel.Core.Area.DeviceDescriptionFile;
 using PelreLin.DranoVel.Product.Function.Parameter;
-using PelreLin.DranoVel.Handler.UI;
 using PelreLin.DranoVel.Handler;
-using PelreLin.DranoVel.Product.Communication;
 
 namespace PelreLin.DranoVel.Solradex.Function.Configuration
 {

@@ -7,17 +7,12 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
     using System.Dynamic;
 
     using PelreLin.DranoVel.UIFramework.Mvvm;
-    using PelreLin.DranoVel.UIFramework.SimpleCommands;
 
     using PelreLin.DranoVel.Product.Function;
     using PelreLin.DranoVel.Product.Function.Parameter;
 
-    using PelreLin.DranoVel.Solradex.Communication;
     using PelreLin.DranoVel.Solradex.Resource;
-    using PelreLin.DranoVel.Solradex.ObjectDictionary;
     using PelreLin.DranoVel.Solradex.Function.Parameter;
-    using PelreLin.DranoVel.Solradex.View.Parameter;
-    using PelreLin.DranoVel.Solradex.View.Configuration;
     using Caliburn.Micro;
     using System.Windows.Markup;
 

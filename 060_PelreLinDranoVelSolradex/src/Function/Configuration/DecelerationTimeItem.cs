@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Handler;
-using PelreLin.DranoVel.Handler.UI;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 
 namespace PelreLin.DranoVel.Solradex.Function.Configuration
@@ -11,7 +10,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
     public class DecelerationTimeItem : NotifyPropertyChangedModel
     {
         private int index;
-        private Product.Function.Parameter.IParameterItem parm;
+        private DranoVel.Product.Function.Parameter.IParameterItem parm;
         private string description;
         public string Description
         {
@@ -24,7 +23,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
             get { return index; }
         }
 
-        public DecelerationTimeItem(int index,Product.Function.Parameter.IParameterItem parm)
+        public DecelerationTimeItem(int index,DranoVel.Product.Function.Parameter.IParameterItem parm)
         {
             this.index = index;
             this.parm = parm;

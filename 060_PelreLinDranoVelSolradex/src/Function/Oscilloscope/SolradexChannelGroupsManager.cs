@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.Trigger;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PelreLin.DranoVel.Core;
 using System.Xml.Linq;
-using PelreLin.DranoVel.Core.FileSystem;
 using System.Globalization;
 
 namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope

@@ -14,7 +14,6 @@ using PelreLin.DranoVel.Product.Modules.Layouts;
 using PelreLin.DranoVel.SignalIO;
 using PelreLin.DranoVel.SignalIO.Oscilloscope;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Controls;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 
 namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope

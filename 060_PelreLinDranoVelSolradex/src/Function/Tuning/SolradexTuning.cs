@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.Solradex.Function.Communication;
 using PelreLin.DranoVel.Solradex.Function.Parameter;
 using PelreLin.DranoVel.Solradex.Product;
-using PelreLin.DranoVel.Common.UI;
 using PelreLin.DranoVel.Handler;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product;

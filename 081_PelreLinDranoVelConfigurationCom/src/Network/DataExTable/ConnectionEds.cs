@@ -5116,7 +5116,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable
                 int max1 = 0;
                 int min1 = 0;
 
-                if (pointer == Pointer.Device)
+                if (pointer == Pointer.Class)
                 {
                     string classbyteString;
 

@@ -14,6 +14,10 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable
         /// </summary>
         public string Name;
         /// <summary>
+        /// Number of the parameter in the description file (ParamN)
+        /// </summary>
+        public int Id;
+        /// <summary>
         /// 數值所占Bit數
         /// </summary>
         public uint BitSize;

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.IO;
 using PelreLin.DranoVel.IO;
 using System;
 using System.IO;

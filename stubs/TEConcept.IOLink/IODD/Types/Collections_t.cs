@@ -8,8 +8,7 @@ namespace TEConcept.IOLink.IODD.Types
     public enum UserRole
     {
         Observer,
-        Maintenance,
-        Specialist
+        Maintenance
     }
 
     public enum Access
@@ -55,11 +54,7 @@ namespace TEConcept.IOLink.IODD.Types
         BooleanT,
         UIntegerT,
         IntegerT,
-        Float32T,
-        StringT,
-        OctetStringT,
-        RecordT,
-        ArrayT
+        RecordT
     }
 
     public class DeviceIdentity_t

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TEConcept.IOLink.IODD.Datatypes;
 
 namespace TEConcept.IOLink.IODD.Types
 {

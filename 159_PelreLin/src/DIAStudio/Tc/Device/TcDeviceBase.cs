@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.IO;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Device;
@@ -239,7 +240,7 @@ namespace PelreLin.DranoVel.Tc.Device
             }
 
             // A missing file leaves the device unchanged, with no error reported.
-            if (PelreLin.DranoVel.IO.File.IsExist_File(fixPath))
+            if (System.IO.File.Exists(fixPath))
             {
                 XDocument xDoc = CryptionService.DecryptXml(fixPath);
 

@@ -15,7 +15,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using Device = PelreLin.DranoVel.Communication.Core.Device;
 
 namespace PelreLin.DranoVel.Tc.Function
 {

@@ -63,7 +63,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
 
                 // Only virtual-rack mode writes rack data; ProjectInfo is always added before
                 // this.
-                if (moduleManager.DevRackMode == DevUseRackMode.VirtualRack)
+                if (moduleManager.DevRackMode == DevUseRackMode.ENUM_VIRTUAL_RACK_MODE)
                 {
                     XElement nodeVirtualRackList = new XElement("VirtualRackList");
 
@@ -74,7 +74,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                     nodeVirtualRackList.Add(nodeRemoteRackList);
                   source.Add(nodeVirtualRackList);
                 }
-                else if (moduleManager.DevRackMode == DevUseRackMode.EntityRack)
+                else if (moduleManager.DevRackMode == DevUseRackMode.ENUM_ENTITY_RACK_MODE)
                 {
                     HWMsg.WriteToLog("This version don't support the entity rack.");
                 }
@@ -317,7 +317,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                 // Otherwise it only logs, and the racks in memory stay as they were.
                 if (moduleManager.CpuHWinfo.mainDevicePartNumber == cfgHWConfig.projInfoNode.parentPartNumber)
                 {
-                    if (moduleManager.DevRackMode == DevUseRackMode.VirtualRack)
+                    if (moduleManager.DevRackMode == DevUseRackMode.ENUM_VIRTUAL_RACK_MODE)
                     {
                         IVirtualRack tempRack = GetVirtualMainRackFromConfig(cfgHWConfig.virtualRackListNode.mainRackNode, cfgHWConfig.projInfoNode.parentPartNumber,
                             moduleManager.VirtualRackList.CanConfigPowerModule, moduleManager.VirtualRackList.CanConfigLeftSideModuleOfCPU);
@@ -353,7 +353,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                             }
                         }
                     }
-                    else if (moduleManager.DevRackMode == DevUseRackMode.EntityRack)
+                    else if (moduleManager.DevRackMode == DevUseRackMode.ENUM_ENTITY_RACK_MODE)
                     {
                     }
                 }
@@ -375,7 +375,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
             {
                 CfgHWConfig cfgHWConfig = new CfgHWConfig();
                 cfgHWConfig.Load(projectVirtualRack, moduleManager.CpuHWinfo);
-                if (moduleManager.DevRackMode == DevUseRackMode.VirtualRack)
+                if (moduleManager.DevRackMode == DevUseRackMode.ENUM_VIRTUAL_RACK_MODE)
                 {
                     // The current CPU's part number is used here because the project structure
                     // holds no parent part number.
@@ -410,7 +410,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                         }
                     }
                 }
-                else if (moduleManager.DevRackMode == DevUseRackMode.EntityRack)
+                else if (moduleManager.DevRackMode == DevUseRackMode.ENUM_ENTITY_RACK_MODE)
                 {
                 }
             }

@@ -138,7 +138,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
             cpuHWinfo = hwInfo;
             // The event hooks are attached only to the virtual rack list; Dispose detaches them
             // only when that list exists.
-            if (cpuHWinfo.DevRackMode == DevUseRackMode.EntityRackMode)
+            if (cpuHWinfo.DevRackMode == DevUseRackMode.ENUM_ENTITY_RACK_MODE)
             {
                 EntityRackList = new EntityRackList(cpuHWinfo);
             }            

@@ -838,8 +838,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                     // The referenced id is the text before the first '.'. For
                                     // example, "P00-02.Value" gives "P00-02".
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = Product.Function.Parameter.ValueItem.Default;
-                                    referenceParameterInfo.BeReferencedValueItem = Product.Function.Parameter.ValueItem.BitValue;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Default;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.BitValue;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -848,8 +848,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = Product.Function.Parameter.ValueItem.Default;
-                                    referenceParameterInfo.BeReferencedValueItem = Product.Function.Parameter.ValueItem.Maximum;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Default;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -858,8 +858,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = Product.Function.Parameter.ValueItem.Default;
-                                    referenceParameterInfo.BeReferencedValueItem = Product.Function.Parameter.ValueItem.Minimum;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Default;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -868,8 +868,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = Product.Function.Parameter.ValueItem.Default;
-                                    referenceParameterInfo.BeReferencedValueItem = Product.Function.Parameter.ValueItem.Default;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Default;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Default;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -954,8 +954,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.ToUpper().Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = Product.Function.Parameter.ValueItem.Minimum;
-                                    referenceParameterInfo.BeReferencedValueItem = Product.Function.Parameter.ValueItem.BitValue;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.BitValue;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -964,8 +964,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = Product.Function.Parameter.ValueItem.Minimum;
-                                    referenceParameterInfo.BeReferencedValueItem = Product.Function.Parameter.ValueItem.Maximum;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -974,8 +974,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = Product.Function.Parameter.ValueItem.Minimum;
-                                    referenceParameterInfo.BeReferencedValueItem = Product.Function.Parameter.ValueItem.Minimum;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -984,8 +984,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = Product.Function.Parameter.ValueItem.Minimum;
-                                    referenceParameterInfo.BeReferencedValueItem = Product.Function.Parameter.ValueItem.Default;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Default;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -1072,8 +1072,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.ToUpper().Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = Product.Function.Parameter.ValueItem.Maximum;
-                                    referenceParameterInfo.BeReferencedValueItem = Product.Function.Parameter.ValueItem.BitValue;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.BitValue;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -1082,8 +1082,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.ToUpper().Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = Product.Function.Parameter.ValueItem.Maximum;
-                                    referenceParameterInfo.BeReferencedValueItem = Product.Function.Parameter.ValueItem.Maximum;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -1092,8 +1092,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.ToUpper().Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = Product.Function.Parameter.ValueItem.Maximum;
-                                    referenceParameterInfo.BeReferencedValueItem = Product.Function.Parameter.ValueItem.Minimum;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -1102,8 +1102,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.ToUpper().Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = Product.Function.Parameter.ValueItem.Maximum;
-                                    referenceParameterInfo.BeReferencedValueItem = Product.Function.Parameter.ValueItem.Default;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Default;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }

@@ -30,7 +30,8 @@ using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using Application = System.Windows.Application;
-using FileHelper = PelreLin.DranoVel.IO.File;
+using FileHelper = System.IO.File;
+using Obledex.IO;
 using CommProcessMgr = PelreLin.DranoVel.Communication.CommProcessMgr;
 
 namespace PelreLin.DranoVel.Tc.Function.Parameter
@@ -2691,7 +2692,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                     if (System.IO.Path.HasExtension(path = ImportParFile.FileName) == false)
                         path = path + ".par";
 
-                    if (FileHelper.IsExist_File(path) == true)
+                    if (FileHelper.Exists(path) == true)
                     {
                         XDocument xDocImportParFile = CryptionService.DecryptXml(path);
                         foreach (XElement xElement in xDocImportParFile.Descendants(TcParameterSetting.NODE_NAME))
@@ -2749,7 +2750,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                 if (System.IO.Path.HasExtension(path = ImportParFile.FileName) == false)
                     path = path + ".par";
 
-                if (FileHelper.IsExist_File(path) == true)
+                if (FileHelper.Exists(path) == true)
                 {
                     try
                     {

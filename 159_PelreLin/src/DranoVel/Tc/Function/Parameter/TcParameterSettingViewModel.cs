@@ -103,7 +103,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
         public void ReloadParameterViewModel(TcParameterSetting parameterSetting)
         {
             this.parameterViewModel.Dispose();
-            this.parameterViewModel = new Product.Function.Parameter.ParameterViewModel(parameterSetting);
+            this.parameterViewModel = new DranoVel.Product.Function.Parameter.ParameterViewModel(parameterSetting);
 
             this.RaisePropertyChanged(() => this.ParameterViewModel);
         }

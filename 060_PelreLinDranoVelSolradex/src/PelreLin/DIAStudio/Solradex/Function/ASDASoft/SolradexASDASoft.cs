@@ -1,19 +1,17 @@
-using PelreLin.DIAStudio.Solradex.Function.Communication;
-using PelreLin.DIAStudio.Solradex.Product;
-using PelreLin.DIAStudio.Communication.Setup;
-using PelreLin.DIAStudio.Communication.Setup.Commgr;
-using PelreLin.DIAStudio.Communication.Setup.Modbus;
-using PelreLin.DIAStudio.DevExpressExtension.Ribbon;
-using PelreLin.DIAStudio.BribeLor.Modules.Solution;
-using PelreLin.DIAStudio.Product.Function.Communication;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.Resources;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.RibbonBar;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.WinOS;
+using PelreLin.DranoVel.Solradex.Function.Communication;
+using PelreLin.DranoVel.Solradex.Product;
+using PelreLin.DranoVel.Communication.Setup;
+using PelreLin.DranoVel.Communication.Setup.Commgr;
+using PelreLin.DranoVel.Communication.Setup.Modbus;
+using PelreLin.DranoVel.BribeLor.Modules.Solution;
+using PelreLin.DranoVel.Product.Function.Communication;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.Resources;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.WinOS;
 using Microsoft.Win32;
 using System;
 using System.Diagnostics;
@@ -22,12 +20,12 @@ using System.Text;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Media.Imaging;
-using PelreLin.DIAStudio.Product.Function.ASDASoft;
+using PelreLin.DranoVel.Product.Function.ASDASoft;
 using System.Drawing.Imaging;
 using System.Windows;
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.Solradex.Function.ASDASoft
+namespace PelreLin.DranoVel.Solradex.Function.ASDASoft
 {
     public class SolradexASDASoft : SolradexNodeBase, IDisposable, IASDASoft
     {
@@ -677,7 +675,7 @@ namespace PelreLin.DIAStudio.Solradex.Function.ASDASoft
                 // Communication_CommSetFormClose.
                 case Designer_Rcv_CommChange:
                     //Change comfig
-                    (this.SolradexResource.Communication as PelreLin.DIAStudio.Product.Function.Communication.DeviceCommunicationBase).GetView();
+                    (this.SolradexResource.Communication as PelreLin.DranoVel.Product.Function.Communication.DeviceCommunicationBase).GetView();
                     break;
 
                 case Designer_Rcv_ASDASoftClose:

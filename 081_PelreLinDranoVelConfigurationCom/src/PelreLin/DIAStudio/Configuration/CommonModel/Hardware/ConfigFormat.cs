@@ -105,7 +105,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                                 virtualRackListNode = new CfgVirtualRackList(virtualRackListElement);
                                 break;
                             }
-                        case DevUseRackMode.ENUM_CLASSIC_RACK_MODE:
+                        case DevUseRackMode.ENUM_ENTITY_RACK_MODE:
                             HWMsg.WriteToLog("HWConfig don't support this device:" + projInfoNode.parentPartNumber, null);
                             break;
                     }
@@ -137,7 +137,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                             virtualRackListNode.Load(projectVirtualRack);
                             break;
                         }
-                    case DevUseRackMode.ENUM_CLASSIC_RACK_MODE:
+                    case DevUseRackMode.ENUM_ENTITY_RACK_MODE:
                         // projInfoNode is only assigned by the XML constructor, so after the
                         // parameterless constructor it is null here.
                         HWMsg.WriteToLog("HWConfig don't support this device:" + projInfoNode.parentPartNumber, null);
@@ -519,7 +519,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                     // disabled.
                     ModuleEnable = (src.Attribute(ConfigFormat._MODULE_ENABLE).Value == "true") ? true : false;
                     Enum.TryParse(src.Attribute(ConfigFormat._MODULE_TYPE).Value, out ModuleType);
-                    if (ModuleType != HWProductFunction.HWFUNC_CPU)
+                    if (ModuleType != HWProductFunction.CPU)
                     {
                         InputRegRange = src.Attribute(ConfigFormat._INPUT_REG_RANGE).Value;
                         OutputRegRange = src.Attribute(ConfigFormat._OUTPUT_REG_RANGE).Value;
@@ -583,7 +583,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                     this.ModuleType = cfgModule.ModuleType;
                     this.SelectedDeviceModelName = cfgModule.SelectedDeviceModelName;
                     this.ModuleEnable = cfgModule.ModuleEnable;
-                    if (ModuleType != HWProductFunction.HWFUNC_CPU)
+                    if (ModuleType != HWProductFunction.CPU)
                     {
                         this.InputRegRange = cfgModule.InputRegRange;
                         this.OutputRegRange = cfgModule.OutputRegRange;

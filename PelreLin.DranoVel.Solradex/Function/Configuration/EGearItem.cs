@@ -1,0 +1,6 @@
+namespace PelreLin.DranoVel.Solradex.Function.Configuration
+{
+    public class EGearItem
+    {
+    }
+}

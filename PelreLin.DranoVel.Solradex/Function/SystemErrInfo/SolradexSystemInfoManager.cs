@@ -1,0 +1,6 @@
+namespace PelreLin.DranoVel.Solradex.Function.SystemErrInfo
+{
+    public class SolradexSystemInfoManager : SolradexNodeBase
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using SolsaVel.Common.Communication.Connector;
+
+namespace SolsaVel.Common.Communication.ConnectorSource
+{
+    /// <summary>
+    /// Where a node is reached: the settings that a connector is made from.
+    /// </summary>
+    public abstract class ConnectorSource
+    {
+        public int SlaveID { get; set; }
+
+        public int TimeoutMs { get; set; } = 3000;
+
+        public int RetryCount { get; set; }
+
+        public abstract ConnectorSource Clone();
+
+        public abstract IConnector CreateConnector();
+    }
+}

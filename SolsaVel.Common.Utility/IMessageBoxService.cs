@@ -1,0 +1,14 @@
+namespace SolsaVel.Common.Utility
+{
+    /// <summary>
+    /// Asks the user through the host program's message boxes; the program that creates the
+    /// networks and nodes hands its implementation in.
+    /// </summary>
+    public interface IMessageBoxService
+    {
+        /// <summary>
+        /// Shows the text with Yes and No buttons; true when the user answers Yes.
+        /// </summary>
+        bool AskYesNo(string text, string caption);
+    }
+}
