@@ -11,7 +11,6 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.Language;
-using SolsaVel.Language.ObledexApi;
 using System;
 using System.Collections.Generic;
 using System.Linq;

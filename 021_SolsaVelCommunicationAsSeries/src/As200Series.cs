@@ -1,5 +1,4 @@
 using SolsaVel.Common.Communication.Connector;
-using SolsaVel.Common.Communication.Protocol.AS.FunctionCard;
 using System;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Communication.Protocol.AS;

@@ -13,6 +13,7 @@ using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.ProjectFile.V0008;
+using ProtocolType = SolsaVel.Define.Enum.ProtocolType;
 
 namespace SolsaVel.Communication.AsSeries
 {

@@ -1,16 +1,12 @@
 using SolsaVel.Common.Communication;
 using SolsaVel.Common.Communication.Protocol;
 using SolsaVel.Common.Communication.Protocol.AS;
-using SolsaVel.Common.Communication.Protocol.AS.ExceptionWorker;
-using SolsaVel.Common.Communication.Protocol.AS.ObjectMapping;
-using SolsaVel.Common.Communication.ProtocolCommon;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface;
 using SolsaVel.Language;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Communication.Protocol.IO_Link;
-using SolsaVel.ProjectFile.V0008.IO.AS;
 using SolsaVel.ProjectFile.V0008;
 using SolsaVel.Define;
 

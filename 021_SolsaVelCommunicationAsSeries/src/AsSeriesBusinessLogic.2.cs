@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows.Forms;
 using SolsaVel.Define.Protocol.HWCONFIG;
 using MappingTable = SolsaVel.Define.Protocol.HWCONFIG.MappingTable;
-using SolsaVel.Define.Compile;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Protocol.Communication;
 using SolsaVel.ProjectFile.V0008;

@@ -12,7 +12,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using ProtocolType = SolsaVel.ProjectFile.V0008.ProtocolType;
+using ProtocolType = SolsaVel.Define.Enum.ProtocolType;
 
 namespace SolsaVel.Communication.AsSeries
 {

@@ -1,9 +1,7 @@
 using SolsaVel.Common.Communication;
-using SolsaVel.Common.Communication.Helper;
 using SolsaVel.Common.Communication.Protocol.IO_Link;
 using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Logger;
-using SolsaVel.Common.ValueConvert;
 using SolsaVel.Define.Enum;
 using SolsaVel.Common.Utility;
 using System;
@@ -618,7 +616,7 @@ namespace SolsaVel.Communication.AsSeries
                             return myResult;
                         }
                         // The scan is done only when no port still reports Scanning.
-                        if (iOLinkScan.ScanPortInfoList.All(x => x.ScanStatus.DeviceStatus != ScanDeviceStatus.Scanning))
+                        if (iOLinkScan.ScanPortInfoList.All(x => x.ScanStatus.DeviceStatus != ScanDeviceStatus.NotFinished))
                         {
                             return new MyResult { Result = true };
                         }
@@ -649,10 +647,10 @@ namespace SolsaVel.Communication.AsSeries
                     /*deal with status and set to structure, write and read*/
                     switch (scanPortInfo.ScanStatus.DeviceStatus)
                     {
-                        case ScanDeviceStatus.NoSlave:
+                        case ScanDeviceStatus.HasntDevice:
                             /*no action*/
                             break;
-                        case ScanDeviceStatus.Slave:
+                        case ScanDeviceStatus.HasDevice:
                             /*get info about slave*/
                             try
                             {
@@ -679,10 +677,10 @@ namespace SolsaVel.Communication.AsSeries
                                 return new MyResult { Result = CommunicationFailedOrCancelled(ex.Message), ErrorMessage = ex.Message };
                             }
                             break;
-                        /*scanStatus.DeviceStatus == ScanDeviceStatus.Scanning, never
+                        /*scanStatus.DeviceStatus == ScanDeviceStatus.NotFinished, never
                          if still want to check other port info(main module info part),but now we check one by one, so just skip
                         */
-                        case ScanDeviceStatus.Scanning:
+                        case ScanDeviceStatus.NotFinished:
                         default:
                             throw new InvalidOperationException();
                     }
@@ -786,7 +784,7 @@ namespace SolsaVel.Communication.AsSeries
                     {
                         return myResult;
                     }
-                    if (iOLinkScan.ScanPortInfoList.All(x => x.ScanStatus.DeviceStatus != ScanDeviceStatus.Scanning))
+                    if (iOLinkScan.ScanPortInfoList.All(x => x.ScanStatus.DeviceStatus != ScanDeviceStatus.NotFinished))
                     {
                         return new MyResult { Result = true };
                     }

@@ -67,7 +67,7 @@ namespace SolsaVel.Communication.AsSeries
 
                 switch (port.ScanStatus.DeviceStatus)
                 {
-                    case ScanDeviceStatus.Pass:
+                    case ScanDeviceStatus.HasDevice:
                         {
                             try
                             {
@@ -117,7 +117,7 @@ namespace SolsaVel.Communication.AsSeries
                     case ScanDeviceStatus.Confliction:
                         break;
 
-                    case ScanDeviceStatus.NoDevice:
+                    case ScanDeviceStatus.HasntDevice:
                     default:
                         throw new InvalidOperationException();
                 }

@@ -1,5 +1,4 @@
 using SolsaVel.Common.Communication;
-using SolsaVel.Common.Communication.Packets;
 using SolsaVel.Common.Communication.Protocol;
 using SolsaVel.Common.Communication.Protocol.AH;
 using SolsaVel.Common.Communication.Protocol.AS;
@@ -7,7 +6,6 @@ using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Common.Utility.FirmwareSlotPluginInterface.DataAccess;
 using System;
 using System.Collections.Generic;
 using System.IO;

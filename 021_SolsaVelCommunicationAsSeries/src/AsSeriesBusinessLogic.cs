@@ -14,6 +14,7 @@ using SolsaVel.Define.Protocol.Communication;
 using SolsaVel.Define.Protocol.HWCONFIG;
 using MappingTable = SolsaVel.Define.Protocol.HWCONFIG.MappingTable;
 using SolsaVel.ProjectFile.V0008;
+using ProtocolType = SolsaVel.Define.Enum.ProtocolType;
 
 namespace SolsaVel.Communication.AsSeries
 {

@@ -168,6 +168,20 @@ namespace PelreLin.DranoVel.Programming.Model
             return BlockParts.FirstOrDefault(part => part is ObjEditorBase && !part.IsReadOnly);
         }
 
+        /// <summary>
+        /// The editor that comes after (or before) the editor of referenceName in the tab order of
+        /// the block; null at the end.
+        /// </summary>
+        public IObject FindNextEditableBlockPart(string referenceName, ref bool isCInstanceNextEdit, NextEditorDirection direction)
+        {
+            List<IObject> editors = BlockParts.OfType<ITabOrder>().OrderBy(part => part.TabOrder).Cast<IObject>().ToList();
+            int index = editors.FindIndex(part => (part as ITextProperty)?.ReferenceName == referenceName);
+            if (index < 0)
+                return direction == NextEditorDirection.Next ? editors.FirstOrDefault() : editors.LastOrDefault();
+            index += direction == NextEditorDirection.Next ? 1 : -1;
+            return index >= 0 && index < editors.Count ? editors[index] : null;
+        }
+
         public bool IsEmptyBlock()
         {
             return BlockName() == string.Empty;
@@ -337,6 +351,30 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             ObjBlock block = FindBlockShapePart() as ObjBlock;
             return block != null && block.EN_Enabled && block.ENO_Enabled;
+        }
+
+        /// <summary>
+        /// Takes the pins of a function or function block declaration that has changed.
+        /// </summary>
+        public void UpdateFunctionBlocksInfo(List<BlockParameter> inputs, List<BlockParameter> outputs)
+        {
+            ObjBlock block = FindBlockShapePart() as ObjBlock;
+            if (block == null)
+                return;
+            block.UpdateParameters(inputs, outputs);
+            block.InvalidateVisual();
+        }
+
+        /// <summary>
+        /// Takes the input pins of a logic command whose inputs have changed.
+        /// </summary>
+        public void UpdateLogicCommandBlocksInfo(List<BlockParameter> inputs)
+        {
+            ObjBlock block = FindBlockShapePart() as ObjBlock;
+            if (block == null)
+                return;
+            block.UpdateParameters(inputs);
+            block.InvalidateVisual();
         }
 
         public bool EqualFBName(string name)

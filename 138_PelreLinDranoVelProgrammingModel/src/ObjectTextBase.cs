@@ -20,9 +20,9 @@ namespace PelreLin.DranoVel.Programming.Model
         protected Dictionary<int, System.Drawing.Color> colors;
 
         /// <summary>
-        /// The area of an inline text while it is edited.
+        /// The area of an inline text while it is edited; X is infinite while none is set.
         /// </summary>
-        public Rect InlineBoundary;
+        public IBoundary InlineBoundary { get; } = new ObjectBase { X = double.PositiveInfinity };
 
         public virtual string Text
         {

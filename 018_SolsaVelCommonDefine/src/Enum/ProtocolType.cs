@@ -69,5 +69,6 @@ namespace SolsaVel.Define.Enum
         EIP_MODBUS_TCP,
         EIP_MODBUS_RTU,
         DNP3,
+        FunctionCard,
     }
 }

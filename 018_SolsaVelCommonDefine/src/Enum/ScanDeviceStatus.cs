@@ -12,5 +12,7 @@ namespace SolsaVel.Define.Enum
         HasDevice = 1,
 
         HasntDevice = 2,
+
+        Confliction = 3,
     }
 }

@@ -1,6 +1,7 @@
 using SolsaVel.Common.Utility;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
+using SolsaVel.Define.Enum;
 using System;
 using System.Collections.Specialized;
 

@@ -9,6 +9,7 @@ using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
+using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.ProjectFile.V0008;
 using System;
 using System.Collections;

@@ -154,12 +154,12 @@ namespace PelreLin.DranoVel.Solradex.Device
                     this.deviceDownloadItem.Description = string.Empty;
                     // When connected through the communication manager with bypass enabled, a
                     // warning is shown in place of an empty description.
-                    if (this.solradexResource.Communication.Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.Commgr) && this.solradexResource.Communication.Setup.CommgrSetup.SetupData.EnableBypass)
+                    if (this.solradexResource.Communication.Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.COMMGR) && this.solradexResource.Communication.Setup.CommgrSetup.SetupData.EnableBypass)
                     {
                         this.deviceDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_PROJECT_DOWLOAD_BYPASS_WARNING_MESSAGE");                                               
                     }
 
-                    this.deviceDownloadItem.CheckStatus = CheckStatus.IsOnline;
+                    this.deviceDownloadItem.CheckStatus = CheckStatus.Success;
                 }
                 else
                 {
@@ -171,7 +171,7 @@ namespace PelreLin.DranoVel.Solradex.Device
                         this.deviceDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_ASDASOFT_ENABLE_WARNING");
                     }
 
-                    this.deviceDownloadItem.CheckStatus = CheckStatus.CannotConnect;
+                    this.deviceDownloadItem.CheckStatus = CheckStatus.Failure;
                 }
 
                 return this.deviceDownloadItem;
@@ -216,7 +216,7 @@ namespace PelreLin.DranoVel.Solradex.Device
                 if (this.IsConnected)
                 {
                     this.deviceUploadItem.Description = string.Empty;
-                    this.deviceUploadItem.CheckStatus = CheckStatus.IsOnline;                  
+                    this.deviceUploadItem.CheckStatus = CheckStatus.Success;                  
                 }
                 else
                 {
@@ -226,7 +226,7 @@ namespace PelreLin.DranoVel.Solradex.Device
                         this.deviceUploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_ASDASOFT_ENABLE_WARNING");
                     }
 
-                    this.deviceUploadItem.CheckStatus = CheckStatus.CannotConnect;
+                    this.deviceUploadItem.CheckStatus = CheckStatus.Failure;
                 }
 
                 return this.deviceUploadItem;
@@ -848,7 +848,7 @@ namespace PelreLin.DranoVel.Solradex.Device
                             new XAttribute("CurrentVersion", this.DeviceDescription.CurrentVersion),
                             new XAttribute("ProductCode", this.DeviceDescription.Product.ProdCode),
                             new XAttribute("ProductClass", this.DeviceDescription.Product.ProdClassCode),
-                            new XAttribute("ProductCategory", this.DeviceDescription.Product.ProdCategory),
+                            new XAttribute("ProductCategory", this.DeviceDescription.Product.ProdCate),
                             new XAttribute("ProductSeries", this.DeviceDescription.Product.ProdSeries),
                             new XAttribute("ProductSubseries", this.DeviceDescription.Product.ProdSubseries),
                             new XAttribute("ProductType", this.DeviceDescription.Product.ProdType));
@@ -1166,8 +1166,8 @@ namespace PelreLin.DranoVel.Solradex.Device
                     // the already-online case.
                     if (this.solradexResource == null)
                     {
-                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Fail, UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED")));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.General);
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Failed, UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED")));
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                         WriteErrorLogMessage(needWriteToLogFile: true, needWriteToDebug: true, ownTitle: ERROR_TITLE_NAME, otherMessage: "solradexResource is null");      
                     }
                     else if (this.Communication == null)
@@ -1176,12 +1176,12 @@ namespace PelreLin.DranoVel.Solradex.Device
                     }
                     else if (!this.Communication.IsConnected)
                     {
-                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Fail, UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED")));
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Failed, UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED")));
                     }
                     else
                     {
-                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Normal, UIFrameworkManager.LanguageManager.GetString("CMS_DEVICE_ONLINE_INFO")));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.General);
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_DEVICE_ONLINE_INFO")));
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                     }
                 }
             }
@@ -1218,11 +1218,11 @@ namespace PelreLin.DranoVel.Solradex.Device
                         // Detect Servo is on
                         if (this.solradexResource.IsServoOn(out hasError))
                         {
-                            this.DeviceStatus = DeviceStatus.Run;
+                            this.DeviceStatus = DeviceStatus.RUN;
                         }
                         else
                         {
-                            this.DeviceStatus = DeviceStatus.Stop;                            
+                            this.DeviceStatus = DeviceStatus.STOP;                            
                         }
 
                         // Each cycle sleeps 300 ms here and 300 ms again below, so the state is
@@ -1250,8 +1250,8 @@ namespace PelreLin.DranoVel.Solradex.Device
                             // offline and check the connection.
                             if (this.solradexResource.Oscilloscope.IsStop)
                             {
-                                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Fail, this.Name + " " + UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED")));
-                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.General);
+                                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Failed, this.Name + " " + UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED")));
+                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                                 // Offline clears IsOnLine, so the while loop ends after this cycle
                                 // finishes.
                                 this.Offline();
@@ -1632,7 +1632,7 @@ namespace PelreLin.DranoVel.Solradex.Device
                 childItem.ParentNode.Progress = string.Format(
                     "{0}: {1}/{2}",
                     Language.COM_DOWNLOAD_DOWNLOADING,
-                    downloadSelectedChildItems.Count(x => x.Status == DownloadStatus.Success || (x.Status == DownloadStatus.Error && x.Progress == "100%")),
+                    downloadSelectedChildItems.Count(x => x.Status == DownloadStatus.Success || (x.Status == DownloadStatus.Failure && x.Progress == "100%")),
                     downloadSelectedChildItems.Count);
             }
         }
@@ -1657,7 +1657,7 @@ namespace PelreLin.DranoVel.Solradex.Device
                 childItem.ParentNode.Progress = string.Format(
                     "{0}: {1}/{2}",
                     Language.COM_UPLOAD_UPLOADING,
-                    uploadSelectedChildItems.Count(x => x.Status == UploadStatus.Success || (x.Status == UploadStatus.Error && x.Progress == "100%")),
+                    uploadSelectedChildItems.Count(x => x.Status == UploadStatus.Success || (x.Status == UploadStatus.Failure && x.Progress == "100%")),
                     uploadSelectedChildItems.Count);
             }
         }
@@ -1740,7 +1740,7 @@ namespace PelreLin.DranoVel.Solradex.Device
             }
             else if (sender is SolradexSystemInfoManager)
             {
-                sourceId = SourceId.ProductInformation;
+                sourceId = SourceId.SystemErrorInfo;
             }
             else
             {

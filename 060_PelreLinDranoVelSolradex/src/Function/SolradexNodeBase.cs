@@ -59,7 +59,7 @@ namespace PelreLin.DranoVel.Solradex.Function
         {
             // Connected only when communication is connected and the last verification found the
             // same device; a null resource or communication gives false.
-            get { return this.deviceReource != null && this.deviceReource.Communication != null ? this.deviceReource.Communication.IsConnected && this.deviceReource.Communication.LastVerifyResult == VerifyDeviceResultType.SameDevice : false; }
+            get { return this.deviceReource != null && this.deviceReource.Communication != null ? this.deviceReource.Communication.IsConnected && this.deviceReource.Communication.LastVerifyResult == VerifyDeviceResultType.Matched : false; }
         }
 
         public virtual bool IsOnline

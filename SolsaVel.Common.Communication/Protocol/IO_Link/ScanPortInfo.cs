@@ -34,5 +34,21 @@ namespace SolsaVel.Common.Communication.Protocol.IO_Link
         public byte RevisionId { get; set; }
 
         public string ProductId { get; set; } = string.Empty;
+
+        /// <summary>
+        /// The answer to a port read: port, revision, vendor id (word), device id (long), then the
+        /// product id as ASCII up to the end or the first zero.
+        /// </summary>
+        public static ScanInformation Unpack(byte[] data)
+        {
+            return new ScanInformation
+            {
+                PortIndex = data[0],
+                RevisionId = data[1],
+                VendorId = DeviceSetting.Word(data, 2),
+                DeviceId = DeviceSetting.Long(data, 4),
+                ProductId = DeviceSetting.Ascii(data, 8, data.Length - 8),
+            };
+        }
     }
 }

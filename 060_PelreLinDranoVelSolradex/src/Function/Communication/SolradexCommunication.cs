@@ -77,8 +77,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
         {
             get
             {
-                return this.Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.Serial) &&
-                    this.Setup.SerialPortSetup.SetupData.Protocol == ProjectFile.Latest.ProtocolType.Custom;
+                return this.Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.SERIAL_PORT) &&
+                    this.Setup.SerialPortSetup.SetupData.Protocol == ProjectFile.Latest.ProtocolType.Custom_Protocol;
             }
         }
 
@@ -208,7 +208,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
        
             if (this.resource.DeviceTypeCode == SolradexDeviceTypeCode.B2)
             {
-                if (this.Spec.DefaultSerialPortSpec.DefaultProtocol == ProjectFile.Latest.ProtocolType.Custom)
+                if (this.Spec.DefaultSerialPortSpec.DefaultProtocol == ProjectFile.Latest.ProtocolType.Custom_Protocol)
                 {
                     this.Protocol = this.Spec.CustomProtoclType;
                 }
@@ -218,7 +218,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                 }
             }
 
-            this.Setup.ConnectorInterface = ProjectFile.Latest.ConnectorInterfaceType.Serial;
+            this.Setup.ConnectorInterface = ProjectFile.Latest.ConnectorInterfaceType.SERIAL_PORT;
             this.Setup.SerialPortSetup.CustomProtocol = this.solradexProtocol;
             IModbusSerialPortSetupData setupData = this.Setup.SerialPortSetup.SetupData;         
             // The current data is applied only if it validates. It is saved either way.
@@ -307,9 +307,9 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
         /// </summary>
         public Boolean ReconnectWithNewConfiguration(IModbusSerialPortSetupData newSetupData, out VerifyDeviceResultType result)
         {
-            // On any early failure the result stays SameAssumed. Different is only reported after
+            // On any early failure the result stays NotFound. NotMatched is only reported after
             // verification has actually run.
-            result = VerifyDeviceResultType.SameAssumed;
+            result = VerifyDeviceResultType.NotFound;
             if (newSetupData == null)
             {
                 return false;
@@ -322,7 +322,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                 return false;
             }
 
-            if (!this.Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.Serial))
+            if (!this.Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.SERIAL_PORT))
             {
                 return false;
             }
@@ -350,7 +350,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
 
             result = this.VerifyConnectedDevice();
             // A device that doesn't match is not left connected.
-            if (result != VerifyDeviceResultType.Same)
+            if (result != VerifyDeviceResultType.Matched)
             {
                 //when device communication is different, disconnect from the device
                 this.DisconnectWithEvent(false);
@@ -654,7 +654,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                         string.Empty,
                         System.Windows.MessageBoxButton.YesNo,
                         System.Windows.MessageBoxImage.Exclamation,
-                        UIFramework.Modules.MessageBox.ButtonType.First) == System.Windows.MessageBoxResult.Yes)
+                        UIFramework.Modules.MessageBox.ButtonType.Default) == System.Windows.MessageBoxResult.Yes)
                     {
                         BribeLor.Modules.Solution.AppHandler.Instance().RunApplication(AppInfo.APPTag.AE_COMMGR);
                     }
@@ -921,15 +921,15 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
 
         public override VerifyDeviceResultType VerifyConnectedDevice()
         {
-            VerifyDeviceResultType deviceresult = VerifyDeviceResultType.SameAssumed;
+            VerifyDeviceResultType deviceresult = VerifyDeviceResultType.NotFound;
             // The device is connected here if needed. If the connection fails, the ID reads below
-            // simply fail and the result stays SameAssumed.
+            // simply fail and the result stays NotFound.
             if (!this.IsConnected)
             {
                 this.Connect();
             }
 
-            // Unsupported settings skip device checks entirely and report SameAssumed after
+            // Unsupported settings skip device checks entirely and report NotFound after
             // showing a message.
             if (!this.CheckCommunicationSetting())
             {
@@ -937,7 +937,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                     UIFramework.UIFrameworkManager.LanguageManager.GetString("HWC_MSG_CONFIRM_COMMUICATION"),
                     UIFramework.UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting"));
 
-                return VerifyDeviceResultType.SameAssumed;
+                return VerifyDeviceResultType.NotFound;
             }
 
             //({3}Pr00-02){Unit} => VerifyConnectedDeviceWithProductType
@@ -948,13 +948,13 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                 String qipProductCode, driveProductCode, eeprom;
                 if (this.ReadDeviceId(out qipProductCode, out driveProductCode, out eeprom))
                 {
-                    deviceresult = VerifyDeviceResultType.Different;
+                    deviceresult = VerifyDeviceResultType.NotMatched;
                     // A mismatch is logged with the drive's real model when the description file
                     // knows it. The first 4 characters of the code are the class and the rest is
                     // the type.
                     if (driveProductCode == this.QIPProductCode)
                     {
-                        deviceresult = VerifyDeviceResultType.Same;
+                        deviceresult = VerifyDeviceResultType.Matched;
                     }
                     else
                     {
@@ -975,17 +975,17 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                 SolradexInternalDeviceIdCode deviceCode;
                 SolradexInternalDeviceTypeCode deviceType;
                 // The internal ID check runs for every model and overrides the product-code
-                // result. A match on either the full ID or the type name counts as Same.
+                // result. A match on either the full ID or the type name counts as Matched.
                 if (this.EmbuGetDeviceId(out deviceCode, out deviceType))
                 {
-                    deviceresult = VerifyDeviceResultType.Different;
+                    deviceresult = VerifyDeviceResultType.NotMatched;
                     if (deviceCode.ToString() == this.resource.DeviceIdCode.ToString())
                     {
-                        deviceresult = VerifyDeviceResultType.Same;
+                        deviceresult = VerifyDeviceResultType.Matched;
                     }
                     else if (deviceType.ToString() == this.resource.DeviceTypeCode.ToString())
                     {
-                        deviceresult = VerifyDeviceResultType.Same;
+                        deviceresult = VerifyDeviceResultType.Matched;
                     }
                 }
             }
@@ -1038,7 +1038,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
 
         private Boolean CheckUsingDirectSerialPort()
         {
-            if (this.Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.Commgr))
+            if (this.Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.COMMGR))
             {
                 return false;
             }
@@ -1067,7 +1067,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
 
         private Boolean CheckUsingDirectCN4()
         {
-            if (this.Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.Commgr))
+            if (this.Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.COMMGR))
             {
                 return false;
             }
@@ -1096,7 +1096,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
 
         private Boolean CheckCommgrSetup()
         {
-            if (!this.Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.Commgr))
+            if (!this.Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.COMMGR))
             {
                 return false;
             }
@@ -1128,8 +1128,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
             }
 
             ProjectFile.Latest.ProtocolType protocol = driver.ProtocolType == (Int32)SolradexProtocolType.Standard
-                ? ProjectFile.Latest.ProtocolType.Standard
-                : ProjectFile.Latest.ProtocolType.Custom;
+                ? ProjectFile.Latest.ProtocolType.Modbus_RTU
+                : ProjectFile.Latest.ProtocolType.Custom_Protocol;
             return this.CheckSerialPortSetup(driver.ComPortInfo.DataLength, (System.IO.Ports.Parity)driver.ComPortInfo.ParityBit, (System.IO.Ports.StopBits)driver.ComPortInfo.StopBit, protocol);
         }
 
@@ -1142,32 +1142,32 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
         {
             // Allowed formats: the standard protocol accepts 7 or 8 data bits with 8N2, 8E1 or 8O1
             // style framing. The default protocol value accepts only the 8-bit forms.
-            if (dataBit == 7 && parity == System.IO.Ports.Parity.None && stopBits == System.IO.Ports.StopBits.Two && protocol == ProjectFile.Latest.ProtocolType.Standard)
+            if (dataBit == 7 && parity == System.IO.Ports.Parity.None && stopBits == System.IO.Ports.StopBits.Two && protocol == ProjectFile.Latest.ProtocolType.Modbus_RTU)
             {
                 return true;
             }
 
-            if (dataBit == 7 && parity == System.IO.Ports.Parity.Even && stopBits == System.IO.Ports.StopBits.One && protocol == ProjectFile.Latest.ProtocolType.Standard)
+            if (dataBit == 7 && parity == System.IO.Ports.Parity.Even && stopBits == System.IO.Ports.StopBits.One && protocol == ProjectFile.Latest.ProtocolType.Modbus_RTU)
             {
                 return true;
             }
 
-            if (dataBit == 7 && parity == System.IO.Ports.Parity.Odd && stopBits == System.IO.Ports.StopBits.One && protocol == ProjectFile.Latest.ProtocolType.Standard)
+            if (dataBit == 7 && parity == System.IO.Ports.Parity.Odd && stopBits == System.IO.Ports.StopBits.One && protocol == ProjectFile.Latest.ProtocolType.Modbus_RTU)
             {
                 return true;
             }
 
-            if (dataBit == 8 && parity == System.IO.Ports.Parity.None && stopBits == System.IO.Ports.StopBits.Two && protocol == ProjectFile.Latest.ProtocolType.Standard)
+            if (dataBit == 8 && parity == System.IO.Ports.Parity.None && stopBits == System.IO.Ports.StopBits.Two && protocol == ProjectFile.Latest.ProtocolType.Modbus_RTU)
             {
                 return true;
             }
 
-            if (dataBit == 8 && parity == System.IO.Ports.Parity.Even && stopBits == System.IO.Ports.StopBits.One && protocol == ProjectFile.Latest.ProtocolType.Standard)
+            if (dataBit == 8 && parity == System.IO.Ports.Parity.Even && stopBits == System.IO.Ports.StopBits.One && protocol == ProjectFile.Latest.ProtocolType.Modbus_RTU)
             {
                 return true;
             }
 
-            if (dataBit == 8 && parity == System.IO.Ports.Parity.Odd && stopBits == System.IO.Ports.StopBits.One && protocol == ProjectFile.Latest.ProtocolType.Standard)
+            if (dataBit == 8 && parity == System.IO.Ports.Parity.Odd && stopBits == System.IO.Ports.StopBits.One && protocol == ProjectFile.Latest.ProtocolType.Modbus_RTU)
             {
                 return true;
             }
@@ -1236,7 +1236,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
         {
             this.ConnectorName = CnConnectorName.CN4;
 
-            VerifyDeviceResultType verifyResult = VerifyDeviceResultType.SameAssumed;
+            VerifyDeviceResultType verifyResult = VerifyDeviceResultType.NotFound;
             String firstPortName = this.Setup.SerialPortSetup.SetupData.PortName;
             List<String> supportPortNames = this.Setup.SerialPortSetup.SupportedPortNames.ToList();
             int index = supportPortNames.IndexOf(firstPortName);
@@ -1266,7 +1266,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                 if (!this.enablAutoDetect)
                 {
                     this.DisconnectWithEvent(false);
-                    this.OnFinishAutoDetect(VerifyDeviceResultType.SameAssumed);
+                    this.OnFinishAutoDetect(VerifyDeviceResultType.NotFound);
                     return;
                 }
 
@@ -1274,7 +1274,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                 // broken cable, and the scan stops.
                 if (!Array.Exists(this.Setup.SerialPortSetup.SupportedPortNames, element => element == portName))
                 {
-                    this.OnFinishAutoDetect(VerifyDeviceResultType.SameAssumed);
+                    this.OnFinishAutoDetect(VerifyDeviceResultType.NotFound);
                     UIFramework.Modules.MessageBox.MessageBoxService.Show(
                         portName + ", " + UIFramework.UIFrameworkManager.LanguageManager.GetString("COM_COMMUNICATION_CABLE_BROKEN_ERROR"),
                         UIFramework.UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxError"));
@@ -1293,14 +1293,14 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                         setupData.StationNumber = (Byte)stationNumber;
                         this.Setup.SerialPortSetup.SetupData = setupData;
                         verifyResult = this.VerifyConnectedDevice();
-                        if (verifyResult == VerifyDeviceResultType.Same)
+                        if (verifyResult == VerifyDeviceResultType.Matched)
                         {
                             break;
                         }
                     }
                 }
 
-                if (verifyResult != VerifyDeviceResultType.Same)
+                if (verifyResult != VerifyDeviceResultType.Matched)
                 {
                     this.DisconnectWithEvent(false);
                 }
@@ -1311,7 +1311,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
 
         private void B2AutoDetect()
         {
-            VerifyDeviceResultType verifyResult = VerifyDeviceResultType.SameAssumed;
+            VerifyDeviceResultType verifyResult = VerifyDeviceResultType.NotFound;
             IModbusSerialPortSetupData setupData;
             Int32 stationNumber = -1;
             foreach (String portName in this.Setup.SerialPortSetup.SupportedPortNames)
@@ -1333,13 +1333,13 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                             if (!this.enablAutoDetect)
                             {
                                 this.DisconnectWithEvent(false);
-                                this.OnFinishAutoDetect(VerifyDeviceResultType.SameAssumed);
+                                this.OnFinishAutoDetect(VerifyDeviceResultType.NotFound);
                                 return;
                             }
 
                             if (!Array.Exists(this.Setup.SerialPortSetup.SupportedPortNames, element => element == portName))
                             {
-                                this.OnFinishAutoDetect(VerifyDeviceResultType.SameAssumed);
+                                this.OnFinishAutoDetect(VerifyDeviceResultType.NotFound);
                                 UIFramework.Modules.MessageBox.MessageBoxService.Show(
                                     portName + ", " + UIFramework.UIFrameworkManager.LanguageManager.GetString("COM_COMMUNICATION_CABLE_BROKEN_ERROR"),
                                     UIFramework.UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxError"));
@@ -1372,7 +1372,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                                         }
 
                                         verifyResult = this.VerifyConnectedDevice();
-                                        if (verifyResult == VerifyDeviceResultType.Same)
+                                        if (verifyResult == VerifyDeviceResultType.Matched)
                                         {
                                             // This break leaves only the innermost loop. The outer
                                             // loops keep running and may overwrite the settings.
@@ -1399,7 +1399,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
             }
 
             verifyResult = this.VerifyConnectedDevice();
-            if (verifyResult != VerifyDeviceResultType.Same)
+            if (verifyResult != VerifyDeviceResultType.Matched)
             {
                 this.DisconnectWithEvent(false);
             }

@@ -23,7 +23,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
                 || this.config.ControlMode == SolradexConfigurationControlMode.PR
                 || this.config.ControlMode == SolradexConfigurationControlMode.PR_S
                 || this.config.ControlMode == SolradexConfigurationControlMode.PR_T
-                || this.config.ControlMode == SolradexConfigurationControlMode.PS
+                || this.config.ControlMode == SolradexConfigurationControlMode.PR_S
                 || this.config.ControlMode == SolradexConfigurationControlMode.PT_PR
                 || this.config.ControlMode == SolradexConfigurationControlMode.PT_PR_S
                 || this.config.ControlMode == SolradexConfigurationControlMode.PT_PR_T

@@ -1,3 +1,6 @@
+using DeviceChannelType = PelreLin.DranoVel.ProjectFile.Latest.DeviceChannelType;
+using LineType = PelreLin.DranoVel.SignalIO.LineType;
+using ChannelDataType = PelreLin.DranoVel.SignalIO.ChannelDataType;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.Device;
@@ -386,7 +389,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
 
         void OnSequenceChanged(object sender, SequenceChangedEventArgs e)
         {
-            if (e.SequenceChangedAction == SequenceChangedAction.Add)
+            if (e.SequenceChangedAction == SequenceChangedAction.Append)
             {
                 XySequence<TimeSpan, double> seq = sender as XySequence<TimeSpan, double>;
                 // The live value always follows the newest sample, even when checking is off.

@@ -1,3 +1,4 @@
+using DeviceChannelType = PelreLin.DranoVel.ProjectFile.Latest.DeviceChannelType;
 #region Using Directive(s)
 
 using PelreLin.DranoVel.Product.Function.Oscilloscope;

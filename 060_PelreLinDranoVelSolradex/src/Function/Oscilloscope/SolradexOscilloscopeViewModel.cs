@@ -711,12 +711,12 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
 
         public void ShowLoadingDecorator()
         {
-            SetLoadState(new LoadStateEventArgs(LoadState.Processing, "BOP_Loading"));
+            SetLoadState(new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading"));
         }
 
         public void HideLoadingDecorator()
         {
-            SetLoadState(new LoadStateEventArgs(LoadState.Ready, "BOP_Loading"));
+            SetLoadState(new LoadStateEventArgs(LoadState.LoadComplete, "BOP_Loading"));
         }
 
 

@@ -218,14 +218,14 @@ namespace PelreLin.DranoVel.Solradex.Function.Parameter
             {
                 if ((this.ParameterViewModel != null) && (this.parameterSetting != null))
                 {
-                    this.SetLoadState(new LoadStateEventArgs(LoadState.Loading, "BOP_Loading"));
+                    this.SetLoadState(new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading"));
 
                     // The upload runs off the UI thread so the panel stays responsive. The load
-                    // state is reset to Normal from the worker once UploadConfigurations returns.
+                    // state is reset to LoadComplete from the worker once UploadConfigurations returns.
                     System.Threading.Thread thread = new System.Threading.Thread(() =>
                     {
                         this.parameterSetting.UploadConfigurations();
-                        this.SetLoadState(new LoadStateEventArgs(LoadState.Normal, "BOP_Loading"));
+                        this.SetLoadState(new LoadStateEventArgs(LoadState.LoadComplete, "BOP_Loading"));
                     });
 
                     // A background thread does not keep the process alive, so closing the

@@ -54,7 +54,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
         }
 
         //ARS値
-        private AutoResonanceSuppressionMode arsMode = AutoResonanceSuppressionMode.Manual;
+        private AutoResonanceSuppressionMode arsMode = AutoResonanceSuppressionMode.Disable;
         public AutoResonanceSuppressionMode ARSMode
         {
             get
@@ -775,7 +775,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
                     if (!isSuccess)
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Upload") + " " + autoResonanceSettingParm.Id + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                     }
 
                     if (needUpdateBufferValue)
@@ -821,13 +821,13 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
                     if (!isSuccess)
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Upload") + " " + notchItem.Frequency.Id + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                     }
                     isSuccess = Tuning.UploadSolradexConfigParmFromDevice(notchItem.Depth);
                     if (!isSuccess)
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Upload") + " " + notchItem.Depth.Id + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                     }
                 }
                 else
@@ -854,7 +854,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
                     if (!isSuccess)
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Download") + " " + autoResonanceSettingParm.Id + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                     }
                 }
                 else
@@ -895,13 +895,13 @@ namespace PelreLin.DranoVel.Solradex.Function.Tuning
                     if (!isSuccess)
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Download") + " " + notchItem.Frequency.Id + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                     }
                     isSuccess = Tuning.DownloadSolradexConfigParmToDevice(notchItem.Depth);
                     if (!isSuccess)
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Download") + " " + notchItem.Depth.Id + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                     }
                 }
                 else

@@ -10,6 +10,7 @@ using PelreLin.DranoVel.SignalIO;
 using PelreLin.DranoVel.SignalIO.Sequence;
 using PelreLin.DranoVel.SignalIO.Oscilloscope;
 using PelreLin.DranoVel.SignalIO.Service;
+using PelreLin.DranoVel.SignalIO.PixelMap;
 using PelreLin.DranoVel.Handler;
 using PelreLin.DranoVel.Motion.Kinematics.Curve;
 

@@ -129,9 +129,9 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication.Spec {
 
                     // Only the Delta and Synolor protocols on CN4 set the custom protocol type;
                     // any other protocol leaves the value from an earlier reload unchanged.
-                    if (portCN4.DefaultPortItem.Protocol == IAProtocolType.Delta) {
+                    if (portCN4.DefaultPortItem.Protocol == IAProtocolType.CustomIP1) {
                         this.CustomProtoclType = SolradexProtocolType.DeltaCustomFwVersion14;
-                    } else if (portCN4.DefaultPortItem.Protocol == IAProtocolType.Synolor) {
+                    } else if (portCN4.DefaultPortItem.Protocol == IAProtocolType.CustomIP2) {
                         this.CustomProtoclType = SolradexProtocolType.SynolorDI;
                     }
                 }
@@ -141,7 +141,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication.Spec {
                         // On B2 the custom protocol rides on CN3 itself, taken from its
                         // auxiliary-interface Delta item. If several items match, the last one
                         // wins. No CN4 entry is added to the name lookup.
-                        if (item.Interface == InterfaceType.Auxiliary && item.Protocol == IAProtocolType.Delta) {
+                        if (item.Interface == InterfaceType.Auxiliary && item.Protocol == IAProtocolType.CustomIP1) {
                             this.CustomProtocolSpec = ModbusSerialPortSpec.CreateWithCommunicationInfoAndPort(communicationInfo, item);
                             this.CustomProtoclType = SolradexProtocolType.DeltaCustomFwVersion14;
                         }

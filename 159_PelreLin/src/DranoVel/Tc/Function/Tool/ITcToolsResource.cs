@@ -3,7 +3,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool
     /// <summary>
     /// The device information that the TC tools are given.
     /// </summary>
-    public interface ITcToolsResource : ITcDeviceInfo
+    public interface ITcToolsResource : TemperatureMonitor.ITcTemperatureMonitorResource, TemperatureProgramPlanning.ITcTemperatureProgramPlanResource
     {
     }
 }

@@ -510,7 +510,7 @@ namespace PelreLin.DranoVel.Solradex.Function.ASDASoft
 
             // Mode.COM
             // PortName = COMM3 / COMM4
-            if (solradexComm.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.Serial))
+            if (solradexComm.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.SERIAL_PORT))
             {
                 // Modbus / HCTL
 
@@ -561,7 +561,7 @@ namespace PelreLin.DranoVel.Solradex.Function.ASDASoft
                     return (false);
                 }
             }
-            else if (solradexComm.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.Comgr))
+            else if (solradexComm.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.COMMGR))
             {
                 IModbusCommgrSetup commgrSetup = solradexComm.Setup.CommgrSetup;
                 IModbusCommgrSetupData commgrData = solradexComm.Setup.CommgrSetup.SetupData;
