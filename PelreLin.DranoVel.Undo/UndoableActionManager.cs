@@ -43,7 +43,16 @@ namespace PelreLin.DranoVel.Undo
             return RecordingTransaction;
         }
 
-        public void CommitTransaction()
+        /// <summary>
+        /// The callers' flag is passed through by them only; recording is the same either way.
+        /// </summary>
+        public Transaction CreateTransaction(bool obj)
+        {
+            return CreateTransaction();
+        }
+
+        /// <summary>True when the transaction held actions and went onto the undo stack.</summary>
+        public bool CommitTransaction()
         {
             var transaction = RecordingTransaction;
             RecordingTransaction = null;
@@ -51,7 +60,9 @@ namespace PelreLin.DranoVel.Undo
             {
                 undoStack.Push(transaction);
                 redoStack.Clear();
+                return true;
             }
+            return false;
         }
 
         public void RemoveLastAction()

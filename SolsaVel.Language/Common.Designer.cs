@@ -65,5 +65,11 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("Warning", resourceCulture);
             }
         }
+        
+        public static string Timeout {
+            get {
+                return ResourceManager.GetString("Timeout", resourceCulture);
+            }
+        }
     }
 }

@@ -580,5 +580,41 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("XxxIsOutOfRange_Format", resourceCulture);
             }
         }
+        
+        public static string FunctionCardMismatched {
+            get {
+                return ResourceManager.GetString("FunctionCardMismatched", resourceCulture);
+            }
+        }
+        
+        public static string FilePathDoesNotExist {
+            get {
+                return ResourceManager.GetString("FilePathDoesNotExist", resourceCulture);
+            }
+        }
+        
+        public static string PasswordDecryptError {
+            get {
+                return ResourceManager.GetString("PasswordDecryptError", resourceCulture);
+            }
+        }
+        
+        public static string PasswordEncryptError {
+            get {
+                return ResourceManager.GetString("PasswordEncryptError", resourceCulture);
+            }
+        }
+        
+        public static string AreYouSureToReDownload {
+            get {
+                return ResourceManager.GetString("AreYouSureToReDownload", resourceCulture);
+            }
+        }
+        
+        public static string OnlineUnstable {
+            get {
+                return ResourceManager.GetString("OnlineUnstable", resourceCulture);
+            }
+        }
     }
 }

@@ -190,7 +190,7 @@ namespace SolsaVel.Communication.AsSeries
                             // layout is fixed, and skipping this read would shift the error-code
                             // word that follows.
                             br.ReadUInt16(); //ERROR Code內包含所有的Module Error Code, 因此可以忽略ModuleStatus
-                            asSeriesSlotInfo.AsSlotConfigData.ModuleStatus = ModuleStatus.Active; //因此這邊把所有裝置的模組狀態都給預設為Active(違反模組畫面)
+                            asSeriesSlotInfo.AsSlotConfigData.ModuleStatus = ModuleStatus.RUN; //因此這邊把所有裝置的模組狀態都給預設為Active(違反模組畫面)
                             br.ReadUInt16(); //已取得所有的Module Error Code, 因此忽略這部分
                             asSeriesSlotInfo.AsSlotConfigData.ModuleErrorCode = ModuleErrorCode.None; //強制讓所有裝置拿到的模組狀態都是沒有錯誤的
                             asSeriesScanInfo.RackInfoList[0].SlotInfoList.Add(asSeriesSlotInfo);
@@ -688,11 +688,11 @@ namespace SolsaVel.Communication.AsSeries
                                 // value counts as active.
                                 if (br.ReadUInt16().ReverseBytes() == 1)
                                 {//模組狀態
-                                    asSeriesSlotInfo.AsSlotConfigData.ModuleStatus = ModuleStatus.Inactive;
+                                    asSeriesSlotInfo.AsSlotConfigData.ModuleStatus = ModuleStatus.Disable;
                                 }
                                 else
                                 {
-                                    asSeriesSlotInfo.AsSlotConfigData.ModuleStatus = ModuleStatus.Active;
+                                    asSeriesSlotInfo.AsSlotConfigData.ModuleStatus = ModuleStatus.RUN;
                                 }
 
                                 // Any non-zero error word is folded into one Error state, so the
@@ -830,7 +830,7 @@ namespace SolsaVel.Communication.AsSeries
                 asSeriesInfo.AsSystemData = sysData;
 
                 uint contollerVersion = asSeriesInfo.AsSystemData.CPUModuleVer;
-                uint ddfVersion = DataConvert.GetDdfVersionFromString(asStructure.CurrentDdfVersion);
+                uint ddfVersion = (uint)DataConvert.GetDdfVersionFromString(asStructure.CurrentDdfVersion);
                 // The DDF version is cut to 16 bits before it is compared with the controller
                 // version; the confirmation is shown only when this comparison holds and the check
                 // is turned on.

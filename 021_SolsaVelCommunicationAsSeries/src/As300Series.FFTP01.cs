@@ -5,6 +5,7 @@ using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
+using SolsaVel.Define.Enum;
 using SolsaVel.Language;
 using System;
 using System.Collections.Generic;
@@ -128,7 +129,7 @@ namespace SolsaVel.Communication.AsSeries
             // When the box type is DoNotExist, ScanFunctionCard returns true without reading
             // anything, so FunctionCard2Type keeps its default and the card lookup below finds no
             // match.
-            asSeriesScanInfo.CpuSlotInfo.IsSupportFunctionCard = ((FunctionCardBoxType)asStructure.FunctionCardBoxType != FunctionCardBoxType.DoNotExist);
+            asSeriesScanInfo.CpuSlotInfo.IsSupportFunctionCard = ((FunctionCardBoxType)asStructure.FunctionCardBoxType != FunctionCardBoxType.None);
 
             if (!ScanFunctionCard(slaveId, asSeriesScanInfo, isTaskCanceled, null))
             {

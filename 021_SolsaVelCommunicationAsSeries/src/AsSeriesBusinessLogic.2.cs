@@ -731,7 +731,7 @@ namespace SolsaVel.Communication.AsSeries
                 }
 
                 //如果在 Running 階段要Download由使用者確認是否Stop或取消下載
-                if (asSeriesDownloadInfo.AsSystemData.CPUModuleStatus == ModuleStatus.Running)
+                if (asSeriesDownloadInfo.AsSystemData.CPUModuleStatus == ModuleStatus.RUN)
                 {
                     // Answering No cancels, and the CPU keeps running. Answering Yes stops the
                     // CPU, and if the stop command fails the method returns false without asking
@@ -810,7 +810,7 @@ namespace SolsaVel.Communication.AsSeries
                 // Same stop confirmation as the LC variant. isStopPlc is set only after the stop
                 // command succeeds, so the caller can tell whether this call changed the CPU
                 // state.
-                if (asSeriesDownloadInfo.AsSystemData.CPUModuleStatus == ModuleStatus.Running)
+                if (asSeriesDownloadInfo.AsSystemData.CPUModuleStatus == ModuleStatus.RUN)
                 {
                     if (MyRestrictMessageBox.ShowDialog(Language.TempStopStatus, SolsaVel.Language.Common.Confirm,
                         MessageBoxButtons.YesNo, MessageBoxIcon.Question,

@@ -752,7 +752,7 @@ namespace SolsaVel.Communication.AsSeries
 
                     // A running CPU is only stopped after the user agrees. Answering No cancels
                     // the download before any data is written.
-                    if (asSystemData.CPUModuleStatus == ModuleStatus.PlcRun)
+                    if (asSystemData.CPUModuleStatus == ModuleStatus.RUN)
                     {
                         if (MyRestrictMessageBox.ShowDialog(
                             Language.TempStopStatus,

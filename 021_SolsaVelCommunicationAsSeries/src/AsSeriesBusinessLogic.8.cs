@@ -367,7 +367,7 @@ namespace SolsaVel.Communication.AsSeries
 
                     // A running CPU is stopped only after the user confirms. isStopPlc tells the
                     // caller to restart it later.
-                    if (asSystemData.CPUModuleStatus == Define.Enum.ModuleStatus.Run)
+                    if (asSystemData.CPUModuleStatus == Define.Enum.ModuleStatus.RUN)
                     {
                         if (MyRestrictMessageBox.ShowDialog(Language.TempStopStatus,
                            SolsaVel.Language.Common.Confirm,  // "确定",
@@ -441,7 +441,7 @@ namespace SolsaVel.Communication.AsSeries
                     progressNotify(10);
 
 
-                if (asSystemData.CPUModuleStatus == Define.Enum.ModuleStatus.Run)
+                if (asSystemData.CPUModuleStatus == Define.Enum.ModuleStatus.RUN)
                 {
                     if (MyRestrictMessageBox.ShowDialog(Language.TempStopStatus,
                        SolsaVel.Language.Common.Confirm, // "確定",

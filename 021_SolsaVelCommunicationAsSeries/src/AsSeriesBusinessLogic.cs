@@ -156,7 +156,7 @@ namespace SolsaVel.Communication.AsSeries
                 // The DDF version string is converted to the same ushort form as CPUModuleVer so
                 // the two can be compared. The project being newer than the controller firmware
                 // means the firmware is outdated.
-                bool isNewer = (ushort)asStructure.CurrentDdfVersion.GetDdfVersionFromString() > asSeriesInfo.AsSystemData.CPUModuleVer;
+                bool isNewer = (ushort)DataConvert.GetDdfVersionFromString(asStructure.CurrentDdfVersion) > asSeriesInfo.AsSystemData.CPUModuleVer;
                 // isNewer is computed even when the comparison is switched off, but it only takes
                 // effect inside this branch.
                 if (compareControllerFwAndDdfVersion)

@@ -455,5 +455,16 @@ namespace SolsaVel.Communication.AsSeries
                 return Language.ResourceManager.GetString("WordCountIncorrect", Language.resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   查詢類似 Data array length is wrong. 的當地語系化字串。
+        /// </summary>
+        internal static string DataArrayLengthWrong
+        {
+            get
+            {
+                return Language.ResourceManager.GetString("DataArrayLengthWrong", Language.resourceCulture);
+            }
+        }
     }
 }

@@ -770,7 +770,7 @@ namespace SolsaVel.Network.DeviceBase
                             // slots leave no gaps.
                             DdfDataExchangeInfo ddfDataExchangeInfo = new DdfDataExchangeInfo(++id)
                             {
-                                IsEnabled = Convert.ToBoolean(dataExchange.Enable),
+                                IsEnabled = Convert.ToBoolean(dataExchange.Enabled),
                                 SlaveAddress = dataExchange.StationId,
                             };
                             if (dataExchangeTable.ProtocolType == ProtocolType.Ethernet)

@@ -1,3 +1,4 @@
+using LanguageType = PelreLin.DranoVel.Product.DescriptionFile.LanguageType;
 using PelreLin.DranoVel.Solradex.Device;
 using PelreLin.DranoVel.Solradex.Function.Communication;
 using PelreLin.DranoVel.Solradex.Function.Parameter;

@@ -27,6 +27,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         Show,
         // Actions of the load-cell module's associations (LC wizard).
         READONLY, READWRITE, INVISIBLE, VISIBLE, GROUP,
-        Normal, Value
+        Normal, Value,
+        // Actions of the temperature controller's associations.
+        None, Access, Upper, Lower
     }
 }

@@ -177,6 +177,10 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         PasswordVerify, PieChart, RIOMonitorData, Record, RemoteIO, RingBuffer, SDWord, SLong, SafetyValidationpeed,
         ScriptSequence16Bytes, ScriptSequence24Bytes, ScriptSequence32Bytes, ScriptSequence39Bytes, Section,
         ServoUnitsMaxSpeed, SingleRIOContent, String, UByte, UDWord, UIntegerString, ULong, UWord, UnitName,
-        VirtuallGroupPage, VirtuallTabPage, Word
+        VirtuallGroupPage, VirtuallTabPage, Word,
+        // Field types of the temperature controller's parameter files.
+        AlarmRecordMonitor, FieldTypeBitEnum, FieldTypeBitField, FieldTypeBool, FieldTypeCOUNT, FieldTypeCustomStringEnumPair, FieldTypeDate, FieldTypeDynamicEnum, FieldTypeDynamicEnumIndex, FieldTypeEPATH, FieldTypeEmail, FieldTypeEnum, FieldTypeFloat, FieldTypeIECTime, FieldTypeIP, FieldTypeKEYSWITCH,
+        FieldTypeName, FieldTypePassword, FieldTypeSigned, FieldTypeString, FieldTypeString32, FieldTypeString64, FieldTypeTime, FieldTypeUInt64, FieldTypeUnsigned, FunctionCodeCombobox, HexNumberInput, Hidden, Icon, LinkComboBox, LinkText, Monitor,
+        MultipleCheckBox, PasswordBox, PasswordTextBox, PasswordTextBoxLongSize, RegStateComboBox, RegisterBitEnumCombobox, RegisterBitEnumStateCombobox, RegisterEnumCombobox, RegisterItemEnumCombobox, RegisterItemEnumStateCombobox, SbaRegisterBitMask, SbaSymbolEditor, TextBox, TextBoxLongSize, TriStateCheckBox
     }
 }

@@ -37,6 +37,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         None = 8,
         // Value types of the load-cell module's parameters (LC wizard).
         Short, UShort, Int, UInt, Float,
-        Int32_W
+        Int32_W,
+        // String value of the temperature controller's parameters.
+        PdpString
     }
 }

@@ -31,7 +31,7 @@ namespace PelreLin.DranoVel.Programming.Model
             GraphicDefition.HIT_TYPE destHitType = GraphicDefition.HIT_TYPE.HT_NOHIT;
             long activeNetworkID = long.MinValue;
             long destHitObjID = long.MinValue;
-            BlockInfo blockInfo = new BlockInfo();
+            BlockInfo blockInfo = new BlockInfo(false);
             List<BlockParameter> inputs = new List<BlockParameter>();
             List<BlockParameter> outputs = new List<BlockParameter>();
             string fbPouName = String.Empty;
@@ -77,20 +77,20 @@ namespace PelreLin.DranoVel.Programming.Model
                 newBlockName = fbPouName;
                 addObjType = GraphicDefition.OBJECT_TYPE.OT_FB;
                 instructionType = INSTRUCTION_TYPE.INSTR_FUNCTION_BLOCK;
-                blockInfo = new BlockInfo(isFB_FC_Existed: true) { Name = fbPouName, InputVariableList = inputs, OutputVariableList = outputs };
+                blockInfo = new BlockInfo(true) { Name = fbPouName, InputVariableList = inputs, OutputVariableList = outputs };
             }
             else if (isFunctionPouExisted)
             {
                 newBlockName = functionPouName;
                 addObjType = GraphicDefition.OBJECT_TYPE.OT_FUNCTION;
                 instructionType = INSTRUCTION_TYPE.INSTR_FUNCTION;
-                blockInfo = new BlockInfo(isFB_FC_Existed: true) { Name = functionPouName, InputVariableList = inputs, OutputVariableList = outputs, IsInstanceDecalreExist = false };
+                blockInfo = new BlockInfo(true) { Name = functionPouName, InputVariableList = inputs, OutputVariableList = outputs, IsInstanceDecalreExist = false };
             }
             else if (isCommandBlockExisted)
             {
                 addObjType = GraphicDefition.OBJECT_TYPE.OT_COMMAND;
                 instructionType = INSTRUCTION_TYPE.INSTR_COMMAND_BLOCK;
-                blockInfo = new BlockInfo(IsCmd_C_Existed: true) { Name = newBlockName };
+                blockInfo = new BlockInfo(true) { Name = newBlockName };
                 blockInfo.SetInputVariables(instructionId, GraphicProgCommon.FC_DEFAULT_IN_STR);
             }
 

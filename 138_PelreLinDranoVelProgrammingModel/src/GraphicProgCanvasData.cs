@@ -1027,7 +1027,7 @@ namespace PelreLin.DranoVel.Programming.Model
             // afterwards the network being reloaded can no longer be found.
             GetDeleteReferenceInfo(networkID, ref editorNetworkID, ref insertType);
             var deleteNetwork = FindNetworkByUUID(networkID);
-            DeleteNetwork(deleteNetwork, isReloadNetwork: true);
+            DeleteNetwork(deleteNetwork, true);
             // The replacement keeps the same networkID, so references by ID still point to the
             // reloaded network.
             var network = new NetworkCanvasData(networkID,
@@ -1036,8 +1036,8 @@ namespace PelreLin.DranoVel.Programming.Model
             // The index is looked up after the deletion, so it reflects the list with the old
             // network already removed.
             int index = FindNetworkIndexByID(editorNetworkID);
-            InsertNetwork(network, insertType, index, updateNetworkNumber: true, isFromLoadFile: false,
-                isReloadUDFB: false, isFromPaste: isFromPaste);
+            InsertNetwork(network, insertType, index, true, false,
+                false, isFromPaste);
             // The XML content is loaded into the new empty network only after it has been inserted
             // at its position.
             eventObject.OnReloadNetWorkByXMLHandler(networkID, networkXml, isForceInsert, isFromPaste);

@@ -457,13 +457,13 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         public void ChangeCoilType(long objID, COIL_TYPE coilType)
         {
-            BlockBase block = this.FindBlockByUUID(objID);
+            BlockBase block = this.FindBlockByUUID(objID) as BlockBase;
             BlockCanvasData cBlock = block as BlockCanvasData;
             cBlock?.ChangeCoilType(coilType);
         }
         public void ChangeContactType(long objID, CONTACT_TYPE contactType)
         {
-            BlockBase block = this.FindBlockByUUID(objID);
+            BlockBase block = this.FindBlockByUUID(objID) as BlockBase;
             BlockCanvasData cBlock = block as BlockCanvasData;
             cBlock?.ChangeContactType(contactType);
         }
@@ -474,7 +474,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         public void ChangeTriggerType(long objID, TRIGGER_TYPE triggerType)
         {
-            BlockBase block = this.FindBlockByUUID(objID);
+            BlockBase block = this.FindBlockByUUID(objID) as BlockBase;
             BlockCanvasData cBlock = block as BlockCanvasData;
             cBlock.ChangeTriggerType(triggerType);
 

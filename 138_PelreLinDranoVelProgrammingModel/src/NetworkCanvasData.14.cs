@@ -725,7 +725,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                 {
                                     string tmpAddr = string.Empty;
 
-                                    if (this.eventObject.OnTryGetVarAddressInLocalAndGlobalScopeHandler(str, out tmpAddr) && tmpAddr != "")
+                                    if (this.eventObject.OnTryGetVarAddressInLocalAndGlobalScopeHandler(str, ref tmpAddr) && tmpAddr != "")
                                     {
                                         str = tmpAddr;
                                     }
@@ -782,7 +782,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                     {
                                         string tmpAddr = string.Empty;
 
-                                        if (this.eventObject.OnTryGetVarAddressInLocalAndGlobalScopeHandler(str, out tmpAddr) && tmpAddr != "")
+                                        if (this.eventObject.OnTryGetVarAddressInLocalAndGlobalScopeHandler(str, ref tmpAddr) && tmpAddr != "")
                                         {
                                             str = tmpAddr;
                                         }

@@ -378,9 +378,9 @@ namespace PelreLin.DranoVel.Programming.Model
         }
 
         //Hide    more efficient for avoid flickering
-        public void OnHideAllDraggingArrowHandler(object sender, EventArgs e)
+        public void OnHideAllDraggingArrowHandler(object sender, EventArgs e, bool isDraggingLeave = false)
         {
-            eventObject.OnHideAllDraggingArrowHandler(this, e, false);
+            eventObject.OnHideAllDraggingArrowHandler(this, e, isDraggingLeave);
         }
 
         //Show

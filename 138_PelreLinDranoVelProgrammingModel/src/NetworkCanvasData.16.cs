@@ -41,11 +41,13 @@ namespace PelreLin.DranoVel.Programming.Model
             switch (objSender.ObjectType)
             {
                 case OBJECT_TYPE.LABEL_TEXT_BOX:
+                {
                     var grph = sender as ShapeTextBase;//Output用
                     var objText = grph == null ? sender as ObjectTextBase : grph.RenderingObj as ObjectTextBase;//Output用
                     grph.ToolTip = objText?.Text;
                     ToolTipService.SetShowDuration(grph.To<DependencyObject>(), TooltipOptions.BlockShowDuration);
                     break;
+                }
                 case OBJECT_TYPE.CALL_FB_BLOCK:
                 case OBJECT_TYPE.CALL_FC_BLOCK:
                 case OBJECT_TYPE.BLOCK_INPUT_VAR:

@@ -458,7 +458,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 if (isCheckRegisterUsage)
                 {
                     var obj = edt as IObject;
-                    string tipValue = obj.ObjectType.GetBlockTipValueString();
+                    string tipValue = TextPattern.GetBlockTipValueString(obj.ObjectType);
                     // When isCheckRegisterUsage is true, objOnline must not be null, because its
                     // Address is read here.
                     block.AppendRegisterUsageInRecord(obj, networkIndex, obj.ID, tipValue, objOnline.Address);

@@ -552,7 +552,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                     (block.BlockParts[objIndex + 1] as ObjectTextBase) != null &&
                                     (block.BlockParts[objIndex + 1] as ObjAddressInfo) != null)
                                 {
-                                    SyncTextValueToActiveEditor(block.BlockParts[objIndex + 1] as ObjectTextBase, isFocus: true);
+                                    SyncTextValueToActiveEditor(block.BlockParts[objIndex + 1] as ObjectTextBase, false, true);
                                 }
                                 else
                                 {

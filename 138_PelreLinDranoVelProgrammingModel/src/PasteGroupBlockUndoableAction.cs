@@ -58,7 +58,7 @@ namespace PelreLin.DranoVel.Programming.Model
             // both calls must stay paired.
             if (mainGraphicCanvas.IsLoadingDecoratorManager)
             {
-                UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Loading, "BOP_Loading"));
+                UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading"));
             }
 
             this.blocks = mainGraphicCanvas.Copy(this.backupBlocks);

@@ -58,16 +58,16 @@ namespace PelreLin.DranoVel.Programming.Model
 			{
 				switch (codeLanguage)
 				{
-					case ProgrammingLanguage.GlLanguageST:
+					case ProgrammingLanguage.ST:
 						lastTokenList = GetStTokenListForRegister(tempStr);
 						break;
-					case ProgrammingLanguage.GlLanguageIL:
+					case ProgrammingLanguage.IL:
 						lastTokenList = GetILTokenList(tempStr);
 						break;
-					case ProgrammingLanguage.GlLanguageLua:
+					case ProgrammingLanguage.LUA:
 						lastTokenList = GetLuaTokenList(tempStr);
 						break;
-					case ProgrammingLanguage.GlLanguageMsm:
+					case ProgrammingLanguage.MSM:
 						lastTokenList = GetMsmTokenList(tempStr);
 						break;
 				}

@@ -44,7 +44,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// Matching is by the ToString text of the type, so any BaseType whose text equals an
         /// elementary type's text gets that type's format, whatever its class.
         /// </summary>
-        public static DisplayFormat GetDefaultDisplayFormat(BaseType type)
+        public static DisplayFormat GetDefaultDisplayFormat(this BaseType type)
         {
             // Types not listed below, such as TIME, DATE, TOD, DT, STEP and the pointer types,
             // fall through and keep binary display.

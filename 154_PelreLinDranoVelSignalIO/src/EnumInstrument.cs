@@ -16,7 +16,7 @@ namespace PelreLin.DranoVel.SignalIO
     public enum AutoRangeType
     {
         Once, Always, Never,
-        Loose, Tight, MinAndMaxValue
+        Loose, Tight, MinAndMaxValue, AutoMaximum
     }
 
     // 設定資料改變Sequence的方式

@@ -180,6 +180,57 @@ namespace SolsaVel.Common.Utility.Extension
         {
             return text.StartsWith(prefix, StringComparison.Ordinal) ? text.Substring(prefix.Length) : text;
         }
+
+        /// <summary>
+        /// The text without control characters (the zero padding and line breaks of device fields).
+        /// </summary>
+        public static string RemoveNonPrintableCharacter(this string text)
+        {
+            return new string(text.Where(c => !char.IsControl(c)).ToArray());
+        }
+
+        /// <summary>
+        /// The text AES-encrypted (key: SHA-256 of the key text, IV: MD5 of it) as Base64.
+        /// </summary>
+        public static bool TryAesEncryptToBase64String(this string text, string key, out string result)
+        {
+            return TryAes(key, aes => aes.CreateEncryptor(), Encoding.UTF8.GetBytes(text), bytes => Convert.ToBase64String(bytes), out result);
+        }
+
+        /// <summary>
+        /// The plain text of a Base64 text made by TryAesEncryptToBase64String with the same key.
+        /// </summary>
+        public static bool TryAesDecryptFromBase64String(this string text, string key, out string result)
+        {
+            byte[] data;
+            try { data = Convert.FromBase64String(text); }
+            catch (FormatException) { result = null; return false; }
+            return TryAes(key, aes => aes.CreateDecryptor(), data, bytes => Encoding.UTF8.GetString(bytes), out result);
+        }
+
+        private static bool TryAes(string key, Func<System.Security.Cryptography.Aes, System.Security.Cryptography.ICryptoTransform> transform, byte[] data, Func<byte[], string> toText, out string result)
+        {
+            try
+            {
+                using (var aes = System.Security.Cryptography.Aes.Create())
+                using (var sha = System.Security.Cryptography.SHA256.Create())
+                using (var md5 = System.Security.Cryptography.MD5.Create())
+                {
+                    aes.Key = sha.ComputeHash(Encoding.UTF8.GetBytes(key));
+                    aes.IV = md5.ComputeHash(Encoding.UTF8.GetBytes(key));
+                    using (var crypto = transform(aes))
+                    {
+                        result = toText(crypto.TransformFinalBlock(data, 0, data.Length));
+                        return true;
+                    }
+                }
+            }
+            catch (System.Security.Cryptography.CryptographicException)
+            {
+                result = null;
+                return false;
+            }
+        }
     }
 
     public static class ByteExtension

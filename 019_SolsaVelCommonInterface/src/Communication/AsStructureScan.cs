@@ -31,5 +31,7 @@ namespace SolsaVel.Common.Interface.Communication
         }
 
         public FunctionCardBoxType FunctionCardBoxType { get; set; }
+
+        public System.Collections.Generic.List<IFunctionCard> FunctionCardList { get; set; }
     }
 }

@@ -446,7 +446,7 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 										{
 											AsDataExchangeItem asDataExchangeItem = new AsDataExchangeItem()
 											{
-												Enable = reader.ReadUInt16().ReverseBytes(),
+												Enabled = reader.ReadUInt16().ReverseBytes(),
 												StationId = reader.ReadUInt16().ReverseBytes(),
 											};
 

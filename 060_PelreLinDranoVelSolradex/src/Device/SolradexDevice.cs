@@ -639,7 +639,7 @@ namespace PelreLin.DranoVel.Solradex.Device
                             ITreeNodeItem treeNode = null;                                
                             // Each child node is created under the device ID before the tool fills
                             // it.
-                            treeNode = deviceNode.AppendChildNode(this.ID.ToString(), string.Empty);
+                            treeNode = deviceNode.AppendChildNode(this.ID.ToString(), string.Empty, null, null);
 
                             if (this.FunctionNode[funName] != null)
                             {
@@ -959,7 +959,7 @@ namespace PelreLin.DranoVel.Solradex.Device
             SolradexDevice device = null;
             try
             {
-                if (PelreLin.DranoVel.IO.File.IsExist_File(path))
+                if (System.IO.File.Exists(path))
                 {
                     XDocument doc = XDocument.Load(path);
                     // This reads plain XML with no decryption, and the path must include its
@@ -1077,7 +1077,7 @@ namespace PelreLin.DranoVel.Solradex.Device
                     realePath += "."+ FILE_EXTENSION;
                 }
 
-                if (PelreLin.DranoVel.IO.File.IsExist_File(realePath))
+                if (System.IO.File.Exists(realePath))
                 {
                     // The file is decrypted first. A null result is reported to the project
                     // exception manager as well as the log.
@@ -1166,7 +1166,7 @@ namespace PelreLin.DranoVel.Solradex.Device
                     // the already-online case.
                     if (this.solradexResource == null)
                     {
-                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Failed, UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED")));
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Failed, UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"), null));
                         UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                         WriteErrorLogMessage(needWriteToLogFile: true, needWriteToDebug: true, ownTitle: ERROR_TITLE_NAME, otherMessage: "solradexResource is null");      
                     }
@@ -1176,11 +1176,11 @@ namespace PelreLin.DranoVel.Solradex.Device
                     }
                     else if (!this.Communication.IsConnected)
                     {
-                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Failed, UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED")));
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Failed, UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"), null));
                     }
                     else
                     {
-                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_DEVICE_ONLINE_INFO")));
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_DEVICE_ONLINE_INFO"), null));
                         UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                     }
                 }
@@ -1250,7 +1250,7 @@ namespace PelreLin.DranoVel.Solradex.Device
                             // offline and check the connection.
                             if (this.solradexResource.Oscilloscope.IsStop)
                             {
-                                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Failed, this.Name + " " + UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED")));
+                                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Failed, this.Name + " " + UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"), null));
                                 UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                                 // Offline clears IsOnLine, so the while loop ends after this cycle
                                 // finishes.
@@ -1885,7 +1885,7 @@ namespace PelreLin.DranoVel.Solradex.Device
             {
                 ITreeNodeItem treeNode = null;
 
-                treeNode = deviceNode.AppendChildNode(this.ID.ToString(), string.Empty);
+                treeNode = deviceNode.AppendChildNode(this.ID.ToString(), string.Empty, null, null);
                 if (this.FunctionNode[toolName] != null)
                 {
                     this.FunctionNode[toolName].AppendTreeNode(treeNode);

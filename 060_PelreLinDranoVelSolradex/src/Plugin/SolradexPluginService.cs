@@ -1,3 +1,4 @@
+using Directory = System.IO.Directory;
 using PelreLin.DranoVel.IO;
 using System;
 using System.Collections.Generic;

@@ -10,6 +10,8 @@ namespace PelreLin.DranoVel.Product.Function
         None,
         Warning,
         Success,
-        Failure
+        Failure,
+        Invalid,
+        FatalError
     }
 }

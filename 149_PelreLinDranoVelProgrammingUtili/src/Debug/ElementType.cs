@@ -12,6 +12,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
         Transition,
         Action,
         InlineBlock,
-        Other
+        Other,
+        outBlockOrInlineText
     }
 }

@@ -17,5 +17,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
         FBD,
         ClassicSFC,
         VariableTableView,
+        NORMAL,
+        POUMEMBER,
     }
 }

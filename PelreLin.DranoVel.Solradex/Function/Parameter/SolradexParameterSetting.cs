@@ -1,6 +1,6 @@
 namespace PelreLin.DranoVel.Solradex.Function.Parameter
 {
-    public class SolradexParameterSetting : SolradexNodeBase
+    public class SolradexParameterSetting : SolradexNodeBase, ISolradexParameterSetting
     {
     }
 }

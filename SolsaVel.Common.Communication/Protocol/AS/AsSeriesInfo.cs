@@ -74,6 +74,14 @@ namespace SolsaVel.Common.Communication.Protocol.AS
         public List<AsDataExchange> DataExchangeList { get; set; } = new List<AsDataExchange>();
 
         public List<ParameterInfo> ParameterInfoList { get; set; }
+
+        public bool IsSupportFunctionCard { get; set; }
+
+        public ushort FunctionCard1Type { get; set; }
+
+        public ushort FunctionCard2Type { get; set; }
+
+        public ushort FcopmMode { get; set; }
     }
 
     public class AsSlotConfigData
@@ -111,7 +119,7 @@ namespace SolsaVel.Common.Communication.Protocol.AS
 
     public class AsDataExchangeItem
     {
-        public ushort Enable { get; set; }
+        public ushort Enabled { get; set; }
         public ushort StationId { get; set; }
         public byte[] RemoteIp { get; set; }
         public byte[] RemoteDeviceType { get; set; }

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Communication.Commgr;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -489,7 +490,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
             // same port, such as scope monitoring, cannot interleave with this exchange.
             lock (ModbusComm.Connector)
             {
-                Int32 length = SolradexProtocolLib.ReadConfigureRequest(
+                Int32 length = SolradexModbusLib.ReadConfigureRequest(
                     (Byte)this.ModbusComm.Protocol.StationNumber,
                     section,
                     number,
@@ -502,7 +503,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
 
                 Byte version, un_history;
                 Int32 dataSize;
-                succeed = SolradexProtocolLib.ReadConfigureResponse(receiveAdu, out version, out data, out dataSize, out un_history);
+                succeed = SolradexModbusLib.ReadConfigureResponse(receiveAdu, out version, out data, out dataSize, out un_history);
             }
 
             if (succeed)
@@ -889,7 +890,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
             Boolean succeed;
             lock (this.ModbusComm.Connector)
             {
-                Int32 length = SolradexProtocolLib.ReadDeviceIdRequest(
+                Int32 length = SolradexModbusLib.ReadDeviceIdRequest(
                     (Byte)this.ModbusComm.Protocol.StationNumber,
                     out sendAdu);
                 if (this.ModbusComm.SendAndReceive(sendAdu, length, out receiveAdu) == 0)
@@ -899,7 +900,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
 
                 Byte version, cyclicNumber;
                 Int32 dataSize;
-                succeed = SolradexProtocolLib.ReadDeviceIdResponse(receiveAdu, out version, out data, out dataSize, out cyclicNumber);
+                succeed = SolradexModbusLib.ReadDeviceIdResponse(receiveAdu, out version, out data, out dataSize, out cyclicNumber);
 
             }
 

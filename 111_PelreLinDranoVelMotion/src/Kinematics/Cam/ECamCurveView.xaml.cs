@@ -10,7 +10,6 @@ using PelreLin.DranoVel.SignalIO;
 using PelreLin.DranoVel.SignalIO.Sequence;
 using PelreLin.DranoVel.SignalIO.Oscilloscope;
 using PelreLin.DranoVel.SignalIO.Service;
-using PelreLin.DranoVel.SignalIO.PixelMap;
 using PelreLin.DranoVel.Handler;
 using PelreLin.DranoVel.Motion.Kinematics.Curve;
 
@@ -106,7 +105,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
             // never configured or shown.
             if (posCanvasControl is FrameworkElement)
             {      
-                posCanvasControl.XAxisType = PelreLin.DranoVel.SignalIO.AxisType.Linear;
+                posCanvasControl.XAxisType = PelreLin.DranoVel.SignalIO.AxisType.LinearAxis;
                 posCanvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoMaximum;
                 posCanvasControl.XAxisControl.Title = "Master";
                 // Passing false selects single-axis mode, which uses only YAxesControl[0].
@@ -131,7 +130,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
             }
             if (velCanvasControl is FrameworkElement)
             {
-                velCanvasControl.XAxisType = PelreLin.DranoVel.SignalIO.AxisType.Linear;
+                velCanvasControl.XAxisType = PelreLin.DranoVel.SignalIO.AxisType.LinearAxis;
                 velCanvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoMaximum;
                 velCanvasControl.XAxisControl.Title = "Master";
                 iniYAxis(false, velCanvasControl, "Velocity");
@@ -157,7 +156,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
             }
             if (accCanvasControl is FrameworkElement)
             {
-                accCanvasControl.XAxisType = PelreLin.DranoVel.SignalIO.AxisType.Linear;
+                accCanvasControl.XAxisType = PelreLin.DranoVel.SignalIO.AxisType.LinearAxis;
                 accCanvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoMaximum;
                 accCanvasControl.XAxisControl.Title = "Master";
                 iniYAxis(false, accCanvasControl, "Acceleration");
@@ -183,7 +182,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
             }
             if (jerkCanvasControl is FrameworkElement)
             {
-                jerkCanvasControl.XAxisType = PelreLin.DranoVel.SignalIO.AxisType.Linear;
+                jerkCanvasControl.XAxisType = PelreLin.DranoVel.SignalIO.AxisType.LinearAxis;
                 jerkCanvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoMaximum;
                 jerkCanvasControl.XAxisControl.Title = "Master";
                 iniYAxis(false, jerkCanvasControl, "Jerk");
@@ -246,7 +245,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
             {
                 case "Slave":
                     {
-                        canvasControl.YAxisType = PelreLin.DranoVel.SignalIO.AxisType.Linear;
+                        canvasControl.YAxisType = PelreLin.DranoVel.SignalIO.AxisType.LinearAxis;
                         if (isMultiAxis)
                         {
                             // YAxisNumber is set before the loop reads YAxesControl, so the loop
@@ -268,7 +267,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
 
                 case "Velocity":
                     {
-                        canvasControl.YAxisType = PelreLin.DranoVel.SignalIO.AxisType.Linear;
+                        canvasControl.YAxisType = PelreLin.DranoVel.SignalIO.AxisType.LinearAxis;
                         if (isMultiAxis)
                         {
                             canvasControl.YAxisNumber = channelNumber;
@@ -288,7 +287,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
 
                 case "Acceleration":
                     {
-                        canvasControl.YAxisType = PelreLin.DranoVel.SignalIO.AxisType.Linear;
+                        canvasControl.YAxisType = PelreLin.DranoVel.SignalIO.AxisType.LinearAxis;
                         if (isMultiAxis)
                         {
                             canvasControl.YAxisNumber = channelNumber;
@@ -307,7 +306,7 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
                     }
                 case "Jerk":
                     {
-                        canvasControl.YAxisType = PelreLin.DranoVel.SignalIO.AxisType.Linear;
+                        canvasControl.YAxisType = PelreLin.DranoVel.SignalIO.AxisType.LinearAxis;
                         if (isMultiAxis)
                         {
                             canvasControl.YAxisNumber = channelNumber;

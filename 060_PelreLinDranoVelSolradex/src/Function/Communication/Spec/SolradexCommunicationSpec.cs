@@ -9,6 +9,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication.Spec {
     using PelreLin.DranoVel.Product.DDF.Parser;
     using PelreLin.DranoVel.Product.Function.Communication.Spec;
     using PelreLin.DranoVel.ProjectFile.Latest;
+    using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 
     public class SolradexCommunicationSpec : ISolradexCommunicationSpec {
         #region Properties

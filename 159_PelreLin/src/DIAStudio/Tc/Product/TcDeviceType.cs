@@ -13,6 +13,10 @@ namespace PelreLin.DranoVel.Tc.Product
         DTE,
         DTM,
         DT3,
-        TC_Unknow = -1
+        TC_Unknow = -1,
+        TIC400 = 8,
+        TIC600,
+        TIC800,
+        DTC3000
     }
 }

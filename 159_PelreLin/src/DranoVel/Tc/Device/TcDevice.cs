@@ -486,11 +486,11 @@ namespace PelreLin.DranoVel.Tc.Device
                 foreach (var child in this.DownloadItem.ChildItems)
                 {
                     child.Description = UIFrameworkManager.LanguageManager.GetString("COM_DEVICE_COMMUNICATION_FAIL");
-                    child.SetStatus(DownloadStatus.Failed);
+                    child.SetStatus(DownloadStatus.Failure);
                 }
 
                 this.DownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_DEVICE_COMMUNICATION_FAIL");
-                this.DownloadItem.SetStatus(DownloadStatus.Failed);
+                this.DownloadItem.SetStatus(DownloadStatus.Failure);
             }
         }
 
@@ -598,7 +598,7 @@ namespace PelreLin.DranoVel.Tc.Device
                     this.Communication.Setup.Saved += (com, modbuscom) =>
                     {
                         //Communication設定完成，觸發OnDataChanged 事件
-                        this.OnDataChanged(this.Name, SourceId.Setting);
+                        this.OnDataChanged(this.Name, SourceId.ParameterSetting);
                     };
 
                     // These handlers are removed again in Dispose before the communication object
@@ -675,7 +675,7 @@ namespace PelreLin.DranoVel.Tc.Device
                         new ErrorListItem(ErrorListItemType.Error,
                                           this.Name + " " + UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " +
                                           UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"),""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
                         this.Offline();
 
                         // After a failed status read the link is dropped only when verification

@@ -125,13 +125,13 @@ namespace PelreLin.DranoVel.Tc.Function
                 }
 
                 VerifyConnectedDevice();
-                OnFinishAutoDetect(VerifyDeviceResultType.MatchDevice);
+                OnFinishAutoDetect(VerifyDeviceResultType.Matched);
             }
             else
             {
                 // Only a broken COM port gets a message box. Every other scan failure just reports
                 // NotConnected.
-                if (scanErr == SerialPortScanErrors.COM_PORT_BROKEN)
+                if (scanErr == SerialPortScanErrors.UnPlug)
                 {
                     MessageBoxService.Show(
                         deviceInfo.CommunicationSetupData.PortName + ", " + UIFramework.UIFrameworkManager.LanguageManager.GetString("COM_COMMUNICATION_CABLE_BROKEN_ERROR"),
@@ -142,7 +142,7 @@ namespace PelreLin.DranoVel.Tc.Function
                         );
                 }
 
-                OnFinishAutoDetect(VerifyDeviceResultType.NotConnected);
+                OnFinishAutoDetect(VerifyDeviceResultType.NotFound);
             }
         }
 
@@ -228,10 +228,10 @@ namespace PelreLin.DranoVel.Tc.Function
             // left unchanged.
             if (!CanConnect)
             {
-                return VerifyDeviceResultType.NotConnected;
+                return VerifyDeviceResultType.NotFound;
             }
 
-            VerifyDeviceResultType result = VerifyDeviceResultType.NotConnected;
+            VerifyDeviceResultType result = VerifyDeviceResultType.NotFound;
 
             short id1, id2, deviceIdStyle, deviceClass, deviceId;
             if (ReadEmbuDeviceId(out id1, out id2, out deviceIdStyle, out deviceClass, out deviceId))
@@ -240,11 +240,11 @@ namespace PelreLin.DranoVel.Tc.Function
                 // ignored here.
                 if (IsMatch(deviceIdStyle, deviceClass))
                 {
-                    result = VerifyDeviceResultType.MatchDevice;
+                    result = VerifyDeviceResultType.Matched;
                 }
                 else
                 {
-                    result = VerifyDeviceResultType.MotMatchDevice;
+                    result = VerifyDeviceResultType.NotMatched;
                 }
             }
 
@@ -272,7 +272,7 @@ namespace PelreLin.DranoVel.Tc.Function
 
         public override bool ReadDeviceStatus(out DeviceStatus deviceStatus, out bool hasError, out bool hasWarning, out long errorCode, out long warningCode)
         {
-            deviceStatus = DeviceStatus.MotProgram;
+            deviceStatus = DeviceStatus.STOP;
             hasError = false;
             hasWarning = false;
             errorCode = 0;
@@ -293,12 +293,12 @@ namespace PelreLin.DranoVel.Tc.Function
                 hasError = GetBit(result, 0x2);
                 if (isRun)
                 {
-                    deviceStatus = DeviceStatus.Program;
+                    deviceStatus = DeviceStatus.RUN;
                     ledStatus = LEDStatus.RUN;
                 }
                 else
                 {
-                    deviceStatus = DeviceStatus.MotProgram;
+                    deviceStatus = DeviceStatus.STOP;
                     ledStatus = LEDStatus.STOP;
                 }
             }
@@ -339,7 +339,7 @@ namespace PelreLin.DranoVel.Tc.Function
 
         public bool ReconnectWithNewConfiguration(IModbusSerialPortSetupData newSetupData, out VerifyDeviceResultType result)
         {
-            result = VerifyDeviceResultType.NotConnected;
+            result = VerifyDeviceResultType.NotFound;
             if (newSetupData == null)
             {
                 return false;
@@ -354,7 +354,7 @@ namespace PelreLin.DranoVel.Tc.Function
             }
 
             // Only an RS232 connector interface accepts a new serial setup.
-            if (!Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.RS232))
+            if (!Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.SERIAL_PORT))
             {
                 return false;
             }
@@ -383,7 +383,7 @@ namespace PelreLin.DranoVel.Tc.Function
             result = VerifyConnectedDevice();
             // A device that connects but does not match is disconnected again, so a wrong device
             // is never left connected.
-            if (result != VerifyDeviceResultType.MatchDevice)
+            if (result != VerifyDeviceResultType.Matched)
             {
                 DisconnectWithEvent(false);
                 return false;

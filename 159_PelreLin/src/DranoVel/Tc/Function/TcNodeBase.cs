@@ -219,14 +219,14 @@ namespace PelreLin.DranoVel.Tc.Function
         {
             if (DownloadItem != null)
             {
-                DownloadItem.SetStatus(DownloadStatus.Failed);
-                DownloadItem.CheckStatus = CheckStatus.Failed;
+                DownloadItem.SetStatus(DownloadStatus.Failure);
+                DownloadItem.CheckStatus = CheckStatus.Failure;
             }
 
             if (UploadItem != null)
             {
-                UploadItem.SetStatus(UploadStatus.Failed);
-                UploadItem.CheckStatus = CheckStatus.Failed;
+                UploadItem.SetStatus(UploadStatus.Failure);
+                UploadItem.CheckStatus = CheckStatus.Failure;
             }
         }
 
@@ -261,7 +261,7 @@ namespace PelreLin.DranoVel.Tc.Function
                     // verification returned SUCCESS_VALID_SLAVE_ID. Any other result reads as not
                     // connected.
                     if (deviceInfo.Communication.IsConnected
-                    && deviceInfo.Communication.LastVerifyResult == VerifyDeviceResultType.SUCCESS_VALID_SLAVE_ID)
+                    && deviceInfo.Communication.LastVerifyResult == VerifyDeviceResultType.Matched)
                         return true;
                     else
                         return false;

@@ -108,12 +108,12 @@ namespace PelreLin.DranoVel.Tc.GUI
 
         protected void ShowLoadingDecorator()
         {
-            SetLoadState(new LoadStateEventArgs(LoadState.Load, "BOP_Loading"));
+            SetLoadState(new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading"));
         }
 
         protected void HideLoadingDecorator()
         {
-            SetLoadState(new LoadStateEventArgs(LoadState.Unload, "BOP_Loading"));
+            SetLoadState(new LoadStateEventArgs(LoadState.LoadComplete, "BOP_Loading"));
         }
 
         protected void OnDeviceInfoChanged()

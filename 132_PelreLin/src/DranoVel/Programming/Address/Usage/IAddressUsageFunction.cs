@@ -17,5 +17,6 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
         Normal,
         Read,
         DirectUse,
+        GraphicProgram,
     }
 }

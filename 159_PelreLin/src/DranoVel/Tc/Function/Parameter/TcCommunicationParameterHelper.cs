@@ -123,12 +123,12 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
         public ProtocolType ProtocolType(int value)
         {
             // Code 0 and any unknown code give RTU; only code 1 gives ASCII.
-            ProtocolType mode = PelreLin.DranoVel.ProjectFile.Latest.ProtocolType.Rtu;
+            ProtocolType mode = PelreLin.DranoVel.ProjectFile.Latest.ProtocolType.Modbus_RTU;
             switch (value)
             {
-                case 0: { mode = PelreLin.DranoVel.ProjectFile.Latest.ProtocolType.Rtu; break; }
-                case 1: { mode = PelreLin.DranoVel.ProjectFile.Latest.ProtocolType.Ascii; break; }
-                default: { mode = PelreLin.DranoVel.ProjectFile.Latest.ProtocolType.Rtu; break; }
+                case 0: { mode = PelreLin.DranoVel.ProjectFile.Latest.ProtocolType.Modbus_RTU; break; }
+                case 1: { mode = PelreLin.DranoVel.ProjectFile.Latest.ProtocolType.Modbus_ASCII; break; }
+                default: { mode = PelreLin.DranoVel.ProjectFile.Latest.ProtocolType.Modbus_RTU; break; }
             }
             return mode;
         }

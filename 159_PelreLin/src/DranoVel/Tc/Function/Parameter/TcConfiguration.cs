@@ -415,7 +415,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                     // reads the hex as two's complement.
                     switch (ParameterType)
                     {
-                        case ParameterType.Bit:
+                        case ParameterType.U1:
                             {
                                 floatValue = byte.Parse(strHexDecimal.Substring(strHexDecimal.Length - 1, 1), System.Globalization.NumberStyles.
                                 HexNumber);
@@ -679,7 +679,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                         {
                             configuration.IsFieldTypePassword = true;
                         }
-                        else if (configuration.FieldType == FieldType.ComboBox
+                        else if (configuration.FieldType == FieldType.Combobox
                             || configuration.FieldType == FieldType.Icon
                             || configuration.FieldType == FieldType.LinkComboBox
                             || configuration.FieldType == FieldType.LinkText)
@@ -727,7 +727,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                         // whatever the Type attribute says.
                         if (ddfIdAttribute != null && ddfIdAttribute.Value.Contains(BITPARAM_SPLIT_CHAR))
                         {
-                            configuration.ParameterType = ParameterType.Bit;
+                            configuration.ParameterType = ParameterType.U1;
                         }
                         else
                         {
@@ -992,7 +992,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                         }
                         else
                         {
-                            if (configuration.FieldType == FieldType.MacAddress)
+                            if (configuration.FieldType == FieldType.MACAddress)
                             {
                                 configuration.MinimumText = "-";
                             }
@@ -1110,7 +1110,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                         }
                         else
                         {
-                            if (configuration.FieldType == FieldType.MacAddress)
+                            if (configuration.FieldType == FieldType.MACAddress)
                             {
                                 configuration.MaximumText = "-";
                             }

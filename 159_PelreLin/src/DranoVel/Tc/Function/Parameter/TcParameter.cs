@@ -404,27 +404,27 @@ public byte[] ByteArrayValue
         {
             switch (this.ParameterType)
             {
-                case ParameterType.PdpInt8:
+                case ParameterType.U8:
                     // Int8 goes out as two bytes, one 16-bit register, with the value in the low
                     // byte.
                     byteArray = BitConverter.GetBytes((short)((byte)(this.BufferValue)));
                     break;
-                case ParameterType.PdpInt16:
+                case ParameterType.S16:
                     byteArray = BitConverter.GetBytes((Int16)(this.BufferValue));
                     break;
-                case ParameterType.PdpUInt16:
+                case ParameterType.U16:
                     byteArray = BitConverter.GetBytes((UInt16)(this.BufferValue));
                     break;
-                case ParameterType.PdpInt32:
+                case ParameterType.S32:
                     byteArray = BitConverter.GetBytes((Int32)(this.BufferValue));
                     break;
-                case ParameterType.PdpUInt32:
+                case ParameterType.U32:
                     byteArray = BitConverter.GetBytes((UInt32)(this.BufferValue));
                     break;
-                case ParameterType.PdpReal32:
+                case ParameterType.Fl32:
                     byteArray = BitConverter.GetBytes((float)(this.BufferValue));
                     break;
-                case ParameterType.PdpReal64:
+                case ParameterType.Fl64:
                     byteArray = BitConverter.GetBytes((double)(this.BufferValue));
                     break;
             }
@@ -446,11 +446,11 @@ public byte[] ByteArrayValue
             // is 44 33 22 11 from BitConverter, 11 22 33 44 after the reverse, and 33 44 11 22
             // after the swap. When the reverse was skipped (Id with '.'), the swap alone gives 22
             // 11 44 33.
-            if ((this.Configure.ParameterType == ParameterType.PdpUInt32 &&
+            if ((this.Configure.ParameterType == ParameterType.U32 &&
                 this.Configure.IsFieldTypeIPAddress == false &&
                 this.Configure.IsFieldTypeRegisterComboBox == false &&
                 this.Configure.IsFieldTypeRegisterStateComboBox == false) ||
-                this.Configure.ParameterType == ParameterType.PdpInt32)
+                this.Configure.ParameterType == ParameterType.S32)
             {
                 byte[] firstArray = byteArray.Skip(0).Take(2).ToArray();
                 byte[] secondArray = byteArray.Skip(2).Take(2).ToArray();
@@ -507,25 +507,25 @@ public byte[] ByteArrayValue
             {
                 switch (this.ParameterType)
                 {
-                    case ParameterType.PdpInt8:
+                    case ParameterType.U8:
                         this.BufferValue = BitConverter.ToUInt16(this.byteArrayValue, 0);
                         break;
-                    case ParameterType.PdpInt16:
+                    case ParameterType.S16:
                         this.BufferValue = BitConverter.ToInt16(this.byteArrayValue, 0);
                         break;
-                    case ParameterType.PdpUInt16:
+                    case ParameterType.U16:
                         this.BufferValue = BitConverter.ToUInt16(this.byteArrayValue, 0);
                         break;
-                    case ParameterType.PdpInt32:
+                    case ParameterType.S32:
                         this.BufferValue = BitConverter.ToInt32(this.byteArrayValue, 0);
                         break;
-                    case ParameterType.PdpUInt32:
+                    case ParameterType.U32:
                         this.BufferValue = BitConverter.ToUInt32(this.byteArrayValue, 0);
                         break;
-                    case ParameterType.PdpReal32:
+                    case ParameterType.Fl32:
                         this.BufferValue = (Int64)(BitConverter.ToDouble(this.byteArrayValue, 0));
                         break;
-                    case ParameterType.PdpReal64:
+                    case ParameterType.Fl64:
                         this.BufferValue = (Int64)(BitConverter.ToDouble(this.byteArrayValue, 0));
                         break;
                 }
@@ -634,7 +634,7 @@ public override ParameterType ParameterType
             return this.Configure.ParameterType;
         }
 
-        return ParameterType.PdpInt8;
+        return ParameterType.U8;
     }
 }
 
@@ -809,7 +809,7 @@ public override ModifiedType ModifiedState
     // "5", device value 3 after an edit gives DifferedReadValue | Modified.
     get
     {
-        ModifiedType type = ModifiedType.NotModified;
+        ModifiedType type = ModifiedType.None;
 
         if (this.Configure != null)
         {
@@ -824,26 +824,26 @@ public override ModifiedType ModifiedState
             {
                 if (this.BufferValueText != null && this.BufferValueText != this.DefaultValueText)
                 {
-                    type |= ModifiedType.DifferToDefault;
+                    type |= ModifiedType.Default;
                 }
             }
             else
             {
                 if (this.BufferValue != this.Configure.ParseStringValue(this.DefaultValueText))
                 {
-                    type |= ModifiedType.DifferToDefault;
+                    type |= ModifiedType.Default;
                 }
             }
         }
 
         if (this.BufferValue != this.Value)
         {
-            type |= ModifiedType.DifferedReadValue;
+            type |= ModifiedType.Device;
         }
 
         if (this.IsBufferValueModified == true)
         {
-            type |= ModifiedType.Modified;
+            type |= ModifiedType.Project;
         }
 
         return type;

@@ -486,7 +486,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
         /// </summary>
         private void DownloadCommunicationParameterCompleted(IParameterItem parameter)
         {
-            if (this.TcResource.Communication.IsConnected && this.TcResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.Failed)
+            if (this.TcResource.Communication.IsConnected && this.TcResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.NotMatched)
             {
                 this.TcResource.Communication.Disconnect();
             }
@@ -616,7 +616,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
             bool result = false;
             downloadItem = new DownloadItem(UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), NODE_NAME, false);
             downloadItem.SetStatus(0);
-            downloadItem.CheckStatus = CheckStatus.Ok;
+            downloadItem.CheckStatus = CheckStatus.Success;
             try
             {
                 if (totalParameter != null && totalParameter.Count > 0)
@@ -631,7 +631,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                         downloadItemGroup = new DownloadItem(split[split.Length - 1], string.Empty, false);
                         // Starts at Ok; each child is added with Ok as well, so the group only
                         // turns failed after an actual download attempt.
-                        downloadItemGroup.CheckStatus = CheckStatus.Ok;    //set first ok, because later will set each parameter downloadItem to check if have fail item
+                        downloadItemGroup.CheckStatus = CheckStatus.Success;    //set first ok, because later will set each parameter downloadItem to check if have fail item
                         downloadItemGroup.IsSupportPassword = false;
                         foreach (var param in totalParameter[pName.Key])
                         {
@@ -641,8 +641,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 continue;
                                 DownloadItem downloadItemSub = new DownloadItem(param.Description, string.Empty, false);
                                 downloadItemSub.Id = param.Id;
-                                downloadItemSub.CheckStatus = CheckStatus.Ok;
-                            if (param.FieldType == FieldType.CheckBox || param.FieldType == FieldType.TriStateCheckBox || param.FieldType == FieldType.RegStateComboBox)
+                                downloadItemSub.CheckStatus = CheckStatus.Success;
+                            if (param.FieldType == FieldType.Checkbox || param.FieldType == FieldType.TriStateCheckBox || param.FieldType == FieldType.RegStateComboBox)
                                 downloadItemSub.IsSupportPassword = true;
                             else
                                 downloadItemSub.IsSupportPassword = false;
@@ -818,7 +818,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                 return;
             }
 
-            uploadItem.CheckStatus = CheckStatus.Ok;
+            uploadItem.CheckStatus = CheckStatus.Success;
 
             if (hasWarningMessage)
             {
@@ -869,7 +869,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                                 Application.Current.Dispatcher.Invoke(() =>
                                                 {
                                                     param.ResultStatus = ResultStatus.None;
-                                                    param.ProgressStatus = ProgressStatus.Diong;
+                                                    param.ProgressStatus = ProgressStatus.Running;
                                                 });
                                                 TcParameter tcParameter = null;
                                                 var uploadCheck = false;
@@ -939,7 +939,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
 
                                                 Application.Current.Dispatcher.Invoke(() =>
                                                 {
-                                                    param.ProgressStatus = ProgressStatus.Done;
+                                                    param.ProgressStatus = ProgressStatus.Completed;
 
                                                     if (enableUpload == true)
                                                     {
@@ -955,8 +955,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                                         }
                                                         else
                                                         {
-                                                            param.ResultStatus = ResultStatus.Fail;
-                                                            param.SetStatus(UploadStatus.Fail);
+                                                            param.ResultStatus = ResultStatus.Failure;
+                                                            param.SetStatus(UploadStatus.Failure);
                                                             isParmSuccessful = false;
                                                             uploadItem.SetStatus(Convert.ToInt32(((Double)currentCount / totalCount) * 100));
                                                         }
@@ -990,7 +990,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                         {
                                             Application.Current.Dispatcher.Invoke(() =>
                                             {
-                                                group.SetStatus(UploadStatus.Fail);
+                                                group.SetStatus(UploadStatus.Failure);
                                                 //set upload group first then update progress bar value
                                                 uploadItem.SetStatus(Convert.ToInt32(((Double)currentCount / totalCount) * 100));
                                             });
@@ -1043,7 +1043,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                             Application.Current.Dispatcher.Invoke(() =>
                             {
                                 uploadItem.SetStatus(Convert.ToInt32(((Double)currentCount / totalCount) * 100));
-                                uploadItem.SetStatus(UploadStatus.Fail);
+                                uploadItem.SetStatus(UploadStatus.Failure);
                             });
                         }
                     }
@@ -1127,7 +1127,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                     return;
                 }
 
-                downloadItem.CheckStatus = CheckStatus.Ok;
+                downloadItem.CheckStatus = CheckStatus.Success;
 
                 if (hasWarningMessage)
                 {
@@ -1210,7 +1210,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                                     {
                                                         param.ResultStatus = ResultStatus.None;
-                                                        param.ProgressStatus = ProgressStatus.Diong;
+                                                        param.ProgressStatus = ProgressStatus.Running;
                                                     }));
                                                     TcParameter tcParameter = null;
                                                     var downloadCheck = false;
@@ -1315,7 +1315,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
 
                                                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                                     {
-                                                        param.ProgressStatus = ProgressStatus.Done;
+                                                        param.ProgressStatus = ProgressStatus.Completed;
 
                                                         if (tcParameter != null && enableDownload == true)
                                                         {
@@ -1331,8 +1331,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                                             }
                                                             else
                                                             {
-                                                                param.ResultStatus = ResultStatus.Fail;
-                                                                param.SetStatus(DownloadStatus.Fail);
+                                                                param.ResultStatus = ResultStatus.Failure;
+                                                                param.SetStatus(DownloadStatus.Failure);
                                                                 isParmSuccessful = false;
                                                                 downloadItem.SetStatus(Convert.ToInt32(((Double)currentCount / totalCount) * 100));
                                                             }
@@ -1359,7 +1359,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                             {
                                                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                                 {
-                                                    group.SetStatus(DownloadStatus.Fail);
+                                                    group.SetStatus(DownloadStatus.Failure);
                                                     //set upload group first then update progress bar value
                                                     downloadItem.SetStatus(Convert.ToInt32(((Double)currentCount / totalCount) * 100));
                                                 }));
@@ -1415,7 +1415,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                 {
                                     downloadItem.SetStatus(Convert.ToInt32(((Double)currentCount / totalCount) * 100));
-                                    downloadItem.SetStatus(DownloadStatus.Fail);
+                                    downloadItem.SetStatus(DownloadStatus.Failure);
                                 }));
                             }
                         }
@@ -1498,7 +1498,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
 
                 bool setOK = false;
                 byte exceptionCode = 0;
-                var res = VerifyDeviceResultType.Failed;
+                var res = VerifyDeviceResultType.NotMatched;
 
                 TcCommunicationParameterHelper helper = new TcCommunicationParameterHelper(this.TcResource);
 
@@ -1506,8 +1506,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                 // unselected fields are sent with their current buffered values.
                 setOK = this.TcResource.Communication.SetValue(COMMWRITE, OrganizeCommunicationParameterValues(), out exceptionCode);
 
-                bool isProtocolTypeRTU = this.TcResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.SerialPort);
-                bool isProcotolTypeTCP = this.TcResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.TcpIp);
+                bool isProtocolTypeRTU = this.TcResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.SERIAL_PORT);
+                bool isProcotolTypeTCP = this.TcResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.ETHERNET);
 
                 // On a serial link, the local port settings change only for selected items and
                 // only if the write succeeded. The reconnect always runs and reports through res.
@@ -1572,11 +1572,11 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                 {
                     //TCP protocol no need to setup Protocol, Baudrate, Data bit, parity, stop bit
                     res = this.TcResource.Communication.VerifyConnectedDevice();
-                    if (res != VerifyDeviceResultType.Successful)
+                    if (res != VerifyDeviceResultType.Matched)
                     {
-                        ErrorListManager.AddItem(new ErrorListItem(ErrorListType.OutputWindow, ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("COM_CHECK_COMMGR_DRIVER_SETTING")
+                        ErrorListManager.AddItem(new ErrorListItem(ErrorListType.BuildOutput, ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("COM_CHECK_COMMGR_DRIVER_SETTING")
                             , UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting"), this.TcResource.DeviceName, string.Empty));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                     }
                 }
                 #endregion
@@ -1592,7 +1592,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                         TcParameter tcParameter = this.GetParameterById(parItem.Key.Id) as TcParameter;
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {//update any
-                        parItem.Key.ProgressStatus = ProgressStatus.Done;
+                        parItem.Key.ProgressStatus = ProgressStatus.Completed;
                         }));
 
                         if (setOK == false)
@@ -1601,9 +1601,9 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                             tcParameter.CommunicationExceptionMessage = this.GetCommExceptionMsg(exceptionCode);
                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                             {//update group and up level all
-                            parItem.Key.ResultStatus = ResultStatus.Fail;
-                                parItem.Key.SetStatus(DownloadStatus.Fail);
-                                parItem.Value.SetStatus(DownloadStatus.Fail);
+                            parItem.Key.ResultStatus = ResultStatus.Failure;
+                                parItem.Key.SetStatus(DownloadStatus.Failure);
+                                parItem.Value.SetStatus(DownloadStatus.Failure);
                             downloadItem.SetStatus(Convert.ToInt32(((Double)tempCount / totalCount) * 100));
                             }));
                         }
@@ -1631,11 +1631,11 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                 // window. A failed write has already been shown on each item.
                 if (setOK == true)
                 {
-                    if (res != VerifyDeviceResultType.Successful)
+                    if (res != VerifyDeviceResultType.Matched)
                     {
-                        ErrorListManager.AddItem(new ErrorListItem(ErrorListType.OutputWindow, ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("COM_ERROR_CHECK_SETTING")
+                        ErrorListManager.AddItem(new ErrorListItem(ErrorListType.BuildOutput, ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("COM_ERROR_CHECK_SETTING")
                             , UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting"), this.TcResource.DeviceName, string.Empty));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                     }
                 }
                 #endregion
@@ -1844,31 +1844,31 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        paramUploadItem.ProgressStatus = ProgressStatus.Diong;
+                        paramUploadItem.ProgressStatus = ProgressStatus.Running;
                         paramUploadItem.ResultStatus = ResultStatus.None;
                     });
                 }
                 switch (finalItem.ParameterType)
                 {
-                    case ParameterType.StringValue:
+                    case ParameterType.PdpString:
                         item.Add((UInt16)finalItem.Address, typeof(string), finalItem.Size);
                         break;
-                    case ParameterType.ShortValue:
+                    case ParameterType.S16:
                         item.Add<short>((UInt16)finalItem.Address);
                         break;
-                    case ParameterType.Unsigned16Value:
+                    case ParameterType.U16:
                         item.Add<UInt16>((UInt16)finalItem.Address);
                         break;
-                    case ParameterType.IntValue:
+                    case ParameterType.S32:
                         item.Add<int>((UInt16)finalItem.Address);
                         break;
-                    case ParameterType.Unsigned32Value:
+                    case ParameterType.U32:
                         item.Add<UInt32>((UInt16)finalItem.Address);
                         break;
-                    case ParameterType.FloatValue:
+                    case ParameterType.Fl32:
                         item.Add<float>((UInt16)finalItem.Address);
                         break;
-                    case ParameterType.DoubleValue:
+                    case ParameterType.Fl64:
                         item.Add<double>((UInt16)finalItem.Address);
                         break;
                     default:
@@ -1908,7 +1908,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            paramDownloadItem.ProgressStatus = ProgressStatus.Diong;
+                            paramDownloadItem.ProgressStatus = ProgressStatus.Running;
                             paramDownloadItem.ResultStatus = ResultStatus.None;
                         });
                     }
@@ -1947,14 +1947,14 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
             if (this.uploadItem == null)
                 return;
 
-            CheckStatus result = CheckStatus.Ok;
+            CheckStatus result = CheckStatus.Success;
             string errorMessage = string.Empty;
             string warningMessage = string.Empty;
             var checkResult = PreUploadCheck(out errorMessage, out warningMessage);
             var hasWarningMessage = !string.IsNullOrEmpty(warningMessage);
             if (checkResult)
             {
-                result = CheckStatus.Ok;
+                result = CheckStatus.Success;
 
                 if (hasWarningMessage)
                 {
@@ -1988,7 +1988,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
             var hasWarningMessage = !string.IsNullOrEmpty(warningMessage);
             if (checkResult)
             {
-                result = CheckStatus.Ok;
+                result = CheckStatus.Success;
 
                 if (hasWarningMessage)
                 {
@@ -2130,7 +2130,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                 */
                 foreach (var associationGroup in tcParameter.AssociationItemsList)
                 {
-                    if (associationGroup.Control == AssociationControl.ReadOnly || associationGroup.Control == AssociationControl.Access)
+                    if (associationGroup.Control == AssociationControl.READONLY || associationGroup.Control == AssociationControl.Access)
                     {
                         ParametersUnitLib.UpdateParameterSettingByAssocitionItem(associationGroup, tcParameter, this);
                     }
@@ -2174,17 +2174,17 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                 string caption = UIFrameworkManager.LanguageManager.GetString(@"CMS_TC_MSG_ONLINE_PARAMETER_SETTING");
                 string strMsg = UIFrameworkManager.LanguageManager.GetString("BOP_INFORMATION");
                 MessageBoxService.Show(caption, strMsg, System.Windows.MessageBoxImage.Information);
-                ErrorListManager.AddItem(ErrorListType.OutputWindow, ErrorListItemType.None, UIFrameworkManager.LanguageManager.GetString(@"HWC_MSG_NOT_OPEN_PARAMETER_IN_ON_LINE"),
+                ErrorListManager.AddItem(ErrorListType.BuildOutput, ErrorListItemType.Message, UIFrameworkManager.LanguageManager.GetString(@"HWC_MSG_NOT_OPEN_PARAMETER_IN_ON_LINE"),
                                                                    UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), this.TcResource.DeviceName);
-                ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
             }
             else
             {
                 if (this.totalParameter.Count() == 0)
                 {
-                    this.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.None,
+                    this.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Message,
                     UIFrameworkManager.LanguageManager.GetString("CMS_PAR_NOPARDEVICE") + " (" + this.DeviceName + ")", ""));
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                 }
                 else
                 {
@@ -2259,7 +2259,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                         MessageBoxService.Show(caption, strMsg, System.Windows.MessageBoxImage.Information);
                     }
                     viewModel.Close();
-                    ErrorListManager.AddItem(ErrorListType.OutputWindow, ErrorListItemType.None, UIFrameworkManager.LanguageManager.GetString(@"HWC_MSG_NOT_OPEN_PARAMETER_IN_ON_LINE"),
+                    ErrorListManager.AddItem(ErrorListType.BuildOutput, ErrorListItemType.Message, UIFrameworkManager.LanguageManager.GetString(@"HWC_MSG_NOT_OPEN_PARAMETER_IN_ON_LINE"),
                                                                    UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), this.TcResource.DeviceName);
                 }
 
@@ -2711,13 +2711,13 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 this.CustomerGroupCollectionChanged?.Invoke(this, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
                                 this.GroupListChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
                                 this.ParametersListChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-                                ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.None, PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL"), ""));
-                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                                ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Message, PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL"), ""));
+                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                             }
                             else
                             {
                                 ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
-                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                             }
                         }
                     }
@@ -2726,7 +2726,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
             catch (Exception e)
             {
                 ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                 LogService.Error(e.Message);
             }
 
@@ -2773,8 +2773,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                         // matches only the last one is returned.
                                         compareUnit = new TcParameterSetting(this.TcResource);
                                         compareUnit.ParserXml(xElement);
-                                        ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.None, PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL"), ""));
-                                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                                        ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Message, PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL"), ""));
+                                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
 
                                     }
 
@@ -2782,7 +2782,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 else
                                 {
                                     ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
-                                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                                 }
                             }
                         }
@@ -2790,7 +2790,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                     catch (Exception e)
                     {
                         ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                         LogService.Error(e.Message);
                     }
                 }
@@ -2834,14 +2834,14 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                     //文件加密並存檔
                     bool encryptionRestult = CryptionService.EncryptXml(xDocExportParFile, path);
 
-                    ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.None, PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXPORTSUCCESSFUL"), ""));
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                    ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Message, PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXPORTSUCCESSFUL"), ""));
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                 }
             }
             catch (Exception e)
             {
                 ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, e.Message, ""));
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                 LogService.Error(e.Message);
             }
         }
@@ -3084,7 +3084,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
             else
             {
                 ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, "The customized name is duplicated", ""));
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
             }
             return parameterCustomerGroup;
         }
@@ -3124,7 +3124,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
         /// <returns></returns>
         private bool CheckRealTimeOut()
         {
-            return this.TcResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.Failed;
+            return this.TcResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.NotMatched;
         }
 
         /// <summary>
@@ -3195,7 +3195,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                 if (this.TcResource != null && this.TcResource.Communication != null)
                 {
                     var result2 = this.TcResource.Communication.VerifyConnectedDevice();
-                    for (int i = 1; result2 != VerifyDeviceResultType.Successful && i < 3; i++)
+                    for (int i = 1; result2 != VerifyDeviceResultType.Matched && i < 3; i++)
                     {
                         LogService.Debug("PreUploadCheck: Retry Count: " + i.ToString());
                         Thread.Sleep(RETRY_INTERVAL);

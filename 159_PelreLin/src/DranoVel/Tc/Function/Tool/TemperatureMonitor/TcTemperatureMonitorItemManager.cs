@@ -737,7 +737,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
             var itemRunStop = this.GetMonitorItemInList(this.temperatureMonitor.ItemsSource_Control, 4200);
             if (itemRunStop != null)
             {
-                if (ledStatus == LEDStatus.STOP || ledStatus == LEDStatus.NONE)
+                if (ledStatus == LEDStatus.STOP || ledStatus == LEDStatus.UNKNOWN)
                 {
                     itemRunStop.IsUpdatedByComm = true;
                     itemRunStop.Value = 0;
@@ -908,7 +908,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
                 TcTemperatureMonitorItem itemTextValue = sender as TcTemperatureMonitorItem;
                 if (itemTextValue != null)
                 {
-                    if (itemTextValue.Type == ValueTemplateType.TextBoxInput && !itemTextValue.IsUpdatedByComm)
+                    if (itemTextValue.Type == ValueTemplateType.TextIntEdit && !itemTextValue.IsUpdatedByComm)
                     {
                         // Text box items send Value, while the combo branch below sends
                         // SelectIndex.
@@ -939,7 +939,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
                                 // queues the reread below to restore the device value in the
                                 // field.
                                 UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Download") + " " + UIFrameworkManager.LanguageManager.GetString("CMS_DEBUG_PARAMETER") + " \"" + itemTextValue.Name + "\" " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED") + " - " + itemTextValue.CommunicationExceptionMessage));
-                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Window);
+                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                             }
                             string reloadValue = String.Empty;
                             // The reread is queued with BeginInvoke and runs later on the UI
@@ -1022,7 +1022,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
                                     // Failures for run/stop and auto-tuning stay out of the error
                                     // window but are still reread.
                                     UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Download") + " " + UIFrameworkManager.LanguageManager.GetString("CMS_DEBUG_PARAMETER") + " \"" + itemSelect.Name + "\" " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED") + " - " + itemSelect.CommunicationExceptionMessage));
-                                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Window);
+                                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                                 }
                                 string reloadValue = String.Empty;
                                 System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => { reloadValue = itemSelect.UploadValue(this.temperatureMonitorResource); }));

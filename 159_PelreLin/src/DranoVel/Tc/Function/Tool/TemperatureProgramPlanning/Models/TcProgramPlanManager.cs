@@ -899,13 +899,13 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
                     row.AppendXml(rootElm);
                 }
                 CryptionService.EncryptXml(doc, path);
-                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.I, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXPORTSUCCESSFUL")));
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXPORTSUCCESSFUL")));
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
             }
             catch(Exception e)
             {
-                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.E, e.Message));
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, e.Message));
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                 LogService.Error(e.Message);
             }
         }
@@ -968,15 +968,15 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models
                                 }
                             }
                         }
-                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.I, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL")));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL")));
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                         RefreshUI();
                         return;
                     }
                 }
             }
-            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.E, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
-            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
+            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
         }
         #endregion
 
