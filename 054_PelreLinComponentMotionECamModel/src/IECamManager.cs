@@ -10,6 +10,8 @@ namespace PelreLin.Component.Motion.ECam.Model
     /// </summary>
     public interface IECamManager : IComponentManager, IDisposable
     {
+        PelreLin.Designer.Application.Package.Common.DeviceProfile Profile { get; }
+
         /// <summary>
         /// 表示所有E-Cam物件共同屬性
         /// </summary>

@@ -17,33 +17,33 @@ namespace PelreLin.Designer.Application.Package.ECam
     static class PackageFactory
     {
         /// <summary>
-        /// Maps a profile to its manager; the ES profile gets the AS manager and X1 gets the Corner
+        /// Maps a profile to its manager; each series profile gets its own
         /// manager. Returns null for any other profile.
         /// </summary>
         internal static IECamManager CreateManager(DeviceProfile deviceProfile, string modelName)
         {
             string deviceName = modelName;
-            if (deviceProfile.Equals(DeviceProfile.AH))
+            if (deviceProfile.Equals(DeviceProfile.AHMotion))
             {
                 return new ECamManagerAH(deviceName);
             }
-            else if (deviceProfile.Equals(DeviceProfile.WJ))
+            else if (deviceProfile.Equals(DeviceProfile.WJMotion))
             {
                 return new ECamManagerWJ(deviceName);
             }
-            else if (deviceProfile.Equals(DeviceProfile.ES))
+            else if (deviceProfile.Equals(DeviceProfile.AS))
             {
                 return new ECamManagerAS(deviceName);
             }
-            else if (deviceProfile.Equals(DeviceProfile.X1))
+            else if (deviceProfile.Equals(DeviceProfile.Corner))
             {
                 return new ECamManagerCorner(deviceName);
             }
-            else if (deviceProfile.Equals(DeviceProfile.ES3))
+            else if (deviceProfile.Equals(DeviceProfile.DVP))
             {
                 return new ECamManagerDVP(deviceName);
             }
-            else if (deviceProfile.Equals(DeviceProfile.C2000)) //支持 C2000
+            else if (deviceProfile.Equals(DeviceProfile.VFD_C2000)) //支持 C2000
             {
                 return new ECamManagerC2000(deviceName);
             }

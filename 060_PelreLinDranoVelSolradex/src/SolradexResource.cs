@@ -359,12 +359,12 @@ namespace PelreLin.DranoVel.Solradex
         /// </summary>
         public virtual XElement ReadCommunicationData()
         {
-            return ((DeviceDescription)this.device.DDF).ReadCommunicationData(LanguageType.zh_TW);
+            return ((DeviceDescription)this.device.DDF).ReadCommunicationData(LanguageType.ZH_TW);
         }
 
         public CommunicationInfo ReadCommunicationInfo()
         {
-            return ((DeviceDescription)this.device.DDF).ReadCommunicationInfo(LanguageType.zh_TW);
+            return ((DeviceDescription)this.device.DDF).ReadCommunicationInfo(LanguageType.ZH_TW);
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace PelreLin.DranoVel.Solradex
         /// </summary>
         public virtual XElement ReadOscilloscopeData()
         {
-            return ((DeviceDescription)this.device.DDF).ReadOscilloscopeData(LanguageType.zh_TW);
+            return ((DeviceDescription)this.device.DDF).ReadOscilloscopeData(LanguageType.ZH_TW);
         }
 
         /// <summary>
@@ -380,7 +380,7 @@ namespace PelreLin.DranoVel.Solradex
         /// </summary>
         public virtual XElement ReadMonitorData()
         {
-            return ((DeviceDescription)this.device.DDF).ReadMonitorData(LanguageType.zh_TW);
+            return ((DeviceDescription)this.device.DDF).ReadMonitorData(LanguageType.ZH_TW);
         }
 
         public void ParserDeviceInforXML(XElement source, out object deviceInfor)

@@ -3,10 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
+using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.Programming.Utility.Option;
+using PelreLin.DranoVel.Programming.Utility.SyntaxToken;
+using PelreLin.DranoVel.Tag.Type;
 
 namespace PelreLin.DranoVel.Programming.Model
 {
@@ -129,6 +134,75 @@ namespace PelreLin.DranoVel.Programming.Model
         }
 
         /// <summary>
+        /// The part of objType with hitType; focusArea takes its bounds when it is found.
+        /// </summary>
+        public IObject GetFocusElementArea(OBJECT_TYPE objType, HIT_TYPE hitType, ref Rect focusArea)
+        {
+            IObject part = FindBlockPart(objType, hitType);
+            IBoundary boundary = part as IBoundary;
+            if (boundary != null)
+                focusArea = new Rect(boundary.X, boundary.Y, Math.Max(boundary.Width, 0), Math.Max(boundary.Height, 0));
+            return part;
+        }
+
+        /// <summary>
+        /// Whether p falls on the text area of the part of objType.
+        /// </summary>
+        public bool TryTriggerTextArea(OBJECT_TYPE objType, Point p)
+        {
+            IBoundary boundary = FindBlockPart(objType) as IBoundary;
+            return boundary != null && new Rect(boundary.X, boundary.Y, Math.Max(boundary.Width, 0), Math.Max(boundary.Height, 0)).Contains(p);
+        }
+
+        /// <summary>
+        /// The text of the part of objType that the compiler knows by compilerRefGuid: in an address
+        /// mode its address when it has one, else the symbol as written.
+        /// </summary>
+        public string GetBlockTextWithMode(OBJECT_TYPE objType, Guid compilerRefGuid, SYMBOL_MODE mode)
+        {
+            ObjectTextBase part = FindBlockPart(objType, compilerRefGuid) as ObjectTextBase;
+            if (part == null)
+                return string.Empty;
+            ObjectSymbolBase symbol = part as ObjectSymbolBase;
+            if (symbol == null)
+                return part.Text;
+            if ((mode == SYMBOL_MODE.ADDRESS || mode == SYMBOL_MODE.Address) && !string.IsNullOrEmpty(symbol.AddressInfo?.Address))
+                return symbol.AddressInfo.Address;
+            return symbol.FullText;
+        }
+
+        /// <summary>
+        /// Shows the drop arrows of the block that point the way direction names: INSERT_UP those
+        /// above it, INSERT_DOWN those below it, INSERT_UPDOWN both.
+        /// </summary>
+        public void ShowAllowedDraggingArrow(int direction)
+        {
+            ShowAllowedDraggingArrow((INSERT_DIRECTION)direction, false);
+        }
+
+        /// <summary>
+        /// ABOVE shows the arrows above the block. A hovered arrow keeps its highlight.
+        /// </summary>
+        public void ShowAllowedDraggingArrow(INSERT_DIRECTION direction, bool isHover)
+        {
+            bool up = direction == INSERT_DIRECTION.INSERT_UP || direction == INSERT_DIRECTION.INSERT_UPDOWN || direction == INSERT_DIRECTION.ABOVE;
+            bool down = direction == INSERT_DIRECTION.INSERT_DOWN || direction == INSERT_DIRECTION.INSERT_UPDOWN;
+            foreach (ObjHitDirection hit in BlockParts.OfType<ObjHitDirection>())
+            {
+                INSERT_DIRECTION arrow = Utilities.GetDirection(hit.HitType, true);
+                if (!(up && arrow == INSERT_DIRECTION.INSERT_UP_DIRECT) && !(down && arrow == INSERT_DIRECTION.INSERT_DN_DIRECT))
+                    continue;
+                ShapeHitDirection shape = hit.RenderingShape as ShapeHitDirection;
+                if (shape == null)
+                    continue;
+                shape.Visibility = Visibility.Visible;
+                if (!isHover)
+                    shape.DragLeave();
+                shape.InvalidateVisual();
+            }
+        }
+
+        /// <summary>
         /// The part that takes the focus (the figure), with its position.
         /// </summary>
         public IObject FindBlockObject(ref double objX, ref double objY)
@@ -235,6 +309,38 @@ namespace PelreLin.DranoVel.Programming.Model
         public void AppendRegisterUsageInRecord(IObject obj, long networkIndex, long objectID, string objectName, List<string> addresses)
         {
             allRegisterUsageList.Add(new RegisterUsageInfo(obj, networkIndex, objectID, objectName, addresses));
+        }
+
+        /// <summary>
+        /// Records the addresses that the inline text uses, each with its line and offset in the
+        /// text, under the inline block alias and the block's number.
+        /// </summary>
+        public void AppendInlineRegisterUsageInRecord(IObject obj, long networkIndex, long objectID, string inlineBlockAlias, int inlineBlockIndex, string text)
+        {
+            List<StToken> tokens = TextSyntaxTokenUtility.Instance().GetTokenList(ProgrammingLanguage.ST, text);
+            foreach (RegisterUsageInfo info in RegisterUsageInfo.Instance().GetInlineAddressInfoList(tokens, Utilities.LongToGuid(objectID)))
+            {
+                info.Obj = obj;
+                info.NetworkIndex = networkIndex;
+                info.InlineBlockIndex = inlineBlockIndex;
+                info.Location.LocationShowingKey = inlineBlockAlias;
+                allRegisterUsageList.Add(info);
+            }
+        }
+
+        /// <summary>
+        /// Brings the records up to the network's place and, for inline text, the block's number.
+        /// </summary>
+        public void RefreshAddressUsage(int networkIndex, ScanUsageEventArgs args, ref int inlineBlockIndex)
+        {
+            if (ObjectType == OBJECT_TYPE.OBJ_BLOCK_INLINE_TEXT)
+                InlineBlockIndex = inlineBlockIndex;
+            foreach (RegisterUsageInfo info in allRegisterUsageList.OfType<RegisterUsageInfo>())
+            {
+                info.NetworkIndex = networkIndex;
+                if (ObjectType == OBJECT_TYPE.OBJ_BLOCK_INLINE_TEXT)
+                    info.InlineBlockIndex = inlineBlockIndex;
+            }
         }
 
         public void RemoveRegisterUsageInRecord(string address)
@@ -375,6 +481,49 @@ namespace PelreLin.DranoVel.Programming.Model
                 return;
             block.UpdateParameters(inputs);
             block.InvalidateVisual();
+        }
+
+        /// <summary>
+        /// The name of the function or function block that the block calls.
+        /// </summary>
+        public string FindFBDeclarationName()
+        {
+            return BlockName();
+        }
+
+        /// <summary>
+        /// The symbol of a contact, coil or trigger as written.
+        /// </summary>
+        public string FindSymbolName()
+        {
+            return BlockParts.OfType<ObjSymbolEditor>().FirstOrDefault()?.FullText ?? string.Empty;
+        }
+
+        /// <summary>
+        /// The types that the pin named pinName accepts.
+        /// </summary>
+        public List<BaseType> FindBlockPinAcceptTypesByName(string pinName)
+        {
+            ObjBlock block = FindBlockShapePart() as ObjBlock;
+            if (block == null)
+                return null;
+            return block.GetInputBlockParameters().Concat(block.GetOutputBlockParameters())
+                .FirstOrDefault(param => param.Name == pinName)?.AcceptVarTypeList;
+        }
+
+        /// <summary>
+        /// The declared type of the pin pinTypeID.
+        /// </summary>
+        public BaseType FindBlockPinDefaultTypeByUUID(long pinTypeID)
+        {
+            foreach (IObject part in BlockParts)
+            {
+                if (part is ObjBlockInVarEditor && (part as ObjBlockInVarEditor).PinTypeID == pinTypeID)
+                    return (part as ObjBlockInVarEditor).Parameter?.DataType;
+                if (part is ObjBlockOutVarEditor && (part as ObjBlockOutVarEditor).PinTypeID == pinTypeID)
+                    return (part as ObjBlockOutVarEditor).Parameter?.DataType;
+            }
+            return null;
         }
 
         public bool EqualFBName(string name)

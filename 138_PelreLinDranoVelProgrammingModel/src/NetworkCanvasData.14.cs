@@ -531,7 +531,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 // Always paired with the arrows shown at the start of the drag. It also releases
                 // mouse capture, so it must run after DoDragDrop returns, even when nothing was
                 // dropped.
-                eventObject?.OnHideAllDraggingArrowHandler(this, EventArgs.Empty, isClearCapMouse: true);
+                eventObject?.OnHideAllDraggingArrowHandler(this, EventArgs.Empty, true);
             }
         }
 

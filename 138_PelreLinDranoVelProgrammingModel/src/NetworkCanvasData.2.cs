@@ -16,6 +16,7 @@ using PelreLin.DranoVel.Programming.Utility.Option;
 using PelreLin.DranoVel.Programming.Utility.Debug;
 using System.Text.RegularExpressions;
 using PelreLin.DranoVel.Programming.Utility.Function;
+using PelreLin.DranoVel.Programming.Utility;
 
 namespace PelreLin.DranoVel.Programming.Model
 {
@@ -117,7 +118,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
                             // A first-cycle trigger whose type is UNKNOWN is not expanded, so only
                             // its execution condition is searched. block is assumed non-null here.
-                            if ((block as BlockCanvasData).ObjectType == OBJECT_TYPE.OBJ_FIRST_CYCLE_TRIGGER && ((block as BlockCanvasData).BlockParts.First() is ObjFbTrigger) && ((block as BlockCanvasData).BlockParts.First() as ObjFbTrigger).GetTriggerType() == FB_TRIGGER_TYPE.UNKNOWN) // 未展開結構只搜尋執行條件
+                            if ((block as BlockCanvasData).ObjectType == OBJECT_TYPE.OBJ_FIRST_CYCLE_TRIGGER && ((block as BlockCanvasData).BlockParts.First() is ObjFbTrigger) && ((block as BlockCanvasData).BlockParts.First() as ObjFbTrigger).TriggerType == TRIGGER_TYPE.TRIGGER_NONE) // 未展開結構只搜尋執行條件
                                 continue;
 
                             if (item is ObjCoilEditor && (item as ObjCoilEditor).IsTransition) // Transitions 物件只process ObjAddress/ExtendCoilObj
@@ -206,7 +207,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                 }
                                 else if ((block as BlockCanvasData).ObjectType == OBJECT_TYPE.OBJ_FIRST_CYCLE_TRIGGER
                                     && ((block as BlockCanvasData).BlockParts.First() is ObjFbTrigger)
-                                    && ((block as BlockCanvasData).BlockParts.First() as ObjFbTrigger).GetTriggerType() == FB_TRIGGER_TYPE.UNKNOWN) // 未展開結構略過搜尋
+                                    && ((block as BlockCanvasData).BlockParts.First() as ObjFbTrigger).TriggerType == TRIGGER_TYPE.TRIGGER_NONE) // 未展開結構略過搜尋
                                     continue;
 
                                 // Uses the typed address text unless it is empty, null or the

@@ -27,9 +27,9 @@ namespace PelreLin.DranoVel.Programming.Model
         public Size InoutDescSize { get; set; }
         public bool IsEnable { get; set; }
         public bool IsUnitBlock { get; set; }
-        public INSTRUCTION_TYPE InstructionType { get; set; }
+        public INLINE_BLOCK_TYPE InstructionType { get; set; }
 
-        public ObjInlineBlock(long id, string blockName, bool en, bool eno, Size blockBodySize, Size inoutDescSize, bool isEnable, bool isUnitBlock, INSTRUCTION_TYPE instr)
+        public ObjInlineBlock(long id, string blockName, bool en, bool eno, Size blockBodySize, Size inoutDescSize, bool isEnable, bool isUnitBlock, INLINE_BLOCK_TYPE instr)
         {
             ID = id;
             BlockName = blockName;

@@ -47,6 +47,11 @@ namespace PelreLin.DranoVel.UIFramework.Mvvm
             return Set(ref field, value, GetPropertyName(property));
         }
 
+        protected bool SetProperty<T>(ref T field, T value, Expression<Func<T>> property, Action changedCallback)
+        {
+            return SetProperty(ref field, value, GetPropertyName(property), changedCallback);
+        }
+
         protected bool SetProperty<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
             return Set(ref field, value, propertyName);

@@ -190,6 +190,14 @@ namespace SolsaVel.Common.Utility.Extension
         }
 
         /// <summary>
+        /// The text with its line breaks taken out.
+        /// </summary>
+        public static string RemoveNewlineCharacter(this string text)
+        {
+            return text.Replace("\r", string.Empty).Replace("\n", string.Empty);
+        }
+
+        /// <summary>
         /// The text AES-encrypted (key: SHA-256 of the key text, IV: MD5 of it) as Base64.
         /// </summary>
         public static bool TryAesEncryptToBase64String(this string text, string key, out string result)

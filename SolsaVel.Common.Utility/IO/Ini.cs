@@ -44,8 +44,14 @@ namespace SolsaVel.Common.Utility.IO
                 return false;
             }
             Parse(File.ReadAllLines(path, Encoding.UTF8));
+            IsFileLoaded = true;
             return true;
         }
+
+        /// <summary>
+        /// True once a file has been read.
+        /// </summary>
+        public bool IsFileLoaded { get; private set; }
 
         private void Parse(IEnumerable<string> lines)
         {

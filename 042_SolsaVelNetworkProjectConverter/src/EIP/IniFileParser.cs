@@ -1,6 +1,7 @@
 using IniParser;
 using IniParser.Model;
 using IniParser.Parser;
+using IniParser.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

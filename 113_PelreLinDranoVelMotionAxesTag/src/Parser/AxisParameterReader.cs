@@ -34,10 +34,10 @@ namespace PelreLin.DranoVel.Motion.AxesTag.Parser {
 
         static readonly Dictionary<String, VarQualifier> varQualifierXmlTagMapping = new Dictionary<String, VarQualifier>()
         {
-            { PLCopenXMLTag.Retain, VarQualifier.Retain },
-            { PLCopenXMLTag.Static, VarQualifier.Static },
-            { PLCopenXMLTag.Constant, VarQualifier.Constant},
-            { PLCopenXMLTag.Persistent, VarQualifier.Persistent },
+            { PLCopenXMLTag.Retain, VarQualifier.RETAIN },
+            { PLCopenXMLTag.Static, VarQualifier.STATIC },
+            { PLCopenXMLTag.Constant, VarQualifier.CONSTANT},
+            { PLCopenXMLTag.Persistent, VarQualifier.PERSISTENT },
         };
 
         /// <summary>

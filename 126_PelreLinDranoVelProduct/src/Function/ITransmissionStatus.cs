@@ -95,6 +95,8 @@ namespace PelreLin.DranoVel.Product.Function
         Percent,
 
         [LanguageKey("BOP_Warning")]
-        Warning
+        Warning,
+        [LanguageKey("")]
+        None
     }
 }

@@ -169,6 +169,35 @@ namespace PelreLin.DranoVel.Product.Function.Communication
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
+        /// <summary>The communication's node in the project tree, made by AppendTreeNode.</summary>
+        protected ITreeNodeItem communicationSettingNode;
+
+        /// <summary>The open communication setting view, null while none is shown.</summary>
+        protected DeviceCommunicationSetupView deviceCommunicationSetupView;
+
+        /// <summary>Shows the online or offline icon on the communication node.</summary>
+        protected void ChangeTreeNodeIcon(bool isConnected)
+        {
+            if (communicationSettingNode != null)
+            {
+                communicationSettingNode.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri(isConnected
+                    ? "/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Online.ico"
+                    : "/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Offline.ico", UriKind.Relative));
+            }
+        }
+
+        protected void UpdateTreeNodeIcon()
+        {
+            ChangeTreeNodeIcon(IsConnected);
+        }
+
+        /// <summary>Reads the five identification words of the device (Modbus report server id).</summary>
+        protected bool ReadEmbuDeviceId(out short id1, out short id2, out short id3, out short id4, out short id5)
+        {
+            id1 = id2 = id3 = id4 = id5 = 0;
+            return ModbusComm != null && ModbusComm.TryReadDeviceId(out id1, out id2, out id3, out id4, out id5, out _);
+        }
+
         public abstract VerifyDeviceResultType VerifyConnectedDevice();
 
         public abstract void StartAutoDetect();

@@ -15,6 +15,9 @@ namespace PelreLin.DranoVel.Product.Function.Oscilloscope
     {
         protected ValueChecker<double> valueChecker = new ValueChecker<double>();
 
+        /// <summary>The sequence the channel draws; subclasses hook its changes in their SourceSequence setter.</summary>
+        protected XySequence<TimeSpan, double> sourceSequence;
+
         private Color color;
         private int lineThickness = 1;
         private LineType lineType;
@@ -27,7 +30,11 @@ namespace PelreLin.DranoVel.Product.Function.Oscilloscope
 
         public abstract PelreLin.DranoVel.ProjectFile.Latest.DeviceChannelType DeviceChannelType { get; }
 
-        public virtual XySequence<TimeSpan, double> SourceSequence { get; set; }
+        public virtual XySequence<TimeSpan, double> SourceSequence
+        {
+            get => sourceSequence;
+            set => sourceSequence = value;
+        }
 
         public Color Color
         {

@@ -2,5 +2,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Monitor
 {
     public class SolradexMonitor : SolradexNodeBase
     {
+        public SolradexMonitor(ISolradexResource resource) : base(resource)
+        {
+        }
     }
 }

@@ -2,5 +2,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Parameter
 {
     public class SolradexParameterSetting : SolradexNodeBase, ISolradexParameterSetting
     {
+        public SolradexParameterSetting(ISolradexResource resource) : base(resource)
+        {
+        }
     }
 }

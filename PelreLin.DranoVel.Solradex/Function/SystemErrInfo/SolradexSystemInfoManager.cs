@@ -2,5 +2,8 @@ namespace PelreLin.DranoVel.Solradex.Function.SystemErrInfo
 {
     public class SolradexSystemInfoManager : SolradexNodeBase
     {
+        public SolradexSystemInfoManager(ISolradexResource resource) : base(resource)
+        {
+        }
     }
 }

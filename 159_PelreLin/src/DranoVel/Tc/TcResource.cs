@@ -10,6 +10,7 @@ using PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning;
 using PelreLin.DranoVel.Tc.Product;
 using System;
 using System.Xml.Linq;
+using LanguageType = PelreLin.DranoVel.Product.DescriptionFile.LanguageType;
 
 namespace PelreLin.DranoVel.Tc
 {

@@ -2,6 +2,7 @@ namespace SolsaVel.Network.ProjectConverter.ECAT.Struct.ESIPaser
 {
     using SolsaVel.Common.Utility;
     using SolsaVel.Common.Utility.Extension;
+    using SolsaVel.Common.Communication;
     using SolsaVel.Define.Enum;
     using IniParser;
     using IniParser.Model;

@@ -263,7 +263,7 @@ namespace PelreLin.DranoVel.Programming.Model
                         // call as it stands.
                         bool isReadWrite = coil.IsReadOnly;
                         Rect highlightArea = (obj as IBoundary).HighlightArea;
-                        eventObject.OnUpdateActiveShapeHandler(ID, obj.ID, obj.ObjectType, highlightArea, string.Empty, isReadWrite, coil.CoilType);
+                        eventObject.OnUpdateActiveShapeHandler(ID, obj.ID, obj.ObjectType, highlightArea, string.Empty, isReadWrite, (int)coil.CoilType);
                     }
                     break;
                 case OBJECT_TYPE.S_ADD:
@@ -285,7 +285,7 @@ namespace PelreLin.DranoVel.Programming.Model
                         ShapeBase shape = obj as ShapeBase;
                         ObjTrigger contact = shape == null ? obj as ObjTrigger : shape.RenderingObj as ObjTrigger;
                         Rect highlightArea = (obj as IBoundary).HighlightArea;
-                        eventObject.OnUpdateActiveShapeHandler(ID, obj.ID, obj.ObjectType, highlightArea, string.Empty, false, contact.TriggerType);
+                        eventObject.OnUpdateActiveShapeHandler(ID, obj.ID, obj.ObjectType, highlightArea, string.Empty, false, (int)contact.TriggerType);
                     }
                     break;
                 case OBJECT_TYPE.D_IF_CONVERTOR_ADD:
@@ -293,7 +293,7 @@ namespace PelreLin.DranoVel.Programming.Model
                         ShapeBase shape = obj as ShapeBase;
                         ObjFbTrigger trigger = shape == null ? obj as ObjFbTrigger : shape.RenderingObj as ObjFbTrigger;
                         Rect highlightArea = (obj as IBoundary).HighlightArea;
-                        eventObject.OnUpdateActiveShapeHandler(ID, obj.ID, obj.ObjectType, highlightArea, string.Empty, false, trigger.TriggerCondition);
+                        eventObject.OnUpdateActiveShapeHandler(ID, obj.ID, obj.ObjectType, highlightArea, string.Empty, false, (int)trigger.TriggerType);
                     }
                     break;
                 case OBJECT_TYPE.DIA_FC:        // Function
@@ -396,7 +396,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 return;
             }
 
-            OnHitObjectLeftButtonActionHandler(obj);
+            OnHitObjectLeftButtonActionHandler(obj, null);
         }
 
         /// <summary>
@@ -636,7 +636,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             for (int i = destIndex; i <= srcIndex; i++)
                                 rangeBlocks.Add(branchCommonParentBlock.BlockParts[i]);
                         }
-                        newCommonParentBlock = CreateBranchBlock(rangeBlocks);
+                        newCommonParentBlock = CreateBranchBlock(rangeBlocks, true);
                         selectedRangeList.Add(newCommonParentBlock);
                     }
                 }

@@ -839,7 +839,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                     // example, "P00-02.Value" gives "P00-02".
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
                                     referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Default;
-                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.BitValue;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.CurrentValue;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -849,7 +849,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
                                     referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Default;
-                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Max;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -859,7 +859,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
                                     referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Default;
-                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Min;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -954,8 +954,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.ToUpper().Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
-                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.BitValue;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Min;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.CurrentValue;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -964,8 +964,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
-                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Min;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Max;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -974,8 +974,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
-                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Min;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Min;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -984,7 +984,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Min;
                                     referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Default;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
@@ -1072,8 +1072,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.ToUpper().Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
-                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.BitValue;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Max;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.CurrentValue;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -1082,8 +1082,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.ToUpper().Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
-                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Max;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Max;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -1092,8 +1092,8 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.ToUpper().Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
-                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Minimum;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Max;
+                                    referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Min;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }
                             }
@@ -1102,7 +1102,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                                 if (urlAttribute.Value.ToUpper().Contains(BITPARAM_SPLIT_CHAR) && urlAttribute.Value.Contains(PARAM_SPLIT_CHAR))
                                 {
                                     referenceParameterInfo.BeReferencedParamId = urlAttribute.Value.Split(BITPARAM_SPLIT_CHAR)?.FirstOrDefault();
-                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Maximum;
+                                    referenceParameterInfo.ReferenceValueItem = DranoVel.Product.Function.Parameter.ValueItem.Max;
                                     referenceParameterInfo.BeReferencedValueItem = DranoVel.Product.Function.Parameter.ValueItem.Default;
                                     configuration.referenceParameterList.Add(referenceParameterInfo);
                                 }

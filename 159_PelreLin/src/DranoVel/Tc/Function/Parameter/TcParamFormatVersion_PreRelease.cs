@@ -86,7 +86,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
 
                             this.XmlSource.Add(groupXmlTemp);
 
-                            foreach (var param in pGroup.Parameters)
+                            foreach (TcParameter param in pGroup.Parameters)
                             {
                                 var paramsXmlTemp = new XElement("Param",
                                    new XAttribute("Id", param.Id));

@@ -42,7 +42,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
     /// also builds the upload and download progress trees, keeps the customer groups and imports or
     /// exports encrypted parameter files.
     /// </summary>
-    public class TcParameterSetting : TcNodeBase, ITcParameterSetting
+    public class TcParameterSetting : TcNodeBase, ITcParameterSetting, IParametersUnit
     {
         #region member variable
 
@@ -76,7 +76,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
         protected ITreeNodeItem parameterSettingNode = null;
 
         private ITcParameterSettingResource TcResource = null;
-        private HWProductFunction ProductFunction = null;
+        private HWProductFunction ProductFunction;
         private string ProductType = null;
 
         /// <summary>
@@ -2175,7 +2175,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                 string strMsg = UIFrameworkManager.LanguageManager.GetString("BOP_INFORMATION");
                 MessageBoxService.Show(caption, strMsg, System.Windows.MessageBoxImage.Information);
                 ErrorListManager.AddItem(ErrorListType.BuildOutput, ErrorListItemType.Message, UIFrameworkManager.LanguageManager.GetString(@"HWC_MSG_NOT_OPEN_PARAMETER_IN_ON_LINE"),
-                                                                   UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), this.TcResource.DeviceName);
+                                                                   UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), this.TcResource.DeviceName, null);
                 ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
             }
             else
@@ -2260,7 +2260,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                     }
                     viewModel.Close();
                     ErrorListManager.AddItem(ErrorListType.BuildOutput, ErrorListItemType.Message, UIFrameworkManager.LanguageManager.GetString(@"HWC_MSG_NOT_OPEN_PARAMETER_IN_ON_LINE"),
-                                                                   UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), this.TcResource.DeviceName);
+                                                                   UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), this.TcResource.DeviceName, null);
                 }
 
             }

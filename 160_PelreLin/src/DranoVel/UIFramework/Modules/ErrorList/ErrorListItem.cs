@@ -113,7 +113,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         /// Short form for pre-compile messages: the stage is always PreCompiler, and program,
         /// position, line, column, row and the click action stay null.
         /// </summary>
-        public ErrorListItem(ErrorListItemType itemType, string description, string errorCode) :
+        public ErrorListItem(ErrorListItemType itemType, string description, string errorCode = null) :
             this(ErrorListType.PreCompiler, itemType, description, null, null, errorCode, null, null, null)
         {}
         

@@ -122,6 +122,8 @@ namespace PelreLin.DranoVel.UIFramework.Modules.TreeView
         /// </summary>
         FrameworkElement DisplayContent { get; set; }
 
+        System.Windows.Media.ImageSource Glyph { get; set; }
+
         /// <summary>
         /// 判斷該節點是否可被拖曳。
         /// </summary>

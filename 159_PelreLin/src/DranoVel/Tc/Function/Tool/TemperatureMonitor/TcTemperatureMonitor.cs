@@ -873,7 +873,7 @@ namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor
                     string fileName = openFileDialog.FileName;
                     if (System.IO.Path.HasExtension(fileName) == false)
                         fileName += "." + FILE_EXTENSION;
-                    if (IO.File.IsExist_File(fileName))
+                    if (System.IO.File.Exists(fileName))
                     {
                         UIFrameworkManager.LoadingDecoratorManager.Start();
                         try

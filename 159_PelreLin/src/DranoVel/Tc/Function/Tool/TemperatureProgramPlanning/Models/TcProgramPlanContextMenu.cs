@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 
 namespace PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models

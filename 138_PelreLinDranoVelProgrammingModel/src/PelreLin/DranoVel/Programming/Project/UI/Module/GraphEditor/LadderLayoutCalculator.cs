@@ -1744,7 +1744,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 if (block.ObjectType == OBJECT_TYPE.OBJ_FB_TRIGGER)
                                 {
                                     ObjFbTrigger fbTrigger = block.BlockParts.First() as ObjFbTrigger;
-                                    if (fbTrigger != null && fbTrigger.GetTriggerType() == TRIGGER_TYPE.TT_NOT)
+                                    if (fbTrigger != null && fbTrigger.TriggerType == TRIGGER_TYPE.TT_NOT)
                                     {
                                         edt.Visibility = Visibility.Hidden;
                                     }
@@ -2144,7 +2144,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                             RecordConnectionBoundary(block, objO.ConnectStart, objO.ConnectEnd);
 
-                            fbTriggerType = (branchObj as ObjFbTrigger).GetTriggerType();
+                            fbTriggerType = (branchObj as ObjFbTrigger).TriggerType;
                         }
                         break;
 

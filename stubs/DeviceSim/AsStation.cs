@@ -1,0 +1,172 @@
+// Stand-in for an AS series controller with its racks and modules, as the hardware configuration
+// sees it over protocol 0x42: 4252 reads the installed modules (0000 the module amounts of the CPU
+// rack and of each remote rack, 0001 the module records of a rack from a slot with its power
+// module, 0002 the I/O configuration checksum and size, 0003 a module's configuration words);
+// 4257 writes the same areas (and 0006 the I/O table code) and 4258 reads back what was written.
+// The machine code, system data, access code and memory writes are those of the AH stand-in.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace DeviceSim
+{
+    public class AsStation : AhStation
+    {
+        private readonly object sync = new object();
+        private Station written = new Station();
+
+        public AsStation(int port = 0, byte unitId = 0) : base(port, unitId)
+        {
+        }
+
+        /// <summary>The installed modules; rack 1 is the CPU rack, 2.. the remote racks.</summary>
+        public Station Installed { get; } = new Station();
+
+        /// <summary>The station last written by 4257.</summary>
+        public Station Written { get { lock (sync) return written; } }
+
+        public class Station
+        {
+            public ushort ConfigChecksum, ConfigQuantity;
+            public uint IoTableCode;
+            public SortedDictionary<int, Rack> Racks { get; } = new SortedDictionary<int, Rack>();
+        }
+
+        public class Rack
+        {
+            public ushort Power { get; set; }
+            public List<Module> Modules { get; } = new List<Module>();
+        }
+
+        public class Module
+        {
+            /// <summary>The 24-byte module record: id, version, device ranges, status, error code.</summary>
+            public byte[] Record { get; set; } = new byte[24];
+            public ushort ConfigChecksum { get; set; }
+            public ushort[] ConfigData { get; set; } = new ushort[0];
+        }
+
+        protected override byte[] Answer(byte[] body)
+        {
+            if (body.Length < 7 || body[1] != 0x42 || (body[2] != 0x52 && body[2] != 0x57 && body[2] != 0x58))
+                return base.Answer(body);
+            byte command = body[2];
+            byte[] f = body.Skip(5).ToArray();
+            byte[] data;
+            lock (sync)
+            {
+                if (command == 0x57 && Word(f, 0) == 0x0000)
+                    written = new Station();
+                data = command == 0x57 ? Write(written, f) : Read(command == 0x52 ? Installed : written, f);
+            }
+            if (data == null)
+                return new byte[] { UnitId, 0xC2, command, 0x72, 0x02 };
+            var reply = new byte[5 + data.Length];
+            reply[0] = UnitId;
+            reply[1] = 0x42;
+            reply[2] = command;
+            reply[3] = (byte)(data.Length >> 8);
+            reply[4] = (byte)data.Length;
+            Array.Copy(data, 0, reply, 5, data.Length);
+            return reply;
+        }
+
+        /// <summary>The reply data of a read, null for an area or module that is not there.</summary>
+        private static byte[] Read(Station s, byte[] f)
+        {
+            var o = new List<byte>();
+            switch (Word(f, 0))
+            {
+                case 0x0000:
+                    o.AddRange(W(Modules(s, 1).Count));
+                    for (int bid = 2; bid <= (s.Racks.Count == 0 ? 1 : s.Racks.Keys.Max()); bid++)
+                        o.Add((byte)Modules(s, bid).Count);
+                    return o.ToArray();
+                case 0x0001:
+                    if (!s.Racks.TryGetValue(Word(f, 2), out var rack) || Word(f, 4) < First(Word(f, 2)) || Word(f, 4) - First(Word(f, 2)) + Word(f, 6) > rack.Modules.Count)
+                        return null;
+                    o.AddRange(W(rack.Power));
+                    foreach (var module in rack.Modules.Skip(Word(f, 4) - First(Word(f, 2))).Take(Word(f, 6)))
+                        o.AddRange(module.Record);
+                    return o.ToArray();
+                case 0x0002:
+                    return W(s.ConfigChecksum).Concat(W(s.ConfigQuantity)).ToArray();
+                case 0x0003:
+                    var m = Find(s, Word(f, 2), Word(f, 4));
+                    if (m == null)
+                        return null;
+                    o.AddRange(W(m.ConfigData.Length));
+                    o.AddRange(W(m.ConfigChecksum));
+                    foreach (var word in m.ConfigData)
+                        o.AddRange(W(word));
+                    return o.ToArray();
+                case 0x0006:
+                    return W((int)(s.IoTableCode >> 16)).Concat(W((int)s.IoTableCode)).ToArray();
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>Takes a write into the station; the reply data, null for a write that does not fit.</summary>
+        private static byte[] Write(Station s, byte[] f)
+        {
+            switch (Word(f, 0))
+            {
+                case 0x0000: // CPU module amount, then one byte per remote rack
+                    Resize(s, 1, Word(f, 2));
+                    for (int i = 4; i < f.Length; i++)
+                        Resize(s, i - 2, f[i]);
+                    return new byte[0];
+                case 0x0001: // bid, sid, power, amount, records
+                    if (!s.Racks.TryGetValue(Word(f, 2), out var rack) || Word(f, 4) < First(Word(f, 2)) || Word(f, 4) - First(Word(f, 2)) + Word(f, 8) > rack.Modules.Count || f.Length < 10 + 24 * Word(f, 8))
+                        return null;
+                    rack.Power = (ushort)Word(f, 6);
+                    for (int i = 0; i < Word(f, 8); i++)
+                        rack.Modules[Word(f, 4) - First(Word(f, 2)) + i].Record = f.Skip(10 + 24 * i).Take(24).ToArray();
+                    return new byte[0];
+                case 0x0002:
+                    s.ConfigChecksum = (ushort)Word(f, 2);
+                    s.ConfigQuantity = (ushort)Word(f, 4);
+                    return new byte[0];
+                case 0x0003: // bid, sid, word count, checksum, words
+                    var m = Find(s, Word(f, 2), Word(f, 4));
+                    if (m == null || f.Length < 10 + 2 * Word(f, 6))
+                        return null;
+                    m.ConfigChecksum = (ushort)Word(f, 8);
+                    m.ConfigData = Enumerable.Range(0, Word(f, 6)).Select(i => (ushort)Word(f, 10 + 2 * i)).ToArray();
+                    return new byte[0];
+                case 0x0006:
+                    s.IoTableCode = (uint)((Word(f, 2) << 16) | Word(f, 4));
+                    return new byte[0];
+                case 0x0100: // check the table in: status 0
+                    return new byte[2];
+                default:
+                    return null;
+            }
+        }
+
+        private static List<Module> Modules(Station s, int bid) => s.Racks.TryGetValue(bid, out var rack) ? rack.Modules : new List<Module>();
+
+        private static Module Find(Station s, int bid, int sid)
+        {
+            var modules = Modules(s, bid);
+            return sid >= First(bid) && sid - First(bid) < modules.Count ? modules[sid - First(bid)] : null;
+        }
+
+        /// <summary>The slot of the first module: 1 beside the CPU (slot 0), 0 on a remote rack.</summary>
+        private static int First(int bid) => bid == 1 ? 1 : 0;
+
+        private static void Resize(Station s, int bid, int amount)
+        {
+            if (!s.Racks.TryGetValue(bid, out var rack))
+                s.Racks[bid] = rack = new Rack();
+            while (rack.Modules.Count < amount)
+                rack.Modules.Add(new Module());
+        }
+
+        private static byte[] W(int value) => new[] { (byte)(value >> 8), (byte)value };
+
+        private static int Word(byte[] data, int offset) => data.Length < offset + 2 ? 0 : (data[offset] << 8) | data[offset + 1];
+    }
+}
