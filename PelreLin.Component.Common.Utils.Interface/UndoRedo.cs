@@ -113,8 +113,15 @@ namespace PelreLin.Component.Common.Utils
             return _RedoStack.Count;
         }
 
+        /// <summary>
+        /// While false, Clear keeps the history (an editor reload must not drop it).
+        /// </summary>
+        public bool IsClearUndoRedo { get; set; } = true;
+
         public void Clear()
         {
+            if (!IsClearUndoRedo)
+                return;
             _UndoStack.Clear();
             _RedoStack.Clear();
         }

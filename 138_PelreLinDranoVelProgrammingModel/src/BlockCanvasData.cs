@@ -158,9 +158,9 @@ namespace PelreLin.DranoVel.Programming.Model
         /// The text of the part of objType that the compiler knows by compilerRefGuid: in an address
         /// mode its address when it has one, else the symbol as written.
         /// </summary>
-        public string GetBlockTextWithMode(OBJECT_TYPE objType, Guid compilerRefGuid, SYMBOL_MODE mode)
+        public string GetBlockTextWithMode(OBJECT_TYPE objType, object compilerRefGuid, SYMBOL_MODE mode)
         {
-            ObjectTextBase part = FindBlockPart(objType, compilerRefGuid) as ObjectTextBase;
+            ObjectTextBase part = compilerRefGuid is Guid guid ? FindBlockPart(objType, guid) as ObjectTextBase : null;
             if (part == null)
                 return string.Empty;
             ObjectSymbolBase symbol = part as ObjectSymbolBase;

@@ -821,6 +821,57 @@ namespace PelreLin.DranoVel.Programming.Model
             return result;
         }
 
+        /// <summary>
+        /// The label of a labelled network was emptied: the network no longer keeps a label row.
+        /// </summary>
+        private void SetEmptyLabel(object srcEditor, ObjectTextBase obj, string defaultName, INetwork nwData, string newVar)
+        {
+            (nwData as NetworkCanvasData).bLabeled = false;
+        }
+
+        /// <summary>
+        /// Writes the label editor's text into the label of the network that the editor stands on,
+        /// when that is not the current network. True when the text was recorded.
+        /// </summary>
+        private bool SetHiddenLabelText(object srcEditor, string defaultName, string newVar)
+        {
+            NetworkCanvasData network = FindNetworkByUUID((srcEditor as IActiveEditor)?.NetworkID ?? 0) as NetworkCanvasData;
+            ObjectTextBase label = network?.FindBackgroundObject(OBJECT_TYPE.Label) as ObjectTextBase;
+            if (label == null || newVar == null || newVar == label.Text)
+                return false;
+            this.UndoableActionManager.RecordAction(new SetTextUndoableAction(this, network.ID, label, newVar, defaultName, srcEditor as IBoundary));
+            return true;
+        }
+
+        /// <summary>
+        /// In address mode the editor shows the address of the symbol that the part holds: the
+        /// editor text names the same variable when it is that address.
+        /// </summary>
+        private bool CheckIsSameVariableWithAddressMode(string editorText, string currentText)
+        {
+            if (OnGetSymbolModeHandler() != SYMBOL_MODE.ADDRESS || string.IsNullOrEmpty(editorText) || string.IsNullOrEmpty(currentText))
+                return false;
+            string address = string.Empty;
+            return OnTryGetVarAddressInLocalAndGlobalScopeHandler(currentText, ref address)
+                && string.Equals(address, editorText, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// True when the editor holds only the placeholder text.
+        /// </summary>
+        private bool CheckIsSyncEditorValueToDefaultText(ObjCommonEditor editor, ObjectTextBase textObject, string defaultName)
+        {
+            return editor != null && !string.IsNullOrEmpty(defaultName) && editor.EditValue?.ToString() == defaultName;
+        }
+
+        /// <summary>
+        /// A find or replace is under way: it has set where it stops and has not been cleared.
+        /// </summary>
+        public bool IsFindReplacingContent()
+        {
+            return endFindNetworkIndex != -1;
+        }
+
         private SearchDirection previousSearchDirection = SearchDirection.Down;
 
         /// <summary>

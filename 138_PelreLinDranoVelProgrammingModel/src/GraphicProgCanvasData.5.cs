@@ -737,7 +737,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 Rect activeShapeRect = (block.FindBlockShapePart() as GraphicDefition.IBoundary).HighlightArea;
                 // The active shape highlight is updated before the editor opens, so the canvas
                 // marks the block that owns the editor.
-                eventObject.OnUpdateActiveShapeHandler(network.ID, block.ID, block.ObjectType, activeShapeRect);
+                eventObject.OnUpdateActiveShapeHandler(network.ID, block.ID, block.ObjectType, activeShapeRect, string.Empty);
 
                 NetworkCanvasData.ActiveEditorParameter editor = new NetworkCanvasData.ActiveEditorParameter()
                 {

@@ -362,7 +362,7 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             ObjHitRect objHitRect = sender as ObjHitRect;
 
-            eventObject.OnKeyinInstructionHandler(objHitRect.ID, objHitRect.HitType);
+            eventObject.OnKeyinInstructionHandler(objHitRect.ID, objHitRect.HitType, null);
         }
 
         /*handle drop rectangle*/
@@ -627,14 +627,16 @@ namespace PelreLin.DranoVel.Programming.Model
                             eventObject.OnUpdateActiveCmntEditorHandler(this.ID, symbolAddrCmnt.ID, objType,
                                  symbolAddrCmnt.Text, symbolAddrCmnt.Address,
                                  new Rect(symbolAddrCmnt.X, symbolAddrCmnt.Y, symbolAddrCmnt.Width, symbolAddrCmnt.Height),
-                            symbolAddrCmnt.VerticalAlignment, symbolAddrCmnt.HorizontalAlignment);
+                            symbolAddrCmnt.VerticalAlignment, symbolAddrCmnt.HorizontalAlignment, null, null,
+                            symbolAddrCmnt.IsForAddress ? symbolAddrCmnt.Address : string.Empty);
                         }
                         else if (mode == SYMBOL_MODE.SYMBOL)
                         {
                             eventObject.OnUpdateActiveCmntEditorHandler(this.ID, symbolAddrCmnt.ID, objType,
                                  symbolAddrCmnt.Text, symbolAddrCmnt.SymbolName,
                                  new Rect(symbolAddrCmnt.X, symbolAddrCmnt.Y, symbolAddrCmnt.Width, symbolAddrCmnt.Height),
-                            symbolAddrCmnt.VerticalAlignment, symbolAddrCmnt.HorizontalAlignment);
+                            symbolAddrCmnt.VerticalAlignment, symbolAddrCmnt.HorizontalAlignment, null, null,
+                            symbolAddrCmnt.IsForAddress ? symbolAddrCmnt.Address : string.Empty);
                         }
                         else if (mode == SYMBOL_MODE.BOTH)
                         {

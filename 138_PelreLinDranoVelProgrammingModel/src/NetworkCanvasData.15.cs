@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 
@@ -349,6 +350,39 @@ namespace PelreLin.DranoVel.Programming.Model
 			}
 		}
 
+
+        /// <summary>
+        /// Inserts what was dropped on the hit area hitType of the block objID: an instruction
+        /// from the toolbox, a toolbar command, a library function block, or a function, function
+        /// block or method from the POU tree. False when the data is none of these.
+        /// </summary>
+        private bool ObjHitDrop(long objID, DragEventArgs e, HIT_TYPE hitType)
+        {
+            if (e.Data.GetDataPresent("ToolBoxItem"))
+            {
+                eventObject.OnDragDropInsertInstructionHandler(e.Data.GetData("ToolBoxItem") as PelreLin.DranoVel.UIFramework.Modules.ToolBox.ToolBoxItem, hitType, objID);
+                return true;
+            }
+            if (e.Data.GetDataPresent(ProgrammingDef.DATA_FORMATE))
+            {
+                eventObject.OnDragDropInsertCommandHandler((e.Data.GetData(ProgrammingDef.DATA_FORMATE) as DevExpress.Xpf.Bars.BarItem)?.BarItemName, hitType, objID);
+                return true;
+            }
+            if (eventObject.OnIsDragDropLibraryDataHandler(e))
+            {
+                eventObject.OnDragDropInsertLibraryFBHandler(eventObject.OnGetDragDropLibraryDataHandler(e), hitType, objID);
+                return true;
+            }
+            var record = e.Data.GetData(typeof(DevExpress.Xpf.Core.RecordDragDropData)) as DevExpress.Xpf.Core.RecordDragDropData;
+            var node = record?.Records?.FirstOrDefault() as PelreLin.DranoVel.UIFramework.Modules.TreeView.TreeNodeItem;
+            if (node == null)
+                return false;
+            if (eventObject.IsMethodExistHandler(node.ContentId))
+                eventObject.OnDragDropInsertMethodHandler(node.ContentId, hitType, objID);
+            else
+                eventObject.OnDragDropInsertFBHandler(node.DisplayName, hitType, objID);
+            return true;
+        }
 
         public void OnObjArrowHitDropHandler(object sender, DragEventArgs e)
         {

@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// In-place text editor of a network.
     /// </summary>
-    public class ObjCommonEditor : ObjEditorBase
+    public class ObjCommonEditor : ObjEditorBase, IActiveEditor
     {
         /// <summary>
         /// A click on the editor of the network's label, title or comment.
@@ -27,6 +27,62 @@ namespace PelreLin.DranoVel.Programming.Model
         public void OnHitNetworkBgEditor(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             OnHitNetworkBgEditorEvent?.Invoke(ID, sender, e);
+        }
+
+        private long? networkID;
+
+        /// <summary>
+        /// The network that the editor stands on: its parent network unless set otherwise.
+        /// </summary>
+        public long NetworkID
+        {
+            get { return networkID ?? ParentNetwork?.ID ?? 0; }
+            set { networkID = value; }
+        }
+
+        public string OriginalText { get; set; }
+
+        /// <summary>
+        /// The value being edited is the editor's text.
+        /// </summary>
+        public object EditValue
+        {
+            get { return Text; }
+            set { Text = value?.ToString(); }
+        }
+
+        public int SelectionStart { get; set; }
+
+        public int SelectionLength { get; set; }
+
+        public void SelectAll()
+        {
+            Select(0, Text?.Length ?? 0);
+        }
+
+        public void Select(int start, int length)
+        {
+            SelectionStart = start;
+            SelectionLength = length;
+        }
+
+        /// <summary>
+        /// The editor draws its whole text, so there is no line to scroll to.
+        /// </summary>
+        public void ScrollToLine(int line)
+        {
+        }
+
+        public string RemoveText(int startIndex, int count)
+        {
+            Text = Text.Remove(startIndex, count);
+            return Text;
+        }
+
+        public string InsertText(int startIndex, string value)
+        {
+            Text = (Text ?? string.Empty).Insert(startIndex, value);
+            return Text;
         }
 
         public ObjCommonEditor(long id, string text, bool isEnable)

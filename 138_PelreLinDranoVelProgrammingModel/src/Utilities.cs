@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.Tag.Type;
 
 namespace PelreLin.DranoVel.Programming.Model
 {
@@ -133,6 +134,54 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             HIT_TYPE hitType;
             return Enum.TryParse(name, out hitType) ? hitType : HIT_TYPE.HT_NULL;
+        }
+
+        /// <summary>
+        /// The value area of a block of blockType, HT_<kind>_VALUE; a block kind without one of its
+        /// own, such as a function block, uses the block value area. The area is chosen by the
+        /// block, whatever text part (objType) of it was hit.
+        /// </summary>
+        public static HIT_TYPE GetHitValueType(OBJECT_TYPE blockType, OBJECT_TYPE objType)
+        {
+            HIT_TYPE hitType = ParseHitType("HT_" + GetHitKind(blockType) + "_VALUE");
+            return hitType == HIT_TYPE.HT_NULL ? HIT_TYPE.HT_BLOCK_VALUE : hitType;
+        }
+
+        /// <summary>
+        /// The editor of objType: an object X is edited by X_EDITOR, a block OBJ_BLOCK_X by the
+        /// variable editor OBJ_X_VAR_EDITOR (ANY_ left out). NA when there is none.
+        /// </summary>
+        public static OBJECT_TYPE GetObjectEditorMainType(OBJECT_TYPE objType)
+        {
+            string name = objType.ToString();
+            OBJECT_TYPE editorType;
+            if (Enum.TryParse(name + "_EDITOR", out editorType))
+                return editorType;
+            if (name.StartsWith("OBJ_BLOCK_") && Enum.TryParse("OBJ_" + name.Substring("OBJ_BLOCK_".Length).Replace("ANY_", "") + "_VAR_EDITOR", out editorType))
+                return editorType;
+            return OBJECT_TYPE.NA;
+        }
+
+        /// <summary>
+        /// The output editor that goes with the editor of objType, named <editor>_Output. NA when
+        /// there is none.
+        /// </summary>
+        public static OBJECT_TYPE GetObjectOutputEditorType(OBJECT_TYPE objType)
+        {
+            OBJECT_TYPE mainType = GetObjectEditorMainType(objType);
+            OBJECT_TYPE outputType;
+            if (mainType != OBJECT_TYPE.NA && Enum.TryParse(mainType + "_Output", out outputType))
+                return outputType;
+            return OBJECT_TYPE.NA;
+        }
+
+        /// <summary>
+        /// A jump instruction takes the place to jump to, a pointer, as an input instead of a
+        /// variable or an address.
+        /// </summary>
+        public static bool CheckIsJumpRelatedAPI(List<BlockParameter> inputs)
+        {
+            return inputs != null && inputs.Exists(input => (input?.DataType as ElementaryType)?.DataType == ElementaryDataType.POINTER);
         }
 
         /// <summary>

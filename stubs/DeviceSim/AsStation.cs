@@ -2,7 +2,7 @@
 // sees it over protocol 0x42: 4252 reads the installed modules (0000 the module amounts of the CPU
 // rack and of each remote rack, 0001 the module records of a rack from a slot with its power
 // module, 0002 the I/O configuration checksum and size, 0003 a module's configuration words);
-// 4257 writes the same areas (and 0006 the I/O table code) and 4258 reads back what was written.
+// 4221 reads words of the device memory; 4257 writes the same areas (and 0006 the I/O table code) and 4258 reads back what was written.
 // The machine code, system data, access code and memory writes are those of the AH stand-in.
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,7 @@ namespace DeviceSim
 
         public class Station
         {
-            public ushort ConfigChecksum, ConfigQuantity;
+            public ushort ConfigChecksum, ConfigQuantity, ConfigurationWay;
             public uint IoTableCode;
             public SortedDictionary<int, Rack> Racks { get; } = new SortedDictionary<int, Rack>();
         }
@@ -41,24 +41,30 @@ namespace DeviceSim
 
         public class Module
         {
-            /// <summary>The 24-byte module record: id, version, device ranges, status, error code.</summary>
-            public byte[] Record { get; set; } = new byte[24];
+            /// <summary>The module record: id, version, device ranges (20 bytes as written), then status and error code (24 as installed).</summary>
+            public byte[] Record { get; set; } = new byte[20];
             public ushort ConfigChecksum { get; set; }
             public ushort[] ConfigData { get; set; } = new ushort[0];
         }
 
         protected override byte[] Answer(byte[] body)
         {
-            if (body.Length < 7 || body[1] != 0x42 || (body[2] != 0x52 && body[2] != 0x57 && body[2] != 0x58))
+            System.IO.File.AppendAllText("/tmp/asdbg.txt", BitConverter.ToString(body) + "\n");
+            if (body.Length < 7 || body[1] != 0x42 || (body[2] != 0x21 && body[2] != 0x52 && body[2] != 0x57 && body[2] != 0x58))
                 return base.Answer(body);
             byte command = body[2];
             byte[] f = body.Skip(5).ToArray();
             byte[] data;
-            lock (sync)
+            if (command == 0x21) // address (4), word count (2): words of the device memory (area 0)
+                data = Enumerable.Range(0, Word(f, 4)).SelectMany(i => W(this[0, ((Word(f, 0) << 16) | Word(f, 2)) + i])).ToArray();
+            else
             {
-                if (command == 0x57 && Word(f, 0) == 0x0000)
-                    written = new Station();
-                data = command == 0x57 ? Write(written, f) : Read(command == 0x52 ? Installed : written, f);
+                lock (sync)
+                {
+                    if (command == 0x57 && Word(f, 0) == 0x0000)
+                        written = new Station();
+                    data = command == 0x57 ? Write(written, f) : Read(command == 0x52 ? Installed : written, f);
+                }
             }
             if (data == null)
                 return new byte[] { UnitId, 0xC2, command, 0x72, 0x02 };
@@ -103,6 +109,8 @@ namespace DeviceSim
                     return o.ToArray();
                 case 0x0006:
                     return W((int)(s.IoTableCode >> 16)).Concat(W((int)s.IoTableCode)).ToArray();
+                case 0x0007:
+                    return W(s.ConfigurationWay);
                 default:
                     return null;
             }
@@ -119,11 +127,11 @@ namespace DeviceSim
                         Resize(s, i - 2, f[i]);
                     return new byte[0];
                 case 0x0001: // bid, sid, power, amount, records
-                    if (!s.Racks.TryGetValue(Word(f, 2), out var rack) || Word(f, 4) < First(Word(f, 2)) || Word(f, 4) - First(Word(f, 2)) + Word(f, 8) > rack.Modules.Count || f.Length < 10 + 24 * Word(f, 8))
+                    if (!s.Racks.TryGetValue(Word(f, 2), out var rack) || Word(f, 4) < First(Word(f, 2)) || Word(f, 4) - First(Word(f, 2)) + Word(f, 8) > rack.Modules.Count || f.Length < 10 + 20 * Word(f, 8))
                         return null;
                     rack.Power = (ushort)Word(f, 6);
                     for (int i = 0; i < Word(f, 8); i++)
-                        rack.Modules[Word(f, 4) - First(Word(f, 2)) + i].Record = f.Skip(10 + 24 * i).Take(24).ToArray();
+                        rack.Modules[Word(f, 4) - First(Word(f, 2)) + i].Record = f.Skip(10 + 20 * i).Take(20).ToArray();
                     return new byte[0];
                 case 0x0002:
                     s.ConfigChecksum = (ushort)Word(f, 2);

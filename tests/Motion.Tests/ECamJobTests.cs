@@ -3,9 +3,13 @@ using PelreLin.Plc.Corner.Motion.ECam.Model;
 using PelreLin.Plc.AS.Motion.ECam.Model;
 using PelreLin.Plc.DVP.Motion.ECam.Model;
 using PelreLin.Plc.WJ.Motion.ECam.Model;
+using PelreLin.Plc.AH.Motion.ECam.Model;
+using PelreLin.Designer.Application.Package.Common;
+using PelreLin.Designer.Application.Package.ECam;
 using System;
 using System.Linq;
 using System.Windows;
+using System.Xml;
 using Xunit;
 
 namespace Motion.Tests
@@ -78,6 +82,31 @@ namespace Motion.Tests
 
             Assert.ThrowsAny<Exception>(() => points.InsertNodeControlPoint(new Vector(gap, 0)));
             Assert.Equal(3, points.NodeControlPointList.Count);
+        }
+
+        // The package's factory gives each controller series its own cam manager, and a cam made
+        // through it is saved to its XML and loaded by that series' cam classes.
+        [Theory]
+        [InlineData(PlcMachineNames.AH10EMC, typeof(ECamManagerAH))]
+        [InlineData(PlcMachineNames.DVP15MC, typeof(ECamManagerWJ))]
+        [InlineData(PlcMachineNames.QUAMEVIK, typeof(ECamManagerCorner))]
+        [InlineData(PlcMachineNames.AS332T, typeof(ECamManagerAS))]
+        [InlineData(PlcMachineNames.DVPES3, typeof(ECamManagerDVP))]
+        [InlineData(PlcMachineNames.VFD_C2000Plus, typeof(ECamManagerC2000))]
+        public void PackageCreatesSeriesManagerAndItsCamSavesAndLoads(string machineName, Type managerType)
+        {
+            var package = new DevicePackageECam();
+            var manager = (ECamManager)package.CreateManager(machineName, "<DeviceInformation/>");
+            Assert.IsType(managerType, manager);
+            ECamData cam = NewCam(manager);
+            cam.ControlPointManager.InsertNodeControlPoint(new Vector(30, 100));
+
+            XmlElement saved = cam.ToXmlElement(new XmlDocument());
+            var loaded = (ECamData)new DevicePackageECam().CreateManager(machineName, "<DeviceInformation/>").CreateECamData();
+            loaded.FromXmlElement(saved);
+            Assert.IsType(cam.GetType(), loaded);
+            Assert.Equal(cam.IdentifierName.RString, loaded.IdentifierName.RString);
+            Assert.Equal(100, loaded.ControlPointManager.NodeControlPointList[1].SlavePositionReally, 6);
         }
     }
 }

@@ -142,7 +142,7 @@ namespace SolsaVel.Network.Operator
                             }
                             else
                             {
-                                Log.Write(Level.WARNING, insertModuleResult.ErrorMessage);
+                                Log.Write(Level.Warning, insertModuleResult.ErrorMessage);
                             }
                         }
                         else
@@ -1467,7 +1467,7 @@ namespace SolsaVel.Network.Operator
                             if (!resultOfAddPowerModule.Result)
                             {
                                 ClearAllModule(true);
-                                Log.Write(Level.ERROR, resultOfAddPowerModule.ErrorMessage);
+                                Log.Write(Level.Error, resultOfAddPowerModule.ErrorMessage);
                                 return false;
                             }
                         }
@@ -1515,7 +1515,7 @@ namespace SolsaVel.Network.Operator
                                 if (!resultOfSetModuleParameter1.Result)
                                 {
                                     ClearAllModule(true);
-                                    Log.Write(Level.ERROR, resultOfSetModuleParameter1.ErrorMessage);
+                                    Log.Write(Level.Error, resultOfSetModuleParameter1.ErrorMessage);
                                     return false;
                                 }
                                 continue;
@@ -1528,14 +1528,14 @@ namespace SolsaVel.Network.Operator
                             if (!resultOfAddModule.Result)
                             {
                                 ClearAllModule(true);
-                                Log.Write(Level.ERROR, resultOfAddModule.ErrorMessage);
+                                Log.Write(Level.Error, resultOfAddModule.ErrorMessage);
                                 return false;
                             }
                             // An unknown device is still placed, with a warning naming its rack,
                             // slot and module key.
                             if (DiaReader.IsDdfUnknownDevice(deviceId))
                             {
-                                Log.Write(Level.WARNING, string.Format(Message.UnknownDeviceInfo, GetRackName(rackId), slot.SID, key));
+                                Log.Write(Level.Warning, string.Format(Message.UnknownDeviceInfo, GetRackName(rackId), slot.SID, key));
                             }
 
                             ModuleBase moduleBase = GetModuleBase(rackId, resultOfAddModule.ReturnValue);
@@ -1563,7 +1563,7 @@ namespace SolsaVel.Network.Operator
                                     if (!resultOfSetModuleParameter.Result)
                                     {
                                         ClearAllModule(true);
-                                        Log.Write(Level.ERROR, resultOfSetModuleParameter.ErrorMessage);
+                                        Log.Write(Level.Error, resultOfSetModuleParameter.ErrorMessage);
                                         return false;
                                     }
                                 }
@@ -1628,12 +1628,12 @@ namespace SolsaVel.Network.Operator
                                     // number.
                                     if (rackNo == 0)
                                     {
-                                        Log.Write(Level.WARNING, string.Format(Message.MainPortNotMappingIoddFile, scanMasterInfo.SID, unknownDevice.PortId,
+                                        Log.Write(Level.Warning, string.Format(Message.MainPortNotMappingIoddFile, scanMasterInfo.SID, unknownDevice.PortId,
                                             unknownDevice.ProductId, unknownDevice.Version,unknownDevice.VendorId, unknownDevice.DeviceId));
                                     }
                                     else
                                     {
-                                        Log.Write(Level.WARNING, string.Format(Message.RTUPortNotMappingIoddFile, rackNo, scanMasterInfo.SID, unknownDevice.PortId,
+                                        Log.Write(Level.Warning, string.Format(Message.RTUPortNotMappingIoddFile, rackNo, scanMasterInfo.SID, unknownDevice.PortId,
                                             unknownDevice.ProductId, unknownDevice.Version, unknownDevice.VendorId, unknownDevice.DeviceId));
                                     }
                                 }
@@ -2126,7 +2126,7 @@ namespace SolsaVel.Network.Operator
                             if (!resultOfAddPowerModule.Result)
                             {
                                 ClearAllModule(true);
-                                Log.Write(Level.ERROR, resultOfAddPowerModule.ErrorMessage);
+                                Log.Write(Level.Error, resultOfAddPowerModule.ErrorMessage);
                                 return false;
                             }
                         }
@@ -2141,7 +2141,7 @@ namespace SolsaVel.Network.Operator
                                 // still processed.
                                 if (slot.AsSlotConfigData.ModuleId == 0)
                                 {
-                                    Log.Write(Level.WARNING, Message.UnknownDeviceType);
+                                    Log.Write(Level.Warning, Message.UnknownDeviceType);
                                 }
 
                                 var moduleDdfVersion = DataConvert.GetDdfVersionFromLast3Bytes(slot.AsSlotConfigData.Version);
@@ -2164,7 +2164,7 @@ namespace SolsaVel.Network.Operator
                                     if (!resultOfSetModuleParameter1.Result)
                                     {
                                         ClearAllModule(true);
-                                        Log.Write(Level.ERROR, resultOfSetModuleParameter1.ErrorMessage);
+                                        Log.Write(Level.Error, resultOfSetModuleParameter1.ErrorMessage);
                                         return false;
                                     }
                                     continue;
@@ -2176,12 +2176,12 @@ namespace SolsaVel.Network.Operator
                                 if (!resultOfAddModule.Result)
                                 {
                                     ClearAllModule(true);
-                                    Log.Write(Level.ERROR, resultOfAddModule.ErrorMessage);
+                                    Log.Write(Level.Error, resultOfAddModule.ErrorMessage);
                                     return false;
                                 }
                                 if (DiaReader.IsDdfUnknownDevice(deviceId))
                                 {
-                                    Log.Write(Level.WARNING, string.Format(Message.UnknownDeviceInfo, GetRackName(rackId), slot.SID,
+                                    Log.Write(Level.Warning, string.Format(Message.UnknownDeviceInfo, GetRackName(rackId), slot.SID,
                                         key));
                                 }
                                 ModuleBase moduleBase2 = GetModuleBase(rackId, resultOfAddModule.ReturnValue);
@@ -2269,12 +2269,12 @@ namespace SolsaVel.Network.Operator
                                 int rackNo = GetRackIndexByRackId(rackId);
                                 if (rackNo == 0)
                                 {
-                                    Log.Write(Level.WARNING, string.Format(Message.MainPortNotMappingIoddFile, uploadMasterInfo.SID, unknownDevice.PortIndex,
+                                    Log.Write(Level.Warning, string.Format(Message.MainPortNotMappingIoddFile, uploadMasterInfo.SID, unknownDevice.PortIndex,
                                             unknownDevice.ProductId, unknownDevice.Version, unknownDevice.VendorId, unknownDevice.DeviceId));
                                 }
                                 else
                                 {
-                                    Log.Write(Level.WARNING, string.Format(Message.RTUPortNotMappingIoddFile, rackNo, uploadMasterInfo.SID, unknownDevice.PortIndex,
+                                    Log.Write(Level.Warning, string.Format(Message.RTUPortNotMappingIoddFile, rackNo, uploadMasterInfo.SID, unknownDevice.PortIndex,
                                             unknownDevice.ProductId, unknownDevice.Version, unknownDevice.VendorId, unknownDevice.DeviceId));
                                 }
                             }
@@ -2288,7 +2288,7 @@ namespace SolsaVel.Network.Operator
                         if (!_nodeInfo.ImplementAllNodeUploadTagInfo(asSeriesUploadInfo.TagRawData).Result)
                         {
                             _nodeInfo.ClearAllModule(true);
-                            Log.Write(Level.ERROR, Message.ImplementTagResult);
+                            Log.Write(Level.Error, Message.ImplementTagResult);
                             return false;
                         }
                     }
@@ -2378,7 +2378,7 @@ namespace SolsaVel.Network.Operator
             string reason = string.Format(Message.LostSomeFunctionBecauseFirmwareVersionIsOlderThanDdfVersion, firmwareVersion);
             // Example text: "(Rack name, Module：3) Product: reason".
             productName = "(" + rackName + ", " + UserInterface.Module + "：" + sid + ") " + productName;
-            Log.Write(Level.WARNING, productName + ": " + reason);
+            Log.Write(Level.Warning, productName + ": " + reason);
             // The warning reason is also stored in the module's comment, so it stays visible in
             // the layout.
             moduleBase.FieldBus.HardwareConfiguration.ProductInfo.Comment = reason;
@@ -2404,7 +2404,7 @@ namespace SolsaVel.Network.Operator
             // Unlike the DDF warning, nothing is written to the module's comment.
             string reason = string.Format(Message.ModuleParameterNotScannedBecauseFirmwareIsTooOld, firmwareVersion, hardwareConfigVer);
             productName = "(" + rackName + ", " + UserInterface.Module + "：" + sid + ") " + productName;
-            Log.Write(Level.WARNING, productName + ": " + reason);
+            Log.Write(Level.Warning, productName + ": " + reason);
         }
 
         #endregion

@@ -178,7 +178,7 @@ namespace SolsaVel.Network.Structure
         /// With forReal false this only validates and returns OK with Guid.Empty. With true it
         /// places the module and returns its Id. Every failure returns an empty message.
         /// </summary>
-        public MyResult<Guid> AddModuleToSlot(ModuleInfo module, int? slotIndex, bool forReal)
+        public MyResult<Guid> AddModuleToSlot(ModuleInfo module, int? slotIndex, bool forReal = true)
         {
             if (!slotIndex.HasValue)
             {

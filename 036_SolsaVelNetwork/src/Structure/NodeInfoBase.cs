@@ -1348,7 +1348,7 @@ namespace SolsaVel.Network.Structure
                     if (dataExchangeProject.DdfDataExchangeInfoList.Count > 0)
                     {
                         string strMassage = $"{moduleBase.FieldBus.HardwareConfiguration.ProductInfo.Name}: All amount is 0 in {dataExchangeProject.Name} data exchange table";
-                        Log.Write(Level.Information, strMassage);
+                        Log.Write(Level.Info, strMassage);
                     }
                 }
             }

@@ -235,7 +235,7 @@ namespace SolsaVel.Network.Structure
 
                     if (RedundantModeNotify != null && RedundantRackInfo != null)
                     {
-                        RedundantModeNotify(new RedundantModeEventArgs()
+                        RedundantModeNotify.Invoke(new RedundantModeEventArgs()
                         {
                             NodeId = Id,
                             MasterRackId = masterRack.Id,
@@ -245,7 +245,7 @@ namespace SolsaVel.Network.Structure
                     }
                     else
                     {
-                        RedundantModeNotify(new RedundantModeEventArgs()
+                        RedundantModeNotify.Invoke(new RedundantModeEventArgs()
                         {
                             NodeId = Id,
                             MasterRackId = masterRack.Id,
@@ -298,7 +298,7 @@ namespace SolsaVel.Network.Structure
             }
             else
             {
-                RedundantModeNotify(new RedundantModeEventArgs()
+                RedundantModeNotify.Invoke(new RedundantModeEventArgs()
                 {
                     NodeId = Id,
                     MasterRackId = GetMasterRack().Id,

@@ -259,7 +259,7 @@ namespace SolsaVel.Network.Structure
                             CopyCutClear();
                             // Listeners get the source index before and after the move, so they
                             // can reorder their own views the same way.
-                            InsertedRackNotify(new InsertedRackEventArgs()
+                            InsertedRackNotify.Invoke(new InsertedRackEventArgs()
                             {
                                 SrcRackId = srcRackId,
                                 SrcRackOriginalIndex = oldIndex,

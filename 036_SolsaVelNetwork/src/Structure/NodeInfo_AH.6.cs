@@ -202,7 +202,7 @@ namespace SolsaVel.Network.Structure
             // then continues with default parameters and does not fail.
             if (!loadDlhwResult.Result)
             {
-                Log.Write(Level.Information, loadDlhwResult.ErrorMessage);
+                Log.Write(Level.Info, loadDlhwResult.ErrorMessage);
             }
             else
             {
@@ -219,7 +219,7 @@ namespace SolsaVel.Network.Structure
             var blockInfo = dlhwInfo?.ModuleBlockList.FirstOrDefault(x => x.BlockNumber.Equals(index));
             if (blockInfo != null && !LoadDdfParameterValue(main, blockInfo))
             {
-                Log.Write(Level.Information, Message.FailedToLoadCpuParameters);
+                Log.Write(Level.Info, Message.FailedToLoadCpuParameters);
             }
         }
         #endregion
@@ -261,7 +261,7 @@ namespace SolsaVel.Network.Structure
                     // loading goes on with the next rack.
                     if (!CanAddRack())
                     {
-                        Log.Write(Level.Information, string.Format(Message.FailedToLoadAhRack, rackIndex + 1));
+                        Log.Write(Level.Info, string.Format(Message.FailedToLoadAhRack, rackIndex + 1));
                         continue;
                     }
 

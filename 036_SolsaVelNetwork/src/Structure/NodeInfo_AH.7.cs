@@ -115,7 +115,7 @@ namespace SolsaVel.Network.Structure
             if (insertIntoRackId == default)
             {
                 RackInfoList.Add(rackInfo);
-                AddedRackNotify(new AddedRackEventArgs { RackId = rackInfo.Id });
+                AddedRackNotify.Invoke(new AddedRackEventArgs { RackId = rackInfo.Id });
             }
             else
             {
@@ -127,12 +127,12 @@ namespace SolsaVel.Network.Structure
                 {
                     RackInfoList.Insert(index, rackInfo);
                     // RackIndex is set only when inserting. An append leaves it at its default.
-                    AddedRackNotify(new AddedRackEventArgs { RackId = rackInfo.Id, RackIndex = index });
+                    AddedRackNotify.Invoke(new AddedRackEventArgs { RackId = rackInfo.Id, RackIndex = index });
                 }
                 else
                 {
                     RackInfoList.Add(rackInfo);
-                    AddedRackNotify(new AddedRackEventArgs { RackId = rackInfo.Id });
+                    AddedRackNotify.Invoke(new AddedRackEventArgs { RackId = rackInfo.Id });
                 }
             }
             return rackInfo.Id;
@@ -240,7 +240,7 @@ namespace SolsaVel.Network.Structure
             newRack.AddedFirstModuleNotify.Subscribe(this, Compile);
             newRack.AddedModuleNotify.Subscribe(this, Compile);
             newRack.RemoveModuleNotify.Subscribe(this, Compile);
-            ReplacedRackNotify(new ReplacedRackEventArgs() { SrcRackId = replaceRackId, DstRackId = newRack.Id });
+            ReplacedRackNotify.Invoke(new ReplacedRackEventArgs() { SrcRackId = replaceRackId, DstRackId = newRack.Id });
         }
     }
 }

@@ -221,7 +221,7 @@ namespace SolsaVel.Network.Structure
 
             // SrcRackChangedIndex is the position counted after the removal, not in the original
             // list.
-            this.InsertedRackNotify(
+            this.InsertedRackNotify.Invoke(
                new InsertedRackEventArgs() { SrcRackId = srcRackId, SrcRackOriginalIndex = srcIndex, SrcRackChangedIndex = dstIndex + 1, DstRackId = dstRackId });
             return true;
          }
@@ -250,7 +250,7 @@ namespace SolsaVel.Network.Structure
 
          bool success = this.RackInfoList.Remove(rack);
          // The removed notice fires whenever Remove is called, even when Remove returns false.
-         this.RemovedRackNotify(new RemovedRackEventArgs() { RackId = rackId });
+         this.RemovedRackNotify.Invoke(new RemovedRackEventArgs() { RackId = rackId });
          if (success)
          {
             return true;
@@ -303,7 +303,7 @@ namespace SolsaVel.Network.Structure
          var mainRack = this.RackInfoList.FirstOrDefault(x => x.DdfInfo.Product.ProductInformation.ProdFuncName == DetailModuleType.CPURACK);
          if (mainRack != null)
          {
-            this.RedrawRackNotify(new RedrawRackEventArgs() { RackId = mainRack.Id });
+            this.RedrawRackNotify.Invoke(new RedrawRackEventArgs() { RackId = mainRack.Id });
          }
       }
 
@@ -346,7 +346,7 @@ namespace SolsaVel.Network.Structure
          var mainRack = this.RackInfoList.FirstOrDefault(x => x.DdfInfo.Product.ProductInformation.ProdFuncName == DetailModuleType.CPURACK);
          if (mainRack != null)
          {
-            this.RedrawRackNotify(new RedrawRackEventArgs() { RackId = mainRack.Id });
+            this.RedrawRackNotify.Invoke(new RedrawRackEventArgs() { RackId = mainRack.Id });
          }
       }
 
@@ -434,7 +434,7 @@ namespace SolsaVel.Network.Structure
 
          // Runs after all replacements, so the redundant rack mirrors the final master layout.
          this.SyncMasterRackAndRedundantRack();
-         this.RedrawRackNotify(new RedrawRackEventArgs() { RackId = rackId });
+         this.RedrawRackNotify.Invoke(new RedrawRackEventArgs() { RackId = rackId });
       }
 
       public bool IsRedundantRackId(Guid rackId)

@@ -379,7 +379,7 @@ namespace SolsaVel.Network.Structure
             this.RackInfoList.Add(rackInfo);
 
             //開放讓外頭新增Rack Mapping，新增DC Slave會用到
-            AddedRackNotify(new AddedRackEventArgs()
+            AddedRackNotify.Invoke(new AddedRackEventArgs()
             {
                 RackId = rackInfo.Id
             });

@@ -261,7 +261,7 @@ namespace SolsaVel.Network.Structure
             // The rack is added and announced before its first module is attached, so listeners
             // see an empty rack at notification time.
             RackInfoList.Add(rackInfo);
-            AddedRackNotify(new AddedRackEventArgs()
+            AddedRackNotify.Invoke(new AddedRackEventArgs()
             {
                 RackId = rackInfo.Id,
             });

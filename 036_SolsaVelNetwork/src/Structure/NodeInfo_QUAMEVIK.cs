@@ -286,7 +286,7 @@ namespace SolsaVel.Network.Structure
             // yet.
             this.RackInfoList.Add(rackInfo);
 
-            this.AddedRackNotify(new AddedRackEventArgs
+            this.AddedRackNotify.Invoke(new AddedRackEventArgs
             {
                 RackId = rackInfo.Id
             });

@@ -205,7 +205,7 @@ namespace SolsaVel.Network.Structure
         /// <summary>
         /// Throws on null modules, where MoveModule returns false instead.
         /// </summary>
-        public MyResult<Guid> InsertModule(ModuleInfo sourceModule, ModuleInfo targetModule, AppendDirection direction, bool forReal)
+        public MyResult<Guid> InsertModule(ModuleInfo sourceModule, ModuleInfo targetModule, AppendDirection direction, bool forReal = true)
         {
             if (sourceModule == null) throw new ArgumentNullException();
             if (targetModule == null) throw new ArgumentNullException();

@@ -513,6 +513,17 @@ namespace PelreLin.DranoVel.Product.Function
 
         /// <summary>Resets ProgressStatus and ResultStatus.
         /// </summary>
+        /// <summary>
+        /// Starts the download of each tool node whose download item is not unchecked.
+        /// </summary>
+        public void StartDownloadToDevice(IReadOnlyDictionary<string, IToolNode> toolNodes, object information)
+        {
+            foreach (var tool in toolNodes.Values.Where(t => t?.DownloadItem != null && t.DownloadItem.IsSelected != false))
+            {
+                tool.StartDownloadToDevice(information);
+            }
+        }
+
         public void ResetStatus()
         {
             this.Initial();

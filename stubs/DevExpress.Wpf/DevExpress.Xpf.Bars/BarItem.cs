@@ -6,6 +6,7 @@ namespace DevExpress.Xpf.Bars
 {
     public class BarItem : FrameworkContentElement
     {
+        public string BarItemName { get; set; }
         public object Content { get; set; }
         public ImageSource Glyph { get; set; }
         public GlyphSize GlyphSize { get; set; }

@@ -1,5 +1,6 @@
 using PelreLin.DIAStudio.IO;
 using PelreLin.DranoVel.IO;
+using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;
@@ -125,7 +126,7 @@ namespace PelreLin.DranoVel.Tc.Device
                     source.Add(new XAttribute("CurrentVersion", DeviceDescription.CurrentVersion),
                        new XAttribute("ProductCode", DeviceDescription.Product.ProdCode),
                        new XAttribute("ProductClass", DeviceDescription.Product.ProdClassCode),
-                       new XAttribute("ProductCategory", DeviceDescription.Product.ProdCategory),
+                       new XAttribute("ProductCategory", DeviceDescription.Product.ProdCate),
                        new XAttribute("ProductSeries", DeviceDescription.Product.ProdSeries),
                        new XAttribute("ProductType", DeviceDescription.Product.ProdType));
                 }

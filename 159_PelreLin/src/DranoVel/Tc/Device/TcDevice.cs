@@ -376,7 +376,7 @@ namespace PelreLin.DranoVel.Tc.Device
                 this.ModbusComm = modbusComm;
                 // The connector gets a fixed name whenever a Modbus link is set. A null argument
                 // keeps the current link.
-                modbusComm.Connector.Name = "Plc:Connector";
+                ((PelreLin.DranoVel.Communication.Connector.ConnectorBase)modbusComm.Connector).Name = "Plc:Connector";
             }
         }
 
@@ -501,7 +501,7 @@ namespace PelreLin.DranoVel.Tc.Device
             {
                 if (tool.Value != null)
                 {
-                    tool.Value.StopDownloadToDevice();
+                    tool.Value.StopDownloadToDevice(null);
                 }
             }
         }
@@ -520,7 +520,7 @@ namespace PelreLin.DranoVel.Tc.Device
             {
                 if (tool.Value != null)
                 {
-                    tool.Value.StopUploadFromDevice();
+                    tool.Value.StopUploadFromDevice(null);
                 }
             }
         }
@@ -681,7 +681,7 @@ namespace PelreLin.DranoVel.Tc.Device
                         // After a failed status read the link is dropped only when verification
                         // fails outright. Any other result leaves the connection open, although
                         // the device has already gone offline.
-                        if (this.Communication.VerifyConnectedDevice() == VerifyConnectedDeviceResult.Failure)
+                        if (this.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.NotFound)
                         {
                             this.Communication.Disconnect();
                         }
@@ -735,14 +735,14 @@ namespace PelreLin.DranoVel.Tc.Device
             // about 200 ms.
             if (this.deviceDownloadItem != null)
             {
-                this.deviceDownloadItem.SetDownloadFailure();
+                this.deviceDownloadItem.SetStatus(DownloadStatus.Failure);
                 Thread.Sleep(RECONNECT_INTERVAL);
                 this.deviceDownloadItem.CheckStatus = CheckStatus.FatalError;
             }
 
             if (this.deviceUploadItem != null)
             {
-                this.deviceUploadItem.SetUploadFailure();
+                this.deviceUploadItem.SetStatus(UploadStatus.Failure);
                 Thread.Sleep(RECONNECT_INTERVAL);
                 this.deviceUploadItem.CheckStatus = CheckStatus.FatalError;
             }

@@ -297,6 +297,17 @@ namespace PelreLin.DranoVel.Product.Function
             SetProgress();
         }
 
+        /// <summary>
+        /// Starts the upload of each tool node whose upload item is not unchecked.
+        /// </summary>
+        public void StartUploadToDevice(IReadOnlyDictionary<string, IToolNode> toolNodes, object information)
+        {
+            foreach (var tool in toolNodes.Values.Where(t => t?.UploadItem != null && t.UploadItem.IsSelected != false))
+            {
+                tool.StartUploadFromDevice(information);
+            }
+        }
+
         public void ResetStatus()
         {
             Initial();
