@@ -22,5 +22,14 @@ namespace SolsaVel.Common.CustomUI
         {
             return MessageBox.Show(text, caption, buttons, icon, defaultButton);
         }
+
+        /// <summary>
+        /// Warns that the value entered lies outside min ~ max.
+        /// </summary>
+        public static DialogResult ShowDialogInputValueOutOfRangeError(string value, string min, string max)
+        {
+            return ShowDialog(value + "\n" + SolsaVel.Language.Message.ValueRange + " " + min + " ~ " + max,
+                SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+        }
     }
 }

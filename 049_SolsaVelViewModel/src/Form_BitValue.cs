@@ -7,6 +7,7 @@ using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.ProjectFile.V0008;
 using DevExpress.XtraBars;

@@ -17,6 +17,7 @@ using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Common.Logger;
 using SolsaVel.ProjectFile.V0008;

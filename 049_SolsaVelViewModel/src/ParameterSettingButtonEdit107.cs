@@ -7,8 +7,6 @@ using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Structure;
 using SolsaVel.Language;
 
-using LocalDevice = SolsaVel.Define.Device;
-using Register = SolsaVel.Define.Register;
 
 using SolsaVel.ViewModel.Form;
 using SolsaVel.ViewModel.ParameterControl.Base;

@@ -13,8 +13,6 @@ using SolsaVel.Language;
 using SolsaVel.ViewModel.Form;
 using SolsaVel.ViewModel.ParameterControl.Base;
 
-using Device = SolsaVel.Define.Device;
-using Register = SolsaVel.Define.Register;
 
 namespace SolsaVel.ViewModel
 {

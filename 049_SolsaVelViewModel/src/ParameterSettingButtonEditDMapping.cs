@@ -102,7 +102,7 @@ namespace SolsaVel.ViewModel
             _vM_ParameterSetting.Dispose();
         }
 
-        public override (CellForeColor CellForeColor, CellBackColor CellBackColor) GetCellColor(
+        public override (CellForeColor, CellBackColor) GetCellColor(
             string columnFieldName,
             bool moduleIsAbleToSetParamMapping)
         {

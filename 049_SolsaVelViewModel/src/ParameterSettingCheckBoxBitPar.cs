@@ -141,7 +141,7 @@ namespace SolsaVel.ViewModel
             return true;
         }
 
-        public override (CellForeColor ForeColor, CellBackColor BackColor) GetCellColor(string columnFieldName, bool moduleIsAbleToSetParamMapping)
+        public override (CellForeColor, CellBackColor) GetCellColor(string columnFieldName, bool moduleIsAbleToSetParamMapping)
         {
             CellForeColor foreColor = CellForeColor.Silver;
             CellBackColor backColor = CellBackColor.GrayishYellow;

@@ -5,6 +5,7 @@ using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network.DeviceBase;
 using System;
 using System.Linq;

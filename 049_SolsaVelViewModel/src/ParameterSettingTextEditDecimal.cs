@@ -4,6 +4,7 @@ using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.DeviceBase.Protocols.HWCONFIG;
 using System.Windows.Forms;

@@ -136,7 +136,7 @@ namespace SolsaVel.ViewModel
             return this._vM_ParameterSetting.ValidateWithWarning(value);
         }
 
-        public override (Define.ViewModel.CellForeColor cellForeColor, Define.ViewModel.CellBackColor cellBackColor) GetCellColor(string columnFieldName, bool moduleIsAbleToSetParamMapping)
+        public override (Define.ViewModel.CellForeColor, Define.ViewModel.CellBackColor) GetCellColor(string columnFieldName, bool moduleIsAbleToSetParamMapping)
         {
             return this._vM_ParameterSetting.GetCellColor(columnFieldName, moduleIsAbleToSetParamMapping);
         }

@@ -8,6 +8,7 @@ namespace SolsaVel.ViewModel
     using SolsaVel.Common.Utility.Extension;
     using SolsaVel.Define.Enum;
     using SolsaVel.Language;
+    using Message = SolsaVel.Language.Message;
     using SolsaVel.Network.DeviceBase;
 
     using System.Windows.Forms;

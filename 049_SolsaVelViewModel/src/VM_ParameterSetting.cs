@@ -212,6 +212,16 @@ public abstract partial class VM_ParameterSetting : PropertyObservable, IDisposa
         }
     }
 
+    /// <summary>
+    /// Silent check of a value entered in the grid; the rows check their own formats.
+    /// </summary>
+    public virtual bool Validate(object value) => DdfParameterValue.ValidateValue(value.ToString());
+
+    /// <summary>
+    /// Check of a value entered in the grid that may warn the user; by default the silent check.
+    /// </summary>
+    public virtual bool ValidateWithWarning(object value) => Validate(value);
+
     internal virtual void ButtonEditSettingValue_Click(object sender, EventArgs e) { }
 
     internal virtual void ButtonEditParamMappingAddress_Click(object s, EventArgs e) { }

@@ -28,7 +28,7 @@ namespace Motion.Tests
             Assert.Equal(VarScope.VAR_GLOBAL, axis.VariableClass);
             Assert.IsType<DerivedType>(axis.DataType);
             Assert.Equal("%MW100", axis.Address);
-            Assert.Equal(new[] { VarQualifier.RETAIN }, axis.VariableQualifiers);
+            Assert.Equal(VarQualifier.RETAIN, Assert.Single(axis.VariableQualifiers));
             Assert.Equal("X axis", axis.Comment);
         }
     }

@@ -9,6 +9,17 @@ namespace SolsaVel.Define.Enum
         CheckBox = 1,
         Combobox = 2,
         ButtonEdit = 3,
-        TextEditReadOnly
+        TextEditReadOnly,
+        // Controls that the parameter grid rows (SolsaVel.ViewModel) ask for.
+        Button,
+        ComboBox,
+        Label,
+        MemoEdit,
+        PopUp,
+        ReadOnly,
+        ReadOnlyTextBox,
+        ReadOnlyTextEdit,
+        RollingKey,
+        TextBox,
     }
 }

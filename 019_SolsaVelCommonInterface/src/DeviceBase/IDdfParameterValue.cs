@@ -56,5 +56,15 @@ namespace SolsaVel.Common.Interface.DeviceBase
         void ResetUserComments();
 
         IParameterDeviceMappingInformation MappingInformation { get; set; }
+
+        bool DoNotCheckRange { get; set; }
+
+        bool ValidateValue(string hexValue);
+
+        bool ValidateNValue(int setN, string value);
+
+        bool IsSetNEnable(int setN);
+
+        uint GetSetNOffset(int setN);
     }
 }

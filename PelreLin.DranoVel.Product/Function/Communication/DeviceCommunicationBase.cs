@@ -17,7 +17,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication
     /// link it applies, connecting and disconnecting with their events, and word, double-word and
     /// coil access through the link. Each device says how it is verified, detected and shown.
     /// </summary>
-    public abstract class DeviceCommunicationBase : IDeviceCommunication, IToolNode
+    public abstract class DeviceCommunicationBase : IDeviceCommunication
     {
         /// <summary>True while a communication setting window is open, so that a second one is not opened.</summary>
         public static bool hasOpenCommunicationSettingWindow;
@@ -172,9 +172,6 @@ namespace PelreLin.DranoVel.Product.Function.Communication
         /// <summary>The communication's node in the project tree, made by AppendTreeNode.</summary>
         protected ITreeNodeItem communicationSettingNode;
 
-        /// <summary>The open communication setting view, null while none is shown.</summary>
-        protected DeviceCommunicationSetupView deviceCommunicationSetupView;
-
         /// <summary>Shows the online or offline icon on the communication node.</summary>
         protected void ChangeTreeNodeIcon(bool isConnected)
         {
@@ -197,27 +194,6 @@ namespace PelreLin.DranoVel.Product.Function.Communication
             id1 = id2 = id3 = id4 = id5 = 0;
             return ModbusComm != null && ModbusComm.TryReadDeviceId(out id1, out id2, out id3, out id4, out id5, out _);
         }
-
-        #region IToolNode: a device keeps its communication among its tool nodes
-        public virtual string Name { get; protected set; }
-        public virtual bool Enable => true;
-        public virtual object PasswordWindows => null;
-        public virtual bool IsOnline => IsConnected;
-        public virtual bool HasToBeRetainData => false;
-        public virtual DownloadItem DownloadItem => null;
-        public virtual UploadItem UploadItem => null;
-        public virtual PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindReplace FindReplace => null;
-        public virtual object GetLatestProjectStructure() => null;
-        public virtual void LoadProjectStructure(PelreLin.DranoVel.ProjectFile.Latest.Project_Device projectDevice) { }
-        public virtual void DownloadToDevice(object information) { }
-        public virtual void UploadFromDevice(object information) { }
-        public virtual void StartDownloadToDevice(object information) { }
-        public virtual void StopDownloadToDevice(object information) { }
-        public virtual void StartUploadFromDevice(object information) { }
-        public virtual void StopUploadFromDevice(object information) { }
-        public virtual System.Windows.FrameworkElement GetView() => null;
-        public virtual void CleanBeforeRemoveToolNode() { }
-        #endregion
 
         public abstract VerifyDeviceResultType VerifyConnectedDevice();
 

@@ -22,7 +22,7 @@ namespace PelreLin.DranoVel.Tc.Function
     /// Serial-port communication for a temperature controller. It wraps the spec passed to the base
     /// class and the resource that supplies the device description and type.
     /// </summary>
-    public class TcCommunication : DeviceCommunicationBase, ITcCommunication
+    public class TcCommunication : DeviceCommunicationBase, ITcCommunication, IToolNode
     {
         public event Action CommgrConnected;
         public event Action CommgrDisconnected;
@@ -93,7 +93,30 @@ namespace PelreLin.DranoVel.Tc.Function
             AutoDetect();
         }
 
+        #region IToolNode: the device keeps its communication among its tool nodes
+        public string Name { get; protected set; }
+        public bool Enable => true;
+        public object PasswordWindows => null;
+        public bool IsOnline => IsConnected;
+        public bool HasToBeRetainData => false;
+        public DownloadItem DownloadItem => null;
+        public UploadItem UploadItem => null;
+        public PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindReplace FindReplace => null;
+        public object GetLatestProjectStructure() => null;
+        public void LoadProjectStructure(PelreLin.DranoVel.ProjectFile.Latest.Project_Device projectDevice) { }
+        public void DownloadToDevice(object information) { }
+        public void UploadFromDevice(object information) { }
+        public void StartDownloadToDevice(object information) { }
+        public void StopDownloadToDevice(object information) { }
+        public void StartUploadFromDevice(object information) { }
+        public void StopUploadFromDevice(object information) { }
+        public System.Windows.FrameworkElement GetView() => null;
+        public void CleanBeforeRemoveToolNode() { }
+        #endregion
+
         private ISerialPortScan serialPortScanner;
+
+        private DeviceCommunicationSetupView deviceCommunicationSetupView;
 
         private void AutoDetect()
         {
