@@ -616,5 +616,77 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("OnlineUnstable", resourceCulture);
             }
         }
+        
+        public static string AhRedundancyInfomation {
+            get {
+                return ResourceManager.GetString("AhRedundancyInfomation", resourceCulture);
+            }
+        }
+        
+        public static string AreYouSureToStartAhRedundancy {
+            get {
+                return ResourceManager.GetString("AreYouSureToStartAhRedundancy", resourceCulture);
+            }
+        }
+        
+        public static string AreYouSureToStartAhRemoteRun {
+            get {
+                return ResourceManager.GetString("AreYouSureToStartAhRemoteRun", resourceCulture);
+            }
+        }
+        
+        public static string CannotModifyDueToOverlapWithOtherSections {
+            get {
+                return ResourceManager.GetString("CannotModifyDueToOverlapWithOtherSections", resourceCulture);
+            }
+        }
+        
+        public static string ComStationChangedWarning {
+            get {
+                return ResourceManager.GetString("ComStationChangedWarning", resourceCulture);
+            }
+        }
+        
+        public static string DeviceNumberIsInvalid {
+            get {
+                return ResourceManager.GetString("DeviceNumberIsInvalid", resourceCulture);
+            }
+        }
+        
+        public static string LengthIsOutOfRange {
+            get {
+                return ResourceManager.GetString("LengthIsOutOfRange", resourceCulture);
+            }
+        }
+        
+        public static string ParamMappingExceedsLimit {
+            get {
+                return ResourceManager.GetString("ParamMappingExceedsLimit", resourceCulture);
+            }
+        }
+        
+        public static string ParameterCannotEmpty {
+            get {
+                return ResourceManager.GetString("ParameterCannotEmpty", resourceCulture);
+            }
+        }
+        
+        public static string ParameterInvalidChar {
+            get {
+                return ResourceManager.GetString("ParameterInvalidChar", resourceCulture);
+            }
+        }
+        
+        public static string PlcLabelCannotEmpty {
+            get {
+                return ResourceManager.GetString("PlcLabelCannotEmpty", resourceCulture);
+            }
+        }
+        
+        public static string RangeWithDescription {
+            get {
+                return ResourceManager.GetString("RangeWithDescription", resourceCulture);
+            }
+        }
     }
 }

@@ -428,7 +428,7 @@ namespace SolsaVel.Network.DeviceBase
                         var dataExchangeInfoUI
                             = new DdfDataExchangeInfo(++curID)
                             {
-                                IsEnabled = Convert.ToBoolean(dataExchange.Enable),
+                                IsEnabled = Convert.ToBoolean(dataExchange.Enabled),
                                 SlaveAddress = dataExchange.StationId,
                             };
 

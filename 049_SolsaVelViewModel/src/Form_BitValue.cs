@@ -150,7 +150,7 @@ namespace SolsaVel.ViewModel
                 || DdfMappingTable.GetTotalAddress(_deviceType, registerType, deviceNumber, Convert.ToUInt32(comboBoxEditBit.SelectedItem), out uint totalAddress) == false)
             {
                 e.Cancel = true;
-                MyRestrictMessageBox.ShowDialog(Message.DeviceNumberIsInvalid + Environment.NewLine + string.Format(Message.RangeWithDescription, GetAddressRange()), Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(Message.DeviceNumberIsInvalid + Environment.NewLine + string.Format(Message.RangeWithDescription, GetAddressRange()), Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 textEditDeviceNumber.Focus();
                 return;
             }
@@ -161,7 +161,7 @@ namespace SolsaVel.ViewModel
             if (targetRegister == null || targetRegister.IsValueInRange() == false)
             {
                 e.Cancel = true;
-                MyRestrictMessageBox.ShowDialog(Message.DeviceNumberIsInvalid + Environment.NewLine + string.Format(Message.RangeWithDescription, GetAddressRange()), Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(Message.DeviceNumberIsInvalid + Environment.NewLine + string.Format(Message.RangeWithDescription, GetAddressRange()), Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 textEditDeviceNumber.Focus();
                 return;
             }

@@ -57,7 +57,7 @@ namespace SolsaVel.ViewModel
                     // On any error the stored value is reset to its default, and the default name
                     // is returned.
                     DdfParameterValue.SetDefaultValue();
-                    Log.Write(Level.ERROR, $"An unexpected error occurred for Param:{ParamN} {ex.Message}");
+                    Log.Write(Level.Error, $"An unexpected error occurred for Param:{ParamN} {ex.Message}");
                     return Default;
                 }
             }

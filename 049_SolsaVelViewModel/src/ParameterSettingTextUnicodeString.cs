@@ -61,7 +61,7 @@ namespace SolsaVel.ViewModel
                 if (_moduleBase != null && _moduleBase.FieldBus.HardwareConfiguration.ParameterBehavior.GetPLCLabelParamN() == DdfParameterValue.Param_N && string.IsNullOrWhiteSpace(value.ToString()))
                 {
                     MyRestrictMessageBox.ShowDialog(Message.PlcLabelCannotEmpty,
-                        Common.Warning,
+                        Language.Common.Warning,
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Warning,
                         MessageBoxDefaultButton.Button1);

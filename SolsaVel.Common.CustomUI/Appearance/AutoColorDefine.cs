@@ -17,6 +17,9 @@ namespace SolsaVel.Common.CustomUI.Appearance
             public static Color SELECTED => Color.FromArgb(255, 236, 179);
 
             public static Color TEXT_WARNING => Color.FromArgb(214, 120, 0);
+
+            // An edited value is shown in blue, as the parameter grid rows mark a changed value.
+            public static Color HAS_EDITED => Color.Blue;
         }
     }
 }

@@ -15,5 +15,7 @@ namespace SolsaVel.Define.Enum
         Fatal,
         // Members that the network device model names.
         None = 7,
+        // The level of the parameter grid rows' (SolsaVel.ViewModel) fault dumps.
+        Dump,
     }
 }

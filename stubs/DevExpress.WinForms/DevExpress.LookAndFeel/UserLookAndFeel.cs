@@ -19,6 +19,7 @@ namespace DevExpress.LookAndFeel
         public object OwnerControl { get; }
         public bool UseDefaultLookAndFeel { get; set; } = true;
         public bool UseWindowsXPTheme { get; set; }
+        public System.Drawing.Color SkinMaskColor { get; set; }
 
         /// <summary>The skin's name; a change is told through StyleChanged.</summary>
         public string SkinName

@@ -8,6 +8,9 @@ namespace DevExpress.XtraEditors.Mask
         public string EditMask { get; set; } = string.Empty;
         public MaskType MaskType { get; set; }
         public bool UseMaskAsDisplayFormat { get; set; }
+        public bool BeepOnError { get; set; }
+        public bool ShowPlaceHolders { get; set; }
+        public AutoCompleteType AutoComplete { get; set; }
 
         /// <summary>Whether the text passes the mask.</summary>
         internal bool Accepts(string text)

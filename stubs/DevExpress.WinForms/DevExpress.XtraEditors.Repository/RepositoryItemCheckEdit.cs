@@ -16,6 +16,8 @@ namespace DevExpress.XtraEditors.Repository
 
         public CheckBoxOptions CheckBoxOptions { get; } = new CheckBoxOptions();
 
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel();
+
         /// <summary>Check editors of one parent with the same index (0 or more) act as one radio group; -1 for none.</summary>
         public int RadioGroupIndex { get; set; } = -1;
 

@@ -45,6 +45,7 @@ namespace DevExpress.XtraEditors.Repository
             return e.DisplayText;
         }
         public bool NullValuePromptShowForEmptyValue { get; set; }
+        public bool ShowNullValuePromptWhenFocused { get; set; }
 
         /// <summary>The grey text shown while the editor is empty.</summary>
         public string NullValuePrompt

@@ -85,6 +85,20 @@ namespace DevExpress.XtraEditors
         DevExpress.Utils.SuperToolTip superTip;
         ToolTip superTipToolTip;
 
+        string toolTip;
+
+        /// <summary>The plain tooltip text shown over the editor.</summary>
+        public string ToolTip
+        {
+            get { return toolTip; }
+            set
+            {
+                toolTip = value;
+                if (superTipToolTip == null) superTipToolTip = new System.Windows.Forms.ToolTip();
+                superTipToolTip.SetToolTip(this, value);
+            }
+        }
+
         /// <summary>The tooltip shown over the editor.</summary>
         public DevExpress.Utils.SuperToolTip SuperTip
         {
