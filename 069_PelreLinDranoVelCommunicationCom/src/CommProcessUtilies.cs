@@ -168,5 +168,26 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
                 }
             }
         }
+
+        /// <summary>
+        /// The sum of count bytes of data taken as words of stepBytes bytes (little-endian when
+        /// isLittleEndian, else big-endian); a last short word is taken as it stands.
+        /// </summary>
+        public static uint NewCheckSum(ref byte[] data, int count, int stepBytes, bool isLittleEndian)
+        {
+            uint sum = 0;
+            for (int offset = 0; offset < count; offset += stepBytes)
+            {
+                uint word = 0;
+                int width = Math.Min(stepBytes, count - offset);
+                for (int i = 0; i < width; i++)
+                {
+                    int shift = 8 * (isLittleEndian ? i : width - 1 - i);
+                    word |= (uint)data[offset + i] << shift;
+                }
+                sum += word;
+            }
+            return sum;
+        }
     }
 }

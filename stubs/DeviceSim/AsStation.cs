@@ -147,8 +147,8 @@ namespace DeviceSim
                 case 0x0006:
                     s.IoTableCode = (uint)((Word(f, 2) << 16) | Word(f, 4));
                     return new byte[0];
-                case 0x0100: // check the table in: status 0
-                    return new byte[2];
+                case 0x0100: // the table is in flash: status 1
+                    return W(1);
                 default:
                     return null;
             }

@@ -182,12 +182,12 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                 return result;
             }
             Regex regExForMatching = info.BatchRegisterPairs.Any()
-               ? StringMatch.GetBatchRegEx(info, true, isReplace: false)
+               ? StringMatch.GetBatchRegEx(info, true, getTuppleItem2: false)
                : StringMatch.GetRegEx(info, false, ""); // Regex to find correct target.
             // A second regex finds the inserted values in the edited text, since the original
             // matches no longer apply.
             Regex regExByNewValueForMatching = info.BatchRegisterPairs.Any()
-              ? StringMatch.GetBatchRegEx(info, true, isReplace: true)
+              ? StringMatch.GetBatchRegEx(info, true, getTuppleItem2: true)
               : StringMatch.GetRegEx(info, true, info.ReplaceEditorValue); // Regex to locate replaced text.
             string beforeText = this.Text;
             var isEdited = false;

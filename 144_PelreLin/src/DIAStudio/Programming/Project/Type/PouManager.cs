@@ -944,6 +944,20 @@ namespace PelreLin.DranoVel.Programming.Project.Type
             }
         }
 
+        /// <summary>
+        /// Renames the function block oldName to newName in the parts of a drawn block.
+        /// </summary>
+        private void ChangeFunctionBlockNameEvent(List<ObjectBase> blockParts, string oldName, string newName)
+        {
+            foreach (PelreLin.DranoVel.Programming.Model.ObjBlock block in blockParts.OfType<PelreLin.DranoVel.Programming.Model.ObjBlock>())
+            {
+                if (block.BlockName == oldName)
+                {
+                    block.BlockName = newName;
+                }
+            }
+        }
+
         //針對programPouList的宣告有包含此pou的所有codeWorkSheet
         private void FunctionBlockinProgramPouList(POU pou,PelreLin.DranoVel.Tag.Type.BaseType dataType)
         {

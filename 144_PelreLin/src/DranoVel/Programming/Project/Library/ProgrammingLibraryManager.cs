@@ -378,7 +378,7 @@ namespace PelreLin.DranoVel.Programming.Project.Library
 			
 			// The folder is created first so that EnumerateFiles does not throw on a fresh
 			// install.
-			if (!PelreLin.DranoVel.IO.File.IsExist_Folder(RootFolder))
+			if (!System.IO.Directory.Exists(RootFolder))
             {
                 System.IO.Directory.CreateDirectory(RootFolder);
             }

@@ -681,7 +681,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
             }
 
             string allString = info.CurrentDevice + " " + this.Name;
-            Regex findEditorRegex = isSearchReplaceBatchMode ? StringMatch.GetBatchRegEx(info, true) : StringMatch.GetRegEx(info, isSearch: false);
+            Regex findEditorRegex = isSearchReplaceBatchMode ? StringMatch.GetBatchRegEx(info, true) : StringMatch.GetRegEx(info, false);
 
             var variableList = this.VariableWorkSheet;
             // A read-only sheet yields no replacements and no results.
@@ -754,7 +754,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
                         }
                         // The address is written when valid or when no address manager is set; the
                         // check takes the variable's retain flag into account.
-                        if (this.AddressManager?.IsValidVarAddressInTag(newAddress, containIndexVariable: true, isDeclareRetain: variableList[i].IsRetain) != false)
+                        if (this.AddressManager?.IsValidVarAddressInTag(newAddress, true, variableList[i].IsRetain) != false)
                         {
                             variableList[i].Address = newAddress;
                             isChanged = true;

@@ -5,6 +5,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     using System.Collections.ObjectModel;
     using PelreLin.DranoVel.Programming.UI.Utility.Layout;
     using PelreLin.DranoVel.UIFramework.Commands;
+    using PelreLin.DIAStudio.UIFramework.Commands;
 
     /// <summary>
     /// Document panel for the FBD editor. As an ICommandRerouter it supplies the handlers for the
