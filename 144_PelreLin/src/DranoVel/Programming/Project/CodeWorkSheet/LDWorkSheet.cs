@@ -103,7 +103,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
 
         private void ScanUsingInfoInWorkSheet(object info, object sender, ScanUsageEventArgs args)
         {
-            this.GraphicCanvasData.UpdateCompilerInfo();
+            this.GraphicCanvasData.UpdateCompilerInfo(GraphicProgBase.PARSER_ALGORITHM.PARSER_COMPLIER);
 
             List<ILDObject> lds = null;
             // When IsConvertData is false, the loader's convert list is the source. When it is
@@ -500,7 +500,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
         public void AppendCompileXml(XElement source)
         {
             // Compile output always writes global ids, in either data mode.
-            this.GraphicCanvasData.UpdateCompilerInfo();
+            this.GraphicCanvasData.UpdateCompilerInfo(GraphicProgBase.PARSER_ALGORITHM.PARSER_COMPLIER);
 
             if (programmingDataLoader.IsConvertData == false)
             {
@@ -540,7 +540,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
         {
             // Refreshes the compiler info on the UI dispatcher synchronously, so callers off the
             // UI thread still see current canvas data.
-            Application.Current.Dispatcher.Invoke(new Action(() => { GraphicCanvasData.UpdateCompilerInfo(); }));
+            Application.Current.Dispatcher.Invoke(new Action(() => { GraphicCanvasData.UpdateCompilerInfo(GraphicProgBase.PARSER_ALGORITHM.PARSER_COMPLIER); }));
 
             if (programmingDataLoader.IsConvertData == false)
             {
