@@ -2057,6 +2057,20 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
             return usageResult;
         }
 
+        /// <summary>
+        /// Adds the variable or address text of each symbol part of a drawn block to usageResult.
+        /// </summary>
+        private void SearchUsageVariables(List<ObjectBase> blockParts, List<string> usageResult)
+        {
+            foreach (ObjectSymbolBase symbol in blockParts.OfType<ObjectSymbolBase>())
+            {
+                if (symbol.IsVarOrAddr && !string.IsNullOrEmpty(symbol.FullText))
+                {
+                    usageResult.Add(symbol.FullText);
+                }
+            }
+        }
+
 
 
         #endregion Private method
