@@ -87,7 +87,10 @@ namespace PelreLin.DranoVel.Product.DDF
         /// <summary>
         /// flags有remote
         /// </summary>
-        ManualFlagsContainRemote = 3
+        ManualFlagsContainRemote = 3,
+
+        EnableDisableState_AllDevice = 4,
+        EnableDisableState_WithoutRemoteSlaves = 5
 
         #endregion IoAllocationSettingMode
     }

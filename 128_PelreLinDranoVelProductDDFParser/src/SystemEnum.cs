@@ -102,6 +102,10 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// </summary>
         [DescriptionAttribute("USB")]
         Usb = 6,
+
+        Ethernet1 = 7,
+        Can1 = 8,
+        SpecialIOStatus = 9,
     }
 
     /// <summary>

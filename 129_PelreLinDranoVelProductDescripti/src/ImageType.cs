@@ -18,6 +18,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// </summary>
         SchematicView,
         Unit1,
-        Small
+        Small,
+        HW,
+        ProdIcon
     }
 }

@@ -17,6 +17,12 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// <summary>
         /// Any position, for filters only.
         /// </summary>
-        All = 2
+        All = 2,
+        TopOnly = 3,
+        BottomOnly = 4,
+        LeftRight = 5,
+        UpDown = 6,
+        left_Only = 7,
+        right_Only = 8
     }
 }

@@ -34,6 +34,14 @@ namespace PelreLin.DranoVel.Programming.Model
         public event GetSymbolModeHandler OnGetSymbolModeEvent;
 
         /// <summary>
+        /// The block body of an OBJ_BLOCK instruction; null for other instructions.
+        /// </summary>
+        public ObjBlock Block
+        {
+            get { return FindBlockShapePart() as ObjBlock; }
+        }
+
+        /// <summary>
         /// The break point stands on the figure of the block.
         /// </summary>
         public bool IsBreakPoint

@@ -380,6 +380,11 @@ namespace PelreLin.DranoVel.Programming.Model
         public string BlockName = string.Empty;
         #endregion
 
+        /// <summary>
+        /// The source element the block was made from; null for a block drawn in the editor.
+        /// </summary>
+        public object OrgData { get; set; }
+
         #region Block Context
         private List<string> inputNames = new List<string>();
         private List<string> outputNames = new List<string>();

@@ -17,7 +17,14 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         Gmc = 10,
         Dpm = 11,
         Pac = 12,
-        Unknown = 255
+        Unknown = 255,
+        ES_MASTER = 13,
+        EX_MASTER = 14,
+        RACK = 15,
+        REMOTE_MASTER = 16,
+        NON_CONTROLLER = 17,
+        ADMIXTURE_MODULE = 18,
+        SethEMDREntry = 19
     }
 
     public enum HWProductFunction
@@ -59,7 +66,31 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         Project,
         VFD_M,
         VFD_CARD,
-        VFD_BLANK_CARD
+        VFD_BLANK_CARD,
+        DI,
+        DO,
+        AI,
+        AO,
+        DXA,
+        AXA,
+        NWC,
+        NWC_Q,
+        GW,
+        FC,
+        FUNCTION_CARD,
+        GroupCard,
+        TP,
+        ControlModule,
+        DUMMY,
+        Master,
+        Master_Remote,
+        REMOTE_MASTER,
+        HWFUNC_ADAPTER,
+        TERMINAL,
+        GET_RECIPE,
+        SET_RECIPE,
+        TYPE_I_LOCAL_IO,
+        TYPE_I_S_STATION_OR_DELTA_REMOTE_IO
     }
 
     public enum DUMMY_MODULE_TYPE
@@ -68,6 +99,14 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         ADD_MODULE_ICON,
         ADD_RACK_ICON,
         NOT_DUMMY,
+        NONE,
+        ES_MASTER,
+        EX_MASTER,
+        INTERVAL,
+        SEPARATOR,
+        DUMMY_LEFT,
+        DUMMY_RIGHT,
+        DUMMY_INNER,
     }
 
     public enum CfgFieldbusType

@@ -142,6 +142,8 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         public Project_IOMappingTable IOMappingInfo { get; set; }
         public List<Project_ModuleFunctionCard> FunctionCardList { get; set; } = new List<Project_ModuleFunctionCard>();
         public Project_ParameterSetting ParameterSetting { get; set; }
+        public string SelectedDeviceModelName { get; set; }
+        public bool ModuleEnable { get; set; }
     }
 
     public class Project_ModuleFunctionCard

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace PelreLin.DranoVel.Product.DescriptionFile.Models
 {
@@ -160,6 +161,38 @@ namespace PelreLin.DranoVel.Product.DescriptionFile.Models
         public string GetProdDescrName(LanguageType lang)
         {
             return lang == LanguageType.ab ? ProdDescrName : this.GetMultiLangDict("ProdDescrName")[lang];
+        }
+
+        /// <summary>
+        /// The comment name in the given language; the one without a language suffix for ab.
+        /// </summary>
+        public string GetCommentName(LanguageType lang)
+        {
+            return lang == LanguageType.ab ? CommentName : this.GetMultiLangDict("CommentName")[lang];
+        }
+
+        /// <summary>
+        /// The titles of the documents (EDS files) of the given protocol.
+        /// </summary>
+        public List<string> GetDocumentTitles(ExtFileProtocolType protocolType)
+        {
+            return DocumentItems.Where(d => d.ExtFileProtocolType == protocolType).Select(d => d.Title).ToList();
+        }
+
+        /// <summary>
+        /// The titles of the documents made for the given application series.
+        /// </summary>
+        public List<string> GetDocumentTitles(string appSeries)
+        {
+            return DocumentItems.Where(d => d.AppSeries == appSeries).Select(d => d.Title).ToList();
+        }
+
+        /// <summary>
+        /// The titles of the documents for the given working mode.
+        /// </summary>
+        public List<string> GetDocumentTitles(WorkingMode workingMode)
+        {
+            return DocumentItems.Where(d => d.WorkingMode == workingMode).Select(d => d.Title).ToList();
         }
     }
 

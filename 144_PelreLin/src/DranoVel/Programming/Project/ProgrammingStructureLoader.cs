@@ -50,6 +50,11 @@ namespace PelreLin.DranoVel.Programming.Project
         /// </summary>
         private Object onLock = new Object();
         public List<String> BookmarkList = new List<String>();
+        /// <summary>
+        /// The jump calls and functions of the worksheet; their counts number the next one converted.
+        /// </summary>
+        public List<String> JumpCall = new List<String>();
+        public List<String> FunctionList = new List<String>();
 
         /// <summary>
         /// Parses only the networks from startNetworkIndex to endNetworkIndex of the pending rows.

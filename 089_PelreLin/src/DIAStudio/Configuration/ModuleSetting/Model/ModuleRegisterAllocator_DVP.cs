@@ -1,14 +1,16 @@
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
+
+using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
 
 namespace PelreLin.DIAStudio.Configuration.ModuleSetting.Model
 {

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 
+using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
+
 namespace PelreLin.DIAStudio.Configuration.ModuleSetting.Model
 {
     /// <summary>

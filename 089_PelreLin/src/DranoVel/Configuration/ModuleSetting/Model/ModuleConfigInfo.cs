@@ -1,7 +1,8 @@
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using PelreLin.DranoVel.Configuration.CommonModel.Hardware.ConfigFormat;
+using static PelreLin.DranoVel.Configuration.CommonModel.Hardware.ConfigFormat;
+using CfgFieldbusType = PelreLin.DranoVel.ProjectFile.Latest.CfgFieldbusType;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;

@@ -13,10 +13,11 @@ using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
-using PelreLin.DranoVel.Configuration.CommonModel.Hardware.ConfigFormat;
+using static PelreLin.DranoVel.Configuration.CommonModel.Hardware.ConfigFormat;
 using System.Windows.Threading;
-using PelreLin.DranoVel.Configuration.CommonModel.Hardware.HWinfo;
+using static PelreLin.DranoVel.Configuration.CommonModel.Hardware.HWinfo;
 using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DIAStudio.Configuration.ModuleSetting.Model;
 
 
 namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model

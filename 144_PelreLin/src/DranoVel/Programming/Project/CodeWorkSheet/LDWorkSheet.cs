@@ -1795,9 +1795,9 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                 IspConvertData convertData;
 
                 //Blockcod info
-                if (block is BlockCod)
+                if (block.BlockParts.FirstOrDefault() is ObjContact)
                 {
-                    convertData = ConvertDataFactory.GetCodConvertData((BlockCod)block);
+                    convertData = ConvertDataFactory.GetCodConvertData((BlockCanvasData)block);
                     _cloumnCount = convertData.GetCloumnCount(this.programmingDataLoader);
                     buff.Add(convertData.DataToString());
                 }
@@ -1818,7 +1818,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                 }
                 else if (block.BlockParts.FirstOrDefault().ObjectType == Utility.GraphicDefition.OBJECT_TYPE.OBJ_VERTICAL_LINE)
                 {
-                    convertData = new IspConvertData();
+                    convertData = new LinkData();
                     convertData.GlobalID = Guid.Empty.ToString();
                     convertData.LocalID = 0;
                     _cloumnCount = convertData.GetCloumnCount(this.programmingDataLoader);
@@ -1912,7 +1912,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                     // tag data. All other blocks go through the generic block converter.
                     if ((block as BlockCanvasData).Block.OrgData == null)
                     {
-                        convertData = ConvertDataFactory.GetFunctionBlockConvertData((BlockCanvasData)block, this.programmingDataLoader.GetIntagData());
+                        convertData = ConvertDataFactory.GetFunctionBlockConvertData((BlockCanvasData)block, this.programmingDataLoader.GetConvertDataList());
                         _cloumnCount = convertData.GetCloumnCount(this.programmingDataLoader);
                         buff.Add(convertData.DataToString());
                     }
@@ -1926,7 +1926,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                 else if (block.BlockParts.FirstOrDefault().ObjectType == Utility.GraphicDefition.OBJECT_TYPE.OBJ_BLOCK_EX)
                 {
                     //block jump info
-                    if ((block.BlockParts.FirstOrDefault() as ObjBlockBoxExBase).Instruction == "JUMP")
+                    if ((block.BlockParts.FirstOrDefault() as ObjBlock).Instruction == "JUMP")
                     {
                         convertData = ConvertDataFactory.GetBlockJumpConvertData((BlockCanvasData)block);
                         _cloumnCount = convertData.GetCloumnCount(this.programmingDataLoader);
@@ -1959,9 +1959,9 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                     // so its strings are not rewritten. apiNumberList stays null until a non-null
                     // ApiManager is assigned, so ApiManager must be set before any inline block is
                     // converted.
-                    if (apiNumberList.ContainsKey((block.BlockParts.FirstOrDefault() as ObjectInlineBlock).STName))
+                    if (apiNumberList.ContainsKey((block.BlockParts.FirstOrDefault() as ObjInlineBlock).BlockName))
                     {
-                        apiNumber = apiNumberList[(block.BlockParts.FirstOrDefault() as ObjectInlineBlock).STName];
+                        apiNumber = apiNumberList[(block.BlockParts.FirstOrDefault() as ObjInlineBlock).BlockName];
                     }
                     convertData = ConvertDataFactory.GetInlineBlockConvertData((BlockCanvasData)block);
                     _cloumnCount = convertData.GetCloumnCount(this.programmingDataLoader);

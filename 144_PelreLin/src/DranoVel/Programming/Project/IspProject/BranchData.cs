@@ -74,6 +74,20 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
             return "Branch";
         }
 
+        /// <summary>
+        /// A grid written as a macro: column and row counts, the macro kind (Type) and its side
+        /// (Variable: "in" opens it, "out" closes it), then the GUID.
+        /// </summary>
+        public override string DataToString()
+        {
+            return string.Join("♋", "Macro", ColumnCount, RowCount, Type, Variable, GlobalID);
+        }
+
+        public override int GetCloumnCount(ProgrammingStructureLoader loader)
+        {
+            return ColumnCount;
+        }
+
         public override void OutPutXml(ref int longId, out ILDObject[] Output, Dictionary<string, int> apiNumberList)
         {
             MacroType aType = MacroType.normal;

@@ -70,6 +70,11 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
             return "InlineBlock";
         }
 
+        public override string DataToString()
+        {
+            return string.Join("♋", GetDataType(), TypeName, STCode, GlobalID);
+        }
+
         public override void OutPutXml(ref int longId, out ILDObject[] Output, Dictionary<string, int> apiNumberList)
         {
             longId++;

@@ -197,6 +197,23 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
         }
 
         /// <summary>
+        /// The element as one '♋'-joined string, in the layout that LDWorkSheet.ParserNetworkData
+        /// reads back: data type, ToString code, variable and GUID (contacts and coils).
+        /// </summary>
+        public virtual string DataToString()
+        {
+            return string.Join("♋", GetDataType(), ToString(), Variable, GlobalID);
+        }
+
+        /// <summary>
+        /// The number of ladder columns the element takes.
+        /// </summary>
+        public virtual int GetCloumnCount(ProgrammingStructureLoader loader)
+        {
+            return 1;
+        }
+
+        /// <summary>
         /// Null or empty input is returned unchanged. The entity "&amp;amp;" is replaced last, so
         /// "&amp;amp;lt;" becomes "&amp;lt;" and is not turned into "&lt;".
         /// </summary>

@@ -267,6 +267,23 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
 
         public string OwnerName { get; set; }
 
+        public IspConvertData InVariablesMacro { get; set; } = new InVariablesMacro();
+        public IspConvertData OutVariablesMacro { get; set; } = new OutVariablesMacro();
+
+        /// <summary>
+        /// Type holds the block kind (API, COMMAND, FB, Function or JUMP). A JUMP gives only its
+        /// type name and number; API and COMMAND blocks give their number in place of EN.
+        /// </summary>
+        public override string DataToString()
+        {
+            if (Type == "JUMP")
+            {
+                return string.Join("♋", GetDataType(), Type, TypeName, ApiNum, GlobalID);
+            }
+            object en = (Type == "API" || Type == "COMMAND") ? (object)ApiNum : EN;
+            return string.Join("♋", GetDataType(), Type, TypeName, InstanceName, en, ENO, OwnerName, GlobalID);
+        }
+
         #region DataConvert
         public override object[] GetParameters()
         {

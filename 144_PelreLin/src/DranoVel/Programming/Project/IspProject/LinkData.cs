@@ -16,6 +16,14 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
         {
             return "LinkData";
         }
+
+        /// <summary>
+        /// A link on its own is the vertical line that joins rungs.
+        /// </summary>
+        public override string DataToString()
+        {
+            return "verticalLine";
+        }
         public override object[] GetParameters()
         {
             throw new NotSupportedException();

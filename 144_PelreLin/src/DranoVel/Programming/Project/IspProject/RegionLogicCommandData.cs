@@ -17,6 +17,11 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
         private double y;
         private string regionLogiCcommandType;
 
+        public override string DataToString()
+        {
+            return string.Join("♋", "Trigger", RegionLogicCommandType, Variable, GlobalID);
+        }
+
         public string RegionLogicCommandType
         {
             get

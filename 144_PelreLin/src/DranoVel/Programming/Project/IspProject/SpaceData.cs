@@ -22,6 +22,11 @@ namespace PelreLin.DranoVel.Programming.Project.IspProject
             return "Space";
         }
 
+        public override string DataToString()
+        {
+            return "emptyObject";
+        }
+
         public override void OutPutXml(ref int longId, out ILDObject[] Output, Dictionary<string, int> apiNumberList)
         {
             throw new NotSupportedException();
