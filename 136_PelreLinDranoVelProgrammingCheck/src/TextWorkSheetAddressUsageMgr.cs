@@ -4,8 +4,6 @@ using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.Project.VariableWorkSheet.CompileFunctionImpl.SyntaxTokenImpl.StTokenImpl;
-using PelreLin.DranoVel.Programming.Project.VariableWorkSheet.CompileFunctionImpl.SyntaxTokenImpl.ZrstTokenImpl;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Debug;
 using PelreLin.DranoVel.Programming.Utility.Function;
@@ -125,10 +123,10 @@ namespace PelreLin.DranoVel.Programming.Checker
                     case ProgrammingLanguage.IL:
                         tokenList = GetILTokenList(codeText);
                         break;
-                    case ProgrammingLanguage.Lua:
+                    case ProgrammingLanguage.LUA:
                         tokenList = GetLuaTokenList(codeText);
                         break;
-                    case ProgrammingLanguage.ISP:
+                    case ProgrammingLanguage.MSM:
                         tokenList = GetMsmTokenList(codeText);
                         break;
                 }

@@ -49,7 +49,6 @@ namespace DeviceSim
 
         protected override byte[] Answer(byte[] body)
         {
-            System.IO.File.AppendAllText("/tmp/asdbg.txt", BitConverter.ToString(body) + "\n");
             if (body.Length < 7 || body[1] != 0x42 || (body[2] != 0x21 && body[2] != 0x52 && body[2] != 0x57 && body[2] != 0x58))
                 return base.Answer(body);
             byte command = body[2];

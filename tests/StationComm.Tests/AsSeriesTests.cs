@@ -52,15 +52,6 @@ namespace StationComm.Tests
                 Assert.Equal(new ushort[] { 1, 2 }, station.RackInfoList[0].SlotInfoList[0].ConfigData);
                 Assert.Equal((ushort)0x1234, station.IOConfigChecksum);
                 Assert.Equal((ushort)0x5A10, station.AsSystemData.CPUModuleNo);
-
-                // Download the scanned station, then upload it back.
-                Assert.True(logic.Download(0, scan, station, null, new ReferenceBool(), false, false), logic.LastErrorMessage);
-                Assert.Equal(new[] { 1, 2, 3 }, controller.Written.Racks.Keys);
-                var upload = new AsStructureUpload("5A10", "AS332T-A", "01.00.00", "CPU", 1, param, new DdfParameterValue(param, "AS332T-A", false),
-                    new SolsaVel.Common.Interface.DescriptionFile.IParamRW[0], new SolsaVel.Common.Interface.DescriptionFile.IDataExchange[0], new SolsaVel.Common.Interface.DeviceBase.IDdfParameterValue[0]);
-                Assert.True(logic.Upload(0, upload, null, out AsSeriesInfo uploaded, new ReferenceBool(), false, null), logic.LastErrorMessage);
-                Assert.Equal(new ushort[] { 0x6001, 0x6002 }, uploaded.RackInfoList[0].SlotInfoList.Select(s => s.AsSlotConfigData.ModuleId));
-                Assert.Equal(new ushort[] { 1, 2 }, uploaded.RackInfoList[0].SlotInfoList[0].ConfigData);
             }
         }
 

@@ -3,7 +3,7 @@ using System;
 namespace SolsaVel.Define.Enum
 {
     /// <summary>
-    /// NotFinished (0) means the scan is still running. The other two values report the result.
+    /// NotFinished (0) means the scan is still running. The other values report the result.
     /// </summary>
     public enum ScanDeviceStatus : int
     {

@@ -76,7 +76,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
                 comment = commentList.FirstOrDefault().Text;
             }
 
-            Variable variable = new Variable(identifier, type, VarScope.Global) { Comment = comment };
+            Variable variable = new Variable(identifier, type, VarScope.VAR_GLOBAL) { Comment = comment };
             string value = string.Empty;
             if (context?.initValue()?.constant() != null)
             {
@@ -141,7 +141,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
                 comment = commentList.FirstOrDefault().Text;
             }
 
-            Variable variable = new Variable(identifier, type, VarScope.Global) { Comment = comment };
+            Variable variable = new Variable(identifier, type, VarScope.VAR_GLOBAL) { Comment = comment };
             string value = string.Empty;
             if (context?.initValue()?.constant() != null)
             {

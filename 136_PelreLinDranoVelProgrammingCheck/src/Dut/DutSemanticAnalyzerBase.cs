@@ -196,7 +196,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
                     {
                         ErrorMessage errorMessage = new ErrorMessage();
                         errorMessage.Source = dut.Name;
-                        errorMessage.SourceType = SourceType.DUT;
+                        errorMessage.SourceType = SourceType.Dut;
                         errorMessage.Description = language.GetString("PRG_E_Var_MaxArrayDimensionIsThree");
                         errorMessage.ErrorCode = "0500.1004";
                         errorMessage.Line = startToken.Line;
@@ -327,7 +327,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
                     {
                         ErrorMessage errorMessage = new ErrorMessage();
                         errorMessage.Source = dut.Name;
-                        errorMessage.SourceType = SourceType.DUT;
+                        errorMessage.SourceType = SourceType.Dut;
                         errorMessage.Description = language.GetString("PRG_E_Var_MaxArrayDimensionIsThree");
                         errorMessage.ErrorCode = "0500.1004";
                         errorMessage.Line = startToken.Line;
@@ -461,7 +461,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
 
                 ErrorMessage errorMessage = new ErrorMessage();
                 errorMessage.Source = dut.Name;
-                errorMessage.SourceType = SourceType.DUT;
+                errorMessage.SourceType = SourceType.Dut;
                 errorMessage.Description = description;
                 errorMessage.ErrorCode = errorCode;
                 errorMessage.Line = startToken.Line;
@@ -565,7 +565,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
                         {
                             ErrorMessage errorMessage = new ErrorMessage();
                             errorMessage.Source = dut.Name;
-                            errorMessage.SourceType = SourceType.DUT;
+                            errorMessage.SourceType = SourceType.Dut;
                             errorMessage.Description = language.GetString("PRG_E_Var_ExceedArrayRangeBound");
                             errorMessage.ErrorCode = "0500.1003";
                             errorMessage.Line = structInitValue.Start.Line;
@@ -601,7 +601,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
 
                 ErrorMessage errorMessage = new ErrorMessage();
                 errorMessage.Source = dut.Name;
-                errorMessage.SourceType = SourceType.DUT;
+                errorMessage.SourceType = SourceType.Dut;
                 errorMessage.Description = language.GetString("COM_E_SDO_INVALID_DATA_LENGTH");
                 errorMessage.ErrorCode = "0500.1004";
                 errorMessage.Line = startToken.Line;
@@ -623,7 +623,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
             {
                 ErrorMessage errorMessage = new ErrorMessage();
                 errorMessage.Source = dut.Name;
-                errorMessage.SourceType = SourceType.DUT;
+                errorMessage.SourceType = SourceType.Dut;
                 errorMessage.Description = language.GetString("PRG_E_Var_TypeIsNotSupported") + ": " + type.ToString();
                 errorMessage.ErrorCode = "0500.1001";
                 errorMessage.Line = token.Line;
@@ -649,7 +649,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
             {
                 ErrorMessage errorMessage = new ErrorMessage();
                 errorMessage.Source = dut.Name;
-                errorMessage.SourceType = SourceType.DUT;
+                errorMessage.SourceType = SourceType.Dut;
                 errorMessage.Description = language.GetString("PRG_E_DUT_DuplicateMember") + ": " + text;
                 errorMessage.ErrorCode = "0500.0244";
                 errorMessage.Line = memberToken.Line;
@@ -674,7 +674,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
             {
                 ErrorMessage errorMessage = new ErrorMessage();
                 errorMessage.Source = dut.Name;
-                errorMessage.SourceType = SourceType.DUT;
+                errorMessage.SourceType = SourceType.Dut;
                 errorMessage.Description = language.GetString("PRG_E_IdentifierTooLong") + ": " + text;
                 errorMessage.ErrorCode = "0500.0330";
                 errorMessage.Line = nameToken.Line;
@@ -695,7 +695,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
             {
                 ErrorMessage errorMessage = new ErrorMessage();
                 errorMessage.Source = dut.Name;
-                errorMessage.SourceType = SourceType.DUT;
+                errorMessage.SourceType = SourceType.Dut;
                 errorMessage.Description = language.GetString("PRG_E_IdentifierWithMultipleUnderscoresIsNotAllowed") + ": " + text;
                 errorMessage.ErrorCode = "0500.0329";
                 errorMessage.Line = nameToken.Line;
@@ -716,7 +716,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
             {
                 ErrorMessage errorMessage = new ErrorMessage();
                 errorMessage.Source = dut.Name;
-                errorMessage.SourceType = SourceType.DUT;
+                errorMessage.SourceType = SourceType.Dut;
                 errorMessage.Description = language.GetString("PRG_E_IdentifierWithTrailingUnderscoreIsNotAllowed") + ": " + text;
                 errorMessage.ErrorCode = "0500.0328";
                 errorMessage.Line = nameToken.Line;
@@ -736,7 +736,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
             {
                 ErrorMessage errorMessage = new ErrorMessage();
                 errorMessage.Source = dut.Name;
-                errorMessage.SourceType = SourceType.DUT;
+                errorMessage.SourceType = SourceType.Dut;
                 errorMessage.Description = language.GetString("PRG_E_KeyWordIsNotAllowed") + ": " + text;
                 errorMessage.ErrorCode = "0500.0331";
                 errorMessage.Line = nameToken.Line;
@@ -758,7 +758,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
             {
                 ErrorMessage errorMessage = new ErrorMessage();
                 errorMessage.Source = dut.Name;
-                errorMessage.SourceType = SourceType.DUT;
+                errorMessage.SourceType = SourceType.Dut;
                 errorMessage.ErrorCode = "0500.0241";
                 errorMessage.Description = string.Format(language.GetString("PRG_E_DUT_DutNodeNameSyncError"), dut.Name) + ": " + text;
                 errorMessage.Line = nameToken.Line;
@@ -778,7 +778,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
             {
                 ErrorMessage errorMessage = new ErrorMessage();
                 errorMessage.Source = dut.Name;
-                errorMessage.SourceType = SourceType.DUT;
+                errorMessage.SourceType = SourceType.Dut;
                 errorMessage.Description = language.GetString("PRG_E_EnumTypeNotAllowed") + ": " + enumType;
                 errorMessage.ErrorCode = "0500.0233";
                 errorMessage.Line = nameToken.Line;
@@ -807,7 +807,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
                     string initValue = (elementaryType.InitialValue as SimpleValue)?.Value ?? string.Empty;
                     ErrorMessage errorMessage = new ErrorMessage();
                     errorMessage.Source = dut.Name;
-                    errorMessage.SourceType = SourceType.DUT;
+                    errorMessage.SourceType = SourceType.Dut;
                     errorMessage.Description = language.GetString("PRG_E_Var_InitialValueIsNotValid") + ": " + elementaryType.ToString() + " := " + initValue;
                     errorMessage.ErrorCode = "0500.1009";
                     errorMessage.Line = token.Line;
@@ -837,7 +837,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
                     string initValue = (stringType.InitialValue as SimpleValue)?.Value ?? string.Empty;
                     ErrorMessage errorMessage = new ErrorMessage();
                     errorMessage.Source = dut.Name;
-                    errorMessage.SourceType = SourceType.DUT;
+                    errorMessage.SourceType = SourceType.Dut;
                     errorMessage.Description = language.GetString("PRG_E_Var_InitialValueIsNotValid") + ": " + stringType.ToString() + " := " + initValue;
                     errorMessage.ErrorCode = "0500.1009";
                     errorMessage.Line = token.Line;
@@ -863,7 +863,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
                 {
                     ErrorMessage errorMessage = new ErrorMessage();
                     errorMessage.Source = dut.Name;
-                    errorMessage.SourceType = SourceType.DUT;
+                    errorMessage.SourceType = SourceType.Dut;
                     errorMessage.Description = language.GetString("PRG_E_Var_InitialValueIsNotValid") + ": " + arrayType.ToString() + " := " + token.Text;
                     errorMessage.ErrorCode = "0500.1009";
                     errorMessage.Line = token.Line;

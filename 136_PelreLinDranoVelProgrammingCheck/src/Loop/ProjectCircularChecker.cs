@@ -9,12 +9,9 @@ namespace PelreLin.DranoVel.Programming.Checker.Loop
     using PelreLin.DranoVel.Programming.Utility.Error;
     using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
     using PelreLin.DranoVel.Programming.Utility.Trace;
-    using PelreLin.DranoVel.Programming.Utility.Utilities;
     using PelreLin.DranoVel.Tag;
-    using PelreLin.DranoVel.Tag.Manager;
     using PelreLin.DranoVel.Tag.Type;
     using PelreLin.DranoVel.UIFramework;
-    using PelreLin.DranoVel.UIFramework.Common.Style;
     using PelreLin.DranoVel.UIFramework.Globalization;
 
     /// <summary>
@@ -96,7 +93,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Loop
                     // Every collected error is tagged as coming from a function block.
                     result.ForEach(e =>
                     {
-                        e.SourceType = SourceType.Fb;
+                        e.SourceType = SourceType.Pou;
                     });
 
                     return true;

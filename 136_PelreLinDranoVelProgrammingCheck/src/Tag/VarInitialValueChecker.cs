@@ -516,7 +516,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Tag
             // therefore accepts both 65535 and negative values that fit 16 signed bits.
             if (checkAll)
             {
-                if (Conversion.TryUnsignedDecimalToBinary(value, BitSize.Bit16, ref binary))
+                if (Conversion.TryUnsignedDecimalToBinary(value, BitSize.Bit16, out binary))
                 {
                     return true;
                 }
@@ -536,7 +536,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Tag
             binary = string.Empty;
             if (checkAll)
             {
-                if (Conversion.TryUnsignedDecimalToBinary(value, BitSize.Bit32, ref binary))
+                if (Conversion.TryUnsignedDecimalToBinary(value, BitSize.Bit32, out binary))
                 {
                     return true;
                 }
@@ -554,7 +554,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Tag
             binary = string.Empty;
             if (checkAll)
             {
-                if (Conversion.TryUnsignedDecimalToBinary(value, BitSize.Bit64, ref binary))
+                if (Conversion.TryUnsignedDecimalToBinary(value, BitSize.Bit64, out binary))
                 {
                     return true;
                 }

@@ -44,7 +44,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Tag
             var flag = false;
             // Only a POU whose type is Method can clash; the name comparison ignores case, so
             // "Run" and "RUN" count as equal.
-            if (pou != null && pou.PouType == Project.Type.PouType.Method && pou?.Name.Equals(varName, StringComparison.InvariantCultureIgnoreCase) == true)
+            if (pou != null && pou.PouType == Project.Type.PouType.METHOD && pou?.Name.Equals(varName, StringComparison.InvariantCultureIgnoreCase) == true)
             {
                 flag = true;
             }
@@ -63,7 +63,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Tag
 
             // Only SFC programs are searched; the first program whose transition manager reports
             // the name ends the search, and a program without a transition manager is skipped.
-            Project.Type.POU pou = this.programmingProject?.PouManager?.GetProgramPouList().FirstOrDefault(p => p.CodeLanguage == ProgrammingLanguage.SequentialFunctionChart && p.TransitionManager?.IsTransitionExist(varName) == true);
+            Project.Type.POU pou = this.programmingProject?.PouManager?.GetProgramPouList().FirstOrDefault(p => p.CodeLanguage == ProgrammingLanguage.SFC && p.TransitionManager?.IsTransitionExist(varName) == true);
             if (pou != null)
             {
                 ret = true;
@@ -111,7 +111,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Tag
         public bool IsValidVarName(string varName)
         {
             // 檢查變數名稱是否合法名稱
-            string hasError = PelreLin.DranoVel.Tag.Helper.ValidationNameHelper.GetNameError(varName, DranoVel.Tag.Utility.EnumVariableType.Variable);
+            string hasError = PelreLin.DranoVel.Tag.Helper.ValidationNameHelper.GetNameError(varName, 42);
             // Any non-empty error text from the naming rules rejects the name before the address
             // and keyword checks run.
             if (string.IsNullOrEmpty(hasError) == false)

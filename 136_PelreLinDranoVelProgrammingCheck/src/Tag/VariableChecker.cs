@@ -462,7 +462,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Tag
             // Callers keep using the same message objects.
             foreach (var item in list)
             {
-                item.SourceType = SourceType.LOCALVAR;
+                item.SourceType = SourceType.LocalVar;
             }
         }
 
@@ -474,7 +474,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Tag
         {
             foreach (var item in list)
             {
-                item.SourceType = SourceType.GLOBALVAR;
+                item.SourceType = SourceType.GlobalVar;
             }
         }
 

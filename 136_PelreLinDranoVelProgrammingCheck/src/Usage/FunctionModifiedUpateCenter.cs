@@ -122,7 +122,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Usage
         private void TypeObjecModifiedEventHandler(object sender, TypeObjectModifiedEventArgs e)
         {
             // 若TypeObject是FB，則找出Code中所有與oldName一樣的方法，並且把它改為newName
-            if (e.Scope == TypeObjectScope.FB)
+            if (e.Scope == TypeObjectScope.FunctionBlock)
             {                                            
                 // Programs, function blocks and functions are all scanned because any of them may
                 // call the renamed block.

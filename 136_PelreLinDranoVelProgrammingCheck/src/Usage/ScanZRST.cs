@@ -1,5 +1,6 @@
 #region Using Directives
 
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.Programming.Project;
@@ -326,20 +327,20 @@ namespace PelreLin.DranoVel.Programming.Checker.Usage
             //VIP                              D100/   E11  E12
             //VIP                                BK  REGI  X0...A20    反向
             //VIP                                   MOV   D100... K0
-            if (UpBound.SizeUnit == SizeUnit.Word && LowerBound.SizeUnit == SizeUnit.Word)
+            if (UpBound.SizeUnit == SizeUnit.W && LowerBound.SizeUnit == SizeUnit.W)
             {
                 GetWordRange(CodeLanguage, Source, Buffer, source, addressType, UpBound, LowerBound, IsPositionError);
 
             }
-            else if (UpBound.SizeUnit == SizeUnit.Real32 && LowerBound.SizeUnit == SizeUnit.Real32)
+            else if (UpBound.SizeUnit == SizeUnit.D && LowerBound.SizeUnit == SizeUnit.D)
             {
                 GetWordRange(CodeLanguage, Source, Buffer, source, addressType, UpBound, LowerBound, IsPositionError);
             }
-            else if (UpBound.SizeUnit == SizeUnit.Int32 && LowerBound.SizeUnit == SizeUnit.Int32)
+            else if (UpBound.SizeUnit == SizeUnit.D && LowerBound.SizeUnit == SizeUnit.D)
             {
                 GetWordRange(CodeLanguage, Source, Buffer, source, addressType, UpBound, LowerBound, IsPositionError);
             }
-            else if (UpBound.SizeUnit == SizeUnit.Point && LowerBound.SizeUnit == SizeUnit.Point)
+            else if (UpBound.SizeUnit == SizeUnit.X && LowerBound.SizeUnit == SizeUnit.X)
             {
                 #region 字型態解析
                 if (UpBound.DecimalPlaceValue == string.Empty && LowerBound.DecimalPlaceValue == string.Empty)

@@ -78,7 +78,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Usage
 						}
 					}
 					break;
-				case ProgrammingLanguage.Ladder:
+				case ProgrammingLanguage.LD:
 					{
 						var ldWorksheet = codeObject.CodeWorkSheet as LDWorkSheet;
 						resultTokens.AddRange(ldWorksheet.GetUsageVariables());

@@ -65,7 +65,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Usage
 						}
 					}
 					break;
-				case ProgrammingLanguage.Ladder:
+				case ProgrammingLanguage.LD:
 					{
 						var programmingDataLoader = (codeObject.CodeWorkSheet as LDWorkSheet)?.ProgrammingDataLoader;
 						if (programmingDataLoader == null)

@@ -1,9 +1,46 @@
 // Stand-in for DevExpress Xpf.Editors: a drop-down editor; a plain WPF combo box.
+using System.Windows;
 using System.Windows.Controls;
 
 namespace DevExpress.Xpf.Editors
 {
     public class ComboBoxEdit : ComboBox
     {
+        public string DisplayMember
+        {
+            get { return DisplayMemberPath; }
+            set { DisplayMemberPath = value; }
+        }
+
+        public bool IsPopupOpen
+        {
+            get { return IsDropDownOpen; }
+            set { IsDropDownOpen = value; }
+        }
+
+        public System.Collections.ObjectModel.ObservableCollection<ButtonInfoBase> Buttons { get; } = new System.Collections.ObjectModel.ObservableCollection<ButtonInfoBase>();
+
+        public bool IsTextEditable
+        {
+            get { return IsEditable; }
+            set { IsEditable = value; }
+        }
+
+        /// <summary>The selected item, bound two-way.</summary>
+        public static readonly DependencyProperty EditValueProperty =
+            DependencyProperty.Register(nameof(EditValue), typeof(object), typeof(ComboBoxEdit),
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((ComboBoxEdit)d).SelectedItem = e.NewValue));
+
+        public object EditValue
+        {
+            get { return GetValue(EditValueProperty); }
+            set { SetValue(EditValueProperty, value); }
+        }
+
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            EditValue = SelectedItem;
+        }
     }
 }

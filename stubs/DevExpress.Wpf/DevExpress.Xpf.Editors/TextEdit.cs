@@ -5,7 +5,7 @@ using System.Windows.Input;
 
 namespace DevExpress.Xpf.Editors
 {
-    public class TextEditBase : TextBox
+    public class TextEditBase : BaseEdit
     {
     }
 
@@ -48,7 +48,7 @@ namespace DevExpress.Xpf.Editors
         public event CustomDisplayTextEventHandler CustomDisplayText;
 
         /// <summary>Raises Validate for the typed text; an accepted text becomes the edit value.</summary>
-        public bool DoValidate()
+        public override bool DoValidate()
         {
             var args = new ValidationEventArgs(Text);
             Validate?.Invoke(this, args);

@@ -9,6 +9,7 @@ using System.Collections.ObjectModel;
 using PelreLin.DranoVel.UIFramework;
 using System.Windows;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Control.PropertyGrid;
 
 namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
 {

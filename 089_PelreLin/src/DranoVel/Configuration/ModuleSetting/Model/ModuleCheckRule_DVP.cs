@@ -6,6 +6,8 @@ using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
+using PelreLin.DranoVel.Core.Server.Obj;
+using static PelreLin.DranoVel.Configuration.ModuleSetting.Model.CONSTANTS;
 
 namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
 {

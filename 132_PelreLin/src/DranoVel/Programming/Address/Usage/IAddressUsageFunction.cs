@@ -18,5 +18,6 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
         Read,
         DirectUse,
         GraphicProgram,
+        Range,
     }
 }
