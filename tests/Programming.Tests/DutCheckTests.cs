@@ -8,6 +8,7 @@ using PelreLin.DranoVel.Programming.Checker.Loop;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Parser;
 using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DIAStudio.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using Xunit;
 

@@ -1,4 +1,4 @@
-using PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
+using static PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
 using PelreLin.DranoVel.UIFramework.Commands;
 using System;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using gongsdk = PelreLin.DranoVel.Programming.Utility.GongSdk;
-using PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
+using static PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
 using PelreLin.DranoVel.Localization;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.Command

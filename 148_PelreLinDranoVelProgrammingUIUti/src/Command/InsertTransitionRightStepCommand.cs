@@ -5,7 +5,7 @@ using System.Windows.Input;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using gongsdk = PelreLin.DranoVel.Programming.Utility.GongSdk;
 using PelreLin.DranoVel.Localization;
-using PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
+using static PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.Command
 {

@@ -1,6 +1,6 @@
 using System;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
+using static PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
 using System.Windows.Media.Imaging;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.Command

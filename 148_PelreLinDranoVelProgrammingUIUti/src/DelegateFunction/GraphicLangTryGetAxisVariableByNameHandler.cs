@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Motion.Project.BaseProject.AxesVar;
-using PelreLin.DranoVel.Motion.Project.BaseProject.AxisBase;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.DelegateFunction
 {

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Motion.Project.BaseProject.AxesVar;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Tag;
 

@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Programming.Base.Event;
-using PelreLin.DranoVel.Programming.Checker.Pou;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
 using PelreLin.DranoVel.Programming.Project;

@@ -1,6 +1,6 @@
 using System.Windows.Input;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Helpers;
 
 namespace PelreLin.DIAStudio.Programming.UI.Utility.Command
 {

@@ -1,6 +1,6 @@
-using PelreLin.DIAStudio.Programming.UI.Utility.Resource.IconPath;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Helpers;
+using static PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Helpers;
 using System;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;

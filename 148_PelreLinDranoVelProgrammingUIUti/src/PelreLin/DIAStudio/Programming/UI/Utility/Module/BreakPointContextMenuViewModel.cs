@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Helpers;
 
 namespace PelreLin.DIAStudio.Programming.UI.Utility.Module
 {

@@ -1,6 +1,6 @@
 using PelreLin.DIAStudio.Programming.UI.Utility.Block;
 using PelreLin.DIAStudio.Programming.UI.Utility.Command;
-using PelreLin.DIAStudio.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Commands;
 
 namespace PelreLin.DIAStudio.Programming.UI.Utility.View
 {
