@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.UIFramework.Commands;
 using System.Windows.Input;
 using PelreLin.DranoVel.UIFramework.Helpers;
-using gongsdk = PelreLin.DranoVel.Programming.Utility.GongSdk;
 using PelreLin.DranoVel.Localization;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.Command

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using PelreLin.DranoVel.UIFramework.Helpers;
-using gongsdk = PelreLin.DranoVel.Programming.Utility.GongSdk;
 using PelreLin.DranoVel.Localization;
 using static PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
 

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using PelreLin.DranoVel.UIFramework.Helpers;
-using gongsdk = PelreLin.DranoVel.Programming.Utility.GongSdk;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.Command
 {

@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.UIFramework.Commands;
-using gongsdk = PelreLin.DranoVel.Programming.Utility.GongSdk;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;

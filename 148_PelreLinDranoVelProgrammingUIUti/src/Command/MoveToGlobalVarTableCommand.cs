@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PelreLin.DranoVel.UIFramework.Commands;
-using gongsdk = PelreLin.DranoVel.Programming.Utility.GongSdk;
 using System.Windows.Input;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.Localization;

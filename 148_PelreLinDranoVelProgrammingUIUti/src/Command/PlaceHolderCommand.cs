@@ -1,6 +1,5 @@
 using System;
 using PelreLin.DranoVel.UIFramework.Commands;
-using gongsdk = PelreLin.DranoVel.Programming.Utility.GongSdk;
 using PelreLin.DranoVel.Localization;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.Command

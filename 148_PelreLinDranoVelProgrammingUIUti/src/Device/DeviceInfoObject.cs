@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Handler;
-using PelreLin.DranoVel.Programming.UI.Utility.Menu;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
 using PelreLin.DranoVel.Programming.Utility.OnlineEdit;
 using PelreLin.DranoVel.UIFramework.Commands;

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.DevExpressExtension.WPF.Controls.SyncFusionFramework;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Type;
 using System;
@@ -7,11 +6,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using PelreLin.DranoVel.Programming.Project.Instance;
-using PelreLin.DranoVel.Programming.Utility.Common;
-using SygnalType = PelreLin.DranoVel.Programming.Project.Type.SygnalType;
 using PelreLin.DranoVel.Tag.Type;
 using System.Collections.Concurrent;
-using PelreLin.DranoVel.Programming.Project.CodeGenerate;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.Function
 {

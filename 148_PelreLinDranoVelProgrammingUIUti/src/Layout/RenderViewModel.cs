@@ -1,7 +1,6 @@
 using System;
 using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.UIFramework.Primitives;
 using System.Windows;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.Layout

@@ -1,11 +1,9 @@
-using PelreLin.DranoVel.Programming.Base.Event;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.BaseReader;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.UI.Utility.General;
 using PelreLin.DranoVel.Programming.UI.Utility.Resource;
 using PelreLin.DranoVel.Programming.UI.Utility.View;
 using PelreLin.DranoVel.Tag;

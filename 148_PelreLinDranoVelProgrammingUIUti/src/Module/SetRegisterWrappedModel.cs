@@ -1,15 +1,11 @@
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
-using PelreLin.DranoVel.DevExpressExtension.BindableBase;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
-using PelreLin.DranoVel.Programming.Utility.MessageBoxEx;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Tag.Manager;
 using PelreLin.DranoVel.Tag.Type;
-using DevExpress.Xpf.Printing.Native;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -17,7 +13,6 @@ using System.Text;
 using System.Windows;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
-using PelreLin.DranoVel.Programming.Utility.Times;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.Module
 {

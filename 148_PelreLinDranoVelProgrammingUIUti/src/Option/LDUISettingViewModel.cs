@@ -1,6 +1,5 @@
 namespace PelreLin.DranoVel.Programming.UI.Utility.Option
 {
-    using PelreLin.DranoVel.Programming.LDEditor;
     using PelreLin.DranoVel.Programming.Utility;
     using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
     using PelreLin.DranoVel.Programming.Utility.Option;

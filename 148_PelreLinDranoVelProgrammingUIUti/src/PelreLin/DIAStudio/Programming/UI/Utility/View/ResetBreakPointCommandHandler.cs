@@ -1,6 +1,6 @@
-using PelreLin.DIAStudio.Programming.UI.Utility.Block;
 using PelreLin.DIAStudio.Programming.UI.Utility.Command;
 using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.Programming.UI.Utility.View;
 
 namespace PelreLin.DIAStudio.Programming.UI.Utility.View
 {
