@@ -1,9 +1,7 @@
 using System;
 using System.Xml.Linq;
-using PelreLin.DranoVel.Motion.Definition.Target;
 using PelreLin.DranoVel.Motion.Project.BaseProject.AxesVar;
 using PelreLin.DranoVel.Motion.Project.Instance;
-using PelreLin.DranoVel.Motion.Project.TargetDevice;
 using PelreLin.DranoVel.Programming.Utility.StringPattern;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Programming.Project.Header;

@@ -12,7 +12,13 @@ namespace PelreLin.DranoVel.Motion.Definition
         [LanguageKey("MOT_RealAxis")]
         REAL_AXIS,
         [LanguageKey("MOT_RealEncoder")]
-        REAL_ENCODER
+        REAL_ENCODER,
+        [LanguageKey("MOT_RealAxis")]
+        RealAxis,
+        [LanguageKey("MOT_VirtualAxis")]
+        VirtualAxis,
+        [LanguageKey("MOT_AxesGroup")]
+        CouplingGroup
     }
     /// <summary>
     /// ENABLE_AXIS is zero, so a default state means enabled.
@@ -22,7 +28,11 @@ namespace PelreLin.DranoVel.Motion.Definition
         [LanguageKey("MOT_EnableAxis")]
         ENABLE_AXIS = 0,
         [LanguageKey("MOT_DisableAxis")]
-        DISABLE_AXIS
+        DISABLE_AXIS,
+        [LanguageKey("MOT_EnableAxis")]
+        Used,
+        [LanguageKey("MOT_DisableAxis")]
+        NotUsed
     }
 
     public interface IAxis

@@ -6,7 +6,6 @@ using PelreLin.DranoVel.Motion.Definition;
 using PelreLin.DranoVel.Motion.Project.BaseProject.AxesVar;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Motion.Project.Instance;
-using PelreLin.DranoVel.Programming.Utility.Exception;
 using System.ComponentModel.Composition;
 using PelreLin.DranoVel.Motion.Project.BaseProject;
 

@@ -10,6 +10,7 @@ using System.ComponentModel.Composition;
 using System.IO;
 using System.Windows;
 using System.Xml.Linq;
+using PelreLin.DranoVel.Programming.Utility.Xml;
 using static PelreLin.DranoVel.Programming.Utility.Xml.PLCopenXMLTag;
 using PelreLin.DranoVel.Motion;
 
@@ -223,11 +224,11 @@ namespace PelreLin.DranoVel.Motion.Project.BaseReader
         private void ReadFileHeader(MotionProject project, XDocument doc)
         {
             // A missing file header is skipped silently rather than treated as an error.
-            if (doc.Root.Element(FileHeader) != null)
+            if (doc.Root.Element(PLCopenXMLTag.FileHeader) != null)
             {
                 // The cast to IProjectHeader throws InvalidCastException when the project does not
                 // implement that interface, and the catch above does not handle it.
-                fileHeaderReader.Read(doc.Root.Element(FileHeader), (IProjectHeader)project);
+                fileHeaderReader.Read(doc.Root.Element(PLCopenXMLTag.FileHeader), (IProjectHeader)project);
             }
         }
 
@@ -238,9 +239,9 @@ namespace PelreLin.DranoVel.Motion.Project.BaseReader
         /// <param name="doc">XML document.</param>
         private void ReadContentHeader(MotionProject project, XDocument doc)
         {
-            if (doc.Root.Element(ContentHeader) != null)
+            if (doc.Root.Element(PLCopenXMLTag.ContentHeader) != null)
             {
-                contentHeaderReader.Read(doc.Root.Element(ContentHeader), (IProjectHeader)project);
+                contentHeaderReader.Read(doc.Root.Element(PLCopenXMLTag.ContentHeader), (IProjectHeader)project);
             }
         }
 

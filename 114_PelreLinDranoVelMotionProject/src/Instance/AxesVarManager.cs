@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.Motion.AxesTag.Definition;
 using PelreLin.DranoVel.Motion.Project.BaseProject.AxesVar;
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Programming.Utility.Xml;
@@ -68,7 +69,7 @@ namespace PelreLin.DranoVel.Motion.Project.Instance
                 foreach (AxesVarWorkSheet axVariable in AxesVarWorkSheetList)
                 {
                     //只有在軸被有被使用時，會回傳軸變數資料
-                    if (axVariable.AxisUsingState == Motion.Definition.AxisUsingState.Use)
+                    if (axVariable.AxisUsingState == Motion.Definition.AxisUsingState.Used)
                     {
                         AxisVarInfo axis = new AxisVarInfo(axVariable.AxesID, axVariable.AxesType, axVariable.AxisVariableName, axVariable.ServoNodeID);
                         // When two used sheets share a servo node ID, only the first in list order
@@ -319,14 +320,14 @@ namespace PelreLin.DranoVel.Motion.Project.Instance
             // back to bit size.
             switch ((baseType as ElementaryType).DataType)
             {
-                case ElementaryDataType.Bit:
-                    return SizeUnit.Bit;
-                case ElementaryDataType.Integer:
-                    return SizeUnit.Word;
-                case ElementaryDataType.DoubleInteger:
-                    return SizeUnit.DoubleWord;
+                case ElementaryDataType.BOOL:
+                    return SizeUnit.X;
+                case ElementaryDataType.INT:
+                    return SizeUnit.W;
+                case ElementaryDataType.DINT:
+                    return SizeUnit.D;
                 default:
-                    return SizeUnit.Bit;
+                    return SizeUnit.X;
             }
         }
 

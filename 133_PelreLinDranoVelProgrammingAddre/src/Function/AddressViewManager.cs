@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using PelreLin.DranoVel.Programming.Address.Comment;
+using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DranoVel.Programming.Address.Function.Base;
 using PelreLin.DranoVel.Programming.Address.View.Module;
 using PelreLin.DranoVel.Programming.Utility.EventArg;

@@ -1,6 +1,7 @@
 #region using directives
 
 using PelreLin.DranoVel.Programming.Address.Comment;
+using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System.Collections.ObjectModel;
 using System.Windows.Input;

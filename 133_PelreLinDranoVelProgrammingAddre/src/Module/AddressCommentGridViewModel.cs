@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Address.Comment;
+using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DranoVel.Programming.Address.View.Module.BaseCommand;
 using PelreLin.DranoVel.Undo;
 using DevExpress.Xpf.Grid;

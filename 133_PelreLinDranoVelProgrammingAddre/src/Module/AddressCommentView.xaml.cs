@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address.Comment;
+using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DranoVel.Programming.Project.Function;
 using System;
 using System.Collections.Generic;

@@ -17,6 +17,7 @@ using DevExpress.Xpf.Editors.Popups;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
 using PelreLin.DranoVel.Programming.Address.Edit;
+using PelreLin.DIAStudio.Programming.Address.Edit;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
@@ -24,7 +25,7 @@ using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Address;
 
 using ConvDisplayFormat = PelreLin.DranoVel.Programming.Utility.Conversion.DisplayFormat;
-using AddrDisplayFormat = PelreLin.DranoVel.Programming.Address.Edit.EditDisplayFormat;
+using AddrDisplayFormat = PelreLin.DIAStudio.Programming.Address.Edit.EditDisplayFormat;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Module
 {

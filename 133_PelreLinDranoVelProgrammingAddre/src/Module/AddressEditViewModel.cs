@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Core;
 using PelreLin.DranoVel.Programming.Address.Edit;
+using PelreLin.DIAStudio.Programming.Address.Edit;
 using PelreLin.DranoVel.Programming.Address.View.Function;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using PelreLin.DranoVel.UIFramework;

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address.Edit;
+using PelreLin.DIAStudio.Programming.Address.Edit;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using System;
 using System.Globalization;

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address.Edit;
+using PelreLin.DIAStudio.Programming.Address.Edit;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Module
 {

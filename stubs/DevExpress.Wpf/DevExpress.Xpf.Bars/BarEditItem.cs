@@ -18,5 +18,7 @@ namespace DevExpress.Xpf.Bars
         public BaseEditSettings EditSettings { get; set; }
 
         public double EditWidth { get; set; }
+
+        public DataTemplate EditTemplate { get; set; }
     }
 }

@@ -12,6 +12,7 @@ namespace DevExpress.Xpf.Bars
         public GlyphSize GlyphSize { get; set; }
         public Thickness Padding { get; set; }
         public Brush Foreground { get; set; }
+        public System.Windows.Input.ICommand Command { get; set; }
 
         public event ItemClickEventHandler ItemClick;
     }

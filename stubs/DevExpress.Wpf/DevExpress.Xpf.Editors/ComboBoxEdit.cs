@@ -37,10 +37,15 @@ namespace DevExpress.Xpf.Editors
             set { SetValue(EditValueProperty, value); }
         }
 
+        public event RoutedEventHandler SelectedIndexChanged;
+
+        public event ValidationEventHandler Validate;
+
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             base.OnSelectionChanged(e);
             EditValue = SelectedItem;
+            SelectedIndexChanged?.Invoke(this, new RoutedEventArgs());
         }
     }
 }

@@ -1,9 +1,7 @@
 using PelreLin.DranoVel.Motion.AxesTag.Definition;
 using PelreLin.DranoVel.Motion.Definition;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.Utility.Consistency;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Tag.DataEntry.Global.TemporaryDataEntry;
 using PelreLin.DranoVel.Tag.InitialValue;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework.Globalization;

@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using PelreLin.DranoVel.Handler;
 using PelreLin.DranoVel.Motion.Project.BaseProject.AxesVar;
-using PelreLin.DranoVel.Motion.Project.FunctionBlock;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework;

@@ -1,18 +1,18 @@
-using PelreLin.DIAStudio.Localization;
+using PelreLin.DranoVel.Localization;
 using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DIAStudio.Programming.Address.Edit;
-using PelreLin.DIAStudio.Programming.Address.Usage;
+using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using System;
-using PelreLin.DIAStudio.Programming.UI.Utility.Menu;
-using PelreLin.DIAStudio.Programming.UI.Utility.Shortcut;
-using PelreLin.DIAStudio.Tag.Manager;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.Programming.Address.View.Monitor;
-using PelreLin.DIAStudio.Programming.Project.Function;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Programming.UI.Utility.Menu;
+using PelreLin.DranoVel.Programming.UI.Utility.Shortcut;
+using PelreLin.DranoVel.Tag.Manager;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Programming.Address.View.Monitor;
+using PelreLin.DranoVel.Programming.Project.Function;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
 
-namespace PelreLin.DIAStudio.Programming.Address.View.Function
+namespace PelreLin.DranoVel.Programming.Address.View.Function
 {
     /// <summary>
     /// Holds the managers of one device's address features. Disposing closes the views and disposes

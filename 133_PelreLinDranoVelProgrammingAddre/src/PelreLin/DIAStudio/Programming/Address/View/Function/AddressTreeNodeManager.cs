@@ -1,13 +1,13 @@
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.Programming.Location;
-using PelreLin.DIAStudio.Programming.UI.Utility.Menu;
-using PelreLin.DIAStudio.Programming.UI.Utility.Shortcut;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Programming.Location;
+using PelreLin.DranoVel.Programming.UI.Utility.Menu;
+using PelreLin.DranoVel.Programming.UI.Utility.Shortcut;
 using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.Programming.Address.View.Events.EventArgs;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Programming.Address.View.Events.EventArgs;
 using System;
 
-namespace PelreLin.DIAStudio.Programming.Address.View.Function
+namespace PelreLin.DranoVel.Programming.Address.View.Function
 {
     /// <summary>
     /// Adds the comment, usage, assignment and edit nodes to a device tree. It also gives the view

@@ -5,17 +5,17 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Input;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.CommProcessUtility;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DIAStudio.Programming.Address.Edit;
 using PelreLin.DIAStudio.Programming.Utility.Conversion;
-using PelreLin.DIAStudio.Programming.UI.Utility.Layout;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
-using PelreLin.DIAStudio.Undo;
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.Undo;
 
-namespace PelreLin.DIAStudio.Programming.Address.View.Module
+namespace PelreLin.DranoVel.Programming.Address.View.Module
 {
     public class AddressEditUpDownloadViewModel : DeviceDocumentPanelViewModel
     {

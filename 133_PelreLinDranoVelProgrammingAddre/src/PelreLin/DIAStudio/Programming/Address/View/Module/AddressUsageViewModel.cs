@@ -1,10 +1,10 @@
-using PelreLin.DIAStudio.Programming.Address.Usage;
-using PelreLin.DIAStudio.Programming.UI.Utility;
+using PelreLin.DranoVel.Programming.Address.Usage;
+using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.Layout;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using DevExpress.Xpf.Core;
 using System;
 using System.Collections.Generic;
@@ -12,19 +12,19 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.Core;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.Core;
 using System.Windows.Controls;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.Data;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.View;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.CommProcessMgr.Data;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Communication.CommProcessMgr.View;
 using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DIAStudio.Programming.Address.Edit;
-using PelreLin.DIAStudio.Programming.Address.View.Publish.Data;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.Data.NodeData.CommProcessing.BasicData;
+using PelreLin.DranoVel.Programming.Address.View.Publish.Data;
+using PelreLin.DranoVel.Communication.CommProcessMgr.Data.NodeData.CommProcessing.BasicData;
 
-namespace PelreLin.DIAStudio.Programming.Address.View.Module
+namespace PelreLin.DranoVel.Programming.Address.View.Module
 {
     /// <summary>
     /// Provides the ViewModel of the window for address usage.
