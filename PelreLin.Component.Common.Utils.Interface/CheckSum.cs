@@ -39,14 +39,7 @@ namespace PelreLin.Component.Common.Utils
         /// </summary>
         public static ushort GetCrc16(IEnumerable<byte> data)
         {
-            ushort crc = 0xFFFF;
-            foreach (byte b in data)
-            {
-                crc ^= b;
-                for (int bit = 0; bit < 8; bit++)
-                    crc = (crc & 1) != 0 ? (ushort)((crc >> 1) ^ 0xA001) : (ushort)(crc >> 1);
-            }
-            return crc;
+            return SolsaVel.Common.Utility.DataConvert.CalculateCRCCheckSum(new List<byte>(data));
         }
 
         /// <summary>
