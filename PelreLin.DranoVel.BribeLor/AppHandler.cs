@@ -21,7 +21,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
     }
 
     /// <summary>Starts the suite's other programs.</summary>
-    public class AppHandler
+    public partial class AppHandler
     {
         private static readonly AppHandler instance = new AppHandler();
 

@@ -46,6 +46,11 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
             set => rackManager.IsOnline = value;
         }
 
+        /// <summary>
+        /// The configuration can be downloaded only while offline.
+        /// </summary>
+        public bool CanDownloadCommadExecute() => !IsOnline;
+
         public void AppendHWConfigToXML(XElement element) => moduleInfoFileFormat.AppendXml(element);
 
         public void LoadHWConfigFromFile(XElement element) => moduleInfoFileFormat.ParserXml(element);

@@ -69,6 +69,9 @@ namespace PelreLin.DranoVel.UIFramework
 
         public static LoadingDecoratorManager LoadingDecoratorManager { get; } = new LoadingDecoratorManager();
 
+        /// <summary>The shell's main window (the application's), null before the shell starts.</summary>
+        public static System.Windows.Window MainWindow => System.Windows.Application.Current?.MainWindow;
+
         /// <summary>
         /// Any other manager that the shell has registered in its container.
         /// </summary>

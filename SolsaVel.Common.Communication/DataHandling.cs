@@ -16,6 +16,16 @@ namespace SolsaVel.Common.Communication
         public static ulong ReverseBytes(ulong value) => value.ReverseBytes();
 
         /// <summary>
+        /// A new array with the bytes in the opposite order.
+        /// </summary>
+        public static byte[] ReverseBytes(byte[] value)
+        {
+            var result = (byte[])value.Clone();
+            Array.Reverse(result);
+            return result;
+        }
+
+        /// <summary>
         /// Each pair of hex digits is one byte, in the order written; null when the text is not hex.
         /// </summary>
         public static byte[] StringToByteArray(string hex)

@@ -40,5 +40,23 @@ namespace SolsaVel.Common.Communication {
                 return ResourceManager.GetString("UnknownDevice", resourceCulture);
             }
         }
+        
+        public static string IOLinkScanConfirm {
+            get {
+                return ResourceManager.GetString("IOLinkScanConfirm", resourceCulture);
+            }
+        }
+        
+        public static string ScanFailConfirm {
+            get {
+                return ResourceManager.GetString("ScanFailConfirm", resourceCulture);
+            }
+        }
+        
+        public static string UploadFailConfirm {
+            get {
+                return ResourceManager.GetString("UploadFailConfirm", resourceCulture);
+            }
+        }
     }
 }

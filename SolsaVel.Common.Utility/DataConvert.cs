@@ -4,7 +4,7 @@ using SolsaVel.Common.Utility.Extension;
 
 namespace SolsaVel.Common.Utility
 {
-    public static class DataConvert
+    public static partial class DataConvert
     {
         /// <summary>
         /// The bytes of a hex string, two digits a byte.

@@ -59,6 +59,27 @@ namespace SolsaVel.Common.Utility
             return Failure(exception.Message);
         }
 
+        public MyResult()
+        {
+        }
+
+        /// <summary>
+        /// A result with the outcome and message of another one, and no value.
+        /// </summary>
+        public MyResult(MyResult source)
+        {
+            Result = source.Result;
+            ErrorMessage = source.ErrorMessage;
+        }
+
+        /// <summary>
+        /// A failure that still carries a value (such as -1 or an empty id) for callers that read it.
+        /// </summary>
+        public static MyResult<T> Failure(string errorMessage, T returnValue)
+        {
+            return new MyResult<T> { Result = false, ErrorMessage = errorMessage, ReturnValue = returnValue };
+        }
+
         public static MyResult<T> Good(T returnValue) => OK(returnValue);
 
         public static MyResult<T> Bad(string errorMessage) => Failure(errorMessage);

@@ -61,11 +61,60 @@ namespace SolsaVel.Common.Utility
                 base.OnCollectionChanged(e);
         }
 
+        /// <summary>
+        /// Moves items in turn: each entry takes the item at order[0] to position order[1].
+        /// </summary>
+        public void MoveItems(IEnumerable<(int[] order, T item)> moves)
+        {
+            foreach (var (order, _) in moves)
+                Move(order[0], order[1]);
+        }
+
+        /// <summary>
+        /// Removes the items at the given positions with one notice, which lists the items from the
+        /// highest position down together with their positions (NotifyCollectionChangedEventArgsEx),
+        /// so putting them back in the reverse order restores the list.
+        /// </summary>
+        public void RemoveRangeByIndex(IEnumerable<int> indices)
+        {
+            var positions = new List<int>(new SortedSet<int>(indices));
+            positions.Reverse();
+            if (positions.Count == 0)
+                return;
+            var removed = new List<T>(positions.Count);
+            bool raise = RaiseCollectionChangedEvents;
+            RaiseCollectionChangedEvents = false;
+            foreach (int index in positions)
+            {
+                removed.Add(this[index]);
+                RemoveAt(index);
+            }
+            RaiseCollectionChangedEvents = raise;
+            OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgsEx(removed, positions));
+        }
+
         public void SwapItems(int index1, int index2)
         {
             var item1 = this[index1];
             this[index1] = this[index2];
             this[index2] = item1;
         }
+    }
+
+    /// <summary>
+    /// A removal notice of items that did not stand together: OldStartingIndexList holds each
+    /// item's position, in the order of OldItems.
+    /// </summary>
+    public class NotifyCollectionChangedEventArgsEx : NotifyCollectionChangedEventArgs
+    {
+        public NotifyCollectionChangedEventArgsEx(System.Collections.IList removedItems, IList<int> oldStartingIndexList)
+            : base(NotifyCollectionChangedAction.Remove, removedItems, oldStartingIndexList.Count > 0 ? oldStartingIndexList[oldStartingIndexList.Count - 1] : -1)
+        {
+            OldStartingIndexList = oldStartingIndexList;
+        }
+
+        public IList<int> OldStartingIndexList { get; }
     }
 }

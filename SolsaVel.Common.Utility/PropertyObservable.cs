@@ -10,8 +10,15 @@ namespace SolsaVel.Common.Utility
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>
+        /// While false (as during a bulk load), no object tells its observers of changes.
+        /// </summary>
+        public static bool IsEnableNotify { get; set; } = true;
+
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
+            if (!IsEnableNotify)
+                return;
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }

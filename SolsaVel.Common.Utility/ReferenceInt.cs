@@ -27,5 +27,19 @@ namespace SolsaVel.Common.Utility
                 OnPropertyChanged();
             }
         }
+
+        private readonly object _lock = new object();
+
+        /// <summary>
+        /// Adds one to the value under a lock and returns the new value.
+        /// </summary>
+        public int SafeIncrement()
+        {
+            lock (_lock)
+            {
+                Value = Value + 1;
+                return Value;
+            }
+        }
     }
 }

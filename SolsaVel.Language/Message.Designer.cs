@@ -688,5 +688,293 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("RangeWithDescription", resourceCulture);
             }
         }
+        
+        public static string FailedToLoadFile {
+            get {
+                return ResourceManager.GetString("FailedToLoadFile", resourceCulture);
+            }
+        }
+        
+        public static string FailedToSaveFile {
+            get {
+                return ResourceManager.GetString("FailedToSaveFile", resourceCulture);
+            }
+        }
+        
+        public static string FailedToCreateFile {
+            get {
+                return ResourceManager.GetString("FailedToCreateFile", resourceCulture);
+            }
+        }
+        
+        public static string FileFail {
+            get {
+                return ResourceManager.GetString("FileFail", resourceCulture);
+            }
+        }
+        
+        public static string WrongCpuValue {
+            get {
+                return ResourceManager.GetString("WrongCpuValue", resourceCulture);
+            }
+        }
+        
+        public static string WrongFileFormat {
+            get {
+                return ResourceManager.GetString("WrongFileFormat", resourceCulture);
+            }
+        }
+        
+        public static string AddModuleToMainRackInRedundantModeError {
+            get {
+                return ResourceManager.GetString("AddModuleToMainRackInRedundantModeError", resourceCulture);
+            }
+        }
+        
+        public static string AddModuleToSlotFail {
+            get {
+                return ResourceManager.GetString("AddModuleToSlotFail", resourceCulture);
+            }
+        }
+        
+        public static string AddRackErrorInRedundantMode {
+            get {
+                return ResourceManager.GetString("AddRackErrorInRedundantMode", resourceCulture);
+            }
+        }
+        
+        public static string CannotFindDdfParam {
+            get {
+                return ResourceManager.GetString("CannotFindDdfParam", resourceCulture);
+            }
+        }
+        
+        public static string CpuGroup {
+            get {
+                return ResourceManager.GetString("CpuGroup", resourceCulture);
+            }
+        }
+        
+        public static string CpuParameterRestoredToDefault_CannotLoadFile {
+            get {
+                return ResourceManager.GetString("CpuParameterRestoredToDefault_CannotLoadFile", resourceCulture);
+            }
+        }
+        
+        public static string DeviceNotBeAdded {
+            get {
+                return ResourceManager.GetString("DeviceNotBeAdded", resourceCulture);
+            }
+        }
+        
+        public static string FailRecoveryOfflineSetting {
+            get {
+                return ResourceManager.GetString("FailRecoveryOfflineSetting", resourceCulture);
+            }
+        }
+        
+        public static string FailedToLoadAhRack {
+            get {
+                return ResourceManager.GetString("FailedToLoadAhRack", resourceCulture);
+            }
+        }
+        
+        public static string FailedToLoadCpuParameters {
+            get {
+                return ResourceManager.GetString("FailedToLoadCpuParameters", resourceCulture);
+            }
+        }
+        
+        public static string FailedToLoadModule {
+            get {
+                return ResourceManager.GetString("FailedToLoadModule", resourceCulture);
+            }
+        }
+        
+        public static string FailedToLoadOldHwProjectFiles {
+            get {
+                return ResourceManager.GetString("FailedToLoadOldHwProjectFiles", resourceCulture);
+            }
+        }
+        
+        public static string FailedToLoadPowerModule {
+            get {
+                return ResourceManager.GetString("FailedToLoadPowerModule", resourceCulture);
+            }
+        }
+        
+        public static string GroupName {
+            get {
+                return ResourceManager.GetString("GroupName", resourceCulture);
+            }
+        }
+        
+        public static string LimitRackEmcModuleQuantity {
+            get {
+                return ResourceManager.GetString("LimitRackEmcModuleQuantity", resourceCulture);
+            }
+        }
+        
+        public static string LimitRackNioModuleQuantity {
+            get {
+                return ResourceManager.GetString("LimitRackNioModuleQuantity", resourceCulture);
+            }
+        }
+        
+        public static string LoadMasterDataExchangeFailed {
+            get {
+                return ResourceManager.GetString("LoadMasterDataExchangeFailed", resourceCulture);
+            }
+        }
+        
+        public static string LoadModuleDataExchangeFailed {
+            get {
+                return ResourceManager.GetString("LoadModuleDataExchangeFailed", resourceCulture);
+            }
+        }
+        
+        public static string LoadPowerDataFailed {
+            get {
+                return ResourceManager.GetString("LoadPowerDataFailed", resourceCulture);
+            }
+        }
+        
+        public static string LostSomeFunctionBecauseFirmwareVersionIsOlderThanDdfVersion {
+            get {
+                return ResourceManager.GetString("LostSomeFunctionBecauseFirmwareVersionIsOlderThanDdfVersion", resourceCulture);
+            }
+        }
+        
+        public static string MainPortNotMappingIoddFile {
+            get {
+                return ResourceManager.GetString("MainPortNotMappingIoddFile", resourceCulture);
+            }
+        }
+        
+        public static string ModuleCanOnlyBePlacedInTheMainGroup {
+            get {
+                return ResourceManager.GetString("ModuleCanOnlyBePlacedInTheMainGroup", resourceCulture);
+            }
+        }
+        
+        public static string ModuleCanOnlyBePlacedInTheMainGroupWithDeviceName {
+            get {
+                return ResourceManager.GetString("ModuleCanOnlyBePlacedInTheMainGroupWithDeviceName", resourceCulture);
+            }
+        }
+        
+        public static string ModuleCanOnlyBePlacedInTheRemoteGroup {
+            get {
+                return ResourceManager.GetString("ModuleCanOnlyBePlacedInTheRemoteGroup", resourceCulture);
+            }
+        }
+        
+        public static string ModuleCanOnlyBePlacedInTheRemoteGroupWithDeviceName {
+            get {
+                return ResourceManager.GetString("ModuleCanOnlyBePlacedInTheRemoteGroupWithDeviceName", resourceCulture);
+            }
+        }
+        
+        public static string MoveModuleFail {
+            get {
+                return ResourceManager.GetString("MoveModuleFail", resourceCulture);
+            }
+        }
+        
+        public static string NotSupportDevice {
+            get {
+                return ResourceManager.GetString("NotSupportDevice", resourceCulture);
+            }
+        }
+        
+        public static string OverMaxLogTableCount {
+            get {
+                return ResourceManager.GetString("OverMaxLogTableCount", resourceCulture);
+            }
+        }
+        
+        public static string PasteCutModuleFail {
+            get {
+                return ResourceManager.GetString("PasteCutModuleFail", resourceCulture);
+            }
+        }
+        
+        public static string RTUPortNotMappingIoddFile {
+            get {
+                return ResourceManager.GetString("RTUPortNotMappingIoddFile", resourceCulture);
+            }
+        }
+        
+        public static string Rack {
+            get {
+                return ResourceManager.GetString("Rack", resourceCulture);
+            }
+        }
+        
+        public static string RealVersion_Format {
+            get {
+                return ResourceManager.GetString("RealVersion_Format", resourceCulture);
+            }
+        }
+        
+        public static string RemoveModuleFail {
+            get {
+                return ResourceManager.GetString("RemoveModuleFail", resourceCulture);
+            }
+        }
+        
+        public static string ReplaceRackSlotLessThen {
+            get {
+                return ResourceManager.GetString("ReplaceRackSlotLessThen", resourceCulture);
+            }
+        }
+        
+        public static string ReplaceRackSure {
+            get {
+                return ResourceManager.GetString("ReplaceRackSure", resourceCulture);
+            }
+        }
+        
+        public static string SlotIsNotAvailable {
+            get {
+                return ResourceManager.GetString("SlotIsNotAvailable", resourceCulture);
+            }
+        }
+        
+        public static string TheLeftSideNumberOfModulesIsOutOfLimit {
+            get {
+                return ResourceManager.GetString("TheLeftSideNumberOfModulesIsOutOfLimit", resourceCulture);
+            }
+        }
+        
+        public static string TheRightSideNumberOfModulesIsOutOfLimit {
+            get {
+                return ResourceManager.GetString("TheRightSideNumberOfModulesIsOutOfLimit", resourceCulture);
+            }
+        }
+        
+        public static string UnknownDeviceInfo {
+            get {
+                return ResourceManager.GetString("UnknownDeviceInfo", resourceCulture);
+            }
+        }
+        
+        public static string UnknownDeviceNameInfo {
+            get {
+                return ResourceManager.GetString("UnknownDeviceNameInfo", resourceCulture);
+            }
+        }
+        
+        public static string UnknownDeviceType {
+            get {
+                return ResourceManager.GetString("UnknownDeviceType", resourceCulture);
+            }
+        }
+        
+        public static string UnsupportedVersion {
+            get {
+                return ResourceManager.GetString("UnsupportedVersion", resourceCulture);
+            }
+        }
     }
 }

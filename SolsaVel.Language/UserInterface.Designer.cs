@@ -262,5 +262,29 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("SerialNumberTextWhenOffline", resourceCulture);
             }
         }
+        
+        public static string ModuleCpu {
+            get {
+                return ResourceManager.GetString("ModuleCpu", resourceCulture);
+            }
+        }
+        
+        public static string Power {
+            get {
+                return ResourceManager.GetString("Power", resourceCulture);
+            }
+        }
+        
+        public static string RedundantRack {
+            get {
+                return ResourceManager.GetString("RedundantRack", resourceCulture);
+            }
+        }
+        
+        public static string Remote {
+            get {
+                return ResourceManager.GetString("Remote", resourceCulture);
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using Obledex.GraphicEngine.CFC.Properties;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -6,16 +7,10 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Dalssoft.DiagramNet;
-using Obledex.GraphicEngine.CFC.Extension;
-using Obledex.GraphicEngine.CFC.Properties;
 using Obledex.GraphicEngine.CFC.UiComponent;
 using Obledex.GraphicEngine.CFC.UiSupport;
-using Obledex.GraphicEngine.Control;
-using Obledex.GraphicEngine.Control.controls;
-using Obledex.GraphicEngine.Control.controls.CustomTextEditMenuItem;
 using SolsaVel.Programming.CFC;
 using SolsaVel.Programming.MultiLanguage;
-using DevExpress.Data.Mask.Internal;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -27,6 +22,10 @@ using SolsaVel.Programming.CFC.GraphicObject;
 using Obledex.GraphicEngine.CFC.UIMenuItem;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
+using Obledex.GraphicEngine.Control;
+using Obledex.GraphicEngine.Control.controls.CustomTextEditMenuItem;
+using DevExpress.Data.Mask.Internal;
+using EditorParameter = SolsaVel.Programming.CFC.EditorParameter;
 
 namespace Obledex.GraphicEngine.CFC
 {
@@ -1216,33 +1215,33 @@ namespace Obledex.GraphicEngine.CFC
                     {
                         // display controls                      
                         this.BarButtonItem_DisplayExecutionOrder.Visibility =
-                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.Topology)
+                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.AutoDataFlow)
                                 ? BarItemVisibility.Always
                                 : BarItemVisibility.Never;
 
                         // order item                       
                         this.barButtonItemOrderUp.Visibility =
-                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.DataFlow)
+                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.UserDefine)
                                 ? BarItemVisibility.Always
                                 : BarItemVisibility.Never;
                         this.barButtonItemOrderDown.Visibility =
-                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.DataFlow)
+                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.UserDefine)
                                 ? BarItemVisibility.Always
                                 : BarItemVisibility.Never;
                         this.barButtonItemOrderFront.Visibility =
-                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.DataFlow)
+                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.UserDefine)
                                 ? BarItemVisibility.Always
                                 : BarItemVisibility.Never;
                         this.barButtonItemOrderBack.Visibility =
-                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.DataFlow)
+                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.UserDefine)
                                 ? BarItemVisibility.Always
                                 : BarItemVisibility.Never;
                         this.barButtonItemDataFlow.Visibility =
-                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.DataFlow)
+                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.UserDefine)
                                 ? BarItemVisibility.Always
                                 : BarItemVisibility.Never;
                         this.barButtonItemTopology.Visibility =
-                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.DataFlow)
+                            Controller.EditOrderMode.Equals(EditorParameter.OrderMode.UserDefine)
                                 ? BarItemVisibility.Always
                                 : BarItemVisibility.Never;
                         // Copies the designer-made popup links into the new menu after the order
@@ -1253,7 +1252,7 @@ namespace Obledex.GraphicEngine.CFC
                     {
                         // Without edit permission, only the execution order submenu is offered,
                         // and only in topology mode.
-                        if (Controller.EditOrderMode.Equals(EditorParameter.OrderMode.Topology))
+                        if (Controller.EditOrderMode.Equals(EditorParameter.OrderMode.AutoDataFlow))
                         {
                             this.barSubItem_ExecuteOrderMenu.Visibility = BarItemVisibility.Always;
                             
@@ -1315,7 +1314,7 @@ namespace Obledex.GraphicEngine.CFC
             }
             // In topology mode, releasing the mouse hides execution order numbers, which the
             // display-order command turns on.
-            if (Controller.EditOrderMode.Equals(EditorParameter.OrderMode.Topology))
+            if (Controller.EditOrderMode.Equals(EditorParameter.OrderMode.AutoDataFlow))
             {
                 if (GraphicParameters.DisplayBlockExecutionOrdId.Value == true)
                 {
@@ -1339,7 +1338,7 @@ namespace Obledex.GraphicEngine.CFC
 
             // Execution order is recomputed before the numbers are shown, so they match the
             // current wiring.
-            if (Controller.EditOrderMode.Equals(EditorParameter.OrderMode.Topology))
+            if (Controller.EditOrderMode.Equals(EditorParameter.OrderMode.AutoDataFlow))
             {
                 Controller.AutoDataFlow();
 
@@ -1372,7 +1371,7 @@ namespace Obledex.GraphicEngine.CFC
         /// Adds Cut, Copy and Paste to a text editor's context menu and shows the toolbar's
         /// shortcut text next to each. Editors without a context menu are skipped.
         /// </summary>
-        private void CreateTextEditMenuItems(TextEdit textEdit)
+        private void CreateTextEditMenuItems(System.Windows.Forms.Control textEdit)
         {
             void AddItemToContextMenu(ToolStripMenuItem menuItem, string shortcutKeyDisplayString)
             {
@@ -1396,23 +1395,23 @@ namespace Obledex.GraphicEngine.CFC
 
         private void BarButtonItem_Pulse_RisingEdge_Trigger_ItemClick(object sender, ItemClickEventArgs e)
         {
-            Controller.ToolSetPinTriggerModifierType(EdgeModifierType.RisingEdge);
+            Controller.ToolSetPinTriggerModifierType(EdgeModifierType.rising);
         }
         private void BarButtonItem_Pulse_FallingEdge_Trigger_ItemClick(object sender, ItemClickEventArgs e)
         {
-            Controller.ToolSetPinTriggerModifierType(EdgeModifierType.FallingEdge);
+            Controller.ToolSetPinTriggerModifierType(EdgeModifierType.falling);
         }
         private void BarButtonItem_Pulse_Normal_ItemClick(object sender, ItemClickEventArgs e)
         {
-            Controller.ToolSetPinTriggerModifierType(EdgeModifierType.None);
+            Controller.ToolSetPinTriggerModifierType(EdgeModifierType.none);
         }       
         private void BarButtonItem_Pulse_FallingEdge_NonActive_ItemClick(object sender, ItemClickEventArgs e)
         {
-            Controller.ToolSetPinTriggerModifierType(EdgeModifierType.FallingEdgeNonActive);
+            Controller.ToolSetPinTriggerModifierType(EdgeModifierType.non_falling);
         }
         private void BarButtonItem_Pulse_RisingEdge_NonActive_ItemClick(object sender, ItemClickEventArgs e)
         {
-            Controller.ToolSetPinTriggerModifierType(EdgeModifierType.RisingEdgeNonActive);
+            Controller.ToolSetPinTriggerModifierType(EdgeModifierType.non_rising);
         }
 
         /// <summary>

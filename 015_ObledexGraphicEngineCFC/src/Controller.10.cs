@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Dalssoft.DiagramNet;
-using Obledex.GraphicEngine.CFC.Diagram.NET;
 using SolsaVel.Programming.CFC;
 using SolsaVel.Programming.CFC.Command;
 using SolsaVel.Programming.CFC.DataChangedAction;

@@ -546,7 +546,7 @@ namespace Obledex.GraphicEngine.CFC
         }
 
         /// <summary>
-        /// 是否可由使用者定義執行順序--編輯模式 且 orderMode.Equals(OrderMode.ManualMode)
+        /// 是否可由使用者定義執行順序--編輯模式 且 orderMode.Equals(OrderMode.UserDefine)
         /// </summary>
         public bool CanUserDefineOrder
         {
@@ -559,7 +559,7 @@ namespace Obledex.GraphicEngine.CFC
                 }
 
                 // 執行順序檢查--自訂執行順序
-                if (EditOrderMode.Equals(OrderMode.ManualMode))
+                if (EditOrderMode.Equals(OrderMode.UserDefine))
                 {
                     return true;
                 }
@@ -577,12 +577,12 @@ namespace Obledex.GraphicEngine.CFC
             {
                 // Manual order with no edit rights hides the values. Otherwise the values are
                 // shown only in automatic mode.
-                if (EditOrderMode.Equals(OrderMode.ManualMode) && !CanEdit)
+                if (EditOrderMode.Equals(OrderMode.UserDefine) && !CanEdit)
                 {
                     return false;
                 }
                 // 執行順序檢查--自訂執行順序
-                if (EditOrderMode.Equals(OrderMode.AutomaticMode))
+                if (EditOrderMode.Equals(OrderMode.AutoDataFlow))
                 {
                     return true;
                 }

@@ -1,8 +1,9 @@
+using Obledex.GraphicEngine.CFC.UndoManager;
 using DevExpress.XtraBars;
 using Dalssoft.DiagramNet;
+using static Dalssoft.DiagramNet.Designer;
 using Diagram.NET;
 using DevExpress.XtraBars.Docking;
-using DevExpress.XtraBars.Navigation;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Popup;
@@ -10,37 +11,17 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Grid;
 using PelreLin.Component.Common.UI;
 using PelreLin.Component.Common.Utils;
-using PelreLin.Component.Common.Utils.Helper;
 using PelreLin.Component.Common.Utils.Interface;
-using PelreLin.DIAStudio.Programming.DataType.Interface;
 using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Startup;
 using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.Framework;
 using PelreLin.DIAStudio.Tag.Type;
-using Obledex.GraphicEngine.CFC.HoverTip.HoverTipHandler;
-using Obledex.GraphicEngine.CFC.HoverTip.HoverTipHandler.BlockLabelHandler;
-using Obledex.GraphicEngine.CFC.HoverTip.HoverTipHandler.BomHandler;
-using Obledex.GraphicEngine.CFC.HoverTip.HoverTipHandler.DeviceProtocolParameterHandler;
-using Obledex.GraphicEngine.CFC.HoverTip.HoverTipHandler.DfbHandler;
-using Obledex.GraphicEngine.CFC.HoverTip.HoverTipHandler.DfbLibraryHandler;
-using Obledex.GraphicEngine.CFC.HoverTip.HoverTipHandler.FileHandler;
-using Obledex.GraphicEngine.CFC.HoverTip.HoverTipHandler.RegisterHandler;
-using Obledex.GraphicEngine.CFC.HoverTip.HoverTipHandler.StructHandler;
-using Obledex.GraphicEngine.CFC.HoverTip.HoverTipHandler.TagHandler;
-using Obledex.GraphicEngine.CFC.HoverTip.HoverTipHandler.ValueHandler;
-using Obledex.GraphicEngine.CFC.HoverTip.HoverTipHandler.VariableHandler;
+using PelreLin.DranoVel.Tag.Type;
 using Obledex.GraphicEngine.CFC.Intellisense;
 using Obledex.GraphicEngine.CFC.UiComponent;
-using Obledex.GraphicEngine.CFC.UndoManager;
-using Obledex.GraphicEngine.Control;
-using Obledex.GraphicEngine.Control.controls;
-using SolsaVel.Common.Native.GraphicEngine;
 using SolsaVel.Common.Utility;
 using SolsaVel.Programming.CFC;
 using SolsaVel.Programming.CFC.Command;
 using SolsaVel.Programming.CFC.DataChangedAction;
-using SolsaVel.Programming.CFC.Format;
 using SolsaVel.Programming.CFC.GraphicObject;
 using SolsaVel.Programming.CFC.UndoManager;
 using System;
@@ -50,6 +31,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
+using Obledex.GraphicEngine.Control;
 
 namespace Obledex.GraphicEngine.CFC;
 
@@ -474,12 +456,12 @@ public partial class Controller : PropertyObservable, IGraphicParent, IDisposabl
 			{
 				if (selectedElement.Equals(cAVFBGraphic.BlockTypeNameElement))
 				{
-					UpdateFBGraphicStatus(cAVFBGraphic, updateLabel: true);
+					UpdateFBGraphicStatus(cAVFBGraphic, isblockNameModified: true);
 					UpdateButtonStatus();
 				}
 				else if (selectedElement is CAVFBGraphic.CAVInstanceNameComboboxElement)
 				{
-					UpdateFBGraphicStatus(cAVFBGraphic, updateLabel: false);
+					UpdateFBGraphicStatus(cAVFBGraphic, isblockNameModified: false);
 				}
 			}
 		}

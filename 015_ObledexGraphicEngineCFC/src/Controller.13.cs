@@ -1,41 +1,25 @@
+using Obledex.GraphicEngine.CFC.UndoManager;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using Obledex.GraphicEngine.CFC.FbAdd;
 using Obledex.GraphicEngine.CFC.Intellisense;
-using Obledex.GraphicEngine.CFC.Label;
-using Obledex.GraphicEngine.CFC.Support;
 using Obledex.GraphicEngine.CFC.UiComponent;
 using Obledex.GraphicEngine.CFC.UiSupport;
-using Obledex.GraphicEngine.CFC.UndoManager;
-using Obledex.GraphicEngine.Control;
-using Obledex.GraphicEngine.Control.controls;
-using Obledex.GraphicEngine.Control.EventArgs;
-using Obledex.GraphicEngine.Control.Support;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Programming.CFC;
 using SolsaVel.Programming.CFC.DataChangedAction;
 using SolsaVel.Programming.CFC.EditorParameter;
-using SolsaVel.Programming.CFC.Graph_File;
 using SolsaVel.Programming.CFC.GraphicObject;
-using SolsaVel.Programming.CFC.IOMapping;
-using SolsaVel.Programming.CFC.ParameterSetting;
-using SolsaVel.Programming.CFC.ProgramFileEditor;
 using SolsaVel.Programming.CFC.UndoManager;
 using SolsaVel.Programming.MultiLanguage;
 using PelreLin.Component.Common.Utils.Interface;
-using PelreLin.DIAStudio.Programming.Utility.EditorControlContainer;
-using PelreLin.DIAStudio.Tag.Components;
 using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 using Dalssoft.DiagramNet;
 using static Dalssoft.DiagramNet.Designer;
-using Obledex.GraphicEngine.Control.CableBending.Mode;
-using SolsaVel.Programming.CFC.ErrorCheck;
-using SolsaVel.Programming.CFC.ParameterSetting.Bases;
 using PelreLin.Component.Common.UI.Dialog;
 using PelreLin.Component.Common.Utils;
-using SolsaVel.Programming.CFC.Page;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,6 +31,7 @@ using BaseElement = Dalssoft.DiagramNet.BaseElement;
 using LabelElement = Dalssoft.DiagramNet.LabelElement;
 using Point = System.Drawing.Point;
 using ResourceProgramminigEditor = SolsaVel.Programming.MultiLanguage.ResourceProgramminigEditor;
+using Obledex.GraphicEngine.Control;
 
 namespace Obledex.GraphicEngine.CFC
 {
@@ -507,7 +492,7 @@ namespace Obledex.GraphicEngine.CFC
             {
                 // In data-flow mode, the displayed flag is forced off. The stored editor parameter
                 // still takes the requested value.
-                if (EditOrderMode.Equals(OrderMode.DataFlow))
+                if (EditOrderMode.Equals(OrderMode.AutoDataFlow))
                 {
                     _gParam.DisplayOutVarExecutionOrdId.Value = false;
                 }

@@ -1,8 +1,8 @@
+using Obledex.GraphicEngine.CFC.UndoManager;
 using PelreLin.Component.Common.Utils.Interface;
 using PelreLin.DIAStudio.Tag;
 using Obledex.GraphicEngine.CFC.UiComponent;
 using Obledex.GraphicEngine.CFC.UiSupport;
-using Obledex.GraphicEngine.CFC.UndoManager;
 using SolsaVel.Common.Utility;
 using SolsaVel.Programming.CFC;
 using SolsaVel.Programming.CFC.Command;
@@ -202,7 +202,7 @@ namespace Obledex.GraphicEngine.CFC
         {
             // Cycle mode shows block execution ids. Any other mode hides both block and out-var
             // ids, overriding UpdateCanvasSettings.
-            if (_cfcWorkSheet.EditorParameters.OrderMode.Equals(SolsaVel.Programming.CFC.EditorParameter.OrderMode.Cycle))
+            if (_cfcWorkSheet.EditorParameters.OrderMode.Equals(SolsaVel.Programming.CFC.EditorParameter.OrderMode.UserDefine))
             {
                 _gParam.DisplayBlockExecutionOrdId.Value = true;
             }
@@ -233,7 +233,7 @@ namespace Obledex.GraphicEngine.CFC
                     affected = undoDataSet.Affected;
             }
 
-            if ((affected & AffectedItems.FbOrderId) == AffectedItems.FbOrderId)
+            if ((affected & AffectedItems.ExecutionOrder) == AffectedItems.ExecutionOrder)
             {
                 var fbList = GetFBGraphicsWithIndex();
                 List<(int[], BaseElement)> changedPlurality = new List<(int[], BaseElement)>();
@@ -370,7 +370,7 @@ namespace Obledex.GraphicEngine.CFC
                 CfcVariableInfo varInfo = bUpdateFbInform.GetVariableInfo(monitoringObject.Expression);
                 // A variable that is unknown, or that allows neither on/off nor a value write,
                 // gets an empty device name. This keeps its box blank.
-                if (varInfo == null || (varInfo != null && varInfo.CanSetOnOff == MonitorAttribute.Disabled && varInfo.CanSetValue == MonitorAttribute.Disabled))
+                if (varInfo == null || (varInfo != null && varInfo.CanSetOnOff == MonitorAttribute.None && varInfo.CanSetValue == MonitorAttribute.None))
                 {
                     varGraphic.UpdateMonitoringAddOn(string.Empty);
                     return;

@@ -1,3 +1,4 @@
+using Obledex.GraphicEngine.CFC.Properties;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -6,48 +7,20 @@ using DevExpress.XtraEditors;
 using Diagram.NET;
 using Dalssoft.DiagramNet;
 using static Dalssoft.DiagramNet.Designer;
-using Obledex.GraphicEngine.CFC.Properties;
 using Obledex.GraphicEngine.CFC.UiComponent;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.StringUtility;
 using SolsaVel.Programming.CFC;
 using SolsaVel.Programming.CFC.Command;
-using SolsaVel.Programming.CFC.Command.Variable;
-using SolsaVel.Programming.CFC.Command.Variable.BlockProperty;
-using SolsaVel.Programming.CFC.Command.Variable.SetVariableName;
-using SolsaVel.Programming.CFC.Command.Variable.SetVariableValue;
-using SolsaVel.Programming.CFC.DataType;
 using SolsaVel.Programming.CFC.GraphicObject;
-using SolsaVel.Programming.CFC.Monitoring;
-using SolsaVel.Programming.CFC.Property;
-using SolsaVel.Programming.CFC.Property.IoMapping;
-using SolsaVel.Programming.CFC.Property.VariableProperty;
 using SolsaVel.Programming.CFC.UndoManager;
 using SolsaVel.Programming.MultiLanguage;
-using Application = PelreLin.DIAStudio.Programming.Utility.Application;
 using Clipboard = System.Windows.Forms.Clipboard;
 using Image = System.Drawing.Image;
-using LogLevel = PelreLin.DIAStudio.Programming.Utility.Log.Level;
-using SpecifyDeviceResult = PelreLin.DIAStudio.Programming.Utility.Profile.ProfileManager.SpecifyDeviceResult;
-using Obledex.GraphicEngine.CFC.UiComponent.Dialog.ImportSymbolFile;
 using KdTree;
 using KdTree.Math;
 
 using PelreLin.DIAStudio.Programming.Utility;
-using Label = SolsaVel.Programming.CFC.GraphicObject.Label;
 using PelreLin.DIAStudio.Tag;
-using SolsaVel.Common.Utility.CurrentTime;
-using PelreLin.DIAStudio.Programming.Utility.Communication.CmmOnline;
-using SolsaVel.Programming.CFC.Property.OnlineMonitoring;
-using SolsaVel.Programming.CFC.CFCUiCommon;
-using SolsaVel.Programming.CFC.DataType.VariableClassDataType;
-using Obledex.GraphicEngine.CFC.UiComponent.Dialog;
-using Obledex.GraphicEngine.CFC.UiComponent.Dialog.SingleVariableMonitoring;
-using SolsaVel.Programming.CFC.Command.Variable.VariableValueOperation;
-using PelreLin.Component.Common.UI.Controls;
-using SolsaVel.Programming.CFC.Utility;
-using PlcOnlineInfo = Obledex.GraphicEngine.CFC.PlcOnlineInfo;
-using SolsaVel.Programming.CFC.Command.MonitorInformation;
 
 namespace Obledex.GraphicEngine.CFC
 {

@@ -171,7 +171,7 @@ namespace Obledex.GraphicEngine.CFC
                 // find position to paste
                 Point mouse = _cfcGraphicControl.Designer.Gsc2Goc(_cfcGraphicControl.Designer.PointToClient(Cursor.Position));
 
-                Point offset = new Point(mouse.X - copy.Item1.GetCenterPoint().X, mouse.Y - copy.Item1.GetCenterPoint().Y);
+                Point offset = new Point(mouse.X - GetCenterPoint(copy.Item1).X, mouse.Y - GetCenterPoint(copy.Item1).Y);
                 if (copy.Item1.X + offset.X < 0)
                 {
                     offset.Offset(-1 * (copy.Item1.X + offset.X), 0);

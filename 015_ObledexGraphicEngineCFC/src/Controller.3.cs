@@ -1,3 +1,4 @@
+using Obledex.GraphicEngine.CFC.UndoManager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -5,11 +6,10 @@ using System.Linq;
 using System.Windows.Forms;
 using Dalssoft.DiagramNet;
 using Obledex.GraphicEngine.CFC.UiComponent;
-using Obledex.GraphicEngine.CFC.UndoManager;
 using SolsaVel.Programming.CFC.GraphicObject;
 using SolsaVel.Programming.CFC.UndoManager;
-using SolsaVel.Programming.CFC.Utility;
 using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 using SolsaVel.Programming.CFC.DataChangedAction;
 
 namespace Obledex.GraphicEngine.CFC
@@ -302,7 +302,7 @@ namespace Obledex.GraphicEngine.CFC
             {
                 // Negation and an edge modifier are not kept together on a pin. The edge state is
                 // recorded for undo before it is cleared, so undo brings it back.
-                if (cGraphic.PinGraphicBase.EdgeModifier != EdgeModifierType.Undefined)
+                if (cGraphic.PinGraphicBase.EdgeModifier != EdgeModifierType.none)
                 {
                     this._undoList.AddUndo(new CAVUndoEdgeModifierType(cGraphic.PinGraphicBase));
                 }
@@ -310,9 +310,9 @@ namespace Obledex.GraphicEngine.CFC
                 this._undoList.AddUndo(new CAVUndoNegate(cGraphic.PinGraphicBase));
             }
 
-            if (cGraphic.PinGraphicBase.EdgeModifier != EdgeModifierType.Undefined)
+            if (cGraphic.PinGraphicBase.EdgeModifier != EdgeModifierType.none)
             {
-                cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.Undefined;
+                cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.none;
             }
 
             cGraphic.PinGraphicBase.Negated = !cGraphic.PinGraphicBase.Negated;
@@ -420,23 +420,23 @@ namespace Obledex.GraphicEngine.CFC
             // negative-positive, then back to none. Any other value resets to none.
             switch (cGraphic.PinGraphicBase.EdgeModifier)
             {
-                case EdgeModifierType.Undefined:
-                    cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.PositiveEdge;
+                case EdgeModifierType.none:
+                    cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.rising;
                     break;
-                case EdgeModifierType.PositiveEdge:
-                    cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.NegativeEdge;
+                case EdgeModifierType.rising:
+                    cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.falling;
                     break;
-                case EdgeModifierType.NegativeEdge:
-                    cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.PositiveNegativeEdge;
+                case EdgeModifierType.falling:
+                    cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.non_rising;
                     break;
-                case EdgeModifierType.PositiveNegativeEdge:
-                    cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.NegativePositiveEdge;
+                case EdgeModifierType.non_rising:
+                    cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.non_falling;
                     break;
-                case EdgeModifierType.NegativePositiveEdge:
-                    cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.Undefined;
+                case EdgeModifierType.non_falling:
+                    cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.none;
                     break;
                 default:
-                    cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.Undefined;
+                    cGraphic.PinGraphicBase.EdgeModifier = EdgeModifierType.none;
                     break;
             }
 
@@ -545,21 +545,21 @@ namespace Obledex.GraphicEngine.CFC
             // edge modifier are not touched.
             switch (cGraphic.PinGraphicBase.StorageModifier)
             {
-                case StorageModifierType.Undefined:
+                case StorageModifierType.none:
                     // S
-                    cGraphic.PinGraphicBase.StorageModifier = StorageModifierType.Set;
+                    cGraphic.PinGraphicBase.StorageModifier = StorageModifierType.set;
                     break;
-                case StorageModifierType.Set:
+                case StorageModifierType.set:
                     // R
-                    cGraphic.PinGraphicBase.StorageModifier = StorageModifierType.Reset;
+                    cGraphic.PinGraphicBase.StorageModifier = StorageModifierType.reset;
                     break;
-                case StorageModifierType.Reset:
+                case StorageModifierType.reset:
                     // -
-                    cGraphic.PinGraphicBase.StorageModifier = StorageModifierType.Undefined;
+                    cGraphic.PinGraphicBase.StorageModifier = StorageModifierType.none;
                     break;
                 default:
                     // -
-                    cGraphic.PinGraphicBase.StorageModifier = StorageModifierType.Undefined;
+                    cGraphic.PinGraphicBase.StorageModifier = StorageModifierType.none;
                     break;
             }
 

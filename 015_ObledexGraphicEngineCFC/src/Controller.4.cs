@@ -1,3 +1,4 @@
+using Obledex.GraphicEngine.CFC.UndoManager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -6,8 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Dalssoft.DiagramNet;
 using Obledex.GraphicEngine.CFC.UiComponent;
-using Obledex.GraphicEngine.CFC.UndoManager;
-using Obledex.GraphicEngine.Control;
 using SolsaVel.Programming.CFC;
 using SolsaVel.Programming.CFC.DataChangedAction;
 using SolsaVel.Programming.CFC.EditorParameter;
@@ -19,14 +18,14 @@ using Color = System.Drawing.Color;
 
 namespace Obledex.GraphicEngine.CFC
 {
-    public partial class Controller : PLC.Common.Utility.PropertyObservable, IGraphicParent, IDisposable
+    public partial class Controller : SolsaVel.Common.Utility.PropertyObservable, IGraphicParent, IDisposable
     {
         //---------------------------------------------------------------------
         public void ToolAutoArrange()
         {
             ResetInitialState();
 
-            if (_cfcWorkSheet.EditorParameters.OrderMode.Equals(OrderMode.Order))
+            if (_cfcWorkSheet.EditorParameters.OrderMode.Equals(OrderMode.AutoDataFlow))
             {
                 _cfcWorkSheet.AutoOrder();
             }

@@ -1,20 +1,15 @@
-using Obledex.GraphicEngine.CFC.UiComponent;
-using Obledex.GraphicEngine.CFC.UiComponent.UiPinList;
 using Obledex.GraphicEngine.CFC.UndoManager;
-using Obledex.GraphicEngine.Common;
+using Obledex.GraphicEngine.CFC.UiComponent;
 using DevExpress.Utils;
 using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
 using Dalssoft.DiagramNet;
 using static Dalssoft.DiagramNet.Designer;
 using SolsaVel.Common.Utility;
-using Obledex.Common.Utility;
 using SolsaVel.Programming.CFC;
-using SolsaVel.Programming.CFC.Calculator;
 using SolsaVel.Programming.CFC.DataChangedAction;
 using SolsaVel.Programming.CFC.GraphicObject;
 using SolsaVel.Programming.CFC.UndoManager;
-using SolsaVel.Programming.CommonUtility.CLanguageAnalyze;
 using PelreLin.Component.Common.Utils.Interface;
 using PelreLin.DIAStudio.Tag;
 using PelreLin.Component.Common.UI;
@@ -25,7 +20,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using ISCompileResult = PelreLin.DIAStudio.Programming.Utility.CompileResult;
 
 namespace Obledex.GraphicEngine.CFC
 {

@@ -1,4 +1,3 @@
-using DevExpress.XtraBars.FluentDesignSystem;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using Dalssoft.DiagramNet;

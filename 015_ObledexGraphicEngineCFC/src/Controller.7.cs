@@ -1,3 +1,4 @@
+using Obledex.GraphicEngine.CFC.UndoManager;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -5,7 +6,6 @@ using System.Linq;
 using DevExpress.Utils.Extensions;
 using Dalssoft.DiagramNet;
 using Obledex.GraphicEngine.CFC.UiComponent;
-using Obledex.GraphicEngine.CFC.UndoManager;
 using SolsaVel.Common.Utility;
 using SolsaVel.Programming.CFC;
 using SolsaVel.Programming.CFC.GraphicObject;

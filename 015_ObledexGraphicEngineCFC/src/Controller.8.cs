@@ -1,5 +1,5 @@
-using Obledex.GraphicEngine.CFC.UiComponent;
 using Obledex.GraphicEngine.CFC.UndoManager;
+using Obledex.GraphicEngine.CFC.UiComponent;
 using PelreLin.Component.Common.Utils;
 using PelreLin.Component.Common.Utils.Interface;
 using System;
@@ -59,7 +59,7 @@ namespace Obledex.GraphicEngine.CFC
                     // connection is running. Ordinary edits and other undo kinds add the link
                     // without changing the selection.
                     if (addConnectorIdle == null || !_undoList.IsUndoing ||
-                        _undoList.AffectedOfUndoInProgress != AffectedItems.ConnectorAdded) continue;
+                        _undoList.AffectedOfUndoInProgress != AffectedItems.Pins) continue;
                     needSelectItems.AddLast(addConnectorIdle);
                 }
 

@@ -1,4 +1,3 @@
-using Obledex.GraphicEngine.Control;
 using SolsaVel.Common.Utility;
 using SolsaVel.Programming.CFC;
 using SolsaVel.Programming.CFC.Command;
@@ -15,6 +14,7 @@ using System.Drawing;
 using System.Linq;
 using Obledex.GraphicEngine.CFC.UiComponent;
 using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 
 namespace Obledex.GraphicEngine.CFC
 {
@@ -78,7 +78,7 @@ namespace Obledex.GraphicEngine.CFC
                 // Input variables are drawn to the left of the block, so with a first input pin
                 // the block X is raised to at least 6 grids to keep them on screen; e.g. grid 10
                 // and X 20 becomes X 60.
-                if (blockInfo.PinInfoList.FirstOrDefault(x => x.PinAttr.Equals(CfcPinInfo.PinAttribute.Input) || x.PinAttr.Equals(CfcPinInfo.PinAttribute.InOut)) is { } && pos.X - gridSize * 6 < 0)
+                if (blockInfo.PinInfoList.FirstOrDefault(x => x.PinAttr.Equals(CfcPinInfo.PinAttribute.Input) || x.PinAttr.Equals(CfcPinInfo.PinAttribute.Inout)) is { } && pos.X - gridSize * 6 < 0)
                 {
                     pos.X = gridSize * 6;
                 }
@@ -98,14 +98,14 @@ namespace Obledex.GraphicEngine.CFC
                 block.InputVariables.FirstOrDefault()?.AddPinType(new ElementaryType(ElementaryDataType.BOOL));
             }
 
-            var inPinInfoList = blockInfo.PinInfoList.Where(x => x.PinAttr.Equals(CfcPinInfo.PinAttribute.Input) || x.PinAttr.Equals(CfcPinInfo.PinAttribute.InOut));
+            var inPinInfoList = blockInfo.PinInfoList.Where(x => x.PinAttr.Equals(CfcPinInfo.PinAttribute.Input) || x.PinAttr.Equals(CfcPinInfo.PinAttribute.Inout));
             var outPinInfoList = blockInfo.PinInfoList.Where(x => x.PinAttr.Equals(CfcPinInfo.PinAttribute.Output));
 
             foreach (var pinInfo in inPinInfoList)
             {
                 BlockInVariable newInVar = new BlockInVariable(pinInfo.FormalParameter, _cfcWorkSheet.ProgramModified);
                 block.AddInputVariable(newInVar);
-                if (pinInfo.PinAttr == CfcPinInfo.PinAttribute.InOut)
+                if (pinInfo.PinAttr == CfcPinInfo.PinAttribute.Inout)
                 {
                     newInVar.InOut = true;
                 }
@@ -175,7 +175,7 @@ namespace Obledex.GraphicEngine.CFC
                     {
                         exp = pinInfo.Expression;
                     }
-                    AutoAddVarAndConnectPin(exp, blockPin, inPinOffSet, isInPin: true);
+                    AutoAddVarAndConnectPin(exp, blockPin, inPinOffSet, isInPin: true, needsCollisionCheck: true);
                     inPinOffSet += gridSize;
                 }
 
@@ -205,7 +205,7 @@ namespace Obledex.GraphicEngine.CFC
                     {
                         exp = pinInfo.Expression;
                     }
-                    AutoAddVarAndConnectPin(exp, blockPin, outPinOffSet);
+                    AutoAddVarAndConnectPin(exp, blockPin, outPinOffSet, isInPin: false, needsCollisionCheck: true);
                     // The variable just added is the last output-variable graphic in the document;
                     // it is kept so its X can be moved if the block width changes.
                     outVarGraphs.Add(_cfcGraphicControl.Designer.Document.Elements.LastOrDefault(x => x is CAVVariableOutGraphic));
@@ -371,7 +371,7 @@ namespace Obledex.GraphicEngine.CFC
 
                 var list = new List<Block>() { block };
 
-                UpdateBlockStatus(blkList: list, isMoved: false);
+                UpdateBlockStatus(blocks: list, isblockNameModified: false);
 
                 _cfcGraphicControl.Designer.RequireRedraw(RedrawObject.RenderElements, true);
             }
@@ -396,7 +396,7 @@ namespace Obledex.GraphicEngine.CFC
                     }
                     inVariable.Expression = expression;
 
-                    UpdateVariableStatus(objList: new List<IFBDObject> { (IFBDObject)inVariable });
+                    UpdateVariableStatus(varObjs: new List<IFBDObject> { (IFBDObject)inVariable });
                     _cfcGraphicControl.Designer.RequireRedraw(RedrawObject.RenderElements, true);
                 }
             }
@@ -410,7 +410,7 @@ namespace Obledex.GraphicEngine.CFC
                     }
                     outVariable.Expression = expression;
 
-                    UpdateVariableStatus(objList: new List<IFBDObject> { (IFBDObject)outVariable });
+                    UpdateVariableStatus(varObjs: new List<IFBDObject> { (IFBDObject)outVariable });
                     _cfcGraphicControl.Designer.RequireRedraw(RedrawObject.RenderElements, true);
                 }
             }

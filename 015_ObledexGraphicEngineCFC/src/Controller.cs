@@ -112,7 +112,7 @@ namespace Obledex.GraphicEngine.CFC
         private GraphicParameters _gParam;
         private CFCWorkSheetEx _cfcWorkSheet;
         private readonly string CFC_FORMAT = "CFC_FORMAT";
-        private UndoManager.CUndoList _undoList;
+        private CUndoList _undoList;
 
         private CfcGraphicControl _cfcGraphicControl;
         private EditModes _editModes;

@@ -1,4 +1,4 @@
-using PelreLin.DIAStudio.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
 using System;
 
 namespace Obledex.GraphicEngine.CFC
@@ -18,13 +18,13 @@ namespace Obledex.GraphicEngine.CFC
             // Decimal and any other format get no prefix, so the constant text is written bare.
             string prefix = string.Empty;
 
-            if (format.Equals(DisplayFormat.Bin))
+            if (format.Equals(DisplayFormat.Binary))
             {
                 // The base-number prefixes follow the IEC 61131-3 literal form, for example 2#1010
                 // or 16#FF.
                 prefix = "2#";
             }
-            else if (format.Equals(DisplayFormat.Hex))
+            else if (format.Equals(DisplayFormat.Hexadecimal))
             {
                 prefix = "16#";
             }

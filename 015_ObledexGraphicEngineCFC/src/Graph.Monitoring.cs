@@ -77,7 +77,7 @@ namespace Obledex.GraphicEngine.CFC
                 {
                     IGraphObjWithMonitoringRect owner = MonitoringRect.Owner as IGraphObjWithMonitoringRect;
                     if (owner != null)
-                        if (owner.CanSetOnOff == MonitorAttribute.Writable || owner.CanSetValue == MonitorAttribute.Writable)
+                        if (owner.CanSetOnOff == MonitorAttribute.ReadWrite || owner.CanSetValue == MonitorAttribute.ReadWrite)
                             return false;
                     return true;
                 }

@@ -78,7 +78,7 @@ namespace Obledex.GraphicEngine.CFC
                     IGraphObjWithMonitoringRect owner = this.GraphObject as IGraphObjWithMonitoringRect;
                     if (owner == null) return;
                     // Only objects where on/off or value is not Invalid get a monitoring rect.
-                    if (!owner.CanSetOnOff.Equals(MonitorAttribute.Invalid) || !owner.CanSetValue.Equals(MonitorAttribute.Invalid))
+                    if (!owner.CanSetOnOff.Equals(MonitorAttribute.None) || !owner.CanSetValue.Equals(MonitorAttribute.None))
                     {
                         // At most one rect is created here; later calls only retarget the existing
                         // rects to the new device.
@@ -97,7 +97,7 @@ namespace Obledex.GraphicEngine.CFC
                                 // When on/off cannot be monitored, the on state is cleared so the
                                 // label never shows a stale on.
                                 if (monitorIGraphObj != null)
-                                    if (monitorIGraphObj.CanSetOnOff.Equals(MonitorAttribute.Invalid))
+                                    if (monitorIGraphObj.CanSetOnOff.Equals(MonitorAttribute.None))
                                     {
                                         AddOn.OnOff = false;
                                     }

@@ -1,8 +1,6 @@
 using Diagram.NET;
 using Obledex.GraphicEngine.CFC.UiComponent;
-using Obledex.GraphicEngine.CFC.UiComponent.Monitoring;
 using SolsaVel.Common.Utility;
-using SolsaVel.Programming.CFC.DataType;
 using SolsaVel.Programming.CFC.GraphicObject;
 using System;
 using System.Drawing;

@@ -1878,9 +1878,9 @@ namespace SolsaVel.Network.DeviceBase
 
                     var dataExchange = new DdfDataExchangeInfo(currentTableCount)
                     {
-                        IsEnabled = block.Enable,
+                        IsEnabled = block.Enabled,
                         UpdateCycle = block.IntervalTime,
-                        ConnectionTimeout = block.TimeOut,
+                        ConnectionTimeout = block.Timeout,
                         IsSupportReadWriteSynchronization = DdfMappingTable.IsSyncReadWriteFunctionCode(block.ReadFunctionCode),
                         SlaveAddress = block.StationAddr,
                     };

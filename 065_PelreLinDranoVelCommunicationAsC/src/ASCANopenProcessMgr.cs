@@ -713,7 +713,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             {
                 // Any value other than Master is reported as Standalone, so a successful read
                 // never yields Invalid.
-                workingMode = tmpval == (short)WorkingMode.Master ? WorkingMode.Master : WorkingMode.Standalone;
+                workingMode = tmpval == (short)WorkingMode.Master ? WorkingMode.Master : WorkingMode.Slave;
                 return isOK;
             }
             else
@@ -739,7 +739,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 CurrentSubAct = SubCANopenAction.EnableConfigFlag;
                 return Result.InProcess;
             }
-            else if (mode == WorkingMode.Standalone)
+            else if (mode == WorkingMode.Slave)
             {
                 CurrentSubAct = SubCANopenAction.NoAction;
                 return Result.NotInMasterMode;
@@ -1094,7 +1094,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             info.Master.CheckedHeartbeat = info.Master.HBProducerTime > 0 ? true : false;
             info.Master.SyncCobId.ID = (uint)Unpack2Bytes(ref resultData, (int)CANopenMasterDataOffset.SyncCobId);
             info.Master.SyncCobId.IsOffset = false;
-            info.Master.SyncPeroid = (uint)Unpack2Bytes(ref resultData, (int)CANopenMasterDataOffset.SyncProducerTime);
+            info.Master.SyncPeriod = (uint)Unpack2Bytes(ref resultData, (int)CANopenMasterDataOffset.SyncProducerTime);
             info.Master.Baudrate = Unpack1Byte(ref resultData, (int)CANopenMasterDataOffset.Baudrate);
             info.Master.IdentityObj.DeviceType = UnpackUncontinueByte(ref resultData, (int)CANopenMasterDataOffset.DeviceType, (uint)ByteLength.Integer);
 
@@ -1306,7 +1306,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             data[(int)RequestedDownloadMaster.FuncitonCode] = (byte)CANopenFuncCode.SetMaster;
             Pack2Bytes(ref data, (uint)master.HBProducerTime, (int)RequestedDownloadMaster.HeartbeatProducerTime);
             Pack4Bytes(ref data, master.SyncCobId.ID, (int)RequestedDownloadMaster.SyncCobID);
-            Pack4Bytes(ref data, master.SyncPeroid, (int)RequestedDownloadMaster.SyncProducerTime);
+            Pack4Bytes(ref data, master.SyncPeriod, (int)RequestedDownloadMaster.SyncProducerTime);
             // The two work-mode bytes are always sent as zero.
             data[(int)RequestedDownloadMaster.WorkMode] = (byte)0;
             data[(int)RequestedDownloadMaster.WorkMode + (int)ByteLength.Byte] = (byte)0;
@@ -1346,7 +1346,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             Pack4Bytes(ref data, tmp, (int)RequestedDownloadSlaveBasic.Revision);
             ushort tmpShort = slave.SupportNodeGuard && slave.CheckedNodeGuard ? slave.GuardTime : (ushort)0;
             Pack2Bytes(ref data, (uint)tmpShort, (int)RequestedDownloadSlaveBasic.GuardTime);
-            tmpShort = slave.SuppportHeartbeat && slave.CheckedHeartbeat ? slave.HBProducerTime : (ushort)0;
+            tmpShort = slave.SupportHeartbeat && slave.CheckedHeartbeat ? slave.HBProducerTime : (ushort)0;
             Pack2Bytes(ref data, (uint)tmpShort, (int)RequestedDownloadSlaveBasic.HBProducerTime);
             Pack2Bytes(ref data, (uint)slave.MasterHBConsumTimeout, (int)RequestedDownloadSlaveBasic.MasterConsumerHbTimeout);
             tmpShort = slave.Consumers.Count >= 1 ? slave.Consumers[0].Timeout : (ushort)0;

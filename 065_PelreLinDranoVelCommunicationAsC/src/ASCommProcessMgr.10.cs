@@ -25,7 +25,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         private void dispatch_ControllerUploadDataExchangeTableProcess()
         {
             #region Debug
-            this.ErrorProcessor.Record(this.CurrentSubAct.ToString());
+            ErrorProcessor.Record(this.CurrentSubAct.ToString());
             #endregion
             switch (this.CurrentSubAct)
             {
@@ -119,13 +119,13 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                             {
                                 case DataExTableInfo.FieldbusType.CompoBus_S:
                                     {
-                                        byte funCardNo = asDataExTableInfo.DataExTableInfoList[index].FunCard;
+                                        byte funCardNo = (byte)asDataExTableInfo.DataExTableInfoList[index].FunCard;
                                         this.CurrentSubAct = SubAction.ReadParameter;
                                     }
                                     break;
                                 case DataExTableInfo.FieldbusType.ProfiBus:
                                     {
-                                        byte funCardNo = asDataExTableInfo.DataExTableInfoList[index].FunCard;
+                                        byte funCardNo = (byte)asDataExTableInfo.DataExTableInfoList[index].FunCard;
                                         this.CurrentSubAct = SubAction.ReadParameter;
                                     }
                                     break;

@@ -185,7 +185,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     {
                         // Auto mode counts as successful only when the tracer reports Monitor,
                         // whatever TracerState was requested.
-                        if (tph.ParseFunc42xxAct8000Resp(ResponseMsg) == PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.Monitor)
+                        if (tph.ParseFunc42xxAct8000Resp(ResponseMsg) == PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.ActSt_AutoModeRun)
                         {
                             this.CurrentSubAct = SubAction.Success;
                         }
@@ -278,7 +278,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         out ResponseMsg))
                     {
                         // Auto mode for the logger succeeds only when the device reports Monitor.
-                        if (lph.ParseFunc42xxAct0000Resp(ResponseMsg).LoggerState == PelreLin.DranoVel.Communication.ScopeProtocol.Logger.ActionOrState.Monitor)
+                        if (lph.ParseFunc42xxAct0000Resp(ResponseMsg).LoggerState == PelreLin.DranoVel.Communication.ScopeProtocol.Logger.ActionOrState.ActSt_AutoMode)
                         {
                             this.CurrentSubAct = SubAction.Success;
                         }
@@ -384,7 +384,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         out ResponseMsg))
                     {
                         // Trigger mode succeeds only when the tracer reports Trigger.
-                        if (tph.ParseFunc42xxAct8000Resp(ResponseMsg) == PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.Trigger)
+                        if (tph.ParseFunc42xxAct8000Resp(ResponseMsg) == PelreLin.DranoVel.Communication.ScopeProtocol.Tracer.ActionOrState.ActSt_TriggerModeRun)
                         {
                             this.CurrentSubAct = SubAction.Success;
                         }
@@ -491,7 +491,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         out ResponseMsg))
                     {
                         // Record mode succeeds only when the logger reports Record.
-                        if (lph.ParseFunc42xxAct0000Resp(ResponseMsg).LoggerState == PelreLin.DranoVel.Communication.ScopeProtocol.Logger.ActionOrState.Record)
+                        if (lph.ParseFunc42xxAct0000Resp(ResponseMsg).LoggerState == PelreLin.DranoVel.Communication.ScopeProtocol.Logger.ActionOrState.ActSt_RecordingMode)
                         {
                             this.CurrentSubAct = SubAction.Success;
                         }

@@ -9,6 +9,7 @@ using PelreLin.DranoVel.Communication.Tunnel.AS;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.IO;
+using CommProcUtil = PelreLin.DranoVel.Communication.CommProcessUtility.CommProcessUtilies;
 
 namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 {

@@ -293,8 +293,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     // Reads one register at address 7 for the network signal state.
                     bool bSuccess = this.processManagerConfiguration.ModbusSetup.ModbusComm.TryReadDeviceStatus(7, 1, out readStr, out readStrLength);
                     //Default 00 00 
-                    EtherNetIPNSStatusType eipNSStatus = EtherNetIPNSStatusType.OFFLINE;
-                    EtherNetIPMSStatusType eipMSStatus = EtherNetIPMSStatusType.NO_POWER;
+                    EtherNetIPNSStatusType eipNSStatus = EtherNetIPNSStatusType.NoOperation;
+                    EtherNetIPMSStatusType eipMSStatus = EtherNetIPMSStatusType.NoOperation;
 
                     if (bSuccess)
                     {

@@ -184,8 +184,8 @@
         /// <summary>
         /// Both start at None, so a new manager has no tracer or logger action pending.
         /// </summary>
-        Tracer.ActionOrState tracerState = Tracer.ActionOrState.None;
-        Logger.ActionOrState loggerState = Logger.ActionOrState.None;
+        Tracer.ActionOrState tracerState = Tracer.ActionOrState.Act_GetTracerState;
+        Logger.ActionOrState loggerState = Logger.ActionOrState.Act_GetLoggerState;
 
         /// <summary>
         /// ConcurrentQueue lets one thread add sample batches while another takes them off, each
@@ -230,14 +230,14 @@
         {
             // Created before anything else because the timeout subscription below and the CANopen
             // and parameter-backup managers at the end of the constructor all take this instance.
-            asCommunication = new AsCommunication(processManagerConfiguration.ModbusSetup);
+            asCommunication = new AsCommunication(processManagerConfiguration.ModbusSetup, this);
 
             processManagerConfiguration.Connected += (connInterfaceType, eventArgs) =>
             {
                 // A new AsCommunication is built on every Connected event, so the link uses the
                 // ModbusSetup in effect at connect time rather than the one read at construction.
                 // The event arguments are not used.
-                asCommunication = new AsCommunication(processManagerConfiguration.ModbusSetup);
+                asCommunication = new AsCommunication(processManagerConfiguration.ModbusSetup, this);
             };
             processManagerConfiguration.CommgrConnected += () =>
             {
@@ -252,7 +252,7 @@
 
             // Timeouts reported by the communication object go through the same handler as the
             // second half of a disconnect.
-            asCommunication.CommgrTimeout += () =>
+            asCommunication.CommgrTimeout += (recvData) =>
             {
                 OnTimeoutFromCommunicationModule();
             };

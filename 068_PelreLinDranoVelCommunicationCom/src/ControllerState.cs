@@ -8,5 +8,8 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         Stop = 0,
         Run,
         RUN_IO_ERROR,
+        Reset,
+        RunWithOutExecution,
+        Debug,
     }
 }

@@ -34,7 +34,19 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             [Description("EtherNetIP")]
             EtherNetIP,
             [Description("CANopen")]
-            CANopen
+            CANopen,
+            [Description("EtherNet")]
+            EtherNet,
+            [Description("ProfiBUS_DP")]
+            ProfiBUS_DP,
+            [Description("ProfiBus")]
+            ProfiBus,
+            [Description("CC_Link")]
+            CC_Link,
+            [Description("DLM")]
+            DLM,
+            [Description("CompoBus_S")]
+            CompoBus_S
         }
         public enum DeviceType
         {
@@ -63,7 +75,8 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             /// <summary>
             /// 主機
             /// </summary>
-            None
+            None,
+            AS
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor;
 using PelreLin.DranoVel.Communication.Setup;
 
 namespace PelreLin.DranoVel.Communication.CommProcessMgr
@@ -21,6 +22,16 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         bool IsDeviceMatched { get; }
 
         string CustomDeviceName { get; }
+
+        /// <summary>
+        /// The data types of the extended monitor that the connected controller supports.
+        /// </summary>
+        ExtMonDataTypeConfig ExtMonDataTypeConfig { get; }
+
+        /// <summary>
+        /// Raised when the device link connects.
+        /// </summary>
+        event EventHandler Connected;
 
         /// <summary>
         /// Raised when the driver connects or disconnects. Subscribers should not assume which

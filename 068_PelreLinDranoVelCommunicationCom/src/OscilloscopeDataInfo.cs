@@ -12,6 +12,11 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
     /// </summary>
     public class OscilloscopeDataInfo
     {
+        /// <summary>
+        /// What the tracer's extended monitor samples.
+        /// </summary>
+        public PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor.ExtMonitorData ExtMonData { get; set; } = new PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor.ExtMonitorData();
+
         private List<RegisterData> devices = new List<RegisterData>();
         public List<RegisterData> Devices
         {

@@ -11,5 +11,11 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         WriteProtection = 2,
         ReadWriteProtection = 3,
         Invaild = 4,
+        BitLocked = 5,
+        AllLocked = 6,
+        Unknow = 7,
+        NoLock = 8,
+        LockPLCIDAndPassword = 9,
+        FailureLock = 10,
     }
 }

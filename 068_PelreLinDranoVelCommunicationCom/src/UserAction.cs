@@ -8,5 +8,14 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         KeepOnWaiting = 0,
         Stop = 1,
         Continue = 2,
+        None = 3,
+        NoAction = 4,
+        Cancel = 5,
+        Confirm = 6,
+        Connect = 7,
+        Ignore = 8,
+        Overwrite = 9,
+        PollingMode = 10,
+        Retry = 11,
     }
 }

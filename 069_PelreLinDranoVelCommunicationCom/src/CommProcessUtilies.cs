@@ -56,6 +56,35 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
             return (ushort)((value >> 8) | (value << 8));
         }
 
+        /// <summary>
+        /// The word with its two bytes swapped.
+        /// </summary>
+        public static ushort ReverseByte(ushort value)
+        {
+            return ReverseBytes(value);
+        }
+
+        /// <summary>
+        /// Copies each field of source into the field of the same name and type of target (the
+        /// arrays by reference).
+        /// </summary>
+        public static void ShallowCopy(ref object target, object source)
+        {
+            if (target == null || source == null)
+            {
+                return;
+            }
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (var field in source.GetType().GetFields(flags))
+            {
+                var targetField = target.GetType().GetField(field.Name, flags);
+                if (targetField != null && targetField.FieldType == field.FieldType)
+                {
+                    targetField.SetValue(target, field.GetValue(source));
+                }
+            }
+        }
+
         public static uint ReverseBytes(uint value)
         {
             return (value >> 24) | ((value >> 8) & 0xFF00) | ((value << 8) & 0xFF0000) | (value << 24);
@@ -167,6 +196,19 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
                     SwapFields(fieldType, bytes, offset, isLittleEndian);
                 }
             }
+        }
+
+        /// <summary>
+        /// The checksum of the older program headers: the sum of the first count bytes of data.
+        /// </summary>
+        public static uint OldCheckSum(ref byte[] data, int count)
+        {
+            uint sum = 0;
+            for (int i = 0; i < count; i++)
+            {
+                sum += data[i];
+            }
+            return sum;
         }
 
         /// <summary>

@@ -4,7 +4,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
 {
     public class DownloadProgOption : IDisposable
     {
-        public byte[] PrjByteCode { get; set; }
+        /// <summary>
+        /// A field, as the checksum helpers take it by reference.
+        /// </summary>
+        public byte[] PrjByteCode;
 
         public int PrjByteCodeSize => PrjByteCode?.Length ?? 0;
 
@@ -18,6 +21,72 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
         /// Puts a running controller in STOP before the download.
         /// </summary>
         public bool SwitchToStop { get; set; }
+
+        /// <summary>
+        /// The machine code the project was built for; the controller's CPU code must match it.
+        /// </summary>
+        public int PrjMachineID { get; set; }
+
+        public uint PrjByteCodeChkSum { get; set; }
+
+        /// <summary>
+        /// Bytes of the project source sent along with the program.
+        /// </summary>
+        public int PrjSourceCodeSize { get; set; }
+
+        public uint PrjSourceCodeChkSum { get; set; }
+
+        /// <summary>
+        /// Sends the project source along with the program.
+        /// </summary>
+        public bool IsDownloadSC { get; set; }
+
+        /// <summary>
+        /// Compares the controller's PLC label with the project's before the download.
+        /// </summary>
+        public bool CheckPLCLabel { get; set; }
+
+        /// <summary>
+        /// Set by the manager when it put the controller in STOP for the download.
+        /// </summary>
+        public bool HaveStopPLC { get; set; }
+
+        /// <summary>
+        /// The project source sent along with the program.
+        /// </summary>
+        public byte[] PrjSourceCode { get; set; }
+
+        /// <summary>
+        /// The position plan table's byte code.
+        /// </summary>
+        public byte[] PositionPlanTableByteCode { get; set; }
+
+        public int PositionPlanTableByteCodeSize { get; set; }
+
+        /// <summary>
+        /// The changed code of an online edit.
+        /// </summary>
+        public byte[] OnlineEditChangeCode { get; set; }
+
+        public int OnlineEditChangeCodeSize { get; set; }
+
+        public uint OnlineEditChangeCodeChkSum { get; set; }
+
+        /// <summary>
+        /// Byte offset in the program where the online change starts.
+        /// </summary>
+        public int OnlineChangeUpdateStart { get; set; }
+
+        /// <summary>
+        /// Bytes of the program the online change removes.
+        /// </summary>
+        public int OnlineChange_DelSize { get; set; }
+
+        public int OnlineChange_PrjByteCodeSizeBefore { get; set; }
+
+        public int OnlineChange_PrjByteCodeSizeAfter { get; set; }
+
+        public uint PositionPlanTableByteCodeChkSum { get; set; }
 
         public void Dispose()
         {

@@ -5,5 +5,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
         public string PrjPLCID { get; set; } = string.Empty;
 
         public string PrjPLCPWD { get; set; } = string.Empty;
+
+        public string PositionPlanTablePWD { get; set; } = string.Empty;
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Programming.Address;
 
@@ -9,11 +10,14 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
     /// Connects the monitored views (observers) to a device's communication manager: holds the
     /// online state, hands on the manager's write results and notifies the observers.
     /// </summary>
-    public class MonitorAdaptor : ISubject
+    public class MonitorAdaptor : ISubject, INotifyPropertyChanged
     {
         private readonly List<IObserver> observers = new List<IObserver>();
         private CommProcessManager communicationProcessMgr;
         private bool isOnline;
+        private ControllerState controllerState;
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public event Action OnLineStatusChanged;
 
@@ -40,6 +44,22 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                 {
                     value.OnFinishSetWordValueEvent += this.FinishSetWordValue;
                     value.OnFinishSetBitValueEvent += this.FinishSetBitValue;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The controller's operating state as last read; a change is announced.
+        /// </summary>
+        public ControllerState ControllerState
+        {
+            get { return this.controllerState; }
+            set
+            {
+                if (this.controllerState != value)
+                {
+                    this.controllerState = value;
+                    this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ControllerState"));
                 }
             }
         }

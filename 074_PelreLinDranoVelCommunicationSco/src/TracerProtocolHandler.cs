@@ -11,7 +11,7 @@ namespace PelreLin.DranoVel.Communication.ScopeProtocol
     /// <summary>
     /// 與數據追蹤器功能相關的封包格式是透過filter 0x42xx下的子function code來傳遞
     /// </summary>
-    public class TracerProtocolHandler
+    public partial class TracerProtocolHandler
     {
         /// <summary>
         /// Every request built here starts with the station byte, then this function code and a sub

@@ -13,6 +13,15 @@ namespace PelreLin.DranoVel.Communication.Tunnel.AS
 {
     public class AsCommunication
     {
+        /// <summary>
+        /// CPU codes (4229 system data) of the hardware the AS manager also serves.
+        /// </summary>
+        public enum AS_Hardware_Id : ushort
+        {
+            AH_CPU = 0xE050,
+            ASDA_NPP = 0x3053,
+        }
+
         private class ASPacketParameter
         {
             public byte SlaveID { get; set; }

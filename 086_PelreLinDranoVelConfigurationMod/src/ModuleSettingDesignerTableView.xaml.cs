@@ -2,8 +2,6 @@ using PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK;
 using PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.Definitions;
 using PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.EnumData;
 using PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.Model;
-using PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.ViewModel.Commands;
-using PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.ViewModel.ViewInterface.TreeModel;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK.Definitions;
 using PelreLin.DranoVel.UIFramework.Commands;

@@ -328,23 +328,23 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.BaseQUAMEVIK
 
             // Command types are matched by full name because the view model's own Cut, Copy,
             // Paste, Delete and OpenParameterView properties share those short names.
-            if (command is PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.ViewModel.Commands.CutCommand)
+            if (command is PelreLin.DranoVel.UIFramework.Commands.CutCommand)
             {
                 handler = new CutCommandHandler(this.ModuleSettingManager);
             }
-            else if (command is PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.ViewModel.Commands.CopyCommand)
+            else if (command is PelreLin.DranoVel.UIFramework.Commands.CopyCommand)
             {
                 handler = new CopyCommandHandler(this.ModuleSettingManager);
             }
-            else if (command is PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.ViewModel.Commands.PasteCommand)
+            else if (command is PelreLin.DranoVel.UIFramework.Commands.PasteCommand)
             {
                 handler = new PasteCommandHandler(this.ModuleSettingManager);
             }
-            else if (command is PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.ViewModel.Commands.DeleteCommand)
+            else if (command is PelreLin.DranoVel.UIFramework.Commands.DeleteCommand)
             {
                 handler = new DeleteCommandHandler(this.ModuleSettingManager);
             }
-            else if (command is PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.ViewModel.Commands.OpenParameterViewCommand)
+            else if (command is PelreLin.DranoVel.Configuration.ModuleSetting.BaseQUAMEVIK.OpenParameterViewCommand)
             {
                 handler = new OpenParameterViewCommandHandler(this.ModuleSettingManager);
             }

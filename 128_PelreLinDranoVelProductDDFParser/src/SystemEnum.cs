@@ -106,6 +106,8 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         Ethernet1 = 7,
         Can1 = 8,
         SpecialIOStatus = 9,
+        // The servo drive's auxiliary port (its custom protocol on CN3).
+        Auxiliary = 10,
     }
 
     /// <summary>

@@ -185,6 +185,14 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
             return device != null;
         }
 
+        /// <summary>The device of a product class code and product code, e.g. "0x38" and "0xA4020".</summary>
+        public static bool TryGetDevice(string prodClassCode, string prodCode, out DeviceModel device)
+        {
+            device = DeviceDb.DeviceList.Find(f => string.Equals(f.ProdClassCode, prodClassCode, StringComparison.OrdinalIgnoreCase)
+                && string.Equals(f.ProdCode, prodCode, StringComparison.OrdinalIgnoreCase));
+            return device != null;
+        }
+
         public static bool TryGetDevice(string ddfName, out DeviceModel device)
         {
             device = DeviceDb.DeviceList.Find(f => string.Equals(f.DdfName, ddfName, StringComparison.OrdinalIgnoreCase));

@@ -181,6 +181,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         // Field types of the temperature controller's parameter files.
         AlarmRecordMonitor, FieldTypeBitEnum, FieldTypeBitField, FieldTypeBool, FieldTypeCOUNT, FieldTypeCustomStringEnumPair, FieldTypeDate, FieldTypeDynamicEnum, FieldTypeDynamicEnumIndex, FieldTypeEPATH, FieldTypeEmail, FieldTypeEnum, FieldTypeFloat, FieldTypeIECTime, FieldTypeIP, FieldTypeKEYSWITCH,
         FieldTypeName, FieldTypePassword, FieldTypeSigned, FieldTypeString, FieldTypeString32, FieldTypeString64, FieldTypeTime, FieldTypeUInt64, FieldTypeUnsigned, FunctionCodeCombobox, HexNumberInput, Hidden, Icon, LinkComboBox, LinkText, Monitor,
-        MultipleCheckBox, PasswordBox, PasswordTextBox, PasswordTextBoxLongSize, RegStateComboBox, RegisterBitEnumCombobox, RegisterBitEnumStateCombobox, RegisterEnumCombobox, RegisterItemEnumCombobox, RegisterItemEnumStateCombobox, SbaRegisterBitMask, SbaSymbolEditor, TextBox, TextBoxLongSize, TriStateCheckBox
+        MultipleCheckBox, PasswordBox, PasswordTextBox, PasswordTextBoxLongSize, RegStateComboBox, RegisterBitEnumCombobox, RegisterBitEnumStateCombobox, RegisterEnumCombobox, RegisterItemEnumCombobox, RegisterItemEnumStateCombobox, SbaRegisterBitMask, SbaSymbolEditor, TextBox, TextBoxLongSize, TriStateCheckBox,
+        // Field type of the servo drive's bit-mapped parameters (shown in hexadecimal).
+        Bitmap
     }
 }

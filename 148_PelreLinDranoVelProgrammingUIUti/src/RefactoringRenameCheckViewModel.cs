@@ -73,7 +73,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility
                 var uishell = IoC.Get<UIFramework.IShell>();
                 if(uishell != null)
                 {
-                    ((IVarRefactoringRenameFunc)uishell).DoNotAskRefactoringRename = VarRefactoringRenameState.Confirm;
+                    ((IVarRefactoringRenameFunc)uishell).DoNotAskRefactoringRename = VarRefactoringRenameState.DonotAskAndAutoRefactoring;
                 }
             }
 
@@ -91,7 +91,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility
                 var uishell = IoC.Get<UIFramework.IShell>();
                 if (uishell != null)
                 {
-                    ((IVarRefactoringRenameFunc)uishell).DoNotAskRefactoringRename = VarRefactoringRenameState.NotConfirm;
+                    ((IVarRefactoringRenameFunc)uishell).DoNotAskRefactoringRename = VarRefactoringRenameState.DonotAskAndDonotRefactoring;
                 }
             }
             

@@ -90,7 +90,23 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         GET_RECIPE,
         SET_RECIPE,
         TYPE_I_LOCAL_IO,
-        TYPE_I_S_STATION_OR_DELTA_REMOTE_IO
+        TYPE_I_S_STATION_OR_DELTA_REMOTE_IO,
+        POWER,
+        RemoteSlave,
+        RemoteMaster,
+        NOT_ASSIGNED,
+        SAFETY_COUPLER,
+        ModuleSlot,
+        DummyModule,
+        CPUMCKS,
+        PA,
+        ModbusTCP_COUPLER,
+        Empty,
+        Communication,
+        CPUNoMC,
+        RCDevice,
+        PWR_Extend,
+        ORIG_RemoteSlaveCompact
     }
 
     public enum DUMMY_MODULE_TYPE
@@ -107,6 +123,8 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         DUMMY_LEFT,
         DUMMY_RIGHT,
         DUMMY_INNER,
+        EmptySlot,
+        FLAT_DUMMY_END
     }
 
     public enum CfgFieldbusType
@@ -114,7 +132,8 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         CANOpen = 0x00,
         EIP = 0x01,
         DeviceNet = 0x02,
-        UnKnown = 0x03
+        UnKnown = 0x03,
+        NOTSUPPORT = 0x04
     }
 
     public enum FieldbusType
@@ -129,7 +148,13 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         ProfiBus,
         Profinet,
         SensorNetwork,
-        UnKnown
+        UnKnown,
+        NONE,
+        Local,
+        BACnetRoute,
+        RES,
+        SIL,
+        Tableview
     }
 
     public enum InterfaceType

@@ -5,6 +5,9 @@ namespace SolsaVel.Common.Utility.Extension
 {
     public static class CollectionExtension
     {
+        /// <summary>True for a missing or empty collection.</summary>
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> source) => source == null || !source.Any();
+
         /// <summary>
         /// The next free Id of a table: one more than the greatest Id of its rows, 1 for an empty
         /// table. The rows carry their key in an int property named Id.

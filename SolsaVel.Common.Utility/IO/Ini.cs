@@ -10,7 +10,7 @@ namespace SolsaVel.Common.Utility.IO
     /// An INI file held in memory: [Section] lines and Key=Value lines, kept in file order. The
     /// file is read when the object is made (if it exists) and written by SaveToFile.
     /// </summary>
-    public class Ini
+    public partial class Ini
     {
         private readonly List<KeyValuePair<string, List<KeyValuePair<string, string>>>> _sections =
             new List<KeyValuePair<string, List<KeyValuePair<string, string>>>>();
@@ -136,9 +136,17 @@ namespace SolsaVel.Common.Utility.IO
             return value != null && value.Length > size - 1 ? value.Substring(0, Math.Max(0, size - 1)) : value;
         }
 
+        /// <summary>
+        /// A decimal number, or a hex one written with 0x (as GetPrivateProfileInt reads it).
+        /// </summary>
         public int ReadInteger(string section, string key, int defaultValue)
         {
-            return int.TryParse(ReadString(section, key, null), out var value) ? value : defaultValue;
+            var text = ReadString(section, key, null)?.Trim();
+            if (text != null && text.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+            {
+                return int.TryParse(text.Substring(2), System.Globalization.NumberStyles.HexNumber, null, out var hex) ? hex : defaultValue;
+            }
+            return int.TryParse(text, out var value) ? value : defaultValue;
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace SolsaVel.Define.Project
     /// <summary>
     /// Application paths and version strings, fixed once when the type is first used.
     /// </summary>
-    public static class ProjectInfo
+    public static partial class ProjectInfo
     {
         public static readonly string PROJECT_DATA_PATH;
         public static readonly string DATA_PATH;

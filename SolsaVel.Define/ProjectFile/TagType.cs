@@ -7,5 +7,13 @@ namespace SolsaVel.ProjectFile.V0008
     {
         Variable,
         PlcRegister,
+        // Members that the network model (036) names.
+        SystemTag = 10,
+        IoLinkTag = 11,
+        Category = 12,
+        Module = 13,
+        StationIO = 14,
+        AsConnectorVariable = 15,
+        IOLinkDeviceValue = 16,
     }
 }

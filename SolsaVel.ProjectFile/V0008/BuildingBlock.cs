@@ -29,13 +29,22 @@ namespace SolsaVel.ProjectFile.V0008
 
         public Guid ModuleId { get; set; }
 
-        public int SlotIndex { get; set; }
+        public int? SlotIndex { get; set; }
 
         public int? PortId { get; set; }
 
         public SolsaVel.Define.Enum.ProtocolType Protocol { get; set; }
 
         public int? FunctionCardPhysicalPortId { get; set; }
+
+        /// <summary>
+        /// Whether the block names no place at all (every id empty, no slot or port).
+        /// </summary>
+        public bool AllDefault()
+        {
+            return NodeId == Guid.Empty && RackId == Guid.Empty && ModuleId == Guid.Empty
+                && SlotIndex == null && PortId == null && FunctionCardPhysicalPortId == null;
+        }
 
         public override bool Equals(object obj)
         {
@@ -51,7 +60,7 @@ namespace SolsaVel.ProjectFile.V0008
 
         public override int GetHashCode()
         {
-            return NodeId.GetHashCode() ^ RackId.GetHashCode() ^ ModuleId.GetHashCode() ^ SlotIndex ^ (PortId ?? -1);
+            return NodeId.GetHashCode() ^ RackId.GetHashCode() ^ ModuleId.GetHashCode() ^ (SlotIndex ?? -1) ^ (PortId ?? -1);
         }
     }
 }

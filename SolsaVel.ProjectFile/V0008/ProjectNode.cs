@@ -51,7 +51,15 @@ namespace SolsaVel.ProjectFile.V0008
 
         public string Name { get; set; }
 
+        public string ProdClass { get; set; }
+
         public string ProdCode { get; set; }
+
+        public uint DeviveRangeStartAddressTypeX { get; set; }
+
+        public uint DeviveRangeStartAddressTypeY { get; set; }
+
+        public uint DeviveRangeStartAddressTypeD { get; set; }
 
         public List<ProjectSlot> SlotInfoList { get; set; } = new List<ProjectSlot>();
     }

@@ -16,6 +16,9 @@ namespace Dalssoft.DiagramNet
     public interface IMoveController : IController
     {
         bool CanMove { get; set; }
+
+        /// <summary>Puts the element at a position given by its model.</summary>
+        void SetOrigin(Point p);
     }
 
     /// <summary>Hit test on the element's collision rectangle; the element may be moved unless CanMove is cleared.</summary>
@@ -31,5 +34,7 @@ namespace Dalssoft.DiagramNet
         public bool CanMove { get; set; } = true;
 
         public bool HitTest(Point p) => _element.GetCollisionRectangle().Contains(p);
+
+        public void SetOrigin(Point p) => _element.Location = p;
     }
 }

@@ -32,7 +32,7 @@ namespace Dalssoft.DiagramNet
     public delegate void EndEditEventHandler(object sender);
 
     /// <summary>In-place editor of a label, whose drop-down lists the element's items.</summary>
-    public class DComboBoxEdit : ComboBoxEdit
+    public class DComboBoxEdit : EditBothAction
     {
         private readonly ToolTip _toolTip = new ToolTip();
 
@@ -108,7 +108,7 @@ namespace Dalssoft.DiagramNet
             Controls.Add(DTextEditSetValue);
         }
 
-        public TextEdit DTextEditSetValue { get; } = new TextEdit();
+        public TextEdit DTextEditSetValue { get; } = new EditValueAction();
     }
 
     /// <summary>In-place on/off buttons of a monitored bit.</summary>
@@ -127,10 +127,19 @@ namespace Dalssoft.DiagramNet
         public Button DButton_False { get; } = new Button { Text = "OFF" };
     }
 
-    /// <summary>A picture that shows HoverImage while the mouse is over it.</summary>
-    public class DesignerPictureButton : PictureBox
+    /// <summary>A picture the designer places over the canvas, with its own tip and a height it is drawn at when the zoom is 1.</summary>
+    public class DPictureBox : PictureBox
     {
         public Image HoverImage { get; set; }
+
+        public int DefaultHeight { get; set; } = 16;
+
+        public ToolTip ToolTip { get; } = new ToolTip();
+    }
+
+    /// <summary>A picture that shows HoverImage while the mouse is over it.</summary>
+    public class DesignerPictureButton : DPictureBox
+    {
 
         protected override void OnMouseEnter(EventArgs e)
         {
@@ -209,7 +218,7 @@ namespace Dalssoft.DiagramNet
 
         public DComboBoxEdit DComboBox { get; } = new DComboBoxEdit();
 
-        public MemoEdit DRichText { get; } = new MemoEdit();
+        public MemoEdit DRichText { get; } = new EditTextAction();
 
         public DesignerEditValue EditValue { get; } = new DesignerEditValue();
 
@@ -258,11 +267,12 @@ namespace Dalssoft.DiagramNet
         }
 
         /// <summary>Selects only this element, or with selected false takes it out of the selection.</summary>
-        public void SelectElement(BaseElement element, bool selected = true)
+        public void SelectElement(BaseElement element, bool selected = true, bool allowMultiSelection = false)
         {
             if (selected)
             {
-                _document.ClearSelection();
+                if (!allowMultiSelection)
+                    _document.ClearSelection();
                 _document.AddSelectElement(element);
             }
             else

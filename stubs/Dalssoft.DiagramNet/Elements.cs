@@ -33,7 +33,7 @@ namespace Dalssoft.DiagramNet
     }
 
     /// <summary>Ordered list of elements; the last one is drawn on top.</summary>
-    public class ElementCollection : IEnumerable<BaseElement>
+    public class ElementCollection : IList<BaseElement>
     {
         private readonly List<BaseElement> _items = new List<BaseElement>();
         private readonly BaseElement _owner;
@@ -44,7 +44,35 @@ namespace Dalssoft.DiagramNet
 
         public int Count => _items.Count;
 
-        public BaseElement this[int index] => _items[index];
+        public BaseElement this[int index]
+        {
+            get => _items[index];
+            set => _items[index] = value;
+        }
+
+        public bool IsReadOnly => false;
+
+        public void RemoveAt(int index) => Remove(_items[index]);
+
+        public void CopyTo(BaseElement[] array, int arrayIndex) => _items.CopyTo(array, arrayIndex);
+
+        bool ICollection<BaseElement>.Remove(BaseElement element)
+        {
+            bool had = _items.Contains(element);
+            Remove(element);
+            return had;
+        }
+
+        /// <summary>Moves elements in the drawing order: each entry takes the element at order[0] to position order[1], in turn.</summary>
+        public void MoveOrderItems(IEnumerable<(int[] order, BaseElement element)> moves)
+        {
+            foreach (var (order, _) in moves)
+            {
+                BaseElement moved = _items[order[0]];
+                _items.RemoveAt(order[0]);
+                _items.Insert(order[1], moved);
+            }
+        }
 
         public void Add(BaseElement element) => Insert(_items.Count, element);
 
@@ -76,6 +104,11 @@ namespace Dalssoft.DiagramNet
     {
         protected Point location;
         protected Size size;
+        protected Color borderColor = Color.Black;
+        protected int borderWidth = 1;
+        protected int opacity = 100;
+        /// <summary>Whether links are routed around the element.</summary>
+        protected bool obstacle = true;
 
         protected BaseElement(int x, int y, int width, int height)
         {
@@ -84,7 +117,7 @@ namespace Dalssoft.DiagramNet
             SubElements = new ElementCollection(this);
         }
 
-        public BaseElement Parent { get; internal set; }
+        public BaseElement Parent { get; set; }
 
         public ElementCollection SubElements { get; }
 
@@ -97,11 +130,11 @@ namespace Dalssoft.DiagramNet
             set => _document = value;
         }
 
-        public Color BorderColor { get; set; } = Color.Black;
+        public Color BorderColor { get => borderColor; set => borderColor = value; }
 
-        public int BorderWidth { get; set; } = 1;
+        public int BorderWidth { get => borderWidth; set => borderWidth = value; }
 
-        public int Opacity { get; set; } = 100;
+        public int Opacity { get => opacity; set => opacity = value; }
 
         public bool Visible { get; set; } = true;
 
@@ -183,6 +216,9 @@ namespace Dalssoft.DiagramNet
                 sub.Dispose();
         }
 
+        /// <summary>The element's own rectangle with a positive width and height.</summary>
+        public Rectangle GetUnsignedRectangle() => GetUnsignedRectangle(new Rectangle(location, size));
+
         /// <summary>A rectangle with a positive width and height, whichever corner it was given from.</summary>
         public static Rectangle GetUnsignedRectangle(Rectangle r)
         {
@@ -195,6 +231,42 @@ namespace Dalssoft.DiagramNet
         private readonly bool _dropShadow;
         private readonly bool _roundCorner;
         private IController _controller;
+        private LabelElement _label;
+        private Func<BaseElement, Pen> _externalPen;
+        private Func<BaseElement, Rectangle, Brush> _externalBrush;
+        protected Color fillColor1 = Color.White;
+        protected Color fillColor2 = Color.White;
+
+        protected bool IsDrawRoundCorner => _roundCorner;
+
+        /// <summary>The text drawn inside the rectangle; it moves with the element.</summary>
+        public LabelElement Label
+        {
+            get
+            {
+                if (_label == null)
+                {
+                    _label = new LabelElement(location.X, location.Y, size.Width, size.Height);
+                    SubElements.Add(_label);
+                }
+                return _label;
+            }
+        }
+
+        /// <summary>Lets the owner decide the border pen; the element then does not dispose it.</summary>
+        public void SetExternalPenSource(Func<BaseElement, Pen> source) => _externalPen = source;
+
+        /// <summary>Lets the owner decide the fill brush; the element then does not dispose it.</summary>
+        public void SetExternalBrushSource(Func<BaseElement, Rectangle, Brush> source) => _externalBrush = source;
+
+        /// <summary>The border pen, and whether the caller must dispose it.</summary>
+        public (Pen pen, bool dispose) GetPen()
+        {
+            Pen external = _externalPen?.Invoke(this);
+            return external != null ? (external, false) : (new Pen(borderColor, borderWidth), true);
+        }
+
+        public IMoveController GetController() => ((IControllable)this).GetController() as IMoveController;
 
         public RectangleElement(int x, int y, int width, int height) : this(x, y, width, height, false, false) { }
 
@@ -205,12 +277,13 @@ namespace Dalssoft.DiagramNet
             _roundCorner = isDrawRoundCorner;
         }
 
-        protected virtual (Brush brush, bool isGradientType) GetBrush(Rectangle r) => (new SolidBrush(Color.White), false);
+        protected virtual (Brush brush, bool isGradientType) GetBrush(Rectangle r) => (_externalBrush?.Invoke(this, r) is Brush b ? b : new SolidBrush(fillColor1), false);
 
         protected virtual void DrawBorder(Graphics g, Rectangle r)
         {
-            using (var pen = new Pen(BorderColor, BorderWidth))
-                g.DrawRectangle(pen, r);
+            var (pen, dispose) = GetPen();
+            g.DrawRectangle(pen, r);
+            if (dispose) pen.Dispose();
         }
 
         public override void Draw(Graphics g)
@@ -220,8 +293,8 @@ namespace Dalssoft.DiagramNet
                 using (var shadow = new SolidBrush(Color.FromArgb(60, Color.Black)))
                     g.FillRectangle(shadow, new Rectangle(r.X + 3, r.Y + 3, r.Width, r.Height));
             var (brush, _) = GetBrush(r);
-            using (brush)
-                g.FillRectangle(brush, r);
+            g.FillRectangle(brush, r);
+            if (_externalBrush == null) brush.Dispose();
             DrawBorder(g, r);
             base.Draw(g);
         }
@@ -232,9 +305,17 @@ namespace Dalssoft.DiagramNet
     public class LabelElement : RectangleElement
     {
         private string _text = string.Empty;
-        private Func<BaseElement, Brush> _externalTextBrush;
+        protected Func<BaseElement, Rectangle, (Brush, bool)> _externalTextBrushSourceFunc;
+        /// <summary>Text brush the label made itself and keeps.</summary>
+        protected Brush _brush;
+        protected bool autoSize;
+        protected Font font = SystemFonts.DefaultFont;
+        protected StringFormat format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+        protected Action<BaseElement> _TextChanged;
 
         public LabelElement() : base(0, 0, 100, 20) { }
+
+        public LabelElement(int x, int y, int width, int height) : base(x, y, width, height) { }
 
         public virtual string Text
         {
@@ -244,22 +325,26 @@ namespace Dalssoft.DiagramNet
                 if (_text == (value ?? string.Empty)) return;
                 _text = value ?? string.Empty;
                 Invalidate();
-                TextChanged?.Invoke(this);
+                _TextChanged?.Invoke(this);
             }
         }
 
-        public event Action<BaseElement> TextChanged;
+        public event Action<BaseElement> TextChanged
+        {
+            add => _TextChanged += value;
+            remove => _TextChanged -= value;
+        }
 
-        public Font Font { get; set; } = SystemFonts.DefaultFont;
+        public Font Font { get => font; set => font = value; }
 
         public bool ReadOnly { get; set; }
 
-        public StringAlignment Alignment { get; set; } = StringAlignment.Center;
+        public StringAlignment Alignment { get => format.Alignment; set => format.Alignment = value; }
 
-        /// <summary>Lets the owner decide the text brush; the label then does not dispose it.</summary>
-        public void SetExternalTextBrushSource(Func<BaseElement, Brush> source) => _externalTextBrush = source;
+        /// <summary>Lets the owner decide the text brush; the second value tells whether the label disposes it after drawing.</summary>
+        public void SetExternalTextBrushSource(Func<BaseElement, Rectangle, (Brush, bool)> source) => _externalTextBrushSourceFunc = source;
 
-        protected Brush GetBrushForeColor(Rectangle r) => _externalTextBrush?.Invoke(this) ?? new SolidBrush(BorderColor);
+        protected Brush GetBrushForeColor(Rectangle r) => new SolidBrush(BorderColor);
 
         /// <summary>Fits the label to its text.</summary>
         public void MeasureTextSize()
@@ -272,10 +357,14 @@ namespace Dalssoft.DiagramNet
         public override void Draw(Graphics g)
         {
             Rectangle r = GetRectangle();
-            Brush brush = GetBrushForeColor(r);
-            using (var format = new StringFormat { Alignment = Alignment, LineAlignment = StringAlignment.Center })
-                g.DrawString(Text, Font, brush, r, format);
-            if (_externalTextBrush == null) brush.Dispose();
+            Brush brush;
+            bool dispose = false;
+            if (_externalTextBrushSourceFunc != null)
+                (brush, dispose) = _externalTextBrushSourceFunc(this, r);
+            else
+                brush = _brush ?? (_brush = GetBrushForeColor(r));
+            g.DrawString(Text, font, brush, r, format);
+            if (dispose) brush.Dispose();
             IsInvalidated = false;
         }
     }
@@ -291,6 +380,9 @@ namespace Dalssoft.DiagramNet
         }
 
         public List<string> Items { get; }
+
+        /// <summary>Whether the drop-down shows the items' images beside their text.</summary>
+        public bool IsShownImageBeside { get; set; } = true;
     }
 
     /// <summary>An element with a connection point that links attach to (connectorPosition only tells the owner's side; the point covers the node).</summary>
@@ -301,6 +393,16 @@ namespace Dalssoft.DiagramNet
         {
             Connectors = new[] { new ConnectorElement(this) };
         }
+
+        protected bool _drawDropShadow;
+        protected Func<BaseElement, Pen> _externalPenSource;
+        protected Func<BaseElement, Brush> _externalBrushSource;
+
+        /// <summary>Lets the owner decide the border pen of the node.</summary>
+        public void SetExternalPenSource(Func<BaseElement, Pen> source) => _externalPenSource = source;
+
+        /// <summary>Lets the owner decide the fill brush of the node.</summary>
+        public void SetExternalBrushSource(Func<BaseElement, Brush> source) => _externalBrushSource = source;
 
         public ConnectorElement[] Connectors { get; }
 

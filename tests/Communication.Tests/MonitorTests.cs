@@ -48,6 +48,8 @@ namespace Communication.Tests
             public bool IsCommgrRunning => true;
             public bool IsDeviceMatched => true;
             public string CustomDeviceName => "VFD";
+            public PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor.ExtMonDataTypeConfig ExtMonDataTypeConfig => null;
+            public event EventHandler Connected { add { } remove { } }
             public event Action CommgrConnected { add { } remove { } }
             public event Action CommgrDisconnected { add { } remove { } }
             public event Action<bool> DeviceMatchedResultChanged { add { } remove { } }

@@ -78,7 +78,7 @@ namespace Obledex.GraphicEngine.CFC.Dialog
                 {
                     result = ResourceProgramminigEditor.OrderMode_UserDefine_Hint;
                 }
-                else if (orderMode.Equals(OrderMode.Auto))
+                else if (orderMode.Equals(OrderMode.AutoDataFlow))
                 {
                     result = ResourceProgramminigEditor.OrderMode_Auto_Hint;
                 }
@@ -176,7 +176,7 @@ namespace Obledex.GraphicEngine.CFC.Dialog
                 // UserDefine is 1.
                 List<Tuple<int, string>> result = new List<Tuple<int, string>>()
                 {
-                    Tuple.Create((int)OrderMode.Auto,EnumHelper<OrderMode>.GetDisplayValueWithCulture(OrderMode.Auto)),
+                    Tuple.Create((int)OrderMode.AutoDataFlow,EnumHelper<OrderMode>.GetDisplayValueWithCulture(OrderMode.AutoDataFlow)),
                     Tuple.Create((int)OrderMode.UserDefine,EnumHelper<OrderMode>.GetDisplayValueWithCulture(OrderMode.UserDefine))
                 };
                 return result;

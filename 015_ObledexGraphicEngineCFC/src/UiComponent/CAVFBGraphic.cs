@@ -1,5 +1,5 @@
+using Obledex.GraphicEngine.CFC.UndoManager;
 using Obledex.GraphicEngine.CFC.UiComponent.Elements;
-using Obledex.GraphicEngine.Control.Attribute;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -8,13 +8,10 @@ using System.Runtime.InteropServices;
 using SolsaVel.Programming.CFC.UndoManager;
 using System.Linq;
 using Dalssoft.DiagramNet;
-using Obledex.GraphicEngine.CFC.UndoManager;
 using Obledex.GraphicEngine.CFC.Utilities;
 using SolsaVel.Programming.MultiLanguage;
-using Obledex.GraphicEngine.CFC.Theme;
 using SolsaVel.Programming.CFC.Command;
 using System.Collections.Specialized;
-using Obledex.GraphicEngine.CFC.SettingOptions;
 using SolsaVel.Programming.CFC.GraphicObject;
 namespace Obledex.GraphicEngine.CFC.UiComponent
 {
@@ -777,7 +774,7 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
                 // An execution order change during undo selects the block only when the undo in
                 // progress is marked as changing execution order. The return stops the general
                 // select below from running.
-                if (_canvas.IsUndoing && _canvas.AffectedOfUndoInProgress.HasFlag(AffectedItems.ExecuteOrderChanged))
+                if (_canvas.IsUndoing && _canvas.AffectedOfUndoInProgress.HasFlag(AffectedItems.ExecutionOrder))
                 {
                     _canvas.AddSelected(this);
                 }
@@ -992,7 +989,7 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
 
         private (Brush brush, bool isGradientType) GetTextBrush(BaseElement sender, Rectangle r)
         {
-            if (Block.ExpressionDefine.Equals(ExpressionDef.Global))
+            if (Block.ExpressionDefine.Equals(ExpressionDef.GlobalVar))
             {
                 return (_gParam.GlobalVarBrush, false);
             }

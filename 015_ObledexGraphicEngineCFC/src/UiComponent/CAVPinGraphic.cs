@@ -1,3 +1,4 @@
+using Obledex.GraphicEngine.CFC.UndoManager;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -7,9 +8,8 @@ using System.Linq;
 using System.Windows.Forms;
 
 using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 
-using Obledex.GraphicEngine.CFC.Interface;
-using Obledex.GraphicEngine.CFC.UndoManager;
 using SolsaVel.Programming.CFC.GraphicObject;
 using SolsaVel.Programming.CFC.UndoManager;
 using SolsaVel.Programming.MultiLanguage;
@@ -200,7 +200,7 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
             }
             else
             {
-                DrawRectangleType drawRectType = DrawRectangleType.DrawWordRect;
+                DrawRectangleType drawRectType = DrawRectangleType.Default;
                 // Only the first declared type decides the shape. If there is no type, a
                 // pin-provided DrawRectType is used. Otherwise the shape falls back to the word
                 // rectangle.
@@ -216,7 +216,7 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
 
                     if (tempType.Equals(Enum.GetName(typeof(ElementaryDataType), ElementaryDataType.BOOL).ToUpper()))
                     {
-                        drawRectType = DrawRectangleType.DrawBoolRect;
+                        drawRectType = DrawRectangleType.Bool;
                     }
                     else if (tempType.Equals(Enum.GetName(typeof(ElementaryDataType), ElementaryDataType.TIME).ToUpper()) ||
                              tempType.Equals(Enum.GetName(typeof(ElementaryDataType), ElementaryDataType.TOD).ToUpper()) ||
@@ -225,7 +225,7 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
                              tempType.Equals(Enum.GetName(typeof(ElementaryDataType), ElementaryDataType.DINT).ToUpper()))
                     {
                         // DINT is grouped with the time and date types and gets the timer shape.
-                        drawRectType = DrawRectangleType.DrawTimerRect;
+                        drawRectType = DrawRectangleType.Timer;
                     }
                 }
                 else if (this.PinGraphicBase is IPinDrawRectangleType drawRect)
@@ -235,15 +235,15 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
 
                 switch (drawRectType)
                 {
-                    case DrawRectangleType.DrawBoolRect:
+                    case DrawRectangleType.Bool:
                         this.DrawRectangleBool(g);
                         break;
 
-                    case DrawRectangleType.DrawTimerRect:
+                    case DrawRectangleType.Timer:
                         this.DrawRectangleTimer(g);
                         break;
 
-                    case DrawRectangleType.DrawWordRect:
+                    case DrawRectangleType.Default:
                     default:
                         this.DrawRectangleWord(g);
                         break;
@@ -446,49 +446,49 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
         {
             // With no edge and no storage modifier, the label is cleared and its location is left
             // unchanged.
-            if (this.PinGraphicBase.EdgeModifier == EdgeModifierType.None && this.PinGraphicBase.StorageModifier == StorageModifierType.None)
+            if (this.PinGraphicBase.EdgeModifier == EdgeModifierType.none && this.PinGraphicBase.StorageModifier == StorageModifierType.none)
             {
                 this.Label.Text = string.Empty;
                 return;
             }
 
             this.Label.Location = BestLabelLocation;
-            if (this.PinGraphicBase.EdgeModifier != EdgeModifierType.None)
+            if (this.PinGraphicBase.EdgeModifier != EdgeModifierType.none)
             {
                 switch (this.PinGraphicBase.EdgeModifier)
                 {
-                    case EdgeModifierType.FallingEdge:
+                    case EdgeModifierType.falling:
                         _label.Font = _pinLabelFont;
                         this.Label.Text = "N";
                         break;
 
-                    case EdgeModifierType.RisingEdge:
+                    case EdgeModifierType.rising:
                         _label.Font = _pinLabelFont;
                         this.Label.Text = "P";
                         break;
 
                     // The variable edge forms keep the current font. The diagonal line that
                     // distinguishes them is drawn by PinLabelElement.
-                    case EdgeModifierType.FallingEdgeVariable:
+                    case EdgeModifierType.non_falling:
                         this.Label.Text = "N";
                         break;
 
-                    case EdgeModifierType.RisingEdgeVariable:
+                    case EdgeModifierType.non_rising:
                         this.Label.Text = "P";
                         break;
                 }
             }
             // A storage modifier is applied after the edge modifier, so S or R overrides an N or P
             // label when both are set.
-            if (this.PinGraphicBase.StorageModifier != StorageModifierType.None)
+            if (this.PinGraphicBase.StorageModifier != StorageModifierType.none)
             {
                 switch (this.PinGraphicBase.StorageModifier)
                 {
-                    case StorageModifierType.Set:
+                    case StorageModifierType.set:
                         this.Label.Text = "S";
                         break;
 
-                    case StorageModifierType.Reset:
+                    case StorageModifierType.reset:
                         this.Label.Text = "R";
                         break;
 
@@ -742,8 +742,8 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
 
                 switch (pinbase.EdgeModifier)
                 {
-                    case EdgeModifierType.FallingEdgeVariable:
-                    case EdgeModifierType.RisingEdgeVariable:
+                    case EdgeModifierType.non_falling:
+                    case EdgeModifierType.non_rising:
                         using (Pen pen = new Pen(brush))
                         {
                             g.DrawLine(pen, r.Left, r.Bottom - 6, r.Right - r.Width / 2, r.Top + r.Height / 5);

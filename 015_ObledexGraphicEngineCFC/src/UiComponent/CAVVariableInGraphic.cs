@@ -1,11 +1,12 @@
-using Obledex.GraphicEngine.CFC.UiComponent.Elements;
 using Obledex.GraphicEngine.CFC.UndoManager;
+using Obledex.GraphicEngine.CFC.UiComponent.Elements;
 using SolsaVel.Programming.CFC;
 using SolsaVel.Programming.CFC.Command;
 using SolsaVel.Programming.CFC.GraphicObject;
 using SolsaVel.Programming.CFC.UndoManager;
 using SolsaVel.Programming.MultiLanguage;
 using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 using Dalssoft.DiagramNet;
 using System;
 using System.Collections.Generic;
@@ -435,7 +436,7 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
 
             // When an undo that touches the monitoring position changes this variable, the box is
             // selected so the user can see what changed.
-            if (_canvas.IsUndoing && _canvas.AffectedOfUndoInProgress.HasFlag(AffectedItems.InVarUpdateMoniGraphicPos))
+            if (_canvas.IsUndoing && _canvas.AffectedOfUndoInProgress.HasFlag(AffectedItems.Variables))
             {
                 _canvas.AddSelected(this);
             }
@@ -486,7 +487,7 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
         /// </summary>
         private (System.Drawing.Brush, bool goOn) GetTextBrush(BaseElement sender, Rectangle r)
         {
-            if (InVariable.ExpressionDefine.Equals(ExpressionDef.Global))
+            if (InVariable.ExpressionDefine.Equals(ExpressionDef.GlobalVar))
             {
                 return (_gParam.GlobalVarBrush, false);
             }

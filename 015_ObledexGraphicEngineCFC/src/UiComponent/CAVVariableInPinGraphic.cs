@@ -1,5 +1,5 @@
-using Dalssoft.DiagramNet;
 using Obledex.GraphicEngine.CFC.UndoManager;
+using Dalssoft.DiagramNet;
 using SolsaVel.Programming.CFC.Command;
 using SolsaVel.Programming.CFC.GraphicObject;
 using SolsaVel.Programming.CFC.UndoManager;

@@ -1,4 +1,3 @@
-using Obledex.GraphicEngine.CFC.DataType;
 using Obledex.GraphicEngine.CFC.UndoManager;
 using Obledex.GraphicEngine.CFC.UiComponent.Elements;
 using SolsaVel.Programming.CFC.Command;
@@ -381,7 +380,7 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
 
             // When a logic-designer undo changes this variable, the variable is selected so the
             // user can see what changed.
-            if (_canvas.IsUndoing && _canvas.AffectedOfUndoInProgress.HasFlag(AffectedItems.LogicDesigner))
+            if (_canvas.IsUndoing && _canvas.AffectedOfUndoInProgress.HasFlag(AffectedItems.Variables))
             {
                 _canvas.AddSelected(this);
             }
@@ -428,7 +427,7 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
 
         private (Brush, bool) GetTextBrush(BaseElement sender, Rectangle r)
         {
-            if (OutVariable.ExpressionDefine.Equals(ExpressionDef.GVL))
+            if (OutVariable.ExpressionDefine.Equals(ExpressionDef.GlobalVar))
             {
                 return (_gParam.GlobalVarBrush, false);
             }

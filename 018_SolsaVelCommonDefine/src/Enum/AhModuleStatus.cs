@@ -11,5 +11,8 @@ namespace SolsaVel.Define.Enum
         Enable,
         Disable,
         TemporaryRun,
+        // Members that the network model (036) names.
+        Normal = 6,
+        Mismatch = 7,
     }
 }

@@ -80,5 +80,27 @@ namespace SolsaVel.Define.Enum
         A1FunctionCardBox,
         A2FunctionCardBox,
         X2FunctionCardBox,
+        // CPU models that the project converter (042) loads and saves the hardware files of.
+        AS300RTU_RS,
+        AH500PDMC,
+        AH500EthernetIP,
+        AH503,
+        AH504,
+        AH505,
+        AH510,
+        AH510ModbusTCP,
+        AH03SP,
+        AHemc,
+        AHDVPLCType,
+        ASDVPLCType,
+        x4MK4,
+        // Members that the network model (036) names.
+        AH100 = 100,
+        AH300 = 101,
+        AHNetworkModule = 102,
+        As00Scm = 103,
+        EtherNetIpRemoteModule = 104,
+        ModbusSlave = 105,
+        PRODUCT = 106,
     }
 }

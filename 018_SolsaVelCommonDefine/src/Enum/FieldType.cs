@@ -139,5 +139,28 @@ namespace SolsaVel.Define.Enum
         UNICODE,
         WordTriggerState,
         WordValue,
+        // Field types that the hardware files of the project converter (042) name.
+        OTHER,
+        STATION_NAME,
+        CARD_NAME,
+        // Members that the network model (036) names.
+        COMBO_SETTING = 1000,
+        D_AS_AXIS = 1001,
+        FTypeCh = 1002,
+        FTypeCm = 1003,
+        FTypeCmS = 1004,
+        FTypeCmY = 1005,
+        FTypeCmY_Y = 1006,
+        FTypeS = 1007,
+        FTypeSS = 1008,
+        FTypeSS2_W = 1009,
+        FTypeSS3_W = 1010,
+        FTypeSS_W = 1011,
+        LREAL = 1012,
+        REAL = 1013,
+        STRING10 = 1014,
+        STRING32 = 1015,
+        STRING8 = 1016,
+        UFLOAT = 1017,
     }
 }

@@ -50,5 +50,11 @@ namespace SolsaVel.Define.Enum
         Slot8_Modbus2 = 2000121,
         Slot8_Modbus35 = 2000122,
         Unknown = 2000123,
+        // Members that the network model (036) names.
+        ASDM22 = 2000200,
+        DVPISOC2_A = 2000201,
+        DatabaseFunctionCard = 2000202,
+        FC_AS_FFTP01 = 2000203,
+        RTU17 = 2000204,
     }
 }

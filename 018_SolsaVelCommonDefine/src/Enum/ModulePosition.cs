@@ -19,5 +19,16 @@ namespace SolsaVel.Define.Enum
         TypeXFor3Axis = 8,
         Xalia = 9,
         XaliaSlave = 10,
+        // Members that the network model (036) names.
+        Center = 20,
+        ExpansionAndSpecial = 21,
+        Local = 22,
+        Main = 23,
+        MainModule = 24,
+        Power = 25,
+        PowerModule = 26,
+        Remote = 27,
+        SingleExtend = 28,
+        SingleMain = 29,
     }
 }

@@ -70,5 +70,15 @@ namespace SolsaVel.Define.Enum
         EIP_MODBUS_RTU,
         DNP3,
         FunctionCard,
+        // The DeviceNet and Modbus TCP slave exchanges that the project converter (042) names.
+        DeviceNetMaster,
+        DeviceNetSlave,
+        ModbusTcpSlave,
+        // Members that the network model (036) names.
+        CoreSeries = 100,
+        ManagementInformationSeries = 101,
+        NEP = 102,
+        // Members that the network model (036) names.
+        HoneywellFlowd = 103,
     }
 }

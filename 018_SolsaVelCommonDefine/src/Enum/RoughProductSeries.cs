@@ -33,5 +33,13 @@ namespace SolsaVel.Define.Enum
         CX2 = 12,
         EtherCAT_Slave = 13,
         Firefly_GIMv3 = 14,
+        // Members that the network model (036) names.
+        A1 = 20,
+        A2 = 21,
+        AHRng = 22,
+        CoBra = 23,
+        UserControllers = 24,
+        AH100 = 25,
+        AH300 = 26,
     }
 }

@@ -17,7 +17,8 @@ namespace SolsaVel.Common.Interface.Communication
             int plcLabelParamN,
             IParameterInfo param,
             IDdfParameterValue valueParam,
-            FunctionCardBoxType functionCardBoxType
+            FunctionCardBoxType functionCardBoxType,
+            System.Collections.Generic.List<IFunctionCard> functionCardList = null
             ) : base(
                 cpuCode,
                 productInfoName,
@@ -28,6 +29,7 @@ namespace SolsaVel.Common.Interface.Communication
                 valueParam)
         {
             this.FunctionCardBoxType = functionCardBoxType;
+            this.FunctionCardList = functionCardList;
         }
 
         public FunctionCardBoxType FunctionCardBoxType { get; set; }

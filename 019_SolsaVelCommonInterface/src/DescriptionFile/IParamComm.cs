@@ -8,5 +8,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile
 
         IEnumerable<ICom> ComList { get; }
 
+        IEnumerable<IEth> EthList { get; }
+
     }
 }

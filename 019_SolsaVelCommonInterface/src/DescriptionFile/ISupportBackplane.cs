@@ -6,6 +6,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile
         string ModuleID { get; }
         bool IsDefaultBackplane { get; }
         bool IsMainBackplane { get; }
+        string CommunicationRackId { get; }
 
     }
 }

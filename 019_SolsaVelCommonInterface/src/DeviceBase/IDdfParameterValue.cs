@@ -55,6 +55,8 @@ namespace SolsaVel.Common.Interface.DeviceBase
 
         void ResetUserComments();
 
+        void SetUserComment(int i, string comment);
+
         IParameterDeviceMappingInformation MappingInformation { get; set; }
 
         bool DoNotCheckRange { get; set; }

@@ -27,7 +27,7 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 		/// <summary>
 		/// 機槽號碼
 		/// </summary>
-		public ushort SlotNo { set; get; }
+		public ushort SlotIndex { set; get; }
 		
 		/// <summary>
 		/// 模組名稱
@@ -88,5 +88,10 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 		/// 常用模組註記
 		/// </summary>
 		public string Common { set; get; }
+
+		/// <summary>
+		/// 模組註解
+		/// </summary>
+		public string Comment { set; get; }
 	}
 }

@@ -12,9 +12,14 @@ namespace SolsaVel.Common.Interface.ProjectConverter
             ModuleBlockList = new List<ModuleBlock>();
             DeviceList = new List<Device>();
             SysCommentList = new List<string>();
+            RackList = new List<Rack>();
+            IO03_IOConfigurationList = new List<string>();
+            AIOList = new List<string>();
         }
 
         public DeviceType DeviceType { set; get; }
+
+        public SolsaVel.Common.Communication.Protocol.AH.AhSeriesInfo AhSeriesInfo { set; get; }
 
         public List<ModuleBlock> ModuleBlockList { set; get; }
 
@@ -76,5 +81,95 @@ namespace SolsaVel.Common.Interface.ProjectConverter
         public int CPUSerial { set; get; }
 
         public AsSeriesInfo AsSeriesInfo { get; set; }
+
+        #region Racks (AH)
+
+        public List<Rack> RackList { set; get; }
+
+        public int RackInst { set; get; }
+
+        /// <summary>
+        /// The rack numbers as the file holds them, comma separated.
+        /// </summary>
+        public string RackInfo { set; get; }
+
+        /// <summary>
+        /// The rack codes as the file holds them, comma separated.
+        /// </summary>
+        public string RackId { set; get; }
+
+        public int NIOCount { set; get; }
+
+        #endregion
+
+        #region I/O range (AS)
+
+        public int XCount { set; get; }
+
+        public int YCount { set; get; }
+
+        public string XAddress { set; get; }
+
+        public string YAddress { set; get; }
+
+        public int DStartAddress { set; get; }
+
+        public int DFinalAddress { set; get; }
+
+        public int XFinalAddress { set; get; }
+
+        public int YFinalAddress { set; get; }
+
+        #endregion
+
+        #region RTU packet (AS RTU)
+
+        public string RTU { set; get; }
+
+        public bool Default { set; get; }
+
+        public string IOLength { set; get; }
+
+        public string RTUSetting { set; get; }
+
+        public string RTUEthernetBasic { set; get; }
+
+        public string RTUEthernetAdvance { set; get; }
+
+        public int RTUSettingStartAddress { set; get; }
+
+        public int RTUEthernetBasicStartAddress { set; get; }
+
+        public int RTUEthernetAdvanceStartAddress { set; get; }
+
+        public string DIOLength { set; get; }
+
+        public string DIOConfigData { set; get; }
+
+        public string NewDIOConfigData { set; get; }
+
+        public string DIOHasConfigData { set; get; }
+
+        public int AIOCount { set; get; }
+
+        public int DIOCount { set; get; }
+
+        public int CPUSetting { set; get; }
+
+        public string IO01_IOTableData { set; get; }
+
+        public List<string> IO03_IOConfigurationList { set; get; }
+
+        public string IO16_RTUModuleCount { set; get; }
+
+        public string IO18_ModuleChecksumAndCount { set; get; }
+
+        public string IO22_IOTableCode { set; get; }
+
+        public string IOTableChecksum { set; get; }
+
+        public List<string> AIOList { set; get; }
+
+        #endregion
     }
 }

@@ -9,7 +9,7 @@ namespace SolsaVel.Common.Interface.ProjectConverter
     /// </summary>
     public sealed class HwExBlockInfo
     {
-        public bool Enable { get; set; }
+        public bool Enabled { get; set; }
 
         /// <summary>
         /// Reads and writes in one request.
@@ -18,7 +18,7 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 
         public uint IntervalTime { get; set; }
 
-        public ushort TimeOut { get; set; }
+        public ushort Timeout { get; set; }
 
         /// <summary>
         /// Stored as a uint, but only the low 16 bits survive a save and load.

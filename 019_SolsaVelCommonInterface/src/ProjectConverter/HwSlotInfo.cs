@@ -9,7 +9,7 @@ namespace SolsaVel.Common.Interface.ProjectConverter
         #region Member
 
         /// <summary>
-        /// BID and SID are 16-bit values, while every other numeric field in this class is an int.
+        /// BID and SID are 16-bit values; the port settings are kept as the text of the file.
         /// </summary>
         public ushort BID { get; set; }
 
@@ -19,9 +19,9 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 
         public int SynchId { get; set; }
 
-        public int StationAddress1 { get; set; }
+        public string StationAddress1 { get; set; }
 
-        public int StationAddress2 { get; set; }
+        public string StationAddress2 { get; set; }
 
         public string Ip1 { get; set; }
 
@@ -35,25 +35,25 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 
         public string Gateway2 { get; set; }
 
-        public int Dhcp1 { get; set; }
+        public string Dhcp1 { get; set; }
 
-        public int Dhcp2 { get; set; }
+        public string Dhcp2 { get; set; }
 
-        public int Protocol1 { get; set; }
+        public string Protocol1 { get; set; }
 
-        public int Protocol2 { get; set; }
+        public string Protocol2 { get; set; }
 
-        public int RetryTimes1 { get; set; }
+        public string RetryTimes1 { get; set; }
 
-        public int RetryTimes2 { get; set; }
+        public string RetryTimes2 { get; set; }
 
-        public int DelayTimeToReplay1 { get; set; }
+        public string DelayTimeToReplay1 { get; set; }
 
-        public int DelayTimeToReplay2 { get; set; }
+        public string DelayTimeToReplay2 { get; set; }
 
-        public int Timeout1 { get; set; }
+        public string Timeout1 { get; set; }
 
-        public int Timeout2 { get; set; }
+        public string Timeout2 { get; set; }
 
         public int CardType1 { get; set; }
 
@@ -75,18 +75,15 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 
         public int ExtOutputAddress2 { get; set; }
 
-        public int AsFCopmStation { get; set; }
+        public string AsFCopmStation { get; set; }
 
-        public int AsFCopmRate { get; set; }
+        public string AsFCopmRate { get; set; }
 
         public int FwVersion { get; set; }
 
         public int CurrentFwVersion { get; set; }
 
-        /// <summary>
-        /// The property names are used as they stand, because callers may bind to them by name.
-        /// </summary>
-        public int LastestFwVersion { get; set; }
+        public int LatestFwVersion { get; set; }
 
         public int InputAddr { get; set; }
 
@@ -106,13 +103,17 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 
         public string DnsSecondryServer { get; set; }
 
-        public int CanopenBaudRate { get; set; }
+        public string CanopenBaudRate { get; set; }
 
-        public int MotionBaudRate { get; set; }
+        public string MotionBaudRate { get; set; }
 
-        public int CanopenStation { get; set; }
+        public string CanopenStation { get; set; }
 
         public bool IsSupportFunctionCard { get; set; }
+
+        public string DeviceLabelModule { get; set; }
+
+        public string MODE { get; set; }
 
         #endregion
     }

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace SolsaVel.Common.Interface.ProjectConverter
 {
     /// <summary>
-    /// Holds settings read for project import. The constructor creates SlotInfoList and
-    /// HardwareDevice, so neither is null unless a caller replaces it.
+    /// Holds settings read for project import. The constructor creates SlotInfoList, RackIdList
+    /// and HardwareDevice, so none is null unless a caller replaces it.
     /// </summary>
     public sealed class IspSoftIniInfo
     {
@@ -15,11 +15,12 @@ namespace SolsaVel.Common.Interface.ProjectConverter
         {
             this.SlotInfoList = new List<HwSlotInfo>();
             this.HardwareDevice = new HardwareDevice();
+            this.RackIdList = new List<string>();
         }
 
         public string Language { get; set; }
 
-        public int CPU { get; set; }
+        public string CPU { get; set; }
 
         public string DeviceLabel { get; set; }
 
@@ -50,9 +51,9 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 
         public int ComNumber { get; set; }
 
-        public int ConInterface { get; set; }
+        public int ConnectInterface { get; set; }
 
-        public string FirstStation { get; set; }
+        public string FirstStationSyncId { get; set; }
 
         public string EthCardName { get; set; }
 
@@ -60,11 +61,21 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 
         public int RackId { get; set; }
 
-        public int EipRtuStartAddressX { get; set; }
+        public string EipRtuStartAddressX { get; set; }
 
-        public int EipRtuStartAddressY { get; set; }
+        public string EipRtuStartAddressY { get; set; }
 
-        public int EipRtuStartAddressD { get; set; }
+        public string EipRtuStartAddressD { get; set; }
+
+        /// <summary>
+        /// The rack codes written to HW_CFG, main rack first.
+        /// </summary>
+        public List<string> RackIdList { get; set; }
+
+        /// <summary>
+        /// "1" in redundant mode, else "0", as the file holds it.
+        /// </summary>
+        public string IsRedundantMode { get; set; }
 
         public List<HwSlotInfo> SlotInfoList { get; set; }
 

@@ -13,5 +13,6 @@ namespace SolsaVel.Common.Interface.ProjectConverter
 		public List<Param> ParamList { set; get; }
 		public int MaxParmInst { set; get; }
 		public int Version { set; get; }
+		public string VersionString { set; get; }
 	}
 }

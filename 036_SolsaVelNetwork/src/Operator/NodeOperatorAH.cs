@@ -1053,7 +1053,7 @@ namespace SolsaVel.Network.Operator
 
                 // Redundant-capable backplanes report separate Host (P2) and backup (P4) port
                 // links. When a port status is missing, the rack-wide IsLink is used for it.
-                bool isRedundantRack = MapAhSeries.IsRedundantRack(rackInfo.BID == 1, enableBackplaneMainRackCode);
+                bool isRedundantRack = MapAhSeries.IsRundantRack(rackInfo.BID == 1, enableBackplaneMainRackCode);
 
                 // Port states are not evaluated for recovery racks.
                 if (this._nodeInfo.GetEntityRackByRackId(rackId).RackState == RackState.Recovery)
@@ -1115,14 +1115,14 @@ namespace SolsaVel.Network.Operator
             // leave the state untouched.
             switch (connectionAhSeriesInfo.AhSystemData.CPUModuleStatus)
             {
-                case ModuleStatus.Stop:
+                case ModuleStatus.STOP:
                     if (connectionAhSeriesInfo.AhSystemData.ErrorInfo == 0)
                     {
-                        mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Stop;
+                        mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.STOP;
                     }
                     else if (connectionAhSeriesInfo.AhSystemData.ErrorInfo == 1)
                     {
-                        mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.StopError;
+                        mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.STOP_ERROR;
                     }
                     else if (connectionAhSeriesInfo.AhSystemData.ErrorInfo == 2)
                     {
@@ -1134,18 +1134,18 @@ namespace SolsaVel.Network.Operator
                     }
                     else
                     {
-                        mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.StopError;
+                        mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.STOP_ERROR;
                     }
                     break;
 
-                case ModuleStatus.Run:
+                case ModuleStatus.RUN:
                     if (connectionAhSeriesInfo.AhSystemData.ErrorInfo == 0)
                     {
-                        mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Run;
+                        mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.RUN;
                     }
                     else if (connectionAhSeriesInfo.AhSystemData.ErrorInfo == 1)
                     {
-                        mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.RunError;
+                        mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.RUN_ERROR;
                     }
                     else if (connectionAhSeriesInfo.AhSystemData.ErrorInfo == 2)
                     {
@@ -1157,7 +1157,7 @@ namespace SolsaVel.Network.Operator
                     }
                     else
                     {
-                        mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.RunError;
+                        mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.RUN_ERROR;
                     }
                     break;
             }
@@ -1171,7 +1171,7 @@ namespace SolsaVel.Network.Operator
                 Guid rackId = this.GetRackIdByBid(rackInfo.BID);
                 // Power slot i is matched to online power entry i. Every power slot is assumed to
                 // hold a module.
-                List<SlotInfo> powerSlotInfoList = this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Module_Power)).ToList();
+                List<SlotInfo> powerSlotInfoList = this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Power)).ToList();
                 int powerSlotInfoListCount = powerSlotInfoList.Count();
                 for (int i = 0; i < powerSlotInfoListCount; i++)
                 {
@@ -1190,11 +1190,11 @@ namespace SolsaVel.Network.Operator
                     }
                     else if (i < rackInfo.PowerInfoList.Count())
                     {
-                        slotInfo.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState = rackInfo.PowerInfoList[i].Status == 0 ? ModuleState.DcPowerOff : ModuleState.Stop;
+                        slotInfo.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState = rackInfo.PowerInfoList[i].Status == 0 ? ModuleState.DcPowerOff : ModuleState.STOP;
                     }
                     else
                     {
-                        slotInfo.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Stop;
+                        slotInfo.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.STOP;
                     }
                 }
             }
@@ -1208,8 +1208,8 @@ namespace SolsaVel.Network.Operator
                 Guid rackId = this.GetRackIdByBid(rackInfo.BID);
                 foreach (AhSeriesSlotInfo slotInfo in rackInfo.SlotInfoList)
                 {
-                    int powerCount = this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Module_Power)).Count();
-                    int slotCount = this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Module_CPU)).Count();
+                    int powerCount = this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Power)).Count();
+                    int slotCount = this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.CPU)).Count();
                     // Online SID numbering starts at 1 and counts only I/O slots, so the local
                     // index skips every power slot and CPU slot first. For example, 1 power slot,
                     // 1 CPU slot and SID 1 give index 1 + 1 + 1 - 1 = 2, the first I/O slot.
@@ -1288,18 +1288,18 @@ namespace SolsaVel.Network.Operator
                                     // 10–11 are zero, then error for any other severity.
                                     if (firstBitModuleErrorCode == 0)
                                     {
-                                        if (slotInfo.AhSlotBasicInformation.ModuleStatus == AhModuleStatus.Run)
+                                        if (slotInfo.AhSlotBasicInformation.ModuleStatus == AhModuleStatus.RUN)
                                         {
-                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Run;
+                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.RUN;
                                         }
                                         else
                                         {
-                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Stop;
+                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.STOP;
                                         }
                                     }
                                     else if (bit10BitInModuleErrorCode == 0)
                                     {
-                                        if (slotInfo.AhSlotBasicInformation.ModuleStatus == AhModuleStatus.Run)
+                                        if (slotInfo.AhSlotBasicInformation.ModuleStatus == AhModuleStatus.RUN)
                                         {
                                             moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Recoverable;
                                         }
@@ -1310,13 +1310,13 @@ namespace SolsaVel.Network.Operator
                                     }
                                     else
                                     {
-                                        if (slotInfo.AhSlotBasicInformation.ModuleStatus == AhModuleStatus.Run)
+                                        if (slotInfo.AhSlotBasicInformation.ModuleStatus == AhModuleStatus.RUN)
                                         {
-                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.RunError;
+                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.RUN_ERROR;
                                         }
                                         else
                                         {
-                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.StopError;
+                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.STOP_ERROR;
                                         }
                                     }
                                 }
@@ -1345,9 +1345,9 @@ namespace SolsaVel.Network.Operator
                     }
 
                     // 如果超過configAhSeriesInfo.RackInfoList的長度應該標示遺缺的Module
-                    if ((this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y != DetailModuleType.Module_CPU && y != DetailModuleType.Module_Power))).Count() > rackInfo.SlotInfoList.Count())
+                    if ((this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y != DetailModuleType.CPU && y != DetailModuleType.Power))).Count() > rackInfo.SlotInfoList.Count())
                     {
-                        int modeuleCountInPowerCPU = (this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Module_CPU || y == DetailModuleType.Module_Power))).Count();
+                        int modeuleCountInPowerCPU = (this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.CPU || y == DetailModuleType.Power))).Count();
                         // The scan starts right after the power, CPU and online I/O slots. For
                         // example, 1 + 1 + 4 starts at index 6.
                         for (int i = this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Count(), slotIndex = modeuleCountInPowerCPU + rackInfo.SlotInfoList.Count(); slotIndex < i; slotIndex++)
@@ -1406,7 +1406,7 @@ namespace SolsaVel.Network.Operator
                     }
 
                     // The redundant rack is always checked as a main rack, because it holds a CPU.
-                    bool isRedundantRack = MapAhSeries.IsRedundantRack(true, enableBackplaneMainRackCode);
+                    bool isRedundantRack = MapAhSeries.IsRundantRack(true, enableBackplaneMainRackCode);
                     if (!isRedundantRack)
                     {
                         this._nodeInfo.RedundantRackInfo.MainLowPortState = rackInfo.IsLink ? LowPortState.Connect : LowPortState.DisConnect;
@@ -1450,7 +1450,7 @@ namespace SolsaVel.Network.Operator
 
                     #region 處理Redundant Module的狀態(Power)
 
-                    List<SlotInfo> powerSlotInfoList = this._nodeInfo.RedundantRackInfo.SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Module_Power)).ToList();
+                    List<SlotInfo> powerSlotInfoList = this._nodeInfo.RedundantRackInfo.SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Power)).ToList();
                     int powerSlotInfoListCount = powerSlotInfoList.Count();
                     for (int i = 0; i < powerSlotInfoListCount; i++)
                     {
@@ -1465,11 +1465,11 @@ namespace SolsaVel.Network.Operator
                         }
                         else if (i < rackInfo.PowerInfoList.Count())
                         {
-                            slotInfo.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState = rackInfo.PowerInfoList[i].Status == 0 ? ModuleState.DcPowerOff : ModuleState.Stop;
+                            slotInfo.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState = rackInfo.PowerInfoList[i].Status == 0 ? ModuleState.DcPowerOff : ModuleState.STOP;
                         }
                         else
                         {
-                            slotInfo.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Stop;
+                            slotInfo.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.STOP;
                         }
                     }
                     #endregion
@@ -1479,7 +1479,7 @@ namespace SolsaVel.Network.Operator
                     // The redundant CPU sits right after the power slots, so its index equals the
                     // power slot count. It is always shown as Stop.
                     this.GetModuleBaseBySlotIndex(this._nodeInfo.RedundantRackInfo.Id, powerSlotInfoListCount).FieldBus.HardwareConfiguration.ModuleState =
-                       ModuleState.Stop;
+                       ModuleState.STOP;
 
                     #endregion
 
@@ -1487,8 +1487,8 @@ namespace SolsaVel.Network.Operator
 
                     foreach (AhSeriesSlotInfo slotInfo in rackInfo.SlotInfoList)
                     {
-                        int powerCount = this._nodeInfo.RedundantRackInfo.SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Module_Power)).Count();
-                        int slotCount = this._nodeInfo.RedundantRackInfo.SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Module_CPU)).Count();
+                        int powerCount = this._nodeInfo.RedundantRackInfo.SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Power)).Count();
+                        int slotCount = this._nodeInfo.RedundantRackInfo.SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.CPU)).Count();
                         // For the redundant rack, the SID is mapped to a local index the same way
                         // as on the main racks: power slots plus CPU slots plus SID - 1.
                         int slotIndex = powerCount + slotCount + slotInfo.SID - 1;
@@ -1550,18 +1550,18 @@ namespace SolsaVel.Network.Operator
 
                                     if (firstBitModuleErrorCode == 0)
                                     {
-                                        if (slotInfo.AhSlotBasicInformation.ModuleStatus == AhModuleStatus.Run)
+                                        if (slotInfo.AhSlotBasicInformation.ModuleStatus == AhModuleStatus.RUN)
                                         {
-                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Run;
+                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.RUN;
                                         }
                                         else
                                         {
-                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Stop;
+                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.STOP;
                                         }
                                     }
                                     else if (bit10BitInModuleErrorCode == 0)
                                     {
-                                        if (slotInfo.AhSlotBasicInformation.ModuleStatus == AhModuleStatus.Run)
+                                        if (slotInfo.AhSlotBasicInformation.ModuleStatus == AhModuleStatus.RUN)
                                         {
                                             moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Recoverable;
                                         }
@@ -1572,13 +1572,13 @@ namespace SolsaVel.Network.Operator
                                     }
                                     else
                                     {
-                                        if (slotInfo.AhSlotBasicInformation.ModuleStatus == AhModuleStatus.Run)
+                                        if (slotInfo.AhSlotBasicInformation.ModuleStatus == AhModuleStatus.RUN)
                                         {
-                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.RunError;
+                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.RUN_ERROR;
                                         }
                                         else
                                         {
-                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.StopError;
+                                            moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.STOP_ERROR;
                                         }
                                     }
                                 }
@@ -1606,9 +1606,9 @@ namespace SolsaVel.Network.Operator
                         }
 
                         // 如果超過configAhSeriesInfo.RackInfoList的長度應該標示遺缺的Module
-                        if ((this._nodeInfo.RedundantRackInfo.SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y != DetailModuleType.Module_CPU && y != DetailModuleType.Module_Power))).Count() > rackInfo.SlotInfoList.Count())
+                        if ((this._nodeInfo.RedundantRackInfo.SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y != DetailModuleType.CPU && y != DetailModuleType.Power))).Count() > rackInfo.SlotInfoList.Count())
                         {
-                            int modeuleCountInPowerCPU = (this._nodeInfo.RedundantRackInfo.SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Module_CPU || y == DetailModuleType.Module_Power))).Count();
+                            int modeuleCountInPowerCPU = (this._nodeInfo.RedundantRackInfo.SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.CPU || y == DetailModuleType.Power))).Count();
                             for (int i = this._nodeInfo.RedundantRackInfo.SlotInfoList.Count(), slotIndex = modeuleCountInPowerCPU + rackInfo.SlotInfoList.Count(); slotIndex < i; slotIndex++)
                             {
                                 ModuleBase moduleBase = this.GetModuleBaseBySlotIndex(this._nodeInfo.RedundantRackInfo.Id, slotIndex);
@@ -1730,7 +1730,7 @@ namespace SolsaVel.Network.Operator
 
                 // The controller returns the version and the date through the ref arguments. Both
                 // stay empty if the call fails.
-                bool result = ahSeries.GetRackVersion(slaveAddress, inBid.ReturnValue, ref version, ref date);
+                bool result = ahSeries.GetRackVersion(slaveAddress, inBid.ReturnValue, out version, out date);
                 return new MyResult<(string CpuVersion, string CpuDate)> { Result = result, ReturnValue = (version, date) };
             });
         }
@@ -2454,14 +2454,14 @@ namespace SolsaVel.Network.Operator
                                 // A mapping is kept only when its D range is still free for this
                                 // parameter's size. Otherwise it is silently skipped, and the
                                 // parameter keeps no mapping.
-                                if (!this.IsSpaceAvailable(DataType.Word, ahMsToDData.DNumber, paramV.Size, null).Result)
+                                if (!this.IsSpaceAvailable(DataType.D, ahMsToDData.DNumber, paramV.Size, null).Result)
                                 {
                                     continue;
                                 }
 
                                 // The mapping stores the word address and size that came from the
                                 // controller, so the layout stays in step with the device.
-                                paramV.MappingInformation = new ParameterDeviceMappingInformation(ParameterDeviceMappingInformation.GetDescription(paramV), paramN, DataType.Word, ahMsToDData.DNumber, paramV.Size);
+                                paramV.MappingInformation = new ParameterDeviceMappingInformation(ParameterDeviceMappingInformation.GetDescription(paramV), paramN, DataType.D, ahMsToDData.DNumber, paramV.Size);
                             }
                         }
                     }

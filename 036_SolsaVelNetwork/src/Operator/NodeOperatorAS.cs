@@ -25,7 +25,9 @@ using SolsaVel.Define.Project;
 using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network.DeviceBase;
+using As00ScmFEN02 = SolsaVel.Network.DeviceBase.As00ScmFEN02;
 using SolsaVel.Network.ProjectConverter;
 using SolsaVel.Network.Structure;
 using SolsaVel.ProjectFile.V0008;
@@ -89,7 +91,7 @@ namespace SolsaVel.Network.Operator
             //更新MPU狀況
             switch (connectionAsSeriesInfo.AsSystemData.CPUModuleStatus)
             {
-                case ModuleStatus.Stop:
+                case ModuleStatus.STOP:
                     // An ErrorInfo of zero means the CPU reports no error, so it gets the plain
                     // stop state. Any non-zero value gives the error variant of the same run or
                     // stop state.
@@ -102,7 +104,7 @@ namespace SolsaVel.Network.Operator
                         mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.ErrorStop;
                     }
                     break;
-                case ModuleStatus.Run:
+                case ModuleStatus.RUN:
                     if (connectionAsSeriesInfo.AsSystemData.ErrorInfo == 0) //No Error Ignore
                     {
                         mainModuleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.NormalRun;
@@ -151,7 +153,7 @@ namespace SolsaVel.Network.Operator
                             {
                                 switch (slot.AsSlotConfigData.ModuleErrorCode)
                                 {
-                                    case ModuleErrorCode.Normal:
+                                    case ModuleErrorCode.NONE:
                                         // A module already flagged NoninstallableExist keeps that
                                         // flag. The continue moves on to the next slot instead of
                                         // overwriting it with a status from this scan.
@@ -161,14 +163,14 @@ namespace SolsaVel.Network.Operator
                                         }
                                         moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.NormalExist;
                                         break;
-                                    case ModuleErrorCode.Mismatch:
+                                    case ModuleErrorCode.WARNING:
                                         if (moduleBase.FieldBus.HardwareConfiguration.ModuleState == ModuleState.NoninstallableExist)
                                         {
                                             continue;
                                         }
                                         moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.MismatchExist;
                                         break;
-                                    case ModuleErrorCode.Failed:
+                                    case ModuleErrorCode.ERROR:
                                         if (moduleBase.FieldBus.HardwareConfiguration.ModuleState == ModuleState.NoninstallableExist)
                                         {
                                             continue;
@@ -256,23 +258,23 @@ namespace SolsaVel.Network.Operator
             // position in the list matters.
             if (hwConfig is SolsaVel.Network.DeviceBase.As300Series)
             {
-                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AS300, connector);
+                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As300, connector);
             }
             if (hwConfig is SolsaVel.Network.DeviceBase.As200Series)
             {
-                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AS200, connector);
+                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As200, connector);
             }
             if (hwConfig is SolsaVel.Network.DeviceBase.As100Series)
             {
-                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AS100, connector);
+                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As100, connector);
             }
             if (hwConfig is As524cVariantCpuBase)
             {
-                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AS524C, connector);
+                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As524cVariant, connector);
             }
             if (hwConfig is As00ScmFEN02)
             {
-                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AsIntegratedScm, connector);
+                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As00ScmFEN02, connector);
             }
 
             // Reached only when the main module's hardware configuration is none of the listed AS
@@ -290,23 +292,23 @@ namespace SolsaVel.Network.Operator
             IConnector connector = _nodeInfo.MasterNodeConnectorSetting.GetConnector();
             if (hwConfig is SolsaVel.Network.DeviceBase.As300Series)
             {
-                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AS300, connector);
+                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As300, connector);
             }
             if (hwConfig is SolsaVel.Network.DeviceBase.As200Series)
             {
-                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AS200, connector);
+                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As200, connector);
             }
             if (hwConfig is SolsaVel.Network.DeviceBase.As100Series)
             {
-                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AS100, connector);
+                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As100, connector);
             }
             if (hwConfig is As524cVariantCpuBase)
             {
-                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AS524C, connector);
+                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As524cVariant, connector);
             }
             if (hwConfig is As00ScmFEN02)
             {
-                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AsIntegratedScm, connector);
+                return AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As00ScmFEN02, connector);
             }
 
             throw new InvalidOperationException("Not an AS Series PLC");
@@ -417,8 +419,8 @@ namespace SolsaVel.Network.Operator
             // ModuleCode is parsed as hexadecimal. For example, "0A1B" gives 0x0A1B. A code that
             // is not valid hex makes UInt16.Parse throw FormatException.
             DeviceType deviceType = DdfMappingTable.GetDeviceType(moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType, UInt16.Parse(moduleBase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.MachineCode.ModuleCode, System.Globalization.NumberStyles.HexNumber));
-            UInt32 asInputStartAddress = moduleBase.FieldBus.HardwareConfiguration.Register.DeviceRange.Input.GetRegisterAddress(deviceType, DataUnit.TypeWord);
-            UInt32 asOutputStartAddress = moduleBase.FieldBus.HardwareConfiguration.Register.DeviceRange.Output.GetRegisterAddress(deviceType, DataUnit.TypeWord);
+            UInt32 asInputStartAddress = moduleBase.FieldBus.HardwareConfiguration.Register.DeviceRange.Input.GetRegisterAddress(deviceType, DataUnit.Word);
+            UInt32 asOutputStartAddress = moduleBase.FieldBus.HardwareConfiguration.Register.DeviceRange.Output.GetRegisterAddress(deviceType, DataUnit.Word);
             return new AsStructureModuleStatus(asInputDataType, asInputStartAddress, asInputRegisterCount, asOutputDataType, asOutputStartAddress, asOutputRegisterCount);
         }
 
@@ -718,7 +720,7 @@ namespace SolsaVel.Network.Operator
                 // Within the same rack, moving to the tail is allowed only when the module's
                 // install restriction position is Tail. Any other position fails with an empty
                 // message.
-                if (srcModulebase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.InstallRestrictions.Position == ModulePosition.Tail)
+                if (srcModulebase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.InstallRestrictions.Position == ModulePosition.Right)
                 {
                     return MyResult.OK();
                 }
@@ -748,7 +750,7 @@ namespace SolsaVel.Network.Operator
             {
                 // Same-rack counterpart for the front: allowed only when the install restriction
                 // position is Front.
-                if (srcModulebase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.InstallRestrictions.Position == ModulePosition.Front)
+                if (srcModulebase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.InstallRestrictions.Position == ModulePosition.Left)
                 {
                     return MyResult.OK();
                 }
@@ -917,7 +919,7 @@ namespace SolsaVel.Network.Operator
         /// <returns>Result</returns>
         public bool ReplaceFunctionCardSlot(Guid rackId, Guid moduleId, int? functionCardPhysicalPortId, FunctionCardSlotType type, bool forReal)
         {
-            IModuleInfo moduleInfo = _nodeInfo.GetModuleInfo(rackId, moduleId);
+            SolsaVel.Network.DeviceBase.ModuleInfo moduleInfo = _nodeInfo.GetModuleInfo(rackId, moduleId);
             if (moduleInfo == null)
             {
                 return false;
@@ -942,7 +944,7 @@ namespace SolsaVel.Network.Operator
         /// <remarks>The method only set the right data.</remarks>
         public void ReplaceFunctionCardBox(Guid rackId, Guid moduleId, FunctionCardBoxType type)
         {
-            IModuleInfo moduleInfo = _nodeInfo.GetModuleInfo(rackId, moduleId);
+            SolsaVel.Network.DeviceBase.ModuleInfo moduleInfo = _nodeInfo.GetModuleInfo(rackId, moduleId);
             if (moduleInfo == null)
             {
                 return;
@@ -1053,7 +1055,7 @@ namespace SolsaVel.Network.Operator
             }
             // Remote (RTU) modules are handled differently when pasting a cut to the front,
             // because a front paste targets the module that follows.
-            bool isRtu = sourceModuleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType == DeviceType.Remote;
+            bool isRtu = sourceModuleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType == DeviceType.Remote_Device;
             if (copyCutSource.IsCut)//剪下的貼上
             {
                 if (isRtu && direction == AppendDirection.Front)
@@ -1572,8 +1574,8 @@ namespace SolsaVel.Network.Operator
                                 // carry configuration data.
                                 if (slot.IsSupportFunctionCard)
                                 {
-                                    SetFunctionCard(rackId, resultOfAddModule.ReturnValue, FunctionCardBoxSlot.Card1, slot.FunctionCard1Type);
-                                    SetFunctionCard(rackId, resultOfAddModule.ReturnValue, FunctionCardBoxSlot.Card2, slot.FunctionCard2Type);
+                                    SetFunctionCard(rackId, resultOfAddModule.ReturnValue, FunctionCardBoxSlot.Slot0, slot.FunctionCard1Type);
+                                    SetFunctionCard(rackId, resultOfAddModule.ReturnValue, FunctionCardBoxSlot.Slot1, slot.FunctionCard2Type);
                                 }
                             }
                         }
@@ -1696,10 +1698,10 @@ namespace SolsaVel.Network.Operator
                 IFunctionCardBox functionCardBox = op.GetFunctionCardBox(mainBuildBlock.RackId, mainBuildBlock.ModuleId);
                 // Both card slots are reset to None first, so cards from the old layout do not
                 // survive the scan, and are then set to the scanned types.
-                op.AddFunctionCardSlot(mainBuildBlock.RackId, mainBuildBlock.ModuleId, functionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.Card2), FunctionCardSlotType.None);
-                op.AddFunctionCardSlot(mainBuildBlock.RackId, mainBuildBlock.ModuleId, functionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.Card1), FunctionCardSlotType.None);
-                op.SetFunctionCard(mainBuildBlock.RackId, mainBuildBlock.ModuleId, FunctionCardBoxSlot.Card1, asSeriesScanInfo.CpuSlotInfo.FunctionCard1Type);
-                op.SetFunctionCard(mainBuildBlock.RackId, mainBuildBlock.ModuleId, FunctionCardBoxSlot.Card2, asSeriesScanInfo.CpuSlotInfo.FunctionCard2Type);
+                op.AddFunctionCardSlot(mainBuildBlock.RackId, mainBuildBlock.ModuleId, functionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.DownSlot), FunctionCardSlotType.None);
+                op.AddFunctionCardSlot(mainBuildBlock.RackId, mainBuildBlock.ModuleId, functionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.FunctionCardSlot1), FunctionCardSlotType.None);
+                op.SetFunctionCard(mainBuildBlock.RackId, mainBuildBlock.ModuleId, FunctionCardBoxSlot.Slot0, asSeriesScanInfo.CpuSlotInfo.FunctionCard1Type);
+                op.SetFunctionCard(mainBuildBlock.RackId, mainBuildBlock.ModuleId, FunctionCardBoxSlot.Slot1, asSeriesScanInfo.CpuSlotInfo.FunctionCard2Type);
             }
 
             internal override void SetCpuRtuParameters(ModuleBase mainModuleBase, AsSeriesInfo asSeriesScanInfo)
@@ -1801,7 +1803,7 @@ namespace SolsaVel.Network.Operator
                 if (moduleDdfVersion == "00.00.00")
                 {
                     moduleBase.FieldBus.HardwareConfiguration.ChangeToLatestDdfVersion();
-                    Log.Write(Level.INFORM, "Upload data said the DDF version is " + moduleDdfVersion + ", change to latest version instead.");
+                    Log.Write(Level.Info, "Upload data said the DDF version is " + moduleDdfVersion + ", change to latest version instead.");
                     return;
                 }
                 moduleBase.FieldBus.HardwareConfiguration.ChangeDdfVersion(moduleDdfVersion);
@@ -1938,13 +1940,13 @@ namespace SolsaVel.Network.Operator
                     // On upload, IIoT files are read only when card 2 detection is manual and the
                     // card selected manually is AS-FFTP01. Either parameter missing counts as no
                     // IIoT card.
-                    if (!((As300VariantCpuBase)cpu).GetCpuParameterCard2_DetectionMode(asSeriesUploadInfo.CpuSlotInfo.ParameterInfoList, ref cardDetectMode))
+                    if (!((As300VariantCpuBase)cpu).GetCpuParameterCard2_DetectionMode(asSeriesUploadInfo.CpuSlotInfo.ParameterInfoList, out cardDetectMode))
                     {
                         return false;
                     }
 
                     FunctionCardSlotType card = default(FunctionCardSlotType);
-                    if (!((As300VariantCpuBase)cpu).GetCpuParameterCard2_ManualSelectCard(asSeriesUploadInfo.CpuSlotInfo.ParameterInfoList, ref card))
+                    if (!((As300VariantCpuBase)cpu).GetCpuParameterCard2_ManualSelectCard(asSeriesUploadInfo.CpuSlotInfo.ParameterInfoList, out card))
                     {
                         return false;
                     }
@@ -1954,7 +1956,7 @@ namespace SolsaVel.Network.Operator
                 if (isIIotConnect())
                 {
                     GetModuleLocation(mainModuleBase, out int nodeId, out int rackId);
-                    IAsStructureScan asStructureScan = GetAsStructureScan(mainModuleBase);
+                    AsStructureScan asStructureScan = GetAsStructureScan(mainModuleBase);
 
                     String name;
                     UInt32 parameterChecksum;
@@ -2086,8 +2088,8 @@ namespace SolsaVel.Network.Operator
                 var functionCardBox = GetFunctionCardBox(mainBuildBlock.RackId, mainBuildBlock.ModuleId);
                 // Card 1 and card 2 are reset to None. Their real settings then arrive through the
                 // CPU parameters applied next.
-                AddFunctionCardSlot(mainBuildBlock.RackId, mainBuildBlock.ModuleId, functionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.Card1), FunctionCardSlotType.None);
-                AddFunctionCardSlot(mainBuildBlock.RackId, mainBuildBlock.ModuleId, functionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.Card2), FunctionCardSlotType.None);
+                AddFunctionCardSlot(mainBuildBlock.RackId, mainBuildBlock.ModuleId, functionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.FunctionCardSlot1), FunctionCardSlotType.None);
+                AddFunctionCardSlot(mainBuildBlock.RackId, mainBuildBlock.ModuleId, functionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.DownSlot), FunctionCardSlotType.None);
                 ImplementMpu(asSeriesUploadInfo.CpuSlotInfo.ParameterInfoList);
                 mainModuleBase.FieldBus.HardwareConfiguration.DataExchangeBehavior.SetDataExchangeTable(asSeriesUploadInfo.CpuSlotInfo.DataExchangeList);
                 strategy.SetMpuCanPortWorkingMode(mainModuleBase, asSeriesUploadInfo);
@@ -2236,7 +2238,7 @@ namespace SolsaVel.Network.Operator
 
                             DeviceRange bitInputRange = moduleBaseList
                                 .Select((x) => x.FieldBus.HardwareConfiguration.Register.DeviceRange)
-                                .FirstOrDefault((x) => x.Input.DataType == DataType.BIT);
+                                .FirstOrDefault((x) => x.Input.DataType == DataType.X);
                             if (bitInputRange != null)
                             {
                                 virtualRack.DeviceRangeStartAddressTypeX = bitInputRange.Input.StartValue;
@@ -2244,7 +2246,7 @@ namespace SolsaVel.Network.Operator
 
                             DeviceRange bitOutputRange = moduleBaseList
                                 .Select((x) => x.FieldBus.HardwareConfiguration.Register.DeviceRange)
-                                .FirstOrDefault((x) => x.Output.DataType == DataType.BIT);
+                                .FirstOrDefault((x) => x.Output.DataType == DataType.Y);
                             if (bitOutputRange != null)
                             {
                                 virtualRack.DeviceRangeStartAddressTypeY = bitOutputRange.Output.StartValue;

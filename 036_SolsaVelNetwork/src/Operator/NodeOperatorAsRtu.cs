@@ -94,7 +94,7 @@ namespace SolsaVel.Network.Operator {
             bool isNeedToImplementIoLink = false;
             // The dialog appears only when at least one IO-Link-capable module was found.
             // Answering No skips the port scan, but the module configuration is still applied.
-            if (iolinkMasterList.Any() && MyRestrictMessageBox.ShowDialog(SolsaVel.Common.Communication.Language.IOLinkScanConfirm, Language.Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes) {
+            if (iolinkMasterList.Any() && MyRestrictMessageBox.ShowDialog(SolsaVel.Common.Communication.Language.IOLinkScanConfirm, Language.Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1) == DialogResult.Yes) {
                 // The list is passed by ref, and the closure reads this same variable, so it sees
                 // whatever list IOLinkScan leaves there.
                 var executeIOLinkScanResult = asSeries.IOLinkScan(ref iolinkMasterList, progressNotify, isTaskCanceled);
@@ -259,7 +259,7 @@ namespace SolsaVel.Network.Operator {
                     (int)HypervisorType.Default,
                     null,
                     null,
-                    FunctionCardBoxType.Null,
+                    FunctionCardBoxType.None,
                     null);
             }
             catch (Exception) {
@@ -282,7 +282,7 @@ namespace SolsaVel.Network.Operator {
                     value += data.ToString("X4");
                 }
                 // The address is unpadded hex, e.g. 0x1F4 gives "1F4".
-                success = (hardwareConfigInfo as IAsCpuParameter).SetCpuParameterByAddress(paramInfo.BeginAddr.ToString("X"), value);
+                success = (hardwareConfigInfo as IAsCpuParameter).SetCpuParameterByAddress(paramInfo.BeginAddr.ToString("X"), value, null);
                 if (!success) {
                     break;
                 }
@@ -368,12 +368,12 @@ namespace SolsaVel.Network.Operator {
             internal override void SetCpuFunctionCard(NodeOperatorAS op, ModuleBase mainModuleBase, AsSeriesInfo asSeriesScanInfo) {
                 var buildingBlock = op.GetBuildingBlockByModuleBase(mainModuleBase);
                 var functionCardBox = op.GetFunctionCardBox(buildingBlock.RackId, buildingBlock.ModuleId);
-                op.AddFunctionCardSlot(buildingBlock.RackId, buildingBlock.ModuleId, functionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.ServiceFunction), FunctionCardSlotType.DatabaseFunctionCard);
-                op.AddFunctionCardSlot(buildingBlock.RackId, buildingBlock.ModuleId, functionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.Database), FunctionCardSlotType.DatabaseFunctionCard);
+                op.AddFunctionCardSlot(buildingBlock.RackId, buildingBlock.ModuleId, functionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.DownSlot), FunctionCardSlotType.DatabaseFunctionCard);
+                op.AddFunctionCardSlot(buildingBlock.RackId, buildingBlock.ModuleId, functionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.FunctionCardSlot1), FunctionCardSlotType.DatabaseFunctionCard);
                 // The Database slot takes FunctionCard1Type and the ServiceFunction slot takes
                 // FunctionCard2Type.
-                op.SetFunctionCard(buildingBlock.RackId, buildingBlock.ModuleId, FunctionCardBoxSlot.Database, asSeriesScanInfo.CpuSlotInfo.FunctionCard1Type);
-                op.SetFunctionCard(buildingBlock.RackId, buildingBlock.ModuleId, FunctionCardBoxSlot.ServiceFunction, asSeriesScanInfo.CpuSlotInfo.FunctionCard2Type);
+                op.SetFunctionCard(buildingBlock.RackId, buildingBlock.ModuleId, FunctionCardBoxSlot.Slot0, asSeriesScanInfo.CpuSlotInfo.FunctionCard1Type);
+                op.SetFunctionCard(buildingBlock.RackId, buildingBlock.ModuleId, FunctionCardBoxSlot.Slot1, asSeriesScanInfo.CpuSlotInfo.FunctionCard2Type);
             }
             
             internal override void SetCpuRtuParameters(ModuleBase mainModuleBase, AsSeriesInfo asSeriesScanInfo) {

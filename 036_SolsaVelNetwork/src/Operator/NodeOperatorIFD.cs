@@ -112,7 +112,7 @@ namespace SolsaVel.Network.Operator
 				// Applying the upload rebuilds the node from scratch: every module is cleared
 				// first, then the main module's building block is recreated, so the order of these
 				// steps matters.
-				this.ClearAllModule();
+				this.ClearAllModule(true);
 
 				this.GetBuildingBlockByModuleBase(mainModuleBase);
 
@@ -144,7 +144,7 @@ namespace SolsaVel.Network.Operator
 				var deviceBase = (mainModuleBase.FieldBus.HardwareConfiguration as Ifd8540);
 				// The begin address is passed as hex without padding, so address 256 is sent as
 				// "100".
-				deviceBase.SetCpuParameterByAddress(parameter.BeginAddr.ToString("X"), valueStr);
+				deviceBase.SetCpuParameterByAddress(parameter.BeginAddr.ToString("X"), valueStr, null);
 			}
 		}
 		#endregion

@@ -103,7 +103,7 @@ namespace SolsaVel.Network.Structure
                     }
                     else if (_rackState == RackState.Normal)
                     {
-                        module.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Normal;
+                        module.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.ONLINE;
                     }
                 }
 
@@ -197,7 +197,7 @@ namespace SolsaVel.Network.Structure
             if (slotInfo.ModuleInfo != null)
             {
                 if (slotInfo.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType !=
-                    DetailModuleType.PLC_Module_Power)
+                    DetailModuleType.Power)
                 {
                     return MyResult<Guid>.Failure(string.Empty);
                 }
@@ -248,10 +248,10 @@ namespace SolsaVel.Network.Structure
                     // CPU-capable slot. Otherwise the add notification fires only when the slot
                     // accepts some type other than CPU, Module or Other_Module. Modules placed in
                     // slots limited to those types raise no event.
-                    bool isFirstModule = slotInfo.SupportModuleTypeList.Any(x => x == DetailModuleType.PLC_Module_CPU)
+                    bool isFirstModule = slotInfo.SupportModuleTypeList.Any(x => x == DetailModuleType.CPU)
                                          && module.IsMainModule && !module.IsGroupMaster;
                     bool isSecondModule =
-                        slotInfo.SupportModuleTypeList.Any(x => x != DetailModuleType.PLC_Module_CPU &&
+                        slotInfo.SupportModuleTypeList.Any(x => x != DetailModuleType.CPU &&
                                                                 x != DetailModuleType.PLC_Module_Module &&
                                                                 x != DetailModuleType.PLC_Module_Other_Module);
 
@@ -282,7 +282,7 @@ namespace SolsaVel.Network.Structure
                 }
                 else
                 {
-                    module.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Normal;
+                    module.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.ONLINE;
                 }
             }
             else
@@ -482,7 +482,7 @@ namespace SolsaVel.Network.Structure
                 {
                     if (!slotInfo.ModuleInfo.IsMainModule &&
                         slotInfo.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType !=
-                        DetailModuleType.PLC_Module_Power)
+                        DetailModuleType.Power)
                     {
                         slotInfo.ModuleInfo = null;
                     }
@@ -559,7 +559,7 @@ namespace SolsaVel.Network.Structure
 
             if (_slotInfoList.FirstOrDefault(x => x.ModuleInfo != null && x.ModuleInfo.IsMainModule) != null)
             {
-                if (installRestriction.SupportGroup == ModuleSupportGroup.Remote)
+                if (installRestriction.SupportGroup == ModuleSupportGroup.Extend)
                 {
                     if (deviceName == null)
                     {
@@ -573,7 +573,7 @@ namespace SolsaVel.Network.Structure
                 return MyResult.OK();
             }
 
-            if (installRestriction.SupportGroup == ModuleSupportGroup.Master)
+            if (installRestriction.SupportGroup == ModuleSupportGroup.Main)
             {
                 if (deviceName == null)
                 {

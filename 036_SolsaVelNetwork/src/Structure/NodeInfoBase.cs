@@ -23,7 +23,7 @@ using System.Linq;
 
 namespace SolsaVel.Network.Structure
 {
-    public abstract class NodeInfoBase : NodeInfoShell, INodeInfoNotify, INodeInfo
+    public abstract partial class NodeInfoBase : NodeInfoShell, INodeInfoNotify, INodeInfo
     {
         protected readonly IMessageBoxService MessageBoxService;
         protected readonly ReferenceInt _AutoSyncId;
@@ -337,7 +337,7 @@ namespace SolsaVel.Network.Structure
                         var oldModule = GetModuleInfo(CopyCutSource.Element);
                         if (!(oldModule is null))
                         {
-                            oldModule.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Normal;
+                            oldModule.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.ONLINE;
 
                             //將sub slot顏色設為可粘貼
                             ((IFunctionCardBehavior)oldModule.Modulebase.FieldBus.HardwareConfiguration)
@@ -364,7 +364,7 @@ namespace SolsaVel.Network.Structure
             }
             else
             {
-                moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Normal;
+                moduleBase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.ONLINE;
             }
 
             //isCut == true 則在此module的subslot標記
@@ -684,7 +684,7 @@ namespace SolsaVel.Network.Structure
             if (deviceRangeInOut == DeviceRangeInOut.Input)
             {
                 var inputType = moduleBase.FieldBus.HardwareConfiguration.Register.DeviceRange.Input.DataType;
-                if (inputType == DataType.Unknown)
+                if (inputType == DataType.NONE)
                 {
                     return MyResult.Failure("Can not change the device range of this module.");
                 }
@@ -696,7 +696,7 @@ namespace SolsaVel.Network.Structure
             }
 
             var outputType = moduleBase.FieldBus.HardwareConfiguration.Register.DeviceRange.Output.DataType;
-            if (outputType == DataType.Unknown)
+            if (outputType == DataType.NONE)
             {
                 return MyResult.Failure("Can not change the device range of this module.");
             }
@@ -810,7 +810,7 @@ namespace SolsaVel.Network.Structure
                     //如果狀態是DeleteMark，則設為正常模式
                     if (module.FieldBus.HardwareConfiguration.ModuleState == ModuleState.DeleteMark)
                     {
-                        module.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Normal;
+                        module.FieldBus.HardwareConfiguration.ModuleState = ModuleState.ONLINE;
 
                         ((IFunctionCardBehavior)module.FieldBus.HardwareConfiguration).FunctionCardBox
                                             .FunctionCardSlotList.ForEach(x => x.IsCut = false);
@@ -1071,7 +1071,7 @@ namespace SolsaVel.Network.Structure
                     var parameterDeviceMappingInformation = new ParameterDeviceMappingInformation(
                         DdfParameterDeviceRange.GetDescription(parameter),
                         parameterProject.Param_N,
-                        DataType.UINT16,
+                        DataType.D,
                         startAddress,
                         parameter.Size);
                     parameter.MappingInformation = parameterDeviceMappingInformation;
@@ -1117,7 +1117,7 @@ namespace SolsaVel.Network.Structure
 
                         // A certificate parameter whose certificate cannot be found or added is
                         // skipped entirely, and its value is not set.
-                        if (parameter.FieldType == DdfFieldType.Certificate)
+                        if (parameter.FieldType == FieldType.Certification)
                         {
                             var certificate = projectAsFFTP01.DdfCertificates.FirstOrDefault(x => x.Param_N == parameterProject.Param_N);
                             if (certificate == null)

@@ -20,7 +20,7 @@ namespace SolsaVel.Network.Structure
         private HwSlotInfo GetHwSlotInfo(ModuleBase module)
         {
             // 除了CPU和EMC/SCM/EN/DNET/COPM之外的module不需要將詳細參數填入SLOT INFO,特殊處理:AHxxEMC
-            if (module.FieldBus.HardwareConfiguration.ProductInfo.DeviceType != ProjectFile.V0008.DeviceType.CPU
+            if (module.FieldBus.HardwareConfiguration.ProductInfo.DeviceType != Define.Enum.DeviceType.AH500
                 || module.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == Define.Enum.DetailModuleType.Unknown)
             {
                 return null;

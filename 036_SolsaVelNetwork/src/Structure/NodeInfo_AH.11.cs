@@ -206,7 +206,7 @@ namespace SolsaVel.Network.Structure
                         {
                             if (IsAh5x1Main || IsAhXxEmcMain)
                             {
-                                if (tmpddfParam.FieldType == FieldType.String || tmpddfParam.FieldType == FieldType.Station)
+                                if (tmpddfParam.FieldType == FieldType.String || tmpddfParam.FieldType == FieldType.STATION_NAME)
                                 {
                                     // For text-like u8 fields on AH5x1 or EMC CPUs, the hex bytes
                                     // are decoded with the system code page and trailing NULs are
@@ -228,7 +228,7 @@ namespace SolsaVel.Network.Structure
                             // 若CPU模組是AH5x0 or AH5x1，並且設定從站else主機
                             // 1. 資料類型為 ul32 時，轉換出的16進位資料長度為 8 個字元
                             // 2. 其他類型，轉換後的16進位資料不以 0 補齊
-                            if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.IPAddress)
+                            if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.Ipv4Address)
                             {
                                 // ConvertHexStringToUInt32 limits the value to 32 bits. Wider hex
                                 // text overflows or throws, depending on that helper.
@@ -271,7 +271,7 @@ namespace SolsaVel.Network.Structure
                             // 若CPU模組是AH5x0 or AH5x1，並且設定從站else主機
                             // 1. 資料類型為 ul32 時，轉換出的16進位資料長度為 8 個字元
                             // 2. 其他類型，轉換後的16進位資料不以 0 補齊
-                            if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.IPAddress)
+                            if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.Ipv4Address)
                             {
                                 curValue = hexString.ConvertHexStringToUInt32().ToString("X8");
                             }
@@ -329,7 +329,7 @@ namespace SolsaVel.Network.Structure
                         // the numbering has gaps.
                         if (tmpddfParam.MappingInformation != null)
                         {
-                            if (((IDeviceRangeInformation)tmpddfParam.MappingInformation).DataType != DataType.Output_Comp)
+                            if (((IDeviceRangeInformation)tmpddfParam.MappingInformation).DataType != DataType.D)
                             {
                                 continue;
                             }
@@ -339,7 +339,7 @@ namespace SolsaVel.Network.Structure
                         {
                             param.Address = string.Empty;
                         }
-                        param.DataType = param.FieldType == FieldType.Bit ? "b" : "w";
+                        param.DataType = param.FieldType == FieldType.BitPar ? "b" : "w";
                         param.Monitor = "0";
                         param.Comments = new string[tmpddfParam.UserComments.Length];
                         for (int i = 0; i < param.Comments.Length; i++)
@@ -467,7 +467,7 @@ namespace SolsaVel.Network.Structure
                     {
                         if (IsAh5x1Main || IsAhXxEmcMain)
                         {
-                            if (tmpddfParam.FieldType == FieldType.String || tmpddfParam.FieldType == FieldType.Station)
+                            if (tmpddfParam.FieldType == FieldType.String || tmpddfParam.FieldType == FieldType.STATION_NAME)
                             {
                                 var hexValue = Encoding.Default.GetString(hexString.ConvertHexStringToBytes()).Trim('\0');
                                 var ba = Encoding.Default.GetBytes(hexValue.ToString());
@@ -480,7 +480,7 @@ namespace SolsaVel.Network.Structure
                         else
                             curValue = tmpddfParam.GetValue();
                     }
-                    else if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.IPAddress)
+                    else if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.Ipv4Address)
                     {
                         curValue = hexString.ConvertHexStringToUInt32().ToString("X8");
                     }
@@ -500,7 +500,7 @@ namespace SolsaVel.Network.Structure
                     if (tmpddfParam.Type == "u8")
                     {
                     }
-                    else if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.IPAddress)
+                    else if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.Ipv4Address)
                     {
                         curValue = hexString.ConvertHexStringToUInt32().ToString("X8");
                     }
@@ -533,7 +533,7 @@ namespace SolsaVel.Network.Structure
                     {
                         // Skipping here works the same way as in the DLHW variant: a dropped
                         // mapped parameter still uses up an index, leaving a gap in the numbering.
-                        if (((IDeviceRangeInformation)tmpddfParam.MappingInformation).DataType != DataType.Output_Comp)
+                        if (((IDeviceRangeInformation)tmpddfParam.MappingInformation).DataType != DataType.D)
                         {
                             continue;
                         }
@@ -543,7 +543,7 @@ namespace SolsaVel.Network.Structure
                     {
                         param.Address = string.Empty;
                     }
-                    param.DataType = param.FieldType == FieldType.Bit ? "b" : "w";
+                    param.DataType = param.FieldType == FieldType.BitPar ? "b" : "w";
                     param.Monitor = "0";
                     param.Comments = new string[tmpddfParam.UserComments.Length];
                     for (int i = 0; i < param.Comments.Length; i++)

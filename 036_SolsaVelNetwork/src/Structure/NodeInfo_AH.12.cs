@@ -351,7 +351,7 @@ namespace SolsaVel.Network.Structure
                 // The master type is the last 7 hex digits of ProdCode, read as a number and
                 // written in decimal. ProdCode must have at least 7 characters, or Substring
                 // throws.
-                string masterDeviceType = StringExtension.ConvertHexStringToInt32(
+                string masterDeviceType = ConvertExtension.ConvertHexStringToInt32(
                     newDeviceId.Substring(newDeviceId.Length - 7, 7)).ToString();
 
                 // 偵測機種是否更新過
@@ -365,7 +365,7 @@ namespace SolsaVel.Network.Structure
                     // change is logged, and loading continues with the current model.
                     if (!exInfo.MasterDeviceType.Equals(masterDeviceType))
                     {
-                        Log.Write(Level.Log, "讀取資料交換時，偵測到 ISP 有進行過機種更換，原機種: " + exInfo.MasterDeviceType + " 新機種: " + masterDeviceType);
+                        Log.Write(Level.Info, "讀取資料交換時，偵測到 ISP 有進行過機種更換，原機種: " + exInfo.MasterDeviceType + " 新機種: " + masterDeviceType);
                     }
 
                     if (!LoadDataExchange(mainModuleBase, exInfo))

@@ -30,7 +30,7 @@ namespace SolsaVel.Network.Structure
                 {
                     // The DDF version is chosen before parameters are looked up, because the
                     // parameter list that is looked up comes from that version's DDF.
-                    moduleBase.FieldBus.HardwareConfiguration.ChangeToClosetDdfVersion(moduleBlock.Version.GetDdfVersionFromLast2Bytes());
+                    moduleBase.FieldBus.HardwareConfiguration.ChangeToClosetDdfVersion(moduleBlock.Version.GetDdfVersionFromLast2Bytes(), false);
                 }
                 else
                 {
@@ -80,7 +80,7 @@ namespace SolsaVel.Network.Structure
                             var ddfParam = moduleBase.FieldBus.HardwareConfiguration.ParameterBehavior.DdfParameterValueList.FirstOrDefault(x => x.Param_N == paraNo);
                             if (ddfParam != null)
                             {
-                                if (ddfParam.FieldType == FieldType.STRING)
+                                if (ddfParam.FieldType == FieldType.String)
                                 {
                                     // STRING parameters are stored as UTF-16 hex, while STRING32
                                     // and STRING10 use the system default code page.
@@ -106,8 +106,8 @@ namespace SolsaVel.Network.Structure
                                     // as plain decimal integers are turned into hex, e.g. "26"
                                     // becomes "0x1A". Values that don't parse as an int are passed
                                     // through unchanged.
-                                    if (isFirstMainModule && (ddfParam.FieldType == FieldType.FLOAT || ddfParam.FieldType == FieldType.REAL ||
-                                                              ddfParam.FieldType == FieldType.ENUM || ddfParam.FieldType == FieldType.LREAL ||
+                                    if (isFirstMainModule && (ddfParam.FieldType == FieldType.Float || ddfParam.FieldType == FieldType.REAL ||
+                                                              ddfParam.FieldType == FieldType.Enum || ddfParam.FieldType == FieldType.LREAL ||
                                                               ddfParam.FieldType == FieldType.UFLOAT) &&
                                         !paramValue.Value.StartsWith("0x"))
                                     {
@@ -133,7 +133,7 @@ namespace SolsaVel.Network.Structure
                                     // space is already taken, is skipped. The value already added
                                     // to the list is kept, and comment loading is skipped for that
                                     // parameter.
-                                    if (!uint.TryParse(paramValue.Address, out uint address) || !IsSpaceAvailable(DataType.W, address, ddfParam.Size).Result)
+                                    if (!uint.TryParse(paramValue.Address, out uint address) || !IsSpaceAvailable(DataType.W, address, ddfParam.Size, null).Result)
                                     {
                                         continue;
                                     }
@@ -186,7 +186,7 @@ namespace SolsaVel.Network.Structure
                 return default;
             }
 
-            EntityRack rackInfo = new EntityRack(deviceId, AutoSyncId: _AutoSyncId, false);
+            EntityRack rackInfo = new EntityRack(deviceId, autoSyncId: _AutoSyncId, false);
             //Superrack does not need to install power supply automatically
             if (isNeedToAddPowerModule)
             {
@@ -205,13 +205,13 @@ namespace SolsaVel.Network.Structure
         private Guid AddRackInfoWithExistedRackId(int deviceId, Guid existedRackId)
         {
             // Reuses the caller's rack Id so that references to the old rack stay valid.
-            EntityRack rackInfo = new EntityRack(deviceId, AutoSyncId: _AutoSyncId, false) { Id = existedRackId };
+            EntityRack rackInfo = new EntityRack(deviceId, autoSyncId: _AutoSyncId, false) { Id = existedRackId };
             return AddRackInfo(rackInfo, default);
         }
 
         private void ChangeRedundantModeEvent(AhRedundantPacket redundantPacket)
         {
-            if (redundantPacket.PacketType == RedundantPacketType.RmDisplaySetting)
+            if (redundantPacket.PacketType == RedundantPacketType.RedundantModeChanged)
             {
                 bool isRedundant = redundantPacket.Status;
                 var moduleInfo = GetMainModuleInfo();
@@ -325,18 +325,18 @@ namespace SolsaVel.Network.Structure
                     // type differs from the master's. Otherwise it is only updated slot by slot.
                     if (this.RedundantRackInfo == null || masterRack.DeviceId != this.RedundantRackInfo.DeviceId)
                     {
-                        this.RedundantRackInfo = new EntityRack(masterRack.DeviceId, AutoSyncId: this._AutoSyncId, proxyPowerForRedundantMode: true);
+                        this.RedundantRackInfo = new EntityRack(masterRack.DeviceId, autoSyncId: this._AutoSyncId, isRedundantRack: true);
                         var masterRackModuleList = masterRack.GetModuleInfoList();
                         var masterRackIndex = this.RackInfoList.FindIndex(x => x.Id == masterRack.Id);
                         for (int masterRackModuleListIndex = 0; masterRackModuleListIndex < masterRackModuleList.Count; masterRackModuleListIndex++)
                         {
                             var curModuleInfo = masterRackModuleList[masterRackModuleListIndex];
-                            if (curModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.Cpu)
+                            if (curModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.CPU)
                             {
                                 // Only the CPU is cloned into the redundant rack. If no CPU slot
                                 // exists, the CPU is skipped. If adding the CPU fails, the copy
                                 // stops.
-                                var cpuSlot = this.RedundantRackInfo.SlotInfoList.FirstOrDefault(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.Cpu));
+                                var cpuSlot = this.RedundantRackInfo.SlotInfoList.FirstOrDefault(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.CPU));
                                 if (cpuSlot == null)
                                 {
                                     continue;
@@ -391,7 +391,7 @@ namespace SolsaVel.Network.Structure
                             var masterModuleInfo = masterSlotList[slotIndex].ModuleInfo;
                             if (masterModuleInfo != null &&
                                 (masterModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.Power ||
-                                 masterModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.Cpu))
+                                 masterModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.CPU))
                             {
                                 continue;
                             }
@@ -577,7 +577,7 @@ namespace SolsaVel.Network.Structure
             }
             else
             {
-                module.Modulebase.FieldBus.HardwareConfiguration.ChangeToClosetDdfVersion("01.00.00");
+                module.Modulebase.FieldBus.HardwareConfiguration.ChangeToClosetDdfVersion("01.00.00", false);
             }
 
             module.Modulebase.FieldBus.HardwareConfiguration.ParameterBehavior.SetDefaultParameter();

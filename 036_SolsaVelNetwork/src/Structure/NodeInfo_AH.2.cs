@@ -48,7 +48,7 @@ namespace SolsaVel.Network.Structure
 
             void CopyCutClear()
             {
-                srcModule.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Normal;
+                srcModule.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.ONLINE;
                 (srcModule.Modulebase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.FunctionCardSlotList.ForEach(y => y.IsCut = false);
                 CopyCutSource.Clear();
             }
@@ -173,7 +173,7 @@ namespace SolsaVel.Network.Structure
                     ModuleInfo srcModule = GetModuleInfo(CopyCutSource.Element);
                     if (srcModule != null)
                     {
-                        srcModule.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Normal;
+                        srcModule.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.ONLINE;
                         (srcModule.Modulebase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.FunctionCardSlotList.ForEach(x => x.IsCut = false);
                     }
                 }
@@ -232,8 +232,8 @@ namespace SolsaVel.Network.Structure
                 if (rackId != new Guid())
                 {
                     // 在原地就不需要做什麼事情，不可以貼到主站，檢查目標不可以整個拔掉
-                    if (CopyCutSource.IsCut && CopyCutSource.Element.RackId == rackId && !isAppend) return MyResult<BuildingBlock>.Failure(null);
-                    else if (IsMainModuleRack(rackId)) return MyResult<BuildingBlock>.Failure(null);
+                    if (CopyCutSource.IsCut && CopyCutSource.Element.RackId == rackId && !isAppend) return MyResult<BuildingBlock>.Failure((string)null);
+                    else if (IsMainModuleRack(rackId)) return MyResult<BuildingBlock>.Failure((string)null);
                     else if (CopyCutSource.Element.RackId != new Guid())
                     {
                         Guid srcRackId = CopyCutSource.Element.RackId;
@@ -247,7 +247,7 @@ namespace SolsaVel.Network.Structure
                         {
                             // A cut rack at index 0, or one not found (-1), cannot be moved; index
                             // 0 is treated as the main rack.
-                            if (oldIndex <= 0) return MyResult<BuildingBlock>.Failure(null);
+                            if (oldIndex <= 0) return MyResult<BuildingBlock>.Failure((string)null);
                             else if (targetIndex > oldIndex) targetIndex--;
                             // Appending always puts the rack at the last index of the current rack
                             // list.
@@ -277,7 +277,7 @@ namespace SolsaVel.Network.Structure
                             // Step 2. 再複製 Rack 內的項目
                             // 來源 Rack
                             EntityRack srcRackInfo = GetEntityRackByRackId(srcRackId);
-                            if (srcRackInfo == null) return MyResult<BuildingBlock>.Failure(null);
+                            if (srcRackInfo == null) return MyResult<BuildingBlock>.Failure((string)null);
 
                             // 查詢一下 file id 方便 AddRackInfo
                             MyResult<int> result = DiaReader.GetDiaDeviceIdByProdCode(srcRackInfo.DdfInfo.Product.ProductInformation.ProdCode);
@@ -317,7 +317,7 @@ namespace SolsaVel.Network.Structure
                                         {
                                             // This returns without undoing modules already placed
                                             // in the new rack, and with the new rack still added.
-                                            return MyResult<BuildingBlock>.Failure(null);
+                                            return MyResult<BuildingBlock>.Failure((string)null);
                                         }
                                     }
                                     return MyResult<BuildingBlock>.OK(new BuildingBlock { RackId = newRackId });
@@ -329,7 +329,7 @@ namespace SolsaVel.Network.Structure
             }
             // Every case not handled above falls through to this failure, for example a module
             // source, an empty rack id or the main rack as target.
-            return MyResult<BuildingBlock>.Failure(null);
+            return MyResult<BuildingBlock>.Failure((string)null);
         }
 
         #endregion
@@ -369,23 +369,23 @@ namespace SolsaVel.Network.Structure
             // Builds the DLHW download data from all racks and writes it to path. Only an
             // AH-series main module is accepted; every other series gets WrongCpuValue.
             ModuleBase _module = GetMainModuleBase();
-            DeviceType deviceType = DeviceType.AHPLC;
+            DeviceType deviceType = DeviceType.Unknown;
 
             RoughProductSeries prodSeries = _module.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries;
             if (prodSeries == RoughProductSeries.AH)
             {
-                deviceType = DeviceType.AHRTU;
+                deviceType = DeviceType.AH_Series;
             }
             else if (prodSeries == RoughProductSeries.IFD)
             {
-                deviceType = DeviceType.IFD;
+                deviceType = DeviceType.IFD_Series;
             }
             else if (prodSeries == RoughProductSeries.AS)
             {
-                deviceType = DeviceType.ASCPU;
+                deviceType = DeviceType.AS_Series;
             }
 
-            if (deviceType != DeviceType.AHRTU)
+            if (deviceType != DeviceType.AH_Series)
                 return MyResult<bool>.Failure(Message.WrongCpuValue);
 
             // The module code is parsed as hex outside the try block, so a malformed code throws

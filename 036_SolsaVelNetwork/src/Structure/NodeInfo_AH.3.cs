@@ -31,7 +31,7 @@ namespace SolsaVel.Network.Structure
             //轉換成.hweth.ex的DeviceType
             var deviceType = GetDeviceTypeByRoughProductSeries(mainModuleBase.FieldBus
                 .HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries);
-            if (deviceType != DeviceType.AH_CPU)
+            if (deviceType != DeviceType.AH500)
                 return MyResult<bool>.Failure(Message.WrongCpuValue);
 
             var hwEx = new HwExInfo
@@ -101,7 +101,7 @@ namespace SolsaVel.Network.Structure
                         };
 
                         //匯出.hwex.ex的IP address，如果協定是MODBUS TCP
-                        if (hwExportPortInfo.ProtocolType == ProtocolType.MODBUS_TCP)
+                        if (hwExportPortInfo.ProtocolType == ProtocolType.ModbusTCP)
                             hwExBlockInfo.RemoteIp = IPAddress.Parse(exInfo.IpAddress);
 
                         hwExBlockInfo.DeviceTypeCode = exInfo.RemoteDeviceType;
@@ -113,8 +113,8 @@ namespace SolsaVel.Network.Structure
                         // Each entry is expected to have both a read row and a write row; if
                         // either is missing, the property accesses below throw and the export
                         // fails.
-                        var row1 = exInfo.Rows.FirstOrDefault(x => x.RowType == DataExchangeInfoRowTypeOptions.Read);
-                        var row2 = exInfo.Rows.FirstOrDefault(x => x.RowType == DataExchangeInfoRowTypeOptions.Write);
+                        var row1 = exInfo.Rows.FirstOrDefault(x => x.RowType == SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions.Read);
+                        var row2 = exInfo.Rows.FirstOrDefault(x => x.RowType == SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions.Write);
 
                         var readType = row1.RemoteStartAddressType;
                         var writeType = row2.RemoteStartAddressType;
@@ -178,7 +178,7 @@ namespace SolsaVel.Network.Structure
                             };
 
                             //匯出.hwex.ex的IP address，如果協定是MODBUS TCP
-                            if (hwExportPortInfo.ProtocolType == ProtocolType.MODBUS_TCP)
+                            if (hwExportPortInfo.ProtocolType == ProtocolType.ModbusTCP)
                                 hwExBlockInfo.RemoteIp = IPAddress.Parse("0.0.0.0");
 
                             hwExBlockInfo.DeviceTypeCode = DeviceType.Unknown;
@@ -225,7 +225,7 @@ namespace SolsaVel.Network.Structure
             //轉換成.hweth.ini的DeviceType
             var deviceType = GetDeviceTypeByRoughProductSeries(mainModuleBase.FieldBus
                 .HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries);
-            if (deviceType != DeviceType.AH_CPU)
+            if (deviceType != DeviceType.AH500)
                 return MyResult<bool>.Failure(Message.WrongCpuValue);
 
             var ispSoftIniInfo = new IspSoftIniInfo();
@@ -262,10 +262,10 @@ namespace SolsaVel.Network.Structure
                     ispSoftIniInfo.TargetIp = string.IsNullOrWhiteSpace(commgrConnectorSource.TargetIpAddressInfo.IpAddress) ? "0.0.0.0" : commgrConnectorSource.TargetIpAddressInfo.IpAddress;
                     ispSoftIniInfo.TargetPort = commgrConnectorSource.TargetIpAddressInfo.Port;
                     ispSoftIniInfo.TargetStation = commgrConnectorSource.SlaveID;
-                    ispSoftIniInfo.IsNnu = commgrConnectorSource.IsNnu;
+                    ispSoftIniInfo.IsNnu = commgrConnectorSource.IsNnu ? 1 : 0;
                     ispSoftIniInfo.ComNumber = commgrConnectorSource.ComNumber > 0 ? commgrConnectorSource.ComNumber : 0;
                     ispSoftIniInfo.ConnectInterface = commgrConnectorSource.ConInterface > 0 ? commgrConnectorSource.ConInterface : 0;
-                    ispSoftIniInfo.FirstStationSyncId = commgrConnectorSource.FirstStation;
+                    ispSoftIniInfo.FirstStationSyncId = commgrConnectorSource.FirstStation.ToString();
                     ispSoftIniInfo.EthCardName = commgrConnectorSource.EthCardName;
                     ispSoftIniInfo.EthCardMacAddress = commgrConnectorSource.EthCardMacAddress;
                 }
@@ -277,9 +277,9 @@ namespace SolsaVel.Network.Structure
 
                 // The X, Y and D start values come from the device range ends of rack index 0,
                 // mapped to coil, discrete input and holding register respectively.
-                var xAddress = GetDeviceRangeEndValueOfRackIndex(0, SolsaVel.Define.Enum.DataType.Coil);
-                var y = GetDeviceRangeEndValueOfRackIndex(0, SolsaVel.Define.Enum.DataType.DiscreteInput);
-                var d = GetDeviceRangeEndValueOfRackIndex(0, SolsaVel.Define.Enum.DataType.HoldingRegister);
+                var xAddress = GetDeviceRangeEndValueOfRackIndex(0, SolsaVel.Define.Enum.DataType.X);
+                var y = GetDeviceRangeEndValueOfRackIndex(0, SolsaVel.Define.Enum.DataType.Y);
+                var d = GetDeviceRangeEndValueOfRackIndex(0, SolsaVel.Define.Enum.DataType.D);
                 // ispSoftIniInfo的RackIdList要抓出有連接到CPU的上機架ID
                 var rackIdList = GetAllRackId();
                 ushort i = 0;
@@ -315,7 +315,7 @@ namespace SolsaVel.Network.Structure
                     {
                         // Only modules whose device type is AH_CPU and that are not bus modules
                         // are listed, and a module with no slot info is skipped.
-                        if (module.FieldBus.HardwareConfiguration.ProductInfo.DeviceType == DeviceType.AH_CPU && module.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType != DetailModuleType.BUS_MODULE)
+                        if (module.FieldBus.HardwareConfiguration.ProductInfo.DeviceType == DeviceType.AH500 && module.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType != DetailModuleType.BUS_MODULE)
                         {
                             var slotInfo = GetHwSlotInfo(module);
                             if (slotInfo == null)
@@ -344,7 +344,7 @@ namespace SolsaVel.Network.Structure
                             // Each entry has the form "<type><start>#<size> ,[HWCONFIG],
                             // L[<index>], <name>, I/O". A direction whose data type is Unknown
                             // produces no entry.
-                            if (module.FieldBus.HardwareConfiguration.Register.DeviceRange.Input.DataType != DataType.Unknown)
+                            if (module.FieldBus.HardwareConfiguration.Register.DeviceRange.Input.DataType != DataType.NONE)
                             {
                                 var inputDevItem = new HardwareDeviceItem
                                 {
@@ -365,7 +365,7 @@ namespace SolsaVel.Network.Structure
                                 ispSoftIniInfo.HardwareDevice.Count++;
                             }
 
-                            if (module.FieldBus.HardwareConfiguration.Register.DeviceRange.Output.DataType != DataType.Unknown)
+                            if (module.FieldBus.HardwareConfiguration.Register.DeviceRange.Output.DataType != DataType.NONE)
                             {
                                 var outputSize = module.FieldBus.HardwareConfiguration.Register.DeviceRange.Output.WordCountFillSize;
                                 var outputDevItem = new HardwareDeviceItem

@@ -29,7 +29,7 @@ namespace SolsaVel.Network.Structure
             // The device type comes from the main module's product series, and export is refused
             // for anything other than the AH series.
             DeviceType deviceType = GetDeviceTypeByRoughProductSeries(mainModuleBase.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries);
-            if (deviceType != DeviceType.AhSeries)
+            if (deviceType != DeviceType.AH500)
             {
                 return MyResult<bool>.Failure(Message.WrongCpuValue);
             }
@@ -63,7 +63,7 @@ namespace SolsaVel.Network.Structure
                     {
                         // CPU and coupler modules are skipped here. The CPU is stored separately
                         // in CpuSlotInfo, and coupler remarks go into the rack comment.
-                        if (module.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.CpuModule || module.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.SlaveCommunicationModule)
+                        if (module.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.CPU || module.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.SlaveCommunicationModule)
                         {
                             continue;
                         }
@@ -86,7 +86,7 @@ namespace SolsaVel.Network.Structure
                     IEnumerable<ModuleBase> moduleBaseList = GetAllModulebaseByRackId(rackId);
                     foreach (ModuleBase module in moduleBaseList)
                     {
-                        if (module.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.CpuModule || module.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.SlaveCommunicationModule)
+                        if (module.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.CPU || module.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.SlaveCommunicationModule)
                         {
                             continue;
                         }
@@ -95,8 +95,8 @@ namespace SolsaVel.Network.Structure
                         GetModuleLocation(module, out int slotIndex, out int backplaneIndex);
                         // Any module that is offline, mismatched or out of range is exported with
                         // Mismatch status.
-                        if (module.FieldBus.HardwareConfiguration.ModuleState == ModuleState.NotOnline ||
-                            module.FieldBus.HardwareConfiguration.ModuleState == ModuleState.MismatchOnline ||
+                        if (module.FieldBus.HardwareConfiguration.ModuleState == ModuleState.OFFLINE ||
+                            module.FieldBus.HardwareConfiguration.ModuleState == ModuleState.ONLINE_NOMATCH ||
                             module.FieldBus.HardwareConfiguration.ModuleState == ModuleState.OutOfRangeOnline)
                         {
                             module2.Status = AhModuleStatus.Mismatch;
@@ -215,7 +215,7 @@ namespace SolsaVel.Network.Structure
                             continue;
                         }
 
-                        if (slot.SupportModuleTypeList.Any(x => x == DetailModuleType.CpuModule))
+                        if (slot.SupportModuleTypeList.Any(x => x == DetailModuleType.CPU))
                         {
                             continue;
                         }
@@ -328,7 +328,7 @@ namespace SolsaVel.Network.Structure
 
             DeviceType deviceType = GetDeviceTypeByRoughProductSeries(mainModuleBase.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries);
             // Only AH series CPUs can be exported. Anything else fails before a file is produced.
-            if (deviceType != DeviceType.AhSeries)
+            if (deviceType != DeviceType.AH500)
             {
                 return MyResult<bool>.Failure(Message.WrongCpuValue);
             }
@@ -608,7 +608,7 @@ namespace SolsaVel.Network.Structure
         public override MyResult LoadLegacyHwProject(string filePath, IspSoftIniInfo ispIniInfo)
         {
             ModuleBase mainModuleBase = GetMainModuleBase();
-            if (mainModuleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType == DeviceType.AhSeries)
+            if (mainModuleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType == DeviceType.AH500)
             {
                 if (mainModuleBase.FieldBus.HardwareConfiguration is AhCpu5x0Base)
                 {

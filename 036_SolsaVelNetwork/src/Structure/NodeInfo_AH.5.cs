@@ -35,7 +35,7 @@ namespace SolsaVel.Network.Structure
         {
             AhSeriesInfo ioTable = new AhSeriesInfo();
             ModuleBase moduleBase = GetMainModuleBase();
-            List<Guid> rackIdList = GetAllRackId();
+            List<Guid> rackIdList = GetAllRackId().ToList();
 
             List<UInt16> packetChecksumList = new List<UInt16>();
             List<UInt16> moduleConfigDataList = new List<UInt16>();
@@ -85,7 +85,7 @@ namespace SolsaVel.Network.Structure
                     }
 
                     //是否存在冗餘電源
-                    bool isExistRedundantPower = !isAhEmc && MapAhSeries.IsRedundantRack(isMainRack, rackInfo.RackId);
+                    bool isExistRedundantPower = !isAhEmc && MapAhSeries.IsRundantRack(isMainRack, rackInfo.RackId);
 
                     packetChecksumList.Add(rackInfo.RackId);
 
@@ -253,7 +253,7 @@ namespace SolsaVel.Network.Structure
                                     //有對應資訊 MsToD 只需放MS index
                                     if (parameterValue.MappingInformation != null)
                                     {
-                                        if (parameterValue.MappingInformation.DataType != DataType.MSDeviceWord)
+                                        if (parameterValue.MappingInformation.DataType != DataType.D)
                                         {
                                             // Mapped parameters whose type is not MSDeviceWord add
                                             // nothing to the code. They also skip the buffsize
@@ -443,7 +443,7 @@ namespace SolsaVel.Network.Structure
                                 StationId = (UInt16)ddfDataExchangeInfo.SlaveAddress
                             };
 
-                            if (ahDataExchange.ProtocolType == ProtocolType.TCPIP)
+                            if (ahDataExchange.ProtocolType == ProtocolType.Ethernet)
                             {
                                 // A remote IP is sent only for TCP/IP tables, in big-endian byte
                                 // order.
@@ -457,8 +457,8 @@ namespace SolsaVel.Network.Structure
                             //Timeout設定
                             item.Timeout = (ushort)ddfDataExchangeInfo.ConnectionTimeout;
 
-                            IDdfDataExchangeInfoRow inDdfDataExchangeInfoRow = ddfDataExchangeInfo.Rows.FirstOrDefault(x => x.RowType == DataExchangeInfoRowTypeOptions.InData);
-                            IDdfDataExchangeInfoRow outDdfDataExchangeInfoRow = ddfDataExchangeInfo.Rows.FirstOrDefault(x => x.RowType == DataExchangeInfoRowTypeOptions.OutData);
+                            IDdfDataExchangeInfoRow inDdfDataExchangeInfoRow = ddfDataExchangeInfo.Rows.FirstOrDefault(x => x.RowType == SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions.Read);
+                            IDdfDataExchangeInfoRow outDdfDataExchangeInfoRow = ddfDataExchangeInfo.Rows.FirstOrDefault(x => x.RowType == SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions.Write);
 
 
                             // The In and Out rows are expected to exist. If one is missing,
@@ -470,7 +470,7 @@ namespace SolsaVel.Network.Structure
                             RegisterType remoteRegisterType = inDdfDataExchangeInfoRow.RemoteStartAddressType;
                             RegisterType remoteOutRegisterType = outDdfDataExchangeInfoRow.RemoteStartAddressType;
                             //AddressType設定(針對modbus)
-                            if(ddfDataExchangeInfo.RemoteDeviceType == DeviceType.Modbus)
+                            if(ddfDataExchangeInfo.RemoteDeviceType == DeviceType.ModbusStandard)
                             {
                                 // Only Modbus remotes get an address type. For every other remote
                                 // type the field is sent as 0.

@@ -79,10 +79,10 @@ namespace SolsaVel.Network.Structure
                         };
 
                         // 設定Master參數
-                        var masterParam = dataExchangeListTable.Rows.FirstOrDefault(x => x.RowType == SolsaVel.ProjectFile.V0008.DataExchangeInfoRowTypeOptions.Read);
+                        var masterParam = dataExchangeListTable.Rows.FirstOrDefault(x => x.RowType == SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions.Read);
                         // Every item is expected to have both a Read row and a Write row. If
                         // either is missing, the dereferences below throw NullReferenceException.
-                        var slaveParam = dataExchangeListTable.Rows.FirstOrDefault(x => x.RowType == SolsaVel.ProjectFile.V0008.DataExchangeInfoRowTypeOptions.Write);
+                        var slaveParam = dataExchangeListTable.Rows.FirstOrDefault(x => x.RowType == SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions.Write);
                         itemTable.InAddress = (ushort)masterParam.LocalStartAddressInteger;
                         itemTable.ReadQuantity = masterParam.Quantity;
                         // The remote address has to map to a Modbus address for the remote device
@@ -248,7 +248,7 @@ namespace SolsaVel.Network.Structure
                         ProdCode = projectEntityRackInfo.ProdCode
                     };
 
-                    var newRackIdResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DeviceDefine, newRackDevice);
+                    var newRackIdResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, newRackDevice);
                     if (!newRackIdResult.Result)
                     {
                         Log.Write(Level.Error, newRackIdResult.ErrorMessage);
@@ -287,7 +287,7 @@ namespace SolsaVel.Network.Structure
                             ProdCode = projectEntityRackInfo.ProdCode
                         };
 
-                        var rackIdResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DeviceDefine, dev);
+                        var rackIdResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, dev);
                         if (!rackIdResult.Result)
                         {
                             Log.Write(Level.Error, rackIdResult.ErrorMessage);

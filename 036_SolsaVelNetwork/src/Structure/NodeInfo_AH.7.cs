@@ -12,6 +12,7 @@ using SolsaVel.Network.DeviceBase;
 using ProtocolType = SolsaVel.Define.Enum.ProtocolType;
 using SolsaVel.Common.Interface;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Define;
 using System.Windows.Forms;
 

@@ -865,7 +865,7 @@ namespace SolsaVel.Network.Structure
                     Type = parameter.Type,
                     Size = uint.Parse(parameter.Parameter.Size),
                     FieldType = parameter.FieldType,
-                    DataType = parameter.FieldType == FieldType.AI ? "b" : "w",//b = Bit, w = Word
+                    DataType = parameter.FieldType == FieldType.BitPar ? "b" : "w",//b = Bit, w = Word
                     Monitor = "0",
                     Comments = new string[parameter.UserComments.Length]
                 };

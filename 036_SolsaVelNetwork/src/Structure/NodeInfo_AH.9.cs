@@ -6,6 +6,7 @@ namespace SolsaVel.Network.Structure {
     using SolsaVel.Common.Communication.Protocol;
     using SolsaVel.Common.Communication.Protocol.AH;
     using SolsaVel.Common.Utility.Extension;
+    using SolsaVel.Define.Enum;
     using SolsaVel.ProjectFile.V0008;
 
     public partial class NodeInfo_AH : NodeInfoBase

@@ -783,9 +783,9 @@ namespace SolsaVel.Network.Structure
          ModuleInfo moduleInfo = srcRackInfo.GetModuleInfoById(srcModuleId);
 
          // 功能模组取消Cut
-         if (moduleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState == ModuleState.Cut)
+         if (moduleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState == ModuleState.ISCUT)
          {
-            moduleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Normal;
+            moduleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.ONLINE;
             ((moduleInfo.Modulebase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.FunctionCardSlotList).ForEach(x => x.IsCut = false);
             this.CopyCutSource.Clear();
          }
@@ -797,7 +797,7 @@ namespace SolsaVel.Network.Structure
 
          // 电源模组和CPU模组不允许挪动
          DetailModuleType detailModuleType = moduleInfo.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType;
-         if (detailModuleType == DetailModuleType.CPUModule || detailModuleType == DetailModuleType.PowerModule)
+         if (detailModuleType == DetailModuleType.CPU || detailModuleType == DetailModuleType.PowerModule)
          {
             return MyResult.Failure(Message.MoveModuleFail);
          }
@@ -859,13 +859,13 @@ namespace SolsaVel.Network.Structure
 
          // 电源模组和CPU模组不允许挪动
          DetailModuleType type = aModule.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType;
-         if (type == DetailModuleType.CPUModule || type == DetailModuleType.PowerModule)
+         if (type == DetailModuleType.CPU || type == DetailModuleType.PowerModule)
          {
             return MyResult.Failure(Message.MoveModuleFail);
          }
 
          type = bModule.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType;
-         if (type == DetailModuleType.CPUModule || type == DetailModuleType.PowerModule)
+         if (type == DetailModuleType.CPU || type == DetailModuleType.PowerModule)
          {
             return MyResult.Failure(Message.MoveModuleFail);
          }

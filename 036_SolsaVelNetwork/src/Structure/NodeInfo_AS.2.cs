@@ -67,10 +67,10 @@ namespace SolsaVel.Network.Structure
                     IspInfo.TargetIp = connectorSource.TargetIpAddressInfo.IpAddress;
                     IspInfo.TargetPort = connectorSource.TargetIpAddressInfo.Port;
                     IspInfo.TargetStation = connectorSource.SlaveID;
-                    IspInfo.IsNnu = connectorSource.IsNnu;
+                    IspInfo.IsNnu = connectorSource.IsNnu ? 1 : 0;
                     IspInfo.ComNumber = connectorSource.ComNumber > 0 ? connectorSource.ComNumber : 0;
                     IspInfo.ConnectInterface = connectorSource.ConInterface > 0 ? connectorSource.ConInterface : 0;
-                    IspInfo.FirstStationSyncId = connectorSource.FirstStation;
+                    IspInfo.FirstStationSyncId = connectorSource.FirstStation.ToString();
                     IspInfo.EthCardName = connectorSource.EthCardName;
                     IspInfo.EthCardMacAddress = connectorSource.EthCardMacAddress;
                 }
@@ -215,7 +215,7 @@ namespace SolsaVel.Network.Structure
                                 {
                                     hwslotInfo.IsSupportFunctionCard = true;
 
-                                    var card1 = ((module.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.FunctionCardSlotList.FirstOrDefault(x => x.PhysicalPortId == (module.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.Slot_0)));
+                                    var card1 = ((module.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.FunctionCardSlotList.FirstOrDefault(x => x.PhysicalPortId == (module.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.FunctionCardSlot1)));
                                     // An empty function-card slot writes zero addresses, so the
                                     // export always has both card entries whenever function cards
                                     // are supported.
@@ -231,7 +231,7 @@ namespace SolsaVel.Network.Structure
                                     }
 
 
-                                    var card2 = ((module.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.FunctionCardSlotList.FirstOrDefault(x => x.PhysicalPortId == (module.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.Slot_1)));
+                                    var card2 = ((module.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.FunctionCardSlotList.FirstOrDefault(x => x.PhysicalPortId == (module.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.DownSlot)));
                                     if (card2 == null)
                                     {
                                         hwslotInfo.ExtInputAddress2 = 0;
@@ -281,7 +281,7 @@ namespace SolsaVel.Network.Structure
                             }
                             IspInfo.SlotInfoList.Add(hwslotInfo);
                             //添加外部设备
-                            if (module.FieldBus.HardwareConfiguration.Register.DeviceRange.Input.DataType != DataType.NA || module.FieldBus.HardwareConfiguration.Register.DeviceRange.Output.DataType != DataType.NA)
+                            if (module.FieldBus.HardwareConfiguration.Register.DeviceRange.Input.DataType != DataType.NONE || module.FieldBus.HardwareConfiguration.Register.DeviceRange.Output.DataType != DataType.NONE)
                             {
                                 var newL = string.Empty;
                                 // Location label rules: the main module at BID 1, SID 0 becomes

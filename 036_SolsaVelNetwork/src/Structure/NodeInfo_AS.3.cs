@@ -7,6 +7,7 @@ namespace SolsaVel.Network.Structure
     using SolsaVel.Common.Interface.ProjectConverter;
     using SolsaVel.Common.Logger;
     using SolsaVel.Common.Utility;
+    using SolsaVel.Define.Enum;
     using SolsaVel.DescriptionFile.Manager;
     using SolsaVel.Network.DeviceBase;
     using SolsaVel.Network.ProjectConverter.HWCONFIG;
@@ -285,7 +286,7 @@ namespace SolsaVel.Network.Structure
                         if (rackCount > 0 && rackCount != nowCount)
                         {
                             // 因為目前有新增Rack時會有特殊連帶情況，如第一次新增機櫃，則會自動新增一張同一Port的卡，反之移除機櫃亦同，然後要再設定擴容數量
-                            var portId = mainModuleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.GetFunctionCardPortId(Define.Enum.FunctionCardBoxSlot.RTU);
+                            var portId = mainModuleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.GetFunctionCardPortId(Define.Enum.FunctionCardBoxSlot.FunctionCardSlot1);
                             // An RTU function card has to be on the port before the remote-module
                             // count is set, because adding or removing racks is tied to that card.
                             mainModuleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.AddFunctionCardSlot(portId, Define.Enum.FunctionCardSlotType.ASDM22);
@@ -391,7 +392,7 @@ namespace SolsaVel.Network.Structure
         /// <returns>讀取結果</returns>
         public override MyResult LoadLegacyHwProject(string filePath, IspSoftIniInfo ispIniInfo)
         {
-            if (this.GetMainModuleBase().FieldBus.HardwareConfiguration.ProductInfo.DeviceType == DeviceType.COT_AS)
+            if (this.GetMainModuleBase().FieldBus.HardwareConfiguration.ProductInfo.DeviceType == DeviceType.AS300)
             {
                 return this.LoadLegacyHwconfigProjectForAs(filePath, ispIniInfo);
             }
@@ -411,7 +412,7 @@ namespace SolsaVel.Network.Structure
             var mainModuleBase = this.GetMainModuleBase();
             string dlhwPath = Path.Combine(dirPath, "RIO.dlhw");
 
-            var loadHwdlhwResult = HwConfigConverter.LoadHwDlhw(DeviceType.RTU, dlhwPath);
+            var loadHwdlhwResult = HwConfigConverter.LoadHwDlhw(DeviceType.AS300RTU_RS, dlhwPath);
             if (!loadHwdlhwResult.Result)
             {
                 return MyResult.Failure(loadHwdlhwResult.ErrorMessage);
@@ -496,17 +497,16 @@ namespace SolsaVel.Network.Structure
                 // Only the first comma-separated address is used as the X start for the first
                 // rack.
                 uint deviceXStartValue = Convert.ToUInt32(dlhwInfo.XAddress.Split(',').First());
-                this.ResetDeviceRangeStartValue(this.RackInfoList.First().Id, Define.Enum.DataType.Bool, deviceXStartValue, Define.Enum.DeviceRangeInOut.INPUT);
+                this.ResetDeviceRangeStartValue(this.RackInfoList.First().Id, Define.Enum.DataType.X, deviceXStartValue, Define.Enum.DeviceRangeInOut.Input);
             }
 
             if (dlhwInfo.YCount > 0)
             {
                 uint deviceYStartValue = Convert.ToUInt32(dlhwInfo.YAddress.Split(',').First());
-                // The Y range is reset with DataType.Word, while the X range above uses Bool.
-                this.ResetDeviceRangeStartValue(this.RackInfoList.First().Id, Define.Enum.DataType.Word, deviceYStartValue, Define.Enum.DeviceRangeInOut.OUTPUT);
+                this.ResetDeviceRangeStartValue(this.RackInfoList.First().Id, Define.Enum.DataType.Y, deviceYStartValue, Define.Enum.DeviceRangeInOut.Output);
             }
 
-            this.ResetDeviceRangeStartValue(mainModuleBase, Define.Enum.DeviceRangeInOut.INPUT, rtuDevice.InputAddress);
+            this.ResetDeviceRangeStartValue(mainModuleBase, Define.Enum.DeviceRangeInOut.Input, rtuDevice.InputAddress);
             return new MyResult { Result = true };
         }
 
@@ -718,7 +718,7 @@ namespace SolsaVel.Network.Structure
                         var rtuCard = exmModuleInfo.Modulebase.FieldBus.HardwareConfiguration as IFunctionCardBehavior;
                         // Each new expansion rack gets an RTU card in slot 0, matching what the
                         // project loader expects.
-                        rtuCard.AddFunctionCardSlot(rtuCard.FunctionCardBox.GetFunctionCardPortId(Define.Enum.FunctionCardBoxSlot.RTU), Define.Enum.FunctionCardSlotType.ASDM22);
+                        rtuCard.AddFunctionCardSlot(rtuCard.FunctionCardBox.GetFunctionCardPortId(Define.Enum.FunctionCardBoxSlot.FunctionCardSlot1), Define.Enum.FunctionCardSlotType.ASDM22);
                     }
                 }
 
@@ -733,7 +733,7 @@ namespace SolsaVel.Network.Structure
             ModuleInfo GetModuleInfo(int localDeviceId)
             {
                 var moduleInfo = new ModuleInfo(localDeviceId, isMasterNode, isMainModule, isGroupMaster, this.HostDevice);
-                moduleInfo.LoadFieldBus(ProtocolType.NONE);
+                moduleInfo.LoadFieldBus(ProtocolType.None);
 
                 if (moduleInfo.Modulebase.FieldBus.HardwareConfiguration != null)
                 {

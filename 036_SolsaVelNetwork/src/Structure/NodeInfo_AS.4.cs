@@ -50,7 +50,7 @@ namespace SolsaVel.Network.Structure
                         };
                         // Only Ethernet ports carry a remote IP. Parse throws if the configured
                         // address string is not a valid IP.
-                        if (portInfo.ProtocolType == ProtocolType.ETHERNET)
+                        if (portInfo.ProtocolType == ProtocolType.Ethernet)
                         {
                             info.RemoteIp = System.Net.IPAddress.Parse(ddfDataExchangeInfo.IpAddress);
                         }
@@ -59,8 +59,8 @@ namespace SolsaVel.Network.Structure
                         info.Timeout = (ushort)ddfDataExchangeInfo.ConnectionTimeout;
 
 
-                        var read = ddfDataExchangeInfo.Rows.FirstOrDefault(x => { return x.RowType == DataExchangeInfoRowTypeOptions.READ; });
-                        var write = ddfDataExchangeInfo.Rows.FirstOrDefault(x => { return x.RowType == DataExchangeInfoRowTypeOptions.WRITE; });
+                        var read = ddfDataExchangeInfo.Rows.FirstOrDefault(x => { return x.RowType == SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions.Read; });
+                        var write = ddfDataExchangeInfo.Rows.FirstOrDefault(x => { return x.RowType == SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions.Write; });
 
                         // The read row gives the remote register type and the write row gives the
                         // local one. Both rows are dereferenced without a null check, so every
@@ -94,7 +94,7 @@ namespace SolsaVel.Network.Structure
                             // throws.
                             var card = (moduleBase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.FunctionCardSlotList.FirstOrDefault(x => x.PhysicalPortId == physicalPort.Id);
                             //依照FWDevice裡面的卡位表做轉換
-                            if (card.PhysicalPortId == (moduleBase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.GetFunctionCardPortId(Define.Enum.FunctionCardBoxSlot.Slot11_14))
+                            if (card.PhysicalPortId == (moduleBase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.GetFunctionCardPortId(Define.Enum.FunctionCardBoxSlot.FunctionCardSlot1))
                             {
                                 info.InAddress = read.LocalStartAddressInteger - card.HardwareConfigurationWithoutFwValue.FunctionCardDeviceRange.InputStartValue;
                                 // Non-main modules rebase addresses on the function card's input
@@ -145,7 +145,7 @@ namespace SolsaVel.Network.Structure
                                 Enabled = false,
                                 StationAddr = 0,
                             };
-                            if (portInfo.ProtocolType == ProtocolType.ETHERNET)
+                            if (portInfo.ProtocolType == ProtocolType.Ethernet)
                             {
                                 // Ethernet padding blocks still need an IP value, so they carry
                                 // the all-zero address.
@@ -276,7 +276,7 @@ namespace SolsaVel.Network.Structure
                     foreach (var moduleInfo in appendAfterModuleInfoList)
                     {
                         var as2SlotInfo = CreateAsSeriesSlotInfo(moduleInfo); // WARN: Spec00021(V00.06) 未填該欄位
-                        as2SlotInfo.AsSlotConfigData.Version = DataConvert.GetDdfVersionFromString(moduleInfo.FieldBus.HardwareConfiguration.CurrentDdfVersion);
+                        as2SlotInfo.AsSlotConfigData.Version = (uint)DataConvert.GetDdfVersionFromString(moduleInfo.FieldBus.HardwareConfiguration.CurrentDdfVersion);
                         slotInfoList.Add(as2SlotInfo);
                     }
                     rackInfo.SlotInfoList = slotInfoList;
@@ -391,8 +391,8 @@ namespace SolsaVel.Network.Structure
                 // This branch casts to IFunctionCardBehavior without a check, so every module that
                 // reaches it must implement that interface.
                 result.IsSupportFunctionCard = (moduleBase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.Type != SolsaVel.Define.Enum.FunctionCardBoxType.None;
-                result.FunctionCard1Type = (moduleBase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).GetFunctionCard(Define.Enum.FunctionCardBoxSlot.Slot11_14);
-                result.FunctionCard2Type = (moduleBase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).GetFunctionCard(Define.Enum.FunctionCardBoxSlot.Slot21_24);
+                result.FunctionCard1Type = (moduleBase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).GetFunctionCard(Define.Enum.FunctionCardBoxSlot.Slot0);
+                result.FunctionCard2Type = (moduleBase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).GetFunctionCard(Define.Enum.FunctionCardBoxSlot.Slot1);
                 result.FcopmMode = (moduleBase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).GetCanPortWorkingMode();
                 result.AsSlotConfigData = moduleBase.GetAsDeviceRange();
                 if (moduleBase.FieldBus.HardwareConfiguration.SupportInfo.IsSupportDataExchange)

@@ -36,22 +36,22 @@ namespace SolsaVel.Network.Structure
                     asDataExchange.OpMode = (byte)dataExchangeTable.DataExchangeMode;
                     asDataExchange.AutoScanEnable = Convert.ToByte(dataExchangeTable.AutoScanFirstTime);
                     asDataExchange.Connections = Convert.ToUInt16(moduleBase.FieldBus.HardwareConfiguration.DataExchangeBehavior.GetDataExchangeMenu().FirstOrDefault(x => x.Id == Convert.ToByte(dataExchangeTable.Id)).DataExchange.MaxConnections);
-                    asDataExchange.BeginAddress = dataExchange.DataExchange.Address.ConvertHexStringToUInt32();
+                    asDataExchange.BeginAddress = dataExchange.DataExchange.Address.ConvertHexStringToUInt16();
 
                     foreach (var ddfInfoTable in dataExchangeTable.DdfDataExchangeInfoList)
                     {
                         AsDataExchangeItem asDataExchangeItem = new AsDataExchangeItem();
                         asDataExchangeItem.Enabled = ddfInfoTable.IsEnabled ? (ushort)1 : (ushort)0;
                         asDataExchangeItem.StationId = (ushort)ddfInfoTable.SlaveAddress;
-                        if (asDataExchange.ProtocolType == ProtocolType.MODBUS_TCP)
+                        if (asDataExchange.ProtocolType == ProtocolType.ModbusTCP)
                         {
-                            asDataExchangeItem.RemoteIp = ddfInfoTable.IpAddress.IpStringToByteArray(ByteOrder.NETWORK);
+                            asDataExchangeItem.RemoteIp = ddfInfoTable.IpAddress.IpStringToByteArray(ByteOrder.BigEndian);
                         }
                         asDataExchangeItem.RemoteDeviceType = Define.Protocol.HWCONFIG.Ddf.DdfMappingTable.GetRemoteDeviceTypeByteArrayByEnum(ddfInfoTable.RemoteDeviceType);
                         asDataExchangeItem.RequestPacketInterval = (ushort)ddfInfoTable.UpdateCycle;
                         asDataExchangeItem.Timeout = (ushort)ddfInfoTable.ConnectionTimeout;
-                        var request = ddfInfoTable.Rows.FirstOrDefault(x => x.RowType == DataExchangeInfoRowTypeOptions.Request);
-                        var response = ddfInfoTable.Rows.FirstOrDefault(x => x.RowType == DataExchangeInfoRowTypeOptions.Response);
+                        var request = ddfInfoTable.Rows.FirstOrDefault(x => x.RowType == SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions.Read);
+                        var response = ddfInfoTable.Rows.FirstOrDefault(x => x.RowType == SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions.Write);
                         // Every DDF entry is expected to have one Request row and one Response
                         // row; a missing one throws here.
                         var remoteReadAddressType = request.RemoteStartAddressType;
@@ -75,10 +75,10 @@ namespace SolsaVel.Network.Structure
                         {
                             // Which card slot applies is found through the physical port that owns
                             // this table; a table with no port or slot throws here.
-                            var physicalPort = ((IHardwareConfiguration)moduleBase.FieldBus.HardwareConfiguration).GetPhysicalPorts().FirstOrDefault(x => x.DataExchangeList.Any(y => y.Id == dataExchangeTable.Id));
+                            var physicalPort = ((HardwareConfiguration)moduleBase.FieldBus.HardwareConfiguration).GetPhysicalPorts().FirstOrDefault(x => x.DataExchangeList.Any(y => y.Id == dataExchangeTable.Id));
                             var functionCardSlot = ((IFunctionCardBehavior)moduleBase.FieldBus.HardwareConfiguration).FunctionCardBox.
                                 FunctionCardSlotList.FirstOrDefault(x => x.PhysicalPortId == physicalPort.Id);
-                            if (functionCardSlot.PhysicalPortId == ((IFunctionCardBehavior)moduleBase.FieldBus.HardwareConfiguration).FunctionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.FIRST))
+                            if (functionCardSlot.PhysicalPortId == ((IFunctionCardBehavior)moduleBase.FieldBus.HardwareConfiguration).FunctionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.FunctionCardSlot1))
                             {
                                 asDataExchangeItem.InAddress = request.LocalStartAddressInteger - functionCardSlot.HardwareConfigurationWithoutFwValue.FunctionCardDeviceRange.InputStartValue;
                                 // The function card in the first slot maps inputs from 0 and
@@ -141,7 +141,7 @@ namespace SolsaVel.Network.Structure
 
         private byte[] CreateDataExchangeByteArray(AsDataExchange asDataExchange)
         {
-            bool isMoudbusTCP = asDataExchange.ProtocolType == ProtocolType.MODBUS_TCP;
+            bool isMoudbusTCP = asDataExchange.ProtocolType == ProtocolType.ModbusTCP;
 
             using (MemoryStream ms = new MemoryStream())
             {

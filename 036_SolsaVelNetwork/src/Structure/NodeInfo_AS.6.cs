@@ -73,7 +73,7 @@ namespace SolsaVel.Network.Structure
                     // pattern.
                     var dd1 = ("V" + string.Format("{0:x}", item.RevisionId)).ChangeToEnum<IoddVersion>();
                     var device = new Common.Interface.DescriptionFile.IoddDevice(dd1, item.VendorId, item.DeviceId, item.ProductId);
-                    var result = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.PID, device);
+                    var result = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IODD, device);
                     if (result.Result)
                     {
                         // The device was found in the description files. Saved parameter edits are
@@ -115,7 +115,7 @@ namespace SolsaVel.Network.Structure
                             // are retried with V10. On success the device keeps a comment saying
                             // only the older description is supported.
                             device = new Common.Interface.DescriptionFile.IoddDevice(IoddVersion.V10, item.VendorId, item.DeviceId, item.ProductId);
-                            result = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.PID, device);
+                            result = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IODD, device);
                             if (result.Result)
                             {
                                 iOLinkDevice = new IOLinkDeviceIsKnown(item.PortIndex, result.ReturnValue, item.ProductId);
@@ -336,7 +336,7 @@ namespace SolsaVel.Network.Structure
                 if (rowCount > 0 && de_rtuCount != rowCount)
                 {
                     // RTU是否有增加
-                    var functionCardPort = mainModuleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.GetFunctionCardPortId(Define.Enum.FunctionCardBoxSlot.FunctionCard1);
+                    var functionCardPort = mainModuleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.GetFunctionCardPortId(Define.Enum.FunctionCardBoxSlot.FunctionCardSlot1);
                     mainModuleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.AddFunctionCardSlot(functionCardPort, Define.Enum.FunctionCardSlotType.RTU17);
                     mainModuleBase.FieldBus.HardwareConfiguration.RtuBehavior.GetWorkingModeParameterNo();
                     mainModuleBase.FieldBus.HardwareConfiguration.RtuBehavior.SetRemoteModuleCount(rowCount);
@@ -416,7 +416,7 @@ namespace SolsaVel.Network.Structure
                             posSide = asDevice.SlotIndex.ToString();
                         }
                         string rackSlotString = $"{asDevice.RackNo + 1}{posSide}";
-                        LoadDdfParameterValue(moduleBase, dlhw, rackSlotString);
+                        LoadDdfParameterValue(moduleBase, dlhw, rackSlotString, null);
                         moduleBase.SyncId.Value = (int)asDevice.SyncId;
                         //依entry.Rack, entry.Slot, entry.slotType順序處理擴充單位以及反射設定擴充單位的參數
                         // RTU
@@ -507,7 +507,7 @@ namespace SolsaVel.Network.Structure
                     mainModuleBase.FieldBus.HardwareConfiguration.RtuBehavior.GetRemoteModuleCount(out var de_rtuCount);
                     if (rowCount > 0 && de_rtuCount != rowCount)
                     {
-                        var functionCardPort = mainModuleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.GetFunctionCardPortId(Define.Enum.FunctionCardBoxSlot.FunctionCard1);
+                        var functionCardPort = mainModuleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.GetFunctionCardPortId(Define.Enum.FunctionCardBoxSlot.FunctionCardSlot1);
                         mainModuleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.AddFunctionCardSlot(functionCardPort, Define.Enum.FunctionCardSlotType.RTU17);
                         mainModuleBase.FieldBus.HardwareConfiguration.RtuBehavior.GetWorkingModeParameterNo();
                         mainModuleBase.FieldBus.HardwareConfiguration.RtuBehavior.SetRemoteModuleCount(rowCount);
@@ -586,7 +586,7 @@ namespace SolsaVel.Network.Structure
 
                                 // Parameters are applied as if read from the controller, followed
                                 // by the saved device ranges.
-                                moduleBase.FieldBus.HardwareConfiguration.ParameterBehavior.SetModuleParameter(CommunicationAction.Read, asSlotInfo.ConfigData, true);
+                                moduleBase.FieldBus.HardwareConfiguration.ParameterBehavior.SetModuleParameter(CommunicationAction.Upload, asSlotInfo.ConfigData, true);
                                 moduleBase.SetDeviceRange(asSlotInfo.AsSlotConfigData);
                             }
                         }

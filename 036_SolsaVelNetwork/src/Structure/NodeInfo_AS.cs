@@ -7,6 +7,7 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.Network.DeviceBase;
+using As00ScmFEN02 = SolsaVel.Network.DeviceBase.As00ScmFEN02;
 using SolsaVel.Network.ProjectConverter.HWCONFIG;
 using SolsaVel.ProjectFile.V0008;
 using System;
@@ -87,7 +88,7 @@ namespace SolsaVel.Network.Structure
 							param.Size = uint.Parse(parameterValue.Parameter.Size);
 							param.FieldType = parameterValue.FieldType;
 							// Bit fields are marked "b" and every other field type is marked "w".
-							param.DataType = ((param.FieldType == FieldType.bit) ? "b" : "w");
+							param.DataType = ((param.FieldType == FieldType.BitPar) ? "b" : "w");
 							moduleBlock.ParamList.Add(param);
 						}
 						// The maximum parameter count totals the parameter numbers from the read
@@ -136,10 +137,10 @@ namespace SolsaVel.Network.Structure
 							ModuleId = 0,
 							ModuleVersion = 0,
 							SyncId = 0u,
-							InputDataType = DataType.Bit,
+							InputDataType = DataType.X,
 							InputAddress = 0u,
 							InputLength = 0u,
-							OutputDataType = DataType.Bit,
+							OutputDataType = DataType.Y,
 							OutputAddress = 0u,
 							OutputLength = 0u,
 							ModuleLabel = "0",

@@ -575,8 +575,8 @@ namespace SolsaVel.Network.Structure
 
                 //功能卡
                 asSeriesSlotInfo.IsSupportFunctionCard = ((IFunctionCardBehavior)moduleBase.FieldBus.HardwareConfiguration).FunctionCardBox.Type != FunctionCardBoxType.None;
-                asSeriesSlotInfo.FunctionCard1Type = ((IFunctionCardBehavior)moduleBase.FieldBus.HardwareConfiguration).GetFunctionCard(FunctionCardBoxSlot.First);
-                asSeriesSlotInfo.FunctionCard2Type = ((IFunctionCardBehavior)moduleBase.FieldBus.HardwareConfiguration).GetFunctionCard(FunctionCardBoxSlot.Second);
+                asSeriesSlotInfo.FunctionCard1Type = ((IFunctionCardBehavior)moduleBase.FieldBus.HardwareConfiguration).GetFunctionCard(FunctionCardBoxSlot.Slot0);
+                asSeriesSlotInfo.FunctionCard2Type = ((IFunctionCardBehavior)moduleBase.FieldBus.HardwareConfiguration).GetFunctionCard(FunctionCardBoxSlot.Slot1);
                 asSeriesSlotInfo.FcopmMode = ((IFunctionCardBehavior)moduleBase.FieldBus.HardwareConfiguration).GetCanPortWorkingMode();
 
                 //DeviceRange
@@ -910,7 +910,7 @@ namespace SolsaVel.Network.Structure
                     .DataExchange.MaxConnections);
 
                 //BeginAddress
-                dataExchange.BeginAddress = dataExchangeMenu.DataExchange.Address.ConvertHexStringToUInt32();
+                dataExchange.BeginAddress = dataExchangeMenu.DataExchange.Address.ConvertHexStringToUInt16();
 
                 #region DataExchangeItemList
                 foreach (var ddfDataExchangeInfo in dataExchangeTable.DdfDataExchangeInfoList)
@@ -937,10 +937,10 @@ namespace SolsaVel.Network.Structure
                     dataExchangeItem.Timeout = (ushort)ddfDataExchangeInfo.ConnectionTimeout;
 
                     //InAddress、OutAddress、ReadAddress、ReadQuantity、ReadFunctionCode、WriteAddress、WriteQuantity、WriteFunctionCode
-                    var dataExchangeInfoRowRead = ddfDataExchangeInfo.Rows.FirstOrDefault(x => x.RowType == DataExchangeInfoRowTypeOptions.Input);
+                    var dataExchangeInfoRowRead = ddfDataExchangeInfo.Rows.FirstOrDefault(x => x.RowType == SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions.Read);
                     // Each connection is assumed to have both an Input row and an Output row. If
                     // either is missing, the first access to it throws.
-                    var dataExchangeInfoRowWrite = ddfDataExchangeInfo.Rows.FirstOrDefault(x => x.RowType == DataExchangeInfoRowTypeOptions.Output);
+                    var dataExchangeInfoRowWrite = ddfDataExchangeInfo.Rows.FirstOrDefault(x => x.RowType == SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions.Write);
 
                     //AddressType
                     var readRegisterType = dataExchangeInfoRowRead.RemoteStartAddressType;
@@ -969,7 +969,7 @@ namespace SolsaVel.Network.Structure
                         var functionCardSlot = ((IFunctionCardBehavior)moduleBase.FieldBus.HardwareConfiguration).FunctionCardBox.FunctionCardSlotList.FirstOrDefault(x => x.PhysicalPortId == physicalPort.Id);
 
                         int portId = functionCardSlot.PhysicalPortId;
-                        int? boxAport = ((IFunctionCardBehavior)moduleBase.FieldBus.HardwareConfiguration).FunctionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.First);
+                        int? boxAport = ((IFunctionCardBehavior)moduleBase.FieldBus.HardwareConfiguration).FunctionCardBox.GetFunctionCardPortId(FunctionCardBoxSlot.FunctionCardSlot1);
                         if (portId == boxAport)
                         {
                             dataExchangeItem.InAddress = dataExchangeInfoRowRead.LocalStartAddressInteger - functionCardSlot.HardwareConfigurationWithoutFwValue.FunctionCardDeviceRange.InputStartValue;

@@ -49,9 +49,9 @@ namespace SolsaVel.Network.Structure
             // DefaultModuleId is not copied, so the clone's default module Id is null.
             return new SlotInfo()
             {
-                SupportModuleTypeList = Common.Utility.DeepCloner.DeepClone(this.SupportModuleTypeList),
+                SupportModuleTypeList = Common.Utility.Extension.ConvertExtension.DeepClone(this.SupportModuleTypeList),
                 ModuleInfo = this.ModuleInfo?.Clone(),
-                SlotSize = Common.Utility.DeepCloner.DeepClone(this.SlotSize)
+                SlotSize = Common.Utility.Extension.ConvertExtension.DeepClone(this.SlotSize)
             };
         }
     }

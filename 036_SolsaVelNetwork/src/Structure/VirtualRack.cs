@@ -482,7 +482,7 @@ namespace SolsaVel.Network.Structure
             }
             else
             {
-                if (sourceModule.Modulebase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.InstallRestrictions.SupportGroup == ModuleSupportGroup.Remote)
+                if (sourceModule.Modulebase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.InstallRestrictions.SupportGroup == ModuleSupportGroup.Extend)
                 {
                     return new MyResult() { Result = false };
                 }

@@ -1,4 +1,3 @@
-using SolsaVel.Communication.AsSeries.Enip_Device;
 
 using System;
 

@@ -519,7 +519,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                             }
                             catch (Exception ex)
                             {
-                                Log.Write(Level.Warnn, string.Format(" Block:{0} ParamN:{1} ", blockNumber, param.Param_N) + ex.ToString());
+                                Log.Write(Level.Warn, string.Format(" Block:{0} ParamN:{1} ", blockNumber, param.Param_N) + ex.ToString());
                                 continue;
                             }
                         }

@@ -111,15 +111,15 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                     // Everything else sits on the bus.
                     if (device.SlotIndex == 0)
                     {
-                        device.PositionSide = ModulePosition.RIGHT;
+                        device.PositionSide = ModulePosition.Right;
                     }
                     else if (device.RackNo == 0 && device.SlotIndex == 1)
                     {
-                        device.PositionSide = ModulePosition.LEFT;
+                        device.PositionSide = ModulePosition.Left;
                     }
                     else
                     {
-                        device.PositionSide = ModulePosition.BUS;
+                        device.PositionSide = ModulePosition.Bottom;
                     }
 
                     // The module ID is stored as hex text. In this layout the version comes before
@@ -192,11 +192,11 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 {
                     string blockNumber = string.Empty;
 
-                    if (device.PositionSide == ModulePosition.RIGHT)
+                    if (device.PositionSide == ModulePosition.Right)
                     {
                         continue;
                     }
-                    else if (device.PositionSide == ModulePosition.LEFT)
+                    else if (device.PositionSide == ModulePosition.Left)
                     {
                         if (device.RackNo != 0)
                         {
@@ -275,7 +275,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                         int nComments;
                         // A bus parameter carries a comment count at field 7 followed by that many
                         // comments from field 8 on.
-                        if (device.PositionSide == ModulePosition.BUS && SV.Length > 7 && int.TryParse(SV[7], out nComments) && SV.Length >= 7 + nComments)
+                        if (device.PositionSide == ModulePosition.Bottom && SV.Length > 7 && int.TryParse(SV[7], out nComments) && SV.Length >= 7 + nComments)
                         {
                             param.Comments = new string[nComments];
                             for (int i = 0; i < nComments; i++)
@@ -405,15 +405,15 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                     device.ModuleName = SV[2];
                     if (device.SlotIndex == 0)
                     {
-                        device.PositionSide = ModulePosition.RIGHT;
+                        device.PositionSide = ModulePosition.Right;
                     }
                     else if (device.RackNo == 0 && device.SlotIndex == 1)
                     {
-                        device.PositionSide = ModulePosition.LEFT;
+                        device.PositionSide = ModulePosition.Left;
                     }
                     else
                     {
-                        device.PositionSide = ModulePosition.BUS;
+                        device.PositionSide = ModulePosition.Bottom;
                     }
 
                     device.ModuleId = Convert.ToInt32(SV[3], 16);
@@ -454,11 +454,11 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 {
                     string blockNumber = string.Empty;
 
-                    if (device.PositionSide == ModulePosition.RIGHT)
+                    if (device.PositionSide == ModulePosition.Right)
                     {
                         continue;
                     }
-                    else if (device.PositionSide == ModulePosition.LEFT)
+                    else if (device.PositionSide == ModulePosition.Left)
                     {
                         if (device.RackNo != 0)
                         {
@@ -510,7 +510,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
 
                         //comments
                         int nComments;
-                        if (device.PositionSide == ModulePosition.BUS && SV.Length > 7 && int.TryParse(SV[7], out nComments) && SV.Length >= 7 + nComments)
+                        if (device.PositionSide == ModulePosition.Bottom && SV.Length > 7 && int.TryParse(SV[7], out nComments) && SV.Length >= 7 + nComments)
                         {
                             param.Comments = new string[nComments];
                             for (int i = 0; i < nComments; i++)
@@ -579,7 +579,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                     string deviceNumberValue = device.RackNo + ",";
                     // The right-side module ID is padded to at least two hex digits; the others
                     // use the shortest hex form.
-                    string moduleId = (device.PositionSide == ModulePosition.RIGHT) ? device.ModuleId.ToString("X2") : device.ModuleId.ToString("X");
+                    string moduleId = (device.PositionSide == ModulePosition.Right) ? device.ModuleId.ToString("X2") : device.ModuleId.ToString("X");
 
                     deviceNumberValue = deviceNumberValue + device.SlotIndex + "," + device.ModuleName + "," + (moduleId) + "," + device.ModuleVersion + ","
                         + device.SyncId + "," + (int)device.InputDataType + "," + device.InputAddress + "," + device.InputLength + ","
@@ -629,7 +629,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 ini.WriteString("ModuleClass", "FirmwareVersion", "1.00");
 
 
-                var moduleBusList = hwDlhwInfo.DeviceList.Where(x => x.PositionSide == ModulePosition.BUS);
+                var moduleBusList = hwDlhwInfo.DeviceList.Where(x => x.PositionSide == ModulePosition.Bottom);
                 foreach (var device in moduleBusList)
                 {
                     // This uses the same block naming as the loader, so a saved bus block is found
@@ -698,7 +698,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 ini.WriteInteger(blockNumber, "MaxParamInst", moduleBlock.MaxParmInst);
                 ini.WriteInteger(blockNumber, "Version", moduleBlock.Version);
 
-                var moduleBusList = hwDlhwInfo.DeviceList.Where(x => x.PositionSide == ModulePosition.BUS);
+                var moduleBusList = hwDlhwInfo.DeviceList.Where(x => x.PositionSide == ModulePosition.Bottom);
                 foreach (var device in moduleBusList)
                 {
                     string blockNum = device.RackNo == 0 ? (device.SlotIndex - 1).ToString() : device.SlotIndex.ToString();
@@ -726,7 +726,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 {
                     string deviceNumberString = "Device" + device.Number;
                     string deviceNumberValue = device.RackNo + ",";
-                    string moduleId = (device.PositionSide == ModulePosition.RIGHT) ? device.ModuleId.ToString("X2") : device.ModuleId.ToString("X");
+                    string moduleId = (device.PositionSide == ModulePosition.Right) ? device.ModuleId.ToString("X2") : device.ModuleId.ToString("X");
 
                     // The field order matches LoadDlhw_Ahemc: sync ID before version, then the
                     // comment and a trailing comma.
@@ -1309,13 +1309,13 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                         switch (SV[1].Trim())
                         {
                             case "0":
-                                device.PositionSide = ModulePosition.RIGHT;
+                                device.PositionSide = ModulePosition.Right;
                                 break;
                             case "1":
-                                device.PositionSide = ModulePosition.LEFT;
+                                device.PositionSide = ModulePosition.Left;
                                 break;
                             case "2":
-                                device.PositionSide = ModulePosition.BUS;
+                                device.PositionSide = ModulePosition.Bottom;
                                 break;
                         }
                         device.SlotIndex = Convert.ToUInt16(SV[2]);
@@ -1505,13 +1505,13 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                     switch (SV[1].Trim())
                     {
                         case "0":
-                            device.PositionSide = ModulePosition.RIGHT;
+                            device.PositionSide = ModulePosition.Right;
                             break;
                         case "1":
-                            device.PositionSide = ModulePosition.LEFT;
+                            device.PositionSide = ModulePosition.Left;
                             break;
                         case "2":
-                            device.PositionSide = ModulePosition.BUS;
+                            device.PositionSide = ModulePosition.Bottom;
                             break;
                     }
                     device.SlotIndex = Convert.ToUInt16(SV[2]);
@@ -1649,13 +1649,13 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 {
                     string deviceNumberString = "Device" + device.Number;
                     string deviceNumberValue = device.RackNo + ",";
-                    if (device.PositionSide == ModulePosition.RIGHT)
+                    if (device.PositionSide == ModulePosition.Right)
                     {
                         // The position is written as 0, 1 or 2, the codes that LoadDlhw_As maps
                         // back to RIGHT, LEFT and BUS.
                         deviceNumberValue = deviceNumberValue + "0,";
                     }
-                    else if (device.PositionSide == ModulePosition.LEFT)
+                    else if (device.PositionSide == ModulePosition.Left)
                     {
                         deviceNumberValue = deviceNumberValue + "1,";
                     }

@@ -1,4 +1,5 @@
 using DeviceType = SolsaVel.Define.Enum.DeviceType;
+using SolsaVel.Define.Enum;
 using SolsaVel.Common.Interface.ProjectConverter;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;

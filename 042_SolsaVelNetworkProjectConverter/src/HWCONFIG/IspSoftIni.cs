@@ -428,10 +428,10 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
 
             switch (onOrOff)
             {
-                case DeviceType.ASDVPLCType: 
+                case DeviceType.AS:
                     result = SaveIni_As(ispIniInfo, ini);
                     break;
-                case DeviceType.AHDVPLCType:
+                case DeviceType.AH:
                     result = SaveIni_Ah(ispIniInfo, ini);
                     break;
                 default:

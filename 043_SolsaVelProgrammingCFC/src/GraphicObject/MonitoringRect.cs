@@ -1,3 +1,5 @@
+using System.Xml.Linq;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
 using SolsaVel.Common.Utility;
 
 namespace SolsaVel.Programming.CFC.GraphicObject
@@ -5,7 +7,7 @@ namespace SolsaVel.Programming.CFC.GraphicObject
     /// <summary>
     /// Online monitoring box of a variable: the device it reads and the value shown.
     /// </summary>
-    public class MonitoringRect : PropertyObservable
+    public class MonitoringRect : BaseGraphObject
     {
         private string content = string.Empty;
         private bool onOff;
@@ -15,6 +17,9 @@ namespace SolsaVel.Programming.CFC.GraphicObject
         public string RealDevice { get; set; }
 
         public bool IsLockRegister { get; set; }
+
+        /// <summary>The format the value is shown and entered in.</summary>
+        public DisplayFormat Valueformat { get; set; }
 
         public string Content
         {
@@ -34,6 +39,18 @@ namespace SolsaVel.Programming.CFC.GraphicObject
                 this.onOff = value;
                 this.OnPropertyChanged("OnOff");
             }
+        }
+    
+        /// <summary>
+        /// A monitoring box is not stored in the program file: it exists while monitoring, and its
+        /// owner keeps where it stands (MoniGraphicPos).
+        /// </summary>
+        public override void AppendXml(XElement source)
+        {
+        }
+
+        public override void ParseXml(XElement source)
+        {
         }
     }
 }

@@ -1256,9 +1256,9 @@ namespace PelreLin.DranoVel.Solradex.Device
                                 // finishes.
                                 this.Offline();
                                 Thread.Sleep(300);
-                                // The link is dropped only when the connected device check answers
-                                // Retry.
-                                if (this.solradexResource.Communication.VerifyConnectedDevice() == ActionResult.Retry)
+                                // The link is dropped only when the connected device check does not
+                                // find the matching drive.
+                                if (this.solradexResource.Communication.VerifyConnectedDevice() != VerifyDeviceResultType.Matched)
                                 {
                                     this.solradexResource.Communication.Disconnect();
                                 }

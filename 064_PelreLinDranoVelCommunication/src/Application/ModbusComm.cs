@@ -104,6 +104,61 @@ namespace PelreLin.DranoVel.Communication.Application
         }
 
         /// <summary>
+        /// Reads a double word (two holding registers, the low word first).
+        /// </summary>
+        public bool TryGetValue(int address, out int value, out byte exceptionCode)
+        {
+            value = 0;
+            if (!TryGetByteArray(address, 4, out byte[] data, out exceptionCode, false) || data == null || data.Length < 4)
+            {
+                return false;
+            }
+            value = BitConverter.ToInt32(data, 0);
+            return true;
+        }
+
+        private Thread monitorThread;
+        private volatile bool monitoring;
+
+        /// <summary>
+        /// Feeds what the device sends unasked (a drive's scope stream) into the protocol's Decode
+        /// until StopMonitor; with clearBuffer the bytes received before are dropped first.
+        /// </summary>
+        public void StartMonitor(bool clearBuffer)
+        {
+            StopMonitor();
+            if (clearBuffer)
+            {
+                Connector.ClearBuffer();
+            }
+            monitoring = true;
+            monitorThread = new Thread(() =>
+            {
+                while (monitoring)
+                {
+                    int received = Connector.Receive(out byte[] buffer, 0);
+                    if (received == 0)
+                    {
+                        Thread.Sleep(1);
+                        continue;
+                    }
+                    Protocol.Decode(buffer, received, out _, out _, out _);
+                }
+            }) { IsBackground = true, Name = "ModbusComm monitor" };
+            monitorThread.Start();
+        }
+
+        public void StopMonitor()
+        {
+            monitoring = false;
+            if (monitorThread != null && monitorThread != Thread.CurrentThread)
+            {
+                monitorThread.Join(1000);
+            }
+            monitorThread = null;
+        }
+
+        /// <summary>
         /// Writes one holding register.
         /// </summary>
         public bool TrySetValue(int address, int value, out byte exceptionCode)
@@ -336,6 +391,12 @@ namespace PelreLin.DranoVel.Communication.Application
         public static ModbusComm CreateCommunication(IConnectorBase connector, ModbusProtocolBase protocol, int receiveTimeout)
         {
             return new ModbusComm(connector, protocol) { ReceiveTimeout = receiveTimeout };
+        }
+
+        /// <summary>A Modbus RTU framing for the station number (255 reaches a drive whatever its address).</summary>
+        public static ModbusRTU CreateModbusRTU(int stationNumber)
+        {
+            return new ModbusRTU(stationNumber);
         }
     }
 }

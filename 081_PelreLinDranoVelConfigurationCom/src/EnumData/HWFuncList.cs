@@ -39,6 +39,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
         /// <summary>
         /// 暫存器實體物件
         /// </summary>
-        PHY_MODULE_MGR
+        PHY_MODULE_MGR,
+
+        /// <summary>
+        /// 無對應功能
+        /// </summary>
+        NULL
     }
 }

@@ -19,7 +19,19 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
 
         SR,
 
-        Unknown
+        Unknown,
+
+        P,
+
+        PR,
+
+        W,
+
+        Z,
+
+        D_Remote,
+
+        D_AS
     }
 
    

@@ -13,13 +13,25 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         /// </summary>
         public static IControllerModuleBase CreateModuleByDDFinfo(string productClassCode, string productCode, string version)
         {
-            DDF.DeviceDescription ddf = DDF.DDFManager.CreateDDFByFullProductCode(productClassCode, productCode, version) as DDF.DeviceDescription;
+            DDF.DeviceDescription ddf = DDF.DeviceDescription.CreateDDFByFullProductCode(productClassCode, productCode, version) as DDF.DeviceDescription;
             return ddf == null ? null : new ControllerModule(ddf);
         }
 
         public static IControllerModuleBase CreateModuleByPartNumber(string partNumber)
         {
             DDF.DeviceDescription ddf = CreateDDFByPartNumber(partNumber);
+            return ddf == null ? null : new ControllerModule(ddf);
+        }
+
+        /// <summary>
+        /// The module of the description file version a saved configuration names; the latest
+        /// version when none is named.
+        /// </summary>
+        public static ControllerModule CreateModuleByPartNumber(string partNumber, string version)
+        {
+            Product.DescriptionFile.Models.DeviceModel device;
+            DDF.DeviceDescription ddf = DdfManager.TryGetDeviceByProdType(partNumber, out device)
+                ? DDF.DeviceDescription.CreateDDFByFullProductCode(device.ProdClassCode, device.ProdCode, string.IsNullOrEmpty(version) ? device.LatestVer : version) as DDF.DeviceDescription : null;
             return ddf == null ? null : new ControllerModule(ddf);
         }
 
@@ -33,7 +45,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         {
             Product.DescriptionFile.Models.DeviceModel device;
             return DdfManager.TryGetDeviceByProdType(partNumber, out device)
-                ? DDF.DDFManager.CreateDDFByFullProductCode(device.ProdClassCode, device.ProdCode, device.LatestVer) as DDF.DeviceDescription : null;
+                ? DDF.DeviceDescription.CreateDDFByFullProductCode(device.ProdClassCode, device.ProdCode, device.LatestVer) as DDF.DeviceDescription : null;
         }
     }
 }

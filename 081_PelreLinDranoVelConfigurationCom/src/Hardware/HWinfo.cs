@@ -26,7 +26,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             PARAM_AS_FCOPM_WORKING_MODE_VALUE_DELTA_SPECIAL_DRIVER_AND_AS_REMOTE,
             PARAM_AS_FCOPM_WORKING_MODE_VALUE_CANOPEN_DS301,
             PARAM_AS_FCOPM_WORKING_MODE_VALUE_DELTA_SPECIAL_DRIVER_AND_CANOPEN_DS30,
-            None
+            None,
+            APPLICATIONMODE,
+            MAINTENANCEMODE
         }
         #region parameter index
         /// <summary>

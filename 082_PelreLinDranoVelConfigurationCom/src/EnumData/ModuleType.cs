@@ -54,5 +54,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.EnumData
         PGSetting = 8,
         QMOT = 9,
         ENTRYSLOT = 10,
+        // Placeholder kinds: a general empty slot, and a slot kept only for the layout.
+        Else = 11,
+        Virtual = 12,
     }
 }

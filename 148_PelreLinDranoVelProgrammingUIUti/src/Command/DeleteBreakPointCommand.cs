@@ -22,7 +22,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.Key = "PRG_SetUnsetBreakPoint";
             this.IsCanChangeKeyGesture = false;
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri(CommonPath.PRG_SetUnsetBreakPoint));
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this,new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.F9) }));
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this,new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.F9) }));
 
         }
     }

@@ -21,7 +21,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Delete.ico"));
             // Uses the overload taking a key and a display text instead of a MultiHotKey; Delete
             // is shared with DeleteLibraryCommand.
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, Key.Delete, "Del");
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, System.Windows.Input.Key.Delete, "Del");
         }
     }
 }

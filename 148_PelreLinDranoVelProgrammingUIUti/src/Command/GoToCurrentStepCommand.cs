@@ -22,7 +22,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.IsCanChangeKeyGesture = false;
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri(CommonPath.PRG_GoToCurrentStep));
             // F12 is the default shortcut, with no modifier keys.
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.F12) }));
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.F12) }));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri(SFCIconPath.PRG_JumpStep));
             // Shift+F6 is the default shortcut; IsCanChangeKeyGesture is left at the base value
             // here, unlike the online commands.
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.F6, ModifierKeys.Shift) }));
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.F6, ModifierKeys.Shift) }));
         }
     }
 }

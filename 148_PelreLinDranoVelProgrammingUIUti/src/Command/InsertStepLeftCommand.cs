@@ -21,7 +21,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.Key = "PRG_StepLeft";
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri(SFCIconPath.PRG_StepLeft));
             // Ctrl+Shift+F3 is the left form of InsertStepRightCommand's Shift+F3 shortcut.
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.F3, ModifierKeys.Control | ModifierKeys.Shift) }));
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.F3, ModifierKeys.Control | ModifierKeys.Shift) }));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri(SFCIconPath.PRG_StepTransitionLeft));
             // Ctrl+Shift+F4 pairs with Shift+F4 on InsertStepRightStimuCommand; here Ctrl marks
             // the left variant.
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.F4, ModifierKeys.Control|ModifierKeys.Shift)}));
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.F4, ModifierKeys.Control|ModifierKeys.Shift)}));
         }
     }
 }

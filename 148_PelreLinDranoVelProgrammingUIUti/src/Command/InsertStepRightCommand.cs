@@ -23,7 +23,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri(SFCIconPath.PRG_StepRight));
             // Shift+F3 pairs with Ctrl+Shift+F3 on InsertStepLeftCommand; the right variant has no
             // Ctrl.
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.F3, ModifierKeys.Shift) }));
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.F3, ModifierKeys.Shift) }));
         }
     }
 }

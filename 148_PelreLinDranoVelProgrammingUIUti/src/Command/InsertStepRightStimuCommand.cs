@@ -22,7 +22,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri(SFCIconPath.PRG_StepTransitionRight));
             // Shift+F4 pairs with Ctrl+Shift+F4 on InsertStepLeftStimuCommand; the right variant
             // has no Ctrl.
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.F4, ModifierKeys.Shift) }));
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.F4, ModifierKeys.Shift) }));
         }
     }
 }

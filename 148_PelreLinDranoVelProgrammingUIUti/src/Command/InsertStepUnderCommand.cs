@@ -22,7 +22,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri(SFCIconPath.PRG_InsertStepAfter));
             // Ctrl+Shift+F1 pairs with Shift+F1 on InsertStepAboveCommand, which inserts on the
             // other side of the selected step.
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.F1, ModifierKeys.Control | ModifierKeys.Shift) }));
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.F1, ModifierKeys.Control | ModifierKeys.Shift) }));
         }
     }
 }

@@ -21,7 +21,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.Key = "PRG_TransitionLeft";
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri(SFCIconPath.PRG_TransitionLeft));
             // Ctrl+Shift+F2 is the left form of InsertTransitionRightCommand's Shift+F2 shortcut.
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.F2, ModifierKeys.Shift | ModifierKeys.Control) }));
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.F2, ModifierKeys.Shift | ModifierKeys.Control) }));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri(SFCIconPath.PRG_TransitionStepLeft));
             // Ctrl+Shift+F5 is the left form of InsertTransitionRightStepCommand's Shift+F5
             // shortcut.
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.F5, ModifierKeys.Shift | ModifierKeys.Control) }));
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.F5, ModifierKeys.Shift | ModifierKeys.Control) }));
         }
     }
 }

@@ -21,7 +21,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.Key = "PRG_APIEditor_Title";
             this.IsCanChangeKeyGesture = false;
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_Instruction_Wizard.ico"));
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.I, ModifierKeys.Alt) }));
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.I, ModifierKeys.Alt) }));
         }
     }
 }

@@ -20,7 +20,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.IsCanChangeKeyGesture = false;
             this.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_Down.ico"));
             // Alt+Down pairs with Alt+Up on MoveUpVariableCommand.
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.Down, ModifierKeys.Alt) })); 
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.Down, ModifierKeys.Alt) })); 
         }
     }
 }

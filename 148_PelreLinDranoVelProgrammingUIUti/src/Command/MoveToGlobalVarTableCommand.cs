@@ -19,7 +19,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Command
             this.Key = "PRG_MOVE_TO_GLOBAL_VARIABLE_TABLE";
             this.IsCanChangeKeyGesture = false;
             // Alt+A is the default shortcut; this command sets no icon.
-            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(Key.A, ModifierKeys.Alt) }));
+            this.KeyGesture = KeyGestureHelper.GetKeyGesure(this, new MultiHotKey(new List<KeyGesture>() { new KeyGesture(System.Windows.Input.Key.A, ModifierKeys.Alt) }));
         }
     }
 }

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using System;
 using System.Collections.Generic;
@@ -32,8 +33,8 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
                 IsCheckedMatchWholeWord = true,
                 IsCheckedUserRegularExpressions = false,
                 IsCheckedWildcards = false,
-                SearchDirection = SearchDirection.ForwardMode,
-                SearchDocumentMode = SearchDocumentMode.FindCurrentResource,
+                SearchDirection = SearchDirection.Down,
+                SearchDocumentMode = SearchDocumentMode.CurrentDocument,
                 FindEditorValue = oldText,
                 ReplaceEditorValue = newText
             };
@@ -250,14 +251,13 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
         }
 
         /// <summary>
-        /// True for INT, DINT, LINT and REAL. False for null.
+        /// True for word, double-word and long-word units (INT, DINT and REAL, LINT). False for null.
         /// </summary>
         private bool CanSupportAddressingDecimalPlace(Addressing addressing)
         {
-            return addressing != null && (addressing.SizeUnit == SizeUnit.INT ||
-                addressing.SizeUnit == SizeUnit.DINT ||
-                addressing.SizeUnit == SizeUnit.LINT ||
-                addressing.SizeUnit == SizeUnit.REAL);
+            return addressing != null && (addressing.SizeUnit == SizeUnit.W ||
+                addressing.SizeUnit == SizeUnit.D ||
+                addressing.SizeUnit == SizeUnit.L);
         }
 
         /// <summary>

@@ -21,11 +21,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
                     IsCheckedMatchWholeWord = true,
                     IsCheckedUserRegularExpressions = false,
                     IsCheckedWildcards = false,
-                    SearchDirection = SearchDirection.ForwardMode,
+                    SearchDirection = SearchDirection.Down,
                     ActionMode = FindReplaceActionMode.FindAll,
-                    ProgrammingLookAtMode = ProgrammingLookAtMode.CurrentRoutine,
+                    ProgrammingLookAtMode = ProgrammingLookAtMode.All,
                     FindEditorValue = variableName,
-                    SearchDocumentMode = SearchDocumentMode.FindCurrentResource
+                    SearchDocumentMode = SearchDocumentMode.CurrentDocument
                 };
             }
             else if (type == FindAllReferenceType.Global)
@@ -36,11 +36,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
                     IsCheckedMatchWholeWord = true,
                     IsCheckedUserRegularExpressions = false,
                     IsCheckedWildcards = false,
-                    SearchDirection = SearchDirection.ForwardMode,
+                    SearchDirection = SearchDirection.Down,
                     ActionMode = FindReplaceActionMode.FindAll,
-                    ProgrammingLookAtMode = ProgrammingLookAtMode.CurrentRoutine,
+                    ProgrammingLookAtMode = ProgrammingLookAtMode.All,
                     FindEditorValue = variableName,
-                    SearchDocumentMode = SearchDocumentMode.FindAllResource
+                    SearchDocumentMode = SearchDocumentMode.CurrentProject
                 };
             }
 

@@ -7,14 +7,14 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
     /// TextEditorFontStyle combines weight and slant. These methods split it so that BoldAndItalic
     /// gives Italic plus Bold. Unknown values give Normal.
     /// </summary>
-    public class FontUtility
+    public static class FontUtility
     {
-        public static FontStyle ToFontStyle(TextEditorFontStyle textEditorFontStyle)
+        public static FontStyle ToFontStyle(this TextEditorFontStyle textEditorFontStyle)
         {
             FontStyle fontStyle = FontStyles.Normal;
             switch (textEditorFontStyle)
             {
-                case TextEditorFontStyle.Regular:
+                case TextEditorFontStyle.Normal:
                 case TextEditorFontStyle.Bold:
                     fontStyle = FontStyles.Normal;
                     break;
@@ -29,12 +29,12 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
             return fontStyle;
         }
 
-        public static FontWeight ToFontWeight(TextEditorFontStyle textEditorFontStyle)
+        public static FontWeight ToFontWeight(this TextEditorFontStyle textEditorFontStyle)
         {
             FontWeight fontWeight = FontWeights.Normal;
             switch (textEditorFontStyle)
             {
-                case TextEditorFontStyle.Regular:
+                case TextEditorFontStyle.Normal:
                 case TextEditorFontStyle.Italic:
                     fontWeight = FontWeights.Normal;
                     break;

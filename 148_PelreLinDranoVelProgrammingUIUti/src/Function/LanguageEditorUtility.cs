@@ -25,11 +25,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
         /// <returns></returns>
         public static bool IsEditorMonitorable(ProgrammingProject project, POU pou, bool isFbInstance, string sfcElementName = " ", string sfcElementType = " ")
         {
-            if (pou.PouType == PouType.Program)
+            if (pou.PouType == PouType.PROGRAM)
             {
                 return IsActivePou(project, pou.Name);
             }
-            else if (pou.PouType == PouType.FunctionBlock)
+            else if (pou.PouType == PouType.FUNCTION_BLOCK)
             {
                 // A function block has no state of its own to watch, so it is monitorable only
                 // when opened as an instance.
@@ -45,11 +45,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
 
         public static bool IsEditorDebugable(ProgrammingProject project, POU pou, string sfcElementName = " ", string sfcElementType = " ")
         {
-            if (pou.PouType == PouType.Program)
+            if (pou.PouType == PouType.PROGRAM)
             {
                 return IsActivePou(project, pou.Name);
             }
-            else if (pou.PouType == PouType.FunctionBlock)
+            else if (pou.PouType == PouType.FUNCTION_BLOCK)
             {
                 // Function blocks are always debuggable, whether or not opened as an instance.
                 return true;
@@ -81,7 +81,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
             }
             // A function block with a namespace is treated as coming from a library; one without a
             // namespace is a project block.
-            return pou.PouType == PouType.FunctionBlock && !string.IsNullOrWhiteSpace(pou.NameSpace);
+            return pou.PouType == PouType.FUNCTION_BLOCK && !string.IsNullOrWhiteSpace(pou.NameSpace);
         }
         private static bool IsActivePou(ProgrammingProject project, string pouName)
         {

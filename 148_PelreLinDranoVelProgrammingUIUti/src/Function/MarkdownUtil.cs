@@ -5,6 +5,7 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
 using System;
+using Markdig;
 using System.Collections.ObjectModel;
 using System.Linq;
 using PelreLin.DranoVel.Localization.Resources;
@@ -117,22 +118,22 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
             // and their headings never show it.
             switch (pou.PouType)
             {
-                case Project.Type.PouType.Program:
+                case Project.Type.PouType.PROGRAM:
                     pouType = PouType.PROGRAM;
                     break;
 
-                case Project.Type.PouType.Function:
+                case Project.Type.PouType.FUNCTION:
                     pouType = PouType.FUNCTION;
                     // A missing return type is shown as the literal text "None" rather than left
                     // blank.
                     returnType = (pou.ReturnType == null) ? "None" : pou.ReturnType.ToString();
                     break;
 
-                case Project.Type.PouType.FunctionBlock:
+                case Project.Type.PouType.FUNCTION_BLOCK:
                     pouType = PouType.FUNCTION_BLOCK;
                     break;
 
-                case Project.Type.PouType.Method:
+                case Project.Type.PouType.METHOD:
                     pouType = PouType.METHOD;
                     returnType = (pou.ReturnType == null) ? "None" : pou.ReturnType.ToString();
                     break;
@@ -655,9 +656,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
             // A null pipeline gives Markdig's default settings, so advanced syntax such as pipe
             // tables is not recognised in strCmt. Markdig rejects a null text, so strCmt must not
             // be null here.
-            return Markdig.Markdown.ToHtml(strHead, null) +
-                        Markdig.Markdown.ToHtml(strCmt, null) +
-                        Markdig.Markdown.ToHtml(Itemstr, null);
+            return Markdig.Markdown.ToHtml(strHead, (Markdig.MarkdownPipeline)null) +
+                        Markdig.Markdown.ToHtml(strCmt, (Markdig.MarkdownPipeline)null) +
+                        Markdig.Markdown.ToHtml(Itemstr, (Markdig.MarkdownPipeline)null);
 
 
         }
@@ -688,9 +689,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
 
             Itemstr += "</Table>";
 
-            return Markdig.Markdown.ToHtml(strHead, null) +
-                        Markdig.Markdown.ToHtml(strCmt, null) +
-                        Markdig.Markdown.ToHtml(Itemstr, null);
+            return Markdig.Markdown.ToHtml(strHead, (Markdig.MarkdownPipeline)null) +
+                        Markdig.Markdown.ToHtml(strCmt, (Markdig.MarkdownPipeline)null) +
+                        Markdig.Markdown.ToHtml(Itemstr, (Markdig.MarkdownPipeline)null);
 
 
         }
@@ -716,9 +717,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
 
             Itemstr += "</Table>";
 
-            return Markdig.Markdown.ToHtml(strHead, null) +
-                        Markdig.Markdown.ToHtml(strCmt, null) +
-                        Markdig.Markdown.ToHtml(Itemstr, null);
+            return Markdig.Markdown.ToHtml(strHead, (Markdig.MarkdownPipeline)null) +
+                        Markdig.Markdown.ToHtml(strCmt, (Markdig.MarkdownPipeline)null) +
+                        Markdig.Markdown.ToHtml(Itemstr, (Markdig.MarkdownPipeline)null);
 
 
         }

@@ -199,8 +199,8 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                         // Variables in the EIP and OPC UA tables do not use the non-retain
                         // qualifier, so it is removed before adding. The C table and the default
                         // sheet keep it.
-                        if (variable.VariableQualifiers.Contains(VarQualifier.NonRetain)) {
-                            variable.VariableQualifiers.Remove(VarQualifier.NonRetain);
+                        if (variable.VariableQualifiers.Contains(VarQualifier.NON_RETAIN)) {
+                            variable.VariableQualifiers.Remove(VarQualifier.NON_RETAIN);
                         }
                     }
                     targetWorksheet.AddVariable(variable);
@@ -258,8 +258,8 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                         if (targetWorksheet.Name.Equals("EIP_Produced_Tag_Table") ||
                             targetWorksheet.Name.Equals("EIP_Consumed_Tag_Table") ||
                             targetWorksheet.Name.Equals("OPC UA_Tag_Table")) {
-                            if (variable.VariableQualifiers.Contains(VarQualifier.NonRetain)) {
-                                variable.VariableQualifiers.Remove(VarQualifier.NonRetain);
+                            if (variable.VariableQualifiers.Contains(VarQualifier.NON_RETAIN)) {
+                                variable.VariableQualifiers.Remove(VarQualifier.NON_RETAIN);
                             }
                         }
                         targetWorksheet.AddVariable(variable);
@@ -453,8 +453,8 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                         if (targetWorksheet != null && (targetWorksheet.Name.Equals("EIP_Produced_Tag_Table") ||
                             (targetWorksheet != null && targetWorksheet.Name.Equals("EIP_Consumed_Tag_Table")) ||
                             (targetWorksheet != null && targetWorksheet.Name.Equals("OPC UA_Tag_Table")))) {
-                            if (variable.VariableQualifiers.Contains(VarQualifier.NonRetain)) {
-                                variable.VariableQualifiers.Remove(VarQualifier.NonRetain);
+                            if (variable.VariableQualifiers.Contains(VarQualifier.NON_RETAIN)) {
+                                variable.VariableQualifiers.Remove(VarQualifier.NON_RETAIN);
                             }
                         }
                         if (targetWorksheet != null) {

@@ -250,10 +250,10 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                 && setRegModel.SymbolName.Equals(setRegModel.RegisterName) && (setRegModel.VarBaseType as StringType).Length < 1)
             {
                 setRegModel.VarBaseType = new ElementaryType(ElementaryDataType.INT);
-                setRegModel.DisplayBit = DisplayBit._16;
+                setRegModel.DisplayBit = DisplayBit.WORD;
                 // The chained assignment sets DefaultDisplayFormat and DisplayFormat both to D. A
                 // later Default resolution therefore also yields D.
-                setRegModel.DisplayFormat = setRegModel.DefaultDisplayFormat = DisplayFormat.D;
+                setRegModel.DisplayFormat = setRegModel.DefaultDisplayFormat = DisplayFormat.Decimal;
                 setRegModel.PresentValue = "";
                 return true;
             }
@@ -272,7 +272,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
         {
             SetRegisterWrappedModel model = setRegisterValueViewModel.Model;
 
-            if (model.SetRegisterModel.DisplayFormat == DisplayFormat.Default)
+            if (model.SetRegisterModel.DisplayFormat == DisplayFormat.DEFAULT)
             {
                 model.DisplayFormatSelectedItem = model.SetRegisterModel.DefaultDisplayFormat;
             }
@@ -290,7 +290,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
             // and the bit width is not _0. DisplayBitSelectedItem must hold a DisplayBit, or the
             // cast throws.
             if (model.DisplayFormatList != null && model.DisplayFormatList.Any()
-                && ((DisplayBit)model.DisplayBitSelectedItem) != DisplayBit._0)
+                && ((DisplayBit)model.DisplayBitSelectedItem) != DisplayBit.NONE)
             {
                 model.DisplayFormatReadOnly = false;
                 model.IsDisplayFormatVisible = true;
@@ -412,78 +412,78 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
         private static ObservableCollection<DisplayFormat> GetDisplayFormatList_BOOL()
         {
             var dispFormatList = new ObservableCollection<DisplayFormat>(Enum.GetValues(typeof(DisplayFormat)).Cast<DisplayFormat>().ToList());
-            dispFormatList.Remove(DisplayFormat.Default);
-            dispFormatList.Remove(DisplayFormat.D);
-            dispFormatList.Remove(DisplayFormat.U);
-            dispFormatList.Remove(DisplayFormat.H);
-            dispFormatList.Remove(DisplayFormat.R);
-            dispFormatList.Remove(DisplayFormat.Q);
-            dispFormatList.Remove(DisplayFormat.S);
+            dispFormatList.Remove(DisplayFormat.DEFAULT);
+            dispFormatList.Remove(DisplayFormat.Decimal);
+            dispFormatList.Remove(DisplayFormat.UnsignDecimal);
+            dispFormatList.Remove(DisplayFormat.Hexadecimal);
+            dispFormatList.Remove(DisplayFormat.Float);
+            dispFormatList.Remove(DisplayFormat.DoubleFloat);
+            dispFormatList.Remove(DisplayFormat.ASCII);
             return dispFormatList;
         }
 
         private static ObservableCollection<DisplayFormat> GetDisplayFormatList_WORD()
         {
             var dispFormatList = new ObservableCollection<DisplayFormat>(Enum.GetValues(typeof(DisplayFormat)).Cast<DisplayFormat>().ToList());
-            dispFormatList.Remove(DisplayFormat.Default);
-            dispFormatList.Remove(DisplayFormat.R);
-            dispFormatList.Remove(DisplayFormat.Q);
-            dispFormatList.Remove(DisplayFormat.S);
+            dispFormatList.Remove(DisplayFormat.DEFAULT);
+            dispFormatList.Remove(DisplayFormat.Float);
+            dispFormatList.Remove(DisplayFormat.DoubleFloat);
+            dispFormatList.Remove(DisplayFormat.ASCII);
             return dispFormatList;
         }
 
         private static ObservableCollection<DisplayFormat> GetDisplayFormatList_INT()
         {
             var dispFormatList = new ObservableCollection<DisplayFormat>(Enum.GetValues(typeof(DisplayFormat)).Cast<DisplayFormat>().ToList());
-            dispFormatList.Remove(DisplayFormat.Default);
-            dispFormatList.Remove(DisplayFormat.U);
-            dispFormatList.Remove(DisplayFormat.R);
-            dispFormatList.Remove(DisplayFormat.Q);
-            dispFormatList.Remove(DisplayFormat.S);
+            dispFormatList.Remove(DisplayFormat.DEFAULT);
+            dispFormatList.Remove(DisplayFormat.UnsignDecimal);
+            dispFormatList.Remove(DisplayFormat.Float);
+            dispFormatList.Remove(DisplayFormat.DoubleFloat);
+            dispFormatList.Remove(DisplayFormat.ASCII);
             return dispFormatList;
         }
 
         private static ObservableCollection<DisplayFormat> GetDisplayFormatList_DWORD()
         {
             var dispFormatList = new ObservableCollection<DisplayFormat>(Enum.GetValues(typeof(DisplayFormat)).Cast<DisplayFormat>().ToList());
-            dispFormatList.Remove(DisplayFormat.Default);
-            dispFormatList.Remove(DisplayFormat.S);
+            dispFormatList.Remove(DisplayFormat.DEFAULT);
+            dispFormatList.Remove(DisplayFormat.ASCII);
             return dispFormatList;
         }
 
         private static ObservableCollection<DisplayFormat> GetDisplayFormatList_UINT()
         {
             var dispFormatList = new ObservableCollection<DisplayFormat>(Enum.GetValues(typeof(DisplayFormat)).Cast<DisplayFormat>().ToList());
-            dispFormatList.Remove(DisplayFormat.Default);
-            dispFormatList.Remove(DisplayFormat.D);
-            dispFormatList.Remove(DisplayFormat.R);
-            dispFormatList.Remove(DisplayFormat.Q);
-            dispFormatList.Remove(DisplayFormat.S);
+            dispFormatList.Remove(DisplayFormat.DEFAULT);
+            dispFormatList.Remove(DisplayFormat.Decimal);
+            dispFormatList.Remove(DisplayFormat.Float);
+            dispFormatList.Remove(DisplayFormat.DoubleFloat);
+            dispFormatList.Remove(DisplayFormat.ASCII);
             return dispFormatList;
         }
 
         private static ObservableCollection<DisplayFormat> GetDisplayFormatList_REAL()
         {
             var dispFormatList = new ObservableCollection<DisplayFormat>(Enum.GetValues(typeof(DisplayFormat)).Cast<DisplayFormat>().ToList());
-            dispFormatList.Remove(DisplayFormat.Default);
-            dispFormatList.Remove(DisplayFormat.D);
-            dispFormatList.Remove(DisplayFormat.U);
-            dispFormatList.Remove(DisplayFormat.B);
-            dispFormatList.Remove(DisplayFormat.H);
-            dispFormatList.Remove(DisplayFormat.S);
+            dispFormatList.Remove(DisplayFormat.DEFAULT);
+            dispFormatList.Remove(DisplayFormat.Decimal);
+            dispFormatList.Remove(DisplayFormat.UnsignDecimal);
+            dispFormatList.Remove(DisplayFormat.Binary);
+            dispFormatList.Remove(DisplayFormat.Hexadecimal);
+            dispFormatList.Remove(DisplayFormat.ASCII);
             return dispFormatList;
         }
 
         private static ObservableCollection<DisplayFormat> GetDisplayFormatList_STRING()
         {
             var dispFormatList = new ObservableCollection<DisplayFormat>(Enum.GetValues(typeof(DisplayFormat)).Cast<DisplayFormat>().ToList());
-            dispFormatList.Remove(DisplayFormat.Default);
-            dispFormatList.Remove(DisplayFormat.D);
-            dispFormatList.Remove(DisplayFormat.U);
-            dispFormatList.Remove(DisplayFormat.B);
-            dispFormatList.Remove(DisplayFormat.H);
-            dispFormatList.Remove(DisplayFormat.R);
-            dispFormatList.Remove(DisplayFormat.Q);
+            dispFormatList.Remove(DisplayFormat.DEFAULT);
+            dispFormatList.Remove(DisplayFormat.Decimal);
+            dispFormatList.Remove(DisplayFormat.UnsignDecimal);
+            dispFormatList.Remove(DisplayFormat.Binary);
+            dispFormatList.Remove(DisplayFormat.Hexadecimal);
+            dispFormatList.Remove(DisplayFormat.Float);
+            dispFormatList.Remove(DisplayFormat.DoubleFloat);
             return dispFormatList;
         }
     }

@@ -17,9 +17,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
         /// An instance made with the parameterless constructor starts at 16 bits with U as both its
         /// format and its default format. Its varBaseType is null until assigned.
         /// </summary>
-        private DisplayBit displayBit = DisplayBit._16;
-        private DisplayFormat displayFormat = DisplayFormat.U;
-        private DisplayFormat defaultDisplayFormat = DisplayFormat.U;
+        private DisplayBit displayBit = DisplayBit.WORD;
+        private DisplayFormat displayFormat = DisplayFormat.UnsignDecimal;
+        private DisplayFormat defaultDisplayFormat = DisplayFormat.UnsignDecimal;
         private string registerName = "";
         private string registerDisplayName = "";
         private string presentValue = "";
@@ -40,7 +40,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
             // A Default format is resolved to defaultDisplayFormat at construction. The property
             // setter and Copy do not resolve it; SyncDisplayFormatSelectedItem in the manager
             // handles that case.
-            this.displayFormat = displayFormat == DisplayFormat.Default ? defaultDisplayFormat : displayFormat;
+            this.displayFormat = displayFormat == DisplayFormat.DEFAULT ? defaultDisplayFormat : displayFormat;
             this.defaultDisplayFormat = defaultDisplayFormat;
             this.registerName = registerName;
             this.presentValue = presentValue;

@@ -759,9 +759,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
             // Offers every DisplayBit value except the three removed below. Bit_64 is still
             // handled by the switches but cannot be chosen from this list.
             DisplayBitList = new ObservableCollection<DisplayBit>(Enum.GetValues(typeof(DisplayBit)).Cast<DisplayBit>().ToList());
-            DisplayBitList.Remove(DisplayBit.Bit_1);
-            DisplayBitList.Remove(DisplayBit.Bit_8);
-            DisplayBitList.Remove(DisplayBit.Bit_64);
+            DisplayBitList.Remove(DisplayBit.BOOL);
+            DisplayBitList.Remove(DisplayBit.BYTE);
+            DisplayBitList.Remove(DisplayBit.LWORD);
         }
         public void OnLanguageChanged(object sender, EventArgs e)
         {
@@ -815,7 +815,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                 {
                     // Any width other than 32 or 64 is treated as 16-bit.
                     default:
-                    case DisplayBit.Bit_16:
+                    case DisplayBit.WORD:
                         StackPanel_Bit_0_15_Enabled = true;
                         StackPanel_Bit_16_31_Enabled = false;
                         StackPanel_Bit_32_47_Enabled = false;
@@ -828,7 +828,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                         ResetIsChecked_Bit_16_31();
                         ResetIsChecked_Bit_32_63();
                         break;
-                    case DisplayBit.Bit_32:
+                    case DisplayBit.DWORD:
                         StackPanel_Bit_0_15_Enabled = true;
                         StackPanel_Bit_16_31_Enabled = true;
                         StackPanel_Bit_32_47_Enabled = false;
@@ -839,7 +839,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                         ClearBits(ref presentLongValue, 32, 32);
                         ResetIsChecked_Bit_32_63();
                         break;
-                    case DisplayBit.Bit_64:
+                    case DisplayBit.LWORD:
                         StackPanel_Bit_0_15_Enabled = true;
                         StackPanel_Bit_16_31_Enabled = true;
                         StackPanel_Bit_32_47_Enabled = true;
@@ -883,7 +883,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                     }
                     else
                     {
-                        DisplayFormatSelectedItem = SetRegisterModel?.DisplayFormat ?? DisplayFormat.Floating;
+                        DisplayFormatSelectedItem = SetRegisterModel?.DisplayFormat ?? DisplayFormat.GeneralFloating;
                     }
                 }
                 else
@@ -940,19 +940,19 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                 StringBuilder pvStrBuilder = new StringBuilder("16#");  //  使用hex顯示Present Value
                 switch (SetRegisterModel.DisplayBit)
                 {
-                    case DisplayBit.Bit_16:
+                    case DisplayBit.WORD:
                         // The cast keeps only the low 16 bits. For example, a working value of
                         // 0x12345 is shown from 0x2345. Bits above the selected width never reach
                         // the text.
                         SetRegisterModel.PresentValue = pvStrBuilder.Append(RadixConversionExtension.ToHexString((Int16)presentLongValue))
                                                                                      .ToString();
                         break;
-                    case DisplayBit.Bit_32:
+                    case DisplayBit.DWORD:
                         // The cast keeps only the low 32 bits of the working value.
                         SetRegisterModel.PresentValue = pvStrBuilder.Append(RadixConversionExtension.ToHexString((Int32)presentLongValue))
                                                                                      .ToString();
                         break;
-                    case DisplayBit.Bit_64:
+                    case DisplayBit.LWORD:
                         SetRegisterModel.PresentValue = pvStrBuilder.Append(RadixConversionExtension.ToHexString(presentLongValue))
                                                                                      .ToString();
                         break;
@@ -1090,11 +1090,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
             {
                 // Any width other than 32 or 64 is described with the 16-bit ranges.
                 default:
-                case DisplayBit.Bit_16:
+                case DisplayBit.WORD:
                     // PureDecimal shows the signed range of the width. Every other format shows
                     // the unsigned range. For example, 16 bits give -32768 ~ 32767 signed and 0 ~
                     // 65535 unsigned.
-                    if (SetRegisterModel.DisplayFormat == DisplayFormat.PureDecimal)
+                    if (SetRegisterModel.DisplayFormat == DisplayFormat.Decimal)
                     {
                         usageMininumValue = ((Int16)(-32768)).ToString();
                         usageMaximumValue = ((Int16)(32767)).ToString();
@@ -1113,8 +1113,8 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                         usageHexMaximumValue = RadixConversionExtension.ToHexString((UInt16)65535);
                     }
                     break;
-                case DisplayBit.Bit_32:
-                    if (SetRegisterModel.DisplayFormat == DisplayFormat.PureDecimal)
+                case DisplayBit.DWORD:
+                    if (SetRegisterModel.DisplayFormat == DisplayFormat.Decimal)
                     {
                         usageMininumValue = Int32.MinValue.ToString();
                         usageMaximumValue = Int32.MaxValue.ToString();
@@ -1133,8 +1133,8 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                         usageHexMaximumValue = RadixConversionExtension.ToHexString(UInt32.MaxValue);
                     }
                     break;
-                case DisplayBit.Bit_64:
-                    if (SetRegisterModel.DisplayFormat == DisplayFormat.PureDecimal)
+                case DisplayBit.LWORD:
+                    if (SetRegisterModel.DisplayFormat == DisplayFormat.Decimal)
                     {
                         usageMininumValue = Int64.MinValue.ToString();
                         usageMaximumValue = Int64.MaxValue.ToString();
@@ -1225,7 +1225,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                 
                 // For Floating, count is the number of digits after the decimal separator in the
                 // current text. For example, "123.45" gives 2.
-                if (newFormat == DisplayFormat.Floating)
+                if (newFormat == DisplayFormat.GeneralFloating)
                 {
                     if (model.PresentValue.Contains("E+") && model.PresentValue.Contains(decimalSeparator))
                     {
@@ -1235,7 +1235,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                     else if (model.PresentValue.Contains(decimalSeparator))
                         count = model.PresentValue.Substring(model.PresentValue.IndexOf(decimalSeparator) + 1).Length;
                 }
-                else if (newFormat == DisplayFormat.Exponential)
+                else if (newFormat == DisplayFormat.ScientificFloating)
                 {
                     if (model.PresentValue.Contains("E+") && model.PresentValue.Contains(decimalSeparator)) // 9.999999999999999E+24
                     {
@@ -1264,12 +1264,12 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
                 // PresentValue is replaced only when the conversion succeeds. On failure, the old
                 // text stays.
                 if (Conversion.TryStringConvertByFormat(model.PresentValue, model.DisplayFormat, newFormat,
-                    model.DisplayBit.SizeConverter(), out presentValueToNewFormat, count, isIecDecimalPlace))
+                    Conversion.SizeConverter(model.DisplayBit), out presentValueToNewFormat, count, isIecDecimalPlace))
                 {
                     // After conversion, trailing zeros of the fraction are removed, and the
                     // separator too if nothing follows it. For example, "1.500" becomes "1.5" and
                     // "2.000" becomes "2". Any E+ exponent is put back after the trimmed mantissa.
-                    if (newFormat == DisplayFormat.Exponential || newFormat == DisplayFormat.Floating)
+                    if (newFormat == DisplayFormat.ScientificFloating || newFormat == DisplayFormat.GeneralFloating)
                     {
                         if (presentValueToNewFormat.Contains("E+") && presentValueToNewFormat.Contains(decimalSeparator))
                         {

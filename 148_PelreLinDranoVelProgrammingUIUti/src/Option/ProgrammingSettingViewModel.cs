@@ -28,7 +28,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
     public class ProgrammingSettingViewModel : ViewModelBase, IOptionEditorViewModel
     {
         /// <summary>
-        /// Backing copy of the LD mode kept apart from the bound property; modeUndefined here means
+        /// Backing copy of the LD mode kept apart from the bound property; None here means
         /// defaults have not been applied yet, and every read path checks it first.
         /// </summary>
         private ProgrammingMode_LD ldEditMode;
@@ -52,7 +52,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
         {
             get
             {
-                if (ldEditMode == ProgrammingMode_LD.modeUndefined)
+                if (ldEditMode == ProgrammingMode_LD.None)
                 {
 
                     SetDefault();
@@ -168,7 +168,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
         /// </summary>
         private void SetProgrammingOptionItem(ProgrammingSettingOption optionitem)
         {
-            if (ldEditMode == ProgrammingMode_LD.modeUndefined)
+            if (ldEditMode == ProgrammingMode_LD.None)
             {
                 SetDefault();
             }
@@ -229,7 +229,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
             XElement parent = source;
             var Instance = ProgrammingSettingOption.Instance();
 
-            if (ldEditMode == ProgrammingMode_LD.modeUndefined)
+            if (ldEditMode == ProgrammingMode_LD.None)
             {
                 SetDefault();
             }

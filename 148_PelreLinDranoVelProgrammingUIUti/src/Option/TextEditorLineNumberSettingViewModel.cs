@@ -202,11 +202,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
             selectedTextBlock = FontFamilyList.FirstOrDefault(x => x.FontFamily.Source.Equals("Arial"));
             lineNumberFontSize = 12;
             // Order here is the order shown in the style picker.
-            fontStyleSupportList.Add(new EnumToMultiLanguage<TextEditorFontStyle>(TextEditorFontStyle.Regular));
+            fontStyleSupportList.Add(new EnumToMultiLanguage<TextEditorFontStyle>(TextEditorFontStyle.Normal));
             fontStyleSupportList.Add(new EnumToMultiLanguage<TextEditorFontStyle>(TextEditorFontStyle.Bold));
             fontStyleSupportList.Add(new EnumToMultiLanguage<TextEditorFontStyle>(TextEditorFontStyle.Italic));
-            fontStyleSupportList.Add(new EnumToMultiLanguage<TextEditorFontStyle>(TextEditorFontStyle.BoldItalic));
-            lineNumberFontStyle = TextEditorFontStyle.Regular;
+            fontStyleSupportList.Add(new EnumToMultiLanguage<TextEditorFontStyle>(TextEditorFontStyle.BoldAndItalic));
+            lineNumberFontStyle = TextEditorFontStyle.Normal;
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
             // Initialize.
             this.SelectedTextBlock = FontFamilyList.FirstOrDefault(x => x.FontFamily.Source.Equals("Arial"));
             this.LineNumberFontSize = 12;
-            this.LineNumberFontStyle = TextEditorFontStyle.Regular;
+            this.LineNumberFontStyle = TextEditorFontStyle.Normal;
         }
 
         /// <summary>

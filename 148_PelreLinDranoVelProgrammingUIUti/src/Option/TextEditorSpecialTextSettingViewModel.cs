@@ -145,27 +145,27 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
         /// </summary>
         private void InitializeFontSytle()
         {
-            fontStyleSupportList.Add(new EnumToMultiLanguage<TextEditorFontStyle>(TextEditorFontStyle.Regular));
+            fontStyleSupportList.Add(new EnumToMultiLanguage<TextEditorFontStyle>(TextEditorFontStyle.Normal));
             fontStyleSupportList.Add(new EnumToMultiLanguage<TextEditorFontStyle>(TextEditorFontStyle.Bold));
             fontStyleSupportList.Add(new EnumToMultiLanguage<TextEditorFontStyle>(TextEditorFontStyle.Italic));
-            fontStyleSupportList.Add(new EnumToMultiLanguage<TextEditorFontStyle>(TextEditorFontStyle.BoldItalic));
+            fontStyleSupportList.Add(new EnumToMultiLanguage<TextEditorFontStyle>(TextEditorFontStyle.BoldAndItalic));
             // Set on the fields, since no binding exists yet and no notification is needed.
-            basicFontStyle = TextEditorFontStyle.Regular;
-            apiFontStyle = TextEditorFontStyle.Regular;
-            commentFontStyle = TextEditorFontStyle.Regular;
-            operatorFontStyle = TextEditorFontStyle.Regular;
-            globalVarFontStyle = TextEditorFontStyle.Regular;
+            basicFontStyle = TextEditorFontStyle.Normal;
+            apiFontStyle = TextEditorFontStyle.Normal;
+            commentFontStyle = TextEditorFontStyle.Normal;
+            operatorFontStyle = TextEditorFontStyle.Normal;
+            globalVarFontStyle = TextEditorFontStyle.Normal;
         }
         public void SetDefault(ObservableCollection<ColorWorkSheet> defaultColorList)
         {
             // Colours are restored before the styles, and each style setter notifies its own
             // binding.
             UpdateColorList(defaultColorList);
-            this.BasicFontStyle = TextEditorFontStyle.Regular;
-            this.ApiFontStyle = TextEditorFontStyle.Regular;
-            this.CommentFontStyle = TextEditorFontStyle.Regular;
-            this.OperatorFontStyle = TextEditorFontStyle.Regular;
-            this.GlobalVarFontStyle = TextEditorFontStyle.Regular;
+            this.BasicFontStyle = TextEditorFontStyle.Normal;
+            this.ApiFontStyle = TextEditorFontStyle.Normal;
+            this.CommentFontStyle = TextEditorFontStyle.Normal;
+            this.OperatorFontStyle = TextEditorFontStyle.Normal;
+            this.GlobalVarFontStyle = TextEditorFontStyle.Normal;
         }
         public void UpdateColorList(ObservableCollection<ColorWorkSheet> updatedColorList)
         {

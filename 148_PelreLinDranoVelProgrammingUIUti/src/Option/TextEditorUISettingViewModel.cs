@@ -493,7 +493,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
         private void OnDefault()
         {
             // Ask for confirmation, then set default
-            if (MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("BOP_ARE_YOU_SURE_TO_SET_DEFAULTS"), UIFrameworkManager.LanguageManager.GetString("BOP_Confirmation"),string.Empty,System.Windows.MessageBoxButton.YesNo, MessageBoxImage.Question, ButtonType.Custom) == System.Windows.MessageBoxResult.Yes)
+            if (MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("BOP_ARE_YOU_SURE_TO_SET_DEFAULTS"), UIFrameworkManager.LanguageManager.GetString("BOP_Confirmation"),string.Empty,System.Windows.MessageBoxButton.YesNo, MessageBoxImage.Question, ButtonType.Default) == System.Windows.MessageBoxResult.Yes)
             {
                 // Only a Yes answer resets anything. SetDefault changes this page's view models
                 // only. The option singleton keeps its values until SaveChanges runs.

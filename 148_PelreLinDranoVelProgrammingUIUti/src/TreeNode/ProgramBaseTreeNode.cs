@@ -148,7 +148,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.TreeNode
         protected virtual void Init()
         {
             Glyph = IsExpanded ? folderOpeningIcon : folderClosingIcon;
-            ContextMenuViewModel = new Menu.VirtualDirectoryContextMenuViewModel(this);
+            ContextMenuViewModel = new Menu.VirtualDirectoryContextMenuViewModel(this, dragAcceptCondition);
             IsEnabled = true;
             IsEnableRename = true;
             EnableDelete = true;

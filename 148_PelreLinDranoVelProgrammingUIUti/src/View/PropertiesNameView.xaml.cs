@@ -114,7 +114,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.View
             // decodes non-ASCII comment text correctly.
             var result = Function.MarkdownUtil.MarkdownGetPropertiesName(markmow);
 
-            PelreLin.DranoVel.IO.File.WriteFile(htmlfile, result, PelreLin.DranoVel.IO.File.Encode.UTF8);
+            System.IO.File.WriteAllText(htmlfile, result, System.Text.Encoding.UTF8);
             
             // Navigate needs an absolute path; the temp-folder fallback and a rooted HelpPath both
             // satisfy the Uri constructor.

@@ -11,6 +11,7 @@ using PelreLin.DranoVel.Programming.Utility.StringPattern;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Project.BaseReader;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Type;
@@ -354,7 +355,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.View
             {
                 // EXTENDS applies to function blocks and classes; IMPLEMENTS, FINAL below are
                 // function-block only.
-                return this.IsSupportOOP && (pou?.PouType == PouType.FunctionBlock || pou?.PouType == PouType.Class);
+                return this.IsSupportOOP && (pou?.PouType == PouType.FUNCTION_BLOCK || pou?.PouType == PouType.CLASS);
             }
         }
         #endregion
@@ -366,7 +367,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.View
         {
             get
             {
-                return this.IsSupportOOP && pou?.PouType == PouType.FunctionBlock;
+                return this.IsSupportOOP && pou?.PouType == PouType.FUNCTION_BLOCK;
             }
         }
         #endregion
@@ -378,7 +379,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.View
         {
             get
             {
-                return this.IsSupportOOP && pou?.PouType == PouType.FunctionBlock;
+                return this.IsSupportOOP && pou?.PouType == PouType.FUNCTION_BLOCK;
             }
         }
         #endregion
@@ -391,7 +392,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.View
             get
             {
                 // Also shown for a POU whose MethodOwner is a function block.
-                return this.IsSupportOOP && (pou?.PouType == PouType.FunctionBlock || pou?.MethodOwner?.PouType == PouType.FunctionBlock);
+                return this.IsSupportOOP && (pou?.PouType == PouType.FUNCTION_BLOCK || pou?.MethodOwner?.PouType == PouType.FUNCTION_BLOCK);
             }
         }
         #endregion
@@ -578,7 +579,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.View
             {
                 // On the DvpFw platform the list shown is a sorted copy; otherwise the project's
                 // live list is bound.
-                if (DeviceOption.GetFwPlatform(DeviceInfoObject?.ProductType, DeviceInfoObject?.ProductSeries) == FwPlatform.DvpFw)
+                if (DeviceOption.GetFwPlatform(DeviceInfoObject?.ProductType, DeviceInfoObject?.ProductSeries) == DeviceOption.E_FW_PLATFORM.E_DVP)
                 {
                     return LanguageEditorUtility.GetAsSortedTask(this.programmingProject.TaskManager.TaskList);
                 }

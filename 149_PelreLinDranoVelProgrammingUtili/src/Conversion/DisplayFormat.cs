@@ -29,6 +29,8 @@ public enum DisplayFormat
 	OCT = 11,
 	// Not a format: puts back each object's own default format.
 	DEFAULT = 12,
+	// An angle shown in radians (the set-register panel offers it for REAL).
+	Radian = 13,
 	// Names that the ladder model uses for the formats above.
 	IEC = Auto,
 	DEC = GeneralFloating,

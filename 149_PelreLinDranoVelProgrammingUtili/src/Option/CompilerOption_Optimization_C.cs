@@ -10,6 +10,10 @@ namespace PelreLin.DranoVel.Programming.Utility.Option
         Level_0 = 1,
         Level_1 = 2,
         Level_2 = 3,
-        Level_3 = 4
+        Level_3 = 4,
+        // The C compiler page's choices: the levels chosen one by one (Specific) or left to the
+        // compiler (Auto).
+        Specific = 5,
+        Auto = 6
     }
 }

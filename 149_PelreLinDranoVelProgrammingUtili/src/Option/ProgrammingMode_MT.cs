@@ -9,6 +9,10 @@ namespace PelreLin.DranoVel.Programming.Utility.Option
         None = 0,
         Add = 1,
         Insertion = 2,
-        LoadPreviousSetting = 3
+        LoadPreviousSetting = 3,
+        // The modes that the programming options page sets: names shown as symbols, or as
+        // numeric addresses.
+        modeSymbol = 4,
+        modeNumbericEx = 5
     }
 }

@@ -60,6 +60,8 @@ namespace PelreLin.DranoVel.Communication.Driver
         public int RetryCount { get; set; }
         public ComPortInfo ComPortInfo { get; set; }
         public NetworkAdaptor NetworkAdaptor { get; set; }
+        /// <summary>The protocol the driver speaks on its port (the device family's own numbering).</summary>
+        public int ProtocolType { get; set; }
     }
 }
 

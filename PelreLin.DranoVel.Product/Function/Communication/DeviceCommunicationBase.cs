@@ -206,6 +206,12 @@ namespace PelreLin.DranoVel.Product.Function.Communication
 
         public abstract void OnShowCommunicationSettingView();
 
+        /// <summary>The communication's view, for those that show one as a tool node; none by default.</summary>
+        public virtual System.Windows.FrameworkElement GetView()
+        {
+            return null;
+        }
+
         /// <summary>Reads vendor name, product code and firmware version through Modbus device identification.</summary>
         public bool ReadDeviceId(out string vendorName, out string productCode, out string firmwareVersion)
         {

@@ -1,6 +1,10 @@
 namespace PelreLin.DranoVel.Solradex.Function.Io
 {
-    public class SolradexIoControl
+    /// <summary>The drive's digital I/O control tool node of a driver module.</summary>
+    public class SolradexIoControl : SolradexNodeBase
     {
+        public SolradexIoControl(ISolradexResource resource) : base(resource)
+        {
+        }
     }
 }

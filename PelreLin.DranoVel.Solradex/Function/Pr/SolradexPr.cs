@@ -1,6 +1,10 @@
 namespace PelreLin.DranoVel.Solradex.Function.Pr
 {
-    public class SolradexPr
+    /// <summary>The drive's PR (procedure) mode tool node of a driver module.</summary>
+    public class SolradexPr : SolradexNodeBase
     {
+        public SolradexPr(ISolradexResource resource) : base(resource)
+        {
+        }
     }
 }

@@ -22,6 +22,10 @@ namespace SolsaVel.Common.Communication.Protocol.AH
         public ushort ErrorLogAmount { get; set; }
         public uint ForceDevAmount { get; set; }
         public ushort RedundantMode { get; set; }
+        /// <summary>The CPU's error word (58): 0 none, 1 error, 2 recoverable, 3 unrecoverable.</summary>
+        public ushort ErrorInfo { get; set; }
+        /// <summary>The version word of the CPU's DDF (128), 0 when the CPU gives none.</summary>
+        public int DDFVer { get; set; }
 
         /// <summary>
         /// Reads the reply data; the fields that a shorter reply leaves out stay 0.
@@ -42,6 +46,8 @@ namespace SolsaVel.Common.Communication.Protocol.AH
             ErrorLogAmount = Word(full, 60);
             ForceDevAmount = ((uint)Word(full, 62) << 16) | Word(full, 64);
             RedundantMode = Word(full, 126);
+            ErrorInfo = Word(full, 58);
+            DDFVer = Word(full, 128);
             _lastError = string.Empty;
             return true;
         }

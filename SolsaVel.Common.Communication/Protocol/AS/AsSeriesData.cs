@@ -20,6 +20,8 @@ namespace SolsaVel.Common.Communication.Protocol.AS
         public ModuleStatus CPUModuleStatus { get; set; }
         public ushort ErrorLogAmount { get; set; }
         public uint ForceDevAmount { get; set; }
+        /// <summary>The CPU's error word (58): 0 none, else an error.</summary>
+        public ushort ErrorInfo { get; set; }
 
         /// <summary>
         /// Reads the reply data; the fields that a shorter reply leaves out stay 0.
@@ -38,6 +40,7 @@ namespace SolsaVel.Common.Communication.Protocol.AS
             CPUModuleStatus = (ModuleStatus)Word(full, 4);
             ErrorLogAmount = Word(full, 60);
             ForceDevAmount = ((uint)Word(full, 62) << 16) | Word(full, 64);
+            ErrorInfo = Word(full, 58);
             _lastError = string.Empty;
             return true;
         }

@@ -8,6 +8,15 @@ namespace SolsaVel.Common.Communication.Protocol.IO_Link
     /// </summary>
     public class ScanPortInfo
     {
+        public ScanPortInfo()
+        {
+        }
+
+        public ScanPortInfo(byte portIndex)
+        {
+            PortIndex = portIndex;
+        }
+
         public byte PortIndex { get; set; }
 
         public ScanStatus ScanStatus { get; set; } = new ScanStatus();

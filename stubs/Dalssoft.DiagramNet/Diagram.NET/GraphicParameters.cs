@@ -10,6 +10,8 @@ namespace Diagram.NET
         Color BackgroundColor { get; }
 
         Pen SelectionAreaPen { get; }
+
+        Brush SelectionAreaBrush { get; }
     }
 
     /// <summary>Parameters a designer starts with before its owner hands in its own.</summary>
@@ -20,5 +22,7 @@ namespace Diagram.NET
         public Color BackgroundColor => Color.White;
 
         public Pen SelectionAreaPen { get; } = new Pen(Color.RoyalBlue) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dot };
+
+        public Brush SelectionAreaBrush { get; } = new SolidBrush(Color.FromArgb(10, Color.RoyalBlue));
     }
 }

@@ -21,6 +21,8 @@ namespace DevExpress.Utils.Drawing
 
         public void DrawString(string text, Font font, Brush brush, Point location) => Graphics.DrawString(text, font, brush, location);
 
+        public void DrawString(string text, Font font, Brush brush, Rectangle bounds) => Graphics.DrawString(text, font, brush, bounds);
+
         public void FillRectangle(Color color, Rectangle bounds)
         {
             using (var brush = new SolidBrush(color)) Graphics.FillRectangle(brush, bounds);

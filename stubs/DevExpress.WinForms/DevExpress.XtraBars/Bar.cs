@@ -59,6 +59,33 @@ namespace DevExpress.XtraBars
             get { return visible; }
             set { if (visible == value) return; visible = value; Manager?.BuildBars(); }
         }
+
+        private int updateCount;
+
+        /// <summary>Holds back rebuilding the bar until EndUpdate.</summary>
+        public void BeginUpdate() => updateCount++;
+
+        public void EndUpdate()
+        {
+            if (updateCount > 0 && --updateCount == 0) Manager?.BuildBars();
+        }
+
+        /// <summary>Takes every item off the bar.</summary>
+        public void ClearLinks()
+        {
+            ItemLinks.Clear();
+            LinksPersistInfo.Clear();
+            if (updateCount == 0) Manager?.BuildBars();
+        }
+
+        public void Dispose() => ClearLinks();
+    }
+
+    public enum BarItemLinkAlignment
+    {
+        Default,
+        Left,
+        Right
     }
 
     public class BarOptions

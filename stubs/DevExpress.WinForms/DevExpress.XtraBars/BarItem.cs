@@ -47,6 +47,10 @@ namespace DevExpress.XtraBars
         public string Hint { get; set; } = string.Empty;
         public DevExpress.XtraBars.Ribbon.RibbonItemStyles RibbonStyle { get; set; }
         public BarItemImageOptions ImageOptions { get; } = new BarItemImageOptions();
+        /// <summary>Which end of the bar the item's links stand at.</summary>
+        public BarItemLinkAlignment Alignment { get; set; }
+        /// <summary>The shortcut text shown beside the caption in a menu.</summary>
+        public string ShortcutKeyDisplayString { get; set; } = string.Empty;
 
         public string Caption
         {

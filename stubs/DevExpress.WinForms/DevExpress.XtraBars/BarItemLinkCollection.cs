@@ -16,5 +16,12 @@ namespace DevExpress.XtraBars
             Add(link);
             return link;
         }
+
+        /// <summary>Takes over the other collection's links, in their order.</summary>
+        public void Assign(BarItemLinkCollection source)
+        {
+            Clear();
+            foreach (BarItemLink link in source) Add(link.Item, link.BeginGroup);
+        }
     }
 }

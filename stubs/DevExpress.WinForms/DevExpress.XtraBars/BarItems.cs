@@ -20,6 +20,13 @@ namespace DevExpress.XtraBars
             }
         }
 
+        /// <summary>The pressed state, the same as Checked.</summary>
+        public bool Down
+        {
+            get { return Checked; }
+            set { Checked = value; }
+        }
+
         /// <summary>A click toggles the check, then raises ItemClick.</summary>
         protected override void OnClick(BarItemLink link)
         {

@@ -36,6 +36,8 @@ namespace DevExpress.XtraBars
         public bool AllowMoveBarOnToolbar { get; set; } = true;
         public bool AllowShowToolbarsPopup { get; set; } = true;
         public object DockManager { get; set; }
+        /// <summary>The controller that holds the look of the bars.</summary>
+        public BarAndDockingController Controller { get; set; }
         public Bar MainMenu { get; set; }
         public Bar StatusBar { get; set; }
 

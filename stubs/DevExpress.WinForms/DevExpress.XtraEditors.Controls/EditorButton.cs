@@ -19,7 +19,28 @@ namespace DevExpress.XtraEditors.Controls
             Kind = kind;
         }
 
+        /// <summary>The designer's full form: kind, caption, width, state, images, shortcut, appearances and tips.</summary>
+        public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft,
+            EditorButtonImageOptions imageOptions, DevExpress.Utils.KeyShortcut shortcut,
+            DevExpress.Utils.SerializableAppearanceObject appearance, DevExpress.Utils.SerializableAppearanceObject appearanceHovered,
+            DevExpress.Utils.SerializableAppearanceObject appearancePressed, DevExpress.Utils.SerializableAppearanceObject appearanceDisabled,
+            string toolTip, object tag, DevExpress.Utils.SuperToolTip superTip, DevExpress.Utils.ToolTipAnchor toolTipAnchor)
+            : this(kind)
+        {
+            Caption = caption ?? string.Empty;
+            Enabled = enabled;
+            Visible = visible;
+            if (imageOptions != null) ImageOptions = imageOptions;
+            Tag = tag;
+        }
+
         public ButtonPredefines Kind { get; set; }
+        public EditorButtonImageOptions ImageOptions { get; } = new EditorButtonImageOptions();
+
+        /// <summary>Raised when the button is pressed.</summary>
+        public event System.EventHandler Click;
+
+        public void PerformClick() => Click?.Invoke(this, System.EventArgs.Empty);
         public string Caption { get; set; } = string.Empty;
         public bool Visible { get; set; } = true;
         public bool Enabled { get; set; } = true;

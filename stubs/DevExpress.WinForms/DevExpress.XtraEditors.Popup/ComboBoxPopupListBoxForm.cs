@@ -6,7 +6,10 @@ namespace DevExpress.XtraEditors.Popup
         public ComboBoxPopupListBoxForm(ComboBoxEdit ownerEdit)
             : base(ownerEdit)
         {
+            Properties = ownerEdit.Properties;
         }
+
+        public DevExpress.XtraEditors.Repository.RepositoryItemComboBox Properties { get; }
 
         public int SelectedItemIndex
         {

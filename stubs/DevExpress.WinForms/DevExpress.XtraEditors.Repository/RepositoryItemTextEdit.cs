@@ -10,6 +10,12 @@ namespace DevExpress.XtraEditors.Repository
         char passwordChar;
 
         public MaskProperties Mask { get; } = new MaskProperties();
+        /// <summary>The mask settings in the newer form (Configure with a settings kind).</summary>
+        public DevExpress.Data.Mask.Internal.MaskSettingsSet MaskSettings { get; } = new DevExpress.Data.Mask.Internal.MaskSettingsSet();
+        /// <summary>Shows the value formatted by the mask while not editing.</summary>
+        public bool UseMaskAsDisplayFormat { get; set; }
+        /// <summary>Raised before the editor shows its context menu.</summary>
+        public event DevExpress.XtraEditors.Controls.BeforeShowMenuEventHandler BeforeShowMenu;
         public bool UseReadOnlyAppearance { get; set; } = true;
         /// <summary>The Enter key validates the editor, as leaving it does.</summary>
         public bool ValidateOnEnterKey { get; set; }

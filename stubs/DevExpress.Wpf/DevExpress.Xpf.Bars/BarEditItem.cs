@@ -7,7 +7,10 @@ namespace DevExpress.Xpf.Bars
     public class BarEditItem : BarItem
     {
         public static readonly DependencyProperty EditValueProperty =
-            DependencyProperty.Register(nameof(EditValue), typeof(object), typeof(BarEditItem), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            DependencyProperty.Register(nameof(EditValue), typeof(object), typeof(BarEditItem), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
+                (d, e) => ((BarEditItem)d).EditValueChanged?.Invoke(d, new Editors.EditValueChangedEventArgs(e.OldValue, e.NewValue))));
+
+        public event Editors.EditValueChangedEventHandler EditValueChanged;
 
         public object EditValue
         {

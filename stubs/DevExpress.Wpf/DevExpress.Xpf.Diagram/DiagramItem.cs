@@ -10,6 +10,10 @@ namespace DevExpress.Xpf.Diagram
     {
         public DiagramBindingCollection Bindings { get; } = new DiagramBindingCollection();
         public bool IsSelected { get; set; }
+        public bool CanSelect { get; set; } = true;
+        public bool CanMove { get; set; } = true;
+        public bool CanResize { get; set; } = true;
+        public bool CanDelete { get; set; } = true;
     }
 
     public class DiagramShape : DiagramItem

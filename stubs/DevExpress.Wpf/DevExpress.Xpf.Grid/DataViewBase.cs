@@ -79,6 +79,11 @@ namespace DevExpress.Xpf.Grid
         {
         }
 
+        /// <summary>Brings the row of the item into view; nothing to scroll, as above.</summary>
+        public void ScrollIntoView(object row)
+        {
+        }
+
         public bool AllowDragDrop { get; set; }
         public bool ShowDragDropHint { get; set; }
     }
@@ -130,12 +135,26 @@ namespace DevExpress.Xpf.Grid
 
     public class TreeListView : DataViewBase
     {
+        /// <summary>Expands every node; the stand-in shows all rows, so there is nothing to expand.</summary>
+        public void ExpandAllNodes()
+        {
+        }
+
         /// <summary>Expands the nodes down to the level; the stand-in shows all rows, so there is nothing to expand.</summary>
         public void ExpandToLevel(int level)
         {
         }
 
+        /// <summary>The row element under the mouse: the stand-in has no row elements of its own, so the
+        /// element hit counts as a row when it shows a data item, and null when it shows the view's own data.</summary>
+        public FrameworkElement GetRowElementByMouseEventArgs(System.Windows.Input.MouseEventArgs e)
+        {
+            FrameworkElement hit = e?.OriginalSource as FrameworkElement;
+            return hit != null && hit.DataContext != null && !Equals(hit.DataContext, DataContext) ? hit : null;
+        }
+
         public event TreeList.TreeListNodeFilterEventHandler CustomNodeFilter;
+        public event TreeListShowingEditorEventHandler ShowingEditor;
         public event CustomCellAppearanceEventHandler CustomCellAppearance;
     }
 

@@ -24,4 +24,16 @@ namespace DevExpress.Xpf.Grid
         public object Row { get; set; }
         public bool Cancel { get; set; }
     }
+
+    public delegate void TreeListShowingEditorEventHandler(object sender, TreeListShowingEditorEventArgs e);
+
+    /// <summary>The tree list's editor request; Source is the view that asks.</summary>
+    public class TreeListShowingEditorEventArgs : ShowingEditorEventArgs
+    {
+        public new DataViewBase Source
+        {
+            get => base.Source as DataViewBase;
+            set => base.Source = value;
+        }
+    }
 }

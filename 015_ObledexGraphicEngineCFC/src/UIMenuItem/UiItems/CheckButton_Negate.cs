@@ -1,7 +1,5 @@
 using DevExpress.XtraBars;
 using System.Windows.Forms;
-using Obledex.GraphicEngine.CFC.Command;
-using Obledex.GraphicEngine.CFC.Command.Base;
 using SolsaVel.Programming.MultiLanguage;
 
 namespace Obledex.GraphicEngine.CFC.UIMenuItem.UiItems

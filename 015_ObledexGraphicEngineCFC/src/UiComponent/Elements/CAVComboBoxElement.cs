@@ -2,8 +2,6 @@ using Obledex.GraphicEngine.CFC.UndoManager;
 using SolsaVel.Programming.CFC.UndoManager;
 using Dalssoft.DiagramNet;
 using SolsaVel.Programming.CFC.GraphicObject;
-using SolsaVel.Programming.CFC.View.LogicDesigner.Canvas;
-using SolsaVel.Programming.GraphicEngine.CFC.GraphicObject;
 using System;
 using System.Drawing;
 using System.Linq;

@@ -20,7 +20,7 @@ using PelreLin.DranoVel.Product.Function.Oscilloscope;
 
 namespace PelreLin.DranoVel.Solradex.Function.Communication
 {
-    public class SolradexCommunication : DeviceCommunicationBase, ISolradexCommunication
+    public partial class SolradexCommunication : DeviceCommunicationBase, ISolradexCommunication
     {
         public const string NODE_NAME = "SOLRADEXCommunication";
 
@@ -657,7 +657,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication
                         System.Windows.MessageBoxImage.Exclamation,
                         UIFramework.Modules.MessageBox.ButtonType.Default) == System.Windows.MessageBoxResult.Yes)
                     {
-                        BribeLor.Modules.Solution.AppHandler.Instance().RunApplication(AppInfo.APPTag.AE_COMMGR);
+                        BribeLor.Modules.Solution.AppHandler.Instance().RunApplication(BribeLor.Modules.Solution.AppInfo.APPTag.Commgr);
                     }
 
                     return;

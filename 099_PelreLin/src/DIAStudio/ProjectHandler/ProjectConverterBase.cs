@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.ProjectHandler;
 using System.Xml;
 using System.Xml.Linq;
 

@@ -1,3 +1,5 @@
+using PelreLin.DIAStudio.DIAStudio.Common.Device;
+using PelreLin.DIAStudio.IO;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;

@@ -1,3 +1,5 @@
+using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.UIFramework;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.UIFramework;
 using System.ComponentModel;
 using PelreLin.DranoVel.EventArg;
 using PelreLin.DranoVel.Product.Device;

@@ -1,13 +1,14 @@
 namespace PelreLin.DranoVel.Project
 {
+    using PelreLin.DIAStudio.Interface;
+    using PelreLin.DIAStudio.DIAStudio.Common.Device;
+    using PelreLin.DIAStudio.IO;
     using Caliburn.Micro;
     using PelreLin.DranoVel.DranoVel.Common.Device;
-    using PelreLin.DranoVel.DranoVel.Common.Project;
+    using PelreLin.DIAStudio.DIAStudio.Common.Project;
     using PelreLin.DranoVel.DranoVel.Common.Services;
     using PelreLin.DranoVel.Common.Utility;
     using PelreLin.DranoVel.Configuration.CommonModel;
-    using PelreLin.DranoVel.Core.IniFile;
-    using PelreLin.DranoVel.Interface;
     using PelreLin.DranoVel.IO;
     using PelreLin.DranoVel.Product.Device;
     using PelreLin.DranoVel.Product.DescriptionFile;

@@ -1,6 +1,6 @@
 using PelreLin.DranoVel;
-using PelreLin.DranoVel.DranoVel.Common.Project;
-using PelreLin.DranoVel.RegInfo;
+using PelreLin.DIAStudio.DIAStudio.Common.Project;
+using PelreLin.DIAStudio.BribeLor.RegInfo;
 using System;
 using System.Collections.ObjectModel;
 using System.IO;

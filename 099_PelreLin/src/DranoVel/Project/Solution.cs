@@ -1,3 +1,5 @@
+using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.UIFramework;
 using Caliburn.Micro;
 using PelreLin.DranoVel.DranoVel.Common.Device;
 using PelreLin.DranoVel.DranoVel.Common.Services;

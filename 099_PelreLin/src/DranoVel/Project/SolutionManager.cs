@@ -1,12 +1,10 @@
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.DranoVel.Common.Services;
-using PelreLin.DranoVel.DranoVel.Common.Utility;
 using PelreLin.DranoVel.EventArg;
 using PelreLin.DranoVel.Product.Device;
-using PelreLin.DranoVel.Products;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.UIFramework.Mvvm.Interface;
 using log4net;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,9 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Curve
         ECAM_POLYNOMIAL_5_MM = 6,
         ECAM_SIMPLE_HARMONIC = 7,
         ECAM_POLYNOMIAL_7 = 8,
-        ECAM_POLYNOMIAL_7_MM = 9
+        ECAM_POLYNOMIAL_7_MM = 9,
+        // The servo drive's E-CAM table points (cubic spline through the points).
+        CubicSpline = 10
     }
 
     public interface ICurve

@@ -8,7 +8,10 @@ namespace PelreLin.DranoVel.Product.Function.Oscilloscope
     public enum DeviceChannelType
     { 
         DeviceData,
-        Expression
+        Expression,
+        // A drive's own scope channel, and a channel of no device type.
+        Scope,
+        Undefined
     }
 
 }

@@ -24,6 +24,10 @@ namespace PelreLin.DranoVel.Product.Function.SysInformation
         /// <summary>
         /// 系統狀態異動的 Log
         /// </summary>
-        StatusChangeLog
+        StatusChangeLog,
+        /// <summary>
+        /// The alarm the device has now (a drive's current alarm)
+        /// </summary>
+        CurrentError
     }
 }

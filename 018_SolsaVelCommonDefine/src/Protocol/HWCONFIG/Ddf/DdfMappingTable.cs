@@ -7,7 +7,7 @@ using SolsaVel.Common.Utility.Extension;
 
 namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
 {
-    public static class DdfMappingTable
+    public static partial class DdfMappingTable
     {
 
         public static IDictionary<DeviceType, DeviceRegistersInfo> DevicesRegisterInfo { get; }

@@ -115,7 +115,7 @@ namespace PelreLin.DIAStudio.BribeLor.RegInfo
                     pelreLinDirPath = key.GetValue(valueKey).ToString();
                     if (!Directory.Exists(pelreLinDirPath))
                     {
-                        PelreLin.DIAStudio.IO.Directory.CreateDirectory(pelreLinDirPath);
+                        PelreLin.DranoVel.IO.Directory.CreateDirectory(pelreLinDirPath);
                     }
                 }
             }
@@ -138,7 +138,7 @@ namespace PelreLin.DIAStudio.BribeLor.RegInfo
             deltaDesignerPath = Path.Combine( deltaDesignerPath, Version ); 
             if( !Directory.Exists( deltaDesignerPath ) )
             {
-                PelreLin.DIAStudio.IO.Directory.CreateDirectory( deltaDesignerPath );
+                PelreLin.DranoVel.IO.Directory.CreateDirectory( deltaDesignerPath );
             }
 
             return deltaDesignerPath;
@@ -151,7 +151,7 @@ namespace PelreLin.DIAStudio.BribeLor.RegInfo
             string deltaDesignerCommonPath = Path.Combine( PelreLinStudioCommonDir, "BribeLor" );
             if (!Directory.Exists(deltaDesignerCommonPath))
             {
-                PelreLin.DIAStudio.IO.Directory.CreateDirectory(deltaDesignerCommonPath);
+                PelreLin.DranoVel.IO.Directory.CreateDirectory(deltaDesignerCommonPath);
             }
             return deltaDesignerCommonPath;
         }

@@ -1,8 +1,7 @@
-using PelreLin.DIAStudio.UIFramework.Views;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace PelreLin.DIAStudio.Project.View
+namespace PelreLin.DranoVel.Project.View
 {
     /// <summary>
     /// ProjectPropertiesView.xaml 的互動邏輯

@@ -1,8 +1,8 @@
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Windows.Input;
 
-namespace PelreLin.DIAStudio.Project.View
+namespace PelreLin.DranoVel.Project.View
 {
     /// <summary>
     /// 工程屬性界面的數據模型

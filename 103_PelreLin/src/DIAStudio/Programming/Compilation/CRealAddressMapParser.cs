@@ -1,4 +1,3 @@
-using PelreLin.DIAStudio.Programming.Project.Data;
 using System;
 using System.Collections.Generic;
 using System.IO;

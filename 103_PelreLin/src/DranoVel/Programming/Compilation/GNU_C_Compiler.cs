@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Programming.Compilation;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
@@ -49,8 +50,6 @@ namespace PelreLin.DranoVel.Programming.Compilation
         private List<string> C_POUNameList;
         private List<string> C_ResourceFileNameList;
         private List<POU> PouList_CResource;
-
-        private CommProcessUtilies commProcessUtilies = new CommProcessUtilies();
 
         public const int GNU_C_DEVICE_EXCHANGE_SIZE = 1000;
         public const int GNU_C_DEVICE_EXCHANGE_START_NO_DEFAULT = 0;
@@ -147,20 +146,20 @@ namespace PelreLin.DranoVel.Programming.Compilation
         public uint GetCheckSum(byte[] bytecode)
         {
             byte[] tmp = bytecode;
-            return commProcessUtilies.OldCheckSum(ref tmp, tmp.Length);
+            return CommProcessUtilies.OldCheckSum(ref tmp, tmp.Length);
         }
 
         public uint GetExeCodeNewCheckSum()
         {
             byte[] code = ExecutionCode;
-            return commProcessUtilies.OldCheckSum(ref code, code.Length);
+            return CommProcessUtilies.OldCheckSum(ref code, code.Length);
         }
 
         public ushort GetDataCodeCheckSum()
         {
             byte[] code = DataCode;
             // The cast keeps only the low 16 bits of the checksum.
-            return (ushort)commProcessUtilies.OldCheckSum(ref code, code.Length);
+            return (ushort)CommProcessUtilies.OldCheckSum(ref code, code.Length);
         }
 
         public byte[] GenerateExecutionCodeWithHeader(byte[] initialValueByteArray)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PelreLin.DranoVel.Programming.Utility.Language;
-using PelreLin.DranoVel.Tag.Debugging;
 using PelreLin.DranoVel.Programming.Project.Type;
 
 namespace PelreLin.DranoVel.Programming.Compilation

@@ -64,7 +64,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         // arrays to fill. The other arrays are left as they were, so listeners
                         // should read only the array that matches the type.
                         tracerProtocolHandler.ParseFunc42xxAct800DResp(responsePacket, oscilloscopeDataInfo.Devices[oscilloscopeDataInfo.UploadIndex].Type,
-                                ref o_validity, ref o_dataLength, ref o_data16, ref o_data32, ref o_data64, ref o_dataF, ref o_dataD, ref o_uploadState);
+                                ref o_validity, ref o_data16, ref o_data32, ref o_data64, ref o_dataF, ref o_dataD, ref o_uploadState);
 
                         // The parser sets o_uploadState: a positive value means this device has
                         // more parts to fetch, zero means this was its last part, and a negative
@@ -189,7 +189,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                         return;
                     }
 
-                    sendPacket = loggerProtocolHandler.GenFunc42xxAct000DReqPacket(LoggerProtocolHandler.LoggerRecordType.LoggerSampData, (UInt16)oscilloscopeDataInfo.UploadIndex);
+                    sendPacket = loggerProtocolHandler.GenFunc42xxAct000DReqPacket(LoggerProtocolHandler.LoggerRecordType.GetRegisterValue, (UInt16)oscilloscopeDataInfo.UploadIndex);
                     if (asCommunication.Send42A1Func(SlaveID, sendPacket, out responsePacket) == true)
                     {
                         loggerProtocolHandler.ParseFunc42xxAct000DResp(responsePacket, oscilloscopeDataInfo.Devices[oscilloscopeDataInfo.UploadIndex].Type,
@@ -273,7 +273,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 case SubAction.Logger_UploadTriggeredDeviceTime:
                     // Trigger times are requested with record index 0, unlike the per-device index
                     // used for sample values.
-                    sendPacket = loggerProtocolHandler.GenFunc42xxAct000DReqPacket(LoggerProtocolHandler.LoggerRecordType.LoggerSampTime, (UInt16)0);
+                    sendPacket = loggerProtocolHandler.GenFunc42xxAct000DReqPacket(LoggerProtocolHandler.LoggerRecordType.GetTimeOfTriggeredSampling, (UInt16)0);
                     if (asCommunication.Send42A1Func(SlaveID, sendPacket, out responsePacket) == true)
                     {
                         loggerProtocolHandler.ParseFunc42xxAct000DResp_GetTriggeredSamplingTime(responsePacket, ref o_resultTime, ref o_uploadState);
@@ -492,7 +492,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     string value = "";
                     // Only an upload reads a value back. For other commands the success event
                     // carries an empty string.
-                    if (CANopenCommMgr.SdoMsg.Command == SDO.ServiceCode.Upload)
+                    if (CANopenCommMgr.SdoMsg.Command == SDO.ServiceCode.Read)
                     {
                         value = CANopenCommMgr.SdoMsg.Value.ToString();
                     }

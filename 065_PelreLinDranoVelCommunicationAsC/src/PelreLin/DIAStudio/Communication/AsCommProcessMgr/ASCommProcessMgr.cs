@@ -212,10 +212,10 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 new DataExTableInfo(DataExTableInfo.FieldbusType.ModbusTcp, true, DataExTableInfo.FunCardType.AS),
                 new DataExTableInfo(DataExTableInfo.FieldbusType.EtherNetIP, true, DataExTableInfo.FunCardType.AS)
             };
-            allFieldbus[0].DataExInfo.SetData(1);
-            allFieldbus[1].DataExInfo.SetData(2);
-            allFieldbus[2].DataExInfo.SetData(3);
-            allFieldbus[3].DataExInfo.SetData(3);
+            allFieldbus[0].DataExInfo.SetPortNumber(1);
+            allFieldbus[1].DataExInfo.SetPortNumber(2);
+            allFieldbus[2].DataExInfo.SetPortNumber(3);
+            allFieldbus[3].DataExInfo.SetPortNumber(3);
 
             // curDataExTableInfoList must not be null; Where throws on a null source.
             var noMacroRegFieldbus = curDataExTableInfoList

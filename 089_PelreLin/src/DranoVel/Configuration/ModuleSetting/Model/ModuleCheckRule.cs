@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using PelreLin.DranoVel.UIFramework;
 using System.Windows;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
-using PelreLin.DranoVel.UIFramework.Control.PropertyGrid;
 
 namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
 {
@@ -151,7 +150,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                 // loop breaks and this warning is not reported.
                 if (item.CheckItem == CHECK_RULE_ITEM.CHECK_SPECIAL_MODULE && item?.IsPassCheck == false)
                 {
-                    HWMsg.MessageToErrorList(ErrorListItemType.Warn, item.ErrorMessage,
+                    HWMsg.MessageToErrorList(ErrorListItemType.Warning, item.ErrorMessage,
                         UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"),
                         UIFrameworkManager.LanguageManager.GetString("HWC_MODULE_CHECKING_RULE")
                         + " - " + moduleSettingManager.CpuHWinfo.mainDeviceProjectTreeNodeDisplayName);
@@ -164,7 +163,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                     // box.
                     if (hideMsgToErrorList)
                     {
-                        HWMsg.MessageToErrorList(ErrorListItemType.Warn, item.ErrorMessage,
+                        HWMsg.MessageToErrorList(ErrorListItemType.Warning, item.ErrorMessage,
                         UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"),
                         UIFrameworkManager.LanguageManager.GetString("HWC_MODULE_CHECKING_RULE")
                         + " - " + moduleSettingManager.CpuHWinfo.mainDeviceProjectTreeNodeDisplayName);
@@ -172,7 +171,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                     }
                     else
                     {
-                        HWMsg.MessageToErrorList(ErrorListItemType.Warn, item.ErrorMessage,
+                        HWMsg.MessageToErrorList(ErrorListItemType.Warning, item.ErrorMessage,
                         UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"),
                         UIFrameworkManager.LanguageManager.GetString("HWC_MODULE_CHECKING_RULE")
                         + " - " + moduleSettingManager.CpuHWinfo.mainDeviceProjectTreeNodeDisplayName);
@@ -295,7 +294,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                 {
                     ret.ErrorMessage = deviceNetRuleErrorMsg + " \r\n" + tmpMsg;
                 }
-                else if (fieldBusType == FieldbusType.Ethernet_IP)
+                else if (fieldBusType == FieldbusType.EtherNetIP)
                 {
                     ret.ErrorMessage = tmpMsg;
                 }
@@ -322,7 +321,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
             ret.CheckItem = CHECK_RULE_ITEM.CHECK_MAX_NIO;
 
             int currentModuleAmount = 0;
-            if (selectRack.RackType == EnumRackType.Main)
+            if (selectRack.RackType == EnumRackType.VIRTUAL_MAIN)
             {
                 foreach (IControllerModuleBase module in selectRack.ModuleLists)
                 {
@@ -350,7 +349,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                     }
                 }
             }
-            else if (selectRack.RackType == EnumRackType.Remote)
+            else if (selectRack.RackType == EnumRackType.VIRTUAL_REMOTE)
             {
                 foreach (IControllerModuleBase module in selectRack.ModuleLists)
                 {
@@ -451,12 +450,12 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
 
             // Applies only when replacing an NIO module that sits in a remote rack. Adding to an
             // empty slot, where BeSelectedModule is null, is never blocked here.
-            if ((selectRack.RackType == EnumRackType.Remote) && (BeSelectedModule != null) && BeSelectedModule.IsInRemoteRack && (BeSelectedModule.ModuleType == HWProductFunction.NIO))
+            if ((selectRack.RackType == EnumRackType.VIRTUAL_REMOTE) && (BeSelectedModule != null) && BeSelectedModule.IsInRemoteRack && (BeSelectedModule.ModuleType == HWProductFunction.NIO))
             {
                 // On EtherNet/IP the remote NIO can never be replaced. On DeviceNet it can be
                 // replaced only when the module being replaced is AS04SIL-A. Other fieldbus types
                 // are not restricted by this rule.
-                if ((selectRack.FieldBusType == FieldbusType.Ethernet_IP) || ((selectRack.FieldBusType == FieldbusType.DeviceNet) && (BeSelectedModule.ModuleName != MODULE_NAME_AS04SIL_A)))
+                if ((selectRack.FieldBusType == FieldbusType.EtherNetIP) || ((selectRack.FieldBusType == FieldbusType.DeviceNet) && (BeSelectedModule.ModuleName != MODULE_NAME_AS04SIL_A)))
                 {
                     ret.IsPassCheck = false;
 
@@ -495,7 +494,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
 
             // In a remote rack, any replacement by a PA-type module is refused, whatever the
             // replaced module is. A plain add is not affected.
-            if ((selectRack.RackType == EnumRackType.Remote) && (BeSelectedModule != null) && (newModule.ModuleType == HWProductFunction.PA))
+            if ((selectRack.RackType == EnumRackType.VIRTUAL_REMOTE) && (BeSelectedModule != null) && (newModule.ModuleType == HWProductFunction.PA))
             {
                 ret.IsPassCheck = false;
 
@@ -532,11 +531,11 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
             ret.ErrorMessage = "";
             ret.CheckItem = CHECK_RULE_ITEM.CHECK_REMOTE_MODULE_NOT_ALLOW_TO_BE_REPLACED_TO_NIO;
 
-            if ((selectRack.RackType == EnumRackType.Remote) && (BeSelectedModule != null) && (newModule.ModuleType == HWProductFunction.NIO))
+            if ((selectRack.RackType == EnumRackType.VIRTUAL_REMOTE) && (BeSelectedModule != null) && (newModule.ModuleType == HWProductFunction.NIO))
             {
                 // Replacing with an NIO is refused on EtherNet/IP in every case, and on DeviceNet
                 // unless the new module is AS04SIL-A.
-                if ((selectRack.FieldBusType == FieldbusType.Ethernet_IP) || ((selectRack.FieldBusType == FieldbusType.DeviceNet) && (newModule.ModuleName != MODULE_NAME_AS04SIL_A)))
+                if ((selectRack.FieldBusType == FieldbusType.EtherNetIP) || ((selectRack.FieldBusType == FieldbusType.DeviceNet) && (newModule.ModuleName != MODULE_NAME_AS04SIL_A)))
                 {
                     ret.IsPassCheck = false;
                     string tmpModuleStr = "";
@@ -572,7 +571,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
             ret.ErrorMessage = "";
             ret.CheckItem = CHECK_RULE_ITEM.CHECK_MAX_TOTAL_MODULE_IN_REMOTE_RACK;
 
-            if (selectRack.RackType == EnumRackType.Remote)
+            if (selectRack.RackType == EnumRackType.VIRTUAL_REMOTE)
             {
                 int currentModuleAmount = 0;
                 foreach (IControllerModuleBase module in selectRack.ModuleLists)
@@ -805,7 +804,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
             ret.IsPassCheck = true;
             ret.ErrorMessage = "";
             ret.CheckItem = CHECK_RULE_ITEM.CHECK_MAX_ONE_NIO_IN_REMOTE_RACK;
-            if (selectRack.RackType == EnumRackType.Remote)
+            if (selectRack.RackType == EnumRackType.VIRTUAL_REMOTE)
             {
                 int currentModuleAmount = 0;
                 foreach (IControllerModuleBase module in selectRack.ModuleLists)
@@ -860,7 +859,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
             {
                 if (moduleSettingManager.ModuleRegisterAllocator != null)
                 {
-                    if (selectRack.RackType == EnumRackType.Remote)
+                    if (selectRack.RackType == EnumRackType.VIRTUAL_REMOTE)
                     {
                         // Remote racks are passed IndexLabel - 1. IndexLabel 0 denotes the main
                         // rack, as Rule_NotSpecialModule also assumes, so remote labels start at
@@ -868,7 +867,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                         int chkRlt = moduleSettingManager.ModuleRegisterAllocator.CanModuleBeAllocatedOnRemoteRack(selectRack.FieldBusType, selectRack, selectRack.ModuleLists, newModule, selectRack.IndexLabel - 1, slotIndex, null);
                         GetModuleRegisterAllocationResult(chkRlt, newModule, BeSelectedModule, ret);
                     }
-                    else if (selectRack.RackType == EnumRackType.Main)
+                    else if (selectRack.RackType == EnumRackType.VIRTUAL_MAIN)
                     {
                         int chkRlt = moduleSettingManager.ModuleRegisterAllocator.CanModuleBeAllocatedOnMianRack(selectRack.ModuleLists, newModule, slotIndex);
                         GetModuleRegisterAllocationResult(chkRlt, newModule, BeSelectedModule, ret);
@@ -879,12 +878,12 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
             {
                 if (moduleSettingManager.ModuleRegisterAllocator != null)
                 {
-                    if (selectRack.RackType == EnumRackType.Remote)
+                    if (selectRack.RackType == EnumRackType.VIRTUAL_REMOTE)
                     {
                         int chkRlt = moduleSettingManager.ModuleRegisterAllocator.CanReplaceModuleOnRemoteRack(selectRack, newModule, BeSelectedModule);
                         GetModuleRegisterAllocationResult(chkRlt, newModule, BeSelectedModule, ret);
                     }
-                    else if (selectRack.RackType == EnumRackType.Main)
+                    else if (selectRack.RackType == EnumRackType.VIRTUAL_MAIN)
                     {
                         int chkRlt = moduleSettingManager.ModuleRegisterAllocator.CanReplaceModuleOnMainRack(selectRack, newModule, BeSelectedModule);
                         GetModuleRegisterAllocationResult(chkRlt, newModule, BeSelectedModule, ret);

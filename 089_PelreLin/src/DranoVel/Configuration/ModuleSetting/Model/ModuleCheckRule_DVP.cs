@@ -6,8 +6,6 @@ using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
-using PelreLin.DranoVel.Core.Server.Obj;
-using static PelreLin.DranoVel.Configuration.ModuleSetting.Model.CONSTANTS;
 
 namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
 {
@@ -183,9 +181,9 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
 
             // Digital I/O modules are excluded from the left-side cap here and are also left out
             // of the count through the exception list.
-            if (newModule.ModuleType != HWProductFunction.dio)
+            if (newModule.ModuleType != HWProductFunction.DIO)
             {
-                ObservableCollection<HWProductFunction> exceptionList = new ObservableCollection<HWProductFunction>() { HWProductFunction.cpu, HWProductFunction.dio };
+                ObservableCollection<HWProductFunction> exceptionList = new ObservableCollection<HWProductFunction>() { HWProductFunction.CPU, HWProductFunction.DIO };
 
                 int amount = ((VirtualRackBase)rackList.MainRack).RetSumOfModuleWithExceptionList(exceptionList, SetupPosition.left_Only);
                 // When replacing, one slot is freed, so the count drops by one; for example, 8
@@ -221,14 +219,14 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
 
             // Right-side digital modules are not counted against this cap of 8; they are limited
             // by the total I/O point rule instead.
-            if (newModule.ModuleType != HWProductFunction.dio)
+            if (newModule.ModuleType != HWProductFunction.DIO)
             {
-                ObservableCollection<HWProductFunction> exceptionList = new ObservableCollection<HWProductFunction>() { HWProductFunction.cpu, HWProductFunction.dio };
+                ObservableCollection<HWProductFunction> exceptionList = new ObservableCollection<HWProductFunction>() { HWProductFunction.CPU, HWProductFunction.DIO };
                 int amount = ((VirtualRackBase)rackList.MainRack).RetSumOfModuleWithExceptionList(exceptionList, SetupPosition.right_Only);
 
                 // The freed slot is subtracted only when the replaced module is itself
                 // non-digital; replacing a digital module frees no slot under this cap.
-                if (BeSelectedModule != null && BeSelectedModule.ModuleType != HWProductFunction.dio) { amount = amount - 1; }
+                if (BeSelectedModule != null && BeSelectedModule.ModuleType != HWProductFunction.DIO) { amount = amount - 1; }
 
                 if (amount >= MAX_RIGHT_AMOUNT_NON_DIO_IN_MAIN_RACK)
                 {
@@ -254,7 +252,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
             rlt.ErrorMessage = "";
             rlt.CheckItem = CHECK_RULE_ITEM.CHECK_MAX_DIGITAL_MODULE_IOPOINT;
 
-            if (newModule.ModuleType == HWProductFunction.dio)
+            if (newModule.ModuleType == HWProductFunction.DIO)
             {
                 // The controller's own I/O points count toward the series limit as well as the
                 // expansion modules' points.
@@ -265,7 +263,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                 // are added. For example, with a main device of 40 points and 200 points of
                 // modules, replacing a 16-point module with a 32-point one gives 224 + 32 = 256,
                 // which is within 288.
-                if (BeSelectedModule != null && BeSelectedModule.ModuleType == HWProductFunction.dio) { sumIOPoint = sumIOPoint - BeSelectedModule.IOPoints; }
+                if (BeSelectedModule != null && BeSelectedModule.ModuleType == HWProductFunction.DIO) { sumIOPoint = sumIOPoint - BeSelectedModule.IOPoints; }
                 // The limit is exceeded only when the future sum is strictly greater than the cap,
                 // so reaching exactly 288 or 512 is allowed.
                 int futureSumIOPoint = sumIOPoint + newModule.IOPoints;

@@ -104,9 +104,9 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                     switch (fieldBusType)
                     {
                         case FieldbusType.CANopen:
-                            nodeRemoteRackList.Add(new XAttribute("FieldBusType", CfgFieldbusType.CANopen.ToString()));
+                            nodeRemoteRackList.Add(new XAttribute("FieldBusType", CfgFieldbusType.CANOpen.ToString()));
                             break;
-                        case FieldbusType.EIP:
+                        case FieldbusType.EtherNetIP:
                             nodeRemoteRackList.Add(new XAttribute("FieldBusType", CfgFieldbusType.EIP.ToString()));
                             break;
                         case FieldbusType.DeviceNet:
@@ -288,14 +288,14 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
             FieldbusType fieldbusType = FieldbusType.NONE;
             switch (cfgFieldbusType)
             {
-                case CfgFieldbusType.CANopen:
+                case CfgFieldbusType.CANOpen:
                     fieldbusType = FieldbusType.CANopen;
                     break;
                 case CfgFieldbusType.DeviceNet:
                     fieldbusType = FieldbusType.DeviceNet;
                     break;
                 case CfgFieldbusType.EIP:
-                    fieldbusType = FieldbusType.EIP;
+                    fieldbusType = FieldbusType.EtherNetIP;
                     break;
             }
 
@@ -538,9 +538,9 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                     switch (fieldBusType)
                     {
                         case FieldbusType.CANopen:
-                            remoteRackLst.fieldBusType = CfgFieldbusType.CANopen;
+                            remoteRackLst.fieldBusType = CfgFieldbusType.CANOpen;
                             break;
-                        case FieldbusType.EIP:
+                        case FieldbusType.EtherNetIP:
                             remoteRackLst.fieldBusType = CfgFieldbusType.EIP;
                             break;
                         case FieldbusType.DeviceNet:
@@ -597,7 +597,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
         {
             IVirtualRack vRemoteRack;
 
-            if (fieldBusType == CfgFieldbusType.CANopen)
+            if (fieldBusType == CfgFieldbusType.CANOpen)
             {
                 vRemoteRack = new CANopenRack(mainDevPartNumber);
             }
@@ -726,8 +726,8 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                     {
                         module.IOMappingXmlInfo = srcModule.IOmappingInfo;
                         module.ProjectIOMappingTable = srcModule.ProjectIOMappingTable;
-                        bool inRegModValid = module.InterpreteRegisterRangeToRegisterInfo(srcModule.InputRegRange, isInputReg: true);
-                        bool outRegModValid = module.InterpreteRegisterRangeToRegisterInfo(srcModule.OutputRegRange, isInputReg: false);
+                        bool inRegModValid = module.InterpreteRegisterRangeToRegisterInfo(srcModule.InputRegRange, isInput: true);
+                        bool outRegModValid = module.InterpreteRegisterRangeToRegisterInfo(srcModule.OutputRegRange, isInput: false);
                         // Ranges that cannot be restored only add a status warning to the error
                         // list; loading carries on.
                         if (inRegModValid == false || outRegModValid == false)
@@ -735,7 +735,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                             string message = UIFrameworkManager.LanguageManager.GetString("HWC_IOMAP_MSG_REGISTER_REALLOCATED");
                             string moduleName = UIFrameworkManager.LanguageManager.GetString("HWC_TBL_IO_MAPPING");
                             string topic = null;
-                            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Status, ErrorListItemType.Warning, message, moduleName, topic);
+                            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Status, ErrorListItemType.Warning, message, moduleName, topic, null);
                         }
                     }
 

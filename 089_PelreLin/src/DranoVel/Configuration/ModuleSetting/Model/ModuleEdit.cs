@@ -323,7 +323,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
 
             //如果是Remote Rack首位的Coupler则与Remote Rack进行联动
             if ((delModule.ModuleType == HWProductFunction.SAFETY_COUPLER)
-                && (delTargetRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.REMOTE)
+                && (delTargetRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_REMOTE)
                 && (delTargetRack.ModuleLists.IndexOf(delModule) == 0))
             {
                 //调用删除Remote Rack
@@ -403,7 +403,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                 if ((pasteTargetnRack.FieldBusType == FieldbusType.RES)
                     || pasteTargetModule.ModuleName != MODULE_NAME_AS04SIL_A)
                 {
-                    if (pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.REMOTE)
+                    if (pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_REMOTE)
                     {
                         string strMsg = title + "\r\n" + UIFrameworkManager.LanguageManager.GetString("HWC_MSG_PASTE_NOT_ALLOW_IN_HERE");
                         HWMsg.MessageBox(strMsg, UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), System.Windows.MessageBoxImage.Exclamation);
@@ -414,7 +414,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
 
             // An unassigned slot is refused only in the local rack; in a remote rack the checks
             // below decide.
-            if ((pasteTargetModule.ModuleType == HWProductFunction.NOT_ASSIGNED) && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.LOCAL)
+            if ((pasteTargetModule.ModuleType == HWProductFunction.NOT_ASSIGNED) && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_MAIN)
             {
                 string strMsg = title + "\r\n" + UIFrameworkManager.LanguageManager.GetString("HWC_MSG_PASTE_NOT_ALLOW_IN_HERE");
                 HWMsg.MessageBox(strMsg, UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), System.Windows.MessageBoxImage.Exclamation);
@@ -442,7 +442,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                                 && pasteTargetnRack.FieldBusType == FieldbusType.SIL
                                 && cutSrcModule.ModuleName != MODULE_NAME_AS04SIL_A)
                                 || pasteTargetnRack.FieldBusType == FieldbusType.RES)
-                                && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.REMOTE)
+                                && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_REMOTE)
                             {
                                 // This is refused when the target rack is remote and either that
                                 // rack is RES, or the source is a non-AS04SIL-A safety coupler
@@ -452,7 +452,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                             }
                             //Safety master不能转出Safety Coupler Rack	的模块右边
                             else if (CutSrcModule.ModuleType == HWProductFunction.SAFETY_COUPLER && cutSrcModule.ModuleName != MODULE_NAME_AS04SIL_A
-                                && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.LOCAL && CutSrcModule.IsInRemoteRack)
+                                && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_MAIN && CutSrcModule.IsInRemoteRack)
                             {
                                 // A non-AS04SIL-A safety coupler cut from a remote rack may not
                                 // move into the local rack.
@@ -466,7 +466,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                                 string strMsg = title + "\r\n" + UIFrameworkManager.LanguageManager.GetString("HWC_MSG_PASTE_NOT_ALLOW_FOR_CPU");
                                 HWMsg.MessageBox(strMsg, UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), System.Windows.MessageBoxImage.Exclamation);
                             }
-                            else if (CutSrcModule.ModuleType == HWProductFunction.ModbusTCP_COUPLER && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.REMOTE)
+                            else if (CutSrcModule.ModuleType == HWProductFunction.ModbusTCP_COUPLER && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_REMOTE)
                             {
                                 // A ModbusTCP coupler may not be pasted into a remote rack.
                                 string strMsg = title + "\r\n" + UIFrameworkManager.LanguageManager.GetString("HWC_MSG_PASTE_NOT_ALLOW_IN_HERE");
@@ -552,7 +552,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                             if (CopySrcModule.ModuleType == HWProductFunction.SAFETY_COUPLER
                                 && (pasteTargetnRack.FieldBusType == FieldbusType.RES
                                 || CopySrcModule.ModuleName != MODULE_NAME_AS04SIL_A)
-                                && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.REMOTE
+                                && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_REMOTE
                                 && !CopySrcModule.IsInRemoteRack)
                             {
                                 // Unlike the cut rule, RES here only matters for a safety coupler
@@ -565,7 +565,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                             //Safety master不能转出Safety Coupler Rack	的模块右边。
                             else if (CopySrcModule.ModuleType == HWProductFunction.SAFETY_COUPLER
                                 && CopySrcModule.ModuleName != MODULE_NAME_AS04SIL_A
-                                && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.LOCAL
+                                && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_MAIN
                                 && CopySrcModule.IsInRemoteRack)
                             {
                                 // A non-AS04SIL-A safety coupler copied from a remote rack may not
@@ -580,7 +580,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                                 HWMsg.MessageBox(strMsg, UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), System.Windows.MessageBoxImage.Exclamation);
                             }
                             //ModbusTCP Master限制
-                            else if (CopySrcModule.ModuleType == HWProductFunction.ModbusTCP_COUPLER && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.REMOTE)
+                            else if (CopySrcModule.ModuleType == HWProductFunction.ModbusTCP_COUPLER && pasteTargetnRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_REMOTE)
                             {
                                 string strMsg = title + "\r\n" + UIFrameworkManager.LanguageManager.GetString("HWC_MSG_PASTE_NOT_ALLOW_IN_HERE");
                                 HWMsg.MessageBox(strMsg, UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), System.Windows.MessageBoxImage.Exclamation);
@@ -945,7 +945,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                 {
                     // A safety coupler can be copied only from the local rack.
                     result = moduleToBeEdited.ModuleType == HWProductFunction.SAFETY_COUPLER
-                        && selectedRack.RackType != PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.LOCAL
+                        && selectedRack.RackType != PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_MAIN
                         ? false : true;
                 }
             }
@@ -976,7 +976,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                 {
                     result = moduleToBeEdited.ModuleType == HWProductFunction.SAFETY_COUPLER &&
                         moduleToBeEdited.ModuleName != MODULE_NAME_AS04SIL_A &&
-                        selectedRack.RackType != PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.LOCAL
+                        selectedRack.RackType != PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_MAIN
                         ? false : true;
                 }
             }
@@ -1010,16 +1010,16 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                 {
                     if (CopySrcModule != null)
                     {
-                        result = (CopySrcModule.ModuleType == HWProductFunction.SAFETY_COUPLER && selectedRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.REMOTE ||
-                        CopySrcModule.ModuleType == HWProductFunction.ModbusTCP_COUPLER && selectedRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.REMOTE) ? false : true;
+                        result = (CopySrcModule.ModuleType == HWProductFunction.SAFETY_COUPLER && selectedRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_REMOTE ||
+                        CopySrcModule.ModuleType == HWProductFunction.ModbusTCP_COUPLER && selectedRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_REMOTE) ? false : true;
                     }
 
                     // Checked after the copy source, so when both are set, the cut source decides
                     // the result.
                     if (CutSrcModule != null)
                     {
-                        result = (CutSrcModule.ModuleType == HWProductFunction.SAFETY_COUPLER && selectedRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.REMOTE ||
-                            CutSrcModule.ModuleType == HWProductFunction.ModbusTCP_COUPLER && selectedRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.REMOTE) ? false : true;
+                        result = (CutSrcModule.ModuleType == HWProductFunction.SAFETY_COUPLER && selectedRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_REMOTE ||
+                            CutSrcModule.ModuleType == HWProductFunction.ModbusTCP_COUPLER && selectedRack.RackType == PelreLin.DranoVel.Configuration.CommonModel.EnumData.EnumRackType.VIRTUAL_REMOTE) ? false : true;
                     }
                 }
             }

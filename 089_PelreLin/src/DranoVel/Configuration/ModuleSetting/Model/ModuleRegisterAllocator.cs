@@ -149,13 +149,13 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
             var virtualRackCur = canopenRackList;
             switch (moduleRemoteNetwork.SelectedNetwork)
             {
-                case FieldbusType.CANopenMaster:
+                case FieldbusType.CANopen:
                     virtualRackCur = VirtualRackList.CANopenRackList;
                     break;
                 case FieldbusType.EtherNetIP:
                     virtualRackCur = VirtualRackList.EIPRackList;
                     break;
-                case FieldbusType.ModbusTCPMaster:
+                case FieldbusType.ModbusTcp:
                     virtualRackCur = VirtualRackList.ModbusTcpRackList;
                     break;
                 default:
@@ -216,7 +216,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                     {
                         // During a scan every address is rebuilt sequentially, which discards
                         // user-set start addresses.
-                        ResetIO(FieldbusType.CANopenMaster);
+                        ResetIO(FieldbusType.CANopen);
                         string tmpstr = UIFrameworkManager.LanguageManager.GetString("HWC_MSG_INFORM_ADDR_MODIFIED");
                         HWMsg.MessageToErrorList(ErrorListItemType.Warning, tmpstr, UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"), cpuHWinfo.mainDeviceProjectTreeNodeDisplayName);
                     }

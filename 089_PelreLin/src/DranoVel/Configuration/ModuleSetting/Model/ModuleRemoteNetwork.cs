@@ -4,10 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using PelreLin.DranoVel.Configuration.CommonModel.HwInterface;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.ProjectFile.Latest.Model;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using Caliburn.Micro;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -102,7 +100,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                     else
                     {
                         //Modbus RTU
-                        tmpDict.Add(FieldbusType.ModbusRTU, EnumHelper.GetDescription(FieldbusType.ModbusRTU));
+                        tmpDict.Add(FieldbusType.Modbus, EnumHelper.GetDescription(FieldbusType.Modbus));
 
                     }
 

@@ -443,7 +443,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
         
         public void OpenIOMappingTable(IControllerModuleBase srcModule)
         {
-            if (IsEnableOnLine && srcModule.StatusIndicator.StatusMatch == StatusIndicator.STATUS_MATCH.STATUS_UNMATCH)
+            if (IsEnableOnLine && srcModule.StatusIndicator.StatusMatch == StatusIndicator.STATUS_MATCH.MISMATCH)
             {
                 Event_HW_OpenIOMappingTable?.Invoke(srcModule);
                 return;
@@ -507,13 +507,13 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
         /// </summary>
         public bool HasSwitchSelectNetwork(ENUM_AS_FCOPM_WORK_MODE workMode)
         {
-            if(ModuleRemoteNetwork.SelectedNetwork == FieldbusType.ETHERNET_IP &&
+            if(ModuleRemoteNetwork.SelectedNetwork == FieldbusType.EtherNetIP &&
                 virtualRackList.EIPRackList.Count == 1 )   //< 只有mainrack的EIP adapter
             {
                 if((workMode == ENUM_AS_FCOPM_WORK_MODE.APPLICATIONMODE) ||
                    (workMode == ENUM_AS_FCOPM_WORK_MODE.MAINTENANCEMODE))
                 {
-                    ModuleRemoteNetwork.Set_SelectedNetwork(FieldbusType.NON);
+                    ModuleRemoteNetwork.Set_SelectedNetwork(FieldbusType.NONE);
                     return true;
                 }
             }

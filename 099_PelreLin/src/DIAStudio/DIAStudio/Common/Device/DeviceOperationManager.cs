@@ -1,3 +1,6 @@
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.DranoVel.Common.Device;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -9,13 +12,13 @@ using System.Xml.Linq;
 using Caliburn.Micro;
 using PelreLin.DIAStudio.DIAStudio.Common.IO;
 using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Project;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Project;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.Device
 {

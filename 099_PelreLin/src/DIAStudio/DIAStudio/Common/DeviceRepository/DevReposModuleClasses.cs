@@ -2,27 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using System.Linq;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System.ComponentModel;
 using PelreLin.DIAStudio.Resources;
-using PelreLin.DIAStudio.Configuration.Common.Util;
 using PelreLin.DIAStudio.BribeLor.RegInfo;
 using System.Windows;
 using System.Windows.Data;
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Resources.Util;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Product.DDF;
 using Microsoft.Win32;
-using PelreLin.DIAStudio.BribeLor.ConfigurationService.Proxy;
 using log4net;
-using PelreLin.DIAStudio.UIFramework.DevExpress;
 using DevExpress.Utils;
-using PelreLin.DIAStudio.UIFramework.UI.Control.FilterEditor;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
-using PelreLin.DIAStudio.Product.DDF.Parser;
-using PelreLin.DIAStudio.UIFramework.UI.Control;
 
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.DranoVel.Common.DeviceRepository;
 using System.Windows.Controls;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository

@@ -2,10 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Text;
 
-using PelreLin.DIAStudio.Core;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
-using PelreLin.DIAStudio.Configuration.CommonModel;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.Configuration.CommonModel;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 {

@@ -9,9 +9,9 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using PelreLin.DIAStudio.Core.Helper;
-using PelreLin.DIAStudio.Core.IO;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Core.IO;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 
 #endregion
 

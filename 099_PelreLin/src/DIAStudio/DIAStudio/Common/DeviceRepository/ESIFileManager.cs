@@ -1,15 +1,16 @@
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.DranoVel.Common.DeviceRepository;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile.Manager;
-using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter;
 using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.FileManager;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.FileManager;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 {

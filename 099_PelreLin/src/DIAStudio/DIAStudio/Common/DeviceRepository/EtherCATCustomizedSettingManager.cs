@@ -1,12 +1,10 @@
+using PelreLin.DranoVel.DranoVel.Common.DeviceRepository;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter;
-using PelreLin.DIAStudio.DIAStudio.Common.EppParser;
-using PelreLin.DIAStudio.DIAStudio.Common.ExtensionHelper;
-using PelreLin.DIAStudio.Product.FileManager;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Product.FileManager;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 {

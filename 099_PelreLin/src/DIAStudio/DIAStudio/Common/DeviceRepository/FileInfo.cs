@@ -1,10 +1,10 @@
 #region
 
 using PelreLin.DIAStudio.Core.Helper;
-using PelreLin.DIAStudio.Core.IO;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Core.IO;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 
 #endregion
 

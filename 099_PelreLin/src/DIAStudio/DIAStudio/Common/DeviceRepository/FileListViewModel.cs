@@ -1,6 +1,7 @@
-using PelreLin.DIAStudio.Product.FileManager;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.DranoVel.Common.DeviceRepository;
+using PelreLin.DranoVel.Product.FileManager;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,11 +17,11 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
     /// </summary>
     public class FileListViewModel : ViewModelBase, IDisposable
     {
-        private List<PelreLin.DIAStudio.Product.FileManager.IDeviceRepository> deviceRepositories;
+        private List<PelreLin.DranoVel.Product.FileManager.IDeviceRepository> deviceRepositories;
         private List<IFileManager> fileManagers;
         private bool disposedValue;
 
-        public ObservableCollection<PelreLin.DIAStudio.Product.FileManager.IDeviceInfo> AllFiles
+        public ObservableCollection<PelreLin.DranoVel.Product.FileManager.IDeviceInfo> AllFiles
         {
             get; set;
         }
@@ -28,7 +29,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
         /// <summary>
         /// Either list may be null and is then skipped.
         /// </summary>
-        public FileListViewModel(List<PelreLin.DIAStudio.Product.FileManager.IDeviceRepository> deviceRepositories, List<IFileManager> fileManagers)
+        public FileListViewModel(List<PelreLin.DranoVel.Product.FileManager.IDeviceRepository> deviceRepositories, List<IFileManager> fileManagers)
         {
             this.deviceRepositories = deviceRepositories;
             this.fileManagers = fileManagers;
@@ -62,16 +63,16 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                 {
                     switch(device.FileFormat)
                     {
-                        case PelreLin.DIAStudio.Product.FileManager.FileFormat.DDF:
+                        case PelreLin.DranoVel.Product.FileManager.FileFormat.DDF:
                             device.SetDeviceName(UIFrameworkManager.LanguageManager.GetString(@"BOP_DDF"));
                             break;
-                        case PelreLin.DIAStudio.Product.FileManager.FileFormat.EDS_CANOpen:
+                        case PelreLin.DranoVel.Product.FileManager.FileFormat.EDS_CANopen:
                             device.SetDeviceName(UIFrameworkManager.LanguageManager.GetString(@"BOP_EDS_CANOPEN"));
                             break;
-                        case PelreLin.DIAStudio.Product.FileManager.FileFormat.EDS_EtherNetIP:
+                        case PelreLin.DranoVel.Product.FileManager.FileFormat.EDS_EIP:
                             device.SetDeviceName(UIFrameworkManager.LanguageManager.GetString(@"BOP_EDS_EIP"));
                             break;
-                        case PelreLin.DIAStudio.Product.FileManager.FileFormat.ESI:
+                        case PelreLin.DranoVel.Product.FileManager.FileFormat.ESI:
                             device.SetDeviceName(UIFrameworkManager.LanguageManager.GetString(@"BOP_ESI"));
                             break;
                     }

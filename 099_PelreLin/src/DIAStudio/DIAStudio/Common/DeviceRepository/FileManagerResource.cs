@@ -1,6 +1,7 @@
+using PelreLin.DranoVel.DranoVel.Common.DeviceRepository;
 using System.Threading.Tasks;
-using PelreLin.DIAStudio.Product.FileManager;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Product.FileManager;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 {

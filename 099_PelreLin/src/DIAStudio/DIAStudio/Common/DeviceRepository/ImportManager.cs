@@ -1,5 +1,7 @@
 namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 {
+    using LogService = PelreLin.DranoVel.IO.LogService;
+    using PelreLin.DranoVel.DranoVel.Common.DeviceRepository;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -11,14 +13,14 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
     using System.Threading;
     using System.Threading.Tasks;
     using System.Xml;
-    using PelreLin.DIAStudio.Core.IO;
+    using PelreLin.DranoVel.Core.IO;
     using PelreLin.DIAStudio.IO;
-    using PelreLin.DIAStudio.Product.DescriptionFile;
-    using PelreLin.DIAStudio.Product.FileManager;
-    using PelreLin.DIAStudio.UIFramework;
-    using PelreLin.DIAStudio.UIFramework.Mvvm;
-    using FileInfo = PelreLin.DIAStudio.Product.FileManager.FileInfo;
-    using EdsManager = PelreLin.DIAStudio.Product.DescriptionFile.EdsManager;
+    using PelreLin.DranoVel.Product.DescriptionFile;
+    using PelreLin.DranoVel.Product.FileManager;
+    using PelreLin.DranoVel.UIFramework;
+    using PelreLin.DranoVel.UIFramework.Mvvm;
+    using FileInfo = PelreLin.DranoVel.Product.FileManager.FileInfo;
+    using EdsManager = PelreLin.DranoVel.Product.DescriptionFile.EdsManager;
 
     /// <summary>
     /// import class.
@@ -712,7 +714,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 
                             if (!checkFile && isCANopen == false)
                             {
-                                edsFileInfo.FileFormat = FileFormat.EDS_EtherNetIP;
+                                edsFileInfo.FileFormat = FileFormat.EDS_EIP;
                                 this.EDSParser.ReadMultiKeyInEip(edsFileInfo.FilePath, ref Cls_Section_2, ref Cls_key_2, ref Cls_value_2);
                                 this.EDSParser.ReadMultiKeyInEip(edsFileInfo.FilePath, ref Cls_Section_1, ref Cls_key, ref Cls_value);
                                 // Fallbacks: an empty VendName takes VendCode, an empty ProdName
@@ -744,7 +746,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                             if (checkFile || !isCANopen.HasValue)
                             {
                                 edsFileInfo.FileErrorType = DeviceErrorType.FileOpenOrParseFailed;
-                                edsFileInfo.FileFormat = FileFormat.Unknown;
+                                edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                                 this.ErrorFileList.Add(edsFileInfo);
                                 eipErrorEDS.Add(edsFileInfo);
                                 eipEDS.Add(edsFileInfo);
@@ -752,7 +754,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                             else if (isCANopen == true && VendDev_value.Any(x => string.IsNullOrEmpty(x)))
                             {
                                 edsFileInfo.FileErrorType = DeviceErrorType.FileOpenOrParseFailed;
-                                edsFileInfo.FileFormat = FileFormat.Unknown;
+                                edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                                 this.ErrorFileList.Add(edsFileInfo);
                                 canErrorEDS.Add(edsFileInfo);
                                 canEDS.Add(edsFileInfo);
@@ -762,7 +764,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                                 if (isCANopen == false && Cls_value.Any(x => string.IsNullOrEmpty(x)))
                                 {
                                     edsFileInfo.FileErrorType = DeviceErrorType.InvalidDeviceInfo;
-                                    edsFileInfo.FileFormat = FileFormat.Unknown;
+                                    edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                                     this.ErrorFileList.Add(edsFileInfo);
                                     eipErrorEDS.Add(edsFileInfo);
                                     eipEDS.Add(edsFileInfo);
@@ -787,7 +789,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                                         foreach (var cat in categoryList)
                                         {
                                             this.EDSParser.ReadString(edsFileInfo.FilePath, "Device Classification", cat, "", out ModSafeName);
-                                            edsFileInfo.FileFormat = FileFormat.EDS_EtherNetIP;
+                                            edsFileInfo.FileFormat = FileFormat.EDS_EIP;
                                             bool hextoint = false;
 
                                             // Each of the five codes becomes four hex digits
@@ -852,13 +854,13 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                                         }
 
                                         edsFileInfo.FileErrorType = DeviceErrorType.DeviceClsMsgExist;
-                                        edsFileInfo.FileFormat = FileFormat.Unknown;
+                                        edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                                         eipErrorEDS.Add(edsFileInfo);
                                         continue;
                                     }
 
                                     edsFileInfo.FileErrorType = DeviceErrorType.DeviceClsMsgExist;
-                                    edsFileInfo.FileFormat = FileFormat.Unknown;
+                                    edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                                     this.ErrorFileList.Add(edsFileInfo);
                                     eipErrorEDS.Add(edsFileInfo);
                                     eipEDS.Add(edsFileInfo);
@@ -866,7 +868,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                                 }
 
                                 edsFileInfo.FileErrorType = DeviceErrorType.DeviceClsMsgExist;
-                                edsFileInfo.FileFormat = FileFormat.Unknown;
+                                edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                                 this.ErrorFileList.Add(edsFileInfo);
                                 eipErrorEDS.Add(edsFileInfo);
                                 eipEDS.Add(edsFileInfo);
@@ -875,7 +877,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                         catch (Exception)
                         {
                             edsFileInfo.FileErrorType = DeviceErrorType.DeviceClsMsgExist;
-                            edsFileInfo.FileFormat = FileFormat.Unknown;
+                            edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                             eipErrorEDS.Add(edsFileInfo);
                             this.ErrorFileList.Add(edsFileInfo);
                             eipEDS.Add(edsFileInfo);
@@ -1305,7 +1307,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 
                     switch (this.SelectedDevice.FileFormat)
                     {
-                        case FileFormat.Ddf:
+                        case FileFormat.DDF:
                             savedPath = DdfManager.GetDeviceImagePath(Path.GetFileNameWithoutExtension(this.SelectedDevice.FileName), ImageType.FrontView);
                             break;
                         case FileFormat.EDS_CANopen:
@@ -1324,7 +1326,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                             }
 
                             break;
-                        case FileFormat.EDS_EtherNetIP:
+                        case FileFormat.EDS_EIP:
                             if (this.SelectedDevice.FileName.Substring(0, this.SelectedDevice.FileName.Length - 4) == SafePathName.Substring(0, SafePathName.Length - 4))
                             {
                                 savedPath = EdsManager.GetEIPImagePath(SafePathName);
@@ -1370,7 +1372,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 
                     switch (this.SelectedDevice.FileFormat)
                     {
-                        case FileFormat.Ddf:
+                        case FileFormat.DDF:
                             savedPath = DdfManager.GetDeviceImagePath(Path.GetFileNameWithoutExtension(this.SelectedDevice.FileName), ImageType.ProductView);
                             break;
                         case FileFormat.EDS_CANopen:
@@ -1378,7 +1380,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                             // picked file's extension.
                             savedPath = EdsManager.GetCANImagePath(this.SelectedDevice.FileName.Substring(0, this.SelectedDevice.FileName.Length - 4) + SafePathName.Substring(SafePathName.Length - 4, 4));
                             break;
-                        case FileFormat.EDS_EtherNetIP:
+                        case FileFormat.EDS_EIP:
                             savedPath = EdsManager.GetEIPImagePath(this.SelectedDevice.FileName.Substring(0, this.SelectedDevice.FileName.Length - 4) + SafePathName.Substring(SafePathName.Length - 4, 4));
                             break;
                     }
@@ -1402,14 +1404,14 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
             // Rebuilds the summary in the current language from the counters of the last upload,
             // without touching any files.
             this.ImportFileSummaryMsg = string.Empty;
-            this.SetImportResultMsg(true, this.ddfCnt, FileFormat.Ddf);
-            this.SetImportResultMsg(true, this.eipEDSCnt, FileFormat.EDS_EtherNetIP);
+            this.SetImportResultMsg(true, this.ddfCnt, FileFormat.DDF);
+            this.SetImportResultMsg(true, this.eipEDSCnt, FileFormat.EDS_EIP);
             this.SetImportResultMsg(true, this.canEDSCnt, FileFormat.EDS_CANopen);
             this.SetImportResultMsg(true, this.esiCnt, FileFormat.ESI);
 
-            this.SetImportResultMsg(false, this.ddfErrorCnt, FileFormat.Ddf);
-            this.SetImportResultMsg(false, this.eipEDSErrorCnt, FileFormat.EDS_EtherNetIP);
-            this.SetImportResultMsg(false, this.unknownEdsCnt, FileFormat.Unknown);
+            this.SetImportResultMsg(false, this.ddfErrorCnt, FileFormat.DDF);
+            this.SetImportResultMsg(false, this.eipEDSErrorCnt, FileFormat.EDS_EIP);
+            this.SetImportResultMsg(false, this.unknownEdsCnt, FileFormat.UNKNOWN);
             this.SetImportResultMsg(false, this.canEDSErrorCnt, FileFormat.EDS_CANopen);
             this.SetImportResultMsg(false, this.esiErrorCnt, FileFormat.ESI);
 
@@ -1426,21 +1428,21 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
         /// <param name="isSucess">The flag to judging is success</param>
         /// <param name="fileCnt"> File counter</param>
         /// <param name="fileFormat"> File format.count</param>
-        private void SetImportResultMsg(bool isSucess, int fileCnt, FileFormat fileFormat = FileFormat.Unknown)
+        private void SetImportResultMsg(bool isSucess, int fileCnt, FileFormat fileFormat = FileFormat.UNKNOWN)
         {
-            // Zero counts add nothing. FileFormat.Unknown has text only in the failure branch.
+            // Zero counts add nothing. FileFormat.UNKNOWN has text only in the failure branch.
             if (isSucess && fileCnt > 0)
             {
                 this.ImportFileSummaryMsg = this.ImportFileSummaryMsg + "\n" + UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_IMPORT_SUCCESS") + " ";
                 switch (fileFormat)
                 {
-                    case FileFormat.Ddf:
+                    case FileFormat.DDF:
                         this.ImportFileSummaryMsg = this.ImportFileSummaryMsg + fileCnt.ToString() + " " + UIFrameworkManager.LanguageManager.GetString("BOP_DDF");
                         break;
                     case FileFormat.EDS_CANopen:
                         this.ImportFileSummaryMsg = this.ImportFileSummaryMsg + fileCnt.ToString() + " " + UIFrameworkManager.LanguageManager.GetString("BOP_EDS_CANOPEN");
                         break;
-                    case FileFormat.EDS_EtherNetIP:
+                    case FileFormat.EDS_EIP:
                         this.ImportFileSummaryMsg = this.ImportFileSummaryMsg + fileCnt.ToString() + " " + UIFrameworkManager.LanguageManager.GetString("BOP_EDS_EIP");
                         break;
                     case FileFormat.ESI:
@@ -1453,19 +1455,19 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                 this.ImportFileSummaryMsg = this.ImportFileSummaryMsg + "\n" + UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_IMPORT_FAIL") + " ";
                 switch (fileFormat)
                 {
-                    case FileFormat.Ddf:
+                    case FileFormat.DDF:
                         this.ImportFileSummaryMsg = this.ImportFileSummaryMsg + fileCnt.ToString() + " " + UIFrameworkManager.LanguageManager.GetString("BOP_DDF");
                         break;
                     case FileFormat.EDS_CANopen:
                         this.ImportFileSummaryMsg = this.ImportFileSummaryMsg + fileCnt.ToString() + " " + UIFrameworkManager.LanguageManager.GetString("BOP_EDS_CANOPEN");
                         break;
-                    case FileFormat.EDS_EtherNetIP:
+                    case FileFormat.EDS_EIP:
                         this.ImportFileSummaryMsg = this.ImportFileSummaryMsg + fileCnt.ToString() + " " + UIFrameworkManager.LanguageManager.GetString("BOP_EDS_EIP");
                         break;
                     case FileFormat.ESI:
                         this.ImportFileSummaryMsg = this.ImportFileSummaryMsg + fileCnt.ToString() + " " + UIFrameworkManager.LanguageManager.GetString("BOP_ESI");
                         break;
-                    case FileFormat.Unknown:
+                    case FileFormat.UNKNOWN:
                         this.ImportFileSummaryMsg = this.ImportFileSummaryMsg + fileCnt.ToString() + " " + UIFrameworkManager.LanguageManager.GetString("DEVREPOS_FILEERROR");
                         break;
                 }

@@ -5,15 +5,15 @@ using System.Collections.Generic;
 using System.Windows;
 using System.ComponentModel;
 
-using PelreLin.DIAStudio.Core;
+using PelreLin.DranoVel.Core;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.Configuration.CommonModel;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DIAStudio.UIFramework.Controls.DiaControls;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository.Localization;
 using PelreLin.DIAStudio.BribeLor.RegInfo;
-using PelreLin.DIAStudio.Product.DDF;
+using PelreLin.DranoVel.Product.DDF;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 {

@@ -1,9 +1,9 @@
-using PelreLin.DIAStudio.Common.Utility.LogUtility;
-using PelreLin.DIAStudio.Common.Utility.LogUtility.Extension;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Product.FileManager;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.DranoVel.Common.DeviceRepository;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Product.FileManager;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using log4net;
 using System;
 using System.Collections.ObjectModel;
@@ -186,7 +186,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
             this.fileMgrResource = fileMgrResource;
             // COUNT means no format has been chosen yet. SelectAllESINoPrideTor does nothing
             // until ESI is picked.
-            RemovedFileFormat = FileFormat.COUNT;
+            RemovedFileFormat = FileFormat.UNKNOWN;
             canEDSFileManager = fileMgrResource.CANEDSFileManager;
             eipEDSFileManager = fileMgrResource.EIPEDSFileManager;
             esiFileManager = fileMgrResource.ESIFileManager;
@@ -222,12 +222,12 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
             }
             else
             {
-                string strInfo = UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_INFORMATION");
+                string strInfo = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_INFORMATION");
                 string strTemp = string.Empty;
-                MessageBoxService.Show(UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_NO_FILE_REMOVED"), strInfo, strTemp, MessageBoxButton.OK, ButtonType.Default);
+                MessageBoxService.Show(PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_NO_FILE_REMOVED"), strInfo, strTemp, MessageBoxButton.OK, ButtonType.Default);
                 // Appends rather than replaces, so repeated empty attempts stack the message until
                 // ClearAndReload or ChangeLanguageRemoveResultMsg resets it.
-                RemoveFileSummaryMsg += UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_NO_FILE_REMOVED") + "\n";
+                RemoveFileSummaryMsg += PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_NO_FILE_REMOVED") + "\n";
             }
         }
 
@@ -292,23 +292,23 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
             RemoveFileSummaryMsg = string.Empty;
             if (ddfCnt <= 0 && canopenEDSCnt <= 0 && eipEDSCnt <= 0 && esiCnt <= 0)
             {
-                RemoveFileSummaryMsg += "\n" + UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_NO_FILE_REMOVED") + "\n";
+                RemoveFileSummaryMsg += "\n" + PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_NO_FILE_REMOVED") + "\n";
             }
             if (ddfCnt > 0)
             {
-                RemoveFileSummaryMsg += "\n" + UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_UNINSTALL_SUCCESS") + " " + ddfCnt.ToString() + " " + UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_DDF");
+                RemoveFileSummaryMsg += "\n" + PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_UNINSTALL_SUCCESS") + " " + ddfCnt.ToString() + " " + PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_DDF");
             }
             if (canopenEDSCnt > 0)
             {
-                RemoveFileSummaryMsg += "\n" + UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_UNINSTALL_SUCCESS") + " " + canopenEDSCnt.ToString() + " " + UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_EDS_CANOPEN");
+                RemoveFileSummaryMsg += "\n" + PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_UNINSTALL_SUCCESS") + " " + canopenEDSCnt.ToString() + " " + PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_EDS_CANOPEN");
             }
             if (eipEDSCnt > 0)
             {
-                RemoveFileSummaryMsg += "\n" + UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_UNINSTALL_SUCCESS") + " " + eipEDSCnt.ToString() + " " + UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_EDS_EIP");
+                RemoveFileSummaryMsg += "\n" + PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_UNINSTALL_SUCCESS") + " " + eipEDSCnt.ToString() + " " + PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_EDS_EIP");
             }
             if (esiCnt > 0)
             {
-                RemoveFileSummaryMsg += "\n" + UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_UNINSTALL_SUCCESS") + " " + esiCnt.ToString() + " " + UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_ESI");
+                RemoveFileSummaryMsg += "\n" + PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("DEVREPOS_MSG_UNINSTALL_SUCCESS") + " " + esiCnt.ToString() + " " + PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_ESI");
             }
         }
 
@@ -576,18 +576,18 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 
             string formatString = string.Empty;
             if (fileManager is CANEDSFileManager)
-                formatString = UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_EDS_CANOPEN");
+                formatString = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_EDS_CANOPEN");
             else if (fileManager is EIPEDSFileManager)
-                formatString = UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_EDS_EIP");
+                formatString = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_EDS_EIP");
             else if (fileManager is ESIFileManager)
-                formatString = UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_ESI");
+                formatString = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_ESI");
 
             if (e.PropertyName == "ProgressPercentage")
             {
                 ProgressPercentageString = formatString + "(" + fileManager.ProgressPercentage.ToString() + "%)";
                 if (fileManager.ProgressPercentage == 100)
                 {
-                    ProgressPercentageString = UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_Loading");
+                    ProgressPercentageString = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_Loading");
                 }
             }
         }

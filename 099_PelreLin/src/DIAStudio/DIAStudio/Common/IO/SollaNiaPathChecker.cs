@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.UIFramework.Globalization;
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
@@ -5,7 +6,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.IO;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Globalization;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.IO

@@ -1,8 +1,8 @@
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Project;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Project;
 using PelreLin.DIAStudio.Resources;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

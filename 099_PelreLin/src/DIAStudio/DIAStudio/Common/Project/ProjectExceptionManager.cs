@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.IO;
 using PelreLin.DIAStudio.Interface;
 using PelreLin.DIAStudio.IO;
 using System;

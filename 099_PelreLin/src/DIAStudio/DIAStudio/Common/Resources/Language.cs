@@ -1,6 +1,7 @@
+using PelreLin.DranoVel.UIFramework.Globalization;
 using System.Resources;
 using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.Localization.Resources;
+using PelreLin.DranoVel.Localization.Resources;
 using System.Reflection;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.Resources

@@ -1,8 +1,6 @@
 using System.Windows.Media.Imaging;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Helpers;
-using PelreLin.DranoVel.UIFramework.Interfaces;
-using PelreLin.DranoVel.UIFramework.ViewModels;
 
 namespace PelreLin.DranoVel.DranoVel.Common.Commands
 {

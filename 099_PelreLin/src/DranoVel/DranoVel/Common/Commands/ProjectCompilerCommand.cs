@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.UserControls;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;

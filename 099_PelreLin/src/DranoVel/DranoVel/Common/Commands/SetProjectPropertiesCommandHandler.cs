@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.DIAStudio.Common.Modules.TreeNodes;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.Localization.Resources;

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Programming.Function;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.DescriptionFile;
@@ -5,12 +6,12 @@ using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Project;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.Programming.Function;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using Directory = System.IO.Directory;
 using System.Xml;
 using Caliburn.Micro;
 using PelreLin.DranoVel.IO;

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Product.DDF;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -659,7 +660,7 @@ namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
                     // Vendors with no Eds entry below them are not offered as categories.
                     if (xmlEntry.Descendants().Where(el => el.Name.ToString().Contains("Eds"))?.Count() > 0)
                     {
-                        var category = new Category(xmlEntry, FileFormat.CANOpen);
+                        var category = new Category(xmlEntry, FileFormat.EDS_CANopen);
                         temp.Add(category);
                     }
                 }

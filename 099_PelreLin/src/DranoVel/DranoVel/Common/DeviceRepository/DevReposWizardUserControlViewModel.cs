@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository;
 using PelreLin.DranoVel.UIFramework.Modules.Wizard;
 using System;
 using System.Windows;

@@ -1,3 +1,5 @@
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository;
 using Caliburn.Micro;
 using PelreLin.DranoVel.EventArg;
 using PelreLin.DranoVel.Product.FileManager;

@@ -62,7 +62,7 @@ namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
             this.Name = deviceName;
             this.VendorName = string.Empty;
             this.Versions = version;
-            this.FileFormat = FileFormat.CustomizeSetting;
+            this.FileFormat = FileFormat.CUSTOMIZED_SETTING_ETHERCAT;
 
             this.Devices = new List<IDeviceInfo>();
             this.IsSelected = false;

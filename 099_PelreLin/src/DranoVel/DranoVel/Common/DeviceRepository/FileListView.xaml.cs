@@ -1,5 +1,6 @@
 namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
 {
+    using PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository;
     using System;
     using System.Collections.Generic;
     using System.Windows;

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository;
 using System.Windows.Controls;
 
 namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository

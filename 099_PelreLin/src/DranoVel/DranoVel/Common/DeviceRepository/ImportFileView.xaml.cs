@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository;
 using PelreLin.DranoVel.Product.FileManager;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using System;

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository;
 using System;
 using System.Windows.Controls;
 using System.Windows.Data;

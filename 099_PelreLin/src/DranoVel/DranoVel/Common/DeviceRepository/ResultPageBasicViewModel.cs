@@ -1,9 +1,7 @@
+using PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using PelreLin.DranoVel.Product.Core;
-using PelreLin.DranoVel.Product.FileManager.Service;
-using PelreLin.DranoVel.Product.ProductDescriptionFile;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.Wizard;
 

@@ -1,5 +1,5 @@
+using PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository;
 using PelreLin.DranoVel.UIFramework.Modules.Wizard;
-using PelreLin.DranoVel.UIFramework.Utility;
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.IO;
+using Path = System.IO.Path;
 using log4net;
 using log4net.Appender;
 using log4net.Core;

@@ -512,7 +512,9 @@ namespace PelreLin.DranoVel.Programming.GraphicLangModel.Definition
         Stop,
         Action,
         Comment,
-        RenderCanvas
+        RenderCanvas,
+        // A render region that is none of the above (the render views' default).
+        OtherRegionView
     }
     //======================================================
     // Monitor_Address_Mode:  For ST language

@@ -17,6 +17,8 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
     {
         private ObservableCollection<IecTask> taskList = new ObservableCollection<IecTask>();
 
+        private ObservableCollection<UnassignedPOU> unassignedPOUList = new ObservableCollection<UnassignedPOU>();
+
         public event EventHandler<ProjectModifiedEventArgs> ProjectModified;
 
         public TaskManager()
@@ -29,6 +31,20 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
             get { return taskList; }
         }
 
+        /// <summary>
+        /// Every program of the project, each marked whether a task runs it.
+        /// </summary>
+        public ObservableCollection<UnassignedPOU> UnassignedPOUList
+        {
+            get { return unassignedPOUList; }
+        }
+
+        public event NotifyCollectionChangedEventHandler UnassignedPOUListChanged
+        {
+            add { unassignedPOUList.CollectionChanged += value; }
+            remove { unassignedPOUList.CollectionChanged -= value; }
+        }
+
         public void AddTask(IecTask task)
         {
             taskList.Add(task);
@@ -39,16 +55,45 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
             taskList.Insert(index, task);
         }
 
+        /// <summary>
+        /// A program is compiled when a task runs an instance of it.
+        /// </summary>
+        public bool IsPouBeCompiled(string pouName)
+        {
+            return taskList.Any(t => t.POUInstances.Any(p => p.POUType?.Name == pouName));
+        }
+
         public IEnumerable<POU> GetAllProgramPouInTask()
         {
             return taskList.SelectMany(t => t.GetAllProgramPouInTask());
         }
 
         /// <summary>
-        /// Handler of the project's program list: a removed program's instances leave the tasks.
+        /// Handler of the project's program list: a new program joins the program list (marked whether
+        /// a task runs it); a removed program leaves it and its instances leave the tasks.
         /// </summary>
         public void POUListCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (e.NewItems != null)
+            {
+                foreach (POU pou in e.NewItems)
+                {
+                    if (!unassignedPOUList.Any(u => u.POUBase == pou))
+                    {
+                        unassignedPOUList.Add(new UnassignedPOU(pou, taskList.Any(t => t.POUInstances.Any(p => p.POUType == pou))));
+                    }
+                }
+            }
+            if (e.OldItems != null)
+            {
+                foreach (POU pou in e.OldItems)
+                {
+                    foreach (UnassignedPOU unassigned in unassignedPOUList.Where(u => u.POUBase == pou).ToList())
+                    {
+                        unassignedPOUList.Remove(unassigned);
+                    }
+                }
+            }
             if (e.OldItems == null)
             {
                 return;

@@ -34,5 +34,8 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         METHOD,
         [Description("PRG_Interface")]
         INTERFACE,
+        // A program unit made of other units (a macro); the editors monitor and debug it when a
+        // task runs it.
+        Module,
     }
 }

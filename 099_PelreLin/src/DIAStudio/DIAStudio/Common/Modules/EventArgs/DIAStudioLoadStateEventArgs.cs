@@ -1,7 +1,7 @@
 using System;
-using PelreLin.DIAStudio.DIAStudio.Common.Modules.Enum;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Helpers;
+using PelreLin.DranoVel.DranoVel.Common.Modules.Enum;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Helpers;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.Modules.EventArgs
 {

@@ -1,13 +1,14 @@
+using PelreLin.DranoVel.UIFramework.Commands;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Input;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.Modules.Option
 {

@@ -1,7 +1,8 @@
-using PelreLin.DIAStudio.DIAStudio.Common.Commands;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.DranoVel.Common.Commands;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System.Collections.Generic;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.Modules.TreeNodes
@@ -57,7 +58,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Modules.TreeNodes
         private IEnumerable<ICommandModel> GetContextCommands()
         {
             // The menu shows a single entry, the property command.
-            yield return PelreLin.DIAStudio.UIFramework.UIFrameworkManager.CommandManager.GetCommand(typeof(PropertyCommand));
+            yield return PelreLin.DranoVel.UIFramework.UIFrameworkManager.CommandManager.GetCommand(typeof(PropertyCommand));
         }
     }
 }

@@ -1,12 +1,13 @@
-using PelreLin.DIAStudio.Product.Modules.TreeNodes;
-using PelreLin.DIAStudio.Project;
+using PelreLin.DranoVel.DranoVel.Common.Modules.TreeNodes;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.Product.Modules.TreeNodes;
+using PelreLin.DranoVel.Project;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView.Extension;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
 using System.ComponentModel;
-using static PelreLin.DIAStudio.Project.Project;
+using static PelreLin.DranoVel.Project.Project;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.Modules.TreeNodes
 {

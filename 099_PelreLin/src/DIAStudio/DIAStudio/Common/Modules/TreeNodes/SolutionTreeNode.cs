@@ -1,7 +1,9 @@
-using PelreLin.DIAStudio.Project;
+using PelreLin.DranoVel.DranoVel.Common.Modules.TreeNodes;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.Project;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
 using System.ComponentModel;
 

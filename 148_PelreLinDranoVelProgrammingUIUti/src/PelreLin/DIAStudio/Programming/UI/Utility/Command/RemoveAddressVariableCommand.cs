@@ -27,7 +27,7 @@ namespace PelreLin.DIAStudio.Programming.UI.Utility.Command
                 this,
                 new MultiHotKey(new KeyGesture[]
                 {
-                    new KeyGesture(Key.D, ModifierKeys.Alt),
+                    new KeyGesture(System.Windows.Input.Key.D, ModifierKeys.Alt),
                 }));
         }
     }

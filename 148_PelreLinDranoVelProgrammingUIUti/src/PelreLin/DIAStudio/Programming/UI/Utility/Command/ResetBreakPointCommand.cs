@@ -29,7 +29,7 @@ namespace PelreLin.DIAStudio.Programming.UI.Utility.Command
                 this,
                 new MultiHotKey(new KeyGesture[]
                 {
-                    new KeyGesture(Key.F9),
+                    new KeyGesture(System.Windows.Input.Key.F9),
                 }));
         }
     }

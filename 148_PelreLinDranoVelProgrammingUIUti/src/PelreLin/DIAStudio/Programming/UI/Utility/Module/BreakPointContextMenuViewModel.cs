@@ -5,6 +5,7 @@ using System.Windows.Media.Imaging;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.Programming.UI.Utility.Module;
 
 namespace PelreLin.DIAStudio.Programming.UI.Utility.Module
 {
@@ -44,7 +45,7 @@ namespace PelreLin.DIAStudio.Programming.UI.Utility.Module
             // Forced enabled; any availability check is left to the item's commands.
             clearThis.IsEnabled = true;
             // Delete is shown only as this entry's gesture; clearAll gets none.
-            clearThis.KeyGesture = new KeyGesture(Key.Delete);
+            clearThis.KeyGesture = new KeyGesture(System.Windows.Input.Key.Delete);
 
             var clearAll = GenerateCommand("ClearAll", 
                 new Uri(uriPath + "PRG_ClearAllBreakPoint.ico"),

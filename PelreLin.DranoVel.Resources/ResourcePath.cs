@@ -1,0 +1,13 @@
+namespace PelreLin.DranoVel.Resources
+{
+    /// <summary>
+    /// Where the suite's shared data lies: the registry key and value that name the common folder
+    /// (64-bit view first, then the 32-bit view).
+    /// </summary>
+    public static class ResourcePath
+    {
+        public const string REGISTRY_DEVICEDATA_PATH_64 = @"HKEY_LOCAL_MACHINE\SOFTWARE\WOW6432Node\PelreLin\DIAStudio";
+        public const string REGISTRY_DEVICEDATA_PATH_32 = @"HKEY_LOCAL_MACHINE\SOFTWARE\PelreLin\DIAStudio";
+        public const string DIASTUDIO_COMMON_PATH_REG_KEY = "CommonPath";
+    }
+}

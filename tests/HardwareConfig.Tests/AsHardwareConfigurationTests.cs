@@ -1,0 +1,111 @@
+using System.IO;
+using System.Linq;
+using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using Xunit;
+
+namespace HardwareConfig.Tests
+{
+    /// <summary>
+    /// The hardware configuration of a rack controller: its module setting manager with the main
+    /// rack, the modules added on the rack's add-module slot, and the checking rules that the rack
+    /// asks before it takes a module.
+    /// </summary>
+    public class AsHardwareConfigurationTests
+    {
+        private const string Version = "1.00";
+        private static bool installed;
+
+        /// <summary>Product code, product type, function.</summary>
+        private static readonly (string Code, string Type, string Func)[] Devices =
+        {
+            ("0x0B01", "AS-T332", "CPU"),
+            ("0x0B02", "AS-T16AP", "DIO"),
+            ("0x0B03", "AS-TNET", "NIO"),
+        };
+
+        /// <summary>The string tables are not in the tree: every text is looked up and none is found.</summary>
+        private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
+        {
+            public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
+            public string BaseName => "Common";
+            public string GetString(string name) => null;
+        }
+
+        public AsHardwareConfigurationTests()
+        {
+            Install();
+            if (!System.UriParser.IsKnownScheme("pack"))
+            {
+                System.UriParser.Register(new System.GenericUriParser(System.GenericUriParserOptions.GenericAuthority), "pack", -1);
+            }
+            var languageManager = new LanguageManager();
+            languageManager.AddResource(new NoTexts());
+            UIFrameworkManager.LanguageManager = languageManager;
+            UIFrameworkManager.ErrorListManager = new ErrorListManager();
+        }
+
+        private static void Install()
+        {
+            if (installed)
+            {
+                return;
+            }
+            string folder = Path.Combine(DdfManager.GetDdfFolder(), "0001");
+            Directory.CreateDirectory(folder);
+            foreach (var d in Devices)
+            {
+                File.WriteAllText(Path.Combine(folder, DdfManager.GetDdfName(ProductClassCode.Plc, d.Code) + ".xml"), $@"<DDF>
+  <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
+  <Product><OrigVersion FWVer=""{Version}"">
+    <ProdIdent VendorCode=""0x01"" ProdCate=""Controller"" ProdClass=""PLC"" ProdSeries=""AS300"" ProdType=""{d.Type}"" ProdCode=""{d.Code}"" />
+    <ProdDescr ProdFuncName=""{d.Func}"" ProdDescrName=""{d.Type} module"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" SlotNumber=""1"" />
+    <ProdAppear ProdWidth=""1"" CurrentConsumption=""0"" />
+  </OrigVersion></Product>
+  <Parameter><OrigVersion FWVer=""{Version}""><Group /></OrigVersion></Parameter>
+  <Communication><OrigVersion FWVer=""{Version}""><Port /></OrigVersion></Communication>
+  <Register><OrigVersion FWVer=""{Version}"" /></Register>
+  <Exception><OrigVersion FWVer=""{Version}"" /></Exception>
+</DDF>");
+            }
+            DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0");
+            installed = true;
+        }
+
+        private static ModuleSettingManager NewConfiguration()
+        {
+            var hwInfo = new CommonHWinfo
+            {
+                Ddf = AddModuleManager.CreateModuleByPartNumber("AS-T332").DDF,
+                mainDevicePartNumber = "AS-T332",
+                mainDeviceProjectTreeNodeDisplayName = "PLC0",
+            };
+            return new ModuleSettingManager(hwInfo);
+        }
+
+        [Fact]
+        public void ControllerRackAndModules_TheRulesRefuseAFifthNetworkModule()
+        {
+            ModuleSettingManager setting = NewConfiguration();
+            VirtualRack rack = setting.VirtualRackList.MainRack;
+            Assert.Equal(HWProductFunction.CPU, rack.MainDeviceModule.ModuleType);
+
+            rack.AddModuleOnAddModuleIcon(AddModuleManager.CreateModuleByPartNumber("AS-T16AP"));
+            for (int i = 0; i < 4; i++)
+            {
+                rack.AddModuleOnAddModuleIcon(AddModuleManager.CreateModuleByPartNumber("AS-TNET"));
+            }
+            IControllerModuleBase fifth = AddModuleManager.CreateModuleByPartNumber("AS-TNET");
+            Assert.False(rack.IsAllowToAddModule(fifth, rack.ModuleLists.Count - 1, true, true, null));
+
+            Assert.Equal(new[] { "AS-T332", "AS-T16AP", "AS-TNET", "AS-TNET", "AS-TNET", "AS-TNET" },
+                rack.ModuleLists.Where(m => !m.IsDummyModule).Select(m => m.ModuleName));
+            Assert.Contains(UIFrameworkManager.ErrorListManager.Items, item => item.ItemType == ErrorListItemType.Warning);
+        }
+    }
+}
