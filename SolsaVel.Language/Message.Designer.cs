@@ -976,5 +976,23 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("UnsupportedVersion", resourceCulture);
             }
         }
+        
+        public static string PasswordRequired {
+            get {
+                return ResourceManager.GetString("PasswordRequired", resourceCulture);
+            }
+        }
+        
+        public static string ImplementTagResult {
+            get {
+                return ResourceManager.GetString("ImplementTagResult", resourceCulture);
+            }
+        }
+        
+        public static string ModuleParameterNotScannedBecauseFirmwareIsTooOld {
+            get {
+                return ResourceManager.GetString("ModuleParameterNotScannedBecauseFirmwareIsTooOld", resourceCulture);
+            }
+        }
     }
 }

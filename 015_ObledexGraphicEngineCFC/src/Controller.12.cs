@@ -93,7 +93,7 @@ public partial class Controller : PropertyObservable, IGraphicParent, IDisposabl
 		if (baseElement != null)
 		{
 			AddConnection(cAVPinGraphic, cAVPinGraphic2);
-			_cfcGraphicControl.Designer.RequireRedraw(RedrawObject.ALL, redraw: true);
+			_cfcGraphicControl.Designer.RequireRedraw(RedrawObject.All, setChanged: true);
 			_cfcGraphicControl.Designer.SelectElement(baseElement, allowMultiSelection: true);
 		}
 		UpdateButtonStatus();
@@ -102,7 +102,7 @@ public partial class Controller : PropertyObservable, IGraphicParent, IDisposabl
 	public void RemoveConnection(CAVPinGraphic cAVPinGraphic)
 	{
 		RemoveConnection(cAVPinGraphic.PinGraphicBase);
-		_cfcGraphicControl.Designer.RequireRedraw(RedrawObject.ALL, redraw: true);
+		_cfcGraphicControl.Designer.RequireRedraw(RedrawObject.All, setChanged: true);
 		UpdateButtonStatus();
 		_cfcWorkSheet.ProgramModified?.InformApplicationDataChanged(new CfcRemoveConnectionAction());
 	}

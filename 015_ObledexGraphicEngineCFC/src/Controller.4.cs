@@ -370,7 +370,7 @@ namespace Obledex.GraphicEngine.CFC
             {
                 // Order mode is taken from the combo box's item index, so the item order must
                 // match the OrderMode enum values.
-                EditOrderMode = PelreLin.Component.Common.Utils.EnumHelper<OrderMode>.Parse(dialogViewModel.VmComboPar_ExecutionOrder.SelectedItem.Index);
+                EditOrderMode = PelreLin.Component.Common.Utils.EnumHelper<OrderMode>.Parse(dialogViewModel.VmComboPar_ExecutionOrder.CurrentValue.Index);
 
                 IsDisplayOutVariableExecutionOrderId = dialogViewModel.VmCheckBox_DisplayOutVarOrder.Checked;
                 _cfcGraphicControl.Designer.RequireRedraw(Designer.RedrawObject.All, true);

@@ -64,7 +64,17 @@ namespace Obledex.GraphicEngine.CFC
 
             public EditToolStyle EditToolStyle
             {
-                get { return this.MonitoringRect.EditToolStyle; }
+                get
+                {
+                    // A box whose owner can switch its bit gets the on/off tool, one whose value
+                    // can be written the value tool; any other is read-only.
+                    IGraphObjWithMonitoringRect owner = MonitoringRect.Owner;
+                    if (owner != null && owner.CanSetOnOff != MonitorAttribute.None)
+                        return EditToolStyle.Bit;
+                    if (owner != null && owner.CanSetValue != MonitorAttribute.None)
+                        return EditToolStyle.Word;
+                    return EditToolStyle.ReadOnly;
+                }
             }
 
             /// <summary>

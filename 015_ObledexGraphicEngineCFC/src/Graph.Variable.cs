@@ -156,7 +156,7 @@ namespace Obledex.GraphicEngine.CFC
                     foreach (MonitoringRect moni in e.NewItems)
                     {
                         AddMonitoringGraphic(moni);
-                        moni.Owner = this.GraphObject as IFBDObject;
+                        moni.Owner = this.GraphObject as IGraphObjWithMonitoringRect;
                     }
                 else if (e.Action.Equals(NotifyCollectionChangedAction.Remove))
                 {

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using PelreLin.DranoVel.Communication.Tunnel.AS;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
-using CommProcUtil = PelreLin.DranoVel.Communication.CommProcessUtility.CommProcessUtilies;
 
 namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 {

@@ -9,7 +9,6 @@ using PelreLin.DranoVel.Communication.Tunnel.AS;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.IO;
-using CommProcUtil = PelreLin.DranoVel.Communication.CommProcessUtility.CommProcessUtilies;
 
 namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 {

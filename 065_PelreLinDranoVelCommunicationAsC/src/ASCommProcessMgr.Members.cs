@@ -53,6 +53,21 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         /// </summary>
         private CANopenNetwork CanNetInfo = new CANopenNetwork();
 
+        /// <summary>
+        /// The byte helpers the transfers use (word swaps, program checksums); dropped on dispose.
+        /// </summary>
+        private CommProcUtility CommProcUtil = new CommProcUtility();
+
+        private sealed class CommProcUtility
+        {
+            public ushort ReverseBytes(ushort value) => CommProcessUtilies.ReverseBytes(value);
+
+            public uint ReverseBytes(uint value) => CommProcessUtilies.ReverseBytes(value);
+
+            public uint NewCheckSum(ref byte[] data, int count, int stepBytes, bool isLittleEndian)
+                => CommProcessUtilies.NewCheckSum(ref data, count, stepBytes, isLittleEndian);
+        }
+
         private SecondProtocolLib secondProtocolLibInstance;
 
         /// <summary>

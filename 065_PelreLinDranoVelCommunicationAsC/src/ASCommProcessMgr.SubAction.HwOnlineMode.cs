@@ -142,7 +142,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                     if (asCommunication.Send42E2Func(SlaveID, factoryInfo_Request, out factoryInfo_RecvData))
                     {
                         FactoryInformationReadResponse factInfo_Response = new FactoryInformationReadResponse();
-                        bool factoryInfo_Tmp = factInfo_Response.UnpackData(factoryInfo_RecvData).Item2;
+                        var factoryInfo_Tmp = factInfo_Response.UnpackData(factoryInfo_RecvData).Item2;
                         if (asHwOnlineDataInfo.isOnlineFirst)
                         {
                             CurrentSubAct = SubAction.ReadIOTableCode;

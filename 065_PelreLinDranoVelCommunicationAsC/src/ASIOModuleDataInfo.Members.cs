@@ -126,7 +126,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 module.RackNo = rtuId;
                 module.SlotNo = slot++;
             }
-            var entry = RemoteIOModuleGrp.FirstOrDefault(e => e.Data.Intersect(rtuGroup.RTUModuleList).Any());
+            var modules = rtuGroup.RTUModuleList;
+            var entry = RemoteIOModuleGrp.FirstOrDefault(e => e.Data.Intersect(modules).Any());
             if (entry != null)
             {
                 entry.RackNo = rtuId;

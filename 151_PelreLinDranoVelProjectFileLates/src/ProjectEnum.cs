@@ -245,7 +245,10 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
     public enum DeviceChannelType
     {
         DeviceData,
-        Expression
+        Expression,
+        // A drive's own scope channel, and a channel of no device type.
+        Scope,
+        Undefined
     }
 
     public enum LineType

@@ -37,5 +37,12 @@ namespace SolsaVel.Define.Project
         public string TagComment { get; set; }
 
         public Guid TagGuid { get; set; }
+
+        /// <summary>
+        /// The module or IO-Link device the tag belongs to.
+        /// </summary>
+        public Guid TargetGuid { get; set; }
+
+        public SolsaVel.ProjectFile.V0008.TagType TagType { get; set; }
     }
 }

@@ -21,10 +21,11 @@ namespace HardwareConfig.Tests
         private const string Version = "1.00";
         private static bool installed;
 
-        /// <summary>Product code, product type, function.</summary>
+        /// <summary>Product code, product type, function: the module setting model takes its network list from a
+        /// main device of the RCDevice function.</summary>
         private static readonly (string Code, string Type, string Func)[] Devices =
         {
-            ("0x0B01", "AS-T332", "CPU"),
+            ("0x0B01", "AS-T332", "RCDevice"),
             ("0x0B02", "AS-T16AP", "DIO"),
             ("0x0B03", "AS-TNET", "NIO"),
         };
@@ -46,6 +47,7 @@ namespace HardwareConfig.Tests
             }
             var languageManager = new LanguageManager();
             languageManager.AddResource(new NoTexts());
+            languageManager.ChangeLanguage("en-US", false);
             UIFrameworkManager.LanguageManager = languageManager;
             UIFrameworkManager.ErrorListManager = new ErrorListManager();
         }
@@ -93,7 +95,7 @@ namespace HardwareConfig.Tests
         {
             ModuleSettingManager setting = NewConfiguration();
             VirtualRack rack = setting.VirtualRackList.MainRack;
-            Assert.Equal(HWProductFunction.CPU, rack.MainDeviceModule.ModuleType);
+            Assert.Equal(HWProductFunction.RCDevice, rack.MainDeviceModule.ModuleType);
 
             rack.AddModuleOnAddModuleIcon(AddModuleManager.CreateModuleByPartNumber("AS-T16AP"));
             for (int i = 0; i < 4; i++)

@@ -52,7 +52,7 @@ namespace Obledex.GraphicEngine.CFC.Dialog
             {
                 // Combo items carry the enum's integer value as a string in Index, so the
                 // comparison is between strings, not enum values.
-                if (VmComboPar_ExecutionOrder.SelectedItem.Index.Equals(((int)OrderMode.UserDefine).ToString()))
+                if (VmComboPar_ExecutionOrder.CurrentValue.Index.Equals(((int)OrderMode.UserDefine).ToString()))
                 {
                     return true;
                 }
@@ -72,7 +72,7 @@ namespace Obledex.GraphicEngine.CFC.Dialog
             {
                 string result = String.Empty;
                 // Index strings hold the enum's integer value, so they parse back to an OrderMode.
-                OrderMode orderMode = EnumHelper<OrderMode>.Parse(VmComboPar_ExecutionOrder.SelectedItem.Index);
+                OrderMode orderMode = EnumHelper<OrderMode>.Parse(VmComboPar_ExecutionOrder.CurrentValue.Index);
                 // Any mode other than UserDefine or Auto yields an empty hint.
                 if (orderMode.Equals(OrderMode.UserDefine))
                 {
@@ -122,7 +122,7 @@ namespace Obledex.GraphicEngine.CFC.Dialog
         internal Boolean IsShowInformationMessage()
         {
             // True when the mode picked in the combo differs from the controller's current mode.
-            return !(Controller.EditOrderMode.Equals(EnumHelper<OrderMode>.Parse(VmComboPar_ExecutionOrder.SelectedItem.Index)));
+            return !(Controller.EditOrderMode.Equals(EnumHelper<OrderMode>.Parse(VmComboPar_ExecutionOrder.CurrentValue.Index)));
         }
 
         /// <summary>

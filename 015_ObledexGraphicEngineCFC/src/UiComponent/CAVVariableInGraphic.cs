@@ -570,7 +570,7 @@ namespace Obledex.GraphicEngine.CFC.UiComponent
                             var type = pin.TypeList.FirstOrDefault();
                             if(type != null)
                             {
-                                if(!type.ToString().ToUpper().Contains(ElementaryDataType.RtInstance.ToString().ToUpper()))
+                                if(!type.ToString().ToUpper().Contains(ElementaryDataType.POU_Instance.ToString().ToUpper()))
                                 {
                                     text = "...";
                                 }

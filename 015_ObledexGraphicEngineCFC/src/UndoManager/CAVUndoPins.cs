@@ -173,3 +173,33 @@ namespace Obledex.GraphicEngine.CFC.UndoManager
         public void RedoAction() => UndoAction();
     }
 }
+
+namespace Obledex.GraphicEngine.CFC.UndoManager
+{
+    using SolsaVel.Programming.CFC.GraphicObject;
+    using SolsaVel.Programming.CFC.UndoManager;
+
+    /// <summary>Records a comment's text; undo and redo swap it with the current text.</summary>
+    public class CAVUndoCommentContent : ICUndoData, IAffectedAware
+    {
+        private readonly Comment _comment;
+        private string _content;
+
+        public CAVUndoCommentContent(Comment comment)
+        {
+            _comment = comment;
+            _content = comment.Content;
+        }
+
+        public AffectedItems Affected => AffectedItems.None;
+
+        public void UndoAction()
+        {
+            string current = _comment.Content;
+            _comment.Content = _content;
+            _content = current;
+        }
+
+        public void RedoAction() => UndoAction();
+    }
+}

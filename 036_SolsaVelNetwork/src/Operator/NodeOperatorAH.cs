@@ -1350,9 +1350,9 @@ namespace SolsaVel.Network.Operator
                         int modeuleCountInPowerCPU = (this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.CPU || y == DetailModuleType.Power))).Count();
                         // The scan starts right after the power, CPU and online I/O slots. For
                         // example, 1 + 1 + 4 starts at index 6.
-                        for (int i = this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Count(), slotIndex = modeuleCountInPowerCPU + rackInfo.SlotInfoList.Count(); slotIndex < i; slotIndex++)
+                        for (int i = this._nodeInfo.GetEntityRackByRackId(rackId).SlotInfoList.Count(), missingSlotIndex = modeuleCountInPowerCPU + rackInfo.SlotInfoList.Count(); missingSlotIndex < i; missingSlotIndex++)
                         {
-                            ModuleBase moduleBase = this.GetModuleBaseBySlotIndex(rackId, slotIndex);
+                            ModuleBase moduleBase = this.GetModuleBaseBySlotIndex(rackId, missingSlotIndex);
                             if (moduleBase != null)
                             {
                                 /* [功能說明]
@@ -1609,9 +1609,9 @@ namespace SolsaVel.Network.Operator
                         if ((this._nodeInfo.RedundantRackInfo.SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y != DetailModuleType.CPU && y != DetailModuleType.Power))).Count() > rackInfo.SlotInfoList.Count())
                         {
                             int modeuleCountInPowerCPU = (this._nodeInfo.RedundantRackInfo.SlotInfoList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.CPU || y == DetailModuleType.Power))).Count();
-                            for (int i = this._nodeInfo.RedundantRackInfo.SlotInfoList.Count(), slotIndex = modeuleCountInPowerCPU + rackInfo.SlotInfoList.Count(); slotIndex < i; slotIndex++)
+                            for (int i = this._nodeInfo.RedundantRackInfo.SlotInfoList.Count(), missingSlotIndex = modeuleCountInPowerCPU + rackInfo.SlotInfoList.Count(); missingSlotIndex < i; missingSlotIndex++)
                             {
-                                ModuleBase moduleBase = this.GetModuleBaseBySlotIndex(this._nodeInfo.RedundantRackInfo.Id, slotIndex);
+                                ModuleBase moduleBase = this.GetModuleBaseBySlotIndex(this._nodeInfo.RedundantRackInfo.Id, missingSlotIndex);
                                 if (moduleBase != null)
                                 {
                                     /* [功能說明]

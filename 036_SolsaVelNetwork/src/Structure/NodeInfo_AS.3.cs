@@ -487,7 +487,7 @@ namespace SolsaVel.Network.Structure
                 int slotFirst = (module.PositionSide == Define.Enum.ModulePosition.SingleExtend) ? module.SlotIndex : module.SlotIndex + 1;
                 string bid = (module.RackNo + 1).ToString() + slotFirst;
 
-                this.LoadDdfParameterValue(loadModuleBase, dlhwInfo, bid);
+                this.LoadDdfParameterValue(loadModuleBase, dlhwInfo, bid, null);
                 loadModuleBase.SyncId.Value = (int)module.SyncId;
                 loadModuleBase.FieldBus.HardwareConfiguration.ProductInfo.Comment = module.Comment;
             }

@@ -16,6 +16,9 @@ namespace PelreLin.DranoVel.Programming.Utility.Error
         AxisSetting,
         EtherCatTopology,
         SFC,
-        ByGraphic
+        ByGraphic,
+        // The C compiler's (103) messages: of the compilation itself and of a C resource file.
+        COMPILE,
+        RESOURCE
     }
 }

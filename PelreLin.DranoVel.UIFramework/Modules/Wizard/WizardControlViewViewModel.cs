@@ -6,7 +6,8 @@ using PelreLin.DranoVel.UIFramework.Mvvm;
 namespace PelreLin.DranoVel.UIFramework.Modules.Wizard
 {
     /// <summary>
-    /// View model of a wizard: its pages in order and the page shown (SelectedItem). Next and
+    /// View model of a wizard: its pages in order and the page shown (SelectedItem). Next goes to
+    /// the shown page's GoToPage when it has one. Next and
     /// Back move to the neighbouring page unless the shown page cancels the move; Finish and
     /// Cancel only ask the shown page. The Finish and Close button texts are language keys.
     /// </summary>
@@ -64,7 +65,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Wizard
             }
             var e = new CancelEventArgs();
             ask(page, e);
-            int index = Pages.IndexOf(page) + step;
+            int index = Pages.IndexOf(step == 1 && page.GoToPage != null ? page.GoToPage : page) + (step == 1 && page.GoToPage != null ? 0 : step);
             if (!e.Cancel && step != 0 && index >= 0 && index < Pages.Count)
             {
                 SelectedItem = Pages[index];

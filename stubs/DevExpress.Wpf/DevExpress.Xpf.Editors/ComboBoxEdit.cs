@@ -41,6 +41,17 @@ namespace DevExpress.Xpf.Editors
 
         public event ValidationEventHandler Validate;
 
+        /// <summary>Raised before the list drops down; Cancel keeps it closed.</summary>
+        public event OpenPopupEventHandler PopupOpening;
+
+        protected override void OnDropDownOpened(System.EventArgs e)
+        {
+            var args = new OpenPopupEventArgs();
+            PopupOpening?.Invoke(this, args);
+            if (args.Cancel) IsDropDownOpen = false;
+            else base.OnDropDownOpened(e);
+        }
+
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             base.OnSelectionChanged(e);

@@ -13,6 +13,7 @@ namespace DevExpress.Xpf.Grid
         public double Width { get; set; }
         public DevExpress.Xpf.Editors.Settings.BaseEditSettings EditSettings { get; set; }
         public System.Windows.Data.BindingBase Binding { get; set; }
+        public DevExpress.XtraGrid.ColumnSortMode SortMode { get; set; }
     }
 
     public class GridColumn : ColumnBase

@@ -121,6 +121,9 @@ namespace DevExpress.Xpf.Grid
         public event EditorEventHandler ShownEditor;
         public event EditorEventHandler HiddenEditor;
         public event GridCellValidationEventHandler ValidateCell;
+        public GridViewNavigationStyle NavigationStyle { get; set; } = GridViewNavigationStyle.Cell;
+        public event RowDoubleClickEventHandler RowDoubleClick;
+        public event CustomBestFitEventHandler CustomBestFit;
 
         /// <summary>The grid that the view lays out.</summary>
         public GridControl Grid => DataControl as GridControl;
@@ -155,6 +158,9 @@ namespace DevExpress.Xpf.Grid
 
         public event TreeList.TreeListNodeFilterEventHandler CustomNodeFilter;
         public event TreeListShowingEditorEventHandler ShowingEditor;
+        public event TreeListEditorEventHandler ShownEditor;
+        public event TreeListEditorEventHandler HiddenEditor;
+        public bool AllowEditing { get; set; } = true;
         public event CustomCellAppearanceEventHandler CustomCellAppearance;
     }
 

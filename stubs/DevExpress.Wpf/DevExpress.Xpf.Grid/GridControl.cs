@@ -14,6 +14,20 @@ namespace DevExpress.Xpf.Grid
         {
         }
 
+        public MultiSelectMode SelectionMode { get; set; }
+
+        /// <summary>The column models from which ColumnGeneratorTemplate makes the columns.</summary>
+        public System.Collections.IEnumerable ColumnsSource { get; set; }
+
+        public System.Windows.DataTemplate ColumnGeneratorTemplate { get; set; }
+
+        public event CopyingToClipboardEventHandler CopyingToClipboard;
+        public event PastingFromClipboardEventHandler PastingFromClipboard;
+        public event CurrentColumnChangedEventHandler CurrentColumnChanged;
+        public event CurrentItemChangedEventHandler CurrentItemChanged;
+        public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
+        public event CustomColumnSortEventHandler CustomColumnSort;
+
         public System.Collections.ObjectModel.ObservableCollection<GridSummaryItem> TotalSummary { get; } = new System.Collections.ObjectModel.ObservableCollection<GridSummaryItem>();
 
         /// <summary>Redraws the row; the stand-in draws no cells, so there is nothing to redraw.</summary>

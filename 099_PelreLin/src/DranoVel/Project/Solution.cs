@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.DIAStudio.Common.Device;
 using PelreLin.DIAStudio.IO;
 using PelreLin.DranoVel.UIFramework;
 using Caliburn.Micro;

@@ -8,10 +8,7 @@ namespace PelreLin.DranoVel.Product.Function.Oscilloscope
     public enum DeviceChannelType
     { 
         DeviceData,
-        Expression,
-        // A drive's own scope channel, and a channel of no device type.
-        Scope,
-        Undefined
+        Expression
     }
 
 }

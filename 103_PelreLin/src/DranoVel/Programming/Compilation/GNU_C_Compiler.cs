@@ -789,7 +789,7 @@ namespace PelreLin.DranoVel.Programming.Compilation
                     ErrorMessage errorMsg = new ErrorMessage();
                     errorMsg.ItemType = ErrorListItemType.Error;
                     errorMsg.Source = pPOU.Name;
-                    errorMsg.SourceType = SourceType.POU;
+                    errorMsg.SourceType = SourceType.Pou;
                     errorMsg.ErrorCode = "0500.0315";
                     errorMsg.Description = UIFrameworkManager.LanguageManager.GetString("PRG_E_GNU_C_FILE_NAME_CONFLICT");
                     pErrorMsgList.Add(errorMsg);
@@ -1351,7 +1351,7 @@ namespace PelreLin.DranoVel.Programming.Compilation
                     }
                     // Saves "name address" lines into the MAPPING_C POU so a later locked-source
                     // build can rebuild the table.
-                    Add_CFakePouForAddressMapInfoEvent?.Invoke(ProgrammingLanguage.C, PouType.MAPPING_C.ToString(), addressMapInfoContents);
+                    Add_CFakePouForAddressMapInfoEvent?.Invoke(ProgrammingLanguage.C, PouType.C_ADDRESS_MAP.ToString(), addressMapInfoContents);
                 }
 
                 #region creating spl files for AS Simulator
@@ -1374,7 +1374,7 @@ namespace PelreLin.DranoVel.Programming.Compilation
             }
             else
             {
-                POU addressMapInfoPOU = GetCFakePouForAddressMapEvent(PouType.MAPPING_C.ToString());
+                POU addressMapInfoPOU = GetCFakePouForAddressMapEvent(PouType.C_ADDRESS_MAP.ToString());
                 if (addressMapInfoPOU != null)
                 {
                     AddressMapParser.AddressMapTable.Clear();
@@ -1725,7 +1725,7 @@ namespace PelreLin.DranoVel.Programming.Compilation
                         // unchanged.
                         if (Int32.TryParse(infoList[1], out lineNo))
                         {
-                            if (FindCorrespondingPOUTypeEvent.Invoke(sourcePou) == PouType.USER_DEFINE)
+                            if (FindCorrespondingPOUTypeEvent.Invoke(sourcePou) == PouType.C_RESOURCE)
                             {
                                 lineNo -= 5;
                             }
@@ -1774,7 +1774,7 @@ namespace PelreLin.DranoVel.Programming.Compilation
                         errorMsg.Description = UIFrameworkManager.LanguageManager.GetString("PRG_E_GNU_C_COMPILE_FAILURE") + ": " + descript;
                     }
                     errorMsg.Source = FindCorrespondingPOUEvent?.Invoke(sourcePou);
-                    errorMsg.SourceType = SourceType.POU;
+                    errorMsg.SourceType = SourceType.Pou;
                     errorMsg.Line = lineNo;
                     errorMsg.Column = columnNo;
                     errorMsg.ErrorCode = "0500.0319";

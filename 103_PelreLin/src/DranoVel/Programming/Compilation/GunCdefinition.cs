@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.IO;
+using RegInfo = PelreLin.DIAStudio.RegInfo;
 
 namespace PelreLin.DranoVel.Programming.Compilation
 {
@@ -12,7 +13,7 @@ namespace PelreLin.DranoVel.Programming.Compilation
         /// <summary>
         /// Gets the native C path.
         /// </summary>
-        public static string NativeCPath { get { return File.ApplicationStartupPath + "\\Programming\\NativeC\\"; } }
+        public static string NativeCPath { get { return System.Windows.Forms.Application.StartupPath + "\\Programming\\NativeC\\"; } }
 
         /// <summary>
         /// Gets the native C source path.

@@ -6,6 +6,10 @@ namespace System.Windows.Media
 {
     public abstract class ImageSource
     {
+        /// <summary>Nothing is decoded, so an image has no size.</summary>
+        public virtual double Width => 0;
+
+        public virtual double Height => 0;
     }
 }
 

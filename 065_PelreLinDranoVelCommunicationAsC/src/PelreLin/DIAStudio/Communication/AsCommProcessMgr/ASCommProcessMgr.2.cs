@@ -11,6 +11,7 @@ using PelreLin.DranoVel.Communication.ScopeProtocol.Logger;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 
 using PelreLin.DranoVel.Communication.Tunnel.AS;
+using WorkingMode = PelreLin.DranoVel.Product.DescriptionFile.WorkingMode;
 
 namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 {

@@ -80,6 +80,24 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
                                                    && string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
         }
 
+        /// <summary>
+        /// The project's default global variable table (of type Default).
+        /// </summary>
+        public bool TryGetDefaultGlobalWorkSheet(out GlobalVarWorkSheet varWorkSheet)
+        {
+            varWorkSheet = globalVarWorkSheetList.FirstOrDefault(s => s.Type == GlobalVarSheetType.Default);
+            return varWorkSheet != null;
+        }
+
+        /// <summary>
+        /// True when the project has a default global variable table and it has the name.
+        /// </summary>
+        public bool IsDefGlobalWorkSheetAndExist(string name)
+        {
+            return TryGetDefaultGlobalWorkSheet(out GlobalVarWorkSheet varWorkSheet)
+                   && string.Equals(varWorkSheet.Name, name, StringComparison.OrdinalIgnoreCase);
+        }
+
         public bool TryGetVarWorkSheetByName(string name, out GlobalVarWorkSheet varWorkSheet)
         {
             varWorkSheet = globalVarWorkSheetList.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.DIAStudio.Common.Modules.Option;
 using PelreLin.DranoVel.UIFramework.Commands;
 using System;
 using System.Collections.ObjectModel;

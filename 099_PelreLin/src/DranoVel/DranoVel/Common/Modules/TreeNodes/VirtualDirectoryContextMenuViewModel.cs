@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.UIFramework.Commands;
 using Caliburn.Micro;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
