@@ -86,14 +86,14 @@ namespace PelreLin.DranoVel.ComponentContainer
             if (_errorTypeMap.ContainsKey(errorListItemType))
             {
                 UIFrameworkManager.ErrorListManager.AddItem(
-                    new ErrorListItem(ErrorListType.Compile, 
+                    new ErrorListItem(ErrorListType.Compiler, 
                         _errorTypeMap[errorListItemType], 
                         errMessage, 
                         functionName,
                         deviceName, 
                         string.Empty));
 
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
             }
         }
 

@@ -297,7 +297,7 @@ namespace PelreLin.DranoVel.Motion.Axes
                             // example, "1A" becomes "0x001A". If formatting fails, the code is
                             // "0x0000".
                             string addressIndex1 = string.Empty;
-                            bool b = Utilities.TryGetDisplayString(matchedAxesVarWorkSheet.DeviceNodeID, DisplayFormat.Hex, DisplayBit.Bit16, 0, ref addressIndex1);
+                            bool b = Utilities.TryGetDisplayString(matchedAxesVarWorkSheet.DeviceNodeID, DisplayFormat.Hexadecimal, DisplayBit.WORD, 0, ref addressIndex1);
                             addressIndex1 = "0x" + addressIndex1.PadLeft(4, '0');
                             PositionCode = b ? addressIndex1 : "0x0000";
                         }

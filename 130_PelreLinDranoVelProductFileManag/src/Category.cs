@@ -3,6 +3,7 @@ using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 
 namespace PelreLin.DranoVel.Product.FileManager
 {
@@ -55,6 +56,51 @@ namespace PelreLin.DranoVel.Product.FileManager
                 return series;
             }).ToList();
             PropertyChanged += Category_PropertyChanged;
+        }
+
+        public Category(FileFormat fileFormat, string name, ProductClass prodClass)
+            : this(fileFormat, name)
+        {
+            ProdClass = prodClass;
+        }
+
+        public Category(FileFormat fileFormat, string name)
+        {
+            FileFormat = fileFormat;
+            Name = name;
+            SeriesList = new List<Series>();
+            PropertyChanged += Category_PropertyChanged;
+        }
+
+        /// <summary>
+        /// A vendor (ProdVendor element) of an EDS index file. CANopen: a series element per series,
+        /// holding Eds entries and ProdClass (subseries) elements; EtherNet/IP: a ProdClass element
+        /// per product type, holding Eds entries.
+        /// </summary>
+        public Category(XElement vendorNode, FileFormat fileFormat)
+            : this(fileFormat, vendorNode.Attribute("VendorName")?.Value ?? vendorNode.Attribute("ProdVendorCode")?.Value)
+        {
+            foreach (XElement seriesNode in vendorNode.Elements().Where(el => el.Name != "Eds"))
+            {
+                string seriesName = seriesNode.Name == "ProdClass" ? seriesNode.Attribute("ClassName")?.Value : seriesNode.Name.LocalName;
+                var series = new Series(this, seriesName, seriesNode.Elements("ProdClass").Any());
+                foreach (XElement edsNode in seriesNode.Elements("Eds"))
+                {
+                    series.DeviceList.Add(CreateDevice(edsNode, fileFormat));
+                }
+                foreach (XElement classNode in seriesNode.Elements("ProdClass"))
+                {
+                    var subseries = new Subseries(series, classNode.Attribute("ClassName")?.Value);
+                    subseries.DeviceList.AddRange(classNode.Elements("Eds").Select(edsNode => CreateDevice(edsNode, fileFormat)));
+                    series.SubseriesList.Add(subseries);
+                }
+                SeriesList.Add(series);
+            }
+        }
+
+        private static IDeviceInfo CreateDevice(XElement edsNode, FileFormat fileFormat)
+        {
+            return fileFormat == FileFormat.EDS_EIP ? (IDeviceInfo)new EIPEDSDeviceInfo(edsNode) : new CANEDSDeviceInfo(edsNode);
         }
 
         #region 其他方法

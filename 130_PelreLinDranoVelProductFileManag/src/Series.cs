@@ -29,6 +29,26 @@ namespace PelreLin.DranoVel.Product.FileManager
         #region DeviceNet
         private readonly string NodeAttrName_Device = "Device";
         #endregion
+        #region Constructors
+        public Series()
+        {
+        }
+
+        /// <summary>
+        /// A series of a category; hasSubseries tells whether its devices sit in subseries or
+        /// directly in the series. Both lists start empty.
+        /// </summary>
+        public Series(Category category, string name, bool hasSubseries)
+        {
+            Category = category;
+            Name = name;
+            ProdSeries = EnumParser.ParseProductSeries(name);
+            SubseriesList = new List<Subseries>();
+            DeviceList = new List<IDeviceInfo>();
+            IsSelected = false;
+            PropertyChanged += Series_PropertyChanged;
+        }
+        #endregion Constructors
         #region Properties
         /// <summary>
         /// Gets or sets a value indicating whether Series is selected.

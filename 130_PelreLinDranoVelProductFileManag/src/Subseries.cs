@@ -37,6 +37,20 @@ namespace PelreLin.DranoVel.Product.FileManager
 
         public Series Series { get; set; }
 
+        public Subseries()
+        {
+        }
+
+        public Subseries(Series series, string name)
+        {
+            Series = series;
+            Name = name;
+            ProdSubseries = EnumParser.ParseProductSubseries(name);
+            DeviceList = new List<IDeviceInfo>();
+            IsSelected = false;
+            PropertyChanged += Subseries_PropertyChanged;
+        }
+
         // Subseries have a list of device info
         public List<IDeviceInfo> DeviceList { get; set; }
 

@@ -18,12 +18,12 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.VariableTable.ViewModel;
+//TMP using PelreLin.DranoVel.VariableTable.ViewModel;
 using DevExpress.Utils;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Helpers;
+//TMP using DevExpress.Xpf.Editors.Helpers;
 using DevExpress.Xpf.Grid;
 using ArrayType = PelreLin.DranoVel.Tag.Type.ArrayType;
 

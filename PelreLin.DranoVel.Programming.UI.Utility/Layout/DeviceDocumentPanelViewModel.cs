@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.Layout
@@ -7,5 +8,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Layout
     /// </summary>
     public abstract class DeviceDocumentPanelViewModel : DocumentPanelViewModel
     {
+        /// <summary>The device whose program the tab edits (its edit permission, monitor and upload state).</summary>
+        public DeviceInfoObject DeviceInfoObject
+        {
+            get { return GetProperty(() => DeviceInfoObject); }
+            set { SetProperty(() => DeviceInfoObject, value); }
+        }
     }
 }

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using Dalssoft.DiagramNet;
 using Obledex.GraphicEngine.CFC;
 using Obledex.GraphicEngine.CFC.UiComponent;
 using PelreLin.DranoVel.Tag.Type;
@@ -31,28 +33,98 @@ namespace Cfc.Tests
             return info;
         }
 
-        private static (CFCWorkSheetEx sheet, Controller controller) NewEditor()
+        private static (CFCWorkSheetEx sheet, CfcGraphicControl control) NewEditor()
         {
             var sheet = new CFCWorkSheetEx();
             sheet.EditorParameters.OrderMode = OrderMode.UserDefine;
-            var control = new CfcGraphicControl(sheet);
-            return (sheet, control.Controller);
+            return (sheet, new CfcGraphicControl(sheet));
+        }
+
+        private static IEnumerable<BaseElement> AllElements(IEnumerable<BaseElement> elements)
+            => elements.SelectMany(e => new[] { e }.Concat(AllElements(e.SubElements)));
+
+        /// <summary>The pin graphic the diagram draws for a pin of the model.</summary>
+        private static CAVPinGraphic PinGraphic(CfcGraphicControl control, IPinBase pin)
+            => AllElements(control.Designer.Document.Elements).OfType<CAVPinGraphic>().Single(g => g.PinGraphicBase == pin);
+
+        private static CAVFBGraphic BlockGraphic(CfcGraphicControl control, Block block)
+            => control.Designer.Document.Elements.OfType<CAVFBGraphic>().Single(g => g.Block == block);
+
+        /// <summary>A block, an input and an output variable wired to it, and a free comment.</summary>
+        private static (Block block, InVariable input, OutVariable output) AddWiredBlock(CFCWorkSheetEx sheet, CfcGraphicControl control)
+        {
+            Controller controller = control.Controller;
+            controller.CreateCommandBlock(AndBlock(), true);
+            controller.ToolInput(true);
+            controller.ToolOutput(true);
+            Block block = sheet.CfcBlockList.Last();
+            InVariable input = sheet.CfcVariableList.OfType<InVariable>().Last();
+            OutVariable output = sheet.CfcVariableList.OfType<OutVariable>().Last();
+            controller.AddConnection(PinGraphic(control, input), PinGraphic(control, block.InputVariables[0]));
+            controller.AddConnection(PinGraphic(control, block.OutputVariables[0]), PinGraphic(control, output));
+            return (block, input, output);
         }
 
         [Fact]
         public void AddsBlocksVariablesPinsCommentsAndLinks()
         {
-            var (sheet, controller) = NewEditor();
+            var (sheet, control) = NewEditor();
+            Controller controller = control.Controller;
 
-            controller.CreateCommandBlock(AndBlock(), true);
-            controller.ToolInput(true);
-            controller.ToolOutput(true);
+            var (block, input, output) = AddWiredBlock(sheet, control);
+            controller.ClearSelection();
             controller.ToolComment(true);
+            controller.AddSelected(BlockGraphic(control, block));
+            controller.ToolAddInPin();
 
-            Block block = Assert.Single(sheet.CfcBlockList);
-            Assert.Equal("AND", block.TypeName);
+            Assert.Equal("AND", Assert.Single(sheet.CfcBlockList).TypeName);
             Assert.Equal(2, sheet.CfcVariableList.Count);
             Assert.Single(sheet.CfcCommentList);
+            Assert.Equal(3, block.InputVariables.Count);
+            Assert.Same(block.InputVariables[0], Assert.Single(input.ConnectionList));
+            Assert.Same(output, Assert.Single(block.OutputVariables[0].ConnectionList));
+            // the diagram draws what the sheet holds
+            Assert.Single(control.Designer.Document.Elements.OfType<CAVFBGraphic>());
+            Assert.Equal(3, AllElements(control.Designer.Document.Elements).OfType<CAVPinGraphic>().Count(g => block.InputVariables.Contains(g.PinGraphicBase)));
+        }
+
+        [Fact]
+        public void AutoArrangeLaysAChainOutFromLeftToRight()
+        {
+            var (sheet, control) = NewEditor();
+            var (block, input, output) = AddWiredBlock(sheet, control);
+
+            control.Controller.ToolAutoArrange();
+
+            int gap = control.Controller.GraphicParameters.GridSize * 6;
+            Assert.Equal(block.GraphPosition.X, input.GraphPosition.X + input.Width + gap);
+            Assert.Equal(block.GraphPosition.X + block.Width + gap, output.GraphPosition.X);
+            Assert.Equal(control.Controller.GraphicParameters.GridSize * 7, input.GraphPosition.X);
+            Assert.All(new IBaseGraphObject[] { input, output }, x => Assert.Equal(block.GraphPosition.Y, x.GraphPosition.Y));
+        }
+
+        [Fact]
+        public void OrdersBlocksToFrontAndBackAndUndoesIt()
+        {
+            var (sheet, control) = NewEditor();
+            Controller controller = control.Controller;
+            controller.CreateCommandBlock(AndBlock(), true);
+            controller.CreateCommandBlock(AndBlock(), true);
+            Block first = sheet.CfcBlockList[0], second = sheet.CfcBlockList[1];
+
+            controller.ClearSelection();
+            controller.AddSelected(BlockGraphic(control, second));
+            Assert.True(controller.CanSetGroupExcutionOrder);
+            controller.ToolOrderFront();
+            Assert.Equal(new[] { second, first }, sheet.CfcBlockList);
+            Assert.Equal(1, second.ExecutionOrderId);
+
+            controller.ToolOrderBack();
+            Assert.Equal(new[] { first, second }, sheet.CfcBlockList);
+            Assert.Equal(2, second.ExecutionOrderId);
+
+            controller.Undo();
+            Assert.Equal(new[] { second, first }, sheet.CfcBlockList);
         }
     }
 }

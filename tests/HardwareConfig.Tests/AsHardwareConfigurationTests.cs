@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using PelreLin.DIAStudio.UIFramework.Globalization;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
@@ -38,6 +39,16 @@ namespace HardwareConfig.Tests
             public string GetString(string name) => null;
         }
 
+        /// <summary>The program's error list; only bringing its panel forward, which needs a running WPF
+        /// application, is left out.</summary>
+        private class ErrorList : ErrorListManager, IErrorListManager
+        {
+            public new void AddItem(ErrorListType compilerType, ErrorListItemType itemType, string description, string program, string position, string errorCode, int? line = null, int? column = null, int? row = null, System.Action onClick = null)
+            {
+                AddItem(new ErrorListItem(compilerType: compilerType, itemType: itemType, description: description, program: program, position: position, errorCode: errorCode, line: line, column: column, row: row, onClick: onClick));
+            }
+        }
+
         public AsHardwareConfigurationTests()
         {
             Install();
@@ -49,7 +60,7 @@ namespace HardwareConfig.Tests
             languageManager.AddResource(new NoTexts());
             languageManager.ChangeLanguage("en-US", false);
             UIFrameworkManager.LanguageManager = languageManager;
-            UIFrameworkManager.ErrorListManager = new ErrorListManager();
+            UIFrameworkManager.ErrorListManager = new ErrorList();
         }
 
         private static void Install()
@@ -86,6 +97,7 @@ namespace HardwareConfig.Tests
                 Ddf = AddModuleManager.CreateModuleByPartNumber("AS-T332").DDF,
                 mainDevicePartNumber = "AS-T332",
                 mainDeviceProjectTreeNodeDisplayName = "PLC0",
+                mainDeviceProjectTreeNodeID = "1",
             };
             return new ModuleSettingManager(hwInfo);
         }
@@ -107,7 +119,38 @@ namespace HardwareConfig.Tests
 
             Assert.Equal(new[] { "AS-T332", "AS-T16AP", "AS-TNET", "AS-TNET", "AS-TNET", "AS-TNET" },
                 rack.ModuleLists.Where(m => !m.IsDummyModule).Select(m => m.ModuleName));
-            Assert.Contains(UIFrameworkManager.ErrorListManager.Items, item => item.ItemType == ErrorListItemType.Warning);
+            // The refusal is reported in the compiler's error list, naming the module and the limit.
+            IErrorListManager errors = UIFrameworkManager.ErrorListManager;
+            errors.SelectTypeData = errors.TypeSources.First(t => t.Value == ErrorListType.Compiler);
+            IErrorListItem refusal = Assert.Single(errors.Items);
+            Assert.Equal(ErrorListItemType.Warning, refusal.ItemType);
+            Assert.Contains("AS-TNET", refusal.Description);
+            Assert.EndsWith(" 4.", refusal.Description);
+        }
+   
+
+        [Fact]
+        public void SavedConfigurationLoadsBackWithTheModuleSettings()
+        {
+            ModuleSettingManager setting = NewConfiguration();
+            VirtualRack rack = setting.VirtualRackList.MainRack;
+            IControllerModuleBase digital = AddModuleManager.CreateModuleByPartNumber("AS-T16AP");
+            rack.AddModuleOnAddModuleIcon(digital);
+            rack.AddModuleOnAddModuleIcon(AddModuleManager.CreateModuleByPartNumber("AS-TNET"));
+            digital.Comment = "conveyor inputs";
+            var file = new XElement("HWConfig");
+            setting.ModuleConfigInfo.AppendXml(file, ConfigFormat.CFG_TYPE.SAVE);
+
+            ModuleSettingManager loaded = NewConfiguration();
+            loaded.LoadConfigFromFile(XElement.Parse(file.ToString()));
+
+            // The file keeps each module of the main rack by part number, with its settings.
+            Assert.Equal(new[] { "AS-T332", "AS-T16AP", "AS-TNET" }, file.Descendants("Module").Where(m => (string)m.Attribute("IsDummy") == "false").Select(m => (string)m.Attribute("PartNumber")));
+            VirtualRack loadedRack = loaded.VirtualRackList.MainRack;
+            Assert.Equal(new[] { "AS-T16AP", "AS-TNET" }, loadedRack.ModuleLists.Where(m => !m.IsDummyModule && m.ModuleType != HWProductFunction.RCDevice).Select(m => m.ModuleName));
+            IControllerModuleBase loadedDigital = loadedRack.ModuleLists.First(m => m.ModuleName == "AS-T16AP");
+            Assert.Equal(digital.ID, loadedDigital.ID);
+            Assert.Equal("conveyor inputs", loadedDigital.Comment);
         }
     }
 }

@@ -14,6 +14,7 @@ namespace Network.Tests
     /// The hardware configurator's project files (HW.dlhw, HW.ex and the ISPSoft ini) saved and
     /// loaded back through HwConfigConverter, as the network nodes of 036 and 209 call it.
     /// </summary>
+    [Collection("ProgramData")]
     public class HwConfigConverterTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "HwConfigConverterTests", Guid.NewGuid().ToString("N"));
@@ -26,6 +27,9 @@ namespace Network.Tests
 
         public void Dispose()
         {
+            DB.Database.DDF_W_Products.RemoveAll(x => x.Id == 901);
+            DB.Database.DDF_W_UserDefines.RemoveAll(x => x.Id == 901);
+            DB.Database.DDF_W_UserDefine_MachineCodes.RemoveAll(x => x.Id == 901);
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);
         }

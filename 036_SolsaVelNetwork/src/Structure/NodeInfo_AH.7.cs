@@ -35,7 +35,7 @@ namespace SolsaVel.Network.Structure
             ModuleInfo GetModuleInfo(int localDeviceId)
             {
                 var moduleInfo = new ModuleInfo(localDeviceId, isMasterNode, isMainModule, isGroupMaster, HostDevice);
-                moduleInfo.LoadFieldBus(ProtocolType.NEP);
+                moduleInfo.LoadFieldBus(ProtocolType.ObledexConfig);
 
                 //20201007 只有補齊模組資訊時才要顯示
                 if (moduleInfo.Modulebase.FieldBus.HardwareConfiguration != null)

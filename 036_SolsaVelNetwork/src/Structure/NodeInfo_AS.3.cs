@@ -733,7 +733,7 @@ namespace SolsaVel.Network.Structure
             ModuleInfo GetModuleInfo(int localDeviceId)
             {
                 var moduleInfo = new ModuleInfo(localDeviceId, isMasterNode, isMainModule, isGroupMaster, this.HostDevice);
-                moduleInfo.LoadFieldBus(ProtocolType.None);
+                moduleInfo.LoadFieldBus(ProtocolType.ObledexConfig);
 
                 if (moduleInfo.Modulebase.FieldBus.HardwareConfiguration != null)
                 {

@@ -402,7 +402,7 @@ namespace SolsaVel.Network.Structure
             ModuleInfo GetModuleInfo(int localDeviceId)
             {
                 var moduleInfo = new ModuleInfo(localDeviceId, isMasterNode, isMainModule, isGroupMaster, this.HostDevice);
-                moduleInfo.LoadFieldBus(ProtocolType.Modbus);
+                moduleInfo.LoadFieldBus(ProtocolType.ObledexConfig);
                 if (moduleInfo.Modulebase.FieldBus.HardwareConfiguration != null)
                 {
                     moduleInfo.Modulebase.FieldBus.HardwareConfiguration.NotifyEvent.SubscribeSlotChangedNotify(this, Compile);

@@ -283,7 +283,7 @@ namespace SolsaVel.Network.Structure
             ModuleInfo GetModuleInfo(int localDeviceId)
             {
                 ModuleInfo moduleInfo = new(localDeviceId, isMasterNode, isMainModule, isGroupMaster, HostDevice);
-                moduleInfo.LoadFieldBus(ProtocolType.DEFAULT);
+                moduleInfo.LoadFieldBus(ProtocolType.ObledexConfig);
 
                 if (moduleInfo.Modulebase.FieldBus.HardwareConfiguration is not null)
                 {

@@ -302,7 +302,7 @@ namespace SolsaVel.Network.Structure
             {
                 ModuleInfo moduleInfo = new ModuleInfo(localDeviceId, isMasterNode, isMainModule, isGroupMaster, this.HostDevice);
 
-                moduleInfo.LoadFieldBus(ProtocolType.None);
+                moduleInfo.LoadFieldBus(ProtocolType.ObledexConfig);
 
                 if (moduleInfo.Modulebase.FieldBus.HardwareConfiguration != null)
                 {

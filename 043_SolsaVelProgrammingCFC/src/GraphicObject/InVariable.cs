@@ -18,7 +18,7 @@ namespace SolsaVel.Programming.CFC.GraphicObject
     /// modifiers, two comment lists and a single right-side output pin. It round-trips through
     /// PLCopen XML and copies itself via the copy constructor.
     /// </summary>
-    public class InVariable : BaseGraphObject, IFBDObject, IGraphObjWithComment, IPinBase, IPinCanSetNegated, IPinDrawRectangleType
+    public class InVariable : BaseGraphObject, IFBDObject, IGraphObjWithComment, IPinBase, IOutPinBase, IPinCanSetNegated, IPinDrawRectangleType
     {
         private bool negated = false;
 

@@ -4,14 +4,14 @@ using System.Windows;
 using System.Windows.Controls;
 using PelreLin.DranoVel.Programming.Address.Comment;
 using PelreLin.DIAStudio.Programming.Address.Comment;
-using PelreLin.DranoVel.Programming.Address.Function.Base;
+//TMP using PelreLin.DranoVel.Programming.Address.Function.Base;
 using PelreLin.DranoVel.Programming.Address.View.Module;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.Undo;
-using DevExpress.Xpf.Core.Internal;
+//TMP using DevExpress.Xpf.Core.Internal;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Function
 {

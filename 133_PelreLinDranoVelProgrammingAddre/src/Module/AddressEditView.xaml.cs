@@ -12,8 +12,8 @@ using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Helpers;
-using DevExpress.Xpf.Editors.Popups;
+//TMP using DevExpress.Xpf.Editors.Helpers;
+//TMP using DevExpress.Xpf.Editors.Popups;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
 using PelreLin.DranoVel.Programming.Address.Edit;
@@ -685,7 +685,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         /// <summary>
         /// A new selection, for example one set by a search, takes focus and scrolls into view.
         /// </summary>
-        private void GridControl_SelectedItemChanged(object sender, SelectedItemChangedEventArgs e)
+        private void GridControl_SelectedItemChanged(object sender, DevExpress.Xpf.Grid.SelectedItemChangedEventArgs e)
         {
             (sender as GridControl).Focus();
             ((sender as GridControl).View as TableView).ScrollIntoView(e.NewItem);

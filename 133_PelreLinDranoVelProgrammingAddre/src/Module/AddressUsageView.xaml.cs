@@ -3,7 +3,7 @@ using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using DevExpress.Mvvm.UI;
-using DevExpress.Xpf.Editors.Validation;
+//TMP using DevExpress.Xpf.Editors.Validation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -318,7 +318,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             }
         }
 
-        private void GridControl_SelectedItemChanged(object sender, SelectedItemChangedEventArgs e)
+        private void GridControl_SelectedItemChanged(object sender, DevExpress.Xpf.Grid.SelectedItemChangedEventArgs e)
         {
             (sender as GridControl).Focus();
             (((sender as GridControl).View as TableView)).ScrollIntoView(e.NewItem);

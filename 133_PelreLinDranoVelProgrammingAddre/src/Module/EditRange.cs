@@ -1,6 +1,6 @@
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
-using DevExpress.Mvvm.POCO;
+//TMP using DevExpress.Mvvm.POCO;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Module
 {

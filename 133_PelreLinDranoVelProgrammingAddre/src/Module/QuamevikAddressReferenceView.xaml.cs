@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PelreLin.DranoVel.Programming.Address;
-using PelreLin.DranoVel.Programming.Address.Model;
+//TMP using PelreLin.DranoVel.Programming.Address.Model;
 using PelreLin.DranoVel.UIFramework;
 using Label=System.Windows.Controls.Label;
 

@@ -21,7 +21,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
     /// into AppendData until the capture time is full or Stop. Test mode captures without a
     /// drive (nothing is sent). Files hold the group and its data as XML.
     /// </summary>
-    public class SolradexOscilloscope : SolradexNodeBase, IOscilloscope
+    public class SolradexOscilloscope : SolradexNodeBase, PelreLin.DranoVel.Product.Function.Oscilloscope.IOscilloscope
     {
         public const string NODE_NAME = "SolradexOscilloscope";
         public const string FILE_EXTENSION = "solradexscope";
@@ -221,7 +221,10 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
             }
         }
 
-        /// <summary>Opens the spectrum of the captured channels in a window.</summary>
+        /// <summary>The spectrum of the captured channels, made by ShowFftAnalysisWindow for the view to show.</summary>
+        public FftOscilloscope FftAnalysis { get; private set; }
+
+        /// <summary>Makes the spectrum of the captured channels (FftAnalysis) for the view to show.</summary>
         public void ShowFftAnalysisWindow()
         {
             List<Complex[]> signals = this.ChannelGroup.DeviceChannels
@@ -233,8 +236,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
                 return;
             }
 
-            FftOscilloscope fft = new FftOscilloscope(signals, this.SamplingFrequency);
-            UIFrameworkManager.LayoutManager.AddDocumentPanel(fft);
+            this.FftAnalysis = new FftOscilloscope(signals, this.SamplingFrequency);
+            RaisePropertyChanged(() => this.FftAnalysis);
         }
 
         #region Channel groups

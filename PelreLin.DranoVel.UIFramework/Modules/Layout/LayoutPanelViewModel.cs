@@ -123,9 +123,15 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Layout
             {
                 if (Set(ref isActive, value))
                 {
+                    if (value) OnActivate();
                     (value ? Activated : Inactivated)?.Invoke(this, EventArgs.Empty);
                 }
             }
+        }
+
+        /// <summary>Called when the panel becomes the active one, before Activated is raised.</summary>
+        protected virtual void OnActivate()
+        {
         }
 
         public bool IsClosed

@@ -44,6 +44,10 @@ namespace DevExpress.Xpf.Editors
         /// <summary>Raised before the list drops down; Cancel keeps it closed.</summary>
         public event OpenPopupEventHandler PopupOpening;
 
+        public event CustomDisplayTextEventHandler CustomDisplayText;
+
+        public event EditValueChangingEventHandler EditValueChanging;
+
         protected override void OnDropDownOpened(System.EventArgs e)
         {
             var args = new OpenPopupEventArgs();

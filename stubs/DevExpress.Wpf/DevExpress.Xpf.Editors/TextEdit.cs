@@ -93,7 +93,7 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
-    public class MemoEdit : TextEdit
+    public class MemoEdit : ButtonEdit
     {
         public MemoEdit()
         {

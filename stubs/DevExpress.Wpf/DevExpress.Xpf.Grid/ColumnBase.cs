@@ -14,6 +14,9 @@ namespace DevExpress.Xpf.Grid
         public DevExpress.Xpf.Editors.Settings.BaseEditSettings EditSettings { get; set; }
         public System.Windows.Data.BindingBase Binding { get; set; }
         public DevExpress.XtraGrid.ColumnSortMode SortMode { get; set; }
+
+        /// <summary>Raised when an edited cell value of the column is committed.</summary>
+        public event GridCellValidationEventHandler Validate;
     }
 
     public class GridColumn : ColumnBase

@@ -23,7 +23,7 @@ namespace DevExpress.Xpf.Grid
             set { SetValue(ItemsSourceProperty, value); }
         }
 
-        public ObservableCollection<ColumnBase> Columns { get; } = new ObservableCollection<ColumnBase>();
+        public GridColumnCollection Columns { get; } = new GridColumnCollection();
         public ObservableCollection<GridControlBand> Bands { get; } = new ObservableCollection<GridControlBand>();
 
         public DataViewBase View

@@ -124,6 +124,11 @@ namespace DevExpress.Xpf.Grid
         public GridViewNavigationStyle NavigationStyle { get; set; } = GridViewNavigationStyle.Cell;
         public event RowDoubleClickEventHandler RowDoubleClick;
         public event CustomBestFitEventHandler CustomBestFit;
+        public event ColumnHeaderClickEventHandler ColumnHeaderClick;
+        public event CopyingToClipboardEventHandler CopyingToClipboard;
+        public event PastingFromClipboardEventHandler PastingFromClipboard;
+        public event DevExpress.Xpf.Core.StartRecordDragEventHandler StartRecordDrag;
+        public event DevExpress.Xpf.Core.DropRecordEventHandler DropRecord;
 
         /// <summary>The grid that the view lays out.</summary>
         public GridControl Grid => DataControl as GridControl;
@@ -157,8 +162,16 @@ namespace DevExpress.Xpf.Grid
         }
 
         public event TreeList.TreeListNodeFilterEventHandler CustomNodeFilter;
-        public event TreeListShowingEditorEventHandler ShowingEditor;
+        public event TreeList.TreeListShowingEditorEventHandler ShowingEditor;
         public event TreeListEditorEventHandler ShownEditor;
+        public string ChildNodesPath { get; set; }
+        public TreeDerivationMode TreeDerivationMode { get; set; }
+
+        /// <summary>The selected cells; the stand-in draws no cells, so none is selected.</summary>
+        public System.Collections.Generic.IList<TreeListCell> GetSelectedCells()
+        {
+            return new System.Collections.Generic.List<TreeListCell>();
+        }
         public event TreeListEditorEventHandler HiddenEditor;
         public bool AllowEditing { get; set; } = true;
         public event CustomCellAppearanceEventHandler CustomCellAppearance;

@@ -27,6 +27,10 @@ namespace DevExpress.Xpf.Grid
         public event CurrentItemChangedEventHandler CurrentItemChanged;
         public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
         public event CustomColumnSortEventHandler CustomColumnSort;
+        public event GridSelectionChangedEventHandler SelectionChanged;
+
+        /// <summary>The selected rows, bound to a list of the view model.</summary>
+        public System.Collections.IList SelectedItems { get; set; }
 
         public System.Collections.ObjectModel.ObservableCollection<GridSummaryItem> TotalSummary { get; } = new System.Collections.ObjectModel.ObservableCollection<GridSummaryItem>();
 

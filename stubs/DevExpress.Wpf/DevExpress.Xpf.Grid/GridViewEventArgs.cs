@@ -25,14 +25,18 @@ namespace DevExpress.Xpf.Grid
         public bool Cancel { get; set; }
     }
 
+}
+
+namespace DevExpress.Xpf.Grid.TreeList
+{
     public delegate void TreeListShowingEditorEventHandler(object sender, TreeListShowingEditorEventArgs e);
 
     /// <summary>The tree list's editor request; Source is the view that asks.</summary>
-    public class TreeListShowingEditorEventArgs : ShowingEditorEventArgs
+    public class TreeListShowingEditorEventArgs : DevExpress.Xpf.Grid.ShowingEditorEventArgs
     {
-        public new DataViewBase Source
+        public new DevExpress.Xpf.Grid.DataViewBase Source
         {
-            get => base.Source as DataViewBase;
+            get => base.Source as DevExpress.Xpf.Grid.DataViewBase;
             set => base.Source = value;
         }
     }

@@ -673,7 +673,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Oscilloscope
             // After stopping, the slice cursor is moved to the last sample of the first channel,
             // and only when a channel exists, so it shows the final captured point.
             if (solradexOscilloscope.ChannelGroup.DeviceChannels.Count() > 0)
-                VerticalSlicePos = (Double)solradexOscilloscope.ChannelGroup.GetDeviceChannel(0).SourceSequence.GetLastX();
+                VerticalSlicePos = solradexOscilloscope.ChannelGroup.GetDeviceChannel(0).SourceSequence.GetLastX().TotalSeconds;
         }
 
         private bool CanDeleteGroupCommandExecute()

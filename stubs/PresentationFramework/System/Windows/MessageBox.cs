@@ -10,6 +10,27 @@ namespace System.Windows
         OK = 1,
     }
 
+    public enum MessageBoxImage
+    {
+        None = 0,
+        Hand = 16,
+        Stop = 16,
+        Error = 16,
+        Question = 32,
+        Exclamation = 48,
+        Warning = 48,
+        Asterisk = 64,
+        Information = 64,
+    }
+
+    public enum MessageBoxButton
+    {
+        OK = 0,
+        OKCancel = 1,
+        YesNoCancel = 3,
+        YesNo = 4,
+    }
+
     public static class MessageBox
     {
         public static MessageBoxResult Show(string messageBoxText)

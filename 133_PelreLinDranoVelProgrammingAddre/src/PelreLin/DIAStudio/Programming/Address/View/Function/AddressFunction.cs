@@ -1,14 +1,16 @@
 using PelreLin.DranoVel.Localization;
 using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DIAStudio.Programming.Address.Edit;
+using PelreLin.DranoVel.Programming.Address.Edit;
 using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DIAStudio.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using System;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
-using PelreLin.DranoVel.Programming.UI.Utility.Shortcut;
-using PelreLin.DranoVel.Tag.Manager;
+//TMP using PelreLin.DranoVel.Programming.UI.Utility.Shortcut;
+//TMP using PelreLin.DranoVel.Tag.Manager;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.Programming.Address.View.Monitor;
+//TMP using PelreLin.DranoVel.Programming.Address.View.Monitor;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 

@@ -1,10 +1,11 @@
 using PelreLin.DranoVel.Localization;
-using PelreLin.DranoVel.Programming.Location;
+//TMP using PelreLin.DranoVel.Programming.Location;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
-using PelreLin.DranoVel.Programming.UI.Utility.Shortcut;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+//TMP using PelreLin.DranoVel.Programming.UI.Utility.Shortcut;
 using PelreLin.DIAStudio.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.Programming.Address.View.Events.EventArgs;
+//TMP using PelreLin.DranoVel.Programming.Address.View.Events.EventArgs;
 using System;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Function

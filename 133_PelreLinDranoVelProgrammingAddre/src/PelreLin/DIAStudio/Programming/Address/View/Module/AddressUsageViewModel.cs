@@ -1,9 +1,12 @@
 using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DIAStudio.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Commands;
+using DelegateFunction = PelreLin.DranoVel.Programming.UI.Utility.DelegateFunction;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using DevExpress.Xpf.Core;
 using System;
@@ -16,13 +19,13 @@ using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.Core;
 using System.Windows.Controls;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.CommProcessMgr.Data;
+//TMP using PelreLin.DranoVel.Communication.CommProcessMgr.Data;
 using PelreLin.DranoVel.Programming.Utility.Debug;
-using PelreLin.DranoVel.Communication.CommProcessMgr.View;
+//TMP using PelreLin.DranoVel.Communication.CommProcessMgr.View;
 using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DIAStudio.Programming.Address.Edit;
-using PelreLin.DranoVel.Programming.Address.View.Publish.Data;
-using PelreLin.DranoVel.Communication.CommProcessMgr.Data.NodeData.CommProcessing.BasicData;
+//TMP using PelreLin.DranoVel.Programming.Address.View.Publish.Data;
+//TMP using PelreLin.DranoVel.Communication.CommProcessMgr.Data.NodeData.CommProcessing.BasicData;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Module
 {

@@ -1,0 +1,20 @@
+// Stand-in for DevExpress Xpf.Core: the data of starting to drag grid records and of dropping them.
+using System.Windows;
+
+namespace DevExpress.Xpf.Core
+{
+    public delegate void StartRecordDragEventHandler(object sender, StartRecordDragEventArgs e);
+
+    /// <summary>Raised when the user starts dragging records; AllowDrag lets the drag go on.</summary>
+    public class StartRecordDragEventArgs : RoutedEventArgs
+    {
+        public bool AllowDrag { get; set; }
+    }
+
+    public delegate void DropRecordEventHandler(object sender, DropRecordEventArgs e);
+
+    public class DropRecordEventArgs : RoutedEventArgs
+    {
+        public DragDropEffects Effects { get; set; }
+    }
+}

@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using DeviceSim;
+using PelreLin.DranoVel.Communication.AsCommProcessMgr;
+using PelreLin.DranoVel.Communication.Commgr;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.Driver;
+using PelreLin.DranoVel.Communication.MonitorAdaptor;
+using PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor;
+using PelreLin.DranoVel.Communication.Setup;
+using PelreLin.DranoVel.Communication.Setup.Commgr;
+using Xunit;
+
+namespace Communication.Tests
+{
+    /// <summary>
+    /// The AS controller's communication manager (065) behind the communication manager host,
+    /// driven as the monitor (072) drives it.
+    /// </summary>
+    [Collection("Communication manager port 8895")]
+    public class AsControllerTests
+    {
+        private class ControllerLink : IProcessManagerConfiguration
+        {
+            public ControllerLink(IModbusSetup setup) { ModbusSetup = setup; }
+            public int SlaveID => 1;
+            public ushort SerialNumber => 0;
+            public IModbusSetup ModbusSetup { get; }
+            public bool IsCommgrInstalled => true;
+            public bool IsCommgrRunning => true;
+            public bool IsDeviceMatched => true;
+            public string CustomDeviceName => "AS";
+            public ExtMonDataTypeConfig ExtMonDataTypeConfig => null;
+            public event EventHandler Connected { add { } remove { } }
+            public event Action CommgrConnected { add { } remove { } }
+            public event Action CommgrDisconnected { add { } remove { } }
+            public event Action<bool> DeviceMatchedResultChanged { add { } remove { } }
+            public bool CheckDeviceMatched() => true;
+            public VerifyCommgrResultType VerifyCommgrCommunication() => VerifyCommgrResultType.VERIFY_COMM_OK;
+        }
+
+        /// <summary>
+        /// The setup the application applies for a controller at the address, on the host's driver.
+        /// </summary>
+        private static ModbusCommgrSetup Apply(CommgrHost host, string address)
+        {
+            host.AddDriver(new CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = CommgrDriverType.Ethernet, TimeOutInterval = 400, RetryCount = 1 }, address);
+            var setup = ModbusCommgrSetup.CreateWithHelper(host);
+            var data = setup.SetupData;
+            data.DriverName = "Ethernet1";
+            data.StationNumber = 1;
+            data.CompleteIP = address;
+            setup.SetupData = data;
+            Assert.True(setup.Apply());
+            return setup;
+        }
+
+        private static RegisterDataInfo Word(string name, short value)
+        {
+            var register = new RegisterDataInfo { RegisterName = name };
+            register.setRegisterValueInt(value);
+            return register;
+        }
+
+        [Fact]
+        public void Monitor_WritesRegistersOfTheControllerAndReadsThemBack()
+        {
+            using (var controller = new AsMonitorController(unitId: 1))
+            using (var host = new CommgrHost())
+            {
+                var setup = Apply(host, "127.0.0.1:" + controller.Port);
+                setup.ModbusComm.Connect();
+                var manager = new ASCommProcessMgr(new ControllerLink(setup));
+                var monitor = new MonitorAdaptor { CommunicationProcessMgr = manager };
+                var written = new TaskCompletionSource<ResultStatus>();
+                monitor.OnFinishSetWordValueEvent += (message, status) => written.TrySetResult(status);
+                var read = new TaskCompletionSource<Dictionary<string, WordRegisterEntry>>();
+                manager.OnFinishWordMonitorRegisterEvent += (values, status) => read.TrySetResult(status == ResultStatus.Success ? values : null);
+                manager.StartCommthread();
+
+                manager.ExeSetWordValue(new List<RegisterDataInfo> { Word("d100", -1234) });
+                Assert.True(written.Task.Wait(5000));
+                Assert.Equal(ResultStatus.Success, written.Task.Result);
+                Assert.Equal(unchecked((ushort)-1234), controller["D100"]);
+
+                controller["D200"] = 77;
+                manager.ExeReadWordValue(new List<RegisterDataInfo> { new RegisterDataInfo { RegisterName = "d100" }, new RegisterDataInfo { RegisterName = "d200" } });
+                Assert.True(read.Task.Wait(5000));
+                Assert.Equal(-1234, read.Task.Result["D100"].getIntValue());
+                Assert.Equal(77, read.Task.Result["D200"].getIntValue());
+
+                manager.StopCommThread();
+                setup.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ManagerNotListening_TheWriteFailsWithNoConnection()
+        {
+            ModbusCommgrSetup setup;
+            using (var host = new CommgrHost())
+            {
+                setup = Apply(host, "127.0.0.1:502");
+            }
+            // The host has stopped listening: the connection is refused.
+            Assert.Throws<SocketException>(() => setup.ModbusComm.Connect());
+            var manager = new ASCommProcessMgr(new ControllerLink(setup));
+            var written = new TaskCompletionSource<string>();
+            manager.OnFinishSetWordValueEvent += (message, status) => written.TrySetResult(status == ResultStatus.Failure ? message : null);
+            manager.StartCommthread();
+
+            manager.ExeSetWordValue(new List<RegisterDataInfo> { Word("D100", 1) });
+            Assert.True(written.Task.Wait(5000));
+            Assert.Equal("0200.0007", written.Task.Result);
+
+            manager.StopCommThread();
+            setup.Dispose();
+        }
+
+        [Fact]
+        public void ManagerThatDoesNotAnswer_TheReadTimesOutAndFails()
+        {
+            ModbusCommgrSetup setup;
+            using (var host = new CommgrHost())
+            {
+                setup = Apply(host, "127.0.0.1:502");
+            }
+            // Something takes the manager's port and never answers.
+            var silent = new TcpListener(IPAddress.Loopback, CommgrHost.ManagerPort);
+            silent.Start();
+            try
+            {
+                setup.ModbusComm.Connect();
+                var manager = new ASCommProcessMgr(new ControllerLink(setup));
+                var read = new TaskCompletionSource<ResultStatus>();
+                manager.OnFinishWordMonitorRegisterEvent += (values, status) => read.TrySetResult(status);
+                manager.StartCommthread();
+
+                manager.ExeReadWordValue(new List<RegisterDataInfo> { new RegisterDataInfo { RegisterName = "D100" } });
+                Assert.True(read.Task.Wait(10000));
+                Assert.Equal(ResultStatus.Failure, read.Task.Result);
+
+                manager.StopCommThread();
+                setup.Dispose();
+            }
+            finally
+            {
+                silent.Stop();
+            }
+        }
+    }
+}

@@ -1,0 +1,185 @@
+using System;
+using System.IO;
+using System.Threading;
+using DeviceSim;
+using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.Communication.Commgr;
+using PelreLin.DranoVel.Communication.Connector;
+using PelreLin.DranoVel.Communication.Driver;
+using PelreLin.DranoVel.Communication.Protocol;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Function.SysInformation;
+using PelreLin.DranoVel.Solradex.Device;
+using PelreLin.DranoVel.Solradex.Function.Communication;
+using PelreLin.DranoVel.UIFramework;
+using Xunit;
+
+/// <summary>
+/// A servo drive of the main application (a B2 drive) against a drive stand-in: a Modbus device
+/// on 127.0.0.1 whose registers are the drive's parameters (Pg-ii at g * 0x100 + ii * 2, two
+/// registers, the low word first), reached through the communication manager stand-in.
+/// </summary>
+public class SolradexDriveTests : IDisposable
+{
+    private const string ProductCode = "0x05A003";   // B2L
+    private readonly ModbusTcpDevice drive = new ModbusTcpDevice();
+    private readonly CommgrHost manager = new CommgrHost();
+    private readonly SolradexDevice device;
+
+    public SolradexDriveTests()
+    {
+        if (!UriParser.IsKnownScheme("pack"))
+        {
+            UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
+        }
+        UIFrameworkManager.LanguageManager = new LanguageManager();
+        manager.AddDriver(new CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = CommgrDriverType.Ethernet }, "127.0.0.1:" + drive.Port);
+        device = new SolradexDevice(new SolradexDdf(InstallDdf()));
+
+        // The drive is reached through the communication manager: the link of the drive's
+        // communication goes to the manager's driver 3, which passes it on to the stand-in.
+        var communication = (SolradexCommunication)device.Communication;
+        communication.Setup.SerialPortSetup.Apply();
+        communication.ModbusComm.Connector = new CommgrClient();
+        communication.ModbusComm.Protocol = new CommgrRTU(1, 3, "127.0.0.1", (ushort)drive.Port);
+        communication.ModbusComm.ReceiveTimeout = 2000;
+        communication.Connect();
+    }
+
+    public void Dispose()
+    {
+        device.Offline();
+        manager.Dispose();
+        drive.Dispose();
+    }
+
+    private void SetParameter(int group, int item, int value)
+    {
+        int address = (group << 8) + item * 2;
+        drive[address] = (ushort)value;
+        drive[address + 1] = (ushort)(value >> 16);
+    }
+
+    private int Parameter(int group, int item) => drive[(group << 8) + item * 2] | (drive[(group << 8) + item * 2 + 1] << 16);
+
+    [Fact]
+    public void ParametersAreReadFromAndWrittenToTheDrive()
+    {
+        SetParameter(1, 1, 0x0002);
+        Assert.True(device.ParameterSetting.GetValue(1, 1, out double controlMode));
+        Assert.Equal(2, controlMode);
+
+        Assert.True(device.ParameterSetting.SetValue(2, 4, "500", false, false));
+        Assert.Equal(500, Parameter(2, 4));
+        Assert.False(device.ParameterSetting.SetValue(2, 4, "70000", false, false));   // above the maximum
+        Assert.Equal(500, Parameter(2, 4));
+    }
+
+    [Fact]
+    public void ErrorInformationShowsTheCurrentAlarmAndTheHistory()
+    {
+        SetParameter(0, 1, 0x009);
+        SetParameter(4, 0, 0x009);
+        SetParameter(4, 1, 0x013);
+
+        device.SystemInfoManager.RefreshData(SystemErrorInfoDataContext.ErrorInformation);
+
+        Assert.Equal(new[] { "AL009" }, Array.ConvertAll(device.SystemInfoManager.CurrentErrorList, e => e.ErrorCode));
+        Assert.Equal(new[] { "AL009", "AL013" }, Array.ConvertAll(device.SystemInfoManager.HistoryErrorList, e => e.ErrorCode));
+    }
+
+    [Fact]
+    public void MonitorOnlineFollowsServoStateAndAlarm()
+    {
+        SetParameter(0, 0x2E, 0x0002);   // P0-46: servo on
+        SetParameter(0, 1, 0x022);       // P0-01: alarm AL022
+        device.Online();
+
+        Assert.True(WaitFor(() => device.DeviceStatus == PelreLin.DranoVel.Product.Function.DeviceStatus.RUN && device.HasDeviceError));
+        SetParameter(0, 0x2E, 0);
+        SetParameter(0, 1, 0);
+        Assert.True(WaitFor(() => device.DeviceStatus == PelreLin.DranoVel.Product.Function.DeviceStatus.STOP && !device.HasDeviceError));
+    }
+
+    [Fact]
+    public void DeviceConfigurationUploadsAndDownloadsTheControlMode()
+    {
+        var configuration = new PelreLin.DranoVel.Solradex.Function.Configuration.SolradexDeviceConfiguration(device.ParameterSetting.SolradexResource);
+        SetParameter(1, 1, 0x0002);   // S mode
+        configuration.ConfigControl.Upload();
+        Assert.Equal(PelreLin.DranoVel.Solradex.Function.Configuration.SolradexConfigurationControlMode.S, configuration.ControlMode);
+        Assert.True(configuration.ConfigSCommandAndFilter.IsEnabled);
+
+        configuration.ConfigControl.ControlMode = PelreLin.DranoVel.Solradex.Function.Configuration.SolradexConfigurationControlMode.PR;
+        configuration.ConfigControl.Download();
+        Assert.Equal(0x0001, Parameter(1, 1));
+    }
+
+    private static bool WaitFor(Func<bool> condition)
+    {
+        for (int i = 0; i < 100 && !condition(); i++)
+        {
+            Thread.Sleep(100);
+        }
+        return condition();
+    }
+
+    /// <summary>
+    /// The drive's description file, with the parameters the jobs use, in the device data folder
+    /// beside the tests, as the program finds it.
+    /// </summary>
+    private static string InstallDdf()
+    {
+        string folder = Path.Combine(DdfManager.GetDdfFolder(), "0003");
+        Directory.CreateDirectory(folder);
+        string path = Path.Combine(folder, DdfManager.GetDdfName(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Solradex, ProductCode) + ".xml");
+        File.WriteAllText(path, Ddf);
+        DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0");
+        return path;
+    }
+
+    // Parameters: number (group * 1000 + item), address, attribute, minimum, maximum, default.
+    private static readonly (int Group, int Item, string Attr, int Min, int Max, int Def)[] Parameters =
+    {
+        (0, 1, "0x0001", 0, 0xFFFF, 0), (0, 0x2E, "0x0001", 0, 0xFFFF, 0),
+        (1, 1, "0x0000", 0, 0x110, 0), (1, 6, "0x0000", 0, 1000, 0), (1, 9, "0x0000", -6000, 6000, 100),
+        (1, 10, "0x0000", -6000, 6000, 200), (1, 11, "0x0000", -6000, 6000, 300), (1, 59, "0x0000", 0, 100, 0),
+        (1, 74, "0x0000", 0, 0x1FF, 0),
+        (2, 4, "0x0000", 0, 20000, 500),
+        (4, 0, "0x0001", 0, 0xFFFF, 0), (4, 1, "0x0001", 0, 0xFFFF, 0), (4, 2, "0x0001", 0, 0xFFFF, 0),
+        (4, 3, "0x0001", 0, 0xFFFF, 0), (4, 4, "0x0001", 0, 0xFFFF, 0),
+    };
+
+    private static string Ddf
+    {
+        get
+        {
+            var groups = new System.Text.StringBuilder();
+            var parameters = new System.Text.StringBuilder();
+            foreach (int group in new[] { 0, 1, 2, 4 })
+            {
+                var numbers = Array.FindAll(Parameters, p => p.Group == group);
+                groups.Append($"<Grp-{group} Name=\"P{group}\" GroupAttr=\"0000\" ParamNo=\"{string.Join("|", Array.ConvertAll(numbers, p => (p.Group * 1000 + p.Item).ToString()))}\" />");
+                foreach (var p in numbers)
+                {
+                    parameters.Append($"<Param-{p.Group * 1000 + p.Item} Name=\"P{p.Group}-{p.Item:D2}\" Field=\"Decimal\" UnitName=\"\" " +
+                        $"Address=\"0x{(p.Group << 8) + p.Item * 2:X4}\" ParamAttr=\"{p.Attr}\" Min=\"{p.Min}\" Max=\"{p.Max}\" Default=\"{p.Def}\" />");
+                }
+            }
+            return $@"<DDF>
+  <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
+  <Product><OrigVersion FWVer=""1.00"">
+    <ProdIdent VendorCode=""0x01"" ProdCate=""Drive"" ProdClass=""SOLRADEX"" ProdSeries=""B2"" ProdType=""B2L"" ProdCode=""{ProductCode}"" />
+    <ProdDescr ProdFuncName=""SERVO"" ProdDescrName=""B2L drive"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" />
+  </OrigVersion></Product>
+  <Parameter><OrigVersion FWVer=""1.00""><Group>{groups}</Group><Param>{parameters}</Param></OrigVersion></Parameter>
+  <Communication><OrigVersion FWVer=""1.00"">
+    <Port DefPCCommPortId=""1""><Port-1 Id=""1"" Name=""CN3"" DefItemNum=""1""><Item-1 InterfaceType=""RS-485"" /></Port-1></Port>
+    <Baudrate /><Format /></OrigVersion></Communication>
+  <Register><OrigVersion FWVer=""1.00"" /></Register>
+  <Exception><OrigVersion FWVer=""1.00"" /></Exception>
+</DDF>";
+        }
+    }
+}
