@@ -7,5 +7,6 @@ namespace PelreLin.DranoVel.UIFramework
     public enum CheckResult
     {
         Pass,
+        Success,
     }
 }

@@ -1430,7 +1430,7 @@ namespace PelreLin.DranoVel.VariableTable
         {
         }
 
-        private void grid_SelectedItemChanged(object sender, SelectedItemChangedEventArgs e)
+        private void grid_SelectedItemChanged(object sender, DevExpress.Xpf.Grid.SelectedItemChangedEventArgs e)
         {
             if (this.doubleClickFlag)
             {

@@ -4,6 +4,7 @@ using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Checker.Tag;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Function;
+using PelreLin.DranoVel.Programming.Project.Function.Allocation;
 using PelreLin.DranoVel.Programming.Project.Function.Notify;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Library;

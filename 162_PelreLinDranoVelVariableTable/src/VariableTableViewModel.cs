@@ -22,6 +22,7 @@ using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 //TMP using PelreLin.DranoVel.Programming.Project.Compile;
 using PelreLin.DranoVel.Programming.Project.Function;
+using PelreLin.DranoVel.Programming.Project.Function.Allocation;
 using PelreLin.DranoVel.Programming.Project.Function.Notify;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Library;

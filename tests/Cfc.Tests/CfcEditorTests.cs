@@ -89,6 +89,20 @@ namespace Cfc.Tests
         }
 
         [Fact]
+        public void AnInputPinTakesOneSourceOnly()
+        {
+            var (sheet, control) = NewEditor();
+            var (block, input, _) = AddWiredBlock(sheet, control);
+            control.Controller.ToolInput(true);
+            InVariable second = sheet.CfcVariableList.OfType<InVariable>().Last();
+
+            control.Controller.AddConnection(PinGraphic(control, second), PinGraphic(control, block.InputVariables[0]));
+
+            Assert.Same(input, Assert.Single(block.InputVariables[0].ConnectionList));
+            Assert.Empty(second.ConnectionList);
+        }
+
+        [Fact]
         public void AutoArrangeLaysAChainOutFromLeftToRight()
         {
             var (sheet, control) = NewEditor();

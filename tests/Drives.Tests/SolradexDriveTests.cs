@@ -33,9 +33,26 @@ public class SolradexDriveTests : IDisposable
         {
             UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
         }
-        UIFrameworkManager.LanguageManager = new LanguageManager();
+        var languageManager = new LanguageManager();
+        languageManager.AddResource(new NoTexts());
+        languageManager.ChangeLanguage("en-US", false);
+        UIFrameworkManager.LanguageManager = languageManager;
+        try
+        {
+            device = Open();
+        }
+        catch
+        {
+            manager.Dispose();
+            drive.Dispose();
+            throw;
+        }
+    }
+
+    private SolradexDevice Open()
+    {
         manager.AddDriver(new CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = CommgrDriverType.Ethernet }, "127.0.0.1:" + drive.Port);
-        device = new SolradexDevice(new SolradexDdf(InstallDdf()));
+        var device = new SolradexDevice(new SolradexDdf(InstallDdf()));
 
         // The drive is reached through the communication manager: the link of the drive's
         // communication goes to the manager's driver 3, which passes it on to the stand-in.
@@ -45,11 +62,12 @@ public class SolradexDriveTests : IDisposable
         communication.ModbusComm.Protocol = new CommgrRTU(1, 3, "127.0.0.1", (ushort)drive.Port);
         communication.ModbusComm.ReceiveTimeout = 2000;
         communication.Connect();
+        return device;
     }
 
     public void Dispose()
     {
-        device.Offline();
+        device?.Offline();
         manager.Dispose();
         drive.Dispose();
     }
@@ -116,6 +134,14 @@ public class SolradexDriveTests : IDisposable
         Assert.Equal(0x0001, Parameter(1, 1));
     }
 
+    /// <summary>The program's texts are not in the tree: every text is empty.</summary>
+    private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
+    {
+        public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
+        public string BaseName => "Common";
+        public string GetString(string name) => null;
+    }
+
     private static bool WaitFor(Func<bool> condition)
     {
         for (int i = 0; i < 100 && !condition(); i++)
@@ -163,7 +189,7 @@ public class SolradexDriveTests : IDisposable
                 groups.Append($"<Grp-{group} Name=\"P{group}\" GroupAttr=\"0000\" ParamNo=\"{string.Join("|", Array.ConvertAll(numbers, p => (p.Group * 1000 + p.Item).ToString()))}\" />");
                 foreach (var p in numbers)
                 {
-                    parameters.Append($"<Param-{p.Group * 1000 + p.Item} Name=\"P{p.Group}-{p.Item:D2}\" Field=\"Decimal\" UnitName=\"\" " +
+                    parameters.Append($"<Param-{p.Group * 1000 + p.Item} Name=\"P{p.Group}-{p.Item:D2}\" Field=\"3\" UnitName=\"\" " +
                         $"Address=\"0x{(p.Group << 8) + p.Item * 2:X4}\" ParamAttr=\"{p.Attr}\" Min=\"{p.Min}\" Max=\"{p.Max}\" Default=\"{p.Def}\" />");
                 }
             }
@@ -175,8 +201,9 @@ public class SolradexDriveTests : IDisposable
   </OrigVersion></Product>
   <Parameter><OrigVersion FWVer=""1.00""><Group>{groups}</Group><Param>{parameters}</Param></OrigVersion></Parameter>
   <Communication><OrigVersion FWVer=""1.00"">
-    <Port DefPCCommPortId=""1""><Port-1 Id=""1"" Name=""CN3"" DefItemNum=""1""><Item-1 InterfaceType=""RS-485"" /></Port-1></Port>
-    <Baudrate /><Format /></OrigVersion></Communication>
+    <Port DefPCCommPortId=""1""><Port-1 Id=""1"" Name=""CN3"" DefItemNum=""1"" IsFwdEnb=""0"" IsPortScanEnb=""0"">
+      <Item-1 InterfaceType=""RS-485"" ProtocolType=""Modbus"" DefBaud=""1"" DefFormat=""1"" SupportedBauds=""1"" DefStationNum=""1"" DefMode=""RTU"" /></Port-1></Port>
+    <Baudrate><Baud-1 bps=""38400"" /></Baudrate><Format><Format-1 Type=""8,E,1"" /></Format></OrigVersion></Communication>
   <Register><OrigVersion FWVer=""1.00"" /></Register>
   <Exception><OrigVersion FWVer=""1.00"" /></Exception>
 </DDF>";

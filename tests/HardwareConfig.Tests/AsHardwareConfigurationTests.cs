@@ -149,7 +149,7 @@ namespace HardwareConfig.Tests
             VirtualRack loadedRack = loaded.VirtualRackList.MainRack;
             Assert.Equal(new[] { "AS-T16AP", "AS-TNET" }, loadedRack.ModuleLists.Where(m => !m.IsDummyModule && m.ModuleType != HWProductFunction.RCDevice).Select(m => m.ModuleName));
             IControllerModuleBase loadedDigital = loadedRack.ModuleLists.First(m => m.ModuleName == "AS-T16AP");
-            Assert.Equal(digital.ID, loadedDigital.ID);
+            Assert.Equal(digital.ID.ToString(), loadedDigital.ID.ToString());
             Assert.Equal("conveyor inputs", loadedDigital.Comment);
         }
     }

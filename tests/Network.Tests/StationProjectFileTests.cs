@@ -27,14 +27,14 @@ namespace Network.Tests
         private const string AsCpuDdf = @"<DDF>
   <Product>
     <OrigVersion FWVer=""1.00"">
-      <ProdIdent VendorCode=""0x01"" ProdClass=""PLC"" ProdSeries=""AS"" ProdType=""AS332T"" ProdCode=""0x3201"" CheckUnit=""0"" ProdaliasLen=""0"" />
+      <ProdIdent VendorCode=""0x01"" ProdClass=""PLC"" ProdSeries=""AS"" ProdType=""AS332T"" ProdCode=""0x3202"" CheckUnit=""0"" ProdaliasLen=""0"" />
       <ProdDescr ProdFuncName=""CPU"" ProdDescrName=""CPU"" ProdBriefName=""CPU"" />
       <ProdAppear ProdWidth=""1"" />
       <DataExch MaxParamToD=""0"" />
     </OrigVersion>
   </Product>
   <Parameter><OrigVersion FWVer=""1.00"" /></Parameter>
-  <UserDefine><PLC><OrigVersion FWVer=""1.00""><MachineCode /><Mode /></OrigVersion></PLC></UserDefine>
+  <UserDefine><PLC><OrigVersion FWVer=""1.00""><MachineCode /><Mode><Item Id=""1"" Name=""MainModuleOnAS200"" GroupAttr="""" /></Mode></OrigVersion></PLC></UserDefine>
 </DDF>";
 
         private static void WriteDdf(string path, string xml)
@@ -49,13 +49,13 @@ namespace Network.Tests
         public void Experiment()
         {
             var dir = Path.Combine(Path.GetTempPath(), "StationProjectFileTests", Guid.NewGuid().ToString("N"));
-            var path = Path.Combine(dir, "00013201.ddf");
+            var path = Path.Combine(dir, "00013202.ddf");
             WriteDdf(path, AsCpuDdf);
             var r = DiaReader.ImportDescriptionFromFilePath(FileTypeCode.DDF, path);
             output.WriteLine("import " + r.Result + " " + r.ErrorMessage);
-            var id = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new SolsaVel.Common.Interface.DescriptionFile.DdfDevice { ProdClass = "PLC", ProdCode = "0x3201" });
+            var id = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new SolsaVel.Common.Interface.DescriptionFile.DdfDevice { ProdClass = "PLC", ProdCode = "0x3202" });
             output.WriteLine("id " + id.Result + " " + id.ReturnValue + " " + id.ErrorMessage);
-            var node = new NodeInfo_AS(Guid.NewGuid(), id.ReturnValue, null, true, RoughProductSeries.AS, null);
+            var node = new NodeInfo_AS(Guid.NewGuid(), id.ReturnValue, null, true, RoughProductSeries.AS300_AH300, null);
             output.WriteLine("node " + node.GetMainModuleBase()?.FieldBus.HardwareConfiguration?.GetType());
         }
     }

@@ -6,6 +6,8 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
     public enum EPasswordType
     {
         Set,
-        Check
+        Check,
+        // An entered password with its confirmation (PasswordViewModel's default).
+        Password
     }
 }

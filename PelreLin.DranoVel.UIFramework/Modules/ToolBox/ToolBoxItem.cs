@@ -8,7 +8,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ToolBox
     /// </summary>
     public class ToolBoxItem : DIATreeNodeItem, IToolBoxItem
     {
-        public string Description
+        public virtual string Description
         {
             get { return GetProperty(() => Description); }
             set { SetProperty(() => Description, value); }

@@ -65,7 +65,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Wizard
             }
             var e = new CancelEventArgs();
             ask(page, e);
-            int index = Pages.IndexOf(step == 1 && page.GoToPage != null ? page.GoToPage : page) + (step == 1 && page.GoToPage != null ? 0 : step);
+            int index = step == 1 && page.GoToPage != null ? Pages.IndexOf(page.GoToPage) : Pages.IndexOf(page) + step;
             if (!e.Cancel && step != 0 && index >= 0 && index < Pages.Count)
             {
                 SelectedItem = Pages[index];

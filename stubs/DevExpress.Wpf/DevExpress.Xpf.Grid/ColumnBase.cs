@@ -19,7 +19,11 @@ namespace DevExpress.Xpf.Grid
         public event GridCellValidationEventHandler Validate;
     }
 
-    public class GridColumn : ColumnBase
+    public class GridColumnBase : ColumnBase
+    {
+    }
+
+    public class GridColumn : GridColumnBase
     {
     }
 

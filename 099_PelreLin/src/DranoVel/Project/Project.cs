@@ -664,7 +664,7 @@ namespace PelreLin.DranoVel.Project
 
                     // Both fieldbus keys are read with the indexer. A missing key throws, and the
                     // catch below turns that into a false result.
-                    if (edsNames[FieldbusType.EtherNetIp].Any() && !System.IO.Directory.Exists(curProjDevData_EdsEIP))
+                    if (edsNames[FieldbusType.EtherNetIP].Any() && !System.IO.Directory.Exists(curProjDevData_EdsEIP))
                     {
                         System.IO.Directory.CreateDirectory(curProjDevData_EdsEIP);
                     }
@@ -675,7 +675,7 @@ namespace PelreLin.DranoVel.Project
                     }
 
                     //複製EDS到Project內 for EIP.
-                    System.Threading.Tasks.Parallel.ForEach(edsNames[FieldbusType.EtherNetIp], eipEdsName =>
+                    System.Threading.Tasks.Parallel.ForEach(edsNames[FieldbusType.EtherNetIP], eipEdsName =>
                     {
                         var curEdsNameRadarEds = EdsManager.GetEIPEdsPath($"{eipEdsName}.eds", true, false);
                         var curEdsNameCurProjEds = System.IO.Path.Combine(curProjDevData_EdsEIP, $"{eipEdsName}.eds");

@@ -152,7 +152,7 @@ namespace PelreLin.DranoVel.UIFramework.Helpers
         /// <summary>
         /// 取得Enum上LanguageKey或Display屬性的Key
         /// </summary>
-        public static string GetKey(Enum en)
+        public static string GetKey(this Enum en)
         {
             // LanguageKeyAttribute takes precedence over DisplayAttribute. A DisplayAttribute
             // without Name returns null, not the member name.

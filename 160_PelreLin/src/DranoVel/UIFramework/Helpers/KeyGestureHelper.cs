@@ -146,7 +146,7 @@ namespace PelreLin.DranoVel.UIFramework.Helpers
         /// MultiHotKey with one gesture is compared through that gesture. A MultiHotKey with
         /// several gestures never matches a single gesture.
         /// </summary>
-        public static bool IsHaveKeyGesture(KeyGesture targegt, KeyGesture source)
+        public static bool IsHaveKeyGesture(this KeyGesture targegt, KeyGesture source)
         {
             bool isHave = false;
 

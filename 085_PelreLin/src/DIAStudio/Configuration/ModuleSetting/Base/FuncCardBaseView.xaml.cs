@@ -1,5 +1,4 @@
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.CommonModel.Helpers;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using DevExpress.Xpf.Core;
 using System;
 using System.Collections.Generic;

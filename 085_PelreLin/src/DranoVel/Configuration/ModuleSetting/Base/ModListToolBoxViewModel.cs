@@ -10,6 +10,7 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
+using PelreLin.DIAStudio.Configuration.ModuleSetting.Base;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.Native;
 using System;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
-using DevExpress.Data.TreeList;
 using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid.TreeList;

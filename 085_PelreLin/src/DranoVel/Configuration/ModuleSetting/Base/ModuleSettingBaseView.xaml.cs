@@ -2,10 +2,10 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
 {
 	using PelreLin.DranoVel.Configuration.CommonModel;
 	using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-	using PelreLin.DranoVel.Configuration.CommonModel.Helpers;
+	//TMP using PelreLin.DranoVel.Configuration.CommonModel.Helpers;
 	using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
 	using PelreLin.DranoVel.ProjectFile.Latest;
-	using PelreLin.DranoVel.UIFramework.Styles;
+	//TMP using PelreLin.DranoVel.UIFramework.Styles;
 	using DevExpress.Diagram.Core;
 	using DevExpress.Xpf.Bars;
 	using DevExpress.Xpf.Diagram;

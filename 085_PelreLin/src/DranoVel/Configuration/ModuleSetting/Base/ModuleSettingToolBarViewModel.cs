@@ -10,7 +10,6 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
-using PelreLin.DranoVel.Configuration.ModuleSetting.Model.IOAddress;
 using DevExpress.Xpf.Bars;
 
 namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base

@@ -161,11 +161,11 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Project
             LanguageType languageType = TypeHelper.ToLanguage(UIFrameworkManager.LanguageManager.CurrentCulture.Name);
             switch (languageType)
             {
-                case LanguageType.English:
+                case LanguageType.EN_US:
                     return projectExample.URL_ENG;
-                case LanguageType.Taiwan:
+                case LanguageType.ZH_TW:
                     return projectExample.URL_CHT;
-                case LanguageType.China:
+                case LanguageType.ZH_CN:
                     return projectExample.URL_CHS;
                 default:
                     return string.Empty;

@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
 using System.Windows.Input;
-using PelreLin.DIAStudio.Programming.Library.LibraryManager;
-using PelreLin.DIAStudio.Programming.UI.Utility.View;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.Programming.Library.LibraryManager;
+using PelreLin.DranoVel.Programming.UI.Utility.View;
+using PelreLin.DranoVel.UIFramework;
 
-namespace PelreLin.DIAStudio.Programming.Library.Menu
+namespace PelreLin.DranoVel.Programming.Library.Menu
 {
     /// <summary>
     /// Dialog model that adds a virtual folder under the given library node.

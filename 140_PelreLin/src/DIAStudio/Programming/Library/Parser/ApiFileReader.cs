@@ -4,10 +4,10 @@ using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Programming.Library.Api;
-using PelreLin.DIAStudio.Tag.Parser;
+using PelreLin.DranoVel.Programming.Library.Api;
+using PelreLin.DranoVel.Tag.Parser;
 
-namespace PelreLin.DIAStudio.Programming.Library.Parser
+namespace PelreLin.DranoVel.Programming.Library.Parser
 {
     /// <summary>
     /// Shared MEF part, so one instance serves all importers.
@@ -82,7 +82,7 @@ namespace PelreLin.DIAStudio.Programming.Library.Parser
         /// [ADD] (add_page)" maps "ADD" to "add_page.htm". Lines starting with "//" are skipped,
         /// and a bracket line without parentheses throws IndexOutOfRangeException.
         /// </summary>
-        public void ReadAPIIndexFile(string filePath, ApiLibraryManager apiLibraryManager, PelreLin.DIAStudio.Product.DescriptionFile.LanguageType culture = Product.DescriptionFile.LanguageType.English)
+        public void ReadAPIIndexFile(string filePath, ApiLibraryManager apiLibraryManager, PelreLin.DranoVel.Product.DescriptionFile.LanguageType culture = Product.DescriptionFile.LanguageType.EN_US)
         {
             using (StreamReader sr = new StreamReader(filePath))
             {

@@ -1,10 +1,9 @@
 using System.ComponentModel.Composition;
 using System.IO;
-using PelreLin.DIAStudio.Programming.Library.Project;
-using PelreLin.DIAStudio.Programming.Utility.Function;
-using PelreLin.DIAStudio.UIFramework.UIData;
+using PelreLin.DranoVel.Programming.Library.Project;
+using PelreLin.DranoVel.Programming.Utility.Function;
 
-namespace PelreLin.DIAStudio.Programming.Library.Parser
+namespace PelreLin.DranoVel.Programming.Library.Parser
 {
     [Export(typeof(SyvoNiaFileReader))]
     [PartCreationPolicy(CreationPolicy.Shared)]

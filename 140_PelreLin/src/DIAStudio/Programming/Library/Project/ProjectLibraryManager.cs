@@ -4,15 +4,14 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Xml.Linq;
 using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Programming.Library.Api;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Utility.Function;
+using PelreLin.DranoVel.Programming.Library.Api;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Utility.Function;
 using PelreLin.DIAStudio.Resources;
-using PelreLin.DIAStudio.Security.Cryption;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
-using PelreLin.DIAStudio.UIFramework.UIData;
+using PelreLin.DranoVel.Security.Cryption;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 
-namespace PelreLin.DIAStudio.Programming.Library.Project
+namespace PelreLin.DranoVel.Programming.Library.Project
 {
     /// <summary>
     /// Holds built-in and user-defined library projects. User projects are also saved as encrypted

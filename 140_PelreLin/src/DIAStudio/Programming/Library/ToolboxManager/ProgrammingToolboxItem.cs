@@ -1,14 +1,14 @@
 using System;
 using System.Windows.Input;
-using PelreLin.DIAStudio.Programming.Library.Api;
-using PelreLin.DIAStudio.UIFramework.Modules.ToolBox;
+using PelreLin.DranoVel.Programming.Library.Api;
+using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
 
-namespace PelreLin.DIAStudio.Programming.Library.ToolboxManager
+namespace PelreLin.DranoVel.Programming.Library.ToolboxManager
 {
     /// <summary>
     /// Group items carry a Key and child nodes. Leaf items carry an API and are draggable.
     /// </summary>
-    public class ProgrammingToolboxItem : DIAStudio.UIFramework.Modules.ToolBox.ToolBoxItem
+    public class ProgrammingToolboxItem : DranoVel.UIFramework.Modules.ToolBox.ToolBoxItem
     {
         /// <summary>
         /// Program API 資料，包含語系

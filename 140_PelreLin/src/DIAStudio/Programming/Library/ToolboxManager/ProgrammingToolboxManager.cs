@@ -4,17 +4,17 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Input;
-using PelreLin.DIAStudio.Core;
+using PelreLin.DranoVel.Core;
 using PelreLin.DIAStudio.Handler;
-using PelreLin.DIAStudio.Programming.Library.Api;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.Utility.Function;
+using PelreLin.DranoVel.Programming.Library.Api;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.Utility.Function;
 using PelreLin.DIAStudio.Resources;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ToolBox;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 
-namespace PelreLin.DIAStudio.Programming.Library.ToolboxManager
+namespace PelreLin.DranoVel.Programming.Library.ToolboxManager
 {
     /// <summary>
     /// Builds the toolbox groups once, in the constructor. Each group is keyed "PRG_" plus an API

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Tag.Writer;
 using System.Net;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.EventArg;

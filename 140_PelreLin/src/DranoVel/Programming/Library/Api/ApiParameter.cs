@@ -7,7 +7,6 @@ using System.Collections.Generic;
 
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 
-using PelreLin.DranoVel.Tag.Writer;
 #endregion
 
 namespace PelreLin.DranoVel.Programming.Library.Api

@@ -1,10 +1,7 @@
-using PelreLin.DranoVel.Programming.Library.Utility.Api;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.UI.Utility.Api;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Tag.Writer;
 using PelreLin.DranoVel.UIFramework;
 using System;
 using System.Collections.Generic;

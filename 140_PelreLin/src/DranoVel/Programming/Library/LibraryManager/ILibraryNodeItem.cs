@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Programming.Project.DeviceWorkSheet;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;

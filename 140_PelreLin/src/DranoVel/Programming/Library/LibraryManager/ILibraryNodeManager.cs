@@ -1,13 +1,11 @@
 using PelreLin.DranoVel.UIFramework.Modules.TabView;
 using System;
 using System.ComponentModel;
-using PelreLin.DranoVel.Programming.Library.Library;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.CompositionEditorBase;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 
 namespace PelreLin.DranoVel.Programming.Library.LibraryManager

@@ -17,7 +17,6 @@ using PelreLin.DranoVel.Programming.Library.Function;
 using PelreLin.DranoVel.Programming.Library.View;
 using PelreLin.DranoVel.Programming.Library.ViewModel;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.LibraryPanel;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.UI.Utility.Function;

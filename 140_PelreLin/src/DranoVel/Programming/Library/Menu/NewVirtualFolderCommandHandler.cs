@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.Programming.Library.ViewModel;
 using PelreLin.DranoVel.Programming.UI.Utility.View;
-using PelreLin.DranoVel.Programming.UI.Utility.ViewModel;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;

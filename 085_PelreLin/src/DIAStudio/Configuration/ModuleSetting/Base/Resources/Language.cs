@@ -1,4 +1,5 @@
-using PelreLin.DIAStudio.Localization.Resources;
+using PelreLin.DranoVel.Localization.Resources;
+using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DIAStudio.UIFramework.Globalization;
 using System.Resources;
 

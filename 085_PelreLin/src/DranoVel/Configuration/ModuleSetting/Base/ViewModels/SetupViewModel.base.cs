@@ -3,7 +3,6 @@ using PelreLin.DranoVel.Configuration.ModuleSetting.Base.Commond;
 using PelreLin.DranoVel.Configuration.ModuleSetting.Model.Models;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.MVVM;
-using PelreLin.DranoVel.UIFramework.Services;
 
 namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base.ViewModels
 {
