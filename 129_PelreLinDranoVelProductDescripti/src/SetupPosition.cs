@@ -23,6 +23,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         LeftRight = 5,
         UpDown = 6,
         left_Only = 7,
-        right_Only = 8
+        right_Only = 8,
+        NoSetup = 9
     }
 }

@@ -106,7 +106,11 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         CPUNoMC,
         RCDevice,
         PWR_Extend,
-        ORIG_RemoteSlaveCompact
+        ORIG_RemoteSlaveCompact,
+        SCM,
+        Controller,
+        VC_VM32_TG,
+        CleanSlot
     }
 
     public enum DUMMY_MODULE_TYPE
@@ -124,7 +128,9 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         DUMMY_RIGHT,
         DUMMY_INNER,
         EmptySlot,
-        FLAT_DUMMY_END
+        FLAT_DUMMY_END,
+        Cpu,
+        Leftmost_Add_Module
     }
 
     public enum CfgFieldbusType

@@ -7,9 +7,9 @@ using PelreLin.DranoVel.UIFramework.Mvvm;
 namespace PelreLin.DranoVel.Programming.UI.Utility.View
 {
     /// <summary>
-    /// Model of the small dialog that asks for the name of a new item. Check returns
-    /// CheckResult.Pass's name for a good name, else the message shown at the name box; OK is
-    /// offered only for a good name.
+    /// Model of the small dialog that asks for the name of a new item. Check returns the name of a
+    /// CheckResult member for a good name (the subclasses use Pass, Successful or None), else the
+    /// message shown at the name box; OK is offered only for a good name.
     /// </summary>
     public abstract class AddItemViewModel : ViewModelBase, IDataErrorInfo
     {
@@ -58,13 +58,18 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.View
                     return string.Empty;
                 }
                 string result = Check();
-                return result == CheckResult.Pass.ToString() ? string.Empty : result;
+                return IsPass(result) ? string.Empty : result;
             }
         }
 
         public bool CanConfirm()
         {
-            return Check() == CheckResult.Pass.ToString();
+            return IsPass(Check());
+        }
+
+        private static bool IsPass(string result)
+        {
+            return Enum.IsDefined(typeof(CheckResult), result ?? string.Empty);
         }
 
         public void OnCancel()

@@ -24,5 +24,8 @@ namespace PelreLin.DranoVel.UIFramework.Globalization
         string GetString(string name);
 
         string GetString(string name, string baseName);
+
+        /// <summary>Marks the LanguageChanged handlers subscribed so far as not belonging to a project.</summary>
+        void KeepNonPrjLanguageChangedEvent();
     }
 }

@@ -139,9 +139,12 @@ namespace Communication.Tests
                 manager.OnFinishWordMonitorRegisterEvent += (values, status) => read.TrySetResult(status);
                 manager.StartCommthread();
 
+                var watch = System.Diagnostics.Stopwatch.StartNew();
                 manager.ExeReadWordValue(new List<RegisterDataInfo> { new RegisterDataInfo { RegisterName = "D100" } });
                 Assert.True(read.Task.Wait(10000));
                 Assert.Equal(ResultStatus.Failure, read.Task.Result);
+                // The failure comes after the driver's timeout (400 ms), not at once.
+                Assert.InRange(watch.ElapsedMilliseconds, 350, 10000);
 
                 manager.StopCommThread();
                 setup.Dispose();

@@ -159,8 +159,12 @@ public class SolradexDriveTests : IDisposable
     {
         string folder = Path.Combine(DdfManager.GetDdfFolder(), "0003");
         Directory.CreateDirectory(folder);
-        string path = Path.Combine(folder, DdfManager.GetDdfName(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Solradex, ProductCode) + ".xml");
-        File.WriteAllText(path, Ddf);
+        string path = Path.Combine(folder, DdfManager.GetDdfName(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Solradex, ProductCode) + ".ddf");
+        // As the parser reads a DDF file: the "0.6" header line, then the Base64 of the XML with
+        // the count of its 'I', 'a' and 'n' characters written into it at the index of that count.
+        string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Ddf));
+        int count = System.Linq.Enumerable.Count(text, c => c == 'I' || c == 'a' || c == 'n');
+        File.WriteAllText(path, "0.6\n" + text.Insert(count, count.ToString()));
         DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0");
         return path;
     }

@@ -34,7 +34,7 @@ namespace Network.Tests
     </OrigVersion>
   </Product>
   <Parameter><OrigVersion FWVer=""1.00"" /></Parameter>
-  <UserDefine><PLC><OrigVersion FWVer=""1.00""><MachineCode /><Mode><Item Id=""1"" Name=""MainModuleOnAS200"" GroupAttr="""" /></Mode></OrigVersion></PLC></UserDefine>
+  <UserDefine><PLC><OrigVersion FWVer=""1.00""><MachineCode /><Mode><Item Id=""1"" Name=""MainModuleOnAS200"" GroupAttr="""" /><Item Id=""2"" Name=""NormalModuleOnAHBasedBoard"" GroupAttr="""" /><Item Id=""3"" Name=""NormalModule"" GroupAttr="""" /></Mode></OrigVersion></PLC></UserDefine>
 </DDF>";
 
         private static void WriteDdf(string path, string xml)
@@ -55,6 +55,10 @@ namespace Network.Tests
             output.WriteLine("import " + r.Result + " " + r.ErrorMessage);
             var id = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new SolsaVel.Common.Interface.DescriptionFile.DdfDevice { ProdClass = "PLC", ProdCode = "0x3202" });
             output.WriteLine("id " + id.Result + " " + id.ReturnValue + " " + id.ErrorMessage);
+            foreach (var info in DiaReader.GetDdfInfos(id.ReturnValue))
+            {
+                output.WriteLine("ud " + (info.UserDefine == null) + " plc " + (info.UserDefine?.PLC == null) + " modes " + string.Join(",", info.UserDefine?.PLC?.ModeList?.Select(m => m.ModuleMode + ":" + (m.PhysicalPortList == null)) ?? new string[0]));
+            }
             var node = new NodeInfo_AS(Guid.NewGuid(), id.ReturnValue, null, true, RoughProductSeries.AS300_AH300, null);
             output.WriteLine("node " + node.GetMainModuleBase()?.FieldBus.HardwareConfiguration?.GetType());
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using PelreLin.DIAStudio.UIFramework.Globalization;
 using PelreLin.DranoVel.Security.UI.ViewModels;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Globalization;

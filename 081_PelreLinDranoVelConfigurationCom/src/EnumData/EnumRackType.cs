@@ -20,5 +20,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
         REDUNDANT_MAIN_BACKPLANE,
 
         REDUNDANT_EXTEN_BACKPLANE,
+
+        Root,
     }
 }

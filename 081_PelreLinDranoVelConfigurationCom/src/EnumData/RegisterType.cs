@@ -31,7 +31,13 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
 
         D_Remote,
 
-        D_AS
+        D_AS,
+
+        InModule,
+
+        OutModule,
+
+        DinModule
     }
 
    

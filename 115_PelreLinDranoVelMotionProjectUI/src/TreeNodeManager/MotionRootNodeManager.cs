@@ -3,6 +3,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.TreeNodeManager
     using PelreLin.DranoVel.UIFramework.Modules.TreeView;
     using PelreLin.DranoVel.Motion.Project.UI.Menu;
     using PelreLin.DranoVel.Programming.UI.Utility.Menu;
+    using PelreLin.DranoVel.Programming.UI.Utility.Device;
 
     /// <summary>
     /// Handle how to render <c>MotionRootNode</c> in ProjectView.

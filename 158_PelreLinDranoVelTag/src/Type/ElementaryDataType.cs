@@ -238,6 +238,8 @@ namespace PelreLin.DranoVel.Tag.Type
         Reference,
         In_Out,
         POU_Instance,
+        // A word read bit by bit (the VFD compare instructions take it beside WORD).
+        BitWordStrct,
         // Names that the ladder model uses for the types above.
         ELEM_BOOL = BOOL,
         ELEM_TIME = TIME,

@@ -22,6 +22,9 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Wizard
         public bool CanFinish { get { return GetProperty(() => CanFinish); } set { SetProperty(() => CanFinish, value); } }
         public bool CanCancel { get { return GetProperty(() => CanCancel); } set { SetProperty(() => CanCancel, value); } }
 
+        /// <summary>The icon shown beside the page's step (an image URI).</summary>
+        public object ItemGlyph { get { return GetProperty(() => ItemGlyph); } set { SetProperty(() => ItemGlyph, value); } }
+
         /// <summary>The page that Next goes to instead of the following one, when set.</summary>
         public WizardPageBase GoToPage { get { return GetProperty(() => GoToPage); } set { SetProperty(() => GoToPage, value); } }
 

@@ -13,11 +13,17 @@ namespace DevExpress.Xpf.Bars
         public Thickness Padding { get; set; }
         public Brush Foreground { get; set; }
         public System.Windows.Input.ICommand Command { get; set; }
+        public System.Windows.Input.KeyGesture KeyGesture { get; set; }
+        public BarItemDisplayMode BarItemDisplayMode { get; set; }
 
         public event ItemClickEventHandler ItemClick;
     }
 
     public class BarButtonItem : BarItem
+    {
+    }
+
+    public class BarItemSeparator : BarItem
     {
     }
 }

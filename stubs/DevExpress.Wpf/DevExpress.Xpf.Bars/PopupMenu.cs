@@ -9,5 +9,17 @@ namespace DevExpress.Xpf.Bars
     public class PopupMenu : Popup
     {
         public ObservableCollection<BarItem> Items { get; } = new ObservableCollection<BarItem>();
+
+        /// <summary>The objects that the menu's items are made from, through ItemTemplate.</summary>
+        public static readonly System.Windows.DependencyProperty ItemLinksSourceProperty =
+            System.Windows.DependencyProperty.Register(nameof(ItemLinksSource), typeof(System.Collections.IEnumerable), typeof(PopupMenu));
+
+        public System.Collections.IEnumerable ItemLinksSource
+        {
+            get { return (System.Collections.IEnumerable)GetValue(ItemLinksSourceProperty); }
+            set { SetValue(ItemLinksSourceProperty, value); }
+        }
+
+        public System.Windows.DataTemplate ItemTemplate { get; set; }
     }
 }

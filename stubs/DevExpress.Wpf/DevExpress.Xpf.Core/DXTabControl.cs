@@ -8,6 +8,13 @@ namespace DevExpress.Xpf.Core
     {
         public DataTemplate ItemHeaderTemplate { get; set; }
 
+        /// <summary>The tab item of the selected tab.</summary>
+        public DXTabItem SelectedContainer => ItemContainerGenerator.ContainerFromIndex(SelectedIndex) as DXTabItem ?? SelectedItem as DXTabItem;
+
+        protected override DependencyObject GetContainerForItemOverride() => new DXTabItem();
+
+        protected override bool IsItemItsOwnContainerOverride(object item) => item is DXTabItem;
+
         /// <summary>Raised when another tab is selected, with the indexes and items before and after.</summary>
         public new event TabControlSelectionChangedEventHandler SelectionChanged;
 

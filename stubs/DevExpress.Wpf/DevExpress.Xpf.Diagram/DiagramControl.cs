@@ -13,6 +13,30 @@ namespace DevExpress.Xpf.Diagram
 
         public double ZoomFactor { get; set; } = 1;
 
+        private DiagramCommands commands;
+        public DiagramCommands Commands => commands ?? (commands = new DiagramCommands(this));
+
+        public DiagramTool PointerTool { get; } = new DiagramTool("Pointer");
+        public DiagramTool PanTool { get; } = new DiagramTool("Pan");
+        private DiagramTool activeTool;
+        public DiagramTool ActiveTool
+        {
+            get => activeTool ?? PointerTool;
+            set => activeTool = value;
+        }
+
+        /// <summary>Removes the items from the diagram.</summary>
+        public void DeleteItems(IEnumerable<DiagramItem> items)
+        {
+            foreach (DiagramItem item in new List<DiagramItem>(items))
+            {
+                Items.Remove(item);
+            }
+        }
+
+        /// <summary>Shows the print preview; the stand-in has no printing.</summary>
+        public void ShowPrintPreview() { }
+
         /// <summary>The stand-in draws nothing: its view is where it is, so the scrolling calls below keep it so.</summary>
         public void ScrollToPoint(System.Windows.Point point, System.Windows.HorizontalAlignment horizontalAlignment, System.Windows.VerticalAlignment verticalAlignment) { }
 

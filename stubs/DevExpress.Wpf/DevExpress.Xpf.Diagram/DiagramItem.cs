@@ -56,6 +56,16 @@ namespace DevExpress.Xpf.Diagram
     public class DiagramConnector : DiagramItem
     {
         public string Content { get; set; }
+        public Point BeginPoint { get; set; }
+        public Point EndPoint { get; set; }
+        public bool CanDragBeginPoint { get; set; } = true;
+        public bool CanDragEndPoint { get; set; } = true;
+        public bool CanEdit { get; set; } = true;
+        public bool CanChangeRoute { get; set; } = true;
+        public ConnectorType Type { get; set; } = ConnectorType.RightAngle;
+        public Brush Stroke { get; set; }
+        public double StrokeThickness { get; set; } = 1;
+        public Size EndArrowSize { get; set; }
     }
 
     public class ScaleCanvas : Canvas

@@ -41,8 +41,33 @@ namespace DevExpress.Xpf.Editors
 
         public event ValidationEventHandler Validate;
 
+        /// <summary>The selected item (the stand-in has no value member).</summary>
+        public object SelectedItemValue => SelectedItem;
+
+        /// <summary>Closes the list without taking a value.</summary>
+        public void CancelPopup()
+        {
+            IsDropDownOpen = false;
+        }
+
+        /// <summary>Selects text of the editable box.</summary>
+        public void Select(int start, int length)
+        {
+            (GetTemplateChild("PART_EditableTextBox") as TextBox)?.Select(start, length);
+        }
+
+        /// <summary>Raises Validate for the text; an accepted text stays.</summary>
+        public bool DoValidate()
+        {
+            var args = new ValidationEventArgs(IsEditable ? (object)Text : SelectedItem);
+            Validate?.Invoke(this, args);
+            return args.IsValid;
+        }
+
         /// <summary>Raised before the list drops down; Cancel keeps it closed.</summary>
         public event OpenPopupEventHandler PopupOpening;
+
+        public event ClosePopupEventHandler PopupClosed;
 
         public event CustomDisplayTextEventHandler CustomDisplayText;
 
@@ -54,6 +79,12 @@ namespace DevExpress.Xpf.Editors
             PopupOpening?.Invoke(this, args);
             if (args.Cancel) IsDropDownOpen = false;
             else base.OnDropDownOpened(e);
+        }
+
+        protected override void OnDropDownClosed(System.EventArgs e)
+        {
+            base.OnDropDownClosed(e);
+            PopupClosed?.Invoke(this, new ClosePopupEventArgs());
         }
 
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)

@@ -9,5 +9,7 @@ namespace DevExpress.Xpf.Editors
         }
 
         public bool IsFloatValue { get; set; }
+        public decimal? MinValue { get; set; }
+        public decimal? MaxValue { get; set; }
     }
 }

@@ -36,6 +36,12 @@ namespace DevExpress.Xpf.Editors
 
         public MaskType MaskType { get; set; }
 
+        /// <summary>Deletes the selected text.</summary>
+        public void Delete()
+        {
+            SelectedText = string.Empty;
+        }
+
         /// <summary>The text as shown.</summary>
         public string DisplayText => Text;
 
@@ -93,7 +99,7 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
-    public class MemoEdit : ButtonEdit
+    public class MemoEdit : PopupBaseEdit
     {
         public MemoEdit()
         {

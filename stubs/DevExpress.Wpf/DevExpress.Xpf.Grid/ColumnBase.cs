@@ -3,7 +3,7 @@ using System.Windows;
 
 namespace DevExpress.Xpf.Grid
 {
-    public class ColumnBase : FrameworkContentElement
+    public class ColumnBase : BaseColumn
     {
         public string FieldName { get; set; }
         public object Header { get; set; }
@@ -14,6 +14,7 @@ namespace DevExpress.Xpf.Grid
         public DevExpress.Xpf.Editors.Settings.BaseEditSettings EditSettings { get; set; }
         public System.Windows.Data.BindingBase Binding { get; set; }
         public DevExpress.XtraGrid.ColumnSortMode SortMode { get; set; }
+        public DevExpress.Data.ColumnSortOrder SortOrder { get; set; }
 
         /// <summary>Raised when an edited cell value of the column is committed.</summary>
         public event GridCellValidationEventHandler Validate;

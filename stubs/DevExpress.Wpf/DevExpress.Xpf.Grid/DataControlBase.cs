@@ -78,6 +78,35 @@ namespace DevExpress.Xpf.Grid
 
         public bool ShowLoadingPanel { get; set; }
 
+        /// <summary>The column of the focused cell.</summary>
+        public ColumnBase CurrentColumn { get; set; }
+
+        public GridSortInfoCollection SortInfo { get; } = new GridSortInfoCollection();
+
+        public DataController DataController => dataController ?? (dataController = new DataController(this));
+
+        DataController dataController;
+
+        /// <summary>Holds back redrawing while rows change; the stand-in draws no cells, so there is nothing to hold.</summary>
+        public void BeginDataUpdate()
+        {
+        }
+
+        public void EndDataUpdate()
+        {
+        }
+
+        /// <summary>Rows are not sorted or grouped by the stand-in: a row's handle is its index in the list.</summary>
+        public int GetRowHandleByListIndex(int listIndex) => listIndex < VisibleRowCount ? listIndex : -1;
+
+        public int GetRowVisibleIndexByHandle(int rowHandle) => rowHandle;
+
+        /// <summary>Selects all rows: the stand-in keeps one focused row, so this focuses the first.</summary>
+        public void SelectAll()
+        {
+            if (VisibleRowCount > 0 && View != null) View.FocusedRowHandle = 0;
+        }
+
         /// <summary>The item shown in the row; row handles count the rows from 0.</summary>
         public object GetRow(int rowHandle)
         {

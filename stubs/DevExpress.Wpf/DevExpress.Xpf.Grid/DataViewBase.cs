@@ -9,10 +9,47 @@ namespace DevExpress.Xpf.Grid
         public DataControlBase DataControl { get; internal set; }
 
         /// <summary>The editor open in the focused cell; the stand-in draws no cells, so none is open.</summary>
-        public FrameworkElement ActiveEditor { get; private set; }
+        public DevExpress.Xpf.Editors.BaseEdit ActiveEditor { get; private set; }
 
         /// <summary>Opens the focused cell's editor; the stand-in draws no cells, so there is none to open.</summary>
         public void ShowEditor()
+        {
+        }
+
+        public void ShowEditor(bool selectAll)
+        {
+        }
+
+        /// <summary>True while a cell editor is open; the stand-in opens none.</summary>
+        public bool IsEditing => ActiveEditor != null;
+
+        /// <summary>Closes the cell editor, keeping its value; none is open in the stand-in.</summary>
+        public void CloseEditor()
+        {
+        }
+
+        /// <summary>Posts the open editor's value; none is open in the stand-in.</summary>
+        public bool CommitEditing()
+        {
+            return true;
+        }
+
+        public void MoveNextRow()
+        {
+            if (DataControl != null && FocusedRowHandle + 1 < DataControl.VisibleRowCount) FocusedRowHandle = FocusedRowHandle + 1;
+        }
+
+        public void MovePrevRow()
+        {
+            if (FocusedRowHandle > 0) FocusedRowHandle = FocusedRowHandle - 1;
+        }
+
+        /// <summary>Prints the view; the stand-in has no printing system, so nothing is printed.</summary>
+        public void Print()
+        {
+        }
+
+        public void ShowPrintPreviewDialog(Window owner, string documentName, string title)
         {
         }
 
@@ -134,10 +171,33 @@ namespace DevExpress.Xpf.Grid
         public GridControl Grid => DataControl as GridControl;
         public event DevExpress.Xpf.Core.DragRecordOverEventHandler DragRecordOver;
         public event DevExpress.Xpf.Core.CompleteRecordDragDropEventHandler CompleteRecordDragDrop;
+        public bool AllowSorting { get; set; } = true;
+        public event CellValueChangedEventHandler CellValueChanging;
 
         /// <summary>Sizes the columns to their content; the stand-in draws no cells, so the widths stay.</summary>
         public void BestFitColumns()
         {
+        }
+
+        /// <summary>The width the column's content needs; the stand-in draws no cells, so it is the column's width.</summary>
+        public double CalcColumnBestFitWidth(ColumnBase column)
+        {
+            return column?.Width ?? 0;
+        }
+
+        public void BestFitColumn(ColumnBase column)
+        {
+        }
+
+        /// <summary>What lies under the element: a cell of the row whose item it shows, else the data area.</summary>
+        public TableViewHitInfo CalcHitInfo(DependencyObject d)
+        {
+            int rowHandle = GetRowHandleByTreeElement(d);
+            return new TableViewHitInfo
+            {
+                RowHandle = rowHandle,
+                HitTest = rowHandle >= 0 ? TableViewHitTest.RowCell : TableViewHitTest.DataArea,
+            };
         }
     }
 
@@ -145,6 +205,22 @@ namespace DevExpress.Xpf.Grid
     {
         /// <summary>Expands every node; the stand-in shows all rows, so there is nothing to expand.</summary>
         public void ExpandAllNodes()
+        {
+        }
+
+        /// <summary>Collapses every node; the stand-in shows all rows, so there is nothing to collapse.</summary>
+        public void CollapseAllNodes()
+        {
+        }
+
+        /// <summary>What lies under the point; the stand-in draws no cells, so it is the data area.</summary>
+        public TreeListViewHitInfo CalcHitInfo(Point point)
+        {
+            return new TreeListViewHitInfo { HitTest = TreeListViewHitTest.DataArea };
+        }
+
+        /// <summary>Collapses every node; the stand-in shows all rows, so there is nothing to collapse.</summary>
+        public void CollapseAllNodes()
         {
         }
 
@@ -163,6 +239,9 @@ namespace DevExpress.Xpf.Grid
 
         public event TreeList.TreeListNodeFilterEventHandler CustomNodeFilter;
         public event TreeList.TreeListShowingEditorEventHandler ShowingEditor;
+
+        /// <summary>The selected rows: the focused one.</summary>
+        public System.Collections.IList SelectedRows => FocusedRow == null ? new object[0] : new[] { FocusedRow };
         public event TreeListEditorEventHandler ShownEditor;
         public string ChildNodesPath { get; set; }
         public TreeDerivationMode TreeDerivationMode { get; set; }

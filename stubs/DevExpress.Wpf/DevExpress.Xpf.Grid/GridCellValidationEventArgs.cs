@@ -16,5 +16,11 @@ namespace DevExpress.Xpf.Grid
         public int RowHandle { get; }
 
         public ColumnBase Column { get; }
+
+        /// <summary>The item of the row being edited.</summary>
+        public object Row { get; set; }
+
+        /// <summary>The cell's value before the edit.</summary>
+        public object CellValue { get; set; }
     }
 }

@@ -9,6 +9,7 @@ namespace PelreLin.DranoVel.Project
     using PelreLin.DranoVel.DranoVel.Common.Services;
     using PelreLin.DranoVel.Common.Utility;
     using PelreLin.DranoVel.Configuration.CommonModel;
+    using PelreLin.DranoVel.Core.IniFile;
     using PelreLin.DranoVel.IO;
     using PelreLin.DranoVel.Product.Device;
     using PelreLin.DranoVel.Product.DescriptionFile;

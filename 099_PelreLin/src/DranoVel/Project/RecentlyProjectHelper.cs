@@ -1,6 +1,6 @@
 using PelreLin.DranoVel;
 using PelreLin.DIAStudio.DIAStudio.Common.Project;
-using PelreLin.DIAStudio.BribeLor.RegInfo;
+using PelreLin.DIAStudio.RegInfo;
 using System;
 using System.Collections.ObjectModel;
 using System.IO;

@@ -308,7 +308,7 @@ namespace PelreLin.DranoVel.Project
         {
             Project_Solution projectSolution = new Project_Solution()
             {
-                ContentID = this.ContentID
+                ContentID = this.ContentID?.ToString()
             };
             foreach (IProject project in this.Projects)
             {

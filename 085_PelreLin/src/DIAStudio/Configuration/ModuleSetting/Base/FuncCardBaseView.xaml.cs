@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Configuration.CommonModel.Helpers;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using DevExpress.Xpf.Core;
 using System;

@@ -5,8 +5,10 @@ using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
+using DeviceModel = PelreLin.DranoVel.Product.DescriptionFile.Models.DeviceModel;
 
 using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
@@ -315,19 +317,19 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
             // valid slot.
             IControllerModuleBase nextModule = rack.ModuleLists.ElementAt(slotIndex);
             int count = rack.ModuleLists.Where(x => x.ModuleType == HWProductFunction.SCM).Count();
-            if (rack.RackType == EnumRackType.ExpansionRack && replacedModule.ModuleType == HWProductFunction.SCM)
+            if (rack.RackType == EnumRackType.EXTEN_BACKPLANE && replacedModule.ModuleType == HWProductFunction.SCM)
             {
                 isAllow = false;
             }
-            else if (rack.RackType == EnumRackType.ExpansionRack && nextModule.ModuleType == HWProductFunction.SCM)
+            else if (rack.RackType == EnumRackType.EXTEN_BACKPLANE && nextModule.ModuleType == HWProductFunction.SCM)
             {
                 isAllow = false;
             }
-            else if (rack.RackType == EnumRackType.MainRack && replacedModule.ModuleType == HWProductFunction.SCM && count == 4)
+            else if (rack.RackType == EnumRackType.VIRTUAL_MAIN && replacedModule.ModuleType == HWProductFunction.SCM && count == 4)
             {
                 isAllow = false;
             }
-            else if (rack.RackType == EnumRackType.ExpansionRack && replacedModule.ModuleType == HWProductFunction.DIO)
+            else if (rack.RackType == EnumRackType.EXTEN_BACKPLANE && replacedModule.ModuleType == HWProductFunction.DIO)
             {
                 isAllow = false;
             }
@@ -347,7 +349,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
             IEnumerable<IToolBoxItem> items = null;
 
             // Main Rack
-            if (selectRack.RackType == EnumRackType.MainRack)
+            if (selectRack.RackType == EnumRackType.VIRTUAL_MAIN)
             {
                 // A CPU slot, whether a placeholder or a real CPU module, offers only CPU
                 // products.
@@ -361,11 +363,11 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
                     Product.DescriptionFile.DdfManager.TryGetDevice(mainDeviceModule.DDF.QIPCode, out mainDevice);
 
                     // Get hardware items of product list.
-                    List<ProdListToolBoxItem> moduleItems = ProductListManager.GetSpecifiedFunctionDevices(mainDevice, filterList, ProductNodeType.Device, SetupPosition.NoSetup);
+                    List<ProdListToolBoxItem> moduleItems = ProductListManager.GetSpecifiedFunctionDevices(mainDevice, filterList, ProductNodeType.IndependentNode, SetupPosition.NoSetup);
                     ProductListManager.SetDoubleClickEventForHW(DoubleClickEvent);
                     items = moduleItems;
                 }
-                else if (dummyType == DUMMY_MODULE_TYPE.Add_Module || selectModule.SetupPosition == SetupPosition.NoSetup && this.isModuleReplaced)
+                else if (dummyType == DUMMY_MODULE_TYPE.ADD_MODULE_ICON || selectModule.SetupPosition == SetupPosition.NoSetup && this.isModuleReplaced)
                 {
                     // A null list for a function appears to remove every product of that function;
                     // CPU and controller items are never offered for ordinary slots.
@@ -378,7 +380,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
                     DeviceModel mainDevice;
                     Product.DescriptionFile.DdfManager.TryGetDevice(mainDeviceModule.DDF.QIPCode, out mainDevice);
                     // Get hardware items of product list.
-                    List<ProdListToolBoxItem> moduleItems = ProductListManager.GetAllNodesRemoveItem(mainDevice, removeNodes, ProductNodeType.Device, SetupPosition.NoSetup);
+                    List<ProdListToolBoxItem> moduleItems = ProductListManager.GetAllNodesRemoveItem(mainDevice, removeNodes, ProductNodeType.IndependentNode, SetupPosition.NoSetup);
                     ProductListManager.SetDoubleClickEventForHW(DoubleClickEvent);
                     items = moduleItems;
                 }
@@ -393,7 +395,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
                     DeviceModel mainDevice;
                     Product.DescriptionFile.DdfManager.TryGetDevice(mainDeviceModule.DDF.QIPCode, out mainDevice);
                     // Get hardware items of product list.
-                    List<ProdListToolBoxItem> moduleItems = ProductListManager.GetAllNodesRemoveItem(mainDevice, removeNodes, ProductNodeType.Device, SetupPosition.Left);
+                    List<ProdListToolBoxItem> moduleItems = ProductListManager.GetAllNodesRemoveItem(mainDevice, removeNodes, ProductNodeType.IndependentNode, SetupPosition.Left);
                     ProductListManager.SetDoubleClickEventForHW(LeftmostModuleDoubleClickEvent);
                     items = moduleItems;
                 }
@@ -405,10 +407,10 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
             }
 
             // Expansion Rack
-            else if (selectRack.RackType == EnumRackType.ExpansionRack)
+            else if (selectRack.RackType == EnumRackType.EXTEN_BACKPLANE)
             {
                 // On an expansion rack, any replacement uses this list, whatever the slot type.
-                if (dummyType == DUMMY_MODULE_TYPE.Add_Module || this.isModuleReplaced)
+                if (dummyType == DUMMY_MODULE_TYPE.ADD_MODULE_ICON || this.isModuleReplaced)
                 {
                     Dictionary<HWProductFunction, List<string>> removeNodes = new Dictionary<HWProductFunction, List<string>>()
                     {
@@ -418,7 +420,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
 
                     // On an EtherCAT bus every SCM product is removed. On other buses only the two
                     // named SCM products are removed.
-                    if (selectRack.FieldBusType == FieldbusType.ECAT)
+                    if (selectRack.FieldBusType == FieldbusType.EtherCAT)
                     {
                         removeNodes.Add(HWProductFunction.SCM, null);
                     }
@@ -434,7 +436,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
                     DeviceModel mainDevice;
                     Product.DescriptionFile.DdfManager.TryGetDevice(mainDeviceModule.DDF.QIPCode, out mainDevice);
                     // Get hardware items of product list.
-                    List<ProdListToolBoxItem> moduleItems = ProductListManager.GetAllNodesRemoveItem(mainDevice, removeNodes, ProductNodeType.Device, SetupPosition.NoSetup);
+                    List<ProdListToolBoxItem> moduleItems = ProductListManager.GetAllNodesRemoveItem(mainDevice, removeNodes, ProductNodeType.IndependentNode, SetupPosition.NoSetup);
                     ProductListManager.SetDoubleClickEventForHW(DoubleClickEvent);
                     items = moduleItems;
                 }

@@ -1,11 +1,10 @@
 namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
 {
-	//TMP using PelreLin.DranoVel.Configuration.CommonModel.Helpers;
+	using PelreLin.DranoVel.Configuration.CommonModel.Helpers;
 	using System.Windows;
 	using System.Windows.Media.Animation;
 	using System.Windows.Ink;
 	using System.Windows.Controls;
-	//TMP using PelreLin.DranoVel.UIFramework.Styles;
 	using DevExpress.Xpf.Bars;
 	using DevExpress.Xpf.Diagram;
 	using DevExpress.Xpf.Editors;

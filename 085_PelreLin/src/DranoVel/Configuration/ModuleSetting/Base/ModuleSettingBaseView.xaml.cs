@@ -2,10 +2,9 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
 {
 	using PelreLin.DranoVel.Configuration.CommonModel;
 	using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-	//TMP using PelreLin.DranoVel.Configuration.CommonModel.Helpers;
+	using PelreLin.DranoVel.Configuration.CommonModel.Helpers;
 	using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
 	using PelreLin.DranoVel.ProjectFile.Latest;
-	//TMP using PelreLin.DranoVel.UIFramework.Styles;
 	using DevExpress.Diagram.Core;
 	using DevExpress.Xpf.Bars;
 	using DevExpress.Xpf.Diagram;

@@ -70,7 +70,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
         private static ICommand ApplicationCommand(Type commandType)
         {
             return UIFrameworkManager.CommandManager?.GetCommand(commandType)?.Command
-                ?? Mvvm.DelegateCommandFactory.Create(() => { }, () => false);
+                ?? PelreLin.DranoVel.UIFramework.Mvvm.DelegateCommandFactory.Create(() => { }, () => false);
         }
 
         protected override LayoutPanelPosition WorkspaceName => LayoutPanelPosition.Document;

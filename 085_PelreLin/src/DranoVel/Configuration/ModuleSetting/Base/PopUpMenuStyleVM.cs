@@ -1,4 +1,5 @@
 using System;
+using PelreLin.DIAStudio.Configuration.ModuleSetting.Base;
 using System.Windows.Input;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System.Collections.Generic;
@@ -147,7 +148,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
         {
             var index = this.selectedRack.ModuleLists.IndexOf(moduleToBeEdited);
             var cpuIndex = this.selectedRack.RetIndexOfCPUModule();
-            if (moduleToBeEdited != null && moduleToBeEdited.ModuleType != HWProductFunction.HWProductFunction_CPU)
+            if (moduleToBeEdited != null && moduleToBeEdited.ModuleType != HWProductFunction.CPU)
             {
                 this.moduleSettingManager.ModuleEdit.execuPasteModule(moduleToBeEdited, selectedRack);
             }
@@ -232,7 +233,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
             }
 
             // EMPTY 的模組不會有右鍵功能的 clipboard 
-            if (this.moduleToBeEdited.ModuleType == HWProductFunction.HWProductFunction_Empty)
+            if (this.moduleToBeEdited.ModuleType == HWProductFunction.Empty)
             {
                 return _barItemList;
             }
@@ -444,12 +445,12 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
                 return;
             }
 
-            if (this.selectedRack.FieldBusType != FieldbusType.Fieldbus_EIP)
+            if (this.selectedRack.FieldBusType != FieldbusType.EtherNetIP)
             {
                 return;
             }
 
-            if (this.moduleToBeEdited.ModuleType != HWProductFunction.HWProductFunction_Communication)
+            if (this.moduleToBeEdited.ModuleType != HWProductFunction.Communication)
             {
                 return;
             }
@@ -469,12 +470,12 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
         /// </summary>
         private BarSubItem CreateRTUSoftwareSubMenu()
         {
-            if (this.selectedRack.RackType != EnumRackType.RackType_MainRack)
+            if (this.selectedRack.RackType != EnumRackType.VIRTUAL_MAIN)
             {
                 return null;
             }
 
-            if (this.moduleToBeEdited.ModuleType != HWProductFunction.HWProductFunction_CPU)
+            if (this.moduleToBeEdited.ModuleType != HWProductFunction.CPU)
             {
                 return null;
             }
@@ -515,12 +516,12 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
         /// </summary>
         private BarSubItem CreateCommunicationSoftwareSubMenu()
         {
-            if (this.selectedRack.RackType != EnumRackType.RackType_MainRack)
+            if (this.selectedRack.RackType != EnumRackType.VIRTUAL_MAIN)
             {
                 return null;
             }
 
-            if (this.moduleToBeEdited.ModuleType != HWProductFunction.HWProductFunction_Communication)
+            if (this.moduleToBeEdited.ModuleType != HWProductFunction.Communication)
             {
                 return null;
             }
@@ -573,12 +574,12 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
         /// </summary>
         private BarSubItem CreateTemperatureSoftwareSubMenu()
         {
-            if (this.selectedRack.RackType != EnumRackType.RackType_MainRack)
+            if (this.selectedRack.RackType != EnumRackType.VIRTUAL_MAIN)
             {
                 return null;
             }
 
-            if (this.moduleToBeEdited.ModuleType != HWProductFunction.HWProductFunction_TEMP)
+            if (this.moduleToBeEdited.ModuleType != HWProductFunction.TIO)
             {
                 return null;
             }
@@ -618,12 +619,12 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
         /// </summary>
         private BarSubItem CreateWeightSoftwareSubMenu()
         {
-            if (this.selectedRack.RackType != EnumRackType.RackType_MainRack)
+            if (this.selectedRack.RackType != EnumRackType.VIRTUAL_MAIN)
             {
                 return null;
             }
 
-            if (this.moduleToBeEdited.ModuleType != HWProductFunction.HWProductFunction_AD)
+            if (this.moduleToBeEdited.ModuleType != HWProductFunction.AIO)
             {
                 return null;
             }
@@ -672,11 +673,11 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
             {
                 // Dummy communication modules skip the main-rack check and use IsSupportExtenCard
                 // alone.
-                if (this.moduleToBeEdited.ModuleType == HWProductFunction.HWProductFunction_Communication &&
+                if (this.moduleToBeEdited.ModuleType == HWProductFunction.Communication &&
                     !this.moduleToBeEdited.IsDummyModule)
                 {
                     isEnabled = this.moduleToBeEdited.IsSupportExtenCard &&
-                                        this.selectedRack.RackType == EnumRackType.RackType_MainRack;
+                                        this.selectedRack.RackType == EnumRackType.VIRTUAL_MAIN;
                 }
                 else
                 {
@@ -733,7 +734,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
 
                 // Dummy modules other than the CPU cannot open the wizard. The click handler also
                 // ignores dummy modules.
-                if (isEnabled && this.moduleToBeEdited.ModuleType != HWProductFunction.HWProductFunction_CPU && this.moduleToBeEdited.IsDummyModule)
+                if (isEnabled && this.moduleToBeEdited.ModuleType != HWProductFunction.CPU && this.moduleToBeEdited.IsDummyModule)
                 {
                     isEnabled = false;
                 }
@@ -753,7 +754,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
                 this.AddBarButtonItemAsFFTP01ParameterEditor();
 
 
-                if (isEnabled && this.moduleToBeEdited.ModuleType != HWProductFunction.HWProductFunction_CPU && this.moduleToBeEdited.IsDummyModule)
+                if (isEnabled && this.moduleToBeEdited.ModuleType != HWProductFunction.CPU && this.moduleToBeEdited.IsDummyModule)
                 {
                     isEnabled = false;
                 }
@@ -802,15 +803,15 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
             if (!this.moduleSettingManager.FLAG_StopEdit)
             {
                 if (this.moduleToBeEdited == null ||
-                    this.moduleToBeEdited.ModuleType == HWProductFunction.HWProductFunction_CPU ||
+                    this.moduleToBeEdited.ModuleType == HWProductFunction.CPU ||
                     this.moduleToBeEdited.IsDummyModule)
                 {
                     isEnabled = false;
                 }
-                else if (this.moduleToBeEdited.ModuleType == HWProductFunction.HWProductFunction_Communication &&
+                else if (this.moduleToBeEdited.ModuleType == HWProductFunction.Communication &&
                         !this.moduleToBeEdited.IsDummyModule)
                 {
-                    isEnabled = this.selectedRack.RackType == EnumRackType.RackType_MainRack;
+                    isEnabled = this.selectedRack.RackType == EnumRackType.VIRTUAL_MAIN;
                 }
                 else
                 {
@@ -907,12 +908,12 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
         /// </summary>
         private void AddBarButtonItemChangeDevice()
         {
-            if (this.selectedRack.RackType != EnumRackType.RackType_MainRack)
+            if (this.selectedRack.RackType != EnumRackType.VIRTUAL_MAIN)
             {
                 return;
             }
 
-            if (this.moduleToBeEdited.ModuleType != HWProductFunction.HWProductFunction_CPU)
+            if (this.moduleToBeEdited.ModuleType != HWProductFunction.CPU)
             {
                 return;
             }
@@ -933,7 +934,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
         {
             if (this.moduleToBeEdited?.IsDummyModule == false &&
                 this.moduleToBeEdited.DDF.Product.ProdSeries.Contains(ProductSeries_DVP) &&
-                this.moduleToBeEdited.ModuleType == HWProductFunction.HWProductFunction_AD)
+                this.moduleToBeEdited.ModuleType == HWProductFunction.AIO)
             {
                 string contentString = UIFrameworkManager.LanguageManager.GetString("HWC_MENU_OPEN_EXTMODULEMONITOR");
                 BarButtonItem extModMonitor = this.CreateBarButtonItem(contentString, ExtensionModuleMonitor_ItemClick, BarButtonActionType.Open_ExtSoft_ExtensionModuleMonitor);
@@ -947,7 +948,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
 
         private void ScmSoft_ItemClick(object sender, ItemClickEventArgs e)
         {
-            this.moduleSettingManager.LaunchThirdPartyApp?.Invoke(ThirdPartyItem.ScmSoft, this.selectedRack, this.moduleToBeEdited);
+            this.moduleSettingManager.LaunchThirdPartyApp?.Invoke(ThirdPartyItem.SCMSoft, this.selectedRack, this.moduleToBeEdited);
         }
 
         private void DCISoft_ItemClick(object sender, ItemClickEventArgs e)
@@ -957,7 +958,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
 
         private void CanopenBuilder_ItemClick(object sender, ItemClickEventArgs e)
         {
-            this.moduleSettingManager.LaunchThirdPartyApp?.Invoke(ThirdPartyItem.CANBuilder, this.selectedRack, this.moduleToBeEdited);
+            this.moduleSettingManager.LaunchThirdPartyApp?.Invoke(ThirdPartyItem.CANopenBuilder, this.selectedRack, this.moduleToBeEdited);
         }
 
         private void DeviceNetBuilder_ItemClick(object sender, ItemClickEventArgs e)

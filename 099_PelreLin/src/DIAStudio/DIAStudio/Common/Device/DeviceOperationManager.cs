@@ -355,7 +355,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Device
                                         // Product.DDF.DeviceDescription. Any other type makes the
                                         // cast null and throws, which reaches the catch block and
                                         // is rethrown.
-                                        if (((newDevice.DeviceDescription as Product.DDF.DeviceDescription).Product.ProductFunction == ProjectFile.Latest.HWProductFunction.Invalid))
+                                        if (((newDevice.DeviceDescription as PelreLin.DranoVel.Product.DDF.DeviceDescription).Product.ProductFunction == PelreLin.DranoVel.ProjectFile.Latest.HWProductFunction.Invalid))
                                         {
                                             DeviceManager.RemoveDevice(newDevice);
                                             return false;

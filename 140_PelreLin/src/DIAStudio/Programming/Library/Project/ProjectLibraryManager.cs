@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Programming.Library.Api;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Utility.Function;
-using PelreLin.DIAStudio.Resources;
+using PelreLin.DranoVel.Resources;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 
@@ -73,7 +73,7 @@ namespace PelreLin.DranoVel.Programming.Library.Project
                 var xmlDataDirPath = Path.Combine(FileUtility.GetUserFileDirPath(), @"Library\AS_Series");
                 if (!System.IO.Directory.Exists(xmlDataDirPath))
                 {
-                    PelreLin.DIAStudio.IO.Directory.CreateDirectory(xmlDataDirPath);
+                    PelreLin.DranoVel.IO.Directory.CreateDirectory(xmlDataDirPath);
                 }
 
 

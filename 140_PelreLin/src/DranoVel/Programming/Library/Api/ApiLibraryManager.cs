@@ -167,9 +167,9 @@ namespace PelreLin.DranoVel.Programming.Library.Api
         public bool AddProgrammingAPIManualIndex(string apiName, string apiKey, LanguageType culture)
         {
 
-            // Unknown culture writes to the fallback table and also registers that same dictionary
+            // Unknown culture (ab, no language matched) writes to the fallback table and also registers that same dictionary
             // object as the Unknown language table, so the two stay shared.
-            if (culture == LanguageType.Unknown)
+            if (culture == LanguageType.ab)
             {
                 if (!APIIndexDictionary.ContainsKey(apiName))
                 {

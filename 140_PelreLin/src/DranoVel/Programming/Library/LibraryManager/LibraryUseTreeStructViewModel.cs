@@ -28,6 +28,7 @@ using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Extension;
+using PelreLin.DIAStudio.UIFramework.Extension;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
@@ -262,7 +263,7 @@ namespace PelreLin.DranoVel.Programming.Library.LibraryManager
         /// </summary>
         private bool IsFolderExistAndHasSubFolder(string folder)
         {
-            if (!PelreLin.DranoVel.IO.File.IsExist_Folder(folder))
+            if (!System.IO.Directory.Exists(folder))
                 return false;
 
             if (Directory.GetDirectories(folder).Count() > 0)
@@ -427,7 +428,7 @@ namespace PelreLin.DranoVel.Programming.Library.LibraryManager
             if (folderPath == "")
                 return "";
 
-            if (!PelreLin.DranoVel.IO.File.IsExist_Folder(folderPath))
+            if (!System.IO.Directory.Exists(folderPath))
                 PelreLin.DranoVel.IO.Directory.CreateDirectory(folderPath);
 
             // ContentID becomes the file name, so every character that Windows does not allow in a
@@ -521,7 +522,7 @@ namespace PelreLin.DranoVel.Programming.Library.LibraryManager
             // a folder to go into. The write is skipped when the selection has no help folder.
             // When the selection is of a type with no generator, an empty page is still written.
             if (getHelpPath() != "")
-                PelreLin.DranoVel.IO.File.WriteFile(getHelpPath(), htmlText, PelreLin.DranoVel.IO.File.Encode.UTF8);
+                System.IO.File.WriteAllText(getHelpPath(), htmlText, new System.Text.UTF8Encoding(false));
         }
 
         public void SearchTextChange(string searchText)
@@ -1150,7 +1151,7 @@ namespace PelreLin.DranoVel.Programming.Library.LibraryManager
 
             // Only Function POUs are taken into a library. Other POU types dropped here are
             // ignored without a message.
-            if (pou.PouType == PelreLin.DranoVel.Programming.Project.Type.PouType.Function)
+            if (pou.PouType == PelreLin.DranoVel.Programming.Project.Type.PouType.FUNCTION)
             {
                 if (targetNode.ProgrammingProject.PouManager.IsPouExist(pou.Name))
                 {

@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Tag.Type;
 
@@ -312,14 +313,14 @@ namespace PelreLin.DranoVel.Programming.Library.Operator {
         };
 
         /// <summary>
-        /// This set compares names ignoring case. It applies only to the OLD firmware platform.
+        /// This set compares names ignoring case. It applies only to the AS (old) firmware platform.
         /// </summary>
         HashSet<string> InvalidAsObjectNames = new HashSet<string>(
             new[] { "INV", "NED", "PED", "ATMR", "ATMRH", "ATMRM" },
             StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
-        /// This set also compares names ignoring case and applies only to the NEW firmware
+        /// This set also compares names ignoring case and applies only to the VFD (new) firmware
         /// platform.
         /// </summary>
         HashSet<string> InvalidVfdObjectNames = new HashSet<string>(new[] {
@@ -406,31 +407,31 @@ namespace PelreLin.DranoVel.Programming.Library.Operator {
             // The edge instructions are tested against the Boolean set before the Word set.
             if(BooleanLogicCommand.Contains(name)) {
                 //input 0: Boolean
-                inputTypes.Add(new ElementaryType(ElementaryDataType.Boolean));
+                inputTypes.Add(new ElementaryType(ElementaryDataType.BOOL));
             } else if(WordLogicCommand.Contains(name)) {
                 // input 1: Word
-                inputTypes.Add(new ElementaryType(ElementaryDataType.Word));
+                inputTypes.Add(new ElementaryType(ElementaryDataType.WORD));
                 // The entries added here are alternative types for the input, not one type per
                 // input. A Word-family compare accepts Word, BitWordStrct or SInt.
                 inputTypes.Add(new ElementaryType(ElementaryDataType.BitWordStrct));
-                inputTypes.Add(new ElementaryType(ElementaryDataType.SInt));
+                inputTypes.Add(new ElementaryType(ElementaryDataType.SINT));
             } else if(DWordLogicCommand.Contains(name)) {
                 // input 1: DWord
-                inputTypes.Add(new ElementaryType(ElementaryDataType.DWord));
-                inputTypes.Add(new ElementaryType(ElementaryDataType.DInt));
+                inputTypes.Add(new ElementaryType(ElementaryDataType.DWORD));
+                inputTypes.Add(new ElementaryType(ElementaryDataType.DINT));
             } else if(RealLogicCommand.Contains(name)) {
                 // input 1: Real
-                inputTypes.Add(new ElementaryType(ElementaryDataType.Real));
+                inputTypes.Add(new ElementaryType(ElementaryDataType.REAL));
             } else if(StringLogicCommand.Contains(name)) {
                 // input 1: Array[] of Char
-                inputTypes.Add(new StringType(1, StringUnit.UChar));
+                inputTypes.Add(new StringType(1, StringUnit.STRING));
             } else {
                 // input 0: Time
                 // input 1: DTime
-                inputTypes.Add(new ElementaryType(ElementaryDataType.Time));
+                inputTypes.Add(new ElementaryType(ElementaryDataType.TIME));
                 // Every name that matches none of the sets above lands here, including INV and the
                 // ATMR family. Each such name gets Time and Timer.
-                inputTypes.Add(new ElementaryType(ElementaryDataType.Timer));
+                inputTypes.Add(new ElementaryType(ElementaryDataType.TIMER));
             }
         }
 
@@ -441,23 +442,23 @@ namespace PelreLin.DranoVel.Programming.Library.Operator {
             List<BaseType> res = new List<BaseType>();
 
             if(BooleanLogicCommand.Contains(name)) {
-                res.Add(new ElementaryType(ElementaryDataType.Boolean));
+                res.Add(new ElementaryType(ElementaryDataType.BOOL));
             } else if(WordLogicCommand.Contains(name)) {
                 // input 1: Word
-                res.Add(new ElementaryType(ElementaryDataType.Word));
+                res.Add(new ElementaryType(ElementaryDataType.WORD));
                 res.Add(new ElementaryType(ElementaryDataType.BitWordStrct));
-                res.Add(new ElementaryType(ElementaryDataType.SInt));
+                res.Add(new ElementaryType(ElementaryDataType.SINT));
 
             } else if(DWordLogicCommand.Contains(name)) {
                 // input 1: DWord
-                res.Add(new ElementaryType(ElementaryDataType.DWord));
-                res.Add(new ElementaryType(ElementaryDataType.DInt));
+                res.Add(new ElementaryType(ElementaryDataType.DWORD));
+                res.Add(new ElementaryType(ElementaryDataType.DINT));
             } else if(RealLogicCommand.Contains(name)) {
                 // input 1: Real
-                res.Add(new ElementaryType(ElementaryDataType.Real));
+                res.Add(new ElementaryType(ElementaryDataType.REAL));
             } else if(StringLogicCommand.Contains(name)) {
                 // input 1: Array[] of Char
-                res.Add(new StringType(1, StringUnit.UChar));
+                res.Add(new StringType(1, StringUnit.STRING));
             }
 
             // res stays empty only for the ATMR family and for names that match no type set. ATMR
@@ -475,7 +476,7 @@ namespace PelreLin.DranoVel.Programming.Library.Operator {
                 // input 0: Time
                 var tno = new List<BaseType>
                 {
-                    new ElementaryType(ElementaryDataType.Time),
+                    new ElementaryType(ElementaryDataType.TIME),
                 };
                 pinsName.Add("Tno");
                 inputTypes.Add(tno);
@@ -483,8 +484,8 @@ namespace PelreLin.DranoVel.Programming.Library.Operator {
                 // input 1: DTime
                 var tsv = new List<BaseType>
                 {
-                    new ElementaryType(ElementaryDataType.Word),
-                    new ElementaryType(ElementaryDataType.SInt),
+                    new ElementaryType(ElementaryDataType.WORD),
+                    new ElementaryType(ElementaryDataType.SINT),
                 };
                 pinsName.Add("Tsv");
                 inputTypes.Add(tsv);
@@ -578,14 +579,14 @@ namespace PelreLin.DranoVel.Programming.Library.Operator {
         private bool IsInValidObjectName(string name) {
             bool result = false;
             // The platform is looked up again on each call from the device given at construction.
-            // A platform that is neither OLD nor NEW rejects no names.
+            // A platform that is neither AS (the old firmware) nor VFD (the new) rejects no names.
             var productType = DeviceOption.GetFwPlatform(deviceInfoObject.ProductType,
                                                             deviceInfoObject.ProductSeries);
-            if(productType == DeviceOption.E_FW_PLATFORM.OLD) {
+            if(productType == DeviceOption.E_FW_PLATFORM.E_AS) {
                 if(InvalidAsObjectNames.Contains(name)) {
                     result = true;
                 }
-            } else if(productType == DeviceOption.E_FW_PLATFORM.NEW) {
+            } else if(productType == DeviceOption.E_FW_PLATFORM.E_VFD) {
                 if(InvalidVfdObjectNames.Contains(name)) {
                     result = true;
                 }

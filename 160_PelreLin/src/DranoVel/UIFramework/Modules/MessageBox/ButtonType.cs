@@ -37,6 +37,6 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
         /// A question to confirm (load-cell wizard): focused like Default.
         /// </summary>
         Confirm,
-        None, Retry
+        None, Retry, YesNo, Standard
     }
 }

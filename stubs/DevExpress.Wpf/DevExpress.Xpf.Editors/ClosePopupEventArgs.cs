@@ -1,0 +1,12 @@
+// Stand-in for DevExpress Xpf.Editors: the data of a drop-down editor's PopupClosed event.
+using System.Windows;
+
+namespace DevExpress.Xpf.Editors
+{
+    public delegate void ClosePopupEventHandler(object sender, ClosePopupEventArgs e);
+
+    /// <summary>Raised after the popup has closed.</summary>
+    public class ClosePopupEventArgs : RoutedEventArgs
+    {
+    }
+}
