@@ -2,21 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Product.DescriptionFiles;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
-using PelreLin.DranoVel.Communication.CommProcessUtility.DataStructure;
 using System.Timers;
 using System.IO.Ports;
-using PelreLin.DranoVel.Communication.CommProcessUtility.Exceptions;
-using PelreLin.DranoVel.Communication.CommProcessUtility.ProtocolLib;
-using PelreLin.DranoVel.Communication.CommProcessUtility.EtherNetIPLib;
-using PelreLin.DranoVel.Module.DescriptionFile;
-using PelreLin.DranoVel.Product.SoftwareSystem;
-using PelreLin.DranoVel.Communication.Protocol.QipLib;
-using PelreLin.DranoVel.Communication.CornerTunnelLib;
-using PelreLin.DranoVel.Communication.Protocol.COMMReceive;
-using PelreLin.DranoVel.Communication.Protocol.ScopeLib;
-using FastReflectionLib;
 
 namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 {

@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.CornerProtocols;
-using PelreLin.DranoVel.Communication.ScopeProtocols;
-using PelreLin.DranoVel.Communication.SecondProtocols;
 using PelreLin.DranoVel.ErrorCodeDefinition;
 using System.Threading;
 using PelreLin.DranoVel.Communication.Tunnel.Corner;
-using PelreLin.DranoVel.Product.Description;
 
-using PelreLin.DranoVel.Communication.Corner;
 
 
 namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.CommProcessMgr.Structure;
-using PelreLin.DranoVel.Communication.CornerCommProcessMgr.Common;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.Communication.CommProcessUtility.Structure;
 using PelreLin.DranoVel.Communication.Tunnel.Corner;

@@ -3,7 +3,6 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PLCDevice = PelreLin.DranoVel.Communication.Commgr.CommunicationDeviceBase;
 using System.Runtime.InteropServices;
 using System.Reflection;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
@@ -12,26 +11,10 @@ using PelreLin.DranoVel.Core;
 
 #region Host To Unit Command Format. Please refer to Document: 1552075
 #region Castle - HostToDevice
-using INTERFACE_COMMAND_REQ1 = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_COMMAND_REQ;
-using INTERFACE_FILE_REQ1 = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_FILE_REQ;
-using INTERFACE_IO_REQ1 = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_IO_REQ;
-using INTERFACE_INFO_REQ1 = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_INFO_REQ;
-using INTERFACE_CIP_REQ1 = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_CIP_REQ;
-using INTERFACE_TRACER_REQ1 = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_TRACER_REQ;
-using INTERFACE_DEBUG_REQ1 = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_DEBUG_REQ;
-using INTERFACE_USER_DEFINE_DATA_REQ1 = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_USER_DEFINE_DATA_REQ;
 #endregion
 
 #region Scope - HostToDevice
 
-using INTERFACE_COMMAND_REQ2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_COMMAND_REQ;
-using INTERFACE_FILE_REQ2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_FILE_REQ;
-using INTERFACE_IO_REQ2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_IO_REQ;
-using INTERFACE_INFO_REQ2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_INFO_REQ;
-using INTERFACE_CIP_REQ2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_CIP_REQ;
-using INTERFACE_TRACER_REQ2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_TRACER_REQ;
-using INTERFACE_DEBUG_REQ2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_DEBUG_REQ;
-using INTERFACE_USER_DEFINE_DATA_REQ2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_USER_DEFINE_DATA_REQ;
 
 #endregion
 #endregion
@@ -39,31 +22,15 @@ using INTERFACE_USER_DEFINE_DATA_REQ2 = PelreLin.DranoVel.Communication.SecondPr
 #endregion
 #region Unit To Host Command Format. Please refer to Document: 1552075
 #region Castle - DeviceToHost
-using INTERFACE_COMMAND_RES = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_COMMAND_RES;
-using INTERFACE_RES_UNION = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_RES_UNION;
-using INTERFACE_FILE_RES_UNION = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_FILE_RES_UNION;
-using INTERFACE_IO_RES = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_IO_RES;
-using INTERFACE_INFO_RES_UNION = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_INFO_RES_UNION;
-using INTERFACE_CIP_RES = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_CIP_RES;
-using INTERFACE_TRACER_RES_UNION = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_TRACER_RES_UNION;
-using INTERFACE_DEBUG_RES = PelreLin.DranoVel.Communication.ScopeProtocol.INTERFACE_DEBUG_RES;
 #endregion
 #region Scope - DeviceToHost
-using INTERFACE_COMMAND_RES2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_COMMAND_RES;
-using INTERFACE_RES_UNION2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_RES_UNION;
-using INTERFACE_FILE_RES_UNION2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_FILE_RES_UNION;
-using INTERFACE_IO_RES2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_IO_RES;
-using INTERFACE_INFO_RES_UNION2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_INFO_RES_UNION;
-using INTERFACE_CIP_RES2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_CIP_RES;
-using INTERFACE_TRACER_RES_UNION2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_TRACER_RES_UNION;
-using INTERFACE_DEBUG_RES2 = PelreLin.DranoVel.Communication.SecondProtocol.INTERFACE_DEBUG_RES;
 #endregion
 #endregion
 
 
 namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 {
-    public class CornerCommProcessMgr : AHProtocol_ProcessMgr
+    public partial class CornerCommProcessMgr : AHProtocol_ProcessMgr
     {
         #region Constructor
 

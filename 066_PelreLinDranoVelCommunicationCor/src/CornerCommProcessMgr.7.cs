@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Communication.CommandAnalystor;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;

@@ -5,7 +5,6 @@ using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.ProtocolFormat;
 using PelreLin.DranoVel.Communication.Tunnel.Corner;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
 using System.IO;

@@ -6,16 +6,6 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using System.Timers;
 using System.IO.Ports;
-using PelreLin.DranoVel.Product.DescriptionFiles;
-using PelreLin.DranoVel.Communication.CommProcessUtility.DataStructure;
-using PelreLin.DranoVel.Communication.CommProcessUtility.Exceptions;
-using PelreLin.DranoVel.Communication.CommProcessUtility.ProtocolLib;
-using PelreLin.DranoVel.Module.DescriptionFile;
-using PelreLin.DranoVel.Product.SoftwareSystem;
-using PelreLin.DranoVel.Communication.CommProcessUtility.EtherNetIPLib;
-using FastReflectionLib;
-using PelreLin.DranoVel.Communication.Protocol.COMMReceive;
-using PelreLin.DranoVel.Communication.Protocol.ScopeLib;
 
 namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 {

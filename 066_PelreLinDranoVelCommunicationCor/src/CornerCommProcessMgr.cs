@@ -1,10 +1,8 @@
 using System;
+using TunCCommunicationCorner = PelreLin.DranoVel.Communication.Tunnel.Corner.CornerCommunication;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
-using TunCCommunicationCorner = PelreLin.DranoVel.Communication.Tunnel.Corner.CornerCommunication;
-using static PelreLin.DranoVel.Communication.CommProcessMgr.ProcessManager;
-using static PelreLin.DranoVel.Communication.CommProcessUtility.CommProcessUtilityMain;
 
 namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 {

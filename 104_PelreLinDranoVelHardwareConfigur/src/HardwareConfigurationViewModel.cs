@@ -13,10 +13,11 @@ using PelreLin.DranoVel.Configuration.ModuleSetting.Designer;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using PelreLin.DranoVel.Configuration.CommonModel.Hardware.CommandHandler;
+using static PelreLin.DranoVel.Configuration.CommonModel.Hardware.CommandHandler;
 
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
+using DeviceModel = PelreLin.DranoVel.Product.DescriptionFile.Models.DeviceModel;
 using PelreLin.DranoVel.ProjectFile.Latest;
 
 namespace PelreLin.DranoVel.Hardware.Configuration
@@ -119,9 +120,9 @@ namespace PelreLin.DranoVel.Hardware.Configuration
             List<ProdListToolBoxItem> HardwareModuleList = new List<ProdListToolBoxItem>();
             DeviceModel CPUDeviceModel = null;
             DdfManager.TryGetDevice(_moduleSettingManager.CpuHWinfo.Ddf.QIPCode, out CPUDeviceModel);
-            HardwareModuleList.AddRange(ProductListManager.GetAllNodes(CPUDeviceModel, ProductNodeType.LocalModule, SetupPosition.Module));
+            HardwareModuleList.AddRange(ProductListManager.GetAllNodes(CPUDeviceModel, ProductNodeType.Module, SetupPosition.Module));
             ProductListManager.SetDoubleClickEventForHW(DoubleClickEvent);
-            HardwareModuleList.AddRange(ProductListManager.GetAllNodes(CPUDeviceModel, ProductNodeType.LocalModule, SetupPosition.Special));
+            HardwareModuleList.AddRange(ProductListManager.GetAllNodes(CPUDeviceModel, ProductNodeType.Module, SetupPosition.Special));
             ProductListManager.SetDoubleClickEventForHW(DoubleClickEvent);
             return HardwareModuleList;
         }
@@ -255,11 +256,11 @@ namespace PelreLin.DranoVel.Hardware.Configuration
                         {
                             // Both states use the same "BOP_Loading" key; only the LoadState
                             // differs.
-                            this.SetLoadState(new LoadStateEventArgs(LoadState.Loading, "BOP_Loading"));
+                            this.SetLoadState(new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading"));
                         }
                         else
                         {
-                            this.SetLoadState(new LoadStateEventArgs(LoadState.LoadCompleted, "BOP_Loading"));
+                            this.SetLoadState(new LoadStateEventArgs(LoadState.LoadComplete, "BOP_Loading"));
                         }
                         break;
                     }

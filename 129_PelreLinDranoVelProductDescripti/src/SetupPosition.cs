@@ -24,6 +24,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         UpDown = 6,
         left_Only = 7,
         right_Only = 8,
-        NoSetup = 9
+        NoSetup = 9,
+        Module = 10,
+        Special = 11
     }
 }

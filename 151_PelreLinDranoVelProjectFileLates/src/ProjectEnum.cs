@@ -160,7 +160,8 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         BACnetRoute,
         RES,
         SIL,
-        Tableview
+        Tableview,
+        DLink
     }
 
     public enum InterfaceType

@@ -5,7 +5,7 @@ using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Input;
 using PelreLin.DranoVel.Programming.Address;
-//TMP using PelreLin.DranoVel.Programming.Address.View.Module;
+using PelreLin.DranoVel.Programming.Address.View.Module;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Checker.Tag;
 using PelreLin.DranoVel.Programming.Project;

@@ -23,7 +23,7 @@ using DevExpress.Utils;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
-//TMP using DevExpress.Xpf.Editors.Helpers;
+using DevExpress.Xpf.Editors.Helpers;
 using DevExpress.Xpf.Grid;
 using ArrayType = PelreLin.DranoVel.Tag.Type.ArrayType;
 

@@ -16,7 +16,7 @@ using PelreLin.DranoVel.UIFramework.Mvvm;
 //TMP using PelreLin.DranoVel.DevExpressExtension.GridControl.Helper;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Usage;
-//TMP using PelreLin.DranoVel.Programming.Address.View.Module;
+using PelreLin.DranoVel.Programming.Address.View.Module;
 using PelreLin.DranoVel.Programming.Checker.Usage;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;

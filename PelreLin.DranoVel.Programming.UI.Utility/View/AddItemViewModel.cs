@@ -15,6 +15,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.View
     {
         protected string newItemName = string.Empty;
 
+        /// <summary>True where the new item also takes a comment (the dialog then shows a comment box).</summary>
+        protected bool supportComment;
+
+        protected string comment = string.Empty;
+
         private ICommand confirmCommand;
 
         private ICommand cancelCommand;
@@ -30,6 +35,24 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.View
                 {
                     newItemName = value;
                     RaisePropertyChanged("NewItemName");
+                }
+            }
+        }
+
+        public bool SupportComment
+        {
+            get { return supportComment; }
+        }
+
+        public string Comment
+        {
+            get { return comment; }
+            set
+            {
+                if (comment != value)
+                {
+                    comment = value;
+                    RaisePropertyChanged("Comment");
                 }
             }
         }

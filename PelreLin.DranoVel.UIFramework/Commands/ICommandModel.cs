@@ -8,6 +8,9 @@ namespace PelreLin.DranoVel.UIFramework.Commands
     /// <summary>A menu, toolbar or context menu entry.</summary>
     public interface ICommandModel : IDisplayModel
     {
+        /// <summary>The language key of the entry's text; it also names the entry.</summary>
+        string Key { get; set; }
+
         ICommand Command { get; set; }
 
         object CommandParameter { get; set; }

@@ -75,8 +75,9 @@ namespace UIFramework.Tests
             var languageManager = new LanguageManager();
             languageManager.AddResource(new NoTexts());
             ErrorListManager errorList = null;
+            var others = IoC.GetInstance;
             IoC.GetInstance = (type, key) => type == typeof(ILanguageManager) ? languageManager
-                : type == typeof(IErrorListManager) ? errorList ?? (errorList = new ErrorListManager()) : (object)null;
+                : type == typeof(IErrorListManager) ? errorList ?? (errorList = new ErrorListManager()) : others(type, key);
         }
 
         // The shell's commands carry WPF icons and key gestures, which Mono lacks; the routing

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.IntelliSense.Data;
 using PelreLin.DranoVel.IntelliSense.Module;
 using PelreLin.DranoVel.IntelliSense.VariableTrie;
 using PelreLin.DranoVel.Programming.Library.Function;

@@ -52,7 +52,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
                 {
                     // For a method POU, the name comes through the Method cast, so exclusion
                     // checks compare against the name the Method type reports.
-                    return PouType.Method.Equals(pou.PouType) && pou is Method ? (pou as Method).FullName : pou.FullName;
+                    return PouType.METHOD.Equals(pou.PouType) && pou is Method ? (pou as Method).FullName : pou.FullName;
                 }
 
                 return string.Empty;
@@ -185,7 +185,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
                 // While a method is being edited, only the other methods of the same owner are
                 // offered. The method itself is dropped by a case-insensitive name match. Project
                 // and library FBs are not offered in this case.
-                if (this.pou != null && this.pou.PouType == PouType.Method)
+                if (this.pou != null && this.pou.PouType == PouType.METHOD)
                 {
                     #region Methods of the same owner FB
                     IEnumerable<Method> methodList =
@@ -594,8 +594,8 @@ namespace PelreLin.DranoVel.IntelliSense.Module
             // In-out variables are treated as inputs, so they appear in the input part of
             // signatures and input lists.
             return variables.Where(x =>
-               x.VariableClass == VarScope.IsInput ||
-               x.VariableClass == VarScope.IsInOut);
+               x.VariableClass == VarScope.VAR_INPUT ||
+               x.VariableClass == VarScope.VAR_IN_OUT);
         }
 
         /// <summary>
@@ -611,7 +611,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
 
             // Only pure outputs are included here, since in-out variables are already counted as
             // inputs. A null sheet gives null, which the callers pass through.
-            return variables.Where(x => x.VariableClass == VarScope.IsOutput);
+            return variables.Where(x => x.VariableClass == VarScope.VAR_OUTPUT);
         }
         #endregion
     }

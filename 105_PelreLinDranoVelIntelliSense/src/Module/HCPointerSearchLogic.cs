@@ -22,9 +22,9 @@ namespace PelreLin.DranoVel.IntelliSense.Module
             // returned.
             if (baseSearchLogic != null)
             {
-                var baseType1 = new ElementaryType(ElementaryDataType.Byte);
+                var baseType1 = new ElementaryType(ElementaryDataType.BYTE);
 
-                var baseType2 = new ElementaryType(ElementaryDataType.DInt);
+                var baseType2 = new ElementaryType(ElementaryDataType.DINT);
 
                 List<BaseType> baseTypes = new List<BaseType>()
                 {

@@ -1537,7 +1537,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
             {
                 // The placeholder's name is what TryGetValuesInEnum* later tests for. Its
                 // DerivedType carries the enum name.
-                variable = new Variable(fakeEnumVariableName, new DerivedType(varName), VarScope.LOCAL);
+                variable = new Variable(fakeEnumVariableName, new DerivedType(varName), VarScope.VAR);
 
                 return true;
             }
@@ -1551,7 +1551,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
 
             if (programmingProject?.IsEnumDefined(varName) == true)
             {
-                variable = new Variable(fakeEnumVariableName, new DerivedType(varName), VarScope.LOCAL);
+                variable = new Variable(fakeEnumVariableName, new DerivedType(varName), VarScope.VAR);
 
                 return true;
             }
@@ -2021,7 +2021,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
         /// </summary>
         private bool IsVisibleFbMember(Variable variable)
         {
-            return variable.VariableClass == VarScope.INPUT || variable.VariableClass == VarScope.OUTPUT;
+            return variable.VariableClass == VarScope.VAR_INPUT || variable.VariableClass == VarScope.VAR_OUTPUT;
         }
 
         private bool HasMatchedTypeInStruct(BaseType srcType, BaseType filterType)
@@ -2515,7 +2515,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
                 return null;
             }
 
-            return variables.Where(x => x.VariableClass == VarScope.INPUT || x.VariableClass == VarScope.IN_OUT);
+            return variables.Where(x => x.VariableClass == VarScope.VAR_INPUT || x.VariableClass == VarScope.VAR_IN_OUT);
         }
 
         private IEnumerable<Variable> GetOutputVariables(IEnumerable<Variable> variables)
@@ -2525,7 +2525,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
                 return null;
             }
 
-            return variables.Where(x => x.VariableClass == VarScope.OUTPUT);
+            return variables.Where(x => x.VariableClass == VarScope.VAR_OUTPUT);
         }
 
         /// <summary>

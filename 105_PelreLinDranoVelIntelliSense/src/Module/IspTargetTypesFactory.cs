@@ -297,21 +297,21 @@ namespace PelreLin.DranoVel.IntelliSense.Module
             // TIME
             new ElementaryType(ElementaryDataType.TIME),
             new ElementaryType(ElementaryDataType.DATE),
-            new ElementaryType(ElementaryDataType.TIME_OF_DAY),
+            new ElementaryType(ElementaryDataType.TOD),
 
             // TIMER、COUNTER
             new ElementaryType(ElementaryDataType.TIMER),
             new ElementaryType(ElementaryDataType.COUNTER),
 
-            new ElementaryType(ElementaryDataType.DATE_AND_TIME),
+            new ElementaryType(ElementaryDataType.DT),
             new ElementaryType(ElementaryDataType.STRING),
             new ElementaryType(ElementaryDataType.WSTRING),
             new ElementaryType(ElementaryDataType.CHAR),
             new ElementaryType(ElementaryDataType.WCHAR),
             new ElementaryType(ElementaryDataType.LTIME),
             new ElementaryType(ElementaryDataType.LDATE),
-            new ElementaryType(ElementaryDataType.LTIME_OF_DAY),
-            new ElementaryType(ElementaryDataType.LDATE_AND_TIME),
+            new ElementaryType(ElementaryDataType.LTOD),
+            new ElementaryType(ElementaryDataType.LDT),
 
             // DEVICE
             new ElementaryType(ElementaryDataType.REGISTER),

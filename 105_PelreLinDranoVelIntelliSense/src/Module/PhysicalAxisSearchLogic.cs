@@ -1,5 +1,3 @@
-using PelreLin.DranoVel.IntelliSense.Search.NewLogic;
-using PelreLin.DranoVel.Programming.Project.Variable;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.IntelliSense.Function;
 using ICSharpCode.AvalonEdit.CodeCompletion;

@@ -87,7 +87,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module {
 
     protected IEnumerable<BaseType> GetElementaryTypes() {
       return new List<BaseType> {
-        new ElementaryType(ElementaryDataType.IEC_USINT),
+        new ElementaryType(ElementaryDataType.USINT),
         new ElementaryType(ElementaryDataType.REAL),
         new ElementaryType(ElementaryDataType.BOOL),
         new ElementaryType(ElementaryDataType.DINT),

@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.Project.Variable;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.IntelliSense.Function;
 using ICSharpCode.AvalonEdit.CodeCompletion;

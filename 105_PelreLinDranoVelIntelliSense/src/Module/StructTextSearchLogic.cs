@@ -74,7 +74,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
             {
                 if (pou != null)
                 {
-                    if (pou.PouType == PouType.Method && pou is Method)
+                    if (pou.PouType == PouType.METHOD && pou is Method)
                     {
                         return (pou as Method).FullName;
                     }
@@ -1530,7 +1530,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
             {
                 if (library.Project?.IsEnumDefined(varName) == true)
                 {
-                    variable = new Variable(fakeEnumVariableName, new DerivedType(varName), VarScope.VariableLocal);
+                    variable = new Variable(fakeEnumVariableName, new DerivedType(varName), VarScope.VAR);
                     return true;
                 }
             }
@@ -1546,7 +1546,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
             variable = null;
             if (programmingProject?.IsEnumDefined(varName) == true)
             {
-                variable = new Variable(fakeEnumVariableName, new DerivedType(varName), VarScope.VariableLocal);
+                variable = new Variable(fakeEnumVariableName, new DerivedType(varName), VarScope.VAR);
                 return true;
             }
             return false;
@@ -1635,7 +1635,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
                         }
                     }
                 }
-                else if(pou.PouType == PouType.Method && pou.MethodOwner != null)
+                else if(pou.PouType == PouType.METHOD && pou.MethodOwner != null)
                 {
                     var localVarOfMethodOwners = pou.MethodOwner.GetVarWorkSheet()?.VariableWorkSheet?.ToList();
                     if (localVarOfMethodOwners != null)
@@ -1953,7 +1953,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
         /// </summary>
         private bool IsVisibleFbMember(Variable variable)
         {
-            return variable.VariableClass == VarScope.VariableIn || variable.VariableClass == VarScope.VariableOut;
+            return variable.VariableClass == VarScope.VAR_INPUT || variable.VariableClass == VarScope.VAR_OUTPUT;
         }
 
         private bool HasMatchedTypeInStruct(BaseType srcType, BaseType filterType)
@@ -2416,8 +2416,8 @@ namespace PelreLin.DranoVel.IntelliSense.Module
             {
                 return null;
             }
-            return variables.Where(x => x.VariableClass == VarScope.VariableIn
-                || x.VariableClass == VarScope.VariableInOut);
+            return variables.Where(x => x.VariableClass == VarScope.VAR_INPUT
+                || x.VariableClass == VarScope.VAR_IN_OUT);
         }
         private IEnumerable<Variable> GetOutputVariables(IEnumerable<Variable> variables)
         {
@@ -2425,7 +2425,7 @@ namespace PelreLin.DranoVel.IntelliSense.Module
             {
                 return null;
             }
-            return variables.Where(x => x.VariableClass == VarScope.VariableOut);
+            return variables.Where(x => x.VariableClass == VarScope.VAR_OUTPUT);
         }
         /// <summary>
         /// Example: "[Function Return] f : INT".

@@ -1,4 +1,5 @@
 using System;
+using Trie = PelreLin.DranoVel.IntelliSense.VariableTrie;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -6,14 +7,8 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using PelreLin.DranoVel.IntelliSense.Utility;
-using PelreLin.DranoVel.Programming.Library.IEC61131.VarGroup;
-using PelreLin.DranoVel.Programming.Project.PLC;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.UI.DataEditor.Event.EventArg;
-using PelreLin.DranoVel.Programming.UI.DataTemplate;
-using PelreLin.DranoVel.Programming.UI.Module.VariableTemplate;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -85,19 +80,19 @@ namespace PelreLin.DranoVel.IntelliSense.VariableTrie
                 // Lists are checked in the order program, function block, function, and the first
                 // list holding the name wins. If no list holds it, currentPou keeps its earlier
                 // value.
-                if (programPouList != null && programPouList.Any(x => x.Name.Equals(value) && x.PouType.Equals(PouType.Program)))
+                if (programPouList != null && programPouList.Any(x => x.Name.Equals(value) && x.PouType.Equals(PouType.PROGRAM)))
                 {
                     currentPou = programPouList.FirstOrDefault(x => x.Name.Equals(value));
                     isFound = true;
                 }
 
-                if (fbPouList != null && isFound == false && fbPouList.Any(x => x.Name.Equals(value) && x.PouType.Equals(PouType.FunctionBlock)))
+                if (fbPouList != null && isFound == false && fbPouList.Any(x => x.Name.Equals(value) && x.PouType.Equals(PouType.FUNCTION_BLOCK)))
                 {
                     currentPou = fbPouList.FirstOrDefault(x => x.Name.Equals(value));
                     isFound = true;
                 }
 
-                if (functionPouList != null && isFound == false && functionPouList.Any(x => x.Name.Equals(value) && x.PouType.Equals(PouType.Function)))
+                if (functionPouList != null && isFound == false && functionPouList.Any(x => x.Name.Equals(value) && x.PouType.Equals(PouType.FUNCTION)))
                 {
                     currentPou = functionPouList.FirstOrDefault(x => x.Name.Equals(value));
                     isFound = true;

@@ -3,6 +3,7 @@ using PelreLin.DranoVel.Motion.Project.UI.TreeNode;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
+using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;

@@ -17,6 +17,7 @@ using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.UIFramework;
+using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
@@ -55,7 +56,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
                 case NotifyCollectionChangedAction.Add:
                     foreach (var item in e.NewItems)
                     {
-                        if((AxesType)item == AxesType.Virtual)
+                        if((AxesType)item == AxesType.VirtualAxis)
                         {
                             check_VirtualAxis.IsEnabled = true;
                         }
@@ -63,7 +64,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
                         {
                             check_RealAxis.IsEnabled = true;
                         }
-                        else if((AxesType)item == AxesType.Encoder)
+                        else if((AxesType)item == AxesType.REAL_ENCODER)
                         {
                             check_Encoder.IsEnabled = true;
                         }
@@ -72,7 +73,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
                 case NotifyCollectionChangedAction.Remove:
                     foreach (var item in e.OldItems)
                     {
-                        if ((AxesType)item == AxesType.Virtual)
+                        if ((AxesType)item == AxesType.VirtualAxis)
                         {
                             check_VirtualAxis.IsEnabled = false;
                         }
@@ -80,7 +81,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
                         {
                             check_RealAxis.IsEnabled = false;
                         }
-                        else if ((AxesType)item == AxesType.Encoder)
+                        else if ((AxesType)item == AxesType.REAL_ENCODER)
                         {
                             check_Encoder.IsEnabled = false;
                         }
@@ -223,7 +224,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
             if(this.check_VirtualAxis != null)
             {
                 this.check_VirtualAxis.Glyph = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Tick.ico"));
-                this.axisVarWorkSheet.AxesType = AxesType.Virtual;
+                this.axisVarWorkSheet.AxesType = AxesType.VirtualAxis;
             }
             if(this.check_Encoder!= null)
             {
@@ -244,7 +245,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
             if(this.check_Encoder != null)
             {
                 this.check_Encoder.Glyph = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Tick.ico"));
-                this.axisVarWorkSheet.AxesType = AxesType.Encoder;
+                this.axisVarWorkSheet.AxesType = AxesType.REAL_ENCODER;
             }
         }
 
@@ -254,15 +255,15 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
             {
                 // Only Enabled and Disabled toggle. Any other state leaves both the glyph and the
                 // worksheet unchanged.
-                if (this.axisVarWorkSheet.AxisUsingState == AxisUsingState.Enabled)
+                if (this.axisVarWorkSheet.AxisUsingState == AxisUsingState.Used)
                 {
                     this.enableAxis.Glyph = null;
-                    this.axisVarWorkSheet.AxisUsingState = AxisUsingState.Disabled;
+                    this.axisVarWorkSheet.AxisUsingState = AxisUsingState.NotUsed;
                 }
-                else if (this.axisVarWorkSheet.AxisUsingState == AxisUsingState.Disabled)
+                else if (this.axisVarWorkSheet.AxisUsingState == AxisUsingState.NotUsed)
                 {
                     this.enableAxis.Glyph = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Tick.ico"));
-                    this.axisVarWorkSheet.AxisUsingState = AxisUsingState.Enabled;
+                    this.axisVarWorkSheet.AxisUsingState = AxisUsingState.Used;
                 }
             }
         }
@@ -319,11 +320,11 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
             {
                 this.OnCheckRealAxis();
             }
-            else if (this.axesTypeSupportList.Any(type => type == AxesType.Virtual))
+            else if (this.axesTypeSupportList.Any(type => type == AxesType.VirtualAxis))
             {
                 this.OnCheckVirtualAxis();
             }
-            else if (this.axesTypeSupportList.Any(type => type == AxesType.Encoder))
+            else if (this.axesTypeSupportList.Any(type => type == AxesType.REAL_ENCODER))
             {
                 this.OnCheckEncoder();
             }
@@ -335,11 +336,11 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
             {
                 this.OnCheckRealAxis();
             }
-            else if (axisVarWorkSheet.AxesType == AxesType.Virtual)
+            else if (axisVarWorkSheet.AxesType == AxesType.VirtualAxis)
             {
                 this.OnCheckVirtualAxis();
             }
-            else if (axisVarWorkSheet.AxesType == AxesType.Encoder)
+            else if (axisVarWorkSheet.AxesType == AxesType.REAL_ENCODER)
             {
                 this.OnCheckEncoder();
             }
@@ -352,11 +353,11 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
         {
             if (this.enableAxis != null)
             {
-                if (axisVarWorkSheet.AxisUsingState == AxisUsingState.Enabled)
+                if (axisVarWorkSheet.AxisUsingState == AxisUsingState.Used)
                 {
                     this.enableAxis.Glyph = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Tick.ico"));
                 }
-                else if (axisVarWorkSheet.AxisUsingState == AxisUsingState.Disabled)
+                else if (axisVarWorkSheet.AxisUsingState == AxisUsingState.NotUsed)
                 {
                     this.enableAxis.Glyph = null;
                 }
@@ -448,7 +449,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
         {
             // The support list is checked first, so a type the device does not offer stays
             // unavailable even when editing is allowed.
-            if (!this.axesTypeSupportList.Any(type => type == AxesType.Virtual)) return false;
+            if (!this.axesTypeSupportList.Any(type => type == AxesType.VirtualAxis)) return false;
             if (!CanCheckAxisType()) return false;
             return true;
         }
@@ -462,7 +463,7 @@ namespace PelreLin.DranoVel.Motion.Project.UI.Menu
 
         protected bool CanCheckEncoder()
         {
-            if (!this.axesTypeSupportList.Any(type => type == AxesType.Encoder)) return false;
+            if (!this.axesTypeSupportList.Any(type => type == AxesType.REAL_ENCODER)) return false;
             if (!CanCheckAxisType()) return false;
             return true;
         }

@@ -11,7 +11,7 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.Undo;
-//TMP using DevExpress.Xpf.Core.Internal;
+using DevExpress.Xpf.Core.Internal;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Function
 {

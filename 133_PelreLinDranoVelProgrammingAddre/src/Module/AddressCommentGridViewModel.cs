@@ -9,7 +9,7 @@ using System.Windows.Input;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Address.Comment;
 using PelreLin.DIAStudio.Programming.Address.Comment;
-//TMP using PelreLin.DranoVel.Programming.Address.View.Module.BaseCommand;
+using PelreLin.DranoVel.Programming.Address.View.Module.BaseCommand;
 using PelreLin.DranoVel.Undo;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Editors;

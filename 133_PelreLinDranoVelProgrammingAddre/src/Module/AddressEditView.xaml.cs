@@ -12,7 +12,7 @@ using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Editors;
-//TMP using DevExpress.Xpf.Editors.Helpers;
+using DevExpress.Xpf.Editors.Helpers;
 //TMP using DevExpress.Xpf.Editors.Popups;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;

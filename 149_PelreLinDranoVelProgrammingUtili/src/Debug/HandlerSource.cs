@@ -9,6 +9,8 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
         Compile,
         RegisterUsage,
         VariableUsage,
-        FindAll
+        FindAll,
+        // Raised by a DevExpress grid (the address usage table's own navigation).
+        Devexpress
     }
 }

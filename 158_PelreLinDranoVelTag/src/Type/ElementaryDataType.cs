@@ -240,6 +240,20 @@ namespace PelreLin.DranoVel.Tag.Type
         POU_Instance,
         // A word read bit by bit (the VFD compare instructions take it beside WORD).
         BitWordStrct,
+        // The device and motion types that the IntelliSense type lists name.
+        INTEGER8,
+        INTEGER16,
+        INTEGER32,
+        TIMER_DEVICE,
+        COUNTER_DEVICE,
+        REGISTER,
+        HSC,
+        CHAR,
+        WCHAR,
+        NETTIME,
+        MC_DynamicLimitsType,
+        EPA_AXIS_GROUP_OBJECT,
+        ASMC_INSPECTION_TYPE,
         // Names that the ladder model uses for the types above.
         ELEM_BOOL = BOOL,
         ELEM_TIME = TIME,

@@ -219,11 +219,6 @@ namespace DevExpress.Xpf.Grid
             return new TreeListViewHitInfo { HitTest = TreeListViewHitTest.DataArea };
         }
 
-        /// <summary>Collapses every node; the stand-in shows all rows, so there is nothing to collapse.</summary>
-        public void CollapseAllNodes()
-        {
-        }
-
         /// <summary>Expands the nodes down to the level; the stand-in shows all rows, so there is nothing to expand.</summary>
         public void ExpandToLevel(int level)
         {

@@ -6,5 +6,7 @@ namespace ICSharpCode.AvalonEdit.CodeCompletion
         string Text { get; }
 
         object Description { get; }
+
+        CompletionDataType Type { get; }
     }
 }

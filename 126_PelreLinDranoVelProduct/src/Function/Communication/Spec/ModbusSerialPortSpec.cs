@@ -1,3 +1,4 @@
+using System.Linq;
 using PelreLin.DranoVel.Communication.Setup.Modbus;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.ProjectFile.Latest;
@@ -108,6 +109,7 @@ namespace PelreLin.DranoVel.Product.Function.Communication.Spec
                 stopbitsList.Add(StopBits.Two);
             }
             this.SupportedStopBits = stopbitsList.ToArray();
+            this.SupportedDataBits = supportedFormatSourceList.Select(format => format.DataBits).Distinct().ToArray();
             // RTU is listed before ASCII, and other modes are ignored. ASCII maps to Modbus_ASCII,
             // matching the default mapping above.
             List<PelreLin.DranoVel.Product.DDF.Parser.ModbusType> supportedTypeSourceList = communicationInfo.SupportedProtocolModes;

@@ -1,10 +1,9 @@
-using PelreLin.DIAStudio.DESCFile;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
 
 using System.Linq;
 using System.Security.AccessControl;
 
-namespace PelreLin.DIAStudio.Communication.CornerCommProcessMgr
+namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 {
     public partial class CornerCommProcessMgr: AHProtocol_ProcessMgr
     {

@@ -1,23 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Communication.Commgr.Connection;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.Structure;
-using PelreLin.DIAStudio.Communication.CommProcessUtility;
-using PelreLin.DIAStudio.Communication.CommProcessUtility.Structure;
-using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.Product;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.CommProcessUtility;
+using PelreLin.DranoVel.Communication.CommProcessUtility.Structure;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework;
 using System.Linq;
-using PelreLin.DIAStudio.Communication.Application;
-using PelreLin.DIAStudio.Communication.Tunnel.Corner;
-using PelreLin.DIAStudio.ErrorCodeDefinition;
-using PelreLin.DIAStudio.Product.DescriptionFile.Corner;
-using static PelreLin.DIAStudio.Communication.CommProcessMgr.EtherCAT_DataInfo;
+using PelreLin.DranoVel.Communication.Application;
+using PelreLin.DranoVel.Communication.Tunnel.Corner;
+using PelreLin.DranoVel.ErrorCodeDefinition;
+using static PelreLin.DranoVel.Communication.CommProcessMgr.EtherCAT_DataInfo;
 
-namespace PelreLin.DIAStudio.Communication.CornerCommProcessMgr
+namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 {
     public partial class CornerCommProcessMgr : AHProtocol_ProcessMgr
     {

@@ -1,7 +1,7 @@
 using System.Windows;
 using DevExpress.Xpf.Editors;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using DeviceModel = PelreLin.DranoVel.Product.DescriptionFile.Models.DeviceModel;
+
 
 namespace PelreLin.DranoVel.Configuration.ModuleSetting.Base
 {

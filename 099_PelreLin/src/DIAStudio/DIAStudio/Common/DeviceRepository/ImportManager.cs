@@ -1373,7 +1373,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                     switch (this.SelectedDevice.FileFormat)
                     {
                         case FileFormat.DDF:
-                            savedPath = DdfManager.GetDeviceImagePath(Path.GetFileNameWithoutExtension(this.SelectedDevice.FileName), ImageType.ProductView);
+                            savedPath = DdfManager.GetDeviceImagePath(Path.GetFileNameWithoutExtension(this.SelectedDevice.FileName), ImageType.SideView);
                             break;
                         case FileFormat.EDS_CANopen:
                             // Unlike the front view, always named after the device file plus the

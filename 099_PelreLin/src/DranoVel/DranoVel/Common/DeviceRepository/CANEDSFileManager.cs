@@ -558,7 +558,7 @@ namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
                             }
                             else
                             {
-                                category = new Category(device.FileFormat, device.ProductCategory, ProductClass.Unknown);
+                                category = new Category(device.FileFormat, device.ProductCategory, ProductClass.UNKNOWN);
                             }
                             var seriesFlag = device.ProductSubseriesName != null ? true : false;
                             var series = new Series(category, device.ProductSeriesName, seriesFlag);

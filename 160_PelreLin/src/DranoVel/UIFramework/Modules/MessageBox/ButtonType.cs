@@ -37,6 +37,10 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
         /// A question to confirm (load-cell wizard): focused like Default.
         /// </summary>
         Confirm,
-        None, Retry, YesNo, Standard
+        None, Retry, YesNo, Standard,
+        /// <summary>
+        /// An information or question box: focused like Default.
+        /// </summary>
+        Info
     }
 }
