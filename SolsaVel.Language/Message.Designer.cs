@@ -994,5 +994,173 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("ModuleParameterNotScannedBecauseFirmwareIsTooOld", resourceCulture);
             }
         }
+        
+        public static string CannotFindAnyAdapter {
+            get {
+                return ResourceManager.GetString("CannotFindAnyAdapter", resourceCulture);
+            }
+        }
+        
+        public static string CannotFindEipUserDefineName {
+            get {
+                return ResourceManager.GetString("CannotFindEipUserDefineName", resourceCulture);
+            }
+        }
+        
+        public static string CannotUploadModuleParameterFromEipRtu_Format {
+            get {
+                return ResourceManager.GetString("CannotUploadModuleParameterFromEipRtu_Format", resourceCulture);
+            }
+        }
+        
+        public static string DataExchangeNotSupportEipTag {
+            get {
+                return ResourceManager.GetString("DataExchangeNotSupportEipTag", resourceCulture);
+            }
+        }
+        
+        public static string DonotSetSameNetworkBusName {
+            get {
+                return ResourceManager.GetString("DonotSetSameNetworkBusName", resourceCulture);
+            }
+        }
+        
+        public static string EIP_Scan_AdapterNotSpecified {
+            get {
+                return ResourceManager.GetString("EIP_Scan_AdapterNotSpecified", resourceCulture);
+            }
+        }
+        
+        public static string EIP_Scan_CannotFindAdapter {
+            get {
+                return ResourceManager.GetString("EIP_Scan_CannotFindAdapter", resourceCulture);
+            }
+        }
+        
+        public static string EIP_SlaveNameTooLong {
+            get {
+                return ResourceManager.GetString("EIP_SlaveNameTooLong", resourceCulture);
+            }
+        }
+        
+        public static string EipCannotFindCorrespondConnection {
+            get {
+                return ResourceManager.GetString("EipCannotFindCorrespondConnection", resourceCulture);
+            }
+        }
+        
+        public static string EipEdsFileNotFound {
+            get {
+                return ResourceManager.GetString("EipEdsFileNotFound", resourceCulture);
+            }
+        }
+        
+        public static string EipEnterWordMoreThanMaxLength {
+            get {
+                return ResourceManager.GetString("EipEnterWordMoreThanMaxLength", resourceCulture);
+            }
+        }
+        
+        public static string EipLocalAddressTypeNotSupport {
+            get {
+                return ResourceManager.GetString("EipLocalAddressTypeNotSupport", resourceCulture);
+            }
+        }
+        
+        public static string EipSameIpAddr {
+            get {
+                return ResourceManager.GetString("EipSameIpAddr", resourceCulture);
+            }
+        }
+        
+        public static string EipSameModuleName {
+            get {
+                return ResourceManager.GetString("EipSameModuleName", resourceCulture);
+            }
+        }
+        
+        public static string Eip_Download_PpsOverLimitWarning {
+            get {
+                return ResourceManager.GetString("Eip_Download_PpsOverLimitWarning", resourceCulture);
+            }
+        }
+        
+        public static string Eip_UploadWarning_ScmParam {
+            get {
+                return ResourceManager.GetString("Eip_UploadWarning_ScmParam", resourceCulture);
+            }
+        }
+        
+        public static string ErrorNoConnectionManager {
+            get {
+                return ResourceManager.GetString("ErrorNoConnectionManager", resourceCulture);
+            }
+        }
+        
+        public static string ErrorNoIspTagWithTagConnectionOnly {
+            get {
+                return ResourceManager.GetString("ErrorNoIspTagWithTagConnectionOnly", resourceCulture);
+            }
+        }
+        
+        public static string ErrorPortConnectToSameNetworkForSameModule {
+            get {
+                return ResourceManager.GetString("ErrorPortConnectToSameNetworkForSameModule", resourceCulture);
+            }
+        }
+        
+        public static string ErrorSameIpExistInNetwork {
+            get {
+                return ResourceManager.GetString("ErrorSameIpExistInNetwork", resourceCulture);
+            }
+        }
+        
+        public static string InvalidCommunicationSetting {
+            get {
+                return ResourceManager.GetString("InvalidCommunicationSetting", resourceCulture);
+            }
+        }
+        
+        public static string IpAddressInvalid {
+            get {
+                return ResourceManager.GetString("IpAddressInvalid", resourceCulture);
+            }
+        }
+        
+        public static string LCNotFoundDevice {
+            get {
+                return ResourceManager.GetString("LCNotFoundDevice", resourceCulture);
+            }
+        }
+        
+        public static string LCVersionNotFound {
+            get {
+                return ResourceManager.GetString("LCVersionNotFound", resourceCulture);
+            }
+        }
+        
+        public static string NetworkSettingError {
+            get {
+                return ResourceManager.GetString("NetworkSettingError", resourceCulture);
+            }
+        }
+        
+        public static string SetIpAddrFailed {
+            get {
+                return ResourceManager.GetString("SetIpAddrFailed", resourceCulture);
+            }
+        }
+        
+        public static string SetModuleUserDefinedNameFailed {
+            get {
+                return ResourceManager.GetString("SetModuleUserDefinedNameFailed", resourceCulture);
+            }
+        }
+        
+        public static string SetNetworkBusNameFailed {
+            get {
+                return ResourceManager.GetString("SetNetworkBusNameFailed", resourceCulture);
+            }
+        }
     }
 }

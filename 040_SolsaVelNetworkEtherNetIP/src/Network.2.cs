@@ -8,8 +8,6 @@ using SolsaVel.Define.Enum;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.EtherNetIP.DataModel;
-using SolsaVel.Network.EtherNetIP.Enum;
 using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.EtherNetIP.Structure;
 using SolsaVel.Network.ProjectConverter.EIP;

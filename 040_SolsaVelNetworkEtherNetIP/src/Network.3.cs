@@ -50,7 +50,7 @@ namespace SolsaVel.Network.EtherNetIP
 
             foreach (var connection in Connections.ToList())
             {
-                ChangeConnectorState(connection.Id, ConnectionInfo.ConnectionState.Offline);
+                ChangeConnectorState(connection.Id, ConnectionInfo.ConnectionState.Error);
             }
         }
         #endregion
@@ -244,12 +244,12 @@ namespace SolsaVel.Network.EtherNetIP
                 // NodeInfo_EIP_AsRtu is constructed as a NodeInfo_EIP_Slave and would otherwise be
                 // caught by the broader pattern.
                 case NodeInfo_EIP_AsRtu _:
-                    (nodeInfo.NodeInfoShell as NodeInfo_AS).LoadNodeProjectAndReturnMessage((projectNode as ProjectNodeInfo_EIP_AsRtu).ProjectNode, projectObject.OriginalProjectFileVersion);
+                    (((NodeInfo_EIP_AsRtu)nodeInfo).NodeInfoShell as NodeInfo_AS).LoadNodeProjectAndReturnMessage((projectNode as ProjectNodeInfo_EIP_AsRtu).ProjectNode, projectObject.OriginalProjectFileVersion, null);
 
                     var entNodeInfo = projectNode as ProjectNodeInfo_EIP_AsRtu;
                     var projectModuleTarget = entNodeInfo.ProjectNode.GetModuleProject();
                     var projectEtherNetIpTarget = projectModuleTarget.ProjectEtherNetIp;
-                    var etherNetIp = (nodeInfo.NodeInfoShell as NodeInfo_AS).GetMainModuleBase().FieldBus.EtherNetIp;
+                    var etherNetIp = (((NodeInfo_EIP_AsRtu)nodeInfo).NodeInfoShell as NodeInfo_AS).GetMainModuleBase().FieldBus.EtherNetIp;
                     etherNetIp.Version = projectEtherNetIpTarget.EdsVersion;
                     etherNetIp.UserDefineName = projectEtherNetIpTarget.UserDefineName;
                     // Each port takes the address saved under the same port Id; a port with no

@@ -32,7 +32,7 @@ namespace SolsaVel.Network.EtherNetIP
 					{
 						continue;
 					}
-					foreach (SolsaVel.Define.PortEtherNetIp port in module.FieldBus.EtherNetIp.PortList)
+					foreach (SolsaVel.Network.EtherNetIP.Structure.PortEtherNetIp port in module.FieldBus.EtherNetIp.PortList)
 					{
 						// A module already connected to the scanner's bus through one port offers
 						// none of its other ports. Only the port that is already connected stays
@@ -46,7 +46,7 @@ namespace SolsaVel.Network.EtherNetIP
 							NodeId = iNode.Id,
 							ModuleId = module.Id,
 							PortId = port.Id,
-							Protocol = SolsaVel.ProjectFile.V0008.ProtocolType.EtherNet_IP
+							Protocol = SolsaVel.Define.Enum.ProtocolType.EtherNetIp
 						};
 						// Ports are offered only when CanAddConnection accepts the block. The
 						// Guid.Empty argument passes no existing connection id to the check.
@@ -259,7 +259,7 @@ namespace SolsaVel.Network.EtherNetIP
 						ModuleId = module.Id,
 						ModuleUserDefinedName = module.FieldBus.EtherNetIp.ModuleName + " (" + module.FieldBus.EtherNetIp.UserDefineName + ")"
 					};
-					foreach (SolsaVel.Define.PortEtherNetIp port in module.FieldBus.EtherNetIp.PortList)
+					foreach (SolsaVel.Network.EtherNetIP.Structure.PortEtherNetIp port in module.FieldBus.EtherNetIp.PortList)
 					{
 						SolsaVel.Network.EtherNetIP.Basic.PortBasicInfo portBasicInfo = new SolsaVel.Network.EtherNetIP.Basic.PortBasicInfo
 						{
@@ -268,7 +268,7 @@ namespace SolsaVel.Network.EtherNetIP
 								NodeId = nodeInfo.Id,
 								ModuleId = module.Id,
 								PortId = port.Id,
-								Protocol = SolsaVel.ProjectFile.V0008.ProtocolType.EtherNet_IP
+								Protocol = SolsaVel.Define.Enum.ProtocolType.EtherNetIp
 							},
 							IpAddress = port.IpAddress.ToIpAddressString()
 						};

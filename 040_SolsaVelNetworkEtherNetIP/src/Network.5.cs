@@ -15,6 +15,8 @@ using SolsaVel.Network.EtherNetIP.Structure;
 using SolsaVel.Network.Structure;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
+using ProtocolType = SolsaVel.Define.Enum.ProtocolType;
+using RoughProductSeries = SolsaVel.Define.Enum.RoughProductSeries;
 
 namespace SolsaVel.Network.EtherNetIP
 {
@@ -246,8 +248,8 @@ namespace SolsaVel.Network.EtherNetIP
         {
             var scanner = GetModuleBaseByBuildingBlock(scannerBuildingBlock);
             var adapter = GetModuleBaseByBuildingBlock(adapterBuildingBlock);
-            var maxConnectionQty = scanner.FieldBus.EtherNetIp.EdsInfo.GetMaxConnection();
-            var allConnection = adapter.FieldBus.EtherNetIp.EdsInfo.GetAllConnection(true);
+            var maxConnectionQty = EdsReader.GetMaxConnection(scanner.FieldBus.EtherNetIp.EdsInfo);
+            var allConnection = EdsReader.GetAllConnection(adapter.FieldBus.EtherNetIp.EdsInfo, true);
             var tsTagList = GetTagList();
             // Returns no entry when every adapter connection is tag based and the project has no
             // tags, since such a connection could not be filled.

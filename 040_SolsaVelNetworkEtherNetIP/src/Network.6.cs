@@ -5,13 +5,12 @@ using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.DeviceBase._Interface.Module;
 using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.EtherNetIP.Structure;
 using SolsaVel.Network.Structure;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.Network.DeviceBase.RegisterInfo;
+using DataExchangeInfoRowTypeOptions = SolsaVel.ProjectFile.V0008.DataExchangeInfoRowTypeOptions;
 using SolsaVel.Common.Interface.DescriptionFile.EDS;
 using SolsaVel.Common.Logger;
 using SolsaVel.Define;
@@ -187,7 +186,7 @@ namespace SolsaVel.Network.EtherNetIP {
                     // outputs.
                     switch (rowType)
                     {
-                        case DataExchangeInfoRowTypeOptions.AdapterToScanner:
+                        case DataExchangeInfoRowTypeOptions.Input:
                             lengthInWord += module.Modulebase.FieldBus.HardwareConfiguration.Register.DeviceRange.Input.WordCountFillSize;
                             break;
                         default:
@@ -225,7 +224,7 @@ namespace SolsaVel.Network.EtherNetIP {
                     // size and format fields, not an address.
                     decimal localStartAddressInteger;
 
-                    if (rowAsRtu.RowType == DataExchangeInfoRowTypeOptions.AdapterToScanner)
+                    if (rowAsRtu.RowType == DataExchangeInfoRowTypeOptions.Input)
                     {
                         // The row starts at the main module's input range. The matching size comes
                         // from the target-to-originator fields of the selected connection.

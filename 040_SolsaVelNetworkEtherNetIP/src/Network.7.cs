@@ -5,8 +5,6 @@ namespace SolsaVel.Network.EtherNetIP
     using System.Drawing;
     using System.IO;
     using System.Linq;
-    using SolsaVel.Common.Communication.IfCommunication;
-    using SolsaVel.Common.Communication.MasterSlave;
     using SolsaVel.Common.Interface.DescriptionFile;
     using SolsaVel.Common.Interface.DescriptionFile.EDS;
     using SolsaVel.Common.Logger;
@@ -21,7 +19,7 @@ namespace SolsaVel.Network.EtherNetIP
     using SolsaVel.Network.EtherNetIP.Structure;
     using SolsaVel.Network.ProjectConverter;
     using SolsaVel.Network.Structure;
-    using SolsaVel.Network.Structure.CopyCutSource;
+    using static SolsaVel.Network.Structure.CopyCutSource;
     using SolsaVel.Network.Structure.Node;
     using SolsaVel.ProjectFile.V0008;
 

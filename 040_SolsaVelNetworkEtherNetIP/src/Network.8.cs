@@ -4,8 +4,8 @@ using System.Text;
 using MoreLinq.Extensions;
 using SolsaVel.Language;
 using SolsaVel.ProjectFile.V0008;
+using DataExchangeInfoRowTypeOptions = SolsaVel.ProjectFile.V0008.DataExchangeInfoRowTypeOptions;
 using SolsaVel.Define.Enum;
-using SolsaVel.Common.Interface.DescriptionFile.EDS.EthernetIP;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.CustomUI;
@@ -17,7 +17,6 @@ using SolsaVel.Network.Structure;
 using SolsaVel.Common.Communication;
 using SolsaVel.Network.Operator;
 using SolsaVel.DescriptionFile.Manager;
-using SolsaVel.Common.Communication.Protocol.DataExchangeEx.FwProtocol;
 using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.Interface.DescriptionFile.EDS;
 
@@ -78,7 +77,7 @@ namespace SolsaVel.Network.EtherNetIP
                     var oldTagAddressType = dataExFwPacket.T2oMasterDevice.ChangeToEnum<EthernetIPOldProjectLocalAddressType>();
                     if (!localAddressTypes.Any(x => x.GetPrimaryKeyword().Equals(oldTagAddressType.GetPrimaryKeyword())))
                     {
-                        string msg = string.Format(Message.EipLocalAddressTypeNotSupport, ProtocolType.EIP.GetDisplayName(), oldTagAddressType.GetDisplayName(),
+                        string msg = string.Format(Message.EipLocalAddressTypeNotSupport, ProtocolType.EtherNetIp.GetDisplayName(), oldTagAddressType.GetDisplayName(),
                                                    info.AdapterUserDefineName, info.AdapterIpAddress.ToIpAddressString());
                         Log.Write(Level.Warn, msg);
                         return false;
@@ -198,11 +197,11 @@ namespace SolsaVel.Network.EtherNetIP
             // treated as multicast.
             if (dataExFwPacket.T2oCnxnType == 64)
             {
-                info.Multicast = Multicast.P2P;
+                info.Multicast = Multicast.PointToPointOnly;
             }
             else
             {
-                info.Multicast = Multicast.Multicast;
+                info.Multicast = Multicast.MulticastOnly;
             }
 
             // Codes 0 to 7 double the timeout each step, from 4 to 512 seconds; for example, 3
@@ -223,10 +222,10 @@ namespace SolsaVel.Network.EtherNetIP
             // Unknown trigger codes fall back to cyclic.
             switch (dataExFwPacket.TriggerMode)
             {
-                case 0: info.TriggerMode = TriggerMode.Cyclic; break;
-                case 1: info.TriggerMode = TriggerMode.ChangeOfState; break;
-                case 2: info.TriggerMode = TriggerMode.ApplicationObject; break;
-                default: info.TriggerMode = TriggerMode.Cyclic; ; break;
+                case 0: info.TriggerMode = TriggerMode.CyclicTransfer; break;
+                case 1: info.TriggerMode = TriggerMode.ChangeBaseTheDataTransmission; break;
+                case 2: info.TriggerMode = TriggerMode.StateChange; break;
+                default: info.TriggerMode = TriggerMode.CyclicTransfer; ; break;
             }
 
             info.PortSegmentEnable = dataExFwPacket.PortUsed.ChangeToEnum<PortSegementEnable>();
@@ -256,7 +255,7 @@ namespace SolsaVel.Network.EtherNetIP
             var oldAddressType = dataExFwPacket.T2oMasterDevice.ChangeToEnum<EthernetIPOldProjectLocalAddressType>();
             if (!localAddressTypes.Any(x => x.GetPrimaryKeyword().Equals(oldAddressType.GetPrimaryKeyword())))
             {
-                string msg = string.Format(Message.EipLocalAddressTypeNotSupport, ProtocolType.EIP.GetDisplayName(), oldAddressType.GetDisplayName(),
+                string msg = string.Format(Message.EipLocalAddressTypeNotSupport, ProtocolType.EtherNetIp.GetDisplayName(), oldAddressType.GetDisplayName(),
                                            info.AdapterUserDefineName, info.AdapterIpAddress.ToIpAddressString());
                 Log.Write(Level.Warn, msg);
                 return false;
@@ -267,7 +266,7 @@ namespace SolsaVel.Network.EtherNetIP
             oldAddressType = dataExFwPacket.O2tMasterDevice.ChangeToEnum<EthernetIPOldProjectLocalAddressType>();
             if (!localAddressTypes.Any(x => x.GetPrimaryKeyword().Equals(oldAddressType.GetPrimaryKeyword())))
             {
-                string msg = string.Format(Message.EipLocalAddressTypeNotSupport, ProtocolType.EIP.GetDisplayName(), oldAddressType.GetDisplayName(),
+                string msg = string.Format(Message.EipLocalAddressTypeNotSupport, ProtocolType.EtherNetIp.GetDisplayName(), oldAddressType.GetDisplayName(),
                                            info.AdapterUserDefineName, info.AdapterIpAddress.ToIpAddressString());
                 Log.Write(Level.Warn, msg);
                 return false;

@@ -1,19 +1,14 @@
 using SolsaVel.Common.Communication.ConnectorSource;
-using SolsaVel.Common.Communication.CPM;
-using SolsaVel.Common.Communication.FormatType;
 using SolsaVel.Common.Communication.Protocol;
 using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.Communication.Protocol.EIPNET;
-using SolsaVel.Common.Communication.Protocol.Qip.CipObjectClass;
-using SolsaVel.Common.Communication.Protocol.Qip.CipObjectClass.Common.Identity;
-using SolsaVel.Common.File.ProjectFile.ProjectFile.Base;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Communication.AsSeries;
 using SolsaVel.Communication.Qip;
-using SolsaVel.Communication.Qip.PrivateMsg;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.EtherNetIP.Structure;
@@ -240,7 +235,7 @@ namespace SolsaVel.Network.EtherNetIP
             ReferenceBool rsHasUseMsgOPObject = new ReferenceBool();
 
             List<IDataExchangeInfo> scannerList = new List<IDataExchangeInfo>(table.DataExchangeInfoList
-                .Where(x => x.RemoteRowType == DataExchangeRemoteRowType.RTUEIP));
+                .Where(x => x.RemoteRowType == DataExchangeRemoteRowType.AsRtu));
             // PreEipDownload decides whether a post step is needed, through rsHasUseMsgOPObject.
             // The post step below only runs when it is set.
             if (!asBusinessLogic.PreEipDownload((short)connectorSetting.SlaveID, modType, prodCode, scannerList.Any(), progressNotify, isTaskCanceled, rsHasUseMsgOPObject))
@@ -404,7 +399,7 @@ namespace SolsaVel.Network.EtherNetIP
 
                     // asRtuIndex only counts RTUEIP rows, so each RTU row gets its position among
                     // the RTU rows rather than its row index.
-                    if (dataExchangeInfo.RemoteRowType == DataExchangeRemoteRowType.RTUEIP)
+                    if (dataExchangeInfo.RemoteRowType == DataExchangeRemoteRowType.AsRtu)
                     {
                         asRtuIndex++;
                     }
@@ -510,7 +505,7 @@ namespace SolsaVel.Network.EtherNetIP
 
             // Rows that are not RTU rows carry 0xFFFF as RtuIndex, while RTU rows carry their
             // running RTU count.
-            if (info.RemoteRowType == DataExchangeRemoteRowType.RTUEIP)
+            if (info.RemoteRowType == DataExchangeRemoteRowType.AsRtu)
             {
                 packetInfo.RtuIndex = rtuIndex;
             }
@@ -519,7 +514,7 @@ namespace SolsaVel.Network.EtherNetIP
                 packetInfo.RtuIndex = 0xFFFF;
             }
 
-            if (info.RemoteRowType == DataExchangeRemoteRowType.TAG)
+            if (info.RemoteRowType == DataExchangeRemoteRowType.Tag)
             {
                 packetInfo.ConnectionMode = 1;
             }
@@ -527,7 +522,7 @@ namespace SolsaVel.Network.EtherNetIP
             {
                 packetInfo.ConnectionMode = 0;
             }
-            if (info.RemoteRowType == DataExchangeRemoteRowType.TAG)
+            if (info.RemoteRowType == DataExchangeRemoteRowType.Tag)
             {
                 // A TAG row must have an Input row of the TAG row type; if it does not,
                 // handInfoRow is null and the next line throws.
@@ -562,7 +557,7 @@ namespace SolsaVel.Network.EtherNetIP
             packetInfo.TransportType = (byte)(direction + classes);
 
             //RTU 架構
-            if (info.RemoteRowType == DataExchangeRemoteRowType.RTUEIP)
+            if (info.RemoteRowType == DataExchangeRemoteRowType.AsRtu)
             {
                 packetInfo.RtuOptimizeConnection = 1;
             }

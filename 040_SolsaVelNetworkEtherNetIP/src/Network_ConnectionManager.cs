@@ -6,7 +6,6 @@ using System.Net.NetworkInformation;
 using System.Text;
 using System.Windows.Forms;
 using SolsaVel.Common.Communication;
-using SolsaVel.Common.Communication.Common;
 using SolsaVel.Common.Communication.Connector;
 using SolsaVel.Common.Communication.ConnectorSource;
 using SolsaVel.Common.Communication.Protocol;
@@ -23,6 +22,7 @@ using SolsaVel.Communication.AsSeries;
 using SolsaVel.Define.Project;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.Operator;
@@ -185,7 +185,7 @@ namespace SolsaVel.Network.EtherNetIP
 
             var masterModule = this.MasterNode.NodeInfoBase.GetMainModuleBase();
             string prodType = masterModule.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdType;
-            ushort machineCode = StringExtension.ConvertHexStringToUInt16(masterModule.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.MachineCode.CpuCode);
+            ushort machineCode = ConvertExtension.ConvertHexStringToUInt16(masterModule.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.MachineCode.CpuCode);
             int maxConnectionSupported = EdsReader.GetMaxConnection(masterModule.FieldBus.EtherNetIp.EdsInfo);
             if (businessLogic.UploadCpuEipDataExchangeData((short)connectorSetting.SlaveID, prodType, machineCode, (ushort)maxConnectionSupported, isTaskCanceled, out var uploadItem, out var dataExchangeMatrix) == false)
             {

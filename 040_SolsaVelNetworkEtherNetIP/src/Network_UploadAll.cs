@@ -12,6 +12,8 @@ using SolsaVel.Network.EtherNetIP.Structure;
 using SolsaVel.Network.Structure;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
+using ProtocolType = SolsaVel.Define.Enum.ProtocolType;
+using RoughProductSeries = SolsaVel.Define.Enum.RoughProductSeries;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -91,7 +91,7 @@ namespace SolsaVel.ViewModel
 
             // The bit parameter stores the total register address as hex text. It is decoded here
             // into a register so the dialog can show its type, device number and bit.
-            var register = DdfMappingTable.GetRegister(_deviceType, RegisterClass.Parameter, _bitValueDdfParam.Value.ConvertHexStringToUInt32());
+            var register = DdfMappingTable.GetRegister(_deviceType, RegisterClass.Register, _bitValueDdfParam.Value.ConvertHexStringToUInt32());
 
             RefreshBitAddressOptions(register.RegisterInfo);
 
@@ -142,7 +142,7 @@ namespace SolsaVel.ViewModel
                 return;
 
             var dataType = (DataType)comboBoxEditDeviceName.EditValue;
-            var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.Parameter, dataType);
+            var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.Register, dataType);
             // A device number that is empty or above uint.MaxValue fails TryParse. A number and
             // bit that make no valid address fail GetTotalAddress. Either way the close is
             // cancelled so the user can correct the input.
@@ -155,7 +155,7 @@ namespace SolsaVel.ViewModel
                 return;
             }
 
-            var targetRegister = DdfMappingTable.GetRegister(_deviceType, RegisterClass.Parameter, totalAddress);
+            var targetRegister = DdfMappingTable.GetRegister(_deviceType, RegisterClass.Register, totalAddress);
             // A composed address can still lack a register or fall outside its range, so it is
             // checked again before anything is written.
             if (targetRegister == null || targetRegister.IsValueInRange() == false)
@@ -190,7 +190,7 @@ namespace SolsaVel.ViewModel
         private void ComboBoxEditDeviceName_EditValueChanged(object sender, EventArgs e)
         {
             var dataType = (DataType)comboBoxEditDeviceName.EditValue;
-            var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.Parameter, dataType);
+            var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.Register, dataType);
             var registerInfo = DdfMappingTable.DevicesRegisterInfo[_deviceType].RegistersInfo[registerType];
             var supportsDecimalNumber = registerInfo.SupportsDecimalNumber;
 
@@ -207,7 +207,7 @@ namespace SolsaVel.ViewModel
         private string GetAddressRange()
         {
             var dataType = (DataType)comboBoxEditDeviceName.EditValue;
-            var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.Parameter, dataType);
+            var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.Register, dataType);
             var intervals = DdfMappingTable.DevicesRegisterInfo[_deviceType].RegistersInfo[registerType].Intervals;
             // With a minimum of 0 and a maximum of 999, this gives "<name>0 - <name>999", taken
             // across all intervals of the register type.

@@ -89,7 +89,7 @@ namespace SolsaVel.ViewModel
             var indexTypeDisplayList = indexType.ToKeyValuePairListByDisplayName();
             comboBoxEditDeviceName.SetLookUpEditAsComboBox(indexTypeDisplayList);
 
-            var registerType = DdfMappingTable.GetRegister(_deviceType, RegisterClass.BaseRegister,
+            var registerType = DdfMappingTable.GetRegister(_deviceType, RegisterClass.Register,
                 _ddfAddressParam.Value.ConvertHexStringToUInt32());
             // The fields are filled in only when the stored address maps to a register type;
             // otherwise they stay empty and the user has to enter them.
@@ -135,7 +135,7 @@ namespace SolsaVel.ViewModel
 
             var dataType = (DataType)comboBoxEditDeviceName.EditValue;
             var address = Convert.ToUInt32(textEditDeviceNumber.Text);
-            var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.BaseRegister, dataType);
+            var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.Register, dataType);
             // The typed device number is relative to the chosen data type; this turns it into the
             // flat address stored in the parameter and fails when it lies outside every area of
             // that type.
@@ -154,7 +154,7 @@ namespace SolsaVel.ViewModel
                 return;
             }
 
-            var register = DdfMappingTable.GetRegister(_deviceType, RegisterClass.BaseRegister, totalAddress);
+            var register = DdfMappingTable.GetRegister(_deviceType, RegisterClass.Register, totalAddress);
             // A flat address can be produced and still fall into a gap between intervals, so the
             // register it maps back to is checked again.
             if (register == null || !register.IsValueInRange())
@@ -181,7 +181,7 @@ namespace SolsaVel.ViewModel
             {
                 var maxAddressValue = register.RegisterInfo.Intervals.Max(x => x.Max.Integer);
                 var lengthRegister =
-                    DdfMappingTable.GetRegister(_deviceType, RegisterClass.BaseRegister,
+                    DdfMappingTable.GetRegister(_deviceType, RegisterClass.Register,
                         (uint)(totalAddress + length - 1));
                 if (lengthRegister == null || !lengthRegister.IsValueInRange())
                 {
@@ -239,7 +239,7 @@ namespace SolsaVel.ViewModel
         private string GetAddressRange()
         {
             var dataType = (DataType)comboBoxEditDeviceName.EditValue;
-            var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.BaseRegister, dataType);
+            var registerType = DdfMappingTable.GetRegisterType(_deviceType, RegisterClass.Register, dataType);
             var registerInfo = DdfMappingTable.DevicesRegisterInfo[_deviceType].RegistersInfo[registerType];
             return registerInfo.GetAddressRangeDescription(true);
         }

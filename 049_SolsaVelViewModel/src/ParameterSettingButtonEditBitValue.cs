@@ -54,9 +54,9 @@ namespace SolsaVel.ViewModel
         /// The stored value is a hex string, turned into a number and looked up in the bit-device
         /// map to get the address shown.
         /// </summary>
-        public override object SetValue => DdfMappingTable.GetRegister(_deviceType, RegisterClass.MarkingBitDeviceMap, DdfParameterValue.Value.ConvertHexStringToUInt32()).GetShowAddress();
+        public override object SetValue => DdfMappingTable.GetRegister(_deviceType, RegisterClass.Coil, DdfParameterValue.Value.ConvertHexStringToUInt32()).GetShowAddress();
 
-        public override object Default => DdfMappingTable.GetRegister(_deviceType, RegisterClass.MarkingBitDeviceMap, _parameter.Default.ConvertHexStringToUInt32()).GetShowAddress();
+        public override object Default => DdfMappingTable.GetRegister(_deviceType, RegisterClass.Coil, _parameter.Default.ConvertHexStringToUInt32()).GetShowAddress();
 
         /// <summary>
         /// This row has no range, so a dash is shown in both columns.

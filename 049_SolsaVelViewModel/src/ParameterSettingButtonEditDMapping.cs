@@ -147,7 +147,7 @@ namespace SolsaVel.ViewModel
                 return;
             }
 
-            var form = new Form_ModuleParameterMapping(_nodeInfoShell, _moduleBase, param, Define.Enum.DataType.Word);
+            var form = new Form_ModuleParameterMapping(_nodeInfoShell, _moduleBase, param, Define.Enum.DataType.D);
             form.ShowDialog();
             // Cancelling leaves the current mapping as it is.
             if (form.DialogResult != System.Windows.Forms.DialogResult.OK)

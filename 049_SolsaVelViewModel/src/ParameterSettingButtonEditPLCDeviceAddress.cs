@@ -58,7 +58,7 @@ namespace SolsaVel.ViewModel
             {
                 // The stored value is a hex string turned into a register number and shown in
                 // address form, so the grid never shows the raw hex.
-                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.O, DdfParameterValue.Value.ConvertHexStringToUInt32()).GetShowAddress();
+                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.Register, DdfParameterValue.Value.ConvertHexStringToUInt32()).GetShowAddress();
             }
         }
 
@@ -68,7 +68,7 @@ namespace SolsaVel.ViewModel
             {
                 // Converted the same way as SetValue, so the default and the current value read in
                 // the same form.
-                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.O, _parameter.Default.ConvertHexStringToUInt32()).GetShowAddress();
+                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.Register, _parameter.Default.ConvertHexStringToUInt32()).GetShowAddress();
             }
         }
 

@@ -53,7 +53,7 @@ namespace SolsaVel.ViewModel
             {
                 // The hex string is resolved to an S-class register so the grid shows an address,
                 // not the raw number.
-                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.S, DdfParameterValue.Value.ConvertHexStringToUInt32()).GetShowAddress();
+                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.Coil, DdfParameterValue.Value.ConvertHexStringToUInt32()).GetShowAddress();
             }
         }
 
@@ -62,7 +62,7 @@ namespace SolsaVel.ViewModel
             get
             {
                 // Resolved in the same S class as SetValue so both columns compare like for like.
-                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.S, _parameter.Default.ConvertHexStringToUInt32()).GetShowAddress();
+                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.Coil, _parameter.Default.ConvertHexStringToUInt32()).GetShowAddress();
             }
         }
 

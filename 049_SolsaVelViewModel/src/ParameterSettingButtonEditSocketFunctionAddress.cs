@@ -53,7 +53,7 @@ namespace SolsaVel.ViewModel
             get
             {
                 // The stored hex value is mapped to an O-class register and shown as an address.
-                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.O, DdfParameterValue.Value.ConvertHexStringToUInt32()).GetShowAddress();
+                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.Register, DdfParameterValue.Value.ConvertHexStringToUInt32()).GetShowAddress();
             }
         }
 
@@ -63,7 +63,7 @@ namespace SolsaVel.ViewModel
             {
                 // The default goes through the same O-class mapping, so it is shown in the same
                 // form as the value.
-                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.O, _parameter.Default.ConvertHexStringToUInt32()).GetShowAddress();
+                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.Register, _parameter.Default.ConvertHexStringToUInt32()).GetShowAddress();
             }
         }
 

@@ -52,7 +52,7 @@ namespace SolsaVel.ViewModel
             get
             {
                 // The hex string is mapped to an O-class register and shown as an address.
-                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.O, DdfParameterValue.Value.ConvertHexStringToUInt32()).GetShowAddress();
+                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.Register, DdfParameterValue.Value.ConvertHexStringToUInt32()).GetShowAddress();
             }
         }
 
@@ -61,7 +61,7 @@ namespace SolsaVel.ViewModel
             get
             {
                 // Mapped the same way as SetValue so default and value are comparable.
-                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.O, _parameter.Default.ConvertHexStringToUInt32()).GetShowAddress();
+                return DdfMappingTable.GetRegister(_deviceType, RegisterClass.Register, _parameter.Default.ConvertHexStringToUInt32()).GetShowAddress();
             }
         }
 

@@ -2,15 +2,12 @@ using System.Windows;
 using SolsaVel.Common.Interface;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DeviceBase;
-using SolsaVel.Common.Interface.NetworkControl;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Protocol;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.DeviceBase.Protocol;
-using SolsaVel.Network.DeviceBase.Protocol.Asda;
 using SolsaVel.ProjectFile.V0008;
 using SolsaVel.Define.ViewModel;
 

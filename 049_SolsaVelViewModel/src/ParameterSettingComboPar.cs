@@ -6,7 +6,6 @@ using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.Common.Logger;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.DeviceBase.Extension;
 using SolsaVel.Common.Utility.Extension;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList.Nodes;

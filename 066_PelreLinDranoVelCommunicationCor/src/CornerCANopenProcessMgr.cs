@@ -322,7 +322,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         this.RequestedDataType = SubCANopenAction.DownloadPdoMapping;
                         // CurrentPdoType, set in the LoadData steps, decides whether the Rx or the
                         // Tx cursor selects the PDO whose mapping is sent.
-                        var pdo = (this.CurrentPdoType == PdoDirection.Rx ? this.DownloadingNetInfo.Slaves[this.IndexCurrentSlave].RxPdos[this.IndexCurrentRxPdo] : this.DownloadingNetInfo.Slaves[this.IndexCurrentSlave].TxPdos[this.IndexCurrentTxPdo]);
+                        var pdo = (this.CurrentPdoType == PdoDirection.RxPDO ? this.DownloadingNetInfo.Slaves[this.IndexCurrentSlave].RxPdos[this.IndexCurrentRxPdo] : this.DownloadingNetInfo.Slaves[this.IndexCurrentSlave].TxPdos[this.IndexCurrentTxPdo]);
                         return this.DownloadPdoMapping(pdo, this.DownloadingNetInfo.Slaves[this.IndexCurrentSlave].NodeId);
                     }
                 case SubCANopenAction.DownloadTxPDO:
@@ -404,7 +404,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 this.ErrorResult = Result.None;
                 // Reserved stays in WorkMode until a read succeeds, so callers can tell a failed
                 // read.
-                this.WorkMode = WorkingMode.Reserved; // initial value 
+                this.WorkMode = WorkingMode.Unknown; // initial value 
                 this.CurrentSubAct = SubCANopenAction.GetWorkingMode;
             }
 
@@ -601,7 +601,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 return hr;
             }
 
-            workingMode = WorkingMode.Reserved;
+            workingMode = WorkingMode.Unknown;
             return hr;
         }
 
@@ -614,7 +614,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
         private Result CheckWorkingModeForScanning()
         {
-            WorkingMode mode = WorkingMode.Reserved;
+            WorkingMode mode = WorkingMode.Unknown;
 
             if (!this.CommunicateToGetWorkingMode(out mode))
             {
@@ -641,7 +641,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
         private Result CheckWorkingModeForExecution()
         {
-            WorkingMode mode = WorkingMode.Reserved;
+            WorkingMode mode = WorkingMode.Unknown;
 
             bool hr = this.CommunicateToGetWorkingMode(out mode);
 
@@ -1351,7 +1351,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
         private Result DownloadPdo(PDO pdo, uint nodeId)
         {
-            int pdoIndex = pdo.PdoType == PdoDirection.Rx ? this.IndexCurrentRxPdo : this.IndexCurrentTxPdo;
+            int pdoIndex = pdo.PdoType == PdoDirection.RxPDO ? this.IndexCurrentRxPdo : this.IndexCurrentTxPdo;
             ErrorProcessor.Record("CANopen Download: PDO " + pdo.PdoType.ToString() + ", index: " + pdoIndex.ToString());
             var message = new byte[(int)DataSize.DownloadPdo];
 
@@ -1386,7 +1386,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
         private Result DownloadPdoMapping(PDO pdo, uint nodeId)
         {
-            int pdoIndex = pdo.PdoType == PdoDirection.Rx ? this.IndexCurrentRxPdo : this.IndexCurrentTxPdo;
+            int pdoIndex = pdo.PdoType == PdoDirection.RxPDO ? this.IndexCurrentRxPdo : this.IndexCurrentTxPdo;
             ErrorProcessor.Record("CANopen Download: PDO Mapping " + pdo.PdoType.ToString() + ", index: " + pdoIndex.ToString());
             var message = new byte[(int)DataSize.DownloadPdoMapping];
 
@@ -1590,12 +1590,12 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             if (slave.EnableDataExchangement && this.IndexCurrentRxPdo < slave.RxPdos.Count)
             {
                 this.CurrentSubAct = SubCANopenAction.DownloadRxPDO;
-                this.CurrentPdoType = PdoDirection.Rx;
+                this.CurrentPdoType = PdoDirection.RxPDO;
             }
             else if (slave.EnableDataExchangement && this.IndexCurrentTxPdo < slave.TxPdos.Count)
             {
                 this.CurrentSubAct = SubCANopenAction.DownloadTxPDO;
-                this.CurrentPdoType = PdoDirection.Tx;
+                this.CurrentPdoType = PdoDirection.TxPDO;
             }
             else
             {
@@ -1621,14 +1621,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 if (this.IndexCurrentRxPdo < slave.RxPdos.Count)
                 {
                     this.CurrentSubAct = SubCANopenAction.DownloadRxPDO;
-                    this.CurrentPdoType = PdoDirection.Rx;
+                    this.CurrentPdoType = PdoDirection.RxPDO;
                 }
                 else
                 {
                     // Goes to the Tx step even if no enabled Tx PDO is left, so the step after it
                     // must check the Tx cursor.
                     this.CurrentSubAct = SubCANopenAction.DownloadTxPDO;
-                    this.CurrentPdoType = PdoDirection.Tx;
+                    this.CurrentPdoType = PdoDirection.TxPDO;
                 }
             }
             return Result.InProcess;
@@ -1636,7 +1636,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
         private Result LoadDataOfDownloadPdoMapping(CANopenSlave slave, List<CANopenSlave> allSlaves)
         {
-            if (this.CurrentPdoType == PdoDirection.Rx)
+            if (this.CurrentPdoType == PdoDirection.RxPDO)
             {
                 this.IndexCurrentRxPdo++;
                 this.IndexCurrentRxPdo = this.GetIndexPdo(this.IndexCurrentRxPdo, slave.RxPdos);
@@ -1644,12 +1644,12 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 if (this.IndexCurrentRxPdo < slave.RxPdos.Count)
                 {
                     this.CurrentSubAct = SubCANopenAction.DownloadRxPDO;
-                    this.CurrentPdoType = PdoDirection.Rx;
+                    this.CurrentPdoType = PdoDirection.RxPDO;
                 }
                 else
                 {
                     this.CurrentSubAct = SubCANopenAction.DownloadTxPDO;
-                    this.CurrentPdoType = PdoDirection.Tx;
+                    this.CurrentPdoType = PdoDirection.TxPDO;
                 }
             }
             else
@@ -1660,7 +1660,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 if (this.IndexCurrentTxPdo < slave.TxPdos.Count)
                 {
                     this.CurrentSubAct = SubCANopenAction.DownloadTxPDO;
-                    this.CurrentPdoType = PdoDirection.Tx;
+                    this.CurrentPdoType = PdoDirection.TxPDO;
                 }
                 else if (slave.InitSdos.Count > 0)
                 {
@@ -1702,7 +1702,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 if (this.IndexCurrentTxPdo < slave.TxPdos.Count)
                 {
                     this.CurrentSubAct = SubCANopenAction.DownloadTxPDO;
-                    this.CurrentPdoType = PdoDirection.Tx;
+                    this.CurrentPdoType = PdoDirection.TxPDO;
                 }
                 else if (slave.InitSdos.Count > 0)
                 {

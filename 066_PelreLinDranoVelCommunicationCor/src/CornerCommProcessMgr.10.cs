@@ -1,4 +1,5 @@
 using System;
+using Logger = PelreLin.DranoVel.Communication.ScopeProtocol.Logger;
 using System.Collections;
 using System.Linq;
 using System.IO.Ports;
@@ -35,13 +36,13 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     // Step one asks the device to go into Record state. The setup continues only
                     // if the reply reports Record; any other state counts as a communication
                     // failure.
-                    SendBuffer = ASFunction.GenFunc42xxAct0000ReqPacket(Logger.ActionOrState.Record);
+                    SendBuffer = ASFunction.GenFunc42xxAct0000ReqPacket(Logger.ActionOrState.ActSt_RecordingMode);
                     if (this.asCommunication.Send42A1Func(base.SlaveID, SendBuffer, out ReceiveBuffer))
                     {
                         // A reply that parses but reports a different state also ends in Failure,
                         // so the devices and the sampling settings are never sent to a logger that
                         // is not recording.
-                        if (ASFunction.ParseFunc42xxAct0000Resp(ReceiveBuffer).LoggerState == Logger.ActionOrState.Record)
+                        if (ASFunction.ParseFunc42xxAct0000Resp(ReceiveBuffer).LoggerState == Logger.ActionOrState.ActSt_RecordingMode)
                         {
                             CurrentSubAct = SubAction.Logger_DownloadMonitorDevice;
                         }
@@ -86,7 +87,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     SendBuffer = ASFunction.GenFunc42xxAct0000ReqPacket(loggerDataInfo.LoggerState);
                     if (this.asCommunication.Send42A1Func(base.SlaveID, SendBuffer, out ReceiveBuffer))
                     {
-                        if (ASFunction.ParseFunc42xxAct0000Resp(ReceiveBuffer).LoggerState == Logger.ActionOrState.Start)
+                        if (ASFunction.ParseFunc42xxAct0000Resp(ReceiveBuffer).LoggerState == Logger.ActionOrState.ActSt_AutoMode)
                         {
                             CurrentSubAct = SubAction.Success;
                         }
@@ -103,17 +104,17 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     // Every ending state raises the finish event first and then calls
                     // CheckMainAction, so the caller is told the outcome before the next main
                     // action is dispatched.
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerRecordModeSettingEvent, ResultStatus.OK);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerRecordModeSettingEvent, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerRecordModeSettingEvent, ResultStatus.FailedCommunication);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerRecordModeSettingEvent, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
                 case SubAction.Sub_NoAction:
-                    base.InvokeAsyncOnFinishEvent(this.OnFinishLoggerRecordModeSettingEvent, ResultStatus.NoAction);
+                    base.InvokeAsyncOnFinishEvent(this.OnFinishLoggerRecordModeSettingEvent, ResultStatus.None);
                     CheckMainAction();
                     break;
                 default:
@@ -153,7 +154,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
 
                 case SubAction.Success:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerAutoModeUploadEvent, tracerDeviceValues, ResultStatus.OK);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerAutoModeUploadEvent, tracerDeviceValues, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
@@ -161,12 +162,12 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     // On failure the event still carries tracerDeviceValues. This is whatever the
                     // last successful parse left, or null if the field was cleared and parsing did
                     // not fill it.
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerAutoModeUploadEvent, tracerDeviceValues, ResultStatus.FailedCommunication);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerAutoModeUploadEvent, tracerDeviceValues, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
                 case SubAction.Sub_NoAction:
-                    base.InvokeAsyncOnFinishEvent(this.OnFinishTracerAutoModeUploadEvent, tracerDeviceValues, ResultStatus.NoAction);
+                    base.InvokeAsyncOnFinishEvent(this.OnFinishTracerAutoModeUploadEvent, tracerDeviceValues, ResultStatus.None);
                     CheckMainAction();
                     break;
                 default:
@@ -205,17 +206,17 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
 
                 case SubAction.Success:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerAutoModeUploadEvent, loggerDeviceValues, ResultStatus.OK);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerAutoModeUploadEvent, loggerDeviceValues, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerAutoModeUploadEvent, loggerDeviceValues, ResultStatus.FailedCommunication);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerAutoModeUploadEvent, loggerDeviceValues, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
                 case SubAction.Sub_NoAction:
-                    base.InvokeAsyncOnFinishEvent(this.OnFinishLoggerAutoModeUploadEvent, loggerDeviceValues, ResultStatus.NoAction);
+                    base.InvokeAsyncOnFinishEvent(this.OnFinishLoggerAutoModeUploadEvent, loggerDeviceValues, ResultStatus.None);
                     CheckMainAction();
                     break;
                 default:
@@ -325,17 +326,17 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     RunSubAction();
                     break;
                 case SubAction.Success:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerTriggeredUploadEvent, ResultStatus.OK);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerTriggeredUploadEvent, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerTriggeredUploadEvent, ResultStatus.FailedCommunication);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerTriggeredUploadEvent, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
                 case SubAction.Sub_NoAction:
-                    base.InvokeAsyncOnFinishEvent(this.OnFinishTracerTriggeredUploadEvent, ResultStatus.NoAction);
+                    base.InvokeAsyncOnFinishEvent(this.OnFinishTracerTriggeredUploadEvent, ResultStatus.None);
                     CheckMainAction();
                     break;
                 default:
@@ -376,7 +377,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                     // The Recorded record type asks for channel values for one device, chosen by
                     // UploadIndex. The Time record type, used later, asks for timestamps.
-                    SendBuffer = ASFunction.GenFunc42xxAct000DReqPacket(LoggerProtocolHandler.LoggerRecordType.Recorded, (UInt16)loggerDataInfo.UploadIndex);
+                    SendBuffer = ASFunction.GenFunc42xxAct000DReqPacket(LoggerProtocolHandler.LoggerRecordType.GetRegisterValue, (UInt16)loggerDataInfo.UploadIndex);
                     if (this.asCommunication.Send42A1Func(base.SlaveID, SendBuffer, out ReceiveBuffer))
                     {
                         ASFunction.ParseFunc42xxAct000DResp(ReceiveBuffer, loggerDataInfo.Devices[loggerDataInfo.UploadIndex].Type, ref NegativeArray, ref Integer16Array, ref Integer32Array, ref Integer64Array, ref SinglePrecision, ref DoublePrecision, ref UploadNums);
@@ -456,7 +457,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 case SubAction.Logger_UploadTriggeredDeviceTime:
                     // The index argument is 0 here, and the call repeats until the reply count is
                     // zero, so each call returns the next batch of sample times.
-                    SendBuffer = ASFunction.GenFunc42xxAct000DReqPacket(LoggerProtocolHandler.LoggerRecordType.Time, 0);
+                    SendBuffer = ASFunction.GenFunc42xxAct000DReqPacket(LoggerProtocolHandler.LoggerRecordType.GetTimeOfTriggeredSampling, 0);
                     if (this.asCommunication.Send42A1Func(base.SlaveID, SendBuffer, out ReceiveBuffer))
                     {
                         ASFunction.ParseFunc42xxAct000DResp_GetTriggeredSamplingTime(ReceiveBuffer, ref UploadTime, ref UploadNums);
@@ -485,17 +486,17 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     RunSubAction();
                     break;
                 case SubAction.Success:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerTriggeredUploadEvent, ResultStatus.OK);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerTriggeredUploadEvent, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerTriggeredUploadEvent, ResultStatus.FailedCommunication);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerTriggeredUploadEvent, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
                 case SubAction.Sub_NoAction:
-                    base.InvokeAsyncOnFinishEvent(this.OnFinishLoggerTriggeredUploadEvent, ResultStatus.NoAction);
+                    base.InvokeAsyncOnFinishEvent(this.OnFinishLoggerTriggeredUploadEvent, ResultStatus.None);
                     CheckMainAction();
                     break;
                 default:
@@ -536,17 +537,17 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
 
                 case SubAction.Success:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerStateSettingEvent, tracerState, ResultStatus.OK);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerStateSettingEvent, tracerState, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerStateSettingEvent, tracerState, ResultStatus.FailedCommunication);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishTracerStateSettingEvent, tracerState, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
                 case SubAction.Sub_NoAction:
-                    base.InvokeAsyncOnFinishEvent(this.OnFinishTracerStateSettingEvent, tracerState, ResultStatus.NoAction);
+                    base.InvokeAsyncOnFinishEvent(this.OnFinishTracerStateSettingEvent, tracerState, ResultStatus.None);
                     CheckMainAction();
                     break;
                 default:
@@ -588,17 +589,17 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
 
                 case SubAction.Success:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerStateSettingEvent, this.loggerDataInfo.LoggerState, this.loggerState, ResultStatus.OK);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerStateSettingEvent, this.loggerDataInfo.LoggerState, this.loggerState, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerStateSettingEvent, this.loggerDataInfo.LoggerState, this.loggerState, ResultStatus.FailedCommunication);
+                    this.InvokeAsyncOnFinishEvent(this.OnFinishLoggerStateSettingEvent, this.loggerDataInfo.LoggerState, this.loggerState, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
                 case SubAction.Sub_NoAction:
-                    base.InvokeAsyncOnFinishEvent(this.OnFinishLoggerStateSettingEvent, this.loggerDataInfo.LoggerState, this.loggerState, ResultStatus.NoAction);
+                    base.InvokeAsyncOnFinishEvent(this.OnFinishLoggerStateSettingEvent, this.loggerDataInfo.LoggerState, this.loggerState, ResultStatus.None);
                     CheckMainAction();
                     break;
                 default:
@@ -621,7 +622,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     RunSubAction();
                     break;
                 case CornerCANopenProcessMgr.Result.HasGottenMaster:
-                    InvokeAsyncOnFinishEvent(OnFinishMasterInfoByCANopenEvent, this.CANopenCommMgr.ScanningNetInfo.Master, ResultStatus.OK);
+                    InvokeAsyncOnFinishEvent(OnFinishMasterInfoByCANopenEvent, this.CANopenCommMgr.ScanningNetInfo.Master, ResultStatus.Success);
                     RunSubAction();
                     break;
                 case CornerCANopenProcessMgr.Result.HasGottenSlave:
@@ -638,44 +639,44 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         IdentityObjConfiged = Slave.HasIdentityObj;
                     }
 
-                    InvokeAsyncOnFinishEvent(OnFinishSlaveInfoByCANopenEvent, SlaveIndex, IdentityObj, IdentityObjConfiged, ResultStatus.OK);
+                    InvokeAsyncOnFinishEvent(OnFinishSlaveInfoByCANopenEvent, SlaveIndex, IdentityObj, IdentityObjConfiged, ResultStatus.Success);
                     RunSubAction();
                     break;
                 case CornerCANopenProcessMgr.Result.Done:
                     // A finished scan reports an empty result code along with OK. Each failure
                     // result has its own code, and UnknownError shares its code with any result
                     // not listed here.
-                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "", ResultStatus.OK);
+                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "", ResultStatus.Success);
                     CheckMainAction();
                     break;
                 case CornerCANopenProcessMgr.Result.FailedCommunication:
-                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "0200.0007", ResultStatus.Failed);
+                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "0200.0007", ResultStatus.Failure);
 
                     CheckMainAction();
                     break;
                 case CornerCANopenProcessMgr.Result.MasterNotMatch:
-                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "0200.0004", ResultStatus.Failed);
+                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "0200.0004", ResultStatus.Failure);
 
                     CheckMainAction();
                     break;
                 case CornerCANopenProcessMgr.Result.NotInMasterMode:
-                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "0200.0017", ResultStatus.Failed);
+                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "0200.0017", ResultStatus.Failure);
 
                     CheckMainAction();
                     break;
                 case CornerCANopenProcessMgr.Result.UnknownError:
-                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "0200.0018", ResultStatus.Failed);
+                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "0200.0018", ResultStatus.Failure);
 
                     CheckMainAction();
                     break;
 
                 case CornerCANopenProcessMgr.Result.GetResponseFailed:
-                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "0200.0019", ResultStatus.Failed);
+                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "0200.0019", ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "0200.0018", ResultStatus.Failed);
+                    InvokeAsyncOnFinishEvent(OnFinishScanByCANopenEvent, "0200.0018", ResultStatus.Failure);
 
                     CheckMainAction();
                     break;

@@ -1,4 +1,6 @@
 using System;
+using SystemInformation = PelreLin.DranoVel.Communication.CommProcessMgr.SystemInformation;
+using static PelreLin.DranoVel.Communication.Protocol.QipLib;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using PelreLin.DranoVel.Communication.CommProcessMgr;

@@ -167,7 +167,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
         public override event Action<string, string, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus> OnFinishDownloadParamBackupFile;
         public override event Action<short, short, short, string, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus> OnFinishGetResultDownloadParamBackupFile;
         public override event Action<string, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus> OnStopAllCommunicationFunction;
-        public override event Action<PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus> OnFinishVerifyCommgrCommunicationEvent;
+        public override event Action<VerifyCommgrResultType, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus> OnFinishVerifyCommgrCommunicationEvent;
         public override event Action<string, PelreLin.DranoVel.Communication.CommProcessMgr.CommErrorInformation> OnTimeOutEvent;
         public override event Action<string, PelreLin.DranoVel.Communication.CommProcessMgr.CommErrorInformation> OnDisconnectCOMMGREvent;
         #region private operator

@@ -96,7 +96,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             {   // 無資料
                 csException = GetExceptionInfo(E_CornerCommunicationExceptionType.E_NO_RESPONSE);
 
-                return ResultStatus.FAIL;
+                return ResultStatus.Failure;
             }
             else if ((BitConverter.ToChar(receivedBuffer, 1) & 0x80) != 0)
             {   // 回復Error Status
@@ -107,13 +107,13 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 modbusExceptionCodeArray[3] = receivedBuffer[4];
                 csException = GetExceptionInfo(E_CornerCommunicationExceptionType.E_MODBUS_EXCEPTION, modbusExceptionCodeArray);
 
-                return ResultStatus.FAIL;
+                return ResultStatus.Failure;
             }
             else if ((receivedBuffer[1] != functionCodeArray[0]) || (receivedBuffer[2] != functionCodeArray[1]))
             {   // 功能碼不同
                 csException = GetExceptionInfo(E_CornerCommunicationExceptionType.E_MODBUS_RETURN_FUNCTION_CODE_NOT_MATCH);
 
-                return ResultStatus.FAIL;
+                return ResultStatus.Failure;
             }
             else
             {
@@ -126,13 +126,13 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 {   // bytes長度不符合協定內容 
                     csException = GetExceptionInfo(E_CornerCommunicationExceptionType.E_MODBUS_RETURN_BYTES_LENGTH_NOT_MATCH);
 
-                    return ResultStatus.FAIL;
+                    return ResultStatus.Failure;
                 }
             }
 
             csException = GetExceptionInfo(E_CornerCommunicationExceptionType.E_NONE);
 
-            return ResultStatus.SUCCESS;
+            return ResultStatus.Success;
         }
         public string GetExceptionInfo(E_CornerCommunicationExceptionType exception, byte[] modbusExceptionCode = null)
         {
@@ -260,17 +260,17 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             sendbuffer[writeIndex++] = (byte)0x00;//0x00
             sendbuffer[writeIndex++] = (byte)0x00;//0x00
 
-            if (ResultStatus.SUCCESS == AH_N((ushort)0x4228, sendbuffer, writeIndex, out receivebuffer, ref csException))
+            if (ResultStatus.Success == AH_N((ushort)0x4228, sendbuffer, writeIndex, out receivebuffer, ref csException))
             {
                 // The reply payload starts at index 5, and the access code is its first two bytes.
                 // accessCode must already hold at least two elements.
                 accessCode[0] = receivebuffer[5];
                 accessCode[1] = receivebuffer[6];
 
-                return ResultStatus.SUCCESS;
+                return ResultStatus.Success;
             }
 
-            return ResultStatus.FAIL;
+            return ResultStatus.Failure;
         }
         public ResultStatus DoReleaseAccessCode(byte[] accessCode, ref string csException)
         {
@@ -287,7 +287,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
         }
         private ResultStatus DoPollingTask()
         {
-            if (ResultStatus.SUCCESS == DoQueryAllTask(DownLoadCode, ref m_pollingInfo, ref m_csException))
+            if (ResultStatus.Success == DoQueryAllTask(DownLoadCode, ref m_pollingInfo, ref m_csException))
             {
                 fnUpdateAllTaskStatus();
 
@@ -302,7 +302,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         // once.
                         if (item.Value.runState == CornerTask.RUN_STATE.kPaused && (item.Value.oldRunState == CornerTask.RUN_STATE.kRunning || item.Value.oldRunState == CornerTask.RUN_STATE.kWaiting))
                         {
-                            InvokeAsyncOnFinishEvent(this.OnFinishPollingNotifyTaskPositionEvent, item.Value.taskName, ResultStatus.SUCCESS);
+                            InvokeAsyncOnFinishEvent(this.OnFinishPollingNotifyTaskPositionEvent, item.Value.taskName, ResultStatus.Success);
                         }
                         item.Value.oldRunState = item.Value.runState;
                     }
@@ -312,7 +312,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     // the list.
                     if (m_preTaskName != activeTaskName && m_pollingInfo.m_taskList[activeTaskName].runState == CornerTask.RUN_STATE.kPaused)
                     {   
-                        InvokeAsyncOnFinishEvent(this.OnFinishPollingNotifyTaskPositionEvent, activeTaskName, ResultStatus.SUCCESS);
+                        InvokeAsyncOnFinishEvent(this.OnFinishPollingNotifyTaskPositionEvent, activeTaskName, ResultStatus.Success);
                     }
                 }
 
@@ -320,10 +320,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 // against the last polled active task.
                 m_preTaskName = activeTaskName;
 
-                return ResultStatus.SUCCESS;
+                return ResultStatus.Success;
             }
 
-            return ResultStatus.FAIL;
+            return ResultStatus.Failure;
         }
         private ResultStatus DoStepOverLoop(byte[] accessCode, string activeTaskName, ref PollingInfo pollingInfo, ref string csException)
         {
@@ -334,23 +334,23 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             // a failed step ends the loop with FAIL.
             do
             {
-                if (ResultStatus.SUCCESS == DoStepOver(accessCode, activeTaskName, ref pollingInfo, ref csException))
+                if (ResultStatus.Success == DoStepOver(accessCode, activeTaskName, ref pollingInfo, ref csException))
                 {
-                    if (ResultStatus.SUCCESS == DoQueryAllTask(accessCode, ref pollingInfo, ref csException))
+                    if (ResultStatus.Success == DoQueryAllTask(accessCode, ref pollingInfo, ref csException))
                     {
                         location = OnGetLocationEvent();
                     }
                 }
                 else
                 {
-                    return ResultStatus.FAIL;
+                    return ResultStatus.Failure;
                 }
 
             } while (location == string.Empty);
 
             fnUpdateAllTaskStatus();
 
-            return ResultStatus.SUCCESS;
+            return ResultStatus.Success;
         }
         private ResultStatus DoStepIntoLoop(byte[] accessCode, string activeTaskName, ref PollingInfo pollingInfo, ref string csException)
         {
@@ -358,23 +358,23 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
             do
             {
-                if (ResultStatus.SUCCESS == DoStepInto(accessCode, activeTaskName, ref pollingInfo, ref csException))
+                if (ResultStatus.Success == DoStepInto(accessCode, activeTaskName, ref pollingInfo, ref csException))
                 {
-                    if (ResultStatus.SUCCESS == DoQueryAllTask(accessCode, ref pollingInfo, ref csException))
+                    if (ResultStatus.Success == DoQueryAllTask(accessCode, ref pollingInfo, ref csException))
                     {
                         location = OnGetLocationEvent();
                     }
                 }
                 else
                 {
-                    return ResultStatus.FAIL;
+                    return ResultStatus.Failure;
                 }
 
             } while (location == string.Empty);
 
             fnUpdateAllTaskStatus();
 
-            return ResultStatus.SUCCESS;
+            return ResultStatus.Success;
         }
         private ResultStatus DoStepOutLoop(byte[] accessCode, string activeTaskName, ref PollingInfo pollingInfo, ref string csException)
         {
@@ -382,22 +382,22 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
             do
             {
-                if (ResultStatus.SUCCESS == DoStepOut(accessCode, activeTaskName, ref pollingInfo, ref csException))
+                if (ResultStatus.Success == DoStepOut(accessCode, activeTaskName, ref pollingInfo, ref csException))
                 {
-                    if (ResultStatus.SUCCESS == DoQueryAllTask(accessCode, ref pollingInfo, ref csException))
+                    if (ResultStatus.Success == DoQueryAllTask(accessCode, ref pollingInfo, ref csException))
                     {
                         location = OnGetLocationEvent();
                     }
                 }
                 else
                 {
-                    return ResultStatus.FAIL;
+                    return ResultStatus.Failure;
                 }
             } while (location == string.Empty);
 
             fnUpdateAllTaskStatus();
 
-            return ResultStatus.SUCCESS;
+            return ResultStatus.Success;
         }
         public ResultStatus DoPlcRun(ref CPUStatus resultStatus, ref string csException)
         {
@@ -412,7 +412,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             sendbuffer[writeIndex++] = (byte)0x00;//Program Name
             sendbuffer[writeIndex++] = (byte)0x00;//Program Name
 
-            if (ResultStatus.SUCCESS == AH_N((ushort)0x4224, sendbuffer, writeIndex, out receivebuffer, ref csException))
+            if (ResultStatus.Success == AH_N((ushort)0x4224, sendbuffer, writeIndex, out receivebuffer, ref csException))
             {
                 // The payload's first two bytes report the controller state after the command: 00
                 // 01 is run and 00 02 is stop. Any other value is reported as UNKNOWN but still
@@ -430,10 +430,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     resultStatus = CPUStatus.UNKNOWN;
                 }
 
-                return ResultStatus.SUCCESS;
+                return ResultStatus.Success;
             }
 
-            return ResultStatus.FAIL;
+            return ResultStatus.Failure;
         }
         public ResultStatus DoPlcStop(ref CPUStatus resultStatus, ref string csException)
         {
@@ -448,7 +448,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             sendbuffer[writeIndex++] = (byte)0x00;//Program Name
             sendbuffer[writeIndex++] = (byte)0x00;//Program Name
 
-            if (ResultStatus.SUCCESS == AH_N((ushort)0x4224, sendbuffer, writeIndex, out receivebuffer, ref csException))
+            if (ResultStatus.Success == AH_N((ushort)0x4224, sendbuffer, writeIndex, out receivebuffer, ref csException))
             {
                 if (receivebuffer[5] == 0x00 && receivebuffer[6] == 0x01)
                 {
@@ -463,13 +463,13 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     resultStatus = CPUStatus.UNKNOWN;
                 }
 
-                return ResultStatus.SUCCESS;
+                return ResultStatus.Success;
             }
 
             // Unlike DoPlcRun, a failed request here also resets the caller's status to UNKNOWN.
             resultStatus = CPUStatus.UNKNOWN;
 
-            return ResultStatus.FAIL;
+            return ResultStatus.Failure;
         }
 
         public ResultStatus DoDebugStart(byte[] accessCode, ref string csException)
@@ -510,7 +510,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             sendbuffer[writeIndex++] = (byte)0x00;
             sendbuffer[writeIndex++] = (byte)0x0A;
 
-            if (ResultStatus.SUCCESS == AH_N((ushort)0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException))
+            if (ResultStatus.Success == AH_N((ushort)0x4216, sendbuffer, writeIndex, out receivebuffer, ref csException))
             {
                 int lenOfCppName = 0;
                 string nameOfCppName;
@@ -572,10 +572,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                 }
 
-                return ResultStatus.SUCCESS;
+                return ResultStatus.Success;
             }
 
-            return ResultStatus.FAIL;
+            return ResultStatus.Failure;
         }
         public ResultStatus DoStepOver(byte[] accessCode, string activeTaskName, ref PollingInfo pollingInfo, ref string csException)
         {
@@ -648,15 +648,15 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             // The task is paused first. If the pause already lands on a location, no stepping is
             // needed. If the pause command fails, the code still falls through to the step-over
             // loop.
-            if (ResultStatus.SUCCESS == DoTaskRunStop(accessCode, E_TaskStatus.E_Pause, activeTaskName, ref csException))
+            if (ResultStatus.Success == DoTaskRunStop(accessCode, E_TaskStatus.E_Pause, activeTaskName, ref csException))
             {
-                if (ResultStatus.SUCCESS == DoQueryAllTask(accessCode, ref pollingInfo, ref csException))
+                if (ResultStatus.Success == DoQueryAllTask(accessCode, ref pollingInfo, ref csException))
                 {
                     location = OnGetLocationEvent();
                 }
                 else
                 {
-                    return ResultStatus.FAIL;
+                    return ResultStatus.Failure;
                 }
             }
 
@@ -666,28 +666,28 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             {
                 fnUpdateAllTaskStatus();
 
-                return ResultStatus.SUCCESS;
+                return ResultStatus.Success;
             }
 
             do
             {
-                if (ResultStatus.SUCCESS == DoStepOver(accessCode, activeTaskName, ref pollingInfo, ref csException))
+                if (ResultStatus.Success == DoStepOver(accessCode, activeTaskName, ref pollingInfo, ref csException))
                 {
-                    if (ResultStatus.SUCCESS == DoQueryAllTask(accessCode, ref pollingInfo, ref csException))
+                    if (ResultStatus.Success == DoQueryAllTask(accessCode, ref pollingInfo, ref csException))
                     {
                         location = OnGetLocationEvent();
                     }
                 }
                 else
                 {
-                    return ResultStatus.FAIL;
+                    return ResultStatus.Failure;
                 }
 
             } while (location == string.Empty);
 
             fnUpdateAllTaskStatus();
 
-            return ResultStatus.SUCCESS;
+            return ResultStatus.Success;
         }
         public ResultStatus DoTaskRunStop(byte[] accessCode, E_TaskStatus eTaskStatus, string activeTaskName, ref string csException)
         {
@@ -853,7 +853,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                             break;
                         }
-                        else if (type == PacketType.Scan)
+                        else if (type == PacketType.SCAN)
                         {
                             // For a scan, the same packet is resent as long as any entry still
                             // reports 0x01.

@@ -664,7 +664,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             switch (CurrentSubAct)
             {
                 case SubAction.SetPLCRun:
-                    PelreLin.DranoVel.Communication.CommProcessMgr.CPUStatus ResultCPUStsPlcRun = CPUStatus.Busy;
+                    PelreLin.DranoVel.Communication.CommProcessMgr.CPUStatus ResultCPUStsPlcRun = CPUStatus.UNKNOWN;
                     if (ResultStatus.Success == DoPlcRun(ref ResultCPUStsPlcRun, ref m_csException))
                     {
                         InvokeAsyncOnFinishEvent(OnFinishSetPLCRunEvent, ResultCPUStsPlcRun, ResultStatus.Success);
@@ -672,14 +672,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                     else
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishSetPLCRunEvent, CPUStatus.Busy, ResultStatus.Failure);
+                        InvokeAsyncOnFinishEvent(OnFinishSetPLCRunEvent, CPUStatus.UNKNOWN, ResultStatus.Failure);
 
                     }
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishSetPLCRunEvent, CPUStatus.Busy, ResultStatus.Failure);
+                    InvokeAsyncOnFinishEvent(OnFinishSetPLCRunEvent, CPUStatus.UNKNOWN, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 default:
@@ -702,19 +702,19 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             {
                 case SubAction.SetPLCStop:
                     CurrentSubAct = SubAction.Sub_NoAction; //reset SubActivity
-                    PelreLin.DranoVel.Communication.CommProcessMgr.CPUStatus ResultCPUStsPlcStop = CPUStatus.Busy;
+                    PelreLin.DranoVel.Communication.CommProcessMgr.CPUStatus ResultCPUStsPlcStop = CPUStatus.UNKNOWN;
                     if (ResultStatus.Success == DoPlcStop(ref ResultCPUStsPlcStop, ref m_csException))
                     {
                         InvokeAsyncOnFinishEvent(OnFinishSetPLCStopEvent, ResultCPUStsPlcStop, ResultStatus.Success);
                     }
                     else
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishSetPLCStopEvent, CPUStatus.Busy, ResultStatus.Failure);
+                        InvokeAsyncOnFinishEvent(OnFinishSetPLCStopEvent, CPUStatus.UNKNOWN, ResultStatus.Failure);
                     }
                     CheckMainAction();
                     break;
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishSetPLCStopEvent, CPUStatus.Busy, ResultStatus.Failure);
+                    InvokeAsyncOnFinishEvent(OnFinishSetPLCStopEvent, CPUStatus.UNKNOWN, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 default:
@@ -833,7 +833,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     // sent as batches starting at 0, 35 and 70, with 35, 35 and 30 entries.
                     if (ResultStatus.Success == AH_N(0x4301, byte3, pos, out ResByte, ref m_csException))
                     {
-                        InvokeSyncOnProgressEvent(OnProgressBitMonitorRegisterMethod1Event, ProgressStatus.InProcess, i, PrepareToReadBitValueData.Count);
+                        InvokeSyncOnProgressEvent(OnProgressBitMonitorRegisterMethod1Event, ProgressStatus.Running, i, PrepareToReadBitValueData.Count);
                         if (BitRegUnpack.Unpack4301(ResByte, RegNameList, ref MonitorBitDictionary))
                         {
 
@@ -938,7 +938,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                     if (ResultStatus.Success == AH_N(0x4301, byte3, pos, out ResByte, ref m_csException))
                     {
-                        InvokeSyncOnProgressEvent(OnProgressBitMonitorRegisterMethod1Event, ProgressStatus.InProcess, i, PrepareToReadBitValueDataMethod1.Count);
+                        InvokeSyncOnProgressEvent(OnProgressBitMonitorRegisterMethod1Event, ProgressStatus.Running, i, PrepareToReadBitValueDataMethod1.Count);
                         if (BitRegUnpack.Unpack4301(ResByte, RegNameList, ref MonitorBitDictionary))
                         {
 
@@ -1040,7 +1040,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     {
                         // i is the index just past this batch. It is used as the progress count
                         // and as the next start position.
-                        InvokeSyncOnProgressEvent(OnProgressWordMonitorRegisterEvent, ProgressStatus.InProcess, i, PrepareToReadValueData.Count);
+                        InvokeSyncOnProgressEvent(OnProgressWordMonitorRegisterEvent, ProgressStatus.Running, i, PrepareToReadValueData.Count);
                         if (WordRegUnpack.Unpack4302(ResByte, RegNameList, ref MonitorWordDictionary, false))
                         {
                             if (i < PrepareToReadValueData.Count)

@@ -83,7 +83,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                         // index now points one past the last register sent. It is reported as the
                         // count done so far, so 80 registers report 35, 70 and then 80.
-                        InvokeSyncOnProgressEvent(OnProgressWordMonitorRegisterEvent, ProgressStatus.Incomplete, index, PrepareToReadValueDataMethod1.Count);
+                        InvokeSyncOnProgressEvent(OnProgressWordMonitorRegisterEvent, ProgressStatus.Running, index, PrepareToReadValueDataMethod1.Count);
                         if (WordRegUnpack.Unpack4302(buffer_com, monitorWordListDict, ref MonitorWordDictionary, false))
                         {
                             // Stopping with index below Count means the batch was cut off at 35.
@@ -126,7 +126,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     #region Failure
                     FinishMonitoringBitRegister = true;
                     MonitorBitDictionary.Clear();
-                    InvokeAsyncOnFinishEvent(OnFinishWordMonitorRegisterMethod1Event, MonitorWordDictionary, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishWordMonitorRegisterMethod1Event, MonitorWordDictionary, ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
@@ -134,7 +134,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 default:
                     #region default
                     MonitorWordDictionary.Clear();
-                    InvokeAsyncOnFinishEvent(OnFinishWordMonitorRegisterMethod1Event, MonitorWordDictionary, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishWordMonitorRegisterMethod1Event, MonitorWordDictionary, ResultStatus.Failure);
                     FinishMonitoringWordRegister = true;
 
                     CheckMainAction();
@@ -210,7 +210,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                     if (ResultStatus.Success == AH_N(0x4303, _mSetCmdBuff, mTotSetNum, out buffer_com, ref m_csException))
                     {
-                        InvokeSyncOnProgressEvent(OnProgressSetBitValueEvent, ProgressStatus.Incomplete, index, PrepareToSetBitValueData.Count);
+                        InvokeSyncOnProgressEvent(OnProgressSetBitValueEvent, ProgressStatus.Running, index, PrepareToSetBitValueData.Count);
                         if (index < PrepareToSetBitValueData.Count)
                         {
                             // Adding 20 matches index here because a batch only stops short of the
@@ -242,14 +242,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
                 case SubAction.Failure:
                     #region Failure
-                    InvokeAsyncOnFinishEvent(OnFinishSetBitValueEvent, CommunicationMsg, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishSetBitValueEvent, CommunicationMsg, ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
                     break;
                 default:
                     #region default
-                    InvokeAsyncOnFinishEvent(OnFinishSetBitValueEvent, CommunicationMsg, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishSetBitValueEvent, CommunicationMsg, ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
@@ -316,7 +316,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                     if (ResultStatus.Success == AH_N(0x4303, _mSetCmdBuff, mTotSetNum, out buffer_com, ref m_csException))
                     {
-                        InvokeSyncOnProgressEvent(OnProgressSetBitValueMethod1Event, ProgressStatus.Incomplete, index, PrepareToSetBitValueDataMethod1.Count);
+                        InvokeSyncOnProgressEvent(OnProgressSetBitValueMethod1Event, ProgressStatus.Running, index, PrepareToSetBitValueDataMethod1.Count);
                         if (index < PrepareToSetBitValueDataMethod1.Count)
                         {
                             // Correct for the same reason: a partial batch happens only at the end
@@ -347,13 +347,13 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
                 case SubAction.Failure:
                     #region Failure
-                    InvokeAsyncOnFinishEvent(OnFinishSetBitValueMethod1Event, CommunicationMsg, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishSetBitValueMethod1Event, CommunicationMsg, ResultStatus.Failure);
                     CheckMainAction();
                     #endregion
                     break;
                 default:
                     #region default
-                    InvokeAsyncOnFinishEvent(OnFinishSetBitValueMethod1Event, CommunicationMsg, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishSetBitValueMethod1Event, CommunicationMsg, ResultStatus.Failure);
                     CheckMainAction();
                     #endregion
                     break;
@@ -435,7 +435,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                     if (ResultStatus.Success == AH_N(0x4304, _mSetCmdBuff, mTotSetNum, out buffer_com, ref m_csException))
                     {
-                        InvokeSyncOnProgressEvent(OnProgressSetWordValueEvent, ProgressStatus.Incomplete, index, PrepareToSetValueData.Count);
+                        InvokeSyncOnProgressEvent(OnProgressSetWordValueEvent, ProgressStatus.Running, index, PrepareToSetValueData.Count);
                         if (index < PrepareToSetValueData.Count)
                         {
                             PrepareToSetValueDataStartPos += 20;
@@ -464,14 +464,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
                 case SubAction.Failure:
                     #region Failure
-                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueEvent, CommunicationMsg, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueEvent, CommunicationMsg, ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
                     break;
                 default:
                     #region default
-                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueEvent, CommunicationMsg, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueEvent, CommunicationMsg, ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
@@ -570,7 +570,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         // Progress goes through the same event as
                         // dispatch_ControllerSetValueProcess, while the finish events are
                         // separate.
-                        InvokeSyncOnProgressEvent(OnProgressSetWordValueEvent, ProgressStatus.Incomplete, index, PrepareToSetValueDataMethod1.Count);
+                        InvokeSyncOnProgressEvent(OnProgressSetWordValueEvent, ProgressStatus.Running, index, PrepareToSetValueDataMethod1.Count);
                         if (index < PrepareToSetValueDataMethod1.Count)
                         {
                             PrepareToSetValueDataStartPos += 20;
@@ -599,14 +599,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
                 case SubAction.Failure:
                     #region Failure
-                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueMethod1Event, CommunicationMsg, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueMethod1Event, CommunicationMsg, ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
                     break;
                 default:
                     #region default
-                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueMethod1Event, CommunicationMsg, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishSetWordValueMethod1Event, CommunicationMsg, ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
@@ -680,7 +680,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     {
                         // On failure the exception text from DoDebugStart is reported instead of a
                         // fixed code.
-                        InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, m_csException, ResultStatus.Fail);
+                        InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, m_csException, ResultStatus.Failure);
                     }
                     CheckMainAction();
                     #endregion
@@ -693,39 +693,39 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     #endregion
                     break;
                 case SubAction.HasLocked:
-                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0011", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0011", ResultStatus.Failure);
 
                     CheckMainAction();
                     break;
                 case SubAction.Exception:
                     #region Exception
-                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, exceptionCode, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, exceptionCode, ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
                     break;
                 case SubAction.InvalidResponse:
                     #region InvalidResponse
-                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0012", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0012", ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
                     break;
                 case SubAction.CommunicationFail:
                     #region
-                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0007", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0007", ResultStatus.Failure);
                     CheckMainAction();
                     #endregion
                     break;
                 case SubAction.AccessCodeHasBeenTaken:
                     #region
-                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0201.0001", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0201.0001", ResultStatus.Failure);
                     CheckMainAction();
                     #endregion
                     break;
                 case SubAction.NoResposneData:
                     #region 沒回應資料
-                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0019", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0019", ResultStatus.Failure);
                     CheckMainAction();
                     #endregion
                     break;
@@ -756,7 +756,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                     else
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishStopDebugEvent, m_csException, ResultStatus.Fail);
+                        InvokeAsyncOnFinishEvent(OnFinishStopDebugEvent, m_csException, ResultStatus.Failure);
                         CheckMainAction();
                     }
                     #endregion
@@ -773,7 +773,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     {
                         // A failed release is reported through the start-debug finish event, so
                         // callers waiting on the stop event do not receive this result.
-                        InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, m_csException, ResultStatus.Fail);
+                        InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, m_csException, ResultStatus.Failure);
                         CheckMainAction();
                     }
                     #endregion
@@ -787,27 +787,27 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
                 case SubAction.Exception:
                     #region Exception
-                    InvokeAsyncOnFinishEvent(OnFinishStopDebugEvent, exceptionCode, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishStopDebugEvent, exceptionCode, ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
                     break;
                 case SubAction.InvalidResponse:
                     #region InvalidResponse
-                    InvokeAsyncOnFinishEvent(OnFinishStopDebugEvent, "0200.0012", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishStopDebugEvent, "0200.0012", ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
                     break;
                 case SubAction.CommunicationFail:
                     #region
-                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0007", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0007", ResultStatus.Failure);
                     CheckMainAction();
                     #endregion
                     break;
                 case SubAction.NoResposneData:
                     #region 沒回應資料
-                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0019", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0019", ResultStatus.Failure);
                     CheckMainAction();
                     #endregion
                     break;
@@ -847,7 +847,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                     else
                     {
-                        InvokeAsyncOnFinishEvent(act2, m_csException, ResultStatus.Fail);
+                        InvokeAsyncOnFinishEvent(act2, m_csException, ResultStatus.Failure);
                         CheckMainAction();
                     }
                     #endregion
@@ -861,14 +861,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
                 case SubAction.Exception:
                     #region Exception
-                    InvokeAsyncOnFinishEvent(act2, exceptionCode, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(act2, exceptionCode, ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
                     break;
                 case SubAction.InvalidResponse:
                     #region InvalidResponse
-                    InvokeAsyncOnFinishEvent(act2, "0200.0012", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(act2, "0200.0012", ResultStatus.Failure);
 
                     CheckMainAction();
                     #endregion
@@ -876,13 +876,13 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 case SubAction.CommunicationFail:
                     #region
                     // These two states report through the start-debug event, not through act2.
-                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0007", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0007", ResultStatus.Failure);
                     CheckMainAction();
                     #endregion
                     break;
                 case SubAction.NoResposneData:
                     #region 沒回應資料
-                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0019", ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishStartDebugEvent, "0200.0019", ResultStatus.Failure);
                     CheckMainAction();
                     #endregion
                     break;

@@ -57,38 +57,38 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 case SubAction.DebugToStepOver:
                     // The step loops fill m_csException on failure, and that string is passed on
                     // as the error message. On success the current debugInfo is reported instead.
-                    if (ResultStatus.TRUE == DoStepOverLoop(DownLoadCode, activeTaskName, ref m_pollingInfo, ref m_csException))
+                    if (ResultStatus.Success == DoStepOverLoop(DownLoadCode, activeTaskName, ref m_pollingInfo, ref m_csException))
                     //從這個結果來判斷是否有拿到debuginfo
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.TRUE);
+                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.Success);
                     }
                     else
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, m_csException, ResultStatus.FALSE);
+                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, m_csException, ResultStatus.Failure);
                     }
                     CheckMainAction();
                     break;
                 case SubAction.DebugToStepInto:
 
-                    if (ResultStatus.TRUE == DoStepIntoLoop(DownLoadCode, activeTaskName, ref m_pollingInfo, ref m_csException))
+                    if (ResultStatus.Success == DoStepIntoLoop(DownLoadCode, activeTaskName, ref m_pollingInfo, ref m_csException))
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.TRUE);
+                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.Success);
                     }
                     else
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, m_csException, ResultStatus.FALSE);
+                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, m_csException, ResultStatus.Failure);
                     }
                     CheckMainAction();
                     break;
                 case SubAction.DebugToStepOut:
-                    if (ResultStatus.TRUE == DoStepOutLoop(DownLoadCode, activeTaskName, ref m_pollingInfo, ref m_csException))
+                    if (ResultStatus.Success == DoStepOutLoop(DownLoadCode, activeTaskName, ref m_pollingInfo, ref m_csException))
                     {
 
-                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.TRUE);
+                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.Success);
                     }
                     else
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, m_csException, ResultStatus.FALSE);
+                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, m_csException, ResultStatus.Failure);
                     }
                     CheckMainAction();
                     break;
@@ -100,32 +100,32 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     {
                         m_pollingInfo.m_taskList[activeTaskName].oldRunState = CornerTask.RUN_STATE.kRunning;
                     }
-                    if (ResultStatus.TRUE == DoTaskRunStop(DownLoadCode, E_TaskStatus.E_Run,
+                    if (ResultStatus.Success == DoTaskRunStop(DownLoadCode, E_TaskStatus.E_Run,
                             activeTaskName, ref m_csException))
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.TRUE);
+                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.Success);
                     }
                     else
                     {
                         // This branch reports the fixed code "0200.0007" rather than
                         // m_csException, the same code the CommunicationFail case uses.
-                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, "0200.0007", ResultStatus.FALSE);
+                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, "0200.0007", ResultStatus.Failure);
                     }
                     CheckMainAction();
                     break;
                 case SubAction.StopContinueRun:
-                    if (ResultStatus.TRUE == DoTaskStopLoop(DownLoadCode, activeTaskName, ref m_pollingInfo, ref m_csException))
+                    if (ResultStatus.Success == DoTaskStopLoop(DownLoadCode, activeTaskName, ref m_pollingInfo, ref m_csException))
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.TRUE);
+                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.Success);
                     }
                     else
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, m_csException, ResultStatus.FALSE);
+                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, m_csException, ResultStatus.Failure);
                     }
                     CheckMainAction();
                     break;
                 case SubAction.Sub_NoAction:
-                    InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.TRUE);
+                    InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.Success);
                     CheckMainAction();
                     break;
                 case SubAction.KeepContinueRun:
@@ -135,14 +135,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     //每次Break Point都要Trigger Event
                     if (!HasTriggeredStopContinueRun)
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishSingleRoundOfContinueRunEvent, debugInfo, ""/*msg*/, ResultStatus.TRUE/*result*/);
+                        InvokeAsyncOnFinishEvent(OnFinishSingleRoundOfContinueRunEvent, debugInfo, ""/*msg*/, ResultStatus.Success/*result*/);
                         HasTriggeredContinueRunRelatedEvent = true;
                         LogService.Debug("dispatch_DebugToBreakPoint - KeepContinueRun, Trigger Event: OnFinishSingleRoundOfContinueRunEvent, HasTriggeredStopContinueRun: false");
                     }
                     else
                     {
                         HasTriggeredStopContinueRun = false;
-                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.TRUE);
+                        InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, debugInfo, false, "", ResultStatus.Success);
                         HasTriggeredContinueRunRelatedEvent = true;
                         LogService.Debug("dispatch_DebugToBreakPoint - KeepContinueRun, Trigger Event: OnFinishNextMoveEvent, HasTriggeredStopContinueRun: true --> false");
                     }
@@ -161,7 +161,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     // round does not treat a stale stop as pending. Each one then sets
                     // HasTriggeredContinueRunRelatedEvent after the event is raised.
                     ResetFlagHasTriggeredStopContinueRun();
-                    InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, exceptionCode, ResultStatus.FALSE);
+                    InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, exceptionCode, ResultStatus.Failure);
                     HasTriggeredContinueRunRelatedEvent = true;
                     LogService.Debug("dispatch_DebugToBreakPoint - Exception, Trigger Event: OnFinishNextMoveEvent, exception code: " + exceptionCode);
                     CheckMainAction();
@@ -171,21 +171,21 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     // The error codes are fixed per failure kind: 0200.0012 for an invalid
                     // response, 0200.0007 for a communication failure, 0200.0019 for no response
                     // data, and 0200.0018 for an unknown sub-action.
-                    InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, "0200.0012", ResultStatus.FALSE);
+                    InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, "0200.0012", ResultStatus.Failure);
                     HasTriggeredContinueRunRelatedEvent = true;
                     LogService.Debug("dispatch_DebugToBreakPoint - InvalidResponse, Trigger Event: OnFinishNextMoveEvent");
                     CheckMainAction();
                     break;
                 case SubAction.CommunicationFail:
                     ResetFlagHasTriggeredStopContinueRun();
-                    InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, "0200.0007", ResultStatus.FALSE);
+                    InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, "0200.0007", ResultStatus.Failure);
                     HasTriggeredContinueRunRelatedEvent = true;
                     LogService.Debug("dispatch_DebugToBreakPoint - CommunicationFail, Trigger Event: OnFinishNextMoveEvent");
                     CheckMainAction();
                     break;
                 case SubAction.NoResposneData:
                     ResetFlagHasTriggeredStopContinueRun();
-                    InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, "0200.0019", ResultStatus.FALSE);
+                    InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, "0200.0019", ResultStatus.Failure);
                     HasTriggeredContinueRunRelatedEvent = true;
                     // The log text names OnFinishStartDebugEvent, but the event actually raised is
                     // OnFinishNextMoveEvent.
@@ -194,7 +194,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
                 default:
                     ResetFlagHasTriggeredStopContinueRun();
-                    InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, "0200.0018", ResultStatus.FALSE);
+                    InvokeAsyncOnFinishEvent(OnFinishNextMoveEvent, null, false, "0200.0018", ResultStatus.Failure);
                     HasTriggeredContinueRunRelatedEvent = true;
                     LogService.Debug("dispatch_DebugToBreakPoint - Default: Trigger Event: OnFinishNextMoveEvent");
                     CheckMainAction();
@@ -244,15 +244,15 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 // clear StopCommunicationFromUserControl, and raise the scan result event with the
                 // same etherCAT_DataInfo object.
                 case SubAction.Failure:
-                    etherCAT_DataInfo.ResultStatus = ResultStatus.FALSE;
-                    etherCAT_DataInfo.ProcessMgrState = ProcessMgrState.FINISH;
+                    etherCAT_DataInfo.ResultStatus = ResultStatus.Failure;
+                    etherCAT_DataInfo.ProcessMgrState = ProcessMgrState.Finish;
                     etherCAT_DataInfo.StopCommunicationFromUserControl = false;
                     InvokeAsyncOnFinishEvent(etherCAT_ScanCommResultEvent, etherCAT_DataInfo);
                     CheckMainAction();
                     break;
                 case SubAction.Success:
-                    etherCAT_DataInfo.ResultStatus = ResultStatus.TRUE;
-                    etherCAT_DataInfo.ProcessMgrState = ProcessMgrState.FINISH;
+                    etherCAT_DataInfo.ResultStatus = ResultStatus.Success;
+                    etherCAT_DataInfo.ProcessMgrState = ProcessMgrState.Finish;
                     etherCAT_DataInfo.StopCommunicationFromUserControl = false;
                     InvokeAsyncOnFinishEvent(etherCAT_ScanCommResultEvent, etherCAT_DataInfo);
                     CheckMainAction();
@@ -293,15 +293,15 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     RunSubAction();
                     break;
                 case SubAction.Failure:
-                    etherCAT_DataInfo.ResultStatus = ResultStatus.FALSE;
-                    etherCAT_DataInfo.ProcessMgrState = ProcessMgrState.FINISH;
+                    etherCAT_DataInfo.ResultStatus = ResultStatus.Failure;
+                    etherCAT_DataInfo.ProcessMgrState = ProcessMgrState.Finish;
                     etherCAT_DataInfo.StopCommunicationFromUserControl = false;
                     InvokeAsyncOnFinishEvent(etherCAT_ReadSDO_CommResultEvent, etherCAT_DataInfo);
                     CheckMainAction();
                     break;
                 case SubAction.Success:
-                    etherCAT_DataInfo.ResultStatus = ResultStatus.TRUE;
-                    etherCAT_DataInfo.ProcessMgrState = ProcessMgrState.FINISH;
+                    etherCAT_DataInfo.ResultStatus = ResultStatus.Success;
+                    etherCAT_DataInfo.ProcessMgrState = ProcessMgrState.Finish;
                     etherCAT_DataInfo.StopCommunicationFromUserControl = false;
                     InvokeAsyncOnFinishEvent(etherCAT_ReadSDO_CommResultEvent, etherCAT_DataInfo);
                     CheckMainAction();
@@ -340,15 +340,15 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     RunSubAction();
                     break;
                 case SubAction.Failure:
-                    etherCAT_DataInfo.ResultStatus = ResultStatus.FALSE;
-                    etherCAT_DataInfo.ProcessMgrState = ProcessMgrState.FINISH;
+                    etherCAT_DataInfo.ResultStatus = ResultStatus.Failure;
+                    etherCAT_DataInfo.ProcessMgrState = ProcessMgrState.Finish;
                     etherCAT_DataInfo.StopCommunicationFromUserControl = false;
                     InvokeAsyncOnFinishEvent(etherCAT_WriteSDO_CommResultEvent, etherCAT_DataInfo);
                     CheckMainAction();
                     break;
                 case SubAction.Success:
-                    etherCAT_DataInfo.ResultStatus = ResultStatus.TRUE;
-                    etherCAT_DataInfo.ProcessMgrState = ProcessMgrState.FINISH;
+                    etherCAT_DataInfo.ResultStatus = ResultStatus.Success;
+                    etherCAT_DataInfo.ProcessMgrState = ProcessMgrState.Finish;
                     etherCAT_DataInfo.StopCommunicationFromUserControl = false;
                     InvokeAsyncOnFinishEvent(etherCAT_WriteSDO_CommResultEvent, etherCAT_DataInfo);
                     CheckMainAction();

@@ -499,22 +499,22 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                                 beginningWord = (ushort)PortType.CPU_COM2;
                             }
                         }
-                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.COM1)
+                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.CARD1)
                         {
                             beginningWord = (ushort)PortType.CPU_CARD1;
                         }
-                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.COM2)
+                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.CARD2)
                         {
                             beginningWord = (ushort)PortType.CPU_CARD2;
                         }
                     }
                     else
                     {
-                        if (FieldbusData.FunCard == DataExTableInfo.FunCardType.COM1)//CANopen only for Card
+                        if (FieldbusData.FunCard == DataExTableInfo.FunCardType.CARD1)//CANopen only for Card
                         {
                             beginningWord = (ushort)PortType.NIO_CARD1;
                         }
-                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.COM2)
+                        else if (FieldbusData.FunCard == DataExTableInfo.FunCardType.CARD2)
                         {
                             beginningWord = (ushort)PortType.NIO_CARD2;
                         }
@@ -526,7 +526,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         }
                     }
                     break;
-                case DataExTableInfo.FieldbusType.ModbusTCP:
+                case DataExTableInfo.FieldbusType.ModbusTcp:
 
                     var tmpModbusInfo2_1 = FieldbusData.DataExInfo as DataExTableInfo.ModbusTCPInfo;
                     var tmpPacketData2_1 = FieldbusData.PackData<DataExTableInfo.ModbusTCPInfo.Data>(tmpModbusInfo2_1.DataList, tmpModbusInfo2_1.MaxIOConnections, (int)tmpModbusInfo2_1.StartMode).FragmentPacket(FRAGMENT_DATA_LENGTH);//for Modbus TCP
@@ -594,7 +594,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         (FieldbusData.DataExInfo as DataExTableInfo.ModbusInfo).SetData(tmpData, tmpMaxIOConnections);//Set (FieldbusData copy value from tmpData)
                     }
                     break;
-                case DataExTableInfo.FieldbusType.ModbusTCP:
+                case DataExTableInfo.FieldbusType.ModbusTcp:
                     {
                         var tmpRes = FieldbusData.UnpackData<DataExTableInfo.ModbusTCPInfo.Data>(data);//for Modbus TCP
                         var tmpData = tmpRes.Item1;

@@ -3,6 +3,8 @@ using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
 using PelreLin.DranoVel.Communication;
 using System;
+using Logger = PelreLin.DranoVel.Communication.ScopeProtocol.Logger;
+using Tracer = PelreLin.DranoVel.Communication.ScopeProtocol.Tracer;
 using System.Collections.Generic;
 using System.Reflection;
 

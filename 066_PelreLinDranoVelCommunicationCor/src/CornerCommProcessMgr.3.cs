@@ -229,7 +229,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                         if ((DiagStatus & 0x01) == 0x01)
                         {
-                            cpuState = PelreLin.DranoVel.Communication.CommProcessMgr.CPUStatus.Run;
+                            cpuState = PelreLin.DranoVel.Communication.CommProcessMgr.CPUStatus.RUN;
                         }
 
                         if ((DiagStatus & 0x02) == 0x02)
@@ -300,7 +300,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     // Reaching Sub_NoAction reports NotExecute and keeps whatever is in
                     // errChecksum. This switch has no default, so states not listed here do not
                     // call CheckMainAction.
-                    this.InvokeAsyncOnFinishEvent<List<string>>(this.OnFinishInitialTableInitialize, errChecksum, ResultStatus.NotExecute);
+                    this.InvokeAsyncOnFinishEvent<List<string>>(this.OnFinishInitialTableInitialize, errChecksum, ResultStatus.None);
                     CheckMainAction();
                     return;
                 #endregion [Polling Action]
@@ -646,12 +646,12 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 #region SubAction.DiffLabelNameAction
                 case SubAction.DiffLabelNameAction:
                     {
-                        var result = this.OnDiffLabelNameEvent?.Invoke(UserAction.Yes);
+                        var result = this.OnDiffLabelNameEvent?.Invoke(UserAction.Overwrite);
 
                         // When nobody subscribes, the result is null and the upload goes on. Only
                         // OK from the subscriber also goes on, and any other answer ends in
                         // NotExecute.
-                        if (result == null || result == CommProcessMgr.UserAction.OK)
+                        if (result == null || result == CommProcessMgr.UserAction.Confirm)
                         {
                             CurrentSubAct = SubAction.ReadParameter;
                         }
@@ -804,7 +804,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 case SubAction.Sub_NoAction:
                     {
                         InvokeAsyncOnFinishEvent<List<ParameterDataInfo.CPUParameter>
-                            >(OnFinishParameterUploadEvent, null, ResultStatus.NotExecute);
+                            >(OnFinishParameterUploadEvent, null, ResultStatus.None);
 
                         CheckMainAction();
                         break;
@@ -975,7 +975,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 case SubAction.Sub_NoAction:
                     #region Polling Action
                     InvokeAsyncOnFinishEvent(OnFinishPLCResetEvent,
-                        String.Empty, ResultStatus.NotExecute);
+                        String.Empty, ResultStatus.None);
                     CheckMainAction();
                     return;
                     #endregion

@@ -101,7 +101,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                 case SubAction.Failure:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishPasswordSettingEvent, exceptionCode, ResultStatus.Timeout);
+                        InvokeAsyncOnFinishEvent(OnFinishPasswordSettingEvent, exceptionCode, ResultStatus.Failure);
                         CheckMainAction();
                         return;
                     }
@@ -251,7 +251,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                 case SubAction.Failure:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishPasswordChangeEvent, exceptionCode, ResultStatus.Timeout);
+                        InvokeAsyncOnFinishEvent(OnFinishPasswordChangeEvent, exceptionCode, ResultStatus.Failure);
                         CheckMainAction();
                         return;
                     }
@@ -321,7 +321,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                 case SubAction.Failure:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishPasswordCancelEvent, exceptionCode, ResultStatus.Timeout);
+                        InvokeAsyncOnFinishEvent(OnFinishPasswordCancelEvent, exceptionCode, ResultStatus.Failure);
                         CheckMainAction();
                         return;
                     }
@@ -391,7 +391,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                 case SubAction.Failure:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishPasswordCompareEvent, exceptionCode, ResultStatus.Timeout);
+                        InvokeAsyncOnFinishEvent(OnFinishPasswordCompareEvent, exceptionCode, ResultStatus.Failure);
                         CheckMainAction();
                         return;
                     }
@@ -442,7 +442,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                 case SubAction.Success:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishAskPositionPasswordEvent, PasswordLockStatus.Lock, ResultStatus.Success);
+                        InvokeAsyncOnFinishEvent(OnFinishAskPositionPasswordEvent, PasswordLockStatus.LockPLCIDAndPassword, ResultStatus.Success);
                         CheckMainAction();
                         return;
                     }
@@ -458,13 +458,13 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 // status. No error code is sent for this process.
                 case SubAction.Failure:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishAskPositionPasswordEvent, PasswordLockStatus.Unknown, ResultStatus.Timeout);
+                        InvokeAsyncOnFinishEvent(OnFinishAskPositionPasswordEvent, PasswordLockStatus.FailureLock, ResultStatus.Failure);
                         CheckMainAction();
                         return;
                     }
                 default:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishAskPositionPasswordEvent, PasswordLockStatus.Unknown, ResultStatus.Unknown);
+                        InvokeAsyncOnFinishEvent(OnFinishAskPositionPasswordEvent, PasswordLockStatus.FailureLock, ResultStatus.Unknown);
                         CheckMainAction();
                         return;
                     }
@@ -530,7 +530,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                 case SubAction.Failure:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishPLCIDSettingEvent, exceptionCode, ResultStatus.Timeout);
+                        InvokeAsyncOnFinishEvent(OnFinishPLCIDSettingEvent, exceptionCode, ResultStatus.Failure);
                         CheckMainAction();
                         return;
                     }
@@ -600,7 +600,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                 case SubAction.Failure:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishPLCIDCancelEvent, exceptionCode, ResultStatus.Timeout);
+                        InvokeAsyncOnFinishEvent(OnFinishPLCIDCancelEvent, exceptionCode, ResultStatus.Failure);
                         CheckMainAction();
                         return;
                     }
@@ -671,7 +671,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                 case SubAction.Failure:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishPLCIDCompareEvent, exceptionCode, ResultStatus.Timeout);
+                        InvokeAsyncOnFinishEvent(OnFinishPLCIDCompareEvent, exceptionCode, ResultStatus.Failure);
                         CheckMainAction();
                         return;
                     }
@@ -742,7 +742,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                 case SubAction.Failure:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishSystemTimeReadEvent, exceptionCode, systemTimeInfo, ResultStatus.Timeout);
+                        InvokeAsyncOnFinishEvent(OnFinishSystemTimeReadEvent, exceptionCode, systemTimeInfo, ResultStatus.Failure);
                         CheckMainAction();
                         return;
                     }
@@ -814,7 +814,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     }
                 case SubAction.Failure:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishSystemTimeSetEvent, exceptionCode, ResultStatus.Timeout);
+                        InvokeAsyncOnFinishEvent(OnFinishSystemTimeSetEvent, exceptionCode, ResultStatus.Failure);
                         // Set-time failures are reported with a Timeout status, as in the other
                         // processes.
                         CheckMainAction();

@@ -164,7 +164,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
                 case SubAction.CheckPLCState:
                     //if need to change controller state
-                    if (SystemData.AH_PLC_State != ControllerState.PLCStop && ProjectDownloadOption.SwitchToStop == true)
+                    if (SystemData.AH_PLC_State != ControllerState.Stop && ProjectDownloadOption.SwitchToStop == true)
                     {
                         byte[] DataChangeRun;
                         byte[] SubSendSet = new byte[6];
@@ -397,7 +397,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                             int SrcCodeAddr = (int)CommProcessUtilies.ReverseBytes(BReader.ReadUInt32()) * 2;
                             // update progress
                             int totalSize = ProjectDownloadOption.PrjByteCodeSize;
-                            InvokeSyncOnProgressEvent(OnProgressProgramByteCodeWriteToFlashEvent, ProgressStatus.ProcessUnderWay, SrcCodeAddr, totalSize);
+                            InvokeSyncOnProgressEvent(OnProgressProgramByteCodeWriteToFlashEvent, ProgressStatus.Running, SrcCodeAddr, totalSize);
 
                             if (SrcCodeAddr < totalSize)
                             {
@@ -443,7 +443,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                             int SrcCodeAddr = (int)CommProcessUtilies.ReverseBytes(BReader.ReadUInt32()) * 2;
                             // update progress
                             int totalSize = ProjectDownloadOption.InitialTableData.Count();
-                            InvokeSyncOnProgressEvent(OnProgressInitialTableWriteToFlashEvent, ProgressStatus.ProcessUnderWay, SrcCodeAddr, totalSize);
+                            InvokeSyncOnProgressEvent(OnProgressInitialTableWriteToFlashEvent, ProgressStatus.Running, SrcCodeAddr, totalSize);
 
                             if (SrcCodeAddr < totalSize)
                             {
@@ -660,7 +660,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         SourceCodeWriteToFlashLengthProgress = SrcCodeAddr;
                         // The progress byte count is kept in SourceCodeWriteToFlashLengthProgress
                         // as well as being reported.
-                        InvokeSyncOnProgressEvent(OnProgressProgramSourceCodeWriteToFlashEvent, ProgressStatus.ProcessUnderWay, SourceCodeWriteToFlashLengthProgress, ProjectDownloadOption.PrjSourceCodeSize);
+                        InvokeSyncOnProgressEvent(OnProgressProgramSourceCodeWriteToFlashEvent, ProgressStatus.Running, SourceCodeWriteToFlashLengthProgress, ProjectDownloadOption.PrjSourceCodeSize);
 
                         if (SrcCodeAddr < ProjectDownloadOption.PrjSourceCodeSize)
                         {
@@ -722,7 +722,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 // stored code tells a clean finish (0202.0006) from a warning.
                 case SubAction.Sub_NoAction:
                     ProjectDownloadErrorMessage.DownloadLastErrorMsg = DownloadLastErrorMsg;
-                    InvokeAsyncOnFinishEvent(OnFinishDownloadProgramEvent, ProjectDownloadErrorMessage, ResultStatus.Successful);
+                    InvokeAsyncOnFinishEvent(OnFinishDownloadProgramEvent, ProjectDownloadErrorMessage, ResultStatus.Success);
                     CheckMainAction();
                     break;
                 #endregion
@@ -745,14 +745,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                 case SubAction.Failure:
                     ProjectDownloadErrorMessage.DownloadLastErrorMsg = DownloadLastErrorMsg;
-                    InvokeAsyncOnFinishEvent(OnFinishDownloadProgramEvent, ProjectDownloadErrorMessage, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishDownloadProgramEvent, ProjectDownloadErrorMessage, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 // An unknown step is reported as a failure with whatever error code is already
                 // set.
                 default:
                     ProjectDownloadErrorMessage.DownloadLastErrorMsg = DownloadLastErrorMsg;
-                    InvokeAsyncOnFinishEvent(OnFinishDownloadProgramEvent, ProjectDownloadErrorMessage, ResultStatus.Fail);
+                    InvokeAsyncOnFinishEvent(OnFinishDownloadProgramEvent, ProjectDownloadErrorMessage, ResultStatus.Failure);
                     CheckMainAction();
                     break;
             }

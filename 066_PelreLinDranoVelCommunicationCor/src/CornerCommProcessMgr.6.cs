@@ -230,13 +230,13 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                 case SubAction.Sub_NoAction:
                     ProjectUploadResult.UploadLastErrorMsg = UploadLastErrorMsg;
-                    InvokeAsyncOnFinishEvent(OnFinishUploadProgramEvent, (UploadResult)ProjectUploadResult, ResultStatus.Successful);
+                    InvokeAsyncOnFinishEvent(OnFinishUploadProgramEvent, (UploadResult)ProjectUploadResult, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
                     ProjectUploadResult.UploadLastErrorMsg = UploadLastErrorMsg;
-                    InvokeAsyncOnFinishEvent(OnFinishUploadProgramEvent, (UploadResult)ProjectUploadResult, ResultStatus.Unsuccessful);
+                    InvokeAsyncOnFinishEvent(OnFinishUploadProgramEvent, (UploadResult)ProjectUploadResult, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
@@ -561,7 +561,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                             // doubled to get bytes. For example, 300 words means 600 bytes
                             // written.
                             PositionPlanTable_WriteToFlashLengthProgress = ((int)CommProcessUtilies.ReverseBytes(SendBody.ReadUInt32())) * 2;
-                            InvokeSyncOnProgressEvent(OnProgressPositionTableWriteToFlashEvent, ProgressStatus.LoopRunning, PositionPlanTable_WriteToFlashLengthProgress, PPTDownloadOption.PositionPlanTableByteCodeSize);
+                            InvokeSyncOnProgressEvent(OnProgressPositionTableWriteToFlashEvent, ProgressStatus.Running, PositionPlanTable_WriteToFlashLengthProgress, PPTDownloadOption.PositionPlanTableByteCodeSize);
 
                             if (PositionPlanTable_WriteToFlashLengthProgress < PPTDownloadOption.PositionPlanTableByteCodeSize)
                             {
@@ -630,12 +630,12 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
 
 				case SubAction.Sub_NoAction:
-                    InvokeAsyncOnFinishEvent(OnFinishDownloadPositionTableEvent, (string)DownloadLastErrorMsg, ResultStatus.Successful);
+                    InvokeAsyncOnFinishEvent(OnFinishDownloadPositionTableEvent, (string)DownloadLastErrorMsg, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishDownloadPositionTableEvent, (string)DownloadLastErrorMsg, ResultStatus.Unsuccessful);
+                    InvokeAsyncOnFinishEvent(OnFinishDownloadPositionTableEvent, (string)DownloadLastErrorMsg, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 
@@ -874,7 +874,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                             {
                                 UploadLastErrorMsg = "0202.0009";
                                 CurrentSubAct = SubAction.Sub_NoAction;
-                                InvokeSyncOnProgressEvent(OnProgressPositionTableUploadEvent, ProgressStatus.LoopRunning, PPTUploadResult.UploadByteCode.Length, PPTUploadResult.UploadByteCode.Length);
+                                InvokeSyncOnProgressEvent(OnProgressPositionTableUploadEvent, ProgressStatus.Running, PPTUploadResult.UploadByteCode.Length, PPTUploadResult.UploadByteCode.Length);
                             }
                             else
                             {
@@ -898,7 +898,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     {
                         UploadLastErrorMsg = "0202.0009";
                         CurrentSubAct = SubAction.Sub_NoAction;
-                        InvokeSyncOnProgressEvent(OnProgressPositionTableUploadEvent, ProgressStatus.LoopRunning, PPTUploadResult.UploadByteCode.Length, PPTUploadResult.UploadByteCode.Length);
+                        InvokeSyncOnProgressEvent(OnProgressPositionTableUploadEvent, ProgressStatus.Running, PPTUploadResult.UploadByteCode.Length, PPTUploadResult.UploadByteCode.Length);
                     }
                     else
                     {
@@ -914,13 +914,13 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                 case SubAction.Sub_NoAction:
                     PPTUploadResult.UploadLastErrorMsg = UploadLastErrorMsg;
-                    InvokeAsyncOnFinishEvent(OnFinishUploadPositionTableEvent, (UploadResult)PPTUploadResult, ResultStatus.Successful);
+                    InvokeAsyncOnFinishEvent(OnFinishUploadPositionTableEvent, (UploadResult)PPTUploadResult, ResultStatus.Success);
                     CheckMainAction();
                     break;
 
                 case SubAction.Failure:
                     PPTUploadResult.UploadLastErrorMsg = UploadLastErrorMsg;
-                    InvokeAsyncOnFinishEvent(OnFinishUploadPositionTableEvent, (UploadResult)PPTUploadResult, ResultStatus.Unsuccessful);
+                    InvokeAsyncOnFinishEvent(OnFinishUploadPositionTableEvent, (UploadResult)PPTUploadResult, ResultStatus.Failure);
                     CheckMainAction();
                     break;
 

@@ -148,7 +148,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 case SubAction.CheckPLCState:
                     // Stop is only requested when the controller is not already in STOP and the
                     // project option asks for it; otherwise the run state is left as it is.
-                    if (SystemData.AH_PLC_State != ControllerState.STOP && ProjectEIPDownloadOption.SwitchToStop)
+                    if (SystemData.AH_PLC_State != ControllerState.Stop && ProjectEIPDownloadOption.SwitchToStop)
                     {
                         byte[] DataByte = new byte[6] { 0, 2, 0, 0, 0, 0 };
                         if (asCommunication.Send4224Func(SlaveID, DataByte, out byte[] ReplyDataByte_4224) == false)
@@ -299,7 +299,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                             // doubled, so it is counted in 16-bit words. For example, a count of
                             // 0x00000810 words gives 4128 bytes.
                             ByteCodeWriteToFlashLengthProgress = (int)CommProcessUtilies.ReverseBytes(br.ReadUInt32()) * 2;
-                            InvokeSyncOnProgressEvent(OnProgressEIPTagDataWriteToFlashEvent, ProgressStatus.Initial, ByteCodeWriteToFlashLengthProgress, ProjectEIPDownloadOption.PrjByteCodeSize);
+                            InvokeSyncOnProgressEvent(OnProgressEIPTagDataWriteToFlashEvent, ProgressStatus.Begin, ByteCodeWriteToFlashLengthProgress, ProjectEIPDownloadOption.PrjByteCodeSize);
                             // Polling goes on until the reported byte count reaches the project
                             // size; reaching it or passing it ends the write.
                             if (ByteCodeWriteToFlashLengthProgress < ProjectEIPDownloadOption.PrjByteCodeSize)
@@ -365,7 +365,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     // Every failed step passes through ReleaseAccessCode before it lands here, so
                     // the finish event reports Failed with whatever DownloadLastErrorMsg the
                     // failing step set.
-                    InvokeAsyncOnFinishEvent(OnFinishDownloadOPCUADataEvent, DownloadLastErrorMsg, ResultStatus.Failed);
+                    InvokeAsyncOnFinishEvent(OnFinishDownloadOPCUADataEvent, DownloadLastErrorMsg, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 default:
@@ -506,7 +506,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     RunSubAction();
                     break;
                 case SubAction.CheckPLCState:
-                    switch (SystemData.AH_PLC_State != ControllerState.STOP && ProjectEIPDownloadOption.SwitchToStop)
+                    switch (SystemData.AH_PLC_State != ControllerState.Stop && ProjectEIPDownloadOption.SwitchToStop)
                     {
                         case true:
                             byte[] DataByte = new byte[6] { 0, 2, 0, 0, 0, 0 };
@@ -649,7 +649,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                             // The progress count is in 16-bit words, so it is doubled to compare
                             // with the byte size.
                             ByteCodeWriteToFlashLengthProgress = (int)CommProcessUtilies.ReverseBytes(br.ReadUInt32()) * 2;
-                            InvokeSyncOnProgressEvent(OnProgressEIPTagDataWriteToFlashEvent, ProgressStatus.Initial, ByteCodeWriteToFlashLengthProgress, ProjectEIPDownloadOption.PrjByteCodeSize);
+                            InvokeSyncOnProgressEvent(OnProgressEIPTagDataWriteToFlashEvent, ProgressStatus.Begin, ByteCodeWriteToFlashLengthProgress, ProjectEIPDownloadOption.PrjByteCodeSize);
                             if (ByteCodeWriteToFlashLengthProgress < ProjectEIPDownloadOption.PrjByteCodeSize)
                             {
                                 CurrentSubAct = SubAction.Download_Send0002;
@@ -704,7 +704,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     CheckMainAction();
                     break;
                 case SubAction.Failure:
-                    InvokeAsyncOnFinishEvent(OnFinishDownloadEIPTagDataEvent, DownloadLastErrorMsg, ResultStatus.Failed);
+                    InvokeAsyncOnFinishEvent(OnFinishDownloadEIPTagDataEvent, DownloadLastErrorMsg, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 default:

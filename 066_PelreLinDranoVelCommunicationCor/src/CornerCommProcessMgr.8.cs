@@ -47,21 +47,21 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                             l_Log[0] = 0x00;
                             switch (logType)
                             {
-                                case LogType.ErrorLog:
+                                case LogType.Error:
                                     {
                                         unitLength = 12;
                                         unitCount = asSystemInformation.ErrorLogAmount;
                                         l_Log[1] = 0x00;
                                         break;
                                     }
-                                case LogType.DownloadLog:
+                                case LogType.Download:
                                     {
                                         unitLength = 8;
                                         unitCount = asSystemInformation.DownloadLogAmount;
                                         l_Log[1] = 0x01;
                                         break;
                                     }
-                                case LogType.StatusLog:
+                                case LogType.PLC_Status:
                                     {
                                         unitLength = 8;
                                         unitCount = asSystemInformation.PLCChangeLogAmount;
@@ -121,7 +121,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                                     {
                                         throw new ArgumentOutOfRangeException("index parameter is out of range.", ex);
                                     }
-                                    if (logType == LogType.ErrorLog)
+                                    if (logType == LogType.Error)
                                     {
                                         systemErrorLogReadResponse = new SystemErrorLogReadResponse();
                                         systemErrorLogReadResponse = CommProcessUtilies.ToStructure<SystemErrorLogReadResponse>(byte_Array, isLittleEndian);
@@ -137,7 +137,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                                         systemLogReadResponse = new SystemLogReadResponse();
                                         systemLogReadResponse = CommProcessUtilies.ToStructure<SystemLogReadResponse>(byte_Array, isLittleEndian);
                                         int itemNum = systemLogReadResponse.itemNo;
-                                        if (logType == LogType.DownloadLog)
+                                        if (logType == LogType.Download)
                                         {
                                             l_LogInformation.DownloadLog = (DownloadLog)itemNum;
                                         }
@@ -195,13 +195,13 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     {
                         // No entries is reported as Unusual, so callers can tell it apart from a
                         // successful read.
-                        InvokeAsyncOnFinishEvent(OnFinishLogReadEvent, logType, "", logInfoList, ResultStatus.Unusual);
+                        InvokeAsyncOnFinishEvent(OnFinishLogReadEvent, logType, "", logInfoList, ResultStatus.Unknown);
                         CheckMainAction();
                         break;
                     }
                 default:
                     {
-                        InvokeAsyncOnFinishEvent(OnFinishLogReadEvent, logType, "", logInfoList, ResultStatus.Unusual);
+                        InvokeAsyncOnFinishEvent(OnFinishLogReadEvent, logType, "", logInfoList, ResultStatus.Unknown);
                         CheckMainAction();
                         break;
                     }
@@ -232,17 +232,17 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     l_Log[0] = 0x00;
                     switch (logType)
                     {
-                        case LogType.ErrorLog:
+                        case LogType.Error:
                             {
                                 l_Log[1] = 0x00;
                                 break;
                             }
-                        case LogType.DownloadLog:
+                        case LogType.Download:
                             {
                                 l_Log[1] = 0x01;
                                 break;
                             }
-                        case LogType.StatusLog:
+                        case LogType.PLC_Status:
                             {
                                 l_Log[1] = 0x02;
                                 break;
@@ -282,7 +282,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     CheckMainAction();
                     break;
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishLogClearEvent, logType, "", ResultStatus.Unusual);
+                    InvokeAsyncOnFinishEvent(OnFinishLogClearEvent, logType, "", ResultStatus.Unknown);
                     CheckMainAction();
                     break;
             }
@@ -610,7 +610,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
 
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishForceBitValueEvent, "", ResultStatus.Unusual);
+                    InvokeAsyncOnFinishEvent(OnFinishForceBitValueEvent, "", ResultStatus.Unknown);
                     CheckMainAction();
                     break;
             }
@@ -672,7 +672,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
 
                 default:
-                    InvokeAsyncOnFinishEvent(OnFinishAllForceCancelEvent, "", ResultStatus.Unusual);
+                    InvokeAsyncOnFinishEvent(OnFinishAllForceCancelEvent, "", ResultStatus.Unknown);
                     CheckMainAction();
                     break;
             }
@@ -687,7 +687,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
         {
             // The coil table is never requested from the PLC. This step always reports Unusual and
             // goes on.
-            InvokeAsyncOnFinishEvent(OnFinishForceCoilTableEvent, "", ResultStatus.Unusual);
+            InvokeAsyncOnFinishEvent(OnFinishForceCoilTableEvent, "", ResultStatus.Unknown);
             CheckMainAction();
         }
         #endregion

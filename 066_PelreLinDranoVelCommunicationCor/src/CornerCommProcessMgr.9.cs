@@ -58,7 +58,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         {
                             if (SystemData.PasswdLock == 0)
                             {
-                                if (SystemData.AH_PLC_State == ControllerState.STATE_DEBUG)
+                                if (SystemData.AH_PLC_State == ControllerState.Debug)
                                 {
                                     this.DownloadLastErrorMsg = "System is in debug mode";
                                     this.CurrentSubAct = CornerCommProcessMgr.SubAction.Failure;
@@ -486,7 +486,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                             // Progress is raised on every poll that is not finished. The result
                             // value is the same one every time, so listeners must rely on the
                             // remaining length.
-                            this.InvokeAsyncOnFinishEvent(OnWriteOnlineChangeCodeToFlashEvent, this.OLE_WriteToFlashLengthProgress, ResultOnlineEditStatus.RESULT_FINISH_WRITE_TO_FLASH_FORCE);
+                            this.InvokeAsyncOnFinishEvent(OnWriteOnlineChangeCodeToFlashEvent, this.OLE_WriteToFlashLengthProgress, ResultOnlineEditStatus.FinishWriteToFlash);
 
                         }
 
@@ -642,7 +642,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         // The device reports progress in words, and it is doubled here to compare
                         // against the byte size. For example, 1500 words means 3000 bytes.
                         this.SourceCodeWriteToFlashLengthProgress = (int)CommProcessUtilies.ReverseBytes(brCheckWriteSC.ReadUInt32()) * 2;
-                        this.InvokeSyncOnProgressEvent(OnProgressProgramSourceCodeWriteToFlashEvent, ProgressStatus.PROGRESS_TASK_NOT_COMPLETED, SourceCodeWriteToFlashLengthProgress, this.OnlineEditSendChangeOption.PrjSourceCodeSize);
+                        this.InvokeSyncOnProgressEvent(OnProgressProgramSourceCodeWriteToFlashEvent, ProgressStatus.Running, SourceCodeWriteToFlashLengthProgress, this.OnlineEditSendChangeOption.PrjSourceCodeSize);
                         // The loop also ends if the reported progress overshoots the size, since
                         // the check is "less than" and not "equal".
                         if (SourceCodeWriteToFlashLengthProgress < this.OnlineEditSendChangeOption.PrjSourceCodeSize)
@@ -698,14 +698,14 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
                     // The message code is passed through even on success, so a code such as
                     // 0202.0006 can arrive together with RESULT_SUCCESS.
-                    this.InvokeAsyncOnFinishEvent(OnFinishOnlineEditSendChangeEvent, this.DownloadLastErrorMsg, ResultStatus.RESULT_SUCCESS);
+                    this.InvokeAsyncOnFinishEvent(OnFinishOnlineEditSendChangeEvent, this.DownloadLastErrorMsg, ResultStatus.Success);
                     CheckMainAction();
 
                     break;
 
                 case CornerCommProcessMgr.SubAction.Failure:
 
-                    this.InvokeAsyncOnFinishEvent(OnFinishOnlineEditSendChangeEvent, this.DownloadLastErrorMsg, ResultStatus.RESULT_FAILURE);
+                    this.InvokeAsyncOnFinishEvent(OnFinishOnlineEditSendChangeEvent, this.DownloadLastErrorMsg, ResultStatus.Failure);
                     CheckMainAction();
 
 
@@ -751,10 +751,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 case CornerCommProcessMgr.SubAction.Sub_Initial:
                     // The tracer is forced to idle first. The device list is only downloaded once
                     // the controller confirms the idle state.
-                    req = hdlr.GenFunc42xxAct8000ReqPacket(TracerActionOrState.STTATE_IDLE);
+                    req = hdlr.GenFunc42xxAct8000ReqPacket(TracerActionOrState.ActSt_Stop);
                     if (this.asCommunication.Send42A1Func(SlaveID, req, out resp) == true)
                     {
-                        if (hdlr.ParseFunc42xxAct8000Resp(resp) == TracerActionOrState.STTATE_IDLE)
+                        if (hdlr.ParseFunc42xxAct8000Resp(resp) == TracerActionOrState.ActSt_Stop)
                             CurrentSubAct = SubAction.Tracer_DownloadMonitorDevice;
                         else
                             CurrentSubAct = SubAction.Failure;
@@ -780,7 +780,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     {
                         // Auto mode counts as a success only when the controller echoes back the
                         // auto state after the requested state is applied.
-                        if (hdlr.ParseFunc42xxAct8000Resp(resp) == TracerActionOrState.STTATE_AUTO)
+                        if (hdlr.ParseFunc42xxAct8000Resp(resp) == TracerActionOrState.ActSt_AutoModeRun)
                             CurrentSubAct = SubAction.Success;
                         else
                             CurrentSubAct = SubAction.Failure;
@@ -790,17 +790,17 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     RunSubAction();
                     break;
                 case CornerCommProcessMgr.SubAction.Success:
-                    base.InvokeAsyncOnFinishEvent(OnFinishTracerAutoModeSettingEvent, ResultStatus.RESULT_SUCCESS);
+                    base.InvokeAsyncOnFinishEvent(OnFinishTracerAutoModeSettingEvent, ResultStatus.Success);
                     CheckMainAction();
                     break;
                 case CornerCommProcessMgr.SubAction.Failure:
-                    base.InvokeAsyncOnFinishEvent(OnFinishTracerAutoModeSettingEvent, ResultStatus.RESULT_FAILURE);
+                    base.InvokeAsyncOnFinishEvent(OnFinishTracerAutoModeSettingEvent, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 // In the tracer and logger setups, Sub_NoAction means the run was cancelled. This
                 // differs from the online edit, where Sub_NoAction means success.
                 case CornerCommProcessMgr.SubAction.Sub_NoAction:
-                    base.InvokeAsyncOnFinishEvent(OnFinishTracerAutoModeSettingEvent, ResultStatus.RESULT_USER_CANCEL);
+                    base.InvokeAsyncOnFinishEvent(OnFinishTracerAutoModeSettingEvent, ResultStatus.Aborted);
                     CheckMainAction();
                     break;
 
@@ -827,10 +827,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 case CornerCommProcessMgr.SubAction.Sub_Initial:
                     // The logger follows the same idle-first order as the tracer. Devices can only
                     // be changed while the logger reports idle.
-                    req = hdlr.GenFunc42xxAct0000ReqPacket(LoggerActionOrState.STTATE_IDLE);
+                    req = hdlr.GenFunc42xxAct0000ReqPacket(LoggerActionOrState.ActSt_Stop);
                     if (this.asCommunication.Send42A1Func(SlaveID, req, out resp) == true)
                     {
-                        if (hdlr.ParseFunc42xxAct0000Resp(resp).LoggerState == LoggerActionOrState.STTATE_IDLE)
+                        if (hdlr.ParseFunc42xxAct0000Resp(resp).LoggerState == LoggerActionOrState.ActSt_Stop)
                             CurrentSubAct = SubAction.Logger_DownloadMonitorDevice;
                         else
                             CurrentSubAct = SubAction.Failure;
@@ -856,7 +856,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     {
                         // The logger state sits in a field of the parsed response rather than
                         // being returned directly, as the tracer state is.
-                        if (hdlr.ParseFunc42xxAct0000Resp(resp).LoggerState == LoggerActionOrState.STTATE_AUTO)
+                        if (hdlr.ParseFunc42xxAct0000Resp(resp).LoggerState == LoggerActionOrState.ActSt_AutoMode)
                             CurrentSubAct = SubAction.Success;
                         else
                             CurrentSubAct = SubAction.Failure;
@@ -866,15 +866,15 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     RunSubAction();
                     break;
                 case CornerCommProcessMgr.SubAction.Success:
-                    base.InvokeAsyncOnFinishEvent(OnFinishLoggerAutoModeSettingEvent, ResultStatus.RESULT_SUCCESS);
+                    base.InvokeAsyncOnFinishEvent(OnFinishLoggerAutoModeSettingEvent, ResultStatus.Success);
                     CheckMainAction();
                     break;
                 case CornerCommProcessMgr.SubAction.Failure:
-                    base.InvokeAsyncOnFinishEvent(OnFinishLoggerAutoModeSettingEvent, ResultStatus.RESULT_FAILURE);
+                    base.InvokeAsyncOnFinishEvent(OnFinishLoggerAutoModeSettingEvent, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 case CornerCommProcessMgr.SubAction.Sub_NoAction:
-                    base.InvokeAsyncOnFinishEvent(OnFinishLoggerAutoModeSettingEvent, ResultStatus.RESULT_USER_CANCEL);
+                    base.InvokeAsyncOnFinishEvent(OnFinishLoggerAutoModeSettingEvent, ResultStatus.Aborted);
                     CheckMainAction();
                     break;
 
@@ -895,10 +895,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             switch (this.CurrentSubAct)
             {
                 case CornerCommProcessMgr.SubAction.Sub_Initial:
-                    req = hdlr.GenFunc42xxAct8000ReqPacket(TracerActionOrState.STTATE_IDLE);
+                    req = hdlr.GenFunc42xxAct8000ReqPacket(TracerActionOrState.ActSt_Stop);
                     if (this.asCommunication.Send42A1Func(SlaveID, req, out resp) == true)
                     {
-                        if (hdlr.ParseFunc42xxAct8000Resp(resp) == TracerActionOrState.STTATE_IDLE)
+                        if (hdlr.ParseFunc42xxAct8000Resp(resp) == TracerActionOrState.ActSt_Stop)
                             CurrentSubAct = SubAction.Tracer_DownloadMonitorDevice;
                         else
                             CurrentSubAct = SubAction.Failure;
@@ -937,7 +937,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     {
                         // Trigger mode succeeds on the ready state rather than the auto state. The
                         // controller is expected to be armed and waiting for its trigger.
-                        if (hdlr.ParseFunc42xxAct8000Resp(resp) == TracerActionOrState.STTATE_READY)
+                        if (hdlr.ParseFunc42xxAct8000Resp(resp) == TracerActionOrState.ActSt_TriggerModeRun)
                             CurrentSubAct = SubAction.Success;
                         else
                             CurrentSubAct = SubAction.Failure;
@@ -947,15 +947,15 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     RunSubAction();
                     break;
                 case CornerCommProcessMgr.SubAction.Success:
-                    base.InvokeAsyncOnFinishEvent(OnFinishTracerTriggerModeSettingEvent, ResultStatus.RESULT_SUCCESS);
+                    base.InvokeAsyncOnFinishEvent(OnFinishTracerTriggerModeSettingEvent, ResultStatus.Success);
                     CheckMainAction();
                     break;
                 case CornerCommProcessMgr.SubAction.Failure:
-                    base.InvokeAsyncOnFinishEvent(OnFinishTracerTriggerModeSettingEvent, ResultStatus.RESULT_FAILURE);
+                    base.InvokeAsyncOnFinishEvent(OnFinishTracerTriggerModeSettingEvent, ResultStatus.Failure);
                     CheckMainAction();
                     break;
                 case CornerCommProcessMgr.SubAction.Sub_NoAction:
-                    base.InvokeAsyncOnFinishEvent(OnFinishTracerTriggerModeSettingEvent, ResultStatus.RESULT_USER_CANCEL);
+                    base.InvokeAsyncOnFinishEvent(OnFinishTracerTriggerModeSettingEvent, ResultStatus.Aborted);
                     CheckMainAction();
                     break;
 

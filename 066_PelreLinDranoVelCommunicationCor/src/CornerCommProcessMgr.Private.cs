@@ -89,7 +89,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 DLStartPos += DLCodeSize;
                 if (isExeCode)
                 {
-                    InvokeSyncOnProgressEvent(OnProgressProgramByteCodeWriteToMemEvent, ProgressStatus.Upload, DLStartPos, ProjectDownloadOption.PrjByteCodeSize);
+                    InvokeSyncOnProgressEvent(OnProgressProgramByteCodeWriteToMemEvent, ProgressStatus.Running, DLStartPos, ProjectDownloadOption.PrjByteCodeSize);
 
                     // The byte code and the source code each move to their own follow-up step once
                     // every byte has been sent.
@@ -116,7 +116,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 }
                 else
                 {
-                    InvokeSyncOnProgressEvent(OnProgressProgramSourceCodeWriteToMemEvent, ProgressStatus.Upload, DLStartPos, ProjectDownloadOption.PrjSourceCodeSize);
+                    InvokeSyncOnProgressEvent(OnProgressProgramSourceCodeWriteToMemEvent, ProgressStatus.Running, DLStartPos, ProjectDownloadOption.PrjSourceCodeSize);
 
                     if (totalSize - DLStartPos == 0)
                     {
@@ -178,7 +178,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             if (asCommunication.Send4212Func(SlaveID, sbuffer, out vRecvData))
             {
                 DLStartPos += DLCodeSize;
-                InvokeSyncOnProgressEvent(OnProgressInitialTableWriteToMemEvent, ProgressStatus.Upload, DLStartPos, totalSize);
+                InvokeSyncOnProgressEvent(OnProgressInitialTableWriteToMemEvent, ProgressStatus.Running, DLStartPos, totalSize);
 
                 if (totalSize - DLStartPos == 0)
                 {
@@ -258,7 +258,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     // The offset moves forward by the size that was requested, not by the length
                     // reported in the reply.
                     ULStartPos += ULCodeSize;
-                    InvokeSyncOnProgressEvent(OnProgressUploadProgramByteCodeEvent, ProgressStatus.Upload, ULStartPos, ProjectUploadResult.UploadByteCode.Length);
+                    InvokeSyncOnProgressEvent(OnProgressUploadProgramByteCodeEvent, ProgressStatus.Running, ULStartPos, ProjectUploadResult.UploadByteCode.Length);
 
                     // When all byte code has arrived, the upload goes on to the source code. When
                     // all source code has arrived, it goes on to the label check.
@@ -283,7 +283,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 {
                     Array.Copy(vRecvData, 9, ProjectUploadResult.UploadSourceCode, ULStartPos, (Int32)Tmp_DataLen);
                     ULStartPos += ULCodeSize;
-                    InvokeSyncOnProgressEvent(OnProgressUploadProgramSourceCodeEvent, ProgressStatus.Upload, ULStartPos, ProjectUploadResult.UploadSourceCode.Length);
+                    InvokeSyncOnProgressEvent(OnProgressUploadProgramSourceCodeEvent, ProgressStatus.Running, ULStartPos, ProjectUploadResult.UploadSourceCode.Length);
 
                     if ((UploadSourceCodeSize - ULStartPos) == 0)
                     {
@@ -407,7 +407,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 Int16 Tmp_DataLen = (Int16)CommProcessUtilies.ReverseBytes(BitConverter.ToUInt16(vRecvData, 7));
                 Array.Copy(vRecvData, 9, PPTUploadResult.UploadByteCode, UL_PositionPlanTable_StartPos, Tmp_DataLen);
                 // Progress is reported with the start offset of this chunk, before it is advanced.
-                InvokeSyncOnProgressEvent(OnProgressPositionTableUploadEvent, ProgressStatus.Upload, UL_PositionPlanTable_StartPos, PPTUploadResult.UploadByteCode.Length);
+                InvokeSyncOnProgressEvent(OnProgressPositionTableUploadEvent, ProgressStatus.Running, UL_PositionPlanTable_StartPos, PPTUploadResult.UploadByteCode.Length);
                 UL_PositionPlanTable_StartPos += UL_PositionPlanTable_CodeSize;
 
                 // When the last chunk arrives, the sequence ends with no further action, and the
@@ -629,7 +629,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         // Progress is counted from FileRegister_StartPos, so it shows how many
                         // registers have been written out of the whole requested range.
                         int WrtProc = WriteFileReg_SendPt - WriteFileRegisterValue.FileRegister_StartPos;
-                        InvokeSyncOnProgressEvent(OnProgressWriteFileRegisterEvent, ProgressStatus.Upload, WrtProc, WrtTotal);
+                        InvokeSyncOnProgressEvent(OnProgressWriteFileRegisterEvent, ProgressStatus.Running, WrtProc, WrtTotal);
                         CurrentSubAct = SubAction.FileRegisterWrtIn;
                     }
                 }
@@ -723,7 +723,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                         int ReadTotal = ReadFileReg_EndPost_Original - ReadFileReg_SendPt_Original + 1;
                         int ReadProc = ReadFileReg_SendPt - ReadFileReg_SendPt_Original;
 
-                        InvokeSyncOnProgressEvent(OnProgressReadFileRegisterEvent, ProgressStatus.Upload, ReadProc, ReadTotal);
+                        InvokeSyncOnProgressEvent(OnProgressReadFileRegisterEvent, ProgressStatus.Running, ReadProc, ReadTotal);
                         CurrentSubAct = SubAction.FileRegisterRdOut;
                     }
                 }

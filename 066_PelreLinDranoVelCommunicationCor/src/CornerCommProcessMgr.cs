@@ -115,12 +115,12 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
         /// Keyed by register name, so adding the same name twice to one of these dictionaries
         /// throws rather than keeping two entries.
         /// </summary>
-        Dictionary<string, CommProcessUtility.WordRegisterEntry> MonitorWordDictionary = new Dictionary<string, CommProcessUtility.WordRegisterEntry>();
+        Dictionary<string, CommProcessMgr.WordRegisterEntry> MonitorWordDictionary = new Dictionary<string, CommProcessMgr.WordRegisterEntry>();
         #endregion
         #region Corner BitRegister
         int PrepareToSetBitValueDataStartPos = 0;
         int PrepareToReadBitValueDataStartPos = 0;
-        Dictionary<string, CommProcessUtility.BitRegisterEntry> MonitorBitDictionary = new Dictionary<string, CommProcessUtility.BitRegisterEntry>();
+        Dictionary<string, CommProcessMgr.BitRegisterEntry> MonitorBitDictionary = new Dictionary<string, CommProcessMgr.BitRegisterEntry>();
         #endregion
 
         #region Corner ForceSetReset/Readcoil/Forcecoil
@@ -208,8 +208,8 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
         /// <summary>
         /// Tracer and logger both start in the Stop state until a state-setting job changes them.
         /// </summary>
-        private ScopeProtocol.Tracer.ActionOrState tracerState = ScopeProtocol.Tracer.ActionOrState.Stop;
-        private ScopeProtocol.Logger.ActionOrState loggerState = ScopeProtocol.Logger.ActionOrState.Stop;
+        private ScopeProtocol.Tracer.ActionOrState tracerState = ScopeProtocol.Tracer.ActionOrState.ActSt_Stop;
+        private ScopeProtocol.Logger.ActionOrState loggerState = ScopeProtocol.Logger.ActionOrState.ActSt_Stop;
         //V1.2.0.0 Logger
         #region Member Variable
         TunCCommunicationCorner asCommunication;

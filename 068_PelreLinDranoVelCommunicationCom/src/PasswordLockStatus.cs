@@ -17,5 +17,6 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         NoLock = 8,
         LockPLCIDAndPassword = 9,
         FailureLock = 10,
+        NeedPassword = 11,
     }
 }

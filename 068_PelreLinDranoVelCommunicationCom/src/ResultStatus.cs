@@ -12,5 +12,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         NoSupport,
         Unknown,
         None = -1,
+        LastPass = 6,
+        LastFail = 7,
     }
 }

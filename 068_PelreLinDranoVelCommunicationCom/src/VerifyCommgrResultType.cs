@@ -5,5 +5,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         VCAT_Undefined,
         VERIFY_COMM_OK,
         Others,
+        Without_ConnectVM,
+        Find_Device_Fail,
+        Find_Another_Device,
+        Commgr_Not_Started,
+        Comm_Setup_Error,
     }
 }

@@ -12,13 +12,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
     public static class CommProcessUtilies
     {
         /// <summary>
-        /// The structure held in data, whose multi-byte fields are little-endian when
+        /// The structure held in value, whose multi-byte fields are little-endian when
         /// isLittleEndian, else big-endian.
         /// </summary>
-        public static T ToStructure<T>(this byte[] data, bool isLittleEndian)
+        public static T ToStructure<T>(this byte[] value, bool isLittleEndian)
         {
             var bytes = new byte[Marshal.SizeOf(typeof(T))];
-            Array.Copy(data, bytes, Math.Min(data.Length, bytes.Length));
+            Array.Copy(value, bytes, Math.Min(value.Length, bytes.Length));
             SwapFields(typeof(T), bytes, 0, isLittleEndian);
             var handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
             try
@@ -35,13 +35,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
         /// The bytes of a structure, its multi-byte fields little-endian when isLittleEndian, else
         /// big-endian.
         /// </summary>
-        public static byte[] ToByteArray<T>(this T structure, bool isLittleEndian)
+        public static byte[] ToByteArray<T>(this T value, bool isLittleEndian)
         {
             var bytes = new byte[Marshal.SizeOf(typeof(T))];
             var handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
             try
             {
-                Marshal.StructureToPtr(structure, handle.AddrOfPinnedObject(), false);
+                Marshal.StructureToPtr(value, handle.AddrOfPinnedObject(), false);
             }
             finally
             {

@@ -16,7 +16,7 @@ namespace PelreLin.DranoVel.SignalIO
     public enum AutoRangeType
     {
         Once, Always, Never,
-        Loose, Tight, MinAndMaxValue, AutoMaximum
+        Loose, Tight, MinAndMaxValue, AutoMaximum, AutoRoll, FitToAll
     }
 
     // 設定資料改變Sequence的方式
@@ -84,6 +84,7 @@ namespace PelreLin.DranoVel.SignalIO
     {
         PositionPlanTable,
         Defalut,
-        None
+        None,
+        All
     }
 }

@@ -48,6 +48,7 @@ namespace PelreLin.DranoVel.Tag
         /// <summary>
         /// VAR_CONFIG
         /// </summary>
-        VAR_CONFIG
+        VAR_CONFIG,
+        Bridge
     }
 }

@@ -6,7 +6,7 @@ namespace SolsaVel.Common.Communication.ConnectorSource
     /// <summary>
     /// A node reached through the communication manager's driver.
     /// </summary>
-    public class CommgrConnectorSource : ConnectorSource
+    public partial class CommgrConnectorSource : ConnectorSource
     {
         public int DriverId { get; set; }
 

@@ -22,5 +22,45 @@ namespace SolsaVel.Common.Communication.ConnectorSource
         public int SlaveID => DataSource.SlaveID;
 
         public IConnector GetConnector() => DataSource.CreateConnector();
+
+        /// <summary>
+        /// Where the node is reached, as the status bar shows it.
+        /// </summary>
+        public string Description
+        {
+            get
+            {
+                switch (DataSource)
+                {
+                    case TcpConnectorSource tcp:
+                        return $"TCP {tcp.IpAddressString}:{tcp.Port}";
+                    case CommgrConnectorSource commgr:
+                        return $"{commgr.DriverName} {commgr.TargetIpAddressInfo.DisplayName}";
+                    default:
+                        return string.Empty;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the setting names a place to reach: a TCP source needs an IP address, a
+        /// communication-manager source a driver.
+        /// </summary>
+        public (bool Flag, string ErrorMessage) IsSettingValid()
+        {
+            switch (DataSource)
+            {
+                case TcpConnectorSource tcp:
+                    return System.Net.IPAddress.TryParse(tcp.IpAddressString, out _)
+                        ? (true, string.Empty)
+                        : (false, $"Invalid IP address: {tcp.IpAddressString}");
+                case CommgrConnectorSource commgr:
+                    return string.IsNullOrEmpty(commgr.DriverName) && commgr.DriverId <= 0
+                        ? (false, "No communication driver is set.")
+                        : (true, string.Empty);
+                default:
+                    return (false, "No communication setting.");
+            }
+        }
     }
 }

@@ -66,6 +66,61 @@ namespace SolsaVel.Common.Utility.Extension
             return DataConvert.CalculateLRCCheckSum(bytes);
         }
 
+        /// <summary>
+        /// The members with their display names, in the order given, for a drop-down list.
+        /// </summary>
+        public static List<KeyValuePair<T, string>> ToKeyValuePairListByDisplayName<T>(this IEnumerable<T> values) where T : Enum
+        {
+            var result = new List<KeyValuePair<T, string>>();
+            foreach (var value in values)
+            {
+                result.Add(new KeyValuePair<T, string>(value, value.GetDisplayName()));
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The text that a Base64 string holds (UTF-8).
+        /// </summary>
+        public static string ConvertBase64ToString(this string base64)
+        {
+            return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(base64 ?? string.Empty));
+        }
+
+        /// <summary>
+        /// The hex text, at the width of the DDF parameter type (u8, u16, s16, u32, s32), of a
+        /// decimal text; negative values in two's complement. False when the text is no integer,
+        /// or (with isOutOfDataTypeRange set) when the value does not fit the type.
+        /// </summary>
+        public static bool TryConvertDecStringToHexStringByDdfParamType(this string dec, string type, out string hex, out bool isOutOfDataTypeRange)
+        {
+            hex = null;
+            isOutOfDataTypeRange = false;
+            if (!long.TryParse(dec?.Trim(), out var value))
+            {
+                return false;
+            }
+            long min, max;
+            int digits;
+            switch (type)
+            {
+                case "u8": min = byte.MinValue; max = byte.MaxValue; digits = 2; break;
+                case "u16": min = ushort.MinValue; max = ushort.MaxValue; digits = 4; break;
+                case "s16": min = short.MinValue; max = short.MaxValue; digits = 4; break;
+                case "u32": min = uint.MinValue; max = uint.MaxValue; digits = 8; break;
+                case "s32": min = int.MinValue; max = int.MaxValue; digits = 8; break;
+                default: return false;
+            }
+            if (value < min || value > max)
+            {
+                isOutOfDataTypeRange = true;
+                return false;
+            }
+            var mask = digits == 8 ? 0xFFFFFFFFL : (1L << (digits * 4)) - 1;
+            hex = (value & mask).ToString("X" + digits);
+            return true;
+        }
+
         public static ushort CalculateCRCCheckSum(this List<byte> bytes)
         {
             return DataConvert.CalculateCRCCheckSum(bytes);

@@ -16,7 +16,15 @@ namespace SolsaVel.ProjectFile.V0008
         GeneralDevice,
         RemoteAxisRow,
         Structure,
-        Other
+        Other,
+        // Connection kinds of an EtherNet/IP adapter's EDS that the network treats apart: a
+        // connection whose instances are chosen from the path, an assembly-object connection, a
+        // TUNID connection, a rack-optimised connection and the 384-byte large connection.
+        Selection,
+        AssemblyObject,
+        TUNID,
+        RackOptimization,
+        MAX_384_Byte
     }
 
     /// <summary>
@@ -27,6 +35,16 @@ namespace SolsaVel.ProjectFile.V0008
     {
         [Display(Name = "D")]
         DM
+    }
+
+    /// <summary>
+    /// The device area of a local start address as an old project (and the controller's data
+    /// exchange record) codes it; compared with EthernetIPLocalAddressType by keyword.
+    /// </summary>
+    public enum EthernetIPOldProjectLocalAddressType
+    {
+        [Display(Name = "D")]
+        DM = 0
     }
 
     /// <summary>

@@ -57,7 +57,8 @@ public class SolradexDriveTests : IDisposable
         // The drive is reached through the communication manager: the link of the drive's
         // communication goes to the manager's driver 3, which passes it on to the stand-in.
         var communication = (SolradexCommunication)device.Communication;
-        communication.Setup.SerialPortSetup.Apply();
+        communication.Setup.SerialPortSetup.SetupData.PortName = "COM1";
+        Assert.True(communication.Setup.SerialPortSetup.Apply());
         communication.ModbusComm.Connector = new CommgrClient();
         communication.ModbusComm.Protocol = new CommgrRTU(1, 3, "127.0.0.1", (ushort)drive.Port);
         communication.ModbusComm.ReceiveTimeout = 2000;
@@ -207,7 +208,7 @@ public class SolradexDriveTests : IDisposable
   <Communication><OrigVersion FWVer=""1.00"">
     <Port DefPCCommPortId=""1""><Port-1 Id=""1"" Name=""CN3"" DefItemNum=""1"" IsFwdEnb=""0"" IsPortScanEnb=""0"">
       <Item-1 InterfaceType=""RS-485"" ProtocolType=""Modbus"" DefBaud=""1"" DefFormat=""1"" SupportedBauds=""1"" DefStationNum=""1"" DefMode=""RTU"" /></Port-1></Port>
-    <Baudrate><Baud-1 bps=""38400"" /></Baudrate><Format><Format-1 Type=""8,E,1"" /></Format></OrigVersion></Communication>
+    <Baudrate><Baud-1 bps=""38400"" /></Baudrate><Format><Format-1 Type=""8,E,1"" /></Format><ProtocolMode><Mode-1 Mode=""RTU"" /></ProtocolMode></OrigVersion></Communication>
   <Register><OrigVersion FWVer=""1.00"" /></Register>
   <Exception><OrigVersion FWVer=""1.00"" /></Exception>
 </DDF>";

@@ -36,13 +36,13 @@ namespace Network.Tests
         private const string AsCpuDdf = @"<DDF>
   <Product>
     <OrigVersion FWVer=""1.00"">
-      <ProdIdent VendorCode=""0x01"" ProdClass=""PLC"" ProdSeries=""AS"" ProdType=""AS332T"" ProdCode=""0x3203"" CheckUnit=""0"" ProdaliasLen=""0"" />
+      <ProdIdent VendorCode=""0x01"" ProdClass=""PLC"" ProdSeries=""AS"" ProdType=""AS332T"" ProdCode=""0x3205"" CheckUnit=""0"" ProdaliasLen=""0"" />
       <ProdDescr ProdFuncName=""CPU"" ProdDescrName=""CPU"" ProdBriefName=""CPU"" />
       <ProdAppear ProdWidth=""1"" />
       <DataExch MaxParamToD=""0"" />
     </OrigVersion>
   </Product>
-  <Parameter><OrigVersion FWVer=""1.00""><Param><Param-615 Name=""CAN port working mode"" Type=""u16"" Size=""1"" Field=""0x15"" Max=""0x0003"" Min=""0x0000"" Default=""0x0000"" Address=""0x0000"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /></Param></OrigVersion></Parameter>
+  <Parameter><OrigVersion FWVer=""1.00""><Param><Param-615 Name=""CAN port working mode"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0003"" Min=""0x0000"" Default=""0x0000"" Address=""0x0000"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /></Param></OrigVersion></Parameter>
   <UserDefine><PLC><OrigVersion FWVer=""1.00""><MachineCode /><Mode><Item Id=""1"" Name=""MainModuleOnAS200"" GroupAttr="""" /><Item Id=""2"" Name=""NormalModuleOnAHBasedBoard"" GroupAttr="""" /><Item Id=""3"" Name=""NormalModule"" GroupAttr="""" /></Mode></OrigVersion></PLC></UserDefine>
 </DDF>";
 
@@ -54,11 +54,11 @@ namespace Network.Tests
         {
             var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(AsCpuDdf));
             var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
-            var path = Path.Combine(folder, "00013203.ddf");
+            var path = Path.Combine(folder, "00013205.ddf");
             Directory.CreateDirectory(folder);
             File.WriteAllText(path, "0.6\n" + xml.Insert(count, count.ToString()));
             Assert.True(DiaReader.ImportDescriptionFromFilePath(FileTypeCode.DDF, path).Result);
-            var id = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = "0x3203" });
+            var id = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = "0x3205" });
             Assert.True(id.Result, id.ErrorMessage);
             return id.ReturnValue;
         }
@@ -91,6 +91,16 @@ namespace Network.Tests
             Assert.Equal(node.Id, other.Id);
             Assert.Equal("main controller", other.GetMainModuleBase().FieldBus.HardwareConfiguration.ProductInfo.Comment);
             Assert.Equal(Text(saved), Text(other.GetProjectNode()));
+        }
+
+        [Fact]
+        public void RackBoardIdFollowsTheRackOrderAndAnUnknownRackIsRefused()
+        {
+            var node = new NodeInfo_AS(Guid.NewGuid(), InstallAsCpu(), null, true, RoughProductSeries.AS300_AH300, null);
+            Assert.Equal(1, node.GetBidByRackId(node.RackInfoList.First().Id).ReturnValue);
+            var unknown = node.GetBidByRackId(Guid.NewGuid());
+            Assert.False(unknown.Result);
+            Assert.Equal(-1, unknown.ReturnValue);
         }
 
         [Fact]

@@ -6,6 +6,11 @@ namespace SolsaVel.Define.Enum
     public enum DeviceRangeInOut
     {
         Input,
-        Output
+        Output,
+        // Ranges of a rail that lie outside (offboard) or inside the main module's own area, and
+        // Dummy where the direction does not matter (a forced start value).
+        External,
+        Internal,
+        Dummy
     }
 }

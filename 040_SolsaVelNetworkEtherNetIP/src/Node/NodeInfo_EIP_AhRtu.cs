@@ -7,9 +7,10 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.DeviceBase.Component;
 using SolsaVel.Network.Structure;
 using SolsaVel.ProjectFile.V0008;
+using ProtocolType = SolsaVel.Define.Enum.ProtocolType;
+using RoughProductSeries = SolsaVel.Define.Enum.RoughProductSeries;
 
 namespace SolsaVel.Network.EtherNetIP.Node
 {

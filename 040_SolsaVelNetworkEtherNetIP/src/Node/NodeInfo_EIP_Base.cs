@@ -6,10 +6,8 @@ using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define;
 using SolsaVel.Define.Enum;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.DeviceBase.Component;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.ProjectFile.V0008.Global;
 
 namespace SolsaVel.Network.EtherNetIP.Node
 {

@@ -1,6 +1,8 @@
 using SolsaVel.Common.Communication.ConnectorSource;
 using SolsaVel.Network.Structure;
 using SolsaVel.ProjectFile.V0008;
+using ProtocolType = SolsaVel.Define.Enum.ProtocolType;
+using RoughProductSeries = SolsaVel.Define.Enum.RoughProductSeries;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -133,7 +133,7 @@ namespace SolsaVel.Network.ProjectConverter.EIP
             return Guid.Empty;
         }
 
-        public (/* Remark */ string, /* Device Name */ string, IList<(int, uint)>) GetNodeBasicInfo(Guid nodeId)
+        public (/* Remark */ string Node_Comment, /* Device Name */ string Device_Name, IList<(int PortID, uint IPAddr)> CIP_Output_1) GetNodeBasicInfo(Guid nodeId)
         {
             // An unknown Guid yields the default pair with value 0, so the node with legacy id 0
             // may be picked; if no node matches, the following access throws.

@@ -5,7 +5,6 @@ namespace SolsaVel.ViewModel.DdfGeneralPageParameterSetting
     using SolsaVel.Common.Utility.Extension;
     using SolsaVel.Define.Enum;
     using SolsaVel.Define.Protocol.HWCONFIG;
-    using SolsaVel.Language.Resources;
     using System.Collections.Generic;
     using System.Globalization;
     using System.Linq;

@@ -3,7 +3,6 @@ namespace SolsaVel.ViewModel.DdfGeneralPageParameterSetting
     using SolsaVel.Common.CustomUI;
     using SolsaVel.Common.Interface.DeviceBase;
     using SolsaVel.Define.Enum;
-    using SolsaVel.Language.Resources;
     using SolsaVel.Network.DeviceBase;
     using System;
     using System.Linq;

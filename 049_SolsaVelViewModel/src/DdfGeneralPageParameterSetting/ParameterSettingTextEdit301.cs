@@ -2,7 +2,6 @@ namespace SolsaVel.ViewModel.DdfGeneralPageParameterSetting
 {
     using SolsaVel.Common.Interface.DeviceBase;
     using SolsaVel.Define.Enum;
-    using SolsaVel.Language.Resources;
 
     /// <summary>
     /// Read-only row that only shows the stored value; it is always disabled and never validates.

@@ -7,7 +7,6 @@ namespace SolsaVel.ViewModel.DdfGeneralPageParameterSetting
     using SolsaVel.Common.Utility.Extension;
     using SolsaVel.Define;
     using SolsaVel.Define.Enum;
-    using SolsaVel.Language.Resources;
 
     /// <summary>
     /// Text row for 64-bit floating values, stored as an IEEE 754 hex string.

@@ -6,7 +6,6 @@ namespace SolsaVel.ViewModel.DdfGeneralPageParameterSetting
     using SolsaVel.Common.Interface.DeviceBase;
     using SolsaVel.Common.Utility.Extension;
     using SolsaVel.Define.Enum;
-    using SolsaVel.Language.Resources;
 
     /// <summary>
     /// Text row for a bit parameter entered in decimal and stored as hex.

@@ -4,7 +4,6 @@ namespace SolsaVel.ViewModel.DdfGeneralPageParameterSetting
     using SolsaVel.Common.Interface.DescriptionFile;
     using SolsaVel.Common.Interface.DeviceBase;
     using SolsaVel.Define.Enum;
-    using SolsaVel.Language.Resources;
 
     /// <summary>
     /// Hex text row whose display values carry a "0x" prefix while the stored value does not.

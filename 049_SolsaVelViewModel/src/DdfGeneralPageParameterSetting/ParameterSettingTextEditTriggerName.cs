@@ -6,7 +6,6 @@ namespace SolsaVel.ViewModel.DdfGeneralPageParameterSetting
     using SolsaVel.Common.Utility.Extension;
     using SolsaVel.Define.Enum;
     using SolsaVel.Define.Protocol.HWCONFIG.Ddf;
-    using SolsaVel.Language.Resources;
     using SolsaVel.Network.DeviceBase;
     using System;
     using System.Text;

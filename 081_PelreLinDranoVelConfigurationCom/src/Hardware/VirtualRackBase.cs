@@ -18,6 +18,12 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
     public class VirtualRackBase : NotifyPropertyChangedModel, IVirtualRack
     {
         public event Func<IVirtualRack, IControllerModuleBase, int, bool, IControllerModuleBase, bool> Event_GetIsAllowToAddModule;
+
+        /// <summary>
+        /// The checking rules for the left side of the main device, where a controller family has
+        /// rules of its own; else the left side is asked through Event_GetIsAllowToAddModule.
+        /// </summary>
+        public event Func<IVirtualRack, IControllerModuleBase, int, bool, IControllerModuleBase, bool> Event_GetIsAllowToAddLeftModule;
         public event NotifyCollectionChangedEventHandler Event_VRModuleLists_CollectionChanged;
         public event Action<IVirtualRack> Event_OnFinishUpdateModuleIndex;
         public event Action<IControllerModuleBase> Event_CallSetUpFunctionCardView;
@@ -371,8 +377,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             {
                 return false;
             }
-            return !needUseCheckingRule || Event_GetIsAllowToAddModule == null
-                || Event_GetIsAllowToAddModule(this, srcModule, slotIndex, hideMsgToErrorList, skipConfirmModule);
+            var check = Event_GetIsAllowToAddLeftModule ?? Event_GetIsAllowToAddModule;
+            return !needUseCheckingRule || check == null
+                || check(this, srcModule, slotIndex, hideMsgToErrorList, skipConfirmModule);
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using ICSharpCode.AvalonEdit.CodeCompletion;

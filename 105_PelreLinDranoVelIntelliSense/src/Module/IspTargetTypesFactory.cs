@@ -6,6 +6,7 @@ using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using PelreLin.DranoVel.Tag.Type;
 

@@ -6,7 +6,6 @@ using System.Windows.Controls.Primitives;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.PositionPlanTable.Resources;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Programming.Utility.Config;
 
 namespace PelreLin.DranoVel.PositionPlanTable.Model
 {

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Tag.Enums;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using System;
 using System.Collections.Generic;

@@ -5,9 +5,7 @@ using System.Windows;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Utility;
 using PelreLin.DranoVel.Common.Utility;
-using PelreLin.DranoVel.PositionPlanTable.ViewModel;
 using PelreLin.DranoVel.Programming.Address;
 
 namespace PelreLin.DranoVel.PositionPlanTable.Model

@@ -9,7 +9,6 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Xml.Linq;
-using PelreLin.DranoVel.Localization.CompilerError;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.Programming.Project.Instance;

@@ -1,8 +1,5 @@
 using PelreLin.DranoVel.PositionPlanTable;
-using PelreLin.DranoVel.PositionPlanTable.Common;
-using PelreLin.DranoVel.CommonLibraryUIFramework;
 using PelreLin.DranoVel.Core;
-using PelreLin.DranoVel.Core.ErrorAndStatusCode;
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Project.Instance;
@@ -12,25 +9,22 @@ using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Ioc;
-using PelreLin.DranoVel.UIFramework.Messenger;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using Microsoft.Win32;
+using Caliburn.Micro;
 using System;
 using System.Collections.ObjectModel;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using PelreLin.DranoVel.PositionPlanTable.GUI;
 
 using PelreLin.DranoVel.Communication.Setup;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
-using PelreLin.DranoVel.Programming.UI.Utility.Output;
 using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressStatus;
 
 

@@ -16,7 +16,6 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using DevExpress.Xpf.Editors;
-using PelreLin.DranoVel.Programming.Address.Control;
 
 namespace PelreLin.DranoVel.PositionPlanTable.Model
 {

@@ -1,17 +1,11 @@
-using PelreLin.DranoVel.DevExpress.Xpf.Grid;
-using PelreLin.DranoVel.DevExpress.Xpf.Grid.DragDrop;
-using PelreLin.DranoVel.PositionPlanTable.Commands;
 using PelreLin.DranoVel.PositionPlanTable.Resources;
-using PelreLin.DranoVel.PositionPlanTable.UI;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Project.Instance;
-using PelreLin.DranoVel.Programming.UI.Common;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Security;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.KEventArgs;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -22,7 +16,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using PelreLin.DranoVel.UIFramework.Services;
 using PelreLin.DranoVel.UIFramework.Helpers;
 
 namespace PelreLin.DranoVel.PositionPlanTable.Model

@@ -37,8 +37,8 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
             this.productAxisNum = productAxisNum;
 
             canvas = ViewService.CreateView();
-            canvas.XAxisType = AxisType.Linear;
-            canvas.YAxisType = AxisType.Linear;
+            canvas.XAxisType = AxisType.LinearAxis;
+            canvas.YAxisType = AxisType.LinearAxis;
             Thickness NewBorderThickness = new Thickness(0, 2, 0, 0);
             Thickness NewBorderThickness2 = new Thickness(2, 0, 0, 0);
 

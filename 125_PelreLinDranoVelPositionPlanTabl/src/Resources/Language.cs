@@ -1,5 +1,4 @@
 using System.Resources;
-using PelreLin.DranoVel.Localization.Global;
 using PelreLin.DranoVel.Localization.Resources;
 using PelreLin.DranoVel.UIFramework.Globalization;
 

@@ -2,9 +2,9 @@ using System.Windows;
 using System.Windows.Media;
 using PelreLin.DranoVel.PositionPlanTable.Model;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.PositionPlanTable.Properties;
 using PelreLin.DranoVel.PositionPlanTable.View;
 using PelreLin.DranoVel.Programming.Utility;
 

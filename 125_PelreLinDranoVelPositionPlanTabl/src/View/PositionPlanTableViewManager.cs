@@ -5,7 +5,6 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Handler;
 using PelreLin.DranoVel.PositionPlanTable.Function;
 using PelreLin.DranoVel.PositionPlanTable.Model;
-using PelreLin.DranoVel.PositionPlanTable.Properties;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.UI.Utility.Error;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PelreLin.DranoVel.Programming.Address.Comment;
 using PelreLin.DIAStudio.Programming.Address.Comment;
-//TMP using PelreLin.DranoVel.Programming.Address.Function.Base;
 using PelreLin.DranoVel.Programming.Address.View.Module;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.UIFramework;

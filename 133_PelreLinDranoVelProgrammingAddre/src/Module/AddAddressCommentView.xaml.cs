@@ -1,13 +1,14 @@
 using PelreLin.DranoVel.UIFramework;
 using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.Xpf.Editors;
-//TMP using DevExpress.Xpf.Editors.Validation;
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Module
 {
@@ -169,7 +170,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                         {
                             // With a bit position chosen only a positive count is required for
                             // bit-sized areas; other units pass with any count up to 100.
-                            if (DecimalCombobox.SelectedItemValue.ToString() != string.Empty && addressInfo.SizeUnit == SizeUnit.Bit && count < 1)
+                            if (DecimalCombobox.SelectedItemValue.ToString() != string.Empty && addressInfo.SizeUnit == SizeUnit.X && count < 1)
                             {
                                 e.IsValid = false;
                                 countIsValid = false;

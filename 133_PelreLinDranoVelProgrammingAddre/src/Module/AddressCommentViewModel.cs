@@ -1,11 +1,9 @@
-//TMP using PelreLin.DranoVel.Globalization.Deploy;
 using PelreLin.DranoVel.Programming.Address.Comment;
 using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using DelegateFunction = PelreLin.DranoVel.Programming.UI.Utility.DelegateFunction;
-//TMP using PelreLin.DranoVel.Programming.UI.Utility.Print;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework;

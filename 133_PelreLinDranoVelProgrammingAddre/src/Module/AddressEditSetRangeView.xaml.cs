@@ -1,4 +1,4 @@
-//TMP using PelreLin.DranoVel.Programming.Address.View.ViewModels;
+
 using System.Windows.Controls;
 using DevExpress.Xpf.Editors;
 namespace PelreLin.DranoVel.Programming.Address.View.Module

@@ -13,7 +13,6 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Helpers;
-//TMP using DevExpress.Xpf.Editors.Popups;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
 using PelreLin.DranoVel.Programming.Address.Edit;
@@ -26,6 +25,8 @@ using PelreLin.DranoVel.Programming.Address;
 
 using ConvDisplayFormat = PelreLin.DranoVel.Programming.Utility.Conversion.DisplayFormat;
 using AddrDisplayFormat = PelreLin.DIAStudio.Programming.Address.Edit.EditDisplayFormat;
+
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Module
 {
@@ -156,7 +157,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
 
                 // BIT tabs never open a text editor. Their values are switched with a double click
                 // or Enter, which calls ChangeBoolValue.
-                if (this.GetSelectedViewModel().AddressInfo?.SizeUnit == SizeUnit.BIT)
+                if (this.GetSelectedViewModel().AddressInfo?.SizeUnit == SizeUnit.X)
                 {
                     e.Cancel = true;
                 }
@@ -240,7 +241,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         {
             if (DataContext is null == false)
             {
-                if (this.GetSelectedViewModel().AddressInfo?.SizeUnit == SizeUnit.BIT)
+                if (this.GetSelectedViewModel().AddressInfo?.SizeUnit == SizeUnit.X)
                 {
                     (sender as TableView).CalcHitInfo(e.OriginalSource as DependencyObject);
                     (this.TabControl.SelectedContainer.DataContext as AddressEditGridViewModel).ChangeBoolValue();
@@ -253,7 +254,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             // On BIT tabs a data cell holding 0 shows "OFF" and one holding 1 shows "ON". Empty
             // cells, "Unused" cells and any other value keep their raw text.
             if (((sender as GridControl).DataContext as AddressEditGridViewModel) is null == false
-               && ((sender as GridControl).DataContext as AddressEditGridViewModel)?.AddressInfo?.SizeUnit == SizeUnit.BIT
+               && ((sender as GridControl).DataContext as AddressEditGridViewModel)?.AddressInfo?.SizeUnit == SizeUnit.X
                && e.Column.FieldName.Contains("Column")
                && e.Value.ToString() != string.Empty
                && e.Value.ToString() != "Unused")
@@ -285,7 +286,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             var row = ((sender as TableView).Grid)?.GetRow(e.RowHandle);
             if (row != null && e.Column != null)
             {
-                if (((sender as TableView)?.DataContext as AddressEditGridViewModel) is null == false && ((sender as TableView)?.DataContext as AddressEditGridViewModel)?.AddressInfo?.SizeUnit == SizeUnit.BIT)
+                if (((sender as TableView)?.DataContext as AddressEditGridViewModel) is null == false && ((sender as TableView)?.DataContext as AddressEditGridViewModel)?.AddressInfo?.SizeUnit == SizeUnit.X)
                 {
                     var addrEdit = (row as AddressEditRow).AddressEditList.SingleOrDefault(x => x.FieldName == e.Column.FieldName);
                     SolidColorBrush solidColor = new SolidColorBrush();
@@ -334,7 +335,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                 // Entering a BIT tab stores the current format and word size so they can be
                 // restored later. It then resets both selectors to index 0 and hides the format
                 // toolbar, since bits have no number format.
-                if (newUnit == SizeUnit.BIT)
+                if (newUnit == SizeUnit.X)
                 {
                     if (bitComboBoxEdit == null)
                     {
@@ -377,7 +378,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                     // Moving from a WORD or BIT tab to a DWORD tab keeps the current format,
                     // unless it is Floating Point or ASCII, which fall back to Decimal. Every
                     // other move restores the format the user last chose.
-                    if ((oldUnit == SizeUnit.WORD || oldUnit == SizeUnit.BIT) && newUnit == SizeUnit.DWORD)
+                    if ((oldUnit == SizeUnit.W || oldUnit == SizeUnit.X) && newUnit == SizeUnit.D)
                     {
                         if (formatComboBoxEdit != null && formatComboBoxEdit.SelectedIndex > 3)
                         {
@@ -391,7 +392,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
 
                     // Coming back from ASCII or BIT, where the word size was forced, restores the
                     // user's own word size. A stored value of -1 means none was recorded.
-                    if (oldUnit == SizeUnit.ASCII || oldUnit == SizeUnit.BIT)
+                    if (oldUnit == SizeUnit.ASCII || oldUnit == SizeUnit.X)
                     {
                         if (bitComboBoxEdit != null && userSelectedBitIndex > -1)
                         {
@@ -637,17 +638,17 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         {
             switch ((this.DataContext as AddressEditViewModel).SelectedFormat)
             {
-                case AddrDisplayFormat.Hex:
-                    return ConvDisplayFormat.Hex;
+                case AddrDisplayFormat.Hexadecimal:
+                    return ConvDisplayFormat.Hexadecimal;
 
                 case AddrDisplayFormat.Binary:
                     return ConvDisplayFormat.Binary;
 
-                case AddrDisplayFormat.Decimal:
+                case AddrDisplayFormat.SignedDecimal:
                     return ConvDisplayFormat.Decimal;
 
                 case AddrDisplayFormat.UnsignedDecimal:
-                    return ConvDisplayFormat.UnsignedDecimal;
+                    return ConvDisplayFormat.UnsignDecimal;
 
                 case AddrDisplayFormat.IECTimer:
                     return ConvDisplayFormat.IECTimer;
@@ -694,7 +695,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         private void TableView_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // On BIT tabs, Enter switches the selected bit, like a double click does.
-            if ((e.Key == Key.Return) && (this.GetSelectedViewModel()?.AddressInfo?.SizeUnit == SizeUnit.BIT))
+            if ((e.Key == Key.Return) && (this.GetSelectedViewModel()?.AddressInfo?.SizeUnit == SizeUnit.X))
             {
                 (this.TabControl.SelectedContainer.DataContext as AddressEditGridViewModel).ChangeBoolValue();
             }

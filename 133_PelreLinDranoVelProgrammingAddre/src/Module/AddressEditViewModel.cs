@@ -577,19 +577,19 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         {
             switch (format)
             {
-                case (EditDisplayFormat.Real):
+                case (EditDisplayFormat.Binary):
                     FormatText = "BIN";
                     break;
-                case (EditDisplayFormat.Integer):
+                case (EditDisplayFormat.SignedDecimal):
                     FormatText = "S";
                     break;
-                case (EditDisplayFormat.Unsigned):
+                case (EditDisplayFormat.UnsignedDecimal):
                     FormatText = "UNS";
                     break;
-                case (EditDisplayFormat.HEX):
+                case (EditDisplayFormat.Hexadecimal):
                     FormatText = "HEX";
                     break;
-                case (EditDisplayFormat.Float):
+                case (EditDisplayFormat.Floating):
                     FormatText = "FLO";
                     break;
                 default:

@@ -6,6 +6,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Data;
 
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
+
 namespace PelreLin.DranoVel.Programming.Address.View.Module
 {
     /// <summary>
@@ -109,23 +111,23 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
 
             // i still holds the index after the last dot column, so the size cell follows the dot
             // cells. A size unit that matches no branch adds no size column.
-            if (this.addressInfo.SizeUnit == SizeUnit.Bool)
+            if (this.addressInfo.SizeUnit == SizeUnit.X)
             {
                 Columns.Add(GenerateColumn("Bool", "Bool", new Binding($"CellUsingStatusList[{i.ToString()}].UsedCount"), 60));
             }
-            else if (this.addressInfo.SizeUnit == SizeUnit.Byte)
+            else if (this.addressInfo.SizeUnit == SizeUnit.B)
             {
                 Columns.Add(GenerateColumn("Byte", "Byte", new Binding($"CellUsingStatusList[{i.ToString()}].UsedCount"), 60));
             }
-            else if (this.addressInfo.SizeUnit == SizeUnit.Word)
+            else if (this.addressInfo.SizeUnit == SizeUnit.W)
             {
                 Columns.Add(GenerateColumn("Word", "Word", new Binding($"CellUsingStatusList[{i.ToString()}].UsedCount"), 60));
             }
-            else if (this.addressInfo.SizeUnit == SizeUnit.DWord)
+            else if (this.addressInfo.SizeUnit == SizeUnit.D)
             {
                 Columns.Add(GenerateColumn("DWord", "DWord", new Binding($"CellUsingStatusList[{i.ToString()}].UsedCount"), 60));
             }
-            else if (this.addressInfo.SizeUnit == SizeUnit.LWord)
+            else if (this.addressInfo.SizeUnit == SizeUnit.L)
             {
                 Columns.Add(GenerateColumn("LWord", "LWord", new Binding($"CellUsingStatusList[{i.ToString()}].UsedCount"), 60));
             }

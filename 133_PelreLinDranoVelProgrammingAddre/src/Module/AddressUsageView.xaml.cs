@@ -3,7 +3,6 @@ using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using DevExpress.Mvvm.UI;
-//TMP using DevExpress.Xpf.Editors.Validation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,7 +49,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             {
                 // Only the register-name header depends on the UI language. SingleOrDefault throws
                 // if a grid has that field twice.
-                var child = element.Columns.Where(x => x.FieldName == nameof(AddressUsageGridViewModel.AddressName)).SingleOrDefault();
+                var child = element.Columns.Where(x => x.FieldName == nameof(AddressUsage.AddressName)).SingleOrDefault();
                 if (child != null)
                 {
                     child.Header = UIFrameworkManager.LanguageManager.GetString("PRG_Register");
@@ -266,7 +265,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
 
         private void GridControl_CustomColumnSort(object sender, CustomColumnSortEventArgs e)
         {
-            if (e.Column.FieldName == nameof(AddressUsageGridViewModel.AddressName))
+            if (e.Column.FieldName == nameof(AddressUsage.AddressName))
             {
                 var firstIndex = GetAddressIndex((string)e.Value1);
                 var secondIndex = GetAddressIndex((string)e.Value2);
@@ -362,7 +361,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         {
             if ((gridControl.SelectedItem != null) && (gridControl.CurrentColumn != null))
             {
-                if ((gridControl?.CurrentColumn as GridColumn)?.FieldName != nameof(AddressUsageGridViewModel.AddressName))
+                if ((gridControl?.CurrentColumn as GridColumn)?.FieldName != nameof(AddressUsage.AddressName))
                 {
                     // Columns holds one more entry than CellUsingStatusList: column 0 is the
                     // AddressName column, which the check above excludes, so grid column n maps to

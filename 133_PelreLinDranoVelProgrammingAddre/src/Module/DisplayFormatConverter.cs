@@ -79,11 +79,11 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
 
                     switch (((EditDisplayFormat)values[1]))
                     {
-                        case EditDisplayFormat.Decimal:
+                        case EditDisplayFormat.SignedDecimal:
                             displayValue = values[0].ToString();
                             break;
 
-                        case EditDisplayFormat.Unsigned:
+                        case EditDisplayFormat.UnsignedDecimal:
                             if (currentBit == EditDisplayBit.Bit16)
                             {
                                 displayValue = tempUshort.ToString();
@@ -109,7 +109,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
 
                             break;
 
-                        case EditDisplayFormat.Hex:
+                        case EditDisplayFormat.Hexadecimal:
                             if (currentBit == EditDisplayBit.Bit16)
                             {
                                 displayValue = System.Convert.ToString(tempInt, 16);
@@ -123,7 +123,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
 
                         // The integer's bits are read as an IEEE single, so 1065353216 shows as 1.
                         // Text that does not parse gives 0.
-                        case EditDisplayFormat.Float:
+                        case EditDisplayFormat.Floating:
                             {
                                 int.TryParse(values[0].ToString(), out int temp);
                                 float floatvalue = BitConverter.ToSingle(BitConverter.GetBytes(temp), 0);
@@ -134,7 +134,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                         // The integer's bytes, lowest first on a little-endian machine, are read
                         // as ASCII, so 16961 shows as "AB". Four bytes are always taken, even in
                         // 16 bits, so zero bytes are removed.
-                        case EditDisplayFormat.Text:
+                        case EditDisplayFormat.ASCII:
                             {
                                 int.TryParse(values[0].ToString(), out int temp);
                                 Byte[] decodeValue = BitConverter.GetBytes(temp);
@@ -193,11 +193,11 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                     switch (currentFormat)
                     {
                         // Decimal text is passed on as typed.
-                        case EditDisplayFormat.Decimal:
+                        case EditDisplayFormat.SignedDecimal:
                             baseValue[0] = value.ToString();
                             break;
 
-                        case EditDisplayFormat.Unsigned:
+                        case EditDisplayFormat.UnsignedDecimal:
                             baseValue[0] = ConvertToSystem(value.ToString(), 10, currentBit);
                             break;
 
@@ -205,13 +205,13 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                             baseValue[0] = ConvertToSystem(value.ToString(), 2, currentBit);
                             break;
 
-                        case EditDisplayFormat.Hex:
+                        case EditDisplayFormat.Hexadecimal:
                             baseValue[0] = ConvertToSystem(value.ToString(), 16, currentBit);
                             break;
 
                         // Text that does not parse becomes 0.0 and is stored as 0. The text "1" is
                         // stored as 1065353216.
-                        case EditDisplayFormat.Float:
+                        case EditDisplayFormat.Floating:
                             {
                                 float.TryParse(value.ToString(), NumberStyles.Float, Conversion.IecCulture, out float tempfloat);
                                 int converValue = BitConverter.ToInt32(BitConverter.GetBytes(tempfloat), 0);
@@ -222,7 +222,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                         // Text longer than 2 bytes in 16 bits, or 4 in 32 bits, makes Array.Copy
                         // throw, so nothing is written. Shorter text is padded with zero bytes, so
                         // "AB" in 16 bits gives 16961.
-                        case EditDisplayFormat.Text:
+                        case EditDisplayFormat.ASCII:
                             {
                                 Encoding ascii = Encoding.ASCII;
                                 Byte[] tempValueByte = ascii.GetBytes(value.ToString());
@@ -281,12 +281,12 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             }
             else if (baseValue == "16")
             {
-                resultFormat = EditDisplayFormat.Hex;
+                resultFormat = EditDisplayFormat.Hexadecimal;
                 return true;
             }
             else
             {
-                resultFormat = EditDisplayFormat.Decimal;
+                resultFormat = EditDisplayFormat.SignedDecimal;
                 return false;
             }
         }

@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
-//TMP using DevExpress.Mvvm.POCO;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Module
 {

@@ -8,6 +8,8 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Input;
 
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
+
 namespace PelreLin.DranoVel.Programming.Address.View.Module
 {
 
@@ -294,18 +296,18 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             if (selectedDataType is ElementaryType)
             {
                 ElementaryType elementaryType = selectedDataType as ElementaryType;
-                if (elementaryType.DataType == ElementaryDataType.DataType_BOOL)
+                if (elementaryType.DataType == ElementaryDataType.BOOL)
                 {
                     return CheckBoolSizeUnit(GetSelectedAddressInfo(), selectedDataType);
                 }
-                else if (elementaryType.DataType == ElementaryDataType.DataType_REAL ||
-                       elementaryType.DataType == ElementaryDataType.DataType_LREAL ||
-                       elementaryType.DataType == ElementaryDataType.DataType_DINT ||
-                       elementaryType.DataType == ElementaryDataType.DataType_UDINT ||
-                       elementaryType.DataType == ElementaryDataType.DataType_LWORD ||
-                       elementaryType.DataType == ElementaryDataType.DataType_DWORD ||
-                       elementaryType.DataType == ElementaryDataType.DataType_LINT ||
-                       elementaryType.DataType == ElementaryDataType.DataType_ULINT)
+                else if (elementaryType.DataType == ElementaryDataType.REAL ||
+                       elementaryType.DataType == ElementaryDataType.LREAL ||
+                       elementaryType.DataType == ElementaryDataType.DINT ||
+                       elementaryType.DataType == ElementaryDataType.UDINT ||
+                       elementaryType.DataType == ElementaryDataType.LWORD ||
+                       elementaryType.DataType == ElementaryDataType.DWORD ||
+                       elementaryType.DataType == ElementaryDataType.LINT ||
+                       elementaryType.DataType == ElementaryDataType.ULINT)
                 {
                     return CheckSizeUnit(GetSelectedAddressInfo());
                 }
@@ -317,18 +319,18 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                 if (arrayType.BaseType is ElementaryType)
                 {
                     ElementaryType elementaryType = arrayType.BaseType as ElementaryType;
-                    if (elementaryType.DataType == ElementaryDataType.DataType_BOOL)
+                    if (elementaryType.DataType == ElementaryDataType.BOOL)
                     {
                         return CheckBoolSizeUnit(GetSelectedAddressInfo(), selectedDataType);
                     }
-                    else if (elementaryType.DataType == ElementaryDataType.DataType_REAL ||
-                           elementaryType.DataType == ElementaryDataType.DataType_LREAL ||
-                           elementaryType.DataType == ElementaryDataType.DataType_DINT ||
-                           elementaryType.DataType == ElementaryDataType.DataType_UDINT ||
-                           elementaryType.DataType == ElementaryDataType.DataType_LWORD ||
-                           elementaryType.DataType == ElementaryDataType.DataType_DWORD ||
-                           elementaryType.DataType == ElementaryDataType.DataType_LINT ||
-                           elementaryType.DataType == ElementaryDataType.DataType_ULINT)
+                    else if (elementaryType.DataType == ElementaryDataType.REAL ||
+                           elementaryType.DataType == ElementaryDataType.LREAL ||
+                           elementaryType.DataType == ElementaryDataType.DINT ||
+                           elementaryType.DataType == ElementaryDataType.UDINT ||
+                           elementaryType.DataType == ElementaryDataType.LWORD ||
+                           elementaryType.DataType == ElementaryDataType.DWORD ||
+                           elementaryType.DataType == ElementaryDataType.LINT ||
+                           elementaryType.DataType == ElementaryDataType.ULINT)
                     {
                         return CheckSizeUnit(GetSelectedAddressInfo());
                     }
@@ -354,7 +356,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         bool CheckSizeUnit(AddressInfo addressInfo)
         {
             // Wide types need an area that is not bit-addressed and not invalid.
-            if (addressInfo.SizeUnit == SizeUnit.Bit || addressInfo.SizeUnit == SizeUnit.Invalid)
+            if (addressInfo.SizeUnit == SizeUnit.X || addressInfo.SizeUnit == SizeUnit.Invalid)
             {
                 return false;
             }
@@ -430,7 +432,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
             if (arrayType != null)
             {
                 ElementaryType elementaryType = arrayType.BaseType as ElementaryType;
-                if (elementaryType != null && elementaryType.DataType == ElementaryDataType.DataType_BOOL)
+                if (elementaryType != null && elementaryType.DataType == ElementaryDataType.BOOL)
                 {
                     result = true;
                 }

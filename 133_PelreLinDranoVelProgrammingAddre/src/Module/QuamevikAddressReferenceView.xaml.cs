@@ -6,9 +6,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PelreLin.DranoVel.Programming.Address;
-//TMP using PelreLin.DranoVel.Programming.Address.Model;
 using PelreLin.DranoVel.UIFramework;
 using Label=System.Windows.Controls.Label;
+
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Module
 {
@@ -178,7 +179,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
                         // Bit numbers run from 0 to 15 inside one word, so the last referenced bit
                         // may not pass 15. For example, bit 12 with a count of 4 ends at 15 and is
                         // accepted, but a count of 5 ends at 16 and is rejected.
-                        if (addressInfo.SizeUnit == SizeUnit.Bit && (((decimalValue + count - 1) > 15) || (count < 1)))
+                        if (addressInfo.SizeUnit == SizeUnit.X && (((decimalValue + count - 1) > 15) || (count < 1)))
                         {
                             e.IsValid = false;
                             countIsValid = false;

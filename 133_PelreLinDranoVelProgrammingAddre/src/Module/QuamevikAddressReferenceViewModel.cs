@@ -8,6 +8,8 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
+
 namespace PelreLin.DranoVel.Programming.Address.View.Module
 {
     /// <summary>
@@ -219,7 +221,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         private void InitLengthComboBox()
         {
             AddressLengthList = new ObservableCollection<int>();
-            Range[] allowedRanges = GetSelectedAddressInfo().GetRangeCollection;
+            var allowedRanges = GetSelectedAddressInfo().GetRangeCollection;
             foreach (var item in allowedRanges)
             {
                 if (item.IsAllocatable == false)
@@ -335,7 +337,7 @@ namespace PelreLin.DranoVel.Programming.Address.View.Module
         {
             // Decimals apply only to a dot-capable location holding a Bool-sized address.
             // Otherwise SelectedDecimalIndex keeps its value.
-            this.EnableDecimalPlace = GetSelectedAddressInfo().CanDot && addressing.SizeUnit == SizeUnit.Bool;
+            this.EnableDecimalPlace = GetSelectedAddressInfo().CanDot && addressing.SizeUnit == SizeUnit.X;
             if (this.EnableDecimalPlace)
             {
                 InitDecimalComboBox();

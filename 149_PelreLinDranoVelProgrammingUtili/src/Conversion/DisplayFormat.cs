@@ -31,6 +31,8 @@ public enum DisplayFormat
 	DEFAULT = 12,
 	// An angle shown in radians (the set-register panel offers it for REAL).
 	Radian = 13,
+	// An IEC timer value (T#...), which the address edit view shows.
+	IECTimer = 14,
 	// Names that the ladder model uses for the formats above.
 	IEC = Auto,
 	DEC = GeneralFloating,

@@ -19,6 +19,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Error
         ByGraphic,
         // The C compiler's (103) messages: of the compilation itself and of a C resource file.
         COMPILE,
-        RESOURCE
+        RESOURCE,
+        UI
     }
 }

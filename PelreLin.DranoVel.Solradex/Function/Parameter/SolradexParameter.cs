@@ -197,8 +197,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Parameter
                 error = true;
                 message = "Format error";
             }
-            else if (this.FieldType != FieldType.Bitmap && (parsed < this.Configure.Minimum || parsed > this.Configure.Maximum)
-                     && this.Configure.Minimum <= this.Configure.Maximum)
+            else if (this.FieldType != FieldType.Bitmap && this.Configure.Minimum <= this.Configure.Maximum
+                     && (SolradexConfiguration.ParseNumber(bufferValueText) < this.Configure.Minimum || SolradexConfiguration.ParseNumber(bufferValueText) > this.Configure.Maximum))
             {
                 error = true;
                 message = string.Format("Out of range ({0} ~ {1})", this.MinimumText, this.MaximumText);

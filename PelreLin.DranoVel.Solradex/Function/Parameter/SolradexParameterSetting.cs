@@ -287,13 +287,14 @@ namespace PelreLin.DranoVel.Solradex.Function.Parameter
         {
             IParameterItem parameter = this.GetParameter(groupNum, itemNum);
             SolradexParameter solradexParameter = parameter as SolradexParameter;
-            if (solradexParameter == null || !solradexParameter.Configure.TryParseText(parameterValueText, out int value))
+            solradexParameter?.BufferValueTextVerify(parameterValueText);
+            if (solradexParameter == null || solradexParameter.IsBufferValueTextFormatErrorOrOutOfRange)
             {
-                this.ShowResultMessage(isShowResaultMessage, "Parameter " + groupNum + "-" + itemNum + " cannot be set to " + parameterValueText);
+                this.ShowResultMessage(isShowResaultMessage, "Parameter " + groupNum + "-" + itemNum + " cannot be set to " + parameterValueText + " " + solradexParameter?.BufferValueTextVerifyErrorMessage);
                 return false;
             }
 
-            solradexParameter.BufferValue = value;
+            solradexParameter.BufferValueText = parameterValueText;
             if (isSelectedParameter)
             {
                 solradexParameter.IsSelectedParameter = true;

@@ -33,7 +33,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Layout
         public bool IsEnableDisposeWhenClosed { get; set; }
 
         /// <summary>Gives the text of the tab's tool tip (the layer path of the tree node it was opened from).</summary>
-        public System.Func<string> GetToolTip { get; set; }
+        public System.Func<object> GetToolTip { get; set; }
 
         public bool IsShowLoadingDecorator { get; set; }
 

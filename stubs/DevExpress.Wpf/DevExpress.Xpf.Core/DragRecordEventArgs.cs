@@ -8,6 +8,21 @@ namespace DevExpress.Xpf.Core
     public class DragRecordOverEventArgs : RoutedEventArgs
     {
         public DragDropEffects Effects { get; set; }
+
+        /// <summary>What is dragged.</summary>
+        public IDataObject Data { get; set; }
+
+        /// <summary>Where the records go, next to the row under the pointer.</summary>
+        public DropPosition DropPosition { get; set; }
+    }
+
+    /// <summary>Where dropped records go: before, after or inside the target row, or at the end.</summary>
+    public enum DropPosition
+    {
+        Before,
+        After,
+        Inside,
+        Append
     }
 
     public delegate void CompleteRecordDragDropEventHandler(object sender, CompleteRecordDragDropEventArgs e);

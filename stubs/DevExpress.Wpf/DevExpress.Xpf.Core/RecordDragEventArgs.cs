@@ -16,5 +16,13 @@ namespace DevExpress.Xpf.Core
     public class DropRecordEventArgs : RoutedEventArgs
     {
         public DragDropEffects Effects { get; set; }
+
+        /// <summary>What is dropped.</summary>
+        public IDataObject Data { get; set; }
+
+        /// <summary>The row the records are dropped on.</summary>
+        public int TargetRowHandle { get; set; }
+
+        public DropPosition DropPosition { get; set; }
     }
 }

@@ -3,5 +3,8 @@ namespace DevExpress.Xpf.Editors.Settings
 {
     public class ComboBoxEditSettings : BaseEditSettings
     {
+        public bool IsTextEditable { get; set; } = true;
+
+        public System.Collections.IEnumerable ItemsSource { get; set; }
     }
 }

@@ -20,6 +20,9 @@ namespace DevExpress.Xpf.Editors
 
         public System.Collections.ObjectModel.ObservableCollection<ButtonInfoBase> Buttons { get; } = new System.Collections.ObjectModel.ObservableCollection<ButtonInfoBase>();
 
+        /// <summary>Whether the drop-down button shows (kept only: the stand-in's box keeps its look).</summary>
+        public bool ShowEditorButtons { get; set; } = true;
+
         public bool IsTextEditable
         {
             get { return IsEditable; }
@@ -69,6 +72,12 @@ namespace DevExpress.Xpf.Editors
 
         public event ClosePopupEventHandler PopupClosed;
 
+        /// <summary>Opens the drop-down list.</summary>
+        public void ShowPopup()
+        {
+            IsDropDownOpen = true;
+        }
+
         public event CustomDisplayTextEventHandler CustomDisplayText;
 
         public event EditValueChangingEventHandler EditValueChanging;
@@ -78,11 +87,22 @@ namespace DevExpress.Xpf.Editors
             var args = new OpenPopupEventArgs();
             PopupOpening?.Invoke(this, args);
             if (args.Cancel) IsDropDownOpen = false;
-            else base.OnDropDownOpened(e);
+            else
+            {
+                base.OnDropDownOpened(e);
+                PopupOpened?.Invoke(this, new RoutedEventArgs());
+            }
         }
+
+        /// <summary>Raised after the list has dropped down.</summary>
+        public event RoutedEventHandler PopupOpened;
+
+        /// <summary>Raised as the list closes, before PopupClosed.</summary>
+        public event ClosePopupEventHandler PopupClosing;
 
         protected override void OnDropDownClosed(System.EventArgs e)
         {
+            PopupClosing?.Invoke(this, new ClosePopupEventArgs());
             base.OnDropDownClosed(e);
             PopupClosed?.Invoke(this, new ClosePopupEventArgs());
         }

@@ -26,7 +26,7 @@ namespace DevExpress.Xpf.Editors
             EditValueChanged?.Invoke(this, new EditValueChangedEventArgs(e.OldValue, e.NewValue));
         }
 
-        public object EditValue
+        public override object EditValue
         {
             get { return GetValue(EditValueProperty); }
             set { SetValue(EditValueProperty, value); }

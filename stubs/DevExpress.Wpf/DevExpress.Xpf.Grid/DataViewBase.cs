@@ -240,6 +240,7 @@ namespace DevExpress.Xpf.Grid
         public event TreeListEditorEventHandler ShownEditor;
         public string ChildNodesPath { get; set; }
         public TreeDerivationMode TreeDerivationMode { get; set; }
+        public ShowSearchPanelMode ShowSearchPanelMode { get; set; }
 
         /// <summary>The selected cells; the stand-in draws no cells, so none is selected.</summary>
         public System.Collections.Generic.IList<TreeListCell> GetSelectedCells()

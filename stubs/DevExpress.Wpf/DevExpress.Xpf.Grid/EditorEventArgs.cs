@@ -9,6 +9,6 @@ namespace DevExpress.Xpf.Grid
     {
         public int RowHandle { get; set; }
         public ColumnBase Column { get; set; }
-        public FrameworkElement Editor { get; set; }
+        public DevExpress.Xpf.Editors.BaseEdit Editor { get; set; }
     }
 }

@@ -17,6 +17,9 @@ namespace DevExpress.Xpf.Grid
 
         public ColumnBase Column { get; }
 
+        /// <summary>The edited cell: its column's field is its Property.</summary>
+        public EditGridCellData Cell => new EditGridCellData { Property = Column?.FieldName, RowData = new RowData(RowHandle, Row) };
+
         /// <summary>The item of the row being edited.</summary>
         public object Row { get; set; }
 

@@ -17,6 +17,7 @@ namespace DevExpress.Xpf.Grid
     public enum TreeListViewHitTest
     {
         None,
+        EmptySpace,
         DataArea,
         Row,
         Cell,

@@ -12,5 +12,8 @@ namespace DevExpress.Xpf.Grid
     public class EditGridCellData
     {
         public RowData RowData { get; set; }
+
+        /// <summary>The field the cell shows.</summary>
+        public string Property { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for AvalonEdit: an entry of a completion list: the text it completes and its description (text or content).
+// Stand-in for AvalonEdit: an entry of a completion list: the text it completes, its description (text or content) and its kind.
 namespace ICSharpCode.AvalonEdit.CodeCompletion
 {
     public interface ICompletionData

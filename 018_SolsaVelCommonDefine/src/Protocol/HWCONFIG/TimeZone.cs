@@ -12,5 +12,13 @@ namespace SolsaVel.Define.Protocol.HWCONFIG
         /// The English names of the time zones, in index order.
         /// </summary>
         public static IReadOnlyList<string> TimeZoneENGArray { get; } = System.TimeZoneInfo.GetSystemTimeZones().Select(x => x.DisplayName).ToList();
+
+        /// <summary>
+        /// The traditional and simplified Chinese names, in index order: the translated names are
+        /// not in the tree, so the system's display names stand for them.
+        /// </summary>
+        public static IReadOnlyList<string> TimeZoneCHTArray => TimeZoneENGArray;
+
+        public static IReadOnlyList<string> TimeZoneCHSArray => TimeZoneENGArray;
     }
 }

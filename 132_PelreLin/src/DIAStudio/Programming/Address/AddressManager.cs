@@ -54,6 +54,14 @@ namespace PelreLin.DIAStudio.Programming.Address
         /// </summary>
         XD = 6,
         None = 7,
-        RBIT = 8
+        RBIT = 8,
+        // Units that the address views (133) name and that no file declared: a text area, a
+        // timer or counter area with no fixed width, a high-speed counter, a CPU area addressed
+        // in 32-bit units and an invalid area.
+        ASCII = 9,
+        Unknown = 10,
+        Change = 11,
+        Cpu_32Bit = 12,
+        Invalid = 13
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using ParameterData = PelreLin.DranoVel.Communication.CommProcessMgr.EtherCAT_DataInfo.ParameterData;
 using System.Collections.Generic;
 using System.Threading;
 using PelreLin.DranoVel.IO;
@@ -513,7 +514,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             {
                 csException = GetExceptionInfo(E_CornerCommunicationExceptionType.CanNotConnect, null);
 
-                return ResultStatus.Fail;
+                return ResultStatus.Failure;
             }
 
             return ResultStatus.Success;

@@ -32,6 +32,10 @@ namespace PelreLin.DIAStudio.Programming.Address.Edit
         /// ASCⅡ碼
         /// </summary>
         ASCII = 0x5,
+        /// <summary>
+        /// IEC 計時器格式 (the address edit view's timer format)
+        /// </summary>
+        IECTimer = 0x6,
     }
 }
 

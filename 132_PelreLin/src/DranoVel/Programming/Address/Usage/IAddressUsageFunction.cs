@@ -19,5 +19,6 @@ namespace PelreLin.DranoVel.Programming.Address.Usage
         DirectUse,
         GraphicProgram,
         Range,
+        Value,
     }
 }

@@ -24,6 +24,6 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         PreCompilerAndCompiler=2,
         [LanguageKey("BOP_ErrorList")]
         Main,
-        BuildOutput, DranoVel, Show, System, Status
+        BuildOutput, DranoVel, Show, System, Status, Build
     }
 }

@@ -7,10 +7,7 @@ using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using System;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
-//TMP using PelreLin.DranoVel.Programming.UI.Utility.Shortcut;
-//TMP using PelreLin.DranoVel.Tag.Manager;
 using PelreLin.DranoVel.UIFramework;
-//TMP using PelreLin.DranoVel.Programming.Address.View.Monitor;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 

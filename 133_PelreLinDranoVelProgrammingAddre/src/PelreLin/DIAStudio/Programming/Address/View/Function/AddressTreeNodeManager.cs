@@ -1,11 +1,9 @@
 using PelreLin.DranoVel.Localization;
-//TMP using PelreLin.DranoVel.Programming.Location;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
-//TMP using PelreLin.DranoVel.Programming.UI.Utility.Shortcut;
 using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-//TMP using PelreLin.DranoVel.Programming.Address.View.Events.EventArgs;
 using System;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Function

@@ -19,13 +19,9 @@ using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.Core;
 using System.Windows.Controls;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-//TMP using PelreLin.DranoVel.Communication.CommProcessMgr.Data;
 using PelreLin.DranoVel.Programming.Utility.Debug;
-//TMP using PelreLin.DranoVel.Communication.CommProcessMgr.View;
 using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DIAStudio.Programming.Address.Edit;
-//TMP using PelreLin.DranoVel.Programming.Address.View.Publish.Data;
-//TMP using PelreLin.DranoVel.Communication.CommProcessMgr.Data.NodeData.CommProcessing.BasicData;
 
 namespace PelreLin.DranoVel.Programming.Address.View.Module
 {

@@ -1,0 +1,20 @@
+namespace SolsaVel.Common.Communication.ConnectorSource
+{
+    public partial class CommgrConnectorSource
+    {
+        /// <summary>
+        /// The interface the communication manager's driver uses (the value of ConInterface).
+        /// </summary>
+        public enum Interface
+        {
+            Serial,
+            Ethernet,
+            Usb,
+        }
+
+        /// <summary>
+        /// The computer's own address on the driver's Ethernet card.
+        /// </summary>
+        public string LocalIp { get; set; } = string.Empty;
+    }
+}
