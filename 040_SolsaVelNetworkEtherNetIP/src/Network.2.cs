@@ -2,6 +2,7 @@ using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface.EIP;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
+using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Communication.AsSeries;
 using SolsaVel.Define;
 using SolsaVel.Define.Enum;

@@ -253,7 +253,7 @@ namespace SolsaVel.Network.EtherNetIP
             var tsTagList = GetTagList();
             // Returns no entry when every adapter connection is tag based and the project has no
             // tags, since such a connection could not be filled.
-            if (allConnection.All(x => x.IsTagConnection()) && !tsTagList.Any()) return Guid.Empty;
+            if (allConnection.All(x => EdsReader.IsTagConnection(x)) && !tsTagList.Any()) return Guid.Empty;
             if (!allConnection.Any()) return Guid.Empty;
             // Shown name in the form "ProdName (vMaj.Min)", for example "X (v1.2)".
             var device = adapter.FieldBus.EtherNetIp.EdsInfo.Device.ProdName + " (v" + adapter.FieldBus.EtherNetIp.EdsInfo.Device.MajRev + "." +
@@ -268,7 +268,7 @@ namespace SolsaVel.Network.EtherNetIP
             
             MyResult<IDataExchangeInfo> addRes = null;
             // Tag 論質
-            if (allConnection.First().IsTagConnection())
+            if (EdsReader.IsTagConnection(allConnection.First()))
             {
                 if (tsTagList.Any())
                 {
@@ -287,7 +287,7 @@ namespace SolsaVel.Network.EtherNetIP
                         return Guid.Empty;
                     }
 
-                    if (allConnection.First().IsTagConnection())
+                    if (EdsReader.IsTagConnection(allConnection.First()))
                     {
                         // Runs only after the entry was added, so the new entry's id is available
                         // to attach the tag list to.
@@ -300,7 +300,7 @@ namespace SolsaVel.Network.EtherNetIP
                         maxConnectionQty, 
                         adapterBuildingBlock,
                         device, remoteNodeName, remoteNodePort.IpAddress, remoteNodeEds,
-                        allConnection.FirstOrDefault(x => !x.IsTagConnection()));
+                        allConnection.FirstOrDefault(x => !EdsReader.IsTagConnection(x)));
                     if (!addRes.Result)
                     {
                         // more than scanner max connections.
@@ -316,7 +316,7 @@ namespace SolsaVel.Network.EtherNetIP
                     maxConnectionQty, 
                     adapterBuildingBlock, 
                     device, remoteNodeName, remoteNodePort.IpAddress, remoteNodeEds,
-                    allConnection.FirstOrDefault(x => !x.IsTagConnection()));
+                    allConnection.FirstOrDefault(x => !EdsReader.IsTagConnection(x)));
                 if (!addRes.Result)
                 {
                     // more than scanner max connections.

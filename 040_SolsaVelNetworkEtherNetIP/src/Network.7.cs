@@ -553,7 +553,7 @@ namespace SolsaVel.Network.EtherNetIP
             var directoryPath = GetStationDirectoryPath(true);
             // The tag file sits in the station directory and has the station file name with an
             // .etg extension.
-            var path = Path.Combine(directoryPath.directory, directoryPath.fileName + ".etg");
+            var path = Path.Combine(directoryPath.Item1, directoryPath.Item2 + ".etg");
             if (File.Exists(path))
             {
                 var sr = new StreamReader(path, System.Text.Encoding.Default);

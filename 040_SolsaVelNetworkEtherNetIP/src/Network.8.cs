@@ -6,6 +6,7 @@ using SolsaVel.Language;
 using SolsaVel.ProjectFile.V0008;
 using DataExchangeInfoRowTypeOptions = SolsaVel.ProjectFile.V0008.DataExchangeInfoRowTypeOptions;
 using SolsaVel.Define.Enum;
+using DataType = SolsaVel.Define.Enum.DataType;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.CustomUI;
@@ -175,13 +176,13 @@ namespace SolsaVel.Network.EtherNetIP
             if (info.RemoteRowType == DataExchangeRemoteRowType.Selection)
             {
                 var value = EdsReader.GetLogicSegmentValue(info.SelectConnection.Path, Common.Interface.DescriptionFile.EDS.LogicalType.Instance, info.EdsInfo.Params.ParameterList, 2);
-                info.InputInstance.UpdateValueAndRange(value.ReturnValue.Minvalue, value.ReturnValue.Maxvalue, value.ReturnValue.Defvalue);
+                info.InputInstance.UpdateValueAndRange(value.ReturnValue.min, value.ReturnValue.max, value.ReturnValue.pirDefaultValue);
 
                 value = EdsReader.GetLogicSegmentValue(info.SelectConnection.Path, Common.Interface.DescriptionFile.EDS.LogicalType.Instance, info.EdsInfo.Params.ParameterList, 1);
-                info.OutputInstance.UpdateValueAndRange(value.ReturnValue.Minvalue, value.ReturnValue.Maxvalue, value.ReturnValue.Defvalue);
+                info.OutputInstance.UpdateValueAndRange(value.ReturnValue.min, value.ReturnValue.max, value.ReturnValue.pirDefaultValue);
 
                 value = EdsReader.GetLogicSegmentValue(info.SelectConnection.Path, Common.Interface.DescriptionFile.EDS.LogicalType.ClassID, info.EdsInfo.Params.ParameterList, 1);
-                info.ConfigInstance.UpdateValueAndRange(value.ReturnValue.Minvalue, value.ReturnValue.Maxvalue, value.ReturnValue.Defvalue);
+                info.ConfigInstance.UpdateValueAndRange(value.ReturnValue.min, value.ReturnValue.max, value.ReturnValue.pirDefaultValue);
             }
             else
             {
@@ -386,7 +387,7 @@ namespace SolsaVel.Network.EtherNetIP
                         if (slot.SID == 0) //Main Module
                         {                            
                             mainModuleStartSCoordinate = slot.AsSlotConfigData.DInStartNo;
-                            string asVersion = DataConvert.GetDdfVersionFromLast2Bytes(slot.AsSlotConfigData.Version);                            
+                            string asVersion = DataConvert.GetDdfVersionFromLast2Bytes((int)slot.AsSlotConfigData.Version);                            
                             mgr.GetRackMainModuleBase(railId).FieldBus.HardwareConfiguration.ChangeDdfVersion(asVersion);
                             continue;
                         }
@@ -413,7 +414,7 @@ namespace SolsaVel.Network.EtherNetIP
                             }
                         }
                         var module = mgr.GetModuleBase(railId, addResult.ReturnValue);
-                        string asVersionOfAdd = DataConvert.GetDdfVersionFromLast2Bytes(slot.AsSlotConfigData.Version);
+                        string asVersionOfAdd = DataConvert.GetDdfVersionFromLast2Bytes((int)slot.AsSlotConfigData.Version);
                         // The version must be set before SetModuleParameter is called, since the
                         // parameter behavior depends on it.
                         module.FieldBus.HardwareConfiguration.ChangeDdfVersion(asVersionOfAdd); //Must ChangeAsVersion before parameter behavior

@@ -29,7 +29,7 @@ namespace SolsaVel.Network.EtherNetIP
 		{
 			foreach (ModuleBase moduleBase in ((NodeOperator)nodeOperator).GetAllModuleBaseList())
 			{
-				if (moduleBase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.MachineCode.ModuleCode == EnumExtension.GetPrimaryKeyword(ModuleMachineCode.CommLC))
+				if (moduleBase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.MachineCode.ModuleCode == EnumExtension.GetPrimaryKeyword(ModuleMachineCode.AS02LC))
 				{
 					((NodeOperator)nodeOperator).GetModuleLocation(moduleBase, out int x, out int y);
 					// Throws KeyNotFoundException if asRtuId has no entry; the caller must

@@ -253,10 +253,10 @@ namespace SolsaVel.Network.EtherNetIP
             // An unrecognised option leaves CompatibilitySelect at its default value.
             switch (setting.CompatibilityCheck)
             {
-                case CompatibilityCheckOption.All:
+                case CompatibilityCheckOption.Partial:
                     compatibility.CompatibilitySelect = CompatibilitySelect.All;
                     break;
-                case CompatibilityCheckOption.Network:
+                case CompatibilityCheckOption.Full:
                     compatibility.CompatibilitySelect = CompatibilitySelect.Network;
                     break;
                 case CompatibilityCheckOption.None:
@@ -273,21 +273,21 @@ namespace SolsaVel.Network.EtherNetIP
             compatibility.DiffHorsepowerCopy = false;
             compatibility.AllowFactoryCopy = false;
 
-            if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.Factory))
+            if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.IgnoreVoltageParameterCheck))
             {
                 compatibility.AllowFactoryCopy = true;
             }
-            if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.Series))
+            if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.IgnoreSeriesCheck))
             {
                 compatibility.DiffSeriesCopy = true;
             }
-            if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.Version))
+            if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.IgnoreVersionCheck))
             {
                 compatibility.DiffVersionCopy = true;
             }
             // The connected-modules condition maps to the horsepower flag, which is bit 2 in the
             // header.
-            if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.CheckTheNumberOfConnectedModules))
+            if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.IgnorePowerSectionParameterCheck))
             {
                 compatibility.DiffHorsepowerCopy = true;
             }

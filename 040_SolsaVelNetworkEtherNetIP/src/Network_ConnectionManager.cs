@@ -250,7 +250,7 @@ namespace SolsaVel.Network.EtherNetIP
             // Modbus TCP on the standard port 502, using the station's host address. The numeric
             // arguments passed after the port are kept as given.
             var modBus = ModbusMaster.GetModbusTCP(0, hostIpText, 502, 1000, 3);
-            var scmX = AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AsBetweenMasterAndModbusSlave, modBus) as As00ScmFEN02;
+            var scmX = AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As00ScmFEN02, modBus) as SolsaVel.Communication.AsSeries.As00ScmFEN02;
             if (scmX == null)
             {
                 return MyResult.Failure("Internal error");
@@ -263,7 +263,7 @@ namespace SolsaVel.Network.EtherNetIP
             {
                 return MyResult.Failure("Cannot get DDF ID of AS00SCM-A");
             }
-            var slaveHw = HardwareConfigurationFactory.CreateHardwareConfiguration(scmDdfResult.ReturnValue);
+            var slaveHw = HardwareConfigurationFactory.CreateHardwareConfiguration(scmDdfResult.ReturnValue, false, false, Define.Enum.RoughProductSeries.Unknown);
             var paramList = new List<IParamRW>();
             // Each selected parameter group must exist in the description file. A missing group
             // fails the whole upload rather than skipping that group.
@@ -460,7 +460,7 @@ namespace SolsaVel.Network.EtherNetIP
                 businessLogic = null;
                 return MyResult.Failure(Message.InvalidCommunicationSetting);
             }
-            businessLogic = AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AsBetweenEngineerAndMaster, connectorSetting.GetConnector());
+            businessLogic = AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As300, connectorSetting.GetConnector());
             return MyResult.OK();
         }
     }

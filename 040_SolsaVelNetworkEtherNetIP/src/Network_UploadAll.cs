@@ -43,7 +43,7 @@ namespace SolsaVel.Network.EtherNetIP
                     asSeriesBusinessLogic = null;
                     return MyResult.Failure(Message.InvalidCommunicationSetting);
                 }
-                asSeriesBusinessLogic = AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AsRtu, connectorSetting.GetConnector());
+                asSeriesBusinessLogic = AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As300, connectorSetting.GetConnector());
                 var s = (connectorSetting, asSeriesBusinessLogic);
                 asRtuConnectionList.Add(id, s);
             }
@@ -74,7 +74,7 @@ namespace SolsaVel.Network.EtherNetIP
                 NodeId = masterNode.Id,
                 ModuleId = mainModule.Id,
                 PortId = masterPort.Id,
-                Protocol = ProtocolType.AsNetwork,
+                Protocol = ProtocolType.EtherNetIp,
             };
             // Create bus
             if (uploadConnectionTable.Any())

@@ -16,6 +16,25 @@ namespace SolsaVel.Network.EtherNetIP.Structure
 
         public int Id { get; set; }
 
-        public uint IpAddress { get; set; }
+        private uint _ipAddress;
+
+        /// <summary>
+        /// Raised with the port, its id and the new address when the address changes.
+        /// </summary>
+        public event System.Action<PortEtherNetIp, int, uint> PortChangedIpAddress;
+
+        public uint IpAddress
+        {
+            get => _ipAddress;
+            set
+            {
+                if (_ipAddress == value)
+                {
+                    return;
+                }
+                _ipAddress = value;
+                PortChangedIpAddress?.Invoke(this, Id, value);
+            }
+        }
     }
 }

@@ -1080,7 +1080,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 
             if (!this.SlaveIdentity.IsInvalid())
             {
-                this.ScanningNetInfo.AddSlave(deviceId, this.SlaveNodeId, string.Empty, ref this.SlaveIdentity);
+                this.ScanningNetInfo.AddSlave(deviceId, this.SlaveNodeId, string.Empty, ref this.SlaveIdentity, false, string.Empty);
             }
             // HasGottenSlave is returned for every node id tried, whether or not a slave was
             // found, so callers can track progress.

@@ -8,6 +8,7 @@ using System.Reflection;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Core;
+using SolsaVel.Common.Utility.Extension;
 
 #region Host To Unit Command Format. Please refer to Document: 1552075
 #region Castle - HostToDevice

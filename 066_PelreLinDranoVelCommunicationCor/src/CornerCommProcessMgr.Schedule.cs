@@ -657,5 +657,32 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
         {
             this.AddMainActionToScheduleList(MainAction.EIP_RTU_DownloadParameterAct);
         }
+    
+        /// <summary>
+        /// Ends the running main action and every queued one with their failure steps, so each
+        /// waiting caller gets its finish event (as the VFD manager of 070 does).
+        /// </summary>
+        private void SendErrorEventToAllSubscriper()
+        {
+            if (CurrentMainAct != MainAction.Main_NoAction)
+            {
+                CurrentSubAct = SubAction.Failure;
+                Execute_NextSubAct();
+            }
+            CheckPreExecuteStatus();
+            while (getScheduleListSize() > 0)
+            {
+                CheckNextMainAction(true);
+                Execute_NextSubAct();
+            }
+        }
+
+        /// <summary>
+        /// The communication manager is connected again: the link and the queue are kept as they
+        /// are, as the AS manager does on this event.
+        /// </summary>
+        private void OnConnectCOMMGRFromCommunicationModule()
+        {
+        }
     }
 }

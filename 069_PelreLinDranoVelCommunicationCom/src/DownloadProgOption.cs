@@ -88,6 +88,30 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
 
         public uint PositionPlanTableByteCodeChkSum { get; set; }
 
+        /// <summary>
+        /// Takes the position plan table's byte code with its size and checksum (the sum of its bytes).
+        /// </summary>
+        public void SetPositionPlanTableByteCode(ref byte[] byteCode)
+        {
+            PositionPlanTableByteCode = byteCode;
+            PositionPlanTableByteCodeSize = byteCode?.Length ?? 0;
+            uint sum = 0;
+            if (byteCode != null)
+            {
+                foreach (byte b in byteCode)
+                {
+                    sum += b;
+                }
+            }
+            PositionPlanTableByteCodeChkSum = sum;
+        }
+        /// <summary>
+        /// Whether the controller takes an initial value table with the program, and the table.
+        /// </summary>
+        public bool IsSupportInitialTable { get; set; }
+
+        public byte[] InitialTableData { get; set; }
+
         public void Dispose()
         {
             PrjByteCode = null;

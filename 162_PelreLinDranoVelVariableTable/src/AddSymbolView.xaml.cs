@@ -58,12 +58,12 @@ namespace PelreLin.DranoVel.VariableTable
             // 設定Variable class在"IsChecked"屬性進去前的初始狀態
             if (this.ViewModel.VariableModel?.Variable?.VariableClass != null)
             {
-                this.ViewModel.VariableModel.VarIsChecked = this.ViewModel.VariableModel.Variable.VariableClass == VarScope.Local;
-                this.ViewModel.VariableModel.VarInputIsChecked = this.ViewModel.VariableModel.Variable.VariableClass == VarScope.Input;
-                this.ViewModel.VariableModel.VarOutputIsChecked = this.ViewModel.VariableModel.Variable.VariableClass == VarScope.Output;
-                this.ViewModel.VariableModel.VarInOutIsChecked = this.ViewModel.VariableModel.Variable.VariableClass == VarScope.InOut;
-                this.ViewModel.VariableModel.VarExternalIsChecked = this.ViewModel.VariableModel.Variable.VariableClass == VarScope.External;
-                this.ViewModel.VariableModel.VarTempIsChecked = this.ViewModel.VariableModel.Variable.VariableClass == VarScope.Temp;
+                this.ViewModel.VariableModel.VarIsChecked = this.ViewModel.VariableModel.Variable.VariableClass == VarScope.VAR;
+                this.ViewModel.VariableModel.VarInputIsChecked = this.ViewModel.VariableModel.Variable.VariableClass == VarScope.VAR_INPUT;
+                this.ViewModel.VariableModel.VarOutputIsChecked = this.ViewModel.VariableModel.Variable.VariableClass == VarScope.VAR_OUTPUT;
+                this.ViewModel.VariableModel.VarInOutIsChecked = this.ViewModel.VariableModel.Variable.VariableClass == VarScope.VAR_IN_OUT;
+                this.ViewModel.VariableModel.VarExternalIsChecked = this.ViewModel.VariableModel.Variable.VariableClass == VarScope.VAR_EXTERNAL;
+                this.ViewModel.VariableModel.VarTempIsChecked = this.ViewModel.VariableModel.Variable.VariableClass == VarScope.VAR_TEMP;
             }
         }
 
@@ -88,7 +88,7 @@ namespace PelreLin.DranoVel.VariableTable
         {
             // The combo shows the new item's data type as text. NewItem is expected to be a
             // Variable.
-            this.TypeListComboBoxEdit.EditValue = (e.NewItem as Variable).DataType.ToString();
+            this.TypeListComboBoxEdit.EditValue = (e.Item as Variable).DataType.ToString();
         }
 
         private void AddSymbolView_WorksheetChanged(object sender, ItemChangedEventArgs e)
@@ -108,7 +108,7 @@ namespace PelreLin.DranoVel.VariableTable
                 // object, compared without case, so "MOTOR" is rejected inside function block
                 // "Motor". The rule applies only when the selected object is that POU's own name.
                 if(ViewModel.SelectedObject?.Equals(ViewModel.GetPOU.Name) ?? false)
-                   if (ViewModel.GetPOU?.PouType == Programming.Project.Type.PouType.FunctionBlock &&
+                   if (ViewModel.GetPOU?.PouType == Programming.Project.Type.PouType.FUNCTION_BLOCK &&
                     ViewModel.GetPOU.Name.Equals(apiName.CheckName, StringComparison.InvariantCultureIgnoreCase))
                 {
                     errorMessage =  UIFrameworkManager.LanguageManager.GetString("PRG_VAR_SYSTEM_RESERVED_WORD_VIOLATION");
@@ -158,32 +158,32 @@ namespace PelreLin.DranoVel.VariableTable
 
                     // Scope items start at index 1 because the disabled "Scope:" header takes
                     // index 0, so item i of the list is at i + 1.
-                    if (ViewModel.VarScopeList.ElementAt(i) == VarScope.Local)
+                    if (ViewModel.VarScopeList.ElementAt(i) == VarScope.VAR)
                     {
                         ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckedProperty, new Binding() { Path = new PropertyPath("VariableModel.VarIsChecked") });
                         ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckableProperty, new Binding() { Path = new PropertyPath("VariableModel.VarIsCheckable") });
                     }
-                    else if (ViewModel.VarScopeList.ElementAt(i) == VarScope.Input)
+                    else if (ViewModel.VarScopeList.ElementAt(i) == VarScope.VAR_INPUT)
                     {
                         ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckedProperty, new Binding() { Path = new PropertyPath("VariableModel.VarInputIsChecked") });
                         ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckableProperty, new Binding() { Path = new PropertyPath("VariableModel.VarInputIsCheckable") });
                     }
-                    else if (ViewModel.VarScopeList.ElementAt(i) == VarScope.Output)
+                    else if (ViewModel.VarScopeList.ElementAt(i) == VarScope.VAR_OUTPUT)
                     {
                         ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckedProperty, new Binding() { Path = new PropertyPath("VariableModel.VarOutputIsChecked") });
                         ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckableProperty, new Binding() { Path = new PropertyPath("VariableModel.VarOutputIsCheckable") });
                     }
-                    else if (ViewModel.VarScopeList.ElementAt(i) == VarScope.InOut)
+                    else if (ViewModel.VarScopeList.ElementAt(i) == VarScope.VAR_IN_OUT)
                     {
                         ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckedProperty, new Binding() { Path = new PropertyPath("VariableModel.VarInOutIsChecked") });
                         ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckableProperty, new Binding() { Path = new PropertyPath("VariableModel.VarInOutIsCheckable") });
                     }
-                    else if (ViewModel.VarScopeList.ElementAt(i) == VarScope.External)
+                    else if (ViewModel.VarScopeList.ElementAt(i) == VarScope.VAR_EXTERNAL)
                     {
                         ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckedProperty, new Binding() { Path = new PropertyPath("VariableModel.VarExternalIsChecked") });
                         ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckableProperty, new Binding() { Path = new PropertyPath("VariableModel.VarExternalIsCheckable") });
                     }
-                    else if (ViewModel.VarScopeList.ElementAt(i) == VarScope.Temp)
+                    else if (ViewModel.VarScopeList.ElementAt(i) == VarScope.VAR_TEMP)
                     {
                         ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckedProperty, new Binding() { Path = new PropertyPath("VariableModel.VarTempIsChecked") });
                         ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckableProperty, new Binding() { Path = new PropertyPath("VariableModel.VarTempIsCheckable") });
@@ -212,17 +212,17 @@ namespace PelreLin.DranoVel.VariableTable
                         // Each flag item's index is the scope count plus the loop index plus 3,
                         // skipping the "Scope:" header, the scope items and the separator and
                         // "Flags:" header. With 6 scopes, the first flag sits at index 9.
-                        if (ViewModel.VarQualifierList.ElementAt(i) == VarQualifier.Retain)
+                        if (ViewModel.VarQualifierList.ElementAt(i) == VarQualifier.RETAIN)
                         {
                             ((sender as Button).ContextMenu.Items[ViewModel.VarScopeList.Count() + i + 3] as MenuItem).SetBinding(MenuItem.IsCheckedProperty, new Binding() { Path = new PropertyPath("VariableModel.RetainIsChecked") });
 
                         }
-                        else if (ViewModel.VarQualifierList.ElementAt(i) == VarQualifier.Static)
+                        else if (ViewModel.VarQualifierList.ElementAt(i) == VarQualifier.STATIC)
                         {
                             ((sender as Button).ContextMenu.Items[ViewModel.VarScopeList.Count() + i + 3] as MenuItem).SetBinding(MenuItem.IsCheckedProperty, new Binding() { Path = new PropertyPath("VariableModel.StaticIsChecked") });
 
                         }
-                        else if (ViewModel.VarQualifierList.ElementAt(i) == VarQualifier.Constant)
+                        else if (ViewModel.VarQualifierList.ElementAt(i) == VarQualifier.CONSTANT)
                         {
                             ((sender as Button).ContextMenu.Items[ViewModel.VarScopeList.Count() + i + 3] as MenuItem).SetBinding(MenuItem.IsCheckedProperty, new Binding() { Path = new PropertyPath("VariableModel.ConstantIsChecked") });
 
@@ -267,7 +267,7 @@ namespace PelreLin.DranoVel.VariableTable
                 return;
             }
             else if (ViewModel.SelectedObject.Equals(ViewModel.GetPOU.Name))
-                if (ViewModel.GetPOU?.PouType == Programming.Project.Type.PouType.FunctionBlock &&
+                if (ViewModel.GetPOU?.PouType == Programming.Project.Type.PouType.FUNCTION_BLOCK &&
                     ViewModel.GetPOU.Name.Equals(e.Value as string, StringComparison.InvariantCultureIgnoreCase))
                 {
                     e.IsValid = false;

@@ -82,7 +82,7 @@ namespace PelreLin.DranoVel.VariableTable
 
             viewModel.GetPOU = pou;
 
-            if (pou.PouType == PouType.Function)
+            if (pou.PouType == PouType.FUNCTION)
             {
                 viewModel.IsFB = false;
                 viewModel.IsFunction = true;
@@ -91,7 +91,7 @@ namespace PelreLin.DranoVel.VariableTable
                 viewModel.VarScopeList = variableOptionManager.GetFuncVarScopeList;
                 viewModel.VarQualifierList = variableOptionManager.GetFuncVarQualifierList;
             }
-            else if (pou.PouType == PouType.FunctionBlock)
+            else if (pou.PouType == PouType.FUNCTION_BLOCK)
             {
                 viewModel.IsFB = true;
                 viewModel.IsFunction = false;
@@ -106,7 +106,7 @@ namespace PelreLin.DranoVel.VariableTable
                 // A unit that is neither a function nor a function block takes the function-block
                 // option lists only when the caller passes FunctionBlock as the owner type. A null
                 // or any other owner type falls back to the program lists.
-                if (ownerType != null && ownerType == PouType.FunctionBlock)
+                if (ownerType != null && ownerType == PouType.FUNCTION_BLOCK)
                 {
                     viewModel.IsFB = true;
                     viewModel.IsFunction = false;
@@ -147,8 +147,8 @@ namespace PelreLin.DranoVel.VariableTable
             // takes copies of the flags and lists set above, so any later change to them on the
             // view model does not reach it.
             viewModel.VariableModel = new VariableModel(new Variable("",
-                                                                        new ElementaryType(PelreLin.DranoVel.Tag.Type.ElementaryDataType.Bool),
-                                                                        PelreLin.DranoVel.Tag.VarScope.Local),
+                                                                        new ElementaryType(PelreLin.DranoVel.Tag.Type.ElementaryDataType.BOOL),
+                                                                        PelreLin.DranoVel.Tag.VarScope.VAR),
                                                           variableOptionManager,
                                                           viewModel.VarScopeList,
                                                           viewModel.IsSFC,
@@ -176,7 +176,7 @@ namespace PelreLin.DranoVel.VariableTable
 
             // This tests only the unit's own type. A unit treated as a function block through
             // ownerType does not set this flag.
-            if (pou.PouType == PouType.FunctionBlock)
+            if (pou.PouType == PouType.FUNCTION_BLOCK)
             {
                 viewModel.VariableModel.OpenAddSymbolViewFromFB = true;
             }

@@ -271,7 +271,7 @@ namespace PelreLin.DranoVel.VariableTable
                     // and the sheet would never receive the variable.
                     if (this.SelectedObject.Equals(pou.Name))
                     {
-                        pou.AddVariable(e.NewItem as Variable);
+                        pou.AddVariable(e.Item as Variable);
                     }
                     else
                     {
@@ -281,7 +281,7 @@ namespace PelreLin.DranoVel.VariableTable
                         {
                             if (this.SelectedObject.Equals(varSheet.Name))
                             {
-                                varSheet.AddVariable(e.NewItem as Variable);
+                                varSheet.AddVariable(e.Item as Variable);
                             }
                         }
                     }
@@ -1112,14 +1112,14 @@ namespace PelreLin.DranoVel.VariableTable
                     }
                 }
 
-                if (currPouType == PouType.Program)
+                if (currPouType == PouType.PROGRAM)
                 {
                     this.VariableModel.IsFB = false;
                     this.VariableModel.AddressIsEnabled = true;
                     this.VarScopeList = variableOptionManager.GetProgVarScopeList;
                     this.VarQualifierList = variableOptionManager.GetProgVarQualifierList;
                 }
-                else if (currPouType == PouType.Function)
+                else if (currPouType == PouType.FUNCTION)
                 {
                     this.VariableModel.IsFB = false;
                     this.VariableModel.AddressIsEnabled = true;
@@ -1146,24 +1146,24 @@ namespace PelreLin.DranoVel.VariableTable
 
                 switch (this.VariableModel.Variable.VariableClass)
                 {
-                    case VarScope.LocalInputVariable:
+                    case VarScope.VAR_INPUT:
                         this.VariableModel.VarInputIsChecked = false;
                         break;
-                    case VarScope.LocalOutputVariable:
+                    case VarScope.VAR_OUTPUT:
                         this.VariableModel.VarOutputIsChecked = false;
                         break;
-                    case VarScope.LocalInOutVariable:
+                    case VarScope.VAR_IN_OUT:
                         this.VariableModel.VarInOutIsChecked = false;
                         break;
-                    case VarScope.ExternalVariable:
+                    case VarScope.VAR_EXTERNAL:
                         this.VariableModel.VarExternalIsChecked = false;
                         break;
-                    case VarScope.TempVaraible:
+                    case VarScope.VAR_TEMP:
                         this.VariableModel.VarTempIsChecked = false;
                         break;
                 }
 
-                this.VariableModel.Variable.VariableClass = VarScope.LocalVariable;
+                this.VariableModel.Variable.VariableClass = VarScope.VAR;
                 this.VariableModel.VarIsChecked = true;
                 this.VarScopeList = variableOptionManager.GetGlobalVarScopeList;
                 this.VarQualifierList = variableOptionManager.GetGlobalVarQualifierList;

@@ -206,7 +206,7 @@ namespace PelreLin.DranoVel.VariableTable
         {
             get
             {
-				if (pou != null && pou.PouType== Programming.Project.Type.PouType.FunctionBlock)
+				if (pou != null && pou.PouType== Programming.Project.Type.PouType.FUNCTION_BLOCK)
                 {
                     if (this.selectedObject != null && !this.variableOptionManager.HasDut && this.fbPouList.Count() > 0)
                     {
@@ -214,7 +214,7 @@ namespace PelreLin.DranoVel.VariableTable
                     }
                     else
                     {
-                        if (this.variable.VariableClass != VarScope.Local)
+                        if (this.variable.VariableClass != VarScope.VAR)
                         {
                             return false;
                         }

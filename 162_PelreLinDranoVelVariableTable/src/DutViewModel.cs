@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using System;
 using System.Collections.ObjectModel;

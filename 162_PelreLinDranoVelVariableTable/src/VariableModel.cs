@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -726,7 +727,7 @@ namespace PelreLin.DranoVel.VariableTable
             {
                 string result = this.InitialValue.ToString() ?? string.Empty;
                 GlobalVarWorkSheet nowGlobalVarWorkSheet = this.currentVarWorkSheet as GlobalVarWorkSheet;
-                if (nowGlobalVarWorkSheet != null && nowGlobalVarWorkSheet.Type == GlobalVarSheetType.ECAM)
+                if (nowGlobalVarWorkSheet != null && nowGlobalVarWorkSheet.Type == GlobalVarSheetType.Ecam)
                 {
                     ArrayType dataType = this.variable.DataType as ArrayType;
                     if (dataType != null && dataType.BaseType is DerivedType)
@@ -991,7 +992,7 @@ namespace PelreLin.DranoVel.VariableTable
                             if (derivedType != null)
                             {
                                 // Variable-length arrays are accepted only for InOut variables.
-                                if (this.variable.VariableClass != VarScope.InOut && this.varTypeParser.IsVLAry(newType.ToString()))
+                                if (this.variable.VariableClass != VarScope.VAR_IN_OUT && this.varTypeParser.IsVLAry(newType.ToString()))
                                 {
                                     newType = this.variable.DataType;
                                 }
@@ -1207,7 +1208,7 @@ namespace PelreLin.DranoVel.VariableTable
             if (type is ElementaryType)
             {
                 elementaryType = type as ElementaryType;
-                if (elementaryType.DataType == ElementaryDataType.Counter || elementaryType.DataType == ElementaryDataType.Timer)
+                if (elementaryType.DataType == ElementaryDataType.COUNTER || elementaryType.DataType == ElementaryDataType.TIMER)
                 {
                     return true;
                 }
@@ -1269,12 +1270,12 @@ namespace PelreLin.DranoVel.VariableTable
                 // them. When both isFB and isFunction are set, the function lists win.
                 if (this.isFB)
                 {
-                    if (variable.VariableClass == VarScope.InOut)
+                    if (variable.VariableClass == VarScope.VAR_IN_OUT)
                     {
                         this.BaseTypeList = this.variableOptionManager.GetVarInOutBaseTypeList;
                     }
                     //UTR2的FB不支援VarInput與VarOutput中存放陣列
-                    else if (!this.variableOptionManager.ArraySupportFb && (variable.VariableClass == VarScope.Input || variable.VariableClass == VarScope.Output))
+                    else if (!this.variableOptionManager.ArraySupportFb && (variable.VariableClass == VarScope.VAR_INPUT || variable.VariableClass == VarScope.VAR_OUTPUT))
                     {
                         this.BaseTypeList = this.variableOptionManager.GetVarInputOutputBaseTypeList;
                     }
@@ -1286,12 +1287,12 @@ namespace PelreLin.DranoVel.VariableTable
 
                 if (this.isFunction)
                 {
-                    if (variable.VariableClass == VarScope.InOut)
+                    if (variable.VariableClass == VarScope.VAR_IN_OUT)
                     {
                         this.BaseTypeList = this.variableOptionManager.GetVarInOutBaseTypeList;
                     }
                     //UTR2的FB不支援VarInput與VarOutput中存放陣列
-                    else if (variable.VariableClass == VarScope.Input || variable.VariableClass == VarScope.Output)
+                    else if (variable.VariableClass == VarScope.VAR_INPUT || variable.VariableClass == VarScope.VAR_OUTPUT)
                     {
                         this.BaseTypeList = this.variableOptionManager.GetVarInputOutputBaseTypeList;
                     }
@@ -1508,7 +1509,7 @@ namespace PelreLin.DranoVel.VariableTable
                 if (!this.variableOptionManager.ArraySupportFb)
                 {
                     bool registerTSupported = this.variableOptionManager.GetRetainRegisterSupportList.Contains("T");
-                    bool varKindIsTimer = this.project.TagTypeSizer.IsKindOfType(this.variable.DataType, ElementaryDataType.Timer);
+                    bool varKindIsTimer = this.project.TagTypeSizer.IsKindOfType(this.variable.DataType, ElementaryDataType.TIMER);
                     if (!registerTSupported && varKindIsTimer)
                     {
                         needClearAddress = true;
@@ -1744,27 +1745,27 @@ namespace PelreLin.DranoVel.VariableTable
             VarScope vc = this.variable.VariableClass;
             if (this.varIsChecked)
             {
-                vc = VarScope.Var;
+                vc = VarScope.VAR;
             }
             else if (this.varInputIsChecked)
             {
-                vc = VarScope.Input;
+                vc = VarScope.VAR_INPUT;
             }
             else if (this.varOutputIsChecked)
             {
-                vc = VarScope.Output;
+                vc = VarScope.VAR_OUTPUT;
             }
             else if (this.varInOutIsChecked)
             {
-                vc = VarScope.InOut;
+                vc = VarScope.VAR_IN_OUT;
             }
             else if (this.varExternalIsChecked)
             {
-                vc = VarScope.External;
+                vc = VarScope.VAR_EXTERNAL;
             }
             else if (this.varTempIsChecked)
             {
-                vc = VarScope.Temp;
+                vc = VarScope.VAR_TEMP;
             }
 
             if (vc != this.variable.VariableClass)
@@ -1797,74 +1798,74 @@ namespace PelreLin.DranoVel.VariableTable
         /// </summary>
         private void SetVarQualifierString()
         {
-            if (this.retainIsChecked && !this.variable.VariableQualifiers.Contains(VarQualifier.Retain))
+            if (this.retainIsChecked && !this.variable.VariableQualifiers.Contains(VarQualifier.RETAIN))
             {
                 if (this.UndoableActionManager != null)
                 {
-                    this.UndoableActionManager.RecordAction(new AddQualifierUndoableAction(() => this.FocusView, this.variable, VarQualifier.Retain));
+                    this.UndoableActionManager.RecordAction(new AddQualifierUndoableAction(() => this.FocusView, this.variable, VarQualifier.RETAIN));
                 }
                 else
                 {
-                    this.variable.VariableQualifiers.Add(VarQualifier.Retain);
+                    this.variable.VariableQualifiers.Add(VarQualifier.RETAIN);
                 }
             }
             //staticIsChecked
-            if (this.staticIsChecked && !this.variable.VariableQualifiers.Contains(VarQualifier.Static))
+            if (this.staticIsChecked && !this.variable.VariableQualifiers.Contains(VarQualifier.STATIC))
             {
                 if (this.UndoableActionManager != null)
                 {
-                    this.UndoableActionManager.RecordAction(new AddQualifierUndoableAction(() => this.FocusView, this.variable, VarQualifier.Static));
+                    this.UndoableActionManager.RecordAction(new AddQualifierUndoableAction(() => this.FocusView, this.variable, VarQualifier.STATIC));
                 }
                 else
                 {
-                    this.variable.VariableQualifiers.Add(VarQualifier.Static);
+                    this.variable.VariableQualifiers.Add(VarQualifier.STATIC);
                 }
             }
 
-            if (this.constantIsChecked && !this.variable.VariableQualifiers.Contains(VarQualifier.Constant))
+            if (this.constantIsChecked && !this.variable.VariableQualifiers.Contains(VarQualifier.CONSTANT))
             {
                 if (this.UndoableActionManager != null)
                 {
-                    this.UndoableActionManager.RecordAction(new AddQualifierUndoableAction(() => this.FocusView, this.variable, VarQualifier.Constant));
+                    this.UndoableActionManager.RecordAction(new AddQualifierUndoableAction(() => this.FocusView, this.variable, VarQualifier.CONSTANT));
                 }
                 else
                 {
-                    this.variable.VariableQualifiers.Add(VarQualifier.Constant);
+                    this.variable.VariableQualifiers.Add(VarQualifier.CONSTANT);
                 }
             }
 
-            if (!this.retainIsChecked && this.variable.VariableQualifiers.Contains(VarQualifier.Retain))
+            if (!this.retainIsChecked && this.variable.VariableQualifiers.Contains(VarQualifier.RETAIN))
             {
                 if (this.UndoableActionManager != null)
                 {
-                    this.UndoableActionManager.RecordAction(new RemoveQualifierUndoableAction(() => this.FocusView, this.variable, VarQualifier.Retain));
+                    this.UndoableActionManager.RecordAction(new RemoveQualifierUndoableAction(() => this.FocusView, this.variable, VarQualifier.RETAIN));
                 }
                 else
                 {
-                    this.variable.VariableQualifiers.Remove(VarQualifier.Retain);
+                    this.variable.VariableQualifiers.Remove(VarQualifier.RETAIN);
                 }
             }
-            if (!this.staticIsChecked && this.variable.VariableQualifiers.Contains(VarQualifier.Static))
+            if (!this.staticIsChecked && this.variable.VariableQualifiers.Contains(VarQualifier.STATIC))
             {
                 if (this.UndoableActionManager != null)
                 {
-                    this.UndoableActionManager.RecordAction(new RemoveQualifierUndoableAction(() => this.FocusView, this.variable, VarQualifier.Static));
+                    this.UndoableActionManager.RecordAction(new RemoveQualifierUndoableAction(() => this.FocusView, this.variable, VarQualifier.STATIC));
                 }
                 else
                 {
-                    this.variable.VariableQualifiers.Remove(VarQualifier.Static);
+                    this.variable.VariableQualifiers.Remove(VarQualifier.STATIC);
                 }
             }
 
-            if (!this.constantIsChecked && this.variable.VariableQualifiers.Contains(VarQualifier.Constant))
+            if (!this.constantIsChecked && this.variable.VariableQualifiers.Contains(VarQualifier.CONSTANT))
             {
                 if (this.UndoableActionManager != null)
                 {
-                    this.UndoableActionManager.RecordAction(new RemoveQualifierUndoableAction(() => this.FocusView, this.variable, VarQualifier.Constant));
+                    this.UndoableActionManager.RecordAction(new RemoveQualifierUndoableAction(() => this.FocusView, this.variable, VarQualifier.CONSTANT));
                 }
                 else
                 {
-                    this.variable.VariableQualifiers.Remove(VarQualifier.Constant);
+                    this.variable.VariableQualifiers.Remove(VarQualifier.CONSTANT);
                 }
             }
         }
@@ -1877,34 +1878,34 @@ namespace PelreLin.DranoVel.VariableTable
         {
             #region VarScope default
             // VarScope is var
-            if (this.variable.VariableClass == VarScope.Var)
+            if (this.variable.VariableClass == VarScope.VAR)
             {
                 // Backing fields are set instead of the properties so that SetVarClassString and
                 // SetVarQualifierString do not run. The *IsCheckable flags are left at true.
                 this.varIsChecked = true;
             }
             // VarScope is VarInput
-            else if (this.variable.VariableClass == VarScope.Input)
+            else if (this.variable.VariableClass == VarScope.VAR_INPUT)
             {
                 this.varInputIsChecked = true;
             }
             // VarScope is VarOutput
-            else if (this.variable.VariableClass == VarScope.Output)
+            else if (this.variable.VariableClass == VarScope.VAR_OUTPUT)
             {
                 this.varOutputIsChecked = true;
             }
             // VarScope is VarInOut
-            else if (this.variable.VariableClass == VarScope.InOut)
+            else if (this.variable.VariableClass == VarScope.VAR_IN_OUT)
             {
                 this.varInOutIsChecked = true;
             }
             // VarScope is VarExternal
-            else if (this.variable.VariableClass == VarScope.External)
+            else if (this.variable.VariableClass == VarScope.VAR_EXTERNAL)
             {
                 this.varExternalIsChecked = true;
             }
             //VarScope is VarTemp
-            else if (this.variable.VariableClass == VarScope.Temp)
+            else if (this.variable.VariableClass == VarScope.VAR_TEMP)
             {
                 this.varTempIsChecked = true;
             }
@@ -1918,17 +1919,17 @@ namespace PelreLin.DranoVel.VariableTable
                 foreach (VarQualifier vq in this.variable.VariableQualifiers)
                 {
                     //VarQualifiers is retain
-                    if (vq == VarQualifier.Retain)
+                    if (vq == VarQualifier.RETAIN)
                     {
                         this.retainIsChecked = true;
                     }
                     //VarQualifiers is static
-                    else if (vq == VarQualifier.Static)
+                    else if (vq == VarQualifier.STATIC)
                     {
                         this.staticIsChecked = true;
                     }
                     //VarQualifiers is Constant
-                    else if (vq == VarQualifier.Constant)
+                    else if (vq == VarQualifier.CONSTANT)
                     {
                         this.constantIsChecked = true;
                     }
@@ -1989,8 +1990,8 @@ namespace PelreLin.DranoVel.VariableTable
                 var isFBPouList = this.pouManager.GetFbPouList().Where(fb => fb.Name.Equals(this.variable.DataType.ToString()));
 
                 // 當位於FB或是是執行範圍是FB區域且變數類型為VarInOut或FB為DerivedType，則位址資訊也需要進行相關清空之動作
-                if ((this.isFB && (this.variable.VariableClass == VarScope.InOut || this.variable.VariableClass == VarScope.Temp))
-                     || (!this.isFB && !this.isFunction && this.variable.VariableClass == VarScope.Temp)
+                if ((this.isFB && (this.variable.VariableClass == VarScope.VAR_IN_OUT || this.variable.VariableClass == VarScope.VAR_TEMP))
+                     || (!this.isFB && !this.isFunction && this.variable.VariableClass == VarScope.VAR_TEMP)
                      || this.isFunction
                      || (this.currentVarWorkSheet?.IsReadOnly ?? true)
                      || this.ConstantIsChecked
@@ -2007,7 +2008,7 @@ namespace PelreLin.DranoVel.VariableTable
                 }
 
                 //來源檔案不為FB可改為只有Input, Output, 或ElementaryType
-                if ((this.currentVarWorkSheet?.IsReadOnly ?? true) || this.variable.VariableClass == VarScope.InOut || !(this.variable.DataType is ElementaryType))
+                if ((this.currentVarWorkSheet?.IsReadOnly ?? true) || this.variable.VariableClass == VarScope.VAR_IN_OUT || !(this.variable.DataType is ElementaryType))
                 {
                     bool isInitialValueVisible = false;
                     GlobalVarWorkSheet nowSheet = this.currentVarWorkSheet as GlobalVarWorkSheet;
@@ -2093,7 +2094,7 @@ namespace PelreLin.DranoVel.VariableTable
                 else
                 {
                     // 排除UTR2系列在IFB機種規定Input只可為ElementaryType和不能賦予InitialValue
-                    if ((this.variable.VariableClass == VarScope.Input && !variableOptionManager.CanKeyInInitialValueInVarInput) || this.variable.VariableClass == VarScope.InOut)
+                    if ((this.variable.VariableClass == VarScope.VAR_INPUT && !variableOptionManager.CanKeyInInitialValueInVarInput) || this.variable.VariableClass == VarScope.VAR_IN_OUT)
                     {
                         // Inside an FB, elementary InOut parameters, and Input parameters unless
                         // the option allows it, get no initial value. Outside an FB they stay
@@ -2121,7 +2122,7 @@ namespace PelreLin.DranoVel.VariableTable
                     isEnable = true;
 
                     bool registerTSupported = this.variableOptionManager.GetRetainRegisterSupportList.Contains("T");
-                    bool varKindIsTimer = this.project.TagTypeSizer.IsKindOfType(this.variable.DataType, ElementaryDataType.Timer);
+                    bool varKindIsTimer = this.project.TagTypeSizer.IsKindOfType(this.variable.DataType, ElementaryDataType.TIMER);
                     if (!registerTSupported && varKindIsTimer)
                     {
                         isEnable = false;
@@ -2241,7 +2242,7 @@ namespace PelreLin.DranoVel.VariableTable
             else
             {
                 // 排除UTR2系列在IFB機種規定Input只可為ElementaryType和不能賦予InitialValue
-                if (this.variable.VariableClass == VarScope.InOut && this.IsFB)
+                if (this.variable.VariableClass == VarScope.VAR_IN_OUT && this.IsFB)
                 {
                     this.InitialValueIsEnabled = false;
                 }
@@ -2334,7 +2335,7 @@ namespace PelreLin.DranoVel.VariableTable
         {
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
-                if (e.NewItems.Contains(VarQualifier.Retain))
+                if (e.NewItems.Contains(VarQualifier.RETAIN))
                 {
                     // Setting RetainIsChecked here re-enters SetVarQualifierString, which finds
                     // the qualifier already present and records nothing, so there is no loop. The
@@ -2343,11 +2344,11 @@ namespace PelreLin.DranoVel.VariableTable
                     this.RetainIsChecked = true;
                     this.ChangedAddress(this.variable.DataType);
                 }
-                if (e.NewItems.Contains(VarQualifier.Static))
+                if (e.NewItems.Contains(VarQualifier.STATIC))
                 {
                     this.StaticIsChecked = true;
                 }
-                if (e.NewItems.Contains(VarQualifier.Constant))
+                if (e.NewItems.Contains(VarQualifier.CONSTANT))
                 {
                     this.ConstantIsChecked = true;
                 }
@@ -2356,16 +2357,16 @@ namespace PelreLin.DranoVel.VariableTable
             {
                 // Only Add and Remove are handled. Reset, Replace and Move leave the check flags
                 // as they were.
-                if (e.OldItems.Contains(VarQualifier.Retain))
+                if (e.OldItems.Contains(VarQualifier.RETAIN))
                 {
                     this.RetainIsChecked = false;
                     this.ChangedAddress(this.variable.DataType);
                 }
-                if (e.OldItems.Contains(VarQualifier.Static))
+                if (e.OldItems.Contains(VarQualifier.STATIC))
                 {
                     this.StaticIsChecked = false;
                 }
-                if (e.OldItems.Contains(VarQualifier.Constant))
+                if (e.OldItems.Contains(VarQualifier.CONSTANT))
                 {
                     this.ConstantIsChecked = false;
                 }

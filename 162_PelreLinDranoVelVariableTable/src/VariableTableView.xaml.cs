@@ -202,7 +202,7 @@ namespace PelreLin.DranoVel.VariableTable
 
         private void VariableTableView_DataTypeChanged(object sender, ItemChangedEventArgs e)
         {
-            SetDataTypeCellForInput(e.NewItem as Variable);
+            SetDataTypeCellForInput(e.Item as Variable);
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace PelreLin.DranoVel.VariableTable
             }
 
             int index = this.ViewModel.Variables.IndexOf(this.ViewModel.SelectRow);
-            string name = (string)e.NewItem;
+            string name = (string)e.Item;
             this.grid.CurrentColumn = this.grid.Columns.Where(columns => columns.Name == name).FirstOrDefault();
             this.Gridview.FocusedRowHandle = index;
         }
@@ -297,7 +297,7 @@ namespace PelreLin.DranoVel.VariableTable
                         item.Click += this.Variable_Class_Click;
 
                         button.ContextMenu.Items.Add(item);
-                        if (this.ViewModel.VarScopeList.ElementAt(i) == VarScope.Global)
+                        if (this.ViewModel.VarScopeList.ElementAt(i) == VarScope.VAR_GLOBAL)
                         {
                             ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckedProperty,
                                 new Binding()
@@ -310,7 +310,7 @@ namespace PelreLin.DranoVel.VariableTable
                                     Path = new PropertyPath("RowData.Row.VarIsCheckable")
                                 });
                         }
-                        else if (this.ViewModel.VarScopeList.ElementAt(i) == VarScope.VARInput)
+                        else if (this.ViewModel.VarScopeList.ElementAt(i) == VarScope.VAR_INPUT)
                         {
                             ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckedProperty,
                                 new Binding()
@@ -323,7 +323,7 @@ namespace PelreLin.DranoVel.VariableTable
                                     Path = new PropertyPath("RowData.Row.VarInputIsCheckable")
                                 });
                         }
-                        else if (this.ViewModel.VarScopeList.ElementAt(i) == VarScope.VAROutput)
+                        else if (this.ViewModel.VarScopeList.ElementAt(i) == VarScope.VAR_OUTPUT)
                         {
                             ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckedProperty,
                                 new Binding()
@@ -336,7 +336,7 @@ namespace PelreLin.DranoVel.VariableTable
                                     Path = new PropertyPath("RowData.Row.VarOutputIsCheckable")
                                 });
                         }
-                        else if (this.ViewModel.VarScopeList.ElementAt(i) == VarScope.VARInOut)
+                        else if (this.ViewModel.VarScopeList.ElementAt(i) == VarScope.VAR_IN_OUT)
                         {
                             ((sender as Button).ContextMenu.Items[i + 1] as MenuItem).SetBinding(MenuItem.IsCheckedProperty,
                                 new Binding()
@@ -403,7 +403,7 @@ namespace PelreLin.DranoVel.VariableTable
                         };
                         item.Click += this.Variable_Class_Click;
                         button.ContextMenu.Items.Add(item);
-                        if (this.ViewModel.VarQualifierList.ElementAt(i) == VarQualifier.Retain)
+                        if (this.ViewModel.VarQualifierList.ElementAt(i) == VarQualifier.RETAIN)
                         {
                             ((sender as Button).ContextMenu.Items[this.ViewModel.VarScopeList.Count() +
                                 i + 3] as MenuItem).SetBinding(
@@ -423,7 +423,7 @@ namespace PelreLin.DranoVel.VariableTable
                                 }
                             }
                         }
-                        else if (this.ViewModel.VarQualifierList.ElementAt(i) == VarQualifier.Static)
+                        else if (this.ViewModel.VarQualifierList.ElementAt(i) == VarQualifier.STATIC)
                         {
                             ((sender as Button).ContextMenu.Items[this.ViewModel.VarScopeList.Count() +
                                 i + 3] as MenuItem).SetBinding(
@@ -433,7 +433,7 @@ namespace PelreLin.DranoVel.VariableTable
                                     Path = new PropertyPath("RowData.Row.StaticIsChecked")
                                 });
                         }
-                        else if (this.ViewModel.VarQualifierList.ElementAt(i) == VarQualifier.Constant)
+                        else if (this.ViewModel.VarQualifierList.ElementAt(i) == VarQualifier.CONSTANT)
                         {
                             ((sender as Button).ContextMenu.Items[this.ViewModel.VarScopeList.Count() +
                                 i + 3] as MenuItem).SetBinding(
@@ -770,7 +770,7 @@ namespace PelreLin.DranoVel.VariableTable
                 {
                     // In a function block, VAR_INPUT initial values are editable only when the
                     // option allows it, and VAR_IN_OUT initial values never are.
-                    if ((variable.VariableClass == VarScope.VARInput && !this.ViewModel.VariableOptionManager.CanKeyInInitialValueInVarInput) || (variable.VariableClass == VarScope.VARInOut))
+                    if ((variable.VariableClass == VarScope.VAR_INPUT && !this.ViewModel.VariableOptionManager.CanKeyInInitialValueInVarInput) || (variable.VariableClass == VarScope.VAR_IN_OUT))
                     {
                         e.Cancel = true;
                     }
@@ -1112,7 +1112,7 @@ namespace PelreLin.DranoVel.VariableTable
                         currentItem.Variable.DataType is DerivedType ||
                         this.ViewModel.CurrentVarWorkSheet is EipGlobalVarWorkSheet ||
                         this.ViewModel.IsFB &&
-                        (currentItem.Variable.VariableClass == VarScope.VARInput || currentItem.Variable.VariableClass == VarScope.VARInOut)))
+                        (currentItem.Variable.VariableClass == VarScope.VAR_INPUT || currentItem.Variable.VariableClass == VarScope.VAR_IN_OUT)))
                 {
                     this.MoveToNextCell(currentColumn);
                     return;
@@ -1145,8 +1145,8 @@ namespace PelreLin.DranoVel.VariableTable
                             currentItem.Variable.DataType is DerivedType ||
                             this.ViewModel.CurrentVarWorkSheet is EipGlobalVarWorkSheet ||
                             this.ViewModel.IsFB &&
-                            (currentItem.Variable.VariableClass == VarScope.VARInput ||
-                             currentItem.Variable.VariableClass == VarScope.VARInOut)))
+                            (currentItem.Variable.VariableClass == VarScope.VAR_INPUT ||
+                             currentItem.Variable.VariableClass == VarScope.VAR_IN_OUT)))
                     {
                         this.MoveToNextCell(currentColumn);
                         return;
@@ -1211,7 +1211,7 @@ namespace PelreLin.DranoVel.VariableTable
         /// <param name="e"></param>
         private void VariableTableView_SetAddressCursor(object sender, ItemChangedEventArgs e)
         {
-            SetAddressCellForInput(e.NewItem as VariableModel);
+            SetAddressCellForInput(e.Item as VariableModel);
         }
 
         /// <summary>

@@ -161,7 +161,7 @@ namespace PelreLin.DranoVel.VariableTable
             viewmodel.VarSubCmtManager = varSubCmtManager;
 
             // Basic functions get the same lists as ordinary functions.
-            if (pou.PouType == PouType.Function || pou.PouType == PouType.BasicFunction)
+            if (pou.PouType == PouType.FUNCTION || pou.PouType == PouType.BasicFunction)
             {
                 viewmodel.IsFB = false;
                 viewmodel.IsFunction = true;
@@ -169,7 +169,7 @@ namespace PelreLin.DranoVel.VariableTable
                 viewmodel.VarScopeList = variableOptionManager.GetFuncVarScopeList;
                 viewmodel.VarQualifierList = variableOptionManager.GetFuncVarQualifierList;
             }
-            else if (pou.PouType == PouType.FunctionBlock)
+            else if (pou.PouType == PouType.FUNCTION_BLOCK)
             {
                 viewmodel.IsFB = true;
                 viewmodel.IsFunction = false;
@@ -182,7 +182,7 @@ namespace PelreLin.DranoVel.VariableTable
                 // A unit whose owner is a function block is edited with the function block rules.
                 // A null ownerType never equals FunctionBlock, so such a unit drops to the program
                 // branch below.
-                if (ownerType != null && ownerType == PouType.FunctionBlock)
+                if (ownerType != null && ownerType == PouType.FUNCTION_BLOCK)
                 {
                     viewmodel.IsFB = true;
                     viewmodel.IsFunction = false;

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -1461,7 +1462,7 @@ namespace PelreLin.DranoVel.VariableTable
 
                         // This check dereferences pou, so GetPOU must be set for FB and function
                         // tables.
-                        if (pou.PouType == PouType.Interface && pou.Name.Equals(item.Name, StringComparison.InvariantCultureIgnoreCase))
+                        if (pou.PouType == PouType.INTERFACE && pou.Name.Equals(item.Name, StringComparison.InvariantCultureIgnoreCase))
                         {
                             PelreLin.DranoVel.UIFramework.Modules.MessageBox.MessageBoxService.Show(item.Name + " "
                                                                + UIFrameworkManager.LanguageManager.GetString("PRG_VAR_SYSTEM_RESERVED_WORD_VIOLATION") + " !",
@@ -1482,7 +1483,7 @@ namespace PelreLin.DranoVel.VariableTable
                     else
                     {
                         // All other sheets refuse variables of class InOut, TempVar or Input.
-                        if (item.VariableClass == VarScope.InOut || item.VariableClass == VarScope.TempVar || item.VariableClass == VarScope.Input)
+                        if (item.VariableClass == VarScope.VAR_IN_OUT || item.VariableClass == VarScope.VAR_TEMP || item.VariableClass == VarScope.VAR_INPUT)
                         {
                             PelreLin.DranoVel.UIFramework.Modules.MessageBox.MessageBoxService.Show(item.Name + " "
                                                                + UIFrameworkManager.LanguageManager.GetString("PRG_VAR_CAN_NOT_BE_PASTED")
@@ -2988,7 +2989,7 @@ namespace PelreLin.DranoVel.VariableTable
 
                 GlobalVarWorkSheet globalVarWorkSheet = currentVarWorkSheet as GlobalVarWorkSheet;
 
-                if (globalVarWorkSheet != null && globalVarWorkSheet.Type == GlobalVarSheetType.ECAM)
+                if (globalVarWorkSheet != null && globalVarWorkSheet.Type == GlobalVarSheetType.Ecam)
                 {
                     PopupEcamInitialValueView(vmVar);
                     return;

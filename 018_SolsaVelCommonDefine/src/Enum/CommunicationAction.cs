@@ -9,6 +9,8 @@ namespace SolsaVel.Define.Enum
         /// </summary>
         Upload = 0,
         Download,
-        Scan
+        Scan,
+        // Module parameters taken from a module's uploaded configuration data.
+        UploadFromModuleBase
     }
 }

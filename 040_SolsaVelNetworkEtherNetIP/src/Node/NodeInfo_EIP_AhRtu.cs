@@ -29,7 +29,7 @@ namespace SolsaVel.Network.EtherNetIP.Node
 		public NodeInfo_EIP_AhRtu(Guid selfId, int deviceId, IMessageBoxService messageBoxService, ConnectorSetting masterNodeConnectorSetting)
 			: base(selfId, messageBoxService, masterNodeConnectorSetting)
 		{
-			_nodeInfoAH = new NodeInfo_AH(selfId, deviceId, messageBoxService, isCpu: false, RoughProductSeries.AH, masterNodeConnectorSetting);
+			_nodeInfoAH = new NodeInfo_AH(selfId, deviceId, messageBoxService, isMasterNode: false, RoughProductSeries.AH, masterNodeConnectorSetting);
 			// Every rack module must carry EtherNet/IP field-bus data before the main module is
 			// picked and exposed.
 			_nodeInfoAH.GetAllModuleInfoList().ForEach(delegate(ModuleInfo x)

@@ -30,7 +30,7 @@ namespace SolsaVel.Network.EtherNetIP.Node
             _nodeInfoAs = new NodeInfo_AS(selfId, deviceId, messageBoxService, false, RoughProductSeries.AS200, masterNodeConnectorSetting);
             // Every module loads its EipMaster field bus before the main module is read, so the
             // port list accessed below is populated; the load result is not checked here.
-            _nodeInfoAs.GetAllModuleInfoList().ForEach(x => x.LoadFieldBus(ProtocolType.EipMaster));
+            _nodeInfoAs.GetAllModuleInfoList().ForEach(x => x.LoadFieldBus(ProtocolType.EtherNetIp));
             _mainModuleInfo = _nodeInfoAs.GetMainModuleInfo();
             var connectorSetting = new TcpConnectorSource()
             { TimeoutMs = 2000, RetryCount = 2 };
@@ -52,7 +52,7 @@ namespace SolsaVel.Network.EtherNetIP.Node
             : base(nodeInfo_AS.Id, messageBoxService, masterNodeConnectorSetting)
         {
             _nodeInfoAs = nodeInfo_AS as NodeInfo_AS;
-            _nodeInfoAs.GetAllModuleInfoList().ForEach(x => x.LoadFieldBus(ProtocolType.EipMaster));
+            _nodeInfoAs.GetAllModuleInfoList().ForEach(x => x.LoadFieldBus(ProtocolType.EtherNetIp));
             _mainModuleInfo = _nodeInfoAs.GetMainModuleInfo();
             CommunicationModuleBaseList.Add(_mainModuleInfo.Modulebase);
             NodeAnnotation = nodeAnnotation;

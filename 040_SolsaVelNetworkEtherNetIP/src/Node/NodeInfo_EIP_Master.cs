@@ -27,7 +27,7 @@ namespace SolsaVel.Network.EtherNetIP.Node
 
         #endregion
         public NodeInfoBase NodeInfoBase { get; }
-        public override string NodeName => NodeInfoBase.GetMainModuleBase().FieldBus.GetDeviceName(ProtocolType.EipMaster);
+        public override string NodeName => NodeInfoBase.GetMainModuleBase().FieldBus.GetDeviceName(ProtocolType.EtherNetIp);
         public ConnectorSetting ConnectorSetting => NodeInfoBase.ConnectorSetting;
         public override IReadOnlyList<ModuleBase> AllModuleBaseList => NodeInfoBase.GetAllModuleInfoList().Select(x => x.Modulebase).ToList();
         /// <summary>
@@ -39,11 +39,11 @@ namespace SolsaVel.Network.EtherNetIP.Node
             var allModuleInfoList = NodeInfoBase.GetAllModuleInfoList();
             foreach (var moduleInfo in allModuleInfoList)
             {
-                if (moduleInfo.Modulebase.FieldBus.HardwareConfiguration.GetPhysicalPorts().Any(x => x.SupportProtocolList.Any(y => y.ProtocolType == ProtocolType.EipMaster)))
+                if (moduleInfo.Modulebase.FieldBus.HardwareConfiguration.GetPhysicalPorts().Any(x => x.SupportProtocolList.Any(y => y.ProtocolType == ProtocolType.EtherNetIp)))
                 {
                     // A module that advertises EipMaster but fails to load its field bus has no
                     // EDS, and construction aborts with an exception naming the product.
-                    if (moduleInfo.LoadFieldBus(ProtocolType.EipMaster))
+                    if (moduleInfo.LoadFieldBus(ProtocolType.EtherNetIp))
                     {
                         CommunicationModuleBaseList.Add(moduleInfo.Modulebase);
                     }

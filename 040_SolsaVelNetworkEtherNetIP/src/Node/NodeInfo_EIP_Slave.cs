@@ -33,7 +33,7 @@ namespace SolsaVel.Network.EtherNetIP.Node
 		{
 			MessageBoxService = messageBoxService;
 			MasterNodeConnectorSetting = masterNodeConnectorSetting;
-			_mainModuleInfo = new ModuleInfo(deviceId);
+			_mainModuleInfo = new ModuleInfo(deviceId, false, true, false, RoughProductSeries.Unknown);
 			_mainModuleInfo.Modulebase.LoadFieldBus(ProtocolType.EtherNetIp);
 			_mainModuleInfo.Modulebase.Id = Guid.NewGuid();
 			CommunicationModuleBaseList.Add(_mainModuleInfo.Modulebase);
@@ -67,7 +67,7 @@ namespace SolsaVel.Network.EtherNetIP.Node
 			List<BuildingBlock> list = new List<BuildingBlock>();
 			foreach (ModuleBase communicationModuleBase in CommunicationModuleBaseList)
 			{
-				foreach (PortEtherNetIp port in communicationModuleBase.FieldBus.EtherNetIp.PortList)
+				foreach (SolsaVel.Network.EtherNetIP.Structure.PortEtherNetIp port in communicationModuleBase.FieldBus.EtherNetIp.PortList)
 				{
 					list.Add(new BuildingBlock
 					{

@@ -3,9 +3,11 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using PelreLin.DranoVel.Common.Core;
 using PelreLin.DranoVel.SignalIO;
 using PelreLin.DranoVel.SignalIO.Oscilloscope;
 using PelreLin.DranoVel.SignalIO.Sequence;
+using static PelreLin.DranoVel.Common.Core.AllDefinations;
 using Math = System.Math;
 
 namespace PelreLin.DranoVel.PositionPlanTable.Model

@@ -525,26 +525,26 @@ namespace PelreLin.DranoVel.VariableTable.Undo
             int result = 0;
             switch (elementaryType.DataType)
             {
-                case ElementaryDataType.DT_BOOL:
+                case ElementaryDataType.BOOL:
                     result = 1;
                     break;
-                case ElementaryDataType.DT_BYTE:
-                case ElementaryDataType.DT_INT8:
-                case ElementaryDataType.DT_UINT8:
-                case ElementaryDataType.DT_CHAR:
-                case ElementaryDataType.DT_WCHAR:
+                case ElementaryDataType.BYTE:
+                case ElementaryDataType.SINT:
+                case ElementaryDataType.USINT:
+                case ElementaryDataType.CHAR:
+                case ElementaryDataType.WCHAR:
                     result = 1;
                     break;
-                case ElementaryDataType.DT_WORD:
-                case ElementaryDataType.DT_INT16:
-                case ElementaryDataType.DT_UINT16:
-                case ElementaryDataType.DT_STRING:
+                case ElementaryDataType.WORD:
+                case ElementaryDataType.INT:
+                case ElementaryDataType.UINT:
+                case ElementaryDataType.STRING:
                     result = 2;
                     break;
-                case ElementaryDataType.DT_DWORD:
-                case ElementaryDataType.DT_INT32:
-                case ElementaryDataType.DT_UINT32:
-                case ElementaryDataType.DT_DATE_AND_TIME:
+                case ElementaryDataType.DWORD:
+                case ElementaryDataType.DINT:
+                case ElementaryDataType.UDINT:
+                case ElementaryDataType.DT:
                     result = 4;
                     break;
             }
@@ -644,7 +644,7 @@ namespace PelreLin.DranoVel.VariableTable.Undo
         {
             if (baseType is ElementaryType)
             {
-                if ((baseType as ElementaryType).DataType == ElementaryDataType.DT_BOOL)
+                if ((baseType as ElementaryType).DataType == ElementaryDataType.BOOL)
                 {
                     return true;
                 }

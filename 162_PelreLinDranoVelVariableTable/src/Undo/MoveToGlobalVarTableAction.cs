@@ -35,14 +35,14 @@ namespace PelreLin.DranoVel.VariableTable.Undo
             {
                 vm.OnFocusView(null, null);
                 var globalVarWorkSheetList = vm.GlobalVarManager.GlobalVarWorkSheetList
-                .Where(varWorkSheet => varWorkSheet.Type == GlobalVarSheetType.Normal);
+                .Where(varWorkSheet => varWorkSheet.Type == GlobalVarSheetType.Default);
                 // The global sheet gets a deep copy, so the original object stays untouched for
                 // undo to re-insert.
                 oldVar = varModel.Variable.DeepCopy();
 
-                if (oldVar.VariableClass != VarScope.GLOBAL)
+                if (oldVar.VariableClass != VarScope.VAR_GLOBAL)
                 {
-                    oldVar.VariableClass = VarScope.GLOBAL;
+                    oldVar.VariableClass = VarScope.VAR_GLOBAL;
                 }
 
                 // The rename must happen before AddVariable so the global table never holds two
@@ -66,7 +66,7 @@ namespace PelreLin.DranoVel.VariableTable.Undo
             vm.CurrentItem = vm.Variables[index];
 
             var globalVarWorkSheetList = vm.GlobalVarManager.GlobalVarWorkSheetList
-                .Where(varWorkSheet => varWorkSheet.Type == GlobalVarSheetType.Normal);
+                .Where(varWorkSheet => varWorkSheet.Type == GlobalVarSheetType.Default);
 
             ((VarWorkSheet)globalVarWorkSheetList.First()).RemoveVariable(oldVar);
         }

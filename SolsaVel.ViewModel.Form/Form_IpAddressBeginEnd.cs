@@ -1,0 +1,17 @@
+using SolsaVel.Common.Interface.DeviceBase;
+using SolsaVel.Network.DeviceBase;
+using SolsaVel.Network.Structure;
+
+namespace SolsaVel.ViewModel.Form
+{
+    /// <summary>
+    /// An IP address range: its begin and end addresses.
+    /// </summary>
+    internal sealed class Form_IpAddressBeginEnd : ParameterValuesForm
+    {
+        public Form_IpAddressBeginEnd(IDdfParameterValue sourceIp, IDdfParameterValue targetIp)
+            : base(sourceIp, targetIp)
+        {
+        }
+    }
+}
