@@ -82,9 +82,9 @@ namespace SolsaVel.Network.EtherNetIP
             // The layout lengths depend on whether the device reports a nonzero version, and the
             // same flag is passed to the packing.
             var cpuEipDataexchangetableParm = logic.GetCpuEipDataExchangeTableLength(eipOnlineInfo.Version != 0);
-            int DataexchangeinfoRowLegnth = cpuEipDataexchangetableParm.dataExchangeInfoRowLength;
-            int DataExchangeInfoLength = cpuEipDataexchangetableParm.dataExchangeInfoLength;
-            ushort ConnectionTableLength = cpuEipDataexchangetableParm.connectionTableLength;
+            int DataexchangeinfoRowLegnth = cpuEipDataexchangetableParm.cFG_DATA_LENGTH;
+            int DataExchangeInfoLength = cpuEipDataexchangetableParm.tOTAL_LENGTH;
+            ushort ConnectionTableLength = cpuEipDataexchangetableParm.cONN_PARA_SIZE;
 
             MyResult<List<DataExFwPacketAS>> packResult = PackDataExchangeTable(eipOnlineInfo.MaxConnection, table);
             if (!packResult.Result)
@@ -311,6 +311,22 @@ namespace SolsaVel.Network.EtherNetIP
             {
                 return MyResult<IList<string>>.OK(null);
             }
+
+            // Packs the table's rows (up to the master's connection count) and downloads them
+            // with the project's tags.
+            MyResult<string> DownloadEipDataExchangeTable(short slaveId, int tablePortId, IDataExchangeTable downloadTable, AsSeriesBusinessLogic logic, Action<int> progress, ReferenceBool isCanceled)
+            {
+                var packResult = PackDataExchangeTable(EdsReader.GetMaxConnection(cpuMainModuleBase.FieldBus.EtherNetIp.EdsInfo), downloadTable);
+                if (!packResult.Result)
+                {
+                    return MyResult<string>.Failure(packResult.ErrorMessage);
+                }
+                if (!logic.DownloadCpuEipDataExchangeData(slaveId, packResult.ReturnValue, GetTagRawData(), progress, isCanceled, isOnlineDownload))
+                {
+                    return MyResult<string>.Failure(logic.LastErrorMessage);
+                }
+                return MyResult<string>.OK(string.Empty);
+            }
         }
 
         private MyResult<string> DownloadEipRtuHwconfig(short slaveId, AsSeriesBusinessLogic scannerAsBusinessLogic, IReadOnlyList<IDataExchangeInfo> asRtuDataExchangeList, bool isFirstTime, Action<int> progressNotify, ReferenceBool isTaskCanceled, IList<string> lcErrorMessageList, out bool islcModuleNotReady)
@@ -330,7 +346,7 @@ namespace SolsaVel.Network.EtherNetIP
                 scannerAsBusinessLogic = asBusinessLogic;
             }
 
-            MyResult atuResult = GetAsRtuBusinessLogic(out List<ConnectionInfo> atuConnectionList, isTaskCanceled);
+            MyResult atuResult = GetAsRtuBusinessLogic(out var atuConnectionList, isTaskCanceled);
             if (!atuResult.Result)
             {
                 return MyResult<string>.Failure(atuResult.ErrorMessage);
@@ -369,6 +385,12 @@ namespace SolsaVel.Network.EtherNetIP
             }
 
             return MyResult<string>.OK(string.Empty);
+
+            // Sets up the LC modules of one remote station (see ConfigureLcModules).
+            void PutChildModuleHandle(Guid rtuId, NodeOperatorAsRtu rtuOperator, NodeInfo_EIP_AsRtu rtuNode, ref bool isNotReady, ref IList<string> messages)
+            {
+                ConfigureLcModules(rtuId, rtuOperator, rtuNode, atuConnectionList, messages, isFirstTime, ref isNotReady);
+            }
         }
 
         /// <summary>

@@ -489,7 +489,7 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                 // The checksum is taken over the first PrjByteCodeSize bytes before
                 // Controller_Information runs, so it matches the byte code that is current when
                 // online mode is entered.
-                OnlineEditSendChangeOption.PrjByteCodeChkSum = CommProcessUtility.NewCheckSum(ref OnlineEditSendChangeOption.PrjByteCode, OnlineEditSendChangeOption.PrjByteCodeSize, 2, true);
+                OnlineEditSendChangeOption.PrjByteCodeChkSum = CommProcessUtilies.NewCheckSum(ref OnlineEditSendChangeOption.PrjByteCode, OnlineEditSendChangeOption.PrjByteCodeSize, 2, true);
                 ThreadFlag_OnLineMode = true;
                 Controller_Information();
                 ThreadFlag_JustMonit = false;

@@ -343,6 +343,8 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             EtherCAT_WriteSDO,
             GetScanResult,
             /********************End of EtherCAT Protocol*****************************/
+            SetCPUParameterCmd,
+            Sub_TableInitStatusReadComplete,
         }
 
 		/// <summary>

@@ -46,7 +46,17 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             [Description("DLM")]
             DLM,
             [Description("CompoBus_S")]
-            CompoBus_S
+            CompoBus_S,
+            [Description("None")]
+            None,
+            [Description("CANopenMaster")]
+            CANopenMaster,
+            [Description("DeviceNet")]
+            DeviceNet,
+            [Description("EtherCAT")]
+            EtherCAT,
+            [Description("EthernetModbusSerial")]
+            EthernetModbusSerial
         }
         public enum DeviceType
         {

@@ -18,5 +18,11 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         /// 清除保持區和非保持區
         /// </summary>
         RetainAndNonRetainArea = 4098,
+        /// <summary>
+        /// The Corner controller's table initialisations: factory, default and all values.
+        /// </summary>
+        Factory = 4099,
+        Default = 4100,
+        All = 4101,
     }
 }

@@ -1522,7 +1522,7 @@ namespace PelreLin.DranoVel.VariableTable
                         Variable sameGlobalVariable;
                         if (GlobalVarManager.TryGetVariableByName(item.Name, out sameGlobalVariable))
                         {
-                            item.Name = GlobalVarManager.GetCopyVaildGlobalVarNameWithoutDuplicate(item.Name);
+                            item.Name = GlobalVarManager.GetVaildGlobalVarNameWithoutDuplicate(item.Name);
                         }
                     }
 

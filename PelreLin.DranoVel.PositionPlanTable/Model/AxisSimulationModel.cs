@@ -9,7 +9,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
     /// </summary>
     public class AxisSimulationModel : INotifyPropertyChanged
     {
-        private string value;
+        private double value;
 
         public AxisSimulationModel(dynamic axisItem, string name, string owner)
         {
@@ -33,7 +33,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
         public int InitialVelocity { get; set; }
 
-        public string Value
+        public double Value
         {
             get { return value; }
             set

@@ -14,7 +14,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
 
         public string UserInputUnit { get; set; } = string.Empty;
 
-        public OutputMode AxisOutput { get; set; }
+        public OutputMode AxisOutput { get; set; } = OutputMode.Null;
 
         public bool IsEnable { get; set; }
 

@@ -275,7 +275,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
             var property = GetType().GetProperty(simulation.Owner + "SimValue");
             if (property != null)
             {
-                property.SetValue(this, simulation.Value);
+                property.SetValue(this, simulation.Value.ToString());
             }
         }
 
@@ -530,7 +530,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
             var property = GetType().GetProperty(simulation.Owner + "SimValue");
             if (property != null)
             {
-                property.SetValue(this, simulation.Value);
+                property.SetValue(this, simulation.Value.ToString());
             }
         }
 
@@ -786,7 +786,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
             var property = GetType().GetProperty(simulation.Owner + "SimValue");
             if (property != null)
             {
-                property.SetValue(this, simulation.Value);
+                property.SetValue(this, simulation.Value.ToString());
             }
         }
 
@@ -1039,7 +1039,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
             var property = GetType().GetProperty(simulation.Owner + "SimValue");
             if (property != null)
             {
-                property.SetValue(this, simulation.Value);
+                property.SetValue(this, simulation.Value.ToString());
             }
         }
 

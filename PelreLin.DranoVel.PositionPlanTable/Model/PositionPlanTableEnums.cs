@@ -11,12 +11,29 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
         Axis6
     }
 
-    /// <summary>The pulse output of an axis; Null is an axis that has no output set.</summary>
+    /// <summary>
+    /// The pulse output of an axis. AbsolutePosition (0) takes non-negative positions only; with
+    /// CCW the pulse count is sent without its sign; NoneOutput is an axis that gives no output (an
+    /// error in a step); Null is an axis that has no output set (it cannot be chosen for a step).
+    /// </summary>
     public enum OutputMode
     {
-        Null,
-        NoneOutput,
-        CCW
+        Null = -1,
+        AbsolutePosition = 0,
+        CCW = 1,
+        NoneOutput = 2
+    }
+
+    /// <summary>How the pulses of an axis are configured (the axis page's input setting).</summary>
+    public enum PulseConfigInputType
+    {
+        UserDefine
+    }
+
+    /// <summary>What an axis outputs (the axis page's output setting).</summary>
+    public enum PulseConfigOutputType
+    {
+        Pulse
     }
 
     /// <summary>

@@ -24,6 +24,13 @@ namespace PelreLin.DranoVel.UIFramework.Commands
             this.command = command;
         }
 
+        /// <summary>An entry of the display name that runs the command with the parameter.</summary>
+        public CommandViewModel(string displayName, ICommand command, object commandParameter)
+            : this(displayName, command)
+        {
+            this.commandParameter = commandParameter;
+        }
+
         public ICommand Command
         {
             get { return command; }
@@ -65,5 +72,14 @@ namespace PelreLin.DranoVel.UIFramework.Commands
         public bool IsSeparator { get; set; }
 
         public bool IsToolbarItem { get; set; }
+
+        /// <summary>Whether the entry is shown; a handler hides what cannot run for the selection.</summary>
+        public bool IsVisible
+        {
+            get { return isVisible; }
+            set { Set(ref isVisible, value); }
+        }
+
+        private bool isVisible = true;
     }
 }

@@ -169,7 +169,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                     // An absolute target must fit 0..2147483647, while a relative target may be
                     // negative down to -2147483648, which is the full Int32 range. For example, -5
                     // is refused only in absolute mode.
-                    if(row.OutPutMode == OutPutMode.AbsolutePosition)
+                    if(row.OutPutMode == OutputMode.AbsolutePosition)
                     {
                       if(parseValue > 2147483647 ||
                          parseValue < 0)
@@ -456,7 +456,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                 double parseValue;
                 if (double.TryParse(e.Value.ToString(), out parseValue))
                 {
-                  if (row.OutPutMode == OutPutMode.AbsolutePosition)
+                  if (row.OutPutMode == OutputMode.AbsolutePosition)
                   {
                     if (parseValue > 2147483647 ||
                        parseValue < 0)
@@ -656,7 +656,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                 double parseValue;
                 if (double.TryParse(e.Value.ToString(), out parseValue))
                 {
-                  if (row.OutPutMode == OutPutMode.AbsolutePosition)
+                  if (row.OutPutMode == OutputMode.AbsolutePosition)
                   {
                     if (parseValue > 2147483647 ||
                        parseValue < 0)
@@ -842,7 +842,7 @@ namespace PelreLin.DranoVel.PositionPlanTable.Model
                 double parseValue;
                 if (double.TryParse(e.Value.ToString(), out parseValue))
                 {
-                  if (row.OutPutMode == OutPutMode.AbsolutePosition)
+                  if (row.OutPutMode == OutputMode.AbsolutePosition)
                   {
                     if (parseValue > 2147483647 ||
                        parseValue < 0)

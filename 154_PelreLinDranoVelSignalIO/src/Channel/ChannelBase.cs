@@ -20,7 +20,7 @@ namespace PelreLin.DranoVel.SignalIO.Channel
         public string Name
         {
             get => name;
-            protected set
+            set
             {
                 if (name != value)
                 {

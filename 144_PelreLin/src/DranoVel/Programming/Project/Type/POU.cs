@@ -239,6 +239,33 @@ namespace PelreLin.DranoVel.Programming.Project.Type
             pouInterface.AddVariable(var);
         }
 
+        public void RemoveVariable(Variable var)
+        {
+            GetVarWorkSheet()?.RemoveVariable(var);
+        }
+
+        /// <summary>
+        /// True when a variable of that name stands in the POU's own variable table.
+        /// </summary>
+        public bool CheckVarNameDuplicated(string name)
+        {
+            return TryGetVariableByName(name, out _);
+        }
+
+        /// <summary>
+        /// The name for a pasted copy of a local variable: the name itself when it is free, else
+        /// the name with the first free number appended (name_1, name_2, ...).
+        /// </summary>
+        public string GetVaildCopyLocalVarNameWithoutDuplicate(string name)
+        {
+            string validName = name;
+            for (int i = 1; CheckVarNameDuplicated(validName); i++)
+            {
+                validName = name + "_" + i;
+            }
+            return validName;
+        }
+
         /// <summary>
         /// The pou element that AppendXml writes.
         /// </summary>

@@ -1,14 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.Communication.Tunnel.Corner;
 
 namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
 {
-    // The main-action schedule of the manager and the request handlers that queue the main
-    // actions, as the sibling AS manager (065, protocol 0x42 too) holds them.
+    // Members of the manager that its dispatchers use and that no file of the part declared: the
+    // main-action schedule, the request handlers that queue the main actions, the system data
+    // and label reads, as the sibling AS manager (065, protocol 0x42 too) holds them.
     public partial class CornerCommProcessMgr
     {
         /// <summary>
@@ -683,6 +685,88 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
         /// </summary>
         private void OnConnectCOMMGRFromCommunicationModule()
         {
+        }
+    
+        /// <summary>
+        /// The area and the length of the PLC label (16 words from 0x400 of the parameter area
+        /// 0xFFFF), read with 0x4221, as for the AS series.
+        /// </summary>
+        private const ushort PLC_LABEL_AREA = 0xFFFF;
+        private const uint PLC_LABEL_ADDRESS = 0x0400;
+        private const ushort PLC_LABEL_WORDS = 16;
+
+        /// <summary>
+        /// Reads the PLC label (0x4221 of its parameter area): the ASCII text up to the first zero.
+        /// </summary>
+        private bool TryParsePlcLabelName(out string plcLabelName)
+        {
+            plcLabelName = null;
+            var request = new ParameterReadRequest
+            {
+                parameterAreaCode = PLC_LABEL_AREA,
+                beginningWord = PLC_LABEL_ADDRESS,
+                noOfWords = PLC_LABEL_WORDS,
+            };
+            byte[] recv;
+            if (!asCommunication.Send4221Func(SlaveID, request.ToByteArray(BitConverter.IsLittleEndian), out recv) || recv == null)
+            {
+                return false;
+            }
+            var label = new ParameterReadResponse().UnpackData(recv).Item2;
+            var text = Encoding.ASCII.GetString(label);
+            int end = text.IndexOf('\0');
+            plcLabelName = end >= 0 ? text.Substring(0, end) : text;
+            return true;
+        }
+
+        /// <summary>
+        /// Sends the next chunk of the source of an online edit (0x4212 sub-command 00 01), as
+        /// WriteToPLC does for a download, and moves on to Download_Send0003_SC after the last.
+        /// </summary>
+        private void WriteToPLCOnlineEdit()
+        {
+            byte[] vRecvData;
+            int totalSize = OnlineEditSendChangeOption.PrjSourceCodeSize;
+            byte[] sbuffer = new byte[DLCodeSize + 10];
+            sbuffer[0] = DownLoadCode[0];
+            sbuffer[1] = DownLoadCode[1];
+            sbuffer[2] = 0;
+            sbuffer[3] = 1;
+            byte[] value = BitConverter.GetBytes(DLStartPos);
+            sbuffer[4] = value[3];
+            sbuffer[5] = value[2];
+            sbuffer[6] = value[1];
+            sbuffer[7] = value[0];
+            value = BitConverter.GetBytes(DLCodeSize);
+            sbuffer[8] = value[1];
+            sbuffer[9] = value[0];
+            if (totalSize == 0)
+            {
+                CurrentSubAct = SubAction.Failure;
+                RunSubAction();
+                return;
+            }
+            Array.Copy(OnlineEditSendChangeOption.PrjSourceCode, DLStartPos, sbuffer, 10, DLCodeSize);
+            if (asCommunication.Send4212Func(SlaveID, sbuffer, out vRecvData))
+            {
+                DLStartPos += DLCodeSize;
+                InvokeSyncOnProgressEvent(OnProgressProgramSourceCodeWriteToMemEvent, ProgressStatus.Running, DLStartPos, totalSize);
+                if (totalSize - DLStartPos == 0)
+                {
+                    CurrentSubAct = SubAction.Download_Send0003_SC;
+                }
+                else
+                {
+                    CurrentSubAct = SubAction.Download_SourceCode;
+                    DLCodeSize = Math.Min(AS_DL_MAX_SIZE, totalSize - DLStartPos);
+                }
+            }
+            else
+            {
+                DownloadLastErrorMsg = "0200.0007";
+                CurrentSubAct = SubAction.Failure;
+            }
+            RunSubAction();
         }
     }
 }
