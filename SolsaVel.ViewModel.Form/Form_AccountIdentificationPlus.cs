@@ -2,7 +2,7 @@ using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Structure;
 
-namespace SolsaVel.ViewModel.Form
+namespace SolsaVel.ViewModel
 {
     /// <summary>
     /// An account and the setting that goes with it (the next parameter).

@@ -2,7 +2,7 @@ using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Structure;
 
-namespace SolsaVel.ViewModel.Form
+namespace SolsaVel.ViewModel
 {
     /// <summary>
     /// An IP address range: its begin and end addresses.

@@ -45,6 +45,8 @@ namespace SolsaVel.ViewModel.Form
 
         public uint? StartAddress { get; private set; }
 
+        public DataType MappingDataType => _dataType;
+
         private void Apply()
         {
             if (string.IsNullOrWhiteSpace(_startAddress.Text))

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface.DeviceBase;
 
-namespace SolsaVel.ViewModel.Form
+namespace SolsaVel.ViewModel
 {
     /// <summary>
     /// The dialog behind a parameter's button: one row for each parameter value that the setting

@@ -436,14 +436,14 @@ namespace SolsaVel.Network.EtherNetIP
                 }
 
                 //Set offboard area start from the largest main module coordinate
-                var sresult = mgr.DeviceRange.ResetDeviceRangeStartValue(railId, DataType.SCoordinate, mainModuleStartSCoordinate.Value, DeviceRangeInOut.External);
+                var sresult = mgr.DeviceRange.ResetDeviceRangeStartValue(railId, DataType.D, mainModuleStartSCoordinate.Value, DeviceRangeInOut.External);
                 if (!sresult.Result)
                 {
                     Log.Write(Level.Warn, sresult.ErrorMessage);
                 }
                 if (mainModuleStartXCoordinate != null)
                 {
-                    var result = mgr.DeviceRange.ResetDeviceRangeStartValue(railId, DataType.XCoordinate, mainModuleStartXCoordinate.Value, DeviceRangeInOut.External);
+                    var result = mgr.DeviceRange.ResetDeviceRangeStartValue(railId, DataType.X, mainModuleStartXCoordinate.Value, DeviceRangeInOut.External);
                     if (!result.Result)
                     {
                         Log.Write(Level.Warn, result.ErrorMessage);
@@ -451,7 +451,7 @@ namespace SolsaVel.Network.EtherNetIP
                 }
                 if (mainModuleStartYCoordinate != null)
                 {
-                    var result = mgr.DeviceRange.ResetDeviceRangeStartValue(railId, DataType.YCoordinate, mainModuleStartYCoordinate.Value, DeviceRangeInOut.Internal);
+                    var result = mgr.DeviceRange.ResetDeviceRangeStartValue(railId, DataType.Y, mainModuleStartYCoordinate.Value, DeviceRangeInOut.Internal);
                     if (!result.Result)
                     {
                         Log.Write(Level.Warn, result.ErrorMessage);

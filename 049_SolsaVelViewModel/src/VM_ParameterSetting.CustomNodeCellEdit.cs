@@ -6,6 +6,7 @@ using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.CustomUI.Appearance;
 using SolsaVel.Define.Enum;
 using System.Text;
+using SolsaVel.ViewModel.ParameterControl.Base;
 
 namespace SolsaVel.ViewModel;
 

@@ -343,8 +343,6 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             EtherCAT_WriteSDO,
             GetScanResult,
             /********************End of EtherCAT Protocol*****************************/
-            SetCPUParameterCmd,
-            Sub_TableInitStatusReadComplete,
         }
 
 		/// <summary>

@@ -512,5 +512,57 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                     break;
             }
         }
+    
+        /// <summary>
+        /// Sends the first queued parameter SDO (ExeSendParamSDO queues one per call); it leaves
+        /// the queue once the CANopen manager has an answer, and the finish event carries its
+        /// node, the value read (or the error code) and the result.
+        /// </summary>
+        private void dispatch_SendParamSDO()
+        {
+            if (SdoParamMsgList.Count == 0)
+            {
+                CheckMainAction();
+                return;
+            }
+            CANopenCommMgr.SdoParamMsg = SdoParamMsgList[0];
+            CornerCANopenProcessMgr.Result result = CANopenCommMgr.SendParamSdo();
+            if (result == CornerCANopenProcessMgr.Result.InProcess)
+            {
+                RunSubAction();
+                return;
+            }
+            CommProcessMgr.SDO sdo = SdoParamMsgList[0];
+            SdoParamMsgList.RemoveAt(0);
+            string message;
+            ResultStatus status = ResultStatus.Failure;
+            switch (result)
+            {
+                case CornerCANopenProcessMgr.Result.Done:
+                    message = sdo.Command == SDO.ServiceCode.Read ? CANopenCommMgr.SdoParamMsg.Value.ToString() : "";
+                    status = ResultStatus.Success;
+                    break;
+                case CornerCANopenProcessMgr.Result.FailedCommunication:
+                    message = "0200.0007";
+                    break;
+                case CornerCANopenProcessMgr.Result.GetResponseFailed:
+                    message = "0200.0019";
+                    break;
+                case CornerCANopenProcessMgr.Result.InvalidResponse:
+                    message = "0200.0012";
+                    break;
+                case CornerCANopenProcessMgr.Result.DestinationNotExist:
+                    message = "0200.0020";
+                    break;
+                case CornerCANopenProcessMgr.Result.NotInMasterMode:
+                    message = "0200.0017";
+                    break;
+                default:
+                    message = "0200.0018";
+                    break;
+            }
+            InvokeAsyncOnFinishEvent(OnFinishSendSdoParamEvent, (uint)sdo.NodeId, message, status);
+            CheckMainAction();
+        }
     }
 }

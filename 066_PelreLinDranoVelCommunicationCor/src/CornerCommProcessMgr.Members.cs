@@ -768,5 +768,62 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
             }
             RunSubAction();
         }
+    
+        /// <summary>
+        /// Reads the CPU parameters of parameterDataInfo from the controller (0x4221 of the area
+        /// 0xFFFF) into their RawData, neighbouring parameters merged into one request as the
+        /// controller upload does; progress reports the device, whether the read went through,
+        /// the address and the number of parameters of each request. False with "0200.0007" at
+        /// the first request that gets no answer.
+        /// </summary>
+        private bool RunReadParameter(ParameterDataInfo parameterDataInfo, Action<object, bool, int, int> progress, out string message)
+        {
+            message = string.Empty;
+            int total = parameterDataInfo.CPUParameterList.Count;
+            for (int first = 0; first < total; first++)
+            {
+                int address = parameterDataInfo.CPUParameterList[first].ModbusAddress;
+                int paraNums = 1;
+                int noOfBytes = parameterDataInfo.CPUParameterList[first].ValueTypeSize;
+                int last = first;
+                while (last + 1 < total)
+                {
+                    var current = parameterDataInfo.CPUParameterList[last];
+                    var next = parameterDataInfo.CPUParameterList[last + 1];
+                    if (current.ModbusAddress + current.ValueTypeSize / 2 != next.ModbusAddress || noOfBytes + next.ValueTypeSize > CornerDataExTableInfo.FRAGMENT_DATA_LENGTH)
+                    {
+                        break;
+                    }
+                    noOfBytes += next.ValueTypeSize;
+                    paraNums++;
+                    last++;
+                }
+                var request = new ParameterReadRequest
+                {
+                    parameterAreaCode = 0xFFFF,
+                    beginningWord = (uint)address,
+                    noOfWords = Convert.ToUInt16(noOfBytes / 2),
+                };
+                byte[] recv;
+                if (!asCommunication.Send4221Func(SlaveID, request.ToByteArray(BitConverter.IsLittleEndian), out recv))
+                {
+                    progress?.Invoke(parameterDataInfo.DeviceID, false, address, paraNums);
+                    message = "0200.0007";
+                    return false;
+                }
+                progress?.Invoke(parameterDataInfo.DeviceID, true, address, paraNums);
+                byte[] response = new ParameterReadResponse().UnpackData(recv).Item2;
+                int allocated = 0;
+                for (int i = first; i <= last; i++)
+                {
+                    int read = Math.Min(parameterDataInfo.CPUParameterList[i].ValueTypeSize, response.Length - allocated);
+                    parameterDataInfo.CPUParameterList[i].RawData = new byte[read];
+                    Buffer.BlockCopy(response, allocated, parameterDataInfo.CPUParameterList[i].RawData, 0, read);
+                    allocated += read;
+                }
+                first = last;
+            }
+            return true;
+        }
     }
 }

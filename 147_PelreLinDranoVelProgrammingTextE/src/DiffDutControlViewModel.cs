@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Programming.Utilitie;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework.Modules.Compare;
 using ICSharpCode.AvalonEdit;

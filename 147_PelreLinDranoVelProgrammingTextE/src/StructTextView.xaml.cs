@@ -4,13 +4,11 @@ using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.UIFramework.Utilities;
 using PelreLin.DranoVel.Programming.TextEditor.Folding;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Checker.Dut;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Utility.Error;
-using PelreLin.DranoVel.Programming.Utility.ReSpan;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.TextEditor.TextParser.PatternFactory;
 using ICSharpCode.AvalonEdit;
@@ -24,7 +22,6 @@ using System.Linq;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.ComponentModel;
-using PelreLin.DranoVel.Programming.TextEditor.Helper;
 using ICSharpCode.AvalonEdit.Folding;
 
 namespace PelreLin.DranoVel.Programming.TextEditor

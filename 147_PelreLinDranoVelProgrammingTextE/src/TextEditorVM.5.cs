@@ -3,17 +3,12 @@ using PelreLin.DranoVel.Programming.Library.Function;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.TextEditor.Language;
-using PelreLin.DranoVel.Programming.TextEditor.Language.CFC;
-using PelreLin.DranoVel.Programming.TextEditor.Language.FBD;
-using PelreLin.DranoVel.Programming.TextEditor.Language.ST;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.UI.Utility.Command;
 using PelreLin.DranoVel.Programming.UI.Utility.Function;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
-using PelreLin.DranoVel.Programming.UI.Utility.Setting;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.TextEditor.Function;
 using PelreLin.DranoVel.UIFramework;
@@ -42,14 +37,8 @@ using System.IO;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.Threading;
 using PelreLin.DranoVel.Programming.Utility.Debug;
-using PelreLin.DranoVel.Programming.Project.Variable;
-using PelreLin.DranoVel.Programming.UI.Utility.DataTypeConverter;
 using PelreLin.DranoVel.Programming.Utility.OnlineEdit;
-using PelreLin.DranoVel.Programming.Utility.OnlineEdit.MethodCommand;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.Project.Resource;
-using PelreLin.DranoVel.Programming.Project.Resource.ResourceCommands;
-using PelreLin.DranoVel.Programming.Utility.Debug.LivePopup;
 
 namespace PelreLin.DranoVel.Programming.TextEditor
 {

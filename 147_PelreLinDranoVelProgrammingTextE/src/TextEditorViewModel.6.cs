@@ -32,10 +32,7 @@ using PelreLin.DranoVel.VariableTable;
 using PelreLin.DranoVel.IntelliSense;
 using PelreLin.DranoVel.Tag;
 
-using PelreLin.DranoVel.Communication.CommProcessMgr.Share.Type;
 
-using PelreLin.DranoVel.Programming.Type;
-using PelreLin.DranoVel.Programming.Manager;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Error;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
@@ -43,7 +40,6 @@ using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Project.Function.Notify;
-using PelreLin.DranoVel.Programming.Project.Active;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.BaseReader;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
@@ -53,7 +49,6 @@ using PelreLin.DranoVel.Programming.TextEditor.Folding;
 using PelreLin.DranoVel.Programming.TextEditor.FindReplace;
 
 using PelreLin.DranoVel.Programming.Address;
-using PelreLin.DranoVel.Programming.Checker.St;
 
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 

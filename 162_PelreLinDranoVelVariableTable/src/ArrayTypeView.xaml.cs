@@ -9,11 +9,11 @@ using System.Windows.Media.Animation;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
-//TMP using PelreLin.DranoVel.UIFramework.View;
-//TMP using PelreLin.DranoVel.VariableTable.ViewModel;
+using PelreLin.DranoVel.UIFramework.View;
+using PelreLin.DranoVel.VariableTable.ViewModel;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
-//TMP using DevExpress.Xpf.Editors.Validation;
+using DevExpress.Xpf.Editors.Validation;
 using PelreLin.DranoVel.Programming.Utility;
 
 #endregion //Using Directives

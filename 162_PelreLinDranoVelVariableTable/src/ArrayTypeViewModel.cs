@@ -11,7 +11,7 @@ using System.Globalization;
 using System.Windows.Data;
 using DevExpress.Mvvm.UI.Interactivity;
 using DevExpress.Xpf.Editors;
-//TMP using DevExpress.Xpf.Editors.Validation;
+using DevExpress.Xpf.Editors.Validation;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.DevExpressExtension;
 using DevExpress.XtraEditors.DXErrorProvider;

@@ -23,7 +23,7 @@ using PelreLin.DranoVel.VariableTable.Undo;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.Programming.Project.Type;
-//TMP using PelreLin.DranoVel.Programming.Utility.Range;
+using PelreLin.DranoVel.Programming.Utility.Range;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using System.Windows;
@@ -2871,11 +2871,11 @@ namespace PelreLin.DranoVel.VariableTable
                     // not applied.
                     if (IoC.Get<IShell>() is IVarRefactoringRenameFunc shell)
                     {
-                        if (shell.DoNotAskRefactoringRename != VarRefactoringRenameState.Ask)
+                        if (shell.DoNotAskRefactoringRename != VarRefactoringRenameState.AskEveryTime)
                         {
                             // A stored answer other than Ask renames without the dialog.
                             // Refactoring is requested only for BothGlobalAndLocal.
-                            this.variable.IsNeedRefactoringRename = shell.DoNotAskRefactoringRename == VarRefactoringRenameState.BothGlobalAndLocal;
+                            this.variable.IsNeedRefactoringRename = shell.DoNotAskRefactoringRename == VarRefactoringRenameState.DonotAskAndAutoRefactoring;
                             this.UndoableActionManager.RecordAction(new SetNameUndoableAction(() => this.FocusView, this.variable, value) { VarSubCmtManager = varSubCmtManager });
                         }
                         else

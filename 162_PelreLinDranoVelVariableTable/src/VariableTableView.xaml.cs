@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -18,7 +19,7 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-//TMP using PelreLin.DranoVel.VariableTable.ViewModel;
+using PelreLin.DranoVel.VariableTable.ViewModel;
 using DevExpress.Utils;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;

@@ -15,7 +15,7 @@ using PelreLin.DranoVel.Programming.UI.Utility.Module;
 using PelreLin.DranoVel.Tag.Parser;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
 using PelreLin.DranoVel.Programming.Address.Usage;
-//TMP using PelreLin.DranoVel.Programming.Address.View;
+using PelreLin.DranoVel.Programming.Address.View;
 
 namespace PelreLin.DranoVel.VariableTable
 {

@@ -14,20 +14,20 @@ using System.Windows.Input;
 using System.Windows.Controls.Primitives;
 using System.Xml.Linq;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-//TMP using PelreLin.DranoVel.DevExpressExtension.GridControl.Helper;
+using PelreLin.DranoVel.DevExpressExtension.GridControl.Helper;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.Programming.Address.View.Module;
 using PelreLin.DranoVel.Programming.Checker.Usage;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
-//TMP using PelreLin.DranoVel.Programming.Project.Compile;
+using PelreLin.DranoVel.Programming.Project.Compile;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Project.Function.Allocation;
 using PelreLin.DranoVel.Programming.Project.Function.Notify;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Library;
-//TMP using PelreLin.DranoVel.Programming.Project.Online.DeviceInfo;
+using PelreLin.DranoVel.Programming.Project.Online.DeviceInfo;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Utility;
@@ -1782,7 +1782,7 @@ namespace PelreLin.DranoVel.VariableTable
             {
                 // Reads DeviceInfoObject without a null check, so it must be set before this is
                 // evaluated.
-                return DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) == DeviceOption.E_FW_PLATFORM.Corner;
+                return DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) == DeviceOption.E_FW_PLATFORM.E_CORNER;
             }
         }
 
@@ -2371,7 +2371,7 @@ namespace PelreLin.DranoVel.VariableTable
             var usedVarList = new List<string>();
             usedVarList.AddRange(scanner.ScanInCode(pou));
 
-            if (pou.CodeLanguage == ProgrammingLanguage.SequentialFunctionChart)
+            if (pou.CodeLanguage == ProgrammingLanguage.SFC)
             {
                 foreach (SfcAction sfcAction in pou.ActionManager.ActionList)
                 {
@@ -2488,7 +2488,7 @@ namespace PelreLin.DranoVel.VariableTable
                 return false;
             }
             if (((DeviceOption.GetQuickWatchSupportType(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries)
-                    & DeviceOption.QuickWatchSupportType.Watch) > DeviceOption.QuickWatchSupportType.No_Support)
+                    & DeviceOption.QuickWatchSupportType.MonitorTable) > DeviceOption.QuickWatchSupportType.None)
                 && selectRows != null
                 && selectRows.Count > 0)
             {
@@ -2509,7 +2509,7 @@ namespace PelreLin.DranoVel.VariableTable
                 return false;
             }
             if (((DeviceOption.GetQuickWatchSupportType(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries)
-                    & DeviceOption.QuickWatchSupportType.DataTracer) > DeviceOption.QuickWatchSupportType.No_Support)
+                    & DeviceOption.QuickWatchSupportType.DataTracer) > DeviceOption.QuickWatchSupportType.None)
                 && selectRows != null
                 && selectRows.Count > 0)
             {
@@ -2530,7 +2530,7 @@ namespace PelreLin.DranoVel.VariableTable
                 return false;
             }
             if (((DeviceOption.GetQuickWatchSupportType(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries)
-                    & DeviceOption.QuickWatchSupportType.DataLogger) > DeviceOption.QuickWatchSupportType.No_Support)
+                    & DeviceOption.QuickWatchSupportType.DataLogger) > DeviceOption.QuickWatchSupportType.None)
                 && selectRows != null
                 && selectRows.Count > 0)
             {

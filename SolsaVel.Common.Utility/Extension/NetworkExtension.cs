@@ -82,6 +82,15 @@ namespace SolsaVel.Common.Utility.Extension
         /// <summary>
         /// The text that a Base64 string holds (UTF-8).
         /// </summary>
+        public static System.Security.SecureString ToSecureString(this string text)
+        {
+            var secure = new System.Security.SecureString();
+            foreach (var c in text ?? string.Empty)
+                secure.AppendChar(c);
+            secure.MakeReadOnly();
+            return secure;
+        }
+
         public static string ConvertBase64ToString(this string base64)
         {
             return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(base64 ?? string.Empty));

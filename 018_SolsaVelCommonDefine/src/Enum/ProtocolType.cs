@@ -77,7 +77,6 @@ namespace SolsaVel.Define.Enum
         // Members that the network model (036) names.
         CoreSeries = 100,
         ManagementInformationSeries = 101,
-        // Members that the network model (036) names.
         HoneywellFlowd = 103,
     }
 }

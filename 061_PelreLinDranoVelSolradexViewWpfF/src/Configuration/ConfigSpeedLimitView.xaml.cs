@@ -1,9 +1,7 @@
 using PelreLin.DranoVel.Solradex.Function.Configuration;
-using PelreLin.DranoVel.Solradex.View.Wpf.Helpers;
 using PelreLin.DranoVel.Handler;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
-using PelreLin.DranoVel.UIFramework.Resources;
 using System;
 using System.Collections.Generic;
 using System.Windows;

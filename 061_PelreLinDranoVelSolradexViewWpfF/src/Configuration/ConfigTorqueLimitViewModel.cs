@@ -1,7 +1,6 @@
 using System.Windows.Input;
 
 using PelreLin.DranoVel.Solradex.Function.Configuration;
-using PelreLin.DranoVel.UIFramework.Command;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 
 namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration

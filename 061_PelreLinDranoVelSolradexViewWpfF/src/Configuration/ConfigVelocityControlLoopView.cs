@@ -74,9 +74,9 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration
         };
         /// <summary>
         /// The object initializer runs after the constructor, so CenterTextAlignment ends up true
-        /// here despite the false argument.
+        /// here (the constructor sets it false).
         /// </summary>
-        ConfigTextBlock inertiaRatioText = new ConfigTextBlock(new Point(694.0, 135.0), "CONFIG_INERTIA_RATIO", CenterTextAlignment: false)
+        ConfigTextBlock inertiaRatioText = new ConfigTextBlock(new Point(694.0, 135.0), "CONFIG_INERTIA_RATIO", false)
         {
             Foreground = new SolidColorBrush(Colors.Black),
             CenterHorizontalAlignment = true,

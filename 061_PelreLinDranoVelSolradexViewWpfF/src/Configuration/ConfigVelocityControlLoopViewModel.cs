@@ -5,7 +5,6 @@ using System.Windows.Input;
 
 using PelreLin.DranoVel.Solradex.Function.Configuration;
 using PelreLin.DranoVel.Handler;
-using PelreLin.DranoVel.UIFramework.Command;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 

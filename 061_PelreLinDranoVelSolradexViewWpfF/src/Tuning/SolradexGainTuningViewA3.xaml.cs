@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.Solradex.Function;
 using PelreLin.DranoVel.Solradex.Function.Tuning;
 using PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration;
-using PelreLin.DranoVel.UIFramework.Service;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Solradex.EtherCATConnections;
 using PelreLin.DranoVel.Solradex.Function;
 using PelreLin.DranoVel.Solradex.Function.Tuning;
 using PelreLin.DranoVel.Product.Modules.Layouts;
@@ -6,7 +5,6 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.UIFramework.Regions;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.IntelliSense.Module;
-using PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard.View;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.UI.Utility.Function;
 using PelreLin.DranoVel.Programming.UI.Utility;
@@ -22,6 +21,7 @@ using PelreLin.DranoVel.Resources;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Programming.Library.Api;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.View;
 
 namespace PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard
@@ -178,7 +178,7 @@ namespace PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard
 
             // The help page is rebuilt on every ApiInfo change; address and initial value columns
             // are always left empty here.
-            string strDstHtml = MarkdownUtil.MarkdownGetLibItemApiWizard(MarkdownUtil.PouType.API, this.ApiInfo.Name, "", this.ApiInfo.Comment, list, strParameter, strParameterDescription);
+            string strDstHtml = MarkdownUtil.MarkdownGetLibItemApiWizard(MarkdownUtil.PouType.FUNCTION, this.ApiInfo.Name, "", this.ApiInfo.Comment, list, strParameter, strParameterDescription);
             if (this.ApiInfo.LibFilePath != null)
             {
                 // Every *.html file in the library folder is removed, not only this entry's page,
@@ -190,7 +190,7 @@ namespace PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard
             // rebuilds the same name from ApiInfo.
             if (getHelpPath() != "")
             {
-                PelreLin.DranoVel.IO.File.WriteFile(getHelpPath(), strDstHtml, PelreLin.DranoVel.IO.File.Encode.ANSI);
+                System.IO.File.WriteAllText(getHelpPath(), strDstHtml, System.Text.Encoding.Default);
             }
             // The browser URL is set even if nothing was written, pointing at whatever path
             // getHelpPath returns.
@@ -211,7 +211,7 @@ namespace PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard
                 // "\\" itself, so a temp-folder help page would otherwise get a doubled separator.
                 strDstPath = strDstPath.Substring(0, strDstPath.Length - 1);
             }
-            if (!PelreLin.DranoVel.IO.File.IsExist_Folder(strDstPath))
+            if (!System.IO.Directory.Exists(strDstPath))
             {
                 PelreLin.DranoVel.IO.Directory.CreateDirectory(strDstPath);
             }
@@ -280,9 +280,9 @@ namespace PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard
             var info = instructionWizardManager.DeviceInfoObject;
             var platform = DeviceOption.GetFwPlatform(info.ProductType, info.ProductSeries);
             IsVfdSeries = instructionWizardManager.IsVfdSeries;
-            // AS and S200 platforms are both treated as the AS series, which hides the help view
+            // The AS platform (E_AS, which also takes every series GetFwPlatform does not know) hides the help view
             // for API entries.
-            IsASSeries = platform == DeviceOption.E_FW_PLATFORM.AS || platform == DeviceOption.E_FW_PLATFORM.S200;
+            IsASSeries = platform == DeviceOption.E_FW_PLATFORM.E_AS;
 
             // Everything starts hidden until an ApiInfo is chosen. CanShowFbInstance is not set
             // here and keeps its default false.

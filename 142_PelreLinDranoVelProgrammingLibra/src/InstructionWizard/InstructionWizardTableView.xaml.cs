@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.IntelliSense.CustomControl;
-using PelreLin.DranoVel.Programming.UI.Utility.DevEx;
 using PelreLin.DranoVel.Tag.Helper;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.UIFramework;

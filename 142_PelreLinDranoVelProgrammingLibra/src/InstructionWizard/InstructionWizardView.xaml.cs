@@ -3,10 +3,10 @@ using System.IO;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
-using PelreLin.DranoVel.Core.Command;
 using PelreLin.DranoVel.IntelliSense.Module;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Globalization;
@@ -89,7 +89,7 @@ namespace PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     UIFrameworkManager.LoadingDecoratorManager.Start(null,
-                        new LoadStateEventArgs(LoadState.None, "BOP_Loading"));
+                        new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading"));
 
                     // The manager is initialised only once and reused across openings.
                     if (!this.instructionWizardManager.Isloaded)

@@ -21,10 +21,10 @@ namespace PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard
         public SearchLogicType SearchLogicType { get; private set; }
 
         /// <summary>
-        /// searchLogicType defaults to Normal when omitted; arguments are stored as given without
+        /// searchLogicType defaults to IspGraphicLang when omitted; arguments are stored as given without
         /// null checks.
         /// </summary>
-        public IntelliSenseSettings(IntelliSenseFunction intelliSenseFunction, PouManager pouManager, DutManager dutManager, System.Guid pouId, SearchLogicType searchLogicType = SearchLogicType.Normal)
+        public IntelliSenseSettings(IntelliSenseFunction intelliSenseFunction, PouManager pouManager, DutManager dutManager, System.Guid pouId, SearchLogicType searchLogicType = SearchLogicType.IspGraphicLang)
         {
             this.IntelliSenseFunction = intelliSenseFunction;
             this.PouManager = pouManager;

@@ -227,7 +227,7 @@ namespace PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard
         /// <param name="supportTypes">参数支持的类型</param>
         /// <param name="isBit32">是否支持32bit</param>
         /// <param name="comment">参数备注</param>
-        public PinInfo(AddressManager addressManager, string name, PinInputType type, List<PinInputType> supportTypes, bool isBit32, BaseType varType, IEnumerable<BaseType> baseTypes, string comment = "", VarScope varClass = VarScope.Local)
+        public PinInfo(AddressManager addressManager, string name, PinInputType type, List<PinInputType> supportTypes, bool isBit32, BaseType varType, IEnumerable<BaseType> baseTypes, string comment = "", VarScope varClass = VarScope.VAR)
         {
             // The address manager is set first because the InputType setter already reads its
             // address table.

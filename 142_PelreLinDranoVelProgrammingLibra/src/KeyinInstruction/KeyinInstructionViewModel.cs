@@ -147,18 +147,18 @@ namespace PelreLin.DranoVel.Programming.LibraryUI.KeyinInstruction
                 if (this.pou.CodeLanguage == Utility.Language.ProgrammingLanguage.FBD ||
                     this.pou.CodeLanguage == Utility.Language.ProgrammingLanguage.LD)
                 {
-                    IntelliSenseSearchLogic intelliSenseSearchLogic = new IspGraphicLanguageSearchLogic(this.intelliSenseFunction, this.pou.GlobalId);
+                    SearchLogicBase intelliSenseSearchLogic = new IspGraphicLanguageSearchLogic(this.intelliSenseFunction, this.pou.GlobalId);
                     this.instructionWizard.SetPinInfoSearchLogic(intelliSenseSearchLogic);
                 }
                 else if (this.pou.CodeLanguage == Utility.Language.ProgrammingLanguage.ST)
                 {
-                    IntelliSenseSearchLogic intelliSenseSearchLogic = new StructTextSearchLogic(this.intelliSenseFunction, this.pou.GlobalId);
+                    SearchLogicBase intelliSenseSearchLogic = new StructTextSearchLogic(this.intelliSenseFunction, this.pou.GlobalId);
                     this.instructionWizard.SetPinInfoSearchLogic(intelliSenseSearchLogic);
                 }
 
                 // The function block instance search and the POU are set for every language, and
                 // events are bound last, once the wizard is fully set up.
-                IntelliSenseSearchLogic fbSearchLogic = new FunctionBlockInstanceSearchLogic(this.intelliSenseFunction, this.pou.GlobalId);
+                SearchLogicBase fbSearchLogic = new FunctionBlockInstanceSearchLogic(this.intelliSenseFunction, this.pou.GlobalId);
                 this.instructionWizard.SetFbInstanceSearchLogic(fbSearchLogic);
                 this.instructionWizard.POU = this.pou;
                 this.BindingInstructionWizardEvents();

@@ -3,7 +3,6 @@ using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Rendering;
 using ICSharpCode.AvalonEdit.Highlighting;
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Utility.Library;
 using PelreLin.DranoVel.Programming.TextEditor.Interface;
 
 namespace PelreLin.DranoVel.Programming.TextEditor.Colorizer

@@ -3,9 +3,7 @@ using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Rendering;
 using ICSharpCode.AvalonEdit.Highlighting;
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Utility.GlobalVariable;
 using PelreLin.DranoVel.Programming.TextEditor.Interface;
-using PelreLin.DranoVel.Programming.LocalVariable;
 
 namespace PelreLin.DranoVel.Programming.TextEditor.Colorizer
 {

@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
-using PelreLin.DranoVel.Programming.TextEditor.CommProxy.DataExchange.DTO;
 
 namespace PelreLin.DranoVel.Programming.TextEditor.Command
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Reflection;
 using System.Windows.Interactivity;
-using PelreLin.DranoVel.Utility.Commands;
 
 namespace PelreLin.DranoVel.Programming.TextEditor.Command
 {

@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Handler;
-using PelreLin.DranoVel.Programming.Project.ViewModel.TextEditor;
 using PelreLin.DranoVel.Programming.UI.Utility.Extension;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
@@ -11,7 +10,6 @@ using System.Windows.Input;
 using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Editing;
 using DevExpress.Xpf.Bars;
-using PelreLin.DranoVel.Programming.TextEditor.ViewModel;
 using System.Text;
 
 namespace PelreLin.DranoVel.Programming.TextEditor.View

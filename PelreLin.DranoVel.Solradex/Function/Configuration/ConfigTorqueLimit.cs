@@ -5,15 +5,15 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
     {
         public const string TOOL_NAME = "SolradexConfigTorqueLimit";
 
-        public SolradexConfigParm TorqueLimit1 { get; private set; }
-        public SolradexConfigParm TorqueLimit2 { get; private set; }
-        public SolradexConfigParm TorqueLimit3 { get; private set; }
+        public SolradexConfigParm TorqueRegister1 { get; private set; }
+        public SolradexConfigParm TorqueRegister2 { get; private set; }
+        public SolradexConfigParm TorqueRegister3 { get; private set; }
 
         public ConfigTorqueLimit(SolradexDeviceConfiguration config) : base(config)
         {
-            this.TorqueLimit1 = this.AddParm(1, 12);
-            this.TorqueLimit2 = this.AddParm(1, 13);
-            this.TorqueLimit3 = this.AddParm(1, 14);
+            this.TorqueRegister1 = this.AddParm(1, 12);
+            this.TorqueRegister2 = this.AddParm(1, 13);
+            this.TorqueRegister3 = this.AddParm(1, 14);
         }
     }
 }

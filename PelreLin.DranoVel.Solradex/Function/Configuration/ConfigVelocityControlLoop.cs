@@ -5,26 +5,28 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
 {
     /// <summary>
     /// Speed loop: P2-04 proportional gain, P2-06 integral compensation, P2-07 feed-forward
-    /// gain, and the speed detection filter P2-49, whose low five bits choose one of the
-    /// 32 cut-off frequencies in SolradexConfigParm.P249Array.
+    /// gain, P1-37 the load inertia ratio, and the speed detection filter P2-49, whose low five
+    /// bits choose one of the 32 cut-off frequencies in SolradexConfigParm.P249Array.
     /// </summary>
     public class ConfigVelocityControlLoop : ConfigToolBase
     {
         public const string TOOL_NAME = "SolradexConfigVelocityControlLoop";
 
-        private readonly List<DetectionFilterItem> detectionFilterItems;
+        private readonly DetectionFilterItemCollection detectionFilterItems;
 
-        public SolradexConfigParm ProportionalGain { get; private set; }
-        public SolradexConfigParm IntegralCompensation { get; private set; }
-        public SolradexConfigParm FeedForwardGain { get; private set; }
+        public SolradexConfigParm VelocityLoopGain { get; private set; }
+        public SolradexConfigParm VelocityIntegralCompensation { get; private set; }
+        public SolradexConfigParm VelocityFeedforwardGain { get; private set; }
+        public SolradexConfigParm InertiaRatio { get; private set; }
+        public SolradexConfigParm VelocityDetectionFilter { get; private set; }
 
         private Parameter.SolradexParameter DetectionFilterParm => this.SolradexParameterSetting.GetParameter(2, 49) as Parameter.SolradexParameter;
 
-        public List<DetectionFilterItem> DetectionFilterItems => this.detectionFilterItems;
+        public DetectionFilterItemCollection DetectionFilterItems => this.detectionFilterItems;
 
         public bool IsSurrportDetectionFilterItemCollection => this.DetectionFilterParm != null;
 
-        public bool IsSpeedLimitEnabled => this.config.ConfigLimit.IsEnabled;
+        public bool IsSpeedLimitEnabled => this.config.ConfigSpeedLimit.IsEnabled;
 
         public DetectionFilterItem SelectedDetectionFilterItem
         {
@@ -46,10 +48,12 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
 
         public ConfigVelocityControlLoop(SolradexDeviceConfiguration config) : base(config)
         {
-            this.ProportionalGain = this.AddParm(2, 4);
-            this.IntegralCompensation = this.AddParm(2, 6);
-            this.FeedForwardGain = this.AddParm(2, 7);
-            this.detectionFilterItems = SolradexConfigParm.P249Array.Select((hz, index) => new DetectionFilterItem(index, hz + " Hz")).ToList();
+            this.VelocityLoopGain = this.AddParm(2, 4);
+            this.VelocityIntegralCompensation = this.AddParm(2, 6);
+            this.VelocityFeedforwardGain = this.AddParm(2, 7);
+            this.InertiaRatio = this.AddParm(1, 37);
+            this.VelocityDetectionFilter = new SolradexConfigParm(this.DetectionFilterParm);
+            this.detectionFilterItems = new DetectionFilterItemCollection(SolradexConfigParm.P249Array.Select((hz, index) => new DetectionFilterItem(index, hz + " Hz")));
             if (this.DetectionFilterParm != null)
             {
                 this.parms.Add(this.DetectionFilterParm);
@@ -58,7 +62,7 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
 
         public void ShowSpeedLimitView()
         {
-            this.config.ShowConfigurationView(ConfigLimit.TOOL_NAME);
+            this.config.ShowConfigurationView(ConfigSpeedLimit.TOOL_NAME);
         }
 
         public override void Upload()

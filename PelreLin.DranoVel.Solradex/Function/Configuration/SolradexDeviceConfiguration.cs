@@ -38,6 +38,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
                 { ConfigTorqueControlLoop.TOOL_NAME, () => new ConfigTorqueControlLoop(this) },
                 { ConfigNotchFilter.TOOL_NAME, () => new ConfigNotchFilter(this) },
                 { ConfigTorqueLimit.TOOL_NAME, () => new ConfigTorqueLimit(this) },
+                { ConfigSpeedLimit.TOOL_NAME, () => new ConfigSpeedLimit(this) },
+                { ConfigCommunication.TOOL_NAME, () => new ConfigCommunication(this) },
                 { ConfigMotorSetup.TOOL_NAME, () => new ConfigMotorSetup(this) },
                 { ConfigMechanism.TOOL_NAME, () => new ConfigMechanism(this) },
                 { ConfigEncoderFilter.TOOL_NAME, () => new ConfigEncoderFilter(this) },
@@ -68,6 +70,8 @@ namespace PelreLin.DranoVel.Solradex.Function.Configuration
         public ConfigTorqueControlLoop ConfigTorqueControlLoop => (ConfigTorqueControlLoop)this.GetTool(ConfigTorqueControlLoop.TOOL_NAME);
         public ConfigNotchFilter ConfigNotchFilter => (ConfigNotchFilter)this.GetTool(ConfigNotchFilter.TOOL_NAME);
         public ConfigTorqueLimit ConfigTorqueLimit => (ConfigTorqueLimit)this.GetTool(ConfigTorqueLimit.TOOL_NAME);
+        public ConfigSpeedLimit ConfigSpeedLimit => (ConfigSpeedLimit)this.GetTool(ConfigSpeedLimit.TOOL_NAME);
+        public ConfigCommunication ConfigCommunication => (ConfigCommunication)this.GetTool(ConfigCommunication.TOOL_NAME);
         public ConfigMotorSetup ConfigMotorSetup => (ConfigMotorSetup)this.GetTool(ConfigMotorSetup.TOOL_NAME);
         public ConfigMechanism ConfigMechanism => (ConfigMechanism)this.GetTool(ConfigMechanism.TOOL_NAME);
         public ConfigEncoderFilter ConfigEncoderFilter => (ConfigEncoderFilter)this.GetTool(ConfigEncoderFilter.TOOL_NAME);

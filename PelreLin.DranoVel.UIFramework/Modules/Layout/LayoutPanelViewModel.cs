@@ -137,7 +137,18 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Layout
         public bool IsClosed
         {
             get { return isClosed; }
-            set { Set(ref isClosed, value); }
+            set
+            {
+                if (Set(ref isClosed, value) && value)
+                {
+                    OnClosed();
+                }
+            }
+        }
+
+        /// <summary>Called when the panel is marked closed (the layout manager closes it).</summary>
+        protected virtual void OnClosed()
+        {
         }
 
         public bool IsOpened

@@ -3,7 +3,7 @@ using System.Windows;
 
 namespace DevExpress.Xpf.Editors.Settings
 {
-    public class BaseEditSettings : DependencyObject
+    public class BaseEditSettings : FrameworkContentElement
     {
     }
 }

@@ -5,6 +5,13 @@ namespace DevExpress.Xpf.Editors.Settings
     {
         public bool IsTextEditable { get; set; } = true;
 
-        public System.Collections.IEnumerable ItemsSource { get; set; }
+        public static readonly System.Windows.DependencyProperty ItemsSourceProperty =
+            System.Windows.DependencyProperty.Register("ItemsSource", typeof(System.Collections.IEnumerable), typeof(ComboBoxEditSettings));
+
+        public System.Collections.IEnumerable ItemsSource
+        {
+            get { return (System.Collections.IEnumerable)GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
     }
 }

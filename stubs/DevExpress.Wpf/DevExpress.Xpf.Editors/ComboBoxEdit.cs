@@ -12,6 +12,12 @@ namespace DevExpress.Xpf.Editors
             set { DisplayMemberPath = value; }
         }
 
+        /// <summary>The text shown in the box.</summary>
+        public string DisplayText => Text;
+
+        /// <summary>The selected part of the editable box's text.</summary>
+        public string SelectedText => (GetTemplateChild("PART_EditableTextBox") as TextBox)?.SelectedText ?? string.Empty;
+
         public bool IsPopupOpen
         {
             get { return IsDropDownOpen; }

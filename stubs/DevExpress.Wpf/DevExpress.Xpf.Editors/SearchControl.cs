@@ -5,5 +5,11 @@ namespace DevExpress.Xpf.Editors
 {
     public class SearchControl : TextBox
     {
+        /// <summary>The text searched for.</summary>
+        public string SearchText
+        {
+            get { return Text; }
+            set { Text = value; }
+        }
     }
 }

@@ -6,6 +6,20 @@ namespace DevExpress.Xpf.Grid
 {
     public class DataViewBase : Control
     {
+        /// <summary>The view's search box.</summary>
+        public DevExpress.Xpf.Editors.SearchControl SearchControl { get; } = new DevExpress.Xpf.Editors.SearchControl();
+
+        /// <summary>The cell element under the mouse: the element hit, or the cell element around it.</summary>
+        public FrameworkElement GetCellElementByMouseEventArgs(System.Windows.Input.MouseEventArgs e)
+        {
+            var hit = e?.OriginalSource as DependencyObject;
+            while (hit != null && !(hit is LightweightCellEditor))
+            {
+                hit = System.Windows.Media.VisualTreeHelper.GetParent(hit);
+            }
+            return hit as FrameworkElement ?? e?.OriginalSource as FrameworkElement;
+        }
+
         public DataControlBase DataControl { get; internal set; }
 
         /// <summary>The editor open in the focused cell; the stand-in draws no cells, so none is open.</summary>

@@ -23,6 +23,13 @@ namespace DevExpress.Xpf.Grid
         public ColumnBase Column { get; set; }
         public object Row { get; set; }
         public bool Cancel { get; set; }
+
+        /// <summary>The view whose cell asks for its editor.</summary>
+        public new DataViewBase Source
+        {
+            get => base.Source as DataViewBase;
+            set => base.Source = value;
+        }
     }
 
 }

@@ -4,7 +4,6 @@ using PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Tag.Utility;
 using System.Collections.Generic;
 
 namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Parser

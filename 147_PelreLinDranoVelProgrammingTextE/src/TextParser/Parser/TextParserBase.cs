@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Programming.TextEditor.TextParser.Error;
 using PelreLin.DranoVel.Programming.TextEditor.TextParser.ParsingItem;
 using PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner;
 using System.Collections.Generic;

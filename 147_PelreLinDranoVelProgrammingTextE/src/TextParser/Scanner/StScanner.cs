@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Programming.TextEditor.TextParser.ParsingItem;
 using PelreLin.DranoVel.Programming.TextEditor.TextParser.PatternFactory;
-using PelreLin.DranoVel.Programming.TextEditor.TextParser.YaccLiteral;
 
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Tag;

@@ -47,11 +47,10 @@ namespace PelreLin.DranoVel.Communication.CornerCommProcessMgr
                             CurrentSubAct = SubAction.Sub_Initial;
                             break;
                         case MainAction.Control_TableInitialStatusAct:
-                            // When isIgroneChecksum is set, the parameter and checksum steps are
-                            // skipped and the sequence starts at the completion step of the
-                            // table-status read. Otherwise it starts by sending the CPU parameter
-                            // command.
-                            CurrentSubAct = isIgroneChecksum ? SubAction.Sub_TableInitStatusReadComplete : SubAction.SetCPUParameterCmd;
+                            // When isIgroneChecksum is set, the system data and checksum steps are
+                            // skipped and the sequence starts at the table initialisation.
+                            // Otherwise it starts from the beginning (dispatch_ControllerInitialValueEffect).
+                            CurrentSubAct = isIgroneChecksum ? SubAction.InitialTableInitialize : SubAction.Sub_Initial;
                             break;
                         case MainAction.Control_InfoAct:
                             CurrentSubAct = SubAction.Sub_Initial;

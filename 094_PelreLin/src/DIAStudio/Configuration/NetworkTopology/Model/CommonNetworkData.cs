@@ -1,7 +1,8 @@
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Product.DescriptionFile.Models;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Product.DescriptionFile.Models;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

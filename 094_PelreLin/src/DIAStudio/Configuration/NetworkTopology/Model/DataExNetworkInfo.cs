@@ -1,5 +1,6 @@
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.ProjectFile.Latest;
 
 namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
 {

@@ -1,4 +1,5 @@
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

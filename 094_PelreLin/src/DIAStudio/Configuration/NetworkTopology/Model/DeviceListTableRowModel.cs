@@ -1,5 +1,6 @@
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 
 namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model

@@ -1,4 +1,4 @@
-using PelreLin.DIAStudio.Product.Function.Parameter;
+using PelreLin.DranoVel.Product.Function.Parameter;
 
 namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
 {

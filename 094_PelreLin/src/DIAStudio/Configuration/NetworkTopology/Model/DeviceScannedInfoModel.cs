@@ -1,5 +1,5 @@
-using PelreLin.DIAStudio.Product.DescriptionFile.Models;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Product.DescriptionFile.Models;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
 

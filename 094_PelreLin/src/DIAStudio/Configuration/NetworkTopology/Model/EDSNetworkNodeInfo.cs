@@ -1,4 +1,5 @@
-using PelreLin.DIAStudio.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Configuration.CommonModel;
 using System;
 
 namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model

@@ -1,5 +1,6 @@
 #region using
 
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -10,16 +11,16 @@ using System.Text;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Common.Utility;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.DescriptionFile.Models;
-using PelreLin.DIAStudio.Product.DDF;
+using PelreLin.DranoVel.Common.Utility;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.DescriptionFile.Models;
+using PelreLin.DranoVel.Product.DDF;
 
 #endregion
 

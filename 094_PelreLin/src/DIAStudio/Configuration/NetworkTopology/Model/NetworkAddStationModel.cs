@@ -1,6 +1,7 @@
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.DescriptionFile.Models;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using System.Collections.Generic;
+using FieldbusType = PelreLin.DranoVel.ProjectFile.Latest.FieldbusType;
 
 namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
 {
@@ -107,7 +108,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
         /// <summary>
         /// 用于添加从站时，传参
         /// </summary>
-        public Communication.Setup.Commgr.IModbusCommgrSetupData CommgrSetupData
+        public PelreLin.DranoVel.Communication.Setup.Commgr.IModbusCommgrSetupData CommgrSetupData
         {
             get;
             set;

@@ -1,4 +1,5 @@
 using System;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
 {

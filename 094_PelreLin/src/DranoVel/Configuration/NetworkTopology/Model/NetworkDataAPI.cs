@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
-using PelreLin.DranoVel.Configuration.CommonModel.Excepetion;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.IO;
@@ -9,7 +8,6 @@ using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.Product.Device;
-using PelreLin.DranoVel.Product.Device.Model;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.ProjectFile.Latest;
@@ -17,6 +15,7 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using System;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -25,6 +24,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
 using DeviceCommon = PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 
 public static class NetworkDataAPI

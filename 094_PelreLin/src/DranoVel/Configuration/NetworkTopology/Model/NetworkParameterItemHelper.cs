@@ -7,8 +7,11 @@ using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using System;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using System.Collections.Generic;
 using System.Linq;
+using EnumData = PelreLin.DranoVel.Configuration.CommonModel.EnumData;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
 {

@@ -1,4 +1,5 @@
 using System;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using System.Collections.Generic;
 using System.Linq;
 using PelreLin.DranoVel.Configuration.CommonModel;

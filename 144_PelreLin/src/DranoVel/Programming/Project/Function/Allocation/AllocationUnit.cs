@@ -18,6 +18,27 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Allocation
         {
         }
 
+        /// <summary>The memory area that the unit hands addresses out of (D, M, T, C, ...).</summary>
+        public string Location
+        {
+            get { return location; }
+            set { location = value; }
+        }
+
+        /// <summary>First address number of the area the unit may hand out.</summary>
+        public int CurrentLowerBound
+        {
+            get { return lowerBound; }
+            set { lowerBound = value; }
+        }
+
+        /// <summary>Last address number of the area the unit may hand out.</summary>
+        public int CurrentUpperBound
+        {
+            get { return upperBound; }
+            set { upperBound = value; }
+        }
+
         /// <summary>
         /// Returns the address before advancing, with no check against upperBound. With
         /// currentNumber 10 and size 4 the result is location + "10", and the next call starts at
