@@ -5,7 +5,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraTreeList;
 using SolsaVel.ViewModel;
-using SolsaVel.ViewModel.Common;
 
 namespace PelreLin.Component.Motion.Axis.UI
 {

@@ -5,10 +5,6 @@ using System.ComponentModel;
 
 using System.Windows;
 using System.Windows.Forms;
-using static PelreLin.Component.Common.UI.ViewModel.VM_GraphicButtonEdit_UnitConfirm;
-using static PelreLin.Component.Motion.Axis.UI.ViewModel.ViewModel_Application_Axis;
-using static SolsaVel.ViewModel.ViewModel_HostApplication;
-using static SolsaVel.ViewModel.ViewModel_Host_Solution;
 
 namespace PelreLin.Component.Motion.Axis.UI
 {

@@ -5,8 +5,6 @@ using System.ComponentModel;
 
 using System.Windows.Forms;
 
-using static SolsaVel.ViewModel.ViewModel_HostApplication;
-using static SolsaVel.ViewModel.ViewModel_Host_Solution;
 
 namespace PelreLin.Component.Motion.Axis.UI
 {

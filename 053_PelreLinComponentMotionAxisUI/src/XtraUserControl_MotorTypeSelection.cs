@@ -2,8 +2,6 @@ using SolsaVel.ViewModel;
 using PelreLin.Component.Motion.Axis.UI.ViewModel;
 using System.Windows;
 using System.Windows.Forms;
-using static SolsaVel.ViewModel.ViewModel_HostApplication;
-using static SolsaVel.ViewModel.ViewModel_Host_Solution;
 
 namespace PelreLin.Component.Motion.Axis.UI
 {

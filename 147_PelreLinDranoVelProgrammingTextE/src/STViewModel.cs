@@ -354,7 +354,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         {
             if (this.instructionWizard is null && this.InstructionWizardManager != null)
             {
-                this.instructionWizard = new InstructionWizardView(InstructionWizardManager, usedByLanguage: ProgrammingLanguage.ST);
+                this.instructionWizard = new InstructionWizardView(InstructionWizardManager, programmingLanguage: ProgrammingLanguage.ST);
                 // Pin and FB-instance search, and the POU binding, are set only when editing a
                 // POU. For a DUT the wizard has none of these.
                 if(this.pouOrDut != null && this.pouOrDut is POU pou)

@@ -636,23 +636,23 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             }
             else if (e.PropertyName == "BasicFontStyle")
             {
-                LoadTextEditorFontOptions(option, ENUM_TEXTEDITOR_COLOR.FONT_BASICKEYWORD);
+                LoadTextEditorFontOptions(option, ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_BASIC);
             }
             else if (e.PropertyName == "ApiFontStyle")
             {
-                LoadTextEditorFontOptions(option, ENUM_TEXTEDITOR_COLOR.FONT_APIKEYWORD);
+                LoadTextEditorFontOptions(option, ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_API);
             }
             else if (e.PropertyName == "CommentFontStyle")
             {
-                LoadTextEditorFontOptions(option, ENUM_TEXTEDITOR_COLOR.FONT_COMMENT);
+                LoadTextEditorFontOptions(option, ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_COMMENT);
             }
             else if (e.PropertyName == "OperatorFontStyle")
             {
-                LoadTextEditorFontOptions(option, ENUM_TEXTEDITOR_COLOR.FONT_OPERATOR);
+                LoadTextEditorFontOptions(option, ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_OPERATOR);
             }
             else if (e.PropertyName == "GlobalVarFontStyle")
             {
-                LoadTextEditorFontOptions(option, ENUM_TEXTEDITOR_COLOR.FONT_GLOBALVAR);
+                LoadTextEditorFontOptions(option, ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_GLOBAL_VAR);
             }
         }
 

@@ -1,6 +1,7 @@
 namespace PelreLin.DranoVel.Programming.TextEditor
 {
     using Caliburn.Micro;
+    using ENUM_TEXTEDITOR_COLOR = PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ENUM_TEXTEDITOR_COLOR;
     using PelreLin.DranoVel.IntelliSense;
     using PelreLin.DranoVel.Localization;
     using PelreLin.DranoVel.Programming.Checker;
@@ -40,23 +41,23 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             }
 
             System.Windows.Media.Color color;
-            System.Drawing.Color mathCaretLineColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_BG_CARETLINE];
+            System.Drawing.Color mathCaretLineColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.EDIT_AREA_ACTIVELINE_BACKGROUND];
             // The caret-line and background brushes are only stored here. SetTextViewColors at the
             // end applies them to the view.
             this.offlineCurrentLineBrush = new System.Windows.Media.SolidColorBrush(mathCaretLineColor.ToMediaColor());
 
-            System.Drawing.Color mathbackGroundColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.TEXTEditor_TextArea_Background];
+            System.Drawing.Color mathbackGroundColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.EDIT_AREA_BACKGROUND];
             this.offlineBackGroundBrush = new System.Windows.Media.SolidColorBrush(mathbackGroundColor.ToMediaColor());
 
-            System.Drawing.Color selectColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_BG_SELECTION];
+            System.Drawing.Color selectColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.EDIT_AREA_SELECT_BACKGROUND];
             // Selection, match highlight and foreground colours go straight to the view, even when
             // no syntax highlighting is loaded.
             this.TextEditorView.TextArea.SelectionBrush = new System.Windows.Media.SolidColorBrush(selectColor.ToMediaColor());
 
-            System.Drawing.Color matchBorderColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_BG_MATCHHIGHLIGHT];
+            System.Drawing.Color matchBorderColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.EDIT_AREA_SIMILAR_WORD_BACKGROUND];
             this.TextEditorView.Options.HighlightMatchedBgColor = matchBorderColor.ToMediaColor();
 
-            System.Drawing.Color foreColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_FG_BODY];
+            System.Drawing.Color foreColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.GENERAL_TEXT_COLOR];
             this.TextEditorView.Foreground = new System.Windows.Media.SolidColorBrush(foreColor.ToMediaColor());
 
             var hl = this.TextEditorView.SyntaxHighlighting;
@@ -66,7 +67,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             {
                 // One command colour is shared by the TypeKeywords, Operators, ControlFlow and
                 // Keywords groups.
-                System.Drawing.Color commandColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_FG_COMMAND];
+                System.Drawing.Color commandColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_BASIC];
                 color = commandColor.ToMediaColor();
 
                 // Each group is looked up by name. A definition without that name is skipped
@@ -95,7 +96,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     keywords.Foreground = keywords.Foreground = new ICSharpCode.AvalonEdit.Highlighting.SimpleHighlightingBrush(color);
                 }
 
-                System.Drawing.Color apiColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_FG_METHOD];
+                System.Drawing.Color apiColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_API];
                 color = apiColor.ToMediaColor();
 
                 var methods = hl.NamedHighlightingColors.FirstOrDefault(x => x.Name.Equals("MethodName"));
@@ -112,7 +113,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     apiFunctionColorizer.ForeGround = new System.Windows.Media.SolidColorBrush(color);
                 }
 
-                System.Drawing.Color commentColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_FG_COMMENT];
+                System.Drawing.Color commentColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_COMMENT];
                 color = commentColor.ToMediaColor();
 
                 var commentForeground = hl.NamedHighlightingColors.FirstOrDefault(x => x.Name.Equals("Comment"));
@@ -121,7 +122,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     commentForeground.Foreground = new ICSharpCode.AvalonEdit.Highlighting.SimpleHighlightingBrush(color);
                 }
 
-                System.Drawing.Color punctuationColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_FG_PUNCTUATION];
+                System.Drawing.Color punctuationColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_OPERATOR];
                 color = punctuationColor.ToMediaColor();
 
                 var punctuation = hl.NamedHighlightingColors.FirstOrDefault(x => x.Name.Equals("Punctuation"));
@@ -130,7 +131,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     punctuation.Foreground = punctuation.Foreground = new ICSharpCode.AvalonEdit.Highlighting.SimpleHighlightingBrush(color);
                 }
 
-                System.Drawing.Color globalvarColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_FG_GLOBALVAR];
+                System.Drawing.Color globalvarColor = option.TextEditorColors[(int)ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_GLOBAL_VAR];
                 color = globalvarColor.ToMediaColor();
 
                 // Every GlobalVarColorizer registered on the view gets the global variable colour,
@@ -167,7 +168,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
             // Command colours cover four named groups: TypeKeywords, Operators, ControlFlow and
             // Keywords. All of them share the basic font style.
-            if (index == (ENUM_TEXTEDITOR_COLOR)(-1) || index == ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_FG_COMMAND)
+            if (index == (ENUM_TEXTEDITOR_COLOR)(-1) || index == ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_BASIC)
             {
                 fontStyle = FontUtility.ToFontStyle(option.BasicFontStyle);
                 fontWeight = FontUtility.ToFontWeight(option.BasicFontStyle);
@@ -204,7 +205,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             // API names are styled in two places: the MethodName highlighting colour and the
             // ApiFunctionColorizer line transformer. Both must get the same style to look
             // consistent.
-            if (index == (ENUM_TEXTEDITOR_COLOR)(-1) || index == ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_FG_METHOD)
+            if (index == (ENUM_TEXTEDITOR_COLOR)(-1) || index == ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_API)
             {
                 fontStyle = FontUtility.ToFontStyle(option.ApiFontStyle);
                 fontWeight = FontUtility.ToFontWeight(option.ApiFontStyle);
@@ -224,7 +225,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 }
             }
 
-            if (index == (ENUM_TEXTEDITOR_COLOR)(-1) || index == ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_FG_COMMENT)
+            if (index == (ENUM_TEXTEDITOR_COLOR)(-1) || index == ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_COMMENT)
             {
                 fontStyle = FontUtility.ToFontStyle(option.CommentFontStyle);
                 fontWeight = FontUtility.ToFontWeight(option.CommentFontStyle);
@@ -239,7 +240,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
             // The punctuation group takes its style from OperatorFontStyle, not from a separate
             // punctuation setting.
-            if (index == (ENUM_TEXTEDITOR_COLOR)(-1) || index == ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_FG_PUNCTUATION)
+            if (index == (ENUM_TEXTEDITOR_COLOR)(-1) || index == ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_OPERATOR)
             {
                 fontStyle = FontUtility.ToFontStyle(option.OperatorFontStyle);
                 fontWeight = FontUtility.ToFontWeight(option.OperatorFontStyle);
@@ -254,7 +255,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
             // Global variables are styled only through GlobalVarColorizer line transformers, so
             // every one registered is updated.
-            if (index == (ENUM_TEXTEDITOR_COLOR)(-1) || index == ENUM_TEXTEDITOR_COLOR.TEXTEDITOR_FG_GLOBALVAR)
+            if (index == (ENUM_TEXTEDITOR_COLOR)(-1) || index == ENUM_TEXTEDITOR_COLOR.SPECIAL_TEXT_GLOBAL_VAR)
             {
                 fontStyle = FontUtility.ToFontStyle(option.GlobalVarFontStyle);
                 fontWeight = FontUtility.ToFontWeight(option.GlobalVarFontStyle);

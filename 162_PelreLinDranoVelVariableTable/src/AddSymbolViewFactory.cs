@@ -8,22 +8,22 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.Vistior;
+//TMP using PelreLin.DranoVel.Programming.Project.Vistior;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.Instance;
-using PelreLin.DranoVel.Programming.Project.Instance.Visitor;
+//TMP using PelreLin.DranoVel.Programming.Project.Instance.Visitor;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Checker.Tag;
-using PelreLin.DranoVel.Programming.Project.Type.Symbol;
+//TMP using PelreLin.DranoVel.Programming.Project.Type.Symbol;
 using PelreLin.DranoVel.Programming.Project.Function;
-using PelreLin.DranoVel.Programming.Project.FunctionMenu;
+//TMP using PelreLin.DranoVel.Programming.Project.FunctionMenu;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Utility.Language;
-using PelreLin.DranoVel.Programming.Address.ViewPresenter;
+//TMP using PelreLin.DranoVel.Programming.Address.ViewPresenter;
 using PelreLin.DranoVel.Tag.Parser;
 
 namespace PelreLin.DranoVel.VariableTable

@@ -2,7 +2,7 @@
 // sees it over protocol 0x42: 4252 reads the installed modules (0000 the module amounts of the CPU
 // rack and of each remote rack, 0001 the module records of a rack from a slot with its power
 // module, 0002 the I/O configuration checksum and size, 0003 a module's configuration words);
-// 4221 reads words of the device memory; 4257 writes the same areas (and 0006 the I/O table code) and 4258 reads back what was written.
+// 4221 reads words of the device memory; 4253/4254 write and read a module's memory areas (CR); 4257 writes the same areas (and 0006 the I/O table code) and 4258 reads back what was written.
 // The machine code, system data, access code and memory writes are those of the AH stand-in.
 using System;
 using System.Collections.Generic;
@@ -49,12 +49,14 @@ namespace DeviceSim
 
         protected override byte[] Answer(byte[] body)
         {
-            if (body.Length < 7 || body[1] != 0x42 || (body[2] != 0x21 && body[2] != 0x52 && body[2] != 0x57 && body[2] != 0x58))
+            if (body.Length < 7 || body[1] != 0x42 || (body[2] != 0x21 && body[2] != 0x52 && body[2] != 0x53 && body[2] != 0x54 && body[2] != 0x57 && body[2] != 0x58))
                 return base.Answer(body);
             byte command = body[2];
             byte[] f = body.Skip(5).ToArray();
             byte[] data;
-            if (command == 0x21) // address (4), word count (2): words of the device memory (area 0)
+            if (command == 0x53 || command == 0x54)
+                data = ModuleMemory(command, f);
+            else if (command == 0x21) // address (4), word count (2): words of the device memory (area 0)
                 data = Enumerable.Range(0, Word(f, 4)).SelectMany(i => W(this[0, ((Word(f, 0) << 16) | Word(f, 2)) + i])).ToArray();
             else
             {
@@ -75,6 +77,28 @@ namespace DeviceSim
             reply[4] = (byte)data.Length;
             Array.Copy(data, 0, reply, 5, data.Length);
             return reply;
+        }
+
+        /// <summary>The memory areas (CR) of the modules: (bid, sid, area, address) to word; unwritten words read 0.</summary>
+        public Dictionary<Tuple<int, int, int, int>, ushort> ModuleWords { get; } = new Dictionary<Tuple<int, int, int, int>, ushort>();
+
+        /// <summary>4253 writes and 4254 reads words of a module's area: bid, sid, area (2 each), address (4), word count (2), then the words written.</summary>
+        private byte[] ModuleMemory(byte command, byte[] f)
+        {
+            int bid = Word(f, 0), sid = Word(f, 2), area = Word(f, 4), address = (Word(f, 6) << 16) | Word(f, 8), count = Word(f, 10);
+            lock (sync)
+            {
+                if (command == 0x53)
+                {
+                    for (int i = 0; i < count; i++)
+                        ModuleWords[Tuple.Create(bid, sid, area, address + i)] = (ushort)Word(f, 12 + 2 * i);
+                    return new byte[0];
+                }
+                var o = new List<byte>(W(count));
+                for (int i = 0; i < count; i++)
+                    o.AddRange(W(ModuleWords.TryGetValue(Tuple.Create(bid, sid, area, address + i), out ushort word) ? word : 0));
+                return o.ToArray();
+            }
         }
 
         /// <summary>The reply data of a read, null for an area or module that is not there.</summary>

@@ -135,6 +135,30 @@ public class SolradexDriveTests : IDisposable
         Assert.Equal(0x0001, Parameter(1, 1));
     }
 
+    [Fact]
+    public void DeviceConfigurationPagesFindTheirViewPlugins()
+    {
+        // 060 scans the DLLs beside the program whose names hold "Solradex" (061's views are
+        // placed there by the build); each page and the tuning screen ask for the plug-in named
+        // like them. Only the plug-ins are made: their views are WPF controls.
+        foreach (string name in new[]
+        {
+            PelreLin.DranoVel.Solradex.Function.Configuration.ConfigControl.TOOL_NAME,
+            PelreLin.DranoVel.Solradex.Function.Configuration.ConfigSpeedLimit.TOOL_NAME,
+            PelreLin.DranoVel.Solradex.Function.Configuration.ConfigCommunication.TOOL_NAME,
+            PelreLin.DranoVel.Solradex.Function.Configuration.ConfigAnalogMonitoringOutput.TOOL_NAME,
+            PelreLin.DranoVel.Solradex.Function.Tuning.SolradexGainTuning.NODE_NAME,
+        })
+        {
+            var plugin = PelreLin.DranoVel.Solradex.Plugin.SolradexPluginService.CreatePluginInstance(
+                typeof(PelreLin.DranoVel.Solradex.Plugin.ISolradexPluginView).Name, name);
+            Assert.True(plugin is PelreLin.DranoVel.Solradex.Plugin.ISolradexPluginView, name);
+            Assert.Equal(name, plugin.Name);
+        }
+        Assert.Null(PelreLin.DranoVel.Solradex.Plugin.SolradexPluginService.CreatePluginInstance(
+            typeof(PelreLin.DranoVel.Solradex.Plugin.ISolradexPluginView).Name, "SolradexConfigAnalogIo"));
+    }
+
     /// <summary>The program's texts are not in the tree: every text is empty.</summary>
     private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
     {

@@ -38,7 +38,15 @@ namespace SolsaVel.Network.Structure
             /// <summary>
             /// Node發動
             /// </summary>
-            Node
+            Node,
+
+            EthernetIp,
+
+            ExchangeTable,
+
+            Network,
+
+            Ecat
         }
 
         /// <summary>

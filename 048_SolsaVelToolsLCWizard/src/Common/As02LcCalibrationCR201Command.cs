@@ -16,5 +16,12 @@ namespace SolsaVel.Tools.LCWizard.Common
         OpenAdjustCalibrationFunction = 98,
         CloseAdjustCalibrationFunction = 99,
         WriteFlashSettingFunction = 0x6001,
+        // Called by As02lcDataCommunication and the calibration steps; the numbers are this tree's own
+        // (the tare codes run in threes, channel 2's being 3 higher).
+        StartCalibration = 96,
+        FinishCalibration = 97,
+        StartTareWeightAdjustment = 103,
+        FinishTareWeightAdjustment = 104,
+        CancelTareWeightAdjustment = 105,
     }
 }

@@ -33,6 +33,19 @@ namespace PelreLin.Component.Common.UI.ViewModel
         public abstract object EditValue { get; set; }
 
         /// <summary>
+        /// Called after a new value was taken.
+        /// </summary>
+        public Action DoAfterEditValueSetted;
+
+        /// <summary>
+        /// The position of the chosen name among DisplayValues; -1 with none.
+        /// </summary>
+        public virtual int SelectedIndex
+        {
+            get { return DisplayValues.ToList().IndexOf(EditValue?.ToString()); }
+        }
+
+        /// <summary>
         /// Handler for the changes of what the value is shown from: the editor reads EditValue
         /// again.
         /// </summary>
@@ -46,14 +59,22 @@ namespace PelreLin.Component.Common.UI.ViewModel
             OnPropertyChanged(nameof(EditValue));
         }
 
-        public void BindingComboPar(ComboBoxEdit comboBox, bool isEnable)
+        public virtual void BindingComboPar(ComboBoxEdit comboBox, bool isEnable)
         {
             if (comboBox == null) return;
             comboBox.Properties.Items.Clear();
             foreach (var name in DisplayValues)
                 comboBox.Properties.Items.Add(name);
             comboBox.DataBindings.Add("EditValue", this, "EditValue", false, DataSourceUpdateMode.OnPropertyChanged);
+            comboBox.EditValueChanging += EditValueChanging;
             comboBox.Enabled = isEnable;
+        }
+
+        /// <summary>
+        /// Runs before the editor takes a new value; setting e.Cancel keeps the old one.
+        /// </summary>
+        protected virtual void EditValueChanging(object sender, DevExpress.XtraEditors.Controls.ChangingEventArgs e)
+        {
         }
 
         /// <summary>
@@ -122,7 +143,7 @@ namespace PelreLin.Component.Common.UI.ViewModel
         /// <summary>
         /// The value (Index) of the chosen entry; -1 with none.
         /// </summary>
-        public int SelectedIndex
+        public override int SelectedIndex
         {
             get { return int.TryParse(CurrentValue?.Index, out int index) ? index : -1; }
         }

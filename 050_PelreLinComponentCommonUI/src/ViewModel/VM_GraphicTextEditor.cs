@@ -116,6 +116,15 @@ namespace PelreLin.Component.Common.UI.ViewModel
     {
         public virtual object EditValue { get { return null; } }
 
+        public void MultiLangeUpdate()
+        {
+            MultiLanguageImplement();
+        }
+
+        protected virtual void MultiLanguageImplement()
+        {
+        }
+
         protected abstract void DisposeEvent();
 
         public void Dispose()

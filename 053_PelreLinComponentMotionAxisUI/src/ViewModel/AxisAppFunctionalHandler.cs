@@ -3,7 +3,6 @@ using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.UI.Dialog;
 using PelreLin.Component.Motion.Axis.UI.DialogViewModel;
 using PelreLin.Component.Common.Utils.Interface;
-using PelreLin.Component.Common.UI.View;
 using PelreLin.Component.Common.UI;
 using PelreLin.Component.Motion.Axis.UI.View;
 using PelreLin.Component.Common.Utils;

@@ -1,5 +1,4 @@
 using PelreLin.Component.Common.UI;
-using PelreLin.Component.Common.Utils.Language;
 using PelreLin.Component.Common.Utils.Error;
 using System;
 using System.ComponentModel;

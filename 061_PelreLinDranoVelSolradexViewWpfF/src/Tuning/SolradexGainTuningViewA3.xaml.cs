@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.Solradex.Function;
 using PelreLin.DranoVel.Solradex.Function.Tuning;
 using PelreLin.DranoVel.Solradex.View.Wpf.Function.Configuration;
+using PelreLin.DranoVel.Solradex.View.Wpf.Resources;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -482,7 +482,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
 
                     // Activating the panel again does not start a second monitor while one is
                     // already flagged as running.
-                    if (solradexGainTuning.Tuning.IsConnected && !isMonitor && solradexGainTuning.ARSMode != AutoResonanceSuppressionMode.disable)
+                    if (solradexGainTuning.Tuning.IsConnected && !isMonitor && solradexGainTuning.ARSMode != AutoResonanceSuppressionMode.Disable)
                     {
                         MonitorNotchParamFromDevice();
                     }
@@ -572,7 +572,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     {
                         // Any mode other than disable starts monitoring, and disable stops it the
                         // same way a disconnect does.
-                        if (solradexGainTuning.ARSMode != AutoResonanceSuppressionMode.disable)
+                        if (solradexGainTuning.ARSMode != AutoResonanceSuppressionMode.Disable)
                         {
                             MonitorNotchParamFromDevice();
                         }
@@ -624,11 +624,11 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     // At most one monitor thread at a time: a new one starts only when none is
                     // referenced, the drive is connected and ARS mode is not disable. isMonitor
                     // was set just above, so that part of the test always holds.
-                    if (notchParamThread == null && isMonitor && solradexGainTuning.Tuning.IsConnected && solradexGainTuning.ARSMode != AutoResonanceSuppressionMode.disable)
+                    if (notchParamThread == null && isMonitor && solradexGainTuning.Tuning.IsConnected && solradexGainTuning.ARSMode != AutoResonanceSuppressionMode.Disable)
                     {
                         notchParamThread = new System.Threading.Thread(() =>
                         {
-                            while (isMonitor && solradexGainTuning.Tuning.IsConnected && solradexGainTuning.ARSMode != AutoResonanceSuppressionMode.disable)
+                            while (isMonitor && solradexGainTuning.Tuning.IsConnected && solradexGainTuning.ARSMode != AutoResonanceSuppressionMode.Disable)
                             {
                                 // The pass starts at index 1, so item 0 is never polled here. A
                                 // null item, a disconnect, ARS mode becoming disable or monitoring
@@ -638,7 +638,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                                 {
                                     NotchFilterItem notchFilterItem = solradexGainTuning.NotchFilterItems[i];
 
-                                    if (null != notchFilterItem && isMonitor && solradexGainTuning.Tuning.IsConnected && solradexGainTuning.ARSMode != AutoResonanceSuppressionMode.disable)
+                                    if (null != notchFilterItem && isMonitor && solradexGainTuning.Tuning.IsConnected && solradexGainTuning.ARSMode != AutoResonanceSuppressionMode.Disable)
                                     {
                                         solradexGainTuning.MonitorNotchFilterItemFromDevice(notchFilterItem);
                                     }
@@ -900,7 +900,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
                     // The number of items written depends on ARS mode: 3 items (indexes 0 to 2)
                     // when it is disable, otherwise only item 0. For example, ARS enabled with 4
                     // items writes just item 0.
-                    if (solradexGainTuning.ARSMode == AutoResonanceSuppressionMode.disable)
+                    if (solradexGainTuning.ARSMode == AutoResonanceSuppressionMode.Disable)
                     {
                         index = 3;
                     }

@@ -81,7 +81,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
         /// overwrites them.
         /// </summary>
         static SolradexInertiaEstimationViewA3 solradexInertiaEstimationViewA3 = null;
-        static DevExpress.Xpf.Core.DXWindow solradexInertiaEstimationDXWindow = null;
+        static System.Windows.Window solradexInertiaEstimationDXWindow = null;
 
         public void OnOKCommand()
         {

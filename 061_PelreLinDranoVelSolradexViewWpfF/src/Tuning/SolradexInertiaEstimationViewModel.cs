@@ -112,7 +112,7 @@ namespace PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning
         /// <summary>
         /// This is kept so a repeated OK can bring the open window to the front.
         /// </summary>
-        private static DevExpress.Xpf.Core.DXWindow solradexInertiaEstimationDXWindow;
+        private static System.Windows.Window solradexInertiaEstimationDXWindow;
 
         /// <summary>
         /// 實際加速時間(ACC_TIME)

@@ -8,6 +8,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         Info,
         Information,
         Message,
-        Failed
+        Failed,
+        Success
     }
 }

@@ -80,7 +80,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Layout
 
         public ICommand CloseCommand { get; set; }
 
-        public object ContentId { get; set; }
+        public virtual object ContentId { get; set; }
 
         private string targetName;
 

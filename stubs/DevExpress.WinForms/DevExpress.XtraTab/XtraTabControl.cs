@@ -39,6 +39,18 @@ namespace DevExpress.XtraTab
             get { return SelectedTab as XtraTabPage; }
             set { SelectedTab = value; }
         }
+
+        XtraTabPage previousPage;
+
+        public event TabPageChangedEventHandler SelectedPageChanged;
+
+        protected override void OnSelectedIndexChanged(System.EventArgs e)
+        {
+            base.OnSelectedIndexChanged(e);
+            XtraTabPage page = SelectedTabPage;
+            SelectedPageChanged?.Invoke(this, new TabPageChangedEventArgs(previousPage, page));
+            previousPage = page;
+        }
     }
 
     public class XtraTabPage : TabPage

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using LanguageConstants = SolsaVel.Language.Constants;
 
 namespace SolsaVel.Tools.LCWizard.View.MainUI {
     internal class UserControl_TabPage : UserControl {

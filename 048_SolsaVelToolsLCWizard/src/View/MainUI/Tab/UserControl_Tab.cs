@@ -1,7 +1,6 @@
 using SolsaVel.Common.CustomUI.Appearance;
 using DevExpress.XtraTab;
 using System.Drawing;
-using Constants = SolsaVel.Language.Constants;
 using SolsaVel.Tools.LCWizard.Common;
 using System.Collections.Generic;
 using System.Windows.Forms;

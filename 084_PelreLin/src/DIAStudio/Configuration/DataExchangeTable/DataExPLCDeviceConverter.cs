@@ -1,5 +1,5 @@
 using System;
-using PelreLin.DIAStudio.Product.DDF;
+using PelreLin.DranoVel.Product.DDF;
 using System.Text.RegularExpressions;
 
 namespace PelreLin.DIAStudio.Configuration.DataExchangeTable

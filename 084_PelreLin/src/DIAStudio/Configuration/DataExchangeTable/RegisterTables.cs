@@ -1,4 +1,4 @@
-using PelreLin.DIAStudio.Product.DDF.Parser;
+using PelreLin.DranoVel.Product.DDF.Parser;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using PelreLin.DIAStudio.Common.Utility;
-using PelreLin.DIAStudio.Configuration.CommonModel;
+using PelreLin.DranoVel.Common.Utility;
+using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DIAStudio.Configuration.CommonModel.DeviceDef;
 using PelreLin.DIAStudio.Configuration.CommonModel.Global;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DIAStudio.Configuration.CommonModel.Network;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.DataExTable;
+using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DIAStudio.Configuration.CommonModel.Network.EthernetNetwork;
 using PelreLin.DIAStudio.Configuration.CommonModel.Network.EtherNetIP;
 using PelreLin.DIAStudio.Configuration.CommonModel.Network.RTUTable;
@@ -38,12 +38,12 @@ using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.SettingParamete
 using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.SettingRackSize;
 using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.SettingRpi;
 using PelreLin.DIAStudio.Configuration.DataExchangeTable.Resource;
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.Product.DescriptionFile;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DIAStudio.Product.Mgr.SRS;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.UIFramework.Helpers;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.UIFramework.Helpers;
 
 namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP
 {

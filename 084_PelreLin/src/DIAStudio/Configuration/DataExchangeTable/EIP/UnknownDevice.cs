@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-using PelreLin.DIAStudio.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using System.Collections.Generic;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;

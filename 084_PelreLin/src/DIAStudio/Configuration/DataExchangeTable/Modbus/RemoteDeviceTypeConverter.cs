@@ -1,5 +1,5 @@
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using System;
 
 namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus

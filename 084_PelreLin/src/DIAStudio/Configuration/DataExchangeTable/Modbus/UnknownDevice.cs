@@ -1,4 +1,4 @@
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 
 namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
 {

@@ -21,6 +21,8 @@ using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.Product.DDF;
+using EnumData = PelreLin.DranoVel.Configuration.CommonModel.EnumData;
+using ProductClassCode = PelreLin.DranoVel.Product.DDF.ProductClassCode;
 
 #endregion
 

@@ -24,6 +24,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         PreCompilerAndCompiler=2,
         [LanguageKey("BOP_ErrorList")]
         Main,
-        BuildOutput, DranoVel, Show, System, Status, Build
+        BuildOutput, DranoVel, Show, System, Status, Build,
+        OutputMessages
     }
 }
