@@ -47,6 +47,11 @@ namespace PelreLin.Component.Common.Utils
     public static class DecimalNumber
     {
         /// <summary>
+        /// The format of the real numbers shown: three decimals.
+        /// </summary>
+        public const string DoubleFormat = "0.000";
+
+        /// <summary>
         /// The number format with the given count of decimals, e.g. 3 gives "0.000".
         /// </summary>
         public static string GetFormat(int decimalNumber)

@@ -77,6 +77,30 @@ namespace PelreLin.Component.Common.Utils
     public static class ComputationMethod
     {
         /// <summary>
+        /// The diameter of a wheel whose circumference is the given pitch (travel per turn).
+        /// </summary>
+        public static double PitchToDiameter(double pitch)
+        {
+            return pitch / Math.PI;
+        }
+
+        /// <summary>
+        /// The pitch (travel per turn) of a wheel of the given diameter: its circumference.
+        /// </summary>
+        public static double DiaMeterToPitch(double diameter)
+        {
+            return diameter * Math.PI;
+        }
+
+        /// <summary>
+        /// The value limited to the range of an int, so that a conversion to int cannot overflow.
+        /// </summary>
+        public static double DoubleFitInIntRange(double value)
+        {
+            return Math.Max(int.MinValue, Math.Min(int.MaxValue, value));
+        }
+
+        /// <summary>
         /// The greatest common divisor (Euclid); GCD(0, 0) is 0.
         /// </summary>
         public static ulong GCD(ulong a, ulong b)

@@ -8,6 +8,14 @@ namespace PelreLin.Component.Common.Utils
     public static class IdentifierUtils
     {
         /// <summary>
+        /// The position of the last member separator ('.') of an identifier path; -1 without one.
+        /// </summary>
+        public static int GetLastPointPosition(string identifier)
+        {
+            return string.IsNullOrEmpty(identifier) ? -1 : identifier.LastIndexOf('.');
+        }
+
+        /// <summary>
         /// The prefix followed by the lowest number from 1 that is free.
         /// </summary>
         public static string GenerateNewIdentifier(string prefix, Func<string, bool> isFree)

@@ -23,6 +23,27 @@ namespace SolsaVel.Common.CustomUI
             return MessageBox.Show(text, caption, buttons, icon, defaultButton);
         }
 
+        public static DialogResult ShowDialog(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            return MessageBox.Show(text, caption, buttons, icon);
+        }
+
+        /// <summary>The same, modal to the owner window.</summary>
+        public static DialogResult ShowDialog(IWin32Window owner, string text, string caption)
+        {
+            return MessageBox.Show(owner, text, caption);
+        }
+
+        public static DialogResult ShowDialog(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            return MessageBox.Show(owner, text, caption, buttons, icon);
+        }
+
+        public static DialogResult ShowDialog(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
+        {
+            return MessageBox.Show(owner, text, caption, buttons, icon, defaultButton);
+        }
+
         /// <summary>
         /// Warns that the value entered lies outside min ~ max.
         /// </summary>

@@ -35,6 +35,12 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string ErrorMessage {
+            get {
+                return ResourceManager.GetString("ErrorMessage", resourceCulture);
+            }
+        }
+
         public static string ChangeDdfVersionFail {
             get {
                 return ResourceManager.GetString("ChangeDdfVersionFail", resourceCulture);

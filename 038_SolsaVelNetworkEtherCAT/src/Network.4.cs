@@ -1,12 +1,9 @@
 using SolsaVel.Common.Interface.DescriptionFile;
-using SolsaVel.Common.Interface.Project;
 using SolsaVel.Common.Interface.ProjectConverter;
 using SolsaVel.Common.Interface.ProductList;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility.IO;
-using SolsaVel.Common.Utility.Localization;
-using SolsaVel.Common.Utility.Logging;
 using SolsaVel.Communication.EtherCAT;
 using SolsaVel.Define;
 using SolsaVel.Define.Enum;
@@ -14,7 +11,6 @@ using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.DescriptionFile.Structure.ESI;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.EtherCAT.ENIBuilder;
 using SolsaVel.Network.EtherCAT.HotConnect;
 using SolsaVel.Network.EtherCAT.IoMapping;
 using SolsaVel.Network.EtherCAT.OverwriteSettingFromXml;
@@ -80,7 +76,7 @@ namespace SolsaVel.Network.EtherCAT
                 var previousDevice = allNodes.FirstOrDefault(x => x.Id == converter.GetGuidNodeId(previousNodeId, previousModuleId));
 
                 // connect Port: 0 => PortB not in file
-                var currentPort = SolsaVel.ProjectFile.V0008.Port.BPort;
+                var currentPort = SolsaVel.ProjectFile.V0008.Port.B;
                 if (port > 0)
                 {
                     currentPort = (SolsaVel.ProjectFile.V0008.Port)(port - 1);
@@ -501,7 +497,7 @@ namespace SolsaVel.Network.EtherCAT
             }
 
             // validation
-            var movingNodePortA = movingNode.Ports.FirstOrDefault(x => x.Port == Port.APort);
+            var movingNodePortA = movingNode.Ports.FirstOrDefault(x => x.Port == Port.A);
             var attachToNodePort = node.Ports.FirstOrDefault(x => x.Port == attachToPortType);
 
             if (attachToNodePort.ConnectTo != null)
@@ -556,7 +552,7 @@ namespace SolsaVel.Network.EtherCAT
             }
 
             // connect back attach target
-            attachToNodePort.ConnectTo = new ConnectTo(movingNode, Port.APort);
+            attachToNodePort.ConnectTo = new ConnectTo(movingNode, Port.A);
 
             // connect portA to moving node.
             movingNode.PortA.ConnectTo = new ConnectTo(node, attachToPortType);

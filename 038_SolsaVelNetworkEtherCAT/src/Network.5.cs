@@ -265,7 +265,7 @@ namespace SolsaVel.Network.EtherCAT
                     // The link is set on both ends: the previous device's port points at the
                     // downstream node's PortA, and that PortA points back at the previous device
                     // and port. Setting only one end leaves the chain inconsistent.
-                    availablePreviousOutputPort.ConnectTo = new ConnectTo(externalPort.ConnectTo.Node, PortType.PortA);
+                    availablePreviousOutputPort.ConnectTo = new ConnectTo(externalPort.ConnectTo.Node, PortType.A);
 
                     externalPort.ConnectTo.Node.PortA.ConnectTo = new ConnectTo(previousDevice, availablePreviousOutputPort.Port);
                 }

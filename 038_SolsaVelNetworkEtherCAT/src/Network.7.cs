@@ -1,13 +1,8 @@
-using SolsaVel.Common.AddressMapping;
-using SolsaVel.Common.Data;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.Common.Utility;
 using SolsaVel.Language;
-using SolsaVel.Network.DescriptionFile.Manager;
 using SolsaVel.Network.EtherCAT.HotConnect;
 using SolsaVel.Network.EtherCAT.IoMapping;
-using SolsaVel.Network.EtherCAT.ProjectConverter;
-using SolsaVel.Network.Provider;
 using SolsaVel.Network.Structure;
 using SolsaVel.ProjectFile.V0008;
 using MoreLinq;

@@ -17,7 +17,7 @@ using System.Linq;
 namespace SolsaVel.Network.EtherCAT
 {
     using System.Diagnostics.CodeAnalysis;
-    using Common.Interface.DescriptionFile.DeltaECAT;
+    using Common.Interface.DescriptionFile.GarriRa;
     using Common.Utility;
     using Define.Enum;
     using Common.Logger;
@@ -245,7 +245,7 @@ namespace SolsaVel.Network.EtherCAT
 
                 foreach (var port in Ports)
                 {
-                    if (port.PhysicsType != PhysicsType.Empty)
+                    if (port.PhysicsType != PhysicsType.None)
                     {
                         physics += port.PhysicsType.ToString();
                     }
@@ -560,10 +560,10 @@ namespace SolsaVel.Network.EtherCAT
 
         private void InitPortSetting()
         {
-            PortA = new PortEtherCAT((PhysicsType)DeviceInfo.Physics.Port0, connector: Port.PortA);
-            PortB = new PortEtherCAT((PhysicsType)DeviceInfo.Physics.Port1, connector: Port.PortB);
-            PortC = new PortEtherCAT((PhysicsType)DeviceInfo.Physics.Port2, connector: Port.PortC);
-            PortD = new PortEtherCAT((PhysicsType)DeviceInfo.Physics.Port3, connector: Port.PortD);
+            PortA = new PortEtherCAT((PhysicsType)DeviceInfo.Physics.Port0, connector: Port.A);
+            PortB = new PortEtherCAT((PhysicsType)DeviceInfo.Physics.Port1, connector: Port.B);
+            PortC = new PortEtherCAT((PhysicsType)DeviceInfo.Physics.Port2, connector: Port.C);
+            PortD = new PortEtherCAT((PhysicsType)DeviceInfo.Physics.Port3, connector: Port.D);
 
             // Ports are listed in A, D, B, C order, which is the order Physics joins their types
             // in.

@@ -9,21 +9,21 @@ namespace SolsaVel.Network.EtherCAT
     /// </summary>
     public class PortEtherCAT : PropertyObservable
     {
-        public PortEtherCAT(PhysicsType physicsType, Port port, string label)
+        public PortEtherCAT(PhysicsType physicsType, Port connector, string label = null)
         {
             PhysicsType = physicsType;
-            Port = port;
+            Port = connector;
             Label = label;
         }
 
         public PhysicsType PhysicsType { get; }
-        public bool Input => Port == Port.INPUT;
+        public bool Input => Port == Port.A;
         /// <summary>
         /// Both MII variants count as MII; EBUS and unavailable ports do not.
         /// </summary>
-        public bool IsMII => PhysicsType == PhysicsType.EMII || PhysicsType == PhysicsType.ERMII;
-        public bool IsEbus => PhysicsType == PhysicsType.EEBUS;
-        public bool IsAvailable => PhysicsType != PhysicsType.ENOT_AVAILABLE;
+        public bool IsMII => PhysicsType == PhysicsType.MII || PhysicsType == PhysicsType.MII_FastHotConnect;
+        public bool IsEbus => PhysicsType == PhysicsType.EBUS;
+        public bool IsAvailable => PhysicsType != PhysicsType.None;
         public Port Port { get; }
         /// <summary>
         /// The port number is the underlying enum value of Port.

@@ -5,6 +5,20 @@ namespace PelreLin.Component.Common.UI
     public static class ImageUtils
     {
         /// <summary>
+        /// The picture of the file, with the given colour (its background) made transparent; the
+        /// file is not kept open.
+        /// </summary>
+        public static Image LoadImage(string path, Color transparentColor)
+        {
+            using (var image = Image.FromFile(path))
+            {
+                var bitmap = new Bitmap(image);
+                bitmap.MakeTransparent(transparentColor);
+                return bitmap;
+            }
+        }
+
+        /// <summary>
         /// One image of the size of the first with the second drawn over it, so that the
         /// transparent parts of the second show the first; with one of them missing, the other.
         /// </summary>

@@ -19,6 +19,14 @@ namespace PelreLin.Component.Common.UI
             RefreshControlsEventHandler?.Invoke(id, obj);
         }
 
+        /// <summary>
+        /// Asks the view to bind again the control of index viewIndex to the given view model.
+        /// </summary>
+        protected void RefreshBindingControls(int viewIndex, object model)
+        {
+            RefreshControls(viewIndex, model);
+        }
+
         protected void InformOnlineState(bool isOnline)
         {
             OnlineStateEventHandler?.Invoke(isOnline);

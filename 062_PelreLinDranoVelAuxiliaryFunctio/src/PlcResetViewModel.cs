@@ -187,7 +187,7 @@ namespace PelreLin.DranoVel.Auxiliary.Function.PlcReset
             // whichever branch ran.
             this.IsLoadingDecoratorVisible = true;
 
-            // Any result other than CommgrStatus, or a missing manager, ends with the generic
+            // Any result other than VERIFY_COMM_OK, or a missing manager, ends with the generic
             // check-setting message and no action sent.
             if (this.IsCommunicationConnect(this.processManager))
             {
@@ -212,9 +212,9 @@ namespace PelreLin.DranoVel.Auxiliary.Function.PlcReset
 
         private bool IsCommunicationConnect(CommProcessManager processManager)
         {
-            // With a null manager the left side is null, which never equals CommgrStatus, so the
+            // With a null manager the left side is null, which never equals VERIFY_COMM_OK, so the
             // result is false.
-            if (processManager?.VerifyCommgrCommunication() == VerifyCommgrResultType.CommgrStatus)
+            if (processManager?.VerifyCommgrCommunication() == VerifyCommgrResultType.VERIFY_COMM_OK)
             {
                 return true;
             }
@@ -223,7 +223,7 @@ namespace PelreLin.DranoVel.Auxiliary.Function.PlcReset
         }
 
         /// <summary>
-        /// Each connection result maps to its own message. CommgrStatus and any other unlisted
+        /// Each connection result maps to its own message. VERIFY_COMM_OK and any other unlisted
         /// value give an empty string.
         /// </summary>
         private string CommunicationFail(VerifyCommgrResultType ConnStatus)
@@ -232,35 +232,35 @@ namespace PelreLin.DranoVel.Auxiliary.Function.PlcReset
 
             switch (ConnStatus)
             {
-                case VerifyCommgrResultType.CommgrClose:
+                case VerifyCommgrResultType.Commgr_Not_Started:
                     {
                         responseStatus = Localization.LanguageManager.GetString("COM_E_COMMGR_NOT_START");
                     }
 
                     break;
 
-                case VerifyCommgrResultType.CommSettingStatusDisconnect:
+                case VerifyCommgrResultType.Without_ConnectVM:
                     {
                         responseStatus = Localization.LanguageManager.GetString("COM_E_COMMUNICATION_SETTING_NOT_CONNECTED");
                     }
 
                     break;
 
-                case VerifyCommgrResultType.NoSuchChannel:
+                case VerifyCommgrResultType.Comm_Setup_Error:
                     {
                         responseStatus = Localization.LanguageManager.GetString("COM_ERROR_CHECK_SETTING");
                     }
 
                     break;
 
-                case VerifyCommgrResultType.DeviceNotFound:
+                case VerifyCommgrResultType.Find_Device_Fail:
                     {
                         responseStatus = Localization.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND");
                     }
 
                     break;
 
-                case VerifyCommgrResultType.DeviceNotMatchSetting:
+                case VerifyCommgrResultType.Find_Another_Device:
                     {
                         responseStatus = Localization.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED");
                     }

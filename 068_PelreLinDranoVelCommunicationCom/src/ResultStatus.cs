@@ -14,5 +14,6 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         None = -1,
         LastPass = 6,
         LastFail = 7,
+        Timeout,
     }
 }

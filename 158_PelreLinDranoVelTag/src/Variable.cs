@@ -35,6 +35,12 @@ namespace PelreLin.DranoVel.Tag
     {
         E_ONLY_ONE = 0,
         E_ALL = 1,
+        // Where a variable stands in a batch that the variable table deletes: alone, or first,
+        // in the middle or last of the batch.
+        SINGLE = 2,
+        START = 3,
+        MID = 4,
+        END = 5,
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-//TMP using PelreLin.DranoVel.Programming.Type;
+using PelreLin.DranoVel.Programming.Type;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Helper;
 using PelreLin.DranoVel.Tag.Type;

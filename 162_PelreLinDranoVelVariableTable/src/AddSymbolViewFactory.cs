@@ -8,22 +8,22 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
 using PelreLin.DranoVel.Programming.Project;
-//TMP using PelreLin.DranoVel.Programming.Project.Vistior;
+using PelreLin.DranoVel.Programming.Project.Vistior;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.Instance;
-//TMP using PelreLin.DranoVel.Programming.Project.Instance.Visitor;
+using PelreLin.DranoVel.Programming.Project.Instance.Visitor;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Checker.Tag;
-//TMP using PelreLin.DranoVel.Programming.Project.Type.Symbol;
+using PelreLin.DranoVel.Programming.Project.Type.Symbol;
 using PelreLin.DranoVel.Programming.Project.Function;
-//TMP using PelreLin.DranoVel.Programming.Project.FunctionMenu;
+using PelreLin.DranoVel.Programming.Project.FunctionMenu;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Utility.Language;
-//TMP using PelreLin.DranoVel.Programming.Address.ViewPresenter;
+using PelreLin.DranoVel.Programming.Address.ViewPresenter;
 using PelreLin.DranoVel.Tag.Parser;
 
 namespace PelreLin.DranoVel.VariableTable

@@ -1,8 +1,8 @@
-//TMP using PelreLin.DranoVel.Localization.Programing;
+using PelreLin.DranoVel.Localization.Programing;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-//TMP using PelreLin.DranoVel.UIFramework.UtilityView.MessageBox;
+using PelreLin.DranoVel.UIFramework.UtilityView.MessageBox;
 using System;
 using System.Collections.ObjectModel;
 

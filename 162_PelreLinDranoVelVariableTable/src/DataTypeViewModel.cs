@@ -15,7 +15,7 @@ namespace PelreLin.DranoVel.VariableTable
     using PelreLin.DranoVel.Undo.UndoableAction;
     using PelreLin.DranoVel.UIFramework;
     using PelreLin.DranoVel.UIFramework.Mvvm;
-//TMP     using PelreLin.DranoVel.UIFramework.UtilityClass;
+    using PelreLin.DranoVel.UIFramework.UtilityClass;
     using PelreLin.DranoVel.VariableTable.Undo;
     using System.Windows;
     using System.Windows.Input;

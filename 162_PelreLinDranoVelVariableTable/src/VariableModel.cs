@@ -23,7 +23,7 @@ using PelreLin.DranoVel.VariableTable.Undo;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.Programming.Project.Type;
-//TMP using PelreLin.DranoVel.Programming.Utility.Range;
+using PelreLin.DranoVel.Programming.Utility.Range;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using System.Windows;

@@ -19,7 +19,7 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-//TMP using PelreLin.DranoVel.VariableTable.ViewModel;
+using PelreLin.DranoVel.VariableTable.ViewModel;
 using DevExpress.Utils;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;

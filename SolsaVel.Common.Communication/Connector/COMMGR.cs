@@ -30,6 +30,9 @@ namespace SolsaVel.Common.Communication.Connector
             _receiveTimeoutMs = receiveTimeoutMs;
         }
 
+        /// <summary>A new, closed link to the same device through the manager.</summary>
+        public COMMGR CloneCommunicationParameters() => new COMMGR(_driverID, _ipAddressNumber, _remotePort, _receiveTimeoutMs);
+
         public bool IsConnected => _client != null && _client.Connected;
 
         bool IConnector.IsConnected() => IsConnected;

@@ -20,6 +20,9 @@ namespace SolsaVel.Common.CustomUI.Appearance
 
             // An edited value is shown in blue, as the parameter grid rows mark a changed value.
             public static Color HAS_EDITED => Color.Blue;
+
+            // As the skin colours of 018's ColorDefine.
+            public static Color TAB_HEADER_ACTIVE_COLOR => Color.LightSteelBlue;
         }
     }
 }

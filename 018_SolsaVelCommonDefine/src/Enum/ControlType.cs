@@ -21,5 +21,7 @@ namespace SolsaVel.Define.Enum
         ReadOnlyTextEdit,
         RollingKey,
         TextBox,
+        // The plain editor of the axis parameter grid (PelreLin.Component.Motion.Axis.UI).
+        Normal,
     }
 }

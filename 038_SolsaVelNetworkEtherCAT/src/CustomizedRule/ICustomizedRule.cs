@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
-using SolsaVel.Common.Interface.DescriptionFile.ObledexECAT;
+using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
-using SolsaVel.Common.Utility.RangeUtility;
+using static SolsaVel.Common.Utility.RangeUtility;
 
 namespace SolsaVel.Network.EtherCAT.CustomizedRule
 {

@@ -1,4 +1,4 @@
-using SolsaVel.Common.Interface.DescriptionFile.ObledexECAT;
+using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.Common.Interface.ProductList;
 using SolsaVel.Common.Utility;

@@ -71,6 +71,19 @@ namespace PelreLin.Component.Common.UI.ViewModel
         }
 
         /// <summary>
+        /// Fills the editor's list again from DisplayValues, for lists that change while shown.
+        /// </summary>
+        protected void RefreshComboPar(ComboBoxEdit comboBox)
+        {
+            if (comboBox == null) return;
+            var names = DisplayValues.ToList();
+            if (comboBox.Properties.Items.Cast<object>().Select(x => x?.ToString()).SequenceEqual(names)) return;
+            comboBox.Properties.Items.Clear();
+            foreach (var name in names)
+                comboBox.Properties.Items.Add(name);
+        }
+
+        /// <summary>
         /// Runs before the editor takes a new value; setting e.Cancel keeps the old one.
         /// </summary>
         protected virtual void EditValueChanging(object sender, DevExpress.XtraEditors.Controls.ChangingEventArgs e)

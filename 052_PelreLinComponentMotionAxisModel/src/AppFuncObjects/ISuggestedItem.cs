@@ -19,7 +19,19 @@ namespace PelreLin.Component.Motion.Axis.Model.AppFuncObjects
         CFC_Pou,
         FB,
         Method,
-        Namespace
+        Namespace,
+        // The kinds that the axis identifier suggestions (PelreLin.Component.Motion.Axis.UI) show.
+        NameSpace,
+        GlobalVariable,
+        LocalVariable,
+        CmdFunction,
+        BopDataType,
+        DataArray,
+        LdPou,
+        StPou,
+        SfcPou,
+        CfcPou,
+        PouType
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ namespace PelreLin.Component.Motion.Axis.UI.ViewModel
 		/// <summary>
 		/// The stored value is hex text, read as an int.
 		/// </summary>
-		public int HomingModeID => Extension.StringExtension.ConvertHexStringToInt32(para_Homing.Value);
+		public int HomingModeID => Extension.ConvertExtension.ConvertHexStringToInt32(para_Homing.Value);
         public string DeviceHomingPath { get; private set; }
 
         #region Properties(For GUI)
@@ -63,7 +63,7 @@ namespace PelreLin.Component.Motion.Axis.UI.ViewModel
 
         private void UpdateImage()
         {
-            int modeId = Extension.StringExtension.ConvertHexStringToInt32(para_Homing.Value);
+            int modeId = Extension.ConvertExtension.ConvertHexStringToInt32(para_Homing.Value);
             // Invoked without a null check, so the view must set this before the first change or
             // language pass.
             UpdateImageByModeID.Invoke(modeId);

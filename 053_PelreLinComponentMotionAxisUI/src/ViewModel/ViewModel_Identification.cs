@@ -60,7 +60,7 @@ namespace PelreLin.Component.Motion.Axis.UI.ViewModel
                 return;
             // Any error refocuses the single identifier editor at index 0, since it is the only
             // bound control.
-            RefreshBindingControls(bindingItemIndex: 0, viewObject: Vm_IdentifierName);
+            RefreshBindingControls(viewIndex: 0, model: Vm_IdentifierName);
         }
 
         #endregion

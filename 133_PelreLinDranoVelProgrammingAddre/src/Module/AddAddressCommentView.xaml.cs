@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.UIFramework;
 using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.Xpf.Editors;
+using DevExpress.Xpf.Editors.Validation;
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;

@@ -17,6 +17,7 @@ using DevExpress.Xpf.Core;
 using DevExpress.Utils;
 using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.Editors;
+using DevExpress.Xpf.Editors.Validation;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.Utility;
 using DevExpress.Xpf.Grid.TreeList;

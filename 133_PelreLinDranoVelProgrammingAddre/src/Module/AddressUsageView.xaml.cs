@@ -3,6 +3,7 @@ using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using DevExpress.Mvvm.UI;
+using DevExpress.Xpf.Editors.Validation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -45,5 +45,6 @@ namespace DevExpress.XtraBars
 
     public class BarStaticItem : BarItem
     {
+        public BarItemPaintStyle PaintStyle { get; set; }
     }
 }

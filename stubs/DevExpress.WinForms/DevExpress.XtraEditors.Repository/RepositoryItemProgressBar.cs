@@ -8,6 +8,7 @@ namespace DevExpress.XtraEditors.Repository
 
         public int Step { get; set; } = 10;
         public bool ShowTitle { get; set; }
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel();
 
         public int Minimum { get { return minimum; } set { minimum = value; OnPropertiesChanged(); } }
         public int Maximum { get { return maximum; } set { maximum = value; OnPropertiesChanged(); } }

@@ -36,6 +36,7 @@ namespace DevExpress.XtraEditors
             }
         }
         public object StyleController { get; set; }
+        public LabelControlImageOptions ImageOptions { get; } = new LabelControlImageOptions();
 
         public new DevExpress.XtraEditors.Controls.BorderStyles BorderStyle
         {
@@ -47,5 +48,12 @@ namespace DevExpress.XtraEditors
                     ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle;
             }
         }
+    }
+
+    /// <summary>The image of a label; a vector image carries only its name here and is not drawn.</summary>
+    public class LabelControlImageOptions
+    {
+        public DevExpress.Utils.Svg.SvgImage SvgImage { get; set; }
+        public System.Drawing.Size SvgImageSize { get; set; }
     }
 }

@@ -13,5 +13,13 @@ namespace DevExpress.XtraEditors
 
         public new AppearanceObject Appearance { get; } = new AppearanceObject();
         public object StyleController { get; set; }
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel();
+
+        /// <summary>False keeps the focus where it is when the button is clicked.</summary>
+        public bool AllowFocus
+        {
+            get { return GetStyle(ControlStyles.Selectable); }
+            set { SetStyle(ControlStyles.Selectable, value); TabStop = value; }
+        }
     }
 }

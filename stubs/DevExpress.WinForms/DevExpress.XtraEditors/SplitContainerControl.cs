@@ -19,6 +19,12 @@ namespace DevExpress.XtraEditors
             set { Orientation = value ? Orientation.Vertical : Orientation.Horizontal; }
         }
 
+        public new DevExpress.XtraEditors.Controls.BorderStyles BorderStyle
+        {
+            get { return base.BorderStyle == System.Windows.Forms.BorderStyle.None ? DevExpress.XtraEditors.Controls.BorderStyles.NoBorder : DevExpress.XtraEditors.Controls.BorderStyles.Default; }
+            set { base.BorderStyle = value == DevExpress.XtraEditors.Controls.BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle; }
+        }
+
         public int SplitterPosition
         {
             get { return SplitterDistance; }

@@ -11,5 +11,16 @@ namespace DevExpress.XtraEditors
         }
 
         public FormIconOptions IconOptions { get; }
+
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel();
+
+        bool closeBox = true;
+
+        /// <summary>False leaves the title bar without a close button (WinForms drops its whole control box).</summary>
+        public bool CloseBox
+        {
+            get { return closeBox; }
+            set { closeBox = value; if (!value) ControlBox = false; }
+        }
     }
 }

@@ -10,6 +10,12 @@ namespace DevExpress.XtraTab
 
         public new AppearanceObject Appearance { get; } = new AppearanceObject();
 
+        /// <summary>The looks of the page headers by state (kept; the WinForms tabs draw themselves).</summary>
+        public PageAppearance AppearancePage { get; } = new PageAppearance();
+
+        /// <summary>The animation between pages (none here).</summary>
+        public TabTransition Transition { get; } = new TabTransition();
+
         /// <summary>False hides the tab strip, leaving only the selected page.</summary>
         public DefaultBoolean ShowTabHeader
         {
@@ -79,5 +85,18 @@ namespace DevExpress.XtraTab
 
         /// <summary>The image shown on the page's tab.</summary>
         public DevExpress.XtraEditors.Repository.ContextImageOptions ImageOptions { get; } = new DevExpress.XtraEditors.Repository.ContextImageOptions();
+    }
+
+    public class PageAppearance
+    {
+        public AppearanceObject Header { get; } = new AppearanceObject();
+        public AppearanceObject HeaderActive { get; } = new AppearanceObject();
+        public AppearanceObject HeaderHotTracked { get; } = new AppearanceObject();
+        public AppearanceObject PageClient { get; } = new AppearanceObject();
+    }
+
+    public class TabTransition
+    {
+        public DefaultBoolean AllowTransition { get; set; }
     }
 }

@@ -16,6 +16,11 @@ namespace ICSharpCode.AvalonEdit.Editing
 
         public TextView TextView { get; }
 
+        public ICSharpCode.AvalonEdit.Document.TextDocument Document => editor.Document;
+
+        /// <summary>The margins left of the text (fold markers, bookmarks).</summary>
+        public System.Collections.ObjectModel.ObservableCollection<System.Windows.UIElement> LeftMargins { get; } = new System.Collections.ObjectModel.ObservableCollection<System.Windows.UIElement>();
+
         /// <summary>Whether the user can neither type nor select: the editor is read-only then.</summary>
         public bool InhibitMouseAndKeyboard
         {

@@ -19,7 +19,6 @@ using SolsaVel.Network.ProjectConverter.HWCONFIG.ParameterRW;
 using SolsaVel.Tools.LCWizard.Common;
 using SolsaVel.Tools.LCWizard.Communication;
 using SolsaVel.Tools.LCWizard.Data;
-using SolsaVel.Communication.AsSeries.As02_SB;
 using SolsaVel.Language;
 using SolsaVel.Tools.LCWizard.View.MainUI.CalibrationProcess;
 using U = SolsaVel.Tools.LCWizard.View.MainUI.Monitoring;
