@@ -98,6 +98,6 @@ namespace PelreLin.Component.Common.MultiLangMsg
 
         public static string Warning => ResourceManager.GetString("Warning", resourceCulture);
 
-        public static string cancel_16x16 => ResourceManager.GetString("cancel_16x16", resourceCulture);
+        public static System.Drawing.Bitmap cancel_16x16 => (System.Drawing.Bitmap)ResourceManager.GetObject("cancel_16x16", resourceCulture);
     }
 }

@@ -14,13 +14,6 @@ using SolsaVel.Network.EtherCAT.HotConnect;
 using SolsaVel.Network.EtherCAT.Structure;
 using SolsaVel.Network.Structure;
 
-using DefCompareDevice = SolsaVel.Define.EtherCAT.Compare.Device;
-using DefCompareReservedFlag = SolsaVel.Define.EtherCAT.Compare.ReservedFlag;
-using DefSlotModuleIndentType = SolsaVel.Define.EtherCAT.Compare.SlotModuleIdentType;
-using StAddress = SolsaVel.Network.EtherCAT.StorageAddress.StorageAddress;
-using StAddressDevice = SolsaVel.Network.EtherCAT.StorageAddress.Device;
-using StAddressStart = SolsaVel.Network.EtherCAT.StorageAddress.Start;
-using ProjectIo = SolsaVel.ProjectFile.V0008.ProjectIO;
 
 namespace SolsaVel.Network.EtherCAT
 {

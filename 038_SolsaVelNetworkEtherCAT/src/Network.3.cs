@@ -12,7 +12,6 @@ using SolsaVel.Network.EtherCAT.InitCommand;
 using SolsaVel.Network.EtherCAT.Pdo;
 using SolsaVel.Network.Structure;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.ProjectFile.V0008.Extension;
 using ModifySymbol = SolsaVel.ProjectFile.V0008.ModifySymbol;
 
 namespace SolsaVel.Network.EtherCAT

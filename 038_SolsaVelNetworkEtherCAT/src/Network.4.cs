@@ -27,7 +27,7 @@ using EtherCATCommunicationLanguage = SolsaVel.Common.Communication.Language;
 
 namespace SolsaVel.Network.EtherCAT
 {
-    public partial class Network : Structure.NetworkBase
+    public partial class Network : SolsaVel.Network.Structure.NetworkBase
     {
         /// <summary>
         /// Load the legacy EACD project to tree.

@@ -382,7 +382,7 @@ namespace SolsaVel.Network.EtherCAT
             }
         }
 
-        private DeviceType GetDeviceType(IDevice esiInfo)
+        private DeviceType GetDeviceType(Common.Interface.DescriptionFile.ESI.IDevice esiInfo)
         {
             // Only groups named after a DeviceAddrList key are considered. The first one holding a
             // matching vendor and product code wins, and the revision is not compared.

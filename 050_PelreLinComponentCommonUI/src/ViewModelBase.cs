@@ -27,6 +27,14 @@ namespace PelreLin.Component.Common.UI
             RefreshControls(viewIndex, model);
         }
 
+        /// <summary>
+        /// Tells the views of this view model that the device went online (read only) or offline.
+        /// </summary>
+        public void SetOnlineState(bool isOnline)
+        {
+            InformOnlineState(isOnline);
+        }
+
         protected void InformOnlineState(bool isOnline)
         {
             OnlineStateEventHandler?.Invoke(isOnline);

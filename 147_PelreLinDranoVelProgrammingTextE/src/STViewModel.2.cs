@@ -36,14 +36,14 @@ namespace PelreLin.DranoVel.Programming.TextEditor
     using PelreLin.DranoVel.VariableTable;
 
     using DevExpress.Xpf.Grid;
-    using DevExpress.Xpf.Grid.LookUp;
+    // using DevExpress.Xpf.Grid.LookUp;
 
-    using global::CoreLib.Lib.Operation;
-    using global::CoreLib.Lib.Utility;
-    using global::CoreLib.Lib.VM.Enum;
-    using global::CoreLib.Lib.VM.Language.Utility;
-    using global::CoreLib.Lib.VM.Model;
-    using global::CoreLib.Lib.VM.Utility;
+    // using global::CoreLib.Lib.Operation;
+    // using global::CoreLib.Lib.Utility;
+    // using global::CoreLib.Lib.VM.Enum;
+    // using global::CoreLib.Lib.VM.Language.Utility;
+    // using global::CoreLib.Lib.VM.Model;
+    // using global::CoreLib.Lib.VM.Utility;
 
     using ICSharpCode.AvalonEdit;
     using ICSharpCode.AvalonEdit.Highlighting;

@@ -37,6 +37,7 @@ using PelreLin.DranoVel.Programming.Utility.Function;
 using PelreLin.DranoVel.Threading;
 using PelreLin.DranoVel.Programming.Project.Function.Notify;
 using PelreLin.DranoVel.Programming.Utility.SyntaxToken;
+using ProgrammingLibraryManager = PelreLin.DranoVel.Programming.Library.LibraryManager.ProgrammingLibraryManager;
 
 
 namespace PelreLin.DranoVel.Programming.TextEditor
@@ -46,18 +47,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
     /// </summary>
     public sealed partial class STViewModel : TextEditorVM, IDiff, IPouEditor, IVarEditor, IObserver, IDebugable, ISetRegisterable, IToolBoxFunction, IApiToolBoxFunction, IShowToolBox, ILibraryFunction, ICommandRerouter, IBatchReplaceRegister, IPreCheck, IFindAllReference
     {
-        /// <summary>
-        /// Enum CodeTemplateIndex
-        /// </summary>
-        enum CodeTemplateIndex
-        {
-            ASSIGN,
-            IF,
-            REPEAT,
-            WHILE,
-            FOR,
-            CASE
-        }
+        // enum CodeTemplateIndex: declared in STViewModel.9.cs (same members, explicit values).
 
         #region 变量声明相关
         /// <summary>

@@ -50,7 +50,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         #region BookMark
 
 
-        private IBookMarkItem bookmarkParent;
+        // bookmarkParent: declared (protected) in TextEditorVM.cs.
 
         public IBookMarkItem BookMarkParent
         {
@@ -311,7 +311,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 Caret.BringCaretToView();
             }
         }
-        int lineNumber;
+        // lineNumber: declared (protected) in TextEditorVM.cs.
 
         /// <summary>
         /// The bookmark is toggled in the view. The list entry follows through the view's bookmark

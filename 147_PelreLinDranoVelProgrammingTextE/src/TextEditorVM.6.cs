@@ -43,6 +43,7 @@ using Clipboard = System.Windows.Clipboard;
 using Point = System.Windows.Point;
 using TextRange = System.Windows.Documents.TextRange;
 using Timer = System.Timers.Timer;
+using DelegateFunction = PelreLin.DranoVel.Programming.UI.Utility.DelegateFunction;
 
 namespace PelreLin.DranoVel.Programming.TextEditor
 {

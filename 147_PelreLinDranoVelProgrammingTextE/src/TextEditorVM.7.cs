@@ -52,6 +52,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
+using PelreLin.DIAStudio.Programming.Address.Comment;
 
 namespace PelreLin.DranoVel.Programming.TextEditor
 {

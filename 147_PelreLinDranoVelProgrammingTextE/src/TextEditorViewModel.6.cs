@@ -51,6 +51,7 @@ using PelreLin.DranoVel.Programming.TextEditor.FindReplace;
 using PelreLin.DranoVel.Programming.Address;
 
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.Programming.Utility.SyntaxToken;
 
 namespace PelreLin.DranoVel.Programming.TextEditor
 {

@@ -25,7 +25,10 @@ namespace PelreLin.DranoVel.Tag
     /// </summary>
     public enum VarQualifier
     {
-        RETAIN, NON_RETAIN, STATIC, CONSTANT, PERSISTENT
+        RETAIN, NON_RETAIN, STATIC, CONSTANT, PERSISTENT,
+        // The in-out qualifier that the variable table strips from pasted variables where it
+        // may not stand (function and FB tables, EIP and OPC UA sheets).
+        InOut = 5
     }
 
     /// <summary>

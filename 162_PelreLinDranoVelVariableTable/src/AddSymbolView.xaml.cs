@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.Type;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Helper;
 using PelreLin.DranoVel.Tag.Type;
@@ -315,7 +314,7 @@ namespace PelreLin.DranoVel.VariableTable
                 {
                     // Type fit is checked against the variable's current data type, so the same
                     // address can pass or fail depending on the type chosen.
-                    if (!ViewModel.VarTypeChecker.IsValidDataTypeAddressInVarTable(ViewModel.VariableModel.Variable.DataType, inputaddress))
+                    if (!ViewModel.VarTypeChecker.IsValidDataTypeAddressInVarTable(ViewModel.VariableModel.Variable.DataType, inputaddress, ViewModel.VariableModel.CurrentVarWorkSheet))
                     {
                         e.IsValid = false;
                         e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;

@@ -8,22 +8,17 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.Vistior;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.Instance;
-using PelreLin.DranoVel.Programming.Project.Instance.Visitor;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Checker.Tag;
-using PelreLin.DranoVel.Programming.Project.Type.Symbol;
 using PelreLin.DranoVel.Programming.Project.Function;
-using PelreLin.DranoVel.Programming.Project.FunctionMenu;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Utility.Language;
-using PelreLin.DranoVel.Programming.Address.ViewPresenter;
 using PelreLin.DranoVel.Tag.Parser;
 
 namespace PelreLin.DranoVel.VariableTable
@@ -127,13 +122,13 @@ namespace PelreLin.DranoVel.VariableTable
             }
             VarWorkSheet varWorkSheet = null;
 
-            // This runs after the kind-specific lists are chosen, so for Characterized code it
+            // This runs after the kind-specific lists are chosen, so for C code it
             // replaces whichever array base type list was set above. It must stay before the
             // VariableModel is built, because the model is given the list at construction.
-            if (pou.CodeLanguage == ProgrammingLanguage.Characterized)
+            if (pou.CodeLanguage == ProgrammingLanguage.C)
             {
                 viewModel.ArrayBaseTypeList = variableOptionManager.GetCArrayBaseTypeList;
-                // For Characterized code the worksheet is the first CGlobalVarWorkSheet in the
+                // For C code the worksheet is the first CGlobalVarWorkSheet in the
                 // global list. If none exists it stays null and the model is built with a null
                 // worksheet.
                 varWorkSheet = globalVarManager.GlobalVarWorkSheetList.FirstOrDefault(x => x is CGlobalVarWorkSheet);

@@ -9,8 +9,6 @@ using System.Windows.Media.Animation;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.View;
-using PelreLin.DranoVel.VariableTable.ViewModel;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Editors.Validation;

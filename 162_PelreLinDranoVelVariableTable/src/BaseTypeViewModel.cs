@@ -1,8 +1,6 @@
-using PelreLin.DranoVel.Localization.Programing;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.UIFramework.UtilityView.MessageBox;
 using System;
 using System.Collections.ObjectModel;
 

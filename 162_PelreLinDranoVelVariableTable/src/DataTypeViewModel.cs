@@ -15,7 +15,6 @@ namespace PelreLin.DranoVel.VariableTable
     using PelreLin.DranoVel.Undo.UndoableAction;
     using PelreLin.DranoVel.UIFramework;
     using PelreLin.DranoVel.UIFramework.Mvvm;
-    using PelreLin.DranoVel.UIFramework.UtilityClass;
     using PelreLin.DranoVel.VariableTable.Undo;
     using System.Windows;
     using System.Windows.Input;
@@ -673,7 +672,7 @@ namespace PelreLin.DranoVel.VariableTable
                             string.Empty,
                             MessageBoxButton.OKCancel,
                             MessageBoxImage.Error,
-                            PelreLin.DranoVel.UIFramework.Modules.MessageBox.ButtonType.ConfirmCancel);
+                            PelreLin.DranoVel.UIFramework.Modules.MessageBox.ButtonType.Cancel);
                     }
                 }
 

@@ -23,7 +23,6 @@ using PelreLin.DranoVel.VariableTable.Undo;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.Utility.Range;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using System.Windows;
@@ -2012,9 +2011,9 @@ namespace PelreLin.DranoVel.VariableTable
                 {
                     bool isInitialValueVisible = false;
                     GlobalVarWorkSheet nowSheet = this.currentVarWorkSheet as GlobalVarWorkSheet;
-                    // On ECAM2 global sheets, derived types and arrays of derived types keep the
+                    // On ECAM global sheets, derived types and arrays of derived types keep the
                     // initial value editable.
-                    if (nowSheet != null && nowSheet.Type == GlobalVarSheetType.ECAM2)
+                    if (nowSheet != null && nowSheet.Type == GlobalVarSheetType.Ecam)
                     {
                         if (this.variable.DataType is DerivedType)
                         {

@@ -19,7 +19,6 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.VariableTable.ViewModel;
 using DevExpress.Utils;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
@@ -80,6 +79,14 @@ namespace PelreLin.DranoVel.VariableTable
             viewModel.EndUpdateEvent += this.OnEndUpdateHandler;
 
             this.Loaded += MainWindow_Loaded;
+        }
+
+        /// <summary>
+        /// Once the table is shown, it takes the keyboard focus, so the table's keys work at once.
+        /// </summary>
+        private void MainWindow_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.FocusVariableTableView();
         }
 
         public void FocusVariableTableView()

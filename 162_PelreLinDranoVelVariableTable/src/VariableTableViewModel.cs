@@ -14,20 +14,17 @@ using System.Windows.Input;
 using System.Windows.Controls.Primitives;
 using System.Xml.Linq;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.DevExpressExtension.GridControl.Helper;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.Programming.Address.View.Module;
 using PelreLin.DranoVel.Programming.Checker.Usage;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
-using PelreLin.DranoVel.Programming.Project.Compile;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Project.Function.Allocation;
 using PelreLin.DranoVel.Programming.Project.Function.Notify;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Library;
-using PelreLin.DranoVel.Programming.Project.Online.DeviceInfo;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Utility;
@@ -2234,6 +2231,9 @@ namespace PelreLin.DranoVel.VariableTable
             return result;
         }
 
+        // "Remove address" (Alt+D) removes the addresses of the selected rows.
+        public ICommand RemoveAddressCommand => RemoveSelectedAddressCommand;
+
         public ICommand RemoveSelectedAddressCommand => removeSelectedAddressCommand ??
                                                    (removeSelectedAddressCommand = DelegateCommandFactory.Create(RemoveSelectedAddressExecute,
                                                                                                             CanRemoveSelectedAddressExecute)); 
@@ -4115,7 +4115,7 @@ namespace PelreLin.DranoVel.VariableTable
                         int location = loopIdx;
                         Guid guid = Guid.Empty;
                         string line = UIFrameworkManager.LanguageManager.GetString("PRG_VarLine");
-                        var programLocation = new ProgramLocation(path, var, location, guid) { Position = PelreLin.DranoVel.Programming.Utility.Debug.Position.Compile };
+                        var programLocation = new ProgramLocation(path, var, location, guid) { Position = PelreLin.DranoVel.Programming.Utility.Debug.Position.VariableTable };
 
                         // An address already used elsewhere is not changed, but the row is still
                         // reported, with a note appended.

@@ -247,7 +247,7 @@ namespace FirmwareUpdateTool
                             return FirmwareUpdateModel.DownloadResult.Cancelled;
                         }
 
-                        if (systemDataCheck.CPUModuleStatus == ModuleStatus.Stop)
+                        if (systemDataCheck.CPUModuleStatus == ModuleStatus.STOP)
                         {
                             break;
                         }
@@ -401,7 +401,7 @@ namespace FirmwareUpdateTool
 
         public bool SetOperationStatusToRun()
         {
-            var success = _ahSeries.SetOperationStatusOnAllModules(SlaveId, OperationStatus.Run);
+            var success = _ahSeries.SetOperationStatusOnAllModules(SlaveId, OperationStatus.RUN);
             if (!success)
             {
                 LastErrorMessage = _ahSeries.LastErrorMessage;

@@ -15,6 +15,7 @@ namespace FirmwareUpdateTool
             OK,
             Failed,
             Cancelled,
+            InterruptedWithProgress,
         }
 
         public enum CleanUpOption

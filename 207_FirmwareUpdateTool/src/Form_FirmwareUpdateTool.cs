@@ -65,8 +65,6 @@ namespace FirmwareUpdateTool
         private DevExpress.XtraEditors.LabelControl labelAppVersion;
         private DevExpress.XtraEditors.SimpleButton buttonRefreshModuleInfo;
 
-        public Form_FirmwareUpdateTool(FirmwareUpdateModel updateModel) : this(FirmwareUpdateTool.Properties.Resources.ResourceManager.GetString("AppName"), updateModel) { }
-
         public Form_FirmwareUpdateTool(string title, FirmwareUpdateModel updateModel)
         {
             this.InitializeComponent();

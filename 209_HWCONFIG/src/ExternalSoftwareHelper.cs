@@ -458,7 +458,7 @@ namespace HWCONFIG
             var model = new FirmwareUpdateModel(node.ConnectorSetting.GetConnector(), slaveId, cpuCode, prodType);
 
             _setUiState(UiState.Down);
-            var form = new Form_FirmwareUpdateTool(model);
+            var form = new Form_FirmwareUpdateTool("Firmware Update Tool", model);
             SaveIspIni(currentFocus);
             form.ShowDialog();
             // ShowDialog blocks, so the UI is unlocked here once the modal form has closed, not by

@@ -6,7 +6,7 @@ using ICSharpCode.AvalonEdit.Highlighting;
 
 namespace ICSharpCode.AvalonEdit
 {
-    public class TextEditor : TextBox
+    public partial class TextEditor : TextBox
     {
         private TextDocument _document;
         private bool _syncing;

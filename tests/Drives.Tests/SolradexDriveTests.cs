@@ -136,6 +136,23 @@ public class SolradexDriveTests : IDisposable
     }
 
     [Fact]
+    public void SpeedLimitPageReadsAndWritesTheSpeedRegisters()
+    {
+        var configuration = new PelreLin.DranoVel.Solradex.Function.Configuration.SolradexDeviceConfiguration(device.ParameterSetting.SolradexResource);
+        var page = (PelreLin.DranoVel.Solradex.Function.Configuration.ConfigSpeedLimit)configuration.GetConfigTool(
+            PelreLin.DranoVel.Solradex.Function.Configuration.ConfigSpeedLimit.TOOL_NAME);
+        SetParameter(1, 9, 1500);
+        SetParameter(1, 55, 3000);
+        page.Upload();
+        Assert.Equal("1500", page.SpeedRegister1.BufferValue);
+        Assert.Equal("3000", page.MaxMotorSpeed);
+
+        page.SpeedRegister2.BufferValue = "-2500";
+        page.Download();
+        Assert.Equal(-2500, Parameter(1, 10));
+    }
+
+    [Fact]
     public void DeviceConfigurationPagesFindTheirViewPlugins()
     {
         // 060 scans the DLLs beside the program whose names hold "Solradex" (061's views are
@@ -199,7 +216,7 @@ public class SolradexDriveTests : IDisposable
     {
         (0, 1, "0x0001", 0, 0xFFFF, 0), (0, 0x2E, "0x0001", 0, 0xFFFF, 0),
         (1, 1, "0x0000", 0, 0x110, 0), (1, 6, "0x0000", 0, 1000, 0), (1, 9, "0x0000", -6000, 6000, 100),
-        (1, 10, "0x0000", -6000, 6000, 200), (1, 11, "0x0000", -6000, 6000, 300), (1, 59, "0x0000", 0, 100, 0),
+        (1, 10, "0x0000", -6000, 6000, 200), (1, 11, "0x0000", -6000, 6000, 300), (1, 55, "0x0000", 10, 6000, 5000), (1, 59, "0x0000", 0, 100, 0),
         (1, 74, "0x0000", 0, 0x1FF, 0),
         (2, 4, "0x0000", 0, 20000, 500),
         (4, 0, "0x0001", 0, 0xFFFF, 0), (4, 1, "0x0001", 0, 0xFFFF, 0), (4, 2, "0x0001", 0, 0xFFFF, 0),

@@ -4,6 +4,7 @@ using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Network.EtherCAT.Pdo;
 using SolsaVel.ProjectFile.V0008;
+using ModifySymbol = SolsaVel.ProjectFile.V0008.ModifySymbol;
 
 namespace SolsaVel.Network.EtherCAT.InitCommand
 {

@@ -28,7 +28,7 @@ using DevExpress.Xpf.Grid;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.VariableTable;
-using DevExpress.Data.ExpressionEditor;
+// using DevExpress.Data.ExpressionEditor;
 using System.Windows;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;

@@ -167,7 +167,7 @@ namespace PelreLin.DranoVel.Programming.Utility.ExtensionMethod
         /// </summary>
         /// <param name="sText">The string.</param>
         /// <returns>Returns converted string.</returns>
-        public static string EnOpenCloseChar(string sText)
+        public static string EnOpenCloseChar(this string sText)
         {
             if (!string.IsNullOrEmpty(sText))
             {

@@ -25,6 +25,18 @@ namespace FirmwareUpdateTool.Properties {
             }
         }
         
+        internal static string FileCorrupted {
+            get {
+                return ResourceManager.GetString("FileCorrupted", resourceCulture);
+            }
+        }
+
+        internal static string UnknownBinFileVersion {
+            get {
+                return ResourceManager.GetString("UnknownBinFileVersion", resourceCulture);
+            }
+        }
+
         internal static string CpuModelMismatch {
             get {
                 return ResourceManager.GetString("CpuModelMismatch", resourceCulture);

@@ -3,6 +3,11 @@ using System;
 
 namespace DevExpress.LookAndFeel
 {
+    public enum LookAndFeelStyle
+    {
+        Flat, UltraFlat, Style3D, Office2003, WindowsXP, Skin
+    }
+
     public class UserLookAndFeel : IDisposable
     {
         string skinName = "DevExpress Style";
@@ -20,6 +25,7 @@ namespace DevExpress.LookAndFeel
         public bool UseDefaultLookAndFeel { get; set; } = true;
         public bool UseWindowsXPTheme { get; set; }
         public System.Drawing.Color SkinMaskColor { get; set; }
+        public LookAndFeelStyle Style { get; set; } = LookAndFeelStyle.Skin;
 
         /// <summary>The skin's name; a change is told through StyleChanged.</summary>
         public string SkinName

@@ -33,6 +33,14 @@ namespace DevExpress.Utils
             set { if (foreColor == value) return; foreColor = value; Options.UseForeColor = true; OnChanged(); }
         }
 
+        /// <summary>The colour of the element's border, where the element draws one.</summary>
+        public Color BorderColor
+        {
+            get { return borderColor; }
+            set { if (borderColor == value) return; borderColor = value; Options.UseBorderColor = true; OnChanged(); }
+        }
+        Color borderColor;
+
         public Font Font
         {
             get { return font; }

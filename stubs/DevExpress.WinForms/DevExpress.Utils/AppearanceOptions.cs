@@ -9,6 +9,7 @@ namespace DevExpress.Utils
         public bool UseForeColor { get; set; }
         public bool UseFont { get; set; }
         public bool UseTextOptions { get; set; }
+        public bool UseBorderColor { get; set; }
 
         internal void Assign(AppearanceOptions source)
         {

@@ -19,4 +19,14 @@ namespace DevExpress.Utils
     public class ToolTipItem : BaseToolTipItem
     {
     }
+
+    public class ToolTipTitleItem : BaseToolTipItem
+    {
+    }
+
+    /// <summary>The icon a tooltip shows beside its text.</summary>
+    public enum ToolTipIconType
+    {
+        None, Application, Asterisk, Error, Exclamation, Hand, Information, Question, Warning, WindLogo
+    }
 }

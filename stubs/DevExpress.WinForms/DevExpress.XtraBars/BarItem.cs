@@ -45,6 +45,8 @@ namespace DevExpress.XtraBars
         public object Tag { get; set; }
         public BarShortcut ItemShortcut { get; set; }
         public string Hint { get; set; } = string.Empty;
+        public DevExpress.Utils.SuperToolTip SuperTip { get; set; }
+        public bool CausesValidation { get; set; }
         public DevExpress.XtraBars.Ribbon.RibbonItemStyles RibbonStyle { get; set; }
         public BarItemImageOptions ImageOptions { get; } = new BarItemImageOptions();
         /// <summary>Which end of the bar the item's links stand at.</summary>

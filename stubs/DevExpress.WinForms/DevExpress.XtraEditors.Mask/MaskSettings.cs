@@ -9,6 +9,14 @@ namespace DevExpress.Data.Mask.Internal
     {
         private readonly Dictionary<Type, object> _settings = new Dictionary<Type, object>();
 
+        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+        /// <summary>Keeps one named mask setting (e.g. "mask", "MaskManagerType").</summary>
+        public void Set(string name, object value)
+        {
+            _values[name] = value;
+        }
+
         public void Configure<T>(Action<T> configure) where T : new()
         {
             if (!_settings.TryGetValue(typeof(T), out object settings))

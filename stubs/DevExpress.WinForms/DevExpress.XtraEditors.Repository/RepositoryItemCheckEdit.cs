@@ -13,6 +13,7 @@ namespace DevExpress.XtraEditors.Repository
         public DevExpress.Utils.HorzAlignment GlyphAlignment { get; set; }
         public object DisplayValueChecked { get; set; }
         public object DisplayValueUnchecked { get; set; }
+        public bool AutoWidth { get; set; }
 
         public CheckBoxOptions CheckBoxOptions { get; } = new CheckBoxOptions();
 

@@ -7,6 +7,8 @@ namespace DevExpress.XtraEditors.Repository
     {
         public PictureSizeMode SizeMode { get; set; }
         public string NullText { get; set; } = string.Empty;
+        public DevExpress.XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
+        public bool ShowMenu { get; set; } = true;
         public CameraMenuItemVisibility ShowCameraMenuItem { get; set; }
     }
 }

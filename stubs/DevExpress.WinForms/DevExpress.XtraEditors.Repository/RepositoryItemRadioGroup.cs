@@ -15,6 +15,9 @@ namespace DevExpress.XtraEditors.Repository
 
         public RadioGroupItemCollection Items { get; } = new RadioGroupItemCollection();
         public BorderStyles BorderStyle { get; set; }
+        /// <summary>The count of columns the choices are laid out in (0: one column).</summary>
+        public int Columns { get; set; }
+        public System.Windows.Forms.Padding Padding { get; set; }
 
         /// <summary>Adds one choice per value of the enum, captioned by its Display name where it has one.</summary>
         public void AddEnum<TEnum>()

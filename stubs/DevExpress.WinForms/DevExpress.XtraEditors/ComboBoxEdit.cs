@@ -24,6 +24,42 @@ namespace DevExpress.XtraEditors
         public event ChangingEventHandler EditValueChanging;
         public event EventHandler Popup;
 
+        ListBoxDrawItemEventHandler drawItem;
+        ToolTip superTipToolTip;
+        DevExpress.Utils.SuperToolTip superTip;
+
+        /// <summary>Paints one entry of the list; what the handler leaves unhandled is painted plainly.</summary>
+        public new event ListBoxDrawItemEventHandler DrawItem
+        {
+            add { drawItem += value; DrawMode = DrawMode.OwnerDrawFixed; }
+            remove { drawItem -= value; if (drawItem == null) DrawMode = DrawMode.Normal; }
+        }
+
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            if (drawItem == null || e.Index < 0) { base.OnDrawItem(e); return; }
+            var appearance = new DevExpress.Utils.AppearanceObject { Font = e.Font };
+            var args = new ListBoxDrawItemEventArgs(new DevExpress.Utils.Drawing.GraphicsCache(e.Graphics), appearance, e.Bounds, Items[e.Index], e.State);
+            drawItem(this, args);
+            if (!args.Handled)
+            {
+                e.DrawBackground();
+                TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left);
+            }
+        }
+
+        /// <summary>The tooltip shown over the editor.</summary>
+        public DevExpress.Utils.SuperToolTip SuperTip
+        {
+            get { return superTip; }
+            set
+            {
+                superTip = value;
+                if (superTipToolTip == null) superTipToolTip = new ToolTip();
+                superTipToolTip.SetToolTip(this, value?.ToString());
+            }
+        }
+
         protected virtual RepositoryItemComboBox CreateRepositoryItem() => DevExpress.XtraEditors.Registrator.EditorRegistrationInfo.Default.CreateRepositoryItem(EditorTypeName) as RepositoryItemComboBox ?? new RepositoryItemComboBox();
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]

@@ -36,6 +36,9 @@ namespace DevExpress.XtraEditors
             }
         }
         public object StyleController { get; set; }
+        public LineLocation LineLocation { get; set; }
+        public LabelLineOrientation LineOrientation { get; set; }
+        public bool LineVisible { get; set; }
         public LabelControlImageOptions ImageOptions { get; } = new LabelControlImageOptions();
 
         public new DevExpress.XtraEditors.Controls.BorderStyles BorderStyle
@@ -49,6 +52,10 @@ namespace DevExpress.XtraEditors
             }
         }
     }
+
+    public enum LineLocation { Default, Top, Bottom, Center, Left, Right }
+
+    public enum LabelLineOrientation { Default, Horizontal, Vertical }
 
     /// <summary>The image of a label; a vector image carries only its name here and is not drawn.</summary>
     public class LabelControlImageOptions

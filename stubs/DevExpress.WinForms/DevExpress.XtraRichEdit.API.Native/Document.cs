@@ -162,6 +162,41 @@ namespace DevExpress.XtraRichEdit.API.Native
         }
 
         public DocumentRange CreateRange(int start, int length) => new TextRange(this, start, length);
+
+        /// <summary>The selected text as a range; setting it selects the range.</summary>
+        public DocumentRange Selection
+        {
+            get { return new TextRange(this, Control.SelectionStart, Control.SelectionLength); }
+            set { Control.Select(value.Start.ToInt(), value.Length); }
+        }
+
+        /// <summary>The pictures in the text; the plain text box keeps none apart from the text.</summary>
+        public DocumentImageCollection Images { get; } = new DocumentImageCollection();
+
+        /// <summary>Removes the text of the range.</summary>
+        public void Delete(DocumentRange range)
+        {
+            bool readOnly = Control.ReadOnly;
+            Control.ReadOnly = false;
+            Control.Select(range.Start.ToInt(), range.Length);
+            Control.SelectedText = string.Empty;
+            Control.ReadOnly = readOnly;
+        }
+    }
+
+    public class DocumentImage
+    {
+        public DocumentRange Range { get; internal set; }
+    }
+
+    public class ReadOnlyDocumentImageCollection : List<DocumentImage>
+    {
+    }
+
+    public class DocumentImageCollection
+    {
+        /// <summary>The pictures within the range: none in the plain text box.</summary>
+        public ReadOnlyDocumentImageCollection Get(DocumentRange range) => new ReadOnlyDocumentImageCollection();
     }
 
     /// <summary>Where a custom mark stands on screen: a caret-sized box at its position.</summary>

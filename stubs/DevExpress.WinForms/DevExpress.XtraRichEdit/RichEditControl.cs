@@ -38,6 +38,15 @@ namespace DevExpress.XtraRichEdit
 
         public T GetService<T>() where T : class => this as T;
 
+        /// <summary>Shows the file: rich text (.rtf) as such, any other as plain text.</summary>
+        public void LoadDocument(string fileName)
+        {
+            bool readOnly = ReadOnly;
+            ReadOnly = false;
+            LoadFile(fileName, System.IO.Path.GetExtension(fileName).ToLowerInvariant() == ".rtf" ? RichTextBoxStreamType.RichText : RichTextBoxStreamType.PlainText);
+            ReadOnly = readOnly;
+        }
+
         public RichEditCommand CreateCommand(RichEditCommandId id)
         {
             switch (id)
@@ -107,6 +116,8 @@ namespace DevExpress.XtraRichEdit
 
         public ScrollbarOptions HorizontalScrollbar { get; }
         public ScrollbarOptions VerticalScrollbar { get; }
+        public RulerOptions HorizontalRuler { get; } = new RulerOptions();
+        public DocumentCapabilitiesOptions DocumentCapabilities { get; } = new DocumentCapabilitiesOptions();
 
         void Update()
         {
@@ -137,6 +148,21 @@ namespace DevExpress.XtraRichEdit
     }
 
     public enum RichEditScrollbarVisibility { Auto, Visible, Hidden }
+
+    public enum RichEditRulerVisibility { Auto, Visible, Hidden }
+
+    public enum DocumentCapability { Default, Disabled, Enabled, Hidden }
+
+    /// <summary>A ruler: the plain text box draws none.</summary>
+    public class RulerOptions
+    {
+        public RichEditRulerVisibility Visibility { get; set; }
+    }
+
+    public class DocumentCapabilitiesOptions
+    {
+        public DocumentCapability Undo { get; set; }
+    }
 
     public enum RichEditViewType { PrintLayout, Draft, Simple }
 

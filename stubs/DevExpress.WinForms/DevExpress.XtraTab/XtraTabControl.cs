@@ -36,6 +36,16 @@ namespace DevExpress.XtraTab
             set { base.RightToLeftLayout = value == DefaultBoolean.True; }
         }
 
+        public DevExpress.XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
+        public DevExpress.XtraEditors.Controls.BorderStyles BorderStylePage { get; set; }
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel();
+
+        public int SelectedTabPageIndex
+        {
+            get { return SelectedIndex; }
+            set { SelectedIndex = value; }
+        }
+
         public void BeginUpdate() => SuspendLayout();
 
         public void EndUpdate() => ResumeLayout();

@@ -21,6 +21,8 @@ namespace DevExpress.XtraTreeList.Columns
         [Browsable(false)]
         public TreeList TreeList { get; internal set; }
         public string Name { get; set; } = string.Empty;
+        /// <summary>Whether the column filters by value or by display text.</summary>
+        public DevExpress.XtraGrid.ColumnFilterMode FilterMode { get; set; }
         public object Tag { get; set; }
         public TreeListOptionsColumn OptionsColumn { get; } = new TreeListOptionsColumn();
         public TreeListOptionsColumnFilter OptionsFilter { get; } = new TreeListOptionsColumnFilter();

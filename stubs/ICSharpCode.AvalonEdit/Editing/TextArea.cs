@@ -1,27 +1,68 @@
 // Stand-in for AvalonEdit: the editing area of a text editor; here it sets the editor's own text box.
+using System;
+using System.ComponentModel;
+using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 using ICSharpCode.AvalonEdit.Rendering;
 
 namespace ICSharpCode.AvalonEdit.Editing
 {
-    public class TextArea
+    public class TextArea : Control
     {
         private readonly TextEditor editor;
+        private bool overstrikeMode;
 
         internal TextArea(TextEditor editor)
         {
             this.editor = editor;
             TextView = new TextView(editor);
+            Caret = new Caret(editor);
+            Selection = new Selection(editor);
+            DefaultInputHandler = new TextAreaDefaultInputHandler(this);
+            editor.SelectionChanged += (s, e) => SelectionChanged?.Invoke(this, EventArgs.Empty);
+            editor.PreviewTextInput += (s, e) => TextEntering?.Invoke(this, e);
+            editor.TextInput += (s, e) => TextEntered?.Invoke(this, e);
         }
+
+        /// <summary>Raised before typed text goes into the document.</summary>
+        public event TextCompositionEventHandler TextEntering;
+
+        /// <summary>Raised after typed text went into the document.</summary>
+        public event TextCompositionEventHandler TextEntered;
+
+        public event EventHandler SelectionChanged;
+
+        public event PropertyChangedEventHandler OverstrikeModeChanged;
 
         public TextView TextView { get; }
 
+        public Caret Caret { get; }
+
+        public Selection Selection { get; }
+
+        public TextAreaDefaultInputHandler DefaultInputHandler { get; }
+
+        public TextEditorOptions Options => editor.Options;
+
         public ICSharpCode.AvalonEdit.Document.TextDocument Document => editor.Document;
 
-        /// <summary>The margins left of the text (fold markers, bookmarks).</summary>
         public System.Collections.ObjectModel.ObservableCollection<System.Windows.UIElement> LeftMargins { get; } = new System.Collections.ObjectModel.ObservableCollection<System.Windows.UIElement>();
 
-        /// <summary>Whether the user can neither type nor select: the editor is read-only then.</summary>
+        /// <summary>Typed text replaces the text after the caret instead of being inserted.</summary>
+        public bool OverstrikeMode
+        {
+            get { return overstrikeMode; }
+            set
+            {
+                if (overstrikeMode != value)
+                {
+                    overstrikeMode = value;
+                    OverstrikeModeChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(OverstrikeMode)));
+                }
+            }
+        }
+
         public bool InhibitMouseAndKeyboard
         {
             get { return editor.IsReadOnly; }
@@ -33,5 +74,27 @@ namespace ICSharpCode.AvalonEdit.Editing
             get { return editor.SelectionBrush; }
             set { editor.SelectionBrush = value; }
         }
+    }
+
+    /// <summary>The input handlers of a text area.</summary>
+    public class TextAreaDefaultInputHandler
+    {
+        internal TextAreaDefaultInputHandler(TextArea textArea)
+        {
+            MouseSelection = new SelectionMouseHandler(textArea);
+        }
+
+        public object MouseSelection { get; }
+    }
+
+    /// <summary>Selects text with the mouse; the product fork reports a right button press on the text area.</summary>
+    public class SelectionMouseHandler
+    {
+        internal SelectionMouseHandler(TextArea textArea)
+        {
+            textArea.PreviewMouseRightButtonDown += (s, e) => TextAreaRightButtonDownEvent?.Invoke(textArea, e);
+        }
+
+        public event MouseButtonEventHandler TextAreaRightButtonDownEvent;
     }
 }

@@ -37,5 +37,11 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         // A program unit made of other units (a macro); the editors monitor and debug it when a
         // task runs it.
         Module,
+        // Kinds the variable table tells apart: a unit whose kind is not known yet (resolved
+        // from the project by name), a global variable unit, and a basic function (handled as
+        // a function).
+        Unknown = 11,
+        GlobalVar = 12,
+        BasicFunction = 13,
     }
 }

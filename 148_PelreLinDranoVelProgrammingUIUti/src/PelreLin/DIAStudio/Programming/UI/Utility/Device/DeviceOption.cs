@@ -12,6 +12,10 @@ namespace PelreLin.DIAStudio.Programming.UI.Utility.Device
             E_CORNER,
             E_DVP,
             E_UNKNOW,
+            // Platforms the variable table tests for (alias rules on EIP sheets); GetFwPlatform
+            // returns neither yet.
+            CODESYS = 5,
+            TestFW = 6,
         }
 
         /// <summary>

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using SolsaVel.Common.Utility;
+using SolsaVel.Network.EtherCAT.DistributedClock;
+using SolsaVel.Network.EtherCAT.OverwriteSettingFromXml;
+using SolsaVel.Network.Interface;
+
+namespace SolsaVel.Network.EtherCAT
+{
+    public partial class Network
+    {
+        /// <summary>
+        /// A network of the master that referenceModule stands for: the master node is the first
+        /// node; Nodes holds it and every slave (Slaves_CollectionChanged keeps them in step).
+        /// </summary>
+        protected Network(IECATMasterModuleInfo referenceModule, Guid networkId, Guid masterNodeId, IMessageBoxService messageBoxService, Func<bool, (string, string)> getStationDirectoryPath, bool allowTriggerSlaveDetailedChanged)
+            : base(networkId, messageBoxService, getStationDirectoryPath)
+        {
+            _allowTriggerSlaveDetailedChanged = allowTriggerSlaveDetailedChanged;
+            _ecatTagInfosBySecName = new Dictionary<int, EcatTagInfo>();
+            Slaves = _slaves;
+            _slaves.CollectionChanged += Slaves_CollectionChanged;
+            MasterNode = new NodeInfo_ECAT_Master(referenceModule, masterNodeId, MasterDcMode.BusShift, this);
+            Nodes.Add(MasterNode);
+        }
+    }
+
+    /// <summary>
+    /// A network of a master that takes a limited set of slaves (a motion controller or a
+    /// controller's EtherCAT port): it may carry its own rule manager, and the master's firmware
+    /// version and product code.
+    /// </summary>
+    public abstract class Network_LimitedMaster : Network
+    {
+        private readonly ICustomizedEtherCATRuleManager _overwriteManager;
+
+        protected Network_LimitedMaster(IECATMasterModuleInfo referenceModule, Guid networkId, Guid masterNodeId, IMessageBoxService messageBoxService, Func<bool, (string, string)> getStationDirectoryPath, bool allowTriggerSlaveDetailedChanged)
+            : base(referenceModule, networkId, masterNodeId, messageBoxService, getStationDirectoryPath, allowTriggerSlaveDetailedChanged)
+        {
+        }
+
+        protected Network_LimitedMaster(ICustomizedEtherCATRuleManager manager, IECATMasterModuleInfo referenceModule, Guid networkId, Guid masterNodeId, IMessageBoxService messageBoxService, Func<bool, (string, string)> getStationDirectoryPath, bool allowTriggerSlaveDetailedChanged)
+            : base(referenceModule, networkId, masterNodeId, messageBoxService, getStationDirectoryPath, allowTriggerSlaveDetailedChanged)
+        {
+            _overwriteManager = manager;
+        }
+
+        protected Network_LimitedMaster(IECATMasterModuleInfo referenceModule, Guid networkId, Guid masterNodeId, IMessageBoxService messageBoxService, Func<bool, (string, string)> getStationDirectoryPath, string masterFirmwareVersion, string masterProductCode, bool allowTriggerSlaveDetailedChanged)
+            : base(referenceModule, networkId, masterNodeId, messageBoxService, getStationDirectoryPath, allowTriggerSlaveDetailedChanged)
+        {
+            MasterFirmwareVersion = masterFirmwareVersion;
+            MasterProductCode = masterProductCode;
+        }
+
+        public override ICustomizedEtherCATRuleManager OverwriteManager => _overwriteManager ?? base.OverwriteManager;
+
+        public string MasterFirmwareVersion { get; }
+
+        public string MasterProductCode { get; }
+    }
+}
