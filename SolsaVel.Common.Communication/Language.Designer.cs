@@ -58,5 +58,17 @@ namespace SolsaVel.Common.Communication {
                 return ResourceManager.GetString("UploadFailConfirm", resourceCulture);
             }
         }
+        public static string StationConflict {
+            get {
+                return ResourceManager.GetString("StationConflict", resourceCulture);
+            }
+        }
+        
+        public static string InternalError {
+            get {
+                return ResourceManager.GetString("InternalError", resourceCulture);
+            }
+        }
+        
     }
 }

@@ -71,5 +71,11 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("Timeout", resourceCulture);
             }
         }
+        public static string NoEsiFile {
+            get {
+                return ResourceManager.GetString("NoEsiFile", resourceCulture);
+            }
+        }
+        
     }
 }

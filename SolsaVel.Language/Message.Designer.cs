@@ -1162,5 +1162,221 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("SetNetworkBusNameFailed", resourceCulture);
             }
         }
+        public static string FailedToAddModule {
+            get {
+                return ResourceManager.GetString("FailedToAddModule", resourceCulture);
+            }
+        }
+        
+        public static string CancelDownload {
+            get {
+                return ResourceManager.GetString("CancelDownload", resourceCulture);
+            }
+        }
+        
+        public static string CancelUpload {
+            get {
+                return ResourceManager.GetString("CancelUpload", resourceCulture);
+            }
+        }
+        
+        public static string CannotFindCoEObjectDictionary {
+            get {
+                return ResourceManager.GetString("CannotFindCoEObjectDictionary", resourceCulture);
+            }
+        }
+        
+        public static string CannotFindSlave {
+            get {
+                return ResourceManager.GetString("CannotFindSlave", resourceCulture);
+            }
+        }
+        
+        public static string CannotFindSlaveAddress {
+            get {
+                return ResourceManager.GetString("CannotFindSlaveAddress", resourceCulture);
+            }
+        }
+        
+        public static string CannotRestoreECATAndRetryCommunication {
+            get {
+                return ResourceManager.GetString("CannotRestoreECATAndRetryCommunication", resourceCulture);
+            }
+        }
+        
+        public static string DownloadCoEObjectDictionaryFailed {
+            get {
+                return ResourceManager.GetString("DownloadCoEObjectDictionaryFailed", resourceCulture);
+            }
+        }
+        
+        public static string DownloadCompleted {
+            get {
+                return ResourceManager.GetString("DownloadCompleted", resourceCulture);
+            }
+        }
+        
+        public static string DownloadFailed {
+            get {
+                return ResourceManager.GetString("DownloadFailed", resourceCulture);
+            }
+        }
+        
+        public static string DownloadingCoeObjectDictionary {
+            get {
+                return ResourceManager.GetString("DownloadingCoeObjectDictionary", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_CannotExportProject {
+            get {
+                return ResourceManager.GetString("ECAT_CannotExportProject", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_CannotResolveUploadData {
+            get {
+                return ResourceManager.GetString("ECAT_CannotResolveUploadData", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_CannotResolveUploadData_Format {
+            get {
+                return ResourceManager.GetString("ECAT_CannotResolveUploadData_Format", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_CompressEniFailed_Format {
+            get {
+                return ResourceManager.GetString("ECAT_CompressEniFailed_Format", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_CompressProjectFailed_Format {
+            get {
+                return ResourceManager.GetString("ECAT_CompressProjectFailed_Format", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_DecompressProjectFailed {
+            get {
+                return ResourceManager.GetString("ECAT_DecompressProjectFailed", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_DecompressProjectFailed_Format {
+            get {
+                return ResourceManager.GetString("ECAT_DecompressProjectFailed_Format", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_DownloadSizeTooLarge {
+            get {
+                return ResourceManager.GetString("ECAT_DownloadSizeTooLarge", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_Eni_CannotCreateEbiDir {
+            get {
+                return ResourceManager.GetString("ECAT_Eni_CannotCreateEbiDir", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_Eni_OutputEbiFailed_Format {
+            get {
+                return ResourceManager.GetString("ECAT_Eni_OutputEbiFailed_Format", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_Eni_ReinstallEsi {
+            get {
+                return ResourceManager.GetString("ECAT_Eni_ReinstallEsi", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_UploadProjectUnknownFormat {
+            get {
+                return ResourceManager.GetString("ECAT_UploadProjectUnknownFormat", resourceCulture);
+            }
+        }
+        
+        public static string ESIIdentifications {
+            get {
+                return ResourceManager.GetString("ESIIdentifications", resourceCulture);
+            }
+        }
+        
+        public static string EcatUnknownMasterDevice {
+            get {
+                return ResourceManager.GetString("EcatUnknownMasterDevice", resourceCulture);
+            }
+        }
+        
+        public static string FileNotExist {
+            get {
+                return ResourceManager.GetString("FileNotExist", resourceCulture);
+            }
+        }
+        
+        public static string GetTypeOfCoEObjectDictionaryFailed {
+            get {
+                return ResourceManager.GetString("GetTypeOfCoEObjectDictionaryFailed", resourceCulture);
+            }
+        }
+        
+        public static string GetValueOfCoEObjectDictionaryFailed {
+            get {
+                return ResourceManager.GetString("GetValueOfCoEObjectDictionaryFailed", resourceCulture);
+            }
+        }
+        
+        public static string NoAnyItemToDownload {
+            get {
+                return ResourceManager.GetString("NoAnyItemToDownload", resourceCulture);
+            }
+        }
+        
+        public static string NotSupportDisableSlaves {
+            get {
+                return ResourceManager.GetString("NotSupportDisableSlaves", resourceCulture);
+            }
+        }
+        
+        public static string NotSupportDownloadEmptyProject {
+            get {
+                return ResourceManager.GetString("NotSupportDownloadEmptyProject", resourceCulture);
+            }
+        }
+        
+        public static string SetCoEObjectDictionaryValueFailed {
+            get {
+                return ResourceManager.GetString("SetCoEObjectDictionaryValueFailed", resourceCulture);
+            }
+        }
+        
+        public static string UploadCompleted {
+            get {
+                return ResourceManager.GetString("UploadCompleted", resourceCulture);
+            }
+        }
+        
+        public static string UploadFailed {
+            get {
+                return ResourceManager.GetString("UploadFailed", resourceCulture);
+            }
+        }
+        
+        public static string UploadValueOfCoEObjectDictionaryFailed {
+            get {
+                return ResourceManager.GetString("UploadValueOfCoEObjectDictionaryFailed", resourceCulture);
+            }
+        }
+        
+        public static string UploadingCoeObjectDictionary {
+            get {
+                return ResourceManager.GetString("UploadingCoeObjectDictionary", resourceCulture);
+            }
+        }
+        
     }
 }

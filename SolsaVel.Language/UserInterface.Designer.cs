@@ -292,5 +292,17 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("Remote", resourceCulture);
             }
         }
+        public static string Digital {
+            get {
+                return ResourceManager.GetString("Digital", resourceCulture);
+            }
+        }
+        
+        public static string Analog {
+            get {
+                return ResourceManager.GetString("Analog", resourceCulture);
+            }
+        }
+        
     }
 }

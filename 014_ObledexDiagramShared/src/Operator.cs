@@ -11,7 +11,7 @@ namespace Obledex.Diagram.Shared
         /// Passed to every operator created here; it stays null until the host assigns it, and
         /// operators made before then receive null.
         /// </summary>
-        public static PLC.Common.Utility.IMessageBoxService MessageBoxService { private get; set; } = null;
+        public static SolsaVel.Common.Utility.IMessageBoxService MessageBoxService { private get; set; } = null;
 
         public static NodeOperator GetNodeOperator(NodeInfoShell nodeInfoShell)
         {
@@ -44,7 +44,7 @@ namespace Obledex.Diagram.Shared
 
             // Assumes an AS node; any other type makes the cast yield null and the IsMaster read
             // throws NullReferenceException.
-            if ((nodeInfoShell as PLC.Network.Structure.NodeInfo_AS).IsMaster)
+            if ((nodeInfoShell as SolsaVel.Network.Structure.NodeInfo_AS).IsMaster)
             {
                 return new NodeOperatorAS(nodeInfoShell, MessageBoxService);
             }

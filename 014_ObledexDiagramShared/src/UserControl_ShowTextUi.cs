@@ -45,19 +45,19 @@ namespace Obledex.Diagram.Shared
         /// Stop and Paused show the warning icon, Error and Malfunction the error icon. Any other
         /// state shows no icon, which clears the previous one.
         /// </summary>
-        public void Update(PLC.Define.Enum.ModuleState moduleState)
+        public void Update(SolsaVel.Define.Enum.ModuleState moduleState)
         {
             Image GetImageFromModuleState()
             {
                 Image image = null;
                 switch (moduleState)
                 {
-                    case PLC.Define.Enum.ModuleState.Stop:
-                    case PLC.Define.Enum.ModuleState.Paused:
+                    case SolsaVel.Define.Enum.ModuleState.Stop:
+                    case SolsaVel.Define.Enum.ModuleState.Paused:
                         image = Properties.Resources.warning_32x32;
                         break;
-                    case PLC.Define.Enum.ModuleState.Error:
-                    case PLC.Define.Enum.ModuleState.Malfunction:
+                    case SolsaVel.Define.Enum.ModuleState.Error:
+                    case SolsaVel.Define.Enum.ModuleState.Malfunction:
                         image = Properties.Resources.error_32x32;
                         break;
                 }

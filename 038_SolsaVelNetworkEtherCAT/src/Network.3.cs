@@ -73,7 +73,7 @@ namespace SolsaVel.Network.EtherCAT
                             var result = parameterInfo.GetArrayDisplayValue(
                                 i,
                                 parameterInfo.ArrayValue[i],
-                                PLC.Common.Interface.DescriptionFile.ESI.ValueType.Symbolic);
+                                SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Symbolic);
 
                             if (result.Result == false)
                             {
@@ -98,7 +98,7 @@ namespace SolsaVel.Network.EtherCAT
 
                             var defaultValue = parameterInfo.GetArrayDefaultValue(
                                 i,
-                                PLC.Common.Interface.DescriptionFile.ESI.ValueType.Real);
+                                SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Real);
 
                             if (string.IsNullOrEmpty(defaultValue))
                             {
@@ -109,7 +109,7 @@ namespace SolsaVel.Network.EtherCAT
                             var result = parameterInfo.GetArrayDisplayValue(
                                 i,
                                 defaultValue,
-                                PLC.Common.Interface.DescriptionFile.ESI.ValueType.Symbolic);
+                                SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Symbolic);
 
                             if (result.Result == false)
                             {
@@ -152,11 +152,11 @@ namespace SolsaVel.Network.EtherCAT
                     {
                         var conversionResultItem = parameterInfo.GetDisplayValue(
                             parameterInfo.Value,
-                            PLC.Common.Interface.DescriptionFile.ESI.ValueType.Symbolic);
+                            SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Symbolic);
                         var value = conversionResultItem.Result ? conversionResultItem.ReturnValue : null;
                         conversionResultItem = parameterInfo.GetDisplayValue(
                             parameterInfo.Info.DefaultValue,
-                            PLC.Common.Interface.DescriptionFile.ESI.ValueType.Symbolic);
+                            SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Symbolic);
                         var defaultValue = conversionResultItem.Result ? conversionResultItem.ReturnValue : null;
                         if (value != defaultValue)
                         {
@@ -270,7 +270,7 @@ namespace SolsaVel.Network.EtherCAT
 
         private void LoadLegacyPdoMapping(NodeInfo_ECAT_DeviceBase deviceBase, Ini nodeIniData)
         {
-            void ParsePdoFromIni(PLC.Common.Interface.DescriptionFile.ESI.PdoMappingType mappingType,
+            void ParsePdoFromIni(SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType mappingType,
                 IEnumerable<string> pdoSections)
             {
                 List<PdoInfo> resultPdoList = new List<PdoInfo>(pdoSections.Count());
@@ -288,18 +288,18 @@ namespace SolsaVel.Network.EtherCAT
                     }
 
                     var symbol = nodeIniData.ReadString(pdoSection, "Symbol", string.Empty);
-                    var modifySymbol = PLC.Network.EtherCAT.Pdo.ModifySymbol.NativeNoChange;
+                    var modifySymbol = Pdo.ModifySymbol.NativeNoChange;
                     if (symbol.Contains("Remove"))
                     {
-                        modifySymbol = PLC.Network.EtherCAT.Pdo.ModifySymbol.Remove;
+                        modifySymbol = Pdo.ModifySymbol.Remove;
                     }
                     else if (symbol.Contains("Edit"))
                     {
-                        modifySymbol = PLC.Network.EtherCAT.Pdo.ModifySymbol.Edit;
+                        modifySymbol = Pdo.ModifySymbol.Edit;
                     }
                     else if (symbol.Contains("Add"))
                     {
-                        modifySymbol = PLC.Network.EtherCAT.Pdo.ModifySymbol.Add;
+                        modifySymbol = Pdo.ModifySymbol.Add;
                     }
 
                     var fixedMapping = nodeIniData.ReadInteger(pdoSection, "Fixed", 0) == 1;
@@ -401,18 +401,18 @@ namespace SolsaVel.Network.EtherCAT
                 // The default here is "Edit", so an entry with no Symbol key loads as Edit. A PDO
                 // with no Symbol loads as NativeNoChange.
                 var symbol = nodeIniData.ReadString(entrySection, "Symbol", "Edit").Trim();
-                var modifySymbol = PLC.Network.EtherCAT.Pdo.ModifySymbol.NativeNoChange;
+                var modifySymbol = Pdo.ModifySymbol.NativeNoChange;
                 if (symbol.Contains("Remove"))
                 {
-                    modifySymbol = PLC.Network.EtherCAT.Pdo.ModifySymbol.Remove;
+                    modifySymbol = Pdo.ModifySymbol.Remove;
                 }
                 else if (symbol.Contains("Edit"))
                 {
-                    modifySymbol = PLC.Network.EtherCAT.Pdo.ModifySymbol.Edit;
+                    modifySymbol = Pdo.ModifySymbol.Edit;
                 }
                 else if (symbol.Contains("Add"))
                 {
-                    modifySymbol = PLC.Network.EtherCAT.Pdo.ModifySymbol.Add;
+                    modifySymbol = Pdo.ModifySymbol.Add;
                 }
 
                 var comment = nodeIniData.ReadString(entrySection, "Comment", string.Empty).Trim();
@@ -433,7 +433,7 @@ namespace SolsaVel.Network.EtherCAT
             if (nodeIniData is null)
             {
                 deviceBase.PdoMappingImpl.ResetToDefault(
-                    PLC.Common.Interface.DescriptionFile.ESI.PdoMappingType.Both, AllowTriggerSlaveDetailedChanged);
+                    SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.TxOrRxPdo, AllowTriggerSlaveDetailedChanged);
                 return;
             }
 
@@ -442,7 +442,7 @@ namespace SolsaVel.Network.EtherCAT
             {
                 deviceBase.PdoMappingImpl.RxPdos.Clear();
                 var rxPdoSectionCsv = nodeIniData.ReadString("Device", "RxPdoSections", string.Empty).Split(',');
-                ParsePdoFromIni(PLC.Common.Interface.DescriptionFile.ESI.PdoMappingType.Rx, rxPdoSectionCsv);
+                ParsePdoFromIni(SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.RxPdo, rxPdoSectionCsv);
             }
 
             // parse Tx Pdo
@@ -450,7 +450,7 @@ namespace SolsaVel.Network.EtherCAT
             {
                 deviceBase.PdoMappingImpl.TxPdos.Clear();
                 var txPdoSectionCsv = nodeIniData.ReadString("Device", "TxPdoSections", string.Empty).Split(',');
-                ParsePdoFromIni(PLC.Common.Interface.DescriptionFile.ESI.PdoMappingType.Tx, txPdoSectionCsv);
+                ParsePdoFromIni(SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.TxPdo, txPdoSectionCsv);
             }
 #endregion
         }
@@ -467,10 +467,10 @@ namespace SolsaVel.Network.EtherCAT
                 {
                     var dPdoInfo = new ProjectPdoInfo()
                     {
-                        MappingType = PLC.Network.EtherCAT.Pdo.EnumConverter.ConvertType(sPdoInfo.MappingType),
+                        MappingType = Pdo.EnumConverter.ConvertType(sPdoInfo.MappingType),
                         IsAssigned = sPdoInfo.IsAssigned,
                         ModifySymbol =
-                            PLC.Network.EtherCAT.Pdo.EnumConverter.ConvertModifySymbol(sPdoInfo.ModifySymbol),
+                            Pdo.EnumConverter.ConvertModifySymbol(sPdoInfo.ModifySymbol),
                         Index = sPdoInfo.Index,
                         Name = sPdoInfo.Name,
                         Excludes = sPdoInfo.Excludes,
@@ -484,7 +484,7 @@ namespace SolsaVel.Network.EtherCAT
                         var dPdoEntryInfo = new ProjectPdoEntryInfo()
                         {
                             ModifySymbol =
-                                PLC.Network.EtherCAT.Pdo.EnumConverter.ConvertModifySymbol(sPdoEntryInfo.ModifySymbol),
+                                Pdo.EnumConverter.ConvertModifySymbol(sPdoEntryInfo.ModifySymbol),
                             Name = sPdoEntryInfo.Name,
                             Comment = sPdoEntryInfo.Comment,
                             Index = sPdoEntryInfo.Index,

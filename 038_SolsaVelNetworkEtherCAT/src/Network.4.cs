@@ -256,7 +256,7 @@ namespace SolsaVel.Network.EtherCAT
         /// <summary>
         /// Set protocol.
         /// </summary>
-        public override ProtocolType Protocol => ProtocolType.ETHERCAT;
+        public override ProtocolType Protocol => ProtocolType.EtherCAT;
 
         /// <summary>
         /// Get all mixed network view slaves (include master).
@@ -569,11 +569,11 @@ namespace SolsaVel.Network.EtherCAT
                 // kept.
                 if (this._nonFixedHotConnectMasters.Any(x => x.Group.GroupName == attachToGroupNode.Group.GroupName))
                 {
-                    this.GetAllSlaveConnectedToSpecificPort(attachToNodePort, 0).ForEach(x => x.Group = Group.GetGroupMember(attachToGroupNode.Group.GroupName));
+                    this.GetAllSlaveConnectedToSpecificPort(attachToNodePort, 0).ForEach(x => x.Group = HotConnect.Group.GetGroupMember(attachToGroupNode.Group.GroupName));
                 }
                 else
                 {
-                    this.GetAllSlaveConnectedToSpecificPortUntilGroupMaster(attachToNodePort, 0).ForEach(x => x.Group = Group.GetGroupMember(attachToGroupNode.Group.GroupName));
+                    this.GetAllSlaveConnectedToSpecificPortUntilGroupMaster(attachToNodePort, 0).ForEach(x => x.Group = HotConnect.Group.GetGroupMember(attachToGroupNode.Group.GroupName));
                 }
             }
             else

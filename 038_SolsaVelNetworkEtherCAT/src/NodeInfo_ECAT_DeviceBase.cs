@@ -130,7 +130,7 @@ namespace SolsaVel.Network.EtherCAT
             // what it reads.
             OdImpl = new ObjectDictionaryImpl(DeviceInfo, Slots);
             PdoMappingImpl = new PdoMappingImpl(this);
-            PdoMappingImpl.ResetToDefault(PdoMappingType.Both, false);
+            PdoMappingImpl.ResetToDefault(PdoMappingType.TxOrRxPdo, false);
 
             _initCommandBehavior = new InitCommandBehavior(this);
             _initCommandBehavior.SetAllCommandToDefault();
@@ -443,8 +443,8 @@ namespace SolsaVel.Network.EtherCAT
 
         internal bool CheckOriginPdoConsistensy()
         {
-            if (!CheckOriginPdoConsistensy(PdoMappingImpl.RxPdosInternal.Where(x => x.ModifySymbol == Pdo.ModifySymbol.Original || x.ModifySymbol == Pdo.ModifySymbol.Edit || x.ModifySymbol == Pdo.ModifySymbol.Remove), DeviceInfo.RxPdoList)) { return false; }
-            if (!CheckOriginPdoConsistensy(PdoMappingImpl.TxPdosInternal.Where(x => x.ModifySymbol == Pdo.ModifySymbol.Original || x.ModifySymbol == Pdo.ModifySymbol.Edit || x.ModifySymbol == Pdo.ModifySymbol.Remove), DeviceInfo.TxPdoList)) { return false; }
+            if (!CheckOriginPdoConsistensy(PdoMappingImpl.RxPdosInternal.Where(x => x.ModifySymbol == Pdo.ModifySymbol.NativeNoChange || x.ModifySymbol == Pdo.ModifySymbol.Edit || x.ModifySymbol == Pdo.ModifySymbol.Remove), DeviceInfo.RxPdoList)) { return false; }
+            if (!CheckOriginPdoConsistensy(PdoMappingImpl.TxPdosInternal.Where(x => x.ModifySymbol == Pdo.ModifySymbol.NativeNoChange || x.ModifySymbol == Pdo.ModifySymbol.Edit || x.ModifySymbol == Pdo.ModifySymbol.Remove), DeviceInfo.TxPdoList)) { return false; }
             return true;
         }
 
@@ -544,7 +544,7 @@ namespace SolsaVel.Network.EtherCAT
                 var matchedEsiPdo = esiPdoList.FirstOrDefault(x => x.Index.Value == pdoNative.Index);
                 if (matchedEsiPdo == null) { return false; }
 
-                var pdoEntryNativeList = pdoNative.PdoEntries.Where(x => x.ModifySymbol == Pdo.ModifySymbol.Original || x.ModifySymbol == Pdo.ModifySymbol.Remove || x.ModifySymbol == Pdo.ModifySymbol.Edit).ToList();
+                var pdoEntryNativeList = pdoNative.PdoEntries.Where(x => x.ModifySymbol == Pdo.ModifySymbol.NativeNoChange || x.ModifySymbol == Pdo.ModifySymbol.Remove || x.ModifySymbol == Pdo.ModifySymbol.Edit).ToList();
                 foreach (var entry in matchedEsiPdo.EntryList)
                 {
                     // The head of the list is always taken, so order matters: a reordered but
@@ -604,13 +604,13 @@ namespace SolsaVel.Network.EtherCAT
                 var devCustomizedSetting = deviceCustomizedSetting.ReturnValue;
 
                 var objList = ObjectDictionary.Device().ToList();
-                if (pdoMappingType == PdoMappingType.Both || pdoMappingType == PdoMappingType.RX)
+                if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.RxPdo)
                 {
-                    PostSetPdos(devCustomizedSetting.OverwriteRxPdos, PdoMapping, PdoMappingType.RX, PdoMapping.RxPdos, objList);
+                    PostSetPdos(devCustomizedSetting.OverwriteRxPdos, PdoMapping, PdoMappingType.RxPdo, PdoMapping.RxPdos, objList);
                 }
-                if (pdoMappingType == PdoMappingType.Both || pdoMappingType == PdoMappingType.TX)
+                if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.TxPdo)
                 {
-                    PostSetPdos(devCustomizedSetting.OverwriteTxPdos, PdoMapping, PdoMappingType.TX, PdoMapping.TxPdos, objList);
+                    PostSetPdos(devCustomizedSetting.OverwriteTxPdos, PdoMapping, PdoMappingType.TxPdo, PdoMapping.TxPdos, objList);
                 }
                 return;
             }

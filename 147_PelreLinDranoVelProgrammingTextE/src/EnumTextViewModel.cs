@@ -26,7 +26,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
     using ICSharpCode.AvalonEdit.Document;
     using ICSharpCode.AvalonEdit.Editing;
     using ICSharpCode.AvalonEdit.Folding;
-    using ICSharpCode.AvalonEdit.Highlighting.Xshd;
+    // using ICSharpCode.AvalonEdit.Highlighting.Xshd;
     using ICSharpCode.AvalonEdit.Rendering;
     using BitmapImage = System.Windows.Media.Imaging.BitmapImage;
     using DataTemplate = System.Windows.DataTemplate;

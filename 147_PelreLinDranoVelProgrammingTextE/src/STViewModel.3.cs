@@ -39,7 +39,7 @@ using ICSharpCode.AvalonEdit.CodeCompletion;
 using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Highlighting;
 using ICSharpCode.AvalonEdit.Rendering;
-using ICSharpCode.AvalonEdit.Search;
+// using ICSharpCode.AvalonEdit.Search;
 using PelreLin.DranoVel.Programming.TextEditor.Colorizer;
 using PelreLin.DranoVel.Programming.TextEditor.Folding;
 using PelreLin.DranoVel.Programming.UI.Utility.Function;
@@ -48,7 +48,7 @@ using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.Programming.Utility.Debug;
 using PelreLin.DranoVel.Programming.Utility.Error;
 using PelreLin.DranoVel.Programming.Utility.Function;
-using Res = PelreLin.DranoVel.Core.String.Res;
+// using Res = PelreLin.DranoVel.Core.String.Res;
 
 namespace PelreLin.DranoVel.Programming.TextEditor
 {

@@ -3,7 +3,7 @@ using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Editing;
 using ICSharpCode.AvalonEdit.Folding;
 using ICSharpCode.AvalonEdit.Rendering;
-using ICSharpCode.AvalonEdit.Search;
+// using ICSharpCode.AvalonEdit.Search;
 using Caliburn.Micro;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Handler;

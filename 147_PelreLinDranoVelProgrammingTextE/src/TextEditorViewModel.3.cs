@@ -38,6 +38,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         public event Action<ProgramLocation> AddBreakPointEvent;
         public event Action<ProgramLocation> DeleteBreakPointEvent;
         public event Action StepIntoBreakPointEvent;
+        public event Action StepOutBreakPointEvent;
+        public event Action GoToCurrentStepEvent;
         public event Action StepOverBreakPointEvent;
         public event Action ReloadBreakPointEvent;
         public event Action ActionTryEnterOnlineEditModeEvent;

@@ -12,7 +12,7 @@ using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Editing;
-using ICSharpCode.AvalonEdit.Highlighting.Xshd;
+// using ICSharpCode.AvalonEdit.Highlighting.Xshd;
 using ICSharpCode.AvalonEdit.Rendering;
 using System;
 using System.Collections.Concurrent;
@@ -853,6 +853,16 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             StepOverBreakPointEvent?.Invoke();
         }
 
+        public void OnDebugStepOut()
+        {
+            StepOutBreakPointEvent?.Invoke();
+        }
+
+        public void OnDebugGoToCurrentStep()
+        {
+            GoToCurrentStepEvent?.Invoke();
+        }
+
         public void OnDebugTraceInto()
         {
             StepIntoBreakPointEvent?.Invoke();
@@ -878,7 +888,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             return IsOnline && IsDebugMode;
         }
 
-        public bool DebugStartContinueRunIsEnabled()
+        public bool DebugStartContinueRunIsEnabled(bool IsStepInCommand = false)
         {
             // Starting continuous run is offered only while debugging and while it is not already
             // running.

@@ -43,7 +43,7 @@ using ICSharpCode.AvalonEdit.Editing;
 using ICSharpCode.AvalonEdit.Folding;
 using ICSharpCode.AvalonEdit.Highlighting;
 using ICSharpCode.AvalonEdit.Rendering;
-using ICSharpCode.AvalonEdit.Utils;
+// using ICSharpCode.AvalonEdit.Utils;
 using PelreLin.DranoVel.Programming.Utility.SyntaxToken;
 
 namespace PelreLin.DranoVel.Programming.TextEditor

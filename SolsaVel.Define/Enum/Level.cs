@@ -17,5 +17,7 @@ namespace SolsaVel.Define.Enum
         None = 7,
         // The level of the parameter grid rows' (SolsaVel.ViewModel) fault dumps.
         Dump,
+        // The most detailed level: user command logs of the EtherCAT network.
+        Verbose = 9,
     }
 }

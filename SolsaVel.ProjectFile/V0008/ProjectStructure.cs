@@ -12,6 +12,11 @@ namespace SolsaVel.ProjectFile.V0008
     /// </summary>
     public class ProjectStructure
     {
+        /// <summary>
+        /// The project file version this program writes.
+        /// </summary>
+        public static readonly string PROJECT_FILE_VERSION = "0008";
+
         private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
         {
             TypeNameHandling = TypeNameHandling.Auto,

@@ -17,6 +17,7 @@ namespace ICSharpCode.AvalonEdit
             AcceptsTab = true;
             Document = new TextDocument();
             TextArea = new TextArea(this);
+            TextArea.LeftMargins.Add(new BookmarkMargin { TextView = TextArea.TextView });
         }
 
         public TextArea TextArea { get; }

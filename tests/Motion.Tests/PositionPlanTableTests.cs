@@ -4,7 +4,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using System.Windows.Threading;
 using PelreLin.DranoVel.PositionPlanTable.Model;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Project.Instance;
@@ -28,6 +27,8 @@ public class PositionPlanTableTests : IDisposable
     public void Dispose()
     {
         Directory.Delete(tempDir, true);
+        File.Delete(tempDir + "\\WriteLines.txt");
+        File.Delete(tempDir + "\\Out.txt");
     }
 
     private PositionPlanTableManager NewManager()
@@ -97,33 +98,20 @@ public class PositionPlanTableTests : IDisposable
         string legacy = Path.Combine(tempDir, "old.pnt");
         File.WriteAllBytes(legacy, file);
 
-        // The manager hands the unpacked table to the UI thread's dispatcher: one runs here.
-        Dispatcher dispatcher = null;
-        var ready = new ManualResetEventSlim();
-        var ui = new Thread(() =>
-        {
-            new System.Windows.Application();
-            dispatcher = Dispatcher.CurrentDispatcher;
-            ready.Set();
-            Dispatcher.Run();
-        }) { IsBackground = true };
-        ui.Start();
-        ready.Wait();
-
         Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
         var table = NewManager();
-        try
+        table.LoadIspFile(legacy);
+
+        // UnZip writes the unpacked table beside the manager's temporary files; when it exits the
+        // manager reads it and hands it to the UI dispatcher (Dispatcher.Invoke, which Mono's
+        // WindowsBase does not implement), so the test takes that last hop itself.
+        string unpacked = tempDir + "\\Out.txt";
+        for (int i = 0; i < 100 && !File.Exists(unpacked); i++)
         {
-            table.LoadIspFile(legacy);
-            for (int i = 0; i < 100 && table.PositionItem.AxisList.Count == 0; i++)
-            {
-                Thread.Sleep(100);
-            }
+            Thread.Sleep(100);
         }
-        finally
-        {
-            dispatcher.InvokeShutdown();
-        }
+        Thread.Sleep(500);
+        table.IspTransferDesigner(new LoadPntFile(unpacked, new GlobalVarManager(), new NoAddresses(), null));
 
         var step = Assert.Single(table.PositionItem.AxisList);
         Assert.Equal(7, step.ItemNumber);

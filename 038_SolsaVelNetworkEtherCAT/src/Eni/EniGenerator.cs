@@ -257,8 +257,8 @@ namespace SolsaVel.Network.EtherCAT.Eni
                 slave.Description.RevisionNo = module.Information.RevisionNo;
                 // Tx PDOs are applied before Rx PDOs, and both before the init commands, operation
                 // mode, MDP and EoE settings on the same slave.
-                SetPdoConfig(module, slave, PdoMappingType.Txpdo);
-                SetPdoConfig(module, slave, PdoMappingType.Rxpdo);
+                SetPdoConfig(module, slave, PdoMappingType.TxPdo);
+                SetPdoConfig(module, slave, PdoMappingType.RxPdo);
                 SetInitCmdsConfig(module, slave);
 
                 SetOpMode(module, slave);
@@ -452,8 +452,8 @@ namespace SolsaVel.Network.EtherCAT.Eni
                 slave.Description.VendorId = module.Information.VendorId;
                 slave.Description.ProductCode = module.Information.ProductCode;
                 slave.Description.RevisionNo = module.Information.RevisionNo;
-                SetPdoConfig(module, slave, PdoMappingType.Txpdo);
-                SetPdoConfig(module, slave, PdoMappingType.Rxpdo);
+                SetPdoConfig(module, slave, PdoMappingType.TxPdo);
+                SetPdoConfig(module, slave, PdoMappingType.RxPdo);
                 SetInitCmdsConfig(module, slave);
 
                 SetOpMode(module, slave);
@@ -817,7 +817,7 @@ namespace SolsaVel.Network.EtherCAT.Eni
         private static void SetPdoConfig(NodeInfo_ECAT_DeviceBase moduleECAT, Structure.Slave configSlave, PdoMappingType pdoType)
         {
             List<PdoInfo> pdos;
-            if (pdoType == PdoMappingType.Txpdo)
+            if (pdoType == PdoMappingType.TxPdo)
             {
                 pdos = moduleECAT.PdoMapping.TxPdos;
             }
@@ -840,13 +840,13 @@ namespace SolsaVel.Network.EtherCAT.Eni
                 {
                     if (status == ModifySymbol.Edit)
                     {
-                        var txOrRx = pdoType == PdoMappingType.Txpdo ? "Tx" : "Rx";
+                        var txOrRx = pdoType == PdoMappingType.TxPdo ? "Tx" : "Rx";
                         var pdoName = pdo.Name;
                         configSlave.EditPdo(index, txOrRx, pdoName);
                     }
                     else if (status == ModifySymbol.Add)
                     {
-                        var txOrRx = pdoType == PdoMappingType.Txpdo ? "Tx" : "Rx";
+                        var txOrRx = pdoType == PdoMappingType.TxPdo ? "Tx" : "Rx";
                         var pdoName = pdo.Name;
                         configSlave.AddPdo(index, txOrRx, pdoName);
                     }
@@ -870,7 +870,7 @@ namespace SolsaVel.Network.EtherCAT.Eni
                             // calculation throws.
                             var slotInfo = slots.SlotInfoList.FirstOrDefault(x => x.Index == slotIndex);
 
-                            var fieldToSearch = pdoType == PdoMappingType.Txpdo ? virtualTxPdoList : virtualRxPdoList;
+                            var fieldToSearch = pdoType == PdoMappingType.TxPdo ? virtualTxPdoList : virtualRxPdoList;
                             foreach (var info in fieldToSearch)
                             {
                                 // PDO indices that depend on a slot are shifted by the slot offset
@@ -897,7 +897,7 @@ namespace SolsaVel.Network.EtherCAT.Eni
                         }
                         else
                         {
-                            foreach (var info in pdoType == PdoMappingType.Txpdo ? moduleECAT.DeviceInfo.TxPdoList : moduleECAT.DeviceInfo.RxPdoList)
+                            foreach (var info in pdoType == PdoMappingType.TxPdo ? moduleECAT.DeviceInfo.TxPdoList : moduleECAT.DeviceInfo.RxPdoList)
                             {
                                 if (pdo.Index == info.Index.Value)
                                 {

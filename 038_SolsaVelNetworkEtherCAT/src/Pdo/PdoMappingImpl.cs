@@ -214,12 +214,12 @@ namespace SolsaVel.Network.EtherCAT.Pdo
             // with the rebuilt one.
             var rxPdosClone = RxPdosInternal.ToList();
             var txPdosClone = TxPdosInternal.ToList();
-            if (pdoMappingType == PdoMappingType.Both || pdoMappingType == PdoMappingType.RxPdo)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.RxPdo)
             {
                 RxPdos.Clear();
             }
 
-            if (pdoMappingType == PdoMappingType.Both || pdoMappingType == PdoMappingType.TxPdo)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.TxPdo)
             {
                 TxPdos.Clear();
             }
@@ -231,12 +231,12 @@ namespace SolsaVel.Network.EtherCAT.Pdo
             }
 
             var deviceInfo = device.DeviceInfo;
-            if (pdoMappingType == PdoMappingType.Both || pdoMappingType == PdoMappingType.RxPdo)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.RxPdo)
             {
                 GetPdoFromEsi(RxPdosInternal, deviceInfo.RxPdoList, PdoMappingType.RxPdo, null, null, null, false);
             }
 
-            if (pdoMappingType == PdoMappingType.Both || pdoMappingType == PdoMappingType.TxPdo)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.TxPdo)
             {
                 GetPdoFromEsi(TxPdosInternal, deviceInfo.TxPdoList, PdoMappingType.TxPdo, null, null, null, false);
             }
@@ -253,13 +253,13 @@ namespace SolsaVel.Network.EtherCAT.Pdo
             }
 
             // Per-item diff events come before the PdoListReset event for the same list.
-            if (pdoMappingType == PdoMappingType.Both || pdoMappingType == PdoMappingType.RxPdo)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.RxPdo)
             {
                 rxPdosClone = RaisePdoChangeEventOnReset(PdoMappingType.RxPdo, rxPdosClone, RxPdosInternal.ToList());
                 Changed?.Invoke(GetWeakDevice(), new WhatHappenToPdo(PdoMappingType.RxPdo, WhatHappenToPdo.WhatHappen.PdoListReset, null, null));
             }
 
-            if (pdoMappingType == PdoMappingType.Both || pdoMappingType == PdoMappingType.TxPdo)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.TxPdo)
             {
                 txPdosClone = RaisePdoChangeEventOnReset(PdoMappingType.TxPdo, txPdosClone, TxPdosInternal.ToList());
                 Changed?.Invoke(GetWeakDevice(), new WhatHappenToPdo(PdoMappingType.TxPdo, WhatHappenToPdo.WhatHappen.PdoListReset, null, null));
@@ -619,12 +619,12 @@ namespace SolsaVel.Network.EtherCAT.Pdo
 
             EsiReader.GetPdoListsByModuleIdent(device.DeviceInfo, result.ReturnValue, out IReadOnlyList<IPdoType> modularRxPdo, out IReadOnlyList<IPdoType> modularTxPdo);
 
-            if (pdoMappingType == PdoMappingType.Both || pdoMappingType == PdoMappingType.RxPdo)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.RxPdo)
             {
                 GetPdoFromEsi(RxPdosInternal, modularRxPdo, PdoMappingType.RxPdo, slotIndex, slotGroup, slotInfo, triggerChangedEvent);
             }
 
-            if (pdoMappingType == PdoMappingType.Both || pdoMappingType == PdoMappingType.TxPdo)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.TxPdo)
             {
                 GetPdoFromEsi(TxPdosInternal, modularTxPdo, PdoMappingType.TxPdo, slotIndex, slotGroup, slotInfo, triggerChangedEvent);
             }
@@ -664,11 +664,11 @@ namespace SolsaVel.Network.EtherCAT.Pdo
                 if (action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace || action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
                 {
                     RemovePdoBySlotIndex(slotIndex);
-                    AddPdoBySlotNo(slotIndex, GetWeakDevice().Slots, slotInfo, PdoMappingType.Both, true);
+                    AddPdoBySlotNo(slotIndex, GetWeakDevice().Slots, slotInfo, PdoMappingType.TxOrRxPdo, true);
                 }
                 else
                 {
-                    AddPdoBySlotNo(slotIndex, GetWeakDevice().Slots, slotInfo, PdoMappingType.Both, true);
+                    AddPdoBySlotNo(slotIndex, GetWeakDevice().Slots, slotInfo, PdoMappingType.TxOrRxPdo, true);
                 }
             }
 

@@ -4,7 +4,7 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraTab
 {
-    public class XtraTabControl : TabControl
+    public class XtraTabControl : TabControl, System.ComponentModel.ISupportInitialize
     {
         DefaultBoolean showTabHeader = DefaultBoolean.Default;
 
@@ -45,6 +45,9 @@ namespace DevExpress.XtraTab
             get { return SelectedIndex; }
             set { SelectedIndex = value; }
         }
+
+        public void BeginInit() { }
+        public void EndInit() { }
 
         public void BeginUpdate() => SuspendLayout();
 

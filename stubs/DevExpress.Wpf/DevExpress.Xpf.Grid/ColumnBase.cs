@@ -3,7 +3,10 @@ using System.Windows;
 
 namespace DevExpress.Xpf.Grid
 {
-    public class ColumnBase : BaseColumn
+    // The stand-in puts GridColumnBase beneath ColumnBase (the library has it the other way
+    // round), so that a grid's current column, typed GridColumnBase, takes any column and gives
+    // one to code that holds it as GridColumnBase.
+    public class GridColumnBase : BaseColumn
     {
         public string FieldName { get; set; }
         public object Header { get; set; }
@@ -20,11 +23,11 @@ namespace DevExpress.Xpf.Grid
         public event GridCellValidationEventHandler Validate;
     }
 
-    public class GridColumnBase : ColumnBase
+    public class ColumnBase : GridColumnBase
     {
     }
 
-    public class GridColumn : GridColumnBase
+    public class GridColumn : ColumnBase
     {
     }
 

@@ -22,8 +22,10 @@ namespace DevExpress.Xpf.Grid
 
         public DataControlBase DataControl { get; internal set; }
 
-        /// <summary>The editor open in the focused cell; the stand-in draws no cells, so none is open.</summary>
-        public DevExpress.Xpf.Editors.BaseEdit ActiveEditor { get; private set; }
+        /// <summary>The editor open in the focused cell; the stand-in draws no cells, so none is open.
+        /// Dynamic because the stand-in's editors stand on different WPF bases (BaseEdit on TextBox,
+        /// ComboBoxEdit on ComboBox), while callers cast it to either.</summary>
+        public dynamic ActiveEditor { get; private set; }
 
         /// <summary>Opens the focused cell's editor; the stand-in draws no cells, so there is none to open.</summary>
         public void ShowEditor()

@@ -16,6 +16,13 @@ namespace DevExpress.Xpf.Grid
 
         public MultiSelectMode SelectionMode { get; set; }
 
+        /// <summary>The column of the focused cell.</summary>
+        public new GridColumnBase CurrentColumn
+        {
+            get { return base.CurrentColumn; }
+            set { base.CurrentColumn = (ColumnBase)value; }
+        }
+
         /// <summary>The column models from which ColumnGeneratorTemplate makes the columns.</summary>
         public System.Collections.IEnumerable ColumnsSource { get; set; }
 

@@ -36,7 +36,8 @@ namespace ICSharpCode.AvalonEdit.Document
 
         public UndoStack UndoStack { get; }
 
-        public IServiceProvider ServiceProvider { get; set; }
+        /// <summary>The document's services; holds itself as IServiceContainer, so services can be added.</summary>
+        public IServiceProvider ServiceProvider { get; set; } = new System.ComponentModel.Design.ServiceContainer();
 
         /// <summary>Product fork: the characters that end a word for GetTextbyTwowardUntilStopChar.</summary>
         public char[] SplitCharacters { get; set; }

@@ -45,3 +45,15 @@ namespace ICSharpCode.AvalonEdit.Editing
         public int EndOffset => Offset + Length;
     }
 }
+
+namespace ICSharpCode.AvalonEdit.Editing
+{
+    /// <summary>A block (column) selection; the stand-in's text box makes none.</summary>
+    public class RectangleSelection : Selection
+    {
+        internal RectangleSelection(TextEditor editor)
+            : base(editor)
+        {
+        }
+    }
+}

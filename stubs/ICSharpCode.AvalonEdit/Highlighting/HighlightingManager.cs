@@ -19,5 +19,11 @@ namespace ICSharpCode.AvalonEdit.Highlighting
     public interface IHighlightingDefinition
     {
         IEnumerable<HighlightingColor> NamedHighlightingColors { get; }
+
+        /// <summary>The rules and spans applied from the start of the document.</summary>
+        HighlightingRuleSet MainRuleSet { get; }
+
+        /// <summary>The colour of this name, or null.</summary>
+        HighlightingColor GetNamedColor(string name);
     }
 }

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using ICSharpCode.AvalonEdit.Document;
+using ICSharpCode.AvalonEdit.Editing;
 
 namespace ICSharpCode.AvalonEdit.Rendering
 {
@@ -193,27 +194,6 @@ namespace ICSharpCode.AvalonEdit.Rendering
             DebugRunningLine = 0;
             Redraw();
         }
-    }
-
-    /// <summary>Product fork: what SetBookmarkEvent did.</summary>
-    public enum BookmarkOperation
-    {
-        Add,
-        Remove,
-    }
-
-    /// <summary>Product fork: a bookmark set or removed on a line (null: the caret line).</summary>
-    public class SetBookmarkEventArgs : EventArgs
-    {
-        public SetBookmarkEventArgs(int? lineNumber, BookmarkOperation operation)
-        {
-            LineNumber = lineNumber;
-            Operation = operation;
-        }
-
-        public int? LineNumber { get; }
-
-        public BookmarkOperation Operation { get; }
     }
 
     /// <summary>Product fork: draws the caret line's background and tells when the caret line changes.</summary>

@@ -43,7 +43,7 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog
         /// The first registration for a type wins; later registrations for the same type are
         /// ignored silently rather than replacing it or throwing.
         /// </summary>
-        public static void RegisterGetMethod(SolsaVel.ProjectFile.V0008.ProtocolType type, TaskGroupGenerationDelegate getMethod)
+        public static void RegisterGetMethod(SolsaVel.Define.Enum.ProtocolType type, TaskGroupGenerationDelegate getMethod)
         {
             if (_taskGroupGeneratingMethods.ContainsKey(type)) { return; }
             _taskGroupGeneratingMethods.Add(type, getMethod);

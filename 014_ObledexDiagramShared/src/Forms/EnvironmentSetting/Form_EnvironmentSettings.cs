@@ -62,7 +62,7 @@ namespace Obledex.Diagram.Shared.Forms.EnvironmentSetting
             // General is always listed first and Language only when the application was not
             // started from outside. The colour page is built and saved but never gets a tree node.
             List<String> nodeList = new List<String>() { this._tabGeneral.NodeName };
-            if (ProjectInfo.StartupType != PLC.Define.Enum.AppStartupMethod.OutSide)
+            if (ProjectInfo.StartupType != SolsaVel.Define.Enum.AppStartupMethod.OutSide)
                 nodeList.Add(this._tabInternational.NodeName);
 
             // The form title becomes the root node and every page name becomes its child. Each
@@ -153,7 +153,7 @@ namespace Obledex.Diagram.Shared.Forms.EnvironmentSetting
         /// </summary>
         private void SimpleButtonDefault_Click(Object sender, EventArgs e)
         {
-            DialogResult dialogResult = MyRestrictMessageBox.ShowDialog(PLC.Language.Message.SetDefaultConfirm, Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
+            DialogResult dialogResult = MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.SetDefaultConfirm, Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
             if (dialogResult == DialogResult.Yes)
             {
                 // The reset runs only after the user answers Yes and applies to every page, even

@@ -77,7 +77,7 @@ namespace Obledex.Diagram.Shared.Forms.ScanDevice
             {
                 // The connector binds to the first IPv4 address of the adapter whose description
                 // matches the selected name; a missing adapter or one without IPv4 throws here.
-                var ezconfig = new EzConfig(new PLC.Common.Communication.Connector.BroadcastUdpClientConnector(
+                var ezconfig = new EzConfig(new SolsaVel.Common.Communication.Connector.BroadcastUdpClientConnector(
                     NetworkInterface.GetAllNetworkInterfaces()
                     .FirstOrDefault(x => x.Description == VM_Setting.Adapter)
                     .GetIPProperties()
@@ -96,7 +96,7 @@ namespace Obledex.Diagram.Shared.Forms.ScanDevice
 
         private void ScanByEZCONFIG(string targetIpAddress)
         {
-            var ezconfig = new EzConfig(new PLC.Common.Communication.Connector.BroadcastUdpClientConnector(
+            var ezconfig = new EzConfig(new SolsaVel.Common.Communication.Connector.BroadcastUdpClientConnector(
                 NetworkInterface.GetAllNetworkInterfaces()
                 .FirstOrDefault(x => x.Description == VM_Setting.Adapter)
                 .GetIPProperties()

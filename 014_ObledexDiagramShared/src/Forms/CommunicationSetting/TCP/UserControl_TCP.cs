@@ -245,14 +245,14 @@ namespace Obledex.Diagram.Shared.Forms.CommunicationSetting.TCP
             {
                 OnRequireShowingWaitForm?.Invoke();
 
-                OnRequireSetWaitFormDescription?.Invoke(PLC.Language.Message.SearchingDevices);
+                OnRequireSetWaitFormDescription?.Invoke(SolsaVel.Language.Message.SearchingDevices);
                 // Clears the list before searching so that clicks during the await cannot pick a
                 // device from the previous result.
                 treeList1.DataSource = null;
                 await _scanDeviceVc.BroadcastSearch(null, "");
                 if (!_scanDeviceVc.VM_Setting.DeviceInfoList.Any())
                 {
-                    MyRestrictMessageBox.ShowDialog(PLC.Language.Message.UnableToFindAnyModule, PLC.Language.Common.Warning,
+                    MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.UnableToFindAnyModule, SolsaVel.Language.Common.Warning,
                         MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 }
                 else
@@ -324,7 +324,7 @@ namespace Obledex.Diagram.Shared.Forms.CommunicationSetting.TCP
             // Only IPv4 is accepted, even though TryParse also accepts IPv6.
             if (IPAddress.TryParse(sender1.EditValue.ToString(), out var ipAddress) == false || ipAddress.AddressFamily != AddressFamily.InterNetwork)
             {
-                MyRestrictMessageBox.ShowDialog(PLC.Language.Message.IpAddressInvalid, PLC.Language.Common.Error,
+                MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.IpAddressInvalid, SolsaVel.Language.Common.Error,
                     MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
                 // Reverts the pending edit, and e.Cancel keeps focus in the field.
                 _bindingSource.CancelEdit();
