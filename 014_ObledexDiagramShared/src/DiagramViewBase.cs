@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using DevExpress.XtraEditors;
 
-using SolsaVel.Define.Resources;
 using SolsaVel.Define.Enum;
 using SolsaVel.Language;
 using SolsaVel.ProjectFile.V0008;

@@ -2,6 +2,7 @@ using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Tag;
 
 namespace PelreLin.DranoVel.Programming.TextEditor.Function
 {

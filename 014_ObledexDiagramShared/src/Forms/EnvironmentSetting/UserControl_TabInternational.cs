@@ -6,7 +6,6 @@ using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Project;
 using SolsaVel.Language;
-using SolsaVel.Language.Define;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -3,7 +3,6 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Communication.EzConfig;
 using SolsaVel.Communication.Qip;
-using SolsaVel.Define.Attribute;
 using SolsaVel.Define.Enum;
 using System;
 using System.Collections.Generic;

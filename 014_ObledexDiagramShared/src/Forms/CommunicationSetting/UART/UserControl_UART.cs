@@ -3,7 +3,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using System.Windows.Forms;
 using Control = System.Windows.Forms.Control;
-using Obledex.Diagram.Shared.Forms.CommunicationSetting.Base;
 using System.Collections.Generic;
 using System;
 using SolsaVel.Common.Communication.ConnectorSource;

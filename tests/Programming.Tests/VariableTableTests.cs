@@ -1,0 +1,180 @@
+using System.Collections.ObjectModel;
+using System.Collections.Generic;
+using System.Linq;
+using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Programming.Checker.KeyWord;
+using PelreLin.DranoVel.Programming.Checker.Tag;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Function.Notify;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.UI.Utility.Option;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.VariableTable;
+using Xunit;
+
+namespace Programming.Tests
+{
+    /// <summary>
+    /// Variable tables (162): the table's view model adds, renames and deletes the variables of a
+    /// global sheet and of a program's local sheet; a rename asks the editors to follow it, and a
+    /// name already taken gets the first free "_n" form.
+    /// </summary>
+    public class VariableTableTests
+    {
+        public VariableTableTests()
+        {
+            var languageManager = new LanguageManager();
+            languageManager.AddResource(new NoTexts());
+            languageManager.ChangeLanguage("en-US", false);
+            UIFrameworkManager.LanguageManager = languageManager;
+            VariableTableSettingOption.Instance().IsVariableTableAutoRefactoringRename = true;
+        }
+
+        private static VariableTableViewModel OpenTable(ProgrammingProject project, VarWorkSheet sheet, System.Func<string, bool> checkNameDuplicated, ObservableCollection<VarScope> scopes)
+        {
+            var options = new Options();
+            var viewModel = new VariableTableViewModel
+            {
+                ProjectNotifyCenter = new ProjectNotifyCenter(project),
+                GlobalVarManager = project.GlobalVarManager,
+                PouManager = project.PouManager,
+                DutManager = project.DutManager,
+                CheckNameDuplicated = checkNameDuplicated,
+                VariableOptionManager = options,
+                ArrayBaseTypeList = options.GetGlobalArrayBaseTypeList,
+                VarScopeList = scopes,
+                VarQualifierList = options.GetGlobalVarQualifierList,
+                Project = project,
+                KeyWordManager = new KeyWordManager(),
+                VarNameChecker = new VarNameChecker(project),
+                CheckVariablesUpperLimit = 32767,
+            };
+            viewModel.CurrentVarWorkSheet = sheet;
+            return viewModel;
+        }
+
+        private static (ProgrammingProject, GlobalVarWorkSheet, POU) MakeProject()
+        {
+            var globals = new GlobalVarWorkSheet();
+            globals.AddVariable(new Variable("Speed", new ElementaryType(ElementaryDataType.INT), VarScope.VAR_GLOBAL));
+            var globalVarManager = new GlobalVarManager();
+            globalVarManager.AddVarWorkSheet(globals);
+            var locals = new LocalVarWorkSheet();
+            locals.AddVariable(new Variable("Count", new ElementaryType(ElementaryDataType.INT), VarScope.VAR));
+            var main = new POU("Main", PouType.PROGRAM, new Body(new STWorkSheet()), new PouInterface(locals));
+            var pouManager = new PouManager();
+            pouManager.AddPou(main);
+            var project = new ProgrammingProject(pouManager, new DutManager(), globalVarManager, new TaskManager(), null, new InterfaceManager(), null, null);
+            return (project, globals, main);
+        }
+
+        [Fact]
+        public void GlobalTableAddsRenamesAndDeletesVariables()
+        {
+            var (project, globals, _) = MakeProject();
+            var table = OpenTable(project, globals, project.GlobalVarManager.CheckNameDuplicated, new ObservableCollection<VarScope> { VarScope.VAR_GLOBAL });
+
+            table.AddCommand.Execute(null);
+            Assert.Equal(new[] { "Speed", "Var_1" }, globals.VariableWorkSheet.Select(v => v.Name));
+            Assert.Equal(2, table.Variables.Count);
+
+            var added = table.Variables[1];
+            added.Name = "Alarm";
+            Assert.Equal("Alarm", globals.VariableWorkSheet[1].Name);
+            // The editors rename the references of a variable that carries this flag.
+            Assert.True(globals.VariableWorkSheet[1].IsNeedRefactoringRename);
+
+            table.UndoableActionManager.Undo();
+            Assert.Equal("Var_1", globals.VariableWorkSheet[1].Name);
+
+            table.SelectRows.Add(table.Variables[0]);
+            table.DeleteCommand.Execute(null);
+            Assert.Equal(new[] { "Var_1" }, globals.VariableWorkSheet.Select(v => v.Name));
+        }
+
+        [Fact]
+        public void TakenNameGetsTheFirstFreeSuffix()
+        {
+            var (project, globals, main) = MakeProject();
+            var locals = main.GetVarWorkSheet();
+            var table = OpenTable(project, locals, main.CheckVarNameDuplicated, new ObservableCollection<VarScope> { VarScope.VAR });
+
+            table.AddCommand.Execute(null);
+            table.Variables[1].Name = "count";
+            Assert.Equal(new[] { "Count", "count_1" }, locals.VariableWorkSheet.Select(v => v.Name));
+
+            // A global table checks against the global names only: "Count" is free there.
+            var globalTable = OpenTable(project, globals, project.GlobalVarManager.CheckNameDuplicated, new ObservableCollection<VarScope> { VarScope.VAR_GLOBAL });
+            globalTable.AddCommand.Execute(null);
+            globalTable.Variables[1].Name = "Count";
+            Assert.Equal("Count", globals.VariableWorkSheet[1].Name);
+        }
+
+        private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
+        {
+            public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
+            public string BaseName => "Common";
+            public string GetString(string name) => null;
+        }
+
+        private class Options : IVariableOptionManager
+        {
+            public ObservableCollection<VarScope> GetProgVarScopeList { get; } = new ObservableCollection<VarScope> { VarScope.VAR };
+            public ObservableCollection<VarScope> GetFbVarScopeList { get; } = new ObservableCollection<VarScope>();
+            public ObservableCollection<VarScope> GetFuncVarScopeList { get; } = new ObservableCollection<VarScope>();
+            public ObservableCollection<VarScope> GetGlobalVarScopeList { get; } = new ObservableCollection<VarScope> { VarScope.VAR_GLOBAL };
+            public ObservableCollection<VarQualifier> GetProgVarQualifierList { get; } = new ObservableCollection<VarQualifier>();
+            public ObservableCollection<VarQualifier> GetFbVarQualifierList { get; } = new ObservableCollection<VarQualifier>();
+            public ObservableCollection<VarQualifier> GetFuncVarQualifierList { get; } = new ObservableCollection<VarQualifier>();
+            public ObservableCollection<VarQualifier> GetGlobalVarQualifierList { get; } = new ObservableCollection<VarQualifier>();
+            public ObservableCollection<string> GetRetainRegisterSupportList { get; } = new ObservableCollection<string>();
+            public bool IsIspAddress { get; } = false;
+            public bool IsArrayOnlyForDimensionOne { get; } = false;
+            public bool CanKeyInAddressInFb { get; } = false;
+            public bool HasDut { get; } = false;
+            public bool SupportFbTypeInFb { get; } = false;
+            public bool CanKeyInInitialValueInVarInput { get; } = false;
+            public bool CanKeyInDuplicateAddress { get; } = false;
+            public bool CanAutoAddVarNextAddress { get; } = false;
+            public bool CanAutoAllocateAddress { get; } = false;
+            public bool ArraySupportFb { get; } = false;
+            public bool ArraySupportDut { get; } = false;
+            public bool CanDataTypeSupportRefTo { get; } = false;
+            public bool CanLibNsNodesGenInFbTab { get; } = false;
+            public bool CanExpandVarMember { get; } = false;
+            public List<GlobalVarSheetType> PreUploadRemoveGlobalVarSheetTypeList { get; } = new List<GlobalVarSheetType>();
+            public ObservableCollection<BaseType> GetBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetEipBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetOpcuaBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetCBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetSfcBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetFuncBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetVarBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetVarInputOutputBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetVarInOutBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetProgArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetFbArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetFuncArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetGlobalArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetEipArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetOpcuaArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetCArrayBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetDutBaseTypeList { get; } = new ObservableCollection<BaseType>();
+            public ObservableCollection<BaseType> GetRatainTypeSupportList { get; } = new ObservableCollection<BaseType>();
+            public int EipTagCountLimit { get; } = 0;
+            public int OpcuaTagCountLimit { get; } = 0;
+            public Range GetStringTypeLengthRange { get; } = null;
+            public int CommentMaxLength { get; } = 0;
+            public int ToolTipMaxLength { get; } = 0;
+            public bool CanSupportVarSubCmt { get; } = false;
+            public bool NeedCheckDupZerosAsName { get; } = false;
+            public bool IsVarInOutBaseTypeExist(ElementaryDataType type) => false;
+        }
+    }
+}
