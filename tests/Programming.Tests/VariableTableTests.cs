@@ -33,6 +33,7 @@ namespace Programming.Tests
             languageManager.AddResource(new NoTexts());
             languageManager.ChangeLanguage("en-US", false);
             UIFrameworkManager.LanguageManager = languageManager;
+            UIFrameworkManager.CommandManager = new Commands();
             VariableTableSettingOption.Instance().IsVariableTableAutoRefactoringRename = true;
         }
 
@@ -121,6 +122,17 @@ namespace Programming.Tests
             public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
             public string BaseName => "Common";
             public string GetString(string name) => null;
+        }
+
+        // The shell's command list: the table's context menu takes its entries from it.
+        private class Commands : PelreLin.DranoVel.UIFramework.Commands.ICommandManager
+        {
+            public IEnumerable<PelreLin.DranoVel.UIFramework.Commands.CommandViewModel> Commands => Enumerable.Empty<PelreLin.DranoVel.UIFramework.Commands.CommandViewModel>();
+            public PelreLin.DranoVel.UIFramework.Commands.CommandViewModel GetCommand(System.Type commandType) => (PelreLin.DranoVel.UIFramework.Commands.CommandViewModel)System.Activator.CreateInstance(commandType);
+            public void Save(string fullPath) { }
+            public void AppendXml(System.Xml.Linq.XElement source) { }
+            public void Open(string fullPath) { }
+            public void LoadXml(System.Xml.Linq.XElement xmlCommands) { }
         }
 
         private class Options : IVariableOptionManager

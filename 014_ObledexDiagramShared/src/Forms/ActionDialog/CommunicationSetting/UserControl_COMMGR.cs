@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Communication.ConnectorSource;
 using System.Data;
-using SolsaVel.ProjectFile.V0008.Utility;
 
 namespace Obledex.Diagram.Shared.Forms.ActionDialog.CommunicationSetting
 {
