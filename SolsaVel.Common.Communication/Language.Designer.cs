@@ -70,5 +70,10 @@ namespace SolsaVel.Common.Communication {
             }
         }
         
+        public static string OnlineMode {
+            get {
+                return ResourceManager.GetString("OnlineMode", resourceCulture);
+            }
+        }
     }
 }

@@ -8,40 +8,64 @@ namespace SolsaVel.Common.CustomUI
     /// </summary>
     public static class MyRestrictMessageBox
     {
+        /// <summary>
+        /// Set once a box has been shown; the caller clears it to learn whether a step showed one.
+        /// </summary>
+        public static bool IsShownMessageBox { get; set; }
+
+        /// <summary>
+        /// True while a box is up.
+        /// </summary>
+        public static bool IsShowingMessageBox { get; private set; }
+
+        private static DialogResult Show(System.Func<DialogResult> show)
+        {
+            IsShownMessageBox = true;
+            IsShowingMessageBox = true;
+            try
+            {
+                return show();
+            }
+            finally
+            {
+                IsShowingMessageBox = false;
+            }
+        }
+
         public static DialogResult ShowDialog(string text)
         {
-            return MessageBox.Show(text);
+            return Show(() => MessageBox.Show(text));
         }
 
         public static DialogResult ShowDialog(string text, string caption)
         {
-            return MessageBox.Show(text, caption);
+            return Show(() => MessageBox.Show(text, caption));
         }
 
         public static DialogResult ShowDialog(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
-            return MessageBox.Show(text, caption, buttons, icon, defaultButton);
+            return Show(() => MessageBox.Show(text, caption, buttons, icon, defaultButton));
         }
 
         public static DialogResult ShowDialog(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
-            return MessageBox.Show(text, caption, buttons, icon);
+            return Show(() => MessageBox.Show(text, caption, buttons, icon));
         }
 
         /// <summary>The same, modal to the owner window.</summary>
         public static DialogResult ShowDialog(IWin32Window owner, string text, string caption)
         {
-            return MessageBox.Show(owner, text, caption);
+            return Show(() => MessageBox.Show(owner, text, caption));
         }
 
         public static DialogResult ShowDialog(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
-            return MessageBox.Show(owner, text, caption, buttons, icon);
+            return Show(() => MessageBox.Show(owner, text, caption, buttons, icon));
         }
 
         public static DialogResult ShowDialog(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
-            return MessageBox.Show(owner, text, caption, buttons, icon, defaultButton);
+            return Show(() => MessageBox.Show(owner, text, caption, buttons, icon, defaultButton));
         }
 
         /// <summary>

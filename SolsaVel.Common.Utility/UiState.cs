@@ -6,6 +6,8 @@ namespace SolsaVel.Common.Utility
     public enum UiState
     {
         Normal,
-        Online
+        Online,
+        // The state that the diagram views (014, 011) name for a view that can be edited.
+        Editable,
     }
 }

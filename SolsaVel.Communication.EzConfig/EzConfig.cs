@@ -110,9 +110,11 @@ namespace SolsaVel.Communication.EzConfig
                     _connector.Open();
                 }
                 _connector.Send(request);
+                // Only answers to this command count.
                 return _connector.ReceiveAll()
+                    .Where(x => x.PacketBytes.Length > 4 && x.PacketBytes[4] == (request[4] | 0x80))
                     .Select(x => ParseReply(x.PacketBytes))
-                    .Where(x => x != null && (request[4] | 0x80) != 0)
+                    .Where(x => x != null)
                     .ToList();
             }
             finally

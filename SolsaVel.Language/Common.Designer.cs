@@ -77,5 +77,15 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string Close {
+            get {
+                return ResourceManager.GetString("Close", resourceCulture);
+            }
+        }
+        public static string Information {
+            get {
+                return ResourceManager.GetString("Information", resourceCulture);
+            }
+        }
     }
 }

@@ -1378,5 +1378,40 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string NoItem {
+            get {
+                return ResourceManager.GetString("NoItem", resourceCulture);
+            }
+        }
+        public static string SearchingDevices {
+            get {
+                return ResourceManager.GetString("SearchingDevices", resourceCulture);
+            }
+        }
+        public static string UnableToFindAnyModule {
+            get {
+                return ResourceManager.GetString("UnableToFindAnyModule", resourceCulture);
+            }
+        }
+        public static string SetDefaultConfirm {
+            get {
+                return ResourceManager.GetString("SetDefaultConfirm", resourceCulture);
+            }
+        }
+        public static string PleaseUpdateCOMMGR {
+            get {
+                return ResourceManager.GetString("PleaseUpdateCOMMGR", resourceCulture);
+            }
+        }
+        public static string OpenCommgrFailed {
+            get {
+                return ResourceManager.GetString("OpenCommgrFailed", resourceCulture);
+            }
+        }
+        public static string ConfirmLanguageChange {
+            get {
+                return ResourceManager.GetString("ConfirmLanguageChange", resourceCulture);
+            }
+        }
     }
 }

@@ -89,3 +89,34 @@ namespace ICSharpCode.AvalonEdit
         }
     }
 }
+
+namespace ICSharpCode.AvalonEdit
+{
+    public partial class TextEditor
+    {
+        public int CaretOffset
+        {
+            get { return TextArea.Caret.Offset; }
+            set { TextArea.Caret.Offset = value; }
+        }
+
+        public bool WordWrap
+        {
+            get { return TextWrapping != System.Windows.TextWrapping.NoWrap; }
+            set { TextWrapping = value ? System.Windows.TextWrapping.Wrap : System.Windows.TextWrapping.NoWrap; }
+        }
+
+        /// <summary>Removes the selected text (as the Delete key).</summary>
+        public void Delete()
+        {
+            if (SelectionLength > 0)
+            {
+                Document.Remove(SelectionStart, SelectionLength);
+            }
+            else if (CaretIndex < Document.TextLength)
+            {
+                Document.Remove(CaretIndex, 1);
+            }
+        }
+    }
+}

@@ -29,11 +29,16 @@ namespace Programming.Tests
     {
         public VariableTableTests()
         {
+            // WPF registers the pack scheme of the menu icons' URIs; Mono has no WPF.
+            if (!System.UriParser.IsKnownScheme("pack"))
+            {
+                System.UriParser.Register(new System.GenericUriParser(System.GenericUriParserOptions.GenericAuthority), "pack", -1);
+            }
             var languageManager = new LanguageManager();
             languageManager.AddResource(new NoTexts());
             languageManager.ChangeLanguage("en-US", false);
             UIFrameworkManager.LanguageManager = languageManager;
-            UIFrameworkManager.CommandManager = new Commands();
+            UIFrameworkManager.CommandManager = new CommandList();
             VariableTableSettingOption.Instance().IsVariableTableAutoRefactoringRename = true;
         }
 
@@ -125,10 +130,10 @@ namespace Programming.Tests
         }
 
         // The shell's command list: the table's context menu takes its entries from it.
-        private class Commands : PelreLin.DranoVel.UIFramework.Commands.ICommandManager
+        private class CommandList : PelreLin.DranoVel.UIFramework.Commands.ICommandManager
         {
             public IEnumerable<PelreLin.DranoVel.UIFramework.Commands.CommandViewModel> Commands => Enumerable.Empty<PelreLin.DranoVel.UIFramework.Commands.CommandViewModel>();
-            public PelreLin.DranoVel.UIFramework.Commands.CommandViewModel GetCommand(System.Type commandType) => (PelreLin.DranoVel.UIFramework.Commands.CommandViewModel)System.Activator.CreateInstance(commandType);
+            public PelreLin.DranoVel.UIFramework.Commands.CommandViewModel GetCommand(System.Type commandType) => new PelreLin.DranoVel.UIFramework.Commands.CommandViewModel();
             public void Save(string fullPath) { }
             public void AppendXml(System.Xml.Linq.XElement source) { }
             public void Open(string fullPath) { }

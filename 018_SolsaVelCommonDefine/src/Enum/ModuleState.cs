@@ -63,5 +63,10 @@ namespace SolsaVel.Define.Enum
         Unauthorized = 41,
         Unknow = 42,
         Unrecoverable = 43,
+        // Members that the diagram views' status text (014) names.
+        Stop = 44,
+        Paused = 45,
+        Error = 46,
+        Malfunction = 47,
     }
 }

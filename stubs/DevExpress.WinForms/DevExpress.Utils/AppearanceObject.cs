@@ -82,6 +82,7 @@ namespace DevExpress.Utils
             backColor = source.BackColor;
             foreColor = source.ForeColor;
             font = source.Font;
+            borderColor = source.BorderColor;
             Options.Assign(source.Options);
             TextOptions.Assign(source.TextOptions);
             OnChanged();

@@ -17,6 +17,7 @@ namespace DevExpress.Utils
             UseForeColor = source.UseForeColor;
             UseFont = source.UseFont;
             UseTextOptions = source.UseTextOptions;
+            UseBorderColor = source.UseBorderColor;
         }
     }
 

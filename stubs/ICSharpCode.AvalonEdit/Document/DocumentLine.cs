@@ -36,6 +36,15 @@ namespace ICSharpCode.AvalonEdit.Document
         /// <summary>Product fork: the line carries a bookmark (set by the text view's ToggleBookmark).</summary>
         public bool IsBookmark { get; set; }
 
+        /// <summary>Product fork: the line number the bookmark was set on (kept while lines move).</summary>
+        public int BookmarkLineNumber { get; set; }
+
+        /// <summary>Product fork: the debugger stands on this line.</summary>
+        public bool IsDebugRunHere { get; set; }
+
+        /// <summary>Product fork: the debugger stands inside a call made from this line.</summary>
+        public bool IsDebugRunInside { get; set; }
+
         public DocumentLine PreviousLine { get; internal set; }
 
         public DocumentLine NextLine { get; internal set; }

@@ -112,6 +112,12 @@ namespace ICSharpCode.AvalonEdit.Document
             return _text.Substring(offset, length);
         }
 
+        /// <summary>Product fork: the text of a 1-based line, without its line break.</summary>
+        public string GetText(int lineNumber)
+        {
+            return GetText(GetLineByNumber(lineNumber));
+        }
+
         public string GetText(ISegment segment)
         {
             return GetText(segment.Offset, segment.Length);

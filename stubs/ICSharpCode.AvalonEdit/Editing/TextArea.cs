@@ -37,6 +37,8 @@ namespace ICSharpCode.AvalonEdit.Editing
 
         public TextView TextView { get; }
 
+        internal TextEditor Editor => editor;
+
         public Caret Caret { get; }
 
         public Selection Selection { get; }
@@ -61,6 +63,11 @@ namespace ICSharpCode.AvalonEdit.Editing
                     OverstrikeModeChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(OverstrikeMode)));
                 }
             }
+        }
+
+        public void ClearSelection()
+        {
+            editor.Select(Caret.Offset, 0);
         }
 
         public bool InhibitMouseAndKeyboard
@@ -90,11 +97,28 @@ namespace ICSharpCode.AvalonEdit.Editing
     /// <summary>Selects text with the mouse; the product fork reports a right button press on the text area.</summary>
     public class SelectionMouseHandler
     {
+        private readonly TextArea textArea;
+
         internal SelectionMouseHandler(TextArea textArea)
         {
+            this.textArea = textArea;
             textArea.PreviewMouseRightButtonDown += (s, e) => TextAreaRightButtonDownEvent?.Invoke(textArea, e);
         }
 
         public event MouseButtonEventHandler TextAreaRightButtonDownEvent;
+
+        /// <summary>Product fork: raised when dragging selected text fails.</summary>
+        public event System.Action DragExceptionEvent;
+
+        /// <summary>Product fork: puts the caret where the mouse is (as a click does before a context menu).</summary>
+        public void SetCaretOffsetToMousePosition(MouseEventArgs e)
+        {
+            TextEditor editor = textArea.Editor;
+            TextViewPosition? position = editor.GetPositionFromPoint(e.GetPosition(editor));
+            if (position.HasValue)
+            {
+                textArea.Caret.Position = position.Value;
+            }
+        }
     }
 }

@@ -95,6 +95,10 @@ namespace ICSharpCode.AvalonEdit.Rendering
             {
                 return;
             }
+            foreach (VisualLine old in visualLines)
+            {
+                old.IsDisposed = true;
+            }
             visualLines.Clear();
             double top = 0;
             double height = DefaultLineHeight * VerticalLineSpace;
@@ -173,6 +177,17 @@ namespace ICSharpCode.AvalonEdit.Rendering
             {
                 BreakPointLines.Add(Document.GetLineByNumber(lineNumber));
             }
+            Redraw();
+        }
+
+        /// <summary>Product fork: removes every bookmark (without SetBookmarkEvent).</summary>
+        public void ClearAllBookmarks()
+        {
+            foreach (DocumentLine line in BookmarkLines)
+            {
+                line.IsBookmark = false;
+            }
+            BookmarkLines.Clear();
             Redraw();
         }
 

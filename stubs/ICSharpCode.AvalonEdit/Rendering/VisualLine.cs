@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.TextFormatting;
@@ -77,6 +78,12 @@ namespace ICSharpCode.AvalonEdit.Rendering
         public double Height { get; set; }
 
         public int StartOffset => FirstDocumentLine.Offset;
+
+        /// <summary>The number of visual columns: the line's characters, or its elements' lengths once it has elements.</summary>
+        public int VisualLength => elements.Count > 0 ? elements.Sum(x => x.VisualLength) : FirstDocumentLine.Length;
+
+        /// <summary>Set when the text view dropped this line (its lines were rebuilt).</summary>
+        public bool IsDisposed { get; internal set; }
 
         public double GetTextLineVisualYPosition(TextLine textLine, VisualYPosition yPositionMode)
         {

@@ -45,7 +45,7 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog
             var deviceType = mainModule.FieldBus.HardwareConfiguration.ProductInfo.DeviceType;
             var functionCardBox = mainModule.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox;
             FunctionCardSlotType functionCardSlotType = FunctionCardSlotType.None;
-            if (functionCardBox.Type != FunctionCardBoxType.NoneFunctionCard)
+            if (functionCardBox.Type != FunctionCardBoxType.None)
             {
                 // Only the slot with the highest PhysicalPortId counts. With three slots on ports
                 // 0, 1 and 2, port 2's type is passed on. An empty slot list makes Last throw.

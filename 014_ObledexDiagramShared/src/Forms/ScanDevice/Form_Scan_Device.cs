@@ -249,7 +249,7 @@ namespace Obledex.Diagram.Shared.Forms.ScanDevice
             // defaults.
             if (gridView1.GetRow(e.RowHandle) is Form_Scan_Device_ViewModel.DeviceInfoBase info && e.Column.FieldName == "IPAddress")
             {
-                var ipList = info.IPList.Select(x => x.Ip).ToArray();
+                var ipList = info.IPList.Select(x => x.IPAddress).ToArray();
                 // A device with several addresses gets a drop-down of them; with one or none the
                 // cell is read-only text.
                 if (ipList.Length > 1)
@@ -285,7 +285,7 @@ namespace Obledex.Diagram.Shared.Forms.ScanDevice
             {
                 if (gridView1.FocusedColumn.FieldName == "IPAddress")
                 {
-                    var ipList = info.IPList.Select(x => x.Ip).ToArray();
+                    var ipList = info.IPList.Select(x => x.IPAddress).ToArray();
                     // Editing is refused when there is nothing to choose, matching the read-only
                     // editor given to such cells.
                     if (ipList.Length <= 1) e.Cancel = true;

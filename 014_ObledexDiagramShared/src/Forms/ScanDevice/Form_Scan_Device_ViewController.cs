@@ -1,5 +1,6 @@
 using SolsaVel.Common.Communication.Connector;
 using SolsaVel.Common.Utility;
+using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Communication.EzConfig;
 using SolsaVel.Communication.Qip;
 using SolsaVel.Language;

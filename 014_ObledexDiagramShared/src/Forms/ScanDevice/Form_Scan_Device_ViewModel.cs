@@ -1,4 +1,3 @@
-using SolsaVel.Common.Communication.Structure;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Communication.EzConfig;
@@ -100,14 +99,14 @@ namespace Obledex.Diagram.Shared.Forms.ScanDevice
                     {
                         if (!_moduleMachineCode.HasValue)
                         {
-                            return Language.Resources.DevCommGeneral_Unknown_Device;
+                            return SolsaVel.Common.Communication.Language.UnknownDevice;
                         }
                         var displayName = _moduleMachineCode.GetDisplayName();
-                        return !string.IsNullOrWhiteSpace(displayName) ? displayName : Language.Resources.DevCommGeneral_Unknown_Device;
+                        return !string.IsNullOrWhiteSpace(displayName) ? displayName : SolsaVel.Common.Communication.Language.UnknownDevice;
                     }
                     catch
                     {
-                        return Language.Resources.DevCommGeneral_Unknown_Device;
+                        return SolsaVel.Common.Communication.Language.UnknownDevice;
                     }
                 }
             }
@@ -157,8 +156,8 @@ namespace Obledex.Diagram.Shared.Forms.ScanDevice
                 // FirstOrDefault on an empty NetworkInfo gives a default tuple, so IPAddress and
                 // MacAddress start as null.
                 var firstInfo = ScanInfo.NetworkInfo.FirstOrDefault();
-                this.IPAddress = firstInfo.IPAddress;
-                this.MacAddress = firstInfo.MacAddress;
+                this.IPAddress = firstInfo.ip;
+                this.MacAddress = firstInfo.macAddress;
 
                 this.Comment = ScanInfo.Comment;
             }
@@ -183,7 +182,7 @@ namespace Obledex.Diagram.Shared.Forms.ScanDevice
                     // Picks the MAC that belongs to the chosen address so the pair stays
                     // consistent. If no entry matches, FirstOrDefault yields a default tuple and
                     // the MAC becomes null.
-                    this.MacAddress = ScanInfo.NetworkInfo.FirstOrDefault(x => x.IPAddress == _ipAddress).MacAddress;
+                    this.MacAddress = ScanInfo.NetworkInfo.FirstOrDefault(x => x.ip == _ipAddress).macAddress;
                     OnPropertyChanged(nameof(IPAddress));
                 }
             }

@@ -18,7 +18,31 @@ namespace System.Windows
         public Window MainWindow { get; set; }
     }
 
-    public class Window : Control
+    public enum WindowStartupLocation
     {
+        Manual = 0,
+        CenterScreen = 1,
+        CenterOwner = 2,
+    }
+
+    public class Window : ContentControl
+    {
+        public string Title { get; set; }
+
+        public SizeToContent SizeToContent { get; set; }
+
+        public Window Owner { get; set; }
+
+        public WindowStartupLocation WindowStartupLocation { get; set; }
+
+        /// <summary>Nothing is shown under Mono: the dialog closes at once without a result.</summary>
+        public bool? ShowDialog()
+        {
+            return null;
+        }
+
+        public void Close()
+        {
+        }
     }
 }

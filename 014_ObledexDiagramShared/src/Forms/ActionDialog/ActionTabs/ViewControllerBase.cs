@@ -130,7 +130,7 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs
         /// </summary>
         protected static void SetModuleDdfVersionWarningText(SolsaVel.Network.DeviceBase.ModuleBase moduleBase, string firmwareDdfVersion)
         {
-            string message = string.Format(Message.LostSomeFunctionBecauseFirmwareVersionIsOlderThanDdfVersion, firmwareDdfVersion);
+            string message = string.Format(SolsaVel.Language.Message.LostSomeFunctionBecauseFirmwareVersionIsOlderThanDdfVersion, firmwareDdfVersion);
             Log.Write(SolsaVel.Define.Enum.Level.Warning, moduleBase.FieldBus.HardwareConfiguration.ProductInfo.Name + ": " + message);
             moduleBase.FieldBus.HardwareConfiguration.ProductInfo.Comment =
                 message;

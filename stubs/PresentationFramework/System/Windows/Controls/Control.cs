@@ -4,6 +4,9 @@ namespace System.Windows
 {
     public class FrameworkElement : UIElement
     {
+        public double Width { get; set; }
+
+        public object DataContext { get; set; }
     }
 }
 
