@@ -6,6 +6,9 @@ namespace DevExpress.XtraTreeList
 {
     public class TreeListOptionsBehavior : BaseTreeListOptions
     {
+        /// <summary>Checking a node checks its children, and a partly checked parent shows the indeterminate state.</summary>
+        public bool AllowRecursiveNodeChecking { get; set; }
+
         bool editable = true;
 
         [DefaultValue(true)]

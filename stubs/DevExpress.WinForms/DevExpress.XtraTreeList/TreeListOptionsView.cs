@@ -7,6 +7,9 @@ namespace DevExpress.XtraTreeList
 {
     public class TreeListOptionsView : BaseTreeListOptions
     {
+        /// <summary>How the nodes' check boxes look.</summary>
+        public DefaultNodeCheckBoxStyle CheckBoxStyle { get; set; }
+
         bool showColumns = true;
 
         [DefaultValue(true)]
