@@ -7,6 +7,12 @@ namespace SolsaVel.Common.CustomUI
     /// </summary>
     public static class MySplashScreenManager
     {
+        /// <summary>The wait window with the usual caption.</summary>
+        public static void ShowForm()
+        {
+            ShowForm(SolsaVel.Language.Message.PleaseWait);
+        }
+
         public static void ShowForm(string caption, string description = "")
         {
             SplashScreenManager.ShowDefaultWaitForm(caption, description);

@@ -18,5 +18,15 @@ namespace SolsaVel.Common.Utility
             lookUpEdit.Properties.ValueMember = "Key";
             lookUpEdit.Properties.DataSource = items;
         }
+
+        /// <summary>
+        /// The same for a lookup editor of a grid or tree list cell.
+        /// </summary>
+        public static void SetLookUpEditAsComboBox<TKey>(this DevExpress.XtraEditors.Repository.RepositoryItemLookUpEdit lookUpEdit, IList<KeyValuePair<TKey, string>> items)
+        {
+            lookUpEdit.DisplayMember = "Value";
+            lookUpEdit.ValueMember = "Key";
+            lookUpEdit.DataSource = items;
+        }
     }
 }

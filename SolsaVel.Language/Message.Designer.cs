@@ -1413,5 +1413,10 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("ConfirmLanguageChange", resourceCulture);
             }
         }
+        public static string PleaseWait {
+            get {
+                return ResourceManager.GetString("PleaseWait", resourceCulture);
+            }
+        }
     }
 }

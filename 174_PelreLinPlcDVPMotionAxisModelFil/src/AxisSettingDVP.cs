@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.Model.GroupViewItem;
@@ -75,6 +76,27 @@ namespace PelreLin.Plc.DVP.Motion.Axis.Model
         protected override void DoInitilalizeAfterPasteOrImport()
         {
             AxisModeChanged(null, null);
+        }
+
+        /// <summary>
+        /// Reads parameter values from the lines of a CSV file: each line is "name,value", the
+        /// English name of a parameter (as the Para_ bindings name them) and its value as shown
+        /// on the pages. Lines that name no parameter of the axis (a header, blank lines) are
+        /// passed over; a value outside the parameter's limits throws.
+        /// </summary>
+        public void ImportCSV(List<string> data)
+        {
+            var parameters = ParameterItemsMgr.GetParameterList().Where(x => x?.Parameter != null).ToList();
+            foreach (string line in data)
+            {
+                string[] fields = line.Split(',');
+                if (fields.Length < 2)
+                    continue;
+                string name = fields[0].Trim().Trim('"');
+                var parameter = parameters.FirstOrDefault(x => ((x.Parameter as ParameterInfo)?.NameENG ?? x.Parameter.Name) == name);
+                if (parameter != null)
+                    parameter.SetValidValue(fields[1].Trim().Trim('"'));
+            }
         }
 
         private void AxisModeChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

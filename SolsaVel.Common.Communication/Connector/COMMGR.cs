@@ -56,6 +56,26 @@ namespace SolsaVel.Common.Communication.Connector
             }
         }
 
+        private string _lastError = string.Empty;
+
+        /// <summary>
+        /// What went wrong in the last OpenMainForm; empty when it went well.
+        /// </summary>
+        public string GetLastError() => _lastError;
+
+        /// <summary>
+        /// Reaches the manager on this computer so that its window can be used; false, with the
+        /// reason in GetLastError, when the manager does not answer.
+        /// </summary>
+        public bool OpenMainForm()
+        {
+            Open();
+            bool answered = IsConnected;
+            Close();
+            _lastError = answered ? string.Empty : $"The communication manager does not answer on port {ManagerPort}.";
+            return answered;
+        }
+
         public void Close()
         {
             _stream?.Dispose();

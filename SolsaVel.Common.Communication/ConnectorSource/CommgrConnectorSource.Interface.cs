@@ -16,5 +16,11 @@ namespace SolsaVel.Common.Communication.ConnectorSource
         /// The computer's own address on the driver's Ethernet card.
         /// </summary>
         public string LocalIp { get; set; } = string.Empty;
+
+        /// <summary>
+        /// Whether the driver reaches its device by an IP address (an Ethernet driver), so the
+        /// address choice applies.
+        /// </summary>
+        public bool IsShowIpAddress => ConInterface == (int)Interface.Ethernet;
     }
 }

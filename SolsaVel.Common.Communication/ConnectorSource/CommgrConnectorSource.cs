@@ -46,6 +46,24 @@ namespace SolsaVel.Common.Communication.ConnectorSource
     /// </summary>
     public class IpAddressInfo
     {
+        public IpAddressInfo()
+        {
+        }
+
+        /// <summary>
+        /// The address read back from its display name ("address:port").
+        /// </summary>
+        public IpAddressInfo(string ipAddress, int port)
+        {
+            IpAddress = ipAddress;
+            Port = port;
+        }
+
+        public IpAddressInfo(string displayName)
+        {
+            DisplayName = displayName;
+        }
+
         public string IpAddress { get; set; } = string.Empty;
 
         public int Port { get; set; }

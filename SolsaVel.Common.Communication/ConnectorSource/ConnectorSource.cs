@@ -13,6 +13,13 @@ namespace SolsaVel.Common.Communication.ConnectorSource
 
         public int RetryCount { get; set; }
 
+        /// <summary>
+        /// The kind of link this source describes.
+        /// </summary>
+        public ConnectorType Type => this is TcpConnectorSource ? ConnectorType.TCP
+            : this is UartConnectorSource ? ConnectorType.UART
+            : ConnectorType.COMMGR;
+
         public abstract ConnectorSource Clone();
 
         public abstract IConnector CreateConnector();

@@ -2,6 +2,8 @@ using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Plc.AH.Motion.Axis.Model;
 using PelreLin.Plc.AH.Motion.Axis.UI;
 using PelreLin.Plc.AH.Motion.Axis.UI.ViewModel;
+using PelreLin.Plc.DVP.Motion.Axis.Model;
+using PelreLin.Plc.DVP.Motion.Axis.UI.ViewModel;
 using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.DescriptionFile.DdfParameter;
 using SolsaVel.DescriptionFile.Structure;
@@ -67,6 +69,63 @@ namespace Motion.Tests
             var encoderModel = new ViewModel_XtraUserControl_AxisParameterPage_AH(axis);
             Assert.NotNull(encoderModel.VModel_XtraUserControl_InternalEncoderPage);
             Assert.Null(encoderModel.VModel_XtraUserControl_ServoPage);
+
+            manager.DeleteAxis(axis);
+            Assert.Empty(manager.GetAxes());
+        }
+
+        private class LoaderDVP : AxisDescriptionLoaderPlc
+        {
+            private static List<IDdfParameterValue> Parameters() => typeof(GroupItem_ParaBindingDVP).GetProperties()
+                .Where(x => x.Name.StartsWith("Para_")).Select((x, i) => (IDdfParameterValue)new DdfParameterValue(new ParameterInfo
+                {
+                    Id = (ushort)(i + 1), NameENG = x.Name.Substring(5), Type = "u32", Field = "TextEdit_Decimal", FieldAttr = "0", Min = "0", Max = "000F4240", Default = "0",
+                }, "Axis", false)).ToList();
+
+            public override IEnumerable<IDdfParameterValue> GetAllParameterListFromDdf() => Parameters();
+
+            public override IEnumerable<uint> GetShowParameterNoList() => new uint[0];
+        }
+
+        private class PoolDVP : AxisPoolManagerDVP
+        {
+            public PoolDVP() : base("DVPES3") { }
+
+            protected override IAxisDescriptionLoader CreateDescriptionFileLoader() => new LoaderDVP();
+        }
+
+        private static bool HasUnitPage(Control control) =>
+            control.GetType().Name == "XtraUserControl_UnitAndTransmissionMechanismPageNew" || control.Controls.Cast<Control>().Any(HasUnitPage);
+
+        // DVP: a new axis is edited from a CSV file (axis mode linear), its settings page then holds
+        // the unit and transmission page (an axis of another mode gets none), and the axis is deleted.
+        [Fact]
+        public void DVPAxisEditedFromCsvAndPageFollowsMode()
+        {
+            var manager = new PoolDVP();
+            var axis = (AxisSettingDVP)manager.CreateAxis();
+            manager.AddNewAxis(axis);
+            axis.IdentifierName.RString = "DVP_Axis1";
+
+            axis.ImportCSV(new List<string> { "Name,Value", "AxisMode,1", "MotorPulsePerRound,10000", "" });
+            Assert.Equal((int)AxisMode.ParaTypeOptionValue.Linear, axis.AxisType.Value);
+            Assert.Equal("10000", axis.GroupItemBinding.Para_MotorPulsePerRound.GetValue());
+            Assert.ThrowsAny<System.Exception>(() => axis.ImportCSV(new List<string> { "MotorPulsePerRound,2000000" }));
+
+            using (var form = new Form())
+            using (var page = AxisAppFunctionalHandlerDVP.CreateAxisUserControlPage(axis))
+            {
+                page.Dock = DockStyle.Fill;
+                form.Controls.Add(page);
+                form.Show();
+                Application.DoEvents();
+                Assert.True(HasUnitPage(page));
+                form.Close();
+            }
+
+            axis.GroupItemBinding.Para_AxisMode.SetValidValue("3");
+            using (var page = AxisAppFunctionalHandlerDVP.CreateAxisUserControlPage(axis))
+                Assert.False(HasUnitPage(page));
 
             manager.DeleteAxis(axis);
             Assert.Empty(manager.GetAxes());

@@ -36,7 +36,6 @@ namespace Programming.Tests
             }
             var languageManager = new LanguageManager();
             languageManager.AddResource(new NoTexts());
-            languageManager.ChangeLanguage("en-US", false);
             UIFrameworkManager.LanguageManager = languageManager;
             UIFrameworkManager.CommandManager = new CommandList();
             VariableTableSettingOption.Instance().IsVariableTableAutoRefactoringRename = true;

@@ -6,7 +6,7 @@ namespace SolsaVel.Define.Project
     /// The general part of the environment settings. The bool only selects the constructor that
     /// gives the defaults; the parameterless one is for the JSON deserializer.
     /// </summary>
-    public sealed class GeneralInfo
+    public sealed partial class GeneralInfo
     {
         public GeneralInfo(bool b)
         {

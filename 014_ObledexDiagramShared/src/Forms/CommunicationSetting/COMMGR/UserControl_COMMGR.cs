@@ -13,6 +13,7 @@ using DevExpress.XtraLayout.Utils;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using SolsaVel.Common.Communication;
+using SolsaVel.Common.Communication.ConnectorSource;
 using SolsaVel.Common.CustomUI.Appearance;
 using SolsaVel.Common.Utility;
 
@@ -79,8 +80,8 @@ namespace Obledex.Diagram.Shared.Forms.CommunicationSetting.COMMGR
 
                 // When the node's connector source is not a COMMGR source, nothing is bound and
                 // Redraw exits early; the finally block still re-attaches the driver handler.
-                ConnectorSource.CommgrConnectorSource targetInfo = 
-                    this.InvokeGetConnectorSetting(NodeId).DataSource as ConnectorSource.CommgrConnectorSource;
+                CommgrConnectorSource targetInfo = 
+                    this.InvokeGetConnectorSetting(NodeId).DataSource as CommgrConnectorSource;
                 if (targetInfo == null)
                 {
                     FocusedNode();
