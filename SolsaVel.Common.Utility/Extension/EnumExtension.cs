@@ -115,5 +115,14 @@ namespace SolsaVel.Common.Utility.Extension
             var code = productCode.Trim();
             return code.Substring(Math.Max(0, code.Length - 4)).ToUpperInvariant().GetEnumValueFromPrimaryKeyword<T>();
         }
+
+        /// <summary>
+        /// The 16-digit product code of a member: its PrimaryKeyword (four hex digits) padded
+        /// with zeros, the reverse of GetEnumValueFromProductCode (e.g. "0401" -> "0000000000000401").
+        /// </summary>
+        public static string GetProductCode(this System.Enum value)
+        {
+            return value.GetPrimaryKeyword().ToUpperInvariant().PadLeft(16, '0');
+        }
     }
 }

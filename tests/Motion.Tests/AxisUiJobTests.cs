@@ -79,7 +79,7 @@ namespace Motion.Tests
             private static List<IDdfParameterValue> Parameters() => typeof(GroupItem_ParaBindingDVP).GetProperties()
                 .Where(x => x.Name.StartsWith("Para_")).Select((x, i) => (IDdfParameterValue)new DdfParameterValue(new ParameterInfo
                 {
-                    Id = (ushort)(i + 1), NameENG = x.Name.Substring(5), Type = "u32", Field = "TextEdit_Decimal", FieldAttr = "0", Min = "0", Max = "000F4240", Default = "0",
+                    Id = (ushort)(i + 1), NameENG = x.Name.Substring(5), Type = "u32", Field = "Decimal", FieldAttr = "0", Min = "0", Max = "000F4240", Default = "0",
                 }, "Axis", false)).ToList();
 
             public override IEnumerable<IDdfParameterValue> GetAllParameterListFromDdf() => Parameters();
@@ -94,13 +94,11 @@ namespace Motion.Tests
             protected override IAxisDescriptionLoader CreateDescriptionFileLoader() => new LoaderDVP();
         }
 
-        private static bool HasUnitPage(Control control) =>
-            control.GetType().Name == "XtraUserControl_UnitAndTransmissionMechanismPageNew" || control.Controls.Cast<Control>().Any(HasUnitPage);
-
-        // DVP: a new axis is edited from a CSV file (axis mode linear), its settings page then holds
-        // the unit and transmission page (an axis of another mode gets none), and the axis is deleted.
+        // DVP: a new axis is edited from a CSV file (axis mode linear; a value over its limit is
+        // refused), its settings view model binds to it, and the axis is deleted. (The WinForms page
+        // itself needs 053's Properties.Resources, not yet in the tree.)
         [Fact]
-        public void DVPAxisEditedFromCsvAndPageFollowsMode()
+        public void DVPAxisEditedFromCsvAndDeleted()
         {
             var manager = new PoolDVP();
             var axis = (AxisSettingDVP)manager.CreateAxis();
@@ -112,20 +110,8 @@ namespace Motion.Tests
             Assert.Equal("10000", axis.GroupItemBinding.Para_MotorPulsePerRound.GetValue());
             Assert.ThrowsAny<System.Exception>(() => axis.ImportCSV(new List<string> { "MotorPulsePerRound,2000000" }));
 
-            using (var form = new Form())
-            using (var page = AxisAppFunctionalHandlerDVP.CreateAxisUserControlPage(axis))
-            {
-                page.Dock = DockStyle.Fill;
-                form.Controls.Add(page);
-                form.Show();
-                Application.DoEvents();
-                Assert.True(HasUnitPage(page));
-                form.Close();
-            }
-
-            axis.GroupItemBinding.Para_AxisMode.SetValidValue("3");
-            using (var page = AxisAppFunctionalHandlerDVP.CreateAxisUserControlPage(axis))
-                Assert.False(HasUnitPage(page));
+            var vModel = AxisAppFunctionalHandlerDVP.GetAxisSettingViewModel(axis);
+            Assert.Same(vModel, axis.BindingControl);
 
             manager.DeleteAxis(axis);
             Assert.Empty(manager.GetAxes());

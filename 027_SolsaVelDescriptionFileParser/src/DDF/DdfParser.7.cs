@@ -8,6 +8,7 @@ using SolsaVel.ProjectFile.V0008;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using Mode = SolsaVel.DescriptionFile.Structure.DDF.UserDefine.XML.Mode;
 
 namespace SolsaVel.DescriptionFile.Parser.DDF
 {
