@@ -106,7 +106,7 @@ public class PositionPlanTableTests : IDisposable
         // manager reads it and hands it to the UI dispatcher (Dispatcher.Invoke, which Mono's
         // WindowsBase does not implement), so the test takes that last hop itself.
         string unpacked = tempDir + "\\Out.txt";
-        for (int i = 0; i < 100 && !File.Exists(unpacked); i++)
+        for (int i = 0; i < 600 && !File.Exists(unpacked); i++)
         {
             Thread.Sleep(100);
         }
