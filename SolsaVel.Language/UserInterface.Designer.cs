@@ -304,5 +304,59 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string Description {
+            get {
+                return ResourceManager.GetString("Description", resourceCulture);
+            }
+        }
+        
+        public static string RackNo {
+            get {
+                return ResourceManager.GetString("RackNo", resourceCulture);
+            }
+        }
+        
+        public static string SlotNo {
+            get {
+                return ResourceManager.GetString("SlotNo", resourceCulture);
+            }
+        }
+        
+        public static string ModuleNo {
+            get {
+                return ResourceManager.GetString("ModuleNo", resourceCulture);
+            }
+        }
+        
+        public static string GroupNo {
+            get {
+                return ResourceManager.GetString("GroupNo", resourceCulture);
+            }
+        }
+        
+        public static string Enable {
+            get {
+                return ResourceManager.GetString("Enable", resourceCulture);
+            }
+        }
+        
+        public static string InputDeviceRange {
+            get {
+                return ResourceManager.GetString("InputDeviceRange", resourceCulture);
+            }
+        }
+        
+        public static string OutputDeviceRange {
+            get {
+                return ResourceManager.GetString("OutputDeviceRange", resourceCulture);
+            }
+        }
+        
+        public static string Slot {
+            get {
+                return ResourceManager.GetString("Slot", resourceCulture);
+            }
+        }
+        
     }
 }

@@ -26,9 +26,9 @@ namespace Obledex.Diagram.AH.DeviceView
             // Unsubscribe actions hold the notifier only weakly, so a pending unsubscribe never
             // keeps the node model alive. If the notifier is already collected, nothing is
             // unsubscribed.
-            WeakReference<PLC.Network.Structure.INodeInfoNotify> weakNodeInfoNotify = new WeakReference<PLC.Network.Structure.INodeInfoNotify>(nodeInfoNotify);
+            WeakReference<SolsaVel.Network.Structure.INodeInfoNotify> weakNodeInfoNotify = new WeakReference<SolsaVel.Network.Structure.INodeInfoNotify>(nodeInfoNotify);
 
-            Action<PLC.Network.Structure.AddedRackEventArgs> AddedRackAction = addedRackArgs =>
+            Action<SolsaVel.Network.Structure.AddedRackEventArgs> AddedRackAction = addedRackArgs =>
             {
                 diagramControl.SafeInvoke(new MethodInvoker(() =>
                 {
@@ -82,13 +82,13 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 this._deferredUnsubscribeAction.AddFirst(() =>
                 {
-                    if (weakNodeInfoNotify.TryGetTarget(out PLC.Network.Structure.INodeInfoNotify nodeInfoNotifyTarget))
+                    if (weakNodeInfoNotify.TryGetTarget(out SolsaVel.Network.Structure.INodeInfoNotify nodeInfoNotifyTarget))
                     {
                         nodeInfoNotifyTarget.AddedRackNotify.Unsubscribe(this);
                     }
                 });
             }
-            Action<PLC.Network.Structure.RemovedRackEventArgs> RemoveRackAction = args =>
+            Action<SolsaVel.Network.Structure.RemovedRackEventArgs> RemoveRackAction = args =>
             {
                 diagramControl.SafeInvoke(new MethodInvoker(() =>
                 {
@@ -125,13 +125,13 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 this._deferredUnsubscribeAction.AddFirst(() =>
                 {
-                    if (weakNodeInfoNotify.TryGetTarget(out PLC.Network.Structure.INodeInfoNotify nodeInfoNotifyTarget))
+                    if (weakNodeInfoNotify.TryGetTarget(out SolsaVel.Network.Structure.INodeInfoNotify nodeInfoNotifyTarget))
                     {
                         nodeInfoNotifyTarget.RemovedRackNotify.Unsubscribe(this);
                     }
                 });
             }
-            Action<PLC.Network.Structure.SwappedRackEventArgs> swappedRackAction = args =>
+            Action<SolsaVel.Network.Structure.SwappedRackEventArgs> swappedRackAction = args =>
             {
                 diagramControl.SafeInvoke(new MethodInvoker(() =>
                 {
@@ -163,13 +163,13 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 this._deferredUnsubscribeAction.AddFirst(() =>
                 {
-                    if (weakNodeInfoNotify.TryGetTarget(out PLC.Network.Structure.INodeInfoNotify nodeInfoNotifyTarget))
+                    if (weakNodeInfoNotify.TryGetTarget(out SolsaVel.Network.Structure.INodeInfoNotify nodeInfoNotifyTarget))
                     {
                         nodeInfoNotifyTarget.SwappedRackNotify.Unsubscribe(this);
                     }
                 });
             }
-            Action<PLC.Network.Structure.InsertedRackEventArgs> insertedRackAction = args =>
+            Action<SolsaVel.Network.Structure.InsertedRackEventArgs> insertedRackAction = args =>
             {
                 diagramControl.SafeInvoke(new MethodInvoker(() =>
                 {
@@ -212,14 +212,14 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 this._deferredUnsubscribeAction.AddFirst(() =>
                 {
-                    if (weakNodeInfoNotify.TryGetTarget(out PLC.Network.Structure.INodeInfoNotify nodeInfoNotifyTarget))
+                    if (weakNodeInfoNotify.TryGetTarget(out SolsaVel.Network.Structure.INodeInfoNotify nodeInfoNotifyTarget))
                     {
                         nodeInfoNotifyTarget.InsertedRackNotify.Unsubscribe(this);
                     }
                 });
             }
 
-            Action<PLC.Network.Structure.RedrawRackEventArgs> redrawRackAction = args =>
+            Action<SolsaVel.Network.Structure.RedrawRackEventArgs> redrawRackAction = args =>
             {
                 diagramControl.SafeInvoke(new MethodInvoker(() =>
                 {
@@ -237,14 +237,14 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 this._deferredUnsubscribeAction.AddFirst(() =>
                 {
-                    if (weakNodeInfoNotify.TryGetTarget(out PLC.Network.Structure.INodeInfoNotify nodeInfoNotifyTarget))
+                    if (weakNodeInfoNotify.TryGetTarget(out SolsaVel.Network.Structure.INodeInfoNotify nodeInfoNotifyTarget))
                     {
                         nodeInfoNotifyTarget.RedrawRackNotify.Unsubscribe(this);
                     }
                 });
             }
 
-            Action<PLC.Network.Structure.RedundantModeEventArgs> redundantModeEventNotify = args =>
+            Action<SolsaVel.Network.Structure.RedundantModeEventArgs> redundantModeEventNotify = args =>
             {
                 diagramControl.SafeInvoke(new MethodInvoker(() =>
                 {
@@ -311,7 +311,7 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 this._deferredUnsubscribeAction.AddFirst(() =>
                 {
-                    if (weakNodeInfoNotify.TryGetTarget(out PLC.Network.Structure.INodeInfoNotify nodeInfoNotifyTarget))
+                    if (weakNodeInfoNotify.TryGetTarget(out SolsaVel.Network.Structure.INodeInfoNotify nodeInfoNotifyTarget))
                     {
                         nodeInfoNotifyTarget.RedundantModeNotify.Unsubscribe(this);
                     }
@@ -323,7 +323,7 @@ namespace Obledex.Diagram.AH.DeviceView
         {
             // Normal racks use their own notifier. For the redundant rack, the node's redundant
             // notifier is used and rackId still names the container that reacts to the events.
-            PLC.Network.Structure.IEntityRackNotify entityRackNotify = null;
+            SolsaVel.Network.Structure.IEntityRackNotify entityRackNotify = null;
             if (isRedundantRack == false)
             {
                 entityRackNotify = _nodeOperator.GetEntityRackNotify(rackId);
@@ -333,9 +333,9 @@ namespace Obledex.Diagram.AH.DeviceView
                 entityRackNotify = _nodeOperator.GetRedundantRackNotify();
             }
             
-            WeakReference<PLC.Network.Structure.IEntityRackNotify> weakEntityRackNotify = new WeakReference<PLC.Network.Structure.IEntityRackNotify>(entityRackNotify);
+            WeakReference<SolsaVel.Network.Structure.IEntityRackNotify> weakEntityRackNotify = new WeakReference<SolsaVel.Network.Structure.IEntityRackNotify>(entityRackNotify);
             
-            Action<PLC.Network.Structure.AddedFirstModuleEventArgs> addedFirstModuleNotify = args => {
+            Action<SolsaVel.Network.Structure.AddedFirstModuleEventArgs> addedFirstModuleNotify = args => {
                 diagramControl.SafeInvoke(new MethodInvoker(() =>
                 {
                     this.diagramControl.BeginUpdate();
@@ -364,14 +364,14 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 this._deferredUnsubscribeAction.AddFirst(() =>
                 {
-                    if (weakEntityRackNotify.TryGetTarget(out PLC.Network.Structure.IEntityRackNotify entityRackNotifyTarget))
+                    if (weakEntityRackNotify.TryGetTarget(out SolsaVel.Network.Structure.IEntityRackNotify entityRackNotifyTarget))
                     {
                         entityRackNotifyTarget.AddedFirstModuleNotify.Unsubscribe(this);
                     }
                 });
             }
 
-            Action<PLC.Network.Structure.AddedModuleEventArgs> addedModuleNotify = args =>    
+            Action<SolsaVel.Network.Structure.AddedModuleEventArgs> addedModuleNotify = args =>    
             {
                 diagramControl.SafeInvoke(new MethodInvoker(() =>
                 {
@@ -398,14 +398,14 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 this._deferredUnsubscribeAction.AddFirst(() =>
                 {
-                    if (weakEntityRackNotify.TryGetTarget(out PLC.Network.Structure.IEntityRackNotify entityRackNotifyTarget))
+                    if (weakEntityRackNotify.TryGetTarget(out SolsaVel.Network.Structure.IEntityRackNotify entityRackNotifyTarget))
                     {
                         entityRackNotifyTarget.AddedModuleNotify.Unsubscribe(this);
                     }
                 });
             }
 
-            Action<PLC.Network.Structure.RemoveModuleEventArgs> removeModuleNotifyAction = args =>
+            Action<SolsaVel.Network.Structure.RemoveModuleEventArgs> removeModuleNotifyAction = args =>
             {
                 diagramControl.SafeInvoke(new MethodInvoker(() =>
                 {
@@ -437,14 +437,14 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 this._deferredUnsubscribeAction.AddFirst(() =>
                 {
-                    if (weakEntityRackNotify.TryGetTarget(out PLC.Network.Structure.IEntityRackNotify entityRackNotifyTarget))
+                    if (weakEntityRackNotify.TryGetTarget(out SolsaVel.Network.Structure.IEntityRackNotify entityRackNotifyTarget))
                     {
                         entityRackNotifyTarget.RemoveModuleNotify.Unsubscribe(this);
                     }
                 });
             }
 
-            Action<PLC.Network.Structure.RackPortStateChangedEventArgs> rackPortStateChangedNotify = args =>
+            Action<SolsaVel.Network.Structure.RackPortStateChangedEventArgs> rackPortStateChangedNotify = args =>
             {
                 diagramControl.SafeInvoke(new MethodInvoker(() =>
                 {
@@ -465,7 +465,7 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 this._deferredUnsubscribeAction.AddFirst(() =>
                 {
-                    if (weakEntityRackNotify.TryGetTarget(out PLC.Network.Structure.IEntityRackNotify entityRackNotifyTarget))
+                    if (weakEntityRackNotify.TryGetTarget(out SolsaVel.Network.Structure.IEntityRackNotify entityRackNotifyTarget))
                     {
                         entityRackNotifyTarget.RackPortStateChangedNotify.Unsubscribe(this);
                     }

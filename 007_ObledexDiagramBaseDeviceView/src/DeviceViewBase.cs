@@ -93,7 +93,7 @@ namespace Obledex.Diagram.Base.DeviceView
 
         #region ----- IView -----
 
-        public override DiagramView DiagramView => DiagramView.Device;
+        public override DiagramView DiagramView => DiagramView.DeviceView;
 
         public override string Caption => UserInterface.DeviceView;
 

@@ -23,6 +23,7 @@ namespace Obledex.Diagram.Base.DeviceView
     using SolsaVel.Common.Utility;
     using SolsaVel.Common.Utility.Extension;
     using SolsaVel.Define.Enum;
+    using DataType = SolsaVel.Define.Enum.DataType;
     using SolsaVel.Define.Protocol.HWCONFIG.MappingTable;
     using SolsaVel.Language;
     using SolsaVel.Network;

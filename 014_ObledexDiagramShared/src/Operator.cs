@@ -13,7 +13,7 @@ namespace Obledex.Diagram.Shared
         /// </summary>
         public static SolsaVel.Common.Utility.IMessageBoxService MessageBoxService { private get; set; } = null;
 
-        public static NodeOperator GetNodeOperator(NodeInfoShell nodeInfoShell)
+        public static NodeOperator GetNodeOperator(this NodeInfoShell nodeInfoShell)
         {
             // AS nodes are split by role: a master gets NodeOperatorAS and any other AS node gets
             // the RTU operator; every other node type gets the plain operator.
@@ -34,12 +34,12 @@ namespace Obledex.Diagram.Shared
             }
         }
 
-        public static NodeOperatorIFD GetNodeOperatorIFD(NodeInfoShell nodeInfoShell)
+        public static NodeOperatorIFD GetNodeOperatorIFD(this NodeInfoShell nodeInfoShell)
         {
             return new NodeOperatorIFD(nodeInfoShell, MessageBoxService);
         }
 
-        public static NodeOperatorAS GetNodeOperatorAS(NodeInfoShell nodeInfoShell)
+        public static NodeOperatorAS GetNodeOperatorAS(this NodeInfoShell nodeInfoShell)
         {
 
             // Assumes an AS node; any other type makes the cast yield null and the IsMaster read
@@ -54,7 +54,7 @@ namespace Obledex.Diagram.Shared
             }
         }
 
-        public static NodeOperatorAH GetNodeOperatorAH(NodeInfoShell nodeInfoShell)
+        public static NodeOperatorAH GetNodeOperatorAH(this NodeInfoShell nodeInfoShell)
         {
 
             return new NodeOperatorAH(nodeInfoShell, MessageBoxService);

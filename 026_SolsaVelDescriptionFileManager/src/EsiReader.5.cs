@@ -18,7 +18,7 @@ namespace SolsaVel.DescriptionFile.Manager
         /// type. When isNeedToReverse is true, the byte order is swapped. Every failure comes back
         /// as a Failure result carrying the converter's message rather than as an exception.
         /// </summary>
-        public static MyResult<string> GetHexStringValue(string baseDataType, string inputValue, bool isNeedToReverse)
+        public static MyResult<string> GetHexStringValue(string baseDataType, string inputValue, bool isNeedToReverse = true)
         {
             // Trimming and invariant uppercasing let "  dword " and "Dword" match the case labels.
             // The invariant culture keeps the "I" in names such as INT from being affected by

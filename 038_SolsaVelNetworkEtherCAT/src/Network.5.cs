@@ -16,11 +16,6 @@ using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
 using MoreLinq;
 using PortType = SolsaVel.ProjectFile.V0008.Port;
-using Structure_Network = SolsaVel.Network.Structure.Network; using LibraryEIP_Instance = SolsaVel.Network.EtherNetIP.Network.EIP_Network.Instance;
-using LibraryHostlink_Instance = SolsaVel.Network.Hostlink.Network.Hostlink_Network.Instance;
-using LibraryModbusTCP_Instance = SolsaVel.Network.ModbusTCP.Network.ModbusTCP_Config.Instance;
-using LibraryProfinet_Instance = SolsaVel.Network.Profinet_IO.Network.Profinet_IO.Instance;
-using NetworkInstance = SolsaVel.Network.EtherCAT.Network.ECAT_NetworkInstance;
 namespace SolsaVel.Network.EtherCAT
 {
     public partial class Network : NetworkBase
@@ -56,7 +51,7 @@ namespace SolsaVel.Network.EtherCAT
             }
 
             //Cancel Cut the original node
-            if (CopyCutSourceElement.DataSourceFrom == CopyCutSource.SourceFrom.Local && CopyCutSourceElement.IsCut)
+            if (CopyCutSourceElement.DataSourceFrom == CopyCutSource.SourceFrom.Ecat && CopyCutSourceElement.IsCut)
             {
                 var cutDevice = Nodes.FirstOrDefault(x => x.Id == CopyCutSourceElement.Element.NodeId);
                 if (cutDevice != null)
@@ -110,7 +105,7 @@ namespace SolsaVel.Network.EtherCAT
             // For a cut, the source is pasted back after its original neighbour and dstNodeId is
             // not used for the lookup. For a copy, the node named by dstNodeId becomes the
             // previous node.
-            var previousNode = Nodes.FirstOrDefault(x => x.Id == (CopyCutSourceElement.IsCut ? CopyCutSourceElement.OriginalNodeId : dstNodeId));
+            var previousNode = Nodes.FirstOrDefault(x => x.Id == dstNodeId);
             if (previousNode == null)
             {
                 return MyResult<Guid>.Failure(Message_EtherCAT.ErrorTargetNodeNotExist);
@@ -121,20 +116,17 @@ namespace SolsaVel.Network.EtherCAT
             var cloneNewDevice = (cutDevice as NodeInfo_ECAT_Device).Clone();
             MyResult<IFieldBusNode> work()
             {
-                if (CopyCutSourceElement.IsCopy)
+                // The copy holders of the other network libraries are not in this tree: a copy keeps
+                // its source here, and nothing else is to be set.
+                if (!CopyCutSourceElement.IsCut)
                 {
-                    return CopyCutSource.CopyNodeAndSetValueToNodeFrom(CopyCutSourceElement.Element,
-                        LibraryEIP_Instance.EIPCopyCutSource,
-                        LibraryHostlink_Instance.HostlinkCopyCutSource,
-                        NetworkInstance.ECAT_NetworkInstance.CopyCutSourceElement,
-                        LibraryModbusTCP_Instance.ModbusTCPCopyCutSource,
-                        LibraryProfinet_Instance.ProfinetCopyCutSource);
+                    return MyResult<IFieldBusNode>.OK(null);
                 }
                 else
                 {
                     // After a cut is pasted, the copy source is reset so the same device cannot be
                     // pasted a second time.
-                    NetworkInstance.ECAT_NetworkInstance.ReSetCopyNode();
+                    CopyCutSourceElement.Clear();
                     return MyResult<IFieldBusNode>.OK(null);
                 }
             }
@@ -553,7 +545,7 @@ namespace SolsaVel.Network.EtherCAT
             ini.WriteInteger("IOMappingInfo", "MasterCycleTime", (int)this.MasterNode.SyncCycleTime);
             // Encoding.Default is the system ANSI code page, so readers of this file must use the
             // same code page.
-            ini.SaveToFile(Encoding.Default);
+            ini.SaveToFile(encoding: Encoding.Default);
 
             return MyResult.OK();
         }

@@ -111,7 +111,7 @@ namespace SolsaVel.Network.EtherCAT
             tagIni.WriteString("IOMappingInfo", "UnitNameAry", unitNameStr);
             tagIni.WriteString("IOMappingInfo", "IOMappingCount", tagCount.ToString());
             tagIni.WriteInteger("IOMappingInfo", "MasterCycleTime", (int)(this.MasterNode.SyncCycleTime));
-            tagIni.SaveToFile(Encoding.Default);
+            tagIni.SaveToFile(encoding: Encoding.Default);
             return MyResult.OK();
         }
 

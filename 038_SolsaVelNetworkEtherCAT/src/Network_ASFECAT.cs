@@ -464,7 +464,7 @@ namespace SolsaVel.Network.EtherCAT
                 uint venorId = identification.VendorId;
                 uint productCode = identification.ProductCode;
                 uint revisionNo = identification.RevisionNo;
-                if (!DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ECAT_ESI, new DescriptionFile.Structure.ESI.EsiDevice() { VendorId = venorId, ProductCode = productCode, RevisionNo = revisionNo }).Result)
+                if (!DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, new DescriptionFile.Structure.ESI.EsiDevice() { VendorId = venorId, ProductCode = productCode, RevisionNo = revisionNo }).Result)
                 {
                     // IDs are printed in uppercase hex without padding, for example 0x2 for 2.
                     errMsg += Environment.NewLine + string.Format(Language.Message.ESIIdentifications, $"0x{venorId:X}", $"0x{productCode:X}", $"0x{revisionNo:X}");

@@ -197,7 +197,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 				}
 				// Only 16-bit D registers allow switching the display size; every other location
 				// or size keeps a fixed width.
-				if (addressValue.Location == "D" && addressValue.SizeUnit == SizeUnit.B2)
+				if (addressValue.Location == "D" && addressValue.SizeUnit == SizeUnit.B)
 				{
 					varTokenAddr.CanSwithDisplaySize = true;
 				}

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using PelreLin.Component.Common.Utils.Interface;
 using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.Model.FileManager;
@@ -11,7 +13,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model
     /// is (AxisPropertiesWJ.IsEtherCatMachine); the pool is saved in the project file and sent
     /// to the controller as the block that CommunicationDataWJ builds.
     /// </summary>
-    public class AxisPoolManagerWJ : AxisPoolManager, IAxisFileManager, ICommunicationData, IAxisPoolManagerPropertiesCanEdit
+    public class AxisPoolManagerWJ : AxisPoolManager, IAxisFileManager, ICommunicationData, IAxisPoolManagerPropertiesCanEdit, IAxisPoolManagerSupportUniqueAxisID
     {
         public AxisPoolManagerWJ(string deviceName) : base(deviceName)
         {
@@ -61,6 +63,24 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model
         protected override IMotionAPIObject CreateApiFuncObject()
         {
             return new ApiFuncObjectWJ(this);
+        }
+
+        public bool IsNewAxisIdUsed(int curID, int newID)
+        {
+            return newID != curID && GetAxes().OfType<AxisSettingWJ>().Any(x => x.AxisID == newID);
+        }
+
+        /// <summary>
+        /// The numbers in the range of the AxisID parameter that no axis of the pool holds.
+        /// </summary>
+        public IEnumerable<int> GetUnUsedAxisIDList()
+        {
+            var axes = GetAxes().OfType<AxisSettingWJ>().ToList();
+            var para = axes.Select(x => (x.GroupItemsMgr.GetGroupItemByPropName(nameof(GroupItem_ParaBindingWJ)) as GroupItem_ParaBindingWJ)?.Para_AxisID).FirstOrDefault(x => x != null);
+            if (para == null || !int.TryParse(para.Min, out int min) || !int.TryParse(para.Max, out int max))
+                return Enumerable.Empty<int>();
+            var used = new HashSet<int>(axes.Select(x => x.AxisID));
+            return Enumerable.Range(min, max - min + 1).Where(x => !used.Contains(x)).ToList();
         }
 
         protected override IAxisSetting DoCreateAxis()

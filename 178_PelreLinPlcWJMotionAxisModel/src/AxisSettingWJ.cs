@@ -36,6 +36,15 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model
         }
 
         /// <summary>
+        /// The axis number, kept in the AxisID parameter.
+        /// </summary>
+        public int AxisID
+        {
+            get { int.TryParse(groupItemParaBinding.Para_AxisID?.GetValue(), out int id); return id; }
+            set { if (groupItemParaBinding.Para_AxisID != null) DdfParameterValueExtend.SetValidValue(groupItemParaBinding.Para_AxisID, value.ToString()); }
+        }
+
+        /// <summary>
         /// From no type the subclass clears the servo binding; then the axis is set up for its type.
         /// </summary>
         public virtual void DoChangeAxisType(int fromAxisType, int toAxisType)
@@ -117,6 +126,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model
             groupItemParaBinding.Axis = this;
             groupItemParaBinding.UnitDisplay = (ViewItem_UnitDisplay)ViewItemsMgr.AddViewItem(new ViewItem_UnitDisplay(groupItemParaBinding.Para_UnitSelect));
             GroupItemsMgr.AddGroupViewItem(groupItemParaBinding);
+            groupItemCyclicData.Binding = groupItemParaBinding;
             GroupItemsMgr.AddGroupViewItem(groupItemCyclicData);
 
             var loader = (AxisDescriptionLoader)SuperManager.DescriptionLoader;
@@ -207,6 +217,8 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model
         public IDdfParameterValue Para_MaxVelocity { get; internal set; }
         public IDdfParameterValue Para_HomingMethod { get; internal set; }
         public IDdfParameterValue Para_HomingSpeed { get; internal set; }
+        public IDdfParameterValue Para_HomingSpeed1 { get; internal set; }
+        public IDdfParameterValue Para_HomingSpeed2 { get; internal set; }
         public IDdfParameterValue Para_AccDecSettingMode { get; internal set; }
         public IDdfParameterValue Para_SameAsAbove { get; internal set; }
         public IDdfParameterValue Para_AccelerationTime { get; internal set; }
@@ -240,6 +252,13 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model
         public bool _IsCurrentChecked;
         public bool _IsUserDefinedChecked;
         public CyclicComDataWJ _UserDefinedData = new CyclicComDataWJ(0, 0, 0);
+
+        internal GroupItem_ParaBindingWJ Binding { get; set; }
+
+        /// <summary>
+        /// The servo of the axis, whose objects the user-defined value can be picked from.
+        /// </summary>
+        public IServoDevice GetCurrentServoDevice() => Binding?.GetCurrentServoDevice();
 
         public List<CyclicComDataWJ> GetCyclicComData()
         {

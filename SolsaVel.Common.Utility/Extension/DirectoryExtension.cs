@@ -79,6 +79,35 @@ namespace SolsaVel.Common.Utility.Extension
         }
 
         /// <summary>
+        /// Brings the destination folder level with the source as robocopy does: files missing there
+        /// or differing in size or time are copied. ReturnValue tells whether any file was copied.
+        /// </summary>
+        public static MyResult<bool> RoboCopy(this string sourceDirectory, string destinationDirectory)
+        {
+            try
+            {
+                var copied = false;
+                foreach (var file in Directory.GetFiles(sourceDirectory, "*", SearchOption.AllDirectories))
+                {
+                    var target = new FileInfo(Path.Combine(destinationDirectory, file.Substring(sourceDirectory.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)));
+                    var source = new FileInfo(file);
+                    if (target.Exists && target.Length == source.Length && target.LastWriteTimeUtc == source.LastWriteTimeUtc)
+                    {
+                        continue;
+                    }
+                    Directory.CreateDirectory(target.DirectoryName);
+                    source.CopyTo(target.FullName, true);
+                    copied = true;
+                }
+                return MyResult<bool>.OK(copied);
+            }
+            catch (Exception err)
+            {
+                return MyResult<bool>.Failure(err.Message);
+            }
+        }
+
+        /// <summary>
         /// Deletes the folder with all it holds, read-only files too.
         /// </summary>
         public static void Delete(this string path)

@@ -45,6 +45,14 @@ namespace SolsaVel.Common.Utility.Extension
         }
 
         /// <summary>
+        /// The Description attribute's text of the member, else the member name.
+        /// </summary>
+        public static string GetDescription(this System.Enum value)
+        {
+            return GetField(value)?.GetCustomAttribute<System.ComponentModel.DescriptionAttribute>()?.Description ?? value.ToString();
+        }
+
+        /// <summary>
         /// The PrimaryKeyword of the member, else the member name.
         /// </summary>
         public static string GetPrimaryKeyword(this System.Enum value)

@@ -149,6 +149,16 @@ namespace SolsaVel.Common.Utility.IO
             return int.TryParse(text, out var value) ? value : defaultValue;
         }
 
+        public long ReadInteger64(string section, string key, long defaultValue)
+        {
+            var text = ReadString(section, key, null)?.Trim();
+            if (text != null && text.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+            {
+                return long.TryParse(text.Substring(2), System.Globalization.NumberStyles.HexNumber, null, out var hex) ? hex : defaultValue;
+            }
+            return long.TryParse(text, out var value) ? value : defaultValue;
+        }
+
         /// <summary>
         /// The value read as the type of defaultValue (a number, bool or string); defaultValue
         /// when the key is missing or does not parse as that type.

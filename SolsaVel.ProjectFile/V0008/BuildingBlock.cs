@@ -23,6 +23,18 @@ namespace SolsaVel.ProjectFile.V0008
             FunctionCardPhysicalPortId = source.FunctionCardPhysicalPortId;
         }
 
+        /// <summary>Takes every place field of the source.</summary>
+        public void CopyFrom(BuildingBlock source)
+        {
+            NodeId = source.NodeId;
+            RackId = source.RackId;
+            ModuleId = source.ModuleId;
+            SlotIndex = source.SlotIndex;
+            PortId = source.PortId;
+            Protocol = source.Protocol;
+            FunctionCardPhysicalPortId = source.FunctionCardPhysicalPortId;
+        }
+
         public Guid NodeId { get; set; }
 
         public Guid RackId { get; set; }

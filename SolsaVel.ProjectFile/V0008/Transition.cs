@@ -19,3 +19,15 @@ namespace SolsaVel.ProjectFile.V0008
         BI
     }
 }
+
+namespace SolsaVel.ProjectFile.V0008
+{
+    public static class TransitionExtension
+    {
+        /// <summary>The transition as the ENI builder names it ("IP", "PS", ...).</summary>
+        public static string GetEniGeneratorKeyword(this Transition transition)
+        {
+            return transition.ToString();
+        }
+    }
+}

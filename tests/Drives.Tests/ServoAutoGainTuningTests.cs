@@ -66,6 +66,18 @@ public class ServoAutoGainTuningTests : IDisposable
         }
     }
 
+    [Fact]
+    public void StartWithAProjectArgumentTakesTheProjectFromItsPathAndName()
+    {
+        using (Ui ui = new Ui(typeof(ServoTuningA2Form), args: new[] { ProjectFile }))
+        {
+            Assert.Contains("Axis ID: 1", ui.Run(() => ui.Form.Text));
+            Ui.Until(() => Value(ui, "P2-04") == "628");
+            Assert.Equal(folder, Utils.ProjectInformation.ProjectPath);
+            Assert.Equal("Line1", Utils.ProjectInformation.ProjectName);
+        }
+    }
+
     [Theory]
     [InlineData("no manager", "The communication is not connected.")]
     [InlineData("simulator", "The simulator mode is not supported.")]

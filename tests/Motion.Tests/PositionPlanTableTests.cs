@@ -70,8 +70,7 @@ public class PositionPlanTableTests : IDisposable
         Assert.Equal(1000, loaded.AxisUnitItem.Axis1Define.PLCActPulseNum);
     }
 
-    // Passes without MONO_IOMAP; under the README's MONO_IOMAP=all the started UnZip leaves no table (open).
-    [Fact(Skip = "fails under MONO_IOMAP=all, which the build-and-test command sets")]
+    [Fact]
     public void LegacyTableIsImportedThroughUnZip()
     {
         string text = string.Join("\r\n",

@@ -272,7 +272,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage
             ProtocolTabControl.ShowTabHeader = DefaultBoolean.False;
         }
 
-        protected override bool ProcessKeyPreview(ref Message m)
+        protected override bool ProcessKeyPreview(ref System.Windows.Forms.Message m)
         {
             var wParam = m.WParam.ToInt32();
 

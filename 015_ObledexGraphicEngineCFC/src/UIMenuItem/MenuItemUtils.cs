@@ -20,6 +20,7 @@ namespace Obledex.GraphicEngine.CFC.UIMenuItem
                 if (menuItem is TBarSubItemButton button)
                 {
                     BindingBarButtonItem(barItem, button);
+                    barItem.ItemClick += (sender, e) => button.PerformClick();
                 }
                 else
                 {

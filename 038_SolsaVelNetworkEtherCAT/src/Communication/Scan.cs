@@ -68,7 +68,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
 
             // Looks up a description file by the vendor id, product code and revision read from
             // the slave; all three must match for a name and description to come from the file.
-            var findResult = DiaReader.GetDiaDeviceIdByIDevice(Define.Enum.FileTypeCode.ECAT, tempEsiDevice);//Check if there is.esi file that corresponds to information(VendorId, ProductCode, RevisionNo) which are get from slave.
+            var findResult = DiaReader.GetDiaDeviceIdByIDevice(Define.Enum.FileTypeCode.ESI, tempEsiDevice);//Check if there is.esi file that corresponds to information(VendorId, ProductCode, RevisionNo) which are get from slave.
             if (findResult.Result == false)
             {
                 // With no matching file the slave still gets a row, shown by its raw identity in

@@ -24,8 +24,10 @@ using System.Reflection;
 using SolsaVel.Network.EtherCAT.Structure;
 using static EcEniEngine.EcEniFile;
 using EcEniEngine;
+using PelreLin.DIAStudio.Network.EtherCAT;
 using ModifySymbol = SolsaVel.Network.EtherCAT.Pdo.ModifySymbol;
 using InitCmdModifySymbol = SolsaVel.ProjectFile.V0008.ModifySymbol;
+using ESIPaser = SolsaVel.Network.ProjectConverter.ECAT.Struct.ESIPaser;
 
 namespace SolsaVel.Network.EtherCAT.Eni
 {
@@ -816,7 +818,7 @@ namespace SolsaVel.Network.EtherCAT.Eni
 
         private static void SetPdoConfig(NodeInfo_ECAT_DeviceBase moduleECAT, Structure.Slave configSlave, PdoMappingType pdoType)
         {
-            List<PdoInfo> pdos;
+            IEnumerable<PdoInfo> pdos;
             if (pdoType == PdoMappingType.TxPdo)
             {
                 pdos = moduleECAT.PdoMapping.TxPdos;
@@ -980,8 +982,8 @@ namespace SolsaVel.Network.EtherCAT.Eni
                 InitCmdModifySymbol status = iniCmd.ModifySymbol;
                 switch (status)
                 {
-                    case InitCmdModifySymbol.Edit:
-                    case InitCmdModifySymbol.Add:
+                    case InitCmdModifySymbol.ModifyCommandByUser:
+                    case InitCmdModifySymbol.AddCommandByUser:
                         // Array commands concatenate their values without a separator. Scalar
                         // commands are converted to hex, and the command is dropped silently if
                         // conversion fails.
@@ -1008,14 +1010,13 @@ namespace SolsaVel.Network.EtherCAT.Eni
                         break;
                     // The "2" variants use EditInitCmd instead of AddInitCmd. Otherwise their
                     // value handling is the same as the block above.
-                    case InitCmdModifySymbol.Edit2:
-                    case InitCmdModifySymbol.Add2:
+                    case InitCmdModifySymbol.ModifyCommandFromESI:
                         {
-                            var initCmdArray = iniCmd as InitCommandArray;
-                            if (initCmdArray != null)
+                            var initCmdArray2 = iniCmd as InitCommandArray;
+                            if (initCmdArray2 != null)
                             {
                                 var mergedVal = string.Empty;
-                                foreach (var aryVal in initCmdArray.ArrayValue)
+                                foreach (var aryVal in initCmdArray2.ArrayValue)
                                 {
                                     mergedVal += aryVal;
                                 }
@@ -1033,7 +1034,7 @@ namespace SolsaVel.Network.EtherCAT.Eni
                             }
                             break;
                         }
-                    case InitCmdModifySymbol.Remove:
+                    case InitCmdModifySymbol.DeleteCommandFromESI:
                         configSlave.RemoveInitCmd(index, subIndex, (ushort)iniCmd.Direction);
                         break;
 
@@ -1120,11 +1121,11 @@ namespace SolsaVel.Network.EtherCAT.Eni
 
             if (ProjectInfo.IsDeveloperMode)
             {
-                EniBuilder.Instance.SetLogLevel(Define.Enum.Level.WARN);
+                EniBuilder.Instance.SetLogLevel(Define.Enum.Level.Warn);
             }
             else
             {
-                EniBuilder.Instance.SetLogLevel(Define.Enum.Level.ERROR);
+                EniBuilder.Instance.SetLogLevel(Define.Enum.Level.Error);
             }
 
             var esiPathsSet = new HashSet<string>(esiPaths);
@@ -1196,7 +1197,7 @@ namespace SolsaVel.Network.EtherCAT.Eni
             // file.
             if (layoutEWithProtocolHeaders)
             {
-                eniDevice.SettingsData.ProcessImageLayout = EcEniDevice.SettingsProcessImageLayout.E;
+                eniDevice.SettingsData.ProcessImageLayout = EcEniDevice.SettingsProcessImageLayout.EWithProtocolHeaders;
                 eniDevice.SettingsUpdate(eniDevice.SettingsData);
             }
 
@@ -1232,11 +1233,11 @@ namespace SolsaVel.Network.EtherCAT.Eni
 
             if (ProjectInfo.IsDeveloperMode)
             {
-                EniBuilder.Instance.SetLogLevel(Define.Enum.Level.WARN);
+                EniBuilder.Instance.SetLogLevel(Define.Enum.Level.Warn);
             }
             else
             {
-                EniBuilder.Instance.SetLogLevel(Define.Enum.Level.ERROR);
+                EniBuilder.Instance.SetLogLevel(Define.Enum.Level.Error);
             }
 
             var esiFilesHashSet = new HashSet<string>(esiPaths);
@@ -1296,7 +1297,7 @@ namespace SolsaVel.Network.EtherCAT.Eni
 
             if (layoutEWithProtocolHeaders)
             {
-                eniDevice.SettingsData.ProcessImageLayout = EcEniDevice.SettingsProcessImageLayout.E;
+                eniDevice.SettingsData.ProcessImageLayout = EcEniDevice.SettingsProcessImageLayout.EWithProtocolHeaders;
                 eniDevice.SettingsUpdate(eniDevice.SettingsData);
             }
 

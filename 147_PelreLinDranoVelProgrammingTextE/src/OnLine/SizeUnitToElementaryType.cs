@@ -3,6 +3,8 @@ using System;
 
 namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
 {
+    using Address = PelreLin.DIAStudio.Programming.Address;
+
     public static class SizeUnitToElementaryType
     {
         /// <summary>
@@ -18,36 +20,33 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
 
             switch (sizeUnit)
             {
-                case Address.SizeUnit.Bit:
+                case Address.SizeUnit.X:
                     type = new ElementaryType(ElementaryDataType.BOOL);
                     result = true;
                     break;
-                case Address.SizeUnit.Byte:
+                case Address.SizeUnit.B:
                     type = new ElementaryType(ElementaryDataType.BYTE);
                     result = true;
                     break;
-                case Address.SizeUnit.Word:
+                case Address.SizeUnit.W:
                     type = new ElementaryType(ElementaryDataType.WORD);
                     result = true;
                     break;
-                case Address.SizeUnit.Double:
+                case Address.SizeUnit.D:
                     type = new ElementaryType(ElementaryDataType.DWORD);
                     result = true;
                     break;
-                case Address.SizeUnit.LReal:
+                case Address.SizeUnit.L:
                     type = new ElementaryType(ElementaryDataType.LREAL);
                     result = true;
                     break;
                 // String units map to their per-character width (BYTE or WORD) rather than to a
                 // string type.
-                case Address.SizeUnit.StringByte:
+                case Address.SizeUnit.ASCII:
                     type = new ElementaryType(ElementaryDataType.BYTE);
                     result = true;
                     break;
-                case Address.SizeUnit.StringWord:
-                    type = new ElementaryType(ElementaryDataType.WORD);
-                    result = true;
-                    break;
+                // SizeUnit has no word-wide text unit; a StringWord case (WORD) stood here.
             }
 
             return result;

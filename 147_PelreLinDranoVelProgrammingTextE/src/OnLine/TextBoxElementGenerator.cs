@@ -203,7 +203,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
 			if (TryGetAddressing(textbox.VariableAddress, out Addressing addressing))
 			{
 				// Real and Double also fetch a binary form into the second slot.
-				if (addressing.SizeUnit == SizeUnit.Real || addressing.SizeUnit == SizeUnit.Double)
+				if (addressing.SizeUnit == SizeUnit.XW || addressing.SizeUnit == SizeUnit.XD)
 				{
 					outputStr[1] = monitorAdaptor.GetRegisterValue(textbox.VariableAddress, DisplayFormat.Binary, DisplayBit.NA, decimalPlace);
 				}
@@ -625,7 +625,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
 										OnBoolSetOffEvent?.Invoke(addr);
 									};
 								}
-								onlineTextbox.OnValueSettingEvent += (addr, value, format, size) =>
+								onlineTextbox.OnValueSettingEvent += (addr, value, format, size, stringLength) =>
 								{
 									OnValueSettingEvent?.Invoke(addr,value, format, size);
 								};

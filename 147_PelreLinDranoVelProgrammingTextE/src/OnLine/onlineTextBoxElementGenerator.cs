@@ -246,7 +246,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
             {
                 // For 64-bit registers a second reading, as a Boolean, is taken;
                 // UpdateTextBoxByValue uses it to colour the counter-on background.
-                if (addressing.SizeUnit == SizeUnit.Bit64 || addressing.SizeUnit == SizeUnit.Bit64Double)
+                if (addressing.SizeUnit == SizeUnit.XW || addressing.SizeUnit == SizeUnit.XD)
                 {
                     outputStr[1] = monitorAdaptor.GetRegisterValue(textbox.VariableAddress, DisplayFormat.Bin
                         , DisplayBit.Boolean, decimalPlace, isIecDecimalPlace);

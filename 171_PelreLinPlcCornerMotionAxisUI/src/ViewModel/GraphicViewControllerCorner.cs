@@ -3,13 +3,13 @@ using PelreLin.Component.Motion.Axis.UI;
 using PelreLin.Component.Motion.Axis.UI.ViewModel;
 using System;
 using System.Linq;
-using PelreLin.Component.Common.Utils.MultiLang;
+//TMPusing PelreLin.Component.Common.Utils.MultiLang;
 using System.ComponentModel;
 using PelreLin.Component.Common.UI.ViewModel;
 using PelreLin.Component.Motion.Axis.Model;
 using SolsaVel.Common.Interface.DeviceBase;
-using PelreLin.Component.Common.DB;
-using PelreLin.Plc.Corner.Motion.Axis.Model.DB;
+//TMPusing PelreLin.Component.Common.DB;
+//TMPusing PelreLin.Plc.Corner.Motion.Axis.Model.DB;
 
 namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel
 {

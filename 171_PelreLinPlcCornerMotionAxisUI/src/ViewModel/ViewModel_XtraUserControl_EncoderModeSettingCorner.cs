@@ -1,4 +1,4 @@
-using PelreLin.Component.Common.UI.UIHelper;
+//TMPusing PelreLin.Component.Common.UI.UIHelper;
 using PelreLin.Component.Motion.Axis.UI.ViewModel;
 using PelreLin.Plc.Corner.Motion.Axis.Model;
 

@@ -1,4 +1,4 @@
-using PelreLin.Component.Common.UI.UIHelper;
+//TMPusing PelreLin.Component.Common.UI.UIHelper;
 using PelreLin.Plc.Corner.Motion.Axis.Model;
 
 namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraDiagram
 {
-    public class DiagramControl : Control, DevExpress.Diagram.Core.IDiagramControl
+    public partial class DiagramControl : Control, DevExpress.Diagram.Core.IDiagramControl
     {
         float zoomFactor = 1f;
 
@@ -67,7 +67,7 @@ namespace DevExpress.XtraDiagram
             return Find(Items, p);
         }
 
-        static DiagramItem Find(IEnumerable<DiagramItem> items, PointF p)
+        DiagramItem Find(IEnumerable<DiagramItem> items, PointF p)
         {
             foreach (DiagramItem item in items.Reverse())
             {
@@ -75,7 +75,7 @@ namespace DevExpress.XtraDiagram
                 var container = item as DiagramContainer;
                 DiagramItem inner = container == null ? null : Find(container.Items, p);
                 if (inner != null) return inner;
-                if (item.CanSelect && item.Bounds.Contains(p)) return item;
+                if (item.CanSelect && item.Bounds.Contains(p) && AcceptsHit(item)) return item;
             }
             return null;
         }

@@ -30,4 +30,8 @@ namespace DevExpress.Xpf.Bars
     {
         public string BarItemName { get; set; }
     }
+
+    public class BarSplitButtonItemLink : BarButtonItemLink
+    {
+    }
 }

@@ -3,6 +3,9 @@ namespace DevExpress.Xpf.Bars
 {
     public class BarCheckItem : BarItem
     {
-        public bool? IsChecked { get; set; }
+        public static readonly System.Windows.DependencyProperty IsCheckedProperty =
+            System.Windows.DependencyProperty.Register(nameof(IsChecked), typeof(bool?), typeof(BarCheckItem), new System.Windows.FrameworkPropertyMetadata(false, System.Windows.FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public bool? IsChecked { get => (bool?)GetValue(IsCheckedProperty); set => SetValue(IsCheckedProperty, value); }
     }
 }

@@ -23,5 +23,8 @@ namespace DevExpress.Xpf.Bars
         public double EditWidth { get; set; }
 
         public DataTemplate EditTemplate { get; set; }
+
+        /// <summary>The style of the editor the item shows.</summary>
+        public Style EditStyle { get; set; }
     }
 }

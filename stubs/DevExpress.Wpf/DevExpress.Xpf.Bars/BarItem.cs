@@ -7,19 +7,32 @@ namespace DevExpress.Xpf.Bars
     public class BarItem : FrameworkContentElement
     {
         public string BarItemName { get; set; }
-        public object Content { get; set; }
-        public ImageSource Glyph { get; set; }
+        public static readonly DependencyProperty ContentProperty = DependencyProperty.Register(nameof(Content), typeof(object), typeof(BarItem));
+        public static readonly DependencyProperty GlyphProperty = DependencyProperty.Register(nameof(Glyph), typeof(ImageSource), typeof(BarItem));
+        public static readonly DependencyProperty KeyGestureProperty = DependencyProperty.Register(nameof(KeyGesture), typeof(System.Windows.Input.KeyGesture), typeof(BarItem));
+        public static readonly DependencyProperty CommandParameterProperty = DependencyProperty.Register(nameof(CommandParameter), typeof(object), typeof(BarItem));
+        public static readonly DependencyProperty IsVisibleProperty = DependencyProperty.Register(nameof(IsVisible), typeof(bool), typeof(BarItem), new PropertyMetadata(true));
+
+        public object Content { get => GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
+        public ImageSource Glyph { get => (ImageSource)GetValue(GlyphProperty); set => SetValue(GlyphProperty, value); }
+        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
+        public bool IsVisible { get => (bool)GetValue(IsVisibleProperty); set => SetValue(IsVisibleProperty, value); }
         public GlyphSize GlyphSize { get; set; }
         public Thickness Padding { get; set; }
         public Brush Foreground { get; set; }
         public System.Windows.Input.ICommand Command { get; set; }
-        public System.Windows.Input.KeyGesture KeyGesture { get; set; }
+        public System.Windows.Input.KeyGesture KeyGesture { get => (System.Windows.Input.KeyGesture)GetValue(KeyGestureProperty); set => SetValue(KeyGestureProperty, value); }
         public BarItemDisplayMode BarItemDisplayMode { get; set; }
 
         public event ItemClickEventHandler ItemClick;
     }
 
     public class BarButtonItem : BarItem
+    {
+    }
+
+    /// <summary>A button with a drop-down part.</summary>
+    public class BarSplitButtonItem : BarButtonItem
     {
     }
 

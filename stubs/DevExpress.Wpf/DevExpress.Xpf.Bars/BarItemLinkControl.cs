@@ -11,6 +11,16 @@ namespace DevExpress.Xpf.Bars
         public BarItemLinkControl(BarItemLinkBase link)
         {
             Link = link;
+            Loaded += (sender, e) => OnLoaded(sender, e);
+            Unloaded += (sender, e) => OnUnloaded(sender, e);
+        }
+
+        protected virtual void OnLoaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+        }
+
+        protected virtual void OnUnloaded(object sender, System.Windows.RoutedEventArgs e)
+        {
         }
 
         public BarItemLinkBase Link { get; }
@@ -25,6 +35,17 @@ namespace DevExpress.Xpf.Bars
 
         /// <summary>The button item the link shows.</summary>
         public BarButtonItem ButtonItem { get; set; }
+    }
+
+    public class BarSplitButtonItemLinkControl : BarButtonItemLinkControl
+    {
+        public BarSplitButtonItemLinkControl(BarSplitButtonItemLink link)
+            : base(link)
+        {
+        }
+
+        /// <summary>Whether the drop-down part is open.</summary>
+        public bool IsPopupOpen { get; set; }
     }
 
     /// <summary>Makes the control of a link, by the link's type.</summary>

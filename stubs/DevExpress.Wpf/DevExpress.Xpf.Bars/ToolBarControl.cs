@@ -19,5 +19,6 @@ namespace DevExpress.Xpf.Bars
 
     public class BarContainerControl : ItemsControl
     {
+        public Orientation Orientation { get; set; }
     }
 }

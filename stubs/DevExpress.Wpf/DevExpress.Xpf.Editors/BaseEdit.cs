@@ -5,6 +5,16 @@ namespace DevExpress.Xpf.Editors
 {
     public class BaseEdit : TextBox
     {
+        /// <summary>The routed form of the Validate event, for styles that set a handler.</summary>
+        public static readonly System.Windows.RoutedEvent ValidateEvent =
+            System.Windows.EventManager.RegisterRoutedEvent("Validate", System.Windows.RoutingStrategy.Direct, typeof(ValidationEventHandler), typeof(BaseEdit));
+
+        public event ValidationEventHandler Validate
+        {
+            add { AddHandler(ValidateEvent, value); }
+            remove { RemoveHandler(ValidateEvent, value); }
+        }
+
         /// <summary>The edited value; a plain editor's value is its text.</summary>
         public virtual object EditValue
         {

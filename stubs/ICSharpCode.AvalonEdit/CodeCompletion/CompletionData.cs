@@ -15,9 +15,15 @@ namespace ICSharpCode.AvalonEdit.CodeCompletion
         {
         }
 
-        public CompletionData(string text, object description, CompletionDataType completionDataType,
-            IEnumerable<string> inputs, IEnumerable<string> outputs, InvokerFormat invokerFormat = InvokerFormat.None)
+        public CompletionData(string text, object description)
+            : this(text, description, default(CompletionDataType))
         {
+        }
+
+        public CompletionData(string text, object description, CompletionDataType completionDataType,
+            IEnumerable<string> inputs, IEnumerable<string> outputs = null, InvokerFormat CallType = InvokerFormat.None)
+        {
+            InvokerFormat invokerFormat = CallType;
             Text = text;
             Description = description;
             Type = completionDataType;

@@ -37,6 +37,33 @@ namespace ICSharpCode.AvalonEdit.CodeCompletion
         SfcPouName,
         StepName,
         VARIABLE,
+        // Kinds the text editors' completion lists name.
+        Api,
+        Array,
+        DataType,
+        Default,
+        EnumConstant,
+        FbType,
+        KeyWord,
+        Keyword,
+        LibraryNamespace,
+        Literal,
+        Member,
+        NameSpace,
+        Normal,
+        OnlySign,
+        POUType,
+        RunSFC,
+        StructMember,
+        StructType,
+        TaskKeyword,
+        Type,
+        VarType,
+        Variable,
+        VariableKeyword,
+        VariableType,
+        VariableTypeExtend,
+        elementaryType,
     }
 
     /// <summary>
@@ -49,5 +76,10 @@ namespace ICSharpCode.AvalonEdit.CodeCompletion
         Upper,
         Invoker_with_params,
         COMPILER,
+        // Call forms the text editors write: name with "()" , name with ";" and "," after the
+        // parameters, and an enum value or function name taken as it is.
+        AddParentheseAndEmpty,
+        AddSemicolonAndComma,
+        EnumAndFunction,
     }
 }

@@ -5,6 +5,7 @@
  *   int32 little-endian machine type | uint8 password length n | n password bytes | gzip stream,
  * and unpack the stream only when the password given matches (none given: n must be 0).
  * UnZip takes ANSI paths; the other entries take UTF-16 paths (CharSet.Unicode).
+ * Under MONO_IOMAP, as in Mono's own file calls, a backslash in a path is a separator.
  */
 #include <fcntl.h>
 #include <stdint.h>
@@ -36,6 +37,15 @@ static char *to_utf8(const uint16_t *s)
     }
     *p = 0;
     return out;
+}
+
+/* The path as Mono's file calls take it: backslashes become '/' under MONO_IOMAP (in place). */
+static char *mapped(char *path)
+{
+    if (getenv("MONO_IOMAP"))
+        for (char *p = path; *p; p++)
+            if (*p == '\\') *p = '/';
+    return path;
 }
 
 /* Inflates the gzip stream that starts at the current offset of fd into outPath; 1 on success. */
@@ -71,7 +81,7 @@ static int open_packed(const char *path, int32_t *machineType, char *password)
 
 static int unpack(const uint16_t *input, const uint16_t *output, const uint16_t *password)
 {
-    char *in = to_utf8(input), *out = to_utf8(output), *given = password ? to_utf8(password) : strdup("");
+    char *in = mapped(to_utf8(input)), *out = mapped(to_utf8(output)), *given = password ? to_utf8(password) : strdup("");
     char stored[256];
     int32_t machineType;
     int ok = 0;
@@ -86,8 +96,10 @@ static int unpack(const uint16_t *input, const uint16_t *output, const uint16_t 
 
 void UnZip(const char *inputFileName, const char *outputFileName)
 {
-    int fd = open(inputFileName, O_RDONLY);
-    if (fd >= 0) inflate_to(fd, outputFileName);
+    char *in = mapped(strdup(inputFileName)), *out = mapped(strdup(outputFileName));
+    int fd = open(in, O_RDONLY);
+    if (fd >= 0) inflate_to(fd, out);
+    free(in); free(out);
 }
 
 void UnZipISPProject(const uint16_t *inputFileName, const uint16_t *outputFileName)
@@ -108,7 +120,7 @@ int UnZipPouwithPassWord(const uint16_t *inputFileName, const uint16_t *outputFi
 /* The machine type stored in a packed project or unit, or -1 when it cannot be read. */
 int GetMachineType(const uint16_t *inputFileName)
 {
-    char *in = to_utf8(inputFileName);
+    char *in = mapped(to_utf8(inputFileName));
     char stored[256];
     int32_t machineType;
     int fd = open_packed(in, &machineType, stored);

@@ -20,7 +20,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.IndustrialIntern
             _logRowData = logRowData;
         }
 
-        [Display(ResourceType = typeof(PLC.Language.UserInterface), Name = "ColumnId")]
+        [Display(ResourceType = typeof(SolsaVel.Language.UserInterface), Name = "ColumnId")]
         public Byte RowID
         {
             get => _logRowData.ID;
@@ -31,7 +31,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.IndustrialIntern
             }
         }
 
-        [Display(ResourceType = typeof(PLC.Language.UserInterface), Name = "ColumnName")]
+        [Display(ResourceType = typeof(SolsaVel.Language.UserInterface), Name = "ColumnName")]
         public String Name
         {
             get => _logRowData.Name;
@@ -46,8 +46,8 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.IndustrialIntern
             }
         }
 
-        [Display(ResourceType = typeof(PLC.Language.UserInterface), Name = "RegisterType")]
-        public PLC.ProjectFile.V0008.RegisterType? RegisterType
+        [Display(ResourceType = typeof(SolsaVel.Language.UserInterface), Name = "RegisterType")]
+        public SolsaVel.Define.Enum.RegisterType? RegisterType
         {
             get
             {
@@ -67,7 +67,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.IndustrialIntern
             }
         }
 
-        [Display(ResourceType = typeof(PLC.Language.UserInterface), Name = "RegisterAddress")]
+        [Display(ResourceType = typeof(SolsaVel.Language.UserInterface), Name = "RegisterAddress")]
         public string RegisterAddress
         {
             get
@@ -88,8 +88,8 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.IndustrialIntern
                 OnPropertyChanged(nameof(RegisterAddress));
             }
         }
-        [Display(ResourceType = typeof(PLC.Language.UserInterface), Name = "DataType")]
-        public PLC.ProjectFile.V0008.Format? DataType
+        [Display(ResourceType = typeof(SolsaVel.Language.UserInterface), Name = "DataType")]
+        public SolsaVel.ProjectFile.V0008.Format? DataType
         {
             get
             {
@@ -106,7 +106,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.IndustrialIntern
             }
         }
 
-        [Display(ResourceType = typeof(PLC.Language.UserInterface), Name = "DecimalPlaces")]
+        [Display(ResourceType = typeof(SolsaVel.Language.UserInterface), Name = "DecimalPlaces")]
         public string DecimalPlaces
         {
             get
@@ -143,7 +143,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.IndustrialIntern
             if (String.IsNullOrEmpty(inputValue) == false &&
                 _logTable.LogRowDataList.Any(x => x.ID != this._logRowData.ID && String.Equals(x.Name, inputValue)))
             {
-                return MyResult.Failure(PLC.Language.Message.NameDuplicate);
+                return MyResult.Failure(SolsaVel.Language.Message.NameDuplicate);
             }
             return MyResult.OK();
         }
@@ -169,20 +169,20 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.IndustrialIntern
         }
         public string GetRegisterAddressRangeInfo()
         {
-            return $"{PLC.Language.UserInterface.Min}:{_logRowData.RegisterAddress.MinimumValue} {PLC.Language.UserInterface.Max}:{_logRowData.RegisterAddress.MaximumValue}";
+            return $"{SolsaVel.Language.UserInterface.Min}:{_logRowData.RegisterAddress.MinimumValue} {SolsaVel.Language.UserInterface.Max}:{_logRowData.RegisterAddress.MaximumValue}";
         }
 
         public string GetDecimalPlacesRangeInfo()
         {
-            return $"{PLC.Language.UserInterface.Min}:{_logRowData.DecimalPlaces.MinimumValue} {PLC.Language.UserInterface.Max}:{_logRowData.DecimalPlaces.MaximumValue}";
+            return $"{SolsaVel.Language.UserInterface.Min}:{_logRowData.DecimalPlaces.MinimumValue} {SolsaVel.Language.UserInterface.Max}:{_logRowData.DecimalPlaces.MaximumValue}";
         }
         private string GetWarningMessage(string value, string min, string max)
         {
             // The message has three lines: the range warning, the allowed min and max, and the
             // rejected input.
-            return PLC.Language.Message.ValueExceedsTheRange + Environment.NewLine + 
-                String.Format(PLC.Language.Message.ValueRange, min, max) + Environment.NewLine + 
-                PLC.Language.Message.InputValue + value;
+            return SolsaVel.Language.Message.ValueExceedsTheRange + Environment.NewLine + 
+                String.Format(SolsaVel.Language.Message.ValueRange, min, max) + Environment.NewLine + 
+                SolsaVel.Language.Message.InputValue + value;
         }
     }
 }

@@ -52,15 +52,15 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
 
                 if (filePath.Contains("CHT"))
                 {
-                    _ini = new PLC.Common.Utility.IO.Ini(fileFullPath, true, System.Text.Encoding.GetEncoding("big5"));
+                    _ini = new SolsaVel.Common.Utility.IO.Ini(fileFullPath, true, System.Text.Encoding.GetEncoding("big5"));
                 }
                 else if (filePath.Contains("CHS"))
                 {
-                    _ini = new PLC.Common.Utility.IO.Ini(fileFullPath, true, System.Text.Encoding.GetEncoding("gb2312"));
+                    _ini = new SolsaVel.Common.Utility.IO.Ini(fileFullPath, true, System.Text.Encoding.GetEncoding("gb2312"));
                 }
                 else
                 {
-                    _ini = new PLC.Common.Utility.IO.Ini(fileFullPath);
+                    _ini = new SolsaVel.Common.Utility.IO.Ini(fileFullPath);
                 }
 
                 if (!_ini.IsFileLoaded)
@@ -71,7 +71,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                 }
             }
 
-            private readonly PLC.Common.Utility.IO.Ini _ini;
+            private readonly SolsaVel.Common.Utility.IO.Ini _ini;
             private readonly AhErrorLogItem _errorLogItem;
             private readonly System.Guid _nodeId;
             private readonly int _bId;

@@ -56,15 +56,15 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                 // languages use the Ini default encoding.
                 if (filePath.Contains("CHT"))
                 {
-                    _ini = new PLC.Common.Utility.IO.Ini(fileFullPath, true, Encoding.GetEncoding("big5"));
+                    _ini = new SolsaVel.Common.Utility.IO.Ini(fileFullPath, true, Encoding.GetEncoding("big5"));
                 }
                 else if (filePath.Contains("CHS"))
                 {
-                    _ini = new PLC.Common.Utility.IO.Ini(fileFullPath, true, Encoding.GetEncoding("gb2312"));
+                    _ini = new SolsaVel.Common.Utility.IO.Ini(fileFullPath, true, Encoding.GetEncoding("gb2312"));
                 }
                 else
                 {
-                    _ini = new PLC.Common.Utility.IO.Ini(fileFullPath);
+                    _ini = new SolsaVel.Common.Utility.IO.Ini(fileFullPath);
                 }
 
                 if (!_ini.IsFileLoaded)
@@ -75,7 +75,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                 }
             }
 
-            private readonly PLC.Common.Utility.IO.Ini _ini;
+            private readonly SolsaVel.Common.Utility.IO.Ini _ini;
             protected readonly AsErrorLogItem _errorLogItem;
             private readonly System.Guid _nodeId;
             private readonly NodeInfoShell _nodeInfoShell;
@@ -212,7 +212,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                     return "0x" + _errorLogItem.ErrorCode.ToString("X4");
                 }
 
-                PLC.Network.Operator.NodeOperator nodeOperator = Operator.GetNodeOperator(_nodeInfoShell);
+                SolsaVel.Network.Operator.NodeOperator nodeOperator = Operator.GetNodeOperator(_nodeInfoShell);
                 DeviceType deviceType = nodeOperator.GetMainModuleBase().FieldBus.HardwareConfiguration.ProductInfo.DeviceType;
                 ModuleBase moduleBase = nodeOperator.GetModuleByLocation(_bId, _sId);
 

@@ -49,7 +49,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
             bool isMaster = true;
 
             this.InitializeBusinessLogic();
-            PLC.Network.Operator.NodeOperatorAH nodeOperator = Operator.GetNodeOperatorAH(_nodeInfoShell);
+            SolsaVel.Network.Operator.NodeOperatorAH nodeOperator = Operator.GetNodeOperatorAH(_nodeInfoShell);
             short slaveID = (short)nodeOperator.ConnectorSetting.SlaveID;
             ModuleBase mainModule = nodeOperator.GetMainModuleBase();
 
@@ -116,7 +116,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                 int bid;
                 int sid;
                 this.InitializeBusinessLogic();
-                PLC.Network.Operator.NodeOperatorAH nodeOperator = Operator.GetNodeOperatorAH(_nodeInfoShell);
+                SolsaVel.Network.Operator.NodeOperatorAH nodeOperator = Operator.GetNodeOperatorAH(_nodeInfoShell);
                 short slaveID = (short)nodeOperator.ConnectorSetting.SlaveID;
                 // Clear always uses the project location and ignores the redundant addressing used
                 // by refresh.
@@ -168,7 +168,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
 
             protected override void InitializeBusinessLogic()
             {
-                PLC.Network.Operator.NodeOperatorAH nodeOperator = Operator.GetNodeOperatorAH(_nodeInfoShell);
+                SolsaVel.Network.Operator.NodeOperatorAH nodeOperator = Operator.GetNodeOperatorAH(_nodeInfoShell);
                 _ahSeries = nodeOperator.GetAhSeriesBusinessLogic();
             }
         }

@@ -31,7 +31,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
             /// <param name="nodeInfoShell"></param>
             /// <param name="nodeId"></param>
             /// <param name="moduleBase"></param>
-            public ViewControllerAs(NodeInfoShell nodeInfoShell, Guid nodeId, PLC.Network.DeviceBase.ModuleBase moduleBase)
+            public ViewControllerAs(NodeInfoShell nodeInfoShell, Guid nodeId, SolsaVel.Network.DeviceBase.ModuleBase moduleBase)
                 : base(nodeInfoShell, nodeId, moduleBase)
             {
                 this.ViewModelList = new BindingList<VM_DdfDiagnosisAs>();
@@ -41,11 +41,11 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
             {
                 get
                 {
-                    PLC.Network.Operator.NodeOperator nodeOperator = Operator.GetNodeOperator(_nodeInfoShell);
-                    PLC.Network.DeviceBase.ModuleBase mainModuleBase = nodeOperator.GetMainModuleBase();
+                    SolsaVel.Network.Operator.NodeOperator nodeOperator = Operator.GetNodeOperator(_nodeInfoShell);
+                    SolsaVel.Network.DeviceBase.ModuleBase mainModuleBase = nodeOperator.GetMainModuleBase();
                     // Clearing the log is not offered when the main CPU is an
                     // As524cVariantCpuBase.
-                    return !(mainModuleBase.FieldBus.HardwareConfiguration is PLC.Network.DeviceBase.As524cVariantCpuBase);
+                    return !(mainModuleBase.FieldBus.HardwareConfiguration is SolsaVel.Network.DeviceBase.As524cVariantCpuBase);
                 }
             }
 
@@ -54,7 +54,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
 		int bid;
                 int sid;
                 this.InitializeBusinessLogic();
-                PLC.Network.Operator.NodeOperator nodeOperator = Operator.GetNodeOperator(_nodeInfoShell);
+                SolsaVel.Network.Operator.NodeOperator nodeOperator = Operator.GetNodeOperator(_nodeInfoShell);
                 // Location and slave id are read on the calling thread before the work moves to a
                 // background task.
                 short slaveID = (short)nodeOperator.ConnectorSetting.SlaveID;
@@ -102,7 +102,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                                 // the AS324mt table and all other entries from the As table.
                                 if (item.BID == 1 && item.SID == 0)
                                 {
-                                    MyResult<string> myResult = PLC.DescriptionFile.Manager.DdfReader.GetDeviceNameByModuleId(item.ModuleID.ToString("X4"), MachineCodeType.AS324mt);
+                                    MyResult<string> myResult = SolsaVel.DescriptionFile.Manager.DdfReader.GetDeviceNameByModuleId(item.ModuleID.ToString("X4"), MachineCodeType.AS324mt);
                                     if (myResult.Result)
                                     {
                                         moduleName = myResult.ReturnValue;
@@ -116,7 +116,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                                 }
                                 else
                                 {
-                                    MyResult<string> myResult = PLC.DescriptionFile.Manager.DdfReader.GetDeviceNameByModuleId(item.ModuleID.ToString("X4"), MachineCodeType.As);
+                                    MyResult<string> myResult = SolsaVel.DescriptionFile.Manager.DdfReader.GetDeviceNameByModuleId(item.ModuleID.ToString("X4"), MachineCodeType.As);
                                     if (myResult.Result)
                                     {
                                         moduleName = myResult.ReturnValue;
@@ -147,7 +147,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                 int bid;
                 int sid;
                 this.InitializeBusinessLogic();
-                PLC.Network.Operator.NodeOperator nodeOperator = Operator.GetNodeOperator(_nodeInfoShell);
+                SolsaVel.Network.Operator.NodeOperator nodeOperator = Operator.GetNodeOperator(_nodeInfoShell);
                 short slaveID = (short)nodeOperator.ConnectorSetting.SlaveID;
                 nodeOperator.GetModuleLocation(this._moduleBase, out bid, out sid);
 
@@ -180,7 +180,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
 
             protected override void InitializeBusinessLogic()
             {
-                PLC.Network.Operator.NodeOperatorAS nodeOperator = Operator.GetNodeOperatorAS(_nodeInfoShell);
+                SolsaVel.Network.Operator.NodeOperatorAS nodeOperator = Operator.GetNodeOperatorAS(_nodeInfoShell);
                 _businessLogic = nodeOperator.GetAsSeriesBusinessLogic();
             }
 
@@ -192,7 +192,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
             {
                 // Slots are sorted by physical port id so that slotIndex lines up with the order
                 // of the device's scan list.
-                PLC.Network.DeviceBase.FunctionCardSlot functionCardSlot = _moduleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.FunctionCardSlotList.OrderBy(x => x.PhysicalPortId).ElementAt(slotIndex);
+                SolsaVel.Network.DeviceBase.FunctionCardSlot functionCardSlot = _moduleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.FunctionCardSlotList.OrderBy(x => x.PhysicalPortId).ElementAt(slotIndex);
                 if (_moduleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.GetFunctionCardDetectionMode(functionCardSlot.PhysicalPortId) == CardDetectMode.None)
                 {
                     return MyResult<VM_DdfDiagnosisAsCustomMessage>.Failure(string.Empty);
@@ -202,7 +202,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                 // As00Scm where 0x1606 is used.
                 AsErrorLogItem asErrorLogItem = new AsErrorLogItem() { ErrorCode = 0x0070, DateTime = DateTime.Now };
 
-                if (_moduleBase.FieldBus.HardwareConfiguration is PLC.Network.DeviceBase.As00Scm) // 機能卡特例 //
+                if (_moduleBase.FieldBus.HardwareConfiguration is SolsaVel.Network.DeviceBase.As00Scm) // 機能卡特例 //
                 {
                     asErrorLogItem.ErrorCode = 0x1606;
 

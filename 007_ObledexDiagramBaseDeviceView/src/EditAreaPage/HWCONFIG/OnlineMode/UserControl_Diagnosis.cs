@@ -22,7 +22,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
         /// UserControl_Diagnosis類的結構
         /// </summary>
         /// <param name="nodeInfoShell"></param>
-        public UserControl_Diagnosis(PLC.Network.Structure.NodeInfoShell nodeInfoShell)
+        public UserControl_Diagnosis(SolsaVel.Network.Structure.NodeInfoShell nodeInfoShell)
         {
             // The tree list is forced to initialize right after the designer code so that its
             // columns exist before any data source is bound in Redraw.
@@ -35,7 +35,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
         }
 
         private ViewController _viewController = null;
-        private PLC.Network.DeviceBase.ModuleBase _moduleBase = null;
+        private SolsaVel.Network.DeviceBase.ModuleBase _moduleBase = null;
 
         #region || Properties
 
@@ -45,10 +45,10 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
         /// </summary>
         public string Caption
         {
-            get { return PLC.Language.UserInterface.Diagnosis; }
+            get { return SolsaVel.Language.UserInterface.Diagnosis; }
         }
 
-        private PLC.Network.Structure.NodeInfoShell _nodeInfoShell;
+        private SolsaVel.Network.Structure.NodeInfoShell _nodeInfoShell;
 
         #endregion
 
@@ -130,7 +130,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
         /// </summary>
         /// <param name="element">Focus node key / 焦點節點鍵</param>
         /// <param name="nodeInfoShell">Node Info Shell / 節點信息列表</param>
-        public void UpdateFocus(BuildingBlock element, PLC.Network.Structure.NodeInfoShell nodeInfoShell)
+        public void UpdateFocus(BuildingBlock element, SolsaVel.Network.Structure.NodeInfoShell nodeInfoShell)
         {
             // The shell is swapped only when a different instance is passed, so the same shell is
             // kept when the caller passes it again.
@@ -151,7 +151,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
         {
             // A new controller is built on every focus change, so data from the old module is not
             // carried over; the previous list is dropped with it.
-            PLC.Network.Operator.NodeOperator nodeOperator = Operator.GetNodeOperator(_nodeInfoShell);
+            SolsaVel.Network.Operator.NodeOperator nodeOperator = Operator.GetNodeOperator(_nodeInfoShell);
             _moduleBase = nodeOperator.GetModuleBase(focus.RackId, focus.ModuleId);
 
             switch (_moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType)

@@ -88,7 +88,7 @@ namespace Obledex.Diagram.IFD.DeviceView.EditAreaPage.HWCONFIG.General
         /// <param name="viewModel">The view model.</param>
         /// <param name="columnFieldName">Name of the column field.</param>
         /// <returns>(CellForeColor, CellBackColor)    System.ValueTuple&lt;CellForeColor, CellBackColor&gt;.</returns>
-        public override (PLC.Define.ViewModel.CellForeColor, PLC.Define.ViewModel.CellBackColor) GetCellColor(VM_ParameterSetting viewModel, string columnFieldName)
+        public override (SolsaVel.Define.ViewModel.CellForeColor, SolsaVel.Define.ViewModel.CellBackColor) GetCellColor(VM_ParameterSetting viewModel, string columnFieldName)
         {
             return viewModel.GetCellColor(columnFieldName, false);
         }

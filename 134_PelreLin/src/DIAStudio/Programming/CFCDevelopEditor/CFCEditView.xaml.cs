@@ -10,14 +10,14 @@ using System.Windows.Markup;
 using Obledex.GraphicEngine.CFC;
 using Obledex.GraphicEngine.CFC.UIMenuItem;
 using SolsaVel.Programming.CFC;
-using PelreLin.DIAStudio.Programming.CFCDevelopEditor.Utils;
+using PelreLin.DranoVel.Programming.CFCDevelopEditor.Utils;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using Binding = System.Windows.Data.Binding;
 
-namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor
+namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
 {
     /// <summary>
     /// Interaction logic for CFCEditView.xaml

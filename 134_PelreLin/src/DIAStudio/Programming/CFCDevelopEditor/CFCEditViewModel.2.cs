@@ -2,26 +2,26 @@ using Dalssoft.DiagramNet;
 using Obledex.GraphicEngine.CFC;
 using Obledex.GraphicEngine.CFC.UiComponent;
 using SolsaVel.Programming.CFC.GraphicObject;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.MonitorAdaptor;
-using PelreLin.DIAStudio.IntelliSense.Module;
-using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Library.LibraryManager;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.UI.Utility.Command;
-using PelreLin.DIAStudio.Programming.UI.Utility.Layout;
-using PelreLin.DIAStudio.Programming.UI.Utility.Module;
-using PelreLin.DIAStudio.Programming.UI.Utility.Option;
-using PelreLin.DIAStudio.Programming.Utility.Conversion;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
-using PelreLin.DIAStudio.UIFramework.Modules.ToolBox;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.MonitorAdaptor;
+using PelreLin.DranoVel.IntelliSense.Module;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Programming.Library.LibraryManager;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.UI.Utility.Command;
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.Programming.UI.Utility.Module;
+using PelreLin.DranoVel.Programming.UI.Utility.Option;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
 using ICSharpCode.AvalonEdit.CodeCompletion;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor
+namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
 {
     public partial class CFCEditViewModel : DeviceDocumentPanelViewModel, IDebugFunction, IDebugable, IFindReplace, IBatchReplaceRegister, IObserver, IOnlineEditFunction, ISetRegisterable, IToolBoxFunction, IApiToolBoxFunction, ILibraryFunction, IShowToolBox, ICommandRerouter, IPouEditor, IVarEditor, IDisposable, IFindAllReference
     {

@@ -9,61 +9,58 @@ using System.Windows.Input;
 using System.Windows.Media;
 using ICSharpCode.AvalonEdit.CodeCompletion;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.IntelliSense.Function;
-using PelreLin.DIAStudio.IntelliSense.Module;
-using PelreLin.DIAStudio.Programming.Project.Type;
+using PelreLin.DranoVel.IntelliSense.Function;
+using PelreLin.DranoVel.IntelliSense.Module;
+using PelreLin.DranoVel.Programming.Project.Type;
 using SolsaVel.Programming.CFC.GraphicObject;
 using Obledex.GraphicEngine.CFC.UiComponent;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Programming.UI.Utility.Layout;
-using PelreLin.DIAStudio.Programming.UI.Utility.Command;
-using Obledex.GraphicEngine.CFC.Command;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.Programming.UI.Utility.Command;
 using Obledex.GraphicEngine.CFC;
-using PelreLin.DIAStudio.Communication.MonitorAdaptor;
-using PelreLin.DIAStudio.Programming.UI.Utility.Module;
+using PelreLin.DranoVel.Communication.MonitorAdaptor;
+using PelreLin.DranoVel.Programming.UI.Utility.Module;
 using SolsaVel.Programming.CFC.Command;
-using Obledex.GraphicEngine.CFC.Structure;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Programming.Project.Instance;
-using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Address.Comment;
-using PelreLin.DIAStudio.Programming.Project.Function;
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.Checker.Tag;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
-using PelreLin.DIAStudio.UIFramework.Modules.ToolBox;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.BookMark;
-using PelreLin.DIAStudio.Programming.CFCDevelopEditor.CfcUiCommand;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.VariableTable;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Programming.Address.Comment;
+using PelreLin.DranoVel.Programming.Project.Function;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.Checker.Tag;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.BookMark;
+using PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.VariableTable;
 using System.ComponentModel;
-using PelreLin.DIAStudio.Programming.Library;
-using PelreLin.DIAStudio.Programming.Library.LibraryManager;
+using PelreLin.DranoVel.Programming.Library;
+using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using SolsaVel.Common.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Function;
-using PelreLin.DIAStudio.Tag.Helper;
-using PelreLin.DIAStudio.Programming.Checker.KeyWord;
-using GraphicLanguageModel = PelreLin.DIAStudio.Programming.GraphicLangModel.GraphicLanguageModel;
-using Communication = PelreLin.DIAStudio.Communication;
-using ProgrammingModel = PelreLin.DIAStudio.Programming.Model;
-using PelreLin.DIAStudio.Programming.CFCDevelopEditor.Utils;
+using PelreLin.DranoVel.Programming.Utility.Function;
+using PelreLin.DranoVel.Tag.Helper;
+using PelreLin.DranoVel.Programming.Checker.KeyWord;
+using Communication = PelreLin.DranoVel.Communication;
+using ProgrammingModel = PelreLin.DranoVel.Programming.Model;
+using PelreLin.DranoVel.Programming.CFCDevelopEditor.Utils;
 
-namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor
+namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
 {
-    public partial class CFCEditViewModel : PelreLin.DIAStudio.Programming.UI.Utility.Layout.DeviceDocumentPanelViewModel, PelreLin.DIAStudio.Programming.UI.Utility.Command.IDebugFunction,
-                                    PelreLin.DIAStudio.Programming.UI.Utility.Module.IDebugable, PelreLin.DIAStudio.UIFramework.Modules.SearchResults.IFindReplace,
-                                    PelreLin.DIAStudio.UIFramework.Modules.SearchResults.IBatchReplaceRegister, PelreLin.DIAStudio.Communication.MonitorAdaptor.IObserver,
-                                    PelreLin.DIAStudio.Programming.UI.Utility.Command.IOnlineEditFunction, PelreLin.DIAStudio.Programming.UI.Utility.Module.ISetRegisterable,
-                                    PelreLin.DIAStudio.UIFramework.Modules.ToolBox.IToolBoxFunction, PelreLin.DIAStudio.UIFramework.Modules.ToolBox.IApiToolBoxFunction,
-                                    PelreLin.DIAStudio.Programming.Library.LibraryManager.ILibraryFunction, PelreLin.DIAStudio.UIFramework.Modules.ToolBox.IShowToolBox,
-                                    PelreLin.DIAStudio.UIFramework.Commands.ICommandRerouter, PelreLin.DIAStudio.Programming.UI.Utility.Layout.IPouEditor,
-                                    PelreLin.DIAStudio.Programming.UI.Utility.Layout.IVarEditor, IDisposable, PelreLin.DIAStudio.UIFramework.Modules.SearchResults.IFindAllReference
+    public partial class CFCEditViewModel : PelreLin.DranoVel.Programming.UI.Utility.Layout.DeviceDocumentPanelViewModel, PelreLin.DranoVel.Programming.UI.Utility.Command.IDebugFunction,
+                                    PelreLin.DranoVel.Programming.UI.Utility.Module.IDebugable, PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindReplace,
+                                    PelreLin.DranoVel.UIFramework.Modules.SearchResults.IBatchReplaceRegister, PelreLin.DranoVel.Communication.MonitorAdaptor.IObserver,
+                                    PelreLin.DranoVel.Programming.UI.Utility.Command.IOnlineEditFunction, PelreLin.DranoVel.Programming.UI.Utility.Module.ISetRegisterable,
+                                    PelreLin.DranoVel.UIFramework.Modules.ToolBox.IToolBoxFunction, PelreLin.DranoVel.UIFramework.Modules.ToolBox.IApiToolBoxFunction,
+                                    PelreLin.DranoVel.Programming.Library.LibraryManager.ILibraryFunction, PelreLin.DranoVel.UIFramework.Modules.ToolBox.IShowToolBox,
+                                    PelreLin.DranoVel.UIFramework.Commands.ICommandRerouter, PelreLin.DranoVel.Programming.UI.Utility.Layout.IPouEditor,
+                                    PelreLin.DranoVel.Programming.UI.Utility.Layout.IVarEditor, IDisposable, PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindAllReference
     {
         #region Members
 
@@ -135,7 +132,7 @@ namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor
 
         #region  Script Generation
 
-        PelreLin.DIAStudio.VariableTable.AddSymbolView addSymbolView;
+        PelreLin.DranoVel.VariableTable.AddSymbolView addSymbolView;
 
         #endregion
 
@@ -174,7 +171,7 @@ namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor
 
         private VarAddressManager varAddressManager;
         private VarNameChecker varNameChecker;
-        private PelreLin.DIAStudio.Programming.Library.Function.LibraryFunction libraryFunction;
+        private PelreLin.DranoVel.Programming.Library.Function.LibraryFunction libraryFunction;
 
         private VariableHelper variableHelper;
 
@@ -197,10 +194,10 @@ namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor
 
         internal void OnPopupVariablePrefixView()
         {
-            var prefixView = new PelreLin.DIAStudio.Programming.UI.Utility.Module.General.PrefixView();
+            var prefixView = new PelreLin.DranoVel.Programming.UI.Utility.Module.General.PrefixView();
 
             PopupWindowView pwv = new PopupWindowView();
-            pwv.Title = UIFrameworkManager.LanguageManager.GetString(nameof(PelreLin.DIAStudio.Programming.CFCDevelopEditorLanguage.BOP_INPUT_WORDS_BY_PREFIX));
+            pwv.Title = UIFrameworkManager.LanguageManager.GetString(nameof(PelreLin.DranoVel.Programming.CFCDevelopEditorLanguage.BOP_INPUT_WORDS_BY_PREFIX));
             pwv.Content = prefixView;
             pwv.SizeToContent = SizeToContent.WidthAndHeight;
             pwv.Owner = Application.Current.MainWindow;
@@ -208,7 +205,7 @@ namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor
             pwv.ShowIcon = false;
             pwv.ResizeMode = ResizeMode.NoResize;
 
-            var vm = prefixView.DataContext as PelreLin.DIAStudio.Programming.UI.Utility.Module.General.PrefixViewModel;
+            var vm = prefixView.DataContext as PelreLin.DranoVel.Programming.UI.Utility.Module.General.PrefixViewModel;
             vm.VarNameChecker = VarNameChecker;
             vm.KeyWordManager = keyWordManager;
 
@@ -453,9 +450,9 @@ namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor
                 Controller.RenameSelectedFbInstanceName(block, var.Name);
             };
 
-            PelreLin.DIAStudio.UIFramework.Modules.WindowView.PopupWindowView pwv = PelreLin.DIAStudio.VariableTable.AddSymbolViewFactory.CreateDXWindow(addSymbolView,
+            PelreLin.DranoVel.UIFramework.Modules.WindowView.PopupWindowView pwv = PelreLin.DranoVel.VariableTable.AddSymbolViewFactory.CreateDXWindow(addSymbolView,
                 curPou.GetVarWorkSheet());
-            var vm = (pwv.CustomContent as PelreLin.DIAStudio.VariableTable.AddSymbolView).DataContext as PelreLin.DIAStudio.VariableTable.AddSymbolViewModel;
+            var vm = (pwv.CustomContent as PelreLin.DranoVel.VariableTable.AddSymbolView).DataContext as PelreLin.DranoVel.VariableTable.AddSymbolViewModel;
 
             try
             {
@@ -525,8 +522,8 @@ namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor
                 typeName = CheckDataTypeBaseOnPou(curPou.PouType == PouType.eFunctionBlock, blockTypeName, bt, ref vsNew).ToString();
             }
 
-            PopupWindowView pwv = PelreLin.DIAStudio.VariableTable.AddSymbolViewFactory.CreateDXWindow(addSymbolView, curPou.GetVarWorkSheet());
-            var vm = (pwv.CustomContent as PelreLin.DIAStudio.VariableTable.AddSymbolView).DataContext as PelreLin.DIAStudio.VariableTable.AddSymbolViewModel;
+            PopupWindowView pwv = PelreLin.DranoVel.VariableTable.AddSymbolViewFactory.CreateDXWindow(addSymbolView, curPou.GetVarWorkSheet());
+            var vm = (pwv.CustomContent as PelreLin.DranoVel.VariableTable.AddSymbolView).DataContext as PelreLin.DranoVel.VariableTable.AddSymbolViewModel;
 
             try
             {
@@ -556,7 +553,7 @@ namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor
             if (addSymbolView == null)
                 return null;
 
-            var viewModel = addSymbolView.DataContext as PelreLin.DIAStudio.VariableTable.AddSymbolViewModel;
+            var viewModel = addSymbolView.DataContext as PelreLin.DranoVel.VariableTable.AddSymbolViewModel;
             if (viewModel == null || block == null || pinVar == null)
                 return null;
 
@@ -600,7 +597,7 @@ namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor
                 // The result is copied so that later edits in the dialog model cannot change the
                 // BaseType that was returned.
                 viewModel.VariableModel.Variable.DataType = bDataType?.DeepCopy();
-                if (viewModel.VariableModel.Variable.DataType is PelreLin.DIAStudio.Tag.Type.StringType stringType)
+                if (viewModel.VariableModel.Variable.DataType is PelreLin.DranoVel.Tag.Type.StringType stringType)
                 {
                     // A string length of zero is raised to 1 before the variable is copied and
                     // added.

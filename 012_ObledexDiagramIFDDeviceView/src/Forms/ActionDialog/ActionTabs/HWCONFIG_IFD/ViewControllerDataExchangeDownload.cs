@@ -69,8 +69,8 @@ namespace Obledex.Diagram.IFD.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_
 
             if (ActionDelegates.GetNodeOperatorIFD(_nodeId).ConnectorSetting.IsSettingValid().Flag == false)
             {
-                MyRestrictMessageBox.ShowDialog(PLC.Language.Message.InvalidCommunicationSetting,
-                    PLC.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.InvalidCommunicationSetting,
+                    SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 
                 Information = UserInterface.ErrorMessage;
                 return false;
@@ -86,7 +86,7 @@ namespace Obledex.Diagram.IFD.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_
                 return false;
             }
 
-            Information = PLC.Language.Common.Finished;
+            Information = SolsaVel.Language.Common.Finished;
             return true;
         }
         class DataExchangeDownloadItem

@@ -1,9 +1,9 @@
 using Obledex.GraphicEngine.CFC;
 using Obledex.GraphicEngine.CFC.UIMenuItem;
 using System.Drawing;
-using PelreLin.DIAStudio.Programming.CFCDevelopEditor.Utils;
+using PelreLin.DranoVel.Programming.CFCDevelopEditor.Utils;
 
-namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor.CfcUiCommand
+namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
 {
     /// <summary>
     /// Base for editor submenus; keeps the view model that subclasses query for selection and

@@ -1,14 +1,14 @@
 using System;
 using System.Linq;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using Obledex.GraphicEngine.CFC.UiComponent;
 using SolsaVel.Programming.CFC.GraphicObject;
 
-using PelreLin.DIAStudio.Programming.Utility.Conversion;
-using PelreLin.DIAStudio.Programming.Utility.Pattern;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Programming.Utility.Pattern;
+using PelreLin.DranoVel.Tag.Type;
 
-namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor.CfcUiCommand
+namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
 {
     /// <summary>
     /// Menu button that sets the selected monitoring box's display format to the value of

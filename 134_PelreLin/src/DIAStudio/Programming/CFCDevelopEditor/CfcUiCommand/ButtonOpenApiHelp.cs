@@ -1,9 +1,9 @@
 using Obledex.GraphicEngine.CFC.UiComponent;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using System.Windows.Forms;
 
 // ReSharper disable once CheckNamespace
-namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor.CfcUiCommand
+namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
 {
     /// <summary>
     /// F1 button that opens instruction help for the selected function-block graphic.

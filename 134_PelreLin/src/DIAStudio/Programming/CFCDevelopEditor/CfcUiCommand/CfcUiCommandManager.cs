@@ -3,7 +3,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor.CfcUiCommand
+namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
 {
     /// <summary>
     /// Builds and owns the editor's toolbar list and context-menu list, and disposes and refreshes

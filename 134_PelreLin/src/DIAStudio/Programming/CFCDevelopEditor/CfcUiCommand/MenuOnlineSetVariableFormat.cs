@@ -1,10 +1,10 @@
 using Obledex.GraphicEngine.CFC.UIMenuItem;
 using Obledex.GraphicEngine.CFC.UiComponent;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using SolsaVel.Programming.CFC.GraphicObject;
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.Programming.CFCDevelopEditor.CfcUiCommand
+namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
 {
     /// <summary>
     /// Submenu holding one format button per display format for the tag display setting.

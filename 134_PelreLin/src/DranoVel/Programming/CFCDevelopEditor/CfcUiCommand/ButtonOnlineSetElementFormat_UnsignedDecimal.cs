@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Programming.CFCDevelopEditor;
-using PelreLin.DranoVel.Programming.LibraryDeveloper.CfcPI;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Programming.Utility.Pattern;
 using Obledex.GraphicEngine.CFC.UiComponent;

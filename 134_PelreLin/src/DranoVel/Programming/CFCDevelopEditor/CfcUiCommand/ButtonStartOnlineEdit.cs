@@ -1,5 +1,5 @@
 using PelreLin.DranoVel.Programming.UI.Utility.Command;
-using PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
+using static PelreLin.DranoVel.Programming.UI.Utility.Resource.IconPath;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using System;

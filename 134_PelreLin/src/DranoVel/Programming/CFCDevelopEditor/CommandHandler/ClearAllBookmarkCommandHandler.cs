@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.Programming.CFCDevelopEditor.Properties;
 using System.Windows.Controls;
-using PelreLin.DranoVel.CommonUtils;
 using DevExpress.Xpf.Diagram;
 
 namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CommandHandler
