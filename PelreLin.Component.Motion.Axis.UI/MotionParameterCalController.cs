@@ -26,6 +26,15 @@ namespace PelreLin.Component.Motion.Axis.UI.ViewModel
         protected abstract int AccRatio { get; set; }
         protected abstract int DecRatio { get; set; }
 
+        /// <summary>
+        /// A new maximum velocity changes the rates in the time setting, the times in the direct one.
+        /// </summary>
+        public void MaxVelocityChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (IsDirectSetting) ComputeFromRates();
+            else ComputeFromTimes();
+        }
+
         public void AccelerationTimeChanged(object sender, PropertyChangedEventArgs e)
         {
             if (IsDirectSetting) return;

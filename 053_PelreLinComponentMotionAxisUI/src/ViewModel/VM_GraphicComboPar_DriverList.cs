@@ -23,5 +23,10 @@ namespace PelreLin.Component.Motion.Axis.UI.ViewModel
             Manager = axisManager;
             ServoInformationHelper = servoInformationHelper;
         }
+
+        /// <summary>
+        /// The chosen driver entry (its Data is the device); null with none.
+        /// </summary>
+        public VM_GraphicComboParItem SelectedItem => CurrentValue;
     }
 }
