@@ -36,12 +36,12 @@ namespace EniBuilder.Tests
             string slave(uint addr, string name, uint product, string prev) =>
                 $"<Slave PhysAddr=\"{addr}\" Name=\"{name}\"><Description><VendorId>#x00000999</VendorId>" +
                 $"<ProductCode>#x{product:x8}</ProductCode><RevisionNo>#x00010000</RevisionNo></Description>{prev}</Slave>";
-            string config = "<?xml version=\"1.0\" encoding=\"utf-8\"?><EniBuilderConfig>" +
+            string config = "<?xml version=\"1.0\" encoding=\"utf-8\"?><Config>" +
                 $"<Info><FileFormatVersion>1.0</FileFormatVersion><EniFileName>{EniFile}</EniFileName></Info>" +
                 "<Master Name=\"TestMaster\"><CycleTime>1000</CycleTime></Master>" +
                 slave(1001, "DI", 0x1001, "") +
                 slave(1002, "DO", doProductCode, "<PreviousPort><PhysAddr>1001</PhysAddr><Port>B</Port></PreviousPort>") +
-                "</EniBuilderConfig>";
+                "</Config>";
             string path = Path.Combine(_dir, "config.xml");
             File.WriteAllText(path, config);
             return path;
