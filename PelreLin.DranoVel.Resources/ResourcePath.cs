@@ -14,6 +14,8 @@ namespace PelreLin.DranoVel.Resources
         /// The folder of the help manuals, beside the program; the names below are the manuals'
         /// file name stems (see <see cref="PelreLin.DranoVel.Resources.Manual"/>).
         /// </summary>
+        public static readonly string ApplicationLocation = System.AppDomain.CurrentDomain.BaseDirectory;
+
         public static readonly string Manual = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Manual");
         public const string InstructionManual = "InstructionManual";
         public const string DfbUserManual = "DfbUserManual";

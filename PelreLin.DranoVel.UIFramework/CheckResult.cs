@@ -9,6 +9,7 @@ namespace PelreLin.DranoVel.UIFramework
         Pass,
         Success,
         Successful,
+        Succeeded,
         None,
     }
 }

@@ -14,13 +14,18 @@ namespace PelreLin.DranoVel.UIFramework
         public LoadState State { get; }
 
         public string Key { get; }
+
+        /// <summary>Whether the loading overlay covers the whole window rather than the document area.</summary>
+        public bool IsLockFull { get; set; }
     }
 
     public enum LoadState
     {
         LoadBegin,
         LoadComplete,
-        OnceLoad
+        OnceLoad,
+        // A long operation of a dialog (the loading decorator shows while it runs).
+        Processing
     }
 
     /// <summary>Something that reports the steps of its long loads.</summary>

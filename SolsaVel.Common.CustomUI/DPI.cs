@@ -24,9 +24,15 @@ namespace SolsaVel.Common.CustomUI
             }
         }
 
-        public static int LogicalToDeviceUnits(int value)
+        public static int LogicalToDeviceUnits(this int value)
         {
             return (int)System.Math.Round(value * Scale);
+        }
+
+        /// <summary>Both sides of a size scaled as above (the IO-Link master page of 006).</summary>
+        public static Size LogicalToDeviceUnits(this Size value)
+        {
+            return new Size(value.Width.LogicalToDeviceUnits(), value.Height.LogicalToDeviceUnits());
         }
     }
 }

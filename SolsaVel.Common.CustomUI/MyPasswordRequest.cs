@@ -14,6 +14,14 @@ namespace SolsaVel.Common.CustomUI
         }
 
         /// <summary>
+        /// The prompt for a new password (the AS-FFTP01 page of 006 sends it to the card).
+        /// </summary>
+        public static DialogResult ShowDialogChangePassword(out string password)
+        {
+            return ShowDialogAskPassword("Change password", null, out password);
+        }
+
+        /// <summary>
         /// The prompt with the box holding the current password.
         /// </summary>
         public static DialogResult ShowDialogAskPassword(string caption, string currentPassword, out string password)

@@ -18,8 +18,16 @@ namespace SolsaVel.Common.CustomUI
         /// </summary>
         public static bool IsShowingMessageBox { get; private set; }
 
+        /// <summary>
+        /// Set during a bulk step (such as loading a project) once one box has been shown: the
+        /// boxes after it are not shown.
+        /// </summary>
+        public static bool IsSkipDialogAsk { get; set; }
+
         private static DialogResult Show(System.Func<DialogResult> show)
         {
+            if (IsSkipDialogAsk)
+                return DialogResult.None;
             IsShownMessageBox = true;
             IsShowingMessageBox = true;
             try

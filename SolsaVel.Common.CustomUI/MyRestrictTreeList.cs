@@ -10,5 +10,13 @@ namespace SolsaVel.Common.CustomUI
     public class MyRestrictTreeList : TreeList
     {
         public static Func<EnvironmentSettingThemeStyle> GetThemeStyle { get; set; }
+
+        /// <summary>Fits a column to its texts, then keeps that width.</summary>
+        public void ColumnBestFitAndFixedWidth(int columnIndex)
+        {
+            var column = Columns[columnIndex];
+            column.BestFit();
+            column.OptionsColumn.FixedWidth = true;
+        }
     }
 }

@@ -1,17 +1,34 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using SolsaVel.Define.Enum;
 
 namespace SolsaVel.Common.Logger
 {
     /// <summary>
-    /// Writes log entries, each with its time and level, to the trace listeners of the program.
+    /// Writes log entries, each with its time and level, to the trace listeners of the program
+    /// and, once a directory is given, to the file Log.txt in it.
     /// </summary>
     public static class Log
     {
+        private static string _directory;
+
         public static void Write(Level level, string message)
         {
-            Trace.WriteLine($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} [{level}] {message}");
+            string line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} [{level}] {message}";
+            Trace.WriteLine(line);
+            if (!string.IsNullOrEmpty(_directory))
+                File.AppendAllText(Path.Combine(_directory, "Log.txt"), line + Environment.NewLine);
+        }
+
+        /// <summary>
+        /// The directory the entries are written to from now on (created when missing).
+        /// </summary>
+        public static void ChangeDirectory(string path)
+        {
+            if (!string.IsNullOrEmpty(path))
+                Directory.CreateDirectory(path);
+            _directory = path;
         }
 
         public static void Debug(string message) => Write(Level.Debug, message);

@@ -13,6 +13,24 @@ namespace SolsaVel.Common.Utility
         }
 
         /// <summary>
+        /// A version held in four bytes (the AS CPU's BCD version field) as "MM.mm.pp.bb" in hex digits,
+        /// e.g. 0x01070003 gives "01.07.00.03".
+        /// </summary>
+        public static string GetDdfVersionFromLast4Bytes(uint version)
+        {
+            return string.Format("{0:X2}.{1:X2}.{2:X2}.{3:X2}", (version >> 24) & 0xFF, (version >> 16) & 0xFF, (version >> 8) & 0xFF, version & 0xFF);
+        }
+
+        /// <summary>
+        /// A function card's firmware version word as "MM.mm" in hex digits: the high byte, then the low byte,
+        /// e.g. 0x0107 gives "01.07".
+        /// </summary>
+        public static string GetFunctionCardVersionFromUshort(ushort version)
+        {
+            return string.Format("{0:X2}.{1:X2}", (version >> 8) & 0xFF, version & 0xFF);
+        }
+
+        /// <summary>
         /// The bytes of the words, the high byte of each word first.
         /// </summary>
         public static List<byte> ConvertWordListToByteList(IEnumerable<ushort> words)

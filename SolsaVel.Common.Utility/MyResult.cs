@@ -1,18 +1,20 @@
 namespace SolsaVel.Common.Utility
 {
     /// <summary>
-    /// The outcome of an operation: Result tells success, ErrorMessage why it failed.
+    /// The outcome of an operation: Result tells success, ErrorMessage why it failed. A new
+    /// result is a success until it is set to false (callers return a plain new MyResult() for
+    /// success and set Result = false on a failure).
     /// </summary>
     public class MyResult
     {
-        public bool Result { get; set; }
+        public bool Result { get; set; } = true;
 
         public string ErrorMessage { get; set; }
 
         /// <summary>
         /// Details that go with the error, e.g. the lowest and highest value allowed.
         /// </summary>
-        public string ErrorInfo1 { get; set; }
+        public object ErrorInfo1 { get; set; }
 
         public string ErrorInfo2 { get; set; }
 

@@ -24,6 +24,15 @@ namespace SolsaVel.Common.Utility
             ResetBindings();
         }
 
+        /// <summary>Inserts the items in order from index on.</summary>
+        public void InsertRange(int index, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                Insert(index++, item);
+            }
+        }
+
         public void RemoveRange(IEnumerable<T> items)
         {
             bool raise = RaiseCollectionChangedEvents;

@@ -9,5 +9,36 @@ namespace SolsaVel.Common.Utility
         Online,
         // The state that the diagram views (014, 011) name for a view that can be edited.
         Editable,
+        // States that the device views (005, 007, 012) name.
+        Offline,
+        Edit,
+        EvenRead,
+        Operate,
+        Monitoring,
+        Connecting,
+        Connected,
+        Disconnect,
+        Connecting_ExternalSoftware,
+        ExternalSoftwareConnection,
+        LockForExternalSoftwareConnection,
+        ReadOnly,
+        ReadOnlyLogin,
+        Simulation,
+        Frozen,
+        Idle,
+        ExUiOpened,
+        // The project tree's state (045) in which every menu item of the root node is offered.
+        Online_Offline,
+        // Members that the AS device view (006) names.
+        Common,
+        Compare,
+        ExternalSoftwareOpened,
+        Modifying,
+        OnlineConnecting,
+        View,
+        // Names that the EtherCAT network view (009) uses for the same values.
+        OnLine = Online,
+        // The IFD project tree (034) names the edit state so.
+        Editing = Edit,
     }
 }

@@ -87,5 +87,53 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("Information", resourceCulture);
             }
         }
+        public static string HWCONFIG {
+            get {
+                return ResourceManager.GetString("HWCONFIG", resourceCulture);
+            }
+        }
+        
+        public static string OK {
+            get {
+                return ResourceManager.GetString("OK", resourceCulture);
+            }
+        }
+        
+
+        public static string ChineseComma {
+            get {
+                return ResourceManager.GetString("ChineseComma", resourceCulture);
+            }
+        }
+        public static string Item {
+            get {
+                return ResourceManager.GetString("Item", resourceCulture);
+            }
+        }
+        
+        public static string Abort {
+            get {
+                return ResourceManager.GetString("Abort", resourceCulture);
+            }
+        }
+        
+        public static string TaskFinished_Format_WithoutColon {
+            get {
+                return ResourceManager.GetString("TaskFinished_Format_WithoutColon", resourceCulture);
+            }
+        }
+        
+        public static string IOLink_Builder {
+            get {
+                return ResourceManager.GetString("IOLink_Builder", resourceCulture);
+            }
+        }
+        
+        public static string TaskFinished_Format {
+            get {
+                return ResourceManager.GetString("TaskFinished_Format", resourceCulture);
+            }
+        }
+        
     }
 }

@@ -1418,5 +1418,509 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("PleaseWait", resourceCulture);
             }
         }
+        public static string AsPs02aNeedExtraPowerSupply {
+            get {
+                return ResourceManager.GetString("AsPs02aNeedExtraPowerSupply", resourceCulture);
+            }
+        }
+        
+        public static string NameDuplicate {
+            get {
+                return ResourceManager.GetString("NameDuplicate", resourceCulture);
+            }
+        }
+        
+        public static string PowerConsumptionOverLimit_AS_Series {
+            get {
+                return ResourceManager.GetString("PowerConsumptionOverLimit_AS_Series", resourceCulture);
+            }
+        }
+        
+        public static string PowerConsumptionOverSupply {
+            get {
+                return ResourceManager.GetString("PowerConsumptionOverSupply", resourceCulture);
+            }
+        }
+        
+        public static string Input {
+            get {
+                return ResourceManager.GetString("Input", resourceCulture);
+            }
+        }
+        
+        public static string Output {
+            get {
+                return ResourceManager.GetString("Output", resourceCulture);
+            }
+        }
+        
+        public static string DownloadingHWconfiguration {
+            get {
+                return ResourceManager.GetString("DownloadingHWconfiguration", resourceCulture);
+            }
+        }
+        
+        public static string OnlineNoMatchAskDownload {
+            get {
+                return ResourceManager.GetString("OnlineNoMatchAskDownload", resourceCulture);
+            }
+        }
+        
+        public static string ConfirmIFDUpload {
+            get {
+                return ResourceManager.GetString("ConfirmIFDUpload", resourceCulture);
+            }
+        }
+        
+
+        public static string CannotRestoreECAT {
+            get {
+                return ResourceManager.GetString("CannotRestoreECAT", resourceCulture);
+            }
+        }
+
+        public static string ECAT_ESI_Adds_Failed_Format {
+            get {
+                return ResourceManager.GetString("ECAT_ESI_Adds_Failed_Format", resourceCulture);
+            }
+        }
+
+        public static string ECAT_PDO_REMOVE_WARNING {
+            get {
+                return ResourceManager.GetString("ECAT_PDO_REMOVE_WARNING", resourceCulture);
+            }
+        }
+
+        public static string Network_TryRestoreCoEFromProject_Format {
+            get {
+                return ResourceManager.GetString("Network_TryRestoreCoEFromProject_Format", resourceCulture);
+            }
+        }
+
+        public static string Network_TryRestoreEoEFromProject_Format {
+            get {
+                return ResourceManager.GetString("Network_TryRestoreEoEFromProject_Format", resourceCulture);
+            }
+        }
+        public static string AreYouSureToCancelHotConnectGroup {
+            get {
+                return ResourceManager.GetString("AreYouSureToCancelHotConnectGroup", resourceCulture);
+            }
+        }
+        
+        public static string AutoFillSymbol {
+            get {
+                return ResourceManager.GetString("AutoFillSymbol", resourceCulture);
+            }
+        }
+        
+        public static string BOP_NameShouldNotBeEmpty {
+            get {
+                return ResourceManager.GetString("BOP_NameShouldNotBeEmpty", resourceCulture);
+            }
+        }
+        
+        public static string CheckedDownloadItemsError {
+            get {
+                return ResourceManager.GetString("CheckedDownloadItemsError", resourceCulture);
+            }
+        }
+        
+        public static string CheckedUploadItemsError {
+            get {
+                return ResourceManager.GetString("CheckedUploadItemsError", resourceCulture);
+            }
+        }
+        
+        public static string ClearAllSymbol {
+            get {
+                return ResourceManager.GetString("ClearAllSymbol", resourceCulture);
+            }
+        }
+        
+        public static string Confirm {
+            get {
+                return ResourceManager.GetString("Confirm", resourceCulture);
+            }
+        }
+        
+        public static string ConfirmToRemoveEcatSlaves {
+            get {
+                return ResourceManager.GetString("ConfirmToRemoveEcatSlaves", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_InvalidBitLength {
+            get {
+                return ResourceManager.GetString("ECAT_InvalidBitLength", resourceCulture);
+            }
+        }
+        
+        public static string ESIModuleIdentifications {
+            get {
+                return ResourceManager.GetString("ESIModuleIdentifications", resourceCulture);
+            }
+        }
+        
+        public static string EcatCandidatesEmpty {
+            get {
+                return ResourceManager.GetString("EcatCandidatesEmpty", resourceCulture);
+            }
+        }
+        
+        public static string EcatDisableSlave {
+            get {
+                return ResourceManager.GetString("EcatDisableSlave", resourceCulture);
+            }
+        }
+        
+        public static string EcatDisableSlaveWhileDownload {
+            get {
+                return ResourceManager.GetString("EcatDisableSlaveWhileDownload", resourceCulture);
+            }
+        }
+        
+        public static string PleaseCheckAnyActionItem {
+            get {
+                return ResourceManager.GetString("PleaseCheckAnyActionItem", resourceCulture);
+            }
+        }
+        
+        public static string RemoveModule {
+            get {
+                return ResourceManager.GetString("RemoveModule", resourceCulture);
+            }
+        }
+        
+        public static string ReplaceModuleConfrim {
+            get {
+                return ResourceManager.GetString("ReplaceModuleConfrim", resourceCulture);
+            }
+        }
+        
+            public static string AreYouSureToContinue {
+            get {
+                return ResourceManager.GetString("AreYouSureToContinue", resourceCulture);
+            }
+        }
+        
+        public static string AsSeriesIoScanConfirm {
+            get {
+                return ResourceManager.GetString("AsSeriesIoScanConfirm", resourceCulture);
+            }
+        }
+        
+        public static string ChangeSuccess {
+            get {
+                return ResourceManager.GetString("ChangeSuccess", resourceCulture);
+            }
+        }
+        
+        public static string CleanDeviceView {
+            get {
+                return ResourceManager.GetString("CleanDeviceView", resourceCulture);
+            }
+        }
+        
+        public static string ConfirmUpload {
+            get {
+                return ResourceManager.GetString("ConfirmUpload", resourceCulture);
+            }
+        }
+        
+        public static string DownloadWhenManualFlags {
+            get {
+                return ResourceManager.GetString("DownloadWhenManualFlags", resourceCulture);
+            }
+        }
+        
+        public static string DownloadingIOLinkConfiguration {
+            get {
+                return ResourceManager.GetString("DownloadingIOLinkConfiguration", resourceCulture);
+            }
+        }
+        
+        public static string HasBeenResetToDefault {
+            get {
+                return ResourceManager.GetString("HasBeenResetToDefault", resourceCulture);
+            }
+        }
+        
+        public static string IODDRWCancel {
+            get {
+                return ResourceManager.GetString("IODDRWCancel", resourceCulture);
+            }
+        }
+        
+        public static string IOLinkParameterValueIsUnknown {
+            get {
+                return ResourceManager.GetString("IOLinkParameterValueIsUnknown", resourceCulture);
+            }
+        }
+        
+        public static string InputOutputDeviceRearrangeCompleted {
+            get {
+                return ResourceManager.GetString("InputOutputDeviceRearrangeCompleted", resourceCulture);
+            }
+        }
+        
+        public static string NewFileDeviceViewConfirm {
+            get {
+                return ResourceManager.GetString("NewFileDeviceViewConfirm", resourceCulture);
+            }
+        }
+        
+        public static string OnlineWhenManualFlags {
+            get {
+                return ResourceManager.GetString("OnlineWhenManualFlags", resourceCulture);
+            }
+        }
+        
+        public static string OpcuaTrustListIsEmpty {
+            get {
+                return ResourceManager.GetString("OpcuaTrustListIsEmpty", resourceCulture);
+            }
+        }
+        
+        public static string ParameterKept {
+            get {
+                return ResourceManager.GetString("ParameterKept", resourceCulture);
+            }
+        }
+        
+        public static string ReadAllParameter {
+            get {
+                return ResourceManager.GetString("ReadAllParameter", resourceCulture);
+            }
+        }
+        
+        public static string RemoveStationConfirm {
+            get {
+                return ResourceManager.GetString("RemoveStationConfirm", resourceCulture);
+            }
+        }
+        
+        public static string RemoveModuleConfirm {
+            get {
+                return ResourceManager.GetString("RemoveModuleConfirm", resourceCulture);
+            }
+        }
+        
+        public static string ResetInProgress {
+            get {
+                return ResourceManager.GetString("ResetInProgress", resourceCulture);
+            }
+        }
+        
+        public static string ResetIoddParameterToDefault {
+            get {
+                return ResourceManager.GetString("ResetIoddParameterToDefault", resourceCulture);
+            }
+        }
+        
+        public static string ResetOpcuaCertificate {
+            get {
+                return ResourceManager.GetString("ResetOpcuaCertificate", resourceCulture);
+            }
+        }
+        
+        public static string ResetToFactory {
+            get {
+                return ResourceManager.GetString("ResetToFactory", resourceCulture);
+            }
+        }
+        
+        public static string ScanWhenManualFlagsConfirm {
+            get {
+                return ResourceManager.GetString("ScanWhenManualFlagsConfirm", resourceCulture);
+            }
+        }
+        
+        public static string SetCpuRun {
+            get {
+                return ResourceManager.GetString("SetCpuRun", resourceCulture);
+            }
+        }
+        
+        public static string SetCpuRunFail {
+            get {
+                return ResourceManager.GetString("SetCpuRunFail", resourceCulture);
+            }
+        }
+        
+        public static string SetCpuStop {
+            get {
+                return ResourceManager.GetString("SetCpuStop", resourceCulture);
+            }
+        }
+        
+        public static string SetCpuStopFail {
+            get {
+                return ResourceManager.GetString("SetCpuStopFail", resourceCulture);
+            }
+        }
+        
+        public static string SimulatorNotSupport {
+            get {
+                return ResourceManager.GetString("SimulatorNotSupport", resourceCulture);
+            }
+        }
+        
+        public static string TheAddressWillBeRearrange {
+            get {
+                return ResourceManager.GetString("TheAddressWillBeRearrange", resourceCulture);
+            }
+        }
+        
+        public static string WaitMinute {
+            get {
+                return ResourceManager.GetString("WaitMinute", resourceCulture);
+            }
+        }
+        
+        public static string WaitOffline {
+            get {
+                return ResourceManager.GetString("WaitOffline", resourceCulture);
+            }
+        }
+        
+        public static string WaitOnline {
+            get {
+                return ResourceManager.GetString("WaitOnline", resourceCulture);
+            }
+        }
+        
+        public static string WaitReadFirmwareVersion {
+            get {
+                return ResourceManager.GetString("WaitReadFirmwareVersion", resourceCulture);
+            }
+        }
+        
+        public static string WaitReadModuleLayout {
+            get {
+                return ResourceManager.GetString("WaitReadModuleLayout", resourceCulture);
+            }
+        }
+        
+        public static string WriteAllParameter {
+            get {
+                return ResourceManager.GetString("WriteAllParameter", resourceCulture);
+            }
+        }
+        
+        public static string AtLeastTransition {
+            get {
+                return ResourceManager.GetString("AtLeastTransition", resourceCulture);
+            }
+        }
+        
+        public static string COMMENT {
+            get {
+                return ResourceManager.GetString("COMMENT", resourceCulture);
+            }
+        }
+        
+        public static string DuplicateIndex {
+            get {
+                return ResourceManager.GetString("DuplicateIndex", resourceCulture);
+            }
+        }
+        
+        public static string EXPORT_IO_MAPPING_FILE {
+            get {
+                return ResourceManager.GetString("EXPORT_IO_MAPPING_FILE", resourceCulture);
+            }
+        }
+        
+        public static string ErrorSymbol {
+            get {
+                return ResourceManager.GetString("ErrorSymbol", resourceCulture);
+            }
+        }
+        
+        public static string ErrorSymbolForIOMapping {
+            get {
+                return ResourceManager.GetString("ErrorSymbolForIOMapping", resourceCulture);
+            }
+        }
+        
+        public static string FILE_FORMAT_ERROR {
+            get {
+                return ResourceManager.GetString("FILE_FORMAT_ERROR", resourceCulture);
+            }
+        }
+        
+        public static string FILE_OPEN_EXCEPTION {
+            get {
+                return ResourceManager.GetString("FILE_OPEN_EXCEPTION", resourceCulture);
+            }
+        }
+        
+        public static string IMPORT_IO_MAPPING_FILE {
+            get {
+                return ResourceManager.GetString("IMPORT_IO_MAPPING_FILE", resourceCulture);
+            }
+        }
+        
+        public static string KEY_DUPLICATE {
+            get {
+                return ResourceManager.GetString("KEY_DUPLICATE", resourceCulture);
+            }
+        }
+        
+        public static string KEY_NAME_MISMATCH {
+            get {
+                return ResourceManager.GetString("KEY_NAME_MISMATCH", resourceCulture);
+            }
+        }
+        
+        public static string NAME {
+            get {
+                return ResourceManager.GetString("NAME", resourceCulture);
+            }
+        }
+        
+        public static string SYMBOL {
+            get {
+                return ResourceManager.GetString("SYMBOL", resourceCulture);
+            }
+        }
+        
+        public static string SYMBOL_DUPLICATE {
+            get {
+                return ResourceManager.GetString("SYMBOL_DUPLICATE", resourceCulture);
+            }
+        }
+        
+        public static string SYMBOL_FORMAT_ERROR {
+            get {
+                return ResourceManager.GetString("SYMBOL_FORMAT_ERROR", resourceCulture);
+            }
+        }
+        
+        public static string UnknownError {
+            get {
+                return ResourceManager.GetString("UnknownError", resourceCulture);
+            }
+        }
+        
+        public static string EdsHasNotImported {
+            get {
+                return ResourceManager.GetString("EdsHasNotImported", resourceCulture);
+            }
+        }
+        
+        public static string SetAllTag {
+            get {
+                return ResourceManager.GetString("SetAllTag", resourceCulture);
+            }
+        }
+        
+        public static string ClearAllTag {
+            get {
+                return ResourceManager.GetString("ClearAllTag", resourceCulture);
+            }
+        }
+        
     }
 }

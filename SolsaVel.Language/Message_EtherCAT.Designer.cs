@@ -280,5 +280,65 @@ namespace SolsaVel.Language {
             }
         }
         
+
+        public static string ECAT_SLAVE_ORDER_RULE {
+            get {
+                return ResourceManager.GetString("ECAT_SLAVE_ORDER_RULE", resourceCulture);
+            }
+        }
+
+        public static string ECAT_SLAVE_ORDER_RULE_ASFECAT {
+            get {
+                return ResourceManager.GetString("ECAT_SLAVE_ORDER_RULE_ASFECAT", resourceCulture);
+            }
+        }
+
+        public static string ECAT_WHITE_LIST_HINT_50MC {
+            get {
+                return ResourceManager.GetString("ECAT_WHITE_LIST_HINT_50MC", resourceCulture);
+            }
+        }
+
+        public static string ECAT_WHITE_LIST_HINT_FECAT {
+            get {
+                return ResourceManager.GetString("ECAT_WHITE_LIST_HINT_FECAT", resourceCulture);
+            }
+        }
+
+        public static string ErrorSlavesCountofDeviceTypeExceedsLimit {
+            get {
+                return ResourceManager.GetString("ErrorSlavesCountofDeviceTypeExceedsLimit", resourceCulture);
+            }
+        }
+
+        public static string ErrorSlavesShouldGreaterEqual {
+            get {
+                return ResourceManager.GetString("ErrorSlavesShouldGreaterEqual", resourceCulture);
+            }
+        }
+
+        public static string ErrorSlavesShouldLessEqual {
+            get {
+                return ResourceManager.GetString("ErrorSlavesShouldLessEqual", resourceCulture);
+            }
+        }
+
+        public static string HintModifyGroupDeleteDevice {
+            get {
+                return ResourceManager.GetString("HintModifyGroupDeleteDevice", resourceCulture);
+            }
+        }
+
+        public static string HotConnect {
+            get {
+                return ResourceManager.GetString("HotConnect", resourceCulture);
+            }
+        }
+
+        public static string WillRemoveDevice {
+            get {
+                return ResourceManager.GetString("WillRemoveDevice", resourceCulture);
+            }
+        }
     }
 }

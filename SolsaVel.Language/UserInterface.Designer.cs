@@ -358,5 +358,551 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string AddFunctionCardBox {
+            get {
+                return ResourceManager.GetString("AddFunctionCardBox", resourceCulture);
+            }
+        }
+        
+        public static string AddFunctionCardSlot {
+            get {
+                return ResourceManager.GetString("AddFunctionCardSlot", resourceCulture);
+            }
+        }
+        
+        public static string AddModule {
+            get {
+                return ResourceManager.GetString("AddModule", resourceCulture);
+            }
+        }
+        
+        public static string AddRack {
+            get {
+                return ResourceManager.GetString("AddRack", resourceCulture);
+            }
+        }
+        
+        public static string Device {
+            get {
+                return ResourceManager.GetString("Device", resourceCulture);
+            }
+        }
+        
+        public static string DeviceView {
+            get {
+                return ResourceManager.GetString("DeviceView", resourceCulture);
+            }
+        }
+        
+        public static string Diagnosis {
+            get {
+                return ResourceManager.GetString("Diagnosis", resourceCulture);
+            }
+        }
+        
+        public static string EditArea {
+            get {
+                return ResourceManager.GetString("EditArea", resourceCulture);
+            }
+        }
+        
+        public static string ExternalSoftwareDisplay {
+            get {
+                return ResourceManager.GetString("ExternalSoftwareDisplay", resourceCulture);
+            }
+        }
+        
+        public static string FunctionCard {
+            get {
+                return ResourceManager.GetString("FunctionCard", resourceCulture);
+            }
+        }
+        
+        public static string FunctionCardError1 {
+            get {
+                return ResourceManager.GetString("FunctionCardError1", resourceCulture);
+            }
+        }
+        
+        public static string FunctionCardError2 {
+            get {
+                return ResourceManager.GetString("FunctionCardError2", resourceCulture);
+            }
+        }
+        
+        public static string FunctionCardError3 {
+            get {
+                return ResourceManager.GetString("FunctionCardError3", resourceCulture);
+            }
+        }
+        
+        public static string ModuleTotalPowerCurrentConsumptionExternal {
+            get {
+                return ResourceManager.GetString("ModuleTotalPowerCurrentConsumptionExternal", resourceCulture);
+            }
+        }
+        
+        public static string ModuleTotalPowerCurrentConsumptionInternal {
+            get {
+                return ResourceManager.GetString("ModuleTotalPowerCurrentConsumptionInternal", resourceCulture);
+            }
+        }
+        
+        public static string ModuleTotalWidth {
+            get {
+                return ResourceManager.GetString("ModuleTotalWidth", resourceCulture);
+            }
+        }
+        
+        public static string OnlineDisplay {
+            get {
+                return ResourceManager.GetString("OnlineDisplay", resourceCulture);
+            }
+        }
+        
+        public static string PowerCurrentOutput {
+            get {
+                return ResourceManager.GetString("PowerCurrentOutput", resourceCulture);
+            }
+        }
+        
+        public static string ProductList {
+            get {
+                return ResourceManager.GetString("ProductList", resourceCulture);
+            }
+        }
+        
+        public static string RackInformation {
+            get {
+                return ResourceManager.GetString("RackInformation", resourceCulture);
+            }
+        }
+        
+        public static string ReplaceFunctionCardBox {
+            get {
+                return ResourceManager.GetString("ReplaceFunctionCardBox", resourceCulture);
+            }
+        }
+        
+        public static string ReplaceFunctionCardSlot {
+            get {
+                return ResourceManager.GetString("ReplaceFunctionCardSlot", resourceCulture);
+            }
+        }
+        
+        public static string ReplaceModule {
+            get {
+                return ResourceManager.GetString("ReplaceModule", resourceCulture);
+            }
+        }
+        
+        public static string ReplaceRack {
+            get {
+                return ResourceManager.GetString("ReplaceRack", resourceCulture);
+            }
+        }
+        
+        public static string Popup_RemoveDevice {
+            get {
+                return ResourceManager.GetString("Popup_RemoveDevice", resourceCulture);
+            }
+        }
+        
+        public static string Popup_General {
+            get {
+                return ResourceManager.GetString("Popup_General", resourceCulture);
+            }
+        }
+        
+        public static string Popup_HardwareConfiguration {
+            get {
+                return ResourceManager.GetString("Popup_HardwareConfiguration", resourceCulture);
+            }
+        }
+        
+        public static string Popup_OpenProjectDir {
+            get {
+                return ResourceManager.GetString("Popup_OpenProjectDir", resourceCulture);
+            }
+        }
+        
+        public static string Popup_RemoveAllDevices {
+            get {
+                return ResourceManager.GetString("Popup_RemoveAllDevices", resourceCulture);
+            }
+        }
+        
+        public static string Update {
+            get {
+                return ResourceManager.GetString("Update", resourceCulture);
+            }
+        }
+        
+        public static string PvToSv {
+            get {
+                return ResourceManager.GetString("PvToSv", resourceCulture);
+            }
+        }
+        
+        public static string General {
+            get {
+                return ResourceManager.GetString("General", resourceCulture);
+            }
+        }
+        
+        public static string Download {
+            get {
+                return ResourceManager.GetString("Download", resourceCulture);
+            }
+        }
+        
+        public static string Upload {
+            get {
+                return ResourceManager.GetString("Upload", resourceCulture);
+            }
+        }
+        
+        public static string Remark {
+            get {
+                return ResourceManager.GetString("Remark", resourceCulture);
+            }
+        }
+        
+        public static string Direction {
+            get {
+                return ResourceManager.GetString("Direction", resourceCulture);
+            }
+        }
+        
+        public static string Id {
+            get {
+                return ResourceManager.GetString("Id", resourceCulture);
+            }
+        }
+        
+        public static string LocalAddress {
+            get {
+                return ResourceManager.GetString("LocalAddress", resourceCulture);
+            }
+        }
+        
+        public static string Quantity {
+            get {
+                return ResourceManager.GetString("Quantity", resourceCulture);
+            }
+        }
+        
+        public static string RemoteDataPointAddress {
+            get {
+                return ResourceManager.GetString("RemoteDataPointAddress", resourceCulture);
+            }
+        }
+        
+        public static string RemoteDataPointType {
+            get {
+                return ResourceManager.GetString("RemoteDataPointType", resourceCulture);
+            }
+        }
+        
+        public static string RemoteStationAddress {
+            get {
+                return ResourceManager.GetString("RemoteStationAddress", resourceCulture);
+            }
+        }
+        
+        public static string Type {
+            get {
+                return ResourceManager.GetString("Type", resourceCulture);
+            }
+        }
+        
+        public static string Result {
+            get {
+                return ResourceManager.GetString("Result", resourceCulture);
+            }
+        }
+        
+        public static string Name {
+            get {
+                return ResourceManager.GetString("Name", resourceCulture);
+            }
+        }
+        
+        public static string IsEnabled {
+            get {
+                return ResourceManager.GetString("IsEnabled", resourceCulture);
+            }
+        }
+        
+        public static string Index {
+            get {
+                return ResourceManager.GetString("Index", resourceCulture);
+            }
+        }
+        
+        public static string Flags {
+            get {
+                return ResourceManager.GetString("Flags", resourceCulture);
+            }
+        }
+        
+        public static string DefaultValue {
+            get {
+                return ResourceManager.GetString("DefaultValue", resourceCulture);
+            }
+        }
+        
+        public static string AddInitCommand {
+            get {
+                return ResourceManager.GetString("AddInitCommand", resourceCulture);
+            }
+        }
+        
+        public static string AddingModule {
+            get {
+                return ResourceManager.GetString("AddingModule", resourceCulture);
+            }
+        }
+        
+        public static string AdvancedOption {
+            get {
+                return ResourceManager.GetString("AdvancedOption", resourceCulture);
+            }
+        }
+        
+        public static string AllSlaves {
+            get {
+                return ResourceManager.GetString("AllSlaves", resourceCulture);
+            }
+        }
+        
+        public static string AllVendors {
+            get {
+                return ResourceManager.GetString("AllVendors", resourceCulture);
+            }
+        }
+        
+        public static string CoEObjectDictionary {
+            get {
+                return ResourceManager.GetString("CoEObjectDictionary", resourceCulture);
+            }
+        }
+        
+        public static string DistributedClocks {
+            get {
+                return ResourceManager.GetString("DistributedClocks", resourceCulture);
+            }
+        }
+        
+        public static string EditInitCommand {
+            get {
+                return ResourceManager.GetString("EditInitCommand", resourceCulture);
+            }
+        }
+        
+        public static string HWCONFIG {
+            get {
+                return ResourceManager.GetString("HWCONFIG", resourceCulture);
+            }
+        }
+        
+        public static string IOMapping {
+            get {
+                return ResourceManager.GetString("IOMapping", resourceCulture);
+            }
+        }
+        
+        public static string InsertEtherCatDevice {
+            get {
+                return ResourceManager.GetString("InsertEtherCatDevice", resourceCulture);
+            }
+        }
+        
+        public static string ModuleTab {
+            get {
+                return ResourceManager.GetString("ModuleTab", resourceCulture);
+            }
+        }
+        
+        public static string NotAvailable {
+            get {
+                return ResourceManager.GetString("NotAvailable", resourceCulture);
+            }
+        }
+        
+        public static string NotConnected {
+            get {
+                return ResourceManager.GetString("NotConnected", resourceCulture);
+            }
+        }
+        
+        public static string Popup_Delete {
+            get {
+                return ResourceManager.GetString("Popup_Delete", resourceCulture);
+            }
+        }
+        
+        public static string RemovingTheModule {
+            get {
+                return ResourceManager.GetString("RemovingTheModule", resourceCulture);
+            }
+        }
+        
+        public static string Scan {
+            get {
+                return ResourceManager.GetString("Scan", resourceCulture);
+            }
+        }
+        
+        public static string SlaveAddress {
+            get {
+                return ResourceManager.GetString("SlaveAddress", resourceCulture);
+            }
+        }
+        
+        public static string Vendor {
+            get {
+                return ResourceManager.GetString("Vendor", resourceCulture);
+            }
+        }
+        
+            public static string ASFFTP01 {
+            get {
+                return ResourceManager.GetString("ASFFTP01", resourceCulture);
+            }
+        }
+        
+        public static string AddIoLinkDevice {
+            get {
+                return ResourceManager.GetString("AddIoLinkDevice", resourceCulture);
+            }
+        }
+        
+        public static string DataExchangeSettingHasError {
+            get {
+                return ResourceManager.GetString("DataExchangeSettingHasError", resourceCulture);
+            }
+        }
+        
+        public static string Loading {
+            get {
+                return ResourceManager.GetString("Loading", resourceCulture);
+            }
+        }
+        
+        public static string MainGroupModuleIndex {
+            get {
+                return ResourceManager.GetString("MainGroupModuleIndex", resourceCulture);
+            }
+        }
+        
+        public static string RemoteGroupModuleIndex {
+            get {
+                return ResourceManager.GetString("RemoteGroupModuleIndex", resourceCulture);
+            }
+        }
+        
+        public static string ReplaceAllSameModule {
+            get {
+                return ResourceManager.GetString("ReplaceAllSameModule", resourceCulture);
+            }
+        }
+        
+        public static string Popup_CommunicationSoftware {
+            get {
+                return ResourceManager.GetString("Popup_CommunicationSoftware", resourceCulture);
+            }
+        }
+        
+        public static string Popup_DataExchange {
+            get {
+                return ResourceManager.GetString("Popup_DataExchange", resourceCulture);
+            }
+        }
+        
+        public static string Popup_Diagnosis {
+            get {
+                return ResourceManager.GetString("Popup_Diagnosis", resourceCulture);
+            }
+        }
+        
+        public static string Popup_Paste {
+            get {
+                return ResourceManager.GetString("Popup_Paste", resourceCulture);
+            }
+        }
+        
+        public static string Popup_Cut {
+            get {
+                return ResourceManager.GetString("Popup_Cut", resourceCulture);
+            }
+        }
+        
+        public static string Popup_Copy {
+            get {
+                return ResourceManager.GetString("Popup_Copy", resourceCulture);
+            }
+        }
+        
+        public static string Popup_Replace {
+            get {
+                return ResourceManager.GetString("Popup_Replace", resourceCulture);
+            }
+        }
+        
+        public static string Popup_SameType {
+            get {
+                return ResourceManager.GetString("Popup_SameType", resourceCulture);
+            }
+        }
+        
+        public static string Popup_AllTypes {
+            get {
+                return ResourceManager.GetString("Popup_AllTypes", resourceCulture);
+            }
+        }
+        
+        public static string Popup_Run {
+            get {
+                return ResourceManager.GetString("Popup_Run", resourceCulture);
+            }
+        }
+        
+        public static string Popup_Stop {
+            get {
+                return ResourceManager.GetString("Popup_Stop", resourceCulture);
+            }
+        }
+        
+        public static string Popup_ModuleState {
+            get {
+                return ResourceManager.GetString("Popup_ModuleState", resourceCulture);
+            }
+        }
+        
+        public static string PLCTag {
+            get {
+                return ResourceManager.GetString("PLCTag", resourceCulture);
+            }
+        }
+        
+        public static string DeviceRange {
+            get {
+                return ResourceManager.GetString("DeviceRange", resourceCulture);
+            }
+        }
+        
+        public static string TagName {
+            get {
+                return ResourceManager.GetString("TagName", resourceCulture);
+            }
+        }
+        
+        public static string TagComment {
+            get {
+                return ResourceManager.GetString("TagComment", resourceCulture);
+            }
+        }
+        
     }
 }

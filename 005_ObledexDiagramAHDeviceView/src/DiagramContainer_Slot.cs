@@ -1,4 +1,3 @@
-using Obledex.Diagram.AH.Presenter;
 using Obledex.Diagram.Base.DeviceView;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.CustomUI;
@@ -7,8 +6,6 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Define.Appearance;
 using SolsaVel.Language;
 using SolsaVel.Network;
-using SolsaVel.Network.Controller.Base;
-using SolsaVel.Network.DeviceBase.AH;
 using SolsaVel.Network.Structure;
 using DevExpress.Diagram.Core;
 using DevExpress.Utils;

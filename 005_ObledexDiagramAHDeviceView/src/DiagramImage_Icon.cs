@@ -1,6 +1,5 @@
 using SolsaVel.Common.CustomUI.Appearance;
 using SolsaVel.Common.Utility;
-using SolsaVel.Network.Controller.Base;
 using DevExpress.XtraDiagram;
 using System.Drawing;
 

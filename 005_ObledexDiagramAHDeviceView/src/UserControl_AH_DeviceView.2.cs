@@ -1,3 +1,4 @@
+using Obledex.Diagram.AH.DeviceView.Properties;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -6,56 +7,38 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 
-using Obledex.Diagram.Base.Operator;
 using Obledex.Diagram.Base.DeviceView;
 using Obledex.Diagram.Shared;
-using Obledex.Diagram.Shared.Extension;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
-using Obledex.Diagram.Shared.Shape;
 
-using SolsaVel.Common.Communication.SchedulableClient;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.CustomUI.Appearance;
-using SolsaVel.Common.IProjectTreeManager;
-using SolsaVel.Common.Interface.DescriptionFile.Manager;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.FileStructure;
 using SolsaVel.Common.Utility.Extension;
 
 using SolsaVel.Communication.AhSeries;
-using SolsaVel.Communication.AhSeries.UclRelated;
 
 using SolsaVel.Define;
-using SolsaVel.Define.Constants;
 using SolsaVel.Define.Enum;
-using SolsaVel.Define.Identification;
-using SolsaVel.Define.Interface;
 
 using SolsaVel.Language;
 using Message = SolsaVel.Language.Message;
 
 using SolsaVel.Network;
-using SolsaVel.Network.Connector;
-using SolsaVel.Network.Constant;
 using SolsaVel.Network.Operator;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.Constant.DetailModuleType;
 
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.ProjectFile.V0008.Interface;
 
 using SolsaVel.ViewModel;
 
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Helpers;
 
 using DevExpress.XtraDiagram;
 using DevExpress.Diagram.Core;
 using DevExpress.Diagram.Core.Native;
 
-using Obledex.Diagram.AH.DeviceView.Properties;
-using Obledex.Diagram.AH.DeviceView.Shape;
 
 namespace Obledex.Diagram.AH.DeviceView
 {
@@ -378,7 +361,7 @@ namespace Obledex.Diagram.AH.DeviceView
                 DiagramConnector_CpuRedundantLine redundantLine = e.Item as DiagramConnector_CpuRedundantLine;
                 // The redundant link is marked only on a fiber cable Error. The icon is 12x12 and
                 // sits 6 left and 8 up of the text position, so it is not centred vertically.
-                if (redundantLine != null && (FiberOpticCableStatus)redundantLine.FiberOpticCableStatus == FiberOpticCableStatus.Error)
+                if (redundantLine != null && redundantLine.FiberOpticCableStatus == DiagramConnector_CpuRedundantLine.LineStatus.Abnormal)
                 {
                     System.Windows.Point pointConnectorText = ((IDiagramConnector)redundantLine).Controller().GetTextPosition();
 

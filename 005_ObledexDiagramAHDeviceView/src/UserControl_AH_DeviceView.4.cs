@@ -290,10 +290,10 @@ namespace Obledex.Diagram.AH.DeviceView
                                 // true only after it succeeds. Either failure is logged. In
                                 // replace-all, a failure stops only the current rack's loop, and
                                 // the remaining racks are still processed.
-                                var result1 = _nodeOperator.ReplaceModule(buildingBlock, deviceId, whatIf: false);
+                                var result1 = _nodeOperator.ReplaceModule(buildingBlock, deviceId, forReal: false);
                                 if (result1.Result)
                                 {
-                                    var result2 = _nodeOperator.ReplaceModule(buildingBlock, deviceId, whatIf: true);
+                                    var result2 = _nodeOperator.ReplaceModule(buildingBlock, deviceId, forReal: true);
                                     if (!result2.Result)
                                     {
                                         Log.Write(Level.Error, result2.ErrorMessage);
@@ -310,10 +310,10 @@ namespace Obledex.Diagram.AH.DeviceView
                     }
                     else
                     {
-                        var result1 = _nodeOperator.ReplaceModule(focus, deviceId, whatIf: false);
+                        var result1 = _nodeOperator.ReplaceModule(focus, deviceId, forReal: false);
                         if (result1.Result)
                         {
-                            var result2 = _nodeOperator.ReplaceModule(focus, deviceId, whatIf: true);
+                            var result2 = _nodeOperator.ReplaceModule(focus, deviceId, forReal: true);
                             if (!result2.Result)
                             {
                                 Log.Write(Level.Error, result2.ErrorMessage);
@@ -464,7 +464,7 @@ namespace Obledex.Diagram.AH.DeviceView
                     if (slotContainer.CanSelect != true)
                         return false;
                     var moveResult = _nodeOperator.MoveModule(moduleContainer.RackId, moduleContainer.ModuleId,
-                        slotContainer.RackId, slotContainer.SlotIndex, whatIf: false);
+                        slotContainer.RackId, slotContainer.SlotIndex, forReal: false);
                     if (moveResult.Result == false)
                         return false;
                     AddArrowOnTopMiddle(slotContainer);
@@ -485,7 +485,7 @@ namespace Obledex.Diagram.AH.DeviceView
                         _nodeOperator.SwapModule(
                             moduleContainer.RackId, sourceSlotContainer.SlotIndex, moduleContainer.ModuleId,
                             moduleInSlotContainer.RackId, slotContainer.SlotIndex, moduleInSlotContainer.ModuleId,
-                            whatIf: false);
+                            forReal: false);
                     if (swapResult.Result == false)
                         return false;
                     AddArrowOnTopMiddle(slotContainer, isSwap:true);

@@ -370,7 +370,7 @@ namespace Obledex.Diagram.AH.DeviceView
             return sameList.FirstOrDefault();
         }
 
-        private void AddFriendlyModuleEnd(ProductListCustomNode node, DragEventArgs e)
+        private void AddFriendlyModuleEnd(ProductListCustomNode node, System.Windows.Forms.DragEventArgs e)
         {
             try
             {
@@ -516,7 +516,7 @@ namespace Obledex.Diagram.AH.DeviceView
 
             if (listAvailableSlotIndex != null && listAvailableSlotIndex.Any())
             {
-                var result = this._nodeOperator.AddModuleToSlot(focusBlock.RackId, listAvailableSlotIndex.First(), deviceId);
+                var result = this._nodeOperator.AddModuleToSlot(focusBlock.RackId, listAvailableSlotIndex.First(), deviceId, true);
 
                 if (result.Result.Equals(false)) //新增模組失敗
                 {
@@ -622,7 +622,7 @@ namespace Obledex.Diagram.AH.DeviceView
             DiagramItem primaryDiagramItem = this.diagramControl.PrimarySelection;
             if (primaryDiagramItem == null)
             {
-                base.UpdateFocus(null);
+                base.UpdateFocus(null, true);
                 this.UpdateRackInfoFocus(null);
                 return;
             }

@@ -1,8 +1,6 @@
 using DevExpress.XtraDiagram;
-using Obledex.Diagram.Base.Properties;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.CustomUI;
-using SolsaVel.Common.CustomUI.Dockings;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Communication.Protocol.AH;
 using SolsaVel.Common.Utility;
@@ -14,41 +12,17 @@ using SolsaVel.Network.Operator;
 using SolsaVel.Network.Structure;
 using SolsaVel.ProjectFile.V0008;
 using SolsaVel.ViewModel;
-using SolsaVel.ViewModel.Dto;
-using SolsaVel.ViewModel.Parameters;
 using MoreLinq;
 using System;
 using System.Collections.Generic;
 using DevExpress.Utils;
 using SolsaVel.Common.CustomUI.Appearance;
-using SolsaVel.Common.CustomUI.Dialog.Restriction;
-using SolsaVel.Common.CustomUI.Utils;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Define.Attributes;
-using SolsaVel.Define.Constant;
-using SolsaVel.Define.Constant.Communication;
-using SolsaVel.Define.Constant.HWConfig;
-using SolsaVel.Define.Constant.Network;
-using SolsaVel.Define.Interface;
 using SolsaVel.Define.Protocol.Communication;
-using SolsaVel.Network.DeviceBase.Bind;
 using SolsaVel.Network.DeviceBase.Module;
-using SolsaVel.Network.Operator.DataReader;
-using SolsaVel.Network.Structure.Interface;
-using SolsaVel.Network.Structure.TagDB.Structure;
-using SolsaVel.ProjectFile.V0008.Global;
-using SolsaVel.ProjectFile.V0008.Network;
-using SolsaVel.ProjectFile.V0008.Reference.Model.Unit;
-using SolsaVel.ProjectFile.V0008.Station;
-using SolsaVel.ViewModel.Ah.Operation.Network;
-using SolsaVel.ViewModel.Base;
-using SolsaVel.ViewModel.Ri.Operation.Network.PortMonitor;
-using SolsaVel.ViewModel.Unit.Ri;
 using DevExpress.Diagram.Core;
 using DevExpress.Utils.About;
 using Obledex.Diagram.Base.DeviceView;
-using SolsaVel.ProjectFile.V0008.IProject.Base;
-using SolsaVel.ProjectFile.V0008.Unit.Broadcasting;
 using System.Collections.Concurrent;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
@@ -198,8 +172,8 @@ namespace Obledex.Diagram.AH.DeviceView
                 // background comparison. Parameters are locked last, and if locking fails, Online
                 // returns false while the UI already shows the online state.
                 _nodeOperator.SetOnlineMode(true);
-                SetUiState(UiState.Online);
-                Redraw();
+                SetUiState(UiState.Online, true);
+                Redraw(true);
                 // This takes the first master rack in the diagram. First() throws if the diagram
                 // has no master rack.
                 diagramControl.Items.OfType<DiagramContainer_MasterEntityRack>().First().SetSelectableToRedundantRack(true);
@@ -233,7 +207,7 @@ namespace Obledex.Diagram.AH.DeviceView
                 this.diagramControl.Invoke(new Action(() =>
                 {
                     _nodeOperator.SetOnlineMode(false);
-                    Redraw();
+                    Redraw(true);
                     diagramControl.Items.OfType<DiagramContainer_MasterEntityRack>().First().SetSelectableToRedundantRack(false);
                     // Setting this shared flag tells a running OnlineCompare to stop.
                     _isOnlineCancelled.Value = true;
@@ -443,7 +417,7 @@ namespace Obledex.Diagram.AH.DeviceView
                 #endregion
 
                 //暫時解法(收過狀態時先把UI內容顯示出來)
-                SetUiState(UiState.Online);
+                SetUiState(UiState.Online, true);
 
                 // The splash screen stays up until the first layout refresh arrives. Later
                 // refreshes leave it alone, because this flag is captured by the closure and is
@@ -585,7 +559,7 @@ namespace Obledex.Diagram.AH.DeviceView
                     // The offline state is set only if every step above ran without throwing. Any
                     // exception is swallowed, but the finally block still closes the splash
                     // screen.
-                    SetUiState(UiState.Offline);
+                    SetUiState(UiState.Offline, true);
                     #endregion
                 }
                 catch

@@ -1,6 +1,6 @@
+using Obledex.Diagram.AH.DeviceView.Properties;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
-using Obledex.Diagram.AH.DeviceView.Properties;
 using Obledex.Diagram.Base.DeviceView;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.CustomUI;
@@ -23,6 +23,7 @@ using Obledex.Diagram.Base;
 using SolsaVel.ProjectFile.V0008;
 using SolsaVel.Common.Interface;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 
 namespace Obledex.Diagram.AH.DeviceView
 {
@@ -40,32 +41,32 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 var nodeId = entityRack.NodeId;
                 var rackId = entityRack.RackId;
-                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId });
+                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId }, true);
             }
             else if (item is DiagramShape_EntityRackPort entityRackPort)
             {
                 var nodeId = ((DiagramContainer_EntityRackArea)entityRackPort.ParentItem).NodeId;
                 var rackId = ((DiagramContainer_EntityRackArea)entityRackPort.ParentItem).RackId;
-                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId });
+                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId }, true);
             }
             else if (item is DiagramImage_EntityRack entityRackImage)
             {
                 var nodeId = ((DiagramContainer_EntityRack)entityRackImage.ParentItem.ParentItem).NodeId;
                 var rackId = ((DiagramContainer_EntityRack)entityRackImage.ParentItem.ParentItem).RackId;
-                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId });
+                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId }, true);
             }
             else if (item is DiagramContainer_EntityRackArea entityRackArea)
             {
                 var nodeId = entityRackArea.NodeId;
                 var rackId = entityRackArea.RackId;
-                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId });
+                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId }, true);
             }
             else if (item is DiagramContainer_Slot slot)
             {
                 var nodeId = slot.NodeId;
                 var rackId = slot.RackId;
                 var slotIndex = slot.SlotIndex;
-                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId, SlotIndex = slotIndex });
+                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId, SlotIndex = slotIndex }, true);
             }
             else if (item is DiagramContainer_Module_Ah module)
             {
@@ -78,7 +79,7 @@ namespace Obledex.Diagram.AH.DeviceView
                 // module focused".
                 var moduleBase = _nodeOperator?.GetRackInfo(rackId) is EntityRack rackInfo ? rackInfo.GetSlotInfo(slotIndex) : null;
                 var moduleId = moduleBase != null ? moduleBase.ModuleInfo.Modulebase.Id : Guid.Empty;
-                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId, ModuleId = moduleId, SlotIndex = slotIndex });
+                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId, ModuleId = moduleId, SlotIndex = slotIndex }, true);
             }
             else if (item is DiagramImage_Module moduleImage)
             {
@@ -86,15 +87,15 @@ namespace Obledex.Diagram.AH.DeviceView
                 var rackId = ((DiagramContainer_Module_Ah)item.ParentItem).RackId;
                 var moduleId = ((DiagramContainer_Module_Ah)item.ParentItem).ModuleId;
                 var slotIndex = ((DiagramContainer_Slot)item.ParentItem.ParentItem).SlotIndex;
-                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId, ModuleId = moduleId, SlotIndex = slotIndex });
+                UpdateFocus(new BuildingBlock() { NodeId = nodeId, RackId = rackId, ModuleId = moduleId, SlotIndex = slotIndex }, true);
             }
             else if (item is DiagramRoot)
             {
-                UpdateFocus(null);
+                UpdateFocus(null, true);
             }
             else
             {
-                UpdateFocus(null);
+                UpdateFocus(null, true);
             }
         }
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using DevExpress.Diagram.Core;
 using DevExpress.XtraDiagram;
 using Obledex.Diagram.Base.DeviceView;
-using Obledex.Diagram.Shared.DeviceViewPort;
 using SolsaVel.Common.Communication.Protocol.AH;
 using SolsaVel.Common.CustomUI.Appearance;
 using SolsaVel.Common.Logger;
@@ -72,7 +71,7 @@ namespace Obledex.Diagram.AH.DeviceView
 
                         this.diagramControl.SelectItem(
                             diagramContainer.GetRackDiagramEntityRackArea(),
-                            ModifySelectionMode.Replace);
+                            ModifySelectionMode.ReplaceSelection);
                     }
                 }));
             };
@@ -151,7 +150,7 @@ namespace Obledex.Diagram.AH.DeviceView
                             
                         this.diagramControl.SelectItem(
                                     diagramContainer.GetRackDiagramEntityRackArea(),
-                                    ModifySelectionMode.Replace);
+                                    ModifySelectionMode.ReplaceSelection);
                     }
                     finally
                     {
@@ -200,7 +199,7 @@ namespace Obledex.Diagram.AH.DeviceView
 
                         this.diagramControl.SelectItem(
                                     diagramContainer.GetRackDiagramEntityRackArea(),
-                                    ModifySelectionMode.Replace);
+                                    ModifySelectionMode.ReplaceSelection);
                     }
                     finally
                     {
@@ -229,7 +228,7 @@ namespace Obledex.Diagram.AH.DeviceView
 
                     this.diagramControl.SelectItem(
                                 diagramContainer.GetRackDiagramEntityRackArea(),
-                                ModifySelectionMode.Replace);
+                                ModifySelectionMode.ReplaceSelection);
                 }));
             };
 
@@ -256,7 +255,7 @@ namespace Obledex.Diagram.AH.DeviceView
                     {
                         if (masterRack is DiagramContainer_MasterEntityRack masterEntityRack)
                         {
-                            if (args.RedundantPacket.PacketType == AhRedundantPacket.RedundantPacketType.DiaEnableType)
+                            if (args.RedundantPacket.PacketType == AhRedundantPacket.RedundantPacketType.RedundantModeChanged)
                             {
                                 // Redundancy state and the redundant rack ID are pushed to the
                                 // master rack only when the reported status differs from the
@@ -276,7 +275,7 @@ namespace Obledex.Diagram.AH.DeviceView
                                 }
                                 ReAlignAllRack();
                             }
-                            else if (args.RedundantPacket.PacketType == AhRedundantPacket.RedundantPacketType.FiberOpticCableType)
+                            else if (args.RedundantPacket.PacketType == AhRedundantPacket.RedundantPacketType.FiberOpticCableStatusChanged)
                             {
                                 // Cable and master/standby state come from the live controller, so
                                 // they are shown only in online mode.
@@ -285,7 +284,7 @@ namespace Obledex.Diagram.AH.DeviceView
                                     masterEntityRack.CpuRedundantLineRx.FiberOpticCableStatus = args.RedundantPacket.Status ? DiagramConnector_CpuRedundantLine.LineStatus.Normal : DiagramConnector_CpuRedundantLine.LineStatus.Abnormal;
                                 }
                             }
-                            else if (args.RedundantPacket.PacketType == AhRedundantPacket.RedundantPacketType.StatusType)
+                            else if (args.RedundantPacket.PacketType == AhRedundantPacket.RedundantPacketType.ConnectedMasterStatusChanged)
                             {
                                 if (this._nodeOperator.IsOnlineMode())
                                 {
@@ -570,7 +569,7 @@ namespace Obledex.Diagram.AH.DeviceView
                 .FirstOrDefault(x => x.ModuleId == moduleId);
 
             // When no module matches, null is passed to SelectItem.
-            this.diagramControl.SelectItem(diagramModuleContainer, ModifySelectionMode.Replace);
+            this.diagramControl.SelectItem(diagramModuleContainer, ModifySelectionMode.ReplaceSelection);
         }
         private void ReAlignAllRack()
         {

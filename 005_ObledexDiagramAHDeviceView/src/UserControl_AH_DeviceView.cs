@@ -9,9 +9,6 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.IProjectTreeManager;
-using SolsaVel.Network.DeviceBase.HardwareConfiguration;
-using SolsaVel.Network.DeviceBase.HardwareConfiguration.GroupInterface;
-using SolsaVel.Network.DeviceBase.HardwareConfiguration.ModuleInterface;
 using SolsaVel.Network.Operator;
 using SolsaVel.Network.Structure;
 using SolsaVel.ProjectFile.V0008;
@@ -35,7 +32,7 @@ namespace Obledex.Diagram.AH.DeviceView
 {
     public sealed partial class UserControl_AH_DeviceView : DeviceViewBase
     {
-        private readonly EditAreaPage.UserControl_EditArea _userControl_EditArea;
+        private readonly UserControl_EditArea _userControl_EditArea;
         private readonly DiagramPanZoomHelper _diagramPanZoomHelper;
         private readonly IProjectTreeManager _projectTreeManager;
         private int _editAreaOriginalHeight;
@@ -222,13 +219,13 @@ namespace Obledex.Diagram.AH.DeviceView
                 focus => UpdateFocus(focus, true);
 
             this.userControl_DdfRackInfo.Notify_Delete +=
-                () => Delete();
+                () => Delete(true);
 
             this.userControl_DdfRackInfo.Notify_Cut +=
-                () => Cut();
+                () => Cut(true);
 
             this.userControl_DdfRackInfo.Notify_Copy +=
-                () => Copy();
+                () => Copy(true);
 
             this.userControl_DdfRackInfo.Notify_Paste +=
                 forReal => Paste(forReal);
@@ -593,22 +590,22 @@ namespace Obledex.Diagram.AH.DeviceView
 
         private bool DeleteClickEvent()
         {
-            return Delete();
+            return Delete(true);
         }
 
         private bool CutClickEvent()
         {
-            return Cut();
+            return Cut(true);
         }
 
         private bool CopyClickEvent()
         {
-            return Copy();
+            return Copy(true);
         }
 
         private bool PasteClickEvent()
         {
-            return Paste();
+            return Paste(true);
         }
 
         private bool UploadClickEvent()

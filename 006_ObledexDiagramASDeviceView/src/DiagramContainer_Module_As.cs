@@ -169,6 +169,12 @@ namespace Obledex.Diagram.AS.DeviceView
             SelectionLayer = UniqueSelectionLayer.NewInstance;
         }
 
+        /// <summary>A slot of this module changed in the model: the box and its slots are drawn again.</summary>
+        public void RefreshHardwrae(SlotChangedEventArgs slotChangedEventArgs) => RedrawFunctionCardBox();
+
+        /// <summary>A toolbar parameter the box depends on (such as a port's working mode) changed: the box is drawn again.</summary>
+        public void OnRelatedToolbarParameterChanged() => RedrawFunctionCardBox();
+
         /// <summary>
         /// 重繪功能卡箱
         /// </summary>

@@ -25,7 +25,7 @@ namespace Obledex.Diagram.AS.DeviceView
 
             // The replace-all option is offered only when replacing a module.
             IsCheckEditReplaceAllVisible = productType == ProductType.Module;
-            CheckEditReplaceAllText = PLC.Language.UserInterface.ReplaceAllSameModule;
+            CheckEditReplaceAllText = SolsaVel.Language.UserInterface.ReplaceAllSameModule;
         }
 
         public override bool IsCheckEditReplaceAllVisible { get; }

@@ -554,7 +554,7 @@ namespace Obledex.Diagram.AS.DeviceView
                     }
                     // The result of DeleteDevice is the method's return value on this path. On
                     // failure the error message is logged and nothing is reselected.
-                    MyResult myResult = _nodeOperatorAS.DeleteDevice(rackId, moduleId);
+                    MyResult myResult = _nodeOperatorAS.DeleteDevice(rackId, moduleId, null);
                     result = myResult.Result;
                     if (!myResult.Result)
                     {

@@ -2,7 +2,6 @@ using DevExpress.Diagram.Core;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
 using DevExpress.XtraDiagram;
-using DevExpress.XtraDiagram.Drawing;
 using Obledex.Diagram.AS.DeviceView.Forms;
 using Obledex.Diagram.Base.DeviceView;
 using SolsaVel.Common.CustomUI;
@@ -253,7 +252,7 @@ namespace Obledex.Diagram.AS.DeviceView
                                     focusElement = _nodeOperatorAS.GetNextBuildingBlockByModuleBase(moduleBase, AppendDirection.Backward);
                                 }
 
-                                var deleteModuleResult = _nodeOperatorAS.DeleteDevice(rackId, moduleId);
+                                var deleteModuleResult = _nodeOperatorAS.DeleteDevice(rackId, moduleId, null);
 
                                 result = deleteModuleResult.Result;
                                 if (!deleteModuleResult.Result)
@@ -326,7 +325,7 @@ namespace Obledex.Diagram.AS.DeviceView
 
             result = _nodeOperatorAS.CopyDevice(
                 rackId,
-                moduleId).Result;
+                moduleId, null).Result;
 
             return result;
         }

@@ -80,7 +80,7 @@ namespace Obledex.Diagram.AS.DeviceView
                         this.barButtonItemDataExchange.Visibility = moduleHardwareConfiguration.SupportInfo.IsSupportDataExchange ? BarItemVisibility.Always : BarItemVisibility.Never;
                         // This reads the same configuration again through FieldBus. It has already
                         // been checked for null above, so the path is expected to be filled in.
-                        var isFTP1 = moduleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.Type == FunctionCardBoxType.ASFFTP01;
+                        var isFTP1 = moduleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.Type == FunctionCardBoxType.AsFFTP01;
                         // The ASFFTP01 item needs both conditions: edit-area support and a
                         // function-card box of that exact type.
                         this.barButtonItemASFFTP01.Visibility = isSupportEditArea && isFTP1 ? BarItemVisibility.Always : BarItemVisibility.Never;
@@ -118,7 +118,7 @@ namespace Obledex.Diagram.AS.DeviceView
                                 {
                                     // A non-main module with no particular slot shows the edit
                                     // menu for the Undefined slot type.
-                                    this.ShowMenuEdit(FunctionCardSlotType.Undefined);
+                                    this.ShowMenuEdit(FunctionCardSlotType.None);
                                 }
 
                                 // Module 本機：顯示可啟動的通訊軟體項目
@@ -149,7 +149,7 @@ namespace Obledex.Diagram.AS.DeviceView
                         this.barSubItemHardwareConfiguration.Visibility = isSupportEditArea ? BarItemVisibility.Always : BarItemVisibility.Never;
                         this.barButtonItemGeneral.Visibility = isSupportEditArea ? BarItemVisibility.Always : BarItemVisibility.Never;
                         this.barButtonItemDataExchange.Visibility = moduleHardwareConfiguration.SupportInfo.IsSupportDataExchange ? BarItemVisibility.Always : BarItemVisibility.Never;
-                        var isFTP1 = moduleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.Type == FunctionCardBoxType.ASFFTP01;
+                        var isFTP1 = moduleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.Type == FunctionCardBoxType.AsFFTP01;
                         this.barButtonItemASFFTP01.Visibility = isSupportEditArea && isFTP1 ? BarItemVisibility.Always : BarItemVisibility.Never;
                     }
                     else
@@ -174,7 +174,7 @@ namespace Obledex.Diagram.AS.DeviceView
                         }
 
                         // Slot 本機：依 slot 類型顯示新增（Undefined）或編輯（非 Undefined）子選單
-                        if (functionCardSlot.FunctionCardSlotType == FunctionCardSlotType.Undefined)
+                        if (functionCardSlot.FunctionCardSlotType == FunctionCardSlotType.None)
                         {
                             // An Undefined slot is empty, so it offers Add. A typed slot offers
                             // Edit for that type.
@@ -211,7 +211,7 @@ namespace Obledex.Diagram.AS.DeviceView
                         this.barSubItemHardwareConfiguration.Visibility = isSupportEditArea ? BarItemVisibility.Always : BarItemVisibility.Never;
                         this.barButtonItemGeneral.Visibility = isSupportEditArea ? BarItemVisibility.Always : BarItemVisibility.Never;
                         this.barButtonItemDataExchange.Visibility = moduleHardwareConfiguration.SupportInfo.IsSupportDataExchange ? BarItemVisibility.Always : BarItemVisibility.Never;
-                        var isFTP1 = moduleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.Type == FunctionCardBoxType.ASFFTP01;
+                        var isFTP1 = moduleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.Type == FunctionCardBoxType.AsFFTP01;
                         this.barButtonItemASFFTP01.Visibility = isSupportEditArea && isFTP1 ? BarItemVisibility.Always : BarItemVisibility.Never;
                     }
                     else
@@ -231,7 +231,7 @@ namespace Obledex.Diagram.AS.DeviceView
                         {
                             if (!moduleBase.IsGroupMaster)
                             {
-                                this.ShowMenuEdit(FunctionCardSlotType.Undefined);
+                                this.ShowMenuEdit(FunctionCardSlotType.None);
                                 // 非主模組且非群組主站：再顯示通訊軟體
                                 this.ShowCommunicationSoftware(moduleBase);
                             }
@@ -241,7 +241,7 @@ namespace Obledex.Diagram.AS.DeviceView
 
                         // 主模組：若該盒型有專用 slot 則顯示編輯類選單，再顯示通訊軟體
                         var dedicatedSlotType = FunctionCardMap.GetDedicatedSlotByBox(functionCardBox.FunctionCardBoxType);
-                        if (dedicatedSlotType != FunctionCardSlotType.Undefined)
+                        if (dedicatedSlotType != FunctionCardSlotType.None)
                         {
                             this.ShowMenuEdit(dedicatedSlotType);
                         }

@@ -126,7 +126,7 @@ namespace Obledex.Diagram.AS.DeviceView
             }
         }
 
-        private void SameTypeToolStripMenuItem_Click(PLC.ProjectFile.V0008.BuildingBlock block, ProductType productType, bool isSameType)
+        private void SameTypeToolStripMenuItem_Click(SolsaVel.ProjectFile.V0008.BuildingBlock block, ProductType productType, bool isSameType)
         {
             var viewModel = new Form_ReplaceDevice_ViewControllerAS(base._nodeInfoShell, block, productType, isSameType, _userControl_ProductList.ProdList.ToList());
             Form_ReplaceDevice form = new Form_ReplaceDevice(viewModel);
@@ -222,7 +222,7 @@ namespace Obledex.Diagram.AS.DeviceView
                 return true;
             }
 
-            PLC.Common.Communication.Protocol.AS.AsSeriesInfo targetData = _nodeOperatorAS.AsPacketHWCONFIGDownload();
+            SolsaVel.Common.Communication.Protocol.AS.AsSeriesInfo targetData = _nodeOperatorAS.AsPacketHWCONFIGDownload();
             short slaveId = (short)_nodeOperatorAS.ConnectorSetting.SlaveID;
 
             AsSeriesBusinessLogic service = GetAsSeriesBusinessLogic(this.CurrentFocus.NodeId);
@@ -244,7 +244,7 @@ namespace Obledex.Diagram.AS.DeviceView
             return true;
         }
 
-        private void UpdateRackInfoFocus(PLC.ProjectFile.V0008.BuildingBlock focusElement)
+        private void UpdateRackInfoFocus(SolsaVel.ProjectFile.V0008.BuildingBlock focusElement)
         {
             // The focus update is skipped unless the element has both a node id and a rack id.
             if (focusElement != null && focusElement.NodeId != default && focusElement.RackId != default)
@@ -481,7 +481,7 @@ namespace Obledex.Diagram.AS.DeviceView
                         diagramContainer.RefreshHardwrae(slotChangedEventArgs);
                         // Rack info is refreshed only when the changed module's node is the one in
                         // focus, so events from other nodes leave the panel as it is.
-                        if (IsCurrentFocus(moduleBase.Parent.ParentModule.FieldBus.Node.Id))
+                        if (IsCurrentFocus(nodeId))
                         {
                             UpdateRackInfoFocus(CurrentFocus);
                         }
@@ -499,7 +499,7 @@ namespace Obledex.Diagram.AS.DeviceView
                 {
                     if (weakModuleBase.TryGetTarget(out var moduleBase))
                     {
-                        moduleBase.FieldBus.HardwareConfiguration.NotifyEvent.UnsubscribeSlotChangedNotify(this);
+                        moduleBase.FieldBus.HardwareConfiguration.NotifyEvent.UnsubscribeSlotChangedNotify(this, funcionCardSlotChangedAction);
                     }
                 });
             }
@@ -523,7 +523,7 @@ namespace Obledex.Diagram.AS.DeviceView
                 {
                     if (weakModuleBase.TryGetTarget(out var moduleBase))
                     {
-                        moduleBase.FieldBus.HardwareConfiguration.NotifyEvent.UnsubscribeRelatedToolbarParameterChangedNotify(this);
+                        moduleBase.FieldBus.HardwareConfiguration.NotifyEvent.UnsubscribeRelatedToolbarParameterChangedNotify(this, relatedToolbarParameterChangedNotify);
                     }
                 });
             }
@@ -570,7 +570,7 @@ namespace Obledex.Diagram.AS.DeviceView
         /// <summary>
         /// The first matching name wins. A name matching none of the names returns None.
         /// </summary>
-        private PLC.Define.Enum.FunctionCardSlotType GetFunctionCardSlotType(string deviceName)
+        private SolsaVel.Define.Enum.FunctionCardSlotType GetFunctionCardSlotType(string deviceName)
         {
             deviceName = deviceName.Trim();
             if (deviceName.Contains("AS-F232"))

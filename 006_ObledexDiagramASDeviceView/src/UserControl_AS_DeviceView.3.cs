@@ -2,6 +2,7 @@ using Obledex.Diagram.AS.DeviceView.Forms;
 using Obledex.Diagram.Base.DeviceView;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.Communication.Protocol.IO_Link;
+using ProcessData = SolsaVel.Common.Communication.Protocol.IO_Link.ProcessData;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define.Enum;
@@ -298,7 +299,7 @@ namespace Obledex.Diagram.AS.DeviceView
 
         private DownloadMasterInfo GetDownloadInfo(int bid, int sid, int slaveId, IOLinkMaster iOLinkMaster)
         {
-            var downloadMasterInfo = new DownloadMasterInfo(bid, sid, slaveId, iOLinkMaster.PortCount);
+            var downloadMasterInfo = new DownloadMasterInfo(bid, sid, slaveId, (int)iOLinkMaster.PortCount);
             for (int i = 0; i < iOLinkMaster.PortCount; i++)
             {
                 // Port info is keyed by the loop index cast to byte, so port numbers above 255
@@ -426,9 +427,9 @@ namespace Obledex.Diagram.AS.DeviceView
                     deviceSetting.PD_SubIndex = (byte)processDataConditionParameter.Subindex;
                     // The condition value is sent only if its text parses as a byte from 0 to 255;
                     // a value such as "300" or "" is skipped silently.
-                    if (byte.TryParse(processDataConditionParameter.Value, out byte conditionValue))
+                    if (byte.TryParse(processDataConditionParameter.Value?.ToString(), out byte conditionValue))
                     {
-                        deviceSetting.ConditionValue = conditionValue;
+                        deviceSetting.ConditionValue = conditionValue.ToString();
                     }
                 }
             }
@@ -503,7 +504,7 @@ namespace Obledex.Diagram.AS.DeviceView
             var reset = new ReferenceBool() { Value = false };
             // The download is passed a reset flag that starts false, and the main module's
             // firmware and DDF version check.
-            return hwCommunication.Download(null, asSeriesInfo, reset, moduleBase.FieldBus.HardwareConfiguration.ProductInfo.ModuleVersionInfo.CompareFirmwareAndDdfVersion);
+            return hwCommunication.Download(null, asSeriesInfo, reset, moduleBase.FieldBus.HardwareConfiguration.ProductInfo.ModuleVersionInfo.CompareFirmwareAndDdfVersion, true, true);
         }
 
         private MyResult<List<ModuleBase>> IsNeedToDownLoadIoLink()

@@ -2,14 +2,12 @@ using Obledex.Diagram.AS.DeviceView.Forms;
 using Obledex.Diagram.Base.DeviceView;
 using Obledex.Diagram.Base.DeviceView.ProductList;
 using Obledex.Diagram.Shared;
-using SolsaVel.Common.Communication.Model;
 using SolsaVel.Common.Communication.Protocol;
 using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.ExtensionMethod;
 using SolsaVel.Communication.AsSeries;
 using SolsaVel.Define.Enum;
 using SolsaVel.Language;
@@ -23,8 +21,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using static SolsaVel.Define.Protocol.AS.AsDefine;
-using static SolsaVel.Define.Protocol.HWCONFIG.MappingTable.FunctionCardMap;
 
 namespace Obledex.Diagram.AS.DeviceView
 {
@@ -170,7 +166,7 @@ namespace Obledex.Diagram.AS.DeviceView
                                 // Main modules report their version through the system data,
                                 // except As00ScmFEN02, which takes the per-slot module query like
                                 // any other module.
-                                if (moduleBase.IsMainModule && !(moduleBase.FieldBus.HardwareConfiguration is As00ScmFEN02))
+                                if (moduleBase.IsMainModule && !(moduleBase.FieldBus.HardwareConfiguration is SolsaVel.Network.DeviceBase.As00ScmFEN02))
                                 {
                                     if (!asSeries.GetSystemData(slaveId, out AsSystemData system))
                                     {
@@ -461,7 +457,7 @@ namespace Obledex.Diagram.AS.DeviceView
                                                                                                // A two-slot card takes up the whole box, so it goes
                                                                                                // in through the box path, not into the single slot
                                                                                                // that was clicked.
-                                                                                               if (IsTwoSlotFunctionCard(moduleName))
+                                                                                               if (FunctionCardMap.IsTwoSlotFunctionCard(moduleName))
                                                                                                {
                                                                                                    AddToFunctionCardBox(block, moduleName);
                                                                                                }

@@ -5,7 +5,6 @@ using DevExpress.Diagram.Core.Native;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraDiagram;
-using DevExpress.XtraDiagram.Toolbox;
 using DevExpress.XtraEditors;
 using Obledex.Diagram.AS.DeviceView.Forms;
 using Obledex.Diagram.Base.DeviceView;
@@ -16,42 +15,24 @@ using SolsaVel.Common.Utility.Extension;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Network;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.ModuleFactory.AS;
-using SolsaVel.Network.Utility;
-using IOLinkMasterControl;
-using IOLinkMasterControl.CN2DIOL810;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using TEC.CustomControl;
 using TEConcept.IOLink;
 using Obledex.Diagram.Shared;
 using SolsaVel.Network.Operator;
-using SolsaVel.Common.Interface.DescriptionFile.RollBack;
-using SolsaVel.Common.CustomUI.DeviceView;
 using SolsaVel.Common.Communication;
-using SolsaVel.Network.DeviceBase.Group;
 using SolsaVel.Common.Interface.DescriptionFile;
 using DevExpress.Skins;
-using SolsaVel.Common.CustomUI.PropertyEditors;
-using SolsaVel.Common.Communication.CommunicationPack;
-using Obledex.Communication.Protocols.AsSeries;
-using SolsaVel.Common.CustomUI.Controls;
-using SolsaVel.ExchangeStatus;
 using SolsaVel.Language;
 using MoreLinq;
 using DevDiagram = DevExpress.Diagram.Core;
 using EnumLevel = SolsaVel.Define.Enum.Level;
 using XtraControl = DevExpress.XtraEditors;
-using General = SolsaVel.Common.Utility.Properties.Settings;
-using SolsaVel.Network.Utility.Communication;
 using System.Collections.Concurrent;
-using SolsaVel.Network.Operator.Interface;
 using DefBaseEn = SolsaVel.Define.Enum;
-using SolsaVel.Common.Utility.Converter;
-using SolsaVel.SystemSpecialRegister;
 using SolsaVel.ProjectFile.V0008;
 
 #endregion Namespace
@@ -141,10 +122,10 @@ namespace Obledex.Diagram.AS.DeviceView
                 else
                 {
                     var functionCardSlotType = GetFunctionCardSlotType(deviceName);
-                    var functionCardBoxType = PLC.Define.Protocol.HWCONFIG.MappingTable.FunctionCardMap.GetBoxTypeFromDeviceName(deviceName);
+                    var functionCardBoxType = FunctionCardMap.GetBoxTypeFromDeviceName(deviceName);
                     // Two-slot cards replace the whole card box; any other card replaces one slot,
                     // chosen by the physical port id.
-                    if (PLC.Define.Protocol.HWCONFIG.MappingTable.FunctionCardMap.IsTwoSlotFunctionCard(functionCardBoxType))
+                    if (FunctionCardMap.IsTwoSlotFunctionCard(functionCardBoxType))
                     {
                         _nodeOperatorAS.ReplaceFunctionCardBox(block.RackId, block.ModuleId, functionCardBoxType);
                         // The rack and module are looked up in the diagram after the replace so
@@ -465,7 +446,7 @@ namespace Obledex.Diagram.AS.DeviceView
             // Only the main-group and remote-group placement errors stop the search; the message
             // is formatted with the device name. Any other failure of this check is ignored.
             if (canAddToTailResult.Result == false
-                && (canAddToTailResult.ErrorMessage == PLC.Language.Message.ModuleCanOnlyBePlacedInTheMainGroup || canAddToTailResult.ErrorMessage == PLC.Language.Message.ModuleCanOnlyBePlacedInTheRemoteGroup))
+                && (canAddToTailResult.ErrorMessage == SolsaVel.Language.Message.ModuleCanOnlyBePlacedInTheMainGroup || canAddToTailResult.ErrorMessage == SolsaVel.Language.Message.ModuleCanOnlyBePlacedInTheRemoteGroup))
             {
                 return MyResult.Failure(string.Format(canAddToTailResult.ErrorMessage, deviceName));
             }
@@ -479,7 +460,9 @@ namespace Obledex.Diagram.AS.DeviceView
                 // With no pre-add spot on the focused rack, the topmost, then leftmost, spot in
                 // the main-module group is used. If there is none, this fails with an empty
                 // message.
-                IOrderedEnumerable<DiagramImage_PreAddModule> findAvailablePreAdd = preAddModuleCollection.Where(x => x.ParentItem.ParentItem.Id == DefaultGroup.GroupForMainModules.ToGuid()).OrderBy(x => x.DiagramPosition().Y);
+                // The main-module group is the rack that holds the main module.
+                Guid mainRackId = _nodeOperatorAS.GetBuildingBlockByModuleBase(_nodeOperatorAS.GetMainModuleBase()).RackId;
+                IOrderedEnumerable<DiagramImage_PreAddModule> findAvailablePreAdd = preAddModuleCollection.Where(x => x.RackId == mainRackId).OrderBy(x => x.DiagramPosition().Y);
                 firstAvailablePreAdd = findAvailablePreAdd.ThenBy(x => x.DiagramPosition().X).FirstOrDefault();
                 if (firstAvailablePreAdd != null)
                 {
@@ -586,7 +569,7 @@ namespace Obledex.Diagram.AS.DeviceView
 
         private bool CanAddFunctionCardBox(string deviceName)
         {
-            return PLC.Define.Protocol.HWCONFIG.MappingTable.FunctionCardMap.IsTwoSlotFunctionCard(PLC.Define.Protocol.HWCONFIG.MappingTable.FunctionCardMap.GetBoxTypeFromDeviceName(deviceName));
+            return FunctionCardMap.IsTwoSlotFunctionCard(FunctionCardMap.GetBoxTypeFromDeviceName(deviceName));
         }
 
         private bool CanAddIoLinkMasterSlot(int deviceId)

@@ -1,7 +1,5 @@
-using DevExpress.Data.Helpers;
 using DevExpress.Diagram.Core;
 
-using DevExpress.Diagram.Core.Layout.Native;
 using DevExpress.Diagram.Core.Native;
 using DevExpress.XtraDiagram;
 using Obledex.Diagram.AS.DeviceView.Forms;
@@ -12,21 +10,13 @@ using SolsaVel.Common.Interface;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define.Enum;
-using SolsaVel.Define.Protocol.HWCONFIG.DDF;
 using SolsaVel.Define.Protocol.HWCONFIG.MappingTable;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.Helper;
 using SolsaVel.Network.Operator;
-using SolsaVel.Network.Service.Operator;
 using SolsaVel.ProjectFile.V0008;
 using SolsaVel.ViewModel;
-using DevExpress.Diagram.Core.Routing.Native;
-using DevExpress.XtraDiagram.Designer.Native;
-using DevExpress.XtraDiagram.Services;
-using DevExpress.XtraDiagram.Services.Native;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Filtering.Templates;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.ViewInfo;
 using MoreLinq;
@@ -38,6 +28,7 @@ using System.Windows.Forms;
 
 using TEConcept.IOLink;
 
+using Obledex.Diagram.Base.DeviceView.ProductList;
 using TreeNode = DevExpress.XtraTreeList.Nodes.TreeListNode;
 
 

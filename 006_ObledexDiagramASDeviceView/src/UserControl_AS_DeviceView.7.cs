@@ -13,7 +13,6 @@ using Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode;
 using Obledex.Diagram.Base.DeviceView.ProductList;
 using Obledex.Diagram.Shared;
 using Obledex.Diagram.Shared.Diagram;
-using Obledex.Diagram.Shared.ElementStruct;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.CustomUI.Appearance;
@@ -77,10 +76,7 @@ namespace Obledex.Diagram.AS.DeviceView
                                                              barButtonItemZoomOut,
                                                              barButtonItemZoomIn,
                                                              barEditItemComboZoom,
-                                                             repositoryItemComboBoxZoom,
-                                                             null,
-                                                             null,
-                                                             null);
+                                                             repositoryItemComboBoxZoom);
             _diagramPanZoomHelper.Setup();
 
             InitForm();
@@ -168,7 +164,7 @@ namespace Obledex.Diagram.AS.DeviceView
         /// The rack info focus is synced first, so listeners notified by the base call see an
         /// up-to-date rack panel.
         /// </summary>
-        public override void UpdateFocus(BuildingBlock focusElement, bool raiseNotify)
+        public override void UpdateFocus(BuildingBlock focusElement, bool raiseNotify = true)
         {
             UpdateFocusByRackInfoFocus(focusElement);
             base.UpdateFocus(focusElement, raiseNotify);
@@ -202,8 +198,7 @@ namespace Obledex.Diagram.AS.DeviceView
                 return;
             }
 
-            if (SolsaVel.Define
-                .Protocol.HWCONFIG.MappingTable.FunctionCardMap
+            if (FunctionCardMap
                 .IsTwoSlotFunctionCard(slot.Type))
             {
                 SameTypeToolStripMenuItem_Click(focus, ProductType.FunctionCard1, isSameType);
@@ -294,7 +289,7 @@ namespace Obledex.Diagram.AS.DeviceView
             splitContainer1.SplitterDistance = panel1Width;
         }
 
-        public override List<SolsaVel.ProjectFile.V0008.ProtocolType> GetEditAreaProtocolList()
+        public override List<ProtocolType> GetEditAreaProtocolList()
         {
             List<ProtocolType> editAreaProtocolTypeList = new List<ProtocolType>
             {

@@ -3,48 +3,26 @@ using DevExpress.XtraEditors;
 using Obledex.Diagram.AS.DeviceView.Forms;
 using Obledex.Diagram.Base.DeviceView.Forms;
 using Obledex.Diagram.Shared.Forms;
-using SolsaVel.Communication.AsSeries.Transfer;
 using SolsaVel.Common.Logger;
-using Obledex.Diagram.AS.DeviceView.Parameter.V1;
-using Obledex.Diagram.AS.DeviceView.Parameter.V2;
-using Obledex.Diagram.AS.DeviceView.DeviceView_Enum;
-using Obledex.Diagram.AS.DeviceView.Operator;
-using Obledex.Diagram.Shared.Operator;
-using Obledex.Diagram.Shared.Parameter.V2.Observe;
 using SolsaVel.Define;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Protocol;
 using SolsaVel.Define.Protocol.HWCONFIG;
-using SolsaVel.Network.IOAllocation;
 using SolsaVel.Network.Operator;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.CustomUI.Appearance;
 using SolsaVel.Language;
 using Obledex.Diagram.Base.DeviceView;
-using Obledex.Diagram.Base.DeviceView.Parameter.V1;
-using Obledex.Diagram.Base.DeviceView.Parameter.V2;
 using Obledex.Diagram.Shared;
-using Obledex.Diagram.Shared.Extension;
-using Obledex.Diagram.Shared.Parameter;
-using Obledex.Diagram.Shared.TemporaryData;
 using SolsaVel.Common.Utility;
-using SolsaVel.Control.Diagram.DevExpress;
-using SolsaVel.Control.ToolStripAppearance;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.Network.V1;
-using SolsaVel.Diagram.AS;
-using TEConcept.IOLink.IMM.GUIControler;
-using SolsaVel.DescriptionFile.Manager.CustomControl.MasterMapping;
 using MoreLinq;
 using System;
 using SolsaVel.Network.DeviceBase;
 using System.Linq;
 using System.Windows.Forms;
-using SolsaVel.Viewmodel;
 using System.Drawing;
 using SolsaVel.Common.Interface;
-using SolsaVel.Diagram.AS.VirtualCommunication;
-using DiagramWrapper.UserDefine;
 using DevExpress.XtraDiagram;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using DevExpress.Diagram.Core;
@@ -52,7 +30,8 @@ using DevExpress.XtraBars.Docking;
 using DevExpress.XtraTab;
 using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 using Convert = System.Convert;
-using SolsaVel.DescriptionFile.Manager.ConfigurationFile.Objects;
+
+using Message = SolsaVel.Language.Message;
 
 namespace Obledex.Diagram.AS.DeviceView
 {
@@ -361,7 +340,7 @@ namespace Obledex.Diagram.AS.DeviceView
                 return null;
             }
 
-            if (item.CanSelect.HasValue && item.CanSelect.Value)
+            if (item.CanSelect)
             {
                 return item;
             }
@@ -372,7 +351,7 @@ namespace Obledex.Diagram.AS.DeviceView
             {
                 found = item.ParentItem;
                 item = item.ParentItem;
-                if (item.CanSelect.HasValue && item.CanSelect.Value)
+                if (item.CanSelect)
                 {
                     break;
                 }
@@ -454,12 +433,12 @@ namespace Obledex.Diagram.AS.DeviceView
                 // tools appear greyed out.
                 switch (builder.ExternalBuilder)
                 {
-                    case ExternalExecute.Soft.Devicenet_Builder:
+                    case ExternalExecute.Soft.DEVICENET_BUILDER:
                         barButtonItem_DeviceNet.Visibility = BarItemVisibility.Always;
                         barButtonItem_DeviceNet.Enabled = false;
                         break;
 
-                    case ExternalExecute.Soft.Canopen_Builder:
+                    case ExternalExecute.Soft.CANOPEN_BUILDER:
                         // CANopen has two menu entries, and the display name decides between the
                         // FCOPM entry and the plain one. The same test is repeated in the second
                         // pass so that the enabled entry matches the shown one.
@@ -476,22 +455,22 @@ namespace Obledex.Diagram.AS.DeviceView
 
                         break;
 
-                    case ExternalExecute.Soft.Eip_Builder:
+                    case ExternalExecute.Soft.EIP_BUILDER:
                         barButtonItem_Eip.Visibility = BarItemVisibility.Always;
                         barButtonItem_Eip.Enabled = false;
                         break;
 
-                    case ExternalExecute.Soft.Ecat_Builder:
+                    case ExternalExecute.Soft.ECAT_BUILDER:
                         barButtonItem_Ecat.Visibility = BarItemVisibility.Always;
                         barButtonItem_Ecat.Enabled = false;
                         break;
 
-                    case ExternalExecute.Soft.SCMsoft:
+                    case ExternalExecute.Soft.SCMSoft:
                         barButtonItem_Scmsoft.Visibility = BarItemVisibility.Always;
                         barButtonItem_Scmsoft.Enabled = false;
                         break;
 
-                    case ExternalExecute.Soft.LC_Wizard:
+                    case ExternalExecute.Soft.LC_WIZARD:
                         barButtonItem_LcWizard.Visibility = BarItemVisibility.Always;
                         barButtonItem_LcWizard.Enabled = false;
                         break;
@@ -505,11 +484,11 @@ namespace Obledex.Diagram.AS.DeviceView
                 //等於右鍵有啟用通訊軟體
                 switch (builder.ExternalBuilder)
                 {
-                    case ExternalExecute.Soft.Devicenet_Builder:
+                    case ExternalExecute.Soft.DEVICENET_BUILDER:
                         ShowMenuDevicenetBuilder();
                         break;
 
-                    case ExternalExecute.Soft.Canopen_Builder:
+                    case ExternalExecute.Soft.CANOPEN_BUILDER:
                         if (builder.ShowName.Contains("FCOPM"))
                         {
                             ShowMenuCanopenFcopmBuilder();
@@ -521,19 +500,19 @@ namespace Obledex.Diagram.AS.DeviceView
 
                         break;
 
-                    case ExternalExecute.Soft.Eip_Builder:
+                    case ExternalExecute.Soft.EIP_BUILDER:
                         ShowMenuEipBuilder();
                         break;
 
-                    case ExternalExecute.Soft.Ecat_Builder:
+                    case ExternalExecute.Soft.ECAT_BUILDER:
                         ShowMenuEcatBuilder();
                         break;
 
-                    case ExternalExecute.Soft.SCMsoft:
+                    case ExternalExecute.Soft.SCMSoft:
                         ShowMenuScmsoft();
                         break;
 
-                    case ExternalExecute.Soft.LC_Wizard:
+                    case ExternalExecute.Soft.LC_WIZARD:
                         ShowMenuLcWizard();
                         break;
                     default:
@@ -546,7 +525,7 @@ namespace Obledex.Diagram.AS.DeviceView
         /// <summary>
         /// Show menu edit.
         /// </summary>
-        private void ShowMenuEdit(FunctionCardSlotType functionCardSlotType = FunctionCardSlotType.Undefined)
+        private void ShowMenuEdit(FunctionCardSlotType functionCardSlotType = FunctionCardSlotType.None)
         {
             // Cut, copy and replace are hidden for two-slot function cards. Delete stays
             // available, and paste is offered only when something valid is on the clipboard.

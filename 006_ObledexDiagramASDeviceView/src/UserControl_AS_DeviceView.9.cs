@@ -60,7 +60,7 @@ namespace Obledex.Diagram.AS.DeviceView
                     {
                         // One product text per line, in list order.
                         var output = string.Join(Environment.NewLine, data.Select(x => x.Text));
-                        File.WriteAllText(sfd.FileName, output, Encoding.UTF8);
+                        System.IO.File.WriteAllText(sfd.FileName, output, Encoding.UTF8);
                         // "/select," makes Explorer open the containing folder with the saved file
                         // highlighted. The quotes keep paths with spaces intact.
                         string args = $"/select, \"{sfd.FileName}\"";

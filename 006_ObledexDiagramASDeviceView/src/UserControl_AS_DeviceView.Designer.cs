@@ -2,21 +2,7 @@ namespace Obledex.Diagram.AS.DeviceView
 {
     public sealed partial class UserControl_AS_DeviceView
     {
-        /// <summary>
-        /// Required designer variable.
-        /// </summary>
-        private global::System.ComponentModel.IContainer components = null;
-
-        /// <summary>
-        /// Clean up any resources being used.
-        /// </summary>
-        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && this.components != null)
-                this.components.Dispose();
-            base.Dispose(disposing);
-        }
+        // components and Dispose stand in UserControl_AS_DeviceView.cs and .9.cs (the fuller Dispose).
 
         /// <summary>
         /// Required method for Designer support - do not modify

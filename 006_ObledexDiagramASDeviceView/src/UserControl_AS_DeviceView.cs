@@ -30,7 +30,6 @@ using SolsaVel.Common.Utility.Extension;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Define;
 using SolsaVel.Define.Enum;
-using SolsaVel.Define.Protocol.HWCONFIG.Identifier;
 using SolsaVel.Define.Project;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
@@ -206,13 +205,13 @@ namespace Obledex.Diagram.AS.DeviceView
 
                     switch (builder.ExternalBuilder)
                     {
-                        case ExternalExecute.Soft.DeviceNetSoft:
+                        case ExternalExecute.Soft.DEVICENET_BUILDER:
                             CreateBarButtonItemWithTag(BarItemAction.DEVICENET_BUILDER, BarButtonItem_DeviceNet_ItemClick,
                                 Resources.window_16x16);
 
                             break;
 
-                        case ExternalExecute.Soft.CanOpenSoft:
+                        case ExternalExecute.Soft.CANOPEN_BUILDER:
                             // CANopen builders whose show name contains "FCOPM" get their own
                             // action key, so both CANopen buttons can exist side by side, while
                             // sharing one click handler.
@@ -229,24 +228,24 @@ namespace Obledex.Diagram.AS.DeviceView
 
                             break;
 
-                        case ExternalExecute.Soft.EtherNetIPSoft:
+                        case ExternalExecute.Soft.EIP_BUILDER:
                             CreateBarButtonItemWithTag(BarItemAction.EtherNetIP, BarButtonItem_Eip_ItemClick,
                                 Resources.window_16x16);
 
                             break;
-                        case ExternalExecute.Soft.ScmSoft:
+                        case ExternalExecute.Soft.SCMSoft:
                             CreateBarButtonItemWithTag(BarItemAction.SCMSOFT, BarButtonItem_Scmsoft_ItemClick,
                                 Resources.window_16x16);
 
                             break;
 
-                        case ExternalExecute.Soft.LcWizard:
+                        case ExternalExecute.Soft.LC_WIZARD:
                             CreateBarButtonItemWithTag(BarItemAction.LC_WIZARD, BarButtonItem_LcWizard_ItemClick,
                                 Resources.window_16x16);
 
                             break;
                         // A built-in builder is shown as the EtherCAT button.
-                        case ExternalExecute.Soft.BuiltIn:
+                        case ExternalExecute.Soft.ECAT_BUILDER:
                             CreateBarButtonItemWithTag(BarItemAction.EtherCAT, BarButtonItem_Ecat_ItemClick, Resources.window_16x16);
                             break;
 
@@ -464,7 +463,7 @@ namespace Obledex.Diagram.AS.DeviceView
 
             if (isFunctionCardModule)
             {
-                var boxType = PLC.Define.Protocol.HWCONFIG.MappingTable.FunctionCardMap.GetBoxTypeFromDeviceName(deviceName);
+                var boxType = FunctionCardMap.GetBoxTypeFromDeviceName(deviceName);
 
                 var rackList = diagramControl.Items.OfType<DiagramContainer_VirtualRack>();
                 foreach (var rack in rackList)
@@ -607,7 +606,7 @@ namespace Obledex.Diagram.AS.DeviceView
             var asSeries = this._nodeOperatorAS.GetAsSeriesBusinessLogic();
             var moduleBase = this._nodeOperatorAS.GetMainModuleBase();
 
-            var setRunResult = asSeries.SetCpuOperationStatus(slaveId, OperationStatus.Run);
+            var setRunResult = asSeries.SetCpuOperationStatus(slaveId, OperationStatus.RUN);
             if (setRunResult == false)
             {
                 var sb = $"{Message.SetCpuRunFail}" +

@@ -6,6 +6,7 @@ using DevExpress.Diagram.Core;
 using DevExpress.Utils;
 using DevExpress.XtraDiagram;
 using SolsaVel.Common.CustomUI.Appearance;
+using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 

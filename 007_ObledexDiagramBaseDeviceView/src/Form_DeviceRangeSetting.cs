@@ -64,10 +64,10 @@ namespace Obledex.Diagram.Base.DeviceView
             switch (deviceRangeInOut)
             {
                 case DeviceRangeInOut.Input:
-                    groupControlInputRange.Text = Message.Input;
+                    groupControlInputRange.Text = SolsaVel.Language.Message.Input;
                     break;
                 case DeviceRangeInOut.Output:
-                    groupControlInputRange.Text = Message.Output;
+                    groupControlInputRange.Text = SolsaVel.Language.Message.Output;
                     break;
                 default:
                     break;

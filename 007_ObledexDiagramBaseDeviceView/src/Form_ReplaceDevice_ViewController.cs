@@ -198,7 +198,7 @@ namespace Obledex.Diagram.Base.DeviceView
             // first matching node is removed.
             if (!_ModuleBase.IsMainModule)
             {
-                var twoSlotNode = functionCardNodeList.FirstOrDefault(x => HWCONFIG.MappingTable.FunctionCardMap.IsTwoSlotFunctionCard(x.Text));
+                var twoSlotNode = functionCardNodeList.FirstOrDefault(x => FunctionCardMap.IsTwoSlotFunctionCard(x.Text));
                 if (twoSlotNode != null)
                     functionCardNodeList.Remove(twoSlotNode);
             }

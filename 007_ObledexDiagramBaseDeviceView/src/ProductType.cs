@@ -31,5 +31,14 @@ namespace Obledex.Diagram.Base.DeviceView
         /// AH-POWER
         /// </summary>
         AhPower,
+
+        // Members that the AS device view (006) names.
+        Empty,
+        PrimaryModule,
+        Remote,
+        FunctionCard1,
+        FunctionCard2,
+        FunctionCardSlotModule,
+        FunctionCardBoxModule,
     }
 }

@@ -20,6 +20,7 @@ namespace Obledex.Diagram.Base.DeviceView
     using Obledex.Diagram.Shared;
     using SolsaVel.Common.CustomUI.Appearance;
     using SolsaVel.Common.Logger;
+    using SolsaVel.Common.CustomUI;
     using SolsaVel.Common.Utility;
     using SolsaVel.Common.Utility.Extension;
     using SolsaVel.Define.Enum;
@@ -1606,10 +1607,10 @@ namespace Obledex.Diagram.Base.DeviceView
                 // still added.
                 switch (args.Direction)
                 {
-                    case AppendDirection.Append:
+                    case AppendDirection.Left:
                         this.ViewModelList.Insert(0, vmModule);
                         break;
-                    case AppendDirection.Insert:
+                    case AppendDirection.Right:
                         this.ViewModelList.Add(vmModule);
                         break;
                 }
@@ -1655,10 +1656,10 @@ namespace Obledex.Diagram.Base.DeviceView
                 var dstModuleIndex = this.ViewModelList.IndexOf(this.ViewModelList.FirstOrDefault(x => x.Focus.ModuleId == args.DstModuleId));
                 switch (args.Direction)
                 {
-                    case AppendDirection.Append:
+                    case AppendDirection.Left:
                         this.ViewModelList.Insert(dstModuleIndex, vmModule);
                         break;
-                    case AppendDirection.Insert:
+                    case AppendDirection.Right:
                         this.ViewModelList.Insert(dstModuleIndex + 1, vmModule);
                         break;
                 }

@@ -1,17 +1,14 @@
 using DevExpress.Diagram.Core;
-using DevExpress.Diagram.Core.Exceptions;
 using DevExpress.Diagram.Core.Native;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraDiagram;
 using Obledex.Diagram.Base.NetworkView;
-using Obledex.Diagram.ECAT.NetworkView.Common.Enum;
 using Obledex.Diagram.ECAT.NetworkView.UiComponent;
 using Obledex.Diagram.ECAT.NetworkView.UiComponent.Struct;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.Resource;
 using MoreLinq;
 using System;
 using System.Collections.Concurrent;
@@ -33,7 +30,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             {
                 //連線到主站
                 AddConnectorToCanvasForMaster((item.MainNode as DiagramContainer_Node_RE)?.Port,
-                item.SubGroupList?.FirstOrDefault()?.MainNodeList?.OrderBy(x => x.X).FirstOrDefault()?.PortList?.FirstOrDefault(x => x.Port == Port.First),
+                item.SubGroupList?.FirstOrDefault()?.MainNodeList?.OrderBy(x => x.X).FirstOrDefault()?.PortList?.FirstOrDefault(x => x.Port == Port.A),
                 Guid.NewGuid(), isDashConnection);
             }
 
@@ -42,7 +39,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             {
                 //HC Header
                 AddConnectorToCanvasForNonFixedHeader((item.MainNode as DiagramContainer_Node_NonFixedHcHeader).HCDiagramShape,
-                    item.SubGroupList?.FirstOrDefault()?.MainNodeList?.OrderBy(x => x.X).FirstOrDefault()?.PortList?.FirstOrDefault(x => x.Port == Port.First),
+                    item.SubGroupList?.FirstOrDefault()?.MainNodeList?.OrderBy(x => x.X).FirstOrDefault()?.PortList?.FirstOrDefault(x => x.Port == Port.A),
                     Guid.NewGuid(), isDashConnection);
 
                 //HC內部的 Group
@@ -72,13 +69,13 @@ namespace Obledex.Diagram.ECAT.NetworkView
             {
                 var (currentNode, isDash) = stack.Pop();
 
-                // Port.First is the node's incoming port, so only the other ports are followed
+                // Port.A is the node's incoming port, so only the other ports are followed
                 // outward; this keeps each link drawn once, from its upstream side.
                 foreach (var iPort in currentNode.PortList)
                 {
                     //Connect to other is not null, and this port is not the first port
                     var startPort = iPort;
-                    if (startPort.Port != Port.First && startPort.ConnectTo != null)
+                    if (startPort.Port != Port.A && startPort.ConnectTo != null)
                     {
                         // Nodes are matched by NodeInfo.Id. Entries that are null or have no
                         // NodeInfo are skipped.
@@ -90,7 +87,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         // downstream devices are not visited.
                         if (secondNode == null) continue;
 
-                        var endPort = secondNode.PortList.FirstOrDefault(x => x.Port == Port.First);
+                        var endPort = secondNode.PortList.FirstOrDefault(x => x.Port == Port.A);
                         if (endPort != null)
                         {
                             AddConnectorToCanvasForSlave(startPort, endPort, Guid.NewGuid(), isDash);
@@ -108,7 +105,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             // The line runs from the first port of the first master node to the incoming port of
             // firstNode.
             var startPort = _diagramContainerNodeCacheList.OfType<DiagramContainer_Node_Master>().FirstOrDefault().PortList.FirstOrDefault();
-            var endPort = firstNode.PortList.FirstOrDefault(x => x.Port == Port.First);
+            var endPort = firstNode.PortList.FirstOrDefault(x => x.Port == Port.A);
             AddConnectorToCanvasForMaster(startPort, endPort, Guid.NewGuid(), isDashConnection);
 
             var masterArea = scopeContainer.AreaList.OfType<Area_Master>().FirstOrDefault();
@@ -128,7 +125,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             {
                 //連線到主站
                 AddConnectorToCanvasForMaster((item.MainNode as DiagramContainer_Node_RE)?.Port,
-                item.SubGroupList?.FirstOrDefault()?.MainNodeList?.OrderBy(x => x.X).FirstOrDefault()?.PortList?.FirstOrDefault(x => x.Port == Port.First),
+                item.SubGroupList?.FirstOrDefault()?.MainNodeList?.OrderBy(x => x.X).FirstOrDefault()?.PortList?.FirstOrDefault(x => x.Port == Port.A),
                 Guid.NewGuid(), isDashConnection);
             }
         }
@@ -143,8 +140,8 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
             // The source is the leftmost port that is an MII port, does not have physics type Mii,
             // and is not the incoming port.
-            var sourcePort = firsGroupNode.PortList.OrderBy(x => x.X).FirstOrDefault(x => x.IsMii && x.PhysicsType != PhysicsType.Mii && x.Port != Port.First);
-            var targetPort = secondGroupNode.PortList.FirstOrDefault(x => x.Port == Port.First);
+            var sourcePort = firsGroupNode.PortList.OrderBy(x => x.X).FirstOrDefault(x => x.IsMii && x.PhysicsType != PhysicsType.MII && x.Port != Port.A);
+            var targetPort = secondGroupNode.PortList.FirstOrDefault(x => x.Port == Port.A);
             if (sourcePort == null || targetPort == null) return;
             var sp = sourcePort.DiagramPosition();
             var ep = targetPort.DiagramPosition();
@@ -189,7 +186,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             if (startShape == null || endPoint == null) return;
 
             // Ports with an undefined physics type get no connector from the header.
-            if (endPoint.PhysicsType == PhysicsType.Undifined) return;
+            if (endPoint.PhysicsType == PhysicsType.None) return;
 
             var sp = startShape.DiagramPosition();
             var ep = endPoint.DiagramPosition();

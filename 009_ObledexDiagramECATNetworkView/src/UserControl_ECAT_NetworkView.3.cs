@@ -2,7 +2,6 @@ using DevExpress.XtraDiagram;
 using System;
 using System.Windows;
 using System.Linq;
-using DevExpress.XtraDiagram.Commands;
 using SolsaVel.Network.EtherCAT;
 using Obledex.Diagram.ECAT.NetworkView.UiComponent;
 using System.Collections.Generic;
@@ -16,9 +15,6 @@ using DevExpress.Utils;
 using SolsaVel.IProjectTreeManager;
 using SolsaVel.Common.Interface;
 using System.Collections.Specialized;
-using Obledex.Diagram.Shared.UIComponent;
-using Obledex.Diagram.Shared.UIComponent.InformationLine;
-using DevExpress.XtraDiagram.Native.Input;
 using DevExpress.Diagram.Core.Native;
 
 #pragma warning disable CS0657 // Not a valid attribute location for this declaration
@@ -37,8 +33,8 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
             // Mii ports are skipped here; AddConnectorToCanvasForSlave draws only connectors that
             // start at a Mii port.
-            if (startPort.PhysicsType == PhysicsType.Mii ||
-                endPoint.PhysicsType == PhysicsType.Mii)
+            if (startPort.PhysicsType == PhysicsType.MII ||
+                endPoint.PhysicsType == PhysicsType.MII)
             {
                 return;
             }

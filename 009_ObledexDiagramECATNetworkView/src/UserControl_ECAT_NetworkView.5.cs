@@ -7,7 +7,6 @@ using SolsaVel.Network.EtherCAT;
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using DiagramContainer_Link = Obledex.Diagram.ECAT.NetworkView.UiComponent.DiagramContainer_Link;
 using Network = SolsaVel.Network.EtherCAT.Network;
 using System.Collections.Generic;
 

@@ -5,31 +5,25 @@ using DevExpress.XtraDiagram;
 using Obledex.Diagram.Base.NetworkView;
 using Obledex.Diagram.ECAT.NetworkView.Forms;
 using Obledex.Diagram.ECAT.NetworkView.UiComponent;
-using Obledex.Diagram.ECAT.NetworkView.UiComponent.Packet;
 using Obledex.Diagram.ECAT.NetworkView.UiComponent.Struct;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
-using SolsaVel.ConfigurationEditor.Message;
-using SolsaVel.Control.CustomUComponent;
 using SolsaVel.Network.EtherCAT;
-using SolsaVel.ProjectFile.ProjectData;
 using SolsaVel.ProjectFile.V0008;
-using KdTreeLib;
 using MoreLinq;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using DevExpress.XtraBars.Utils;
 using SolsaVel.Define.Project;
 using SolsaVel.Define.Enum;
 
 namespace Obledex.Diagram.ECAT.NetworkView
 {
-    public sealed partial class UserControl_ECAT_NetworkView : NetworkViewBase, PLC.Common.Utility.ICaption
+    public sealed partial class UserControl_ECAT_NetworkView : NetworkViewBase, SolsaVel.Common.Utility.ICaption
     {
         /// <summary>
         /// With forReal false this is a probe. It opens no dialog or message box and only reports
@@ -44,12 +38,12 @@ namespace Obledex.Diagram.ECAT.NetworkView
             {
                 var t = _network.GetCopyCutPhysicsTypePortA();
                 // Nothing copied with a known physics type, so no port can match.
-                if (t == PLC.ProjectFile.V0008.PhysicsType.NONE)
+                if (t == SolsaVel.ProjectFile.V0008.PhysicsType.None)
                 {
                     return false;
                 }
 
-                var l = nodeSlave.PortList.Where(x => x.Port != PLC.ProjectFile.V0008.Port.NONE && x.PhysicsType != PLC.ProjectFile.V0008.PhysicsType.NONE && x.PhysicsType == t).ToList();
+                var l = nodeSlave.PortList.Where(x => x.Port != SolsaVel.ProjectFile.V0008.Port.NONE && x.PhysicsType != SolsaVel.ProjectFile.V0008.PhysicsType.None && x.PhysicsType == t).ToList();
 
 
                 if (!l.Any())
@@ -78,7 +72,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                 return true;
             }
 
-            if (UiState != PLC.Common.Utility.UiState.Enabled)
+            if (UiState != SolsaVel.Common.Utility.UiState.Enabled)
             {
                 return false;
             }
@@ -103,7 +97,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                 else if (diagramShape_ModuleA.ParentItem?.ParentItem?.ParentItem is UiComponent.DiagramContainer_Node_Master diagramContainer_Node_MasterA)
                 {
                     // Pasting via a module of the master always targets the master's PORT_1.
-                    r = PasteForReal(diagramContainer_Node_MasterA.NodeId, PLC.ProjectFile.V0008.Port.PORT_1, forReal);
+                    r = PasteForReal(diagramContainer_Node_MasterA.NodeId, SolsaVel.ProjectFile.V0008.Port.B, forReal);
                 }
             }
             return r;
@@ -115,7 +109,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             // On failure the group dialog is not opened and the reason is shown instead.
             if (!c.Result)
             {
-                PLC.Common.CustomUI.MyRestrictMessageBox.ShowDialog(c.ErrorMessage, PLC.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
+                SolsaVel.Common.CustomUI.MyRestrictMessageBox.ShowDialog(c.ErrorMessage, SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
                 return;
             }
 
@@ -126,9 +120,9 @@ namespace Obledex.Diagram.ECAT.NetworkView
         {
             // The confirmation is asked only when prompt confirmation is enabled in the
             // environment settings. Otherwise removal goes ahead directly.
-            if (PLC.Define.Project.EnvironmentSettingInfo.Instance.GeneralInfo.EnablePromptConfirmation)
+            if (SolsaVel.Define.Project.EnvironmentSettingInfo.Instance.GeneralInfo.EnablePromptConfirmation)
             {
-                if (PLC.Common.CustomUI.MyRestrictMessageBox.ShowDialog(PLC.Language.Message.AreYouSureToCancelHotConnectGroup, PLC.Language.Common.Confirm, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) != DialogResult.OK)
+                if (SolsaVel.Common.CustomUI.MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.AreYouSureToCancelHotConnectGroup, SolsaVel.Language.Common.Confirm, MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) != DialogResult.OK)
                 {
                     return;
                 }
@@ -148,7 +142,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             var r = _network.TurnFixToNonFixMode(groupHeaderId, true);
             if (!r.Result)
             {
-                PLC.Common.CustomUI.MyRestrictMessageBox.ShowDialog(r.ErrorMessage, PLC.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
+                SolsaVel.Common.CustomUI.MyRestrictMessageBox.ShowDialog(r.ErrorMessage, SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
                 return;
             }
         }
@@ -166,9 +160,9 @@ namespace Obledex.Diagram.ECAT.NetworkView
             ShowEditAreaFocusPage(editAreaInnerTab);
         }
 
-        public bool PasteForReal(Guid pasteOnDstNodeId, PLC.ProjectFile.V0008.Port pasteOnDstPortType, bool forReal)
+        public bool PasteForReal(Guid pasteOnDstNodeId, SolsaVel.ProjectFile.V0008.Port pasteOnDstPortType, bool forReal)
         {
-            if (UiState != PLC.Common.Utility.UiState.Enabled)
+            if (UiState != SolsaVel.Common.Utility.UiState.Enabled)
             {
                 return false;
             }
@@ -177,7 +171,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             // returned either way.
             if (!r.Result && forReal)
             {
-                PLC.Common.CustomUI.MyRestrictMessageBox.ShowDialog(r.ErrorMessage, PLC.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
+                SolsaVel.Common.CustomUI.MyRestrictMessageBox.ShowDialog(r.ErrorMessage, SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
             }
             return r.Result;
         }
@@ -238,7 +232,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
             if (item is UiComponent.DiagramShape_Port port)
             {
-                if (port.Port != PLC.ProjectFile.V0008.Port.NONE)
+                if (port.Port != SolsaVel.ProjectFile.V0008.Port.NONE)
                 {
                     // No insert while the pan tool is on or when the port connects to a junction
                     // sub-device.
@@ -256,17 +250,17 @@ namespace Obledex.Diagram.ECAT.NetworkView
             else
             {
                 // Compile and Create Eni and Tag
-                if (PLC.Define.Project.ProjectInfo.IsDeveloperMode)
+                if (SolsaVel.Define.Project.ProjectInfo.IsDeveloperMode)
                 {
                     // A limited master compiles with its own overload, which returns a list of
                     // messages. Each message is logged separately.
-                    if (_network is PLC.Network.EtherCAT.Network_LimitedMaster limitMaster)
+                    if (_network is SolsaVel.Network.EtherCAT.Network_LimitedMaster limitMaster)
                     {
                         if (!limitMaster.Compile(out var l))
                         {
                             foreach (string n in l)
                             {
-                                PLC.Common.Logger.Log.Error(n);
+                                SolsaVel.Common.Logger.Log.Error(n);
                             }
                         }
                     }
@@ -281,7 +275,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
                     // The ENI file is written after the compile step whether or not the compile
                     // succeeded.
-                    var enipath = Path.Combine(PLC.Define.Project.ProjectInfo.PROJECT_DATA_PATH, "ENIBuilder", "ENI", "eni.xml");
+                    var enipath = Path.Combine(SolsaVel.Define.Project.ProjectInfo.PROJECT_DATA_PATH, "ENIBuilder", "ENI", "eni.xml");
                     MyResult emsg1 = _network.OutputEniToFile(enipath);
                     if (!emsg1.Result)
                     {
@@ -292,7 +286,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         Log.Write(Level.Error, $"Created ENI in {enipath}");
                     }
 
-                    var tagpath = Path.Combine(PLC.Define.Project.ProjectInfo.PROJECT_DATA_PATH, "ENIBuilder", "ENI", "tag.ini");
+                    var tagpath = Path.Combine(SolsaVel.Define.Project.ProjectInfo.PROJECT_DATA_PATH, "ENIBuilder", "ENI", "tag.ini");
                     MyResult emsg2 = _network.OutputTagToFile(tagpath);
                     if (!emsg2.Result)
                     {
@@ -381,7 +375,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                     }
                     DevExpress.XtraBars.BarItemLinkCollection a = new DevExpress.XtraBars.BarItemLinkCollection();
 
-                    var removeConnector = CreateBarButtonItem(PLC.Language.UserInterface.Popup_Delete, RemoveConnector_ItemClick);
+                    var removeConnector = CreateBarButtonItem(SolsaVel.Language.UserInterface.Popup_Delete, RemoveConnector_ItemClick);
                     a.Add(removeConnector, false);
 
                     popupMenu.ClearLinks();
@@ -399,7 +393,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                     }
                     DevExpress.XtraBars.BarItemLinkCollection a = new DevExpress.XtraBars.BarItemLinkCollection();
 
-                    var removeBelowNodePortRe = CreateBarButtonItem(PLC.Language.UserInterface.Popup_Delete, RemoveBelowNodePortRe_ItemClick);
+                    var removeBelowNodePortRe = CreateBarButtonItem(SolsaVel.Language.UserInterface.Popup_Delete, RemoveBelowNodePortRe_ItemClick);
                     a.Add(removeBelowNodePortRe, false);
 
                     popupMenu.ClearLinks();

@@ -1,6 +1,5 @@
 using DevExpress.Diagram.Core;
 using DevExpress.Utils;
-using DevExpress.Utils.DragDrop;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraBars;
 using DevExpress.XtraDiagram;
@@ -58,7 +57,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                 {
                     // An open upstream port steps back to this node's hot-connect header, or to
                     // the master when the node has no header.
-                    if (port == PLC.ProjectFile.V0008.Port.Port0)
+                    if (port == SolsaVel.ProjectFile.V0008.Port.A)
                     {
                         var hcHeader = this.GetScopeContainer().Items.OfType<DiagramContainer_Node_NonFixedHcHeader>().FirstOrDefault(x => x.NodeId == v.NodeId);
                         if (hcHeader != null)
@@ -157,20 +156,20 @@ namespace Obledex.Diagram.ECAT.NetworkView
                 {
                     if (currentNodeInfo_Port1Position == DiagramPortHelper.PortPosition.Right_Center)
                     {
-                        FocusNextNodeContainer(currentNodeContainer, PLC.ProjectFile.V0008.Port.Port1);
+                        FocusNextNodeContainer(currentNodeContainer, SolsaVel.ProjectFile.V0008.Port.B);
                     }
                     else if (currentNodeInfo_Port2Position == DiagramPortHelper.PortPosition.Right_Center)
                     {
-                        FocusNextNodeContainer(currentNodeContainer, PLC.ProjectFile.V0008.Port.Port2);
+                        FocusNextNodeContainer(currentNodeContainer, SolsaVel.ProjectFile.V0008.Port.C);
                     }
                     else if (currentDevice_Port3Position == DiagramPortHelper.PortPosition.Right_Center)
                     {
-                        FocusNextNodeContainer(currentNodeContainer, PLC.ProjectFile.V0008.Port.Port3);
+                        FocusNextNodeContainer(currentNodeContainer, SolsaVel.ProjectFile.V0008.Port.D);
                     }
                 }
                 else if (direction == Keys.Left)
                 {
-                    FocusNextNodeContainer(currentNodeContainer, PLC.ProjectFile.V0008.Port.Port0);
+                    FocusNextNodeContainer(currentNodeContainer, SolsaVel.ProjectFile.V0008.Port.A);
                 }
                 else if (direction == Keys.Up)
                 {

@@ -24,7 +24,7 @@ using DevExpress.XtraBars;
 using DevExpress.XtraDiagram;
 using DevExpress.XtraEditors.Repository;
 using Message = SolsaVel.Language.Message;
-using ProtocolType = SolsaVel.ProjectFile.V0008.ProtocolType;
+using ProtocolType = SolsaVel.Define.Enum.ProtocolType;
 
 
 namespace Obledex.Diagram.ECAT.NetworkView

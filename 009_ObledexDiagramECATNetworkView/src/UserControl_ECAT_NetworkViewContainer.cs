@@ -1,5 +1,4 @@
 using SolsaVel.Common.CustomUI;
-using SolsaVel.Common.CustomUI.Transform;
 using SolsaVel.Define;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Project;
@@ -18,7 +17,6 @@ using DevExpress.XtraDiagram;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.Communication;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.ExtensionMethods;
 using SolsaVel.Language;
 using Obledex.Diagram.Base.NetworkView;
 using Obledex.Diagram.ECAT.NetworkView.UiComponent;

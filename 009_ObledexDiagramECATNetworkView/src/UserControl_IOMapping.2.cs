@@ -10,7 +10,7 @@ using SolsaVel.Common.Interface;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Language;
-using SolsaVel.Network.Comm.Args;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network.EtherCAT;
 using SolsaVel.Network.EtherCAT.IoMapping;
 using System;
@@ -30,7 +30,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
     {
         private readonly NodeInfo_ECAT_DeviceBase _nodeInfo;
         private readonly ObservableCollectionEx<IoMappingInfo> _ioMappingMasterList;
-        private readonly PLC.Network.EtherCAT.Network _network;
+        private readonly SolsaVel.Network.EtherCAT.Network _network;
         
         private BindingListEx<UserControl_IOMapping_ViewModel> _viewModelList;
 
@@ -48,7 +48,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
         }
 
 
-        public UserControl_IOMapping_ViewController(PLC.Network.EtherCAT.Network network)
+        public UserControl_IOMapping_ViewController(SolsaVel.Network.EtherCAT.Network network)
         {
             _network = network;
             _nodeInfo = null;

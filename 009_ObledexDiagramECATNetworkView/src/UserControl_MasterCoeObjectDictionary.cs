@@ -14,14 +14,14 @@ namespace Obledex.Diagram.ECAT.NetworkView
 {
     internal sealed class UserControl_MasterCoeObjectDictionary : XtraUserControl, ICaption, ISkinChangeable
     {
-        private readonly PLC.Network.EtherCAT.Network _network;
+        private readonly SolsaVel.Network.EtherCAT.Network _network;
         private readonly UserControl_MasterCoeObjectDictionaryPage rightPanel;
         private ViewController _viewController;
         private System.ComponentModel.IContainer components;
         private DevExpress.XtraEditors.SplitContainerControl splitContainerControl1;
         private SolsaVel.Common.CustomUI.MyRestrictTreeList treeList;
 
-        public UserControl_MasterCoeObjectDictionary(PLC.Network.EtherCAT.Network network, UiParameters uiParameters)
+        public UserControl_MasterCoeObjectDictionary(SolsaVel.Network.EtherCAT.Network network, UiParameters uiParameters)
         {
             this._network = network;
             this.InitializeComponent();
@@ -158,9 +158,9 @@ namespace Obledex.Diagram.ECAT.NetworkView
         private class ViewController : IDisposable
         {
             public BindingList<VM_Slave> ViewModelList;
-            private PLC.Network.EtherCAT.Network _network;
+            private SolsaVel.Network.EtherCAT.Network _network;
 
-            public ViewController(PLC.Network.EtherCAT.Network network)
+            public ViewController(SolsaVel.Network.EtherCAT.Network network)
             {
                 _network = network;
                 ViewModelList = new BindingList<VM_Slave>();

@@ -21,6 +21,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using ESI = SolsaVel.Common.Interface.DescriptionFile.ESI;
+using ParameterInfo = SolsaVel.Network.EtherCAT.ParameterInfo;
 using Message = SolsaVel.Language.Message;
 
 namespace Obledex.Diagram.ECAT.NetworkView

@@ -22,11 +22,11 @@ namespace Obledex.Diagram.ECAT.NetworkView
 {
     internal sealed partial class UserControl_SlaveCoeObjectDictionary : DevExpress.XtraEditors.XtraUserControl, ICaption, ISkinChangeable
     {
-        private readonly PLC.Network.EtherCAT.Network _network;
+        private readonly SolsaVel.Network.EtherCAT.Network _network;
         private readonly UiParameters _uiParameters;
         private ViewController _viewController;
 
-        public UserControl_SlaveCoeObjectDictionary(PLC.Network.EtherCAT.Network network, UiParameters uiParameters)
+        public UserControl_SlaveCoeObjectDictionary(SolsaVel.Network.EtherCAT.Network network, UiParameters uiParameters)
         {
             this._network = network;
             this._uiParameters = uiParameters;
@@ -378,13 +378,13 @@ namespace Obledex.Diagram.ECAT.NetworkView
             bool? checkAll = repositoryItemCheckEditCheckAll.Tag as bool?;
             if (checkAll == false)
             {
-                MyRestrictMessageBox.ShowDialog(PLC.Language.Message.PleaseCheckAnyActionItem, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.PleaseCheckAnyActionItem, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 return;
             }
 
             if (_viewController.CheckEnabledParametersToDownload() == false)
             {
-                MyRestrictMessageBox.ShowDialog(PLC.Language.Message.CheckedDownloadItemsError, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.CheckedDownloadItemsError, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 return;
             }
 
@@ -396,13 +396,13 @@ namespace Obledex.Diagram.ECAT.NetworkView
             bool? checkAll = repositoryItemCheckEditCheckAll.Tag as bool?;
             if (checkAll == false)
             {
-                MyRestrictMessageBox.ShowDialog(PLC.Language.Message.PleaseCheckAnyActionItem, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.PleaseCheckAnyActionItem, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 return;
             }
 
             if (_viewController.CheckEnabledParametersToUpload() == false)
             {
-                MyRestrictMessageBox.ShowDialog(PLC.Language.Message.CheckedUploadItemsError, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.CheckedUploadItemsError, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 return;
             }
 
@@ -416,10 +416,10 @@ namespace Obledex.Diagram.ECAT.NetworkView
         {
             public BindingList<VM_Parameter> ViewModelList;
             private readonly NodeInfo_ECAT_DeviceBase _nodeInfo;
-            private readonly PLC.Network.EtherCAT.Network _network;
+            private readonly SolsaVel.Network.EtherCAT.Network _network;
             private readonly UiParameters _uiParameters;
 
-            public ViewController(PLC.Network.EtherCAT.Network network, NodeInfo_ECAT_DeviceBase nodeInfo, UiParameters uiParameters)
+            public ViewController(SolsaVel.Network.EtherCAT.Network network, NodeInfo_ECAT_DeviceBase nodeInfo, UiParameters uiParameters)
             {
                 ViewModelList = new BindingList<VM_Parameter>();
                 _network = network;
@@ -663,7 +663,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                             }
                             else
                             {
-                                MyResult<string> result = ParameterInfo.GetArrayDisplayValue(arrayValue.Key, arrayValue.Value, PLC.Common.Interface.DescriptionFile.ESI.ValueType.HEX);
+                                MyResult<string> result = ParameterInfo.GetArrayDisplayValue(arrayValue.Key, arrayValue.Value, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.HEX);
 
                                 if (!result.Result)
                                 {
@@ -695,7 +695,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         return "-";
                     }
 
-                    MyResult<string> resultDec = ParameterInfo.GetDisplayValue(value, PLC.Common.Interface.DescriptionFile.ESI.ValueType.DEC);
+                    MyResult<string> resultDec = ParameterInfo.GetDisplayValue(value, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.DEC);
                     if (!resultDec.Result)
                     {
                         if (ParameterInfo.Type.Contains("STRING"))
@@ -715,7 +715,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         return resultDec.ReturnValue;
                     }
 
-                    MyResult<string> resultHex = ParameterInfo.GetDisplayValue(value, PLC.Common.Interface.DescriptionFile.ESI.ValueType.HEX);
+                    MyResult<string> resultHex = ParameterInfo.GetDisplayValue(value, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.HEX);
                     if (!resultHex.Result)
                     {
                         // Reaching here means the decimal conversion already succeeded, so only
@@ -795,14 +795,14 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         foreach (var arrayValue in ParameterInfo.Info.ArrayIndexInfo.OrderBy(x => x.Key))
                         {
                             uint index = arrayValue.Key;
-                            string value = ParameterInfo.GetArrayDefaultValue(index, PLC.Common.Interface.DescriptionFile.ESI.ValueType.DEC);
+                            string value = ParameterInfo.GetArrayDefaultValue(index, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.DEC);
                             if (string.IsNullOrEmpty(value))
                             {
                                 totalStr += "- ";
                             }
                             else
                             {
-                                MyResult<string> result = ParameterInfo.GetArrayDisplayValue(index, value, PLC.Common.Interface.DescriptionFile.ESI.ValueType.HEX);
+                                MyResult<string> result = ParameterInfo.GetArrayDisplayValue(index, value, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.HEX);
 
                                 if (!result.Result)
                                 {
@@ -832,7 +832,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         return "-";
                     }
 
-                    MyResult<string> resultDec = ParameterInfo.GetDisplayValue(value2, PLC.Common.Interface.DescriptionFile.ESI.ValueType.DEC);
+                    MyResult<string> resultDec = ParameterInfo.GetDisplayValue(value2, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.DEC);
                     if (!resultDec.Result)
                     {
                         if (ParameterInfo.Type.Contains("STRING"))
@@ -849,7 +849,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         return resultDec.ReturnValue;
                     }
 
-                    MyResult<string> resultHex = ParameterInfo.GetDisplayValue(value2, PLC.Common.Interface.DescriptionFile.ESI.ValueType.HEX);
+                    MyResult<string> resultHex = ParameterInfo.GetDisplayValue(value2, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.HEX);
                     if (!resultHex.Result)
                     {
                         return "-";

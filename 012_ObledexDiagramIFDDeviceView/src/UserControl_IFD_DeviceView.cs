@@ -18,10 +18,7 @@ using MoreLinq;
 using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.CustomUI.Appearance;
-using SolsaVel.Common.CustomUI.CommunicationSetting;
-using SolsaVel.Common.CustomUI.TreeList;
 using SolsaVel.Common.Interface.Communication;
-using SolsaVel.Common.Interface.DataTransfer;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
@@ -29,7 +26,6 @@ using SolsaVel.Communication.IfdSeries;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Project;
 using SolsaVel.Language;
-using SolsaVel.Network.DataFactory.IFD;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Operator;
 using SolsaVel.Network.Structure;
@@ -245,7 +241,7 @@ namespace Obledex.Diagram.IFD.DeviceView
             }
             // Online mode and the UI state are set before the module check, so every failure path
             // must reset both to offline and Normal.
-            nodeOperator.SetOnlineMode(isOnline: true);
+            nodeOperator.SetOnlineMode(isOnlineMode: true);
             SetUiState(UiState.Online, raiseNotify: true);
             MySplashScreenManager.ShowForm("");
             bool isNeedToDownload = true;
@@ -255,7 +251,7 @@ namespace Obledex.Diagram.IFD.DeviceView
                 // download prompt in OnlineModule is not reached from here as the code stands.
                 if (!CheckOnlineModule(out isNeedToDownload) || !OnlineModule(isNeedToDownload))
                 {
-                    nodeOperator.SetOnlineMode(isOnline: false);
+                    nodeOperator.SetOnlineMode(isOnlineMode: false);
                     SetUiState(UiState.Normal, raiseNotify: true);
                     return false;
                 }
@@ -283,7 +279,7 @@ namespace Obledex.Diagram.IFD.DeviceView
                 diagramControl.Invoke(new Action(delegate
                 {
                     NodeOperator nodeOperator2 = _nodeInfoShell.GetNodeOperator();
-                    nodeOperator2.SetOnlineMode(isOnline: false);
+                    nodeOperator2.SetOnlineMode(isOnlineMode: false);
                     Redraw(raiseNotify: false);
                     OfflineModule();
                     nodeOperator2.UnlockParameter();
@@ -583,7 +579,7 @@ namespace Obledex.Diagram.IFD.DeviceView
                 {
                     if (!ifdSeries.GetFirmwareVersion(slaveID, ifdStructure, out string value))
                     {
-                        nodeOperator.SetOnlineMode(isOnline: false);
+                        nodeOperator.SetOnlineMode(isOnlineMode: false);
                         // SetUiState marshals itself onto the UI thread through SafeInvoke, so
                         // calling it from this task is how the UI is updated.
                         SetUiState(UiState.Normal, raiseNotify: true);
@@ -816,7 +812,7 @@ namespace Obledex.Diagram.IFD.DeviceView
             {
                 return null;
             }
-            if (item.CanSelect.HasValue && item.CanSelect.Value)
+            if (item.CanSelect)
             {
                 return item;
             }
@@ -824,7 +820,7 @@ namespace Obledex.Diagram.IFD.DeviceView
             {
                 result = item.ParentItem;
                 item = item.ParentItem;
-                if (item.CanSelect.HasValue && item.CanSelect.Value)
+                if (item.CanSelect)
                 {
                     break;
                 }

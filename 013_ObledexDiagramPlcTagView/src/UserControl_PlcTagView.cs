@@ -556,7 +556,7 @@ namespace Obledex.Diagram.PlcTagView
             {
                 // The expand and collapse menu opens at the cursor on a right click. The tree also
                 // selects the clicked node, per its designer option.
-                popupMenu.ShowPopup(Control.MousePosition);
+                popupMenu.ShowPopup(System.Windows.Forms.Control.MousePosition);
             }
         }
         #region edit cell
@@ -570,14 +570,14 @@ namespace Obledex.Diagram.PlcTagView
             if (e.Column.FieldName.Equals("TagName"))
             {
                 // Tag name cells use the edited colour whether or not the row can be edited.
-                e.Appearance.ForeColor = Appearance.AutoColorDefine.FromSkin.HAS_EDITED;
+                e.Appearance.ForeColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.HAS_EDITED;
             }
         }
         private void TreeListPLCTag_CustomNodeCellEdit(object sender, GetCustomNodeCellEditEventArgs e)
         {
             if (e.Column.FieldName == "TagName")
             {
-                e.RepositoryItem.Appearance.ForeColor = Appearance.AutoColorDefine.FromSkin.HAS_EDITED;
+                e.RepositoryItem.Appearance.ForeColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.HAS_EDITED;
             }
         }
         private void TreeListPLCTag_ShowingEditor(object sender, CancelEventArgs e)
@@ -642,11 +642,11 @@ namespace Obledex.Diagram.PlcTagView
                 // example, a skin alpha of 200 gives 200 at level 0, 120 at level 2, and 0 from
                 // level 5 on. The check keeps the value non-negative, because Color.FromArgb
                 // throws for a negative alpha.
-                if (Appearance.AutoColorDefine.FromSkin.TagRootNode.A > e.Node.Level * 40)
+                if (SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TagRootNode.A > e.Node.Level * 40)
                 {
-                    tmp = Appearance.AutoColorDefine.FromSkin.TagRootNode.A - e.Node.Level * 40;
+                    tmp = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TagRootNode.A - e.Node.Level * 40;
                 }
-                e.Appearance.BackColor = System.Drawing.Color.FromArgb(tmp, Appearance.AutoColorDefine.FromSkin.TagRootNode.R, Appearance.AutoColorDefine.FromSkin.TagRootNode.G, Appearance.AutoColorDefine.FromSkin.TagRootNode.B);
+                e.Appearance.BackColor = System.Drawing.Color.FromArgb(tmp, SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TagRootNode.R, SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TagRootNode.G, SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TagRootNode.B);
                 return;
             }
 
@@ -661,7 +661,7 @@ namespace Obledex.Diagram.PlcTagView
                             // cannot-edit background in its name and comment cells.
                             if (string.IsNullOrEmpty(vm.DataType))
                             {
-                                e.Appearance.BackColor = Appearance.AutoColorDefine.FromSkin.CANNOT_EDIT_BACK;
+                                e.Appearance.BackColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.CANNOT_EDIT_BACK;
                             }
                             break;
                     }

@@ -7,7 +7,7 @@ namespace Obledex.Diagram.Shared
     /// </summary>
     public class ShowDeviceViewEventArgs : EventArgs
     {
-        public ShowDeviceViewEventArgs(Guid nodeId, Guid rackId, Guid moduleId, int? slotIndex)
+        public ShowDeviceViewEventArgs(Guid nodeId, Guid rackId, Guid moduleId, int? slotIndex = null)
         {
             this.NodeId = nodeId;
             this.RackId = rackId;

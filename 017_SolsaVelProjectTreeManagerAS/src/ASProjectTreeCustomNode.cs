@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DevExpress.XtraBars;
-using SolsaVel.Common.UI.TreeList;
 using SolsaVel.ProjectTreeManager;
 using System.Drawing;
 using SolsaVel.Define.Project;
@@ -72,7 +71,7 @@ namespace SolsaVel.ProjectTreeManager.AS
                         // The dark station and hardware icons are converted with ToBitmap, so each
                         // read of this property creates a new Bitmap. The light icons are returned
                         // as stored.
-                        if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.Black) {
+                        if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.Dark) {
                             return Resources.BOP_Device_EXOn_dark_128x128.ToBitmap();
 
                         } else {
@@ -80,7 +79,7 @@ namespace SolsaVel.ProjectTreeManager.AS
 
                         }
                     case ASStationNodeType.HardwareConfigurationFolder:
-                        if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.Black)
+                        if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.Dark)
                         {
                             return Resources.HWC_HWConfig_dark_128x128.ToBitmap();
 
@@ -91,7 +90,7 @@ namespace SolsaVel.ProjectTreeManager.AS
                         }
                     case ASStationNodeType.GroupFolder:
 
-                        if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.Black)
+                        if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.Dark)
                         {
                             return global::SolsaVel.ProjectTreeManager.Core.Properties.Resources.HWC_Module_dark_128x128;
 
@@ -103,7 +102,7 @@ namespace SolsaVel.ProjectTreeManager.AS
                         }
 
                     case ASStationNodeType.Module:
-                        if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.Black) {
+                        if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.Dark) {
                             return global::SolsaVel.ProjectTreeManager.Core.Properties.Resources.BOP_Device_dark_128x128;
 
                         } else {
@@ -127,7 +126,7 @@ namespace SolsaVel.ProjectTreeManager.AS
                 case ASStationNodeType.StationFolder:
                     // Removing a controller is offered only while designing a project opened as a
                     // new project.
-                    if (uiState == SolsaVel.Common.Utility.UiState.Design && ProjectInfo.StartupType == AppStartupMethod.NewProject) this.AddButtonItemToPopupMenu_AS(UserInterface.Popup_RemoveDevice, BarButtonActionType.Remove_Controller);
+                    if (uiState == SolsaVel.Common.Utility.UiState.Edit && ProjectInfo.StartupType == AppStartupMethod.Project) this.AddButtonItemToPopupMenu_AS(UserInterface.Popup_RemoveDevice, BarButtonActionType.Remove_Controller);
                     break;
                 case ASStationNodeType.Module:
                     // The module is resolved each time the menu opens, so the entries reflect its
@@ -140,15 +139,15 @@ namespace SolsaVel.ProjectTreeManager.AS
                     // entries in the menu.
                     switch (uiState)
                     {
-                        case SolsaVel.Common.Utility.UiState.Off:
+                        case SolsaVel.Common.Utility.UiState.Offline:
                             this.UiState_Design(moduleBase, barManager, uiState);
                             break;
-                        case SolsaVel.Common.Utility.UiState.Design:
+                        case SolsaVel.Common.Utility.UiState.Edit:
                             this.UiState_Off(moduleBase, barManager);
                             this.UiState_Design(moduleBase, barManager, uiState);
                             this.UiState_Design_Paste(moduleBase, barManager);
                             break;
-                        case SolsaVel.Common.Utility.UiState.RuntimeDesign:
+                        case SolsaVel.Common.Utility.UiState.Online:
                             this.UiState_Design(moduleBase, barManager, uiState);
                             this.UiState_Runtime_Detail(moduleBase, barManager);
                             break;
@@ -205,40 +204,40 @@ namespace SolsaVel.ProjectTreeManager.AS
                 {
                     switch (supportBuilder.ExternalBuilder)
                     {
-                        case ExternalExecute.Soft.DeviceNet:
-                            BarButtonItem button_Cmd_Devicenet = this.CreateBarButtonItemWithTag(supportBuilder.ShowName, this.BarButtonItem_ItemClick, Tag: BarButtonActionType.Open_ExtSoft_DeviceNetBuilder);
+                        case ExternalExecute.Soft.DEVICENET_BUILDER:
+                            BarButtonItem button_Cmd_Devicenet = this.CreateBarButtonItemWithTag(supportBuilder.ShowName, this.BarButtonItem_ItemClick, tag: BarButtonActionType.Open_ExtSoft_DeviceNetBuilder);
                             button_Cmd_Devicenet.Enabled = builder.CurrentSupportBuilder.Any(x => x.ExternalBuilder == supportBuilder.ExternalBuilder);
                             cmdSoftware.AddItem(button_Cmd_Devicenet);
                             break;
 
-                        case ExternalExecute.Soft.CANopen:
-                            BarButtonItem button_Cmd_CANopen = this.CreateBarButtonItemWithTag(supportBuilder.ShowName, this.BarButtonItem_ItemClick, Tag: BarButtonActionType.Open_ExtSoft_CANopenBuilder);
+                        case ExternalExecute.Soft.CANOPEN_BUILDER:
+                            BarButtonItem button_Cmd_CANopen = this.CreateBarButtonItemWithTag(supportBuilder.ShowName, this.BarButtonItem_ItemClick, tag: BarButtonActionType.Open_ExtSoft_CANopenBuilder);
                             button_Cmd_CANopen.Enabled = builder.CurrentSupportBuilder.Any(x => x.ExternalBuilder == supportBuilder.ExternalBuilder);
                             cmdSoftware.AddItem(button_Cmd_CANopen);
                             break;
 
-                        case ExternalExecute.Soft.EtherNetIP:
+                        case ExternalExecute.Soft.EIP_BUILDER:
                             // EtherNet/IP and EtherCAT use the protocol display name as the
                             // caption instead of the builder's ShowName.
-                            BarButtonItem button_Cmd_EtherNetIP = this.CreateBarButtonItemWithTag(ProtocolType.EtherNet_IP.GetDisplayName(), this.BarButtonItem_ItemClick, Tag: BarButtonActionType.Open_ExtSoft_EipBuilder);
+                            BarButtonItem button_Cmd_EtherNetIP = this.CreateBarButtonItemWithTag(ProtocolType.EtherNetIp.GetDisplayName(), this.BarButtonItem_ItemClick, tag: BarButtonActionType.Open_ExtSoft_EipBuilder);
                             button_Cmd_EtherNetIP.Enabled = builder.CurrentSupportBuilder.Any(x => x.ExternalBuilder == supportBuilder.ExternalBuilder);
                             cmdSoftware.AddItem(button_Cmd_EtherNetIP);
                             break;
 
-                        case ExternalExecute.Soft.ECAT:
-                            BarButtonItem button_Cmd_ECAT = this.CreateBarButtonItemWithTag(ProtocolType.EtherCAT.GetDisplayName(), this.BarButtonItem_ItemClick, Tag: BarButtonActionType.Open_ExtSoft_EcatBuilder);
+                        case ExternalExecute.Soft.ECAT_BUILDER:
+                            BarButtonItem button_Cmd_ECAT = this.CreateBarButtonItemWithTag(ProtocolType.EtherCAT.GetDisplayName(), this.BarButtonItem_ItemClick, tag: BarButtonActionType.Open_ExtSoft_EcatBuilder);
                             button_Cmd_ECAT.Enabled = builder.CurrentSupportBuilder.Any(x => x.ExternalBuilder == supportBuilder.ExternalBuilder);
                             cmdSoftware.AddItem(button_Cmd_ECAT);
                             break;
 
-                        case ExternalExecute.Soft.Scm:
-                            BarButtonItem button_Cmd_SCM = this.CreateBarButtonItemWithTag(caption: supportBuilder.ShowName, this.BarButtonItem_ItemClick, Tag: BarButtonActionType.Open_ExtSoft_ScmSoft);
+                        case ExternalExecute.Soft.SCMSoft:
+                            BarButtonItem button_Cmd_SCM = this.CreateBarButtonItemWithTag(caption: supportBuilder.ShowName, this.BarButtonItem_ItemClick, tag: BarButtonActionType.Open_ExtSoft_ScmSoft);
                             button_Cmd_SCM.Enabled = builder.CurrentSupportBuilder.Any(x => x.ExternalBuilder == supportBuilder.ExternalBuilder);
                             cmdSoftware.AddItem(button_Cmd_SCM);
                             break;
 
-                        case ExternalExecute.Soft.LcWizard:
-                            BarButtonItem button_Cmd_Lc = this.CreateBarButtonItemWithTag(caption: supportBuilder.ShowName, this.BarButtonItem_ItemClick, Tag: BarButtonActionType.Open_ExtSoft_LCWizard);
+                        case ExternalExecute.Soft.LC_WIZARD:
+                            BarButtonItem button_Cmd_Lc = this.CreateBarButtonItemWithTag(caption: supportBuilder.ShowName, this.BarButtonItem_ItemClick, tag: BarButtonActionType.Open_ExtSoft_LCWizard);
                             button_Cmd_Lc.Enabled = builder.CurrentSupportBuilder.Any(x => x.ExternalBuilder == supportBuilder.ExternalBuilder);
                             cmdSoftware.AddItem(button_Cmd_Lc);
                             break;
@@ -264,35 +263,35 @@ namespace SolsaVel.ProjectTreeManager.AS
             bool IsSupportEditArea = moduleBase.FieldBus.HardwareConfiguration.SupportInfo.IsSupportEditArea;       //是否支援參數設定
             bool IsSupportDataExchange = moduleBase.FieldBus.HardwareConfiguration.SupportInfo.IsSupportDataExchange;   //是否支援Data Exchange
 
-            bool IsFFTP01 = (moduleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.Type == FunctionCardBoxType.Fftp01);  //是否FFTP
+            bool IsFFTP01 = (moduleBase.FieldBus.HardwareConfiguration.FunctionCardBehavior.FunctionCardBox.Type == FunctionCardBoxType.AsFFTP01);  //是否FFTP
             //是否支援IO-Link
             bool IsSupportDiag_IOLINK = moduleBase.FieldBus.HardwareConfiguration.SupportInfo.IsSupportIOLink;
             // Diagnosis needs both an online design session and module support, so it is never
             // shown in Off or Design.
-            bool IsSupportDiag = (uiState == SolsaVel.Common.Utility.UiState.RuntimeDesign) && (moduleBase.FieldBus.HardwareConfiguration.SupportInfo.IsSupportDiagnosis);  //是否支援Diagnosis
+            bool IsSupportDiag = (uiState == SolsaVel.Common.Utility.UiState.Online) && (moduleBase.FieldBus.HardwareConfiguration.SupportInfo.IsSupportDiagnosis);  //是否支援Diagnosis
 
             //在此判斷是否支援參數設定
             if (IsSupportEditArea)
             {
                 BarSubItem cmdHWConfig = new BarSubItem(barManager, UserInterface.Popup_HardwareConfiguration);
-                BarButtonItem button_HWConfig = this.CreateBarButtonItemWithTag(UserInterface.Popup_General, this.BarButtonItem_ItemClick, Tag: BarButtonActionType.Open_Hardware_Config_General);
+                BarButtonItem button_HWConfig = this.CreateBarButtonItemWithTag(UserInterface.Popup_General, this.BarButtonItem_ItemClick, tag: BarButtonActionType.Open_Hardware_Config_General);
                 cmdHWConfig.AddItem(button_HWConfig);
 
                 if (IsSupportDataExchange)
                 {
-                    BarButtonItem HardwareConfigParameters = this.CreateBarButtonItemWithTag(UserInterface.Popup_DataExchange, this.BarButtonItem_ItemClick, Tag: BarButtonActionType.Open_Hardware_Config_DataExchange);
+                    BarButtonItem HardwareConfigParameters = this.CreateBarButtonItemWithTag(UserInterface.Popup_DataExchange, this.BarButtonItem_ItemClick, tag: BarButtonActionType.Open_Hardware_Config_DataExchange);
                     cmdHWConfig.AddItem(HardwareConfigParameters);
                 }
 
                 if (IsFFTP01)
                 {
-                    BarButtonItem AsFFTP01 = this.CreateBarButtonItemWithTag(UserInterface.ASFFTP01, this.BarButtonItem_ItemClick, Tag: BarButtonActionType.Open_Hardware_AsFFTP01);
+                    BarButtonItem AsFFTP01 = this.CreateBarButtonItemWithTag(UserInterface.ASFFTP01, this.BarButtonItem_ItemClick, tag: BarButtonActionType.Open_Hardware_AsFFTP01);
                     cmdHWConfig.AddItem(AsFFTP01);
                 }
 
                 if (IsSupportDiag)
                 {
-                    BarButtonItem button_Diag = this.CreateBarButtonItemWithTag(UserInterface.Popup_Diagnosis, this.BarButtonItem_ItemClick, Tag: BarButtonActionType.Open_Hardware_Config_Diagnosis);
+                    BarButtonItem button_Diag = this.CreateBarButtonItemWithTag(UserInterface.Popup_Diagnosis, this.BarButtonItem_ItemClick, tag: BarButtonActionType.Open_Hardware_Config_Diagnosis);
                     button_Diag.Glyph = global::SolsaVel.ProjectTreeManager.Core.Properties.Resources.report_16x16;
                     cmdHWConfig.AddItem(button_Diag);
                 }
@@ -349,8 +348,8 @@ namespace SolsaVel.ProjectTreeManager.AS
 
             //置換
             BarSubItem cmdModuleReplace = new BarSubItem(barManager, UserInterface.Popup_Replace);
-            BarButtonItem button_ModuleReplace_SameType = this.CreateBarButtonItemWithTag(UserInterface.Popup_SameType, this.BarButtonItem_ItemClick, Tag: BarButtonActionType.Replace_Module_SameType);
-            BarButtonItem button_ModuleReplace_AllTypes = this.CreateBarButtonItemWithTag(UserInterface.Popup_AllTypes, this.BarButtonItem_ItemClick, Tag: BarButtonActionType.Replace_Module_AllTypes);
+            BarButtonItem button_ModuleReplace_SameType = this.CreateBarButtonItemWithTag(UserInterface.Popup_SameType, this.BarButtonItem_ItemClick, tag: BarButtonActionType.Replace_Module_SameType);
+            BarButtonItem button_ModuleReplace_AllTypes = this.CreateBarButtonItemWithTag(UserInterface.Popup_AllTypes, this.BarButtonItem_ItemClick, tag: BarButtonActionType.Replace_Module_AllTypes);
             cmdModuleReplace.AddItem(button_ModuleReplace_SameType);
             cmdModuleReplace.AddItem(button_ModuleReplace_AllTypes);
 

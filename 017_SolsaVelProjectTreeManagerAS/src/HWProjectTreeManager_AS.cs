@@ -5,7 +5,6 @@ namespace SolsaVel.ProjectTreeManager.AS
     using System.Linq;
     using System.Windows.Forms;
 
-    using SolsaVel.Common.Attribute.Diagram;
     using SolsaVel.Common.Logger;
     using SolsaVel.Common.Utility;
     using SolsaVel.Network.Structure.Node;
@@ -16,14 +15,14 @@ namespace SolsaVel.ProjectTreeManager.AS
     using Network.Operator;
     using Network.Structure;
     using IProjectTreeManager;
-    using Diagram.IControlManager;
+    using Obledex.Diagram.IControlManager;
     using Define.Project;
     using Define.Enum;
     using ProjectFile.V0008;
     using Language;
     using Common.CustomUI;
-    using Shared;
-    using Diagram.AS.DeviceView;
+    using Obledex.Diagram.Shared;
+    using Obledex.Diagram.AS.DeviceView;
     using SolsaVel.Common.Utility.Extension;
     using DevExpress.XtraBars;
     using Message = SolsaVel.Language.Message;

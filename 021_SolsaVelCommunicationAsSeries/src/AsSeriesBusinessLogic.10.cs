@@ -48,7 +48,15 @@ namespace SolsaVel.Communication.AsSeries
             /// </summary>
             As100 = 2,
             As524cVariant = 3,
-            As00ScmFEN02 = 4
+            As00ScmFEN02 = 4,
+            /// <summary>
+            /// EtherCAT master reached through the controller (AS EtherCAT communication)
+            /// </summary>
+            ConnectToIPC = 5,
+            /// <summary>
+            /// program, parameter and I/O transfer (DVP50MC EtherCAT communication)
+            /// </summary>
+            ProgramAndParameterAndIO = 6
         }
         #endregion
         /// <summary>

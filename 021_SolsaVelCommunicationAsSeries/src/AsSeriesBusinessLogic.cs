@@ -107,6 +107,11 @@ namespace SolsaVel.Communication.AsSeries
                     return new As524cVariant(connector);
                 case BusinessLogicType.As00ScmFEN02:
                     return new As00ScmFEN02(connector);
+                // The EtherCAT transfers (project, ENI, parameter table) are the common AS ones; the AS300
+                // protocol carries them.
+                case BusinessLogicType.ConnectToIPC:
+                case BusinessLogicType.ProgramAndParameterAndIO:
+                    return new As300Series(connector);
                 default:
                     throw new ArgumentOutOfRangeException(nameof(businessLogicType));
             }

@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Message = SolsaVel.Language.Message;
 
 namespace SolsaVel.ProjectTreeManager.IFD
 {
@@ -121,7 +122,7 @@ namespace SolsaVel.ProjectTreeManager.IFD
         /// <summary>
         /// Gives text like "type (name)" from the module's product info.
         /// </summary>
-        private string GenerateModuleDisplayTextInTreeList(PLC.Network.DeviceBase.ModuleBase moduleBase)
+        private string GenerateModuleDisplayTextInTreeList(Network.DeviceBase.ModuleBase moduleBase)
         {
             var productInfo = moduleBase.FieldBus.HardwareConfiguration.ProductInfo;
             var productType = productInfo.GetModuleTypeName();

@@ -40,5 +40,39 @@ namespace SolsaVel.Network.DeviceBase
                     return FunctionCardSlotType.None;
             }
         }
+
+        /// <summary>
+        /// A card with a box of its own fills both slots of that box (a two-slot card).
+        /// </summary>
+        public static bool IsTwoSlotFunctionCard(FunctionCardSlotType slotType)
+        {
+            return GetBoxFitsSlot(slotType) != FunctionCardBoxType.TwoCardBox;
+        }
+
+        /// <summary>
+        /// The same by the card's name as the product list shows it (for example "AS-FEN02").
+        /// </summary>
+        public static bool IsTwoSlotFunctionCard(string deviceName)
+        {
+            return System.Enum.TryParse((deviceName ?? string.Empty).Replace('-', '_'), out FunctionCardSlotType slotType)
+                && IsTwoSlotFunctionCard(slotType);
+        }
+
+        /// <summary>
+        /// The box a card needs, by the card's name as the product list shows it; None for another name.
+        /// </summary>
+        public static FunctionCardBoxType GetBoxTypeFromDeviceName(string deviceName)
+        {
+            return System.Enum.TryParse((deviceName ?? string.Empty).Replace('-', '_'), out FunctionCardSlotType slotType)
+                ? GetBoxFitsSlot(slotType) : FunctionCardBoxType.None;
+        }
+
+        /// <summary>
+        /// A box dedicated to one card holds a two-slot card.
+        /// </summary>
+        public static bool IsTwoSlotFunctionCard(FunctionCardBoxType boxType)
+        {
+            return GetDedicatedSlotByBox(boxType) != FunctionCardSlotType.None;
+        }
     }
 }

@@ -826,6 +826,8 @@ namespace SolsaVel.Network.DeviceBase
                         break;
                     }
 
+                // A station's master node is made with no host device (default): its rack is its own.
+                case RoughProductSeries.NONE:
                 case RoughProductSeries.AS300_AH300:
                     {
                         if (this is As00ScmFEN02)
@@ -1024,12 +1026,14 @@ namespace SolsaVel.Network.DeviceBase
                 switch (DdfInfo.Product.ProductInformation.ProdSeries)
                 {
                     case RoughProductSeries.AH500:
+                    case RoughProductSeries.AH:
                     case RoughProductSeries.Firefly_GIMv3:
                         {
                             return DeviceType.AH500;
                         }
 
                     case RoughProductSeries.AS300_AH300:
+                    case RoughProductSeries.AS:
                         {
                             return DeviceType.AS300;
                         }

@@ -462,7 +462,7 @@ namespace SolsaVel.Network.DeviceBase
         /// Any exception from the model is returned as a failed result rather than thrown.
         /// Listeners are notified only for a parameter whose index and subindex match.
         /// </summary>
-        public MyResult SetIsduAnswer(ushort index, ushort subindex, IsduResponse isduResponse, byte[] data, ushort errorCode, ushort additionalCode)
+        public MyResult SetIsduAnswer(ushort index, ushort subindex, IsduResponse isduResponse, byte[] data = null, ushort errorCode = 0, ushort additionalCode = 0)
         {
             try
             {

@@ -120,5 +120,54 @@ namespace SolsaVel.Network.DeviceBase
             if (IsProcessDataConditionParameter)
                 ProcessDataIdChangedNotify?.Invoke(FormattedValue.ToString());
         }
+
+        // What the IO-Link parameter page of the AS device view (006) reads of a row.
+        public int ParentID => ParentId;
+
+        /// <summary>A top-level menu of the device (created with parent 0).</summary>
+        public bool IsRootNode => ParentId == 0;
+
+        public bool IsMenuModel => _model is MenuModel_t;
+
+        /// <summary>A row without rows under it: the only kind that holds a value to edit.</summary>
+        public bool IsLastNode => !HasChild;
+
+        public Access Access => (_model as AbstractParameterBase_t)?.GetAccessRights() ?? Access.None;
+
+        public bool CanRead => Access == Access.ReadOnly || Access == Access.ReadWrite;
+
+        public bool CanWrite => Access == Access.WriteOnly || Access == Access.ReadWrite;
+
+        /// <summary>The IODD data type by its name, for example "Boolean" or "UInteger".</summary>
+        public string DataType
+        {
+            get
+            {
+                var name = (_model as AbstractParameterBase_t)?.GetDatatype().GetType().Name ?? string.Empty;
+                return name.EndsWith("_t") ? name.Substring(0, name.Length - 2) : name;
+            }
+        }
+
+        public ushort DataByteLength => (ushort)((_model as AbstractParameterBase_t)?.GetDatatype().GetLength() ?? 0);
+
+        /// <summary>The named values of the parameter, as the combo box offers them.</summary>
+        public object[] ComboboxInfo => (_model as AbstractParameterBase_t)?.GetFormattedSingleValues().Cast<object>().ToArray() ?? new object[0];
+
+        /// <summary>The value SetDefaultValue sets; null for a row without a value.</summary>
+        public string DefaultValue => _model is AbstractParameterBase_t parameter
+            ? parameter.GetDatatype().GetValueRanges().FirstOrDefault()?.LowerValue ?? "0"
+            : null;
+
+        /// <summary>The editor of the row: a button, a check box for a flag, a list for named values, else text.</summary>
+        public SolsaVel.Define.Enum.ControlType ControlType
+        {
+            get
+            {
+                if (_model is ButtonModel_t) return SolsaVel.Define.Enum.ControlType.Button;
+                if (!(_model is AbstractParameterBase_t parameter)) return SolsaVel.Define.Enum.ControlType.Unknow;
+                if (parameter.GetDatatype() is TEConcept.IOLink.IODD.Datatypes.Boolean_t) return SolsaVel.Define.Enum.ControlType.Checkbox;
+                return parameter.GetDatatype().SingleValues.Any() ? SolsaVel.Define.Enum.ControlType.Combobox : SolsaVel.Define.Enum.ControlType.String;
+            }
+        }
     }
 }

@@ -263,7 +263,7 @@ namespace SolsaVel.Network.EtherCAT
                             device.RemoveModuleToSlot(slot.Index);
                             continue;
                         }
-                        device.AddModuleToSlot(slot.Index, slot.ModuleIdent.Value);
+                        device.AddModuleToSlot(slot.Index, slot.ModuleIdent.Value, true);
                         // After a module is placed, the matching slot's module Id is overwritten
                         // with the saved one so that references kept by Id still resolve.
                         var slotInfo = device.Slots.SlotInfoList.FirstOrDefault(x => x.Index == slot.Index);
@@ -317,6 +317,20 @@ namespace SolsaVel.Network.EtherCAT
                 }
                 allNodeList.Add(device);
             }
+            // A saved link names the node by id and the port it plugs into on that node.
+            void ConnectNodeToPort(NodeInfo_ECAT_DeviceBase node, ProjectFile.V0008.ProjectConnectTo connectTo, ProjectFile.V0008.Port port)
+            {
+                var target = allNodeList.FirstOrDefault(x => x.Id == connectTo.ConnectToGuid);
+                var nodePort = node.Ports.FirstOrDefault(x => x.Port == port);
+                if (target != null && nodePort != null)
+                {
+                    nodePort.ConnectTo = new ConnectTo(target, connectTo.Port);
+                }
+            }
+            void ConnectNewNode(NodeInfo_ECAT_DeviceBase node, ProjectFile.V0008.ProjectConnectTo connectTo) => ConnectNodeToPort(node, connectTo, ProjectFile.V0008.Port.A);
+            // A group master with nothing upstream heads a non-fixed group: it joins the list of those.
+            void ClosedLoop(NodeInfo_ECAT_DeviceBase groupMaster) => AddNodeToNonFixMasterList(groupMaster);
+
             // Ports are wired in a second pass over the saved slaves. A port can point at a node
             // that appears later in the file, so every device and sub-device must already be in
             // allNodeList before any link is resolved by Id.

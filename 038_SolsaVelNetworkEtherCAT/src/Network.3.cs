@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using SolsaVel.Common.Interface;
+using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility.IO;
@@ -26,7 +27,7 @@ namespace SolsaVel.Network.EtherCAT
         /// </summary>
         private ProjectParameter GetProjectParameter(ParameterInfo parameterInfo)
         {
-            if (parameterInfo.FlagAccess == AccessType.None && parameterInfo.IsEnabled == false)
+            if (parameterInfo.FlagAccess == AccessType.Undefined && parameterInfo.IsEnabled == false)
             {
                 return null;
             }
@@ -43,7 +44,7 @@ namespace SolsaVel.Network.EtherCAT
 
             paramProject.IsEnabled = parameterInfo.IsEnabled ? 1 : 0;
 
-            if (parameterInfo.FlagAccess == AccessType.None)
+            if (parameterInfo.FlagAccess == AccessType.Undefined)
             {
                 paramProject.Value = null;
                 paramProject.ArrayValue.Clear();
@@ -73,7 +74,7 @@ namespace SolsaVel.Network.EtherCAT
                             var result = parameterInfo.GetArrayDisplayValue(
                                 i,
                                 parameterInfo.ArrayValue[i],
-                                SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Symbolic);
+                                SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Hex);
 
                             if (result.Result == false)
                             {
@@ -98,7 +99,7 @@ namespace SolsaVel.Network.EtherCAT
 
                             var defaultValue = parameterInfo.GetArrayDefaultValue(
                                 i,
-                                SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Real);
+                                SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
 
                             if (string.IsNullOrEmpty(defaultValue))
                             {
@@ -109,7 +110,7 @@ namespace SolsaVel.Network.EtherCAT
                             var result = parameterInfo.GetArrayDisplayValue(
                                 i,
                                 defaultValue,
-                                SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Symbolic);
+                                SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Hex);
 
                             if (result.Result == false)
                             {
@@ -152,11 +153,11 @@ namespace SolsaVel.Network.EtherCAT
                     {
                         var conversionResultItem = parameterInfo.GetDisplayValue(
                             parameterInfo.Value,
-                            SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Symbolic);
+                            SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Hex);
                         var value = conversionResultItem.Result ? conversionResultItem.ReturnValue : null;
                         conversionResultItem = parameterInfo.GetDisplayValue(
                             parameterInfo.Info.DefaultValue,
-                            SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Symbolic);
+                            SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Hex);
                         var defaultValue = conversionResultItem.Result ? conversionResultItem.ReturnValue : null;
                         if (value != defaultValue)
                         {
@@ -351,18 +352,18 @@ namespace SolsaVel.Network.EtherCAT
                     }
 
                     var pdoInfo = new PdoInfo(
-                        mappingType: mappingType,
-                        id: Guid.NewGuid(),
-                        modifySymbol: modifySymbol,
-                        index: (ulong)index,
-                        name: chineseName,
-                        excludes: excludes,
-                        pdoEntries: pdoEntries,
-                        mandatory: mandatory,
-                        fixedMapping: fixedMapping,
-                        dependingSlotIndex: dependingSlotIndex,
-                        isAssigned: assigned,
-                        info: null);
+                        mappingType,
+                        Guid.NewGuid(),
+                        modifySymbol,
+                        (ulong)index,
+                        chineseName,
+                        excludes,
+                        pdoEntries,
+                        mandatory,
+                        fixedMapping,
+                        dependingSlotIndex,
+                        assigned,
+                        null);
                     resultPdoList.Add(pdoInfo);
                 }
 
@@ -417,15 +418,15 @@ namespace SolsaVel.Network.EtherCAT
 
                 var comment = nodeIniData.ReadString(entrySection, "Comment", string.Empty).Trim();
                 return new PdoEntryInfo(
-                    id: Guid.NewGuid(),
-                    modifySymbol: modifySymbol,
-                    name: name,
-                    comment: comment,
-                    fixedMapping: false,
-                    index: (ulong)index,
-                    subIndex: (uint)subIndex,
-                    bitLen: bitLen,
-                    dataType: dataType);
+                    Guid.NewGuid(),
+                    modifySymbol,
+                    name,
+                    comment,
+                    false,
+                    (ulong)index,
+                    (uint)subIndex,
+                    bitLen,
+                    dataType);
             }
 #region PDO Legacy init
             // Without an INI, both directions return to the description-file default instead of
@@ -473,7 +474,7 @@ namespace SolsaVel.Network.EtherCAT
                             Pdo.EnumConverter.ConvertModifySymbol(sPdoInfo.ModifySymbol),
                         Index = sPdoInfo.Index,
                         Name = sPdoInfo.Name,
-                        Excludes = sPdoInfo.Excludes,
+                        Excludes = sPdoInfo.Excludes.ToList(),
                         Mandatory = sPdoInfo.Mandatory,
                         Fixed = sPdoInfo.Fixed,
                         DependingSlotIndex = sPdoInfo.DependingSlotIndex
@@ -581,12 +582,12 @@ namespace SolsaVel.Network.EtherCAT
                     deviceBase.InitCommandBehavior.CreateInitCmdImplementLoad(
                         modifySymbol,
                         false,
-                        trans: transitions,
-                        Index: (uint)index,
-                        SubIndex: (uint)subIndex,
-                        Data: value.ToString(),
-                        Comment: comment,
-                        SlotIndex: slotIndex);
+                        transitions,
+                        (uint)index,
+                        (uint)subIndex,
+                        value.ToString(),
+                        comment,
+                        slotIndex);
                 }
             }
         }

@@ -168,7 +168,7 @@ namespace SolsaVel.Network.EtherCAT
                     if (ioMappingInfoResult != null)
                     {
                         nodeECAT.IoMappingImpl.IoMappings.Clear();
-                        foreach (var (_, bitLength, dataType, _, startAddr, deviceAddr, deviceLength, symbol, comment) in ioMappingInfoResult)
+                        foreach (var (_, bitLength, dataType, _, startAddr, deviceAddr, deviceLength, (symbol, comment)) in ioMappingInfoResult)
                         {
                             var ioMappingTuple = (dataType, bitLength, symbol, comment, startAddr, deviceAddr, deviceLength);
                             // Entries with zero bit length or device address 0 are dropped rather

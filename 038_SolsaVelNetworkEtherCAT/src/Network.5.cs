@@ -80,16 +80,16 @@ namespace SolsaVel.Network.EtherCAT
             // when the source node no longer exists.
             if (CopyCutSourceElement.Element == null)
             {
-                return PhysicsType.PhysicsType_None;
+                return PhysicsType.None;
             }
 
             var node = Nodes.FirstOrDefault(x => x.Id == CopyCutSourceElement.Element.NodeId);
             if (node is NodeInfo_ECAT_Master)
             {
-                return PhysicsType.PhysicsType_None;
+                return PhysicsType.None;
             }
 
-            return node != null ? (node as NodeInfo_ECAT_Device).PortA.PhysicsType : PhysicsType.PhysicsType_None;
+            return node != null ? (node as NodeInfo_ECAT_Device).PortA.PhysicsType : PhysicsType.None;
         }
         /// <summary>
         /// Paste the copied node
@@ -190,7 +190,7 @@ namespace SolsaVel.Network.EtherCAT
 
                 // The port on the previous node is found by the port type that this slave's PortA
                 // records, so this clears the previous node's side of the link.
-                removeSlave.PortA.ConnectTo.Node.Ports.FirstOrDefault(x => x.PortType == removeSlave.PortA.Port)
+                removeSlave.PortA.ConnectTo.Node.Ports.FirstOrDefault(x => x.Port == removeSlave.PortA.Port)
                     .ConnectTo = null;
                 Slaves.RemoveRange(beRemovedDeviceList);
                 OnECatTagChanged();
@@ -208,7 +208,7 @@ namespace SolsaVel.Network.EtherCAT
                 {
                     return MyResult.OK();
                 }
-                removeSlave.PortA.ConnectTo.Node.Ports.FirstOrDefault(x => x.PortType == removeSlave.PortA.Port)
+                removeSlave.PortA.ConnectTo.Node.Ports.FirstOrDefault(x => x.Port == removeSlave.PortA.Port)
                     .ConnectTo = null;
                 Slaves.RemoveRange(beRemovedDeviceList);
                 OnECatTagChanged();
@@ -248,7 +248,7 @@ namespace SolsaVel.Network.EtherCAT
 
                 // The link from the previous device is cut only after confirmation, so cancelling
                 // leaves the network unchanged.
-                previousDevice.Ports.FirstOrDefault(x => x.PortType == removeSlave.PortA.Port).ConnectTo = null;
+                previousDevice.Ports.FirstOrDefault(x => x.Port == removeSlave.PortA.Port).ConnectTo = null;
                 foreach (var cRp in canReconnectedPorts)
                 {
                     var externalPort = cRp.Key;
@@ -297,7 +297,7 @@ namespace SolsaVel.Network.EtherCAT
 
             // The walk starts at the previous node's port, so the slave itself is the first entry
             // in the list it returns.
-            var portEtherCAT = removeSlave.PortA.ConnectTo.Node.Ports.FirstOrDefault(x => x.PortType == removeSlave.PortA.Port);
+            var portEtherCAT = removeSlave.PortA.ConnectTo.Node.Ports.FirstOrDefault(x => x.Port == removeSlave.PortA.Port);
 
             var toBeRemovedSlaves = GetAllSlaveConnectedToSpecificPort(portEtherCAT);
             beRemovedDeviceList.AddRange(toBeRemovedSlaves);

@@ -166,7 +166,7 @@ namespace SolsaVel.Network.EtherCAT
             }
 
             // Only a fixed device
-            var fixModeDeviceAfterGroup = Enumerable.ToList(Enumerable.Where(slavesAfterGroup, x => !x.Group.IsFixedHotConnect));
+            var fixModeDeviceAfterGroup = Enumerable.ToList(Enumerable.Where(slavesAfterGroup, x => x.Group == null));
             // Exactly one device after the group can be moved onto the group master's parent
             // instead of being removed.
             if (Enumerable.Count(fixModeDeviceAfterGroup) == 1)
@@ -215,10 +215,7 @@ namespace SolsaVel.Network.EtherCAT
                     foreach (var item in needToBeDeletedSlaves)
                     {
                         tempSlavesAfterGroup.Remove(item);
-                        if (Enumerable.Any(item.PortA.Nodes))
-                        {
-                            currentMasterList.AddRange(Enumerable.OfType<NodeInfo_ECAT_DeviceBase>(item.PortA.Nodes));
-                        }
+                        currentMasterList.Add(item);
                     }
                 } while (Enumerable.Any(currentMasterList));
                 tempSlavesAfterGroup.Add(groupMaster);
@@ -362,6 +359,18 @@ namespace SolsaVel.Network.EtherCAT
                         });
                         base.Nodes.RemoveRange(Enumerable.OfType<NodeInfo_ECAT_DeviceBase>(e.OldItems));
                         OnECatTagChanged();
+                        break;
+                    }
+
+                // AddRange, RemoveRange and Clear give one reset: Nodes takes the slaves added and drops those gone.
+                case System.Collections.Specialized.NotifyCollectionChangedAction.Reset:
+                    {
+                        var gone = Enumerable.ToList(Enumerable.Where(Enumerable.OfType<NodeInfo_ECAT_DeviceBase>(base.Nodes), x => !_slaves.Contains(x)));
+                        if (gone.Count > 0)
+                            Slaves_CollectionChanged(sender, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Remove, gone));
+                        var added = Enumerable.ToList(Enumerable.Where(_slaves, x => !base.Nodes.Contains(x)));
+                        if (added.Count > 0)
+                            Slaves_CollectionChanged(sender, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Add, added));
                         break;
                     }
             }

@@ -13,7 +13,7 @@ namespace SolsaVel.Network.EtherCAT
         /// A network of the master that referenceModule stands for: the master node is the first
         /// node; Nodes holds it and every slave (Slaves_CollectionChanged keeps them in step).
         /// </summary>
-        protected Network(IECATMasterModuleInfo referenceModule, Guid networkId, Guid masterNodeId, IMessageBoxService messageBoxService, Func<bool, (string, string)> getStationDirectoryPath, bool allowTriggerSlaveDetailedChanged)
+        public Network(IECATMasterModuleInfo referenceModule, Guid networkId, Guid masterNodeId, IMessageBoxService messageBoxService, Func<bool, (string, string)> getStationDirectoryPath, bool allowTriggerSlaveDetailedChanged)
             : base(networkId, messageBoxService, getStationDirectoryPath)
         {
             _allowTriggerSlaveDetailedChanged = allowTriggerSlaveDetailedChanged;
@@ -50,6 +50,8 @@ namespace SolsaVel.Network.EtherCAT
         {
             MasterFirmwareVersion = masterFirmwareVersion;
             MasterProductCode = masterProductCode;
+            // The master's rule file (chosen by its firmware and product code) is not in the tree: the default rules stand.
+            _overwriteManager = ECatSettingOverwriteManagerDefault.Instance;
         }
 
         public override ICustomizedEtherCATRuleManager OverwriteManager => _overwriteManager ?? base.OverwriteManager;

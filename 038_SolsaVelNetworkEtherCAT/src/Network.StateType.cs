@@ -9,7 +9,11 @@ namespace SolsaVel.Network.EtherCAT
         {
             Normal = 0,
             Scan_Start = 1,
-            Scan_End = 2
+            Scan_End = 2,
+            // States that the EtherCAT network view (009) announces: the network rebuilt from a scan result, and edited.
+            BeforeBuildingNetwork = 3,
+            AfterBuildingNetwork = 4,
+            Edit = 5
         }
     }
 }

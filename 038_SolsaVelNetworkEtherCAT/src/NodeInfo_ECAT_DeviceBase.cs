@@ -96,11 +96,11 @@ namespace SolsaVel.Network.EtherCAT
 
             // 載入 main module info
             _mainModuleInfo = new ModuleInfo(
-                diaDeviceId: diaDeviceId,
-                isRoot: false,
-                isActive: true,
-                isUpdate: false,
-                roughProduct: RoughProductSeries.Unknown);
+                diaDeviceId,
+                false,
+                true,
+                false,
+                RoughProductSeries.Unknown);
 
             // The field bus must be loaded before DeviceInfo is read below, since DeviceInfo comes
             // from it.
@@ -411,7 +411,7 @@ namespace SolsaVel.Network.EtherCAT
         {
         }
 
-        public MyResult AddModuleToSlot(uint slotIndex, uint moduleIdent) => Slots.AddModuleToAssignSlot(slotIndex, moduleIdent);
+        public MyResult AddModuleToSlot(uint slotIndex, uint moduleIdent, bool isLoadingProject = false) => Slots.AddModuleToAssignSlot(slotIndex, moduleIdent, isLoadingProject);
 
         public MyResult RemoveModuleToSlot(uint slotIndex) => Slots.RemoveModuleToSlot(slotIndex);
        
@@ -581,11 +581,11 @@ namespace SolsaVel.Network.EtherCAT
             {
                 if (DeviceInfo.EsiDevice.ProductCode == 0x10506100)
                 {
-                    return new Slots.ModuleRestriction("Analog", 8, "Digital", 14);
+                    return new Slots.ModuleRestriction(new List<string> { "Analog" }, 8, new List<string> { "Digital" }, 14);
                 }
                 if (DeviceInfo.EsiDevice.ProductCode == 0x10507000)
                 {
-                    return new Slots.ModuleRestriction("Analog", 16, "Digital", 32);
+                    return new Slots.ModuleRestriction(new List<string> { "Analog" }, 16, new List<string> { "Digital" }, 32);
                 }
             }
             return null;
@@ -660,15 +660,15 @@ namespace SolsaVel.Network.EtherCAT
                     if (overwriteEntry.Index == 0)
                     {
                         targetEntry = new PdoEntryInfo(
-                        guid: Guid.NewGuid(),
-                        modifySymbol: Pdo.ModifySymbol.Add,
-                        name: "Reserved",
-                        description: overwriteEntry.Comment,
-                        needSave: false,
-                        index: overwriteEntry.Index,
-                        subIndex: overwriteEntry.SubIndex,
-                        bitLen: overwriteEntry.BitLen,
-                        entryDataType: "BIT");
+                        Guid.NewGuid(),
+                        Pdo.ModifySymbol.Add,
+                        "Reserved",
+                        overwriteEntry.Comment,
+                        false,
+                        overwriteEntry.Index,
+                        overwriteEntry.SubIndex,
+                        overwriteEntry.BitLen,
+                        "BIT");
                     }
                     else
                     {
@@ -684,15 +684,15 @@ namespace SolsaVel.Network.EtherCAT
                             if (objSubItem == null) { Log.Error($"CoE:index({overwriteEntry.Index:X4}) Not found SubIndex({overwriteEntry.SubIndex:X2})."); continue; }
 
                             targetEntry = new PdoEntryInfo(
-                                guid: Guid.NewGuid(),
-                                modifySymbol: Pdo.ModifySymbol.Add,
-                                name: objSubItem.Name,
-                                description: overwriteEntry.Comment,
-                                needSave: false,
-                                index: overwriteEntry.Index,
-                                subIndex: overwriteEntry.SubIndex,
-                                bitLen: objSubItem.BitSize,
-                                entryDataType: objSubItem.Type);
+                                Guid.NewGuid(),
+                                Pdo.ModifySymbol.Add,
+                                objSubItem.Name,
+                                overwriteEntry.Comment,
+                                false,
+                                overwriteEntry.Index,
+                                overwriteEntry.SubIndex,
+                                objSubItem.BitSize,
+                                objSubItem.Type);
                         }
                         else
                         {
@@ -700,15 +700,15 @@ namespace SolsaVel.Network.EtherCAT
                             // other subindex is logged and skipped.
                             if (overwriteEntry.SubIndex > 0) { Log.Error($"CoE:index({overwriteEntry.Index:X4}) doesn't have SubIndex({overwriteEntry.SubIndex:X2})."); continue; }
                             targetEntry = new PdoEntryInfo(
-                                guid: Guid.NewGuid(),
-                                modifySymbol: Pdo.ModifySymbol.Add,
-                                name: sameIndex.ObjectItem.Name,
-                                description: overwriteEntry.Comment,
-                                needSave: false,
-                                index: overwriteEntry.Index,
-                                subIndex: overwriteEntry.SubIndex,
-                                bitLen: sameIndex.ObjectItem.BitSize,
-                                entryDataType: sameIndex.ObjectItem.Type);
+                                Guid.NewGuid(),
+                                Pdo.ModifySymbol.Add,
+                                sameIndex.ObjectItem.Name,
+                                overwriteEntry.Comment,
+                                false,
+                                overwriteEntry.Index,
+                                overwriteEntry.SubIndex,
+                                sameIndex.ObjectItem.BitSize,
+                                sameIndex.ObjectItem.Type);
                         }
                     }
                     pdo.AddEntry(targetEntry);

@@ -30,6 +30,9 @@ namespace SolsaVel.Network.EtherCAT
         /// </summary>
         public int PortNo => (int)Port;
         public string Label { get; }
+        // The names the EtherCAT network view (009) reads: the port label, and whether it is the upstream (input) port.
+        public string PortLabel => Label;
+        public bool IsUpstream => Input;
 
         private ConnectTo _connectTo;
 

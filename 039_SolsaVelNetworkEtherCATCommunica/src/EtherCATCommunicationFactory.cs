@@ -1,7 +1,6 @@
 using SolsaVel.Common;
 using SolsaVel.Common.Communication;
 using SolsaVel.Common.Communication.ConnectorSource;
-using SolsaVel.Common.Communication.Device;
 using SolsaVel.Common.Utility;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.EtherCAT;
@@ -16,6 +15,15 @@ namespace SolsaVel.Network.EtherCAT.Communication
     public static class EtherCATCommunicationFactory
     {
         public static IEtherCATCommunication GetEtherCATCommunication_EMC(ConnectorSetting connectorSetting, Func<ModuleBase, MyResult<(int, int)>> getModuleLocationFunc, Network network)
+        {
+            return new EtherCATCommunication_EMC(connectorSetting, getModuleLocationFunc, network);
+        }
+
+        /// <summary>
+        /// An EtherCAT master module on an AS station's rack is reached by its rack and slot through
+        /// the controller, as the EMC module of an AH station is.
+        /// </summary>
+        public static IEtherCATCommunication GetEtherCATCommunication_ASPlus(ConnectorSetting connectorSetting, Func<ModuleBase, MyResult<(int, int)>> getModuleLocationFunc, Network network)
         {
             return new EtherCATCommunication_EMC(connectorSetting, getModuleLocationFunc, network);
         }

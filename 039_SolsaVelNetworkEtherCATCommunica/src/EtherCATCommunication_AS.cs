@@ -54,6 +54,94 @@ namespace SolsaVel.Network.EtherCAT.Communication
         public short SlaveID { get; private set; }
         #endregion
 
+        #region Scan
+
+        // The scan area of the CPU and its layout, as the AH CPU has them: word 0 starts a scan, word 2 is
+        // the scan state (0 = done), bytes 4..7 the node count, the 48-byte node records from byte 8.
+        private const int ECAT_SCAN_AREA = 256;
+        private const int SCAN_DATA_BEGIN_ADDR = 8;
+        private const int MAX_SCAN_COUNT = 20;
+
+        public MyResult<IEnumerable<Scan_VM>> ScanSlaves(Action<int> progressNotify, ReferenceBool isTaskCanceled)
+        {
+            if (!this._network.MasterNode.IsMasterModuleExists)
+            {
+                return MyResult<IEnumerable<Scan_VM>>.Failure(Message.EcatUnknownMasterDevice);
+            }
+            progressNotify?.Invoke(0);
+
+            var currentDeviceData = this.GetDataForModuleMatching();
+            var asseriesLogic = this.GetAsBusinessLogic(this._getConnector(), this._isConnectorSettingVaild, out var resultLogic);
+            if (!asseriesLogic.Result)
+            {
+                return MyResult<IEnumerable<Scan_VM>>.Failure(asseriesLogic.ErrorMessage);
+            }
+
+            // The words come high byte first; the records are parsed from the bytes as the CPU sends them.
+            byte[] raw(List<ushort> words) => words.SelectMany(x => new[] { (byte)(x >> 8), (byte)x }).ToArray();
+            MyResult<IEnumerable<Scan_VM>> fail() => MyResult<IEnumerable<Scan_VM>>.Failure(resultLogic.LastErrorMessage);
+
+            var scanInfos = new List<SolsaVel.Communication.EtherCAT.ScanInfo>();
+            resultLogic.IsKeepCommunication = true;
+            try
+            {
+                if (!resultLogic.CheckEcatMachineCode(SlaveID, currentDeviceData))
+                {
+                    return fail();
+                }
+                if (!resultLogic.IoModuleDataWrite(SlaveID, 1, 0, ECAT_SCAN_AREA, 0, 1, new List<ushort> { 1 }))
+                {
+                    return fail();
+                }
+                List<ushort> words;
+                do
+                {
+                    Thread.Sleep(100);
+                    if (!resultLogic.IoModuleDataRead(SlaveID, 1, 0, ECAT_SCAN_AREA, 2, 1, out words))
+                    {
+                        return fail();
+                    }
+                } while (words[0] != 0);
+
+                if (!resultLogic.IoModuleDataRead(SlaveID, 1, 0, ECAT_SCAN_AREA, 4, 2, out words))
+                {
+                    return fail();
+                }
+                uint nodeCount = BitConverter.ToUInt32(raw(words), 0);
+                int address = SCAN_DATA_BEGIN_ADDR;
+                int recordLength = SolsaVel.Communication.EtherCAT.ScanInfo.SCAN_NODE_INFO_LENGTH;
+                while (nodeCount > 0)
+                {
+                    uint count = Math.Min(nodeCount, MAX_SCAN_COUNT);
+                    if (!resultLogic.IoModuleDataRead(SlaveID, 1, 0, ECAT_SCAN_AREA, address, (int)count * recordLength / 2, out words))
+                    {
+                        return fail();
+                    }
+                    foreach (var record in raw(words).FragmentPacket((uint)recordLength))
+                    {
+                        var scanInfo = new SolsaVel.Communication.EtherCAT.ScanInfo();
+                        if (scanInfo.Parse(record))
+                        {
+                            scanInfos.Add(scanInfo);
+                        }
+                    }
+                    address += (int)count * recordLength;
+                    nodeCount -= count;
+                    progressNotify?.Invoke(Math.Min(90, scanInfos.Count));
+                }
+            }
+            finally
+            {
+                resultLogic.IsKeepCommunication = false;
+                resultLogic.CloseCommunication();
+            }
+
+            progressNotify?.Invoke(100);
+            return MyResult<IEnumerable<Scan_VM>>.OK(scanInfos.Select(x => new Scan_VM(x)).ToList());
+        }
+
+        #endregion
+
         #region Upload/Download
 
         public MyResult UploadUiProject(Action<int> progressNotify, out Func<MyResult> implementResult, ReferenceBool isTaskCanceled)
@@ -535,6 +623,127 @@ namespace SolsaVel.Network.EtherCAT.Communication
             }
         }
 
+        public MyResult DownloadParameter(Guid nodeId, Action<string> descriptionNotify, Action<int> progressNotify, ReferenceBool isTaskCanceled)
+        {
+            MyResult result = MyResult.OK();
+            try
+            {
+                descriptionNotify?.Invoke(Message.DownloadingCoeObjectDictionary);
+                progressNotify?.Invoke(0);
+                if (!this._network.MasterNode.IsMasterModuleExists)
+                {
+                    result = MyResult.Failure(Message.EcatUnknownMasterDevice);
+                    return result;
+                }
+
+                var currentDeviceData = this.GetDataForModuleMatching();
+                var asParameterDataPackage = new AsEcatParameterData();
+                // One slave, or every slave of the bus when the master node is given.
+                var slaves = nodeId != this._network.MasterNode.Id
+                    ? this._network.Slaves.Where(x => x.Id == nodeId).ToList()
+                    : this._network.Slaves.OrderBy(x => x.Information.StationAddress).ToList();
+                if (slaves.Count == 0)
+                {
+                    result = MyResult.Failure(Message.CannotFindSlave);
+                    return result;
+                }
+                foreach (var slave in slaves)
+                {
+                    var packRes = this.AsEcatParameterDataPackage(slave, false);
+                    if (!packRes.Result)
+                    {
+                        result = MyResult.Failure(packRes.ErrorMessage);
+                        return result;
+                    }
+                    asParameterDataPackage.ParameterDataItemList.AddRange(packRes.ReturnValue);
+                }
+                if (asParameterDataPackage.ParameterDataItemList.Count == 0)
+                {
+                    result = MyResult.Failure(Message.NoAnyItemToDownload);
+                    return result;
+                }
+                SetParameterDataChecksums(asParameterDataPackage);
+
+                progressNotify?.Invoke(5);
+                var asseriesLogic = this.GetAsBusinessLogic(this._getConnector(), this._isConnectorSettingVaild, out var resultLogic);
+                if (!asseriesLogic.Result)
+                {
+                    result = MyResult.Failure(asseriesLogic.ErrorMessage);
+                    return result;
+                }
+                if (!resultLogic.EcatParameterDownload(SlaveID, currentDeviceData, asParameterDataPackage,
+                    descriptionNotify, progressNotify, isTaskCanceled, out var confirmData))
+                {
+                    result = MyResult.Failure(resultLogic.LastErrorMessage);
+                    return result;
+                }
+                // State 2 marks an object the device refused; it is logged and the download still succeeds.
+                foreach (var item in confirmData.ParameterDataItemList.Where(x => x.ReadWriteStatue == 2))
+                {
+                    Log.Write(Define.Enum.Level.Warn, string.Format(Message.DownloadCoEObjectDictionaryFailed, item.NodeId.ToString(),
+                        "0x" + item.ObjectIndex.ToString("X") + ":" + item.ObjectSubindex.ToString("000")));
+                }
+
+                progressNotify?.Invoke(100);
+                Thread.Sleep(1000);
+                return result;
+            }
+            finally
+            {
+                if (!result.Result)
+                {
+                    if (!result.ErrorMessage.Equals(Message.CancelDownload))
+                    {
+                        Log.Write(Define.Enum.Level.Error, Message.DownloadFailed + Environment.NewLine + result.ErrorMessage);
+                    }
+                }
+                else
+                {
+                    Log.Write(Define.Enum.Level.Info, Message.DownloadCompleted);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Count, header checksum (count and reserve bytes, 16 bits) and data checksum (the items in the
+        /// order the controller expects), each the two's complement of the byte sum.
+        /// </summary>
+        private static void SetParameterDataChecksums(AsEcatParameterData package)
+        {
+            uint getChecksum(byte[] data)
+            {
+                var checksum = 0u;
+                foreach (var b in data)
+                {
+                    checksum += b;
+                }
+                return ~checksum + 1;
+            }
+            package.ParameterNumber = (ulong)package.ParameterDataItemList.Count;
+            using (var ms = new MemoryStream())
+            using (var bw = new BinaryWriter(ms))
+            {
+                bw.Write(package.ParameterNumber.ReverseBytes());
+                bw.Write(package.Reserve);
+                package.HeaderChecksum = (ushort)getChecksum(ms.ToArray());
+            }
+            using (var ms = new MemoryStream())
+            using (var bw = new BinaryWriter(ms))
+            {
+                foreach (var item in package.ParameterDataItemList)
+                {
+                    bw.Write(item.NodeId.ReverseBytes());
+                    bw.Write(item.ObjectIndex.ReverseBytes());
+                    bw.Write(item.ObjectSubindex.ReverseBytes());
+                    bw.Write(item.Data);
+                    bw.Write(item.BaseDataTypes.ReverseBytes());
+                    bw.Write(item.ReadWriteCommand);
+                    bw.Write(item.ReadWriteStatue);
+                }
+                package.ParameterDataChecksum = getChecksum(ms.ToArray());
+            }
+        }
+
         public MyResult UploadParameter(Guid nodeId, Action<string> descriptionNotify, Action<int> progressNotify, ReferenceBool isTaskCanceled)
         {
             MyResult result = MyResult.OK();
@@ -785,7 +994,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                 if (isRead)
                 {
                     if (param.IsEnabled
-                    && param.FlagAccess != AccessType.WriteOnly
+                    && param.FlagAccess != AccessType.WO
                     && !param.Type.Contains("ARRAY")
                     )
                     {
@@ -800,7 +1009,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                     foreach (var subParam in param.ParameterSubInfo)
                     {
                         if (subParam.IsEnabled
-                        && subParam.FlagAccess != AccessType.WriteOnly
+                        && subParam.FlagAccess != AccessType.WO
                         && !subParam.Type.Contains("ARRAY")
                         )
                         {
@@ -816,7 +1025,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                 else
                 {
                     if (param.IsEnabled
-                    && param.FlagAccess != AccessType.ReadOnly
+                    && param.FlagAccess != AccessType.RO
                     && !param.Type.Contains("ARRAY")
                     && !param.Type.Contains("STRING")
                     && !String.IsNullOrEmpty(param.Value)
@@ -833,7 +1042,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                     foreach (var subParam in param.ParameterSubInfo)
                     {
                         if (subParam.IsEnabled
-                        && subParam.FlagAccess != AccessType.ReadOnly
+                        && subParam.FlagAccess != AccessType.RO
                         && !subParam.Type.Contains("ARRAY")
                         && !subParam.Type.Contains("STRING")
                         && !String.IsNullOrEmpty(subParam.Value)
@@ -960,7 +1169,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                 var productCode = identification.productCode;
                 var revisionNo = identification.revisionNo;
 
-                if (!DiaReader.GetDiaDeviceIdByIDevice(Define.Enum.FileTypeCode.Ecat, new EsiDevice { VendorId = vendorId, ProductCode = productCode, RevisionNo = revisionNo }).Result)
+                if (!DiaReader.GetDiaDeviceIdByIDevice(Define.Enum.FileTypeCode.ESI, new EsiDevice { VendorId = vendorId, ProductCode = productCode, RevisionNo = revisionNo }).Result)
                 {
                     invalidDevices += Environment.NewLine + String.Format(Message.ESIIdentifications, "0x" + vendorId.ToString("X"), "0x" + productCode.ToString("X"), "0x" + revisionNo.ToString("X"));
                 }

@@ -175,7 +175,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                 var vendorId = identification.vendorId;
                 var productCode = identification.productCode;
                 var revisionNo = identification.revisionNo;
-                var esiDeviceResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DIA,
+                var esiDeviceResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI,
                     new EsiDevice { VendorId = vendorId, ProductCode = productCode, RevisionNo = revisionNo });
                 if (!esiDeviceResult.Result)
                 {
@@ -537,7 +537,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
             {
                 if (isCacheExists || !TryReadCache(compressedEniFileFullName, out byte[] eniFile))
                 {
-                    var eniFileResult = Eni.EniGenerator.OutputEniByteArray(_network, compress: false, forcutDownload: true);
+                    var eniFileResult = Eni.EniGenerator.OutputEniByteArray(_network, false, true);
                     if (eniFileResult.Result)
                     {
                         eniFile = eniFileResult.ReturnValue;
@@ -715,7 +715,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                 var ah = new AhSeries(_connectorSetting.GetConnector());
                 AhEcatParameterData ahEcatParameterDataResult = default(AhEcatParameterData);
                 if (!ah.EcatParameterUpload((short)_connectorSetting.SlaveID, Bid, Sid, dataForModuleMatching, ecatParameterData,
-                                                descriptionNotify, progressNotify, isTaskCanceled, ref ahEcatParameterDataResult))
+                                                descriptionNotify, progressNotify, isTaskCanceled, out ahEcatParameterDataResult))
                 {
                     uploadResult = MyResult.Failure(ah.LastErrorMessage);
                     return uploadResult;
@@ -782,7 +782,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                     }
                     else
                     {
-                        var newValueResult = targetParameterObject.GetValueByCommunicationValue(parameterDataItem.Data, true, Common.Interface.DescriptionFile.ESI.ValueType.Physical);
+                        var newValueResult = targetParameterObject.GetValueByCommunicationValue(parameterDataItem.Data, true, Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
                         if (!newValueResult.Result)
                         {
                             var valueString = parameterDataItem.Data.ToArray().ByteArrayToHexString();
@@ -937,7 +937,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                 var ah = new AhSeries(_connectorSetting.GetConnector());
                 AhEcatParameterData ahEcatParameterDataResult = default(AhEcatParameterData);
                 if (!ah.EcatParameterDownload((short)_connectorSetting.SlaveID, Bid, Sid, dataForModuleMatching, ecatParameterData,
-                                           descriptionNotify, progressNotify, isTaskCanceled, ref ahEcatParameterDataResult))
+                                           descriptionNotify, progressNotify, isTaskCanceled, out ahEcatParameterDataResult))
                 {
                     downloadResult = MyResult.Failure(ah.LastErrorMessage);
                     return downloadResult;
@@ -1008,7 +1008,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
             {
                 if (isRead)
                 {
-                    if (parameterItem.IsEnabled && parameterItem.FlagAccess != Common.Interface.DescriptionFile.ESI.AccessType.WriteOnly
+                    if (parameterItem.IsEnabled && parameterItem.FlagAccess != Common.Interface.DescriptionFile.ESI.AccessType.WO
                         && !parameterItem.Type.Contains("ARRAY"))
                     {
                         var dataItemResult = AhEcatParameterDataItemPackage(parameterItem, slave.Information.StationAddress, isRead);
@@ -1020,7 +1020,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                     }
                     foreach (var parameterSubItem in parameterItem.ParameterSubInfo)
                     {
-                        if (parameterSubItem.IsEnabled && parameterSubItem.FlagAccess != Common.Interface.DescriptionFile.ESI.AccessType.WriteOnly
+                        if (parameterSubItem.IsEnabled && parameterSubItem.FlagAccess != Common.Interface.DescriptionFile.ESI.AccessType.WO
                             && !parameterSubItem.Type.Contains("ARRAY"))
                         {
                             var dataItemResult = AhEcatParameterDataItemPackage(parameterSubItem, slave.Information.StationAddress, isRead);
@@ -1035,7 +1035,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                 else
                 {
                     //Download
-                    if (parameterItem.IsEnabled && parameterItem.FlagAccess != Common.Interface.DescriptionFile.ESI.AccessType.ReadOnly
+                    if (parameterItem.IsEnabled && parameterItem.FlagAccess != Common.Interface.DescriptionFile.ESI.AccessType.RO
                         && !parameterItem.Type.Contains("ARRAY")
                         && !parameterItem.Type.Contains("STRING")
                         && !string.IsNullOrEmpty(parameterItem.Value))
@@ -1049,7 +1049,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                     }
                     foreach (var parameterSubItem in parameterItem.ParameterSubInfo)
                     {
-                        if (parameterSubItem.IsEnabled && parameterSubItem.FlagAccess != Common.Interface.DescriptionFile.ESI.AccessType.ReadOnly
+                        if (parameterSubItem.IsEnabled && parameterSubItem.FlagAccess != Common.Interface.DescriptionFile.ESI.AccessType.RO
                             && !parameterSubItem.Type.Contains("ARRAY")
                             && !parameterSubItem.Type.Contains("STRING")
                             && !string.IsNullOrEmpty(parameterSubItem.Value))

@@ -13,7 +13,6 @@ using SolsaVel.Define.Enum;
 using SolsaVel.DescriptionFile.Structure.ESI;
 using SolsaVel.Network.EtherCAT;
 using SolsaVel.Communication.EtherCAT;
-using SolsaVel.Network.EtherCAT.Interface;
 
 
 namespace SolsaVel.Network.EtherCAT.Communication
@@ -115,6 +114,19 @@ namespace SolsaVel.Network.EtherCAT.Communication
                 // arrives after the scan has finished sends no stop request.
                 isFinishedToken.Cancel();
             }
+        }
+
+        /// <summary>
+        /// This master keeps the UI project on the PC side only: no project upload or download.
+        /// </summary>
+        public MyResult UploadUiProject(Action<int> progressNotify, out Func<MyResult> implementResult, ReferenceBool isTaskCanceled)
+        {
+            throw new NotSupportedException();
+        }
+
+        public MyResult DownloadProject(Action<int> progressNotify, out Func<MyResult> implementResult, ReferenceBool isTaskCanceled)
+        {
+            throw new NotSupportedException();
         }
 
         /// <summary>
@@ -233,7 +245,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                         {
                             string errorMessage = string.Format(Language.Message.CannotFindCoEObjectDictionary, cc.Slave.Information.StationAddress.ToString(),
                                   "0x" + parameterCommunicationResult.ObjectDictionaryItem.Index.ToString("X") + ":" + parameterCommunicationResult.ObjectDictionaryItem.SubIndex.ToString("000"));
-                            Log.Write(Level.WARN, errorMessage);
+                            Log.Write(Level.Warn, errorMessage);
                         }
                         else
                         {
@@ -246,7 +258,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                                 if (parameterSubInfo == null)
                                 {
                                     string errorMessage = string.Format(Language.Message.CannotFindCoEObjectDictionary, cc.Slave.Information.StationAddress.ToString(), "0x" + parameterCommunicationResult.ObjectDictionaryItem.Index.ToString("X") + ":" + parameterCommunicationResult.ObjectDictionaryItem.SubIndex.ToString("000"));
-                                    Log.Write(Level.WARN, errorMessage);
+                                    Log.Write(Level.Warn, errorMessage);
                                     continue;
                                 }
                                 parameterInfo1 = parameterSubInfo;
@@ -267,7 +279,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                                     ? "0x" + parameterInfo1.Index.ToString("X") + ":" + parameterInfo1.SubIndex.ToString("000")
                                     : "0x" + parameterInfo1.Index.ToString("X");
                                 var errorMessage = string.Format(Language.Message.SetCoEObjectDictionaryValueFailed, cc.Slave.Information.StationAddress.ToString(), msg, str);
-                                Log.Write(Level.WARN, errorMessage);
+                                Log.Write(Level.Warn, errorMessage);
                                 parameterInfo1.Value = null;
                             }
                             else
@@ -291,7 +303,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                 // myResult. The OK return at the end never logs.
                 if (myResult.Result == false)
                 {
-                    Log.Write(Level.FAIL, Language.Message.UploadFailed + Environment.NewLine + myResult.ErrorMessage);
+                    Log.Write(Level.Error, Language.Message.UploadFailed + Environment.NewLine + myResult.ErrorMessage);
                 }
             }
 
@@ -402,7 +414,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                 isFinishedToken.Cancel();
                 if (myResult.Result == false)
                 {
-                    Log.Write(Level.FAIL, Language.Message.DownloadFailed + Environment.NewLine + myResult.ErrorMessage);
+                    Log.Write(Level.Error, Language.Message.DownloadFailed + Environment.NewLine + myResult.ErrorMessage);
                 }
             }
         }
@@ -435,7 +447,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                     // The parent and its sub-entries are checked separately, so a sub-entry can be
                     // included even when its parent is excluded.
                     if ((par.IsEnabled) &&
-                       (par.FlagAccess != AccessType.W) &&
+                       (par.FlagAccess != AccessType.WO) &&
                        (!par.Type.Contains("ARRAY")))
                     {
                         ObjectDictionaryItemList.Add(objectDictionaryItem);
@@ -444,7 +456,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                     foreach (var subPar in par.ParameterSubInfo)
                     {
                         if ((subPar.IsEnabled) &&
-                           (subPar.FlagAccess != AccessType.W) &&
+                           (subPar.FlagAccess != AccessType.WO) &&
                            (!subPar.Type.Contains("ARRAY")))
                         {
                             var objectDictionaryItem2 = new ObjectDictionary();
@@ -459,7 +471,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                 else
                 {
                     if ((par.IsEnabled) &&
-                        (par.FlagAccess != AccessType.R) &&
+                        (par.FlagAccess != AccessType.RO) &&
                         (!par.Type.Contains("ARRAY")) &&
                         (!par.Type.Contains("STRING")) &&
                         (!string.IsNullOrEmpty(par.Value)))
@@ -483,7 +495,7 @@ namespace SolsaVel.Network.EtherCAT.Communication
                     foreach (var subPar in par.ParameterSubInfo)
                     {
                         if ((subPar.IsEnabled) &&
-                            (subPar.FlagAccess != AccessType.R) &&
+                            (subPar.FlagAccess != AccessType.RO) &&
                             (!subPar.Type.Contains("ARRAY")) &&
                             (!subPar.Type.Contains("STRING")) &&
                             (!string.IsNullOrEmpty(subPar.Value)))

@@ -14,7 +14,7 @@ namespace SolsaVel.ProjectTreeManager
     /// 一個 ProjectManagerBase = 一個 <see cref="ProjectTreeCustomNodeList"/> + 一種 LineType
     /// （可以函式 <see cref="GetBarItemLinkCollection"/> 返回值得知是什麼 LineType ProjectManagerBase 在管理）
     /// </summary>
-    public abstract class ProjectManagerBase : IProjectTreeManager, IDisposable
+    public abstract class ProjectManagerBase : SolsaVel.IProjectTreeManager.IProjectTreeManager, IDisposable
     {
         #region Fields
 

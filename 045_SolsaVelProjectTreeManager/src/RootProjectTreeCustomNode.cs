@@ -43,7 +43,7 @@ namespace SolsaVel.ProjectTreeManager
             {
                 // The theme is read on every get, so the icon follows a skin change without
                 // rebuilding the node.
-                if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.DARK)
+                if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.Dark)
                 {
                     return Resources.BOP_Project_dark_128x128;
                 }

@@ -5,26 +5,20 @@ namespace SolsaVel.Station
     using System.Diagnostics.Contracts;
     using System.Windows.Forms;
     using Common.Communication;
-    using SolsaVel.Common.DeviceStatus;
     using SolsaVel.Common.Interface.DescriptionFile;
-    using Common.Interface.Network.Structure;
     using Common.Logger;
-    using Common.Tools;
     using Common.Utility;
     using DescriptionFile.Manager;
-    using DescriptionFile.Manager.Node;
     using Language;
-    using Station.Define;
     using MoreLinq.Extensions;
-    using Network.Communication;
     using Network.EtherCAT;
     using Network.Structure;
 
     using MoreLinq;
+    using SolsaVel.Define.Enum;
 
     using Station.Core;
 
-    using ProjectFile.Interface;
 
     using ProjectFile.V0008;
 

@@ -21,6 +21,7 @@ using SolsaVel.Common.CustomUI;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.Common.Utility.Extension;
 using MoreLinq;
+using SolsaVel.Define.Enum;
 
 namespace SolsaVel.Station
 {
@@ -343,7 +344,7 @@ namespace SolsaVel.Station
                         if (network is null)
                         {
                             network = new Network.EtherNetIP.Network(
-                                id: nextNetworkId
+                                networkId: nextNetworkId
                                 , masterNode: MasterNode
                                 , messageBoxService: MessageBoxService
                                 , GetStationDirectoryPath);
@@ -387,7 +388,7 @@ namespace SolsaVel.Station
 
                                     if (supportBuilder is not null)
                                     {
-                                        var externalBuilderEnabled = supportBuilder.CurrentSupportBuilder.Any(x => x.ExternalBuilder == ExternalExecute.Soft);
+                                        var externalBuilderEnabled = supportBuilder.CurrentSupportBuilder.Any(x => x.ExternalBuilder == ExternalExecute.Soft.ECAT_BUILDER);
                                         var existedAsMaster = this.Networks.OfType<Network.EtherCAT.Network>().Any(x =>
                                         {
                                             var mainInfo = x.MasterNode.ReferenceModule as ECATMasterModuleInfo;
@@ -507,7 +508,7 @@ namespace SolsaVel.Station
                 }
 
                 // AS-RTU device ranges are loaded after the connections are in place.
-                foreach (var projectNode in projectNetwork.Nodes.OfType<ProjectNodeInfo_EIP_AsRtu>())
+                foreach (var projectNode in projectNetwworkEtherNetIp.Nodes.OfType<ProjectNodeInfo_EIP_AsRtu>())
                 {
                     network.LoadAsRtuDeviceRangeFromProjectNode(projectNode);
                 }
@@ -575,7 +576,7 @@ namespace SolsaVel.Station
             var network = this.AddNetwork(buildingBlock, ProtocolType.EtherCAT) as Network.EtherCAT.Network;
 
             // implement network info structure
-            network.ImplementEcatProject(projectEcatNetwork, isCopyProject: false);
+            network.ImplementEcatProject(projectEcatNetwork, false);
 
             return network;
         }

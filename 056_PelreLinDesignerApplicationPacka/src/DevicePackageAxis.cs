@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PelreLin.Component.Common.MultiLangMsg;
 using PelreLin.Component.Motion.Axis.Model;
+using FileManager = PelreLin.Component.Motion.Axis.Model.FileManager;
 using PelreLin.Component.Motion.Axis.UI;
 using PelreLin.Component.Motion.Axis.UI.Dialog;
 using PelreLin.Component.Motion.Axis.UI.ViewModel;
@@ -103,7 +104,7 @@ namespace PelreLin.Designer.Application.Package.Axis
         /// </summary>
         public void ChangeDeviceTo(string newDeviceName)
         {
-            DeviceProfile curProfile = manager.Profile;
+            DeviceProfile curProfile = ((AxisPoolManager)manager).Profile;
             DeviceProfile newProfile = GetDeviceProfileByMachineName(newDeviceName);
 
             if (curProfile.Equals(newProfile))

@@ -30,19 +30,19 @@ namespace PelreLin.Designer.Application.Package.Axis
         internal static AxisPoolManager CreateManager(DeviceProfile deviceProfile, string modelName)
         {
             string m = modelName;
-            if (deviceProfile.Equals(DeviceProfile.AH_MachineSeries))
+            if (deviceProfile.Equals(DeviceProfile.AHMotion))
             {
                 return new AxisPoolManagerAH(m);
             }
-            else if (deviceProfile.Equals(DeviceProfile.WJ_MachineSeries))
+            else if (deviceProfile.Equals(DeviceProfile.WJMotion))
             {
                 return new AxisPoolManagerWJ(m);
             }
-            else if (deviceProfile.Equals(DeviceProfile.Corner_MachineSeries))
+            else if (deviceProfile.Equals(DeviceProfile.Corner))
             {
                 return new AxisPoolManagerCorner(m);
             }
-            else if (deviceProfile.Equals(DeviceProfile.ES3_MachineSeries))
+            else if (deviceProfile.Equals(DeviceProfile.DVP))
             {
                 return new AxisPoolManagerDVP(m);
             }

@@ -10,5 +10,8 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         BUSY = 1,
         DRIVER_ERROR = 2, //Commgr.DLL的錯誤;如COMM_ERROR_ ...共有31種狀況
         COMMUNICATION_ERROR = 3, //通訊過程的回應異常錯誤
+        ParaFailed = 1, //I/O module data (0x4653/0x4654) entry result: not handled yet, sent again
+        IAFailed = 2, //entry result: the address is invalid
+        MachineSateError = 3, //entry result: the state of the device does not allow it
     }
 }

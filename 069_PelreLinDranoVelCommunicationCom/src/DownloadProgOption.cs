@@ -112,6 +112,53 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
 
         public byte[] InitialTableData { get; set; }
 
+        /// <summary>
+        /// Which comments go with the source: of POUs, of sections, of variables, of registers.
+        /// </summary>
+        public bool IsDownloadPouCmt { get; set; }
+
+        public bool IsDownloadSectionCmt { get; set; }
+
+        public bool IsDownloadVarCmt { get; set; }
+
+        public bool IsDownloadRegCmt { get; set; }
+
+        /// <summary>
+        /// The controller's project password is still to be compared; and whether a compare succeeded.
+        /// </summary>
+        public bool CheckPrjPLCPWD { get; set; }
+
+        public bool CheckPrjPLCPWDSucceeded { get; set; }
+
+        /// <summary>
+        /// An online change sent by action groups (the newer way) instead of one insert block.
+        /// </summary>
+        public bool OnlineChange_UseNewMethodToDownload { get; set; }
+
+        public System.Collections.Generic.List<System.Collections.Generic.List<string>> ActionGroups { get; set; }
+
+        public void SetActionGroups(ref System.Collections.Generic.List<System.Collections.Generic.List<string>> actionGroups)
+        {
+            ActionGroups = actionGroups;
+        }
+
+        public void SetProgramByteCode(ref byte[] byteCode)
+        {
+            PrjByteCode = byteCode;
+        }
+
+        public void SetOnlineEditChangeCode(ref byte[] byteCode)
+        {
+            OnlineEditChangeCode = byteCode;
+            OnlineEditChangeCodeSize = byteCode?.Length ?? 0;
+        }
+
+        public void SetProgramSourceCode(ref byte[] sourceCode)
+        {
+            PrjSourceCode = sourceCode;
+            PrjSourceCodeSize = sourceCode?.Length ?? 0;
+        }
+
         public void Dispose()
         {
             PrjByteCode = null;

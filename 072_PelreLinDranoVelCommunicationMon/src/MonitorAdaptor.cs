@@ -16,7 +16,9 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
         /// <summary>
         /// 顯示區塊
         /// </summary>
-        BLOCK
+        BLOCK,
+        // The value boxes of the online text editor.
+        OnLineEditor
     }
 
     /// <summary>

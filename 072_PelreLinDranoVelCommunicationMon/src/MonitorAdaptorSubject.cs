@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
     /// Connects the monitored views (observers) to a device's communication manager: holds the
     /// online state, hands on the manager's write results and notifies the observers.
     /// </summary>
-    public class MonitorAdaptor : ISubject, INotifyPropertyChanged
+    public partial class MonitorAdaptor : ISubject, INotifyPropertyChanged
     {
         private readonly List<IObserver> observers = new List<IObserver>();
         private CommProcessManager communicationProcessMgr;
@@ -45,6 +45,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                     value.OnFinishSetWordValueEvent += this.FinishSetWordValue;
                     value.OnFinishSetBitValueEvent += this.FinishSetBitValue;
                 }
+                this.AttachMonitorResults(value);
             }
         }
 

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Forms.Integration;
 using System.Windows.Threading;
 
-using SolsaVel.Common.Utility.Utility;
 
 using PelreLin.Component.Common.UI;
 using PelreLin.Component.Common.Utils;
@@ -111,7 +110,7 @@ namespace PelreLin.DranoVel.Motion.Universal
                 {
                     return;
                 }
-                if (!DdfManager.TryGetDdfFilePath(device.DeviceDescription.QIPCode, out var ddfFullPath))
+                if (!DdfManager.TryGetDdfFilePath(device.DeviceDescription.QIPCode, out var ddfFullPath, out _))
                 {
                     return;
                 }
@@ -224,7 +223,7 @@ namespace PelreLin.DranoVel.Motion.Universal
         }
         public void Download(string id, string password, CancellationToken cancellationToken = default)
         {
-            this.Download(id, password, null, cancellationToken);
+            this.Download(id, password, (ReportProgressDelegate)null, cancellationToken);
         }
         public void Download(string id, string password, ReportProgressDelegate reportCallback, CancellationToken cancellationToken = default)
         {
@@ -248,7 +247,7 @@ namespace PelreLin.DranoVel.Motion.Universal
         }
         public Task DownloadAsync(string id, string password, CancellationToken cancellationToken = default)
         {
-            return this.DownloadAsync(id, password, null, cancellationToken);
+            return this.DownloadAsync(id, password, (ReportProgressAsyncDelegate)null, cancellationToken);
         }
         public async Task DownloadAsync(string id, string password, ReportProgressAsyncDelegate reportCallback, CancellationToken cancellationToken = default)
         {
@@ -386,7 +385,7 @@ namespace PelreLin.DranoVel.Motion.Universal
         }
         public void Upload(string id, string password, CancellationToken cancellationToken = default)
         {
-            this.Upload(id, password, null, cancellationToken);
+            this.Upload(id, password, (ReportProgressDelegate)null, cancellationToken);
         }
         public void Upload(string id, string password, ReportProgressDelegate reportCallback, CancellationToken cancellationToken = default)
         {
@@ -410,7 +409,7 @@ namespace PelreLin.DranoVel.Motion.Universal
         }
         public Task UploadAsync(string id, string password, CancellationToken cancellationToken = default)
         {
-            return this.UploadAsync(id, password, null, cancellationToken);
+            return this.UploadAsync(id, password, (ReportProgressAsyncDelegate)null, cancellationToken);
         }
         public async Task UploadAsync(string id, string password, ReportProgressAsyncDelegate reportCallback, CancellationToken cancellationToken = default)
         {

@@ -71,7 +71,7 @@ namespace PelreLin.DranoVel.Motion.Universal
 
             DoubleClick = Open;
 
-            ((LayoutViewModel)Item.ViewModel).Activated += ViewModel_Activated;
+            Item.ViewModel.Activated += ViewModel_Activated;
         }
 
         #endregion
@@ -128,12 +128,12 @@ namespace PelreLin.DranoVel.Motion.Universal
                 int index;
                 switch (dropInfo.DropPosition)
                 {
-                    case DropTargetType.BeforeTargetNode:
+                    case DropTargetType.InsertRowsBefore:
                         index = 0;
                         break;
 
-                    case DropTargetType.AfterTargetNode:
-                    case DropTargetType.DropIntoTargetNode:
+                    case DropTargetType.InsertRowsAfter:
+                    case DropTargetType.InsertRowsIntoNode:
                         index = 1;
                         break;
 
@@ -198,7 +198,7 @@ namespace PelreLin.DranoVel.Motion.Universal
 
             if (disposing)
             {
-                ((LayoutViewModel)Item.ViewModel).Activated -= ViewModel_Activated;
+                Item.ViewModel.Activated -= ViewModel_Activated;
                 if (_isItemOwner)
                 {
                     Item.Dispose();

@@ -14,7 +14,6 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.UIFramework.Utilities.Text;
 using System.Windows.Media.Imaging;
 using PelreLin.Component.Common.UI;
 

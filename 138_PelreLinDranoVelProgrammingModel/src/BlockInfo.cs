@@ -341,7 +341,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     // Types are compared by their ToString text; a null type becomes an empty
                     // string and so takes defaultValue.
                     string strType = var.DataType != null ? var.DataType.ToString() : string.Empty;
-                    if (strType.Equals(ElementaryDataType.Pointer.ToString()) ||
+                    if (strType.Equals(ElementaryDataType.POINTER.ToString()) ||
                         strType.Equals(ElementaryDataType.Reference.ToString()) ||
                         strType.Equals(ElementaryDataType.In_Out.ToString()) ||
                         strType.Equals(ElementaryDataType.POU_Instance.ToString())

@@ -190,7 +190,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
                             // TIME or DTIME values on a high-speed counter address are shown at
                             // the 32-bit counter size.
-                            if (eleType != null && (eleType.DataType == ElementaryDataType.ELEM_TIME || eleType.DataType == ElementaryDataType.ELEM_DTIME))
+                            if (eleType != null && (eleType.DataType == ElementaryDataType.TIME || eleType.DataType == ElementaryDataType.LTIME))
                             {
                                 if (PelreLin.DranoVel.Programming.Address.AddressUtility.IsHCounter(objValue?.Address))
                                 {
@@ -210,7 +210,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                 if (objValue.AcceptVarTypeList != null && objValue.AcceptVarTypeList.Count > 0)
                                 {
                                     PelreLin.DranoVel.Tag.Type.BaseType baseType = objValue.AcceptVarTypeList[0];
-                                    if (objValue.DispSize == DisplayBit.D_BOOL || baseType.ToString().ToUpper() == ElementaryDataType.ELEM_BOOL.ToString())
+                                    if (objValue.DispSize == DisplayBit.D_BOOL || baseType.ToString().ToUpper() == ElementaryDataType.BOOL.ToString())
                                         isAllow = true;
                                     else
                                     {
@@ -254,7 +254,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                 objValue.DefaultDispSize = objValue.DispSize = DisplayBit.D_BOOL;
                                 if (objValue.DataType == null)
                                 {
-                                    objValue.DataType = new ElementaryType(ElementaryDataType.ELEM_BOOL);
+                                    objValue.DataType = new ElementaryType(ElementaryDataType.BOOL);
                                 }
                             }
                             eventObject.OnOnlineFoldingOutValueHandler(

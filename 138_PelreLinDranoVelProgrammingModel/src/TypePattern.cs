@@ -37,8 +37,8 @@ namespace PelreLin.DranoVel.Programming.Model
         public static ElementaryType   typeDate         = new ElementaryType(ElementaryDataType.DATE);
         public static ElementaryType   typeTod          = new ElementaryType(ElementaryDataType.TOD);
         public static ElementaryType   typeDT           = new ElementaryType(ElementaryDataType.DT);
-        public static ElementaryType   typeTPointer     = new ElementaryType(ElementaryDataType.TPOINTER);
-        public static ElementaryType   typeCPointer     = new ElementaryType(ElementaryDataType.CPOINTER);
+        public static ElementaryType   typeTPointer     = new ElementaryType(ElementaryDataType.T_POINTER);
+        public static ElementaryType   typeCPointer     = new ElementaryType(ElementaryDataType.C_POINTER);
 
         /// <summary>
         /// Matching is by the ToString text of the type, so any BaseType whose text equals an

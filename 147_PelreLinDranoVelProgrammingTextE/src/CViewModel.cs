@@ -12,6 +12,7 @@ using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
 using Caliburn.Micro;
 using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.Library.Api;
@@ -33,6 +34,7 @@ using PelreLin.DranoVel.Programming.Utility.SyntaxToken;
 using PelreLin.DranoVel.Programming.TextEditor.Folding;
 using PelreLin.DranoVel.Programming.Utility.Option;
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.UI.Utility.Command;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
@@ -178,7 +180,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             get
             {
                 // An FB instance editor is not a definition, even though its POU is an FB.
-                return PouOrDut is POU && (PouOrDut as POU).PouType == PouType.FB && !IsFBInstance;
+                return PouOrDut is POU && (PouOrDut as POU).PouType == PouType.FUNCTION_BLOCK && !IsFBInstance;
             }
         }
 
@@ -200,7 +202,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             {
                 // The debug toolbar is hidden for FB definitions and shown for every other POU and
                 // for FB instances.
-                return !(PouOrDut is POU && (PouOrDut as POU).PouType == PouType.FB) || IsFBInstance;
+                return !(PouOrDut is POU && (PouOrDut as POU).PouType == PouType.FUNCTION_BLOCK) || IsFBInstance;
             }
         }
 
@@ -505,8 +507,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             CommandViewModel goToVariableTableCommand = TextEditorUtility.GetCommandVM("Go To Variable Table", new Uri(programmingDir + "PRG_AddVariable.ico"), GoToVariableTableExecute, CanGoToVariableTableExecute, "PRG_GoToVariableTable", null);
             CommandViewModel goToDefinitionCommand = TextEditorUtility.GetCommandVM("Go To Definition", new Uri(programmingDir + "PRG_AddVariable.ico"), GoToDefinitionExecute, CanGoToDefinitionExecute, "PRG_GoToDefinition", null);
             CommandViewModel crossReferenceCommand = TextEditorUtility.GetCommandVM("Cross Reference", new Uri(programmingDir + "PRG_CrossReference.ico"), CrossReferenceExecute, CanCrossReferenceExecute, "PRG_FindReference", null);
-            CommandViewModel areaCommentCommand = TextEditorUtility.GetCommandVM("Area Comment", new Uri(programmingDir + "PRG_BlockComment.ico"), OnAreaComment, CanAreaComment, "PRG_BlockComment", new KeyGesture(Key.Q, ModifierKeys.Control | ModifierKeys.Shift));
-            CommandViewModel lineCommentCommand = TextEditorUtility.GetCommandVM("Line Comment", new Uri(programmingDir + "PRG_LineComment.ico"), OnLineComment, CanLineComment, "PRG_LineComment", new KeyGesture(Key.Q, ModifierKeys.Control));
+            CommandViewModel areaCommentCommand = TextEditorUtility.GetCommandVM("Area Comment", new Uri(programmingDir + "PRG_BlockComment.ico"), OnAreaComment, CanAreaComment, "PRG_BlockComment", new KeyGesture(System.Windows.Input.Key.Q, ModifierKeys.Control | ModifierKeys.Shift));
+            CommandViewModel lineCommentCommand = TextEditorUtility.GetCommandVM("Line Comment", new Uri(programmingDir + "PRG_LineComment.ico"), OnLineComment, CanLineComment, "PRG_LineComment", new KeyGesture(System.Windows.Input.Key.Q, ModifierKeys.Control));
 
             CommandViewModel cutCommand = commandManager.GetCommand(typeof(CutCommand));
             CommandViewModel copyCommand = commandManager.GetCommand(typeof(CopyCommand));
@@ -1060,7 +1062,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             pou = null;
             // An entry found under the FB lookup still counts only if its type is FB. The out
             // value may be non-null even when this returns false.
-            return this.pouManager?.TryGetFbPouByName(cPouName, out pou) == true && pou.PouType == PouType.FB;
+            return this.pouManager?.TryGetFbPouByName(cPouName, out pou) == true && pou.PouType == PouType.FUNCTION_BLOCK;
         }
 
         protected override void GoToDefinitionExecute()
@@ -1098,7 +1100,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             // raised only when reference info was produced.
             if (TryGetVarInCGlobalVarWorkSheet(cVarName, out variable))
             {
-                returnInfo = FindAllReferenceUtility.GetFindAllReferenceInfo(cVarName, FindAllReferenceType.GlobalVariable);
+                returnInfo = FindAllReferenceUtility.GetFindAllReferenceInfo(cVarName, FindAllReferenceType.Global);
                 if (returnInfo != null)
                 {
                     FindAll(returnInfo);
@@ -1176,7 +1178,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         private bool IsValidVariableName(string varName)
         {
             if (this.globalVarManager.CheckNameDuplicated(varName) ||
-                ValidationNameHelper.GetNameError(varName, LengthType.VariableNameLength) != null)
+                ValidationNameHelper.GetNameError(varName) != null)
             {
                 return false;
             }

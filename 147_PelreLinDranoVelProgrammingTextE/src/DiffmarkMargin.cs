@@ -42,7 +42,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             Size renderSize = this.RenderSize;
             // Computed but not used for drawing.
             double size = renderSize.Width / 2 / 3;
-            drawingContext.DrawRectangle((Brush)GetValue(BackgroundProperty), null, new Rect(0, 0, renderSize.Width, renderSize.Height));
+            drawingContext.DrawRectangle((Brush)GetValue(System.Windows.Controls.Control.BackgroundProperty), null, new Rect(0, 0, renderSize.Width, renderSize.Height));
             if (textView != null && textView.VisualLinesValid)
             {
                 var _diff = ((textView.DataContext as IDiff).DiffContent);

@@ -14,6 +14,7 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.Compare;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
@@ -109,7 +110,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             {
                 // Offline, a device that cannot be edited gets no context menu at all (null).
                 // Online, the monitor menu is always used.
-                if (onLineStatus == MonitorStatus.Offline)
+                if (onLineStatus == ONLINE_MODE.OFFLINE)
                 {
                     if (deviceInfoObject != null && deviceInfoObject.CanNotEdit)
                     {
@@ -177,7 +178,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 		{
 			// The check runs only while offline. It builds through the shared builder with the
 			// whole project, not only this text.
-			if (onLineStatus == MonitorStatus.Offline)
+			if (onLineStatus == ONLINE_MODE.OFFLINE)
 			{
 				textMarkerService.RemoveAll(m => true);
 				var errorList = dutParseWrapper.BuildAll(project);
@@ -528,7 +529,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
         public override void TextEditorView_TextChanged(object sender, EventArgs e)
         {
-            if (onLineStatus == MonitorStatus.Offline)
+            if (onLineStatus == ONLINE_MODE.OFFLINE)
             {
                 base.Text = TextEditorView.Text;
                 OnDocToPou();
@@ -649,12 +650,12 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 			var areaCommentCommand = TextEditorUtility.GetCommandVM("Area Comment",
 				new Uri(imageRootPath + "PRG_BlockComment.ico"),
 				OnAreaComment, CanAreaComment,
-				"PRG_BlockComment", new KeyGesture(Key.Q, ModifierKeys.Control | ModifierKeys.Shift));
+				"PRG_BlockComment", new KeyGesture(System.Windows.Input.Key.Q, ModifierKeys.Control | ModifierKeys.Shift));
 
 			var lineCommentCommand = TextEditorUtility.GetCommandVM("Line Comment",
 				new Uri(imageRootPath + "PRG_LineComment.ico"),
 				OnLineComment, CanLineComment,
-				"PRG_LineComment", new KeyGesture(Key.Q, ModifierKeys.Control));
+				"PRG_LineComment", new KeyGesture(System.Windows.Input.Key.Q, ModifierKeys.Control));
 
 
 			var cutMenu = commandManager.GetCommand(typeof(CutCommand));
@@ -729,9 +730,9 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             // as the timer and the parse command do. The error tab is brought forward only when it
             // is not already selected.
             errorListManager.AddRange(errorList);
-            if (errorListManager.SelectTypeData.Value != ErrorListType.Error)
+            if (errorListManager.SelectTypeData.Value != ErrorListType.PreCompiler)
             {
-                errorListManager.ShowLayout(ErrorListType.Error);
+                errorListManager.ShowLayout(ErrorListType.PreCompiler);
             }
         }
 
@@ -741,16 +742,16 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             var settingOption = ProgrammingSettingOption.Instance();
             switch (settingOption.DUTEditMode)
             {
-                case ProgrammingMode_DUT.Insert:
+                case ProgrammingMode_DUT.Insertion:
                     tmpOverstrikeMode = false;
                     break;
-                case ProgrammingMode_DUT.Overstrike:
+                case ProgrammingMode_DUT.Overwrite:
                     tmpOverstrikeMode = true;
                     break;
                 // "Previous" reuses the mode saved by SaveProgrammingEditMode. Any stored value
                 // other than Insert means overstrike.
-                case ProgrammingMode_DUT.Previous:
-                    if (settingOption.DUTPreviousEditMode == ProgrammingMode_DUT.Insert)
+                case ProgrammingMode_DUT.LoadPreviousSetting:
+                    if (settingOption.DUTPreviousEditMode == ProgrammingMode_DUT.Insertion)
                     {
                         tmpOverstrikeMode = false;
                     }
@@ -769,11 +770,11 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             var settingOption = ProgrammingSettingOption.Instance();
             if (OverstrikeMode)
             {
-                settingOption.DUTPreviousEditMode = ProgrammingMode_DUT.Overstrike;
+                settingOption.DUTPreviousEditMode = ProgrammingMode_DUT.Overwrite;
             }
             else
             {
-                settingOption.DUTPreviousEditMode = ProgrammingMode_DUT.Insert;
+                settingOption.DUTPreviousEditMode = ProgrammingMode_DUT.Insertion;
             }
         }
 
@@ -844,7 +845,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 			// Upper-casing on Return is skipped while online or while the completion list is open.
 			// BeginUpdate and EndUpdate group all keyword replacements into one document update,
 			// so they undo as a single step.
-			if (e.Key == Key.Return &&
+			if (e.Key == System.Windows.Input.Key.Return &&
 				!IsOnline &&
                 !IsCompletionWindowShow)
 			{
@@ -911,7 +912,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 			// Find-all searches the data-type model, not the editor text. Other find and replace
 			// operations use the base editor search, and each one acts only in DUT/POU look-at
 			// mode.
-			if (dut != null && info.ProgrammingLookAtMode == ProgrammingLookAtMode.DutPou)
+			if (dut != null && info.ProgrammingLookAtMode == ProgrammingLookAtMode.ProgrammingEditor)
 			{
 				results.AddRange(dut.FindAll(info));
 			}
@@ -923,7 +924,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 		{
 			var results = new List<IFindResultInfo>();
 
-			if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.DutPou)
+			if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.ProgrammingEditor)
 			{
 				results.AddRange(base.ReplaceAll(info));
 			}
@@ -934,7 +935,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 		public override bool FindNext(IFindReplaceInfo info)
 		{
 			bool isFound = false;
-			if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.DutPou)
+			if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.ProgrammingEditor)
 			{
 				isFound = base.FindNext(info);
 			}
@@ -945,7 +946,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 		public override bool Replace(IFindReplaceInfo info)
 		{
 			bool isReplaced = false;
-			if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.DutPou)
+			if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.ProgrammingEditor)
 			{
 				isReplaced = base.Replace(info);
 			}

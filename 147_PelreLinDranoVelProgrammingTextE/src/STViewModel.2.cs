@@ -29,6 +29,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
     using PelreLin.DranoVel.Programming.Utility.SyntaxToken;
     using PelreLin.DranoVel.Tag;
     using PelreLin.DranoVel.UIFramework.Commands;
+    using PelreLin.DIAStudio.UIFramework.Commands;
     using PelreLin.DranoVel.UIFramework.Modules.Compare;
     using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
     using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
@@ -245,7 +246,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                                 ResKeyId.InstructionMamualKey);
             // F1 is set after creation because this helper call has no gesture parameter, unlike
             // the folding and comment commands below.
-            invokeHelp.KeyGesture = new KeyGesture(Key.F1);
+            invokeHelp.KeyGesture = new KeyGesture(System.Windows.Input.Key.F1);
 
             CommandViewModel instructionWizard = cm.GetCommand(typeof(InstructionWizardCommand));
 
@@ -254,28 +255,28 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                                 this.OnExpandAllCodeFolding,
                                 this.CanExpandAllCodeFolding,
                                 ResKeyId.PRC_ExpandAllCodeFoldings,
-                                new KeyGesture(Key.E, ModifierKeys.Alt));
+                                new KeyGesture(System.Windows.Input.Key.E, ModifierKeys.Alt));
 
             var CollapseAllFoldings = TextEditorUtility.GetCommandVM("Collapse All Code Folding",
                                 new Uri(pgmIcoString + "PRG_CollapseAllFoldings.ico"),
                                 this.OnCollapseAllCodeFolding,
                                 this.CanCollapseAllCodeFolding,
                                 ResKeyId.PRG_CollapseAllCodeFoldings,
-                                new KeyGesture(Key.E, ModifierKeys.Alt | ModifierKeys.Shift));
+                                new KeyGesture(System.Windows.Input.Key.E, ModifierKeys.Alt | ModifierKeys.Shift));
 
             var AreaComment = TextEditorUtility.GetCommandVM("Area Comment",
                                 new Uri(pgmIcoString + "PRG_BlockComment.ico"),
                                 this.OnAreaComment,
                                 this.CanAreaComment,
                                 ResKeyId.BlockComment,
-                                new KeyGesture(Key.Q, ModifierKeys.Control | ModifierKeys.Shift));
+                                new KeyGesture(System.Windows.Input.Key.Q, ModifierKeys.Control | ModifierKeys.Shift));
 
             var LineComment = TextEditorUtility.GetCommandVM("Line Comment",
                                 new Uri(pgmIcoString + "PRG_LineComment.ico"),
                                 this.OnLineComment,
                                 this.CanLineComment,
                                 ResKeyId.LineComment,
-                                new KeyGesture(Key.Q, ModifierKeys.Control));
+                                new KeyGesture(System.Windows.Input.Key.Q, ModifierKeys.Control));
 
             var addVarToMonitorTable = TextEditorUtility.GetCommandVM("Add To Monitor Table",
                                 new Uri(IconPath.GetCommissionPath("Monitor/CMS_MonitorTable")),

@@ -273,7 +273,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
                 // Custom highlighting needs the view to exist, so it is set up here rather than in
                 // Init_TextEditor.
-                bool isFunction = (pouOrDut as POU)?.PouType == PouType.Function;
+                bool isFunction = (pouOrDut as POU)?.PouType == PouType.FUNCTION;
                 InitCustomizedHighlightRule(isFunction);
 
                 TextEditorView.Focus();
@@ -374,7 +374,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         /// </summary>
         public void OnParse(string text, object PouOrDut)
         {
-            if (onLineStatus == ONLINE_MODE.NONE || onLineStatus == ONLINE_MODE.EDIT)
+            if (onLineStatus == ONLINE_MODE.OFFLINE || onLineStatus == ONLINE_MODE.EDIT)
             {
                 var textSourcew = TextWorkSheet.Text;
                 // Every marker is removed before rescanning, so errors from an earlier parse never
@@ -481,7 +481,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
             // Inside a comment both names stay empty, so every Update method below turns its
             // action off.
-            if (!IsComment(TextEditorView, CurrentOffset))
+            if (!IsComment(TextEditorView, CurrentOffset, 0))
             {
                 // The single-variable name uses one set of split characters, while register usage
                 // and monitoring use the sequential name, which can span further.
@@ -518,7 +518,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             {
                 // 不为本POU名称, 也不为本POU的方法名称
                 if (!((pouOrDut as POU)?.Name?.Equals(varName, StringComparison.InvariantCultureIgnoreCase) == true
-                      || ((pouOrDut as POU)?.PouType == PouType.Function && (pouOrDut as POU)?.MethodManager?.IsMethodExist(varName) == true)))
+                      || ((pouOrDut as POU)?.PouType == PouType.FUNCTION && (pouOrDut as POU)?.MethodManager?.IsMethodExist(varName) == true)))
                 {
                     // Bug 2814 - 添加变量组的名称到禁用符号,不允许添加.
                     if (!varNameChecker.IsVarNameEqualEnumName(varName) && !varNameChecker.IsExistProhibitSymbol(varName))
@@ -536,7 +536,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             if (PouOrDut is POU pou)
             {
                 // An FB instance cannot be invoked from an inactive program POU while online.
-                if (onLineStatus != ONLINE_MODE.NONE && pou.PouType == PouType.Program && !IsActivePou)
+                if (onLineStatus != ONLINE_MODE.OFFLINE && pou.PouType == PouType.PROGRAM && !IsActivePou)
                 {
                     InvokeFbInstanceEnabled = false;
                     return;
@@ -634,7 +634,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             }
 
             // Variable是方法名称并且自身是函数.
-            if (retPou?.PouType == PouType.Function && retPou?.MethodManager?.IsMethodExist(varName) == true)
+            if (retPou?.PouType == PouType.FUNCTION && retPou?.MethodManager?.IsMethodExist(varName) == true)
             {
                 GoToDefinitionEnabled = true;
                 return;
@@ -757,7 +757,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 retFunctionOrFbPou = retFunctionOrFbPou.MethodOwner;
             }
 
-            if (retFunctionOrFbPou?.PouType == PouType.Function)
+            if (retFunctionOrFbPou?.PouType == PouType.FUNCTION)
             {
                 Method method = null;
                 if (retFunctionOrFbPou?.MethodManager?.TryGetMethodByName(searchcStr, out method) == true)
@@ -776,11 +776,11 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             // 查找对象为VariableWorkSheet下的Variable.
             if (TryGetVarInLocalWorksheet(searchcStr, out var))
             {
-                findReplaceInfo = FindAllReferenceUtility.GetFindAllReferenceInfo(searchcStr, FindAllReferenceType.LocalVar);
+                findReplaceInfo = FindAllReferenceUtility.GetFindAllReferenceInfo(searchcStr, FindAllReferenceType.Local);
             }
             else if (TryGetVarInGlobalWorksheet(searchcStr, out var))
             {
-                findReplaceInfo = FindAllReferenceUtility.GetFindAllReferenceInfo(searchcStr, FindAllReferenceType.GlobalVar);
+                findReplaceInfo = FindAllReferenceUtility.GetFindAllReferenceInfo(searchcStr, FindAllReferenceType.Global);
             }
 
             if (findReplaceInfo != null)
@@ -791,8 +791,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
         private void UpdateInvokeHelpEnabled(string apiName)
         {
-            bool isFunction = (pouOrDut as POU)?.PouType == PouType.Function;
-            if (Function.TextEditorUtility.IsValidSTApi(apiName, libraryFunction, isFunction))
+            bool isFunction = (pouOrDut as POU)?.PouType == PouType.FUNCTION;
+            if (TextEditorUtility.IsValidSTApi(apiName, libraryFunction, isFunction))
             {
                 InvokeHelpEnabled = true;
             }

@@ -130,7 +130,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         {
             // For a non-POU scope, a local interface variable with the old name shadows the outer
             // one. The code text then refers to the local variable and is left unchanged.
-            if (scope != Scope.POU)
+            if (scope != Scope.Local)
             {
                 if (((pouOrDut as POU)?.PouInterface?.CheckNameDuplicated(oldVarName) ?? false) == true)
                 {
@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             // Enter is ignored while the completion window is open, so accepting a completion does
             // not declare or uppercase anything. Enter is also ignored while online, because the
             // code is not editable then.
-            if (e.Key == Key.Return && !IsOnline && !IsCompletionWindowShow)
+            if (e.Key == System.Windows.Input.Key.Return && !IsOnline && !IsCompletionWindowShow)
             {
                 if (VariableTableSettingOption.Instance().IsVariableTableAutoDeclare)
                 {
@@ -234,13 +234,13 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             // Alt with plus or minus, on either the main keyboard or the numpad, writes TRUE or
             // FALSE through a folded-out online textbox. This needs the device to be online and a
             // textbox to be folded out.
-            if ((e.KeyboardDevice.IsKeyDown(Key.LeftAlt) || e.KeyboardDevice.IsKeyDown(Key.RightAlt)) && (deviceInfoObject?.IsOnline ?? false) && (onlineTextBoxGenerator?.HasTextboxFoldOut() ?? false))
+            if ((e.KeyboardDevice.IsKeyDown(System.Windows.Input.Key.LeftAlt) || e.KeyboardDevice.IsKeyDown(System.Windows.Input.Key.RightAlt)) && (deviceInfoObject?.IsOnline ?? false) && (onlineTextBoxGenerator?.HasTextboxFoldOut() ?? false))
             {
-                if (e.KeyboardDevice.IsKeyDown(Key.OemPlus) || e.KeyboardDevice.IsKeyDown(Key.Add)) // Alt + [+]
+                if (e.KeyboardDevice.IsKeyDown(System.Windows.Input.Key.OemPlus) || e.KeyboardDevice.IsKeyDown(System.Windows.Input.Key.Add)) // Alt + [+]
                 {
                     onlineTextBoxGenerator.TrySetBoolValueWithFoldOutTextBox(true);
                 }
-                else if (e.KeyboardDevice.IsKeyDown(Key.OemMinus) || e.KeyboardDevice.IsKeyDown(Key.Subtract)) // Alt + [-]
+                else if (e.KeyboardDevice.IsKeyDown(System.Windows.Input.Key.OemMinus) || e.KeyboardDevice.IsKeyDown(System.Windows.Input.Key.Subtract)) // Alt + [-]
                 {
                     onlineTextBoxGenerator.TrySetBoolValueWithFoldOutTextBox(false);
                 }

@@ -34,7 +34,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor {
     public sealed partial class STViewModel : TextEditorVM, IDiff, IPouEditor, IVarEditor, IObserver, IDebugable, ISetRegisterable, IToolBoxFunction, IApiToolBoxFunction, IShowToolBox, ILibraryFunction, ICommandRerouter, IBatchReplaceRegister, IPreCheck, IFindAllReference {
         public void KeyDownEvent(object sender, ToolItemEventArgs e) {
             if (e != null) {
-                if (e.Key == Key.F1) {
+                if (e.Key == System.Windows.Input.Key.F1) {
                     InvokeHelp(e.API.Name);
                 }
             }
@@ -84,7 +84,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor {
                     if (LibraryFunction?.ApiLibraryManager?.ApiList != null) {
                         // Whether the API list may include an API depends on whether the edited
                         // POU is a function block. A non-POU document counts as not inside an FB.
-                        bool isInsideFb = (pouOrDut as POU)?.PouType == PouType.FunctionBlock;
+                        bool isInsideFb = (pouOrDut as POU)?.PouType == PouType.FUNCTION_BLOCK;
                         openState = CompletionDataType.Api;
                         foreach (var api in LibraryFunction.ApiLibraryManager.ApiList.OrderBy(api => api.Name)) {
                             if (TextEditorUtility.IsValidSTApi(api.Name, libraryFunction, isInsideFb) == false) {
@@ -108,7 +108,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor {
                             var enumBaseType = dut.BaseType as EnumType;
                             // The enum's names are stored as one comma-separated string and are
                             // split into separate entries for the completion item.
-                            var names = enumBaseType.Names.Split(EnumConstants.Comma);
+                            var names = enumBaseType.EnumBody.Select(x => x.Name).ToArray();
                             data.Add(new CompletionData(dut.Name, GetEnumDefDescription(dut), openState, names));
                         }
                     }
@@ -167,8 +167,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor {
                     var registers = this.AddressCommentManager.GetRegisterList();
                     if (registers?.Count() > 0) {
                         openState = CompletionDataType.Variable;
-                        foreach (var register in registers.Where(x => IsValidVariableName(x.Name))) {
-                            data.Add(new CompletionData($"{register.Name}", GetRegisterDescription(register.Name), openState));
+                        foreach (var register in registers.Where(x => IsValidVariableName(x.AddressName))) {
+                            data.Add(new CompletionData($"{register.AddressName}", GetRegisterDescription(register.AddressName), openState));
                         }
                     }
                 }
@@ -197,7 +197,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor {
                             if (funcPou.Name.IndexOf(".") > -1) {
                                 string fbName = funcPou.Name.Split(new char[] { '.' })[0];
                                 if (programmingProject.TryGetFbInstanceByName(fbName, out var fbInstance)) {
-                                    if (fbInstance.FbTypeName == "LIBRARY") {
+                                    if (fbInstance.FbType == "LIBRARY") {
                                         data.Add(new CompletionData(funcPou.Name, GetFunctionReturnDescription(funcPou), openState));
                                     } else {
                                         data.Add(new CompletionData(funcPou.Name, GetFunctionPouDescription(funcPou, true), openState));
@@ -475,9 +475,9 @@ namespace PelreLin.DranoVel.Programming.TextEditor {
                     // pins are listed under a separator line. Each row is class, name, type and
                     // comment, separated by tabs.
                     if (programmingProject?.TryGetFbPouByName((varType as DerivedType)?.Name, out fbPou) == true) {
-                        var fbVars = fbPou.GetVarWorkSheet().VariableWorkSheet.Where(x => x.VariableClass == VarScope.Input
-                                                                                       || x.VariableClass == VarScope.Output
-                                                                                       || x.VariableClass == VarScope.InOut);
+                        var fbVars = fbPou.GetVarWorkSheet().VariableWorkSheet.Where(x => x.VariableClass == VarScope.VAR_INPUT
+                                                                                       || x.VariableClass == VarScope.VAR_OUTPUT
+                                                                                       || x.VariableClass == VarScope.VAR_IN_OUT);
                         if (fbVars != null && fbVars.Any()) {
                             cmt = languageManager.GetString("PRG_FunctionBlock_Pin_Define");
                             descript += Environment.NewLine + "--------------------------------------------------------------------" + Environment.NewLine

@@ -51,7 +51,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     }
                 }
 
-                if ((this.pouOrDut as POU)?.PouType == PouType.StructMethod)
+                if ((this.pouOrDut as POU)?.PouType == PouType.METHOD)
                 {
                     //方法的POU增加返回值
                     CompletionDataType completionDataType = CompletionDataType.Variable;

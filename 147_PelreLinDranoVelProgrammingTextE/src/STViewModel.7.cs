@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Library.Api;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.TextEditor.Function;
@@ -97,7 +98,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 				// operators in a row make the expression invalid.
 				if (sourceIds[startIndex + i] != varOrOp)
 					return false;
-				varOrOp = varOrOp == SyntaxID.VAR ? SyntaxID.OP : SyntaxID.VAR;
+				varOrOp = varOrOp == SyntaxID.VAR ? SyntaxID.KEYWORD : SyntaxID.VAR;
 			}
 			return true;
 		}
@@ -118,7 +119,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 					InvokeHelper.Invoke((o) => { InitialOffline(); }, true);
 			}
 
-            if (!isViewLoaded && InvokeHelper.IsSupported && (pouOrDut as POU).PouType != PouType.Interface)
+            if (!isViewLoaded && InvokeHelper.IsSupported && (pouOrDut as POU).PouType != PouType.INTERFACE)
             {
                 InvokeHelper.Invoke((o) => { ReloadBookmarks(false); }, true);
             }
@@ -185,7 +186,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 			bool ret = false;
 			varTokenAddr = null;
 			Addressing addressValue = null;
-			string tokenText = token.Text.NormalizeIspAddress();
+			string tokenText = NormalizeUtility.NormalizeIspAddress(token.Text);
 			if (AddressManager.IsValidAddress(tokenText))
 			{
 				AddressManager.ValidateAddressFormat(tokenText, out addressValue);
@@ -215,7 +216,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
 			string tokenText = token.Text;
 
-			if (VarAddressManager.TryGetVarAddressInLocalAndGlobalScopeBothMethod(LocalVarWorkSheet, tokenText, out varAddr, out outElementaryType, isSearchReadWriterMappingAddr: false))
+			if (VarAddressManager.TryGetVarAddressInLocalAndGlobalScopeBothMethod(this.LocalVarWorkSheet as Project.VariableWorkSheet.LocalVarWorkSheet, tokenText, out varAddr, out outElementaryType))
 			{
 				if (programmingProject?.IsMonitorType(outElementaryType) == true)
 				{
@@ -364,7 +365,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 		private Tag.Type.BaseType OnGetBaseTypeWithVarName(string varName)
 		{
 			Tag.Type.BaseType result = null;
-			VarAddressManager?.TryGetVarTypeInLocalAndGlobalScope(LocalVarWorkSheet, varName, out result);
+			VarAddressManager?.TryGetVarTypeInLocalAndGlobalScope(this.LocalVarWorkSheet as Project.VariableWorkSheet.LocalVarWorkSheet, varName, out result);
 			return result;
 		}
 
@@ -508,13 +509,13 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 			{
 				var editingPou = pouOrDut as POU;
 				// 在非FB里面使用 FB only Api
-				if(editingPou?.PouType != PouType.FunctionBlock && LibraryFunction.ApiCategoryManager.IsFbOnlyApi(ApiData.Name))
+				if(editingPou?.PouType != PouType.FUNCTION_BLOCK && LibraryFunction.ApiCategoryManager.IsFbOnlyApi(ApiData.Name))
 				{
 					msg = "PRG_ONLY_ALLOW_ADD_API_IN_FB";
 					return false;
 				}
 
-				var isFB = (pouOrDut as POU)?.PouType == PouType.FunctionBlock;
+				var isFB = (pouOrDut as POU)?.PouType == PouType.FUNCTION_BLOCK;
 				if (TextEditorUtility.IsValidSTApi(ApiData.Name, libraryFunction, isFB))
 				{
 					// IEC standard calls are inserted inline at the caret. Other calls get their
@@ -648,7 +649,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             var treeViewManager = Caliburn.Micro.IoC.Get<ITreeViewManager>();
             // The match assumes the node path contains ".deviceName (". The cast throws if a node
             // with a matching key is not a TreeNodeItem.
-            var Node = treeViewManager.TreeNodeItems.Where(nodeItem => nodeItem.KeyName == keyName).FirstOrDefault(n => (n as TreeNodeItem).NodePath.Contains($".{deviceName} ("));
+            var Node = treeViewManager.TreeNodeItems.Where(nodeItem => nodeItem.Key == keyName).FirstOrDefault(n => (n as TreeNodeItem).NodePath.Contains($".{deviceName} ("));
 
             return Node;
         }

@@ -4,6 +4,7 @@ using PelreLin.DranoVel.Programming.Library.Api;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard;
 using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.TextEditor.Function;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
@@ -168,11 +169,11 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
                     // FBs and methods need an instance declared through the AddSymbol dialog,
                     // while an FC is written straight into the text as a call.
-                    if (pou.PouType == PouType.FB || pou.PouType == PouType.METHOD)
+                    if (pou.PouType == PouType.FUNCTION_BLOCK || pou.PouType == PouType.METHOD)
                     {
                         AddSymbolExecute(pou);
                     }
-                    else if (pou.PouType == PouType.FC)
+                    else if (pou.PouType == PouType.FUNCTION)
                     {
                         PrintFcLayoutToTextEditorView(pou);
                     }
@@ -492,7 +493,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 {
                     //PLC中Function和FB名稱可以重複
                     //判斷是否是在FB中的st Code
-                    bool isInFunctionAndValidApi = pouOrDut is POU && (pouOrDut as POU).PouType == PouType.FB;
+                    bool isInFunctionAndValidApi = pouOrDut is POU && (pouOrDut as POU).PouType == PouType.FUNCTION_BLOCK;
 
                     if (TextEditorUtility.IsValidSTApi(name[0], libraryFunction, isInFunctionAndValidApi))
                     {

@@ -73,7 +73,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     // The whole text is rewritten in the editor only when searching all documents;
                     // otherwise the worksheet is told to apply every replacement itself.
                     var enableTemplateReplace = info?.BatchRegisterPairs?.Any() == true
-                                                && info?.SearchDocumentMode == SearchDocumentMode.All;
+                                                && info?.SearchDocumentMode == SearchDocumentMode.CurrentProject;
                     var allTempReplaceFlag = !enableTemplateReplace;
 
                     string newText = "";

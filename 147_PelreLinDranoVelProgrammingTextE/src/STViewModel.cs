@@ -7,6 +7,7 @@ using PelreLin.DranoVel.Programming.Library;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.Compare;
@@ -185,7 +186,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             // library FB only if it is a FunctionBlock with a non-blank namespace.
             if (this.InlineStOwnerPouGlobalId is Guid globalId && this.ProgrammingProject.TryGetPouByGlobalId(globalId, out ownerPou))
             {
-                isLibFb = ownerPou != null && ownerPou.PouType == PouType.FunctionBlock && !string.IsNullOrWhiteSpace(ownerPou.NameSpace);
+                isLibFb = ownerPou != null && ownerPou.PouType == PouType.FUNCTION_BLOCK && !string.IsNullOrWhiteSpace(ownerPou.NameSpace);
             }
             return isLibFb;
         }
@@ -198,9 +199,9 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         /// FunctionBlock POU. Otherwise it comes from this POU's own type. Instance editors are
         /// never treated as FB definitions.
         /// </summary>
-        public bool IsFbDef => (this.pouOrDut as POU)?.PouType == PouType.Function 
-            ? this.InlineSTOwner is POU && (this.InlineSTOwner as POU).PouType == PouType.FunctionBlock && !this.IsFBInstance 
-            : (this.pouOrDut as POU)?.PouType == PouType.FunctionBlock && !this.IsFBInstance;
+        public bool IsFbDef => (this.pouOrDut as POU)?.PouType == PouType.FUNCTION 
+            ? this.InlineSTOwner is POU && (this.InlineSTOwner as POU).PouType == PouType.FUNCTION_BLOCK && !this.IsFBInstance 
+            : (this.pouOrDut as POU)?.PouType == PouType.FUNCTION_BLOCK && !this.IsFBInstance;
         public FbInstance FbInstance { get; set; }
         public bool IsTransition { get; set; }
         public bool IsAction { get; set; }
@@ -310,7 +311,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 {
                     return onlineEditContextMenu;
                 }
-                else if (this.onLineStatus == ONLINE_MODE.NONE)
+                else if (this.onLineStatus == ONLINE_MODE.OFFLINE)
                 {
                     // Offline on a device that cannot be edited, there is no context menu (null).
                     // When the device info is missing, this counts as editable.
@@ -386,7 +387,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             {
                 MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DONT_ALLOW_ADD_API_OR_FB_IN_TRANSITION")
                                     , UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK
-                                    , MessageBoxImage.Exclamation, ButtonType.Ok);
+                                    , MessageBoxImage.Exclamation, ButtonType.OK);
                 return;
             }
 
@@ -420,7 +421,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             {
                 MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_ONLY_ALLOW_ADD_API_IN_FB")
                                     , UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK
-                                    , MessageBoxImage.Exclamation, ButtonType.Ok);
+                                    , MessageBoxImage.Exclamation, ButtonType.OK);
                 return;
             }
 

@@ -57,7 +57,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 return null;
             }
 
-            return variables.Where(x => x.VariableClass == VarScope.Input || x.VariableClass == VarScope.InOut);
+            return variables.Where(x => x.VariableClass == VarScope.VAR_INPUT || x.VariableClass == VarScope.VAR_IN_OUT);
         }
 
         internal static IEnumerable<Variable> GetOutputVariables(IEnumerable<Variable> variables)
@@ -67,7 +67,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 return null;
             }
 
-            return variables.Where(x => x.VariableClass == VarScope.Output);
+            return variables.Where(x => x.VariableClass == VarScope.VAR_OUTPUT);
         }
 
         /// <summary>

@@ -1072,7 +1072,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         {
             var dbManualPath = ResourcePath.Manual;
             var instructionManualPath = ResourcePath.InstructionManual;
-            var systemManualPath = ResourcePath.DfbUserManualAs;
+            var systemManualPath = ResourcePath.DfbUserManual;
 
             var keyWord = string.Empty;
 

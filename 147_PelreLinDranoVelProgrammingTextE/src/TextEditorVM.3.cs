@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 
@@ -487,14 +488,14 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
             switch (programmingSettingOption.STEditMode)
             {
-                case ProgrammingMode_ST.INSERT:
+                case ProgrammingMode_ST.Insertion:
                     isOverstrike = false;
                     break;
-                case ProgrammingMode_ST.OVERWRITE:
+                case ProgrammingMode_ST.Overwrite:
                     isOverstrike = true;
                     break;
-                case ProgrammingMode_ST.KEEP:
-                    if (programmingSettingOption.STPreviousEditMode == ProgrammingMode_ST.INSERT)
+                case ProgrammingMode_ST.LoadPreviousSetting:
+                    if (programmingSettingOption.STPreviousEditMode == ProgrammingMode_ST.Insertion)
                     {
                         isOverstrike = false;
                     }
@@ -521,11 +522,11 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
             if (this.OverstrikeMode)
             {
-                programmingSettingOption.STPreviousEditMode = ProgrammingMode_ST.OVERWRITE;
+                programmingSettingOption.STPreviousEditMode = ProgrammingMode_ST.Overwrite;
             }
             else
             {
-                programmingSettingOption.STPreviousEditMode = ProgrammingMode_ST.INSERT;
+                programmingSettingOption.STPreviousEditMode = ProgrammingMode_ST.Insertion;
             }            
         }
 
@@ -682,7 +683,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         protected void ClearErrorItems()
         {
             // Only logical errors are cleared. Other error list types stay.
-            this.errorListManager.ClearItems(ErrorListType.LogicalError);
+            this.errorListManager.ClearItems(ErrorListType.PreCompiler);
         }
 
         protected void ShowErrorPane()

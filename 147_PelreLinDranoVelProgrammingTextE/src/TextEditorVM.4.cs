@@ -912,7 +912,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 foldingStopwatch.Stop();
                 // Foldings are updated through the dispatcher, because the editor must be touched
                 // on the UI thread and not on this worker thread.
-                DispatcherHelper.BeginInvoke(new Action(() =>
+                DispatchHelper.BeginInvoke(new Action(() =>
                 {
                     foldingStrategy.UpdateAllFoldings(foldingManager, TextEditorView);
                 }));

@@ -49,7 +49,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         protected bool TryAddApiToKeywordsHighlightingRule(ref IHighlightingDefinition def)
         {
             var pou = this.pouOrDut as POU;
-            bool isFunctionBlock = pou != null && pou.PouType == PouType.FunctionBlock;
+            bool isFunctionBlock = pou != null && pou.PouType == PouType.FUNCTION_BLOCK;
             // Only the rule whose colour is named "Keywords" is extended. If the definition has no
             // such rule, nothing is changed and false is returned.
             var highlightRule = def.MainRuleSet.Rules.FirstOrDefault(x => x.Color.Name == "Keywords");
@@ -860,8 +860,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         {
             // Function blocks always count as active. Programs count only if a task compiles them.
             // Other POU kinds, and DUTs, always get both commands disabled.
-            bool isFunctionBlock = (this.pouOrDut as POU)?.PouType == PouType.FunctionBlock;
-            bool isActivePOU = ((this.pouOrDut as POU)?.PouType == PouType.Program && IsActivePou)
+            bool isFunctionBlock = (this.pouOrDut as POU)?.PouType == PouType.FUNCTION_BLOCK;
+            bool isActivePOU = ((this.pouOrDut as POU)?.PouType == PouType.PROGRAM && IsActivePou)
                              || isFunctionBlock;
             if (isActivePOU)
             { 

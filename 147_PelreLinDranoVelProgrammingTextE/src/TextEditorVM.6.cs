@@ -137,12 +137,12 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         {
             if (this.IsContinueRun)
             {
-                this.ContinueRunIcon = this.iconStopContinueRun;
+                this.ContinueRunIcon = iconStopContinueRun;
                 this.Debug_StopContinueRunEnabled = true;
             }
             else
             {
-                this.ContinueRunIcon = this.iconStartContinueRun;
+                this.ContinueRunIcon = iconStartContinueRun;
                 this.Debug_StopContinueRunEnabled = false;
             }
             // Listeners receive the new state after the icon and stop-enabled flag are updated.
@@ -276,9 +276,9 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 string paperSize = pdoc.DefaultPageSettings.PaperSize.Kind.ToString();
                 var sizes = pdoc.DefaultPageSettings.PrinterSettings.PaperSizes;
 
-                this.printView.WordWrap = true;
-                this.printView.MaxWidth = ((width * 120) + left);
-                this.printView.Text = this.TextEditorView.Text;
+                printView.WordWrap = true;
+                printView.MaxWidth = ((width * 120) + left);
+                printView.Text = this.TextEditorView.Text;
 
                 TextBlock tb1 = new TextBlock()
                 {
@@ -300,7 +300,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     CollapseButtonVisibilityMode = default(DevExpress.Diagram.Core.CollapseButtonVisibilityMode),
                     Position = new Point(left, top),
                     IsHitTestVisible = true,
-                    Width = this.printView.MaxWidth
+                    Width = printView.MaxWidth
                 };
 
                 this.devExpressPreviewDialog.HorizontalContentAlignment = HorizontalAlignment.Center;
@@ -380,7 +380,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 {
                     int lKet = item.IndexOf('[');
                     int rKet = item.IndexOf(']');
-                    TextBlock tbKey = new TextBlock() { Text = item.Substring(lKet, rKet + 1), Foreground = this.BlueBrush };
+                    TextBlock tbKey = new TextBlock() { Text = item.Substring(lKet, rKet + 1), Foreground = BlueBrush };
 
                     if (item.Contains(":"))//first line of function, ex:[Func] ret:MyBOOL
                     {
@@ -388,8 +388,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                         // The colon test runs before the '(' test, so a line with both takes this
                         // branch. Example "[Func] ret:MyBOOL": rKet 5, colonIndex 10, title is
                         // Substring(6, 5) = " ret:" (colon kept) and value is "MyBOOL".
-                        TextBlock tbTitle = new TextBlock() { Text = item.Substring(rKet + 1, colonIndex - rKet), Foreground = this.BlackBrush, FontWeight = FontWeights.Bold };
-                        TextBlock tbValue = new TextBlock() { Text = item.Substring(colonIndex + 1), Foreground = this.DarkGreenBrush };
+                        TextBlock tbTitle = new TextBlock() { Text = item.Substring(rKet + 1, colonIndex - rKet), Foreground = BlackBrush, FontWeight = FontWeights.Bold };
+                        TextBlock tbValue = new TextBlock() { Text = item.Substring(colonIndex + 1), Foreground = DarkGreenBrush };
 
                         sp.Children.Add(tbKey);
                         sp.Children.Add(tbTitle);
@@ -400,8 +400,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                         int lBracket = item.IndexOf('(');
                         // Example "[Func] mod(": rKet 5, lBracket 10, title is Substring(6, 4) = "
                         // mod" and value is "(".
-                        TextBlock tbTitle = new TextBlock() { Text = item.Substring(rKet + 1, lBracket - rKet - 1), Foreground = this.BlackBrush, FontWeight = FontWeights.Bold };
-                        TextBlock tbValue = new TextBlock() { Text = item.Substring(lBracket), Foreground = this.BlueBrush };
+                        TextBlock tbTitle = new TextBlock() { Text = item.Substring(rKet + 1, lBracket - rKet - 1), Foreground = BlackBrush, FontWeight = FontWeights.Bold };
+                        TextBlock tbValue = new TextBlock() { Text = item.Substring(lBracket), Foreground = BlueBrush };
 
                         sp.Children.Add(tbKey);
                         sp.Children.Add(tbTitle);
@@ -409,7 +409,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     }
                     else
                     {
-                        TextBlock tbTitle = new TextBlock() { Text = item.Substring(rKet + 1), Foreground = this.BlackBrush, FontWeight = FontWeights.Bold };
+                        TextBlock tbTitle = new TextBlock() { Text = item.Substring(rKet + 1), Foreground = BlackBrush, FontWeight = FontWeights.Bold };
 
                         sp.Children.Add(tbKey);
                         sp.Children.Add(tbTitle);
@@ -429,7 +429,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                                 TextBlock tbTitle = new TextBlock()
                                 {
                                     Text = subItems[j] + (j < subItems.Length - 1 ? "\t" : string.Empty),
-                                    Foreground = this.BlackBrush,
+                                    Foreground = BlackBrush,
                                     MaxWidth = SystemParameters.WorkArea.Width - 18,
                                     TextWrapping = TextWrapping.Wrap,
                                     FontSize = 10
@@ -446,7 +446,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                             TextBlock tbTitle = new TextBlock()
                             {
                                 Text = item,
-                                Foreground = this.BlackBrush,
+                                Foreground = BlackBrush,
                                 MaxWidth = SystemParameters.WorkArea.Width - 18,
                                 TextWrapping = TextWrapping.Wrap
                             };
@@ -458,7 +458,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                         TextBlock tbTitle = new TextBlock()
                         {
                             Text = item,
-                            Foreground = this.BlackBrush,
+                            Foreground = BlackBrush,
                             MaxWidth = SystemParameters.WorkArea.Width - 18,
                             TextWrapping = TextWrapping.Wrap
                         };
@@ -482,7 +482,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 TextDocument txtDocument = this.TextEditorView.Document;
                 int lastPosition = txtDocument.GetOffset(pos.Value.Location);
 
-                if (!this.IsComment(this.TextEditorView, lastPosition))
+                if (!this.IsComment(this.TextEditorView, lastPosition, 0))
                 {
                     //ex:func.paramA = a.paramB 
                     //mouse position = a|, get |a.paramB
@@ -662,7 +662,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 // BreakPointLines must be non-null for these two cases. The margin marker is set
                 // only when the list agrees with the status: Added needs the line in the list,
                 // Delete needs it gone.
-                case BreakPointStatus.Added:
+                case BreakPointStatus.Add:
                     if (this.BreakPointLines.Select(x => x.LineNumber).Contains(mainLocation))
                     {
                         this.BookmarkMargin.TextView.SetBreakPoint(mainLocation);
@@ -674,15 +674,15 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                         this.BookmarkMargin.TextView.SetBreakPoint(mainLocation);
                     }
                     break;
-                case BreakPointStatus.Situation_1:
-                case BreakPointStatus.Situation_3:
+                case BreakPointStatus.Paused:
+                case BreakPointStatus.StepOver:
                     this.HighLightRuningLine(mainLocation);
                     break;
-                case BreakPointStatus.Situation_2:
+                case BreakPointStatus.StepIn:
                     // Same as Situation_1 but passes false for isVisibleLine.
                     this.HighLightRuningLine(mainLocation, false);
                     break;
-                case BreakPointStatus.Situation_4:
+                case BreakPointStatus.Cancel_RunLine:
                     this.CancelHighLightRuningLine();
                     break;
                 default:
@@ -772,12 +772,12 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
         protected void BoolSetOnExecute(string address)
         {
-            this.DeviceInfoObject?.WriteRegAdaptor?.TrySetRegisterValue_WithPrefix(address, "TRUE");
+            this.DeviceInfoObject?.WriteRegAdaptor?.TrySetRegisterValue_WithPrefix(address, "TRUE", DisplayFormat.Binary, DisplayBit.BOOL);
         }
 
         protected void BoolSetOffExecute(string address)
         {
-            this.DeviceInfoObject?.WriteRegAdaptor?.TrySetRegisterValue_WithPrefix(address, "FALSE");
+            this.DeviceInfoObject?.WriteRegAdaptor?.TrySetRegisterValue_WithPrefix(address, "FALSE", DisplayFormat.Binary, DisplayBit.BOOL);
         }
 
         #endregion Online Monitor Function
@@ -1010,7 +1010,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             // One wheel notch is 120, so each notch adds MOUSE_ZOOM_RATIO. Example: a ratio of 10
             // takes zoom 100 to 110, and FontSize becomes defaultFontSize * 110 / 100. Delta 0
             // just reapplies the font size.
-            this.ZoomValue = this.ZoomValue + ((double)delta * this.MOUSE_ZOOM_RATIO / 120);
+            this.ZoomValue = this.ZoomValue + ((double)delta * MOUSE_ZOOM_RATIO / 120);
             // The font is left unchanged for a zoom of zero or below. The view is then scrolled to
             // keep the caret visible.
             if (this.ZoomValue > 0)

@@ -198,8 +198,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             // The marker service is set up after the editor and its document exist, since markers
             // are attached to that document.
             InitializeTextMarkerService();
-            TextEditorView.InputBindings.Add(new KeyBinding(this.InvokeHelpCmd, new KeyGesture(Key.F1)));
-            TextEditorView.InputBindings.Add(new KeyBinding(this.InvokeInstructionWizardCmd, new KeyGesture(Key.I, ModifierKeys.Alt)));
+            TextEditorView.InputBindings.Add(new KeyBinding(this.InvokeHelpCmd, new KeyGesture(System.Windows.Input.Key.F1)));
+            TextEditorView.InputBindings.Add(new KeyBinding(this.InvokeInstructionWizardCmd, new KeyGesture(System.Windows.Input.Key.I, ModifierKeys.Alt)));
             TextEditorView.Options.HighlightMatchedStrings = true;
 
             ContinueRunIcon = iconStartContinueRun;

@@ -544,7 +544,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
                 // Dut-scope renames apply to every editor. Other scopes apply only when the owner
                 // is this editor's local worksheet. Changes without an old name are ignored.
-                if (scope == Scope.Dut || LocalVarWorkSheet.Name.Equals(owner))
+                if (scope == Scope.Global || LocalVarWorkSheet.Name.Equals(owner))
                 {
                     if (!string.IsNullOrEmpty(oldVarName))
                     {
@@ -567,7 +567,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 string newVarName = e.NewObjectName;
 
                 // Only renames of function POUs with a non-empty old name are passed on.
-                if (scope == TypeObjectScope.FunctionPou && !string.IsNullOrEmpty(oldVarName))
+                if (scope == TypeObjectScope.Function && !string.IsNullOrEmpty(oldVarName))
                 {
                     OnFunctionPouNameChagned(oldVarName, newVarName);
                 }

@@ -490,7 +490,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             {
                 // The pseudo variable has the marked name fakeEnumVariableName and the enum as its
                 // type, so the walk can treat an enum like a derived-type variable.
-                variable = new Variable(fakeEnumVariableName, new DerivedType(varName), VarScope.External);
+                variable = new Variable(fakeEnumVariableName, new DerivedType(varName), VarScope.VAR_EXTERNAL);
                 return true;
             }
             return false;

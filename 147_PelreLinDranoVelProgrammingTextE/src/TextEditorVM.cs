@@ -9,6 +9,7 @@ using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Project.Function.Notify;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.TextEditor.FindReplace;
 using PelreLin.DranoVel.Programming.TextEditor.Folding;
@@ -446,7 +447,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     // A method cannot be instantiated directly. The variable is declared with the
                     // owning function block's type instead, and the method is remembered so the
                     // confirm handler inserts "instance.Method(...)" rather than an FB call.
-                    if(fbPou.PouType == PouType.Method)
+                    if(fbPou.PouType == PouType.METHOD)
                     {
                         addSymbolForMethod = true;
                         addSymbolTempMethod = fbPou;
@@ -488,7 +489,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
         void AddSymbolViewModel_Confirmed(object sender, ItemChangedEventArgs e)
         {
             AddSymbolView_DetachEvent();
-            Variable fbVar = e.NewItem as Variable;
+            Variable fbVar = e.Item as Variable;
 
             // addSymbolForMethod is set by AddSymbolExecute(object) and is not cleared here. A
             // later FB confirm still takes the method branch until the flag is reset.
@@ -629,7 +630,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
                 sb.Append(v.Name);
 
-                if (v.VariableClass == VarScope.Output)
+                if (v.VariableClass == VarScope.VAR_OUTPUT)
                 {
                     sb.Append(" => ");
                 }
@@ -675,7 +676,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
                 sb.Append(v.Name);
 
-                if (v.VariableClass == VarScope.Output)
+                if (v.VariableClass == VarScope.VAR_OUTPUT)
                 {
                     sb.Append(" => ");
                 }

@@ -17,7 +17,9 @@ namespace PelreLin.DranoVel.Tag
     public enum VarScope
     {
         VAR, VAR_INPUT, VAR_OUTPUT, VAR_IN_OUT, VAR_TEMP, VAR_GMC, VAR_GLOBAL, VAR_AUTOMATIC, VAR_EXTERNAL,
-        VAR_CONFIG, VAR_ACCESS, VAR_MACRO, VAR_MACRO_DELEGATE, VAR_MACRO_EXTERNAL, Document_In, Bridge
+        VAR_CONFIG, VAR_ACCESS, VAR_MACRO, VAR_MACRO_DELEGATE, VAR_MACRO_EXTERNAL, Document_In, Bridge,
+        // A variable made for the download image only (an address and its value), outside any declaration.
+        NONE
     }
 
     /// <summary>

@@ -44,6 +44,11 @@ namespace PelreLin.Plc.DVP.Motion.Axis.Model
             return new CommunicationDataDVP(this).Create(out uint checksum);
         }
 
+        public uint GetAxisDataCheckSum
+        {
+            get { new CommunicationDataDVP(this).Create(out uint checksum); return checksum; }
+        }
+
         public void RestoreCommunicationDataToObject(byte[] commData)
         {
             new CommunicationDataDVP(this).Restore(commData);

@@ -35,6 +35,11 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model
             return new CommunicationDataWJ(this).Create(out uint checksum);
         }
 
+        public uint GetAxisDataCheckSum
+        {
+            get { new CommunicationDataWJ(this).Create(out uint checksum); return checksum; }
+        }
+
         public void RestoreCommunicationDataToObject(byte[] commData)
         {
             new CommunicationDataWJ(this).Restore(commData);

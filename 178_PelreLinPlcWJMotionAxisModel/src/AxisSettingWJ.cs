@@ -258,7 +258,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model
         /// <summary>
         /// The servo of the axis, whose objects the user-defined value can be picked from.
         /// </summary>
-        public IServoDevice GetCurrentServoDevice() => Binding?.GetCurrentServoDevice();
+        public ServoDevice GetCurrentServoDevice() => Binding?.GetCurrentServoDevice() as ServoDevice;
 
         public List<CyclicComDataWJ> GetCyclicComData()
         {

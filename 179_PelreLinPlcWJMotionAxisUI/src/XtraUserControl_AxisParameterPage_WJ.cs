@@ -227,7 +227,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI
             // data. The encoder branch skips the cyclic page, so _cyclicCommunicationDataPage
             // stays null for encoders. Any other axis type builds no child pages at all, leaving
             // every tab empty.
-            if (vModel.AxisType == AxisPropertiesWJ.SingleAxisType.ModBusTcp_ServoInternalPosition || vModel.AxisType == AxisPropertiesWJ.SingleAxisType.ModBusTcp_ServoSpeed)
+            if (vModel.AxisType == AxisPropertiesWJ.SingleAxisType.Servo_Axis) // the WJ model's one servo type
             {
                 #region 基本資料頁面
                 XtraUserControl_ServoPage servoPage = new XtraUserControl_ServoPage();
@@ -285,7 +285,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI
                 _parameterSettingPage = parameterSetting;
                 #endregion
             }
-            else if (vModel.AxisType == AxisPropertiesWJ.SingleAxisType.ModBusTcp_Encoder)
+            else if (vModel.AxisType == AxisPropertiesWJ.SingleAxisType.Encoder_Axis)
             {
                 #region 基本資料頁面
                 // The encoder page fills the same basic tab and _basicPage slot that the servo

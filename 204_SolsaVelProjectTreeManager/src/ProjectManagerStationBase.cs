@@ -19,5 +19,9 @@ namespace SolsaVel.ProjectTreeManager
             StationBase = stationBase;
             Stations = stations;
         }
+
+        protected StationBase StationBase { get; }
+
+        protected ObservableCollectionEx<StationBase> Stations { get; }
     }
 }

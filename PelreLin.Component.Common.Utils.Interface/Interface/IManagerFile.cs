@@ -28,5 +28,10 @@ namespace PelreLin.Component.Common.Utils.Interface
         byte[] CreateCommunicationDataFromObject();
 
         void RestoreCommunicationDataToObject(byte[] commData);
+
+        /// <summary>
+        /// The checksum of the axis data in the communication format, as the controller keeps it.
+        /// </summary>
+        uint GetAxisDataCheckSum { get; }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
+using PelreLin.DranoVel.Programming.Address.OnLine;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 
 namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
@@ -62,15 +63,6 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
             this.MinWidth = this.Width;
             this.ContextMenuOpening += (s, e) => this.ContextMenu = CreateContextMenu();
             this.ContextMenu = CreateContextMenu();
-        }
-
-        public OnlineTextBox(TextBoxElementGenerator generator, ICSharpCode.AvalonEdit.TextEditor textEditor, double defaultFontSize,
-            string tokenText, string variableAddress, MonitorEnumWrapper monitorEnumWrapper, bool forceEnabled, bool setOnOffEnabled,
-            ISetRegisterModel setRegisterModel, Func<bool> canFoldOut)
-            : this((OnlineTextBoxElementGenerator)null, textEditor, defaultFontSize, tokenText, variableAddress, monitorEnumWrapper, true, 0,
-                  forceEnabled, forceEnabled, setOnOffEnabled, setRegisterModel, canFoldOut)
-        {
-            generator.KeyDown += OnlineTextBox_KeyDown;
         }
 
         public string VariableAddress { get; }

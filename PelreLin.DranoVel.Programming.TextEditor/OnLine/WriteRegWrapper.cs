@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Programming.Address.OnLine;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 
 namespace PelreLin.DranoVel.Programming.TextEditor.OnLine

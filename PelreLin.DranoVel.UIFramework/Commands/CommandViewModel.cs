@@ -31,6 +31,13 @@ namespace PelreLin.DranoVel.UIFramework.Commands
             this.commandParameter = commandParameter;
         }
 
+        /// <summary>A submenu entry of the display name that holds the commands.</summary>
+        public CommandViewModel(string displayName, IList<ICommandModel> commands)
+        {
+            DisplayName = displayName;
+            Commands = commands;
+        }
+
         public ICommand Command
         {
             get { return command; }

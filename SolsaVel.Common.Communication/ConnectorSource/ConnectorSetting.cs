@@ -19,7 +19,21 @@ namespace SolsaVel.Common.Communication.ConnectorSource
 
         public ConnectorSource DataSource { get; set; }
 
+        /// <summary>
+        /// Puts the communication-manager source with its default settings in place.
+        /// </summary>
+        public void SetSourceToCommgrDefault()
+        {
+            DataSource = new CommgrConnectorSource();
+        }
+
         public int SlaveID => DataSource.SlaveID;
+
+        /// <summary>
+        /// Whether the node is reached through a simulator driver of the communication manager
+        /// (read by the AS device view, 006, which refuses scans on it).
+        /// </summary>
+        public bool IsSimulator => DataSource is CommgrConnectorSource commgr && (commgr.DriverName ?? string.Empty).IndexOf("Simulator", System.StringComparison.OrdinalIgnoreCase) >= 0;
 
         public IConnector GetConnector() => DataSource.CreateConnector();
 

@@ -9,5 +9,15 @@ namespace SolsaVel.Define.Enum
         Project,
         OutSide,
         ExternalSoftware,
+        // Started by opening a project file (the project tree, 045, names it).
+        OpenDDPProject,
+        // Members that the AS device view (006) names.
+        DeviceView,
+        SOGII8_Simulator_Embedded,
+        Standalone,
+        // Started inside a logic (PLC program) project; the AS project tree (017) then shows the PLC tag node.
+        LogicProject,
+        // Embedded in a host program that owns project files and communication (the PLC tag view, 013, names it).
+        EmbeddedMode,
     }
 }

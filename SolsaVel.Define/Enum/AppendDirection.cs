@@ -15,5 +15,12 @@ namespace SolsaVel.Define.Enum
         Bottom,
         FollowGroupMaster,
         FollowSlave,
+        // Members that the AS device view (006) names.
+        Append,
+        Backward,
+        Dependent,
+        Forward,
+        Head,
+        Insert,
     }
 }

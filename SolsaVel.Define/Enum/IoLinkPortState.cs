@@ -8,6 +8,14 @@ namespace SolsaVel.Define.Enum
         Others = 0,
         IOLink = 1,
         Sio = 2,
+        // Members that the AS device view (006) names.
+        ClassA,
+        ClassAWithDataStorage,
+        ClassB,
+        Class_B,
+        IoLinkA,
+        IoLinkB,
+        Reserve,
     }
 
     /// <summary>
@@ -18,5 +26,9 @@ namespace SolsaVel.Define.Enum
         Normal = 0,
         Warning = 1,
         Error = 2,
+        // Members that the AS device view (006) names.
+        Available,
+        Invalid,
+        NotAvailable,
     }
 }

@@ -11,6 +11,8 @@ namespace SolsaVel.Define.Enum
         Warn,
         Warning,
         Error,
+        // Name that the EtherCAT network (120) uses for the same level.
+        ERROR = Error,
         Exception,
         Fatal,
         // Members that the network device model names.
@@ -19,5 +21,8 @@ namespace SolsaVel.Define.Enum
         Dump,
         // The most detailed level: user command logs of the EtherCAT network.
         Verbose = 9,
+        // Members that the AS device view (006) names.
+        Alert,
+        Information,
     }
 }

@@ -26,5 +26,8 @@ namespace SolsaVel.Define.Project
         Guid TagGuid { get; set; }
 
         Guid TargetGuid { get; set; }
+
+        // The device addresses the tag covers, as the PLC tag view (047's VM_PLCTag) shows them.
+        string GetDeviceRangeString();
     }
 }

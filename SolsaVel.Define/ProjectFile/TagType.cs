@@ -15,5 +15,8 @@ namespace SolsaVel.ProjectFile.V0008
         StationIO = 14,
         AsConnectorVariable = 15,
         IOLinkDeviceValue = 16,
+        // Kinds of row that the PLC tag view (013) tells apart.
+        RootTagNode,
+        PLCDefined,
     }
 }

@@ -74,5 +74,15 @@ namespace SolsaVel.ProjectFile.V0008
         {
             return NodeId.GetHashCode() ^ RackId.GetHashCode() ^ ModuleId.GetHashCode() ^ (SlotIndex ?? -1) ^ (PortId ?? -1);
         }
+
+        /// <summary>Names no place again (as a new block).</summary>
+        public void Reset() => CopyFrom(new BuildingBlock());
+
+        /// <summary>Whether both name the same place, whatever protocol page each is on.</summary>
+        public bool PartialEquals(BuildingBlock other)
+        {
+            return other != null && NodeId == other.NodeId && RackId == other.RackId && ModuleId == other.ModuleId
+                && SlotIndex == other.SlotIndex && PortId == other.PortId && FunctionCardPhysicalPortId == other.FunctionCardPhysicalPortId;
+        }
     }
 }

@@ -20,6 +20,12 @@ namespace SolsaVel.ProjectFile.V0008
         Deactivate = 2,
         Automatic = 3,
         WrittenDuringStartup = 4,
+        // Members that the AS device view (006) names.
+        Disable_DSC,
+        Enable_DSC,
+        Enable_DSC_Without_Upload,
+        UploadAfterPowerOn,
+        Upload_DownloadAuto,
     }
 
 }

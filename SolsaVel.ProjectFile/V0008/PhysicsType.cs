@@ -12,10 +12,12 @@ namespace SolsaVel.ProjectFile.V0008
         MII = 1 << 0,
         EBUS = 1 << 1,
         MII_FastHotConnect = 1 << 2,
+        // A CAN port of a sub-device (120): not an EtherCAT link, left out of the EtherCAT outputs.
+        CAN0 = 1 << 3,
         // The letters of an ESI Physics attribute: Y (MII), H (MII, fast hot connect), K (E-Bus), none.
         B = MII,
         W = MII_FastHotConnect,
         Word = EBUS,
-        D = None
+        D = None,
     }
 }

@@ -9,6 +9,8 @@ namespace SolsaVel.ProjectFile.V0008
         A,
         B,
         C,
-        D
+        D,
+        // No port (the EtherCAT network view, 009).
+        NONE = -1,
     }
 }

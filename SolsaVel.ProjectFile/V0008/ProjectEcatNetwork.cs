@@ -35,6 +35,12 @@ namespace SolsaVel.ProjectFile.V0008
             return JsonConvert.SerializeObject(this, Settings);
         }
 
+        /// <summary>The ESI identity (vendor, product code, revision) of each slave.</summary>
+        public List<(uint VendorId, uint ProductCode, uint RevisionNo)> GetSlavesNodeEsiInfoList()
+        {
+            return Slaves.ConvertAll(x => (x.ProjectInformation.VendorId, x.ProjectInformation.ProductCode, x.ProjectInformation.RevisionNo));
+        }
+
         /// <summary>
         /// Reads a network that GetSerializeProjectString wrote; fileVersion is the project file
         /// version the text was written with (this version reads its own form).
@@ -241,7 +247,8 @@ namespace SolsaVel.ProjectFile.V0008
 
         public uint SubIndex { get; set; }
 
-        public uint? SlotIndex { get; set; }
+        /// <summary>The slot of a slot parameter; -1 for a parameter of the slave itself.</summary>
+        public int? SlotIndex { get; set; }
 
         public int IsEnabled { get; set; }
 
@@ -323,7 +330,12 @@ namespace SolsaVel.ProjectFile.V0008
         DeleteCommandFromESI,
         InvalidCommandFromESI,
         AddCommandByUser,
-        ModifyCommandByUser
+        ModifyCommandByUser,
+        // Used by the EtherCAT network (120): an init command the customized rules create, one whose
+        // value the rules set from the ESI, and one carried over by a plain copy of the project.
+        Create,
+        Other,
+        JustCopyProject
     }
 
     public enum ProjectRevisionNumberCheckType

@@ -84,5 +84,10 @@ namespace SolsaVel.ProjectFile.V0008
         public ProjectNode MasterNode { get; set; }
 
         public List<ProjectNetworkBase> Networks { get; set; } = new List<ProjectNetworkBase>();
+
+        /// <summary>
+        /// The EtherCAT networks; Networks holds the EtherNet/IP ones.
+        /// </summary>
+        public List<ProjectEcatNetwork> EcatNetworks { get; set; } = new List<ProjectEcatNetwork>();
     }
 }

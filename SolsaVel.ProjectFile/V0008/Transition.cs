@@ -16,7 +16,10 @@ namespace SolsaVel.ProjectFile.V0008
         OP,
         OI,
         IB,
-        BI
+        BI,
+        // Transitions that the EtherCAT network view (009) offers for init commands.
+        BS,
+        SB
     }
 }
 

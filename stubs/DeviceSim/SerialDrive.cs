@@ -4,11 +4,14 @@
 // by a short silence) is one message.
 // Running firmware: Modbus RTU frames (0x03 read, 0x10 write, 0x67 series and device ID) on the
 // parameters (Pg-ii at g * 0x100 + ii * 2); writing P5-01 = 0x21 (or 0x20) starts the DFU loader.
-// SCI boot port: 0x41 is echoed, what follows is the loader, which starts the DFU loader.
+// SCI boot port: 0x41 is echoed and the boot ROM takes what follows as the DFU loader, which runs
+// (the tool closes the port right after sending the loader, which may cut it off unread).
 // DFU loader: 4-byte commands (little-endian, then 16-bit arguments) answered from its state;
 // SetCommPsw's random array gives the XOR key of the data; Program_Write takes data chunks
 // (each acknowledged) until the 0x19 0x76 CRC frame, checked against the chunks received; the
 // FPGA zones are kept (decrypted) for Program_Read; Exit returns to the running firmware.
+// Mono 6.8's SerialPort.Open fails on a pseudo-terminal, which has no modem lines (ENOTTY when it
+// sets DTR): Mono's set_signal is mapped to libptymodem.so (stubs/native/ptymodem) beside this.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,11 +36,14 @@ namespace DeviceSim
         private List<byte> data;
         private readonly Dictionary<uint, byte> fpga = new Dictionary<uint, byte>();
 
+        static SerialDrive()
+        {
+            string modem = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libptymodem.so");
+            mono_dllmap_insert(IntPtr.Zero, "MonoPosixHelper", "set_signal", modem, "set_signal");
+        }
+
         public ushort DeviceId { get; set; }
         public ushort SeriesId { get; set; }
-
-        /// <summary>The commands the loader has been sent, in order (for the tests to follow the update).</summary>
-        public List<string> Log { get; } = new List<string>();
 
         /// <param name="usbLink">Path of the link to the drive's USB serial port.</param>
         /// <param name="sciLink">Path of the link to its SCI boot port, or null.</param>
@@ -103,7 +109,7 @@ namespace DeviceSim
                     continue;
                 byte[] answer;
                 lock (sync)
-                    answer = sci ? Sci(message.ToArray()) : dfu ? Loader(message.ToArray()) : Firmware(message.ToArray());
+                    answer = sci ? Sci(message.ToArray()) : dfu || sciBoot ? Loader(message.ToArray()) : Firmware(message.ToArray());
                 if (answer != null)
                     write(fd, answer, answer.Length);
             }
@@ -111,14 +117,10 @@ namespace DeviceSim
 
         private byte[] Sci(byte[] message)
         {
-            if (message.Length == 1 && message[0] == 0x41)
-            {
-                sciBoot = true;
-                return message;
-            }
-            if (sciBoot)
-                dfu = true;   // the loader came in and runs
-            return null;
+            if (message.Length != 1 || message[0] != 0x41)
+                return null;
+            sciBoot = true;
+            return message;
         }
 
         private byte[] Firmware(byte[] m)
@@ -179,7 +181,6 @@ namespace DeviceSim
                 return null;
             int cmd = BitConverter.ToInt32(m, 0);
             ushort[] args = Enumerable.Range(0, (m.Length - 4) / 2).Select(i => BitConverter.ToUInt16(m, 4 + i * 2)).ToArray();
-            Log.Add(cmd.ToString("X8"));
             switch (cmd)
             {
                 case 0x00007517: return new byte[4];                                    // DSP type: 2837x
@@ -247,6 +248,7 @@ namespace DeviceSim
             return poll(pollfd, 1, milliseconds) > 0 && (pollfd[3] & 1) != 0;
         }
 
+        [DllImport("__Internal")] private static extern void mono_dllmap_insert(IntPtr image, string dll, string func, string tdll, string tfunc);
         [DllImport("libc")] private static extern int posix_openpt(int flags);
         [DllImport("libc")] private static extern int grantpt(int fd);
         [DllImport("libc")] private static extern int unlockpt(int fd);

@@ -22,7 +22,7 @@ namespace ICSharpCode.AvalonEdit
 
         public TextArea TextArea { get; }
 
-        public TextEditorOptions Options { get; } = new TextEditorOptions();
+        public TextEditorOptions Options { get; set; } = new TextEditorOptions();
 
         /// <summary>The colours of the language the text is in; the stand-in shows plain text.</summary>
         public IHighlightingDefinition SyntaxHighlighting { get; set; }

@@ -71,6 +71,26 @@ public class RalleTixTests : IDisposable
     }
 
     [Fact]
+    public void AnImageIsFlashedThroughTheUsbPortAndVerifiedThroughTheBootPort()
+    {
+        string image = FirmwareImage.Write(folder, "B3", DeviceId);
+        using (var drive = new DeviceSim.SerialDrive(DeviceId, 11, Path.Combine(folder, "USB-VID_05DD&PID_0603", "tty"), Path.Combine(folder, "SCI", "tty")))
+        using (Ui ui = Window())
+        {
+            ui.Run(() => ((FrmMain)ui.Form).LoadImage(image));
+            Assert.Equal("COM2", ui.Run(() => ((Port)ui.Control<ComboBox>("cbPort").SelectedItem).Id));
+            ui.Run(() => ui.Control<Button>("btnStart").PerformClick());
+            Assert.Equal("Update OK", Ui.Answer(DialogResult.OK));
+
+            // Verify reads the FPGA back: through the SCI boot port, which the tool does not know.
+            Ui.Until(() => ui.Run(() => ui.Control<Button>("btnStart").Enabled));
+            ui.Run(() => { ui.Control<ComboBox>("cbPort").SelectedIndex = 0; ui.Control<ComboBox>("cbOperation").SelectedIndex = 1; ui.Control<Button>("btnStart").PerformClick(); });
+            Assert.StartsWith("Unknown comport.", Ui.Answer(DialogResult.Yes));
+            Assert.Equal("Pass", Ui.Answer(DialogResult.OK));
+        }
+    }
+
+    [Fact]
     public void AFileOfAnUnknownKindIsRefused()
     {
         string image = FirmwareImage.Write(folder, "B3", DeviceId, "xyz");

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using DeviceSim;
 using PelreLin.DIAStudio.UIFramework.Globalization;
@@ -39,7 +41,8 @@ public class SolradexDriveTests : IDisposable
         UIFrameworkManager.LanguageManager = languageManager;
         try
         {
-            device = Open();
+            manager.AddDriver(new CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = CommgrDriverType.Ethernet }, "127.0.0.1:" + drive.Port);
+            device = Open(ProductCode);
         }
         catch
         {
@@ -49,10 +52,9 @@ public class SolradexDriveTests : IDisposable
         }
     }
 
-    private SolradexDevice Open()
+    private SolradexDevice Open(string productCode)
     {
-        manager.AddDriver(new CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = CommgrDriverType.Ethernet }, "127.0.0.1:" + drive.Port);
-        var device = new SolradexDevice(new SolradexDdf(InstallDdf()));
+        var device = new SolradexDevice(new SolradexDdf(InstallDdf(productCode)));
 
         // The drive is reached through the communication manager: the link of the drive's
         // communication goes to the manager's driver 3, which passes it on to the stand-in.
@@ -153,6 +155,46 @@ public class SolradexDriveTests : IDisposable
     }
 
     [Fact]
+    public void GainTuningComputesTheGainsFromTheBandwidthAndWritesThemToTheDrive()
+    {
+        // Tuning is a node of A2 drives; the tuning screen's view model over its gain tuning, as the
+        // tuning node and the plug-in join them.
+        SolradexDevice a2 = Open("0x04A003");   // A2L
+        var gainTuning = new PelreLin.DranoVel.Solradex.Function.Tuning.SolradexGainTuning(a2.Tuning);
+        var viewModel = new PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning.SolradexGainTuningViewModel(gainTuning)
+        {
+            InertiaRatio = "2",
+            Bandwidth = "100",
+            CurrentRigidHolding = "1.0",
+        };
+        viewModel.OnGainComputeCommand();
+        viewModel.DownloadGainParmsToDevice();
+
+        Assert.Equal(157, Parameter(2, 0));    // position loop gain: 1.57 x bandwidth
+        Assert.Equal(628, Parameter(2, 4));    // speed loop gain: 6.28 x bandwidth
+        Assert.Equal(100, Parameter(2, 6));    // bandwidth x rigidity
+        Assert.Equal(2, Parameter(1, 37));
+    }
+
+    [Fact]
+    public void JogOfTheInertiaEstimationSetsItsSpeedAndMovesAndStopsTheMotor()
+    {
+        // The inertia estimation page of an A2 drive; its jog buttons write P4-05 as below.
+        SolradexDevice a2 = Open("0x04A003");   // A2L
+        var estimation = a2.Tuning.SolradexInertiaEstimation;
+        Assert.True(estimation.InitialJogSpeedParams("300"));
+        Assert.Equal(300, Parameter(5, 60));
+        Assert.Equal(300, Parameter(5, 61));
+
+        foreach (int jog in new[] { 4998, 4999, 0 })   // reverse, forward, stop
+        {
+            estimation.P4_05JogOperation.BufferValue = jog.ToString();
+            Assert.True(a2.Tuning.DownloadSolradexConfigParmToDevice(estimation.P4_05JogOperation));
+            Assert.Equal(jog, Parameter(4, 5));
+        }
+    }
+
+    [Fact]
     public void DeviceConfigurationPagesFindTheirViewPlugins()
     {
         // 060 scans the DLLs beside the program whose names hold "Solradex" (061's views are
@@ -197,14 +239,14 @@ public class SolradexDriveTests : IDisposable
     /// The drive's description file, with the parameters the jobs use, in the device data folder
     /// beside the tests, as the program finds it.
     /// </summary>
-    private static string InstallDdf()
+    private static string InstallDdf(string productCode)
     {
         string folder = Path.Combine(DdfManager.GetDdfFolder(), "0003");
         Directory.CreateDirectory(folder);
-        string path = Path.Combine(folder, DdfManager.GetDdfName(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Solradex, ProductCode) + ".ddf");
+        string path = Path.Combine(folder, DdfManager.GetDdfName(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Solradex, productCode) + ".ddf");
         // As the parser reads a DDF file: the "0.6" header line, then the Base64 of the XML with
         // the count of its 'I', 'a' and 'n' characters written into it at the index of that count.
-        string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Ddf));
+        string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Ddf(productCode)));
         int count = System.Linq.Enumerable.Count(text, c => c == 'I' || c == 'a' || c == 'n');
         File.WriteAllText(path, "0.6\n" + text.Insert(count, count.ToString()));
         DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0");
@@ -212,37 +254,42 @@ public class SolradexDriveTests : IDisposable
     }
 
     // Parameters: number (group * 1000 + item), address, attribute, minimum, maximum, default.
-    private static readonly (int Group, int Item, string Attr, int Min, int Max, int Def)[] Parameters =
+    private static readonly (int Group, int Item, string Attr, int Min, int Max, int Def)[] Parameters = new (int, int, string, int, int, int)[]
     {
         (0, 1, "0x0001", 0, 0xFFFF, 0), (0, 0x2E, "0x0001", 0, 0xFFFF, 0),
         (1, 1, "0x0000", 0, 0x110, 0), (1, 6, "0x0000", 0, 1000, 0), (1, 9, "0x0000", -6000, 6000, 100),
         (1, 10, "0x0000", -6000, 6000, 200), (1, 11, "0x0000", -6000, 6000, 300), (1, 55, "0x0000", 10, 6000, 5000), (1, 59, "0x0000", 0, 100, 0),
         (1, 74, "0x0000", 0, 0x1FF, 0),
-        (2, 4, "0x0000", 0, 20000, 500),
+        (1, 37, "0x0000", 0, 2000, 10),
+        (2, 0, "0x0000", 0, 2047, 35), (2, 2, "0x0000", 0, 100, 50), (2, 4, "0x0000", 0, 20000, 500), (2, 6, "0x0000", 0, 1023, 100),
+        (2, 25, "0x0000", 0, 1000, 2), (2, 26, "0x0000", 0, 1023, 0), (2, 49, "0x0000", 0, 0x1F, 0xB), (2, 89, "0x0000", 0, 100, 0),
         (4, 0, "0x0001", 0, 0xFFFF, 0), (4, 1, "0x0001", 0, 0xFFFF, 0), (4, 2, "0x0001", 0, 0xFFFF, 0),
         (4, 3, "0x0001", 0, 0xFFFF, 0), (4, 4, "0x0001", 0, 0xFFFF, 0),
-    };
+        (4, 5, "0x0000", 0, 5000, 20), (5, 60, "0x0000", 0, 50000, 200), (5, 61, "0x0000", 0, 50000, 200),
+    }.Concat(Numbers((0, 18, 20), (1, 34, 36), (2, 10, 17), (2, 36, 41), (3, 3, 6), (5, 20, 21), (5, 40, 43), (6, 2, 7))).ToArray();
 
-    private static string Ddf
+    /// <summary>Plain parameters (0 to 65535, default 0), for the pages that take many.</summary>
+    private static IEnumerable<(int, int, string, int, int, int)> Numbers(params (int Group, int First, int Last)[] ranges) =>
+        ranges.SelectMany(r => Enumerable.Range(r.First, r.Last - r.First + 1).Select(i => (r.Group, i, "0x0000", 0, 0xFFFF, 0)));
+
+    private static string Ddf(string productCode)
     {
-        get
+        var groups = new System.Text.StringBuilder();
+        var parameters = new System.Text.StringBuilder();
+        foreach (int group in Parameters.Select(p => p.Group).Distinct().OrderBy(g => g))
         {
-            var groups = new System.Text.StringBuilder();
-            var parameters = new System.Text.StringBuilder();
-            foreach (int group in new[] { 0, 1, 2, 4 })
+            var numbers = Array.FindAll(Parameters, p => p.Group == group);
+            groups.Append($"<Grp-{group} Name=\"P{group}\" GroupAttr=\"0000\" ParamNo=\"{string.Join("|", Array.ConvertAll(numbers, p => (p.Group * 1000 + p.Item).ToString()))}\" />");
+            foreach (var p in numbers)
             {
-                var numbers = Array.FindAll(Parameters, p => p.Group == group);
-                groups.Append($"<Grp-{group} Name=\"P{group}\" GroupAttr=\"0000\" ParamNo=\"{string.Join("|", Array.ConvertAll(numbers, p => (p.Group * 1000 + p.Item).ToString()))}\" />");
-                foreach (var p in numbers)
-                {
-                    parameters.Append($"<Param-{p.Group * 1000 + p.Item} Name=\"P{p.Group}-{p.Item:D2}\" Field=\"3\" UnitName=\"\" " +
-                        $"Address=\"0x{(p.Group << 8) + p.Item * 2:X4}\" ParamAttr=\"{p.Attr}\" Min=\"{p.Min}\" Max=\"{p.Max}\" Default=\"{p.Def}\" />");
-                }
+                parameters.Append($"<Param-{p.Group * 1000 + p.Item} Name=\"P{p.Group}-{p.Item:D2}\" Field=\"3\" UnitName=\"\" " +
+                    $"Address=\"0x{(p.Group << 8) + p.Item * 2:X4}\" ParamAttr=\"{p.Attr}\" Min=\"{p.Min}\" Max=\"{p.Max}\" Default=\"{p.Def}\" />");
             }
-            return $@"<DDF>
+        }
+        return $@"<DDF>
   <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
   <Product><OrigVersion FWVer=""1.00"">
-    <ProdIdent VendorCode=""0x01"" ProdCate=""Drive"" ProdClass=""SOLRADEX"" ProdSeries=""B2"" ProdType=""B2L"" ProdCode=""{ProductCode}"" />
+    <ProdIdent VendorCode=""0x01"" ProdCate=""Drive"" ProdClass=""SOLRADEX"" ProdSeries=""B2"" ProdType=""B2L"" ProdCode=""{productCode}"" />
     <ProdDescr ProdFuncName=""SERVO"" ProdDescrName=""B2L drive"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" />
   </OrigVersion></Product>
   <Parameter><OrigVersion FWVer=""1.00""><Group>{groups}</Group><Param>{parameters}</Param></OrigVersion></Parameter>
@@ -253,6 +300,5 @@ public class SolradexDriveTests : IDisposable
   <Register><OrigVersion FWVer=""1.00"" /></Register>
   <Exception><OrigVersion FWVer=""1.00"" /></Exception>
 </DDF>";
-        }
     }
 }

@@ -1,6 +1,6 @@
 using Obledex.Diagram.Base.DeviceView;
 using Obledex.Diagram.Base.DeviceView.ProductList;
-using Obledex.Diagram.Shared.Operator;
+using static Obledex.Diagram.Shared.Operator;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Utility;

@@ -5,8 +5,8 @@ using System.Windows.Forms;
 using DevExpress.XtraTab;
 using Obledex.Diagram.Base.DeviceView.EditAreaPage;
 using Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG;
-using Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.DataExchange;
 using Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.General;
+using Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.DataExchange;
 using Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode;
 using Obledex.Diagram.Base.DeviceView.HWCONFIG.DataExchange;
 using Obledex.Diagram.Base.DeviceView.HWCONFIG.DataExchange.Modbus;
@@ -125,7 +125,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage
         {
             // Matches the tab page by the control it hosts rather than by caption; an inner tab
             // other than the three listed throws, even when no tab page exists to test.
-            var tabPage = SettingTabControl.TabPages.ToList().FirstOrDefault(x => innerTab switch
+            var tabPage = SettingTabControl.TabPages.Cast<XtraTabPage>().ToList().FirstOrDefault(x => innerTab switch
             {
                 EditAreaInnerTab.General => x.Controls.Contains(_ucDdfGeneral),
                 EditAreaInnerTab.DataExchange => x.Controls.Contains(_ucDdfDataExchange),
@@ -140,7 +140,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage
             XtraTabPage tabPage = null;
             // Matches by caption, so two customize pages with the same caption would always show
             // the first one; innerTab is not used.
-            foreach (var page in SettingTabControl.TabPages.ToList())
+            foreach (var page in SettingTabControl.TabPages.Cast<XtraTabPage>().ToList())
             {
                 if (page is not null)
                 {
@@ -157,7 +157,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage
 
         public void FocusDiagnosisPage()
         {
-            var tabPage = SettingTabControl.TabPages.ToList()
+            var tabPage = SettingTabControl.TabPages.Cast<XtraTabPage>().ToList()
                                             .FirstOrDefault(x => x.Controls.Contains(_ucDdfDiagnosis));
             tabPage?.Show();
         }
@@ -174,7 +174,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage
                 foreach (var customizePage in _customizePageList)
                 {
                     customizePage.SetUiState(uiState);
-                    var tabPage = SettingTabControl.TabPages.ToList()
+                    var tabPage = SettingTabControl.TabPages.Cast<XtraTabPage>().ToList()
                         .FirstOrDefault(x => x.Controls.Contains(customizePage));
 
                     if (tabPage != null)
@@ -247,7 +247,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage
 
             // Assumes the diagnosis tab page exists; FirstOrDefault returning null here would
             // throw.
-            SettingTabControl.TabPages.ToList().FirstOrDefault(x => x.Controls.Contains(_ucDdfDiagnosis)).PageVisible = false;
+            SettingTabControl.TabPages.Cast<XtraTabPage>().ToList().FirstOrDefault(x => x.Controls.Contains(_ucDdfDiagnosis)).PageVisible = false;
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage
                 _ucDdfGeneral.UpdateButtonState();
             }
 
-            var diagnosisTabPage = SettingTabControl.TabPages.ToList().FirstOrDefault(x => x.Controls.Contains(_ucDdfDiagnosis));
+            var diagnosisTabPage = SettingTabControl.TabPages.Cast<XtraTabPage>().ToList().FirstOrDefault(x => x.Controls.Contains(_ucDdfDiagnosis));
 
             // Offline always hides diagnosis, whatever the diagnosis page reports.
             if (!Operator.GetNodeOperator(_nodeInfoShell).IsOnlineMode())
@@ -358,7 +358,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage
                     customizePage.UpdateFocus(_nodeInfoShell, _focus);
                 }
 
-                var tabPage = SettingTabControl.TabPages.ToList()
+                var tabPage = SettingTabControl.TabPages.Cast<XtraTabPage>().ToList()
                     .FirstOrDefault(x => x.Controls.Contains(customizePage));
                 if (tabPage != null)
                 {

@@ -1,5 +1,6 @@
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.Interface.ProductList;
+using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;

@@ -23,7 +23,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
 
     CommonEditAreaTreeList_ViewController<T> _viewController;
 
-    public CommonEditAreaTreeListAgent(TreeList treeList, CommonEditAreaTreeList_ViewController<T> viewController)
+    public CommonEditAreaTreeListAgent(TreeList treeList, CommonEditAreaTreeList_ViewController<T> viewController = null)
     {
       _treeList = treeList;
       ViewController = viewController;
@@ -178,7 +178,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
 
       switch (c.Value)
       {
-        case CellForeColor.LeafEnabled:
+        case CellForeColor.Normal:
           return null;
         case CellForeColor.Edited:
           return AutoColorDefine.FromSkin.HAS_EDITED;
@@ -244,12 +244,12 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
     /// <summary>
     /// Gets a value indicating whether the network cab upload from device.
     /// </summary>
-    public abstract bool CanUploadFromDevice { get; }
+    public virtual bool CanUploadFromDevice => false;
 
     /// <summary>
     /// Gets a value indicating whether the network cab download to device.
     /// </summary>
-    public abstract bool CanDownloadToDevice { get; }
+    public virtual bool CanDownloadToDevice => false;
 
     /// <summary>
     /// Gets the cell's color type.
@@ -270,7 +270,8 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
     public abstract void Dispose();
     #endregion IDisposable interface.
 
-    public abstract System.Threading.Tasks.Task<MyResult> UploadFromDeviceAsync();
-    public abstract System.Threading.Tasks.Task<MyResult> DownloadToDeviceAsync();
+    // Pages that cannot exchange with the device (CanUploadFromDevice false) keep these.
+    public virtual System.Threading.Tasks.Task<MyResult> UploadFromDeviceAsync() => System.Threading.Tasks.Task.FromResult(MyResult.Failure(nameof(UploadFromDeviceAsync)));
+    public virtual System.Threading.Tasks.Task<MyResult> DownloadToDeviceAsync() => System.Threading.Tasks.Task.FromResult(MyResult.Failure(nameof(DownloadToDeviceAsync)));
   }
 }

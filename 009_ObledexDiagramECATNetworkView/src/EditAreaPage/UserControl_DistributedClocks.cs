@@ -27,7 +27,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
     /// Stores the block even before the handle exists, so the Load handler can apply it once the
     /// control is created.
     /// </summary>
-    public void UpdateFocus(PLC.ProjectFile.V0008.BuildingBlock buildingBlock)
+    public void UpdateFocus(SolsaVel.ProjectFile.V0008.BuildingBlock buildingBlock)
     {
       _currentFocusBuildingBlock = buildingBlock;
 

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
+using SolsaVel.Common.CustomUI;
 using SolsaVel.Define.Enum;
 using SolsaVel.Network.EtherCAT;
 using SolsaVel.ProjectFile.V0008;

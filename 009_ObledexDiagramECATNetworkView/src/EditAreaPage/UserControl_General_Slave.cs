@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using SolsaVel.Common.CustomUI;
-using SolsaVel.Common.Interface.EtherCAT;
 using SolsaVel.Common.Utility;
 using SolsaVel.Network;
 using SolsaVel.Network.EtherCAT;
@@ -116,7 +115,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
             // shows its peer's name or the not-connected text.
             void BindingPorts(PortEtherCAT portEcat, LabelControl labelControlPort, LabelControl labelControlPortTitle)
             {
-                if (!(portEcat is null) && portEcat.PhysicsType != PhysicsType.NotPresent)
+                if (!(portEcat is null) && portEcat.PhysicsType != PhysicsType.None)
                 {
                     labelControlPort.Enabled = true;
                     labelControlPortTitle.Enabled = true;
@@ -163,7 +162,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
 
                 // 找該Node可選的Port
                 var availablePorts = connectToNode.Ports.Where(x =>
-                                                                x.IsAvailable && x.IsMII == linkPort.IsMII && x.Port != Port.PortA &&
+                                                                x.IsAvailable && x.IsMII == linkPort.IsMII && x.Port != Port.A &&
                                                                 (x.ConnectTo is null || x.ConnectTo.Node.Id == _lastestUpdateFocusNode.Id)).ToList();
 
                 // 確認LookUpEdit目前選到哪個Port，Index是
@@ -237,20 +236,20 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
             // The other ports only refresh a label.
             switch ((sender as PortEtherCAT).Port)
             {
-                case Port.PortA:
+                case Port.A:
                     // 下拉是唯一以Node角度去提供Port建聯
                     InitLookUpEditPortADataBinding();
                     break;
 
-                case Port.PortB:
+                case Port.B:
                     UpdateConnectToPortText(labelControlPortB, nodeInfo_DeviceBase);
                     break;
 
-                case Port.PortC:
+                case Port.C:
                     UpdateConnectToPortText(labelControlPortC, nodeInfo_DeviceBase);
                     break;
 
-                case Port.PortD:
+                case Port.D:
                     UpdateConnectToPortText(labelControlPortD, nodeInfo_DeviceBase);
                     break;
             }

@@ -598,7 +598,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
                         returnValue[i] = PhysicsType.MII_FastHotConnect;
                         break;
                     case ' ':
-                        returnValue[i] = PhysicsType.Undefined;
+                        returnValue[i] = PhysicsType.None;
                         break;
                     default:
                         throw new NotSupportedException($"Unknown physics type '{chars[i]}'.");
@@ -759,8 +759,8 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
                     {
                         // Input ports, and ports with undefined or unknown physics, cannot be
                         // offered as insertion points.
-                        if (currentNodePort.PhysicsType != PhysicsType.Undefined &&
-                            currentNodePort.PhysicsType != PhysicsType.Unknown &&
+                        if (currentNodePort.PhysicsType != PhysicsType.None &&
+                            currentNodePort.PhysicsType != PhysicsType.None &&
                             !currentNodePort.Input)
                         {
                             PhysicsType portType = default;
@@ -1038,7 +1038,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
                     // Unknown.
                     if (string.IsNullOrEmpty(this.Physics))
                     {
-                        return PhysicsType.Undefined;
+                        return PhysicsType.None;
                     }
 
                     if (this.Physics.StartsWith("Y", StringComparison.OrdinalIgnoreCase))
@@ -1056,7 +1056,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
                         return PhysicsType.MII_FastHotConnect;
                     }
 
-                    return PhysicsType.Unknown;
+                    return PhysicsType.None;
                 }
             }
 

@@ -14,6 +14,7 @@ using SolsaVel.Define.Enum;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.DescriptionFile.Structure.ESI;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network.EtherCAT;
 using SolsaVel.Network.EtherCAT.Communication;
 using SolsaVel.ProjectFile.V0008;
@@ -496,7 +497,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
 
                 // The head device is added on Port1 before the recursive walk, because the walk
                 // only inserts the children of the device it is given.
-                this.AddFromScanInfo(firstSlave, Port.Port1, oldSlaves);
+                this.AddFromScanInfo(firstSlave, Port.B, oldSlaves);
 
                 var isAddedSlave = this.ScanInfoIntoEcatNetwork(firstSlave, oldSlaves);
 
@@ -539,7 +540,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
                 {
                     // Port B of a scanned device maps to Port1 of the network node, C to Port2 and
                     // D to Port3.
-                    isAddedSlave = this.AddFromScanInfo(connectedSlaveB, Port.Port1, oldSlaves);
+                    isAddedSlave = this.AddFromScanInfo(connectedSlaveB, Port.B, oldSlaves);
 
                     if (!isAddedSlave)
                     {
@@ -552,7 +553,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
 
                 if (connectedSlaveC is not null)
                 {
-                    isAddedSlave = this.AddFromScanInfo(connectedSlaveC, Port.Port2, oldSlaves);
+                    isAddedSlave = this.AddFromScanInfo(connectedSlaveC, Port.C, oldSlaves);
 
                     if (!isAddedSlave)
                     {
@@ -564,7 +565,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms
 
                 if (connectedSlaveD is not null)
                 {
-                    isAddedSlave = this.AddFromScanInfo(connectedSlaveD, Port.Port3, oldSlaves);
+                    isAddedSlave = this.AddFromScanInfo(connectedSlaveD, Port.D, oldSlaves);
 
                     if (!isAddedSlave)
                     {

@@ -1,10 +1,8 @@
 using Obledex.Diagram.ECAT.NetworkView.UiComponent.Struct;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.CustomUI.Appearance;
-using SolsaVel.Language.Manager;
 
 using DevExpress.XtraDiagram;
-using DevExpress.XtraDiagram.Base;
 using MoreLinq;
 using System;
 using System.Collections.Generic;

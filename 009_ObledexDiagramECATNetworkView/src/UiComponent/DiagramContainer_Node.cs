@@ -143,7 +143,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
             // entries or none at all.
             foreach (PortEtherCAT portInfo in this._nodeInfo.Ports)
             {
-                if (portInfo.PhysicsType == PhysicsType.NONE)
+                if (portInfo.PhysicsType == PhysicsType.None)
                     continue;
 
                 this.PortList.Add(new DiagramShape_Port(portInfo, this._nodeInfo));

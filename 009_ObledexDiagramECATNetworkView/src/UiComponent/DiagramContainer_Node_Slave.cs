@@ -103,10 +103,10 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
 
             // A port whose physics type is NONE has no shape, so each lookup may return null and
             // that port is skipped.
-            var p0Shape = this.PortList.FirstOrDefault(x => x.Port == Port.Port_0);
-            var p1Shape = this.PortList.FirstOrDefault(x => x.Port == Port.Port_1);
-            var p2Shape = this.PortList.FirstOrDefault(x => x.Port == Port.Port_2);
-            var p3Shape = this.PortList.FirstOrDefault(x => x.Port == Port.Port_3);
+            var p0Shape = this.PortList.FirstOrDefault(x => x.Port == Port.A);
+            var p1Shape = this.PortList.FirstOrDefault(x => x.Port == Port.B);
+            var p2Shape = this.PortList.FirstOrDefault(x => x.Port == Port.C);
+            var p3Shape = this.PortList.FirstOrDefault(x => x.Port == Port.D);
 
             if (p0Shape != null)
                 p0Shape.PortPosition = p0Posi;

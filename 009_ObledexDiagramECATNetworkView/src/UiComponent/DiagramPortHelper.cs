@@ -1,5 +1,4 @@
 using DevExpress.Utils;
-using DevExpress.XtraDiagram.Base;
 using DevExpress.XtraEditors.ViewInfo;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Network.EtherCAT;
@@ -75,7 +74,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
 
             // Only non-LVDS ports are counted, so the tuple below is chosen by the number of
             // non-LVDS ports, not by the number of ports in total.
-            var portEcatEnumerable = nodeInfo.Ports.Where(x => x.PhysicsType != PhysicsType.LVDS);
+            var portEcatEnumerable = nodeInfo.Ports.Where(x => x.PhysicsType != PhysicsType.EBUS);
 
             // The count is taken again in each branch below, so the filter runs once per
             // comparison.

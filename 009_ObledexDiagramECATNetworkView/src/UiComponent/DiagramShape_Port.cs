@@ -87,7 +87,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
                     return false;
                 }
 
-                if (_port.Port == Port.None)
+                if (_port.Port == Port.NONE)
                 {
                     return false;
                 }
@@ -149,7 +149,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
                     return false;
                 }
 
-                if (_port.Port == Port.None || _port.IsMII == false)
+                if (_port.Port == Port.NONE || _port.IsMII == false)
                 {
                     return false;
                 }
@@ -183,7 +183,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
                     return false;
                 }
 
-                if (_port.Port == Port.None)
+                if (_port.Port == Port.NONE)
                 {
                     return false;
                 }
@@ -239,7 +239,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
             // Port is read from _port, so _port must be set before Initial runs. Only a None port
             // gets a centre connection point and can start a connector. Numbered ports get no
             // connection points.
-            if (Port == Port.None)
+            if (Port == Port.NONE)
             {
                 this.ConnectionPoints = new PointCollection(new PointFloat[] { new PointFloat(0.5f, 0.5f) });
                 this.CanAttachConnectorBeginPoint = true;

@@ -241,7 +241,7 @@ namespace Obledex.Diagram.IFD.DeviceView.EditAreaPage
             switch (innerTab)
             {
                 case EditAreaInnerTab.General:
-                    tabPage = SettingTabControl.TabPages.ToList().FirstOrDefault(x => x.Controls.Contains(_ucDdfGeneral));
+                    tabPage = SettingTabControl.TabPages.OfType<XtraTabPage>().ToList().FirstOrDefault(x => x.Controls.Contains(_ucDdfGeneral));
                     break;
                 default:
                     throw new NotSupportedException();

@@ -65,5 +65,7 @@ namespace Obledex.GraphicEngine.CFC.Intellisense
         /// The namespace
         /// </summary>
         Namespace,
+        // Kinds the CFC editor's completion list names (no image of their own).
+        Generic, ABC, CB, VarTable, Label, Attribute, Property, Field, Rtc, Event_, Class, Macro,
     }
 }

@@ -11,3 +11,17 @@ namespace Obledex.GraphicEngine.CFC.UiSupport
         string Name { get; set; }
     }
 }
+
+namespace Obledex.GraphicEngine.CFC.UiSupport
+{
+    /// <summary>An operator the application offers in the editor's operator list.</summary>
+    public class OpApiItem : IOpApiItem
+    {
+        public OpApiItem(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; set; }
+    }
+}

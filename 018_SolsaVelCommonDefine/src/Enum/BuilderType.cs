@@ -14,6 +14,11 @@ namespace SolsaVel.Define.Enum
         EIP_Builder,
 
         [Display(Name = "IO-Link")]
-        IOLink_Builder
+        IOLink_Builder,
+        // Members that the device views' action dialogs (005, 012) name their task groups by.
+        ARM,
+        Ifd,
+        // Members that the AS device view (006) names.
+        Main,
     }
 }

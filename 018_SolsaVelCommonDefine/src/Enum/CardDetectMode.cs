@@ -10,5 +10,7 @@ namespace SolsaVel.Define.Enum
         // Members that the network device model names.
         Auto = AutoDetect,
         DetectCardAfterModuleTypeSetting = 2,
+        // Members that the device views (007) name.
+        None = 3,
     }
 }

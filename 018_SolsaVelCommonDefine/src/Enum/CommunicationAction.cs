@@ -11,6 +11,8 @@ namespace SolsaVel.Define.Enum
         Download,
         Scan,
         // Module parameters taken from a module's uploaded configuration data.
-        UploadFromModuleBase
+        UploadFromModuleBase,
+        // Members that the AS device view (006) names.
+        AnyWay,
     }
 }

@@ -23,5 +23,9 @@ namespace SolsaVel.Define.Enum
         TextBox,
         // The plain editor of the axis parameter grid (PelreLin.Component.Motion.Axis.UI).
         Normal,
+        // Members that the AS device view (006) names.
+        Checkbox,
+        String,
+        Unknow,
     }
 }

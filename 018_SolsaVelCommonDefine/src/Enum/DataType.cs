@@ -88,5 +88,7 @@ namespace SolsaVel.Define.Enum
         Null = NONE,
         UWORD = 65540,
         WORD = 65541,
+        // Members that the AS device view (006) names.
+        Byte,
     }
 }

@@ -125,5 +125,27 @@ namespace SolsaVel.Define.Enum
         Repeater = 81,
         SlaveCommunicationModule = 82,
         WirelessCommModule = 83,
+        // Members that the device views (007) name.
+        AH90,
+        AH_Power,
+        AS300RemoteIO,
+        AS328,
+        AsmNetworkModule,
+        AsmNetworkScanner,
+        CPUModule,
+        DigitalInput,
+        // Members that the AH device view (005) names.
+        None,
+        // Members that the AS device view (006) names.
+        As00FFTP01,
+        ExtensionModule_PowerSupply,
+        FunctionCard,
+        HighSpeedCpu,
+        InternalBrandModule,
+        PowerCpu,
+        // Members that the AS project tree (017) names.
+        MixNone,
+        PowerOnlyNone,
+        ExtensionModuleLeft,
     }
 }

@@ -5,5 +5,10 @@ namespace SolsaVel.Define.Enum
         None,
         NetworkView,
         DeviceView,
+        // Members that the AS device view (006) names.
+        AS,
+        Shell_Module,
+        // The PLC tag view (013).
+        PLCTag,
     }
 }

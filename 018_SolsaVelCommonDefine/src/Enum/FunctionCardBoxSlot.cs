@@ -20,5 +20,8 @@ namespace SolsaVel.Define.Enum
         RightSlot = 6,
         Slot0 = 7,
         Slot1 = 8,
+        // Members that the AS device view (006) names.
+        FunctionCardBox0,
+        FunctionCard_1,
     }
 }

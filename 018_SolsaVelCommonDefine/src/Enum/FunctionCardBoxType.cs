@@ -36,5 +36,14 @@ namespace SolsaVel.Define.Enum
         MODEL_AS00SCM = 19,
         Type0 = 20,
         Type1 = 21,
+        // Members that the device views (007) name.
+        IntegratedContainSubModule = 22,
+        // Members that the AS device view (006) names.
+        BlockBox,
+        BuiltIn,
+        FCOPM,
+        Null,
+        RackSlotBox,
+        TevDummy,
     }
 }

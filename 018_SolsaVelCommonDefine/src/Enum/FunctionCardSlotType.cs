@@ -56,5 +56,14 @@ namespace SolsaVel.Define.Enum
         DatabaseFunctionCard = 2000202,
         FC_AS_FFTP01 = 2000203,
         RTU17 = 2000204,
+        // Members that the AS device view (006) names.
+        CanBusAndSynchronous,
+        CpuCanPort,
+        Empty,
+        EmptySlot,
+        Ethernet,
+        EthernetPort,
+        MrmRtu,
+        PortNoExist,
     }
 }

@@ -29,5 +29,7 @@ namespace SolsaVel.Define.Enum
         IO_Link,
         // Members that the network device model names.
         Ethernet100M = 7,
+        // Members that the AS device view (006) names.
+        FieldBus,
     }
 }

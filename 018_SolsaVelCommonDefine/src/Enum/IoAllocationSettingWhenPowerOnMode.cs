@@ -19,5 +19,14 @@ namespace SolsaVel.Define.Enum
         REMAIN_LAST_STATUS = 17,
         UseConfigurationEnable = 18,
         UseEnableAsParameter = 19,
+        // Members that the device views (007) name.
+        DefaultAndNoModuleEnabled = 20,
+        Setting = 21,
+        // Members that the AS device view (006) names.
+        AutoCombinedManual,
+        Mode0,
+        Mode1,
+        SetTheEnabledModule,
+        SetTheEnabledModuleOfEachGroup,
     }
 }

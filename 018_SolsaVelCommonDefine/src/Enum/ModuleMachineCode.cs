@@ -46,5 +46,10 @@ namespace SolsaVel.Define.Enum
         // Members that the network device model names.
         another_auxiliary_card = 57352,
         auxiliary_card = 57353,
+        // Members that the device views (007) name; their codes are this tree's own.
+        [PrimaryKeywordAttribute("0321")]
+        AS04MC = 0x0321,
+        [PrimaryKeywordAttribute("0322")]
+        AS02MTCL = 0x0322,
     }
 }

@@ -30,5 +30,8 @@ namespace SolsaVel.Define.Enum
         Remote = 27,
         SingleExtend = 28,
         SingleMain = 29,
+        // Members that the AS device view (006) names.
+        End,
+        Front,
     }
 }

@@ -37,5 +37,7 @@ namespace SolsaVel.Define.Enum
         SIO = 6,
         Standard_IO_mode_DI = 7,
         Standard_IO_mode_DO = 8,
+        // Members that the AS device view (006) names.
+        IOLinkMode,
     }
 }

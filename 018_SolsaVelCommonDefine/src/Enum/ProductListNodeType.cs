@@ -10,6 +10,13 @@ namespace SolsaVel.Define.Enum
         Vendor,
         ProductType,
         ProductSeries,
-        ProductName
+        ProductName,
+        // Members that the device views (007) name.
+        Series,
+        Model,
+        Device,
+        Module,
+        // Members that the AS device view (006) names.
+        Product,
     }
 }

@@ -78,5 +78,15 @@ namespace SolsaVel.Define.Enum
         CoreSeries = 100,
         ManagementInformationSeries = 101,
         HoneywellFlowd = 103,
+        // Members that the AS device view (006) names.
+        AsSeries,
+        Ethernet_IP_Telegram_Level,
+        HWCONFIG,
+        SafetyProtocol,
+        SingleIo,
+        Undefined,
+        // Names that the EtherCAT network view (009) uses for the same values.
+        ETHERCAT = EtherCAT,
+        EthernetCAT = EtherCAT,
     }
 }

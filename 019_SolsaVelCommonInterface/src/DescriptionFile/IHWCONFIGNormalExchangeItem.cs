@@ -17,5 +17,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile
 		long WordBegin { get; }
 
 		void ResetItem(INormalExchangeItem normalExchangeItem);
+
+		/// <summary>The device addresses the item takes, as the usage list shows them.</summary>
+		string GetDeviceRangeString();
 	}
 }

@@ -33,6 +33,13 @@ namespace SolsaVel.DescriptionFile.Structure.ObledexECAT
             DeviceLookUpbyVendorIdAndProdId = lookUp;
         }
 
+        /// <summary>
+        /// The rules of a master without a rule file: no groups, no count or address limits, the
+        /// ESI's own cycle times, and every device allowed.
+        /// </summary>
+        public static readonly Restriction DEFAULT_RESTRICTION = new Restriction(Enumerable.Empty<string>(),
+            new Dictionary<string, IEnumerable<ISlaveDevice>>(), new Info(true), new NumberRestriction(true), UndefinedDeviceHandlingMode.Include);
+
         public INumberRestriction NumberRestriction { get; }
 
         public IInfo Info { get; }

@@ -15,5 +15,8 @@ namespace SolsaVel.Network.Structure
         public ReferenceInt AccessCode { get; set; } = new ReferenceInt();
 
         public Dictionary<ModuleBase, bool> ForceDeviceMap { get; set; } = new Dictionary<ModuleBase, bool>();
+
+        // Read by the AH/AS download tabs (005, 006): true while a single task item runs on its own.
+        public static bool IsSingleTaskItem { get; set; }
     }
 }

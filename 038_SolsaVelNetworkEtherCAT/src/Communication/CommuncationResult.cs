@@ -7,6 +7,8 @@ namespace SolsaVel.Network.EtherCAT.Communication
         /// <summary>
         /// None means no result has been set yet, which is different from Failure.
         /// </summary>
-        Failure
+        Failure,
+        // A slave the controller did not read: its result carries no data.
+        NOT_READ_SLAVE
     }
 }

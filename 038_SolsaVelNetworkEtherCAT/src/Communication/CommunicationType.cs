@@ -9,6 +9,8 @@ namespace SolsaVel.Network.EtherCAT.Communication
         /// </summary>
         None,
         Scan,
-        ObjectDictionary
+        ObjectDictionary,
+        // Named by the EtherCAT communication classes (039).
+        UploadParameter
     }
 }

@@ -712,11 +712,11 @@ namespace SolsaVel.Network.EtherCAT.Eni
 
                     if(str == "Inputs")
                     {
-                        variableInfo.Type = ESIPaser.PdoType.Input;
+                        variableInfo.Type = ESIPaser.PdoType.TxPdo;
                     }
                     else
                     {
-                        variableInfo.Type = ESIPaser.PdoType.Output;
+                        variableInfo.Type = ESIPaser.PdoType.RxPdo;
                     }
 
                     XPathNavigator currentNode = variableIter.Current;
@@ -982,6 +982,8 @@ namespace SolsaVel.Network.EtherCAT.Eni
                 InitCmdModifySymbol status = iniCmd.ModifySymbol;
                 switch (status)
                 {
+                    case InitCmdModifySymbol.Edit:
+                    case InitCmdModifySymbol.Add:
                     case InitCmdModifySymbol.ModifyCommandByUser:
                     case InitCmdModifySymbol.AddCommandByUser:
                         // Array commands concatenate their values without a separator. Scalar
@@ -1034,6 +1036,7 @@ namespace SolsaVel.Network.EtherCAT.Eni
                             }
                             break;
                         }
+                    case InitCmdModifySymbol.Remove:
                     case InitCmdModifySymbol.DeleteCommandFromESI:
                         configSlave.RemoveInitCmd(index, subIndex, (ushort)iniCmd.Direction);
                         break;

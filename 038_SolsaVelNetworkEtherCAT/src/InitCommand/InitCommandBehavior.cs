@@ -315,8 +315,8 @@ namespace SolsaVel.Network.EtherCAT.InitCommand
                                 if (item.Item2 != null)
                                 {
                                     // 前提信息
-                                    uint initCmdSlotIndex = item.Item1.Index.DependOnSlot;
-                                    bool initCmdSlotGroup = item.Item1.Index.DependOnSlotGroup;
+                                    bool? initCmdSlotIndex = item.Item1.Index.DependOnSlot;
+                                    bool? initCmdSlotGroup = item.Item1.Index.DependOnSlotGroup;
                                     // 计算偏移量
                                     uint offset = OffsetUtility.GetSlotPdoIndexOffset(
                                         slotItem.Index, 
@@ -342,7 +342,7 @@ namespace SolsaVel.Network.EtherCAT.InitCommand
                                         }
                                         else
                                         {
-                                            var dataRes= item.Item2.GetDisplayValue("0x" + item.Item1.Data.Value.First().ToString("X"), Common.Interface.DescriptionFile.ESI.ValueType.Bool);
+                                            var dataRes= item.Item2.GetDisplayValue("0x" + item.Item1.Data.Value.First().ToString("X"), Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
                                             if (!dataRes.Result )
                                             {
                                                 str = item.Item2.GetDefaultValue();
@@ -378,7 +378,7 @@ namespace SolsaVel.Network.EtherCAT.InitCommand
             // 找到一个整合过的值
             else
             {
-                var dataRes = info.Item2.GetDisplayValue("0x"+ info.Item1.Data.Value.First().ToString("X"), Common.Interface.DescriptionFile.ESI.ValueType.Bool);
+                var dataRes = info.Item2.GetDisplayValue("0x"+ info.Item1.Data.Value.First().ToString("X"), Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
                 if (dataRes.Result )
                 {
                     str = dataRes.ReturnValue;
@@ -449,7 +449,7 @@ namespace SolsaVel.Network.EtherCAT.InitCommand
                 {
                     // Only the first data byte is passed for display. A multi-byte scalar default
                     // is shown from its first byte alone, and empty Data makes First() throw.
-                    var dataRes = info.Item2.GetDisplayValue("0x" + info.Item1.Data.Value.First().ToString("X"), Common.Interface.DescriptionFile.ESI.ValueType.Bool);
+                    var dataRes = info.Item2.GetDisplayValue("0x" + info.Item1.Data.Value.First().ToString("X"), Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
                     if (dataRes.Result)
                     {
                         str = dataRes.ReturnValue;
@@ -527,8 +527,8 @@ namespace SolsaVel.Network.EtherCAT.InitCommand
                 // 基础信息
                 uint baseIndex = (uint)info.Item1.Index.Value;
                 // 前提信息
-                uint initCmdSlotIndex = info.Item1.Index.DependOnSlot;
-                bool initCmdSlotGroup = info.Item1.Index.DependOnSlotGroup;
+                bool? initCmdSlotIndex = info.Item1.Index.DependOnSlot;
+                bool? initCmdSlotGroup = info.Item1.Index.DependOnSlotGroup;
                 // 计算偏移量
                 uint offset = OffsetUtility.GetSlotPdoIndexOffset(
                     slotIndex,
@@ -560,7 +560,7 @@ namespace SolsaVel.Network.EtherCAT.InitCommand
                 }
                 else
                 {
-                    var dataRes = info.Item2.GetDisplayValue("0x" + info.Item1.Data.Value.First().ToString("X"), Common.Interface.DescriptionFile.ESI.ValueType.Bool);
+                    var dataRes = info.Item2.GetDisplayValue("0x" + info.Item1.Data.Value.First().ToString("X"), Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
                     if (dataRes.Result)
                     {
                         str = dataRes.ReturnValue;

@@ -75,6 +75,10 @@ namespace SolsaVel.Network.EtherCAT.IoMapping
                             DataType = entry.Datatype,
                             BitLen = entry.BitLen,
                             Offset = $"{bitOffset / 8}.{bitOffset % 8}",
+                            PdoIndex = pdo.Index,
+                            PdoEntryIndex = entry.Index,
+                            PdoEntrySubIndex = entry.Subindex,
+                            PdoEntryName = entry.Name,
                         });
                     }
                     bitOffset += entry.BitLen;

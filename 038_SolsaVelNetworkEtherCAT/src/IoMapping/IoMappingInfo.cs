@@ -39,6 +39,15 @@ namespace SolsaVel.Network.EtherCAT.IoMapping
 
         public int BitLen { get; set; }
 
+        // The PDO entry this point maps: the PDO's index, the entry's index, sub-index and name.
+        public ulong PdoIndex { get; internal set; }
+
+        public ulong PdoEntryIndex { get; internal set; }
+
+        public uint PdoEntrySubIndex { get; internal set; }
+
+        public string PdoEntryName { get; internal set; }
+
         public string StationAddress => _owner?.StationAddress;
 
         public string DeviceName => _owner?.DeviceName;
@@ -94,6 +103,10 @@ namespace SolsaVel.Network.EtherCAT.IoMapping
                 DataType = DataType,
                 Offset = Offset,
                 BitLen = BitLen,
+                PdoIndex = PdoIndex,
+                PdoEntryIndex = PdoEntryIndex,
+                PdoEntrySubIndex = PdoEntrySubIndex,
+                PdoEntryName = PdoEntryName,
                 _symbol = _symbol,
                 _comment = _comment,
                 CheckSymbolLegal = CheckSymbolLegal,

@@ -89,10 +89,10 @@ namespace SolsaVel.Network.EtherCAT.ObjectDictionary
                 // increments, and only for what the entry depends on (slot, slot group).
                 var newIndexBySlot = OffsetUtility.GetSlotPdoIndexOffset(
                     slotIndex: slotIndex,
-                    slotIndexIncrement: GetWeakSlots().SlotIndexIncrement,
-                    moduleSlotIndexIncrement: si.SlotIndexIncrement,
-                    slotGroupIndexIncrement: GetWeakSlots().SlotGroupIndexIncrement,
-                    moduleSlotGroupIndexIncrement: si.SlotGroupIndexIncrement,
+                    slotIndexIncrementFromSlots: GetWeakSlots().SlotIndexIncrement,
+                    slotIndexIncrementFromSlot: si.SlotIndexIncrement,
+                    slotGroupIndexIncrementFromSlots: GetWeakSlots().SlotGroupIndexIncrement,
+                    slotGroupIndexIncrementFromSlot: si.SlotGroupIndexIncrement,
                     dependOnSlot: o.DependOnSlot,
                     dependOnSlotGroup: o.DependOnSlotGroup
                 );

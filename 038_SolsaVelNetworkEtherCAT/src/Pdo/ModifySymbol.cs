@@ -8,6 +8,10 @@ namespace SolsaVel.Network.EtherCAT.Pdo
         NativeNoChange,
         Add,
         Remove,
-        Edit
+        Edit,
+        // Names that the EtherCAT network view (009) uses for the same values.
+        Delete = Remove,
+        DELETE = Remove,
+        ADD = Add,
     }
 }

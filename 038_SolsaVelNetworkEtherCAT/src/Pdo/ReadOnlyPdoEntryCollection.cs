@@ -28,5 +28,12 @@ namespace SolsaVel.Network.EtherCAT.Pdo
         /// This collection's PDO's ID.
         /// </summary>
         public Guid PdoId { get; }
+
+        /// <summary>The collection-changed notice, public as the views subscribe to it.</summary>
+        public new event System.Collections.Specialized.NotifyCollectionChangedEventHandler CollectionChanged
+        {
+            add { base.CollectionChanged += value; }
+            remove { base.CollectionChanged -= value; }
+        }
     }
 }

@@ -18,6 +18,22 @@ namespace SolsaVel.Programming.CFC.GraphicObject
 
         public bool IsLockRegister { get; set; }
 
+        /// <summary>
+        /// The edit tool of the box while monitoring: on/off when its owner can switch the bit, a value
+        /// when the owner can be written, else read-only.
+        /// </summary>
+        public Dalssoft.DiagramNet.EditToolStyle EditToolStyle
+        {
+            get
+            {
+                if (Owner != null && Owner.CanSetOnOff != Command.MonitorAttribute.None)
+                    return Dalssoft.DiagramNet.EditToolStyle.Bit;
+                if (Owner != null && Owner.CanSetValue != Command.MonitorAttribute.None)
+                    return Dalssoft.DiagramNet.EditToolStyle.Word;
+                return Dalssoft.DiagramNet.EditToolStyle.ReadOnly;
+            }
+        }
+
         /// <summary>The format the value is shown and entered in.</summary>
         public DisplayFormat Valueformat { get; set; }
 

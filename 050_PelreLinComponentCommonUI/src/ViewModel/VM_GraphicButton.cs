@@ -19,6 +19,11 @@ namespace PelreLin.Component.Common.UI.ViewModel
         /// </summary>
         public event Action OnButtonClickEvt;
 
+        /// <summary>
+        /// Checks of what the button edits; each adds its errors to ErrorMgr.
+        /// </summary>
+        public Action DoCheckError;
+
         public virtual string Text { get { return string.Empty; } }
 
         public ErrorsManager ErrorMgr

@@ -20,6 +20,11 @@ namespace PelreLin.Component.Common.UI.ViewModel
         public string Index { get; set; }
 
         public string Name { get; set; }
+
+        /// <summary>
+        /// The object the entry stands for (a device, for example).
+        /// </summary>
+        public object Data { get; set; }
     }
 
     /// <summary>
@@ -36,6 +41,18 @@ namespace PelreLin.Component.Common.UI.ViewModel
         /// Called after a new value was taken.
         /// </summary>
         public Action DoAfterEditValueSetted;
+
+        /// <summary>
+        /// Checks of the chosen value; each adds its errors to ErrorMgr.
+        /// </summary>
+        public Action DoCheckError;
+
+        protected readonly PelreLin.Component.Common.Utils.Error.ErrorsManager errorMsg = new PelreLin.Component.Common.Utils.Error.ErrorsManager();
+
+        public PelreLin.Component.Common.Utils.Error.ErrorsManager ErrorMgr
+        {
+            get { return errorMsg; }
+        }
 
         /// <summary>
         /// The position of the chosen name among DisplayValues; -1 with none.

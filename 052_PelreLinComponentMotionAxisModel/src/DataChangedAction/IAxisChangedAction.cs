@@ -11,7 +11,10 @@ namespace PelreLin.Component.Motion.Axis.Model.DataChangedAction
         AxisSettingRemove = 2,
         AxisSettingTypeChanged = 3,
         AxisSettingContentChanged = 4,
-        AxisSettingParamChanged = 5
+        AxisSettingParamChanged = 5,
+        Paste = 6,
+        Cut = 7,
+        DeletePartialNode = 8
     }
 
     public interface IAxisChangedAction : IDataChangeAction

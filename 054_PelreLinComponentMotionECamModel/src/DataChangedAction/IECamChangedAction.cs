@@ -134,6 +134,11 @@ namespace PelreLin.Component.Motion.ECam.Model.DataChangedAction
         /// E-Cam DataChanged
         /// </summary>
         CamDataContentChanged = 25,
+
+        /// <summary>
+        /// ECam Identifier Name Changed
+        /// </summary>
+        ChangeIdentifierName = 26,
     }
 
     /// <summary>

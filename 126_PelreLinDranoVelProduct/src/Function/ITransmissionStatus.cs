@@ -16,7 +16,9 @@ namespace PelreLin.DranoVel.Product.Function
         Programming,
         SystemErrorInfo,
         HardwareConfig,
-        Motion
+        Motion,
+        Self,
+        Project
     }
 
     /// <summary>

@@ -38,7 +38,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.Folding
             // through the dispatcher.
             foldings = CreateNewFoldings(textEditor.Document, new DocumentHighlighter(textEditor.Document, textEditor.SyntaxHighlighting), out int firstErrorOffset);
 
-            DispatcherHelper.BeginInvoke(() =>
+            DispatchHelper.BeginInvoke(() =>
             {
                 manager.UpdateFoldings(foldings, firstErrorOffset, true);
             });
@@ -53,7 +53,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.Folding
 
             IEnumerable<NewFolding> foldings = CreateNewFoldings(textEditor.Document, new DocumentHighlighter(textEditor.Document, textEditor.SyntaxHighlighting), out int firstErrorOffset, startOffset, endOffset);
 
-            DispatcherHelper.BeginInvoke(() =>
+            DispatchHelper.BeginInvoke(() =>
             {
                 manager.UpdateFoldings(foldings, firstErrorOffset, false);
             });

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using System;
@@ -7,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using TextPattern = PelreLin.DranoVel.Programming.Utility.GraphicDefition.TextPattern;
 
 namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
 {
@@ -150,7 +152,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
 
 
             // A null prefix joins as empty, so the text draws without a prefix.
-            FormattedText formattedText = new FormattedText(prefix + Text, TextPattern.Culture, FlowDirection.LeftToRight, new Typeface(TextPattern.FontFamily, FontStyles.Normal, FontWeight, FontStretches.Normal), this.FontSize, this.Foreground);
+            FormattedText formattedText = new FormattedText(prefix + Text, TextPattern.Culture, FlowDirection.LeftToRight, new Typeface(TextPattern.Instance().FontFamily, FontStyles.Normal, FontWeight, FontStretches.Normal), this.FontSize, this.Foreground);
             // Wrapping is capped at the box width, so long values wrap or are trimmed instead of
             // spilling past the border.
             formattedText.MaxTextWidth = this.Width;

@@ -12,8 +12,10 @@ using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.OnLine;
 using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Utility.Function;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
 using PelreLin.DranoVel.Tag;
@@ -212,7 +214,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
             DisplayFormat displayFormat;
             // UpperLower means no explicit choice has been made, so the textbox's default format
             // is used for reading the value.
-            if (textbox.DisplayFormat == DisplayFormat.UpperLower)
+            if (textbox.DisplayFormat == DisplayFormat.DEFAULT)
             {
                 displayFormat = textbox.DefaultDisplayFormat;
             }
@@ -222,13 +224,13 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
             }
 
             // Boolean values get no radix prefix even when the format is Hex or Bin.
-            if (textbox.DisplayBit != DisplayBit.Boolean)
+            if (textbox.DisplayBit != DisplayBit.BOOL)
             {
-                if (displayFormat == DisplayFormat.Hex)
+                if (displayFormat == DisplayFormat.Hexadecimal)
                 {
                     formatString = "16#";
                 }
-                else if (displayFormat == DisplayFormat.Bin)
+                else if (displayFormat == DisplayFormat.Binary)
                 {
                     formatString = "2#";
                 }
@@ -248,8 +250,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
                 // UpdateTextBoxByValue uses it to colour the counter-on background.
                 if (addressing.SizeUnit == SizeUnit.XW || addressing.SizeUnit == SizeUnit.XD)
                 {
-                    outputStr[1] = monitorAdaptor.GetRegisterValue(textbox.VariableAddress, DisplayFormat.Bin
-                        , DisplayBit.Boolean, decimalPlace, isIecDecimalPlace);
+                    outputStr[1] = monitorAdaptor.GetRegisterValue(textbox.VariableAddress, DisplayFormat.Binary
+                        , DisplayBit.BOOL, decimalPlace, isIecDecimalPlace);
                 }
             }
 
@@ -287,14 +289,14 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
 
         private void UpdateTextBoxByValue(OnlineTextBox textbox, string[] value)
         {
-            if (textbox.DisplayFormat == DisplayFormat.UpperLower)
+            if (textbox.DisplayFormat == DisplayFormat.DEFAULT)
             {
                 textbox.DisplayFormat = textbox.MonitorEnumWrapper.DefaultDisplayFormat;
             }
 
             // The value is upper-cased except for binary, string and INT displays, so hex digits
             // show in capitals while string content keeps its case.
-            var newValue = (textbox.DisplayFormat == DisplayFormat.Bin || textbox.DisplayFormat == DisplayFormat.String || textbox.MonitorEnumWrapper?.VarBaseType?.ToString() == "INT") ? value[0] : value[0].ToUpper();
+            var newValue = (textbox.DisplayFormat == DisplayFormat.Binary || textbox.DisplayFormat == DisplayFormat.ASCII || textbox.MonitorEnumWrapper?.VarBaseType?.ToString() == "INT") ? value[0] : value[0].ToUpper();
 
             var isBooleanStr = newValue;
             var isHCounterStr = value[1]?.ToUpper();
@@ -737,11 +739,11 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
                     DisplayFormatConverter.TryGetDefaultDisplayFormat(token.BaseType as ElementaryType, out DisplayBit displayBit, out DisplayFormat displayFormat) &&
                     DisplayFormatConverter.TryGetDisplayFormatSupportList(token.BaseType as ElementaryType, out List<DisplayFormat> formatSuportList, DisplayScope.OnLineEditor))
                 {
-                    if (elementaryType.DataType == ElementaryDataType.TIME || elementaryType.DataType == ElementaryDataType.TIME_OF_DAY)
+                    if (elementaryType.DataType == ElementaryDataType.TIME || elementaryType.DataType == ElementaryDataType.TOD)
                     {
                         // TIME and TIME_OF_DAY on a high-speed counter address are shown as 32-bit
                         // values rather than at the type's default size.
-                        if (AddressUtility.IsHCounter(token.Address)) displayBit = DisplayBit.Bit32;
+                        if (AddressUtility.IsHCounter(token.Address)) displayBit = DisplayBit.DWORD;
                     }
 
                     formatCache[monitorToken].Add(offset, new MonitorEnumWrapper(displayBit, displayFormat, displayFormat, formatSuportList,token.BaseType)
@@ -797,7 +799,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
         {
             // With no support list, UpperLower is returned, the same as when the format is not
             // supported.
-            DisplayFormat declaration = DisplayFormat.UpperLower;
+            DisplayFormat declaration = DisplayFormat.DEFAULT;
 
             if (formatSuportList != null)
             {
@@ -807,7 +809,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
                 }
                 else
                 {
-                    return DisplayFormat.UpperLower;
+                    return DisplayFormat.DEFAULT;
                 }
             }
 
@@ -978,7 +980,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
                     if (baseType.DataType == ElementaryDataType.BOOL)
                     {
 
-                        OnValueSettingEvent?.Invoke(currentVarTokenAddressing.Address, setValue.ToString(), DisplayFormat.Bin, DisplayBit.Boolean, 0);
+                        OnValueSettingEvent?.Invoke(currentVarTokenAddressing.Address, setValue.ToString(), DisplayFormat.Binary, DisplayBit.BOOL, 0);
 
                         return true;
                     }
@@ -1000,7 +1002,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
                                     {
                                         if (offset2Model.TryGetValue(this.foldOutTextboxOffset, out MonitorEnumWrapper enumWrapperModel))
                                         {
-                                            OnValueSettingEvent?.Invoke(currentVarTokenAddressing.Address, setValue.ToString(), DisplayFormat.Bin, DisplayBit.Boolean, 0);
+                                            OnValueSettingEvent?.Invoke(currentVarTokenAddressing.Address, setValue.ToString(), DisplayFormat.Binary, DisplayBit.BOOL, 0);
                                             return true;
                                         }
                                     }
@@ -1069,7 +1071,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
 
                                     if (!token.IsConstantVariable)
                                     {
-                                        if (monitorEnumWrapper2.DisplayBit == DisplayBit.Boolean)
+                                        if (monitorEnumWrapper2.DisplayBit == DisplayBit.BOOL)
                                         {
                                             onlineTextbox.OnLockBooleanRegisterEvent += (addr, status) =>
                                             {
@@ -1103,7 +1105,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.OnLine
 
                                         // This is true for every Boolean box, and for a
                                         // non-Boolean box only when its address allows set on/off.
-                                        if ((monitorEnumWrapper2.DisplayBit != DisplayBit.Boolean && boolOnOff) || monitorEnumWrapper2.DisplayBit == DisplayBit.Boolean)
+                                        if ((monitorEnumWrapper2.DisplayBit != DisplayBit.BOOL && boolOnOff) || monitorEnumWrapper2.DisplayBit == DisplayBit.BOOL)
                                         {
                                             onlineTextbox.OnBoolSetOnEvent += addr =>
                                             {

@@ -150,7 +150,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser
                 if (dut.BaseType is EnumType)
                 {
                     //dut type 為enum  但依tokenList判斷為struct
-                    if (tokenList.Where(x => x.TokenType == (byte)DutTokenType.VarDeclaration).Any())
+                    if (tokenList.Where(x => x.TokenType == (byte)DutTokenType.ELEMENT_NAME).Any())
                     {
                         // Any variable declaration token is enough to turn an enum into a struct,
                         // replacing the base type before parsing.
@@ -167,11 +167,11 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser
                 else if (dut.BaseType is StructType)
                 {
                      // dut type 為struct  但依tokenList判斷為enum
-                    if (!tokenList.Where(x => x.TokenType == (byte)DutTokenType.VarDeclaration).Any())
+                    if (!tokenList.Where(x => x.TokenType == (byte)DutTokenType.ELEMENT_NAME).Any())
                     {
                         // A struct becomes an enum only when it has no variable declaration and at
                         // least one enum value; otherwise it stays a struct, even with neither.
-                        if (tokenList.Where(x => x.TokenType == (byte)DutTokenType.EnumValue).Any())
+                        if (tokenList.Where(x => x.TokenType == (byte)DutTokenType.ENUM_NAME).Any())
                         {
                             dut.BaseType = new EnumType();
                             result = enumTextParser.Parse(dut.CodeSection, dut);

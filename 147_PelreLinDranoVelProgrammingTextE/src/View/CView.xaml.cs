@@ -366,7 +366,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.View
                         if (fbPou != null)
                         {
                             // Offline, the instance gets the function block's own name.
-                            Variable variableOfFbPou = new Variable(fbPou.Name, new DerivedType(fbPou.Name));
+                            Variable variableOfFbPou = new Variable(fbPou.Name, new DerivedType(fbPou.Name), VarScope.VAR);
                             OnDropVariable(variableOfFbPou);
                             canDrop = true;
                             return;
@@ -398,7 +398,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.View
                         {
                             // Online, the placeholder text is used as the instance name in place
                             // of the block's name.
-                            Variable variableOfFbPou = new Variable("?????", new DerivedType(fbPou.Name));
+                            Variable variableOfFbPou = new Variable("?????", new DerivedType(fbPou.Name), VarScope.VAR);
                             vm.PrintFbLayoutToTextEditorView(variableOfFbPou);
                             canDrop = true;
                         }

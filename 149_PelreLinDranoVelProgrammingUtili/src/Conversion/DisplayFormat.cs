@@ -42,7 +42,12 @@ public enum DisplayFormat
 	Display_Bin = Binary,
 	Display_Dec = Decimal,
 	Display_Float = GeneralFloating,
-	Display_STRH = ASCII
+	Display_STRH = ASCII,
+	// Names that the monitor table uses, and a row whose format is not chosen yet.
+	FloatingPoint = GeneralFloating,
+	ScientificFloatingPoint = ScientificFloating,
+	Automatic = Auto,
+	Undefined = 15
 }
 
 }

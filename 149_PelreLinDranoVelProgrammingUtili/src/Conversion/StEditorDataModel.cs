@@ -22,6 +22,11 @@ namespace PelreLin.DranoVel.Programming.Utility.Conversion
         D32_CNT_BIT = DWORD,
         FLOAT = DWORD,
         Display_X64 = LWORD,
+        // Names that the monitor table uses: a bit string shown in binary, the size taken from the
+        // address, and a row whose size is not chosen yet.
+        BIN = 6,
+        Automatic = 7,
+        Undefined = 8,
     }
 
     public enum BitSize

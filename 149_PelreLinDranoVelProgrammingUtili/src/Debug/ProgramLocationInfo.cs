@@ -58,7 +58,10 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
             /// <summary>
             /// 一次一步，不會進入Function Call
             /// </summary>
-            StepOver
+            StepOver,
+            // Marks of a breakpoint in the editor: the one execution is paused on, and the others.
+            ON_FOCUS,
+            SET
         }
     }
 }

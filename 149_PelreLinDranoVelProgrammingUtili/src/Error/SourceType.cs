@@ -20,6 +20,10 @@ namespace PelreLin.DranoVel.Programming.Utility.Error
         // The C compiler's (103) messages: of the compilation itself and of a C resource file.
         COMPILE,
         RESOURCE,
-        UI
+        UI,
+        // The ISP compiler's (137) messages: of a global variable table, a local variable table, a program body.
+        GlobalVarTable,
+        VarTable,
+        Program
     }
 }

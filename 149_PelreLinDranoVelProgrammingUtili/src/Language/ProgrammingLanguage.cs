@@ -39,6 +39,8 @@ namespace PelreLin.DranoVel.Programming.Utility.Language
         C,
         [Description("STL")]
         STL,
-        SFC_C
+        SFC_C,
+        // A location of no one language (the debugger's answer when no editor says otherwise).
+        All
     }
 }

@@ -13,6 +13,9 @@ namespace PelreLin.DranoVel.Programming.Utility.Option
         // The modes that the programming options page sets: names shown as symbols, or as
         // numeric addresses.
         modeSymbol = 4,
-        modeNumbericEx = 5
+        modeNumbericEx = 5,
+        // The monitor table's edit mode option: off (the previous mode stays), or automatic.
+        OFF = 6,
+        AUTO = 7
     }
 }

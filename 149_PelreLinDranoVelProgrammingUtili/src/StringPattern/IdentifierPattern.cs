@@ -33,7 +33,7 @@ namespace PelreLin.DranoVel.Programming.Utility.StringPattern
         /// may not end in "_" or contain "__". "_a" and "a_b" pass, while "1a", "a_" and "a__b"
         /// fail.
         /// </summary>
-        public static bool IsValidMultiLangIdentifier(string input)
+        public static bool IsValidMultiLangIdentifier(this string input)
         {
             if (string.IsNullOrEmpty(input))
             {

@@ -253,13 +253,6 @@ namespace PelreLin.DranoVel.Tag.Type
         NETTIME,
         MC_DynamicLimitsType,
         EPA_AXIS_GROUP_OBJECT,
-        ASMC_INSPECTION_TYPE,
-        // Names that the ladder model uses for the types above.
-        ELEM_BOOL = BOOL,
-        ELEM_TIME = TIME,
-        ELEM_DTIME = LTIME,
-        Pointer = POINTER,
-        TPOINTER = T_POINTER,
-        CPOINTER = C_POINTER
+        ASMC_INSPECTION_TYPE
     }
 }

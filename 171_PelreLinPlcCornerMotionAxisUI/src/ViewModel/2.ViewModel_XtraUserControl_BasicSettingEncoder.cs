@@ -1,6 +1,5 @@
 using PelreLin.Component.Common.UI;
 using PelreLin.Component.Common.Utils.Error;
-//TMPusing PelreLin.Component.Common.Utils.Logger;
 using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.Model.Errors;
 using PelreLin.Component.Motion.Axis.UI.ViewModel;

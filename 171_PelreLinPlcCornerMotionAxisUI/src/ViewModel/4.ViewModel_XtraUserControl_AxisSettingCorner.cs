@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using PelreLin.Component.Common.UI;
-//TMPusing PelreLin.Component.Common.UI.Interface;
 using PelreLin.Component.Common.Utils.Error;
 using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.Model.Errors;

@@ -3,13 +3,10 @@ using PelreLin.Component.Motion.Axis.UI;
 using PelreLin.Component.Motion.Axis.UI.ViewModel;
 using System;
 using System.Linq;
-//TMPusing PelreLin.Component.Common.Utils.MultiLang;
 using System.ComponentModel;
 using PelreLin.Component.Common.UI.ViewModel;
 using PelreLin.Component.Motion.Axis.Model;
 using SolsaVel.Common.Interface.DeviceBase;
-//TMPusing PelreLin.Component.Common.DB;
-//TMPusing PelreLin.Plc.Corner.Motion.Axis.Model.DB;
 
 namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel
 {
@@ -531,14 +528,14 @@ namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel
         internal bool IsBasicSettingPageGetErrors()
         {
             //servo or virtual servo (virtual)
-            if (this._AxisPtr.AxisType.Value.Equals((int)PelreLin.Component.Motion.Axis.Model.DB.AxisBaseConstValue.AxisType.管理軸_SERVO)
+            if (this._AxisPtr.AxisType.Value.Equals((int)AxisType.AXIS_TYPE_SERVO_MODE)
                 && VM_GraphicBase.IsErrorOccur(this.Vm_LinkDevice))
             {
                 return true;
             }
 
             //stepper (stepper)
-            if (this._AxisPtr.AxisType.Value.Equals((int)PelreLin.Component.Motion.Axis.Model.DB.AxisBaseConstValue.AxisType.管理軸_PULSE)
+            if (this._AxisPtr.AxisType.Value.Equals((int)AxisType.AXIS_TYPE_ENCODER)
                 && VM_GraphicBase.IsErrorOccur(this.EncoderDataSourceIdentifier)
                 )
             {

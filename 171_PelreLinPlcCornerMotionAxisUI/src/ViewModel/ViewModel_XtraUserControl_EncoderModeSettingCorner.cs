@@ -1,4 +1,3 @@
-//TMPusing PelreLin.Component.Common.UI.UIHelper;
 using PelreLin.Component.Motion.Axis.UI.ViewModel;
 using PelreLin.Plc.Corner.Motion.Axis.Model;
 

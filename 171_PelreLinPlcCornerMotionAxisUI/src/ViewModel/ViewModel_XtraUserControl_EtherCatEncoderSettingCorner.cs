@@ -1,4 +1,3 @@
-//TMPusing PelreLin.Component.Common.UI.UIHelper;
 using PelreLin.Plc.Corner.Motion.Axis.Model;
 
 namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel

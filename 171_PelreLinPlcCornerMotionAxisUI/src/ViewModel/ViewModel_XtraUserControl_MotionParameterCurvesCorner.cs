@@ -1,4 +1,3 @@
-//TMPusing PelreLin.Component.Common.UI.UIHelper;
 using PelreLin.Component.Motion.Axis.UI;
 using PelreLin.Plc.Corner.Motion.Axis.Model;
 using System;

@@ -133,21 +133,21 @@ namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel {
                 var item = (error as PelreLin.Component.Motion.Axis.Model.Errors.ParameterError).Parameter;
                 if (item.Equals(groupItems.Para_CircumferenceOrPitch))
                 {
-                    this.RefreshBindingControls(settingTabIndex: 0, this.Vm_CircumferenceOrPitch);
+                    this.RefreshBindingControls(viewIndex: 0, this.Vm_CircumferenceOrPitch);
                 }
                 else if (item.Equals(groupItems.Para_GearBoxInputC))
                 {
-                    this.RefreshBindingControls(settingTabIndex: 0, this.Vm_GearBoxInput);
+                    this.RefreshBindingControls(viewIndex: 0, this.Vm_GearBoxInput);
                 }
                 else if (item.Equals(groupItems.Para_GearBoxOutputD))
                 {
-                    this.RefreshBindingControls(settingTabIndex: 0, this.Vm_GearBoxOutput);
+                    this.RefreshBindingControls(viewIndex: 0, this.Vm_GearBoxOutput);
                 }
             }
             else if (error is AxisUnitNumeratorOutOfRangeError ||
                     error is AxisUnitDenominatorOutOfRangeError)
             {
-                this.RefreshBindingControls(settingTabIndex: 0, this.Vm_ServoGearRatioBtn);
+                this.RefreshBindingControls(viewIndex: 0, this.Vm_ServoGearRatioBtn);
             }
         }
         #endregion

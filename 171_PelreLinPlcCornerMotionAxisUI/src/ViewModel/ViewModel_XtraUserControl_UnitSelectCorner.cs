@@ -18,7 +18,7 @@ namespace PelreLin.Plc.Corner.Motion.Axis.UI.ViewModel
             // The unit combo is linked to the axis form parameter so the choice of units follows
             // the selected axis form.
             this.vm_UnitParaCombo = new VM_GraphicComboParUnitLinkMotorType(
-                 paraBasePtr: paraUbutItem, paraMotorTypePtr: paraAxisFormItem);
+                 unitParam: paraUbutItem, motorTypeParam: paraAxisFormItem);
         }
 
         protected override void DisposeEvent()

@@ -7,7 +7,6 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
    using PelreLin.Component.Motion.Axis.Model.ExternalDevice;
    using PelreLin.Component.Motion.Axis.Model.Interface;
    using PelreLin.Component.Motion.Axis.UI.ViewModel;
-   using PelreLin.Component.Motion.Axis.UI.Views;
    using PelreLin.Plc.WJ.Motion.Axis.Model;
 
    /// <summary>

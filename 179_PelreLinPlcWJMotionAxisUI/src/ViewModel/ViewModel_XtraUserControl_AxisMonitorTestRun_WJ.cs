@@ -4,7 +4,6 @@ using PelreLin.Component.Motion.Axis.UI;
 using PelreLin.Component.Motion.Axis.UI.View;
 using PelreLin.Component.Motion.Axis.UI.ViewModel;
 using PelreLin.Plc.WJ.Motion.Axis.Model;
-using PelreLin.Plc.WJ.Motion.Axis.UI.View;
 using System;
 using System.Windows.Forms;
 

@@ -1,9 +1,7 @@
 using PelreLin.Component.Common.MultiLangMsg;
 using PelreLin.Component.Common.UI;
-using PelreLin.Component.Common.UI.Object;
 using PelreLin.Component.Common.Utils;
 using PelreLin.Component.Common.Utils.Error;
-using PelreLin.Component.Common.Utils.Language;
 using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.Model.GroupViewItem;
 using PelreLin.Component.Motion.Axis.UI;
@@ -53,7 +51,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
             get
             {
                 // 僅伺服軸且非 EtherCat 機種時，才開放設定交握訊息，其餘時機禁止
-                if (AxisType.Equals(AxisPropertiesWJ.SingleAxisType.Servo) && !_AxisProperties.IsEtherCatMachine) { return true; }
+                if (AxisType.Equals(AxisPropertiesWJ.SingleAxisType.Servo_Axis) && !_AxisProperties.IsEtherCatMachine) { return true; }
                 return false;
             }
         }
@@ -93,15 +91,15 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
                 // page. For any other type both page models stay null.
                 switch (AxisType)
                 {
-                    case AxisPropertiesWJ.SingleAxisType.Servo:
-                    case AxisPropertiesWJ.SingleAxisType.External:
+                    // The WJ model has one servo type (Servo_Axis) and one encoder type (Encoder_Axis).
+                    case AxisPropertiesWJ.SingleAxisType.Servo_Axis:
                         {
                             vModel_XtraUserControl_ServoPage = new ViewModel_XtraUserControl_ServoPage(ViewController);
 
                             break;
                         }
 
-                    case AxisPropertiesWJ.SingleAxisType.EssentialEncoder:
+                    case AxisPropertiesWJ.SingleAxisType.Encoder_Axis:
                         {
                             vModel_XtraUserControl_EncoderPage = new ViewModel_XtraUserControl_EncoderPage(ViewController);
                             break;
@@ -190,7 +188,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
 
             switch(error)
             {
-                case Errors.ServoAxisNoBindingDeviceError tempError:
+                case Component.Motion.Axis.Model.Errors.ServoAxisNoBindingDeviceError tempError:
                     {
                         // The servo page controls are refreshed before focus moves, so the error
                         // field exists when it is focused. This assumes the servo page model was
@@ -355,7 +353,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
             {
                 try
                 {
-                    var uShortIndex = Extension.StringExtension.ConvertHexStringToUInt16(value);
+                    var uShortIndex = Extension.ConvertExtension.ConvertHexStringToUInt16(value);
                     // The three system indexes are refused with a warning, and the stored index
                     // and display stay as they were.
                     switch (uShortIndex)
@@ -392,7 +390,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
             {
                 try
                 {
-                    _groupItemPtr._UserDefinedData.Subindex = Extension.StringExtension.ConvertHexStringToUInt16(value);
+                    _groupItemPtr._UserDefinedData.Subindex = Extension.ConvertExtension.ConvertHexStringToUInt16(value);
                     OnPropertyChanged(nameof(SubIndex));
                 }
                 catch { /*noneed*/ }
@@ -407,7 +405,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
                 {
                     // The length is parsed as hex, while the getter shows it in decimal. Example:
                     // "10" entered is stored as 16 and shown as "16".
-                    _groupItemPtr._UserDefinedData.Length = Extension.StringExtension.ConvertHexStringToUInt16(value);
+                    _groupItemPtr._UserDefinedData.Length = Extension.ConvertExtension.ConvertHexStringToUInt16(value);
                     var totalLength = CalTotalLength();
                     // When a new length pushes the total past 8 bytes, the user item is unchecked
                     // instead of refusing the length.

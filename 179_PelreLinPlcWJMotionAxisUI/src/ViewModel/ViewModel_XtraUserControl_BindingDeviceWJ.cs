@@ -2,9 +2,6 @@ using PelreLin.Component.Common.UI.ViewModel;
 using PelreLin.Component.Motion.Axis.UI.ViewModel;
 using PelreLin.Plc.WJ.Motion.Axis.Model;
 using System.ComponentModel;
-using PelreLin.Component.Common.UI.Extend;
-using PelreLin.Component.Common.UI.ViewModelControl;
-using PelreLin.Component.Common.Utils.Assert;
 using PelreLin.Component.Motion.Axis.Model;
 using SolsaVel.Common.Interface.DeviceBase;
 

@@ -4,7 +4,6 @@ using PelreLin.Plc.WJ.Motion.Axis.Model;
 using System.ComponentModel;
 using PelreLin.Component.Common.UI.ViewModel;
 using PelreLin.Component.Motion.Axis.Model;
-using PelreLin.Component.Motion.Axis.UI.ViewModelExtend;
 namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
 {
 	/// <summary>

@@ -1,7 +1,6 @@
 using PelreLin.Component.Common.UI.ViewModel;
 using PelreLin.Component.Motion.Axis.UI.ViewModel;
 using PelreLin.Plc.WJ.Motion.Axis.Model;
-using PelreLin.Component.Common.Utils.Assert;
 using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.UI.ViewModelControl;
 namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel

@@ -2,7 +2,6 @@ using PelreLin.Component.Common.UI;
 using PelreLin.Component.Common.UI.ViewModel;
 using PelreLin.Component.Common.Utils;
 using PelreLin.Component.Common.Utils.Error;
-using PelreLin.Component.Common.Utils.ExtensionMethod;
 using PelreLin.Plc.WJ.Motion.Axis.Model;
 
 namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel

@@ -6,7 +6,6 @@ using PelreLin.Component.Common.Utils;
 using PelreLin.Component.Common.Utils.Error;
 using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.Model.Errors;
-using PelreLin.Component.Motion.Axis.Model.ExtensionMethod;
 using PelreLin.Component.Motion.Axis.UI.ViewModel;
 using PelreLin.Plc.WJ.Motion.Axis.Model;
 using PelreLin.Plc.WJ.Motion.Axis.Model.PeckLogic.Servo;

@@ -11,6 +11,15 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Compare
 
         /// <summary>The view of this side: its scrolling and splitter, for scrolling both sides together.</summary>
         IDiffEventHandler EventHandlerController { get; set; }
+
+        /// <summary>The view that shows this side.</summary>
+        object Content { get; set; }
+
+        /// <summary>Moves to the next difference after selectLine (-1: after the caret).</summary>
+        void OnNext(int selectLine = -1);
+
+        /// <summary>Moves to the previous difference before selectLine (-1: before the caret).</summary>
+        void OnPrevious(int selectLine = -1);
     }
 
     /// <summary>The side of a comparison: the old version stands on the left, the new one on the right.</summary>
@@ -27,7 +36,16 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Compare
     {
         Added,
         Deleted,
-        Context
+        Context,
+        // A line on both sides whose text differs.
+        Modify,
+        // Names the text editors' compare views use for the kinds above.
+        Add = Added,
+        ADD = Added,
+        Remove = Deleted,
+        LeftOnly = Deleted,
+        None = Context,
+        UNCHANGE = Context,
     }
 
     /// <summary>Keeps the comparison view that is active.</summary>

@@ -22,7 +22,14 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Layout
 
         public virtual string Footer => string.Empty;
 
-        public virtual string Text => DisplayName;
+        private string text;
+
+        /// <summary>The document's text; until one is set, its display name.</summary>
+        public virtual string Text
+        {
+            get { return text ?? DisplayName; }
+            set { Set(ref text, value); }
+        }
 
         public bool IsCurrentDocumentPanel
         {

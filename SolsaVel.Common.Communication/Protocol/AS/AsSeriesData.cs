@@ -134,6 +134,23 @@ namespace SolsaVel.Common.Communication.Protocol.AS
     }
 
     /// <summary>
+    /// The EtherCAT parameter table of the CPU: a 32-byte header (parameter count, reserved
+    /// bytes, header and data checksums) and its items.
+    /// </summary>
+    public class AsEcatParameterData
+    {
+        public ulong ParameterNumber { get; set; }
+
+        public byte[] Reserve { get; set; } = new byte[16];
+
+        public uint HeaderChecksum { get; set; }
+
+        public uint ParameterDataChecksum { get; set; }
+
+        public List<AsEcatParameterDataItem> ParameterDataItemList { get; set; } = new List<AsEcatParameterDataItem>();
+    }
+
+    /// <summary>
     /// An object of a drive on the EtherCAT bus of the CPU: node, index, sub-index, up to 16 data
     /// bytes, data type, command and the state the CPU reports for it.
     /// </summary>

@@ -116,6 +116,13 @@ namespace SolsaVel.Common.Communication.Protocol.IO_Link
 
         internal static string Ascii(byte[] data, int offset, int length) =>
             Encoding.ASCII.GetString(data, offset, Math.Max(0, Math.Min(length, data.Length - offset))).TrimEnd('\0');
+
+        // The data-storage flag values the AS device view (006) sets: 1 on, 0 off.
+        public static class DataStorageActiveStates { public const byte Disable = 0, Enable = 1; }
+
+        public static class DataStorageDownloadEnables { public const byte Disable = 0, Enable = 1; }
+
+        public static class DataStorageUploadEnables { public const byte Disable = 0, Enable = 1; }
     }
 
     /// <summary>

@@ -131,6 +131,26 @@ namespace SolsaVel.Common.Communication.Protocol.IO_Link
         public ProcessData ProcessDataInput { get; set; }
 
         public ProcessData ProcessDataOutput { get; set; }
+
+        public CheckOnlineConditionInfo CheckOnlineCondition { get; set; }
+    }
+
+    /// <summary>
+    /// What the master checks before a port's device goes online: the checksum of the device's
+    /// settings, read at the given ISDU subindex (1 unless the device is known: this tree's own default).
+    /// </summary>
+    public class CheckOnlineConditionInfo
+    {
+        public CheckOnlineConditionInfo(byte portIndex)
+        {
+            PortIndex = portIndex;
+        }
+
+        public byte PortIndex { get; }
+
+        public uint Checksum { get; set; }
+
+        public byte Subindex { get; set; } = 1;
     }
 
     /// <summary>
@@ -199,6 +219,21 @@ namespace SolsaVel.Common.Communication.Protocol.IO_Link
         None = 0,
         Read_OK = 1,
         Write_OK = 2,
+        // Members that the AS device view (006) names.
+        Busy,
+        NgAnswer,
+        NoServiceButBusy,
+        NoServiceStarted,
+        ParaError,
+        ServiceFailed,
+        ServiceFailedNegativeAnswer,
+        ServiceOk,
+        Success,
+        BusyRejected,
+        NegativeAcknowledge,
+        NoResponse,
+        PacketNotRequested,
+        PositiveAcknowledgeWithData,
     }
 
     /// <summary>

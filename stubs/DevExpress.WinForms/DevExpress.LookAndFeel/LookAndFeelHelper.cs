@@ -4,9 +4,9 @@ namespace DevExpress.LookAndFeel
     public static class LookAndFeelHelper
     {
         /// <summary>The colours that mark found search text: the system's selection colours.</summary>
-        public static DevExpress.Utils.AppearanceObject GetHighlightSearchAppearance(UserLookAndFeel lookAndFeel, bool focused)
+        public static DevExpress.Utils.AppearanceDefault GetHighlightSearchAppearance(UserLookAndFeel lookAndFeel, bool focused)
         {
-            var appearance = new DevExpress.Utils.AppearanceObject();
+            var appearance = new DevExpress.Utils.AppearanceDefault();
             appearance.BackColor = focused ? System.Drawing.SystemColors.Highlight : System.Drawing.SystemColors.InactiveCaption;
             appearance.ForeColor = focused ? System.Drawing.SystemColors.HighlightText : System.Drawing.SystemColors.InactiveCaptionText;
             return appearance;

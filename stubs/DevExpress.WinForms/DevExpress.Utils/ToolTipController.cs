@@ -38,5 +38,10 @@ namespace DevExpress.Utils
             if (disposing) toolTip.Dispose();
             base.Dispose(disposing);
         }
+
+        public event ToolTipControllerGetActiveObjectInfoEventHandler GetActiveObjectInfo;
+
+        /// <summary>The stand-in shows no icon in its hints; the type is only kept.</summary>
+        public void SetToolTipIconType(Control control, ToolTipIconType type) { }
     }
 }

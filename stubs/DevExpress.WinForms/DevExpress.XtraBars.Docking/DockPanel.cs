@@ -181,5 +181,27 @@ namespace DevExpress.XtraBars.Docking
             }
             base.Dispose(disposing);
         }
+
+        /// <summary>What the user may do with the panel.</summary>
+        public DockPanelOptions Options { get; } = new DockPanelOptions();
+
+        /// <summary>The size the panel had before it was docked.</summary>
+        public Size OriginalSize { get; set; }
+        public int SavedIndex { get; set; }
+        public bool SavedMdiDocument { get; set; }
+        public bool FloatVertical { get; set; }
+        public bool DockedAsTabbedDocument { get; set; }
+    }
+}
+
+namespace DevExpress.XtraBars.Docking
+{
+    public class DockPanelOptions
+    {
+        public bool AllowFloating { get; set; } = true;
+        public bool FloatOnDblClick { get; set; } = true;
+        public bool ShowAutoHideButton { get; set; } = true;
+        public bool ShowCloseButton { get; set; } = true;
+        public bool ShowMaximizeButton { get; set; } = true;
     }
 }

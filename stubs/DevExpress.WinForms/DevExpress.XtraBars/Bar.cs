@@ -79,6 +79,9 @@ namespace DevExpress.XtraBars
         }
 
         public void Dispose() => ClearLinks();
+
+        /// <summary>Where the bar stands in its row, in pixels from the row's start.</summary>
+        public int Offset { get; set; }
     }
 
     public enum BarItemLinkAlignment
@@ -98,5 +101,7 @@ namespace DevExpress.XtraBars
         public int MinHeight { get; set; }
         public bool MultiLine { get; set; }
         public bool UseWholeRow { get; set; }
+
+        public bool DrawSizeGrip { get; set; }
     }
 }

@@ -60,5 +60,9 @@ namespace DevExpress.XtraBars
                 Down = GroupIndex != 0 || !Down;
             base.OnClick(link);
         }
+
+        public BarItemPaintStyle PaintStyle { get; set; }
+        public DevExpress.Utils.DefaultBoolean ShowItemShortcut { get; set; }
+        public bool VisibleInSearchMenu { get; set; } = true;
     }
 }

@@ -26,5 +26,9 @@ namespace DevExpress.XtraBars
                 EditValueChanged?.Invoke(this, EventArgs.Empty);
             }
         }
+
+        public BarItemContentAlignment ContentHorizontalAlignment { get; set; }
+        public DevExpress.Utils.HorzAlignment CaptionAlignment { get; set; }
+        public bool CanOpenEdit { get; set; } = true;
     }
 }

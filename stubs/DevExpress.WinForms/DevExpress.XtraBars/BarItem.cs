@@ -49,6 +49,8 @@ namespace DevExpress.XtraBars
         public bool CausesValidation { get; set; }
         public DevExpress.XtraBars.Ribbon.RibbonItemStyles RibbonStyle { get; set; }
         public BarItemImageOptions ImageOptions { get; } = new BarItemImageOptions();
+        /// <summary>The item's image, the same as ImageOptions.Image.</summary>
+        public Image Glyph { get { return ImageOptions.Image; } set { ImageOptions.Image = value; } }
         /// <summary>Which end of the bar the item's links stand at.</summary>
         public BarItemLinkAlignment Alignment { get; set; }
         /// <summary>The shortcut text shown beside the caption in a menu.</summary>
@@ -106,5 +108,6 @@ namespace DevExpress.XtraBars
         public Image LargeImage { get { return largeImage; } set { largeImage = value; Changed?.Invoke(this, EventArgs.Empty); } }
         public int ImageIndex { get { return imageIndex; } set { imageIndex = value; Changed?.Invoke(this, EventArgs.Empty); } }
         public int LargeImageIndex { get { return largeImageIndex; } set { largeImageIndex = value; Changed?.Invoke(this, EventArgs.Empty); } }
+        public DevExpress.Utils.Svg.SvgImage SvgImage { get; set; }
     }
 }

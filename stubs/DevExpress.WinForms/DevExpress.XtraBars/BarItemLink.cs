@@ -12,5 +12,8 @@ namespace DevExpress.XtraBars
         public BarItem Item { get; }
         public bool BeginGroup { get; set; }
         public BarItemPaintStyle PaintStyle { get; set; }
+
+        /// <summary>The stand-in shows no hint over bar links, so there is none to hide.</summary>
+        public void HideHint() { }
     }
 }

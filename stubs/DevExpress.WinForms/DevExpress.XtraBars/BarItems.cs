@@ -33,10 +33,25 @@ namespace DevExpress.XtraBars
             Checked = !Checked;
             base.OnClick(link);
         }
+
+        public BarItemContentAlignment ContentHorizontalAlignment { get; set; }
+        public BarItemPaintStyle PaintStyle { get; set; }
+        /// <summary>Check items of one group index exclude each other.</summary>
+        public int GroupIndex { get; set; }
+        public bool BindableChecked { get { return Checked; } set { Checked = value; } }
     }
 
     public class BarSubItem : BarItem
     {
+        public BarSubItem() { }
+
+        public BarSubItem(BarManager manager, string caption)
+        {
+            Manager = manager;
+            Caption = caption;
+            manager?.Items.Add(this);
+        }
+
         public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
         public LinksInfo LinksPersistInfo { get; } = new LinksInfo();
 

@@ -105,6 +105,13 @@ namespace DevExpress.XtraBars
                 dock.ResumeLayout();
             }
         }
+
+        public event HighlightedLinkChangedEventHandler HighlightedLinkChanged;
+        public bool ShowScreenTipsInToolbars { get; set; } = true;
+        public bool ShowScreenTipsInMenus { get; set; }
+        public bool ShowShortcutInScreenTips { get; set; } = true;
+        public bool UseAltKeyForMenu { get; set; } = true;
+        public bool UseF10KeyForMenu { get; set; } = true;
     }
 
     public class BarManagerItems : Collection<BarItem>

@@ -21,7 +21,7 @@ namespace DevExpress.XtraBars
         }
 
         /// <summary>A link with user settings; with Width, the width of the item's editor.</summary>
-        public LinkPersistInfo(BarLinkUserDefines userDefine, BarItem item, string keyTip, bool visible, bool mostRecentlyUsed, bool userVisible, int width) : this(item, false)
+        public LinkPersistInfo(BarLinkUserDefines userDefine, BarItem item, string keyTip, bool beginGroup, bool pinned, bool visible, int width) : this(item, beginGroup)
         {
             UserDefine = userDefine;
             Width = width;

@@ -20,5 +20,7 @@ namespace DevExpress.XtraDiagram
             get { return borderSize; }
             set { if (borderSize == value) return; borderSize = value; OnChanged(); }
         }
+        /// <summary>Dash and gap lengths of the border line; null draws it solid.</summary>
+        public DevExpress.Diagram.Core.DiagramDoubleCollection BorderDashPattern { get; set; }
     }
 }

@@ -13,12 +13,31 @@ namespace DevExpress.XtraDiagram
 
         public DiagramItemCollection Items { get; }
 
+        /// <summary>Whether the user may drop new items into the container.</summary>
+        public bool CanAddItems { get; set; } = true;
+
+        /// <summary>Whether the items inside may be selected.</summary>
+        public bool ItemsCanSelect { get; set; } = true;
+
+        /// <summary>Whether the items inside are cut at the container's edges.</summary>
+        public bool ClipItemsToBounds { get; set; }
+
         internal override void Paint(Graphics g, RectangleF bounds)
         {
             base.Paint(g, bounds);
             foreach (DiagramItem item in Items)
-                if (item.Visible) item.Paint(g, item.Bounds);
+            {
+                if (!item.Visible) continue;
+                if (OwnerControl != null) OwnerControl.PaintItem(g, item);
+                else item.Paint(g, item.Bounds);
+            }
         }
+
+        /// <summary>Whether the items inside may be moved.</summary>
+        public bool ItemsCanMove { get; set; } = true;
+
+        /// <summary>Where the container may be taken to drag it.</summary>
+        public DevExpress.Diagram.Core.ContainerDragMode DragMode { get; set; }
     }
 
     /// <summary>The items of a diagram or of a container; adding one makes this its parent.</summary>
@@ -39,15 +58,18 @@ namespace DevExpress.XtraDiagram
             item.ParentItem = owner;
             item.Diagram = diagram;
             (diagram ?? owner?.OwnerControl)?.OnItemsChanged();
+            (diagram ?? owner?.OwnerControl)?.RaiseItemsChanged(item, ItemsChangedAction.Add);
         }
 
         protected override void RemoveItem(int index)
         {
             DiagramItem item = this[index];
+            DiagramControl control = diagram ?? owner?.OwnerControl;
             base.RemoveItem(index);
             item.ParentItem = null;
             item.Diagram = null;
-            (diagram ?? owner?.OwnerControl)?.OnItemsChanged();
+            control?.OnItemsChanged();
+            control?.RaiseItemsChanged(item, ItemsChangedAction.Remove);
         }
 
         protected override void ClearItems()
@@ -56,5 +78,6 @@ namespace DevExpress.XtraDiagram
             base.ClearItems();
             (diagram ?? owner?.OwnerControl)?.OnItemsChanged();
         }
+        public void AddRange(System.Collections.Generic.IEnumerable<DiagramItem> items) { foreach (var item in items) Add(item); }
     }
 }

@@ -19,7 +19,7 @@ namespace DevExpress.XtraDiagram
             BackColor = Color.White;
         }
 
-        public event EventHandler SelectionChanged;
+        public event EventHandler<DiagramSelectionChangedEventArgs> SelectionChanged;
 
         public DiagramItemCollection Items { get; }
         public List<DiagramItem> SelectedItems { get; } = new List<DiagramItem>();
@@ -42,7 +42,7 @@ namespace DevExpress.XtraDiagram
             SelectedItems.Clear();
             if (item != null && item.CanSelect) SelectedItems.Add(item);
             Invalidate();
-            SelectionChanged?.Invoke(this, EventArgs.Empty);
+            SelectionChanged?.Invoke(this, new DiagramSelectionChangedEventArgs());
         }
 
         public void ClearSelection() => SelectItem(null);
@@ -50,9 +50,11 @@ namespace DevExpress.XtraDiagram
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            if (updateCount > 0) return;
             e.Graphics.ScaleTransform(zoomFactor, zoomFactor);
+            PaintBackground(e.Graphics);
             foreach (DiagramItem item in Items)
-                if (item.Visible) item.Paint(e.Graphics, item.Bounds);
+                if (item.Visible) PaintItem(e.Graphics, item);
             foreach (DiagramItem item in SelectedItems)
             {
                 RectangleF r = item.Bounds;

@@ -7,7 +7,7 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraDiagram
 {
-    public class DiagramItem : Component
+    public partial class DiagramItem : Component
     {
         PointFloat position;
         float width = 100, height = 75;
@@ -22,6 +22,9 @@ namespace DevExpress.XtraDiagram
         public object Tag { get; set; }
         public DiagramContainer ParentItem { get; internal set; }
         public SizeF MinSize { get; set; }
+        public float MinWidth { get { return MinSize.Width; } set { MinSize = new SizeF(value, MinSize.Height); } }
+        public float MinHeight { get { return MinSize.Height; } set { MinSize = new SizeF(MinSize.Width, value); } }
+        public bool IsSelected => OwnerControl != null && OwnerControl.SelectedItems.Contains(this);
         public System.Windows.Forms.Padding Padding { get; set; }
         public bool CanCopy { get; set; } = true;
         public bool CanDelete { get; set; } = true;
@@ -90,5 +93,11 @@ namespace DevExpress.XtraDiagram
             if (Appearance.BorderSize > 0 && !Appearance.BorderColor.IsEmpty && Appearance.BorderColor.A > 0)
                 using (var pen = new Pen(Appearance.BorderColor, Appearance.BorderSize)) g.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
         }
+
+        /// <summary>The item's rotation in degrees (kept; the stand-in draws items unrotated).</summary>
+        public float Angle { get; set; }
+
+        /// <summary>The layer that handles the item's selection; null for the diagram's default.</summary>
+        public DevExpress.Diagram.Core.ISelectionLayer SelectionLayer { get; set; }
     }
 }

@@ -17,6 +17,9 @@ namespace DevExpress.XtraDiagram
 
         public DevExpress.Diagram.Core.ShapeDescription Shape { get; set; }
 
+        /// <summary>Where connectors may attach, relative to the shape's size; null for the defaults.</summary>
+        public PointCollection ConnectionPoints { get; set; }
+
         public string Content
         {
             get { return content; }

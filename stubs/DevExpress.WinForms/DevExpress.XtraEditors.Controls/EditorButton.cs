@@ -45,6 +45,8 @@ namespace DevExpress.XtraEditors.Controls
         public bool Visible { get; set; } = true;
         public bool Enabled { get; set; } = true;
         public object Tag { get; set; }
+
+        public DevExpress.Utils.AppearanceObject Appearance { get; } = new DevExpress.Utils.AppearanceObject();
     }
 
     public class EditorButtonCollection : Collection<EditorButton>

@@ -18,5 +18,6 @@ namespace DevExpress.XtraEditors.Mask
             if (MaskType != MaskType.RegEx || string.IsNullOrEmpty(EditMask)) return true;
             return Regex.IsMatch(text ?? string.Empty, "^(?:" + EditMask + ")$");
         }
+        public bool IgnoreMaskBlank { get; set; } = true;
     }
 }

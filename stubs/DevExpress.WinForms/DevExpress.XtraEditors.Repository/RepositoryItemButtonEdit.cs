@@ -14,5 +14,7 @@ namespace DevExpress.XtraEditors.Repository
             get { return textEditStyle; }
             set { textEditStyle = value; OnPropertiesChanged(); }
         }
+
+        public DevExpress.XtraEditors.Controls.BorderStyles ButtonsStyle { get; set; }
     }
 }

@@ -31,5 +31,8 @@ namespace DevExpress.XtraEditors.Repository
             get { return caption; }
             set { caption = value ?? string.Empty; OnPropertiesChanged(); }
         }
+        public bool AllowGrayed { get; set; }
+        public object DisplayValueGrayed { get; set; }
+        public DevExpress.Utils.VertAlignment GlyphVerticalAlignment { get; set; }
     }
 }

@@ -8,6 +8,7 @@ namespace DevExpress.XtraEditors.Repository
 {
     public class RepositoryItemRadioGroup : RepositoryItem
     {
+        public bool AllowMouseWheel { get; set; } = true;
         public RepositoryItemRadioGroup()
         {
             Items.Changed += (s, e) => OnPropertiesChanged();

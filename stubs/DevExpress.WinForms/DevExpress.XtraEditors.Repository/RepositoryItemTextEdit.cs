@@ -79,6 +79,7 @@ namespace DevExpress.XtraEditors.Repository
             get { return useSystemPasswordChar; }
             set { useSystemPasswordChar = value; OnPropertiesChanged(); }
         }
+        public event System.ComponentModel.CancelEventHandler Validating;
     }
 
     /// <summary>The image shown before an editor's text.</summary>

@@ -4,7 +4,7 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraEditors
 {
-    public class GroupControl : GroupBox
+    public class GroupControl : GroupBox, System.ComponentModel.ISupportInitialize
     {
         string caption = string.Empty;
         bool showCaption = true;
@@ -31,5 +31,9 @@ namespace DevExpress.XtraEditors
             get { return showCaption; }
             set { showCaption = value; base.Text = showCaption ? caption : string.Empty; }
         }
+
+        public void BeginInit() => SuspendLayout();
+
+        public void EndInit() => ResumeLayout();
     }
 }

@@ -6,6 +6,10 @@ namespace DevExpress.XtraEditors
 {
     public class PanelControl : Panel
     {
+        DevExpress.LookAndFeel.UserLookAndFeel lookAndFeel;
+
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel => lookAndFeel ?? (lookAndFeel = new DevExpress.LookAndFeel.UserLookAndFeel(this));
+
         public PanelControl()
         {
             Appearance.Changed += (s, e) => AppearanceObjectApplier.Apply(Appearance, this);

@@ -49,5 +49,6 @@ namespace DevExpress.XtraEditors
         }
 
         public ImageAlignToText ImageToTextAlignment { get; set; }
+        public ImageLocation Location { get; set; }
     }
 }

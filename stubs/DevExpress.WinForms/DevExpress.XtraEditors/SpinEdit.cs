@@ -54,5 +54,35 @@ namespace DevExpress.XtraEditors
             DecimalPlaces = properties.IsFloatValue ? 2 : 0;
             ReadOnly = properties.ReadOnly;
         }
+    
+        /// <summary>Raised before an up or down step; a handler that sets Handled stops the step.</summary>
+        public event DevExpress.XtraEditors.Controls.SpinEventHandler Spin;
+        /// <summary>Raised when an entered value is not valid.</summary>
+        public event DevExpress.XtraEditors.Controls.InvalidValueExceptionEventHandler InvalidValue;
+
+        public override void UpButton()
+        {
+            var args = new DevExpress.XtraEditors.Controls.SpinEventArgs(true);
+            Spin?.Invoke(this, args);
+            if (!args.Handled) base.UpButton();
+        }
+
+        public override void DownButton()
+        {
+            var args = new DevExpress.XtraEditors.Controls.SpinEventArgs(false);
+            Spin?.Invoke(this, args);
+            if (!args.Handled) base.DownButton();
+        }
+
+        protected override void OnValidating(System.ComponentModel.CancelEventArgs e)
+        {
+            decimal number;
+            if (!decimal.TryParse(Text, out number) || number < Minimum || number > Maximum)
+            {
+                var args = new DevExpress.XtraEditors.Controls.InvalidValueExceptionEventArgs(Text);
+                InvalidValue?.Invoke(this, args);
+            }
+            base.OnValidating(e);
+        }
     }
 }

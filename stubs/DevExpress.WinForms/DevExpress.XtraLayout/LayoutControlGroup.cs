@@ -6,6 +6,7 @@ namespace DevExpress.XtraLayout
 {
     public class LayoutControlGroup : BaseLayoutItem
     {
+        public DevExpress.Utils.GroupStyle GroupStyle { get; set; }
         public LayoutControlGroup()
         {
             Items = new LayoutGroupItems(this);

@@ -8,9 +8,16 @@ namespace DevExpress.XtraPrinting
         public Document Document { get; } = new Document();
     }
 
+    public class PrintingSystem : PrintingSystemBase
+    {
+    }
+
     public class Document
     {
         public List<Page> Pages { get; } = new List<Page>();
+
+        /// <summary>How many pages wide the printout is scaled to; 0 leaves it unscaled.</summary>
+        public int AutoFitToPagesWidth { get; set; }
 
         public bool IsEmpty => Pages.Count == 0;
     }

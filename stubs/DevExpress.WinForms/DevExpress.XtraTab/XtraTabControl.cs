@@ -98,6 +98,14 @@ namespace DevExpress.XtraTab
 
         /// <summary>The image shown on the page's tab.</summary>
         public DevExpress.XtraEditors.Repository.ContextImageOptions ImageOptions { get; } = new DevExpress.XtraEditors.Repository.ContextImageOptions();
+
+        /// <summary>Whether a control that gets the focus is scrolled into view; false keeps the page where it is scrolled.</summary>
+        public bool AlwaysScrollActiveControlIntoView { get; set; } = true;
+
+        protected override System.Drawing.Point ScrollToControl(Control activeControl)
+        {
+            return AlwaysScrollActiveControlIntoView ? base.ScrollToControl(activeControl) : DisplayRectangle.Location;
+        }
     }
 
     public class PageAppearance

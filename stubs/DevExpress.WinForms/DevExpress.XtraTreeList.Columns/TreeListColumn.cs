@@ -88,5 +88,17 @@ namespace DevExpress.XtraTreeList.Columns
             if (disposing) TreeList?.Columns.Remove(this);
             base.Dispose(disposing);
         }
+
+        /// <summary>Makes the column as wide as its header and the widest text of the shown rows.</summary>
+        public void BestFit()
+        {
+            if (TreeList == null) return;
+            int best = System.Windows.Forms.TextRenderer.MeasureText(GetCaption(), TreeList.Font).Width;
+            foreach (var node in TreeList.GetVisibleNodes())
+                best = Math.Max(best, System.Windows.Forms.TextRenderer.MeasureText(TreeList.GetNodeDisplayText(node, this) ?? string.Empty, TreeList.Font).Width);
+            Width = best + 12;
+        }
+        public int SortIndex { get; set; } = -1;
+        public DevExpress.XtraGrid.ColumnSortMode SortMode { get; set; }
     }
 }

@@ -68,6 +68,7 @@ namespace DevExpress.XtraTreeList.Nodes
                 if (checkState == value) return;
                 checkState = value;
                 TreeList?.RefreshRowsInfo();
+                TreeList?.RaiseAfterCheckNode(this);
             }
         }
 
@@ -128,5 +129,8 @@ namespace DevExpress.XtraTreeList.Nodes
             foreach (TreeListNode child in Nodes) child.SetCheckStateAll(state);
             TreeList?.RefreshRowsInfo();
         }
+
+        /// <summary>How the check boxes of this node's children are drawn (check boxes or radio buttons).</summary>
+        public DevExpress.XtraTreeList.NodeCheckBoxStyle ChildrenCheckBoxStyle { get; set; }
     }
 }

@@ -16,3 +16,8 @@ namespace DevExpress.XtraTreeList
         Radio
     }
 }
+
+namespace DevExpress.XtraTreeList
+{
+    public enum NodeCheckBoxStyle { Default, Check, Radio }
+}

@@ -123,6 +123,7 @@ namespace DevExpress.XtraTreeList
         public event CustomRowFilterEventHandler CustomRowFilter;
         public event EventHandler ColumnFilterChanged;
         public event CancelEventHandler ShowingEditor;
+        public event EventHandler ShownEditor;
         public event GetCustomNodeCellStyleEventHandler NodeCellStyle;
         public event GetCustomNodeCellEditEventHandler CustomNodeCellEdit;
         public event PopupMenuShowingEventHandler PopupMenuShowing;
@@ -318,6 +319,7 @@ namespace DevExpress.XtraTreeList
         {
             if (IsLoading) return;
             Data.SetDataSource(dataSource, dataMember);
+            if (Columns.Count == 0) PopulateColumns();
             CurrencyManager = dataSource != null && BindingContext != null ? BindingContext[dataSource, dataMember] as CurrencyManager : null;
             RefreshDataSource();
         }
@@ -530,6 +532,19 @@ namespace DevExpress.XtraTreeList
 
         /// <summary>The width of the fixed-column separator line.</summary>
         public int FixedLineWidth { get; set; } = 2;
+
+        /// <summary>Collapses the nodes of the given level and deeper; the nodes above keep their state.</summary>
+        public void CollapseToLevel(int level)
+        {
+            BeginUpdate();
+            NodesIterator.DoOperation(n => { if (n.Level >= level) n.Expanded = false; });
+            EndUpdate();
+        }
+
+        /// <summary>The printing stand-in (XtraPrinting) is in this assembly.</summary>
+        public bool IsPrintingAvailable => true;
+
+        public UserLookAndFeel LookAndFeel => lookAndFeel;
 
         public void CollapseAll()
         {
@@ -781,6 +796,7 @@ namespace DevExpress.XtraTreeList
             activeEditor.Leave += (s, e) => { PostEditor(); CloseEditor(); };
             Controls.Add(activeEditor);
             activeEditor.Focus();
+            ShownEditor?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Writes the editor's text to the cell, converted to the type of the value it replaces.</summary>

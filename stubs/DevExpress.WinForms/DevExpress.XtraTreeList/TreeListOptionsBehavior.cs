@@ -6,6 +6,7 @@ namespace DevExpress.XtraTreeList
 {
     public class TreeListOptionsBehavior : BaseTreeListOptions
     {
+        public bool AutoSelectAllInEditor { get; set; } = true;
         /// <summary>Checking a node checks its children, and a partly checked parent shows the indeterminate state.</summary>
         public bool AllowRecursiveNodeChecking { get; set; }
 
@@ -53,5 +54,6 @@ namespace DevExpress.XtraTreeList
             get { return populateServiceColumns; }
             set { if (populateServiceColumns == value) return; populateServiceColumns = value; BooleanChanged(nameof(PopulateServiceColumns), value); }
         }
+        public bool ShowToolTips { get; set; } = true;
     }
 }

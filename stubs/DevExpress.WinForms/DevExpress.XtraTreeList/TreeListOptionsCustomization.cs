@@ -6,6 +6,7 @@ namespace DevExpress.XtraTreeList
 {
     public class TreeListOptionsCustomization : BaseTreeListOptions
     {
+        public bool AllowBandResizing { get; set; } = true;
         bool allowFilter = true;
 
         [DefaultValue(true)]

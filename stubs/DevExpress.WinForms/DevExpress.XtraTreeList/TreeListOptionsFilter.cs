@@ -7,6 +7,7 @@ namespace DevExpress.XtraTreeList
 {
     public class TreeListOptionsFilter : BaseTreeListOptions
     {
+        public DevExpress.Utils.DefaultBoolean ShowCustomFunctions { get; set; }
         FilterMode filterMode;
         DefaultBoolean allowAutoFilterConditionChange = DefaultBoolean.Default;
 

@@ -41,5 +41,6 @@ namespace DevExpress.XtraTreeList
             get { return enableFooterMenu; }
             set { if (enableFooterMenu == value) return; enableFooterMenu = value; BooleanChanged(nameof(EnableFooterMenu), value); }
         }
+        public bool EnableNodeMenu { get; set; } = true;
     }
 }

@@ -5,5 +5,11 @@ namespace DevExpress.XtraTreeList
 {
     public class TreeListOptionsPrint : BaseTreeListOptions
     {
+        public bool PrintHorzLines { get; set; } = true;
+        public bool PrintPageHeader { get; set; } = true;
+        public bool PrintReportFooter { get; set; } = true;
+        public bool PrintVertLines { get; set; } = true;
+        public bool AutoRowHeight { get; set; } = true;
+        public bool AutoWidth { get; set; } = true;
     }
 }

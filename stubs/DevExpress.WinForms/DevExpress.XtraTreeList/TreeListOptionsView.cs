@@ -7,6 +7,7 @@ namespace DevExpress.XtraTreeList
 {
     public class TreeListOptionsView : BaseTreeListOptions
     {
+        public bool ShowFirstLines { get; set; } = true;
         /// <summary>How the nodes' check boxes look.</summary>
         public DefaultNodeCheckBoxStyle CheckBoxStyle { get; set; }
 
@@ -99,5 +100,16 @@ namespace DevExpress.XtraTreeList
             get { return autoWidth; }
             set { if (autoWidth == value) return; autoWidth = value; BooleanChanged(nameof(AutoWidth), value); }
         }
+
+        bool showButtons = true;
+
+        /// <summary>Whether the expand buttons of the nodes are shown.</summary>
+        [DefaultValue(true)]
+        public bool ShowButtons
+        {
+            get { return showButtons; }
+            set { if (showButtons == value) return; showButtons = value; BooleanChanged(nameof(ShowButtons), value); }
+        }
+        public NodeCheckBoxStyle RootCheckBoxStyle { get; set; }
     }
 }

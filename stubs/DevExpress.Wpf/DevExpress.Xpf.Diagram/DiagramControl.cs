@@ -37,6 +37,9 @@ namespace DevExpress.Xpf.Diagram
         /// <summary>Shows the print preview; the stand-in has no printing.</summary>
         public void ShowPrintPreview() { }
 
+        /// <summary>Prints the diagram (no printer in the stand-in).</summary>
+        public void Print() { }
+
         /// <summary>The stand-in draws nothing: its view is where it is, so the scrolling calls below keep it so.</summary>
         public void ScrollToPoint(System.Windows.Point point, System.Windows.HorizontalAlignment horizontalAlignment, System.Windows.VerticalAlignment verticalAlignment) { }
 

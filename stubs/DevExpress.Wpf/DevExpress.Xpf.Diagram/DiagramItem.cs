@@ -14,6 +14,11 @@ namespace DevExpress.Xpf.Diagram
         public bool CanMove { get; set; } = true;
         public bool CanResize { get; set; } = true;
         public bool CanDelete { get; set; } = true;
+        public bool CanRotate { get; set; } = true;
+        public bool CanCopyWithoutParent { get; set; }
+        public bool CanDeleteWithoutParent { get; set; }
+        public Point Position { get; set; }
+        public CollapseButtonVisibilityMode CollapseButtonVisibilityMode { get; set; }
     }
 
     public class DiagramShape : DiagramItem

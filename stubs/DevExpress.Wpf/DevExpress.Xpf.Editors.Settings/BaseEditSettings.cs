@@ -6,4 +6,8 @@ namespace DevExpress.Xpf.Editors.Settings
     public class BaseEditSettings : FrameworkContentElement
     {
     }
+
+    public class CheckEditSettings : BaseEditSettings
+    {
+    }
 }

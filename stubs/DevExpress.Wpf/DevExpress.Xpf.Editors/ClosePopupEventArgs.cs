@@ -8,5 +8,7 @@ namespace DevExpress.Xpf.Editors
     /// <summary>Raised after the popup has closed.</summary>
     public class ClosePopupEventArgs : RoutedEventArgs
     {
+        /// <summary>The editor's value as the popup closed.</summary>
+        public object EditValue { get; set; }
     }
 }

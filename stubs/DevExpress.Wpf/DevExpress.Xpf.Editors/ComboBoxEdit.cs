@@ -108,9 +108,9 @@ namespace DevExpress.Xpf.Editors
 
         protected override void OnDropDownClosed(System.EventArgs e)
         {
-            PopupClosing?.Invoke(this, new ClosePopupEventArgs());
+            PopupClosing?.Invoke(this, new ClosePopupEventArgs { EditValue = EditValue });
             base.OnDropDownClosed(e);
-            PopupClosed?.Invoke(this, new ClosePopupEventArgs());
+            PopupClosed?.Invoke(this, new ClosePopupEventArgs { EditValue = EditValue });
         }
 
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)

@@ -7,6 +7,11 @@ namespace DevExpress.Xpf.Editors
 {
     public class TextEditBase : BaseEdit
     {
+        /// <summary>Deletes the selected text.</summary>
+        public void Delete()
+        {
+            SelectedText = string.Empty;
+        }
     }
 
     public class TextEdit : TextEditBase
@@ -36,10 +41,15 @@ namespace DevExpress.Xpf.Editors
 
         public MaskType MaskType { get; set; }
 
-        /// <summary>Deletes the selected text.</summary>
-        public void Delete()
+        public string Mask { get; set; }
+
+        /// <summary>Raised when the editor takes the keyboard focus and starts editing.</summary>
+        public event RoutedEventHandler EditorActivated;
+
+        protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
         {
-            SelectedText = string.Empty;
+            base.OnGotKeyboardFocus(e);
+            EditorActivated?.Invoke(this, new RoutedEventArgs());
         }
 
         /// <summary>The text as shown.</summary>

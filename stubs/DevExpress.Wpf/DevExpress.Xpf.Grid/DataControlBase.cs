@@ -101,6 +101,13 @@ namespace DevExpress.Xpf.Grid
 
         public int GetRowVisibleIndexByHandle(int rowHandle) => rowHandle;
 
+        public int GetRowHandleByVisibleIndex(int visibleIndex) => visibleIndex;
+
+        public bool IsValidRowHandle(int rowHandle) => rowHandle >= 0 && rowHandle < VisibleRowCount;
+
+        /// <summary>The stand-in does not group rows, so no handle is a group row's.</summary>
+        public bool IsGroupRowHandle(int rowHandle) => false;
+
         /// <summary>Selects all rows: the stand-in keeps one focused row, so this focuses the first.</summary>
         public void SelectAll()
         {

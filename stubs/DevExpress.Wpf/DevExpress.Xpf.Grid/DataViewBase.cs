@@ -96,7 +96,7 @@ namespace DevExpress.Xpf.Grid
         }
 
         /// <summary>The element that shows the cell; the stand-in draws no cells, so none is found.</summary>
-        public FrameworkElement GetCellElementByRowHandleAndColumn(int rowHandle, ColumnBase column)
+        public FrameworkElement GetCellElementByRowHandleAndColumn(int rowHandle, GridColumnBase column)
         {
             return null;
         }
@@ -138,6 +138,11 @@ namespace DevExpress.Xpf.Grid
         }
 
         public bool AllowDragDrop { get; set; }
+        public event RowDoubleClickEventHandler RowDoubleClick;
+        public event DevExpress.Xpf.Core.StartRecordDragEventHandler StartRecordDrag;
+        public event DevExpress.Xpf.Core.DropRecordEventHandler DropRecord;
+        public event DevExpress.Xpf.Core.DragRecordOverEventHandler DragRecordOver;
+        public event DevExpress.Xpf.Core.CompleteRecordDragDropEventHandler CompleteRecordDragDrop;
         public bool ShowDragDropHint { get; set; }
     }
 
@@ -175,18 +180,13 @@ namespace DevExpress.Xpf.Grid
         public event EditorEventHandler HiddenEditor;
         public event GridCellValidationEventHandler ValidateCell;
         public GridViewNavigationStyle NavigationStyle { get; set; } = GridViewNavigationStyle.Cell;
-        public event RowDoubleClickEventHandler RowDoubleClick;
         public event CustomBestFitEventHandler CustomBestFit;
         public event ColumnHeaderClickEventHandler ColumnHeaderClick;
         public event CopyingToClipboardEventHandler CopyingToClipboard;
         public event PastingFromClipboardEventHandler PastingFromClipboard;
-        public event DevExpress.Xpf.Core.StartRecordDragEventHandler StartRecordDrag;
-        public event DevExpress.Xpf.Core.DropRecordEventHandler DropRecord;
 
         /// <summary>The grid that the view lays out.</summary>
         public GridControl Grid => DataControl as GridControl;
-        public event DevExpress.Xpf.Core.DragRecordOverEventHandler DragRecordOver;
-        public event DevExpress.Xpf.Core.CompleteRecordDragDropEventHandler CompleteRecordDragDrop;
         public bool AllowSorting { get; set; } = true;
         public event CellValueChangedEventHandler CellValueChanging;
 
@@ -266,6 +266,27 @@ namespace DevExpress.Xpf.Grid
         public event TreeListEditorEventHandler HiddenEditor;
         public bool AllowEditing { get; set; } = true;
         public event CustomCellAppearanceEventHandler CustomCellAppearance;
+        public bool AutoWidth { get; set; }
+        public GridViewNavigationStyle NavigationStyle { get; set; } = GridViewNavigationStyle.Cell;
+
+        /// <summary>The first row shown; the stand-in shows all rows, so it only keeps the index.</summary>
+        public int TopRowIndex { get; set; }
+
+        readonly System.Collections.Generic.Dictionary<object, TreeListNode> nodes = new System.Collections.Generic.Dictionary<object, TreeListNode>();
+
+        /// <summary>The node of the focused row (one node kept per row), null when no row is focused.</summary>
+        public TreeListNode FocusedNode
+        {
+            get
+            {
+                if (FocusedRow == null) return null;
+                if (!nodes.TryGetValue(FocusedRow, out TreeListNode node)) nodes[FocusedRow] = node = new TreeListNode { Content = FocusedRow };
+                return node;
+            }
+        }
+
+        /// <summary>The items added to a cell's context menu.</summary>
+        public System.Collections.ObjectModel.ObservableCollection<DevExpress.Xpf.Bars.BarItem> RowCellMenuCustomizations { get; } = new System.Collections.ObjectModel.ObservableCollection<DevExpress.Xpf.Bars.BarItem>();
     }
 
     public enum BestFitArea

@@ -103,6 +103,16 @@ namespace DevExpress.Xpf.Grid
 
     public class RowDoubleClickEventArgs : RoutedEventArgs
     {
+        /// <summary>What was double-clicked: the row and the column of the cell.</summary>
+        public GridViewHitInfoBase HitInfo { get; set; } = new GridViewHitInfoBase();
+    }
+
+    /// <summary>A row handle (int.MinValue when no row was hit) and the column hit.</summary>
+    public class GridViewHitInfoBase
+    {
+        public int RowHandle { get; set; } = int.MinValue;
+
+        public ColumnBase Column { get; set; }
     }
 
     public delegate void TreeListEditorEventHandler(object sender, TreeListEditorEventArgs e);

@@ -41,6 +41,9 @@ namespace DevExpress.Xpf.Grid.TreeList
     /// <summary>The tree list's editor request; Source is the view that asks.</summary>
     public class TreeListShowingEditorEventArgs : DevExpress.Xpf.Grid.ShowingEditorEventArgs
     {
+        /// <summary>The node of the row whose cell is about to be edited.</summary>
+        public DevExpress.Xpf.Grid.TreeListNode Node { get; set; }
+
         public new DevExpress.Xpf.Grid.DataViewBase Source
         {
             get => base.Source as DevExpress.Xpf.Grid.DataViewBase;

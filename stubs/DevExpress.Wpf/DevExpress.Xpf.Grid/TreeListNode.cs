@@ -1,8 +1,21 @@
-// Stand-in for DevExpress Xpf.Grid: a node of a tree list, holding the row object it shows.
+// Stand-in for DevExpress Xpf.Grid: a node of a tree list, holding the row object it shows, and its child nodes.
 namespace DevExpress.Xpf.Grid
 {
     public class TreeListNode
     {
         public object Content { get; set; }
+
+        public TreeListNodeCollection Nodes { get; } = new TreeListNodeCollection();
+
+        public bool HasChildren => Nodes.Count > 0;
+
+        public bool IsExpanded { get; set; }
+
+        /// <summary>Whether the node is shown; the stand-in filters no nodes.</summary>
+        public bool IsVisible { get; set; } = true;
+    }
+
+    public class TreeListNodeCollection : System.Collections.ObjectModel.Collection<TreeListNode>
+    {
     }
 }

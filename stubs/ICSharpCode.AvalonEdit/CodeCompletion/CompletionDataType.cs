@@ -64,6 +64,8 @@ namespace ICSharpCode.AvalonEdit.CodeCompletion
         VariableType,
         VariableTypeExtend,
         elementaryType,
+        // Kinds the CFC editor's completion list names.
+        StartofVariable, Generic, Label, Keyword1, Attribute, Property, Field, Rtc, Event, Class, Macro,
     }
 
     /// <summary>

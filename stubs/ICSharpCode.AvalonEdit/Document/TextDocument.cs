@@ -305,6 +305,9 @@ namespace ICSharpCode.AvalonEdit.Document
     /// <summary>A 1-based line and column.</summary>
     public struct TextLocation
     {
+        /// <summary>The location (0,0), before any line.</summary>
+        public static readonly TextLocation Empty = new TextLocation(0, 0);
+
         public TextLocation(int line, int column)
         {
             Line = line;

@@ -83,12 +83,19 @@ namespace ICSharpCode.AvalonEdit.Editing
         }
     }
 
+    /// <summary>An input handler made of nested handlers.</summary>
+    public class TextAreaInputHandler
+    {
+        public System.Collections.Generic.IList<object> NestedInputHandlers { get; } = new System.Collections.Generic.List<object>();
+    }
+
     /// <summary>The input handlers of a text area.</summary>
-    public class TextAreaDefaultInputHandler
+    public class TextAreaDefaultInputHandler : TextAreaInputHandler
     {
         internal TextAreaDefaultInputHandler(TextArea textArea)
         {
             MouseSelection = new SelectionMouseHandler(textArea);
+            NestedInputHandlers.Add(MouseSelection);
         }
 
         public object MouseSelection { get; }
@@ -102,10 +109,13 @@ namespace ICSharpCode.AvalonEdit.Editing
         internal SelectionMouseHandler(TextArea textArea)
         {
             this.textArea = textArea;
-            textArea.PreviewMouseRightButtonDown += (s, e) => TextAreaRightButtonDownEvent?.Invoke(textArea, e);
+            textArea.PreviewMouseRightButtonDown += (s, e) => TextAreaRightButtonDownEvent?.Invoke();
         }
 
-        public event MouseButtonEventHandler TextAreaRightButtonDownEvent;
+        public event System.Action TextAreaRightButtonDownEvent;
+
+        /// <summary>Product fork: only the left button selects lines (the stand-in's text box selects with the left button only).</summary>
+        public bool OnlyMouseLeftButtonSelectLine { get; set; }
 
         /// <summary>Product fork: raised when dragging selected text fails.</summary>
         public event System.Action DragExceptionEvent;
@@ -113,8 +123,19 @@ namespace ICSharpCode.AvalonEdit.Editing
         /// <summary>Product fork: puts the caret where the mouse is (as a click does before a context menu).</summary>
         public void SetCaretOffsetToMousePosition(MouseEventArgs e)
         {
+            SetCaretToPoint(e.GetPosition(textArea.Editor));
+        }
+
+        /// <summary>Product fork: puts the caret where a dragged item is over the text.</summary>
+        public void SetCaretOffsetToMousePosition(System.Windows.DragEventArgs e)
+        {
+            SetCaretToPoint(e.GetPosition(textArea.Editor));
+        }
+
+        private void SetCaretToPoint(System.Windows.Point point)
+        {
             TextEditor editor = textArea.Editor;
-            TextViewPosition? position = editor.GetPositionFromPoint(e.GetPosition(editor));
+            TextViewPosition? position = editor.GetPositionFromPoint(point);
             if (position.HasValue)
             {
                 textArea.Caret.Position = position.Value;

@@ -44,6 +44,11 @@ namespace ICSharpCode.AvalonEdit.Folding
         public bool IsFolded { get; set; }
         public string Title { get; set; }
         public object Tag { get; set; }
+
+        internal TextDocument Document { get; set; }
+
+        /// <summary>The text the section folds.</summary>
+        public string TextContent => Document?.GetText(StartOffset, Length);
     }
 
     /// <summary>Holds a document's foldings, ordered by start.</summary>
@@ -70,7 +75,7 @@ namespace ICSharpCode.AvalonEdit.Folding
 
         public FoldingSection CreateFolding(int startOffset, int endOffset)
         {
-            var section = new FoldingSection(startOffset, endOffset);
+            var section = new FoldingSection(startOffset, endOffset) { Document = Document };
             foldings.Add(section);
             foldings.Sort((a, b) => a.StartOffset.CompareTo(b.StartOffset));
             return section;

@@ -18,12 +18,22 @@ namespace ICSharpCode.AvalonEdit.Highlighting
     /// <summary>The brush of highlighted text; the stand-in shows plain text, so it is not drawn.</summary>
     public abstract class HighlightingBrush
     {
+        /// <summary>The colour of the brush, if it has one.</summary>
+        public abstract Color? GetColor(ICSharpCode.AvalonEdit.Rendering.ITextRunConstructionContext context);
     }
 
     public class SimpleHighlightingBrush : HighlightingBrush
     {
+        private readonly Color color;
+
         public SimpleHighlightingBrush(Color color)
         {
+            this.color = color;
+        }
+
+        public override Color? GetColor(ICSharpCode.AvalonEdit.Rendering.ITextRunConstructionContext context)
+        {
+            return color;
         }
     }
 }

@@ -79,6 +79,12 @@ namespace ICSharpCode.AvalonEdit.Rendering
             editor.InvalidateVisual();
         }
 
+        /// <summary>Redraws the visual line (the stand-in redraws the whole view).</summary>
+        public void Redraw(VisualLine visualLine, System.Windows.Threading.DispatcherPriority redrawPriority)
+        {
+            Redraw();
+        }
+
         public void SetScrollOffset(Vector offset)
         {
             if (ScrollOffset != offset)
@@ -248,6 +254,16 @@ namespace ICSharpCode.AvalonEdit.Rendering
                 drawingContext.DrawRectangle(textView.CurrentLineBackground, null,
                     new Rect(0, visualLine.VisualTop - textView.VerticalOffset, textView.ActualWidth, visualLine.Height));
             }
+        }
+    }
+
+    /// <summary>Builds the rectangles a range of a visual line covers on the text view.</summary>
+    public static class BackgroundGeometryBuilder
+    {
+        /// <summary>The stand-in lays each line out as one row, so a segment covers one rectangle of the line's row.</summary>
+        public static IEnumerable<Rect> GetRectsFromVisualSegment(TextView textView, VisualLine line, int startVC, int endVC)
+        {
+            yield return new Rect(0, line.VisualTop - textView.VerticalOffset, textView.ActualWidth, line.Height);
         }
     }
 }

@@ -18,6 +18,10 @@ using SolsaVel.Network.Structure;
 using SolsaVel.Common.Utility.Extension;
 
 
+using Message = SolsaVel.Language.Message;
+
+using As300Series = SolsaVel.Communication.AsSeries.As300Series;
+
 namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.AS_FFTP01
 {
     /// <summary>

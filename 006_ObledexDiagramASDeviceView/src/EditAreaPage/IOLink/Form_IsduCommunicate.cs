@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Obledex.Diagram.AS.DeviceView.Properties;
 using SolsaVel.Common.Communication.Protocol.IO_Link;
 using SolsaVel.Common.CustomUI;
+using Obledex.Diagram.Shared;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define.Enum;
 using SolsaVel.Network.DeviceBase;

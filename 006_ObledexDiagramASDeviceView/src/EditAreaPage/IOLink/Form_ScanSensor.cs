@@ -13,6 +13,8 @@ using System.Globalization;
 using System.Windows.Forms;
 using SolsaVel.Language;
 
+using Message = SolsaVel.Language.Message;
+
 namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
 {
     /// <summary>
@@ -67,7 +69,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
                 AsSeriesBusinessLogic asSeriesBusinessLogic = nodeOperator.GetAsSeriesBusinessLogic();
                 // remind: PortId use byte(0~255)
                 // BID & SlotId & SlaveId use int
-                ScanMasterInfo scanMasterInfo = new ScanMasterInfo(BID, SLOT, slaveId, _ioLinkMaster.PortCount);
+                ScanMasterInfo scanMasterInfo = new ScanMasterInfo(BID, SLOT, slaveId, (int)_ioLinkMaster.PortCount);
                 // One entry per port, indexed from 0; the byte cast means a master with more than
                 // 256 ports would wrap the port id.
                 for (int i = 0; i < _ioLinkMaster.PortCount; i++)

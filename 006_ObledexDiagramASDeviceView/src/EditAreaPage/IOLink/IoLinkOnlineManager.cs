@@ -267,7 +267,7 @@ public class IoLinkOnlineManager
                     var eventCode = deviceStatusCurrentDataBinaryReader.ReadBytes(2)
                         .ByteArrayToHexString().ConvertHexStringToUInt16();
 #pragma warning restore CS0618 // 類型或成員已OOslete
-                    var ioLinkType = ioLinkDevice.Source == Language.Device ? IOLinkType.Output : IOLinkType.Input;
+                    var ioLinkType = ioLinkDevice.Source == Language.Device ? SolsaVel.Define.Protocol.HWCONFIG.IOLink.IOLinkType.DataFromMaster : SolsaVel.Define.Protocol.HWCONFIG.IOLink.IOLinkType.DataFromDevice;
                     (var onlineStatus, string eventCodeMessage) = ioLinkDevice.GetEventCodeInformation(ioLinkType, eventCode);
                     // Convert.ToString drops leading zeros, so event code 0x0010 is shown as
                     // "(0x10)".

@@ -1,3 +1,5 @@
+using SolsaVel.Common.Communication.Protocol.IO_Link;
+
 namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
 {
     using DevExpress.Utils;
@@ -107,7 +109,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
 
             if (e.Node.Selected)
             {
-                e.Appearance.BackColor = Appearance.AutoColorDefine.FromSkin.MOVE_SELECTED;
+                e.Appearance.BackColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.MOVE_SELECTED;
             }
         }
 
@@ -134,7 +136,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
                     RepositoryItemButtonEdit repositoryItemButtonEdit = new RepositoryItemButtonEdit() { AutoHeight = false, TextEditStyle = TextEditStyles.DisableTextEditor, ButtonsStyle = BorderStyles.Flat };
                     repositoryItemButtonEdit.Buttons[0].Kind = ButtonPredefines.Glyph;
                     repositoryItemButtonEdit.Buttons[0].Caption = ioddParameter.Name;
-                    repositoryItemButtonEdit.Buttons[0].Appearance.ForeColor = Appearance.AutoColorDefine.FromSkin.TEXT_DEFAULT;
+                    repositoryItemButtonEdit.Buttons[0].Appearance.ForeColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TEXT_DEFAULT;
                     repositoryItemButtonEdit.AppearanceDisabled.Options.UseTextOptions = true;
                     // The click handler acts on the focused node, not on the sender. It relies on
                     // the button being in the focused row when clicked.
@@ -239,7 +241,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
             //# 若不是可寫和可讀寫變色
             if (!ioddParameter.CanWrite)
             {
-                e.Appearance.BackColor = Appearance.AutoColorDefine.FromSkin.CANNOT_EDIT_BACK;
+                e.Appearance.BackColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.CANNOT_EDIT_BACK;
             }
 
             // The test is an exact string comparison of the formatted value with the default. A
@@ -248,7 +250,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
             if (ioddParameter.DefaultValue != null && ioddParameter.FormattedValue.ToString() != ioddParameter.DefaultValue)
 
             {
-                e.Appearance.ForeColor = Appearance.AutoColorDefine.FromSkin.HAS_EDITED;
+                e.Appearance.ForeColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.HAS_EDITED;
             }
         }
 

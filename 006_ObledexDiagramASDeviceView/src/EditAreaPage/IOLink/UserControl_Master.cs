@@ -4,6 +4,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.Utility;
+using SolsaVel.Common.CustomUI;
 using SolsaVel.Define.Enum;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Structure;
@@ -34,7 +35,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
 
         public void UpdateFocus(NodeInfoShell nodeInfoShell, Guid nodeId, ModuleBase moduleBase)
         {
-            Shared.Operator nodeOperator = Shared.Operator.GetNodeOperator(nodeInfoShell);
+            var nodeOperator = Shared.Operator.GetNodeOperator(nodeInfoShell);
             bool isOnline = nodeOperator.IsOnlineMode();
 
 

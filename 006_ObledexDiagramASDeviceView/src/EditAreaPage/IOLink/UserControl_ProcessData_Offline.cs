@@ -131,10 +131,10 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
             {
                 tableLayoutPanel.RowStyles.Clear();
                 tableLayoutPanel.RowStyles.Add(
-                    new RowStyle(SizeType.Absolute, DPI.LogicalToDeviceUnits(60f))
+                    new RowStyle(SizeType.Absolute, DPI.LogicalToDeviceUnits(60))
                 );
                 tableLayoutPanel.RowStyles.Add(
-                    new RowStyle(SizeType.Percent, DPI.LogicalToDeviceUnits(100f))
+                    new RowStyle(SizeType.Percent, DPI.LogicalToDeviceUnits(100))
                 );
             }
         }
@@ -249,7 +249,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
             // set layout is greyed.
             if (viewModel.IsReadOnly && !viewModel.ProcessDataID.Equals(string.Empty))
             {
-                e.Appearance.BackColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.CANNOT_EDIT_BACK;
+                e.Appearance.BackColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.CANNOT_EDIT_BACK;
             }
         }
 
@@ -257,7 +257,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
         {
             if (e.Node.Focused)
             {
-                e.Appearance.BackColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.SELECTED;
+                e.Appearance.BackColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.SELECTED;
             }
         }
 

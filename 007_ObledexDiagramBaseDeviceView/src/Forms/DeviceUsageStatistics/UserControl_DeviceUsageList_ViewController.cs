@@ -46,7 +46,7 @@ namespace Obledex.Diagram.Base.DeviceView.Forms.DeviceUsageStatistics
         /// <returns>有攜帶地址資訊</returns>
         static bool SetAddressStringForRootNode(UserControl_DeviceUsageList_ViewModel vm, IDeviceRangeInformation r)
         {
-            if (r.DataType == DataType.WordX)
+            if (r.DataType == DataType.X)
             {
                 // X and Y start values are word numbers, so the start is always shown at bit 0.
                 var (x1, x2) = GetStartValue(r.StartValue);
@@ -62,7 +62,7 @@ namespace Obledex.Diagram.Base.DeviceView.Forms.DeviceUsageStatistics
 
                 vm.AddressX += addressX;
             }
-            else if (r.DataType == DataType.WordY)
+            else if (r.DataType == DataType.Y)
             {
                 var (x1, x2) = GetStartValue(r.StartValue);
                 var (y1, y2) = GetEndValue(r.DataType, r.StartValue, r.Size);
@@ -75,7 +75,7 @@ namespace Obledex.Diagram.Base.DeviceView.Forms.DeviceUsageStatistics
 
                 vm.AddressY += addressX;
             }
-            else if (r.DataType == DataType.WordD)
+            else if (r.DataType == DataType.D)
             {
                 if (string.IsNullOrWhiteSpace(vm.AddressD) == false)
                 {
@@ -119,7 +119,7 @@ namespace Obledex.Diagram.Base.DeviceView.Forms.DeviceUsageStatistics
 
             // Only X and Y are bit ranges, so only they get a bit part; for D the second value
             // stays 0.
-            if (dataType == DataType.WordX || dataType == DataType.WordY)
+            if (dataType == DataType.X || dataType == DataType.Y)
             {
                 // Converts a word start and bit count into the last used bit. Example: start 2,
                 // size 20 gives position 2*16+19 = 51, so the range ends at word 3 bit 3 (X3.3).
@@ -128,7 +128,7 @@ namespace Obledex.Diagram.Base.DeviceView.Forms.DeviceUsageStatistics
                 first = position / 16;
                 second = position % 16;
             }
-            else if (dataType == DataType.WordD)
+            else if (dataType == DataType.D)
             {
                 // For D the end is the last word used: start 100, size 5 gives 104. Size 0 would
                 // give start - 1, and start 0 with size 0 wraps around to uint.MaxValue.

@@ -1,11 +1,11 @@
 using Obledex.Diagram.ECAT.NetworkView.EditAreaPage.EditValue;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.CustomUI.Appearance;
-using SolsaVel.Common.CustomUI.SyntaxEditor.PLC;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network.EtherCAT.InitCommand;
 using SolsaVel.Network.EtherCAT.ObjectDictionary;
 using SolsaVel.ProjectFile.V0008;

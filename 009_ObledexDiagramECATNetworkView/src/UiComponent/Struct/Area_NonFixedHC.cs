@@ -71,7 +71,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent.Struct
                         // Throws if the first group has no nodes; CheckSubGroupItemsExist removes
                         // groups with neither nodes nor subgroups, but a group with only subgroups
                         // still gets here.
-                        DiagramShape_Port port0 = firstGroup.GetFirstNode().PortList.FirstOrDefault(x => x.Port == Port.Port_0);
+                        DiagramShape_Port port0 = firstGroup.GetFirstNode().PortList.FirstOrDefault(x => x.Port == Port.A);
                         if ((port0 != null) && (port0.IsMii == false))
                         {
                             // The first group moves 70 left when its first node's Port_0 is not

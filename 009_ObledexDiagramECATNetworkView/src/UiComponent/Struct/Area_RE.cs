@@ -80,7 +80,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent.Struct
                         var firstGroup = groupList[i];
                         // GetFirstNode returns null for a group holding only subgroups, which
                         // would throw here.
-                        DiagramShape_Port port0 = firstGroup.GetFirstNode().PortList.FirstOrDefault(x => x.Port == Port.Port_0);
+                        DiagramShape_Port port0 = firstGroup.GetFirstNode().PortList.FirstOrDefault(x => x.Port == Port.A);
                         if ((port0 != null) && (port0.IsMii == false))
                         {
                             // Example: main node at X 0, width 100, indent 50, distance D gives X

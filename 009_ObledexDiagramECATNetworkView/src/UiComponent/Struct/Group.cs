@@ -102,7 +102,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent.Struct
             {
                 // A gap is left only when the new node's Port_0 is neither PortB nor FN; otherwise
                 // the node butts against the previous one.
-                if (newNode.PortList.Any(x => x.Port == Port.Port_0 && x.PhysicsType != PhysicsType.PortB && x.PhysicsType != PhysicsType.FN))
+                if (newNode.PortList.Any(x => x.Port == Port.A && x.PhysicsType != PhysicsType.PortB && x.PhysicsType != PhysicsType.FN))
                 {
                     newNode.RelativeX = lastNode.RelativeX + lastNode.Width + DiagramParameters.CONTAINER_NODE_CONNECTOR_DISTANCE;
                 }
@@ -186,7 +186,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent.Struct
             // before it.
             for (int i = 1; i < mainNodeSortedList.Count(); i++) 
             {
-                if (mainNodeSortedList[i].PortList.Any(x => x.Port == Port.Port_0 && x.PhysicsType != PhysicsType.PortB && x.PhysicsType != PhysicsType.FN))
+                if (mainNodeSortedList[i].PortList.Any(x => x.Port == Port.A && x.PhysicsType != PhysicsType.PortB && x.PhysicsType != PhysicsType.FN))
                 {
                     mainNodeSortedList[i].RelativeX = mainNodeSortedList[i - 1].RelativeX + mainNodeSortedList[i - 1].Width + DiagramParameters.CONTAINER_NODE_CONNECTOR_DISTANCE;
                     mainNodeSortedList[i].RelativeY = 0;
@@ -284,21 +284,21 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent.Struct
                 // the else chain.
                 if (_portLocation.Item2 == DiagramPortHelper.PortPosition.Left_Lower)
                 {
-                    if (mainNode.PortList.Any(x => x.Port == Port.Port_1 && x.PortEtherCAT.ConnectTo == null))
+                    if (mainNode.PortList.Any(x => x.Port == Port.B && x.PortEtherCAT.ConnectTo == null))
                     {
                         isShift = false;
                     }
                 }
                 else if (_portLocation.Item3 == DiagramPortHelper.PortPosition.Left_Lower)
                 {
-                    if (mainNode.PortList.Any(x => x.Port == Port.Port_2 && x.PortEtherCAT.ConnectTo == null))
+                    if (mainNode.PortList.Any(x => x.Port == Port.C && x.PortEtherCAT.ConnectTo == null))
                     {
                         isShift = false;
                     }
                 }
                 else if (_portLocation.Item4 == DiagramPortHelper.PortPosition.Left_Lower)
                 {
-                    if (mainNode.PortList.Any(x => x.Port == Port.Port_3 && x.PortEtherCAT.ConnectTo == null))
+                    if (mainNode.PortList.Any(x => x.Port == Port.D && x.PortEtherCAT.ConnectTo == null))
                     {
                         isShift = false;
                     }

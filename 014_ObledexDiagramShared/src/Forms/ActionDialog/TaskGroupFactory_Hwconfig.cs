@@ -22,7 +22,7 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog
         {
             #region Ctor
 
-            internal TabStuffHwconfig(string caption, UserControl_ActionTab_General userControl, TaskItem task)
+            public TabStuffHwconfig(string caption, UserControl_ActionTab_General userControl, TaskItem task)
             {
                 Caption = caption;
                 UserControl = userControl;

@@ -45,5 +45,8 @@ namespace SolsaVel.Define.Protocol.HWCONFIG
         public Guid TagGuid { get; set; }
 
         public Guid TargetGuid { get; set; }
+
+        // A text-only item stands at its one address.
+        public string GetDeviceRangeString() => Address;
     }
 }

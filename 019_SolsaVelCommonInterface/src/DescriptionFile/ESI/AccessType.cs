@@ -21,6 +21,11 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         Undefined = 3,
         ro = RO,
         rw = RW,
-        wo = WO
+        wo = WO,
+        // Names that the EtherCAT network view (009) uses for the same values.
+        ReadOnly = RO,
+        READ_ONLY = RO,
+        WriteOnly = WO,
+        WRITE_ONLY = WO,
     }
 }

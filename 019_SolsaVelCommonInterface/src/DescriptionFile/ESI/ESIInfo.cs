@@ -42,6 +42,20 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         // Name that the readers use for the same value.
         PDO_UNDEFINED = None,
         RxAndTxPdo = TxOrRxPdo,
+        // Names that the EtherCAT network (120) uses for the same values: Input is the TxPDO side, Output the RxPDO side.
+        Tx = TxPdo,
+        Rx = RxPdo,
+        Input = TxPdo,
+        Output = RxPdo,
+        TxAndRx = TxOrRxPdo,
+        Both = TxOrRxPdo,
+        All = TxOrRxPdo,
+        // Names that the EtherCAT network view (009) uses for the same values.
+        RxPdoMapping = RxPdo,
+        TxPdoMapping = TxPdo,
+        RX = RxPdo,
+        TX = TxPdo,
+        ALL = TxOrRxPdo,
     }
 
 
@@ -84,6 +98,9 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
 
         [Display(Name = "Mdp 5001")]
         Mdp5001 = 5001,
+        // Names that the EtherCAT rule manager (120) uses: no profile, and the CiA 402 drive profile.
+        Unknown = None,
+        CoE_DRV = CiA402,
     }
 
 
@@ -97,6 +114,10 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         Decimal = 1,
         // Names that the readers use for the same values.
         Hexadecimal = Hex,
+        // Names that the EtherCAT network view (009) uses for the same values.
+        HEX = Hex,
+        DEC = Decimal,
+        Dec = Decimal,
     }
 
 
@@ -174,6 +195,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         // Names that the readers use for the same values.
         NormalType = Normal,
         ARRAY = Array,
+        // Names that the EtherCAT network view (009) uses for the same values.
+        ENUM = Enum,
     }
 
 

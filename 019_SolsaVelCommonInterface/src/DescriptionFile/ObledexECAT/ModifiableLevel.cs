@@ -14,5 +14,10 @@ namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
         AllowWithNotication = Internal,
         MultistepAuthorization = Internal,
         Deny = No,
+        // Names that the EtherCAT rule manager (120) uses: a value the user may change or remove.
+        Modifiable = User,
+        Removable = User,
+        // An init command the rules may add although the ESI dictionary lacks its object (120).
+        AdditionAllowed = 3,
     }
 }

@@ -116,6 +116,18 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.ParsingItem
 		EMBRACE_END,
 
 		[TokenDescription(",", "operator", @",", "ENUM 值定義的接續符")]
-		COMMA
+		COMMA,
+
+		// Kinds the scanners test for when a word's pattern depends on the token two places back
+		// (a name that must not repeat, an enum case, an enum or structure value); the DUT pattern
+		// factory gives none of them yet.
+		[TokenDescription("NOT_KEYWORD", "field", "", "不可重複的名稱")]
+		DurNoneDuplicate,
+
+		[TokenDescription("NOT_KEYWORD", "field", "", "列舉的 case")]
+		PropertyEnumCase,
+
+		[TokenDescription("NOT_KEYWORD", "field", "", "列舉或結構的值")]
+		EnumStructValue
 	}
 }

@@ -168,10 +168,10 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
                 byte tokenType = 0;
 
                 /// 存取目前正在解析的tokenList的type
-                byte preTokenType = i == 0 ? (byte)DutTokenType.NotKeyword : remainedTokenList[index[i - 1]].TokenType;
+                byte preTokenType = i == 0 ? (byte)DutTokenType.NOTHING : remainedTokenList[index[i - 1]].TokenType;
                 // For gap i the keyword before it is copy index i-1 and the one after it is copy
                 // index i; the first and last gaps use NotKeyword on their open side.
-                byte nextTokenType = i == tokenRemainedRange.Count - 1 ? (byte)DutTokenType.NotKeyword : remainedTokenList[index[i]].TokenType;
+                byte nextTokenType = i == tokenRemainedRange.Count - 1 ? (byte)DutTokenType.NOTHING : remainedTokenList[index[i]].TokenType;
 
                 tokenValue = startIndexOfRemainedText[i];
                 string tokenString = maskedString.Substring(tokenValue.Value, tokenRemainedRange[startIndexOfRemainedText[i]]);
@@ -194,7 +194,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
                             #endregion
 
                             #region  / * Name definition conflict check, e.g. Def Name INT :=1 * /
-                            if (tokenType == (byte)DutTokenType.TypeName || tokenType == (byte)DutTokenType.TypeNameEnum)
+                            if (tokenType == (byte)DutTokenType.BASIC_EXISTED_DUT_TYPE || tokenType == (byte)DutTokenType.ARRAY_EXISTED_DUT_TYPE)
                             {
                                 // A type name equal to the name of the type being edited is
                                 // rejected.
@@ -212,7 +212,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
                                 // looks one further back to choose the pattern; assumes this gap
                                 // is not the first.
                                 int index1 = tokenList.IndexOfKey(index[i - 1]);
-                                byte preTokenType2 = index1 - 1 >= 0 ? tokenList[keyIndex[index1 - 1]].TokenType : (byte)DutTokenType.NotKeyword;
+                                byte preTokenType2 = index1 - 1 >= 0 ? tokenList[keyIndex[index1 - 1]].TokenType : (byte)DutTokenType.NOTHING;
 
                                 if (preTokenType2 == (byte)DutTokenType.PropertyEnumCase)
                                 {
@@ -222,7 +222,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
                                 {
                                     enumPattern = PatternFactory.DutPatternFactory.EnumValuePattern;
                                 }
-                                else if (preTokenType2 == (byte)DutTokenType.VarInitValue)
+                                else if (preTokenType2 == (byte)DutTokenType.INITIAL_VALUE)
                                 {
                                     enumPattern = PatternFactory.DutPatternFactory.InitialValuePattern(tokenList[keyIndex[index1 - 1]].Word.ToUpper());
                                 }
@@ -244,7 +244,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
                             else
                             {
                                 isValid = false;
-                                tokenType = (byte)DutTokenType.Error;
+                                tokenType = (byte)DutTokenType.INVALID;
                             }
                             #endregion
 
@@ -259,7 +259,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
                     // More than one word in a gap is reported as a single error token covering the
                     // whole gap.
                     isValid = false;
-                    tokenType = (byte)DutTokenType.Error;
+                    tokenType = (byte)DutTokenType.INVALID;
                     tokenList.Add(tokenValue.Value, new DutParsingItem(tokenType, tokenString, tokenValue, tokenString?.Length, isValid));
                 }
 

@@ -149,10 +149,10 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
                 byte tokenType = 0;
 
                 /// 存取目前正在解析的tokenList的type
-                byte preTokenType = i == 0 ? (byte)DutTokenType.NotKeyword : remainedTokenList[index[i - 1]].TokenType;
+                byte preTokenType = i == 0 ? (byte)DutTokenType.NOTHING : remainedTokenList[index[i - 1]].TokenType;
                 // Neighbour keyword types are read from the copy so tokens added during this loop
                 // do not shift the indices.
-                byte nextTokenType = i == tokenRemainedRange.Count - 1 ? (byte)DutTokenType.NotKeyword : remainedTokenList[index[i]].TokenType;
+                byte nextTokenType = i == tokenRemainedRange.Count - 1 ? (byte)DutTokenType.NOTHING : remainedTokenList[index[i]].TokenType;
                 
                 tokenValue = startIndexOfRemainedText[i];
                 string tokenString = maskedString.Substring(tokenValue.Value, tokenRemainedRange[startIndexOfRemainedText[i]]);
@@ -176,8 +176,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
                             #endregion
 
                             #region  / * Name definition conflict check, e.g. Def Name INT :=1 * /
-                            if (tokenType == (byte)DutTokenType.TypeName ||
-                                tokenType == (byte)DutTokenType.TypeNameEnum)
+                            if (tokenType == (byte)DutTokenType.BASIC_EXISTED_DUT_TYPE ||
+                                tokenType == (byte)DutTokenType.ARRAY_EXISTED_DUT_TYPE)
                             {
                                 if (isSuccessed && dut != null && dut.Name.Equals(m.Value))
                                 {
@@ -192,7 +192,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
                                 // Steps back two keywords through the live list; this depends on
                                 // gap i having a keyword before it.
                                 int index1 = tokenList.IndexOfKey(index[i - 1]);
-                                byte preTokenType2 = index1 - 1 >= 0 ? tokenList[keyIndex[index1 - 1]].TokenType : (byte)DutTokenType.NotKeyword;
+                                byte preTokenType2 = index1 - 1 >= 0 ? tokenList[keyIndex[index1 - 1]].TokenType : (byte)DutTokenType.NOTHING;
 
                                 if (preTokenType2 == (byte)DutTokenType.PropertyEnumCase)
                                 {
@@ -202,7 +202,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
                                 {
                                     enumPattern = PatternFactory.DutPatternFactory.EnumValuePattern;
                                 }
-                                else if (preTokenType2 == (byte)DutTokenType.VarInitValue)
+                                else if (preTokenType2 == (byte)DutTokenType.INITIAL_VALUE)
                                 {
                                     enumPattern = PatternFactory.DutPatternFactory.InitialValuePattern(tokenList[keyIndex[index1 - 1]].Word.ToUpper());
                                 }
@@ -223,7 +223,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
                             else
                             {
                                 isValid = false;
-                                tokenType = (byte)DutTokenType.Error;
+                                tokenType = (byte)DutTokenType.INVALID;
                             }
                             #endregion
 
@@ -234,7 +234,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor.TextParser.Scanner
                 else if (mc.Count > 1) //embedded pattern
                 {
                     isValid = false;
-                    tokenType = (byte)DutTokenType.Error;
+                    tokenType = (byte)DutTokenType.INVALID;
                     // A gap holding several words becomes one invalid token spanning the entire
                     // gap.
                     tokenList.Add(tokenValue.Value, new DutParsingItem(tokenType, tokenString, tokenValue, tokenString?.Length, isValid));

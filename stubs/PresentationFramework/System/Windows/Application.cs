@@ -8,6 +8,15 @@ namespace System.Windows
 {
     public class Application : DispatcherObject
     {
+        /// <summary>As in WPF, loading the application registers the pack:// scheme of resource addresses.</summary>
+        static Application()
+        {
+            if (!UriParser.IsKnownScheme(IO.Packaging.PackUriHelper.UriSchemePack))
+            {
+                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), IO.Packaging.PackUriHelper.UriSchemePack, -1);
+            }
+        }
+
         public Application()
         {
             Current = this;

@@ -8,7 +8,7 @@ using Obledex.Diagram.AH.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_AH;
 using ViewController = Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs.ViewControllerBase;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using System.Collections.Generic;
-using Obledex.Diagram.Shared.Forms.ActionDialog.TaskGroupFactory_Hwconfig;
+using static Obledex.Diagram.Shared.Forms.ActionDialog.TaskGroupFactory_Hwconfig;
 using System;
 using SolsaVel.ProjectFile.V0008;
 using SolsaVel.Network.DeviceBase;

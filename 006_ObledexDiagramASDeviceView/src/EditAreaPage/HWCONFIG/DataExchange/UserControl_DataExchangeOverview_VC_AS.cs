@@ -72,8 +72,8 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.HWCONFIG.DataExchange
                     IPhysicalPort physicalPort = _moduleBase.FieldBus.HardwareConfiguration.GetPhysicalPorts().FirstOrDefault((x) => x.DataExchangeList.Any((y) => y.Id == dataExchangeTable.Id));
                     // A null slot type is passed on when no card slot is bound to the port, and
                     // the CPU decides visibility for that case.
-                    Define.Enum.FunctionCardSlotType? functionCardSlotType = functionCardBox.FunctionCardSlotList.FirstOrDefault((x) => x.PhysicalPortId == physicalPort.Id)?.Type;
-                    UserControl_DataExchangeOverview_ViewModel dataExchangeTableNode = new UserControl_DataExchangeOverview_ViewModel(dataExchangeName, dataExchangeTable.Id, physicalPort.Type == InterfaceType.FieldBus ? functionCardNode.ID : cpuModuleNode.ID, dataExchangeTable.ProtocolType);
+                    SolsaVel.Define.Enum.FunctionCardSlotType? functionCardSlotType = functionCardBox.FunctionCardSlotList.FirstOrDefault((x) => x.PhysicalPortId == physicalPort.Id)?.Type;
+                    UserControl_DataExchangeOverview_ViewModel dataExchangeTableNode = new UserControl_DataExchangeOverview_ViewModel(dataExchangeName, dataExchangeTable.Id, physicalPort.Type == SolsaVel.Define.Enum.InterfaceType.FieldBus ? functionCardNode.ID : cpuModuleNode.ID, dataExchangeTable.ProtocolType);
                     base.ViewModelList.Add(dataExchangeTableNode);
 
                     foreach (var dataExchange in as300VariantCpuBase.IsDataExchangeTableVisible(physicalPort.Id, functionCardSlotType))
@@ -155,7 +155,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.HWCONFIG.DataExchange
         /// <summary>更新 ViewModel</summary>
         /// <param name="physicalPortId">physicalPortId 實體 Port ID</param>
         /// <param name="functionCardSlotType">functionCardSlotType 功能卡類型</param>
-        private void UpdateViewModel(int physicalPortId, Define.Enum.FunctionCardSlotType functionCardSlotType)
+        private void UpdateViewModel(int physicalPortId, SolsaVel.Define.Enum.FunctionCardSlotType functionCardSlotType)
         {
             // Main modules follow the As300VariantCpuBase rules and other modules the As00Scm
             // rules, the same split the initial build makes.
@@ -182,7 +182,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.HWCONFIG.DataExchange
         /// <summary>更新 ViewModel (主機)</summary>
         /// <param name="physicalPortId">physicalPortId 實體 Port ID</param>
         /// <param name="functionCardSlotType">functionCardSlotType 功能卡類型</param>
-        private void UpdateMainModuleViewModel(int physicalPortId, Define.Enum.FunctionCardSlotType functionCardSlotType)
+        private void UpdateMainModuleViewModel(int physicalPortId, SolsaVel.Define.Enum.FunctionCardSlotType functionCardSlotType)
         {
             if (_moduleBase.FieldBus.HardwareConfiguration is As300VariantCpuBase as300VariantCpuBase)
             {
@@ -205,7 +205,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.HWCONFIG.DataExchange
         /// <summary>更新 ViewModel (非 CPU 模組) </summary>
         /// <param name="physicalPortId">physicalPortId 實體 Port ID</param>
         /// <param name="functionCardSlotType">functionCardSlotType 功能卡類型</param>
-        private void UpdateNonCpuModuleViewModel(int physicalPortId, Define.Enum.FunctionCardSlotType functionCardSlotType)
+        private void UpdateNonCpuModuleViewModel(int physicalPortId, SolsaVel.Define.Enum.FunctionCardSlotType functionCardSlotType)
         {
             if (_moduleBase.FieldBus.HardwareConfiguration is As00Scm as00Scm)
             {

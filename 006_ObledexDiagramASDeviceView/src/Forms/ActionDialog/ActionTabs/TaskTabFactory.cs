@@ -5,6 +5,7 @@ using SolsaVel.Define.Enum;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TaskModel = Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
 
 namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs
 {
@@ -14,7 +15,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs
         {
             // Registering here ties this factory to the AS device type, so the dialog can look it
             // up by device type and call Get.
-            TaskGroupFactory_Hwconfig.RegisterGetMethod(PLC.ProjectFile.V0008.DeviceType.AS,
+            TaskGroupFactory_Hwconfig.RegisterGetMethod(SolsaVel.Define.Enum.DeviceType.AS,
                    new TaskGroupFactory_Hwconfig.TaskGroupGenerationDelegate(Get));
         }
         /// <summary>
@@ -51,7 +52,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs
             {
                 case CommunicationAction.Upload:
                     var viewControllerUpload = new TaskModel.TaskItem(Forms.ActionDialog.ActionTabs.HWCONFIG_AS.ViewControllerUpload.Caption,
-                            CommunicateType.Upload);
+                            TaskModel.CommunicateType.Upload);
 
                     var UserControl_ActionTab_UploadRef = new TaskGroupFactory_Hwconfig.TabStuffHwconfig(HWCONFIG_AS.ViewControllerUpload.Caption,
                         new UserControl_ActionTab_General(new HWCONFIG_AS.ViewControllerUpload(nodeId, viewControllerUpload, actionDelegate)), viewControllerUpload);
@@ -66,7 +67,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs
                     if (parammenues.Any())
                     {
                         var ParameterGeneralDownload = new TaskModel.TaskItem(Forms.ActionDialog.ActionTabs.HWCONFIG_AS.ViewControllerGeneralDownload.Caption,
-                            CommunicateType.General);
+                            TaskModel.CommunicateType.General);
 
                         // The view controller gets the whole task group, not just its own item, so
                         // it can see the other tasks in this download.
@@ -90,7 +91,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs
                     if (hasDataExchangeMenu || hasdataExchangeExModule)
                     {
                         var ParameterDataExchangeDownload = new TaskModel.TaskItem(Forms.ActionDialog.ActionTabs.HWCONFIG_AS.ViewControllerDataExchangeDownload.Caption,
-                        CommunicateType.Datalink);
+                        TaskModel.CommunicateType.Datalink);
 
                         var UserControl_ActionTab_DataLinkRef = new TaskGroupFactory_Hwconfig.TabStuffHwconfig(HWCONFIG_AS.ViewControllerDataExchangeDownload.Caption,
                         new UserControl_ActionTab_General(new HWCONFIG_AS.ViewControllerDataExchangeDownload(nodeId, ParameterDataExchangeDownload, actionDelegate)
@@ -103,7 +104,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs
                 case CommunicationAction.Scan:
                     {
                         var viewControllerScan = new TaskModel.TaskItem(Forms.ActionDialog.ActionTabs.HWCONFIG_AS.ViewControllerScan.Caption,
-                                CommunicateType.Scan);
+                                TaskModel.CommunicateType.Scan);
                         var UserControl_ActionTab_ScanRef = new TaskGroupFactory_Hwconfig.TabStuffHwconfig(HWCONFIG_AS.ViewControllerScan.Caption,
                             new UserControl_ActionTab_General(new HWCONFIG_AS.ViewControllerScan(nodeId, viewControllerScan, actionDelegate)), viewControllerScan);
 
@@ -126,9 +127,9 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs
             if (internetOfThings != null && barAction == CommunicationAction.Download)
             {
                 {
-                    // This uses CommunicateType.General, the same type as the parameter download,
+                    // This uses TaskModel.CommunicateType.General, the same type as the parameter download,
                     // so it is told apart only by its caption.
-                    var AsFardedgeFtpDownload = new TaskModel.TaskItem(internetOfThings.ToString(), CommunicateType.General);
+                    var AsFardedgeFtpDownload = new TaskModel.TaskItem(internetOfThings.ToString(), TaskModel.CommunicateType.General);
                     var UserControl_AsFardedgeFtp_DownloadRef = new TaskGroupFactory_Hwconfig.TabStuffHwconfig(internetOfThings.ToString(),
                     new UserControl_ActionTab_General(new FunctionCard_AsFFTP01.ViewControllerDownload(nodeId, AsFardedgeFtpDownload, actionDelegate)), AsFardedgeFtpDownload);
 
@@ -143,7 +144,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs
                 {
                     {
                         var viewControllerDownload = new TaskModel.TaskItem(HWCONFIG_IOLINK.ViewControllerDownload.Caption,
-                        CommunicateType.IOLink);
+                        TaskModel.CommunicateType.IOLink);
                         var UserControl_ActionTab_IoLinkDownload = new TaskGroupFactory_Hwconfig.TabStuffHwconfig(HWCONFIG_IOLINK.ViewControllerDownload.Caption,
                             new UserControl_ActionTab_General(new HWCONFIG_IOLINK.ViewControllerDownload(nodeId, viewControllerDownload, actionDelegate)), viewControllerDownload);
 
@@ -161,7 +162,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs
         /// is searched, including the main module itself, and the search stops at the first IO-Link
         /// master found.
         /// </summary>
-        private static bool HasIoLinkMaster(PLC.Network.Operator.NodeOperator nodeOperator, PLC.Network.DeviceBase.ModuleBase moduleBase)
+        private static bool HasIoLinkMaster(SolsaVel.Network.Operator.NodeOperator nodeOperator, SolsaVel.Network.DeviceBase.ModuleBase moduleBase)
         {
             if (!moduleBase.IsMainModule)
             {

@@ -246,7 +246,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.OnlineMode
                         if (FunctionCardSlotType_ProjectFile == FunctionCardSlotType.None && FunctionCardSlotType_HW != FunctionCardSlotType.None)
                         {
                             // 機能卡特例 //
-                            if (slotIndex == 0 && FunctionCardMap.IsTwoSlotFunctionCard(FunctionCardSlotType_HW))
+                            if (slotIndex == 0 && SolsaVel.Network.DeviceBase.FunctionCardMap.IsTwoSlotFunctionCard(FunctionCardSlotType_HW))
                             {
                                 return MyResult<VM_DdfDiagnosisAsCustomMessage>.Failure(string.Empty);
                             }

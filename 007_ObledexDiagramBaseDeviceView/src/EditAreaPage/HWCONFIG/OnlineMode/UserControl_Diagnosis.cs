@@ -6,6 +6,7 @@ using DevExpress.XtraTreeList;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
+using SolsaVel.Define.Enum;
 using SolsaVel.ProjectFile.V0008;
 using System;
 

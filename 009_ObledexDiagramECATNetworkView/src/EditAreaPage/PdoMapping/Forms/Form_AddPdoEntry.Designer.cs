@@ -448,7 +448,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Forms
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel10;
         private DevExpress.XtraEditors.SimpleButton btnCancel;
         private DevExpress.XtraEditors.SimpleButton btnOk;
-        private PLC.Common.CustomUI.MyRestrictTreeList treeListCoEObjDic;
+        private SolsaVel.Common.CustomUI.MyRestrictTreeList treeListCoEObjDic;
         private DevExpress.XtraTreeList.Columns.TreeListColumn CoEObjDicName;
         private DevExpress.XtraTreeList.Columns.TreeListColumn CoEObjDicType;
         private System.Windows.Forms.Panel panel1;

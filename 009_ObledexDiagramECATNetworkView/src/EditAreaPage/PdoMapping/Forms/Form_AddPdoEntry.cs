@@ -7,7 +7,6 @@ using DevExpress.XtraTreeList.Nodes;
 using MoreLinq;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
-using SolsaVel.Common.Utility.Extensions;
 using SolsaVel.Network.EtherCAT;
 using SolsaVel.Network.EtherCAT.ObjectDictionary;
 using SolsaVel.Network.EtherCAT.Pdo;
@@ -342,7 +341,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Forms
 
             if (string.IsNullOrWhiteSpace(tbName.Text))
             {
-                MyRestrictMessageBox.ShowDialog(PLC.Language.Message.BOP_NameShouldNotBeEmpty, PLC.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.BOP_NameShouldNotBeEmpty, SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
                 e.Cancel = true;
                 return;
             }
@@ -352,7 +351,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Forms
             // rather than cut short.
             if (inputIndex > 0xFFFF)
             {
-                MyRestrictMessageBox.ShowDialog(string.Format(PLC.Language.Message.XxxIsOutOfRange_Format, lbIndex.Text, 0, 0xffff), PLC.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(string.Format(SolsaVel.Language.Message.XxxIsOutOfRange_Format, lbIndex.Text, 0, 0xffff), SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
                 e.Cancel = true;
                 return;
             }
@@ -364,7 +363,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Forms
             // below free of loss.
             if (inputSubIndex > 0xFF)
             {
-                MyRestrictMessageBox.ShowDialog(string.Format(PLC.Language.Message.XxxIsOutOfRange_Format, lbSubIndex.Text, 0, 0xff), PLC.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(string.Format(SolsaVel.Language.Message.XxxIsOutOfRange_Format, lbSubIndex.Text, 0, 0xff), SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
                 e.Cancel = true;
                 return;
             }
@@ -376,7 +375,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Forms
             // form. Its maximum value is 64.
             if (!int.TryParse(spinEditBitLength.Text, out bitLength))
             {
-                MyRestrictMessageBox.ShowDialog(PLC.Language.Message.ECAT_InvalidBitLength, PLC.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.ECAT_InvalidBitLength, SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
                 e.Cancel = true;
                 return;
             }
@@ -389,7 +388,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Forms
         /// An object is listed if it can be mapped both ways or in this PDO's direction. Objects
         /// with any other mapping value are hidden.
         /// </summary>
-        private bool CanObjectItemShownOnList(PLC.DescriptionFile.Manager.ObjectBase objectItem)
+        private bool CanObjectItemShownOnList(SolsaVel.DescriptionFile.Manager.ObjectBase objectItem)
         {
             if (objectItem.PdoMapping == PdoMappingType.Both)
             {

@@ -10,7 +10,6 @@ using DTask = System.Threading.Tasks.Task;
 using static Obledex.Diagram.Shared.Forms.ActionDialog.TaskTabFactory_NwConfig;
 using DevExpress.Utils;
 using SolsaVel.Common.CustomUI;
-using Obledex.Diagram.Shared.Util;
 using DevExpress.XtraDiagram;
 using SolsaVel.ProjectFile.V0008;
 using Obledex.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTabs.EtherCAT;

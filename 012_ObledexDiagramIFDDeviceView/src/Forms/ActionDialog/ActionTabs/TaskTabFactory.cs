@@ -6,7 +6,7 @@ using SolsaVel.ProjectFile.V0008;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ProjectFileDeviceType = SolsaVel.ProjectFile.V0008.DeviceType;
+using ProjectFileDeviceType = SolsaVel.Define.Enum.DeviceType;
 using TaskModel = Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
 
 namespace Obledex.Diagram.IFD.DeviceView.Forms.ActionDialog.ActionTabs
@@ -23,7 +23,7 @@ namespace Obledex.Diagram.IFD.DeviceView.Forms.ActionDialog.ActionTabs
       /// </summary>
       static TaskTabFactory()
       {
-         TaskGroupFactory_Hwconfig.RegisterGetMethod(ProjectFileDeviceType.Type_IFD, Get);
+         TaskGroupFactory_Hwconfig.RegisterGetMethod(ProjectFileDeviceType.IFD_Series, Get);
       }
 
       /// <summary>
@@ -49,7 +49,7 @@ namespace Obledex.Diagram.IFD.DeviceView.Forms.ActionDialog.ActionTabs
             case CommunicationAction.Upload:
                {
                   {
-                     var taskItem1 = new TaskModel.TaskItem(HWCONFIG_IFD.ViewControllerUpload.Caption, CommunicateType.Task_Upload_HWCONFIG);
+                     var taskItem1 = new TaskModel.TaskItem(HWCONFIG_IFD.ViewControllerUpload.Caption, TaskModel.CommunicateType.Upload);
                      var view1 = new UserControl_ActionTab_General(new HWCONFIG_IFD.ViewControllerUpload(nodeId, taskItem1, actionDelegate));
                      var tab1 = new TaskGroupFactory_Hwconfig.TabStuffHwconfig(
                         HWCONFIG_IFD.ViewControllerUpload.Caption,
@@ -65,7 +65,7 @@ namespace Obledex.Diagram.IFD.DeviceView.Forms.ActionDialog.ActionTabs
                   // menu entry.
                   if (mainModuleBase.FieldBus.HardwareConfiguration.ParameterBehavior.GetParamMenu().Any())
                   {
-                     var taskItem3 = new TaskModel.TaskItem(HWCONFIG_IFD.ViewControllerGeneralDownload.Caption, CommunicateType.Task_Download_HWCONFIG_Setting);
+                     var taskItem3 = new TaskModel.TaskItem(HWCONFIG_IFD.ViewControllerGeneralDownload.Caption, TaskModel.CommunicateType.GeneralDownload);
                      var view3 = new UserControl_ActionTab_General(new HWCONFIG_IFD.ViewControllerGeneralDownload(nodeId, taskItem3, actionDelegate));
                      var tab3 = new TaskGroupFactory_Hwconfig.TabStuffHwconfig(
                         HWCONFIG_IFD.ViewControllerGeneralDownload.Caption,
@@ -86,7 +86,7 @@ namespace Obledex.Diagram.IFD.DeviceView.Forms.ActionDialog.ActionTabs
 
                   if (dataExchangeAccessable1 || dataExchangeAccessable2)
                   {
-                     var taskItem4 = new TaskModel.TaskItem(HWCONFIG_IFD.ViewControllerDataExchangeDownload.Caption, CommunicateType.Task_Download_HWCONFIG_DataExchange);
+                     var taskItem4 = new TaskModel.TaskItem(HWCONFIG_IFD.ViewControllerDataExchangeDownload.Caption, TaskModel.CommunicateType.DataExchangeDownload);
                      var view4 = new UserControl_ActionTab_General(new HWCONFIG_IFD.ViewControllerDataExchangeDownload(nodeId, taskItem4, actionDelegate));
                      var tab4 = new TaskGroupFactory_Hwconfig.TabStuffHwconfig(
                         HWCONFIG_IFD.ViewControllerDataExchangeDownload.Caption,

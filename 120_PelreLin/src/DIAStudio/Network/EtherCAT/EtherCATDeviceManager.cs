@@ -1,32 +1,22 @@
 using SolsaVel.Communication.EtherCAT;
 using SolsaVel.Common.Interface;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
-using SolsaVel.Common.Language;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define;
 using SolsaVel.Network;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.EtherCAT.Structure;
-using SolsaVel.Network.Manage;
 using SolsaVel.Network.ProjectConverter;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.ProjectType;
-using PelreLin.DIAStudio.Network.EtherCAT.Interface;
-using PelreLin.DIAStudio.ProjectTreeSymbols;
+using PelreLin.DranoVel.Network.EtherCAT.Interface;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.RaiseEvent;
-using PelreLin.DIAStudio.UIFramework.ReplaceVariable;
-using PelreLin.DIAStudio.UIFramework.RightKeyEvent;
-using PelreLin.DIAStudio.UIFramework.Utility;
-using PelreLin.DIAStudio.UIFramework.Verify;
-using PelreLin.DIAStudio.WorkSpace;
 using MoreLinq;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     #region srvInfo structure
 

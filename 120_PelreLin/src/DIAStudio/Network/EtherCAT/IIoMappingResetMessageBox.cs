@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     /// <summary>
     /// Asks the user for confirmation before an IO mapping reset.

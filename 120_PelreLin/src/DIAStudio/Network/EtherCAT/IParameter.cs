@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     /// <summary>
     ///     參數介面

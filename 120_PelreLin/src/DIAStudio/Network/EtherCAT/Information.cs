@@ -2,7 +2,7 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.EtherCAT.Structure;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     /// <summary>
     /// Display and identity data for a slave; with no EtherCAT structure it falls back to fixed

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     public class IoMappingResetMessageBoxDefault : IIoMappingResetMessageBox
     {

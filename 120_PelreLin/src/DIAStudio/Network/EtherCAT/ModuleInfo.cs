@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     /// <summary>
     /// Describes a module that can sit in a slot; each instance, including every clone, gets its

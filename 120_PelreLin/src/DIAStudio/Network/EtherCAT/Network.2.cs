@@ -4,17 +4,15 @@ using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
 using SolsaVel.Network.Structure;
 using SolsaVel.Network.Structure.Node;
-using PelreLin.DIAStudio.Network.EtherCAT.HotConnect;
-using PelreLin.DIAStudio.Network.EtherCAT.IoMapping;
-using PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml;
-using PelreLin.DIAStudio.Network.EtherCAT.Utility;
-using PelreLin.DIAStudio.UIFramework.Component.Controls;
+using PelreLin.DranoVel.Network.EtherCAT.HotConnect;
+using PelreLin.DranoVel.Network.EtherCAT.IoMapping;
+using PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml;
 using MoreLinq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     public partial class Network : NetworkBase
     {
@@ -109,7 +107,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
             availableAddresses = new List<uint>();
             newInsertSlaveCount = insertSlavesCount;
             slaveCount = insertSlavesCount;
-            previousPhysicsType = SolsaVel.ProjectFile.V0008.PhysicsType.Unknow;
+            previousPhysicsType = SolsaVel.ProjectFile.V0008.PhysicsType.None;
             deviceInfo = null;
 
             var pre = Nodes.FirstOrDefault(x => x.Id == previousNodeId);
@@ -267,7 +265,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
                 {
                     pre = newDevice;
                     var connectPort = pre.Ports
-                        .FirstOrDefault(x => x.Port != SolsaVel.ProjectFile.V0008.Port.Unknow && x.PhysicsType == previousPhysicsType);
+                        .FirstOrDefault(x => x.Port != SolsaVel.ProjectFile.V0008.Port.NONE && x.PhysicsType == previousPhysicsType);
 
                     if (connectPort == null)
                     {
@@ -438,7 +436,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
                 {
                     var r = MessageService.DialogShow(
                                    string.Format(Message_EtherCAT.HintModifyGroupDeleteDevice, beRemovedDeviceList.Count()), Message_EtherCAT.HotConnect,
-                                   MessageBoxButtons.YesNo);
+                                   System.Windows.Forms.MessageBoxButtons.YesNo);
                     if (r != MyDialogResult.Yes)
                     {
                         // Declining leaves the group unchanged and still reports success.

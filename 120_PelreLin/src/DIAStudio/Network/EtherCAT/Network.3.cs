@@ -1,25 +1,21 @@
-using PelreLin.DIAStudio.Network.EtherCAT.Communication.Common;
-using PelreLin.DIAStudio.Network.EtherCAT.IoMapping;
-using PelreLin.DIAStudio.Network.EtherCAT.Manage;
-using PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml;
-using PelreLin.DIAStudio.Network.EtherCAT.Pdo;
+using PelreLin.DranoVel.Network.EtherCAT.IoMapping;
+using PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml;
+using PelreLin.DranoVel.Network.EtherCAT.Pdo;
 using SolsaVel;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
-using SolsaVel.Common.ProjectFile;
 using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.DescriptionFile.Structure;
 using SolsaVel.Language;
 using SolsaVel.Network.Structure;
-using SolsaVel.Network.Utils;
 using DraneZa;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     public partial class Network : NetworkBase
     {
@@ -213,7 +209,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
             message += Environment.NewLine;
             message += string.Format(Message_EtherCAT.AskToInsertLess, count);
 
-            return MessageBoxService.ShowDialog(message, Common.Confirm, MyMessageBoxButtons.YesNo, MyMessageBoxIcon.Question, MyMessageBoxDefaultButton.Button1);
+            return MessageBoxService.ShowDialog(message, SolsaVel.Language.Common.Confirm, MyMessageBoxButtons.YesNo, MyMessageBoxIcon.Question, MyMessageBoxDefaultButton.Button1);
         }
 
         protected MyResult<NodeInfo_ECAT_Device> CreateDevice(int deviceId)

@@ -2,50 +2,30 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using E_SOPEN_HOTCONNECT;
-using PelreLin.DIAStudio.Network.EtherCAT.EniRule;
-using PelreLin.DIAStudio.Network.EtherCAT.EniRule.Connection;
-using PelreLin.DIAStudio.Network.EtherCAT.EniRule.IoMappings;
-using PelreLin.DIAStudio.Network.EtherCAT.HotConnect;
-using PelreLin.DIAStudio.Network.EtherCAT.IoMapping;
-using PelreLin.DIAStudio.Network.EtherCAT.LogException;
-using PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml;
-using PelreLin.DIAStudio.Network.EtherCAT.Packet;
+using PelreLin.DranoVel.Network.EtherCAT.HotConnect;
+using PelreLin.DranoVel.Network.EtherCAT.IoMapping;
+using PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using SolsaVel.Common.Interface;
 using SolsaVel.Common.Logger;
-using SolsaVel.Common.Utility.Extensions;
 using SolsaVel.ProjectFile.V0008;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Define.Enum;
-using SolsaVel.Device_ECAT.Structure;
 using SolsaVel.Language;
-using SolsaVel.Communication.ECAT;
 using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile.Structure.ESI;
-using SolsaVel.DescriptionFile.Structure.ESI.Product;
-using SolsaVel.Common.Utility.CustomExceptions;
-using EC_ENI_ENGINE;
-using static PelreLin.DIAStudio.Network.EtherCAT.InitCommand.InitCommandManager;
 using System.Net.NetworkInformation;
 using MoreLinq;
 using SolsaVel.Network.EtherCAT.Structure;
-using Device_ECAT;
-using SolsaVel.DescriptionFile.Structure.ESI.PDInfo;
 using DraneZa;
-using E_SOPEN_HOTCONNECT.Enum;
-using LogType = SolsaVel.Common.Logger.LogType;
-using PelreLin.DIAStudio.Network.EtherCAT.ENIBuilder;
-using SolsaVel.Device_ECAT;
-using SolsaVel.Define.Enum.Identity;
 using System.ComponentModel.DataAnnotations;
 using PelreLin.DIAStudio.UIFramework.Commands;
 using SolsaVel.Network.Structure;
 using SolsaVel.ProjectFile;
-using static PelreLin.DIAStudio.Network.EtherCAT.InitCommand.EtherCATInitCmdFactory;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     public partial class Network : NetworkBase
     {
@@ -184,6 +164,18 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
                 allNodeList.Add(device);
             }
 
+            // A saved link names the node (a slave, or the master) by id and the port it plugs into on that node.
+            void ConnnectPort(NodeInfo_ECAT_DeviceBase node, ProjectConnectTo connectTo, Port port)
+            {
+                NodeInfo_ECAT_Base target = allNodeList.FirstOrDefault(x => x.Id == connectTo.ConnectToGuid);
+                if (target == null && MasterNode.Id == connectTo.ConnectToGuid)
+                    target = MasterNode;
+                var nodePort = node.Ports.FirstOrDefault(x => x.Port == port);
+                if (target != null && nodePort != null)
+                    nodePort.ConnectTo = new ConnectTo(target, connectTo.Port);
+            }
+            void ConnectPort_A(NodeInfo_ECAT_DeviceBase node, ProjectConnectTo connectTo) => ConnnectPort(node, connectTo, Port.A);
+
             // Cabling is restored in a second pass because a link can point to a device built
             // later in the first pass. Every node must exist in allNodeList before links are
             // resolved by Id.
@@ -311,7 +303,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
                     isConsistensy &= device.CheckOriginInitCmdConsistensy();
                     if (!isConsistensy)
                     {
-                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Warning, ErrorListItemType.Other, string.Format(Message_EtherCAT.WarningEsiInconsistency, device.Information.Name));
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Warning, string.Format(Message_EtherCAT.WarningEsiInconsistency, device.Information.Name)));
                     }
                 }
             }

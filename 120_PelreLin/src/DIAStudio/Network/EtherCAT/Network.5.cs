@@ -8,14 +8,14 @@ using SolsaVel.Common.Utility.IO;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Network.Structure;
 using SolsaVel.ProjectFile.V0008;
-using PelreLin.DIAStudio.Network.EtherCAT.InitCommand;
-using PelreLin.DIAStudio.Network.EtherCAT.IoMapping;
-using PelreLin.DIAStudio.Network.EtherCAT.Pdo;
+using PelreLin.DranoVel.Network.EtherCAT.InitCommand;
+using PelreLin.DranoVel.Network.EtherCAT.IoMapping;
+using PelreLin.DranoVel.Network.EtherCAT.Pdo;
 using ModifySymbol = SolsaVel.ProjectFile.V0008.ModifySymbol;
 using PdoMappingType = SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType;
 using ValueType = SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT;
+namespace PelreLin.DranoVel.Network.EtherCAT;
 
 public partial class Network : NetworkBase
 {
@@ -274,7 +274,7 @@ public partial class Network : NetworkBase
                     foreach (KeyValuePair<uint, string> keyValuePair in parameterInfo.ArrayValue.OrderBy(x => x.Key))
                     {
                         uint arrayIndex = keyValuePair.Key;
-                        string defaultValue = parameterInfo.GetArrayDefaultValue(arrayIndex, ValueType.Raw);
+                        string defaultValue = parameterInfo.GetArrayDefaultValue(arrayIndex, ValueType.Hex);
 
                         if (string.IsNullOrEmpty(defaultValue))
                         {
@@ -478,21 +478,21 @@ public partial class Network : NetworkBase
                 
                 //-----只在舊格式中讀此欄位,用以判斷是否為新舊格式-----
                 string symbolString = nodeIniData.ReadString(pdoSection, "Symbol", string.Empty);
-                PelreLin.DIAStudio.Network.EtherCAT.Pdo.ModifySymbol modifySymbol = PelreLin.DIAStudio.Network.EtherCAT.Pdo.ModifySymbol.NativeNoChange;
+                PelreLin.DranoVel.Network.EtherCAT.Pdo.ModifySymbol modifySymbol = PelreLin.DranoVel.Network.EtherCAT.Pdo.ModifySymbol.NativeNoChange;
 
                 // Order matters: a symbol containing both words is treated as Remove before Edit,
                 // then Add.
                 if (symbolString.Contains("Remove"))
                 {
-                    modifySymbol = PelreLin.DIAStudio.Network.EtherCAT.Pdo.ModifySymbol.Remove;
+                    modifySymbol = PelreLin.DranoVel.Network.EtherCAT.Pdo.ModifySymbol.Remove;
                 }
                 else if (symbolString.Contains("Edit"))
                 {
-                    modifySymbol = PelreLin.DIAStudio.Network.EtherCAT.Pdo.ModifySymbol.Edit;
+                    modifySymbol = PelreLin.DranoVel.Network.EtherCAT.Pdo.ModifySymbol.Edit;
                 }
                 else if(symbolString.Contains("Add"))
                 {
-                    modifySymbol = PelreLin.DIAStudio.Network.EtherCAT.Pdo.ModifySymbol.Add;
+                    modifySymbol = PelreLin.DranoVel.Network.EtherCAT.Pdo.ModifySymbol.Add;
                 }
                 //-----只在舊格式中讀此欄位,用以判斷是否為新舊格式-----
 
@@ -593,19 +593,19 @@ public partial class Network : NetworkBase
                 
                 //-----只在舊格式中讀此欄位,用以判斷是否為新舊格式-----
                 string symbolString = nodeIniData.ReadString(entrySection, "Symbol", "Edit").Trim();
-                PelreLin.DIAStudio.Network.EtherCAT.Pdo.ModifySymbol modifySymbol = PelreLin.DIAStudio.Network.EtherCAT.Pdo.ModifySymbol.NativeNoChange;
+                PelreLin.DranoVel.Network.EtherCAT.Pdo.ModifySymbol modifySymbol = PelreLin.DranoVel.Network.EtherCAT.Pdo.ModifySymbol.NativeNoChange;
 
                 if (symbolString.Contains("Remove"))
                 {
-                    modifySymbol = PelreLin.DIAStudio.Network.EtherCAT.Pdo.ModifySymbol.Remove;
+                    modifySymbol = PelreLin.DranoVel.Network.EtherCAT.Pdo.ModifySymbol.Remove;
                 }
                 else if (symbolString.Contains("Edit"))
                 {
-                    modifySymbol = PelreLin.DIAStudio.Network.EtherCAT.Pdo.ModifySymbol.Edit;
+                    modifySymbol = PelreLin.DranoVel.Network.EtherCAT.Pdo.ModifySymbol.Edit;
                 }
                 else if(symbolString.Contains("Add"))
                 {
-                    modifySymbol = PelreLin.DIAStudio.Network.EtherCAT.Pdo.ModifySymbol.Add;
+                    modifySymbol = PelreLin.DranoVel.Network.EtherCAT.Pdo.ModifySymbol.Add;
                 }
                 //-----只在舊格式中讀此欄位,用以判斷是否為新舊格式-----
                 
@@ -663,12 +663,12 @@ public partial class Network : NetworkBase
                 ProjectPdoInfo targetPdo
                     = new ProjectPdoInfo()
                 {
-                    MappingType = PelreLin.DIAStudio.Network.EtherCAT.Pdo.EnumConverter.ConvertType(sourcePdo.MappingType),
+                    MappingType = PelreLin.DranoVel.Network.EtherCAT.Pdo.EnumConverter.ConvertType(sourcePdo.MappingType),
                     IsAssigned  = sourcePdo.IsAssigned,
-                    ModifySymbol = PelreLin.DIAStudio.Network.EtherCAT.Pdo.EnumConverter.ConvertModifySymbol(sourcePdo.ModifySymbol),
+                    ModifySymbol = PelreLin.DranoVel.Network.EtherCAT.Pdo.EnumConverter.ConvertModifySymbol(sourcePdo.ModifySymbol),
                     Index = sourcePdo.Index,
                     Name = sourcePdo.Name,
-                    Excludes = sourcePdo.Excludes,
+                    Excludes = sourcePdo.Excludes.ToList(),
                     Mandatory = sourcePdo.Mandatory,
                     Fixed = sourcePdo.Fixed,
                     DependingSlotIndex = sourcePdo.DependingSlotIndex,
@@ -677,7 +677,7 @@ public partial class Network : NetworkBase
                 {
                     var targetPdoEntry = new ProjectPdoEntryInfo()
                     {
-                        ModifySymbol = PelreLin.DIAStudio.Network.EtherCAT.Pdo.EnumConverter.ConvertModifySymbol(sourcePdoEntry.ModifySymbol),
+                        ModifySymbol = PelreLin.DranoVel.Network.EtherCAT.Pdo.EnumConverter.ConvertModifySymbol(sourcePdoEntry.ModifySymbol),
                         Name = sourcePdoEntry.Name,
                         Comment = sourcePdoEntry.Comment,
                         Index = sourcePdoEntry.Index,

@@ -1,42 +1,31 @@
 using SolsaVel.ProjectFile.V0008;
+using SolsaVel.Network.Structure;
+using SolsaVel.Define.Enum;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Linq;
 using MoreLinq;
-using PelreLin.DIAStudio.Network.EtherCAT.Communication;
-using PelreLin.DIAStudio.Network.EtherCAT.Extension;
-using PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml;
-using PelreLin.DIAStudio.Network.EtherCAT.HotConnect;
-using SolsaVel.ProjectFile.V0008.Extension;
+using PelreLin.DranoVel.Network.EtherCAT.Communication;
+using PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml;
+using PelreLin.DranoVel.Network.EtherCAT.HotConnect;
 using System.Collections.ObjectModel;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
 using SolsaVel.Network.Structure.Node;
-using SolsaVel.ProjectFile.V0008.Utility;
-using PelreLin.DIAStudio.Network.EtherCAT.ENIBuilder;
 using SolsaVel.Common.Utility;
-using SolsaVel.ProjectFile.V0008.ENIStructure;
-using SolsaVel.Network.Structure.CopyCutSource;
+using static SolsaVel.Network.Structure.CopyCutSource;
 using SolsaVel.Common.Interface.ProductList;
-using SolsaVel.Network.Daisy;
 using SolsaVel.Network.DeviceBase;
-using PelreLin.DIAStudio.Network.EtherCAT.IoMapping;
+using PelreLin.DranoVel.Network.EtherCAT.IoMapping;
 using System.Security.Cryptography;
-using PelreLin.DIAStudio.Network.EtherCAT.ReadConfiguration;
 using Language = SolsaVel.Common.Communication.Language;
-using SolsaVel.FileSystem;
 using System.Xml.Serialization;
-using ExtNetwork.EtherCAT.DeltaMoOpenNetwork.GenerateEni;
-using ExtNetwork.EtherCAT.DeltaMoOpenNetwork;
 using System.Runtime.CompilerServices;
-using PelreLin.DIAStudio.Network.EtherCAT.Device;
-using PelreLin.DIAStudio.Network.EtherCAT.xElements;
-using SolsaVel.ProjectFile.V0008.PdoEntryVariable;
-using SolsaVel.Network.Social;
 using SolsaVel.Common.Utility.Extension;
+using Group = PelreLin.DranoVel.Network.EtherCAT.HotConnect.Group;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     public partial class Network : NetworkBase
     {
@@ -63,7 +52,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
 
         public Func<IEnumerable<(int index, int port, ModuleBase module)>> GetMasterCandidates { get; set; }
 
-        public override ProtocolType Protocol => ProtocolType.ETHERCAT;
+        public override ProtocolType Protocol => ProtocolType.EtherCAT;
 
         public SolsaVel.Common.Utility.ObservableCollectionEx<NodeInfo_ECAT_DeviceBase> Slaves { get; }
 
@@ -464,7 +453,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
             {
                 return MyResult.OK();
             }
-            if (base.CopyCutSourceElement.DataSourceFrom == SourceFrom.csae_NetworkNode
+            if (base.CopyCutSourceElement.DataSourceFrom == SourceFrom.Network
                 && base.CopyCutSourceElement.IsCut)
             {
                 var originNode = base.Nodes.FirstOrDefault(x => x.Id == base.CopyCutSourceElement.Element.NodeId);
@@ -491,18 +480,18 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
         {
             if (base.CopyCutSourceElement.Element == null)
             {
-                return PhysicsType.PhysicsType_RJ45;
+                return PhysicsType.MII;
             }
             var oldNodeInfo = base.Nodes.FirstOrDefault(x => x.Id == base.CopyCutSourceElement.Element.NodeId);
             if (oldNodeInfo is NodeInfo_ECAT_Master)
             {
-                return PhysicsType.PhysicsType_RJ45;
+                return PhysicsType.MII;
             }
             else if (oldNodeInfo != null)
             {
                 return (oldNodeInfo as NodeInfo_ECAT_Device).PortA.PhysicsType;
             }
-            return PhysicsType.PhysicsType_RJ45;
+            return PhysicsType.MII;
         }
 
         /// <summary>

@@ -4,17 +4,15 @@ using System.Linq;
 
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Network.EtherCAT.Structure.GrpFile;
 using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Language;
-using SolsaVel.Common.Utility.RangeUtility;
-using PelreLin.DIAStudio.Network.EtherCAT.DistributedClock;
-using PelreLin.DIAStudio.Network.EtherCAT.Interface;
-using PelreLin.DIAStudio.Network.EtherCAT.IoMapping;
-using PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml;
-using PelreLin.DIAStudio.UIFramework.Model;
+using static SolsaVel.Common.Utility.RangeUtility;
+using PelreLin.DranoVel.Network.EtherCAT.DistributedClock;
+using PelreLin.DranoVel.Network.EtherCAT.Interface;
+using PelreLin.DranoVel.Network.EtherCAT.IoMapping;
+using PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
   /// <summary>
   /// 代表一個 50MC EtherCAT Network 模組的物件
@@ -83,7 +81,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
             // its own so the message can join it with its own wording.
             return string.Format(Message_EtherCAT.ECAT_SLAVE_ORDER_RULE, WhiteListSlaveMinimumStationAddress
                                                                         , WhiteListSlaveMaximumStationAddress
-                                                                        , string.Join(Common.ChineseComma ,slaveType.Take(slaveType.Count - 1))
+                                                                        , string.Join(SolsaVel.Language.Common.ChineseComma ,slaveType.Take(slaveType.Count - 1))
                                                                         , slaveType.Last()
                                                                         , ThirdPartySlaveMinimumStationAddress
                                                                         , ThirdPartySlaveMaximumStationAddress);

@@ -1,9 +1,9 @@
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     using System;
 
-    using PelreLin.DIAStudio.Network.EtherCAT;
-    using PelreLin.DIAStudio.Network.EtherCAT.Interface;
+    using PelreLin.DranoVel.Network.EtherCAT;
+    using PelreLin.DranoVel.Network.EtherCAT.Interface;
 
     /// <summary>
     /// Adds nothing to its base type apart from the base constructor, so its behaviour is all that

@@ -9,17 +9,11 @@ using SolsaVel.ProjectFile.V0008;
 using SolsaVel.Language;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 
-using PelreLin.DIAStudio.Network.EtherCAT.HotConnect;
+using PelreLin.DranoVel.Network.EtherCAT.HotConnect;
 using SolsaVel.Define.Enum;
 using System.Runtime;
-using SolsaVel.Common.Interface.Compiler.OnlineChange.Variable;
-using SolsaVel.Common.Interface.Compiler.OnlineChange.LightCommon.Variable;
-using SolsaVel.Common.Interface.PlcCpu;
-using SolsaVel.Common.Interface.PlcCpu.OnlineSetting.Collection;
-using SolsaVel.Common.Interface.PlcCpu.OnlineSetting.EtherCAT;
-using SolsaVel.Common.Interface.SlaveDevice;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     public partial class Network
     {

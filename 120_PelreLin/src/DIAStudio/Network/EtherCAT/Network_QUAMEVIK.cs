@@ -1,7 +1,6 @@
-using PelreLin.DIAStudio.Network.EtherCAT.Communication;
-using PelreLin.DIAStudio.Network.EtherCAT.Eni;
-using PelreLin.DIAStudio.Network.EtherCAT.Interface;
-using SolsaVel.Common.Interface.DescriptionFile.ESI.Analytics;
+using PelreLin.DranoVel.Network.EtherCAT.Communication;
+using PelreLin.DranoVel.Network.EtherCAT.Eni;
+using PelreLin.DranoVel.Network.EtherCAT.Interface;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.IO;
 using SolsaVel.Define.Enum;
@@ -17,7 +16,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     /// <summary> QUAMEVIK's nw class. </summary>
     public class Network_QUAMEVIK : Network
@@ -179,7 +178,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
                 // missing ones are reported together.
                 var targets = projectEcatNetwork.ReturnValue.GetSlavesNodeEsiInfoList();
                 var returnMessage = new List<string>();
-                if (!CheckEsiExistence(targets, ref returnMessage))
+                if (!CheckEsiExistence(targets.Select(x => (x.VendorId, x.ProductCode, x.RevisionNo, (string)null)), ref returnMessage))
                 {
                     return ReturnWithMessages(returnMessage, out implResult);
                 }

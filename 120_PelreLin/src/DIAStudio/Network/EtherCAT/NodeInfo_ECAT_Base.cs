@@ -1,17 +1,13 @@
-using SolsaVel.Common.Interface.DescriptionFile.ESI.PDOs.RxPDO;
-using SolsaVel.Common.Interface.DescriptionFile.ESI.PDOs.TxPDO;
-using SolsaVel.Common.Interface.DescriptionFile.ESI.Structure;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define.Enum;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
 using EcEniEngine;
-using PelreLin.DIAStudio.Network.EtherCAT.Communication;
+using PelreLin.DranoVel.Network.EtherCAT.Communication;
 using System;
 using System.Collections.Generic;
-using DataType = SolsaVel.ProjectFile.V0008.DataType;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     /// <summary>
     /// Base for network nodes: identity, ports, comment and the observable run state and indicator

@@ -1,14 +1,13 @@
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
-using SolsaVel.Common.Interface.DescriptionFile.ESI.Analytics;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.ProjectFile.V0008;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml;
+using PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml;
 using MoreLinq;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     /// <summary>
     /// A device whose internal sub-devices are chained through their ports, starting at one of the
@@ -133,7 +132,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
             }
 
             //store port object of sub device to connect to which port obj(object pointer problem)
-            fromPort.ConnectTo = new ConnectTo(subDevice, SolsaVel.ProjectFile.V0008.Port.None);
+            fromPort.ConnectTo = new ConnectTo(subDevice, SolsaVel.ProjectFile.V0008.Port.NONE);
             subDevice.PortA.ConnectTo = new ConnectTo(from, fromPort.Port);
 
             return true;

@@ -9,7 +9,7 @@ using SolsaVel.Network;
 using SolsaVel.Network.EtherCAT.Structure;
 using SolsaVel.ProjectFile.V0008;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     /// <summary>
     /// A sub-device in the network tree, placed by the device and port it hangs off, plus its own

@@ -2,7 +2,7 @@ using System.Collections.Specialized;
 
 using SolsaVel.Common.Utility;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     internal class ObservableCollectionExEx<T> : ObservableCollectionEx<T>
     {

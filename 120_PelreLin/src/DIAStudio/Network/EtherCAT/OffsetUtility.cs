@@ -1,7 +1,8 @@
 using System;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
+using SolsaVel.DescriptionFile.Manager;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
 
     internal static class OffsetUtility

@@ -7,7 +7,7 @@ using System.Collections.Specialized;
 using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile.Manager;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     /// <summary>
     /// Holds editable parameter values for a device, first the device-wide objects and then one set

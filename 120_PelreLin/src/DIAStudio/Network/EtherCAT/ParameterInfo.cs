@@ -7,7 +7,7 @@ using SolsaVel.Common.Logger;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     /// <summary>
     /// One object dictionary entry plus a current value. The value starts from the ESI default and

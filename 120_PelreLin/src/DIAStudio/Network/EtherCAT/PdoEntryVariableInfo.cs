@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     /// <summary>
     /// Identifies a PDO entry by its device, PDO index, entry index, subindex, bit length and data

@@ -1,7 +1,7 @@
 using SolsaVel.Common.Utility;
 using SolsaVel.ProjectFile.V0008;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     /// <summary>
     /// A device port with its physical type and a label. Only the link target can change, and it
@@ -10,7 +10,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
     public class PortEtherCAT : PropertyObservable
     {
         #region Constructor
-        public PortEtherCAT(PhysicsType physicsType, Port port, string label)
+        public PortEtherCAT(PhysicsType physicsType, Port port, string label = null)
         {
             PhysicsType = physicsType;
             Port = port;
@@ -26,12 +26,14 @@ namespace PelreLin.DIAStudio.Network.EtherCAT
         #region Property
         public PhysicsType PhysicsType { get; }
         /// <summary>
-        /// A port counts as input only when it is Port.In. Every other port counts as output.
+        /// A port counts as input only when it is Port.A. Every other port counts as output.
         /// </summary>
-        public bool Input => Port == Port.In;
-        public bool IsMII => PhysicsType == PhysicsType.MII || PhysicsType == PhysicsType.EMII;
+        public bool Input => Port == Port.A;
+        public bool IsMII => PhysicsType == PhysicsType.MII || PhysicsType == PhysicsType.MII_FastHotConnect;
         public bool IsEbus => PhysicsType == PhysicsType.EBUS;
-        public bool IsAvailable => PhysicsType != PhysicsType.UNUSED;
+        public bool IsAvailable => PhysicsType != PhysicsType.None;
+        // Every physics of this enum (MII, E-Bus) is an EtherCAT one.
+        public bool IsEtherCATPort => IsAvailable;
         public Port Port { get; }
         /// <summary>
         /// The enum value doubles as the port number used for linking, as in PreviousPortNo.

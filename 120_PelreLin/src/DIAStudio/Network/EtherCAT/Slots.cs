@@ -7,7 +7,7 @@ using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile.Manager;
 using Language = SolsaVel.Language;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT
+namespace PelreLin.DranoVel.Network.EtherCAT
 {
     public class Slots
     {

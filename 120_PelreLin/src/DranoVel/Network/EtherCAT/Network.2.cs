@@ -6,17 +6,15 @@ using System.Runtime.CompilerServices;
 using MoreLinq;
 using Translate = SolsaVel.Language.Message;
 using ProjectFileStructure = SolsaVel.ProjectFile.V0008;
-using SolsaVel.Common.Interface.DescriptionFile.ObledexECAT;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
+using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.DescriptionFile.Manager;
 using System.Collections.Specialized;
 using SolsaVel.Network.Structure;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.Network.EtherCAT.Structure;
-using PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml;
-using SolsaVel.Common.Interface.DescriptionFile.CoE;
 
 
 namespace PelreLin.DranoVel.Network.EtherCAT
@@ -250,7 +248,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             var notExistInDia = new List<IEsiDevice>();
             foreach (var esiDevice in esiDevices)
             {
-                var result = DiaReader.GetDiaDeviceIdByIDevice(SolsaVel.Define.Enum.FileTypeCode.EtherCAT, esiDevice);
+                var result = DiaReader.GetDiaDeviceIdByIDevice(SolsaVel.Define.Enum.FileTypeCode.ESI, esiDevice);
                 if (!result.Result)
                 {
                     if (!notExistInDia.Any(x => x.Equals(esiDevice)))

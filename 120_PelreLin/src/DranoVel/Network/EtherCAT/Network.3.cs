@@ -1,14 +1,7 @@
 namespace PelreLin.DranoVel.Network.EtherCAT
 {
     using PelreLin.DranoVel.Network.EtherCAT.Eni;
-    using PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml;
-    using PelreLin.DranoVel.Network.EtherCAT.OverwriteSettings;
     using PelreLin.DranoVel.UIFramework;
-    using SolsaVel.Common.Communication.Interface;
-    using SolsaVel.Common.CustomUI.Controls.EnhancedListView;
-    using SolsaVel.Common.CustomUI.Controls.TreeViewItems;
-    using SolsaVel.Common.CustomUI.UIManagers;
-    using SolsaVel.Common.Excutor;
     using SolsaVel.Common.Interface.DescriptionFile.ESI;
     using System;
     using System.Collections;
@@ -17,30 +10,22 @@ namespace PelreLin.DranoVel.Network.EtherCAT
     using System.IO;
     using System.Linq;
     using System.Text;
-    using SolsaVel.Common.Communication.Communication;
     using SolsaVel.Common.Utility;
     using SolsaVel.Common.Utility.Extension;
     using SolsaVel.Common.Utility.IO;
     using SolsaVel.Define.Enum;
     using SolsaVel.DescriptionFile.Manager;
     using SolsaVel.DescriptionFile.Structure.ESI;
-    using SolsaVel.DescriptionFile.Structure.OLD.YDA;
     using SolsaVel.Language;
     using SolsaVel.Network.EtherCAT;
     using SolsaVel.Network.EtherCAT.Structure;
-    using SolsaVel.Network.Exception;
     using SolsaVel.Network.Structure;
-    using SolsaVel.Network.Utility;
     using SolsaVel.ProjectFile.V0008;
-    using SolsaVel.ProjectFile.V0008.ECAT;
-    using SolsaVel.ProjectFile.V0008.ECAT.Ext.CANopen;
     using SolsaVel.Common.Logger;
     using System.Globalization;
     using System.Security.Cryptography;
     using PelreLin.DranoVel.Network.EtherCAT.SlaveOptions;
-    using PelreLin.DranoVel.Network.EtherCAT.DistributedClock;
-    using PelreLin.DranoVel.Network.EtherCAT.IoMapping;
-    using ErrorCode = SolsaVel.Common.Communication.Communication.ErrorCode;
+    using EnumConverter = PelreLin.DranoVel.Network.EtherCAT.SlaveOptions.EnumConverter;
     using static SolsaVel.Network.ProjectConverter.ECAT.EcatBuilderProjectConverter;
     using PelreLin.DranoVel.Network.EtherCAT.InitCommand;
     using SolsaVel.Network.ProjectConverter.ECAT;
@@ -193,8 +178,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                         // Builds a straight line. The previous node's PortB is linked to the new
                         // node's PortA in both directions, and the new node becomes the next
                         // upstream end.
-                        connectTo.PortB.ConnectTo = new ConnectTo(currentNode, Port.PortA);
-                        currentNode.PortA.ConnectTo = new ConnectTo(connectTo, Port.PortB);
+                        connectTo.PortB.ConnectTo = new ConnectTo(currentNode, Port.A);
+                        currentNode.PortA.ConnectTo = new ConnectTo(connectTo, Port.B);
                         connectTo = currentNode;
 
                         // Junction devices would need branching, which this linear chain cannot
@@ -630,7 +615,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 var currentNode = nodeInfoList.FirstOrDefault(x => x.Id == converter.GetGuidNodeId(currentNodeId, currentModuleId));
                 var previousNode = nodeInfoList.FirstOrDefault(x => x.Id == converter.GetGuidNodeId(previousNodeId, previousModuleId));
 
-                Port connectPort = Port.PortB;
+                Port connectPort = Port.B;
                 // Legacy port numbers are 1-based and map to enum value number minus one. A value
                 // of 0 or less means PortB.
                 if (currentPortNo > 0)
@@ -693,7 +678,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 var slaveDev = node as NodeInfo_ECAT_DeviceBase;
                 if (slaveDev != null)
                 {
-                    var lagacyNodeId = converter.GetLegacyNodeId(node.Id);
+                    (int nodeId, int moduleId) lagacyNodeId = converter.GetLegacyNodeId(node.Id);
 
                     // Modules are placed into slots only for devices that have slot information.
                     if (slaveDev.HasSlotsInfo)
@@ -727,7 +712,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                         // When the converter has mappings for this station address, they replace
                         // all existing I/O mappings for the device.
                         slaveDev.IoMappingImpl.IoMappings.Clear();
-                        foreach (var mapping in ioMappings)
+                        foreach ((string name, int bitLen, string dataType, string type, int pdoIndex, int pdoSubIndex, int pdoSubEndDirection, (string symbleStr, string comment) metaData) mapping in ioMappings)
                         {
                             // Entries with a zero bit length or a sub-index of 0 are skipped.
                             if (mapping.bitLen > 0 && mapping.pdoSubIndex > 0)

@@ -1,12 +1,10 @@
 using SolsaVel.Common.CustomUI;
-using SolsaVel.Common.CustomUI.Node;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.IO;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Structure;
 using PelreLin.DranoVel.Network.EtherCAT.Eni;
-using PelreLin.DranoVel.Network.EtherCAT.IoMapping;
 using PelreLin.DranoVel.UIFramework;
 using MoreLinq;
 using System;
@@ -458,7 +456,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             // sections written.
             iniUtility.WriteString("IOMappingInfo", "IOMappingCount", baseAddress.ToString());
             iniUtility.WriteInteger("IOMappingInfo", "MasterCycleTime", (int)MasterNode.SyncCycleTime);
-            iniUtility.SaveToFile(System.Text.Encoding.Default);
+            iniUtility.SaveToFile(encoding: System.Text.Encoding.Default);
 
             return MyResult.OK();
         }
@@ -545,7 +543,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             iniUtility.WriteString("IOMappingInfo", "UnitNameAry", unitNames);
             iniUtility.WriteString("IOMappingInfo", "IOMappingCount", Count.ToString());
             iniUtility.WriteInteger("IOMappingInfo", "MasterCycleTime", (int)MasterNode.SyncCycleTime);
-            iniUtility.SaveToFile(System.Text.Encoding.Default);
+            iniUtility.SaveToFile(encoding: System.Text.Encoding.Default);
 
             return MyResult.OK();
         }

@@ -2,11 +2,9 @@ using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.ComponentModel;
-using SolsaVel.Common.Utility.Delegate;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility.IO;
-using SolsaVel.Common.Utility.RangeUtility;
+using static SolsaVel.Common.Utility.RangeUtility;
 using SolsaVel.Define.Enum;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
@@ -17,8 +15,6 @@ using System.Linq;
 using PelreLin.DranoVel.UIFramework;
 using System.Text.RegularExpressions;
 using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
-using PelreLin.DranoVel.Network.EtherCAT.DistributedClock;
-using PelreLin.DranoVel.Network.EtherCAT.Interface;
 using System.IO;
 using CompressionLevel = System.IO.Compression.CompressionLevel;
 
@@ -144,7 +140,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
             if (!device.PortA.IsMII) { return MyResult.Failure("Can not change status."); }
 
-            var availableOldAddress = OverwriteManager.GetAvailableAddrList(device.DeviceInfo.EsiDevice);
+            var availableOldAddress = OverwriteManager.GetAvailableAddrList(device.DeviceInfo.EsiDevice, 1, (uint)MAX_DEVICES);
 
             if (!availableOldAddress.Result) { return MyResult.Failure(availableOldAddress.ErrorMessage); }
 
@@ -222,7 +218,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             if (selfNextNode != null)
             {
                 selfNode.Ports.FirstOrDefault(x => x.Input == false && x.ConnectTo != null && x.ConnectTo.Node == selfNextNode).ConnectTo = null;
-                targetFormerPort.ConnectTo = new ConnectTo(selfNextNode, Port.Port_A);
+                targetFormerPort.ConnectTo = new ConnectTo(selfNextNode, Port.A);
                 selfNextNode.PortA.ConnectTo = new ConnectTo(selfFormerNode, targetFormerPort.Port);
             }
             EtherCAT.PortEtherCAT newPreviousPort = null;
@@ -232,7 +228,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 newPreviousPort.ConnectTo = null;
                 targetOriginNextNode.PortA.ConnectTo = null;
                 var selfPort = selfNode.Ports.FirstOrDefault(x => x.Input == false && x.IsMII);
-                selfPort.ConnectTo = new ConnectTo(targetOriginNextNode, Port.Port_A);
+                selfPort.ConnectTo = new ConnectTo(targetOriginNextNode, Port.A);
                 targetOriginNextNode.PortA.ConnectTo = new ConnectTo(selfNode, selfPort.Port);
             }
             else
@@ -240,7 +236,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 newPreviousPort = targetNextNode.Ports.FirstOrDefault(x => x.Input == false && x.IsMII);
             }
 
-            newPreviousPort.ConnectTo = new ConnectTo(selfNode, Port.Port_A);
+            newPreviousPort.ConnectTo = new ConnectTo(selfNode, Port.A);
             selfNode.PortA.ConnectTo = new ConnectTo(targetNextNode, newPreviousPort.Port);
 
             // The first free address only matters briefly. ResetAddress renumbers afterwards, and
@@ -275,7 +271,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             availableAddresses = new List<uint>();
             newInsertSlaveCount = insertSlavesCount;
             slaveCount = insertSlavesCount;
-            previousPhysicsType = PhysicsType.COB;
+            previousPhysicsType = PhysicsType.None;
             deviceInfo = null;
 
             var preNode = Nodes.FirstOrDefault(x => x.Id == previousNodeId);
@@ -363,7 +359,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
             MyDialogResult AskUserToContinueAction(string message)
             {
                 if (MessageBoxService == null) return MyDialogResult.Yes;
-                return MessageBoxService.ShowDialog(message, Common.Confirm,
+                return MessageBoxService.ShowDialog(message, SolsaVel.Language.Common.Confirm,
                     MyMessageBoxButtons.YesNo, MyMessageBoxIcon.Question, MyMessageBoxDefaultButton.Button1);
             }
 
@@ -870,7 +866,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 				var esiInfoList = projectEcatNetwork.ReturnValue.GetSlavesNodeEsiInfoList();
 				var notExistEsiMsgs = new List<string>();
 				// Missing ESI files are reported together, one message each.
-				if (!Network.CheckEsiExistence(esiInfoList, ref notExistEsiMsgs))
+				if (!Network.CheckEsiExistence(esiInfoList.Select(x => (x.VendorId, x.ProductCode, x.RevisionNo, (string)null)), ref notExistEsiMsgs))
 				{
 					return messageShow(notExistEsiMsgs, out implResult);
 				}
@@ -919,7 +915,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
                 message += Environment.NewLine;
                 message += string.Format(Message_EtherCAT.AskToInsertLess, count);
-                return MessageBoxService.ShowDialog(message, Common.Confirm,
+                return MessageBoxService.ShowDialog(message, SolsaVel.Language.Common.Confirm,
                     MyMessageBoxButtons.YesNo, MyMessageBoxIcon.Question, MyMessageBoxDefaultButton.Button1);
             }
             return base.AskToContinueInsertDevice(count, deviceInfo, preNode);

@@ -1,11 +1,7 @@
 using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.DescriptionFile.Manager;
-using PelreLin.DranoVel.Network.EtherCAT.DistributedClock;
 using PelreLin.DranoVel.Network.EtherCAT.HotConnect;
 using PelreLin.DranoVel.Network.EtherCAT.InitCommand;
-using PelreLin.DranoVel.Network.EtherCAT.Interface;
-using PelreLin.DranoVel.Network.EtherCAT.ObjectDictionary;
-using PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml;
 using PelreLin.DranoVel.Network.EtherCAT.Pdo;
 using PelreLin.DranoVel.Network.EtherCAT.SlaveOptions;
 using SolsaVel.Common.Logger;
@@ -17,7 +13,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
-using PelreLin.DranoVel.Network.EtherCAT.IoMapping;
+using ModifySymbol = PelreLin.DranoVel.Network.EtherCAT.Pdo.ModifySymbol;
 
 namespace PelreLin.DranoVel.Network.EtherCAT
 {
@@ -60,7 +56,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
             // The main ModuleInfo must exist before DeviceInfo, because DeviceInfo is read from
             // its fieldbus data, and LoadFieldBus must run before that read.
-            this._mainModuleInfo = new ModuleInfo(diaDeviceId, false, true, false, RoughProductSeries.DDTA);
+            this._mainModuleInfo = new ModuleInfo(diaDeviceId, false, true, false, RoughProductSeries.Unknown);
 
             this._mainModuleInfo.Modulebase.LoadFieldBus(ProtocolType.EtherCAT);
             this._mainModuleInfo.Modulebase.Id = Guid.NewGuid();
@@ -255,6 +251,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         public IIoMapping IoMapping => this.IoMappingImpl;
 
         public IParameter Parameter { get; protected set; }
+        // The nodes hanging behind this one; a hot-connect group rebuilds its chain from empty.
+        public List<NodeInfo_ECAT_Base> Children { get; } = new List<NodeInfo_ECAT_Base>();
         public ISlaveOptions Options => this.OptionsImpl;
 
         public IGroup Group
@@ -646,7 +644,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
             this.PortA = new PortEtherCAT(PhysicsType.None, Port.A);
             // Only port B is active on the master; the other ports have no physics.
-            this.PortB = new PortEtherCAT(PhysicsType.Auto, Port.B);
+            this.PortB = new PortEtherCAT(PhysicsType.MII, Port.B);
             this.PortC = new PortEtherCAT(PhysicsType.None, Port.C);
             this.PortD = new PortEtherCAT(PhysicsType.None, Port.D);
             this.Ports = new List<PortEtherCAT> { this.PortA, this.PortD, this.PortB, this.PortC };

@@ -6,6 +6,7 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.IntelliSense.Module;
 using PelreLin.DranoVel.Programming.Address;
+using Addressing = PelreLin.DranoVel.Programming.Address.Addressing;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.UI.Utility.Command;
@@ -116,7 +117,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                                 break;
                         }
                         // A null description becomes a null string and not the text "null".
-                        Obledex.GraphicEngine.CFC.Intellisense.SuggestedItem suggestedItem = new Obledex.GraphicEngine.CFC.Intellisense.SuggestedItem(imgId, item.Text, item.Description?.ToString());
+                        Obledex.GraphicEngine.CFC.Intellisense.SuggestedItem suggestedItem = new Obledex.GraphicEngine.CFC.Intellisense.SuggestedItem(item.Text, item.Description?.ToString(), imgId);
                         resultList.Add(suggestedItem);
                     }
                 }
@@ -144,11 +145,11 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 {
                     if (selectedElement.Equals(fBGraphic.InstanceNameElement))
                     {
-                        requestSearchModules.Add(SearchLogicType.FunctionBlockInstance);
+                        requestSearchModules.Add(SearchLogicType.OnlyFbInstance);
                     }
                     else if (selectedElement.Equals(fBGraphic.BlockTypeNameElement))
                     {
-                        requestSearchModules.Add(SearchLogicType.ContactCoil);
+                        requestSearchModules.Add(SearchLogicType.ApiBlockName);
                     }
                 }
                 else if (selectedElement is CAVVariableGraphic varGraph)
@@ -158,7 +159,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                         var connectionList = pinBaseObject.ConnectionList;
                         if (!connectionList.Any())
                         {
-                            requestSearchModules.Add(SearchLogicType.Variable);
+                            requestSearchModules.Add(SearchLogicType.IspGraphicLang);
                         }
                         else
                         {
@@ -171,7 +172,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                                     // decides it. The MOV check below overwrites it again.
                                     if (CheckAnonymousVariable(blockVariable, out addEnumCount))
                                     {
-                                        requestSearchModules.Add(SearchLogicType.Variable);
+                                        requestSearchModules.Add(SearchLogicType.IspGraphicLang);
                                     }
                                     else
                                     {
@@ -179,7 +180,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                                         string parameterName = blockVariable.FormalParameter;
                                         var searchLogicType = IspApiSearchLogicMapping.GetSearchLogicType(blockName, parameterName);
 
-                                        if (searchLogicType == SearchLogicType.ExtensionLogic && blockName == "SFCRUN")
+                                        if (searchLogicType == SearchLogicType.OnlyStepVariable && blockName == "SFCRUN")
                                         {
                                             // For SFCRUN the suggestions are scoped by the
                                             // expression wired to input S1. The prefix becomes
@@ -224,10 +225,10 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
 
                 // Contact and coil instructions are added by hand on top of the search results.
                 // The FB_NP and FB_PN triggers are offered only inside a function block POU.
-                if (requestSearchModules.Contains(SearchLogicType.ContactCoil))
+                if (requestSearchModules.Contains(SearchLogicType.ApiBlockName))
                 {
                     var candidates = cmd_ContactCoil.ToList();
-                    if (curPou.PouType == PouType.FunctionBlock)
+                    if (curPou.PouType == PouType.FUNCTION_BLOCK)
                     {
                         candidates.AddRange(cmd_FBTrigger);
                     }
@@ -251,7 +252,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
             searchLogic = null;
             // Search logics are keyed by the integer value of SearchLogicType. A type with no
             // registered logic returns false and is skipped.
-            if (searchLogics.Any() && searchLogics.TryGetValue((int)type, out ISearchLogic<ICompletionData> selectLogics))
+            if (searchLogics.Any() && searchLogics.ElementAtOrDefault((int)type) is ISearchLogic<ICompletionData> selectLogics)
             {
                 searchLogic = selectLogics;
                 return true;
@@ -513,7 +514,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                         moniRect.IsLockRegister = false;
                     if (moniRect.EditToolStyle.Equals(EditToolStyle.Bit))
                     {
-                        string value = DeviceInfoObject.MonitorAdaptor.GetRegisterValue(moniRect.RealDevice, moniRect.Valueformat, DisplayBit.BIT_NONE, digits, false);
+                        string value = DeviceInfoObject.MonitorAdaptor.GetRegisterValue(moniRect.RealDevice, moniRect.Valueformat, DisplayBit.NONE, digits, false);
                         if (!string.IsNullOrEmpty(value))
                         {
                             bool result;
@@ -527,7 +528,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     }
                     else if (moniRect.EditToolStyle.Equals(EditToolStyle.Button))
                     {
-                        string value = deviceInfoObject?.MonitorAdaptor.GetRegisterValue(moniRect.RealDevice, moniRect.Valueformat, DisplayBit.BIT_NONE, digits, false);
+                        string value = deviceInfoObject?.MonitorAdaptor.GetRegisterValue(moniRect.RealDevice, moniRect.Valueformat, DisplayBit.NONE, digits, false);
                         if (!string.IsNullOrEmpty(value))
                         {
                             bool result;
@@ -562,25 +563,25 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
 
                 // A string variable shown as ASCII is read with its declared length. A register
                 // with no type uses the default of 3 characters.
-                if (varType is StringType strSegment && (moniRect.Valueformat == DisplayFormat.DeltaASCII || moniRect.Valueformat == DisplayFormat.Ascii))
+                if (varType is StringType strSegment && (moniRect.Valueformat == DisplayFormat.ASCII || moniRect.Valueformat == DisplayFormat.ASCII))
                 {
                     var strLen = strSegment.Length;
-                    value = deviceInfoObject?.MonitorAdaptor.GetRegisterValue(moniRect.RealDevice, DisplayFormat.DeltaASCII, displayBit, digits, strLen, true);
+                    value = deviceInfoObject?.MonitorAdaptor.GetRegisterValue(moniRect.RealDevice, DisplayFormat.ASCII, displayBit, digits, strLen, true);
                 }
-                else if (varType == null && moniRect.Valueformat == DisplayFormat.DeltaASCII)
+                else if (varType == null && moniRect.Valueformat == DisplayFormat.ASCII)
                 {
                     var strLen = defaultDeviceMonitoringWithAscii.Length;
-                    value = deviceInfoObject?.MonitorAdaptor.GetRegisterValue(moniRect.RealDevice, DisplayFormat.DeltaASCII, displayBit, digits, strLen, true);
+                    value = deviceInfoObject?.MonitorAdaptor.GetRegisterValue(moniRect.RealDevice, DisplayFormat.ASCII, displayBit, digits, strLen, true);
                 }
                 else
                 {
                     var fmt = AutoConvertDisplayFormat(displayFormat, moniRect.Valueformat, varTypeName);
                     // Time formats are always read with BIT_4, whatever width the variable
                     // declares.
-                    if (moniRect.Valueformat.Equals(DisplayFormat.Time) ||
-                        moniRect.Valueformat.Equals(DisplayFormat.TimeDay))
+                    if (moniRect.Valueformat.Equals(DisplayFormat.IECTimer) ||
+                        moniRect.Valueformat.Equals(DisplayFormat.IECTimer))
                     {
-                        displayBit = DisplayBit.BIT_4;
+                        displayBit = DisplayBit.DWORD;
                     }
                     value = deviceInfoObject?.MonitorAdaptor.GetRegisterValue(moniRect.RealDevice, fmt, displayBit, digits, true);
                 }
@@ -595,14 +596,14 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                         int.TryParse(deviceInfoObject?.MonitorAdaptor.GetRegisterValue(moniRect.RealDevice, DisplayFormat.Decimal, displayBit, digits, true), out var enumInt);
                         var enumValue = string.Empty;
                         programmingProject.GetEnumDefined(varTypeName, enumInt, ref enumValue);
-                        if (moniRect.Valueformat.Equals(DisplayFormat.Ascii) || moniRect.Valueformat.Equals(DisplayFormat.Decimal) || moniRect.Valueformat.Equals(DisplayFormat.Binary))
+                        if (moniRect.Valueformat.Equals(DisplayFormat.ASCII) || moniRect.Valueformat.Equals(DisplayFormat.Decimal) || moniRect.Valueformat.Equals(DisplayFormat.Binary))
                         {
                             if (string.IsNullOrEmpty(enumValue))
                                 moniRect.Content = value;
                             else
                                 moniRect.Content = enumValue + "(" + enumInt.ToString() + ")";
                         }
-                        else if (moniRect.Valueformat.Equals(DisplayFormat.Hex))
+                        else if (moniRect.Valueformat.Equals(DisplayFormat.Hexadecimal))
                         {
                             if (string.IsNullOrEmpty(enumValue))
                                 moniRect.Content = value;
@@ -625,7 +626,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     {
                         // Values that are not enumerations get the 16# or 2# prefix only in these
                         // two formats. All other formats show the plain value.
-                        if (moniRect.Valueformat.Equals(DisplayFormat.Hex))
+                        if (moniRect.Valueformat.Equals(DisplayFormat.Hexadecimal))
                         {
                             moniRect.Content = "16#" + value;
                         }

@@ -27,6 +27,7 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Comment;
+using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Project.BaseReader;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
@@ -419,7 +420,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                             // A standalone variable element defaults to BOOL and takes the first
                             // type of its first connection when it has one. If that connection has
                             // no types, typeName becomes null and the dialog is skipped.
-                            string typeName = ElementaryDataType.eBool.ToString();
+                            string typeName = ElementaryDataType.BOOL.ToString();
                             var bt = graphObj.ConnectionList.FirstOrDefault();
                             if (bt != null)
                                 typeName = bt.TypeList.FirstOrDefault()?.ToString();
@@ -446,7 +447,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
             // differ from the suggested one.
             ItemChangedEventHandler itemChangedEventHandler = (s, e) =>
             {
-                Variable var = e.NewItem as Variable;
+                Variable var = e.Item as Variable;
                 Controller.RenameSelectedFbInstanceName(block, var.Name);
             };
 
@@ -465,7 +466,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
 
                 vm.InitialDefaultValue();
                 vm.VariableModel.Type = block.TypeName;
-                vm.VariableModel.Variable.VariableClass = VarScope.eLocal;
+                vm.VariableModel.Variable.VariableClass = VarScope.VAR;
                 vm.VariableModel.Name = instanceName;
                 vm.Confirmed += itemChangedEventHandler;
 
@@ -492,12 +493,12 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
 
             ItemChangedEventHandler itemChangedEventHandler = (s, e) =>
             {
-                Variable var = e.NewItem as Variable;
+                Variable var = e.Item as Variable;
                 Controller.RenameSelectedVariable(myVar, var.Name);
             };
 
             //暫時保留typeName變更是由於此變數連接到其他Function Block
-            VarScope vsNew = VarScope.eLocal;
+            VarScope vsNew = VarScope.VAR;
             ElementaryDataType edt;
             // Only elementary type names go through the POU-based type and scope check. Other type
             // names are passed through as they are.
@@ -519,7 +520,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 }
 
                 BaseType bt = new ElementaryType(edt);
-                typeName = CheckDataTypeBaseOnPou(curPou.PouType == PouType.eFunctionBlock, blockTypeName, bt, ref vsNew).ToString();
+                typeName = CheckDataTypeBaseOnPou(curPou.PouType == PouType.FUNCTION_BLOCK, blockTypeName, bt, ref vsNew).ToString();
             }
 
             PopupWindowView pwv = PelreLin.DranoVel.VariableTable.AddSymbolViewFactory.CreateDXWindow(addSymbolView, curPou.GetVarWorkSheet());
@@ -587,11 +588,11 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
             // untouched.
             if (listPinDataType != null && listPinDataType.Count > 0)
             {
-                VarScope vs = VarScope.eLocal;
+                VarScope vs = VarScope.VAR;
 
                 // The type and scope are taken from the first type the pin accepts. In a function
                 // block POU, CheckDataTypeBaseOnPou may change both.
-                BaseType bDataType = CheckDataTypeBaseOnPou(curPou.PouType == PouType.eFunctionBlock, blockTypeName, listPinDataType[0], ref vs);
+                BaseType bDataType = CheckDataTypeBaseOnPou(curPou.PouType == PouType.FUNCTION_BLOCK, blockTypeName, listPinDataType[0], ref vs);
 
                 viewModel.VariableModel.Variable.VariableClass = vs;
                 // The result is copied so that later edits in the dialog model cannot change the

@@ -62,7 +62,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 List<IBaseGraphObject> graphObjs = null;
 
                 //決定從目前位置開始向前或向後尋找
-                if (info.SearchDirection.Equals(SearchDirection.FindNext))
+                if (info.SearchDirection.Equals(SearchDirection.Next))
                 {
                     graphObjs = Controller.WorkSheet.GetAllGraphicByTopologyOrder(false).ToList();
                 }
@@ -109,7 +109,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                         //查詢時，查詢實體名稱
                         if (block.IsEnableInstanceName && regEx.IsMatch(block.InstanceName)
                             && (info.ProgrammingLookAtMode == ProgrammingLookAtMode.InstanceName
-                            || info.ProgrammingLookAtMode == ProgrammingLookAtMode.Both))
+                            || info.ProgrammingLookAtMode == ProgrammingLookAtMode.All))
                         {
                             belongToDeviceGraph = block;
                             break;
@@ -119,7 +119,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                         //查詢時，查詢類型名稱
                         if (regEx.IsMatch(block.TypeName)
                             && (info.ProgrammingLookAtMode == ProgrammingLookAtMode.TypeName
-                            || info.ProgrammingLookAtMode == ProgrammingLookAtMode.Both))
+                            || info.ProgrammingLookAtMode == ProgrammingLookAtMode.All))
                         {
                             belongToDeviceGraph = block;
                             break;
@@ -129,7 +129,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     {
                         if (regEx.IsMatch(inVariable.Expression)
                             && (info.ProgrammingLookAtMode == ProgrammingLookAtMode.InstanceName
-                            || info.ProgrammingLookAtMode == ProgrammingLookAtMode.Both))
+                            || info.ProgrammingLookAtMode == ProgrammingLookAtMode.All))
                         {
                             belongToDeviceGraph = inVariable;
                             break;
@@ -138,7 +138,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     else if (graph is OutVariable outVariable
                         && regEx.IsMatch(outVariable.Expression)
                         && (info.ProgrammingLookAtMode == ProgrammingLookAtMode.InstanceName
-                        || info.ProgrammingLookAtMode == ProgrammingLookAtMode.Both))
+                        || info.ProgrammingLookAtMode == ProgrammingLookAtMode.All))
                     {
                         belongToDeviceGraph = outVariable;
                         break;
@@ -199,7 +199,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                         //取代時，只取代實體名稱
                         if (block.IsEnableInstanceName && regEx.IsMatch(block.InstanceName)
                             && (info.ProgrammingLookAtMode == ProgrammingLookAtMode.InstanceName
-                            || info.ProgrammingLookAtMode == ProgrammingLookAtMode.Both))
+                            || info.ProgrammingLookAtMode == ProgrammingLookAtMode.All))
                         {
                             string newName = string.Empty;
 
@@ -223,7 +223,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     else if (selectedGraph is InVariable inVariable
                         && regEx.IsMatch(inVariable.Expression)
                         && (info.ProgrammingLookAtMode == ProgrammingLookAtMode.InstanceName
-                        || info.ProgrammingLookAtMode == ProgrammingLookAtMode.Both))
+                        || info.ProgrammingLookAtMode == ProgrammingLookAtMode.All))
                     {
                         string newExpression = string.Empty;
 
@@ -242,7 +242,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     else if (selectedGraph is OutVariable outVariable
                         && regEx.IsMatch(outVariable.Expression)
                         && (info.ProgrammingLookAtMode == ProgrammingLookAtMode.InstanceName
-                        || info.ProgrammingLookAtMode == ProgrammingLookAtMode.Both))
+                        || info.ProgrammingLookAtMode == ProgrammingLookAtMode.All))
                     {
                         string newExpression = string.Empty;
 
@@ -300,7 +300,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
         {
             // The loading indicator is started here and stopped just before return. An exception
             // in between skips Stop, because there is no finally block.
-            UIFrameworkManager.LoadingDecoratorManager.Start(LoadState.Start, null);
+            UIFrameworkManager.LoadingDecoratorManager.Start(LoadState.LoadBegin, null);
 
             List<IFindResultInfo> results = new List<IFindResultInfo>();
 
@@ -330,7 +330,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     {
                         // In manual order mode the sheet is auto-ordered first, before the undo
                         // group starts, so the reordering is not part of the grouped replace.
-                        if (Controller.WorkSheet.EditorParameters.OrderMode.Equals(OrderMode.Manual))
+                        if (Controller.WorkSheet.EditorParameters.OrderMode.Equals(OrderMode.UserDefine))
                         {
                             Controller.WorkSheet.AutoOrder();
                         }

@@ -1,3 +1,4 @@
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 using Obledex.GraphicEngine.CFC.UiComponent;
 using SolsaVel.Programming.CFC.GraphicObject;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
@@ -57,8 +58,8 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 {
                     // The length check only applies when the value is entered as text (ASCII or
                     // auto format); other formats skip it and send stringDataTypeSize as 0.
-                    if (monirect.Valueformat == DisplayFormat.DISP_ASCII ||
-                        monirect.Valueformat == DisplayFormat.DISP_AUTO)
+                    if (monirect.Valueformat == DisplayFormat.ASCII ||
+                        monirect.Valueformat == DisplayFormat.Auto)
                     {
                         stringDataTypeSize = strType.Length;
                         // Reject when the encoded byte count exceeds Length - 1, keeping one byte
@@ -76,14 +77,14 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
 
                 //透過Panel設值時，當被監控的暫存器型別為字串時，預設會加上 \' \'
                 //故無法成功強制寫入字串
-                if (dataType == null && monirect.Valueformat == DisplayFormat.DISP_ASCII)
+                if (dataType == null && monirect.Valueformat == DisplayFormat.ASCII)
                     stringDataTypeSize = defaultDeviceMonitoringWithAscii.Length;
 
                 // A manually chosen signed or unsigned format overrides the bit width detected
                 // from the variable type.
-                if (monirect.Valueformat.Equals(DisplayFormat.DISP_UNSIGNED) || monirect.Valueformat.Equals(DisplayFormat.DISP_SIGNED))
+                if (monirect.Valueformat.Equals(DisplayFormat.UnsignDecimal) || monirect.Valueformat.Equals(DisplayFormat.Decimal))
                 {
-                    diplayBit = DisplayBit.DISP_UNSIGNED;
+                    diplayBit = DisplayBit.DWORD;
                 }
                 // The manual format wins unless the rectangle is set to auto, in which case the
                 // format detected from the data type is used.
@@ -116,8 +117,8 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 // Bit values go out as the text of the bool with auto format and no string size.
                 deviceInfoObject?.WriteRegAdaptor.TrySetRegisterValue_WithPrefix(bitDevice,
                     value.ToString(),
-                    DisplayFormat.DISP_AUTO,
-                    DisplayBit.DISP_16BIT,
+                    DisplayFormat.Auto,
+                    DisplayBit.WORD,
                     0,
                     0,
                     false);
@@ -129,7 +130,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
         /// </summary>
         private DisplayFormat AutoConvertDisplayFormat(DisplayFormat detectedFormat, DisplayFormat manualFormat, string dataType)
         {
-            if (manualFormat == DisplayFormat.DISP_AUTO)
+            if (manualFormat == DisplayFormat.Auto)
                 return detectedFormat;
 
             return manualFormat;
@@ -144,8 +145,8 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
         {
             // Declared types take precedence; the types of the connected pins are the fallback.
             var typesOfVariable = moniVar.TypeList.Any() ? moniVar.TypeList : moniVar.ConnectPinTypeList;
-            displayBit = DisplayBit.DISP_HEX;
-            displayFormat = DisplayFormat.DISP_NONE;
+            displayBit = DisplayBit.WORD;
+            displayFormat = DisplayFormat.Auto;
             dataType = null;
 
             if (!typesOfVariable.Any())
@@ -153,7 +154,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 // High-speed counter addresses default to unsigned display; every other untyped
                 // address stays hex.
                 if (AddressUtility.IsHCounter(moniAddress))
-                    displayBit = DisplayBit.DISP_UNSIGNED;
+                    displayBit = DisplayBit.DWORD;
 
                 return true;
             }
@@ -172,7 +173,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     if (baseType != null && (baseType.DataType == ElementaryDataType.DT || baseType.DataType == ElementaryDataType.TOD))
                     {
                         if (AddressUtility.IsHCounter(moniAddress))
-                            displayBit = DisplayBit.DISP_UNSIGNED;
+                            displayBit = DisplayBit.DWORD;
                     }
 
                     //將ElementaryDataType中定義STRING先轉換成實際值32
@@ -188,14 +189,14 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
             else if (programmingProject.IsEnumDefined(type.ToString()))//若是資料型態是enumeration
             {
                 dataType = type;
-                displayBit = DisplayBit.DISP_HEX;
+                displayBit = DisplayBit.WORD;
                 return true;
             }
             else if (type is StringType strType)
             {
                 dataType = type;
-                displayBit = DisplayBit.DISP_HEX;
-                displayFormat = DisplayFormat.DISP_ASCII;
+                displayBit = DisplayBit.WORD;
+                displayFormat = DisplayFormat.ASCII;
                 return true;
             }
             return false;
@@ -242,7 +243,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 // whatever the variable type.
                 if (editMode.Equals(Dalssoft.DiagramNet.EditToolStyle.Bit))
                 {
-                    setRegModel = new SetRegisterModel(DisplayBit.DISP_16BIT, DisplayFormat.DISP_AUTO, DisplayFormat.DISP_AUTO,
+                    setRegModel = new SetRegisterModel(DisplayBit.WORD, DisplayFormat.Auto, DisplayFormat.Auto,
                         moniRect.Content, moniRect.RealDevice, moniVar.Expression, new ElementaryType(ElementaryDataType.BOOL));
                     SetRegisterPaneEvent?.Invoke(setRegModel);
                     return;
@@ -256,12 +257,12 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     // or unsigned as INT, ASCII as the default string type, otherwise WORD.
                     if (dataType == null)
                     {
-                        if (moniRect.Valueformat.Equals(DisplayFormat.DISP_UNSIGNED) || moniRect.Valueformat.Equals(DisplayFormat.DISP_SIGNED))
+                        if (moniRect.Valueformat.Equals(DisplayFormat.UnsignDecimal) || moniRect.Valueformat.Equals(DisplayFormat.Decimal))
                         {
                             dataType = new ElementaryType(ElementaryDataType.INT);
-                            displayBit = DisplayBit.DISP_UNSIGNED;
+                            displayBit = DisplayBit.DWORD;
                         }
-                        else if (moniRect.Valueformat.Equals(DisplayFormat.DISP_ASCII))
+                        else if (moniRect.Valueformat.Equals(DisplayFormat.ASCII))
                         {
                             dataType = defaultDeviceMonitoringWithAscii;
                         }
@@ -405,7 +406,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
             msg = string.Empty;
             // Function-block POUs reject pulse APIs; all other POUs reject FB-only APIs and FB
             // compare commands. An empty message means the API is allowed.
-            if (Pou.PouType.Equals(PouType.FunctionBlockPou))
+            if (Pou.PouType.Equals(PouType.FUNCTION_BLOCK))
             {
                 if (LibraryFunction.ApiCategoryManager.IsPulseApi(apiName))
                 {
@@ -474,11 +475,11 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
 
             if (!isGlobalVar)
             {
-                findReferences = FindAllReferenceUtility.GetFindAllReferenceInfo(variable.Name, FindAllReferenceType.LocalVariable);
+                findReferences = FindAllReferenceUtility.GetFindAllReferenceInfo(variable.Name, FindAllReferenceType.Local);
             }
             else
             {
-                findReferences = FindAllReferenceUtility.GetFindAllReferenceInfo(variable.Name, FindAllReferenceType.GlobalVariable);
+                findReferences = FindAllReferenceUtility.GetFindAllReferenceInfo(variable.Name, FindAllReferenceType.Global);
             }
             if (findReferences != null)
                 _FindAllReferenceEvent?.Invoke(findReferences);
@@ -598,7 +599,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 BlockName = api.Name,
                 InstanceName = string.Empty,
                 IsAutoAddVars = true,
-                VarExpDefaultFormat = SolsaVel.Programming.CFC.Command.VariableExpressionDefaultFormat.Literal
+                VarExpDefaultFormat = SolsaVel.Programming.CFC.Command.VariableExpressionDefaultFormat.Number
             };
 
             foreach (var apiInput in api.InputVariableList)
@@ -606,7 +607,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 var pinInfo = new SolsaVel.Programming.CFC.Command.CfcPinInfo
                 {
                     FormalParameter = apiInput.Name,
-                    PinAttr = SolsaVel.Programming.CFC.Command.CfcPinInfo.PinAttribute.ATTR_INPUT
+                    PinAttr = SolsaVel.Programming.CFC.Command.CfcPinInfo.PinAttribute.Input
                 };
                 pinInfo.AddPinTypes(apiInput.AcceptVarTypeList);
                 if (!string.IsNullOrEmpty(apiInput.Comment))
@@ -625,7 +626,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 var pinInfo = new SolsaVel.Programming.CFC.Command.CfcPinInfo
                 {
                     FormalParameter = apiOutput.Name,
-                    PinAttr = SolsaVel.Programming.CFC.Command.CfcPinInfo.PinAttribute.ATTR_OUTPUT
+                    PinAttr = SolsaVel.Programming.CFC.Command.CfcPinInfo.PinAttribute.Output
                 };
                 if (!string.IsNullOrEmpty(apiOutput.Comment))
                 {

@@ -8,6 +8,8 @@ using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.IntelliSense.Module;
 using PelreLin.DranoVel.Programming.Address;
+using Addressing = PelreLin.DranoVel.Programming.Address.Addressing;
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
 using PelreLin.DranoVel.Programming.Address.Comment;
 using PelreLin.DranoVel.Programming.CFCDevelopEditor.Utils;
 using PelreLin.DranoVel.Programming.Checker;
@@ -65,8 +67,8 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
             {
                 if (exString.IsConstants() || exString.IsFloatingPoint() || exString.IsString()) return true;
                 var expNew = string.Empty;
-                var format = DisplayFormat._EmptyFormat_;
-                WriteRegValueAdaptor.ConvertToNewFormat(exString, DisplayFormat._Constant_, out expNew, out format);
+                var format = DisplayFormat.Auto;
+                WriteRegValueAdaptor.ConvertToNewFormat(exString, DisplayFormat.Decimal, out expNew, out format);
                 if (expNew.IsConstantsExpression(format)) return true;
                 return false;
             }
@@ -237,7 +239,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                                 string modifyAddr = ModifyAddressHeader(returnInfo.Dev);
                                 returnInfo.DevComment = addressCommentManager.GetCommentByAddress(modifyAddr);
                             }
-                            returnInfo.ExpressionDefine = ExpressionDef.GlobVar;
+                            returnInfo.ExpressionDefine = ExpressionDef.GlobalVar;
                             returnInfo.IsVerification = true;
                         }
                         else
@@ -262,7 +264,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                                 string modifyAddr = ModifyAddressHeader(returnInfo.Dev);
                                 returnInfo.DevComment = addressCommentManager.GetCommentByAddress(modifyAddr);
                             }
-                            returnInfo.ExpressionDefine = ExpressionDef.GlobVar;
+                            returnInfo.ExpressionDefine = ExpressionDef.GlobalVar;
                             returnInfo.IsVerification = true;
                         }
                     }
@@ -291,7 +293,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                             {
                                 // Once a bit is selected, the entry is monitored as BOOL, whatever
                                 // the base type was.
-                                returnInfo.Datatype = new ElementaryType(ElementaryDataType._BOOL_);
+                                returnInfo.Datatype = new ElementaryType(ElementaryDataType.BOOL);
                                 string keyDev;
                                 string keyInput;
                                 // If the body without modifiers maps straight to an address, that
@@ -389,34 +391,34 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     // checks below is the one from the set-value check.
                     returnInfo.CanSetOnOff = CanAddressBeSetOnAndOff(returnInfo.RealDev, out addressing);
                     returnInfo.CanSetValue = CanAddressBeSetValue(returnInfo.RealDev, out addressing);
-                    if (returnInfo.CanSetOnOff != MonitorAttribute._NONE_)
+                    if (returnInfo.CanSetOnOff != MonitorAttribute.None)
                     {
                         // Negate and set/reset are offered only for bit-like addresses, meaning
                         // those that allow on/off but not a value write.
-                        returnInfo.CanSetNegate = returnInfo.CanSetValue == MonitorAttribute._NONE_;
-                        returnInfo.CanSetOrReset = returnInfo.CanSetValue == MonitorAttribute._NONE_;
+                        returnInfo.CanSetNegate = returnInfo.CanSetValue == MonitorAttribute.None;
+                        returnInfo.CanSetOrReset = returnInfo.CanSetValue == MonitorAttribute.None;
                     }
                     if (addressing != null)
                     {
-                        if (addressing.SizeUnit == SizeUnit._BIT_)
+                        if (addressing.SizeUnit == SizeUnit.X)
                         {
-                            returnInfo.DrawRectType = DrawRectangleType.LeftVertical;
+                            returnInfo.DrawRectType = DrawRectangleType.Bool;
                         }
-                        else if (addressing.SizeUnit == SizeUnit._INT_ || addressing.SizeUnit == SizeUnit._DINT_)
+                        else if (addressing.SizeUnit == SizeUnit.W || addressing.SizeUnit == SizeUnit.D)
                         {
-                            returnInfo.DrawRectType = DrawRectangleType.UpAndDownVertical;
+                            returnInfo.DrawRectType = DrawRectangleType.Timer;
                         }
                         // Addresses with a decoration or bit aggregation can still be monitored,
                         // but they can never be forced on/off or written.
                         if ((addressing.Decoration != null || addressing.BitsAggregation != null))
                         {
-                            if (returnInfo.CanSetOnOff != MonitorAttribute._NONE_)
+                            if (returnInfo.CanSetOnOff != MonitorAttribute.None)
                             {
-                                returnInfo.CanSetOnOff = MonitorAttribute._NONE_;
+                                returnInfo.CanSetOnOff = MonitorAttribute.None;
                             }
-                            if (returnInfo.CanSetValue != MonitorAttribute._NONE_)
+                            if (returnInfo.CanSetValue != MonitorAttribute.None)
                             {
-                                returnInfo.CanSetValue = MonitorAttribute._NONE_;
+                                returnInfo.CanSetValue = MonitorAttribute.None;
                             }
                         }
                     }
@@ -436,8 +438,8 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 // monitor loses every force action, whatever was granted above.
                 if (!string.IsNullOrEmpty(returnInfo.ClassName) && !programmingProject.IsMonitorType(returnInfo.Datatype))
                 {
-                    returnInfo.CanSetOnOff = MonitorAttribute._NONE_;
-                    returnInfo.CanSetValue = MonitorAttribute._NONE_;
+                    returnInfo.CanSetOnOff = MonitorAttribute.None;
+                    returnInfo.CanSetValue = MonitorAttribute.None;
                     returnInfo.CanSetNegate = false;
                     returnInfo.CanSetOrReset = false;
                 }
@@ -447,8 +449,8 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 // analysis took place.
                 if (!string.IsNullOrEmpty(analysisResult?.EpBitStr) || !string.IsNullOrEmpty(analysisResult?.EpWordStr))
                 {
-                    returnInfo.CanSetOnOff = MonitorAttribute._NONE_;
-                    returnInfo.CanSetValue = MonitorAttribute._NONE_;
+                    returnInfo.CanSetOnOff = MonitorAttribute.None;
+                    returnInfo.CanSetValue = MonitorAttribute.None;
                 }
             }
 
@@ -471,10 +473,10 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                 {
                     return ExpressionDef.LocalVar;
                 }
-                return ExpressionDef.GlobVar;
+                return ExpressionDef.GlobalVar;
             }
 
-            return ExpressionDef._NONE_;
+            return ExpressionDef.Default;
         }
 
 
@@ -505,20 +507,20 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     CanEnSetVisible = false,
                     BlockName = blockName,
                     IsAutoAddVars = true,
-                    VarExpDefaultFormat = VariableExpressionDefaultFormat._Expression_,
+                    VarExpDefaultFormat = VariableExpressionDefaultFormat.Symbol,
                     InstanceName = string.Empty
                 };
 
                 //Input
                 CfcPinInfo pinInfo = new CfcPinInfo();
-                pinInfo.PinAttr = CfcPinInfo.PinAttribute._INPUT;
+                pinInfo.PinAttr = CfcPinInfo.PinAttribute.Input;
                 pinInfo.IsNegate = isInvbool;
-                pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType._BOOL_) });
+                pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType.BOOL) });
                 blockInfo.AddPinInfo(pinInfo);
                 //Output
                 CfcPinInfo outputPinInfo= new CfcPinInfo();
-                outputPinInfo.PinAttr = CfcPinInfo.PinAttribute._OUTPUT_2;
-                outputPinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType._BOOL_) });
+                outputPinInfo.PinAttr = CfcPinInfo.PinAttribute.Output;
+                outputPinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType.BOOL) });
                 blockInfo.AddPinInfo(outputPinInfo);
                 return blockInfo;
             }
@@ -534,28 +536,28 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     CanEnSetVisible = false,
                     BlockName = blockName,
                     IsAutoAddVars = true,
-                    VarExpDefaultFormat = VariableExpressionDefaultFormat._Expression_,
+                    VarExpDefaultFormat = VariableExpressionDefaultFormat.Symbol,
                     InstanceName = string.Empty
                 };
                 {
                     //Input1
                     CfcPinInfo pinInfo = new CfcPinInfo();
-                    pinInfo.PinAttr = CfcPinInfo.PinAttribute._INPUT;
-                    pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType._BOOL_) });
+                    pinInfo.PinAttr = CfcPinInfo.PinAttribute.Input;
+                    pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType.BOOL) });
                     blockInfo.AddPinInfo(pinInfo);
                 }
                 {
                     //Input2
                     CfcPinInfo pinInfo = new CfcPinInfo();
-                    pinInfo.PinAttr = CfcPinInfo.PinAttribute._INPUT;
-                    pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType._BOOL_) });
+                    pinInfo.PinAttr = CfcPinInfo.PinAttribute.Input;
+                    pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType.BOOL) });
                     blockInfo.AddPinInfo(pinInfo);
                 }
                 {
                     //Output
                     CfcPinInfo pinInfo = new CfcPinInfo();
-                    pinInfo.PinAttr = CfcPinInfo.PinAttribute._OUTPUT_2;
-                    pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType._BOOL_) });
+                    pinInfo.PinAttr = CfcPinInfo.PinAttribute.Output;
+                    pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType.BOOL) });
                     blockInfo.AddPinInfo(pinInfo);
                 }
                 // AND/OR start with two inputs. The user may add more BOOL inputs, but never go
@@ -565,13 +567,13 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     MinInPinNumber = 2,
                     MaxInPinNumber = int.MaxValue
                 };
-                blockInfo.CanEditInPin.InpinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType._BOOL_) });
+                blockInfo.CanEditInPin.InpinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType.BOOL) });
                 return blockInfo;
             }
             // FB_NP and FB_PN are offered only inside function blocks, the same rule the operator
             // list follows.
             PouType pouType = curPou.PouType;
-            if (pouType.Equals(PouType._FunctionBlock_))
+            if (pouType.Equals(PouType.FUNCTION_BLOCK))
             {
                 if (blockName.Equals("FB_NP") || blockName.Equals("FB_PN"))
                 {
@@ -582,28 +584,28 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                         CanEnSetVisible = false,
                         BlockName = blockName,
                         IsAutoAddVars = true,
-                        VarExpDefaultFormat = VariableExpressionDefaultFormat._Expression_,
+                        VarExpDefaultFormat = VariableExpressionDefaultFormat.Symbol,
                         InstanceName = string.Empty
                     };
                     {
                         //Input1
                         CfcPinInfo pinInfo = new CfcPinInfo();
-                        pinInfo.PinAttr = CfcPinInfo.PinAttribute._INPUT;
-                        pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType._BOOL_) });
+                        pinInfo.PinAttr = CfcPinInfo.PinAttribute.Input;
+                        pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType.BOOL) });
                         blockInfo.AddPinInfo(pinInfo);
                     }
                     {
                         //Input2
                         CfcPinInfo pinInfo = new CfcPinInfo();
-                        pinInfo.PinAttr = CfcPinInfo.PinAttribute._INPUT;
-                        pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType._BOOL_) });
+                        pinInfo.PinAttr = CfcPinInfo.PinAttribute.Input;
+                        pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType.BOOL) });
                         blockInfo.AddPinInfo(pinInfo);
                     }
                     {
                         //Output
                         CfcPinInfo pinInfo = new CfcPinInfo();
-                        pinInfo.PinAttr = CfcPinInfo.PinAttribute._OUTPUT_2;
-                        pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType._BOOL_) });
+                        pinInfo.PinAttr = CfcPinInfo.PinAttribute.Output;
+                        pinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType.BOOL) });
                         blockInfo.AddPinInfo(pinInfo);
                     }
                     return blockInfo;
@@ -644,7 +646,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                         CanEnSetVisible = false,
                         BlockName = funName,
                         IsAutoAddVars = true,
-                        VarExpDefaultFormat = VariableExpressionDefaultFormat._Expression_,
+                        VarExpDefaultFormat = VariableExpressionDefaultFormat.Symbol,
                         InstanceName = string.Empty,
                     };
 
@@ -658,7 +660,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                     for (int index = 0; index < sPinCount; index++)
                     {
                         CfcPinInfo newPinInfo = new CfcPinInfo();
-                        newPinInfo.PinAttr = CfcPinInfo.PinAttribute._INPUT;
+                        newPinInfo.PinAttr = CfcPinInfo.PinAttribute.Input;
                         newPinInfo.AddPinTypes(pinTypes[index]);
                         // Missing or blank formal names fall back to S1, S2 and so on, based on
                         // the pin's position from one.
@@ -678,8 +680,8 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
 
                     //Out
                     CfcPinInfo outPinInfo = new CfcPinInfo();
-                    outPinInfo.PinAttr = CfcPinInfo.PinAttribute._OUTPUT_2;
-                    outPinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType._BOOL_) });
+                    outPinInfo.PinAttr = CfcPinInfo.PinAttribute.Output;
+                    outPinInfo.AddPinTypes(new List<BaseType>() { new ElementaryType(ElementaryDataType.BOOL) });
                     blockInfo.AddPinInfo(outPinInfo);
 
                     return blockInfo;
@@ -729,7 +731,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
 
                 //FB不要的POU不能會放
                 PouType pouType = curPou.PouType;
-                if (pouType.Equals(PouType._Program_))
+                if (pouType.Equals(PouType.PROGRAM))
                 {
                     foreach (var cmd in cmpCommand)
                     {
@@ -742,7 +744,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                         }
                     }
                 }
-                else if ((pouType = curPou.PouType).Equals(PouType._FunctionBlock_)) //FB
+                else if ((pouType = curPou.PouType).Equals(PouType.FUNCTION_BLOCK)) //FB
                 {
                     rtnList.Add(new OpApiItem("FB_NP"));
                     rtnList.Add(new OpApiItem("FB_PN"));

@@ -415,8 +415,8 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                         if (removeBlock != null) removeBlock.DebugPoint = false;
                         break;
 
-                    case BreakPointStatus.Step:
-                    case BreakPointStatus.Current:
+                    case BreakPointStatus.StepOver:
+                    case BreakPointStatus.Paused:
                         var executionBlock = GetBlockByLocation(loc);
                         if (executionBlock is not null)
                         {
@@ -424,7 +424,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
                         }
                         break;
 
-                    case BreakPointStatus.Enter:
+                    case BreakPointStatus.StepIn:
                         var block = GetBlockByLocation(loc);
                         if (block is not null)
                         {
@@ -581,7 +581,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
             {
                 // In auto order mode the execution order is recalculated before any replacing, so
                 // block positions are current.
-                if (this.Controller.WorkSheet.EditorParameters.OrderMode == OrderMode.Auto)
+                if (this.Controller.WorkSheet.EditorParameters.OrderMode == OrderMode.AutoDataFlow)
                     this.Controller.WorkSheet.AutoOrder();
 
                 // All chart replacements go into one undo group, so one undo reverts them. The
@@ -602,7 +602,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor
         public IEnumerable<IFindResultInfo> FindAll(IFindReplaceInfo info)
         {
             // The loading indicator is not stopped if FindAll throws.
-            UIFrameworkManager.LoadingDecoratorManager.Start((object)null, new LoadStateEventArgs(LoadState.Load, "BOP_Loading"));
+            UIFrameworkManager.LoadingDecoratorManager.Start((object)null, new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading"));
 
             List<IFindResultInfo> resultInfolist = new List<IFindResultInfo>();
             if (curPou != null)

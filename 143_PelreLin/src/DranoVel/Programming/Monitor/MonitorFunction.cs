@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Comment;
+using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DranoVel.Programming.Monitor.GUI;
 using PelreLin.DranoVel.Programming.Monitor.Model;
 using PelreLin.DranoVel.Programming.Monitor.TreeNode;

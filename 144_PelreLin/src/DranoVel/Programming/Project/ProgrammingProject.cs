@@ -1739,6 +1739,50 @@ namespace PelreLin.DranoVel.Programming.Project
             }
         }
 
+        #region What the text editors' completion lists offer
+
+        /// <summary>The project's data types (DUTs).</summary>
+        public ObservableCollection<DataType> DataTypeList => DutManager?.DataTypeList;
+
+        /// <summary>The function POUs not written in SFC.</summary>
+        public IEnumerable<POU> FunctionPouList => PouManager?.GetFunctionPouList().Where(x => x.CodeLanguage != Utility.Language.ProgrammingLanguage.SFC);
+
+        /// <summary>The function POUs written in SFC.</summary>
+        public IEnumerable<POU> FunctionSfcPouList => PouManager?.GetFunctionPouList().Where(x => x.CodeLanguage == Utility.Language.ProgrammingLanguage.SFC);
+
+        /// <summary>The methods of the function block POUs.</summary>
+        public IEnumerable<POU> MethodPouList => PouManager?.GetFbPouList().SelectMany(x => (IEnumerable<POU>)x.MethodManager?.MethodList ?? Enumerable.Empty<POU>());
+
+        /// <summary>
+        /// The variables of the structure or function block type of the name: the structure's
+        /// members, or the function block's interface variables (with its local ones only when
+        /// withLocal is set).
+        /// </summary>
+        public bool TryGetVarsListByName(string typeName, out IEnumerable<Variable> variables, bool withLocal = false)
+        {
+            variables = null;
+            if (TryGetDut(typeName, out DataType dataType) && dataType.BaseType is StructType structType)
+            {
+                variables = structType.StructBody;
+            }
+            else if (TryGetFbPouByName(typeName, out POU fbPou))
+            {
+                variables = fbPou.PouInterface?.GetVarWorkSheet()?.VariableWorkSheet
+                    ?.Where(x => withLocal || x.VariableClass != VarScope.VAR && x.VariableClass != VarScope.VAR_TEMP);
+            }
+
+            return variables != null;
+        }
+
+        /// <summary>The function block instance of the name.</summary>
+        public bool TryGetFbInstanceByName(string name, out FbInstance fbInstance)
+        {
+            fbInstance = FbInstanceManager?.FbInstanceList?.FirstOrDefault(x => x.Name == name);
+            return fbInstance != null;
+        }
+
+        #endregion
+
         #endregion
     }
 }

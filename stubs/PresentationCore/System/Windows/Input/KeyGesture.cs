@@ -4,6 +4,12 @@ namespace System.Windows.Input
 {
     public abstract class InputGesture
     {
+        public abstract bool Matches(object targetElement, InputEventArgs inputEventArgs);
+    }
+
+    /// <summary>No input reaches the application under Mono; the type lets gestures be declared.</summary>
+    public class InputEventArgs : RoutedEventArgs
+    {
     }
 
     public class KeyGesture : InputGesture
@@ -13,10 +19,21 @@ namespace System.Windows.Input
         }
 
         public KeyGesture(Key key, ModifierKeys modifiers)
+            : this(key, modifiers, string.Empty)
+        {
+        }
+
+        public KeyGesture(Key key, ModifierKeys modifiers, string displayString)
         {
             Key = key;
             Modifiers = modifiers;
+            DisplayString = displayString;
         }
+
+        public string DisplayString { get; }
+
+        /// <summary>No key event is raised under Mono, so no input matches.</summary>
+        public override bool Matches(object targetElement, InputEventArgs inputEventArgs) => false;
 
         public Key Key { get; }
 
@@ -32,5 +49,14 @@ namespace System.Windows.Input
             if ((Modifiers & ModifierKeys.Shift) != 0) text += "Shift+";
             return text + Key;
         }
+    }
+}
+
+namespace System.Windows
+{
+    /// <summary>The base of WPF's event arguments; no routed event is raised under Mono.</summary>
+    public class RoutedEventArgs : EventArgs
+    {
+        public bool Handled { get; set; }
     }
 }

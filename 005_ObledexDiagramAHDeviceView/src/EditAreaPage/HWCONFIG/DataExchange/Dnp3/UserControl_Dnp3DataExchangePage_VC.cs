@@ -12,6 +12,7 @@ using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Operator;

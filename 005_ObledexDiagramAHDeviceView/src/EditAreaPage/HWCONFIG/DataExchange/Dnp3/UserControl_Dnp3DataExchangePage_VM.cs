@@ -14,6 +14,7 @@ using SolsaVel.Define;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Project;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network.DeviceBase;
 
 namespace Obledex.Diagram.AH.DeviceView.EditAreaPage.HWCONFIG.DataExchange.Dnp3

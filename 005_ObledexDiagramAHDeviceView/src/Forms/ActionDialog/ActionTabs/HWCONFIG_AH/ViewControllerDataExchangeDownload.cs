@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using Obledex.Diagram.Shared.Controller;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
@@ -10,6 +9,7 @@ using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define.Protocol.HWCONFIG;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Operator;

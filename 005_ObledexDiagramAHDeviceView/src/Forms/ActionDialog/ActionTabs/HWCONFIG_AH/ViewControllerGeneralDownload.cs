@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Obledex.Diagram.Shared.Controller;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;

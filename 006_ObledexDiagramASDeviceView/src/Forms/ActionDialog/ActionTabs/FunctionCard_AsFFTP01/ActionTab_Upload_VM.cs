@@ -1,7 +1,4 @@
 using Obledex.Diagram.Shared;
-using Obledex.Diagram.AS.DeviceView.ViewModels;
-using Obledex.Diagram.AS.DeviceView.ViewModels.Member;
-using Obledex.Diagram.Shared.BaseItem;
 using DevExpress.XtraEditors;
 using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
 using System.ComponentModel.DataAnnotations;

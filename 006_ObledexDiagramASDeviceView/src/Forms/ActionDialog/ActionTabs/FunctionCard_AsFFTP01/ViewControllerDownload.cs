@@ -10,6 +10,10 @@ using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Common.Communication.Protocol.IndustrialInternetOfThings;
 
+using Message = SolsaVel.Language.Message;
+
+using As300Series = SolsaVel.Communication.AsSeries.As300Series;
+
 namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.FunctionCard_AsFFTP01
 {
     /// <summary>

@@ -15,6 +15,10 @@ using SolsaVel.Network.Operator;
 using MoreLinq;
 using SolsaVel.Common.Communication.Protocol.IndustrialInternetOfThings;
 
+using Message = SolsaVel.Language.Message;
+
+using As300Series = SolsaVel.Communication.AsSeries.As300Series;
+
 namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.FunctionCard_AsFFTP01
 {
     /// <summary>

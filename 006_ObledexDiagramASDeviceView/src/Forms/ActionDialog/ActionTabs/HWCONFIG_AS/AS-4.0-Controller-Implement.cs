@@ -1,4 +1,3 @@
-using Obledex.Diagram.Base.DeviceView.Interface;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
@@ -20,7 +19,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_A
     /// </summary>
     internal class ViewControllerGeneralDownload : ViewControllerBase
     {
-        private PLC.Common.Communication.Protocol.AS.AsSeriesInfo _asSeriesInfo;
+        private SolsaVel.Common.Communication.Protocol.AS.AsSeriesInfo _asSeriesInfo;
         public Shared.Forms.ActionDialog.TaskModel.TaskGroup TaskGroup { get; set; }
 
         public ViewControllerGeneralDownload(Guid? nodeId, TaskItem taskItem, ActionDialogDelegates actionDialogDelegates)
@@ -44,10 +43,10 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_A
             // Rebuilds the sub-item list first, so the view models below always match the current
             // parameter menus.
             this.InitializeDownload(false);
-            var modelList = new BindingListEx<ActionTabs.VM_Model>();
+            var modelList = new BindingListEx<VM_Model>();
             foreach (var taskSub in this.TaskItem.TaskSubItemList)
             {
-                var vmModel = new ActionTabs.VM_Model(taskSub);
+                var vmModel = new VM_Model(taskSub);
                 modelList.Add(vmModel);
             }
             return modelList;
@@ -65,7 +64,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_A
                 var taskSubItem = new TaskSubItem<DdfParameterDownloadItem>(paramMenu.Name, HWConfigSettingDownload);
                 // 製作該 ParamMenu 之 ParamRW 的 Id 清單，提供給 Function 處理。
                 List<int> ddfParaRWList = new List<int>();
-                ddfParaRWList.AddRange(paramMenu.ParamRwList.Select(x => x.Id));
+                ddfParaRWList.AddRange(paramMenu.ParamRwList.Select(x => (int)x.Id));
                 // The DDF ParamRW Ids are kept per menu so SetDownloadFlagFromUi can map the
                 // menu's check state onto each parameter.
                 taskSubItem.Data = new DdfParameterDownloadItem(_nodeId, ddfParaRWList);
@@ -130,7 +129,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_A
             bool isAddOnlyNewModule = true;
             // The main module is written when only one task item runs, or when no data-exchange
             // download sub-item is active in the group.
-            bool isImplementMainModuleWhenNotSingleTaskItem = Shared.Controller.TemporaryFile.IsSingleTaskItem || !this.TaskGroup.TaskItemList.Any(x => x.Name == ViewControllerDataExchangeDownload.Caption && x.TaskSubItemList.Any(y => y.IsActive));
+            bool isImplementMainModuleWhenNotSingleTaskItem = SolsaVel.Network.Structure.TemporaryFile.IsSingleTaskItem || !this.TaskGroup.TaskItemList.Any(x => x.Name == ViewControllerDataExchangeDownload.Caption && x.TaskSubItemList.Any(y => y.IsActive));
             var result = hwCommunication.Download(progressNotify, this._asSeriesInfo, isTaskCanceled, moduleBase.FieldBus.HardwareConfiguration.ProductInfo.ModuleVersionInfo.CompareFirmwareAndDdfVersion, isAddOnlyNewModule, isImplementMainModuleWhenNotSingleTaskItem);
             if (result.Result == false)
             {

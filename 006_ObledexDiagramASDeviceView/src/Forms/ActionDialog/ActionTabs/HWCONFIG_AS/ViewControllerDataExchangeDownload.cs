@@ -1,7 +1,6 @@
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
-using Obledex.Diagram.Shared.Controller;
 using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface.DescriptionFile;
@@ -16,6 +15,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+
+using Message = SolsaVel.Language.Message;
 
 namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_AS
 {

@@ -38,10 +38,10 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_A
 
         public override object GetViewModelList()
         {
-            var modelList = new BindingListEx<ActionTabs.VM_Model>();
+            var modelList = new BindingListEx<VM_Model>();
             var taskSubItem = new TaskSubItem(UserInterface.Scan, HWConfigScan);
             this.TaskItem.TaskSubItemList.Add(taskSubItem);
-            var vmModel = new ActionTabs.VM_Model(taskSubItem);
+            var vmModel = new VM_Model(taskSubItem);
             modelList.Add(vmModel);
             return modelList;
         }

@@ -37,10 +37,10 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_A
             var taskSubItem = new TaskSubItem(Caption, HWConfigSettingUpload);
             this.TaskItem.TaskSubItemList.Add(taskSubItem);
 
-            var modelList = new BindingListEx<ActionTabs.VM_Model>();
+            var modelList = new BindingListEx<VM_Model>();
             foreach (var taskSub in this.TaskItem.TaskSubItemList)
             {
-                var vmModel = new ActionTabs.VM_Model(taskSub);
+                var vmModel = new VM_Model(taskSub);
                 modelList.Add(vmModel);
             }
 
@@ -54,7 +54,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_A
         private bool HWConfigSettingUpload(Action<int> progressNotify, ReferenceBool isTaskCanceled)
         {
             this.Information = string.Empty;
-            var nodeOperator = (PLC.Network.Operator.NodeOperatorAS)this.ActionDelegates.GetNodeOperatorAS(_nodeId);
+            var nodeOperator = (SolsaVel.Network.Operator.NodeOperatorAS)this.ActionDelegates.GetNodeOperatorAS(_nodeId);
             if (!nodeOperator.ConnectorSetting.IsSettingValid().Item1)
             {
                 MyRestrictMessageBox.ShowDialog(Message.InvalidCommunicationSetting, Common.Warning);

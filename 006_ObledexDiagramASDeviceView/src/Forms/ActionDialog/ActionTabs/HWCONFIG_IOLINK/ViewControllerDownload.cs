@@ -6,8 +6,8 @@ using System.Windows.Forms;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
-using Obledex.Diagram.Shared.Forms.Projects.Nodes;
 using SolsaVel.Common.Communication.Protocol.IO_Link;
+using ProcessData = SolsaVel.Common.Communication.Protocol.IO_Link.ProcessData;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface.Communication;
 using SolsaVel.Common.Logger;
@@ -19,6 +19,8 @@ using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Operator;
 using SolsaVel.ProjectFile.V0008;
+
+using Message = SolsaVel.Language.Message;
 
 namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_IOLINK
 {
@@ -216,7 +218,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_I
             int slaveId,
             IOLinkMaster iOLinkMaster)
         {
-            var downloadInfo = new DownloadMasterInfo(bid, sid, slaveId, iOLinkMaster.PortCount);
+            var downloadInfo = new DownloadMasterInfo(bid, sid, slaveId, (int)iOLinkMaster.PortCount);
             for (int portIndex = 0; portIndex < iOLinkMaster.PortCount; portIndex++)
             {
                 // portIndex is cast to byte, so it wraps above 255 ports. The device's own
@@ -339,9 +341,9 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_I
                             // A condition value that is not a byte from 0 to 255 is skipped and
                             // leaves ConditionValue at its default, while its index and subindex
                             // are still sent.
-                            if (byte.TryParse(conditionParameter.Value, out byte result))
+                            if (byte.TryParse(conditionParameter.Value?.ToString(), out byte result))
                             {
-                                deviceSetting.ConditionValue = result;
+                                deviceSetting.ConditionValue = result.ToString();
                             }
                         }
                     }
@@ -367,7 +369,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_I
 
         private ProcessData GetProcessData(
             byte portIndex, 
-            List<PLC.Network.DeviceBase.ProcessDataItem> processDataList,
+            List<SolsaVel.Network.DeviceBase.ProcessDataItem> processDataList,
             DeviceRangeInOut deviceRangeInOut)
         {
             var processData = new ProcessData(deviceRangeInOut)
@@ -376,7 +378,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_I
             };
             foreach (var item in processDataList)
             {
-                var processDataItem = new PLC.Common.Communication.Protocol.IO_Link.ProcessDataItem();
+                var processDataItem = new SolsaVel.Common.Communication.Protocol.IO_Link.ProcessDataItem();
                 // Each item maps an IODD bit position to a PLC bit position. Values are cast to
                 // ushort, so anything above 65535 wraps.
                 processDataItem.IoddAddress.StartPosition = (ushort)item.InitialAddress.StartValue;

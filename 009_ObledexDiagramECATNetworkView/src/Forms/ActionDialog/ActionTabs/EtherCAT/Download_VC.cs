@@ -1,5 +1,6 @@
 using System;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
+using TaskModel = Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;

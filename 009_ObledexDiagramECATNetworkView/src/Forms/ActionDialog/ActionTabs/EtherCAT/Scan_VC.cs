@@ -1,4 +1,3 @@
-using Obledex.Diagram.ECAT.NetworkView.Pages.UIControl.EtherCAT;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;

@@ -9,10 +9,8 @@ using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Communication.IfdSeries.Protocol.NodeMgr;
 using SolsaVel.Language;
 using SolsaVel.Network.Operator;
-using SolsaVel.Communication.IfdSeries.Enum;
 using SolsaVel.Communication.IfdSeries;
 using SolsaVel.Common.Communication.Protocol.AS;
 
@@ -98,7 +96,7 @@ namespace Obledex.Diagram.IFD.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_
                 List<int> ddfParaRWList = new List<int>();
                 // Only the ids are kept; SetDownloadFlagFormUi later maps them onto the packet's
                 // parameter list.
-                ddfParaRWList.AddRange(ddfParameter.ParamRwList.Select(x => x.Id));
+                ddfParaRWList.AddRange(ddfParameter.ParamRwList.Select(x => (int)x.Id));
                 taskSubModel.Data = new DdfParameterDownloadItem(ddfParaRWList);
 
                 TaskItem.TaskSubItemList.Add(taskSubModel);
@@ -144,7 +142,7 @@ namespace Obledex.Diagram.IFD.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_
             // closes it, then the task fails without any device access.
             if (!nodeOperator.ConnectorSetting.IsSettingValid().Item1)
             {
-                MyRestrictMessageBox.ShowDialog(Message.InvalidCommunicationSetting, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.InvalidCommunicationSetting, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 Information = UserInterface.ErrorMessage;
                 return false;
             }

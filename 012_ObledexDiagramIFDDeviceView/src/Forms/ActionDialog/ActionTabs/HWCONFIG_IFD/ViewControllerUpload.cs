@@ -3,12 +3,10 @@ using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Communication.IfdSeries.Protocol.NodeMgr;
 using SolsaVel.Language;
 using SolsaVel.Network.Operator;
 using System;
 using System.Windows.Forms;
-using SolsaVel.Communication.IfdSeries.Enum;
 using SolsaVel.Communication.IfdSeries;
 
 namespace Obledex.Diagram.IFD.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_IFD
@@ -84,14 +82,14 @@ namespace Obledex.Diagram.IFD.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_
             // never asked to confirm an upload that can't run.
             if (!nodeOperator.ConnectorSetting.IsSettingValid().Item1)
             {
-                MyRestrictMessageBox.ShowDialog(Message.InvalidCommunicationSetting, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.InvalidCommunicationSetting, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                 Information = UserInterface.ErrorMessage;
                 return false;
             }
 
             // Answering No marks the task as failed through the error text; nothing is sent to the
             // device.
-            if (MyRestrictMessageBox.ShowDialog(Message.ConfirmIFDUpload, Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No)
+            if (MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.ConfirmIFDUpload, Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No)
             {
                 Information = UserInterface.ErrorMessage;
                 return false;

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
+namespace PelreLin.DranoVel.Network.EtherCAT.Communication
 {
     /// <summary>
     /// None means no result has been recorded yet, as distinct from Success or Failure.

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
+namespace PelreLin.DranoVel.Network.EtherCAT.Communication
 {
     /// <summary>
     /// Offline is explicitly zero, so it is the default value.

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
+namespace PelreLin.DranoVel.Network.EtherCAT.Communication
 {
     /// <summary>
     /// -1 means not supported. The values after it count up from 0, starting at Bootstrap.

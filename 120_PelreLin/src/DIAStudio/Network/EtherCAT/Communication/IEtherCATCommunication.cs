@@ -1,9 +1,9 @@
-using PelreLin.DIAStudio.Network.EtherCAT.Communication;
+using PelreLin.DranoVel.Network.EtherCAT.Communication;
 using SolsaVel.Common.Utility;
 using System;
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
+namespace PelreLin.DranoVel.Network.EtherCAT.Communication
 {
     public interface IEtherCATCommunication
     {

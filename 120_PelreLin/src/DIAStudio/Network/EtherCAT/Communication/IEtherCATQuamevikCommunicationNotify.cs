@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using SolsaVel.Communication.EtherCAT;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
+namespace PelreLin.DranoVel.Network.EtherCAT.Communication
 {
     /// <summary>
     /// Callbacks that the communication layer raises to get scan data and object dictionary

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
+namespace PelreLin.DranoVel.Network.EtherCAT.Communication
 {
     /// <summary>
     /// One object dictionary entry that is read from or written to a slave.

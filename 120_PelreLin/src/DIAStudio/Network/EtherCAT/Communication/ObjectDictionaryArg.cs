@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
+namespace PelreLin.DranoVel.Network.EtherCAT.Communication
 {
     /// <summary>
     /// Request to read or write a set of object dictionary entries on one slave.

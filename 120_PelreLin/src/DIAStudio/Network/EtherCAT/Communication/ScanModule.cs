@@ -5,7 +5,7 @@ using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.DescriptionFile.Structure.ESI;
 using SolsaVel.Language;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
+namespace PelreLin.DranoVel.Network.EtherCAT.Communication
 {
     /// <summary>
     /// Online status of the master and of each slave, keyed by station ID.
@@ -82,7 +82,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
             {
                 // The fallback text adds ModuleIdent to the device IDs, for example ",
                 // ModuleIdent:0x5001".
-                DeviceName = Common.NoEsiFile;
+                DeviceName = SolsaVel.Language.Common.NoEsiFile;
                 DeviceType = $"VendorCode:0x{EsiDevice.VendorId:X}" +
                              $", ProductCode:0x{EsiDevice.ProductCode:X}" +
                              $", Revision:0x{EsiDevice.RevisionNo:X}" +

@@ -5,7 +5,7 @@ using SolsaVel.DescriptionFile.Structure.ESI;
 using SolsaVel.Language;
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
+namespace PelreLin.DranoVel.Network.EtherCAT.Communication
 {
     /// <summary>
     /// View model for one slave found by a scan. Identity fields come straight from the scan info,
@@ -70,7 +70,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.Communication
             // "VendorCode:0x1DD, ProductCode:0x10305070, Revision:0x1".
             if (!result.Result)
             {
-                DeviceName = Common.NoEsiFile;
+                DeviceName = SolsaVel.Language.Common.NoEsiFile;
                 DeviceType = $"VendorCode:0x{device.VendorId:X}" + $", ProductCode:0x{device.ProductCode:X}" +
                              $", Revision:0x{device.RevisionNo:X}";
             }

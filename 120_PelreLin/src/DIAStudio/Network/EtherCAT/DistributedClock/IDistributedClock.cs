@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.DistributedClock
+namespace PelreLin.DranoVel.Network.EtherCAT.DistributedClock
 {
     /// <summary>
     /// Distributed clock settings of a device.

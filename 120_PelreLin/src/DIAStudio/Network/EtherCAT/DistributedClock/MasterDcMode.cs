@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.DistributedClock
+namespace PelreLin.DranoVel.Network.EtherCAT.DistributedClock
 {
     /// <summary>
     /// The Description text equals each member name.

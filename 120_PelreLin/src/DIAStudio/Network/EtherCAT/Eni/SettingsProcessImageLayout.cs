@@ -1,6 +1,6 @@
 using System;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.Eni
+namespace PelreLin.DranoVel.Network.EtherCAT.Eni
 {
     /// <summary>
     /// A flags enum, so WithProtocolHeaders and WithVlanTag can be combined. DefaultLayout is 0 and

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Network.EtherCAT.HotConnect
+namespace PelreLin.DranoVel.Network.EtherCAT.HotConnect
 {
     /// <summary>
     /// Group membership and identification data.
@@ -18,5 +18,10 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.HotConnect
 
 
         ulong IdentificationOffset { get; set; }
+
+        /// <summary>
+        /// Position of the member in its group's chain behind the master, from 1.
+        /// </summary>
+        int ConnectOrder { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.Xml.Serialization;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.InitCommand
+namespace PelreLin.DranoVel.Network.EtherCAT.InitCommand
 {
     /// <summary>
     /// Upload is 2 and Download is 1. The numeric values matter, so do not reorder or renumber

@@ -4,26 +4,26 @@ using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.ProjectFile.V0008;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.InitCommand
+namespace PelreLin.DranoVel.Network.EtherCAT.InitCommand
 {
     /// <summary>
     /// Init commands of one slave and their defaults.
     /// </summary>
     public interface IInitCommandBehavior
     {
-        ObservableCollectionEx<PelreLin.DIAStudio.Network.EtherCAT.InitCommand.InitCommand> InitCommands { get; }
+        ObservableCollectionEx<PelreLin.DranoVel.Network.EtherCAT.InitCommand.InitCommand> InitCommands { get; }
 
         bool IsEditable { get; }
 
         void SetAllCommandToDefault();
 
-        void RemoveInitCommand(PelreLin.DIAStudio.Network.EtherCAT.InitCommand.InitCommand initCommand);
+        void RemoveInitCommand(PelreLin.DranoVel.Network.EtherCAT.InitCommand.InitCommand initCommand);
 
         string GetDefaultInitCommandValue(uint index, uint subIndex);
 
         bool IsDefaultInitCommand(uint index, uint subIndex);
 
-        PelreLin.DIAStudio.Network.EtherCAT.InitCommand.InitCommand CreateInitCommand(uint index, uint subIndex,
+        PelreLin.DranoVel.Network.EtherCAT.InitCommand.InitCommand CreateInitCommand(uint index, uint subIndex,
             ObjectBase objectBase, uint? dependingSlot);
 
         /// <summary>
@@ -44,12 +44,12 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.InitCommand
         /// <returns></returns>
         bool CheckOriginInitCmdConsistensy();
 
-        Collection<PelreLin.DIAStudio.Network.EtherCAT.InitCommand.InitCommand> GetEsiDefaultInitCommands();
+        Collection<PelreLin.DranoVel.Network.EtherCAT.InitCommand.InitCommand> GetEsiDefaultInitCommands();
 
         /// <summary>
         /// Keyed by slot index.
         /// </summary>
-        IDictionary<uint, IEnumerable<PelreLin.DIAStudio.Network.EtherCAT.InitCommand.InitCommand>>
+        IDictionary<uint, IEnumerable<PelreLin.DranoVel.Network.EtherCAT.InitCommand.InitCommand>>
             GetModuleDefaultInitCommandCopy();
     }
 }

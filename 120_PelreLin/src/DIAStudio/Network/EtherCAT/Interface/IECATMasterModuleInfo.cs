@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.Interface
+namespace PelreLin.DranoVel.Network.EtherCAT.Interface
 {
     /// <summary>
     /// Master module info. OnMasterModuleChanged fires when the master changes.

@@ -2,7 +2,7 @@ using System;
 using SolsaVel.Common.Utility;
 
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.IoMapping
+namespace PelreLin.DranoVel.Network.EtherCAT.IoMapping
 {
     /// <summary>
     /// IO mapping of one slave.

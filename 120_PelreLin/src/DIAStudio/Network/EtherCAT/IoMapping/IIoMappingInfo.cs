@@ -1,7 +1,7 @@
 using System;
 using SolsaVel.Common.Utility;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.IoMapping
+namespace PelreLin.DranoVel.Network.EtherCAT.IoMapping
 {
     /// <summary>
     ///     IoMapping 顯示給頁面的資訊

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.ObjectDictionary
+namespace PelreLin.DranoVel.Network.EtherCAT.ObjectDictionary
 {
     /// <summary>
     /// Object entries, aware of their slot.

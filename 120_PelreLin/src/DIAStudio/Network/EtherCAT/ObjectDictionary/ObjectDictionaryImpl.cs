@@ -6,7 +6,7 @@ using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile.Manager;
 
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.ObjectDictionary
+namespace PelreLin.DranoVel.Network.EtherCAT.ObjectDictionary
 {
     /// <summary>
     /// Implements the <see cref="IObjectDictionary"/> interface.

@@ -2,7 +2,7 @@ using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.DescriptionFile.Manager;
 
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.ObjectDictionary
+namespace PelreLin.DranoVel.Network.EtherCAT.ObjectDictionary
 {
     /// <summary>
     /// Represents a slot-aware

@@ -1,15 +1,15 @@
 using System.Collections.Generic;
 using System.Linq;
-using PelreLin.DIAStudio.Network.EtherCAT.InitCommand;
+using PelreLin.DranoVel.Network.EtherCAT.InitCommand;
 using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.Common.Interface.ProductList;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.RangeUtility;
+using static SolsaVel.Common.Utility.RangeUtility;
 using SolsaVel.DescriptionFile.Structure.ESI;
 using SolsaVel.Language;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
+namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 {
     /// <summary>
     /// Fallback rule manager used when no customized rule set applies. Every query answers "no
@@ -29,7 +29,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
         /// back by TryGetGroupNameByEsiDevice, and -1 is passed for both numeric limits.
         /// </summary>
         private static readonly IGroupNumberRestriction _groupNumberRestriction =
-            new SolsaVel.DescriptionFile.Structure.DeltaECAT.GroupNumberRestriction("Unknown", -1, -1,
+            new SolsaVel.DescriptionFile.Structure.ObledexECAT.GroupNumberRestriction("Unknown", -1, -1,
                 Enumerable.Empty<Section>(), true);
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
 
         public IEnumerable<uint> CycleTimes => _cycleTime;
 
-        public IRestriction Restriction => SolsaVel.DescriptionFile.Structure.DeltaECAT.Restriction.DEFAULT_RESTRICTION;
+        public IRestriction Restriction => SolsaVel.DescriptionFile.Structure.ObledexECAT.Restriction.DEFAULT_RESTRICTION;
 
         public void AfterProjectImplemented()
         {
@@ -101,7 +101,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
 
         public MyResult<IRestriction> GetCurrentRestriction()
         {
-            return MyResult<IRestriction>.OK(SolsaVel.DescriptionFile.Structure.DeltaECAT.Restriction
+            return MyResult<IRestriction>.OK(SolsaVel.DescriptionFile.Structure.ObledexECAT.Restriction
                 .DEFAULT_RESTRICTION);
         }
 
@@ -127,7 +127,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
             SolsaVel.Common.Interface.DescriptionFile.ESI.IDevice device)
         {
             return MyResult<IDeviceCustomizedSetting>.OK(
-                SolsaVel.DescriptionFile.Structure.DeltaECAT.DeviceCustomizedSetting.GetNoCustomizedSetting());
+                SolsaVel.DescriptionFile.Structure.ObledexECAT.DeviceCustomizedSetting.GetNoCustomizedSetting());
         }
 
 
@@ -139,7 +139,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
         public MyResult<IDeviceCustomizedSetting> GetDeviceCustomizedSettingByEsiDevice(IEsiDevice esiDevice)
         {
             return MyResult<IDeviceCustomizedSetting>.OK(
-                SolsaVel.DescriptionFile.Structure.DeltaECAT.DeviceCustomizedSetting.GetNoCustomizedSetting());
+                SolsaVel.DescriptionFile.Structure.ObledexECAT.DeviceCustomizedSetting.GetNoCustomizedSetting());
         }
 
         /// <summary>

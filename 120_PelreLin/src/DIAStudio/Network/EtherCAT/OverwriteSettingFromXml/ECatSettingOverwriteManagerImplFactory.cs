@@ -1,7 +1,7 @@
 using System;
-using PelreLin.DIAStudio.Network.EtherCAT.Eni;
+using PelreLin.DranoVel.Network.EtherCAT.Eni;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
+namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 {
     /// <summary>
     /// Chooses which XmlCustomizedEtherCATRuleManager constructor to use once, at construction

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using PelreLin.DIAStudio.Network.EtherCAT.InitCommand;
+using PelreLin.DranoVel.Network.EtherCAT.InitCommand;
 using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.ProductList;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.RangeUtility;
+using static SolsaVel.Common.Utility.RangeUtility;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
+namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 {
     /// <summary>
     /// Per-network rules that may override ESI defaults. Device limits, cycle times, init commands

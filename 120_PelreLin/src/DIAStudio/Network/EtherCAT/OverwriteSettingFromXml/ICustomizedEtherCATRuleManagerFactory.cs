@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
+namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 {
     /// <summary>
     /// Creates a rule manager bound to one network.

@@ -5,14 +5,14 @@ using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Network.EtherCAT.Structure;
-using PelreLin.DIAStudio.Network.EtherCAT.InitCommand;
-using PelreLin.DIAStudio.Network.EtherCAT.Pdo;
+using PelreLin.DranoVel.Network.EtherCAT.InitCommand;
+using PelreLin.DranoVel.Network.EtherCAT.Pdo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using SolsaVel.ProjectFile.V0008;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
+namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 {
     public partial class XmlCustomizedEtherCATRuleManager : PropertyObservable, ICustomizedEtherCATRuleManager
     {

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices.ComTypes;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.ProjectFile.V0008;
-using PelreLin.DIAStudio.Network.EtherCAT.InitCommand;
+using PelreLin.DranoVel.Network.EtherCAT.InitCommand;
 using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using System.Security.Cryptography;
@@ -14,9 +14,8 @@ using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Common.Interface;
 using System.Collections;
 using System.Data;
-using SolsaVel.Common.Interface.UIFramework.ProgressLog;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
+namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 {
     public partial class XmlCustomizedEtherCATRuleManager : PropertyObservable, ICustomizedEtherCATRuleManager
     {
@@ -239,7 +238,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
         {
             var resultInitCmds = new List<InitCommand.InitCommand>();
 
-            foreach (var initCmd in EsiReader.GetDeviceDefaultInitCmdInfo(slave.DeviceInfo))
+            foreach ((IDeviceInitCmdInfo initCmdInfo, ObjectBase objBase) initCmd in EsiReader.GetDeviceDefaultInitCmdInfo(slave.DeviceInfo))
             {
                 InitCommand.InitCommand overwriteInitCmd = null;
 
@@ -273,7 +272,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
                 {
                     // Only the first data byte is used to get the display value; if that fails,
                     // the object's default is used instead.
-                    var initValueResult = initCmd.objBase.GetDisplayValue("0x" + initCmd.initCmdInfo.Data.Value.First().ToString("X"), SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.StoreValue);
+                    var initValueResult = initCmd.objBase.GetDisplayValue("0x" + initCmd.initCmdInfo.Data.Value.First().ToString("X"), SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Hex);
 
                     if (initValueResult.Result)
                     {
@@ -350,8 +349,8 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
                     case (int)ProfileNo.CoE_DRV:
                         profileNo = ProfileNo.CoE_DRV;
                         break;
-                    case (int)ProfileNo.CoE_MOT:
-                        profileNo = ProfileNo.CoE_MOT;
+                    case (int)ProfileNo.Mdp5001:
+                        profileNo = ProfileNo.Mdp5001;
                         break;
 
                 }
@@ -377,8 +376,8 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
                     case (int)ProfileNo.CoE_DRV:
                         profileNo = ProfileNo.CoE_DRV;
                         break;
-                    case (int)ProfileNo.CoE_MOT:
-                        profileNo = ProfileNo.CoE_MOT;
+                    case (int)ProfileNo.Mdp5001:
+                        profileNo = ProfileNo.Mdp5001;
                         break;
                 }
             }

@@ -6,13 +6,13 @@ using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.Common.Utility;
 using SolsaVel.DescriptionFile.Manager;
-using SolsaVel.DescriptionFile.Structure.DeltaECAT;
 using SolsaVel.ProjectFile.V0008;
-using PelreLin.DIAStudio.Network.EtherCAT.InitCommand;
-using PelreLin.DIAStudio.Network.EtherCAT.ObjectDictionary;
-using Restriction = SolsaVel.DescriptionFile.Structure.DeltaECAT.Restriction;
+using PelreLin.DranoVel.Network.EtherCAT.InitCommand;
+using PelreLin.DranoVel.Network.EtherCAT.ObjectDictionary;
+using SolsaVel.DescriptionFile.Structure.ObledexECAT;
+using Restriction = SolsaVel.DescriptionFile.Structure.ObledexECAT.Restriction;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
+namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 {
     /// <summary>
     /// Customized EtherCAT Rule Manager based on XML

@@ -1,10 +1,10 @@
-namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
+namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 {
     using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
     using SolsaVel.Common.Interface.DescriptionFile.ESI;
     using SolsaVel.Common.Utility;
-    using PelreLin.DIAStudio.Network.EtherCAT.InitCommand;
-    using PelreLin.DIAStudio.Network.EtherCAT.ObjectDictionary;
+    using PelreLin.DranoVel.Network.EtherCAT.InitCommand;
+    using PelreLin.DranoVel.Network.EtherCAT.ObjectDictionary;
     using MoreLinq;
     using System;
     using System.Collections.Generic;
@@ -15,8 +15,8 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
         private const int BYTE_SZIE_IN_BITS = 8;
         private const string UNDEFINED_GROUP_NAME = "-";
         private static readonly string UNKNOWN_GROUP = "Unknown";
-        private static readonly IRestriction DEFAULT_RESTRICTION = IRestriction.DefaultRestrictionInstance;
-        private static readonly IRestriction ALL_ALLOW_RESTRICTION = IRestriction.AllowAllRestrictionInstance;
+        private static readonly IRestriction DEFAULT_RESTRICTION; // built by the static constructor (XmlCustomizedEtherCATRuleManager.4.cs)
+        private static readonly IRestriction ALL_ALLOW_RESTRICTION;
 
         private readonly Func<string> _getFWVer;
         private readonly Func<string> _getProdCode;
@@ -42,7 +42,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
             // The restriction is looked up from the master's product code and firmware version. If
             // the lookup fails, the flag chooses between allowing everything and the default
             // restriction.
-            var r = SolsaVel.DescriptionFile.Manager.DeltaEtherCATReader.GetRestrictionByProdCodeAndFWVer(network.MasterNode.ReferenceModule.ProdCode, network.MasterNode.ReferenceModule.FWVer);
+            var r = SolsaVel.DescriptionFile.Manager.ObledexEtherCATReader.GetRestrictionByProdCodeAndFWVer(network.MasterNode.ReferenceModule.ProdCode, network.MasterNode.ReferenceModule.FWVer);
             if (!r.Result)
             {
                 if (behaveAsNormalNetworkWhenLoadFail)
@@ -70,7 +70,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
             _getFWVer = () => fwVer;
             _getProdCode = () => masterProdCode;
             _forceFreeRun = forceFreeRun;
-            var r = SolsaVel.DescriptionFile.Manager.DeltaEtherCATReader.GetRestrictionByProdCodeAndFWVer(masterProdCode, fwVer);
+            var r = SolsaVel.DescriptionFile.Manager.ObledexEtherCATReader.GetRestrictionByProdCodeAndFWVer(masterProdCode, fwVer);
             if (!r.Result)
             {
                 Restriction = DEFAULT_RESTRICTION;
@@ -166,7 +166,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
                 SolsaVel.Common.Logger.Log.Error(message1);
                 return MyResult<IRestriction>.Failure(message1);
             };
-            return SolsaVel.DescriptionFile.Manager.DeltaEtherCATReader.GetRestrictionByProdCodeAndFWVer(ProdCode, FWVer);
+            return SolsaVel.DescriptionFile.Manager.ObledexEtherCATReader.GetRestrictionByProdCodeAndFWVer(ProdCode, FWVer);
         }
 
         public MyResult<IEnumerable<uint>> GetAvailableAddrList(IEsiDevice esiDevice, uint minValue, uint maxValue)
@@ -310,7 +310,7 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.OverwriteSettingFromXml
 
             // Modules are matched by module type code against the slot module's UniqueID. With no
             // match, the slot is left without init commands because they were already removed.
-            var modOverwrite = restrictionDevice.ModuleSettings.FirstOrDefault(x => x.ModuleType.Code == slotInfo.Module.UniqueID);
+            var modOverwrite = restrictionDevice.ModuleSettings.FirstOrDefault(x => x.ModuleIdent == slotInfo.Module.Ident);
             if (modOverwrite == null) return;
             //init module init cmds
             ResetModuleInitCommand(device, modOverwrite.OverwriteInitCmds, allMods, slotInfo.Index, device.Slots, slotInfo);

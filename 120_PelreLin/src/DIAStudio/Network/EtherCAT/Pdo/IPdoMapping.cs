@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.ProjectFile.V0008;
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.Pdo
+namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
 {
     /// <summary>
     /// RxPdos and TxPdos are edited separately. Changed reports what happened to a PDO.

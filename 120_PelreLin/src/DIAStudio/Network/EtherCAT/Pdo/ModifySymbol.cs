@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Network.EtherCAT.Pdo
+namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
 {
     public enum ModifySymbol
     {
@@ -20,6 +20,8 @@ namespace PelreLin.DIAStudio.Network.EtherCAT.Pdo
         /// <summary>
         /// 使用者編輯過
         /// </summary>
-        Edit
+        Edit,
+        // Name that the PDO mapping uses for the same value.
+        Native = NativeNoChange
     }
 }

@@ -3,7 +3,7 @@ using System;
 using System.Collections.ObjectModel;
 
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.Pdo
+namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
 {
     /// <summary>
     /// Implements read-only view on an observable collection of <see cref="PdoEntryInfo"/> instances.

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-namespace PelreLin.DIAStudio.Network.EtherCAT.Pdo
+namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
 {
     /// <summary>
     /// What changed in the device's PDO lists.

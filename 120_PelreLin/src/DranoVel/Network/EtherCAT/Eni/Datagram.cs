@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
     {
         private static bool AddDcCommandsBeforeProcessDataCommands = false;
 
-        private readonly SolsaVel.Network.EtherCAT.Structure.Network _network;
+        private readonly Network _network;
 
         private readonly bool _allocateWithHeaders;
 
@@ -53,7 +53,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
         ///         Ethernet and EtherCAT headers.
         /// </param>
         /// <param name="systemTime64Bit">if set to <c>true</c> [system time64 bit].</param>
-        public Datagram(SolsaVel.Network.EtherCAT.Structure.Network network, bool layoutEWithProtocolHeaders, bool systemTime64Bit = false)
+        public Datagram(Network network, bool layoutEWithProtocolHeaders, bool systemTime64Bit = false)
             : this(network, network.GetAllSlaveConnectedToSpecificPort(network.MasterNode.PortB, 0), layoutEWithProtocolHeaders, systemTime64Bit)
         {
         }
@@ -61,7 +61,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
         private readonly uint _dcSystemTimeBytelen = 4;
 
 
-        public Datagram(SolsaVel.Network.EtherCAT.Structure.Network network, List<NodeInfo_ECAT_DeviceBase> moduleInfoList, bool layoutEWithProtocolHeaders, bool systemTime64Bit = false)
+        public Datagram(Network network, List<NodeInfo_ECAT_DeviceBase> moduleInfoList, bool layoutEWithProtocolHeaders, bool systemTime64Bit = false)
         {
 
             _network = network;
@@ -91,7 +91,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
         {
             get
             {
-                if (!(_network is SolsaVel.Network.EtherCAT.Structure.Network_ASFECAT)) return false;
+                if (!(_network is Network_ASFECAT)) return false;
 
                 return Bytes > EcPdiDefaults.EthernetFramebufBytelen;
             }
@@ -99,7 +99,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
 
         public MyResult IsUnderUpperLimit()
         {
-            if (_network is SolsaVel.Network.EtherCAT.Structure.Network_LimitedMaster)
+            if (_network is Network_LimitedMaster)
             {
                 if (Bytes > EcPdiDefaults.EthernetFramebufBytelen)
                 {
@@ -151,7 +151,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
             {
                 foreach (var fmmu in slave.DeviceInfo.FmmuList)
                 {
-                    if (fmmu.Type == FmmuType.Mbxstate)
+                    if (fmmu.Type == FmmuType.MBoxState)
                     {
                         bits++;
                     }

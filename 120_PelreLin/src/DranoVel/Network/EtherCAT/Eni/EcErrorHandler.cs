@@ -49,34 +49,34 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
         {
             // Message is tested by name first, so it gets through even if its numeric value is
             // below 200.
-            if (code != EcEniEngineCode.Message && (int)code < 200)
+            if (code != EcEniEngineCode.EDebug && (int)code < 200)
             {
                 // ignore errors below 200, used for internal control flow
                 return;
             }
 
             // return value 0-99 are a nice message for information
-            if (code == EcEniEngineCode.Message)
+            if (code == EcEniEngineCode.EDebug)
             {
                 // Info messages are written with LogLevel.Off.
-                EniBuilder.Instance.Logger.LogMsg(LogLevel.Off, "EniEngine: " + string.Format(EcEniEngineCodeHelper.GetName(code), args));
+                EniBuilder.Instance.Logger.LogMsg(LogLevel.ELogFile, "EniEngine: " + string.Format(EcEniEngineCodeHelper.GetName(code), args));
                 return;
             }
             //code 200~299 use debug mode display
             if ((int)code >= 200 && (int)code < 300)
             {
-                EniBuilder.Instance.Logger.LogMsg(LogLevel.Debug, "EniEngine: " + string.Format(EcEniEngineCodeHelper.GetName(code), args));
+                EniBuilder.Instance.Logger.LogMsg(LogLevel.EDebug, "EniEngine: " + string.Format(EcEniEngineCodeHelper.GetName(code), args));
                 return;
             }
             //code 300~399] use warning mode display
             if ((int)code >= 300 && (int)code < 400)
             {
-                EniBuilder.Instance.Logger.LogMsg(LogLevel.Warn, "EniEngine: " + string.Format(EcEniEngineCodeHelper.GetName(code), args));
+                EniBuilder.Instance.Logger.LogMsg(LogLevel.EWarn, "EniEngine: " + string.Format(EcEniEngineCodeHelper.GetName(code), args));
                 return;
             }
             //code 400 ~ is a error message
             LastErrorMessage = "EniEngine: " + string.Format(EcEniEngineCodeHelper.GetName(code), args);
-            EniBuilder.Instance.Logger.LogMsg(LogLevel.Error, "EniEngine: " + string.Format(EcEniEngineCodeHelper.GetName(code), args));
+            EniBuilder.Instance.Logger.LogMsg(LogLevel.EError, "EniEngine: " + string.Format(EcEniEngineCodeHelper.GetName(code), args));
             _errors++;
         }
     }

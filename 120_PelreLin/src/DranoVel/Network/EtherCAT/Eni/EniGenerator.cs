@@ -14,9 +14,12 @@ using SolsaVel.Language;
 using SolsaVel.Network.ProjectConverter.ECAT.Struct;
 using PelreLin.DranoVel.Network.EtherCAT.InitCommand;
 using PelreLin.DranoVel.Network.EtherCAT.Pdo;
-using EcEniEngine.EcEniFile;
-using EcEniFileBuilder;
+using static EcEniEngine.EcEniFile;
 using MoreLinq;
+using SolsaVel.Network.EtherCAT.Structure;
+using static SolsaVel.ProjectFile.V0008.TransitionExtension;
+using ESIPaser = SolsaVel.Network.ProjectConverter.ECAT.Struct.ESIPaser;
+using Group = SolsaVel.Network.EtherCAT.Structure.Master.Group;
 using ProjectModifySymbol = SolsaVel.ProjectFile.V0008.ModifySymbol;
 
 namespace PelreLin.DranoVel.Network.EtherCAT.Eni
@@ -761,7 +764,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
 
                 var variable = new VariableTypeInfo();
                 // Any section name other than "Inputs" is treated as output.
-                variable.Type = str == "Inputs" ? ESIPaser.PdoType.Input : ESIPaser.PdoType.Output;
+                variable.Type = str == "Inputs" ? ESIPaser.PdoType.TxPdo : ESIPaser.PdoType.RxPdo;
                 var variableNode = variables.Current;
                 var infoNode = variableNode.SelectSingleNode("Name");
                 if (infoNode == null)
@@ -956,10 +959,10 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                             // matches a PDO at 0x1A10.
                             var incroment = OffsetUtility.GetSlotPdoOffset(
                                 slotIndex: slotIndex,
-                                globalPdoIncrement: slots.SlotPdoIncrement,
-                                slotPdoIncrement: oneSlot.SlotPdoIncrement,
-                                globalGroupPdoIncrement: slots.SlotGroupPdoIncrement,
-                                slotGroupPdoIncrement: oneSlot.SlotGroupPdoIncrement,
+                                slotPdoIncrementFromSlots: slots.SlotPdoIncrement,
+                                slotPdoIncrementFromSlot: oneSlot.SlotPdoIncrement,
+                                slotGroupPdoIncrementFromSlots: slots.SlotGroupPdoIncrement,
+                                slotGroupPdoIncrementFromSlot: oneSlot.SlotGroupPdoIncrement,
                                 dependOnSlot: slotPdoType.Index.DependOnSlot,
                                 dependOnSlotGroup: slotPdoType.Index.DependOnSlotGroup);
 
@@ -1086,10 +1089,10 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                                 {
                                     var incroment = OffsetUtility.GetSlotPdoOffset(
                                         slotIndex: slotIndex,
-                                        globalPdoIncrement: slots.SlotPdoIncrement,
-                                        slotPdoIncrement: oneSlot.SlotPdoIncrement,
-                                        globalGroupPdoIncrement: slots.SlotGroupPdoIncrement,
-                                        slotGroupPdoIncrement: oneSlot.SlotGroupPdoIncrement,
+                                        slotPdoIncrementFromSlots: slots.SlotPdoIncrement,
+                                        slotPdoIncrementFromSlot: oneSlot.SlotPdoIncrement,
+                                        slotGroupPdoIncrementFromSlots: slots.SlotGroupPdoIncrement,
+                                        slotGroupPdoIncrementFromSlot: oneSlot.SlotGroupPdoIncrement,
                                         dependOnSlot: slotPdoType.Index.DependOnSlot,
                                         dependOnSlotGroup: slotPdoType.Index.DependOnSlotGroup);
 
@@ -1331,7 +1334,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
 
                         break;
                     case ProjectModifySymbol.Edit:
-                    case ProjectModifySymbol.Exchange:
+                    case ProjectModifySymbol.ModifyCommandFromESI:
 
                         if (mailboxCommand is InitCommandArray initCommandArray2)
                         {
@@ -1381,9 +1384,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                 .Where(x => x.ModifySymbol != ProjectModifySymbol.Remove)
                 .ToList();
 
-            var newInitCmd = new List<InitCommand>();
-            var renamedInitCmd = new List<InitCommand>();
-            var effectiveInitCmd = new List<InitCommand>();
+            var newInitCmd = new List<InitCommand.InitCommand>();
+            var renamedInitCmd = new List<InitCommand.InitCommand>();
+            var effectiveInitCmd = new List<InitCommand.InitCommand>();
             // table上面初始化命令(SDO)和預設的SDO一對一比較
             while (defaultInitCommandsInESI.Any() && initCommandsInTable.Any())
             {
@@ -1645,7 +1648,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
             // 看起來是決定ELNK/Process Image/FMMU 在OP state下是否啟用
             if (layoutEWithProtocolHeaders)
             {
-                eniDevice.SettingsData.ProcessImageLayout = EcEniEngine.EcEniDevice.SettingsProcessImageLayout.Protocol;
+                eniDevice.SettingsData.ProcessImageLayout = EcEniEngine.EcEniDevice.SettingsProcessImageLayout.EWithProtocolHeaders;
                 eniDevice.SettingsUpdate(eniDevice.SettingsData, false);
             }
 

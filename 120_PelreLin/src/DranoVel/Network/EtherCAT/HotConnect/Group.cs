@@ -56,6 +56,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.HotConnect
         }
         public bool IsGroupMaster { get; } =false;
 
+        public int ConnectOrder { get; set; }
+
         public ushort IdentificationValue
         {
             get => _identificationValue;

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Network.EtherCAT.ObjectDictionary;
 using PelreLin.DranoVel.Network.EtherCAT.Pdo;
 using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
@@ -60,7 +59,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                         // Each ProfileNo key maps to the name and station address of every slave
                         // with that profile, which the restriction uses for both count and address
                         // checks.
-                        var nodesGroupByProfileNo = network.Slaves.GroupBy(x => x.Information.ProfileNo).ToDictionary(g => g.Key, g => g.Select(y => (y.Information.DeviceName, y.Information.StationAddress)).ToList());
+                        var nodesGroupByProfileNo = network.Slaves.GroupBy(x => GetEsiInfoProfileNo(x.DeviceInfo)).ToDictionary(g => g.Key, g => g.Select(y => (y.Information.DeviceName, y.Information.StationAddress)).ToList());
                         result &= restriction.CheckCountAndAddressRangeByProfileNo(nodesGroupByProfileNo, areAddressesForUndefindGroup, out var messageFromRestriction);
                         messages.AddRange(messageFromRestriction);
                         break;
@@ -77,7 +76,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                         messages.AddRange(messageFromRestriction);
                         break;
                     }
-                case NumberRestrictionGroupBy.None:
+                case NumberRestrictionGroupBy.NoRestriction:
                     return true;
                 default:
                     // A new GroupBy value fails loudly here rather than passing unchecked.
@@ -117,7 +116,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 
             // The rule set is chosen by the master module's product code and firmware, through the
             // delegates rather than the Get* methods directly.
-            var restrictionResult = DeltaEtherCATReader.GetRestrictionByProdCodeAndFWVer(_getProdCode(), _getFWVer());
+            var restrictionResult = ObledexEtherCATReader.GetRestrictionByProdCodeAndFWVer(_getProdCode(), _getFWVer());
 
             // If no rule set matches, the default is used. Unlike the no-network path, this path
             // does not raise OnPropertyChanged.
@@ -146,7 +145,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
             // data, which uses ESI indexes, can be matched to the device's shifted PDOs. Without a
             // slot the offset is zero.
             var pdosWithOffset = slotIndex.HasValue
-                                ? pdosFromEsi.Select(pdoFromEsi => ((ulong)(pdoFromEsi.Index.Value + OffsetUtility.GetSlotPdoOffset(slotIndex: slotIndex.Value, slotGroupPdoIncrement: slotGroup.SlotPdoIncrement, slotPdoIncrement: slotInfo.SlotPdoIncrement, slotGroupMaxPdoCount: slotGroup.SlotGroupPdoIncrement, slotMaxPdoCount: slotInfo.SlotGroupPdoIncrement, dependOnSlot: pdoFromEsi.Index.DependOnSlot, dependOnSlotGroup: pdoFromEsi.Index.DependOnSlotGroup))
+                                ? pdosFromEsi.Select(pdoFromEsi => ((ulong)(pdoFromEsi.Index.Value + OffsetUtility.GetSlotPdoOffset(slotIndex: slotIndex.Value, slotPdoIncrementFromSlots: slotGroup.SlotPdoIncrement, slotPdoIncrementFromSlot: slotInfo.SlotPdoIncrement, slotGroupPdoIncrementFromSlots: slotGroup.SlotGroupPdoIncrement, slotGroupPdoIncrementFromSlot: slotInfo.SlotGroupPdoIncrement, dependOnSlot: pdoFromEsi.Index.DependOnSlot, dependOnSlotGroup: pdoFromEsi.Index.DependOnSlotGroup))
                                         , pdoFromEsi)).ToList()
                                 : pdosFromEsi.Select(pdoFromEsi => ((ulong)pdoFromEsi.Index.Value, pdoFromEsi)).ToList();
 
@@ -210,7 +209,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                     {
                         // Entry indexes in the overwrite data are unshifted; the slot index offset
                         // maps them onto the slot's object dictionary entries.
-                        pdoEntryIndexOffset = OffsetUtility.GetSlotPdoIndexOffset(slotIndex: slotIndex.Value, slotGroupIndexIncrement: slotGroup.SlotIndexIncrement, slotIndexIncrement: slotInfo.SlotIndexIncrement, slotGroupMaxIndexCount: slotGroup.SlotGroupIndexIncrement, slotMaxIndexCount: slotInfo.SlotGroupIndexIncrement, dependOnSlot: pdoFromEsi.Index.DependOnSlot, dependOnSlotGroup: pdoFromEsi.Index.DependOnSlotGroup);
+                        pdoEntryIndexOffset = OffsetUtility.GetSlotPdoIndexOffset(slotIndex: slotIndex.Value, slotIndexIncrementFromSlots: slotGroup.SlotIndexIncrement, slotIndexIncrementFromSlot: slotInfo.SlotIndexIncrement, slotGroupIndexIncrementFromSlots: slotGroup.SlotGroupIndexIncrement, slotGroupIndexIncrementFromSlot: slotInfo.SlotGroupIndexIncrement, dependOnSlot: pdoFromEsi.Index.DependOnSlot, dependOnSlotGroup: pdoFromEsi.Index.DependOnSlotGroup);
                     }
 
                     var entryIndex = pdoEntryIndexOffset + overwriteEntry.Index;

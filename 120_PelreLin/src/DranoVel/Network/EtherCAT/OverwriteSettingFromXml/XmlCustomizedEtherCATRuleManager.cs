@@ -1,6 +1,4 @@
-using PelreLin.DranoVel.Network.EtherCAT.ENIBuilder;
 using PelreLin.DranoVel.Network.EtherCAT.InitCommand;
-using PelreLin.DranoVel.Network.EtherCAT.ObjectDictionary;
 using PelreLin.DranoVel.Network.EtherCAT.Pdo;
 using PelreLin.DranoVel.UIFramework;
 using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
@@ -85,7 +83,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                             var initCmdsBackup = slave.InitCommandBehavior.InitCommands.ToList();
                             // Commands marked for deletion are dropped first so that they are
                             // never recreated after the reset.
-                            var initCmds = slave.InitCommandBehavior.InitCommands.Where(x => x.ModifySymbol != ModifySymbol.Delete).ToList();
+                            var initCmds = slave.InitCommandBehavior.InitCommands.Where(x => x.ModifySymbol != SolsaVel.ProjectFile.V0008.ModifySymbol.DeleteCommandFromESI).ToList();
                             var removedInitCmd = new List<InitCommand.InitCommand>();
                             // Keyed by Removable: only commands whose index and subindex match a
                             // removable rule entry are treated as coming from the rules; every
@@ -167,7 +165,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                                 slave,
                                 infos,
                                 settings,
-                                SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Rx))
+                                SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Rx, null, null, null))
                         {
                             AfterResetPdo(slave, SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Rx);
                         }
@@ -183,7 +181,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                                 slave,
                                 infos,
                                 settings,
-                                SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Tx))
+                                SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Tx, null, null, null))
                         {
                             AfterResetPdo(slave, SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Tx);
                         }

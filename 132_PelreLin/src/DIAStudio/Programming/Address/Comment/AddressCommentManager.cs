@@ -182,6 +182,12 @@ namespace PelreLin.DIAStudio.Programming.Address.Comment
         /// </summary>
         /// <param name="address">候位號</param>
         /// <returns>候位號註解</returns>
+        /// <summary>The registers that carry a comment (the text editors offer them in completion).</summary>
+        public IEnumerable<AddressComment> GetRegisterList()
+        {
+            return AddressCommentCollectionList.SelectMany(x => x.AddressCommentList).Where(x => !string.IsNullOrEmpty(x.Comment));
+        }
+
         public string GetCommentByAddress(string address)
         {
             String comment = String.Empty;

@@ -121,11 +121,11 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
                                 // Floating types allow every format except Ascii.
                                 if (BaseFormat.Equals(DisplayFormat.Auto) ||
                                     BaseFormat.Equals(DisplayFormat.Decimal) ||
-                                    BaseFormat.Equals(DisplayFormat.UnsignedDecimal) ||
+                                    BaseFormat.Equals(DisplayFormat.UnsignDecimal) ||
                                     BaseFormat.Equals(DisplayFormat.Binary) ||
                                     BaseFormat.Equals(DisplayFormat.Hexadecimal) ||
                                     BaseFormat.Equals(DisplayFormat.Float) ||
-                                    BaseFormat.Equals(DisplayFormat.ScientificFloat))
+                                    BaseFormat.Equals(DisplayFormat.ScientificFloating))
                                 {
                                     return true;
                                 }
@@ -134,17 +134,17 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
                             {
                                 // String types allow only Auto and Ascii.
                                 if (BaseFormat.Equals(DisplayFormat.Auto) ||
-                                    BaseFormat.Equals(DisplayFormat.Ascii))
+                                    BaseFormat.Equals(DisplayFormat.ASCII))
                                 {
                                     return true;
                                 }
                             }
                             else if (BaseFormat.Equals(DisplayFormat.Auto) ||
                                     BaseFormat.Equals(DisplayFormat.Decimal) ||
-                                    BaseFormat.Equals(DisplayFormat.UnsignedDecimal) ||
+                                    BaseFormat.Equals(DisplayFormat.UnsignDecimal) ||
                                     BaseFormat.Equals(DisplayFormat.Binary) ||
                                     BaseFormat.Equals(DisplayFormat.Hexadecimal) ||
-                                    BaseFormat.Equals(DisplayFormat.Ascii))
+                                    BaseFormat.Equals(DisplayFormat.ASCII))
                             {
                                 return true;
                             }

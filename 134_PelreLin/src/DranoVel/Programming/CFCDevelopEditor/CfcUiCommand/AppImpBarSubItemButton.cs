@@ -5,6 +5,7 @@ using SolsaVel.Programming.CFC.GraphicObject;
 using PelreLin.DranoVel.Programming.CFCDevelopEditor.Utils;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DIAStudio.UIFramework.Commands;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;

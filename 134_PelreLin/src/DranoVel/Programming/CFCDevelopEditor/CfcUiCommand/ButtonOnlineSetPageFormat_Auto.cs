@@ -66,14 +66,14 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
 
                         // Floating-point and scientific formats go only to REAL or LREAL
                         // variables, or to valid device addresses. Other boxes keep their format.
-                        if (BaseFormat.Equals(DisplayFormat.Float) || BaseFormat.Equals(DisplayFormat.SciForatNumber))
+                        if (BaseFormat.Equals(DisplayFormat.Float) || BaseFormat.Equals(DisplayFormat.ScientificFloating))
                         {
                             if (owner.TypeList.FirstOrDefault(x => x.ToString().Equals("REAL") || x.ToString().Equals("LREAL")) != null || vModel.AddressManager.IsValidAddress(d.VariableName))
                             {
                                 rect.Valueformat = BaseFormat;
                             }
                         }
-                        else if (BaseFormat.Equals(DisplayFormat.Ascii))
+                        else if (BaseFormat.Equals(DisplayFormat.ASCII))
                         {
                           
                             // ASCII goes only to string-typed variables or valid device addresses.
@@ -99,7 +99,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
         /// Default format is None, which the Automatic caption stands for. Subclasses override this
         /// to pick a concrete format.
         /// </summary>
-        protected virtual DisplayFormat BaseFormat => DisplayFormat.None;
+        protected virtual DisplayFormat BaseFormat => DisplayFormat.Auto;
 
         /// <summary>
         /// Enabled only while the device is online and the selected element is a monitoring box.

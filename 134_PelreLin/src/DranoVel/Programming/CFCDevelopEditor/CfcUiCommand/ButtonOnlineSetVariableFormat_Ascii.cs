@@ -21,7 +21,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
         {
         }
 
-        protected override DisplayFormat BaseFormat => DisplayFormat.Ascii;
+        protected override DisplayFormat BaseFormat => DisplayFormat.ASCII;
 
         public override string Caption => UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatASCII"); 
     }

@@ -86,7 +86,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
         /// <summary>
         /// None is the Automatic format. It is allowed for every variable type.
         /// </summary>
-        protected virtual DisplayFormat BaseFormat => DisplayFormat.None;
+        protected virtual DisplayFormat BaseFormat => DisplayFormat.Auto;
 
         public override bool Visible
         {
@@ -135,32 +135,32 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
                 // REAL or LREAL anywhere in the type list allows every format except ASCII.
                 if (owner.TypeList.FirstOrDefault(x => x.ToString().Equals("REAL") || x.ToString().Equals("LREAL")) != null)
                 {
-                    if (BaseFormat.Equals(DisplayFormat.None) ||
-                    BaseFormat.Equals(DisplayFormat.NumberFormat) ||
-                    BaseFormat.Equals(DisplayFormat.UnsignDecForatNumber) ||
+                    if (BaseFormat.Equals(DisplayFormat.Auto) ||
+                    BaseFormat.Equals(DisplayFormat.Decimal) ||
+                    BaseFormat.Equals(DisplayFormat.UnsignDecimal) ||
                     BaseFormat.Equals(DisplayFormat.Binary) ||
                     BaseFormat.Equals(DisplayFormat.Hexadecimal) ||
                     BaseFormat.Equals(DisplayFormat.Float) ||
-                    BaseFormat.Equals(DisplayFormat.SciForatNumber))
+                    BaseFormat.Equals(DisplayFormat.ScientificFloating))
                     {
                         return true;
                     }
                 }
                 else if(owner.TypeList.FirstOrDefault() is StringType)
                 {
-                    if (BaseFormat.Equals(DisplayFormat.None) || BaseFormat.Equals(DisplayFormat.Ascii))
+                    if (BaseFormat.Equals(DisplayFormat.Auto) || BaseFormat.Equals(DisplayFormat.ASCII))
                     {
                         return true;
                     }
                 }
                 else
                 {
-                    if (BaseFormat.Equals(DisplayFormat.None) ||
-                    BaseFormat.Equals(DisplayFormat.NumberFormat) ||
-                    BaseFormat.Equals(DisplayFormat.UnsignDecForatNumber) ||
+                    if (BaseFormat.Equals(DisplayFormat.Auto) ||
+                    BaseFormat.Equals(DisplayFormat.Decimal) ||
+                    BaseFormat.Equals(DisplayFormat.UnsignDecimal) ||
                     BaseFormat.Equals(DisplayFormat.Binary) ||
                     BaseFormat.Equals(DisplayFormat.Hexadecimal) ||
-                    BaseFormat.Equals(DisplayFormat.Ascii))
+                    BaseFormat.Equals(DisplayFormat.ASCII))
                     {
                         return true;
                     }

@@ -20,7 +20,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
         {
         }
 
-        protected override DisplayFormat BaseFormat => DisplayFormat.NumberFormat;
+        protected override DisplayFormat BaseFormat => DisplayFormat.Decimal;
 
         public override string Caption => UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatDecimal");  
     }

@@ -20,7 +20,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
         {
         }
 
-        protected override DisplayFormat BaseFormat => DisplayFormat.SciForatNumber;
+        protected override DisplayFormat BaseFormat => DisplayFormat.ScientificFloating;
 
         public override string Caption => UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatScientificFloatingPoint"); 
     }

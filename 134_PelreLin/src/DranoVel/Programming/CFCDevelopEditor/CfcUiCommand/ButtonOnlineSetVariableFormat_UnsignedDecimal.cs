@@ -20,7 +20,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
         {
         }
 
-        protected override DisplayFormat BaseFormat => DisplayFormat.UnsignDecForatNumber;
+        protected override DisplayFormat BaseFormat => DisplayFormat.UnsignDecimal;
 
         public override string Caption => UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatUnsignDecimal"); 
     }

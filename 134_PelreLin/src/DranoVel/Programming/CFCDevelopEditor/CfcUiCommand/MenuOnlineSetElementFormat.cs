@@ -163,7 +163,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
         {
             get
             {
-                return DisplayFormat.Ascii;
+                return DisplayFormat.ASCII;
             }
         }
         public override string Caption
@@ -191,7 +191,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
         {
             get
             {
-                return DisplayFormat.Ascii;
+                return DisplayFormat.ASCII;
             }
         }
         public override string Caption
@@ -217,7 +217,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
         {
             get
             {
-                return DisplayFormat.UnsignedDecimal;
+                return DisplayFormat.UnsignDecimal;
             }
         }
         public override string Caption
@@ -246,7 +246,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.CfcUiCommand
         {
             get
             {
-                return DisplayFormat.ScientificFloat;
+                return DisplayFormat.ScientificFloating;
             }
         }
         public override string Caption

@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.Programming.CFCDevelopEditor.Utils
         {
             // Expressions the Utilities check classes as strings are returned unchanged, so
             // brackets inside them are never rewritten.
-            if (Utilities.IsString(expression))
+            if (expression.IsString())
             {
                 // 如果是字串就不需要做下列判斷，直接回傳
                 return expression;

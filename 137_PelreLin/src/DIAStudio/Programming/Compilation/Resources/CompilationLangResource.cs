@@ -1,5 +1,5 @@
 using System.Resources;
-using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Globalization;
 
 namespace PelreLin.DIAStudio.Programming.Compilation.Resources
 {

@@ -9,8 +9,8 @@ using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using System;
 using System.Windows.Automation.Peers;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.Programming.UI.Utility.Module;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Programming.UI.Utility.Module;
 
 #endregion
 

@@ -5,16 +5,16 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Compilation.Function.Allocation;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.UI.Utility.Module;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
-using PelreLin.DIAStudio.UIFramework.Windows.Layout;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Programming.Compilation.Function.Allocation;
+using PelreLin.DranoVel.Programming.Project.Function.Allocation;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.UI.Utility.Module;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 #endregion using directive
 
 namespace PelreLin.DIAStudio.Programming.Compilation.ViewModel

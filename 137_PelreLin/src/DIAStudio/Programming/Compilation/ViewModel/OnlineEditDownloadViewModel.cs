@@ -2,9 +2,9 @@
 
 #endregion
 
-using PelreLin.DIAStudio.Programming.Utility.Option;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Programming.Utility.Option;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 
 namespace PelreLin.DIAStudio.Programming.Compilation.ViewModel
 {

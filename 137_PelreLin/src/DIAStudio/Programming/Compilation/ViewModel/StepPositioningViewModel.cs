@@ -5,10 +5,10 @@ using System.Linq.Expressions;
 using System.Windows.Input;
 using System.Text.RegularExpressions;
 using System.ComponentModel;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
-using PelreLin.DIAStudio.Programming.Utility.StringPattern;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.Programming.Utility.StringPattern;
+using PelreLin.DranoVel.UIFramework;
 
 #endregion using directive
 

@@ -4,7 +4,6 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
     using PelreLin.DranoVel.Communication.CommProcessUtility.Structure;
     using PelreLin.DranoVel.Communication.MonitorAdaptor;
     using PelreLin.DranoVel.Communication.Setup;
-    using PelreLin.DranoVel.Core.Notification;
     using PelreLin.DranoVel.Programming.UI.Utility.Device;
     using PelreLin.DranoVel.Programming.Utility.Debug;
     using PelreLin.DranoVel.Programming.Utility.Language;
@@ -150,7 +149,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
             if (this.commProcessMgr != null)
             {
                 var retVal = this.commProcessMgr.VerifyCommgrCommunication();
-                if (retVal == VerifyCommgrResultType.Success)
+                if (retVal == VerifyCommgrResultType.VERIFY_COMM_OK)
                 {
                     return true;
                 }

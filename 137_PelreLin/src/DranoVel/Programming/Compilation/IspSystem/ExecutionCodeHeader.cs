@@ -29,7 +29,6 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
         /// <summary>
         /// The communication process utilies
         /// </summary>
-        private CommProcessUtilies commProcessUtilies = new CommProcessUtilies();
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ExecutionCodeHeader" /> class.
@@ -188,7 +187,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                 this.executionCode = new byte[0];
             }
 
-            return BitConverter.GetBytes(this.commProcessUtilies.OldCheckSum(ref this.executionCode, executionCodeLength));
+            return BitConverter.GetBytes(CommProcessUtilies.OldCheckSum(ref this.executionCode, executionCodeLength));
         }
 
         /// <summary>
@@ -207,7 +206,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                 this.executionCode = new byte[0];
             }
 
-            return BitConverter.GetBytes(this.commProcessUtilies.NewCheckSum(ref this.executionCode, executionCodeLength, this.deviceInfoObject.HowManyByteOneStep, true));
+            return BitConverter.GetBytes(CommProcessUtilies.NewCheckSum(ref this.executionCode, executionCodeLength, this.deviceInfoObject.HowManyByteOneStep, true));
         }
 
         /// <summary>

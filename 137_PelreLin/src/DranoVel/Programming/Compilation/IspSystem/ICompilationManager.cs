@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using PelreLin.DranoVel.Programming.Utility.Error;
 using PelreLin.DranoVel.Programming.Checker;
 using PelreLin.DranoVel.Programming.Checker.Dut;
-using PelreLin.DranoVel.Programming.Checker.Program;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Programming.Compilation.Function.Allocation;
 using PelreLin.DranoVel.Programming.Project;

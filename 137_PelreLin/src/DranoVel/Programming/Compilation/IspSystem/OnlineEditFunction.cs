@@ -6,10 +6,10 @@ using SolsaVel.Programming.CFC.Command;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Programming.Compilation.View;
-using PelreLin.DranoVel.Programming.Compilation.ViewModel;
+using Directory = System.IO.Directory;
+using PelreLin.DIAStudio.Programming.Compilation.View;
+using PelreLin.DIAStudio.Programming.Compilation.ViewModel;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.AddressComment;
 using PelreLin.DranoVel.Programming.Project.BaseReader;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
@@ -53,13 +53,12 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
         private byte[] codeInDevice = null;
         private bool isModified = false;
         private CommProcessManager commProcessMgr = null;
-        private CommProcessUtilies commProcessUtilies = new CommProcessUtilies();
         private PlcSecurityData plcSecurityData = null;
         private FbInstanceViewManager fbInstanceViewManager = null;
 
         private AutoResetEvent _finishPasswordAutoResetEvent;
         private AutoResetEvent _finishGetControlInfoAutoResetEvent;
-        private ResultStatus _comparePasswordResult = ResultStatus.Failed;
+        private ResultStatus _comparePasswordResult = ResultStatus.Failure;
         private bool _isPlcLock;
 
         private IBookMarkManager bookmarkmanager;
@@ -764,7 +763,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
         /// </summary>
         private void SendOnlineChangedCodeToDevice(OnlineCodeChangeInfo changeInfo, DownloadOption downloadOption)
         {
-            UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Loading, "BOP_Loading") { IsLockFull = true });
+            UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading") { IsLockFull = true });
             bool isError = false;
             DownloadProgOption option = new DownloadProgOption();
             option.IsDownloadSC = false;
@@ -787,7 +786,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
             option.CheckPLCLabel = false;
             // The checksum covers the whole new program, not only InsertCode. The arguments 2 and
             // true are passed on to NewCheckSum as they are.
-            option.OnlineEditChangeCodeChkSum = commProcessUtilies.NewCheckSum(ref programCode, programCode.Length, 2, true);
+            option.OnlineEditChangeCodeChkSum = CommProcessUtilies.NewCheckSum(ref programCode, programCode.Length, 2, true);
             var actionGourps = changeInfo.ActionGroups;
             option.SetActionGroups(ref actionGourps);
             option.OnlineChange_UseNewMethodToDownload = changeInfo.UseNewMethodToDownload;
@@ -887,7 +886,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
 
             if (isError)
             {
-                UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Complete, "BOP_Loading"));
+                UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.LoadComplete, "BOP_Loading"));
                 return;
             }
 
@@ -931,7 +930,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                     commProcessMgr.ExeControllerPasswordComparison(pw, null);
                     _finishPasswordAutoResetEvent.WaitOne();
                     _finishPasswordAutoResetEvent.Close();
-                    if (_comparePasswordResult == ResultStatus.Succeeded)
+                    if (_comparePasswordResult == ResultStatus.Success)
                     {
                         option.CheckPrjPLCPWD = false;
                         option.CheckPrjPLCPWDSucceeded = true;
@@ -944,7 +943,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
 
                     // Resets the result to Failed so that the next compare does not reuse an old
                     // success.
-                    _comparePasswordResult = ResultStatus.Failed;
+                    _comparePasswordResult = ResultStatus.Failure;
                     return true;
                 });
                 vm.Closed = new Action(inputGoIDView.Close);
@@ -1073,7 +1072,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
         /// </summary>
         private void OnFinishOnlineEditEventHandler(string errorMsg, ResultStatus resultStatus)
         {
-            if (resultStatus == ResultStatus.Succeeded)
+            if (resultStatus == ResultStatus.Success)
             {
                 OnlineChangeSucess();
                 UIFrameworkManager.LoadingDecoratorManager.Stop(null);

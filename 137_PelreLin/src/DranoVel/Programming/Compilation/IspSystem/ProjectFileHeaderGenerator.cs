@@ -15,7 +15,6 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
         private DeviceInfoObject deviceObject = null;
         private ICompilationManager compileFunction = null;
         private PlcSecurityData securityFunction = null;
-        private CommProcessUtilies commProcessUtilies = new CommProcessUtilies();
 
         #endregion
 
@@ -201,7 +200,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
 
         private byte[] GetNewCheckSum(byte[] sourceCode, int sourceCodeCount)
         {
-            int iResult = commProcessUtilies.NewCheckSum(ref sourceCode, sourceCodeCount, 4, true);
+            uint iResult = CommProcessUtilies.NewCheckSum(ref sourceCode, sourceCodeCount, 4, true);
             byte[] Result = BitConverter.GetBytes(iResult);
             if (BitConverter.IsLittleEndian)
             {
@@ -212,7 +211,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
 
         private byte[] GetOldCheckSum(byte[] sourceCode, int sourceCodeCount)
         {
-            int iResult = commProcessUtilies.OldCheckSum(ref sourceCode, sourceCodeCount);
+            uint iResult = CommProcessUtilies.OldCheckSum(ref sourceCode, sourceCodeCount);
             byte[] Result = BitConverter.GetBytes(iResult);
             if (BitConverter.IsLittleEndian)
             {

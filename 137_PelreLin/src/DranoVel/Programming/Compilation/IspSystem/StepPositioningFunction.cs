@@ -10,10 +10,10 @@ using PelreLin.DranoVel.Programming.Project.UI.Function;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
 using System.ComponentModel;
-using PelreLin.DranoVel.Programming.Compilation.TreeNode;
+using PelreLin.DIAStudio.Programming.Compilation.TreeNode;
 using System.Linq;
-using PelreLin.DranoVel.Programming.Compilation.View;
-using PelreLin.DranoVel.Programming.Compilation.ViewModel;
+using PelreLin.DIAStudio.Programming.Compilation.View;
+using PelreLin.DIAStudio.Programming.Compilation.ViewModel;
 
 namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
 {

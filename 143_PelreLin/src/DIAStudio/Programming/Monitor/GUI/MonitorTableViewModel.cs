@@ -6,30 +6,30 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.MonitorAdaptor;
-using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Monitor.Model;
-using PelreLin.DIAStudio.Programming.Monitor.UndoRedo;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.Extension;
-using PelreLin.DIAStudio.Programming.UI.Utility.Layout;
-using PelreLin.DIAStudio.Programming.Utility.Conversion;
-using PelreLin.DIAStudio.Programming.Utility.ExtensionMethod;
-using PelreLin.DIAStudio.Programming.Utility.GraphicDefition;
-using PelreLin.DIAStudio.Programming.Utility.Option;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
-using PelreLin.DIAStudio.Undo;
-using PelreLin.DIAStudio.Undo.UndoableAction;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.MonitorAdaptor;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Programming.Monitor.Model;
+using PelreLin.DranoVel.Programming.Monitor.UndoRedo;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.Extension;
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.Programming.Utility.Option;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.Undo;
+using PelreLin.DranoVel.Undo.UndoableAction;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 
-namespace PelreLin.DIAStudio.Programming.Monitor.GUI
+namespace PelreLin.DranoVel.Programming.Monitor.GUI
 {
     public partial class MonitorTableViewModel : DeviceDocumentPanelViewModel,
                                          ICommandRerouter,
@@ -395,9 +395,9 @@ namespace PelreLin.DIAStudio.Programming.Monitor.GUI
             }
         }
 
-        public PelreLin.DIAStudio.Programming.Monitor.Model.MonitorItem VariableToMonitorItem(PelreLin.DIAStudio.Tag.Variable variable, PelreLin.DIAStudio.Programming.Address.AddressManager addressManager)
+        public PelreLin.DranoVel.Programming.Monitor.Model.MonitorItem VariableToMonitorItem(PelreLin.DranoVel.Tag.Variable variable, PelreLin.DranoVel.Programming.Address.AddressManager addressManager)
         {
-            PelreLin.DIAStudio.Programming.Monitor.Model.MonitorItem newItem = new PelreLin.DIAStudio.Programming.Monitor.Model.MonitorItem(ProgrammingProject, UndoableActionManager);
+            PelreLin.DranoVel.Programming.Monitor.Model.MonitorItem newItem = new PelreLin.DranoVel.Programming.Monitor.Model.MonitorItem(ProgrammingProject, UndoableActionManager);
             newItem.Name = variable.Name;
             newItem.Value = string.Empty;
             newItem.Source = variable.VarWorkSheetName;
@@ -406,7 +406,7 @@ namespace PelreLin.DIAStudio.Programming.Monitor.GUI
             // address.
             if (variable.Address != string.Empty)
             {
-                Addressing addressing;
+                PelreLin.DranoVel.Programming.Address.Addressing addressing;
                 addressManager.ValidateAddressFormat(variable.Address, out addressing);
                 newItem.SizeUnit = addressing.SizeUnit.ToString();
             }
@@ -430,7 +430,7 @@ namespace PelreLin.DIAStudio.Programming.Monitor.GUI
             return newItem;
         }
 
-        public void OnMonitorTable(List<PelreLin.DIAStudio.Programming.Monitor.Model.MonitorItem> addTable)
+        public void OnMonitorTable(List<PelreLin.DranoVel.Programming.Monitor.Model.MonitorItem> addTable)
         {
 
             // Edit mode applies to one call only: it is cleared after the edit, and AddTable is
@@ -454,7 +454,7 @@ namespace PelreLin.DIAStudio.Programming.Monitor.GUI
                 AddTable = addTable;
             }
         }
-        public void OnSetFloat(PelreLin.DIAStudio.Programming.Monitor.Model.FloatSetting setting)
+        public void OnSetFloat(PelreLin.DranoVel.Programming.Monitor.Model.FloatSetting setting)
         {
             FloatCount = setting.Count;
         }

@@ -3,7 +3,6 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Core.DragDrop;
 using PelreLin.DranoVel.DevExpressExtension.Grid;
 using PelreLin.DranoVel.Programming.Address;
-using PelreLin.DranoVel.Programming.Modules.Document.Checker;
 using PelreLin.DranoVel.Programming.Monitor.GUI;
 using PelreLin.DranoVel.Programming.Monitor.Model;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
@@ -15,7 +14,6 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Core.ConditionalFormatting;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
@@ -34,7 +32,7 @@ namespace PelreLin.DranoVel.Programming.Modules.Document
 {
     public partial class MonitorTableView : UserControl
     {
-        private Addressing addressing;
+        private PelreLin.DranoVel.Programming.Address.Addressing addressing;
         private AddressInfo addressInfo;
 
         public List<MonitorItem> VisibleList { get; } = new List<MonitorItem>();
@@ -515,7 +513,7 @@ namespace PelreLin.DranoVel.Programming.Modules.Document
         /// <param name="e">事件參數<see cref="ItemChangedEventArgs"/></param>
         private void MonitorTableView_ItemAdded(object sender, ItemChangedEventArgs e)
         {
-            this.SelectLastCellForInput(e.NewItem as MonitorItem);
+            this.SelectLastCellForInput(e.Item as MonitorItem);
         }
 
         /// <summary>
@@ -540,7 +538,7 @@ namespace PelreLin.DranoVel.Programming.Modules.Document
                 return;
             }
 
-            string focusColumnName = (string)e.NewItem;
+            string focusColumnName = (string)e.Item;
 
             MonitorTableViewModel monitorTableViewModel = this.DataContext as MonitorTableViewModel;
 

@@ -1,3 +1,4 @@
+using DevExpress.Xpf.Core;
 using PelreLin.DranoVel.Programming.Monitor.Model;
 using DevExpress.Xpf.Editors.Helpers;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Common.Utility.Extension;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Monitor.Model;
@@ -1322,7 +1323,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                 if (dataType == "BOOL")
                 {
                     sizeUnit = "X";
-                    displayBit = DisplayBit.BIT;
+                    displayBit = DisplayBit.BOOL;
                 }
                 else if (dataType == "LWORD" || dataType == "LREAL" || dataType == "LINT")
                 {
@@ -1342,7 +1343,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                 sizeUnit = location.SizeUnit.ToString();
                 if (location.SizeUnit == SizeUnit.X)
                 {
-                    displayBit = DisplayBit.BIT;
+                    displayBit = DisplayBit.BOOL;
                 }
                 else
                 {
@@ -1447,7 +1448,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                         if (dataType.ToString() == "BOOL")
                                         {
                                             itemSizeUnit = "X";
-                                            itemDisplayBit = DisplayBit.BIT;
+                                            itemDisplayBit = DisplayBit.BOOL;
                                         }
                                         else if (dataType.ToString() == "LWORD" || dataType.ToString() == "LREAL" || dataType.ToString() == "LINT")
                                         {
@@ -1465,7 +1466,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                         itemSizeUnit = address.SizeUnit.ToString();
                                         if (address.SizeUnit == SizeUnit.X)
                                         {
-                                            itemDisplayBit = DisplayBit.BIT;
+                                            itemDisplayBit = DisplayBit.BOOL;
                                         }
                                         else if (dataType.ToString() == "LWORD" || dataType.ToString() == "LREAL" || dataType.ToString() == "LINT")
                                         {
@@ -1552,7 +1553,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                         if (dataType.ToString() == "BOOL")
                                         {
                                             itemSizeUnit = "X";
-                                            itemDisplayBit = DisplayBit.BIT;
+                                            itemDisplayBit = DisplayBit.BOOL;
                                         }
                                         else if (dataType.ToString() == "LWORD" || dataType.ToString() == "LREAL" || dataType.ToString() == "LINT")
                                         {
@@ -1570,7 +1571,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                         itemSizeUnit = address.SizeUnit.ToString();
                                         if (address.SizeUnit == SizeUnit.X)
                                         {
-                                            itemDisplayBit = DisplayBit.BIT;
+                                            itemDisplayBit = DisplayBit.BOOL;
                                         }
                                         else
                                         {
@@ -1634,7 +1635,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                             if (dataType.ToString() == "BOOL")
                                             {
                                                 itemSizeUnit = "X";
-                                                itemDisplayBit = DisplayBit.BIT;
+                                                itemDisplayBit = DisplayBit.BOOL;
                                             }
                                             else if (dataType.ToString() == "LWORD" || dataType.ToString() == "LREAL" || dataType.ToString() == "LINT")
                                             {
@@ -1652,7 +1653,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                             itemSizeUnit = address.SizeUnit.ToString();
                                             if (address.SizeUnit == SizeUnit.X)
                                             {
-                                                itemDisplayBit = DisplayBit.BIT;
+                                                itemDisplayBit = DisplayBit.BOOL;
                                             }
                                             else
                                             {
@@ -1714,7 +1715,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                             if (dataType.ToString() == "BOOL")
                                             {
                                                 itemSizeUnit = "X";
-                                                itemDisplayBit = DisplayBit.BIT;
+                                                itemDisplayBit = DisplayBit.BOOL;
                                             }
                                             else if (dataType.ToString() == "LWORD" || dataType.ToString() == "LREAL" || dataType.ToString() == "LINT")
                                             {
@@ -1732,7 +1733,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                             itemSizeUnit = address.SizeUnit.ToString();
                                             if (address.SizeUnit == SizeUnit.X)
                                             {
-                                                itemDisplayBit = DisplayBit.BIT;
+                                                itemDisplayBit = DisplayBit.BOOL;
                                             }
                                             else
                                             {
@@ -1766,7 +1767,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                             }
                         }
 
-                        if (ProgrammingProject.TryGetFbPouByName(temp.DataType, out POU pou))
+                        if (ProgrammingProject.TryGetFbPouByName(temp.DataType, out POU fbPou))
                         {
                             // Once a global or program match was found, the method returns instead
                             // of moving on. The same happens in the DUT branch below.
@@ -1775,7 +1776,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                 return;
                             }
 
-                            foreach (Variable item in pou.GetVarWorkSheet().VariableWorkSheet)
+                            foreach (Variable item in fbPou.GetVarWorkSheet().VariableWorkSheet)
                             {
                                 BaseType dataType;
                                 if (item.DataType is ArrayType)
@@ -1805,7 +1806,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                         if (dataType.ToString() == "BOOL")
                                         {
                                             itemSizeUnit = "X";
-                                            itemDisplayBit = DisplayBit.BIT;
+                                            itemDisplayBit = DisplayBit.BOOL;
                                         }
                                         else if (dataType.ToString() == "LWORD" || dataType.ToString() == "LREAL" || dataType.ToString() == "LINT")
                                         {
@@ -1823,7 +1824,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                         itemSizeUnit = address.SizeUnit.ToString();
                                         if (address.SizeUnit == SizeUnit.X)
                                         {
-                                            itemDisplayBit = DisplayBit.BIT;
+                                            itemDisplayBit = DisplayBit.BOOL;
                                         }
                                         else
                                         {
@@ -1903,7 +1904,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                             if (dataType.ToString() == "BOOL")
                                             {
                                                 itemSizeUnit = "X";
-                                                itemDisplayBit = DisplayBit.BIT;
+                                                itemDisplayBit = DisplayBit.BOOL;
                                             }
                                             else if (dataType.ToString() == "LWORD" || dataType.ToString() == "LREAL" || dataType.ToString() == "LINT")
                                             {
@@ -1921,7 +1922,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                             itemSizeUnit = address.SizeUnit.ToString();
                                             if (address.SizeUnit == SizeUnit.X)
                                             {
-                                                itemDisplayBit = DisplayBit.BIT;
+                                                itemDisplayBit = DisplayBit.BOOL;
                                             }
                                             else
                                             {
@@ -1996,7 +1997,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                             if (dataType.ToString() == "BOOL")
                                             {
                                                 itemSizeUnit = "X";
-                                                itemDisplayBit = DisplayBit.BIT;
+                                                itemDisplayBit = DisplayBit.BOOL;
                                             }
                                             else if (dataType.ToString() == "LWORD" || dataType.ToString() == "LREAL" || dataType.ToString() == "LINT")
                                             {
@@ -2014,7 +2015,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                                             itemSizeUnit = address.SizeUnit.ToString();
                                             if (address.SizeUnit == SizeUnit.X)
                                             {
-                                                itemDisplayBit = DisplayBit.BIT;
+                                                itemDisplayBit = DisplayBit.BOOL;
                                             }
                                             else
                                             {
@@ -2398,7 +2399,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
             {
                 case "BOOL":
                     {
-                        monitorItem.DisplayBit = DisplayBit.BIT;
+                        monitorItem.DisplayBit = DisplayBit.BOOL;
                         monitorItem.SizeUnit = "X";
                         break;
                     }

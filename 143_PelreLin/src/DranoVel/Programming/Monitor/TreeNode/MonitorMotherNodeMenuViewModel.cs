@@ -1,7 +1,9 @@
+using PelreLin.DIAStudio.UIFramework.Commands;
 using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Xml.Linq;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Monitor.Model;
 using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Monitor.GUI;
 using PelreLin.DranoVel.Programming.Monitor.Model;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;

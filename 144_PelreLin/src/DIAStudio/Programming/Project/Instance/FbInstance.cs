@@ -93,6 +93,9 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
 
         private POU fbPou;
 
+        /// <summary>The instance's variables (those of its function block's local worksheet).</summary>
+        public IEnumerable<PelreLin.DranoVel.Tag.Variable> VarList => LocalVarWorkSheet?.VariableWorkSheet;
+
         public string Name
         {
             get

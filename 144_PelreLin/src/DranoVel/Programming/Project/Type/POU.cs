@@ -142,6 +142,9 @@ namespace PelreLin.DranoVel.Programming.Project.Type
             }
         }
 
+        /// <summary>The POU stands for a device's DTM function: completion shows only its return type.</summary>
+        public bool IsDtmPou { get; set; }
+
         public ProgrammingLanguage CodeLanguage
         {
             get { return codeBody.CodeLanguage; }
@@ -285,6 +288,37 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         {
             variable = null;
             return GetVarWorkSheet()?.TryGetVariableByName(varName, out variable) == true;
+        }
+
+        /// <summary>The first free name of the form prefix + number (FB1, FB2, ...) among the POU's variables.</summary>
+        public string GetVaildSubObjNameWithoutDuplicate(string objectName)
+        {
+            int index = 1;
+            while (TryGetVariableByName(objectName + index, out _))
+            {
+                index++;
+            }
+            return objectName + index;
+        }
+
+        /// <summary>Finds in the POU's variables, then in its code.</summary>
+        public IEnumerable<PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindResultInfo> FindAll(PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindReplaceInfo info)
+        {
+            var results = new List<PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindResultInfo>();
+            var varResults = GetVarWorkSheet()?.FindAll(info);
+            if (varResults != null)
+            {
+                results.AddRange(varResults);
+            }
+            if (CodeWorkSheet is PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindReplace code)
+            {
+                results.AddRange(code.FindAll(info));
+            }
+            else if (CodeWorkSheet is SolsaVel.Programming.CFC.CFCWorkSheetEx cfc)
+            {
+                results.AddRange(new CfcWorkSheetExFindReplace(this, cfc).FindAll(info));
+            }
+            return results;
         }
 
         public virtual void AppendCompileXml(XElement source)

@@ -43,5 +43,8 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         Unknown = 11,
         GlobalVar = 12,
         BasicFunction = 13,
+        // A unit that only holds variables (a data block); the text editor shows its variables
+        // through the POU named after the local worksheet.
+        DataBlock = 14,
     }
 }

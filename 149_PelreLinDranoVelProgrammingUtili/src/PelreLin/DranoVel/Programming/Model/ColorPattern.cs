@@ -58,6 +58,11 @@ namespace PelreLin.DranoVel.Programming.Model
 
             MonitoredStroke = new SolidColorBrush(Colors.Black);
             MonitoredFill = new SolidColorBrush(Color.FromRgb(195, 195, 195));
+            ValueDesc_Text = new SolidColorBrush(Colors.Black);
+            ValueDesc_BG2 = new SolidColorBrush(Colors.LightYellow);
+            BooleanDesc_Border = new SolidColorBrush(Colors.DimGray);
+            CounterOff_BG = new SolidColorBrush(Colors.LightGray);
+            CounterOn_BG = new SolidColorBrush(Colors.LightGreen);
 
             InvalidStroke = new SolidColorBrush(Colors.Red);
 
@@ -127,6 +132,13 @@ namespace PelreLin.DranoVel.Programming.Model
 
         public static SolidColorBrush MonitoredStroke = new SolidColorBrush(Colors.Black);
         public static SolidColorBrush MonitoredFill = new SolidColorBrush(Color.FromRgb(195, 195, 195));
+        // The value boxes the text editor shows behind monitored names: text, background and
+        // border, and the background of a counter whose contact is off or on.
+        public static SolidColorBrush ValueDesc_Text = new SolidColorBrush(Colors.Black);
+        public static SolidColorBrush ValueDesc_BG2 = new SolidColorBrush(Colors.LightYellow);
+        public static SolidColorBrush BooleanDesc_Border = new SolidColorBrush(Colors.DimGray);
+        public static SolidColorBrush CounterOff_BG = new SolidColorBrush(Colors.LightGray);
+        public static SolidColorBrush CounterOn_BG = new SolidColorBrush(Colors.LightGreen);
 
         public static SolidColorBrush InvalidStroke = new SolidColorBrush(Colors.Red);
 

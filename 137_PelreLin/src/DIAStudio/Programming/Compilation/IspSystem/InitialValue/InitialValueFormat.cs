@@ -1,5 +1,4 @@
 using System;
-using PelreLin.DIAStudio.Core.BinaryIO;
 
 namespace PelreLin.DIAStudio.Programming.Compilation.IspSystem.InitialValue
 {

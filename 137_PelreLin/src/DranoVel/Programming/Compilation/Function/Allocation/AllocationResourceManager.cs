@@ -1,5 +1,6 @@
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
 using PelreLin.DranoVel.Programming.Utility.Xml;
+using PelreLin.DranoVel.Programming.Project.Function.Allocation;
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;

@@ -1,11 +1,12 @@
 using PelreLin.DranoVel.IO;
+using Directory = System.IO.Directory;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
 using PelreLin.DranoVel.Programming.Utility.Error;
 using PelreLin.DranoVel.Programming.Utility.Function;
 using PelreLin.DranoVel.Security.Zip;
-using PelreLin.DranoVel.Security.Zlib;
+using Ionic.Zlib;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System.IO;
@@ -229,7 +230,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.Function.Compile
                     yield return new ErrorMessage()
                     {
                         Source = unassignedPOU.POUBase.Name,
-                        SourceType = SourceType.POU,
+                        SourceType = SourceType.Pou,
                         ErrorCode = null,
                         ItemType = ErrorListItemType.Warning,
                         Description = errorMessage

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.UIFramework.Resources;
 using System.Windows.Controls;
 
 namespace PelreLin.DranoVel.Programming.Compilation.Function.Resource

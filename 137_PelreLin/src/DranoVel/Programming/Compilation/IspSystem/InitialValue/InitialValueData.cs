@@ -11,6 +11,7 @@ using PelreLin.DranoVel.Programming.Project.Function.TagConfiguration;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
+using PelreLin.DIAStudio.Programming.Compilation.IspSystem.InitialValue;
 
 namespace PelreLin.DranoVel.Programming.Compilation.IspSystem.InitialValue
 {
@@ -222,11 +223,11 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem.InitialValue
                 {
                     // WORD and UINT use the unsigned conversion so values above 32767 stay as
                     // unsigned text. The other 16-bit types use the signed one.
-                    Conversion.TryBinaryToUnsignedDecimal(inputString, BitSize.BIT16, out outputValue);
+                    Conversion.TryBinaryToUnsignedDecimal(inputString, BitSize.Bit16, out outputValue);
                 }
                 else
                 {
-                    Conversion.TryBinaryToDecimal(inputString, BitSize.BIT16, out outputValue);
+                    Conversion.TryBinaryToDecimal(inputString, BitSize.Bit16, out outputValue);
                 }
                 
             }
@@ -235,11 +236,11 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem.InitialValue
                 inputString = initialValue.Substring(2, initialValue.Length - 2);
                 if (isWordOrUint)
                 {
-                    Conversion.TryOctalToUnsignedDecimal(inputString, BitSize.BIT16, out outputValue);
+                    Conversion.TryOctalToUnsignedDecimal(inputString, BitSize.Bit16, out outputValue);
                 }
                 else
                 {
-                    Conversion.TryOctalToDecimal(inputString, BitSize.BIT16, out outputValue);
+                    Conversion.TryOctalToDecimal(inputString, BitSize.Bit16, out outputValue);
                 }
                 
             }
@@ -250,11 +251,11 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem.InitialValue
                 inputString = initialValue.Substring(3, initialValue.Length - 3);
                 if (isWordOrUint)
                 {
-                    Conversion.TryHexToUnsignedDecimal(inputString, BitSize.BIT16, out outputValue);
+                    Conversion.TryHexToUnsignedDecimal(inputString, BitSize.Bit16, out outputValue);
                 }
                 else
                 {
-                    Conversion.TryHexToDecimal(inputString, BitSize.BIT16, out outputValue);
+                    Conversion.TryHexToDecimal(inputString, BitSize.Bit16, out outputValue);
                 }
                 
             }
@@ -276,15 +277,15 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem.InitialValue
             // All 32-bit prefixed values use the signed conversion, even for DWORD and UDINT.
             if (initialValue.StartsWith("2#"))
             {
-                Conversion.TryBinaryToDecimal(initialValue.Substring(2, initialValue.Length - 2), BitSize.BIT32, out outputValue);
+                Conversion.TryBinaryToDecimal(initialValue.Substring(2, initialValue.Length - 2), BitSize.Bit32, out outputValue);
             }
             else if (initialValue.StartsWith("8#"))
             {
-                Conversion.TryOctalToDecimal(initialValue.Substring(2, initialValue.Length - 2), BitSize.BIT32, out outputValue);
+                Conversion.TryOctalToDecimal(initialValue.Substring(2, initialValue.Length - 2), BitSize.Bit32, out outputValue);
             }
             else if (initialValue.StartsWith("16#"))
             {
-                Conversion.TryHexToDecimal(initialValue.Substring(3, initialValue.Length - 3), BitSize.BIT32, out outputValue);
+                Conversion.TryHexToDecimal(initialValue.Substring(3, initialValue.Length - 3), BitSize.Bit32, out outputValue);
             }
             else
             {
@@ -306,7 +307,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem.InitialValue
                 // 此行目的在WORD、UINT後尋找對應的變數，並參入正負號的比對
                 if (item.DataType is ArrayType)
                 {
-                    DataType dataType = ((item.DataType as ArrayType).BaseType) as ElementaryType;
+                    BaseType dataType = ((item.DataType as ArrayType).BaseType) as ElementaryType;
                     // isWordOrUint is false when the base type is not an elementary type, so such
                     // arrays are treated as signed.
                     var isWordOrUint = (((dataType as ElementaryType)?.DataType == ElementaryDataType.WORD) ||

@@ -9,7 +9,6 @@ using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.Project.Utility;
 using PelreLin.DranoVel.Programming.UI.Utility.Function;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.InitialValue;
@@ -664,7 +663,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem.InitialValue
 
                         // An enumeration is downloaded as a DEFAULT_INT holding the item's numeric
                         // value, not its name.
-                        Variable newVar = new Variable(addressKey, new ElementaryType(ElementaryDataType.DEFAULT_INT), VarScope.NONE);
+                        Variable newVar = new Variable(addressKey, new ElementaryType(ElementaryDataType.INT), VarScope.NONE);
                         newVar.Address = varAddr;
 
                         string enumValueString = (variable.InitialValue as SimpleValue)?.Value;

@@ -72,6 +72,18 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Allocation
             currentNumber += size;
 
             return true;
-        }  
+        }
+
+        /// <summary>
+        /// Adds the unit's area as a usage element (location, lower and upper bound), as the
+        /// allocation resource manager's ParseXml reads it back.
+        /// </summary>
+        public void AppendXml(System.Xml.Linq.XElement source)
+        {
+            source.Add(new System.Xml.Linq.XElement(PelreLin.DranoVel.Programming.Utility.Xml.PLCopenXMLTag.Usage,
+                new System.Xml.Linq.XAttribute(PelreLin.DranoVel.Programming.Utility.Xml.PLCopenXMLTag.Location, location),
+                new System.Xml.Linq.XAttribute(PelreLin.DranoVel.Programming.Utility.Xml.PLCopenXMLTag.Lower, lowerBound),
+                new System.Xml.Linq.XAttribute(PelreLin.DranoVel.Programming.Utility.Xml.PLCopenXMLTag.Upper, upperBound)));
+        }
     }
 }

@@ -1,7 +1,7 @@
-using PelreLin.DIAStudio.UIFramework.Modules.BookMark;
-using PelreLin.DIAStudio.Undo.UndoableAction;
+using PelreLin.DranoVel.UIFramework.Modules.BookMark;
+using PelreLin.DranoVel.Undo.UndoableAction;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
     /// <summary>
     /// 删除书签的回退

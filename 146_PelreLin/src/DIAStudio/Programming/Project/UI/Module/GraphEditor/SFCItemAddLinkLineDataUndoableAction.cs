@@ -1,6 +1,6 @@
-using PelreLin.DIAStudio.Undo.UndoableAction;
+using PelreLin.DranoVel.Undo.UndoableAction;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
     /// <summary>
     /// 给SFC项添加连接线数据可撤销动作

@@ -1,7 +1,7 @@
-using PelreLin.DIAStudio.Undo.UndoableAction;
+using PelreLin.DranoVel.Undo.UndoableAction;
 using System.Windows;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
     /// <summary>
     /// SFC项位置变动可撤销动作

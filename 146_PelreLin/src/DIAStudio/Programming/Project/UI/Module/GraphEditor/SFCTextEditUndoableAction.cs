@@ -1,7 +1,7 @@
-using PelreLin.DIAStudio.Undo.UndoableAction;
+using PelreLin.DranoVel.Undo.UndoableAction;
 using System;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
     /// <summary>
     /// 文案编辑动作

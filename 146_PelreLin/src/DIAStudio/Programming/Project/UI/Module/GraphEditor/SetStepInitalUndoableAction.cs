@@ -1,6 +1,6 @@
-using PelreLin.DIAStudio.Undo.UndoableAction;
+using PelreLin.DranoVel.Undo.UndoableAction;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
     /// <summary>
     /// 设置初始步的回退

@@ -16,6 +16,10 @@ namespace PelreLin.DIAStudio.Programming.UI.Utility.Device
             // returns neither yet.
             CODESYS = 5,
             TestFW = 6,
+            // Platforms the text editor tests for (referenced-FB import on paste, read-only library
+            // FBs); GetFwPlatform returns neither yet.
+            App43 = 7,
+            POWER = 8,
         }
 
         /// <summary>

@@ -1,0 +1,41 @@
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using SolsaVel.Common.Interface.DescriptionFile.ESI;
+using SolsaVel.Common.Utility;
+using SolsaVel.Network.EtherCAT;
+using SolsaVel.ProjectFile.V0008;
+using Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview;
+
+namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping
+{
+    /// <summary>
+    /// The PDO page of the edit area: the RxPDO table above the TxPDO table of the focused slave.
+    /// </summary>
+    public class UserControl_PdoMapping : XtraUserControl, ICaption
+    {
+        private readonly Network _network;
+        private readonly UserControl_PdoMappingTable _rxTable = new UserControl_PdoMappingTable { Dock = DockStyle.Fill };
+        private readonly UserControl_PdoMappingTable _txTable = new UserControl_PdoMappingTable { Dock = DockStyle.Fill };
+
+        public UserControl_PdoMapping(Network network)
+        {
+            _network = network;
+            _rxTable.MappingType = PdoMappingType.RxPdoMapping;
+            _txTable.MappingType = PdoMappingType.TxPdoMapping;
+            var split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
+            split.Panel1.Controls.Add(_rxTable);
+            split.Panel2.Controls.Add(_txTable);
+            Controls.Add(split);
+        }
+
+        public string Caption => "PDO Mapping";
+
+        public void UpdateFocus(BuildingBlock currentFocus)
+        {
+            var device = currentFocus == null ? null : _network.Slaves.FirstOrDefault(x => x.Id == currentFocus.NodeId) as NodeInfo_ECAT_DeviceBase;
+            _rxTable.UpdateFocus(_network, device);
+            _txTable.UpdateFocus(_network, device);
+        }
+    }
+}

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
+
+namespace PelreLin.DranoVel.Communication.MonitorAdaptor
+{
+    /// <summary>
+    /// The registers the editors show: they send the list of what is visible, the communication
+    /// manager's monitor results are kept, and the editors read them back in their display format.
+    /// </summary>
+    public partial class MonitorAdaptor
+    {
+        private readonly object registerLock = new object();
+        private List<string> monitoredRegisters = new List<string>();
+        private readonly Dictionary<string, WordRegisterEntry> wordValues = new Dictionary<string, WordRegisterEntry>();
+        private readonly Dictionary<string, bool> bitValues = new Dictionary<string, bool>();
+        private Dictionary<string, bool> forceTable = new Dictionary<string, bool>();
+        private CommProcessManager monitorResultSource;
+
+        /// <summary>The registers last sent by the editors.</summary>
+        public IEnumerable<string> MonitoredRegisters
+        {
+            get { lock (registerLock) { return monitoredRegisters.ToList(); } }
+        }
+
+        /// <summary>Replaces the registers to monitor with the ones the editor shows now.</summary>
+        public void SendResgiterList(IEnumerable<string> registers)
+        {
+            lock (registerLock)
+            {
+                monitoredRegisters = registers?.Distinct().ToList() ?? new List<string>();
+            }
+        }
+
+        /// <summary>The registers forced on (true) or off (false), as last read from the device.</summary>
+        public Dictionary<string, bool> GetForceTable()
+        {
+            lock (registerLock) { return new Dictionary<string, bool>(forceTable); }
+        }
+
+        public string GetRegisterValue(string register, DisplayFormat format, DisplayBit displayBit, int floatCount, bool isIecDecimalPlace)
+        {
+            return GetRegisterValue(register, format, displayBit, floatCount, 0, isIecDecimalPlace);
+        }
+
+        /// <summary>
+        /// The last value read of the register in the given format: "True"/"False" for a bit, the
+        /// text of a word (stringLength characters for ASCII); empty when nothing was read yet.
+        /// </summary>
+        public string GetRegisterValue(string register, DisplayFormat format, DisplayBit displayBit, int floatCount, int stringLength, bool isIecDecimalPlace)
+        {
+            if (string.IsNullOrEmpty(register))
+            {
+                return string.Empty;
+            }
+
+            WordRegisterEntry word;
+            lock (registerLock)
+            {
+                if (bitValues.TryGetValue(register, out bool bit))
+                {
+                    return bit.ToString();
+                }
+                if (!wordValues.TryGetValue(register, out word))
+                {
+                    return string.Empty;
+                }
+            }
+
+            string value = displayBit == DisplayBit.DWORD || displayBit == DisplayBit.LWORD
+                ? word.getDIntValueNoSwapWord().ToString()
+                : word.getIntValue().ToString();
+            if (format == DisplayFormat.ASCII && stringLength > 0)
+            {
+                return value;
+            }
+
+            string displayString = value;
+            return Utilities.TryGetDisplayString(value, format, displayBit, floatCount, ref displayString, isIecDecimalPlace) ? displayString : value;
+        }
+
+        /// <summary>Keeps the results of the manager's monitor reads and force table.</summary>
+        private void AttachMonitorResults(CommProcessManager manager)
+        {
+            if (monitorResultSource != null)
+            {
+                monitorResultSource.OnFinishWordMonitorRegisterListEvent -= WordMonitorFinished;
+                monitorResultSource.OnFinishBitMonitorRegisterEvent -= BitMonitorFinished;
+                monitorResultSource.OnFinishForceTableEvent -= ForceTableFinished;
+            }
+            monitorResultSource = manager;
+            if (manager != null)
+            {
+                manager.OnFinishWordMonitorRegisterListEvent += WordMonitorFinished;
+                manager.OnFinishBitMonitorRegisterEvent += BitMonitorFinished;
+                manager.OnFinishForceTableEvent += ForceTableFinished;
+            }
+        }
+
+        private void WordMonitorFinished(Dictionary<string, WordRegisterEntry> values, ResultStatus status)
+        {
+            if (values == null)
+            {
+                return;
+            }
+            lock (registerLock)
+            {
+                foreach (var pair in values)
+                {
+                    wordValues[pair.Key] = pair.Value;
+                }
+            }
+            NotifyObservers();
+        }
+
+        private void BitMonitorFinished(Dictionary<string, BitRegisterEntry> values, ResultStatus status)
+        {
+            if (values == null)
+            {
+                return;
+            }
+            lock (registerLock)
+            {
+                foreach (var pair in values)
+                {
+                    bitValues[pair.Key] = pair.Value.Value;
+                }
+            }
+            NotifyObservers();
+        }
+
+        private void ForceTableFinished(Dictionary<string, bool> table)
+        {
+            lock (registerLock)
+            {
+                forceTable = table != null ? new Dictionary<string, bool>(table) : new Dictionary<string, bool>();
+            }
+        }
+    }
+}

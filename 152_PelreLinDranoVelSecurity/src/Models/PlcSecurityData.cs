@@ -1,0 +1,28 @@
+namespace PelreLin.DranoVel.Security.Models
+{
+    /// <summary>
+    /// A controller project's passwords and program ID, as the project file header and the
+    /// project's security element carry them.
+    /// </summary>
+    public class PlcSecurityData
+    {
+        public bool HasProjectPassword { get; set; }
+
+        public string ProjectPassword { get; set; }
+
+        /// <summary>
+        /// Whether wrong project passwords are counted; ProjectPasswordcount is the number of tries.
+        /// </summary>
+        public bool HasProjectCountLimit { get; set; }
+
+        public int ProjectPasswordcount { get; set; }
+
+        public bool HasProgramId { get; set; }
+
+        public string ProgramId { get; set; }
+
+        public bool HasSubRoutine { get; set; }
+
+        public string SubRoutinePassword { get; set; }
+    }
+}

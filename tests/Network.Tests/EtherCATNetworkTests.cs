@@ -1,0 +1,172 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using SolsaVel.DescriptionFile.Manager;
+using SolsaVel.DescriptionFile.Structure.ESI;
+using SolsaVel.Define.Enum;
+using SolsaVel.Network.EtherCAT;
+using SolsaVel.Network.Interface;
+using SolsaVel.ProjectFile.V0008;
+using Xunit;
+
+namespace Network.Tests
+{
+    /// <summary>
+    /// An EtherCAT network (038) on a controller's EtherCAT port with two slaves from an ESI, kept
+    /// in the project file (V0008) and loaded back, and the ENI the EniBuilder (186) makes of it.
+    /// </summary>
+    public class EtherCATNetworkTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "EtherCATNetworkTests", Guid.NewGuid().ToString("N"));
+
+        static EtherCATNetworkTests()
+        {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ProgramData")))
+                Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "EtherCATNetworkTests", "ProgramData"));
+        }
+
+        public EtherCATNetworkTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+        }
+
+        /// <summary>The controller module that carries the EtherCAT master port.</summary>
+        private sealed class MasterPort : IECATMasterModuleInfo
+        {
+            public event PropertyChangedEventHandler PropertyChanged { add { } remove { } }
+            public event EventHandler OnMasterModuleChanged { add { } remove { } }
+            public string DeviceName => "Controller";
+            public string ProdCode => "0x50";
+            public string FWVer => "1.00";
+            public Guid ModuleId { get; } = Guid.NewGuid();
+            public Type DeviceType => typeof(MasterPort);
+            public bool IsMasterModuleExist => true;
+            public bool HasHardwareConfiguration => false;
+            public bool IsMainModule => true;
+            public bool RemoveMasterModule() => false;
+            public bool SetMasterModule(object moduleBase) => false;
+        }
+
+        private const string Esi = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<EtherCATInfo Version=""1.6"">
+  <Vendor><Id>#x1DD</Id><Name>Vendor A</Name></Vendor>
+  <Descriptions>
+    <Groups><Group><Type>IO</Type><Name LcId=""1033"">IO Modules</Name></Group></Groups>
+    <Devices>
+      <Device Physics=""YY"">
+        <Type ProductCode=""#x200"" RevisionNo=""#x10001"">IO-Slave</Type>
+        <Name LcId=""1033"">IO Slave 16DI</Name>
+        <GroupType>IO</GroupType>
+        <Fmmu>Inputs</Fmmu>
+        <Sm StartAddress=""#x1000"" ControlByte=""#x00"" Enable=""1"">Inputs</Sm>
+        <TxPdo Fixed=""1"" Mandatory=""1"" Sm=""0"">
+          <Index>#x1a00</Index><Name>Inputs</Name>
+          <Entry><Index>#x6000</Index><SubIndex>1</SubIndex><BitLen>16</BitLen><Name>DI</Name><DataType>UINT</DataType></Entry>
+        </TxPdo>
+      </Device>
+    </Devices>
+  </Descriptions>
+</EtherCATInfo>";
+
+        private int InstallSlave()
+        {
+            var path = Path.Combine(folder, "ioslave.xml");
+            File.WriteAllText(path, Esi);
+            var import = DiaReader.ImportDescriptionFromFilePath(FileTypeCode.ESI, path);
+            Assert.True(import.Result, import.ErrorMessage);
+            var id = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, new EsiDevice { VendorId = 0x1DD, ProductCode = 0x200, RevisionNo = 0x10001 });
+            Assert.True(id.Result, id.ErrorMessage);
+            return id.ReturnValue;
+        }
+
+        private readonly MasterPort master = new MasterPort();
+
+        private SolsaVel.Network.EtherCAT.Network NewNetwork(Guid id, Guid masterId) =>
+            Network_50MC.GenerateNetwork_15MC(master, id, masterId, null, _ => (folder, "station"), false);
+
+        /// <summary>A copy of the EniBuilder program (186), with the schema files its build places beside it.</summary>
+        private string EniBuilderCopy()
+        {
+            var source = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "186_EniBuilder", "bin", "Debug", "net48"));
+            var target = Path.Combine(folder, "ENIBuilder");
+            foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                var copy = Path.Combine(target, file.Substring(source.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            return Path.Combine(target, "EniBuilder.exe");
+        }
+
+        private (SolsaVel.Network.EtherCAT.Network network, Guid first, Guid second) BuildTwoSlaves()
+        {
+            var deviceId = InstallSlave();
+            var network = NewNetwork(Guid.NewGuid(), Guid.NewGuid());
+            var first = network.InsertSlave(network.MasterNode.Id, deviceId, Port.B);
+            Assert.True(first.Result, first.ErrorMessage);
+            var second = network.InsertSlave(first.ReturnValue, deviceId, Port.B);
+            Assert.True(second.Result, second.ErrorMessage);
+            return (network, first.ReturnValue, second.ReturnValue);
+        }
+
+        [Fact]
+        public void NetworkWithTwoSlavesIsSavedAndLoadedBack()
+        {
+            var (network, first, second) = BuildTwoSlaves();
+            var firstSlave = network.Slaves.Single(x => x.Id == first);
+            var secondSlave = network.Slaves.Single(x => x.Id == second);
+            Assert.Same(firstSlave, network.MasterNode.PortB.ConnectTo.Node);
+            Assert.Same(secondSlave, firstSlave.PortB.ConnectTo.Node);
+            Assert.NotEqual(firstSlave.Information.StationAddress, secondSlave.Information.StationAddress);
+
+            var path = Path.Combine(folder, "ecat.json");
+            File.WriteAllText(path, network.GetProjectEcatNetwork().GetSerializeProjectString());
+            var saved = ProjectEcatNetwork.LoadProjectEcatNetwork(ProjectStructure.PROJECT_FILE_VERSION, File.ReadAllText(path));
+            Assert.True(saved.Result, saved.ErrorMessage);
+
+            var other = NewNetwork(network.Id, network.MasterNode.Id);
+            var loaded = other.ImplementEcatProject(saved.ReturnValue, false);
+            Assert.True(loaded.Result, loaded.ErrorMessage);
+
+            Assert.Equal(network.Slaves.Select(x => (x.Id, x.Information.StationAddress, x.Information.ProductCode)),
+                other.Slaves.Select(x => (x.Id, x.Information.StationAddress, x.Information.ProductCode)));
+            Assert.Equal(first, other.MasterNode.PortB.ConnectTo.Node.Id);
+            Assert.Equal(second, other.Slaves.Single(x => x.Id == first).PortB.ConnectTo.Node.Id);
+            Assert.Equal(File.ReadAllText(path), other.GetProjectEcatNetwork().GetSerializeProjectString());
+        }
+
+        [Fact]
+        public void EniOfTheNetworkListsBothSlaves()
+        {
+            var (network, first, second) = BuildTwoSlaves();
+            network.SetEniBUilderExePath(EniBuilderCopy());
+            var eni = Path.Combine(folder, "eni", "eni.xml");
+
+            var result = network.OutputEniToFile(eni);
+
+            Assert.True(result.Result, result.ErrorMessage);
+            var slaves = XDocument.Load(eni).Descendants("Config").Elements("Slave").Select(x => x.Element("Info")).ToList();
+            Assert.Equal(network.Slaves.Select(x => x.Information.StationAddress.ToString()), slaves.Select(x => (string)x.Element("PhysAddr")));
+            Assert.All(slaves, x => Assert.Equal("512", (string)x.Element("ProductCode")));
+        }
+
+        [Fact]
+        public void SlaveWithoutDescriptionIsRefused()
+        {
+            var network = NewNetwork(Guid.NewGuid(), Guid.NewGuid());
+
+            var result = network.InsertSlave(network.MasterNode.Id, int.MaxValue, Port.B);
+
+            Assert.False(result.Result);
+            Assert.Empty(network.Slaves);
+        }
+    }
+}

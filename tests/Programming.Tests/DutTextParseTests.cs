@@ -1,0 +1,45 @@
+using System.Linq;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.TextEditor.TextParser;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Type;
+using Xunit;
+
+namespace Programming.Tests
+{
+    /// <summary>
+    /// Text editor (147), DUT text: a structure's text becomes the data type's members; a member
+    /// declared twice makes the text invalid and leaves the type as it was.
+    /// </summary>
+    public class DutTextParseTests
+    {
+        private static (DutParseWrapper parser, DataType motor) MakeParser(string text)
+        {
+            var dutManager = new DutManager();
+            var motor = new DataType("Motor", new StructType()) { CodeSection = text };
+            dutManager.AddDataType(motor);
+            var types = new BaseType[] { new ElementaryType(ElementaryDataType.INT), new ElementaryType(ElementaryDataType.REAL) };
+            return (new DutParseWrapper(dutManager, motor, types), motor);
+        }
+
+        [Fact]
+        public void StructTextBecomesTheMembersOfTheDataType()
+        {
+            var (parser, motor) = MakeParser("TYPE Motor :\nSTRUCT\n  Speed : INT;\n  Flags : ARRAY[0..3] OF REAL;\nEND_STRUCT\nEND_TYPE");
+
+            Assert.True(parser.Parse(motor));
+            var members = ((StructType)motor.BaseType).StructBody;
+            Assert.Equal(new[] { "Speed", "Flags" }, members.Select(x => x.Name));
+            Assert.IsType<ArrayType>(members[1].DataType);
+        }
+
+        [Fact]
+        public void AMemberDeclaredTwiceMakesTheTextInvalid()
+        {
+            var (parser, motor) = MakeParser("TYPE Motor :\nSTRUCT\n  Speed : INT;\n  Speed : REAL;\nEND_STRUCT\nEND_TYPE");
+
+            Assert.False(parser.Parse(motor));
+            Assert.Empty(((StructType)motor.BaseType).StructBody);
+        }
+    }
+}
