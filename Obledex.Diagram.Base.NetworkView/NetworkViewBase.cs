@@ -17,7 +17,11 @@ namespace Obledex.Diagram.Base.NetworkView
         protected NetworkViewBase(Guid stationId, NetworkBase network)
         {
             StationId = stationId;
+            NetworkId = network.Id;
         }
+
+        /// <summary>The network the view shows.</summary>
+        public Guid NetworkId { get; }
 
         /// <summary>The diagram control of the derived view.</summary>
         protected virtual DiagramControlEx PARENT_DiagramControl { get; }

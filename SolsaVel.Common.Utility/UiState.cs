@@ -36,9 +36,5 @@ namespace SolsaVel.Common.Utility
         Modifying,
         OnlineConnecting,
         View,
-        // Names that the EtherCAT network view (009) uses for the same values.
-        OnLine = Online,
-        // The IFD project tree (034) names the edit state so.
-        Editing = Edit,
     }
 }

@@ -1922,5 +1922,11 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string MessageTurnOffOnlineModeFirstToSwitchTab {
+            get {
+                return ResourceManager.GetString("MessageTurnOffOnlineModeFirstToSwitchTab", resourceCulture);
+            }
+        }
+        
     }
 }

@@ -904,5 +904,11 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string RtuConfig {
+            get {
+                return ResourceManager.GetString("RtuConfig", resourceCulture);
+            }
+        }
+        
     }
 }

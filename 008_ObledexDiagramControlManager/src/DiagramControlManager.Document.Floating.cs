@@ -97,7 +97,7 @@ namespace Obledex.Diagram.ControlManager
 
             Guid nodeId = activeDiagramView.MasterBuildingBlock.NodeId;
             Guid stationId = GetStationIdOfNode(nodeId);
-            PLC.Station.StationBase station = _stationBases.FirstOrDefault(x => x.Id == stationId);
+            SolsaVel.Station.StationBase station = _stationBases.FirstOrDefault(x => x.Id == stationId);
 
             //model階段無法浮動
             if ((GetUiState != null) && (GetUiState.Invoke() != UiState.Online))
@@ -106,12 +106,12 @@ namespace Obledex.Diagram.ControlManager
                 return;
             }
             //在線模式無法浮動 
-            if (activeDiagramView.ProtocolType == SolsaVel.ProjectFile.V0008.ProtocolType.ETHERNET_IP)
+            if (activeDiagramView.ProtocolType == SolsaVel.Define.Enum.ProtocolType.EtherNetIp)
             {
                 // For EtherNet/IP the online flag lives on the network, which is found by the
                 // view's NetworkId in the owning station.
                 Guid networkId = (activeDiagramView as Obledex.Diagram.Base.NetworkView.NetworkViewBase).NetworkId;
-                PLC.Network.EtherNetIP.Network network = station.Networks.FirstOrDefault(x => x.Id == networkId) as PLC.Network.EtherNetIP.Network;
+                SolsaVel.Network.EtherNetIP.Network network = station.Networks.FirstOrDefault(x => x.Id == networkId) as SolsaVel.Network.EtherNetIP.Network;
                 if (network is not null)
                 {
                     if (network.IsOnlineMode is true)

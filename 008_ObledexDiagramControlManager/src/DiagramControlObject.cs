@@ -102,7 +102,7 @@ namespace Obledex.Diagram.ControlManager
                     NodeId = showNetworkViewEventArgs.NodeId,
                     ModuleId = showNetworkViewEventArgs.ModuleId,
                     Protocol = activeDiagramView.ProtocolType
-                });
+                }, true);
 
                 // The inner edit area page changes only when the caller asks for it. Otherwise the
                 // view keeps the page it was showing.
@@ -176,7 +176,7 @@ namespace Obledex.Diagram.ControlManager
                     RackId = showDeviceViewEventArgs.RackId,
                     ModuleId = showDeviceViewEventArgs.ModuleId,
                     SlotIndex = showDeviceViewEventArgs.SlotIndex
-                });
+                }, true);
 
                 if (activeDiagramView is DeviceViewBase deviceViewBase && isNeedToSwitchTab)
                 {

@@ -181,7 +181,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             // This is set on every press, before the offline and pan checks return.
             _canSelectionChanged = true;
 
-            if (UiState != UiState.OnLine)
+            if (UiState != UiState.Online)
             {
                 return;
             }
@@ -264,7 +264,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
         private void DiagramControl_MouseUp(object sender, MouseEventArgs e)
         {
-            if (UiState != UiState.OnLine)
+            if (UiState != UiState.Online)
             {
                 return;
             }
@@ -345,7 +345,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
         private void DiagramControl_MouseMove(object sender, MouseEventArgs e)
         {
-            if (UiState != UiState.OnLine)
+            if (UiState != UiState.Online)
             {
                 return;
             }
@@ -629,7 +629,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
             _barButtonItem.Visibility = BarItemVisibility.Always;
             // While not online, the button stays visible but disabled.
-            _barButtonItem.Enabled = UiState == UiState.OnLine;
+            _barButtonItem.Enabled = UiState == UiState.Online;
         }
 
         #region event

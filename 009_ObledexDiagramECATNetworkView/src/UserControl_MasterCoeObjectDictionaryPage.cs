@@ -695,15 +695,15 @@ namespace Obledex.Diagram.ECAT.NetworkView
                 get
                 {
                     var mapping = String.Empty;
-                    if (this.ParameterInfo.PdoMapping == ESI.PdoMappingType.Both)
+                    if (this.ParameterInfo.PdoMapping == ESI.PdoMappingType.TxOrRxPdo)
                     {
                         mapping = "RX TX";
                     }
-                    else if (this.ParameterInfo.PdoMapping == ESI.PdoMappingType.Rx)
+                    else if (this.ParameterInfo.PdoMapping == ESI.PdoMappingType.RxPdo)
                     {
                         mapping = "RX --";
                     }
-                    else if (this.ParameterInfo.PdoMapping == ESI.PdoMappingType.Tx)
+                    else if (this.ParameterInfo.PdoMapping == ESI.PdoMappingType.TxPdo)
                     {
                         mapping = "-- TX";
                     }

@@ -223,7 +223,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                     finalValue = editValueForm.Value;
                 }
             }
-            else if (viewModel.ParameterInfo.Info.InfoType == ObjectDataType.ENUM)
+            else if (viewModel.ParameterInfo.Info.InfoType == ObjectDataType.Enum)
             {
                 var editValueForm = new EditValueForm_Enum(viewModel.Value, viewModel.ParameterInfo);
 
@@ -606,15 +606,15 @@ namespace Obledex.Diagram.ECAT.NetworkView
                 get
                 {
                     string pdoFlag = string.Empty;
-                    if (ParameterInfo.PdoMapping == PdoMappingType.ALL)
+                    if (ParameterInfo.PdoMapping == PdoMappingType.TxOrRxPdo)
                     {
                         pdoFlag = "RX TX";
                     }
-                    else if (ParameterInfo.PdoMapping == PdoMappingType.RX)
+                    else if (ParameterInfo.PdoMapping == PdoMappingType.RxPdo)
                     {
                         pdoFlag = "RX --";
                     }
-                    else if (ParameterInfo.PdoMapping == PdoMappingType.TX)
+                    else if (ParameterInfo.PdoMapping == PdoMappingType.TxPdo)
                     {
                         pdoFlag = "-- TX";
                     }
@@ -663,7 +663,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                             }
                             else
                             {
-                                MyResult<string> result = ParameterInfo.GetArrayDisplayValue(arrayValue.Key, arrayValue.Value, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.HEX);
+                                MyResult<string> result = ParameterInfo.GetArrayDisplayValue(arrayValue.Key, arrayValue.Value, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Hex);
 
                                 if (!result.Result)
                                 {
@@ -695,7 +695,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         return "-";
                     }
 
-                    MyResult<string> resultDec = ParameterInfo.GetDisplayValue(value, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.DEC);
+                    MyResult<string> resultDec = ParameterInfo.GetDisplayValue(value, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
                     if (!resultDec.Result)
                     {
                         if (ParameterInfo.Type.Contains("STRING"))
@@ -715,7 +715,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         return resultDec.ReturnValue;
                     }
 
-                    MyResult<string> resultHex = ParameterInfo.GetDisplayValue(value, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.HEX);
+                    MyResult<string> resultHex = ParameterInfo.GetDisplayValue(value, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Hex);
                     if (!resultHex.Result)
                     {
                         // Reaching here means the decimal conversion already succeeded, so only
@@ -795,14 +795,14 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         foreach (var arrayValue in ParameterInfo.Info.ArrayIndexInfo.OrderBy(x => x.Key))
                         {
                             uint index = arrayValue.Key;
-                            string value = ParameterInfo.GetArrayDefaultValue(index, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.DEC);
+                            string value = ParameterInfo.GetArrayDefaultValue(index, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
                             if (string.IsNullOrEmpty(value))
                             {
                                 totalStr += "- ";
                             }
                             else
                             {
-                                MyResult<string> result = ParameterInfo.GetArrayDisplayValue(index, value, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.HEX);
+                                MyResult<string> result = ParameterInfo.GetArrayDisplayValue(index, value, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Hex);
 
                                 if (!result.Result)
                                 {
@@ -832,7 +832,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         return "-";
                     }
 
-                    MyResult<string> resultDec = ParameterInfo.GetDisplayValue(value2, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.DEC);
+                    MyResult<string> resultDec = ParameterInfo.GetDisplayValue(value2, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
                     if (!resultDec.Result)
                     {
                         if (ParameterInfo.Type.Contains("STRING"))
@@ -849,7 +849,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         return resultDec.ReturnValue;
                     }
 
-                    MyResult<string> resultHex = ParameterInfo.GetDisplayValue(value2, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.HEX);
+                    MyResult<string> resultHex = ParameterInfo.GetDisplayValue(value2, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Hex);
                     if (!resultHex.Result)
                     {
                         return "-";

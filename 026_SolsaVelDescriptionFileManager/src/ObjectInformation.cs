@@ -81,7 +81,7 @@ namespace SolsaVel.DescriptionFile.Manager
     {
         public ObjectBase()
         {
-            PdoMapping = PdoMappingType.PDO_UNDEFINED;
+            PdoMapping = PdoMappingType.None;
             FlagAccess = AccessType.RW;
         }
 

@@ -70,7 +70,7 @@ namespace SolsaVel.ProjectTreeManager.IFD
                 case IfdStationNodeType.StationFolder:
                     // Removing the device is only offered while editing; in other states the
                     // folder menu gets no items from here.
-                    if (uiState == UiState.Editing)
+                    if (uiState == UiState.Edit)
                         this.AddButtonItemToPopupMenu(Language.UserInterface.Popup_RemoveDevice, this.RemoveController_ItemClick, false);
                     break;
                 case IfdStationNodeType.Module:

@@ -9,9 +9,5 @@ namespace PelreLin.Plc.WJ.Motion.Axis.Model
         Velocity = 0x606C,
         Torque  = 0x6077,
         Current = 0x6078,
-        // The names the axis pages use for the same three values.
-        CurrentPosition = Velocity,
-        TorqueFeedback = Torque,
-        CompensationTorqueCmd = Current,
     }
 }

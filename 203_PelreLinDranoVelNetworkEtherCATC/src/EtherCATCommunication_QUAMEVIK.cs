@@ -5,7 +5,6 @@ using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Communication.EtherCAT;
-using SolsaVel.DescriptionFile.Manager.Net.Slave;
 using SolsaVel.DescriptionFile.Structure.ESI;
 using SolsaVel.Language;
 using PelreLin.DranoVel.Network.EtherCAT;
@@ -226,7 +225,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
                     foreach (var parameterCommunicationResult in result)
                     {
                         // Failed items are skipped silently and leave the project value untouched.
-                        if (parameterCommunicationResult.CommuncationResult != CommuncationResult.Failed)
+                        if (parameterCommunicationResult.CommuncationResult != CommuncationResult.Failure)
                         {
                             var corrrespondParameterInfo = item.Slave.Parameter.ParameterList
                                 .FirstOrDefault(x => x.Index == parameterCommunicationResult.ObjectDictionaryItem.Index);
@@ -266,7 +265,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
                                 }
 
                                 // Device bytes are converted to a decimal-formatted value string.
-                                var getValueResult = corrrespondPrarmeter.GetValueByCommunicationValue((byte[])parameterCommunicationResult.ObjectDictionaryItem.Data, false, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Dec);
+                                var getValueResult = corrrespondPrarmeter.GetValueByCommunicationValue((byte[])parameterCommunicationResult.ObjectDictionaryItem.Data, false, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
                                 if (!getValueResult.Result)
                                 {
                                     var hexStringValue = ((byte[])parameterCommunicationResult.ObjectDictionaryItem.Data).ByteArrayToHexString();
@@ -430,7 +429,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
             item.Slave = slave;
             var IrtObjList = new List<ObjectDictionary>();
             item.ObjectDictionaryItems = IrtObjList;
-            item.CommuncationAction = isRead ? ParameterAction.Upload : ParameterAction.Download;
+            item.CommuncationAction = isRead ? ParameterAction.Read : ParameterAction.Write;
             foreach (var parameter in slave.Parameter.ParameterList)
             {
                 var irtObj = new ObjectDictionary();

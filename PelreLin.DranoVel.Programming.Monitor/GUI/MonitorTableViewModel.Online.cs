@@ -112,7 +112,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
         /// <summary>Insert mode inserts new rows above the selected one; every other mode appends them.</summary>
         private void SetEditModeOnMonitorTable(CMS_EDIT_MODE mode)
         {
-            IsInsertMode = mode == CMS_EDIT_MODE.INSERT;
+            IsInsertMode = mode == CMS_EDIT_MODE.OP_INSERT;
             IsAddMode = !IsInsertMode;
         }
 

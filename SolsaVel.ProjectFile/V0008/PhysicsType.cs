@@ -18,6 +18,5 @@ namespace SolsaVel.ProjectFile.V0008
         B = MII,
         W = MII_FastHotConnect,
         Word = EBUS,
-        D = None,
     }
 }

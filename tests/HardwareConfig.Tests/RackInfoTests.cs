@@ -26,7 +26,7 @@ namespace HardwareConfig.Tests
         {
             // The description database follows ProgramData.
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ProgramData")))
-                Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "RackInfoTests", "ProgramData"));
+                Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "RackInfoTests", Guid.NewGuid().ToString("N"), "ProgramData"));
         }
 
         public void Dispose()

@@ -376,7 +376,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                         groups, info, restrictionResult.ReturnValue, UndefinedDeviceHandlingMode.USE_FALLBACK_SETTING));
                 default:
                     return MyResult<IRestriction>.OK(new Structure.ObledexECAT.Restriction(Enumerable.Empty<string>(),
-                        groups, info, restrictionResult.ReturnValue, UndefinedDeviceHandlingMode.UNDEFINED_GROUP));
+                        groups, info, restrictionResult.ReturnValue, UndefinedDeviceHandlingMode.Exclude));
             }
         }
         MyResult<IMasterDevice> ParseEtherCATMaster(string root, ObledexEtherCAT_Library.ObledexEtherCATMaster masterInfo, Dictionary<string, IRestriction> commonRestrictionByName)
@@ -558,7 +558,7 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                         groups, info, numberRestrictionResult.ReturnValue, UndefinedDeviceHandlingMode.USE_FALLBACK_SETTING));
                 default:
                     return MyResult<IRestriction>.OK(new Structure.ObledexECAT.Restriction(Enumerable.Empty<string>(),
-                        groups, info, numberRestrictionResult.ReturnValue, UndefinedDeviceHandlingMode.UNDEFINED_GROUP));
+                        groups, info, numberRestrictionResult.ReturnValue, UndefinedDeviceHandlingMode.Exclude));
             }
         }
 

@@ -87,7 +87,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
         {
             if (string.IsNullOrWhiteSpace(str))
             {
-                return PhysicsType.D;
+                return PhysicsType.None;
             }
 
             // The comparison is case-sensitive: a lower-case "y" falls to the default, D.
@@ -100,7 +100,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
                 case "K":
                     return PhysicsType.Word;
                 default:
-                    return PhysicsType.D;
+                    return PhysicsType.None;
             }
         }
 
@@ -271,7 +271,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
                 case SubItemTypeFlagsPdoMapping.rw:
                 case SubItemTypeFlagsPdoMapping.rWX:
                 case SubItemTypeFlagsPdoMapping.rwX:
-                    return PdoMappingType.RxAndTxPdo;
+                    return PdoMappingType.TxOrRxPdo;
                 default:
                     throw new ArgumentException("Unknown AccessType: " + pdoMapping.ToString());
             }
@@ -294,7 +294,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
                 case ObjectTypeFlagsPdoMapping.rw:
                 case ObjectTypeFlagsPdoMapping.rWX:
                 case ObjectTypeFlagsPdoMapping.rwX:
-                    return PdoMappingType.RxAndTxPdo;
+                    return PdoMappingType.TxOrRxPdo;
                 default:
                     throw new ArgumentException("Unknown AccessType: " + pdoMapping.ToString());
             }

@@ -18,8 +18,6 @@ namespace PelreLin.DranoVel.Programming.Utility.GraphicDefition
         OP_ADD,
         OP_INSERT,
         // Names that the monitor table uses: add or insert rows, add or edit by the option, or the option's automatic mode.
-        ADD = OP_ADD,
-        INSERT = OP_INSERT,
         ADD_EDIT,
         AUTO
     };

@@ -236,11 +236,11 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
         /// the switch in SetUserCheckedEnabledState.
         /// </summary>
         private readonly ushort VelocityLength
-            = CyclicComDataWJ.GetSystemDataLength(CyclicIndexType.CurrentPosition);
+            = CyclicComDataWJ.GetSystemDataLength(CyclicIndexType.Velocity);
         private readonly ushort TorqueLength
-            = CyclicComDataWJ.GetSystemDataLength(CyclicIndexType.TorqueFeedback);
+            = CyclicComDataWJ.GetSystemDataLength(CyclicIndexType.Torque);
         private readonly ushort CurrentLength
-            = CyclicComDataWJ.GetSystemDataLength(CyclicIndexType.CompensationTorqueCmd);
+            = CyclicComDataWJ.GetSystemDataLength(CyclicIndexType.Current);
         #endregion
 
 
@@ -263,7 +263,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
                 // This runs before the backing flag is set, because SetUserCheckedEnabledState
                 // adds or subtracts this item's length from the total as it stands before the
                 // change.
-                IsUserChkEnabled = SetUserCheckedEnabledState(CyclicIndexType.CurrentPosition, value);
+                IsUserChkEnabled = SetUserCheckedEnabledState(CyclicIndexType.Velocity, value);
                 _groupItemPtr._IsVelocityChecked = value;
                 OnPropertyChanged(nameof(IsVelocityChk));
             }
@@ -275,7 +275,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
             set
             {
                 if (_groupItemPtr._IsTorqueChecked == value) { return; }
-                IsUserChkEnabled = SetUserCheckedEnabledState(CyclicIndexType.TorqueFeedback, value);
+                IsUserChkEnabled = SetUserCheckedEnabledState(CyclicIndexType.Torque, value);
                 _groupItemPtr._IsTorqueChecked = value;
                 OnPropertyChanged(nameof(IsTorqueChk));
             }
@@ -288,7 +288,7 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
             {
                 if (_groupItemPtr._IsCurrentChecked == value) { return; }
 
-                IsUserChkEnabled = SetUserCheckedEnabledState(CyclicIndexType.CompensationTorqueCmd, value);
+                IsUserChkEnabled = SetUserCheckedEnabledState(CyclicIndexType.Current, value);
                 _groupItemPtr._IsCurrentChecked = value;
                 OnPropertyChanged(nameof(IsCurrentChk));
             }
@@ -359,9 +359,9 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
                     switch (uShortIndex)
                     {
                         // 不可使用系統佔用的 index 數字
-                        case (ushort)CyclicIndexType.CurrentPosition:
-                        case (ushort)CyclicIndexType.TorqueFeedback:
-                        case (ushort)CyclicIndexType.CompensationTorqueCmd:
+                        case (ushort)CyclicIndexType.Velocity:
+                        case (ushort)CyclicIndexType.Torque:
+                        case (ushort)CyclicIndexType.Current:
                             {
                                 DisplayTool.MessageBox(
                                     ResourceAxis.InvalidUserCyclicPara,
@@ -501,17 +501,17 @@ namespace PelreLin.Plc.WJ.Motion.Axis.UI.ViewModel
             bool isUserChecked = false;
             switch (sysIdx)
             {
-                case CyclicIndexType.CurrentPosition:
+                case CyclicIndexType.Velocity:
                     {
                         targetLength = VelocityLength;
                         break;
                     }
-                case CyclicIndexType.TorqueFeedback:
+                case CyclicIndexType.Torque:
                     {
                         targetLength = TorqueLength;
                         break;
                     }
-                case CyclicIndexType.CompensationTorqueCmd:
+                case CyclicIndexType.Current:
                     {
                         targetLength = CurrentLength;
                         break;

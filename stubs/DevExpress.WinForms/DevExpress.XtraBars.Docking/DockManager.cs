@@ -9,7 +9,7 @@ using DevExpress.XtraBars.Docking.Helpers;
 
 namespace DevExpress.XtraBars.Docking
 {
-    public class DockManager : Component
+    public class DockManager : Component, ISupportInitialize
     {
         public DockManager() { }
 
@@ -34,6 +34,10 @@ namespace DevExpress.XtraBars.Docking
 
         /// <summary>Applies pending dock, size and visibility changes of the panels now.</summary>
         public void ForceInitialize() => Form?.PerformLayout();
+
+        public void BeginInit() { }
+
+        public void EndInit() { }
     }
 
     public class DockPanelCollection : Collection<DockPanel>

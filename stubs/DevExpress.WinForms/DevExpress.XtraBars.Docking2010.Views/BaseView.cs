@@ -155,7 +155,18 @@ namespace DevExpress.XtraBars.Docking2010.Views
         }
 
         public Control Control { get; internal set; }
-        public string Caption { get; }
+        string caption;
+
+        /// <summary>The tab shows the new caption at once.</summary>
+        public string Caption
+        {
+            get => caption;
+            set
+            {
+                caption = value ?? string.Empty;
+                if (Page != null) Page.Text = caption;
+            }
+        }
         public object Tag { get; set; }
         public BaseDocumentProperties Properties { get; } = new BaseDocumentProperties();
         internal string ControlName { get; set; }
@@ -182,6 +193,15 @@ namespace DevExpress.XtraBars.Docking2010.Views
             view.Activate(document);
             return view.ActiveDocument == document;
         }
+
+        public bool Close(BaseDocument document)
+        {
+            view.Close(document);
+            return !view.Documents.Contains(document);
+        }
+
+        /// <summary>All documents stand in the view's one group here, so a document is already docked in it.</summary>
+        public bool Dock(Tabbed.Document document, Tabbed.DocumentGroup group) => view.Documents.Contains(document);
     }
 
     /// <summary>A command of a document's tab menu. The windows dialog is not offered here: the menu holds Close only.</summary>

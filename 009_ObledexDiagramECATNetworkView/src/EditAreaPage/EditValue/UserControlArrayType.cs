@@ -228,7 +228,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.EditValue
                             // converting to a decimal string within the element's
                             // MinValue/MaxValue. For example, "1F" becomes "0x1F", which converts
                             // to "31".
-                            var convertHexResult = EsiReader.GetValueByEsiRowData(_objectInfo.Info.ArrayBaseType, "0x" + originalValue[idx], tmp.MinValue, tmp.MaxValue, ValueType.Dec);
+                            var convertHexResult = EsiReader.GetValueByEsiRowData(_objectInfo.Info.ArrayBaseType, "0x" + originalValue[idx], tmp.MinValue, tmp.MaxValue, ValueType.Decimal);
 
                             if (convertHexResult.Result)
                             {
@@ -364,7 +364,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.EditValue
                     }
                     else
                     {
-                        var result = _objectInfo.GetArrayDisplayValue(index, dataItem.Value, ValueType.Dec);
+                        var result = _objectInfo.GetArrayDisplayValue(index, dataItem.Value, ValueType.Decimal);
                         if (result.Result)
                         {
                             tmp = result.ReturnValue;
@@ -439,7 +439,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.EditValue
                     // Every assignment, including the ones made by this control itself, is checked
                     // against the element range as decimal. A rejected value shows an error dialog
                     // and leaves the previous _value unchanged.
-                    var checkInputValue = _objectInfo.GetArrayDisplayValue(this.Index, value, ValueType.Dec);
+                    var checkInputValue = _objectInfo.GetArrayDisplayValue(this.Index, value, ValueType.Decimal);
                     if (checkInputValue.Result)
                     {
                         _value = value;
@@ -485,7 +485,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.EditValue
                     {
                         // The default is requested in decimal form, and a missing or blank default
                         // is reported as "0".
-                        var defaultValue = _objectInfo.GetArrayDefaultValue(this.Index, ValueType.Dec);
+                        var defaultValue = _objectInfo.GetArrayDefaultValue(this.Index, ValueType.Decimal);
                         if (string.IsNullOrWhiteSpace(defaultValue))
                         {
                             return "0";

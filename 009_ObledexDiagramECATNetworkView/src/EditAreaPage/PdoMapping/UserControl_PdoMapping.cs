@@ -21,8 +21,8 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping
         public UserControl_PdoMapping(Network network)
         {
             _network = network;
-            _rxTable.MappingType = PdoMappingType.RxPdoMapping;
-            _txTable.MappingType = PdoMappingType.TxPdoMapping;
+            _rxTable.MappingType = PdoMappingType.RxPdo;
+            _txTable.MappingType = PdoMappingType.TxPdo;
             var split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
             split.Panel1.Controls.Add(_rxTable);
             split.Panel2.Controls.Add(_txTable);

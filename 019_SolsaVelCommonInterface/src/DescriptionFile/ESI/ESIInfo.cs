@@ -39,23 +39,6 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// </summary>
         [Display(Name = "RX TX")]
         TxOrRxPdo = 3,
-        // Name that the readers use for the same value.
-        PDO_UNDEFINED = None,
-        RxAndTxPdo = TxOrRxPdo,
-        // Names that the EtherCAT network (120) uses for the same values: Input is the TxPDO side, Output the RxPDO side.
-        Tx = TxPdo,
-        Rx = RxPdo,
-        Input = TxPdo,
-        Output = RxPdo,
-        TxAndRx = TxOrRxPdo,
-        Both = TxOrRxPdo,
-        All = TxOrRxPdo,
-        // Names that the EtherCAT network view (009) uses for the same values.
-        RxPdoMapping = RxPdo,
-        TxPdoMapping = TxPdo,
-        RX = RxPdo,
-        TX = TxPdo,
-        ALL = TxOrRxPdo,
     }
 
 
@@ -98,9 +81,6 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
 
         [Display(Name = "Mdp 5001")]
         Mdp5001 = 5001,
-        // Names that the EtherCAT rule manager (120) uses: no profile, and the CiA 402 drive profile.
-        Unknown = None,
-        CoE_DRV = CiA402,
     }
 
 
@@ -114,10 +94,6 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         Decimal = 1,
         // Names that the readers use for the same values.
         Hexadecimal = Hex,
-        // Names that the EtherCAT network view (009) uses for the same values.
-        HEX = Hex,
-        DEC = Decimal,
-        Dec = Decimal,
     }
 
 
@@ -195,8 +171,6 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         // Names that the readers use for the same values.
         NormalType = Normal,
         ARRAY = Array,
-        // Names that the EtherCAT network view (009) uses for the same values.
-        ENUM = Enum,
     }
 
 

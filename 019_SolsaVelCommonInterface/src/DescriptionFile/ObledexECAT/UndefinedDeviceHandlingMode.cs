@@ -20,9 +20,5 @@ namespace SolsaVel.Common.Interface.DescriptionFile.GarriRa
         // Names that the rule parser uses: the fallback setting shows undefined devices, the
         // undefined group leaves them out unless its own rules take them.
         USE_FALLBACK_SETTING = Include,
-        UNDEFINED_GROUP = Exclude,
-        // Names that the EtherCAT rule manager (120) uses: every undefined device allowed, or each by its own rules.
-        AllAllow = Include,
-        IndividualSetting = Exclude
     }
 }

@@ -450,7 +450,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
             this.SetPdoToIECDataType(pdoModel.Datatype, pdoModel.BitLen);
             this.CanModifyAddress = true;
             this.PdoModel.PropertyChanged += this.PdoModel_PropertyChanged;
-            if (pdoModel.PdoMappingType == PdoMappingType.Input)
+            if (pdoModel.PdoMappingType == PdoMappingType.TxPdo)
             {
                 this.IOType = IOType.INPUT;
             }

@@ -390,17 +390,17 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Forms
         /// </summary>
         private bool CanObjectItemShownOnList(SolsaVel.DescriptionFile.Manager.ObjectBase objectItem)
         {
-            if (objectItem.PdoMapping == PdoMappingType.Both)
+            if (objectItem.PdoMapping == PdoMappingType.TxOrRxPdo)
             {
                 return true;
             }
 
-            if (_mappingType == PdoMappingType.Tx && objectItem.PdoMapping == PdoMappingType.Tx)
+            if (_mappingType == PdoMappingType.TxPdo && objectItem.PdoMapping == PdoMappingType.TxPdo)
             {
                 return true;
             }
 
-            return _mappingType == PdoMappingType.Rx && objectItem.PdoMapping == PdoMappingType.Rx;
+            return _mappingType == PdoMappingType.RxPdo && objectItem.PdoMapping == PdoMappingType.RxPdo;
         }
 
         /// <summary>

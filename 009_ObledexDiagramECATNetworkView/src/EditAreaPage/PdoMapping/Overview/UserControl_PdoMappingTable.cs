@@ -81,13 +81,13 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
             _device = device;
 
             // 20250709 需求編號-0016340【ECAT】新增子模組部分功能轉移至母機 (s)
-            if (_device != null && MappingType == PdoMappingType.RxPdoMapping)
+            if (_device != null && MappingType == PdoMappingType.RxPdo)
             {
                 treeList1.OptionsBehavior.Editable = _device.PdoMapping.IsRxPdosEditable;
                 SetBarItemEnabled(barButtonItem1, _device.PdoMapping.IsRxPdosEditable);
                 SetBarItemEnabled(barButtonItem2, _device.PdoMapping.IsRxPdosEditable);
             }
-            else if (_device != null && MappingType == PdoMappingType.TxPdoMapping)
+            else if (_device != null && MappingType == PdoMappingType.TxPdo)
             {
                 treeList1.OptionsBehavior.Editable = _device.PdoMapping.IsTxPdosEditable;
                 SetBarItemEnabled(barButtonItem1, _device.PdoMapping.IsTxPdosEditable);
@@ -243,11 +243,11 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
         private void TreeList1_DoubleClick(object sender, System.EventArgs e)
         {
             // 20250709 需求編號-0016340【ECAT】新增子模組部分功能轉移至母機 (s)
-            if (MappingType == PdoMappingType.RxPdoMapping && !_device.PdoMapping.IsRxPdosEditable)
+            if (MappingType == PdoMappingType.RxPdo && !_device.PdoMapping.IsRxPdosEditable)
             {
                 return;
             }
-            else if (MappingType == PdoMappingType.TxPdoMapping && !_device.PdoMapping.IsTxPdosEditable)
+            else if (MappingType == PdoMappingType.TxPdo && !_device.PdoMapping.IsTxPdosEditable)
             {
                 return;
             }
@@ -302,13 +302,13 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
         private void SetBarItemEnabled(DevExpress.XtraBars.BarItem b, bool enabled)
         {
             // 20250709 需求編號-0016340【ECAT】新增子模組部分功能轉移至母機 (s)
-            if (_device != null && MappingType == PdoMappingType.RxPdoMapping)
+            if (_device != null && MappingType == PdoMappingType.RxPdo)
             {
                 // The device's editable flag overrides the caller, so a button can only be enabled
                 // when both allow it, e.g. IsRxPdosEditable false and enabled true gives false.
                 enabled = (_device.PdoMapping.IsRxPdosEditable) && enabled;
             }
-            else if (_device != null && MappingType == PdoMappingType.TxPdoMapping)
+            else if (_device != null && MappingType == PdoMappingType.TxPdo)
             {
                 enabled = (_device.PdoMapping.IsTxPdosEditable) && enabled;
             }

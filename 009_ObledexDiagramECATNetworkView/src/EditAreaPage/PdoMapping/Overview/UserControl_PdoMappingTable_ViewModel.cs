@@ -65,7 +65,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
         public override string Index => Data.IndexDescription;
         public override string Length => Data.PdoEntries.Sum(x => x.BitLen).ToString();
 
-        private bool IsEditable => MappingType == PdoMappingType.RxPdoMapping ? _pdoMapping.IsRxPdosEditable : _pdoMapping.IsTxPdosEditable;
+        private bool IsEditable => MappingType == PdoMappingType.RxPdo ? _pdoMapping.IsRxPdosEditable : _pdoMapping.IsTxPdosEditable;
 
         public override (CellForeColor, CellBackColor) GetCellColor(string columnFieldName) => (CellForeColor.Normal, CellBackColor.Heading1);
 

@@ -629,7 +629,7 @@ public partial class Network : NetworkBase
 
         if (nodeIniData is null)
         {
-            deviceBase.PdoMappingImpl.ResetToDefault(PdoMappingType.Both); 
+            deviceBase.PdoMappingImpl.ResetToDefault(PdoMappingType.TxOrRxPdo); 
             return;
         }
         
@@ -638,7 +638,7 @@ public partial class Network : NetworkBase
             deviceBase.PdoMappingImpl.RxPdos.Clear();
             string[] sections = nodeIniData.ReadString("Device", "RxPdoSections", string.Empty)
                 .Split(',');
-            ParsePdoFromIni(PdoMappingType.Rx, sections);
+            ParsePdoFromIni(PdoMappingType.RxPdo, sections);
         }
 
         if (nodeIniData.HasKeyUnderSection("Device", "TxPdoSections"))
@@ -646,7 +646,7 @@ public partial class Network : NetworkBase
             deviceBase.PdoMappingImpl.TxPdos.Clear();
             string[] sections = nodeIniData.ReadString("Device", "TxPdoSections", string.Empty)
                 .Split(',');
-            ParsePdoFromIni(PdoMappingType.Tx, sections);
+            ParsePdoFromIni(PdoMappingType.TxPdo, sections);
         }
     }
 

@@ -62,9 +62,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
         public Action<StateType> StateChanged { get; set; }
 
-        internal IReadOnlyCollection<DeviceAddressingInfo> CurrentDataFlow { get; private set; }
+        internal IReadOnlyCollection<DeviceAddressingInfo> CurrentDataFlow { get; private set; } = new List<DeviceAddressingInfo>();
 
-        internal IReadOnlyCollection<PdoEntryVariableInfo> CurrentPdoEntryVariableInfos { get; private set; }
+        internal IReadOnlyCollection<PdoEntryVariableInfo> CurrentPdoEntryVariableInfos { get; private set; } = new List<PdoEntryVariableInfo>();
 
         public ReadOnlyCollection<UInt32> CycleTimes { get; protected set; }
 

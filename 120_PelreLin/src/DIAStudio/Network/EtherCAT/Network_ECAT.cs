@@ -354,7 +354,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
                 });
             });
 
-            var previousSubsitutePort = previousNode.Ports.FirstOrDefault(x => x.IsEtherCATPort);
+            var previousSubsitutePort = previousNode.Ports.FirstOrDefault(x => x.Port == previousPortType);
 
             // Check port type
             if (!SolsaVel.Common.Interface.DescriptionFile.ESI.EsiExtension.Includes(previousSubsitutePort.PhysicsType, newDevice.PortA.PhysicsType))
@@ -364,7 +364,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
 
             // not allow to connect sub-device to device
-            if (previousNode.Ports.FirstOrDefault(x => x.IsEtherCATPort).ConnectTo?.Node is NodeInfo_ECAT_SubDevice subDevice)
+            if (previousSubsitutePort.ConnectTo?.Node is NodeInfo_ECAT_SubDevice subDevice)
             {
                 return MyResult<Guid>.Failure(Message_EtherCAT.ErrorCannotInsertDeviceIntoJunction);
             }

@@ -313,110 +313,50 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
                 // 轉換 ProjectFile 成功後清空舊網路，並從 ProjectFile redo.
                 this.Clear();
-                (var project, var screen) = Compressor.DecompressAllData_ECAT(projectBytes, isUpload, useAlternativeLzma);
-
-                // A snapshot taken once, so the deferred implement step walks exactly the slaves
-                // created here, in the same order.
-                var slaveArray = project.EcatSlaveArray.ToArray();
-                List<NodeInfo_ECAT_DeviceBase> slaveImpls = new List<NodeInfo_ECAT_DeviceBase>();
-                foreach (var projectSlave in slaveArray)
+                // Undoes GetCompressedProjectNetwork: LZMA, then the zip of metadata and project.
+                byte[] content;
+                var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+                try
                 {
-                    var parentId = projectSlave.ParentId;
-                    var parentPort = projectSlave.ParentPortNo;
-                    var esiDevice = new EsiDevice
+                    Directory.CreateDirectory(folder);
+                    var source = Path.Combine(folder, Path.GetRandomFileName());
+                    var dest = Path.Combine(folder, Path.GetRandomFileName());
+                    File.WriteAllBytes(source, projectBytes);
+                    if (!ThirdPartyExeUtil.DecompressWithLzma(source, dest, useAlternativeLzma))
                     {
-                        VendorId = projectSlave.EsiVenderId,
-                        ProductCode = projectSlave.EsiProductCode,
-                        RevisionNo = projectSlave.EsiRevisionNo
-                    };
-                    var failReasons = new string[] { string.Format(Message.ECAT_ESI_Adds_Failed_Format,projectSlave.Name, Environment.NewLine, $"vendor:0x{esiDevice.VendorId.ToString("X")}, product code:0x{esiDevice.ProductCode.ToString("X")}, revision:0x{esiDevice.RevisionNo.ToString("X")}") };
-
-                    switch (projectSlave.Type)
-                    {
-                        case ProjectEcatSlave.TypeCoe:
-                            // CoE slaves may fall back to a compatible ESI. ESM slaves below pass
-                            // their stored Device and require an exact match.
-                            var newSlave = this.CreateDeviceFromProjectNetwork(estimatedDeviceId: out var id, esiDevice: esiDevice, screen: screen, isTryCompatible: true, parentNodeId: parentId, parentPort: parentPort);
-                            if (newSlave.Result)
-                            {
-                                slaveImpls.Add(newSlave.Returns[id]);
-                            }
-                            else
-                            {
-                                // The first slave that fails aborts the load. Slaves created
-                                // earlier are not added to Slaves.
-                                return MyResult.Failure(string.Join(newSlave.FailReasons.Any()?Environment.NewLine:string.Empty, newSlave.FailReasons.Select(x => $"{x}")));
-                            }
-
-                            break;
-                        case ProjectEcatSlave.TypeEsm:
-                            var newSlave2 = this.CreateDeviceFromProjectNetwork(estimatedDeviceId: out var id2, device: projectSlave.Device, esiDevice: esiDevice, screen: screen, isTryCompatible: false, parentNodeId: parentId, parentPort: parentPort);
-                            if (newSlave2.Result)
-                            {
-                                slaveImpls.Add(newSlave2.Returns[id2]);
-                            }
-                            else
-                            {
-                                return MyResult.Failure(string.Join(newSlave2.FailReasons.Any() ? Environment.NewLine : string.Empty, newSlave2.FailReasons.Select(x => $"{x}")));
-                            }
-
-                            break;
-                        default:
-                            // Any other slave type aborts the load with the formatted ESI
-                            // identification of that slave.
-                            return MyResult.Failure(string.Join(Environment.NewLine, failReasons));
+                        return MyResult.Failure(Message.ECAT_DecompressProjectFailed);
                     }
+                    content = File.ReadAllBytes(dest);
                 }
-                // Slaves are added before the implement step runs, because that step looks them up
-                // in Slaves.
-                Slaves.AddRange(slaveImpls);
-                implement = () =>
+                catch (Exception e)
                 {
-                    foreach (var projectSlave in slaveArray)
-                    {
-                        NodeInfo_ECAT_DeviceBase nodeInfo;
-                        switch (projectSlave.Type)
-                        {
-                            case ProjectEcatSlave.TypeCoe:
-
-                                // Created nodes are matched back to project entries through
-                                // OriginalId equal to the project slave Id.
-                                nodeInfo = this.Slaves.Where((x => x.OriginalId == projectSlave.Id)).FirstOrDefault();
-                                if (nodeInfo is null)
-                                {
-                                    // 如果只是 read slave 內容本身的話，通常在上面一段跑完就會有對應的値，
-                                    // 理論不會有這一段
-                                    return MyResult.Failure(string.Format(Message.Network_TryRestoreCoEFromProject_Format, projectSlave.Name));
-
-                                }
-                                // Shared settings are loaded before the type-specific LoadFrom.
-                                this.LoadSharedSetting(nodeInfo, projectSlave); //Load共用設置
-                                this.LoadFrom(nodeInfo, projectSlave);
-                                break;
-                            case ProjectEcatSlave.TypeEsm:
-                                nodeInfo = this.Slaves.Where((x => x.OriginalId == projectSlave.Id)).FirstOrDefault();
-                                if (nodeInfo is null)
-                                {
-                                    // 如果只是 read slave 內容本身的話，通常在上面一段跑完就會有對應的値，
-                                    // 理論不會有這一段
-                                    return MyResult.Failure(string.Format(Message.Network_TryRestoreEoEFromProject_Format, projectSlave.Name));
-                                }
-                                this.LoadSharedSetting(nodeInfo, projectSlave); //Load共用設置
-
-                                this.LoadFrom(nodeInfo, projectSlave);
-                                break;
-                            default:
-                                break;
-                        }
-                    }
-                    // Raised once, after every slave's settings are in place.
-                    this.OnECatSlaveLoaded();
-
-                    // Runs after the loaded event, so overwrite settings apply on top of the fully
-                    // restored project.
-                    OverwriteManager?.AfterProjectImplemented();
-                    return MyResult.OK();
-                };
+                    return MyResult.Failure(string.Format(Message.ECAT_DecompressProjectFailed_Format, e.Message));
+                }
+                finally
+                {
+                    try { Directory.Delete(folder, true); } catch (Exception) { }
+                }
+                if (!ZipUtility.TryUnZip(content, out var files)
+                    || !files.TryGetValue(ECAT_ZIP_METADATA_NAME, out var metadata)
+                    || !files.TryGetValue(ECAT_ZIP_PROJECT_NAME, out var projectFile))
+                {
+                    return MyResult.Failure(Message.ECAT_CannotExportProject);
+                }
+                var version = System.Text.RegularExpressions.Regex.Match(Encoding.UTF8.GetString(metadata), "\"PROJECT_FILE_VERSION\": ?\"([0-9a-fA-F]+?)\"");
+                var project = ProjectEcatNetwork.LoadProjectEcatNetwork(version.Success ? version.Groups[1].Value : ProjectStructure.PROJECT_FILE_VERSION, Encoding.UTF8.GetString(projectFile));
+                if (!project.Result)
+                {
+                    return MyResult.Failure(string.Format(Message.ECAT_DecompressProjectFailed_Format, project.ErrorMessage));
+                }
+                // A slave whose ESI is missing fails the load; every missing one is named.
+                var failReasons = new List<string>();
+                if (!CheckEsiExistence(project.ReturnValue.GetSlavesNodeEsiInfoList().Select(x => (x.VendorId, x.ProductCode, x.RevisionNo, (string)null)), ref failReasons))
+                {
+                    return MyResult.Failure(string.Join(Environment.NewLine, failReasons));
+                }
+                // ImplementEcatProject creates the slaves, applies their settings and then runs
+                // OverwriteManager.AfterProjectImplemented.
+                implement = () => ImplementEcatProject(project.ReturnValue, isUpload);
                 return MyResult.OK();
             }
         }

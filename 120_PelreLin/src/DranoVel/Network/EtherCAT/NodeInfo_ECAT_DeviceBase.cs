@@ -88,7 +88,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
             // Resetting both directions here gives a new device its default Tx and Rx PDOs before
             // any rule manager changes editability.
-            this.PdoMappingImpl.ResetToDefault(PdoMappingType.Both);
+            this.PdoMappingImpl.ResetToDefault(PdoMappingType.TxOrRxPdo);
 
             this._initCommandBehavior = new InitCommandBehavior(this);
             // Init commands start from their defaults before the rule manager can mark them
@@ -491,12 +491,12 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 
             // Each direction is only post-set when the reset covered it, so a reset of one
             // direction leaves the other's PDOs untouched.
-            if (pdoMappingType is PdoMappingType.Both or PdoMappingType.RxPdo)
+            if (pdoMappingType is PdoMappingType.TxOrRxPdo or PdoMappingType.RxPdo)
             {
                 this.PostSetPdos(setting.OverwriteRxPdos, this.PdoMapping, PdoMappingType.RxPdo, this.PdoMapping.RxPdos, objList);
             }
 
-            if (pdoMappingType is PdoMappingType.Both or PdoMappingType.TxPdo)
+            if (pdoMappingType is PdoMappingType.TxOrRxPdo or PdoMappingType.TxPdo)
             {
                 this.PostSetPdos(setting.OverwriteTxPdos, this.PdoMapping, PdoMappingType.TxPdo, this.PdoMapping.TxPdos, objList);
             }

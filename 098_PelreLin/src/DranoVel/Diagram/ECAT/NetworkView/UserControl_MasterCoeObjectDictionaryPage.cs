@@ -228,7 +228,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                     value = dialog.Value;
                 }
             }
-            else if (vm.ParameterInfo.Info.InfoType == SolsaVel.Common.Interface.DescriptionFile.ESI.ObjectDataType.ENUM)
+            else if (vm.ParameterInfo.Info.InfoType == SolsaVel.Common.Interface.DescriptionFile.ESI.ObjectDataType.Enum)
             {
                 var dialog = new EditValueForm_Enum(vm.Value, vm.ParameterInfo);
                 if (dialog.ShowDialog() == DialogResult.OK && vm.Value != dialog.Value)
@@ -642,15 +642,15 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 get
                 {
                     string pdoStr = string.Empty;
-                    if (ParameterInfo.PdoMapping == SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Both)
+                    if (ParameterInfo.PdoMapping == SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.TxOrRxPdo)
                     {
                         pdoStr = "RX TX";
                     }
-                    else if (ParameterInfo.PdoMapping == SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Rx)
+                    else if (ParameterInfo.PdoMapping == SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.RxPdo)
                     {
                         pdoStr = "RX --";
                     }
-                    else if (ParameterInfo.PdoMapping == SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Tx)
+                    else if (ParameterInfo.PdoMapping == SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.TxPdo)
                     {
                         pdoStr = "-- TX";
                     }
@@ -730,7 +730,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                             return ParameterInfo.Type.Contains("STRING") ? string.Empty : "-";
                         }
 
-                        MyResult<string> resultDec = ParameterInfo.GetDisplayValue(coeValue, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Dec);
+                        MyResult<string> resultDec = ParameterInfo.GetDisplayValue(coeValue, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
                         if (!resultDec.Result)
                         {
                             return ParameterInfo.Type.Contains("STRING") ? string.Empty : "-";
@@ -832,7 +832,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                         foreach (var arrayIndexInfo in ParameterInfo.Info.ArrayIndexInfo.OrderBy(x => x.Key))
                         {
                             uint subIdx = arrayIndexInfo.Key;
-                            string rawValue = ParameterInfo.GetArrayDefaultValue(subIdx, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Dec);
+                            string rawValue = ParameterInfo.GetArrayDefaultValue(subIdx, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
                             if (string.IsNullOrEmpty(rawValue))
                             {
                                 arrayCoeValue += "- ";
@@ -865,7 +865,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                             return ParameterInfo.Type.Contains("STRING") ? string.Empty : "-";
                         }
 
-                        MyResult<string> resultDec = ParameterInfo.GetDisplayValue(coeValue, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Dec);
+                        MyResult<string> resultDec = ParameterInfo.GetDisplayValue(coeValue, SolsaVel.Common.Interface.DescriptionFile.ESI.ValueType.Decimal);
                         if (!resultDec.Result)
                         {
                             return ParameterInfo.Type.Contains("STRING") ? string.Empty : "-";

@@ -7,6 +7,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
     {
         None,
         Scan,
-        ObjectDictionary
+        ObjectDictionary,
+        // Named by the EtherCAT communication classes (203) when a parameter upload/download stops.
+        UploadDownload_Parameter
     }
 }

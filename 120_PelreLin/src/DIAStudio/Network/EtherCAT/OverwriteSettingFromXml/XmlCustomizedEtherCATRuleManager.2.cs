@@ -59,7 +59,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 
                         // A count mismatch short-circuits the detailed check, so it fails without
                         // adding a message for this mapping.
-                        if ((pdos.Count() != overwritePdos.Count() || !CheckPdoMappingConsistency(messages, slave, pdos, overwritePdos, PdoMappingType.Rx, null, null, null)))
+                        if ((pdos.Count() != overwritePdos.Count() || !CheckPdoMappingConsistency(messages, slave, pdos, overwritePdos, PdoMappingType.RxPdo, null, null, null)))
                         {
                             result = false;
                         }
@@ -70,7 +70,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                         IEnumerable<PdoInfo> pdos = slave.PdoMappingImpl.TxPdosInternal.Where(x => x.IsAssigned && x.DependingSlotIndex == null);
                         IEnumerable<IOverwritePdo> overwritePdos = revisionOverwrite.OverwriteTxPdos.PdoSettings;
 
-                        if ((pdos.Count() != overwritePdos.Count() || !CheckPdoMappingConsistency(messages, slave, pdos, overwritePdos, PdoMappingType.Tx, null, null, null)))
+                        if ((pdos.Count() != overwritePdos.Count() || !CheckPdoMappingConsistency(messages, slave, pdos, overwritePdos, PdoMappingType.TxPdo, null, null, null)))
                         {
                             result = false;
                         }
@@ -92,7 +92,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 
                                 // Slot PDOs are compared with the slot index so indexes can be
                                 // shifted by the slot and slot-group increments.
-                                if (sortedPdos.Count() != overwritePdos.Count() || !CheckPdoMappingConsistency(messages, slave, sortedPdos, overwritePdos, PdoMappingType.Rx, slot.Index, slave.Slots, slot))
+                                if (sortedPdos.Count() != overwritePdos.Count() || !CheckPdoMappingConsistency(messages, slave, sortedPdos, overwritePdos, PdoMappingType.RxPdo, slot.Index, slave.Slots, slot))
                                 {
                                     result = false;
                                 }
@@ -103,7 +103,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                                 List<PdoInfo> sortedPdos = slave.PdoMappingImpl.TxPdosInternal.Where(x => x.IsAssigned && x.DependingSlotIndex == slot.Index).ToList();
                                 List<IOverwritePdo> overwritePdos = moduleSetting.OverwriteTxPdos.PdoSettings.ToList();
 
-                                if (sortedPdos.Count() != overwritePdos.Count() || !CheckPdoMappingConsistency(messages, slave, sortedPdos, overwritePdos, PdoMappingType.Tx, slot.Index, slave.Slots, slot))
+                                if (sortedPdos.Count() != overwritePdos.Count() || !CheckPdoMappingConsistency(messages, slave, sortedPdos, overwritePdos, PdoMappingType.TxPdo, slot.Index, slave.Slots, slot))
                                 {
                                     result = false;
                                 }
@@ -132,10 +132,10 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
             {
                 switch (mappingType)
                 {
-                    case PdoMappingType.Tx:
+                    case PdoMappingType.TxPdo:
                         messages.Add(string.Format("The tx pdo mapping of {0} is not correct, please try to reset it to fix it.", slave.Information.Name));
                         break;
-                    case PdoMappingType.Rx:
+                    case PdoMappingType.RxPdo:
                         messages.Add(string.Format("The rx pdo mapping of {0} is not correct, please try to reset it to fix it.", slave.Information.Name));
                         break;
                     default:
@@ -168,11 +168,11 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                 IPdoType esiDevicePdo = null;
                 if (slotIndex != null)
                 {
-                    if (mappingType == PdoMappingType.Rx)
+                    if (mappingType == PdoMappingType.RxPdo)
                     {
                         esiDevicePdo = rxPdoList.FirstOrDefault(x => x.Index.Value == overwritePdo.Index);
                     }
-                    else if (mappingType == PdoMappingType.Tx)
+                    else if (mappingType == PdoMappingType.TxPdo)
                     {
                         esiDevicePdo = txPdoList.FirstOrDefault(x => x.Index.Value == overwritePdo.Index);
                     }

@@ -338,7 +338,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
         /// </summary>
         private static ProfileNo GetEsiInfoProfileNo(IDevice slave)
         {
-            ProfileNo profileNo = ProfileNo.Unknown;
+            ProfileNo profileNo = ProfileNo.None;
 
             var finding = slave.ProfileTypeList.FirstOrDefault(x => x.ProfileNo.HasValue);
 
@@ -346,8 +346,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
             {
                 switch (finding.ProfileNo)
                 {
-                    case (int)ProfileNo.CoE_DRV:
-                        profileNo = ProfileNo.CoE_DRV;
+                    case (int)ProfileNo.CiA402:
+                        profileNo = ProfileNo.CiA402;
                         break;
                     case (int)ProfileNo.Mdp5001:
                         profileNo = ProfileNo.Mdp5001;
@@ -373,8 +373,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 
                 switch (findingChInfo.ProfileNo)
                 {
-                    case (int)ProfileNo.CoE_DRV:
-                        profileNo = ProfileNo.CoE_DRV;
+                    case (int)ProfileNo.CiA402:
+                        profileNo = ProfileNo.CiA402;
                         break;
                     case (int)ProfileNo.Mdp5001:
                         profileNo = ProfileNo.Mdp5001;

@@ -61,7 +61,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                         Enumerable.Empty<string>()
                     )
                 ),
-                UndefinedDeviceHandlingMode.IndividualSetting
+                UndefinedDeviceHandlingMode.Exclude
             );
 
             ALL_ALLOW_RESTRICTION = new Restriction(
@@ -69,7 +69,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                 new Dictionary<string, IEnumerable<ISlaveDevice>>(),
                 new Info(new List<uint>() { 500, 1000, 2000, 4000 }),
                 new NumberRestriction(true),
-                UndefinedDeviceHandlingMode.AllAllow
+                UndefinedDeviceHandlingMode.Include
             );
         }
 

@@ -301,8 +301,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
 
                 // Input uses TxPdos and Output uses RxPdos inside SetPdoConfig, matching the
                 // slave's transmit and receive view.
-                SetPdoConfig(moduleECAT, slave, PdoMappingType.Input, usingNewMethod);
-                SetPdoConfig(moduleECAT, slave, PdoMappingType.Output,usingNewMethod);
+                SetPdoConfig(moduleECAT, slave, PdoMappingType.TxPdo, usingNewMethod);
+                SetPdoConfig(moduleECAT, slave, PdoMappingType.RxPdo,usingNewMethod);
                 SetInitCmdsConfig(moduleECAT, slave,usingNewMethod);
                 SetOpMode(moduleECAT, slave);
                 SetMdp(slave, moduleECAT);
@@ -504,8 +504,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                 slave.Description.ProductCode = moduleECAT.Information.ProductCode;
                 slave.Description.RevisionNo = moduleECAT.Information.RevisionNo;
 
-                SetPdoConfig(moduleECAT, slave, PdoMappingType.Input, usingNewMethod);
-                SetPdoConfig(moduleECAT, slave, PdoMappingType.Output, usingNewMethod);
+                SetPdoConfig(moduleECAT, slave, PdoMappingType.TxPdo, usingNewMethod);
+                SetPdoConfig(moduleECAT, slave, PdoMappingType.RxPdo, usingNewMethod);
                 SetInitCmdsConfig(moduleECAT, slave, usingNewMethod);
                 SetOpMode(moduleECAT, slave);
                 SetMdp(slave, moduleECAT);
@@ -897,7 +897,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
         /// </summary>
         private static void SetPdoConfig_Old(NodeInfo_ECAT_DeviceBase moduleECAT, Slave configSlave, PdoMappingType pdoType)
         {
-            foreach (var pdo in (pdoType == PdoMappingType.Input
+            foreach (var pdo in (pdoType == PdoMappingType.TxPdo
                 ? moduleECAT.PdoMapping.TxPdos
                 : moduleECAT.PdoMapping.RxPdos))
             {
@@ -913,7 +913,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                 if (pdo.ModifySymbol == ModifySymbol.Edit)
                 {
                     // Comment PDO
-                    var direction = pdoType == PdoMappingType.Input ? "Tx" : "Rx";
+                    var direction = pdoType == PdoMappingType.TxPdo ? "Tx" : "Rx";
                     var comment = pdo.Name;
                     configSlave.EditPdo(pdoOffset, direction, comment);
 
@@ -921,7 +921,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                 else if (pdo.ModifySymbol == ModifySymbol.Add)
                 {
                     // Add PDO
-                    var direction = pdoType == PdoMappingType.Input ? "Tx" : "Rx";
+                    var direction = pdoType == PdoMappingType.TxPdo ? "Tx" : "Rx";
                     var comment = pdo.Name;
                     configSlave.AddPdo(pdoOffset, direction, comment);
                 }
@@ -952,7 +952,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                         var slots = moduleECAT.Slots;
                         var oneSlot = slots.SlotInfoList.FirstOrDefault(x => x.Index == slotIndex);
                         foreach (var slotPdoType in
-                                 (pdoType == PdoMappingType.Input ? rxPdoList : txPdoList))
+                                 (pdoType == PdoMappingType.TxPdo ? rxPdoList : txPdoList))
                         {
                             // The ESI index plus this per-slot increment is the PDO index for this
                             // slot instance. For example, a base 0x1A00 with increment 0x10
@@ -987,7 +987,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                     }
                     else
                     {
-                        foreach (var txPdoIndex in pdoType == PdoMappingType.Input
+                        foreach (var txPdoIndex in pdoType == PdoMappingType.TxPdo
                                      ? moduleECAT.DeviceInfo.TxPdoList
                                      : moduleECAT.DeviceInfo.RxPdoList)
                         {
@@ -1023,7 +1023,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
         /// </summary>
         private static void SetPdoConfig_new(NodeInfo_ECAT_DeviceBase moduleECAT, Slave configSlave, PdoMappingType pdoType)
         {
-            var pdoMappingsInTable = pdoType == PdoMappingType.Input
+            var pdoMappingsInTable = pdoType == PdoMappingType.TxPdo
                 ? moduleECAT.PdoMapping.TxPdos
                 : moduleECAT.PdoMapping.RxPdos;
 
@@ -1057,7 +1057,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                     // 檢查是否需要Rename
                     if (inMyTable.Name != defaultPdo.Name)
                     {
-                        var direction = pdoType == PdoMappingType.Input ? "Tx" : "Rx";
+                        var direction = pdoType == PdoMappingType.TxPdo ? "Tx" : "Rx";
                         var comment = inMyTable.Name;
                         configSlave.EditPdo(pdoOffset, direction, comment);
                         renamedPdos.Add(defaultPdo);
@@ -1085,7 +1085,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                                 var slots = moduleECAT.Slots;
                                 var oneSlot = slots.SlotInfoList.FirstOrDefault(x => x.Index == slotIndex);
                                 foreach (var slotPdoType in
-                                         (pdoType == PdoMappingType.Input ? rxPdoList : txPdoList))
+                                         (pdoType == PdoMappingType.TxPdo ? rxPdoList : txPdoList))
                                 {
                                     var incroment = OffsetUtility.GetSlotPdoOffset(
                                         slotIndex: slotIndex,
@@ -1117,7 +1117,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                             }
                             else
                             {
-                                foreach (var txPdoIndex in pdoType == PdoMappingType.Input
+                                foreach (var txPdoIndex in pdoType == PdoMappingType.TxPdo
                                              ? moduleECAT.DeviceInfo.TxPdoList
                                              : moduleECAT.DeviceInfo.RxPdoList)
                                 {
@@ -1206,7 +1206,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
                 var pdoOffset = (ushort)actualPdo.Index;
                 if (inDefault == null)
                 {
-                    var direction = pdoType == PdoMappingType.Input ? "Tx" : "Rx";
+                    var direction = pdoType == PdoMappingType.TxPdo ? "Tx" : "Rx";
                     var comment = actualPdo.Name;
                     configSlave.AddPdo(pdoOffset, direction, comment);
                     foreach (var entry in actualPdo.PdoEntries.Where(x =>

@@ -283,13 +283,13 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
             var objList = oldCoeObsListWithOffset.ToList();
             EsiReader.GetPdoListsByModuleIdent(device.DeviceInfo, ident, out var pdosFromRxEsi, out var pdosFromTxEsi);
 
-            if (pdoMappingType == PdoMappingType.RxPdo || pdoMappingType == PdoMappingType.All)
+            if (pdoMappingType == PdoMappingType.RxPdo || pdoMappingType == PdoMappingType.TxOrRxPdo)
             {
                 if (!moduleOverwriteSetting.OverwriteRxPdos.UseOriginalSettingOfEsi)
                     SetPdos(moduleOverwriteSetting.OverwriteRxPdos, pdosFromRxEsi, device.PdoMapping, PdoMappingType.RxPdo, device.PdoMapping.RxPdos, slotIndex, slotGroup, slotInfo, objList.ToList());
 
             }
-            if (pdoMappingType == PdoMappingType.TxPdo || pdoMappingType == PdoMappingType.All)
+            if (pdoMappingType == PdoMappingType.TxPdo || pdoMappingType == PdoMappingType.TxOrRxPdo)
             {
                 // This return ends the method. It is placed last, so Rx processing has already
                 // finished.

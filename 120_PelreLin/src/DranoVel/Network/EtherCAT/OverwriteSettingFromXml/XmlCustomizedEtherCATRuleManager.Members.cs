@@ -38,9 +38,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
             if (!setting.Result || !setting.ReturnValue.ShouldOverwrite)
                 return;
             var objList = device.ObjectDictionary.Device().ToList();
-            if ((pdoMappingType == PdoMappingType.RxPdo || pdoMappingType == PdoMappingType.All) && !setting.ReturnValue.OverwriteRxPdos.UseOriginalSettingOfEsi)
+            if ((pdoMappingType == PdoMappingType.RxPdo || pdoMappingType == PdoMappingType.TxOrRxPdo) && !setting.ReturnValue.OverwriteRxPdos.UseOriginalSettingOfEsi)
                 SetPdos(setting.ReturnValue.OverwriteRxPdos, device.DeviceInfo.RxPdoList, device.PdoMapping, PdoMappingType.RxPdo, device.PdoMapping.RxPdos, null, device.Slots, null, objList);
-            if ((pdoMappingType == PdoMappingType.TxPdo || pdoMappingType == PdoMappingType.All) && !setting.ReturnValue.OverwriteTxPdos.UseOriginalSettingOfEsi)
+            if ((pdoMappingType == PdoMappingType.TxPdo || pdoMappingType == PdoMappingType.TxOrRxPdo) && !setting.ReturnValue.OverwriteTxPdos.UseOriginalSettingOfEsi)
                 SetPdos(setting.ReturnValue.OverwriteTxPdos, device.DeviceInfo.TxPdoList, device.PdoMapping, PdoMappingType.TxPdo, device.PdoMapping.TxPdos, null, device.Slots, null, objList);
         }
 

@@ -165,9 +165,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                                 slave,
                                 infos,
                                 settings,
-                                SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Rx, null, null, null))
+                                SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.RxPdo, null, null, null))
                         {
-                            AfterResetPdo(slave, SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Rx);
+                            AfterResetPdo(slave, SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.RxPdo);
                         }
                     }
                     var pdoMappingSettingTx = setting.OverwriteTxPdos;
@@ -181,9 +181,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                                 slave,
                                 infos,
                                 settings,
-                                SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Tx, null, null, null))
+                                SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.TxPdo, null, null, null))
                         {
-                            AfterResetPdo(slave, SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Tx);
+                            AfterResetPdo(slave, SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.TxPdo);
                         }
                     }
                     // ToList takes a snapshot of the slot list, so the checks below work on a
@@ -207,7 +207,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                                         slave,
                                         infos,
                                         settings,
-                                        SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Rx,
+                                        SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.RxPdo,
                                         info.Index,
                                         slave.Slots,
                                         info))
@@ -230,7 +230,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                                         slave,
                                         infos,
                                         settings,
-                                        SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.Tx,
+                                        SolsaVel.Common.Interface.DescriptionFile.ESI.PdoMappingType.TxPdo,
                                         info.Index,
                                         slave.Slots,
                                         info))

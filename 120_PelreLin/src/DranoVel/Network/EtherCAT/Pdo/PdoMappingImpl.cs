@@ -89,8 +89,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
 
             // Rebuilt into throwaway lists with events off, so the live mapping and undo are not
             // touched.
-            GetPdoFromEsi(actualRxPdos, deviceInfo.RxPdoList, PdoMappingType.Rx, null, null, null, false);
-            GetPdoFromEsi(actualTxPdos, deviceInfo.TxPdoList, PdoMappingType.Tx, null, null, null, false);
+            GetPdoFromEsi(actualRxPdos, deviceInfo.RxPdoList, PdoMappingType.RxPdo, null, null, null, false);
+            GetPdoFromEsi(actualTxPdos, deviceInfo.TxPdoList, PdoMappingType.TxPdo, null, null, null, false);
 
             foreach (var slotInfo in device.Slots.SlotInfoList)
             {
@@ -98,8 +98,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
                     continue;
 
                 var slotIndex = slotInfo.Index;
-                AddPdoBySlotNoToList(slotIndex, device.Slots, slotInfo, PdoMappingType.Rx, false, device, actualRxPdos, actualTxPdos);
-                AddPdoBySlotNoToList(slotIndex, device.Slots, slotInfo, PdoMappingType.Tx, false, device, actualRxPdos, actualTxPdos);
+                AddPdoBySlotNoToList(slotIndex, device.Slots, slotInfo, PdoMappingType.RxPdo, false, device, actualRxPdos, actualTxPdos);
+                AddPdoBySlotNoToList(slotIndex, device.Slots, slotInfo, PdoMappingType.TxPdo, false, device, actualRxPdos, actualTxPdos);
             }
 
             var rxPdoConsistency = CheckOriginPdoConsistensy(originRxPdoNatives, actualRxPdos);
@@ -118,7 +118,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
             var esiDefaultPdos = new ObservableCollectionEx<PdoInfo>();
 
             // Only Tx or Rx alone yields content; TxAndRx returns an empty list.
-            if (pdoMappingType != PdoMappingType.Tx && pdoMappingType != PdoMappingType.Rx)
+            if (pdoMappingType != PdoMappingType.TxPdo && pdoMappingType != PdoMappingType.RxPdo)
                 return esiDefaultPdos;
 
             var device = GetWeakDevice();
@@ -128,7 +128,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
             var deviceInfo = device.DeviceInfo;
             switch (pdoMappingType)
             {
-                case PdoMappingType.Tx:
+                case PdoMappingType.TxPdo:
                     GetPdoFromEsi(esiDefaultPdos, deviceInfo.TxPdoList, pdoMappingType, null, null, null, false);
                     foreach (var slotInfo in device.Slots.SlotInfoList)
                     {
@@ -141,7 +141,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
                         AddPdoBySlotNoToList(slotIndex, device.Slots, slotInfo, pdoMappingType, false, device, esiDefaultPdos, esiDefaultPdos);
                     }
                     break;
-                case PdoMappingType.Rx:
+                case PdoMappingType.RxPdo:
                     GetPdoFromEsi(esiDefaultPdos, deviceInfo.RxPdoList, pdoMappingType, null, null, null, false);
 
                     foreach (var slotInfo in device.Slots.SlotInfoList)
@@ -153,7 +153,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
                         AddPdoBySlotNoToList(slotIndex, device.Slots, slotInfo, pdoMappingType, false, device, esiDefaultPdos, esiDefaultPdos);
                     }
                     break;
-                case PdoMappingType.TxAndRx:
+                case PdoMappingType.TxOrRxPdo:
                 default:
                     return esiDefaultPdos;
             }
@@ -167,9 +167,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
                 return;
 
             ObservableCollectionEx<PdoInfo> pdoCollections;
-            if (type == PdoMappingType.Rx)
+            if (type == PdoMappingType.RxPdo)
                 pdoCollections = RxPdosInternal;
-            else if (type == PdoMappingType.Tx)
+            else if (type == PdoMappingType.TxPdo)
                 pdoCollections = TxPdosInternal;
             else
                 return;
@@ -224,8 +224,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
                 AddPdos(mappingType, pdoList, false);
             }
 
-            LoadProjectPdos(PdoMappingType.Rx, RxPdos, project.RxPdos);
-            LoadProjectPdos(PdoMappingType.Tx, TxPdos, project.TxPdos);
+            LoadProjectPdos(PdoMappingType.RxPdo, RxPdos, project.RxPdos);
+            LoadProjectPdos(PdoMappingType.TxPdo, TxPdos, project.TxPdos);
         }
 
         private static bool CheckOriginPdoConsistensy(IEnumerable<PdoInfo> pdoNatives, IReadOnlyList<PdoInfo> esiActualDefault)
@@ -267,12 +267,12 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
             var rxPdoInternalsBeforeThisReset = RxPdosInternal.ToList();
             var txPdoInternalsBeforeThisReset = TxPdosInternal.ToList();
 
-            if (pdoMappingType == PdoMappingType.TxAndRx || pdoMappingType == PdoMappingType.Rx)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.RxPdo)
             {
                 RxPdos.Clear();
             }
 
-            if (pdoMappingType == PdoMappingType.TxAndRx || pdoMappingType == PdoMappingType.Tx)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.TxPdo)
             {
                 TxPdos.Clear();
             }
@@ -285,14 +285,14 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
 
             var deviceInfo = device.DeviceInfo;
 
-            if (pdoMappingType == PdoMappingType.TxAndRx || pdoMappingType == PdoMappingType.Rx)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.RxPdo)
             {
-                GetPdoFromEsi(RxPdosInternal, deviceInfo.RxPdoList, PdoMappingType.Rx, null, null, null, false);
+                GetPdoFromEsi(RxPdosInternal, deviceInfo.RxPdoList, PdoMappingType.RxPdo, null, null, null, false);
             }
 
-            if (pdoMappingType == PdoMappingType.TxAndRx || pdoMappingType == PdoMappingType.Tx)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.TxPdo)
             {
-                GetPdoFromEsi(TxPdosInternal, deviceInfo.TxPdoList, PdoMappingType.Tx, null, null, null, false);
+                GetPdoFromEsi(TxPdosInternal, deviceInfo.TxPdoList, PdoMappingType.TxPdo, null, null, null, false);
             }
 
             foreach (var slotInfo in device.Slots.SlotInfoList)
@@ -304,14 +304,14 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
                 AddPdoBySlotNo(slotIndex, device.Slots, slotInfo, pdoMappingType, false);
             }
 
-            if (pdoMappingType == PdoMappingType.TxAndRx || pdoMappingType == PdoMappingType.Rx)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.RxPdo)
             {
-                RaisePdoChangeEventOnReset(device, PdoMappingType.Rx, rxPdoInternalsBeforeThisReset, RxPdosInternal.ToList());
+                RaisePdoChangeEventOnReset(device, PdoMappingType.RxPdo, rxPdoInternalsBeforeThisReset, RxPdosInternal.ToList());
             }
             
-            if (pdoMappingType == PdoMappingType.TxAndRx || pdoMappingType == PdoMappingType.Tx)
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.TxPdo)
             {
-                RaisePdoChangeEventOnReset(device, PdoMappingType.Tx, txPdoInternalsBeforeThisReset, TxPdosInternal.ToList());
+                RaisePdoChangeEventOnReset(device, PdoMappingType.TxPdo, txPdoInternalsBeforeThisReset, TxPdosInternal.ToList());
             }
         }
 
@@ -570,14 +570,14 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
             if ( rxPdosOfThisModule.Any())
             {
                 RxPdosInternal.RemoveRange(rxPdosOfThisModule);
-                Changed?.Invoke(GetWeakDevice(), WhatHappenToPdo.GetPdoRemoved(PdoMappingType.Rx, rxPdosOfThisModule));
+                Changed?.Invoke(GetWeakDevice(), WhatHappenToPdo.GetPdoRemoved(PdoMappingType.RxPdo, rxPdosOfThisModule));
             }
 
             var txPdosOfThisModule = TxPdos.Where(x => x.DependingSlotIndex != null && x.DependingSlotIndex.Value == slotIndex).ToList();
             if ( txPdosOfThisModule.Any())
             {
                 TxPdosInternal.RemoveRange(txPdosOfThisModule);
-                Changed?.Invoke(GetWeakDevice(), WhatHappenToPdo.GetPdoRemoved(PdoMappingType.Tx, txPdosOfThisModule));
+                Changed?.Invoke(GetWeakDevice(), WhatHappenToPdo.GetPdoRemoved(PdoMappingType.TxPdo, txPdosOfThisModule));
             }
         }
 
@@ -600,11 +600,11 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
 
             EsiReader.GetPdoListsByModuleIdent(device.DeviceInfo, result.ReturnValue, out var rxPdos, out var txPdos);
 
-            if (pdoMappingType == PdoMappingType.TxAndRx || pdoMappingType == PdoMappingType.Rx)
-                GetPdoFromEsi(rxPdosInternal, rxPdos, PdoMappingType.Rx, slotIndex, slotGroup, slotInfo, triggerChangedEvent);
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.RxPdo)
+                GetPdoFromEsi(rxPdosInternal, rxPdos, PdoMappingType.RxPdo, slotIndex, slotGroup, slotInfo, triggerChangedEvent);
 
-            if (pdoMappingType == PdoMappingType.TxAndRx || pdoMappingType == PdoMappingType.Tx)
-                GetPdoFromEsi(txPdosInternal, txPdos, PdoMappingType.Tx, slotIndex, slotGroup, slotInfo, triggerChangedEvent);
+            if (pdoMappingType == PdoMappingType.TxOrRxPdo || pdoMappingType == PdoMappingType.TxPdo)
+                GetPdoFromEsi(txPdosInternal, txPdos, PdoMappingType.TxPdo, slotIndex, slotGroup, slotInfo, triggerChangedEvent);
         }
         
         private void Pdo_Changed(WhatHappenToPdo w)
@@ -637,11 +637,11 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
                 else if (action == NotifyCollectionChangedAction.Replace || action == NotifyCollectionChangedAction.Reset)
                 {
                     RemovePdoBySlotIndex(slotIndex);
-                    AddPdoBySlotNo(slotIndex, GetWeakDevice().Slots, slotInfo, PdoMappingType.TxAndRx, true);
+                    AddPdoBySlotNo(slotIndex, GetWeakDevice().Slots, slotInfo, PdoMappingType.TxOrRxPdo, true);
                     isIoMappingRemoved = true;
                 }
                 else
-                    AddPdoBySlotNo(slotIndex, GetWeakDevice().Slots, slotInfo, PdoMappingType.TxAndRx, true);
+                    AddPdoBySlotNo(slotIndex, GetWeakDevice().Slots, slotInfo, PdoMappingType.TxOrRxPdo, true);
             }
 
             switch (e.Action)

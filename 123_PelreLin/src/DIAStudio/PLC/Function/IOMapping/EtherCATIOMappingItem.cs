@@ -127,7 +127,7 @@ namespace PelreLin.DIAStudio.Plc.Function.IOMapping
             SetAddress(string.Empty);
 
             // Every mapping type other than Input is treated as Output.
-            if (pdoModel.PdoMappingType == PdoMappingType.Input)
+            if (pdoModel.PdoMappingType == PdoMappingType.TxPdo)
             {
                 this.IOType = IOType.Input;
             }

@@ -148,7 +148,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
             ChangeModeStateText();
             // ProgramEditMode is derived from the flags after the swap, so it always matches the
             // mode text set just above.
-            ProgramEditMode = (IsAddMode == true ? CMS_EDIT_MODE.ADD : CMS_EDIT_MODE.INSERT);
+            ProgramEditMode = (IsAddMode == true ? CMS_EDIT_MODE.OP_ADD : CMS_EDIT_MODE.OP_INSERT);
         }
 
         public void InsertModeExecute()
@@ -156,7 +156,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
             IsAddMode = false;
             IsInsertMode = true;
             ChangeModeStateText();
-            ProgramEditMode = (IsAddMode == true ? CMS_EDIT_MODE.ADD : CMS_EDIT_MODE.INSERT);
+            ProgramEditMode = (IsAddMode == true ? CMS_EDIT_MODE.OP_ADD : CMS_EDIT_MODE.OP_INSERT);
         }
 
         public void AddModeExecute()
@@ -166,7 +166,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
             ChangeModeStateText();
             // The test is the inverse of the other mode setters, but with IsInsertMode false it
             // still yields ADD.
-            ProgramEditMode = (IsInsertMode == true ? CMS_EDIT_MODE.INSERT : CMS_EDIT_MODE.ADD);
+            ProgramEditMode = (IsInsertMode == true ? CMS_EDIT_MODE.OP_INSERT : CMS_EDIT_MODE.OP_ADD);
         }
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
                 IsAddMode = false;
                 IsInsertMode = true;
             }
-            ProgramEditMode = (IsAddMode == true ? CMS_EDIT_MODE.ADD : CMS_EDIT_MODE.INSERT);
+            ProgramEditMode = (IsAddMode == true ? CMS_EDIT_MODE.OP_ADD : CMS_EDIT_MODE.OP_INSERT);
         }
 
         private ObservableCollection<string> InitialMTModeComboSrc()

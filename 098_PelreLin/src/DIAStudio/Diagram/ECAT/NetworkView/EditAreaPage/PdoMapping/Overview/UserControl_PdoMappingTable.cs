@@ -70,7 +70,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ov
 
         public void UpdateFocus()
         {
-            if (_device != null && MappingType == PdoMappingType.RxPdoMapping)
+            if (_device != null && MappingType == PdoMappingType.RxPdo)
             {
                 treeList1.OptionsBehavior.Editable = _device.PdoMapping.IsRxPdosEditable;
                 if (_device.PdoMapping.IsRxPdosEditable)
@@ -90,7 +90,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ov
                 SetBarItemEnabled(barButtonItem1, enabled1);
                 SetBarItemEnabled(barButtonItem2, enabled2);
             }
-            else if (_device != null && MappingType == PdoMappingType.TxPdoMapping)
+            else if (_device != null && MappingType == PdoMappingType.TxPdo)
             {
                 treeList1.OptionsBehavior.Editable = _device.PdoMapping.IsTxPdosEditable;
                 if (_device.PdoMapping.IsTxPdosEditable)
@@ -228,14 +228,14 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ov
 
             // Read-only mappings get the "cannot edit" background on every cell, painted over the
             // shared agent's drawing.
-            if (MappingType == PdoMappingType.RxPdoMapping)
+            if (MappingType == PdoMappingType.RxPdo)
             {
                 if (!_device.PdoMapping.IsRxPdosEditable)
                 {
                     e.Appearance.BackColor = AutoColorDefine.FromSkin.CANNOT_EDIT_BACK;
                 }
             }
-            else if (MappingType == PdoMappingType.TxPdoMapping)
+            else if (MappingType == PdoMappingType.TxPdo)
             {
                 if (!_device.PdoMapping.IsTxPdosEditable)
                 {
@@ -255,7 +255,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ov
 
             e.RepositoryItem = vm.CustomNodeCellEdit(fieldName, UiState);
 
-            if (vm.MappingType == PdoMappingType.RxPdoMapping)
+            if (vm.MappingType == PdoMappingType.RxPdo)
             {
                 if (!_device.PdoMapping.IsRxPdosEditable)
                 {
@@ -270,7 +270,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ov
                     e.RepositoryItem.Enabled = true;
                 }
             }
-            else if (vm.MappingType == PdoMappingType.TxPdoMapping)
+            else if (vm.MappingType == PdoMappingType.TxPdo)
             {
                 if (!_device.PdoMapping.IsTxPdosEditable)
                 {
@@ -323,13 +323,13 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ov
 
             // Double-click editing is blocked for Rx and Tx mappings that the device marks as not
             // editable. Other mapping types fall through to the hit test.
-            if (MappingType == PdoMappingType.RxPdoMapping
+            if (MappingType == PdoMappingType.RxPdo
                 && !_device.PdoMapping.IsRxPdosEditable)
             {
                 return;
             }
 
-            if (MappingType == PdoMappingType.TxPdoMapping
+            if (MappingType == PdoMappingType.TxPdo
                 && !_device.PdoMapping.IsTxPdosEditable)
             {
                 return;
@@ -390,11 +390,11 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ov
         {
             enabled = IsEnabled && enabled;
 
-            if (MappingType == PdoMappingType.RxPdoMapping)
+            if (MappingType == PdoMappingType.RxPdo)
             {
                 enabled = _device.PdoMapping.IsRxPdosEditable && enabled;
             }
-            else if (MappingType == PdoMappingType.TxPdoMapping)
+            else if (MappingType == PdoMappingType.TxPdo)
             {
                 enabled = _device.PdoMapping.IsTxPdosEditable && enabled;
             }

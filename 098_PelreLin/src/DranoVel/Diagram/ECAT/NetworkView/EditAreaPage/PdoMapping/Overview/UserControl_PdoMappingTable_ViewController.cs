@@ -45,10 +45,10 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
             {
                 switch (MappingType)
                 {
-                    case PdoMappingType.Tx:
+                    case PdoMappingType.TxPdo:
                         return _device.PdoMapping.TxPdos;
 
-                    case PdoMappingType.Rx:
+                    case PdoMappingType.RxPdo:
                         return _device.PdoMapping.RxPdos;
 
                     // Any other mapping type gives null, which callers do not check.
