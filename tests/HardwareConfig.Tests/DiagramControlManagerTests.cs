@@ -30,11 +30,6 @@ namespace HardwareConfig.Tests
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "DiagramControlManagerTests", Guid.NewGuid().ToString("N"));
 
-        static DiagramControlManagerTests()
-        {
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ProgramData")))
-                Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "DiagramControlManagerTests", Guid.NewGuid().ToString("N"), "ProgramData"));
-        }
 
         public void Dispose()
         {
@@ -66,18 +61,7 @@ namespace HardwareConfig.Tests
         [Fact]
         public void ShowsTheStationTagViewOnce()
         {
-            string ddf = @"<DDF>
-  <Product><OrigVersion FWVer=""1.00""><ProdIdent VendorCode=""0x01"" ProdClass=""PLC"" ProdSeries=""AS"" ProdType=""AS324MT"" ProdCode=""0x3206"" CheckUnit=""0"" ProdaliasLen=""0"" /><ProdDescr ProdFuncName=""CPU"" ProdDescrName=""CPU"" ProdBriefName=""CPU"" /><ProdAppear ProdWidth=""1"" /><DataExch MaxParamToD=""0"" /></OrigVersion></Product>
-  <Parameter><OrigVersion FWVer=""1.00""><Param><Param-615 Name=""CAN port working mode"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0003"" Min=""0x0000"" Default=""0x0000"" Address=""0x0000"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /></Param></OrigVersion></Parameter>
-  <UserDefine><PLC><OrigVersion FWVer=""1.00""><MachineCode /><Mode><Item Id=""1"" Name=""MainModuleOnAS200"" GroupAttr="""" /><Item Id=""2"" Name=""NormalModuleOnAHBasedBoard"" GroupAttr="""" /><Item Id=""3"" Name=""NormalModule"" GroupAttr="""" /></Mode></OrigVersion></PLC></UserDefine>
-</DDF>";
-            var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(ddf));
-            var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
-            var path = Path.Combine(folder, "00013206.ddf");
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(path, "0.6\n" + xml.Insert(count, count.ToString()));
-            Assert.True(DiaReader.ImportDescriptionFromFilePath(FileTypeCode.DDF, path).Result);
-            var cpuId = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = "0x3206" }).ReturnValue;
+            var cpuId = AsDescriptionFiles.Install(folder, "0x3206", "AS324MT", "CPU");
 
             var station = new Station_AS(Guid.NewGuid(), cpuId, null, (id, buffered) => (folder, folder), new BindingListEx<ProjectTreeCustomNodeBase>(), default);
             using (var form = new Form())

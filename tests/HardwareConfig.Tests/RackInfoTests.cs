@@ -22,12 +22,6 @@ namespace HardwareConfig.Tests
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "RackInfoTests", Guid.NewGuid().ToString("N"));
 
-        static RackInfoTests()
-        {
-            // The description database follows ProgramData.
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ProgramData")))
-                Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "RackInfoTests", Guid.NewGuid().ToString("N"), "ProgramData"));
-        }
 
         public void Dispose()
         {
@@ -35,32 +29,7 @@ namespace HardwareConfig.Tests
                 Directory.Delete(folder, true);
         }
 
-        private static string Ddf(string code, string type, string function) => $@"<DDF>
-  <Product>
-    <OrigVersion FWVer=""1.00"">
-      <ProdIdent VendorCode=""0x01"" ProdClass=""PLC"" ProdSeries=""AS"" ProdType=""{type}"" ProdCode=""{code}"" CheckUnit=""0"" ProdaliasLen=""0"" />
-      <ProdDescr ProdFuncName=""{function}"" ProdDescrName=""{type}"" ProdBriefName=""{type}"" />
-      <ProdAppear ProdWidth=""1"" />
-      <DataExch MaxParamToD=""0"" />
-    </OrigVersion>
-  </Product>
-  <Parameter><OrigVersion FWVer=""1.00""><Param><Param-4 Name=""I/O allocation at power on"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0002"" Min=""0x0000"" Default=""0x0000"" Address=""0x0001"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-615 Name=""CAN port working mode"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0003"" Min=""0x0000"" Default=""0x0000"" Address=""0x0000"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /></Param></OrigVersion></Parameter>
-  <UserDefine><PLC><OrigVersion FWVer=""1.00""><InstallRestrictions><Module Position=""2"" SupportGroup=""0"" /><CPU RSlotCount=""8"" LSlotCount=""0"" /></InstallRestrictions><MachineCode /><Mode><Item Id=""1"" Name=""MainModuleOnAS200"" GroupAttr="""" /><Item Id=""2"" Name=""NormalModuleOnAHBasedBoard"" GroupAttr="""" /><Item Id=""3"" Name=""NormalModule"" GroupAttr="""" /></Mode></OrigVersion></PLC></UserDefine>
-</DDF>";
 
-        /// <summary>Installs a DDF as the file manager does and gives its device id.</summary>
-        private int Install(string code, string type, string function)
-        {
-            var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Ddf(code, type, function)));
-            var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
-            var path = Path.Combine(folder, "0001" + code.Substring(2) + ".ddf");
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(path, "0.6\n" + xml.Insert(count, count.ToString()));
-            Assert.True(DiaReader.ImportDescriptionFromFilePath(FileTypeCode.DDF, path).Result);
-            var id = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = code });
-            Assert.True(id.Result, id.ErrorMessage);
-            return id.ReturnValue;
-        }
 
         private static string[] Rows(System.Windows.Forms.Control view)
         {
@@ -71,8 +40,8 @@ namespace HardwareConfig.Tests
         [Fact]
         public void RackInfoListsTheRackModulesAndAModuleAddedToTheRack()
         {
-            var cpuId = Install("0x3205", "AS332T", "CPU");
-            var moduleId = Install("0x3281", "AS16AM10N", "DI");
+            var cpuId = AsDescriptionFiles.Install(folder, "0x3205", "AS332T", "CPU");
+            var moduleId = AsDescriptionFiles.Install(folder, "0x3281", "AS16AM10N", "DI");
             var node = new NodeInfo_AS(Guid.NewGuid(), cpuId, null, true, RoughProductSeries.AS300_AH300, null);
             var rack = node.RackInfoList.First();
 
