@@ -23,6 +23,21 @@ namespace PelreLin.DranoVel.Threading
         /// <summary>
         /// Runs callback on the captured thread: waits for it when synchronous, else queues it.
         /// </summary>
+        /// <summary>
+        /// Runs callback on the captured thread and waits for it; without a captured thread, here.
+        /// </summary>
+        public static void Do(SendOrPostCallback callback, object state = null)
+        {
+            if (context == null)
+            {
+                callback(state);
+            }
+            else
+            {
+                Invoke(callback, state, true);
+            }
+        }
+
         public static void Invoke(SendOrPostCallback callback, object state = null, bool synchronous = true)
         {
             if (synchronous)

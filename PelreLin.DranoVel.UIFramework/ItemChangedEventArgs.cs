@@ -14,6 +14,9 @@ namespace PelreLin.DranoVel.UIFramework
         public object Source { get; }
 
         public object Item { get; }
+
+        /// <summary>The item after the change (the Item).</summary>
+        public object NewItem => Item;
     }
 
     /// <summary>The selected item of a source before and after the change.</summary>

@@ -42,7 +42,7 @@ namespace PelreLin.DranoVel.UIFramework
             set { Set(ref glyph, value); }
         }
 
-        public string Key
+        public virtual string Key
         {
             get { return key; }
             set

@@ -5,7 +5,7 @@ namespace SolsaVel.Common.CustomUI
     /// <summary>
     /// Shows and closes the configurator's wait window around long work.
     /// </summary>
-    public static class MySplashScreenManager
+    public static partial class MySplashScreenManager
     {
         /// <summary>The wait window with the usual caption.</summary>
         public static void ShowForm()
@@ -21,6 +21,7 @@ namespace SolsaVel.Common.CustomUI
         public static void CloseForm()
         {
             SplashScreenManager.CloseDefaultWaitForm();
+            CloseSplashForm();
         }
     }
 }

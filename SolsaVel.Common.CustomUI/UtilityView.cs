@@ -6,7 +6,7 @@ namespace SolsaVel.Common.Utility
     /// <summary>
     /// Helpers for the configurator's editors.
     /// </summary>
-    public static class UtilityView
+    public static partial class UtilityView
     {
         /// <summary>
         /// Makes the lookup a plain drop-down list of the pairs: it shows each value text and its

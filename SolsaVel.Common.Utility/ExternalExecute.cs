@@ -3,7 +3,7 @@ namespace SolsaVel.Common.Utility
     /// <summary>
     /// The outside programs the suite starts.
     /// </summary>
-    public static class ExternalExecute
+    public static partial class ExternalExecute
     {
         public enum Soft
         {
@@ -23,6 +23,24 @@ namespace SolsaVel.Common.Utility
             PWCAT,
             SCM_BUILDER,
             SCMSoft,
+            // Members that the AH device view (005) names.
+            Enconfig,
+            Syconnet,
+            FirmwareUpdateTool,
+            // Members that the configurator (209) starts.
+            AsLcWizard,
+            Canopen,
+            Coww,
+            DCI,
+            DhcpServer,
+            Dnet,
+            Ecat,
+            EipBuilder,
+            EnConfig,
+            IpManager,
+            PingTester,
+            SCMsoft,
+            Sysnet,
         }
     }
 

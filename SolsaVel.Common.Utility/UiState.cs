@@ -36,5 +36,19 @@ namespace SolsaVel.Common.Utility
         Modifying,
         OnlineConnecting,
         View,
+        // Members that the AH project tree (016) names.
+        Monitor,
+        SimpleMonitor,
+        // The configurator's frame with no project open (209 HWCONFIG).
+        SoftwareFrame,
+        Down,
+        DesignMode,
+        ModbusRTU,
+        NewProject,
+        OpenDevice,
+        NoActiveDocument,
+        WaitUserCreateProject,
+        Up,
+        NoOpenDevice,
     }
 }

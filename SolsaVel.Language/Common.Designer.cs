@@ -36,6 +36,24 @@ namespace SolsaVel.Language {
         }
         
 
+        public static string Open {
+            get {
+                return ResourceManager.GetString("Open", resourceCulture);
+            }
+        }
+
+        public static string SaveAs {
+            get {
+                return ResourceManager.GetString("SaveAs", resourceCulture);
+            }
+        }
+
+        public static string State {
+            get {
+                return ResourceManager.GetString("State", resourceCulture);
+            }
+        }
+
         public static string Cancel {
             get {
                 return ResourceManager.GetString("Cancel", resourceCulture);
@@ -132,6 +150,12 @@ namespace SolsaVel.Language {
         public static string TaskFinished_Format {
             get {
                 return ResourceManager.GetString("TaskFinished_Format", resourceCulture);
+            }
+        }
+        
+        public static string ECAT_PdoHasNoEntry_WithParentheses {
+            get {
+                return ResourceManager.GetString("ECAT_PdoHasNoEntry_WithParentheses", resourceCulture);
             }
         }
         

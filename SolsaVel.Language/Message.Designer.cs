@@ -35,6 +35,198 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string AlreadyConnectedToEipBus {
+            get {
+                return ResourceManager.GetString("AlreadyConnectedToEipBus", resourceCulture);
+            }
+        }
+
+        public static string CONNECT_FAIL {
+            get {
+                return ResourceManager.GetString("CONNECT_FAIL", resourceCulture);
+            }
+        }
+
+        public static string EIPTheoreticalRateSuggest {
+            get {
+                return ResourceManager.GetString("EIPTheoreticalRateSuggest", resourceCulture);
+            }
+        }
+
+        public static string RemoveEipNodeConfirm {
+            get {
+                return ResourceManager.GetString("RemoveEipNodeConfirm", resourceCulture);
+            }
+        }
+
+        public static string ALL_DONE {
+            get {
+                return ResourceManager.GetString("ALL_DONE", resourceCulture);
+            }
+        }
+
+        public static string AhCpu5X1CannotBeOdd {
+            get {
+                return ResourceManager.GetString("AhCpu5X1CannotBeOdd", resourceCulture);
+            }
+        }
+
+        public static string AsRtuIpChanged {
+            get {
+                return ResourceManager.GetString("AsRtuIpChanged", resourceCulture);
+            }
+        }
+
+        public static string CompatibleEdsFileIsUsed {
+            get {
+                return ResourceManager.GetString("CompatibleEdsFileIsUsed", resourceCulture);
+            }
+        }
+
+        public static string ConfirmToRemoveSlaves {
+            get {
+                return ResourceManager.GetString("ConfirmToRemoveSlaves", resourceCulture);
+            }
+        }
+
+        public static string Device {
+            get {
+                return ResourceManager.GetString("Device", resourceCulture);
+            }
+        }
+
+        public static string DeviceParameter {
+            get {
+                return ResourceManager.GetString("DeviceParameter", resourceCulture);
+            }
+        }
+
+        public static string DonotChangeMasterNodeIpAddr {
+            get {
+                return ResourceManager.GetString("DonotChangeMasterNodeIpAddr", resourceCulture);
+            }
+        }
+
+        public static string DonotChangeScannerName {
+            get {
+                return ResourceManager.GetString("DonotChangeScannerName", resourceCulture);
+            }
+        }
+
+        public static string DownloadHwGeneralFail {
+            get {
+                return ResourceManager.GetString("DownloadHwGeneralFail", resourceCulture);
+            }
+        }
+
+        public static string DownloadingEipDataExchange {
+            get {
+                return ResourceManager.GetString("DownloadingEipDataExchange", resourceCulture);
+            }
+        }
+
+        public static string EIP_Download_NoTasksToPerform {
+            get {
+                return ResourceManager.GetString("EIP_Download_NoTasksToPerform", resourceCulture);
+            }
+        }
+
+        public static string EipDuplicateIpAddr {
+            get {
+                return ResourceManager.GetString("EipDuplicateIpAddr", resourceCulture);
+            }
+        }
+
+        public static string EipSameSpeIpAddr {
+            get {
+                return ResourceManager.GetString("EipSameSpeIpAddr", resourceCulture);
+            }
+        }
+
+        public static string Eip_CanRtuAndEipRtuCannotCoexist {
+            get {
+                return ResourceManager.GetString("Eip_CanRtuAndEipRtuCannotCoexist", resourceCulture);
+            }
+        }
+
+        public static string Eip_CannotDownloadParameters_Format {
+            get {
+                return ResourceManager.GetString("Eip_CannotDownloadParameters_Format", resourceCulture);
+            }
+        }
+
+        public static string Eip_ScanningRtuModules {
+            get {
+                return ResourceManager.GetString("Eip_ScanningRtuModules", resourceCulture);
+            }
+        }
+
+        public static string Eip_ScanningRtuModules_Failed {
+            get {
+                return ResourceManager.GetString("Eip_ScanningRtuModules_Failed", resourceCulture);
+            }
+        }
+
+        public static string EnterNewIPAddr {
+            get {
+                return ResourceManager.GetString("EnterNewIPAddr", resourceCulture);
+            }
+        }
+
+        public static string EnterNewName {
+            get {
+                return ResourceManager.GetString("EnterNewName", resourceCulture);
+            }
+        }
+
+        public static string ExternalSoftRequiresCommgrSetting {
+            get {
+                return ResourceManager.GetString("ExternalSoftRequiresCommgrSetting", resourceCulture);
+            }
+        }
+
+        public static string NO_COMMUNICATION_MANAGER {
+            get {
+                return ResourceManager.GetString("NO_COMMUNICATION_MANAGER", resourceCulture);
+            }
+        }
+
+        public static string OnlineNoMatchAskEipDownload {
+            get {
+                return ResourceManager.GetString("OnlineNoMatchAskEipDownload", resourceCulture);
+            }
+        }
+
+        public static string ReDownloadSuccess {
+            get {
+                return ResourceManager.GetString("ReDownloadSuccess", resourceCulture);
+            }
+        }
+
+        public static string RemoveEipBusorConnectionConfirm {
+            get {
+                return ResourceManager.GetString("RemoveEipBusorConnectionConfirm", resourceCulture);
+            }
+        }
+
+        public static string SAME_IP {
+            get {
+                return ResourceManager.GetString("SAME_IP", resourceCulture);
+            }
+        }
+
+        public static string SelectEthernetDriverToCommunication {
+            get {
+                return ResourceManager.GetString("SelectEthernetDriverToCommunication", resourceCulture);
+            }
+        }
+
+        public static string UpdateFailed {
+            get {
+                return ResourceManager.GetString("UpdateFailed", resourceCulture);
+            }
+        }
+
         public static string EsiMessage {
             get {
                 return ResourceManager.GetString("EsiMessage", resourceCulture);
@@ -1928,5 +2120,292 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string AhRackRightNoAvailableSlot {
+            get {
+                return ResourceManager.GetString("AhRackRightNoAvailableSlot", resourceCulture);
+            }
+        }
+        
+        public static string AhScanDefaultModuleParameter {
+            get {
+                return ResourceManager.GetString("AhScanDefaultModuleParameter", resourceCulture);
+            }
+        }
+        
+        public static string Dnp3DataPointSetOverlapsFollowing {
+            get {
+                return ResourceManager.GetString("Dnp3DataPointSetOverlapsFollowing", resourceCulture);
+            }
+        }
+        
+        public static string FwTooOldCannotGetLowPortStatus {
+            get {
+                return ResourceManager.GetString("FwTooOldCannotGetLowPortStatus", resourceCulture);
+            }
+        }
+        
+        public static string RackVersion {
+            get {
+                return ResourceManager.GetString("RackVersion", resourceCulture);
+            }
+        }
+        
+        public static string SetRunFail {
+            get {
+                return ResourceManager.GetString("SetRunFail", resourceCulture);
+            }
+        }
+        
+        public static string SetStopFail {
+            get {
+                return ResourceManager.GetString("SetStopFail", resourceCulture);
+            }
+        }
+        
+        public static string SlotAreadyHasModule {
+            get {
+                return ResourceManager.GetString("SlotAreadyHasModule", resourceCulture);
+            }
+        }
+        
+        public static string ConfirmToRemoveNetwork {
+            get {
+                return ResourceManager.GetString("ConfirmToRemoveNetwork", resourceCulture);
+            }
+        }
+        
+        public static string AddingStation {
+            get {
+                return ResourceManager.GetString("AddingStation", resourceCulture);
+            }
+        }
+        
+        public static string BoardCountError {
+            get {
+                return ResourceManager.GetString("BoardCountError", resourceCulture);
+            }
+        }
+        
+        public static string CableCountError {
+            get {
+                return ResourceManager.GetString("CableCountError", resourceCulture);
+            }
+        }
+        
+        public static string CheckClosePurchasingList {
+            get {
+                return ResourceManager.GetString("CheckClosePurchasingList", resourceCulture);
+            }
+        }
+        
+        public static string CheckSaveProject {
+            get {
+                return ResourceManager.GetString("CheckSaveProject", resourceCulture);
+            }
+        }
+        
+        public static string CloseOtherBuilder {
+            get {
+                return ResourceManager.GetString("CloseOtherBuilder", resourceCulture);
+            }
+        }
+        
+        public static string DirectoryDoesNotExist {
+            get {
+                return ResourceManager.GetString("DirectoryDoesNotExist", resourceCulture);
+            }
+        }
+        
+        public static string EdsFileIsMissing {
+            get {
+                return ResourceManager.GetString("EdsFileIsMissing", resourceCulture);
+            }
+        }
+        
+        public static string ExternalBundledSoftwareNotInstalled {
+            get {
+                return ResourceManager.GetString("ExternalBundledSoftwareNotInstalled", resourceCulture);
+            }
+        }
+        
+        public static string ExternalSoftwareNotInstalled {
+            get {
+                return ResourceManager.GetString("ExternalSoftwareNotInstalled", resourceCulture);
+            }
+        }
+        
+        public static string FloatingError {
+            get {
+                return ResourceManager.GetString("FloatingError", resourceCulture);
+            }
+        }
+        
+        public static string ForceDeviceClosingCheck {
+            get {
+                return ResourceManager.GetString("ForceDeviceClosingCheck", resourceCulture);
+            }
+        }
+        
+        public static string IoddHasBeenReload {
+            get {
+                return ResourceManager.GetString("IoddHasBeenReload", resourceCulture);
+            }
+        }
+        
+        public static string IsNeedPromptMessageForEnableDataExchange {
+            get {
+                return ResourceManager.GetString("IsNeedPromptMessageForEnableDataExchange", resourceCulture);
+            }
+        }
+        
+        public static string LoadProjectFail {
+            get {
+                return ResourceManager.GetString("LoadProjectFail", resourceCulture);
+            }
+        }
+        
+        public static string MessageTurnOffExternalSoftwareToCloseTab {
+            get {
+                return ResourceManager.GetString("MessageTurnOffExternalSoftwareToCloseTab", resourceCulture);
+            }
+        }
+        
+        public static string MessageTurnOffExternalSoftwareToSwitchTab {
+            get {
+                return ResourceManager.GetString("MessageTurnOffExternalSoftwareToSwitchTab", resourceCulture);
+            }
+        }
+        
+        public static string MessageTurnOffOnlineModeFirstToCloseTab {
+            get {
+                return ResourceManager.GetString("MessageTurnOffOnlineModeFirstToCloseTab", resourceCulture);
+            }
+        }
+        
+        public static string MultipleHwRunningAlarm {
+            get {
+                return ResourceManager.GetString("MultipleHwRunningAlarm", resourceCulture);
+            }
+        }
+        
+        public static string NeverSaveProject {
+            get {
+                return ResourceManager.GetString("NeverSaveProject", resourceCulture);
+            }
+        }
+        
+        public static string NeverSaveProjectBeforeOpenSoftware {
+            get {
+                return ResourceManager.GetString("NeverSaveProjectBeforeOpenSoftware", resourceCulture);
+            }
+        }
+        
+        public static string NotFoundProductManual {
+            get {
+                return ResourceManager.GetString("NotFoundProductManual", resourceCulture);
+            }
+        }
+        
+        public static string OnlineCannotClose {
+            get {
+                return ResourceManager.GetString("OnlineCannotClose", resourceCulture);
+            }
+        }
+        
+        public static string OperationNotSupportedByCommgrSimulator {
+            get {
+                return ResourceManager.GetString("OperationNotSupportedByCommgrSimulator", resourceCulture);
+            }
+        }
+        
+        public static string ProjectBeenModifedByOldSoftwareWarning {
+            get {
+                return ResourceManager.GetString("ProjectBeenModifedByOldSoftwareWarning", resourceCulture);
+            }
+        }
+        
+        public static string ProjectDirectory {
+            get {
+                return ResourceManager.GetString("ProjectDirectory", resourceCulture);
+            }
+        }
+        
+        public static string ProjectWillNotLoad {
+            get {
+                return ResourceManager.GetString("ProjectWillNotLoad", resourceCulture);
+            }
+        }
+        
+        public static string RemoveAllStationConfirm {
+            get {
+                return ResourceManager.GetString("RemoveAllStationConfirm", resourceCulture);
+            }
+        }
+        
+        public static string SaveBeforeOpenSoftware {
+            get {
+                return ResourceManager.GetString("SaveBeforeOpenSoftware", resourceCulture);
+            }
+        }
+        
+        public static string SaveSuccess {
+            get {
+                return ResourceManager.GetString("SaveSuccess", resourceCulture);
+            }
+        }
+        
+        public static string ScanningStation {
+            get {
+                return ResourceManager.GetString("ScanningStation", resourceCulture);
+            }
+        }
+        
+        public static string SelectEthernetDriver {
+            get {
+                return ResourceManager.GetString("SelectEthernetDriver", resourceCulture);
+            }
+        }
+        
+        public static string TestVersionLoad {
+            get {
+                return ResourceManager.GetString("TestVersionLoad", resourceCulture);
+            }
+        }
+        
+        public static string TestVersionSave {
+            get {
+                return ResourceManager.GetString("TestVersionSave", resourceCulture);
+            }
+        }
+        
+        public static string TryRemittingEds {
+            get {
+                return ResourceManager.GetString("TryRemittingEds", resourceCulture);
+            }
+        }
+        
+        public static string UpdatingInformation {
+            get {
+                return ResourceManager.GetString("UpdatingInformation", resourceCulture);
+            }
+        }
+        
+        public static string WaitOtherHwLoad {
+            get {
+                return ResourceManager.GetString("WaitOtherHwLoad", resourceCulture);
+            }
+        }
+        
+        public static string WrongConfiguration {
+            get {
+                return ResourceManager.GetString("WrongConfiguration", resourceCulture);
+            }
+        }
+        
+        public static string WrongDataExchangeSetting_FixFirst {
+            get {
+                return ResourceManager.GetString("WrongDataExchangeSetting_FixFirst", resourceCulture);
+            }
+        }
     }
 }

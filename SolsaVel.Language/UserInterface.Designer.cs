@@ -35,9 +35,129 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string Network_UiNotConnectedToTopology {
+            get {
+                return ResourceManager.GetString("Network_UiNotConnectedToTopology", resourceCulture);
+            }
+        }
+
+        public static string CIPConnectionUsed {
+            get {
+                return ResourceManager.GetString("CIPConnectionUsed", resourceCulture);
+            }
+        }
+
+        public static string ChangeIpAddr {
+            get {
+                return ResourceManager.GetString("ChangeIpAddr", resourceCulture);
+            }
+        }
+
+        public static string EipAdapterScan {
+            get {
+                return ResourceManager.GetString("EipAdapterScan", resourceCulture);
+            }
+        }
+
+        public static string EipRtuIoScan {
+            get {
+                return ResourceManager.GetString("EipRtuIoScan", resourceCulture);
+            }
+        }
+
+        public static string From {
+            get {
+                return ResourceManager.GetString("From", resourceCulture);
+            }
+        }
+
+        public static string NewNetwork {
+            get {
+                return ResourceManager.GetString("NewNetwork", resourceCulture);
+            }
+        }
+
+        public static string RemoteAddress {
+            get {
+                return ResourceManager.GetString("RemoteAddress", resourceCulture);
+            }
+        }
+
+        public static string TCPConnectionUsed {
+            get {
+                return ResourceManager.GetString("TCPConnectionUsed", resourceCulture);
+            }
+        }
+
         public static string ErrorMessage {
             get {
                 return ResourceManager.GetString("ErrorMessage", resourceCulture);
+            }
+        }
+
+        public static string Length {
+            get {
+                return ResourceManager.GetString("Length", resourceCulture);
+            }
+        }
+
+        public static string EipScannerColumn {
+            get {
+                return ResourceManager.GetString("EipScannerColumn", resourceCulture);
+            }
+        }
+
+        public static string Arrow {
+            get {
+                return ResourceManager.GetString("Arrow", resourceCulture);
+            }
+        }
+
+        public static string EipAdapterColumn {
+            get {
+                return ResourceManager.GetString("EipAdapterColumn", resourceCulture);
+            }
+        }
+
+        public static string EipParameter {
+            get {
+                return ResourceManager.GetString("EipParameter", resourceCulture);
+            }
+        }
+
+        public static string DeviceParameter {
+            get {
+                return ResourceManager.GetString("DeviceParameter", resourceCulture);
+            }
+        }
+
+        public static string ParamBackup {
+            get {
+                return ResourceManager.GetString("ParamBackup", resourceCulture);
+            }
+        }
+
+        public static string Information {
+            get {
+                return ResourceManager.GetString("Information", resourceCulture);
+            }
+        }
+
+        public static string Rename {
+            get {
+                return ResourceManager.GetString("Rename", resourceCulture);
+            }
+        }
+
+        public static string To {
+            get {
+                return ResourceManager.GetString("To", resourceCulture);
+            }
+        }
+
+        public static string Network_UiConnectedToTopology {
+            get {
+                return ResourceManager.GetString("Network_UiConnectedToTopology", resourceCulture);
             }
         }
 
@@ -910,5 +1030,130 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string RackWidth_Format {
+            get {
+                return ResourceManager.GetString("RackWidth_Format", resourceCulture);
+            }
+        }
+        
+        public static string Popup_Add {
+            get {
+                return ResourceManager.GetString("Popup_Add", resourceCulture);
+            }
+        }
+        
+        public static string Popup_ShowRackVersion {
+            get {
+                return ResourceManager.GetString("Popup_ShowRackVersion", resourceCulture);
+            }
+        }
+        
+        public static string Popup_InsertDevice {
+            get {
+                return ResourceManager.GetString("Popup_InsertDevice", resourceCulture);
+            }
+        }
+        
+        public static string Popup_AddGroup {
+            get {
+                return ResourceManager.GetString("Popup_AddGroup", resourceCulture);
+            }
+        }
+        
+        public static string Popup_RemoveGroup {
+            get {
+                return ResourceManager.GetString("Popup_RemoveGroup", resourceCulture);
+            }
+        }
+        
+        public static string Popup_RemoveNetwork {
+            get {
+                return ResourceManager.GetString("Popup_RemoveNetwork", resourceCulture);
+            }
+        }
+        
+        public static string PdoMapping {
+            get {
+                return ResourceManager.GetString("PdoMapping", resourceCulture);
+            }
+        }
+        
+        public static string Export {
+            get {
+                return ResourceManager.GetString("Export", resourceCulture);
+            }
+        }
+        
+        public static string ForTestingPurposesOnly {
+            get {
+                return ResourceManager.GetString("ForTestingPurposesOnly", resourceCulture);
+            }
+        }
+        
+        public static string Offline {
+            get {
+                return ResourceManager.GetString("Offline", resourceCulture);
+            }
+        }
+        
+        public static string Online {
+            get {
+                return ResourceManager.GetString("Online", resourceCulture);
+            }
+        }
+        
+        public static string PartListBoardErrorMessage {
+            get {
+                return ResourceManager.GetString("PartListBoardErrorMessage", resourceCulture);
+            }
+        }
+        
+        public static string PartListCableErrorMessage {
+            get {
+                return ResourceManager.GetString("PartListCableErrorMessage", resourceCulture);
+            }
+        }
+        
+        public static string PartSetting {
+            get {
+                return ResourceManager.GetString("PartSetting", resourceCulture);
+            }
+        }
+        
+        public static string Relay {
+            get {
+                return ResourceManager.GetString("Relay", resourceCulture);
+            }
+        }
+        
+        public static string Saving {
+            get {
+                return ResourceManager.GetString("Saving", resourceCulture);
+            }
+        }
+        
+        public static string Topology {
+            get {
+                return ResourceManager.GetString("Topology", resourceCulture);
+            }
+        }
+        
+        public static string TotalCable {
+            get {
+                return ResourceManager.GetString("TotalCable", resourceCulture);
+            }
+        }
+        
+        public static string Totalboard {
+            get {
+                return ResourceManager.GetString("Totalboard", resourceCulture);
+            }
+        }
+        
+        public static string Transistor {
+            get {
+                return ResourceManager.GetString("Transistor", resourceCulture);
+            }
+        }
     }
 }

@@ -65,7 +65,7 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 NodeId = nodeId,
                 BarAction = CommunicationAction.Download,
-                ProtocolType = SolsaVel.ProjectFile.V0008.ProtocolType.FixedFormat,
+                ProtocolType = SolsaVel.Define.Enum.ProtocolType.FixedFormat,
                 TaskTab = ActionDialogTaskTab.Download
             };
             RaiseNotify_OpenActionDialog(args);
@@ -108,7 +108,7 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 NodeId = nodeId,
                 BarAction = CommunicationAction.Scan,
-                ProtocolType = SolsaVel.ProjectFile.V0008.ProtocolType.FixedFormat,
+                ProtocolType = SolsaVel.Define.Enum.ProtocolType.FixedFormat,
                 TaskTab = ActionDialogTaskTab.Download
             };
             // Scan reports success only if the dialog closes with OK. Download returns true as
@@ -221,7 +221,7 @@ namespace Obledex.Diagram.AH.DeviceView
             }
 
             // A null CanSelect counts as not selectable.
-            if (item.CanSelect.HasValue && item.CanSelect.Value)
+            if (item.CanSelect)
             {
                 return item;
             }
@@ -233,7 +233,7 @@ namespace Obledex.Diagram.AH.DeviceView
             {
                 result = item.ParentItem;
                 item = item.ParentItem;
-                if (item.CanSelect.HasValue && item.CanSelect.Value)
+                if (item.CanSelect)
                 {
                     break;
                 }
@@ -263,7 +263,8 @@ namespace Obledex.Diagram.AH.DeviceView
                 })
                 .ToList();
 
-            Point sourcePoint = GetMousePoint(new Point(e.Location.X, e.Location.Y));
+            System.Windows.Point mousePoint = GetMousePoint(new Point(e.Location.X, e.Location.Y));
+            Point sourcePoint = new Point((int)mousePoint.X, (int)mousePoint.Y);
 
             // Rack entities are never returned from a hit, even when they were hit, so a click on
             // a rack resolves to something inside or around it.
@@ -609,7 +610,7 @@ namespace Obledex.Diagram.AH.DeviceView
                     // is tested. For example "0400" gives 0x0400, and 0x0400 >> 10 & 1 is 1, so
                     // Diagnosis is shown; "03FF" gives 0, so it is hidden. Because >> binds
                     // tighter than &, the shift happens before the mask.
-                    if (((StringExtension.ConvertHexStringToUInt16(moduleCode) >> 10 & 0x01) == 0x01))
+                    if (((moduleCode.ConvertHexStringToUInt16() >> 10 & 0x01) == 0x01))
                     {
                         this.barButtonItem_Diagnosis.Visibility = BarItemVisibility.Always;
                     }

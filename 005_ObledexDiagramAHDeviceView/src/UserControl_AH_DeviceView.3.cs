@@ -241,7 +241,7 @@ namespace Obledex.Diagram.AH.DeviceView
         /// </summary>
         private void DiagramControl_ItemsMoving(object sender, DiagramItemsMovingEventArgs e)
         {
-            foreach (MovingItem item in e.Items)
+            foreach (DiagramItem item in e.Items)
             {
                 item.HighlightNewParent = false;
             }

@@ -333,7 +333,7 @@ namespace Obledex.Diagram.AH.DeviceView
                 if (isReplaceAll)
                 {
                     GlobalMyEventHandlerNotify.ResumeNotify();
-                    Redraw(restoreSelection: true);
+                    Redraw(true);
                 }
             }
         }

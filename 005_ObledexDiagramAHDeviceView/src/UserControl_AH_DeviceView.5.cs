@@ -260,7 +260,7 @@ namespace Obledex.Diagram.AH.DeviceView
 
             //如果啟動確認視窗
             if (EnvironmentSettingInfo.Instance.GeneralInfo.EnablePromptConfirmation
-                && MyRestrictMessageBox.ShowDialog(Message.RemoveModuleConfirm, Language.Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No)
+                && MyRestrictMessageBox.ShowDialog(Message.RemoveModuleConfirm, SolsaVel.Language.Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No)
             {
                 return false;
             }

@@ -599,11 +599,11 @@ namespace Obledex.Diagram.AH.DeviceView
             // use the general command.
             if (module.FieldBus.HardwareConfiguration is AhXxEmc)
             {
-                result = ahSeries.SetAhEmcModuleOperationStatus(slaveID, OperationStatus.Run, rackNo, slotNo, false);
+                result = ahSeries.SetAhEmcModuleOperationStatus(slaveID, OperationStatus.RUN, rackNo, slotNo, false);
             }
             else
             {
-                result = ahSeries.SetOperationStatus(slaveID, OperationStatus.Run, rackNo, slotNo, false);
+                result = ahSeries.SetOperationStatus(slaveID, OperationStatus.RUN, rackNo, slotNo, false);
             }
 
             // On failure, the message is logged and shown to the user, and it names the module.

@@ -294,23 +294,23 @@ namespace Obledex.Diagram.AH.DeviceView
                 {
                     switch (item.ExternalBuilder)
                     {
-                        case ExternalExecute.Soft.DeviceNet:
+                        case ExternalExecute.Soft.DEVICENET_BUILDER:
                             CreateBarButtonItemWithTag(BarItemAction.DEVICENET_BUILDER, BarButtonItem_DeviceNet_ItemClick, Resources.window_16x16);
                             break;
 
-                        case ExternalExecute.Soft.CanOpen:
+                        case ExternalExecute.Soft.CANOPEN_BUILDER:
                             CreateBarButtonItemWithTag(BarItemAction.CANOPEN_BUILDER, BarButtonItem_Canopen_ItemClick, Resources.window_16x16);
                             break;
 
-                        case ExternalExecute.Soft.ETHERNET_IP:
+                        case ExternalExecute.Soft.EIP_BUILDER:
                             CreateBarButtonItemWithTag(BarItemAction.EIP_BUILDER, BarButtonItem_Eip_ItemClick, Resources.window_16x16);
                             break;
 
-                        case ExternalExecute.Soft.ETHERCAT:
+                        case ExternalExecute.Soft.ECAT_BUILDER:
                             CreateBarButtonItemWithTag(BarItemAction.EtherCAT, BarButtonItem_Ecat_ItemClick, Resources.window_16x16);
                             break;
 
-                        case ExternalExecute.Soft.Scmsoft:
+                        case ExternalExecute.Soft.SCMSoft:
                             CreateBarButtonItemWithTag(BarItemAction.SCMSOFT, BarButtonItem_Scmsoft_ItemClick, Resources.window_16x16);
                             break;
 
@@ -474,7 +474,7 @@ namespace Obledex.Diagram.AH.DeviceView
             // The AH000 series shows and enables only the EtherCAT entry and returns, skipping the
             // builder lists entirely. The disable on the previous lines is undone at once by
             // ShowMenuEcatBuilder.
-            if (moduleBase.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries == RoughProductSeries.AH000)
+            if (moduleBase.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries == SolsaVel.Define.Enum.RoughProductSeries.AH000)
             {
                 barButtonItem_Ecat.Visibility = BarItemVisibility.Always;
                 barButtonItem_Ecat.Enabled = false;
@@ -488,27 +488,27 @@ namespace Obledex.Diagram.AH.DeviceView
                 {
                     switch (item.ExternalBuilder)
                     {
-                        case ExternalExecute.Soft.DeviceNet:
+                        case ExternalExecute.Soft.DEVICENET_BUILDER:
                             barButtonItem_DeviceNet.Visibility = BarItemVisibility.Always;
                             barButtonItem_DeviceNet.Enabled = false;
                             break;
 
-                        case ExternalExecute.Soft.CanOpen:
+                        case ExternalExecute.Soft.CANOPEN_BUILDER:
                             barButtonItem_Canopen.Visibility = BarItemVisibility.Always;
                             barButtonItem_Canopen.Enabled = false;
                             break;
 
-                        case ExternalExecute.Soft.ETHERNET_IP:
+                        case ExternalExecute.Soft.EIP_BUILDER:
                             barButtonItem_Eip.Visibility = BarItemVisibility.Always;
                             barButtonItem_Eip.Enabled = false;
                             break;
 
-                        case ExternalExecute.Soft.ETHERCAT:
+                        case ExternalExecute.Soft.ECAT_BUILDER:
                             barButtonItem_Ecat.Visibility = BarItemVisibility.Always;
                             barButtonItem_Ecat.Enabled = false;
                             break;
 
-                        case ExternalExecute.Soft.Scmsoft:
+                        case ExternalExecute.Soft.SCMSoft:
                             barButtonItem_Scmsoft.Visibility = BarItemVisibility.Always;
                             barButtonItem_Scmsoft.Enabled = false;
                             break;
@@ -535,23 +535,23 @@ namespace Obledex.Diagram.AH.DeviceView
                 {
                     switch (item.ExternalBuilder)
                     {
-                        case ExternalExecute.Soft.DeviceNet:
+                        case ExternalExecute.Soft.DEVICENET_BUILDER:
                             ShowMenuDevicenetBuilder();
                             break;
 
-                        case ExternalExecute.Soft.CanOpen:
+                        case ExternalExecute.Soft.CANOPEN_BUILDER:
                             ShowMenuCanopenBuilder();
                             break;
 
-                        case ExternalExecute.Soft.ETHERNET_IP:
+                        case ExternalExecute.Soft.EIP_BUILDER:
                             ShowMenuEipBuilder();
                             break;
 
-                        case ExternalExecute.Soft.ETHERCAT:
+                        case ExternalExecute.Soft.ECAT_BUILDER:
                             ShowMenuEcatBuilder();
                             break;
 
-                        case ExternalExecute.Soft.Scmsoft:
+                        case ExternalExecute.Soft.SCMSoft:
                             ShowMenuScmsoft();
                             break;
 

@@ -345,13 +345,9 @@ namespace Obledex.Diagram.AH.DeviceView
                         // The model module is wrapped in a session and added to the rack
                         // container. Its events are subscribed right after, so later slot changes
                         // refresh this rack.
-                        diagramContainer.AddFirstModule(_nodeOperator, CreateSession(args.ModuleId));
-                        var slotTeamName = _nodeOperator.GetSlotTeamName(moduleId: args.ModuleId);
-                        diagramContainer.UpdateSlotNumber(moduleId: args.ModuleId, slotTeamName: slotTeamName);
+                        diagramContainer.AddModule(args.ModuleId);
 
                         SubscribeModuleEvent(nodeId,rackId, args.ModuleId);
-
-                        diagramContainer.LayoutChanged();
                     }
                     finally
                     {
@@ -379,13 +375,9 @@ namespace Obledex.Diagram.AH.DeviceView
                     {
                         var diagramContainers = this.diagramControl.Items.OfType<DiagramContainer_EntityRack>();
                         var diagramContainer = diagramContainers.Where(x => x.RackId == rackId).First();
-                        diagramContainer.AddModule(_nodeOperator, CreateSession(args.ModuleId));
-                        var slotTeamName = _nodeOperator.GetSlotTeamName(moduleId: args.ModuleId);
-                        diagramContainer.UpdateSlotNumber(moduleId: args.ModuleId, slotTeamName: slotTeamName);
+                        diagramContainer.AddModule(args.ModuleId);
 
                         SubscribeModuleEvent(nodeId, rackId, args.ModuleId);
-
-                        diagramContainer.LayoutChanged();
                     }
                     finally
                     {
@@ -414,17 +406,7 @@ namespace Obledex.Diagram.AH.DeviceView
                         var diagramContainers = this.diagramControl.Items.OfType<DiagramContainer_EntityRack>();
                         var diagramContainer = diagramContainers.Where(x => x.RackId == rackId).First();
 
-                        string moduleName = _nodeOperator.GetModuleDefinition(args.ModuleId).Name;
-                        string moduleUrl = _nodeOperator.GetModuleUrl(args.ModuleId);
-                        // A fresh module item is generated from the module URL and handed to
-                        // RemoveModule with the name, which gives back the module item it removed.
-                        DiagramContainer_ModuleBase diagramModuleContainer = DiagramModuleInfo.GenerateModule(_nodeOperator.AssemblyName, moduleUrl);
-                        diagramModuleContainer.UpdateAppearance();
-                        diagramModuleContainer = diagramContainer.RemoveModule(diagramModuleContainer, moduleName);
-
-                        var slotTeamName = _nodeOperator.GetSlotTeamName(args.ModuleId);
-                        diagramContainer.UpdateSlotNumber(moduleId: args.ModuleId, slotTeamName: slotTeamName);
-                        diagramContainer.LayoutChanged();
+                        diagramContainer.RemoveModule(args.ModuleId);
                     }
                     finally
                     {
@@ -450,9 +432,11 @@ namespace Obledex.Diagram.AH.DeviceView
                     this.diagramControl.BeginUpdate();
                     try
                     {
-                        var diagramContainers = this.diagramControl.Items.OfType<DiagramContainer_EntityRack>();
-                        var diagramContainer = diagramContainers.Where(x => x.RackId == rackId).First();
-                        diagramContainer.EnablePorts(args.PortsEnable, args.IsAligned);
+                        // The line leaving this rack's low port carries the port state that the error icon reads.
+                        foreach (var rackLine in this.diagramControl.Items.OfType<DiagramConnector_RackLine>().Where(x => x.RackId == rackId && x.IsMainRackLine == args.IsMainPort))
+                        {
+                            rackLine.PortRackLineState = args.PortState;
+                        }
                     }
                     finally
                     {

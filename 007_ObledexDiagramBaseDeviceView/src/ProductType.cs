@@ -40,5 +40,10 @@ namespace Obledex.Diagram.Base.DeviceView
         FunctionCard2,
         FunctionCardSlotModule,
         FunctionCardBoxModule,
+        // Members that the AH device view (005) names.
+        Couple,
+        ModuleNoDi,
+        ModuleToModule,
+        ModuleToRack,
     }
 }

@@ -15,6 +15,7 @@ using DevExpress.Utils;
 using SolsaVel.IProjectTreeManager;
 using SolsaVel.Common.Interface;
 using System.Collections.Specialized;
+using DevExpress.Diagram.Core;
 using DevExpress.Diagram.Core.Native;
 
 #pragma warning disable CS0657 // Not a valid attribute location for this declaration

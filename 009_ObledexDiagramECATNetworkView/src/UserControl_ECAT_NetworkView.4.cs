@@ -52,7 +52,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                                 // node's slot list no longer raises events into this view.
                                 if ((diagramNode.NodeInfo as NodeInfo_ECAT_DeviceBase).HasSlotsInfo)
                                 {
-                                    (((diagramNode.NodeInfo as NodeInfo_ECAT_DeviceBase).Slots) as SlotDictionary).SlotHasModuleList.CollectionChanged -= RtuSlotHasModuleList_CollectionChanged;
+                                    ((diagramNode.NodeInfo as NodeInfo_ECAT_DeviceBase).Slots).SlotHasModuleList.CollectionChanged -= RtuSlotHasModuleList_CollectionChanged;
                                 }
 
                                 scope.Items.Remove(diagramNode);

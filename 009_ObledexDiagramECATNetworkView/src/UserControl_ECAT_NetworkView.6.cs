@@ -72,7 +72,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                 return true;
             }
 
-            if (UiState != SolsaVel.Common.Utility.UiState.Enabled)
+            if (UiState != SolsaVel.Common.Utility.UiState.Normal)
             {
                 return false;
             }
@@ -162,7 +162,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
         public bool PasteForReal(Guid pasteOnDstNodeId, SolsaVel.ProjectFile.V0008.Port pasteOnDstPortType, bool forReal)
         {
-            if (UiState != SolsaVel.Common.Utility.UiState.Enabled)
+            if (UiState != SolsaVel.Common.Utility.UiState.Normal)
             {
                 return false;
             }

@@ -93,7 +93,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             }
 
             // A null CanSelect counts as not selectable.
-            if (item.CanSelect.HasValue && item.CanSelect.Value)
+            if (item.CanSelect && item.CanSelect)
             {
                 return item;
             }
@@ -106,7 +106,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
                 item = item.ParentItem;
 
-                if (item.CanSelect.HasValue && item.CanSelect.Value)
+                if (item.CanSelect && item.CanSelect)
                 {
                     break;
                 }
@@ -125,9 +125,9 @@ namespace Obledex.Diagram.ECAT.NetworkView
             hitInfo.Where(x =>
                 x.MatchHitInfo(y =>
                     {
-                        if (y.CanSelect.HasValue)
+                        if (y.CanSelect)
                         {
-                            if (y.CanSelect.Value)
+                            if (y.CanSelect)
                             {
                                 canSelectItemList.Add(y);
                                 return true;
@@ -233,7 +233,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                 }
 
                 // 如果不是MII port或是子Junction上邊天線的，則不處理
-                if (port.Port != EtherCATPort.Mii
+                if (!port.IsMii
                     || port.IsJunctionSubDevice
                    )
                 {
@@ -429,7 +429,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                         // 若item是該node的MII port，則可進行連接
                         else if (canSelectHoverItem is UiComponent.DiagramShape_Port port
                             && port.IsJunctionSubDevice == false
-                            && port.Port == EtherCATPort.Mii)
+                            && port.IsMii)
                         {
                             diagramControl.OptionsBehavior.ActiveTool = diagramControl.OptionsBehavior.ConnectorTool;
 
@@ -503,7 +503,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
                     // follows the mouse on every move.
                     _magneticConnector.BeginPoint = new PointFloat((float)sourcePoint.X, (float)sourcePoint.Y);
                     _magneticConnector.EndPoint = new PointFloat((float)fixedNodePoint.X, (float)fixedNodePoint.Y);
-                    _magneticConnector.EndItem = (IDiagramItem)fixedTargetPort;
+                    _magneticConnector.EndItem = fixedTargetPort;
 
                     targetCursor = Cursors.Default;
 

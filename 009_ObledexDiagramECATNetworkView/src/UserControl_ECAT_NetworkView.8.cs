@@ -148,9 +148,9 @@ namespace Obledex.Diagram.ECAT.NetworkView
                 // Right follows whichever port is drawn at the right centre, checked in the order
                 // Port1, Port2, Port3, and the first match wins. Left always follows Port0.
                 var currentNodeInfo_PortPosition = DiagramPortHelper.GetPosition(currentNodeContainer.NodeInfo);
-                var currentNodeInfo_Port1Position = currentNodeInfo_PortPosition.Port1Position;
-                var currentNodeInfo_Port2Position = currentNodeInfo_PortPosition.Port2Position;
-                var currentDevice_Port3Position = currentNodeInfo_PortPosition.Port3Position;
+                var currentNodeInfo_Port1Position = currentNodeInfo_PortPosition.portType_2;
+                var currentNodeInfo_Port2Position = currentNodeInfo_PortPosition.portType_3;
+                var currentDevice_Port3Position = currentNodeInfo_PortPosition.portType_4;
 
                 if (direction == Keys.Right)
                 {

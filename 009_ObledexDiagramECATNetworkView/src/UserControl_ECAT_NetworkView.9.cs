@@ -224,7 +224,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
             // Save As is hidden and disabled for projects started as a PC tool, and shown for
             // every other startup type.
-            bool isPcProject = ProjectInfo.StartupType == AppStartupMethod.PcTool;
+            bool isPcProject = SolsaVel.Define.Project.ProjectInfo.StartupType == SolsaVel.Define.Enum.AppStartupMethod.PcTool;
             File.SaveAs.Enabled = !isPcProject;
             File.SaveAs.Visibility = isPcProject ? BarItemVisibility.Never : BarItemVisibility.Always;
 

@@ -16,7 +16,7 @@ using SolsaVel.DescriptionFile.Parser.DeltaECAt;
 using SolsaVel.Network.Structure;
 using PelreLin.DIAStudio.CommonComponentAdapter;
 using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Communication;
-using PelreLin.DIAStudio.EtherCATComponentAdapter;
+using PelreLin.DranoVel.EtherCATComponentAdapter;
 using PelreLin.DIAStudio.Network.EtherCAT.Communication;
 using PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager;
 using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;

@@ -21,9 +21,9 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
     using PelreLin.DIAStudio.Network.EtherCAT;
     using PelreLin.DIAStudio.Network.EtherCAT.IoMapping;
     using PelreLin.DIAStudio.Network.EtherCAT.Communication;
-    using MasterTopologyParameter = PelreLin.DIAStudio.EtherCATComponentAdapter.MasterTopologyParameter;
-    using DeviceInfo = PelreLin.DIAStudio.EtherCATComponentAdapter.DeviceInfo;
-    using EtherCATMasterModuleType = PelreLin.DIAStudio.EtherCATComponentAdapter.EtherCATMasterModuleType;
+    using MasterTopologyParameter = PelreLin.DranoVel.EtherCATComponentAdapter.MasterTopologyParameter;
+    using DeviceInfo = PelreLin.DranoVel.EtherCATComponentAdapter.DeviceInfo;
+    using EtherCATMasterModuleType = PelreLin.DranoVel.EtherCATComponentAdapter.EtherCATMasterModuleType;
     using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Communication;
     using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events;
     using SolsaVel.Network.Structure;

@@ -1,7 +1,6 @@
 using DevExpress.XtraDiagram;
 using Obledex.Diagram.AS.DeviceView;
 using Obledex.Diagram.Shared;
-using Obledex.Diagram.Shared.Utils;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define.Enum;
 using SolsaVel.Language;
@@ -475,7 +474,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                     isAllOk = false;
                     // ErrorInfo2 holds structured messages when it is a CheckMessage list.
                     // Otherwise the plain ErrorMessage string is used.
-                    if (moduleBase.FieldBus.HardwareConfiguration.Compile.ErrorInfo2 is List<SolsaVel.Define.Module.CheckMessage> checkMessageList)
+                    if ((object)moduleBase.FieldBus.HardwareConfiguration.Compile.ErrorInfo2 is List<SolsaVel.Define.Module.CheckMessage> checkMessageList)
                     {
                         checkMessageList.ForEach(x =>
                         {

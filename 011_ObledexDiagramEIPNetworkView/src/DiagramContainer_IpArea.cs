@@ -117,7 +117,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             {
                 foreach (var item in Items.OfType<DiagramShape_IpLabel>())
                 {
-                    item.Appearance.ForeColor = Color.FromArgb(AppearanceDefine.TRANSPARENT_IMAGE, AutoColorDefine.FromSkin.TEXT_DEFAULT);
+                    item.Appearance.ForeColor = Color.FromArgb((int)(AppearanceDefine.TRANSPARENT_IMAGE * 255), AutoColorDefine.FromSkin.TEXT_DEFAULT);
                 }
             }
             else

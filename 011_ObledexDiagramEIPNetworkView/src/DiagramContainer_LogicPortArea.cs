@@ -1,3 +1,4 @@
+using SolsaVel.Network.EtherNetIP.Structure;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -39,12 +40,12 @@ namespace Obledex.Diagram.EIP.NetworkView
         /// Only the exact TRANSPARENT_IMAGE value fades the markers; every other percent restores
         /// solid red.
         /// </summary>
-        public void ChangeOpacity(int percent)
+        public void ChangeOpacity(float percent)
         {
             if (percent == AppearanceDefine.TRANSPARENT_IMAGE)
             {
                 foreach (var item in Items.OfType<DiagramShape_LogicPort>())
-                    item.Appearance.BackColor = Color.FromArgb(AppearanceDefine.TRANSPARENT_IMAGE, Color.Red);
+                    item.Appearance.BackColor = Color.FromArgb((int)(AppearanceDefine.TRANSPARENT_IMAGE * 255), Color.Red);
             }
             else
             {

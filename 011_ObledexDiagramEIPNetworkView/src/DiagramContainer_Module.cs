@@ -1,3 +1,4 @@
+using FontStyle = System.Drawing.FontStyle;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -14,7 +15,7 @@ using SolsaVel.Define.Appearance;
 using SolsaVel.Define.Enum;
 using SolsaVel.Network.DeviceBase;
 using MoreLinq;
-using EipModule = SolsaVel.Network.EtherNetIP.Module;
+using EipModule = SolsaVel.Network.EtherNetIP.Structure.EtherNetIP;
 
 namespace Obledex.Diagram.EIP.NetworkView
 {
@@ -151,7 +152,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             Alignment();
         }
 
-        public void ChangeOpacity(int percent)
+        public void ChangeOpacity(float percent)
         {
             _moduleDiagramImage?.OpacityAdjust(percent);
 
@@ -161,19 +162,19 @@ namespace Obledex.Diagram.EIP.NetworkView
             if (percent == AppearanceDefine.TRANSPARENT_IMAGE)
             {
                 if (_moduleLabel != null)
-                    _moduleLabel.Appearance.ForeColor = Color.FromArgb(AppearanceDefine.TRANSPARENT_IMAGE, Color.Black);
+                    _moduleLabel.Appearance.ForeColor = Color.FromArgb((int)(AppearanceDefine.TRANSPARENT_IMAGE * 255), Color.Black);
                 if (_isSupportLight_Run)
                     _diagramShape_Light_Run.Appearance.BackColor =
-                        Color.FromArgb(AppearanceDefine.TRANSPARENT_IMAGE, Color.Black);
+                        Color.FromArgb((int)(AppearanceDefine.TRANSPARENT_IMAGE * 255), Color.Black);
                 if (_isSupportLight_Error)
                     _diagramShape_Light_Error.Appearance.BackColor =
-                        Color.FromArgb(AppearanceDefine.TRANSPARENT_IMAGE, Color.Black);
+                        Color.FromArgb((int)(AppearanceDefine.TRANSPARENT_IMAGE * 255), Color.Black);
                 if (_isSupportLight_Ms)
                     _diagramShape_Light_Ms.Appearance.BackColor =
-                        Color.FromArgb(AppearanceDefine.TRANSPARENT_IMAGE, Color.Black);
+                        Color.FromArgb((int)(AppearanceDefine.TRANSPARENT_IMAGE * 255), Color.Black);
                 if (_isSupportLight_Ns)
                     _diagramShape_Light_Ns.Appearance.BackColor =
-                        Color.FromArgb(AppearanceDefine.TRANSPARENT_IMAGE, Color.Black);
+                        Color.FromArgb((int)(AppearanceDefine.TRANSPARENT_IMAGE * 255), Color.Black);
             }
             else
             {

@@ -1,3 +1,4 @@
+using SolsaVel.Common.CustomUI;
 using DevExpress.Diagram.Core;
 using DevExpress.XtraDiagram;
 using SolsaVel.Common.CustomUI.Appearance;

@@ -147,7 +147,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             this.Height = HEIGHT + 2 * DiagramParameters.PADDING_SIZE;
             CanResize = false;
             CanMove = false;
-            Appearance.BackColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            Appearance.BackColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
             CanAddItems = true;
             CanEdit = false;
             CanSelect = false;
@@ -155,7 +155,7 @@ namespace Obledex.Diagram.EIP.NetworkView
 
             //Border
             this.Appearance.BorderSize = 0;
-            Appearance.BorderColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            Appearance.BorderColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
             this.CanAttachConnectorBeginPoint = false;
             this.CanAttachConnectorEndPoint = false;
             this.ConnectionPoints = null;

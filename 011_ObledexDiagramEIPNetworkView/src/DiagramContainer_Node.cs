@@ -11,7 +11,7 @@ namespace Obledex.Diagram.EIP.NetworkView
     /// One node on the diagram: a node area, an optional add-node placeholder to its right, an
     /// optional arrow above it, and an error icon shown while compile results fail.
     /// </summary>
-    internal sealed class DiagramContainer_Node : DevExpress.XtraDiagram.DiagramContainer, Utility.ISkinChangeable
+    internal sealed class DiagramContainer_Node : DevExpress.XtraDiagram.DiagramContainer, SolsaVel.Common.Utility.ISkinChangeable
     {
         //Pre define
         private DiagramContainer_NodeArea _nodeArea;
@@ -19,13 +19,13 @@ namespace Obledex.Diagram.EIP.NetworkView
         private DevExpress.XtraDiagram.DiagramImage _arrow;
         private static readonly int HEIGHT = 85;
         private static readonly int WIDTH = 300;
-        private Network.EtherNetIP.Node.NodeInfo_EIP_Base _nodeInfoEip;
+        private SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_Base _nodeInfoEip;
         private DiagramImage_Icon _nodeStateIcon;
 
         ///<Summary>
         /// Constructor
         ///</Summary>
-        public DiagramContainer_Node(Network.EtherNetIP.Node.NodeInfo_EIP_Base nodeInfoEip, DiagramContainer_NodeGroup.NodeGroupRole groupRole)
+        public DiagramContainer_Node(SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_Base nodeInfoEip, DiagramContainer_NodeGroup.NodeGroupRole groupRole)
         {
             Initial();
 
@@ -72,7 +72,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             {
                 // True only when the info type and the group role agree. A master-typed node
                 // placed in another role is not treated as master.
-                return _nodeInfoEip is Network.EtherNetIP.Node.NodeInfo_EIP_Master && GroupRole == DiagramContainer_NodeGroup.NodeGroupRole.Master;
+                return _nodeInfoEip is SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_Master && GroupRole == DiagramContainer_NodeGroup.NodeGroupRole.Master;
             }
         }
 
@@ -80,7 +80,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         {
             get
             {
-                return _nodeInfoEip is Network.EtherNetIP.Node.NodeInfo_EIP_AsRtu && GroupRole == DiagramContainer_NodeGroup.NodeGroupRole.Adapter;
+                return _nodeInfoEip is SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_AsRtu && GroupRole == DiagramContainer_NodeGroup.NodeGroupRole.Adapter;
             }
         }
 
@@ -88,7 +88,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         {
             get
             {
-                return _nodeInfoEip is Network.EtherNetIP.Node.NodeInfo_EIP_AhRtu && GroupRole == DiagramContainer_NodeGroup.NodeGroupRole.Adapter;
+                return _nodeInfoEip is SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_AhRtu && GroupRole == DiagramContainer_NodeGroup.NodeGroupRole.Adapter;
             }
         }
 
@@ -127,19 +127,19 @@ namespace Obledex.Diagram.EIP.NetworkView
         {
             // Reads the EDS info of the first module only. This throws if AllModuleBaseList is
             // empty.
-            if (PLC.DescriptionFile.Manager.EdsReader.IsSupportParameterBackup(_nodeInfoEip.AllModuleBaseList.First().FieldBus.EtherNetIp.EdsInfo))
+            if (SolsaVel.DescriptionFile.Manager.EdsReader.IsSupportParameterBackup(_nodeInfoEip.AllModuleBaseList.First().FieldBus.EtherNetIp.EdsInfo))
                 return true;
             return false;
         }
 
         public bool IsSupportDataExchangeTableConfiguration()
         {
-            return _nodeInfoEip is Network.EtherNetIP.Node.NodeInfo_EIP_Master;
+            return _nodeInfoEip is SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_Master;
         }
 
         public bool IsSupportHardwareConfiguration()
         {
-            return _nodeInfoEip is Network.EtherNetIP.Node.NodeInfo_EIP_Master || _nodeInfoEip is Network.EtherNetIP.Node.NodeInfo_EIP_AsRtu;
+            return _nodeInfoEip is SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_Master || _nodeInfoEip is SolsaVel.Network.EtherNetIP.Node.NodeInfo_EIP_AsRtu;
         }
 
         ///<Summary>
@@ -153,7 +153,7 @@ namespace Obledex.Diagram.EIP.NetworkView
 
         public void ChangeSkin()
         {
-            foreach (var item in Items.OfType<Utility.ISkinChangeable>())
+            foreach (var item in Items.OfType<SolsaVel.Common.Utility.ISkinChangeable>())
             {
                 item.ChangeSkin();
             }
@@ -352,7 +352,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             // margin. Alignment recomputes it later.
             this.Height = HEIGHT + DiagramContainer_Module.LOGIC_PORT_AREA_HEIGHT + 10;
             CanResize = false;
-            Appearance.BackColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            Appearance.BackColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
             CanAddItems = false;
             CanEdit = false;
             CanMove = false;
@@ -361,7 +361,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             CanDelete = false;
 
             //Border
-            Appearance.BorderColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            Appearance.BorderColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
             this.CanAttachConnectorBeginPoint = false;
             this.CanAttachConnectorEndPoint = false;
             this.ConnectionPoints = null;

@@ -6,7 +6,6 @@ using SolsaVel.Define.Enum;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.Structure;
-using DevExpress.Utils.Drawing.Helpers;
 using DevExpress.XtraDiagram;
 using MoreLinq;
 using System;
@@ -501,8 +500,8 @@ namespace Obledex.Diagram.EIP.NetworkView
                         module.ChangeOpacity(AppearanceDefine.TRANSPARENT_IMAGE);
                     }
 
-                    _nodeMainModuleName.Appearance.ForeColor = Color.FromArgb(AppearanceDefine.TRANSPARENT_IMAGE, AutoColorDefine.FromSkin.TEXT_DEFAULT);
-                    _nodeMainModuleUserDefineName.Appearance.ForeColor = Color.FromArgb(AppearanceDefine.TRANSPARENT_IMAGE, AutoColorDefine.FromSkin.TEXT_DEFAULT);
+                    _nodeMainModuleName.Appearance.ForeColor = Color.FromArgb((int)(AppearanceDefine.TRANSPARENT_IMAGE * 255), AutoColorDefine.FromSkin.TEXT_DEFAULT);
+                    _nodeMainModuleUserDefineName.Appearance.ForeColor = Color.FromArgb((int)(AppearanceDefine.TRANSPARENT_IMAGE * 255), AutoColorDefine.FromSkin.TEXT_DEFAULT);
                     _ipArea.UpdateUiState(NodeEditStatus.Fake);
                 }
                 else if (NodeInfo.NodeStatus == NodeEditStatus.Alive)

@@ -1,15 +1,8 @@
-using DevExpress.Diagram.Core.Localization;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraDiagram;
 using SolsaVel.Common.CustomUI.Appearance;
-using SolsaVel.Common.CustomUI.Notify;
-using SolsaVel.Common.CustomUI.SkinManager;
-using SolsaVel.Common.Message;
-using SolsaVel.Common.Message.Structure;
-using SolsaVel.Common.Structure;
 using SolsaVel.Common.Utility;
-using SolsaVel.Language.LanguageManage;
 using SolsaVel.Network.EtherNetIP;
 using SolsaVel.Network.EtherNetIP.Node;
 using System;
@@ -38,7 +31,10 @@ namespace Obledex.Diagram.EIP.NetworkView
         {
             Master,
             Scanner,
-            Adapter
+            Adapter,
+            // A node area that is not (yet) placed in a group.
+            Unknown,
+            Parent,
         }
 
         #region Notify

@@ -124,14 +124,14 @@ namespace Obledex.Diagram.EIP.NetworkView
             Height = HEIGHT;
             CanResize = false;
             CanMove = false;
-            this.Appearance.BackColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            this.Appearance.BackColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
             CanEdit = false;
             CanAddItems = false;
             CanSelect = false;
             this.ItemsCanSelect = false;
             CanDelete = false;
             this.Appearance.BorderSize = 0;
-            this.Appearance.BorderColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            this.Appearance.BorderColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
             this.CanAttachConnectorBeginPoint = false;
             this.CanAttachConnectorEndPoint = false;
             // Clearing connection points keeps connectors from attaching to the group itself.

@@ -95,11 +95,11 @@ namespace Obledex.Diagram.EIP.NetworkView
             CanAttachConnectorBeginPoint = false;
             CanAttachConnectorEndPoint = false;
             Appearance.BorderSize = DiagramParameters.BORDER_SIZE;
-            Appearance.BackColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
-            Appearance.ForeColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            Appearance.BackColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            Appearance.ForeColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
             // Off so the arrow drawn above the top edge is not cut off.
             ClipItemsToBounds = false;
-            Appearance.BorderColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            Appearance.BorderColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
         }
         #endregion
     }

@@ -14,14 +14,14 @@ namespace Obledex.Diagram.EIP.NetworkView
     /// Collapsible remote-I/O area. Its state maps onto the container's IsCollapsed flag.
     /// Subclasses override Redraw and Alignment and queue their event unsubscriptions.
     /// </summary>
-    internal class DiagramContainer_RtuArea : DevExpress.XtraDiagram.DiagramContainer, Utility.ISkinChangeable
+    internal class DiagramContainer_RtuArea : DevExpress.XtraDiagram.DiagramContainer, SolsaVel.Common.Utility.ISkinChangeable
     {
         ///<Summary>
         /// Pre-defined
         ///</Summary>
         private static readonly int HEIGHT = 135;
         private static readonly int WIDTH = 400;
-        protected Network.Structure.NodeInfoShell _nodeInfoShell;
+        protected SolsaVel.Network.Structure.NodeInfoShell _nodeInfoShell;
         protected ReferenceBool _showInformation;
         protected readonly Guid _nodeId;
 
@@ -33,7 +33,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         ///<Summary>
         /// Constructor
         ///</Summary>
-        public DiagramContainer_RtuArea(Network.Structure.NodeInfoShell nodeInfoShell, Guid nodeId)
+        public DiagramContainer_RtuArea(SolsaVel.Network.Structure.NodeInfoShell nodeInfoShell, Guid nodeId)
         {
             _nodeInfoShell = nodeInfoShell;
             _nodeId = nodeId;
@@ -122,7 +122,7 @@ namespace Obledex.Diagram.EIP.NetworkView
 
         public void ChangeSkin()
         {
-            foreach (var item in Items.OfType<Utility.ISkinChangeable>())
+            foreach (var item in Items.OfType<SolsaVel.Common.Utility.ISkinChangeable>())
             {
                 item.ChangeSkin();
             }
@@ -181,7 +181,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             Shape = DevExpress.Diagram.Core.StandardContainers.Alternating;
             CollapseContainerButtonPadding = new Padding(DiagramParameters.PADDING_SIZE);
             ShowHeader = true;
-            Header = PLC.Language.UserInterface.RtuConfig;
+            Header = SolsaVel.Language.UserInterface.RtuConfig;
             Appearance.Font = new Font("Segoe UI", 9, FontStyle.Underline | FontStyle.Bold);
             Appearance.ForeColor = AutoColorDefine.FromSkin.EIP_RTU_HEADER_TEXT_COLOR;
             Appearance.BorderColor = AutoColorDefine.FromSkin.EIP_RTU_BORDER_COLOR;

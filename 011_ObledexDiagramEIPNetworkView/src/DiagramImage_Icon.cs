@@ -21,7 +21,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                 this.MinSize = new System.Drawing.SizeF(0.1f, 0.1f);
             }
 
-            Utility.UtilityView.Initialize(this, PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT);
+            SolsaVel.Common.Utility.UtilityView.Initialize(this, SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT);
             // Starts empty, and is only set when a compile fails.
             ErrorMessage = string.Empty;
         }

@@ -29,7 +29,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         #endregion Constructor
 
         #region Public Method
-        public void OpacityAdjust(int percent)
+        public void OpacityAdjust(float percent)
         {
             if (percent == 0)
             {

@@ -9,7 +9,7 @@ namespace Obledex.Diagram.EIP.NetworkView
     /// Fixed protocol logo at the diagram origin. It cannot be selected, moved, edited or
     /// connected, and all of its colours stay transparent.
     /// </summary>
-    internal sealed class DiagramShapeTop : DevExpress.XtraDiagram.DiagramImage, Utility.ISkinChangeable
+    internal sealed class DiagramShapeTop : DevExpress.XtraDiagram.DiagramImage, SolsaVel.Common.Utility.ISkinChangeable
     {
         ///<Summary>
         /// Constructor
@@ -52,9 +52,9 @@ namespace Obledex.Diagram.EIP.NetworkView
             this.CanAttachConnectorEndPoint = false;
 
             this.Appearance.BorderSize = DiagramParameters.BORDER_SIZE;
-            this.Appearance.BackColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
-            this.Appearance.ForeColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
-            this.Appearance.BorderColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            this.Appearance.BackColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            this.Appearance.ForeColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            this.Appearance.BorderColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
             // Dash pattern applies to the border, which stays invisible because its colour is
             // transparent.
             this.Appearance.BorderDashPattern = new DiagramDoubleCollection(new List<double> { 5 });

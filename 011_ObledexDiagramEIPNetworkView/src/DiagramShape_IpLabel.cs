@@ -1,4 +1,5 @@
 #nullable enable
+using SolsaVel.Network.EtherNetIP.Structure;
 using DevExpress.Diagram.Core;
 using DevExpress.Utils;
 using DevExpress.XtraDiagram;

@@ -1,3 +1,4 @@
+using SolsaVel.Define.Enum;
 using Obledex.Diagram.Base.NetworkView;
 using SolsaVel.ProjectFile.V0008;
 using System;
@@ -35,7 +36,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                 NodeId = nodeId,
                 ModuleId = moduleId,
                 PortId = portId,
-                Protocol = ProtocolType.EIP
+                Protocol = ProtocolType.EtherNetIp
             };
             NodeId = nodeId;
             ModuleId = moduleId;
@@ -90,7 +91,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             Appearance.TextOptions.HAlignment = HorzAlignment.Center;
             Appearance.TextOptions.VAlignment = VertAlignment.Center;
             Appearance.BorderSize = DiagramParameters.BORDER_SIZE;
-            Appearance.BorderColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+            Appearance.BorderColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
             Appearance.Font = FONT_THREE_IP_ADDR;
             Appearance.BackColor = Color.Red;
             Appearance.ForeColor = Color.White;

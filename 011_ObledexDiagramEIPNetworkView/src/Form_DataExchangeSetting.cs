@@ -14,14 +14,10 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Repository;
-using DevExpress.XtraLayout.Customization;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using Obledex.Diagram.EIP.NetworkView.EditAreaPage;
 using Obledex.Diagram.EIP.NetworkView.Properties;
-using Obledex.Diagram.EIP.NetworkView.Services.ControlSelector;
-using Obledex.Diagram.EIP.NetworkView.UserInterface.UnitConvert;
-using Obledex.Diagram.Shared.DevExtensions;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.CustomUI.Appearance;
 using SolsaVel.Common.Interface.DescriptionFile.EDS;
@@ -36,6 +32,7 @@ using SolsaVel.Network.EtherNetIP;
 using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.EtherNetIP.Structure;
 using SolsaVel.ProjectFile.V0008;
+using DataExchangeInfoRowTypeOptions = SolsaVel.ProjectFile.V0008.DataExchangeInfoRowTypeOptions;
 using Message = SolsaVel.Language.Message;
 
 #endregion
@@ -62,7 +59,7 @@ internal sealed partial class Form_DataExchangeSetting : MyRestoreXtraForm
 
     #endregion
 
-    private UiState _uiState = UiState.Loaded;
+    private UiState _uiState = UiState.Edit;
 
     /// <summary>
     ///     Initializes the data exchange setting dialog.
@@ -111,7 +108,7 @@ internal sealed partial class Form_DataExchangeSetting : MyRestoreXtraForm
         labelControlConfigDataToolTip.AutoSize = true;
         labelControlConfigDataToolTip.BackColor = BackColor;
 
-        if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.SkiaDark)
+        if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.Dark)
         {
             pictureEditReadArrow.EditValue = Resources.arrow_left_dark_76x76;
             pictureEditWriteArrow.EditValue = Resources.arrow_right_dark_76x76;
@@ -131,7 +128,7 @@ internal sealed partial class Form_DataExchangeSetting : MyRestoreXtraForm
         var supportTrigger = EdsReader.GetSupportTrigger(TempDataExchangeInfo.SelectConnection);
         UtilityView.SetLookUpEditAsComboBox(lookUpEditTriggerMode, supportTrigger.ToKeyValuePairListByDisplayName());
 
-        if (TempDataExchangeInfo.RemoteRowType == DataExchangeRemoteRowType.GENERAL)
+        if (TempDataExchangeInfo.RemoteRowType == DataExchangeRemoteRowType.GeneralDevice)
         {
             var supportEdsCompareRule = new List<EdsCompareRule> { EdsCompareRule.Strict }.ToKeyValuePairListByDisplayName();
             UtilityView.SetLookUpEditAsComboBox(lookUpEditEdsCompare, supportEdsCompareRule);
@@ -152,9 +149,9 @@ internal sealed partial class Form_DataExchangeSetting : MyRestoreXtraForm
         // 左上角的編號欄寬度
         treeListConfigData.OptionsView.ShowIndicator = true;
         treeListConfigData.IndicatorWidth = DPI.LogicalToDeviceUnits(40);
-        // OK is enabled only when the caller passed UiState.Loaded. In any other state the dialog
+        // OK is enabled only when the caller passed UiState.Edit. In any other state the dialog
         // can only be cancelled.
-        buttonOk.Enabled = _uiState == UiState.Loaded;
+        buttonOk.Enabled = _uiState == UiState.Edit;
     }
 
     private IList<KeyValuePair<uint, string>> GetAllConnections()
@@ -227,7 +224,7 @@ internal sealed partial class Form_DataExchangeSetting : MyRestoreXtraForm
         // The Tag checkbox needs both device support and a non-empty network tag list, the same
         // rule GetAllConnections uses to list tag connections.
         checkEditTag.Enabled = TempDataExchangeInfo.IsSupportTag && _network.GetTagList().Any();
-        checkEditTag.Checked = TempDataExchangeInfo.RemoteRowType == DataExchangeRemoteRowType.TAG;
+        checkEditTag.Checked = TempDataExchangeInfo.RemoteRowType == DataExchangeRemoteRowType.Tag;
 
         // 下拉選單資料綁定
         lookUpEditEdsCompare.DataBindings.Clear();
@@ -302,7 +299,7 @@ internal sealed partial class Form_DataExchangeSetting : MyRestoreXtraForm
             // Unchecking leaves the connection alone unless the current exchange is a tag
             // exchange. It then switches to the first non-tag connection, and if none exists the
             // tag connection stays selected.
-            if (TempDataExchangeInfo.RemoteRowType == DataExchangeRemoteRowType.TAG)
+            if (TempDataExchangeInfo.RemoteRowType == DataExchangeRemoteRowType.Tag)
             {
                 var connection = EdsReader.GetAllConnection(TempDataExchangeInfo.EdsInfo, true).FirstOrDefault(x => !EdsReader.IsTagConnection(x));
                 if (connection == null)
@@ -348,7 +345,7 @@ internal sealed partial class Form_DataExchangeSetting : MyRestoreXtraForm
         }
 
         // update QuantityField
-        if (TempDataExchangeInfo.RemoteRowType == DataExchangeRemoteRowType.RTU)
+        if (TempDataExchangeInfo.RemoteRowType == DataExchangeRemoteRowType.Rtu)
         {
             foreach (var row in TempDataExchangeInfo.Rows)
             {
@@ -442,7 +439,7 @@ internal sealed partial class Form_DataExchangeSetting : MyRestoreXtraForm
 
             // Tag rows use tag controls on both sides and skip the remote-type switch below. For a
             // tag row, the local side is not a PLC address control.
-            if (row.RemoteRowType == DataExchangeRemoteRowType.TAG)
+            if (row.RemoteRowType == DataExchangeRemoteRowType.Tag)
             {
                 if (row is IDataExchangeInfoRow_TAG tagRow)
                 {
@@ -464,17 +461,17 @@ internal sealed partial class Form_DataExchangeSetting : MyRestoreXtraForm
 
             switch (row.RemoteRowType)
             {
-                case DataExchangeRemoteRowType.PLC:
+                case DataExchangeRemoteRowType.Plc:
                     SetPlcRemoteAndQuantityControl(row);
                     break;
-                case DataExchangeRemoteRowType.VFD:
+                case DataExchangeRemoteRowType.Vfd:
                     SetVfdRemoteAndQuantityControl(row);
                     break;
-                case DataExchangeRemoteRowType.OTHER:
-                case DataExchangeRemoteRowType.GENERAL:
+                case DataExchangeRemoteRowType.Other:
+                case DataExchangeRemoteRowType.GeneralDevice:
                     SetOtherOrGeneralRemoteAndQuantityControl(row);
                     break;
-                case DataExchangeRemoteRowType.RTU:
+                case DataExchangeRemoteRowType.Rtu:
                     SetAsRtuRemoteAndQuantityControl(row);
                     break;
             }
@@ -806,7 +803,7 @@ internal sealed partial class Form_DataExchangeSetting : MyRestoreXtraForm
             // PLC row quantity to twice the value in bytes, so 5 words gives 10.
             if (_tempDataExchangeInfo.EdsInfo.IsAhSeries5X1And560())
             {
-                if (ViewModelList.Count == 6 && _tempDataExchangeInfo.RemoteRowType != DataExchangeRemoteRowType.TAG)
+                if (ViewModelList.Count == 6 && _tempDataExchangeInfo.RemoteRowType != DataExchangeRemoteRowType.Tag)
                 {
                     ViewModelList[1].PropertyChanged += ViewModelInputLength_PropertyChanged;
                     ViewModelList[3].PropertyChanged += ViewModelOutLength_PropertyChanged;
@@ -833,7 +830,7 @@ internal sealed partial class Form_DataExchangeSetting : MyRestoreXtraForm
             // in the constructor are removed.
             if (_tempDataExchangeInfo.EdsInfo.IsAhSeries5X1And560())
             {
-                if (ViewModelList.Count == 6 && _tempDataExchangeInfo.RemoteRowType != DataExchangeRemoteRowType.TAG)
+                if (ViewModelList.Count == 6 && _tempDataExchangeInfo.RemoteRowType != DataExchangeRemoteRowType.Tag)
                 {
                     ViewModelList[1].PropertyChanged -= ViewModelInputLength_PropertyChanged;
                     ViewModelList[3].PropertyChanged -= ViewModelOutLength_PropertyChanged;

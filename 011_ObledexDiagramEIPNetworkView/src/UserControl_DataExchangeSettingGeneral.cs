@@ -76,7 +76,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             }
 
             //PortSegmentEnable
-            IList<KeyValuePair<Enum, string>> portSegmentEnables = EnumExtension.GetEnumList<PortSegementEnable>().ToKeyValuePairListByDisplayName<PortSegementEnable>();
+            var portSegmentEnables = EnumExtension.GetEnumList<PortSegementEnable>().ToKeyValuePairListByDisplayName<PortSegementEnable>();
             this.lookUpEditPortSegementEnable.SetLookUpEditAsComboBox(portSegmentEnables);
             this.lookUpEditPortSegementEnable.DataBindings.Clear();
             this.lookUpEditPortSegementEnable.DataBindings.Add("EditValue", _dataExchangeInfo, "PortSegmentEnable", false, DataSourceUpdateMode.OnPropertyChanged);

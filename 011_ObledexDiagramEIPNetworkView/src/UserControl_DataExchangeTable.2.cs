@@ -40,7 +40,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                     e.RepositoryItem = _repositoryItemImage;
                     // The OnlineState and Message columns show only in this UiState, at visible
                     // indexes 1 and 2; in every other state they are hidden.
-                    if (UiState == UiState.只使用)
+                    if (UiState == UiState.Online)
                     {
                         e.Column.VisibleIndex = 1;
                         e.Column.Visible = true;
@@ -52,7 +52,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                     break;
                 case nameof(currentRow.Message):
                     e.RepositoryItem = _repositoryItemTextReadOnly;
-                    if (UiState == UiState.只使用)
+                    if (UiState == UiState.Online)
                     {
                         e.Column.VisibleIndex = 2;
                         e.Column.Visible = true;
@@ -77,7 +77,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                     if (currentRow.IsSupportTag)
                     {
                         var checkTag = new RepositoryItemCheckEdit();
-                        if (UiState == UiState.只使用)
+                        if (UiState == UiState.Online)
                         {
                             checkTag.ReadOnly = true;
                             checkTag.AllowFocused = false;
@@ -265,7 +265,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                                 // A 1x1 bitmap replaces the default error icon, so the error state
                                 // is set with almost no visible icon.
                                 editor.ErrorIcon = new Bitmap(1, 1);
-                                ((BaseEdit)mySender).ErrorImageOptions.Alignment = ErrorIconAlignment.MiddleRight;
+                                editor.ErrorImageOptions.Alignment = ErrorIconAlignment.MiddleRight;
                             }
                         };
                         e.RepositoryItem = repositoryItemSpinEdit;
@@ -277,7 +277,7 @@ namespace Obledex.Diagram.EIP.NetworkView
 
             // This runs after the switch, so e.RepositoryItem must already be set. Columns that
             // assign no editor in the switch depend on the cell already having one.
-            if (UiState != UiState.編輯)
+            if (UiState != UiState.Edit)
             {
                 e.RepositoryItem.AllowFocused = false;
                 e.RepositoryItem.ReadOnly = true;

@@ -5,13 +5,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.CustomUI.Appearance;
-using SolsaVel.Common.CustomUI.Appearance.Painter;
-using SolsaVel.Common.CustomUI.Extension;
-using SolsaVel.Common.CustomUI.Localization;
-using SolsaVel.Common.CustomUI.Utility;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Define.Network;
 using SolsaVel.Define.Project;
 using SolsaVel.Language;
 using DevExpress.Utils;
@@ -21,7 +16,6 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Editors;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
@@ -259,7 +253,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                 case UiState.Normal:
                     NormalUi();
                     break;
-                case UiState.ShutdownAll:
+                case UiState.Frozen:
                     DisableMainUi();
                     break;
                 default:
@@ -477,7 +471,7 @@ namespace Obledex.Diagram.EIP.NetworkView
 
         private void DataExchangeGridView_KeyUp(object sender, KeyEventArgs e)
         {
-            if (UiState == UiState.ShutdownAll)
+            if (UiState == UiState.Frozen)
             {
                 return;
             }

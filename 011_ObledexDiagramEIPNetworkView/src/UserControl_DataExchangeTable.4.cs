@@ -1,13 +1,16 @@
+using Message = SolsaVel.Language.Message;
 using System.Drawing;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using SolsaVel.Common.Utility;
+using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Language;
 using SolsaVel.Network.EtherNetIP;
 using SolsaVel.Network.EtherNetIP.Basic;
 using SolsaVel.Network.EtherNetIP.Structure;
 using SolsaVel.ProjectFile.V0008;
+using DataExchangeInfoRowTypeOptions = SolsaVel.ProjectFile.V0008.DataExchangeInfoRowTypeOptions;
 using SolsaVel.Common.CustomUI;
 using System;
 using System.Collections.Generic;
@@ -206,7 +209,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                 _dataExchangeInfo.Rows.FirstOrDefault(x => x.RowType == RowType);
 
             [Display(AutoGenerateField = false)]
-            public List<(string, PortBasicInfo)> GetIpAddressComBox() =>
+            public List<(string Description, PortBasicInfo PortBasicInfo)> GetIpAddressComBox() =>
                 _network.GetDataExchangeSupportIpAddress(_scannerBuildingBlock);
 
             /// <summary>

@@ -1,3 +1,4 @@
+using SolsaVel.Common.CustomUI;
 namespace Obledex.Diagram.EIP.NetworkView
 {
     internal sealed partial class UserControl_DataExchangeTable

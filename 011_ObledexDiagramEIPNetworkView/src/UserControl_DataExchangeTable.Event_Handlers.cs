@@ -51,7 +51,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             if (currentRow == default) { return; }
 
             // In this UiState no cell opens an editor at all, whatever the column.
-            if (UiState == UiState.只使用) { e.Cancel = true; return; }
+            if (UiState == UiState.Online) { e.Cancel = true; return; }
             switch (view.FocusedColumn.FieldName)
             {
                 case nameof(currentRow.Number):
@@ -139,7 +139,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                 var editor = (ComboBoxEdit)sender;
                 string ip = editor.EditValue.ToString().Split(' ')[0];
 
-                var portBasicInfoList = _network.GetDataExchangeSupportIpAddress(_scannerBuildingBlock).Select(x => x.PortBasicInfo).ToList();
+                var portBasicInfoList = _network.GetDataExchangeSupportIpAddress(_scannerBuildingBlock).Select(x => x.Item2).ToList();
                 // Looks the address up among the ports that support data exchange for this
                 // scanner, so only ports that list can be matched.
                 var portBasicInfo = portBasicInfoList.FirstOrDefault(x => x.IpAddress.Equals(ip));

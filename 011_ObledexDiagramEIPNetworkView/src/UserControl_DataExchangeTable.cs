@@ -1,3 +1,4 @@
+using Message = SolsaVel.Language.Message;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -17,20 +18,15 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
-using SolsaVel.Define.Global;
-using SolsaVel.Define.Interface;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.EtherNetIP.Diagram.EdsFile;
 using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.EtherNetIP.Structure;
 using SolsaVel.Network.Structure;
 using SolsaVel.Network.Structure.Node;
-using SolsaVel.Network.Structure.Module;
 using SolsaVel.ProjectFile.V0008;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Define.Project;
-using Obledex.Diagram.EIP.NetworkView.Expend;
 using SolsaVel.Common.CustomUI;
 
 namespace Obledex.Diagram.EIP.NetworkView
@@ -332,7 +328,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         public void ChangeSkin()
         {
             var style = EnvironmentSettingInfo.Instance.GeneralInfo.Skin;
-            if (style == EnvironmentSettingThemeStyle.Blue)
+            if (style == EnvironmentSettingThemeStyle.Light)
             {
                 barButtonAdd.ImageOptions.Image = Properties.Resources.popup_add_dark_16x16;
                 barButtonEdit.ImageOptions.Image = Properties.Resources.popup_edit_dark_16x16;

@@ -1,3 +1,4 @@
+using DataType = SolsaVel.Common.Interface.DescriptionFile.EDS.DataType;
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
@@ -53,8 +54,8 @@ namespace Obledex.Diagram.EIP.NetworkView
 
             // Row height and checkbox width are given in logical pixels and scaled for DPI. For
             // example, 25 becomes 50 at 200% scaling.
-            this.DataExchangeGridView.RowHeight = SolsaVel.Common.Utility.DPI.LogicalToDeviceUnits(25);
-            this.DataExchangeGridView.OptionsSelection.CheckBoxSelectorColumnWidth = SolsaVel.Common.Utility.DPI.LogicalToDeviceUnits(27);
+            this.DataExchangeGridView.RowHeight = SolsaVel.Common.CustomUI.DPI.LogicalToDeviceUnits(25);
+            this.DataExchangeGridView.OptionsSelection.CheckBoxSelectorColumnWidth = SolsaVel.Common.CustomUI.DPI.LogicalToDeviceUnits(27);
 
             this.DataExchangeGridView.OptionsView.ShowGroupPanel = false;
             this.DataExchangeGridView.OptionsView.ShowIndicator = false;
@@ -244,7 +245,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                     e.Appearance.ForeColor = foreColorFromEnum.Value;
                     // An edited fore colour also makes the text bold, so values that differ from
                     // their default stand out.
-                    e.Appearance.FontStyleObledex = FontStyle.Bold;
+                    e.Appearance.FontStyleDelta = FontStyle.Bold;
                 }
 
                 Color? backColorFromEnum = GetColorFromEnum(backColor);
@@ -1606,7 +1607,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                     e.Cancel = true;
                     senderTextEdit.EditValue = senderTextEdit.OldEditValue;
                     senderTextEdit.ErrorIcon = new System.Drawing.Bitmap(1, 1);
-                    (sender as BaseEdit).ErrorImageOptions.Alignment = ErrorIconAlignment.MiddleRight;
+                    senderTextEdit.ErrorImageOptions.Alignment = ErrorIconAlignment.MiddleRight;
                 }
             }
             #endregion

@@ -1,3 +1,4 @@
+using ConnectorType = SolsaVel.Common.Communication.ConnectorSource.ConnectorType;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -53,7 +54,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 			// edge down to the bus's top. Other ports sit below, so it runs from the port's top up
 			// to the bus's bottom. Example: a port at (100, 40), 20 wide and 10 high, over a bus
 			// at Y 80 gives (110, 50) to (110, 80).
-			if ((startPort.GroupLocation == DiagramContainer_NodeGroup.NodeGroupRole.Scanner) || (startPort.GroupLocation == DiagramContainer_NodeGroup.NodeGroupRole.Target))
+			if ((startPort.GroupLocation == DiagramContainer_NodeGroup.NodeGroupRole.Scanner) || (startPort.GroupLocation == DiagramContainer_NodeGroup.NodeGroupRole.Adapter))
 			{
 				diagramConnector_NetworkConnector.BeginPoint = new DevExpress.Utils.PointFloat((float)diagramPosition.X + ((DiagramItem)startPort).Width / 2f, (float)diagramPosition.Y + ((DiagramItem)startPort).Height);
 				diagramConnector_NetworkConnector.EndPoint = new DevExpress.Utils.PointFloat((float)diagramPosition.X + ((DiagramItem)startPort).Width / 2f, (float)diagramPosition2.Y);
@@ -68,13 +69,13 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 		}
 	}
 
-	private void DiagramControl_SelectionChanged()
+	private void DiagramControl_SelectionChanged(object sender, DiagramSelectionChangedEventArgs e)
 	{
 		DiagramItem primarySelection = diagramControl.PrimarySelection;
 		// Clicking empty space clears focus entirely.
 		if (primarySelection == null)
 		{
-			UpdateFocus();
+			UpdateFocus(null, true);
 			return;
 		}
 		UpdateFocusByDiagramItem(primarySelection);
@@ -98,7 +99,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 				NodeId = diagramContainer_NodeArea.NodeId,
 				ModuleId = diagramContainer_NodeArea.MainModuleId,
 				Protocol = ProtocolType.EtherNetIP
-			});
+			}, true);
 			return;
 		}
 		DiagramContainer_Module diagramContainer_Module = item as DiagramContainer_Module;
@@ -109,7 +110,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 				NodeId = diagramContainer_Module.NodeId,
 				ModuleId = diagramContainer_Module.ModuleId,
 				Protocol = ProtocolType.EtherNetIP
-			});
+			}, true);
 			return;
 		}
 		DiagramShape_LogicPort diagramShape_LogicPort = item as DiagramShape_LogicPort;
@@ -120,13 +121,13 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 				NodeId = diagramShape_LogicPort.BuildingBlock.NodeId,
 				ModuleId = diagramShape_LogicPort.BuildingBlock.ModuleId,
 				Protocol = ProtocolType.EtherNetIP
-			});
+			}, true);
 			return;
 		}
 		DiagramShape_NetworkBus diagramShape_NetworkBus = item as DiagramShape_NetworkBus;
 		if (diagramShape_NetworkBus != null)
 		{
-			UpdateFocus();
+			UpdateFocus(null, true);
 			Notify_NetworkBus_UpdateFocus(diagramShape_NetworkBus.Id);
 			CurrentFocusNetworkBusId = diagramShape_NetworkBus.Id;
 			return;
@@ -137,7 +138,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 		DiagramContainer_NetworkBus diagramContainer_NetworkBus = item.ParentItem as DiagramContainer_NetworkBus;
 		if (diagramContainer_NetworkBus != null)
 		{
-			UpdateFocus();
+			UpdateFocus(null, true);
 			Notify_NetworkBus_UpdateFocus(diagramContainer_NetworkBus.Id);
 			CurrentFocusNetworkBusId = diagramContainer_NetworkBus.Id;
 			return;
@@ -145,7 +146,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 		DiagramConnector_NetworkConnector diagramConnector_NetworkConnector = item as DiagramConnector_NetworkConnector;
 		if (diagramConnector_NetworkConnector != null)
 		{
-			UpdateFocus();
+			UpdateFocus(null, true);
 			Notify_NetworkBus_UpdateFocus(((NetworkBusType)_network).GetNetworkBusIdByConnectionId(diagramConnector_NetworkConnector.Id));
 			return;
 		}
@@ -158,7 +159,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 				RackId = diagramContainer_Module_As.RackId,
 				ModuleId = diagramContainer_Module_As.ModuleId,
 				Protocol = ProtocolType.AS
-			});
+			}, true);
 			return;
 		}
 		// A label focuses its node only when its parent is a node area. Other labels fall through
@@ -173,7 +174,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 					NodeId = diagramContainer_NodeArea2.NodeId,
 					ModuleId = diagramContainer_NodeArea2.MainModuleId,
 					Protocol = ProtocolType.EtherNetIP
-				});
+				}, true);
 				return;
 			}
 		}
@@ -186,10 +187,10 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 				NodeId = diagramShape_IpLabel.NodeId,
 				ModuleId = diagramShape_IpLabel.ModuleId,
 				Protocol = ProtocolType.EtherNetIP
-			});
+			}, true);
 			return;
 		}
-		UpdateFocus();
+		UpdateFocus(null, true);
 	}
 
 	private void DiagramControl_CustomDrawItem(object sender, CustomDrawItemEventArgs e)
@@ -336,22 +337,22 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 
 	private bool DeleteClickEvent()
 	{
-		return Delete();
+		return Delete(true);
 	}
 
 	private bool CutClickEvent()
 	{
-		return Cut();
+		return Cut(true);
 	}
 
 	private bool CopyClickEvent()
 	{
-		return Copy();
+		return Copy(true);
 	}
 
 	private bool PasteClickEvent()
 	{
-		return Paste();
+		return Paste(true);
 	}
 
 	private bool UploadClickEvent()
@@ -396,7 +397,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 	private bool Upload_Download_Scan_ClickEvent(CommunicationAction action, bool checkIsSimulator, bool alwaysReturnTrue)
 	{
 		// Upload, download and scan run only while the view is ONLINE.
-		if (UiState != UiState.ONLINE)
+		if (UiState != UiState.Online)
 		{
 			return false;
 		}
@@ -438,10 +439,10 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 		ConnectorSetting connectorSetting = _network.MasterNode.ConnectorSetting;
 		// Only a Commgr client or server connector may communicate. A Commgr data source must also
 		// name an Ethernet driver. Other data source types pass the driver check.
-		if ((connectorSetting.ConnectorType != ConnectorType.CommgrClient) && (connectorSetting.ConnectorType != ConnectorType.CommgrServer))
+		if (!(connectorSetting.DataSource is CommgrConnectorSource))
 		{
 			string message = string.Format(Message.ExternalSoftRequiresCommgrSetting, ProtocolType.GetDisplayName());
-			Log.Write(Level.WARN, message);
+			Log.Write(Level.Warn, message);
 			return false;
 		}
 		if (connectorSetting.DataSource is CommgrConnectorSource commgrConnectorSource && !CommgrSetInfo.IsEthernetDriver(commgrConnectorSource.DriverName))

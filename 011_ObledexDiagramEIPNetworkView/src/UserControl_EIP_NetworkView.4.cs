@@ -1,3 +1,5 @@
+using Message = SolsaVel.Language.Message;
+using Obledex.Diagram.Base.NetworkView;
 using DevExpress.Data;
 using DevExpress.Diagram.Core;
 using DevExpress.Diagram.Core.Native;
@@ -5,17 +7,11 @@ using DevExpress.XtraDiagram;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define.Project;
-using SolsaVel.Document;
 using SolsaVel.Language;
 using SolsaVel.Network;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.EtherNetIP;
 using SolsaVel.Network.EtherNetIP.Structure;
-using SolsaVel.Network.EtherNetIP.Tag;
-using SolsaVel.Network.Library;
-using SolsaVel.Network.Library.Device;
-using SolsaVel.Network.Library.Node;
-using SolsaVel.Network.Library.Node.Branch;
 using SolsaVel.Network.Structure;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile;
@@ -26,15 +22,11 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Helpers;
 using DevExpress.XtraTreeList.Nodes;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.Utility.Extension;
 using MoreLinq;
 using SolsaVel.Network.EtherNetIP.Node;
-using SolsaVel.Network.Arthernet.Tag;
-using SolsaVel.Network.EtherNetIP.Tag.Master;
-using SolsaVel.Network.Library.Node.Detail;
 using Obledex.Diagram.EIP.NetworkView.Properties;
 
 namespace Obledex.Diagram.EIP.NetworkView
@@ -113,7 +105,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                 GetBarButtonItem(
                     BarItemAction.ParameterBackup,
                     BarButtonItem_ParameterBackup_ItemClick,
-                    Resources.window_16x16).Enabled = (UiState == UiState.DesignState);
+                    Resources.window_16x16).Enabled = (UiState == UiState.Edit);
             }
 
             switch (currentFocusNode)
@@ -124,7 +116,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                         GetBarButtonItem(
                              BarItemAction.HardwareConfiguration,
                              BarButtonItem_HardwareConfiguration_ItemClick,
-                             Resources.window_16x16).Enabled = (UiState == UiState.DesignState);
+                             Resources.window_16x16).Enabled = (UiState == UiState.Edit);
                     }
                     break;
                 case NodeInfo_EIP_AsRtu _:
@@ -140,7 +132,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                                          BarItemAction.RtuConfiguration,
                                          BarButtonItem_RtuConfiguration_ItemClick,
                                          Resources.window_16x16);
-                        if (res && UiState == UiState.DesignState)
+                        if (res && UiState == UiState.Edit)
                         {
                             barRtuConfiguration.Enabled = true;
                         }
@@ -549,7 +541,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         public override bool Delete(bool forReal)
         {
 
-            if (UiState != UiState.DesignState)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -596,7 +588,7 @@ namespace Obledex.Diagram.EIP.NetworkView
 
                             // A bus still in the NEW state is removed without asking. Any other
                             // bus always asks, whatever the prompt setting is.
-                            if (diagramNetworkBus.State != Common.State.NEW && MyRestrictMessageBox.ShowDialog(Message.RemoveEipBusorConnectionConfirm, Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No) return success;
+                            if (diagramNetworkBus.State != DiagramShape_NetworkBus.BusState.NotConnected && MyRestrictMessageBox.ShowDialog(Message.RemoveEipBusorConnectionConfirm, Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No) return success;
 
                             success = _network.RemoveBusByBusId(diagramNetworkBus.Id);
                         }
@@ -646,7 +638,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         /// </summary>
         public bool CutForReal(Guid nodeId)
         {
-            if (UiState != UiState.DesignState)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -665,7 +657,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         }
         public override bool Cut(bool forReal)
         {
-            if (UiState != UiState.DesignState)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -693,7 +685,7 @@ namespace Obledex.Diagram.EIP.NetworkView
 
         public bool CopyForReal(Guid nodeId)
         {
-            if (UiState != UiState.DesignState)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -715,7 +707,7 @@ namespace Obledex.Diagram.EIP.NetworkView
 
         public override bool Copy(bool forReal)
         {
-            if (UiState != UiState.DesignState)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -746,7 +738,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         /// </summary>
         public bool PasteForReal(Guid pasteOnNodeId,bool forReal=false)
         {
-            if (UiState != UiState.DesignState)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -756,7 +748,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         }
         public override bool Paste(bool forReal)
         {
-            if (UiState != UiState.DesignState)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }

@@ -316,9 +316,9 @@ namespace Obledex.Diagram.EIP.NetworkView
 
                     foreach (var inputStruct in inputStructList)
                     {
-                        if (_network.IsIpAlreadyExists(inputStruct.NewIpAddress))
+                        if (_network.IsIpAlreadyExists(inputStruct.IpAddress))
                         {
-                            repeatIpAddrList.Add(inputStruct.NewIpAddress);
+                            repeatIpAddrList.Add(inputStruct.IpAddress);
                         }
                     }
 
@@ -344,7 +344,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                     // duplicate check has passed.
                     foreach (var inputStruct in inputStructList)
                     {
-                        _ = _network.TrySetModulePortIpAddress(inputStruct.NodeId, inputStruct.ModuleId, inputStruct.PortId, inputStruct.NewIpAddress.IpAddressStringToUint());
+                        _ = _network.TrySetModulePortIpAddress(inputStruct.NodeId, inputStruct.ModuleId, inputStruct.ID, inputStruct.IpAddress.IpAddressStringToUint());
                     }
 
                     return MyResult.OK();
@@ -537,7 +537,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                 }
                 else if (diagramItem is DiagramContainer_RtuArea rtuArea)
                 {
-                    var point = diagramControl.PointToDocument(new PointFloat(e.Location));
+                    var point = diagramControl.PointToDocument(new PointFloat(e.Location.X, e.Location.Y));
 
                     // The hit rectangle is the header band of the RTU area, leaving out a 30-unit
                     // strip on the right. For example, an area of 200 x 120 with a client height
@@ -568,11 +568,11 @@ namespace Obledex.Diagram.EIP.NetworkView
 
             // Nodes whose RTU area is invisible are left untouched. Only visible areas switch
             // between expanded and shrunk.
-            foreach (var nodeContainer in adapterContainer.Items.OfType<DiagramContainer_Node>().Where(x => x.GetRtuAreaState() != DiagramContainer_RtuArea.RtuAreaStateType.Invisible))
+            foreach (var nodeContainer in adapterContainer.Items.OfType<DiagramContainer_Node>().Where(x => x.GetRtuAreaState() != DiagramContainer_RtuArea.RtuAreaStateType.NotSupported))
             {
                 if (_network.GetConnectedToMasterNodeAsRtuSlaves().Any(x => x.Id == nodeContainer.NodeId))
                 {
-                    nodeContainer.SetRtuAreaState(_isCheckedShowRtuInformation ? DiagramContainer_RtuArea.RtuAreaStateType.Expanded : DiagramContainer_RtuArea.RtuAreaStateType.Shrunk);
+                    nodeContainer.SetRtuAreaState(_isCheckedShowRtuInformation ? DiagramContainer_RtuArea.RtuAreaStateType.Expand : DiagramContainer_RtuArea.RtuAreaStateType.Collapse);
                     nodeContainer.RedrawPartialRtu();
                 }
             }
@@ -590,7 +590,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             {
                 // The result of Clear is discarded. The view then scrolls back to the top-left
                 // corner of the document.
-                _ = _network.Clear();
+                _network.Clear();
                 diagramControl.ScrollToPoint(new PointFloat(0, 0), HorzAlignment.Near, VertAlignment.Top);
             }
         }

@@ -1,3 +1,4 @@
+using DragAction = System.Windows.Forms.DragAction;
 using CsvHelper;
 using DevExpress.Data.Filtering;
 using DevExpress.Diagram.Core;
@@ -5,77 +6,29 @@ using DevExpress.Diagram.Core.Native;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraDiagram;
-using DevExpress.XtraDiagram.Base;
-using DevExpress.XtraDiagram.Commands;
-using DevExpress.XtraDiagram.Services.Native;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Tile;
-using DevExpress.XtraGrid.Views.Tile.ViewInfo;
 using Obledex.Diagram.AH.DeviceView;
 using Obledex.Diagram.AS.DeviceView;
 using Obledex.Diagram.Base.DeviceView;
 using Obledex.Diagram.Base.NetworkView;
-using Obledex.Diagram.Base.NetworkView.Utility;
-using Obledex.Diagram.Base.NetworkView.Utility.Extension;
-using Obledex.Diagram.EIP.NetworkView.Command;
-using Obledex.Diagram.EIP.NetworkView.Command.Handlers.New;
-using Obledex.Diagram.EIP.NetworkView.Diagram;
 using Obledex.Diagram.EIP.NetworkView.Forms;
-using Obledex.Diagram.EIP.NetworkView.Query.Handlers.AppFile;
-using Obledex.Diagram.EIP.NetworkView.Query.Handlers.Task;
-using Obledex.Diagram.EIP.NetworkView.Queyr;
-using Obledex.Diagram.EIP.NetworkView.Shared;
-using Obledex.Diagram.EIP.NetworkView.Shared.Command.Handler.Task;
-using Obledex.Diagram.EIP.NetworkView.Structure;
-using Obledex.Diagram.EIP.NetworkView.Utility;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.CustomUI;
-using SolsaVel.Common.CustomUI.UserControl;
-using SolsaVel.Common.DataAccess.Repository.Action;
-using SolsaVel.Common.DataAccess.Repository.Memento;
 using SolsaVel.Common.Interface;
-using SolsaVel.Common.Interface.FieldBus;
-using SolsaVel.Common.Interface.Node;
-using SolsaVel.Common.Language;
 using SolsaVel.Common.Logger;
-using SolsaVel.Common.Logger.Enum;
-using SolsaVel.Common.Setting.Layout;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
-using SolsaVel.Common.Utility.TypeConvertor;
-using SolsaVel.Communication.Eip.Models;
-using SolsaVel.Communication.Qip.Models;
 using SolsaVel.Define;
-using SolsaVel.Define.DescriptionDocument.EIP_Adapter;
-using SolsaVel.Define.DescriptionDocument.EIP_EC;
-using SolsaVel.Define.DescriptionDocument.EIP_Feature;
-using SolsaVel.Define.DescriptionDocument.EIP_IO_Info;
-using SolsaVel.Define.DescriptionDocument.EIP_MicroObledex;
-using SolsaVel.Define.DescriptionDocument.EIP_NanoPlc;
-using SolsaVel.Define.DescriptionDocument.EIP_PLC;
-using SolsaVel.Define.DescriptionDocument.EIP_SlaveIO_5Slot;
-using SolsaVel.Define.DescriptionDocument.EIP_SlaveIO_TP;
-using SolsaVel.Define.DeviceProperty.Structure;
 using SolsaVel.Define.Enum;
-using SolsaVel.Define.MacroParameters;
 using SolsaVel.Define.Project;
 using SolsaVel.Network;
 using SolsaVel.Network.EtherNetIP;
-using SolsaVel.Network.EtherNetIP.DescriptionDocument.Utility;
-using SolsaVel.Network.EtherNetIP.Model.EipNetworkParameter;
 using SolsaVel.Network.EtherNetIP.Node;
-using SolsaVel.Network.EtherNetIP.Node.ModuleSlotIndex;
 using SolsaVel.Network.EtherNetIP.Structure;
-using SolsaVel.Network.EtherNetIP.Structure.NetworkNode;
-using SolsaVel.Network.EtherNetIP.Tag;
-using SolsaVel.Network.NetworkNode;
 using SolsaVel.Network.Structure;
-using SolsaVel.Network.Structure.Interface;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.ProjectFile.V0008.DeviceInfo.EIP;
-using SolsaVel.ProjectFile.V0008.Enum;
 using MoreLinq;
 using Ookii.Dialogs.WinForms;
 using System;
@@ -86,7 +39,6 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
-using DevExpress.XtraDiagram.Services;
 
 namespace Obledex.Diagram.EIP.NetworkView
 {
@@ -216,7 +168,7 @@ namespace Obledex.Diagram.EIP.NetworkView
 
                 // Each block is checked as a bus link, waiting on the check's result. Blocks that
                 // fail are dropped. If none remain, no bus is created and nothing is connected.
-                buildingBlocks.RemoveAll(x => _network.CanAddConnection(x, isLinkUsingBus: true).Result == false);
+                buildingBlocks.RemoveAll(x => _network.CanAddConnection(x).Result == false);
                 if (buildingBlocks.Any())
                 {
                     // One Guid.Empty bus id anywhere in the list creates a single new bus, and
@@ -294,7 +246,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         /// </summary>
         /// <param name="uiState"></param>
         /// <param name="raiseNotify"></param>
-        public override void SetUiState(UiState uiState, bool raiseNotify)
+        public override void SetUiState(UiState uiState, bool raiseNotify = true)
         {
             this.SafeInvoke(() =>
             {
@@ -363,8 +315,8 @@ namespace Obledex.Diagram.EIP.NetworkView
             File.Save.Enabled = true;
             File.Save.Visibility = BarItemVisibility.Always;
             // Save As is disabled and hidden when the application is started stand-alone.
-            File.SaveAs.Enabled = ProjectInfo.StartupType != AppStartupMethod.StandAlone;
-            File.SaveAs.Visibility = ProjectInfo.StartupType == AppStartupMethod.StandAlone ? BarItemVisibility.Never : BarItemVisibility.Always;
+            File.SaveAs.Enabled = ProjectInfo.StartupType != AppStartupMethod.Standalone;
+            File.SaveAs.Visibility = ProjectInfo.StartupType == AppStartupMethod.Standalone ? BarItemVisibility.Never : BarItemVisibility.Always;
             File.Print.Enabled = true;
             File.Print.Visibility = BarItemVisibility.Always;
             File.Exit.Enabled = true;
@@ -524,9 +476,9 @@ namespace Obledex.Diagram.EIP.NetworkView
                 }
 
                 return false;
-            }, null, null, null, null, null, null, null, null, null, null, null) && rtuArea != null)
+            }) && rtuArea != null)
             {
-                var point = e.DiagramPoint;
+                var point = diagramControl.PointToDocument(new PointFloat(diagramControl.PointToClient(Cursor.Position).X, diagramControl.PointToClient(Cursor.Position).Y));
                 // The hand cursor shows only over the top band of the RTU area: its width minus
                 // 30, by its height minus the client area's height. E.g. a 200 by 150 area with a
                 // 120 high client area gives a 170 by 30 band at its top left.

@@ -5,30 +5,23 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using Obledex.Diagram.Base.NetworkView;
-using Obledex.Diagram.EIP.Model.Shape;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.CustomUI.Appearance;
 using SolsaVel.Common.Interface;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define;
-using SolsaVel.Define.DeviceDB;
 using SolsaVel.Language;
 using SolsaVel.Network.EtherNetIP;
-using SolsaVel.Network.EtherNetIP.PortSection;
 using SolsaVel.Network.EtherNetIP.Structure;
 using SolsaVel.Network.Structure;
-using SolsaVel.ProjectFile.Provider;
-using SolsaVel.ProjectFile.Structure;
 using SolsaVel.ProjectFile.V0008;
 using DevExpress.Diagram.Core;
 using DevExpress.Diagram.Core.Native;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraDiagram;
-using DevExpress.XtraDiagram.Chain;
 using DevExpress.XtraTreeList.Nodes;
-using NH = SolsaVel.ProjectFile.NameHelper;
 using Message = SolsaVel.Language.Message;
 
 namespace Obledex.Diagram.EIP.NetworkView
@@ -210,7 +203,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                 var busId = networkBusContainer.Id;
                 // A virtual bus placeholder has no id yet, so a real bus is created before the
                 // connector is moved onto it.
-                if (networkBusContainer.Id == Guid.Empty && networkBusContainer.GetNetworkBus().State == SolsaVel.Common.Utility.State.Virtual)
+                if (networkBusContainer.Id == Guid.Empty && networkBusContainer.GetNetworkBus().State == DiagramShape_NetworkBus.BusState.NotConnected)
                 {
                     busId = _network.AddBus();
                 }
@@ -244,7 +237,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                 if (virtualConnectorDrawStarted && diagramControl.OptionsBehavior.ActiveTool is ConnectorTool && startPort is not null)
                 {
                     //此情況是最後一個Endport並不存在
-                    if (networkBusContainer.Id == Guid.Empty && networkBusContainer.GetNetworkBus().State == SolsaVel.Common.Utility.State.Virtual)
+                    if (networkBusContainer.Id == Guid.Empty && networkBusContainer.GetNetworkBus().State == DiagramShape_NetworkBus.BusState.NotConnected)
                     {
                         // Removing the old connection before adding the new one keeps each port on
                         // at most one bus.
@@ -404,9 +397,9 @@ namespace Obledex.Diagram.EIP.NetworkView
                 return null;
             }
 
-            if (item.CanSelect.HasValue)
+            if (item.CanSelect)
             {
-                if (item.CanSelect.Value)
+                if (item.CanSelect)
                 {
                     return item;
                 }
@@ -417,9 +410,9 @@ namespace Obledex.Diagram.EIP.NetworkView
             {
                 result = item.ParentItem;
                 item = item.ParentItem;
-                if (item.CanSelect.HasValue)
+                if (item.CanSelect)
                 {
-                    if (item.CanSelect.Value)
+                    if (item.CanSelect)
                     {
                         break;
                     }
@@ -539,11 +532,11 @@ namespace Obledex.Diagram.EIP.NetworkView
                     }
                     else if (itemAndNodeInfo is DiagramContainer_Node nodeContainer)
                     {
-                        _network.MoveNode(addResult.Id, nodeContainer.NodeId, onlyArrangeUnderIt: true);
+                        _network.MoveNode(addResult.Id, nodeContainer.NodeId, isMoveAfterDstNode: true);
                     }
                     else if (itemAndNodeInfo is DiagramContainer_NodeArea nodeArea)
                     {
-                        _network.MoveNode(addResult.Id, nodeArea.NodeId, onlyArrangeUnderIt: true);
+                        _network.MoveNode(addResult.Id, nodeArea.NodeId, isMoveAfterDstNode: true);
                     }
                 }
 
@@ -777,7 +770,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                     var connector = new DiagramConnector()
                     {
                         EndItem = closestItem,
-                        Type = DevExpress.Diagram.Core.ConnectorType.Straight,
+                        Type = DevExpress.XtraDiagram.ConnectorType.Straight,
                     };
 
                     var beginPoint = new PointFloat((float)mousePoint.X, (float)mousePoint.Y);

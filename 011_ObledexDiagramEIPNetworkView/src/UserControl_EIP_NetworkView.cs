@@ -2,13 +2,11 @@ using DevExpress.Diagram.Core;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraDiagram;
-using DevExpress.XtraDiagram.Extensions;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraSplashScreen;
 using Obledex.Diagram.Base.DeviceView;
 using Obledex.Diagram.Base.NetworkView;
-using Obledex.Diagram.Base.NetworkView.Base;
 using Obledex.Diagram.Shared.Diagram;
 using SolsaVel.Common.Communication.ConnectorSource;
 using SolsaVel.Common.Communication.Protocol.EIPNET;
@@ -25,9 +23,6 @@ using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.EtherNetIP;
 using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.EtherNetIP.Structure;
-using SolsaVel.Network.EtherNetIP.Structure.Adapter;
-using SolsaVel.Network.EtherNetIP.Structure.Slave;
-using SolsaVel.Network.Node;
 using SolsaVel.Network.Structure;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
@@ -165,9 +160,9 @@ namespace Obledex.Diagram.EIP.NetworkView
 
         public override UiState UiState { get; protected set; } = UiState.Normal;
 
-        public override ProtocolType ProtocolType => ProtocolType.EIP;
+        public override ProtocolType ProtocolType => ProtocolType.EtherNetIp;
 
-        public override DiagramView DiagramView => DiagramView.Network;
+        public override DiagramView DiagramView => DiagramView.NetworkView;
 
         public override string Caption { get; }
 
@@ -196,7 +191,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         /// </summary>
         private List<Task> _onlineDataExchangeTaskList = new List<Task>();
 
-        private Color tmpHoverDefaultColor = Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
+        private Color tmpHoverDefaultColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.TRANSPARENT;
 
         /// <summary>
         /// 符合邏輯規則的節點集合
@@ -249,7 +244,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             this.MasterBuildingBlock.NodeId = network.MasterNode.Id;
             // The focus protocol starts as EIP, and clearing the focus in UpdateFocus restores it
             // to EIP.
-            this.CurrentFocus.Protocol = ProtocolType.EIP;
+            this.CurrentFocus.Protocol = ProtocolType.EtherNetIp;
 
             // 初始化 _onlineDataExchangeTaskList
             this._onlineDataExchangeTaskList = new List<Task>();
@@ -324,7 +319,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             this._userControl_ProductList?.ChangeSkin();
         }
 
-        public override void Redraw(bool raiseNotify)
+        public override void Redraw(bool raiseNotify = true)
         {
             try
             {
@@ -400,7 +395,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             this.barButtonItem_ShowTagPage.Visibility = ProjectInfo.StartupType == AppStartupMethod.EducationTrainingMode ? BarItemVisibility.Always : BarItemVisibility.Never;
         }
 
-        public override void UpdateFocus(BuildingBlock focus, bool raiseNotify)
+        public override void UpdateFocus(BuildingBlock focus, bool raiseNotify = true)
         {
             // A null focus clears every field, keeps the protocol as EIP and always notifies the
             // base.
@@ -413,7 +408,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                 this.CurrentFocus.FunctionCardPhysicalPortId = null;
                 this.CurrentFocus.PortId = null;
                 this.CurrentFocus.NodeId = Guid.Empty;
-                this.CurrentFocus.Protocol = ProtocolType.EIP;
+                this.CurrentFocus.Protocol = ProtocolType.EtherNetIp;
                 base.UpdateFocus(new BuildingBlock(this.CurrentFocus), raiseNotify);
                 return;
             }
@@ -548,7 +543,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                     // Only adapter nodes that have an RTU area are visited. Expanded areas are
                     // collapsed so the online view has a single level. Areas that are already
                     // collapsed are left alone.
-                    foreach (var nodeArea in this.GetContainerNodeGroupByGroupRole(DiagramContainer_NodeGroup.NodeGroupRole.Adapter).Items.OfType<DiagramContainer_Node>().Where(x => x.GetRtuAreaState() != DiagramContainer_RtuArea.RtuAreaStateType.None))
+                    foreach (var nodeArea in this.GetContainerNodeGroupByGroupRole(DiagramContainer_NodeGroup.NodeGroupRole.Adapter).Items.OfType<DiagramContainer_Node>().Where(x => x.GetRtuAreaState() != DiagramContainer_RtuArea.RtuAreaStateType.NotSupported))
                     {
                         if (nodeArea.GetRtuAreaState() == DiagramContainer_RtuArea.RtuAreaStateType.Expand)
                         {

@@ -7,6 +7,7 @@ using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
+using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define;
 using SolsaVel.Network.EtherNetIP.Node;
@@ -20,13 +21,13 @@ namespace Obledex.Diagram.EIP.NetworkView
     {
         #region Property
 
-        public string Caption => PLC.Language.UserInterface.Information;
+        public string Caption => SolsaVel.Language.UserInterface.Information;
 
         #endregion
 
         #region Variable
 
-        private PLC.Network.EtherNetIP.Network _network;
+        private SolsaVel.Network.EtherNetIP.Network _network;
 
         private NodeInfo_EIP_Base _nodeInfoEip;
 
@@ -45,7 +46,7 @@ namespace Obledex.Diagram.EIP.NetworkView
         #endregion
 
         #region Public Method
-        public void UpdateFocus(NodeInfo_EIP_Base nodeInfoEip, PLC.Network.EtherNetIP.Network network)
+        public void UpdateFocus(NodeInfo_EIP_Base nodeInfoEip, SolsaVel.Network.EtherNetIP.Network network)
         {
             this._nodeInfoEip = nodeInfoEip;
 
@@ -209,13 +210,13 @@ namespace Obledex.Diagram.EIP.NetworkView
 
             private readonly NodeInfo_EIP_Slave _nodeInfoEip;
 
-            private readonly PLC.Network.EtherNetIP.Network _network;
+            private readonly SolsaVel.Network.EtherNetIP.Network _network;
 
             #endregion
 
             #region Constructors
 
-            public ViewController(NodeInfo_EIP_Base nodeInfoEip, PLC.Network.EtherNetIP.Network network)
+            public ViewController(NodeInfo_EIP_Base nodeInfoEip, SolsaVel.Network.EtherNetIP.Network network)
             {
                 // A slave node is expected here. Any other NodeInfo_EIP_Base leaves this field
                 // null.
@@ -247,7 +248,7 @@ namespace Obledex.Diagram.EIP.NetworkView
             {
                 // There is one row per port, module by module. For example, two modules with two
                 // ports each give four rows.
-                foreach (PLC.Network.DeviceBase.ModuleBase module in _nodeInfoEip.CommunicationModuleBaseList)
+                foreach (SolsaVel.Network.DeviceBase.ModuleBase module in _nodeInfoEip.CommunicationModuleBaseList)
                 {
                     foreach (PortEtherNetIp port in module.FieldBus.EtherNetIp.PortList)
                     {
@@ -268,11 +269,11 @@ namespace Obledex.Diagram.EIP.NetworkView
         {
             #region Variable
 
-            private readonly PLC.Network.DeviceBase.ModuleBase _modulebase;
+            private readonly SolsaVel.Network.DeviceBase.ModuleBase _modulebase;
 
             private readonly PortEtherNetIp _portEtherNetIp;
 
-            private readonly PLC.Network.EtherNetIP.Network _network;
+            private readonly SolsaVel.Network.EtherNetIP.Network _network;
 
             private readonly NodeInfo_EIP_Slave _nodeInfoEip;
 
@@ -282,7 +283,7 @@ namespace Obledex.Diagram.EIP.NetworkView
 
             #region Constructor
 
-            public VM_SlaveInfo(PLC.Network.DeviceBase.ModuleBase moduleBase, PortEtherNetIp portEtherNetIp, PLC.Network.EtherNetIP.Network network, NodeInfo_EIP_Slave nodeInfoEip)
+            public VM_SlaveInfo(SolsaVel.Network.DeviceBase.ModuleBase moduleBase, PortEtherNetIp portEtherNetIp, SolsaVel.Network.EtherNetIP.Network network, NodeInfo_EIP_Slave nodeInfoEip)
             {
                 _modulebase = moduleBase;
 
@@ -338,7 +339,7 @@ namespace Obledex.Diagram.EIP.NetworkView
                     }
                     else
                     {
-                        Log.Write(PLC.Define.Enum.Level.Error, result.ErrorMessage);
+                        Log.Write(SolsaVel.Define.Enum.Level.Error, result.ErrorMessage);
                     }
 
                     // This is raised on success and on rejection alike, so the grid rereads the
@@ -357,7 +358,7 @@ namespace Obledex.Diagram.EIP.NetworkView
 
                     if (connection == null)
                     {
-                        return PLC.Language.UserInterface.Network_UiNotConnectedToTopology;
+                        return SolsaVel.Language.UserInterface.Network_UiNotConnectedToTopology;
                     }
 
                     // The connection's BusId is expected to name a bus in Buses.

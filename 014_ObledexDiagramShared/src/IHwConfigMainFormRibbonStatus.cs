@@ -3,7 +3,7 @@ namespace Obledex.Diagram.Shared
     /// <summary>
     /// The ribbon groups' button states that the main form follows for the active view.
     /// </summary>
-    public interface IHwConfigMainFormRibbonStatus
+    public interface IHwConfigMainFormRibbonStatus : ISupportBarStatus, ISupportFileGroup, ISupportEditGroup, ISupportViewGroup, ISupportCommunicationGroup, ISupportToolGroup, ISupportHelpGroup
     {
         BarStatus BarStatus { get; }
         FileGroup File { get; }

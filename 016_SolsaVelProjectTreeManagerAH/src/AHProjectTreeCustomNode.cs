@@ -4,16 +4,16 @@ using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using SolsaVel.Common.CustomUI;
-using SolsaVel.Common.CustomUI.Message;
 using SolsaVel.Common.Interface;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.ExternalExecute;
+using static SolsaVel.Common.Utility.ExternalExecute;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Project;
 using SolsaVel.IProjectTreeManager;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Operator;
@@ -620,7 +620,7 @@ namespace SolsaVel.ProjectTreeManager.AH
                 Soft builder = supportBuilder.ExternalBuilder;
                 switch (builder)
                 {
-                    case Soft.DeviceNetBuilder:
+                    case Soft.DEVICENET_BUILDER:
                         BarButtonItem deviceNetBuilderItem = CreateBarButtonItemWithTag(supportBuilder.ShowName, BarButtonItem_ItemClick, BarButtonActionType.Open_ExtSoft_DeviceNetBuilder);
                         subMenu.AddItem(deviceNetBuilderItem);
                         break;
@@ -628,11 +628,11 @@ namespace SolsaVel.ProjectTreeManager.AH
                         BarButtonItem canOpenBuilderItem = CreateBarButtonItemWithTag(supportBuilder.ShowName, BarButtonItem_ItemClick, BarButtonActionType.Open_ExtSoft_CANopenBuilder);
                         subMenu.AddItem(canOpenBuilderItem);
                         break;
-                    case Soft.EIPBuilder:
+                    case Soft.EIP_BUILDER:
                         BarButtonItem eipBuilderItem = CreateBarButtonItemWithTag(supportBuilder.ShowName, BarButtonItem_ItemClick, BarButtonActionType.Open_ExtSoft_EipBuilder);
                         subMenu.AddItem(eipBuilderItem);
                         break;
-                    case Soft.ECATBuilder:
+                    case Soft.ECAT_BUILDER:
                         // EtherCAT takes its caption from the protocol display name, while every
                         // other builder uses its ShowName.
                         BarButtonItem ecatBuilderItem = CreateBarButtonItemWithTag(ProtocolType.EtherCAT.GetDisplayName(), BarButtonItem_ItemClick, BarButtonActionType.Open_ExtSoft_EcatBuilder);
@@ -642,15 +642,15 @@ namespace SolsaVel.ProjectTreeManager.AH
                         BarButtonItem scmSoftItem = CreateBarButtonItemWithTag(supportBuilder.ShowName, BarButtonItem_ItemClick, BarButtonActionType.Open_ExtSoft_ScmSoft);
                         subMenu.AddItem(scmSoftItem);
                         break;
-                    case Soft.ENConfig:
+                    case Soft.Enconfig:
                         BarButtonItem enConfigItem = CreateBarButtonItemWithTag(supportBuilder.ShowName, BarButtonItem_ItemClick, BarButtonActionType.Open_ExtSoft_EnConfig);
                         subMenu.AddItem(enConfigItem);
                         break;
-                    case Soft.SyconNet:
+                    case Soft.Syconnet:
                         BarButtonItem syconNetItem = CreateBarButtonItemWithTag(supportBuilder.ShowName, BarButtonItem_ItemClick, BarButtonActionType.Open_ExtSoft_SyconNet);
                         subMenu.AddItem(syconNetItem);
                         break;
-                    case Soft.FwUpdateTool:
+                    case Soft.FirmwareUpdateTool:
                         BarButtonItem fwUpdateToolItem = CreateBarButtonItemWithTag(supportBuilder.ShowName, BarButtonItem_ItemClick, BarButtonActionType.Open_ExtSoft_FwUpdateTool);
                         subMenu.AddItem(fwUpdateToolItem);
                         break;

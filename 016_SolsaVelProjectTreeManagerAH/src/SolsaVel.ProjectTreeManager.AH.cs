@@ -21,6 +21,7 @@ using SolsaVel.Define.Project;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Logger;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Common.Interface;
 
 namespace SolsaVel.ProjectTreeManager.AH
@@ -318,10 +319,10 @@ namespace SolsaVel.ProjectTreeManager.AH
                     //1815 CPU加入槽文字
                     text = DetailModuleType.CPU.GetDisplayName();
                 }
-                else if (slot.SupportModuleTypeList.Any(x => x == DetailModuleType.PowerSupply))
+                else if (slot.SupportModuleTypeList.Any(x => x == DetailModuleType.PowerModule))
                 {
                     //1815 Power加入槽文字
-                    text = DetailModuleType.PowerSupply.GetDisplayName();
+                    text = DetailModuleType.PowerModule.GetDisplayName();
                 }
                 else
                 {
@@ -347,7 +348,7 @@ namespace SolsaVel.ProjectTreeManager.AH
             // The count covers every slot in the rack that supports a CPU or a power supply, not
             // only the ones before this slot.
             var cpuCountBeforeCurrent = slotList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.CPU)).Count();
-            var powerCountBeforeCurrent = slotList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.PowerSupply)).Count();
+            var powerCountBeforeCurrent = slotList.Where(x => x.SupportModuleTypeList.Any(y => y == DetailModuleType.PowerModule)).Count();
             // For example, with slots CPU, Power, IO, IO, the third slot gets 2 - 1 - 1 = 0, so it
             // is shown as "I/O 0".
             var ioNubmer = slotIndex - cpuCountBeforeCurrent - powerCountBeforeCurrent;
@@ -378,10 +379,10 @@ namespace SolsaVel.ProjectTreeManager.AH
                 //1815 CPU加入槽文字
                 text = DetailModuleType.CPU.GetDisplayName();
             }
-            else if (slotInfo.SupportModuleTypeList.Any(x => x == DetailModuleType.PowerSupply))
+            else if (slotInfo.SupportModuleTypeList.Any(x => x == DetailModuleType.PowerModule))
             {
                 //1815 Power加入槽文字
-                text = DetailModuleType.PowerSupply.GetDisplayName();
+                text = DetailModuleType.PowerModule.GetDisplayName();
             }
             else
             {
@@ -448,10 +449,10 @@ namespace SolsaVel.ProjectTreeManager.AH
                     //1815 CPU加入槽文字
                     text = DetailModuleType.CPU.GetDisplayName();
                 }
-                else if (slotInfo.SupportModuleTypeList.Any(x => x == DetailModuleType.PowerSupply))
+                else if (slotInfo.SupportModuleTypeList.Any(x => x == DetailModuleType.PowerModule))
                 {
                     //1815 Power加入槽文字
-                    text = DetailModuleType.PowerSupply.GetDisplayName();
+                    text = DetailModuleType.PowerModule.GetDisplayName();
                 }
                 else
                 {
@@ -543,7 +544,7 @@ namespace SolsaVel.ProjectTreeManager.AH
                     }
                     case BarButtonActionType.Delete_Module:
                     {
-                        uc?.DeleteModule(args.RackId, args.ModuleId, args.SlotIndex);
+                        uc?.DeleteModule(args.RackId, args.ModuleId, args.SlotIndex, true);
                         break;
                     }
                     case BarButtonActionType.Paste_Rack:
@@ -559,7 +560,7 @@ namespace SolsaVel.ProjectTreeManager.AH
                     }
                     case BarButtonActionType.Replace_Module_SameType:
                     {
-                        uc?.ReplaceContainer(buildingBlock);
+                        uc?.ReplaceContainer(buildingBlock, true);
                         break;
                     }
                     case BarButtonActionType.Replace_Module_AllTypes:
@@ -611,13 +612,13 @@ namespace SolsaVel.ProjectTreeManager.AH
                     }
                     case BarButtonActionType.Open_ExtSoft_EipBuilder:
                     {
-                        ExternalSoftwareHelper.OpenEipBuilder(buildingBlock);
+                        ExternalSoftwareHelper.OpenEipBuilder(buildingBlock, false);
                         break;
                     }
                     case BarButtonActionType.Open_ExtSoft_EcatBuilder:
                     {
                         //20220816 Open_ExtSoft_EcatBuilder改為開啟網路設計畫面，移除ExternalSoftwareHelper.OpenEcatBuilder
-                        Uc_Notify_OpenNetworkView(buildingBlock, ProtocolType.EcatMaster);
+                        Uc_Notify_OpenNetworkView(buildingBlock, ProtocolType.EtherCAT);
                         break;
                     }
                     case BarButtonActionType.Open_ExtSoft_ScmSoft:

@@ -10,7 +10,7 @@ using SolsaVel.Network.EtherCAT;
 using SolsaVel.Network.Structure;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.ProjectTreeManager.Station;
+using SlotInfo = SolsaVel.Network.EtherCAT.SlotInfo;
 using SolsaVel.Station;
 using System;
 using System.Collections.Generic;
@@ -326,7 +326,7 @@ namespace SolsaVel.ProjectTreeManager.Ecat
                 case NotifyCollectionChangedAction.Add:
                     foreach (NetworkBase networkBase in e.NewItems)
                     {
-                        if (networkBase.Protocol != ProtocolType.ECat)
+                        if (networkBase.Protocol != SolsaVel.Define.Enum.ProtocolType.EtherCAT)
                         {
                             break;
                         }
@@ -336,7 +336,7 @@ namespace SolsaVel.ProjectTreeManager.Ecat
                 case NotifyCollectionChangedAction.Remove:
                     foreach (NetworkBase networkBase in e.OldItems)
                     {
-                        if (networkBase.Protocol != ProtocolType.ECat)
+                        if (networkBase.Protocol != SolsaVel.Define.Enum.ProtocolType.EtherCAT)
                         {
                             break;
                         }

@@ -1,6 +1,5 @@
 using DevExpress.XtraBars;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.ProjectTreeManager.Common;
 using SolsaVel.IProjectTreeManager;
 using SolsaVel.Network.DeviceBase;
 using System.Linq;

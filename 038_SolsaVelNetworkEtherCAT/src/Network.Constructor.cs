@@ -56,6 +56,14 @@ namespace SolsaVel.Network.EtherCAT
 
         public override ICustomizedEtherCATRuleManager OverwriteManager => _overwriteManager ?? base.OverwriteManager;
 
+        /// <summary>The compile of a limited master, its failure as a list of messages (the EtherCAT network view, 009, logs each).</summary>
+        public bool Compile(out List<string> messages)
+        {
+            var result = Compile();
+            messages = result.Result ? new List<string>() : new List<string> { result.ErrorMessage };
+            return result.Result;
+        }
+
         public string MasterFirmwareVersion { get; }
 
         public string MasterProductCode { get; }

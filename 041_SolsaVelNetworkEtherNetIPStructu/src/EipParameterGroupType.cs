@@ -18,5 +18,8 @@ namespace SolsaVel.Network.EtherNetIP.Structure
         PortStatus,
         [Display(ResourceType = typeof(EIPPara), Name = "DLR")]
         Dlr,
+        Port,
+        VendorSpecific,
+        DeviceStaticData,
     }
 }

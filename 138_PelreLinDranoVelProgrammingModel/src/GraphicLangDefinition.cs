@@ -52,6 +52,8 @@ namespace PelreLin.DranoVel.Programming.Model
         INSTR_FUNCTION = 1 << 3,
         INSTR_INLINE_BLOCK = 1 << 4,
         INSTR_ERROR = 1 << 5,
+        UNKNOWN = 1 << 6,
+        INS_NO_BOX = 1 << 7,
     }
 
     public enum MOVE_DIRECTION : int
@@ -133,7 +135,11 @@ namespace PelreLin.DranoVel.Programming.Model
     {
         Next,
 
-        Previous
+        Previous,
+
+        NextCol,
+
+        None
     }
 
     /// <summary>

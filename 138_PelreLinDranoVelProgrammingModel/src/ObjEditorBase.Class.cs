@@ -24,5 +24,12 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             this.colors = colors;
         }
+
+        /// <summary>
+        /// Keys the hosting view passes on while the editor has the focus; editors that act on keys override it.
+        /// </summary>
+        protected virtual void OnPreviewKeyDown(System.Windows.Input.KeyEventArgs e)
+        {
+        }
     }
 }

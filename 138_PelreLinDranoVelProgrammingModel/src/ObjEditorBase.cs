@@ -28,5 +28,11 @@ namespace PelreLin.DranoVel.IntelliSense.Module
         OnlyHCPointer = 4,
         ApiBlockName = 5,
         And = 6,
+        Contains = 7,
+        Normal = 8,
+        BeginWith = 9,
+        // Two-condition searches of the SFC editor: the first contains or begins with, the third contains.
+        C1_Contain_C3_Contain = 10,
+        C1_StartWith_C3_Contain = 11,
     }
 }

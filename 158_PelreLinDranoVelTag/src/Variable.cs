@@ -19,7 +19,9 @@ namespace PelreLin.DranoVel.Tag
         VAR, VAR_INPUT, VAR_OUTPUT, VAR_IN_OUT, VAR_TEMP, VAR_GMC, VAR_GLOBAL, VAR_AUTOMATIC, VAR_EXTERNAL,
         VAR_CONFIG, VAR_ACCESS, VAR_MACRO, VAR_MACRO_DELEGATE, VAR_MACRO_EXTERNAL, Document_In, Bridge,
         // A variable made for the download image only (an address and its value), outside any declaration.
-        NONE
+        NONE,
+        // Scopes that the Corner compilation (096) maps to the compiler's import, export and retain usages.
+        Export, Retain
     }
 
     /// <summary>
@@ -30,7 +32,9 @@ namespace PelreLin.DranoVel.Tag
         RETAIN, NON_RETAIN, STATIC, CONSTANT, PERSISTENT,
         // The in-out qualifier that the variable table strips from pasted variables where it
         // may not stand (function and FB tables, EIP and OPC UA sheets).
-        InOut = 5
+        InOut = 5,
+        // The input qualifier that the Corner compilation (096) makes read-only.
+        Input = 6
     }
 
     /// <summary>

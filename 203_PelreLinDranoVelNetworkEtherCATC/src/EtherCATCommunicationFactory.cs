@@ -17,6 +17,15 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
             return new EtherCATCommunication_EMC(connectorSetting, getModuleLocationFunc, network);
         }
 
+        /// <summary>
+        /// An EtherCAT master module on an AS station's rack is reached by its rack and slot through
+        /// the controller, as the EMC module of an AH station is (as 039's factory does).
+        /// </summary>
+        public static IEtherCATCommunication GetEtherCATCommunication_ASPlus(ConnectorSetting connectorSetting, Func<ModuleBase, MyResult<(int locX, int locZ)>> getModuleLocationFunc, Network network)
+        {
+            return new EtherCATCommunication_EMC(connectorSetting, getModuleLocationFunc, network);
+        }
+
         public static IEtherCATCommunication GetEtherCATCommunication_QUAMEVIK(Network network, IEtherCATQuamevikCommunicationNotify etherCATCommunicationQuamevik)
         {
             return new EtherCATCommunication_QUAMEVIK(network, etherCATCommunicationQuamevik);

@@ -12,6 +12,7 @@ using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Project;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Operator;
 using SolsaVel.Network.Structure;
@@ -455,7 +456,7 @@ namespace HWCONFIG
 
             var cpuCode = device.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.MachineCode.CpuCode.ConvertHexStringToUInt16();
             var prodType = device.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdType;
-            var model = new FirmwareUpdateModel(node.ConnectorSetting.GetConnector(), slaveId, cpuCode, prodType);
+            var model = new FirmwareUpdateModel(node.ConnectorSetting.GetConnector(), slaveId, cpuCode, prodType, 0, null);
 
             _setUiState(UiState.Down);
             var form = new Form_FirmwareUpdateTool("Firmware Update Tool", model);
@@ -525,8 +526,8 @@ namespace HWCONFIG
             // driverId starts at -1 and keeps that value if the driver name is not found. If the
             // interface is neither Ethernet nor EtherNet/IP, the protocol stack index stays empty.
             CommgrSetInfo.GetDriverIdByDriverName(nodeDataSource.DriverName, ref driverId);
-            CommgrSetInfo.GetDriverInterface(driverId, out var driverInterface);
-            if (driverInterface == CommgrSetInfo.DriverInterface.Ethernet)
+            CommgrSetInfo.GetDriverType(driverId, out var driverInterface);
+            if (driverInterface == CommgrSetInfo.DriverInterface.IPType)
             {
                 protocolStackIndex = ((int)ExternalExecute.ProtocolStackIndex.SR2XBACS5Ethernet).ToString();
             }
@@ -715,7 +716,7 @@ namespace HWCONFIG
             }
 
             string style = string.Empty;
-            if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.Bright)
+            if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == EnvironmentSettingThemeStyle.Light)
             {
                 // This theme string picks the IP manager's look from the app skin. Bright maps to
                 // Blue, and any other skin maps to Dark.
@@ -788,7 +789,7 @@ namespace HWCONFIG
             var connector = Project.UserProject.Node.GetNodeOperator(nodeId).ConnectorSetting;
 
             // Only Serial and Ethernet connector types count as COMMGR here.
-            if (connector.ConnectorType != ConnectorType.Serial && connector.ConnectorType != ConnectorType.Ethernet)
+            if (connector.DataSource.Type != ConnectorType.COMMGR)
             {
                 var message = string.Format(Message.ExternalSoftRequiresCommgrSetting, soft.GetDisplayName());
                 Log.Write(Level.Error, message);

@@ -427,7 +427,7 @@ namespace HWCONFIG
                         if (device is IOLinkDeviceIsUnknown unknown)
                         {
                             var ioddDevice = new SolsaVel.Common.Interface.DescriptionFile.IoddDevice(unknown.Version, unknown.VendorId, unknown.DeviceId, unknown.ProductId);
-                            var createFileResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IO_Link_Device, ioddDevice);
+                            var createFileResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IODD, ioddDevice);
 
                             if (createFileResult.Result)
                             {
@@ -435,10 +435,10 @@ namespace HWCONFIG
                                 master.IoLinkMaster.AddIOLinkDevice(knownDevice);
                                 Log.Write(Level.Info, $"{unknown.ProductId}：{Message.IoddHasBeenReload}");
                             }
-                            else if (unknown.Version == IoddVersion.V1_1)
+                            else if (unknown.Version == IoddVersion.V11)
                             {
-                                ioddDevice = new SolsaVel.Common.Interface.DescriptionFile.IoddDevice(IoddVersion.V1_0, unknown.VendorId, unknown.DeviceId, unknown.ProductId);
-                                createFileResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IO_Link_Device, ioddDevice);
+                                ioddDevice = new SolsaVel.Common.Interface.DescriptionFile.IoddDevice(IoddVersion.V10, unknown.VendorId, unknown.DeviceId, unknown.ProductId);
+                                createFileResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IODD, ioddDevice);
                                 if (createFileResult.Result)
                                 {
                                     var knownDevice = new IOLinkDeviceIsKnown(unknown.PortIndex, createFileResult.ReturnValue, unknown.ProductId);
@@ -455,7 +455,7 @@ namespace HWCONFIG
                             if (device is IIoddUnique unique)
                             {
                                 var ioddDevice = new SolsaVel.Common.Interface.DescriptionFile.IoddDevice(known.Version, known.VendorId, known.DeviceId, known.ProductId);
-                                var createFileResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IO_Link_Device, ioddDevice);
+                                var createFileResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IODD, ioddDevice);
 
                                 if (createFileResult.Result)
                                 {
@@ -533,7 +533,7 @@ namespace HWCONFIG
             }
             // The active view is captured before the panel layouts are reset, and focus is given
             // back to it afterwards.
-            Control focus = DiagramControlManager.GetActiveDiagramView();
+            System.Windows.Forms.Control focus = DiagramControlManager.GetActiveDiagramView();
             DiagramControlManager.GetAllDiagramViews().OfType<DiagramViewBase>().ToList().ForEach(x => x.SetDefaultPanelLayout(EnvironmentSettingInfo.Instance.GeneralInfo.DisplayMode));
 
             if (focus == null) { return; }
@@ -547,10 +547,10 @@ namespace HWCONFIG
             string sourceFileName = "HWCONFIG4_EN.pdf";
             switch (EnvironmentSettingInfo.Instance.InternationalInfo.OldLanguage)
             {
-                case EnvironmentSettingLanguage.SimpChinese:
+                case EnvironmentSettingLanguage.ChineseSimplified:
                     sourceFileName = "HWCONFIG4_CHS.pdf";
                     break;
-                case EnvironmentSettingLanguage.TradChinese:
+                case EnvironmentSettingLanguage.ChineseTraditional:
                     sourceFileName = "HWCONFIG4_CHT.pdf";
                     break;
                 case EnvironmentSettingLanguage.English:
@@ -581,10 +581,10 @@ namespace HWCONFIG
             string sourceFileName = "HWCONFIG4_EN.pdf";
             switch (EnvironmentSettingInfo.Instance.InternationalInfo.OldLanguage)
             {
-                case EnvironmentSettingLanguage.SimpChinese:
+                case EnvironmentSettingLanguage.ChineseSimplified:
                     sourceFileName = "HWCONFIG4_CHS.pdf";
                     break;
-                case EnvironmentSettingLanguage.TradChinese:
+                case EnvironmentSettingLanguage.ChineseTraditional:
                     sourceFileName = "HWCONFIG4_CHT.pdf";
                     break;
                 case EnvironmentSettingLanguage.English:
@@ -612,11 +612,11 @@ namespace HWCONFIG
             string sourceLanguage = string.Empty;
             switch (EnvironmentSettingInfo.Instance.InternationalInfo.OldLanguage)
             {
-                case EnvironmentSettingLanguage.TradChinese:
+                case EnvironmentSettingLanguage.ChineseTraditional:
                     sourceLanguage = "CHT";
                     break;
 
-                case EnvironmentSettingLanguage.SimpChinese:
+                case EnvironmentSettingLanguage.ChineseSimplified:
                     sourceLanguage = "CHS";
                     break;
 

@@ -27,6 +27,7 @@ using SolsaVel.Station;
 using HWCONFIG.Project;
 using HWCONFIG.Properties;
 using System;
+using SolsaVel.Common.Interface.ProjectFile;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
@@ -34,7 +35,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using SolsaVel.DescriptionFile.Manager;
-using SolsaVel.ProjectFile.Setting;
+//209 using SolsaVel.ProjectFile.Setting;
 using SolsaVel.Network.EtherCAT;
 using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.Structure;
@@ -609,12 +610,12 @@ namespace HWCONFIG
                 {
                     if (networkContainer.GetDiagramViewBase() is DeviceViewBase deviceView)
                     {
-                        deviceView.Redraw();
+                        deviceView.Redraw(false);
                     }
                     else
                     if (networkContainer.GetDiagramViewBase() is NetworkViewBase networkView)
                     {
-                        networkView.Redraw();
+                        networkView.Redraw(false);
                     }
 
                     MySplashScreenManager.CloseForm();

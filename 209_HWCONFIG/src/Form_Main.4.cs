@@ -6,36 +6,38 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
-using DevExpress.XtraBars.Docking2010.Views.Widget;
-using DevExpress.XtraBars.FluentDesignSystem;
+//209 using DevExpress.XtraBars.Docking2010.Views.Widget;
+//209 using DevExpress.XtraBars.FluentDesignSystem;
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraBars.Ribbon.ViewInfo;
+//209 using DevExpress.XtraBars.Ribbon.ViewInfo;
 using DevExpress.XtraEditors;
 using Ookii.Dialogs.WinForms;
 using Obledex.Diagram.ControlManager;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.Communication;
-using SolsaVel.Common.Communication.AhSeries;
+//209 using SolsaVel.Common.Communication.AhSeries;
 using SolsaVel.Common.CustomUI;
-using SolsaVel.Common.Enum;
+//209 using SolsaVel.Common.Enum;
 using SolsaVel.Common.Interface;
 using SolsaVel.Common.Interface.Plugin;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
+using HWCONFIG.View.ToolWindow_ProjectTreeView;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.DescriptionFile;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network;
 using SolsaVel.Network.ProjectConverter;
 using FileManager;
-using FileManager.FileSetting;
-using HWCONFIG.FunctionBlock;
+//209 using FileManager.FileSetting;
+//209 using HWCONFIG.FunctionBlock;
 using HWCONFIG.Plugin;
-using SolsaVel.Common.ProjectFile.V0008.file.template;
-using SolsaVel.ProjectFile.Setting;
+//209 using SolsaVel.Common.ProjectFile.V0008.file.template;
+//209 using SolsaVel.ProjectFile.Setting;
 using SolsaVel.ProjectFile.V0008;
 using System.Runtime.Remoting.Lifetime;
-using Obledex.Diagram.FBS.DiagramView.Common;
+//209 using Obledex.Diagram.FBS.DiagramView.Common;
 using HWCONFIG.Project;
 using System.Drawing;
 using SolsaVel.Network.Operator;
@@ -43,28 +45,28 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.Skins;
 using System.Text.RegularExpressions;
 using Obledex.Diagram.EIP.NetworkView;
-using Obledex.Diagram.EtherCAT.NetworkView;
-using SolsaVel.Network.EtherCAT.Node;
+//209 using Obledex.Diagram.EtherCAT.NetworkView;
+//209 using SolsaVel.Network.EtherCAT.Node;
 using DevExpress.XtraEditors.Drawing;
-using SolsaVel.Network.EtherCAT.Node.Device;
-using HWCONFIG.Connector;
+//209 using SolsaVel.Network.EtherCAT.Node.Device;
+//209 using HWCONFIG.Connector;
 using SolsaVel.Network.EtherCAT.Structure;
 using SolsaVel.Network.EtherNetIP.Structure;
 using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.EtherNetIP;
 using Obledex.Diagram.Base.DeviceView;
-using SolsaVel.Network.EtherNetIP.SourceManageSystem;
-using SolsaVel.Network.ProjectConverter.Converter;
-using FileManager.FileAction;
+//209 using SolsaVel.Network.EtherNetIP.SourceManageSystem;
+//209 using SolsaVel.Network.ProjectConverter.Converter;
+//209 using FileManager.FileAction;
 using System.Runtime.CompilerServices;
 using Obledex.Diagram.ECAT.NetworkView;
 using SolsaVel.Common.Communication.ConnectorSource;
 using SolsaVel.Network.EtherNetIP.Basic;
-using SolsaVel.Network.EtherNetIP.Util;
+//209 using SolsaVel.Network.EtherNetIP.Util;
 using MoreLinq;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Project;
-using SolsaVel.Network.EtherNetIP.Module;
+//209 using SolsaVel.Network.EtherNetIP.Module;
 
 namespace HWCONFIG
 {
@@ -75,14 +77,14 @@ namespace HWCONFIG
             // Creates a bus on a new EtherNet/IP network and connects the first port of the first
             // module of the first node to it. If the network has no nodes, nothing is added. A
             // failed connection is only logged, so the view still opens.
-            void ConnectMainModuleToNewBus(EtherNetIP.Network network)
+            void ConnectMainModuleToNewBus(SolsaVel.Network.EtherNetIP.Network network)
             {
                 var nodeInfo = network.GetNodeBasicInfoList().FirstOrDefault();
                 if (nodeInfo == null)
                     return;
 
                 var port = nodeInfo.ModuleBasicInfoList.FirstOrDefault().PortBasicInfoList[0];
-                var busId = network.AddBus(null);
+                var busId = network.AddBus();
                 var result = network.AddConnection(busId, port.PortBuildingBlock);
                 if (result.Result == false)
                     Log.Write(Level.Error, result.ErrorMessage);
@@ -127,7 +129,7 @@ namespace HWCONFIG
             // edited it.
             if (existed == false)
             {
-                if (nw is EtherNetIP.Network eip)
+                if (nw is SolsaVel.Network.EtherNetIP.Network eip)
                     ConnectMainModuleToNewBus(eip);
             }
 
@@ -157,7 +159,7 @@ namespace HWCONFIG
 
             foreach (var folder in System.IO.Directory.GetDirectories(dictory))// 先找Plugins下的所有資料夾
             {
-                foreach (var plugin in DllLoader<IPlugin>.LoadPlugins(folder))
+                foreach (var plugin in DllLoader.LoadPlugins(folder))
                 {
                     // Plugins are stored by Name, and the button's Name is set to the same value;
                     // Plugin_ItemClick relies on this to find the plugin again.
@@ -184,7 +186,7 @@ namespace HWCONFIG
 
             foreach (var folder in System.IO.Directory.GetDirectories(dictory))
             {
-                foreach (var plugin in DllLoader<IPlugin>.LoadPlugins(folder))
+                foreach (var plugin in DllLoader.LoadPlugins(folder))
                 {
                     _Plugins.Add(plugin.Name, plugin);
 
@@ -488,7 +490,7 @@ namespace HWCONFIG
             });
         }
 
-        private void AddUserControlToDock(DockPanel panel, Control control)
+        private void AddUserControlToDock(DockPanel panel, System.Windows.Forms.Control control)
         {
             // The control must implement ICaption; otherwise the cast yields null and reading
             // Caption throws.

@@ -24,7 +24,7 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using HWCONFIG.Event.BarButtonItemEvent;
+//209 using HWCONFIG.Event.BarButtonItemEvent;
 using HWCONFIG.Project;
 using HWCONFIG.View.MainUI;
 using Message = SolsaVel.Language.Message;
@@ -243,11 +243,11 @@ namespace HWCONFIG
         /// </summary>
         private IDiagramViewContainer CreateNetworkViewContainer(SolsaVel.Network.Structure.NetworkBase networkBase)
         {
-            SolsaVel.ProjectFile.V0008.ProtocolType protocolType = networkBase.Protocol;
+            SolsaVel.Define.Enum.ProtocolType protocolType = networkBase.Protocol;
 
             switch (protocolType)
             {
-                case SolsaVel.ProjectFile.V0008.ProtocolType.EtherNetIP:
+                case SolsaVel.Define.Enum.ProtocolType.EtherNetIP:
                     {
                         // The "as" cast yields null if the network object is not the EtherNet/IP
                         // type, so Protocol and the runtime type must agree.
@@ -258,7 +258,7 @@ namespace HWCONFIG
 
                         return networkPage;
                     }
-                case SolsaVel.ProjectFile.V0008.ProtocolType.EtherCAT:
+                case SolsaVel.Define.Enum.ProtocolType.EtherCAT:
                     {
                         var stationId = UserProject.Station.GetStationIdOfNetwork(networkBase.Id);
                         var ecatProjectTreeManager = UserProject.Station
@@ -298,7 +298,7 @@ namespace HWCONFIG
         private SolsaVel.Define.Enum.DeviceViewType GetDeviceViewType(SolsaVel.Network.DeviceBase.ModuleBase moduleBase)
         {
             SolsaVel.Define.Enum.DeviceViewType deviceViewType = SolsaVel.Define.Enum.DeviceViewType.None;
-            SolsaVel.ProjectFile.V0008.DeviceType deviceType = moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType;
+            SolsaVel.Define.Enum.DeviceType deviceType = moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType;
 
             if (moduleBase.IsMainModule)
             {
@@ -307,13 +307,13 @@ namespace HWCONFIG
                     // The FEN02 card check is what separates the plain and FEN02 variants of a
                     // main controller; the host series then picks which one, AS giving the main
                     // controller form and AX the sub controller form.
-                    case SolsaVel.ProjectFile.V0008.DeviceType.MainController:
-                        if ((moduleBase.HostDevice == SolsaVel.ProjectFile.V0008.RoughProductSeries.AS) &&
+                    case SolsaVel.Define.Enum.DeviceType.MainController:
+                        if ((moduleBase.HostDevice == SolsaVel.Define.Enum.RoughProductSeries.AS) &&
                             (moduleBase.FieldBus.HardwareConfiguration is SolsaVel.Network.DeviceBase.As00ScmFEN02))
                         {
                             deviceViewType = SolsaVel.Define.Enum.DeviceViewType.MainControllerWithFen02;
                         }
-                        else if ((moduleBase.HostDevice == SolsaVel.ProjectFile.V0008.RoughProductSeries.AX) &&
+                        else if ((moduleBase.HostDevice == SolsaVel.Define.Enum.RoughProductSeries.AX) &&
                             (moduleBase.FieldBus.HardwareConfiguration is SolsaVel.Network.DeviceBase.As00ScmFEN02))
                         {
                             deviceViewType = SolsaVel.Define.Enum.DeviceViewType.SubControllerWithFen02;
@@ -323,10 +323,10 @@ namespace HWCONFIG
                             deviceViewType = SolsaVel.Define.Enum.DeviceViewType.MainController;
                         }
                         break;
-                    case SolsaVel.ProjectFile.V0008.DeviceType.AXC:
+                    case SolsaVel.Define.Enum.DeviceType.AXC:
                         deviceViewType = SolsaVel.Define.Enum.DeviceViewType.AXC;
                         break;
-                    case SolsaVel.ProjectFile.V0008.DeviceType.Other:
+                    case SolsaVel.Define.Enum.DeviceType.Other:
                         deviceViewType = SolsaVel.Define.Enum.DeviceViewType.IFD;
                         break;
                     // Device types with no page throw here rather than falling back to a default
@@ -562,7 +562,7 @@ namespace HWCONFIG
 
             var r = UserProject.Io.SaveToFile(
                 askSaveDirectory: askSaveDirectory,
-                doBeforeSaving: () =>
+                beforeSavingStart: () =>
                 {
                     // The splash screen and wait cursor are set through SafeInvoke because
                     // SaveToFile may call this callback off the UI thread; they appear only once

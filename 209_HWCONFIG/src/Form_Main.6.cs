@@ -11,14 +11,14 @@ using DevExpress.XtraBars.Docking2010.Views;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using SolsaVel.Common.CustomUI;
-using SolsaVel.Common.CustomUI.DataGridView_Table;
+//209 using SolsaVel.Common.CustomUI.DataGridView_Table;
 using SolsaVel.Common.Logger;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Communication.AhSeries;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.Network;
-using SolsaVel.Relay.Relay_4A;
+//209 using SolsaVel.Relay.Relay_4A;
 using SolsaVel.Station;
 using HWCONFIG.Project;
 using HWCONFIG.View;
@@ -26,26 +26,27 @@ using HWCONFIG.View.MainUI;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Project;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using System.Linq;
 using MoreLinq;
 using SolsaVel.Network.Structure.Node;
-using SolsaVel.Relay.Interface.UserSetting;
+//209 using SolsaVel.Relay.Interface.UserSetting;
 using SolsaVel.Network.Operator;
 using SolsaVel.Network.EtherNetIP.Node;
-using SolsaVel.Network.Structure.Master.Module;
-using SolsaVel.Network.IFD.Node;
-using SolsaVel.Device.IFD.Module;
+//209 using SolsaVel.Network.Structure.Master.Module;
+//209 using SolsaVel.Network.IFD.Node;
+//209 using SolsaVel.Device.IFD.Module;
 using System.Xml.Serialization;
 using System.Runtime.InteropServices;
 using System.Xml.Linq;
 
-using HWCONFIG.View.Pages.WorkspacePage;
-using HWCONFIG.View.Pages.WorkspacePage.DeviceView;
-using HWCONFIG.View.Pages.WorkspacePage.NetworkView;
+//209 using HWCONFIG.View.Pages.WorkspacePage;
+//209 using HWCONFIG.View.Pages.WorkspacePage.DeviceView;
+//209 using HWCONFIG.View.Pages.WorkspacePage.NetworkView;
 using HWCONFIG.View.ToolWindow_ProjectTreeView;
-using HWCONFIG.View.ToolWindow_OutputMessage;
+//209 using HWCONFIG.View.ToolWindow_OutputMessage;
 using System;
-using SolsaVel.Common.CustomUI.MessageBox;
+//209 using SolsaVel.Common.CustomUI.MessageBox;
 using SolsaVel.Common.Communication;
 using Obledex.Diagram.EIP.NetworkView;
 using Obledex.Diagram.Base.NetworkView;
@@ -55,7 +56,7 @@ using SolsaVel.Network.EtherCAT.Structure;
 using Obledex.Diagram.AS.DeviceView;
 using Obledex.Diagram.AH.DeviceView;
 using Obledex.Diagram.IFD.DeviceView;
-using SolsaVel.Network.IFD.Structure;
+//209 using SolsaVel.Network.IFD.Structure;
 
 namespace HWCONFIG
 {
@@ -102,7 +103,7 @@ namespace HWCONFIG
                     var mainModuleId = masterNodeOperator.GetMainModuleBase().Id;
                     // device view is always opened by default
                     var args = new Obledex.Diagram.Shared.ShowDeviceViewEventArgs(masterNodeId, rackId, mainModuleId, null);
-                    DiagramControlManager.ShowDeviceView(args, doActivate: false, selectedTab: EditAreaInnerTab.Tab_Configuration);
+                    DiagramControlManager.ShowDeviceView(args, isNeedToSwitchTab: false, innerTab: EditAreaInnerTab.Tab_Configuration);
 
                     var stationId = UserProject.Station.GetStationIdOfNode(masterNodeId);
 
@@ -164,7 +165,7 @@ namespace HWCONFIG
         }
 
 
-        private Control FindControlInDocument(BaseDocument document)
+        private System.Windows.Forms.Control FindControlInDocument(BaseDocument document)
         {
             return document.Control;
         }

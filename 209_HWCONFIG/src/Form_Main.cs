@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SolsaVel.Common.Utility;
+using HWCONFIG.View.ToolWindow_ProjectTreeView;
 
 namespace HWCONFIG {
     internal sealed partial class Form_Main : DevExpress.XtraEditors.XtraForm, SolsaVel.Common.Utility.ISkinChangeable, Obledex.Diagram.ControlManager.ICreateDocument {

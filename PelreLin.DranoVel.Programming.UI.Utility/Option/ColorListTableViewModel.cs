@@ -14,7 +14,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
     /// The colour table of an option page. A colour picked in a row raises ColorChangedEvent with
     /// that row.
     /// </summary>
-    internal class ColorListTableViewModel : ViewModelBase
+    public class ColorListTableViewModel : ViewModelBase
     {
         private readonly ObservableCollection<ColorWorkSheet> colorList = new ObservableCollection<ColorWorkSheet>();
 

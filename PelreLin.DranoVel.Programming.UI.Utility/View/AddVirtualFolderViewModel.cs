@@ -20,6 +20,21 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.View
             this.treeNodeItem = treeNodeItem;
         }
 
+        /// <summary>
+        /// Escape cancels; Enter confirms when the name passes the check.
+        /// </summary>
+        public void OnKeyDown(System.Windows.Input.KeyEventArgs e)
+        {
+            if (e.Key == System.Windows.Input.Key.Escape)
+            {
+                OnCancel();
+            }
+            else if (e.Key == System.Windows.Input.Key.Return && CanConfirm())
+            {
+                OnConfirm();
+            }
+        }
+
         protected override void OnConfirm()
         {
             AddVirtualFolder?.Invoke(newItemName);

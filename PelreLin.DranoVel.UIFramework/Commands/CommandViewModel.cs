@@ -32,6 +32,26 @@ namespace PelreLin.DranoVel.UIFramework.Commands
         }
 
         /// <summary>A submenu entry of the display name that holds the commands.</summary>
+        /// <summary>
+        /// A command whose item is shown and enabled as the owner says; the owner's name is the item's name.
+        /// </summary>
+        public CommandViewModel(PelreLin.DranoVel.UIFramework.Modules.Bar.IBarVisibleModel owner, ICommand command)
+            : this((owner as UIViewModelBase)?.DisplayName, command)
+        {
+            Owner = owner;
+            IsEnabled = owner.IsEnabled;
+            if (owner is System.ComponentModel.INotifyPropertyChanged notify)
+            {
+                notify.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName == "IsEnabled")
+                    {
+                        IsEnabled = owner.IsEnabled;
+                    }
+                };
+            }
+        }
+
         public CommandViewModel(string displayName, IList<ICommandModel> commands)
         {
             DisplayName = displayName;

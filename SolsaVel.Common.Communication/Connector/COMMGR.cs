@@ -12,7 +12,7 @@ namespace SolsaVel.Common.Communication.Connector
     /// device's IPv4 address and port, high bytes first), and the manager's answer (0100 and the
     /// device's reply) comes back.
     /// </summary>
-    public class COMMGR : IConnector
+    public partial class COMMGR : IConnector
     {
         private const int ManagerPort = 8895;
         private readonly ushort _driverID;
@@ -86,6 +86,7 @@ namespace SolsaVel.Common.Communication.Connector
 
         public void Send(byte[] frame)
         {
+            NotifyPacket(true, frame);
             byte[] packet = new byte[10 + frame.Length];
             packet[2] = (byte)(_driverID >> 8);
             packet[3] = (byte)_driverID;

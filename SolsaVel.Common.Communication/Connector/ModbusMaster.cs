@@ -9,7 +9,7 @@ namespace SolsaVel.Common.Communication.Connector
     /// TCP header and comes back the same way; an unanswered frame is sent again TryResendCount
     /// times.
     /// </summary>
-    public class ModbusMaster : IConnector
+    public partial class ModbusMaster : IConnector
     {
         private ushort _transactionId;
         private byte[] _lastFrame;
@@ -54,6 +54,7 @@ namespace SolsaVel.Common.Communication.Connector
 
         public void Send(byte[] frame)
         {
+            NotifyPacket(true, frame);
             _lastFrame = frame;
             _transactionId++;
             byte[] tcpFrame = new byte[6 + frame.Length];

@@ -24,6 +24,8 @@ namespace SolsaVel.Common.Communication.ConnectorSource
             IPType,
             SerialType,
             USBType,
+            // A driver on EtherNet/IP (Interface=EtherNetIP); the configurator (209) picks its protocol stack by it.
+            ETHERNETIP,
         }
 
         public class DriverNameIdPair
@@ -84,11 +86,32 @@ namespace SolsaVel.Common.Communication.ConnectorSource
         /// <summary>
         /// The driver's interface; false (and IP) when the driver is not set up.
         /// </summary>
+        /// <summary>The id of the driver of that name; id is left as it is when there is none.</summary>
+        public static bool GetDriverIdByDriverName(string driverName, ref int driverId)
+        {
+            var driver = ReadDrivers().FirstOrDefault(x => x.Name == driverName);
+            if (driver == null)
+            {
+                return false;
+            }
+            driverId = driver.Id;
+            return true;
+        }
+
         public static bool GetDriverType(int driverId, out DriverInterface driverInterface)
         {
             var driver = ReadDrivers().FirstOrDefault(x => x.Id == driverId);
             driverInterface = driver?.Interface ?? DriverInterface.IPType;
             return driver != null;
+        }
+
+        /// <summary>
+        /// Whether the driver of that name is set up and reaches its devices over IP (Ethernet).
+        /// </summary>
+        public static bool IsEthernetDriver(string driverName)
+        {
+            var driver = ReadDrivers().FirstOrDefault(x => x.Name == driverName);
+            return driver != null && driver.Interface == DriverInterface.IPType;
         }
 
         public static string GetRemoteComment(int driverId, IpAddressInfo ipAddressInfo)
@@ -173,7 +196,8 @@ namespace SolsaVel.Common.Communication.ConnectorSource
                 }
                 else if (key.Equals("Interface", StringComparison.OrdinalIgnoreCase))
                 {
-                    current.Interface = value.StartsWith("Serial", StringComparison.OrdinalIgnoreCase) ? DriverInterface.SerialType
+                    current.Interface = value.StartsWith("EtherNetIP", StringComparison.OrdinalIgnoreCase) ? DriverInterface.ETHERNETIP
+                        : value.StartsWith("Serial", StringComparison.OrdinalIgnoreCase) ? DriverInterface.SerialType
                         : value.StartsWith("USB", StringComparison.OrdinalIgnoreCase) ? DriverInterface.USBType
                         : DriverInterface.IPType;
                 }

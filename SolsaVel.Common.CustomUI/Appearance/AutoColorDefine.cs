@@ -14,12 +14,31 @@ namespace SolsaVel.Common.CustomUI.Appearance
         {
             public static Color CANNOT_EDIT_BACK => Color.FromArgb(235, 235, 235);
 
+            // The colours the EtherNet/IP network view (011) paints with: disabled text, the RTU area's
+            // header and border, the heading rows of its tables, the start of progress bars and the
+            // bus connector lines.
+            public static Color CANNOT_EDIT_FORE => Color.Gray;
+
+            public static Color EIP_RTU_HEADER_TEXT_COLOR => Color.White;
+
+            public static Color EIP_RTU_BORDER_COLOR => Color.SteelBlue;
+
+            public static Color TREE_HEADING1_BACK => Color.SteelBlue;
+
+            public static Color PROGRESS_BAR_START => Color.FromArgb(0, 120, 215);
+
+            public static Color CONNECTOR_LINE => Color.DimGray;
+
+
             // The back colour of the PLC tag view's root rows (013); deeper levels are drawn more transparent.
             public static Color TagRootNode => Color.FromArgb(200, 220, 230, 241);
 
             public static Color SELECTED => Color.FromArgb(255, 236, 179);
 
             public static Color TEXT_WARNING => Color.FromArgb(214, 120, 0);
+
+            // Text of an error (209 HWCONFIG's purchasing list marks wrong counts with it).
+            public static Color TEXT_ERROR => Color.Red;
 
             // An edited value is shown in blue, as the parameter grid rows mark a changed value.
             public static Color HAS_EDITED => Color.Blue;

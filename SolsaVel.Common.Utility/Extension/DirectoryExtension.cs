@@ -5,7 +5,7 @@ using System.Security.Principal;
 
 namespace SolsaVel.Common.Utility.Extension
 {
-    public static class DirectoryExtension
+    public static partial class DirectoryExtension
     {
         /// <summary>
         /// Writes the text to the file, creating the file's folder first when it does not exist.

@@ -19,5 +19,17 @@ namespace SolsaVel.Define.Enum
         LogicProject,
         // Embedded in a host program that owns project files and communication (the PLC tag view, 013, names it).
         EmbeddedMode,
+        // Members that the AH device view (005) names.
+        CodesysScriptEngine,
+        // Started as a PC tool, whose project is not saved under another name (the EtherCAT network view, 009).
+        PcTool,
+        EducationTrainingMode,
+        // The configurator's own start without a project file (209 HWCONFIG reads it).
+        NO_PROJECT_LOADED,
+        // Started by another program's command line (209 HWCONFIG reads it).
+        ExternalCommand,
+        ProjectManagerMode,
+        StartupByPlcOpen,
+        HW001,
     }
 }

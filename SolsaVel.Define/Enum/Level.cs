@@ -24,5 +24,7 @@ namespace SolsaVel.Define.Enum
         // Members that the AS device view (006) names.
         Alert,
         Information,
+        // The level of the configurator's (209) own output messages.
+        Message,
     }
 }

@@ -6,6 +6,15 @@ namespace SolsaVel.Define.Project
         /// Whether the program runs for its developers: then extra diagnostics (driver details,
         /// scan steps) are shown. Off unless the program sets it.
         /// </summary>
-        public static bool IsDeveloperMode { get; set; }
+        public static bool IsDeveloperMode
+        {
+            get { return _isDeveloperMode; }
+            set { _isDeveloperMode = value; DeveloperModeChanged?.Invoke(); }
+        }
+
+        private static bool _isDeveloperMode;
+
+        /// <summary>Raised when developer mode is switched (209 HWCONFIG shows its developer ribbon group).</summary>
+        public static event System.Action DeveloperModeChanged;
     }
 }

@@ -18,5 +18,7 @@ namespace SolsaVel.ProjectFile.V0008
         // Kinds of row that the PLC tag view (013) tells apart.
         RootTagNode,
         PLCDefined,
+        // Members that the AH device view (005) names.
+        Symbol,
     }
 }

@@ -8,7 +8,8 @@ namespace SolsaVel.ProjectFile.V0008
         None,
         MajorOnly,
         BothNonZero,
-        Disable
+        Disable,
+        Strict,
     }
 
     /// <summary>
@@ -28,7 +29,9 @@ namespace SolsaVel.ProjectFile.V0008
     public enum DataExchangeInfoRowTypeOptions
     {
         Input,
-        Output
+        Output,
+        Local,
+        Remote,
     }
 
     /// <summary>

@@ -24,7 +24,13 @@ namespace SolsaVel.ProjectFile.V0008
         AssemblyObject,
         TUNID,
         RackOptimization,
-        MAX_384_Byte
+        MAX_384_Byte,
+        Unmapped,
+        Blank,
+        NoBfield,
+        Bit,
+        OutOfRange,
+        Notify,
     }
 
     /// <summary>
@@ -54,7 +60,11 @@ namespace SolsaVel.ProjectFile.V0008
     {
         Word,
         Unsigned,
-        NativeSigned
+        NativeSigned,
+        Combination,
+        NegativeWord,
+        NegativeDoubleWord,
+        PositiveDoubleWord,
     }
 
     /// <summary>

@@ -14,6 +14,9 @@ namespace SolsaVel.ProjectFile.V0008
         MII_FastHotConnect = 1 << 2,
         // A CAN port of a sub-device (120): not an EtherCAT link, left out of the EtherCAT outputs.
         CAN0 = 1 << 3,
+        // A port B link and an FN link, that the EtherCAT network view (009) lays out without a gap.
+        PortB = 1 << 4,
+        FN = 1 << 5,
         // The letters of an ESI Physics attribute: Y (MII), H (MII, fast hot connect), K (E-Bus), none.
         B = MII,
         W = MII_FastHotConnect,

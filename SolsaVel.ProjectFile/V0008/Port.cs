@@ -12,5 +12,8 @@ namespace SolsaVel.ProjectFile.V0008
         D,
         // No port (the EtherCAT network view, 009).
         NONE = -1,
+        // The internal port of a junction sub-device and an RJ45 port (the EtherCAT network view, 009).
+        Internal = 100,
+        RJ45 = 101,
     }
 }

@@ -23,6 +23,15 @@ namespace SolsaVel.ProjectFile.V0008
         public ProjectNodeInfo_EIP_Master MasterNode { get; set; }
 
         public List<ProjectNodeInfo_EIP_Slave> Nodes { get; set; } = new List<ProjectNodeInfo_EIP_Slave>();
+
+        /// <summary>
+        /// The EtherNet/IP identities (EDS) of the devices under the master node, in network order;
+        /// devices without EtherNet/IP settings are left out.
+        /// </summary>
+        public List<ProjectEtherNetIp> GetMasterNodeProjectEtherNetIpList()
+        {
+            return Nodes.Select(x => x.ProjectModule?.ProjectEtherNetIp).Where(x => x != null).ToList();
+        }
     }
 
     /// <summary>

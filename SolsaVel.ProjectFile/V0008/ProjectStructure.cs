@@ -43,6 +43,13 @@ namespace SolsaVel.ProjectFile.V0008
         public List<ProjectStation> Stations { get; set; } = new List<ProjectStation>();
 
         /// <summary>
+        /// The project's tag table as stored in the file; absent in files without one (the
+        /// configurator, 209, hands it to the station's tag manager on load).
+        /// </summary>
+        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+        public List<SolsaVel.Define.Project.TagInfo> TagInfoList { get; set; }
+
+        /// <summary>
         /// The project file version the project was read from (the file's ProjectVersion).
         /// </summary>
         [JsonIgnore]

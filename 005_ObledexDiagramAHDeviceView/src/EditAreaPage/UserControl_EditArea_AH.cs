@@ -79,7 +79,7 @@ namespace Obledex.Diagram.AH.DeviceView.EditAreaPage
                 _hwConfigPage.Dispose();
             }
 
-            _hwConfigPage = CreateProtocolPage(BuilderType.HwConfig) as UserControl_Protocol_HWCONFIG_AH;
+            _hwConfigPage = CreateProtocolPage(BuilderType.HWCONFIG) as UserControl_Protocol_HWCONFIG_AH;
         }
 
         protected override void SetTabsVisibility(ModuleBase moduleBase)
@@ -90,7 +90,7 @@ namespace Obledex.Diagram.AH.DeviceView.EditAreaPage
 
             foreach (ProtocolType protocolType in moduleBase.ProtocolTypeList)
             {
-                if (protocolType == ProtocolType.HwConfig)
+                if (protocolType == ProtocolType.HWCONFIG)
                 {
                     var tabPage = _hwConfigPage.Parent as XtraTabPage;
                     if (tabPage is not null)
@@ -124,7 +124,7 @@ namespace Obledex.Diagram.AH.DeviceView.EditAreaPage
                 typeof(UserControl_DdfGeneralPageParameterSetting_ViewController_AH),
             };
             UserControl_Protocol result = null;
-            if (builderType == BuilderType.HwConfig)
+            if (builderType == BuilderType.HWCONFIG)
             {
                 result = new UserControl_Protocol_HWCONFIG_AH(_nodeInfoShell, ps)
                 {
@@ -152,7 +152,7 @@ namespace Obledex.Diagram.AH.DeviceView.EditAreaPage
 
         private string GetBuilderName(BuilderType builderType) => (builderType) switch
         {
-            BuilderType.HwConfig => Common.HWCONFIG,
+            BuilderType.HWCONFIG => Common.HWCONFIG,
             _ => string.Empty,
         };
 

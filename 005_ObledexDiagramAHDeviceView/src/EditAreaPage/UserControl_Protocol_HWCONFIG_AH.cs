@@ -127,17 +127,17 @@ namespace Obledex.Diagram.AH.DeviceView.EditAreaPage
             switch (innerTab)
             {
                 case EditAreaInnerTab.General:
-                    result = SettingTabControl.TabPages
+                    result = SettingTabControl.TabPages.Cast<XtraTabPage>()
                         .ToList()
                         .FirstOrDefault(x => x.Controls.Contains(_ucDdfGeneral));
                     break;
                 case EditAreaInnerTab.DataExchange:
-                    result = SettingTabControl.TabPages
+                    result = SettingTabControl.TabPages.Cast<XtraTabPage>()
                         .ToList()
                         .FirstOrDefault(x => x.Controls.Contains(_ucDdfDataExchange));
                     break;
                 case EditAreaInnerTab.Diagnosis:
-                    result = SettingTabControl.TabPages
+                    result = SettingTabControl.TabPages.Cast<XtraTabPage>()
                         .ToList()
                         .FirstOrDefault(x => x.Controls.Contains(_ucDdfDiagnosis));
                     break;
@@ -149,7 +149,7 @@ namespace Obledex.Diagram.AH.DeviceView.EditAreaPage
 
         public void FocusDiagnosisPage()
         {
-            var result = SettingTabControl.TabPages
+            var result = SettingTabControl.TabPages.Cast<XtraTabPage>()
                 .ToList()
                 .FirstOrDefault(x => x.Controls.Contains(_ucDdfDiagnosis));
 
@@ -227,7 +227,7 @@ namespace Obledex.Diagram.AH.DeviceView.EditAreaPage
                 _ucDdfGeneral.UpdateButtonState();
             }
 
-            var result = SettingTabControl.TabPages
+            var result = SettingTabControl.TabPages.Cast<XtraTabPage>()
                 .ToList()
                 .FirstOrDefault(x => x.Controls.Contains(_ucDdfDiagnosis));
 
@@ -269,7 +269,7 @@ namespace Obledex.Diagram.AH.DeviceView.EditAreaPage
                 _ucDdfGeneral.UpdateButtonState();
             }
 
-            var diagnosisTabPage = SettingTabControl.TabPages
+            var diagnosisTabPage = SettingTabControl.TabPages.Cast<XtraTabPage>()
                 .ToList()
                 .FirstOrDefault(x => x.Controls.Contains(_ucDdfDiagnosis));
 

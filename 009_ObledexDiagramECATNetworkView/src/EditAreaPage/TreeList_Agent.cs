@@ -149,7 +149,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
           }
           // Hiding the caret requires the mask box handle, so this runs in ShownEditor once the
           // editor exists.
-          UtilityView.HideCaret(editor.MaskBox.Handle);
+          SolsaVel.Common.Utility.UtilityView.HideCaret(editor.MaskBox.Handle);
         }
       }
     }

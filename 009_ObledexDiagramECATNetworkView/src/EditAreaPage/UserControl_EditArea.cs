@@ -621,7 +621,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
 
             // Only the first control of each page is checked, since each page hosts a single user
             // control.
-            var controlList = _pageControl.TabPages.Select(x => x.Controls);
+            var controlList = _pageControl.TabPages.Cast<System.Windows.Forms.TabPage>().Select(x => x.Controls);
 
             foreach (var controls in controlList)
             {

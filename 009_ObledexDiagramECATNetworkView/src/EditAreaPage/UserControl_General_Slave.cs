@@ -92,8 +92,8 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
 
         private void InitDataBindings()
         {
-            labelControlDeviceName.DataBindings.Add(new Binding("Text", _lastestUpdateFocusNode.Information, nameof(NodeInformation_ECATNode.Name), false, DataSourceUpdateMode.OnPropertyChanged));
-            spinEditSlaveAddress.DataBindings.Add(new Binding("EditValue", _lastestUpdateFocusNode.Information, nameof(NodeInformation_ECATNode.StationAddress), false, DataSourceUpdateMode.OnPropertyChanged));
+            labelControlDeviceName.DataBindings.Add(new Binding("Text", _lastestUpdateFocusNode.Information, nameof(SolsaVel.Network.EtherCAT.Information.Name), false, DataSourceUpdateMode.OnPropertyChanged));
+            spinEditSlaveAddress.DataBindings.Add(new Binding("EditValue", _lastestUpdateFocusNode.Information, nameof(SolsaVel.Network.EtherCAT.Information.StationAddress), false, DataSourceUpdateMode.OnPropertyChanged));
             memoEditComment.DataBindings.Add(new Binding("Text", _lastestUpdateFocusNode, nameof(NodeInfo_ECAT_DeviceBase.Comment), false, DataSourceUpdateMode.OnPropertyChanged));
             labelControlDescription.Text = _lastestUpdateFocusNode.Information.Description;
             labelControlVendor.Text = _lastestUpdateFocusNode.Information.VendorName;
@@ -340,10 +340,10 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
                     }
 
                     // 檢查是否能設成功
-                    var checkResult = _network.ReconnectNodeToAvailablePort(_lastestUpdateFocusNode.Id, currentConnectTo.Node.Id, targetNodeToConnectTo.Port, isCheckOnly: false);
+                    var checkResult = _network.ReconnectNodeToAvailablePort(_lastestUpdateFocusNode.Id, currentConnectTo.Node.Id, targetNodeToConnectTo.Port, forReal: false);
                     if (checkResult.Result)
                     {
-                        _ = _network.ReconnectNodeToAvailablePort(_lastestUpdateFocusNode.Id, currentConnectTo.Node.Id, targetNodeToConnectTo.Port, isCheckOnly: true);
+                        _ = _network.ReconnectNodeToAvailablePort(_lastestUpdateFocusNode.Id, currentConnectTo.Node.Id, targetNodeToConnectTo.Port, forReal: true);
                     }
 
                     return;

@@ -40,7 +40,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
 
             if (_reDiagramShape == null)
             {
-                this._reDiagramShape = new DiagramShape_RE(reId, port.Port, _nodeInfo, isSelectableAndMovable: false);
+                this._reDiagramShape = new DiagramShape_RE(reId, port.Port, _nodeInfo, isUseToConnectedPort: false);
             }
 
             AddContainer();

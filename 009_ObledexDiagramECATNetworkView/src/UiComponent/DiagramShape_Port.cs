@@ -72,6 +72,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
         public DiagramPortHelper.PortPosition PortPosition { get; set; }
         public PhysicsType PhysicsType => _port.PhysicsType;
         public bool IsMii => _port.IsMII;
+        public string PortLabel => _port.PortLabel;
 
         /// <summary>
         /// True when this port sits on one of the bottom positions of its own device layout. The
@@ -100,7 +101,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
 
                 switch (_port.Port)
                 {
-                    case Port.P1:
+                    case Port.B:
                         if (port1Pos == DiagramPortHelper.PortPosition.Bottom_Left
                            || port1Pos == DiagramPortHelper.PortPosition.Bottom_Center
                            || port1Pos == DiagramPortHelper.PortPosition.Bottom_Right)
@@ -109,7 +110,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
                         }
                         break;
 
-                    case Port.P2:
+                    case Port.C:
                         if (port2Pos == DiagramPortHelper.PortPosition.Bottom_Left
                            || port2Pos == DiagramPortHelper.PortPosition.Bottom_Center
                            || port2Pos == DiagramPortHelper.PortPosition.Bottom_Right)
@@ -119,7 +120,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
 
                         break;
 
-                    case Port.P3:
+                    case Port.D:
                         if (port3Pos == DiagramPortHelper.PortPosition.Bottom_Left
                            || port3Pos == DiagramPortHelper.PortPosition.Bottom_Center
                            || port3Pos == DiagramPortHelper.PortPosition.Bottom_Right)
@@ -196,9 +197,9 @@ namespace Obledex.Diagram.ECAT.NetworkView.UiComponent
                     var port2Pos = positions.Item3;
                     var port3Pos = positions.Item4;
 
-                    if ((port1Pos == DiagramPortHelper.PortPosition.Left_Lower && Port == Port.P1)
-                        || (port2Pos == DiagramPortHelper.PortPosition.Left_Lower && Port == Port.P2)
-                        || (port3Pos == DiagramPortHelper.PortPosition.Left_Lower && Port == Port.P3))
+                    if ((port1Pos == DiagramPortHelper.PortPosition.Left_Lower && Port == Port.B)
+                        || (port2Pos == DiagramPortHelper.PortPosition.Left_Lower && Port == Port.C)
+                        || (port3Pos == DiagramPortHelper.PortPosition.Left_Lower && Port == Port.D))
                     {
                         return true;
                     }

@@ -1,5 +1,5 @@
 using SolsaVel.Common.Utility;
-using PelreLin.DIAStudio.EtherCATComponentAdapter;
+using PelreLin.DranoVel.EtherCATComponentAdapter;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -1,6 +1,6 @@
 namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 {
-    using EtherCATComponentAdapter;
+    using PelreLin.DranoVel.EtherCATComponentAdapter;
 
     using Network.EtherCAT;
 

@@ -13,6 +13,7 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage
         Normal,
         [FontInfo(Color = "Maroon")]
         Edited,
+        None,
     }
 
     /// <summary>

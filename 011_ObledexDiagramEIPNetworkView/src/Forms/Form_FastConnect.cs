@@ -1,3 +1,4 @@
+using Message = SolsaVel.Language.Message;
 using DevExpress.XtraEditors.Popup;
 using DevExpress.XtraTreeList.Nodes;
 using SolsaVel.ProjectFile.V0008;

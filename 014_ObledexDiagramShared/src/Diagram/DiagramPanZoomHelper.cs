@@ -37,6 +37,17 @@ namespace Obledex.Diagram.Shared.Diagram
             _zoomComboItems = zoomComboItems;
         }
 
+        /// <summary>
+        /// The network views' form: the pan-and-zoom button shows or hides the pan-and-zoom control.
+        /// </summary>
+        public DiagramPanZoomHelper(double zoomFactor100Percent, DiagramControl diagramControl, BarButtonItem relayout,
+            BarButtonItem zoomOut, BarButtonItem zoomIn, BarEditItem zoomCombo, RepositoryItemComboBox zoomComboItems,
+            BarButtonItem panAndZoom, DiagramPanAndZoomControl panAndZoomControl)
+            : this(zoomFactor100Percent, diagramControl, relayout, zoomOut, zoomIn, zoomCombo, zoomComboItems)
+        {
+            panAndZoom.ItemClick += (s, e) => panAndZoomControl.Visible = !panAndZoomControl.Visible;
+        }
+
         public void Setup()
         {
             _zoomComboItems.Items.Clear();

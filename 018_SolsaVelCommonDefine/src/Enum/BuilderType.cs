@@ -20,5 +20,6 @@ namespace SolsaVel.Define.Enum
         Ifd,
         // Members that the AS device view (006) names.
         Main,
+        NodeConfig,
     }
 }

@@ -14,5 +14,11 @@ namespace SolsaVel.Define.Enum
         UploadFromModuleBase,
         // Members that the AS device view (006) names.
         AnyWay,
+        // Members that the AH device view (005) names.
+        DevScan,
+        ExecuteUploadDdf,
+        UploadFromPlc,
+        RestoreToPlc,
+        AdapterScan,
     }
 }

@@ -90,5 +90,9 @@ namespace SolsaVel.Define.Enum
         WORD = 65541,
         // Members that the AS device view (006) names.
         Byte,
+        // Members that the AH device view (005) names.
+        DataTypeBool,
+        DataTypeOther,
+        DataTypeRelay,
     }
 }

@@ -102,5 +102,17 @@ namespace SolsaVel.Define.Enum
         EtherNetIpRemoteModule = 104,
         ModbusSlave = 105,
         PRODUCT = 106,
+        EIP_Scanner,
+        // Members that the configurator (209) names.
+        AH_CPU,
+        AS_CPU,
+        AXC,
+        AhPlc,
+        IFD,
+        MainController,
+        MotionAxc,
+        MotionPre,
+        Other,
+        SummitMaster,
     }
 }

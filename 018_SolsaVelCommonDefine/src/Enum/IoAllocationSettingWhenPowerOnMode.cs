@@ -28,5 +28,7 @@ namespace SolsaVel.Define.Enum
         Mode1,
         SetTheEnabledModule,
         SetTheEnabledModuleOfEachGroup,
+        // Named by the configurator (209 HWCONFIG).
+        AssignTheMaximumValueInAllocatedArea,
     }
 }

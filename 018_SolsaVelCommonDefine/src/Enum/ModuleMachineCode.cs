@@ -51,5 +51,13 @@ namespace SolsaVel.Define.Enum
         AS04MC = 0x0321,
         [PrimaryKeywordAttribute("0322")]
         AS02MTCL = 0x0322,
+        // Members that the AH device view (005) names.
+        USB,
+        Ethernet,
+        M9_AHU06_MX_MODEL,
+        D6_AHU08_DNET0202_MOTION_MODEL,
+        // Members that the AH project tree (016) names.
+        AH10SCMD_E_NO_EXT,
+        AH10SCM2_NO_EXT,
     }
 }

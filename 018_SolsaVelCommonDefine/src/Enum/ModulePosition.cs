@@ -33,5 +33,7 @@ namespace SolsaVel.Define.Enum
         // Members that the AS device view (006) names.
         End,
         Front,
+        // Named by the configurator (209 HWCONFIG).
+        InRack,
     }
 }

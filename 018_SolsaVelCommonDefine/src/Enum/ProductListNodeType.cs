@@ -18,5 +18,7 @@ namespace SolsaVel.Define.Enum
         Module,
         // Members that the AS device view (006) names.
         Product,
+        // Members that the AH device view (005) names.
+        Note,
     }
 }

@@ -88,5 +88,14 @@ namespace SolsaVel.Define.Enum
         // Names that the EtherCAT network view (009) uses for the same values.
         ETHERCAT = EtherCAT,
         EthernetCAT = EtherCAT,
+        // Members that the AH device view (005) names.
+        Dnp3SlaveTCP_UDP = 110,
+        ModbusRtuMaster,
+        AhSoft,
+        FixedFormat,
+        // Every protocol: what the EtherCAT network view (009) reports and clears its focus to.
+        ALL = 200,
+        // Named by the configurator (209 HWCONFIG).
+        EIP_Master,
     }
 }

@@ -41,5 +41,11 @@ namespace SolsaVel.Define.Enum
         UserControllers = 24,
         AH100 = 25,
         AH300 = 26,
+        // Members that the AH device view (005) names.
+        Series_AS,
+        AH000,
+        // Named by the configurator (209 HWCONFIG).
+        AX,
+        EH,
     }
 }

@@ -7,7 +7,7 @@ namespace SolsaVel.Define.Project
     /// The language part of the environment settings: NewLanguage is the chosen one, OldLanguage
     /// the one in use, so the two differ while a language change is pending.
     /// </summary>
-    public sealed class InternationalInfo
+    public sealed partial class InternationalInfo
     {
         public InternationalInfo(bool b)
         {

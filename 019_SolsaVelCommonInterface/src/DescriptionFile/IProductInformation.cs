@@ -31,6 +31,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile
         string CurrentConsumption { get; }
         string ExtCurrentConsumption { get; }
         string MaxParamLength { get; }
+        // The most module parameters that can be mapped to D registers (the AH device view, 005, reads it).
+        string MaxParamToD { get; }
         long DEReadLen { get; }
         long DEReadLenMax { get; }
         long DEReadLenMin { get; }

@@ -49,6 +49,9 @@ namespace SolsaVel.Network.EtherCAT.InitCommand
             TransitionList = initCommand.TransitionList.Select(x => new TransitionItem(x.Transition) { Checked = x.Checked }).ToList();
         }
 
+        // The identity that the init command dialog (009) finds a command by.
+        public System.Guid Id { get; } = System.Guid.NewGuid();
+
         public uint Index { get; }
 
         public uint SubIndex { get; }

@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Option;
 using PelreLin.DranoVel.Tag.Type;
 
@@ -98,35 +99,35 @@ namespace PelreLin.DranoVel.CornerProgramming.Address
             switch (typeString)
             {
                 case "BOOL":
-                    return SizeUnit.BIT;
+                    return SizeUnit.X;
                 case "SINT":
-                    return SizeUnit.BYTE;
+                    return SizeUnit.B;
                 case "INT":
-                    return SizeUnit.WORD;
+                    return SizeUnit.W;
                 case "DINT":
-                    return SizeUnit.DWORD;
+                    return SizeUnit.D;
                 case "LINT":
-                    return SizeUnit.LWORD;
+                    return SizeUnit.L;
                 case "USINT":
-                    return SizeUnit.BYTE;
+                    return SizeUnit.B;
                 case "UINT":
-                    return SizeUnit.WORD;
+                    return SizeUnit.W;
                 case "UDINT":
-                    return SizeUnit.DWORD;
+                    return SizeUnit.D;
                 case "ULINT":
-                    return SizeUnit.LWORD;
+                    return SizeUnit.L;
                 case "REAL":
-                    return SizeUnit.DWORD;
+                    return SizeUnit.D;
                 case "LREAL":
-                    return SizeUnit.LWORD;
+                    return SizeUnit.L;
                 case "BYTE":
-                    return SizeUnit.BYTE;
+                    return SizeUnit.B;
                 case "DWORD":
-                    return SizeUnit.DWORD;
+                    return SizeUnit.D;
                 case "LWORD":
-                    return SizeUnit.LWORD;
+                    return SizeUnit.L;
                 default:
-                    return SizeUnit.DWORD;
+                    return SizeUnit.D;
             }
         }
 
@@ -192,19 +193,19 @@ namespace PelreLin.DranoVel.CornerProgramming.Address
             long size;
             switch (unit)
             {
-                case SizeUnit.BIT:
+                case SizeUnit.X:
                     size = value;
                     break;
-                case SizeUnit.BYTE:
+                case SizeUnit.B:
                     size = value;
                     break;
-                case SizeUnit.WORD:
+                case SizeUnit.W:
                     size = 2 * value;
                     break;
-                case SizeUnit.DWORD:
+                case SizeUnit.D:
                     size = 4 * value;
                     break;
-                case SizeUnit.LWORD:
+                case SizeUnit.L:
                     size = 8 * value;
                     break;
                 default:
@@ -270,14 +271,14 @@ namespace PelreLin.DranoVel.CornerProgramming.Address
 
             if (length == 1)
             {
-                if (address.SizeUnit != SizeUnit.BIT)
+                if (address.SizeUnit != SizeUnit.X)
                 {
                     return this.CheckAddressingIsWithRange(addressInfo, address);
                 }
             }
             else if (length == 2)
             {
-                if (address.SizeUnit == SizeUnit.BIT && this.CheckByteBitRange(address.HierarchicalNumber[1]))
+                if (address.SizeUnit == SizeUnit.X && this.CheckByteBitRange(address.HierarchicalNumber[1]))
                 {
                     return this.CheckAddressingIsWithRange(addressInfo, address);
                 }
@@ -319,7 +320,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Address
             }
             else
             {
-                addressing.SizeUnit = SizeUnit.BIT;
+                addressing.SizeUnit = SizeUnit.X;
             }
 
             // get value
@@ -449,27 +450,27 @@ namespace PelreLin.DranoVel.CornerProgramming.Address
                 // example, a WORD length of 5 against a BYTE range becomes 10.
                 if (int.TryParse(addressing.Length, out lenght))
                 {
-                    if (((addressInfo.SizeUnit == SizeUnit.BIT || addressInfo.SizeUnit == SizeUnit.BYTE)
-                        && addressing.SizeUnit == SizeUnit.WORD)
-                        || (addressInfo.SizeUnit == SizeUnit.WORD && addressing.SizeUnit == SizeUnit.DWORD)
-                        || (addressInfo.SizeUnit == SizeUnit.DWORD && addressing.SizeUnit == SizeUnit.LWORD))
+                    if (((addressInfo.SizeUnit == SizeUnit.X || addressInfo.SizeUnit == SizeUnit.B)
+                        && addressing.SizeUnit == SizeUnit.W)
+                        || (addressInfo.SizeUnit == SizeUnit.W && addressing.SizeUnit == SizeUnit.D)
+                        || (addressInfo.SizeUnit == SizeUnit.D && addressing.SizeUnit == SizeUnit.L))
                     {
                         //// Bit or byte to word, length * 2
                         //// word to double word, length * 2
                         //// double word to LWORD, length * 2
                         lenght *= 2;
                     }
-                    else if (((addressInfo.SizeUnit == SizeUnit.BIT || addressInfo.SizeUnit == SizeUnit.BYTE)
-                        && addressing.SizeUnit == SizeUnit.DWORD)
-                        || (addressInfo.SizeUnit == SizeUnit.WORD && addressing.SizeUnit == SizeUnit.LWORD))
+                    else if (((addressInfo.SizeUnit == SizeUnit.X || addressInfo.SizeUnit == SizeUnit.B)
+                        && addressing.SizeUnit == SizeUnit.D)
+                        || (addressInfo.SizeUnit == SizeUnit.W && addressing.SizeUnit == SizeUnit.L))
                     {
                         //// Bit or byte to double word, length * 4
                         //// word to LWORD, length * 4
                         lenght *= 4;
                     }
-                    else if (addressInfo.SizeUnit == SizeUnit.BIT || addressInfo.SizeUnit == SizeUnit.BYTE)
+                    else if (addressInfo.SizeUnit == SizeUnit.X || addressInfo.SizeUnit == SizeUnit.B)
                     {
-                        if (addressing.SizeUnit == SizeUnit.LWORD)
+                        if (addressing.SizeUnit == SizeUnit.L)
                         {
                             //// bit or byte to LWORD, length * 8
                             lenght *= 8;
@@ -477,30 +478,30 @@ namespace PelreLin.DranoVel.CornerProgramming.Address
                     }
                     // Length is scaled down when the address unit is smaller, using integer
                     // division, so 5 bytes against a WORD range becomes 2.
-                    if ((addressInfo.SizeUnit == SizeUnit.WORD && (addressing.SizeUnit == SizeUnit.BIT || addressing.SizeUnit == SizeUnit.BYTE))
+                    if ((addressInfo.SizeUnit == SizeUnit.W && (addressing.SizeUnit == SizeUnit.X || addressing.SizeUnit == SizeUnit.B))
                         //// Word(compile unit) to byte, length / 2
                         //// Dword to word, length / 2
                         //// LWORD to DWORD, length / 2
-                        || ((addressInfo.SizeUnit == SizeUnit.DWORD && addressing.SizeUnit == SizeUnit.WORD)
-                        || (addressInfo.SizeUnit == SizeUnit.LWORD && addressing.SizeUnit == SizeUnit.DWORD)))
+                        || ((addressInfo.SizeUnit == SizeUnit.D && addressing.SizeUnit == SizeUnit.W)
+                        || (addressInfo.SizeUnit == SizeUnit.L && addressing.SizeUnit == SizeUnit.D)))
                     {
 
                         //// divide 2  for check
                         lenght /= 2;
                     }
-                    else if ((addressInfo.SizeUnit == SizeUnit.DWORD && (addressing.SizeUnit == SizeUnit.BIT || addressing.SizeUnit == SizeUnit.BYTE))
+                    else if ((addressInfo.SizeUnit == SizeUnit.D && (addressing.SizeUnit == SizeUnit.X || addressing.SizeUnit == SizeUnit.B))
                         //// DWORD to byte or bit, length / 4
                         //// LWORD to word , length / 4
-                        || (addressInfo.SizeUnit == SizeUnit.LWORD && addressing.SizeUnit == SizeUnit.WORD))
+                        || (addressInfo.SizeUnit == SizeUnit.L && addressing.SizeUnit == SizeUnit.W))
                     {
 
                         //// divide 4  for check
                         lenght /= 4;
                     }
-                    else if (addressInfo.SizeUnit == SizeUnit.LWORD) // LWORD to byte, length /8
+                    else if (addressInfo.SizeUnit == SizeUnit.L) // LWORD to byte, length /8
                     {
-                        if (addressing.SizeUnit == SizeUnit.BIT
-                            || addressing.SizeUnit == SizeUnit.BYTE)
+                        if (addressing.SizeUnit == SizeUnit.X
+                            || addressing.SizeUnit == SizeUnit.B)
                         {
 
                             lenght /= 8;

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using System.Collections.Generic;
 
 namespace PelreLin.DranoVel.CornerProgramming.Address

@@ -3,7 +3,7 @@ using PelreLin.DranoVel.Programming.UI.Utility.Device;
 
 namespace PelreLin.DranoVel.CornerProgramming.Compilation
 {
-    using Target = PelreLin.DranoVel.Programming.Project.Type.Corner;
+    using Target = global::Corner;
 
     public class CornerBuildPath
     {

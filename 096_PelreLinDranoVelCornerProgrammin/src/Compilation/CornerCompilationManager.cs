@@ -12,7 +12,6 @@ using PelreLin.DranoVel.Programming.Checker.Loop;
 using PelreLin.DranoVel.CornerProgramming.Checker.Tag;
 using PelreLin.DranoVel.CornerProgramming.Debugger;
 using PelreLin.DranoVel.CornerProgramming.Project;
-using PelreLin.DranoVel.CornerProgramming.Translation;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Checker.Dut;
 using PelreLin.DranoVel.Programming.Checker.Tag;
@@ -22,13 +21,9 @@ using PelreLin.DranoVel.Programming.Project.GraphObject;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.Translation;
-using PelreLin.DranoVel.Programming.Project.UI.Property.LibProperty;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.UI.UserControls.Cv.Utility;
-using PelreLin.DranoVel.Programming.UI.Utility.Checker;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Error;
-using PelreLin.DranoVel.Programming.UI.Utility.File;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
 using PelreLin.DranoVel.Programming.Utility.Error;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
@@ -187,7 +182,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
             if (ShowCompilingPopupMessage)
             {
                 //開啟對話方塊讓使用者知道正在編譯中
-                UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Start, "PRG_Compile_Compiling") { IsLockFull = true });
+                UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.LoadBegin, "PRG_Compile_Compiling") { IsLockFull = true });
             }
 
             if (UsingThread)
@@ -215,7 +210,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
             if (ShowCompilingPopupMessage)
             {
                 //開啟對話方塊讓使用者知道正在編譯中
-                UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Start, "PRG_Compile_Compiling") { IsLockFull = true });
+                UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.LoadBegin, "PRG_Compile_Compiling") { IsLockFull = true });
             }
 
             if (UsingThread)
@@ -409,11 +404,11 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
 
             switch (prjType)
             {
-                case ProgrammingProjectType.Programming:
+                case ProgrammingProjectType.StandardProject:
                     prj.AddDutFcFbProgIntoSymbolTable();
                     prj.AddCurPrjVarTaskIntoSymbolTable(prjSettings.Devices, IsEtherCATEnabled);
                     break;
-                case ProgrammingProjectType.Library:
+                case ProgrammingProjectType.LibraryProject:
                     prj.AddDutFcFbProgIntoSymbolTable();
                     break;
                 default:
@@ -458,7 +453,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
 
             var lib = (diaLib as ProgrammingLibrary).Project;
 
-            ExecuteCornerCompileProject(lib, cornerCompiler, setting, ProgrammingProjectType.Library, lib.GetDepLibsByDependencyResolutionRule());
+            ExecuteCornerCompileProject(lib, cornerCompiler, setting, ProgrammingProjectType.LibraryProject, lib.GetDepLibsByDependencyResolutionRule());
 
         }
 
@@ -549,7 +544,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
                 ProgrammingProjectType projType = projectInfo.ProjectType;
                 switch (projType)
                 {
-                    case ProgrammingProjectType.Programming:
+                    case ProgrammingProjectType.StandardProject:
                         settings = new PrjSettings(projectInfo.ProjectName, "0.0.0.0", "", CompilationTypes.Programming, deviceList, depLibraries.ConvertToCornerLibs(), memInfo);
                         projCompileTargetPath = this.CornerBuildPath.OutputFilePath;
                         cornerCompiler.CompileBegin(settings, projCompileTargetPath);
@@ -569,7 +564,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
                         }
 
                         break;
-                    case ProgrammingProjectType.Library:
+                    case ProgrammingProjectType.LibraryProject:
                         settings = new PrjSettings(libraryInfo.Title.ConvertToAlphanumeric(), libraryInfo.Version, libraryInfo.NameSpace, CompilationTypes.Library, null, depLibraries.ConvertToCornerLibs(), null);
                         // A library project is compiled into its own "content" folder. This is the
                         // same layout PrepareLibraryContent reads back when the library is used as
@@ -610,7 +605,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
                         errMsg.Guid = obj.LdObject.GlobalId;
                         errMsg.Net = obj.NetworkIdx;
                         errMsg.Source = e.PouName;
-                        errMsg.SourceType = SourceType.ProjectProgramming;
+                        errMsg.SourceType = SourceType.Pou;
                     }
                 }
                 else if (e.Line > 0)
@@ -619,7 +614,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
                     errMsg.Line = e.Line;
                     errMsg.Column = e.Column;
                     errMsg.Source = e.PouName;
-                    errMsg.SourceType = SourceType.ProjectProgramming;
+                    errMsg.SourceType = SourceType.Pou;
                 }
                 else
                 {
@@ -641,7 +636,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
                 errMsg.Description = e.StackTrace; // For CE debugging purpose.
                 errMsg.ItemType = ErrorListItemType.Error;
                 errMsg.CompilerType = ErrorListType.Compiler;
-                errMsg.SourceType = SourceType.ProjectProgramming;
+                errMsg.SourceType = SourceType.Pou;
                 compilationErrors.Add(errMsg);
             }
             finally

@@ -2,6 +2,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
 {
     using Corner;
     using Corner.Model;
+    using IecInterface = Corner.Model.IecInterface;
     using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
     using PelreLin.DranoVel.Programming.Project;
     using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
@@ -129,7 +130,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
 
             // Interfaces and abstract POUs have no body, so no text is produced and they keep the
             // empty string.
-            if (ppPou.PouType != PouType.Interface && !ppPou.IsAbstract)
+            if (ppPou.PouType != PouType.INTERFACE && !ppPou.IsAbstract)
             {
                 switch (ppPou.CodeLanguage)
                 {
@@ -150,19 +151,19 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
 
             switch (ppPou.PouType)
             {
-                case PouType.Function:
+                case PouType.FUNCTION:
                     iecPou = new IecFunction(ppPou.Name, iecStText, ppPou.ReturnType == null ? null : ppPou.ReturnType.ConvertToIecType(project));
                     break;
 
-                case PouType.FunctionBlock:
+                case PouType.FUNCTION_BLOCK:
                     iecPou = new IecFunctionBlock(ppPou.Name, iecStText);
                     break;
 
-                case PouType.Program:
+                case PouType.PROGRAM:
                     iecPou = new IecProgram(ppPou.Name, iecStText);
                     break;
 
-                case PouType.Method:
+                case PouType.METHOD:
                     var accessSpecifier = IecAccessSpecifiers.Empty;
                     switch (ppPou.AccessSpecifier)
                     {
@@ -201,11 +202,11 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
                     iecPou = iecMethod;
                     break;
 
-                case PouType.Interface:
+                case PouType.INTERFACE:
                     iecPou = new IecInterface(ppPou.Name);
                     break;
 
-                case PouType.None:
+                case PouType.Unknown:
                     throw new NotImplementedException();
 
                 default:
@@ -215,7 +216,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
             // Same "@" comment rule as for data types.
             iecPou.IsSkipGen = ppPou.ExternalImplement || ppPou.Comment?.IndexOf("@") == 0 ? true : false;
 
-            if (ppPou.PouType != PouType.Interface && !ppPou.IsAbstract)
+            if (ppPou.PouType != PouType.INTERFACE && !ppPou.IsAbstract)
             {
                 if (ppPou.CodeLanguage == ProgrammingLanguage.LD)
                 {
@@ -256,7 +257,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
             POU pou = null;
             if (t.Key is POU)
             {
-                if ((pou = t.Key as POU).PouType == PouType.FunctionBlock)
+                if ((pou = t.Key as POU).PouType == PouType.FUNCTION_BLOCK)
                 {
                     var iecFb = t.Value as IecFunctionBlock;
                     // Only Public and Internal map to a namespace specifier; other access levels
@@ -329,7 +330,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
                 var iecPou = iecType as IecPou;
                 foreach (var p in ppPou.PouInterface.GetVarWorkSheet().VariableWorkSheet)
                 {
-                    var errorMassage = CreateErrorMessage(p, ppPou.PouInterface.GetVarWorkSheet(), SourceType.PouVar);
+                    var errorMassage = CreateErrorMessage(p, ppPou.PouInterface.GetVarWorkSheet(), SourceType.LocalVar);
                     var iecVar = ConvertToIecVar(p, project, errorMassage);
                     // Throws if the same converted variable is recorded twice.
                     IecVarToErrorMessageDic.Add(iecVar, errorMassage);  // 記錄iecVar對應的用來產生ErrorMassage的相關訊息
@@ -398,15 +399,15 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
         {
             switch (varScope)
             {
-                case VarScope.Local:
+                case VarScope.VAR:
                 // Temporary variables are treated as ordinary locals.
-                case VarScope.Temp:
+                case VarScope.VAR_TEMP:
                     return IecVarUsage.Local;
-                case VarScope.Import:
+                case VarScope.VAR_EXTERNAL:
                     return IecVarUsage.Import;
                 case VarScope.Export:
                     return IecVarUsage.Export;
-                case VarScope.Global:
+                case VarScope.VAR_GLOBAL:
                     return IecVarUsage.Global;
                 case VarScope.Retain:
                     return IecVarUsage.Retain;
@@ -419,7 +420,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
         {
             // Constant is checked first, so a variable that is both constant and input becomes
             // Constant.
-            if (varQualifiers.Contains(VarQualifier.Constant))
+            if (varQualifiers.Contains(VarQualifier.CONSTANT))
             {
                 return IecVarQualifier.Constant;
             }
@@ -435,7 +436,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
         {
             // Only programs can be instantiated as variables here; any other POU kind throws
             // ArgumentException.
-            if (prog.PouType != PouType.Program)
+            if (prog.PouType != PouType.PROGRAM)
             {
                 throw new ArgumentException();
             }
@@ -657,7 +658,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
             Pou
         }
 
-        public static ErrorMessage CreateErrorMessage(Variable ppVar, VarWorkSheet ppVarWorkSheet, SourceType sourceType)
+        public static ErrorMessage CreateErrorMessage(this Variable ppVar, VarWorkSheet ppVarWorkSheet, SourceType sourceType)
         {
             var errorMassage = new ErrorMessage()
             {

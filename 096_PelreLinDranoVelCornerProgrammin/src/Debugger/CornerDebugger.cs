@@ -102,7 +102,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
                 // Any result other than Success is raised through CommErrorEvent and the caller
                 // sends nothing.
                 VerifyCommgrResultType result = commProcessMgr.VerifyCommgrCommunication();
-                if (result == VerifyCommgrResultType.Success)
+                if (result == VerifyCommgrResultType.VERIFY_COMM_OK)
                     return true;
                 else
                     CommErrorEvent?.Invoke(result);
@@ -140,7 +140,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
 
         public Dictionary<string, Corner.DebugLineTable> PouDebugLineTables { get; } = new Dictionary<string, Corner.DebugLineTable>();
 
-        private CornerTask.RUN_STATE runState = CornerTask.RUN_STATE.RUN;
+        private CornerTask.RUN_STATE runState = CornerTask.RUN_STATE.kRunning;
         private Dictionary<ProgramLocation, string> breakPoints = new Dictionary<ProgramLocation, string>();
         public CornerTask getActivedTask()
         {
@@ -332,9 +332,9 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
             foreach (KeyValuePair<ProgramLocation, string> kv in breakPoints)
             {
                 if (actived != null && kv.Key.IsSameDebugLoction(actived))
-                    IsCurrentLoction.Add(new ProgramLocationInfo(kv.Key, ProgramLocationInfo.BreakPointStatus.Current));
+                    IsCurrentLoction.Add(new ProgramLocationInfo(kv.Key, ProgramLocationInfo.BreakPointStatus.ON_FOCUS));
                 else
-                    IsCurrentLoction.Add(new ProgramLocationInfo(kv.Key, ProgramLocationInfo.BreakPointStatus.Enabled));
+                    IsCurrentLoction.Add(new ProgramLocationInfo(kv.Key, ProgramLocationInfo.BreakPointStatus.SET));
             }
             return IsCurrentLoction;
         }
@@ -355,7 +355,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
         /// <param name="status">執行狀態。</param>
         private void OnDebug_StartDebugFinish(string responseMessage, ResultStatus status)
         {
-            if (status != ResultStatus.EnumResultStatus_Success)
+            if (status != ResultStatus.Success)
             {
                 StopDebug();
                 return;
@@ -367,7 +367,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
                     // Debug mode is switched on through InvokeHelper only after a successful
                     // start. A failed start goes to StopDebug, which asks the user before
                     // stopping.
-                    if (status == ResultStatus.EnumResultStatus_Success)
+                    if (status == ResultStatus.Success)
                         deviceObject.IsDebugMode = true;
                 }), true, false);
             }
@@ -412,7 +412,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
             // location stays null and the adaptor gets null with the failing status.
             int nLine = Int32.MaxValue;
             ProgramLocation location = null;
-            if (status == ResultStatus.EnumResultStatus_Success)
+            if (status == ResultStatus.Success)
             {
                 nLine = Convert.ToInt32(responseMessage);
                 location = GetLocatonByCppNameAndLineNumInBreakpointList("upg.cpp", nLine);
@@ -427,7 +427,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
             string command;
             ProgramLocation location = null;
             bool IsClearAll = false;
-            if (status == ResultStatus.EnumResultStatus_Success)
+            if (status == ResultStatus.Success)
             {
                 // A response of UInt32.MaxValue means the device cleared every breakpoint, not a
                 // single line. Convert.ToUInt32 throws on a non-numeric or negative response.
@@ -508,7 +508,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
             if (IsCommgrConnected())
             {
                 Reset_TracingInto();
-                runState = CornerTask.RUN_STATE.STEP;
+                runState = CornerTask.RUN_STATE.kPaused;
                 // Step over passes the current break line of the selected task, so a task must be
                 // selected and have polled position data.
                 GetCornerProcessMgr.ExeStepOver(Convert.ToUInt32(getActivedTask().breakLineNum), "");
@@ -525,7 +525,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
             {
                 // Corner
                 Reset_TracingInto();
-                runState = CornerTask.RUN_STATE.STEP;
+                runState = CornerTask.RUN_STATE.kPaused;
                 GetCornerProcessMgr.ExeStepInto();
                 // Corner
             }
@@ -540,7 +540,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
             {
                 // Corner
                 Reset_TracingInto();
-                runState = CornerTask.RUN_STATE.STEP;
+                runState = CornerTask.RUN_STATE.kPaused;
                 GetCornerProcessMgr.ExeStepOut();
                 // Corner
             }
@@ -571,7 +571,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
         {
             if (IsCommgrConnected())
             {
-                runState = CornerTask.RUN_STATE.RUN;
+                runState = CornerTask.RUN_STATE.kRunning;
                 GetCornerProcessMgr.ExeStartContinueRun();
             }
         }
@@ -584,7 +584,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
 
             if (IsCommgrConnected())
             {
-                runState = CornerTask.RUN_STATE.STEP;
+                runState = CornerTask.RUN_STATE.kPaused;
                 GetCornerProcessMgr.ExeStopContinueRun();
             }
         }
@@ -617,7 +617,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
             {
                 InvokeHelper.Invoke(new SendOrPostCallback((object o) =>
                 {
-                    if (status == ResultStatus.EnumResultStatus_Success)
+                    if (status == ResultStatus.Success)
                         deviceObject.IsDebugMode = false;
                 }), true, false);
             }
@@ -625,7 +625,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
             // successful reply is forwarded to the adaptor and turns off debug mode.
             isStop = false;
             isStopDebugFinished = true;
-            if (status == ResultStatus.EnumResultStatus_Success)
+            if (status == ResultStatus.Success)
                 deviceObject.DebugAdaptor.ReceiveStopDebugResult(status);
         }
         public void StopDebugAndOffline()
@@ -664,7 +664,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
             {
                 InvokeHelper.Invoke(new SendOrPostCallback((object o) =>
                 {
-                    this.runState = CornerTask.RUN_STATE.STEP;
+                    this.runState = CornerTask.RUN_STATE.kPaused;
                     deviceObject.IsDebugMode = false; // 除錯模式
 
                 }), null, false);
@@ -790,13 +790,13 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
                 // need get monitor location
                 if (getActivedTask().taskName == task.Name)
                 {
-                    if (task.RunMode == RunMode.Start)
+                    if (task.RunMode == RunMode.Run)
                     {
-                        deviceObject.DebugAdaptor.ReceiveStartContinueRunResult(ResultStatus.EnumResultStatus_Success);
+                        deviceObject.DebugAdaptor.ReceiveStartContinueRunResult(ResultStatus.Success);
                     }
                     else if (task.RunMode == RunMode.Stop)
                     {
-                        deviceObject.DebugAdaptor.ReceiveStopContinueRunResult(ResultStatus.EnumResultStatus_Success);
+                        deviceObject.DebugAdaptor.ReceiveStopContinueRunResult(ResultStatus.Success);
                     }
                 }
             }
@@ -893,7 +893,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Debugger
         {
             // The start-run result is forwarded only when this debugger asked for RUN. Step
             // commands set STEP, so their run phases are not reported as continue-run.
-            if (this.runState == CornerTask.RUN_STATE.RUN)
+            if (this.runState == CornerTask.RUN_STATE.kRunning)
             {
                 deviceObject.DebugAdaptor.ReceiveStartContinueRunResult(status);
             }

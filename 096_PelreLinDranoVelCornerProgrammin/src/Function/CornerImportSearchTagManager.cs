@@ -9,12 +9,7 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Function;
-using PelreLin.DranoVel.Programming.Address.Function.AddressQuery;
-using PelreLin.DranoVel.Programming.Address.Function.AddressQuery.QueryOption;
 using PelreLin.DranoVel.Programming.Address.View;
-using PelreLin.DranoVel.Programming.Library.Manager;
-using PelreLin.DranoVel.Programming.Library.Collection;
-using PelreLin.DranoVel.Programming.Library.Utility.SpecialName;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.IntelliSense.Module;
 
@@ -22,7 +17,6 @@ using ICSharpCode.AvalonEdit.CodeCompletion;
 
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Tag.Refer;
 
 using PelreLin.DranoVel.CornerProgramming.View;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;

@@ -70,20 +70,20 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
                 switch (csv[classIndex])
                 {
                     case "VAR":
-                        return VarScope.Local;
+                        return VarScope.VAR;
                     case "VAR_INPUT":
-                        return VarScope.Input;
+                        return VarScope.VAR_INPUT;
                     case "VAR_OUTPUT":
-                        return VarScope.Output;
+                        return VarScope.VAR_OUTPUT;
                     case "VAR_IN_OUT":
-                        return VarScope.InOut;
+                        return VarScope.VAR_IN_OUT;
                     case "VAR_RETAIN":
-                        return VarScope.Local;
+                        return VarScope.VAR;
                     default:
-                        return VarScope.Local;
+                        return VarScope.VAR;
                 }
             }
-            return VarScope.Local;
+            return VarScope.VAR;
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
             }
             catch (Exception)
             {
-                MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("BOP_Err_Caption_File_Imported"), UIFrameworkManager.LanguageManager.GetString("EPT_INFO"), string.Empty, MessageBoxButton.OK, MessageBoxImage.Hand, ButtonType.Magenta3);
+                MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("BOP_Err_Caption_File_Imported"), UIFrameworkManager.LanguageManager.GetString("EPT_INFO"), string.Empty, MessageBoxButton.OK, MessageBoxImage.Hand, ButtonType.OK);
                 return Enumerable.Empty<Variable>();
             }
             return list;
@@ -316,7 +316,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
                     {
                         // Everything imported into a global sheet gets Local scope, whatever the
                         // Class column said.
-                        variable.VariableClass = VarScope.Local;
+                        variable.VariableClass = VarScope.VAR;
                         // EIP global sheets never keep RETAIN. It is dropped here and on every
                         // other path that adds to a global sheet.
                         if (workSheet is EipGlobalVarWorkSheet && variable.VariableQualifiers.Contains(VarQualifier.RETAIN))
@@ -338,7 +338,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
         /// </summary>
         void SetDuplicatedGlobalVariableName(string globalWorkSheetName, List<Variable> duplicatedVarList)
         {
-            if (radioEnum == WarningDuplicatedNameEnum.Replaces)
+            if (radioEnum == WarningDuplicatedNameEnum.Replace)
             {
                 foreach (var variable in duplicatedVarList)
                 {
@@ -349,13 +349,13 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
                         i++;
                         tmpName = GetDefaultNameNumber(variable.Name, i.ToString());
                     }
-                    variable.VariableClass = VarScope.Local;
+                    variable.VariableClass = VarScope.VAR;
                     // This builds the same string as tmpName, so the name given is the one that
                     // was just found to be free.
                     variable.Name = variable.Name + "_" + i.ToString();
                     // The sheet is looked up by name, and the first match is used.
                     var workSheet = project.GlobalVarManager.GlobalVarWorkSheetList.Where(globalWorkSheet => globalWorkSheet.Name.Equals(globalWorkSheetName)).ElementAt<GlobalVarWorkSheet>(0);
-                    variable.VariableClass = VarScope.Local;
+                    variable.VariableClass = VarScope.VAR;
                     if (workSheet is EipGlobalVarWorkSheet && variable.VariableQualifiers.Contains(VarQualifier.RETAIN))
                     {
                         variable.VariableQualifiers.Remove(VarQualifier.RETAIN);
@@ -363,7 +363,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
                     workSheet.AddVariable(variable);
                 }
             }
-            else if (radioEnum == WarningDuplicatedNameEnum.Skip)
+            else if (radioEnum == WarningDuplicatedNameEnum.None)
             {
                 foreach (var variable in duplicatedVarList)
                 {
@@ -372,7 +372,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
                     {
                         project.GlobalVarManager.GlobalVarWorkSheetList.Where(workSheet => workSheet.Name == existingVariable.VarWorkSheetName).ElementAt<GlobalVarWorkSheet>(0).VariableWorkSheet.Remove(existingVariable);
                         var workSheets = project.GlobalVarManager.GlobalVarWorkSheetList.Where(workSheet => workSheet.Name == globalWorkSheetName);
-                        variable.VariableClass = VarScope.Local;
+                        variable.VariableClass = VarScope.VAR;
                         if (workSheets.ElementAt<GlobalVarWorkSheet>(0) is EipGlobalVarWorkSheet && variable.VariableQualifiers.Contains(VarQualifier.RETAIN))
                         {
                             variable.VariableQualifiers.Remove(VarQualifier.RETAIN);
@@ -407,7 +407,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
                 var workSheet = project.GlobalVarManager.GlobalVarWorkSheetList.Where(globalWorkSheet => globalWorkSheet.Name.Equals(name)).ElementAt<GlobalVarWorkSheet>(0);
                 foreach (var variable in duplicatedVarList)
                 {
-                    variable.VariableClass = VarScope.Local;
+                    variable.VariableClass = VarScope.VAR;
                     if (workSheet is EipGlobalVarWorkSheet && variable.VariableQualifiers.Contains(VarQualifier.RETAIN))
                     {
                         variable.VariableQualifiers.Remove(VarQualifier.RETAIN);
@@ -531,11 +531,11 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
                 }
                 else
                 {
-                    if (pou.PouType == PouType.Program)
+                    if (pou.PouType == PouType.PROGRAM)
                     {
-                        variable.VariableClass = VarScope.Local;
+                        variable.VariableClass = VarScope.VAR;
                     }
-                    else if (pou.PouType == PouType.FunBlk)
+                    else if (pou.PouType == PouType.FUNCTION_BLOCK)
                     {
                         variable.Address = string.Empty;
                     }
@@ -552,7 +552,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
         /// </summary>
         void SetDuplicatedLocalVariableName(POU pou, List<Variable> duplicatedVarList)
         {
-            if (radioEnum == WarningDuplicatedNameEnum.Replaces)
+            if (radioEnum == WarningDuplicatedNameEnum.Replace)
             {
                 foreach (var variable in duplicatedVarList)
                 {
@@ -565,18 +565,18 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
                     }
                     variable.Name = variable.Name + "_" + i.ToString();
 
-                    if (pou.PouType == PouType.Program)
+                    if (pou.PouType == PouType.PROGRAM)
                     {
-                        variable.VariableClass = VarScope.Local;
+                        variable.VariableClass = VarScope.VAR;
                     }
-                    else if (pou.PouType == PouType.FunBlk)
+                    else if (pou.PouType == PouType.FUNCTION_BLOCK)
                     {
                         variable.Address = string.Empty;
                     }
                     pou.GetVarWorkSheet().AddVariable(variable);
                 }
             }
-            else if (radioEnum == WarningDuplicatedNameEnum.Skip)
+            else if (radioEnum == WarningDuplicatedNameEnum.None)
             {
                 foreach (var variable in duplicatedVarList)
                 {
@@ -586,11 +586,11 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
                         pou.GetVarWorkSheet().RemoveVariable(existingVariable);
                     }
 
-                    if (pou.PouType == PouType.Program)
+                    if (pou.PouType == PouType.PROGRAM)
                     {
-                        variable.VariableClass = VarScope.Local;
+                        variable.VariableClass = VarScope.VAR;
                     }
-                    else if (pou.PouType == PouType.FunBlk)
+                    else if (pou.PouType == PouType.FUNCTION_BLOCK)
                     {
                         variable.Address = string.Empty;
                     }
@@ -622,11 +622,11 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
             {
                 foreach (var variable in duplicatedVarList)
                 {
-                    if (pou.PouType == PouType.Program)
+                    if (pou.PouType == PouType.PROGRAM)
                     {
-                        variable.VariableClass = VarScope.Local;
+                        variable.VariableClass = VarScope.VAR;
                     }
-                    else if (pou.PouType == PouType.FunBlk)
+                    else if (pou.PouType == PouType.FUNCTION_BLOCK)
                     {
                         variable.Address = string.Empty;
                     }

@@ -28,6 +28,6 @@ namespace PelreLin.DranoVel.CornerProgramming.Function
         /// <summary>
         /// Exports the chosen items from the user-defined library.
         /// </summary>
-        void ExportFileInUserDefinedLibrary(IEnumerable<LibraryManager.PLCLibraryItem> exportList);
+        void ExportFileInUserDefinedLibrary(IEnumerable<Programming.Library.LibraryManager.PLCLibraryItem> exportList);
     }
 }

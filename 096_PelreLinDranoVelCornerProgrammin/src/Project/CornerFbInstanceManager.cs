@@ -4,7 +4,6 @@ using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Language;
-using PelreLin.DranoVel.Programming.Project.Helper;
 using PelreLin.DranoVel.Tag;
 
 namespace PelreLin.DranoVel.CornerProgramming.Project

@@ -5,9 +5,7 @@ using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Library;
 using System.Windows.Controls;
-using PelreLin.DranoVel.Security.Container;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
-using PelreLin.DranoVel.Programming.Project.LibraryEditor;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 
 namespace PelreLin.DranoVel.CornerProgramming.Project

@@ -1,5 +1,6 @@
 using PelreLin.DranoVel.CornerProgramming.Compilation;
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Project.Instance;
@@ -433,7 +434,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Project
             // type for the same device address.
             lock (mapAddressVariable)
             {
-                Variable var = new Variable(varName, type, VarScope.Global);
+                Variable var = new Variable(varName, type, VarScope.VAR_GLOBAL);
                 var.Address = iecAddress;
                 // Only scalar and enum types are stored. Structs, unions, arrays and derived types
                 // that are not enums cannot be shown as a single monitored value.
@@ -766,7 +767,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Project
 
         private SizeUnit GetAddressMapping(BaseType baseType)
         {
-            SizeUnit result = SizeUnit.Bit;
+            SizeUnit result = SizeUnit.X;
 
             // The cast assumes an elementary element type. Any other type gives null, and reading
             // DataType from it throws.
@@ -774,24 +775,24 @@ namespace PelreLin.DranoVel.CornerProgramming.Project
             {
                 case ElementaryDataType.BOOL:
                     {
-                        result = SizeUnit.Bit;
+                        result = SizeUnit.X;
                     }
                     break;
-                case ElementaryDataType.INT16:
+                case ElementaryDataType.INT:
                     {
-                        result = SizeUnit.Word;
+                        result = SizeUnit.W;
                     }
                     break;
-                case ElementaryDataType.INT32:
+                case ElementaryDataType.DINT:
                     {
-                        result = SizeUnit.DWord;
+                        result = SizeUnit.D;
                     }
                     break;
                 // Types other than BOOL, INT16 and INT32 step by Bit. Their expanded addresses
                 // therefore won't line up with wider elements.
                 default:
                     {
-                        result = SizeUnit.Bit;
+                        result = SizeUnit.X;
                     }
                     break;
             }
@@ -818,6 +819,35 @@ namespace PelreLin.DranoVel.CornerProgramming.Project
             return false;
         }
         #endregion Not use yet
+
+        /// <summary>Corner addresses are given by the compiler per variable, so an address is not shifted by a type size.</summary>
+        protected override string GetAddressShiftTypeSize(string baseAddress, string workSheetName, BaseType type)
+        {
+            return baseAddress;
+        }
+
+        public override bool TryGetVariableByAddress(GlobalVarManager globalVarManager, string address, object AddressManager, out Variable variable)
+        {
+            variable = null;
+            if (address == null)
+            {
+                return false;
+            }
+            foreach (GlobalVarWorkSheet workSheet in globalVarManager.GlobalVarWorkSheetList)
+            {
+                variable = workSheet.VariableWorkSheet.FirstOrDefault(v => string.Equals(v.Address, address, StringComparison.OrdinalIgnoreCase));
+                if (variable != null)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public override int GetTypeSizeInWords(BaseType type)
+        {
+            return new CornerVarTypeSizer(programmingProject).GetTypeSizeInWords(type);
+        }
         #endregion Methods
 
     }

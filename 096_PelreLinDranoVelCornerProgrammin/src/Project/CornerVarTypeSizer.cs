@@ -103,6 +103,21 @@ namespace PelreLin.DranoVel.CornerProgramming.Project
             return false;
         }
 
+        public bool IsBoolType(BaseType baseType)
+        {
+            return IsKindOfType(baseType, ElementaryDataType.BOOL);
+        }
+
+        public int GetTypeSizeInWords(BaseType baseType)
+        {
+            return (GetTypeSizeInBytes(baseType) + 1) / 2;
+        }
+
+        public int GetSpecialTagSupportTypeByteSizeOPCUA(BaseType baseType)
+        {
+            return GetTypeSizeInBytes(baseType);
+        }
+
         /// <summary>
         /// Always returns 0, whatever the table lookup finds.
         /// </summary>
@@ -262,24 +277,24 @@ namespace PelreLin.DranoVel.CornerProgramming.Project
                     // BOOL takes a whole byte in this layout, not a single bit.
                     result = 1;
                     break;
-                case ElementaryDataType.INT8: // SINT
-                case ElementaryDataType.UINT8: // USINT
+                case ElementaryDataType.SINT: // SINT
+                case ElementaryDataType.USINT: // USINT
                 case ElementaryDataType.BYTE: // BYTE
                     result = 1;
                     break;
-                case ElementaryDataType.INT16: // INT
-                case ElementaryDataType.UINT16: // UINT
+                case ElementaryDataType.INT: // INT
+                case ElementaryDataType.UINT: // UINT
                 case ElementaryDataType.WORD: // WORD
                     result = 2;
                     break;
-                case ElementaryDataType.INT32: // DINT
-                case ElementaryDataType.UINT32: // UDINT
+                case ElementaryDataType.DINT: // DINT
+                case ElementaryDataType.UDINT: // UDINT
                 case ElementaryDataType.DWORD: // DWORD
                 case ElementaryDataType.REAL: // REAL
                     result = 4;
                     break;
-                case ElementaryDataType.INT64: // LINT
-                case ElementaryDataType.UINT64: // ULINT
+                case ElementaryDataType.LINT: // LINT
+                case ElementaryDataType.ULINT: // ULINT
                 case ElementaryDataType.LWORD: // LWORD
                 case ElementaryDataType.LREAL: // LREAL
                     result = 8;

@@ -182,11 +182,11 @@ namespace PelreLin.DranoVel.CornerProgramming.View
                         // name is passed to the POU to fix.
                         if (string.Equals(PelreLin.DranoVel.Tag.Helper.ValidationNameHelper.GetNameError(var.Name, 42), PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_VAR_NUMERIC_AT_FIRST_CHARACTER_VIOLATION")))
                         {
-                            renameVariable.NewName = item.POU.GetVaildRenameLocalVarNameWithoutDuplicate("Var_" + var.Name);
+                            renameVariable.NewName = item.POU.GetVaildCopyLocalVarNameWithoutDuplicate("Var_" + var.Name);
                         }
                         else
                         {
-                            renameVariable.NewName = item.POU.GetVaildLocalVarNameWithoutDuplicate(var.Name);
+                            renameVariable.NewName = item.POU.GetVaildCopyLocalVarNameWithoutDuplicate(var.Name);
                         }
                         totalVariableCollection.Add(renameVariable);
                     }
@@ -206,7 +206,7 @@ namespace PelreLin.DranoVel.CornerProgramming.View
                     if (string.Equals(PelreLin.DranoVel.Tag.Helper.ValidationNameHelper.GetNameError(var.Name, 42), PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_VAR_NUMERIC_AT_FIRST_CHARACTER_VIOLATION")))
                     {
 
-                        renameVariable.NewName = globalVarManager.GetValidRenameGlobalVarNameWithoutDuplicate("Var_" + var.Name);
+                        renameVariable.NewName = globalVarManager.GetVaildGlobalVarNameWithoutDuplicate("Var_" + var.Name);
                     }
                     else
                     {

@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Localization;
-using PelreLin.DranoVel.Programming.Project.UI.ProjectManager;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;

@@ -1,7 +1,7 @@
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Programming.LadderEditor.Interface;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Model.ProgrammingDef;
+using static PelreLin.DranoVel.Programming.Model.ProgrammingDef;
 using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.Utility.Option;
@@ -13,7 +13,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Input;
-using PelreLin.DranoVel.Programming.Utility.Data;
 
 namespace PelreLin.DranoVel.Programming.LadderEditor
 {

@@ -231,7 +231,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             }
             else
             {
-                OnContactOption(HIT_TYPE.NONE);
+                OnContactOption(HIT_TYPE.HT_NONE);
             }
         }
 
@@ -357,7 +357,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             }
             else
             {
-                OnContactA(HIT_TYPE.NONE);
+                OnContactA(HIT_TYPE.HT_NONE);
             }
         }
         /// <summary>
@@ -365,7 +365,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
         /// remembered type, unlike the HIT_TYPE overload during drag-drop. With both optional, a
         /// call with only a HIT_TYPE argument resolves to the other overload, not this one.
         /// </summary>
-        public void OnContactA(string value = "", HIT_TYPE hitType = HIT_TYPE.NONE, long targetBlockID = 0)
+        public void OnContactA(string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             TootipContact = UIFrameworkManager.LanguageManager.GetString("PRG_ContactNO") + " " + LadderEditorKeyGesture.ContactOptionString;
             // The icon must be replaced before the IconContact notification below. Bindings read
@@ -401,10 +401,10 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             }
             else
             {
-                OnContactB(HIT_TYPE.NONE);
+                OnContactB(HIT_TYPE.HT_NONE);
             }
         }
-        public void OnContactB(string value, HIT_TYPE hitType = HIT_TYPE.NONE, long targetBlockID = 0)
+        public void OnContactB(string value, HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
 
             TootipContact = UIFrameworkManager.LanguageManager.GetString("PRG_ContactNC") + " " + LadderEditorKeyGesture.ContactOptionString;
@@ -434,10 +434,10 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             }
             else
             {
-                OnContactP(HIT_TYPE.NONE);
+                OnContactP(HIT_TYPE.HT_NONE);
             }
         }
-        public void OnContactP(string value, HIT_TYPE hitType = HIT_TYPE.NONE, long targetBlockID = 0)
+        public void OnContactP(string value, HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             TootipContact = UIFrameworkManager.LanguageManager.GetString("PRG_ContactPositiveTransition") + " " + LadderEditorKeyGesture.ContactOptionString;
             // The edge-triggered contacts use PNG resources, while the normal and parallel
@@ -469,10 +469,10 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             }
             else
             {
-                OnContactN(HIT_TYPE.NONE);
+                OnContactN(HIT_TYPE.HT_NONE);
             }
         }
-        public void OnContactN(string value, HIT_TYPE hitType = HIT_TYPE.NONE, long targetBlockID = 0)
+        public void OnContactN(string value, HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             TootipContact = UIFrameworkManager.LanguageManager.GetString("PRG_ContactNegativeTransition") + " " + LadderEditorKeyGesture.ContactOptionString;
             iconContact = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_ContactNegativeTransition_new.png"));
@@ -501,11 +501,11 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             }
             else
             {
-                OnContactInverseP(HIT_TYPE.NONE);
+                OnContactInverseP(HIT_TYPE.HT_NONE);
             }
         }
 
-        public void OnContactInverseP(string value, HIT_TYPE hitType = HIT_TYPE.NONE, long targetBlockID = 0)
+        public void OnContactInverseP(string value, HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             TootipContact = UIFrameworkManager.LanguageManager.GetString("PRG_ContactInversePositiveTransition") + " " + LadderEditorKeyGesture.ContactOptionString;
             iconContact = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_ContactInversePositiveTransition_new.png"));
@@ -534,10 +534,10 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             }
             else
             {
-                OnContactInverseN(HIT_TYPE.NONE);
+                OnContactInverseN(HIT_TYPE.HT_NONE);
             }
         }
-        public void OnContactInverseN(string value, HIT_TYPE hitType = HIT_TYPE.NONE, long targetBlockID = 0)
+        public void OnContactInverseN(string value, HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             TootipContact = UIFrameworkManager.LanguageManager.GetString("PRG_ContactInverseNegativeTransition") + " " + LadderEditorKeyGesture.ContactOptionString;
             iconContact = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_ContactInverseNegativeTransition_new.png"));

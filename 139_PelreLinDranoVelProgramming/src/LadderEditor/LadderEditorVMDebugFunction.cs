@@ -8,7 +8,6 @@ using System.Windows.Media.Imaging;
 
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.Core.Command;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;

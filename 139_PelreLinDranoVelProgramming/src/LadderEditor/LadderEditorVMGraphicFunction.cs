@@ -327,7 +327,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             // Any other range type leaves the print data with no networks.
             switch (manager.RangeType)
             {
-                case LadderPrintNetworkRangeType.Range:
+                case LadderPrintNetworkRangeType.PartialNetwork:
                     {
                         // Convert.ToUInt16 throws OverflowException for values below 0 or above
                         // 65535.
@@ -347,7 +347,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
                         PrintCanvasData.AddClonedNetworks(range);
                     }
                     break;
-                case LadderPrintNetworkRangeType.Full:
+                case LadderPrintNetworkRangeType.AllNetwork:
                     PrintCanvasData.AddClonedNetworks(networks.OfType<NetworkCanvasData>());
                     break;
             }

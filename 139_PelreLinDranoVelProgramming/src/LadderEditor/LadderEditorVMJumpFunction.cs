@@ -10,6 +10,7 @@ using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.ErrorCodeDefinition;
 using PelreLin.DranoVel.Programming.Model;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
 #endregion using
 

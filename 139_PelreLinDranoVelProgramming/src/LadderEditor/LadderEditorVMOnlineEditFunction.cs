@@ -1,4 +1,4 @@
-using PelreLin.DranoVel.Programming.Model.ProgrammingDef;
+using static PelreLin.DranoVel.Programming.Model.ProgrammingDef;
 using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
 using PelreLin.DranoVel.Programming.UI.Utility.Command;
 using PelreLin.DranoVel.Programming.Utility.OnlineEdit;

@@ -1,6 +1,5 @@
-using PelreLin.DranoVel.Programming.Model.ProgrammingDef;
+using static PelreLin.DranoVel.Programming.Model.ProgrammingDef;
 using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.Utility;
 using PelreLin.DranoVel.Programming.Utility.Option;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;

@@ -6,6 +6,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Function
     public enum FindAllReferenceType
     {
         Global,
-        Local
+        Local,
+        // Searches that the SFC editor starts: in the POU being edited, and in every POU.
+        CurrentPou,
+        POU
     }
 }

@@ -27,6 +27,8 @@ namespace PelreLin.DranoVel.Programming.Utility.Conversion
         BIN = 6,
         Automatic = 7,
         Undefined = 8,
+        // A step's active time that the SFC monitor shows.
+        Time = 9,
     }
 
     public enum BitSize

@@ -19,5 +19,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
         VariableTableView,
         NORMAL,
         POUMEMBER,
+        // The SFC editor's find results.
+        SFC,
     }
 }

@@ -76,6 +76,9 @@ namespace PelreLin.DranoVel.Programming.Utility.GraphicDefition
         Up = 0x00003B00,
         CONTACT_INSERT_RIGHT = 0x00003C00,
 
+        UNKNOWN = 0x00003D00,
+        LAST_IN = 0x00003E00,
+        INSERT_INSERTBELOWLEFT = 0x00003F00,
     };
 
     /// <summary>

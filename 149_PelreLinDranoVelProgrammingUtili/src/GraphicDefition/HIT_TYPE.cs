@@ -480,5 +480,10 @@ namespace PelreLin.DranoVel.Programming.Utility.GraphicDefition
         UP_LINE_RIGHT_SUB1,
         UNKOWN,
 
+        UI_BUTTON,
+
+        HITTYPE_NA,
+
+        HIT_CENTER,
     };
 }

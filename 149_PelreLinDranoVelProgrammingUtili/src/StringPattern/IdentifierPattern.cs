@@ -13,7 +13,7 @@ namespace PelreLin.DranoVel.Programming.Utility.StringPattern
         /// </summary>
         static readonly Regex firstCharIsNumeric = new Regex("^[0-9]+");
 
-        public static bool IsLengthUnderLimit(string input)
+        public static bool IsLengthUnderLimit(this string input)
         {
             if (input == null)
             {

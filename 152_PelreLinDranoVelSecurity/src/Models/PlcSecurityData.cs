@@ -24,5 +24,21 @@ namespace PelreLin.DranoVel.Security.Models
         public bool HasSubRoutine { get; set; }
 
         public string SubRoutinePassword { get; set; }
+
+        /// <summary>
+        /// Password rules of each kind of password ("SEC_Pwd" the project password, "SEC_Id" the program ID).
+        /// </summary>
+        public System.Collections.Generic.Dictionary<string, SecurityInfo> SecurityInfos { get; } = new System.Collections.Generic.Dictionary<string, SecurityInfo>
+        {
+            { "SEC_Pwd", new SecurityInfo() },
+            { "SEC_Id", new SecurityInfo() },
+        };
+
+        /// <summary>Set once the project password was entered right in this session.</summary>
+        public bool IsProjectLoginOnce { get; set; }
+
+        /// <summary>Set once the program ID was entered right in this session.</summary>
+        public bool IsProgramIdLoginOnce { get; set; }
     }
+
 }

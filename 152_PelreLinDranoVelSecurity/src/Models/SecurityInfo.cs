@@ -12,6 +12,11 @@ namespace PelreLin.DranoVel.Security.Models
 
         public string Password { get; set; }
 
+        /// <summary>Length range a password of this kind must keep.</summary>
+        public int PasswordMinLength { get; set; } = 4;
+
+        public int PasswordMaxLength { get; set; } = 16;
+
         /// <summary>
         /// Missing attributes leave the unit without a password.
         /// </summary>

@@ -253,6 +253,9 @@ namespace PelreLin.DranoVel.Tag.Type
         NETTIME,
         MC_DynamicLimitsType,
         EPA_AXIS_GROUP_OBJECT,
-        ASMC_INSPECTION_TYPE
+        ASMC_INSPECTION_TYPE,
+        // Kinds the SFC editor checks typed names against: a device address, and a TRUE/FALSE literal.
+        Address,
+        TrueOrFalse
     }
 }

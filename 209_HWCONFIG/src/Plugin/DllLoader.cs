@@ -1,9 +1,10 @@
 using System;
+using SolsaVel.Common.Interface.ProjectFile;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using SolsaVel.Common.Interface.Plugin;
-using SolsaVel.ProjectFile.Setting;
+//209 using SolsaVel.ProjectFile.Setting;
 
 using static HWCONFIG.Project.UserProject;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Obledex.Diagram.ControlManager;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.Utility;
+using SolsaVel.Define.Enum;
 using SolsaVel.IProjectTreeManager;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Operator;

@@ -14,6 +14,7 @@ using SolsaVel.Common.Communication.ConnectorSource;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DescriptionFile.EDS;
+using IDevice = SolsaVel.Common.Interface.DescriptionFile.IDevice;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
 using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.Common.Interface.ProjectConverter;
@@ -23,26 +24,27 @@ using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility.IO;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.DescriptionFile.Structure.ESI;
-using SolsaVel.Define.Const;
+//209 using SolsaVel.Define.Const;
 using SolsaVel.Define.Enum;
 using SolsaVel.Define.Project;
 using SolsaVel.Language;
+using Message = SolsaVel.Language.Message;
 using SolsaVel.Network;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.EtherCAT;
-using SolsaVel.Network.EtherCAT.Node;
+//209 using SolsaVel.Network.EtherCAT.Node;
 using SolsaVel.Network.EtherNetIP;
 using SolsaVel.Network.EtherNetIP.Node;
-using SolsaVel.Network.Extension;
+//209 using SolsaVel.Network.Extension;
 using SolsaVel.Network.Operator;
 using SolsaVel.Network.ProjectConverter.ECAT;
 using SolsaVel.Network.ProjectConverter.EIP;
 using SolsaVel.Network.ProjectConverter.HWCONFIG;
 using SolsaVel.Network.Structure;
 using SolsaVel.Network.Structure.Node;
-using SolsaVel.Network.Structure.NodeInfo;
+//209 using SolsaVel.Network.Structure.NodeInfo;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.ProjectFile.V0008.Const;
+//209 using SolsaVel.ProjectFile.V0008.Const;
 using SolsaVel.ProjectTreeManager;
 using SolsaVel.ProjectTreeManagerFactory;
 using SolsaVel.Station;
@@ -718,7 +720,7 @@ namespace HWCONFIG.Project
 
                     var esiDevice = new EsiDevice { VendorId = vendorId, ProductCode = productCode, RevisionNo = revisionNumber };
 
-                    if (!DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.Esi, esiDevice).Result)
+                    if (!DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, esiDevice).Result)
                     {
                         // Each unknown device is listed once, however many slaves use it.
                         if (!esiDeviceList.Any(x => x.Equals(esiDevice)))
@@ -752,7 +754,7 @@ namespace HWCONFIG.Project
                 else
                 {
                     BuildingBlock block = station.GetBuildingBlockByModuleBase(moduleBase);
-                    (station.AddNetwork(block, ProtocolType.ECAT) as EcatNetwork).LoadEcatBuilderProject(reader);
+                    (station.AddNetwork(block, ProtocolType.EtherCAT) as EcatNetwork).LoadEcatBuilderProject(reader);
                 }
             }
             else
@@ -795,7 +797,7 @@ namespace HWCONFIG.Project
                 var dedicatedStationDirectory = GetDirectoryPathForStation(station.Id, out var nameOfDedicatedProject, false);
 
                 var networks = station.Networks
-                        .Where(x => x.Protocol == ProtocolType.ECAT);
+                        .Where(x => x.Protocol == ProtocolType.EtherCAT);
 
                 // For station folder "D:\P\Line1_STA_0" and name "Line1" this is
                 // "D:\P\Line1_STA_0\Line1_ECAT".
@@ -947,7 +949,7 @@ namespace HWCONFIG.Project
 
                 Name = projectObject.Name;
                 Remarks = projectObject.Remarks;
-                Version = projectObject.Version;
+                Version = projectObject.Version == null ? null : new Version(projectObject.Version);
 
                 if (!projectObject.Stations.Any())
                 {
@@ -1066,7 +1068,7 @@ namespace HWCONFIG.Project
                             // For AS series, each master parameter is filtered through the AS node
                             // operator. Other series import every parameter.
                             var isAsSeries = DiaReader.GetDeviceType(ispIniInfo.CPU.ToString()) ==
-                                DeviceType.AS;
+                                SolsaVel.Define.Enum.DeviceType.AS;
 
                             var masterNodeOperator = GetNodeOperator(masterNodeId);
 
@@ -1192,7 +1194,7 @@ namespace HWCONFIG.Project
                                     ProductCode = slave.ProjectInformation.ProductCode,
                                     RevisionNo = slave.ProjectInformation.RevisionNo
                                 };
-                                if (DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.Esi, esiDevice).Result == false)
+                                if (DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, esiDevice).Result == false)
                                 {
                                     if (!esiDeviceList.Any(x => x.Equals(esiDevice)))
                                     {
@@ -1259,9 +1261,9 @@ namespace HWCONFIG.Project
             {
                 Name = Name,
                 Remarks = Remarks,
-                Version = Version,
+                Version = Version?.ToString(),
                 ProjectVersion = ProjectInfo.FullFileVersion,
-                ReleaseDate = BuildDate.Date,
+                ReleaseDate = File.GetLastWriteTime(typeof(UserProjectImpl).Assembly.Location).Date,
                 DatabaseVersion = ProjectInfo.DATABASE_VERSION,
                 IsTestVersion = ProjectInfo.IsTestVersion,
                 Stations = new List<ProjectStation>()
@@ -1407,10 +1409,10 @@ namespace HWCONFIG.Project
             commgr.TargetIpAddressInfo.IpAddress = ispIniInfo.TargetIp;
             commgr.TargetIpAddressInfo.Port = ispIniInfo.TargetPort;
             commgr.SlaveID = ispIniInfo.TargetStation;
-            commgr.IsNnu = ispIniInfo.IsNnu;
+            commgr.IsNnu = ispIniInfo.IsNnu != 0;
             commgr.ComNumber = ispIniInfo.ComNumber;
             commgr.ConInterface = ispIniInfo.ConnectInterface;
-            commgr.FirstStation = ispIniInfo.FirstStationSyncId;
+            commgr.FirstStation = Convert.ToInt32(ispIniInfo.FirstStationSyncId);
             commgr.EthCardName = ispIniInfo.EthCardName;
             commgr.EthCardMacAddress = ispIniInfo.EthCardMacAddress;
             #endregion
@@ -2171,11 +2173,11 @@ namespace HWCONFIG.Project
                         return network ?? station.AddNetwork(buildingBlock, ProtocolType.EtherNetIP);
                     }
 
-                case ProtocolType.ECAT:
+                case ProtocolType.EtherCAT:
                     {
                         var network = station.Networks.OfType<EcatNetwork>()
                             .FirstOrDefault(x => x.MasterNode.ReferenceModule.ModuleId == buildingBlock.ModuleId);
-                        return network ?? station.AddNetwork(buildingBlock, ProtocolType.ECAT);
+                        return network ?? station.AddNetwork(buildingBlock, ProtocolType.EtherCAT);
                     }
 
                 // Any other protocol throws.
@@ -2244,7 +2246,7 @@ namespace HWCONFIG.Project
                 case ProtocolType.EtherNetIP:
                     return station.Networks.FirstOrDefault(x => x.Protocol == ProtocolType.EtherNetIP) != null;
 
-                case ProtocolType.ECAT:
+                case ProtocolType.EtherCAT:
                     return station.Networks.OfType<EcatNetwork>()
                         .Any(x => x.MasterNode.ReferenceModule.ModuleId == block.ModuleId);
 
@@ -2327,7 +2329,7 @@ namespace HWCONFIG.Project
                             break;
                         }
 
-                    case FileTypeCode.ISDU:
+                    case FileTypeCode.IODD:
                         {
                             if (!(device is IIoddDevice deviceIodd))
                             {
@@ -2345,7 +2347,7 @@ namespace HWCONFIG.Project
                             break;
                         }
 
-                    case FileTypeCode.Esi:
+                    case FileTypeCode.ESI:
                         {
                             if (!(device is IEsiDevice deviceEsi))
                             {
@@ -2394,7 +2396,7 @@ namespace HWCONFIG.Project
                         masterAs04Sil = node.FieldBus.HardwareConfiguration as As04Sil;
                         if (masterAs04Sil != null)
                         {
-                            ddfInfoList = masterAs04Sil.IoLinkMaster.DeviceList.Where(x => x.OperatingMode == OperatingMode.IoLink);
+                            ddfInfoList = masterAs04Sil.IoLinkMaster.DeviceList.Where(x => x.OperatingMode == OperatingMode.IOLink_mode);
                             if (!ddfInfoList.Any())
                             {
                                 continue;
@@ -2407,7 +2409,7 @@ namespace HWCONFIG.Project
                                 {
                                     ioddDevice = new IoddDevice(ag.Version, ag.VendorId, ag.DeviceId, ag.ProductId);
                                     // IODD devices are stored under the ISDU file type.
-                                    if (IsFileHaveBeenAdded(FileTypeCode.ISDU, (IDevice)ioddDevice) == false)
+                                    if (IsFileHaveBeenAdded(FileTypeCode.IODD, (IDevice)ioddDevice) == false)
                                     {
                                         devices.Add(ioddDevice);
                                     }
@@ -2438,7 +2440,7 @@ namespace HWCONFIG.Project
                     if (node.FieldBus.EtherCat != null)
                     {
                         esiDevice = node.FieldBus.EtherCat.DeviceInfo.EsiDevice;
-                        if (IsFileHaveBeenAdded(FileTypeCode.Esi, esiDevice) == false)
+                        if (IsFileHaveBeenAdded(FileTypeCode.ESI, esiDevice) == false)
                         {
                             devices.Add(esiDevice);
                         }
@@ -2581,7 +2583,7 @@ namespace HWCONFIG.Project
                 {
                     switch (actionType)
                     {
-                        case RootBarButtonActionType.RemoveAllStation:
+                        case RootBarButtonActionType.Remove_All_Controller:
                             // With confirmation on, only an explicit No cancels. Closing the
                             // dialog any other way still removes the stations.
                             if (EnvironmentSettingInfo.Instance.GeneralInfo.EnablePromptConfirmation)
@@ -2604,7 +2606,7 @@ namespace HWCONFIG.Project
                             }
 
                             break;
-                        case RootBarButtonActionType.OpenProjectDirectory:
+                        case RootBarButtonActionType.Open_Project_Folder:
                             // A project with no folder passes an empty path to Process.Start.
                             System.Diagnostics.Process.Start(UserProject.RootDirectory);
                             break;

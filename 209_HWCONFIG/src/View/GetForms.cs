@@ -26,9 +26,9 @@ namespace HWCONFIG.View
             // it calls them.
             return
                 new Form_CommunicationSetting(
-                    initNodeId: initNodeId,
+                    nodeId: initNodeId,
                     getNodesOnForm: GetNodesOnForm,
-                    getNodeConnectorSetting: GetNodeConnectorSetting,
+                    getConnectorSetting: GetNodeConnectorSetting,
                     getDefaultEthernetNetworkAdapter: GetDefaultEthernetNetworkAdapter,
                     setDefaultEthernetNetworkAdapter: SetDefaultEthernetNetworkAdapter)
                 {
@@ -100,7 +100,7 @@ namespace HWCONFIG.View
         private static IHwCommunication GetHwCommunication(Guid nodeId)
         {
             return
-                GetHwCommunication(
+                HWCONFIG.Project.UserProject.GetHwCommunication(
                     stationId: Station.GetStationIdOfNode(nodeId),
                     nodeId: nodeId
                 );

@@ -50,7 +50,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Bar
 
         public bool AllowUncheckInGroup { get; set; }
 
-        public bool IsSelected
+        public virtual bool IsSelected
         {
             get { return isSelected; }
             set { Set(ref isSelected, value); }

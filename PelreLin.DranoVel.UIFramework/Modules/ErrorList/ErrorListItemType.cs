@@ -9,6 +9,8 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         Information,
         Message,
         Failed,
-        Success
+        Success,
+        // A message without severity (the EtherCAT adapter's ComponentErrorListItemType.None maps to it).
+        None
     }
 }

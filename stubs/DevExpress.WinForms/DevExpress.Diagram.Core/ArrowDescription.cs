@@ -17,7 +17,7 @@ namespace DevExpress.Diagram.Core
         public static ArrowDescription FilledSquare { get; } = new ArrowDescription("FilledSquare");
     }
 
-    public class FactoryConnectorTool : DiagramTool
+    public class FactoryConnectorTool : ConnectorTool
     {
         readonly Func<IDiagramControl, IDiagramItem> createConnector;
 

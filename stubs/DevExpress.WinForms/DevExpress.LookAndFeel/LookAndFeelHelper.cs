@@ -1,7 +1,7 @@
 // Stand-in for DevExpress LookAndFeel: tells the controls that the default look-and-feel changed.
 namespace DevExpress.LookAndFeel
 {
-    public static class LookAndFeelHelper
+    public static partial class LookAndFeelHelper
     {
         /// <summary>The colours that mark found search text: the system's selection colours.</summary>
         public static DevExpress.Utils.AppearanceDefault GetHighlightSearchAppearance(UserLookAndFeel lookAndFeel, bool focused)

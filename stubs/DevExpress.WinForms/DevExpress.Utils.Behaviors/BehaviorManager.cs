@@ -3,7 +3,7 @@ using System.ComponentModel;
 
 namespace DevExpress.Utils.Behaviors
 {
-    public class BehaviorManager : Component, ISupportInitialize
+    public partial class BehaviorManager : Component, ISupportInitialize
     {
         public BehaviorManager() { }
 

@@ -11,6 +11,15 @@ namespace DevExpress.Utils.Drawing
         }
 
         public Graphics Graphics { get; }
+
+        /// <summary>The filter the graphics uses when it scales images.</summary>
+        public System.Drawing.Drawing2D.InterpolationMode InterpolationMode
+        {
+            get => Graphics.InterpolationMode;
+            set => Graphics.InterpolationMode = value;
+        }
+
+        public void DrawImage(Image image, float x, float y, float width, float height) => Graphics.DrawImage(image, x, y, width, height);
         public XPaint Paint { get; } = new XPaint();
 
         public void DrawString(string text, Font font, Brush brush, Rectangle bounds, StringFormat format) => Graphics.DrawString(text, font, brush, bounds, format);

@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace DevExpress.Utils
 {
-    public class AppearanceObject : IDisposable
+    public partial class AppearanceObject : IDisposable
     {
         Color backColor = Color.Empty;
         Color foreColor = Color.Empty;

@@ -11,5 +11,8 @@ namespace DevExpress.Utils
 
         public float X { get; set; }
         public float Y { get; set; }
+
+        // The diagram positions that the network views read as WPF points (009).
+        public static implicit operator System.Windows.Point(PointFloat point) => new System.Windows.Point(point.X, point.Y);
     }
 }

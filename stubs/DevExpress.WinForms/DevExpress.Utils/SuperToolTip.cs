@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace DevExpress.Utils
 {
-    public class SuperToolTip
+    public partial class SuperToolTip
     {
         public List<BaseToolTipItem> Items { get; } = new List<BaseToolTipItem>();
 
@@ -20,7 +20,7 @@ namespace DevExpress.Utils
     {
     }
 
-    public class ToolTipTitleItem : BaseToolTipItem
+    public partial class ToolTipTitleItem : BaseToolTipItem
     {
     }
 

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.Utils
 {
-    public class ToolTipControlInfo
+    public partial class ToolTipControlInfo
     {
         public ToolTipControlInfo(object obj, string text)
         {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.Utils
 {
-    public class ToolTipController : Component
+    public partial class ToolTipController : Component
     {
         readonly ToolTip toolTip = new ToolTip();
         Control shownOn;

@@ -9,7 +9,7 @@ using DevExpress.XtraBars.Docking.Helpers;
 
 namespace DevExpress.XtraBars.Docking
 {
-    public class DockManager : Component, ISupportInitialize
+    public partial class DockManager : Component, ISupportInitialize
     {
         public DockManager() { }
 

@@ -40,7 +40,7 @@ namespace DevExpress.XtraBars.Docking
     {
     }
 
-    public class DockPanel : UserControl
+    public partial class DockPanel : UserControl
     {
         DockingStyle dock = DockingStyle.Left;
         DockingStyle savedDock = DockingStyle.Left;
@@ -196,7 +196,7 @@ namespace DevExpress.XtraBars.Docking
 
 namespace DevExpress.XtraBars.Docking
 {
-    public class DockPanelOptions
+    public partial class DockPanelOptions
     {
         public bool AllowFloating { get; set; } = true;
         public bool FloatOnDblClick { get; set; } = true;

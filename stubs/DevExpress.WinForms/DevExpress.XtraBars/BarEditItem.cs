@@ -4,7 +4,7 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraBars
 {
-    public class BarEditItem : BarItem
+    public partial class BarEditItem : BarItem
     {
         object editValue;
 

@@ -13,7 +13,7 @@ namespace DevExpress.XtraBars
         OnlyInRuntime
     }
 
-    public class BarItem : Component, System.Windows.Forms.IBindableComponent
+    public partial class BarItem : Component, System.Windows.Forms.IBindableComponent
     {
         string caption = string.Empty;
         bool enabled = true;

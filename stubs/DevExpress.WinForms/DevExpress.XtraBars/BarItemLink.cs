@@ -1,7 +1,7 @@
 // Stand-in for DevExpress XtraBars: the place of an item in a bar or menu.
 namespace DevExpress.XtraBars
 {
-    public class BarItemLink
+    public partial class BarItemLink
     {
         public BarItemLink(BarItem item, bool beginGroup)
         {

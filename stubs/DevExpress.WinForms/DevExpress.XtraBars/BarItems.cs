@@ -2,7 +2,7 @@
 
 namespace DevExpress.XtraBars
 {
-    public class BarCheckItem : BarItem
+    public partial class BarCheckItem : BarItem
     {
         bool isChecked;
 
@@ -58,7 +58,7 @@ namespace DevExpress.XtraBars
         public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
     }
 
-    public class BarStaticItem : BarItem
+    public partial class BarStaticItem : BarItem
     {
         public BarItemPaintStyle PaintStyle { get; set; }
     }

@@ -8,7 +8,7 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraBars
 {
-    public class BarManager : Component, ISupportInitialize
+    public partial class BarManager : Component, ISupportInitialize
     {
         Control form;
         int initCount;

@@ -27,6 +27,13 @@ namespace DevExpress.XtraBars
             Width = width;
         }
 
+        /// <summary>A link with user settings, a glyph of its own and a paint style.</summary>
+        public LinkPersistInfo(BarLinkUserDefines userDefine, BarItem item, string keyTip, bool beginGroup, bool pinned, bool visible, int width, System.Drawing.Image glyph, BarItemPaintStyle paintStyle)
+            : this(userDefine, item, keyTip, beginGroup, pinned, visible, width)
+        {
+            PaintStyle = paintStyle;
+        }
+
         public int Width { get; }
 
         public BarLinkUserDefines UserDefine { get; }

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraBars
 {
-    public class PopupMenu : Component, ISupportInitialize
+    public partial class PopupMenu : Component, ISupportInitialize
     {
         ContextMenuStrip shown;
 

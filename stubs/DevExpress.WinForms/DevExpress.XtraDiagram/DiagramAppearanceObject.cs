@@ -22,5 +22,12 @@ namespace DevExpress.XtraDiagram
         }
         /// <summary>Dash and gap lengths of the border line; null draws it solid.</summary>
         public DevExpress.Diagram.Core.DiagramDoubleCollection BorderDashPattern { get; set; }
+
+        /// <summary>Styles added to the font's own style (bold on the default font, for example).</summary>
+        public FontStyle FontStyleDelta
+        {
+            get { return Font == null ? FontStyle.Regular : Font.Style & ~SystemFonts.DefaultFont.Style; }
+            set { Font = new Font(GetFont(), GetFont().Style | value); }
+        }
     }
 }

@@ -8,7 +8,13 @@ using DevExpress.Utils;
 
 namespace DevExpress.Diagram.Core
 {
-    public interface IDiagramItem { }
+    public interface IDiagramItem
+    {
+        /// <summary>The object the item shows.</summary>
+        object DataContext { get; }
+
+        bool IsSelected { get; }
+    }
 
     public enum DiagramActionStage { Start, Continue, Finished, Canceled }
 }

@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace DevExpress.XtraDiagram
 {
-    public class DiagramContainer : DiagramShape
+    public partial class DiagramContainer : DiagramShape
     {
         public DiagramContainer()
         {

@@ -12,7 +12,7 @@ namespace DevExpress.XtraDiagram
     {
     }
 
-    public enum CustomDrawItemMode { All, Background, Content }
+    public enum CustomDrawItemMode { All, Background, Content, Selection }
 
     /// <summary>
     /// The drawing of one item: the graphics are moved to the item's corner, so (0, 0)..Size is the

@@ -7,7 +7,7 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraDiagram
 {
-    public class DiagramOptionsBehavior
+    public partial class DiagramOptionsBehavior
     {
         public DiagramOptionsBehavior() { ActiveTool = PointerTool; }
 
@@ -43,7 +43,7 @@ namespace DevExpress.XtraDiagram
         public LineJumpPlacement LineJumpPlacement { get; set; }
     }
 
-    public class DiagramOptionsProtection
+    public partial class DiagramOptionsProtection
     {
         public bool AllowUndoRedo { get; set; } = true;
     }

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public class RadioGroupItem
+    public partial class RadioGroupItem
     {
         public RadioGroupItem() { }
 

@@ -3,7 +3,7 @@ using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors.Repository
 {
-    public class RepositoryItemButtonEdit : RepositoryItemTextEdit
+    public partial class RepositoryItemButtonEdit : RepositoryItemTextEdit
     {
         TextEditStyles textEditStyle;
 

@@ -4,7 +4,7 @@ using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors.Repository
 {
-    public class RepositoryItemLookUpEdit : RepositoryItemButtonEdit
+    public partial class RepositoryItemLookUpEdit : RepositoryItemButtonEdit
     {
         object dataSource;
         string displayMember = string.Empty;

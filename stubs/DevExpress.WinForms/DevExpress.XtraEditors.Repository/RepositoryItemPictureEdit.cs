@@ -3,7 +3,7 @@ using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors.Repository
 {
-    public class RepositoryItemPictureEdit : RepositoryItem
+    public partial class RepositoryItemPictureEdit : RepositoryItem
     {
         public PictureSizeMode SizeMode { get; set; }
         public string NullText { get; set; } = string.Empty;

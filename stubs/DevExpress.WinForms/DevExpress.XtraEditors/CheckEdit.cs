@@ -7,7 +7,7 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
 {
-    public class CheckEdit : CheckBox
+    public partial class CheckEdit : CheckBox
     {
         readonly EditValueStore store = new EditValueStore();
         readonly RepositoryItemCheckEdit properties = new RepositoryItemCheckEdit();

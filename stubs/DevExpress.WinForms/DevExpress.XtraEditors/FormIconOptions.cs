@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraEditors
 {
-    public class FormIconOptions
+    public partial class FormIconOptions
     {
         readonly Form owner;
 

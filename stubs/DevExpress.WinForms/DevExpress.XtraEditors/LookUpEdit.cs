@@ -7,7 +7,7 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
 {
-    public class LookUpEdit : ComboBox
+    public partial class LookUpEdit : ComboBox
     {
         readonly EditValueStore store = new EditValueStore();
         readonly RepositoryItemLookUpEdit properties = new RepositoryItemLookUpEdit();

@@ -36,7 +36,7 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>The image of a button, shown on the button itself.</summary>
-    public class SimpleButtonImageOptions
+    public partial class SimpleButtonImageOptions
     {
         readonly Button owner;
 

@@ -7,7 +7,7 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
 {
-    public class SpinEdit : NumericUpDown
+    public partial class SpinEdit : NumericUpDown
     {
         readonly EditValueStore store = new EditValueStore();
         readonly RepositoryItemSpinEdit properties = new RepositoryItemSpinEdit();

@@ -7,7 +7,7 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
 {
-    public class TextEdit : TextBox
+    public partial class TextEdit : TextBox
     {
         internal readonly EditValueStore store = new EditValueStore();
         readonly RepositoryItemTextEdit properties;

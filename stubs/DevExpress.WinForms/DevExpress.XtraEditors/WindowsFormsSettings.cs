@@ -5,7 +5,7 @@ namespace DevExpress.XtraEditors
 {
     public enum ColumnAutoFilterMode { Default, MatchPattern }
 
-    public static class WindowsFormsSettings
+    public static partial class WindowsFormsSettings
     {
         public static ColumnAutoFilterMode ColumnAutoFilterMode { get; set; }
         public static DefaultSettingsCompatibilityModes DefaultSettingsCompatibilityMode { get; set; } = DefaultSettingsCompatibilityModes.Latest;

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraEditors
 {
-    public class XtraForm : Form
+    public partial class XtraForm : Form
     {
         public XtraForm()
         {

@@ -4,7 +4,7 @@ using DevExpress.LookAndFeel;
 
 namespace DevExpress.XtraEditors
 {
-    public static class XtraMessageBox
+    public static partial class XtraMessageBox
     {
         public static DialogResult Show(string text) => MessageBox.Show(text);
 

@@ -5,7 +5,7 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraGrid.Columns
 {
-    public class GridColumn : Component
+    public partial class GridColumn : Component
     {
         bool visible;
         int visibleIndex = -1;
@@ -35,13 +35,13 @@ namespace DevExpress.XtraGrid.Columns
         internal string GetCaption() => Caption.Length > 0 ? Caption : FieldName;
     }
 
-    public class OptionsColumn
+    public partial class OptionsColumn
     {
         public bool AllowEdit { get; set; } = true;
         public bool ReadOnly { get; set; }
     }
 
-    public class GridColumnCollection : System.Collections.ObjectModel.Collection<GridColumn>
+    public partial class GridColumnCollection : System.Collections.ObjectModel.Collection<GridColumn>
     {
         public void AddRange(GridColumn[] columns)
         {

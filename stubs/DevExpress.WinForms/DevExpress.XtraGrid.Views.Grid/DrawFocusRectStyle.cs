@@ -9,7 +9,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         RowFullFocus
     }
 
-    public class GridViewAppearances
+    public partial class GridViewAppearances
     {
         public DevExpress.Utils.AppearanceObject SelectedRow { get; } = new DevExpress.Utils.AppearanceObject();
     }

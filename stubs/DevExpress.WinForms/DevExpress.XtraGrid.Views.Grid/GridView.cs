@@ -14,7 +14,7 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
-    public class GridView : BaseView
+    public partial class GridView : BaseView
     {
         int rowHeight = -1;
         ScrollVisibility horzScrollVisibility, vertScrollVisibility;

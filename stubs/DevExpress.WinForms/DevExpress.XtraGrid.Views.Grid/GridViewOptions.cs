@@ -4,14 +4,14 @@ using DevExpress.XtraGrid.Views.Base;
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
-    public class GridOptionsView
+    public partial class GridOptionsView
     {
         public bool ShowGroupPanel { get; set; } = true;
         public bool ShowIndicator { get; set; } = true;
         public ShowButtonModeEnum ShowButtonMode { get; set; }
     }
 
-    public class GridOptionsSelection
+    public partial class GridOptionsSelection
     {
         public bool MultiSelect { get; set; }
         public GridMultiSelectMode MultiSelectMode { get; set; }

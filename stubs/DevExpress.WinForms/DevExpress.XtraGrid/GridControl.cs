@@ -13,7 +13,7 @@ using DevExpress.XtraGrid.Views.Grid;
 
 namespace DevExpress.XtraGrid
 {
-    public class GridControl : UserControl
+    public partial class GridControl : UserControl
     {
         public const int InvalidRowHandle = int.MinValue + 1;
 

@@ -13,7 +13,7 @@ using DevExpress.XtraRichEdit.Services;
 
 namespace DevExpress.XtraRichEdit
 {
-    public class RichEditControl : RichTextBox, IRichEditCommandFactoryService
+    public partial class RichEditControl : RichTextBox, IRichEditCommandFactoryService
     {
         const int WM_PAINT = 0x000F;
 

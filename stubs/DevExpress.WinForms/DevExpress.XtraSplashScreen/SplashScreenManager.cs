@@ -9,7 +9,7 @@ namespace DevExpress.XtraSplashScreen
     {
     }
 
-    public class SplashScreenManager
+    public partial class SplashScreenManager
     {
         static Form waitForm;
 

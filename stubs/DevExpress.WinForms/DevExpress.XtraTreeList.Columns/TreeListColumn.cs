@@ -5,7 +5,7 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraTreeList.Columns
 {
-    public class TreeListColumn : Component
+    public partial class TreeListColumn : Component
     {
         string caption = string.Empty;
         string fieldName = string.Empty;

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace DevExpress.XtraTreeList.Columns
 {
-    public class TreeListColumnCollection : Collection<TreeListColumn>
+    public partial class TreeListColumnCollection : Collection<TreeListColumn>
     {
         readonly TreeList treeList;
 

@@ -5,7 +5,7 @@ using DevExpress.XtraTreeList.Columns;
 
 namespace DevExpress.XtraTreeList.Nodes
 {
-    public class TreeListNode
+    public partial class TreeListNode
     {
         internal CheckState checkState;
         readonly Dictionary<string, object> unboundValues = new Dictionary<string, object>();

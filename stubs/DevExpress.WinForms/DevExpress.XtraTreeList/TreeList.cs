@@ -847,7 +847,7 @@ namespace DevExpress.XtraTreeList
             scrollInfo.VScroll.Maximum = Math.Max(0, count - 1);
             scrollInfo.VScroll.LargeChange = rows;
             int width = visibleColumns.Sum(c => c.Width);
-            scrollInfo.HScroll.Visible = width > ClientSize.Width;
+            scrollInfo.HScroll.Visible = horzScrollVisible && width > ClientSize.Width;
             scrollInfo.HScroll.Maximum = Math.Max(0, width);
             scrollInfo.HScroll.LargeChange = Math.Max(1, ClientSize.Width);
         }

@@ -17,7 +17,7 @@ namespace DevExpress.Diagram.Core
         public override string ToString() => Name;
     }
 
-    public static class DiagramCommandsBase
+    public class DiagramCommandsBase
     {
         public static readonly DiagramCommand NewFileCommand = new DiagramCommand("NewFile");
         public static readonly DiagramCommand OpenFileCommand = new DiagramCommand("OpenFile");
@@ -61,5 +61,11 @@ namespace DevExpress.Diagram.Core
         public static readonly ConnectorType Straight = new ConnectorType("Straight");
         public static readonly ConnectorType RightAngle = new ConnectorType("RightAngle");
         public static readonly ConnectorType Curved = new ConnectorType("Curved");
+
+        /// <summary>A connector type of the program's own; its routing is the strategy registered for it.</summary>
+        public static ConnectorType Create(string name, Func<string> getDisplayName)
+        {
+            return new ConnectorType(name);
+        }
     }
 }

@@ -35,3 +35,11 @@ namespace DevExpress.Xpf.Bars
     {
     }
 }
+
+namespace DevExpress.Xpf.Bars
+{
+    /// <summary>Shows the edit item of the name (BarItemName) in a toolbar; kept in the toolbar's item list.</summary>
+    public class BarEditItemLink : BarItem
+    {
+    }
+}

@@ -4,7 +4,7 @@ using System.Windows.Media;
 
 namespace DevExpress.Xpf.Bars
 {
-    public class BarItem : FrameworkContentElement
+    public class BarItem : FrameworkContentElement, IBarManagerControllerAction
     {
         public string BarItemName { get; set; }
         public static readonly DependencyProperty ContentProperty = DependencyProperty.Register(nameof(Content), typeof(object), typeof(BarItem));
@@ -25,6 +25,9 @@ namespace DevExpress.Xpf.Bars
         public BarItemDisplayMode BarItemDisplayMode { get; set; }
 
         public event ItemClickEventHandler ItemClick;
+
+        /// <summary>Raised before the item's Command runs.</summary>
+        public event ItemClickEventHandler BeforeCommandExecute;
     }
 
     public class BarButtonItem : BarItem
@@ -34,6 +37,8 @@ namespace DevExpress.Xpf.Bars
     /// <summary>A button with a drop-down part.</summary>
     public class BarSplitButtonItem : BarButtonItem
     {
+        /// <summary>The drop-down part (a PopupMenu or other popup).</summary>
+        public object PopupControl { get; set; }
     }
 
     public class BarItemSeparator : BarItem

@@ -46,6 +46,18 @@ namespace DevExpress.Xpf.Bars
 
         /// <summary>Whether the drop-down part is open.</summary>
         public bool IsPopupOpen { get; set; }
+
+        /// <summary>Raised when the drop-down part has opened.</summary>
+        protected virtual void OnPopupControlOpened(object sender, System.EventArgs e)
+        {
+            IsPopupOpen = true;
+        }
+
+        /// <summary>Raised when the drop-down part has closed.</summary>
+        protected virtual void OnPopupControlClosed(object sender, System.EventArgs e)
+        {
+            IsPopupOpen = false;
+        }
     }
 
     /// <summary>Makes the control of a link, by the link's type.</summary>

@@ -14,7 +14,7 @@ namespace DevExpress.Xpf.Bars
         public static readonly DependencyProperty DXContextMenuProperty =
             DependencyProperty.RegisterAttached("DXContextMenu", typeof(PopupMenu), typeof(BarManager));
 
-        public static void SetDXContextMenu(DependencyObject element, PopupMenu value) => element.SetValue(DXContextMenuProperty, value);
+        public static void SetDXContextMenu(DependencyObject element, IPopupControl value) => element.SetValue(DXContextMenuProperty, value as PopupMenu);
 
         public static PopupMenu GetDXContextMenu(DependencyObject element) => (PopupMenu)element.GetValue(DXContextMenuProperty);
     }

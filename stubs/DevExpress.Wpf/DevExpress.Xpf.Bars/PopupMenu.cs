@@ -6,9 +6,12 @@ using System.Windows.Markup;
 namespace DevExpress.Xpf.Bars
 {
     [ContentProperty("Items")]
-    public class PopupMenu : Popup
+    public partial class PopupMenu : Popup
     {
         public ObservableCollection<BarItem> Items { get; } = new ObservableCollection<BarItem>();
+
+        /// <summary>Chooses the template that makes a bar item of each object of ItemLinksSource.</summary>
+        public System.Windows.Controls.DataTemplateSelector ItemTemplateSelector { get; set; }
 
         /// <summary>The objects that the menu's items are made from, through ItemTemplate.</summary>
         public static readonly System.Windows.DependencyProperty ItemLinksSourceProperty =

@@ -15,6 +15,8 @@ namespace DevExpress.Xpf.Bars
         public bool AllowCustomizationMenu { get; set; } = true;
 
         public bool AllowQuickCustomization { get; set; } = true;
+
+        public bool ShowDragWidget { get; set; } = true;
     }
 
     public class BarContainerControl : ItemsControl

@@ -14,6 +14,16 @@ namespace DevExpress.Xpf.Core
 
         /// <summary>Where the records go, next to the row under the pointer.</summary>
         public DropPosition DropPosition { get; set; }
+
+        /// <summary>Whether the records come from another control than the one they are dragged over.</summary>
+        public bool IsFromOutside { get; set; }
+
+        /// <summary>The type of the dragged records (of the first one); null when nothing is dragged.</summary>
+        public System.Type GetRecordType()
+        {
+            var records = Data?.GetData(typeof(object[])) as object[];
+            return records != null && records.Length > 0 ? records[0]?.GetType() : null;
+        }
     }
 
     /// <summary>Where dropped records go: before, after or inside the target row, or at the end.</summary>
@@ -30,5 +40,8 @@ namespace DevExpress.Xpf.Core
     public class CompleteRecordDragDropEventArgs : RoutedEventArgs
     {
         public DragDropEffects Effects { get; set; }
+
+        /// <summary>The records that were dropped.</summary>
+        public object[] Records { get; set; }
     }
 }

@@ -7,7 +7,7 @@ using DevExpress.Xpf.Bars;
 namespace DevExpress.Xpf.Diagram
 {
     [System.Windows.Markup.ContentProperty("Items")]
-    public class DiagramControl : Control
+    public partial class DiagramControl : Control
     {
         public System.Collections.ObjectModel.ObservableCollection<DiagramItem> Items { get; } = new System.Collections.ObjectModel.ObservableCollection<DiagramItem>();
 

@@ -6,7 +6,7 @@ using DevExpress.Diagram.Core;
 
 namespace DevExpress.Xpf.Diagram
 {
-    public class DiagramItem : Control
+    public partial class DiagramItem : Control
     {
         public DiagramBindingCollection Bindings { get; } = new DiagramBindingCollection();
         public bool IsSelected { get; set; }
@@ -58,7 +58,7 @@ namespace DevExpress.Xpf.Diagram
         public System.Windows.DataTemplate ContentTemplate { get; set; }
     }
 
-    public class DiagramConnector : DiagramItem
+    public partial class DiagramConnector : DiagramItem
     {
         public string Content { get; set; }
         public Point BeginPoint { get; set; }

@@ -5,6 +5,9 @@ namespace DevExpress.Xpf.Editors
 {
     public class BaseEdit : TextBox
     {
+        /// <summary>Turns the edit value into the text shown while the editor is not edited.</summary>
+        public System.Windows.Data.IValueConverter DisplayTextConverter { get; set; }
+
         /// <summary>The routed form of the Validate event, for styles that set a handler.</summary>
         public static readonly System.Windows.RoutedEvent ValidateEvent =
             System.Windows.EventManager.RegisterRoutedEvent("Validate", System.Windows.RoutingStrategy.Direct, typeof(ValidationEventHandler), typeof(BaseEdit));

@@ -9,6 +9,19 @@ namespace DevExpress.Xpf.Editors
         /// <summary>Raised when the check state changes, with the old and the new state.</summary>
         public event EditValueChangedEventHandler EditValueChanged;
 
+        /// <summary>Raised before the check state changes; IsCancel keeps the old state.</summary>
+        public event EditValueChangingEventHandler EditValueChanging;
+
+        protected override void OnToggle()
+        {
+            var e = new EditValueChangingEventArgs(IsChecked, IsChecked != true);
+            EditValueChanging?.Invoke(this, e);
+            if (!e.IsCancel)
+            {
+                base.OnToggle();
+            }
+        }
+
         protected override void OnChecked(RoutedEventArgs e)
         {
             base.OnChecked(e);

@@ -25,6 +25,8 @@ namespace DevExpress.Xpf.Editors
 
         public event EditValueChangedEventHandler EditValueChanged;
 
+        public event EditValueChangingEventHandler EditValueChanging;
+
         private void OnEditValueChanged(DependencyPropertyChangedEventArgs e)
         {
             Text = e.NewValue?.ToString();

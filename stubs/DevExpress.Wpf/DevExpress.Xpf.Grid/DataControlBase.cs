@@ -12,6 +12,9 @@ namespace DevExpress.Xpf.Grid
     [ContentProperty("Columns")]
     public class DataControlBase : Control
     {
+        /// <summary>Whether grids may be measured with infinite size (in a StackPanel or a Canvas).</summary>
+        public static bool AllowInfiniteGridSize { get; set; }
+
         public static readonly DependencyProperty ItemsSourceProperty =
             DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(DataControlBase));
 

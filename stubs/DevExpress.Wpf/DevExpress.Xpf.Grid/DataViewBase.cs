@@ -101,6 +101,12 @@ namespace DevExpress.Xpf.Grid
             return null;
         }
 
+        /// <summary>The element that shows the row; the stand-in draws no rows, so none is found.</summary>
+        public FrameworkElement GetRowElementByRowHandle(int rowHandle)
+        {
+            return null;
+        }
+
         /// <summary>The handle of the row whose item the element shows (its DataContext); -1 when it shows none.</summary>
         public int GetRowHandleByTreeElement(DependencyObject d)
         {
@@ -254,6 +260,7 @@ namespace DevExpress.Xpf.Grid
         /// <summary>The selected rows: the focused one.</summary>
         public System.Collections.IList SelectedRows => FocusedRow == null ? new object[0] : new[] { FocusedRow };
         public event TreeListEditorEventHandler ShownEditor;
+        public event TreeList.TreeListNodeChangedEventHandler NodeChanged;
         public string ChildNodesPath { get; set; }
         public TreeDerivationMode TreeDerivationMode { get; set; }
         public ShowSearchPanelMode ShowSearchPanelMode { get; set; }

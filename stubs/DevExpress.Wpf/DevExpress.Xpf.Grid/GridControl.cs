@@ -34,6 +34,7 @@ namespace DevExpress.Xpf.Grid
         public event CurrentItemChangedEventHandler CurrentItemChanged;
         public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
         public event CustomColumnSortEventHandler CustomColumnSort;
+        public event CustomGroupDisplayTextEventHandler CustomGroupDisplayText;
         public event GridSelectionChangedEventHandler SelectionChanged;
 
         /// <summary>The selected rows, bound to a list of the view model.</summary>
@@ -44,6 +45,18 @@ namespace DevExpress.Xpf.Grid
         /// <summary>Redraws the row; the stand-in draws no cells, so there is nothing to redraw.</summary>
         public void RefreshRow(int rowHandle)
         {
+        }
+
+        /// <summary>The field names the rows are grouped by, in order.</summary>
+        public System.Collections.Generic.List<string> GroupedFieldNames { get; } = new System.Collections.Generic.List<string>();
+
+        /// <summary>Groups the rows by the column of that field name.</summary>
+        public void GroupBy(string fieldName)
+        {
+            if (!GroupedFieldNames.Contains(fieldName))
+            {
+                GroupedFieldNames.Add(fieldName);
+            }
         }
 
         /// <summary>Rereads the rows; the stand-in draws no cells, so there is nothing to redraw.</summary>

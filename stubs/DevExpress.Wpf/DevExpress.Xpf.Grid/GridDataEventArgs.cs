@@ -73,6 +73,16 @@ namespace DevExpress.Xpf.Grid
         public string DisplayText { get; set; }
     }
 
+    public delegate void CustomGroupDisplayTextEventHandler(object sender, CustomGroupDisplayTextEventArgs e);
+
+    /// <summary>Asks for the caption of a group row of Column with group Value; a handler sets DisplayText.</summary>
+    public class CustomGroupDisplayTextEventArgs : EventArgs
+    {
+        public ColumnBase Column { get; set; }
+        public object Value { get; set; }
+        public string DisplayText { get; set; }
+    }
+
     public delegate void CustomColumnSortEventHandler(object sender, CustomColumnSortEventArgs e);
 
     /// <summary>Asks how two values of a column with SortMode Custom compare; a handler sets Result and Handled.</summary>

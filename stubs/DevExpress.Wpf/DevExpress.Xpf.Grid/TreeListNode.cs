@@ -11,6 +11,8 @@ namespace DevExpress.Xpf.Grid
 
         public bool IsExpanded { get; set; }
 
+        public TreeListNode ParentNode { get; set; }
+
         /// <summary>Whether the node is shown; the stand-in filters no nodes.</summary>
         public bool IsVisible { get; set; } = true;
     }

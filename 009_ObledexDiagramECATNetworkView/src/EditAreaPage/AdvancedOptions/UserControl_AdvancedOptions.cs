@@ -311,7 +311,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOptions
 			}
 			else
 			{
-				this._vm.MailboxMode = MailboxMode.Acyclic;
+				this._vm.MailboxMode = MailboxMode.StateChange;
 			}
 		}
 

@@ -73,7 +73,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.EditValue
 
             // The hex or decimal choice made above also decides how min, max, default and the
             // current value are shown, so all labels follow the input's format.
-            var typeIsHex = (textEditWithHexDecSwitchUint.IsHexFormat) ? MyESIValueType.HEX : MyESIValueType.DEC;
+            var typeIsHex = (textEditWithHexDecSwitchUint.IsHexFormat) ? MyESIValueType.Hex : MyESIValueType.Decimal;
 
             var minValue = _objectInfo.GetDisplayValue(_objectInfo.Info.MinValue, typeIsHex);
             if (!minValue.Result)
@@ -218,7 +218,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.EditValue
                     return;
                 }
 
-                var typeIsHex = (textEditWithHexDecSwitchUint.IsHexFormat) ? MyESIValueType.HEX : MyESIValueType.DEC;
+                var typeIsHex = (textEditWithHexDecSwitchUint.IsHexFormat) ? MyESIValueType.Hex : MyESIValueType.Decimal;
                 var iValue = _objectInfo.GetDisplayValue(textEditWithHexDecSwitchUint.Text, typeIsHex);
 
                 if (!iValue.Result)

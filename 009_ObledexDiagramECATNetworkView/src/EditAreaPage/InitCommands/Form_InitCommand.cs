@@ -139,7 +139,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             this.textEditComment.Text = _currentInitCommand.Comment;
             // Commands marked D or P get all transition boxes disabled, so their ticks stay as
             // loaded.
-            if (_currentInitCommand.ModifySymbol == ModifySymbol.D || _currentInitCommand.ModifySymbol == ModifySymbol.P)
+            if (_currentInitCommand.ModifySymbol == ModifySymbol.AddCommandFromESI || _currentInitCommand.ModifySymbol == ModifySymbol.InvalidCommandFromESI)
             {
                 checkEditInit2PreOp.Enabled = false;
                 checkEditPreOp2SafeOp.Enabled = false;
@@ -328,10 +328,10 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
                             break;
                     }
                 }
-                // Editing a default init command marks it with ModifySymbol.U.
+                // Editing a default init command marks it with ModifySymbol.ModifyCommandFromESI.
                 if (_initCommandBehavior.IsDefaultInitCommand(_currentInitCommand.Index, _currentInitCommand.SubIndex))
                 {
-                    _currentInitCommand.ModifySymbol = ModifySymbol.U;
+                    _currentInitCommand.ModifySymbol = ModifySymbol.ModifyCommandFromESI;
                 }
             }
             else
@@ -373,7 +373,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
                         else
                         {
                             // A hand-typed command has no dictionary object, so null is passed.
-                            finalInitCommand = _initCommandBehavior.CreateInitCommand(finalIndex, finalSubIndex, null);
+                            finalInitCommand = _initCommandBehavior.CreateInitCommand(finalIndex, finalSubIndex, null, null);
                         }
                     }
                     else
@@ -1505,7 +1505,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
                                 {
                                     objectBases.Add(subItem);
                                 }
-                                else if (foundInitCommand.ModifySymbol == ModifySymbol.R)
+                                else if (foundInitCommand.ModifySymbol == ModifySymbol.DeleteCommandFromESI)
                                 {
                                     objectBases.Add(subItem);
                                 }
@@ -1541,7 +1541,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
                         }
                         else
                         {
-                            if (foundInitCommand.ModifySymbol == ModifySymbol.R)
+                            if (foundInitCommand.ModifySymbol == ModifySymbol.DeleteCommandFromESI)
                             {
                                 ViewModel parent = new ViewModel(oneInfo.ObjectItem, Guid.Empty, oneInfo.DependingSlotIndex, false);
                                 ViewModelList.Add(parent);
@@ -1635,10 +1635,10 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
                         {
                             if (item.Value == this.ObjectBase.GetDefaultValue())
                             {
-                                return item.description;
+                                return item.Text;
                             }
                         }
-                        return this.ObjectBase.Info.EnumList.First().description;
+                        return this.ObjectBase.Info.EnumList.First().Text;
                     }
                     else if (this.ObjectBase.Info.ArrayIndexInfo.Any())
                     {

@@ -28,7 +28,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             buttons.Controls.Add(_add);
             Controls.Add(_list);
             Controls.Add(buttons);
-            _list.Format += (s, e) => { if (e.ListItem is InitCommand.InitCommand c) e.Value = $"0x{c.Index:X4}:{c.SubIndex} {c.Comment}"; };
+            _list.Format += (s, e) => { if (e.ListItem is SolsaVel.Network.EtherCAT.InitCommand.InitCommand c) e.Value = $"0x{c.Index:X4}:{c.SubIndex} {c.Comment}"; };
             _add.Click += (s, e) =>
             {
                 if (_device == null) return;
@@ -38,7 +38,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             };
             _remove.Click += (s, e) =>
             {
-                if (_device == null || !(_list.SelectedItem is InitCommand.InitCommand command)) return;
+                if (_device == null || !(_list.SelectedItem is SolsaVel.Network.EtherCAT.InitCommand.InitCommand command)) return;
                 _device.InitCommandBehavior.RemoveInitCommand(command);
                 Fill();
             };

@@ -25,7 +25,7 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
     internal abstract class UserControl_EipParameter_RightPane_ViewController : CommonEditAreaTreeList_ViewController
     {
         private readonly BuildingBlock _focusElement;
-        private readonly PLC.Network.DeviceBase.ModuleBase _moduleBase;
+        private readonly SolsaVel.Network.DeviceBase.ModuleBase _moduleBase;
         private readonly EipParameterGroupType _groupType;
 
         private readonly NodeInfo_EIP_Base _nodeInfoEip;
@@ -50,8 +50,8 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
         /// <summary>
         /// Only the DLR supervisor and IP address groups are written back to the device.
         /// </summary>
-        public override bool CanDownloadToDevice => _groupType == EipParameterGroupType.DlrSupervisor ||
-                                                    _groupType == EipParameterGroupType.IpAddress;
+        public override bool CanDownloadToDevice => _groupType == EipParameterGroupType.Dlr ||
+                                                    _groupType == EipParameterGroupType.IpSetting;
 
         #region Controller factory
 
@@ -285,7 +285,7 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
                             var viewModel_Level2 = GenerateViewModel(subItem, viewModel_Level1.ID);
 
                             // 如果是 IP 位址設定，那麼就要連接 "位址方式" 與 所有需要連動的子項
-                            if (_group.GroupType == EipParameterGroupType.IpAddress &&
+                            if (_group.GroupType == EipParameterGroupType.IpSetting &&
                                 viewModel_Level2 is UserControl_EipParameter_RightPane_ViewModel_KeyValue_DropdownMenu)
                             {
                                 // The lambda captures this iteration's view model and subItem, and
@@ -295,7 +295,7 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
                             }
                             
                             // 如果是 DLR Supervisors 設定，那麼就要連接 "Ring 模式" 與 所有需要連動的子項
-                            if (_group.GroupType == EipParameterGroupType.DlrSupervisor &&
+                            if (_group.GroupType == EipParameterGroupType.Dlr &&
                                 viewModel_Level2 is UserControl_EipParameter_RightPane_ViewModel_KeyValue_DropdownMenu)
                             {
                                 actions.AddLast(() => SetDlrUiAssociation(viewModel_Level2.ParentID, viewModel_Level2.ID, subItem.SetValue));
@@ -333,13 +333,13 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
                     ddl.Item is IEipParameterItem_KeyValue_DropdownMenu kvp)
                 {
                     // 如果是 IP 位址設定，那麼就要連接 "位址方式" 與 所有需要連動的子項
-                    if (_group.GroupType == EipParameterGroupType.IpAddress)
+                    if (_group.GroupType == EipParameterGroupType.IpSetting)
                     {
                         SetIpAddressGroupUiAssociation(ddl.ParentID, ddl.ID, kvp.SetValue);
                     }
 
                     // 如果是 DLR Supervisors 設定，那麼就要連接 "Ring 模式" 與 所有需要連動的子項
-                    if (_group.GroupType == EipParameterGroupType.DlrSupervisor)
+                    if (_group.GroupType == EipParameterGroupType.Dlr)
                     {
                         SetDlrUiAssociation(ddl.ParentID, ddl.ID, kvp.SetValue);
                     }

@@ -74,7 +74,7 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
       return (RepositoryItem)repositoryItemComboBox;
     }
 
-    public override (CellForeColor foreColor, CellBackColor backColor) GetCellColor(
+    public override (CellForeColor, CellBackColor) GetCellColor(
       string columnFieldName)
     {
       CellForeColor foreColor = CellForeColor.Normal;
@@ -111,7 +111,7 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
         {
           // The picked key is stored as its option value. If it is rejected, an error is shown and
           // the edit is cancelled.
-          PLC.Common.Utility.MyResult result = Item.SetNewValue(option.Value);
+          SolsaVel.Common.Utility.MyResult result = Item.SetNewValue(option.Value);
           if (result.Result)
           {
             changingEventArgs.NewValue = option.Key;
@@ -119,7 +119,7 @@ namespace Obledex.Diagram.EIP.NetworkView.EditAreaPage.EipParameter
           else
           {
             MyRestrictMessageBox.ShowDialog(result.ErrorMessage,
-              PLC.Language.Common.Error, System.Windows.Forms.MessageBoxButtons.OK,
+              SolsaVel.Language.Common.Error, System.Windows.Forms.MessageBoxButtons.OK,
               System.Windows.Forms.MessageBoxIcon.Hand,
               System.Windows.Forms.MessageBoxDefaultButton.Button1);
             changingEventArgs.Cancel = true;

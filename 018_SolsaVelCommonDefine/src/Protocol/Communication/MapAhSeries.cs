@@ -81,6 +81,18 @@ namespace SolsaVel.Define.Protocol.Communication
             return code >= 0xE00A && code <= 0xE00D;
         }
 
+        // Members that the AH device view (005) names. The 5x1 codes left by EN and 560 are this tree's own split:
+        // 0xE011 is the AHCPU521 DNP3 model, the others the RS2 models.
+        public static bool IsAh5x1RS2(ushort code)
+        {
+            return IsAh5x1(code) && !IsAh5x1EN(code) && !IsAh560(code) && !IAh521dnp(code);
+        }
+
+        public static bool IAh521dnp(ushort code)
+        {
+            return code == 0xE011;
+        }
+
         public static bool IsAh560(ushort code)
         {
             return code == 0xE00E;

@@ -148,6 +148,8 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         Raw = 0x8A,
         VOID = Empty,
         Void = Empty,
-        Time_OfDay = TIME_OF_DAY
+        Time_OfDay = TIME_OF_DAY,
+        RevisionItem = 0x8B,
+        RevisionStructItem = 0x8C,
     }
 }

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Programming.Checker.Checker;
 using PelreLin.DranoVel.Programming.Checker.Tag;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
@@ -6,6 +5,7 @@ using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Tag.Type;
 using System;
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 
 namespace PelreLin.DranoVel.CornerProgramming.Checker.Checker
 {
@@ -37,15 +37,15 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Checker
                     // A bool address must be in bits and must carry a decimal place part; every
                     // wider type must have none.
                     if (etype.DataType == ElementaryDataType.BOOL)//Bool
-                        return addressingResult.SizeUnit == SizeUnit.Bit && addressingResult.DecimalPlaceValue != string.Empty;
+                        return addressingResult.SizeUnit == SizeUnit.X && addressingResult.DecimalPlaceValue != string.Empty;
                     else if (etype.DataType == ElementaryDataType.BYTE || etype.DataType == ElementaryDataType.SINT || etype.DataType == ElementaryDataType.USINT || etype.DataType == ElementaryDataType.CHAR)//Byte
-                        return addressingResult.SizeUnit == SizeUnit.Byte && addressingResult.DecimalPlaceValue == string.Empty;
+                        return addressingResult.SizeUnit == SizeUnit.B && addressingResult.DecimalPlaceValue == string.Empty;
                     else if (etype.DataType == ElementaryDataType.WORD || etype.DataType == ElementaryDataType.INT || etype.DataType == ElementaryDataType.UINT)//Word
-                        return addressingResult.SizeUnit == SizeUnit.Word && addressingResult.DecimalPlaceValue == string.Empty;
+                        return addressingResult.SizeUnit == SizeUnit.W && addressingResult.DecimalPlaceValue == string.Empty;
                     else if (etype.DataType == ElementaryDataType.DWORD || etype.DataType == ElementaryDataType.DINT || etype.DataType == ElementaryDataType.UDINT || etype.DataType == ElementaryDataType.REAL || etype.DataType == ElementaryDataType.DATE || etype.DataType == ElementaryDataType.TOD || etype.DataType == ElementaryDataType.DT)//Dword
-                        return addressingResult.SizeUnit == SizeUnit.DoubleWord && addressingResult.DecimalPlaceValue == string.Empty;
+                        return addressingResult.SizeUnit == SizeUnit.D && addressingResult.DecimalPlaceValue == string.Empty;
                     else if (etype.DataType == ElementaryDataType.LWORD || etype.DataType == ElementaryDataType.LINT || etype.DataType == ElementaryDataType.ULINT || etype.DataType == ElementaryDataType.LDATE || etype.DataType == ElementaryDataType.WSTRING || etype.DataType == ElementaryDataType.LTOD || etype.DataType == ElementaryDataType.LDT || etype.DataType == ElementaryDataType.LREAL || etype.DataType == ElementaryDataType.STRING)//Lword
-                        return addressingResult.SizeUnit == SizeUnit.LongWord && addressingResult.DecimalPlaceValue == string.Empty;
+                        return addressingResult.SizeUnit == SizeUnit.L && addressingResult.DecimalPlaceValue == string.Empty;
                 }
                 else if (dataType is ArrayType)
                 {
@@ -54,22 +54,22 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Checker
                         var etype = (dataType as ArrayType).BaseType as ElementaryType;
                         // Array elements follow the same unit rules as single elementary values.
                         if (etype.DataType == ElementaryDataType.BOOL)//Bool
-                            return addressingResult.SizeUnit == SizeUnit.Bit && addressingResult.DecimalPlaceValue != string.Empty;
+                            return addressingResult.SizeUnit == SizeUnit.X && addressingResult.DecimalPlaceValue != string.Empty;
                         else if (etype.DataType == ElementaryDataType.BYTE || etype.DataType == ElementaryDataType.SINT || etype.DataType == ElementaryDataType.USINT || etype.DataType == ElementaryDataType.CHAR)//Byte
-                            return addressingResult.SizeUnit == SizeUnit.Byte && addressingResult.DecimalPlaceValue == string.Empty;
+                            return addressingResult.SizeUnit == SizeUnit.B && addressingResult.DecimalPlaceValue == string.Empty;
                         else if (etype.DataType == ElementaryDataType.WORD || etype.DataType == ElementaryDataType.INT || etype.DataType == ElementaryDataType.UINT)//Word
-                            return addressingResult.SizeUnit == SizeUnit.Word && addressingResult.DecimalPlaceValue == string.Empty;
+                            return addressingResult.SizeUnit == SizeUnit.W && addressingResult.DecimalPlaceValue == string.Empty;
                         else if (etype.DataType == ElementaryDataType.DWORD || etype.DataType == ElementaryDataType.DINT || etype.DataType == ElementaryDataType.UDINT || etype.DataType == ElementaryDataType.REAL || etype.DataType == ElementaryDataType.DATE || etype.DataType == ElementaryDataType.TOD || etype.DataType == ElementaryDataType.DT)//Dword
-                            return addressingResult.SizeUnit == SizeUnit.DoubleWord && addressingResult.DecimalPlaceValue == string.Empty;
+                            return addressingResult.SizeUnit == SizeUnit.D && addressingResult.DecimalPlaceValue == string.Empty;
                         else if (etype.DataType == ElementaryDataType.LWORD || etype.DataType == ElementaryDataType.LINT || etype.DataType == ElementaryDataType.ULINT || etype.DataType == ElementaryDataType.LREAL || etype.DataType == ElementaryDataType.STRING)//Lword
-                            return addressingResult.SizeUnit == SizeUnit.LongWord && addressingResult.DecimalPlaceValue == string.Empty;
+                            return addressingResult.SizeUnit == SizeUnit.L && addressingResult.DecimalPlaceValue == string.Empty;
                     }
                 }
                 else if (dataType is DerivedType)
                 {
                     // A derived type may take any unit except bit, provided there is no decimal
                     // place part.
-                    return addressingResult.SizeUnit != SizeUnit.Bit && addressingResult.DecimalPlaceValue == string.Empty;
+                    return addressingResult.SizeUnit != SizeUnit.X && addressingResult.DecimalPlaceValue == string.Empty;
                 }
 
             }

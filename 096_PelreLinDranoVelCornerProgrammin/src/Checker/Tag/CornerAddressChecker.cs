@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Checker.Tag;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Type;
@@ -83,11 +84,11 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Tag {
                             // cover 16 consecutive bit addresses starting at the given one.
                             size = (variable.DataType as ArrayType).GetArrayCount();
                         }
-                        IEnumerable<string> list = addressing.GetRangeAddress(size, SizeUnit.Bit);
+                        IEnumerable<string> list = addressing.GetRangeAddress(size, SizeUnit.X);
                         this.CacheAddressUsage(list, new VarInfo() { Name = variable.Name, WorkSheetName = varWorkSheet.Name, line = count });
                     }
                     else {
-                        IEnumerable<string> list = addressing.GetRangeAddress(size, SizeUnit.Byte);
+                        IEnumerable<string> list = addressing.GetRangeAddress(size, SizeUnit.B);
                         this.CacheAddressUsage(list, new VarInfo() { Name = variable.Name, WorkSheetName = varWorkSheet.Name, line = count });
                     }
                 }
@@ -126,11 +127,11 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Tag {
                     // one declared.
                     foreach (VarInfo varInfo in addressList[address])
                     {
-                        SourceType sourceType = SourceType.WorkSheet;
+                        SourceType sourceType = SourceType.VarTable;
                         // The source type is chosen by name only. A program sheet whose name
                         // matches a global sheet is labelled global.
                         if (project.GlobalVarManager.IsVarWorkSheetExist(varInfo.WorkSheetName)) {
-                            sourceType = SourceType.GlobalVariableWorkSheet;
+                            sourceType = SourceType.GlobalVarTable;
                         }
 
                         ErrorMessage errorMessage = new ErrorMessage()

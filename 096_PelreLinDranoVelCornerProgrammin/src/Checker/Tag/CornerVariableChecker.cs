@@ -58,11 +58,11 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Tag
             {
                 Variable variable = varWorkSheet.VariableWorkSheet[i];
                 ObservableCollection<BaseType> baseTypeList;
-                if (variable.VariableClass == VarScope.Input || variable.VariableClass == VarScope.Output)
+                if (variable.VariableClass == VarScope.VAR_INPUT || variable.VariableClass == VarScope.VAR_OUTPUT)
                 {
                     baseTypeList = VariableOption.GetVarInputOutputBaseTypeList;
                 }
-                else if (variable.VariableClass == VarScope.InOut)
+                else if (variable.VariableClass == VarScope.VAR_IN_OUT)
                 {
                     baseTypeList = VariableOption.GetVarInOutBaseTypeList;
                 }
@@ -97,11 +97,11 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Tag
             {
                 Variable variable = varWorkSheet.VariableWorkSheet[i];
                 ObservableCollection<BaseType> baseTypeList;
-                if (variable.VariableClass == VarScope.Input || variable.VariableClass == VarScope.Output)
+                if (variable.VariableClass == VarScope.VAR_INPUT || variable.VariableClass == VarScope.VAR_OUTPUT)
                 {
                     baseTypeList = VariableOption.GetVarInputOutputBaseTypeList;
                 }
-                else if (variable.VariableClass == VarScope.InOut)
+                else if (variable.VariableClass == VarScope.VAR_IN_OUT)
                 {
                     baseTypeList = VariableOption.GetVarInOutBaseTypeList;
                 }
@@ -155,7 +155,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Tag
             {
 				Variable variable = varWorkSheet.VariableWorkSheet[i];
                 ObservableCollection<BaseType> baseTypeList;
-                if (pou.CodeLanguage == ProgrammingLanguage.Sfc)
+                if (pou.CodeLanguage == ProgrammingLanguage.SFC)
                 {
                     baseTypeList = VariableOption.GetSfcBaseTypeList;
                 }
@@ -238,7 +238,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Tag
                     }
                     // Retain is only checked here for non-string elementary types. Strings never
                     // reach this check.
-                    if (varCheckInfo.Variable.VariableQualifiers.Contains(VarQualifier.Retain))
+                    if (varCheckInfo.Variable.VariableQualifiers.Contains(VarQualifier.RETAIN))
                     {
                         if (!this.VariableOption.GetRatainTypeSupportList.Contains(varCheckInfo.Variable.DataType))
                         {
@@ -285,7 +285,7 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Tag
                 {
                     varCheckInfo.AddErrorMessage(language.GetString("PRG_E_Var_TypeIsNotSupported") + ": " + varCheckInfo.Variable.DataType.ToString(), "0500.1001");
                 }
-                if (varCheckInfo.Variable.VariableQualifiers.Contains(VarQualifier.Retain))
+                if (varCheckInfo.Variable.VariableQualifiers.Contains(VarQualifier.RETAIN))
                 {
                     if (!this.VariableOption.GetRatainTypeSupportList.Contains(arrayType.BaseType))
                     {

@@ -1,4 +1,4 @@
-using PelreLin.DIAStudio.CommonComponentAdapter;
+using PelreLin.DranoVel.CommonComponentAdapter;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
@@ -7,25 +7,23 @@ using System.ComponentModel;
 using SolsaVel.Common.Utility;
 using System.Windows;
 using System.Collections;
-using PelreLin.DIAStudio.EtherCATComponentAdapter.Definition;
-using PelreLin.DIAStudio.Network.EtherCAT.Communication;
-using PelreLin.DIAStudio.Tag;
+using PelreLin.DranoVel.EtherCATComponentAdapter.Definition;
+using PelreLin.DranoVel.Network.EtherCAT.Communication;
+using PelreLin.DranoVel.Tag;
 using System.CodeDom;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.EtherCATComponentAdapter.Model;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.EtherCATComponentAdapter.Model;
 using System.Runtime.InteropServices.ComTypes;
-using PelreLin.DIAStudio.Programming.Tag;
-using PelreLin.DIAStudio.EtherCATComponentAdapter.Localization.Resources;
 using PelreLin.DIAStudio.RegistryInfo;
-using PelreLin.DIAStudio.Network.EtherCAT;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Modules;
-using PelreLin.DIAStudio.Programming.Utility.Conversion;
-using PelreLin.DIAStudio.Programming.Project;
+using PelreLin.DranoVel.Network.EtherCAT;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using ErrorList = PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Programming.Project;
 using System.ComponentModel.Design;
-using PelreLin.DIAStudio.Common.Utility;
+using PelreLin.DranoVel.Common.Utility;
 
-namespace PelreLin.DIAStudio.EtherCATComponentAdapter
+namespace PelreLin.DranoVel.EtherCATComponentAdapter
 {
     #region IEtherCATAdapter
 
@@ -163,7 +161,7 @@ namespace PelreLin.DIAStudio.EtherCATComponentAdapter
         /// <summary>
         /// Download file to controller
         /// </summary>
-        PelreLin.DIAStudio.Common.Utility.MyResult Download(string path);
+        PelreLin.DranoVel.Common.Utility.MyResult Download(string path);
 
         /// <summary>
         /// Stop communicating event

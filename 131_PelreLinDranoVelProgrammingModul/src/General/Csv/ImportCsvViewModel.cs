@@ -1,7 +1,4 @@
-using PelreLin.DranoVel.Program.Modules.Structure.TreeNodes;
 using PelreLin.DranoVel.Programming.Function;
-using PelreLin.DranoVel.Programming.Modules.ProgramGenerate.Order;
-using PelreLin.DranoVel.Programming.Taskman.ViewModels;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Mvvm;

@@ -12,5 +12,49 @@ namespace System.Windows
     public class UIElement
     {
         public Visibility Visibility { get; set; }
+
+        public double Opacity { get; set; } = 1;
+
+        public bool IsHitTestVisible { get; set; } = true;
+
+        public void InvalidateVisual()
+        {
+        }
+
+        protected virtual void OnRender(System.Windows.Media.DrawingContext drawingContext)
+        {
+        }
+
+        protected virtual void OnPreviewMouseDown(System.Windows.Input.MouseButtonEventArgs e)
+        {
+        }
+
+        protected virtual void OnPreviewMouseLeftButtonDown(System.Windows.Input.MouseButtonEventArgs e)
+        {
+        }
+
+        protected virtual void OnMouseEnter(System.Windows.Input.MouseEventArgs e)
+        {
+        }
+
+        protected virtual void OnMouseLeave(System.Windows.Input.MouseEventArgs e)
+        {
+        }
+
+        protected virtual void OnPreviewDrop(DragEventArgs e)
+        {
+        }
+
+        protected virtual void OnPreviewKeyDown(System.Windows.Input.KeyEventArgs e)
+        {
+        }
+
+        protected virtual void OnGotKeyboardFocus(System.Windows.Input.KeyboardFocusChangedEventArgs e)
+        {
+        }
+
+        protected virtual void OnLostKeyboardFocus(System.Windows.Input.KeyboardFocusChangedEventArgs e)
+        {
+        }
     }
 }

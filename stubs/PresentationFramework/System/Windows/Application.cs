@@ -11,14 +11,18 @@ namespace System.Windows
         /// <summary>As in WPF, loading the application registers the pack:// scheme of resource addresses.</summary>
         static Application()
         {
-            if (!UriParser.IsKnownScheme(IO.Packaging.PackUriHelper.UriSchemePack))
+            // "pack" is PackUriHelper.UriSchemePack, named here so that PackUriHelper's own type
+            // initializer does not run (it fails once the scheme has been registered elsewhere).
+            if (!UriParser.IsKnownScheme("pack"))
             {
-                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), IO.Packaging.PackUriHelper.UriSchemePack, -1);
+                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
             }
         }
 
         public Application()
         {
+            // As in WPF, the application's dispatcher is the one of the thread that made it.
+            _ = Dispatcher.CurrentDispatcher;
             Current = this;
         }
 

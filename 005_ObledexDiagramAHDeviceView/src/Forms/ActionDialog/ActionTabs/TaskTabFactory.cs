@@ -23,11 +23,11 @@ namespace Obledex.Diagram.AH.DeviceView.Forms.ActionDialog.ActionTabs
     public static class TaskTabFactory
     {
         /// <summary>
-        /// Registers Get as the tab builder for DeviceType.Hwconfig when the class is first used.
+        /// Registers Get as the tab builder for DeviceType.AH500 when the class is first used.
         /// </summary>
         static TaskTabFactory()
         {
-            TaskGroupFactory_Hwconfig.RegisterGetMethod(DeviceType.Hwconfig, Get);
+            TaskGroupFactory_Hwconfig.RegisterGetMethod(DeviceType.AH500, Get);
         }
 
         /// <summary>

@@ -380,7 +380,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Forms
                 return;
             }
             var datatype = comboBoxDatatype.Text;
-            NewEntry = new PdoEntryInfo(Guid.NewGuid(), ModifySymbol.ADD, tbName.Text, tbComment.Text, isReadOnly: false,
+            NewEntry = new PdoEntryInfo(Guid.NewGuid(), ModifySymbol.ADD, tbName.Text, tbComment.Text, isFixed: false,
                 index, subIndex, bitLength, datatype);
         }
 

@@ -410,7 +410,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
 							this.RemoveFromViewModelList(newItem.Id);
 							if (this.ViewModelList.OfType<UserControl_PdoMappingTable_ViewModel_PdoEntryInfo>()
 							                      .Where(x => x.Data != null && x.ParentID == parentVm.ID && x.Data.Index == newItem.Index && x.Data.Subindex == newItem.Subindex)
-							                      .Any(x => x.ModifySymbol == newItem.ModifySymbol))
+							                      .Any(x => x.Data.ModifySymbol == newItem.ModifySymbol))
 							{
 								continue;
 							}
@@ -438,7 +438,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
 						// marked Delete never get a row.
 						if (parentVm is UserControl_PdoMappingTable_ViewModel_Pdo vmPdo && !this._viewModelList.OfType<UserControl_PdoMappingTable_ViewModel_PdoEntryInfo>()
                                                                                                                .Where(x => x.Data != null && x.ParentID == parentVm.ID && x.Data.Index == newItem.Index && x.Data.Subindex == newItem.Subindex)
-                                                                                                               .Any(x => x.ModifySymbol == newItem.ModifySymbol))
+                                                                                                               .Any(x => x.Data.ModifySymbol == newItem.ModifySymbol))
                         {
 							var vm = this.GenerateViewModel(vmPdo.Data.MappingType, newItem, vmPdo.Data, vmPdo.ID);
 							this._viewModelList.Add(vm);
@@ -552,7 +552,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
 
 			// Each PDO gets a placeholder row directly after it. The placeholder decides on its
 			// own when it is visible.
-			var noEntryPlaceholder = new UserControl_PdoMappingTable_ViewModel_PdoEntryInfo_NoEntryPlaceholder(viewModel_Pdo.ID, info.MappingType, Language.Common.ECAT_PdoHasNoEntry_WithParentheses, info);
+			var noEntryPlaceholder = new UserControl_PdoMappingTable_ViewModel_PdoEntryInfo_NoEntryPlaceholder(viewModel_Pdo.ID, info.MappingType, SolsaVel.Language.Common.ECAT_PdoHasNoEntry_WithParentheses, info);
 			this._viewModelList.Add(noEntryPlaceholder);
 
 			foreach (PdoEntryInfo pdoEntry in info.PdoEntries)

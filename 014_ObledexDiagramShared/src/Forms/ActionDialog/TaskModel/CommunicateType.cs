@@ -19,6 +19,9 @@ namespace Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel
         Task,
         UpdateModuleStatus,
         Upload,
-        XmlTransfer
+        XmlTransfer,
+        // The EtherCAT upload and scan tasks (009).
+        Upload_Universal_Scan,
+        EtherCAT_Scan
     }
 }

@@ -1,7 +1,7 @@
 using PelreLin.DIAStudio.RegistryInfo;
 using System.IO;
 
-namespace PelreLin.DIAStudio.EtherCATComponentAdapter.Definition
+namespace PelreLin.DranoVel.EtherCATComponentAdapter.Definition
 {
     public class EtherCATArg
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace PelreLin.DIAStudio.EtherCATComponentAdapter.Model
+namespace PelreLin.DranoVel.EtherCATComponentAdapter.Model
 {
     /// <summary>
     /// Carries the variable names that held before a change, so handlers can find and update what

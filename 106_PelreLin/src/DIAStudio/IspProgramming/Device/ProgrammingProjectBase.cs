@@ -1,62 +1,45 @@
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.CommProtocol.Modbus;
-using PelreLin.DIAStudio.Communication.CommunicationLauncher;
-using PelreLin.DIAStudio.Communication.Modbus;
-using PelreLin.DIAStudio.Communication.TreeViewMgr;
-using PelreLin.DIAStudio.IntelliSense.Function;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.IntelliSense.Function;
 using PelreLin.DIAStudio.Interface;
-using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.IspProgramming.Function;
-using PelreLin.DIAStudio.IspProgramming.Properties;
-using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Product.Modules;
-using PelreLin.DIAStudio.Product.Modules.Project;
-using PelreLin.DIAStudio.Product.Modules.TreeNodes;
-using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Address.View.Function;
-using PelreLin.DIAStudio.Programming.Address.View.UI.Function;
-using PelreLin.DIAStudio.Programming.Checker.Function;
-using PelreLin.DIAStudio.Programming.Checker.Model;
-using PelreLin.DIAStudio.Programming.Checker.UI;
-using PelreLin.DIAStudio.Programming.Compilation.IspSystem;
-using PelreLin.DIAStudio.Programming.Converter;
-using PelreLin.DIAStudio.Programming.Converter.IspSystem;
-using PelreLin.DIAStudio.Programming.Library;
-using PelreLin.DIAStudio.Programming.Library.Device;
-using PelreLin.DIAStudio.Programming.Library.Function;
-using PelreLin.DIAStudio.Programming.Library.LibraryManager;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Modules;
-using PelreLin.DIAStudio.Programming.LibraryUI.Device;
-using PelreLin.DIAStudio.Programming.LibraryUI.InstructionWizard;
-using PelreLin.DIAStudio.Programming.Modules.General;
-using PelreLin.DIAStudio.Programming.Monitor;
-using PelreLin.DIAStudio.Programming.Monitor.UI.Function;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.Tag;
-using PelreLin.DIAStudio.Programming.UI.Property;
-using PelreLin.DIAStudio.Programming.UI.Utility;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.Menu;
-using PelreLin.DIAStudio.Programming.UI.Utility.Project;
-using PelreLin.DIAStudio.Security;
-using PelreLin.DIAStudio.Security.Cryption;
-using PelreLin.DIAStudio.Security.Model;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.IspProgramming.Function;
+using PelreLin.DranoVel.IspProgramming.Properties;
+using PelreLin.DranoVel.Product;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Product.Modules;
+using PelreLin.DranoVel.Product.Modules.TreeNodes;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Programming.Address.View.Function;
+using PelreLin.DranoVel.Programming.Compilation.IspSystem;
+using PelreLin.DranoVel.Programming.Converter;
+using PelreLin.DranoVel.Programming.Library;
+using PelreLin.DranoVel.Programming.Library.Device;
+using PelreLin.DranoVel.Programming.Library.Function;
+using PelreLin.DranoVel.Programming.Library.LibraryManager;
+using PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard;
+using PelreLin.DranoVel.Programming.Modules.General;
+using PelreLin.DranoVel.Programming.Monitor;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.UI.Utility;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.Menu;
+using PelreLin.DranoVel.Security;
+using PelreLin.DranoVel.Security.Cryption;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.IspProgramming.Device
+namespace PelreLin.DranoVel.IspProgramming.Device
 {
 	/// <summary>
 	/// Holds one device's base state. Check and Compile are raised as events for the owner to
@@ -347,7 +330,7 @@ namespace PelreLin.DIAStudio.IspProgramming.Device
 			{
 				text = text + "." + FileExtension;
 			}
-			if (!PelreLin.DIAStudio.IO.File.IsExist_File(text))
+			if (!PelreLin.DranoVel.IO.File.IsExist_File(text))
 			{
 				return;
 			}

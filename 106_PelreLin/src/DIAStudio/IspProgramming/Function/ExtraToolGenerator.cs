@@ -1,15 +1,13 @@
-using PelreLin.DIAStudio.Communication.CommunicationLauncher;
-using PelreLin.DIAStudio.IspProgramming.Properties;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Programming.Function;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.UI.Property;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.Menu;
+using PelreLin.DranoVel.IspProgramming.Properties;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Programming.Function;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.Menu;
 using System;
 using System.Windows.Forms;
 
-namespace PelreLin.DIAStudio.IspProgramming.Function
+namespace PelreLin.DranoVel.IspProgramming.Function
 {
     /// <summary>
     /// Produces extra tool dialogs for the current device and pushes the selected device mode to

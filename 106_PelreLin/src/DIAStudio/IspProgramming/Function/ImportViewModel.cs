@@ -1,18 +1,18 @@
-using PelreLin.DIAStudio.Programming.Function;
-using PelreLin.DIAStudio.Programming.Modules.General;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Product.Modules.TreeNodes;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Programming.Function;
+using PelreLin.DranoVel.Programming.Modules.General;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Product.Modules.TreeNodes;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Text;
 
-namespace PelreLin.DIAStudio.IspProgramming.Function
+namespace PelreLin.DranoVel.IspProgramming.Function
 {
     /// <summary>
     /// Lists only devices whose controller function is active, one unchecked, enabled item each.
@@ -325,7 +325,7 @@ namespace PelreLin.DIAStudio.IspProgramming.Function
         /// <summary>
         /// Depth-first search. Returns true if this node or any node below it is checked.
         /// </summary>
-        private bool TrySearchNodeByNodeIsChecked(PelreLin.DIAStudio.Programming.Modules.General.Node parentNode)
+        private bool TrySearchNodeByNodeIsChecked(PelreLin.DranoVel.Programming.Modules.General.Node parentNode)
         {
             if (parentNode.NodeIsChecked)
             {
@@ -349,7 +349,7 @@ namespace PelreLin.DIAStudio.IspProgramming.Function
         /// <summary>
         /// Keeps checked nodes enabled and disables all others across the whole subtree.
         /// </summary>
-        private void SetOtherNodesToDisabled(PelreLin.DIAStudio.Programming.Modules.General.Node parentNode)
+        private void SetOtherNodesToDisabled(PelreLin.DranoVel.Programming.Modules.General.Node parentNode)
         {
             if(parentNode.NodeIsChecked)
             {
@@ -370,7 +370,7 @@ namespace PelreLin.DIAStudio.IspProgramming.Function
         /// Enables leaves and disables nodes with children across the subtree, so only leaf tables
         /// can be selected.
         /// </summary>
-        private void SetNodesToEnabled(PelreLin.DIAStudio.Programming.Modules.General.Node parentNode)
+        private void SetNodesToEnabled(PelreLin.DranoVel.Programming.Modules.General.Node parentNode)
         {
             if (parentNode.ChildNodes.Count == 0)
             {

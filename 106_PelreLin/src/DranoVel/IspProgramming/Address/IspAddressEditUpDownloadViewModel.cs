@@ -20,7 +20,11 @@ using System.Windows.Input;
 using BitSize = PelreLin.DranoVel.Programming.Utility.Conversion.BitSize;
 using DisplayBit = PelreLin.DranoVel.Programming.Utility.Conversion.DisplayBit;
 using Conversion = PelreLin.DranoVel.Programming.Utility.Conversion.Conversion;
-using VerifyCommgrResultType = PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType;
+using VerifyCommgrResultType = PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType;
+using EditRange = PelreLin.DranoVel.Programming.Address.View.Module.EditRange;
+using Addressing = PelreLin.DranoVel.Programming.Address.Addressing;
+using PelreLin.DIAStudio.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address.Edit;
 
 namespace PelreLin.DranoVel.IspProgramming.Address
 {
@@ -359,7 +363,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
             // Each failing connection state shows its own warning and returns before IsProcessing
             // is set, so the commands stay enabled and the user can retry.
             VerifyCommgrResultType communicationSetupResult = this.communicationProcessMgr.VerifyCommgrCommunication();
-            if (communicationSetupResult == VerifyCommgrResultType.CommgrNotStart)
+            if (communicationSetupResult == VerifyCommgrResultType.Commgr_Not_Started)
             {
                 MessageBoxService.Show(
                     UIFrameworkManager.LanguageManager.GetString("COM_E_COMMGR_NOT_START"),
@@ -368,7 +372,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                 return;
             }
 
-            if (communicationSetupResult == VerifyCommgrResultType.CommunicationNotSet)
+            if (communicationSetupResult == VerifyCommgrResultType.Comm_Setup_Error)
             {
                 MessageBoxService.Show(
                     UIFrameworkManager.LanguageManager.GetString("COM_E_COMMUNICATION_SETTING_NOT_CONNECTED"),
@@ -386,7 +390,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                 return;
             }
 
-            if (communicationSetupResult == VerifyCommgrResultType.UnfindController)
+            if (communicationSetupResult == VerifyCommgrResultType.Find_Device_Fail)
             {
                 MessageBoxService.Show(
                     UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND"),
@@ -395,7 +399,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                 return;
             }
 
-            if (communicationSetupResult == VerifyCommgrResultType.Unmatched)
+            if (communicationSetupResult == VerifyCommgrResultType.Find_Another_Device)
             {
                 MessageBoxService.Show(
                     UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_MATCHED"),
@@ -441,15 +445,15 @@ namespace PelreLin.DranoVel.IspProgramming.Address
 
                 else if (this.addressInfo.SizeUnit == SizeUnit.w || this.addressInfo.SizeUnit == SizeUnit.ud16)
                 {
-                    this.ReadWordRegister(EditDisplayBit.SINT);
+                    this.ReadWordRegister(EditDisplayBit.Bit16);
                 }
 
                 else if (this.addressInfo.SizeUnit == SizeUnit.dw || this.addressInfo.SizeUnit == SizeUnit.udsw8)
                 {
-                    this.ReadWordRegister(EditDisplayBit.DINT);
+                    this.ReadWordRegister(EditDisplayBit.Bit32);
                 }
 
-                else if (this.addressInfo.SizeUnit == SizeUnit.Bit)
+                else if (this.addressInfo.SizeUnit == SizeUnit.X)
                 {
                     this.ReadBitRegister();
                 }
@@ -462,15 +466,15 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                 }
                 else if (this.addressInfo.SizeUnit == SizeUnit.w || this.addressInfo.SizeUnit == SizeUnit.ud16)
                 {
-                    this.WriteWordRegister(EditDisplayBit.SINT);
+                    this.WriteWordRegister(EditDisplayBit.Bit16);
                 }
 
                 else if (this.addressInfo.SizeUnit == SizeUnit.dw || this.addressInfo.SizeUnit == SizeUnit.udsw8)
                 {
-                    this.WriteWordRegister(EditDisplayBit.DINT);
+                    this.WriteWordRegister(EditDisplayBit.Bit32);
                 }
 
-                else if (this.addressInfo.SizeUnit == SizeUnit.Bit)
+                else if (this.addressInfo.SizeUnit == SizeUnit.X)
                 {
                     this.WriteBitRegister();
                 }
@@ -518,14 +522,14 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                         {
                             RegisterName = registerEdit.AddressName
                         };
-                        if (displayBit == EditDisplayBit.SINT)
+                        if (displayBit == EditDisplayBit.Bit16)
                         {
                             // Keeps only the low 16 bits and reinterprets them as signed. For
                             // example, "65535" becomes -1 and "-1" stays -1. int.Parse throws on
                             // text that is not an integer.
                             registerDataInfo.setRegisterValueInt((short)(int.Parse(registerEdit.AddressEditLight.ActualValue) & 0xFFFF));
                         }
-                        else if (displayBit == EditDisplayBit.DINT)
+                        else if (displayBit == EditDisplayBit.Bit32)
                         {
                             // Convert.ToInt32 returns 0 for null text and throws OverflowException
                             // outside the 32-bit range.
@@ -591,7 +595,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
         }
         private void ReadFileRegFinish(byte[] receivedata, ResultStatus status)
         {
-            if (status == ResultStatus.Succeeded)
+            if (status == ResultStatus.Success)
             {
                 for (int idx = 0; idx < receivedata.Length / 2; idx++)
                 {
@@ -604,7 +608,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                     byte[] array = new byte[2];
                     // Each register is converted from its own two-byte slice as a signed word.
                     Array.Copy(receivedata, 2 * idx, array, 0, 2);
-                    Conversion.TryByteArrayToSingedDecimal(array, BitSize.word, out str);
+                    Conversion.TryByteArrayToSingedDecimal(array, BitSize.Bit16, out str);
 
                     addressEdit.ActualValue = str;
                 }
@@ -618,7 +622,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                 this.ProgressValue = 100;
                 this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferCompleted");
             }
-            else if (status == ResultStatus.Failed)
+            else if (status == ResultStatus.Failure)
             {
                 this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferFailed");
             }
@@ -656,7 +660,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
 
         private void ShowWordRegisterData(Dictionary<string, WordRegisterEntry> wordRegisterDictionary, ResultStatus status)
         {
-            if (status == ResultStatus.Succeeded)
+            if (status == ResultStatus.Success)
             {
                 WordRegisterEntry wordRegisterValue = null;
                 foreach (EditRange range in this.RangeList)
@@ -736,7 +740,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                 this.ProgressValue = 100;
                 this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferCompleted");
             }
-            else if (status == ResultStatus.Failed)
+            else if (status == ResultStatus.Failure)
             {
                 this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferFailed");
             }
@@ -766,7 +770,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
 
         private void ShowBitRegisterData(Dictionary<string, BitRegisterEntry> BitRegisterDictionary, ResultStatus status)
         {
-            if (status == ResultStatus.Succeeded)
+            if (status == ResultStatus.Success)
             {
                 BitRegisterEntry bitRegisterValue = null;
 
@@ -799,7 +803,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                 this.ProgressValue = 100;
                 this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferCompleted");
             }
-            else if (status == ResultStatus.Failed)
+            else if (status == ResultStatus.Failure)
             {
                 this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferFailed");
             }
@@ -872,7 +876,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
 
         private void FinishSetBitValueEvent(string responseMessage, ResultStatus status)
         {
-            if (status == ResultStatus.Succeeded)
+            if (status == ResultStatus.Success)
             {
                 // Writes open no undo transaction, so, unlike the read handlers, this one commits
                 // nothing.
@@ -881,7 +885,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                 this.ProgressValue = 100;
                 this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferCompleted");
             }
-            else if (status == ResultStatus.Failed)
+            else if (status == ResultStatus.Failure)
             {
                 this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferFailed");
             }
@@ -919,13 +923,13 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                         AddressEdit registerEdit = this.sourceCollection.AddressEditList[j];
                         RegisterDataInfo registerDataInfo = new RegisterDataInfo();
                         registerDataInfo.RegisterName = registerEdit.AddressName;
-                        if (displayBit == EditDisplayBit.SINT)
+                        if (displayBit == EditDisplayBit.Bit16)
                         {
                             // Same 16-bit masking as the read request. For example, "65535" is
                             // sent as -1, and non-numeric text makes int.Parse throw.
                             registerDataInfo.setRegisterValueInt((short)(int.Parse(registerEdit.AddressEditLight.ActualValue) & 0xFFFF));
                         }
-                        else if (displayBit == EditDisplayBit.DINT)
+                        else if (displayBit == EditDisplayBit.Bit32)
                         {
                             registerDataInfo.setRegisterValueDInt(Convert.ToInt32(registerEdit.AddressEditLight.ActualValue));
                         }
@@ -939,14 +943,14 @@ namespace PelreLin.DranoVel.IspProgramming.Address
         }
         private void FinishSetWordValueEvent(string responseMessage, ResultStatus status)
         {
-            if (status == ResultStatus.Succeeded)
+            if (status == ResultStatus.Success)
             {
                 this.ProgressValue = this.ProgressCount;
                 this.ProgressCount = 100;
                 this.ProgressValue = 100;
                 this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferCompleted");
             }
-            else if (status == ResultStatus.Failed)
+            else if (status == ResultStatus.Failure)
             {
                 this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferFailed");
             }
@@ -984,7 +988,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                 for (int j = firstRange.LowerBound; j <= firstRange.UpperBound; j++)
                 {
                     byte[] converted;
-                    Conversion.TrySingedDecimalToByteArray(this.sourceCollection.AddressEditList[j].AddressEditLight.ActualValue, BitSize.word, out converted);
+                    Conversion.TrySingedDecimalToByteArray(this.sourceCollection.AddressEditList[j].AddressEditLight.ActualValue, BitSize.Bit16, out converted);
                     // The buffer is indexed by absolute address, so register j occupies bytes 2*j
                     // and 2*j+1. For example, address 5 uses bytes 10 and 11, not 0 and 1.
                     writeData.ValueBuf[2 * j] = converted[0];
@@ -995,14 +999,14 @@ namespace PelreLin.DranoVel.IspProgramming.Address
         }
         private void WriteFileRegFinish(string responseMessage, ResultStatus status)
         {
-            if (status == ResultStatus.Succeeded)
+            if (status == ResultStatus.Success)
             {
                 this.ProgressValue = this.ProgressCount;
                 this.ProgressCount = 100;
                 this.ProgressValue = 100;
                 this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferCompleted");
             }
-            else if (status == ResultStatus.Failed)
+            else if (status == ResultStatus.Failure)
             {
                 this.ProgressString = UIFrameworkManager.LanguageManager.GetString("PRG_AddressEditTransferFailed");
             }
@@ -1051,7 +1055,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                 case SizeUnit.udsw8:
                     return DisplayBit.DINT;
 
-                case SizeUnit.Bit:
+                case SizeUnit.X:
                     return DisplayBit.Bit;
 
                 default:

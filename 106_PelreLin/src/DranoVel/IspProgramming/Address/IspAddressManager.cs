@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Option;
 using PelreLin.DranoVel.Programming.Address.View.Module;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
@@ -127,7 +128,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                         if ((dataType as Tag.Type.ArrayType).BaseType is Tag.Type.ElementaryType)
                         {
                             var hbasicType = (((dataType as Tag.Type.ArrayType).BaseType) as Tag.Type.ElementaryType);
-                            if (hbasicType.DataType == Tag.Type.ElementaryDataType.Word || hbasicType.DataType == Tag.Type.ElementaryDataType.SingleShort || hbasicType.DataType == Tag.Type.ElementaryDataType.SingleJack)
+                            if (hbasicType.DataType == Tag.Type.ElementaryDataType.WORD || hbasicType.DataType == Tag.Type.ElementaryDataType.SingleShort || hbasicType.DataType == Tag.Type.ElementaryDataType.SingleJack)
                             {
                                 // Each element of these types is counted as two units, e.g. 3
                                 // elements from D100 end at D100 + 6 - 1 = D105.
@@ -139,7 +140,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                                     return true;
                                 }
                             }
-                            else if (hbasicType.DataType == Tag.Type.ElementaryDataType.DoubleWord || hbasicType.DataType == Tag.Type.ElementaryDataType.Long || hbasicType.DataType == Tag.Type.ElementaryDataType.Int64E)
+                            else if (hbasicType.DataType == Tag.Type.ElementaryDataType.DWORD || hbasicType.DataType == Tag.Type.ElementaryDataType.Long || hbasicType.DataType == Tag.Type.ElementaryDataType.Int64E)
                             {
                                 // Each element of these types is counted as four units, e.g. 2
                                 // elements from D100 end at D107.
@@ -179,7 +180,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                     else if (dataType is Tag.Type.ElementaryType)
                     {
                         var basicType = (dataType as Tag.Type.ElementaryType);
-                        if (basicType.DataType == Tag.Type.ElementaryDataType.Word || basicType.DataType == Tag.Type.ElementaryDataType.SingleShort || basicType.DataType == Tag.Type.ElementaryDataType.SingleJack)
+                        if (basicType.DataType == Tag.Type.ElementaryDataType.WORD || basicType.DataType == Tag.Type.ElementaryDataType.SingleShort || basicType.DataType == Tag.Type.ElementaryDataType.SingleJack)
                         {
                             // The end is one unit past the start; the type width is carried only
                             // in this offset.
@@ -190,7 +191,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                                 return true;
                             }
                         }
-                        else if (basicType.DataType == Tag.Type.ElementaryDataType.DoubleWord || basicType.DataType == Tag.Type.ElementaryDataType.Long || basicType.DataType == Tag.Type.ElementaryDataType.Int64E)
+                        else if (basicType.DataType == Tag.Type.ElementaryDataType.DWORD || basicType.DataType == Tag.Type.ElementaryDataType.Long || basicType.DataType == Tag.Type.ElementaryDataType.Int64E)
                         {
                             string endLocation = (int.Parse(address.Length) + 3).ToString();
 
@@ -199,7 +200,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                                 return true;
                             }
                         }
-                        else if (basicType.DataType == Tag.Type.ElementaryDataType.String)
+                        else if (basicType.DataType == Tag.Type.ElementaryDataType.STRING)
                         {
                             int count = Programming.UI.Utility.Function.DataTypeUtility.GetIspStringTypeSizeInWords(
                                 (dataType as Tag.Type.StringType));
@@ -302,7 +303,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                 // location leaves the size unit unset.
                 if (address.DecimalPlaceValue != string.Empty)
                 {
-                    address.SizeUnit = SizeUnit.Bit;
+                    address.SizeUnit = SizeUnit.X;
                 }
                 else
                 {
@@ -385,7 +386,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                     if (addressInfo.UserAvailable || addressInfo.Location == "FR")
                     {
                         // Bit aggregation applies only to devices whose size unit is bit.
-                        if ((address.BitsAggregation != null) && (addressInfo.SizeUnit != SizeUnit.Bit))
+                        if ((address.BitsAggregation != null) && (addressInfo.SizeUnit != SizeUnit.X))
                         {
                             return false;
                         }

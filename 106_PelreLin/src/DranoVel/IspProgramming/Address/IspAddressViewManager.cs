@@ -57,7 +57,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
             {
                 var result = MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_Address_Edit_Confirm_Abort"),
                             UIFrameworkManager.LanguageManager.GetString("BOP_Warning"), "",
-                            System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Warning, ButtonType.Default2);
+                            System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Warning, ButtonType.Default);
 
                 if (result == System.Windows.MessageBoxResult.Yes)
                 {

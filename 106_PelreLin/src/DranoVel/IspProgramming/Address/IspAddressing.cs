@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 
 namespace PelreLin.DranoVel.IspProgramming.Address
 {
@@ -48,7 +49,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
             // entry.
             addressCollection.Add(copyAddress.ToString());
 
-            if (unit == SizeUnit.Bit && !string.IsNullOrEmpty(this.DecimalPlaceValue))
+            if (unit == SizeUnit.X && !string.IsNullOrEmpty(this.DecimalPlaceValue))
             {
                 for (int i = 1; i < count; i++)
                 {
@@ -67,7 +68,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                     addressCollection.Add(copyAddress.ToString());
                 }
             }
-            else if (string.IsNullOrEmpty(this.DecimalPlaceValue) && (unit == SizeUnit.Bit))
+            else if (string.IsNullOrEmpty(this.DecimalPlaceValue) && (unit == SizeUnit.X))
             {
                 for (int i = 1; i < count; i++)
                 {
@@ -75,7 +76,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                     addressCollection.Add(copyAddress.ToString());
                 }
             }
-            else if (string.IsNullOrEmpty(this.DecimalPlaceValue) && (unit == SizeUnit.Word))
+            else if (string.IsNullOrEmpty(this.DecimalPlaceValue) && (unit == SizeUnit.W))
             {
                 for (int i = 1; i < count; i++)
                 {
@@ -83,7 +84,7 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                     addressCollection.Add(copyAddress.ToString());
                 }
             }
-            else if (string.IsNullOrEmpty(this.DecimalPlaceValue) && (unit == SizeUnit.DWord))
+            else if (string.IsNullOrEmpty(this.DecimalPlaceValue) && (unit == SizeUnit.D))
             {
                 // A double word takes two word slots, so each element starts two numbers after the
                 // previous one, e.g. D10, D12, D14.

@@ -1,5 +1,6 @@
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Comment;
+using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DranoVel.Programming.Address.View.Module;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.UIFramework;

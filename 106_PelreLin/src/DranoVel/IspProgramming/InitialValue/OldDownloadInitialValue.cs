@@ -12,6 +12,8 @@ using PelreLin.DranoVel.UIFramework;
 using System.Linq;
 using PelreLin.DranoVel.IspProgramming.Project;
 using POU = PelreLin.DranoVel.Programming.Project.Type.POU;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
+using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressStatus;
 
 namespace PelreLin.DranoVel.IspProgramming.InitialValue
 {
@@ -114,19 +116,19 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
         /// </summary>
         private void FinishSetBitValueEvent(string arg1, ResultStatus status)
         {
-            if (status == ResultStatus.SUCCESS)
+            if (status == ResultStatus.Success)
             {
                 WriteWordRegister();
             }
             else if (status == ResultStatus.ERROR_BY_INS)
             {
                 downloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-                downloadItem.SetStatus(DownloadStatus.Error);
+                downloadItem.SetStatus(DownloadStatus.Failure);
             }
             else
             {
                 downloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-                downloadItem.SetStatus(DownloadStatus.Error);
+                downloadItem.SetStatus(DownloadStatus.Failure);
             }
             communicationProcessMgr.OnFinishSetBitValueMethod1Event -= new Action<string, ResultStatus>(FinishSetBitValueEvent);
             communicationProcessMgr.OnProgressSetBitValueMethod1Event -= new Action<ProgressStatus, int, int>(OnProgressSetBitValueMethod1Event);
@@ -238,19 +240,19 @@ namespace PelreLin.DranoVel.IspProgramming.InitialValue
 
         private void FinishSetWordValueEvent(string arg1, ResultStatus status)
         {
-            if (status == ResultStatus.SUCCESS)
+            if (status == ResultStatus.Success)
             {
-                downloadItem.SetStatus(DownloadStatus.Finish);
+                downloadItem.SetStatus(DownloadStatus.Success);
             }
             else if (status == ResultStatus.ERROR_BY_INS)
             {
                 downloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-                downloadItem.SetStatus(DownloadStatus.Error);
+                downloadItem.SetStatus(DownloadStatus.Failure);
             }
             else
             {
                 downloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-                downloadItem.SetStatus(DownloadStatus.Error);
+                downloadItem.SetStatus(DownloadStatus.Failure);
             }
             communicationProcessMgr.OnFinishSetWordValueMethod1Event -= new Action<string, ResultStatus>(FinishSetWordValueEvent);
             communicationProcessMgr.OnProgressSetWordValueMethod1Event -= new Action<ProgressStatus, int, int>(OnProgressSetWordValueMethod1Event);

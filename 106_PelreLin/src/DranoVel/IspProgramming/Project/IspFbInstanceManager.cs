@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.Builder;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
@@ -48,11 +47,11 @@ namespace PelreLin.DranoVel.IspProgramming.Project
         {
             FbInstance fbInstance = new FbInstance(fbPou, sourceList);
 
-            Variable enVariable = new Variable("EN", new ElementaryType(ElementaryDataType.BOOL), VarScope.Input);
+            Variable enVariable = new Variable("EN", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_INPUT);
             enVariable.IsHidden = true;
             enVariable.IsSystemDefault = true;
 
-            Variable eNOVariable = new Variable("ENO", new ElementaryType(ElementaryDataType.BOOL), VarScope.Output);
+            Variable eNOVariable = new Variable("ENO", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_OUTPUT);
             eNOVariable.IsHidden = true;
             eNOVariable.IsSystemDefault = true;
 

@@ -70,7 +70,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
             else
             {
                 POU program = new POU(name, pouType, this.GetBody(language), new PouInterface(new LocalVarWorkSheet()));
-                if (pouType == PouType.Program)
+                if (pouType == PouType.PROGRAM)
                 {
                     program.ForeverLock = true;
                 }

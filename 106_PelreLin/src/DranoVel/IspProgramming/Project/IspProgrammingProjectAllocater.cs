@@ -9,7 +9,6 @@ namespace PelreLin.DranoVel.IspProgramming.Project
 	/// </summary>
 	public class IspProgrammingProjectAllocater
 	{
-		private static CommProcessUtilies commProcessUtilies = new CommProcessUtilies();
 
 		public IspProgrammingProjectAllocater()
 		{
@@ -73,7 +72,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
 
 		public static byte[] GetNewCheckSum(byte[] sourceCode, int sourceCodeCount)
 		{
-			byte[] bytes = BitConverter.GetBytes(IspProgrammingProjectAllocater.commProcessUtilies.NewCheckSum(ref sourceCode, sourceCodeCount, 4, false));
+			byte[] bytes = BitConverter.GetBytes(CommProcessUtilies.NewCheckSum(ref sourceCode, sourceCodeCount, 4, false));
 			if (BitConverter.IsLittleEndian)
 			{
 				Array.Reverse(bytes);
@@ -83,7 +82,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
 
 		public static byte[] GetOldCheckSum(byte[] sourceCode, int sourceCodeCount)
 		{
-			byte[] bytes = BitConverter.GetBytes(IspProgrammingProjectAllocater.commProcessUtilies.OldCheckSum(ref sourceCode, sourceCodeCount));
+			byte[] bytes = BitConverter.GetBytes(CommProcessUtilies.OldCheckSum(ref sourceCode, sourceCodeCount));
 			if (BitConverter.IsLittleEndian)
 			{
 				Array.Reverse(bytes);

@@ -72,7 +72,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
             switch (elementaryType.DataType)
             {
                 // A lone BOOLEAN takes a full word; only arrays of BOOLEAN are packed into bits.
-                case ElementaryDataType.BOOLEAN:
+                case ElementaryDataType.BOOL:
                     sizeInWords = 1;
                     break;
                 case ElementaryDataType.BYTE:
@@ -181,7 +181,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
         {
             if (baseType is ElementaryType)
             {
-                if ((baseType as ElementaryType).DataType == ElementaryDataType.BOOLEAN)
+                if ((baseType as ElementaryType).DataType == ElementaryDataType.BOOL)
                 {
                     return true;
                 }

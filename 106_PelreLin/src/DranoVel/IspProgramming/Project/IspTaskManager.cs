@@ -23,7 +23,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
             // 任務非啟動狀態 -> 不去檢查此任務中的所有 Program Pou
             foreach (var task in TaskList.Where((Programming.Project.Instance.IecTask task) =>
             {
-                return task.Type == Programming.Project.Instance.TaskMode.CYCLIC;
+                return task.Type == Programming.Project.Instance.TaskMode.Cyclic;
             }))
             {
                 // A task with instances but inactive does not count, matching the note above.

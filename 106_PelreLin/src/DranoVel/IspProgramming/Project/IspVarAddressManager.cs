@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Project.Instance;
@@ -8,7 +9,6 @@ using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Helper;
 using PelreLin.DranoVel.Tag.Type;
-using MaterialSkin;
 using Microsoft.CSharp.RuntimeBinder;
 using System;
 using System.Collections.Generic;
@@ -1156,19 +1156,19 @@ namespace PelreLin.DranoVel.IspProgramming.Project
                     case ElementaryDataType.BYTE:
                     case ElementaryDataType.LWORD:
                     case ElementaryDataType.SINT:
-                        return SizeUnit.BIT;
+                        return SizeUnit.X;
                     case ElementaryDataType.BOOL:
-                        return SizeUnit.BIT;
+                        return SizeUnit.X;
                     case ElementaryDataType.WORD:
                     case ElementaryDataType.INT:
-                        return SizeUnit.WORD;
+                        return SizeUnit.W;
                     case ElementaryDataType.DWORD:
                     case ElementaryDataType.DINT:
                     case ElementaryDataType.REAL:
-                        return SizeUnit.DWORD;
+                        return SizeUnit.D;
                 }
             }
-            return SizeUnit.BIT;
+            return SizeUnit.X;
         }
 
         /// <summary>

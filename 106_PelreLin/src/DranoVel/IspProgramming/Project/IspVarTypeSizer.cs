@@ -1,6 +1,5 @@
 using System;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.Function.Checker;
 using PelreLin.DranoVel.Programming.Project.Function.TagConfiguration;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.UI.Utility.Function;
@@ -158,7 +157,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
             int iResult = 0;
             switch (elementaryType.DataType)
             {
-                case ElementaryDataType.BOOLEAN:
+                case ElementaryDataType.BOOL:
                     // A single BOOL still takes a whole word; only BOOL arrays are packed.
                     iResult = 1;
                     break;
@@ -295,7 +294,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
         {
             if (baseType is ElementaryType)
             {
-                if ((baseType as ElementaryType).DataType == ElementaryDataType.BOOLEAN)
+                if ((baseType as ElementaryType).DataType == ElementaryDataType.BOOL)
                 {
                     return true;
                 }
@@ -350,7 +349,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
                 {
                     // A single BOOL is one byte on OPC UA, unlike the word it takes in controller
                     // memory.
-                    case ElementaryDataType.BOOLEAN: wordPerTag = 1; break;
+                    case ElementaryDataType.BOOL: wordPerTag = 1; break;
                     case ElementaryDataType.WORD:
                     case ElementaryDataType.INT:
                     case ElementaryDataType.TIME:

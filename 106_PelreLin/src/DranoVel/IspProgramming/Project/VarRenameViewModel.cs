@@ -115,7 +115,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
                         {
                             // Prefixing "Var_" moves the leading digit off the first position,
                             // e.g. "1Speed" becomes "Var_1Speed" before the scope makes it unique.
-                            result.NewName = pair.POU.GetVaildRenameLocalVarNameWithoutDuplicate("Var_" + var.Name);
+                            result.NewName = pair.POU.GetVaildCopyLocalVarNameWithoutDuplicate("Var_" + var.Name);
                         }
                         else if (string.Equals(inValidReason, UIFrameworkManager.LanguageManager.GetString("PRG_VAR_SPECIAL_CHARACTERS_VIOLATION")))
                         {
@@ -123,7 +123,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
                             // stripping symbols would leave no usable text.
                             if (var.Name == "???")
                             {
-                                result.NewName = pair.POU.GetVaildLocalVarNameWithoutDuplicate("Var");
+                                result.NewName = pair.POU.GetVaildCopyLocalVarNameWithoutDuplicate("Var");
                             }
                             else
                             {
@@ -131,14 +131,14 @@ namespace PelreLin.DranoVel.IspProgramming.Project
                                 // characters stay in the base name, so the proposal may still fail
                                 // validation and keep OK disabled.
                                 string temp = RemoveWholeShapeSymb(var.Name);
-                                result.NewName = pair.POU.GetVaildRenameLocalVarNameWithoutDuplicate("Var_" + temp);
+                                result.NewName = pair.POU.GetVaildCopyLocalVarNameWithoutDuplicate("Var_" + temp);
                             }
                         }
                         else
                         {
                             // For any other failure reason the original name is passed through
                             // unchanged to the uniqueness helper.
-                            result.NewName = pair.POU.GetVaildLocalVarNameWithoutDuplicate(var.Name);
+                            result.NewName = pair.POU.GetVaildCopyLocalVarNameWithoutDuplicate(var.Name);
                         }
 
                         this.totalVariableCollection.Add(result);
@@ -162,7 +162,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
                     string inValidReason = ValidationNameHelper.GetNameError(globVar.Name, 42);
                     if (string.Equals(inValidReason, UIFrameworkManager.LanguageManager.GetString("PRG_VAR_NUMERIC_AT_FIRST_CHARACTER_VIOLATION")))
                     {
-                        result.NewName = globalVarManager.GetValidRenameGlobalVarNameWithoutDuplicate("Var_" + globVar.Name);
+                        result.NewName = globalVarManager.GetVaildGlobalVarNameWithoutDuplicate("Var_" + globVar.Name);
                     }
                     else if (string.Equals(inValidReason, UIFrameworkManager.LanguageManager.GetString("PRG_VAR_SPECIAL_CHARACTERS_VIOLATION")))
                     {
@@ -173,7 +173,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
                         else
                         {
                             string temp = RemoveWholeShapeSymb(globVar.Name);
-                            result.NewName = globalVarManager.GetValidRenameGlobalVarNameWithoutDuplicate("Var_" + temp);
+                            result.NewName = globalVarManager.GetVaildGlobalVarNameWithoutDuplicate("Var_" + temp);
                         }
                     }
                     else

@@ -3,10 +3,7 @@ using PelreLin.DranoVel.Programming.Converter.ISP;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.UI.Utility.CommandLine;
-using PelreLin.DranoVel.Programming.UI.Utility.File;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Programming.Utility.FileUtility;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework;
@@ -123,7 +120,7 @@ namespace PelreLin.DranoVel.IspProgramming.Upload
                     {
                         // Each function block gets a global variable named after it plus "Inst"; a
                         // name clash with an existing variable is not checked here.
-                        Variable variable = new Variable(localPou.Name + "Inst", new DerivedType(localPou.Name), VarScope.Local);
+                        Variable variable = new Variable(localPou.Name + "Inst", new DerivedType(localPou.Name), VarScope.VAR);
                         globalVarWorkSheet.AddVariable(variable);
                     }
 

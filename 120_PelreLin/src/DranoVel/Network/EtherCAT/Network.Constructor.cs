@@ -42,6 +42,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         {
             MasterFirmwareVersion = masterFirmwareVersion;
             MasterProductCode = masterProductCode;
+            // As 038's version: the master's rule file (chosen by its firmware and product code) is not in the tree, the default rules stand.
+            _overwriteManager = ECatSettingOverwriteManagerDefault.Instance;
         }
 
         public override ICustomizedEtherCATRuleManager OverwriteManager => _overwriteManager ?? base.OverwriteManager;

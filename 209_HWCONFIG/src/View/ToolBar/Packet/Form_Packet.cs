@@ -261,7 +261,7 @@ namespace HWCONFIG.View.ToolBar.Packet
                 var profileSkin = EnvironmentSettingInfo.Instance.GeneralInfo.SkinName;
                 DevExpress.LookAndFeel.UserLookAndFeel.Default.SkinName = profileSkin;
 
-                IColorDefine color = AutoColorDefine.FromSkin;
+                IColorDefine color = ColorDefine.GetFromSkin;
 
                 // XOR with 0xFFFFFF inverts the RGB of the text color while keeping its alpha.
                 // When the inverted blue channel is below 0xA0, the text is light and a dark

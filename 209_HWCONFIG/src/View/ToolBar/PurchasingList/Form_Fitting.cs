@@ -113,9 +113,9 @@ namespace HWCONFIG.View.ToolBar.PurchasingList
 		private void Form_Fitting_Load(object sender, EventArgs e)
 		{
 			bool flag = true;
-			if (_vm.PartList.IsSupportSwitch(SolsaVel.Define.Enum.FittingType.TRANSISTOR))
+			if (_vm.PartList.IsSupportSwitch(SolsaVel.Define.Enum.FittingType.Transistor))
 			{
-				userControl_Switch1.UpdateFocus(SolsaVel.Define.Enum.FittingType.TRANSISTOR, _vm);
+				userControl_Switch1.UpdateFocus(SolsaVel.Define.Enum.FittingType.Transistor, _vm);
 				flag = false;
 			}
 			else
@@ -126,9 +126,9 @@ namespace HWCONFIG.View.ToolBar.PurchasingList
 				// unsupported the width is quartered, e.g. 400 becomes 100.
 				base.ClientSize = new Size(base.ClientSize.Width / 2, base.ClientSize.Height);
 			}
-			if (_vm.PartList.IsSupportSwitch(SolsaVel.Define.Enum.FittingType.RELAY))
+			if (_vm.PartList.IsSupportSwitch(SolsaVel.Define.Enum.FittingType.Relay))
 			{
-				userControl_Switch2.UpdateFocus(SolsaVel.Define.Enum.FittingType.RELAY, _vm);
+				userControl_Switch2.UpdateFocus(SolsaVel.Define.Enum.FittingType.Relay, _vm);
 				flag = false;
 			}
 			else

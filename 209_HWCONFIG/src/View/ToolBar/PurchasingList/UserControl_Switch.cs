@@ -6,9 +6,9 @@ using SolsaVel.Define;
 using SolsaVel.Language;
 using System;
 using System.ComponentModel;
-using static SolsaVel.Define.Enum;
+using SolsaVel.Define.Enum;
 using System.Windows.Forms;
-using DevExpress.XtraBars.Controls;
+//209 using DevExpress.XtraBars.Controls;
 using DevExpress.XtraBars;
 using SolsaVel.Common.Logger;
 
@@ -186,7 +186,7 @@ namespace HWCONFIG.View.ToolBar.PurchasingList
         private void PartList_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             //啟用控制項
-            void EnableControl(bool isEnable, Control[] controls)
+            void EnableControl(bool isEnable, System.Windows.Forms.Control[] controls)
             {
                 foreach (var item in controls)
                 {

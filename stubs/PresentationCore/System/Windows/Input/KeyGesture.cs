@@ -58,5 +58,7 @@ namespace System.Windows
     public class RoutedEventArgs : EventArgs
     {
         public bool Handled { get; set; }
+
+        public object Source { get; set; }
     }
 }

@@ -4,7 +4,15 @@ namespace System.Windows
 {
     public class FrameworkElement : UIElement
     {
-        public double Width { get; set; }
+        public virtual double Width { get; set; }
+
+        public virtual double Height { get; set; }
+
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+
+        public VerticalAlignment VerticalAlignment { get; set; }
+
+        public object ToolTip { get; set; }
 
         public object DataContext { get; set; }
     }

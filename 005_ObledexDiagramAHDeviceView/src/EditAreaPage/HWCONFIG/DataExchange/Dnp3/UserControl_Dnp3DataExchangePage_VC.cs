@@ -112,7 +112,7 @@ namespace Obledex.Diagram.AH.DeviceView.EditAreaPage.HWCONFIG.DataExchange.Dnp3
         /// <returns>回傳新增這筆資料交換的Id.</returns>
         public int? AddModel()
         {
-            var ddfDataExchangeInfo = this._table.AddNewRow();
+            var ddfDataExchangeInfo = this._table.AddNewRow(false);
             if (ddfDataExchangeInfo == null)
             {
                 // A null row means the table has no room left; this is logged, not thrown.
@@ -130,7 +130,7 @@ namespace Obledex.Diagram.AH.DeviceView.EditAreaPage.HWCONFIG.DataExchange.Dnp3
         /// <returns>回傳新增這筆資料交換Id.</returns>
         public int? CopyModel(int oldId)
         {
-            var ddfDataExchangeInfo = this._table.DuplicateRow(oldId);
+            var ddfDataExchangeInfo = this._table.DuplicateRow(oldId, false);
             if (ddfDataExchangeInfo == null)
             {
                 return null;

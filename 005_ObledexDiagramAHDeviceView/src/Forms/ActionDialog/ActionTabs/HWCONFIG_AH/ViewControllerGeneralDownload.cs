@@ -76,7 +76,7 @@ namespace Obledex.Diagram.AH.DeviceView.Forms.ActionDialog.ActionTabs.HWCONFIG_A
                     new TaskSubItem<DdfParameterDownloadItem>(para.Name, HWConfigSettingDownload);
 
                 List<int> ddfParaRwList = new List<int>();
-                ddfParaRwList.AddRange(para.ParamRwList.Select(x => x.Id));
+                ddfParaRwList.AddRange(para.ParamRwList.Select(x => (int)x.Id));
                 taskSubItem.Data = new DdfParameterDownloadItem(ddfParaRwList);
                 TaskItem.TaskSubItemList.Add(taskSubItem);
             }

@@ -1,6 +1,7 @@
+using SolsaVel.Common.CustomUI;
+using DevExpress.Utils.Behaviors.Common;
 using System;
 using System.Windows.Forms;
-using DevExpress.Utils.Behaviors.Common;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Grid;
 using SolsaVel.Common.CustomUI.Appearance;

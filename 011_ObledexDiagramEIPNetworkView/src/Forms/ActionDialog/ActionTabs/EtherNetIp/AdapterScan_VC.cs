@@ -1,8 +1,6 @@
-using Obledex.Diagram.EIP.NetworkView.Extension.UIEdit;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
-using Obledex.Diagram.Shared.Forms.ActionDialogNodeTypes;
 using SolsaVel.Common.Communication.Protocol.EIPNET;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Logger;
@@ -176,9 +174,9 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNet
                         var connector = new SolsaVel.Common.Communication.ConnectorSource.TcpConnectorSource(device.Ip);
                         asRtu.ConnectorSetting.DataSource = connector;
 
-                        var nodeOperator = new NodeOperatorAsRtu(asRtu.NodeInfoShell);
+                        var nodeOperator = Obledex.Diagram.Shared.Operator.GetNodeOperator(asRtu.NodeInfoShell);
 
-                        var result = ((NodeOperatorAS)nodeOperator).Scan(null, out Func<bool> secondPhraseOperator, cancelFlag);
+                        var result = ((NodeOperatorAS)nodeOperator).Scan(null, out Func<bool> secondPhraseOperator, cancelFlag, false, false);
 
                         MySplashScreenManager.ShowForm(string.Format(Message.Eip_ScanningRtuModules, tmpDeviceName));
                         // A failed module scan is only logged; the node stays in the network

@@ -1,3 +1,6 @@
+using SolsaVel.Define.Enum;
+using As00ScmFEN02 = SolsaVel.Communication.AsSeries.As00ScmFEN02;
+using Obledex.Diagram.Shared.Forms.ActionDialog;
 using Obledex.Diagram.Base.NetworkView;
 using Obledex.Diagram.Shared;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
@@ -197,7 +200,7 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNet
             var conn = eipNw.Connections.FirstOrDefault(x => x.BuildingBlock.NodeId == nodeInfoAs.Id &&
                                                              x.BuildingBlock.ModuleId == cpuModuleBase.Id &&
                                                              x.BuildingBlock.PortId == cpuPortBuildingBlock.Id &&
-                                                             x.BuildingBlock.Protocol == ProtocolType.EtherNetIP);
+                                                             x.BuildingBlock.Protocol == ProtocolType.EtherNetIp);
             if (conn == null) { return; }
 
             var cpuBusId = conn.BusId;
@@ -242,7 +245,7 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNet
                     var ss3 = new TaskSubItem<DdfParameterDownloadItem>(paramMenu.Name, (progressNotify, isTaskCanceled) => DownloadScmParameter_AsRtu(asrtu, progressNotify, isTaskCanceled));
 
                     var rwIdList = new List<int>();
-                    rwIdList.AddRange(paramMenu.ParamRwList.Select(x => x.Id));
+                    rwIdList.AddRange(paramMenu.ParamRwList.Select(x => (int)x.Id));
                     ss3.Data = new DdfParameterDownloadItem(rtuMainModuleBase.Id, rwIdList);
                     AddSubTaskItem(ss3, rtuTask1.ID);
                 }
@@ -259,7 +262,7 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNet
                 return false;
             }
 
-            var result = eipNw.DownloadToCpu(portId, progressNotify, isTaskCanceled);
+            var result = eipNw.DownloadToCpu(portId, progressNotify, isTaskCanceled, false);
             if (!result.Result)
             {
                 AppendInformation($"{taskName}: {result.ErrorMessage}");

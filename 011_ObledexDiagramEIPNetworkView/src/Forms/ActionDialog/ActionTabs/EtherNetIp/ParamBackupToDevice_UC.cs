@@ -30,8 +30,8 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNet
             InitControl();
             groupControlItem.Text = _viewController.GroupText;
 
-            gridViewTask.RowHeight = PLC.Common.Utility.DPI.LogicalToDeviceUnits(25);
-            gridViewTask.OptionsSelection.CheckBoxSelectorColumnWidth = PLC.Common.Utility.DPI.LogicalToDeviceUnits(23);
+            gridViewTask.RowHeight = SolsaVel.Common.CustomUI.DPI.LogicalToDeviceUnits(25);
+            gridViewTask.OptionsSelection.CheckBoxSelectorColumnWidth = SolsaVel.Common.CustomUI.DPI.LogicalToDeviceUnits(23);
             // Column widths are fitted only after DataSource is bound in InitControl, so the first
             // column is sized to its bound content.
             gridViewTask.Columns[0].Width = gridViewTask.Columns[0].GetBestWidth();
@@ -114,7 +114,7 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNet
         {
             if (gridViewTask.FocusedRowHandle == e.RowHandle)
             {
-                e.Appearance.BackColor = PLC.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.SELECTED;
+                e.Appearance.BackColor = SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.SELECTED;
                 // HighPriority false lets selection and focus appearance still override this back
                 // colour.
                 e.HighPriority = false;

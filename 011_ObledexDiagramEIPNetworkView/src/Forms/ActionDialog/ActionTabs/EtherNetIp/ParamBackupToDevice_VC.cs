@@ -132,14 +132,14 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNet
                         // of a new Compatibility.
                         switch (setting.CompatibilityCheck)
                         {
-                            case CompatibilityCheckOption.Auto:
-                                compatibility.CompatibilitySelect = CompatibilitySelect.Auto;
+                            case CompatibilityCheckOption.Partial:
+                                compatibility.CompatibilitySelect = CompatibilitySelect.All;
                                 break;
-                            case CompatibilityCheckOption.Semi_Auto:
-                                compatibility.CompatibilitySelect = CompatibilitySelect.Semi_Auto;
+                            case CompatibilityCheckOption.Full:
+                                compatibility.CompatibilitySelect = CompatibilitySelect.Network;
                                 break;
-                            case CompatibilityCheckOption.Manual:
-                                compatibility.CompatibilitySelect = CompatibilitySelect.Manual;
+                            case CompatibilityCheckOption.None:
+                                compatibility.CompatibilitySelect = CompatibilitySelect.None;
                                 break;
                         }
 
@@ -150,19 +150,19 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNet
                         compatibility.DiffHorsepowerCopy = false;
                         compatibility.AllowFactoryCopy = false;
 
-                        if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.FactoryParam))
+                        if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.IgnoreVoltageParameterCheck))
                         {
                             compatibility.AllowFactoryCopy = true;
                         }
-                        if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.SeriesDiff))
+                        if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.IgnoreSeriesCheck))
                         {
                             compatibility.DiffSeriesCopy = true;
                         }
-                        if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.VersionDiff))
+                        if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.IgnoreVersionCheck))
                         {
                             compatibility.DiffVersionCopy = true;
                         }
-                        if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.HorsepowerDiff))
+                        if (setting.CompatibilityCheckCondition.HasFlag(CompatibilityCheckConditions.IgnorePowerSectionParameterCheck))
                         {
                             compatibility.DiffHorsepowerCopy = true;
                         }

@@ -1,13 +1,12 @@
+using DevExpress.Utils.Behaviors.Common;
 using SolsaVel.Common.CustomUI.Appearance;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.Extensions;
 using SolsaVel.Network.EtherNetIP;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
 using DevExpress.Utils;
 using DevExpress.Utils.Behaviors;
-using DevExpress.Utils.Behaviors.Common;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
@@ -54,8 +53,8 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNet
 
             // The row height and selector width are scaled for DPI at run time. They replace the
             // unscaled 27 set in the designer.
-            gridViewTask.RowHeight = SolsaVel.Common.Utility.DPI.LogicalToDeviceUnits(25);
-            gridViewTask.OptionsSelection.CheckBoxSelectorColumnWidth = SolsaVel.Common.Utility.DPI.LogicalToDeviceUnits(23);
+            gridViewTask.RowHeight = SolsaVel.Common.CustomUI.DPI.LogicalToDeviceUnits(25);
+            gridViewTask.OptionsSelection.CheckBoxSelectorColumnWidth = SolsaVel.Common.CustomUI.DPI.LogicalToDeviceUnits(23);
             gridViewTask.Columns[0].Width = gridViewTask.Columns[0].GetBestWidth();
 
             _viewController.BeforeShowSettingDialog += ViewController_BeforeShowSettingDialog;

@@ -5,7 +5,6 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Images;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
@@ -38,8 +37,8 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNet
 
             groupControlItem.Text = _viewController.GroupText;
 
-            gridViewTask.RowHeight = PLC.Common.Utility.DPI.LogicalToDeviceUnits(25);
-            gridViewTask.OptionsSelection.CheckBoxSelectorColumnWidth = PLC.Common.Utility.DPI.LogicalToDeviceUnits(23);
+            gridViewTask.RowHeight = SolsaVel.Common.CustomUI.DPI.LogicalToDeviceUnits(25);
+            gridViewTask.OptionsSelection.CheckBoxSelectorColumnWidth = SolsaVel.Common.CustomUI.DPI.LogicalToDeviceUnits(23);
             // Best width can only be measured once the rows exist, which InitControl has just
             // bound.
             gridViewTask.Columns[0].Width = gridViewTask.Columns[0].GetBestWidth();

@@ -1,3 +1,4 @@
+using Message = SolsaVel.Language.Message;
 using Obledex.Diagram.EIP.NetworkView.Properties;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
@@ -9,7 +10,6 @@ using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.EtherNetIP;
 using SolsaVel.Network.EtherNetIP.Node;
-using SolsaVel.Network.EtherNetIP.NodeSetting;
 using SolsaVel.Network.EtherNetIP.Structure;
 using SolsaVel.Network.Operator;
 using SolsaVel.Network.Structure;

@@ -1,3 +1,5 @@
+using Message = SolsaVel.Language.Message;
+using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
 using SolsaVel.Language;
@@ -11,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Obledex.Diagram.ActionEvent;
 using Obledex.Diagram.Shared.Forms.ActionDialog;
 using SolsaVel.Common.Communication.ConnectorSource;
 using SolsaVel.Communication.AsSeries;
@@ -135,14 +136,14 @@ namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNet
 
             nodeOperator.GetMainModuleBase();
 
-            AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.AsSeries_Common, connectorSetting.GetConnector());
+            AsSeriesBusinessLogic.Create(AsSeriesBusinessLogic.BusinessLogicType.As300, connectorSetting.GetConnector());
 
 
             try
             {
                 // The scan only hands back an apply function; nothing is written until
                 // ImplementRtuIoScanResult runs it.
-                var checkResult = nodeOperator.Scan(progressNotify, out var applyRtuIoScan, isTaskCanceled);
+                var checkResult = nodeOperator.Scan(progressNotify, out var applyRtuIoScan, isTaskCanceled, false, false);
                 if (checkResult.Result == false)
                 {
                     // Results accumulate one line per unit, for example "Rtu1 - Finished" followed

@@ -1,3 +1,4 @@
+using Obledex.Diagram.Shared.Forms.ActionDialog;
 using Obledex.Diagram.Shared.Forms.ActionDialog.ActionTabs;
 using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
 
@@ -19,7 +20,6 @@ using DevExpress.XtraEditors.Controls;
 using System;
 
 using System.Linq;
-using Obledex.Diagram.ActionEvent;
 using System.ComponentModel;
 
 namespace Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.ActionTabs.EtherNetIp

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using FieldbusType = PelreLin.DranoVel.ProjectFile.Latest.FieldbusType;
 
 namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
 {

@@ -22,7 +22,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
             // it.
             if (!Enum.TryParse<CIPDeviceType>(prodType, true, out cipDeviceType))
             {
-                cipDeviceType = CIPDeviceType.Generic;
+                cipDeviceType = CIPDeviceType.GenericDevice;
             }
             return cipDeviceType;
         }

@@ -252,7 +252,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                 }
                 // FieldbusType is parsed case-insensitively. An unknown or missing value becomes
                 // None.
-                FieldbusType = Enum.TryParse(src.Attribute("FieldbusType")?.Value, true, out FieldbusType fieldbus) ? fieldbus : FieldbusType.None;
+                FieldbusType = Enum.TryParse(src.Attribute("FieldbusType")?.Value, true, out FieldbusType fieldbus) ? fieldbus : FieldbusType.NONE;
                 // InterfaceType is required. A missing or unknown value makes Enum.Parse throw and
                 // stops the load.
                 InterfaceType = (InterfaceType)Enum.Parse(typeof(InterfaceType), src.Attribute("InterfaceType")?.Value);
@@ -297,7 +297,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                 // NetworkLineID and FieldbusType are required on every line. Only the name and
                 // interface are optional.
                 NetworkLineID = src.Attribute("NetworkLineID").Value;
-                FieldbusType = Enum.TryParse(src.Attribute("FieldbusType").Value, true, out FieldbusType fieldbus) ? fieldbus : FieldbusType.None;
+                FieldbusType = Enum.TryParse(src.Attribute("FieldbusType").Value, true, out FieldbusType fieldbus) ? fieldbus : FieldbusType.NONE;
                 // An unparsable InterfaceType leaves the property null instead of failing.
                 if (hasAttribute(src, "InterfaceType") && Enum.TryParse(src.Attribute("InterfaceType").Value, true, out InterfaceType interfaceType))
                 {
@@ -546,8 +546,8 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                         // The loaders then give it the default color and no connections.
                         if (lineInfo.DeviceIndexDictionary.Count == 0)
                         {
-                            XElement xmlNWLine = new XElement(NETWORKLINE, new XAttribute("NetworkLineID", lineInfo.NetworkLineID), new XAttribute("FieldbusType", FieldbusType.None.ToString()));
-                            xmlNWLines.Add(xmlNWLine);
+                            XElement xmlEmptyNWLine = new XElement(NETWORKLINE, new XAttribute("NetworkLineID", lineInfo.NetworkLineID), new XAttribute("FieldbusType", FieldbusType.NONE.ToString()));
+                            xmlNWLines.Add(xmlEmptyNWLine);
                             continue;
                         }
 
@@ -1226,7 +1226,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
             {
                 // The interface type is copied even when it is null, which means none was saved.
                 NetworkLineInfo nwLineModel = new NetworkLineInfo() { NetworkLineID = lineXml.NetworkLineID, NetworkLineName = lineXml.NetworkLineName ?? null, InterfaceType = lineXml.InterfaceType };
-                if (lineXml.FieldbusType != FieldbusType.None)
+                if (lineXml.FieldbusType != FieldbusType.NONE)
                 {
                     // EIP透過客戶端進來時來當作TCPIP
                     if (lineXml.FieldbusType == FieldbusType.EIP_Client)
@@ -1279,7 +1279,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                 foreach (XNetworkLine lineXml in nwXml.NetworkAllocation.NetworkLineCollection)
                 {
                     NetworkLineInfo nwLineModel = new NetworkLineInfo() { NetworkLineID = lineXml.NetworkLineID, NetworkLineName = lineXml.NetworkLineName ?? null, InterfaceType = lineXml.InterfaceType };
-                    if (lineXml.FieldbusType != FieldbusType.None)
+                    if (lineXml.FieldbusType != FieldbusType.NONE)
                     {
                         // EIP透過客戶端進來時來當作TCPIP
                         if (lineXml.FieldbusType == FieldbusType.EIP_Client)
@@ -1371,7 +1371,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                         none_nwLineModel.DeviceIndexDictionary.Clear();
                         none_nwLineModel.NetworkLineName = null;
                         none_nwLineModel.InterfaceType = null;
-                        none_nwLineModel.FieldbusType = FieldbusType.None;
+                        none_nwLineModel.FieldbusType = FieldbusType.NONE;
                         none_nwLineModel.FieldbusColor = NetworkDataAPI.GetDefaultNetworkLineColor();
                         none_nwLineModel.NetworkLineID = lineXml.NetworkLineID;
 
@@ -1771,7 +1771,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                             txpdo.InhibitTime = txPdo.InhibitTime;
                             txpdo.Enable = txPdo.Enable;
                             txpdo.Length = txPdo.Length;
-                            txpdo.PdoType = PdoDirection.TxMapping;
+                            txpdo.PdoType = PdoDirection.TxPDO;
 
                             foreach (var pdoMapping in txPdo.PdoMappingList)
                             {
@@ -1802,7 +1802,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                             txpdo.InhibitTime = rxPdo.InhibitTime;
                             txpdo.Enable = rxPdo.Enable;
                             txpdo.Length = rxPdo.Length;
-                            txpdo.PdoType = PdoDirection.RxMapping;
+                            txpdo.PdoType = PdoDirection.RxPDO;
 
                             foreach (var pdoMapping in rxPdo.PdoMappingList)
                             {
@@ -1858,7 +1858,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                     NetworkLineName = line.NetworkLineName,
                     InterfaceType = line.InterfaceType
                 };
-                if (line.FieldbusType != FieldbusType.None)
+                if (line.FieldbusType != FieldbusType.NONE)
                 {
                     // EIP透過客戶端進來時來當作TCPIP
                     if (line.FieldbusType == FieldbusType.EIP_Client)
@@ -2187,7 +2187,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                         phyPdo.InhibitTime = Convert.ToUInt16(txPdo.Attribute("InhibitTime").Value, 10);
                         phyPdo.Enable = Convert.ToBoolean(txPdo.Attribute("Enable").Value);
                         phyPdo.Length = Convert.ToByte(txPdo.Attribute("Length").Value);
-                        phyPdo.PdoType = PdoDirection.TxMapping;
+                        phyPdo.PdoType = PdoDirection.TxPDO;
 
                         foreach (XElement pdoMapping in txPdo.Elements("PdoMapping"))
                         {
@@ -2216,7 +2216,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                         phyPdo.InhibitTime = Convert.ToUInt16(rxPdo.Attribute("InhibitTime").Value, 10);
                         phyPdo.Enable = Convert.ToBoolean(rxPdo.Attribute("Enable").Value);
                         phyPdo.Length = Convert.ToByte(rxPdo.Attribute("Length").Value);
-                        phyPdo.PdoType = PdoDirection.RxMapping;
+                        phyPdo.PdoType = PdoDirection.RxPDO;
                         foreach (XElement pdoMapping in rxPdo.Elements("PdoMapping"))
                         {
                             PdoMapping pdo = new PdoMapping();
@@ -2510,7 +2510,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
 
                         nwLineModel.NetworkLineName = (nwlineXml.NetworkLineName == null ? null : nwlineXml.NetworkLineName);
                         nwLineModel.InterfaceType = nwlineXml.InterfaceType;
-                        if (nwlineXml.FieldbusType != FieldbusType.None)
+                        if (nwlineXml.FieldbusType != FieldbusType.NONE)
                         {
                             nwLineModel.FieldbusType = nwlineXml.FieldbusType;
                             nwLineModel.FieldbusColor = NetworkDataAPI.GetFieldbusColor(nwlineXml.FieldbusType);

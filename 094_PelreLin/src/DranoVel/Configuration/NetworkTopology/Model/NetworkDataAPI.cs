@@ -151,29 +151,29 @@ public static class NetworkDataAPI
         var result = new BitmapImage();
         switch (ledStatus)
         {
-            case EIPMSLedStatus.Blank:
+            case EIPMSLedStatus.AllLightOff:
                 // A blank LED gives null, not an image, so callers must handle null.
                 result = null;
                 break;
-            case EIPMSLedStatus.Steady_Green:
+            case EIPMSLedStatus.GreenLightOn:
                 result = new BitmapImage(
                     new Uri(
                         string.Format(
                             "pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Hardware/Lamp/HWC_Green_16x16.png")));
                 break;
-            case EIPMSLedStatus.Blinking_Green:
+            case EIPMSLedStatus.GreenLightBlink:
                 result = new BitmapImage(
                     new Uri(
                         string.Format(
                             "pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Hardware/Lamp/HWC_Greenblink_16x16.gif")));
                 break;
-            case EIPMSLedStatus.Blinking_Red:
+            case EIPMSLedStatus.RedLightBlink:
                 result = new BitmapImage(
                     new Uri(
                         string.Format(
                             "pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Hardware/Lamp/HWC_Redblink_16x16.gif")));
                 break;
-            case EIPMSLedStatus.Steady_Red:
+            case EIPMSLedStatus.RedLightOn:
                 result = new BitmapImage(
                     new Uri(
                         string.Format(
@@ -199,29 +199,29 @@ public static class NetworkDataAPI
         var result = new BitmapImage();
         switch (ledStatus)
         {
-            case EIPNSLedStatus.Blank:
+            case EIPNSLedStatus.AllLightOff:
                 // A blank LED gives null, not an image, so callers must handle null.
                 result = null;
                 break;
-            case EIPNSLedStatus.Steady_Green:
+            case EIPNSLedStatus.GreenLightOn:
                 result = new BitmapImage(
                     new Uri(
                         string.Format(
                             "pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Hardware/Lamp/HWC_Green_16x16.png")));
                 break;
-            case EIPNSLedStatus.Blinking_Green:
+            case EIPNSLedStatus.GreenLightBlink:
                 result = new BitmapImage(
                     new Uri(
                         string.Format(
                             "pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Hardware/Lamp/HWC_Greenblink_16x16.gif")));
                 break;
-            case EIPNSLedStatus.Blinking_Red:
+            case EIPNSLedStatus.RedLightBlink:
                 result = new BitmapImage(
                     new Uri(
                         string.Format(
                             "pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Hardware/Lamp/HWC_Redblink_16x16.gif")));
                 break;
-            case EIPNSLedStatus.Steady_Red:
+            case EIPNSLedStatus.RedLightOn:
                 result = new BitmapImage(
                     new Uri(
                         string.Format(
@@ -341,7 +341,7 @@ public static class NetworkDataAPI
             // than once when it appears on different ports.
             foreach (var kvp in networkInfoManager.NetworkInfoCollectionDict)
             {
-                FieldbusType fieldBusType = FieldbusType.Unknown;
+                FieldbusType fieldBusType = FieldbusType.UnKnown;
                 foreach (var item in kvp.Value)
                 {
                     // The first entry of each port always adds its fieldbus. currentPortId starts
@@ -687,7 +687,7 @@ public static class NetworkDataAPI
         {
             var connEds = new ConnectionEds();
             List<string> connEDSKeyNameList = new List<string>();
-            connEds.GetAllConnectionKey(edsFilePathString, ref connEDSKeyNameList);
+            connEds.GetAllConnectionKey(edsFilePathString, ref connEDSKeyNameList, false);
             // The checks run in priority order. An excluded EDS name wins first, then vendor 799
             // with an unknown CIP type, then any connection keys, and finally a missing EDS path,
             // which still counts as supported.
@@ -695,7 +695,7 @@ public static class NetworkDataAPI
             {
                 newNetworkNode.IsSupportInDataExchange = false;
             }
-            else if (newNetworkNode.VendCode == 799.ToString() && newNetworkNode.CIPDeviceType == CIPDeviceType.Unknow)
+            else if (newNetworkNode.VendCode == 799.ToString() && newNetworkNode.CIPDeviceType == CIPDeviceType.Unknown)
             {//When the VendCode is 799 AND product type is Unknow,we also support it as a DataExchange device.
                 newNetworkNode.IsSupportInDataExchange = true;
             }
@@ -1645,7 +1645,7 @@ public static class NetworkDataAPI
 
             return oriStationSubInfoStr;
         }
-        else if (devModel.ProductClass == ProductClassCode.DCMotor || devModel.ProductClass == ProductClassCode.VFD)
+        else if (devModel.ProductClass == ProductClassCode.DCMotor || devModel.ProductClass == ProductClassCode.Vfd)
         {
             Enum? curComm = null;
             string[] stationSubInfo = oriStationSubInfoStr.Replace(" ", "").Split(Convert.ToChar(44));
@@ -1664,7 +1664,7 @@ public static class NetworkDataAPI
                     curComm = comm;
                 }
             }
-            else if (devModel.ProductClass == ProductClassCode.VFD)
+            else if (devModel.ProductClass == ProductClassCode.Vfd)
             {
                 // VFD Subseries0 uses the EL communication enum. All other subseries use the Com1
                 // enum.
@@ -1949,7 +1949,7 @@ public static class NetworkDataAPI
                     var currentBitRateStr = NetworkDataAPI.GetA2B2_CANopen_BitRate_ParaValue(bitRate, deviceParameterInfo.BaudRate.BufferValueText);
                     deviceParameterInfo.BaudRate.BufferValueText = currentBitRateStr;
                 }
-                else if(productClassCode== ProductClassCode.VFD)
+                else if(productClassCode== ProductClassCode.Vfd)
                 {
                     var currentBitRateStr = NetworkDataAPI.GetVFD_CANopen_BitRate_ParaValue(bitRate, deviceParameterInfo.BitRate.BufferValueText);
                     deviceParameterInfo.BitRate.BufferValueText = currentBitRateStr;
@@ -1999,7 +1999,7 @@ public static class NetworkDataAPI
         var result = string.Empty;
         if (eachNWInfo != null)
         {
-            if (eachNWInfo.FieldbusType == FieldbusType.None)
+            if (eachNWInfo.FieldbusType == FieldbusType.NONE)
             {
                 result = NON_VALUE_STR;
             }
@@ -2041,7 +2041,7 @@ public static class NetworkDataAPI
     public static bool GetSCMPortNWParaButtonInfoVisible(FieldbusType fieldbusType)
     {
         var isVisible = true;
-        if (fieldbusType == FieldbusType.None)
+        if (fieldbusType == FieldbusType.NONE)
         {
             isVisible = false;
         }

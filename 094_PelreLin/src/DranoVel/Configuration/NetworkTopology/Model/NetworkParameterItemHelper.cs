@@ -90,7 +90,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
 
                 }
 
-                if (productClass == ProductClassCode.PLC)
+                if (productClass == ProductClassCode.Plc)
                 {
                     // A port id that matches a function card on the node is read from the card's
                     // parameters instead of the built-in ports.
@@ -154,7 +154,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                         }
                     }
                 }
-                else if (productClass == ProductClassCode.GMC)
+                else if (productClass == ProductClassCode.Gmc)
                 {
                     
                     // GMC parameters are looked up by id, not by address. Only ports "1" (RS485)
@@ -184,7 +184,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                     devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.Protocol);
                     devParaInfo.MODBUSInterface = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.ModbusInterface);
                 }
-                else if (productClass == ProductClassCode.VFD)
+                else if (productClass == ProductClassCode.Vfd)
                 {
                     // Unlike the PLC branch, the VFD branch reads the subseries from device. It
                     // needs a non-null device even when devModel is given.
@@ -318,7 +318,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
             // ASDA needs the series, and VFD the subseries, to choose how the mode text is parsed.
             // Every branch dereferences the returned parameters without a null check.
             ProductClassCode productClass = device.DeviceDescription.Product.ProductClass;
-            if (productClass == ProductClassCode.PLC || productClass == ProductClassCode.GMC || productClass == ProductClassCode.ASDB)
+            if (productClass == ProductClassCode.Plc || productClass == ProductClassCode.Gmc || productClass == ProductClassCode.ASDB)
             {
                 DeviceParameterInfo devParaInfo = GetNWNeedParameter(device, portId, devModel);
                 // GetNWNeedParameter returns null for unsupported GMC/ASDB ports, and CommMode
@@ -364,7 +364,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                     return asda_comm.ToString().Split('_')[0];
                 }
             }
-            else if (productClass == ProductClassCode.VFD)
+            else if (productClass == ProductClassCode.Vfd)
             {
                 DeviceParameterInfo devParaInfo = GetNWNeedParameter(device, portId, devModel);
                 if (device.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(EnumData.VFDSeriesName.VFD_ELU))
@@ -420,7 +420,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
             {
                 // The checks run in a fixed order, CanOpen, Ethernet, RS485, PN. If a port lists
                 // several fieldbus types, only the first match is used.
-                if (networkInfoList.Any(nwinfo => nwinfo.FieldbusType == FieldbusType.CanOpen))
+                if (networkInfoList.Any(nwinfo => nwinfo.FieldbusType == FieldbusType.CANopen))
                 {
                     devParaInfo.CANopenMode = GetNetworkParameter(device, NwRelatedParasAddress.CanType);
                     devParaInfo.StationIP = GetNetworkParameter(device, NwRelatedParasAddress.CanOpenStation);
@@ -453,7 +453,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                         devParaInfo.CommMode = GetNetworkParameter(device, NwRelatedParasAddress.COM3CommunicationMode);
                     }
                 }
-                else if (networkInfoList.Any(nwinfo => nwinfo.FieldbusType == FieldbusType.PN))
+                else if (networkInfoList.Any(nwinfo => nwinfo.FieldbusType == FieldbusType.Profinet))
                 {
                     // PN is read from the same station-IP parameter as the Ethernet card.
                     devParaInfo.StationIP = GetNetworkParameter(device, NwRelatedParasAddress.ETH1_StationIP);
@@ -545,7 +545,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
             if (paraSettingUnit != null)
             {
                 // devModel is dereferenced without a check on both paths, so it must be non-null.
-                if (devModel.ProductClass == ProductClassCode.PLC)
+                if (devModel.ProductClass == ProductClassCode.Plc)
                 {
                     NetworkFunctionCardInfo fcInfo = devModel.NetworkFunctionCardInfoList.FirstOrDefault(card => card.PortId.ToString() == curPortIdStr);
                     // Ports found neither in the card list nor in the network-info dictionary fall
@@ -583,11 +583,11 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                         }
                     }
                 }
-                else if (devModel.ProductClass == ProductClassCode.GMC)
+                else if (devModel.ProductClass == ProductClassCode.Gmc)
                 {
                     retParaItem = paraSettingUnit.GetParameterById(NwRelatedParasId.QUAMEVIK_IP_CONF, false);
                 }
-                else if (devModel.ProductClass == ProductClassCode.VFD)
+                else if (devModel.ProductClass == ProductClassCode.Vfd)
                 {
                     // The VFD branch reads the subseries from device, not devModel.
                     if (device.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(EnumData.VFDSeriesName.VFD_VP3000))
@@ -922,7 +922,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
             DeviceParameterInfo devParaInfo = new DeviceParameterInfo();
             if (parameterUnit != null)
             {
-                if (networkInfoList.Any(nwinfo => nwinfo.FieldbusType == FieldbusType.CanOpen))
+                if (networkInfoList.Any(nwinfo => nwinfo.FieldbusType == FieldbusType.CANopen))
                 {
                     devParaInfo.StationIP = parameterUnit.GetParameterByAddress((int)NwRelatedParasAddress.SCMCardCanStationaddress);
                     devParaInfo.BitRate = parameterUnit.GetParameterByAddress((int)NwRelatedParasAddress.SCMCardCanBaudrate);

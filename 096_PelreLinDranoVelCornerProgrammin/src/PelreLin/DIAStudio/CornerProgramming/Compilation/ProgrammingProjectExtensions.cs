@@ -2,18 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Corner;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Base;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.DependencyResolution;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
 using Corner.Model;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Interface;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.Instance;
-using PelreLin.DIAStudio.Programming.Project.Library;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.Utility.Error;
+using IecInterface = Corner.Model.IecInterface;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.Library;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.Utility.Error;
 
-namespace PelreLin.DIAStudio.CornerProgramming.Compilation
+namespace PelreLin.DranoVel.CornerProgramming.Compilation
 {
     public static class ProgrammingProjectExtensions
     {
@@ -235,7 +235,7 @@ namespace PelreLin.DIAStudio.CornerProgramming.Compilation
                     || isEtherCATEnabled)
                     foreach (var globalCfcVariable in varWs.VariableWorkSheet)
                 {
-                    var errorMsg = globalCfcVariable.CreateErrorMessage(varWs, SourceType.GlobalVariable);
+                    var errorMsg = globalCfcVariable.CreateErrorMessage(varWs, SourceType.GlobalVar);
                     var iecVar = globalCfcVariable.ConvertToIecVar(project, errorMsg);
                     // A global that has the same name as a device variable is still registered for
                     // lookup, but code is not generated for it.

@@ -1,7 +1,7 @@
 using SolsaVel.ProjectFile.V0008;
 using System;
 
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 {
     /// <summary>
     /// Building block that also carries the identifier of the network it belongs to.

@@ -10,20 +10,18 @@ using SolsaVel.Common.Utility;
 using SolsaVel.IProjectTreeManager;
 using SolsaVel.Language;
 using SolsaVel.ProjectFile.V0008;
-using PelreLin.DIAStudio.Network.EtherCAT;
-using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.UiComponent;
+using PelreLin.DranoVel.Network.EtherCAT;
+using PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent;
 using DevExpress.Diagram.Core;
 using DevExpress.Diagram.Core.Native;
 using DevExpress.Utils;
 using DevExpress.XtraDiagram;
 using KdTree;
 using KdTree.Math;
-using SolsaVel.DescriptionFile.Structure.Document;
-using SolsaVel.IProjectTreeManager.Props.IReadOnlyProp;
-using LanguageRes = PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Properties.Resources;
+using LanguageRes = PelreLin.DranoVel.Diagram.ECAT.NetworkView.Properties.Resources;
 using Point = System.Windows.Point;
 
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 {
 
     /// <summary>
@@ -103,7 +101,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
 
                     // Only the input port (Port_0) of a device that is not a junction sub-device
                     // can be dragged to reconnect it.
-                    if (diagramShapePort.Port == Port.Port_0 && diagramShapePort.IsJunctionSubDevice == false)
+                    if (diagramShapePort.Port == Port.A && diagramShapePort.IsJunctionSubDevice == false)
                     {
                         GetAvailableConnectorEnd(diagramShapePort, diagramShapePort.NodeId);
                     }
@@ -271,7 +269,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
                             }
                             // Same rule as mouse-down: only a non-junction device's Port_0
                             // switches to the connector tool and shows the hover color.
-                            if (diagramShapePort.IsJunctionSubDevice == false && diagramShapePort.Port == Port.Port_0)
+                            if (diagramShapePort.IsJunctionSubDevice == false && diagramShapePort.Port == Port.A)
                             {
                                 this.diagramControl.OptionsBehavior.ActiveTool = this.diagramControl.OptionsBehavior.ConnectorTool;
                                 ChangeHoverPortSelectable(diagramShapePort);
@@ -509,7 +507,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
                     var master = module.ParentItem?.ParentItem?.ParentItem as DiagramContainer_Node_Master;
                     if (master != null)
                     {
-                        pasteSuccess = PasteForReal(master.NodeId, Port.Port_1, forReal);
+                        pasteSuccess = PasteForReal(master.NodeId, Port.B, forReal);
                     }
                 }
             }
@@ -523,7 +521,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
 
                 // Candidates are the slave's output ports (all but Port_0) whose known physics
                 // type matches the copied device's port A.
-                var availablePorts = nodeSlave.PortList.Where(x => x.Port != Port.Port_0
+                var availablePorts = nodeSlave.PortList.Where(x => x.Port != Port.A
                                                                 && x.PhysicsType != PhysicsType.Unknown
                                                                 && x.PhysicsType == physicsType).ToList();
                 if (!availablePorts.Any()) { return false; }
@@ -565,13 +563,13 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
             var gResult1 = this.Network.GetReconnectPortCandidate(nodeInfoItem.NodeId);
             if (!gResult1.Result)
             {
-                MyRestrictMessageBox.ShowDialog(gResult1.ErrorMessage, Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MyRestrictMessageBox.ShowDialog(gResult1.ErrorMessage, SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
             var availablePorts = gResult1.ReturnValue;
             if (availablePorts == null)
             {
-                MyRestrictMessageBox.ShowDialog("availablePorts is null", Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MyRestrictMessageBox.ShowDialog("availablePorts is null", SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
             if (availablePorts.Any() == false)
@@ -619,7 +617,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
             var gcandidate = this.Network.GetGroupCandidate(groupHeaderId);
             if (!gcandidate.Result)
             {
-                MyRestrictMessageBox.ShowDialog(gcandidate.ErrorMessage, Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MyRestrictMessageBox.ShowDialog(gcandidate.ErrorMessage, SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
             var availableCandidate = gcandidate.ReturnValue;

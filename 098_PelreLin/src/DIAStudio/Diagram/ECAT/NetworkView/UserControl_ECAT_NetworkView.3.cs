@@ -1,11 +1,12 @@
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 {
+using PelreLin.DranoVel.UIFramework;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using MoreLinq;
     using UiComponent;
-    using PelreLin.DIAStudio.Network.EtherCAT;
+    using PelreLin.DranoVel.Network.EtherCAT;
     using DevExpress.Utils;
     using DevExpress.XtraBars;
     using DevExpress.XtraDiagram;
@@ -16,10 +17,9 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
     using SolsaVel.Common.Logger;
     using SolsaVel.Define.Project;
     using System.Windows.Forms;
-    using Obledex.Diagram.Shared.Utility;
     using SolsaVel.Define.Enum;
     using System.IO;
-    using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms;
+    using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms;
     using UiComponent.Struct;
     using PelreLin.DIAStudio.UIFramework;
     using EnviromentSetting = SolsaVel.Define.Project.EnvironmentSettingInfo;
@@ -76,7 +76,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
             {
                 NodeId = nodeId
             };
-            UpdateFocus(buildingBlock);
+            UpdateFocus(buildingBlock, true);
             ShowEditAreaFocusPage(editAreaInnerTab);
         }
 
@@ -167,7 +167,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
             {
                 // Inserting from a port requires a real port, the pan tool off and no junction
                 // sub-device already on it; in read-only mode the port is still selected.
-                if (port.Port != Port.None &&
+                if (port.Port != Port.NONE &&
                        IsEnabledPanTool == false &&
                        port.IsConnectedJunctionSubDevice == false)
                 {
@@ -187,7 +187,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
             }
             else if (ProjectInfo.IsDeveloperMode)
             {
-                if (Network is PelreLin.DIAStudio.Network.EtherCAT.Network_LimitedMaster limitedNetwork)
+                if (Network is PelreLin.DranoVel.Network.EtherCAT.Network_LimitedMaster limitedNetwork)
                 {
                     // The limited-master network reports a list of leveled messages instead of a
                     // single result, so each message is logged at its own level.
@@ -230,7 +230,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
                 // developer double-click.
                 if (_doubleClickOnEmptyAreaToRedraw == true)
                 {
-                    Redraw();
+                    Redraw(true);
                 }
             }
         }
@@ -382,7 +382,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
                     // reset.
                     if (networkConnector.StartPort.ConnectTo is NodeInfo_ECAT_Base nodeEcat)
                     {
-                        PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms.IoMappingResetMessageBox.Instance.AskYesOrNo<MyResult>(() => Network.RemoveAllAfterSlaves(nodeEcat.Id), out MyResult result);
+                        PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.IoMappingResetMessageBox.Instance.AskYesOrNo<MyResult>(() => Network.RemoveAllAfterSlaves(nodeEcat.Id), out MyResult result);
                     }
                 }
             }
@@ -401,7 +401,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
                     var connectToNode = Network.Slaves.FirstOrDefault(x => x.Id == bre.NodeId).Ports.FirstOrDefault(y => y.Port == bre.PortType).ConnectTo;
                     if (connectToNode is not null)
                     {
-                        PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms.IoMappingResetMessageBox.Instance.AskYesOrNo<MyResult>(() => Network.RemoveAllAfterSlaves(connectToNode.Node.Id), out MyResult result);
+                        PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.IoMappingResetMessageBox.Instance.AskYesOrNo<MyResult>(() => Network.RemoveAllAfterSlaves(connectToNode.Node.Id), out MyResult result);
                     }
                 }
             }

@@ -7,11 +7,9 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using System.Text;
 using System.Windows.Forms;
-using PelreLin.DIAStudio.Device.EtherCAT.Master;
-using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms;
-using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.UiComponent;
-using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.UiComponent.PropertyChangeCommand;
-using PelreLin.DIAStudio.Network.EtherCAT;
+using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms;
+using PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent;
+using PelreLin.DranoVel.Network.EtherCAT;
 using Obledex.Diagram.Base.NetworkView;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.CustomUI;
@@ -21,16 +19,10 @@ using SolsaVel.ProjectFile.V0008;
 using DevExpress.Diagram.Core;
 using DevExpress.XtraBars;
 using DevExpress.XtraDiagram;
-using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Commands.Insert;
 using SolsaVel.Network.DeviceBase;
-using SolsaVel.Network.Diagnostics;
-using SolsaVel.Network.Events;
-using SolsaVel.Network.PropertyChangeCommand;
-using DataSource = PelreLin.DIAStudio.Diagram.ECAT.NetworkView.UiComponent.DiagramScopeContainer.DataSource;
-using static PelreLin.DIAStudio.Commons.EtherCat.Def;
-using PortEtherCAT = PelreLin.DIAStudio.Network.EtherCAT.PortEtherCAT;
+using PortEtherCAT = PelreLin.DranoVel.Network.EtherCAT.PortEtherCAT;
 
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 {
     public sealed partial class UserControl_ECAT_NetworkView : NetworkViewBase , ICaption
     {
@@ -342,7 +334,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
             UpdateFocus(new BuildingBlock()
             {
                 NodeId = _viewModel.SelectedStation.Id,
-                Protocol = ProtocolType.ECAT_SLAVE,
+                Protocol = SolsaVel.Define.Enum.ProtocolType.EtherCAT,
                 PortId = (int)_viewModel.SelectedPort.Value,
             }, true);
             

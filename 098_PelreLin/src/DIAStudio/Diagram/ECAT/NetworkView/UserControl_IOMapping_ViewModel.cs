@@ -1,15 +1,15 @@
-using PelreLin.DIAStudio.Network.EtherCAT.IoMapping;
+using PelreLin.DranoVel.Network.EtherCAT.IoMapping;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Language;
 using SolsaVel.Common.Utility;
 using System;
 using System.ComponentModel.DataAnnotations;
-using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage;
+using PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraEditors.Repository;
 using System.ComponentModel;
 
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 {
     /// <summary>
     /// ViewModel for Tree Control
@@ -150,7 +150,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
                 {
                     MyRestrictMessageBox.ShowDialog(
                         Message.ErrorSymbol,
-                        Common.Error,
+                        SolsaVel.Language.Common.Error,
                         System.Windows.Forms.MessageBoxButtons.OK,
                         System.Windows.Forms.MessageBoxIcon.Hand,
                         System.Windows.Forms.MessageBoxDefaultButton.Button1);

@@ -7,14 +7,14 @@ using System.Linq;
 using System.Windows.Forms;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
-using PelreLin.DIAStudio.Network.EtherCAT;
+using PelreLin.DranoVel.Network.EtherCAT;
 using DevExpress.XtraEditors;
 
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 {
     internal sealed class UserControl_MasterCoeObjectDictionary : XtraUserControl, ICaption, ISkinChangeable
     {
-        private readonly PelreLin.DIAStudio.Network.EtherCAT.Network _network;
+        private readonly PelreLin.DranoVel.Network.EtherCAT.Network _network;
         private readonly UserControl_MasterCoeObjectDictionaryPage rightPanel;
         private ViewController _viewController;
         private IContainer components;
@@ -60,9 +60,9 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
         private class ViewController : IDisposable
         {
             public readonly BindingList<VM_Slave> ViewModelList;
-            private readonly PelreLin.DIAStudio.Network.EtherCAT.Network _network;
+            private readonly PelreLin.DranoVel.Network.EtherCAT.Network _network;
 
-            public ViewController(PelreLin.DIAStudio.Network.EtherCAT.Network network)
+            public ViewController(PelreLin.DranoVel.Network.EtherCAT.Network network)
             {
                 _network = network;
                 ViewModelList = new BindingList<VM_Slave>();
@@ -157,7 +157,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView
 
         #endregion
 
-        public UserControl_MasterCoeObjectDictionary(PelreLin.DIAStudio.Network.EtherCAT.Network network, UiParameters uiParameters)
+        public UserControl_MasterCoeObjectDictionary(PelreLin.DranoVel.Network.EtherCAT.Network network, UiParameters uiParameters)
         {
             _network = network;
             InitializeComponent();

@@ -7,7 +7,6 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using DevExpress.Utils;
 using SolsaVel.DescriptionFile.Structure;
-using SolsaVel.Network.DeviceBase.Structure;
 using PelreLin.DranoVel.Network.EtherCAT;
 
 using DevExpress.Diagram.Core;
@@ -24,7 +23,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using Enum = SolsaVel.Define.Enum;
-using DevExpress.Diagram.Core.Serializing;
 using System.Runtime.InteropServices;
 using SolsaVel.Network.Structure;
 using SolsaVel.Language;
@@ -131,7 +129,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
             var primarySelection = diagramControl.PrimarySelection;
             if (primarySelection is null)
             {
-                base.UpdateFocus(null);
+                base.UpdateFocus(null, true);
             }
             else
             {
@@ -148,21 +146,21 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 base.UpdateFocus(new()
                 {
                     NodeId = node.NodeId,
-                    Protocol = SolsaVel.ProjectFile.V0008.ProtocolType.EtherCAT
-                });
+                    Protocol = SolsaVel.Define.Enum.ProtocolType.EtherCAT
+                }, true);
             else if (item is DiagramShape_Port port)
                 base.UpdateFocus(new()
                 {
                     NodeId = port.NodeId,
-                    Protocol = SolsaVel.ProjectFile.V0008.ProtocolType.EtherCAT,
+                    Protocol = SolsaVel.Define.Enum.ProtocolType.EtherCAT,
                     PortId = (int)port.Port
-                });
+                }, true);
             else if (item is DiagramShape_RE re)
                 base.UpdateFocus(new()
                 {
                     NodeId = re.NodeId,
-                    Protocol = SolsaVel.ProjectFile.V0008.ProtocolType.EtherCAT
-                });
+                    Protocol = SolsaVel.Define.Enum.ProtocolType.EtherCAT
+                }, true);
             else if (item is DiagramShape_Module module)
             {
                 // Focus is only reported for a module shape placed inside a
@@ -172,11 +170,11 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                     {
                         NodeId = movement.NodeId,
                         ModuleId = movement.ModuleId,
-                        Protocol = SolsaVel.ProjectFile.V0008.ProtocolType.EtherCAT
-                    });
+                        Protocol = SolsaVel.Define.Enum.ProtocolType.EtherCAT
+                    }, true);
             }
             else
-                base.UpdateFocus(null);
+                base.UpdateFocus(null, true);
         }
         #endregion
 
@@ -359,7 +357,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 
                 // Draw Master
                 {
-                    var area_master = new Struct.Area_Master(this.Network.MasterNode, scopeContainer);
+                    var area_master = new UiComponent.Struct.Area_Master(this.Network.MasterNode, scopeContainer);
                     var shape_node = _diagramContainerNodeCacheList.FirstOrDefault(x => x.NodeId == this.Network.MasterNode.Id && x is DiagramContainer_Node_Master);
                     if (shape_node is null)
                     {
@@ -379,7 +377,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                     if (connectTo is not null)
                     {
                         var node_child = CreateEcatDiagramContainer(connectTo.Node as NodeInfo_ECAT_DeviceBase);
-                        var group_node = new Struct.Group(scopeContainer, area_master);
+                        var group_node = new UiComponent.Struct.Group(scopeContainer, area_master);
                         area_master.AddGroup(group_node);
                         group_node.AddNode(node_child);
                         StackFuncAddNode(node_child, group_node);
@@ -403,14 +401,14 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                         (shape_nonFixHCHeader as DiagramContainer_Node_NonFixedHcHeader)
                             .ChangeHcId(nonFixHCId);
                     }
-                    var area_nonFixHC = new Struct.Area_NonFixedHC(nonFixHCMaster, nonFixHCId, scopeContainer);
+                    var area_nonFixHC = new UiComponent.Struct.Area_NonFixedHC(nonFixHCMaster, nonFixHCId, scopeContainer);
                     area_nonFixHC.AddMainNode(shape_nonFixHCHeader);
                     scopeContainer.AddArea(area_nonFixHC);
 
                     // The chain after each hot-connect master is added with a third argument of
                     // false, unlike the master chain.
                     var node_child = CreateEcatDiagramContainer(nonFixHCMaster);
-                    var group_node = new Struct.Group(scopeContainer, area_nonFixHC);
+                    var group_node = new UiComponent.Struct.Group(scopeContainer, area_nonFixHC);
                     group_node.AddNode(node_child);
                     area_nonFixHC.AddGroup(group_node);
                     StackFuncAddNode(node_child, group_node, false);
@@ -434,11 +432,11 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                     var lists = new List<List<int>>();
                     for (var i = 0; i < scopeContainer.AreaList.Count; i++)
                     {
-                        if (scopeContainer.AreaList[i] is Struct.Area_NonFixedHC)
+                        if (scopeContainer.AreaList[i] is UiComponent.Struct.Area_NonFixedHC)
                         {
                             lists.Add(new List<int> { i });
                         }
-                        else if (scopeContainer.AreaList[i] is Struct.Area_RE && lists.Any())
+                        else if (scopeContainer.AreaList[i] is UiComponent.Struct.Area_RE && lists.Any())
                         {
                             lists.Last().Add(i);
                         }
@@ -505,7 +503,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
             // adds one before calling this.
             DrawConnection(GetScopeContainer()
                 .AreaList
-                .OfType<Struct.Area_Master>()
+                .OfType<UiComponent.Struct.Area_Master>()
                 .FirstOrDefault()
                 .GetFirstNode(), isDisableAllSlaves, isUnkownMasterDevice);
             DrawNonFixedHotConnectGroupConnection(isDisableAllSlaves);

@@ -62,7 +62,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                         this.diagramControl.SelectItem(nextNodeContainer);
                     }
                 }
-                else if (port == SolsaVel.ProjectFile.V0008.Port.Port0)
+                else if (port == SolsaVel.ProjectFile.V0008.Port.A)
                 {
                     // Moving left from an unconnected Port0 goes to this node's hot-connect header
                     // when it has one, otherwise to the master, so Left always lands somewhere
@@ -152,20 +152,20 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 {
                     if (portPosition1 == DiagramPortHelper.PortPosition.Right_Center)
                     {
-                        FocusNextNodeContainer(currentNodeContainer, SolsaVel.ProjectFile.V0008.Port.Port1);
+                        FocusNextNodeContainer(currentNodeContainer, SolsaVel.ProjectFile.V0008.Port.B);
                     }
                     else if (portPosition2 == DiagramPortHelper.PortPosition.Right_Center)
                     {
-                        FocusNextNodeContainer(currentNodeContainer, SolsaVel.ProjectFile.V0008.Port.Port2);
+                        FocusNextNodeContainer(currentNodeContainer, SolsaVel.ProjectFile.V0008.Port.C);
                     }
                     else if (portPosition3 == DiagramPortHelper.PortPosition.Right_Center)
                     {
-                        FocusNextNodeContainer(currentNodeContainer, SolsaVel.ProjectFile.V0008.Port.Port3);
+                        FocusNextNodeContainer(currentNodeContainer, SolsaVel.ProjectFile.V0008.Port.D);
                     }
                 }
                 else if (direction == Keys.Left)
                 {
-                    FocusNextNodeContainer(currentNodeContainer, SolsaVel.ProjectFile.V0008.Port.Port0);
+                    FocusNextNodeContainer(currentNodeContainer, SolsaVel.ProjectFile.V0008.Port.A);
                 }
                 else if (direction == Keys.Up)
                 {

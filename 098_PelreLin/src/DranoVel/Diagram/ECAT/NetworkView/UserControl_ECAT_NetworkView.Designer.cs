@@ -12,14 +12,10 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 using SolsaVel.Common.Utility;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraDiagram.Utils;
 using DevExpress.XtraEditors;
-using DevExpress.XtraWaitForm;
 using DevExpress.XtraEditors.Container;
 using DevExpress.XtraGrid.Views.Base;
 using SolsaVel.Common.Interface;
-using DevExpress.Diagram.Core.Layout.Native;
-using DevExpress.XtraDiagram.Layout;
 
 namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 {

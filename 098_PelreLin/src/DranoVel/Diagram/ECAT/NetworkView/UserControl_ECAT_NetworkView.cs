@@ -1,12 +1,9 @@
 using PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage;
-using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Interface;
 using PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent;
-using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Util;
 using PelreLin.DranoVel.Network.EtherCAT;
 using PelreLin.DranoVel.Network.EtherCAT.Communication;
 using Obledex.Diagram.Base.NetworkView;
 using Obledex.Diagram.Shared;
-using Obledex.Diagram.Shared.CustomEvent;
 using Obledex.Diagram.Shared.Diagram;
 using Obledex.Diagram;
 using SolsaVel.Common.CustomUI;
@@ -22,7 +19,6 @@ using SolsaVel.Network;
 using SolsaVel.ProjectFile.V0008;
 using DevExpress.Diagram.Core;
 using DevExpress.Diagram.Core.Native;
-using DevExpress.Diagram.Core.OptionsBehavior;
 using DevExpress.XtraBars;
 using DevExpress.XtraDiagram;
 using KdTree;
@@ -44,9 +40,9 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 {
     public sealed partial class UserControl_ECAT_NetworkView : NetworkViewBase, ICaption
     {
-        public override UiState UiState { get; protected set; } = UiState.OFFLINE;
+        public override UiState UiState { get; protected set; } = UiState.Offline;
 
-        public override ProtocolType ProtocolType => ProtocolType.ECAT;
+        public override ProtocolType ProtocolType => ProtocolType.EtherCAT;
 
         public override DiagramView DiagramView => DiagramView.Map;
 
@@ -273,7 +269,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
         /// </summary>
         public override bool CanClose()
         {
-            return this.UiState == UiState.OFFLINE;
+            return this.UiState == UiState.Offline;
         }
 
         public override void ShowEditAreaFocusPage(EditAreaInnerTab innerTab)
@@ -346,7 +342,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 // online lights even if the other nodes held another state.
                 if (this.Network.Nodes.OfType<NodeInfo_ECAT_Base>().FirstOrDefault().ModuleState == EcatModuleState.OP)
                 {
-                    this.SetUiState(UiState.ONLINE);
+                    this.SetUiState(UiState.Online, true);
 
                     this.diagramControl.Items.Add(new DiagramContainer_OnlinePrompt());
 
@@ -395,7 +391,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 this.CurrentFocus.FunctionCardPhysicalPortId = null;
                 this.CurrentFocus.PortId = null;
                 this.CurrentFocus.NodeId = Guid.Empty;
-                this.CurrentFocus.Protocol = ProtocolType.ECAT;
+                this.CurrentFocus.Protocol = ProtocolType.EtherCAT;
 
                 base.UpdateFocus(new BuildingBlock(this.CurrentFocus), raiseNotify);
                 return;
@@ -430,7 +426,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
        
         public override bool Online()
         {
-            this.SetUiState(UiState.ONLINE);
+            this.SetUiState(UiState.Online, true);
 
             // Take a copy of the focus first, because UpdateFocus(null, ...) below resets the
             // fields of CurrentFocus in place.
@@ -474,7 +470,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 
         public override void Offline()
         {
-            this.SetUiState(UiState.OFFLINE);
+            this.SetUiState(UiState.Offline, true);
 
             try
             {

@@ -21,6 +21,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
     using static SolsaVel.Common.CustomUI.MyRestrictMessageBox;
     using CustomUI = SolsaVel.Common.CustomUI;
     using Language = SolsaVel.Language;
+    using Message = SolsaVel.Language.Message;
 
     /// <summary>
     /// Panel listing the process-data mapping of the master or of one device. Symbols and comments

@@ -1,7 +1,6 @@
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.CustomUI.Appearance;
 using SolsaVel.Common.Utility;
-using SolsaVel.Common.Utility.UserControls;
 using PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.EditValue;
 using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Properties;
 using PelreLin.DranoVel.Network.EtherCAT;
@@ -660,11 +659,11 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                     }
 
                     string accessStr = string.Empty;
-                    if (ParameterInfo.FlagAccess == SolsaVel.Common.Interface.DescriptionFile.ESI.AccessType.Read)
+                    if (ParameterInfo.FlagAccess == SolsaVel.Common.Interface.DescriptionFile.ESI.AccessType.RO)
                     {
                         accessStr = "(RO)";
                     }
-                    else if (ParameterInfo.FlagAccess == SolsaVel.Common.Interface.DescriptionFile.ESI.AccessType.Write)
+                    else if (ParameterInfo.FlagAccess == SolsaVel.Common.Interface.DescriptionFile.ESI.AccessType.WO)
                     {
                         accessStr = "(WO)";
                     }
@@ -891,8 +890,8 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 }
             }
 
-            public bool IsReadOnly => ParameterInfo.FlagAccess == SolsaVel.Common.Interface.DescriptionFile.ESI.AccessType.Read;
-            public bool IsWriteOnly => ParameterInfo.FlagAccess == SolsaVel.Common.Interface.DescriptionFile.ESI.AccessType.Write;
+            public bool IsReadOnly => ParameterInfo.FlagAccess == SolsaVel.Common.Interface.DescriptionFile.ESI.AccessType.RO;
+            public bool IsWriteOnly => ParameterInfo.FlagAccess == SolsaVel.Common.Interface.DescriptionFile.ESI.AccessType.WO;
             public bool IsEditedValue
             {
                 get

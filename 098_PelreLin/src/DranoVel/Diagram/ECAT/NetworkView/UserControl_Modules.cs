@@ -10,7 +10,6 @@ using PelreLin.DranoVel.Network.EtherCAT;
 using DevExpress.Utils;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
-using DevExpress.XtraTreeList.Data;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.CustomUI.Appearance;
 using SolsaVel.Common.Logger;
@@ -283,7 +282,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                     var slotNodeStr = $"[{slotNode.ModuleName} ({slotNode.ModuleIdent})]";
                     var moduleNodeStr = $"[{moduleNode.Name} ({moduleNode.ModuleIdent})]";
                     var msg = string.Format(Message.ReplaceModuleConfrim, slotNodeStr, moduleNodeStr);
-                    if (MyRestrictMessageBox.ShowDialog(msg, Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) != DialogResult.Yes)
+                    if (MyRestrictMessageBox.ShowDialog(msg, SolsaVel.Language.Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) != DialogResult.Yes)
                     {
                         return;
                     }
@@ -316,7 +315,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
             {
                 // Close the splash before the error dialog so the splash does not cover it.
                 MySplashScreenManager.CloseForm();
-                MyRestrictMessageBox.ShowDialog(result.ErrorMessage, Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(result.ErrorMessage, SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 return;
             }
 
@@ -368,7 +367,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 var removeModuleCommand = string.Format(Message.RemoveModule, slotNode.Slots);
                 var removePdoWarning = Message.ECAT_PDO_REMOVE_WARNING;
                 var msg = $"{removeModuleCommand}{Environment.NewLine}{removePdoWarning}";
-                if (MyRestrictMessageBox.ShowDialog(this, msg, Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) != DialogResult.Yes)
+                if (MyRestrictMessageBox.ShowDialog(this, msg, SolsaVel.Language.Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) != DialogResult.Yes)
                 {
                     return;
                 }

@@ -1,13 +1,13 @@
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.Utility.Error;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.Utility.Error;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-namespace PelreLin.DIAStudio.IspProgramming.Checker.Tag
+namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
 {
     /// <summary>
     /// Bundles one variable sheet row with the type lists and project needed to check it.

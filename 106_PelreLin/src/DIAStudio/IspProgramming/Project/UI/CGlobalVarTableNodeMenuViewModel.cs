@@ -4,24 +4,24 @@ using System.Linq;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 
-using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Compilation.Function.Allocation;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Programming.Compilation.Function.Allocation;
 using PelreLin.DIAStudio.Programming.Compilation.View;
 using PelreLin.DIAStudio.Programming.Compilation.ViewModel;
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.Function.Csv;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.Function.Csv;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 
-namespace PelreLin.DIAStudio.IspProgramming.Project.UI
+namespace PelreLin.DranoVel.IspProgramming.Project.UI
 {
     /// <summary>
     /// Context menu for the shared variable table node. Edit actions are disabled whenever the
@@ -267,7 +267,7 @@ namespace PelreLin.DIAStudio.IspProgramming.Project.UI
 
         private bool CanEdit()
         {
-            return !deviceInfoObject.CanNotEdit && !(node.VarWorkSheetData is PelreLin.DIAStudio.Programming.Project.VariableWorkSheet.CanOpenGlobalVarWorkSheet);
+            return !deviceInfoObject.CanNotEdit && !(node.VarWorkSheetData is PelreLin.DranoVel.Programming.Project.VariableWorkSheet.CanOpenGlobalVarWorkSheet);
         }
 
         private void PasteOperation()

@@ -1,9 +1,9 @@
-using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Compilation.Function.Allocation;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Programming.Compilation.Function.Allocation;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
 
-namespace PelreLin.DIAStudio.IspProgramming.Project.UI
+namespace PelreLin.DranoVel.IspProgramming.Project.UI
 {
     /// <summary>
     /// Global variable tree node manager for this programming module. It keeps the allocation

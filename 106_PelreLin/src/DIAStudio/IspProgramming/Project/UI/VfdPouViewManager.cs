@@ -1,15 +1,15 @@
-using PelreLin.DIAStudio.IntelliSense.Function;
-using PelreLin.DIAStudio.Programming.Address.View.Function;
-using PelreLin.DIAStudio.Programming.Library.Function;
-using PelreLin.DIAStudio.Programming.LibraryUI.InstructionWizard;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor;
-using PelreLin.DIAStudio.Programming.Project.UI.ViewManager;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Security.Models;
+using PelreLin.DranoVel.IntelliSense.Function;
+using PelreLin.DranoVel.Programming.Address.View.Function;
+using PelreLin.DranoVel.Programming.Library.Function;
+using PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
+using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Security.Models;
 
-namespace PelreLin.DIAStudio.IspProgramming.Project.UI
+namespace PelreLin.DranoVel.IspProgramming.Project.UI
 {
     /// <summary>
     /// Code view manager for drive projects. It adds only the IsVfdLibrary flag on top of

@@ -1,17 +1,17 @@
-using PelreLin.DIAStudio.IspProgramming.Project;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.Option;
-using PelreLin.DIAStudio.Programming.Utility.Language;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.IspProgramming.Project;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.Option;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.Programming.Converter.ISP
+namespace PelreLin.DranoVel.Programming.Converter.ISP
 {
     [Export(typeof(ActionListParser))]
     public class ActionListParser
@@ -97,7 +97,7 @@ namespace PelreLin.DIAStudio.Programming.Converter.ISP
             var pouLable = EnumHelper.GetKey(pouInfo.PouType);
             UIFrameworkManager.LanguageManager.GetString(pouLable);
             var location = UIFrameworkManager.LanguageManager.GetString("BOP_MigrateProject") + "[" + UIFrameworkManager.LanguageManager.GetString("PRG_Actions") + "]";
-            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.MigrationError, ErrorListItemType.Warning, error, location, this.DeviceName);
+            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Build, ErrorListItemType.Warning, error, location, this.DeviceName, string.Empty);
         }
 
         /// <summary>

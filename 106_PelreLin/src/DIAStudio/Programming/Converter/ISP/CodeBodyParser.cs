@@ -1,10 +1,10 @@
-using PelreLin.DIAStudio.IspProgramming.Project;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.IspProgramming.Project;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using SolsaVel.Programming.CFC;
 using System.ComponentModel.Composition;
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.Programming.Converter.ISP
+namespace PelreLin.DranoVel.Programming.Converter.ISP
 {
     [Export(typeof(CodeBodyParser))]
     public class CodeBodyParser

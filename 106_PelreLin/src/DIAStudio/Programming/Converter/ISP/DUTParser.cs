@@ -1,14 +1,14 @@
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Type;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility;
 
-namespace PelreLin.DIAStudio.Programming.Converter.ISP
+namespace PelreLin.DranoVel.Programming.Converter.ISP
 {
     [Export(typeof(DUTParser))]
     public class DUTParser

@@ -3,19 +3,19 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Project.GraphObject;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.Common;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.LD;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.FBD;
-using PelreLin.DIAStudio.Programming.Utility.Conversion;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Project.GraphObject;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
+using PelreLin.DranoVel.Programming.Project.GraphObject.LD;
+using PelreLin.DranoVel.Programming.Project.GraphObject.FBD;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Programming.Utility.Xml;
 
-namespace PelreLin.DIAStudio.Programming.Converter.ISP
+namespace PelreLin.DranoVel.Programming.Converter.ISP
 {
     /// <summary>
     /// Exported through MEF. One instance keeps its LocalIdManager and a lazily created code reader
@@ -181,7 +181,7 @@ namespace PelreLin.DIAStudio.Programming.Converter.ISP
                     // it and two after it.
                     network.RootLink.RemoveRange(curIdx, 4);
 
-                        network.RootLink.Insert(curIdx, new RegionLogicCommand(localIdManager.GetLocalId(), RegionLogicCommandType.INV));
+                        network.RootLink.Insert(curIdx, new RegionLogicCommand(localIdManager.GetLocalId(), RegionLogicCommandType.inv));
                 }
             }
         }
@@ -272,14 +272,14 @@ namespace PelreLin.DIAStudio.Programming.Converter.ISP
                         yield return new Contact(localIdManager.GetLocalId())
                         {
                             Variable = ldNode.Element("DEV_NAME").Value,
-                            EdgeModifier = EdgeModifierType.Falling
+                            EdgeModifier = EdgeModifierType.falling
                         };
                         break;
                     case LDNodeType.CT04:
                         yield return new Contact(localIdManager.GetLocalId())
                         {
                             Variable = ldNode.Element("DEV_NAME").Value,
-                            EdgeModifier = EdgeModifierType.Rising
+                            EdgeModifier = EdgeModifierType.rising
                         };
                         //LDNodeType.CT05 : ISP app 에서 rising edge contact
                         //LDNodeType.CT06 : ISP app 에서 falling edge contact
@@ -288,7 +288,7 @@ namespace PelreLin.DIAStudio.Programming.Converter.ISP
                         yield return new Contact(localIdManager.GetLocalId())
                         {
                             Variable = ldNode.Element("DEV_NAME").Value,
-                            EdgeModifier = EdgeModifierType.IspRising
+                            EdgeModifier = EdgeModifierType.inverse_rising
                         };
 
                         break;
@@ -296,7 +296,7 @@ namespace PelreLin.DIAStudio.Programming.Converter.ISP
                         yield return new Contact(localIdManager.GetLocalId())
                         {
                             Variable = ldNode.Element("DEV_NAME").Value,
-                            EdgeModifier = EdgeModifierType.IspFalling
+                            EdgeModifier = EdgeModifierType.inverse_falling
                         };
 
                         break;
@@ -317,14 +317,14 @@ namespace PelreLin.DIAStudio.Programming.Converter.ISP
                         yield return new Coil(localIdManager.GetLocalId())
                         {
                             Variable = ldNode.Element("DEV_NAME").Value,
-                            StorageModifier = StorageModifierType.Reset
+                            StorageModifier = StorageModifierType.reset
                         };
                         break;
                     case LDNodeType.COIS:
                         yield return new Coil(localIdManager.GetLocalId())
                         {
                             Variable = ldNode.Element("DEV_NAME").Value,
-                            StorageModifier = StorageModifierType.Set
+                            StorageModifier = StorageModifierType.set
                         };
                         break;
                     case LDNodeType.NULL:
@@ -336,17 +336,17 @@ namespace PelreLin.DIAStudio.Programming.Converter.ISP
                     // LNK_C and LNK_L give the macro's column and row counts. They are required
                     // for LD and MPS macros but not for FB macros.
                     case LDNodeType.MACRO:                                                 
-                        yield return new Macro(MacroType.LD)
+                        yield return new Macro(MacroType.normal)
                         {
                             ColumnCount = Convert.ToInt32(ldNode.Element("LNK_C").Value),
                             RowCount = Convert.ToInt32(ldNode.Element("LNK_L").Value)
                         };
                         break;
                     case LDNodeType.FBMACRO:
-                        yield return new Macro(MacroType.FB);
+                        yield return new Macro(MacroType.fb);
                         break;
                     case LDNodeType.MPSMACRO:
-                        yield return new Macro(MacroType.MPS)
+                        yield return new Macro(MacroType.mps)
                         {
                             ColumnCount = Convert.ToInt32(ldNode.Element("LNK_C").Value),
                             RowCount = Convert.ToInt32(ldNode.Element("LNK_L").Value)
@@ -366,7 +366,7 @@ namespace PelreLin.DIAStudio.Programming.Converter.ISP
                                     // A decimal comma is turned into a point only when the result
                                     // is a valid IEC floating-point literal. For example, "1,5"
                                     // becomes "1.5", while "A,B" stays unchanged.
-                                    if (vString.Contains(",") && vString.Replace(",", ".").IsIecFloatingPoint())
+                                    if (vString.Contains(",") && Utilities.IsIecFloatingPoint(vString.Replace(",", ".")))
                                     {
                                         vString = vString.Replace(",", ".");
                                     }
@@ -387,7 +387,7 @@ namespace PelreLin.DIAStudio.Programming.Converter.ISP
                                 {
                                     // Uses the same decimal-comma rule as the input variables
                                     // above.
-                                    if (vString.Contains(",") && vString.Replace(",", ".").IsIecFloatingPoint())
+                                    if (vString.Contains(",") && Utilities.IsIecFloatingPoint(vString.Replace(",", ".")))
                                     {
                                         vString = vString.Replace(",", ".");
                                     }
@@ -398,19 +398,19 @@ namespace PelreLin.DIAStudio.Programming.Converter.ISP
                         yield return outVMacro;
                         break;
                     case LDNodeType.NP:
-                        yield return new RegionLogicCommand(localIdManager.GetLocalId(), RegionLogicCommandType.NP);
+                        yield return new RegionLogicCommand(localIdManager.GetLocalId(), RegionLogicCommandType.np);
                         break;
                     case LDNodeType.PN:
-                        yield return new RegionLogicCommand(localIdManager.GetLocalId(), RegionLogicCommandType.PN);
+                        yield return new RegionLogicCommand(localIdManager.GetLocalId(), RegionLogicCommandType.pn);
                         break;
                     case LDNodeType.FBNP:
-                        yield return new RegionLogicCommand(localIdManager.GetLocalId(), RegionLogicCommandType.FBNP) { Variable = ldNode.Element("DEV_NAME").Value};
+                        yield return new RegionLogicCommand(localIdManager.GetLocalId(), RegionLogicCommandType.fb_np) { Variable = ldNode.Element("DEV_NAME").Value};
                         break;
                     case LDNodeType.FBPN:
-                        yield return new RegionLogicCommand(localIdManager.GetLocalId(), RegionLogicCommandType.FBPN) { Variable = ldNode.Element("DEV_NAME").Value };
+                        yield return new RegionLogicCommand(localIdManager.GetLocalId(), RegionLogicCommandType.fb_pn) { Variable = ldNode.Element("DEV_NAME").Value };
                         break;
                     case LDNodeType.INV:
-                        yield return new RegionLogicCommand(localIdManager.GetLocalId(), RegionLogicCommandType.INV);
+                        yield return new RegionLogicCommand(localIdManager.GetLocalId(), RegionLogicCommandType.inv);
                         break;
                     case LDNodeType.FBLK:
                         yield return new Block(localIdManager.GetLocalId(), ldNode.Element("SYMB").Value) 

@@ -1,15 +1,13 @@
-using PelreLin.DIAStudio.Programming.Project.GraphObject;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.Common;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.Element;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.LD;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.SFC;
-using PelreLin.DIAStudio.Programming.Project.ObjectModel;
-using PelreLin.DIAStudio.Programming.Project.ObjectModel.SFC;
+using PelreLin.DranoVel.Programming.Project.GraphObject;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
+using PelreLin.DranoVel.Programming.Project.GraphObject.LD;
+using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 
-namespace PelreLin.DIAStudio.Programming.Converter.ISP
+namespace PelreLin.DranoVel.Programming.Converter.ISP
 {
     public partial class SFCParser
     {

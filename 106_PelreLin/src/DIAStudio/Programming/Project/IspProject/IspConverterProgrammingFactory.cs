@@ -1,12 +1,12 @@
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.Utility.Language;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.Utility.Language;
 using SolsaVel.Programming.CFC;
 
-namespace PelreLin.DIAStudio.Programming.Project.IspProject
+namespace PelreLin.DranoVel.Programming.Project.IspProject
 {
     /// <summary>
     /// One shared instance is exported through MEF, so every importer receives the same factory.

@@ -174,7 +174,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
 
                 ErrorListItem errorListItem = new ErrorListItem()
                 {
-                    CompilerType = ErrorListType.Programming,
+                    CompilerType = ErrorListType.Build,
                     ItemType = ErrorListItemType.Error,
                     Description = description,
                     Program = program,
@@ -207,7 +207,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
         {
             UIFrameworkManager.ErrorListManager.ClearItems();
             UIFrameworkManager.ErrorListManager.AddRange(errorList);
-            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Programming);
+            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
             var varName = variable.Name;
             VarNameChecker varNameChecker = new VarNameChecker(info.Project);
 
-            if (!string.IsNullOrEmpty(ValidationNameHelper.GetNameError(varName, ValidationNameHelper.NamingStandardType.IEC61131_3)))
+            if (!string.IsNullOrEmpty(ValidationNameHelper.GetNameError(varName)))
             {
                 isValidName = false;
             }

@@ -2,6 +2,7 @@
 
 using PelreLin.DranoVel.IspProgramming.Project;
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Checker.Tag;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Type;
@@ -111,7 +112,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
                             }
 
                             // Get the bit address list of variable.
-                            List<string> replacedAddressList = createdAddressing.GetRangeAddress(count: size, unit: SizeUnit.Bit).ToList();
+                            List<string> replacedAddressList = createdAddressing.GetRangeAddress(count: size, unit: SizeUnit.X).ToList();
 
                             for (int i = 0; i < replacedAddressList.Count; i++)
                             {
@@ -134,7 +135,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
                         {
                             // Non-bool types use as many consecutive words as the type size, so
                             // overlaps between multi-word variables are found word by word.
-                            IEnumerable<string> replacedAddressList = createdAddressing.GetRangeAddress(count: size, unit: SizeUnit.Word);
+                            IEnumerable<string> replacedAddressList = createdAddressing.GetRangeAddress(count: size, unit: SizeUnit.W);
 
                             CacheAddressUsage(replacedAddressList, new VarInfo() { Name = variable.Name, Address = variable.Address, WorkSheetName = varWorkSheet.Name, line = line });
                         }
@@ -191,7 +192,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
 
                 foreach (VarInfo info in dupList)
                 {
-                    SourceType type = SourceType.PouVariable;
+                    SourceType type = SourceType.LocalVar;
                     // A sheet name that matches a global sheet is reported as a global variable,
                     // and any other name as a POU variable.
                     if (project.GlobalVarManager.IsVarWorkSheetExist(info.WorkSheetName))

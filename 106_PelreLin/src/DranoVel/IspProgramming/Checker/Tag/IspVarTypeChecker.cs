@@ -1,6 +1,7 @@
 using System;
 
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Checker.Tag;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
@@ -176,7 +177,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
                         // elementary type not listed in this chain reaches the final false.
                         return (addressing.Location == "T" || addressing.Location == "ST");
                     }
-                    else if (eleType.DataType == ElementaryDataType.CTR)
+                    else if (eleType.DataType == ElementaryDataType.COUNTER)
                     {
                         return (addressing.Location == "C" || addressing.Location == "HC");
                     }
@@ -351,7 +352,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
                             // TIME arrays take only T or ST, and CTR arrays only C or HC.
                             return (addressing.Location == "T" || addressing.Location == "ST");
                         }
-                        else if (eleType.DataType == ElementaryDataType.CTR)
+                        else if (eleType.DataType == ElementaryDataType.COUNTER)
                         {
                             return (addressing.Location == "C" || addressing.Location == "HC");
                         }
@@ -500,7 +501,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
             // Areas addressed by bit (None, BitUnit, BitImdiate) must carry no decimal place. Word
             // areas need a bit position instead: any non-empty one for a single BOOL, and exactly
             // "0" for a BOOL array, so the array starts at bit 0 of a word.
-            if (addressInfo.SizeUnit == SizeUnit.None || addressInfo.SizeUnit == SizeUnit.BitUnit
+            if (addressInfo.SizeUnit == SizeUnit.None || addressInfo.SizeUnit == SizeUnit.X
                 || addressInfo.SizeUnit == SizeUnit.BitImdiate)
             {
                 // Bit areas address single bits directly, so any decimal place is refused.
@@ -531,7 +532,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
         {
             // Non-BOOL types need a word-unit or bit-unit area and must not carry a decimal place.
             // BitUnit is therefore accepted both here and in CheckBoolSizeUnit.
-            return ((addressInfo.SizeUnit == SizeUnit.WordUnit || addressInfo.SizeUnit == SizeUnit.BitUnit)
+            return ((addressInfo.SizeUnit == SizeUnit.W || addressInfo.SizeUnit == SizeUnit.X)
                 && address.DecimalPlaceValue == string.Empty);
         }
         #endregion

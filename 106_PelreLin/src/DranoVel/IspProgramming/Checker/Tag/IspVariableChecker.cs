@@ -63,7 +63,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
                 ObservableCollection<BaseType> variableBaseTypeList;
                 // LD_SEQ programs take the SFC base type list, so step-related types can be
                 // allowed there and not in other programs.
-                if (pou.CodeLanguage == ProgrammingLanguage.LD_SEQ) // 確認是否為SFC
+                if (pou.CodeLanguage == ProgrammingLanguage.SFC) // 確認是否為SFC
                 {
                     variableBaseTypeList = VariableOption.GetSfcBaseTypeList;
                 }
@@ -106,11 +106,11 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
                 ObservableCollection<BaseType> variableBaseTypeList;
                 // Input and output share one allowed type list, InOut has its own, and every other
                 // class (local and so on) falls back to the general FB list.
-                if (variable.VariableClass == VarScope.Input || variable.VariableClass == VarScope.Output)
+                if (variable.VariableClass == VarScope.VAR_INPUT || variable.VariableClass == VarScope.VAR_OUTPUT)
                 {
                     variableBaseTypeList = VariableOption.GetVarInputOutputBaseTypeList;
                 }
-                else if (variable.VariableClass == VarScope.InOut)
+                else if (variable.VariableClass == VarScope.VAR_IN_OUT)
                 {
                     variableBaseTypeList = VariableOption.GetVarInOutBaseTypeList;
                 }
@@ -336,7 +336,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
             // A variable sharing a name with a transition in any LD_SEQ program is rejected. A
             // missing project, POU manager or transition manager counts as no clash rather than an
             // error.
-            if (project?.PouManager?.GetProgramPouList().FirstOrDefault(p => p.CodeLanguage == ProgrammingLanguage.LD_SEQ &&
+            if (project?.PouManager?.GetProgramPouList().FirstOrDefault(p => p.CodeLanguage == ProgrammingLanguage.SFC &&
                                                                             (p.TransitionManager?.IsTransitionExist(variableName) ?? false)) != null)
             {
                 varCheckInfo.AddErrorMessage(language.GetString("PRG_E_CHK_WRONG_IDENTIFIER_DECLARE_14"), "0500.0050", ErrorListItemType.Error);
@@ -409,7 +409,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
                         return;
                     }
 
-                    if (varCheckInfo.Variable.VariableQualifiers.Contains(VarQualifier.Retain))
+                    if (varCheckInfo.Variable.VariableQualifiers.Contains(VarQualifier.RETAIN))
                     {
                         // The list is copied so that adding CT or TIOB does not change the shared
                         // option list.
@@ -418,11 +418,11 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
                         // register list includes "C" or "T" respectively.
                         if (VariableOption.GetRetainRegisterSupportList.Contains("C"))
                         {
-                            retainBaseTypeList.Add(new ElementaryType(ElementaryDataType.CT));
+                            retainBaseTypeList.Add(new ElementaryType(ElementaryDataType.COUNTER));
                         }
                         if (VariableOption.GetRetainRegisterSupportList.Contains("T"))
                         {
-                            retainBaseTypeList.Add(new ElementaryType(ElementaryDataType.TIOB));
+                            retainBaseTypeList.Add(new ElementaryType(ElementaryDataType.TIMER));
                         }
                         if (!retainBaseTypeList.Contains(varCheckInfo.Variable.DataType))
                         {
@@ -461,7 +461,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
                     varCheckInfo.AddErrorMessage(language.GetString("PRG_E_Var_TypeIsNotDefined") + ": " + derivedType.Name, "0500.1002", ErrorListItemType.Error);
                 }
 
-                if (varCheckInfo.Variable.VariableQualifiers.Contains(VarQualifier.Retain))
+                if (varCheckInfo.Variable.VariableQualifiers.Contains(VarQualifier.RETAIN))
                 {
                     if (varCheckInfo.Project.PouManager.IsFbDerivedType(derivedType))
                     {
@@ -543,7 +543,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
                 }
 
                 //檢查元素資料類型
-                if (varCheckInfo.Variable.VariableQualifiers.Contains(VarQualifier.Retain))
+                if (varCheckInfo.Variable.VariableQualifiers.Contains(VarQualifier.RETAIN))
                 {
                     // Retained arrays of derived elements must be struct or union. Other derived
                     // elements, such as FB instances, are rejected.
@@ -560,11 +560,11 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
                         ObservableCollection<BaseType> retainBaseTypeList = new ObservableCollection<BaseType>(VariableOption.GetRatainTypeSupportList);
                         if (VariableOption.GetRetainRegisterSupportList.Contains("C"))
                         {
-                            retainBaseTypeList.Add(new ElementaryType(ElementaryDataType.CT));
+                            retainBaseTypeList.Add(new ElementaryType(ElementaryDataType.COUNTER));
                         }
                         if (VariableOption.GetRetainRegisterSupportList.Contains("T"))
                         {
-                            retainBaseTypeList.Add(new ElementaryType(ElementaryDataType.TIOB));
+                            retainBaseTypeList.Add(new ElementaryType(ElementaryDataType.TIMER));
                         }
                         if (!retainBaseTypeList.Contains(arrayType.BaseType))
                         {
@@ -725,7 +725,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
             // This is true when the type is a DerivedType. Local FB instances are allowed, while
             // FB types declared as input, output or in-out are rejected.
             if ((varCheckInfo.Variable.DataType as DerivedType == null) == false
-               && varCheckInfo.Variable.VariableClass != VarScope.Local)
+               && varCheckInfo.Variable.VariableClass != VarScope.VAR)
             {
                 DerivedType derivedType = (varCheckInfo.Variable.DataType as DerivedType);
                 if (varCheckInfo.Project.PouManager.IsFbDerivedType(derivedType))

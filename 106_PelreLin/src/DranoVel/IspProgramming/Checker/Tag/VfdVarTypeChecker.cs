@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Checker.Tag;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
@@ -145,9 +146,9 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
         /// </summary>
         private bool CheckBoolSizeUnit(AddressInfo addressInfo, Addressing address, BaseType dataType)
         {
-            if (addressInfo.SizeUnit == SizeUnit.BIT
-                || addressInfo.SizeUnit == SizeUnit.BYTE
-                || addressInfo.SizeUnit == SizeUnit.WORD) // bool数组时，无单元格类型时地址值可为0或空
+            if (addressInfo.SizeUnit == SizeUnit.X
+                || addressInfo.SizeUnit == SizeUnit.B
+                || addressInfo.SizeUnit == SizeUnit.W) // bool数组时，无单元格类型时地址值可为0或空
             {
                 return address.DecimalPlaceValue == string.Empty;
             }
@@ -167,7 +168,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
         private bool CheckSizeUnit(AddressInfo addressInfo, Addressing address)
         {
             // Integers need a one-word or byte unit and must have no decimal part.
-            return (addressInfo.SizeUnit == SizeUnit.ONEWORD || addressInfo.SizeUnit == SizeUnit.BYTE) && address.DecimalPlaceValue == string.Empty;
+            return (addressInfo.SizeUnit == SizeUnit.W || addressInfo.SizeUnit == SizeUnit.B) && address.DecimalPlaceValue == string.Empty;
         }
     }
 }

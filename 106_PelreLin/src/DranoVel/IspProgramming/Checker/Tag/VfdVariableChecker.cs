@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Programming.Project.UI.Helper;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -109,7 +108,7 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Tag
                 {
                     _baseTypeList = VariableOption.GetVarInputOutputBaseTypeList;
                 }
-                else if (variable.VariableClass == VarScope.VAR_INOUT)
+                else if (variable.VariableClass == VarScope.VAR_IN_OUT)
                 {
                     _baseTypeList = VariableOption.GetVarInOutBaseTypeList;
                 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using PelreLin.DranoVel.Core.DependencyInjection;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Project;
@@ -17,7 +16,7 @@ namespace PelreLin.DranoVel.Programming.Checker.Dut
 {
     public class AsDutSemanticAnalyzer: DutSemanticAnalyzerBase
     {
-        public AsDutSemanticAnalyzer(KeyWordManager keyWordManager, IEnumerable<BaseType> typeList, Tag.Parser.VarTypeParser varTypeParser, Range stringTypeLengthRange) 
+        public AsDutSemanticAnalyzer(KeyWordManager keyWordManager, IEnumerable<BaseType> typeList, DranoVel.Tag.Parser.VarTypeParser varTypeParser, Range stringTypeLengthRange) 
             :base(keyWordManager, typeList, varTypeParser, stringTypeLengthRange)
         {}
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
-using PelreLin.DranoVel.Programming.Converter.XmlExtension;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using PelreLin.DranoVel.Tag;
@@ -226,7 +225,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             List<string> strs = varContent.Split(';').ToList<string>();
             string str = strs.ElementAt<string>(1);
             BaseType varType = this.varTypeParser.GetVarType(str);
-            Variable variable = new Variable(name, varType);
+            Variable variable = new Variable(name, varType, VarScope.VAR_GLOBAL);
             if (isRetained)
             {
                 variable.VariableQualifiers.Add(VarQualifier.RETAIN);

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Programming.Converter.XmlExtension;
 using PelreLin.DranoVel.Programming.Project.Header;
 using System;
 using System.ComponentModel.Composition;

@@ -32,11 +32,11 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
         /// </summary>
         private readonly Dictionary<String, VarScope> varClassEnumMapping = new Dictionary<String, VarScope>() 
         {
-            {"{VAR}",          VarScope.LOCAL    },
-            {"{VAR_INPUT}",    VarScope.INPUT    },
-            {"{VAR_OUTPUT}",   VarScope.OUTPUT   },
-            {"{VAR_IN_OUT}",   VarScope.IN_OUT   },
-            {"{VAR_RETAIN}",   VarScope.LOCAL    }
+            {"{VAR}",          VarScope.VAR    },
+            {"{VAR_INPUT}",    VarScope.VAR_INPUT    },
+            {"{VAR_OUTPUT}",   VarScope.VAR_OUTPUT   },
+            {"{VAR_IN_OUT}",   VarScope.VAR_IN_OUT   },
+            {"{VAR_RETAIN}",   VarScope.VAR    }
         };
 
         [ImportingConstructor]

@@ -108,8 +108,8 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             POU pou = GetBasicPOU(pouElement);
 
             // SFC || ST
-            if (pou.CodeLanguage == ProgrammingLanguage.GrafcetSheet
-                || pou.CodeLanguage == ProgrammingLanguage.StructuredText
+            if (pou.CodeLanguage == ProgrammingLanguage.SFC
+                || pou.CodeLanguage == ProgrammingLanguage.ST
                 || !IsLanguageSupportPouType(pou.CodeLanguage, pou.PouType))
             {
                 AddPouMigrateError(pou);
@@ -183,8 +183,8 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             POU pou = GetBasicPOU(pouElement);
 
             // SFC || ST
-            if (pou.CodeLanguage == ProgrammingLanguage.GrafcetSheet
-                || pou.CodeLanguage == ProgrammingLanguage.StructuredText
+            if (pou.CodeLanguage == ProgrammingLanguage.SFC
+                || pou.CodeLanguage == ProgrammingLanguage.ST
                 || !IsLanguageSupportPouType(pou.CodeLanguage, pou.PouType))
             {
                 AddPouMigrateError(pou);
@@ -244,7 +244,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
         {
             POU pou = GetBasicPOU(pouElement);
 
-            if (pou.CodeLanguage != ProgrammingLanguage.C_Language)
+            if (pou.CodeLanguage != ProgrammingLanguage.C)
             {
                 pouManager.AddPou(pou);
             }
@@ -355,7 +355,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             string PouType = UIFrameworkManager.LanguageManager.GetString(key);
 
             string itemPath = UIFrameworkManager.LanguageManager.GetString("BOP_MigrateProject") + @"[" + PouType + @"]";
-            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Warning, errorMessage, itemPath, _deviceName);
+            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Build, ErrorListItemType.Warning, errorMessage, itemPath, _deviceName, string.Empty);
         }
 
         private bool IsLanguageSupportPouType(ProgrammingLanguage progLang, PouType pouType)

@@ -14,13 +14,13 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
         /// </summary>
         public static readonly Dictionary<string, ProgrammingLanguage> LanguageEnumMapping = new Dictionary<string, ProgrammingLanguage>()
         {
-            {"0",  ProgrammingLanguage.GrafcetSheet },    //SFC
-            {"1",  ProgrammingLanguage.InstructionList },  //IL //string -> enumType
-            {"2",  ProgrammingLanguage.StructuredText },   //ST
-            {"3",  ProgrammingLanguage.FunctionBlock }, //FBD
-            {"4",  ProgrammingLanguage.LadderDiagram },  //LD
-            {"5",  ProgrammingLanguage.C_Language },     //C
-            {"6", ProgrammingLanguage.ComputationalFlowChart}, //CFC
+            {"0",  ProgrammingLanguage.SFC },    //SFC
+            {"1",  ProgrammingLanguage.IL },  //IL //string -> enumType
+            {"2",  ProgrammingLanguage.ST },   //ST
+            {"3",  ProgrammingLanguage.FBD }, //FBD
+            {"4",  ProgrammingLanguage.LD },  //LD
+            {"5",  ProgrammingLanguage.C },     //C
+            {"6", ProgrammingLanguage.CFC}, //CFC
         };
     }
 }

@@ -1,33 +1,11 @@
-using PelreLin.DranoVel.Communication.CommProcessUtility.IspCommProcess;
-using PelreLin.DranoVel.Compiler.IspCompilerWrapper;
-using PelreLin.DranoVel.Converter.ISP.Structures.PublicConsts;
-using PelreLin.DranoVel.Programming.Converter.ISP.Structures.PublicConsts;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
-using PelreLin.DranoVel.Programming.Project.FunctionBlock;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
 using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
-using PelreLin.DranoVel.Programming.Project.SFCStep;
-using PelreLin.DranoVel.Programming.Project.SFCStep.Action.SFCAction.AttachedAction;
-using PelreLin.DranoVel.Programming.Project.Transition.JumpTo;
-using PelreLin.DranoVel.Programming.Project.Transition.Transition;
-using PelreLin.DranoVel.Programming.Project.Variable;
-using PelreLin.DranoVel.Programming.Project.Variable.Data.Value;
-using PelreLin.DranoVel.Programming.Project.Variable.Data.Value.DataType;
 using PelreLin.DranoVel.Programming.UI.Utility;
-using PelreLin.DranoVel.Programming.UI.Utility.Consts;
-using PelreLin.DranoVel.Programming.UI.Utility.Utility;
-using PelreLin.DranoVel.Programming.UI.Utility.Utility.Graph;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Programming.Utility.Graphic.Element.Graphic;
-using PelreLin.DranoVel.Programming.Utility.Graphic.Element.Point;
-using PelreLin.DranoVel.Programming.Utility.Graphic.Element.Point.Point;
-using PelreLin.DranoVel.Security.Encrypt;
 using PelreLin.DranoVel.Utility;
-using PelreLin.DranoVel.VariableTable.Alert;
-using PelreLin.DranoVel.VariableTable.ViewModel;
-using PelreLin.DranoVel.VariableTable.ViewModel.VariableListTreeTable.VariableListTreeTableViewModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -39,20 +17,9 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
     /// <summary>
     /// ISP格式轉DIA格式
     /// </summary>
-    [Export(typeof(SFCParser))]
-    public class SFCParser
+    // The fields and the MEF export of SFCParser stand in SFCParser.cs; this file adds the convergence methods.
+    public partial class SFCParser
     {
-        #region 欄位
-        /// <summary>
-        /// Local Id管理
-        /// </summary>
-        LocalIdManager localIdManager;
-
-        /// <summary>
-		/// 需匯流物件串列
-		/// </summary>
-        Dictionary<Guid, ISFCObject> ConvergenceList;
-        #endregion
         /// <summary>
         /// ISP格式轉DIA格式
         /// </summary>

@@ -2,31 +2,19 @@ using System;
 using PelreLin.DranoVel.Programming;
 using PelreLin.DranoVel.Programming.Converter;
 using PelreLin.DranoVel.Programming.Converter.ISP;
-using ProjectWorkSheetItem = PelreLin.DranoVel.Programming.Project.ISPWorkSheet.WorkSheetItem;
-using TableItem = PelreLin.DranoVel.Programming.Project.ProgramWorkSheet.TableItem;
 using System.ComponentModel.Composition;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
-using PelreLin.DranoVel.Programming.Generic;
-using PelreLin.DranoVel.Programming.Web;
-using PelreLin.DranoVel.Programming.Project.GraphObject.FBD.VariableBox.FB;
 using PelreLin.DranoVel.Programming.Project.GraphObject.LD;
-using PelreLin.DranoVel.Programming.Project.GraphObject.FBD.VariableBox;
 using System.Windows;
 using PelreLin.DranoVel.Programming.Project.UI;
 using PelreLin.DranoVel.Programming.Project.GraphObject.FBD;
-using PelreLin.DranoVel.Programming.Project.GraphObject.LD.VariableContact;
-using PelreLin.DranoVel.Programming.Project.DataType;
-using PelreLin.DranoVel.Programming.LadderEditor.MemoryMapping;
-using JobAttribute = PelreLin.DranoVel.Programming.Project.JobAttribute;
 using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Library;
-using PelreLin.DranoVel.Programming.Project.WorkSheet;
 
 namespace PelreLin.DranoVel.Programming.Converter.ISP
 {
-    [Export(typeof(SFCParser))]
     public partial class SFCParser
     {
         /// <summary>

@@ -29,7 +29,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                     // these counts.
                     SimultaneousDivergence simDivergence = new SimultaneousDivergence(currentItem.LocalId)
                     {
-                        Macro = new Macro(MacroType.SimDivergence)
+                        Macro = new Macro(MacroType.sfc)
                         {
                             ColumnCount = (currentItem as dynamic).Macro.ColumnCount,
                             RowCount = (currentItem as dynamic).Macro.RowCount,
@@ -48,7 +48,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             {
                 SelectionDivergence selDivergence = new SelectionDivergence(currentItem.LocalId)
                 {
-                    Macro = new Macro(MacroType.SimDivergence)
+                    Macro = new Macro(MacroType.sfc)
                     {
                         ColumnCount = (currentItem as dynamic).Macro.ColumnCount,
                         RowCount = (currentItem as dynamic).Macro.RowCount,

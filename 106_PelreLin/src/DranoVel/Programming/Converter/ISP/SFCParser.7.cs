@@ -1,11 +1,8 @@
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
-using PelreLin.DranoVel.Programming.Project.GraphObject.Comment;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
 using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
-using PelreLin.DranoVel.Programming.Project.ProjectData.POU;
-using PelreLin.DranoVel.Programming.Project.Utility;
 using PelreLin.DranoVel.Programming.Utility;
 using System;
 using System.ComponentModel.Composition;

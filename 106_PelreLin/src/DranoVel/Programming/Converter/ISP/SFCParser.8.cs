@@ -94,7 +94,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                 case SfcNodeType.Parallel:
                     var ParallelDivergence = new SimultaneousDivergence(this.localIdManager.GetLocalId());
 
-                    ParallelDivergence.Macro = new Macro(MacroType.FBD);
+                    ParallelDivergence.Macro = new Macro(MacroType.sfc);
                     // LNK_C and LNK_L must be present and numeric; Convert.ToInt32 throws on
                     // non-numeric text and a missing attribute throws a null reference.
                     ParallelDivergence.Macro.ColumnCount = Convert.ToInt32(sfcNodeElement.Attribute("LNK_C").Value);
@@ -105,7 +105,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                 case SfcNodeType.Branch:
 
                     var BranchDivergence = new SelectionDivergence(this.localIdManager.GetLocalId());
-                    BranchDivergence.Macro = new Macro(MacroType.FBD);
+                    BranchDivergence.Macro = new Macro(MacroType.sfc);
                     BranchDivergence.Macro.ColumnCount = Convert.ToInt32(sfcNodeElement.Attribute("LNK_C").Value);
                     BranchDivergence.Macro.RowCount = Convert.ToInt32(sfcNodeElement.Attribute("LNK_L").Value);
 
@@ -115,7 +115,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                 // mapping as Branch and Parallel respectively.
                 case SfcNodeType.PaBr:
                     var PaBrSelectionDivergence = new SelectionDivergence(this.localIdManager.GetLocalId());
-                    PaBrSelectionDivergence.Macro = new Macro(MacroType.FBD);
+                    PaBrSelectionDivergence.Macro = new Macro(MacroType.sfc);
                     PaBrSelectionDivergence.Macro.ColumnCount = Convert.ToInt32(sfcNodeElement.Attribute("LNK_C").Value);
                     PaBrSelectionDivergence.Macro.RowCount = Convert.ToInt32(sfcNodeElement.Attribute("LNK_L").Value);
 
@@ -124,7 +124,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
 
                 case SfcNodeType.BrPa:
                     var BrPaSelectionDivergence = new SimultaneousDivergence(this.localIdManager.GetLocalId());
-                    BrPaSelectionDivergence.Macro = new Macro(MacroType.FBD);
+                    BrPaSelectionDivergence.Macro = new Macro(MacroType.sfc);
                     BrPaSelectionDivergence.Macro.ColumnCount = Convert.ToInt32(sfcNodeElement.Attribute("LNK_C").Value);
                     BrPaSelectionDivergence.Macro.RowCount = Convert.ToInt32(sfcNodeElement.Attribute("LNK_L").Value);
 

@@ -1,17 +1,10 @@
-using PelreLin.DranoVel.Programming.LadderEditor.Element;
-using PelreLin.DranoVel.Programming.LadderEditor.SFC;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
 using PelreLin.DranoVel.Programming.Project.GraphObject.LD;
-using PelreLin.DranoVel.Programming.Project.GraphObject.Macro;
 using PelreLin.DranoVel.Programming.Project.GraphObject.SFC;
-using PelreLin.DranoVel.Programming.Project.Monitor.SFC;
-using PelreLin.DranoVel.Programming.Project.Project;
-using PelreLin.DranoVel.Programming.Project.Project.Item;
 using PelreLin.DranoVel.Programming.Utility;
-using ISPFormat;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

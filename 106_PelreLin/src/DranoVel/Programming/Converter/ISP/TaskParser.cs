@@ -95,7 +95,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
                         string errorMessage = targetPOU.Name + ": Due to the task number is not support in current version, " +
                             "migration process will automatically assign the POU to task number 10. " +
                             "Please confirm the task assignment.";
-                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Build, ErrorListItemType.Warning, errorMessage);
+                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Build, ErrorListItemType.Warning, errorMessage, targetPOU.Name, string.Empty, string.Empty);
                     }
                 }
             }

@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
-using PelreLin.DranoVel.Programming.Project.GraphObject.ST;
 using PelreLin.DranoVel.Programming.Utility;
 using System.ComponentModel.Composition;
 using System.Xml.Linq;

@@ -142,7 +142,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             string headerString = UIFrameworkManager.LanguageManager.GetString("BOP_MigrateProject")
                 + "[" + UIFrameworkManager.LanguageManager.GetString("PRG_Transitions") + "]";
 
-            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.BuildError,
+            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Build,
                 ErrorListItemType.Error,
                 warningMessage,
                 headerString,

@@ -2,7 +2,7 @@ using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
 using DevExpress.Utils.Extensions;
 using DevExpress.XtraBars;
-using PelreLin.DIAStudio.Diagram.ECAT.NetworkView;
+using PelreLin.DranoVel.Diagram.ECAT.NetworkView;
 using PelreLin.DIAStudio.Network.EtherCAT;
 using PelreLin.DIAStudio.Station;
 using Obledex.Diagram.IControlManager;

@@ -1,10 +1,11 @@
-namespace PelreLin.DIAStudio.Programming.LadderEditor {
-    using PelreLin.DIAStudio.Programming.Model;
-    using PelreLin.DIAStudio.Programming.Model.ProgrammingDef;
-    using PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor;
-    using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-    using PelreLin.DIAStudio.Programming.Utility.GraphicDefition;
-    using PelreLin.DIAStudio.UIFramework.Mvvm;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
+namespace PelreLin.DranoVel.Programming.LadderEditor {
+    using PelreLin.DranoVel.Programming.Model;
+    using static PelreLin.DranoVel.Programming.Model.ProgrammingDef;
+    using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
+    using PelreLin.DranoVel.Programming.UI.Utility.Device;
+    using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+    using PelreLin.DranoVel.UIFramework.Mvvm;
     using System;
     using System.Windows.Input;
     using System.Windows.Media;
@@ -15,7 +16,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
     /// last trigger inserted as a resource key in tootipTrigger, and that key also decides what the
     /// next click on the button does.
     /// </summary>
-    public class LadderEditorVMTriggerFunction : PelreLin.DIAStudio.UIFramework.UIViewModelBase {
+    public class LadderEditorVMTriggerFunction : PelreLin.DranoVel.UIFramework.UIViewModelBase {
 
         #region properties
 
@@ -91,7 +92,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
         /// <summary>
         /// icon trigger constant
         /// </summary>
-        private ImageSource iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_TriggerNormallyTransitionPositive.ico"));
+        private ImageSource iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_TriggerNormallyTransitionPositive.ico"));
 
         #endregion
 
@@ -120,7 +121,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
                 // tootipTrigger holds a resource key, not display text. Callers always see the
                 // localized string, so every comparison against TootipTrigger must also localize
                 // its key.
-                return PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString(tootipTrigger);
+                return PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString(tootipTrigger);
             }
             set {
                 // Store only a resource key here. A literal display text would be localized again
@@ -407,41 +408,41 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
             }
             // Dispatch compares localized texts, so it works in any language. If two keys
             // translate to the same text, the first branch that matches wins.
-            if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNormallyTransitionPositive")) {
+            if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNormallyTransitionPositive")) {
                 OnTriggerR(hitType, targetBlockID, _isDragDrop);
                 return;
             }
-            else if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNormallyTransitionNegative")) {
+            else if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNormallyTransitionNegative")) {
                 OnTriggerF(hitType, targetBlockID, _isDragDrop);
                 return;
             }
-            else if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNotTransition")) {
+            else if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNotTransition")) {
                 OnTriggerNot(hitType, targetBlockID, _isDragDrop);
                 return;
             }
-            else if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerUnder")) {
+            else if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerUnder")) {
                 // The parallel handlers take no hit type, target block or drag-drop flag. Those
                 // values are dropped here.
                 OnTriggerParallelUnder();
                 return;
             }
-            else if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerAbove")) {
+            else if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerAbove")) {
                 OnTriggerParallelAbove();
                 return;
             }
-            else if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_FBTriggerNormallyTransitionPositive")) {
+            else if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_FBTriggerNormallyTransitionPositive")) {
                 OnTriggerFbR(string.Empty, hitType, targetBlockID, _isDragDrop);
                 return;
             }
-            else if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_FBTriggerNormallyTransitionNegative")) {
+            else if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_FBTriggerNormallyTransitionNegative")) {
                 OnTriggerFbF(string.Empty, hitType, targetBlockID, _isDragDrop);
                 return;
             }
-            else if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerUnder")) {
+            else if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerUnder")) {
                 OnTriggerFbParallelUnder();
                 return;
             }
-            else if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerAbove")) {
+            else if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerAbove")) {
                 OnTriggerFbParallelAbove();
                 return;
             }
@@ -464,10 +465,10 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
         public bool IsInsertUnderAbove() {
             // This compares localized text, just like the dispatch in OnTriggerOption.
             bool result = false;
-            if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerUnder") ||
-                TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerAbove") ||
-                TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerUnder") ||
-                TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerAbove"))
+            if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerUnder") ||
+                TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerAbove") ||
+                TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerUnder") ||
+                TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerAbove"))
                 result = true;
             return result;
         }
@@ -479,21 +480,21 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
         public INSERT_DIRECTION GetInsertDirection() {
             // NONE is returned only when the tooltip matches none of the known keys.
             INSERT_DIRECTION insertDirectionType = INSERT_DIRECTION.NONE;
-            if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNormallyTransitionPositive")
-                || TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNormallyTransitionNegative")
-                || TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNotTransition")
-                || TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_FBTriggerNormallyTransitionPositive")
-                || TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_FBTriggerNormallyTransitionNegative")) {
+            if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNormallyTransitionPositive")
+                || TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNormallyTransitionNegative")
+                || TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNotTransition")
+                || TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_FBTriggerNormallyTransitionPositive")
+                || TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_FBTriggerNormallyTransitionNegative")) {
                 // Series inserts (R, F, Not and their FB forms) go to the right of the active
                 // cell.
                 insertDirectionType = INSERT_DIRECTION.RIGHT;
             }
-            else if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerUnder")
-                || TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerUnder")) {
+            else if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerUnder")
+                || TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerUnder")) {
                 insertDirectionType = INSERT_DIRECTION.UNDER;
             }
-            else if (TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerAbove")
-                || TootipTrigger == PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerAbove")) {
+            else if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerAbove")
+                || TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerAbove")) {
                 insertDirectionType = INSERT_DIRECTION.ABOVE;
             }
             return insertDirectionType;
@@ -517,7 +518,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
         public void OnTriggerR(String value, HIT_TYPE hitType = HIT_TYPE.UI_BUTTON, long targetBlockID = 0) {
             // This overload always updates the remembered choice. It has no drag-drop flag.
             this.TootipTrigger = "PRG_TriggerNormallyTransitionPositive";
-            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_TriggerNormallyTransitionPositive.ico"));
+            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_TriggerNormallyTransitionPositive.ico"));
             // The insert is done before notifying. The tooltip setter has already raised
             // "TootipTrigger", so that event fires twice.
             LadderCanvasVM.OnTriggerR(value, hitType, targetBlockID);
@@ -534,7 +535,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
             // does not change what the combined button does.
             if (isDragDrop == false) {
                 this.TootipTrigger = "PRG_TriggerNormallyTransitionPositive";
-                this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_TriggerNormallyTransitionPositive.ico"));
+                this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_TriggerNormallyTransitionPositive.ico"));
             }
             // The plain overload always passes an empty value to the canvas.
             LadderCanvasVM.OnTriggerR(String.Empty, hitType, targetBlockID);
@@ -562,7 +563,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
             // Like the string R overload, this always updates the remembered choice before the
             // insert.
             this.TootipTrigger = "PRG_TriggerNormallyTransitionNegative";
-            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_TriggerNormallyTransitionNegative.ico"));
+            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_TriggerNormallyTransitionNegative.ico"));
             LadderCanvasVM.OnTriggerF(value, hitType, targetBlockID);
 
             this.RaisePropertyChanged("TootipTrigger");
@@ -576,7 +577,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
             // Same drag-drop rule as OnTriggerR: the remembered choice is kept during drag-drop.
             if (isDragDrop == false) {
                 this.TootipTrigger = "PRG_TriggerNormallyTransitionNegative";
-                this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_TriggerNormallyTransitionNegative.ico"));
+                this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_TriggerNormallyTransitionNegative.ico"));
             }
             LadderCanvasVM.OnTriggerF(String.Empty, hitType, targetBlockID);
 
@@ -603,7 +604,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
             // This always updates the remembered choice, the same way the other string overloads
             // do.
             this.TootipTrigger = "PRG_TriggerNotTransition";
-            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_TriggerNotTransition.ico"));
+            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_TriggerNotTransition.ico"));
             LadderCanvasVM.OnTriggerNot(value, hitType, targetBlockID);
 
             this.RaisePropertyChanged("TootipTrigger");
@@ -617,7 +618,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
             // The remembered choice is kept during drag-drop.
             if (isDragDrop == false) {
                 this.TootipTrigger = "PRG_TriggerNotTransition";
-                this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_TriggerNotTransition.ico"));
+                this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_TriggerNotTransition.ico"));
             }
             LadderCanvasVM.OnTriggerNot(String.Empty, hitType, targetBlockID);
 
@@ -637,7 +638,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
             // The choice is remembered only after the guard has passed, so a rejected click leaves
             // the button unchanged.
             this.TootipTrigger = "PRG_InsertParallelTriggerUnder";
-            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_InsertParallelTriggerUnder.ico"));
+            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_InsertParallelTriggerUnder.ico"));
             LadderCanvasVM.OnTriggerParallelUnder();
 
             this.RaisePropertyChanged("TootipTrigger");
@@ -654,7 +655,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
                 return;
             }
             this.TootipTrigger = "PRG_InsertParallelTriggerAbove";
-            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_InsertParallelTriggerAbove.ico"));
+            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_InsertParallelTriggerAbove.ico"));
             LadderCanvasVM.OnTriggerParallelAbove();
 
             this.RaisePropertyChanged("TootipTrigger");
@@ -683,7 +684,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
             // When that flag is set, the remembered choice is kept.
             if (isDragDrop == false) {
                 this.TootipTrigger = "PRG_FBTriggerNormallyTransitionPositive";
-                this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_FBTriggerNormallyTransitionPositive.ico"));
+                this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_FBTriggerNormallyTransitionPositive.ico"));
             }
             // value is passed through unchanged. Every call in this class passes an empty string.
             LadderCanvasVM.OnTriggerFbR(value, hitType, targetBlockID);
@@ -712,7 +713,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
             // A drag-drop insert leaves the remembered choice unchanged.
             if (isDragDrop == false) {
                 this.TootipTrigger = "PRG_FBTriggerNormallyTransitionNegative";
-                this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_FBTriggerNormallyTransitionNegative.ico"));
+                this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_FBTriggerNormallyTransitionNegative.ico"));
             }
             LadderCanvasVM.OnTriggerFbF(value, hitType, targetBlockID);
 
@@ -735,7 +736,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
             }
 
             this.TootipTrigger = "PRG_InsertParallelFBTriggerUnder";
-            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_InsertParallelFBTriggerUnder.ico"));
+            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_InsertParallelFBTriggerUnder.ico"));
             LadderCanvasVM.OnTriggerFbParallelUnder();
 
             this.RaisePropertyChanged("TootipTrigger");
@@ -755,7 +756,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
                 return;
             }
             this.TootipTrigger = "PRG_InsertParallelFBTriggerAbove";
-            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_InsertParallelFBTriggerAbove.ico"));
+            this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_InsertParallelFBTriggerAbove.ico"));
             LadderCanvasVM.OnTriggerFbParallelAbove();
 
             this.RaisePropertyChanged("TootipTrigger");
@@ -773,7 +774,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor {
                 // The field is written directly and both events are raised by hand, so each event
                 // fires exactly once.
                 this.tootipTrigger = "PRG_TriggerNotTransition";
-                this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_TriggerNotTransition.ico"));
+                this.iconTrigger = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_TriggerNotTransition.ico"));
                 this.RaisePropertyChanged("TootipTrigger");
                 this.RaisePropertyChanged("IconTrigger");
             }

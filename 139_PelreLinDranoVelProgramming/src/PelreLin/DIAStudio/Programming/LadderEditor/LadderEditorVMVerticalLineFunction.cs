@@ -1,13 +1,13 @@
-using PelreLin.DIAStudio.Programming.Model;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Programming.Model;
+using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
-namespace PelreLin.DIAStudio.Programming.LadderEditor
+namespace PelreLin.DranoVel.Programming.LadderEditor
 {
     /// <summary>
     /// Toolbar view model for the vertical-line button: it remembers the last inserted kind
@@ -115,7 +115,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor
             }
         }
 
-        private ImageSource iconVerticalLine = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_InsertverticallineConnection.ico"));
+        private ImageSource iconVerticalLine = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_InsertverticallineConnection.ico"));
         public ImageSource IconVerticalLine
         {
             get { return iconVerticalLine; }
@@ -171,7 +171,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor
             TootipVerticalLine = UIFrameworkManager.LanguageManager.GetString("PRG_InsertverticallineConnection");
             // The backing field is set directly, so no change notification is sent for the icon
             // here; the explicit RaisePropertyChanged after the canvas call sends it.
-            iconVerticalLine = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_InsertverticallineConnection.ico"));
+            iconVerticalLine = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_InsertverticallineConnection.ico"));
             // The tooltip and icon are updated before the canvas call, so the chosen kind is
             // remembered even if the insertion itself fails.
             LadderCanvasVM.OnInsertVerticalLine();
@@ -185,7 +185,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor
                 return;
 
             TootipVerticalLine = UIFrameworkManager.LanguageManager.GetString("PRG_InsertverticallineOpenbranch");
-            iconVerticalLine = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_InsertverticallineOpenbranch.ico"));
+            iconVerticalLine = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_InsertverticallineOpenbranch.ico"));
             LadderCanvasVM.OnInsertVerticalLineWithOpenBranch();
             this.RaisePropertyChanged("TootipVerticalLine");
             this.RaisePropertyChanged("IconVerticalLine");
@@ -197,7 +197,7 @@ namespace PelreLin.DIAStudio.Programming.LadderEditor
                 return;
 
             TootipVerticalLine = UIFrameworkManager.LanguageManager.GetString("PRG_InsertverticallineClosebranch");
-            iconVerticalLine = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_InsertverticallineClosebranch.ico"));
+            iconVerticalLine = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_InsertverticallineClosebranch.ico"));
             LadderCanvasVM.OnInsertVerticalLineWithCloseBranch();
             this.RaisePropertyChanged("TootipVerticalLine");
             this.RaisePropertyChanged("IconVerticalLine");

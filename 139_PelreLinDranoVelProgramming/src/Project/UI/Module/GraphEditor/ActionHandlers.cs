@@ -103,8 +103,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     /// <summary>
     /// The two handlers are wired as the generated item's key-down and double-click actions.
     /// </summary>
-    public delegate ToolboxManager.ProgrammingToolboxItem GraphicLangGenerateContactTypeLogicOperationListHandler(System.EventHandler<ToolboxManager.ToolItemEventArgs> keyDownMethod,
-                                                                                                                    System.EventHandler<ToolboxManager.ToolItemEventArgs> doubleClickMethod);
+    public delegate Programming.Library.ToolboxManager.ProgrammingToolboxItem GraphicLangGenerateContactTypeLogicOperationListHandler(System.EventHandler<Programming.Library.ToolboxManager.ToolItemEventArgs> keyDownMethod,
+                                                                                                                    System.EventHandler<Programming.Library.ToolboxManager.ToolItemEventArgs> doubleClickMethod);
 
     /// <summary>
     /// The handler fills the compare command's pin count, pin names, input types and OR flag from

@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.IntelliSense.Module;
-using PelreLin.DranoVel.Localization.UI;
 using PelreLin.DranoVel.Programming.LibraryUI.KeyinInstruction;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;

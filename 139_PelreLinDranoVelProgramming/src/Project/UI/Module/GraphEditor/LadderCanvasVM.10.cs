@@ -12,11 +12,8 @@ using System.Runtime.Serialization.Json;
 using System.Reflection;
 
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Checker;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Motion.Axis;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Project.Model;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.LadderEditor.Interface;
@@ -25,17 +22,11 @@ using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.UICommands;
-using PelreLin.DranoVel.UIFramework.Utility;
-using PelreLin.DranoVel.Programming.Library.Model;
-using PelreLin.DranoVel.Programming.Model.STNode;
 using PelreLin.DranoVel.Programming.Utility.StringPattern;
-using TaskScheduler = PelreLin.DranoVel.Programming.Project.Model.TaskScheduler;
-using VarCommentAttribute = PelreLin.DranoVel.Tag.Type.AttributeBased.EnUsAttribute;
 using System.Windows.Media.Animation;
-using PelreLin.DranoVel.Programming.UI.Utility.BaseData;
 using Microsoft.Win32;
 using PelreLin.DranoVel.Localization;
+using GraphicDefition = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor

@@ -1,10 +1,7 @@
 #region references
 
 using PelreLin.DranoVel.Programming.Address;
-using PelreLin.DranoVel.Programming.Library.Module.Document.Common;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Model.Document.Common;
-using PelreLin.DranoVel.Programming.UI.Module.Message;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.Programming.Utility.Function;
@@ -12,8 +9,6 @@ using PelreLin.DranoVel.Programming.Utility.Function;
 //---------------- Application References ----------------
 
 using PelreLin.DranoVel.Programming.Utility.Pattern;
-using PelreLin.DranoVel.Programming.Utility.Property;
-using PelreLin.DranoVel.Programming.Utility.SDK;
 using PelreLin.DranoVel.UIFramework.Globalization;
 
 //---------------- External References ----------------
@@ -23,28 +18,16 @@ using Caliburn.Micro;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.ErrorCodeDefinition;
 using PelreLin.DranoVel.IntelliSense.Module;
-using PelreLin.DranoVel.Programming.Address.Ped;
 using PelreLin.DranoVel.Programming.Checker;
-using PelreLin.DranoVel.Programming.ErrorCodeDefinition;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.Library.Module;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Model.Document;
-using PelreLin.DranoVel.Programming.Model.Document.AddressUsages;
-using PelreLin.DranoVel.Programming.Model.Document.Config;
-using PelreLin.DranoVel.Programming.Model.LD;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
-using PelreLin.DranoVel.Programming.Utility.Function.PreConvert;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Tag.Array;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Enums;
-using PelreLin.DranoVel.UIFramework.Messages;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.Config;
 
 using DevExpress.Xpf.Diagram;
 using DevExpress.Xpf.Editors;
@@ -60,18 +43,12 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Xml;
-using PelreLin.DranoVel.Programming.Model.Document.Common;
-using PelreLin.DranoVel.Programming.BOP.Interface;
 using System.Xml.Linq;
-using PelreLin.DranoVel.Programming.UI.Utility.Config;
-using PelreLin.DranoVel.Motion.Project.Module.PositionTable;
-using PelreLin.DranoVel.Programming.UI.Module.GraphEditor;
 
 using XmlDocument = System.Xml.XmlDocument;
 using XmlElement = System.Xml.XmlElement;
 using XmlNode = System.Xml.XmlNode;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
-using PelreLin.DranoVel.Programming.UI.Module.GraphEditor.Common;
 using PelreLin.DranoVel.Programming.LadderEditor.Interface;
 
 #endregion references

@@ -15,30 +15,19 @@ using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Debug;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.CAL;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Utility;
 using PelreLin.DranoVel.UIFramework.Modules;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using System.Runtime.InteropServices;
 using PelreLin.DranoVel.Programming.Library;
-using PelreLin.DranoVel.Programming.Library.UI;
 using Caliburn.Micro;
-using PelreLin.DranoVel.UIFramework.GlobalConstant;
 using System.Diagnostics.Eventing;
 using PelreLin.DranoVel.Programming.LadderEditor.Interface;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.DD;
 using PelreLin.DranoVel.Programming.TextEditor.View;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.Model;
-using PelreLin.DranoVel.Communication.Inf;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.Controls;
-using PelreLin.DranoVel.Programming.Project.UI.Module.TextEditor.Model;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.Select;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.UndoRedo;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -257,8 +246,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             for (int i = 0; i < 5000; i++)
             {
                 AddNetwork(INSERT_DIRECTION.END);
-                InsertSeriesSwitch(CONTACT_TYPE.NORMALLY_OPEN, "", HIT_TYPE.NONE, 0);
-                InsertCoil(COIL_TYPE.NORMAL, "", HIT_TYPE.NONE, false, 0);
+                InsertSeriesSwitch(CONTACT_TYPE.NORMALLY_OPEN, "", HIT_TYPE.HT_NONE, 0);
+                InsertCoil(COIL_TYPE.NORMAL, "", HIT_TYPE.HT_NONE, false, 0);
             }
         }
 
@@ -575,7 +564,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             ObjActiveShape activeShape = sender as ObjActiveShape;
             // The hit type is derived from the object type, falling back to the shape's own
             // HitType when that mapping gives NONE.
-            HIT_TYPE hitType = Utilities.GetHitType(activeShape.ObjectType, INSERT_DIRECTION.UNKNOWN) == HIT_TYPE.NONE ? 
+            HIT_TYPE hitType = Utilities.GetHitType(activeShape.ObjectType, INSERT_DIRECTION.UNKNOWN) == HIT_TYPE.HT_NONE ? 
                 activeShape.HitType : Utilities.GetHitType(activeShape.ObjectType, INSERT_DIRECTION.UNKNOWN);
             OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, hitType, activeShape.ObjectType, 0, "");
             HideActiveEditors();

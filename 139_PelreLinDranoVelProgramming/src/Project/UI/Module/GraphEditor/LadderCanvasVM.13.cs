@@ -1,29 +1,18 @@
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Checker;
-using PelreLin.DranoVel.Programming.GeneralAddress;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.Library;
-using PelreLin.DranoVel.Programming.LibraryUI.Designer;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Project.BaseModel;
-using PelreLin.DranoVel.Programming.Project.Model;
-using PelreLin.DranoVel.Programming.Project.UI.Media;
-using PelreLin.DranoVel.Programming.Project.UI.Module.PLCOnlineProgress;
-using PelreLin.DranoVel.Programming.Project.UI.Module.SearchResults;
-using PelreLin.DranoVel.Programming.Project.UI.Module.TextEditor;
-using PelreLin.DranoVel.Programming.Project.UI.UserControl;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Programming.Utility.Debug;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Programming.Utility.Platform;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.UIFramework.Services;
 using PelreLin.DranoVel.VariableTable;
 using System;
 using System.Collections.Generic;
@@ -31,7 +20,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using ICanvasPanel = PelreLin.DranoVel.Programming.Model.ICanvasPanel;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {

@@ -1,9 +1,6 @@
 using PelreLin.DranoVel.IntelliSense;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Model.Declaration;
-using PelreLin.DranoVel.Programming.Model.ProgrammingDef;
-using PelreLin.DranoVel.Programming.Project.UI.Utils.BatchCompile;
-using PelreLin.DranoVel.Programming.PublicStruct.ModuleBasic;
+using static PelreLin.DranoVel.Programming.Model.ProgrammingDef;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
@@ -15,8 +12,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.Model.Address;
-using PelreLin.DranoVel.Programming.Model.Comment;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -439,7 +434,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <param name="value"></param>
         /// <param name="hitType"></param>
         /// <param name="targetBlockID"></param>
-        private void InsertSeriesSwitch(CONTACT_TYPE switchType, string value = "", HIT_TYPE hitType = HIT_TYPE.None, long targetBlockID = 0)
+        private void InsertSeriesSwitch(CONTACT_TYPE switchType, string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             // 如果网络为空，则先创建一个空network
             if (GraphicCanvasModel().IsNetworkExist() == false)
@@ -458,7 +453,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 GraphicCanvasData.ToggleNetworkFolding(network.ID);
             }
 
-            HIT_TYPE activeBlockHitType = HIT_TYPE.None;
+            HIT_TYPE activeBlockHitType = HIT_TYPE.HT_NONE;
             long hitObjsID = 0;
             // 如果框选区域被显示出来
             if (IsShowActiveAreaSelection())
@@ -504,7 +499,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <returns></returns>
         /// <param name="hitType"></param>
         /// <param name="targetBlockID"></param>
-        private bool InsertJump(string value = "", HIT_TYPE hitType = HIT_TYPE.None, long targetBlockID = 0)
+        private bool InsertJump(string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             var isSuccess = false;
             if (GraphicCanvasModel().IsNetworkExist() == false)
@@ -523,7 +518,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 GraphicCanvasData.ToggleNetworkFolding(network.ID);
             }
 
-            HIT_TYPE activeBlockHitType = HIT_TYPE.None;
+            HIT_TYPE activeBlockHitType = HIT_TYPE.HT_NONE;
             long hitObjsID = 0;
             // 如果框选区域被显示出来
             if (IsShowActiveAreaSelection())
@@ -558,7 +553,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <param name="hitType"></param>
         /// <param name="isReadOnly"></param>
         /// <param name="targetBlockID"></param>
-        private bool InsertCoil(COIL_TYPE coilType, string value = "", HIT_TYPE hitType = HIT_TYPE.None, bool isReadOnly = false, long targetBlockID = 0)
+        private bool InsertCoil(COIL_TYPE coilType, string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, bool isReadOnly = false, long targetBlockID = 0)
         {
             bool isSuccess = false;
             // 如果网络为空，则先创建一个空network
@@ -585,7 +580,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 GraphicCanvasData.ToggleNetworkFolding(network.ID);
             }
 
-            HIT_TYPE activeBlockHitType = HIT_TYPE.None;
+            HIT_TYPE activeBlockHitType = HIT_TYPE.HT_NONE;
             long hitObjsID = 0;
             // 如果框选区域被显示出来
             if (IsShowActiveAreaSelection())
@@ -616,7 +611,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <param name="lineType"></param>
         /// <param name="hitType"></param>
         /// <param name="isReadOnly"></param>
-        private void InsertVerticalLine(VERTICAL_LINE_TYPE lineType, HIT_TYPE hitType = HIT_TYPE.None, bool isReadOnly = false)
+        private void InsertVerticalLine(VERTICAL_LINE_TYPE lineType, HIT_TYPE hitType = HIT_TYPE.HT_NONE, bool isReadOnly = false)
         {
             // 验证
             if (lineType != VERTICAL_LINE_TYPE.CLOSE)
@@ -629,7 +624,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 return;
             }
             // 如果激活的字块未显示出来
-            var activeBlockHitType = (hitType == HIT_TYPE.None) ? network.HitObjType : hitType;
+            var activeBlockHitType = (hitType == HIT_TYPE.HT_NONE) ? network.HitObjType : hitType;
             var hitObjsID = ActiveShape.Visibility == Visibility.Visible ? ActiveShape.ID : network.HitObjsID[network.HitObjsID.Count - 1];
 
             GraphicCanvasData.InsertBranchUndoRedo(network, lineType, hitObjsID, activeBlockHitType);
@@ -642,7 +637,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <param name="value"></param>
         /// <param name="hitType"></param>
         /// <param name="targetBlockID"></param>
-        private void InsertTrigger(TRIGGER_TYPE triggerType, string value = "", HIT_TYPE hitType = HIT_TYPE.None, long targetBlockID = 0)
+        private void InsertTrigger(TRIGGER_TYPE triggerType, string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             // 如果网络为空，则先创建一个空network
             if (GraphicCanvasModel().IsNetworkExist() == false)
@@ -660,7 +655,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             {
                 GraphicCanvasData.ToggleNetworkFolding(network.ID);
             }
-            HIT_TYPE activeBlockHitType = HIT_TYPE.None;
+            HIT_TYPE activeBlockHitType = HIT_TYPE.HT_NONE;
             long hitObjsID = 0;
             // 如果框选区域被显示出来
             if (IsShowActiveAreaSelection())
@@ -703,12 +698,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             HIT_TYPE hitType = (HIT_TYPE)2;
             // 如果插入的新接点
-            if (nextHitType != HIT_TYPE.None)
+            if (nextHitType != HIT_TYPE.HT_NONE)
             {
                 hitType = nextHitType;
             }
             // 如果不是新节点，并在当前连接时换方向
-            else if (currHitType != HIT_TYPE.None)
+            else if (currHitType != HIT_TYPE.HT_NONE)
             {
                 hitType = currHitType;
             }
@@ -725,7 +720,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
                 else
                 {
-                    if (nextHitType != HIT_TYPE.None)
+                    if (nextHitType != HIT_TYPE.HT_NONE)
                     {
                         hitType = nextHitType;
                     }
@@ -738,7 +733,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             return hitType;
         }
 
-        private void InsertTriggerFb(TRIGGER_TYPE triggerType, string value = "", HIT_TYPE hitType = HIT_TYPE.None, long targetBlockID = 0)
+        private void InsertTriggerFb(TRIGGER_TYPE triggerType, string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             // 如果网络为空，则先创建一个空network
             if (GraphicCanvasModel().IsNetworkExist() == false)
@@ -756,7 +751,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             {
                 GraphicCanvasData.ToggleNetworkFolding(network.ID);
             }
-            HIT_TYPE activeBlockHitType = HIT_TYPE.None;
+            HIT_TYPE activeBlockHitType = HIT_TYPE.HT_NONE;
             long hitObjsID = 0;
             // 如果框选区域被显示出来
             if (IsShowActiveAreaSelection())
@@ -781,7 +776,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             else
             {
                 // 通过获得当前字块的信息
-                activeBlockHitType = (hitType == HIT_TYPE.None) ? network.HitObjType : hitType;
+                activeBlockHitType = (hitType == HIT_TYPE.HT_NONE) ? network.HitObjType : hitType;
                 hitObjsID = (ActiveShape.Visibility == Visibility.Visible ? ActiveShape.ID : network.HitObjsID[network.HitObjsID.Count - 1]);
                 hitObjsID = (targetBlockID == 0) ? hitObjsID : targetBlockID;
                 // The final true argument separates this from a plain trigger insert through the

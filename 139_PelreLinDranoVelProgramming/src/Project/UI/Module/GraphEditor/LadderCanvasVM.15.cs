@@ -16,29 +16,19 @@ using PelreLin.DranoVel.UIFramework.Modules;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.Project.UI.Layout;
-using PelreLin.DranoVel.Programming.Project.UI.Shape;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.UI.Utility.Function;
-using PelreLin.DranoVel.UIFramework.Dialogs;
 using PelreLin.DranoVel.Programming.LibraryDeveloper;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.IntelliSense;
 
-using GLValidation = PelreLin.DranoVel.Programming.UI.Utility.Validation.Validation;
 using PelreLin.DranoVel.Programming.Checker;
-using PelreLin.DranoVel.Programming.Project.UI.Module.VariableDialog;
 using ICSharpCode.AvalonEdit.Highlighting;
-using PelreLin.DranoVel.Programming.Project.UI.Module.BreakpointDialog.Extensions;
-using PelreLin.DranoVel.Programming.TextEditorProviders;
 using PelreLin.DranoVel.Programming.Library;
-using PelreLin.DranoVel.Programming.Project.UI.Module.SymbolBrowser.Extensions;
-using PelreLin.DranoVel.Programming.Project.UI.Shape.BlockObjects;
-using PelreLin.DranoVel.Programming.Project.UI.Shape.LineObjects;
-using PelreLin.DranoVel.Programming.Project.UI.Shape.Groups;
 using System.Reflection;
+using GraphicDefition = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -170,7 +160,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public bool TryFindCurrentBlockInfo(out long blockID, out GraphicDefition.HIT_TYPE hitType, out long networkID)
         {
             blockID = 0;
-            hitType = GraphicDefition.HIT_TYPE.NONE;
+            hitType = GraphicDefition.HIT_TYPE.HT_NONE;
             networkID = 0;
             PelreLin.DranoVel.Programming.Model.NetworkCanvasData network = GraphicCanvasData.FindNetworkByIndex(GraphicCanvasData.CurrentNetworkIndex) as PelreLin.DranoVel.Programming.Model.NetworkCanvasData;
             if (network != null)
@@ -201,7 +191,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // The hit type is worked out as if the insert would go to the right of the
                     // last block.
                     hitType = Utilities.GetHitType(block.ObjectType, PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION.RIGHT);
-                    PelreLin.DranoVel.Programming.Utility.GraphicDefition.IObject iobj = block.FindBlockPart(block.ObjectType, PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE.NONE);
+                    PelreLin.DranoVel.Programming.Utility.GraphicDefition.IObject iobj = block.FindBlockPart(block.ObjectType, PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE.HT_NONE);
                     // This selects the block's main part in the network as a side effect, so later
                     // commands act on that last block.
                     network.OnObjHitSelectHandler(iobj, null);
@@ -279,7 +269,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 this.ActiveLine.Visibility = System.Windows.Visibility.Hidden;
                 // The hit type is reset together with the visibility, so a hidden line never
                 // reports a stale hit.
-                this.ActiveLine.HitType = GraphicDefition.HIT_TYPE.NONE;
+                this.ActiveLine.HitType = GraphicDefition.HIT_TYPE.HT_NONE;
             }
             if (this.ActiveDefaultLine.Visibility == System.Windows.Visibility.Visible)
             {

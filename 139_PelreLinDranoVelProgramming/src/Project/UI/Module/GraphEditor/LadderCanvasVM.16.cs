@@ -11,7 +11,6 @@ using PelreLin.DranoVel.Programming.LadderEditor.Interface;
 using PelreLin.DranoVel.Programming.Checker.Tag;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
-using PelreLin.DranoVel.Programming.LadderEditor.UI;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {

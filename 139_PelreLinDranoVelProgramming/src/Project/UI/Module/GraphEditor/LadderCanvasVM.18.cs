@@ -17,48 +17,25 @@ using PelreLin.DranoVel.UIFramework.MVVM;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
-using PelreLin.DranoVel.UIFramework.DevExpress.WPF;
 
-using PelreLin.DranoVel.TextEditor;
 using PelreLin.DranoVel.Programming.Library;
-using PelreLin.DranoVel.Programming.GraphicLangModel.Model;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.GraphicLangModel.Commands;
-using PelreLin.DranoVel.Programming.Project.UI.Workspace;
-using PelreLin.DranoVel.Programming.Project.UI.Document;
-using PelreLin.DranoVel.Programming.Project.GraphProgram.GraphicObject;
-using PelreLin.DranoVel.Programming.Project.GraphProgram;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Checker;
-using PelreLin.DranoVel.Programming.Checker.Checker.UI;
-using AddressFactory = PelreLin.DranoVel.Programming.Address.AddressFactory;
-using STAddress = PelreLin.DranoVel.Programming.Project.StructuredTextLang.Address;
 using PelreLin.DranoVel.Tag;
-using STILAddress = PelreLin.DranoVel.Programming.Project.InstructionLang.AddressBase;
-using DeletedAddress = PelreLin.DranoVel.Programming.Project.GraphProgram.DeletedAddress;
-using PelreLin.DranoVel.Data.Profiles;
-using PelreLin.DranoVel.Programming.Project.IL;
 
-using SolsaVel.Controls.GraphicProgramming.GraphicEditors;
-using SolsaVel.Controls.GraphicProgramming.Utilities;
 
-using PelreLin.DranoVel.Programming.AI.BlockDiagramValidator;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.PlatformSetting;
 using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 
-using PelreLin.DranoVel.Programming.Library.UI;
-using STProject = PelreLin.DranoVel.Programming.Project.StructuredTextLang.STProject;
-using PRG = PelreLin.DranoVel.Programming.Project.GraphProgram.PRG;
 
 using File = System.IO.File;
 using Path = System.IO.Path;
 using System.Windows.Media.Effects;
 using DevExpress.Xpf.Core;
 
-using ST = PelreLin.DranoVel.Programming.Project.StructuredTextLang.ST;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {

@@ -12,39 +12,24 @@ using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Properties;
 using PelreLin.DranoVel.UIFramework.Commands;
 
-using PelreLin.DranoVel.Core.ViewModels.DiagramDesigner;
 
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.CommProcessMgr.IPCCallback;
-using PelreLin.DranoVel.Communication.MonitorAdaptor.IPCCallback;
-using PelreLin.DranoVel.Communication.MonitorAdaptor.IPCServiceProxy;
 
 using PelreLin.DranoVel.VariableTable;
-using PelreLin.DranoVel.Tag.Properties;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Tag.Addressing;
 
-using PelreLin.DranoVel.Programming.Compiler;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
-using PelreLin.DranoVel.UIFramework.Controls.DiagramDesigner;
 
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.UIBase;
-using PelreLin.DranoVel.Programming.Project.Module.GraphEditor;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
-using PelreLin.DranoVel.Programming.UI.Utility.Module.GraphEditor;
 
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
-using PelreLin.DranoVel.Programming.UIBase;
-using PelreLin.DranoVel.Programming.UIBase.Controls;
 
-using PelreLin.DranoVel.Programming.Module.Language;
 
 using System.Windows.Forms;
 using PelreLin.DranoVel.Programming.Library;

@@ -1,35 +1,18 @@
-using PelreLin.DranoVel.Programming.AddressComponent.UI;
-using PelreLin.DranoVel.Programming.DeviceIntellisense;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.Library;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Project.UI.Module.PouEditor;
-using PelreLin.DranoVel.Programming.TextEditor.UserControl;
-using PelreLin.DranoVel.Programming.UI.Functions.Find;
-using PelreLin.DranoVel.Programming.UI.Functions.Replace;
-using PelreLin.DranoVel.Programming.UI.ModuleFramework;
-using PelreLin.DranoVel.Programming.UI.Utility.AddressWizard;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
-using PelreLin.DranoVel.Programming.UI.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.Utility.Pattern;
-using PelreLin.DranoVel.Programming.LadderEditor.Events.NetworkEvents;
-using PelreLin.DranoVel.Programming.LadderEditor.Events;
 using PelreLin.DranoVel.Programming.LadderEditor.Interface;
-using PelreLin.DranoVel.Programming.UI.Filter;
-using PelreLin.DranoVel.UIFramework.Localization;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PelreLin.DranoVel.Programming.Model.Expanded;
-using PelreLin.DranoVel.Programming.LadderEditor.UICustomize;
 using PelreLin.DranoVel.ErrorCodeDefinition;
-using PelreLin.DranoVel.Programming.LadderEditor.Events.EditorEvent;
-using PelreLin.DranoVel.UIFramework.ProgressBar;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 
@@ -225,8 +208,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             if (IsShowActiveFocusShape())
             {
-                result = GraphicCanvasData.GetFocusElementArea(ActiveShape.NetworkID, ActiveShape.ID, ActiveShape.ObjectType, PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE.UNKNOWN, ref area);
-                SetActiveFocusArea(ActiveShape, ActiveShape.ObjectType, PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE.UNKNOWN, area.X, area.Y, area.Width, area.Height);
+                result = GraphicCanvasData.GetFocusElementArea(ActiveShape.NetworkID, ActiveShape.ID, ActiveShape.ObjectType, PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE.HT_UNKNOWN, ref area);
+                SetActiveFocusArea(ActiveShape, ActiveShape.ObjectType, PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE.HT_UNKNOWN, area.X, area.Y, area.Width, area.Height);
             }
             else if (IsShowActiveFocusLine())
             {
@@ -381,7 +364,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
             if (FindInstructionEvent != null)
             {
-                FindInstructionEvent(PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE.UNKNOWN, idt, type, block, 0, targetInstructionName); 
+                FindInstructionEvent(PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE.HT_UNKNOWN, idt, type, block, 0, targetInstructionName); 
             }
 
             // Reset after the find event returns, so overwrite mode never leaks into a later
@@ -396,7 +379,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// Programmatic entry point. It opens the wizard for block instructions with no preset name
         /// or tokens. It skips the online check done by the mouse entry point.
         /// </summary>
-        public void OnFindInstruction(PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE hitType = PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE.UNKNOWN, long targetBlockID = 0)
+        public void OnFindInstruction(PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE hitType = PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE.HT_UNKNOWN, long targetBlockID = 0)
         {
             FindInstructionEvent?.Invoke(hitType, string.Empty, INSTRUCTION_TYPE.BLOCK, null, targetBlockID, string.Empty);
         }

@@ -9,13 +9,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     using System.Windows.Controls;
     using System.Windows.Input;
     using System.Windows.Media.Imaging;
-    using CommandWpfBinding;
     using PelreLin.DranoVel.Communication.MonitorAdaptor;
-    using PelreLin.DranoVel.Programming.GraphicLangModel.Element;
     using PelreLin.DranoVel.Programming.LadderEditor;
     using PelreLin.DranoVel.Programming.Model;
-    using PelreLin.DranoVel.Programming.Model.Extension;
-    using PelreLin.DranoVel.Programming.Project.SourceEditor.UI;
+    using PelreLin.DranoVel.Programming.GraphicLangModel;
     using PelreLin.DranoVel.Programming.Project.Type;
     using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
     using PelreLin.DranoVel.Programming.UI.Utility.Module;
@@ -24,7 +21,6 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     using PelreLin.DranoVel.Tag.Type;
     using PelreLin.DranoVel.UIFramework;
     using PelreLin.DranoVel.UIFramework.Commands;
-    using PelreLin.DranoVel.UIFramework.Modules.DocumentModel;
     using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
     using PelreLin.DranoVel.UIFramework.Mvvm;
     using DevExpress.Diagram.Core;

@@ -7,49 +7,19 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls; 
 using System.Windows.Input;
 using System.Xml.Linq;
-using PelreLin.DranoVel.Communication.CommProcessMgrInterface;
-using PelreLin.DranoVel.Communication.MonitorAdaptorInterface;
-using PelreLin.DranoVel.CommonAppInfo;
 using PelreLin.DranoVel.ErrorCodeDefinition;
-using PelreLin.DranoVel.ErrorCodeDefinitionInterface;
 using PelreLin.DranoVel.Localization; 
-using PelreLin.DranoVel.PG.TM1G.ErrorCodeDefinition.BuildIn;
-using PelreLin.DranoVel.PG.TM1G.ErrorCodeDefinition.BuildIn083;
-using PelreLin.DranoVel.Programming.Address.UI;
-using PelreLin.DranoVel.Programming.Address.UIInterface;
 using PelreLin.DranoVel.Programming.Checker;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.GraphicLangModelInterface;
-using PelreLin.DranoVel.Programming.LDUtility;
 using PelreLin.DranoVel.Programming.Library;
-using PelreLin.DranoVel.Programming.LibraryInterface;
-using PelreLin.DranoVel.Programming.LibraryInterface.PG_NC;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
-using PelreLin.DranoVel.Programming.Project.Events;
-using PelreLin.DranoVel.Programming.Project.ProjectModel;
 using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.Commands;
-using PelreLin.DranoVel.Programming.Project.Validater;
-using PelreLin.DranoVel.Programming.Project.Validater.NonVariable;
-using PelreLin.DranoVel.Programming.Project.Validater.Variable;
-using PelreLin.DranoVel.Programming.ProjectInterface.Events;
-using PelreLin.DranoVel.Programming.ProjectInterface.PLCopenXMLEvents;
-using PelreLin.DranoVel.Programming.ProjectInterface.ProjectModelInterface;
-using PelreLin.DranoVel.Programming.ProjectUI.Module.GraphEditor;
-using PelreLin.DranoVel.Programming.ProjectUIInterface;
-using PelreLin.DranoVel.Programming.ProjectUIInterface.GraphicEditor;
-using PelreLin.DranoVel.Programming.ProjectUIInterface.GraphicEditor.Commands;
 using PelreLin.DranoVel.Programming.TextEditor;
-using PelreLin.DranoVel.Programming.TextEditor.Utility;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Xml;
-using PelreLin.DranoVel.Programming.UtilityInterface;
 using PelreLin.DranoVel.Security;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Tag.TableDefinitionModel;
-using PelreLin.DranoVel.Tag.TableDefinitionModelInterface;
-using PelreLin.DranoVel.Tag.TableDefinitionModelInterface.VariableTable;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
@@ -124,7 +94,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor {
    } 
    else if (clipType == ClipboardType.Object) { 
     bool isPaste = false; 
-    PasteSelectedBlock(ref isPaste, 0, 0, 0, GraphicDefition.HIT_TYPE.NONE); 
+    PasteSelectedBlock(ref isPaste, 0, 0, 0, GraphicDefition.HIT_TYPE.HT_NONE); 
    } 
    // Runs for every clipboard type, including an unrecognised one where nothing was pasted.
    OnContentModifiedByOperationHandler(); 

@@ -11,41 +11,25 @@ using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.Programming.Project.BaseReader;
-using PelreLin.DranoVel.Programming.Project.LdlReader;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Programming.Utility.PlcDevice;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Diagram;
 using DevExpress.Xpf.Core;
 
-using PelreLin.DranoVel.CommonUI;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.Programming.LadderEditor;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Project.IspProject;
-using PelreLin.DranoVel.Programming.Project.Project;
-using PelreLin.DranoVel.Programming.Project.Visitor;
 using PelreLin.DranoVel.Undo;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.IntelliSense;
-using ClearableLinkedList;
 using PelreLin.DranoVel.ErrorCodeDefinition;
-using PelreLin.DranoVel.MonitorAdaptor;
-using PelreLin.DranoVel.Programming.LibraryDeveloper.Converter;
-using PelreLin.DranoVel.Programming.LibraryUI.Update;
-using PelreLin.DranoVel.Programming.UI.Utility._MouseCursor;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Programming.Checker.Model;
 using PelreLin.DranoVel.Programming.Checker;
-using PelreLin.DranoVel.Programming.ErrorRepair;
-using PelreLin.DranoVel.Programming.LibraryDeveloper.Utility;
-using PelreLin.DranoVel.Programming.Checker.CheckerModel;
-using PelreLin.DranoVel.Programming.Project.Project.ProjectData;
 using PelreLin.DranoVel.Programming.Utility.Xml;
-using PelreLin.DranoVel.Programming.WPFCore.Behaviors;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -327,7 +311,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (selecteds.Count == 1)  //single block (no NC contacts and Coils)
             {
                 isSuccess = GraphicCanvasModel().PasteBlocksUseUndoRedo(currNetworkCanvasData, (selecteds[0] as BlockBase).ID
-                    , direction, HIT_TYPE.UNKNOWN, pasteBlocks, ref blockID, oldNetworkXML, (long)destBlockID);
+                    , direction, HIT_TYPE.HT_UNKNOWN, pasteBlocks, ref blockID, oldNetworkXML, (long)destBlockID);
             }
             else if (selecteds.Count > 1)
             {
@@ -354,7 +338,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// isSuccess is set to true only on success and is never reset here, so callers should pass
         /// it in as false.
         /// </summary>
-        public long PasteSelectedBlock(ref bool isSuccess, long srcNetworkID = 0, long destNetworkID = 0, long destBlockID = 0, HIT_TYPE hitType = HIT_TYPE.UNKNOWN)
+        public long PasteSelectedBlock(ref bool isSuccess, long srcNetworkID = 0, long destNetworkID = 0, long destBlockID = 0, HIT_TYPE hitType = HIT_TYPE.HT_UNKNOWN)
         {
             long newBlockID = 0;
             IDataObject iData = TryGetClipboardDataObject();
@@ -412,7 +396,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             {
                                 // A group block hit with no known hit type is treated as a hit on
                                 // the block head.
-                                if (hitType == HIT_TYPE.UNKNOWN)
+                                if (hitType == HIT_TYPE.HT_UNKNOWN)
                                 {
                                     //+V2.1 Support Block Head
                                     hitType = HIT_TYPE.BLOCK_HEAD;
@@ -425,9 +409,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             else
                             {
                                 var parentBlock = hitBlock?.Parent;
-                                // With HIT_TYPE.UNKNOWN, the network's own last hit type decides
+                                // With HIT_TYPE.HT_UNKNOWN, the network's own last hit type decides
                                 // the insert direction.
-                                INSERT_DIRECTION direction = Utilities.GetDirection(hitType == HIT_TYPE.UNKNOWN ? networkCanvasData.HitObjType : hitType, true);
+                                INSERT_DIRECTION direction = Utilities.GetDirection(hitType == HIT_TYPE.HT_UNKNOWN ? networkCanvasData.HitObjType : hitType, true);
                                 ldWorkSheet.ProgrammingDataLoader.PaserXmlData(isUseHoldProcessCompleteEvent: true
                                     , graphicCanvasData: ldWorkSheet.GraphicCanvasData
                                     , parserData: parserData
@@ -494,20 +478,20 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // line, then an empty current network.
             if (ActiveAreaSelectionShape.Visibility == Visibility.Visible)
             {
-                PasteGroupBlock(ref isSuccess, ActiveAreaSelectionShape.NetworkID, 0, direction, HIT_TYPE.UNKNOWN, 0);
+                PasteGroupBlock(ref isSuccess, ActiveAreaSelectionShape.NetworkID, 0, direction, HIT_TYPE.HT_UNKNOWN, 0);
             }
             else if (ActiveShape.Visibility == Visibility.Visible)
             {
-                PasteGroupBlock(ref isSuccess, ActiveShape.NetworkID, ActiveShape.ID, direction, HIT_TYPE.UNKNOWN, 0);
+                PasteGroupBlock(ref isSuccess, ActiveShape.NetworkID, ActiveShape.ID, direction, HIT_TYPE.HT_UNKNOWN, 0);
             }
             else if (IsShowActiveDefaultFocusLine())
             {
-                PasteGroupBlock(ref isSuccess, ActiveDefaultLine.NetworkID, ActiveDefaultLine.NetworkID, direction, HIT_TYPE.UNKNOWN, 0);
+                PasteGroupBlock(ref isSuccess, ActiveDefaultLine.NetworkID, ActiveDefaultLine.NetworkID, direction, HIT_TYPE.HT_UNKNOWN, 0);
             }
             else if (IsEmptyContentOnCurrentNetwork())
             {
                 PasteGroupBlock(ref isSuccess, GraphicCanvasData.CurrentNetworkID
-                    , 0, direction, HIT_TYPE.UNKNOWN, 0);
+                    , 0, direction, HIT_TYPE.HT_UNKNOWN, 0);
             }
             UIFrameworkManager.LoadingDecoratorManager.Stop(null);
         }
@@ -536,22 +520,22 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         // line, then default focus line.
                         if (this.IsShowActiveAreaSelection())
                         {
-                            PasteGroupBlock(ref isSuccess, ActiveAreaSelectionShape.NetworkID, 0, direction, HIT_TYPE.UNKNOWN, 0);
+                            PasteGroupBlock(ref isSuccess, ActiveAreaSelectionShape.NetworkID, 0, direction, HIT_TYPE.HT_UNKNOWN, 0);
                         }
                         else if (IsShowActiveFocusShape())
                         {
-                            PasteGroupBlock(ref isSuccess, ActiveShape.NetworkID, ActiveShape.ID, direction, HIT_TYPE.UNKNOWN, 0);
+                            PasteGroupBlock(ref isSuccess, ActiveShape.NetworkID, ActiveShape.ID, direction, HIT_TYPE.HT_UNKNOWN, 0);
                         }
                         else if (IsShowActiveFocusLine())
                         {
                             // For a focus line, the block used as target is resolved from the line
                             // ID and its hit type.
                             var blockID = GetCurrentBlockByHitType(ActiveLine.ID, ActiveLine.HitType);
-                            PasteGroupBlock(ref isSuccess, ActiveShape.NetworkID, blockID, direction, HIT_TYPE.UNKNOWN, 0);
+                            PasteGroupBlock(ref isSuccess, ActiveShape.NetworkID, blockID, direction, HIT_TYPE.HT_UNKNOWN, 0);
                         }
                         else if (IsShowActiveDefaultFocusLine())
                         {
-                            PasteGroupBlock(ref isSuccess, ActiveDefaultLine.NetworkID, ActiveDefaultLine.NetworkID, direction, HIT_TYPE.UNKNOWN, 0);
+                            PasteGroupBlock(ref isSuccess, ActiveDefaultLine.NetworkID, ActiveDefaultLine.NetworkID, direction, HIT_TYPE.HT_UNKNOWN, 0);
                         }
                     }
                     return;

@@ -1,16 +1,10 @@
-using PelreLin.DranoVel.Framework;
 using PelreLin.DranoVel.Core;
-using PelreLin.DranoVel.Programming.CheckerLib;
-using PelreLin.DranoVel.Programming.DataModel;
-using PelreLin.DranoVel.Programming.Checker.Model;
-using PelreLin.DranoVel.Programming.Generator;
 using System;
 using System.Reflection;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Delta.RTU.Programming.Framework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework;
 using BrushConverter = System.Windows.Media.BrushConverter;
@@ -22,30 +16,17 @@ using DragEventArgs = System.Windows.DragEventArgs;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
-using PelreLin.DranoVel.UIFramework.ThemeManager;
-using PelreLin.DranoVel.Checker;
-using PelreLin.DranoVel.Programming.Framework;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Programming.Checker;
 using PelreLin.DranoVel.Programming.TextEditor;
-using PelreLin.DranoVel.Programming.Generator.IntelliSenseService;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.ErrorCodeDefinition;
 using PelreLin.DranoVel.VariableTable;
-using PelreLin.DranoVel.VariableTable.Model.VariableElement;
-using PelreLin.DranoVel.VariableTable.ExtendedModel;
-using PelreLin.DranoVel.Programming.UI.Module.GraphEditor.GetCanvasObject;
-using PelreLin.DranoVel.Programming.UI.Utility.RoutedEvent;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.GlobalObject;
-using PelreLin.DranoVel.Address;
-using PelreLin.DranoVel.Project;
 using CaliburnCanvas = System.Windows.Controls.Canvas;
 using Colors = System.Windows.Media.Colors;
 using Color = System.Windows.Media.Color;
 using PelreLin.DranoVel.Localization;
-using PelreLin.DranoVel.Programming.UIUtility.VariableCache;
-using FolderScanSummaryReportGenerator = PelreLin.DranoVel.Programming.Checker.FolderScanSummaryReportGenerator;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {

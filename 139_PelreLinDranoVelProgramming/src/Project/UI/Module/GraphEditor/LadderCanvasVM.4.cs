@@ -15,14 +15,8 @@ using Caliburn.Micro;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules;
-using PelreLin.DranoVel.UIFramework.Utils;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Commands.Builder;
-using PelreLin.DranoVel.DataStore;
-using PelreLin.DranoVel.DataStore.Variables;
-using PelreLin.DranoVel.DataStore.Xml;
-using PelreLin.DranoVel.Contracts.Project;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Project;
@@ -30,18 +24,12 @@ using PelreLin.DranoVel.Programming.TextEditor;
 using PelreLin.DranoVel.Programming.TextEditor.View;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Option;
-using PelreLin.DranoVel.Programming.UI.GraphicLangModel;
-using PelreLin.DranoVel.Programming.UI.Utility.ProgrammingModule;
 using PelreLin.DranoVel.Programming.UI.Utility;
-using PelreLin.DranoVel.Programming.UI.Utility.ComplexSelector;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
-using PelreLin.DranoVel.Programming.Project.UI.Module.UndoRedo;
-using PelreLin.DranoVel.Programming.Project.UI.Utility;
 using PelreLin.DranoVel.ErrorCodeDefinition;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Undo;
-using PelreLin.DranoVel.Programming.Project.Module.WatchWindow;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {

@@ -3,16 +3,10 @@ using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.Library;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.Instructions;
-using PelreLin.DranoVel.Programming.Project.ScopeTable;
-using PelreLin.DranoVel.Programming.Project.Tag.Address;
 using PelreLin.DranoVel.Programming.TextEditor;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
-using PelreLin.DranoVel.Programming.Utility.Dependency;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Programming.Utility.Log;
-using PelreLin.DranoVel.Tag.IF;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 
@@ -982,7 +976,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             // The hit type is cleared before focusing so the default line position is not treated
             // as a hit on a specific object.
-            ActiveLine.HitType = HIT_TYPE.NONE;
+            ActiveLine.HitType = HIT_TYPE.HT_NONE;
 
             // Nothing is focused when the current index has no network or that network is hidden.
             if (GraphicCanvasData.FindNetworkByIndex(GraphicCanvasData.CurrentNetworkIndex) 
@@ -994,7 +988,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         public void OnFocusOnNetworkDefaultLine(NetworkCanvasData nw)
         {
-            ActiveLine.HitType = HIT_TYPE.NONE;
+            ActiveLine.HitType = HIT_TYPE.HT_NONE;
             // The caller must pass a non-null network; unlike the other overload, hidden networks
             // are not skipped.
             nw.OnFocusOnDefaultInlinkLinePosition(true, false);

@@ -4,7 +4,6 @@ using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using DevExpress.Mvvm.UI.Interactivity;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Tag.Model;
 using System.Collections.Generic;
 using System;
 using System.Linq;
@@ -12,18 +11,14 @@ using System.Xml.Linq;
 using System.Windows;
 using System.Windows.Shapes;
 using System.Windows.Controls;
-using PelreLin.DranoVel.Programming.Property;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Shape;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.Utility.Ladder;
 using PelreLin.DranoVel.Programming.Utility.Pattern;
 using System.Windows.Input;
-using PelreLin.DranoVel.Programming.Utility.UndoRedo;
 using IObject = PelreLin.DranoVel.Programming.Utility.GraphicDefition.IObject;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
@@ -320,7 +315,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // With no focused shape the hit type stays NONE, and the else branch below then falls
             // back to the network's own HitObjType.
-            HIT_TYPE hitType = this.IsShowActiveFocusShape() ? Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.LEFT) : HIT_TYPE.NONE;
+            HIT_TYPE hitType = this.IsShowActiveFocusShape() ? Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.LEFT) : HIT_TYPE.HT_NONE;
             long hitObjID = 0;
             if (IsShowActiveAreaSelection())
             {
@@ -332,13 +327,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
             else
             {
-                hitType = hitType == HIT_TYPE.NONE ? firstSelectedNetwork.HitObjType : hitType;
+                hitType = hitType == HIT_TYPE.HT_NONE ? firstSelectedNetwork.HitObjType : hitType;
                 // When no shape is focused, the last entry of the network's HitObjsID list is
                 // used, so that list must not be empty here.
                 hitObjID = ActiveShape.Visibility == Visibility.Visible ? ActiveShape.ID : firstSelectedNetwork.HitObjsID[firstSelectedNetwork.HitObjsID.Count - 1];
             }
 
-            var block = this.GraphicCanvasData.InsertBlockUseUndoRedo(firstSelectedNetwork, InstructionUIUtility.GetBlockInfo(api), hitObjID, hitType, INSTRUCTION_TYPE.API);
+            var block = this.GraphicCanvasData.InsertBlockUseUndoRedo(firstSelectedNetwork, InstructionUIUtility.GetBlockInfo(api), hitObjID, hitType, INSTRUCTION_TYPE.INSTR_API_BLOCK);
 
             this.HideActiveEditors();
             this.HideActiveAreaSelection();
@@ -359,7 +354,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <param name="hitType">Hit type of canvas object.</param>
         /// <param name="targetBlockID">Target block id.</param>
         /// <param name="isOrInstruction">Is or instruction.</param>
-        public bool InsertBlock(BlockInfo api, HIT_TYPE hitType, INSTRUCTION_TYPE instr = INSTRUCTION_TYPE.API, long targetBlockID = 0, bool isOrInstruction = false)
+        public bool InsertBlock(BlockInfo api, HIT_TYPE hitType, INSTRUCTION_TYPE instr = INSTRUCTION_TYPE.INSTR_API_BLOCK, long targetBlockID = 0, bool isOrInstruction = false)
         {
             bool isInserted = false;
             Keyboard.Focus(this);
@@ -395,7 +390,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 this.GraphicCanvasData.ToggleNetworkFolding(firstSelectedNetwork.ID);
             }
 
-            HIT_TYPE blockHitType = this.IsShowActiveFocusShape() ? Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.LEFT) : HIT_TYPE.NONE;
+            HIT_TYPE blockHitType = this.IsShowActiveFocusShape() ? Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.LEFT) : HIT_TYPE.HT_NONE;
             long hitObjID = 0;
             if (IsShowActiveAreaSelection())
             {
@@ -424,7 +419,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
             else
             {
-                blockHitType = hitType == HIT_TYPE.NONE ? firstSelectedNetwork.HitObjType : hitType;
+                blockHitType = hitType == HIT_TYPE.HT_NONE ? firstSelectedNetwork.HitObjType : hitType;
                 hitObjID = ActiveShape.Visibility == Visibility.Visible ? ActiveShape.ID : firstSelectedNetwork.HitObjsID[firstSelectedNetwork.HitObjsID.Count - 1];
                 // A non-zero targetBlockID overrides both the focused shape and the network's last
                 // hit object.
@@ -487,7 +482,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             PelreLin.DranoVel.Programming.Model.BlockInfo info = null;
             List<Variable> inputInfo = null;
             List<Variable> outputInfo = null;
-            INSTRUCTION_TYPE objType = INSTRUCTION_TYPE.API;
+            INSTRUCTION_TYPE objType = INSTRUCTION_TYPE.INSTR_API_BLOCK;
             if (pou == null)
             {
                 info = new PelreLin.DranoVel.Programming.Model.BlockInfo(false, false);
@@ -872,7 +867,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         #endregion
 
         #region ihm
-        public void OnInsertBlock(bool enEno, HIT_TYPE hitType = HIT_TYPE.NONE, long targetBlockID = 0)
+        public void OnInsertBlock(bool enEno, HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             Keyboard.Focus(this);
             if (Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.DOWN || Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.BRANCH_DOWN)

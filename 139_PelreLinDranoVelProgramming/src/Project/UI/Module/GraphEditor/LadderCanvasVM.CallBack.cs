@@ -7,24 +7,15 @@ using System.Windows.Input;
 using System.Windows.Threading;
 
 using PelreLin.DranoVel.Core;
-using PelreLin.DranoVel.Programming.Translator.Def;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Programming.Utility.SharedData;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Programming.Utility.CommProcessMgr.Def;
-using PelreLin.DranoVel.Programming.Checker.Data.ErrorTree;
-using PelreLin.DranoVel.Programming.Checker.Data.ErrorType;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
-using PelreLin.DranoVel.UIFramework.ProgressBar;
-using PelreLin.DranoVel.UIFramework.PopupControl.MessageBox;
-using PelreLin.DranoVel.UIFramework.Modules.Search;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
-using PelreLin.DranoVel.Programming.Project.UI.Module.TextEditor;
 using Localization = PelreLin.DranoVel.Localization;
 
 

@@ -9,38 +9,19 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using PelreLin.DranoVel.Communication.MonitorAdaptor.SimulationMgr;
-using PelreLin.DranoVel.CommunicationImportExport.ExportProject;
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.GraphicLangModel.ParameterDragandDrop;
 using PelreLin.DranoVel.Programming.LadderEditor.Interface;
-using PelreLin.DranoVel.Programming.Messaging;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Project.CodeComment.LDCommentWorkSheet;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
-using PelreLin.DranoVel.Programming.Project.GraphicLangItem;
-using PelreLin.DranoVel.Programming.Project.PouEditor;
-using PelreLin.DranoVel.Programming.Project.UI.Module.BusinessLogic;
-using PelreLin.DranoVel.Programming.Project.UI.Module.Controls;
-using PelreLin.DranoVel.Programming.Project.UI.Module.ExternalErrorWarningsList.DataStructures;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.Remote;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.Remote.ST;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.UserControls;
-using PelreLin.DranoVel.Programming.Project.WorkSheet;
 using PelreLin.DranoVel.Programming.TextEditor;
 using PelreLin.DranoVel.Programming.TextEditor.View;
-using PelreLin.DranoVel.Programming.UI.Module.GraphEditor;
-using PelreLin.DranoVel.Programming.UI.Module.GraphEditor.HTML.Converter;
-using PelreLin.DranoVel.Programming.UI.Module.GraphEditor.Presentation.Converter;
-using PelreLin.DranoVel.Programming.UI.Module.GraphEditor.Presentation.Series;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.Programming.Utility.Debug;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.Utility.Option;
 using PelreLin.DranoVel.Undo;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Modules.OutputView;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using ICSharpCode.AvalonEdit;
 
@@ -102,30 +83,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         bool isCacheLoadingMode = false;
 
-        private UserControl inlineSTView = null;
+        // inlineSTView, canvasSize, the drag properties and the active editors and shapes are declared beside their accessors in LadderCanvasVM.4.cs.
 
         public Func<ProgramLocation, bool> OnSetBreakPointHandler;
         public Func<ProgramLocation, bool> OnUnsetBreakPointHandler;
 
-        private Size canvasSize;
 
-        public static readonly DependencyProperty CanBeDraggedProperty;
-        public static readonly DependencyProperty AllowDraggingProperty;
-        public static readonly DependencyProperty AllowDragOutOfViewProperty;
 
-        public ActiveInfo activeInfo;
-        private ObjBoxEditor activeBoxEditor;
-        private ObjSymbolEditor activeEditor;
-        private ObjInstructionWizard activeEditorInstructionWizard;
-        private ObjCommonEditor activeCmntEditor;
-        private ObjActiveShape activeShape;
-        private ObjActiveShape activeAreaSelectionShape;
-        private ObjActiveShape activeDefaultLine;
-        private ObjActiveShape activeLine;
-        private ObjActiveLines activeVerticalLines;
-        private ObjBooleanSetting activeBooleanEditor;
-        private ObjValueSetting activeValueEditor;
-        private ObjCommentsTooltip commentToolTip;
         private bool isOnlineEditTarget;
 
         private const string EMPTY_STR = " ";
@@ -164,7 +128,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             OnInsertInlineST(ProgrammingSettingOption.Instance().InlineBlockAlias, hitType);
 		}
 
-		public void OnInsertInlineST(string value = @"EXECUTE", HIT_TYPE hitType = HIT_TYPE.HIT_UNDEFINED, long targetBlockID = 0)
+		public void OnInsertInlineST(string value = @"EXECUTE", HIT_TYPE hitType = HIT_TYPE.HT_UNKNOWN, long targetBlockID = 0)
 		{
 			// Deactivate previous active editor and redirect focus back to canvas whenever a toolbar button is clicked
 			System.Windows.Input.Keyboard.Focus(this);
@@ -182,7 +146,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
 
             BlockInfo inlineBlock = new BlockInfo(value, true);
-            InsertInlineBlock(inlineBlock, hitType, INLINE_BLOCK_TYPE.INLINE_BLOCK_ST, targetBlockID);
+            InsertInlineBlock(inlineBlock, hitType, INLINE_BLOCK_TYPE.ST, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -360,7 +324,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             return true;
         }
 
-		public bool InsertInlineBlock(BlockInfo inlineBlock, HIT_TYPE hitType, INLINE_BLOCK_TYPE instr = INLINE_BLOCK_TYPE.INLINE_BLOCK_ST, long targetBlockID = 0)
+		public bool InsertInlineBlock(BlockInfo inlineBlock, HIT_TYPE hitType, INLINE_BLOCK_TYPE instr = INLINE_BLOCK_TYPE.ST, long targetBlockID = 0)
 		{
 			bool isSuccessInsert = false;
 			System.Windows.Input.Keyboard.Focus(this);
@@ -397,7 +361,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // When a focus shape is shown, the default position is to the right of it. Otherwise
             // it starts as HIT_UNDEFINED.
-            HIT_TYPE insertAt = (IsShowActiveFocusShape()) ? Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.INSERT_RIGHT) : HIT_TYPE.HIT_UNDEFINED;
+            HIT_TYPE insertAt = (IsShowActiveFocusShape()) ? Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.INSERT_RIGHT) : HIT_TYPE.HT_UNKNOWN;
 
             long targetBlockIndex = 0;
             if (IsShowActiveAreaSelection())
@@ -417,7 +381,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
             else
             {
-                insertAt = hitType == HIT_TYPE.HIT_UNDEFINED ? activeNetworkCanvas.HitObjType : hitType;
+                insertAt = hitType == HIT_TYPE.HT_UNKNOWN ? activeNetworkCanvas.HitObjType : hitType;
                 //找targetBlock
                 targetBlockIndex = (ActiveShape.Visibility == Visibility.Visible)
                 ? ActiveShape.ID : activeNetworkCanvas.HitObjsID[activeNetworkCanvas.HitObjsID.Count - 1];

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Programming.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Utility;

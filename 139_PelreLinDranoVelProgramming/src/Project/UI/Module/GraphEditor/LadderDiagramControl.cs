@@ -3,7 +3,6 @@ using DevExpress.Diagram.Core;
 using DevExpress.Mvvm.Native;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Diagram;
-using LdDiagramItems.Model;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,9 +1,4 @@
-using PelreLin.DranoVel.Programming.LangModel;
-using PelreLin.DranoVel.Programming.LangModel.SetTools;
 using PelreLin.DranoVel.Programming.Project.UI;
-using PelreLin.DranoVel.Programming.UI.LadderDiagrammingTool.Dialogs;
-using PelreLin.DranoVel.Programming.UI.LadderDiagrammingTool.Services.Dialogs;
-using PelreLin.DranoVel.Programming.UI.LadderDiagrammingTool.Services.Interaction;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,16 +1,6 @@
-using PelreLin.DranoVel.Framework;
-using PelreLin.DranoVel.Programming.Constant;
-using PelreLin.DranoVel.Programming.Coordinator;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Parser;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
-using PelreLin.DranoVel.Programming.UI.Utility.ViewModelBase;
-using PelreLin.DranoVel.Programming.Utility.GC.Locator;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Programming.Utility.UI;
-using PelreLin.DranoVel.Programming.Utility.UI.CommonControl;
-using PelreLin.DranoVel.ProjectMgr;
-using PelreLin.DranoVel.UIComponent.Menu;
 using DevExpress.Xpf.Diagram;
 using System.Collections.Generic;
 using System.Reflection;

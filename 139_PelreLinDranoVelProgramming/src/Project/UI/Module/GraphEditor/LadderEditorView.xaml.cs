@@ -7,7 +7,6 @@ using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Pattern;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Helper;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;

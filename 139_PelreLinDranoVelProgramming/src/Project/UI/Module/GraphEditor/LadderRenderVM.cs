@@ -1,9 +1,5 @@
-using PelreLin.DranoVel.Framework;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Utility.UI.Controls;
-using PelreLin.DranoVel.Programming.Utility.UI.CommonControl;
-using PelreLin.DranoVel.UIComponent.ViewModel;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;

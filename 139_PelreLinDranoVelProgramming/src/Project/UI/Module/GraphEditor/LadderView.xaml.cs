@@ -7,9 +7,6 @@ using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using DevExpress.Diagram.Core;
 using DevExpress.Xpf.Diagram;
 using DevExpress.Xpf.Bars;
-using PelreLin.DranoVel.UIFramework.Message;
-using PelreLin.DranoVel.Programming.Library.Plugin;
-using IObjectDataHolder = PelreLin.DranoVel.Programming.Model.IObjectDataHolder;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -312,7 +309,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         private void OnKeyInInstruction(LadderViewModel vm, KeyEventArgs e)
         {
             long outNetworkId = 0;
-            HIT_TYPE outHitType = HIT_TYPE.NONE;
+            HIT_TYPE outHitType = HIT_TYPE.HT_NONE;
 
             // With no current block, the instruction is inserted relative to the last block.
             if (false == vm.FindCurrentBlockInfo(ref outNetworkId, ref outHitType))

@@ -7,11 +7,9 @@ using System.Windows.Controls;
 using System.Collections;
 
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.DevExpress;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.UIFramework.Controls.Docking;
 using PelreLin.DranoVel.Programming.Utility.Debug;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
 using PelreLin.DranoVel.Programming.UI.Utility.Command;
@@ -20,10 +18,6 @@ using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Programming.Project.Configuration;
-using PelreLin.DranoVel.Programming.LanguageModel;
-using PelreLin.DranoVel.Programming.Project.Log;
-using PelreLin.DranoVel.Programming.Project.ErrorHandling;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.VariableTable;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
@@ -31,21 +25,12 @@ using PelreLin.DranoVel.UIFramework.Modules.BookMark;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Programming.Checker;
-using PelreLin.DranoVel.Programming.Monitor;
-using PelreLin.DranoVel.Programming.LadderLanguageModel;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.Programming.TextEditor.View;
-using PelreLin.DranoVel.Programming.TextEditor.Language.ST.ViewModel;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
-using PelreLin.DranoVel.Programming.Project.UI.Mvvm;
 using System.Windows.Threading;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
-using PelreLin.DranoVel.Programming.Library.Common;
 using PelreLin.DranoVel.Programming.Library;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.Command;
-using PelreLin.DranoVel.Programming.UI.Utility.InterfaceDialog;
-using PelreLin.DranoVel.Programming.Model.API;
-using PelreLin.DranoVel.Programming.Model.Dialog;
 using PelreLin.DranoVel.Programming.UI.Utility.Converter;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
@@ -60,7 +45,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     /// 
     ///////////////////////////////////////////////////////////
     public partial class LadderViewModel : DeviceDocumentPanelViewModel, IToolBoxFunction, IShowToolBox,
-        LibraryManager.ILibraryFunction, IDisposable, IPouEditor, IVarEditor, IPreCheck, ICommandRerouter, IBookmarkBase,
+        PelreLin.DranoVel.Programming.Library.LibraryManager.ILibraryFunction, IDisposable, IPouEditor, IVarEditor, IPreCheck, ICommandRerouter, IBookmarkBase,
         IFindReplace, IBatchReplaceRegister, IFindAllReference,
         PelreLin.DranoVel.Communication.MonitorAdaptor.IObserver, ISetRegisterable, IDebugable, IGraphicLangAddressUsages, IApiToolBoxFunction
     {

@@ -7,49 +7,24 @@ using System.Windows.Input;
 using System.ComponentModel;
 
 using Caliburn.Micro;
-using Repository.Framework;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.Management;
-using PelreLin.DranoVel.Programming.Repository.LDGraph;
-using PelreLin.DranoVel.Programming.Repository.Point;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Repository.Contact;
-using PelreLin.DranoVel.Programming.Model.Editor.LD;
-using PelreLin.DranoVel.Programming.Model.Editor.Pane;
-using PelreLin.DranoVel.Programming.Repository.Coil;
-using PelreLin.DranoVel.Programming.Repository.Block;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
-using PelreLin.DranoVel.Programming.Model.Const;
-using PelreLin.DranoVel.Programming.Repository.VerticalLine;
-using PelreLin.DranoVel.Programming.Repository.BranchLine;
-using PelreLin.DranoVel.Programming.Repository.JumpLine;
-using PelreLin.DranoVel.Programming.Model.Editor.Pane.Interface;
-using PelreLin.DranoVel.Programming.Repository.Comment;
-using PelreLin.DranoVel.Programming.Repository.Note;
 
-using GraphicLangModel.DataModel.Basic;
-using GraphicLangModel.DataModel.BasicPart;
-using GraphicLangModel.DataModel.Basic.Base;
-using PelreLin.DranoVel.Programming.Repository.Bookmark;
-using PelreLin.DranoVel.Programming.UI.Utility.Module.Bookmark;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Programming.Library.UI.ViewModel.AutoComplete;
-using PelreLin.DranoVel.Programming.Library.Utility;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
 using PelreLin.DranoVel.Programming.UI.Utility;
-using GraphicLangModel.DataModel.Wire;
 
 using DevExpress.Xpf.Editors;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using PelreLin.DranoVel.Programming.LadderEditor;
-using PelreLin.DranoVel.UIFramework.Modules.DIAError.UI;
 using PelreLin.DranoVel.Localization;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
@@ -57,7 +32,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     public partial class LadderViewModel : DeviceDocumentPanelViewModel,
                                 IToolBoxFunction,
                                 IShowToolBox,
-                                Library.LibraryManager.ILibraryFunction,
+                                PelreLin.DranoVel.Programming.Library.LibraryManager.ILibraryFunction,
                                 IDisposable,
                                 IPouEditor,
                                 IVarEditor,

@@ -714,7 +714,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 			}
 		}
 
-		private void DoubleClickInsertLibraryFB(object pouItem, HIT_TYPE hitType = HIT_TYPE.NONE)
+		private void DoubleClickInsertLibraryFB(object pouItem, HIT_TYPE hitType = HIT_TYPE.HT_NONE)
 		{
 			// Library blocks are inserted only offline and outside online edit, and otherwise the
 			// double-click is silently ignored.

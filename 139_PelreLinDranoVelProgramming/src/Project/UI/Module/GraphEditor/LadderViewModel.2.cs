@@ -1,62 +1,26 @@
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
-using PelreLin.DranoVel.Core.File;
-using PelreLin.DranoVel.ErrorCodeDefinition.Programming;
 using PelreLin.DranoVel.IntelliSense.CustomControl;
 using PelreLin.DranoVel.Localization;
-using PelreLin.DranoVel.Log;
-using PelreLin.DranoVel.Programming.Address.AddressAccssor.FullName;
 using PelreLin.DranoVel.Programming.Checker;
-using PelreLin.DranoVel.Programming.Checker.Graphic;
-using PelreLin.DranoVel.Programming.GFile;
-using PelreLin.DranoVel.Programming.Library.LibraryDataModel;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard;
-using PelreLin.DranoVel.Programming.LibraryUI.Jump;
-using PelreLin.DranoVel.Programming.LibraryUI.Module.ShortCutKey;
-using PelreLin.DranoVel.Programming.LibraryUI.ViewModel;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.Programming.Model.Command;
-using PelreLin.DranoVel.Programming.Motion.Project;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.Project.UI.Module.TextEditor;
-using PelreLin.DranoVel.Programming.Project.UI.Module.Toolbox;
-using PelreLin.DranoVel.Programming.Project.UI.Module.VarEditor;
-using PelreLin.DranoVel.Programming.Project.UI.Module.VarEditor.MoveVarInsert;
 using PelreLin.DranoVel.Programming.TextEditor;
 using PelreLin.DranoVel.Programming.UI.Utility;
-using PelreLin.DranoVel.Programming.UI.Utility.CommandLog;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
-using PelreLin.DranoVel.Programming.UI.Utility.Module.BookmarkStrategy;
-using PelreLin.DranoVel.Programming.UI.Utility.Module.KeyInInstruction;
-using PelreLin.DranoVel.Programming.UI.Utility.ProjectFile;
-using PelreLin.DranoVel.Programming.UI.Utility.ProjectFile.ProjectDataDefinition;
-using PelreLin.DranoVel.Programming.UI.Utility.Zoom;
 using PelreLin.DranoVel.Programming.Utility.Language;
-using PelreLin.DranoVel.Programming.Utility.Pater;
 using PelreLin.DranoVel.Programming.Utility.Pattern;
-using PelreLin.DranoVel.Programming.Utility.RightToLeftTool;
-using PelreLin.DranoVel.Programming.Utility.Utility;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Tag.Tag;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Fonts;
 using PelreLin.DranoVel.UIFramework.Globalization;
-using PelreLin.DranoVel.UIFramework.Modules.Dialog;
-using PelreLin.DranoVel.UIFramework.Modules.FindReplace;
-using PelreLin.DranoVel.UIFramework.Modules.FindReplace.Explorer;
-using PelreLin.DranoVel.UIFramework.Modules.HighLight;
-using PelreLin.DranoVel.UIFramework.Modules.MenuToolBar;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-using PelreLin.DranoVel.UIFramework.Modules.Output.InfoModel;
-using PelreLin.DranoVel.UIFramework.Modules.Output.UserControls;
-using PelreLin.DranoVel.UIFramework.Modules.SearchAndReplace;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
-using PelreLin.DranoVel.UIFramework.Modules.Zoom;
 using PelreLin.DranoVel.VariableTable;
 using DevExpress.Xpf.Core;
 using System;
@@ -71,10 +35,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using static PelreLin.DranoVel.Programming.Library.Function.LibraryFunction;
-using static PelreLin.DranoVel.Programming.Model.FC_BaseValue;
 using static PelreLin.DranoVel.Programming.Model.ProgrammingDef;
-using static PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using static PelreLin.DranoVel.Programming.Utility.ProgrammingUtilityDef;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using Application = System.Windows.Application;
 using Binding = System.Windows.Data.Binding;
 using Clipboard = System.Windows.Clipboard;
@@ -463,7 +425,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <summary>
         /// Opens the instruction wizard with the parsed words joined by single spaces.
         /// </summary>
-        public void FindInstructionHandler(HIT_TYPE hitType = HIT_TYPE.UNKNOWN, string instruction = "", INSTRUCTION_TYPE type = INSTRUCTION_TYPE.INS_NO_BOX, string[] parseString = null, long targetBlockID = 0, string instName = "")
+        public void FindInstructionHandler(HIT_TYPE hitType = HIT_TYPE.HT_UNKNOWN, string instruction = "", INSTRUCTION_TYPE type = INSTRUCTION_TYPE.INS_NO_BOX, string[] parseString = null, long targetBlockID = 0, string instName = "")
         {
             this.SetInstructionWizard();
             PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard.InstructionWizardView currentInstructionWizard = this.InstructionWizard;

@@ -9,32 +9,25 @@ using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Modules.MessageDialog;
 
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
 using PelreLin.DranoVel.Programming.UI.Utility.DelegateFunction;
 
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.GraphEditorExtend.Help;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Tag.Type;
 using V = PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Programming.Project.Io.MasterSlave;
-using PelreLin.DranoVel.Tag.Serializer;
 
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
-using PelreLin.DranoVel.Programming.Address.Address;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Programming.ErrorLogger;
 using PelreLin.DranoVel.Programming.Utility.Debug;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.IntelliSense;
 using System.IO;
-using PelreLin.DranoVel.Programming.Project.Structure;
 using DevExpress.Xpf.Core;
 using PelreLin.DranoVel.VariableTable;
 using PelreLin.DranoVel.Localization;

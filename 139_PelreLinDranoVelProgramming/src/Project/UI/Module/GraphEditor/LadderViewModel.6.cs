@@ -5,12 +5,9 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Controls;
 
-using PelreLin.DranoVel.Core.Common.Code.Resources;
-using PelreLin.DranoVel.Core.Common.Code.Utility;
 using PelreLin.DranoVel.IntelliSense.Function;
 using PelreLin.DranoVel.IntelliSense.Module;
 using PelreLin.DranoVel.Programming.Utility.Language;
-using PelreLin.DranoVel.Utility.Project.ProjectTree;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
 using PelreLin.DranoVel.UIFramework.Commands;
@@ -18,22 +15,16 @@ using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
 using PelreLin.DranoVel.Programming.Utility.OnlineEdit;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
-using PelreLin.DranoVel.Programming.UI.DebugProcess.Commands;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
-using PelreLin.DranoVel.Programming.Utility.Internalization;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
-using PelreLin.DranoVel.UIFramework.Policy;
 using PelreLin.DranoVel.VariableTable;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Model;
-using PelreLin.DranoVel.UIFramework.Application.UserInterface.EditorManager;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.Project.Commands;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard;
 using PelreLin.DranoVel.Programming.TextEditor;
-using PelreLin.DranoVel.Programming.UI.Utility.Module.Utility;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {

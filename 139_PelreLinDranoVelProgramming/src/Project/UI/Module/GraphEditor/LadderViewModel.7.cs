@@ -1,30 +1,11 @@
 using PelreLin.DranoVel.Programming.LadderEditor;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using System;
-using PelreLin.DranoVel.Programming.Utility.BackUp;
-using PelreLin.DranoVel.Core.Common;
-using PelreLin.DranoVel.Core.XstudioProfileByAes;
-using PelreLin.DranoVel.Programming.Project.Pou;
-using PelreLin.DranoVel.Programming.Project.Branch;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Core.XStudioProfileEntity;
 using PelreLin.DranoVel.Programming.Utility.Debug;
-using PelreLin.DranoVel.Programming.Project.Graphic.Detail;
-using PelreLin.DranoVel.Programming.Project.Graphic.LD;
-using PelreLin.DranoVel.Programming.Project.Graphic.LD.Settings;
-using PelreLin.DranoVel.Programming.Project.Graphic.Basic;
-using PelreLin.DranoVel.Programming.Project.GraphicUI.LD.Data;
-using PelreLin.DranoVel.Core.XstudioProfileEntity.Base;
-using PelreLin.DranoVel.Core.XStudioProfileEntity.PROGRAMING;
-using PelreLin.DranoVel.Programming.Utility.Controls;
 using PelreLin.DranoVel.UIFramework;
 using Caliburn.Micro;
-using PelreLin.DranoVel.Core.Common.Encrypt;
-using PelreLin.DranoVel.Programming.Project.GraphicUI.LD;
-using PelreLin.DranoVel.Core.XstudioProfileByAes.Check;
-using PelreLin.DranoVel.Programming.Project.Graphic.LD.SubProcess;
 using PelreLin.DranoVel.Programming.Utility.OnlineEdit;
-using PelreLin.DranoVel.Programming.UI.Utility.Properties;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {

@@ -1,47 +1,32 @@
 using PelreLin.DranoVel.IntelliSense.CustomControl;
 using PelreLin.DranoVel.IntelliSense.Function;
 using PelreLin.DranoVel.IntelliSense.Module;
-using PelreLin.DranoVel.Localization.BuildMessage.ExceptionMessage;
-using PelreLin.DranoVel.Programming.Address.Address;
-using PelreLin.DranoVel.Programming.Address.Monitor;
 using PelreLin.DranoVel.Programming.Checker.Tag;
 using PelreLin.DranoVel.Programming.Library.Api;
 using PelreLin.DranoVel.Programming.Library.Function;
 using PelreLin.DranoVel.Programming.Library.ToolboxManager ;
-using PelreLin.DranoVel.Programming.Library.Utility;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
-using PelreLin.DranoVel.Programming.Project.UsageRelation;
-using PelreLin.DranoVel.Programming.Project.Utility;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.Revisions;
 using PelreLin.DranoVel.Programming.TextEditor;
-using PelreLin.DranoVel.Programming.UI.Utility.CommonFunction;
 using PelreLin.DranoVel.Programming.UI.Utility.DelegateFunction;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
-using PelreLin.DranoVel.Programming.UI.Utility.Dialog.MessageBox;
 using PelreLin.DranoVel.Programming.UI.Utility.Function;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
-using PelreLin.DranoVel.Programming.UI.Utility.Message;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
-using PelreLin.DranoVel.Programming.UI.Utility.OnlineEdit;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Debug;
-using PelreLin.DranoVel.Programming.Utility.ErrHandle;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.Utility.OnlineEdit;
 using PelreLin.DranoVel.Programming.Utility.Pattern;
-using PelreLin.DranoVel.Shared.Core.Interface.UI.Services;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Interface;
 using PelreLin.DranoVel.UIFramework.Modules.BookMark;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
-using PelreLin.DranoVel.UIFramework.Windows;
 using PelreLin.DranoVel.Undo;
 using PelreLin.DranoVel.VariableTable;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
@@ -53,26 +38,12 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using SearchService = PelreLin.DranoVel.Programming.Utility.SearchService.SearchService;
-using PelreLin.DranoVel.Programming.UI.Utility.Dialog.AddSymbol;
-using PelreLin.DranoVel.Programming.Utility.Common;
 using PelreLin.DranoVel.Localization;
 
-using LDITA = PelreLin.DranoVel.Programming.LadderEditor.UI.Module.GraphEditor.LadderInstructionTable;
-using PelreLin.DranoVel.Programming.LadderEditor.Instruction;
-using PelreLin.DranoVel.Undo.WpfUndo;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard;
-using PelreLin.DranoVel.UIFramework.Commands.Enum;
-using PelreLin.DranoVel.UIFramework.Modules.CompileResults;
-using PelreLin.DranoVel.Programming.UI.Utility.Element;
-using PelreLin.DranoVel.Programming.UI.Utility.CommonActions;
-using PelreLin.DranoVel.Programming.UI.Utility.Interface;
-using PelreLin.DranoVel.Programming.Utility.Operator;
 using PelreLin.DranoVel.Programming.LadderEditor.Interface;
-using PelreLin.DranoVel.Programming.LadderEditor.Module;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
-using PelreLin.DranoVel.Programming.Project.IEC;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -765,6 +736,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         protected bool isOnline = false;
       
         private SetRegisterWrappedModel setRegisterWrappedModel = null;
+
+        public SetRegisterWrappedModel SetRegisterWrappedModel => setRegisterWrappedModel;
 
         private List<IGraphicLangAddressUsageInfo> allRegisterUsageList = null;
 

@@ -7,9 +7,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     /// <summary>
     /// Hidden highlight frame; pressing it can start a drag of a vertical connection line.
     /// </summary>
-    public class ObjActiveShape : ObjectBase
+    public class ObjActiveShape : ShapeBase
     {
         public long NetworkID = 0;
+        public Utility.GraphicDefition.HIT_TYPE HitType { get; set; }
         public bool IsReadOnly = false;
         public int Condition = 0;
         /// <summary>
@@ -36,13 +37,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
         }
 
-        public ObjActiveShape()
+        public ObjActiveShape() : base(null)
         {
             base.Visibility = Visibility.Hidden;
             base.Stroke = ColorPattern.OnlineStroke;
             base.Fill = ColorPattern.ActiveShape;
         }
-        public ObjActiveShape(double Thickness)
+        public ObjActiveShape(double Thickness) : base(null)
         {
             base.Visibility = Visibility.Hidden;
             base.Stroke = ColorPattern.OnlineStroke;
@@ -50,7 +51,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             this.Thickness = Thickness;
         }
 
-        public ObjActiveShape(SolidColorBrush fillColor, double Thickness)
+        public ObjActiveShape(SolidColorBrush fillColor, double Thickness) : base(null)
         {
             base.Visibility = Visibility.Hidden;
             base.Stroke = ColorPattern.OnlineStroke;
@@ -58,7 +59,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             this.Thickness = Thickness;
         }
 
-        public ObjActiveShape(SolidColorBrush filllColor, SolidColorBrush strokeColor, double Thickness)
+        public ObjActiveShape(SolidColorBrush filllColor, SolidColorBrush strokeColor, double Thickness) : base(null)
         {
             base.Visibility = Visibility.Hidden;
             base.Stroke = strokeColor;

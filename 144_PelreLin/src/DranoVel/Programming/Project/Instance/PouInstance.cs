@@ -52,6 +52,25 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
             }
         }
 
+        /// <summary>Identity of the instance in the task tree.</summary>
+        public System.Guid GlobalId { get; } = System.Guid.NewGuid();
+
+        private string comment = string.Empty;
+
+        /// <summary>The user's note on this instance in the task manager.</summary>
+        public string Comment
+        {
+            get { return comment; }
+            set
+            {
+                if (comment != value)
+                {
+                    comment = value;
+                    RaisePropertyChanged("Comment");
+                }
+            }
+        }
+
         public void AppendXml(XElement source)
         {
             XElement pouInstance = new XElement(PLCopenXMLTag.POUInstance);

@@ -21,6 +21,11 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
 
         public event EventHandler<ProjectModifiedEventArgs> ProjectModified;
 
+        /// <summary>
+        /// Whether a new program is put into a task as it is created (the new-POU dialog's choice, kept for the next one).
+        /// </summary>
+        public bool AutoAssignIsChecked { get; set; }
+
         public TaskManager()
         {
             taskList.CollectionChanged += TaskListCollectionChanged;

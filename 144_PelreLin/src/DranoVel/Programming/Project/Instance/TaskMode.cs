@@ -25,6 +25,12 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
         /// </summary>
         [Description("Motion")]
         [LanguageKey("BOP_Motion")]
-        Motion
+        Motion,
+        /// <summary>
+        /// The cyclic root task of a Corner controller (096 compiles it with its interval).
+        /// </summary>
+        [Description("RootCyclic")]
+        [LanguageKey("PRG_TaskRootCyclic")]
+        RootCyclic
     }
 }

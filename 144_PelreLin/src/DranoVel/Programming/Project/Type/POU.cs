@@ -212,6 +212,8 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         public bool ForeverLock { get; set; }
         public bool ExternalImplement { get; set; }
         public bool SourceLock { get; set; }
+        /// <summary>The bookmark lines of an imported legacy POU (its BOOKMARK_MAP, one entry a line).</summary>
+        public string[] BookmarkInfo { get; set; }
         public bool IsEnableRename { get; set; } = true;
         public bool IsDeltaLib { get; set; }
         public bool IsSystemDefault { get; set; }
@@ -245,6 +247,24 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         public void RemoveVariable(Variable var)
         {
             GetVarWorkSheet()?.RemoveVariable(var);
+        }
+
+        /// <summary>
+        /// Tells the views that the named property of the POU changed.
+        /// </summary>
+        public void RaiseProperty(string propertyName)
+        {
+            RaisePropertyChanged(propertyName);
+        }
+
+        /// <summary>
+        /// True when an action, transition or method of the POU has that name.
+        /// </summary>
+        public bool CheckSubObjectNameDuplicated(string name)
+        {
+            return (actionManager?.IsActionExist(name) ?? false)
+                || (transitionManager?.IsTransitionExist(name) ?? false)
+                || (methodManager?.IsMethodExist(name) ?? false);
         }
 
         /// <summary>

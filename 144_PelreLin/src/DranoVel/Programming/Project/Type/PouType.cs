@@ -46,5 +46,7 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         // A unit that only holds variables (a data block); the text editor shows its variables
         // through the POU named after the local worksheet.
         DataBlock = 14,
+        // A legacy project's data type unit (type code 5 of the ISP file), which the import (106) reads as a POU kind.
+        DATATYPE = 15,
     }
 }

@@ -17,6 +17,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
         Ecam,
         C,
         Opcua,
-        
+        // The global sheet of the CFC program's variables (096 compiles it when EtherCAT is on).
+        CFC
     }
 }

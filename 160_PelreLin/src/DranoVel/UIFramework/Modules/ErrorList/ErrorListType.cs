@@ -25,6 +25,10 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         [LanguageKey("BOP_ErrorList")]
         Main,
         BuildOutput, DranoVel, Show, System, Status, Build,
-        OutputMessages
+        OutputMessages,
+        /// <summary>
+        /// Items of the C compiler list, where the EtherCAT adapter (101) files its messages.
+        /// </summary>
+        CCompiler
     }
 }

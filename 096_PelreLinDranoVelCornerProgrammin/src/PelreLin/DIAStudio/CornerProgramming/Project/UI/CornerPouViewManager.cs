@@ -1,21 +1,21 @@
-using PelreLin.DIAStudio.Programming.Address.View.Function;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.Pou;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.ViewManager;
-using PelreLin.DIAStudio.Programming.TextEditor;
-using PelreLin.DIAStudio.Programming.TextEditor.View;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.VariableTable;
-using PelreLin.DIAStudio.Security.Models;
-using PelreLin.DIAStudio.IntelliSense.Function;
+using PelreLin.DranoVel.Programming.Address.View.Function;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.Module.Pou;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
+using PelreLin.DranoVel.Programming.TextEditor;
+using PelreLin.DranoVel.Programming.TextEditor.View;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.VariableTable;
+using PelreLin.DranoVel.Security.Models;
+using PelreLin.DranoVel.IntelliSense.Function;
 using System.Windows;
 using System.Windows.Controls;
 using Application = System.Windows.Application;
 
-namespace PelreLin.DIAStudio.CornerProgramming.Project.UI
+namespace PelreLin.DranoVel.CornerProgramming.Project.UI
 {
     public class CornerPouViewManager: PouViewManager
     {
@@ -45,19 +45,19 @@ namespace PelreLin.DIAStudio.CornerProgramming.Project.UI
 
             PopupWindowView window = new PopupWindowView();
             // A POU type not listed here leaves the window title unset.
-            if (pouType == PouType.Program)
+            if (pouType == PouType.PROGRAM)
             {
                 window.Title = UIFrameworkManager.LanguageManager.GetString("PRG_NewProgram");
             }
-            else if (pouType == PouType.FunctionBlock)
+            else if (pouType == PouType.FUNCTION_BLOCK)
             {
                 window.Title = UIFrameworkManager.LanguageManager.GetString("PRG_ADD_FUNCTION_BLOCK");
             }
-            else if (pouType == PouType.Function)
+            else if (pouType == PouType.FUNCTION)
             {
                 window.Title = UIFrameworkManager.LanguageManager.GetString("PRG_ADD_FUNCTION");
             }
-            else if (pouType == PouType.Interface)
+            else if (pouType == PouType.INTERFACE)
             {
                 window.Title = UIFrameworkManager.LanguageManager.GetString("PRG_ADD_INTERFACE");
             }

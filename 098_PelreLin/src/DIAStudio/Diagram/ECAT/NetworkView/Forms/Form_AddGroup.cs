@@ -1,7 +1,7 @@
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
 using SolsaVel.Language;
-using PelreLin.DIAStudio.Network.EtherCAT;
+using PelreLin.DranoVel.Network.EtherCAT;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList;
 using MoreLinq;
@@ -11,11 +11,11 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
 {
     public class Form_AddGroup : MyRestoreXtraForm
     {
-        private PelreLin.DIAStudio.Network.EtherCAT.Network _network;
+        private PelreLin.DranoVel.Network.EtherCAT.Network _network;
         private Form_AddGroup_ViewController _viewController;
 
         private System.ComponentModel.IContainer components;
@@ -31,7 +31,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms
         private DevExpress.XtraEditors.CheckEdit checkEditGroupStatus;
         private DevExpress.XtraEditors.LabelControl labelControl4;
 
-        public Form_AddGroup(PelreLin.DIAStudio.Network.EtherCAT.Network network, IEnumerable<NodeInfo_ECAT_DeviceBase> groupsCandidates)
+        public Form_AddGroup(PelreLin.DranoVel.Network.EtherCAT.Network network, IEnumerable<NodeInfo_ECAT_DeviceBase> groupsCandidates)
         {
             InitializeComponent();
             _network = network;
@@ -131,7 +131,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms
                 // input after the error is shown.
                 if (!result.Result)
                 {
-                    MyRestrictMessageBox.ShowDialog(result.ErrorMessage, Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
+                    MyRestrictMessageBox.ShowDialog(result.ErrorMessage, SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
                     e.Cancel = true;
                     return;
                 }

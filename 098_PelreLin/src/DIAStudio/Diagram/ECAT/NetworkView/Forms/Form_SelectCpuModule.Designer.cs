@@ -1,7 +1,7 @@
 #pragma warning disable 1591
 #pragma warning disable CS0635 // 屬性 (XtraSerializable.PreviewSurfaces) XML 註解有無效字元 '
 #pragma warning disable CS0618 // 類型或成員已淘汰
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
 {
     partial class Form_SelectCpuModule
     {

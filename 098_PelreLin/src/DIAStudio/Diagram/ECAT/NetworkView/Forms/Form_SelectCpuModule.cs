@@ -11,7 +11,7 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Windows.Forms;
 
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
 {
 #pragma warning disable 1591
 

@@ -1,12 +1,14 @@
-using PelreLin.DIAStudio.Network.EtherCAT;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Network.EtherCAT;
 using PelreLin.DIAStudio.UIFramework;
 using SolsaVel.Common.Utility;
 using SolsaVel.Language;
 using DevExpress.XtraEditors;
 using System;
 using System.Windows.Forms;
+using Message = SolsaVel.Language.Message;
 
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
 {
 #pragma warning disable 1591
     public class IoMappingResetMessageBox : IIoMappingResetMessageBox

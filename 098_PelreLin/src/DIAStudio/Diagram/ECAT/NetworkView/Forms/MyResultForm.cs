@@ -2,7 +2,7 @@ using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
 using System.Windows.Forms;
 
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
 {
 #pragma warning disable 1591
 

@@ -1,9 +1,10 @@
 #region
 
+using PelreLin.DranoVel.UIFramework;
 using DevExpress.Diagram.Core;
 using DevExpress.Utils;
 using DevExpress.XtraDiagram;
-using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Properties;
+using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Properties;
 using SolsaVel.Common.CustomUI.Appearance;
 using SolsaVel.Common.Utility;
 using PelreLin.DIAStudio.UIFramework;
@@ -14,7 +15,7 @@ using System.Windows.Forms;
 
 #endregion
 
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.UiComponent
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
 {
     /// <summary>
     /// Fixed legend box that pairs each online state icon with its label: error, operational and

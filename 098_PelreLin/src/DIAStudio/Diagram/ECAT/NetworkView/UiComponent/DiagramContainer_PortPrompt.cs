@@ -12,7 +12,7 @@ using System.Windows.Forms;
 
 #endregion
 
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.UiComponent
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
 {
     /// <summary>
     /// Fixed legend box for port colour swatches (MII, EBus, inner link) and the hot-connect header

@@ -3,6 +3,7 @@ using PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.HotConnect;
 using PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands;
 using PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping;
 using PelreLin.DranoVel.Network.EtherCAT;
+using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define.Enum;
 using SolsaVel.ProjectFile.V0008;
@@ -17,6 +18,7 @@ using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
 using Message = System.Windows.Forms.Message;
+using Control = System.Windows.Forms.Control;
 
 namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage;
 

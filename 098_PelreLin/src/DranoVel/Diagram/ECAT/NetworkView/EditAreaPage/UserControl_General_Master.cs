@@ -1,12 +1,9 @@
-using PelreLin.DranoVel.NetworkDeviceBase;
 using DevExpress.XtraEditors;
-using SolsaVel.Common.CustomUI.Validation;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
 using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms;
-using PelreLin.DranoVel.Diagram.ECAT.NetworkView.NodeProperties;
 using PelreLin.DranoVel.Network.EtherCAT;
 using System;
 using System.Collections.Generic;
@@ -235,7 +232,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage
             if ((bool)e.NewValue)
             {
                 SolsaVel.Common.CustomUI.MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.EcatDisableSlaveWhileDownload,
-                    Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                    SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
             }
         }
 
@@ -258,7 +255,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage
             if (candidates.IsNullOrEmpty())
             {
                 SolsaVel.Common.CustomUI.MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.EcatCandidatesEmpty,
-                    Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                    SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 return;
             }
 
@@ -511,7 +508,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage
                             if (maxCycleTime < value || minCycleTime > value)
                             {
                                 SolsaVel.Common.CustomUI.MyRestrictMessageBox.ShowDialog(String.Format("Available cycle time range should be in the range of {0} and {1}.",
-                                    minCycleTime.ToString(), maxCycleTime.ToString()), Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                                    minCycleTime.ToString(), maxCycleTime.ToString()), SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                                 return;
                             }
                         }

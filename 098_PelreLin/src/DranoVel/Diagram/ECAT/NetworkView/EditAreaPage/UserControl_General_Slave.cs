@@ -334,7 +334,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage
 				{
 					SolsaVel.Common.CustomUI.MyRestrictMessageBox.ShowDialog(
 						result.ErrorMessage,
-						Common.Error,
+						SolsaVel.Language.Common.Error,
 						MessageBoxButtons.OK,
 						MessageBoxIcon.Warning,
 						MessageBoxDefaultButton.Button1);
@@ -419,7 +419,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage
 			}
 			if (MyRestrictMessageBox.ShowDialog(
 				UIFrameworkManager.LanguageManager.GetString("ECAT_FECAT_STATUS_SWITCHING_WARNING"),
-				Common.Warning,
+				SolsaVel.Language.Common.Warning,
 				MessageBoxButtons.OKCancel,
 				MessageBoxIcon.Exclamation,
 				MessageBoxDefaultButton.Button1) != DialogResult.OK)
@@ -443,7 +443,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage
 			{
 				MyRestrictMessageBox.ShowDialog(
 					result.ErrorMessage,
-					Common.Error,
+					SolsaVel.Language.Common.Error,
 					MessageBoxButtons.OK,
 					MessageBoxIcon.Exclamation,
 					MessageBoxDefaultButton.Button1);

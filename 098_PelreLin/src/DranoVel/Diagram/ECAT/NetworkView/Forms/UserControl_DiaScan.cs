@@ -545,7 +545,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
 					}
 					// No matching earlier slave exists, so a new device is created from its
 					// description file, looked up by vendor, product code and revision.
-					var deviceId = DiaReader.GetDiaDeviceIdByIDevice(SolsaVel.Define.Enum.FileTypeCode.ECAT, esi).ReturnValue;
+					var deviceId = DiaReader.GetDiaDeviceIdByIDevice(SolsaVel.Define.Enum.FileTypeCode.ESI, esi).ReturnValue;
 					var resultInsert = _network.InsertSlave(previousNodeId, deviceId, port);
 					if (resultInsert.Result)
 					{

@@ -1,3 +1,4 @@
+using SolsaVel.Common.CustomUI.Appearance;
 using System;
 using System.Windows.Forms;
 using SolsaVel.Common.Utility;
@@ -84,14 +85,14 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
             Width = WIDTH;
             Height = HEIGHT;
             CanResize = false;
-            Appearance.BackColor = Properties.TRANSPARENT;
+            Appearance.BackColor = AutoColorDefine.FromSkin.TRANSPARENT;
             CanAddItems = false; //禁止於容器中加入元件
             CanEdit = false;
             CanMove = false;
             CanSelect = true;
             ItemsCanSelect = true;
             CanDelete = false;
-            Appearance.BorderColor = Properties.TRANSPARENT;
+            Appearance.BorderColor = AutoColorDefine.FromSkin.TRANSPARENT;
             CanAttachConnectorBeginPoint = false;
             CanAttachConnectorEndPoint = false;
             ConnectionPoints = null;

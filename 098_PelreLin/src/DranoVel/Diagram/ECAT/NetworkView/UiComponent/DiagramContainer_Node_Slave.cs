@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SolsaVel.ProjectFile.V0008;
 using PelreLin.DranoVel.Network.EtherCAT;
-using Obledex.Diagram.Base.NetworkView.Generic;
 
 namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
 {

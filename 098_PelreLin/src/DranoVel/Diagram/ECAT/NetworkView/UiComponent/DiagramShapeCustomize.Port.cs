@@ -71,13 +71,13 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
             get
             {
                 if (_device == null) return false;
-                if (_port.Port == SolsaVel.ProjectFile.V0008.Port.Port_0) return false;
+                if (_port.Port == SolsaVel.ProjectFile.V0008.Port.A) return false;
                 (DiagramPortHelper.PortPosition physicsShapePosition, DiagramPortHelper.PortPosition PortPosition1, DiagramPortHelper.PortPosition PortPosition2, DiagramPortHelper.PortPosition PortPosition3) = DiagramPortHelper.GetPosition(_device);
 
                 switch (_port.Port)
                 {
-                    case SolsaVel.ProjectFile.V0008.Port.Port_0: break;
-                    case SolsaVel.ProjectFile.V0008.Port.Port_1:
+                    case SolsaVel.ProjectFile.V0008.Port.A: break;
+                    case SolsaVel.ProjectFile.V0008.Port.B:
                         if (PortPosition1 == DiagramPortHelper.PortPosition.Bottom_Left ||
                             PortPosition1 == DiagramPortHelper.PortPosition.Bottom_Center ||
                             PortPosition1 == DiagramPortHelper.PortPosition.Bottom_Right)
@@ -85,7 +85,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
                             return true;
                         }
                         break;
-                    case SolsaVel.ProjectFile.V0008.Port.Port_2:
+                    case SolsaVel.ProjectFile.V0008.Port.C:
                         if (PortPosition2 == DiagramPortHelper.PortPosition.Bottom_Left ||
                             PortPosition2 == DiagramPortHelper.PortPosition.Bottom_Center ||
                             PortPosition2 == DiagramPortHelper.PortPosition.Bottom_Right)
@@ -93,7 +93,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
                             return true;
                         }
                         break;
-                    case SolsaVel.ProjectFile.V0008.Port.Port_3:
+                    case SolsaVel.ProjectFile.V0008.Port.D:
                         if (PortPosition3 == DiagramPortHelper.PortPosition.Bottom_Left ||
                             PortPosition3 == DiagramPortHelper.PortPosition.Bottom_Center ||
                             PortPosition3 == DiagramPortHelper.PortPosition.Bottom_Right)
@@ -117,7 +117,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
             get
             {
                 if (_device == null) return false;
-                if (_port.Port == SolsaVel.ProjectFile.V0008.Port.Port_0) return false;
+                if (_port.Port == SolsaVel.ProjectFile.V0008.Port.A) return false;
                 if (!_port.IsMII)
                 {
                     return false;
@@ -145,13 +145,13 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
             get
             {
                 if (_device == null) return false;
-                if (_port.Port == SolsaVel.ProjectFile.V0008.Port.Port_0) return false;
+                if (_port.Port == SolsaVel.ProjectFile.V0008.Port.A) return false;
                 if (_port.IsMII)
                 {
                     (DiagramPortHelper.PortPosition physicsShapePosition, DiagramPortHelper.PortPosition PortPosition1, DiagramPortHelper.PortPosition PortPosition2, DiagramPortHelper.PortPosition PortPosition3) = DiagramPortHelper.GetPosition(_device);
-                    if ((PortPosition1 == DiagramPortHelper.PortPosition.Left_Lower && Port == SolsaVel.ProjectFile.V0008.Port.Port_1) ||
-                        (PortPosition2 == DiagramPortHelper.PortPosition.Left_Lower && Port == SolsaVel.ProjectFile.V0008.Port.Port_2) ||
-                        (PortPosition3 == DiagramPortHelper.PortPosition.Left_Lower && Port == SolsaVel.ProjectFile.V0008.Port.Port_3))
+                    if ((PortPosition1 == DiagramPortHelper.PortPosition.Left_Lower && Port == SolsaVel.ProjectFile.V0008.Port.B) ||
+                        (PortPosition2 == DiagramPortHelper.PortPosition.Left_Lower && Port == SolsaVel.ProjectFile.V0008.Port.C) ||
+                        (PortPosition3 == DiagramPortHelper.PortPosition.Left_Lower && Port == SolsaVel.ProjectFile.V0008.Port.D))
                     {
                         return true;
                     }
@@ -188,7 +188,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
             Appearance.BackColor = System.Drawing.Color.Red;
             Appearance.ForeColor = System.Drawing.Color.White;
             // Needs _port set before Initial runs, because Port reads it.
-            if (Port == SolsaVel.ProjectFile.V0008.Port.Port_0)
+            if (Port == SolsaVel.ProjectFile.V0008.Port.A)
             {
                 ConnectionPoints = new PointCollection(new[] { new PointFloat(.5f, .5f) });
                 CanAttachConnectorBeginPoint = true;

@@ -37,5 +37,7 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.Element
         /// </summary>
         [DescriptionAttribute("+")]
         Add,
+        // A qualifier other than those above, shown by its own description.
+        Others,
     }
 }

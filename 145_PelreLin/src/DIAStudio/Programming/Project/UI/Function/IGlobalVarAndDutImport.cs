@@ -1,8 +1,8 @@
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Tag;
-namespace PelreLin.DIAStudio.Programming.Project.UI.Function
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Tag;
+namespace PelreLin.DranoVel.Programming.Project.UI.Function
 {
     /// <summary>
     /// Adds imported global variable sheets, data types and program units to the project tree.

@@ -4,16 +4,16 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-using PelreLin.DIAStudio.Programming.Library.Api;
-using PelreLin.DIAStudio.Programming.Library.Function;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.Programming.Library.Api;
+using PelreLin.DranoVel.Programming.Library.Function;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Function
+namespace PelreLin.DranoVel.Programming.Project.UI.Function
 {
     /// <summary>
     /// Provides utility methods for Programming Project searching, replacing,
@@ -222,7 +222,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Function
             // could not be obtained.
             foreach (var pou in pouList)
             {
-                if (pou.CodeLanguage == PelreLin.DIAStudio.Programming.Utility.Language.ProgrammingLanguage.StructuredText)
+                if (pou.CodeLanguage == PelreLin.DranoVel.Programming.Utility.Language.ProgrammingLanguage.ST)
                 {
                     foreach (var findInfo in result)
                     {
@@ -400,7 +400,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Function
             // resource name. A C resource only opens in the C editor when neither POU lookup
             // succeeds. If none match, OnDoubleClick is left unset.
             if (findResultInfo.ProgrammingViewManagerType == ProgrammingViewManagerType.POU ||
-                findResultInfo.ProgrammingViewManagerType == ProgrammingViewManagerType.GlobalVar)
+                findResultInfo.ProgrammingViewManagerType == ProgrammingViewManagerType.GlobalVarWorkSheet)
             {
                 POU targetPou = null;
 
@@ -443,14 +443,14 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Function
                     projectFunction.GlobalVarViewManager?.OnGlobalVarEditorByName(location);
                 };
             }
-            else if (findResultInfo.ProgrammingViewManagerType == ProgrammingViewManagerType.Dut)
+            else if (findResultInfo.ProgrammingViewManagerType == ProgrammingViewManagerType.DUT)
             {
                 findResultInfo.OnDoubleClick = () =>
                 {
                     projectFunction.DutViewManager?.OpenEditorAtProgramLocation(location);
                 };
             }
-            else if (findResultInfo.ProgrammingViewManagerType == ProgrammingViewManagerType.SfcEditor)
+            else if (findResultInfo.ProgrammingViewManagerType == ProgrammingViewManagerType.SfcElement)
             {
                 findResultInfo.OnDoubleClick = () =>
                 {
@@ -537,7 +537,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Function
                         // A global variable counts as an FB instance when its derived type name
                         // matches an FB name, ignoring case. For example, a variable of type
                         // motorctl matches FB MotorCtl.
-                        if (varTable.DataType is PelreLin.DIAStudio.Tag.Type.DerivedType derivedType)
+                        if (varTable.DataType is PelreLin.DranoVel.Tag.Type.DerivedType derivedType)
                         {
                             string typeName = derivedType.Name;
                             if (fbList != null && fbList.Any(x => x.Name.Equals(typeName, StringComparison.InvariantCultureIgnoreCase)))

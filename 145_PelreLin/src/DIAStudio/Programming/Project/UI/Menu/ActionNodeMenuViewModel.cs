@@ -1,23 +1,24 @@
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
-using PelreLin.DIAStudio.Security;
-using PelreLin.DIAStudio.Security.UI.ViewModels;
-using PelreLin.DIAStudio.Security.UI.Views;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.Utility.Xml;
+using PelreLin.DranoVel.Security;
+using PelreLin.DranoVel.Security.UI.ViewModels;
+using PelreLin.DranoVel.Security.UI.Views;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using System;
 using System.Windows;
 using System.Xml.Linq;
 using Clipboard = System.Windows.Forms.Clipboard;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Menu
+namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
     public class ActionNodeMenuViewModel : ContextMenuViewModel
     {

@@ -1,20 +1,21 @@
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
-using PelreLin.DIAStudio.Programming.UI.Utility.Command;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.TreeNode;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
+using PelreLin.DranoVel.Programming.UI.Utility.Command;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Menu
+namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
     /// <summary>
     /// GlobalVarMotherNode表頭菜單

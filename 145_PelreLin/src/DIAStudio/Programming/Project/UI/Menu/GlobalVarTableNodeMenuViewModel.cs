@@ -1,23 +1,24 @@
-using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.Function;
-using PelreLin.DIAStudio.Programming.Project.Function.Csv;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.Function;
+using PelreLin.DranoVel.Programming.Project.Function.Csv;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
 using Forms = System.Windows.Forms;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Menu
+namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
     /// <summary>
     /// GlobalVarTableModel表頭菜單
@@ -127,7 +128,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Menu
                 {
                     MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("BOP_Err_Msg_File_Cant_Imported"),
                         UIFrameworkManager.LanguageManager.GetString("EPT_INFO"), String.Empty,
-                        MessageBoxButton.OK, MessageBoxImage.Hand, ButtonType.Null);
+                        MessageBoxButton.OK, MessageBoxImage.Hand, ButtonType.None);
                 }
             }
             else
@@ -275,7 +276,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Menu
                 UIFrameworkManager.LanguageManager.GetString("BOP_Confirmation"),
                 string.Empty,
                 MessageBoxButton.YesNo,
-                MessageBoxImage.Question, ButtonType.OKCancel) ==
+                MessageBoxImage.Question, ButtonType.OK) ==
                 MessageBoxResult.Yes)
             {
                 // The sub-comment cache is cleared before the table is removed from the project

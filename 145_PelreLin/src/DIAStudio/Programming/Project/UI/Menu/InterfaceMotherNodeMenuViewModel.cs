@@ -1,13 +1,13 @@
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Windows;
 using System.Windows.Media.Imaging;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Menu
+namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
     /// <summary>
     /// InterfaceMotherNode(介面)表頭菜單

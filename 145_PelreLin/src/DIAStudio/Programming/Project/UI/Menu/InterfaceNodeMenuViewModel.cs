@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.UI.Menu
+namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
     /// <summary>
     /// Has no members.

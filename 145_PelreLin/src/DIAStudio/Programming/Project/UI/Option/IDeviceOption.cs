@@ -1,6 +1,6 @@
-using PelreLin.DIAStudio.Programming.Project.UI.Module.Task;
+using PelreLin.DranoVel.Programming.Project.UI.Module.Task;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Option
+namespace PelreLin.DranoVel.Programming.Project.UI.Option
 {
     /// <summary>
     /// The interface of Device option.

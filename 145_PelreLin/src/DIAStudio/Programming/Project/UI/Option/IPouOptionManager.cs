@@ -1,10 +1,10 @@
 using System.Collections.ObjectModel;
-using PelreLin.DIAStudio.Programming.Project.GraphObject.Element;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Language;
+using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.Language;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Option
+namespace PelreLin.DranoVel.Programming.Project.UI.Option
 {
     /// <summary>
     /// the interface of POU option manager.

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.UI.Option
+namespace PelreLin.DranoVel.Programming.Project.UI.Option
 {
     /// <summary>
     /// The extend object of a task.

@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
-using PelreLin.DIAStudio.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.Instance;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Option
+namespace PelreLin.DranoVel.Programming.Project.UI.Option
 {
     /// <summary>
     /// the interface of task option manager.

@@ -1,29 +1,26 @@
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeView.PouTree.PouNode;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.TreeNode;
-using PelreLin.DIAStudio.Programming.Utility.ExtensionMethod;
-using PelreLin.DIAStudio.Programming.Utility.Security;
-using PelreLin.DIAStudio.Security.Models;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
+using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
+using PelreLin.DranoVel.Security.Models;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using System;
 using System.ComponentModel;
 using System.Windows.Controls;
 using Microsoft.Win32;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using System.Windows.Shell;
-using PelreLin.DIAStudio.Programming.Project.Extension;
-using PelreLin.DIAStudio.Programming.Checker.CreateNewProject.PLCData.POU.CC;
-using PelreLin.DIAStudio.Programming.Project.UI.Menu;
-using PelreLin.DIAStudio.Programming.Project.UI.ViewManager;
-using PelreLin.DIAStudio.Programming.Utility.Language;
-using PelreLin.DIAStudio.Programming.Checker.KeyWord;
-using PelreLin.DIAStudio.Programming.Utility.StringPattern;
+using PelreLin.DranoVel.Programming.Project.Extension;
+using PelreLin.DranoVel.Programming.Project.UI.Menu;
+using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.Programming.Checker.KeyWord;
+using PelreLin.DranoVel.Programming.Utility.StringPattern;
 using System.Windows.Media.Imaging;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNode
+namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
 {
     /// <summary>
     /// Tree node for one step-chart action; it shows the action's comment as content and an icon
@@ -105,7 +102,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNode
                             string.Empty,
                              System.Windows.MessageBoxButton.OK,
                              System.Windows.MessageBoxImage.Exclamation,
-                             ButtonType.One);
+                             ButtonType.OK);
                             return;
                         }
                         if (!isValideObjectName(value))
@@ -116,7 +113,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNode
                                string.Empty,
                                 System.Windows.MessageBoxButton.OK,
                                 System.Windows.MessageBoxImage.Exclamation,
-                                ButtonType.One);
+                                ButtonType.OK);
                             return;
                         }
                         actionData.Name = value;
@@ -130,7 +127,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNode
                          string.Empty,
                           System.Windows.MessageBoxButton.OK,
                           System.Windows.MessageBoxImage.Exclamation,
-                          ButtonType.One);
+                          ButtonType.OK);
                         return;
                     }
                 }

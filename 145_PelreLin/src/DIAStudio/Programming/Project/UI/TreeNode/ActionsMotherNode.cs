@@ -1,20 +1,18 @@
-using PelreLin.DIAStudio.Programming.Checker.KeyWord;
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.Extension;
-using PelreLin.DIAStudio.Programming.Project.Instance;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.Menu;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeView.PouTree.PouNode;
-using PelreLin.DIAStudio.Programming.Project.UI.ViewManager;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.TreeNode;
-using PelreLin.DIAStudio.Programming.Utility.Security;
-using PelreLin.DIAStudio.Programming.Utility.StringPattern;
-using PelreLin.DIAStudio.Security.Models;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Programming.Checker.KeyWord;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.Extension;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.Menu;
+using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
+using PelreLin.DranoVel.Programming.Utility.StringPattern;
+using PelreLin.DranoVel.Security.Models;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -22,7 +20,7 @@ using System.Linq;
 using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNode
+namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
 {
     /// <summary>
     /// Tree node grouping a step-chart program's actions; its child nodes follow the program's
@@ -58,7 +56,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNode
             this.actionsData.ActionList.CollectionChanged += sfcElementViewManager.ActionCollectionChanged;
             // A weak handler is used so the long-lived device object does not keep this node
             // alive.
-            deviceInfoObject.PropertyChanged += new PelreLin.DIAStudio.Handler.WeakEventHandler<System.ComponentModel.PropertyChangedEventArgs>(DeviceInfoObjectPropertyChanged).Handler;
+            deviceInfoObject.PropertyChanged += new PelreLin.DranoVel.Handler.WeakEventHandler<System.ComponentModel.PropertyChangedEventArgs>(DeviceInfoObjectPropertyChanged).Handler;
 
         }
 

@@ -1,18 +1,18 @@
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.Extension;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.UI.Utility.TreeNode;
-using PelreLin.DIAStudio.Programming.Utility.ExtensionMethod;
-using PelreLin.DIAStudio.Programming.Utility.StringPattern;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.Extension;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
+using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
+using PelreLin.DranoVel.Programming.Utility.StringPattern;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using System;
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNode
+namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
 {
     /// <summary>
     /// Tree node for a C-code resource held as a POU; unlike action nodes it is always enabled and
@@ -84,7 +84,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNode
                             string.Empty,
                              System.Windows.MessageBoxButton.OK,
                              System.Windows.MessageBoxImage.Exclamation,
-                             ButtonType.One);
+                             ButtonType.OK);
                         return;
                     }
                     if (!isValideObjectName(value))
@@ -95,7 +95,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNode
                           string.Empty,
                            System.Windows.MessageBoxButton.OK,
                            System.Windows.MessageBoxImage.Exclamation,
-                           ButtonType.One);
+                           ButtonType.OK);
                         return;
                     }
                     resource.Name = value;
@@ -138,7 +138,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNode
             BitmapImage image = null;
             switch (resource.CodeLanguage)
             {
-                case Utility.Language.ProgrammingLanguage.TEXT_C_CODE:
+                case Utility.Language.ProgrammingLanguage.C:
                     image = ImageHelper.GetBitmapImage("/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_activeCCode.ico");
                     break;
                 default:

@@ -1,23 +1,23 @@
 using Caliburn.Micro;
-using PelreLin.DIAStudio.Programming.Checker.Option;
-using PelreLin.DIAStudio.Programming.Library.LibraryManager;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.TreeNode;
-using PelreLin.DIAStudio.Programming.Utility.ExceptionHandler;
-using PelreLin.DIAStudio.Programming.Utility.ExtensionMethod;
-using PelreLin.DIAStudio.Programming.Utility.StringPattern;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Programming.Checker.Option;
+using PelreLin.DranoVel.Programming.Library.LibraryManager;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
+using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
+using PelreLin.DranoVel.Programming.Utility.StringPattern;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNode
+namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
 {
     /// <summary>
     /// Tree node for one global variable sheet: rename with validation, drag and drop among project
@@ -469,7 +469,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNode
             // The dragged node's old index counts only when it shares this node's parent;
             // otherwise it is -1.
             int tmpDragNodeIndex = this.ParentNode.Nodes.IndexOf(item.Node);
-            if (dropPosition == DropTargetType.Before || dropPosition == DropTargetType.Inside)
+            if (dropPosition == DropTargetType.InsertRowsBefore || dropPosition == DropTargetType.InsertRowsIntoNode)
             {
                 insertedIndex = this.ParentNode.Nodes.IndexOf(this);
             }

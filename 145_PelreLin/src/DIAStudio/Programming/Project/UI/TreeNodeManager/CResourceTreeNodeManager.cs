@@ -1,18 +1,18 @@
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.Programming.Project.BaseProject.Type;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.Menu;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
-using PelreLin.DIAStudio.Programming.Project.UI.ViewManager;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.TreeNode;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Programming.Project.BaseProject.Type;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.Menu;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
+using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
 using System.Collections.Specialized;
 using System.Windows;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager
+namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 {
     /// <summary>
     /// Project資源樹根節點工廠

@@ -1,29 +1,27 @@
-using PelreLin.DIAStudio.Programming.Project.Library;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.Hash;
-using PelreLin.DIAStudio.Programming.UI.Utility.TreeNode;
+using PelreLin.DranoVel.Programming.Project.Library;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.Handler;
-using PelreLin.DIAStudio.Programming.Library.LibraryManager;
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.UI.Menu;
-using PelreLin.DIAStudio.Programming.Project.UI.ViewManager;
-using PelreLin.DIAStudio.Programming.UI.Utility;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.Message;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Handler;
+using PelreLin.DranoVel.Programming.Library.LibraryManager;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.UI.Menu;
+using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
+using PelreLin.DranoVel.Programming.UI.Utility;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager
+namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 {
     /// <summary>
     /// Keeps the data-type branch of the project tree in step with the project's data type list,
@@ -39,7 +37,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager
         protected DutViewManager viewManager;
         protected DeviceInfoObject deviceInfoObject;
         protected ProgrammingProject programmingProject;
-        protected PelreLin.DIAStudio.Programming.Checker.KeyWord.KeyWordManager keyWordManager;
+        protected PelreLin.DranoVel.Programming.Checker.KeyWord.KeyWordManager keyWordManager;
         protected IGlobalVarAndDutImport globalVarAndDutImport;
         protected ProgrammingProjectFileReader projectFileReader;
          protected ProgrammingProjectFunction function;
@@ -142,7 +140,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager
 
             foreach (var node in Nodes)
             {
-                if(node is PelreLin.DIAStudio.Programming.Project.UI.TreeNode.FolderTreeNode)
+                if(node is PelreLin.DranoVel.Programming.Project.UI.TreeNode.FolderTreeNode)
                 {
                     // When a folder matches, tNode holds the node found in that folder. A folder
                     // that finds nothing still resets tNode to null through the out parameter, but
@@ -339,7 +337,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager
                 {
                     // A library item whose series does not fit the device's product type and
                     // series is refused before its kind is checked.
-                    if (!PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption.libraryCompatiableCheck(deviceInfoObject.ProductType, deviceInfoObject.ProductSeries, (libNode as ILibraryNodeItem).Series))
+                    if (!PelreLin.DranoVel.Programming.UI.Utility.Device.DeviceOption.libraryCompatiableCheck(deviceInfoObject.ProductType, deviceInfoObject.ProductSeries, (libNode as ILibraryNodeItem).Series))
                     {
                         return false;
                     }

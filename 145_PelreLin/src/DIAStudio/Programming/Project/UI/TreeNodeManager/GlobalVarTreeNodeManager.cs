@@ -6,48 +6,41 @@ using System.Collections.Specialized;
 using System.Linq;
 
 using Caliburn.Micro;
-using PelreLin.DIAStudio.Handler;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.Function;
-using PelreLin.DIAStudio.Programming.Project.Instance;
-using PelreLin.DIAStudio.Programming.Project.Library;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.Menu;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.Library;
-using PelreLin.DIAStudio.Programming.Project.UI.Properties;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.UI.ViewManager;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.View;
-using PelreLin.DIAStudio.Programming.Utility.EventArg;
-using PelreLin.DIAStudio.Programming.Checker.KeyWord;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.Programming.Library.LibraryManager;
+using PelreLin.DranoVel.Handler;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.Function;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.Library;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.Menu;
+using PelreLin.DranoVel.Programming.Project.UI.Module.Library;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.View;
+using PelreLin.DranoVel.Programming.Utility.EventArg;
+using PelreLin.DranoVel.Programming.Checker.KeyWord;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using System.Collections.Generic;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet.Factory;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Address;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Address;
 using System.Windows.Controls;
 using System.ComponentModel;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Programming.UI.Utility.TreeNode;
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.BaseProject.Type;
-using PelreLin.DIAStudio.Programming.Project.BaseWriter;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager.Module;
-using PelreLin.DIAStudio.Programming.Project.UI.Menu.Partial;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device.Command;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.BaseProject.Type;
 using System.IO;
-using PelreLin.DIAStudio.Programming.Library.LibraryDeveloper;
-using PelreLin.DIAStudio.Programming.Utility.Language;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.CodeCompare;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager {
+namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager {
     public class GlobalVarTreeNodeManager : IDisposable
     {
         
@@ -478,15 +471,15 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager {
                 if (node is PouTreeNode)
                 {
                     POU pou = ((PouTreeNode)node).PouData;
-                    if (pou.PouType == PouType.Program)
+                    if (pou.PouType == PouType.PROGRAM)
                     {
                         pouCollection.GetProgramPouList().Remove(pou);
                     }
-                    else if (pou.PouType == PouType.FunctionBlock)
+                    else if (pou.PouType == PouType.FUNCTION_BLOCK)
                     {
                         pouCollection.GetFbPouList().Remove(pou);
                     }
-                    else if (pou.PouType == PouType.Function)
+                    else if (pou.PouType == PouType.FUNCTION)
                     {
                         pouCollection.GetFunctionPouList().Remove(pou);
                     }
@@ -595,7 +588,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager {
                     programmingProjectFunction.ProgrammingProjectFileReader,
                     programmingProjectFunction.PouTreeNodeManager,
                     programmingProjectFunction.ProgrammingRootNodeManager as LibProjProgrammingRootNodeManager,
-                    programmingProjectFunction.PouOptionManager, PouType.OldFunction);
+                    programmingProjectFunction.PouOptionManager, PouType.Unknown);
             folderMotherNodeMenuViewModel.OnAddFolder += AddFolderEvent;
             folderMotherNodeMenuViewModel.AddPou += programmingProjectFunction.PouViewManager.OnPopupNewProgView;
             folderMotherNodeMenuViewModel.AddFb += programmingProjectFunction.PouViewManager.OnPopupNewFbView;

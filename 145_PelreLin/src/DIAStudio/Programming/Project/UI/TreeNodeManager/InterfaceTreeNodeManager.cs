@@ -6,20 +6,20 @@ using System.Collections.Generic;
 using System.Resources;
 using System.Windows.Controls;
 
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.UI.Utility.TreeNode;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
-using PelreLin.DIAStudio.Programming.Project.UI.Menu;
-
-
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
+using PelreLin.DranoVel.Programming.Project.UI.Menu;
 
 
 
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager
+
+
+namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 {
     /// <summary>
     /// Owns the project tree's Interface parent node and keeps its children in step with the

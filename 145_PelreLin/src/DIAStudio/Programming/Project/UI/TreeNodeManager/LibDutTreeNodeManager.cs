@@ -2,18 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 
-using PelreLin.DIAStudio.Programming.Project.Library;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.Programming.UI.Utility.TreeNode;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
+using PelreLin.DranoVel.Programming.Project.Library;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
 
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Programming.Project.Object;
-using PelreLin.DIAStudio.Core.Logging;
+using PelreLin.DranoVel.Tag;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager
+namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 {
     /// <summary>
     /// Library-project version of the data type node manager; added types may reuse an existing

@@ -1,36 +1,36 @@
-using PelreLin.DIAStudio.Communication.MonitorAdaptor;
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.Programming.Address.View.Function;
-using PelreLin.DIAStudio.Programming.Library.Function;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Interface;
-using PelreLin.DIAStudio.Programming.LibraryUI.InstructionWizard;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.Instance;
-using PelreLin.DIAStudio.Programming.Project.Library;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.Pou;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.TextEditor;
-using PelreLin.DIAStudio.Programming.TextEditor.View;
-using PelreLin.DIAStudio.Programming.UI.Utility.Function;
-using PelreLin.DIAStudio.Programming.UI.Utility.Layout;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Programming.Utility.EventArg;
-using PelreLin.DIAStudio.Programming.Utility.Language;
-using PelreLin.DIAStudio.Security.Models;
-using PelreLin.DIAStudio.Security.UI.ViewModels;
-using PelreLin.DIAStudio.Security.UI.Views;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.VariableTable;
-using PelreLin.DIAStudio.IntelliSense.Function;
+using PelreLin.DranoVel.Communication.MonitorAdaptor;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Programming.Address.View.Function;
+using PelreLin.DranoVel.Programming.Library.Function;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
+using PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.Library;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
+using PelreLin.DranoVel.Programming.Project.UI.Module.Pou;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.TextEditor;
+using PelreLin.DranoVel.Programming.TextEditor.View;
+using PelreLin.DranoVel.Programming.UI.Utility.Function;
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Programming.Utility.EventArg;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.Security.Models;
+using PelreLin.DranoVel.Security.UI.ViewModels;
+using PelreLin.DranoVel.Security.UI.Views;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.VariableTable;
+using PelreLin.DranoVel.IntelliSense.Function;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -39,7 +39,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.ViewManager
+namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 {
     public class MethodViewManager
     {
@@ -238,7 +238,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.ViewManager
                         LadderViewModel vm = view.DataContext as LadderViewModel;
                         // The goto flag and IsRunGotoposition are set before the panel is added,
                         // so the view treats the coming move as a jump from a reference search.
-                        vm.SetGotoPositionFlag(true, HandlerSource.FindAllReference);
+                        vm.SetGotoPositionFlag(true, HandlerSource.FindAll);
                         vm.ParentObject = method.MethodOwner;
                         vm.IsRunGotoposition = true;
                         // The tooltip is built lazily on each request, so a layer name that

@@ -1,50 +1,39 @@
 #region References
 
-using PelreLin.DIAStudio.Communication.MonitorAdaptor;
-using PelreLin.DIAStudio.IntelliSense.Function;
-using PelreLin.DIAStudio.Motion.Project;
-using PelreLin.DIAStudio.Programming.Address.View.Function;
-using PelreLin.DIAStudio.Programming.CFCDevelopEditor.Instruction;
-using PelreLin.DIAStudio.Programming.LibraryUI.InstructionWizard;
-using PelreLin.DIAStudio.Programming.GraphicLangModel.Factory;
-using PelreLin.DIAStudio.Programming.Library.Function;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Interface;
-using PelreLin.DIAStudio.Programming.LibraryUI.Function;
-using PelreLin.DIAStudio.Programming.LibraryUI.UI;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.Instance;
-using PelreLin.DIAStudio.Programming.Project.Module;
-using PelreLin.DIAStudio.Programming.Project.PouAddress;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.Module;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.Pou;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.SfcElement;
-using PelreLin.DIAStudio.Programming.Project.UI.Utility.Function;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.SFCEditor.Command;
-using PelreLin.DIAStudio.Programming.TextEditor;
-using PelreLin.DIAStudio.Programming.TextEditor.Utility.Function;
-using PelreLin.DIAStudio.Programming.TextEditor.Utility.Function.Inline;
-using PelreLin.DIAStudio.Programming.TextEditor.View;
-using PelreLin.DIAStudio.Programming.UI.Utility.Error;
-using PelreLin.DIAStudio.Programming.UI.Utility.Function;
-using PelreLin.DIAStudio.Programming.UI.Utility.Layout;
-using PelreLin.DIAStudio.Programming.UI.Utility.Module;
-using PelreLin.DIAStudio.Programming.UI.Utility.Option;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Programming.Utility.Error;
-using PelreLin.DIAStudio.Programming.Utility.EventArg;
-using PelreLin.DIAStudio.Programming.Utility.Language;
-using PelreLin.DIAStudio.Programming.Utility.Option;
-using PelreLin.DIAStudio.Security.UI.ViewModels;
-using PelreLin.DIAStudio.Security.UI.Views;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.VariableTable;
+using PelreLin.DranoVel.Communication.MonitorAdaptor;
+using PelreLin.DranoVel.IntelliSense.Function;
+using PelreLin.DranoVel.Motion.Project;
+using PelreLin.DranoVel.Programming.Address.View.Function;
+using PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard;
+using PelreLin.DranoVel.Programming.Library.Function;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.Module;
+using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
+using PelreLin.DranoVel.Programming.Project.UI.Module.Pou;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.TextEditor;
+using PelreLin.DranoVel.Programming.TextEditor.View;
+using PelreLin.DranoVel.Programming.UI.Utility.Error;
+using PelreLin.DranoVel.Programming.UI.Utility.Function;
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.Programming.UI.Utility.Module;
+using PelreLin.DranoVel.Programming.UI.Utility.Option;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Programming.Utility.Error;
+using PelreLin.DranoVel.Programming.Utility.EventArg;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.Programming.Utility.Option;
+using PelreLin.DranoVel.Security.UI.ViewModels;
+using PelreLin.DranoVel.Security.UI.Views;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.VariableTable;
 using DevExpress.Xpf.Core;
 using GalaSoft.MvvmLight;
 using System;
@@ -54,16 +43,11 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using PelreLin.DIAStudio.Programming.Utility.Extension;
-using PelreLin.DIAStudio.Programming.SFCEditor.Instruction;
-using CodeInfo = PelreLin.DIAStudio.Programming.LibraryDeveloper.Type.CodeInfo;
-using VariableInfo = PelreLin.DIAStudio.Programming.LibraryDeveloper.Type.VariableInfo;
 using System.IO;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.DutElement;
 using System.Runtime.CompilerServices;
 #endregion
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.ViewManager
+namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 {
     public partial class SfcElementViewManager : IErrorMessageHandler, IDisposable
     {
@@ -98,7 +82,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.ViewManager
         /// Keyed by the GlobalId of the action or transition, so it holds at most one editor per
         /// element.
         /// </summary>
-        PelreLin.DIAStudio.Programming.UI.Utility.Function.ViewCacheSystem viewCache = new PelreLin.DIAStudio.Programming.UI.Utility.Function.ViewCacheSystem();
+        PelreLin.DranoVel.Programming.UI.Utility.Function.ViewCacheSystem viewCache = new PelreLin.DranoVel.Programming.UI.Utility.Function.ViewCacheSystem();
 
         ProgrammingProjectFunction programmingFunction;
 
@@ -109,10 +93,10 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.ViewManager
         InstructionWizardManager instructionWizardManager;
         IntelliSenseFunction intelliSenseFunction;
 
-        private PelreLin.DIAStudio.Security.Models.PlcSecurityData securityData;
+        private PelreLin.DranoVel.Security.Models.PlcSecurityData securityData;
 
         public SfcElementViewManager(ProgrammingProjectFunction programmingFunction, AddressFunction addressFunction,
-            PelreLin.DIAStudio.Security.Models.PlcSecurityData securityData, LibraryFunction libraryFunction, IntelliSenseFunction intelliSenseFunction, InstructionWizardManager instructionWizardManager)
+            PelreLin.DranoVel.Security.Models.PlcSecurityData securityData, LibraryFunction libraryFunction, IntelliSenseFunction intelliSenseFunction, InstructionWizardManager instructionWizardManager)
         {
             this.programmingFunction = programmingFunction;
             this.addressFunction = addressFunction;
@@ -991,7 +975,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.ViewManager
                     // and given a new empty STWorkSheet body. If the project has a POU of that
                     // name, its GlobalId is copied so the editor's ContentId matches that POU.
                     string fakePouName = pouInterface.GetVarWorkSheet().Name;
-                    POU fakePou = new POU(fakePouName, PouType.Program, new Body(new STWorkSheet()), pouInterface);
+                    POU fakePou = new POU(fakePouName, PouType.PROGRAM, new Body(new STWorkSheet()), pouInterface);
                     POU oriPou = null;
                     // The null-conditional chain yields a bool?. Comparing it with true treats a
                     // missing project as no match.

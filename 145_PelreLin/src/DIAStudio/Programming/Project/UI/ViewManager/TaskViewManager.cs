@@ -1,23 +1,23 @@
 using System;
 using System.Linq;
 using System.Windows;
-using PelreLin.DIAStudio.Programming.Project.Instance;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.Task;
-using PelreLin.DIAStudio.Programming.UI.Utility.Error;
-using PelreLin.DIAStudio.Programming.Utility.Error;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.Module.Task;
+using PelreLin.DranoVel.Programming.UI.Utility.Error;
+using PelreLin.DranoVel.Programming.Utility.Error;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
 
 using System.Windows.Controls;
-using PelreLin.DIAStudio.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.Type;
 using System.Collections.ObjectModel;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.Programming.Utility.Language;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.Programming.Utility.Language;
 using System.Runtime.CompilerServices;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.ViewManager
+namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 {
     /// <summary>
     /// Owns at most one task-manager document at a time; the view is built lazily and dropped when
@@ -162,7 +162,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.ViewManager
                 }
                 // CFC-text programs are left out when the target task is an interrupt or init
                 // task; every other program is offered only while it is unassigned.
-                if (pou.POUBase.CodeLanguage != ProgrammingLanguage.TEXT_CFC || !((parentTaskViewModel.Type == TaskMode.INTERRUPT) || (parentTaskViewModel.Type == TaskMode.INIT)))
+                if (pou.POUBase.CodeLanguage != ProgrammingLanguage.SFC || !((parentTaskViewModel.Type == TaskMode.Event) || (parentTaskViewModel.Type == TaskMode.Initial)))
                 {
                     if (!pou.IsAssigned)
                     {

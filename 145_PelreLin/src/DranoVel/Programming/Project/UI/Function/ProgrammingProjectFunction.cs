@@ -3,7 +3,6 @@ using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Comment;
 using PelreLin.DranoVel.Programming.Checker;
-using PelreLin.DranoVel.Programming.Checker.AxisReference;
 using PelreLin.DranoVel.Programming.Checker.Dut;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Checker.Tag;
@@ -11,21 +10,15 @@ using PelreLin.DranoVel.Programming.LadderEditor.Interface;
 using PelreLin.DranoVel.Programming.Library;
 using PelreLin.DranoVel.Programming.Library.Api;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
-using PelreLin.DranoVel.Programming.LibraryDeveloper.Language;
 using PelreLin.DranoVel.Programming.Project.BaseReader;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.Project.Function.Notify;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Library;
-using PelreLin.DranoVel.Programming.Project.Menu;
-using PelreLin.DranoVel.Programming.Project.Scan;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.UI.Option;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.Project.VariableWorkSheet.Compare;
-using PelreLin.DranoVel.Programming.Project.VariableWorkSheet.Template;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Programming.UI.Utility.Configuration;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
 using PelreLin.DranoVel.Programming.Utility.Error;
@@ -33,56 +26,23 @@ using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Security.Models;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-using PelreLin.DranoVel.WebAPI.Client.Apis;
-using PelreLin.DranoVel.WebAPI.Client.Models;
-using PlcProjectManagementSvc.Client.Models.Common;
-using PelreLin.DranoVel.Programming.Project.UI.Model;
-using PelreLin.DranoVel.PouVarsDiff.Client.Models.Responses;
 using PelreLin.DranoVel.Programming.Project.IspProject;
-using PelreLin.DranoVel.Programming.HW.BaseStructure;
-using PelreLin.DranoVel.Programming.LibraryUI.Export;
-using PelreLin.DranoVel.Programming.Project.Model;
-using PelreLin.DranoVel.Programming.TextEditor.Syntax.HighLight.Rules;
-using PelreLin.DranoVel.Programming.Project.Utility;
-using PelreLin.DranoVel.Programming.Project.Utility.Update;
-using PelreLin.DranoVel.Programming.UI.Utility.File;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
-using PelreLin.DranoVel.Programming.UI.Utility.Process.Response;
-using PelreLin.DranoVel.Programming.UI.Utility.UploadInfo;
-using PelreLin.DranoVel.Programming.UI.Utility.CommandManager;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.VariableTable;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.Linq;
-using System.Text;
 using System.Windows;
-using PelreLin.CommunicationProcessManager.Communication;
-using PelreLin.DranoVel.Communication.MonitorAdaptor.Util;
-using PelreLin.DranoVel.Programming.LibraryUI.GlobalEditor.Model;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
 using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
-using PelreLin.DranoVel.Programming.Project.Utility.Error;
-using PlcProjectManagementSvc.Client.Models.Download2PLC.Responses;
-using PelreLin.DranoVel.Tag.Tag;
-using PelreLin.DranoVel.WebAPI.Client.Models.M2.V1;
 using PelreLin.DranoVel.Localization;
-using PelreLin.DranoVel.Programming.Project.VariableWorkSheet.Reserved;
-using PelreLin.DranoVel.UIFramework.RedistributableUI.CodeEditor;
 using ICSharpCode.AvalonEdit.Document;
-using PelreLin.DranoVel.Programming.Project.UI.ModuleConfiguration;
-using PelreLin.DranoVel.MessageBox;
-using PelreLin.DranoVel.Programming.HW.Model;
-using PelreLin.DranoVel.Programming.HW.Model.Extension;
-using PelreLin.DranoVel.WebAPI.Client.Models.M2;
-using PelreLin.DranoVel.WebAPI.Client.Models.M2.V4;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
-using System.Threading.Tasks;
 using PelreLin.DranoVel.Programming.UI.Utility.Error;
-using PelreLin.DranoVel.Security.Utility;
 using PelreLin.DranoVel.Programming.Project.Extension;
-using PelreLin.DranoVel.Programming.UI.Utility.Interface;
+using PelreLin.DranoVel.Programming.Project.Function.Allocation;
+using System.Linq;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Function
 {
@@ -237,7 +197,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Function
                 {
                     LibraryViewManager.HandleErrorMessage(error);
                 }
-                else if (error.SourceType == SourceType.PositionTable)
+                else if (error.SourceType == SourceType.PositionPlanTable)
                 {
                     PositionPlanTableViewManager?.HandleErrorMessage(error);
                 }
@@ -336,7 +296,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Function
                     Name = "EIP_Produced_Tag_Table",
                     IsSystemDefault = true,
                     IsEnableRename = false,
-                    EipModel = EipModel.Producer,
+                    EipModel = EipModel.Produced,
                     CheckNameDuplicated = ProgrammingProject.GlobalVarManager.CheckNameDuplicated
                 };
                 ProgrammingProject.GlobalVarManager.GlobalVarWorkSheetList.Add(eipProducedGlobalVarWorkSheet);
@@ -352,7 +312,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Function
                     Name = "EIP_Consumed_Tag_Table",
                     IsSystemDefault = true,
                     IsEnableRename = false,
-                    EipModel = EipModel.Consumer,
+                    EipModel = EipModel.Consumed,
                     CheckNameDuplicated = ProgrammingProject.GlobalVarManager.CheckNameDuplicated
                 };
                 ProgrammingProject.GlobalVarManager.GlobalVarWorkSheetList.Add(eipConsumedGlobalVarWorkSheet);

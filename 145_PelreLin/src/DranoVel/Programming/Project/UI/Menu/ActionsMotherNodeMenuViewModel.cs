@@ -10,6 +10,7 @@ using PelreLin.DranoVel.Programming.Utility.Xml;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Programming.Project.BaseReader;
 using System.Windows;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {

@@ -17,6 +17,7 @@ using System.Windows;
 using System.Windows.Forms;
 using Application = System.Windows.Forms.Application;
 using MessageBox = System.Windows.MessageBox;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
@@ -155,7 +156,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
                 {
                     // The loading indicator starts only after the user confirms. It is stopped
                     // after the loop, but not if an exception occurs inside it.
-                    UIFramework.UIFrameworkManager.LoadingDecoratorManager.Start(null, new UIFramework.LoadStateEventArgs(UIFramework.LoadState.Loading, "BOP_Loading"));
+                    UIFramework.UIFrameworkManager.LoadingDecoratorManager.Start(null, new UIFramework.LoadStateEventArgs(UIFramework.LoadState.LoadBegin, "BOP_Loading"));
                     string[] files = openFileDialog.FileNames;
                     // Records the last selected path, or null if no files come back.
                     this.cLangResourceManager.LatestFileName = files.LastOrDefault();
@@ -215,7 +216,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
                                 // The POU is named after the file name including its extension.
                                 // That name is later used for duplicate checks and as the export
                                 // file name.
-                                POU cResourcePOU = new POU(selectedFile.Name, PouType.CResource, new Body(bodyCodeWorkSheet), new PouInterface(localVariablesWorkSheet));
+                                POU cResourcePOU = new POU(selectedFile.Name, PouType.C_RESOURCE, new Body(bodyCodeWorkSheet), new PouInterface(localVariablesWorkSheet));
                                 this.cLangResourceManager.CResourceList.Add(cResourcePOU);
                                 // Each imported file opens in its editor right after it is added.
                                 this.cLangResourceManager.TryOpenProgramEditor(cResourcePOU.Name);

@@ -9,6 +9,7 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Forms;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
@@ -140,7 +141,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
                 {
                     // The indicator is stopped below on every non-throwing path, including when
                     // the file already exists.
-                    UIFramework.UIFrameworkManager.LoadingDecoratorManager.Start(null, new UIFramework.LoadStateEventArgs(UIFramework.LoadState.Loading, "BOP_Loading"));
+                    UIFramework.UIFrameworkManager.LoadingDecoratorManager.Start(null, new UIFramework.LoadStateEventArgs(UIFramework.LoadState.LoadBegin, "BOP_Loading"));
                     string outputString = saveFileDialog.FileName;
                     // The chosen path is recorded even if the export is then refused.
                     this.cLangResourceManager.LatestFileName = outputString;

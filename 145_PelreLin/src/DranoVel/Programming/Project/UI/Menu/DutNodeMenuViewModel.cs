@@ -19,6 +19,7 @@ using PelreLin.DranoVel.Programming.Checker.Dut;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
 using PelreLin.DranoVel.Localization;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
@@ -216,7 +217,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
         {
             // Delete always asks for confirmation, including when it is reached through Cut.
             var result = MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DELETE_SELECTED_ITEM_QUESTION"),
-                                 UIFrameworkManager.LanguageManager.GetString("BOP_Confirmation"), string.Empty, MessageBoxButton.YesNo, MessageBoxImage.Question, ButtonType.Focused);
+                                 UIFrameworkManager.LanguageManager.GetString("BOP_Confirmation"), string.Empty, MessageBoxButton.YesNo, MessageBoxImage.Question, ButtonType.Default);
             if (result == MessageBoxResult.Yes)
             {
                 // Removing the type from the project list is the whole deletion, so it is assumed

@@ -1,47 +1,26 @@
+using PelreLin.DIAStudio.UIFramework.Commands;
 namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
 	using PelreLin.DranoVel.Programming.Project.BaseReader;
-	using PelreLin.DranoVel.Programming.Project.BaseWriter;
 	using PelreLin.DranoVel.Programming.Project.BaseProject.Type;
-	using PelreLin.DranoVel.Programming.Project.Checker;
-	using PelreLin.DranoVel.Programming.Project.Compiler;
-	using PelreLin.DranoVel.Programming.Project.Descriptor.TaskDeclaration;
-	using PelreLin.DranoVel.Programming.Project.IEC6113.XmlModel;
-	using PelreLin.DranoVel.Programming.Project.Subject;
 	using PelreLin.DranoVel.Programming.Project.Type;
-	using PelreLin.DranoVel.Programming.Project.UI.Commands;
 	using PelreLin.DranoVel.Programming.Project.UI.Option;
-	using PelreLin.DranoVel.Programming.Project.UI.Project;
 	using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
 	using PelreLin.DranoVel.Programming.UI.Utility.Device;
-	using PelreLin.DranoVel.Programming.UI.Utility.Editor;
 	using PelreLin.DranoVel.UIFramework;
 	using PelreLin.DranoVel.UIFramework.Commands;
 	using PelreLin.DranoVel.UIFramework.Mvvm;
-	using PelreLin.DranoVel.UIFramework.Modules.DocumentWindow;
 	using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-	using PelreLin.DranoVel.UIFramework.Modules.Property;
 	using PelreLin.DranoVel.Localization;
 	using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-	using PelreLin.DranoVel.UIFramework.Modules.TreeView.Theme;
-	using PelreLin.DranoVel.UIFramework.UITheme;
-	using PelreLin.DranoVel.UIFramework.UIViewModel;
-	using PelreLin.DranoVel.UIFramework.UITheme.Ribbon;
-	using PelreLin.DranoVel.UIFramework.UIViewModel.Ribbon;
 	using System.Windows;
 	using System.Windows.Input;
 	using System.Windows.Media.Imaging;
 	using System.Xml.Linq;
 	using System.Linq;
 	using System;
-	using PelreLin.DranoVel.Programming.BaseReader;
-	using PelreLin.DranoVel.Programming.BaseWriter;
 	using PelreLin.DranoVel.Programming.Utility.Xml;
-	using PelreLin.DranoVel.Programming.Project.ProjectPackage;
 	using PelreLin.DranoVel.Programming.Project.Library;
-	using PelreLin.DranoVel.UIFramework.Converter;
-	using PelreLin.DranoVel.UIFramework.UIViewModelInterface;
-	using PelreLin.DranoVel.Programming.UI.Utility.Compile;
 	using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
 	using PelreLin.DranoVel.Programming.UI.Utility.Command;
 	using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
@@ -116,7 +95,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 			CommandViewModel pouTreeNodeCmd;
 
 			//Add Program
-			if (pouType == PouType.Program)
+			if (pouType == PouType.PROGRAM)
 			{
 				pouTreeNodeCmd = new CommandViewModel("Add Program", pouTreeNodeCommand)
 				{
@@ -127,7 +106,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 				this.ContextMenuCommands.Add(pouTreeNodeCmd);
 			}
 			//Add Function Block
-			else if (pouType == PouType.FunctionBlock)
+			else if (pouType == PouType.FUNCTION_BLOCK)
 			{
 				pouTreeNodeCmd = new CommandViewModel("Add Function Block", fbTreeNodeCommand)
 				{
@@ -138,7 +117,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 				this.ContextMenuCommands.Add(pouTreeNodeCmd);
 			}
 			//Add Function
-			else if (pouType == PouType.Function)
+			else if (pouType == PouType.FUNCTION)
 			{
 				pouTreeNodeCmd = new CommandViewModel("Add Function", funcTreeNodeCommand)
 				{
@@ -148,7 +127,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 				};
 				this.ContextMenuCommands.Add(pouTreeNodeCmd);
 			}
-			else if (pouType == PouType.Folder)
+			else if (pouType == PouType.FOLDER)
 			{
 				// A folder's menu depends on its enclosing branch. Only the Program match breaks
 				// out; on a Function Block or Function match the walk keeps climbing, so a further
@@ -317,7 +296,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 		/// </summary>
 		protected void CopyOperation()
 		{
-			XElement copy = new XElement(PouType.Folder.ToString());
+			XElement copy = new XElement(PouType.FOLDER.ToString());
 
 			(this.node as FolderTreeNode).AppendXml(copy);
 
@@ -400,15 +379,15 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 			{
 				if (tempParent.Key == "PRG_Program")
 				{
-					return PouType.Program;
+					return PouType.PROGRAM;
 				}
 				else if (tempParent.Key == "PRG_FunctionBlock" || tempParent.Key == "PRG_Programming")
 				{
-					return PouType.FunctionBlock;
+					return PouType.FUNCTION_BLOCK;
 				}
 				else if(tempParent.Key == "PRG_Function")
 				{
-					return PouType.Function;
+					return PouType.FUNCTION;
 				}
 
 				tempParent = tempParent.ParentNode;
@@ -424,20 +403,20 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 			// Builds the clipboard format name from the branch, for example "Folder.Program" for a
 			// folder under "PRG_Program". CanPaste and IsClipboardConentVaild look for exactly
 			// these strings, so the format must stay "Folder." plus the PouType name.
-			return PouType.Folder.ToString() + @"." + GetRootType().ToString();
+			return PouType.FOLDER.ToString() + @"." + GetRootType().ToString();
 		}
 
 		protected static string FolderProgramTypeString()
 		{
-			return PouType.Folder.ToString() + @"." + PouType.Program.ToString();
+			return PouType.FOLDER.ToString() + @"." + PouType.PROGRAM.ToString();
 		}
 		protected static string FolderFBTypeString()
 		{
-			return PouType.Folder.ToString() + @"." + PouType.FunctionBlock.ToString();
+			return PouType.FOLDER.ToString() + @"." + PouType.FUNCTION_BLOCK.ToString();
 		}
 		protected static string FolderFunctionTypeString()
 		{
-			return PouType.Folder.ToString() + @"." + PouType.Function.ToString();
+			return PouType.FOLDER.ToString() + @"." + PouType.FUNCTION.ToString();
 		}
 
 		/// <summary>
@@ -451,37 +430,37 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 			var folderTypeString = GetFolderTypeString();
 
 			if (Clipboard.ContainsData(FolderProgramTypeString())
-				&& rootType != PouType.Program)
+				&& rootType != PouType.PROGRAM)
 			{
 				return false;
 			}
 
 			if (Clipboard.ContainsData(FolderFBTypeString())
-				&& rootType != PouType.FunctionBlock)
+				&& rootType != PouType.FUNCTION_BLOCK)
 			{
 				return false;
 			}
 
 			if (Clipboard.ContainsData(FolderFunctionTypeString())
-				&& rootType != PouType.Function)
+				&& rootType != PouType.FUNCTION)
 			{
 				return false;
 			}
 
-			if (Clipboard.ContainsData(PouType.Program.ToString())
-				&& rootType != PouType.Program)
+			if (Clipboard.ContainsData(PouType.PROGRAM.ToString())
+				&& rootType != PouType.PROGRAM)
 			{
 				return false;
 			}
 
-			if (Clipboard.ContainsData(PouType.FunctionBlock.ToString())
-				&& rootType != PouType.FunctionBlock)
+			if (Clipboard.ContainsData(PouType.FUNCTION_BLOCK.ToString())
+				&& rootType != PouType.FUNCTION_BLOCK)
 			{
 				return false;
 			}
 
-			if (Clipboard.ContainsData(PouType.Function.ToString())
-				&& rootType != PouType.Function)
+			if (Clipboard.ContainsData(PouType.FUNCTION.ToString())
+				&& rootType != PouType.FUNCTION)
 			{
 				return false;
 			}
@@ -491,9 +470,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 				(!Clipboard.ContainsData(FolderProgramTypeString()) &&
 				!Clipboard.ContainsData(FolderFBTypeString()) &&
 				!Clipboard.ContainsData(FolderFunctionTypeString()) &&
-				!Clipboard.ContainsData(PouType.Program.ToString()) &&
-				!Clipboard.ContainsData(PouType.FunctionBlock.ToString()) &&
-				!Clipboard.ContainsData(PouType.Function.ToString()) &&
+				!Clipboard.ContainsData(PouType.PROGRAM.ToString()) &&
+				!Clipboard.ContainsData(PouType.FUNCTION_BLOCK.ToString()) &&
+				!Clipboard.ContainsData(PouType.FUNCTION.ToString()) &&
 				!Clipboard.ContainsData("DataType")))
 			{
 				return false;
@@ -525,19 +504,19 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 		{
 			bool retVal = false;
 			string targetType = string.Empty;
-			if (Clipboard.ContainsData(PouType.Program.ToString()))
+			if (Clipboard.ContainsData(PouType.PROGRAM.ToString()))
 			{
-				targetType = PouType.Program.ToString();
+				targetType = PouType.PROGRAM.ToString();
 				retVal = true;
 			}
-			else if (Clipboard.ContainsData(PouType.FunctionBlock.ToString()))
+			else if (Clipboard.ContainsData(PouType.FUNCTION_BLOCK.ToString()))
 			{
-				targetType = PouType.FunctionBlock.ToString();
+				targetType = PouType.FUNCTION_BLOCK.ToString();
 				retVal = true;
 			}
-			else if (Clipboard.ContainsData(PouType.Function.ToString()))
+			else if (Clipboard.ContainsData(PouType.FUNCTION.ToString()))
 			{
-				targetType = PouType.Function.ToString();
+				targetType = PouType.FUNCTION.ToString();
 				retVal = true;
 			}
 			else if (Clipboard.ContainsData("DataType"))
@@ -569,7 +548,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 		private void DeleteOperation()
 		{
 			// Nothing is removed unless the user confirms with Yes.
-			if (MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DELETE_SELECTED_FOLDER_QUESTION"), UIFrameworkManager.LanguageManager.GetString("BOP_Confirmation"), string.Empty, MessageBoxButton.YesNo, MessageBoxImage.Question, ButtonType.Highlight) == MessageBoxResult.Yes)
+			if (MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DELETE_SELECTED_FOLDER_QUESTION"), UIFrameworkManager.LanguageManager.GetString("BOP_Confirmation"), string.Empty, MessageBoxButton.YesNo, MessageBoxImage.Question, ButtonType.Default) == MessageBoxResult.Yes)
 			{
 				// The node passed on is the tree view's current selection, not this.node; the
 				// folder data still comes from this.node.

@@ -22,6 +22,7 @@ using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using Caliburn.Micro;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
@@ -222,10 +223,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 
         protected void CopyOperation()
         {
-            // The root element is named after PouType.Folder. AppendXml on the folder is expected
+            // The root element is named after PouType.FOLDER. AppendXml on the folder is expected
             // to add the VirtualPou and VirtualDut placeholders that CopyTreeNodeXml then fills in
             // by name.
-            XElement copy = new XElement(PouType.Folder.ToString());
+            XElement copy = new XElement(PouType.FOLDER.ToString());
             (node as FolderTreeNode).AppendXml(copy);
             CopyTreeNodeXml(node, copy);
             // The format name carries the root type, for example "Folder.FB", so CanPaste can
@@ -303,15 +304,15 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
             {
                 if (itemt.Key == "PRG_Program")
                 {
-                    return PouType.Program;
+                    return PouType.PROGRAM;
                 }
                 else if (itemt.Key == "PRG_FunctionBlock" || itemt.Key == "PRG_Programming")
                 {
-                    return PouType.FB;
+                    return PouType.FUNCTION_BLOCK;
                 }
                 else if (itemt.Key == "PRG_Function")
                 {
-                    return PouType.Func;
+                    return PouType.FUNCTION;
                 }
             }
             return null;
@@ -322,7 +323,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
             // GetRootType returns null outside a Program, FB or Function subtree; a null nullable
             // enum formats as an empty string, so the format becomes "Folder." with nothing after
             // the dot.
-            return PouType.Folder.ToString() + "." + GetRootType().ToString();
+            return PouType.FOLDER.ToString() + "." + GetRootType().ToString();
         }
 
         protected override bool CanPaste()
@@ -331,28 +332,28 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 
             // Each typed clipboard format may only be pasted under its matching root. A mismatch
             // rejects the paste even if another valid format is also present.
-            if (Clipboard.ContainsData(FolderProgramTypeString()) && rootType != PouType.Program)
+            if (Clipboard.ContainsData(FolderProgramTypeString()) && rootType != PouType.PROGRAM)
             {
                 return false;
             }
-            if (Clipboard.ContainsData(FolderFBTypeString()) && rootType != PouType.FB)
+            if (Clipboard.ContainsData(FolderFBTypeString()) && rootType != PouType.FUNCTION_BLOCK)
             {
                 return false;
             }
-            if (Clipboard.ContainsData(FolderFunctionTypeString()) && rootType != PouType.Func)
+            if (Clipboard.ContainsData(FolderFunctionTypeString()) && rootType != PouType.FUNCTION)
             {
                 return false;
             }
 
-            if (Clipboard.ContainsData(PouType.Program.ToString()) && rootType != PouType.Program)
+            if (Clipboard.ContainsData(PouType.PROGRAM.ToString()) && rootType != PouType.PROGRAM)
             {
                 return false;
             }
-            if (Clipboard.ContainsData(PouType.FB.ToString()) && rootType != PouType.FB)
+            if (Clipboard.ContainsData(PouType.FUNCTION_BLOCK.ToString()) && rootType != PouType.FUNCTION_BLOCK)
             {
                 return false;
             }
-            if (Clipboard.ContainsData(PouType.Func.ToString()) && rootType != PouType.Func)
+            if (Clipboard.ContainsData(PouType.FUNCTION.ToString()) && rootType != PouType.FUNCTION)
             {
                 return false;
             }
@@ -360,7 +361,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
             // Pasting also needs an editable device and at least one recognised format. Plain
             // "DataType" data is not tied to any root type.
             if (!deviceInfoObject.CanNotEdit && (Clipboard.ContainsData(FolderProgramTypeString()) || Clipboard.ContainsData(FolderFBTypeString()) || Clipboard.ContainsData(FolderFunctionTypeString()) ||
-                Clipboard.ContainsData(PouType.Program.ToString()) || Clipboard.ContainsData(PouType.FB.ToString()) || Clipboard.ContainsData(PouType.Func.ToString()) || Clipboard.ContainsData("DataType")))
+                Clipboard.ContainsData(PouType.PROGRAM.ToString()) || Clipboard.ContainsData(PouType.FUNCTION_BLOCK.ToString()) || Clipboard.ContainsData(PouType.FUNCTION.ToString()) || Clipboard.ContainsData("DataType")))
             {
                 return true;
             }
@@ -390,24 +391,24 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
             bool isVaild = false;
             string clipboardDataType = string.Empty;
 
-            if (Clipboard.ContainsData(PouType.Folder.ToString()))
+            if (Clipboard.ContainsData(PouType.FOLDER.ToString()))
             {
-                clipboardDataType = PouType.Folder.ToString();
+                clipboardDataType = PouType.FOLDER.ToString();
                 isVaild = true;
             }
-            else if (Clipboard.ContainsData(PouType.Program.ToString()))
+            else if (Clipboard.ContainsData(PouType.PROGRAM.ToString()))
             {
-                clipboardDataType = PouType.Program.ToString();
+                clipboardDataType = PouType.PROGRAM.ToString();
                 isVaild = true;
             }
-            else if (Clipboard.ContainsData(PouType.FB.ToString()))
+            else if (Clipboard.ContainsData(PouType.FUNCTION_BLOCK.ToString()))
             {
-                clipboardDataType = PouType.FB.ToString();
+                clipboardDataType = PouType.FUNCTION_BLOCK.ToString();
                 isVaild = true;
             }
-            else if (Clipboard.ContainsData(PouType.Func.ToString()))
+            else if (Clipboard.ContainsData(PouType.FUNCTION.ToString()))
             {
-                clipboardDataType = PouType.Func.ToString();
+                clipboardDataType = PouType.FUNCTION.ToString();
                 isVaild = true;
             }
             else if (Clipboard.ContainsData("DataType"))
@@ -438,7 +439,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 
         private void DeleteOperation()
         {
-            if (MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DELETE_SELECTED_FOLDER_QUESTION"), UIFrameworkManager.LanguageManager.GetString("BOP_Confirmation"), "", MessageBoxButton.YesNo, MessageBoxImage.Question, ButtonType.OkCancel)
+            if (MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DELETE_SELECTED_FOLDER_QUESTION"), UIFrameworkManager.LanguageManager.GetString("BOP_Confirmation"), "", MessageBoxButton.YesNo, MessageBoxImage.Question, ButtonType.OK)
                == MessageBoxResult.Yes)
             {
                 // The delete targets the tree's current selection, not necessarily this menu's

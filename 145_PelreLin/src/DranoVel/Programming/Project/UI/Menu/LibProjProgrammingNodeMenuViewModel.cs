@@ -4,7 +4,6 @@ using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Programming.Utility.Settings;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
@@ -12,6 +11,8 @@ using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Windows;
 using System.Xml.Linq;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
@@ -187,10 +188,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
         protected bool CanPaste()
         {
             if (!programmingProjectFunction.DeviceInfoObject.CanNotEdit &&
-                (System.Windows.Clipboard.ContainsData(PouType.Local.ToString()) ||
-                 System.Windows.Clipboard.ContainsData(PouType.Program.ToString()) ||
-                 System.Windows.Clipboard.ContainsData(PouType.FB.ToString()) ||
-                 System.Windows.Clipboard.ContainsData(PouType.Func.ToString()) ||
+                (System.Windows.Clipboard.ContainsData(PouType.FOLDER.ToString()) ||
+                 System.Windows.Clipboard.ContainsData(PouType.PROGRAM.ToString()) ||
+                 System.Windows.Clipboard.ContainsData(PouType.FUNCTION_BLOCK.ToString()) ||
+                 System.Windows.Clipboard.ContainsData(PouType.FUNCTION.ToString()) ||
                  System.Windows.Clipboard.ContainsData("DataType")))
                 return true;
             else
@@ -205,24 +206,24 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
         {
             bool result = false;
             string type = string.Empty;
-            if (System.Windows.Clipboard.ContainsData(PouType.Local.ToString()))
+            if (System.Windows.Clipboard.ContainsData(PouType.FOLDER.ToString()))
             {
-                type = PouType.Local.ToString();
+                type = PouType.FOLDER.ToString();
                 result = true;
             }
-            else if (System.Windows.Clipboard.ContainsData(PouType.Program.ToString()))
+            else if (System.Windows.Clipboard.ContainsData(PouType.PROGRAM.ToString()))
             {
-                type = PouType.Program.ToString();
+                type = PouType.PROGRAM.ToString();
                 result = true;
             }
-            else if (System.Windows.Clipboard.ContainsData(PouType.FB.ToString()))
+            else if (System.Windows.Clipboard.ContainsData(PouType.FUNCTION_BLOCK.ToString()))
             {
-                type = PouType.FB.ToString();
+                type = PouType.FUNCTION_BLOCK.ToString();
                 result = true;
             }
-            else if (System.Windows.Clipboard.ContainsData(PouType.Func.ToString()))
+            else if (System.Windows.Clipboard.ContainsData(PouType.FUNCTION.ToString()))
             {
-                type = PouType.Func.ToString();
+                type = PouType.FUNCTION.ToString();
                 result = true;
             }
             else if (System.Windows.Clipboard.ContainsData("DataType"))

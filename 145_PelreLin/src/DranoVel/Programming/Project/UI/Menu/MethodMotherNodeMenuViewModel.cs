@@ -13,6 +13,7 @@ using System;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {

@@ -12,11 +12,11 @@ using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
-using PelreLin.DranoVel.UIFramework.Resource;
 using DevExpress.Xpf.Editors;
 using System;
 using System.Windows;
 using System.Xml.Linq;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
@@ -259,7 +259,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
         /// </summary>
         private void DeleteOperation()
         {
-            if (MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DELETE_SELECTED_ITEM_QUESTION"), UIFrameworkManager.LanguageManager.GetString("BOP_Confirmation"), string.Empty, MessageBoxButton.YesNo, MessageBoxImage.Question, ButtonType.Start) == MessageBoxResult.Yes)
+            if (MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DELETE_SELECTED_ITEM_QUESTION"), UIFrameworkManager.LanguageManager.GetString("BOP_Confirmation"), string.Empty, MessageBoxButton.YesNo, MessageBoxImage.Question, ButtonType.Default) == MessageBoxResult.Yes)
             {
                 this.pou.MethodManager.RemoveMethod(this.node.Method);
             }

@@ -18,6 +18,7 @@ using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
 using System.Windows.Media.Imaging;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {
@@ -114,17 +115,17 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
         /// </summary>
         protected static string FolderProgramTypeString()
         {
-            return PouType.Folder.ToString() + "." + PouType.Program.ToString();
+            return PouType.FOLDER.ToString() + "." + PouType.PROGRAM.ToString();
         }
 
         protected static string FolderFBTypeString()
         {
-            return PouType.Folder.ToString() + "." + PouType.FunctionBlock.ToString();
+            return PouType.FOLDER.ToString() + "." + PouType.FUNCTION_BLOCK.ToString();
         }
 
         protected static string FolderFunctionTypeString()
         {
-            return PouType.Folder.ToString() + "." + PouType.Function.ToString();
+            return PouType.FOLDER.ToString() + "." + PouType.FUNCTION.ToString();
         }
 
         #endregion Private Function
@@ -144,7 +145,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
             CommandViewModel command = null;
             // The item text and key follow pouType. For any other type no add item is created, and
             // the null check below skips it.
-            if (pouType == PouType.Program)
+            if (pouType == PouType.PROGRAM)
             {
                 command = new CommandViewModel("Add Program", addPouCommand)
                 {
@@ -153,7 +154,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
                     IsEnabled = true
                 };
             }
-            else if (pouType == PouType.FunctionBlock)
+            else if (pouType == PouType.FUNCTION_BLOCK)
             {
                 command = new CommandViewModel("Add Function Block", addPouCommand)
                 {
@@ -162,7 +163,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
                     IsEnabled = true
                 };
             }
-            else if (pouType == PouType.Function)
+            else if (pouType == PouType.FUNCTION)
             {
                 command = new CommandViewModel("Add Function", addPouCommand)
                 {
@@ -171,7 +172,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
                     IsEnabled = true
                 };
             }
-            else if (pouType == PouType.Interface)
+            else if (pouType == PouType.INTERFACE)
             {
                 command = new CommandViewModel("Add Interface", addPouCommand)
                 {
@@ -185,7 +186,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
                 this.ContextMenuCommands.Add(command);
             }
             // Interfaces get no folder item. Every other kind can hold folders.
-            if (pouType != PouType.Interface)
+            if (pouType != PouType.INTERFACE)
             {
                 //AddFolder
                 ICommand addFolderCommand = DelegateCommandFactory.Create(() =>
@@ -212,7 +213,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
             this.ContextMenuCommands.Add(UIFrameworkManager.CommandManager.GetCommand(typeof(ExportCommand)));
             // Function blocks get an extra import item after the common one. Every other kind gets
             // only the common import.
-            if (pouType == PouType.FunctionBlock)
+            if (pouType == PouType.FUNCTION_BLOCK)
             {
                 this.ContextMenuCommands.Add(UIFrameworkManager.CommandManager.GetCommand(typeof(ImportCommand)));
                 this.ContextMenuCommands.Add(UIFrameworkManager.CommandManager.GetCommand(typeof(ImportFbuCommand)));
@@ -287,27 +288,27 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
         protected virtual bool CanPaste()
         {
             //驗證可貼入的資料是那一種類型的POU
-            if (Clipboard.ContainsData(FolderProgramTypeString()) && pouType != PouType.Program)
+            if (Clipboard.ContainsData(FolderProgramTypeString()) && pouType != PouType.PROGRAM)
             {
                 return false;
             }
-            else if (Clipboard.ContainsData(FolderFBTypeString()) && pouType != PouType.FunctionBlock)
+            else if (Clipboard.ContainsData(FolderFBTypeString()) && pouType != PouType.FUNCTION_BLOCK)
             {
                 return false;
             }
-            else if (Clipboard.ContainsData(FolderFunctionTypeString()) && pouType != PouType.Function)
+            else if (Clipboard.ContainsData(FolderFunctionTypeString()) && pouType != PouType.FUNCTION)
             {
                 return false;
             }
-            else if (Clipboard.ContainsData(PouType.Program.ToString()) && pouType != PouType.Program)
+            else if (Clipboard.ContainsData(PouType.PROGRAM.ToString()) && pouType != PouType.PROGRAM)
             {
                 return false;
             }
-            else if (Clipboard.ContainsData(PouType.FunctionBlock.ToString()) && pouType != PouType.FunctionBlock)
+            else if (Clipboard.ContainsData(PouType.FUNCTION_BLOCK.ToString()) && pouType != PouType.FUNCTION_BLOCK)
             {
                 return false;
             }
-            else if (Clipboard.ContainsData(PouType.Function.ToString()) && pouType != PouType.Function)
+            else if (Clipboard.ContainsData(PouType.FUNCTION.ToString()) && pouType != PouType.FUNCTION)
             {
                 return false;
             }
@@ -336,24 +337,24 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Menu
             // The order of these checks decides which clipboard entry is pasted when several
             // formats are present. A plain "Folder" entry wins over a POU entry, a POU entry wins
             // over "DataType", and the typed folder entries come last.
-            if (Clipboard.ContainsData(PouType.Folder.ToString()))
+            if (Clipboard.ContainsData(PouType.FOLDER.ToString()))
             {
-                type = PouType.Folder.ToString();
+                type = PouType.FOLDER.ToString();
                 isValid = true;
             }
-            else if (Clipboard.ContainsData(PouType.Program.ToString()))
+            else if (Clipboard.ContainsData(PouType.PROGRAM.ToString()))
             {
-                type = PouType.Program.ToString();
+                type = PouType.PROGRAM.ToString();
                 isValid = true;
             }
-            else if (Clipboard.ContainsData(PouType.FunctionBlock.ToString()))
+            else if (Clipboard.ContainsData(PouType.FUNCTION_BLOCK.ToString()))
             {
-                type = PouType.FunctionBlock.ToString();
+                type = PouType.FUNCTION_BLOCK.ToString();
                 isValid = true;
             }
-            else if (Clipboard.ContainsData(PouType.Function.ToString()))
+            else if (Clipboard.ContainsData(PouType.FUNCTION.ToString()))
             {
-                type = PouType.Function.ToString();
+                type = PouType.FUNCTION.ToString();
                 isValid = true;
             }
             else if (Clipboard.ContainsData("DataType"))

@@ -23,6 +23,7 @@ using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Security.UI.Views;
 using PelreLin.DranoVel.Security.UI.ViewModels;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {

@@ -19,6 +19,7 @@ using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework;
 
 using PelreLin.DranoVel.Programming.Utility.Xml;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Menu
 {

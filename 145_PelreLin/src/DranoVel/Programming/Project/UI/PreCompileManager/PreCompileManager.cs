@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Programming.Project.UI.Module.DataType;
-using PelreLin.DranoVel.Programming.TextEditor.Helper;
 using PelreLin.DranoVel.Programming.TextEditor.TextParser;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;

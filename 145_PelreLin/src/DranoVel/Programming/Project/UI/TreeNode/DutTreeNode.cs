@@ -18,6 +18,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
 {
@@ -40,7 +41,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
         #endregion PrivateField
 
         public DutTreeNode(ProgrammingProjectFunction programmingProjectFunction, DataType dutData, ProgrammingLibrary libPrjLibrary, Func<bool> CanNotEdit, Func<string, bool> isValideObjectName,
-            Func<string, bool> checkIsNameDuplicated, bool IsLibraryBase, bool isFolderAny)
+            Func<string, bool> checkIsNameDuplicated, bool IsLibraryBase = false, bool isFolderAny = false)
         {
             // This is overwritten by the field initializer's value anyway. EditName falls back to
             // initName only while dutData is null.
@@ -83,7 +84,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
         /// comment, property handler) is wired up until DutDataSetting supplies the DataType.
         /// </summary>
         public DutTreeNode(ProgrammingProjectFunction programmingProjectFunction, string InitName, ProgrammingLibrary libPrjLibrary, Func<bool> CanNotEdit, Func<string, bool> isValideObjectName,
-            Func<string, bool> checkIsNameDuplicated, bool IsLibraryBase, bool isFolderAny)
+            Func<string, bool> checkIsNameDuplicated, bool IsLibraryBase = false, bool isFolderAny = false)
         {
             this.programmingProjectFunction = programmingProjectFunction;
             this.deviceInfoObject = programmingProjectFunction.DeviceInfoObject;
@@ -461,7 +462,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
         {
             int newPouPostion = 0;
             int currentPouPosition = this.ParentNode.Nodes.IndexOf(item.Node);
-            if (dropPosition == DropTargetType.InsertionIndexed || dropPosition == DropTargetType.Inserted)
+            if (dropPosition == DropTargetType.InsertRowsBefore || dropPosition == DropTargetType.InsertRowsIntoNode)
             {
                 newPouPostion = this.ParentNode.Nodes.IndexOf(this);
             } else

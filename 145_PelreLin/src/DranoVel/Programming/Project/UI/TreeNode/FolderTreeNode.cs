@@ -5,15 +5,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
-using PelreLin.DranoVel.Programming.LibraryDeveloper.LibraryDeveloperData.LibraryItem;
 using PelreLin.DranoVel.Programming.Project.BaseProject.Type;
-using PelreLin.DranoVel.Programming.Project.BaseProject.Type.Project.Application.GlobalVariableWindow.Variable;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
-using PelreLin.DranoVel.Programming.Project.UI.Resource;
 using PelreLin.DranoVel.Programming.UI.Utility;
-using PelreLin.DranoVel.Programming.UI.Utility.ClipBoard;
-using PelreLin.DranoVel.Programming.UI.Utility.Configuration;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
 using PelreLin.DranoVel.Programming.Utility;
@@ -28,6 +23,7 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using Caliburn.Micro;
 using PelreLin.DranoVel.UIFramework;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
 {
@@ -86,7 +82,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
         /// <param name="CanNotEdit">Determine if the folder could be editted</param>
         /// <param name="isValideObjectName">Determine if the folder name is valid</param>
         /// <param name="checkIsNameDuplicated">Determine if the folder name is duplicated</param>
-        public FolderTreeNode(ProgrammingProjectFunction programmingProjectFunction, DeviceInfoObject deviceInfoObject, VirtualFolder folder, Func<bool> CanNotEdit, Func<string, bool> isValideObjectName, Func<string, bool> checkIsNameDuplicated, bool isFolderAny)
+        public FolderTreeNode(ProgrammingProjectFunction programmingProjectFunction, DeviceInfoObject deviceInfoObject, VirtualFolder folder, Func<bool> CanNotEdit, Func<string, bool> isValideObjectName, Func<string, bool> checkIsNameDuplicated, bool isFolderAny = false)
         {
             folderIcon = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Folder.ico"));
             this.programmingProjectFunction = programmingProjectFunction;
@@ -681,11 +677,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
             {
                 // Any position other than before or after, including on the node itself, is
                 // handled as a drop into this folder.
-                if (dropInfo.DropPosition == DropTargetType.NodeAfter)
+                if (dropInfo.DropPosition == DropTargetType.InsertRowsAfter)
                 {
                     this.DropAfter(dropInfo);
                 }
-                else if (dropInfo.DropPosition == DropTargetType.NodeBefore)
+                else if (dropInfo.DropPosition == DropTargetType.InsertRowsBefore)
                 {
                     this.DropBefore(dropInfo);
                 }
@@ -849,7 +845,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
                     return false;
                 }
 
-                if (DropPosition == DropTargetType.Node)
+                if (DropPosition == DropTargetType.InsertRowsIntoNode)
                 {
                     if (target.Nodes.Where(x => x.EditName.EqualsIgnoreCase(dragOverNode.EditName) &&
                         x is FolderTreeNode).Any())
@@ -857,8 +853,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
                         return false;
                     }
                 }
-                else if (DropPosition == DropTargetType.NodeBefore ||
-                    DropPosition == DropTargetType.NodeAfter)
+                else if (DropPosition == DropTargetType.InsertRowsBefore ||
+                    DropPosition == DropTargetType.InsertRowsAfter)
                 {
                     // On before/after drops a clash only counts when the dragged node comes from
                     // another parent. Reordering among its own siblings is always allowed. This

@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.UI.Utility.Data;
 using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
 using PelreLin.DranoVel.Programming.Utility.StringPattern;
 using PelreLin.DranoVel.UIFramework;
@@ -8,8 +7,6 @@ using GalaSoft.MvvmLight;
 using System;
 using System.Windows;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
-using SolsaVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.Menu;
 using PelreLin.DranoVel.Programming.Project.UI.Menu;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System;
 using PelreLin.DranoVel.Programming.Project.Type;
 using System.Windows.Media.Imaging;
-using PelreLin.DranoVel.Programming.Checker.Language;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Programming.Utility;
 

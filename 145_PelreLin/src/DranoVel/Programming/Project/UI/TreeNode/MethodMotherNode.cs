@@ -1,5 +1,4 @@
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
-using PelreLin.DranoVel.Programming.Project.Menu;
 using PelreLin.DranoVel.Programming.Project.UI.Menu;
 
 using PelreLin.DranoVel.Programming.Project.BaseReader;
@@ -15,7 +14,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
-using PelreLin.DranoVel.Programming.Utility.Callback;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
 {

@@ -7,7 +7,6 @@ using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
-using PelreLin.DranoVel.Programming.Utility.DependencySorter;
 using PelreLin.DranoVel.Security.Models;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
@@ -273,7 +272,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
             int itempos = this.ParentNode.Nodes.IndexOf(item.Node);
             // Dropping before or as a child takes this node's slot; dropping after takes the next
             // one.
-            if (dropPosition == DropTargetType.BeforeNode || dropPosition == DropTargetType.AsChild)
+            if (dropPosition == DropTargetType.InsertRowsBefore || dropPosition == DropTargetType.InsertRowsIntoNode)
             {
                 newPos = this.ParentNode.Nodes.IndexOf(this);
             }

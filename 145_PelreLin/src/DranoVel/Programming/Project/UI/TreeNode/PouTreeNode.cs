@@ -1,17 +1,12 @@
 using Caliburn.Micro;
-using PelreLin.DranoVel.Programming.LanguageEditor;
 using PelreLin.DranoVel.Programming.Library.Function;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.Programming.LibraryDeveloper;
-using PelreLin.DranoVel.Programming.LibraryDeveloper.Project.NodeItem;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
-using PelreLin.DranoVel.Programming.Project.UI.Module.Dialog.CallChainViewer;
 using PelreLin.DranoVel.Programming.Project.UI.Module.Pou;
-using PelreLin.DranoVel.Programming.Project.UI.Template;
-using PelreLin.DranoVel.Programming.UI.Module.LibraryInterface.Dialog;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
 using PelreLin.DranoVel.Programming.Utility.Debug;
@@ -27,6 +22,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
 {
@@ -63,7 +59,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
         /// <param name="pouData">pouData</param>
         /// <param name="securityData">securityData</param>
         /// <param name="CanNotEdit">是否可被編輯</param>
-        public PouTreeNode(ProgrammingProjectFunction programmingProjectFunction, DeviceInfoObject deviceInfoObject, POU pouData, Security.Models.PlcSecurityData securityData, ProgrammingLibrary libPrjLibrary, Func<bool> CanNotEdit, Func<string, bool> isValideObjectName, Func<string, bool> checkIsNameDuplicated, Func<string, bool> isAssignedPOU,bool IsLibraryBase,bool isFolderAny)
+        public PouTreeNode(ProgrammingProjectFunction programmingProjectFunction, DeviceInfoObject deviceInfoObject, POU pouData, Security.Models.PlcSecurityData securityData, ProgrammingLibrary libPrjLibrary, Func<bool> CanNotEdit, Func<string, bool> isValideObjectName, Func<string, bool> checkIsNameDuplicated, Func<string, bool> isAssignedPOU,bool IsLibraryBase = false,bool isFolderAny = false)
         {
             initName = string.Empty;
             this.programmingProjectFunction = programmingProjectFunction;
@@ -88,7 +84,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
             this.isFolderAny = isFolderAny;
             // Only function blocks, functions and interface FBs can be dragged into editor
             // content.
-            IsContentDragDrop = (pouData?.PouType == PouType.FunctionBLock || pouData?.PouType == PouType.Functions || pouData?.PouType == PouType.InterfaceFB);
+            IsContentDragDrop = (pouData?.PouType == PouType.FUNCTION_BLOCK || pouData?.PouType == PouType.FUNCTION || pouData?.PouType == PouType.INTERFACE);
             this.UpdateGlyph();
             this.UpdateNameColor();
         }
@@ -101,7 +97,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
         /// <param name="InitName">InitName</param>
         /// <param name="securityData">securityData</param>
         /// <param name="CanNotEdit">CanNotEdit</param>
-        public PouTreeNode(ProgrammingProjectFunction programmingProjectFunction, DeviceInfoObject deviceInfoObject, string InitName, ProgrammingLibrary libPrjLibrary, Security.Models.PlcSecurityData securityData, Func<bool> CanNotEdit, Func<string, bool> isValideObjectName, Func<string, bool> checkIsNameDuplicated, Func<string, bool> isAssignedPOU,bool IsLibraryBase, bool isFolderAny)
+        public PouTreeNode(ProgrammingProjectFunction programmingProjectFunction, DeviceInfoObject deviceInfoObject, string InitName, ProgrammingLibrary libPrjLibrary, Security.Models.PlcSecurityData securityData, Func<bool> CanNotEdit, Func<string, bool> isValideObjectName, Func<string, bool> checkIsNameDuplicated, Func<string, bool> isAssignedPOU,bool IsLibraryBase = false, bool isFolderAny = false)
         {
             initName = string.Empty;
             this.programmingProjectFunction = programmingProjectFunction;
@@ -191,7 +187,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
                 EditableSetting();
                 this.DisplayContent = new System.Windows.Controls.TextBlock() { Text = pouData?.Comment };
                 this.pouData.PropertyChanged += this.DataPropertyChanged;
-                IsContentDragDrop = (pouData?.PouType == PouType.FunctionBLock || pouData?.PouType == PouType.Functions || pouData?.PouType == PouType.InterfaceFB);
+                IsContentDragDrop = (pouData?.PouType == PouType.FUNCTION_BLOCK || pouData?.PouType == PouType.FUNCTION || pouData?.PouType == PouType.INTERFACE);
                 this.UpdateGlyph();
                 this.UpdateNameColor();
             }
@@ -219,13 +215,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
                     {
                         if (!isValideObjectName(value))
                         {
-                            MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("CMS_Error_Object_Name_Invalid"), UIFrameworkManager.LanguageManager.GetString("BOP_Warning"), "", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation, ButtonType.Ok);
+                            MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("CMS_Error_Object_Name_Invalid"), UIFrameworkManager.LanguageManager.GetString("BOP_Warning"), "", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation, ButtonType.OK);
                         }
                         else
                         {
                             if (checkIsNameDuplicated(value))
                             {
-                                MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("CMS_Error_Object_Name_Duplicated"), UIFrameworkManager.LanguageManager.GetString("BOP_Warning"), "", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation, ButtonType.Ok);
+                                MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("CMS_Error_Object_Name_Duplicated"), UIFrameworkManager.LanguageManager.GetString("BOP_Warning"), "", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation, ButtonType.OK);
                             }
                             else
                             {
@@ -236,7 +232,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
                     }
                     else
                     {
-                        MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("CMS_Error_Object_Name_Invalid"), UIFrameworkManager.LanguageManager.GetString("BOP_Warning"), "", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation, ButtonType.Ok);
+                        MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("CMS_Error_Object_Name_Invalid"), UIFrameworkManager.LanguageManager.GetString("BOP_Warning"), "", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation, ButtonType.OK);
                     }
                 }
                 else
@@ -269,7 +265,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
         public void UpdateGlyph()
         {
             System.Windows.Media.Imaging.BitmapImage glyphImage = null;
-            if (pouData?.PouType == PouType.Interface)
+            if (pouData?.PouType == PouType.INTERFACE)
             {
                 glyphImage = ImageHelper.GetBitmapImage("/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_Interface.ico");
                 this.Glyph = glyphImage;
@@ -279,7 +275,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
             {
 
                 // 針對pou語言部分抽出
-                if (pouData.PouType == PouType.Program)
+                if (pouData.PouType == PouType.PROGRAM)
                 {
                     switch (this.pouData.CodeLanguage)
                     {
@@ -295,7 +291,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
                         case ProgrammingLanguage.SFC:
                             glyphImage = ImageHelper.GetBitmapImage("/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_activeSFC.cross.ico");
                             break;
-                        case ProgrammingLanguage.CCode:
+                        case ProgrammingLanguage.C:
                             glyphImage = ImageHelper.GetBitmapImage("/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_activeCCode_cross.ico");
                             break;
                     }
@@ -316,7 +312,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
                         case ProgrammingLanguage.SFC:
                             glyphImage = ImageHelper.GetBitmapImage("/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_activeSFC.ico");
                             break;
-                        case ProgrammingLanguage.CCode:
+                        case ProgrammingLanguage.C:
                             glyphImage = ImageHelper.GetBitmapImage("/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_activeCCode.ico");
                             break;
                     }
@@ -340,7 +336,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
                     case ProgrammingLanguage.SFC:
                         glyphImage = ImageHelper.GetBitmapImage("/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_activeSFC.ico");
                         break;
-                    case ProgrammingLanguage.CCode:
+                    case ProgrammingLanguage.C:
                         glyphImage = ImageHelper.GetBitmapImage("/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_activeCCode.ico");
                         break;
                 }
@@ -400,15 +396,15 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
             {
                 if (parent.Key == "PRG_Program")
                 {
-                    return PouType.Program;
+                    return PouType.PROGRAM;
                 }
                 else if (parent.Key == "PRG_FunctionBlock")
                 {
-                    return PouType.FunctionBLock;
+                    return PouType.FUNCTION_BLOCK;
                 }
                 else if (parent.Key == "PRG_Function")
                 {
-                    return PouType.Functions;
+                    return PouType.FUNCTION;
                 }
                 parent = parent.ParentNode;
             }
@@ -504,7 +500,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
                         }
                         // This accepts immediately and skips the device and type checks for any
                         // later items in the drag.
-                        if (rootType == PouType.FunctionBLock && ((libNode is ProgrammingSyvoNiaPouItem) || (libNode is ProgrammingUserDefinedLibraryPouItem)))
+                        if (rootType == PouType.FUNCTION_BLOCK && ((libNode is ProgrammingSyvoNiaPouItem) || (libNode is ProgrammingUserDefinedLibraryPouItem)))
                         {
                             return true;
                         }
@@ -559,7 +555,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
         {
             int newPos = 0;
             int nowPos = base.ParentNode.Nodes.IndexOf(item.Node);
-            if (dropPosition == DropTargetType.BeforeNode || dropPosition == DropTargetType.LevelUp)
+            if (dropPosition == DropTargetType.InsertRowsBefore || dropPosition == DropTargetType.InsertRowsIntoNode)
             {
                 newPos = base.ParentNode.Nodes.IndexOf(this);
             }
@@ -580,7 +576,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
         {
             var cnt = UIFrameworkManager.LanguageManager.GetString(msg);
             var caption = UIFrameworkManager.LanguageManager.GetString("BOP_Warning");
-            MessageBoxService.Show(cnt, caption, null, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning, ButtonType.Ok);
+            MessageBoxService.Show(cnt, caption, null, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning, ButtonType.OK);
         }
 
         /// <summary>
@@ -704,14 +700,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
         {
             if (deviceInfoObject.IsOnline && !deviceInfoObject.IsOnlineEditMode)
             {
-                if (this.pouData?.PouType == PouType.FunctionBLock)
+                if (this.pouData?.PouType == PouType.FUNCTION_BLOCK)
                 {
                     showOnlineFBInstanceList();
                     return;
                 }
             }
 
-            if (this.pouData?.PouType != PouType.Interface)
+            if (this.pouData?.PouType != PouType.INTERFACE)
             {
                 OpenEditor?.Invoke(pouData);
             }
@@ -780,7 +776,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
             if (pouData != null)
             {
                 string key;
-                if (pouData.PouType == PouType.FunctionBLock)
+                if (pouData.PouType == PouType.FUNCTION_BLOCK)
                 {
                     key = " (" + UIFrameworkManager.LanguageManager.GetString("PRG_FunctionBlock") + " , " + pouData.AccessSpecifier.ToString();
                 }

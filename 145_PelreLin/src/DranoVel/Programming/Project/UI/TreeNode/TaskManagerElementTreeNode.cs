@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.Programming.Project.UI.Resource.Language;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using System;

@@ -4,15 +4,13 @@ using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using PelreLin.DranoVel.Programming.Utility.StringPattern;
 using PelreLin.DranoVel.Security.Models;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.DevExpressLab.Controls;
 using PelreLin.DranoVel.UIFramework.Modules;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.UIFramework.UI.TextBox;
 using System;
-using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.ComponentModel;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
 {

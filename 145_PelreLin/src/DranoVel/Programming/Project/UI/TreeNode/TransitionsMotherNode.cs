@@ -6,7 +6,6 @@ using PelreLin.DranoVel.Programming.Project.UI.Menu;
 using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
-using PelreLin.DranoVel.UIFramework.UI.TextBox;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.Security.Models;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
@@ -127,7 +126,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
             {
                 return new BitmapImage(new Uri("/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_activeCFC.ico", UriKind.RelativeOrAbsolute));
             }
-            else if (language == ProgrammingLanguage.Text)
+            else if (language == ProgrammingLanguage.ST)
             {
                 return new BitmapImage(new Uri("/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_activeST.ico", UriKind.RelativeOrAbsolute));
             }

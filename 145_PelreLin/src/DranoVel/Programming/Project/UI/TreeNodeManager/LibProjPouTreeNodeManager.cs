@@ -2,13 +2,10 @@ using Caliburn.Micro;
 using PelreLin.DranoVel.Programming.Checker.Dut;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.Project.UI.ApiMenu;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
 using PelreLin.DranoVel.Programming.Project.UI.Menu;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
 using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
-using PelreLin.DranoVel.Programming.Utility.Comment;
-using PelreLin.DranoVel.Programming.Utility.Event;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Security.Models;
@@ -40,43 +37,43 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
         protected override void CreateMothoerNode()
         {
             //Program
-            var programMotherNode = GeneralMotherNode.Create("Program", @"/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_POU.ico", validDragOnMotherNode: ValidDragOnProgramPouMotherNode);
+            var programMotherNode = GeneralMotherNode.Create("Program", @"/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_POU.ico", dragAcceptCondition: ValidDragOnProgramPouMotherNode);
             programMotherNode.Key = "PRG_Program";
-            pouNodes.Add(PouType.Program, programMotherNode);
-            programMotherNode.ContextMenuViewModel = new PouMotherNodeMenuViewModel(programMotherNode, deviceInfoObject, programmingProject, projectFileReader,this, programmingProjectFunction.PouOptionManager, PouType.Program);
+            pouNodes.Add(PouType.PROGRAM, programMotherNode);
+            programMotherNode.ContextMenuViewModel = new PouMotherNodeMenuViewModel(programMotherNode, deviceInfoObject, programmingProject, projectFileReader,this, programmingProjectFunction.PouOptionManager, PouType.PROGRAM);
             (programMotherNode.ContextMenuViewModel as PouMotherNodeMenuViewModel).AddPou += pouViewManager.OnPopupNewProgView;
-            pouNodes[PouType.Program] = programMotherNode;
+            pouNodes[PouType.PROGRAM] = programMotherNode;
 
             //FunctionBlock
-            var fbMotherNode = GeneralMotherNode.Create("Function Block", @"/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_FunctionBlock.ico", validDragOnMotherNode: ValidDragOnFbPouMotherNode, validDropOnMotherNode: ValidDropOnFbPouMotherNode, dropAction: DropOnFbAction);
+            var fbMotherNode = GeneralMotherNode.Create("Function Block", @"/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_FunctionBlock.ico", dragAcceptCondition: ValidDragOnFbPouMotherNode, dropAcceptCondition: ValidDropOnFbPouMotherNode, dropAction: DropOnFbAction);
             // Only the Function Block group gets drop validation and a drop action. Only the
             // Function Block and Function groups wire OnAddFolder, so only they offer adding
             // folders.
             fbMotherNode.Key = "PRG_FunctionBlock";
-            pouNodes.Add(PouType.Fb, fbMotherNode);
-            fbMotherNode.ContextMenuViewModel = new PouMotherNodeMenuViewModel(fbMotherNode, deviceInfoObject, programmingProject, projectFileReader,this, programmingProjectFunction.PouOptionManager, PouType.Fb);
+            pouNodes.Add(PouType.FUNCTION_BLOCK, fbMotherNode);
+            fbMotherNode.ContextMenuViewModel = new PouMotherNodeMenuViewModel(fbMotherNode, deviceInfoObject, programmingProject, projectFileReader,this, programmingProjectFunction.PouOptionManager, PouType.FUNCTION_BLOCK);
             var fbMothergNodeVM = fbMotherNode.ContextMenuViewModel as PouMotherNodeMenuViewModel;
             fbMothergNodeVM.AddPou += pouViewManager.OnPopupNewFbView;
             fbMothergNodeVM.OnAddFolder += AddFolderEvent;
-            pouNodes[PouType.Fb] = fbMotherNode;
+            pouNodes[PouType.FUNCTION_BLOCK] = fbMotherNode;
 
             //Function
-            var funcMotherNode = GeneralMotherNode.Create("Function", @"/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_POU.ico", validDragOnMotherNode: ValidDragOnFunctionPouMotherNode);
+            var funcMotherNode = GeneralMotherNode.Create("Function", @"/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_POU.ico", dragAcceptCondition: ValidDragOnFunctionPouMotherNode);
             funcMotherNode.Key = "PRG_Function";
-            pouNodes.Add(PouType.Function, funcMotherNode);
-            funcMotherNode.ContextMenuViewModel = new PouMotherNodeMenuViewModel(funcMotherNode, deviceInfoObject, programmingProject, projectFileReader, this, programmingProjectFunction.PouOptionManager, PouType.Function);
+            pouNodes.Add(PouType.FUNCTION, funcMotherNode);
+            funcMotherNode.ContextMenuViewModel = new PouMotherNodeMenuViewModel(funcMotherNode, deviceInfoObject, programmingProject, projectFileReader, this, programmingProjectFunction.PouOptionManager, PouType.FUNCTION);
             var funcMotherNodeVM = funcMotherNode.ContextMenuViewModel as PouMotherNodeMenuViewModel;
             funcMotherNodeVM.AddPou += pouViewManager.OnPopupNewFuncView;
             funcMotherNodeVM.OnAddFolder += AddFolderEvent;
-            pouNodes[PouType.Function] = funcMotherNode;
+            pouNodes[PouType.FUNCTION] = funcMotherNode;
 
             //Interface
-            var interfaceMotherNode = GeneralMotherNode.Create("Interface", @"/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_Interface.ico", validDragOnMotherNode: ValidDragOnInterfacePouMotherNode);
+            var interfaceMotherNode = GeneralMotherNode.Create("Interface", @"/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_Interface.ico", dragAcceptCondition: ValidDragOnInterfacePouMotherNode);
             interfaceMotherNode.Key = "PRG_Interface";
-            pouNodes.Add(PouType.Interface, interfaceMotherNode);
-            interfaceMotherNode.ContextMenuViewModel = new PouMotherNodeMenuViewModel(interfaceMotherNode, deviceInfoObject, programmingProject, projectFileReader,this, programmingProjectFunction.PouOptionManager, PouType.Interface);
+            pouNodes.Add(PouType.INTERFACE, interfaceMotherNode);
+            interfaceMotherNode.ContextMenuViewModel = new PouMotherNodeMenuViewModel(interfaceMotherNode, deviceInfoObject, programmingProject, projectFileReader,this, programmingProjectFunction.PouOptionManager, PouType.INTERFACE);
             (interfaceMotherNode.ContextMenuViewModel as PouMotherNodeMenuViewModel).AddPou += pouViewManager.OnPopupNewInterfaceView;
-            pouNodes[PouType.Interface] = interfaceMotherNode;
+            pouNodes[PouType.INTERFACE] = interfaceMotherNode;
         }
 
         /// <summary>
@@ -90,14 +87,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 
         protected override void ProgramPouCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            var programNodes = pouNodes[PouType.Program];
+            var programNodes = pouNodes[PouType.PROGRAM];
 
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 foreach (POU programPou in e.NewItems)
                 {
                     var pouView = new PouTreeNode(programmingProjectFunction, deviceInfoObject, programPou, securityData, programmingProjectFunction.PouTreeNodeManager.libProjectLibrary, CanNotEdit, keyWordManager.IsValidObjectName, programmingProject.CheckIsObjectNameDuplicated, IsAssignedPOU, true, true);
-                    var pouViewContextMenuViewModel = new PouNodeMenuViewModel(pouView, deviceInfoObject, programmingProject, projectFileReader,programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.Program);
+                    var pouViewContextMenuViewModel = new PouNodeMenuViewModel(pouView, deviceInfoObject, programmingProject, projectFileReader,programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.PROGRAM);
 
                     pouViewContextMenuViewModel.DeletePou += pouIn => pouManager.GetProgramPouList().Remove(pouIn);
                     pouViewContextMenuViewModel.Properties += pouViewManager.OnPopupPouPropertiesView;
@@ -106,7 +103,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                     var selectedItem = IoC.Get<ITreeViewManager>().SelectedItem;
                     // If the selection lies outside the Program group, the new program goes under
                     // the Program group itself.
-                    if (GetRootType(selectedItem) != PouType.Program)
+                    if (GetRootType(selectedItem) != PouType.PROGRAM)
                     {
                         selectedItem = programNodes;
                     }
@@ -245,7 +242,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 fbView = new PouTreeNode(programmingProjectFunction, deviceInfoObject, fb, securityData, programmingProjectFunction.PouTreeNodeManager.libProjectLibrary, CanNotEdit, keyWordManager.IsValidObjectName, programmingProject.CheckIsObjectNameDuplicated, IsAssignedPOU, true, true);
             }
 
-            var fbViewContextMenuViewModel = new PouNodeMenuViewModel(fbView, deviceInfoObject, programmingProject, projectFileReader, programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.Fb);
+            var fbViewContextMenuViewModel = new PouNodeMenuViewModel(fbView, deviceInfoObject, programmingProject, projectFileReader, programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.FUNCTION_BLOCK);
             fbViewContextMenuViewModel.DeletePou += pouIn => pouManager.GetFbPouList().Remove(pouIn);
             fbViewContextMenuViewModel.Properties += pouViewManager.OnPopupFbPropertiesView;
             fbView.ContextMenuViewModel = fbViewContextMenuViewModel;
@@ -306,7 +303,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
         protected override void FunctionPouCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             var rootNode = programmingProjectFunction.ProgrammingRootNodeManager as LibProjProgrammingRootNodeManager;
-            var funcNodes = pouNodes[PouType.Function];
+            var funcNodes = pouNodes[PouType.FUNCTION];
             var nMatch = false;
 
             if (e.Action == NotifyCollectionChangedAction.Add)
@@ -347,7 +344,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                         nPouView = new PouTreeNode(programmingProjectFunction, deviceInfoObject, nPou, securityData, programmingProjectFunction.PouTreeNodeManager.libProjectLibrary, CanNotEdit, keyWordManager.IsValidObjectName, programmingProject.CheckIsObjectNameDuplicated, IsAssignedPOU, true, true);
                     }
 
-                    var fbViewContextMenuViewModel = new PouNodeMenuViewModel(nPouView, deviceInfoObject, programmingProject, projectFileReader,programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.Function);
+                    var fbViewContextMenuViewModel = new PouNodeMenuViewModel(nPouView, deviceInfoObject, programmingProject, projectFileReader,programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.FUNCTION);
                     fbViewContextMenuViewModel.DeletePou += pouIn => pouManager.GetFunctionPouList().Remove(pouIn);
                     fbViewContextMenuViewModel.Properties += pouViewManager.OnPopupFbPropertiesView;
                     nPouView.ContextMenuViewModel = fbViewContextMenuViewModel;
@@ -702,15 +699,15 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                     {
                         // Only Program, FB and Function POUs are reordered. Interface POUs keep
                         // their list position and VirtualFolder.
-                        if((item as PouTreeNode).PouData.PouType == PouType.Program)
+                        if((item as PouTreeNode).PouData.PouType == PouType.PROGRAM)
                         {
                             this.SortProgramPouList(item as PouTreeNode, string.Empty, ref ProgrammingPouCount);
                         }
-                        else if ((item as PouTreeNode).PouData.PouType == PouType.Fb)
+                        else if ((item as PouTreeNode).PouData.PouType == PouType.FUNCTION_BLOCK)
                         {
                             this.SortFunctionBlockPouList(item as PouTreeNode, string.Empty, ref FunctionBlockPouCount);
                         }
-                        else if ((item as PouTreeNode).PouData.PouType == PouType.Function)
+                        else if ((item as PouTreeNode).PouData.PouType == PouType.FUNCTION)
                         {
                             this.SortFunctionPouList(item as PouTreeNode, string.Empty, ref FunctionPouCount);
                         }
@@ -740,15 +737,15 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 }
                 else if (item is PouTreeNode)
                 {
-                    if ((item as PouTreeNode).PouData.PouType == PouType.Program)
+                    if ((item as PouTreeNode).PouData.PouType == PouType.PROGRAM)
                     {
                         this.SortProgramPouList(item as PouTreeNode, tmpFolderName, ref ProgrammingPouCount);
                     }
-                    else if ((item as PouTreeNode).PouData.PouType == PouType.Fb)
+                    else if ((item as PouTreeNode).PouData.PouType == PouType.FUNCTION_BLOCK)
                     {
                         this.SortFunctionBlockPouList(item as PouTreeNode, tmpFolderName, ref FunctionBlockPouCount);
                     }
-                    else if ((item as PouTreeNode).PouData.PouType == PouType.Function)
+                    else if ((item as PouTreeNode).PouData.PouType == PouType.FUNCTION)
                     {
                         this.SortFunctionPouList(item as PouTreeNode, tmpFolderName, ref FunctionPouCount);
                     }

@@ -11,6 +11,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 {
@@ -148,7 +149,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                                        , programmingProjectFunction.PouTreeNodeManager as LibProjPouTreeNodeManager
                                        , programmingProjectFunction.ProgrammingRootNodeManager as LibProjProgrammingRootNodeManager
                                        , programmingProjectFunction.PouOptionManager
-                                       , Project.Type.PouType.LibraryFolder);
+                                       , Project.Type.PouType.FOLDER);
 
             folderMotherNodeMenuViewModel.OnAddFolder += AddFolderEvent;
             folderMotherNodeMenuViewModel.AddDUT += programmingProjectFunction.DutViewManager.OnAddNewDutView;
@@ -300,7 +301,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                                        , programmingProjectFunction.PouTreeNodeManager as LibProjPouTreeNodeManager
                                        , programmingProjectFunction.ProgrammingRootNodeManager as LibProjProgrammingRootNodeManager
                                        , programmingProjectFunction.PouOptionManager
-                                       , Project.Type.PouType.LibraryFolder);
+                                       , Project.Type.PouType.FOLDER);
 
             folderMotherNodeMenuViewModel.OnAddFolder += AddFolderEvent;
             folderMotherNodeMenuViewModel.AddDUT += programmingProjectFunction.DutViewManager.OnAddNewDutView;
@@ -348,15 +349,15 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                     var data = (treeNodeObj as PouTreeNode).PouData;
                     // Each unit type has its own list, so the unit is removed from the list that
                     // matches its PouType. Any other PouType stays in the manager.
-                    if (data.PouType == Project.Type.PouType.Program)
+                    if (data.PouType == Project.Type.PouType.PROGRAM)
                     {
                         pouManager.GetProgramPouList().Remove(data);
                     }
-                    else if (data.PouType == Project.Type.PouType.FunctionBlock)
+                    else if (data.PouType == Project.Type.PouType.FUNCTION_BLOCK)
                     {
                         pouManager.GetFbPouList().Remove(data);
                     }
-                    else if (data.PouType == Project.Type.PouType.Function)
+                    else if (data.PouType == Project.Type.PouType.FUNCTION)
                     {
                         pouManager.GetFunctionPouList().Remove(data);
                     }
@@ -380,7 +381,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
         /// </summary>
         protected bool CanPaste()
         {
-            if ((programmingProjectFunction.DeviceInfoObject.CanNotEdit) || (!Clipboard.ContainsData(Programming.Project.Type.PouType.LibraryFolder.ToString()) && !Clipboard.ContainsData(Programming.Project.Type.PouType.Program.ToString()) && !Clipboard.ContainsData(Programming.Project.Type.PouType.FunctionBlock.ToString()) && !Clipboard.ContainsData(Programming.Project.Type.PouType.Function.ToString()) && !Clipboard.ContainsData("DataType")))
+            if ((programmingProjectFunction.DeviceInfoObject.CanNotEdit) || (!Clipboard.ContainsData(Programming.Project.Type.PouType.FOLDER.ToString()) && !Clipboard.ContainsData(Programming.Project.Type.PouType.PROGRAM.ToString()) && !Clipboard.ContainsData(Programming.Project.Type.PouType.FUNCTION_BLOCK.ToString()) && !Clipboard.ContainsData(Programming.Project.Type.PouType.FUNCTION.ToString()) && !Clipboard.ContainsData("DataType")))
             {
                 return false;
             }

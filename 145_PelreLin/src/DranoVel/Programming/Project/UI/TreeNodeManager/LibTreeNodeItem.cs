@@ -105,24 +105,24 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
         {
             bool result = false;
             string resultType = string.Empty;
-            if (Clipboard.ContainsData(Programming.Project.Type.PouType.LibraryFolder.ToString()))
+            if (Clipboard.ContainsData(Programming.Project.Type.PouType.FOLDER.ToString()))
             {
-                resultType = Programming.Project.Type.PouType.LibraryFolder.ToString();
+                resultType = Programming.Project.Type.PouType.FOLDER.ToString();
                 result = true;
             }
-            else if (Clipboard.ContainsData(Programming.Project.Type.PouType.Program.ToString()))
+            else if (Clipboard.ContainsData(Programming.Project.Type.PouType.PROGRAM.ToString()))
             {
-                resultType = Programming.Project.Type.PouType.Program.ToString();
+                resultType = Programming.Project.Type.PouType.PROGRAM.ToString();
                 result = true;
             }
-            else if (Clipboard.ContainsData(Programming.Project.Type.PouType.FunctionBlock.ToString()))
+            else if (Clipboard.ContainsData(Programming.Project.Type.PouType.FUNCTION_BLOCK.ToString()))
             {
-                resultType = Programming.Project.Type.PouType.FunctionBlock.ToString();
+                resultType = Programming.Project.Type.PouType.FUNCTION_BLOCK.ToString();
                 result = true;
             }
-            else if (Clipboard.ContainsData(Programming.Project.Type.PouType.Function.ToString()))
+            else if (Clipboard.ContainsData(Programming.Project.Type.PouType.FUNCTION.ToString()))
             {
-                resultType = Programming.Project.Type.PouType.Function.ToString();
+                resultType = Programming.Project.Type.PouType.FUNCTION.ToString();
                 result = true;
             }
             else if (Clipboard.ContainsData("DataType"))

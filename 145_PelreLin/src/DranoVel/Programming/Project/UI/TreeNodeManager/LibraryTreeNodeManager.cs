@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Programming.Checker.Interface;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
@@ -6,6 +5,7 @@ using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 {

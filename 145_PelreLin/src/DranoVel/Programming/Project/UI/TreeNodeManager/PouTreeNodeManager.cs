@@ -40,6 +40,7 @@ using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
 using PelreLin.DranoVel.Programming.UI.Utility.View;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 {
@@ -118,8 +119,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
         /// The node is looked up by POU name in the Program branch only. POUs that have no node
         /// there cause no update.
         /// </summary>
-        private void UnassignedPOUPropertyChanged(POU pou, bool e)
+        private void UnassignedPOUPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
+            POU pou = ((UnassignedPOU)sender).POUBase;
             PouTreeNode node = null;
             if (SearchPouTreeNode(ProgMotherNode.Nodes, pou.Name, out node))
             {
@@ -179,9 +181,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
         {
             get
             {
-                if (pouNodes.ContainsKey(PouType.Program))
+                if (pouNodes.ContainsKey(PouType.PROGRAM))
                 {
-                    return pouNodes[PouType.Program];
+                    return pouNodes[PouType.PROGRAM];
                 }
 
                 return null;
@@ -192,9 +194,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
         {
             get
             {
-                if (pouNodes.ContainsKey(PouType.FunctionBlock))
+                if (pouNodes.ContainsKey(PouType.FUNCTION_BLOCK))
                 {
-                    return pouNodes[PouType.FunctionBlock];
+                    return pouNodes[PouType.FUNCTION_BLOCK];
                 }
 
                 return null;
@@ -205,9 +207,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
         {
             get
             {
-                if (pouNodes.ContainsKey(PouType.Function))
+                if (pouNodes.ContainsKey(PouType.FUNCTION))
                 {
-                    return pouNodes[PouType.Function];
+                    return pouNodes[PouType.FUNCTION];
                 }
 
                 return null;
@@ -283,7 +285,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 this.DropOnProgramAction);
 
             progMotherNode.Key = "PRG_Program";
-            pouNodes.Add(PouType.Program, progMotherNode);
+            pouNodes.Add(PouType.PROGRAM, progMotherNode);
             progMotherNode.ContextMenuViewModel = new PouMotherNodeMenuViewModel(
                 progMotherNode,
                 deviceInfoObject,
@@ -291,12 +293,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 projectFileReader,
                 this,
                 programmingProjectFunction.PouOptionManager,
-                PouType.Program);
+                PouType.PROGRAM);
 
             PouMotherNodeMenuViewModel progMotherNodeMenuViewModel = progMotherNode.ContextMenuViewModel as PouMotherNodeMenuViewModel;
             progMotherNodeMenuViewModel.AddPou += pouViewManager.OnPopupNewProgView;
             progMotherNodeMenuViewModel.OnAddFolder += this.AddFolderEvent;
-            this.pouNodes[PouType.Program] = progMotherNode;
+            this.pouNodes[PouType.PROGRAM] = progMotherNode;
 
             var fbMotherNode = GeneralMotherNode.Create(
                 "Function Block",
@@ -308,7 +310,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 this.DropOnFbAction);
 
             fbMotherNode.Key = "PRG_FunctionBlock";
-            pouNodes.Add(PouType.FunctionBlock, fbMotherNode);
+            pouNodes.Add(PouType.FUNCTION_BLOCK, fbMotherNode);
             fbMotherNode.ContextMenuViewModel = new PouMotherNodeMenuViewModel(
                 fbMotherNode,
                 deviceInfoObject,
@@ -316,13 +318,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 projectFileReader,
                 this,
                 programmingProjectFunction.PouOptionManager,
-                PouType.FunctionBlock);
+                PouType.FUNCTION_BLOCK);
 
             PouMotherNodeMenuViewModel fbMotherNodeMenuViewModel = fbMotherNode.ContextMenuViewModel as PouMotherNodeMenuViewModel;
 
             fbMotherNodeMenuViewModel.AddPou += pouViewManager.OnPopupNewFbView;
             fbMotherNodeMenuViewModel.OnAddFolder += this.AddFolderEvent;
-            this.pouNodes[PouType.FunctionBlock] = fbMotherNode;
+            this.pouNodes[PouType.FUNCTION_BLOCK] = fbMotherNode;
 
             var funcMotherNode = GeneralMotherNode.Create(
                 "Function",
@@ -334,7 +336,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 this.DropOnFuncAction);
 
             funcMotherNode.Key = "PRG_Function";
-            pouNodes.Add(PouType.Function, funcMotherNode);
+            pouNodes.Add(PouType.FUNCTION, funcMotherNode);
             funcMotherNode.ContextMenuViewModel = new PouMotherNodeMenuViewModel(
                 funcMotherNode,
                 deviceInfoObject,
@@ -342,12 +344,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 projectFileReader,
                 this,
                 programmingProjectFunction.PouOptionManager,
-                PouType.Function);
+                PouType.FUNCTION);
 
             PouMotherNodeMenuViewModel funcMotherNodeMenuViewModel = funcMotherNode.ContextMenuViewModel as PouMotherNodeMenuViewModel;
             funcMotherNodeMenuViewModel.AddPou += pouViewManager.OnPopupNewFuncView;
             funcMotherNodeMenuViewModel.OnAddFolder += this.AddFolderEvent;
-            this.pouNodes[PouType.Function] = funcMotherNode;
+            this.pouNodes[PouType.FUNCTION] = funcMotherNode;
 
             var interfaceMotherNode = GeneralMotherNode.Create(
                 "Interface",
@@ -361,7 +363,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             // Interface has no drop action and no folder entry in its menu, so interfaces always
             // sit flat under their mother node.
             interfaceMotherNode.Key = "PRG_Interface";
-            pouNodes.Add(PouType.Interface, interfaceMotherNode);
+            pouNodes.Add(PouType.INTERFACE, interfaceMotherNode);
             interfaceMotherNode.ContextMenuViewModel = new PouMotherNodeMenuViewModel(
                 interfaceMotherNode,
                 deviceInfoObject,
@@ -369,10 +371,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 projectFileReader,
                 this,
                 programmingProjectFunction.PouOptionManager,
-                PouType.Interface);
+                PouType.INTERFACE);
             PouMotherNodeMenuViewModel interfaceMotherNodeMenuViewModel = interfaceMotherNode.ContextMenuViewModel as PouMotherNodeMenuViewModel;
             interfaceMotherNodeMenuViewModel.AddPou += pouViewManager.OnPopupNewInterfaceView;
-            this.pouNodes[PouType.Interface] = interfaceMotherNode;
+            this.pouNodes[PouType.INTERFACE] = interfaceMotherNode;
         }
 
         /// <summary>
@@ -384,13 +386,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             if (e.Key == Key.Enter)
             {
                 if (sender is AddItemView && (((FrameworkElement)(sender as AddItemView)).DataContext as AddVirtualFolderViewModel).ConfirmCommand.CanExecute(null))
-                    ((((FrameworkElement)(sender as AddItemView)).DataContext as AddVirtualFolderViewModel).ConfirmCommand.Execute(null));
+                    (((FrameworkElement)(sender as AddItemView)).DataContext as AddVirtualFolderViewModel).ConfirmCommand.Execute(null);
                 e.Handled = true;
             }
             else if (e.Key == Key.Escape)
             {
                 if (sender is AddItemView && (((FrameworkElement)(sender as AddItemView)).DataContext as AddVirtualFolderViewModel).CancelCommand.CanExecute(null))
-                    ((((FrameworkElement)(sender as AddItemView)).DataContext as AddVirtualFolderViewModel).CancelCommand.Execute(null));
+                    (((FrameworkElement)(sender as AddItemView)).DataContext as AddVirtualFolderViewModel).CancelCommand.Execute(null);
                 e.Handled = true;
             }
         }
@@ -471,7 +473,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             FolderTreeNode node = new FolderTreeNode(programmingProjectFunction, programmingProjectFunction.DeviceInfoObject, folder, CanNotEdit, programmingProjectFunction.KeyWordManager.IsValidObjectName, programmingProjectFunction.ProgrammingProject.CheckIsObjectNameDuplicated);
             node.ProjectModified += ProjectModifiedEventHandler;
             node.SetParentNode(parentNode, this.GetNewFolderNodeIdx(null, parentNode));
-            FolderMotherNodeMenuViewModel FolderMotherNodeMenuViewModel = new FolderMotherNodeMenuViewModel(node, programmingProjectFunction.DeviceInfoObject, programmingProjectFunction.ProgrammingProject, programmingProjectFunction.ProgrammingProjectFileReader, programmingProjectFunction.PouTreeNodeManager, programmingProjectFunction.ProgrammingRootNodeManager as LibProjProgrammingRootNodeManager, programmingProjectFunction.PouOptionManager, PouType.Undefine);
+            FolderMotherNodeMenuViewModel FolderMotherNodeMenuViewModel = new FolderMotherNodeMenuViewModel(node, programmingProjectFunction.DeviceInfoObject, programmingProjectFunction.ProgrammingProject, programmingProjectFunction.ProgrammingProjectFileReader, programmingProjectFunction.PouTreeNodeManager, programmingProjectFunction.ProgrammingRootNodeManager as LibProjProgrammingRootNodeManager, programmingProjectFunction.PouOptionManager, PouType.Unknown);
             
             FolderMotherNodeMenuViewModel.OnAddFolder += this.AddFolderEvent;
             FolderMotherNodeMenuViewModel.AddPou += programmingProjectFunction.PouViewManager.OnPopupNewProgView;
@@ -538,22 +540,22 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 
         public virtual void AppendProgramPouMotherNode(ITreeNodeItem baseNode)
         {
-            baseNode.Nodes.Add(this.pouNodes[PouType.Program]);
+            baseNode.Nodes.Add(this.pouNodes[PouType.PROGRAM]);
         }
 
         public virtual void AppendFbPouMotherNode(ITreeNodeItem baseNode)
         {
-            baseNode.Nodes.Add(this.pouNodes[PouType.FunctionBlock]);
+            baseNode.Nodes.Add(this.pouNodes[PouType.FUNCTION_BLOCK]);
         }
 
         public virtual void AppendFunctionPouMotherNode(ITreeNodeItem baseNode)
         {
-            baseNode.Nodes.Add(this.pouNodes[PouType.Function]);
+            baseNode.Nodes.Add(this.pouNodes[PouType.FUNCTION]);
         }
 
         public virtual void AppendInterfacePouMotherNode(ITreeNodeItem baseNode)
         {
-            baseNode.Nodes.Add(this.pouNodes[PouType.Interface]);
+            baseNode.Nodes.Add(this.pouNodes[PouType.INTERFACE]);
         }
 
         /// <summary>
@@ -611,7 +613,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             FolderTreeNode newFoleder = new FolderTreeNode(programmingProjectFunction, programmingProjectFunction.DeviceInfoObject, vsFolder, CanNotEdit, programmingProjectFunction.KeyWordManager.IsValidObjectName, programmingProjectFunction.ProgrammingProject.CheckIsObjectNameDuplicated);
             newFoleder.ProjectModified += ProjectModifiedEventHandler;
             newFoleder.SetParentNode(node, this.GetNewFolderNodeIdx(null, node));
-            FolderMotherNodeMenuViewModel FolderMotherNodeMenuViewModel = new FolderMotherNodeMenuViewModel(newFoleder, programmingProjectFunction.DeviceInfoObject, programmingProjectFunction.ProgrammingProject, programmingProjectFunction.ProgrammingProjectFileReader, programmingProjectFunction.PouTreeNodeManager, programmingProjectFunction.ProgrammingRootNodeManager as LibProjProgrammingRootNodeManager, programmingProjectFunction.PouOptionManager, PouType.Undefine);
+            FolderMotherNodeMenuViewModel FolderMotherNodeMenuViewModel = new FolderMotherNodeMenuViewModel(newFoleder, programmingProjectFunction.DeviceInfoObject, programmingProjectFunction.ProgrammingProject, programmingProjectFunction.ProgrammingProjectFileReader, programmingProjectFunction.PouTreeNodeManager, programmingProjectFunction.ProgrammingRootNodeManager as LibProjProgrammingRootNodeManager, programmingProjectFunction.PouOptionManager, PouType.Unknown);
             FolderMotherNodeMenuViewModel.OnAddFolder += this.AddFolderEvent;
             FolderMotherNodeMenuViewModel.AddPou += programmingProjectFunction.PouViewManager.OnPopupNewProgView;
             FolderMotherNodeMenuViewModel.AddFb += programmingProjectFunction.PouViewManager.OnPopupNewFbView;
@@ -650,15 +652,15 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 if (item is PouTreeNode)
                 {
                     POU pou = (item as PouTreeNode).PouData;
-                    if (pou.PouType == PouType.Program)
+                    if (pou.PouType == PouType.PROGRAM)
                     {
                         pouManager.GetProgramPouList().Remove(pou);
                     }
-                    else if (pou.PouType == PouType.FunctionBlock)
+                    else if (pou.PouType == PouType.FUNCTION_BLOCK)
                     {
                         pouManager.GetFbPouList().Remove(pou);
                     }
-                    else if (pou.PouType == PouType.Function)
+                    else if (pou.PouType == PouType.FUNCTION)
                     {
                         pouManager.GetFunctionPouList().Remove(pou);
                     }
@@ -740,15 +742,15 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             {
                 if (rootNode.Key == "PRG_Program")
                 {
-                    return PouType.Program;
+                    return PouType.PROGRAM;
                 }
                 else if (rootNode.Key == "PRG_FunctionBlock")
                 {
-                    return PouType.FunctionBlock;
+                    return PouType.FUNCTION_BLOCK;
                 }
                 else if (rootNode.Key == "PRG_Function")
                 {
-                    return PouType.Function;
+                    return PouType.FUNCTION;
                 }
                 rootNode = rootNode.ParentNode;
             }
@@ -797,7 +799,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 node = new PouTreeNode(programmingProjectFunction, deviceInfoObject, program, securityData, libProjectLibrary, CanNotEdit, keyWordManager.IsValidObjectName, programmingProject.CheckIsObjectNameDuplicated, IsAssignedPOU);
             }
 
-            PouNodeMenuViewModel menuViewModel = new PouNodeMenuViewModel(node, deviceInfoObject, programmingProject, projectFileReader, programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.Program);
+            PouNodeMenuViewModel menuViewModel = new PouNodeMenuViewModel(node, deviceInfoObject, programmingProject, projectFileReader, programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.PROGRAM);
             menuViewModel.DeletePou += pou => pouManager.GetProgramPouList().Remove(pou);
             menuViewModel.Properties += pouViewManager.OnPopupPouPropertiesView;
             node.ContextMenuViewModel = menuViewModel;
@@ -810,7 +812,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 PouType? rootType = this.GetRootType(treeNode);
                 // A new program goes into the selected folder only when the selection is inside
                 // the Program branch of the same device; otherwise it goes under the mother node.
-                if (!(rootType == PouType.Program && isTheSameDevice(programMotherNode as TreeNodeItem, treeNode as TreeNodeItem)))
+                if (!(rootType == PouType.PROGRAM && isTheSameDevice(programMotherNode as TreeNodeItem, treeNode as TreeNodeItem)))
                 {
                     treeNode = (ITreeNodeItem)programMotherNode;
                 }
@@ -863,9 +865,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
         {
             List<ITreeNodeItem> removeList = new List<ITreeNodeItem>();
 
-            if (pouNodes[PouType.Program] != null)
+            if (pouNodes[PouType.PROGRAM] != null)
             {
-                foreach (ITreeNodeItem item in pouNodes[PouType.Program].Nodes)
+                foreach (ITreeNodeItem item in pouNodes[PouType.PROGRAM].Nodes)
                 {
                     removeList.Add(item);
                 }
@@ -877,9 +879,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             }
 
             removeList.Clear();
-            if (pouNodes[PouType.Function] != null)
+            if (pouNodes[PouType.FUNCTION] != null)
             {
-                foreach (ITreeNodeItem item in pouNodes[PouType.Function].Nodes)
+                foreach (ITreeNodeItem item in pouNodes[PouType.FUNCTION].Nodes)
                 {
                     removeList.Add(item);
                 }
@@ -890,9 +892,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 }
             }
             removeList.Clear();
-            if (pouNodes[PouType.FunctionBlock] != null)
+            if (pouNodes[PouType.FUNCTION_BLOCK] != null)
             {
-                foreach (ITreeNodeItem item in pouNodes[PouType.FunctionBlock].Nodes)
+                foreach (ITreeNodeItem item in pouNodes[PouType.FUNCTION_BLOCK].Nodes)
                 {
                     removeList.Add(item);
                 }
@@ -915,7 +917,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 
         protected virtual void ProgramPouCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            ITreeNodeItem programMotherNode = pouNodes[PouType.Program];
+            ITreeNodeItem programMotherNode = pouNodes[PouType.PROGRAM];
 
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
@@ -1188,7 +1190,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 node = new PouTreeNode(programmingProjectFunction, deviceInfoObject, function, securityData, libProjectLibrary, CanNotEdit, keyWordManager.IsValidObjectName, programmingProject.CheckIsObjectNameDuplicated, IsAssignedPOU);
             }
 
-            PouNodeMenuViewModel menuViewModel = new PouNodeMenuViewModel(node, deviceInfoObject, programmingProject, projectFileReader, programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager,PouType.Function);
+            PouNodeMenuViewModel menuViewModel = new PouNodeMenuViewModel(node, deviceInfoObject, programmingProject, projectFileReader, programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager,PouType.FUNCTION);
             menuViewModel.DeletePou += pou => pouManager.GetFunctionPouList().Remove(pou);
             menuViewModel.Properties += pouViewManager.OnPopupFbPropertiesView;
 
@@ -1202,7 +1204,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 PouType? rootType = this.GetRootType(treeNode);
                 // Unlike programs and FBs, a function does not check the device before using the
                 // selected folder.
-                if (rootType != PouType.Function)
+                if (rootType != PouType.FUNCTION)
                 {
                     treeNode = (ITreeNodeItem)funcMotherNode;
                 }
@@ -1278,7 +1280,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 node = new PouTreeNode(programmingProjectFunction, deviceInfoObject, fb, securityData, lib, CanNotEdit, keyWordManager.IsValidObjectName, programmingProject.CheckIsObjectNameDuplicated, IsAssignedPOU);
             }
 
-            PouNodeMenuViewModel menuViewModel = new PouNodeMenuViewModel(node, deviceInfoObject, programmingProject, projectFileReader, programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.FunctionBlock);
+            PouNodeMenuViewModel menuViewModel = new PouNodeMenuViewModel(node, deviceInfoObject, programmingProject, projectFileReader, programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.FUNCTION_BLOCK);
             menuViewModel.DeletePou += pou => pouManager.GetFbPouList().Remove(pou);
             menuViewModel.Properties += pouViewManager.OnPopupFbPropertiesView;
 
@@ -1290,7 +1292,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 var treeNode = IoC.Get<ITreeViewManager>().SelectedItem;
 
                 PouType? rootType = this.GetRootType(treeNode);
-                if (!(rootType == PouType.FunctionBlock && isTheSameDevice(fbMotherNode as TreeNodeItem, treeNode as TreeNodeItem)))
+                if (!(rootType == PouType.FUNCTION_BLOCK && isTheSameDevice(fbMotherNode as TreeNodeItem, treeNode as TreeNodeItem)))
                 {
                     treeNode = (ITreeNodeItem)fbMotherNode;
                 }
@@ -1665,7 +1667,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
         }
         protected virtual void FunctionPouCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            ITreeNodeItem funcMotherNode = pouNodes[PouType.Function];
+            ITreeNodeItem funcMotherNode = pouNodes[PouType.FUNCTION];
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 foreach (POU item in e.NewItems)
@@ -1686,14 +1688,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
         }
         protected virtual void InterfacePouCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            ITreeNodeItem interfaceMotherNode = pouNodes[PouType.Interface];
+            ITreeNodeItem interfaceMotherNode = pouNodes[PouType.INTERFACE];
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 foreach (POU item in e.NewItems)
                 {
 
                     PouTreeNode node = new PouTreeNode(programmingProjectFunction, deviceInfoObject, item, securityData, libProjectLibrary, CanNotEdit, keyWordManager.IsValidObjectName, programmingProject.CheckIsObjectNameDuplicated, IsAssignedPOU);
-                    PouNodeMenuViewModel menuViewModel = new PouNodeMenuViewModel(node, deviceInfoObject, programmingProject, projectFileReader, programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.Interface);
+                    PouNodeMenuViewModel menuViewModel = new PouNodeMenuViewModel(node, deviceInfoObject, programmingProject, projectFileReader, programmingProject.VarSubCmtManager, programmingProjectFunction.PouOptionManager, PouType.INTERFACE);
                     menuViewModel.DeletePou += pou => pouManager.GetInterfacePouList().Remove(pou);
                     menuViewModel.Properties += pouViewManager.OnPopupFbPropertiesView;
                     node.ContextMenuViewModel = menuViewModel;
@@ -1751,7 +1753,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 
         protected virtual bool ValidDragOnInterfacePouMotherNode(ITreeNodeItem node)
         {
-            if ( node is PouTreeNode && (node as PouTreeNode).PouData.PouType == PouType.Interface)
+            if ( node is PouTreeNode && (node as PouTreeNode).PouData.PouType == PouType.INTERFACE)
             {
                 return true;
             }
@@ -1771,7 +1773,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             }
             if (node is PouTreeNode)
             {
-                if ((node as PouTreeNode).PouData.PouType != PouType.Program)
+                if ((node as PouTreeNode).PouData.PouType != PouType.PROGRAM)
                 {
                     return false;
                 }
@@ -1792,7 +1794,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             }
             if (node is PouTreeNode)
             {
-                if ((node as PouTreeNode).PouData.PouType != PouType.Program)
+                if ((node as PouTreeNode).PouData.PouType != PouType.PROGRAM)
                 {
                     return false;
                 }
@@ -1800,7 +1802,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             else if (node is FolderTreeNode)
             {
                 PouType? rootType = this.GetRootType(node);
-                if (rootType != PouType.Program)
+                if (rootType != PouType.PROGRAM)
                 {
                     return false;
                 }
@@ -1809,7 +1811,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             {
                 return false;
             }
-            ITreeNodeItem targetNode = pouNodes[PouType.Program];
+            ITreeNodeItem targetNode = pouNodes[PouType.PROGRAM];
 
             if (targetNode.Nodes != null)
             {
@@ -1963,7 +1965,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             }
             if (node is PouTreeNode)
             {
-                if ((node as PouTreeNode).PouData.PouType != PouType.FunctionBlock)
+                if ((node as PouTreeNode).PouData.PouType != PouType.FUNCTION_BLOCK)
                 {
                     return false;
                 }
@@ -1978,7 +1980,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             }
             if (node is PouTreeNode)
             {
-                if ((node as PouTreeNode).PouData.PouType != PouType.FunctionBlock)
+                if ((node as PouTreeNode).PouData.PouType != PouType.FUNCTION_BLOCK)
                 {
                     return false;
                 }
@@ -1986,7 +1988,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             else if (node is FolderTreeNode)
             {
                 PouType? rootType = this.GetRootType(node);
-                if (rootType != PouType.FunctionBlock)
+                if (rootType != PouType.FUNCTION_BLOCK)
                 {
                     return false;
                 }
@@ -2014,7 +2016,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             {
                 return false;
             }
-            ITreeNodeItem targetNode = pouNodes[PouType.FunctionBlock];
+            ITreeNodeItem targetNode = pouNodes[PouType.FUNCTION_BLOCK];
             if (!isTheSameDevice(targetNode as TreeNodeItem, node as TreeNodeItem))
             {
                 return false;
@@ -2038,7 +2040,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             }
             if (node is PouTreeNode)
             {
-                if ((node as PouTreeNode).PouData.PouType != PouType.Function)
+                if ((node as PouTreeNode).PouData.PouType != PouType.FUNCTION)
                 {
                     return false;
                 }
@@ -2046,7 +2048,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             else if (node is FolderTreeNode)
             {
                 PouType? rootType = this.GetRootType(node);
-                if (rootType != PouType.Function)
+                if (rootType != PouType.FUNCTION)
                 {
                     return false;
                 }
@@ -2055,7 +2057,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
             {
                 return false;
             }
-            ITreeNodeItem targetNode = pouNodes[PouType.Function];
+            ITreeNodeItem targetNode = pouNodes[PouType.FUNCTION];
             if (!isTheSameDevice(targetNode as TreeNodeItem, node as TreeNodeItem))
             {
                 return false;
@@ -2098,7 +2100,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 return false;
             }
 
-            return node is PouTreeNode && (node as PouTreeNode).PouData.PouType == PouType.Function;
+            return node is PouTreeNode && (node as PouTreeNode).PouData.PouType == PouType.FUNCTION;
         }
 
         /// <summary>
@@ -2263,8 +2265,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                     if (tmpName != originalFbName)
                     {
                         pou.EditName = tmpName;
-                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.General, ErrorListItemType.FB, UIFrameworkManager.LanguageManager.GetString("MG_Header") + UIFrameworkManager.LanguageManager.GetString("MG_FB_DUT_NAME_CONFLICT"), originalFbName + "  => " + tmpName);
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.General);
+                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Main, ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("MG_Header") + UIFrameworkManager.LanguageManager.GetString("MG_FB_DUT_NAME_CONFLICT"), originalFbName + "  => " + tmpName, string.Empty, string.Empty);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                     }
                 }
             }

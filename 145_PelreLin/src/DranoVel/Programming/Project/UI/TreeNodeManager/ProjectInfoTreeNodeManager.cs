@@ -1,11 +1,11 @@
 using System;
-using PelreLin.DranoVel.Programming.Checker.Interface;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
 using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 {

@@ -1,5 +1,4 @@
 using System;
-using PelreLin.DranoVel.Programming.Checker.Interface;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
@@ -7,6 +6,7 @@ using PelreLin.DranoVel.Programming.Project.UI.Menu;
 using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
 {

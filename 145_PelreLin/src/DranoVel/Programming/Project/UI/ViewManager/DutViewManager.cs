@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Programming.Checker.Checker.Report;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.UI.Function;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PelreLin.DranoVel.Programming.UI.Utility.Function;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GlobalVar;
 using PelreLin.DranoVel.Programming.UI.Utility.Error;
 using PelreLin.DranoVel.Programming.Utility.Error;
 using System.Windows;

@@ -1,25 +1,17 @@
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
-using PelreLin.DranoVel.Programming.LibraryUI.Language;
-using PelreLin.DranoVel.Programming.Editor.FBD.Wpf;
-using PelreLin.DranoVel.Programming.Editor.LAD;
-using PelreLin.DranoVel.Programming.Editor.SFC.DrawingObject;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
 using PelreLin.DranoVel.Programming.Project.UI.Module.Library;
 using PelreLin.DranoVel.Programming.Project.UI.Module.Library.View;
 using PelreLin.DranoVel.Programming.Project.UI.Module.Task;
-using PelreLin.DranoVel.Programming.Project.UI.Module.Task.View;
-using PelreLin.DranoVel.Programming.Project.UI.Utility.Notification;
 using PelreLin.DranoVel.Programming.UI.Utility.Error;
-using PelreLin.DranoVel.Programming.UI.Utility.Help;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Utility.Error;
 using PelreLin.DranoVel.Programming.Utility.Function; 
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Localization;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
@@ -27,11 +19,12 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
-using System.Linq;
 using System.Text; 
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
+using System.Linq;
 namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 {
     /// <summary>
@@ -452,8 +445,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
                 }
 
                 // 不能被加入A POU ==>  只有在Global Variable和Function Task才可以有
-                if (pou.POUBase.CodeLanguage != ProgrammingLanguage.SFCProgramming ||
-                    (parentTaskViewModel.Type != TaskMode.Global && parentTaskViewModel.Type != TaskMode.Function))
+                if (pou.POUBase.CodeLanguage != ProgrammingLanguage.SFC ||
+                    (parentTaskViewModel.Type != TaskMode.Cyclic && parentTaskViewModel.Type != TaskMode.Freewheeling))
                 {
                     // The IsAssigned flag set above stays on the shared project list entry, not
                     // only on this filtered list.

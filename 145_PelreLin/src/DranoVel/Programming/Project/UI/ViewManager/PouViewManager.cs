@@ -11,12 +11,8 @@ using PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
-using PelreLin.DranoVel.Programming.Project.UI.Module.Debug;
-using PelreLin.DranoVel.Programming.Project.UI.Module.Errors;
 using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
 using PelreLin.DranoVel.Programming.Project.UI.Module.Pou;
-using PelreLin.DranoVel.Programming.Project.UI.Module.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.Project.UI.Module.VariableWorkSheet.Warning;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.TextEditor;
 using PelreLin.DranoVel.Programming.TextEditor.View;
@@ -512,7 +508,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 				return true;
 			}
 			//function block method view檢查            
-			if ((pou.PouType == PouType.FunctionBlock || pou.PouType == PouType.Interface) && pou.MethodManager != null)
+			if ((pou.PouType == PouType.FUNCTION_BLOCK || pou.PouType == PouType.INTERFACE) && pou.MethodManager != null)
 			{
 				foreach (var method in pou.MethodManager.MethodList)
 				{
@@ -547,7 +543,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 		private void NodeDoubleClick()
 		{
 			string strMsg = UIFrameworkManager.LanguageManager.GetString("PRG_LIB_NO_SOURCE_CODE_AVAIABLE_FOR_OBJECT");
-			MessageBoxService.Show(strMsg, UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.MessageBoxOKOnly);
+			MessageBoxService.Show(strMsg, UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.OK);
 		}
 
 		private void ErrorMessageClick(ErrorMessage error)
@@ -581,7 +577,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 					switch (pou.CodeLanguage)
 					{
 						case ProgrammingLanguage.LD:
-							if (error.SourceType == SourceType.Variable)
+							if (error.SourceType == SourceType.LocalVar)
 							{
 								var view = GetProgrammingEditor(pou);
 								var vm = view.DataContext as LadderViewModel;
@@ -636,7 +632,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 							}
 							break;
 						case ProgrammingLanguage.ST:
-							if (error.SourceType == SourceType.Variable)
+							if (error.SourceType == SourceType.LocalVar)
 							{
 								var view = GetProgrammingEditor(pou);
 								var vm = view.DataContext as STViewModel;
@@ -677,7 +673,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 							}
 							break;
 						case ProgrammingLanguage.SFC:
-							if (error.SourceType == SourceType.Variable)
+							if (error.SourceType == SourceType.LocalVar)
 							{
 								var view = GetProgrammingEditor(pou) as UserControl;
 								var vm = view.DataContext as SFCViewModel;
@@ -727,7 +723,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 							}
 							break;
 						case ProgrammingLanguage.CFC:
-							if (error.SourceType == SourceType.Variable)
+							if (error.SourceType == SourceType.LocalVar)
 							{
 								var view = GetProgrammingEditor(pou);
 								var vm = view.DataContext as CFCEditViewModel;
@@ -832,22 +828,22 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 
 		public virtual void OnPopupNewProgView()
 		{
-			OnPopupNewPouView(PouType.Program);
+			OnPopupNewPouView(PouType.PROGRAM);
 		}
 
 		public virtual void OnPopupNewFbView()
 		{
-			OnPopupNewPouView(PouType.FunctionBlock);
+			OnPopupNewPouView(PouType.FUNCTION_BLOCK);
 		}
 
 		public virtual void OnPopupNewFuncView()
 		{
-			OnPopupNewPouView(PouType.Function);
+			OnPopupNewPouView(PouType.FUNCTION);
 		}
 
 		public virtual void OnPopupNewInterfaceView()
 		{
-			OnPopupNewPouView(PouType.Interface);
+			OnPopupNewPouView(PouType.INTERFACE);
 		}
 
 		public virtual void OnPopupNewPouView(PouType pouType)
@@ -856,22 +852,22 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 
 			var popUpWin = new PopupWindowView();
 
-			if (pouType == PouType.Program)
+			if (pouType == PouType.PROGRAM)
 			{
 				popUpWin.Title = UIFrameworkManager.LanguageManager.GetString("PRG_NewProgram");
 			}
 
-			else if (pouType == PouType.FunctionBlock)
+			else if (pouType == PouType.FUNCTION_BLOCK)
 			{
 				popUpWin.Title = UIFrameworkManager.LanguageManager.GetString("PRG_ADD_FUNCTION_BLOCK");
 			}
 
-			else if (pouType == PouType.Function)
+			else if (pouType == PouType.FUNCTION)
 			{
 				popUpWin.Title = UIFrameworkManager.LanguageManager.GetString("PRG_ADD_FUNCTION");
 			}
 
-			else if (pouType == PouType.Interface)
+			else if (pouType == PouType.INTERFACE)
 			{
 				popUpWin.Title = UIFrameworkManager.LanguageManager.GetString("PRG_ADD_INTERFACE");
 			}
@@ -1198,9 +1194,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 				case ProgrammingLanguage.ST:
 					{
 						string pouName = pouInterface.GetVarWorkSheet().Name;
-						var newPou = new POU(pouName, PouType.FunctionBlock, new Body(new STWorkSheet()), pouInterface);
+						var newPou = new POU(pouName, PouType.FUNCTION_BLOCK, new Body(new STWorkSheet()), pouInterface);
 						POU oriPou = null;
-						if ((InlineSTOwner as POU).PouType == PouType.FunctionBlock && (InlineSTOwner as POU).IsReadOnly)
+						if ((InlineSTOwner as POU).PouType == PouType.FUNCTION_BLOCK && (InlineSTOwner as POU).IsReadOnly)
 						{
 							POU lib = InlineSTOwner as POU;
 							string libName = string.IsNullOrWhiteSpace(lib.NameSpace)? lib.Name : (lib.NameSpace + "." + lib.Name);

@@ -15,11 +15,9 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using System.Windows.Controls;
 using PelreLin.DranoVel.Localization;
-using PelreLin.DranoVel.Programming.Utility.CodeEditor;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
-using PelreLin.DranoVel.UIFramework.Controls.Base;
-using PelreLin.DranoVel.Core.Util;
 using PelreLin.DranoVel.Programming.Project.Library;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 {
@@ -149,8 +147,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 
                 // Ladder-language POUs are never offered to parallel task types. They are skipped
                 // before the assignment check, so they never reach the list even when unassigned.
-                if (pou.POUBase.CodeLanguage == ProgrammingLanguage.IEC61131_LD
-                    && (parentTaskViewModel.Type == TaskMode.Parallel_Logical || parentTaskViewModel.Type == TaskMode.Default_Parallel))
+                if (pou.POUBase.CodeLanguage == ProgrammingLanguage.SFC
+                    && (parentTaskViewModel.Type == TaskMode.Event || parentTaskViewModel.Type == TaskMode.Initial))
                 {
                     continue;
                 }

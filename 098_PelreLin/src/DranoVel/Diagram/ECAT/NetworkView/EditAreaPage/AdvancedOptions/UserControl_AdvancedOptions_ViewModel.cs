@@ -16,7 +16,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOption
         /// Every property reads and writes this object directly; the view model keeps no copy, so a
         /// change shows in the device's options at once.
         /// </summary>
-        private readonly SlaveOptions.ISlaveOptions _options;
+        private readonly Network.EtherCAT.SlaveOptions.ISlaveOptions _options;
 
         /// <summary>
         /// Only the device's Options reference is taken; the device is not kept, so the view model
@@ -68,25 +68,25 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOption
         {
             get
             {
-                return _options.StartupChecking_CheckRevisionNumber != SlaveOptions.RevisionNumberCheckType.Dont;
+                return _options.StartupChecking_CheckRevisionNumber != Network.EtherCAT.SlaveOptions.RevisionNumberCheckType.ENone;
             }
             set
             {
                 // Checking an already non-Dont value returns early, so an existing choice other
                 // than ExactlyMatch is kept rather than reset.
-                if (value && _options.StartupChecking_CheckRevisionNumber != SlaveOptions.RevisionNumberCheckType.Dont) return;
-                if (!value && _options.StartupChecking_CheckRevisionNumber == SlaveOptions.RevisionNumberCheckType.Dont) return;
+                if (value && _options.StartupChecking_CheckRevisionNumber != Network.EtherCAT.SlaveOptions.RevisionNumberCheckType.ENone) return;
+                if (!value && _options.StartupChecking_CheckRevisionNumber == Network.EtherCAT.SlaveOptions.RevisionNumberCheckType.ENone) return;
 
                 // Writing goes through StartupChecking_RevisionNumberVerifyWay so its own
                 // PropertyChanged is raised too, and the verify-way selector stays in step.
                 if (!value)
                 {
-                    StartupChecking_RevisionNumberVerifyWay = SlaveOptions.RevisionNumberCheckType.Dont;
+                    StartupChecking_RevisionNumberVerifyWay = Network.EtherCAT.SlaveOptions.RevisionNumberCheckType.ENone;
                 }
                 else
                 {
                     // When newly turned on, the check defaults to ExactlyMatch.
-                    StartupChecking_RevisionNumberVerifyWay = SlaveOptions.RevisionNumberCheckType.ExactlyMatch;
+                    StartupChecking_RevisionNumberVerifyWay = Network.EtherCAT.SlaveOptions.RevisionNumberCheckType.EEq;
                 }
 
                 // Both the flag and its inverse are notified, since the inverse has no setter and
@@ -108,7 +108,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOption
         /// Shares the same stored field as StartupChecking_CheckRevisionNumber; setting it to Dont
         /// here does not notify that flag or its inverse, so checkbox bindings can lag.
         /// </summary>
-        public SlaveOptions.RevisionNumberCheckType StartupChecking_RevisionNumberVerifyWay
+        public Network.EtherCAT.SlaveOptions.RevisionNumberCheckType StartupChecking_RevisionNumberVerifyWay
         {
             get
             {
@@ -414,7 +414,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOption
             }
         }
 
-        public SlaveOptions.MailboxMode MailboxMode
+        public Network.EtherCAT.SlaveOptions.MailboxMode MailboxMode
         {
             get
             {
@@ -438,7 +438,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOption
         /// </summary>
         public bool IsMailboxModeSelectedAsCyclic
         {
-            get { return MailboxMode == SlaveOptions.MailboxMode.CyclicPolling; }
+            get { return MailboxMode == Network.EtherCAT.SlaveOptions.MailboxMode.Cyclic; }
         }
 
         /// <summary>

@@ -302,7 +302,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             if (!UIntTryParse(textEditIndex.Text, out finalIndex) || finalIndex > 0xFFFF)
             {
                 MyRestrictMessageBox.ShowDialog(labelControlIndex.Text + " : " + String.Format(Message.XxxIsOutOfRange_Format, textEditIndex.Text, 0, 0xFFFF),
-                    Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+                    SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
                 textEditIndex.Focus();
                 // Setting e.Cancel keeps the dialog open, so the user can correct the field that
                 // has focus.
@@ -316,7 +316,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             if (!UIntTryParse(textEditSubIndex.Text, out finalSubIndex) || finalSubIndex > 0xFF)
             {
                 MyRestrictMessageBox.ShowDialog(labelControlSubIndex.Text + " : " + String.Format(Message.XxxIsOutOfRange_Format, textEditSubIndex.Text, 0, 0xFF),
-                    Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+                    SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
                 textEditSubIndex.Focus();
                 e.Cancel = true;
                 return;
@@ -326,7 +326,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             if (!checkEditInit2PreOp.Checked && !checkEditPreOp2SafeOp.Checked && !checkEditSafeOp2Op.Checked && !checkEditSafeOp2PreOp.Checked && !checkEditOp2SafeOp.Checked)
             {
                 MyRestrictMessageBox.ShowDialog(Message.AtLeastTransition,
-                    Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                    SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 e.Cancel = true;
                 checkEditPreOp2SafeOp.Focus();
                 return;
@@ -387,7 +387,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
                     if (initCommands.Any(x => x.ModifySymbol != ModifySymbol.InterDelete))
                     {
                         MyRestrictMessageBox.ShowDialog(Message.DuplicateIndex,
-                            Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                            SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                         e.Cancel = true;
                         textEditIndex.Focus();
                         return;
@@ -427,7 +427,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
                         if (_initCommandBehavior.InitCommands.Any(x => x.Index == finalIndex && x.SubIndex == finalSubIndex))
                         {
                             MyRestrictMessageBox.ShowDialog(Message.DuplicateIndex,
-                                Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                                SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                             e.Cancel = true;
                             textEditIndex.Focus();
                             return;
@@ -566,7 +566,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             if (!UIntTryParse(textEditIndex.Text, out finalIndex))
             {
                 MyRestrictMessageBox.ShowDialog("Invalid Index.",
-                       Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                       SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 textEditIndex.Focus();
                 return;
             }
@@ -574,7 +574,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             if (!UIntTryParse(textEditSubIndex.Text, out finalSubIndex))
             {
                 MyRestrictMessageBox.ShowDialog("Invalid SubIndex.",
-                       Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                       SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 textEditSubIndex.Focus();
                 return;
             }
@@ -1271,12 +1271,12 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
                         // matches, it falls back to the first item's text.
                         foreach (var item in ObjectBase.Info.EnumList)
                         {
-                            if (item.value == ObjectBase.GetDefaultValue())
+                            if (item.Value == ObjectBase.GetDefaultValue())
                             {
-                                return item.text;
+                                return item.Text;
                             }
                         }
-                        return ObjectBase.Info.EnumList.First().text;
+                        return ObjectBase.Info.EnumList.First().Text;
                     }
                     //ArrayInfo 會有很多個東西
                     else if (ObjectBase.Info.ArrayIndexInfo.Any())

@@ -139,19 +139,19 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             {
                 switch (transition.Transition)
                 {
-                    case Transition.InitToPreOP:
+                    case Transition.IP:
                         this.checkEditInit2PreOp.Checked = transition.Checked;
                         break;
-                    case Transition.PreOPToSafeOP:
+                    case Transition.PS:
                         this.checkEditPreOp2SafeOp.Checked = transition.Checked;
                         break;
-                    case Transition.SafeOPToOP:
+                    case Transition.SO:
                         this.checkEditSafeOp2Op.Checked = transition.Checked;
                         break;
-                    case Transition.SafeOPToPreOP:
+                    case Transition.SP:
                         this.checkEditSafeOp2PreOp.Checked = transition.Checked;
                         break;
-                    case Transition.OPToSafeOP:
+                    case Transition.OS:
                         this.checkEditOp2SafeOp.Checked = transition.Checked;
                         break;
                 }
@@ -191,7 +191,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
 
             if (!UIntTryParse(this.textEditSubIndex.Text, out var newSubIndex))
             {
-                MyRestrictMessageBox.ShowDialog("Invalid SubIndex.", Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog("Invalid SubIndex.", SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 e.Cancel = true;
                 this.textEditSubIndex.Focus();
                 return;
@@ -209,7 +209,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
                 && !checkEditSafeOp2PreOp.Checked
                 && !checkEditOp2SafeOp.Checked)
             {
-                MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.AtLeastTransition, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.AtLeastTransition, SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 e.Cancel = true;
                 // Focus moves to one transition checkbox so the user sees where the missing
                 // selection belongs.
@@ -233,19 +233,19 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             {
                 switch (transition.Transition)
                 {
-                    case Transition.InitToPreOP:
+                    case Transition.IP:
                         transition.Checked = checkEditInit2PreOp.Checked;
                         break;
-                    case Transition.PreOPToSafeOP:
+                    case Transition.PS:
                         transition.Checked = checkEditPreOp2SafeOp.Checked;
                         break;
-                    case Transition.SafeOPToOP:
+                    case Transition.SO:
                         transition.Checked = checkEditSafeOp2Op.Checked;
                         break;
-                    case Transition.SafeOPToPreOP:
+                    case Transition.SP:
                         transition.Checked = checkEditSafeOp2PreOp.Checked;
                         break;
-                    case Transition.OPToSafeOP:
+                    case Transition.OS:
                         transition.Checked = checkEditOp2SafeOp.Checked;
                         break;
                 }
@@ -309,14 +309,14 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             // cancel here.
             if (!UIntTryParse(this.textEditIndex.Text, out var index))
             {
-                MyRestrictMessageBox.ShowDialog("Invalid Index.", Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog("Invalid Index.", SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 this.textEditIndex.Focus();
                 return;
             }
 
             if (!UIntTryParse(this.textEditSubIndex.Text, out var subIndex))
             {
-                MyRestrictMessageBox.ShowDialog("Invalid SubIndex.", Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog("Invalid SubIndex.", SolsaVel.Language.Common.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 this.textEditSubIndex.Focus();
                 return;
             }

@@ -2,16 +2,18 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
-using PelreLin.DIAStudio.Programming.Checker.KeyWord;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.TextEditor.Function;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Programming.Checker.KeyWord;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.TextEditor.Function;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.Programming.TextEditor;
+using StringPattern = PelreLin.DranoVel.Programming.Utility.StringPattern;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.DataType
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.DataType
 {
     public class AddDUTViewModel : ViewModelBase, IDataErrorInfo
     {

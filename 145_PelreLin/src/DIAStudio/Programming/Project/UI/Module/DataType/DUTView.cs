@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using PelreLin.DIAStudio.Programming.Checker.Dut;
-using PelreLin.DIAStudio.Programming.Checker.KeyWord;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.Parser;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Programming.Checker.Dut;
+using PelreLin.DranoVel.Programming.Checker.KeyWord;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Parser;
+using PelreLin.DranoVel.Tag.Type;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.DataType
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.DataType
 {
     /// <summary>
     /// Interaction logic for DUTView.xaml

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.DataType
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.DataType
 {
     /// <summary>
     /// Selects whether a data type is edited as a table or as text.

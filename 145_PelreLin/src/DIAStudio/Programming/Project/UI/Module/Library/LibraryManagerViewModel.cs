@@ -1,24 +1,23 @@
-using PelreLin.DIAStudio.EventArg;
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Base;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Interface;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.Library;
-using PelreLin.DIAStudio.Programming.Project.UI;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.Library;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.Library.Command;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.Library.View;
-using PelreLin.DIAStudio.Programming.UI.Utility.Command;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.Function;
-using PelreLin.DIAStudio.Programming.UI.Utility.Layout;
-using PelreLin.DIAStudio.Programming.UI.Utility.View;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.EventArg;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.Library;
+using PelreLin.DranoVel.Programming.Project.UI;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.Module.Library;
+using PelreLin.DranoVel.Programming.Project.UI.Module.Library.View;
+using PelreLin.DranoVel.Programming.UI.Utility.Command;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.Function;
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.Programming.UI.Utility.View;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -27,7 +26,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Input;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library
 {
     /// <summary>
     /// View model for the library manager panel. It owns the list, item and content views, and
@@ -114,7 +113,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
             LibraryRepositoryViewModel vm = new LibraryRepositoryViewModel(libraryManager, libraryListViewModel, libraryViewModel, Series);
             view.DataContext = vm;
             PopupWindowView popupWindowView = new PopupWindowView();
-            popupWindowView.Title = UIFrameworkManager.LanguageManager.GetString(nameof(PelreLin.DIAStudio.Programming.Project.Properties.Resources.PRG_LIBRARY_REPOSITORY));
+            popupWindowView.Title = UIFrameworkManager.LanguageManager.GetString(nameof(PelreLin.DranoVel.Programming.Project.Properties.Resources.PRG_LIBRARY_REPOSITORY));
             popupWindowView.CustomContent = view;
             popupWindowView.SizeToContent = System.Windows.SizeToContent.WidthAndHeight;
             popupWindowView.Owner = System.Windows.Application.Current.MainWindow;
@@ -245,13 +244,13 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
         /// </summary>
         private void OpenEditor(object content)
         {
-            if (content is PelreLin.DIAStudio.Tag.DataType)
+            if (content is PelreLin.DranoVel.Tag.DataType)
             {
-                programmingFunction.DutViewManager.OnOpenDutEditor(content as PelreLin.DIAStudio.Tag.DataType);
+                programmingFunction.DutViewManager.OnOpenDutEditor(content as PelreLin.DranoVel.Tag.DataType);
             }
-            else if (content is PelreLin.DIAStudio.Programming.Project.Type.POU)
+            else if (content is PelreLin.DranoVel.Programming.Project.Type.POU)
             {
-                programmingFunction.PouViewManager.OnProgrammingEditor(content as PelreLin.DIAStudio.Programming.Project.Type.POU);
+                programmingFunction.PouViewManager.OnProgrammingEditor(content as PelreLin.DranoVel.Programming.Project.Type.POU);
             }
         }
 
@@ -267,11 +266,11 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
         private void AddLibraryExecute()
         {
             AddLibraryView addLibraryView = new AddLibraryView();
-            AddLibraryViewModel vm = new AddLibraryViewModel(libraryManager, this.Series, (programmingFunction.PouTreeNodeManager.libProjectLibrary as PelreLin.DIAStudio.Programming.LibraryDeveloper.Base.Library)?.Information as LibraryInformation, deviceInfoObject);
+            AddLibraryViewModel vm = new AddLibraryViewModel(libraryManager, this.Series, (programmingFunction.PouTreeNodeManager.libProjectLibrary as PelreLin.DranoVel.Programming.LibraryDeveloper.Base.Library)?.Information as LibraryInformation, deviceInfoObject);
             addLibraryView.DataContext = vm;
             vm.IsSupportNameSpace = isSupportNameSpace;
             PopupWindowView popupWindowView = new PopupWindowView();
-            popupWindowView.Title = UIFrameworkManager.LanguageManager.GetString(nameof(PelreLin.DIAStudio.Programming.Project.Properties.Resources.PRG_ADD_NEW_LIBRARY));
+            popupWindowView.Title = UIFrameworkManager.LanguageManager.GetString(nameof(PelreLin.DranoVel.Programming.Project.Properties.Resources.PRG_ADD_NEW_LIBRARY));
             popupWindowView.CustomContent = addLibraryView;
             popupWindowView.Owner = System.Windows.Application.Current.MainWindow;
             popupWindowView.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
@@ -331,7 +330,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
             // has its own lookup by name.
             foreach (var item in oldLib.Project.PouManager.GetProgramPouList())
             {
-                PelreLin.DIAStudio.Programming.Project.Type.POU pou = null;
+                PelreLin.DranoVel.Programming.Project.Type.POU pou = null;
                 if (newLib.Project.TryGetPouByName(item.Name, out pou))
                 {
                     pou.ForeverLock = item.ForeverLock;
@@ -342,7 +341,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
             }
             foreach (var item in oldLib.Project.PouManager.GetFbPouList())
             {
-                PelreLin.DIAStudio.Programming.Project.Type.POU pou = null;
+                PelreLin.DranoVel.Programming.Project.Type.POU pou = null;
                 if (newLib.Project.TryGetFbPouByName(item.Name, out pou))
                 {
                     pou.ForeverLock = item.ForeverLock;
@@ -353,7 +352,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
             }
             foreach (var item in oldLib.Project.PouManager.GetFunctionPouList())
             {
-                PelreLin.DIAStudio.Programming.Project.Type.POU pou = null;
+                PelreLin.DranoVel.Programming.Project.Type.POU pou = null;
                 if (newLib.Project.TryGetFuncPouByName(item.Name, out pou))
                 {
                     pou.ForeverLock = item.ForeverLock;
@@ -379,7 +378,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
             PlaceHolderViewModel vm = new PlaceHolderViewModel(libraryManager, isSupportNameSpace, Series);
             placeHolderView.DataContext = vm;
             PopupWindowView popupWindowView = new PopupWindowView();
-            popupWindowView.Title = UIFrameworkManager.LanguageManager.GetString(nameof(PelreLin.DIAStudio.Programming.Project.Properties.Resources.BOP_PLACEHOLDER));
+            popupWindowView.Title = UIFrameworkManager.LanguageManager.GetString(nameof(PelreLin.DranoVel.Programming.Project.Properties.Resources.BOP_PLACEHOLDER));
             popupWindowView.CustomContent = placeHolderView;
             popupWindowView.Owner = System.Windows.Application.Current.MainWindow;
             popupWindowView.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
@@ -457,8 +456,8 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
 
         private void NodeDoubleClick()
         {
-            MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString(nameof(PelreLin.DIAStudio.Programming.Project.Properties.Resources.PRG_LIB_NO_SOURCE_CODE_AVAIABLE_FOR_OBJECT)),
-                   UIFrameworkManager.LanguageManager.GetString(nameof(PelreLin.DIAStudio.Programming.UI.Utility.Properties.Resources.EPT_DialogBoxWarning)),
+            MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString(nameof(PelreLin.DranoVel.Programming.Project.Properties.Resources.PRG_LIB_NO_SOURCE_CODE_AVAIABLE_FOR_OBJECT)),
+                   UIFrameworkManager.LanguageManager.GetString(nameof(PelreLin.DranoVel.Programming.UI.Utility.Properties.Resources.EPT_DialogBoxWarning)),
                    null, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation);
         }
 
@@ -526,23 +525,23 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
         public ICommandHandler GetCommandHandler(CommandViewModel command)
         {
             ICommandHandler resultHandler = null;
-            if (command is PelreLin.DIAStudio.Programming.UI.Utility.Command.AddLibraryCommand)
+            if (command is PelreLin.DranoVel.Programming.UI.Utility.Command.AddLibraryCommand)
             {
                 resultHandler = new AddLibraryCommandHandler(this);
             }
-            else if (command is PelreLin.DIAStudio.Programming.UI.Utility.Command.DeleteLibraryCommand)
+            else if (command is PelreLin.DranoVel.Programming.UI.Utility.Command.DeleteLibraryCommand)
             {
                 resultHandler = new DeleteLibraryCommandHandler(this);
             }
-            else if (command is PelreLin.DIAStudio.Programming.UI.Utility.Command.UpdateLibHelpCommand)
+            else if (command is PelreLin.DranoVel.Programming.UI.Utility.Command.UpdateLibHelpCommand)
             {
                 resultHandler = new UpdateLibHelpCommandHandler(this);
             }
-            else if (command is PelreLin.DIAStudio.Programming.UI.Utility.Command.LibraryRepositoryCommand)
+            else if (command is PelreLin.DranoVel.Programming.UI.Utility.Command.LibraryRepositoryCommand)
             {
                 resultHandler = new LibraryRepositoryCommandHandler(this);
             }
-            if (command is PelreLin.DIAStudio.Programming.UI.Utility.Command.PlaceHolderCommand)
+            if (command is PelreLin.DranoVel.Programming.UI.Utility.Command.PlaceHolderCommand)
             {
                 resultHandler = new PlaceHolderCommandHandler(this);
             }
@@ -561,9 +560,9 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
             if (!string.IsNullOrEmpty(obj.FilePath))
             {
                 String path = Path.GetDirectoryName(obj.FilePath) + @"\LibImages";
-                if (!PelreLin.DIAStudio.IO.File.IsExist_Folder(path))
+                if (!PelreLin.DranoVel.IO.File.IsExist_Folder(path))
                 {
-                    PelreLin.DIAStudio.IO.Directory.CreateDirectory(path);
+                    PelreLin.DranoVel.IO.Directory.CreateDirectory(path);
                 }
                 return path + @"\help.html";
             }
@@ -588,7 +587,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
                 prjInfo.strplaceHolder = obj.PlaceHolder;
                 helpContent = MarkdownUtil.MarkdownGetLibInfo((obj as LibraryBase).DisplayName, obj.Version, prjInfo);
             }
-            PelreLin.DIAStudio.IO.File.WriteFile(getHelpPath(obj), helpContent, PelreLin.DIAStudio.IO.File.Encode.Utf8NoBOM);
+            PelreLin.DranoVel.IO.File.WriteFile(getHelpPath(obj), helpContent, PelreLin.DranoVel.IO.File.Encode.Utf8NoBOM);
 
         }
 
@@ -643,7 +642,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library
                             LibraryListViewMode.SelectedLibraryObject = lib;
                             // The layout wrapper is built with an empty first argument just to
                             // select the node in the item view.
-                            PelreLin.DIAStudio.Programming.Project.UI.TreeNode.LibraryItemLayout obj = new PelreLin.DIAStudio.Programming.Project.UI.TreeNode.LibraryItemLayout("", node as LibraryBase);
+                            PelreLin.DranoVel.Programming.Project.UI.TreeNode.LibraryItemLayout obj = new PelreLin.DranoVel.Programming.Project.UI.TreeNode.LibraryItemLayout("", node as LibraryBase);
                             libraryViewModel.SelectedLibraryItem = obj;
                             return;
                         }

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
 {
     /// <summary>
     /// Protection modes for a unit: password protection or a permanent lock.

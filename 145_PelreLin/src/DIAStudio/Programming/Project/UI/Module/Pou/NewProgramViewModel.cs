@@ -1,23 +1,23 @@
-using PelreLin.DIAStudio.Core;
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.Programming.Checker.KeyWord;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.Instance;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.Option;
-using PelreLin.DIAStudio.Programming.TextEditor.Function;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.Function;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Language;
-using PelreLin.DIAStudio.Programming.Utility.StringPattern;
-using PelreLin.DIAStudio.Tag.Parser;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
-using PelreLin.DIAStudio.VariableTable;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Programming.Checker.KeyWord;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.Option;
+using PelreLin.DranoVel.Programming.TextEditor.Function;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.Function;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.Programming.Utility.StringPattern;
+using PelreLin.DranoVel.Tag.Parser;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.VariableTable;
 using DevExpress.Xpf.Core;
 using System;
 using System.Collections.ObjectModel;
@@ -25,9 +25,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using SolsaVel.Programming.Iec.Project;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.TextEditor;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
 {
     /// <summary>
     /// This class maintains the UI behaviors and logic for creating new POU
@@ -199,7 +200,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
             }
 
             // An interface gets IL as its language without consulting the option manager.
-            if (pouType.Equals(PouType.Interface))
+            if (pouType.Equals(PouType.INTERFACE))
             {
                 this.pouLanguage = ProgrammingLanguage.IL;
                 this.PouName = programmingProject.GetVaildNameWithoutDuplicate("ITF");
@@ -208,7 +209,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
             // Each branch takes element 0 of the language list for that POU type, so an empty list
             // throws here. For a PouType that matches no branch, the language keeps its default
             // enum value.
-            if (pouType.Equals(PouType.Function))
+            if (pouType.Equals(PouType.FUNCTION))
             {
                 this.pouLanguage = programmingOptionManager.FunctionLanguageSupportList[0];
                 this.PouName = programmingProject.GetVaildNameWithoutDuplicate("FN");
@@ -216,12 +217,12 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
                 // return value.
                 this.SetReturnTypeList();
             }
-            else if (pouType.Equals(PouType.FunctionBlock))
+            else if (pouType.Equals(PouType.FUNCTION_BLOCK))
             {
                 this.pouLanguage = programmingOptionManager.FbLanguageSupportList[0];
                 this.PouName = programmingProject.GetVaildNameWithoutDuplicate("FB");
             }
-            else if (pouType.Equals(PouType.Program))
+            else if (pouType.Equals(PouType.PROGRAM))
             {
                 this.pouLanguage = programmingOptionManager.ProgramLanguageSupportList[0];
             }
@@ -321,7 +322,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
         {
             get
             {
-                return this.programmingOptionManager != null ? this.programmingOptionManager.PouTypeSupportList.Contains(PouType.Function) : false;
+                return this.programmingOptionManager != null ? this.programmingOptionManager.PouTypeSupportList.Contains(PouType.FUNCTION) : false;
             }
         }
 
@@ -332,7 +333,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
         {
             get
             {
-                return this.programmingOptionManager != null ? this.programmingOptionManager.PouTypeSupportList.Contains(PouType.FunctionBlock) : false;
+                return this.programmingOptionManager != null ? this.programmingOptionManager.PouTypeSupportList.Contains(PouType.FUNCTION_BLOCK) : false;
             }
         }
 
@@ -359,7 +360,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
             {
                 // Extends is offered for function blocks and interfaces, while implements, final
                 // and abstract apply to function blocks only.
-                return this.IsSupportOOP && (this.pouType == PouType.FunctionBlock || this.pouType == PouType.Interface);
+                return this.IsSupportOOP && (this.pouType == PouType.FUNCTION_BLOCK || this.pouType == PouType.INTERFACE);
             }
         }
 
@@ -370,7 +371,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
         {
             get
             {
-                return this.IsSupportOOP && this.pouType == PouType.FunctionBlock;
+                return this.IsSupportOOP && this.pouType == PouType.FUNCTION_BLOCK;
             }
         }
 
@@ -381,7 +382,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
         {
             get
             {
-                return this.IsSupportOOP && this.pouType == PouType.FunctionBlock;
+                return this.IsSupportOOP && this.pouType == PouType.FUNCTION_BLOCK;
             }
         }
 
@@ -392,7 +393,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
         {
             get
             {
-                return this.IsSupportOOP && this.pouType == PouType.FunctionBlock;
+                return this.IsSupportOOP && this.pouType == PouType.FUNCTION_BLOCK;
             }
         }
 
@@ -441,7 +442,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
                 this.pouType = value;
                 // Auto assign to a task is only offered for programs. Functions, function blocks
                 // and interfaces cannot be placed in a task here.
-                if (value != PouType.Program)
+                if (value != PouType.PROGRAM)
                 {
                     this.AutoAssignIsVisible = false;
                 }
@@ -470,7 +471,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
             {
                 // Interfaces hide the language choice only when OOP is supported. Otherwise the
                 // selector stays visible for every type.
-                return !this.IsSupportOOP || this.pouType != PouType.Interface;
+                return !this.IsSupportOOP || this.pouType != PouType.INTERFACE;
             }
         }
 
@@ -830,7 +831,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
         {
             get
             {
-                return pouType == PouType.Function;
+                return pouType == PouType.FUNCTION;
             }
         }
 
@@ -937,7 +938,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Pou
             BaseType returnType;
             // The return type is parsed from ReturnTypeValue, not SelectedReturnType. If parsing
             // fails the function keeps whatever return type the factory gave it.
-            if (newPou.PouType == PouType.Function && this.varTypeParser.TryGetVariableTableType(this.ReturnTypeValue, out returnType))
+            if (newPou.PouType == PouType.FUNCTION && this.varTypeParser.TryGetVariableTableType(this.ReturnTypeValue, out returnType))
             {
                 newPou.PouInterface.ReturnType = returnType;
             }

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using PelreLin.DIAStudio.Undo.UndoableAction;
-using PelreLin.DIAStudio.Programming.Project.Instance;
+using PelreLin.DranoVel.Undo.UndoableAction;
+using PelreLin.DranoVel.Programming.Project.Instance;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Task
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
 {
     /// <summary>
     /// Adds a POU instance to its parent task, after the selected instance when one is selected,
@@ -35,7 +35,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Task
             {
                 // If the selected instance is not in this task, IndexOf gives -1 and the insert
                 // lands at position 0.
-                int idx = this.iecTask.POUInstances.IndexOf(this.taskManagerCurrentItem as PelreLin.DIAStudio.Programming.Project.Instance.PouInstance);
+                int idx = this.iecTask.POUInstances.IndexOf(this.taskManagerCurrentItem as PelreLin.DranoVel.Programming.Project.Instance.PouInstance);
                 this.iecTask.POUInstances.Insert(idx + 1, this.pouInstance);
             }
             else

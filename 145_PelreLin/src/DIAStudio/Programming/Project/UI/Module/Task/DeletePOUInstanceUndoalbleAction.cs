@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using PelreLin.DIAStudio.Undo.UndoableAction;
-using PelreLin.DIAStudio.Programming.Project.Instance;
+using PelreLin.DranoVel.Undo.UndoableAction;
+using PelreLin.DranoVel.Programming.Project.Instance;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Task
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
 {
     /// <summary>
     /// Removes an instance from its task and puts it back at the position it held when the action

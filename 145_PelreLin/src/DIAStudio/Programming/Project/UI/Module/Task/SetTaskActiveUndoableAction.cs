@@ -1,7 +1,7 @@
-using PelreLin.DIAStudio.Undo.UndoableAction;
-using PelreLin.DIAStudio.Programming.Project.Instance;
+using PelreLin.DranoVel.Undo.UndoableAction;
+using PelreLin.DranoVel.Programming.Project.Instance;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Task
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
 {
     /// <summary>
     /// Sets a task's active state; the value is nullable, so null can be set and restored too.

@@ -8,6 +8,7 @@ using System.Windows.Data;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
 {
+    using Type = System.Type;
     public class EnumDescriptionConverter : IValueConverter
     {
         /// <summary>

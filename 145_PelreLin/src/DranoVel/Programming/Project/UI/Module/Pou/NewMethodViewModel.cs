@@ -27,7 +27,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
     public class NewMethodViewModel : ViewModelBase, IDataErrorInfo
     {
         private string methodName;
-        private PouType pouType = PouType.Method;
+        private PouType pouType = PouType.METHOD;
         private string comment = string.Empty;
         private ProgrammingLanguage pouLanguage;
         private ProgrammingProject programmingProject;
@@ -62,7 +62,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
             KeyWordManager = keyWordManager;
             this.variableOptionManager = variableOptionManager;
             // The setter is called only for its change notifications. The value stays
-            // PouType.Method, so the language and access lists built from it refresh.
+            // PouType.METHOD, so the language and access lists built from it refresh.
             PouType = pouType;
             // The first supported method language is the default, so an empty support list throws
             // here.
@@ -128,7 +128,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
                     return false;
 
                 // Abstract methods are offered only when the owner is a function block.
-                return methodOwner?.PouType == PouType.FunctionBlock;
+                return methodOwner?.PouType == PouType.FUNCTION_BLOCK;
             }
         }
 
@@ -375,7 +375,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
         }
 
         /// <summary>
-        /// Returns a localized error message, or the text of CheckResult.Valid when the name
+        /// Returns a localized error message, or the text of CheckResult.Pass when the name
         /// passes. The checks run in order and stop at the first failure, so a duplicate is
         /// reported only for a name that is otherwise acceptable.
         /// </summary>
@@ -393,7 +393,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
             if (methodOwner.CheckSubObjectNameDuplicated(MethodName))
                 return UIFrameworkManager.LanguageManager.GetString("CMS_Error_Object_Name_Duplicated");
 
-            return CheckResult.Valid.ToString();
+            return CheckResult.Pass.ToString();
         }
 
         private void SetReturnTypeList()
@@ -425,7 +425,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
         /// <summary>
         /// Runs the full check on every read, so this value cannot go stale.
         /// </summary>
-        public bool IsValid => Check() == CheckResult.Valid.ToString();
+        public bool IsValid => Check() == CheckResult.Pass.ToString();
 
         public string this[string columnName]
         {
@@ -439,7 +439,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
                     error = Check();
                     // The "valid" marker string is turned into an empty string, which WPF treats
                     // as having no error.
-                    if (error == CheckResult.Valid.ToString())
+                    if (error == CheckResult.Pass.ToString())
                     {
                         error = string.Empty;
                     }

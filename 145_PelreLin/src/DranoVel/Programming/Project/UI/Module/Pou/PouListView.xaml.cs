@@ -12,10 +12,7 @@ using GalaSoft.MvvmLight.Command;
 using PelreLin.DranoVel.Handler;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.Project.UI.Project;
 using PelreLin.DranoVel.UIFramework.Globalization;
-using PelreLin.DranoVel.Programming.Project.UI.MessageBoxWrapper;
-using PelreLin.DranoVel.UI.AffectedListView;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
 {

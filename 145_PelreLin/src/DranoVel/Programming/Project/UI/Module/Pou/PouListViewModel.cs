@@ -1,10 +1,6 @@
 using PelreLin.DranoVel.Handler;
-using PelreLin.DranoVel.Programming.LibraryDeveloper.Common.Fetcher;
 using PelreLin.DranoVel.Programming.Project.Type;
-using PelreLin.DranoVel.Programming.Project.UI.Project;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
-using PelreLin.DranoVel.Programming.Project.UI.MessageBoxWrapper;
-using PelreLin.DranoVel.UI.AffectedListView;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Globalization;
@@ -204,9 +200,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
 
             switch (pou.PouType)
             {
-                case PouType.POU:
+                case PouType.PROGRAM:
                     return PouTreeNodeManager.ProgMotherNode.Nodes.FirstOrDefault(node => node.ContentId.Equals(pou.GlobalId));
-                case PouType.FB:
+                case PouType.FUNCTION_BLOCK:
                     return PouTreeNodeManager.FbMotherNode.Nodes.FirstOrDefault(node => node.ContentId.Equals(pou.GlobalId));
                 case PouType.FUNCTION:
                     return PouTreeNodeManager.FuncMotherNode.Nodes.FirstOrDefault(node => node.ContentId.Equals(pou.GlobalId));
@@ -280,9 +276,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
 
             switch (type)
             {
-                case PouType.POU:
+                case PouType.PROGRAM:
                     return vm.PouTreeNodeManager.ProgMotherNode;
-                case PouType.FB:
+                case PouType.FUNCTION_BLOCK:
                     return vm.PouTreeNodeManager.FbMotherNode;
                 case PouType.FUNCTION:
                     return vm.PouTreeNodeManager.FuncMotherNode;
@@ -295,13 +291,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
             PouType type;
             // Clipboard formats are named after PouType values. They are checked POU, FB,
             // FUNCTION, and the first match wins. With none present, nothing happens.
-            if (System.Windows.Clipboard.ContainsData(PouType.POU.ToString()))
+            if (System.Windows.Clipboard.ContainsData(PouType.PROGRAM.ToString()))
             {
-                type = PouType.POU;
+                type = PouType.PROGRAM;
             }
-            else if (System.Windows.Clipboard.ContainsData(PouType.FB.ToString()))
+            else if (System.Windows.Clipboard.ContainsData(PouType.FUNCTION_BLOCK.ToString()))
             {
-                type = PouType.FB;
+                type = PouType.FUNCTION_BLOCK;
             }
             else if (System.Windows.Clipboard.ContainsData(PouType.FUNCTION.ToString()))
             {
@@ -323,11 +319,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
         /// </summary>
         public void Update(CommandViewModel command)
         {
-            if (System.Windows.Clipboard.ContainsData(PouType.POU.ToString()))
+            if (System.Windows.Clipboard.ContainsData(PouType.PROGRAM.ToString()))
             {
                 command.IsEnabled = true;
             }
-            else if (System.Windows.Clipboard.ContainsData(PouType.FB.ToString()))
+            else if (System.Windows.Clipboard.ContainsData(PouType.FUNCTION_BLOCK.ToString()))
             {
                 command.IsEnabled = true;
             }

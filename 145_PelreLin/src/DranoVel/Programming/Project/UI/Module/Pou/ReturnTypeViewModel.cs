@@ -16,6 +16,7 @@ using System.Windows.Input;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
 {
+    using DataType = PelreLin.DranoVel.Tag.DataType;
     /// <summary>
     /// Dialog state for choosing a return type. One view per kind (elementary, array, function
     /// block, user data type) is created once and swapped into ContentView, so each sub-view keeps
@@ -84,20 +85,20 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
             set
             {
                 SetProperty(() => RadioEnum, value);
-                if (RadioEnum == DataTypeRadioEnum.BASE)
+                if (RadioEnum == DataTypeRadioEnum.BaseType)
                 {
                     ContentView = baseTypeView;
                 }
-                else if (RadioEnum == DataTypeRadioEnum.ARRAY)
+                else if (RadioEnum == DataTypeRadioEnum.ArrayType)
                 {
                     ContentView = arrayTypeView;
                 }
-                else if (RadioEnum == DataTypeRadioEnum.FB)
+                else if (RadioEnum == DataTypeRadioEnum.FbType)
                 {
                     ContentView = fbView;
 
                 }
-                else if (RadioEnum == DataTypeRadioEnum.DUT)
+                else if (RadioEnum == DataTypeRadioEnum.DutType)
                 {
                     ContentView = dutView;
                 }
@@ -164,7 +165,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
                 }
                 else
                 {
-                    RadioEnum = DataTypeRadioEnum.BASE;
+                    RadioEnum = DataTypeRadioEnum.BaseType;
                     ContentView = baseTypeView;
                 }
             }
@@ -175,7 +176,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
         /// </summary>
         private void InitialElementaryType(BaseType baseType)
         {
-            RadioEnum = DataTypeRadioEnum.BASE;
+            RadioEnum = DataTypeRadioEnum.BaseType;
             ContentView = baseTypeView;
             BaseTypeViewModel baseTypeViewModel = (ContentView as BaseTypeView).DataContext as BaseTypeViewModel;
             if (baseType is StringType)
@@ -197,7 +198,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
         }
         private void InitialArrayType(BaseType baseType)
         {
-            RadioEnum = DataTypeRadioEnum.ARRAY;
+            RadioEnum = DataTypeRadioEnum.ArrayType;
             ContentView = arrayTypeView;
             ArrayType arrayType = baseType as ArrayType;
             ArrayTypeViewModel arrayTypeViewModel = (ContentView as ArrayTypeView).DataContext as ArrayTypeViewModel;
@@ -221,12 +222,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
                 if (arrayType.BaseType is DerivedType)
                 {
                     arrayTypeViewModel.SelectedDerivedType = (arrayType.BaseType as DerivedType).Name;
-                    arrayTypeViewModel.RadioEnum = DataTypeRadioEnum.DUT;
+                    arrayTypeViewModel.RadioEnum = DataTypeRadioEnum.DutType;
                 }
                 else
                 {
                     arrayTypeViewModel.SelectedBaseType = arrayType.BaseType;
-                    arrayTypeViewModel.RadioEnum = DataTypeRadioEnum.BASE;
+                    arrayTypeViewModel.RadioEnum = DataTypeRadioEnum.BaseType;
                 }
             }
         }
@@ -241,13 +242,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
             IEnumerable<string> dutTypeNames = dataTypeList.Select(x => x.Name);
             if (fbTypeNames.Contains(selectedName))
             {
-                RadioEnum = DataTypeRadioEnum.FB;
+                RadioEnum = DataTypeRadioEnum.FbType;
                 ContentView = fbView;
                 ((ContentView as FbView).DataContext as FbViewModel).SetSelectTypeByName(selectedName);
             }
             else if (dutTypeNames.Contains(selectedName))
             {
-                RadioEnum = DataTypeRadioEnum.DUT;
+                RadioEnum = DataTypeRadioEnum.DutType;
                 ContentView = dutView;
                 ((ContentView as DutView).DataContext as DutViewModel).SetSelectTypeByName(selectedName);
             }
@@ -255,7 +256,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
             {
                 // A derived name found in neither list falls back to the elementary view. Only the
                 // name STEP, in any case, is preselected there.
-                RadioEnum = DataTypeRadioEnum.BASE;
+                RadioEnum = DataTypeRadioEnum.BaseType;
                 ContentView = baseTypeView;
                 BaseTypeViewModel baseTypeViewModel = (ContentView as BaseTypeView).DataContext as BaseTypeViewModel;
                 if (selectedName.ToUpper().Equals("STEP"))
@@ -267,7 +268,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Pou
 
         private void DataTypeViewModel_ClickArrayType(object sender, UIFramework.ItemChangedEventArgs e)
         {
-            RadioEnum = DataTypeRadioEnum.ARRAY;
+            RadioEnum = DataTypeRadioEnum.ArrayType;
             ContentView = arrayTypeView;
             // Raised again on purpose, because SetProperty may not notify when ContentView already
             // holds arrayTypeView.

@@ -12,7 +12,7 @@ using System.Windows.Media;
 using PelreLin.DranoVel.Handler;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.UI.Option;
-using PelreLin.DranoVel.Programming.UI.Utility;
+using DelegateFunction = PelreLin.DranoVel.Programming.UI.Utility.DelegateFunction;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Extension;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
@@ -448,7 +448,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
             }
             // SFC instances may only go into a FreeWheeling task. A copy without SFC instances
             // passes for any task.
-            return GetParentTask().Type == TaskMode.FreeWheeling || sfcCount == 0;
+            return GetParentTask().Type == TaskMode.Freewheeling || sfcCount == 0;
         }
 
         private bool IsCopiedAnySameObject()
@@ -1410,6 +1410,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
 
         #region Virtual Func
 
+        /// <summary>
+        /// The task types of the device; null for devices without typed tasks (IDeviceOption).
+        /// </summary>
+        public virtual ItemViewModel ItemData { get; set; }
+
         public virtual void SetTypeUsageCount(string SelectType, int Count)
         {
             // wait for overwrite
@@ -1581,7 +1586,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
                 return null;
             }
 
-            if (info.SearchDirection == SearchDirection.Forward)
+            if (info.SearchDirection == SearchDirection.Down)
             {
                 if (Item is IecTaskViewModel)
                 {
@@ -1650,7 +1655,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
             // shown. Both index into the list, so at least one task must exist.
             if (this.SelectedItem == null)
             {
-                if (info.SearchDirection == SearchDirection.Forward)
+                if (info.SearchDirection == SearchDirection.Down)
                 {
                     result = IecTaskViewModelList[0];
                 }

@@ -42,7 +42,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <summary>
         /// 打开3种编译公式编辑界面事件
         /// </summary>
-        public event Action<string, Type> OpenProgrammingEditor;
+        public event Action<string, System.Type> OpenProgrammingEditor;
 
         public event Action<ISFCCommon, string, bool> ModelSetFoucsEvent;
 
@@ -409,7 +409,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// Edit获取焦点
         /// </summary>
         /// <param name="searchText"></param>
-        public void ModelSetFocus(string searchText, bool IsGotoPosition = false)
+        public void ModelSetFocus(string searchText = null, bool IsGotoPosition = false)
         {
             ModelSetFoucsEvent?.Invoke(this, searchText, IsGotoPosition);
         }

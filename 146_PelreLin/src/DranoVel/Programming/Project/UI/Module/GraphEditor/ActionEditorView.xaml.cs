@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using DevExpress.Xpf.Layout.Core;
 using DevExpress.Xpf.Diagram;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;

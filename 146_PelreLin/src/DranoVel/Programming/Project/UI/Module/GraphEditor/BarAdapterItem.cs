@@ -1,8 +1,6 @@
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.BaseClass;
 using PelreLin.DranoVel.UIFramework.Extension;
 using PelreLin.DranoVel.UIFramework.Globalization;
-using PelreLin.DranoVel.UIFramework.Globalization.Tag;
 using PelreLin.DranoVel.UIFramework.Modules.Bar;
 using DevExpress.Xpf.Editors;
 using System.ComponentModel;

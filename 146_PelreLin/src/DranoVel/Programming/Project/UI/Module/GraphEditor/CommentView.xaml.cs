@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using DevExpress.Xpf.Layout.Core;
 using DevExpress.Xpf.Diagram;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
@@ -16,7 +15,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     /// <summary>
     /// CommentView.xaml 的交互逻辑
     /// </summary>
-    public partial class CommentView : UserControl, ISFCGraphView
+    public partial class CommentView : UserControl, ISFCGraphView, IRendering
     {
         CommentViewModel viewModel = null;
 

@@ -32,7 +32,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 return UIFrameworkManager.LanguageManager.GetString(attrib.Description);
             }
         }
-        object IValueConverter.Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        object IValueConverter.Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
         {
             Enum myEnum = (Enum)value;
             string description = GetEnumDescription(myEnum);
@@ -42,7 +42,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <summary>
         /// One-way converter: an edited value always converts back to an empty string.
         /// </summary>
-        object IValueConverter.ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        object IValueConverter.ConvertBack(object value, System.Type targetType, object parameter, CultureInfo culture)
         {
             return (string.Empty);
         }

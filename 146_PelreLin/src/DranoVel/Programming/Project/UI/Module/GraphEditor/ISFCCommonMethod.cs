@@ -13,7 +13,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// 查看是否含有字串
         /// </summary>
         /// <param name="searchText"></param>
-        void ModelSetFocus(string searchText, bool IsGotoPostion = false);
+        void ModelSetFocus(string searchText = null, bool IsGotoPostion = false);
 
         /// <summary>
         /// Puts the item into edit focus; the parameter defaults to null when no item is given.

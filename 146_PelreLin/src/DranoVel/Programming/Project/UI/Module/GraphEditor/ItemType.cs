@@ -38,6 +38,21 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <summary>
         /// 域标注块
         /// </summary>
-        Comment
+        Comment,
+        // Kinds the SFC canvas tells apart beyond the element kinds above: divergence and
+        // convergence lines and their branches, the connector objects of a diagram item, and the
+        // step variants and action associations the monitor and context menu look at.
+        Line,
+        Diversion,
+        Hybrid,
+        Branch,
+        SFCStep,
+        SFCInitialState,
+        InitialStep,
+        ActionAssociation,
+        StepObject,
+        TransitionObject,
+        JumpObject,
+        JumpDestinationObject
     }
 }

@@ -1,11 +1,7 @@
-using PelreLin.DranoVel.Programming.Project.DocCollection.DocItem;
-using PelreLin.DranoVel.Programming.Utility.Definition;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.BaseClass;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Extension;
 using PelreLin.DranoVel.UIFramework.Globalization;
-using PelreLin.DranoVel.UIFramework.Globalization.Tag;
 using PelreLin.DranoVel.UIFramework.Modules.Bar;
 using System;
 using System.Windows;

@@ -63,7 +63,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 Key = "BOP_DELETE"
             };
             // Binds the Delete key to the menu item and shows "Del" as its shortcut text.
-            delete.KeyGesture = KeyGestureHelper.GetKeyGesure(delete, Key.Delete, "Del");
+            delete.KeyGesture = KeyGestureHelper.GetKeyGesure(delete, System.Windows.Input.Key.Delete, "Del");
 
             CommandViewModel cmdSeparator3 = new CommandViewModel
             {

@@ -1,11 +1,8 @@
 using DevExpress.Diagram.Core;
-using DevExpress.Diagram.Core.Commands;
-using DevExpress.Diagram.Core.Routing;
 using DevExpress.Utils;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Diagram;
-using DevExpress.Xpf.Diagram.ControlsImpl;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using System;
 using System.Collections.Generic;

@@ -14,6 +14,7 @@ using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Core.DragDrop;
 using PelreLin.DranoVel.IntelliSense;
 using PelreLin.DranoVel.IntelliSense.CustomControl;
+using CustomControl = PelreLin.DranoVel.IntelliSense.CustomControl;
 using PelreLin.DranoVel.IntelliSense.Module;
 using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
 using PelreLin.DranoVel.Programming.Model;
@@ -37,6 +38,7 @@ using PelreLin.DranoVel.Threading;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Extension;
+using PelreLin.DIAStudio.UIFramework.Extension;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.BookMark;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
@@ -66,7 +68,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         private SFCItemViewModelBase onlineEditItem;
         private PointerTool pointertool;
         private ConnectorTool connectortool;
-        private DiagramTool activeTool;
+        private DevExpress.Diagram.Core.DiagramTool activeTool;
         private PanTool pantool;
         private bool isDrawing;
         private SFCWorkSheet workSheet;
@@ -984,12 +986,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // Esc and Enter act as Cancel and OK in the dialog.
                 window.KeyDown += (sender, e) =>
                 {
-                    if (e.Key == Key.Escape)
+                    if (e.Key == System.Windows.Input.Key.Escape)
                     {
                         viewModel.CancelCommand.Execute(null);
                         e.Handled = true;
                     }
-                    else if (e.Key == Key.Return)
+                    else if (e.Key == System.Windows.Input.Key.Return)
                     {
                         viewModel.OkCommand.Execute(null);
                         e.Handled = true;
@@ -1256,6 +1258,22 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         }
 
         /// <summary>
+        /// Shows the values the monitor adaptor read for the monitored items (running state, step time).
+        /// </summary>
+        private void UpdateMonitorItemList()
+        {
+            if (this.MonitorAdaptor == null)
+            {
+                return;
+            }
+
+            foreach (var monitorItem in MonitorItemList.ToList())
+            {
+                monitorItem.Update(this.MonitorAdaptor.GetRegisterValue);
+            }
+        }
+
+        /// <summary>
         /// Updates the next round monitor item list.
         /// </summary>
         private void UpdateNextRoundMonitorItemList()
@@ -1418,7 +1436,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         private void OnBooleanStateChange(string address, bool state)
         {
             // A boolean write is sent as its text value. The format and bit range are fixed.
-            this.WriteBooleanToDeviceEvent?.Invoke(this, new SFCWriteBooleanToDeviceEventArgs(address, state.ToString(), DisplayFormat.Unsigned, DisplayBit.B31_0));
+            this.WriteBooleanToDeviceEvent?.Invoke(this, new SFCWriteBooleanToDeviceEventArgs(address, state.ToString(), DisplayFormat.UnsignDecimal, DisplayBit.DWORD));
         }
 
         /// <summary>
@@ -1702,7 +1720,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 if (item is TransitionViewModel)
                 {
                     // Transition names are normalised before the address check.
-                    name = name.NormalizeIspAddress();
+                    name = PelreLin.DranoVel.Programming.Utility.Function.NormalizeUtility.NormalizeIspAddress(name);
                 }
 
                 AddressValidEventArgs e = new AddressValidEventArgs(name);
@@ -1713,14 +1731,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 {
                     // A boolean address is monitored as written, in upper case. A transition with
                     // a bar address uses bit 0 of that bar instead.
-                    result = new SFCMonitorItem(item, item.Name.ToUpper(), DisplayFormat.Unsigned, DisplayBit.B31_0);
+                    result = new SFCMonitorItem(item, item.Name.ToUpper(), DisplayFormat.UnsignDecimal, DisplayBit.DWORD);
                     if (item is TransitionViewModel)
                     {
                         if (!string.IsNullOrEmpty(((item as TransitionViewModel).GraphObject as TransitionGraphObject).TransitionBarAddress))
                         {
                             string special = string.Format("{0}.{1}.{2}", Pou.Name, item.Name, TransOUT);
                             string barAddress = ((item as TransitionViewModel).GraphObject as TransitionGraphObject).TransitionBarAddress + ".0";
-                            result = new SFCMonitorItem(item, barAddress, DisplayFormat.Unsigned, DisplayBit.B31_0);
+                            result = new SFCMonitorItem(item, barAddress, DisplayFormat.UnsignDecimal, DisplayBit.DWORD);
                         }
                     }
                 }
@@ -1876,7 +1894,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         private void OnShowAddressMode()
         {
             // Only steps show variable or address mode, so the other element types are skipped.
-            foreach (var item in Items.Where(item => item.SFCItemType == Programming.GraphicLangModel.Definition.ItemType.Step))
+            foreach (var item in Items.Where(item => item.SFCItemType == ItemType.Step))
             {
                 item.IsShowAddressMode = IsShowAddressMode;
             }
@@ -1884,7 +1902,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         private void OnShowVarMode()
         {
-            foreach (var item in Items.Where(item => item.SFCItemType == Programming.GraphicLangModel.Definition.ItemType.Step))
+            foreach (var item in Items.Where(item => item.SFCItemType == ItemType.Step))
             {
                 item.IsShowVarMode = IsShowVarMode;
             }
@@ -1976,7 +1994,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         private bool isDragDrop = false;
 
-        public DiagramTool ActiveTool
+        public DevExpress.Diagram.Core.DiagramTool ActiveTool
         {
             get
             {
@@ -3320,7 +3338,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <param name="qualifier">The qualifier.</param>
         /// <param name="time">The time.</param>
         /// <returns>Returns the action adapter item.</returns>
-        private ActionAdapterItem CreateActionAdapterItem(PelreLin.DranoVel.Programming.Project.Type.SfcAction sfcAction, ActionQualifier qualifier = ActionQualifier.None, int? time = null)
+        private ActionAdapterItem CreateActionAdapterItem(PelreLin.DranoVel.Programming.Project.Type.SfcAction sfcAction, ActionQualifier qualifier = ActionQualifier.N, int? time = null)
         {
             // A new action graph object has no duration text when no time is given.
             ActionGraphObject obj = new ActionGraphObject(0);
@@ -3344,7 +3362,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 PelreLin.DranoVel.Programming.Project.Type.SfcAction action = this.ActionManager.GetSFCActionItem(id);
                 if (action != null)
                 {
-                    actionAdapterItem = this.CreateActionAdapterItem(action, ActionQualifier.None);
+                    actionAdapterItem = this.CreateActionAdapterItem(action, ActionQualifier.N);
                 }
             }
 
@@ -5435,7 +5453,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         return Enumerable.Empty<IFindResultInfo>();
                     }
 
-                    var reg = info.GetRegEx(true);
+                    var reg = StringMatch.GetRegEx(info, true);
                     {
                         if (reg != null)
                         {
@@ -5512,7 +5530,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 isFoundItem = null;
             }
 
-            var reg = info.GetRegEx();
+            var reg = StringMatch.GetRegEx(info);
             {
                 if (reg != null)
                 {
@@ -5641,7 +5659,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 return Enumerable.Empty<IFindResultInfo>();
             }
 
-            var reg = (info?.BatchRegisterPairs?.Any() == true) ? info.GetBatchRegEx(true, false) : info.GetRegEx();
+            var reg = (info?.BatchRegisterPairs?.Any() == true) ? StringMatch.GetBatchRegEx(info, true, false) : StringMatch.GetRegEx(info);
             {
                 if (reg != null)
                 {
@@ -5662,7 +5680,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                     string newName = name;
                                     if (info?.BatchRegisterPairs?.Any() == true)
                                     {
-                                        newName = name.GetBatchReplaceNewExpression(info);
+                                        newName = BatchReplaceUtility.GetBatchReplaceNewExpression(name, info);
                                     }
                                     else
                                     {
@@ -5691,7 +5709,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 // Every matching item is reported, including ones whose name did
                                 // not change.
                                 if (this.TryGetProgrammingFindResultInfo(info, item,
-                                    $"{info.CurrentDevice} {this.SFCWorkSheet.DataSource.GetDataSourceDisplayName()}",
+                                    $"{info.CurrentDevice} {DataSourceUtility.GetDataSourceDisplayName(this.SFCWorkSheet.DataSource)}",
                                     out ProgrammingFindResultInfo findResultInfo))
                                 {
                                     findResults.Add(findResultInfo);
@@ -5741,7 +5759,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // result. Comments and actions never do.
                     if (sfcObject != null && !string.IsNullOrWhiteSpace(blockName))
                     {
-                        findResultInfo = new ProgrammingFindResultInfo(displayName, blockName);
+                        findResultInfo = new ProgrammingFindResultInfo(displayName, blockName, null, null);
                         // The location uses the POU id from GetPouEvent and the graph object id.
                         // The element index is fixed at -1.
                         var programLocation = new ProgramLocation(this.GetPouEvent?.Invoke()?.GlobalId, string.Empty, -1, graphObject.GlobalId);

@@ -19,7 +19,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     /// </summary>
     public class SFCConnectPointConverter : IMultiValueConverter
     {
-        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        public object Convert(object[] values, System.Type targetType, object parameter, CultureInfo culture)
         {
             var vms = values[0] as ConnectionPointViewModel[];
             var diagram = values[1] as SFCDiagramControl;
@@ -129,7 +129,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             return null;
         }
 
-        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+        public object[] ConvertBack(object value, System.Type[] targetTypes, object parameter, CultureInfo culture)
         {
             return null;
         }

@@ -276,7 +276,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             {
                                 if (item.DataType is ElementaryType)
                                 {
-                                    if ((item.DataType as ElementaryType).DataType == ElementaryDataType.Bool)
+                                    if ((item.DataType as ElementaryType).DataType == ElementaryDataType.BOOL)
                                     {
                                         e.Effects = DragDropEffects.Move;
                                         break;

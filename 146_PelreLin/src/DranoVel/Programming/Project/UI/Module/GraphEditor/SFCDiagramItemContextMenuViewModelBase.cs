@@ -3,7 +3,7 @@ using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.CommandHandler
 using PelreLin.DranoVel.Programming.UI.Utility.Command;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Framework.Utility.General;
+using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System.Collections.Generic;
@@ -448,7 +448,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             {
                 // The third argument is only display text for the menu. The gesture itself is Alt
                 // with the OemPlus key.
-                KeyGesture = new KeyGesture(Key.OemPlus, ModifierKeys.Alt, "               Alt++")
+                KeyGesture = new KeyGesture(System.Windows.Input.Key.OemPlus, ModifierKeys.Alt, "               Alt++")
             };
 
             if (offOwner == null)
@@ -461,7 +461,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 this.canvasViewModel.SetOff();
             }, CanSetOnOrOff))
             {
-                KeyGesture = new KeyGesture(Key.OemMinus, ModifierKeys.Alt, "               Alt+-")
+                KeyGesture = new KeyGesture(System.Windows.Input.Key.OemMinus, ModifierKeys.Alt, "               Alt+-")
             };
 
             // The separator ends the on/off group before the force lock submenu.

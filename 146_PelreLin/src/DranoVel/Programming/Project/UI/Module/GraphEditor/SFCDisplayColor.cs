@@ -1,3 +1,4 @@
+extern alias Util149;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using System.Windows;
 using System.Windows.Media;
@@ -23,7 +24,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <summary>
         /// Takes the colour from the shared green pattern brush as an ARGB copy.
         /// </summary>
-        public Color RunColor { get; private set; } = WpfBrushToDrawingColor(ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.GREEN));
+        public Color RunColor { get; private set; } = WpfBrushToDrawingColor(Util149::PelreLin.DranoVel.Programming.Model.ColorPattern.ToMediaColorBrush(Util149::PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.GREEN));
         public Color SelectedColor { get; private set; } = Colors.YellowGreen;
         public Color CommentColor { get; private set; } = Colors.Green;
         public Color TextColor { get; private set; } = Colors.Black;

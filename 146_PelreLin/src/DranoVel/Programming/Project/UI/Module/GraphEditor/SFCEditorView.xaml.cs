@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
-using PelreLin.DranoVel.Programming.Project.UI.Main.TreeView;
 using DevExpress.Xpf.Bars;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor

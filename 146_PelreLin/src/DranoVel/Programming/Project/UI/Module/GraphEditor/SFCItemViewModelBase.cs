@@ -12,47 +12,26 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.UI.Utility.Resource;
-using PelreLin.DranoVel.Programming.Utility.Connector;
-using PelreLin.DranoVel.Programming.Utility.Exception;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Extension;
+using PelreLin.DIAStudio.UIFramework.Extension;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using DevExpress.Diagram.Core;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Helpers;
 using DevExpress.Xpf.Editors.Settings;
-using DevExpress.Xpf.Editors.Settings.Extension;
 using DevExpress.Xpf.Grid;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.Common.CommandEvnet.EventArg;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.ViewModel.Item;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.ViewModel.Item.Adapter;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Programming.Utility.Function;
-using PelreLin.DranoVel.Programming.Utility.TagException;
 using PelreLin.DranoVel.Undo.UndoableAction;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.ViewModel;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.Common.Path;
-using PelreLin.DranoVel.Programming.Project.UI.Module.SFCEditor.SFC.Common.IntelliSense;
 using PelreLin.DranoVel.Undo;
-using PelreLin.DranoVel.Resource.Module.GraphEditor;
 using PelreLin.DranoVel.Threading;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.ViewModel.Common;
-using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor.Common.FileUtil;
-using PelreLin.DranoVel.Programming.Project.UI.Module.SFCEditor.SFC.Common.Resource.Category;
-using PelreLin.DranoVel.Programming.Project.UI.Module.SFCEditor.SFC.Common.Resource;
-using PelreLin.DranoVel.Programming.Project.UI.Module.SFCEditor.SFC.Common.Utility;
-using PelreLin.DranoVel.Programming.Project.UI.Module.SFCEditor.SFC.Common.EventArg;
-using PelreLin.DranoVel.Programming.Project.UI.Module.SFCEditor.SFC.ViewModel;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
-using PelreLin.DranoVel.Programming.Project.Data;
-using PelreLin.DranoVel.Programming.Project.UI.Module.SFCEditor.SFC.Common.Module;
-using PelreLin.DranoVel.Programming.Project.UI.Option;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Programming.Project.UI.Module.SFCEditor.SFC.Common;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
@@ -409,7 +388,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             {
                 if (this.DisplayColor != null)
                 {
-                    return IsRunningItem ? this.DisplayColor.RunBrush : ((this.IsOnlineMode && (this.SFCItemType != ItemType.Transaction)) ? this.DisplayColor.OnlineBackgroundBrush : this.DisplayColor.TransparentBrush);
+                    return IsRunningItem ? this.DisplayColor.RunBrush : ((this.IsOnlineMode && (this.SFCItemType != ItemType.Transition)) ? this.DisplayColor.OnlineBackgroundBrush : this.DisplayColor.TransparentBrush);
                 }
                 return Brushes.Transparent;
             }
@@ -1118,7 +1097,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         #endregion
 
         #region ISFCItem Interface
-        public void ModelSetFocus(string searchText, bool IsGotoPosition = false)
+        public void ModelSetFocus(string searchText = null, bool IsGotoPosition = false)
         {
             this.ModelSetFocus(this, searchText, IsGotoPosition);
         }
@@ -1474,7 +1453,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// 這裡是切換到別的command或item其他地方 但TextEdit Text沒有改變時會發生的事件
         /// </summary>
         /// <param name="sender"></param>
-        private void OnLostFocus(RoutedEventArgs e)
+        internal void OnLostFocus(RoutedEventArgs e = null)
         {
             IsEditFocus = false;
             OnLostFocusCore();
@@ -1570,7 +1549,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             {
                 SFCItemNameValidEventArgs arg = new SFCItemNameValidEventArgs(newName);
                 this.OnValidName(arg);
-                if (this.SFCItemType == ItemType.Transaction)
+                if (this.SFCItemType == ItemType.Transition)
                 {
                     // Addresses and true/false literals in a transition are upper-cased; the flag
                     // keeps that upper-case change from reopening the autocompletion list.
@@ -1719,12 +1698,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         }
                     }
                     break;
-                case ItemType.Transaction:
+                case ItemType.Transition:
                 default:
                     {
                         // Transitions and all other types accept boolean variables, addresses,
                         // true/false and transition names.
-                        baseTypeFilter.Add(new ElementaryType(DranoVel.Tag.Type.ElementaryDataType.BOOLEAN));
+                        baseTypeFilter.Add(new ElementaryType(DranoVel.Tag.Type.ElementaryDataType.BOOL));
                         baseTypeFilter.Add(new ElementaryType(DranoVel.Tag.Type.ElementaryDataType.Address));
                         baseTypeFilter.Add(new ElementaryType(DranoVel.Tag.Type.ElementaryDataType.TrueOrFalse));
                         baseTypeFilter.Add(new DerivedType("TRANSITION"));
@@ -1900,6 +1879,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// Order is fixed: In, Out, then each Ins and Outs entry, and each connector's owner index
         /// is its position; for In, Out and two Ins the indexes are 0, 1, 2, 3.
         /// </summary>
+        /// <summary>
+        /// Drops the numbered connector list, so it is built again after connectors were added or removed.
+        /// </summary>
+        protected void ResetConnectorList()
+        {
+            this.connectorList.Clear();
+        }
+
         private void GetConnectorList()
         {
             this.connectorList.Clear();
@@ -2083,7 +2070,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         private void OnDoubleClick(MouseButtonEventArgs e)
         {
-            if (SFCItemType == ItemType.Transaction)
+            if (SFCItemType == ItemType.Transition)
             {
                 OnOpenProgramEditor(this.Name, typeof(Transition));
             }

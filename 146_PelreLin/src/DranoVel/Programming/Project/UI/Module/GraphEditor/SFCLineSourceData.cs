@@ -197,7 +197,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             var fromitem = From as SFCItemViewModelBase;
             var toitem = To as SFCItemViewModelBase;
 
-            if (fromitem.SFCItemType == PelreLin.DranoVel.Programming.GraphicLangModel.Definition.ItemType.Branch)
+            if (fromitem.SFCItemType == ItemType.Branch)
             {
                 fromitem.SetConnectData(this, BeginPointIndex);
             }
@@ -206,7 +206,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 fromitem.SetConnectData(this, fromitem.GetTypeFromIndex(BeginPointIndex));
             }
 
-            if (toitem.SFCItemType == PelreLin.DranoVel.Programming.GraphicLangModel.Definition.ItemType.Branch)
+            if (toitem.SFCItemType == ItemType.Branch)
             {
                 toitem.SetConnectData(this, EndPointIndex);
             }

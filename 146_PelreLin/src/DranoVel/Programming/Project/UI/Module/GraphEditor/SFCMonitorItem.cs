@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Tag.Type;
 using System;
-using static PelreLin.DranoVel.Tag.Type.ElementaryTypeExtensions.Collection;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -25,7 +24,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         public BaseType BaseType { get; }
 
-        public SFCMonitorItem(ISFCCommon item, string address, DisplayFormat format = DisplayFormat.Binary, DisplayBit bit = DisplayBit.ByteBool)
+        public SFCMonitorItem(ISFCCommon item, string address, DisplayFormat format = DisplayFormat.Binary, DisplayBit bit = DisplayBit.BOOL)
         {
             Item = item;
             Address = address;
@@ -47,11 +46,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (BaseType is ElementaryType)
             {
                 var type = BaseType as ElementaryType;
-                if (type.DataType == ElementaryDataType.Bool)
+                if (type.DataType == ElementaryDataType.BOOL)
                 {
-                    DisplayBit = DisplayBit.ByteBool;
+                    DisplayBit = DisplayBit.BOOL;
                 }
-                else if (type.DataType == ElementaryDataType.Time)
+                else if (type.DataType == ElementaryDataType.TIME)
                 {
                     DisplayBit = DisplayBit.Time;
                 }
@@ -70,7 +69,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // A null or empty reading leaves every flag as it was.
             if (string.IsNullOrEmpty(value)) return;
 
-            if (DisplayBit == DisplayBit.ByteBool)
+            if (DisplayBit == DisplayBit.BOOL)
             {
                 // Comparison ignores case; any text other than TRUE or FALSE leaves IsRunningItem
                 // unchanged.

@@ -28,6 +28,7 @@ using PelreLin.DranoVel.Programming.UI.Utility.Command;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Function;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using DelegateFunction = PelreLin.DranoVel.Programming.UI.Utility.DelegateFunction;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
 using PelreLin.DranoVel.Programming.Utility.Function;
@@ -622,7 +623,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 				{
 					if (item.SFCItemType == ItemType.SFCStep || item.SFCItemType == ItemType.SFCInitialState)//SFC初始狀態 和SFC步
 					{
-						variable = new Variable(newName, new DerivedType("STEP"), VarScope.Local);
+						variable = new Variable(newName, new DerivedType("STEP"), VarScope.VAR);
 						pou.GetVarWorkSheet().AddVariable(variable);
 						return true;
 					}
@@ -644,7 +645,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 						{
 							//若已存在非步Step变量名则获取一个不重复存在的本地变量名重新创建变量
 							string name = pou.GetVaildLocalVarNameWithoutDuplicate(newName);
-							variable = new Variable(name, new DerivedType("STEP"), VarScope.Local);
+							variable = new Variable(name, new DerivedType("STEP"), VarScope.VAR);
 							pou.GetVarWorkSheet().AddVariable(variable);
 							//返回成功代表符号表中不向用户返回该变量名已存在的错误异常且符号表名称将赋值为AddName属性值;
 							e.AddName = name;
@@ -733,8 +734,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 				args.IsBooleanAddress = VarTypeChecker.IsValidDataTypeAddressInVarTable(new ElementaryType(ElementaryDataType.BOOL), validAddress, VarWorkSheet);
 				//定时器计数器类型
 				args.IsValidAddressInTransition = VarTypeChecker.IsValidDataTypeAddressInVarTable(new ElementaryType(ElementaryDataType.BOOL), validAddress, VarWorkSheet)
-					|| VarTypeChecker.IsValidDataTypeAddressInVarTable(new ElementaryType(ElementaryDataType.CTD), validAddress, VarWorkSheet)
-					|| VarTypeChecker.IsValidDataTypeAddressInVarTable(new ElementaryType(ElementaryDataType.TON), validAddress, VarWorkSheet);
+					|| VarTypeChecker.IsValidDataTypeAddressInVarTable(new ElementaryType(ElementaryDataType.COUNTER), validAddress, VarWorkSheet)
+					|| VarTypeChecker.IsValidDataTypeAddressInVarTable(new ElementaryType(ElementaryDataType.TIMER), validAddress, VarWorkSheet);
 			}
 		}
 
@@ -781,7 +782,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 						{
 							args.IsBooleanType = true;
 						}
-						if (element.DataType == ElementaryDataType.BOOL || element.DataType == ElementaryDataType.CTD || element.DataType == ElementaryDataType.TON)
+						if (element.DataType == ElementaryDataType.BOOL || element.DataType == ElementaryDataType.COUNTER || element.DataType == ElementaryDataType.TIMER)
 						{
 							args.IsValidTypeOrAddressInTransition = true;
 						}
@@ -813,7 +814,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 						{
 							args.IsBooleanType = true;
 						}
-						if (element.DataType == ElementaryDataType.BOOL || element.DataType == ElementaryDataType.CTD || element.DataType == ElementaryDataType.TON)
+						if (element.DataType == ElementaryDataType.BOOL || element.DataType == ElementaryDataType.COUNTER || element.DataType == ElementaryDataType.TIMER)
 						{
 							args.IsValidTypeOrAddressInTransition = true;
 						}
@@ -1077,7 +1078,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 			// instructions cannot be replaced in the SFC editor. Replace returns false here and
 			// ReplaceAll returns null, and nothing is changed.
 			if (info.SearchDocumentMode == SearchDocumentMode.CurrentDocument
-			  && info.ProgrammingLookAtMode == ProgrammingLookAtMode.Instruction)
+			  && info.ProgrammingLookAtMode == ProgrammingLookAtMode.Instructions)
 			{
 				//在SFC程式編輯器不允許取代指令
 				MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_CurrnetDocumentCannotReplaceInstruction"),
@@ -1098,7 +1099,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 		public IEnumerable<IFindResultInfo> ReplaceAll(IFindReplaceInfo info)
 		{
 			if (info.SearchDocumentMode == SearchDocumentMode.CurrentDocument
-			  && info.ProgrammingLookAtMode == ProgrammingLookAtMode.Instruction)
+			  && info.ProgrammingLookAtMode == ProgrammingLookAtMode.Instructions)
 			{
 				//在SFC程式編輯器不允許取代指令
 				MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_CurrnetDocumentCannotReplaceInstruction"),
@@ -1492,7 +1493,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 						if (AddressManager.IsValidUserKeyinVarAddressInTag(newBitAddrss, false))
 						{
 							//替换新需求Bit地址- 进Grobject的Model里比较
-							List<ISFCObject> list = (pou.CodeWorkSheet as SFCWorkSheet).CodeBody;
+							List<ISFCObject> list = (pou.CodeWorkSheet as SFCWorkSheet).CodeBody.ToList();
 							foreach (ISFCObject item in list)
 							{
 								if (item is TransitionGraphObject)
@@ -1555,7 +1556,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 						if (AddressManager.IsValidUserKeyinVarAddressInTag(newBitAddrss, false))
 						{
 							//替换新需求Bit地址- 进Grobject的Model里比较
-							List<ISFCObject> list = (pou.CodeWorkSheet as SFCWorkSheet).CodeBody;
+							List<ISFCObject> list = (pou.CodeWorkSheet as SFCWorkSheet).CodeBody.ToList();
 							foreach (ISFCObject item in list)
 							{
 								if (item is TransitionGraphObject)
@@ -1617,7 +1618,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 						if (AddressManager.IsValidUserKeyinVarAddressInTag(newBitAddrss, false))
 						{
 							//替换新需求Bit地址- 进Grobject的Model里比较
-							List<ISFCObject> list = (pou.CodeWorkSheet as SFCWorkSheet).CodeBody;
+							List<ISFCObject> list = (pou.CodeWorkSheet as SFCWorkSheet).CodeBody.ToList();
 							foreach (ISFCObject item in list)
 							{
 								if (item is TransitionGraphObject)
@@ -1670,7 +1671,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 						if (AddressManager.IsValidUserKeyinVarAddressInTag(newBitAddrss, false))
 						{
 							//替换新需求Bit地址- 进Grobject的Model里比较
-							List<ISFCObject> list = (pou.CodeWorkSheet as SFCWorkSheet).CodeBody;
+							List<ISFCObject> list = (pou.CodeWorkSheet as SFCWorkSheet).CodeBody.ToList();
 							foreach (ISFCObject item in list)
 							{
 								if (item is TransitionGraphObject)

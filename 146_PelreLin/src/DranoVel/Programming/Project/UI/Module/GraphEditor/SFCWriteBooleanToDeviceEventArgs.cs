@@ -19,7 +19,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// State is passed as text, not bool, so its meaning depends on the given display format
         /// and bit width.
         /// </summary>
-        public SFCWriteBooleanToDeviceEventArgs(string address,string state, DisplayFormat displayformat = DisplayFormat.Default, DisplayBit displaybit = DisplayBit.Bit)
+        public SFCWriteBooleanToDeviceEventArgs(string address,string state, DisplayFormat displayformat = DisplayFormat.DEFAULT, DisplayBit displaybit = DisplayBit.BOOL)
         {
             Address = address;
             State = state;

@@ -12,12 +12,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     using System.Windows.Media;
     using System.Windows.Threading;
     using PelreLin.DranoVel.Core.DragDrop;
-    using PelreLin.DranoVel.Core.Extension;
-    using PelreLin.DranoVel.Core.Tool;
     using PelreLin.DranoVel.Handler;
     using PelreLin.DranoVel.Programming.Project;
     using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
-    using PelreLin.DranoVel.Programming.Project.UI.Utility;
     using PelreLin.DranoVel.Programming.UI.Utility;
     using PelreLin.DranoVel.Programming.UI.Utility.Device;
     using PelreLin.DranoVel.Programming.Utility;
@@ -26,8 +23,6 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     using PelreLin.DranoVel.Tag;
     using PelreLin.DranoVel.Tag.Type;
     using PelreLin.DranoVel.UIFramework;
-    using PelreLin.DranoVel.UIFramework.Completion;
-    using PelreLin.DranoVel.UIFramework.Completion.Interface;
     using PelreLin.DranoVel.UIFramework.Helpers;
     using PelreLin.DranoVel.UIFramework.Modules.TreeView;
     using DevExpress.Xpf.Core;
@@ -246,7 +241,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     }
                     this.viewmodel.ActionFocus();
                     this.viewmodel.SelectRow = aItem;
-                    GridColumn column = this.actionGrid.Columns.FirstOrDefault(columns => columns.Name == "ActionName");
+                    GridColumn column = this.actionGrid.Columns.OfType<GridColumn>().FirstOrDefault(columns => columns.Name == "ActionName");
                     this.actionGrid.CurrentColumn = column;
                     this.Tableview.FocusedRowHandle = index;
                     // Fetched straight after FocusedRowHandle is set. It may be null, or not yet a

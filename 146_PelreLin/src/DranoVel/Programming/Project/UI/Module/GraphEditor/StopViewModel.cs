@@ -52,7 +52,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             get
             {
-                return ItemType.STOP;
+                return ItemType.Stop;
             }
         }
         #endregion

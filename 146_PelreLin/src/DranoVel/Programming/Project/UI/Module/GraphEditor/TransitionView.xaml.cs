@@ -1,9 +1,7 @@
-using PelreLin.DranoVel.Core.Exceptions;
 using PelreLin.DranoVel.Core.DragDrop;
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Utility.ExtensionMethod;
-using PelreLin.DranoVel.VariableTable.DataGridSupport;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -15,7 +13,6 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.Function;
-using DevExpress.Xpf.Editors.EditStrategy;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor

@@ -194,7 +194,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         protected override string OnValid()
         {
-            string result = CheckResult.CR_OK.ToString();
+            string result = CheckResult.Success.ToString();
             string txtTmp = Name;
             if (txtTmp != null)
                 txtTmp = NormalizeUtility.NormalizeIspAddress(txtTmp);
@@ -263,7 +263,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             get
             {
-                return ItemType.TRANSITION;
+                return ItemType.Transition;
             }
         }
 

@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         public object Convert(
             object[] values
-          , Type targetType
+          , System.Type targetType
           , object parameter
           , CultureInfo culture)
         {
@@ -41,7 +41,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         public object[] ConvertBack(
             object value
-          , Type[] targetTypes
+          , System.Type[] targetTypes
           , object parameter
           , CultureInfo culture)
         {

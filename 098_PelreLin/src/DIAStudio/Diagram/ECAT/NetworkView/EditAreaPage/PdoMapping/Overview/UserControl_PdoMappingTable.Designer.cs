@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
 {
     partial class UserControl_PdoMappingTable
     {
@@ -143,7 +143,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ov
             // 
             resources.ApplyResources(this.barButtonItem1, "barButtonItem1");
             this.barButtonItem1.Id = 0;
-            this.barButtonItem1.ImageOptions.Image = global::PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Properties.Resources.popup_edit_light_16x16;
+            this.barButtonItem1.ImageOptions.Image = global::PelreLin.DranoVel.Diagram.ECAT.NetworkView.Properties.Resources.popup_edit_light_16x16;
             this.barButtonItem1.Name = "barButtonItem1";
             this.barButtonItem1.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.BarButtonItem1_ItemClick);
             // 
@@ -151,7 +151,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ov
             // 
             resources.ApplyResources(this.barButtonItem2, "barButtonItem2");
             this.barButtonItem2.Id = 1;
-            this.barButtonItem2.ImageOptions.Image = global::PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Properties.Resources.popup_sort_light_16x16;
+            this.barButtonItem2.ImageOptions.Image = global::PelreLin.DranoVel.Diagram.ECAT.NetworkView.Properties.Resources.popup_sort_light_16x16;
             this.barButtonItem2.Name = "barButtonItem2";
             this.barButtonItem2.PaintStyle = DevExpress.XtraBars.BarItemPaintStyle.CaptionGlyph;
             this.barButtonItem2.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.BarButtonItem2_ItemClick);

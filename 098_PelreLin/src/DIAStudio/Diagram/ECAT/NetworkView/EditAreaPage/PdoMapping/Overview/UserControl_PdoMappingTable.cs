@@ -4,10 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Global;
-using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Properties;
-using PelreLin.DIAStudio.Network.EtherCAT;
-using PelreLin.DIAStudio.Network.EtherCAT.Pdo;
+using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Properties;
+using PelreLin.DranoVel.Network.EtherCAT;
+using PelreLin.DranoVel.Network.EtherCAT.Pdo;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.CustomUI.Appearance;
 using SolsaVel.Common.Interface.DescriptionFile.ESI;
@@ -22,7 +21,7 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
 {
     public partial class UserControl_PdoMappingTable : XtraUserControl, ISkinChangeable
     {
@@ -438,7 +437,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ov
             if (MyRestrictMessageBox.ShowDialog(
                     SolsaVel.Language.Message.SetDefaultConfirm + Environment.NewLine +
                     SolsaVel.Language.Message.ECAT_PDO_REMOVE_WARNING,
-                    Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question,
+                    SolsaVel.Language.Common.Confirm, MessageBoxButtons.YesNo, MessageBoxIcon.Question,
                     MessageBoxDefaultButton.Button2)
                 != DialogResult.Yes)
             {

@@ -304,7 +304,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
                         foreach (PdoInfo newItem in e.NewItems)
                         {
                             // A PDO added while marked for deletion gets no rows.
-                            if (newItem.ModifySymbol != ModifySymbol.Delete)
+                            if (newItem.ModifySymbol != ModifySymbol.Remove)
                             {
                                 AddPdoToViewModelList(newItem);
                             }
@@ -395,7 +395,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
                             switch (item.ModifySymbol)
                             {
                                 // Entries marked for deletion get no row.
-                                case ModifySymbol.Delete:
+                                case ModifySymbol.Remove:
                                     break;
 
                                 default:
@@ -530,7 +530,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
                 // placeholder are still added.
                 switch (info.ModifySymbol)
                 {
-                    case ModifySymbol.Delete:
+                    case ModifySymbol.Remove:
                         break;
 
                     default:

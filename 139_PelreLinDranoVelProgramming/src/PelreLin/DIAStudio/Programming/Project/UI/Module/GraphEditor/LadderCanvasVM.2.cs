@@ -1,16 +1,16 @@
-using PelreLin.DIAStudio.Programming.Model;
-using PelreLin.DIAStudio.Programming.Model.ProgrammingDef;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.TextEditor.View;
-using PelreLin.DIAStudio.Programming.UI.Utility.Module;
-using PelreLin.DIAStudio.Programming.UI.Utility.Option;
-using PelreLin.DIAStudio.Programming.Utility.Conversion;
-using PelreLin.DIAStudio.Programming.Utility.GraphicDefition;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.Programming.Model;
+using static PelreLin.DranoVel.Programming.Model.ProgrammingDef;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.TextEditor.View;
+using PelreLin.DranoVel.Programming.UI.Utility.Module;
+using PelreLin.DranoVel.Programming.UI.Utility.Option;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,9 +18,9 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
-    public partial class LadderCanvasVM : System.Windows.Controls.Canvas, IGraphicLangAddressUsages, IDisposable, PelreLin.DIAStudio.Programming.GraphicLangModel.IGraphicEventObject, PelreLin.DIAStudio.UIFramework.Commands.ICommandRerouter, ICommonEdit, IFindReplace
+    public partial class LadderCanvasVM : System.Windows.Controls.Canvas, IGraphicLangAddressUsages, IDisposable, PelreLin.DranoVel.Programming.GraphicLangModel.IGraphicEventObject, PelreLin.DranoVel.UIFramework.Commands.ICommandRerouter, ICommonEdit, IFindReplace
     {
         #region Addressing methods
 

@@ -3,34 +3,30 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 
-using PelreLin.DIAStudio.Programming.Model;
-using PelreLin.DIAStudio.Programming.Utility.GraphicDefition;
-using PelreLin.DIAStudio.Programming.LadderEditor.Interface;
+using PelreLin.DranoVel.Programming.Model;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.Programming.LadderEditor.Interface;
 
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.Programming.Utility.Function;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.Programming.Utility.Function;
 
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.GraphicLangModel;
 
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 
-using PelreLin.DIAStudio.Programming.UI.Utility.Option;
-using PelreLin.DIAStudio.Programming.UI.Utility.Language;
+using PelreLin.DranoVel.Programming.UI.Utility.Option;
 
-using PelreLin.DIAStudio.Programming.UI.Utility.Preference;
 
-using PelreLin.DIAStudio.Programming.UI.Utility.Resources;
+using PelreLin.DranoVel.Programming.UI.Utility.Resources;
 
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
-using PelreLin.DIAStudio.Programming.Project.UI.MVVM.IntelliSense;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor.UndoRedoCommand;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using System.Xml.Linq;
 using System.Windows.Controls;
-using ResourcePath = PelreLin.DIAStudio.Resources.ResourcePath;
+using ResourcePath = PelreLin.DranoVel.Resources.ResourcePath;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
     public partial class LadderCanvasVM : Canvas, IGraphicLangAddressUsages, IDisposable, IGraphicEventObject, ICommandRerouter, ICommonEdit, IFindReplace
     {
@@ -43,11 +39,11 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             string tagName,
             string address,
             string value,
-            PelreLin.DIAStudio.Programming.Utility.Conversion.DisplayFormat defaultDispFormat,
-            PelreLin.DIAStudio.Programming.Utility.Conversion.DisplayBit defaultDispSize,
-            PelreLin.DIAStudio.Programming.Utility.Conversion.DisplayFormat dispFormat,
-            PelreLin.DIAStudio.Programming.Utility.Conversion.DisplayBit dispSize,
-            PelreLin.DIAStudio.Tag.Type.BaseType dataType,
+            PelreLin.DranoVel.Programming.Utility.Conversion.DisplayFormat defaultDispFormat,
+            PelreLin.DranoVel.Programming.Utility.Conversion.DisplayBit defaultDispSize,
+            PelreLin.DranoVel.Programming.Utility.Conversion.DisplayFormat dispFormat,
+            PelreLin.DranoVel.Programming.Utility.Conversion.DisplayBit dispSize,
+            PelreLin.DranoVel.Tag.Type.BaseType dataType,
             string lastEditValue,
             string referenceName)
         {
@@ -138,7 +134,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             {
                 // In real-time update mode, string values on user key-in addresses are not
                 // editable, so the editor folds back in right after it opens.
-                if (dataType.ToString() == PelreLin.DIAStudio.Tag.Type.ElementaryDataType.STRING.ToString())//暫時不開放RealTime更新模式的String編輯框
+                if (dataType.ToString() == PelreLin.DranoVel.Tag.Type.ElementaryDataType.STRING.ToString())//暫時不開放RealTime更新模式的String編輯框
                 {
                     valueEditor.FoldingInSetting();
                 }
@@ -219,7 +215,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
 
             if (network != null)
             {
-                var networkBodyBase = (network as PelreLin.DIAStudio.Programming.Model.NetworkCanvasData)?.BackgroundObjs(false).
+                var networkBodyBase = (network as PelreLin.DranoVel.Programming.Model.NetworkCanvasData)?.BackgroundObjs(false).
                     FirstOrDefault(x => x?.ObjectType == OBJECT_TYPE.NETWORK_BODY);
 
                 if (networkBodyBase != null)
@@ -408,7 +404,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                     string apiName = GraphicCanvasData.FindBlockNameByUUID(activeShape.NetworkID, activeShape.ID);
                     // Markdown help is shown only when the version-information tool exists. The
                     // library manual lookup below still runs whether or not it does.
-                    if (OnIsToolExisted(PelreLin.DIAStudio.Programming.Utility.Pattern.LDToolPattern.VERSION_INFORMATION))
+                    if (OnIsToolExisted(PelreLin.DranoVel.Programming.Utility.Pattern.LDToolPattern.VERSION_INFORMATION))
                     {
                         ShowMarkdownHelp(apiName);
                     }
@@ -764,7 +760,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                         var temp = target?.GetData(ClipboardType.Network.ToString()) as Stream;
                         if (temp != null)
                         {
-                            var data = XElement.Load(temp).Attribute(PelreLin.DIAStudio.Programming.Utility.Xml.PLCopenXMLTag.Type).Value;
+                            var data = XElement.Load(temp).Attribute(PelreLin.DranoVel.Programming.Utility.Xml.PLCopenXMLTag.Type).Value;
                             if (data == nameof(ClipboardType.Network))
                             {
                                 clipboardItem = ClipboardType.Network;
@@ -820,7 +816,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                         //檢查函數是否為PULSE類 (POU為FB時不能貼入)
                         if (this.OnGetPOUTypeEvent?.Invoke() == PouType.FunctionBlock &&
                             IsPulseApiExisted(element) &&
-                            !OnIsToolExisted(PelreLin.DIAStudio.Programming.Utility.Pattern.LDToolPattern.ALLOW_ADD_PULSE_API_IN_FB))
+                            !OnIsToolExisted(PelreLin.DranoVel.Programming.Utility.Pattern.LDToolPattern.ALLOW_ADD_PULSE_API_IN_FB))
                         {
                             errorMsg = UIFrameworkManager.LanguageManager.GetString("PRG_DONT_ALLOW_ADD_PULSE_API_IN_FB");
                             validity = false;
@@ -838,7 +834,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
 
         private bool IsPulseApiExisted(XElement element)
         {
-            foreach(var api in PelreLin.DIAStudio.Programming.Library.Api.ApiCategoryManager.Instance.GetPulseApiList())
+            foreach(var api in PelreLin.DranoVel.Programming.Library.Api.ApiCategoryManager.Instance.GetPulseApiList())
             {
                 try
                 {

@@ -1,21 +1,20 @@
-using PelreLin.DIAStudio.Programming.GraphicLangModel;
-using PelreLin.DIAStudio.Programming.GraphicLangModel.Inetrface;
-using PelreLin.DIAStudio.Programming.GraphicLangModel.Modules.NetworkContinuousPaste;
-using PelreLin.DIAStudio.Programming.LadderEditor;
-using PelreLin.DIAStudio.Programming.LadderEditor.Interface;
-using PelreLin.DIAStudio.Programming.Model;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.IspProject;
-using PelreLin.DIAStudio.Programming.UI.Utility.View.NetworkContinuousPaste;
-using PelreLin.DIAStudio.Programming.Utility.GraphicDefition;
-using PelreLin.DIAStudio.Programming.Utility.Pattern;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.Undo.UndoableAction;
+using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.GraphicLangModel.Inetrface;
+using PelreLin.DranoVel.Programming.GraphicLangModel.Modules.NetworkContinuousPaste;
+using PelreLin.DranoVel.Programming.LadderEditor;
+using PelreLin.DranoVel.Programming.LadderEditor.Interface;
+using PelreLin.DranoVel.Programming.Model;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.IspProject;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.Programming.Utility.Pattern;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.Undo.UndoableAction;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,7 +24,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
     public partial class LadderCanvasVM : Canvas, IGraphicLangAddressUsages, IDisposable, IGraphicEventObject, ICommandRerouter, ICommonEdit, IFindReplace
     {
@@ -437,7 +436,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
 
             foreach (var element in networkElements)
             {
-                var network = new PelreLin.DIAStudio.Programming.Model.NetworkCanvasData(Utilities.GetUUID(), GraphicCanvasData.GraphicalSize.Width, GraphicCanvasData)
+                var network = new PelreLin.DranoVel.Programming.Model.NetworkCanvasData(Utilities.GetUUID(), GraphicCanvasData.GraphicalSize.Width, GraphicCanvasData)
                 {
                     IsLoad = true
                 };
@@ -481,7 +480,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
         private PopupWindowView GetNetworkContinuousPastePopupView(NetworkContinuousPasteView view)
         {
             PopupWindowView popupView = new PopupWindowView();
-            popupView.Title = DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_NetworkContinuousPaste_Title");
+            popupView.Title = DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_NetworkContinuousPaste_Title");
             popupView.WindowStyle = WindowStyle.ToolWindow;
             popupView.Owner = Application.Current.MainWindow;
             popupView.WindowStartupLocation = WindowStartupLocation.CenterOwner;
@@ -501,7 +500,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                 NetworkContinuousPasteOffsetVM offsetVM = new NetworkContinuousPasteOffsetVM(manager);
                 NetworkContinuousPasteOffsetView offsetView = new NetworkContinuousPasteOffsetView(offsetVM);
                 PopupWindowView popupOffsetView = new PopupWindowView();
-                popupOffsetView.Title = DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_NetworkContinuousPaste_Offset_Title");
+                popupOffsetView.Title = DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_NetworkContinuousPaste_Offset_Title");
                 popupOffsetView.WindowStyle = WindowStyle.ToolWindow;
                 // The offset dialog is owned by the continuous paste dialog, so it stays on top of
                 // it and is centred over it.

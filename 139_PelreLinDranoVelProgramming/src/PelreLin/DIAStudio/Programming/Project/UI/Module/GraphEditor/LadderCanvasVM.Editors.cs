@@ -4,24 +4,22 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using PelreLin.DIAStudio.Programming.GraphicLangModel;
-using PelreLin.DIAStudio.Programming.LadderEditor;
-using PelreLin.DIAStudio.Programming.Model;
-using PelreLin.DIAStudio.Programming.Model.Options;
-using PelreLin.DIAStudio.Programming.Model.Settings;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.Option;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.GraphicDefition;
-using PelreLin.DIAStudio.Programming.Utility.Pattern;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.LadderEditor;
+using PelreLin.DranoVel.Programming.Model;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.Option;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.Programming.Utility.Pattern;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using Caliburn.Micro;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
     public partial class LadderCanvasVM : Canvas, IGraphicLangAddressUsages, IDisposable, IGraphicEventObject, ICommandRerouter, ICommonEdit, IFindReplace
     {
@@ -75,7 +73,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             HideActiveAreaSelection();
         }
 
-        public bool OnCoil(string value = "", HIT_TYPE hitType = HIT_TYPE.kNone, bool isReadOnly = false, long targetBlockID = 0)
+        public bool OnCoil(string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, bool isReadOnly = false, long targetBlockID = 0)
         {
             Keyboard.Focus(this);
             // Coils cannot go into a transition handler at all, whatever the hit position, so this
@@ -116,7 +114,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             (GraphicCanvasData.FindNetworkByIndex(GraphicCanvasData.CurrentNetworkIndex) as NetworkCanvasData).InitTransitionOutput();
         }
 
-        public void OnTransitionOutput(string value = "", HIT_TYPE hitType = HIT_TYPE.kNone, bool isReadOnly = false)
+        public void OnTransitionOutput(string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, bool isReadOnly = false)
         {
             Keyboard.Focus(this);
             // No transition checks here: this is the path that creates the transition output
@@ -126,7 +124,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             HideActiveAreaSelection();
         }
 
-        public bool OnCoilSet(string value = "", HIT_TYPE hitType = HIT_TYPE.kNone, long targetBlockID = 0)
+        public bool OnCoilSet(string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             Keyboard.Focus(this);
 
@@ -148,7 +146,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             return ret;
         }
 
-        public bool OnCoilReset(string value = "", HIT_TYPE hitType = HIT_TYPE.kNone, long targetBlockID = 0)
+        public bool OnCoilReset(string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             Keyboard.Focus(this);
 
@@ -168,7 +166,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             return ret;
         }
 
-        public void OnCoilNot(string value = "", HIT_TYPE hitType = HIT_TYPE.kNone, long targetBlockID = 0)
+        public void OnCoilNot(string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             Keyboard.Focus(this);
 
@@ -225,7 +223,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             HideActiveAreaSelection();
         }
 
-        public bool OnJump(string value = "", HIT_TYPE hitType = HIT_TYPE.kNone, long targetBlockID = 0)
+        public bool OnJump(string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             Keyboard.Focus(this);
 
@@ -423,7 +421,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             HideActiveAreaSelection();
         }
 
-        public void OnTriggerR(string value = "", HIT_TYPE hitType = HIT_TYPE.kNone, long targetBlockID = 0)
+        public void OnTriggerR(string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             Keyboard.Focus(this);
 
@@ -442,7 +440,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             HideActiveAreaSelection();
         }
 
-        public void OnTriggerF(string value = "", HIT_TYPE hitType = HIT_TYPE.kNone, long targetBlockID = 0)
+        public void OnTriggerF(string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             Keyboard.Focus(this);
 
@@ -461,7 +459,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             HideActiveAreaSelection();
         }
 
-        public void OnTriggerNot(string value = "", HIT_TYPE hitType = HIT_TYPE.kNone, long targetBlockID = 0)
+        public void OnTriggerNot(string value = "", HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             Keyboard.Focus(this);
 

@@ -9,34 +9,24 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Communication.MonitorAdaptor;
-using PelreLin.DIAStudio.Programming.GraphicLangModel;
-using PelreLin.DIAStudio.Programming.LadderEditor.Interface;
-using PelreLin.DIAStudio.Programming.LadderEditor.ViewModel;
-using PelreLin.DIAStudio.Programming.LadderEditor.ViewModel.Translator;
-using PelreLin.DIAStudio.Programming.Model;
-using PelreLin.DIAStudio.Programming.Model.TypeConversion;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Conversion;
-using PelreLin.DIAStudio.Programming.Utility.NetworkPropertyRowSetting;
-using PelreLin.DIAStudio.Programming.Utility.Option;
-using PelreLin.DIAStudio.Programming.Utility.Pattern;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
-using PelreLin.DIAStudio.Tag.Cast;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Document;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
-using PelreLin.DIAStudio.UIFramework.Windows;
+using PelreLin.DranoVel.Communication.MonitorAdaptor;
+using PelreLin.DranoVel.Programming.GraphicLangModel;
+using PelreLin.DranoVel.Programming.LadderEditor.Interface;
+using PelreLin.DranoVel.Programming.Model;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Programming.Utility.Option;
+using PelreLin.DranoVel.Programming.Utility.Pattern;
+using PelreLin.DranoVel.Programming.Utility.Xml;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.Programming.UI.Utility;
-using PelreLin.DIAStudio.Programming.Utility.HightLight;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
-using PelreLin.DIAStudio.Communication.MonitorAdaptor.DataTracer;
-using PelreLin.DIAStudio.Communication.MonitorAdaptor.Spy;
+using PelreLin.DranoVel.Programming.UI.Utility;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
     public partial class LadderCanvasVM : Canvas, IGraphicLangAddressUsages, IDisposable, IGraphicEventObject, ICommandRerouter, ICommonEdit, IFindReplace
     {
@@ -58,7 +48,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                 var findReferenceCommand = new CommandViewModel((string)"FindAllReference", findReferenceCmd, null)
                 {
                     Key = "PRG_FindReference",
-                    Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Programming/PRG_CrossReference.ico")),
+                    Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_CrossReference.ico")),
                     IsEnabled = isEnable
                 };
                 operationsMenu?.Add(findReferenceCommand);
@@ -77,7 +67,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                 var addVarToMonitorTableCommand = new CommandViewModel((string)"Add To Monitor Table", addVarToMonitorTableCmd, null)
                 {
                     Key = "PRG_AddWatchToMonitorTable",
-                    Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Commission/Monitor/CMS_MonitorTable.ico")),
+                    Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Commission/Monitor/CMS_MonitorTable.ico")),
                     IsEnabled = isEnable
                 };
 
@@ -85,7 +75,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                 var addVarToDataTracerCommand = new CommandViewModel((string)"Add To Data Tracer", addVarToDataTracerCmd, null)
                 {
                     Key = "PRG_AddWatchToOscilloscopse",
-                    Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Commission/CMS_Osciliscope.ico")),
+                    Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Commission/CMS_Osciliscope.ico")),
                     IsEnabled = isEnable
                 };
 
@@ -93,7 +83,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                 var addVarToDataLoggerCommand = new CommandViewModel((string)"Add To Data Logger", addVarToDataLoggerCmd, null)
                 {
                     Key = "PRG_AddWatchToDataLogger",
-                    Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Commission/CMS_Osciliscope.ico")),
+                    Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Commission/CMS_Osciliscope.ico")),
                     IsEnabled = isEnable
                 };
 
@@ -148,14 +138,14 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                     var pasteRightCommand      = new CommandViewModel("PasteRight", pasteRightCmd, null)
                     {
                         Key = "BOP_Paste_Right",
-                        Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Platform/BOP_Paste_Right.ico")),
+                        Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Paste_Right.ico")),
                         IsEnabled = CanPasteRight()
                     };
                     var pasteBottomCmd          = DelegateCommandFactory.Create(() => PasteBlockToBottom());
                     var pasteBottomCommand      = new CommandViewModel("PasteBottom", pasteBottomCmd, null)
                     {
                         Key = "BOP_Paste_Bottom",
-                        Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Platform/BOP_Paste_Bottom.ico")),
+                        Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Paste_Bottom.ico")),
                         IsEnabled = CanPasteDown()
                     };
 
@@ -264,7 +254,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                     if (clpImgObj.GetData(ClipboardType.Global.ToString()) is System.IO.Stream stream) {
                         XElement element = XElement.Load(stream as System.IO.Stream);
                         bool isOutlinkBlockExisted = IsOutlinkBlockExisted(element);
-                        var   hitType       = GraphicDefition.HIT_TYPE.NONE;
+                        var   hitType       = GraphicDefition.HIT_TYPE.HT_NONE;
                         var   objectId      = ActiveShape.ID;
                         // The result of this lookup is not used by the decision below.
                         FindCurrentBlockInfo(ref objectId, ref hitType);
@@ -367,7 +357,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             ICommandModel bmCommandVM = new CommandViewModel("Bookmark", bmCommandVMList)
             {
                 Key     = "BOP_Bookmark",
-                Glyph   = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Platform/BOP_Tab.ico")),
+                Glyph   = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Tab.ico")),
             };
 
             operationsMenu?.Add(bmCommandVM);
@@ -394,7 +384,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
             // hit. The switch below therefore branches on the type, not on any format the user
             // picked earlier. Sizes other than BIT16, BIT32 and BIT64 add nothing, so the menu
             // stays empty.
-            renderObj.DispSize = PelreLin.DIAStudio.Tag.Type.TypePattern.GetDefaultDisplaySize(renderObj?.DataType, renderObj?.Address);
+            renderObj.DispSize = PelreLin.DranoVel.Tag.Type.TypePattern.GetDefaultDisplaySize(renderObj?.DataType, renderObj?.Address);
             switch (renderObj.DispSize)
             {
                 case DisplayBit.BIT16:
@@ -438,7 +428,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                         {
                             Key = "PRG_SET_ON",
                             IsEnabled = true,
-                            Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Platform/BOP_NewDevice.ico")),
+                            Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_NewDevice.ico")),
                             KeyGesture = new KeyGesture(Key.None ,ModifierKeys.None, (string)"               Alt++")
                         };
                         var stateOffCmd = DelegateCommandFactory.Create(() => OnBooleanStateChangedEvent?.Invoke(sender, false));
@@ -446,7 +436,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                         {
                             Key = "PRG_SET_OFF",
                             IsEnabled = true,
-                            Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DIAStudio.PI;component/Resources/Images/Platform/BOP_NewDevice.ico")),
+                            Glyph = new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_NewDevice.ico")),
                             KeyGesture = new KeyGesture(Key.None, ModifierKeys.None, (string)"               Alt+-")
                         };
                         operationsContextMenu.Add(stateOnCommand);
@@ -466,7 +456,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
 
                     // Booleans get force and trigger entries. Every other 32- or 64-bit value gets
                     // the display-format submenu instead.
-                    if ((bitObj.DataType != null && bitObj.DataType.ToString() == PelreLin.DIAStudio.Tag.Type.TypePattern.typeBoolean.ToString())) {
+                    if ((bitObj.DataType != null && bitObj.DataType.ToString() == PelreLin.DranoVel.Tag.Type.TypePattern.typeBoolean.ToString())) {
                         if (OnIsToolExisted(LDToolPattern.Setting)) {
                             if (OnCanAddressBeForceOnAndOffEvent?.Invoke(bitObj.Address) ?? false) {
                                 operationsContextMenu.Add(this.GetForceLockSettingContextMenu(sender, false));

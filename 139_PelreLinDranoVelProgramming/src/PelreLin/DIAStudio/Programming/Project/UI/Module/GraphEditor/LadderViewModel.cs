@@ -5,26 +5,26 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Communication.MonitorAdaptor;
-using PelreLin.DIAStudio.Programming.Library.LibraryManager;
-using PelreLin.DIAStudio.Programming.Library.ToolboxManager;
-using PelreLin.DIAStudio.Programming.Model;
-using PelreLin.DIAStudio.Programming.Project.BaseReader;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.IspProject;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.Layout;
-using PelreLin.DIAStudio.Programming.UI.Utility.Module;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Programming.Utility.GraphicDefition;
-using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
-using PelreLin.DIAStudio.UIFramework.Modules.ToolBox;
-using PelreLin.DIAStudio.Undo.UndoableAction;
-using PelreLin.DIAStudio.VariableTable;
+using PelreLin.DranoVel.Communication.MonitorAdaptor;
+using PelreLin.DranoVel.Programming.Library.LibraryManager;
+using PelreLin.DranoVel.Programming.Library.ToolboxManager;
+using PelreLin.DranoVel.Programming.Model;
+using PelreLin.DranoVel.Programming.Project.BaseReader;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.IspProject;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.Programming.UI.Utility.Module;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
+using PelreLin.DranoVel.Undo.UndoableAction;
+using PelreLin.DranoVel.VariableTable;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
     public partial class LadderViewModel : DeviceDocumentPanelViewModel, IToolBoxFunction, IShowToolBox, ILibraryFunction, IDisposable, IPouEditor, IVarEditor, IPreCheck, ICommandRerouter, IBookmarkBase,
        IFindReplace, IBatchReplaceRegister, IFindAllReference, IObserver, ISetRegisterable, IDebugable, IGraphicLangAddressUsages,
@@ -365,7 +365,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                     // After Run, the debugger continues to the next breakpoint only when
                     // breakpoints exist in several networks and this location is not itself a hit
                     // breakpoint.
-                    if (ldCanvasVM.LastDebugOperation == PelreLin.DIAStudio.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_RUN)
+                    if (ldCanvasVM.LastDebugOperation == PelreLin.DranoVel.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_RUN)
                     {
                         if (ldCanvasVM.IsExistMultipleNetworksBreakPoints())
                         {
@@ -376,7 +376,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                             }
                         }
                     }
-                    else if (ldCanvasVM.LastDebugOperation == PelreLin.DIAStudio.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_STEP_OVER)
+                    else if (ldCanvasVM.LastDebugOperation == PelreLin.DranoVel.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_STEP_OVER)
                     {
                         // After Step Over, another step is issued only when multiple network
                         // blocks exist.
@@ -394,14 +394,14 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                     if (prevDebugLocation != null && prevDebugLocation.SubLocation != Guid.Empty && location.SubLocation == Guid.Empty)
                     {
                         //从Fb中的network跳到主interface中的network
-                        if (ldCanvasVM.LastDebugOperation == PelreLin.DIAStudio.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_RUN)
+                        if (ldCanvasVM.LastDebugOperation == PelreLin.DranoVel.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_RUN)
                         {
                             if (ldCanvasVM.IsExistMultipleNetworksBreakPoints())
                             {
                                 ldEditVM.LdDebugFunction.OnDebugNextBreakpoint();
                             }
                         }
-                        else if (ldCanvasVM.LastDebugOperation == PelreLin.DIAStudio.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_STEP_OVER)
+                        else if (ldCanvasVM.LastDebugOperation == PelreLin.DranoVel.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_STEP_OVER)
                         {
                             if (ldCanvasVM.IsExistMultipleNetworksBlocks())
                             {
@@ -415,7 +415,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
                         // breakpoint is hit here and the adaptor's current action is still Run.
                         if (prevDebugLocation != null && prevDebugLocation.SourceName != location.SourceName &&
                             !CheckBreakPointisHit(location, ldEditVM.LdDebugFunction, ldCanvasVM) &&
-                            ldCanvasVM.DebugAdaptor.CurrentAction == PelreLin.DIAStudio.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_RUN)
+                            ldCanvasVM.DebugAdaptor.CurrentAction == PelreLin.DranoVel.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_RUN)
                         {
                             //从Fb1中的network跳到Fb2中的network，需要执行Run，这里检测下，执行Run操作
                             ldEditVM.LdDebugFunction.OnDebugNextBreakpoint();
@@ -426,8 +426,8 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.GraphEditor
 
             // The location is recorded only after Run or Step Over, whether or not an automatic
             // resume was issued above.
-            if (ldCanvasVM.LastDebugOperation == PelreLin.DIAStudio.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_RUN ||
-               ldCanvasVM.LastDebugOperation == PelreLin.DIAStudio.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_STEP_OVER)
+            if (ldCanvasVM.LastDebugOperation == PelreLin.DranoVel.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_RUN ||
+               ldCanvasVM.LastDebugOperation == PelreLin.DranoVel.Communication.MonitorAdaptor.DebugAdaptor.DEBUG_OPERATION.DEBUG_STEP_OVER)
             {
                 RecordProgrammingLocation(location.SourceName, location.MainLocation, location.SubLocation);
             }

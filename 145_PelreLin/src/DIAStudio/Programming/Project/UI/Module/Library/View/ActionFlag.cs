@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library.View
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
 {
     /// <summary>
     /// Selects how a library object selection is handled, including redirection.

@@ -3,8 +3,9 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library.View
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
 {
+    using Type = System.Type;
     public class InvertBoolToVisibilityConverter : IValueConverter
     {
         /// <summary>

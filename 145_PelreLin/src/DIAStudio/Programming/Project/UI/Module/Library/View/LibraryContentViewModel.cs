@@ -1,22 +1,22 @@
-using PelreLin.DIAStudio.Programming.Checker.Dut;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Base;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Interface;
-using PelreLin.DIAStudio.Programming.Project.Library;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
-using PelreLin.DIAStudio.Programming.Project.UI.Util;
-using PelreLin.DIAStudio.Programming.UI.Utility.Function;
-using PelreLin.DIAStudio.Programming.UI.Utility.Layout;
-using PelreLin.DIAStudio.Programming.UI.Utility.View;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Programming.Checker.Dut;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
+using PelreLin.DranoVel.Programming.Project.Library;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
+using PelreLin.DranoVel.Programming.UI.Utility.Function;
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.Programming.UI.Utility.View;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Type;
 using System;
 using System.IO;
 using System.Linq;
 using System.Collections.ObjectModel;
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library.View
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
 {
-    using Library = PelreLin.DIAStudio.Programming.LibraryDeveloper.Base.Library;
+    using DataType = PelreLin.DranoVel.Tag.DataType;
+    using Library = PelreLin.DranoVel.Programming.LibraryDeveloper.Base.Library;
 
     /// <summary>
     /// LibraryContentView 的互動邏輯
@@ -196,21 +196,21 @@ private DutBuilder dutBuilder;
             string rtrnType = "";
             switch (pou.PouType)
             {
-                case PouType.FunctionBlock:
-                    strPouType = MarkdownUtil.PouType.FB;
+                case PouType.FUNCTION_BLOCK:
+                    strPouType = MarkdownUtil.PouType.FUNCTION_BLOCK;
                     break;
 
-                case PouType.Function:
-                    strPouType = MarkdownUtil.PouType.FUNC;
+                case PouType.FUNCTION:
+                    strPouType = MarkdownUtil.PouType.FUNCTION;
                     rtrnType = (pou.ReturnType == null ? "None" : pou.ReturnType.ToString());
                     break;
 
-                case PouType.Program:
+                case PouType.PROGRAM:
                     strPouType = MarkdownUtil.PouType.PROGRAM;
                     break;
 
-                case PouType.Method:
-                    strPouType = MarkdownUtil.PouType.POUMETHOD;
+                case PouType.METHOD:
+                    strPouType = MarkdownUtil.PouType.METHOD;
                     rtrnType = (pou.ReturnType == null ? "None" : pou.ReturnType.ToString());
                     break;
 

@@ -1,11 +1,11 @@
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Interface;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
+using PelreLin.DranoVel.UIFramework;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library.View
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
 {
     /// <summary>
     /// LibraryList.xaml 的互動邏輯

@@ -3,18 +3,17 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 
-using PelreLin.DIAStudio.UIFramework.Mvvm;
-using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.Core.Base.Utility;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Base;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.Programming.UI.Utility.View;
-using PelreLin.DIAStudio.Programming.UI.Utility.Layout;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.Programming.UI.Utility.View;
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.UIFramework;
 
 
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library.View
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
 {
     public class LibraryProjectInfoViewModel : DeviceDocumentPanelViewModel, ICommandRerouter
     {
@@ -205,7 +204,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library.View
         }
         #endregion
 
-        public LibraryProjectInfoViewModel(PelreLin.DIAStudio.Programming.LibraryDeveloper.Base.Library library, Func<string, bool> isValideObjectName, bool isSupportNameSpace)
+        public LibraryProjectInfoViewModel(PelreLin.DranoVel.Programming.LibraryDeveloper.Base.Library library, Func<string, bool> isValideObjectName, bool isSupportNameSpace)
         {
             this.library = library;
             IsValideObjectName = isValideObjectName;

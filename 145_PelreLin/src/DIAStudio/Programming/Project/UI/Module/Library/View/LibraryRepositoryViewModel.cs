@@ -1,12 +1,12 @@
-using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Programming.Library.Function;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Base;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Interface;
-using PelreLin.DIAStudio.Programming.Project.Library;
-using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.Programming.Library.Function;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
+using PelreLin.DranoVel.Programming.Project.Library;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -14,9 +14,13 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library.View
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
 {
+    using File = PelreLin.DranoVel.IO.File;
+    using Directory = System.IO.Directory;
+    using Library = PelreLin.DranoVel.Programming.LibraryDeveloper.Base.Library;
     /// <summary>
     /// 函数库资料夹预览的 ViewModel
     /// </summary>
@@ -311,9 +315,9 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library.View
                 else
                 {
                     if (lib == null)
-                        MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("BOP_MSG_PROJECT_FILE_FORMAT_IS_WRONG") + "\n (" + UIFrameworkManager.LanguageManager.GetString("PRG_LIB_CAN_NOT_BE_INSTALLED") + ").", UIFrameworkManager.LanguageManager.GetString("EPT_INFO"), null, MessageBoxButton.OK, MessageBoxImage.Hand, ButtonType.DefaultOk);
+                        MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("BOP_MSG_PROJECT_FILE_FORMAT_IS_WRONG") + "\n (" + UIFrameworkManager.LanguageManager.GetString("PRG_LIB_CAN_NOT_BE_INSTALLED") + ").", UIFrameworkManager.LanguageManager.GetString("EPT_INFO"), null, MessageBoxButton.OK, MessageBoxImage.Hand, ButtonType.OK);
                     else
-                        MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_LIB_THE_SPECIFIED_LIB_IS_NOT_MANAGED") + "\n" + lib.Name + " " + UIFrameworkManager.LanguageManager.GetString("PRG_LIB_CAN_NOT_BE_INSTALLED") + ".", UIFrameworkManager.LanguageManager.GetString("EPT_INFO"), null, MessageBoxButton.OK, MessageBoxImage.Hand, ButtonType.DefaultOk);
+                        MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_LIB_THE_SPECIFIED_LIB_IS_NOT_MANAGED") + "\n" + lib.Name + " " + UIFrameworkManager.LanguageManager.GetString("PRG_LIB_CAN_NOT_BE_INSTALLED") + ".", UIFrameworkManager.LanguageManager.GetString("EPT_INFO"), null, MessageBoxButton.OK, MessageBoxImage.Hand, ButtonType.OK);
                 }
             }
         }
@@ -364,7 +368,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library.View
         /// </summary>
         private void UnInstallLibrary()
         {
-            if (MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DELETE_SELECTED_ITEM_QUESTION") + "\n" + UIFrameworkManager.LanguageManager.GetString("BOP_DELETECHECK"), UIFrameworkManager.LanguageManager.GetString("EPT_INFO"), "", MessageBoxButton.YesNo, MessageBoxImage.Asterisk, ButtonType.DefaultNo) == MessageBoxResult.Yes)
+            if (MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DELETE_SELECTED_ITEM_QUESTION") + "\n" + UIFrameworkManager.LanguageManager.GetString("BOP_DELETECHECK"), UIFrameworkManager.LanguageManager.GetString("EPT_INFO"), "", MessageBoxButton.YesNo, MessageBoxImage.Asterisk, ButtonType.No) == MessageBoxResult.Yes)
             {
                 if (SelectedNode != null)
                 {
@@ -434,7 +438,7 @@ namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library.View
                                 // Tells BribeLor to unload the library. The fields are
                                 // comma-separated, so a comma inside any value shifts the fields
                                 // that follow.
-                                string message = SendMessageAction.UnloadLibrary.ToString() + "," + findLib.Company + "," + findLib.Title + "," + findLib.Version + "," + findLib.Series + "," + string.Empty;
+                                string message = SendMessageAction.NotifyLibraryDisEnable.ToString() + "," + findLib.Company + "," + findLib.Title + "," + findLib.Version + "," + findLib.Series + "," + string.Empty;
                                 LibrarySendMessage.CshapSendMessage((int)RpcActionCode.RpcFunLibraryFMH, message, "BribeLor");
                             }
                         }

@@ -1,4 +1,4 @@
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Base;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -6,8 +6,9 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Data;
 
-namespace PelreLin.DIAStudio.Programming.Project.UI.Module.Library.View
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
 {
+    using Type = System.Type;
     public class TreeCategoryImageSelector : DevExpress.Xpf.Grid.TreeListNodeImageSelector, IValueConverter
     {
         /// <summary>

@@ -5,6 +5,7 @@ using System.Windows.Markup;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
 {
+    using Type = System.Type;
     /// <summary>
     /// Returns true for null, empty or non-string values, and can be used inline as a markup
     /// extension because ProvideValue returns the instance itself.

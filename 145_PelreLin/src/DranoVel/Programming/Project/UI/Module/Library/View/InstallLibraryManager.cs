@@ -6,7 +6,6 @@ using System.IO;
 
 using System.Windows;
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Delta;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Programming.Utility.Function;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -18,12 +17,12 @@ using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
 using System.Xml.Serialization;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using SevenZip;
-using PelreLin.DranoVel.Programming.GraphicLangModel.Serialization;
 using PelreLin.DranoVel.Programming.Library.Function;
 using File = PelreLin.DranoVel.IO.File;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
 {
+    using Directory = System.IO.Directory;
     /// <summary>
     /// 安装库管理
     /// </summary>
@@ -183,7 +182,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
             var content = CryptionService.DecryptXml(OldFullPath);
             if (content == null)
             {
-                MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("COM_E_COMMUNICATION_EXCEPTION_8601"), UIFrameworkManager.LanguageManager.GetString("BOP_Error"), "", MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.CommonButton);
+                MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("COM_E_COMMUNICATION_EXCEPTION_8601"), UIFrameworkManager.LanguageManager.GetString("BOP_Error"), "", MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.Standard);
                 if (bUsedZip)
                 {
                     Directory.Delete(unZipPath, true);
@@ -206,7 +205,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
                 MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_LIB_THE_SPECIFIED_LIB_IS_NOT_MANAGED") + "\n" +
                     information.Title + ", " + information.Version + " (" + information.Company + ") " + UIFrameworkManager.LanguageManager.GetString("PRG_LIB_CAN_NOT_BE_INSTALLED") + ".",
                     UIFrameworkManager.LanguageManager.GetString("EPT_INFO"), null,
-                                MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.CommonButton);
+                                MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.Standard);
                 return false;
             }
 
@@ -227,7 +226,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
                     MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_LIB_THE_SPECIFIED_LIB_IS_NOT_MANAGED") + "\n" +
                         information.Title + ", " + information.Version + " (" + information.Company + ") " + UIFrameworkManager.LanguageManager.GetString("PRG_LIB_CAN_NOT_BE_INSTALLED") + ".",
                         UIFrameworkManager.LanguageManager.GetString("EPT_INFO"), null,
-                                    MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.CommonButton);
+                                    MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.Standard);
                     if (bUsedZip)
                     {
                         Directory.Delete(unZipPath, true);
@@ -252,7 +251,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
                 {               
                     CopyLibrary(OldFullPath, folderName, information, SafeFileName, bUsedZip, unZipPath);
 
-                    string title = SendMessageAction.INSTALL + "," +
+                    string title = SendMessageAction.NotifyLibraryEnable + "," +
                                    information.Company + "," +
                                    information.Title + "," +
                                    information.Version + "," +
@@ -277,7 +276,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
                         string messageText = string.Format("{0}, {1} ({2})", information.Title, information.Version, information.Company);
                         result = MessageBoxService.Show(messageText +" "+ UIFrameworkManager.LanguageManager.GetString("BOP_MSG_ALREADY_EXISTS") + Environment.NewLine + UIFrameworkManager.LanguageManager.GetString("BOP_MSG_REPLACE"),
                             UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null,
-                            MessageBoxButton.OKCancel, MessageBoxImage.Exclamation, ButtonType.MessageButton);
+                            MessageBoxButton.OKCancel, MessageBoxImage.Exclamation, ButtonType.OK);
                     }                   
                     else
                     {
@@ -293,7 +292,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
                         }
                         CopyLibrary(OldFullPath, folderName, information, SafeFileName, bUsedZip, unZipPath);
 
-                        string title = SendMessageAction.UPDATE + "," +
+                        string title = SendMessageAction.NotifyLibraryUpdate + "," +
                         information.Company + "," +
                         information.Title + "," +
                         information.Version + "," +
@@ -317,7 +316,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
                     + UIFrameworkManager.LanguageManager.GetString("PRG_NoSupportLanguage_Suffix") + "\n"
                     + UIFrameworkManager.LanguageManager.GetString("PRG_LIB_CAN_NOT_BE_INSTALLED") + ".",
                     UIFrameworkManager.LanguageManager.GetString("EPT_INFO"), null,
-                    MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.CommonButton);
+                    MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.Standard);
                 if (bUsedZip)
                 {
                     Directory.Delete(unZipPath, true);

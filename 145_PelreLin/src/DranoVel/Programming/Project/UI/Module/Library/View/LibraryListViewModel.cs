@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
 using PelreLin.DranoVel.Programming.Project.Library;
-using PelreLin.DranoVel.Programming.Project.UI.Model;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System;

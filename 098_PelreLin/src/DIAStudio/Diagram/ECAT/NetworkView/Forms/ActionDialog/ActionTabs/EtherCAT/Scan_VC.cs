@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTabs.EtherCAT {
+namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTabs.EtherCAT {
     using System;
     using System.Linq;
     using MoreLinq;
@@ -16,8 +16,8 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionT
     using SolsaVel.ProjectFile.V0008;
     using Obledex.Diagram.Shared.Forms.ActionDialog;
     using Obledex.Diagram.Shared.Forms.ActionDialog.TaskModel;
-    using PelreLin.DIAStudio.Network.EtherCAT;
-    using PelreLin.DIAStudio.Network.EtherCAT.Communication;
+    using PelreLin.DranoVel.Network.EtherCAT;
+    using PelreLin.DranoVel.Network.EtherCAT.Communication;
     using Message = SolsaVel.Language.Message;
 
     public class Scan_VC : ViewControllerBase {
@@ -27,7 +27,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionT
         public Scan_VC(Guid? nodeId, Guid networkId, TaskItem taskItem, ActionDialogDelegates actionDialogDelegates) : base(nodeId, taskItem, actionDialogDelegates) {
             this._networkId = networkId;
             this.AllowSelect = false;
-            this.GroupText = ((Enum)ProtocolType.Ecat).GetDisplayName();
+            this.GroupText = ((Enum)ProtocolType.EtherCAT).GetDisplayName();
             this.ScannedDevices = new BindingListEx<Scan_VM>();
             this.VM_ModelList = this.GetViewModelList();
             this.ActionText = UserInterface.Scan;
@@ -75,7 +75,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionT
 
             // The network is fetched by id each time rather than kept, so later steps see whatever
             // network the delegate currently returns.
-            if (!(this.ActionDelegates.GetNetwork.Invoke(this._networkId) is PelreLin.DIAStudio.Network.EtherCAT.Network ecatNw)) {
+            if (!(this.ActionDelegates.GetNetwork.Invoke(this._networkId) is PelreLin.DranoVel.Network.EtherCAT.Network ecatNw)) {
                 base.Information = SolsaVel.Common.Communication.Language.InternalError;
                 return false;
             }
@@ -198,7 +198,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionT
 
             var originalNetwork = this.ActionDelegates.GetNetwork.Invoke(this._networkId);
 
-            if (!(originalNetwork is PelreLin.DIAStudio.Network.EtherCAT.Network ecatNw)) {
+            if (!(originalNetwork is PelreLin.DranoVel.Network.EtherCAT.Network ecatNw)) {
                 SolsaVel.Common.Logger.Log.Write(SolsaVel.Define.Enum.Level.Error, SolsaVel.Common.Communication.Language.InternalError);
                 return false;
             }
@@ -339,7 +339,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionT
         private bool AddFromScanInfo(Scan_VM connectedScanInfo, Port port, List<NodeInfo_ECAT_DeviceBase> oldSlaves) {
             var network = this.ActionDelegates.GetNetwork.Invoke(this._networkId);
 
-            if (!(network is PelreLin.DIAStudio.Network.EtherCAT.Network ecatNw)) {
+            if (!(network is PelreLin.DranoVel.Network.EtherCAT.Network ecatNw)) {
                 base.Information = SolsaVel.Common.Communication.Language.InternalError;
                 return false;
             }
@@ -405,7 +405,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionT
                 } else {
                     // No matching old slave, so a fresh slave is created from the device id looked
                     // up by vendor, product and revision.
-                    var productCode = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ECAT, esi).ReturnValue;
+                    var productCode = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, esi).ReturnValue;
                     var result = ecatNw.InsertSlave(previousNodeId, productCode, port);
 
                     if (result.Result) {

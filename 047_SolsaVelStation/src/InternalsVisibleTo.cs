@@ -1,0 +1,2 @@
+// The factory (046) sets the stations' project-tree managers, whose setters are internal.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("SolsaVel.ProjectTreeManagerFactory")]

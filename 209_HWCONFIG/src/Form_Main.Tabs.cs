@@ -1,0 +1,43 @@
+using System;
+using System.Windows.Forms;
+using DevExpress.XtraBars.Docking2010.Views;
+using HWCONFIG.Project;
+using Obledex.Diagram.Shared;
+using SolsaVel.Network.Structure;
+
+namespace HWCONFIG
+{
+    internal sealed partial class Form_Main
+    {
+        // The two tab builders that ICreateDocument asks for, made like CreateTagViewTab: the
+        // document's Tag holds the page, so TabbedView1_QueryControl and the diagram manager find it.
+        public BaseDocument CreateNetworkViewTab(NetworkBase networkBase)
+        {
+            return AddDiagramViewDocument(CreateNetworkViewContainer(networkBase));
+        }
+
+        public BaseDocument CreateDeviceViewTab(Guid nodeId)
+        {
+            var mainModuleBase = UserProject.Node.GetNodeOperator(nodeId).GetMainModuleBase();
+            return AddDiagramViewDocument(CreateDeviceViewContainer(mainModuleBase, nodeId));
+        }
+
+        private BaseDocument AddDiagramViewDocument(IDiagramViewContainer container)
+        {
+            var page = (UserControl)container;
+            var view = container.GetDiagramViewBase();
+            page.Text = view.Caption;
+
+            var document = documentManager.View.AddDocument(page);
+            document.Caption = view.Caption;
+            document.Tag = container;
+            RegisterBarButtonStatus(view);
+
+            view.Notify_Redraw += Redraw;
+            view.Notify_SetUiState += SetUiState;
+
+            documentManager.View.Controller.Activate(document);
+            return document;
+        }
+    }
+}

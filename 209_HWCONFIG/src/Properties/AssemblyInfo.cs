@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests start the program's own form and project classes.
+[assembly: InternalsVisibleTo("HardwareConfig.Tests")]

@@ -1,0 +1,120 @@
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Linq;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.UI.Option;
+using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.Undo;
+
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
+{
+    /// <summary>
+    /// A task of the task manager tree, with a view model for each POU instance the task runs.
+    /// </summary>
+    public class IecTaskViewModel : ViewModelBase
+    {
+        private UndoableActionManager undoActionManager;
+
+        public IecTaskViewModel(IecTask iecTask, ITaskOptionManager taskOptionManager)
+        {
+            IecTask = iecTask;
+            TaskOptionManager = taskOptionManager;
+            POUInstanceViewModels = new ObservableCollection<PouInstanceViewModel>(
+                iecTask.POUInstances.Select(p => new PouInstanceViewModel(p, this)));
+            iecTask.POUInstances.CollectionChanged += POUInstancesChanged;
+        }
+
+        /// <summary>
+        /// Copy of a task (paste): the task and its POU instances are copied.
+        /// </summary>
+        public IecTaskViewModel(IecTaskViewModel copy) : this(new IecTask(copy.IecTask), copy.TaskOptionManager)
+        {
+            ItemData = copy.ItemData;
+            UndoActionManager = copy.UndoActionManager;
+        }
+
+        public IecTask IecTask { get; }
+
+        public ITaskOptionManager TaskOptionManager { get; }
+
+        public ObservableCollection<PouInstanceViewModel> POUInstanceViewModels { get; }
+
+        public ItemViewModel ItemData { get; set; }
+
+        public virtual string Name
+        {
+            get => IecTask.Name;
+            set { IecTask.Name = value; RaisePropertyChanged(nameof(Name)); }
+        }
+
+        public TaskMode Type => IecTask.Type;
+
+        public bool? Active
+        {
+            get => IecTask.Active;
+            set { IecTask.Active = value; RaisePropertyChanged(nameof(Active)); }
+        }
+
+        public string Comment
+        {
+            get => IecTask.Comment;
+            set { IecTask.Comment = value; RaisePropertyChanged(nameof(Comment)); }
+        }
+
+        public string Priority
+        {
+            get => IecTask.Priority;
+            set { IecTask.Priority = value; RaisePropertyChanged(nameof(Priority)); }
+        }
+
+        public TaskEvent TaskEvent
+        {
+            get => IecTask.TaskEvent;
+            set { IecTask.TaskEvent = value; RaisePropertyChanged(nameof(TaskEvent)); }
+        }
+
+        public UndoableActionManager UndoActionManager
+        {
+            get => undoActionManager;
+            set
+            {
+                undoActionManager = value;
+                foreach (var pou in POUInstanceViewModels)
+                    pou.UndoActionManager = value;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the instance view models in step with the task's POU instances.
+        /// </summary>
+        private void POUInstancesChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.Action == NotifyCollectionChangedAction.Move)
+            {
+                POUInstanceViewModels.Move(e.OldStartingIndex, e.NewStartingIndex);
+                return;
+            }
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+                POUInstanceViewModels.Clear();
+            if (e.OldItems != null)
+                foreach (PouInstance old in e.OldItems)
+                {
+                    var vm = POUInstanceViewModels.FirstOrDefault(p => p.PouInstance == old);
+                    if (vm != null)
+                        POUInstanceViewModels.Remove(vm);
+                }
+            if (e.NewItems != null)
+            {
+                int index = e.NewStartingIndex;
+                foreach (PouInstance added in e.NewItems)
+                {
+                    var vm = new PouInstanceViewModel(added, this) { UndoActionManager = undoActionManager };
+                    if (index >= 0 && index <= POUInstanceViewModels.Count)
+                        POUInstanceViewModels.Insert(index++, vm);
+                    else
+                        POUInstanceViewModels.Add(vm);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Windows.Controls;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.UI.Utility.Error;
+using PelreLin.DranoVel.Programming.UI.Utility.Function;
+using PelreLin.DranoVel.Programming.UI.Utility.Layout;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Programming.Utility.Error;
+using PelreLin.DranoVel.UIFramework;
+
+namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
+{
+    /// <summary>
+    /// Opens the C-language resources of the project in the C editor, one editor per resource.
+    /// </summary>
+    public class CResourceViewManager : IErrorMessageHandler
+    {
+        private readonly ProgrammingProjectFunction programmingFunction;
+        private readonly ViewCacheSystem viewCache = new ViewCacheSystem();
+        private Func<Guid, object> getNodeLayerName;
+
+        public CResourceViewManager(ProgrammingProjectFunction programmingFunction)
+        {
+            this.programmingFunction = programmingFunction;
+        }
+
+        public Func<Guid, object> GetNodeLayerName { set { getNodeLayerName = value; } }
+
+        public void OnCResourceEditor(POU resource)
+        {
+            var view = GetEditor(resource);
+            UIFrameworkManager.LayoutManager.AddDocumentPanel(view, true);
+        }
+
+        public void OpenEditorAtProgramLocation(ProgramLocation location)
+        {
+            POU resource = null;
+            if (programmingFunction.ProgrammingProject?.CLangResourceManager?.TryGetCResourceByName(location.SourceName, out resource) != true)
+                return;
+            location.IsSuccess = UIFrameworkManager.LayoutManager.AddDocumentPanel(GetEditor(resource), true);
+        }
+
+        public void HandleErrorMessage(ErrorMessage error)
+        {
+            OpenEditorAtProgramLocation(new ProgramLocation { SourceName = error.Source });
+        }
+
+        public void CloseAllView()
+        {
+            viewCache.ClearCache();
+        }
+
+        private UserControl GetEditor(POU resource)
+        {
+            if (viewCache.CheckIsInCache(resource.GlobalId, out UserControl view))
+                return view;
+            view = programmingFunction.PouViewManager.GetCView(resource);
+            if (view.DataContext is DeviceDocumentPanelViewModel vm)
+            {
+                vm.GetToolTip = () => getNodeLayerName?.Invoke(resource.GlobalId);
+                vm.Closed += (s, e) => viewCache.RemoveFromCache(resource.GlobalId);
+            }
+            viewCache.AddIntoCache(resource.GlobalId, view);
+            return view;
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using System.Linq;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.Type;
+using Xunit;
+
+namespace Programming.Tests
+{
+    /// <summary>
+    /// Issue 11 job 1 through the project model that the programming tree's commands call (145 does
+    /// not build yet): "Add POU" ends in NewProgramViewModel.OnAddPOU, which adds the new POU to the
+    /// PouManager; the default name comes from GetVaildNameWithoutDuplicate; "Delete" removes it again.
+    /// </summary>
+    public class ProjectTreeModelTests
+    {
+        public ProjectTreeModelTests()
+        {
+            // The ladder work sheet draws its first network with the framework's texts.
+            var languageManager = new PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager();
+            languageManager.AddResource(new NoTexts());
+            PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager = languageManager;
+        }
+
+        private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
+        {
+            public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
+            public string BaseName => "Common";
+            public string GetString(string name) => null;
+        }
+
+        [Fact]
+        public void ProgramFunctionBlockAndFunctionAreAddedWithGlobalAndLocalVariables()
+        {
+            var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), null, new InterfaceManager(), null, null);
+
+            var fbLocals = new LocalVarWorkSheet();
+            fbLocals.AddVariable(new Variable("Count", new ElementaryType(ElementaryDataType.INT), VarScope.VAR));
+            project.PouManager.AddPou(new POU("Main", PouType.PROGRAM, new Body(new LDWorkSheet()), new PouInterface(new LocalVarWorkSheet())));
+            project.PouManager.AddPou(new POU("Counter", PouType.FUNCTION_BLOCK, new Body(new STWorkSheet()), new PouInterface(fbLocals)));
+            project.PouManager.AddPou(new POU("Scale", PouType.FUNCTION, new Body(new ILWorkSheet()), new PouInterface(new LocalVarWorkSheet())));
+
+            project.GlobalVarManager.InitialGlobalVariableWorkSheet("GlobalVariable", GlobalVarSheetType.Default);
+            project.GlobalVarManager.GlobalVarWorkSheetList.Single().AddVariable(new Variable("Start", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_GLOBAL));
+
+            Assert.Equal(ProgrammingLanguage.LD, project.PouManager.GetProgramPouList().Single().CodeLanguage);
+            Assert.Equal(ProgrammingLanguage.ST, project.PouManager.GetFbPouList().Single().CodeLanguage);
+            Assert.Equal(ProgrammingLanguage.IL, project.PouManager.GetFunctionPouList().Single().CodeLanguage);
+            Assert.Equal("Count", project.PouManager.GetFbPouList().Single().PouInterface.GetVarWorkSheet().VariableWorkSheet.Single().Name);
+            Assert.True(project.GlobalVarManager.TryGetVariableByName("Start", out _));
+
+            // A POU or table name is taken; the tree's default name gets the first free suffix.
+            Assert.True(project.CheckIsObjectNameDuplicated("Counter"));
+            Assert.True(project.CheckIsObjectNameDuplicated("GlobalVariable"));
+            project.PouManager.AddPou(new POU("FB_1", PouType.FUNCTION_BLOCK, new Body(new STWorkSheet()), new PouInterface(new LocalVarWorkSheet())));
+            Assert.Equal("FB_2", project.GetVaildNameWithoutDuplicate("FB"));
+
+            // Delete on a POU node removes it from its list and frees the name.
+            project.PouManager.GetFbPouList().Remove(project.PouManager.GetFbPouList().First(p => p.Name == "Counter"));
+            Assert.False(project.CheckIsObjectNameDuplicated("Counter"));
+        }
+    }
+}
