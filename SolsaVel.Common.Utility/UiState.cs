@@ -50,5 +50,12 @@ namespace SolsaVel.Common.Utility
         WaitUserCreateProject,
         Up,
         NoOpenDevice,
+        // States that the EtherCAT network view of the main application (098) names.
+        Enabled,
+        Disabled,
+        Running,
+        InContent,
+        WebNavigate,
+        NodeSearching,
     }
 }

@@ -340,5 +340,11 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("WillRemoveDevice", resourceCulture);
             }
         }
+        
+        public static string EcatOnlineCompareFail {
+            get {
+                return ResourceManager.GetString("EcatOnlineCompareFail", resourceCulture);
+            }
+        }
     }
 }

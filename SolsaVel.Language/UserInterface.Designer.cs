@@ -1155,5 +1155,17 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("Transistor", resourceCulture);
             }
         }
+        
+        public static string EditStartupParameter {
+            get {
+                return ResourceManager.GetString("EditStartupParameter", resourceCulture);
+            }
+        }
+        
+        public static string AddStartupParameter {
+            get {
+                return ResourceManager.GetString("AddStartupParameter", resourceCulture);
+            }
+        }
     }
 }

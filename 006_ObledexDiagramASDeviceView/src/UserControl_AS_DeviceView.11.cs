@@ -282,9 +282,9 @@ namespace Obledex.Diagram.AS.DeviceView
                 return result;
             }
 
-            // Commands run only in the View state; any other state returns false before the online
+            // Commands run only in the Edit state; any other state returns false before the online
             // check or the selection is looked at.
-            if (UiState != UiState.View)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -312,7 +312,7 @@ namespace Obledex.Diagram.AS.DeviceView
         {
             bool result = false;
 
-            if (UiState != UiState.View)
+            if (UiState != UiState.Edit)
             {
                 return result;
             }
@@ -386,7 +386,7 @@ namespace Obledex.Diagram.AS.DeviceView
                 return result;
             }
 
-            if (UiState != UiState.View)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -410,7 +410,7 @@ namespace Obledex.Diagram.AS.DeviceView
             Guid rackId,
             Guid moduleId)
         {
-            if (UiState != UiState.View)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -488,7 +488,7 @@ namespace Obledex.Diagram.AS.DeviceView
                 return result;
             }
 
-            if (UiState != UiState.View)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -508,7 +508,7 @@ namespace Obledex.Diagram.AS.DeviceView
             Guid rackId,
             Guid moduleId)
         {
-            if (UiState != UiState.View)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -575,7 +575,7 @@ namespace Obledex.Diagram.AS.DeviceView
                 return result;
             }
 
-            if (UiState != UiState.View)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -593,7 +593,7 @@ namespace Obledex.Diagram.AS.DeviceView
 
         private void AddByRackInfoFocus(BuildingBlock focusElement)
         {
-            if (UiState != UiState.View)
+            if (UiState != UiState.Edit)
             {
                 return;
             }
@@ -619,7 +619,7 @@ namespace Obledex.Diagram.AS.DeviceView
 
             if (item is DiagramImage_PreAddModule addModuleWhereEqualTo)
             {
-                if (UiState != UiState.View)
+                if (UiState != UiState.Edit)
                 {
                     return;
                 }
@@ -644,7 +644,7 @@ namespace Obledex.Diagram.AS.DeviceView
             else
             if (item is DiagramContainer_FunctionCardSlot addFunctionCardWhereEqualTo)
             {
-                if (UiState != UiState.View)
+                if (UiState != UiState.Edit)
                 {
                     return;
                 }
@@ -696,7 +696,7 @@ namespace Obledex.Diagram.AS.DeviceView
         /// </summary>
         private void DiagramControl_KeyDown(object sender, KeyEventArgs e)
         {
-            if (UiState != UiState.View)
+            if (UiState != UiState.Edit)
             {
                 return;
             }

@@ -440,10 +440,10 @@ namespace Obledex.Diagram.AS.DeviceView
                 ClearAvailableSlots();
             }
 
-            // Slots are offered only in the Common state. An invalid id (-1), a device with no
+            // Slots are offered only in the Edit state. An invalid id (-1), a device with no
             // DDF, or a blank name returns an empty list, and availableSlotList keeps its previous
             // value.
-            if (UiState != UiState.Common) return list;
+            if (UiState != UiState.Edit) return list;
 
             if (deviceId == -1) return list;
 

@@ -375,11 +375,13 @@ namespace SolsaVel.ProjectTreeManager.AS
             switch (direction)
             {
                 case AppendDirection.Front:
+                case AppendDirection.Left:
                     refNode = this.ProjectTreeCustomNodeList.OfType<ASProjectTreeCustomNode>()
                         .FirstOrDefault(x =>
                             x.Station == this.StationBase && x.NodeId == nodeId && x.RackId == rackId);
                     break;
                 case AppendDirection.Behind:
+                case AppendDirection.Right:
                     refNode = this.ProjectTreeCustomNodeList.OfType<ASProjectTreeCustomNode>()
                         .LastOrDefault(x =>
                             x.Station == this.StationBase && x.NodeId == nodeId && x.RackId == rackId);
@@ -396,10 +398,12 @@ namespace SolsaVel.ProjectTreeManager.AS
             switch (direction)
             {
                 case AppendDirection.Front:
+                case AppendDirection.Left:
                     var index = this.ProjectTreeCustomNodeList.IndexOf(refNode);
                     this.ProjectTreeCustomNodeList.Insert(index + 1, newNode);
                     break;
                 case AppendDirection.Behind:
+                case AppendDirection.Right:
                     // Behind adds at the end of the whole list, not at the end of the rack's
                     // block. Tree placement therefore relies on ParentID rather than on list
                     // position.

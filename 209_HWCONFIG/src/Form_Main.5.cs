@@ -308,6 +308,8 @@ namespace HWCONFIG
                     // main controller; the host series then picks which one, AS giving the main
                     // controller form and AX the sub controller form.
                     case SolsaVel.Define.Enum.DeviceType.MainController:
+                    // The product info of an AS main module reports its series (AS300).
+                    case SolsaVel.Define.Enum.DeviceType.AS300:
                         if ((moduleBase.HostDevice == SolsaVel.Define.Enum.RoughProductSeries.AS) &&
                             (moduleBase.FieldBus.HardwareConfiguration is SolsaVel.Network.DeviceBase.As00ScmFEN02))
                         {

@@ -21,5 +21,9 @@ namespace SolsaVel.ProjectFile.V0008
         B = MII,
         W = MII_FastHotConnect,
         Word = EBUS,
+        // A port whose physical layer is not known, and a pseudo MII port that the EtherCAT
+        // network view of the main application (098) does not draw.
+        Unknown = 1 << 6,
+        PseudoMII = 1 << 7,
     }
 }

@@ -335,7 +335,18 @@ namespace SolsaVel.ProjectFile.V0008
         // value the rules set from the ESI, and one carried over by a plain copy of the project.
         Create,
         Other,
-        JustCopyProject
+        JustCopyProject,
+        // Used by the init command dialogs of the main application's network view (098): commands
+        // kept internal or fixed, added, changed or deleted internally, not to be changed, deleted,
+        // and one whose transitions the user checked.
+        Internal,
+        Fixed,
+        InterAdd,
+        InterModify,
+        InterDelete,
+        NotAllowModify,
+        Deletion,
+        ModifyCheckState
     }
 
     public enum ProjectRevisionNumberCheckType

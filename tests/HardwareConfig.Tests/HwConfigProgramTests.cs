@@ -11,7 +11,7 @@ namespace HardwareConfig.Tests
     public class HwConfigProgramTests
     {
         // The program's start with no arguments builds the main form without a project; a new
-        // project is named and saved as a .hwc, then opened back.
+        // project is named and saved as a .hwc, then opened back; a file that is not a project is refused.
         [Fact]
         public void StartNewSaveAndOpenHwcProject()
         {
@@ -31,6 +31,12 @@ namespace HardwareConfig.Tests
                     string hwc = Directory.GetFiles(root, "*" + UserProject.PROJECT_FILE_SUFFIX, SearchOption.AllDirectories).Single();
                     var loaded = UserProject.Io.LoadHwc(hwc, null, out string version);
                     Assert.True(loaded.Result, loaded.ErrorMessage);
+                    Assert.Equal("Demo", UserProject.Name);
+
+                    // A file that is not a project is refused and the open project stays.
+                    string notAProject = Path.Combine(root, "Other" + UserProject.PROJECT_FILE_SUFFIX);
+                    File.WriteAllText(notAProject, "not a project");
+                    Assert.False(UserProject.Io.LoadHwc(notAProject, null, out _).Result);
                     Assert.Equal("Demo", UserProject.Name);
                 }
             }

@@ -94,6 +94,20 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
             return result;
         }
 
+        /// <summary>The nearest ancestor of the item that matches, else null.</summary>
+        private DiagramItem GetFirstSelectableParentItem(DiagramItem item, Func<DiagramItem, bool> match)
+        {
+            for (var parent = item?.ParentItem; parent != null; parent = parent.ParentItem)
+            {
+                if (match(parent))
+                {
+                    return parent;
+                }
+            }
+
+            return null;
+        }
+
         private DiagramItem GetFirstSelectablePort(MouseEventArgs e)
         {
             DiagramHitInfo[] hitInfo = diagramControl.CalcHitInfo(e.Location);

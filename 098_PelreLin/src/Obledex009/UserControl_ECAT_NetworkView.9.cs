@@ -58,50 +58,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 var node = Network.Nodes.FirstOrDefault(x => x.Id == diagramContainerMainModule.NodeId);
                 // Any node under a main-module container that is not the master is handled as a
                 // slave device.
-                if (node is NodeInfo_ECAT_Master master)
-                {
-                    // Master
-                    var title = new ToolTipTitleItem();
-                    var content = new ToolTipItem();
-                    title.Text = master.DeviceName;
-                    // The master tip shows only PortB and its neighbour's name.
-                    if (master.PortB.ConnectTo == null)
-                        content.Text = $"<b>Port {master.PortB.Port}:</b> " + UserInterface.NotConnected;
-                    else
-                        content.Text = $"<b>Port {master.PortB.Port}:</b> " +
-                                       (master.PortB.ConnectTo.Node as NodeInfo_ECAT_DeviceBase).Information.Name;
-                    setting.Items.Add(title);
-                    setting.Items.Add(content);
-                }
-                else
-                {
-                    // Slave
-                    var title = new ToolTipTitleItem();
-                    var content = new ToolTipItem();
-                    var device = node as NodeInfo_ECAT_DeviceBase;
-                    title.ImageOptions.Image = device.DeviceInfo.Image;
-                    title.Text = device.DeviceInfo.DeviceType.Value;
-                    content.Text = $"<b>{UserInterface.SlaveAddress}:</b> {device.Information.StationAddress}\n"; // 器設定檔站號
-                    content.Text += $"<b>{UserInterface.Description}:</b> {device.Information.Description}\n"; // 裝置說明
-                    content.Text += $"<b>{UserInterface.Vendor}:</b> {device.Information.VendorName}\n"; // 供應商說明
-
-                    // PortContent
-                    var portsTitle = new ToolTipTitleItem();
-                    portsTitle.Text = "Ports";
-                    var portsContent = new ToolTipItem();
-                    // Each call appends one line to portsContent, so the tip lists the ports in
-                    // call order: A, D, B, C.
-                    GetPortToolTipPortContent(ref portsContent, device.PortA);
-                    GetPortToolTipPortContent(ref portsContent, device.PortD);
-                    GetPortToolTipPortContent(ref portsContent, device.PortB);
-                    GetPortToolTipPortContent(ref portsContent, device.PortC);
-
-                    setting.Items.Add(title);
-                    setting.Items.Add(content);
-                    setting.Items.AddSeparator();
-                    setting.Items.Add(portsTitle);
-                    setting.Items.Add(portsContent);
-                }
+                AddNodeToolTipItems(setting, node);
             }
             else
             {
@@ -121,6 +78,72 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
             }
             controlInfo.SuperTip = setting;
             e.Info = controlInfo;
+        }
+
+        /// <summary>
+        /// The hover tip of a node's status icon: the node's module-style tip, followed by the
+        /// icon's error message when it has one.
+        /// </summary>
+        private void ToolTipController_GetActiveObjectInfo_Module(ToolTipControllerGetActiveObjectInfoEventArgs e,
+            DiagramImage_Icon image, NodeInfo_ECAT_Base node)
+        {
+            var setting = new SuperToolTip();
+            AddNodeToolTipItems(setting, node);
+            if (!string.IsNullOrEmpty(image.ErrorMessage))
+            {
+                setting.Items.AddSeparator();
+                setting.Items.Add(new ToolTipItem { Text = image.ErrorMessage });
+            }
+            e.Info = new ToolTipControlInfo(image, string.Empty) { SuperTip = setting };
+        }
+
+        /// <summary>The master's tip (its port B neighbour) or a slave's (address, description, vendor, ports).</summary>
+        private void AddNodeToolTipItems(SuperToolTip setting, SolsaVel.Network.Structure.Node.IFieldBusNode node)
+        {
+            if (node is NodeInfo_ECAT_Master master)
+            {
+                // Master
+                var title = new ToolTipTitleItem();
+                var content = new ToolTipItem();
+                title.Text = master.DeviceName;
+                // The master tip shows only PortB and its neighbour's name.
+                if (master.PortB.ConnectTo == null)
+                    content.Text = $"<b>Port {master.PortB.Port}:</b> " + UserInterface.NotConnected;
+                else
+                    content.Text = $"<b>Port {master.PortB.Port}:</b> " +
+                                   (master.PortB.ConnectTo.Node as NodeInfo_ECAT_DeviceBase).Information.Name;
+                setting.Items.Add(title);
+                setting.Items.Add(content);
+            }
+            else
+            {
+                // Slave
+                var title = new ToolTipTitleItem();
+                var content = new ToolTipItem();
+                var device = node as NodeInfo_ECAT_DeviceBase;
+                title.ImageOptions.Image = device.DeviceInfo.Image;
+                title.Text = device.DeviceInfo.DeviceType.Value;
+                content.Text = $"<b>{UserInterface.SlaveAddress}:</b> {device.Information.StationAddress}\n"; // 器設定檔站號
+                content.Text += $"<b>{UserInterface.Description}:</b> {device.Information.Description}\n"; // 裝置說明
+                content.Text += $"<b>{UserInterface.Vendor}:</b> {device.Information.VendorName}\n"; // 供應商說明
+
+                // PortContent
+                var portsTitle = new ToolTipTitleItem();
+                portsTitle.Text = "Ports";
+                var portsContent = new ToolTipItem();
+                // Each call appends one line to portsContent, so the tip lists the ports in
+                // call order: A, D, B, C.
+                GetPortToolTipPortContent(ref portsContent, device.PortA);
+                GetPortToolTipPortContent(ref portsContent, device.PortD);
+                GetPortToolTipPortContent(ref portsContent, device.PortB);
+                GetPortToolTipPortContent(ref portsContent, device.PortC);
+
+                setting.Items.Add(title);
+                setting.Items.Add(content);
+                setting.Items.AddSeparator();
+                setting.Items.Add(portsTitle);
+                setting.Items.Add(portsContent);
+            }
         }
 
         private void ToolTipController_GetActiveObjectInfo_HotConnectGroup(ToolTipControllerGetActiveObjectInfoEventArgs e,

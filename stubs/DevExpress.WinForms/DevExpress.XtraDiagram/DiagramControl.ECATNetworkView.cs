@@ -104,7 +104,7 @@ namespace DevExpress.Diagram.Core
     {
     }
 
-    public enum BringIntoViewMode { ScrollToCenter, Center, ShiftLeftTop, Minimal, MostPartiallyVisible, MinimalScrolling, MinimalTwoDimensional, TwoDimensional }
+    public enum BringIntoViewMode { ScrollToCenter, Center, ShiftLeftTop, Minimal, MostPartiallyVisible, MinimalScrolling, MinimalTwoDimensional, TwoDimensional, MinimalNeeded }
 
     /// <summary>A named set of shapes read from a stencil XML: every element's Id attribute names a shape.</summary>
     public class DiagramStencil
@@ -124,6 +124,16 @@ namespace DevExpress.Diagram.Core
                 var shapeId = (string)element.Attribute("Id");
                 if (shapeId != null) stencil.shapes[shapeId] = new ShapeDescription(getShapeName(shapeId), ShapeKind.RoundedRectangle);
             }
+            return stencil;
+        }
+
+        /// <summary>Whether the stencil shows in the toolbox; the stand-in keeps the value.</summary>
+        public bool IsVisible { get; private set; } = true;
+
+        public static DiagramStencil Create(string id, string name, Stream stream, Func<string, string> getShapeName, bool isVisible)
+        {
+            var stencil = Create(id, name, stream, getShapeName);
+            stencil.IsVisible = isVisible;
             return stencil;
         }
 

@@ -69,3 +69,26 @@ namespace DevExpress.XtraEditors.Repository
         public DevExpress.XtraEditors.Controls.BestFitMode BestFitMode { get; set; }
     }
 }
+
+namespace DevExpress.Diagram.Core
+{
+    // How many items a click may select: one, several, or none (098 asks for Extended).
+    public enum SelectionMode { Single, Multiple, Extended, None }
+}
+
+namespace DevExpress.XtraDiagram
+{
+    public partial class DiagramOptionsBehavior
+    {
+        public DevExpress.Diagram.Core.SelectionMode SelectionMode { get; set; } = DevExpress.Diagram.Core.SelectionMode.Extended;
+    }
+}
+
+namespace DevExpress.XtraEditors
+{
+    public partial class XtraForm
+    {
+        /// <summary>Whether an MDI child's caption is shown in the parent's title; the stand-in keeps the value.</summary>
+        public bool ShowMdiChildCaptionInParentTitle { get; set; }
+    }
+}

@@ -167,7 +167,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         {
             Normal = 0,
             Scan_Start = 1,
-            Scan_End = 2
+            Scan_End = 2,
+            // The network changed by a scan of the main application's network view (098).
+            Change = 3
         }
     }
 }

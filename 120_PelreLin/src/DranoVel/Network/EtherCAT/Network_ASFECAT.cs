@@ -519,6 +519,16 @@ namespace PelreLin.DranoVel.Network.EtherCAT
         }
 
         /// <summary>
+        /// Puts the slaves back in the order of the slave order rule (asked for by the main
+        /// application's network view, 098): drives from the first station address in chain
+        /// order, then the other slaves from the third-party range.
+        /// </summary>
+        public void ReorderTopology()
+        {
+            ResetAddress();
+        }
+
+        /// <summary>
         /// Renumbers every slave from scratch: the drive range gets consecutive addresses from 1 in
         /// chain order, and everything else gets consecutive addresses from 17. Any address set
         /// earlier is overwritten, so a manual assignment lasts only until the next renumbering.

@@ -597,13 +597,13 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 {
                     // A port with a different MII state than the dragged node is not offered,
                     // except for a non-fixed header shape.
-                    if (tmpShape.IsMii != nodeInfoItem.IsMii && tmpShape is not DiagramShape_NonFixHcHeader)
+                    if (tmpShape.IsMii != nodeInfoItem.IsMii && (DiagramShape)tmpShape is not DiagramShape_NonFixHcHeader)
                     {
                         continue;
                     }
                     this._chosenPortList.Add(tmpShape);
-                    double xd = tmpShape.RealPosition.X;
-                    double yd = tmpShape.RealPosition.Y;
+                    double xd = tmpShape.DiagramPosition().X;
+                    double yd = tmpShape.DiagramPosition().Y;
                     var nNode = new float[] { (float)xd, (float)yd };
                     // Each candidate's position is stored as a 2-D key so MouseMove can find the
                     // nearest one quickly.

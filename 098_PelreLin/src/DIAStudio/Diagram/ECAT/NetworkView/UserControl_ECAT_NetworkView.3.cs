@@ -439,7 +439,7 @@ using PelreLin.DranoVel.UIFramework;
                             nasf.ReorderTopology();
                             // A full relayout is needed because reordering changes slave
                             // positions, not just their content.
-                            Redraw(reLayout: true);
+                            Redraw(true);
                 }
             }
         }

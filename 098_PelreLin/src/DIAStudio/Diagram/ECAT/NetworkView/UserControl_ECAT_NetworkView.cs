@@ -51,9 +51,9 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                     // removal, so REs left dangling by the swap disappear.
                     foreach (NodeInfo_ECAT_DeviceBase newItem in e.OldItems)
                     {
-                        PortEtherCAT previousNode = newItem.PortA.ConnectTo;
+                        ConnectTo previousNode = newItem.PortA.ConnectTo;
                         List<DiagramContainer_Node_RE> reContainers = scopeContainer.Items.OfType<DiagramContainer_Node_RE>()
-                            .Where(x => x.NodeInfo.Ports.FirstOrDefault(y => y.Port == 0)?.ConnectTo == previousNode)
+                            .Where(x => x.NodeInfo.Ports.FirstOrDefault(y => y.Port == 0)?.ConnectTo is ConnectTo c && c.Node == previousNode?.Node && c.Port == previousNode.Port)
                             .ToList();
 
                         foreach (DiagramContainer_Node_RE reNodeContainer in reContainers)
@@ -130,7 +130,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                             // The upstream port is matched by the port number the removed device
                             // was connected to; if none matches, previousPort is null and the next
                             // check throws.
-                            PortEtherCAT previousPort = previousNode.Ports.FirstOrDefault(x => x.Port == removeNodeInfo.PortA.ConnectPort);
+                            PortEtherCAT previousPort = previousNode.Ports.FirstOrDefault(x => x.Port == removeNodeInfo.PortA.ConnectTo.Port);
 
                             // If the upstream port is now free, nothing took the removed device's
                             // place, so the upstream node is selected. Otherwise a device is now
@@ -263,6 +263,22 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
         private DiagramContainer_Scope GetScopeContainer()
         {
             return diagramControl.Items.OfType<DiagramContainer_Scope>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Shows the warning that the network on the controller differs from the configuration
+        /// while the online compare fails, and takes it away when it passes.
+        /// </summary>
+        private void SetCompareErrorMessage(bool compareResult)
+        {
+            if (compareResult)
+            {
+                GetWarningMessageScopeContainer()?.RemoveWarningMessage(SolsaVel.Language.Message_EtherCAT.EcatOnlineCompareFail);
+            }
+            else
+            {
+                GetWarningMessageScopeContainer()?.AddWarningMessage(SolsaVel.Language.Message_EtherCAT.EcatOnlineCompareFail);
+            }
         }
 
         private DiagramContainer_WarningMessageScope GetWarningMessageScopeContainer()

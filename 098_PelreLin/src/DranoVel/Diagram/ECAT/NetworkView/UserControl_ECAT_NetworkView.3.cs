@@ -313,7 +313,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 
         private void DiagramControl_CustomDrawBackground(object sender, CustomDrawBackgroundEventArgs e)
         {
-            e.GraphicsCache.FillRectangle(new SolidBrush(SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.ECAT_BACKCOLOR), e.TotalBounds);
+            e.GraphicsCache.FillRectangle(new SolidBrush(SolsaVel.Common.CustomUI.Appearance.AutoColorDefine.FromSkin.BACKCOLOR), e.TotalBounds);
         }
 
         #region Function for Redraw
@@ -506,7 +506,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 .OfType<UiComponent.Struct.Area_Master>()
                 .FirstOrDefault()
                 .GetFirstNode(), isDisableAllSlaves, isUnkownMasterDevice);
-            DrawNonFixedHotConnectGroupConnection(isDisableAllSlaves);
+            DrawNonFixedMasterConnection(isDisableAllSlaves);
         }
         private void DrawConnection(DiagramContainer_Node firstDiagarmNode, bool isDisableAllSlaves, bool isUnkownMasterDevice)
         {
@@ -516,18 +516,18 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 // disabled. With an unknown master device, only the master link is drawn disabled.
                 if (isDisableAllSlaves == true)
                 {
-                    DrawMasterConnection(firstDiagarmNode, isDisabled: true);
-                    StackDrawSlaveConnection(firstDiagarmNode, isDisabled: true);
+                    DrawMasterConnection(firstDiagarmNode, isDashConnection: true);
+                    StackDrawSlaveConnection(firstDiagarmNode, isDashConnection: true);
                 }
                 else if (isUnkownMasterDevice)
                 {
-                    DrawMasterConnection(firstDiagarmNode, isDisabled: true);
-                    StackDrawSlaveConnection(firstDiagarmNode, isDisabled: false);
+                    DrawMasterConnection(firstDiagarmNode, isDashConnection: true);
+                    StackDrawSlaveConnection(firstDiagarmNode, isDashConnection: false);
                 }
                 else
                 {
-                    DrawMasterConnection(firstDiagarmNode, isDisabled: false);
-                    StackDrawSlaveConnection(firstDiagarmNode, isDisabled: false);
+                    DrawMasterConnection(firstDiagarmNode, isDashConnection: false);
+                    StackDrawSlaveConnection(firstDiagarmNode, isDashConnection: false);
                 }
             }
         }

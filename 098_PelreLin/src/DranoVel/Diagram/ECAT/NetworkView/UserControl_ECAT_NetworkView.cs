@@ -44,7 +44,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 
         public override ProtocolType ProtocolType => ProtocolType.EtherCAT;
 
-        public override DiagramView DiagramView => DiagramView.Map;
+        public override DiagramView DiagramView => DiagramView.NetworkView;
 
         public override string Caption { get; }
 
@@ -340,7 +340,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                 // OP, the view switches to ONLINE and every node is forced to OP with the run
                 // light on, the error light off and no error message. A redraw therefore keeps the
                 // online lights even if the other nodes held another state.
-                if (this.Network.Nodes.OfType<NodeInfo_ECAT_Base>().FirstOrDefault().ModuleState == EcatModuleState.OP)
+                if (this.Network.Nodes.OfType<NodeInfo_ECAT_Base>().FirstOrDefault().ModuleState == EcatModuleState.Online)
                 {
                     this.SetUiState(UiState.Online, true);
 
@@ -348,7 +348,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 
                     foreach (NodeInfo_ECAT_Base node in this.Network.Nodes.OfType<NodeInfo_ECAT_Base>())
                     {
-                        node.ModuleState = EcatModuleState.OP;
+                        node.ModuleState = EcatModuleState.Online;
                         node.RunLightState = EcatRunLedLightState.RunLedOn;
                         node.ErrorLightState = EcatErrorLedLightState.ErrorLedOff;
                         node.ErrorMessage = string.Empty;
@@ -449,7 +449,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 
                 foreach (NodeInfo_ECAT_Base node in this.Network.Nodes.OfType<NodeInfo_ECAT_Base>())
                 {
-                    node.ModuleState = EcatModuleState.OP;
+                    node.ModuleState = EcatModuleState.Online;
                     node.RunLightState = EcatRunLedLightState.RunLedOn;
                     node.ErrorLightState = EcatErrorLedLightState.ErrorLedOff;
                     node.ErrorMessage = string.Empty;
@@ -492,7 +492,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                         // Offline only sets ModuleState back to INIT and leaves the run and error
                         // light states as they were. The next Redraw then skips the online branch,
                         // because the first node is no longer OP.
-                        node.ModuleState = EcatModuleState.INIT;
+                        node.ModuleState = EcatModuleState.Offline;
                     }
 
                     this.Redraw(false);

@@ -117,7 +117,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 
             this.UiState = uiState;
             // Offline disables the whole panel, including editing and import/export.
-            this.Enabled = !(uiState == UiState.OffLine);
+            this.Enabled = !(uiState == UiState.Offline);
             // Only the master view offers import and export, and its clear/tag buttons are always
             // enabled. A device view enables them only when its mapping is editable.
             if (this._network.MasterNode.Id == currentFocus.NodeId)

@@ -35,6 +35,9 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
         public virtual bool IsCellContentSelectable(string columnFieldName) => false;
         public virtual bool IsCellEditable(string columnFieldName) => false;
         public virtual RepositoryItem CustomNodeCellEdit(string columnFieldName) => null;
+        // Read by the PDO mapping table of the main application's network view (098).
+        public abstract PdoMappingType MappingType { get; }
+        public abstract ModifySymbol ModifySymbol { get; }
 
         protected void OnPropertyChanged(string propertyName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
@@ -54,7 +57,8 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
         }
 
         public PdoInfo Data { get; }
-        public PdoMappingType MappingType => Data.MappingType;
+        public override PdoMappingType MappingType => Data.MappingType;
+        public override ModifySymbol ModifySymbol => Data.ModifySymbol;
         public override Guid DataId => Data.Id;
 
         public override object IsAssignedOrName
@@ -95,7 +99,8 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
             if (Data != null) Data.PropertyChanged += Data_PropertyChanged;
         }
 
-        public PdoMappingType MappingType { get; }
+        public override PdoMappingType MappingType { get; }
+        public override ModifySymbol ModifySymbol => Data?.ModifySymbol ?? ModifySymbol.NativeNoChange;
         public PdoEntryInfo Data { get; }
         public PdoInfo ParentData { get; }
         public override Guid DataId => Data?.Id ?? Guid.Empty;

@@ -23,6 +23,11 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
         /// <summary>
         ///     錯誤
         /// </summary>
-        Error = 2
+        Error = 2,
+
+        // The light colours the main application's network view (098) sets.
+        Off,
+        Red,
+        ErrorLedOff
     }
 }

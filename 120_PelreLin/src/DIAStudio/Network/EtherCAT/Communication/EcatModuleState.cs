@@ -6,6 +6,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
     public enum EcatModuleState
     {
         Offline = 0,
-        Online
+        Online,
+        // The module states the main application's network view (098) shows a state icon for.
+        Fail,
+        Normal
     }
 }

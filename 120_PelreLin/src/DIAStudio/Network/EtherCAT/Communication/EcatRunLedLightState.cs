@@ -21,6 +21,12 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
         /// <summary>
         ///     運作狀態
         /// </summary>
-        Operational
+        Operational,
+
+        // The light colours the main application's network view (098) sets.
+        Off,
+        Green,
+        Blink,
+        RunLedOn
     }
 }

@@ -52,6 +52,9 @@ namespace PelreLin.DranoVel.Network.EtherCAT.InitCommand
             TransitionList = initCommand.TransitionList.Select(x => new TransitionItem(x.Transition) { Checked = x.Checked }).ToList();
         }
 
+        // The identity that the init command dialogs (098) find a command by.
+        public System.Guid Id { get; } = System.Guid.NewGuid();
+
         public uint Index { get; }
 
         public uint SubIndex { get; }

@@ -75,7 +75,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage
 			}
 
 			UiState = uiState;
-			this.Enabled = uiState != UiState.Disable;
+			this.Enabled = uiState != UiState.Disabled;
 
 			// Bindings and port handlers of the previous node are removed first. Adding a second
 			// binding to the same control property throws, and a port handler added twice would

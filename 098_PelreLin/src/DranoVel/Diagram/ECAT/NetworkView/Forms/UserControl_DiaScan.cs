@@ -418,7 +418,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms
                     return false;
                 }
 
-				_network.StateChanged?.Invoke(PelreLin.DranoVel.Network.EtherCAT.Network.StateType.Scaning);
+				_network.StateChanged?.Invoke(PelreLin.DranoVel.Network.EtherCAT.Network.StateType.Scan_Start);
 
                 // Slaves under the master's port B are kept before Clear so AddFromScanInfo can
                 // recognise and reuse devices that were already in the project.

@@ -99,13 +99,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
             else if (this._nodeInfo is NodeInfo_ECAT_Master x)
             {
                 this._moduleList.Add(
-                    new DiagramContainer_MainModule(
-                        moduleName: x.DeviceName,
-                        deviceId: this.NodeId,
-                        id: Guid.NewGuid(),
-                        isRequiredMerge: false,
-                        isHiddenStationAddress: true,
-                        minwidth: 9f));
+                    new DiagramContainer_MainModule(x.DeviceName, this.NodeId, Guid.NewGuid(), isMaster: true, fontSize: 9f));
                 x.PropertyChanged += this.MasterNodeInfo_PropertyChanged;
             }
 
@@ -213,7 +207,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
                         var module = new DiagramContainer_Module("M" + item.Index.ToString("d3"), this._nodeInfo.Id, item.Id, false, item.Module, item.Index);
                         this._moduleList.Add(module);
                         this._moduleList.Sort((x, y) => x.ModuleIndex.CompareTo(y.ModuleIndex));
-                        _ = this.Items.Add(module);
+                        this.Items.Add(module);
                     }
 
                     break;
@@ -242,7 +236,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
                         var module = new DiagramContainer_Module("M" + item.Index.ToString("d3"), this._nodeInfo.Id, item.Id, false, item.Module, item.Index);
                         this._moduleList.Add(module);
                         this._moduleList.Sort((x, y) => x.ModuleIndex.CompareTo(y.ModuleIndex));
-                        _ = this.Items.Add(module);
+                        this.Items.Add(module);
                         this.GetDiagram().SelectItem(module.GetDiagramShape());
                     }
 

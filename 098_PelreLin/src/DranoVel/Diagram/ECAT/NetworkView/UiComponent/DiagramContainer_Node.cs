@@ -43,7 +43,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
 
             this.PortList = new List<DiagramShape_Port>();
 
-            this._nodeNameLabel = new DiagramShape_Label(fontSize: 7, fontStyle: FontStyle.Bold, maxCharCount: -1);
+            this._nodeNameLabel = new DiagramShape_Label(7, FontStyle.Bold, -1);
             this._nodeStateIcon = new DiagramImage_Icon(Resources.Quarters5_5_16x16, 16);
 
             if (this._nodeInfo is NodeInfo_ECAT_DeviceBase nodeInfo_device)
@@ -207,7 +207,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
             else if (e.PropertyName is "RunLightState" || e.PropertyName is "ErrorLightState")
             {
                 var icon = Resources.empty_16x16;
-                switch (baseNodeInfo.ErrorLightState)
+                switch (baseNodeInfo.ErrorLightState.ToNodeLightState())
                 {
                     case NodeLightState.Red:
                         this._nodeStateIcon.Image = Resources.ui_warning_64x64;
@@ -222,7 +222,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.UiComponent
                         break;
                 }
 
-                switch (baseNodeInfo.RunLightState)
+                switch (baseNodeInfo.RunLightState.ToNodeLightState())
                 {
                     case NodeLightState.Green:
                         if (sender is NodeInfo_ECAT_Master)

@@ -175,7 +175,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
         {
             // The White theme uses the dark icons so they stay visible. Every other theme uses the
             // light icons.
-            if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == SolsaVel.Define.Enum.EnvironmentSettingThemeStyle.White)
+            if (EnvironmentSettingInfo.Instance.GeneralInfo.Skin == SolsaVel.Define.Enum.EnvironmentSettingThemeStyle.Light)
             {
                 barButtonItem1.ImageOptions.Image = Resources.popup_edit_dark_16x16;
                 barButtonItem2.ImageOptions.Image = Resources.popup_sort_dark_16x16;
@@ -252,7 +252,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Ove
 
             var fieldName = e.Column.FieldName;
 
-            e.RepositoryItem = vm.CustomNodeCellEdit(fieldName, UiState);
+            e.RepositoryItem = vm.CustomNodeCellEdit(fieldName);
 
             if (vm.MappingType == PdoMappingType.RxPdo)
             {

@@ -249,7 +249,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTa
                     return false;
                 }
 
-                ecatNw.StateChanged?.Invoke(Network.StateType.Execute);
+                ecatNw.StateChanged?.Invoke(Network.StateType.Scan_Start);
 
                 // Captured before Clear because AddFromScanInfo matches old slaves by index while
                 // the network is rebuilt.
@@ -289,7 +289,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTa
                 return true;
             } finally {
                 ecatNw.StateChanged?.Invoke(Network.StateType.Change);
-                ecatNw.StateChanged?.Invoke(Network.StateType.Execute_Finish);
+                ecatNw.StateChanged?.Invoke(Network.StateType.Scan_End);
             }
         }
 
