@@ -240,7 +240,7 @@ namespace Obledex.Diagram.ControlManager
             {
                 switch (network.Protocol)
                 {
-                    case ProtocolType.EtherNetIP:
+                    case ProtocolType.EtherNetIp:
                         {
                             var eIP = (network as SolsaVel.Network.EtherNetIP.Network);
 
@@ -314,7 +314,7 @@ namespace Obledex.Diagram.ControlManager
                         {
                             switch (network.Protocol)
                             {
-                                case ProtocolType.EtherNetIP:
+                                case ProtocolType.EtherNetIp:
                                     {
                                         var eIP = network as SolsaVel.Network.EtherNetIP.Network;
 
@@ -338,7 +338,7 @@ namespace Obledex.Diagram.ControlManager
                         {
                             switch (network.Protocol)
                             {
-                                case ProtocolType.EtherNetIP:
+                                case ProtocolType.EtherNetIp:
                                     {
                                         var eIP = (network as SolsaVel.Network.EtherNetIP.Network);
 

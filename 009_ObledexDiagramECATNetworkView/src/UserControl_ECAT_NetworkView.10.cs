@@ -91,15 +91,15 @@ namespace Obledex.Diagram.ECAT.NetworkView
         private void UpdateFocusByDiagramItem(DiagramItem item)
         {
             if (item is DiagramContainer_Node node)
-                UpdateFocus(new BuildingBlock { NodeId = node.NodeId, Protocol = ProtocolType.ETHERCAT }, true);
+                UpdateFocus(new BuildingBlock { NodeId = node.NodeId, Protocol = ProtocolType.EtherCAT }, true);
             else if (item is DiagramShape_Port port)
-                UpdateFocus(new BuildingBlock { NodeId = port.NodeId, Protocol = ProtocolType.ETHERCAT, PortId = (int)port.Port }, true);
+                UpdateFocus(new BuildingBlock { NodeId = port.NodeId, Protocol = ProtocolType.EtherCAT, PortId = (int)port.Port }, true);
             else if (item is DiagramShape_RE re)
-                UpdateFocus(new BuildingBlock { NodeId = re.NodeId, Protocol = ProtocolType.ETHERCAT }, true);
+                UpdateFocus(new BuildingBlock { NodeId = re.NodeId, Protocol = ProtocolType.EtherCAT }, true);
             else if (item is DiagramShape_Module module)
             {
                 if (module.ParentItem is DiagramContainer_Module container)
-                    UpdateFocus(new BuildingBlock { NodeId = container.NodeId, ModuleId = container.ModuleId, Protocol = ProtocolType.ETHERCAT }, true);
+                    UpdateFocus(new BuildingBlock { NodeId = container.NodeId, ModuleId = container.ModuleId, Protocol = ProtocolType.EtherCAT }, true);
             }
             else
                 UpdateFocus(null, true);

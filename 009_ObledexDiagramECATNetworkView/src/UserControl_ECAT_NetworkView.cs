@@ -114,7 +114,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             // The master building block is tied to this network's master node before the form is
             // initialised.
             MasterBuildingBlock.NodeId = network.MasterNode.Id;
-            CurrentFocus.Protocol = ProtocolType.ETHERCAT;
+            CurrentFocus.Protocol = ProtocolType.EtherCAT;
             // The zoom helper wires the toolbar items and the pan-and-zoom control to
             // diagramControl. It must be created after InitializeComponent has built those
             // controls.

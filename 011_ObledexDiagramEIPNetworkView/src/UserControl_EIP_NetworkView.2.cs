@@ -98,7 +98,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 			{
 				NodeId = diagramContainer_NodeArea.NodeId,
 				ModuleId = diagramContainer_NodeArea.MainModuleId,
-				Protocol = ProtocolType.EtherNetIP
+				Protocol = ProtocolType.EtherNetIp
 			}, true);
 			return;
 		}
@@ -109,7 +109,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 			{
 				NodeId = diagramContainer_Module.NodeId,
 				ModuleId = diagramContainer_Module.ModuleId,
-				Protocol = ProtocolType.EtherNetIP
+				Protocol = ProtocolType.EtherNetIp
 			}, true);
 			return;
 		}
@@ -120,7 +120,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 			{
 				NodeId = diagramShape_LogicPort.BuildingBlock.NodeId,
 				ModuleId = diagramShape_LogicPort.BuildingBlock.ModuleId,
-				Protocol = ProtocolType.EtherNetIP
+				Protocol = ProtocolType.EtherNetIp
 			}, true);
 			return;
 		}
@@ -173,7 +173,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 				{
 					NodeId = diagramContainer_NodeArea2.NodeId,
 					ModuleId = diagramContainer_NodeArea2.MainModuleId,
-					Protocol = ProtocolType.EtherNetIP
+					Protocol = ProtocolType.EtherNetIp
 				}, true);
 				return;
 			}
@@ -186,7 +186,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 			{
 				NodeId = diagramShape_IpLabel.NodeId,
 				ModuleId = diagramShape_IpLabel.ModuleId,
-				Protocol = ProtocolType.EtherNetIP
+				Protocol = ProtocolType.EtherNetIp
 			}, true);
 			return;
 		}

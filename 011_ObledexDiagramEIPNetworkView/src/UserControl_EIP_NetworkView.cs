@@ -415,7 +415,7 @@ namespace Obledex.Diagram.EIP.NetworkView
 
             // A focus with no protocol is copied and passed on unconditionally, without the change
             // check below.
-            if (focus.Protocol == ProtocolType.None)
+            if (focus.Protocol == ProtocolType.Unknown)
             {
                 this.CurrentFocus.CopyFrom(focus);
                 base.UpdateFocus(new BuildingBlock(this.CurrentFocus), raiseNotify);

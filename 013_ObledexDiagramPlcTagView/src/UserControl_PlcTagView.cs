@@ -101,7 +101,7 @@ namespace Obledex.Diagram.PlcTagView
 
         public override DiagramView DiagramView => DiagramView.PLCTag;
 
-        public override ProtocolType ProtocolType => ProtocolType.None;
+        public override ProtocolType ProtocolType => ProtocolType.Unknown;
         #endregion
 
         #region override => DiagramViewBase

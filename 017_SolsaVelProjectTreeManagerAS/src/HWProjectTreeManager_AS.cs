@@ -520,10 +520,10 @@ namespace SolsaVel.ProjectTreeManager.AS
                         this.ExternalSoftwareHelper.OpenCanopenBuilder(buildingBlock);
                         break;
                     case BarButtonActionType.Open_ExtSoft_EipBuilder:
-                        this.Uc_Notify_OpenNetworkView(buildingBlock, ProtocolType.EtherNetIP);
+                        this.Uc_Notify_OpenNetworkView(buildingBlock, ProtocolType.EtherNetIp);
                         break;
                     case BarButtonActionType.Open_ExtSoft_EcatBuilder:
-                        this.Uc_Notify_OpenNetworkView(buildingBlock, ProtocolType.EtherCat);
+                        this.Uc_Notify_OpenNetworkView(buildingBlock, ProtocolType.EtherCAT);
                         break;
                     case BarButtonActionType.Open_ExtSoft_ScmSoft:
                         this.ExternalSoftwareHelper.OpenScmsoft(buildingBlock);
@@ -597,7 +597,7 @@ namespace SolsaVel.ProjectTreeManager.AS
             // added.
             if (moduleBase.FieldBus.HardwareConfiguration != null)
             {
-                if (protocolType == ProtocolType.EtherNetIP &&
+                if (protocolType == ProtocolType.EtherNetIp &&
                     !moduleBase.FieldBus.HardwareConfiguration.SupportInfo.IsSupportEds)
                 {
                     var module = moduleBase.FieldBus.HardwareConfiguration.ProductInfo.Name;
@@ -609,7 +609,7 @@ namespace SolsaVel.ProjectTreeManager.AS
 
             // This is read before AddNetwork, so it tells whether an EtherNetIP network existed
             // before this call.
-            var existEthernet = StationBase.Networks.Any(x => x.Protocol == ProtocolType.EtherNetIP);
+            var existEthernet = StationBase.Networks.Any(x => x.Protocol == ProtocolType.EtherNetIp);
             void ConnectMainModuleToNewBus(Network nw)
             {
                 var firstNode = nw.GetNodeBasicInfoList().FirstOrDefault();

@@ -521,7 +521,7 @@ namespace SolsaVel.Communication.AsSeries
                 };
 
                 int readBeginAddr = Convert.ToUInt16(dataExchange.Address, 16);
-                bool isModbusTCP = asDataExchange.ProtocolType == ProtocolType.Modbus_TCP;
+                bool isModbusTCP = asDataExchange.ProtocolType == ProtocolType.ModbusTCP;
                 int dataExchangeItemDataWordLength = isModbusTCP ? MODBUSTCP_DATA_EXCHANGE_ITEM_WORD_LENGTH : MODBUS_DATA_EXCHANGE_ITEM_WORD_LENGTH;
 
                 if (asDataExchange.DataExchangeItemList == null)
@@ -652,7 +652,7 @@ namespace SolsaVel.Communication.AsSeries
                 int segment = (asDataExchange.Connections + MAX_WRITE_DATA_EXCHANGE_COUNT - 1) / MAX_WRITE_DATA_EXCHANGE_COUNT;
 
                 int writeBeginAddr = (int)asDataExchange.BeginAddress;
-                bool isModbusTCP = asDataExchange.ProtocolType == ProtocolType.Modbus_TCP;
+                bool isModbusTCP = asDataExchange.ProtocolType == ProtocolType.ModbusTCP;
                 int dataExchangeItemDataWordLength = isModbusTCP ? MODBUSTCP_DATA_EXCHANGE_ITEM_WORD_LENGTH : MODBUS_DATA_EXCHANGE_ITEM_WORD_LENGTH;
 
                 for (int i = 0; i < segment; i++)

@@ -489,7 +489,7 @@ namespace SolsaVel.DescriptionFile.Manager
                     return false;
                 }
 
-                return standAloneMode.ProtocolTypeList.Any(x => x == ProtocolType.IOLink);
+                return standAloneMode.ProtocolTypeList.Any(x => x == ProtocolType.IO_Link);
             }
 
             return false;
@@ -682,7 +682,7 @@ namespace SolsaVel.DescriptionFile.Manager
 
             switch (protocolType)
             {
-                case ProtocolType.DEFAULT:
+                case ProtocolType.Unknown:
                     foreach (var info in DdfReader.GetProductListByCpuProdCode(prodCode))
                     {
                         var diaDeviceId = GetDiaDeviceIdByDeviceId(FileTypeCode.DDF, info.DeviceId);

@@ -103,7 +103,7 @@ namespace SolsaVel.ProjectTreeManager.Eip
         private void AddConnection(ConnectionInfo connection)
         {
             // The network is looked up from the connection's node id, not passed in.
-            Guid networkId = StationBase.GetNetworkIdByNodeId(connection.BuildingBlock.NodeId, ProtocolType.EtherNetIP);
+            Guid networkId = StationBase.GetNetworkIdByNodeId(connection.BuildingBlock.NodeId, ProtocolType.EtherNetIp);
             EipProjectTreeCustomNode connectedNode = ProjectTreeCustomNodeList.OfType<EipProjectTreeCustomNode>()
                 .FirstOrDefault(x => x.NodeType == EipNodeType.Connected && x.NetworkId == networkId);
 
@@ -159,7 +159,7 @@ namespace SolsaVel.ProjectTreeManager.Eip
         {
             Network.EtherNetIP.Network network = StationBase.Networks.FirstOrDefault(x => x.Id == networkId) as Network.EtherNetIP.Network;
             // Nodes of a network whose protocol is not EtherNetIP get no tree entry.
-            if (network.Protocol != ProtocolType.EtherNetIP)
+            if (network.Protocol != ProtocolType.EtherNetIp)
             {
                 return;
             }
@@ -251,7 +251,7 @@ namespace SolsaVel.ProjectTreeManager.Eip
                 case NotifyCollectionChangedAction.Remove:
                     foreach (ConnectionInfo connection in e.OldItems)
                     {
-                        Guid networkId = StationBase.GetNetworkIdByNodeId(connection.BuildingBlock.NodeId, ProtocolType.EtherNetIP);
+                        Guid networkId = StationBase.GetNetworkIdByNodeId(connection.BuildingBlock.NodeId, ProtocolType.EtherNetIp);
                         // On removal the lookup is for the Disconnected folder of the network, so
                         // the device's NodeFolder entry is rebuilt under that folder.
                         EipProjectTreeCustomNode connectedNode = ProjectTreeCustomNodeList.OfType<EipProjectTreeCustomNode>().FirstOrDefault(x => x.NodeType == EipNodeType.Disconnected && x.NetworkId == networkId);
@@ -350,7 +350,7 @@ namespace SolsaVel.ProjectTreeManager.Eip
                     // Only EtherNetIP network objects get a folder.
                     foreach (Network.EtherNetIP.Network network in e.NewItems.OfType<Network.EtherNetIP.Network>())
                     {
-                        if (network.Protocol != ProtocolType.EtherNetIP)
+                        if (network.Protocol != ProtocolType.EtherNetIp)
                         {
                             return;
                         }
@@ -362,7 +362,7 @@ namespace SolsaVel.ProjectTreeManager.Eip
                     {
                         // The check returns from the handler, so any later networks in the same
                         // event are not handled.
-                        if (network.Protocol != ProtocolType.EtherNetIP)
+                        if (network.Protocol != ProtocolType.EtherNetIp)
                         {
                             return;
                         }

@@ -285,7 +285,7 @@ namespace SolsaVel.Network.DeviceBase
                     ddfDataExchange.DdfDataExchangeInfoList.RaiseListChangedEvents = false;
                     foreach (var item in dataExchangeTable.DataExchangeItemList)
                     {
-                        if (dataExchangeTable.ProtocolType == ProtocolType.Ethernet_IP)
+                        if (dataExchangeTable.ProtocolType == ProtocolType.EtherNetIp)
                         {
                             // An all-zero remote IP marks an unused EtherNet/IP entry.
                             if (item.RemoteIp.All(x => x == 0))
@@ -317,7 +317,7 @@ namespace SolsaVel.Network.DeviceBase
                             SlaveAddress = item.StationId
                         };
 
-                        if (dataExchangeTable.ProtocolType == ProtocolType.Ethernet_IP)
+                        if (dataExchangeTable.ProtocolType == ProtocolType.EtherNetIp)
                         {
                             ddfDataExchangeInfo.IpAddress = new IPAddress(item.RemoteIp).ToString();
                         }

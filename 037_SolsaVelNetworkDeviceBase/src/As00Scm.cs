@@ -391,7 +391,7 @@ namespace SolsaVel.Network.DeviceBase
                     foreach (AsDataExchangeItem dataExchange in dataExchangeTable.DataExchangeItemList)
                     {
                         //Not support IP is 0.0.0.0 & station ID is 0
-                        if (dataExchangeTable.ProtocolType == ProtocolType.EtherNetIP)
+                        if (dataExchangeTable.ProtocolType == ProtocolType.EtherNetIp)
                         {
                             // An EtherNet/IP item whose remote IP is all zero bytes is skipped, so
                             // it takes no row and no ID.
@@ -432,7 +432,7 @@ namespace SolsaVel.Network.DeviceBase
                                 SlaveAddress = dataExchange.StationId,
                             };
 
-                        if (dataExchangeTable.ProtocolType == ProtocolType.EtherNetIP)
+                        if (dataExchangeTable.ProtocolType == ProtocolType.EtherNetIp)
                         {
                             dataExchangeInfoUI.IpAddress = new System.Net.IPAddress(dataExchange.RemoteIp).ToString();
                         }

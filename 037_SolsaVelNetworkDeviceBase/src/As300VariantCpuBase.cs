@@ -161,7 +161,7 @@ namespace SolsaVel.Network.DeviceBase
         /// </summary>
         public virtual void ReloadCatalogs()
         {
-            var productList = DiaReader.GetDeviceViewProductListByCpuProductCode(ProtocolType.None, DdfInfo.Basic.Device.ProdCode);
+            var productList = DiaReader.GetDeviceViewProductListByCpuProductCode(ProtocolType.Unknown, DdfInfo.Basic.Device.ProdCode);
             var cpuCatalogs = new List<IDeviceViewProductInfo>();
             // RTU and remote modules are left out, so the CPU catalog lists only locally
             // installable products.

@@ -119,7 +119,7 @@ namespace SolsaVel.Network.DeviceBase
                     }
 
                     return true;
-                case ProtocolType.EtherCat:
+                case ProtocolType.EtherCAT:
                     if (this.EtherCat != null)
                         return true;
 
@@ -196,7 +196,7 @@ namespace SolsaVel.Network.DeviceBase
                 {
                     // ModbusTcp has no model of its own here; it is listed only because of the
                     // AS04SIL type.
-                    result.Add(ProtocolType.ModbusTcp);
+                    result.Add(ProtocolType.ModbusTCP);
                 }
             }
 
@@ -207,7 +207,7 @@ namespace SolsaVel.Network.DeviceBase
 
             if (this.EtherCat != null)
             {
-                result.Add(ProtocolType.EtherCat);
+                result.Add(ProtocolType.EtherCAT);
             }
 
             return result;

@@ -664,7 +664,7 @@ namespace SolsaVel.Network.DeviceBase
                     switch (exchange.ProtocolType)
                     {
                         case ProtocolType.Modbus:
-                        case ProtocolType.Modbus_TCP:
+                        case ProtocolType.ModbusTCP:
                             {
                                 var ex = new DdfDataExchange((int)exchange.Id, exchange);
 
@@ -1862,7 +1862,7 @@ namespace SolsaVel.Network.DeviceBase
                         }
 
                         // MS B0006421、PT E1-19-0044 ，定義 410 表 IP 為 0.0.0.0 及 Port 502 時，表 Disabled 此 Entry
-                        if (port.ProtocolType == ProtocolType.Modbus_TCP && block.RemoteIp.ToString().Equals("0.0.0.0"))
+                        if (port.ProtocolType == ProtocolType.ModbusTCP && block.RemoteIp.ToString().Equals("0.0.0.0"))
                         {
                             continue;
                         }
@@ -1908,7 +1908,7 @@ namespace SolsaVel.Network.DeviceBase
                         continue;
                     }
 
-                    if (port.ProtocolType == ProtocolType.Modbus_TCP)
+                    if (port.ProtocolType == ProtocolType.ModbusTCP)
                     {
                         dataExchange.IpAddress = block.RemoteIp.ToString();
                     }
@@ -1953,7 +1953,7 @@ namespace SolsaVel.Network.DeviceBase
                         {
                             shouldOutputError = true;
                         }
-                        else if (port.ProtocolType == ProtocolType.Modbus_TCP && !block.RemoteIp.ToString().Equals("0.0.0.0"))
+                        else if (port.ProtocolType == ProtocolType.ModbusTCP && !block.RemoteIp.ToString().Equals("0.0.0.0"))
                         {
                             shouldOutputError = true;
                         }

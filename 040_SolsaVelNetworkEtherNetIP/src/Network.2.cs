@@ -115,7 +115,7 @@ namespace SolsaVel.Network.EtherNetIP
         /// <summary>
         /// Identifies this network as the EtherNetIP bus type.
         /// </summary>
-        public override ProtocolType Protocol => ProtocolType.EtherNetIP;
+        public override ProtocolType Protocol => ProtocolType.EtherNetIp;
         #endregion
 
         #region ---Methods---
@@ -275,7 +275,7 @@ namespace SolsaVel.Network.EtherNetIP
                     buildingBlock.NodeId = id;
                     buildingBlock.ModuleId = node.CommunicationModuleBaseList.FirstOrDefault().Id;
                     buildingBlock.PortId = portId;
-                    buildingBlock.Protocol = ProtocolType.EtherNetIP;
+                    buildingBlock.Protocol = ProtocolType.EtherNetIp;
                     //   ALM_Check_UU: 建立Connection
                     Guid busId = converter.GetGuidNetworkBusId(busGuid);
                     // An empty Guid means the saved bus id had no mapping. The connection is then
@@ -316,7 +316,7 @@ namespace SolsaVel.Network.EtherNetIP
             // The master building block uses the port of the first IP setting read from the
             // project. First throws if the master had no IP settings.
             materBuildingBlock.PortId = masterNodeIinfo.CIP_Output_1.First().Item1;
-            materBuildingBlock.Protocol = ProtocolType.EtherNetIP;
+            materBuildingBlock.Protocol = ProtocolType.EtherNetIp;
 
             var materDataExchangeTable =
                 masterModuleBase.FieldBus.EtherNetIp.DataExchangeBehavior.DataExchangeTableList

@@ -432,7 +432,7 @@ namespace SolsaVel.Network.EtherNetIP
                                     NodeId = node.Id,
                                     ModuleId = module.Id,
                                     PortId = port.Id,
-                                    Protocol = ProtocolType.EtherNetIP
+                                    Protocol = ProtocolType.EtherNetIp
                                 };
                                 // 已經有一樣的隸屬關係，不用再加了。
                                 if (dataExchangeTable.DataExchangeInfoList.Any(x =>

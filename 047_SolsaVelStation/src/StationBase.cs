@@ -336,7 +336,7 @@ namespace SolsaVel.Station
 
             switch (type)
             {
-                case ProtocolType.EtherNetIP:
+                case ProtocolType.EtherNetIp:
                     {
                         // A station holds at most one EtherNet/IP network; when one exists it is
                         // returned and nextNetworkId is not used.
@@ -437,7 +437,7 @@ namespace SolsaVel.Station
                 // module.
                 var moduleBase = this.MasterNode.GetMainModuleBase();
                 var buildingBlock = this.GetBuildingBlockByModuleBase(moduleBase);
-                var network = this.AddNetwork(buildingBlock, ProtocolType.EtherNetIP) as Network.EtherNetIP.Network;
+                var network = this.AddNetwork(buildingBlock, ProtocolType.EtherNetIp) as Network.EtherNetIP.Network;
 
                 var projectMasterNode = projectNetwworkEtherNetIp.MasterNode;
 

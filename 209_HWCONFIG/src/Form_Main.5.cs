@@ -247,7 +247,7 @@ namespace HWCONFIG
 
             switch (protocolType)
             {
-                case SolsaVel.Define.Enum.ProtocolType.EtherNetIP:
+                case SolsaVel.Define.Enum.ProtocolType.EtherNetIp:
                     {
                         // The "as" cast yields null if the network object is not the EtherNet/IP
                         // type, so Protocol and the runtime type must agree.

@@ -27,11 +27,7 @@ namespace SolsaVel.Common.Utility.Extension
 
         private static FieldInfo GetField(System.Enum value)
         {
-            // Where several names share the value, ToString may give a bare alias: the name that
-            // carries the attributes is the member meant.
-            return value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static)
-                       .FirstOrDefault(f => Equals(f.GetValue(null), value) && f.GetCustomAttributes(false).Length > 0)
-                   ?? value.GetType().GetField(value.ToString());
+            return value.GetType().GetField(value.ToString());
         }
 
         public static List<T> GetEnumList<T>() where T : struct

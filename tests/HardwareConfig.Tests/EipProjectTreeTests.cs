@@ -86,7 +86,7 @@ namespace HardwareConfig.Tests
             var stations = new ObservableCollectionEx<StationBase> { station };
             SolsaVel.ProjectTreeManagerFactory.ProjectTreeManagerFactory.SetProjectManager(station, stations, tree, () => null, null);
             Assert.IsType<EipProjectTreeManager>(station.EipProjectTreeManager);
-            var network = Assert.IsType<EipNetwork>(station.AddNetwork(new BuildingBlock { NodeId = station.MasterNodeId }, ProtocolType.EtherNetIP));
+            var network = Assert.IsType<EipNetwork>(station.AddNetwork(new BuildingBlock { NodeId = station.MasterNodeId }, ProtocolType.EtherNetIp));
             return (station, tree, network, adapter);
         }
 

@@ -123,14 +123,14 @@ namespace Network.Tests
 
             var station = NewStation(Guid.NewGuid(), cpuId, default);
             var block = station.GetBuildingBlockByModuleBase(station.MasterNode.GetMainModuleBase());
-            var eip = Assert.IsType<EipNetwork>(station.AddNetwork(block, ProtocolType.EtherNetIP));
+            var eip = Assert.IsType<EipNetwork>(station.AddNetwork(block, ProtocolType.EtherNetIp));
             eip.AddNode(adapterId);
             eip.AddNode(adapterId);
             var ecat = Assert.IsAssignableFrom<EcatNetwork>(station.AddNetwork(block, ProtocolType.EtherCAT));
             var first = ecat.InsertSlave(ecat.MasterNode.Id, slaveId, SolsaVel.ProjectFile.V0008.Port.B);
             Assert.True(first.Result, first.ErrorMessage);
             Assert.True(ecat.InsertSlave(first.ReturnValue, slaveId, SolsaVel.ProjectFile.V0008.Port.B).Result);
-            Assert.Same(eip, station.AddNetwork(block, ProtocolType.EtherNetIP));
+            Assert.Same(eip, station.AddNetwork(block, ProtocolType.EtherNetIp));
 
             var project = new ProjectStructure { Name = "Plant", ProjectVersion = "1.0.0.8" };
             project.Stations.Add(Save(station));
@@ -146,7 +146,7 @@ namespace Network.Tests
             // that network (which restores the master's port settings) is not used: its nodes go in as it adds them.
             foreach (ProjectNetworkEtherNetIP network in savedStation.Networks)
             {
-                var restored = (EipNetwork)other.AddNetwork(block, ProtocolType.EtherNetIP);
+                var restored = (EipNetwork)other.AddNetwork(block, ProtocolType.EtherNetIp);
                 restored.Id = network.Id;
                 foreach (var node in network.Nodes)
                     restored.AddNode(node, loaded.ReturnValue);

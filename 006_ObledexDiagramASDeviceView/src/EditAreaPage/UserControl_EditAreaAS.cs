@@ -158,7 +158,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage
                             }
                             break;
                         }
-                    case ProtocolType.IOLink:
+                    case ProtocolType.IO_Link:
                         {
                             var tabPage = _ioLinkBuilderPage.Parent as XtraTabPage;
                             if (tabPage != null)

@@ -44,9 +44,6 @@ namespace SolsaVel.Define.Enum
         Ethernet,
         ModbusMaster,
         ModbusTcpMaster,
-        // Names that the readers use for the same values.
-        IOLink = IO_Link,
-        DEFAULT = Unknown,
         // Members that the network device model names.
         AS = 12,
         ASCII = 13,
@@ -54,13 +51,7 @@ namespace SolsaVel.Define.Enum
         COMMON = 15,
         DNP3Master = 16,
         Dnp3 = 17,
-        EtherCat = EtherCAT,
-        EtherNetIP = EtherNetIp,
-        Ethernet_IP = EtherNetIp,
-        ModbusTcp = ModbusTCP,
         Modbus_RTU = 18,
-        Modbus_TCP = ModbusTCP,
-        None = Unknown,
         ObledexConfig = 19,
         RTU = 20,
         Rs485 = 21,
@@ -85,9 +76,6 @@ namespace SolsaVel.Define.Enum
         SafetyProtocol,
         SingleIo,
         Undefined,
-        // Names that the EtherCAT network view (009) uses for the same values.
-        ETHERCAT = EtherCAT,
-        EthernetCAT = EtherCAT,
         // Members that the AH device view (005) names.
         Dnp3SlaveTCP_UDP = 110,
         ModbusRtuMaster,

@@ -922,7 +922,7 @@ namespace SolsaVel.Network.Structure
                     };
 
                     //RemoteIp(只有管理者有)
-                    if (dataExchange.ProtocolType == ProtocolType.Ethernet_IP)
+                    if (dataExchange.ProtocolType == ProtocolType.EtherNetIp)
                     {
                         dataExchangeItem.RemoteIp = ddfDataExchangeInfo.IpAddress.IpStringToByteArray();
                     }
@@ -1044,7 +1044,7 @@ namespace SolsaVel.Network.Structure
 
         private byte[] CreateDataExchangeByteArray(AsDataExchange asDataExchange)
         {
-            var isEthernetMode = (asDataExchange.ProtocolType == ProtocolType.Ethernet_IP);
+            var isEthernetMode = (asDataExchange.ProtocolType == ProtocolType.EtherNetIp);
             using (var memoryStream = new MemoryStream())
             {
 

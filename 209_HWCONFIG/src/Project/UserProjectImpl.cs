@@ -665,7 +665,7 @@ namespace HWCONFIG.Project
                 // resolve to this project's nodes.
                 reader.SetNodeIdMappingTable(block.NodeId, t.Item6);
 
-                var network = station.AddNetwork(block, ProtocolType.EtherNetIP) as EipNetwork;
+                var network = station.AddNetwork(block, ProtocolType.EtherNetIp) as EipNetwork;
                 network.Load(reader);
 
                 // 重新設定 AsRtu 專案
@@ -2167,10 +2167,10 @@ namespace HWCONFIG.Project
             // module. An existing network is returned instead of adding a duplicate.
             switch (protocolType)
             {
-                case ProtocolType.EtherNetIP:
+                case ProtocolType.EtherNetIp:
                     {
-                        var network = station.Networks.FirstOrDefault(x => x.Protocol == ProtocolType.EtherNetIP);
-                        return network ?? station.AddNetwork(buildingBlock, ProtocolType.EtherNetIP);
+                        var network = station.Networks.FirstOrDefault(x => x.Protocol == ProtocolType.EtherNetIp);
+                        return network ?? station.AddNetwork(buildingBlock, ProtocolType.EtherNetIp);
                     }
 
                 case ProtocolType.EtherCAT:
@@ -2205,7 +2205,7 @@ namespace HWCONFIG.Project
             // already gone when the exception is thrown.
             station.Networks.Remove(network);
 
-            if (network.Protocol == ProtocolType.EtherNetIP)
+            if (network.Protocol == ProtocolType.EtherNetIp)
             {
                 if (network is EipNetwork eipNetwork)
                 {
@@ -2243,8 +2243,8 @@ namespace HWCONFIG.Project
 
             switch (protocolType)
             {
-                case ProtocolType.EtherNetIP:
-                    return station.Networks.FirstOrDefault(x => x.Protocol == ProtocolType.EtherNetIP) != null;
+                case ProtocolType.EtherNetIp:
+                    return station.Networks.FirstOrDefault(x => x.Protocol == ProtocolType.EtherNetIp) != null;
 
                 case ProtocolType.EtherCAT:
                     return station.Networks.OfType<EcatNetwork>()

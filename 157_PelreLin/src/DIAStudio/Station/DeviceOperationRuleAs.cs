@@ -642,7 +642,7 @@ namespace PelreLin.DIAStudio.Station
 
             foreach (var network in _station.Networks.OfType<Network>())
             {
-                if (network.Protocol == ProtocolType.EtherNetIP)
+                if (network.Protocol == ProtocolType.EtherNetIp)
                 {
                     //[工作][#5125][20200915][RD-2] 在AS系統，修正 Master IP 比較和錯誤訊息提示
                     var etherNetIpSetting = new HashSet<string>();

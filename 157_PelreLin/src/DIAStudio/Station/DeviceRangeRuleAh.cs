@@ -106,7 +106,7 @@ namespace PelreLin.DIAStudio.Station
 
 			// Modules on EtherNet/IP slave nodes are added, with the slave's node Id as the owner.
 			// Only their input and output are taken, not their parameters.
-			var allNetworks = _station.Networks.Where(x => x.Protocol == ProtocolType.EtherNetIP);
+			var allNetworks = _station.Networks.Where(x => x.Protocol == ProtocolType.EtherNetIp);
 			foreach (var item in allNetworks)
 			{
 				var eipSlaveList = item.Nodes.Where(x => x.Id != _station.MasterNodeId);

@@ -41,7 +41,7 @@ namespace PelreLin.DIAStudio.Station
             _deviceRangeRuleEipAsRtu = new DeviceRangeRuleEipAsRtu(station);
 
             var asRtuNode = _station.Networks
-                .Where(x => x.Protocol == ProtocolType.EtherNetIP)
+                .Where(x => x.Protocol == ProtocolType.EtherNetIp)
                 .SelectMany(x => x.Nodes)
                 .FirstOrDefault(x => x.Id == nodeId);
             _nodeInfo_AS = (asRtuNode as NodeInfo_EIP_AsRtu).NodeInfoShell as NodeInfo_AS;
@@ -828,7 +828,7 @@ namespace PelreLin.DIAStudio.Station
                     tmpAccumulateValueD != rackInfo.DeviceRangeStartAddressTypeD &&
                     rackInfo.DeviceRangeStartAddressTypeD.HasValue)
                 {
-                    var nodeInfoEipAsRtu = _station.Networks.Where(x => x.Protocol == ProtocolType.EtherNetIP)
+                    var nodeInfoEipAsRtu = _station.Networks.Where(x => x.Protocol == ProtocolType.EtherNetIp)
                         .SelectMany(x => x.Nodes).FirstOrDefault(x => x.Id == _nodeInfo_AS.Id);
                     var dvName = _nodeInfo_AS.GetMainModuleBase().FieldBus.EtherNetIp.UserDefineName;
                     var slaveName = (nodeInfoEipAsRtu as NodeInfo_EIP_AsRtu).NodeName;

@@ -66,7 +66,7 @@ namespace PelreLin.DranoVel.Station
       {
         switch (network.Protocol)
         {
-          case ProtocolType.EtherNetIP:
+          case ProtocolType.EtherNetIp:
             foreach (NodeInfo_EIP_AsRtu nodeInfoEipAsRtu in ((EtherNetIpNetwork) network).GetConnectedToMasterNodeAsRtuSlaves())
             {
               NodeOperator nodeOperator = this._stationBase.GetNodeOperator(new Guid?(nodeInfoEipAsRtu.Id));
@@ -100,7 +100,7 @@ namespace PelreLin.DranoVel.Station
       {
         switch (network.Protocol)
         {
-          case ProtocolType.EtherNetIP:
+          case ProtocolType.EtherNetIp:
             foreach (NodeInfo_EIP_AsRtu nodeInfoEipAsRtu in ((EtherNetIpNetwork) network).GetConnectedToMasterNodeAsRtuSlaves())
             {
               NodeOperator nodeOperator2 = this._stationBase.GetNodeOperator(new Guid?(nodeInfoEipAsRtu.Id));
@@ -161,12 +161,12 @@ namespace PelreLin.DranoVel.Station
       int parentId1 = 0;
       VM_PLCTag vmPlcTag1 = new VM_PLCTag(TagType.ModuleIOMapping.GetDisplayName(), parentId1);
       viewModelList.Add(vmPlcTag1);
-      CreateVM_PLCTag(((NodeInfoShell) this._stationBase.MasterNode).Id, ProtocolType.None, vmPlcTag1);
+      CreateVM_PLCTag(((NodeInfoShell) this._stationBase.MasterNode).Id, ProtocolType.Unknown, vmPlcTag1);
       foreach (NetworkBase network in (IEnumerable<NetworkBase>) this._stationBase.Networks)
       {
         switch (network.Protocol)
         {
-          case ProtocolType.EtherNetIP:
+          case ProtocolType.EtherNetIp:
             IEnumerable<NodeInfo_EIP_AsRtu> nodeInfoEipAsRtus = ((EtherNetIpNetwork) network).GetConnectedToMasterNodeAsRtuSlaves();
             if (nodeInfoEipAsRtus.Any<NodeInfo_EIP_AsRtu>())
             {
@@ -174,7 +174,7 @@ namespace PelreLin.DranoVel.Station
               VM_PLCTag vmPlcTag2 = new VM_PLCTag(network.Protocol.GetDisplayName(), parentId1);
               viewModelList.Add(vmPlcTag2);
               foreach (NodeInfo_EIP_AsRtu nodeInfoEipAsRtu in nodeInfoEipAsRtus)
-                CreateVM_PLCTag(nodeInfoEipAsRtu.Id, ProtocolType.EtherNetIP, vmPlcTag2);
+                CreateVM_PLCTag(nodeInfoEipAsRtu.Id, ProtocolType.EtherNetIp, vmPlcTag2);
             }
             continue;
           case ProtocolType.EtherCAT:
@@ -195,7 +195,7 @@ namespace PelreLin.DranoVel.Station
           VM_PLCTag vmPlcTag;
           if (nodeOperator.IsMainModuleRack(allRackId))
           {
-            if (protocolType == ProtocolType.None)
+            if (protocolType == ProtocolType.Unknown)
             {
               vmPlcTag = new VM_PLCTag(SolsaVel.Language.Message.CpuGroup, vM.ID);
               viewModelList.Add(vmPlcTag);
@@ -204,7 +204,7 @@ namespace PelreLin.DranoVel.Station
             {
               // For slave nodes only EtherNetIP is labelled. Any other protocol skips the main
               // rack together with its modules because of continue.
-              if (protocolType != ProtocolType.EtherNetIP)
+              if (protocolType != ProtocolType.EtherNetIp)
                 continue;
               string userDefineName = nodeOperator.GetMainModuleBase().FieldBus.EtherNetIp.UserDefineName;
               // The label uses the first EtherNetIP port's address. FirstOrDefault returns null if
@@ -301,16 +301,16 @@ namespace PelreLin.DranoVel.Station
       }
 
       noTagNameCount.Value = 0;
-      // The master goes first with ProtocolType.None, then EtherNetIP slaves in network order. The
+      // The master goes first with ProtocolType.Unknown, then EtherNetIP slaves in network order. The
       // section order, and so the checksum, depends on this order.
-      SaveOneNodeTag(((NodeInfoShell) this._stationBase.MasterNode).Id, ProtocolType.None);
+      SaveOneNodeTag(((NodeInfoShell) this._stationBase.MasterNode).Id, ProtocolType.Unknown);
       foreach (NetworkBase network in (IEnumerable<NetworkBase>) this._stationBase.Networks)
       {
         switch (network.Protocol)
         {
-          case ProtocolType.EtherNetIP:
+          case ProtocolType.EtherNetIp:
             foreach (NodeInfo_EIP_AsRtu nodeInfoEipAsRtu in ((EtherNetIpNetwork) network).GetConnectedToMasterNodeAsRtuSlaves())
-              SaveOneNodeTag(nodeInfoEipAsRtu.Id, ProtocolType.EtherNetIP);
+              SaveOneNodeTag(nodeInfoEipAsRtu.Id, ProtocolType.EtherNetIp);
             continue;
           case ProtocolType.EtherCAT:
             continue;
@@ -414,7 +414,7 @@ namespace PelreLin.DranoVel.Station
         {
           switch (network.Protocol)
           {
-            case ProtocolType.EtherNetIP:
+            case ProtocolType.EtherNetIp:
               foreach (NodeInfo_EIP_AsRtu nodeInfoEipAsRtu in ((EtherNetIpNetwork) network).GetConnectedToMasterNodeAsRtuSlaves())
                 ImplementOneNodeTagInfo(nodeInfoEipAsRtu.Id);
               continue;
@@ -451,7 +451,7 @@ namespace PelreLin.DranoVel.Station
       {
         switch (network.Protocol)
         {
-          case ProtocolType.EtherNetIP:
+          case ProtocolType.EtherNetIp:
             foreach (NodeInfo_EIP_AsRtu nodeInfoEipAsRtu in ((EtherNetIpNetwork) network).GetConnectedToMasterNodeAsRtuSlaves())
             {
               if (!this._stationBase.GetNodeOperator(new Guid?(nodeInfoEipAsRtu.Id)).IsAllTagEmpty())

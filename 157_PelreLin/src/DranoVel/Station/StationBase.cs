@@ -228,7 +228,7 @@ namespace PelreLin.DranoVel.Station
             }
             switch (type)
             {
-                case ProtocolType.EtherNetIP:
+                case ProtocolType.EtherNetIp:
                     var network = Networks.OfType<EIPNetwork>().FirstOrDefault();
                     if (network == null)
                     {
@@ -289,7 +289,7 @@ namespace PelreLin.DranoVel.Station
                     {
                         var moduleBase = MasterNode.GetMainModuleBase();
                         var projectBuildBlock = GetBuildingBlockByModuleBase(moduleBase);
-                        var network = AddNetwork(projectBuildBlock, ProtocolType.EtherNetIP) as EIPNetwork;
+                        var network = AddNetwork(projectBuildBlock, ProtocolType.EtherNetIp) as EIPNetwork;
                         //zh-TW: 建立主要節點
                         //en-US: Create main node
                         var projectMasterNode = projectNetworkEtherNetIP.MasterNode;

@@ -25,7 +25,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTabs
         static TaskTabFactory()
         {
             // Runs once, on first use of this class.
-            TaskTabFactory_NwConfig.RegisterGetMethod(ProtocolType.EthernetCAT, Get);
+            TaskTabFactory_NwConfig.RegisterGetMethod(ProtocolType.EtherCAT, Get);
         }
 
         /// <summary>

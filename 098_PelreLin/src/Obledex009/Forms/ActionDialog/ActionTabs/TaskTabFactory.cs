@@ -26,7 +26,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTa
         static TaskTabFactory()
         {
             // Runs once, on first use of this class.
-            TaskTabFactory_NwConfig.RegisterGetMethod(ProtocolType.EthernetCAT, Get);
+            TaskTabFactory_NwConfig.RegisterGetMethod(ProtocolType.EtherCAT, Get);
         }
 
         /// <summary>
