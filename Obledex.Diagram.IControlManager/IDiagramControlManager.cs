@@ -16,5 +16,7 @@ namespace Obledex.Diagram.IControlManager
         void ShowPLCTagView(ShowPLCTagViewEventArgs showPLCTagViewEventArgs);
 
         System.Collections.Generic.List<DiagramViewBase> GetAllDiagramViews();
+
+        DiagramViewBase GetActiveDiagramView();
     }
 }

@@ -43,5 +43,10 @@ namespace PelreLin.DranoVel.IO
         {
             Trace.WriteLine(message + Environment.NewLine + exception, "ERROR");
         }
+
+        public static void Fatal(object message, Exception exception)
+        {
+            Trace.WriteLine(message + Environment.NewLine + exception, "FATAL");
+        }
     }
 }

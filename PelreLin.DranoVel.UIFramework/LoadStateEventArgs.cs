@@ -25,7 +25,11 @@ namespace PelreLin.DranoVel.UIFramework
         LoadComplete,
         OnceLoad,
         // A long operation of a dialog (the loading decorator shows while it runs).
-        Processing
+        Processing,
+        LOADING_PREPARE,
+        Loading,
+        START,
+        SourceUpdated,
     }
 
     /// <summary>Something that reports the steps of its long loads.</summary>

@@ -24,6 +24,16 @@ namespace SolsaVel.Common.CustomUI
         /// </summary>
         public static bool IsSkipDialogAsk { get; set; }
 
+        private static IMessageBoxProvider _provider;
+
+        /// <summary>
+        /// A host that shows the dialogs in its own way from now on; null returns to the plain message box.
+        /// </summary>
+        public static void SetProvider(IMessageBoxProvider provider)
+        {
+            _provider = provider;
+        }
+
         private static DialogResult Show(System.Func<DialogResult> show)
         {
             if (IsSkipDialogAsk)
@@ -42,38 +52,38 @@ namespace SolsaVel.Common.CustomUI
 
         public static DialogResult ShowDialog(string text)
         {
-            return Show(() => MessageBox.Show(text));
+            return Show(() => _provider?.Show(text, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1) ?? MessageBox.Show(text));
         }
 
         public static DialogResult ShowDialog(string text, string caption)
         {
-            return Show(() => MessageBox.Show(text, caption));
+            return Show(() => _provider?.Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1) ?? MessageBox.Show(text, caption));
         }
 
         public static DialogResult ShowDialog(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
-            return Show(() => MessageBox.Show(text, caption, buttons, icon, defaultButton));
+            return Show(() => _provider?.Show(text, caption, buttons, icon, defaultButton) ?? MessageBox.Show(text, caption, buttons, icon, defaultButton));
         }
 
         public static DialogResult ShowDialog(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
-            return Show(() => MessageBox.Show(text, caption, buttons, icon));
+            return Show(() => _provider?.Show(text, caption, buttons, icon, MessageBoxDefaultButton.Button1) ?? MessageBox.Show(text, caption, buttons, icon));
         }
 
         /// <summary>The same, modal to the owner window.</summary>
         public static DialogResult ShowDialog(IWin32Window owner, string text, string caption)
         {
-            return Show(() => MessageBox.Show(owner, text, caption));
+            return Show(() => _provider?.Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1) ?? MessageBox.Show(owner, text, caption));
         }
 
         public static DialogResult ShowDialog(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
-            return Show(() => MessageBox.Show(owner, text, caption, buttons, icon));
+            return Show(() => _provider?.Show(text, caption, buttons, icon, MessageBoxDefaultButton.Button1) ?? MessageBox.Show(owner, text, caption, buttons, icon));
         }
 
         public static DialogResult ShowDialog(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
-            return Show(() => MessageBox.Show(owner, text, caption, buttons, icon, defaultButton));
+            return Show(() => _provider?.Show(text, caption, buttons, icon, defaultButton) ?? MessageBox.Show(owner, text, caption, buttons, icon, defaultButton));
         }
 
         /// <summary>
@@ -84,5 +94,13 @@ namespace SolsaVel.Common.CustomUI
             return ShowDialog(value + "\n" + SolsaVel.Language.Message.ValueRange + " " + min + " ~ " + max,
                 SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
         }
+    }
+
+    /// <summary>
+    /// Shows the program's restricted message boxes for a host that has its own.
+    /// </summary>
+    public interface IMessageBoxProvider
+    {
+        DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton);
     }
 }

@@ -13,10 +13,21 @@ namespace SolsaVel.Common.Logger
     {
         private static string _directory;
 
+        private static ILogProvider _provider;
+
+        /// <summary>
+        /// A host that takes the entries as well (a component shows them in its own list); null stops that.
+        /// </summary>
+        public static void SetProvider(ILogProvider provider)
+        {
+            _provider = provider;
+        }
+
         public static void Write(Level level, string message)
         {
             string line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} [{level}] {message}";
             Trace.WriteLine(line);
+            _provider?.Write(level, message);
             if (!string.IsNullOrEmpty(_directory))
                 File.AppendAllText(Path.Combine(_directory, "Log.txt"), line + Environment.NewLine);
         }
@@ -36,5 +47,13 @@ namespace SolsaVel.Common.Logger
         public static void Error(string message) => Write(Level.Error, message);
 
         public static void Warn(string message) => Write(Level.Warn, message);
+    }
+
+    /// <summary>
+    /// Takes the log entries of the program besides the trace and the file.
+    /// </summary>
+    public interface ILogProvider
+    {
+        void Write(Level level, string message);
     }
 }

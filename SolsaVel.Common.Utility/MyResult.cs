@@ -16,7 +16,7 @@ namespace SolsaVel.Common.Utility
         /// </summary>
         public object ErrorInfo1 { get; set; }
 
-        public string ErrorInfo2 { get; set; }
+        public object ErrorInfo2 { get; set; }
 
         public static implicit operator bool(MyResult result) => result != null && result.Result;
 

@@ -2407,5 +2407,215 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("WrongDataExchangeSetting_FixFirst", resourceCulture);
             }
         }
+    
+        public static string AddressStartsFrom {
+            get {
+                return ResourceManager.GetString("AddressStartsFrom", resourceCulture);
+            }
+        }
+    
+        public static string CompileDeviceRangeFailed {
+            get {
+                return ResourceManager.GetString("CompileDeviceRangeFailed", resourceCulture);
+            }
+        }
+    
+        public static string ConfirmReallocateRegister {
+            get {
+                return ResourceManager.GetString("ConfirmReallocateRegister", resourceCulture);
+            }
+        }
+    
+        public static string ConfirmReallocateRtuRegister {
+            get {
+                return ResourceManager.GetString("ConfirmReallocateRtuRegister", resourceCulture);
+            }
+        }
+    
+        public static string DeviceRangeOverflow {
+            get {
+                return ResourceManager.GetString("DeviceRangeOverflow", resourceCulture);
+            }
+        }
+    
+        public static string DeviceRangeSettingConflict {
+            get {
+                return ResourceManager.GetString("DeviceRangeSettingConflict", resourceCulture);
+            }
+        }
+    
+        public static string DigitalIoPointsShouldBeSmallerThanValue {
+            get {
+                return ResourceManager.GetString("DigitalIoPointsShouldBeSmallerThanValue", resourceCulture);
+            }
+        }
+    
+        public static string Eip_AsEipRtuGoesBeyondLimit {
+            get {
+                return ResourceManager.GetString("Eip_AsEipRtuGoesBeyondLimit", resourceCulture);
+            }
+        }
+    
+        public static string EtherNetPortBasicSettingIpConflict {
+            get {
+                return ResourceManager.GetString("EtherNetPortBasicSettingIpConflict", resourceCulture);
+            }
+        }
+    
+        public static string ExceedsTheDeviceRange {
+            get {
+                return ResourceManager.GetString("ExceedsTheDeviceRange", resourceCulture);
+            }
+        }
+    
+        public static string InvalidModuleInstallRestriction {
+            get {
+                return ResourceManager.GetString("InvalidModuleInstallRestriction", resourceCulture);
+            }
+        }
+    
+        public static string OverlapEipAhRtu {
+            get {
+                return ResourceManager.GetString("OverlapEipAhRtu", resourceCulture);
+            }
+        }
+    
+        public static string OverlapEipAsRtu {
+            get {
+                return ResourceManager.GetString("OverlapEipAsRtu", resourceCulture);
+            }
+        }
+    
+        public static string PleaseModifyTheDeviceAddress {
+            get {
+                return ResourceManager.GetString("PleaseModifyTheDeviceAddress", resourceCulture);
+            }
+        }
+    
+        public static string Register {
+            get {
+                return ResourceManager.GetString("Register", resourceCulture);
+            }
+        }
+    
+        public static string RemindUseTag {
+            get {
+                return ResourceManager.GetString("RemindUseTag", resourceCulture);
+            }
+        }
+    
+        public static string TagCharCheck {
+            get {
+                return ResourceManager.GetString("TagCharCheck", resourceCulture);
+            }
+        }
+    
+        public static string TagCommentTooLong {
+            get {
+                return ResourceManager.GetString("TagCommentTooLong", resourceCulture);
+            }
+        }
+    
+        public static string TagFirstNumberCheck {
+            get {
+                return ResourceManager.GetString("TagFirstNumberCheck", resourceCulture);
+            }
+        }
+    
+        public static string TagLastUnderlineCheck {
+            get {
+                return ResourceManager.GetString("TagLastUnderlineCheck", resourceCulture);
+            }
+        }
+    
+        public static string TagLengthCheck {
+            get {
+                return ResourceManager.GetString("TagLengthCheck", resourceCulture);
+            }
+        }
+    
+        public static string TagNameDuplicate {
+            get {
+                return ResourceManager.GetString("TagNameDuplicate", resourceCulture);
+            }
+        }
+    
+        public static string TagNameIllegal {
+            get {
+                return ResourceManager.GetString("TagNameIllegal", resourceCulture);
+            }
+        }
+    
+        public static string TagNameTooLong {
+            get {
+                return ResourceManager.GetString("TagNameTooLong", resourceCulture);
+            }
+        }
+    
+        public static string TagProgrammingCheck {
+            get {
+                return ResourceManager.GetString("TagProgrammingCheck", resourceCulture);
+            }
+        }
+    
+        public static string TagRegisterCheck {
+            get {
+                return ResourceManager.GetString("TagRegisterCheck", resourceCulture);
+            }
+        }
+    
+        public static string TagTwoUnderlineCheck {
+            get {
+                return ResourceManager.GetString("TagTwoUnderlineCheck", resourceCulture);
+            }
+        }
+    
+        public static string TheNumberOfAnalogModuleIsOutOfLimit {
+            get {
+                return ResourceManager.GetString("TheNumberOfAnalogModuleIsOutOfLimit", resourceCulture);
+            }
+        }
+    
+        public static string TheNumberOfNetworkModuleIsOutOfLimit {
+            get {
+                return ResourceManager.GetString("TheNumberOfNetworkModuleIsOutOfLimit", resourceCulture);
+            }
+        }
+    
+        public static string TheNumberOfPulseModuleIsOutOfLimit {
+            get {
+                return ResourceManager.GetString("TheNumberOfPulseModuleIsOutOfLimit", resourceCulture);
+            }
+        }
+    
+        public static string TheTotalNumberOfModulesIsOutOfLimit {
+            get {
+                return ResourceManager.GetString("TheTotalNumberOfModulesIsOutOfLimit", resourceCulture);
+            }
+        }
+    
+        public static string TypeAndRange {
+            get {
+                return ResourceManager.GetString("TypeAndRange", resourceCulture);
+            }
+        }
+    
+        public static string TypeRegister {
+            get {
+                return ResourceManager.GetString("TypeRegister", resourceCulture);
+            }
+        }
+    
+        public static string UnknownDeviceFound {
+            get {
+                return ResourceManager.GetString("UnknownDeviceFound", resourceCulture);
+            }
+        }
+    
+        public static string TopologyNotInOrderAskReorder {
+            get {
+                return ResourceManager.GetString("TopologyNotInOrderAskReorder", resourceCulture);
+            }
+        }
     }
 }

@@ -1167,5 +1167,41 @@ namespace SolsaVel.Language {
                 return ResourceManager.GetString("AddStartupParameter", resourceCulture);
             }
         }
+    
+        public static string ExtensionCommunicationCableDescription {
+            get {
+                return ResourceManager.GetString("ExtensionCommunicationCableDescription", resourceCulture);
+            }
+        }
+    
+        public static string ExtensionCommunicationCableName {
+            get {
+                return ResourceManager.GetString("ExtensionCommunicationCableName", resourceCulture);
+            }
+        }
+    
+        public static string FiberLine {
+            get {
+                return ResourceManager.GetString("FiberLine", resourceCulture);
+            }
+        }
+    
+        public static string PortId {
+            get {
+                return ResourceManager.GetString("PortId", resourceCulture);
+            }
+        }
+    
+        public static string SFPModule {
+            get {
+                return ResourceManager.GetString("SFPModule", resourceCulture);
+            }
+        }
+    
+        public static string UCCMC00001A {
+            get {
+                return ResourceManager.GetString("UCCMC00001A", resourceCulture);
+            }
+        }
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using PelreLin.DIAStudio.Network.EtherCAT.Interface;
+using PelreLin.DranoVel.Network.EtherCAT.Interface;
 using SolsaVel.Common.Utility;
 
 namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
@@ -35,7 +35,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
         }
 
         public ECATMasterModuleInfoForDesigner(
-            string userDefineName, string deviceName, string prodCode, string fWVer, Guid moduleId, Type deviceType, bool isMainModule)
+            string userDefineName, string deviceName, string prodCode, string fWVer, Guid moduleId, Type deviceType = null, bool isMainModule = false)
         {
             // Presence is derived only from the user-defined name: null or whitespace means no
             // master module.
@@ -170,6 +170,14 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
         {
             IsMasterModuleExist = false;
             return true;
+        }
+
+        /// <summary>
+        /// The designer's master has no module base: it is set by SetReferenceModule, so a module base is not taken.
+        /// </summary>
+        public bool SetMasterModule(object moduleBase)
+        {
+            return false;
         }
 
         public void SetReferenceModule(string deviceName, string prodCode, string fWVer, Guid moduleId, Type deviceType, bool isReferenceModuleExist,

@@ -1,4 +1,5 @@
 using System;
+using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Adapter;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -14,16 +15,17 @@ using SolsaVel.Define.Project;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.DescriptionFile.Parser.DeltaECAt;
 using SolsaVel.Network.Structure;
-using PelreLin.DIAStudio.CommonComponentAdapter;
+using PelreLin.DranoVel.Diagram.ECAT.NetworkView;
+using PelreLin.DranoVel.CommonComponentAdapter;
 using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Communication;
 using PelreLin.DranoVel.EtherCATComponentAdapter;
-using PelreLin.DIAStudio.Network.EtherCAT.Communication;
+using PelreLin.DranoVel.Network.EtherCAT.Communication;
 using PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System.Windows.Forms;
 using SolsaVel.Common.Interface.DescriptionFile.GarriRa;
 using PelreLin.DIAStudio.EtherCATComponentAdapter.Database;
-using Ecat = PelreLin.DIAStudio.Network.EtherCAT;
+using Ecat = PelreLin.DranoVel.Network.EtherCAT;
 
 namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
 {
@@ -82,7 +84,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
 
         public IEdit Editor => _v.Editor;
 
-        public IEtherCATCommunication Communication => _ecatModel?.Communication;
+        public PelreLin.DranoVel.EtherCATComponentAdapter.IEtherCATCommunication Communication => _ecatModel?.Communication;
 
         public IEventManager EventManager => _ecatModel?.EventManager;
 
@@ -120,7 +122,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
                 return false;
             }
 
-            MyResult<IDeltaEtherCAT> r = DeltaEtherCATParser.GetDeltaEtherCAT(fullPath);
+            MyResult<IObledexEtherCAT> r = DeltaEtherCATParser.GetDeltaEtherCAT(fullPath);
             if (!r.Result)
             {
                 list.Add("Parsing " + fullPath + " failed: " + r.ErrorMessage);
@@ -130,23 +132,23 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
             return true;
         }
 
-        public static MyResult<IDeltaEtherCAT> CheckEtherCATCustomizedSetting(string filePath)
+        public static MyResult<IObledexEtherCAT> CheckEtherCATCustomizedSetting(string filePath)
         {
             if (string.IsNullOrEmpty(filePath))
             {
-                return MyResult<IDeltaEtherCAT>.Failure("Invalid file path: " + filePath);
+                return MyResult<IObledexEtherCAT>.Failure("Invalid file path: " + filePath);
             }
 
             string fullPath = Path.GetFullPath(filePath);
             if (!File.Exists(fullPath))
             {
-                return MyResult<IDeltaEtherCAT>.Failure("File not found: " + filePath);
+                return MyResult<IObledexEtherCAT>.Failure("File not found: " + filePath);
             }
 
-            MyResult<IDeltaEtherCAT> r = DeltaEtherCATParser.GetDeltaEtherCAT(fullPath);
+            MyResult<IObledexEtherCAT> r = DeltaEtherCATParser.GetDeltaEtherCAT(fullPath);
             if (!r.Result)
             {
-                return MyResult<IDeltaEtherCAT>.Failure("Parsing " + fullPath + " failed: " + r.ErrorMessage);
+                return MyResult<IObledexEtherCAT>.Failure("Parsing " + fullPath + " failed: " + r.ErrorMessage);
             }
 
             return r;
@@ -156,26 +158,26 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
         /// Imports one customized setting file: parses it, copies its referenced device setting
         /// files into the description folder, then reloads the reader.
         /// </summary>
-        public static MyResult<IDeltaEtherCAT> UpdateEtherCATCustomizedSetting(IEnumerable<string> files)
+        public static MyResult<IObledexEtherCAT> UpdateEtherCATCustomizedSetting(IEnumerable<string> files)
         {
             if (files.Count() > 1)
-                return MyResult<IDeltaEtherCAT>.Failure("The EtherCAT customized setting file should be one file.");
+                return MyResult<IObledexEtherCAT>.Failure("The EtherCAT customized setting file should be one file.");
 
             // <prodCode, settingFilePath>
             Dictionary<uint, string> masterDevices = new Dictionary<uint, string>();
-            IDeltaEtherCAT result = null;
+            IObledexEtherCAT result = null;
             foreach (string x in files)
             {
                 string filePath = Path.GetFullPath(x);
                 if (!File.Exists(filePath))
                 {
-                    return MyResult<IDeltaEtherCAT>.Failure("File not found");
+                    return MyResult<IObledexEtherCAT>.Failure("File not found");
                 }
 
-                MyResult<IDeltaEtherCAT> r = DeltaEtherCATParser.GetDeltaEtherCAT(filePath);
+                MyResult<IObledexEtherCAT> r = DeltaEtherCATParser.GetDeltaEtherCAT(filePath);
                 if (!r.Result)
                 {
-                    return MyResult<IDeltaEtherCAT>.Failure(r.ErrorMessage);
+                    return MyResult<IObledexEtherCAT>.Failure(r.ErrorMessage);
                 }
 
                 result = r.ReturnValue;
@@ -184,7 +186,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
                 {
                     if (masterDevices.ContainsKey(ma.ProdCode))
                     {
-                        return MyResult<IDeltaEtherCAT>.Failure("The master is duplecated.");
+                        return MyResult<IObledexEtherCAT>.Failure("The master is duplecated.");
                     }
                 }
 
@@ -194,17 +196,17 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
                 foreach (var r3 in r2)
                 {
                     Path.GetDirectoryName(r3.Destination).CreateAndSetEveryone();
-                    var r4 = FileExtension.CopyAndSetFileNotReadOnly(r3.Source, r3.Destination);
+                    var r4 = FileExtension.CopyAndSetFileNotReadOnly(r3.Source, r3.Destination, true);
                     if (!r4.Result)
-                        return MyResult<IDeltaEtherCAT>.Failure(r4.ErrorMessage);
+                        return MyResult<IObledexEtherCAT>.Failure(r4.ErrorMessage);
                 }
             }
 
             // Reload runs only after every copy succeeded, so the reader sees the new document and
             // its referenced files together.
-            DeltaEtherCATReader.Reload();
+            ObledexEtherCATReader.Reload();
 
-            return MyResult<IDeltaEtherCAT>.OK(result);
+            return MyResult<IObledexEtherCAT>.OK(result);
         }
 
         public static void ImportAttachedFolder(string esiDirPath)
@@ -212,12 +214,12 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
             DiaReader.ImportEsiFilesForEcatBuilderProject(esiDirPath);
         }
 
-        public (MyResult result, bool isOrderChanged) CheckTopologyIsInorderAndAskReorder()
+        public (MyResult, bool) CheckTopologyIsInorderAndAskReorder()
         {
             return _ecatModel.CheckTopologyIsInorderAndAskReorder();
         }
 
-        public IEnumerable<(string deviceName, string ModelReferenceGuid)> GetUniqueListWhenModuleIsInUsed()
+        public IEnumerable<(string esiFileName, string deviceType)> GetUniqueListWhenModuleIsInUsed()
         {
             return _ecatModel.GetUniqueListWhenModuleIsInUsed();
         }
@@ -227,7 +229,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
             return _ecatModel.Network.Compile();
         }
 
-        public bool Compile(out IEnumerable<(ErrorListItemType type, string message)> errorMessages)
+        public bool Compile(out IEnumerable<(ErrorListItemType, string)> errorMessages)
         {
             var messageTmp = new List<(ErrorListItemType type, string message)>();
             errorMessages = messageTmp;
@@ -334,12 +336,12 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
             return _ecatModel.IsProjectModified();
         }
 
-        public void SaveIoMapping(Dictionary<Guid, List<(ulong bitOffset, ulong bitSize, uint inout, string tagName, string secName)>> ioMappings)
+        public void SaveIoMapping(Dictionary<Guid, List<(ulong, ulong, uint, string, string)>> ioMappings)
         {
             _ecatModel.SaveIoMapping(ioMappings);
         }
 
-        public void LoadIoMapping(ref Dictionary<Guid, List<(ulong bitOffset, ulong bitSize, uint inout, string tagName, string secName)>> ioMappings)
+        public void LoadIoMapping(ref Dictionary<Guid, List<(ulong, ulong, uint, string, string)>> ioMappings)
         {
             _ecatModel.LoadIoMapping(ref ioMappings);
         }
@@ -446,7 +448,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
 
             // The rewritten document replaces the reader's file rather than the imported source
             // file.
-            xmlDoc.Save(DeltaEtherCATReader.FullPath);
+            xmlDoc.Save(ObledexEtherCATReader.FullPath);
             return MyResult.OK();
         }
 
@@ -494,7 +496,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
             return _ecatModel.StationId;
         }
 
-        private PelreLin.DIAStudio.Network.EtherCAT.Network GetNetwork()
+        private PelreLin.DranoVel.Network.EtherCAT.Network GetNetwork()
         {
             return _ecatModel.Network;
         }

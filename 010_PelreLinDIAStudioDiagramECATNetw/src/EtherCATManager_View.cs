@@ -1,10 +1,14 @@
 using System;
+using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Adapter;
 using System.Collections;
 using System.ComponentModel;
 using System.Reflection;
 using System.Windows.Forms;
-using PelreLin.DIAStudio.CommonComponentAdapter;
+using PelreLin.DranoVel.CommonComponentAdapter;
 using PelreLin.DIAStudio.Network.EtherCAT;
+using PelreLin.DranoVel.Network.EtherCAT;
+using PelreLin.DranoVel.Diagram.ECAT.NetworkView;
+using PelreLin.DranoVel.Network.EtherCAT;
 using Obledex.Diagram.IControlManager;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.CustomUI;
@@ -87,7 +91,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
 		/// <summary>
 		/// 取得網路資訊。
 		/// </summary>
-		public Func<Network.EtherCAT.Network> GetNetwork { private get; set; }
+		public Func<PelreLin.DranoVel.Network.EtherCAT.Network> GetNetwork { private get; set; }
 
 		/// <summary>
 		/// 取得 EtherCAT 圖控之視圖（以 Control 提供給外部使用）。
@@ -130,7 +134,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
 		/// <summary>
 		/// 取得編輯介面（Copy/Cut/Delete/Paste 等）。
 		/// </summary>
-		public IEdit Editor => _editAdapter;
+		public PelreLin.DranoVel.CommonComponentAdapter.IEdit Editor => _editAdapter;
 
 		/// <summary>
 		/// 釋放事件綁定。

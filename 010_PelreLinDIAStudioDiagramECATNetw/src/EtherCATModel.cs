@@ -9,19 +9,24 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
     using SolsaVel.Common.Utility.IO;
     using SolsaVel.Define.Enum;
     using SolsaVel.Define.Project;
-    using SolsaVel.DescriptionFile.Repository.TableWrite.DB;
+    using static SolsaVel.DescriptionFile.Repository.TableWrite.DB;
     using SolsaVel.IProjectTreeManager;
     using System;
+using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Adapter;
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using System.Text;
     using PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager;
+    using PelreLin.DranoVel.NetworkView.EcatProjectTreeManager;
+    using PelreLin.DranoVel.Diagram.ECAT.NetworkView;
     using PelreLin.DIAStudio.Station;
+    using PelreLin.DranoVel.Station;
     using PelreLin.DIAStudio.Network.EtherCAT;
-    using PelreLin.DIAStudio.Network.EtherCAT.IoMapping;
-    using PelreLin.DIAStudio.Network.EtherCAT.Communication;
-    using MasterTopologyParameter = PelreLin.DranoVel.EtherCATComponentAdapter.MasterTopologyParameter;
+    using PelreLin.DranoVel.Network.EtherCAT;
+    using Network = PelreLin.DranoVel.Network.EtherCAT.Network;
+    using PelreLin.DranoVel.Network.EtherCAT.IoMapping;
+    using PelreLin.DranoVel.Network.EtherCAT.Communication;
     using DeviceInfo = PelreLin.DranoVel.EtherCATComponentAdapter.DeviceInfo;
     using EtherCATMasterModuleType = PelreLin.DranoVel.EtherCATComponentAdapter.EtherCATMasterModuleType;
     using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Communication;
@@ -73,7 +78,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
             var devProductCode = resource?.DevProductCode ?? "0x000005110010";
 
             this._projectTreeList = new BindingListEx<ProjectTreeCustomNodeBase>();
-            var ecatProjectStyleParameters = new StyleParameters(hideProjectNameInProjectTree: false, hideMasterModuleInProjectTree: false, isStationHidden: false);
+            var ecatProjectStyleParameters = new StyleParameters();
 
             // Each supported master module type assigns the station, network, event manager,
             // communication and UI parameters, then returns. Cosim_EtherCAT returns with none of
@@ -81,7 +86,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
             // type falls through to the NotSupportedException.
             switch (resource.EtherCATMasterModuleType)
             {
-                case EtherCATMasterModuleType.QUAMEVIK_EtherCAT:
+                case EtherCATMasterModuleType.RESTRICTED_QUAMEVIK:
                     {
                         var moduleReference = new ECATMasterModuleInfoForDesigner(resource.UserDefineName, resource.DeviceName, devProductCode, resource.FWVer, Guid.NewGuid());
                         // The QUAMEVIK station id is a literal equal to NETWORK_ID, while the QUAMEVIK
@@ -96,9 +101,9 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
                             moduleReference,
                             Guid.NewGuid(),
                             this._staion.MasterNodeId,
-                            MessageBoxService.Instance,
+                            SolsaVel.Common.CustomUI.MessageBoxService.Instance,
                             null,
-                            Forms.IoMappingResetMessageBox.Instance);
+                            PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.IoMappingResetMessageBox.Instance);
 
                         // The network is built with the station's MasterNodeId, so the station has
                         // to exist before the network is created and registered.
@@ -109,7 +114,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
 
                         // EtherCATCommunication_QUAMEVIK wraps _ecatComm, so _ecatComm must be created
                         // before this assignment.
-                        this.Network.EtherCATCommunication = new EtherCATCommunication_QUAMEVIK(this.Network, this._ecatComm);
+                        this.Network.EtherCATCommunication = new PelreLin.DranoVel.Network.EtherCAT.Communication.EtherCATCommunication_QUAMEVIK(this.Network, this._ecatComm);
 
                         this._uiParameters = new UiParameters
                         {
@@ -127,7 +132,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
                         return;
                     }
                 case EtherCATMasterModuleType.AS_EtherCAT_LowClass:
-                case EtherCATMasterModuleType.AS_EtherCAT:
+                case EtherCATMasterModuleType.RESTRICTED_AS_FECAT:
                     {
                         // AS master modules always use a fixed product code, firmware version and
                         // module id, rather than values from the resource. This gives every AS
@@ -142,7 +147,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
                            ecatProjectStyleParameters,
                            moduleReference);
 
-                        var network = new Network_ASFECAT(moduleReference, new Guid(NETWORK_ID), this._staion.MasterNodeId, MessageBoxService.Instance, null, Forms.IoMappingResetMessageBox.Instance);
+                        var network = new Network_ASFECAT(moduleReference, new Guid(NETWORK_ID), this._staion.MasterNodeId, SolsaVel.Common.CustomUI.MessageBoxService.Instance, null, PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.IoMappingResetMessageBox.Instance);
                         this.Network = network;
                         this._staion.AddMockNetwork(this.Network);
 
@@ -191,7 +196,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
         /// </summary>
         internal IEnumerable<(string, string)> GetUniqueListWhenModuleIsInUsed()
         {
-            (DescriptionFileStatus status, string folderName) getESIInfo((string vendorId, string productCode, string version) esi)
+            (DescriptionFileStatus status, string folderName) getESIInfo((uint vendorId, uint productCode, uint version) esi)
             {
                 var targetESI = ESI_W_Device.FirstOrDefault(x =>
                     x.VendorId == esi.vendorId &&
@@ -279,7 +284,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
             if (this._resource?.Preferences?.AttachDescriptionFilesOnSaving != null &&
                 this._resource.Preferences.AttachDescriptionFilesOnSaving.Value == true)
             {
-                Log.Write(Level.Critical, $"AttachDescriptionFilesOnSaving is yet implemented");
+                Log.Write(Level.Fatal, $"AttachDescriptionFilesOnSaving is yet implemented");
                 return false; // 錯誤是否要停止, 讓user知道
             }
 
@@ -287,7 +292,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
 
             if (projectbyte.Result != true)
             {
-                Log.Write(Level.Critical, projectbyte.ErrorMessage);
+                Log.Write(Level.Fatal, projectbyte.ErrorMessage);
                 return false; // 錯誤是否要停止, 讓user知道
             }
 

@@ -1,5 +1,6 @@
 using SolsaVel.Common.Utility;
 using PelreLin.DIAStudio.Station;
+using PelreLin.DranoVel.Station;
 using SolsaVel.ProjectTreeManager;
 using SolsaVel.ProjectTreeManager.Core;
 using System;

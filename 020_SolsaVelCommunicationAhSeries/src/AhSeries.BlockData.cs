@@ -310,7 +310,7 @@ namespace SolsaVel.Communication.AhSeries
                     return false;
                 }
             }
-            else if (!string.IsNullOrEmpty(ahStructureGetDeviceDataAndCheck.PlcId))
+            else if (!string.IsNullOrEmpty(ahStructureGetDeviceDataAndCheck?.PlcId))
             {
                 LastErrorMessage = SolsaVel.Language.Message.NoPlcID;
                 return false;

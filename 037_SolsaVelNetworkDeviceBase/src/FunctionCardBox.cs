@@ -270,7 +270,8 @@ namespace SolsaVel.Network.DeviceBase
         // #734247
         public int? GetFunctionCardPortId(FunctionCardBoxSlot functionCardBoxSlot)
         {
-            if (Type == FunctionCardBoxType.None)
+            // A box whose controller has no function card port holds no slot: no port either.
+            if (Type == FunctionCardBoxType.None || !_functionCardSlotList.Any())
             {
                 return null;
             }

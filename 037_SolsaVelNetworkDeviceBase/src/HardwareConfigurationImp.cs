@@ -1043,6 +1043,11 @@ namespace SolsaVel.Network.DeviceBase
                             return DeviceType.EtherCAT_Slave;
                         }
 
+                    case RoughProductSeries.IFD:
+                        {
+                            return DeviceType.IFD;
+                        }
+
                     default:
                         throw new NotImplementedException();
                 }

@@ -12,7 +12,7 @@ using SolsaVel.Network.Structure;
 namespace SolsaVel.Station
 {
     // The station families that the project-tree managers (016, 017, 034, 046) and the configurator
-    // (209) create. Their purchase-list, tag and device-rule managers are not in the tree yet.
+    // (209) create. Their tag and device-rule managers are not in the tree yet.
 
     /// <summary>
     /// Station of an AS controller; it also keeps the data exchange tables of its EtherNet/IP networks.
@@ -22,8 +22,13 @@ namespace SolsaVel.Station
         public Station_AS(Guid stationId, int masterDeviceId, IMessageBoxService messageBoxService, Func<Guid, bool, (string, string)> getStationDirectoryPath, BindingListEx<ProjectTreeCustomNodeBase> projectList, Guid masterNodeIdFromFile)
             : base(stationId, masterDeviceId, messageBoxService, getStationDirectoryPath, masterNodeIdFromFile)
         {
+            HWPurchasingListManager = new HWPurchasingListManager_AS(this);
             HWCommunicationManager = new HWCommunicationManager_AS(this);
             new DataExchangeManager_AS(this);
+            // No tag manager keeps tags for this station (HWTagManager stays null): the hardware
+            // download finds the tags of its nodes empty.
+            MasterNode.GetAllNodeRecentTagRawData = () => new byte[0];
+            MasterNode.IsAllNodeTagEmpty = () => true;
         }
 
         /// <summary>
@@ -54,6 +59,7 @@ namespace SolsaVel.Station
         public Station_AH(Guid stationId, int masterDeviceId, IMessageBoxService messageBoxService, Func<Guid, bool, (string, string)> getStationDirectoryPath, BindingListEx<ProjectTreeCustomNodeBase> projectList, Guid masterNodeIdFromFile)
             : base(stationId, masterDeviceId, messageBoxService, getStationDirectoryPath, masterNodeIdFromFile)
         {
+            HWPurchasingListManager = new HWPurchasingListManager_AH(this);
             HWCommunicationManager = new HWCommunicationManager_AH(this);
         }
 
@@ -68,6 +74,7 @@ namespace SolsaVel.Station
         public Station_IFD(Guid stationId, int masterDeviceId, IMessageBoxService messageBoxService, Func<Guid, bool, (string, string)> getStationDirectoryPath, BindingListEx<ProjectTreeCustomNodeBase> projectList, Guid masterNodeIdFromFile)
             : base(stationId, masterDeviceId, messageBoxService, getStationDirectoryPath, masterNodeIdFromFile)
         {
+            HWPurchasingListManager = new HWPurchasingListManager_IFD(this);
             HWCommunicationManager = new HWCommunicationManager_IFD(this);
         }
 

@@ -50,7 +50,27 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
             DBG_CONTINUE_RUN,
             DBG_STOP_CONTINUE_RUN,
 
-            DBG_STOP
+            DBG_STOP,
+            CLEAR_BREAK_POINT = 11,
+            ClearAllBreakPoints,
+            DEBUG_OPERATION_START,
+            DEBUG_OPERATION_STEP_CLEARBREAKPOINT,
+            DEBUG_OPERATION_STEP_CONTINUERUN,
+            DEBUG_OPERATION_STEP_NEXTBREAKPOINT,
+            DEBUG_OPERATION_STEP_SETUNSETBREAKPOINT,
+            DEBUG_OPERATION_STEP_STEPOVER,
+            DEBUG_OPERATION_STEP_STOP,
+            DEBUG_OPERATION_STEP_TRACEINTO,
+            DEBUG_OPERATION_STOP,
+            DEBUG_RUN,
+            DEBUG_STEP_OVER,
+            Exit,
+            GotoCurrentPos,
+            NOP,
+            Next,
+            SetUnsetBreakPoint,
+            StartMonitor,
+            StopMonitor,
         };
 
         public DebugAdaptor(IDebugManger debugManger)

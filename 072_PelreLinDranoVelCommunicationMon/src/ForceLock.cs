@@ -13,7 +13,13 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
         /// <summary>
         /// 下降觸發
         /// </summary>
-        FALLING_TRIGGER
+        FALLING_TRIGGER,
+        ENABLE_TRIGGER,
+        FALLING,
+        NEGATIVE,
+        POSITIVE,
+        RISING,
+        SHOW_TRIGGER,
     }
 
 
@@ -41,6 +47,12 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
         /// <summary>
         /// 釋放所有的Force Lock
         /// </summary>
-        RELEASE_ALL_FORCE_LOCK
+        RELEASE_ALL_FORCE_LOCK,
+        FORCE_FALSE,
+        FORCE_TRUE,
+        FREE_ADDRESS,
+        FREE_ALL,
+        RELEASE_ALL_FORCE_SETTING_LOCK,
+        RELEASE_FORCE_SETTING_LOCK,
     }
 }

@@ -18,7 +18,10 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
         /// </summary>
         BLOCK,
         // The value boxes of the online text editor.
-        OnLineEditor
+        OnLineEditor,
+        NoneDebugLevel,
+        OrdinaryTag,
+        SymbolTag,
     }
 
     /// <summary>

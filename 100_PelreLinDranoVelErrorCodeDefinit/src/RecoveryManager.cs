@@ -7,6 +7,7 @@ namespace PelreLin.DranoVel.ErrorCodeDefinition
 	/// </summary>
 	public enum DEF_RECOVERY_TYPE : int
 	{
-		DEVEXPRESS_CONTROLS = 0
+		DEVEXPRESS_CONTROLS = 0,
+		RECOVERY = 1,
 	}
 }

@@ -9,5 +9,6 @@ namespace PelreLin.DranoVel.NetworkView.EcatProjectTreeManager
         NodeFolder,
         SlotsFolder,
         Module,
+        SingleNetworkFolder,
     }
 }

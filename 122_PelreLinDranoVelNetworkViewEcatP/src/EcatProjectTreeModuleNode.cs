@@ -46,7 +46,7 @@ namespace PelreLin.DranoVel.NetworkView.EcatProjectTreeManager
         /// </summary>
         protected override void NotifyNodeSelected()
         {
-            DiagramControlManager?.Invoke().ShowNetworkView(new Obledex.Diagram.Shared.ShowNetworkViewEventArgs(NetworkId, SlaveId, SlotId), isSlot: true, focusTab: EditAreaInnerTab.SlaveModules);
+            DiagramControlManager?.Invoke().ShowNetworkView(new Obledex.Diagram.Shared.ShowNetworkViewEventArgs(NetworkId, SlaveId, SlotId), isNeedToSwitchTab: true, innerTab: EditAreaInnerTab.SlaveModules);
         }
 
         protected override void BarButtonClick(BarButtonEventArgs e)

@@ -45,7 +45,7 @@ namespace PelreLin.DranoVel.NetworkView.EcatProjectTreeManager
         {
             _barItemLinks.Clear();
 
-            if(uiState != UiState.Design)
+            if(uiState != UiState.Edit)
             {
                 return _barItemLinks;
             }
@@ -57,7 +57,7 @@ namespace PelreLin.DranoVel.NetworkView.EcatProjectTreeManager
 
         protected override void NotifyNodeSelected()
         {
-            DiagramControlManager?.Invoke().ShowNetworkView(new Obledex.Diagram.Shared.ShowNetworkViewEventArgs(NetworkId, Guid.Empty, Guid.Empty), isSlot: false, focusTab: EditAreaInnerTab.SlotsNetworkView);
+            DiagramControlManager?.Invoke().ShowNetworkView(new Obledex.Diagram.Shared.ShowNetworkViewEventArgs(NetworkId, Guid.Empty, Guid.Empty), isNeedToSwitchTab: false, innerTab: EditAreaInnerTab.SlotsNetworkView);
         }
 
         protected override void BarButtonClick(BarButtonEventArgs e)
@@ -71,7 +71,7 @@ namespace PelreLin.DranoVel.NetworkView.EcatProjectTreeManager
         /// </summary>
         private void RemoveNetwork_ItemClick(object sender, ItemClickEventArgs e)
         {
-            if (MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.ConfirmToRemoveNetwork, Common.Confirm, MessageBoxButtons.YesNo
+            if (MyRestrictMessageBox.ShowDialog(SolsaVel.Language.Message.ConfirmToRemoveNetwork, SolsaVel.Language.Common.Confirm, MessageBoxButtons.YesNo
                 , MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.No)
             {
                 return;

@@ -14,6 +14,7 @@ using DevExpress.XtraBars;
 using PelreLin.DranoVel.Diagram.ECAT.NetworkView;
 using PelreLin.DranoVel.Network.EtherCAT;
 using PelreLin.DranoVel.Station;
+using SlotInfo = PelreLin.DranoVel.Network.EtherCAT.SlotInfo;
 using System;
 using System.Drawing;
 using System.Linq;

@@ -128,7 +128,7 @@ namespace PelreLin.DranoVel.NetworkView.EcatProjectTreeManager
                     }
 
                     // Copy, paste and delete all pass sameGroup: true.
-                    this.Network?.RemoveSlave(e.NodeId, sameGroup: true);
+                    this.Network?.RemoveSlave(e.NodeId, true);
                     break;
 
                 case BarButtonActionType.Copy:
@@ -137,7 +137,7 @@ namespace PelreLin.DranoVel.NetworkView.EcatProjectTreeManager
                         break;
                     }
 
-                    this.Network?.CopyNode(e.NodeId, sameGroup: true);
+                    this.Network?.CopyNode(e.NodeId, true);
                     break;
 
                 case BarButtonActionType.Paste:
@@ -146,7 +146,7 @@ namespace PelreLin.DranoVel.NetworkView.EcatProjectTreeManager
                         break;
                     }
 
-                    ecatView.Paste(sameGroup: true);
+                    ecatView.Paste(true);
                     break;
 
                 case BarButtonActionType.HardwareConfiguration:
@@ -302,7 +302,7 @@ namespace PelreLin.DranoVel.NetworkView.EcatProjectTreeManager
         {
             _barItemLinks.Clear();
 
-            if (uiState != UiState.Design)
+            if (uiState != UiState.Edit)
             {
                 return _barItemLinks;
             }
@@ -399,7 +399,7 @@ namespace PelreLin.DranoVel.NetworkView.EcatProjectTreeManager
 
         protected override void NotifyNodeSelected()
         {
-            DiagramControlManager?.Invoke().ShowNetworkView(new Obledex.Diagram.Shared.ShowNetworkViewEventArgs(NetworkId, SlaveId, Guid.Empty), isSlot: false, focusTab: EditAreaInnerTab.SlotsNetworkView);
+            DiagramControlManager?.Invoke().ShowNetworkView(new Obledex.Diagram.Shared.ShowNetworkViewEventArgs(NetworkId, SlaveId, Guid.Empty), isNeedToSwitchTab: false, innerTab: EditAreaInnerTab.SlotsNetworkView);
         }
     }
 }

@@ -42,6 +42,46 @@ namespace PelreLin.DranoVel.Product.DDF
             }
         }
 
+        private static XElement canopenEdsit;
+        private static XElement eipEdsit;
+
+        /// <summary>
+        /// The CANopen EDS index table (ProdCatalog.edsit), read on first use; null while the file is missing.
+        /// </summary>
+        public static XElement LoadCANopenEdsit
+        {
+            get { return canopenEdsit ?? (canopenEdsit = LoadEdsit(PelreLin.DranoVel.Product.DescriptionFile.EdsManager.GetCANIndexPath())); }
+        }
+
+        /// <summary>
+        /// The EtherNet/IP EDS index table (ProdCatalog.edsit), read on first use; null while the file is missing.
+        /// </summary>
+        public static XElement LoadEIPEdsit
+        {
+            get { return eipEdsit ?? (eipEdsit = LoadEdsit(PelreLin.DranoVel.Product.DescriptionFile.EdsManager.GetEIPIndexPath())); }
+        }
+
+        /// <summary>
+        /// Reads the CANopen index table again, after the device repository changed it.
+        /// </summary>
+        public static void ReloadCANopenEdist()
+        {
+            canopenEdsit = LoadEdsit(PelreLin.DranoVel.Product.DescriptionFile.EdsManager.GetCANIndexPath());
+        }
+
+        /// <summary>
+        /// Reads the EtherNet/IP index table again, after the device repository changed it.
+        /// </summary>
+        public static void ReloadEIPEdsit()
+        {
+            eipEdsit = LoadEdsit(PelreLin.DranoVel.Product.DescriptionFile.EdsManager.GetEIPIndexPath());
+        }
+
+        private static XElement LoadEdsit(string path)
+        {
+            return File.Exists(path) ? XElement.Load(path) : null;
+        }
+
         /// <summary>
         /// Reload Device.xml file to XElement using XDocument.. then can use Linq to XML to search 
         /// </summary>

@@ -14,5 +14,9 @@ namespace PelreLin.DranoVel.Product.FileManager
         Image_EIP,
         CUSTOMIZED_SETTING_ETHERCAT,
         UNKNOWN,
+        bmp,
+        pdf,
+        jpg,
+        emf,
     }
 }

@@ -54,6 +54,33 @@ namespace PelreLin.DranoVel.Programming.Model
         INSTR_ERROR = 1 << 5,
         UNKNOWN = 1 << 6,
         INS_NO_BOX = 1 << 7,
+        ALL = 256,
+        BLOCK = 512,
+        BLOCK_FUN = 768,
+        COMMAND = 1024,
+        COMPARE_BLOCK = 1280,
+        CONTACT = 1536,
+        FB = 1792,
+        FB_BLOCK = 2048,
+        FB_L = 2304,
+        FC = 2560,
+        FUNCIOTN_BLOCK = 2816,
+        FUNCTION_L = 3072,
+        INLINE_DUT = 3328,
+        INLINE_ST_BLOCK = 3584,
+        INS_BOX = 3840,
+        INS_C_BOX = 4096,
+        INS_DEC_BOX = 4352,
+        INS_INC_BOX = 4608,
+        INVALID_BLOCK = 4864,
+        LOGIC = 5120,
+        Logic = 5376,
+        MC = 5632,
+        NONE = 5888,
+        OPERATOR = 6144,
+        TRIGGER = 6400,
+        UNDEFINE = 6656,
+        VARIABLE = 6912,
     }
 
     public enum MOVE_DIRECTION : int
@@ -90,6 +117,8 @@ namespace PelreLin.DranoVel.Programming.Model
         REPLACE_NONE = 0,
         REPLACE_PARTIAL_CONTENT,
         REPLACE_ENTIRE_CONTENT,
+        Failed = 3,
+        Success,
     }
 
     public enum NODE_TYPE : int
@@ -126,6 +155,11 @@ namespace PelreLin.DranoVel.Programming.Model
         TT_DESCEND,
         TRIGGER_NONE,
         TRIGGER_TYPE_NONE,
+        FB_NP = 5,
+        FB_PN,
+        NP,
+        PN,
+        kTriggerN,
     }
 
     /// <summary>
@@ -139,7 +173,8 @@ namespace PelreLin.DranoVel.Programming.Model
 
         NextCol,
 
-        None
+        None,
+        Default,
     }
 
     /// <summary>

@@ -50,6 +50,7 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             INOUT_LINK = 0,
             PARSER_COMPLIER,
+            PLC = 2,
         };
 
 

@@ -410,7 +410,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 {
                     // DEC and SDEC are applied only to FLOAT-sized objects that have an address
                     // that is not a high-speed counter; other objects are left alone.
-                    if (format == DisplayFormat.DEC)
+                    if (format == DisplayFormat.GeneralFloating)
                     {
                         if (obj.DispSize == DisplayBit.FLOAT && obj.Address != string.Empty &&
                             !AddressUtility.IsHCounter(obj.Address))
@@ -419,7 +419,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             obj.IsUserChange = true;
                         }
                     }
-                    else if (format == DisplayFormat.SDEC)
+                    else if (format == DisplayFormat.ScientificFloating)
                     {
                         if (obj.DispSize == DisplayBit.FLOAT && obj.Address != string.Empty &&
                             !AddressUtility.IsHCounter(obj.Address))
@@ -428,7 +428,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             obj.IsUserChange = true;
                         }
                     }
-                    else if (obj.DispFormat != DisplayFormat.UDEC)
+                    else if (obj.DispFormat != DisplayFormat.UnsignDecimal)
                     {
                         // DEFAULT puts back each object's own default format instead of one shared
                         // format.

@@ -176,13 +176,13 @@ namespace PelreLin.DranoVel.Programming.Model
                             #region disp Format
 
                             DisplayBit defaultDispSize = DisplayBit.D16_BIT;
-                            DisplayFormat defaultDispFormat = DisplayFormat.RADIX2;
+                            DisplayFormat defaultDispFormat = DisplayFormat.Binary;
 
                             ElementaryType eleType = objValue?.DataType as ElementaryType;
                             // The default format is fetched only while DefaultDispFormat still
                             // holds the binary placeholder. Once it has been set, the user's
                             // format is kept.
-                            if (objValue.DefaultDispFormat == DisplayFormat.RADIX2 && OnTryGetDefaultDisplayFormatHandler(eleType, ref defaultDispSize, ref defaultDispFormat))
+                            if (objValue.DefaultDispFormat == DisplayFormat.Binary && OnTryGetDefaultDisplayFormatHandler(eleType, ref defaultDispSize, ref defaultDispFormat))
                             {
                                 objValue.DispSize = objValue.DefaultDispSize = defaultDispSize;
                                 objValue.DispFormat = objValue.DefaultDispFormat = defaultDispFormat;

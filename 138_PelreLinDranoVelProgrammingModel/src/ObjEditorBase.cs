@@ -34,5 +34,11 @@ namespace PelreLin.DranoVel.IntelliSense.Module
         // Two-condition searches of the SFC editor: the first contains or begins with, the third contains.
         C1_Contain_C3_Contain = 10,
         C1_StartWith_C3_Contain = 11,
+        MixType_Para = 12,
+        OTHER,
+        PARAMETER,
+        SFC_Step,
+        Variable,
+        Variable_Addr,
     }
 }

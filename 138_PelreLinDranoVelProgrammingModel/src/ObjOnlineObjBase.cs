@@ -113,7 +113,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// <summary>
         /// 預設的格式。
         /// </summary>
-        protected DisplayFormat defaultDispFormat = DisplayFormat.IEC;
+        protected DisplayFormat defaultDispFormat = DisplayFormat.Auto;
 
         /// <summary>
         /// 取得/設定預設的格式。
@@ -127,7 +127,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// <summary>
         /// 顯示方式。
         /// </summary>
-        public DisplayFormat DispFormat { get; set; } = DisplayFormat.IEC;
+        public DisplayFormat DispFormat { get; set; } = DisplayFormat.Auto;
 
         /// <summary>
         /// 取得或設定監視的文字。

@@ -17,5 +17,11 @@ namespace PelreLin.DranoVel.Programming.Model
             : base(renderingObj)
         {
         }
+        public event IsFunctionBlockHandler OnIsFunctionBlockEvent;
+        public event IsTransitionHandler OnIsTransitionEvent;
+        public event GetSymbolModeHandler OnGetSymbolModeEvent;
+        public int IsFunctionBlockEventCount => OnIsFunctionBlockEvent?.GetInvocationList().Length ?? 0;
+        public int IsTransitionEventCount => OnIsTransitionEvent?.GetInvocationList().Length ?? 0;
+        public int GetSymbolModeEventCount => OnGetSymbolModeEvent?.GetInvocationList().Length ?? 0;
     }
 }

@@ -92,5 +92,17 @@ namespace PelreLin.DranoVel.Programming.Model
             }
             RenderingObj = null;
         }
+        public event StartVerticalLineHandler OnStartVerticalLineEvent;
+        public event EventHandler OnStopVerticalLineEvent;
+        public event EventHandler OnShowAllowedHoverRectByVerticalLineEvent;
+        public event GetColorsHandler GetColorsEvent;
+        public event IsDragDropLibraryDataHandler OnIsDragDropLibraryDataEvent;
+        public event HitOnArrowHandler OnHitOnArrowEvent;
+        public int GetColorsEventCount => GetColorsEvent?.GetInvocationList().Length ?? 0;
+        public int StartVerticalLineEventCount => OnStartVerticalLineEvent?.GetInvocationList().Length ?? 0;
+        public int StopVerticalLineEventCount => OnStopVerticalLineEvent?.GetInvocationList().Length ?? 0;
+        public int ShowAllowedHoverRectByVerticalLineEventCount => OnShowAllowedHoverRectByVerticalLineEvent?.GetInvocationList().Length ?? 0;
+        public int IsDragDropLibraryDataEventCount => OnIsDragDropLibraryDataEvent?.GetInvocationList().Length ?? 0;
+        public int HitOnArrowEventCount => OnHitOnArrowEvent?.GetInvocationList().Length ?? 0;
     }
 }

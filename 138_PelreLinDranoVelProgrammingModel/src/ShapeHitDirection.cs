@@ -24,5 +24,7 @@ namespace PelreLin.DranoVel.Programming.Model
             (RenderingObj as ObjHitDirection)?.DragLeave();
             InvalidateVisual();
         }
+        public event IsAllowHitOnArrowHandler OnIsAllowHitOnDirectionArrowEvent;
+        public int IsAllowHitOnDirectionArrowEventCount => OnIsAllowHitOnDirectionArrowEvent?.GetInvocationList().Length ?? 0;
     }
 }

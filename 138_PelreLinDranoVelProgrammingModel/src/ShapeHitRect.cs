@@ -54,5 +54,13 @@ namespace PelreLin.DranoVel.Programming.Model
             OnMouseLeave();
             InvalidateVisual();
         }
+        public event System.Windows.Input.MouseButtonEventHandler OnObjHitSelectEvent;
+        public event ConnectVerticalLineHandler OnConnectVerticalLineEvent;
+        public event HideAllDraggingArrowHandler OnHideAllDraggingArrowEvent;
+        public event IsAllowHitOnArrowHandler OnIsAllowHitOnRectArrowEvent;
+        public int ObjHitSelectEventCount => OnObjHitSelectEvent?.GetInvocationList().Length ?? 0;
+        public int ConnectVerticalLineCount => OnConnectVerticalLineEvent?.GetInvocationList().Length ?? 0;
+        public int HideAllDraggingArrowCount => OnHideAllDraggingArrowEvent?.GetInvocationList().Length ?? 0;
+        public int IsAllowHitOnRectArrowEventCount => OnIsAllowHitOnRectArrowEvent?.GetInvocationList().Length ?? 0;
     }
 }

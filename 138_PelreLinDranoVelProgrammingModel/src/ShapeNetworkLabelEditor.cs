@@ -18,5 +18,7 @@ namespace PelreLin.DranoVel.Programming.Model
             : base(renderingObj)
         {
         }
+        public event System.EventHandler OnEmptyLabelEvent;
+        public int EmptyLabelEventCount => OnEmptyLabelEvent?.GetInvocationList().Length ?? 0;
     }
 }

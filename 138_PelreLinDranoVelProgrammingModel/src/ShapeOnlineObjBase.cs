@@ -18,5 +18,27 @@ namespace PelreLin.DranoVel.Programming.Model
             : base(renderingObj)
         {
         }
+        public event IsMonitorableAddressHandler OnIsMonitorableAddressEvent;
+        public event GetMonitorTypeModeHanlder OnGetMonitorTypeModeEvent;
+        public event IsDeviceDisplayOctHandler OnIsDeviceDisplayOctEvent;
+        public event IsOnlineHandler OnIsOnlineEvent;
+        public event IsOnlineHandler OnIsEnabledNetworkEvent;
+        public event TryGetDefaultDisplayFormatHandler OnTryGetDefaultDisplayFormatEvent;
+        public event TryGetDisplayString OnTryGetDisplayStringEvent;
+        public event GetEnumDefinedHandler OnGetEnumDefinedEvent;
+        public event GetEnumValueHandler OnGetEnumValueEvent;
+        public event IsEnumDefinedHandler OnIsEnumDefinedEvent;
+        public event TryGetVarAddressTypeInLocalAndGlobalScopeHandler OnTryGetVarAddressTypeInLocalAndGlobalScopeEvent;
+        public int IsMonitorableAddressEventCount => OnIsMonitorableAddressEvent?.GetInvocationList().Length ?? 0;
+        public int GetMonitorTypeModeEventCount => OnGetMonitorTypeModeEvent?.GetInvocationList().Length ?? 0;
+        public int IsDeviceDisplayOctCount => OnIsDeviceDisplayOctEvent?.GetInvocationList().Length ?? 0;
+        public int IsOnlineEventCount => OnIsOnlineEvent?.GetInvocationList().Length ?? 0;
+        public int IsEnabledNetworkEventCount => OnIsEnabledNetworkEvent?.GetInvocationList().Length ?? 0;
+        public int TryGetDefaultDisplayFormatEventCount => OnTryGetDefaultDisplayFormatEvent?.GetInvocationList().Length ?? 0;
+        public int TryGetDisplayStringEventCount => OnTryGetDisplayStringEvent?.GetInvocationList().Length ?? 0;
+        public int GetEnumDefinedEventCount => OnGetEnumDefinedEvent?.GetInvocationList().Length ?? 0;
+        public int GetEnumValueEventCount => OnGetEnumValueEvent?.GetInvocationList().Length ?? 0;
+        public int IsEnumDefinedEventCount => OnIsEnumDefinedEvent?.GetInvocationList().Length ?? 0;
+        public int TryGetVarAddressTypeInLocalAndGlobalScopeEventCount => OnTryGetVarAddressTypeInLocalAndGlobalScopeEvent?.GetInvocationList().Length ?? 0;
     }
 }

@@ -264,5 +264,12 @@ namespace PelreLin.DranoVel.Programming.Model
             get => HorizontalAlignment;
             set => HorizontalAlignment = value;
         }
+        public event TryGetVarInLocalAndGlobalHandler OnTryGetVarInLocalAndGlobalEvent;
+        public event TryGetVarAddressInLocalAndGlobalScopeHandler OnTryGetVarAddressInLocalAndGlobalScopeEvent;
+        public event IsValidUserKeyinVarAddressHandler OnIsValidUserKeyinVarAddressEvent;
+        public int TryGetVarInLocalAndGlobalCount => OnTryGetVarInLocalAndGlobalEvent?.GetInvocationList().Length ?? 0;
+        public int TryGetVarAddressInLocalAndGlobalScopeEventCount => OnTryGetVarAddressInLocalAndGlobalScopeEvent?.GetInvocationList().Length ?? 0;
+        public int IsValidUserKeyinVarAddressEventCount => OnIsValidUserKeyinVarAddressEvent?.GetInvocationList().Length ?? 0;
+        public int TryGetVarInLocalAndGlobalEventCount => OnTryGetVarInLocalAndGlobalEvent?.GetInvocationList().Length ?? 0;
     }
 }

@@ -48,13 +48,13 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             // Types not listed below, such as TIME, DATE, TOD, DT, STEP and the pointer types,
             // fall through and keep binary display.
-            DisplayFormat   display = DisplayFormat.Display_Bin;
+            DisplayFormat   display = DisplayFormat.Binary;
             string          typeType = type.ToString();
 
             // BOOL and BYTE resolve to binary, the same value as the fallback; the branch keeps
             // them from reaching the later tests.
             if (( typeType == typeBoolean.ToString() ) || ( typeType == typeByte.ToString() ))
-                display = DisplayFormat.Display_Bin;
+                display = DisplayFormat.Binary;
             else if ( ( typeType == typeWord.ToString() )
                 || ( typeType == typeDWord.ToString() )
                 || ( typeType == typeLWord.ToString() )
@@ -68,13 +68,13 @@ namespace PelreLin.DranoVel.Programming.Model
                 || ( typeType == typeULInt.ToString() )
                 || ( typeType == typeTimer.ToString() )
                 || ( typeType == typeCounter.ToString() ) )
-                display = DisplayFormat.Display_Dec;
+                display = DisplayFormat.Decimal;
             else if ( ( typeType == typeReal.ToString() )
                 || ( typeType == typeLReal.ToString() )
                 || ( typeType == typeReal48.ToString() ) )
-                display = DisplayFormat.Display_Float;
+                display = DisplayFormat.GeneralFloating;
             else if ( ( typeType == typeString.ToString() ) || ( typeType == typeWString.ToString() ) )
-                display = DisplayFormat.Display_STRH;
+                display = DisplayFormat.ASCII;
             // A type that matches no branch returns the initial binary format rather than
             // signalling an unknown type.
             return display;

@@ -336,5 +336,53 @@ namespace PelreLin.DranoVel.Programming.Model
         }
 
         #endregion
+        /// <summary>A key that starts keying in an instruction: a letter, without Ctrl or Alt (an IME key by its real key).</summary>
+        public static bool IsValidInstructionKey(System.Windows.Input.KeyEventArgs e)
+        {
+            if ((System.Windows.Input.Keyboard.Modifiers & (System.Windows.Input.ModifierKeys.Control | System.Windows.Input.ModifierKeys.Alt)) != 0) return false;
+            var key = e.Key == System.Windows.Input.Key.ImeProcessed ? e.ImeProcessedKey : e.Key;
+            return key >= System.Windows.Input.Key.A && key <= System.Windows.Input.Key.Z;
+        }
+
+        /// <summary>
+        /// The character a key gives: letters upper-case with Shift and lower-case without, digits or the
+        /// symbols on them with Shift; other keys give an empty string.
+        /// </summary>
+        public static string GetShiftKeyChar(System.Windows.Input.KeyEventArgs e, string keyName)
+        {
+            bool shift = (System.Windows.Input.Keyboard.Modifiers & System.Windows.Input.ModifierKeys.Shift) != 0;
+            if (string.IsNullOrEmpty(keyName)) return string.Empty;
+            if (keyName.Length == 1 && char.IsLetter(keyName[0])) return shift ? keyName.ToUpperInvariant() : keyName.ToLowerInvariant();
+            if (keyName.Length == 2 && (keyName[0] == 'D' || keyName[0] == 'd') && char.IsDigit(keyName[1]))
+                return shift ? ")!@#$%^&*("[keyName[1] - '0'].ToString() : keyName.Substring(1);
+            return string.Empty;
+        }
+
+        /// <summary>A timer (T) or counter (C, HC) device address such as T0 or C235.</summary>
+        public static bool IsTimerCounter(string address)
+            => address != null && System.Text.RegularExpressions.Regex.IsMatch(address.Trim(), @"^(T|C|HC)\d+$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
+        /// <summary>Whether var's data type is one of the accepted types; an empty list accepts every type.</summary>
+        public static bool IsAcceptDataType(PelreLin.DranoVel.Tag.Variable var, List<BaseType> acceptTypes)
+        {
+            if (acceptTypes == null || acceptTypes.Count == 0) return true;
+            string type = var?.DataType?.ToString();
+            return type != null && acceptTypes.Exists(t => string.Equals(t?.ToString(), type, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>A floating-point type name (REAL, LREAL) or a floating-point literal such as 1.5 or 2E3.</summary>
+        public static bool IsFloatingPoint(string text)
+        {
+            if (string.IsNullOrWhiteSpace(text)) return false;
+            string t = text.Trim();
+            if (t.Equals("REAL", StringComparison.OrdinalIgnoreCase) || t.Equals("LREAL", StringComparison.OrdinalIgnoreCase)) return true;
+            return (t.IndexOf('.') >= 0 || t.IndexOf('E') >= 0 || t.IndexOf('e') >= 0)
+                && double.TryParse(t, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out _);
+        }
+
+        /// <summary>A string literal: text in single or double quotes.</summary>
+        public static bool IsString(string text)
+            => text != null && text.Length >= 2
+               && ((text.StartsWith("'") && text.EndsWith("'")) || (text.StartsWith("\"") && text.EndsWith("\"")));
     }
 }

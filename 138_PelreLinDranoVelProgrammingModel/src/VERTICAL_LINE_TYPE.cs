@@ -15,6 +15,10 @@ namespace PelreLin.DranoVel.Programming.Model
 
         VL_OPEN_BRANCH,
 
-        VL_CLOSE_BRANCH
+        VL_CLOSE_BRANCH,
+        CLOSE = 3,
+        kCloseBranch,
+        kNoConnectBefore,
+        kOpenBranch,
     }
 }

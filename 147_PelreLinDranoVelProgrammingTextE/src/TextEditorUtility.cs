@@ -21,7 +21,9 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             C = 0,
             Enum,
             Struct,
-            Union
+            Union,
+            // The code a new ST POU starts with (no template text yet).
+            Main
         }
 
         #region Private Methods

@@ -24,7 +24,9 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         REMOTE_MASTER = 16,
         NON_CONTROLLER = 17,
         ADMIXTURE_MODULE = 18,
-        SethEMDREntry = 19
+        SethEMDREntry = 19,
+        Controller,
+        DCP
     }
 
     public enum HWProductFunction

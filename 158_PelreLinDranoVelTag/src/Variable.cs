@@ -21,7 +21,11 @@ namespace PelreLin.DranoVel.Tag
         // A variable made for the download image only (an address and its value), outside any declaration.
         NONE,
         // Scopes that the Corner compilation (096) maps to the compiler's import, export and retain usages.
-        Export, Retain
+        Export, Retain,
+        Local,
+        LocalVar,
+        VAR_IN,
+        VAR_OUT,
     }
 
     /// <summary>

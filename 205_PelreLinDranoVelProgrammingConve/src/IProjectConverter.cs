@@ -1,6 +1,7 @@
 using System.Text;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Address.Comment;
+using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Monitor.Model;
 using PelreLin.DranoVel.Programming.Project;

@@ -50,7 +50,7 @@ namespace HWCONFIG
         {
             // Download runs only in design mode. In every other UI state the button is a silent
             // no-op.
-            if (_uiState != UiState.DesignMode)
+            if (_uiState != UiState.Normal)
             {
                 return;
             }
@@ -108,7 +108,7 @@ namespace HWCONFIG
         /// </summary>
         private void BarButtonUploader_ItemClick(object sender, ItemClickEventArgs e)
         {
-            if (_uiState != UiState.DesignMode)
+            if (_uiState != UiState.Normal)
             {
                 return;
             }
@@ -138,7 +138,7 @@ namespace HWCONFIG
         /// </summary>
         private void BarButtonScanNW_ItemClick(object sender, ItemClickEventArgs e)
         {
-            if (_uiState != UiState.DesignMode)
+            if (_uiState != UiState.Normal)
             {
                 return;
             }
@@ -170,9 +170,9 @@ namespace HWCONFIG
             // By the time this handler runs, the check item has already toggled. Every rejection
             // path below resets Checked to false so the check mark never shows an online state
             // that was not reached.
-            if (_uiState != UiState.DesignMode &&
+            if (_uiState != UiState.Normal &&
                 _uiState != UiState.Online &&
-                _uiState != UiState.Monitor)
+                _uiState != UiState.Online)
             {
                 barCheckItemOnlineMode.Checked = false;
                 return;
@@ -267,8 +267,8 @@ namespace HWCONFIG
             // && binds tighter than ||. The handler returns if connection settings are locked, or
             // if the state is neither design nor monitor.
             if (!Project.UserProject.State.CanChangeConnectionSetting ||
-                _uiState != UiState.DesignMode &&
-                _uiState != UiState.Monitor)
+                _uiState != UiState.Normal &&
+                _uiState != UiState.Online)
             {
                 return;
             }
@@ -306,9 +306,9 @@ namespace HWCONFIG
         /// </summary>
         private void BarButtonDevManager_ItemClick(object sender, ItemClickEventArgs e)
         {
-            if (_uiState != UiState.DesignMode &&
-                _uiState != UiState.NoActiveDocument &&
-                _uiState != UiState.Monitor)
+            if (_uiState != UiState.Normal &&
+                _uiState != UiState.SoftwareFrame &&
+                _uiState != UiState.Online)
             {
                 return;
             }
@@ -475,7 +475,7 @@ namespace HWCONFIG
         #region 公用
         private void BarButtonPOList_ItemClick(object sender, ItemClickEventArgs e)
         {
-            if (_uiState != UiState.DesignMode)
+            if (_uiState != UiState.Normal)
             {
                 return;
             }
@@ -494,9 +494,9 @@ namespace HWCONFIG
 
         private void BarButtonEnvironmentSetting_ItemClick(object sender, ItemClickEventArgs e)
         {
-            if (_uiState != UiState.DesignMode &&
-                _uiState != UiState.NoActiveDocument &&
-                _uiState != UiState.Monitor)
+            if (_uiState != UiState.Normal &&
+                _uiState != UiState.SoftwareFrame &&
+                _uiState != UiState.Online)
             {
                 return;
             }

@@ -317,6 +317,10 @@ namespace HWCONFIG
                 ribbonPageGroupHelp2.Visible = true;
             }
             ribbonPageGroup_Develop.Visible = ProjectInfo.IsDeveloperMode;
+
+            // The plug-in buttons of the Plugins and ProjectFile folders join the tool group.
+            InitPlugin();
+            InitProjectPlugin();
         }
 
         /// <summary>

@@ -326,9 +326,13 @@ namespace HWCONFIG
                         }
                         break;
                     case SolsaVel.Define.Enum.DeviceType.AXC:
+                    // The product info of an AH main module reports its series (AH500).
+                    case SolsaVel.Define.Enum.DeviceType.AH500:
                         deviceViewType = SolsaVel.Define.Enum.DeviceViewType.AXC;
                         break;
                     case SolsaVel.Define.Enum.DeviceType.Other:
+                    // The product info of an IFD main module reports IFD.
+                    case SolsaVel.Define.Enum.DeviceType.IFD:
                         deviceViewType = SolsaVel.Define.Enum.DeviceViewType.IFD;
                         break;
                     // Device types with no page throw here rather than falling back to a default

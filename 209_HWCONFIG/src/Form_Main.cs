@@ -133,6 +133,9 @@ namespace HWCONFIG {
         public void SetUiState(SolsaVel.Common.Utility.UiState uiState) {
             // Setting the same state again is a no-op. The diagram views, project tree and output
             // panel are only updated on a real change.
+            // The external-software helper locks the UI with Down and frees it with Up; the AS
+            // device view names its editable state Edit, which is the form's Normal.
+            uiState = uiState == UiState.Down ? UiState.ExternalSoftwareOpened : uiState == UiState.Up || uiState == UiState.Edit ? UiState.Normal : uiState;
             if (_uiState == uiState)
                 return;
 

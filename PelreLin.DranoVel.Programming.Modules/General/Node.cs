@@ -15,6 +15,9 @@ namespace PelreLin.DranoVel.Programming.Modules.General
 
         public string DisplayName { get; set; }
 
+        /// <summary>Name of the item in the imported file, where it differs from the display name.</summary>
+        public string NodeName { get; set; }
+
         /// <summary>ContentId of the project tree node this node stands for.</summary>
         public object NodeId { get; set; }
 

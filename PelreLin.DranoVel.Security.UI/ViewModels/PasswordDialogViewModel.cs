@@ -36,6 +36,12 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
             private set { message = value; NotifyOfPropertyChange(() => Message); }
         }
 
+        /// <summary>Whether the dialog offers its additional choice (keep the password).</summary>
+        public bool IsAdditionalFunctionVisible { get; set; }
+
+        /// <summary>Whether the caller is to remember the password.</summary>
+        public bool IsKeepPassword { get; set; }
+
         /// <summary>Decides whether the typed password is the right one.</summary>
         public Func<string, bool> ValidatePassword { get; set; }
 

@@ -30,7 +30,8 @@ namespace SolsaVel.Common.Communication.ConnectorSource
 
         public override IConnector CreateConnector()
         {
-            return new TcpConnector(new TcpClientConnector(IpAddressString, Port, TimeoutMs));
+            // Frames go out and come back behind the Modbus TCP header, as the node reads them.
+            return ModbusMaster.GetModbusTCP((short)SlaveID, IpAddressString, Port, TimeoutMs, RetryCount);
         }
 
         public IConnector GenerateConnector() => CreateConnector();

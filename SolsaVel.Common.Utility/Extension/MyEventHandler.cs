@@ -52,9 +52,25 @@ namespace SolsaVel.Common.Utility.Extension
             _handlers.RemoveAll(x => ReferenceEquals(x.subscriber, subscriber));
         }
 
+        private int _suspendCount;
+
+        /// <summary>
+        /// Silences this event alone until ResumeNotify is called as often.
+        /// </summary>
+        public void SuspendNotify()
+        {
+            _suspendCount++;
+        }
+
+        public void ResumeNotify()
+        {
+            if (_suspendCount > 0)
+                _suspendCount--;
+        }
+
         public void Invoke()
         {
-            if (GlobalMyEventHandlerNotify.IsStopNotify())
+            if (GlobalMyEventHandlerNotify.IsStopNotify() || _suspendCount > 0)
                 return;
             foreach (var item in _handlers.ToArray())
             {

@@ -44,5 +44,13 @@ namespace SolsaVel.Define.Project
         public Guid TargetGuid { get; set; }
 
         public SolsaVel.ProjectFile.V0008.TagType TagType { get; set; }
+
+        public string TagDataType { get; set; }
+
+        public long TagLength { get; set; }
+
+        public string TagDescription { get; set; }
+
+        public string TagLocation { get; set; }
     }
 }

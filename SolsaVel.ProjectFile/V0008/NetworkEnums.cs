@@ -31,6 +31,9 @@ namespace SolsaVel.ProjectFile.V0008
         Bit,
         OutOfRange,
         Notify,
+        // Rows of a display device (bit and double-word areas) that keep their local address (157).
+        A_Disp_Bit,
+        A_Disp_Double_Word,
     }
 
     /// <summary>

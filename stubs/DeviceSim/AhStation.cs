@@ -4,7 +4,10 @@
 // 4255 the installed racks and modules; 4257 takes a downloaded I/O table (head, racks, slot
 // configurations, I/O mappings; 0100 checks it in) and 4258 reads it back; 4228 hands out and takes
 // back the write access code; 4222 writes words of a memory area under that code (else exception
-// 0x7203); 4224 sets the operation state. Other requests go to the AH controller stand-in.
+// 0x7203); 4224 sets the operation state; 4212 writes the bytes of a program type (1024 ENI,
+// 1025 EtherCAT parameters, 1026 EtherCAT project) into the link buffer under that code, type 0003
+// puts the buffer in the flash, type 0002 reports the words it restored; 4211 reads a program back.
+// Other requests go to the AH controller stand-in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +21,10 @@ namespace DeviceSim
         private IoTable table = new IoTable();
         private IoTable staged;
         private int accessCode;
+        private readonly Dictionary<int, byte[]> programs = new Dictionary<int, byte[]>();
+        private int linkType;
+        private byte[] link = new byte[0];
+        private int restored;
 
         public AhStation(int port = 0, byte unitId = 0) : base(port, unitId)
         {
@@ -35,6 +42,13 @@ namespace DeviceSim
 
         /// <summary>The I/O table code of the last I/O table checked in.</summary>
         public uint IoTableCode { get { lock (sync) return table.Code; } }
+
+        /// <summary>The program of that type as the flash holds it (empty when none was written).</summary>
+        public byte[] Program(int type)
+        {
+            lock (sync)
+                return programs.TryGetValue(type, out var bytes) ? (byte[])bytes.Clone() : new byte[0];
+        }
 
         public class Rack
         {
@@ -124,6 +138,16 @@ namespace DeviceSim
                     for (int i = 10; i + 1 < f.Length; i += 2)
                         this[Word(f, 2), Long(f, 4) + (i - 10) / 2] = (ushort)Word(f, i);
                     return o.ToArray();
+                case 0x12: // access code, program type, first byte, bytes
+                    if (accessCode == 0 || Word(f, 0) != accessCode)
+                        return new byte[] { 0xFF, 0x03 };
+                    return WriteProgram(Word(f, 2), Long(f, 4), f.Skip(8).ToArray(), o);
+                case 0x11: // program type, first byte, byte count
+                    programs.TryGetValue(Word(f, 0), out var program);
+                    var read = new byte[Word(f, 6)];
+                    if (program != null && Long(f, 2) < program.Length)
+                        Array.Copy(program, Long(f, 2), read, 0, Math.Min(read.Length, program.Length - Long(f, 2)));
+                    return read;
                 case 0x24: // operation state, rack, slot: RUN 1, STOP 2
                     State = (ushort)(Word(f, 0) == 1 ? 1 : 0);
                     return o.ToArray();
@@ -134,6 +158,30 @@ namespace DeviceSim
                 default:
                     return null;
             }
+        }
+
+        private byte[] WriteProgram(int type, int begin, byte[] bytes, MemoryStream o)
+        {
+            switch (type)
+            {
+                case 0x0003: // the link buffer goes to the flash
+                    programs[linkType] = link;
+                    restored = link.Length;
+                    link = new byte[0];
+                    break;
+                case 0x0002: // the words restored
+                    Write(o, (restored + 1) / 2 >> 16, (restored + 1) / 2);
+                    break;
+                default:
+                    if (begin == 0 || type != linkType)
+                        link = new byte[0];
+                    linkType = type;
+                    if (link.Length < begin + bytes.Length)
+                        Array.Resize(ref link, begin + bytes.Length);
+                    Array.Copy(bytes, 0, link, begin, bytes.Length);
+                    break;
+            }
+            return o.ToArray();
         }
 
         private byte[] Download(int area, byte[] f, MemoryStream o)

@@ -2,7 +2,8 @@
 // sees it over protocol 0x42: 4252 reads the installed modules (0000 the module amounts of the CPU
 // rack and of each remote rack, 0001 the module records of a rack from a slot with its power
 // module, 0002 the I/O configuration checksum and size, 0003 a module's configuration words);
-// 4221 reads words of the device memory; 4253/4254 write and read a module's memory areas (CR); 4257 writes the same areas (and 0006 the I/O table code) and 4258 reads back what was written.
+// 4221 reads words of the device memory; 4203 writes bit devices (address, bit count, byte count,
+// the bits low bit first) and 4201 reads them back (address, bit count: the byte count, the bits); 4253/4254 write and read a module's memory areas (CR); 4257 writes the same areas (and 0006 the I/O table code) and 4258 reads back what was written.
 // The machine code, system data, access code and memory writes are those of the AH stand-in.
 using System;
 using System.Collections.Generic;
@@ -49,6 +50,8 @@ namespace DeviceSim
 
         protected override byte[] Answer(byte[] body)
         {
+            if (body.Length >= 5 && body[1] == 0x42 && (body[2] == 0x01 || body[2] == 0x03))
+                return Reply(body[2], BitDevices(body[2], body.Skip(5).ToArray()));
             if (body.Length < 7 || body[1] != 0x42 || (body[2] != 0x21 && body[2] != 0x52 && body[2] != 0x53 && body[2] != 0x54 && body[2] != 0x57 && body[2] != 0x58))
                 return base.Answer(body);
             byte command = body[2];
@@ -63,10 +66,15 @@ namespace DeviceSim
                 lock (sync)
                 {
                     if (command == 0x57 && Word(f, 0) == 0x0000)
-                        written = new Station();
+                        written = new Station { IoTableCode = written.IoTableCode }; // the code is sent (0006) before the layout
                     data = command == 0x57 ? Write(written, f) : Read(command == 0x52 ? Installed : written, f);
                 }
             }
+            return Reply(command, data);
+        }
+
+        private byte[] Reply(byte command, byte[] data)
+        {
             if (data == null)
                 return new byte[] { UnitId, 0xC2, command, 0x72, 0x02 };
             var reply = new byte[5 + data.Length];
@@ -77,6 +85,29 @@ namespace DeviceSim
             reply[4] = (byte)data.Length;
             Array.Copy(data, 0, reply, 5, data.Length);
             return reply;
+        }
+
+        /// <summary>The bit devices written by 4203, by their bit address.</summary>
+        public Dictionary<uint, bool> Bits { get; } = new Dictionary<uint, bool>();
+
+        private byte[] BitDevices(byte command, byte[] f)
+        {
+            uint address = (uint)((Word(f, 0) << 16) | Word(f, 2));
+            int count = Word(f, 4);
+            lock (sync)
+            {
+                if (command == 0x03)
+                {
+                    for (int i = 0; i < count && 8 + i / 8 < f.Length; i++)
+                        Bits[address + (uint)i] = (f[8 + i / 8] >> (i % 8) & 1) != 0;
+                    return new byte[0];
+                }
+                var bytes = new byte[(count + 7) / 8];
+                for (int i = 0; i < count; i++)
+                    if (Bits.TryGetValue(address + (uint)i, out bool on) && on)
+                        bytes[i / 8] |= (byte)(1 << (i % 8));
+                return W(bytes.Length).Concat(bytes).ToArray();
+            }
         }
 
         /// <summary>The memory areas (CR) of the modules: (bid, sid, area, address) to word; unwritten words read 0.</summary>

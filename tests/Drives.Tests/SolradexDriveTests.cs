@@ -28,6 +28,7 @@ public class SolradexDriveTests : IDisposable
     private readonly ModbusTcpDevice drive = new ModbusTcpDevice();
     private readonly CommgrHost manager = new CommgrHost();
     private readonly SolradexDevice device;
+    private readonly List<SolradexDevice> devices = new List<SolradexDevice>();
 
     public SolradexDriveTests()
     {
@@ -55,6 +56,7 @@ public class SolradexDriveTests : IDisposable
     private SolradexDevice Open(string productCode)
     {
         var device = new SolradexDevice(new SolradexDdf(InstallDdf(productCode)));
+        devices.Add(device);
 
         // The drive is reached through the communication manager: the link of the drive's
         // communication goes to the manager's driver 3, which passes it on to the stand-in.
@@ -70,7 +72,9 @@ public class SolradexDriveTests : IDisposable
 
     public void Dispose()
     {
-        device?.Offline();
+        // Without a tree node Offline leaves the monitor polling: Dispose stops it, so that no poll
+        // reaches the manager of a later test.
+        devices.ForEach(d => d.Dispose());
         manager.Dispose();
         drive.Dispose();
     }
@@ -218,6 +222,108 @@ public class SolradexDriveTests : IDisposable
             typeof(PelreLin.DranoVel.Solradex.Plugin.ISolradexPluginView).Name, "SolradexConfigAnalogIo"));
     }
 
+    [Fact]
+    public void OscilloscopeCapturesWhatTheDriveStreamsOnItsCustomPort()
+    {
+        // An A2 drive on its CN4 serial port, whose custom protocol carries the scope stream.
+        string link = Path.Combine(Path.GetTempPath(), "solradex-" + Guid.NewGuid().ToString("N"), "CN4");
+        using (var scopeDrive = new ScopeDrive(link, 0, 8))
+        {
+            scopeDrive[0x0010] = 5;
+            SolradexDevice a2 = new SolradexDevice(new SolradexDdf(InstallDdf("0x04A006", true)));   // A2E
+            var communication = (SolradexCommunication)a2.Communication;
+            try
+            {
+                communication.Setup.SerialPortSetup.SetupData.PortName = link;
+                Assert.True(communication.Setup.SerialPortSetup.Apply());
+                Assert.True(communication.Connect());
+                var scope = new PelreLin.DranoVel.Solradex.Function.Oscilloscope.SolradexOscilloscope(a2.ParameterSetting.SolradexResource) { SamplingFrequency = 8000 };
+                scope.Start();
+                Assert.True(scope.IsCapturing);
+                Assert.True(WaitFor(() => !scope.IsCapturing, 300));   // stops by itself when one second is captured
+
+                Assert.Equal(0, scopeDrive[0x0010]);   // P0-08: 8 kHz
+                var channels = scope.ChannelGroup.DeviceChannels.ToArray();
+                Assert.Equal(4, channels.Length);
+                Assert.All(channels, c => Assert.Equal(8000, c.SourceSequence.Count));
+                Assert.Equal(7999 * 3, channels[2].SourceSequence.GetY(7999));
+                Assert.Equal(TimeSpan.FromSeconds(7999 * 0.000125), channels[2].SourceSequence.GetX(7999));
+            }
+            finally
+            {
+                communication.Disconnect();
+            }
+        }
+    }
+
+    [Fact]
+    public void InertiaEstimationTakesTheStopAndServoOnFunctionsOffTheDigitalInputs()
+    {
+        // Before the estimation jogs the motor, P3-06 (inputs set by communication) gets every
+        // input but those whose function (low byte of P2-10.., P2-36..) is servo on, a limit or stop.
+        SolradexDevice a2 = Open("0x04A003");   // A2L
+        SetParameter(2, 10, 0x101);   // DI1: servo on
+        SetParameter(2, 11, 0x102);   // DI2: alarm reset
+        SetParameter(2, 13, 0x122);   // DI4: reverse limit
+        SetParameter(2, 37, 0x021);   // EDI10: emergency stop
+        var estimation = a2.Tuning.SolradexInertiaEstimation;
+        Assert.True(estimation.InitialGainModeParams());   // takes the maximum of P3-06
+        Assert.True(estimation.InitialDIEDIParams());
+        Assert.Equal(0x3FFF & ~0x001 & ~0x008 & ~0x200, Parameter(3, 6));
+    }
+
+    [Fact]
+    public void InertiaEstimationWritesItsPrPathsToTheDrive()
+    {
+        SolradexDevice a2 = Open("0x04A003");   // A2L
+        Assert.True(a2.Tuning.SolradexInertiaEstimation.InitialPRPathParams());
+        Assert.Equal(new[] { 0x101003, 0x101003, 7, 1 }, new[] { Parameter(6, 2), Parameter(6, 4), Parameter(6, 6), Parameter(6, 7) });
+    }
+
+    [Fact]
+    public void PrStatementTakesHexOperandsInDecimalAndListsEachPrOnce()
+    {
+        // A PR statement as the PR editor builds it from the codes of the drive's PR program.
+        var statement = new PelreLin.DranoVel.Solradex.Function.Pr.SolradexStatement(5);
+        Assert.True(statement.AddOperation("P@0x1A", "C@0x10", "P@0x20", PelreLin.DranoVel.Solradex.Function.Pr.SolradexStatement.GetOperatorSymbol(87), true));
+        Assert.True(statement.SetIfStatement("P@26", "C@3", "PR#7", PelreLin.DranoVel.Solradex.Function.Pr.SolradexStatement.GetCompareSymbol(20)));
+        statement.AddPrNum(3);
+        statement.AddPrNum(5);
+
+        var add = statement.GetExpression(0);
+        Assert.Equal(("P@26", "C@16", "P@32", "+"), (add.strOpA, add.strOpB, add.strOpC, add.strSymbol));
+        Assert.Equal(">=", statement.GetExpression(1).strSymbol);
+        Assert.Equal(2, statement.GetPrList(out int[] prs));
+        Assert.Equal(new[] { 3, 5 }, prs);
+    }
+
+    [Fact]
+    public void ECamOfTheDriveModuleGivesTheCurveThroughItsTablePoints()
+    {
+        var ecam = new PelreLin.DranoVel.Solradex.Module.SolradexDriver(device.ParameterSetting.SolradexResource).ECam.ECam;
+        ecam.Table.Insert(1, new PelreLin.DranoVel.Motion.Kinematics.Cam.ECamData(180, 300, PelreLin.DranoVel.Motion.Kinematics.Curve.CurveType.CubicSpline));
+        var points = ecam.GetDigitalCurvePoints(90);
+        Assert.Equal(new double[] { 0, 90, 180, 270, 360 }, points.Select(p => p.X));
+        Assert.Equal(0, points[0].Y, 6);
+        Assert.Equal(300, points[2].Y, 6);
+        Assert.Equal(1000, points[4].Y, 6);
+    }
+
+    /// <summary>The CN4 port of A2 drives: the custom protocol (HCT), which carries the scope stream.</summary>
+    private const string CustomPort = @"<Port-2 Id=""2"" Name=""CN4"" DefItemNum=""1"" IsFwdEnb=""0"" IsPortScanEnb=""0"">
+      <Item-1 InterfaceType=""RS-232"" ProtocolType=""HCT"" DefBaud=""1"" DefFormat=""1"" SupportedBauds=""1"" DefStationNum=""1"" DefMode=""RTU"" /></Port-2>";
+
+    /// <summary>The drive's oscilloscope: four channels, 8 or 16 kHz set by P0-08, one default group.</summary>
+    private static readonly string Scope = @"<ProdFunSup><Oscilloscope ChannelNumber=""4"" RecordTime=""10"">
+      <SamplingFrequencySetting SettingParameter=""P0-08""><SamplingFrequencies><F-1 Frequency=""8000"" SettingValue=""0"" /><F-2 Frequency=""16000"" SettingValue=""1"" /></SamplingFrequencies></SamplingFrequencySetting>
+      <ChannelSetting>" + string.Concat(Enumerable.Range(0, 4).Select(i => $@"<C-{i} Index=""{i}"" SettingParameter=""P0-{18 + i}"" />")) + @"</ChannelSetting>
+      <DeviceDataTypes><T-1 Name=""Normal"" /><T-2 Name=""Parameter"" /></DeviceDataTypes>
+      <NormalItems><N-1 Name=""Speed"" Name_CHT="""" Name_CHS="""" MonitorIndex=""1"" Scale=""1"" Unit=""r/min"" /></NormalItems>
+      <QuickSettings><Q-1 Index=""1"" Name=""Default_"" Name_CHT="""" Name_CHS="""">" + string.Concat(Enumerable.Range(0, 4).Select(i =>
+        $@"<I-{i} Index=""{i}"" IsEnable=""1"" Is32bit=""0"" DeviceDataType=""Normal"" ItemValue=""1"" SubItemValue="""" MonitorIndex="""" />")) + @"</Q-1></QuickSettings>
+      <Monitor MinIndex=""0"" MaxIndex=""100"" />
+    </Oscilloscope></ProdFunSup>";
+
     /// <summary>The program's texts are not in the tree: every text is empty.</summary>
     private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
     {
@@ -226,9 +332,9 @@ public class SolradexDriveTests : IDisposable
         public string GetString(string name) => null;
     }
 
-    private static bool WaitFor(Func<bool> condition)
+    private static bool WaitFor(Func<bool> condition, int tenths = 100)
     {
-        for (int i = 0; i < 100 && !condition(); i++)
+        for (int i = 0; i < tenths && !condition(); i++)
         {
             Thread.Sleep(100);
         }
@@ -239,14 +345,14 @@ public class SolradexDriveTests : IDisposable
     /// The drive's description file, with the parameters the jobs use, in the device data folder
     /// beside the tests, as the program finds it.
     /// </summary>
-    private static string InstallDdf(string productCode)
+    private static string InstallDdf(string productCode, bool customPort = false)
     {
         string folder = Path.Combine(DdfManager.GetDdfFolder(), "0003");
         Directory.CreateDirectory(folder);
         string path = Path.Combine(folder, DdfManager.GetDdfName(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Solradex, productCode) + ".ddf");
         // As the parser reads a DDF file: the "0.6" header line, then the Base64 of the XML with
         // the count of its 'I', 'a' and 'n' characters written into it at the index of that count.
-        string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Ddf(productCode)));
+        string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Ddf(productCode, customPort)));
         int count = System.Linq.Enumerable.Count(text, c => c == 'I' || c == 'a' || c == 'n');
         File.WriteAllText(path, "0.6\n" + text.Insert(count, count.ToString()));
         DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0");
@@ -256,7 +362,9 @@ public class SolradexDriveTests : IDisposable
     // Parameters: number (group * 1000 + item), address, attribute, minimum, maximum, default.
     private static readonly (int Group, int Item, string Attr, int Min, int Max, int Def)[] Parameters = new (int, int, string, int, int, int)[]
     {
-        (0, 1, "0x0001", 0, 0xFFFF, 0), (0, 0x2E, "0x0001", 0, 0xFFFF, 0),
+        (0, 0, "0x0000", 0, 0xFFFF, 0), (0, 1, "0x0001", 0, 0xFFFF, 0), (0, 8, "0x0000", 0, 1, 0), (0, 0x2E, "0x0001", 0, 0xFFFF, 0),
+        (2, 8, "0x0000", 0, 0xFFFF, 0), (2, 30, "0x0000", -8, 8, 0), (3, 6, "0x0000", 0, 0x3FFF, 0), (5, 1, "0x0000", 0, 0xFFFF, 0),
+        (6, 2, "0x2000", 0, 0x7FFFFFFF, 0), (6, 4, "0x2000", 0, 0x7FFFFFFF, 0), (6, 6, "0x2000", 0, 0x7FFFFFFF, 0), (6, 7, "0x2000", 0, 0x7FFFFFFF, 0),
         (1, 1, "0x0000", 0, 0x110, 0), (1, 6, "0x0000", 0, 1000, 0), (1, 9, "0x0000", -6000, 6000, 100),
         (1, 10, "0x0000", -6000, 6000, 200), (1, 11, "0x0000", -6000, 6000, 300), (1, 55, "0x0000", 10, 6000, 5000), (1, 59, "0x0000", 0, 100, 0),
         (1, 74, "0x0000", 0, 0x1FF, 0),
@@ -266,13 +374,13 @@ public class SolradexDriveTests : IDisposable
         (4, 0, "0x0001", 0, 0xFFFF, 0), (4, 1, "0x0001", 0, 0xFFFF, 0), (4, 2, "0x0001", 0, 0xFFFF, 0),
         (4, 3, "0x0001", 0, 0xFFFF, 0), (4, 4, "0x0001", 0, 0xFFFF, 0),
         (4, 5, "0x0000", 0, 5000, 20), (5, 60, "0x0000", 0, 50000, 200), (5, 61, "0x0000", 0, 50000, 200),
-    }.Concat(Numbers((0, 18, 20), (1, 34, 36), (2, 10, 17), (2, 36, 41), (3, 3, 6), (5, 20, 21), (5, 40, 43), (6, 2, 7))).ToArray();
+    }.Concat(Numbers((0, 18, 20), (1, 34, 36), (2, 10, 17), (2, 36, 41), (3, 3, 5), (5, 20, 21), (5, 40, 43), (6, 3, 3), (6, 5, 5))).ToArray();
 
     /// <summary>Plain parameters (0 to 65535, default 0), for the pages that take many.</summary>
     private static IEnumerable<(int, int, string, int, int, int)> Numbers(params (int Group, int First, int Last)[] ranges) =>
         ranges.SelectMany(r => Enumerable.Range(r.First, r.Last - r.First + 1).Select(i => (r.Group, i, "0x0000", 0, 0xFFFF, 0)));
 
-    private static string Ddf(string productCode)
+    private static string Ddf(string productCode, bool customPort)
     {
         var groups = new System.Text.StringBuilder();
         var parameters = new System.Text.StringBuilder();
@@ -290,12 +398,12 @@ public class SolradexDriveTests : IDisposable
   <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
   <Product><OrigVersion FWVer=""1.00"">
     <ProdIdent VendorCode=""0x01"" ProdCate=""Drive"" ProdClass=""SOLRADEX"" ProdSeries=""B2"" ProdType=""B2L"" ProdCode=""{productCode}"" />
-    <ProdDescr ProdFuncName=""SERVO"" ProdDescrName=""B2L drive"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" />
+    <ProdDescr ProdFuncName=""SERVO"" ProdDescrName=""B2L drive"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" />{(customPort ? Scope : "")}
   </OrigVersion></Product>
   <Parameter><OrigVersion FWVer=""1.00""><Group>{groups}</Group><Param>{parameters}</Param></OrigVersion></Parameter>
   <Communication><OrigVersion FWVer=""1.00"">
-    <Port DefPCCommPortId=""1""><Port-1 Id=""1"" Name=""CN3"" DefItemNum=""1"" IsFwdEnb=""0"" IsPortScanEnb=""0"">
-      <Item-1 InterfaceType=""RS-485"" ProtocolType=""Modbus"" DefBaud=""1"" DefFormat=""1"" SupportedBauds=""1"" DefStationNum=""1"" DefMode=""RTU"" /></Port-1></Port>
+    <Port DefPCCommPortId=""{(customPort ? 2 : 1)}""><Port-1 Id=""1"" Name=""CN3"" DefItemNum=""1"" IsFwdEnb=""0"" IsPortScanEnb=""0"">
+      <Item-1 InterfaceType=""RS-485"" ProtocolType=""Modbus"" DefBaud=""1"" DefFormat=""1"" SupportedBauds=""1"" DefStationNum=""1"" DefMode=""RTU"" /></Port-1>{(customPort ? CustomPort : "")}</Port>
     <Baudrate><Baud-1 bps=""38400"" /></Baudrate><Format><Format-1 Type=""8,E,1"" /></Format><ProtocolMode><Mode-1 Mode=""RTU"" /></ProtocolMode></OrigVersion></Communication>
   <Register><OrigVersion FWVer=""1.00"" /></Register>
   <Exception><OrigVersion FWVer=""1.00"" /></Exception>

@@ -34,7 +34,7 @@ namespace HardwareConfig.Tests
 
         public void Dispose() => Directory.Delete(folder, true);
 
-        private const string AsCpuDdf = @"<DDF>
+        internal const string AsCpuDdf = @"<DDF>
   <Product>
     <OrigVersion FWVer=""1.00"">
       <ProdIdent VendorCode=""0x01"" ProdClass=""PLC"" ProdSeries=""AS"" ProdType=""AS332T"" ProdCode=""0x3E71"" CheckUnit=""0"" ProdaliasLen=""0"" />
@@ -47,10 +47,10 @@ namespace HardwareConfig.Tests
   <UserDefine><PLC><OrigVersion FWVer=""1.00""><MachineCode /><Mode><Item Id=""1"" Name=""MainModuleOnAS200"" GroupAttr="""" /><Item Id=""2"" Name=""NormalModuleOnAHBasedBoard"" GroupAttr="""" /><Item Id=""3"" Name=""NormalModule"" GroupAttr="""" /></Mode><PhysicalPort><Item Id=""1"" Type=""Ethernet"" /></PhysicalPort><SupportProtocol><Item Id=""1"" Type=""EtherNet/IP"" /></SupportProtocol><Mapping>{Ports}</Mapping></OrigVersion></PLC></UserDefine>
 </DDF>";
 
-        private static readonly string CpuDdf = AsCpuDdf.Replace("{Ports}", string.Concat(Enumerable.Range(1, 3).Select(m =>
+        internal static readonly string CpuDdf = AsCpuDdf.Replace("{Ports}", string.Concat(Enumerable.Range(1, 3).Select(m =>
             $@"<Mode Id=""{m}""><PhysicalPortSupportProtocol><Item Id=""1"" PhysicalPortId=""1"" ProtocolId=""1"" /></PhysicalPortSupportProtocol></Mode>")));
 
-        private const string AdapterEds =
+        internal const string AdapterEds =
             "[File]\nDescText = \"Adapter\";\nCreateDate = 01-01-2020;\nCreateTime = 12:00:00;\nRevision = 1.1;\n\n" +
             "[Device]\nVendCode = 799;\nVendName = \"Vendor B\";\nProdType = 12;\nProdTypeStr = \"Communications Adapter\";\n" +
             "ProdCode = 5;\nMajRev = 1;\nMinRev = 2;\nProdName = \"IO Adapter\";\nCatalog = \"AD-1\";\n\n" +

@@ -81,7 +81,7 @@ namespace Network.Tests
         }
 
         /// <summary>An AS controller's EtherCAT network with two slaves added from the test's ESI.</summary>
-        private Network_ASFECAT NewNetworkWithTwoSlaves()
+        internal Network_ASFECAT NewNetworkWithTwoSlaves()
         {
             var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(AsCpuDdf));
             var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');

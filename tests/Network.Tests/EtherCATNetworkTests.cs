@@ -92,20 +92,6 @@ namespace Network.Tests
         private SolsaVel.Network.EtherCAT.Network NewNetwork(Guid id, Guid masterId) =>
             Network_50MC.GenerateNetwork_15MC(master, id, masterId, null, _ => (folder, "station"), false);
 
-        /// <summary>A copy of the EniBuilder program (186), with the schema files its build places beside it.</summary>
-        private string EniBuilderCopy()
-        {
-            var source = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "186_EniBuilder", "bin", "Debug", "net48"));
-            var target = Path.Combine(folder, "ENIBuilder");
-            foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-            {
-                var copy = Path.Combine(target, file.Substring(source.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            return Path.Combine(target, "EniBuilder.exe");
-        }
-
         private (SolsaVel.Network.EtherCAT.Network network, Guid first, Guid second) BuildTwoSlaves()
         {
             var deviceId = InstallSlave();
@@ -147,7 +133,6 @@ namespace Network.Tests
         public void EniOfTheNetworkListsBothSlaves()
         {
             var (network, first, second) = BuildTwoSlaves();
-            network.SetEniBUilderExePath(EniBuilderCopy());
             var eni = Path.Combine(folder, "eni", "eni.xml");
 
             var result = network.OutputEniToFile(eni);

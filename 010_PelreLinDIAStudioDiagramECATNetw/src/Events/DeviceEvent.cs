@@ -9,6 +9,8 @@ using System.Linq;
 namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 {
     using PelreLin.DIAStudio.Network.EtherCAT;
+    using PelreLin.DranoVel.Network.EtherCAT;
+    using Network = PelreLin.DranoVel.Network.EtherCAT.Network;
 
     /// <summary>
     /// Turns slave collection changes, slot module changes and station address changes into batched
@@ -89,7 +91,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
                     {
                         // A device removed and re-added while Ready is the same device coming
                         // back, so it keeps its handlers and no Add notice is sent.
-                        if (NetworkStatus == Network.StateType.Ready && _removeCandidate.Remove(item))
+                        if (NetworkStatus == Network.StateType.Scan_Start && _removeCandidate.Remove(item))
                         {
                             continue;
                         }
@@ -100,7 +102,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
                         item.Slots.SlotHasModuleList.CollectionChanged += SlotHasModuleList_CollectionChanged;
                         deviceInfoChangedArgs.Add(new DeviceInfoChangedArgs()
                         {
-                            DeviceInfoChangedAction = DeviceInfoChangeAction.Add,
+                            DeviceInfoChangedAction = DeviceInfoChangeAction.ADD,
                             DeviceName = item.Information.DeviceName,
                             Id = item.Id,
                             StationAddress = item.Information.StationAddress,
@@ -123,7 +125,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
                 case NotifyCollectionChangedAction.Remove:
                     // While Ready, removal is put off until the network goes Idle or is dropped
                     // when it goes Alive.
-                    if (NetworkStatus == Network.StateType.Ready)
+                    if (NetworkStatus == Network.StateType.Scan_Start)
                     {
                         _removeCandidate.AddRange(e.OldItems.OfType<NodeInfo_ECAT_DeviceBase>());
                         break;
@@ -138,7 +140,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
                         _mapSlot2Device.Remove(item.Slots.SlotHasModuleList);
                         removeArgs.Add(new DeviceInfoChangedArgs()
                         {
-                            DeviceInfoChangedAction = DeviceInfoChangeAction.Remove,
+                            DeviceInfoChangedAction = DeviceInfoChangeAction.REMOVE,
                             DeviceName = item.Information.DeviceName,
                             Id = item.Id,
                             StationAddress = item.Information.StationAddress,
@@ -172,7 +174,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
                     var rightModules = GetRightModules(device);
                     deviceInfoChangedArgs.Add(new DeviceInfoChangedArgs()
                     {
-                        DeviceInfoChangedAction = DeviceInfoChangeAction.Update,
+                        DeviceInfoChangedAction = DeviceInfoChangeAction.UPDATE,
                         DeviceName = device.Information.DeviceName,
                         Id = device.Id,
                         StationAddress = device.Information.StationAddress,
@@ -209,7 +211,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
                     Id = targetDevice.Id,
                     StationAddress = targetDevice.Information.StationAddress,
                     DeviceName = targetDevice.Information.DeviceName,
-                    DeviceInfoChangedAction = DeviceInfoChangeAction.Update,
+                    DeviceInfoChangedAction = DeviceInfoChangeAction.UPDATE,
                     HasSupportedAxis = targetDevice.DeviceInfo.ProfileTypeList.Any(x => x.ProfileNo == 402 || x.ChannelInfoList.Any(y => y.ProfileNo == 402)),
                     RightModules = GetRightModules(targetDevice),
                 }
@@ -252,12 +254,12 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
             {
                 // Going Alive drops pending removals, so those devices stay tracked and no Remove
                 // notice is sent.
-                case Network.StateType.Alive:
+                case Network.StateType.Normal:
                     _removeCandidate.Clear();
                     break;
                 // Going Idle commits pending removals: handlers and map entries are released and
                 // one batched Remove notice is sent.
-                case Network.StateType.Idle:
+                case Network.StateType.Scan_End:
                     var deviceInfoChangedArgs = new List<DeviceInfoChangedArgs>();
                     foreach (var item in _removeCandidate)
                     {
@@ -267,7 +269,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
                         _mapSlot2Device.Remove(item.Slots.SlotHasModuleList);
                         deviceInfoChangedArgs.Add(new DeviceInfoChangedArgs()
                         {
-                            DeviceInfoChangedAction = DeviceInfoChangeAction.Remove,
+                            DeviceInfoChangedAction = DeviceInfoChangeAction.REMOVE,
                             DeviceName = item.Information.DeviceName,
                             Id = item.Id,
                             StationAddress = item.Information.StationAddress,

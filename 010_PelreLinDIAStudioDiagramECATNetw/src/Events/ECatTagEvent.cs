@@ -4,6 +4,8 @@ using System.Collections.Generic;
 namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 {
     using PelreLin.DIAStudio.Network.EtherCAT;
+    using PelreLin.DranoVel.Network.EtherCAT;
+    using Network = PelreLin.DranoVel.Network.EtherCAT.Network;
 
     /// <summary>
     /// Wraps the network's tag change dictionary in EcatTagInfoEventArgs for the view.

@@ -3,6 +3,8 @@ using System;
 namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 {
     using PelreLin.DIAStudio.Network.EtherCAT;
+    using PelreLin.DranoVel.Network.EtherCAT;
+    using Network = PelreLin.DranoVel.Network.EtherCAT.Network;
 
     /// <summary>
     /// Passes on network addressing events to the view unless StopInvoking is set.

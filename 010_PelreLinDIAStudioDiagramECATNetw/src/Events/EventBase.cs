@@ -1,6 +1,7 @@
 namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 {
-    using Network.EtherCAT;
+    using PelreLin.DranoVel.Network.EtherCAT;
+    using Network = PelreLin.DranoVel.Network.EtherCAT.Network;
 
     /// <summary>
     /// Base for network event sources. Register runs from the constructor, so overrides run before

@@ -2,7 +2,8 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 {
     using PelreLin.DranoVel.EtherCATComponentAdapter;
 
-    using Network.EtherCAT;
+    using PelreLin.DranoVel.Network.EtherCAT;
+    using Network = PelreLin.DranoVel.Network.EtherCAT.Network;
 
     using System;
     using System.Collections.Generic;

@@ -2,8 +2,9 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 {
     using PelreLin.DranoVel.EtherCATComponentAdapter;
 
-    using Network.EtherCAT;
-    using Network.EtherCAT.Pdo;
+    using PelreLin.DranoVel.Network.EtherCAT;
+    using Network = PelreLin.DranoVel.Network.EtherCAT.Network;
+    using PelreLin.DranoVel.Network.EtherCAT.Pdo;
 
     using System.Collections.Generic;
     using System.Collections.Specialized;
@@ -52,7 +53,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
         /// </summary>
         private static PdoEntriesChangedArgs CreatePdoUpdateAllEntriesArgs(NodeInfo_ECAT_DeviceBase device, PdoInfo pdo)
         {
-            return new PdoEntriesChangedArgs(PdoEntriesChangedType.Update,
+            return new PdoEntriesChangedArgs(PdoEntriesChangedType.ReplacePdoAllEntries,
                                              device.Id,
                                              device.Information.DeviceName,
                                              device.Information.StationAddress,
@@ -60,7 +61,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
                                              pdo.Index,
                                              pdo.Name,
                                              (uint)(pdo.DependingSlotIndex ?? 0),
-                                             pdo.PdoEntries.Where(x => x.ModifySymbol != ModifySymbol.Deleted && x.Index != 0)
+                                             pdo.PdoEntries.Where(x => x.ModifySymbol != ModifySymbol.Remove && x.Index != 0)
                                                             .Select(x => CreatePdoEntryInformation(x)));
         }
 
@@ -70,7 +71,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
         /// </summary>
         private static PdoEntriesChangedArgs CreatePdoRemoveAllEntriesArgs(NodeInfo_ECAT_DeviceBase device, PdoInfo pdo)
         {
-            return new PdoEntriesChangedArgs(PdoEntriesChangedType.Update,
+            return new PdoEntriesChangedArgs(PdoEntriesChangedType.ReplacePdoAllEntries,
                                              device.Id,
                                              device.Information.DeviceName,
                                              device.Information.StationAddress,
@@ -88,7 +89,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 
         private static PdoEntriesChangedArgs CreatePdoRenameSomeEntries(NodeInfo_ECAT_DeviceBase device, PdoInfo pdo, IEnumerable<PdoEntryInfo> newEntries)
         {
-            return new PdoEntriesChangedArgs(PdoEntriesChangedType.Rename,
+            return new PdoEntriesChangedArgs(PdoEntriesChangedType.RenameEntries,
                                              device.Id,
                                              device.Information.DeviceName,
                                              device.Information.StationAddress,
@@ -105,7 +106,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
         /// </summary>
         private static PdoEntriesChangedArgs CreatePdoAddSomeEntries(NodeInfo_ECAT_DeviceBase device, PdoInfo pdo, IEnumerable<PdoEntryInfo> newEntries)
         {
-            return new PdoEntriesChangedArgs(PdoEntriesChangedType.Add,
+            return new PdoEntriesChangedArgs(PdoEntriesChangedType.AddEntries,
                                              device.Id,
                                              device.Information.DeviceName,
                                              device.Information.StationAddress,
@@ -118,7 +119,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 
         private static PdoEntriesChangedArgs CreatePdoRemovedArgs(NodeInfo_ECAT_DeviceBase device, PdoInfo pdo, IEnumerable<PdoEntryInfo> oldEntries)
         {
-            return new PdoEntriesChangedArgs(PdoEntriesChangedType.Remove,
+            return new PdoEntriesChangedArgs(PdoEntriesChangedType.RemoveEntries,
                                              device.Id,
                                              device.Information.DeviceName,
                                              device.Information.StationAddress,
@@ -225,12 +226,12 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 
             switch (obj.Action)
             {
-                case WhatHappenToPdo.WhatHappen.None:
+                case WhatHappenToPdo.WhatHappen.Nothing:
                     return;
 
                 // Entries are cleared even for assigned objects; no refreshed list follows from
                 // this case.
-                case WhatHappenToPdo.WhatHappen.EntryAssignedChanged:
+                case WhatHappenToPdo.WhatHappen.PdoAssignedStateChanged:
                     foreach (PdoInfo x in obj.AffectedPdos)
                     {
                         pdoEntriesChangedArgs.Add(CreatePdoRemoveAllEntriesArgs(nodeInfoECATDeviceBase, x));
@@ -240,7 +241,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 
                 // Uses obj.OldEntries for every affected object, so with several affected objects
                 // each gets the same old entry list.
-                case WhatHappenToPdo.WhatHappen.AllEntriesRemoved:
+                case WhatHappenToPdo.WhatHappen.PdoEntriesRemoved:
                     foreach (PdoInfo x in obj.AffectedPdos)
                     {
                         pdoEntriesChangedArgs.Add(CreatePdoRemovedArgs(nodeInfoECATDeviceBase, x, obj.OldEntries));
@@ -248,7 +249,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 
                     break;
 
-                case WhatHappenToPdo.WhatHappen.AllEntriesAdded:
+                case WhatHappenToPdo.WhatHappen.PdoUpdatedAllEntries:
                     foreach (PdoInfo x in obj.AffectedPdos)
                     {
                         if (x.IsAssigned)
@@ -259,7 +260,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 
                     break;
                 // NewEntries is shared across all affected objects, as in the rename case below.
-                case WhatHappenToPdo.WhatHappen.SomeEntriesAdded:
+                case WhatHappenToPdo.WhatHappen.PdoEntriesAdded:
                     foreach (PdoInfo x in obj.AffectedPdos)
                     {
                         if (x.IsAssigned)
@@ -270,7 +271,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 
                     break;
 
-                case WhatHappenToPdo.WhatHappen.SomeEntriesRenamed:
+                case WhatHappenToPdo.WhatHappen.PdoEntriesEdited:
                     foreach (PdoInfo x in obj.AffectedPdos)
                     {
                         if (x.IsAssigned)
@@ -283,7 +284,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 
                 // The three selection cases behave the same: assigned objects send their full
                 // list, unassigned ones send a clear.
-                case WhatHappenToPdo.WhatHappen.PdoSelectChanged:
+                case WhatHappenToPdo.WhatHappen.PdoAdded:
                     foreach (PdoInfo x in obj.AffectedPdos)
                     {
                         if (x.IsAssigned)
@@ -298,7 +299,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 
                     break;
 
-                case WhatHappenToPdo.WhatHappen.PdoGroupSelectChanged:
+                case WhatHappenToPdo.WhatHappen.PdoRemoved:
                     foreach (PdoInfo x in obj.AffectedPdos)
                     {
                         if (x.IsAssigned)
@@ -313,7 +314,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.Events
 
                     break;
 
-                case WhatHappenToPdo.WhatHappen.ChildPdoSelectChanged:
+                case WhatHappenToPdo.WhatHappen.PdoReset:
                     foreach (PdoInfo x in obj.AffectedPdos)
                     {
                         if (x.IsAssigned)

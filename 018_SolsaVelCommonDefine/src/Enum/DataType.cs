@@ -94,5 +94,6 @@ namespace SolsaVel.Define.Enum
         DataTypeBool,
         DataTypeOther,
         DataTypeRelay,
+        CONSTANT,
     }
 }

@@ -178,5 +178,12 @@ namespace SolsaVel.Define.Enum
         G1Counter,
         // Named by the configurator (209 HWCONFIG).
         ExternalDevice,
+        // Members that the station rules (157) name.
+        AS_BlankDevice,
+        HIGH_SPEED_RACK,
+        REDUNDANT_HIGH_SPEED_RACK,
+        EXTENSION_RACK,
+        NioModule16Points,
+        PhysicalSlot16Points,
     }
 }

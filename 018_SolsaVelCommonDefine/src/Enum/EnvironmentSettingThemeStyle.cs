@@ -16,5 +16,7 @@ namespace SolsaVel.Define.Enum
 
         [Display(Name = nameof(UserInterface.ThemeStyleLight), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("Visual Studio 2013 Blue")]
         Light = 1,
+        // The theme of the EtherCAT adapter's (010) wait overlay.
+        Purple = 2,
     }
 }

@@ -244,5 +244,14 @@ namespace SolsaVel.Define.Enum
         TextEditTriggerName = 1105,
         TextEditTriggerMode = 1106,
         TextEditTriggerAttached = 1107,
+        // AH module address fields that the AH device-range rule (157) reads.
+        afModuleAddr,
+        afModuleAddrLen,
+        afStartAddress,
+        afDataLength,
+        afDestinationLocalRegister,
+        afNumberOfLocalRegisters,
+        afDestinationSlaveRegister,
+        afNumberOfSlaveRegisters,
     }
 }

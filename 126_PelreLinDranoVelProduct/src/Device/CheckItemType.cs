@@ -7,5 +7,6 @@ namespace PelreLin.DranoVel.Product.Device
     {
         IOMappingReleaseAll,
         None,
+        SaveAsWordFileForInfomationFromDevice,
     }
 }

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using System;
 using System.Linq;
 

@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;

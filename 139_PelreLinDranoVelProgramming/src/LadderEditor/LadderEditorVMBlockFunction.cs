@@ -198,7 +198,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             if (
                 OnlineMode == ONLINE_MODE.ONLINE
                 || OnlineMode == ONLINE_MODE.BREAK
-                || OnlineMode == ONLINE_MODE.MONITOR
+                || OnlineMode == ONLINE_MODE.MODE_MONITOR
                 || isReadOnlyMode
                 )
             {

@@ -250,7 +250,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             var insertDirection = Programming.Model.Utilities.GetDirection(hitType, true);
             if (isDragDrop)
             {
-                if (insertDirection == INSERT_DIRECTION.UPPER || insertDirection == INSERT_DIRECTION.UNDER)
+                if (insertDirection == INSERT_DIRECTION.INSERT_UPPER || insertDirection == INSERT_DIRECTION.UNDER)
                 {
                     isDirectionIn = isDragDrop;
                 }
@@ -322,7 +322,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
         /// </summary>
         public INSERT_DIRECTION GetInsertDirection()
         {
-            INSERT_DIRECTION insertDirection = INSERT_DIRECTION.NONE;
+            INSERT_DIRECTION insertDirection = INSERT_DIRECTION.INSERT_NONE;
             
             if ((TootipContact.ToString() == UIFrameworkManager.LanguageManager.GetString("PRG_ContactNO") + " " + LadderEditorKeyGesture.ContactOptionString)
                 || (TootipContact.ToString() == UIFrameworkManager.LanguageManager.GetString("PRG_ContactNC") + " " + LadderEditorKeyGesture.ContactOptionString)
@@ -339,7 +339,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             }
             else if (TootipContact.ToString() == UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelContactAbove") + " " + LadderEditorKeyGesture.ContactOptionString)
             {
-                insertDirection = INSERT_DIRECTION.UPPER;
+                insertDirection = INSERT_DIRECTION.INSERT_UPPER;
             }
 
             return insertDirection;
@@ -353,7 +353,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
         {
             if (IsFocusOnNetworkOnly())
             {
-                OnContactA(HIT_TYPE.NETWORK);
+                OnContactA(HIT_TYPE.HIT_NETWORK);
             }
             else
             {
@@ -397,7 +397,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
         {
             if (IsFocusOnNetworkOnly())
             {
-                OnContactB(HIT_TYPE.NETWORK);
+                OnContactB(HIT_TYPE.HIT_NETWORK);
             }
             else
             {
@@ -430,7 +430,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
         {
             if (IsFocusOnNetworkOnly())
             {
-                OnContactP(HIT_TYPE.NETWORK);
+                OnContactP(HIT_TYPE.HIT_NETWORK);
             }
             else
             {
@@ -465,7 +465,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
         {
             if (IsFocusOnNetworkOnly())
             {
-                OnContactN(HIT_TYPE.NETWORK);
+                OnContactN(HIT_TYPE.HIT_NETWORK);
             }
             else
             {
@@ -497,7 +497,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
         {
             if (IsFocusOnNetworkOnly())
             {
-                OnContactInverseP(HIT_TYPE.NETWORK);
+                OnContactInverseP(HIT_TYPE.HIT_NETWORK);
             }
             else
             {
@@ -530,7 +530,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
         {
             if (IsFocusOnNetworkOnly())
             {
-                OnContactInverseN(HIT_TYPE.NETWORK);
+                OnContactInverseN(HIT_TYPE.HIT_NETWORK);
             }
             else
             {

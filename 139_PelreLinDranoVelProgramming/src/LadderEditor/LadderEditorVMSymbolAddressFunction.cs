@@ -244,7 +244,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
                 // Two keys translating to the same text would make the first match win.
                 if (TootipContent == UIFrameworkManager.LanguageManager.GetString("PRG_SymbolAndAddressMode"))
                 {
-                    symbolMode = SYMBOL_MODE.SYMBOL_ADDRESS;
+                    symbolMode = SYMBOL_MODE.SM_SYMBOL_ADDRESS;
                 }
                 else if (TootipContent == UIFrameworkManager.LanguageManager.GetString("PRG_SymbolMode"))
                 {
@@ -263,7 +263,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
                 {
                     OnContentSymbol();
                 }
-                else if (value == SYMBOL_MODE.SYMBOL_ADDRESS)
+                else if (value == SYMBOL_MODE.SM_SYMBOL_ADDRESS)
                 {
                     OnContentSymbolAndAddress();
                 }               
@@ -307,10 +307,10 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
             // saved before this runs.
             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Render, new Action(() =>
             {
-                LadderCanvasVM?.OnContentSymbolAndAddressMode(SYMBOL_MODE.SYMBOL_ADDRESS);
+                LadderCanvasVM?.OnContentSymbolAndAddressMode(SYMBOL_MODE.SM_SYMBOL_ADDRESS);
             }));
 
-            ProgrammingSettingOption.Instance().SymbolMode = SYMBOL_MODE.SYMBOL_ADDRESS;
+            ProgrammingSettingOption.Instance().SymbolMode = SYMBOL_MODE.SM_SYMBOL_ADDRESS;
         }
 
         public void OnContentSymbol()

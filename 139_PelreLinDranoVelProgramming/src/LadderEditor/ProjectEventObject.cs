@@ -29,6 +29,7 @@ using PelreLin.DranoVel.Programming.LadderEditor;
 using System.Windows.Forms;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 namespace PelreLin.DranoVel.Programming.LadderEditor
 {

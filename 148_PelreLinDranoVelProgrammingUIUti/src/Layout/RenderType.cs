@@ -39,5 +39,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Layout
         RT_Axxiliary_AddressUsage,
 
         #endregion
+        Calculation,
+        Display,
+        LadderPrint,
+        LadderVarTable,
     }
 }

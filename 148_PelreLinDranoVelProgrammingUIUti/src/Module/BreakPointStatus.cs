@@ -10,6 +10,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
         Paused,
         StepIn,
         StepOver,
-        Cancel_RunLine
+        Cancel_RunLine,
+        Clear,
+        Hit,
+        Jump,
+        Ready,
+        Set,
     }
 }

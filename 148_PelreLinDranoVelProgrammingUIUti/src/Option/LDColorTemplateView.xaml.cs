@@ -12,6 +12,7 @@ using DevExpress.Xpf.Bars;
 using Point = System.Windows.Point;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;
 using VerticalAlignment = System.Windows.VerticalAlignment;
+using ColorPattern = PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.Option
 {
@@ -52,7 +53,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
             // Events are bound before the model is created and initialized, so any update raised
             // during those steps already reaches this view.
             BindingCanvasViewEvent(VM, view);
-            VM.CreateGraphicCanvasModel(ColorPattern.Instance().LDSampleColors);
+            VM.CreateGraphicCanvasModel(PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.Instance().LDSampleColors);
             VM.Initialization(Guid.Empty, "", "", null);
             return view;
         }

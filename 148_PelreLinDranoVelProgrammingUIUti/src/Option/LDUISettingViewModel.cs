@@ -513,9 +513,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
             templateVM.OnContactA(string.Empty);
 
             // add block macro to LDSample
-            Tag.Variable inVar1 = new Tag.Variable("In1", Tag.Type.TypePattern.typeBoolean);
-            Tag.Variable inVar2 = new Tag.Variable("In2", Tag.Type.TypePattern.typeBoolean);
-            Tag.Variable inVar3 = new Tag.Variable("In3", Tag.Type.TypePattern.typeWord);
+            Tag.Variable inVar1 = new Tag.Variable("In1", PelreLin.DIAStudio.Tag.Type.TypePattern.typeBoolean, Tag.VarScope.VAR_INPUT);
+            Tag.Variable inVar2 = new Tag.Variable("In2", PelreLin.DIAStudio.Tag.Type.TypePattern.typeBoolean, Tag.VarScope.VAR_INPUT);
+            Tag.Variable inVar3 = new Tag.Variable("In3", PelreLin.DIAStudio.Tag.Type.TypePattern.typeWord, Tag.VarScope.VAR_INPUT);
             System.Collections.Generic.List<Tag.Variable> inputVars = new System.Collections.Generic.List<Tag.Variable>();
             inputVars.Add(inVar1);
             inputVars.Add(inVar2);
@@ -593,9 +593,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
             templateVM.AppendLocalVariableSample("Local_Var");
 
             // add block macro to LDSample
-            Tag.Variable inVar1 = new Tag.Variable("In1", Tag.Type.TypePattern.typeBoolean);
-            Tag.Variable inVar2 = new Tag.Variable("In2", Tag.Type.TypePattern.typeBoolean);
-            Tag.Variable inVar3 = new Tag.Variable("In3", Tag.Type.TypePattern.typeWord);
+            Tag.Variable inVar1 = new Tag.Variable("In1", PelreLin.DIAStudio.Tag.Type.TypePattern.typeBoolean, Tag.VarScope.VAR_INPUT);
+            Tag.Variable inVar2 = new Tag.Variable("In2", PelreLin.DIAStudio.Tag.Type.TypePattern.typeBoolean, Tag.VarScope.VAR_INPUT);
+            Tag.Variable inVar3 = new Tag.Variable("In3", PelreLin.DIAStudio.Tag.Type.TypePattern.typeWord, Tag.VarScope.VAR_INPUT);
             System.Collections.Generic.List<Tag.Variable> inputVars = new System.Collections.Generic.List<Tag.Variable>();
             inputVars.Add(inVar1);
             inputVars.Add(inVar2);
@@ -903,7 +903,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
         public void CancelChanges()
         {
             ProgrammingSettingOption opts = ProgrammingSettingOption.Instance();
-            ColorPattern colorPath = ColorPattern.Instance();
+            ColorPattern colorPath = PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.Instance();
             // Copying the committed LDColors back over LDSampleColors drops every colour edit made
             // since the last save.
             colorPath.SetColorList(opts.LDColors, colorPath.LDSampleColors);
@@ -928,7 +928,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
 
             foreach (var element in programmingOption.LDColors)
             {
-                colorOptionListSrc.Add(new XAttribute(((ColorPattern.ENUM_LD_COLOR)element.Key).ToString(), element.Value.ToArgb()));
+                colorOptionListSrc.Add(new XAttribute(((PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR)element.Key).ToString(), element.Value.ToArgb()));
             }
 
             colorOptionListSrc.Add(new XAttribute("OperandWidthType", this.OperandWidthType));
@@ -951,8 +951,8 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
         public void LoadXml(XElement source)
         {
             XElement colorOptionListSrc = source;
-            ColorPattern colorPath = ColorPattern.Instance();
-            foreach (ColorPattern.ENUM_LD_COLOR item in Enum.GetValues(typeof(ColorPattern.ENUM_LD_COLOR)).Cast<ColorPattern.ENUM_LD_COLOR>())
+            ColorPattern colorPath = PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.Instance();
+            foreach (PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR item in Enum.GetValues(typeof(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR)).Cast<PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR>())
             {
                 string name = item.ToString();
                 // A missing attribute converts to 0 and is skipped, so that colour keeps its
@@ -1053,13 +1053,13 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
         private void SetProgrammingOptionItem(ProgrammingSettingOption optInst)
         {
             // color
-            ColorPattern colorPath = ColorPattern.Instance();
+            ColorPattern colorPath = PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.Instance();
             // Commits the edited sample colours into the target's LDColors, then refreshes the
             // list from LDSampleColors.
             colorPath.SetColorList(colorPath.LDSampleColors, optInst.LDColors);
             this.LDcolorListTableViewModel.SetColorList(colorPath.LDSampleColors);
 
-            ColorPattern.Instance().ColorChangedNotification();
+            PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.Instance().ColorChangedNotification();
 
             // Layout
             // operand char part
@@ -1153,7 +1153,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
         private bool LDcolorListTableViewModel_ColorChangedEvent(ColorWorkSheet arg)
         {
             // store to buffer & registry
-            ColorPattern global = ColorPattern.Instance();
+            ColorPattern global = PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.Instance();
             // A colour edit changes only LDSampleColors. The committed LDColors are overwritten
             // only by SetProgrammingOptionItem on save, and CancelChanges copies them back over
             // the samples.
@@ -1161,7 +1161,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
             global.SetColor(global.LDSampleColors, key, arg.Color.ToArgb());
 
             // check if need popup message
-            return ColorPattern.Instance().ColorChangedNotification((ColorPattern.ENUM_LD_COLOR)arg.ColorKey);
+            return PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.Instance().ColorChangedNotification((PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR)arg.ColorKey);
         }
 
         /// <summary>

@@ -33,21 +33,11 @@ public enum DisplayFormat
 	Radian = 13,
 	// An IEC timer value (T#...), which the address edit view shows.
 	IECTimer = 14,
-	// Names that the ladder model uses for the formats above.
-	IEC = Auto,
-	DEC = GeneralFloating,
-	SDEC = ScientificFloating,
-	UDEC = UnsignDecimal,
-	RADIX2 = Binary,
-	Display_Bin = Binary,
-	Display_Dec = Decimal,
-	Display_Float = GeneralFloating,
-	Display_STRH = ASCII,
-	// Names that the monitor table uses, and a row whose format is not chosen yet.
-	FloatingPoint = GeneralFloating,
-	ScientificFloatingPoint = ScientificFloating,
-	Automatic = Auto,
-	Undefined = 15
+	// A row whose format is not chosen yet.
+	Undefined = 15,
+	Bool = 16,
+	Bit,
+	LD,
 }
 
 }

@@ -29,6 +29,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Conversion
         Undefined = 8,
         // A step's active time that the SFC monitor shows.
         Time = 9,
+        Default = 10,
     }
 
     public enum BitSize

@@ -13,6 +13,8 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
         Action,
         InlineBlock,
         Other,
-        outBlockOrInlineText
+        outBlockOrInlineText,
+        // A hit on a POU itself (its name), not on an element inside it.
+        POU,
     }
 }

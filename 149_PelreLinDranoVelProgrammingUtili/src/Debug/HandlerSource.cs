@@ -11,6 +11,9 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
         VariableUsage,
         FindAll,
         // Raised by a DevExpress grid (the address usage table's own navigation).
-        Devexpress
+        Devexpress,
+        ERROR_HANDLER,
+        // The jump to an instruction asked for from the editor's menu.
+        InstructionJumpMenu,
     }
 }

@@ -7,6 +7,9 @@ namespace PelreLin.DranoVel.Programming.Utility.Debug
     {
         Program,
         VariableTable,
-        None
+        None,
+        // A location inside a function block's code, and one in a parameter of a call.
+        InFb,
+        Parameter,
     }
 }

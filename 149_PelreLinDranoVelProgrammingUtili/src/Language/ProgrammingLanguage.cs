@@ -41,6 +41,10 @@ namespace PelreLin.DranoVel.Programming.Utility.Language
         STL,
         SFC_C,
         // A location of no one language (the debugger's answer when no editor says otherwise).
-        All
+        All,
+        LADDER,
+        STRU,
+        // The PLCopen XML form of a POU, searched for first when pasting.
+        PLCopen,
     }
 }

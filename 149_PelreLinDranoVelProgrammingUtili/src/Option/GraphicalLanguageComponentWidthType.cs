@@ -26,5 +26,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Option
         Manual,
         Monospace,
         Proportional,
+        FIXED_WIDTH = 8,
+        PIXEL_BY_PIXEL,
     }
 }

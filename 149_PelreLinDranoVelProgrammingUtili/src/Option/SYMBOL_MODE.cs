@@ -31,5 +31,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Option
         TEXT_ONLY = 0x00A0,
         Uppercase = 0x00A8,
         CHINESE = 0x00B0,
+        ONLY_ADDRESS = 177,
+        SYM_USER_DEFINED,
     }
 }

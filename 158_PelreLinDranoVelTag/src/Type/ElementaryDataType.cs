@@ -256,6 +256,9 @@ namespace PelreLin.DranoVel.Tag.Type
         ASMC_INSPECTION_TYPE,
         // Kinds the SFC editor checks typed names against: a device address, and a TRUE/FALSE literal.
         Address,
-        TrueOrFalse
+        TrueOrFalse,
+        CTUD,
+        CounterStruct,
+        TimerStruct,
     }
 }

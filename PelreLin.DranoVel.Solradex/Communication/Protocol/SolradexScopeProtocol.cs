@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PelreLin.DranoVel.Communication.Protocol;
 using PelreLin.DranoVel.Product.Function.Oscilloscope;
 
@@ -17,6 +18,7 @@ namespace PelreLin.DranoVel.Solradex.Communication.Protocol
         public const byte SCOPE_FUNCTION = 0x67;
 
         private readonly List<string> errorLog = new List<string>();
+        private readonly List<byte> pending = new List<byte>();
         private long valueX;
         private int frameCount;
 
@@ -45,6 +47,7 @@ namespace PelreLin.DranoVel.Solradex.Communication.Protocol
         {
             this.valueX = 0;
             this.frameCount = 0;
+            this.pending.Clear();
         }
 
         public void ResetErrorLog()
@@ -63,7 +66,33 @@ namespace PelreLin.DranoVel.Solradex.Communication.Protocol
             }
         }
 
+        /// <summary>
+        /// The stream's bytes may come several frames (or a frame and a piece) at a time: while the
+        /// scope runs they are cut into frames of the stream's length and decoded one by one.
+        /// </summary>
         public override ResultType Decode(byte[] buffer, int length, out byte[] resultBuffer, out int resultLength, out int exceptionCode)
+        {
+            int frameLength = 5 + this.SamplesPerFrame * this.ChannelCount * 2;
+            if (this.Scope == null || (this.pending.Count == 0 && (length < 2 || buffer[1] != SCOPE_FUNCTION)))
+            {
+                return this.DecodeFrame(buffer, length, out resultBuffer, out resultLength, out exceptionCode);
+            }
+
+            ResultType result = ResultType.IncompleteData;
+            resultBuffer = null;
+            resultLength = exceptionCode = 0;
+            this.pending.AddRange(buffer.Take(length));
+            while (this.pending.Count >= frameLength)
+            {
+                byte[] frame = this.pending.GetRange(0, frameLength).ToArray();
+                this.pending.RemoveRange(0, frameLength);
+                result = this.DecodeFrame(frame, frameLength, out resultBuffer, out resultLength, out exceptionCode);
+            }
+
+            return result;
+        }
+
+        private ResultType DecodeFrame(byte[] buffer, int length, out byte[] resultBuffer, out int resultLength, out int exceptionCode)
         {
             ResultType result = base.Decode(buffer, length, out resultBuffer, out resultLength, out exceptionCode);
             if (result == ResultType.ErrorData && this.Scope != null)

@@ -362,13 +362,13 @@ namespace PelreLin.DranoVel.Solradex.Function.Parameter
             switch (dataType)
             {
                 case SolradexConfigurationDataItem.Minimum_Value:
-                    value = parameter.Configure.Minimum;
+                    value = (long)parameter.Configure.Minimum;
                     break;
                 case SolradexConfigurationDataItem.Maximum_Value:
-                    value = parameter.Configure.Maximum;
+                    value = (long)parameter.Configure.Maximum;
                     break;
                 default:
-                    value = parameter.Configure.Default;
+                    value = (long)parameter.Configure.Default;
                     break;
             }
 

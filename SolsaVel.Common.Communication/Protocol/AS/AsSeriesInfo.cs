@@ -13,7 +13,7 @@ namespace SolsaVel.Common.Communication.Protocol.AS
 
         public byte[] RemoteModuleAmount { get; set; }
 
-        public List<AsSeriesRackInfo> RackInfoList { get; set; }
+        public List<AsSeriesRackInfo> RackInfoList { get; set; } = new List<AsSeriesRackInfo>();
 
         public ushort IOConfigChecksum { get; set; }
 
@@ -67,7 +67,8 @@ namespace SolsaVel.Common.Communication.Protocol.AS
 
         public ushort ConfigDataLength { get; set; }
 
-        public List<ushort> ConfigData { get; set; }
+        // A module without configuration words holds an empty list, as the AH slot does.
+        public List<ushort> ConfigData { get; set; } = new List<ushort>();
 
         public ushort ConfigDataChecksum { get; set; }
 

@@ -19,11 +19,48 @@ namespace DevExpress.Skins
 
         public string Name { get; }
         public SkinPaddingEdges ContentMargins { get; } = new SkinPaddingEdges();
+
+        /// <summary>The element's properties; its custom values (a font index) lie in a non-public table.</summary>
+        public SkinProperties Properties { get; } = new SkinProperties();
+    }
+
+    public class SkinProperties
+    {
+        internal System.Collections.Hashtable CustomProperties { get; } = new System.Collections.Hashtable();
     }
 
     public class SkinPaddingEdges
     {
+        public SkinPaddingEdges()
+        {
+        }
+
+        public SkinPaddingEdges(int left, int right, int top, int bottom)
+        {
+            Left = left;
+            Right = right;
+            Top = top;
+            Bottom = bottom;
+        }
+
         public int All { get; set; }
+
+        public int Left { get; set; }
+
+        public int Right { get; set; }
+
+        public int Top { get; set; }
+
+        public int Bottom { get; set; }
+
+        public void Assign(SkinPaddingEdges edges)
+        {
+            All = edges.All;
+            Left = edges.Left;
+            Right = edges.Right;
+            Top = edges.Top;
+            Bottom = edges.Bottom;
+        }
     }
 
     public static class SkinManager

@@ -31,7 +31,7 @@ namespace DevExpress.Utils.Layout
 
     public class TablePanelEntityCollection<T> : List<T> where T : TablePanelEntity { }
 
-    public class TablePanel : XtraLayoutPanelBase
+    public partial class TablePanel : XtraLayoutPanelBase
     {
         readonly Dictionary<Control, int[]> cells = new Dictionary<Control, int[]>(); // column, row, column span, row span
 

@@ -39,6 +39,8 @@ namespace DevExpress.XtraDiagram
 
         public void SelectItem(DiagramItem item)
         {
+            // The event tells of a change only: selecting what is already the selection raises none.
+            if (item == null || !item.CanSelect ? SelectedItems.Count == 0 : SelectedItems.Count == 1 && SelectedItems[0] == item) return;
             SelectedItems.Clear();
             if (item != null && item.CanSelect) SelectedItems.Add(item);
             Invalidate();

@@ -44,6 +44,14 @@ namespace DevExpress.Mvvm
             RaisePropertyChanged(GetPropertyName(expression));
         }
 
+        protected void RaisePropertiesChanged(params string[] propertyNames)
+        {
+            foreach (string propertyName in propertyNames)
+            {
+                RaisePropertyChanged(propertyName);
+            }
+        }
+
         public static string GetPropertyName<T>(Expression<Func<T>> expression)
         {
             return ((MemberExpression)expression.Body).Member.Name;

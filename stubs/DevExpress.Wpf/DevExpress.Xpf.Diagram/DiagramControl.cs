@@ -13,6 +13,9 @@ namespace DevExpress.Xpf.Diagram
 
         public double ZoomFactor { get; set; } = 1;
 
+        /// <summary>Raised while items are dragged; the stand-in has no dragging of its own.</summary>
+        public event EventHandler<DiagramItemsMovingEventArgs> ItemsMoving;
+
         private DiagramCommands commands;
         public DiagramCommands Commands => commands ?? (commands = new DiagramCommands(this));
 

@@ -8,9 +8,6 @@ namespace DevExpress.Xpf.Docking
     {
         public string BindableName { get; set; }
 
-        /// <summary>Whether the group goes away when its last tab closes.</summary>
-        public bool DestroyOnClosingChildren { get; set; }
-
         public MDIStyle MDIStyle { get; set; }
 
         public ClosePageButtonShowMode ClosePageButtonShowMode { get; set; }
@@ -34,6 +31,7 @@ namespace DevExpress.Xpf.Docking
 
     public enum ClosePageButtonShowMode
     {
-        InActiveTabPageHeaderAndMdiHeader
+        InActiveTabPageHeaderAndMdiHeader,
+        InAllTabPageHeaders
     }
 }

@@ -4,19 +4,10 @@ using System.Windows.Controls;
 
 namespace DevExpress.Xpf.Docking
 {
-    public class LayoutPanel : ContentControl
+    public class LayoutPanel : BaseLayoutItem
     {
-        public static readonly DependencyProperty IsActiveProperty =
-            DependencyProperty.Register(nameof(IsActive), typeof(bool), typeof(LayoutPanel), new PropertyMetadata(false, OnIsActiveChanged));
-
         public static readonly DependencyProperty IsSelectedItemProperty =
             DependencyProperty.Register(nameof(IsSelectedItem), typeof(bool), typeof(LayoutPanel), new PropertyMetadata(false, OnIsSelectedItemChanged));
-
-        public bool IsActive
-        {
-            get { return (bool)GetValue(IsActiveProperty); }
-            set { SetValue(IsActiveProperty, value); }
-        }
 
         public bool IsSelectedItem
         {
@@ -31,12 +22,11 @@ namespace DevExpress.Xpf.Docking
         {
         }
 
-        private static void OnIsActiveChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        protected override void OnIsActiveChanged(bool isActive)
         {
-            var panel = (LayoutPanel)d;
-            if ((bool)e.NewValue)
+            if (isActive)
             {
-                (panel.Parent as DocumentGroup)?.SelectItem(panel);
+                (Parent as DocumentGroup)?.SelectItem(this);
             }
         }
 

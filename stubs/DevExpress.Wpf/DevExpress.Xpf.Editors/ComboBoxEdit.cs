@@ -38,7 +38,7 @@ namespace DevExpress.Xpf.Editors
         /// <summary>The selected item, bound two-way.</summary>
         public static readonly DependencyProperty EditValueProperty =
             DependencyProperty.Register(nameof(EditValue), typeof(object), typeof(ComboBoxEdit),
-                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((ComboBoxEdit)d).SelectedItem = e.NewValue));
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => { var c = (ComboBoxEdit)d; c.SelectedItem = e.NewValue; c.EditValueChanged?.Invoke(c, new EditValueChangedEventArgs(e.OldValue, e.NewValue)); }));
 
         public object EditValue
         {
@@ -47,6 +47,12 @@ namespace DevExpress.Xpf.Editors
         }
 
         public event RoutedEventHandler SelectedIndexChanged;
+
+        public event EditValueChangedEventHandler EditValueChanged;
+
+        public bool AllowNullInput { get; set; }
+
+        public bool ValidateOnTextInput { get; set; }
 
         public event ValidationEventHandler Validate;
 

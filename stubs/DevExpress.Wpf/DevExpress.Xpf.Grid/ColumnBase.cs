@@ -29,6 +29,7 @@ namespace DevExpress.Xpf.Grid
 
     public class GridColumn : ColumnBase
     {
+        public DevExpress.Utils.DefaultBoolean AllowEditing { get; set; }
     }
 
     public class TreeListColumn : ColumnBase

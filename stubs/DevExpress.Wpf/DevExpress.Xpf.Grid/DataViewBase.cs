@@ -262,6 +262,11 @@ namespace DevExpress.Xpf.Grid
         public event TreeListEditorEventHandler ShownEditor;
         public event TreeList.TreeListNodeChangedEventHandler NodeChanged;
         public string ChildNodesPath { get; set; }
+        public bool ShowCheckboxes { get; set; }
+        public string CheckBoxFieldName { get; set; }
+        public event TreeListNodeAllowEventHandler NodeExpanding;
+        public event TreeList.TreeListNodeEventHandler NodeCheckStateChanged;
+        public TreeListNodeCollection Nodes { get; } = new TreeListNodeCollection();
         public TreeDerivationMode TreeDerivationMode { get; set; }
         public ShowSearchPanelMode ShowSearchPanelMode { get; set; }
 

@@ -67,5 +67,11 @@ namespace DevExpress.Xpf.Grid
 
     public class TreeListControl : DataControlBase
     {
+        public MultiSelectMode SelectionMode { get; set; }
+
+        /// <summary>Rereads the nodes; the stand-in draws no cells, so there is nothing to redraw.</summary>
+        public void RefreshData()
+        {
+        }
     }
 }

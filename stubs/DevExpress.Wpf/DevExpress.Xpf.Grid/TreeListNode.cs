@@ -15,6 +15,12 @@ namespace DevExpress.Xpf.Grid
 
         /// <summary>Whether the node is shown; the stand-in filters no nodes.</summary>
         public bool IsVisible { get; set; } = true;
+
+        /// <summary>The node's check box state (tree lists that show check boxes).</summary>
+        public bool? IsChecked { get; set; }
+
+        /// <summary>The node's index among the view's nodes.</summary>
+        public int Id { get; set; }
     }
 
     public class TreeListNodeCollection : System.Collections.ObjectModel.Collection<TreeListNode>

@@ -391,7 +391,7 @@ namespace PelreLin.DranoVel.Project
                     //依之前固定的action做
                     switch (checkItemType)
                     {
-                        case CheckItemType.ReleaseAllForceStatus:
+                        case CheckItemType.IOMappingReleaseAll:
                             //對話窗，代問問題
                             var result = this.DoIOMappingReleaseAllConfirmation();
                             if (result == MessageBoxResult.Yes)
@@ -768,7 +768,7 @@ namespace PelreLin.DranoVel.Project
                 // Items.
                 if (device is IProgrammingProjectInfo)
                 {
-                    (device as IProgrammingProjectInfo).State = StateOfCreateProgrammingProject.NotCreateProject;
+                    (device as IProgrammingProjectInfo).State = StateOfCreateProgrammingProject.None;
                 }
 
                 device.Name = projectDevice.Name;
@@ -785,7 +785,7 @@ namespace PelreLin.DranoVel.Project
 
                 if (device is IProgrammingProjectInfo)
                 {
-                    (device as IProgrammingProjectInfo).State = StateOfCreateProgrammingProject.CreatedProject;
+                    (device as IProgrammingProjectInfo).State = StateOfCreateProgrammingProject.Loaded;
                 }
 
                 _items.Add(device);
@@ -884,7 +884,7 @@ namespace PelreLin.DranoVel.Project
                 if (device is IProgrammingProjectInfo)
                 {
                     deviceProgrammingProjectInfo = (device as IProgrammingProjectInfo);
-                    deviceProgrammingProjectInfo.State = StateOfCreateProgrammingProject.NotCreateProject;
+                    deviceProgrammingProjectInfo.State = StateOfCreateProgrammingProject.None;
                 }
 
                 var relativePath = xmlDevice.Attribute(RelativePath)?.Value;
@@ -895,7 +895,7 @@ namespace PelreLin.DranoVel.Project
 
                 if (device is IProgrammingProjectInfo)
                 {
-                    deviceProgrammingProjectInfo.State = StateOfCreateProgrammingProject.CreatedProject;
+                    deviceProgrammingProjectInfo.State = StateOfCreateProgrammingProject.Loaded;
                 }
 
                 _items.Add(device);

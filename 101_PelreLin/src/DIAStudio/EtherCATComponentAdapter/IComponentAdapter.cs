@@ -737,6 +737,10 @@ namespace PelreLin.DranoVel.EtherCATComponentAdapter
         RESTRICTED_AS_FECAT = 2, // Restricted for AS_FECAT or it's derived models
         RESTRICTED_50MC = 3, // Restricted for 50MC or it's derived models
         RESTRICTED_DVP_TEC = 4, // Restricted for DVP_TEC or it's derived models
+        // Master kinds that the EtherCAT adapter (010) tells apart besides the above: the AS low-class master and a
+        // co-simulated master.
+        AS_EtherCAT_LowClass = 5,
+        Cosim_EtherCAT = 6,
 
         /// <summary>
         /// Kept well apart from the RESTRICTED values, so more restricted types can be added below

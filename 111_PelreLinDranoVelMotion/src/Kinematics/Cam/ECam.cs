@@ -216,6 +216,9 @@ namespace PelreLin.DranoVel.Motion.Kinematics.Cam
                     case CurveType.ECAM_POLYNOMIAL_7_MM:
                         curve = ECam.CreateCurve(this.table[index], this.table[index + 1]);
                         break;
+                    case CurveType.CubicSpline:
+                        curve = new CubicSpline(this.table);
+                        break;
                     default:
                         throw new NotImplementedException();
                 }

@@ -1,39 +1,40 @@
 using Caliburn.Micro;
-using PelreLin.DIAStudio.PLC.Devices;
-using PelreLin.DIAStudio.PLC.Product;
-using PelreLin.DIAStudio.Plc.Function.EtherCAT;
-using PelreLin.DIAStudio.Plc.Function.IOMapping;
-using PelreLin.DIAStudio.Plc.Function.Oscilloscope;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.Function;
+using PelreLin.DranoVel.PLC.Devices;
+using PelreLin.DranoVel.PLC.Product;
+using PelreLin.DranoVel.Plc.Function.EtherCAT;
+using PelreLin.DranoVel.Plc.Function.IOMapping;
+using PelreLin.DranoVel.Plc.Function.Oscilloscope;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.Function;
 using PelreLin.DIAStudio.Programming.Compilation;
-using PelreLin.DIAStudio.Programming.Compilation.Function.Compile;
-using PelreLin.DIAStudio.Programming.Compilation.IspSystem;
-using PelreLin.DIAStudio.Programming.Function;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Interface;
-using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.Utility.Error;
-using PelreLin.DIAStudio.Programming.Utility.Function;
-using PelreLin.DIAStudio.Programming.Utility.Language;
-using PelreLin.DIAStudio.Programming.Utility.StringPattern;
+using PelreLin.DranoVel.Programming.Compilation.Function.Compile;
+using PelreLin.DranoVel.Programming.Compilation.IspSystem;
+using PelreLin.DranoVel.Programming.Function;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
+using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.Utility.Error;
+using PelreLin.DranoVel.Programming.Utility.Function;
+using PelreLin.DranoVel.Programming.Utility.Language;
+using PelreLin.DranoVel.Programming.Utility.StringPattern;
 using PelreLin.DIAStudio.RegistryInfo;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.InitialValue;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.CodeUsage;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.InitialValue;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Threading;
+using PelreLin.DranoVel.Programming.Compilation;
+using PelreLin.DranoVel.PLC;
 using WpfApplication = System.Windows.Application;
 
-namespace PelreLin.DIAStudio.PLC
+namespace PelreLin.DranoVel.PLC
 {
     public partial class AS : PLCDeviceBase, IGnuCCompile, IBuildEvent, IDisposable, IFindReplace, IBatchReplaceRegister, IUpdateItemsCheckStatusAndCodeUsage
     {
@@ -387,7 +388,7 @@ namespace PelreLin.DIAStudio.PLC
                 // Index 1 of ProgResourceList is taken to be source memory, so this depends on the
                 // order of that list.
                 var sourceMemoryRes = this.ProgResourceList.ElementAt(1); // It's Source memory resource
-                UIFrameworkManager.ErrorListManager.AddItem(new PelreLin.DIAStudio.UIFramework.Modules.ErrorList.ErrorListItem(PelreLin.DIAStudio.UIFramework.Modules.ErrorList.ErrorListType.Compiler, ErrorListItemType.Warning,
+                UIFrameworkManager.ErrorListManager.AddItem(new PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItem(PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.Compiler, ErrorListItemType.Warning,
                         UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_MEM_SOURCECODE_EXCEED") + ": " + sourceMemoryRes.Usage + ".\n" + UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_MEM_SOURCECODE_EXCEED_SOLUTION")));
             }
 
@@ -520,7 +521,7 @@ namespace PelreLin.DIAStudio.PLC
             }
             if (!exist)
             {
-                Variable var = new Variable(FBInsName, new PelreLin.DIAStudio.Tag.Type.DerivedType(FBName), VarScope.Global);
+                Variable var = new Variable(FBInsName, new PelreLin.DranoVel.Tag.Type.DerivedType(FBName), VarScope.Global);
                 var.Address = string.Empty;
                 var.InitialValue = new SimpleValue { Value = string.Empty };
                 var.Comment = string.Empty;
@@ -643,26 +644,26 @@ namespace PelreLin.DIAStudio.PLC
         }
 
 
-        public PelreLin.DIAStudio.Plc.Function.Oscilloscope.PlcDataTracer DataTracer
+        public PelreLin.DranoVel.Plc.Function.Oscilloscope.PlcDataTracer DataTracer
         {
             get { return this.GetToolNode<Plc.Function.Oscilloscope.PlcDataTracer>("PLC_DATA_TRACER"); }
             internal set { this.AddToolNode("PLC_DATA_TRACER", value); }
         }
 
-        public PelreLin.DIAStudio.Plc.Function.Oscilloscope.PlcDataLogger DataLogger
+        public PelreLin.DranoVel.Plc.Function.Oscilloscope.PlcDataLogger DataLogger
         {
             get { return this.GetToolNode<Plc.Function.Oscilloscope.PlcDataLogger>("PlcDataLogger"); }
             internal set { this.AddToolNode("PlcDataLogger", value); }
         }
 
-        public PelreLin.DIAStudio.Plc.Function.EtherCAT.PlcEtherCAT PlcEtherCAT
+        public PelreLin.DranoVel.Plc.Function.EtherCAT.PlcEtherCAT PlcEtherCAT
         {
             get { return this.GetToolNode<Plc.Function.EtherCAT.PlcEtherCAT>(PlcEtherCAT.NODE_NAME); }
             internal set { this.AddToolNode(PlcEtherCAT.NODE_NAME, value); }
         }
 
         ///IOMapping部分：
-        public PelreLin.DIAStudio.Plc.Function.IOMapping.IOMappingManager IOMappingManager
+        public PelreLin.DranoVel.Plc.Function.IOMapping.IOMappingManager IOMappingManager
         {
             get { return this.GetToolNode<Plc.Function.IOMapping.IOMappingManager>("HWC_IOMAP_IOMAPPING"); }
             internal set { this.AddToolNode("HWC_IOMAP_IOMAPPING", value); }

@@ -1,15 +1,16 @@
 using System;
 using System.Collections.Generic;
-using PelreLin.DIAStudio.PLC.Devices;
-using PelreLin.DIAStudio.Programming.Project.Type;
+using PelreLin.DranoVel.PLC.Devices;
+using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DIAStudio.Programming.Compilation;
-using PelreLin.DIAStudio.Programming.Compilation.Function.Compile;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
-using PelreLin.DIAStudio.UIFramework.Modules.CodeUsage;
+using PelreLin.DranoVel.Programming.Compilation.Function.Compile;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.Tag;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Programming.Compilation;
+using PelreLin.DranoVel.PLC;
 
-namespace PelreLin.DIAStudio.PLC {
+namespace PelreLin.DranoVel.PLC {
 
     public partial class AS : PLCDeviceBase, IGnuCCompile, IBuildEvent, IDisposable, IFindReplace, IBatchReplaceRegister, IUpdateItemsCheckStatusAndCodeUsage
     {

@@ -1,118 +1,45 @@
 using Caliburn.Micro;
-using PelreLin.DIAStudio.Auxiliary.CommAux;
-using PelreLin.DIAStudio.Auxiliary.Model;
-using PelreLin.DIAStudio.Auxiliary.Serialize;
-using PelreLin.DIAStudio.Auxiliary.UI.DDD;
-using PelreLin.DIAStudio.Auxiliary.UI.Fb;
-using PelreLin.DIAStudio.Auxiliary.UI.Menu;
-using PelreLin.DIAStudio.Auxiliary.UI.Online;
-using PelreLin.DIAStudio.Auxiliary.UI.ProjectInfo;
-using PelreLin.DIAStudio.Auxiliary.UI.ToolBox;
-using PelreLin.DIAStudio.CommonComponentAdapter.Models;
-using PelreLin.DIAStudio.Communication;
-using PelreLin.DIAStudio.Communication.CommProcessAS.Service;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.Managers.CommProcMgr;
-using PelreLin.DIAStudio.Communication.MonitorAdaptor;
-using PelreLin.DIAStudio.Communication.Parallel;
-using PelreLin.DIAStudio.Communication.Scope;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.DataExTable;
-using PelreLin.DIAStudio.Configuration.Handler;
+using PelreLin.DranoVel.Communication;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.MonitorAdaptor;
+using PelreLin.DranoVel.Configuration.CommonModel.Network;
+using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DIAStudio.Configuration.ModuleSetting.Model;
-using PelreLin.DIAStudio.Core.Controller;
-using PelreLin.DIAStudio.Core.DataCenter;
-using PelreLin.DIAStudio.Core.Manager;
-using PelreLin.DIAStudio.DevExpressExtension;
-using PelreLin.DIAStudio.EtherCATComponentAdapter;
-using PelreLin.DIAStudio.Hardware.EtherCAT;
-using PelreLin.DIAStudio.HmiGenerator.Model;
-using PelreLin.DIAStudio.Identity;
+using PelreLin.DranoVel.DevExpressExtension;
+using PelreLin.DranoVel.EtherCATComponentAdapter;
 using PelreLin.DIAStudio.Interface;
-using PelreLin.DIAStudio.Motion.Component.AsynAxis.Adapter;
-using PelreLin.DIAStudio.Motion.Universal;
-using PelreLin.DIAStudio.Motion.Universal.Servo;
-using PelreLin.DIAStudio.Notification.Interface;
-using PelreLin.DIAStudio.PLC.AutomationServer.MotionMode;
-using PelreLin.DIAStudio.PLC.CanOpen;
-using PelreLin.DIAStudio.PLC.Connector;
-using PelreLin.DIAStudio.PLC.Devices;
-using PelreLin.DIAStudio.PLC.Utility;
-using PLCCommonLibrary.AV.VariableTable;
-using PelreLin.DIAStudio.PositionPlanTable.Function;
-using PelreLin.DIAStudio.PositionPlanTable.UI;
-using PelreLin.DIAStudio.PositionPlanTable.Utility.XmlUtilty;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.Device.DDF.Type;
-using PelreLin.DIAStudio.Product.Device.Model;
-using PelreLin.DIAStudio.Product.Device.Options;
+using PelreLin.DranoVel.Motion.Universal;
+using PelreLin.DranoVel.PLC.Devices;
+using PelreLin.DranoVel.PositionPlanTable.Function;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Device.Options;
 using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Address.Type;
-using PelreLin.DIAStudio.Programming.Checker.KeyWord;
+using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DIAStudio.Programming.Compilation;
-using PelreLin.DIAStudio.Programming.Compilation.Function.Compile;
-using PelreLin.DIAStudio.Programming.Compilation.IspSystem;
-using PelreLin.DIAStudio.Programming.IBuilder;
-using PelreLin.DIAStudio.Programming.Library.Api;
-using PelreLin.DIAStudio.Programming.Library.UI.Library;
-using PelreLin.DIAStudio.Programming.LibraryUI;
-using PelreLin.DIAStudio.Programming.LibraryUI.Function;
-using PelreLin.DIAStudio.Programming.Monitor.UI;
-using PelreLin.DIAStudio.Programming.Monitor.UI.Function;
-using PelreLin.DIAStudio.Programming.Monitor.WatchWindow.UI;
-using PelreLin.DIAStudio.Programming.PositionRegister.PositionComment;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.Function;
-using PelreLin.DIAStudio.Programming.Project.Function.UpdateDevice;
-using PelreLin.DIAStudio.Programming.Project.ProgrammingDocumentManager;
-using PelreLin.DIAStudio.Programming.Project.UI;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.Operator;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager;
-using PelreLin.DIAStudio.Programming.Project.UI.Utility;
-using PelreLin.DIAStudio.Programming.Project.Utility.Function;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.Signal;
-using PelreLin.DIAStudio.Programming.UI.Utility.Error;
-using PelreLin.DIAStudio.Programming.UI.Utility.Tab;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Programming.Utility.Error;
-using PelreLin.DIAStudio.Programming.Utility.Function;
-using PelreLin.DIAStudio.Programming.Utility.Io;
-using PelreLin.DIAStudio.Programming.Utility.Message;
-using PelreLin.DIAStudio.Programming.Utility.Protocol;
-using PelreLin.DIAStudio.Programming.Utility.Resource.InternalResourceUtility;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
+using PelreLin.DranoVel.Programming.Compilation.Function.Compile;
+using PelreLin.DranoVel.Programming.Compilation.IspSystem;
+using PelreLin.DranoVel.Programming.Library.Api;
+using PelreLin.DranoVel.Programming.LibraryUI;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.Function;
+using PelreLin.DranoVel.Programming.Project.Function.UpdateDevice;
+using PelreLin.DranoVel.Programming.Project.UI;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.UI.Utility.Error;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Programming.Utility.Error;
+using PelreLin.DranoVel.Programming.Utility.Function;
+using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DIAStudio.Security;
-using PelreLin.DIAStudio.Security.Cryption;
-using PelreLin.DIAStudio.Security.Zip;
-using PelreLin.DIAStudio.SignalIO.Model.SettingsManager.Controller;
-using PelreLin.DIAStudio.Tag.Parser;
-using PelreLin.DIAStudio.Tag.Parser.UI;
-using PelreLin.DIAStudio.Tag.Resource;
-using PelreLin.DIAStudio.Tag.Utility;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Document;
-using PelreLin.DIAStudio.UIFramework.Manager;
-using PelreLin.DIAStudio.UIFramework.Modules.CodeUsage;
-using PelreLin.DIAStudio.UIFramework.Modules.ControllerOperation;
-using PelreLin.DIAStudio.UIFramework.Modules.ControllerOperation.ControllerInfo;
-using PelreLin.DIAStudio.UIFramework.Modules.DevicePlugin;
-using PelreLin.DIAStudio.UIFramework.Modules.Document;
-using PelreLin.DIAStudio.UIFramework.Modules.InstructionWizard;
-using PelreLin.DIAStudio.UIFramework.Modules.Notify;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
-using PelreLin.DIAStudio.UIFramework.Modules.Settings;
-using PelreLin.DIAStudio.UIFramework.Modules.SmartHelp;
-using PelreLin.DIAStudio.UIFramework.Modules.SourceEditor;
-using PelreLin.DIAStudio.UIFramework.Modules.UpdateDeviceReport;
-using PelreLin.DIAStudio.UIFramework.Task;
-using SolsaVel.Common.Utility.Attribute;
-using PelreLin.DIAStudio.PLC.Working;
-using PelreLin.DIAStudio.PLC.Universal;
-using SolsaVel.ServoInfo;
-using PelreLin.DIAStudio.UIFramework.Modules.Office.Banner;
+using PelreLin.DranoVel.Security.Cryption;
+using PelreLin.DranoVel.Security.Zip;
+using PelreLin.DranoVel.Tag.Parser;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.UIFramework.Modules.UpdateDeviceReport;
 
 using System;
 using System.Collections.Generic;
@@ -122,8 +49,10 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Xml.Linq;
+using PelreLin.DranoVel.Programming.Compilation;
+using PelreLin.DranoVel.PLC;
 
-namespace PelreLin.DIAStudio.PLC
+namespace PelreLin.DranoVel.PLC
 {
     public partial class AS : PLCDeviceBase, IGnuCCompile, IBuildEvent, IDisposable, IFindReplace, IBatchReplaceRegister, IUpdateItemsCheckStatusAndCodeUsage
     {
@@ -330,16 +259,16 @@ namespace PelreLin.DIAStudio.PLC
                     }
 
 
-                    PelreLin.DIAStudio.Programming.Project.Type.PouManager pouManager = ProgrammingProjectFunction.ProgrammingProject.PouManager;
+                    PelreLin.DranoVel.Programming.Project.Type.PouManager pouManager = ProgrammingProjectFunction.ProgrammingProject.PouManager;
                     // Programs, function blocks and functions are gathered into one list so each
                     // POU's local variable sheet gets the same address manager and name validator.
-                    IEnumerable<PelreLin.DIAStudio.Programming.Project.Type.POU> pouList = new List<PelreLin.DIAStudio.Programming.Project.Type.POU>();
-                    (pouList as List<PelreLin.DIAStudio.Programming.Project.Type.POU>).AddRange(pouManager.GetProgramPouList());
-                    (pouList as List<PelreLin.DIAStudio.Programming.Project.Type.POU>).AddRange(pouManager.GetFbPouList());
-                    (pouList as List<PelreLin.DIAStudio.Programming.Project.Type.POU>).AddRange(pouManager.GetFunctionPouList());
-                    foreach (PelreLin.DIAStudio.Programming.Project.Type.POU pou in pouList)
+                    IEnumerable<PelreLin.DranoVel.Programming.Project.Type.POU> pouList = new List<PelreLin.DranoVel.Programming.Project.Type.POU>();
+                    (pouList as List<PelreLin.DranoVel.Programming.Project.Type.POU>).AddRange(pouManager.GetProgramPouList());
+                    (pouList as List<PelreLin.DranoVel.Programming.Project.Type.POU>).AddRange(pouManager.GetFbPouList());
+                    (pouList as List<PelreLin.DranoVel.Programming.Project.Type.POU>).AddRange(pouManager.GetFunctionPouList());
+                    foreach (PelreLin.DranoVel.Programming.Project.Type.POU pou in pouList)
                     {
-                        PelreLin.DIAStudio.Programming.Project.VariableWorkSheet.VarWorkSheet varWorkSheet = pou?.PouInterface?.GetVarWorkSheet();
+                        PelreLin.DranoVel.Programming.Project.VariableWorkSheet.VarWorkSheet varWorkSheet = pou?.PouInterface?.GetVarWorkSheet();
                         if (varWorkSheet != null)
                         {
                             varWorkSheet.AddressManager = ProgrammingProjectFunction.ProgrammingProject.AddressManager;
@@ -365,13 +294,13 @@ namespace PelreLin.DIAStudio.PLC
             string productSeries = ProgrammingProjectFunction.DeviceInfoObject.ProductSeries;
             ApiLibraryManager apiLibraryManager = ProgrammingProjectFunction.ApiLibraryManager;
             KeyWordManager keyWordManager = ProgrammingProjectFunction.KeyWordManager;
-            PelreLin.DIAStudio.Programming.Project.Type.PouManager pouManager = ProgrammingProjectFunction.ProgrammingProject.PouManager;
-            PelreLin.DIAStudio.Programming.Project.Library.ProgrammingLibraryManager libraryManager = ProgrammingProjectFunction.ProgrammingProject.LibraryManager;
+            PelreLin.DranoVel.Programming.Project.Type.PouManager pouManager = ProgrammingProjectFunction.ProgrammingProject.PouManager;
+            PelreLin.DranoVel.Programming.Project.Library.ProgrammingLibraryManager libraryManager = ProgrammingProjectFunction.ProgrammingProject.LibraryManager;
             AddressManager addressManager = AddressFunction.AddressManager;
             string asApiCommentMappingPath = @"Programming\Resource\AS_Series\ApiCommentMapping_AS.ini";
             string apiCsvFileFolderPath = @"Programming\Resource\API_Info\API_Param\PLC";
-            PelreLin.DIAStudio.Programming.Library.ToolboxManager.ProgrammingToolboxManager toolboxManager = LibraryFunction.LibraryToolboxManager;
-            PelreLin.DIAStudio.Programming.Library.Operator.CompareCommandManager compareCommandManager = (PelreLin.DIAStudio.Programming.Library.Operator.CompareCommandManager)LibraryFunction.CompareCommandManager;
+            PelreLin.DranoVel.Programming.Library.ToolboxManager.ProgrammingToolboxManager toolboxManager = LibraryFunction.LibraryToolboxManager;
+            PelreLin.DranoVel.Programming.Library.Operator.CompareCommandManager compareCommandManager = (PelreLin.DranoVel.Programming.Library.Operator.CompareCommandManager)LibraryFunction.CompareCommandManager;
             bool isSupportTimeCheck = false;
             bool isStSupport = false;
             bool isSendMessage2PositionTable = true;
@@ -379,7 +308,7 @@ namespace PelreLin.DIAStudio.PLC
             bool subroutinesDisable = true;
             // The last five arguments fix the wizard's features for this series: no time check, no
             // ST, position-table messages on, library APIs off, subroutines disabled.
-            this.InstructionWizardManager = new PelreLin.DIAStudio.Programming.LibraryUI.InstructionWizard.InstructionWizardManager(this.DeviceInfoObject, productType, productSeries, apiLibraryManager,
+            this.InstructionWizardManager = new PelreLin.DranoVel.Programming.LibraryUI.InstructionWizard.InstructionWizardManager(this.DeviceInfoObject, productType, productSeries, apiLibraryManager,
                 keyWordManager, pouManager, libraryManager, addressManager, asApiCommentMappingPath, apiCsvFileFolderPath, toolboxManager, compareCommandManager, isSupportTimeCheck, isStSupport, isSendMessage2PositionTable, isLibApiEnable, subroutinesDisable);
             // The wizard asks for the function block tree layout on demand through this handler
             // rather than holding a copy.

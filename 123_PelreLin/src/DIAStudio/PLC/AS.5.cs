@@ -1,12 +1,13 @@
-namespace PelreLin.DIAStudio.PLC
+using PelreLin.DranoVel.Programming.Compilation;
+using PelreLin.DranoVel.PLC;
+namespace PelreLin.DranoVel.PLC
 {
-	using PelreLin.DIAStudio.PLC.Devices;
+	using PelreLin.DranoVel.PLC.Devices;
 	using PelreLin.DIAStudio.Programming.Compilation;
-	using PelreLin.DIAStudio.Programming.Compilation.Function.Compile;
-	using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-	using PelreLin.DIAStudio.Programming.UI.Utility.Function;
-	using PelreLin.DIAStudio.UIFramework.Modules.CodeUsage;
-	using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
+	using PelreLin.DranoVel.Programming.Compilation.Function.Compile;
+	using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+	using PelreLin.DranoVel.Programming.UI.Utility.Function;
+	using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 	using System;
 	using System.Collections.Generic;
 	using System.Xml.Linq;

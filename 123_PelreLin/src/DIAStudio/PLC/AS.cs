@@ -1,35 +1,37 @@
-namespace PelreLin.DIAStudio.PLC
+using PelreLin.DranoVel.Plc.Devices.AS;
+using PelreLin.DranoVel.Plc.Function.PlcReset;
+using PelreLin.DranoVel.Programming.Compilation;
+using PelreLin.DranoVel.PLC;
+namespace PelreLin.DranoVel.PLC
 {
-    using PelreLin.DIAStudio.Auxiliary.Function.PlcReset;
-    using PelreLin.DIAStudio.Plc.Devices.AS;
-    using PelreLin.DIAStudio.Plc.Function.Calendar;
-    using PelreLin.DIAStudio.Plc.Function.CardUtility;
-    using PelreLin.DIAStudio.Plc.Function.Programming.DeviceResourceAssignSetting;
-    using PelreLin.DIAStudio.PLC.Devices;
-    using PelreLin.DIAStudio.Programming.Checker.Usage;
+    using PelreLin.DranoVel.Auxiliary.Function.PlcReset;
+    using PelreLin.DranoVel.Plc.Devices.AS;
+    using PelreLin.DranoVel.Plc.Function.Calendar;
+    using PelreLin.DranoVel.Plc.Function.CardUtility;
+    using PelreLin.DranoVel.Plc.Function.Programming.DeviceResourceAssignSetting;
+    using PelreLin.DranoVel.PLC.Devices;
+    using PelreLin.DranoVel.Programming.Checker.Usage;
     using PelreLin.DIAStudio.Programming.Compilation;
-    using PelreLin.DIAStudio.Programming.Compilation.Function.Allocation;
-    using PelreLin.DIAStudio.Programming.Compilation.Function.Compile;
-    using PelreLin.DIAStudio.Programming.Compilation.IspSystem;
-    using PelreLin.DIAStudio.Programming.Project.CodeWorkSheet;
-    using PelreLin.DIAStudio.Programming.Project.Library;
-    using PelreLin.DIAStudio.Programming.Project.Type;
-    using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-    using PelreLin.DIAStudio.Programming.Utility.Error;
-    using PelreLin.DIAStudio.Programming.Utility.Language;
-    using PelreLin.DIAStudio.Programming.Utility.Option;
-    using PelreLin.DIAStudio.Tag;
+    using PelreLin.DranoVel.Programming.Compilation.Function.Allocation;
+    using PelreLin.DranoVel.Programming.Compilation.Function.Compile;
+    using PelreLin.DranoVel.Programming.Compilation.IspSystem;
+    using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
+    using PelreLin.DranoVel.Programming.Project.Library;
+    using PelreLin.DranoVel.Programming.Project.Type;
+    using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+    using PelreLin.DranoVel.Programming.Utility.Error;
+    using PelreLin.DranoVel.Programming.Utility.Language;
+    using PelreLin.DranoVel.Programming.Utility.Option;
+    using PelreLin.DranoVel.Tag;
     using PelreLin.DIAStudio.Tag.Type;
-    using ElementaryDataType = PelreLin.DIAStudio.Tag.Type.ElementaryDataType;
+    using ElementaryDataType = PelreLin.DranoVel.Tag.Type.ElementaryDataType;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using PelreLin.DIAStudio.Programming.Address;
-    using PelreLin.DIAStudio.IspProgramming.Project;
-    using PelreLin.DIAStudio.PositionPlanTable.Function;
-    using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
-    using PelreLin.DIAStudio.UIFramework.Modules.CodeUsage;
-    using Delta.DIAStudio.PLC;
+    using PelreLin.DranoVel.IspProgramming.Project;
+    using PelreLin.DranoVel.PositionPlanTable.Function;
+    using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 
     [Tag("[DVP_AddDevice]")]
     [Tag("[XYZ]")]

@@ -2,27 +2,27 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Programming.Library.LibraryManager;
-using PelreLin.DIAStudio.Programming.Modules.General;
-using PelreLin.DIAStudio.Product.Modules.TreeNodes;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Programming.Address.Option;
-using PelreLin.DIAStudio.Programming.Compilation.Function.Resource;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.UI.Utility.Function;
-using PelreLin.DIAStudio.UIFramework.Modules.SearchResults;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Programming.Library.LibraryManager;
+using PelreLin.DranoVel.Programming.Modules.General;
+using PelreLin.DranoVel.Product.Modules.TreeNodes;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Programming.Address.Option;
+using PelreLin.DranoVel.Programming.Compilation.Function.Resource;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Programming.UI.Utility.Function;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DIAStudio.Programming.Compilation;
-using PelreLin.DIAStudio.Programming.Compilation.Function.Compile;
-using PelreLin.DIAStudio.UIFramework.Modules;
-using PelreLin.DIAStudio.Programming.Compilation.MemoryDump;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Product.Device;
+using PelreLin.DranoVel.Programming.Compilation.Function.Compile;
+using PelreLin.DranoVel.UIFramework.Modules;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Programming.Compilation;
 
-namespace PelreLin.DIAStudio.PLC
+namespace PelreLin.DranoVel.PLC
 {
     public abstract partial class DVP :
         Devices.PLCDeviceBase,

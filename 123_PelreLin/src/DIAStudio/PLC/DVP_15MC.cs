@@ -1,15 +1,15 @@
-using PelreLin.DIAStudio.PLC.Product;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Product.Modules.TreeNodes;
-using PelreLin.DIAStudio.Programming.Address.Option;
-using PelreLin.DIAStudio.Programming.Compilation.Function.Resource;
-using PelreLin.DIAStudio.Programming.Library.LibraryManager;
-using PelreLin.DIAStudio.Programming.Modules.General;
+using PelreLin.DranoVel.PLC.Product;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Product.Modules.TreeNodes;
+using PelreLin.DranoVel.Programming.Address.Option;
+using PelreLin.DranoVel.Programming.Compilation.Function.Resource;
+using PelreLin.DranoVel.Programming.Library.LibraryManager;
+using PelreLin.DranoVel.Programming.Modules.General;
 using System.Collections.Generic;
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.PLC
+namespace PelreLin.DranoVel.PLC
 {
     /// <summary>
     /// 裝置: DVP-15MC

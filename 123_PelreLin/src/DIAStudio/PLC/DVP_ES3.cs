@@ -1,23 +1,23 @@
 using Caliburn.Micro;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Motion.Universal;
-using PelreLin.DIAStudio.PLC.Product;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Product.Modules.TreeNodes;
-using PelreLin.DIAStudio.Programming.Address.Option;
-using PelreLin.DIAStudio.Programming.Compilation.Function.Resource;
-using PelreLin.DIAStudio.Programming.Library.LibraryManager;
-using PelreLin.DIAStudio.Programming.Modules.General;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.Type;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.UIFramework.Modules;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Motion.Universal;
+using PelreLin.DranoVel.PLC.Product;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Product.Modules.TreeNodes;
+using PelreLin.DranoVel.Programming.Address.Option;
+using PelreLin.DranoVel.Programming.Compilation.Function.Resource;
+using PelreLin.DranoVel.Programming.Library.LibraryManager;
+using PelreLin.DranoVel.Programming.Modules.General;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.UIFramework.Modules;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System.Linq;
 
-namespace PelreLin.DIAStudio.PLC
+namespace PelreLin.DranoVel.PLC
 {
     /// <summary>
     /// 裝置: DVP-ES3

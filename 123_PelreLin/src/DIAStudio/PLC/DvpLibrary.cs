@@ -1,26 +1,21 @@
 using PelreLin.DIAStudio.Interface;
-using PelreLin.DIAStudio.Plc.Devices.DVP.Options;
-using PelreLin.DIAStudio.Plc.Modules.Menu;
-using PelreLin.DIAStudio.PLC.Modules.Project;
+using PelreLin.DranoVel.Plc.Devices.DVP.Options;
+using PelreLin.DranoVel.Plc.Modules.Menu;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.Modules.TreeNodes;
-using PelreLin.DIAStudio.Programming.Checker.Project;
-using PelreLin.DIAStudio.Programming.Library;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Interface;
-using PelreLin.DIAStudio.Programming.Project.Library;
-using PelreLin.DIAStudio.Programming.Project.UI;
-using PelreLin.DIAStudio.Programming.Project.UI.Option;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNodeManager;
-using PelreLin.DIAStudio.Programming.Project.UI.ViewManager;
-using PelreLin.DIAStudio.Security.UI.Security.Data;
-using PelreLin.DIAStudio.SignalIO;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.Dialog;
-using PelreLin.DIAStudio.UIFramework.Modules.IOConfigView;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.VariableTable;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Modules.TreeNodes;
+using PelreLin.DranoVel.Programming.Library;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
+using PelreLin.DranoVel.Programming.Project.Library;
+using PelreLin.DranoVel.Programming.Project.UI;
+using PelreLin.DranoVel.Programming.Project.UI.Option;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
+using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
+using PelreLin.DranoVel.SignalIO;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.VariableTable;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -30,10 +25,10 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
 using Directory = System.IO.Directory;
-using File = PelreLin.DIAStudio.IO.File;
-using IOManage = PelreLin.DIAStudio.UIFramework.UIFrameworkManager;
+using File = PelreLin.DranoVel.IO.File;
+using IOManage = PelreLin.DranoVel.UIFramework.UIFrameworkManager;
 
-namespace PelreLin.DIAStudio.PLC
+namespace PelreLin.DranoVel.PLC
 {
     public class DvpLibrary : DVP, ILibraryDevice
     {

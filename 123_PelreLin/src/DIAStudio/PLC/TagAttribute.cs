@@ -1,6 +1,6 @@
 using System;
 
-namespace PelreLin.DIAStudio.PLC
+namespace PelreLin.DranoVel.PLC
 {
     /// <summary>
     /// Tag Attribute

@@ -12,7 +12,6 @@ using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
-using PelreLin.DranoVel.UIFramework.Modules.CodeUsage;
 using PelreLin.DranoVel.Plc.Function.Programming;
 using PelreLin.DranoVel.Plc.Function.HWConfig;
 using PelreLin.DranoVel.Plc.Function.Oscilloscope;
@@ -37,6 +36,8 @@ using PelreLin.DranoVel.Programming.Utility.Function;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.VariableTable;
 using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.PLC;
 
 namespace PelreLin.DranoVel.PLC
 {

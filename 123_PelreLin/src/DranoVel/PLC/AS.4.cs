@@ -1,18 +1,13 @@
 namespace PelreLin.DranoVel.PLC
 {
-    using Delta.Delphi.Common.Utility.Error;
     using PelreLin.DranoVel.Plc.Devices.AS;
     using PelreLin.DranoVel.Plc.Function.EtherCAT;
     using PelreLin.DranoVel.PLC.Devices;
-    using PelreLin.DranoVel.PLC.MonitorTable;
     using PelreLin.DranoVel.PositionPlanTable.Function;
     using PelreLin.DranoVel.Product.Device;
     using PelreLin.DranoVel.Product.DDF;
     using PelreLin.DranoVel.Programming.Project.UI;
     using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
-    using PelreLin.DranoVel.Programming.UI.Function.ProgTreeView;
-    using PelreLin.DranoVel.Programming.UI.Function.ProjectProperty;
-    using PelreLin.DranoVel.Programming.UI.Function.Updater;
     using System;
     using System.Collections.Concurrent;
     using System.Collections.Generic;
@@ -357,7 +352,7 @@ namespace PelreLin.DranoVel.PLC
             }
             catch (Exception e)
             {
-                DranoVel.Interface.IProjectExceptionManager projectExceptionManager = Caliburn.Micro.IoC.Get<Interface.IProjectExceptionManager>();
+                PelreLin.DIAStudio.Interface.IProjectExceptionManager projectExceptionManager = Caliburn.Micro.IoC.Get<Interface.IProjectExceptionManager>();
                 projectExceptionManager.AddException("PLC", e);
             }
         }
@@ -391,7 +386,7 @@ namespace PelreLin.DranoVel.PLC
             }
             catch (Exception e)
             {
-                DranoVel.Interface.IProjectExceptionManager projectExceptionManager = Caliburn.Micro.IoC.Get<Interface.IProjectExceptionManager>();
+                PelreLin.DIAStudio.Interface.IProjectExceptionManager projectExceptionManager = Caliburn.Micro.IoC.Get<Interface.IProjectExceptionManager>();
                 projectExceptionManager.AddException("PLC", e);
             }
         }
@@ -531,7 +526,7 @@ namespace PelreLin.DranoVel.PLC
             }
             catch (Exception e)
             {
-                DranoVel.IO.LogService.Error("[AS][SaveProgrammingProject] Exception occurs", e);
+                PelreLin.DranoVel.IO.LogService.Error("[AS][SaveProgrammingProject] Exception occurs", e);
                 PelreLin.DranoVel.UIFramework.Modules.MessageBox.MessageBoxService.Show("Save File Error!!! Please retry.",
                                        PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("EPT_INFO"),
                                        string.Empty,
@@ -758,7 +753,7 @@ namespace PelreLin.DranoVel.PLC
                 // and the table is left unchanged, with nothing thrown to the caller.
                 if (doc == null)
                 {
-                    DranoVel.Interface.IProjectExceptionManager projectExceptionManager = Caliburn.Micro.IoC.Get<Interface.IProjectExceptionManager>();
+                    PelreLin.DIAStudio.Interface.IProjectExceptionManager projectExceptionManager = Caliburn.Micro.IoC.Get<Interface.IProjectExceptionManager>();
                     projectExceptionManager.AddException("PositionPlanTable", new Exception("PositionPlanTable file error"));
                     return;
                 }

@@ -10,16 +10,14 @@ using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.UI.Option;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
 using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
-using PelreLin.DranoVel.Interface;
+using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.Security;
-using PelreLin.DranoVel.Security.Authorization;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 
 namespace PelreLin.DranoVel.PLC
 {
-    using Programming.LibraryDeveloper.Interface;
     using System.Xml.Linq;
-    using UIFramework;
-    using UIFramework.Modules.TreeView;
 
     public class AsLibrary : AS, ILibraryDevice
     {

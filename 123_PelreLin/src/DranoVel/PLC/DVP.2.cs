@@ -5,18 +5,13 @@ using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Core;
-using PelreLin.DranoVel.PLC.Addin;
-using PelreLin.DranoVel.PLC.Common;
-using PelreLin.DranoVel.PLC.DDF;
 using PelreLin.DranoVel.PLC.Devices;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Compilation;
 using PelreLin.DranoVel.Programming.Compilation.Function.Compile;
-using PelreLin.DranoVel.Programming.Compilation.Operation.Normal;
 using PelreLin.DranoVel.Programming.Monitor;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.Information;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.Utility;
@@ -26,7 +21,6 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.VariableTable;
 
-using FunctionKey = PelreLin.DranoVel.Programming.Compilation.Operation.FunctionKey;
 
 namespace PelreLin.DranoVel.PLC
 {

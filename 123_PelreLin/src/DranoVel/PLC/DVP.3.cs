@@ -19,7 +19,6 @@ using PelreLin.DranoVel.Programming.Compilation;
 using PelreLin.DranoVel.Programming.Compilation.Function.Compile;
 using PelreLin.DranoVel.Programming.Compilation.IspSystem;
 using PelreLin.DranoVel.Programming.Library.Api;
-using PelreLin.DranoVel.Programming.Library.Base;
 using PelreLin.DranoVel.Programming.Library.Function;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.Programming.Library.Operator;

@@ -1,5 +1,4 @@
 using Caliburn.Micro;
-using PelreLin.DranoVel.CommunicationAdapter;
 using PelreLin.DranoVel.PLC.Devices;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Programming.Compilation;
@@ -10,11 +9,9 @@ using PelreLin.DranoVel.Product.Function.UpDownloadInfo;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.Programming.Modules.General;
 using PelreLin.DranoVel.Programming.Utility.Function;
-using PelreLin.DranoVel.PLC.Function.Programming.MessageEvent;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-using PelreLin.DranoVel.UIFramework.Modules.MessageOutput;
 using PelreLin.DranoVel.UIFramework.Modules.Option;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -29,7 +26,6 @@ using System.Xml.Linq;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.UIFramework.Modules.InfoCenter;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.VariableTable;
 using SolsaVel.Common.Utility;
@@ -37,18 +33,13 @@ using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.Programming;
 using PelreLin.DranoVel.Plc.Function.Programming;
 using PelreLin.DranoVel.Plc.Function.Online;
-using PelreLin.DranoVel.Configuration.DataExchangeDialog;
-using ECAT.Model;
 using PelreLin.DranoVel.PLC.Function.Communication;
 using PelreLin.DranoVel.Plc.Function.EtherCAT;
 using PelreLin.DranoVel.Plc.Devices.AS;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Threading;
-using PelreLin.DranoVel.UIFramework.Modules.MessageEvent;
 using PelreLin.DranoVel.Plc.Function;
-using PelreLin.DranoVel.Programming.ValueType;
-using PelreLin.DranoVel.Configuration.ModuleSetting.Model.EtherCAT;
 using System.Diagnostics;
 using System.Runtime.Remoting.Messaging;
 using PelreLin.DranoVel.Security;
@@ -604,7 +595,7 @@ namespace PelreLin.DranoVel.PLC
                 else
                 {
                     UIFrameworkManager.LoadingDecoratorManager.Stop(null);
-                    DranoVel.Configuration.CommonModel.Hardware.HWMsg.WriteToLog("DVP online CheckDeviceIsTheSame() fail.");
+                    PelreLin.DranoVel.Configuration.CommonModel.Hardware.HWMsg.WriteToLog("DVP online CheckDeviceIsTheSame() fail.");
                     // Every early return in this method stops the loading decorator started at the
                     // top; a new exit path must do the same or the busy indicator is left running.
                     return;
@@ -828,7 +819,7 @@ namespace PelreLin.DranoVel.PLC
         /// </summary>
         protected bool IsCommgrConnected()
         {
-            if ((CommunicationProcessMgr != null) && (CommunicationProcessMgr.VerifyCommgrCommunication() == DranoVel.Communication.Setup.VerifyCommgrResultType.CheckConnectionSucceessed))
+            if ((CommunicationProcessMgr != null) && (CommunicationProcessMgr.VerifyCommgrCommunication() == PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType.CheckConnectionSucceessed))
             {
                 return true;
             }

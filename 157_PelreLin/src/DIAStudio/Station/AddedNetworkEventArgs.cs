@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Station;
 using System;
 using PelreLin.DIAStudio.Station;
 

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Station;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +18,6 @@ using SolsaVel.Network.EtherNetIP;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.DeviceRule.DeviceRangeInterface;
 using PelreLin.DIAStudio.Network.EtherCAT;
-using PelreLin.DIAStudio.Network.EtherCAT.Eni;
 using SolsaVel.Network.EtherNetIP.Node;
 using MoreLinq;
 using Language = SolsaVel.Language;
@@ -103,7 +103,7 @@ namespace PelreLin.DIAStudio.Station
         {
             NodeInfo_AS nodeInfo = sender as NodeInfo_AS;
 
-            InstallRestrictions insRestriction = args.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.InstallRestrictions;
+            SolsaVel.Common.Interface.DescriptionFile.IInstallRestrictions insRestriction = args.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.InstallRestrictions;
 
             DetailModuleType moduleType = args.ModuleInfo.Modulebase.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdFuncName;
 
@@ -340,9 +340,9 @@ namespace PelreLin.DIAStudio.Station
 
             // This runs before the remaining checks, so a cut module is turned back to Mounted,
             // and the cut source cleared, even when the move is refused below.
-            if (srcModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState == ModuleState.Cut)
+            if (srcModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState == ModuleState.ISCUT)
             {
-                srcModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.Mounted;
+                srcModuleInfo.Modulebase.FieldBus.HardwareConfiguration.ModuleState = ModuleState.ONLINE;
                 (srcModuleInfo.Modulebase.FieldBus.HardwareConfiguration as IFunctionCardBehavior).FunctionCardBox.FunctionCardSlotList
                     .ForEach(x => x.IsCut = false);
                 nodeInfo.CopyCutSource.Clear();
@@ -350,7 +350,7 @@ namespace PelreLin.DIAStudio.Station
 
             switch (direction)
             {
-                case AppendDirection.InFrontOf:
+                case AppendDirection.Left:
                     // Dropping a module right next to itself in the same order would change
                     // nothing, so it is refused. Any direction other than these two is also
                     // refused.
@@ -359,7 +359,7 @@ namespace PelreLin.DIAStudio.Station
                         return MyResult.Failure(string.Empty);
                     }
                     break;
-                case AppendDirection.Behind:
+                case AppendDirection.Right:
                     if (dstModuleInfo.Right == srcModuleInfo)
                     {
                         return MyResult.Failure(string.Empty);
@@ -386,11 +386,11 @@ namespace PelreLin.DIAStudio.Station
                 // dereference fails.
                 if (dstModuleInfo.Modulebase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.InstallRestrictions.Position == ModulePosition.Right)
                 {
-                    dstDir = AppendDirection.Behind;
+                    dstDir = AppendDirection.Right;
                 }
                 else
                 {
-                    dstDir = AppendDirection.InFrontOf;
+                    dstDir = AppendDirection.Left;
                 }
             }
 
@@ -460,9 +460,9 @@ namespace PelreLin.DIAStudio.Station
             // ids are restored and the device ranges are recalculated.
             void Rollback()
             {
-                if (!(rackInfoSrc.InsertModule(srcModule, prvModult, AppendDirection.Behind, true)).Result)
+                if (!(rackInfoSrc.InsertModule(srcModule, prvModult, AppendDirection.Right, true)).Result)
                 {
-                    rackInfoSrc.InsertModule(srcModule, prvModult, AppendDirection.InFrontOf, true);
+                    rackInfoSrc.InsertModule(srcModule, prvModult, AppendDirection.Left, true);
                 }
                 srcModule.Id = oldModuleId;
                 srcModule.SyncId.Value = oldSyncId;
@@ -706,9 +706,9 @@ namespace PelreLin.DIAStudio.Station
             #endregion
 
             #region EtherCAT
-            foreach (var net in _station.Networks.OfType<PelreLin.DIAStudio.Network.EtherCAT.Network>())
+            foreach (var net in _station.Networks.OfType<PelreLin.DranoVel.Network.EtherCAT.Network>())
             {
-                var datagram = new PelreLin.DIAStudio.Network.EtherCAT.Eni.Datagram(net, net.LayoutWithProtocolHeaders, forPdoc: false);
+                var datagram = new PelreLin.DranoVel.Network.EtherCAT.Eni.Datagram(net, net.LayoutWithProtocolHeaders);
                 if (datagram.ExceedUpperLimit)
                 {
                     errorMsg.Add(Message_EtherCAT.ErrorDatagramExceedLimit1536 + $" ({datagram.Bytes} Bytes)");
@@ -750,7 +750,7 @@ namespace PelreLin.DIAStudio.Station
                     var moduleName = item.FieldBus.HardwareConfiguration.ProductInfo.Name;
                     // An unknown module is not skipped. It is still counted below, because only
                     // blank devices and main/master modules are excluded.
-                    if (item.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.Unknow)
+                    if (item.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.Unknown)
                     {
                         myResult = MyResult.Failure(string.Format(Language.Message.UnknownDeviceFound, nodeInfo_AS.GetRackName(rack.Id)));
                         myResult.ErrorInfo1 = CompileFailedState.Unknow;
@@ -764,7 +764,7 @@ namespace PelreLin.DIAStudio.Station
 
                             switch (item.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType)
                             {
-                                case DetailModuleType.AnalogIo:
+                                case DetailModuleType.AIO:
                                     sumOfAIO++;
                                     // The counter keeps rising past the limit, so every module
                                     // beyond the limit fails, not just the first one.
@@ -774,7 +774,7 @@ namespace PelreLin.DIAStudio.Station
                                         myResult.ErrorInfo1 = CompileFailedState.Unknow;
                                     }
                                     break;
-                                case DetailModuleType.PulseGeneratorIo:
+                                case DetailModuleType.PIO:
                                     sumOfPIO++;
                                     if (sumOfPIO > MAX_PIO_MODULE_COUNT)
                                     {
@@ -783,7 +783,7 @@ namespace PelreLin.DIAStudio.Station
                                     }
                                     break;
                                 //[20200923][RD-2] 修正AS系統對網路模組的判斷問題
-                                case DetailModuleType.Communication:
+                                case DetailModuleType.NIO:
                                     sumOfNIO++;
 
                                     if (sumOfNIO > MAX_NIO_MODULE_COUNT)
@@ -811,7 +811,7 @@ namespace PelreLin.DIAStudio.Station
                     }
 
                     /* 安裝檢查 */
-                    if (item.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType != DetailModuleType.Unknow
+                    if (item.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType != DetailModuleType.Unknown
                         && item.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType != DetailModuleType.AS_BlankDevice
                         && !item.IsMainModule && !item.IsGroupMaster)
                     {
@@ -862,22 +862,22 @@ namespace PelreLin.DIAStudio.Station
             
             switch (moduleType)
             {
-                case DetailModuleType.AnalogIo:
+                case DetailModuleType.AIO:
                     // The analog and pulse counts do not leave out main or group-master modules,
                     // but the network count does.
-                    if (allModuleBaseList.Where(x => x.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.AnalogIo).Count() >= MAX_AIO_MODULE_COUNT)
+                    if (allModuleBaseList.Where(x => x.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.AIO).Count() >= MAX_AIO_MODULE_COUNT)
                     {
                         return MyResult.Failure(string.Format(Language.Message.TheNumberOfAnalogModuleIsOutOfLimit, MAX_AIO_MODULE_COUNT));
                     }
                     break;
-                case DetailModuleType.PulseGeneratorIo:
-                    if (allModuleBaseList.Where(x => x.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.PulseGeneratorIo).Count() >= MAX_PIO_MODULE_COUNT)
+                case DetailModuleType.PIO:
+                    if (allModuleBaseList.Where(x => x.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.PIO).Count() >= MAX_PIO_MODULE_COUNT)
                     {
                         return MyResult.Failure(string.Format(Language.Message.TheNumberOfPulseModuleIsOutOfLimit, MAX_PIO_MODULE_COUNT));
                     }
                     break;
-                case DetailModuleType.Communication:
-                    if (allModuleBaseList.Where(x => x.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.Communication && !x.IsGroupMaster && !x.IsMainModule).Count() >= MAX_NIO_MODULE_COUNT)
+                case DetailModuleType.NIO:
+                    if (allModuleBaseList.Where(x => x.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.NIO && !x.IsGroupMaster && !x.IsMainModule).Count() >= MAX_NIO_MODULE_COUNT)
                     {
                         return MyResult.Failure(string.Format(Language.Message.TheNumberOfNetworkModuleIsOutOfLimit, MAX_NIO_MODULE_COUNT));
                     }

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Station;
 using SolsaVel.DeviceRule.DeviceRangeInterface;
 using SolsaVel.DeviceRule.OperationInterface;
 

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Station;
 using SolsaVel.Common.Interface;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Interface.DeviceBase;
@@ -9,7 +10,7 @@ using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.Structure;
 using SolsaVel.ProjectFile.V0008;
 
-using PelreLin.DIAStudio.Station.DeviceRangeRule;
+using PelreLin.DranoVel.Station.DeviceRangeRule;
 
 using System;
 using System.Collections.Generic;
@@ -264,11 +265,11 @@ namespace PelreLin.DIAStudio.Station
 			
 			switch (deviceRangeInOut)
 			{
-				case DeviceRangeInOut.In:
+				case DeviceRangeInOut.Input:
 					targetDeviceRange.Input.StartValue = value;
 					break;
 
-				case DeviceRangeInOut.Out:
+				case DeviceRangeInOut.Output:
 					targetDeviceRange.Output.StartValue = value;
 					break;
 
@@ -328,7 +329,7 @@ namespace PelreLin.DIAStudio.Station
 				inputDeviceRange.SetDeviceRangeInformation(deviceRageOfDdf.InputDeviceRange, moduleBase.FieldBus.HardwareConfiguration.Register.UseIecRepresentation);
 
 				// A NotUsed range with a leftover start value is set back to 0 and not placed.
-				if (inputDeviceRange.DataType == DataType.NotUsed && inputDeviceRange.StartValue != 0)
+				if (inputDeviceRange.DataType == DataType.NONE && inputDeviceRange.StartValue != 0)
 				{
 					// I rather clear to 0 than arrange the available start value
 					inputDeviceRange.StartValue = 0u;
@@ -341,7 +342,7 @@ namespace PelreLin.DIAStudio.Station
 					// address.
 					if (inputDeviceRange.StartValue != 0)
 					{
-						var checkValueResult = CheckResetStartValue(moduleBase.Id, inputDeviceRange.DataType, inputDeviceRange.StartValue, DeviceRangeInOut.In);
+						var checkValueResult = CheckResetStartValue(moduleBase.Id, inputDeviceRange.DataType, inputDeviceRange.StartValue, DeviceRangeInOut.Input);
 						if (checkValueResult.Result)
 						{
 							initializeInputStartValue = false;
@@ -380,7 +381,7 @@ namespace PelreLin.DIAStudio.Station
 			{
 				outputDeviceRange.SetDeviceRangeInformation(deviceRageOfDdf.OutputDeviceRange, moduleBase.FieldBus.HardwareConfiguration.Register.UseIecRepresentation);
 
-				if (outputDeviceRange.DataType == DataType.NotUsed && outputDeviceRange.StartValue != 0)
+				if (outputDeviceRange.DataType == DataType.NONE && outputDeviceRange.StartValue != 0)
 				{
 					// I rather clear to 0 than arrange the available start value
 					outputDeviceRange.StartValue = 0u;
@@ -390,7 +391,7 @@ namespace PelreLin.DIAStudio.Station
 					var initializeOutputStartValue = true;
 					if (outputDeviceRange.StartValue != 0)
 					{
-						var checkValueResult = CheckResetStartValue(moduleBase.Id, outputDeviceRange.DataType, outputDeviceRange.StartValue, DeviceRangeInOut.Out);
+						var checkValueResult = CheckResetStartValue(moduleBase.Id, outputDeviceRange.DataType, outputDeviceRange.StartValue, DeviceRangeInOut.Output);
 						if (checkValueResult.Result)
 						{
 							initializeOutputStartValue = false;
@@ -460,7 +461,7 @@ namespace PelreLin.DIAStudio.Station
 
 			// If the module has no typed I/O range and no parameter that needs registers, there is
 			// nothing to assign.
-			if (inputDataType == DataType.NotUsed && outputDataType == DataType.NotUsed
+			if (inputDataType == DataType.NONE && outputDataType == DataType.NONE
 			    && !paramsHaveDMapping.Any()
 			    && !ddfParamsOfModuleAddrLen.Any()
 			    && !ddfParamsOfDataLength.Any()
@@ -475,7 +476,7 @@ namespace PelreLin.DIAStudio.Station
 			var allDeviceRangeList = GetStationAllDeviceRanges(null, false);
 
 			// set DeviceRange
-			if (inputDataType != DataType.NotUsed)
+			if (inputDataType != DataType.NONE)
 			{
 				var inputSize = deviceRange.Input.WordCountFillSize;
 				var inputAssignDeviceRangeResult = GetFirstAvailableValue(inputDataType, allDeviceRangeList, inputSize);
@@ -488,7 +489,7 @@ namespace PelreLin.DIAStudio.Station
 				allDeviceRangeList.Add(deviceRange.Input);
 			}
 
-			if (outputDataType != DataType.NotUsed)
+			if (outputDataType != DataType.NONE)
 			{
 				var outputSize = deviceRange.Output.WordCountFillSize;
 				var outputAssignDeviceRangeResult = GetFirstAvailableValue(outputDataType, allDeviceRangeList, outputSize);
@@ -594,11 +595,11 @@ namespace PelreLin.DIAStudio.Station
 			var deviceRange = moduleBase.FieldBus.HardwareConfiguration.Register.DeviceRange;
 			switch (deviceRangeInOut)
 			{
-				case DeviceRangeInOut.In:
+				case DeviceRangeInOut.Input:
 					targetDataType = deviceRange.Input.DataType;
 					break;
 
-				case DeviceRangeInOut.Out:
+				case DeviceRangeInOut.Output:
 					targetDataType = deviceRange.Output.DataType;
 					break;
 
@@ -829,13 +830,13 @@ namespace PelreLin.DIAStudio.Station
 
 			switch (deviceRangeInOut)
 			{
-				case DeviceRangeInOut.In:
+				case DeviceRangeInOut.Input:
 					endPlc = newStartValue + targetDeviceRange.Input.WordCountFillSize - 1;
 					targetDataType = targetDeviceRange.Input.DataType;
 					size = targetDeviceRange.Input.WordCountFillSize;
 					break;
 
-				case DeviceRangeInOut.Out:
+				case DeviceRangeInOut.Output:
 					endPlc = newStartValue + targetDeviceRange.Output.WordCountFillSize - 1;
 					targetDataType = targetDeviceRange.Output.DataType;
 					size = targetDeviceRange.Output.WordCountFillSize;
@@ -868,7 +869,7 @@ namespace PelreLin.DIAStudio.Station
 
 					switch (deviceRangeInOut)
 					{
-						case DeviceRangeInOut.In:
+						case DeviceRangeInOut.Input:
 							{
 								var ownDeviceRange = usedDeviceRangeInModule.FirstOrDefault(x => x.StartValue == targetDeviceRange.Input.StartValue && x.Size == targetDeviceRange.Input.Size && x.DataType == targetDeviceRange.Input.DataType);
 								usedDeviceRangeInModule.Remove(ownDeviceRange);
@@ -876,7 +877,7 @@ namespace PelreLin.DIAStudio.Station
 
 							break;
 
-						case DeviceRangeInOut.Out:
+						case DeviceRangeInOut.Output:
 							{
 								var ownDeviceRange = usedDeviceRangeInModule.FirstOrDefault(x => x.StartValue == targetDeviceRange.Output.StartValue && x.Size == targetDeviceRange.Output.Size && x.DataType == targetDeviceRange.Output.DataType);
 								usedDeviceRangeInModule.Remove(ownDeviceRange);
@@ -980,7 +981,7 @@ namespace PelreLin.DIAStudio.Station
 					maxValue = 8192;
 					break;
 
-				case DataType.NotUsed:
+				case DataType.NONE:
 					break;
 
 				default:

@@ -1,3 +1,5 @@
+using DataExchangeInfoRowTypeOptions = SolsaVel.Define.Enum.DataExchangeInfoRowTypeOptions;
+using PelreLin.DranoVel.Station;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +14,7 @@ using SolsaVel.Common.Utility;
 using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Language;
 using SolsaVel.ProjectFile.V0008;
-using PelreLin.DIAStudio.Station.DeviceRangeRule;
+using PelreLin.DranoVel.Station.DeviceRangeRule;
 
 namespace PelreLin.DIAStudio.Station
 {
@@ -184,8 +186,8 @@ namespace PelreLin.DIAStudio.Station
                             DeviceRange deviceRange = module.FieldBus.HardwareConfiguration.Register.DeviceRange;
                             if (deviceRange.Input.DataType.Equals(DataType.X)
                                 || deviceRange.Output.DataType.Equals(DataType.Y)
-                                || deviceRange.Input.DataType.Equals(DataType.None)
-                                || deviceRange.Output.DataType.Equals(DataType.None))
+                                || deviceRange.Input.DataType.Equals(DataType.NONE)
+                                || deviceRange.Output.DataType.Equals(DataType.NONE))
                             {
                                 endValue += _deviceRangeRule.DEVICERANGE_D_SIZE;
                                 continue;
@@ -293,7 +295,7 @@ namespace PelreLin.DIAStudio.Station
                 {
                     switch (moveInputDataType)
                     {
-                        case DataType.None:
+                        case DataType.NONE:
                             break;
                         case DataType.X:
                             newAccumulateValueX = accumulateValueX;
@@ -326,7 +328,7 @@ namespace PelreLin.DIAStudio.Station
                 {
                     switch (moveOutputDataType)
                     {
-                        case DataType.None:
+                        case DataType.NONE:
                             break;
                         case DataType.X:
                             newAccumulateValueX = accumulateValueX;
@@ -902,7 +904,7 @@ namespace PelreLin.DIAStudio.Station
                         deviceRange.Input.StartValue = accumulateD;
                         accumulateD += deviceRange.Input.WordCountFillSize;
                         break;
-                    case DataType.None:
+                    case DataType.NONE:
                         break;
                     default:
                         throw new InvalidOperationException();
@@ -910,7 +912,7 @@ namespace PelreLin.DIAStudio.Station
 
                 switch (deviceRange.Output.DataType)
                 {
-                    case DataType.None:
+                    case DataType.NONE:
                         break;
                     case DataType.Y:
                         deviceRange.Output.StartValue = accumulateY;
@@ -1142,42 +1144,42 @@ namespace PelreLin.DIAStudio.Station
         {
             if (row == 0 && column == 0)
             {
-                return FunctionCardPosition.Position0;
+                return FunctionCardPosition.Row1_Column1;
             }
 
             if (row == 0 && column == 1)
             {
-                return FunctionCardPosition.Position1;
+                return FunctionCardPosition.Row1_Column2;
             }
 
             if (row == 1 && column == 0)
             {
-                return FunctionCardPosition.Position2;
+                return FunctionCardPosition.Row2_Column1;
             }
 
             if (row == 1 && column == 1)
             {
-                return FunctionCardPosition.Position3;
+                return FunctionCardPosition.Row2_Column2;
             }
 
             if (row == 2 && column == 0)
             {
-                return FunctionCardPosition.Position4;
+                return FunctionCardPosition.Row3_Column1;
             }
 
             if (row == 2 && column == 1)
             {
-                return FunctionCardPosition.Position5;
+                return FunctionCardPosition.Row3_Column2;
             }
 
             if (row == 3 && column == 0)
             {
-                return FunctionCardPosition.Position6;
+                return FunctionCardPosition.Row4_Column1;
             }
 
             if (row == 3 && column == 1)
             {
-                return FunctionCardPosition.Position7;
+                return FunctionCardPosition.Row4_Column2;
             }
 
             throw new ArgumentException();
@@ -1220,7 +1222,7 @@ namespace PelreLin.DIAStudio.Station
                     case DataType.D:
                         accumulateValueD += deviceRange.Input.WordCountFillSize;
                         break;
-                    case DataType.None:
+                    case DataType.NONE:
                         break;
                     default:
                         throw new InvalidOperationException();
@@ -1228,7 +1230,7 @@ namespace PelreLin.DIAStudio.Station
 
                 switch (deviceRange.Output.DataType)
                 {
-                    case DataType.None:
+                    case DataType.NONE:
                         break;
                     case DataType.Y:
                         accumulateValueY += deviceRange.Output.WordCountFillSize;
@@ -1504,7 +1506,7 @@ namespace PelreLin.DIAStudio.Station
                             {
                                 foreach (IDdfDataExchangeInfoRow row in ddfDataExchangeInfo.Rows)
                                 {
-                                    if (row.RowType == DataExchangeInfoRowTypeOptions.Input)
+                                    if (row.RowType == DataExchangeInfoRowTypeOptions.Read)
                                     {
                                         // Rows already inside the card's input window are left as
                                         // they are. Only rows outside [InputStartValue,
@@ -1518,7 +1520,7 @@ namespace PelreLin.DIAStudio.Station
                                         }
                                     }
 
-                                    if (row.RowType == DataExchangeInfoRowTypeOptions.Output)
+                                    if (row.RowType == DataExchangeInfoRowTypeOptions.Write)
                                     {
                                         // The output window is handled the same way. A row is
                                         // reset to OutputStartValue only when it falls outside

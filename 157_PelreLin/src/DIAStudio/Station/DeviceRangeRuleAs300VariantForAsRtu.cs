@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Station;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +13,7 @@ using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.Structure;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
-using PelreLin.DIAStudio.Station.DeviceRangeRule;
+using PelreLin.DranoVel.Station.DeviceRangeRule;
 using MoreLinq;
 using Log = SolsaVel.Common.Logger.Log;
 
@@ -200,7 +201,7 @@ namespace PelreLin.DIAStudio.Station
             foreach (var network in _station.Networks.OfType<SolsaVel.Network.EtherNetIP.Network>())
             foreach (var nodeInfoEipAsRtu in network.GetConnectedToMasterNodeAsRtuSlaves())
             {
-                var nodeInfoAs = (nodeInfoEipAsRtu as NodeInfo_EIP_Base).NodeInfoShell as NodeInfoBase;
+                var nodeInfoAs = (nodeInfoEipAsRtu as NodeInfo_EIP_AsRtu).NodeInfoShell as NodeInfoBase;
                 retList.AddRange(GetAllDeviceRanges(nodeInfoAs, postProcessing));
             }
 
@@ -318,8 +319,8 @@ namespace PelreLin.DIAStudio.Station
                         // its D-typed input or output as well.
                         if (deviceRange.Input.DataType.Equals(DataType.X) ||
                             deviceRange.Output.DataType.Equals(DataType.Y) ||
-                            deviceRange.Input.DataType.Equals(DataType.None) ||
-                            deviceRange.Output.DataType.Equals(DataType.None))
+                            deviceRange.Input.DataType.Equals(DataType.NONE) ||
+                            deviceRange.Output.DataType.Equals(DataType.NONE))
                         {
                             startAddress += _deviceRangeRule.DEVICERANGE_D_SIZE;
                             continue;
@@ -601,7 +602,7 @@ namespace PelreLin.DIAStudio.Station
                     case DataType.D:
                         accumulateValueD += deviceRange.Input.WordCountFillSize;
                         break;
-                    case DataType.None:
+                    case DataType.NONE:
                         break;
                     default:
                         throw new InvalidOperationException();
@@ -616,7 +617,7 @@ namespace PelreLin.DIAStudio.Station
                     case DataType.D:
                         accumulateValueD += deviceRange.Output.WordCountFillSize;
                         break;
-                    case DataType.None:
+                    case DataType.NONE:
                         break;
                     default:
                         throw new InvalidOperationException();
@@ -958,7 +959,7 @@ namespace PelreLin.DIAStudio.Station
                         deviceRange.Input.StartValue = accumulateD.GetValueOrDefault();
                         accumulateD += deviceRange.Input.WordCountFillSize;
                         break;
-                    case DataType.None:
+                    case DataType.NONE:
                         break;
                     default:
                         throw new InvalidOperationException();
@@ -975,7 +976,7 @@ namespace PelreLin.DIAStudio.Station
                         deviceRange.Output.StartValue = accumulateD.GetValueOrDefault();
                         accumulateD += deviceRange.Output.WordCountFillSize;
                         break;
-                    case DataType.None:
+                    case DataType.NONE:
                         break;
                     default:
                         throw new InvalidOperationException();

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Station;
 using SolsaVel.Common.Interface.DescriptionFile;
 using PelreLin.DIAStudio.Station;
 using SolsaVel.Common.Utility;

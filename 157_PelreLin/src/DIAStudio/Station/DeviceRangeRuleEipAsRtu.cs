@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Station;
 using SolsaVel.Common.Interface.DescriptionFile;
 using PelreLin.DIAStudio.Station;
 using SolsaVel.Common.Utility;
@@ -88,7 +89,7 @@ namespace PelreLin.DIAStudio.Station
                 case DataType.Y:
                     return IsLegalSection(eipNodeListIni, dataType, targetSection, deviceRangeNodeYList);
 
-                case DataType.R:
+                case DataType.D:
                     return IsLegalSection(eipNodeListIni, dataType, targetSection, deviceRangeNodeList);
                 default:
                     return MyResult.OK();
@@ -121,7 +122,7 @@ namespace PelreLin.DIAStudio.Station
                     var dAddressSection = GetDAddressSection(eipNodeListIni, asRtuInfoSectionName);
                     if (dAddressSection != null)
                     {
-                        result.Add(new DdfDeviceRange("EtherNet/IP ASRTU", DataType.R, dAddressSection.StartValue, dAddressSection.Length, asRtuInfoSectionName));
+                        result.Add(new DdfDeviceRange("EtherNet/IP ASRTU", DataType.D, dAddressSection.StartValue, dAddressSection.Length, asRtuInfoSectionName));
                     }
 
                     var xAddressSection = GetXAddressSection(eipNodeListIni, asRtuInfoSectionName);

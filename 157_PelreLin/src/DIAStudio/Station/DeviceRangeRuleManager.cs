@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Station;
 using PelreLin.DIAStudio.Network.EtherCAT;
 using SolsaVel.DeviceRule;
 using SolsaVel.Network.Structure;
@@ -23,7 +24,7 @@ namespace PelreLin.DIAStudio.Station
         #endregion
 
         #region Properties
-        public DeviceRangeInterface.IDeviceRangeBehavior DeviceRangeBehavior { get; private set; }
+        public SolsaVel.DeviceRule.DeviceRangeInterface.IDeviceRangeBehavior DeviceRangeBehavior { get; private set; }
         #endregion 
         #region ---  Methods  ---
 

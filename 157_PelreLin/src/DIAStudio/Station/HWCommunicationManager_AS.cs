@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Station;
 using SolsaVel.Network.Structure;
 using System;
 

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Station;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Language;
 using SolsaVel.Network.Structure;

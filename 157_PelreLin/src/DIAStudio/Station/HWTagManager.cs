@@ -1,3 +1,5 @@
+using SolsaVel.Define.Project;
+using PelreLin.DranoVel.Station;
 using SolsaVel.ProjectFile.V0008;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

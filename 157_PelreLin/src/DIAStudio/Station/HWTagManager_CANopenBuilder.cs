@@ -1,3 +1,5 @@
+using SolsaVel.Define.Enum;
+using PelreLin.DranoVel.Station;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility.IO;
@@ -14,7 +16,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using SolsaVel.Define.Project;
-using SolsaVel.Common.Communication.Protocol;
+using SolsaVel.Common.Communication.Protocol.AS;
 using System.ComponentModel;
 using System.IO;
 using Convert = SolsaVel.Common.Utility.DataConvert;
@@ -176,12 +178,12 @@ namespace PelreLin.DIAStudio.Station
                     // skips that rack and its modules entirely.
                     if (nodeOperator.IsMainModuleRack(rackId))
                     {
-                        if (protocolType == ProtocolType.ControlLogix)
+                        if (protocolType == ProtocolType.Unknown)
                         {
                             vM_PLCTag = new VM_PLCTag(Message.CpuGroup, vM.ID);
                             viewModelList.Add(vM_PLCTag);
                         }
-                        else if (protocolType == ProtocolType.CIP_EtherNetIp)
+                        else if (protocolType == ProtocolType.EtherNetIp)
                         {
                             string groupName = nodeOperator.GetMainModuleBase().FieldBus.EtherNetIp.UserDefineName;
                             string etherNetIpAddress = nodeOperator.GetMainModuleBase().FieldBus.EtherNetIp.PortList.FirstOrDefault().IpAddress.ToIpAddressString();
@@ -230,7 +232,7 @@ namespace PelreLin.DIAStudio.Station
 
                             if (as04sil.IoLinkMaster.DeviceList.Any(x => x is IIOLinkDeviceProcessData))
                             {
-                                VM_PLCTag vM_ProcessData = new VM_PLCTag(TagType.IOLinkDevice.GetDisplayName(), vM_Module.ID);
+                                VM_PLCTag vM_ProcessData = new VM_PLCTag(TagType.IoLinkTag.GetDisplayName(), vM_Module.ID);
                                 viewModelList.Add(vM_ProcessData);
 
                                 foreach (var device in as04sil.IoLinkMaster.DeviceList)
@@ -243,7 +245,7 @@ namespace PelreLin.DIAStudio.Station
                                         // add nothing.
                                         if (processdata.GetAllTagList().Any(x => !string.IsNullOrWhiteSpace(x.TagDataType)))
                                         {
-                                            VM_PLCTag vM_Port = new VM_PLCTag($"{TagType.IOLinkDevice.GetDisplayName()} {UserInterface.PortId} {device.PortId}", vM_ProcessData.ID);
+                                            VM_PLCTag vM_Port = new VM_PLCTag($"{TagType.IoLinkTag.GetDisplayName()} {UserInterface.PortId} {device.PortId}", vM_ProcessData.ID);
                                             viewModelList.Add(vM_Port);
 
                                             // A tag with no data type or no description is nested
@@ -275,9 +277,9 @@ namespace PelreLin.DIAStudio.Station
 
             int id = 0;
             // ID 0 is the root that every other entry descends from.
-            VM_PLCTag vM_Node = new VM_PLCTag(TagType.Global.GetDisplayName(), id);
+            VM_PLCTag vM_Node = new VM_PLCTag(TagType.SystemTag.GetDisplayName(), id);
             viewModelList.Add(vM_Node);
-            CreateVM_PLCTag(_stationBase.MasterNode.Id, ProtocolType.ControlLogix, vM_Node);
+            CreateVM_PLCTag(_stationBase.MasterNode.Id, ProtocolType.Unknown, vM_Node);
 
             return viewModelList;
         }
@@ -317,7 +319,7 @@ namespace PelreLin.DIAStudio.Station
 
        
             //儲存MasterNode的tag
-            SaveOneNodeTag(_stationBase.MasterNode.Id, ProtocolType.ControlLogix);
+            SaveOneNodeTag(_stationBase.MasterNode.Id, ProtocolType.Unknown);
 
             // Counts and version are written before the checksum is computed, so they are covered
             // by it; the CheckSum key itself is written last and is not.
@@ -391,7 +393,7 @@ namespace PelreLin.DIAStudio.Station
                 {
                     foreach (ModuleBase module in nodeOperator.GetAllModuleBasesInRack(rackId))
                     {
-                        var tagList = tagInfoList.Where(x => x.TagType == TagType.Global).ToList();
+                        var tagList = tagInfoList.Where(x => x.TagType == TagType.SystemTag).ToList();
                         if (tagList.Any())
                         {
                             module.FieldBus.HardwareConfiguration.TagBehavior.LoadTagFromFile(tagList);
@@ -403,7 +405,7 @@ namespace PelreLin.DIAStudio.Station
                             {
                                 if (device is ITagBehavior processdata)
                                 {
-                                    var tagList_IOLink = tagInfoList.Where(x => x.TagType == TagType.IOLinkDevice).ToList();
+                                    var tagList_IOLink = tagInfoList.Where(x => x.TagType == TagType.IoLinkTag).ToList();
                                     if (tagList_IOLink.Any())
                                     {
                                         processdata.LoadTagFromFile(tagList_IOLink);
@@ -422,8 +424,8 @@ namespace PelreLin.DIAStudio.Station
                 // Existing Global and IO-Link tags are cleared first, so tags absent from the
                 // upload end up empty rather than keeping old values; if a later step throws, the
                 // clear stays done and false is returned.
-                ClearAllTag(TagType.Global);
-                ClearAllTag(TagType.IOLinkDevice);
+                ClearAllTag(TagType.SystemTag);
+                ClearAllTag(TagType.IoLinkTag);
 
                 //套用MasterNode的tag
                 ImplementOneNodeTagInfo(_stationBase.MasterNode.Id);
@@ -765,10 +767,10 @@ namespace PelreLin.DIAStudio.Station
             }
 
             //檢查與EtherCAT IoMapping中Symbol名稱的重複性.
-            var ecatMasterList = _stationBase.Networks.OfType<PelreLin.DIAStudio.Network.EtherCAT.Network>();
+            var ecatMasterList = _stationBase.Networks.OfType<PelreLin.DranoVel.Network.EtherCAT.Network>();
             foreach (var ecatMaster in ecatMasterList)
             {
-                foreach (var ecatDevice in ecatMaster.Nodes.OfType<NodeInfo_ECAT_Device>())
+                foreach (var ecatDevice in ecatMaster.Nodes.OfType<PelreLin.DranoVel.Network.EtherCAT.NodeInfo_ECAT_Device>())
                 {
                     foreach (var ioMapping in ecatDevice.IoMapping.IoMappings)
                     {
@@ -824,13 +826,13 @@ namespace PelreLin.DIAStudio.Station
                 case NotifyCollectionChangedAction.Add:
                     // Only EtherCAT networks are tracked, because their devices are the ones whose
                     // symbols must not clash with tag names.
-                    foreach (var item in e.NewItems.OfType<PelreLin.DIAStudio.Network.EtherCAT.Network>())
+                    foreach (var item in e.NewItems.OfType<PelreLin.DranoVel.Network.EtherCAT.Network>())
                     {
                         item.Nodes.CollectionChanged += Nodes_CollectionChanged;
                     }
                     break;
                 case NotifyCollectionChangedAction.Remove:
-                    foreach (var item in e.OldItems.OfType<PelreLin.DIAStudio.Network.EtherCAT.Network>())
+                    foreach (var item in e.OldItems.OfType<PelreLin.DranoVel.Network.EtherCAT.Network>())
                     {
                         item.Nodes.CollectionChanged -= Nodes_CollectionChanged;
                     }
@@ -844,13 +846,13 @@ namespace PelreLin.DIAStudio.Station
                 case NotifyCollectionChangedAction.Add:
                     // New ECAT devices validate their symbols through CheckTagNamelegal, so symbol
                     // and tag names share one naming rule and one duplicate check.
-                    foreach (var item in e.NewItems.OfType<PelreLin.DIAStudio.Network.EtherCAT.NodeInfo_ECAT_Device>())
+                    foreach (var item in e.NewItems.OfType<PelreLin.DranoVel.Network.EtherCAT.NodeInfo_ECAT_Device>())
                     {
                         item.CheckSymbolLegal += CheckTagNamelegal;
                     }
                     break;
                 case NotifyCollectionChangedAction.Remove:
-                    foreach (var item in e.OldItems.OfType<PelreLin.DIAStudio.Network.EtherCAT.NodeInfo_ECAT_Device>())
+                    foreach (var item in e.OldItems.OfType<PelreLin.DranoVel.Network.EtherCAT.NodeInfo_ECAT_Device>())
                     {
                         item.CheckSymbolLegal -= CheckTagNamelegal;
                     }

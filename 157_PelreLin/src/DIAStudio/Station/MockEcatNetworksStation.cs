@@ -1,3 +1,5 @@
+using SolsaVel.Define.Enum;
+using PelreLin.DranoVel.Station;
 using System;
 using SolsaVel.Common.Interface.DescriptionFile;
 using SolsaVel.Common.Utility;

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Station;
 using SolsaVel.Common.Interface.DescriptionFile;
 
 namespace PelreLin.DIAStudio.Station

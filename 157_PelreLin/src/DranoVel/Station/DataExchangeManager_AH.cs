@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Station;
 namespace PelreLin.DranoVel.Station
 {
     /// <summary>

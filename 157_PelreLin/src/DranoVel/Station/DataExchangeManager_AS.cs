@@ -1,3 +1,6 @@
+using DataExchangeInfoRowTypeOptions = SolsaVel.ProjectFile.V0008.DataExchangeInfoRowTypeOptions;
+using SolsaVel.Define.Enum;
+using PelreLin.DIAStudio.Station;
 using SolsaVel.Common.Communication;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Interface.DescriptionFile;

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Station;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -76,7 +77,7 @@ namespace PelreLin.DranoVel.Station
                         if (module.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType != DetailModuleType.HIGH_SPEED_RACK &&
                             module.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType != DetailModuleType.REDUNDANT_HIGH_SPEED_RACK)
                         {
-                            if (module.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.UNKNOWN)
+                            if (module.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.Unknown)
                             {
                                 allResultLocal = MyResult.Failure(string.Format(SolsaVel.Language.Message.UnknownDeviceFound, nodeInfo.GetRackName(rack.Id)));
                                 allResultLocal.ErrorInfo1 = CompileFailedState.UNKNOWN_DEVICE_FOUND;
@@ -246,11 +247,11 @@ namespace PelreLin.DranoVel.Station
             if (deviceRange.Input.DataType != (DataType)ushort.MaxValue)
             {
                 uint inputMaxValue = 0;
-                if (deviceRange.Input.DataType == DataType.Bit)
+                if (deviceRange.Input.DataType == DataType.X)
                 {
                     inputMaxValue = deviceRangeRule.END_DEVICERANGE_TYPE_X;
                 }
-                else if (deviceRange.Input.DataType == DataType.D_Default)
+                else if (deviceRange.Input.DataType == DataType.D)
                 {
                     inputMaxValue = deviceRangeRule.END_DEVICERANGE_CPU_TYPE_D;
                 }
@@ -270,11 +271,11 @@ namespace PelreLin.DranoVel.Station
             if (deviceRange.Output.DataType != (DataType)ushort.MaxValue)
             {
                 uint outputMaxValue = 0;
-                if (deviceRange.Output.DataType == DataType.Coil)
+                if (deviceRange.Output.DataType == DataType.Y)
                 {
                     outputMaxValue = deviceRangeRule.END_DEVICERANGE_TYPE_Y;
                 }
-                else if (deviceRange.Output.DataType == DataType.D_Default)
+                else if (deviceRange.Output.DataType == DataType.D)
                 {
                     outputMaxValue = deviceRangeRule.END_DEVICERANGE_CPU_TYPE_D;
                 }

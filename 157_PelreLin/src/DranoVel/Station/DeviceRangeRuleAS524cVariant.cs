@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Station;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -101,7 +102,7 @@ namespace PelreLin.DranoVel.Station
 
             switch (type)
             {
-                case DataType.BOOL:
+                case DataType.X:
                     var inputModule = rackInfo.GetModuleBaseList().Where(x => x.FieldBus.HardwareConfiguration.Register.DeviceRange.Input.DataType.Equals(type));
                     if (inputModule.Any())
                     {
@@ -118,7 +119,7 @@ namespace PelreLin.DranoVel.Station
                         endIndex = rackInfo.DeviceRangeStartAddressTypeX.Value;
                     }
                     break;
-                case DataType.BOOL_NEG:
+                case DataType.Y:
                     var outputModule = rackInfo.GetModuleBaseList().Where(x => x.FieldBus.HardwareConfiguration.Register.DeviceRange.Output.DataType.Equals(type));
                     if (outputModule.Any())
                     {
@@ -132,7 +133,7 @@ namespace PelreLin.DranoVel.Station
                         endIndex = rackInfo.DeviceRangeStartAddressTypeY.Value;
                     }
                     break;
-                case DataType.INT:
+                case DataType.D:
                     // D ranges are matched on Output only, so modules whose D range is on the
                     // Input side are not counted here.
                     var readModule = rackInfo.GetModuleBaseList().Where(x => x.FieldBus.HardwareConfiguration.Register.DeviceRange.Output.DataType.Equals(type));
@@ -167,13 +168,13 @@ namespace PelreLin.DranoVel.Station
             RackInfo currentRackInfo = AsMasterNodeInfo.GetRackInfoByRackId(rackId);
             switch (type)
             {
-                case DataType.BOOL:
+                case DataType.X:
                     currentRackInfo.DeviceRangeStartAddressTypeX = value;
                     break;
-                case DataType.BOOL_NEG:
+                case DataType.Y:
                     currentRackInfo.DeviceRangeStartAddressTypeY = value;
                     break;
-                case DataType.INT:
+                case DataType.D:
                     currentRackInfo.DeviceRangeStartAddressTypeD = value;
                     break;
             }
@@ -332,13 +333,13 @@ namespace PelreLin.DranoVel.Station
                 tmpDeviceRange.Output.UseIecRepresentation = true;
                 switch (tmpDeviceRange.Input.DataType)
                 {
-                    case DataType.BOOL:
+                    case DataType.X:
                         tmpDeviceRange.Input.StartValue = accumulateX;
                         devieRangeSize = tmpDeviceRange.Input.WordCountFillSize;
                         accumulateX += devieRangeSize;
                         break;
 
-                    case DataType.INT:
+                    case DataType.D:
                         tmpDeviceRange.Input.StartValue = accumulateDRead;
 
                         // D blocks are padded to an even size so that every start stays even. For
@@ -355,7 +356,7 @@ namespace PelreLin.DranoVel.Station
 
                     // NoUse leaves the start value unchanged and takes no space. Any other data
                     // type throws, so unknown module kinds stop the layout.
-                    case DataType.NoUse:
+                    case DataType.NONE:
                         break;
 
                     default:
@@ -364,13 +365,13 @@ namespace PelreLin.DranoVel.Station
 
                 switch (tmpDeviceRange.Output.DataType)
                 {
-                    case DataType.BOOL_NEG:
+                    case DataType.Y:
                         tmpDeviceRange.Output.StartValue = accumulateY;
                         devieRangeSize = tmpDeviceRange.Output.WordCountFillSize;
                         accumulateY += devieRangeSize;
                         break;
 
-                    case DataType.INT:
+                    case DataType.D:
                         tmpDeviceRange.Output.StartValue = accumulateDWrite;
 
                         if (tmpDeviceRange.Output.Size % 2 == 1)
@@ -383,7 +384,7 @@ namespace PelreLin.DranoVel.Station
                         }
                         break;
 
-                    case DataType.NoUse:
+                    case DataType.NONE:
                         break;
 
                     default:
@@ -408,14 +409,14 @@ namespace PelreLin.DranoVel.Station
 
                 switch (tmpDeviceRange.Input.DataType)
                 {
-                    case DataType.BOOL:
+                    case DataType.X:
                         accumulateValueX += tmpDeviceRange.Input.WordCountFillSize;
                         break;
-                    case DataType.INT:
+                    case DataType.D:
                         accumulateValueD += tmpDeviceRange.Input.Size;
                         break;
 
-                    case DataType.NoUse:
+                    case DataType.NONE:
                         break;
 
                     default:
@@ -424,14 +425,14 @@ namespace PelreLin.DranoVel.Station
 
                 switch (tmpDeviceRange.Output.DataType)
                 {
-                    case DataType.BOOL_NEG:
+                    case DataType.Y:
                         accumulateValueY += tmpDeviceRange.Output.WordCountFillSize;
                         break;
-                    case DataType.INT:
+                    case DataType.D:
                         accumulateValueD += tmpDeviceRange.Output.Size;
                         break;
 
-                    case DataType.NoUse:
+                    case DataType.NONE:
                         break;
 
                     default:
@@ -467,7 +468,7 @@ namespace PelreLin.DranoVel.Station
             // minus 1 as the last valid address.
             if (accumulateValueX >= _deviceRangeRule.END_DEVICERANGE_TYPE_X)
             {
-                string deviceRangeOverflowString = string.Format(Message.TypeAndRange, DataType.BOOL, _deviceRangeRule.START_DEVICERANGE_TYPE_X, _deviceRangeRule.END_DEVICERANGE_TYPE_X - 1);
+                string deviceRangeOverflowString = string.Format(Message.TypeAndRange, DataType.X, _deviceRangeRule.START_DEVICERANGE_TYPE_X, _deviceRangeRule.END_DEVICERANGE_TYPE_X - 1);
                 return MyResult.Failure(Message.DeviceRangeOverflow + Environment.NewLine + deviceRangeOverflowString);
             }
 
@@ -477,7 +478,7 @@ namespace PelreLin.DranoVel.Station
         {
             if (accumulateValueY >= _deviceRangeRule.END_DEVICERANGE_TYPE_Y)
             {
-                string deviceRangeOverflowString = string.Format(Message.TypeAndRange, DataType.BOOL_NEG, _deviceRangeRule.START_DEVICERANGE_TYPE_Y, _deviceRangeRule.END_DEVICERANGE_TYPE_Y - 1);
+                string deviceRangeOverflowString = string.Format(Message.TypeAndRange, DataType.Y, _deviceRangeRule.START_DEVICERANGE_TYPE_Y, _deviceRangeRule.END_DEVICERANGE_TYPE_Y - 1);
                 return MyResult.Failure(Message.DeviceRangeOverflow + Environment.NewLine + deviceRangeOverflowString);
             }
 
@@ -502,7 +503,7 @@ namespace PelreLin.DranoVel.Station
             // to END passes. The message still shows END minus 1 as the last valid address.
             if (accumulateValueD > dEndValue)
             {
-                string deviceRangeOverflowString = string.Format(Message.TypeAndRange, DataType.INT, dStartValue, dEndValue - 1);
+                string deviceRangeOverflowString = string.Format(Message.TypeAndRange, DataType.D, dStartValue, dEndValue - 1);
                 return MyResult.Failure(Message.DeviceRangeOverflow + Environment.NewLine + deviceRangeOverflowString);
             }
 
@@ -518,12 +519,12 @@ namespace PelreLin.DranoVel.Station
                 foreach (ModuleBase moduleBase in rackInfo.GetModuleBaseList())
                 {
                     DeviceRange tmpDeviceRange = moduleBase.FieldBus.HardwareConfiguration.Register.DeviceRange;
-                    if (tmpDeviceRange.Input.DataType.Equals(DataType.BOOL))
+                    if (tmpDeviceRange.Input.DataType.Equals(DataType.X))
                     {
                         totalSizeXY += tmpDeviceRange.Input.WordCountFillSize;
                     }
 
-                    if (tmpDeviceRange.Output.DataType.Equals(DataType.BOOL_NEG))
+                    if (tmpDeviceRange.Output.DataType.Equals(DataType.Y))
                     {
                         totalSizeXY += tmpDeviceRange.Output.WordCountFillSize;
                     }
@@ -531,12 +532,12 @@ namespace PelreLin.DranoVel.Station
             }
 
             DeviceRange createDeviceRange = createModuleBase.FieldBus.HardwareConfiguration.Register.DeviceRange;
-            if (createDeviceRange.Input.DataType == DataType.BOOL)
+            if (createDeviceRange.Input.DataType == DataType.X)
             {
                 totalSizeXY += createDeviceRange.Input.WordCountFillSize;
             }
 
-            if (createDeviceRange.Output.DataType == DataType.BOOL_NEG)
+            if (createDeviceRange.Output.DataType == DataType.Y)
             {
                 totalSizeXY += createDeviceRange.Output.WordCountFillSize;
             }

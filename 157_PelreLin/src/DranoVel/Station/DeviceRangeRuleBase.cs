@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Station;
 using System;
 using System.Collections.Generic;
 using SolsaVel.Define.Enum;

@@ -1,15 +1,15 @@
+using PelreLin.DIAStudio.Station;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using SolsaVel.Common.Communication.Protocol;
+using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.Common.Utility.IO;
 using SolsaVel.Define.Enum;
-using SolsaVel.Define.Interface;
 using SolsaVel.Define.Project;
 using SolsaVel.Language;
 using SolsaVel.Network.DeviceBase;
@@ -202,14 +202,14 @@ namespace PelreLin.DranoVel.Station
             // The master node is written first with CIP; every other node on every network is
             // written afterwards with EIP_UC, and the master is filtered out below so it is never
             // written twice.
-            SaveOneNodeTag(_stationBase.MasterNode.Id, ProtocolType.CIP);
+            SaveOneNodeTag(_stationBase.MasterNode.Id, ProtocolType.Unknown);
 
             //加入其他 Slave 網路上的 Node
             foreach (NetworkBase network in _stationBase.Networks)
             {
                 foreach (Guid nodeId in network.Nodes.Where(item => !(item.Id.Equals(_stationBase.MasterNode.Id))).Select(item => item.Id))
                 {
-                    SaveOneNodeTag(nodeId, ProtocolType.EIP_UC);
+                    SaveOneNodeTag(nodeId, ProtocolType.EtherNetIp);
                 }
             }
             ini.WriteInteger("IOMappingInfo", "IOMappingCount", tagCount.Value);
@@ -294,7 +294,7 @@ namespace PelreLin.DranoVel.Station
                                 // Every module receives the full list of Global tags; the list is
                                 // not narrowed to tags belonging to that module, and non-Global
                                 // tags are never applied.
-                                var tagInfoInModuleList = tagInfoList.Where(x => x.TagType == TagType.Global).ToList();
+                                var tagInfoInModuleList = tagInfoList.Where(x => x.TagType == TagType.SystemTag).ToList();
                                 if (tagInfoInModuleList.Any())
                                 {
                                     moduleBase.FieldBus.HardwareConfiguration.TagBehavior.LoadTagFromFile(tagInfoInModuleList);

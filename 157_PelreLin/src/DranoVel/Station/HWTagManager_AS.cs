@@ -1,4 +1,6 @@
-using SolsaVel.Common.Communication.Protocol;
+using SolsaVel.Network.EtherNetIP.Structure;
+using PelreLin.DIAStudio.Station;
+using SolsaVel.Common.Communication.Protocol.AS;
 using SolsaVel.Common.CustomUI;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
@@ -12,7 +14,6 @@ using SolsaVel.Network.Operator;
 using SolsaVel.Network.Structure;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
-using PelreLin.DranoVel.Station.Core.Core.Structure;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -124,7 +125,7 @@ namespace PelreLin.DranoVel.Station
       // Edited is written after SaveTagToIni has computed the checksum, so this flag never takes
       // part in the comparison in CheckNeedToSaveTag.
       ini.WriteString("IOMappingInfo", "Edited", "1");
-      ini.SaveToFile((System.Text.Encoding) null);
+      ini.SaveToFile();
       return true;
     }
 
@@ -159,7 +160,7 @@ namespace PelreLin.DranoVel.Station
     {
       BindingList<VM_PLCTag> viewModelList = new BindingList<VM_PLCTag>();
       int parentId1 = 0;
-      VM_PLCTag vmPlcTag1 = new VM_PLCTag(TagType.ModuleIOMapping.GetDisplayName(), parentId1);
+      VM_PLCTag vmPlcTag1 = new VM_PLCTag(TagType.Module.GetDisplayName(), parentId1);
       viewModelList.Add(vmPlcTag1);
       CreateVM_PLCTag(((NodeInfoShell) this._stationBase.MasterNode).Id, ProtocolType.Unknown, vmPlcTag1);
       foreach (NetworkBase network in (IEnumerable<NetworkBase>) this._stationBase.Networks)
@@ -240,7 +241,7 @@ namespace PelreLin.DranoVel.Station
             // IO-Link device.
             if (hardwareConfiguration is As04Sil hardwareConfiguration2 && hardwareConfiguration2.IoLinkMaster.DeviceList.Any<IOLinkDeviceBase>((Func<IOLinkDeviceBase, bool>) (x => (object) x is IIOLinkDeviceProcessData)))
             {
-              VM_PLCTag vmPlcTag2 = new VM_PLCTag(TagType.ModuleParameter.GetDisplayName(), moduleTag.ID);
+              VM_PLCTag vmPlcTag2 = new VM_PLCTag(TagType.StationIO.GetDisplayName(), moduleTag.ID);
               viewModelList.Add(vmPlcTag2);
               foreach (IOLinkDeviceBase device in hardwareConfiguration2.IoLinkMaster.DeviceList)
               {
@@ -250,7 +251,7 @@ namespace PelreLin.DranoVel.Station
                   // A port node appears only if at least one of its tags has a data type.
                   if (((ITagBehavior) linkDeviceProcessData1).GetAllTagList().Any<SolsaVel.Define.Project.ITag>((Func<SolsaVel.Define.Project.ITag, bool>) (x => !string.IsNullOrWhiteSpace(x.TagDataType))))
                   {
-                    VM_PLCTag vmPlcTag3 = new VM_PLCTag(string.Format("{0} {1} {2}", (object) TagType.ModuleParameter.GetDisplayName(), (object) SolsaVel.Language.UserInterface.PortId, (object) device.PortId), vmPlcTag2.ID);
+                    VM_PLCTag vmPlcTag3 = new VM_PLCTag(string.Format("{0} {1} {2}", (object) TagType.StationIO.GetDisplayName(), (object) SolsaVel.Language.UserInterface.PortId, (object) device.PortId), vmPlcTag2.ID);
                     viewModelList.Add(vmPlcTag3);
                     // Tags with both a type and a description become parents, and the tags after
                     // them hang under the most recent one. Tags before the first such parent get
@@ -383,7 +384,7 @@ namespace PelreLin.DranoVel.Station
           {
             // The same ModuleIOMapping subset of the full list is handed to every module. Each
             // TagBehavior has to pick out its own entries from the shared list.
-            List<TagInfo> ti2 = tagInfoList.Where<TagInfo>((Func<TagInfo, bool>) (sx => sx.TagType == TagType.ModuleIOMapping)).ToList<TagInfo>();
+            List<TagInfo> ti2 = tagInfoList.Where<TagInfo>((Func<TagInfo, bool>) (sx => sx.TagType == TagType.Module)).ToList<TagInfo>();
             if (ti2.Any<TagInfo>())
               allModuleBasesInRack.FieldBus.HardwareConfiguration.TagBehavior.LoadTagFromFile(ti2);
             if (allModuleBasesInRack.FieldBus.HardwareConfiguration is As04Sil hardwareConfiguration)
@@ -394,7 +395,7 @@ namespace PelreLin.DranoVel.Station
                 {
                   // ModuleParameter entries go only to IO-Link devices of As04Sil modules that
                   // implement ITagBehavior.
-                  List<TagInfo> ti = tagInfoList.Where<TagInfo>((Func<TagInfo, bool>) (sy => sy.TagType == TagType.ModuleParameter)).ToList<TagInfo>();
+                  List<TagInfo> ti = tagInfoList.Where<TagInfo>((Func<TagInfo, bool>) (sy => sy.TagType == TagType.StationIO)).ToList<TagInfo>();
                   if (ti.Any<TagInfo>())
                     tagBehavior.LoadTagFromFile(ti);
                 }
@@ -407,8 +408,8 @@ namespace PelreLin.DranoVel.Station
       MyResult myResult = new MyResult();
       try
       {
-        this.ClearAllTag(TagType.ModuleIOMapping);
-        this.ClearAllTag(TagType.ModuleParameter);
+        this.ClearAllTag(TagType.Module);
+        this.ClearAllTag(TagType.StationIO);
         ImplementOneNodeTagInfo(((NodeInfoShell) this._stationBase.MasterNode).Id);
         foreach (NetworkBase network in (IEnumerable<NetworkBase>) this._stationBase.Networks)
         {
@@ -607,7 +608,7 @@ namespace PelreLin.DranoVel.Station
       autoSymbol = System.Text.RegularExpressions.Regex.Replace(autoSymbol, "[^A-Za-z0-9]", "_", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
       while (autoSymbol.Contains("__"))
         autoSymbol = autoSymbol.Replace("__", "_");
-      while (autoSymbol.Length > 1 && autoSymbol.Right(1U).Equals("_"))
+      while (autoSymbol.Length > 1 && autoSymbol.Right(1).Equals("_"))
         autoSymbol = autoSymbol.Substring(0, autoSymbol.Length - 1);
       if (autoSymbol.Length > 40)
         autoSymbol = autoSymbol.Substring(0, 40);
@@ -802,8 +803,8 @@ namespace PelreLin.DranoVel.Station
       if (e.OldItems.OfType<ConnectionInfo>().Any<ConnectionInfo>((Func<ConnectionInfo, bool>) (x => x.BuildingBlock.NodeId == this._stationBase.MasterNodeId)))
       {
         IEnumerable<NodeInfo_EIP_AsRtu> source = network1.GetConnectedToMasterNodeAsRtuSlaves();
-        this.ClearTag(TagType.ModuleParameter, source.Select<NodeInfo_EIP_AsRtu, Guid>((Func<NodeInfo_EIP_AsRtu, Guid>) (x => x.Id)).ToArray<Guid>());
-        this.ClearTag(TagType.ModuleIOMapping, source.Select<NodeInfo_EIP_AsRtu, Guid>((Func<NodeInfo_EIP_AsRtu, Guid>) (x => x.Id)).ToArray<Guid>());
+        this.ClearTag(TagType.StationIO, source.Select<NodeInfo_EIP_AsRtu, Guid>((Func<NodeInfo_EIP_AsRtu, Guid>) (x => x.Id)).ToArray<Guid>());
+        this.ClearTag(TagType.Module, source.Select<NodeInfo_EIP_AsRtu, Guid>((Func<NodeInfo_EIP_AsRtu, Guid>) (x => x.Id)).ToArray<Guid>());
       }
       else
       {
@@ -812,8 +813,8 @@ namespace PelreLin.DranoVel.Station
           NodeInfo_EIP_AsRtu nodeInfoEipAsRtu = network1.Nodes.OfType<NodeInfo_EIP_AsRtu>().FirstOrDefault<NodeInfo_EIP_AsRtu>((Func<NodeInfo_EIP_AsRtu, bool>) (x => x.Id == connectionInfo.BuildingBlock.NodeId));
           if (nodeInfoEipAsRtu != null)
           {
-            this.ClearTag(TagType.ModuleParameter, nodeInfoEipAsRtu.Id);
-            this.ClearTag(TagType.ModuleIOMapping, nodeInfoEipAsRtu.Id);
+            this.ClearTag(TagType.StationIO, nodeInfoEipAsRtu.Id);
+            this.ClearTag(TagType.Module, nodeInfoEipAsRtu.Id);
           }
         }
       }

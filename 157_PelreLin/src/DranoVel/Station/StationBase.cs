@@ -1,3 +1,6 @@
+using SolsaVel.Station.Core;
+using SolsaVel.Define.Enum;
+using PelreLin.DIAStudio.Station;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -5,24 +8,18 @@ using SolsaVel.Network.Structure;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Extension;
 using SolsaVel.ProjectFile.V0008;
-using SolsaVel.Network;
-using SolsaVel.Network.Structure.Connector;
 using SolsaVel.Network.Structure.Node;
 using SolsaVel.DeviceRule;
 using SolsaVel.Network.Operator;
-using SolsaVel.ProjectFile.V0008.Manager;
 using SolsaVel.Network.EtherNetIP;
 using SolsaVel.Network.DeviceBase;
 using SolsaVel.IProjectTreeManager;
-using SolsaVel.Network.Structure.Bus;
-using SolsaVel.ProjectFile.V0008.Manager.DataExchangeTable;
 using PelreLin.DranoVel.Network.EtherCAT;
 using PelreLin.DranoVel.Network.EtherCAT.Interface;
 using EcatNetwork = PelreLin.DranoVel.Network.EtherCAT;
 using EIPNetwork = SolsaVel.Network.EtherNetIP.Network;
 using SolsaVel.Network.EtherNetIP.Node;
 using SolsaVel.Network.EtherNetIP.Structure;
-using SolsaVel.Network.Structure.Station;
 using PelreLin.DranoVel.Network.EtherCAT.Communication;
 using MoreLinq;
 
@@ -262,7 +259,7 @@ namespace PelreLin.DranoVel.Station
                                 {
                                     if (module.FieldBus.HardwareConfiguration is IExternalBuilderSupport support)
                                     {
-                                        var isSoftMaster = support.CurrentSupportBuilder.Any(x => x.ExternalBuilder == SolsaVel.Common.Utility.ExternalExecute.Soft);
+                                        var isSoftMaster = support.CurrentSupportBuilder.Any(x => x.ExternalBuilder == SolsaVel.Common.Utility.ExternalExecute.Soft.ECAT_BUILDER);
                                         var isAlreadyHaveNetwork = Networks.OfType<EcatNetwork.Network>().Any(x => x.MasterNode.ReferenceModule is ECATMasterModuleInfo ecatMasterModuleInfo && ecatMasterModuleInfo.ModuleBase == module);
                                         if (isSoftMaster && !isAlreadyHaveNetwork) result.Add((moduleRackId, moduleId, module));
                                     }

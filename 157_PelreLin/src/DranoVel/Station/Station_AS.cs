@@ -1,3 +1,5 @@
+using SolsaVel.Define.Enum;
+using PelreLin.DIAStudio.Station;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,7 +42,7 @@ namespace PelreLin.DranoVel.Station
             List<ModuleBase> allModuleBaseList = new List<ModuleBase>();
             allModuleBaseList.AddRange(MasterNode.GetAllModuleInfoList().Select(x => x.Modulebase));
             // Only networks of type Network are walked; any other network type adds no modules.
-            foreach (var by in Networks.OfType<Network>())
+            foreach (var by in Networks.OfType<SolsaVel.Network.EtherNetIP.Network>())
             {
                 by.GetConnectedToMasterNodeAsRtuSlaves().ForEach(x => allModuleBaseList.AddRange((x.NodeInfoShell as NodeInfo_AS).GetAllModuleInfoList().Select(y => y.Modulebase)));
             }

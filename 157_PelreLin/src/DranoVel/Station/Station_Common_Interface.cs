@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Station;
 using System.Collections.Generic;
 
 using SolsaVel.Common.Utility.Extension;

@@ -1,3 +1,5 @@
+using SolsaVel.Define.Enum;
+using PelreLin.DIAStudio.Station;
 using System;
 
 using SolsaVel.Common.Utility;

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Station;
 using SolsaVel.Define.Project;
 using SolsaVel.Language;
 using SolsaVel.Network.Operator;
@@ -112,7 +113,7 @@ namespace PelreLin.DranoVel.Station
             var checkResult = this._nodeOperator.CheckTagNameLegal(_tag.TagGuid, newName);
             if (checkResult.Result == false)
             {
-                MyRestrictMessageBox.ShowDialog(checkResult.ErrorMessage, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(checkResult.ErrorMessage, SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 return false;
             }
             return true;
@@ -122,7 +123,7 @@ namespace PelreLin.DranoVel.Station
             var checkResult = this._nodeOperator.CheckTagCommentLegal(newComment);
             if (checkResult.Result == false)
             {
-                MyRestrictMessageBox.ShowDialog(checkResult.ErrorMessage, Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MyRestrictMessageBox.ShowDialog(checkResult.ErrorMessage, SolsaVel.Language.Common.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 return false;
             }
             return true;

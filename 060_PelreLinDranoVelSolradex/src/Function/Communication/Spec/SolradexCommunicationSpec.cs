@@ -134,6 +134,10 @@ namespace PelreLin.DranoVel.Solradex.Function.Communication.Spec {
                         this.CustomProtoclType = SolradexProtocolType.DeltaCustomFwVersion14;
                     } else if (portCN4.DefaultPortItem.Protocol == IAProtocolType.CustomIP2) {
                         this.CustomProtoclType = SolradexProtocolType.SynolorDI;
+                    } else if (portCN4.DefaultPortItem.Protocol == IAProtocolType.Hct) {
+                        this.CustomProtoclType = SolradexProtocolType.HCT;
+                    } else if (portCN4.DefaultPortItem.Protocol == IAProtocolType.Hctl) {
+                        this.CustomProtoclType = SolradexProtocolType.HCTL;
                     }
                 }
             } else if (this.resource.DeviceTypeCode == SolradexDeviceTypeCode.B2) {

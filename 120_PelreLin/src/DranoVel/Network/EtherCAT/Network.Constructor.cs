@@ -7,7 +7,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 {
     public partial class Network
     {
-        protected Network(IECATMasterModuleInfo referenceModule, Guid networkId, Guid masterNodeId, IMessageBoxService messageBoxService, Func<bool, (string, string)> getStationDirectoryPath, IIoMappingResetMessageBox ioMappingResetMessageBox)
+        public Network(IECATMasterModuleInfo referenceModule, Guid networkId, Guid masterNodeId, IMessageBoxService messageBoxService, Func<bool, (string, string)> getStationDirectoryPath, IIoMappingResetMessageBox ioMappingResetMessageBox)
             : base(networkId, messageBoxService, getStationDirectoryPath)
         {
             _ioMappingResetMessageBox = ioMappingResetMessageBox;

@@ -1,12 +1,11 @@
 using Caliburn.Micro;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
-using PelreLin.DIAStudio.UIFramework.Modules.Resources.Function.View;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using DevExpress.Xpf.Grid;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using DevExpress.Xpf.Editors;
 
-namespace PelreLin.DIAStudio.PLC.Function
+namespace PelreLin.DranoVel.PLC.Function
 {
 	/// <summary>
 	/// Interaction logic for PlcDeviceResourceView.xaml

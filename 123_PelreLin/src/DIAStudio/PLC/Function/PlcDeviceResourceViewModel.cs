@@ -1,14 +1,11 @@
 using Caliburn.Micro;
-using PelreLin.DIAStudio.UIFramework.Common.Services;
-using PelreLin.DIAStudio.UIFramework.Modules;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
-using PelreLin.DIAStudio.UIFramework.Modules.Resources.Function.View;
-using PelreLin.DIAStudio.UIFramework.Modules.Resources.Resource;
+using PelreLin.DranoVel.UIFramework.Modules;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using System.Windows.Controls;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.Function;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Function;
 
-namespace PelreLin.DIAStudio.PLC.Function
+namespace PelreLin.DranoVel.PLC.Function
 {
     /// <summary>
     /// Adds no members to DocumentPanelViewModel. All behavior comes from the base, and the

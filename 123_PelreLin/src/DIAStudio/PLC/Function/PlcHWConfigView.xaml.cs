@@ -1,4 +1,4 @@
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using DevExpress.Diagram.Core;
 using DevExpress.Xpf.Diagram;
 using System;
@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 
-namespace PelreLin.DIAStudio.PLC.Function
+namespace PelreLin.DranoVel.PLC.Function
 {
     /// <summary>
     /// Interaction logic for PlcHWConfigView.xaml

@@ -1,6 +1,6 @@
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
 
-namespace PelreLin.DIAStudio.PLC.Function
+namespace PelreLin.DranoVel.PLC.Function
 {
     /// <summary>
     /// The view is passed in the constructor and kept, which links this view model to a single view

@@ -1,15 +1,10 @@
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using PelreLin.DranoVel.Configuration.Diag.Update.Models.ToolItems;
-using PelreLin.DranoVel.Core.Framework;
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.PLC.Devices.Interface;
 using PelreLin.DranoVel.PLC.Product;
 using PelreLin.DranoVel.Plc.Function.Communication;
 using PelreLin.DranoVel.Plc.Function.Parameter;
-using PelreLin.DranoVel.Plc.Function.Parameter.HelperClasses;
-using PelreLin.DranoVel.Plc.Function.Parameter.HelperClasses.PlcParameterSettingUnit;
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Device;
@@ -22,6 +17,8 @@ using System.Reflection;
 using System.Xml.Linq;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.PLC.Product;
+using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.Plc.Function.Communication;
 
 namespace PelreLin.DranoVel.Plc.Devices
 {

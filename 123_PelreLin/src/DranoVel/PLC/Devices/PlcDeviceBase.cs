@@ -9,7 +9,7 @@ using System.Xml.Linq;
 using System.Windows;
 
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Interface;
+using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.PLC.Product;
@@ -65,9 +65,6 @@ using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Data;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Security.Zip;
-using PelreLin.DranoVel.Common.Utility.ToolBox;
-using PelreLin.DranoVel.PLC.Function.Communication.Spec;
-using PelreLin.DranoVel.Security.Zlib;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DranoVel.Tag.Type;
@@ -79,6 +76,7 @@ using PelreLin.DranoVel.Programming.Library.Api;
 using PelreLin.DranoVel.Programming.Library.ToolboxManager;
 using PelreLin.DranoVel.Programming.Utility.Function;
 using PelreLin.DranoVel.UIFramework;
+using PelreLin.DIAStudio.IO;
 using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 
 namespace PelreLin.DranoVel.PLC.Devices

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.IO;
 namespace PelreLin.DranoVel.Plc.Product
 {
     using System.IO;

@@ -6,7 +6,6 @@ namespace PelreLin.DranoVel.Plc.Product
     using PelreLin.DranoVel.Handler;
     using PelreLin.DranoVel.Plc.Devices;
     using PelreLin.DranoVel.PLC.Product;
-    using PelreLin.DranoVel.PLC.Utility;
     using PelreLin.DranoVel.Product.DDF;
     using PelreLin.DranoVel.Product.DDF.Parser;
     using PelreLin.DranoVel.Product.DescriptionFile;
@@ -50,6 +49,15 @@ namespace PelreLin.DranoVel.Plc.Product
         {
             get { return device; }
         }
+
+        /// <summary>
+        /// Gets the module's type code and firmware version, as the module device holds them.
+        /// </summary>
+        public PlcDeviceTypeCode DeviceTypeCode => device.DeviceTypeCode;
+
+        public long MainVersion => device.MainVersion;
+
+        public long SubVersion => device.SubVersion;
 
         /// <summary>
         /// Gets Device 資料夾路徑.
@@ -148,7 +156,7 @@ namespace PelreLin.DranoVel.Plc.Product
         /// <returns>XElement.</returns>
         public virtual XElement ReadParameterData()
         {
-            LanguageType lag = TypeHelper.ToLanguage(DranoVel.UIFramework.UIFrameworkManager.LanguageManager.CurrentCulture.ToString());
+            LanguageType lag = TypeHelper.ToLanguage(PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.CurrentCulture.ToString());
 
             return device.DDF.ReadParameterData(lag);
         }

@@ -5,7 +5,6 @@ namespace PelreLin.DranoVel.Plc.Product
     using System.Xml.Linq;
     using PelreLin.DranoVel.PLC.Devices;
     using PelreLin.DranoVel.PLC.Product;
-    using PelreLin.DranoVel.PLC.Utility;
     using PelreLin.DranoVel.Plc.Function.Communication;
     using PelreLin.DranoVel.Plc.Function.Parameter;
     using PelreLin.DranoVel.Product.DDF;
@@ -282,7 +281,7 @@ namespace PelreLin.DranoVel.Plc.Product
         /// <returns>XElement.</returns>
         public virtual XElement ReadParameterData()
         {
-            LanguageType lag = TypeHelper.ToLanguage(DranoVel.UIFramework.UIFrameworkManager.LanguageManager.CurrentCulture.ToString());
+            LanguageType lag = TypeHelper.ToLanguage(PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.CurrentCulture.ToString());
             return device.DDF.ReadParameterData(lag);
         }
 

@@ -21,6 +21,7 @@ namespace PelreLin.DranoVel.Programming.Project
     public enum StateOfCreateProgrammingProject
     {
         Created,
-        Loaded
+        Loaded,
+        None
     }
 }

@@ -1,4 +1,4 @@
-using SolsaVel.Common.Database;
+using PelreLin.DIAStudio.Station;
 using SolsaVel.Common.Utility;
 using SolsaVel.Define;
 using SolsaVel.Define.Enum;

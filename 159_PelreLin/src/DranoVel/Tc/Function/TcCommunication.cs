@@ -102,8 +102,9 @@ namespace PelreLin.DranoVel.Tc.Function
         public DownloadItem DownloadItem => null;
         public UploadItem UploadItem => null;
         public PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindReplace FindReplace => null;
-        public object GetLatestProjectStructure() => null;
-        public void LoadProjectStructure(PelreLin.DranoVel.ProjectFile.Latest.Project_Device projectDevice) { }
+        // The device saves and loads the communication part of its project structure through this node.
+        public object GetLatestProjectStructure() => Setup.GetLatestProjectCommunication();
+        public void LoadProjectStructure(PelreLin.DranoVel.ProjectFile.Latest.Project_Device projectDevice) { if (projectDevice?.Communication != null) Setup.Load(projectDevice.Communication); }
         public void DownloadToDevice(object information) { }
         public void UploadFromDevice(object information) { }
         public void StartDownloadToDevice(object information) { }
@@ -244,6 +245,12 @@ namespace PelreLin.DranoVel.Tc.Function
             };
             win.ShowDialog();
         }
+
+        /// <summary>
+        /// A set-up Modbus link can be used, as the device layers mean it: verification and requests
+        /// run on the connected link (the base also asks that it is not yet connected).
+        /// </summary>
+        public override bool CanConnect => ModbusComm != null;
 
         public override VerifyDeviceResultType VerifyConnectedDevice()
         {

@@ -1,6 +1,8 @@
+using PelreLin.DranoVel.BribeLor.Modules.Solution;
+using PelreLin.DranoVel.UIFramework.Commands;
 using Caliburn.Micro;
 using PelreLin.DIAStudio.BribeLor.Modules.Solution;
-using PelreLin.DIAStudio.Project;
+using PelreLin.DranoVel.Project;
 using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DIAStudio.BribeLor.Commands

@@ -1,4 +1,5 @@
-using PelreLin.DIAStudio.BribeLor.Modules.Shell.ViewModels;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels;
 using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DIAStudio.BribeLor.Commands

@@ -1,4 +1,5 @@
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
 using Caliburn.Micro;
 

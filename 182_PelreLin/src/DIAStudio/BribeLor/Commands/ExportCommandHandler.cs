@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.UIFramework.Commands;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -5,19 +6,19 @@ using System.Windows;
 using System.Windows.Controls;
 using Caliburn.Micro;
 using PelreLin.DIAStudio.BribeLor.Modules.Solution;
-using PelreLin.DIAStudio.Product.Modules.MainBrowserArea.Views;
-using PelreLin.DIAStudio.Product.Modules.TreeNodes;
-using PelreLin.DIAStudio.Programming.Modules.General;
-using PelreLin.DIAStudio.Project;
+using PelreLin.DranoVel.BribeLor.Modules.Solution;
+using PelreLin.DranoVel.Product.Modules.TreeNodes;
+using PelreLin.DranoVel.Programming.Modules.General;
+using PelreLin.DranoVel.Project;
 using PelreLin.DIAStudio.Programming.UI;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.PLC.Devices;
-using PelreLin.DIAStudio.Security.UI.ViewModels;
-using PelreLin.DIAStudio.Security.UI.Views;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.Product.Device;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.PLC.Devices;
+using PelreLin.DranoVel.Security.UI.ViewModels;
+using PelreLin.DranoVel.Security.UI.Views;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Product.Device;
 
 namespace PelreLin.DIAStudio.BribeLor.Commands
 {

@@ -1,11 +1,14 @@
+using PelreLin.DranoVel.BribeLor.Modules.Solution;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Commands;
 using System;
 using System.Windows;
 using System.Windows.Forms;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.BribeLor.Modules.Shell.ViewModels;
+using PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels;
 using PelreLin.DIAStudio.BribeLor.Modules.Solution;
 using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.Project;
+using PelreLin.DranoVel.Project;
 using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DIAStudio.BribeLor.Commands

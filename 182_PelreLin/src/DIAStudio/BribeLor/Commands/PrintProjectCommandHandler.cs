@@ -1,10 +1,12 @@
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DIAStudio.BribeLor.Modules.Solution;
-using PelreLin.DIAStudio.Project;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.Project;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DIAStudio.UIFramework.Globalization;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using System.Windows;
 
 namespace PelreLin.DIAStudio.BribeLor.Commands

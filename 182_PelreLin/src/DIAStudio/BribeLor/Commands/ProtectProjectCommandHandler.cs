@@ -1,10 +1,11 @@
-using PelreLin.DIAStudio.BribeLor.Modules.Shell.Commands;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DIAStudio.BribeLor.Modules.Solution;
-using PelreLin.DIAStudio.Project;
+using PelreLin.DranoVel.Project;
 using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.UIFramework;
 using Caliburn.Micro;
 using System.Windows;
 

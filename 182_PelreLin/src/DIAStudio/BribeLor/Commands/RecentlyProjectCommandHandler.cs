@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.UIFramework.Commands;
 using System.Collections.Generic;
 using System.Linq;
 using PelreLin.DIAStudio.UIFramework.Commands;

@@ -1,11 +1,13 @@
+using PelreLin.DranoVel.BribeLor.Modules.Solution;
+using PelreLin.DranoVel.UIFramework.Commands;
 using System.IO;
 using System.Windows;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.DIAStudio.Common.Modules.Enum;
+using PelreLin.DranoVel.DranoVel.Common.Modules.Enum;
 using PelreLin.DIAStudio.DIAStudio.Common.Modules.EventArgs;
 using PelreLin.DIAStudio.BribeLor.Modules.Solution;
-using PelreLin.DIAStudio.Project;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.Project;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DIAStudio.BribeLor.Commands
@@ -76,7 +78,7 @@ namespace PelreLin.DIAStudio.BribeLor.Commands
             //显示SaveAs对话框，打开另存为后的对话框.
             if (dialog.ShowDialog() == true)
             {
-                UIFrameworkManager.LoadingDecoratorManager.Start(null, new DIAStudioLoadStateEventArgs(LoadState.Start, LoadType.DIA));
+                UIFrameworkManager.LoadingDecoratorManager.Start(null, new DIAStudioLoadStateEventArgs(LoadState.LoadBegin, LoadType.Saving));
 
                 //确定真实的工程路径.
                 string directoryName = Path.GetDirectoryName(dialog.FileName);

@@ -1,10 +1,12 @@
+using PelreLin.DranoVel.BribeLor.Modules.Solution;
+using PelreLin.DranoVel.UIFramework.Commands;
 using System.Threading;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.DIAStudio.Common.Modules.Enum;
+using PelreLin.DranoVel.DranoVel.Common.Modules.Enum;
 using PelreLin.DIAStudio.DIAStudio.Common.Modules.EventArgs;
 using PelreLin.DIAStudio.BribeLor.Modules.Solution;
-using PelreLin.DIAStudio.Project;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.Project;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DIAStudio.BribeLor.Commands
@@ -32,7 +34,7 @@ namespace PelreLin.DIAStudio.BribeLor.Commands
         {
             // Stop is not in a finally block, so an exception from saving leaves the loading
             // decorator running.
-            UIFrameworkManager.LoadingDecoratorManager.Start(null, new DIAStudioLoadStateEventArgs(LoadState.Start, LoadType.DIA));
+            UIFrameworkManager.LoadingDecoratorManager.Start(null, new DIAStudioLoadStateEventArgs(LoadState.LoadBegin, LoadType.Saving));
             SaveProject();
             UIFrameworkManager.LoadingDecoratorManager.Stop(null);
         }

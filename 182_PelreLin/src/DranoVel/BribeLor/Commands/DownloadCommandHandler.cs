@@ -1,7 +1,7 @@
 using Caliburn.Micro;
 using PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels;
 using PelreLin.DranoVel.DranoVel.Common.Modules.Enum;
-using PelreLin.DranoVel.DranoVel.Common.Modules.EventArgs;
+using PelreLin.DIAStudio.DIAStudio.Common.Modules.EventArgs;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Globalization;
@@ -46,7 +46,7 @@ namespace PelreLin.DranoVel.BribeLor.Commands
             selectedDevices = solutionExplorer.SelectedDevice;
             deviceList = solutionExplorer.Solution?.CurrentProject?.Devices;
             project = solutionExplorer.Solution?.CurrentProject;
-            viewModel.UpdateLoadState(this, new DranoVelLoadStateEventArgs(LoadState.Loading, LoadType.DranoVelProject));
+            viewModel.UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.Loading, LoadType.Downloading));
             // The selected device is passed as the preselection. It may be null if nothing is
             // selected.
             UploadDownloadManagerView view = new UploadDownloadManagerView(OnlineMode.Download, deviceList, project, selectedDevices, null);
@@ -65,7 +65,7 @@ namespace PelreLin.DranoVel.BribeLor.Commands
             // property-change hooks and triggers its cancel handling.
             s.Closed += (ss, ee) => { vm.ReleasePropertyChanged(ss, ee); vm.OnWindowCancel(); };
             vm.Canceled += (ss, ee) => { s.Close(); };
-            view.LoadFinishEvent += () => { viewModel.UpdateLoadState(this, new DranoVelLoadStateEventArgs(LoadState.Loaded, LoadType.DranoVelProject)); };
+            view.LoadFinishEvent += () => { viewModel.UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.LoadComplete, LoadType.Downloading)); };
             s.ShowDialog();
         }
 

@@ -1,7 +1,7 @@
 using Caliburn.Micro;
 using PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels;
 using PelreLin.DranoVel.DranoVel.Common.Modules.Enum;
-using PelreLin.DranoVel.DranoVel.Common.Modules.EventArgs;
+using PelreLin.DIAStudio.DIAStudio.Common.Modules.EventArgs;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Globalization;
@@ -46,7 +46,7 @@ namespace PelreLin.DranoVel.BribeLor.Commands
         {
             // Marks the project as loading. The matching Loaded state is set only when the view
             // raises LoadFinishEvent.
-            viewModel.UpdateLoadState(this, new DranoVelLoadStateEventArgs(LoadState.Loading, LoadType.DranoVelProject));
+            viewModel.UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.Loading, LoadType.Downloading));
             UploadDownloadManagerView view = new UploadDownloadManagerView(OnlineMode.Download, deviceList, project, null, null);
             PopupWindowView s = new PopupWindowView();
             s.Title = IoC.Get<ILanguageManager>().GetString("BOP_UPDOWNLOAD_MANAGER");
@@ -63,7 +63,7 @@ namespace PelreLin.DranoVel.BribeLor.Commands
             // runs its cancel handling.
             s.Closed += (ss, ee) => { vm.ReleasePropertyChanged(ss, ee); vm.OnWindowCancel(); };
             vm.Canceled += (ss, ee) => { s.Close(); };
-            view.LoadFinishEvent += () => { viewModel.UpdateLoadState(this, new DranoVelLoadStateEventArgs(LoadState.Loaded, LoadType.DranoVelProject)); };
+            view.LoadFinishEvent += () => { viewModel.UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.LoadComplete, LoadType.Downloading)); };
             s.ShowDialog();
         }
 

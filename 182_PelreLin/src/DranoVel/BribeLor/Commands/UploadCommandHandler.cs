@@ -1,7 +1,10 @@
+using PelreLin.DranoVel.DranoVel.Common.Modules.Enum;
+using PelreLin.DIAStudio.DIAStudio.Common.Modules.EventArgs;
 using Caliburn.Micro;
 using PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels;
 using PelreLin.DranoVel.BribeLor.Modules.Solution;
 using PelreLin.DranoVel.Network.Configuration;
+using PelreLin.DIAStudio.Network.Configuration;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Project;
 using PelreLin.DranoVel.UIFramework;
@@ -63,7 +66,7 @@ namespace PelreLin.DranoVel.BribeLor.Commands
         private void PopupUploadWindow(IEnumerable<IDevice> deviceList, IProject project, IDevice selectedDevices, NetworkTreeNodeManager networkTreeNodeManager)
         {
             // Starts the load state. It is ended by LoadFinishEvent.
-            this.viewModel.UpdateLoadState(this, new DranoVel.Common.Modules.EventArgs.DranoVelLoadStateEventArgs(LoadState.Start, DranoVel.Common.Modules.Enum.LoadType.Project));
+            this.viewModel.UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.LoadBegin, LoadType.Uploading));
 
             UploadDownloadManagerView onlineView = new UploadDownloadManagerView(OnlineMode.Upload, deviceList, project, selectedDevices, networkTreeNodeManager);
 
@@ -91,7 +94,7 @@ namespace PelreLin.DranoVel.BribeLor.Commands
             // Closing from Cancel also triggers the Closed handler above.
             vm.Canceled += (s, e) => { popupWindow.Close(); };
 
-            onlineView.LoadFinishEvent += () => viewModel.UpdateLoadState(this, new DranoVel.Common.Modules.EventArgs.DranoVelLoadStateEventArgs(LoadState.End, DranoVel.Common.Modules.Enum.LoadType.Project));
+            onlineView.LoadFinishEvent += () => viewModel.UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.LoadComplete, LoadType.Uploading));
 
             //Caliburn.Net的ShowDialog不能透過Resize調整視窗大小
             popupWindow.ShowDialog();

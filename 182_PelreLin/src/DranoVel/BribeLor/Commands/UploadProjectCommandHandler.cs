@@ -1,7 +1,10 @@
+using PelreLin.DranoVel.DranoVel.Common.Modules.Enum;
+using PelreLin.DIAStudio.DIAStudio.Common.Modules.EventArgs;
 using Caliburn.Micro;
 using PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels;
 using PelreLin.DranoVel.BribeLor.Modules.Solution;
 using PelreLin.DranoVel.Network.Configuration;
+using PelreLin.DIAStudio.Network.Configuration;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Project;
 using PelreLin.DranoVel.UIFramework;
@@ -118,7 +121,7 @@ namespace PelreLin.DranoVel.BribeLor.Commands
         {
             // Marks loading as started. The matching End is raised from the view's LoadFinishEvent
             // below.
-            this.viewModel.UpdateLoadState(this, new DranoVel.Common.Modules.EventArgs.DranoVelLoadStateEventArgs(LoadState.Start, DranoVel.Common.Modules.Enum.LoadType.Project));
+            this.viewModel.UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.LoadBegin, LoadType.Uploading));
 
             UploadDownloadManagerView uploadDownloadView = new UploadDownloadManagerView(OnlineMode.Upload, deviceList, project, selectedDevices, networkTreeNodeManager);
 
@@ -149,7 +152,7 @@ namespace PelreLin.DranoVel.BribeLor.Commands
             // above.
             vm.Canceled += (s, e) => { popupWindow.Close(); };
 
-            uploadDownloadView.LoadFinishEvent += () => viewModel.UpdateLoadState(this, new DranoVel.Common.Modules.EventArgs.DranoVelLoadStateEventArgs(LoadState.End, DranoVel.Common.Modules.Enum.LoadType.Project));
+            uploadDownloadView.LoadFinishEvent += () => viewModel.UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.LoadComplete, LoadType.Uploading));
 
             //Caliburn.Net的ShowDialog不能透過Resize調整視窗大小
             popupWindow.ShowDialog();

@@ -285,7 +285,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Device
                             string.Empty,
                             MessageBoxButton.OK,
                             MessageBoxImage.Warning,
-                            ButtonType.Left);
+                            ButtonType.OK);
 
                         return false;
                     }
@@ -345,7 +345,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Device
                                         // To avoid the new device is damaging.
                                         if (newDevice.DeviceDescription == null)
                                         {
-                                            MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("NWC_CREATEDEV_ERROR_LOSSDDF"), titleOfWarning, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.Left);
+                                            MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("NWC_CREATEDEV_ERROR_LOSSDDF"), titleOfWarning, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.OK);
 
                                             DeviceManager.RemoveDevice(newDevice);
                                             return false;
@@ -355,7 +355,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Device
                                         // Product.DDF.DeviceDescription. Any other type makes the
                                         // cast null and throws, which reaches the catch block and
                                         // is rethrown.
-                                        if (((newDevice.DeviceDescription as PelreLin.DranoVel.Product.DDF.DeviceDescription).Product.ProductFunction == PelreLin.DranoVel.ProjectFile.Latest.HWProductFunction.Invalid))
+                                        if (((newDevice.DeviceDescription as PelreLin.DranoVel.Product.DDF.DeviceDescription).Product.ProductFunction == PelreLin.DranoVel.ProjectFile.Latest.HWProductFunction.Unknown))
                                         {
                                             DeviceManager.RemoveDevice(newDevice);
                                             return false;
@@ -394,7 +394,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Device
                                     }
                                     else
                                     {
-                                        MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("NWC_CREATEDEV_ERROR_NULL"), titleOfWarning, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.Left);
+                                        MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("NWC_CREATEDEV_ERROR_NULL"), titleOfWarning, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.OK);
                                         return false;
                                     }
                                 }
@@ -402,7 +402,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Device
                                 {
                                     UIFrameworkManager.ErrorListManager.AddItem(
                                         new ErrorListItem(
-                                            ErrorListType.Compile,
+                                            ErrorListType.Compiler,
                                             ErrorListItemType.Error,
                                             UIFrameworkManager.LanguageManager.GetString("NWC_ADDDEV_ERROR") + ": " + UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_MEM_EXCEED")));
                                     UIFrameworkManager.ErrorListManager.ShowLayout();
@@ -419,13 +419,13 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Device
                         }
                         else
                         {
-                            MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("CMS_TURN_OFF_ONLINE_RUN"), titleOfWarning, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.Left);
+                            MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("CMS_TURN_OFF_ONLINE_RUN"), titleOfWarning, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.OK);
                             return false;
                         }
                     }
                     else
                     {
-                        MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("BOP_ADDDEV_AMOUNTLIMIT_MSG") + " (" + MAX_DEVICE_COUNT.ToString() + ")", titleOfWarning, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.Left);
+                        MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("BOP_ADDDEV_AMOUNTLIMIT_MSG") + " (" + MAX_DEVICE_COUNT.ToString() + ")", titleOfWarning, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.OK);
                         return false;
                     }
                 }
@@ -439,7 +439,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Device
             }
             catch (Exception ex)
             {
-                MessageBoxService.Show(string.Format("{0} : {1}", UIFrameworkManager.LanguageManager.GetString("NWC_ADDDEV_ERROR"), ex.Message), UIFrameworkManager.LanguageManager.GetString("BOP_Error"), string.Empty, MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.Left);
+                MessageBoxService.Show(string.Format("{0} : {1}", UIFrameworkManager.LanguageManager.GetString("NWC_ADDDEV_ERROR"), ex.Message), UIFrameworkManager.LanguageManager.GetString("BOP_Error"), string.Empty, MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.OK);
                 // The user is shown the error, and then the exception is rethrown to the caller.
                 throw;
             }

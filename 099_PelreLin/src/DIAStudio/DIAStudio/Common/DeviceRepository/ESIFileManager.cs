@@ -11,6 +11,7 @@ using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.FileManager;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 {
@@ -138,12 +139,12 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                                         // sees why they will not install.
                                         if (device.Result)
                                         {
-                                            esiDeviceInfo.SetDeviceStatusInfo(DeviceErrorType.None, device.ErrorMessage);
+                                            esiDeviceInfo.SetDeviceStatusInfo(DeviceErrorType.CORRECT, device.ErrorMessage);
                                             selectDeviceListToImport.Add(esiDeviceInfo);
                                         }
                                         else
                                         {
-                                            esiDeviceInfo.SetDeviceStatusInfo(DeviceErrorType.DevModuleNotSupport, device.ErrorMessage);
+                                            esiDeviceInfo.SetDeviceStatusInfo(DeviceErrorType.ERR_NOT_SUPPORTED, device.ErrorMessage);
                                             selectDeviceListToImport.Add(esiDeviceInfo);
                                         }
                                     }
@@ -154,7 +155,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                                 // A file that fails to parse gets one placeholder entry with only
                                 // its path, marked NotSupportESI.
                                 var esiDeviceInfo = new ESIDeviceInfo(path, null, null, null, null, null, null);
-                                esiDeviceInfo.SetDeviceStatusInfo(DeviceErrorType.NotSupportESI, rlt.ErrorMessage);
+                                esiDeviceInfo.SetDeviceStatusInfo(DeviceErrorType.ERR_CONTENT, rlt.ErrorMessage);
                                 selectDeviceListToImport.Add(esiDeviceInfo);
                             }
                         }
@@ -209,7 +210,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 
                         // If the first device seen from a file is not in the None state, the whole
                         // file counts as an error and its other devices are skipped.
-                        if (esiDevice.DeviceStatus == DeviceErrorType.None)
+                        if (esiDevice.DeviceStatus == DeviceErrorType.CORRECT)
                         {
                             var importCsn = EsiFileOperator.Import(esiDevice.FilePath);
                             if (importCsn.Result == true)

@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using PelreLin.DranoVel.Product.FileManager;
 using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
 {
@@ -76,7 +77,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                 if (!settingObject.Result)
                 {
                     var setting = new EtherCATCustomizedSettingInfo(path, string.Empty, string.Empty);
-                    setting.SetDeviceStatusInfo(DeviceErrorType.Information, settingObject.ErrorMessage);
+                    setting.SetDeviceStatusInfo(DeviceErrorType.ERR_CONTENT, settingObject.ErrorMessage);
                     result.Add(setting);
                 }
                 else
@@ -87,11 +88,11 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                     // and OK otherwise.
                     if (multiFiles)
                     {
-                        setting.SetDeviceStatusInfo(DeviceErrorType.MultiImportFile, null);
+                        setting.SetDeviceStatusInfo(DeviceErrorType.WARN_MUTIPLE_FILES, null);
                     }
                     else
                     {
-                        setting.SetDeviceStatusInfo(DeviceErrorType.OK, null);
+                        setting.SetDeviceStatusInfo(DeviceErrorType.CORRECT, null);
                     }
                     result.Add(setting);
                 }

@@ -685,11 +685,11 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                                 {
                                     // ModSafeName is appended to, not replaced.
                                     edsFileInfo.ModSafeName += ".eds";
-                                    edsFileInfo.FileErrorType = DeviceErrorType.NoneError;
+                                    edsFileInfo.FileErrorType = DeviceErrorType.CORRECT;
                                 }
                                 else
                                 {
-                                    edsFileInfo.FileErrorType = DeviceErrorType.WrongFileFormat;
+                                    edsFileInfo.FileErrorType = DeviceErrorType.ERR_CONTENT;
                                 }
 
                                 canEDS.Add(edsFileInfo);
@@ -745,7 +745,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                             // listed under both managers.
                             if (checkFile || !isCANopen.HasValue)
                             {
-                                edsFileInfo.FileErrorType = DeviceErrorType.FileOpenOrParseFailed;
+                                edsFileInfo.FileErrorType = DeviceErrorType.ERR_CONTENT;
                                 edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                                 this.ErrorFileList.Add(edsFileInfo);
                                 eipErrorEDS.Add(edsFileInfo);
@@ -753,7 +753,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                             }
                             else if (isCANopen == true && VendDev_value.Any(x => string.IsNullOrEmpty(x)))
                             {
-                                edsFileInfo.FileErrorType = DeviceErrorType.FileOpenOrParseFailed;
+                                edsFileInfo.FileErrorType = DeviceErrorType.ERR_CONTENT;
                                 edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                                 this.ErrorFileList.Add(edsFileInfo);
                                 canErrorEDS.Add(edsFileInfo);
@@ -763,7 +763,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                             {
                                 if (isCANopen == false && Cls_value.Any(x => string.IsNullOrEmpty(x)))
                                 {
-                                    edsFileInfo.FileErrorType = DeviceErrorType.InvalidDeviceInfo;
+                                    edsFileInfo.FileErrorType = DeviceErrorType.ERR_LACKMUSTFILLED;
                                     edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                                     this.ErrorFileList.Add(edsFileInfo);
                                     eipErrorEDS.Add(edsFileInfo);
@@ -837,14 +837,14 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                                             {
                                                 edsFileInfo.ModSafeName += ".eds";
                                                 findCls = true;
-                                                edsFileInfo.FileErrorType = DeviceErrorType.NoneError;
+                                                edsFileInfo.FileErrorType = DeviceErrorType.CORRECT;
                                                 // The first category whose codes all convert ends
                                                 // the search, and the remaining categories are not
                                                 // read.
                                                 break;
                                             }
 
-                                            edsFileInfo.FileErrorType = DeviceErrorType.InvalidDeviceInfo;
+                                            edsFileInfo.FileErrorType = DeviceErrorType.ERR_LACKMUSTFILLED;
                                             eipErrorEDS.Add(edsFileInfo);
                                         }
 
@@ -853,13 +853,13 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                                             continue;
                                         }
 
-                                        edsFileInfo.FileErrorType = DeviceErrorType.DeviceClsMsgExist;
+                                        edsFileInfo.FileErrorType = DeviceErrorType.ERR_CONTENT;
                                         edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                                         eipErrorEDS.Add(edsFileInfo);
                                         continue;
                                     }
 
-                                    edsFileInfo.FileErrorType = DeviceErrorType.DeviceClsMsgExist;
+                                    edsFileInfo.FileErrorType = DeviceErrorType.ERR_CONTENT;
                                     edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                                     this.ErrorFileList.Add(edsFileInfo);
                                     eipErrorEDS.Add(edsFileInfo);
@@ -867,7 +867,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                                     continue;
                                 }
 
-                                edsFileInfo.FileErrorType = DeviceErrorType.DeviceClsMsgExist;
+                                edsFileInfo.FileErrorType = DeviceErrorType.ERR_CONTENT;
                                 edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                                 this.ErrorFileList.Add(edsFileInfo);
                                 eipErrorEDS.Add(edsFileInfo);
@@ -876,7 +876,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.DeviceRepository
                         }
                         catch (Exception)
                         {
-                            edsFileInfo.FileErrorType = DeviceErrorType.DeviceClsMsgExist;
+                            edsFileInfo.FileErrorType = DeviceErrorType.ERR_CONTENT;
                             edsFileInfo.FileFormat = FileFormat.UNKNOWN;
                             eipErrorEDS.Add(edsFileInfo);
                             this.ErrorFileList.Add(edsFileInfo);

@@ -9,6 +9,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Delta = PelreLin.DranoVel.Delta;
 
 namespace PelreLin.DIAStudio.DIAStudio.Common.Project
 {

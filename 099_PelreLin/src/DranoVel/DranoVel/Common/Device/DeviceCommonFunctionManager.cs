@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using Directory = System.IO.Directory;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 using System.Xml;
 using Caliburn.Micro;
 using PelreLin.DranoVel.IO;
@@ -137,10 +138,10 @@ namespace PelreLin.DranoVel.DranoVel.Common.Device
                 ListProdClassMappedDeviceType = new Dictionary<string, string>();
                 foreach (ProductClassCode v in Enum.GetValues(typeof(ProductClassCode)))
                 {
-                    if (v != ProductClassCode.UNKNOWN_PRODUCT)
+                    if (v != ProductClassCode.Unknown)
                     {
                         var tt = v.ToString();
-                        if (v == ProductClassCode.PLC)
+                        if (v == ProductClassCode.Plc)
                         {
                             // PLC gets no entry under its bare class name, only under series keys
                             // such as "PLC_AS100"; a PLC device whose series is not in this list
@@ -179,7 +180,7 @@ namespace PelreLin.DranoVel.DranoVel.Common.Device
         {
             outputProdClass = null;
             outputProdCode = null;
-            var ddfName = DdfManager.GetDdfName(inputProdClass, inputProdCode);
+            var ddfName = DdfManager.GetDdfName((ProductClassCode)Convert.ToByte(inputProdClass, 16), inputProdCode);
 
             if (DicQIPChangedMapping.ContainsKey(ddfName))
             {
@@ -387,7 +388,7 @@ namespace PelreLin.DranoVel.DranoVel.Common.Device
                         // throw here.
                         t = Type.GetType(ListProdClassMappedDeviceType[string.Format("{0}_{1}", prodClass.ToString(), QUAMEVIK_CONTROLLER_STRING)]);
                     }
-                    else if(prodClass == ProductClassCode.PLC)
+                    else if(prodClass == ProductClassCode.Plc)
                     {
                         // A DVP product type always goes to the ES3 key; "PLC_DVP_ES3" exists only
                         // when ProdSeries is "DVP".

@@ -104,8 +104,8 @@ namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
             // sees them empty.
             SelectedFileInfoListToImport?.Clear();
             errorImportingFileList?.Clear();
-            SelectedFileInfoListToImport = fileInfos;
             errorImportingFileList = errorFileInfos;
+            SelectedFileInfoListToImport = fileInfos;
         }
 
         private void GetSelectedCANEdsDevicesToImport(ObservableCollection<FileInfo> canEdsFileList, ObservableCollection<FileInfo> errorFileList)
@@ -126,7 +126,7 @@ namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
                     if (errorFileList == null || !errorFileList.Contains(file))
                     {
                         var device = new CANEDSDeviceInfo(file.FilePath, false);
-                        if (device.DeviceStatus == DeviceErrorType.Incomplete)
+                        if (device.DeviceStatus == DeviceErrorType.WARN_LACKCONTENT)
                         {
                             // Incomplete files get a numbered name that clashes neither with files
                             // already in the incomplete folder nor with devices picked earlier in
@@ -179,17 +179,17 @@ namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
                     // The incomplete-folder path is only computed for Incomplete devices. A device
                     // with any other status that is not OK goes to the error count.
                     tempEDSPath = EdsManager.GetCANEdsPath(device.FileName, false, false);
-                    if (device.DeviceStatus == DeviceErrorType.Incomplete)
+                    if (device.DeviceStatus == DeviceErrorType.WARN_LACKCONTENT)
                     {
                         tempEDSPathIncomplet = EdsManager.GetCANEdsPath(device.FileName, false, true);
                     }
 
-                    if (device.DeviceStatus == DeviceErrorType.OK && CanFileBeUsed(device.FilePath, tempEDSPath))
+                    if (device.DeviceStatus == DeviceErrorType.CORRECT && CanFileBeUsed(device.FilePath, tempEDSPath))
                     {
                         canEDSCnt++;
 
                     }
-                    else if (device.DeviceStatus == DeviceErrorType.Incomplete && CanFileBeUsed(device.FilePath, tempEDSPathIncomplet))
+                    else if (device.DeviceStatus == DeviceErrorType.WARN_LACKCONTENT && CanFileBeUsed(device.FilePath, tempEDSPathIncomplet))
                     {
                         canEDSCnt++;
                     }
@@ -475,7 +475,7 @@ namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
                             fileNameEle.SetAttributeValue("ProductCode", device.ProductCode);
                             fileNameEle.SetAttributeValue("RevisionNumber", device.Revision);
                             fileNameEle.SetAttributeValue("UserImport", device.UserImport.ToString());
-                            if (device.DeviceStatus == DeviceErrorType.Incomplete)
+                            if (device.DeviceStatus == DeviceErrorType.WARN_LACKCONTENT)
                             {
                                 fileNameEle.SetAttributeValue("Incomplete", @"true");
                             }

@@ -28,7 +28,7 @@ namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
                 // The button is enabled only for NoError and FileMissingWarning. Every other error
                 // type, a null value or a value of another type returns false and disables both
                 // preview buttons.
-                if (Enum.TryParse(value.ToString(), true, out deviceErrorType)&& (deviceErrorType == DeviceErrorType.NoError || deviceErrorType == DeviceErrorType.FileMissingWarning))
+                if (Enum.TryParse(value.ToString(), true, out deviceErrorType)&& (deviceErrorType == DeviceErrorType.CORRECT || deviceErrorType == DeviceErrorType.WARN_LACKCONTENT))
                 {
                     return true;
                 }

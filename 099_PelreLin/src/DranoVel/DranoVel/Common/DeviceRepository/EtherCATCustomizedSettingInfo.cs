@@ -422,17 +422,17 @@ namespace PelreLin.DranoVel.DranoVel.Common.DeviceRepository
             // whatever icon was set before.
             switch (deviceStatus)
             {
-                case DeviceErrorType.NoError:
+                case DeviceErrorType.CORRECT:
                     this.DeviceStatusIconPath = IconPath_Correct;
                     break;
 
-                case DeviceErrorType.AlreadyRegistered:
-                case DeviceErrorType.InvalidFileID:
-                case DeviceErrorType.Other:
+                case DeviceErrorType.ERR_NOT_SUPPORTED:
+                case DeviceErrorType.ERR_ID:
+                case DeviceErrorType.ERR_CONTENT:
                     this.DeviceStatusIconPath = IconPath_Error;
                     break;
 
-                case DeviceErrorType.Warn:
+                case DeviceErrorType.WARN_MUTIPLE_FILES:
                     this.DeviceStatusIconPath = IconPath_Warning;
                     break;
             }

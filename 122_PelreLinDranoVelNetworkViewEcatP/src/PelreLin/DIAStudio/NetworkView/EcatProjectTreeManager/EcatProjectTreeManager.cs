@@ -5,6 +5,9 @@ using DevExpress.XtraBars;
 using PelreLin.DranoVel.Diagram.ECAT.NetworkView;
 using PelreLin.DIAStudio.Network.EtherCAT;
 using PelreLin.DIAStudio.Station;
+using PelreLin.DranoVel.NetworkView.EcatProjectTreeManager;
+using PelreLin.DranoVel.Network.EtherCAT;
+using SolsaVel.Station.Core;
 using Obledex.Diagram.IControlManager;
 using Obledex.Diagram.Shared;
 using SolsaVel.Common.Utility;
@@ -16,7 +19,6 @@ using SolsaVel.Network.Structure.Node;
 using SolsaVel.ProjectFile.V0008;
 using SolsaVel.ProjectTreeManager;
 using SolsaVel.ProjectTreeManager.Core;
-using SolsaVel.ProjectTreeManager.Core.TreeNode;
 using System;
 using System.Collections;
 using System.Collections.Specialized;
@@ -28,7 +30,8 @@ using SolsaVel.IProjectTreeManager;
 
 namespace PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager
 {
-    using Network = PelreLin.DIAStudio.Network.EtherCAT.Network;
+    using Network = PelreLin.DranoVel.Network.EtherCAT.Network;
+    using SlotInfo = PelreLin.DranoVel.Network.EtherCAT.SlotInfo;
 
     public class EcatProjectTreeManager : ProjectManagerBase
     {
@@ -156,7 +159,7 @@ namespace PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager
 
         private void RedrawNetwork(Network network)
         {
-            if (network.Protocol != ProtocolType.ECAT)
+            if (network.Protocol != ProtocolType.EtherCAT)
             {
                 return;
             }
@@ -206,7 +209,7 @@ namespace PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager
 
         private void AddNetwork(Network network, Dictionary<string,Guid> prevTreeNodeIdCache, EcatProjectTreeCustomNode? treeRoot = null)
         {
-            if (network.Protocol != ProtocolType.ECAT)
+            if (network.Protocol != ProtocolType.EtherCAT)
             {
                 return;
             }
@@ -309,7 +312,7 @@ namespace PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager
         private EcatProjectTreeCustomNode? AddMasterNode(Guid networkId, NodeInfo_ECAT_Master masterNode, Dictionary<string,Guid> prevTreeNodeIdCache)
         {
             var network = _networkStation.Networks.FirstOrDefault(x => x.Id == networkId) as Network;
-            if (network!.Protocol != ProtocolType.ECAT)
+            if (network!.Protocol != ProtocolType.EtherCAT)
             {
                 return null;
             }
@@ -383,7 +386,7 @@ namespace PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager
         private void AddEbusSlaveNode(Guid networkId, NodeInfo_ECAT_DeviceBase slaveNode, Dictionary<string, Guid> prevTreeNodeIdCache)
         {
             var network = _networkStation.Networks.FirstOrDefault(x => x.Id == networkId) as Network;
-            if (network!.Protocol != ProtocolType.ECAT)
+            if (network!.Protocol != ProtocolType.EtherCAT)
             {
                 return;
             }
@@ -436,7 +439,7 @@ namespace PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager
             }
 
             var network = _networkStation.Networks.FirstOrDefault(x => x.Id == networkId) as Network;
-            if (network!.Protocol != ProtocolType.ECAT)
+            if (network!.Protocol != ProtocolType.EtherCAT)
             {
                 return;
             }
@@ -679,7 +682,7 @@ namespace PelreLin.DIAStudio.NetworkView.EcatProjectTreeManager
                 // The network is looked up again on each click, since it may have been removed
                 // after the tree node was made.
                 var network = _networkStation.Networks.FirstOrDefault(x => x.Id == networkId) as Network;
-                if (network == null || network.Protocol != ProtocolType.ECAT)
+                if (network == null || network.Protocol != ProtocolType.EtherCAT)
                     return;
                 var networkViewBase = GetDiagramControlManager?.Invoke().GetAllDiagramViews()
                     .OfType<UserControl_ECAT_NetworkView>()

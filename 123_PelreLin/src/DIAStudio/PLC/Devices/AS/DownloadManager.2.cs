@@ -3,28 +3,29 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.CommProcessUtility;
-using PelreLin.DIAStudio.IspProgramming.Project;
-using PelreLin.DIAStudio.Localization.Resources;
-using PelreLin.DIAStudio.Plc.Function.Parameter;
-using PelreLin.DIAStudio.Plc.Function.PIO;
-using PelreLin.DIAStudio.Plc.Function.Security;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Product.Function.Communication;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.CommProcessUtility;
+using PelreLin.DranoVel.IspProgramming.Project;
+using PelreLin.DranoVel.Localization.Resources;
+using PelreLin.DranoVel.Plc.Function.Parameter;
+using PelreLin.DranoVel.Plc.Function.Security;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DIAStudio.Programming.Compilation;
-using PelreLin.DIAStudio.Programming.Compilation.IspSystem;
-using PelreLin.DIAStudio.Programming.Project.Function.Eip;
-using PelreLin.DIAStudio.Programming.Project.Function.Opcua;
-using PelreLin.DIAStudio.Programming.Project.Function.TagConfiguration;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.Programming.Compilation.IspSystem;
+using PelreLin.DranoVel.Programming.Project.Function.Eip;
+using PelreLin.DranoVel.Programming.Project.Function.Opcua;
+using PelreLin.DranoVel.Programming.Project.Function.TagConfiguration;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressStatus;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 
-namespace PelreLin.DIAStudio.Plc.Devices.AS
+namespace PelreLin.DranoVel.Plc.Devices.AS
 {
     /// <summary>
     /// Download Manager

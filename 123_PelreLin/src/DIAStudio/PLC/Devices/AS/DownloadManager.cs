@@ -5,23 +5,24 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.CommProcessUtility;
-using PelreLin.DIAStudio.Communication.CommProcessUtility.Structure;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.CommProcessUtility;
+using PelreLin.DranoVel.Communication.CommProcessUtility.Structure;
 using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Programming.Compilation.IspSystem;
-using PelreLin.DIAStudio.Programming.Function;
-using PelreLin.DIAStudio.Programming.Utility.Function;
-using PelreLin.DIAStudio.Programming.Utility.Xml;
-using PelreLin.DIAStudio.Security.Models;
-using PelreLin.DIAStudio.Security.Zip;
-using PelreLin.DIAStudio.Security.UI.Utility;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.Localization.Resources;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Programming.Compilation.IspSystem;
+using PelreLin.DranoVel.Programming.Function;
+using PelreLin.DranoVel.Programming.Utility.Function;
+using PelreLin.DranoVel.Programming.Utility.Xml;
+using PelreLin.DranoVel.Security.Models;
+using PelreLin.DranoVel.Security.Zip;
+using PelreLin.DranoVel.Security.UI.Utility;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.Localization.Resources;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 
-namespace PelreLin.DIAStudio.Plc.Devices.AS
+namespace PelreLin.DranoVel.Plc.Devices.AS
 {
     public partial class DownloadManager : IDisposable
     {

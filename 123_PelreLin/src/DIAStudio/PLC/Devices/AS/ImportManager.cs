@@ -4,42 +4,43 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using System.Collections.ObjectModel;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.Security.UI.ViewModels;
-using PelreLin.DIAStudio.Security.UI.Views;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Converter;
-using PelreLin.DIAStudio.Programming.Converter.ISP;
-using PelreLin.DIAStudio.Security.Cryption;
-using PelreLin.DIAStudio.Programming.Modules.General;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.Security.UI.ViewModels;
+using PelreLin.DranoVel.Security.UI.Views;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Converter;
+using PelreLin.DranoVel.Programming.Converter.ISP;
+using PelreLin.DranoVel.Security.Cryption;
+using PelreLin.DranoVel.Programming.Modules.General;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DIAStudio.Programming.UI.Utility.View;
-using PelreLin.DIAStudio.Programming.Checker.Tag;
+using PelreLin.DranoVel.Programming.Checker.Tag;
 using System.Collections;
-using PelreLin.DIAStudio.VariableTable;
-using PelreLin.DIAStudio.Programming.Checker.Option;
-using PelreLin.DIAStudio.Programming.Library.Function;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Interface;
-using PelreLin.DIAStudio.Programming.Project.UI.TreeNode;
-using PelreLin.DIAStudio.Programming.Utility.Language;
+using PelreLin.DranoVel.VariableTable;
+using PelreLin.DranoVel.Programming.Checker.Option;
+using PelreLin.DranoVel.Programming.Library.Function;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
+using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
+using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.IspProgramming.Function;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.IspProgramming.Function;
 using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.Type;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.Programming.LibraryDeveloper.Base;
-using PelreLin.DIAStudio.Programming.Checker.KeyWord;
-using PelreLin.DIAStudio.Programming.Checker.Dut;
-using PelreLin.DIAStudio.IspProgramming.Project;
+using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
+using PelreLin.DranoVel.Programming.Checker.KeyWord;
+using PelreLin.DranoVel.Programming.Checker.Dut;
+using PelreLin.DranoVel.IspProgramming.Project;
+using PelreLin.DranoVel.Programming.UI.Utility.View;
 
 
-namespace PelreLin.DIAStudio.Plc.Devices.AS
+namespace PelreLin.DranoVel.Plc.Devices.AS
 {
     /// <summary>
     /// This class imports the checked items of a tree into the current programming project. It
@@ -75,9 +76,9 @@ namespace PelreLin.DIAStudio.Plc.Devices.AS
 
         private bool isImportCsv = false;
 
-        private Func<PelreLin.DIAStudio.Programming.Project.ProgrammingProject> createProgrammingProject = null;
+        private Func<PelreLin.DranoVel.Programming.Project.ProgrammingProject> createProgrammingProject = null;
 
-        private Action<Node, PelreLin.DIAStudio.Programming.Project.ProgrammingProject> exportTreeNodeInProjectTree = null;
+        private Action<Node, PelreLin.DranoVel.Programming.Project.ProgrammingProject> exportTreeNodeInProjectTree = null;
 
         private Func<string> getDeviceName = null;
 
@@ -89,7 +90,7 @@ namespace PelreLin.DIAStudio.Plc.Devices.AS
         #endregion
 
         #region constructors
-        public ImportManager(Func<string> getDeviceName, ProgrammingProjectFunction programmingProjectFunction, LibraryFunction libraryFunction, Func<PelreLin.DIAStudio.Programming.Project.ProgrammingProject> createProgrammingProject, Action<Node, PelreLin.DIAStudio.Programming.Project.ProgrammingProject> exportTreeNodeInProjectTree)
+        public ImportManager(Func<string> getDeviceName, ProgrammingProjectFunction programmingProjectFunction, LibraryFunction libraryFunction, Func<PelreLin.DranoVel.Programming.Project.ProgrammingProject> createProgrammingProject, Action<Node, PelreLin.DranoVel.Programming.Project.ProgrammingProject> exportTreeNodeInProjectTree)
         {
             this.getDeviceName = getDeviceName;
             this.programmingProjectFunction = programmingProjectFunction;
@@ -191,7 +192,7 @@ namespace PelreLin.DIAStudio.Plc.Devices.AS
             this.isImportCsv = false;
         }
 
-        private void ImportToGlobalVarTable(PelreLin.DIAStudio.Programming.Project.ProgrammingProject project, string filePath, IEnumerable<Node> importList, KeyWordManager keyWordManager)
+        private void ImportToGlobalVarTable(PelreLin.DranoVel.Programming.Project.ProgrammingProject project, string filePath, IEnumerable<Node> importList, KeyWordManager keyWordManager)
         {
             foreach (var global in project.GlobalVarManager.GlobalVarWorkSheetList)
             {
@@ -206,14 +207,14 @@ namespace PelreLin.DIAStudio.Plc.Devices.AS
                 }
             }
         }
-        private void ImportCsvFileToGlobalVarTable(PelreLin.DIAStudio.Programming.Project.ProgrammingProject project, string filePath, KeyWordManager keyWordManager, GlobalVarWorkSheet global)
+        private void ImportCsvFileToGlobalVarTable(PelreLin.DranoVel.Programming.Project.ProgrammingProject project, string filePath, KeyWordManager keyWordManager, GlobalVarWorkSheet global)
         {
             IspTagImportManager ispTagImportManager = new IspTagImportManager(project, keyWordManager, (IVariableOption)this.variableOptionManager, this.importVariableChecker);
             // ClickProjtree is set on every reader this class creates before it reads the file.
             ispTagImportManager.ClickProjtree = true;
             ispTagImportManager.ReadCsvFileToGlobalVariableTable(filePath, global);
         }
-        private void ImportToProgram(PelreLin.DIAStudio.Programming.Project.ProgrammingProject project, string filePath, IEnumerable<Node> importList, KeyWordManager keyWordManager)
+        private void ImportToProgram(PelreLin.DranoVel.Programming.Project.ProgrammingProject project, string filePath, IEnumerable<Node> importList, KeyWordManager keyWordManager)
         {
             foreach (var pou in project.PouManager.GetProgramPouList())
             {
@@ -227,7 +228,7 @@ namespace PelreLin.DIAStudio.Plc.Devices.AS
                 }
             }
         }
-        private void ImportToFunctionBlock(PelreLin.DIAStudio.Programming.Project.ProgrammingProject project, string filePath, IEnumerable<Node> importList, KeyWordManager keyWordManager)
+        private void ImportToFunctionBlock(PelreLin.DranoVel.Programming.Project.ProgrammingProject project, string filePath, IEnumerable<Node> importList, KeyWordManager keyWordManager)
         {
             foreach (var pou in project.PouManager.GetFbPouList())
             {
@@ -242,7 +243,7 @@ namespace PelreLin.DIAStudio.Plc.Devices.AS
             }
         }
 
-        private void ImportCsvFileToPou(PelreLin.DIAStudio.Programming.Project.ProgrammingProject project, string filePath, KeyWordManager keyWordManager, POU pou)
+        private void ImportCsvFileToPou(PelreLin.DranoVel.Programming.Project.ProgrammingProject project, string filePath, KeyWordManager keyWordManager, POU pou)
         {
             IspTagImportManager ispTagImportManager = new IspTagImportManager(project, keyWordManager, (IVariableOption)this.variableOptionManager, this.importVariableChecker);
             ispTagImportManager.ClickProjtree = true;
@@ -696,7 +697,7 @@ namespace PelreLin.DIAStudio.Plc.Devices.AS
             this.applyToFollowingVarWorkSheetName = false;
             this.applyToFollowingVariableName = false;
 
-            PelreLin.DIAStudio.Programming.Project.ProgrammingProject importProject = this.createProgrammingProject();
+            PelreLin.DranoVel.Programming.Project.ProgrammingProject importProject = this.createProgrammingProject();
 
             // The file is first loaded into a separate, freshly created project. Only checked
             // items are then copied from it into the current project, so unchecked content never
@@ -801,7 +802,7 @@ namespace PelreLin.DIAStudio.Plc.Devices.AS
         {
             XDocument doc = new XDocument(
                 new XDeclaration("1.0", "utf-8", "yes"));
-            PelreLin.DIAStudio.Programming.Project.ProgrammingProject importProject = this.createProgrammingProject();
+            PelreLin.DranoVel.Programming.Project.ProgrammingProject importProject = this.createProgrammingProject();
 
             foreach (Node importNode in importList)
             {
@@ -895,7 +896,7 @@ namespace PelreLin.DIAStudio.Plc.Devices.AS
             // The library is named after the file without its extension. For example, "Motors.xyz"
             // gives "Motors".
             string libraryName = Path.GetFileNameWithoutExtension(filePath);
-            PelreLin.DIAStudio.Programming.Project.ProgrammingProject library = this.createProgrammingProject();
+            PelreLin.DranoVel.Programming.Project.ProgrammingProject library = this.createProgrammingProject();
 
             this.programmingProjectFunction.ProgrammingProjectFileReader.LoadXDocumentIntoProject(library, doc, true);
             // Only function blocks are kept for the library. Data types, global worksheets and

@@ -2,14 +2,11 @@ using System;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;
-using PelreLin.DIAStudio.Security.Message;
-using PelreLin.DIAStudio.Security.UI.View;
-using PelreLin.DIAStudio.UIFramework.Document;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.UIFramework.UserControls.Logic;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.Plc.Function;
 
-namespace PelreLin.DIAStudio.Plc.Function.Calendar
+namespace PelreLin.DranoVel.Plc.Function.Calendar
 {
     /// <summary>
     /// PLC Project (calendar setting)
@@ -19,7 +16,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Calendar
         /// <summary>
         /// Device resource
         /// </summary>
-        PelreLin.DIAStudio.Plc.Product.IPlcResource deviceResource;
+        PelreLin.DranoVel.Plc.Product.IPlcResource deviceResource;
         private bool disposedValue;
 
         /// <summary>
@@ -53,7 +50,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Calendar
             PlcCalendarView _View = new PlcCalendarView(isConnect);
             _View.DataContext = viewModel;
             PopupWindowView popupWindowView = new PopupWindowView();
-            popupWindowView.Title = PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("HWC_SET_RTC");
+            popupWindowView.Title = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("HWC_SET_RTC");
             popupWindowView.CustomContent = (FrameworkElement)_View;
             // Owned by the main window, so the modal dialog stays above it.
             popupWindowView.Owner = Window.GetWindow(Application.Current.MainWindow);

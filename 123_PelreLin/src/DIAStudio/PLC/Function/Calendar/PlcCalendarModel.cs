@@ -1,6 +1,6 @@
 using System;
 
-namespace PelreLin.DIAStudio.Plc.Function.Calendar
+namespace PelreLin.DranoVel.Plc.Function.Calendar
 {
     /// <summary>
     /// PLC(date and time setting model)

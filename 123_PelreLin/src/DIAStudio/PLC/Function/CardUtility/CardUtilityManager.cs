@@ -4,17 +4,18 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using Microsoft.Win32;
-using PelreLin.DIAStudio.Plc.Product;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Plc.Product;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DIAStudio.Resources;
-using PelreLin.DIAStudio.Communication.Driver;
+using PelreLin.DranoVel.Communication.Driver;
 using System.Windows;
-using PelreLin.DIAStudio.WinOS;
-using PelreLin.DIAStudio.Programming.Utility.Function;
+using PelreLin.DranoVel.WinOS;
+using PelreLin.DranoVel.Programming.Utility.Function;
+using PelreLin.DranoVel.Plc.Function;
 
-namespace PelreLin.DIAStudio.Plc.Function.CardUtility
+namespace PelreLin.DranoVel.Plc.Function.CardUtility
 {
     /// <summary>
     ///     卡片工具管理器

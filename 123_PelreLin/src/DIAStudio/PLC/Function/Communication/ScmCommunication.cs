@@ -4,18 +4,18 @@ using System.IO.Ports;
 using System.Resources;
 using System.Security.Cryptography;
 using System.Windows;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.MonitorAdaptor;
-using PelreLin.DIAStudio.Communication.Setup;
-using PelreLin.DIAStudio.Communication.Setup.ModbusEthernet;
-using PelreLin.DIAStudio.Core.Message;
-using PelreLin.DIAStudio.Plc.Function.Communication.Spec;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.Function.Communication;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.MonitorAdaptor;
+using PelreLin.DranoVel.Communication.Setup;
+using PelreLin.DranoVel.Communication.Setup.ModbusEthernet;
+using PelreLin.DranoVel.Plc.Function.Communication.Spec;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Function.Communication;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Plc.Function.Communication.Spec;
 
-namespace PelreLin.DIAStudio.Plc.Function.Communication
+namespace PelreLin.DranoVel.Plc.Function.Communication
 {
     /// <summary>
     /// Talks to the module over Modbus Ethernet. The constructor applies the address and then
@@ -27,7 +27,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Communication
         public event Action CommgrDisconnected;
         public event Action<bool> DeviceMatchedResultChanged;
 
-        PelreLin.DIAStudio.Product.DDF.DeviceDescription ddf;
+        PelreLin.DranoVel.Product.DDF.DeviceDescription ddf;
         public IPlcCommunicationSpec Spec { get; protected set; }
 
         public override bool CanConnect
@@ -132,13 +132,13 @@ namespace PelreLin.DIAStudio.Plc.Function.Communication
             get { return "SCM+FEN02";}
         }
 
-        public static ScmCommunication CreateWithDdf(string ip, PelreLin.DIAStudio.Product.DDF.DeviceDescription ddf)
+        public static ScmCommunication CreateWithDdf(string ip, PelreLin.DranoVel.Product.DDF.DeviceDescription ddf)
         {
             IPlcCommunicationSpec spec = new ScmCommunicationSpec(ddf);
             return new ScmCommunication(ip, spec, ddf);
         }
 
-        protected ScmCommunication(string ip, IPlcCommunicationSpec spec, PelreLin.DIAStudio.Product.DDF.DeviceDescription ddf) : base((IDeviceCommunicationSpec)spec)
+        protected ScmCommunication(string ip, IPlcCommunicationSpec spec, PelreLin.DranoVel.Product.DDF.DeviceDescription ddf) : base((IDeviceCommunicationSpec)spec)
         {
             this.ddf = ddf;
             this.Spec = spec;
@@ -165,7 +165,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Communication
             }
 
             // Created last so the thread starts after the setup above has been applied.
-            this.ProcessManager = new PelreLin.DIAStudio.Communication.AsCommProcessMgr.ASCommProcessMgr(this);
+            this.ProcessManager = new PelreLin.DranoVel.Communication.AsCommProcessMgr.ASCommProcessMgr(this);
             this.ProcessManager.StartCommthread();
         }
 

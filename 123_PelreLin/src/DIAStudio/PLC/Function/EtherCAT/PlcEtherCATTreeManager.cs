@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.Plc.Function.HWConfig;
-namespace PelreLin.DIAStudio.Plc.Function.EtherCAT
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
+namespace PelreLin.DranoVel.Plc.Function.EtherCAT
 {
     internal class PlcEtherCATTreeManager : IDisposable
     {

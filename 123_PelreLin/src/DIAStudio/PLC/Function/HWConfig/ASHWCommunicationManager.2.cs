@@ -7,28 +7,25 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using PelreLin.DIAStudio.Plc.Devices;
-using PelreLin.DIAStudio.Plc.Function.Parameter;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.Setup;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware.Setting;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.Configuration.ModuleSetting.Model.Hardware.DevicePackages;
+using PelreLin.DranoVel.Plc.Devices;
+using PelreLin.DranoVel.Plc.Function.Parameter;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.Setup;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DIAStudio.Security;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.Plc.Resources;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.IspProgramming;
-using PelreLin.DIAStudio.Configuration.ModuleSetting.Model.Hardware.DevicePackages.AS;
-using PelreLin.DIAStudio.Threading;
-using PelreLin.DIAStudio.Product.Function;
-using CommProcessMgr = PelreLin.DIAStudio.Communication.CommProcessMgr;
-using DIAModel = PelreLin.DIAStudio.Configuration.CommonModel;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.Plc.Resources;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.IspProgramming;
+using PelreLin.DranoVel.Threading;
+using PelreLin.DranoVel.Product.Function;
+using CommProcessMgr = PelreLin.DranoVel.Communication.CommProcessMgr;
+using DIAModel = PelreLin.DranoVel.Configuration.CommonModel;
 
-namespace PelreLin.DIAStudio.Plc.Function.HWConfig
+namespace PelreLin.DranoVel.Plc.Function.HWConfig
 {
     /// <summary>
     /// AS Communication Manager

@@ -1,14 +1,14 @@
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.LCWizard;
-using PelreLin.DIAStudio.LCWizard.Interface;
-using PelreLin.DIAStudio.Localization.Resources;
-using PelreLin.DIAStudio.Plc.Devices;
-using PelreLin.DIAStudio.Plc.Function.Parameter;
-using PelreLin.DIAStudio.PLC.Devices;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.LCWizard;
+using PelreLin.DranoVel.LCWizard.Interface;
+using PelreLin.DranoVel.Localization.Resources;
+using PelreLin.DranoVel.Plc.Devices;
+using PelreLin.DranoVel.Plc.Function.Parameter;
+using PelreLin.DranoVel.PLC.Devices;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +17,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace PelreLin.DIAStudio.Plc.Function.HWConfig
+namespace PelreLin.DranoVel.Plc.Function.HWConfig
 {
     internal partial class ASHWCommunicationManager : HWCommunicationManager
     {
@@ -204,8 +204,8 @@ namespace PelreLin.DIAStudio.Plc.Function.HWConfig
                                             // repeat the same error for every module on that RTU.
                                             if (lcCommDataInfo.RackNo == lcItemCommDataInfo.RackNo && lcCommDataInfo.SlotNo == lcItemCommDataInfo.SlotNo)
                                             {
-                                                string resultStr = DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("HWC_MODULE_REMOTE") + ": " + scmRTU_Instance.UIModuleInstane.ModuleName + "  " + DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_IP") + ": " + RTU_COMM_IP + "\r\n";
-                                                resultStr += DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("HWC_MSG_FAIL_CONNECT_IP");
+                                                string resultStr = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("HWC_MODULE_REMOTE") + ": " + scmRTU_Instance.UIModuleInstane.ModuleName + "  " + PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_IP") + ": " + RTU_COMM_IP + "\r\n";
+                                                resultStr += PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("HWC_MSG_FAIL_CONNECT_IP");
                                                 HWMsg.MessageToErrorList(ErrorListItemType.Error,
                                                                           resultStr,
                                                                           UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"),

@@ -1,19 +1,16 @@
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.MonitorAdaptor;
-using PelreLin.DIAStudio.Communication.Setup;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.CommonModel.IO;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.MonitorAdaptor;
+using PelreLin.DranoVel.Communication.Setup;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DIAStudio.Configuration.ModuleSetting.Model;
-using PelreLin.DIAStudio.Plc.Function.Monitor.Hardware;
-using PelreLin.DIAStudio.Plc.Function.Parameter;
-using PelreLin.DIAStudio.Plc.Product;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.Localization.Resources;
-using PelreLin.DIAStudio.UIFramework.Exceptions;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Plc.Function.Parameter;
+using PelreLin.DranoVel.Plc.Product;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.Localization.Resources;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -25,12 +22,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Globalization;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.UIFramework.Modules.RibbonRedesign;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.Plc.Property;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.Deserializer;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
+using PelreLin.DranoVel.Plc.Function.Parameter;
 
-namespace PelreLin.DIAStudio.Plc.Function.HWConfig
+namespace PelreLin.DranoVel.Plc.Function.HWConfig
 {
     /// <summary>
     /// It is used for implementing Communication-relative methods, and can be triggered by 2 roles. 
@@ -201,9 +198,9 @@ namespace PelreLin.DIAStudio.Plc.Function.HWConfig
 			// box. A missing process manager counts as a failure.
 			if (!rlt)
 			{
-				HWMsg.MessageToErrorList(ErrorListItemType.Error, PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("HWC_MSG_CONFIRM_COMMUICATION_SETTING"), PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"), ModuleSettingManager.CpuHWinfo.mainDeviceProjectTreeNodeDisplayName);
-				string strMsg = Title + "\r\n" + DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("HWC_MSG_CONFIRM_COMMUICATION_SETTING");
-				HWMsg.MessageBox(strMsg, PelreLin.DIAStudio.UIFramework.UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), MessageBoxImage.Warning);
+				HWMsg.MessageToErrorList(ErrorListItemType.Error, PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("HWC_MSG_CONFIRM_COMMUICATION_SETTING"), PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"), ModuleSettingManager.CpuHWinfo.mainDeviceProjectTreeNodeDisplayName);
+				string strMsg = Title + "\r\n" + PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("HWC_MSG_CONFIRM_COMMUICATION_SETTING");
+				HWMsg.MessageBox(strMsg, PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), MessageBoxImage.Warning);
 			}
 
 			return rlt;

@@ -1,16 +1,16 @@
-using PelreLin.DIAStudio.EtherCATComponentAdapter;
-using PelreLin.DIAStudio.Plc.Function.EtherCAT;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.EtherCATComponentAdapter;
+using PelreLin.DranoVel.Plc.Function.EtherCAT;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DIAStudio.Programming.Utility.Conversion;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 
-namespace PelreLin.DIAStudio.Plc.Function.IOMapping
+namespace PelreLin.DranoVel.Plc.Function.IOMapping
 {
     public class EtherCATIOMappingItem : ViewModelBase, IIOMappingItem, IDisposable
     {
@@ -28,7 +28,7 @@ namespace PelreLin.DIAStudio.Plc.Function.IOMapping
 
         public string Description { get; private set; }
 
-        public PelreLin.DIAStudio.EtherCATComponentAdapter.PdoEntryChangedArgs PdoModel { get; private set; }
+        public PelreLin.DranoVel.EtherCATComponentAdapter.PdoEntryChangedArgs PdoModel { get; private set; }
 
         public string BitLength
         {

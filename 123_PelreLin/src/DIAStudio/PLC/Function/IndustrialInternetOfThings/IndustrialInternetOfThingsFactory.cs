@@ -1,13 +1,13 @@
 using CsvHelper.Configuration;
 using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings;
-using PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings.Certification;
-using PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings.LogTable;
-using PelreLin.DIAStudio.Plc.Function.Parameter;
-using PelreLin.DIAStudio.Plc.Properties;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.UIFramework.Helpers;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.Certification;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable;
+using PelreLin.DranoVel.Plc.Function.Parameter;
+using PelreLin.DranoVel.Plc.Properties;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.UIFramework.Helpers;
 using SolsaVel.Common.Utility;
 using SolsaVel.Common.Utility.Cryptography;
 using SolsaVel.Common.Utility.Extension;
@@ -21,8 +21,9 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using PelreLin.DranoVel.Plc.Function.Parameter;
 
-namespace PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings
+namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings
 {
     public static class IndustrialInternetOfThingsFactory
     {

@@ -1,14 +1,15 @@
 using System;
 using System.Windows.Input;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System.IO;
 using System.Linq.Expressions;
 using System.Windows.Forms;
+using PelreLin.DranoVel.Plc.Function.Parameter;
 
-namespace PelreLin.DIAStudio.Plc.Function.Parameter
+namespace PelreLin.DranoVel.Plc.Function.Parameter
 {
     /// <summary>
     /// Backs the certificate dialog for one parameter. SelectedMode true means import a file; false

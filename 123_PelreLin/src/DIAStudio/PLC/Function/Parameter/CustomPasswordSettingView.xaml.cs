@@ -1,9 +1,9 @@
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-namespace PelreLin.DIAStudio.Plc.Function.Parameter
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.UIFramework.Helpers;
+namespace PelreLin.DranoVel.Plc.Function.Parameter
 {
     public partial class CustomPasswordSettingView : UserControl
     {

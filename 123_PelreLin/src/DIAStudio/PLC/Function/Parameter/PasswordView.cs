@@ -1,4 +1,4 @@
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -6,9 +6,10 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Validation;
 using System.Windows;
+using PelreLin.DranoVel.Plc.Function.Parameter;
 using DXErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType;
 
-namespace PelreLin.DIAStudio.Plc.Function.Parameter
+namespace PelreLin.DranoVel.Plc.Function.Parameter
 {
     public partial class PasswordView : UserControl, IDisposable
     {

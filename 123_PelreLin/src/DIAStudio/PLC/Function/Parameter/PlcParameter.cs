@@ -6,11 +6,11 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.UIFramework.Framework.Base;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.Plc.Function.Parameter;
 
-namespace PelreLin.DIAStudio.Plc.Function.Parameter
+namespace PelreLin.DranoVel.Plc.Function.Parameter
 {
     /// <summary>
     /// Holds two copies of one controller parameter. Value/ValueText is what the device reported,
@@ -824,7 +824,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
             get { return false; }
         }
 
-        public override List<(string Key, object Value, string groupNo)> ComboboxItemWithGrpNo
+        public override List<(string grpNoText, object configValue, string displayName)> ComboboxItemWithGrpNo
         {
             get { return Configure.ComboboxItemWithGrpNo; }
         }

@@ -1,34 +1,36 @@
-using PelreLin.DIAStudio.Plc.Function.HWConfig;
-using PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.Product.Interface;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.UIFramework.Modules.Help;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.Product.Interface;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using PelreLin.DranoVel.Plc.Function;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
+using PelreLin.DranoVel.Plc.Function.Parameter;
 
-namespace PelreLin.DIAStudio.Plc.Function.Parameter
+namespace PelreLin.DranoVel.Plc.Function.Parameter
 {
     public partial class PlcParameterSetting :
       PlcNodeBase, ICredential, IDisposable, IPlcParameterSetting, IChangeProdType, IParametersUnit, INotifyPropertyChanged
     {
         private void OnFinishUploadEvent_DVP(
-          List<PelreLin.DIAStudio.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter> paramList,
-          PelreLin.DIAStudio.Communication.CommProcessMgr.ResultStatus result)
+          List<PelreLin.DranoVel.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter> paramList,
+          PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus result)
         {
             // Unsubscribe first so that the handler runs only once for each upload request.
             PlcResource.Communication.ProcessManager.OnFinishParameterUploadEvent -= OnFinishUploadEvent_DVP;
-            if (result == PelreLin.DIAStudio.Communication.CommProcessMgr.ResultStatus.Successful)
+            if (result == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Successful)
             {
-                foreach (PelreLin.DIAStudio.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter cpuParameter in paramList)
+                foreach (PelreLin.DranoVel.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter cpuParameter in paramList)
                 {
                     IParameterItem parameterByAddress = GetParameterByAddress(cpuParameter.ModbusAddress);
                     PlcParameter plcParameter = parameterByAddress == null ? null : parameterByAddress as PlcParameter;
@@ -145,7 +147,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
                 uploadItem.SetStatus(UploadStatus.Success);
                 uploadItem.Description = string.Empty;
             }
-            else if (result != PelreLin.DIAStudio.Communication.CommProcessMgr.ResultStatus.Successful)
+            else if (result != PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Successful)
             {
                 foreach (UploadItem uploadItem in uploadItemList)
                 {
@@ -379,15 +381,15 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
             return ParametersUnitLib.GetParameterByAddress(address, totalParameter);
         }
 
-        public List<PelreLin.DIAStudio.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter> GetAllPLCandFFTP01Parameters()
+        public List<PelreLin.DranoVel.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter> GetAllPLCandFFTP01Parameters()
         {
-            List<PelreLin.DIAStudio.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter> cpuParameterList = new List<PelreLin.DIAStudio.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter>();
+            List<PelreLin.DranoVel.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter> cpuParameterList = new List<PelreLin.DranoVel.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter>();
             // For AS300 series devices, FFTP parameters are collected first. If a PLC parameter
             // has the same Modbus address, it is skipped further down, so the FFTP entry takes
             // precedence.
-            if (PelreLin.DIAStudio.Product.Device.Options.DeviceOption.IsAs300Series(resource.Device?.DeviceDescription?.Product.ProdSeries))
+            if (PelreLin.DranoVel.Product.Device.Options.DeviceOption.IsAs300Series(resource.Device?.DeviceDescription?.Product.ProdSeries))
             {
-                HWModuleManager hardwareConfiguration = (PlcResource.Device as PelreLin.DIAStudio.PLC.Devices.PLCDeviceBase)?.HardwareConfiguration.GetHWModuleManager();
+                HWModuleManager hardwareConfiguration = (PlcResource.Device as PelreLin.DranoVel.PLC.Devices.PLCDeviceBase)?.HardwareConfiguration.GetHWModuleManager();
                 if (hardwareConfiguration != null)
                 {
                     FftpParameterSetting fftpParameterSetting = hardwareConfiguration.GetFftpParameterSetting();
@@ -396,7 +398,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
                         foreach (IParameterItem allParameter in fftpParameterSetting.GetAllParameters(fftpParameterSetting))
                         {
                             if (allParameter is FftpParameter fftpParameter && !fftpParameter.ParameterGroup.IsOrphanParameterGroup)
-                                cpuParameterList.Add(new PelreLin.DIAStudio.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter()
+                                cpuParameterList.Add(new PelreLin.DranoVel.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter()
                                 {
                                     ModbusAddress = allParameter.Address,
                                     RawData = fftpParameter.BufferValueByteArrayValue
@@ -426,7 +428,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
                     data = param.BufferValueByteArrayValue;
                 // Only the first entry for a given Modbus address is kept.
                 if (cpuParameterList.FirstOrDefault(x => x.ModbusAddress == param.Address) == null)
-                    cpuParameterList.Add(new PelreLin.DIAStudio.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter()
+                    cpuParameterList.Add(new PelreLin.DranoVel.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter()
                     {
                         ModbusAddress = (int)param.Address,
                         RawData = data
@@ -450,7 +452,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
 
         public void DoHWConfigCommunicationDownload(
           Dictionary<HWCommunicationManager.ModuleLocation, PlcParameterSetting> moduleParameterList,
-          PelreLin.DIAStudio.Communication.CommProcessMgr.IOModuleDataInfo inIOModuleDataInfo)
+          PelreLin.DranoVel.Communication.CommProcessMgr.IOModuleDataInfo inIOModuleDataInfo)
         {
             // A partial download sends only the given module parameters, while the overload below
             // sends the complete IO module data.
@@ -461,7 +463,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
         }
 
         public void DoHWConfigCommunicationDownload(
-          PelreLin.DIAStudio.Communication.CommProcessMgr.IOModuleDataInfo inIOModuleDataInfo)
+          PelreLin.DranoVel.Communication.CommProcessMgr.IOModuleDataInfo inIOModuleDataInfo)
         {
             IsFullIOModuleDataInfo = true;
             IOModuleDataInfo = inIOModuleDataInfo;
@@ -469,7 +471,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
         }
 
         public void RecoverDataInfoFromCommunicationUpload(
-          PelreLin.DIAStudio.Communication.CommProcessMgr.PhysicalModule moduleDataInfo)
+          PelreLin.DranoVel.Communication.CommProcessMgr.PhysicalModule moduleDataInfo)
         {
             // Remote modules that are reached over a network fieldbus do not recover their data
             // from this upload.
@@ -480,7 +482,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
         }
 
         public void RecoverDataInfoFromCommunicationUpload(
-          PelreLin.DIAStudio.Communication.CommProcessMgr.PhysicalModule moduleDataInfo,
+          PelreLin.DranoVel.Communication.CommProcessMgr.PhysicalModule moduleDataInfo,
           int startParamIdx)
         {
             ModuleDataInfo = moduleDataInfo;

@@ -1,56 +1,20 @@
-using PelreLin.DIAStudio.Auxiliary.Xml.Latest;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.CommonComponentAdapter;
-using PelreLin.DIAStudio.Core;
-using PelreLin.DIAStudio.Core.Attributes;
-using PelreLin.DIAStudio.Core.Exceptions;
-using PelreLin.DIAStudio.DevExpressExtension.Grid;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.CommonComponentAdapter;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.DevExpressExtension.Grid;
 using PelreLin.DIAStudio.Diagram;
-using PelreLin.DIAStudio.EtherCATComponentAdapter;
-using PelreLin.DIAStudio.GnuProgramming.Expressions;
+using PelreLin.DranoVel.EtherCATComponentAdapter;
 using PelreLin.DIAStudio.IO;
 using PelreLin.DIAStudio.Network;
-using PelreLin.DIAStudio.Plc.Function.EventTable;
-using PelreLin.DIAStudio.Plc.Function.EventTable.Model;
-using PelreLin.DIAStudio.Plc.Function.Monitor;
-using PelreLin.DIAStudio.Plc.Function.Parameter.Utility;
-using PelreLin.DIAStudio.Plc.Function.Positioning;
-using PelreLin.DIAStudio.PositionPlanTable.Table;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.Device.Options;
-using PelreLin.DIAStudio.Product.DevInfo;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.Product.Function.Parameter.Monitor;
-using PelreLin.DIAStudio.Product.Function.Shared;
-using PelreLin.DIAStudio.ProductDescriptionFile.Latest;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.Security.Cryption;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
-using PelreLin.DIAStudio.UIFramework.Mvvm.Interface;
-using PelreLin.DIAStudio.UIFramework.Mvvm.UICommand;
-using PelreLin.DIAStudio.UIFramework.Mvvm.ViewModel;
-using PelreLin.DIAStudio.UIFramework.Mvvm.ViewModel.ComboBoxController;
-using PelreLin.DIAStudio.UIFramework.Mvvm.ViewModel.DynamicAdvanceGrid;
-using PelreLin.DIAStudio.UIFramework.Mvvm.ViewModel.DynamicAdvanceGrid.UIEditorController;
-using PelreLin.DIAStudio.UIFramework.Mvvm.ViewModel.EditableDataGridController;
-using PelreLin.DIAStudio.UIFramework.Mvvm.ViewModel.EditableDataGridController.GridCommand.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Mvvm.ViewModel.EditableDataGridController.Plugins;
-using PelreLin.DIAStudio.UIFramework.Mvvm.ViewModel.GroupingTreeController;
-using PelreLin.DIAStudio.UIFramework.Mvvm.ViewModel.TreeViewController;
-using PelreLin.DIAStudio.UIFramework.Mvvm.ViewModel.ViewItemController;
-using PelreLin.DIAStudio.UIFramework.Mvvm.WindowManager;
-using PelreLin.DIAStudio.UIFramework.Mvvm.WindowManager.Interface;
-using PelreLin.DIAStudio.UIFramework.Mvvm.WindowManager.Interface.DataSource;
-using PelreLin.DIAStudio.UIFramework.Mvvm.WindowManager.WindowDataSource;
-using PelreLin.DIAStudio.UIFramework.Resources;
-using PelreLin.DIAStudio.UIFramework.SubControl.ComboBox;
-using PelreLin.DIAStudio.UIFramework.SubControl.Drawing.Symbol;
-using PelreLin.DIAStudio.UIFramework.SubControl.ErrorLevelButton.Implement;
-using PelreLin.DIAStudio.UIFramework.SubControl.EventsTable;
-using PelreLin.DIAStudio.UIFramework.SubControl.TextBox;
-using PelreLin.DIAStudio.UIFramework.Utility;
+using PelreLin.DranoVel.Plc.Function.Parameter.Utility;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.Device.Options;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.Security.Cryption;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using DevExpress.Diagram.Core;
 using DevExpress.Xpf.Diagram;
 using System;
@@ -69,13 +33,15 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using System.Xml.Linq;
 using System.Xml.Serialization;
+using PelreLin.DranoVel.Plc.Function;
+using PelreLin.DranoVel.Plc.Function.Parameter;
 
-namespace PelreLin.DIAStudio.Plc.Function.Parameter
+namespace PelreLin.DranoVel.Plc.Function.Parameter
 {
     /// <summary>
     /// Class that implements the virtual parameters needed for a plc device
     /// </summary>
-    public partial class PlcParameterSetting : PlcNodeBase, PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings.ICredential, IDisposable, IPlcParameterSetting, PelreLin.DIAStudio.Product.Interface.IChangeProdType, IParametersUnit, INotifyPropertyChanged
+    public partial class PlcParameterSetting : PlcNodeBase, PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.ICredential, IDisposable, IPlcParameterSetting, PelreLin.DranoVel.Product.Interface.IChangeProdType, IParametersUnit, INotifyPropertyChanged
     {
         #region 參數
         #region customer group name jump for device manager grouping
@@ -252,7 +218,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
             // values reach the device through their parent parameter.
             foreach (var __p in AllParameters.Where(x => !x.Id.Contains('.')).OfType<PlcParameter>())
             {
-                if (__p.FieldType == PelreLin.DIAStudio.Product.DescriptionFile.FieldType.MULTI_BIT_BOOL)
+                if (__p.FieldType == PelreLin.DranoVel.Product.DescriptionFile.FieldType.MULTI_BIT_BOOL)
                 {
                     // A MULTI_BIT_BOOL parent takes its value from its bit children. They are
                     // merged into the parent first so the BufferValue read below includes the
@@ -265,7 +231,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
                 bool isFromModule = moduleParamsID.Contains(__p.Id);
                 switch (__p.ParameterType)
                 {
-                    case PelreLin.DIAStudio.Product.DescriptionFile.ParameterType.BYTE:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.BYTE:
                         // For BYTE, a size of 1 is a single byte. Any other size must be even and
                         // greater than zero, or a FormatException is thrown. A size of 0, or an
                         // odd size such as 3, is rejected.
@@ -278,14 +244,14 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
                             byte[] value;
                             switch (__p.FieldType)
                             {
-                                case PelreLin.DIAStudio.Product.DescriptionFile.FieldType.TEXT:
+                                case PelreLin.DranoVel.Product.DescriptionFile.FieldType.TEXT:
                                     // TEXT is encoded as UTF-16, two bytes per character. For
                                     // example, "AB" gives 4 bytes.
                                     value = Encoding.Unicode.GetBytes(__p.BufferValueText.ToString());
                                     break;
-                                case PelreLin.DIAStudio.Product.DescriptionFile.FieldType.FILE_NAME:
-                                case PelreLin.DIAStudio.Product.DescriptionFile.FieldType.UPLOAD_JS:
-                                case PelreLin.DIAStudio.Product.DescriptionFile.FieldType.FILE_TO_RAM:
+                                case PelreLin.DranoVel.Product.DescriptionFile.FieldType.FILE_NAME:
+                                case PelreLin.DranoVel.Product.DescriptionFile.FieldType.UPLOAD_JS:
+                                case PelreLin.DranoVel.Product.DescriptionFile.FieldType.FILE_TO_RAM:
                                     // File-type values are sent as the ASCII bytes of their Base64
                                     // form. For example, "abc" becomes "YWJj", which is 4 bytes
                                     // before resizing.
@@ -313,22 +279,22 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
                         }
 
                         break;
-                    case PelreLin.DIAStudio.Product.DescriptionFile.ParameterType.USHORT:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.USHORT:
                         parameterData.Add(__p.Address, (ushort)__p.BufferValue, isFromModule);
                         break;
-                    case PelreLin.DIAStudio.Product.DescriptionFile.ParameterType.SHORT:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.SHORT:
                         parameterData.Add(__p.Address, (short)__p.BufferValue, isFromModule);
                         break;
-                    case PelreLin.DIAStudio.Product.DescriptionFile.ParameterType.UINT:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.UINT:
                         parameterData.Add(__p.Address, (uint)__p.BufferValue, isFromModule);
                         break;
-                    case PelreLin.DIAStudio.Product.DescriptionFile.ParameterType.INT:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.INT:
                         parameterData.Add(__p.Address, (int)__p.BufferValue, isFromModule);
                         break;
-                    case PelreLin.DIAStudio.Product.DescriptionFile.ParameterType.FLOAT:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.FLOAT:
                         parameterData.Add(__p.Address, (float)__p.BufferValue, isFromModule);
                         break;
-                    case PelreLin.DIAStudio.Product.DescriptionFile.ParameterType.DOUBLE:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.DOUBLE:
                         parameterData.Add(__p.Address, (double)__p.BufferValue, isFromModule);
                         break;
                     // Any ParameterType not listed here stops the whole download build with
@@ -351,7 +317,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
             // Converts parameter data of plc devices.
             XElement copy = null;
 
-            PelreLin.DIAStudio.Plc.Function.Parameter.Utility.PlcParameterCommonModel outExtractedData;
+            PelreLin.DranoVel.Plc.Function.Parameter.Utility.PlcParameterCommonModel outExtractedData;
             if (element != null && HWConfigChangeSeries_ExtractConversionParameterData(out outExtractedData))
             {
                 if (outExtractedData != null)
@@ -374,7 +340,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
 
             if (element != null)
             {
-                var didi = new PelreLin.DIAStudio.Plc.Function.Parameter.Utility.PlcParameterCommonModel();
+                var didi = new PelreLin.DranoVel.Plc.Function.Parameter.Utility.PlcParameterCommonModel();
 
                 // Conversion to new product series related to upward combility span change
                 IsUpwardCompatibleChanging = HWConfigChangeSeries_IsChangedFromAS100orAS200ToAS300(oldDeviceInfo.ProductSeries);
@@ -396,7 +362,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
         /// result. Every item in totalParameter must be a PlcParameter, or the cast in the loop
         /// throws.
         /// </summary>
-        public bool HWConfigChangeSeries_ExtractConversionParameterData(out PelreLin.DIAStudio.Plc.Function.Parameter.Utility.PlcParameterCommonModel outExtractedData)
+        public bool HWConfigChangeSeries_ExtractConversionParameterData(out PelreLin.DranoVel.Plc.Function.Parameter.Utility.PlcParameterCommonModel outExtractedData)
         {
             bool isOK = false;
             outExtractedData = null;
@@ -404,7 +370,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
             {
                 if (this.totalParameter != null)
                 {
-                    outExtractedData = new PelreLin.DIAStudio.Plc.Function.Parameter.Utility.PlcParameterCommonModel();
+                    outExtractedData = new PelreLin.DranoVel.Plc.Function.Parameter.Utility.PlcParameterCommonModel();
 
                     foreach (var item001 in this.totalParameter)
                     {
@@ -439,7 +405,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
             return isOK;
         }
 
-        public bool HWConfigChangeSeries_InjectConversionParameterData(OldDeviceInfo oldDeviceInfo, PelreLin.DIAStudio.Plc.Function.Parameter.Utility.PlcParameterCommonModel injectedData, bool isUpwardCompatibleChanging)
+        public bool HWConfigChangeSeries_InjectConversionParameterData(OldDeviceInfo oldDeviceInfo, PelreLin.DranoVel.Plc.Function.Parameter.Utility.PlcParameterCommonModel injectedData, bool isUpwardCompatibleChanging)
         {
             bool isOK = false;
             string failedIDs = string.Empty;
@@ -520,17 +486,17 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
 
             if (string.IsNullOrEmpty(targetId) == false)
             {
-                PelreLin.DIAStudio.Plc.Function.Parameter.PlcParameter parameter = this.GetParameterById(targetId, false) as PelreLin.DIAStudio.Plc.Function.Parameter.PlcParameter;
+                PelreLin.DranoVel.Plc.Function.Parameter.PlcParameter parameter = this.GetParameterById(targetId, false) as PelreLin.DranoVel.Plc.Function.Parameter.PlcParameter;
                 if (parameter != null)
                 {
-                    if (PelreLin.DIAStudio.Plc.Function.Parameter.Utility.PlcConditionalParametersHelper.IsPosCtrlParam(parameter.Id) == false)
+                    if (PelreLin.DranoVel.Plc.Function.Parameter.Utility.PlcConditionalParametersHelper.IsPosCtrlParam(parameter.Id) == false)
                     {
                         if (isUpwardCompatibleChanging)
                         {
                             // When moving up to AS300, this parameter is not copied. It is set to
                             // the combobox entry whose value is 1. If no entry has that value,
                             // FirstOrDefault returns a default pair and its Key is null.
-                            if (PelreLin.DIAStudio.Plc.Function.Parameter.Utility.PlcConditionalParametersHelper.IsFuncCard2DetectModeParam(parameter.Id))
+                            if (PelreLin.DranoVel.Plc.Function.Parameter.Utility.PlcConditionalParametersHelper.IsFuncCard2DetectModeParam(parameter.Id))
                             {
                                 Dictionary<string, object> templateItem = parameter.ComboboxItem;
                                 if (templateItem != null && templateItem.Count > 0)
@@ -545,7 +511,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
                                 }
                             }
                             else
-                            if (PelreLin.DIAStudio.Plc.Function.Parameter.Utility.PlcConditionalParametersHelper.IsFuncCard2ManualSelectCardParam(parameter.Id))
+                            if (PelreLin.DranoVel.Plc.Function.Parameter.Utility.PlcConditionalParametersHelper.IsFuncCard2ManualSelectCardParam(parameter.Id))
                             {
                                 Dictionary<string, object> templateItem = parameter.ComboboxItem;
                                 if (templateItem != null && templateItem.Count > 0)
@@ -717,7 +683,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
                         fileName = fileName + ".par";
                     }
 
-                    if (PelreLin.DIAStudio.IO.File.IsExist_File(fileName) == true)
+                    if (PelreLin.DranoVel.IO.File.IsExist_File(fileName) == true)
                     {
                         // The file is decrypted to XML before its parameter nodes are read.
                         var xfile = CryptionService.DecryptXml(fileName, null);
@@ -789,7 +755,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
                             fileName = fileName + ".par";
                         }
 
-                        if (PelreLin.DIAStudio.IO.File.IsExist_File(fileName) == true)
+                        if (PelreLin.DranoVel.IO.File.IsExist_File(fileName) == true)
                         {
                             var xfile = CryptionService.DecryptXml(fileName, null);
                             var xmlNodes = xfile.Descendants(NODE_NAME);

@@ -1,60 +1,15 @@
-using PelreLin.DIAStudio.Common.Utility.Extension;
-using PelreLin.DIAStudio.Common.Utility.IOManager;
-using PelreLin.DIAStudio.Communication.AsCommProcessMgr;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.CommunicationProtocol;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData.DeviceData;
-using PelreLin.DIAStudio.Formulator;
-using PelreLin.DIAStudio.Localization.Resources;
-using PelreLin.DIAStudio.Plc.Devices;
-using PelreLin.DIAStudio.Plc.Function.Bus;
-using PelreLin.DIAStudio.Plc.Function.Compiler;
-using PelreLin.DIAStudio.Plc.Function.Control.DpwTechnology;
-using PelreLin.DIAStudio.Plc.Function.Control.MultiplePump;
-using PelreLin.DIAStudio.Plc.Function.DiaScope.Response;
-using PelreLin.DIAStudio.Plc.Function.FileDirectory.Service;
-using PelreLin.DIAStudio.Plc.Function.FoldLine;
-using PelreLin.DIAStudio.Plc.Function.FoldLine.Orbit;
-using PelreLin.DIAStudio.Plc.Function.FoldLine.Orbit.Common;
-using PelreLin.DIAStudio.Plc.Function.FoldLine.Orbit.Planning;
-using PelreLin.DIAStudio.Plc.Function.FormulaLink;
-using PelreLin.DIAStudio.Plc.Function.FormulaLink.ExtendPoint;
-using PelreLin.DIAStudio.Plc.Function.FormulaLink.Service;
-using PelreLin.DIAStudio.Plc.Function.FormulaLink.Service.Writer;
-using PelreLin.DIAStudio.Plc.Function.GCode;
-using PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings;
-using PelreLin.DIAStudio.Plc.Function.Monitor;
-using PelreLin.DIAStudio.Plc.Function.Motion;
-using PelreLin.DIAStudio.Plc.Function.MotionEditor.Executer;
-using PelreLin.DIAStudio.Plc.Function.MotionHandler;
-using PelreLin.DIAStudio.Plc.Function.MovementCurveHandler;
-using PelreLin.DIAStudio.Plc.Function.Network;
-using PelreLin.DIAStudio.Plc.Function.Network.Runtime;
-using PelreLin.DIAStudio.Plc.Function.Network.Service;
-using PelreLin.DIAStudio.Plc.Function.Network.ViewModel;
-using PelreLin.DIAStudio.Plc.Function.OutputProgram;
-using PelreLin.DIAStudio.Plc.Function.ParameterGroupSetting;
-using PelreLin.DIAStudio.Plc.Function.PLCParameterIOSetting;
-using PelreLin.DIAStudio.Plc.Function.PlcProject;
-using PelreLin.DIAStudio.Plc.Function.PlcProject2;
-using PelreLin.DIAStudio.Plc.Function.PositionPlanTable;
-using PelreLin.DIAStudio.Plc.Function.RealTimePosition;
-using PelreLin.DIAStudio.Plc.Function.Sequence;
-using PelreLin.DIAStudio.Plc.Function.StationManageSetting;
-using PelreLin.DIAStudio.Plc.Function.SystemPage;
-using PelreLin.DIAStudio.Plc.Function.TagsMappingSetting;
-using PelreLin.DIAStudio.Plc.Function.VariableTable;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.DescriptionFile.Models;
-using PelreLin.DIAStudio.Product.DescriptionFile.Utility;
-using PelreLin.DIAStudio.Product.Device.Options;
-using PelreLin.DIAStudio.Product.Function.Alarm;
-using PelreLin.DIAStudio.Product.Function.Monitor;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.Product.Function.Qualification;
-using PelreLin.DIAStudio.Product.Function.Scope;
-using PelreLin.DIAStudio.Product.Interface;
-using PelreLin.DIAStudio.Profiles;
+using PelreLin.DranoVel.Common.Utility.Extension;
+using PelreLin.DranoVel.Communication.AsCommProcessMgr;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
+using PelreLin.DranoVel.Localization.Resources;
+using PelreLin.DranoVel.Plc.Devices;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.DescriptionFile.Models;
+using PelreLin.DranoVel.Product.Device.Options;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.Product.Interface;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -62,15 +17,18 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using PelreLin.DranoVel.Plc.Function;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
+using PelreLin.DranoVel.Plc.Function.Parameter;
 
-namespace PelreLin.DIAStudio.Plc.Function.Parameter
+namespace PelreLin.DranoVel.Plc.Function.Parameter
 {
     public partial class PlcParameterSetting : PlcNodeBase, ICredential, IDisposable, IPlcParameterSetting, IChangeProdType, IParametersUnit, INotifyPropertyChanged
     {
-        public PelreLin.DIAStudio.Configuration.CommonModel.EnumData.DeviceData.Ethernet2_OperatingMode GetEthernet2OpMode()
+        public PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData.Ethernet2_OperatingMode GetEthernet2OpMode()
         {
             // Only this product family has a second port mode. Every other product reports None.
-            if (DeviceOption.IsDvpEx3(((PelreLin.DIAStudio.Product.DDF.DeviceDescription)resource.DeviceDescription).Product.ProdSeries, ((PelreLin.DIAStudio.Product.DDF.DeviceDescription)resource.DeviceDescription).Product.ProdType))
+            if (DeviceOption.IsDvpEx3(((PelreLin.DranoVel.Product.DDF.DeviceDescription)resource.DeviceDescription).Product.ProdSeries, ((PelreLin.DranoVel.Product.DDF.DeviceDescription)resource.DeviceDescription).Product.ProdType))
             {
                 var param = GetParameterByAddress(resource.OperatingModeAddress);
                 // ComboboxItem maps display text to a stored value. The current text is looked up
@@ -79,13 +37,13 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
                 {
                     // The value's string form is parsed as an enum name or number. A missing entry
                     // or an unparsable value falls through to None.
-                    if (Enum.TryParse<PelreLin.DIAStudio.Configuration.CommonModel.EnumData.DeviceData.Ethernet2_OperatingMode>(bufferValue.ToString(), out var opMode))
+                    if (Enum.TryParse<PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData.Ethernet2_OperatingMode>(bufferValue.ToString(), out var opMode))
                     {
                         return opMode;
                     }
                 }
             }
-            return PelreLin.DIAStudio.Configuration.CommonModel.EnumData.DeviceData.Ethernet2_OperatingMode.None;
+            return PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData.Ethernet2_OperatingMode.None;
         }
 
         public IParameterItem GetEthernet1IPAddressParameter()
@@ -95,7 +53,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
 
         public IParameterItem GetEthernet2IPAddressParameter()
         {
-            if (DeviceOption.IsDvpEx3(((PelreLin.DIAStudio.Product.DDF.DeviceDescription)resource.DeviceDescription).Product.ProdSeries, ((PelreLin.DIAStudio.Product.DDF.DeviceDescription)resource.DeviceDescription).Product.ProdType))
+            if (DeviceOption.IsDvpEx3(((PelreLin.DranoVel.Product.DDF.DeviceDescription)resource.DeviceDescription).Product.ProdSeries, ((PelreLin.DranoVel.Product.DDF.DeviceDescription)resource.DeviceDescription).Product.ProdType))
             {
                 // Other products have no second port, so null means the parameter does not exist,
                 // not that it is unset.
@@ -104,9 +62,9 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
             return null;
         }
 
-        public bool SetEIPOperatingMode(PelreLin.DIAStudio.Configuration.CommonModel.EnumData.DeviceData.Ethernet2_OperatingMode operatingMode)
+        public bool SetEIPOperatingMode(PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData.Ethernet2_OperatingMode operatingMode)
         {
-            if (DeviceOption.IsDvpEx3(((PelreLin.DIAStudio.Product.DDF.DeviceDescription)resource.DeviceDescription).Product.ProdSeries, ((PelreLin.DIAStudio.Product.DDF.DeviceDescription)resource.DeviceDescription).Product.ProdType))
+            if (DeviceOption.IsDvpEx3(((PelreLin.DranoVel.Product.DDF.DeviceDescription)resource.DeviceDescription).Product.ProdSeries, ((PelreLin.DranoVel.Product.DDF.DeviceDescription)resource.DeviceDescription).Product.ProdType))
             {
                 var param = GetParameterByAddress(resource.OperatingModeAddress);
                 // Finds the display text whose stored value equals the enum's integer. Without a
@@ -386,7 +344,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Parameter
             // The comparison is an exact string match against "0x" plus four uppercase hex digits.
             // For example, 0x1A2B must appear in the description as "0x1A2B", so "0x1a2b" would
             // not match. Nothing is written to a module whose serial differs.
-            if (((PelreLin.DIAStudio.Product.DDF.DeviceDescription)PlcResource.DeviceDescription).Product.SerialNumber != string.Format("0x{0:X4}", serialNo))
+            if (((PelreLin.DranoVel.Product.DDF.DeviceDescription)PlcResource.DeviceDescription).Product.SerialNumber != string.Format("0x{0:X4}", serialNo))
             {
                 throw new InvalidDataException(Language.COM_E_CONTROLLER_COMMUNICATION_FAIL);
             }

@@ -1,19 +1,11 @@
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Core;
-using PelreLin.DIAStudio.IntrinsicAttribute;
-using PelreLin.DIAStudio.GnuProgramming;
-using PelreLin.DIAStudio.Localization.Resources;
-using PelreLin.DIAStudio.Plc.Function.DDFDocument;
-using PelreLin.DIAStudio.Plc.Function.HWConfig;
-using PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings;
-using PelreLin.DIAStudio.Plc.Function.NewMessageDialog;
-using PelreLin.DIAStudio.Plc.Function.PositioningTable;
-using PelreLin.DIAStudio.Plc.Function.Tag;
-using PelreLin.DIAStudio.Plc.Function.Unit;
-using PelreLin.DIAStudio.Plc.UI.HardwareConfig.PlcHardwareConfig;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.Configuration.CommonModel;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.Localization.Resources;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DIAStudio.Configuration.ModuleSetting.Model;
 using System.ComponentModel;
 using System;
@@ -23,32 +15,26 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
-using PelreLin.DIAStudio.Product.Interface;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.Product.Function.Unit;
-using PelreLin.DIAStudio.Utility;
-using PelreLin.DIAStudio.Utility.Logging;
-using PelreLin.DIAStudio.Plc.Function.Modbus;
-using PelreLin.DIAStudio.Plc.Function.Xml;
-using PelreLin.DIAStudio.Product.Utility.Parameter;
+using PelreLin.DranoVel.Product.Interface;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.Utility;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Xml.Serialization;
-using PelreLin.DIAStudio.Common.Windows;
-using PelreLin.DIAStudio.Plc.Function.PLCOptionSetting.Event;
-using PelreLin.DIAStudio.Product.Function.Parameter.Category;
 using PelreLin.DIAStudio.Resources;
-using PelreLin.DIAStudio.Plc.Function.DeviceBroadcastSetting;
-using PelreLin.DIAStudio.Plc.Function.HardwareCheckup;
-using PelreLin.DIAStudio.Plc.Function.Monitor;
-using ResultStatus = PelreLin.DIAStudio.Product.Function.ResultStatus;
-using CommResultStatus = PelreLin.DIAStudio.Communication.CommProcessMgr.ResultStatus;
-using FailureType = PelreLin.DIAStudio.Communication.CommProcessMgr.FailureType;
+using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
+using PelreLin.DranoVel.Plc.Function;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
+using PelreLin.DranoVel.Plc.Function.Parameter;
+using ResultStatus = PelreLin.DranoVel.Product.Function.ResultStatus;
+using CommResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
+using FailureType = PelreLin.DranoVel.Communication.CommProcessMgr.FailureType;
 
-namespace PelreLin.DIAStudio.Plc.Function.Parameter
+namespace PelreLin.DranoVel.Plc.Function.Parameter
 {
     /// <summary>
     /// Plc Parameter Class

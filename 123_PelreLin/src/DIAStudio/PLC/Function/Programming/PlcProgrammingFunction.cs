@@ -1,20 +1,17 @@
 using System.Windows;
-using PelreLin.DIAStudio.IntelliSense.VariableTrie;
-using PelreLin.DIAStudio.Plc.Product;
-using PelreLin.DIAStudio.Plc.UI.Layout.OnlineManager;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.Product.UI.ViewManager;
-using PelreLin.DIAStudio.Programming.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.ViewManager;
-using PelreLin.DIAStudio.Programming.Utility.Custom;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Programming.Utility.EventArg;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.IntelliSense.VariableTrie;
+using PelreLin.DranoVel.Plc.Product;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.Programming.Function;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Programming.Utility.EventArg;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DIAStudio.Interface;
-using LayoutDrilled = PelreLin.DIAStudio.Plc.UI.Layout.OnlineManager;
+using PelreLin.DranoVel.Plc.Function;
 
-namespace PelreLin.DIAStudio.Plc.Function.Programming
+namespace PelreLin.DranoVel.Plc.Function.Programming
 {
     /// <summary>
     /// Function of Plc Programming

@@ -1,26 +1,19 @@
 using System.Windows;
-using PelreLin.DIAStudio.Plc.Object.Library;
-using PelreLin.DIAStudio.Plc.Product;
-using PelreLin.DIAStudio.Plc.UI.Option.Project;
-using PelreLin.DIAStudio.Plc.UI.Project;
-using PelreLin.DIAStudio.ProjectFile.Latest.Local.Xml;
+using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.UI.ViewManager;
-using PelreLin.DIAStudio.Programming.Compile.WarningTable;
-using PelreLin.DIAStudio.Programming.Monitor;
-using PelreLin.DIAStudio.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Custom;
-using PelreLin.DIAStudio.Programming.Utility.Debug;
-using PelreLin.DIAStudio.Programming.Utility.EventArg;
-using PelreLin.DIAStudio.Programming.Project.UI.ProjectExplorer;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.UI.ViewManager;
+using PelreLin.DranoVel.Programming.Monitor;
+using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Programming.Utility.EventArg;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
 using PelreLin.DIAStudio.Interface;
+using PelreLin.DranoVel.Plc.Function;
 
-namespace PelreLin.DIAStudio.Plc.Function.Programming
+namespace PelreLin.DranoVel.Plc.Function.Programming
 {
     /// <summary>
     /// Function of Plc Programming Project

@@ -1,9 +1,8 @@
-using PelreLin.DIAStudio.IntelliSense.VariableTrie;
-using PelreLin.DIAStudio.Plc.Product;
-using PelreLin.DIAStudio.Product.Monitor;
-using PelreLin.DIAStudio.Plc.UI.Option.Project;
+using PelreLin.DranoVel.IntelliSense.VariableTrie;
+using PelreLin.DranoVel.Plc.Product;
+using PelreLin.DranoVel.Plc.Function;
 
-namespace PelreLin.DIAStudio.Plc.Function.Programming
+namespace PelreLin.DranoVel.Plc.Function.Programming
 {
     /// <summary>
     /// Function of Plc TrieDemo

@@ -6,7 +6,6 @@ using System.Threading;
 
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Common;
-using PelreLin.DranoVel.Common.Path;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 
 using PelreLin.DranoVel.IntelliSense;
@@ -15,10 +14,6 @@ using PelreLin.DranoVel.PositionPlanTable;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Device;
-using PelreLin.DranoVel.Product.Auxiliary;
-using PelreLin.DranoVel.Product.Device.Module;
-using PelreLin.DranoVel.Product.Network;
-using PelreLin.DranoVel.Product.Utility;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Compilation;
 using PelreLin.DranoVel.Programming.Compilation.IspSystem;
@@ -26,15 +21,11 @@ using PelreLin.DranoVel.Programming.Library;
 using PelreLin.DranoVel.Programming.Monitor;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Product.DDF.ISP;
 using PelreLin.DranoVel.Security;
-using PelreLin.DranoVel.Tag.TagFactory;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.Programming.Project.UI.Devices.AS.Device.Tags;
 using PelreLin.DranoVel.Plc.Resources;
 using PelreLin.DranoVel.Project;
-using PelreLin.DranoVel.Plc.Devices.AS.DevicesConfigForm.NodesConfigForm.FBPInfoPage;
-using PelreLin.DranoVel.Plc.Devices.AS.DevicesConfigForm.NodesConfigForm.DPInfoPage;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 
 namespace PelreLin.DranoVel.Plc.Devices.AS
 {

@@ -18,6 +18,7 @@ using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.UI.Utility.Extension;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.PLC;
 
 namespace PelreLin.DranoVel.Plc.Devices.AS
 {

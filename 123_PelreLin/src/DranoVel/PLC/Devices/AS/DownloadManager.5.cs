@@ -1,14 +1,7 @@
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Localization.Resources;
-using PelreLin.DranoVel.PLC.Function.Screen.Card;
-using PelreLin.DranoVel.Plc.Entity.AS;
-using PelreLin.DranoVel.Plc.Function.DeviceConfig;
-using PelreLin.DranoVel.Plc.Function.DownloadRuntimeError;
-using PelreLin.DranoVel.Plc.Function.ImageMessage;
-using PelreLin.DranoVel.Plc.Function.Importer;
 using PelreLin.DranoVel.Plc.Function.Security;
-using PelreLin.DranoVel.Plc.Runtime;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Programming.Project;
@@ -16,6 +9,8 @@ using PelreLin.DranoVel.UIFramework;
 using System;
 using System.Linq;
 using System.Windows.Controls;
+using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressStatus;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 
 namespace PelreLin.DranoVel.Plc.Devices.AS
 {

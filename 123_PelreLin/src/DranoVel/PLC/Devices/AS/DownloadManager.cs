@@ -5,17 +5,12 @@ using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Communication.Setup;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Motion.Universal;
-using PelreLin.DranoVel.Plc.Compilation;
-using PelreLin.DranoVel.Plc.Function.DataExchangeTable;
-using PelreLin.DranoVel.Plc.Function.DI_DO;
 using PelreLin.DranoVel.Plc.Function.EtherCAT;
 using PelreLin.DranoVel.Plc.Function.HWConfig;
 using PelreLin.DranoVel.Plc.Function.IOMapping;
 using PelreLin.DranoVel.Plc.Function.Oscilloscope;
 using PelreLin.DranoVel.Plc.Function.Parameter;
-using PelreLin.DranoVel.Plc.Function.Register;
 using PelreLin.DranoVel.Plc.Function.Security;
-using PelreLin.DranoVel.Plc.Inform;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;
@@ -38,12 +33,12 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.PositionPlanTable.Function;
 using PelreLin.DranoVel.Communication.AsCommProcessMgr;
-using PelreLin.DranoVel.Plc.Function.Common;
 using PelreLin.DranoVel.PLC;
 using PelreLin.DranoVel.Programming.Compilation;
 using PelreLin.DranoVel.Programming.Address.View.Function;
 using PelreLin.DranoVel.Programming.Address;
 using Resources = PelreLin.DranoVel.Localization.Resources.Language;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 
 namespace PelreLin.DranoVel.Plc.Devices.AS {
     /// <summary>

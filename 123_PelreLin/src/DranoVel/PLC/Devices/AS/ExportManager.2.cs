@@ -1,19 +1,14 @@
 using PelreLin.DranoVel.Plc.Devices;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Device.Options;
-using PelreLin.DranoVel.Product.DistributeController;
 using PelreLin.DranoVel.Product.Function;
-using PelreLin.DranoVel.Product.IoC;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.Programming.LibraryDeveloper;
 using PelreLin.DranoVel.Programming.Modules.General;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.LibraryDependent;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
-using PelreLin.DranoVel.Programming.Project.UI.ViewModels;
-using PelreLin.DranoVel.Programming.Project.UI.Views;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Security;
@@ -21,9 +16,7 @@ using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Security.UI.ViewModels;
 using PelreLin.DranoVel.Security.UI.Views;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Extensions;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.UIFramework.Modules.UserNotification;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using System.Collections.Generic;
 using System.Text;
@@ -32,7 +25,6 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using Application = System.Windows.Application;
 using MessageBox = System.Windows.Forms.MessageBox;
-using Settings = PelreLin.DranoVel.Product.Device.Settings;
 using UserControl = System.Windows.Controls.UserControl;
 
 namespace PelreLin.DranoVel.Plc.Devices.AS

@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Plc.Devices;
 using PelreLin.DranoVel.Product.Device;
-using PelreLin.DranoVel.Product.IoC;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.Programming.LibraryDeveloper;
 using PelreLin.DranoVel.Programming.Modules.General;
@@ -12,7 +11,6 @@ using PelreLin.DranoVel.Security;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.UIFramework.Modules.UserNotification;
 using System;
 using System.Windows;
 using System.Windows.Forms;

@@ -2,60 +2,23 @@ using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Protocol;
 using PelreLin.DranoVel.Communication.Setup;
-using PelreLin.DranoVel.GlobalData;
-using PelreLin.DranoVel.IspCompilationFunction;
-using PelreLin.DranoVel.IspProgram;
-using PelreLin.DranoVel.IspProgram.Function.Programming;
 using PelreLin.DranoVel.Localization.Resources;
-using PelreLin.DranoVel.Logs;
-using PelreLin.DranoVel.Plc.Common.Utility;
-using PelreLin.DranoVel.Plc.DataTrace;
-using PelreLin.DranoVel.Plc.Diagram;
 using PelreLin.DranoVel.Plc.Function.EtherCAT;
-using PelreLin.DranoVel.Plc.Function.EtherNetIP;
 using PelreLin.DranoVel.Plc.Function.HWConfig;
-using PelreLin.DranoVel.Plc.Function.OPCUA;
-using PelreLin.DranoVel.Plc.Service;
-using PelreLin.DranoVel.Plc.Storage;
-using PelreLin.DranoVel.Plc.Utility;
 using PelreLin.DranoVel.PLC;
 using PelreLin.DranoVel.Product.Device.Options;
-using PelreLin.DranoVel.Product.Device.Project;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Programming.Compilation.Function.Resource;
-using PelreLin.DranoVel.Programming.Compilation.Service;
-using PelreLin.DranoVel.Programming.Diagram.Function;
 using PelreLin.DranoVel.Programming.Function;
-using PelreLin.DranoVel.Variable.Function.Addressing.Enum;
-using PelreLin.DranoVel.Variable.Service.Addressing;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.Plc.Function.Model;
-using PelreLin.DranoVel.Plc.Monitor.Function;
 using PelreLin.DranoVel.Plc.Function.Parameter;
 using PelreLin.DranoVel.Plc.Function;
-using PelreLin.DranoVel.Plc.Function.SDDC;
-using PelreLin.DranoVel.Product.Function.DeviceCommonUtility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PelreLin.DranoVel.Plc.Monitor.Model;
-using PelreLin.DranoVel.PLC.DVP_Series.EP;
-using PelreLin.DranoVel.Plc.ECATDiagram;
-using PelreLin.DranoVel.Plc.Serialization;
 using System.Text;
-using PelreLin.DranoVel.Plc.ViewContainer;
-using PelreLin.DranoVel.Plc.Function.FFT;
-using PelreLin.DranoVel.Plc.Function.FFTPara;
-using PelreLin.DranoVel.UIFramework.PropertyWidget.Model;
-using PelreLin.DranoVel.UIFramework.Widget;
 using PelreLin.DranoVel.Motion.Universal;
-using PelreLin.DranoVel.Motion.Universal.Parameters;
-using PelreLin.DranoVel.UIFramework.Widget.Model;
-using PelreLin.DranoVel.UIFramework.Widget.View;
-using PelreLin.DranoVel.Plc.StateMonitor;
-using SolsaVel.Common.Utility.CollectInfo;
-using PelreLin.DranoVel.Plc.Function.CanOpenConfig;
 using PelreLin.DranoVel.IO;
 
 namespace PelreLin.DranoVel.Plc.Devices.AS
@@ -536,7 +499,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 
                 if (getResult is not null && getResult.Item1 is true)
                 {
-                    downloadItemDataExTable = new DownloadItem(DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable") , "" ,
+                    downloadItemDataExTable = new DownloadItem(PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable") , "" ,
                         false, ""){
                         ParentNode = _configurationDownloadItem,
                         RetainDisabled = true,
@@ -555,7 +518,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 }
                 else if (getResult is not null && getResult.Item1 is false)
                 {
-                    downloadItemDataExTable = new DownloadItem(DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"), "" , 
+                    downloadItemDataExTable = new DownloadItem(PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"), "" , 
                         false, ""){
                         ParentNode = _configurationDownloadItem,
                         RetainDisabled = true,
@@ -567,7 +530,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 }
                 else if (getResult is null)
                 {
-                    DranoVel.IO.LogService.Warn($"[{device.Name}] - InitialDownloadItem(): SyncDataExTableInfo() result is null, the Network Topology may not be activated.");
+                    PelreLin.DranoVel.IO.LogService.Warn($"[{device.Name}] - InitialDownloadItem(): SyncDataExTableInfo() result is null, the Network Topology may not be activated.");
                 }
 
                 #endregion

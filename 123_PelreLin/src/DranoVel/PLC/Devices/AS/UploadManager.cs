@@ -1,25 +1,15 @@
-using PelreLin.DranoVel.Auxiliary.Serializable;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.Communication.Setup;
-using PelreLin.DranoVel.Communication.Base.GeneralModule;
-using PelreLin.DranoVel.Core.Message;
 using PelreLin.DranoVel.Localization.Resources;
 using PelreLin.DranoVel.Motion.Universal;
-using PelreLin.DranoVel.Motion.Universal.Configuration.AxisSetting.Axis;
-using PelreLin.DranoVel.Motion.Universal.Configuration.AxisSetting.MotionPLCModule;
-using PelreLin.DranoVel.Motion.Universal.Configuration.Guidance.Model;
 using PelreLin.DranoVel.PLC;
-using PelreLin.DranoVel.Plc.Devices.AS.ViewModel;
-using PelreLin.DranoVel.PLC.Plccomm;
-using PelreLin.DranoVel.PLC.Projecttree;
 using PelreLin.DranoVel.PositionPlanTable.Function;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Device.Options;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Communication;
-using PelreLin.DranoVel.Product.Project;
 using PelreLin.DranoVel.Programming.Address.View.Function;
 using PelreLin.DranoVel.Programming.Compilation;
 using PelreLin.DranoVel.Programming.Compilation.IspSystem;
@@ -34,11 +24,8 @@ using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Utility.Function;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.Plc.Function.HWConfig;
-using PelreLin.DranoVel.Plc.Function.Information;
 using PelreLin.DranoVel.Plc.Function.Parameter;
-using PelreLin.DranoVel.Plc.Function.Parameter.ParametersUnit;
 using PelreLin.DranoVel.Plc.Function.Security;
-using PelreLin.DranoVel.Plc.PouFolderViewModel;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Security.Zip;
 using PelreLin.DranoVel.Security.Models;
@@ -46,7 +33,6 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Plc.Function.EtherCAT;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-using PelreLin.DranoVel.Motion.Universal.Configuration.MotionControl.MotionControlSetting;
 
 using System;
 using System.Collections.Generic;
@@ -60,15 +46,14 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using Monitor = PelreLin.DranoVel.Programming.Monitor;
-using PelreLin.DranoVel.Programming.Compilation.Compression;
 using PelreLin.DranoVel.Programming.Library;
-using PelreLin.DranoVel.Programming.Project.BaseInfo;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
+using PelreLin.DranoVel.PLC;
 
 namespace PelreLin.DranoVel.Plc.Devices.AS
 {
-    using CheckStatus = Product.Function.CheckStatus;
-    using UploadStatus = Product.Function.UploadStatus;
+    using CheckStatus = PelreLin.DranoVel.Product.Function.CheckStatus;
+    using UploadStatus = PelreLin.DranoVel.Product.Function.UploadStatus;
     using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressStatus;
     using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 

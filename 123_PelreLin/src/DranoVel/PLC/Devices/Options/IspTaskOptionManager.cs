@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Programming.Common.Utilities;
 using PelreLin.DranoVel.Programming.Project.UI.Option;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using System.Collections.ObjectModel;

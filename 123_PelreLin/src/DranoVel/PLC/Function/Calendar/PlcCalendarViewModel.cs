@@ -8,6 +8,7 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Setup;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.Plc.Function.Calendar;
 
 namespace PelreLin.DranoVel.Plc.Function.Calendar
 {

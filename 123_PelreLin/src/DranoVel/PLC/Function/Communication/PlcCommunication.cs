@@ -15,7 +15,6 @@ using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Controls;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
@@ -415,7 +414,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                 {
                     // Here the result is whether the manager application launched. No connection
                     // attempt is made in this path.
-                    return AppHandler.Instance().RunApplication(DranoVel.AppInfo.APPTag.COMMGR);
+                    return AppHandler.Instance().RunApplication(PelreLin.DIAStudio.AppInfo.APPTag.COMMGR);
                 }
                 return false;
             }
@@ -498,7 +497,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                     if (DIMessageBox.Show(UIFrameworkManager.LanguageManager.GetString("COM_MSG_COMMGR_NO_DRIVER"),
                         UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), "", MessageBoxButton.YesNo, MessageBoxImage.Warning, ButtonType.Yes) == MessageBoxResult.Yes)
                     {
-                        AppHandler.Instance().RunApplication(DranoVel.AppInfo.APPTag.COMMGR);
+                        AppHandler.Instance().RunApplication(PelreLin.DIAStudio.AppInfo.APPTag.COMMGR);
                         return;
                     }
                     else
@@ -517,7 +516,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                     if (DIMessageBox.Show(UIFrameworkManager.LanguageManager.GetString("COM_E_COMMGR_NOT_START_SHOULD_OPEN_COMMGR"),
                         UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), "", MessageBoxButton.YesNo, MessageBoxImage.Warning, ButtonType.Yes) == MessageBoxResult.Yes)
                     {
-                        AppHandler.Instance().RunApplication(DranoVel.AppInfo.APPTag.COMMGR);
+                        AppHandler.Instance().RunApplication(PelreLin.DIAStudio.AppInfo.APPTag.COMMGR);
                         return;
                     }
                     else

@@ -1,8 +1,5 @@
-using PelreLin.DranoVel.CSharp;
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.Product.Function.Communication;
-using PelreLin.DranoVel.UIFramework.ControlView;
-using PelreLin.DranoVel.UIFramework.DevExpress;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Mvvm;

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Common.Utility.DebugTools;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.Communication.CommProcessUtility.Structure;
@@ -11,7 +10,6 @@ using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.UIFramework.ViewModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -84,6 +82,8 @@ namespace PelreLin.DranoVel.Plc.Function.DownloadBackupFile
         public PlcDownloadBackupFile(IPlcResource resource) : base(resource)
         {
             DeviceReource = resource;
+            // Registered and looked up under NODE_NAME (PlcDeviceBase.DownloadBackupParameter).
+            this.Name = NODE_NAME;
             if (DeviceReource != null && DeviceReource.Communication != null && DeviceReource.Communication.ProcessManager != null)
             {
                 // These handlers are removed in Dispose. Until then, the process manager's events

@@ -8,6 +8,7 @@ using System.Windows;
 using PelreLin.DranoVel.Common.Utility.Extension;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Plc.Function.EtherCAT;
 
 namespace PelreLin.DranoVel.Plc.Function.EtherCAT
 {
@@ -836,7 +837,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
         /// <param name="resource">The resource.</param>
         /// <param name="commProcessManager">The comm process manager.</param>
         /// <param name="monitorAdaptor">The monitor adaptor.</param>
-        public PlcEtherCAT(EtherCATComponentAdapter.EtherCATMasterModuleType masterModuleType, Action setAsFECATByHw, Action saveIoMapping, Action loadIoMapping, PelreLin.DranoVel.Plc.Product.PlcResource resource, Communication.CommProcessMgr.CommProcessManager commProcessManager, MonitorAdaptor.MonitorAdaptor monitorAdaptor)
+        public PlcEtherCAT(EtherCATComponentAdapter.EtherCATMasterModuleType masterModuleType, Action setAsFECATByHw, Action saveIoMapping, Action loadIoMapping, PelreLin.DranoVel.Plc.Product.PlcResource resource, PelreLin.DranoVel.Communication.CommProcessMgr.CommProcessManager commProcessManager, MonitorAdaptor.MonitorAdaptor monitorAdaptor)
             : base(resource)
         {
             // The manager is not created here. Initial must succeed before NetworkId, Save, Load
@@ -866,7 +867,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
                 // The database is initialized before the manager is constructed.
                 EtherCATComponentAdapter.Database.DatabaseEnvironmentManager.InitializeDatabase();
                 // PlcOpenEtherCATView holds this instance only weakly.
-                this._etherCATManager = new PelreLin.DranoVel.Diagram.ECAT.NetworkView.Adapter.EtherCATManager(new PlcEtherCATComponentResource(this._masterModuleType, this.resource, new PlcOpenEtherCATView(this)));
+                this._etherCATManager = new PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.EtherCATManager(new PlcEtherCATComponentResource(this._masterModuleType, this.resource, new PlcOpenEtherCATView(this)));
                 this._etherCATManager.EventManager.ArAddressesChanged += EventManager_ArAddressesChanged;
                 this._etherCATManager.EventManager.DevicesAddressingChanged += EventManager_DevicesAddressingChanged;
                 this._deviceInfoManager = new EtherCATComponentAdapter.DeviceInfoManager(this._etherCATManager);

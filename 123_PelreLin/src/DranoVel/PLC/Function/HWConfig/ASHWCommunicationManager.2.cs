@@ -1,3 +1,4 @@
+using static PelreLin.DranoVel.Configuration.CommonModel.Hardware.HWinfo;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -7,9 +8,6 @@ using PelreLin.DranoVel.Auxiliary;
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using PelreLin.DranoVel.Configuration.CommonModel.Hardware.HWinfo;
-using PelreLin.DranoVel.Configuration.CommonModel.Hardware.IO;
-using PelreLin.DranoVel.Configuration.ModuleSetting.Model.Setting;
 using PelreLin.DranoVel.ErrorCodeDefinition;
 using PelreLin.DranoVel.Plc.Devices;
 using PelreLin.DranoVel.Product.Device;
@@ -20,6 +18,7 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.Utility;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
 
 namespace PelreLin.DranoVel.Plc.Function.HWConfig
 {

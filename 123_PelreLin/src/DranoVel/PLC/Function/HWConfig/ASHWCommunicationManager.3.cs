@@ -8,9 +8,6 @@ using System.Xml.Linq;
 
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using PelreLin.DranoVel.Communication.MonitorAdaptor.Interface;
-using PelreLin.DranoVel.Plc.UI.Control.HWConfigSetting;
-using PelreLin.DranoVel.UIFramework.ValidationControl;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Product.DescriptionFile;
@@ -21,105 +18,31 @@ using PelreLin.DranoVel.LCWizard.Interface;
 using System.Windows.Controls;
 using PelreLin.DranoVel.Plc;
 using PelreLin.DranoVel.Plc.Function.Parameter;
-using PelreLin.DranoVel.ProjectMgr.Interface;
-using PelreLin.DranoVel.UIFramework.Interface;
-using PelreLin.DranoVel.Configuration.CommonModel.Communication;
-using PelreLin.DranoVel.Plc.Function.ConfigFromFile;
-using PelreLin.UITranslator;
-using PelreLin.DranoVel.UIFramework.UI;
 using PelreLin.DranoVel.Common.Utility;
-using PelreLin.DranoVel.ProjectMgr;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Plc.Devices;
-using PelreLin.DranoVel.Communication.CommProcessAS.MessageCommand;
-using PelreLin.DranoVel.Configuration.CommonModel.CANopen;
-using PelreLin.DranoVel.GnuProgramming.Interface;
-using PelreLin.DranoVel.Programming.Interface;
-using PelreLin.DranoVel.Communication.CommProcessMgr.CANopen;
 using PelreLin.DranoVel.Tag.Helper;
-using PelreLin.DranoVel.Plc.Function.PositionPlanTable.Model;
-using PelreLin.DranoVel.Plc.Function.PositionPlanTable.Interface;
-using PelreLin.DranoVel.Configuration.CommonModel.Axis;
-using PelreLin.DranoVel.Problem.Communication.Commproc;
-using PelreLin.DranoVel.Problem.Communication.Fetcher;
-using PelreLin.DranoVel.Tag.Interface;
-using PelreLin.DranoVel.Problem;
-using PelreLin.UITranslator.Helper;
-using PelreLin.DranoVel.Globalization.Interface;
-using PelreLin.DranoVel.Globalization.UI;
-using PelreLin.DranoVel.Interface.ISP;
 using Microsoft.Win32;
-using PelreLin.DranoVel.Interface.PLCStartUpParameter;
-using PelreLin.DranoVel.Plc.StartUp;
-using PelreLin.DranoVel.Plc.StartUp.Model;
 
-using PelreLin.DranoVel.Plc.Function.CodeSyslog;
-using PelreLin.DranoVel.Interface.MsgReceiverWarnSeton;
 using PelreLin.DranoVel.Communication;
-using PelreLin.DranoVel.Communication.ScopeProtocol.AS;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
-using PelreLin.DranoVel.Plc.SubPro;
 using PelreLin.DranoVel.Programming;
-using PelreLin.DranoVel.Communication.ScopeProtocol.Common;
-using PelreLin.DranoVel.Plc.Function.HWConfig.CNetNodeSetting;
-using PelreLin.DranoVel.Plc.Function.DTBrowserServer.DTServer;
-using PelreLin.DranoVel.Plc.Function.HWConfig.CANopen;
 
-using PelreLin.DranoVel.Plc.Function.Parameter.CANmaster;
-using PelreLin.DranoVel.Plc.Function.Parameter.CANslave;
-using PelreLin.DranoVel.Plc.Function.Parameter.CoE;
-using PelreLin.DranoVel.Plc.Function.Parameter.Mailbox;
-using PelreLin.DranoVel.Plc.Function.Parameter.ModbusMap;
-using PelreLin.DranoVel.Plc.Function.Parameter.TCPDevice;
-using PelreLin.DranoVel.Plc.Function.Preference.BUSkeeper;
-using PelreLin.DranoVel.Plc.Function.Preference.GPIOMapping;
-using PelreLin.DranoVel.Plc.Function.Preference.RTC;
-using PelreLin.DranoVel.Plc.Function.Preference.Serial;
-using PelreLin.DranoVel.Plc.Function.Preference.Socket;
-using PelreLin.DranoVel.Plc.Function.Preference.TAG;
-using PelreLin.DranoVel.Plc.Function.Preference.NetworkTopology;
-using PelreLin.DranoVel.Plc.Function.Preference.NetworkTopology.Model;
 
-using PelreLin.DranoVel.Configuration.ModuleSetting.View.ViewPart;
 
-using PelreLin.DranoVel.Plc.Function.HWConfig.Sysmac;
 
-using PelreLin.DranoVel.Plc.HelperConvPhysicalModule;
 
 using PelreLin.DranoVel.Tag;
 using System.Xml.Serialization;
-using PelreLin.DranoVel.PositionPlanTable.Interface;
 
 using DevExpress.Xpf.Diagram;
 
-using PelreLin.DranoVel.Configuration.CommonModel.CoE;
-using ProjectMsgReceiver = PelreLin.DranoVel.ProjectMsgReceiver;
-using PelreLin.DranoVel.Interface.CommFetcher;
-using PelreLin.DranoVel.Communication.CommProcessAS;
-using PelreLin.DranoVel.ProjectFile.Latest.PTPType;
-using PelreLin.DranoVel.Programming.Expression.DataType;
 using DevExpress.Xpf.Grid;
-using PelreLin.DranoVel.PositionPlanTable.Guarder.DistribHybrid;
 using PelreLin.DranoVel.PositionPlanTable;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
-using PelreLin.DranoVel.Communication.CommProcessMgr.CoE.CoE_01_CommandFrame_ReadError;
-using PelreLin.DranoVel.UIFramework.DevExpress.UI;
-using PelreLin.DranoVel.Communication.CommProcessMgr.EthernateDevice.TCPMaster;
-using PelreLin.DranoVel.Configuration.CommonModel.TCPDevice;
-using static PelreLin.DranoVel.Communication.CommProcessMgr.TCPDeviceMsgHelper;
 using PelreLin.DranoVel.Network.EtherCAT;
-using PelreLin.DranoVel.EtherCATComponentAdapter.Commands;
-using PelreLin.DranoVel.Product.DDF.XmlModel.v2_3;
 using PelreLin.DranoVel.Security.UI;
-using DevExpress.Diagram.Core.FileCommands;
-using PelreLin.DranoVel.Common.Utility.Util;
-using PelreLin.DranoVel.Plc.Function.HWConfig.ToolBarBtnConstrainImp;
-using PelreLin.DranoVel.UIFramework.Manager;
-using PelreLin.DranoVel.VariableTable.UI;
-using PelreLin.DranoVel.UIFramework.Constant;
-using PelreLin.DranoVel.UIFramework.Markers;
-using PelreLin.DranoVel.UIFramework.BO;
-using PelreLin.DranoVel.Configuration.ModuleSetting.ViewModel.RouterModel;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
 
 namespace PelreLin.DranoVel.Plc.Function.HWConfig
 {

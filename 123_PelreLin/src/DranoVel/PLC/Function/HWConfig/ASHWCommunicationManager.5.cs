@@ -4,39 +4,26 @@ using System.Linq;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using PelreLin.DranoVel.Configuration.CommonModel.Hardware.Model.API;
-using PelreLin.DranoVel.Configuration.ModuleSetting.Model.Model;
 using PelreLin.DranoVel.Plc.Devices;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using System.Windows;
 using PelreLin.DranoVel.Communication.Commgr;
-using PelreLin.DranoVel.Plc.Function.Tag;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.VariableTable.Model;
 using DevExpress.Xpf.Diagram;
 using System.Timers;
 using System.Windows.Threading;
 
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Plc.Views;
-using PelreLin.DranoVel.UIFramework.DiagnosisViewer;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
-using PelreLin.DranoVel.DevExpressExtension.Diagrams.Controller;
-using AutoCheckItemPackage;
 using PelreLin.DranoVel.Programming.Checker;
 using PelreLin.DranoVel.SignalIO;
 using PelreLin.DranoVel.UIFramework.Commands;
 using System.Collections.Concurrent;
 
-using IONameMapping.Model;
 
-using PelreLin.DranoVel.Configuration.ModuleSetting.Model.Trnasaction;
-using PelreLin.DranoVel.Plc.Function.Modify;
 using System.Windows.Controls;
 using PelreLin.DranoVel.PositionPlanTable;
-using PelreLin.DranoVel.ScopeProtocol;
-using PelreLin.DranoVel.Plc.Function.Monitor;
 using System.Threading;
 using PelreLin.DranoVel.DevExpressExtension;
 using PelreLin.DranoVel.Configuration.CommonModel;
@@ -44,17 +31,13 @@ using PelreLin.DranoVel.IspProgramming;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using PelreLin.DranoVel.Common.Utility;
-using static PelreLin.DranoVel.Communication.CommProcessMgr.RTUGroup;
 using PelreLin.DranoVel.Plc.Function.HWConfig;
 using PelreLin.DranoVel.Plc.Function.Parameter;
 using System.Text;
-using PelreLin.DranoVel.Configuration.ModuleSetting.View;
-using PelreLin.DranoVel.UIFramework.ExportExcel;
 using System.Windows.Input;
-using PelreLin.DranoVel.Communication.CommProcessAS.EtherCAT.EtherCAT.Model;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Plc.Function.Utils;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
 
 namespace PelreLin.DranoVel.Plc.Function.HWConfig
 {

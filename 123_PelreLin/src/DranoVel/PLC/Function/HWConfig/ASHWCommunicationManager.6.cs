@@ -1,10 +1,7 @@
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Localization.Resources;
 using PelreLin.DranoVel.Plc.Devices;
-using PelreLin.DranoVel.Plc.Function.HWConfig.CommProcess;
 using PelreLin.DranoVel.Plc.Function.Parameter;
-using PelreLin.DranoVel.Plc.Localization.Resources;
-using PelreLin.DranoVel.Plc.Projects;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using System;
 using System.Collections.Generic;
@@ -14,20 +11,11 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using Timer = System.Timers.Timer;
-using PelreLin.DranoVel.Plc.Utility;
 using System.Diagnostics.Eventing.Reader;
-using PelreLin.DranoVel.Plc.Peripherals;
 using PelreLin.DranoVel.Product;
-using PelreLin.DranoVel.Security.StationGateway;
-using TryParseStringUtility = PelreLin.DranoVel.Plc.Utility.TryParseStringUtility;
-using EnumUtility = PelreLin.DranoVel.Plc.Utility.RegisterTableUtility;
-using PelreLin.DranoVel.Plc.Function.CommonValidate;
 using System.Text;
-using PelreLin.DranoVel.Communication.Commgr.CommunicationMgr.RTUProcessor;
-using PelreLin.DranoVel.Plc.Motion;
-using PelreLin.DranoVel.Config.Gpio.Parameter;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.Plc.Peripherals.Error;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
 
 namespace PelreLin.DranoVel.Plc.Function.HWConfig
 {

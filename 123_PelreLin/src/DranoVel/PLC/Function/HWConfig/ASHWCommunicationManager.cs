@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using PelreLin.DranoVel.CommonComponentAdapter.DeviceViewModel;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
-using PelreLin.DranoVel.DevicesView;
 using PelreLin.DranoVel.Localization.Resources;
-using PelreLin.DranoVel.LCManager.ViewModel;
 using PelreLin.DranoVel.LCWizard;
 using PelreLin.DranoVel.LCWizard.Interface;
-using PelreLin.DranoVel.LCWizard.ViewModel.Setting;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
@@ -23,7 +19,7 @@ using PelreLin.DranoVel.Plc.Function.Parameter;
 using PelreLin.DranoVel.Plc.Product;
 using System.Collections.ObjectModel;
 using System.Threading;
-using PelreLin.DranoVel.Configuration.DeviceInstance;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
 
 namespace PelreLin.DranoVel.Plc.Function.HWConfig
 {

@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using PelreLin.DranoVel.Configuration.CommonModel.UI;
 using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Localization.Resources;
@@ -19,6 +18,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
 
 namespace PelreLin.DranoVel.Plc.Function.HWConfig
 {

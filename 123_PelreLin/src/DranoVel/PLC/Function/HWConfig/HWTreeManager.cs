@@ -7,9 +7,7 @@ using System.Collections.Generic;
 
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Modules.Dialog;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
-using PelreLin.DranoVel.UIFramework.Modules.Logger;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 
@@ -17,20 +15,14 @@ using TreeNode = PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
 
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Product.DDF.Parser;
-using PelreLin.DranoVel.Plc.Product.Model;
 using PelreLin.DranoVel.Product.Modules;
-using PelreLin.DranoVel.Configuration.Language;
-using PelreLin.DranoVel.Configuration.CommModel;
 using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
 using PelreLin.DranoVel.Hardware.Configuration;
-using PelreLin.DranoVel.Product.Structure;
 
 
 using System.Windows.Controls;
 using PelreLin.DranoVel.Programming.Project;
 using System.Windows;
-using PelreLin.DranoVel.Plc.Instruction.LadderConvert;
-using static PelreLin.DranoVel.Plc.Function.FunctionManager;
 
 namespace PelreLin.DranoVel.Plc.Function.HWConfig
 {

@@ -3,7 +3,6 @@ using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.EtherCATComponentAdapter;
 using PelreLin.DranoVel.Plc.Function.EtherCAT;
 using SolsaVel.Common.Utility;
-using PelreLin.DranoVel.Plc.Function.IOMapping.View;
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
@@ -21,6 +20,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
 using PelreLin.DranoVel.Network.EtherCAT;
+using PelreLin.DranoVel.Plc.Function.IOMapping;
 using Application = System.Windows.Application;
 
 namespace PelreLin.DranoVel.Plc.Function.IOMapping {

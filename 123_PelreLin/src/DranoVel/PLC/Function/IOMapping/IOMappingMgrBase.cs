@@ -1,9 +1,5 @@
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
-using PelreLin.DranoVel.Plc.Function.CANopen;
-using PelreLin.DranoVel.Plc.Function.DeviceNet;
-using PelreLin.DranoVel.Plc.Function.EIP;
 using PelreLin.DranoVel.Plc.Function.EtherCAT;
-using PelreLin.DranoVel.Plc.Function.Modbus;
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
@@ -27,6 +23,7 @@ using PelreLin.DranoVel.Programming.UI.Utility;
 using Caliburn.Micro;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.UIFramework.Modules.Option.Interface;
+using PelreLin.DranoVel.Quamevik.Function.IOMapping;
 
 namespace PelreLin.DranoVel.Plc.Function.IOMapping
 {

@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable;
 using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.Certification;
 using System.Collections.Generic;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable;
 
 namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings
 {

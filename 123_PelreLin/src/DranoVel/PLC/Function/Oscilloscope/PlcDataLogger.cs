@@ -1,16 +1,14 @@
+using static PelreLin.DranoVel.Communication.ScopeProtocol.LoggerProtocolHandler;
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
 using PelreLin.DranoVel.Communication.ScopeProtocol.Logger;
-using PelreLin.DranoVel.Communication.ScopeProtocol.LoggerProtocolHandler;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.PLC.Devices;
-using PelreLin.DranoVel.PositionPlanTable.Command;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function.Oscilloscope;
-using PelreLin.DranoVel.Product.Function.Sorting;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Monitor.GUI;
 using PelreLin.DranoVel.Programming.Monitor.Model;
@@ -684,7 +682,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 // than appended.
                                 if (curTime <= lastTime)
                                 {
-                                    DranoVel.IO.LogService.Warn($"PLC Data Logger => OnFinishLoggerAutoModeUploadAct, curTime:{curTime.TotalMilliseconds}, lastTime:{lastTime.TotalMilliseconds}");
+                                    PelreLin.DranoVel.IO.LogService.Warn($"PLC Data Logger => OnFinishLoggerAutoModeUploadAct, curTime:{curTime.TotalMilliseconds}, lastTime:{lastTime.TotalMilliseconds}");
                                     continue;
                                 }
                                 RegisterDataTypes regDataType = deviceBuffer[index].Type;
@@ -745,7 +743,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 }
                 catch (Exception ex)
                 {
-                    DranoVel.IO.LogService.Warn("PLC Data Logger => OnFinishLoggerAutoModeUploadAct", ex);
+                    PelreLin.DranoVel.IO.LogService.Warn("PLC Data Logger => OnFinishLoggerAutoModeUploadAct", ex);
                 }
             }
         }
@@ -2236,7 +2234,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         mainWorkSheetType = MainWorkSheetType.Pou;
                     }
 
-                    VariableItem mVariableItem = new VariableItem(devInfo[0], dataType, DranoVel.Tag.VarScope.Local, true, mainWorkSheetType);
+                    VariableItem mVariableItem = new VariableItem(devInfo[0], dataType, PelreLin.DranoVel.Tag.VarScope.Local, true, mainWorkSheetType);
                     if (devInfo[0] == "")
                     {
                         mVariableItem.SourcePath = "";
@@ -2458,7 +2456,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             if (isInitialized)
             {
                 DeviceEventArgs eventArgs = new DeviceEventArgs();
-                eventArgs.SourceId = DranoVel.Product.Function.SourceId.ModifyProject;
+                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.ModifyProject;
                 Event_DataChange?.Invoke(eventArgs);
             }
         }
@@ -3034,7 +3032,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             if (sender is PlcLoggerData && isInitialized)
             {
                 DeviceEventArgs eventArgs = new DeviceEventArgs();
-                eventArgs.SourceId = DranoVel.Product.Function.SourceId.ModifyProject;
+                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.ModifyProject;
                 Event_DataChange?.Invoke(eventArgs);
             }
         }
@@ -3044,7 +3042,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             if (isInitialized)
             {
                 DeviceEventArgs eventArgs = new DeviceEventArgs();
-                eventArgs.SourceId = DranoVel.Product.Function.SourceId.ModifyProject;
+                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.ModifyProject;
                 Event_DataChange?.Invoke(eventArgs);
             }
         }
@@ -3054,7 +3052,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             if (isInitialized)
             {
                 DeviceEventArgs eventArgs = new DeviceEventArgs();
-                eventArgs.SourceId = DranoVel.Product.Function.SourceId.ModifyProject;
+                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.ModifyProject;
                 Event_DataChange?.Invoke(eventArgs);
             }
         }
@@ -3092,7 +3090,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 if (isInitialized)
                 {
                     DeviceEventArgs eventArgs = new DeviceEventArgs();
-                    eventArgs.SourceId = DranoVel.Product.Function.SourceId.ModifyProject;
+                    eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.ModifyProject;
                     Event_DataChange?.Invoke(eventArgs);
                 }
             }
@@ -3106,7 +3104,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             if (isInitialized)
             {
                 DeviceEventArgs eventArgs = new DeviceEventArgs();
-                eventArgs.SourceId = DranoVel.Product.Function.SourceId.ModifyProject;
+                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.ModifyProject;
                 Event_DataChange?.Invoke(eventArgs);
             }
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
@@ -3154,7 +3152,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             }
         }
 
-        private void OnUnpredictedFailOccurred(DranoVel.Product.Function.Communication.IDeviceCommunication communication)
+        private void OnUnpredictedFailOccurred(PelreLin.DranoVel.Product.Function.Communication.IDeviceCommunication communication)
         {
             isOnline = false;
             this.Reset(false);

@@ -5,18 +5,13 @@ using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Linq;
-using SolsaVel.Common.Utility.Extensions;
 using PelreLin.DranoVel.Product.Modules.Layouts;
 using PelreLin.DranoVel.ProjectFile;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.SignalIO;
 using PelreLin.DranoVel.SignalIO.Sequence;
-using PelreLin.DranoVel.SignalIO.Serializer;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.UIFramework.Mvvm.ViewModel;
-using EntityEnum = PelreLin.DranoVel.ProjectFile.Latest.EntityEnum;
-using TreeNodeMappingInfo = SolsaVel.Common.Utility.Extensions.TreeNodeMappingInfo;
 
 namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 {

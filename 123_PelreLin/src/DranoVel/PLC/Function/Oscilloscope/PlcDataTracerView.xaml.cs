@@ -13,9 +13,7 @@ using PelreLin.DranoVel.DevExpressExtension.Grid;
 using PelreLin.DranoVel.Product.Function.Oscilloscope;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Tag.Enum;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Modules.Helper;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using DevExpress.Xpf.Core;
@@ -25,7 +23,6 @@ using Microsoft.Win32;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Windows.Input;
-using PelreLin.DranoVel.Product.ExceptionHandler.UI;
 using System.Linq;
 using System.IO;
 

@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using PelreLin.DranoVel.Product.Function.Oscilloscope;
 using System.Timers;
 using System.Windows.Media;
-using PelreLin.DranoVel.WorkspaceCore;
 using PelreLin.DranoVel.SignalIO.Sequence;
 using System.Windows.Threading;
 using System.Windows.Forms;

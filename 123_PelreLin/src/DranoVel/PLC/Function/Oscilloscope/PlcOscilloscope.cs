@@ -7,12 +7,9 @@ using PelreLin.DranoVel.Communication.ScopeProtocol;
 using PelreLin.DranoVel.SignalIO.Sequence;
 using System.Windows;
 using System.Windows.Threading;
-using PelreLin.DranoVel.WorkspaceCore;
-using PelreLin.DranoVel.Product.Function.Oscilloscope.Trigger;
 using PelreLin.DranoVel.Tag.Type;
 using System.Text.RegularExpressions;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Peripheral.WPFControls.Tips;
 using PelreLin.DranoVel.PLC.Product;
 using PelreLin.DranoVel.Plc.Product;
 

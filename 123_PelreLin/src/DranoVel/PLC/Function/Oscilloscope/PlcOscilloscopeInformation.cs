@@ -6,11 +6,9 @@ using PelreLin.DranoVel.PLC.Product;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Oscilloscope;
-using PelreLin.DranoVel.Product.Function.PeriodicalAccess;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Product.DDF.Data;
 using PelreLin.DranoVel.Plc.Product;
 
 namespace PelreLin.DranoVel.Plc.Function.Oscilloscope

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.UIControls.Mscorlib;
 
 using DevExpress.XtraEditors;
 using DevExpress.Xpf.Editors;

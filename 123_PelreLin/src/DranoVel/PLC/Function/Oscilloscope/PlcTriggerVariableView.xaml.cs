@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-using PelreLin.DranoVel.UIFramework.UIFrameworkManagerSpace;
 using DevExpress.Xpf.Grid;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,7 @@
-using PelreLin.DranoVel.Configuration.CommonModel.SourceType.Ether;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Product.DDF.Prod;
 using System;
 using System.Drawing;
+using PelreLin.DIAStudio;
 
 namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 
-using PelreLin.DranoVel.Common.Utility.ComponentBoot;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Programming.Monitor;

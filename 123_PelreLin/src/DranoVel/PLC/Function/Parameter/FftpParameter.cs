@@ -1,13 +1,12 @@
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.Communication;
-using PelreLin.DranoVel.DataUnitConverter;
-using PelreLin.DranoVel.IspProgramming.Common.DocumentObject;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.UIFramework;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using PelreLin.DranoVel.Plc.Function.Parameter;
 
 namespace PelreLin.DranoVel.Plc.Function.Parameter
 {

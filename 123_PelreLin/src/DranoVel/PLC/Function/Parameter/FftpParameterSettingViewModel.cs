@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.AsCommProcessMgr;
-using PelreLin.DranoVel.Communication.CommProcessAS.Process;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Localization.Resources;
 using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;

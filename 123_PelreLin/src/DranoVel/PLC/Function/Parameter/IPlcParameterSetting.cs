@@ -9,6 +9,8 @@ using PelreLin.DranoVel.Plc.Function.Parameter.Utility;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Plc.Function.HWConfig;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
+using PelreLin.DranoVel.Plc.Function.Parameter.Utility;
 
 namespace PelreLin.DranoVel.Plc.Function.Parameter
 {

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Product.DescriptionFile;
-using PelreLin.DranoVel.Product.DescriptionFile.ComIO20;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
-using PelreLin.DranoVel.UIFramework.Manager;
 using PelreLin.DranoVel.Product.DDF.Parser;
-using PelreLin.DranoVel.Product.PlcNodeParameter;
-using PelreLin.DranoVel.Product.PlcNodeParameter.Model;
 
 namespace PelreLin.DranoVel.Plc.Function.Parameter
 {

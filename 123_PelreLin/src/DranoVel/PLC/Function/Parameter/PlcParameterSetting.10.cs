@@ -1,19 +1,13 @@
-using PelreLin.DranoVel.Addressing;
-using PelreLin.DranoVel.Addressing.Address;
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.CommonComponentAdapter;
 using PelreLin.DranoVel.Communication;
-using PelreLin.DranoVel.Communication.AdaptorLibrary;
 using PelreLin.DranoVel.Communication.AsCommProcessMgr;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.Data.Monitor;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
-using PelreLin.DranoVel.Communication.PlcCommunication;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
 using PelreLin.DranoVel.DevExpressExtension;
-using PelreLin.DranoVel.Motion.Models.Single_AX;
 using PelreLin.DranoVel.Plc.Devices;
 using PelreLin.DranoVel.Plc.Function.HWConfig;
 using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
@@ -21,13 +15,7 @@ using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Parameter;
-using PelreLin.DranoVel.Product.Function.Parameter.ViewModels;
 using PelreLin.DranoVel.Product.Interface;
-using PelreLin.DranoVel.Security.UI.Permission;
-using PelreLin.DranoVel.Tag.Function.VariableTable;
-using PelreLin.DranoVel.UIFramework.Controls;
-using Delta_Motion_Control.Com.Function.Param;
-using Delta_Motion_Control.Com.Function.Param.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -38,6 +26,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using PelreLin.DranoVel.Plc.Function.Parameter;
 
 
 namespace PelreLin.DranoVel.Plc.Function.Parameter

@@ -1,12 +1,10 @@
 using CsvHelper;
 using CsvHelper.Configuration;
-using PelreLin.DranoVel.Communication.As.Model;
 using PelreLin.DranoVel.Communication.AsCommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Localization.Resources;
-using PelreLin.DranoVel.Plc.Command.TransientParameter;
 using PelreLin.DranoVel.Plc.Devices;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;

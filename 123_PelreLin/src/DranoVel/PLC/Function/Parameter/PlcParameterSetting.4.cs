@@ -3,20 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
-using PelreLin.DranoVel.Com;
-using PelreLin.DranoVel.Communication.CommProcessAS;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
-using PelreLin.DranoVel.Core.OperationProcessor;
-using PelreLin.DranoVel.Core.OperationProcessor.OperationReturnCode;
-using PelreLin.DranoVel.CSVProvider;
-using PelreLin.DranoVel.DDF.Provider;
-using PelreLin.DranoVel.DDF.Provider.Software;
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Plc.Communication;
-using PelreLin.DranoVel.Plc.DDF;
 using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
-using PelreLin.DranoVel.Plc.Function.UserGroup;
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.DDF;
@@ -28,22 +18,18 @@ using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using Timer = System.Timers.Timer;
-using MenuItem = PelreLin.DranoVel.UIFramework.MenuItem;
 using System.Linq.Expressions;
 using System.Threading;
 using Control = System.Windows.Controls.Control;
 using Application = System.Windows.Application;
 using System.Text;
-using PelreLin.Studio.Plc.Function.Parameter;
 using System.Globalization;
-using SolsaVel.Common.Error;
 using System.Windows.Media.Media3D;
 using PelreLin.DranoVel.Auxiliary;
 using System.Security.Cryptography;
 
 namespace PelreLin.DranoVel.Plc.Function.Parameter
 {
-    using PelreLin.Studio.Plc.Function.Parameter;
 
     using System;
     using System.Collections.Generic;
@@ -52,10 +38,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
     using System.Timers;
 
     using PelreLin.DranoVel.Communication.CommProcessMgr;
-    using PelreLin.DranoVel.DDF.Provider;
     using PelreLin.DranoVel.IO;
-    using PelreLin.DranoVel.Plc.Communication;
-    using PelreLin.DranoVel.Plc.Function.Diagnosis;
     using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
     using PelreLin.DranoVel.Plc.Product;
     using PelreLin.DranoVel.Product.Function.Parameter;

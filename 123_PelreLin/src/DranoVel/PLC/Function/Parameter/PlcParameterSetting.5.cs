@@ -1,10 +1,9 @@
+using PelreLin.DranoVel.Plc.Function.Parameter;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
 namespace PelreLin.DranoVel.Plc.Function.Parameter
 {
-    using Communication.CommProcessMgr;
-    using Core;
     using PelreLin.DranoVel.IO;
     using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
-    using PelreLin.DranoVel.Plc.Function.SerializabeClass;
     using PelreLin.DranoVel.Product;
     using PelreLin.DranoVel.Product.DescriptionFile;
     using PelreLin.DranoVel.Product.Function;

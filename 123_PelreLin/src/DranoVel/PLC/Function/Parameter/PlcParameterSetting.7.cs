@@ -11,12 +11,10 @@ using PelreLin.DranoVel.Product.Function.Parameter;
 using System;
 using System.Windows;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Modules.IO;
 using System.Windows.Forms;
 using PelreLin.DranoVel.Security;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
-using PelreLin.DranoVel.Configuration.CommonModel.AreaCtrlData;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using DeviceFile = PelreLin.DranoVel.IO.File;
 

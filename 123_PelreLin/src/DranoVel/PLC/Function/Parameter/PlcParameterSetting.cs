@@ -1,12 +1,15 @@
+using Obledex.IO;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
 namespace PelreLin.DranoVel.Plc.Function.Parameter
 {
+    using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressStatus;
+    using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
     using PelreLin.DranoVel.Common.Utility;
     using PelreLin.DranoVel.Communication.CommProcessMgr;
     using PelreLin.DranoVel.IO;
     using PelreLin.DranoVel.Plc;
     using PelreLin.DranoVel.Plc.Function.HWConfig;
     using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
-    using PelreLin.DranoVel.Plc.Function.Parameter.PlcParameterHelper;
     using PelreLin.DranoVel.PLC;
     using PelreLin.DranoVel.ProjectFile.Latest;
     using PelreLin.DranoVel.Product.DescriptionFile;

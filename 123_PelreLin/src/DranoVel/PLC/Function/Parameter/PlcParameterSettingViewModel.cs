@@ -1,10 +1,7 @@
+using static PelreLin.DranoVel.Plc.Resources.Language;
 using PelreLin.DranoVel.Communication.AsCommProcessMgr;
-using PelreLin.DranoVel.Communication.CommProcessAS;
-using PelreLin.DranoVel.Communication.CommProcessAS.Process;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Plc.Devices;
-using PelreLin.DranoVel.Plc.Function.Parameter.ParameterInterface;
-using PelreLin.DranoVel.Plc.Resources.Language;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Product.Modules.Layouts;
 using PelreLin.DranoVel.UIFramework;

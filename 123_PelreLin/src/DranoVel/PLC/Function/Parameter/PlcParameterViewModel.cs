@@ -1,9 +1,6 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Localization.Resources;
-using PelreLin.DranoVel.Plc.Function.Parameter.ParameterView;
-using PelreLin.DranoVel.Plc.Function.Parameter.Model;
-using PelreLin.DranoVel.Plc.Modules.DVPMds69.View;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.ProjectFile.Latest;
@@ -11,10 +8,8 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
-using PelreLin.DranoVel.WindowsApi.Constants;
 using System;
 using System.Windows;
-using PelreLin.DranoVel.UIFramework.Modules.EquipmentList.ViewModel;
 
 namespace PelreLin.DranoVel.Plc.Function.Parameter
 {

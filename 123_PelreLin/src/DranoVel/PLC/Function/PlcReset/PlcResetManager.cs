@@ -5,7 +5,6 @@ using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
-using PelreLin.DranoVel.UIFramework.UIFrameworkManagerSpace;
 using System;
 using System.ComponentModel;
 using System.Windows;

@@ -159,7 +159,7 @@ namespace PelreLin.DranoVel.Plc.Function.PlcReset
         /// Result types not listed here, including Success, return an empty string, which blanks
         /// the status line.
         /// </summary>
-        private string CommunicationFail(Communication.Setup.VerifyCommgrResultType ConnStatus)
+        private string CommunicationFail(PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType ConnStatus)
         {
             string ErrorCode = string.Empty;
             switch (ConnStatus)
@@ -211,7 +211,7 @@ namespace PelreLin.DranoVel.Plc.Function.PlcReset
         /// </summary>
         /// <param name="responseMessage">The response message of communication of scope</param>
         /// <param name="status">status</param>
-        private void CommunicationProcessMgr_OnFinishProgramCleanEvent(string responseMessage, Communication.CommProcessMgr.ResultStatus status)
+        private void CommunicationProcessMgr_OnFinishProgramCleanEvent(string responseMessage, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus status)
         {
             // Only Success counts as a completed clear. Known controller response codes get
             // specific texts, and any other code shows the generic communication failure.
@@ -244,7 +244,7 @@ namespace PelreLin.DranoVel.Plc.Function.PlcReset
         /// </summary>
         /// <param name="responseMessage">The response message of communication of scope</param>
         /// <param name="status">status</param>
-        private void CommunicationProcessMgr_OnFinishPLCResetEvent(string responseMessage, Communication.CommProcessMgr.ResultStatus status)
+        private void CommunicationProcessMgr_OnFinishPLCResetEvent(string responseMessage, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus status)
         {
             // Unlike program clean, Abort is reported here the same way as Success.
             if (status == Communication.CommProcessMgr.ResultStatus.Success || status == Communication.CommProcessMgr.ResultStatus.Abort)

@@ -34,7 +34,7 @@ namespace PelreLin.DranoVel.Plc.Function.Security
         {
             Thread conntecThread = new Thread(() =>
             {
-                if (deviceResource.Communication.ProcessManager.VerifyCommgrCommunication() == DranoVel.Communication.Setup.VerifyCommgrResultType.Pass)
+                if (deviceResource.Communication.ProcessManager.VerifyCommgrCommunication() == PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType.Pass)
                 {
                     // The handler is added before the information request so the reply is not
                     // missed. connectStatus and later callbacks run off the thread that called

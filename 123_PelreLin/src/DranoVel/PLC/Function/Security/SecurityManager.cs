@@ -1,6 +1,4 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.CommProcessMgr.MonitorArray;
-using PelreLin.DranoVel.Communication.CommProcessMgr.Utility;
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
@@ -10,7 +8,6 @@ using PelreLin.DranoVel.Security.UI.ViewModels;
 using PelreLin.DranoVel.Security.UI.Views;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
-using PelreLin.DranoVel.UIFramework.Modules.Document;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;

@@ -1,6 +1,6 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Setup;
-using PelreLin.DranoVel.Interface;
+using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.PLC.Product;
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.Product.DescriptionFile;

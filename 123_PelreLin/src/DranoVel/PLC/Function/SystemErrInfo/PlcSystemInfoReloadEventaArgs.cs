@@ -1,4 +1,4 @@
-using PelreLin.DranoVel.Interface;
+using PelreLin.DIAStudio.Interface;
 using System;
 using System.Xml.Linq;
 

@@ -1,10 +1,7 @@
 namespace PelreLin.DranoVel.Plc.Modules.Menu
 {
     using PelreLin.DranoVel.Product.Function;
-    using PelreLin.DranoVel.Product.Modules.ProgrammingExplorer.Response;
     using PelreLin.DranoVel.Product.Modules.TreeNodes;
-    using PelreLin.DranoVel.Product.Modules.TreeNodes.Response;
-    using PelreLin.DranoVel.Programming.Modules.ProgrammingExplorer;
     using PelreLin.DranoVel.Programming.UI.Utility.Device;
     using PelreLin.DranoVel.UIFramework;
     using PelreLin.DranoVel.UIFramework.Commands;

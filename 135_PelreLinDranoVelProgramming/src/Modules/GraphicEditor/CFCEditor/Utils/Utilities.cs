@@ -1,7 +1,6 @@
 using System.Windows;
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Common.DatabaseUtil;
 
 namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.Utils
 {

@@ -6,24 +6,17 @@ using System.Windows;
 using System.Windows.Forms;
 using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas;
 using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas.AVGraphics;
-using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.Common;
 using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.Observer;
 using PelreLin.DranoVel.Programming.CFCEditor.Views;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
 using PelreLin.DranoVel.Programming.Project.GraphObject.FBD;
 using PelreLin.DranoVel.Programming.Utility.Language;
-using PelreLin.DranoVel.Programming.ViewModel.UI.TreeItem.DeviceNode;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.UI.Utility;
-using PelreLin.DranoVel.DeviceConstdef.DeviceConstdefArgument;
 using PelreLin.DranoVel.Programming.Utility.Xml;
-using PelreLin.DranoVel.Programming.Utility.Resource;
-using PelreLin.DranoVel.Programming.Utility.Dialog;
 using System.Xml.Linq;
-using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.Dialog;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.ToolTipServices;
 
 namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels
 {
@@ -227,10 +220,10 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
 
                 // Pasted items are placed at the mouse cursor, turned from screen into client and
                 // then canvas coordinates.
-                PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.Views.POINT ptCursorPoint;
+                POINT ptCursorPoint;
                 ptCursorPoint.x = Cursor.Position.X;
                 ptCursorPoint.y = Cursor.Position.Y;
-                PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.Views.GraphicRenderingEngine.ScreenToClient(canvasForm.Handle, ref ptCursorPoint);
+                GraphicRenderingEngine.ScreenToClient(canvasForm.Handle, ref ptCursorPoint);
                 System.Drawing.Point pt = new System.Drawing.Point(ptCursorPoint.x, ptCursorPoint.y);
                 ViewToCanvasPoint(ref pt);
                 m_pCanvas.Paste(xd.Root, pt);

@@ -2,8 +2,6 @@ using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Programming.CFCEditor.Views;
 using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas;
 using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas.AVGraphics;
-using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas.Command;
-using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.Entity.BoxMessage;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -240,17 +240,17 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                     CAVPinGraphic pPinGraphic = (CAVPinGraphic)pGraphic;
 
                     // The edge setting cycles None, Falling, Rising, then back to None.
-                    if (pPinGraphic.EdgeModifier == EdgeModifierType.EdgeModifierType_None)
+                    if (pPinGraphic.EdgeModifier == EdgeModifierType.none)
                     {
-                        pPinGraphic.EdgeModifier = EdgeModifierType.EdgeModifierType_Falling;
+                        pPinGraphic.EdgeModifier = EdgeModifierType.falling;
                     }
-                    else if (pPinGraphic.EdgeModifier == EdgeModifierType.EdgeModifierType_Falling)
+                    else if (pPinGraphic.EdgeModifier == EdgeModifierType.falling)
                     {
-                        pPinGraphic.EdgeModifier = EdgeModifierType.EdgeModifierType_Rising;
+                        pPinGraphic.EdgeModifier = EdgeModifierType.rising;
                     }
-                    else if (pPinGraphic.EdgeModifier == EdgeModifierType.EdgeModifierType_Rising)
+                    else if (pPinGraphic.EdgeModifier == EdgeModifierType.rising)
                     {
-                        pPinGraphic.EdgeModifier = EdgeModifierType.EdgeModifierType_None;
+                        pPinGraphic.EdgeModifier = EdgeModifierType.none;
                     }
                 }
             }
@@ -278,17 +278,17 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
 
                     // The storage setting cycles None, Retain, NonRetain, then back to None. Only
                     // input pins have it.
-                    if (pInPinGraphic.StorageModifier == StorageModifierType.StorageModifierType_None)
+                    if (pInPinGraphic.StorageModifier == StorageModifierType.none)
                     {
-                        pInPinGraphic.StorageModifier = StorageModifierType.StorageModifierType_Retain;
+                        pInPinGraphic.StorageModifier = StorageModifierType.set;
                     }
-                    else if (pInPinGraphic.StorageModifier == StorageModifierType.StorageModifierType_Retain)
+                    else if (pInPinGraphic.StorageModifier == StorageModifierType.set)
                     {
-                        pInPinGraphic.StorageModifier = StorageModifierType.StorageModifierType_NonRetain;
+                        pInPinGraphic.StorageModifier = StorageModifierType.reset;
                     }
-                    else if (pInPinGraphic.StorageModifier == StorageModifierType.StorageModifierType_NonRetain)
+                    else if (pInPinGraphic.StorageModifier == StorageModifierType.reset)
                     {
-                        pInPinGraphic.StorageModifier = StorageModifierType.StorageModifierType_None;
+                        pInPinGraphic.StorageModifier = StorageModifierType.none;
                     }
                 }
             }
@@ -485,8 +485,8 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
             if (pSrcPinGraphic.Type != null &&
                   pDstPinGraphic.Type != null)
             {
-                ElementaryType boolSrcType = new ElementaryType(ElementaryDataType.ElementaryDataType_Bool);
-                ElementaryType intSrcType = new ElementaryType(ElementaryDataType.ElementaryDataType_Int);
+                ElementaryType boolSrcType = new ElementaryType(ElementaryDataType.BOOL);
+                ElementaryType intSrcType = new ElementaryType(ElementaryDataType.INT);
                 if (pSrcPinGraphic.Type.Equals(boolSrcType) && pDstPinGraphic.Type.Equals(intSrcType))
                 {
                     return false;
@@ -600,7 +600,7 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                     {
                         if (pgraphic is CAVPinGraphic)
                         {
-                            ((CAVPinGraphic)pgraphic).Type = new ElementaryType(ElementaryDataType.ElementaryDataType_Bool);
+                            ((CAVPinGraphic)pgraphic).Type = new ElementaryType(ElementaryDataType.BOOL);
                         }
                     }
                 }
@@ -616,23 +616,23 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                             // is DINT, and anything else is INT. The output is always BOOL.
                             if (pFBGraphic.Title == "DF")
                             {
-                                pInPinGraphic.Type = new ElementaryType(ElementaryDataType.ElementaryDataType_LReal);
+                                pInPinGraphic.Type = new ElementaryType(ElementaryDataType.LREAL);
                             }
                             else if (pFBGraphic.Title == "F")
                             {
-                                pInPinGraphic.Type = new ElementaryType(ElementaryDataType.ElementaryDataType_Real);
+                                pInPinGraphic.Type = new ElementaryType(ElementaryDataType.REAL);
                             }
                             else if (pFBGraphic.Title == "D")
                             {
-                                pInPinGraphic.Type = new ElementaryType(ElementaryDataType.ElementaryDataType_DInt);
+                                pInPinGraphic.Type = new ElementaryType(ElementaryDataType.DINT);
                             }
                             else
                             {
-                                pInPinGraphic.Type = new ElementaryType(ElementaryDataType.ElementaryDataType_Int);
+                                pInPinGraphic.Type = new ElementaryType(ElementaryDataType.INT);
                             }
                         }
                         if (pgraphic is CAVOutPinGraphic)
-                            ((CAVOutPinGraphic)pgraphic).Type = new ElementaryType(ElementaryDataType.ElementaryDataType_Bool);
+                            ((CAVOutPinGraphic)pgraphic).Type = new ElementaryType(ElementaryDataType.BOOL);
                     }
                 }
                 else
@@ -641,9 +641,9 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                     foreach (CAVGraphic pgraphic in pFBGraphic.GetSubGraphics())
                     {
                         if (pgraphic is CAVInPinGraphic)
-                            ((CAVInPinGraphic)pgraphic).Type = new ElementaryType(ElementaryDataType.ElementaryDataType_Int);
+                            ((CAVInPinGraphic)pgraphic).Type = new ElementaryType(ElementaryDataType.INT);
                         if (pgraphic is CAVOutPinGraphic)
-                            ((CAVOutPinGraphic)pgraphic).Type = new ElementaryType(ElementaryDataType.ElementaryDataType_Bool);
+                            ((CAVOutPinGraphic)pgraphic).Type = new ElementaryType(ElementaryDataType.BOOL);
                     }
                 }
             }

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
 
-using PelreLin.DranoVel.UIFramework.DocPane;
 using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.Programming.CFCEditor.Views;
 using PelreLin.DranoVel.UIFramework.Commands;
@@ -11,7 +10,6 @@ using PelreLin.DranoVel.Programming.UI.Utility;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Threading;
-using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.Utility;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {

@@ -13,7 +13,8 @@ using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.VariableTable;
+using PelreLin.DIAStudio.UIFramework.Commands;
+using VariableTableViewModel = PelreLin.DranoVel.VariableTable.VariableTableViewModel;
 #endregion
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor

@@ -7,6 +7,7 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.IO;
 using Directory = System.IO.Directory;
+using File = System.IO.File;
 using PelreLin.DIAStudio.Programming.Compilation.View;
 using PelreLin.DIAStudio.Programming.Compilation.ViewModel;
 using PelreLin.DranoVel.Programming.Project;
@@ -547,7 +548,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                     // are cleared, so loading it does not mark the project as modified again.
                     if (action1.CodeWorkSheet is TextWorkSheet)
                     {
-                        if (action2.CodeWorkSheet is BaseWorkSheet)
+                        if (action2.CodeWorkSheet is TextWorkSheet)
                         {
                             action2.CodeWorkSheet.CleanProjectModifiedEvent();
                         }
@@ -566,7 +567,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                 {
                     if (tran1.CodeWorkSheet is TextWorkSheet)
                     {
-                        if (tran2.CodeWorkSheet is BaseWorkSheet)
+                        if (tran2.CodeWorkSheet is TextWorkSheet)
                         {
                             tran2.CodeWorkSheet.CleanProjectModifiedEvent();
                         }
@@ -584,7 +585,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
             {
                 if (pou.CodeWorkSheet is TextWorkSheet)
                 {
-                    if (bpou.CodeWorkSheet is BaseWorkSheet)
+                    if (bpou.CodeWorkSheet is TextWorkSheet)
                     {
                         bpou.CodeWorkSheet.CleanProjectModifiedEvent();
                     }
@@ -845,7 +846,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                     }
 
                     string zipFilePath = Path.Combine(projDownloadTempDiectory, "downloadSourceCode.zip");
-                    SevenZipConfig config = ZipService.CreateSevenZipConfig();
+                    ZipConfig config = ZipService.CreateZipConfig();
                     config.ZipName = zipFilePath;
                     config.Selection = projDownloadTempDiectory;
                     config.ZipType = PelreLin.DranoVel.Security.Zip.ZipType.Encrypt;
@@ -908,7 +909,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                 vm.IsKeepPassword = GetPLCPasswordRememberFlag.Invoke();
                 if (vm.IsKeepPassword)
                 {
-                    vm.PasswordVM.Password = pwd;
+                    vm.Password = pwd;
                 }
                 passwordDialog.DataContext = vm;
                 var inputGoIDView = new PopupWindowView();
@@ -955,7 +956,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                     {
                         if (vm.IsKeepPassword)
                         {
-                            SetPLCPassword?.Invoke(vm.PasswordVM.Password);
+                            SetPLCPassword?.Invoke(vm.Password);
                         }
                         SetPLCPasswordRememberFlag?.Invoke(vm.IsKeepPassword);
                     }

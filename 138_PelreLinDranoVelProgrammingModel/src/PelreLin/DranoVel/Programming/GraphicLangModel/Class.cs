@@ -529,6 +529,8 @@ namespace PelreLin.DranoVel.Programming.GraphicLangModel.Definition
         Monitor_Address_Mode,
         Monitor_Variable_Mode,
         Monitor_Null,
+        MonitorFirstAddressThenSymbol,
+        MonitorFirstSymbolThenAddress,
     }
 }
 namespace PelreLin.DranoVel.Programming.GraphicLangModel.Modules.NetworkContinuousPaste
@@ -579,7 +581,9 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         FIND_NONE = 0,
         FIND_PARTIAL_CONTENT,
-        FIND_ENTIRE_CONTENT
+        FIND_ENTIRE_CONTENT,
+        Failed = 3,
+        Success,
     }
 
     /// <summary>
@@ -614,6 +618,16 @@ namespace PelreLin.DranoVel.Programming.Model
         BLOCK_PARALLEL,
         BLOCK_PARALLEL_FIRST_OR,
         BLOCK_SERIES,
+        BLOCK_OR,
+        BLOCK_PART,
+        BLOCK_TYPE_UNKNOWN,
+        CONTACT_OR_COIL,
+        FunctionBlock,
+        GROUP,
+        GROUP_BRANCH,
+        Instruction,
+        JumpLabel,
+        NONE,
     }
 
     public enum BLOCK_DELETE_RANGE

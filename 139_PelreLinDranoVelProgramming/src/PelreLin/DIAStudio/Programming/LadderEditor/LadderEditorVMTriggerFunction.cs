@@ -378,7 +378,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor {
         public void OnTriggerOption() {
             // Edits are blocked in RUN, MONITOR and SIMULATION. The combined option is switched
             // off and nothing is inserted.
-            if (this.OnlineMode == ONLINE_MODE.RUN || this.OnlineMode == ONLINE_MODE.MONITOR || this.OnlineMode == ONLINE_MODE.SIMULATION) {
+            if (this.OnlineMode == ONLINE_MODE.RUN || this.OnlineMode == ONLINE_MODE.MODE_MONITOR || this.OnlineMode == ONLINE_MODE.SIMULATION) {
                 this.TriggerOptionEnabled = false;
                 return;
             }
@@ -479,7 +479,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor {
         /// <returns>direction to insert the active cell</returns>
         public INSERT_DIRECTION GetInsertDirection() {
             // NONE is returned only when the tooltip matches none of the known keys.
-            INSERT_DIRECTION insertDirectionType = INSERT_DIRECTION.NONE;
+            INSERT_DIRECTION insertDirectionType = INSERT_DIRECTION.INSERT_NONE;
             if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNormallyTransitionPositive")
                 || TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNormallyTransitionNegative")
                 || TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_TriggerNotTransition")
@@ -790,7 +790,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor {
                 return DeviceOption.GetFwPlatform(LadderCanvasVM.DeviceInfoObject.ProductType, LadderCanvasVM.DeviceInfoObject.ProductSeries);
 
             // DVP is the default platform when the canvas has no device info.
-            return DeviceOption.E_FW_PLATFORM.DVP;
+            return DeviceOption.E_FW_PLATFORM.E_DVP;
         }
         #endregion Function
     }

@@ -14,5 +14,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         Block,
         Editor,
         GroupBlock,
+        DwsLadderContent = 4,
+        Global,
+        Ldnetwork,
+        Object,
+        Text,
+        Unknown,
     }
 }

@@ -13,6 +13,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
+using GraphicDefition = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using ColorPattern = PelreLin.DranoVel.Programming.Model.ColorPattern;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {

@@ -329,11 +329,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (e != null)
             {
                 // Get actual input char
-                if (e.Key == Key.ImeProcessed)
+                if (e.Key == System.Windows.Input.Key.ImeProcessed)
                 {
                     // For IME-processed keys the real key is in ImeProcessedKey. Only shifted keys
                     // produce a starting character here; the rest start empty.
-                    if (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift))
+                    if (Keyboard.IsKeyDown(System.Windows.Input.Key.LeftShift) || Keyboard.IsKeyDown(System.Windows.Input.Key.RightShift))
                     {
                         InstructionValue = Model.Utilities.GetShiftKeyChar(e, e.ImeProcessedKey.ToString());
                     }
@@ -342,7 +342,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         InstructionValue = string.Empty;
                     }
                 }
-                else if (e.Key == Key.Space)
+                else if (e.Key == System.Windows.Input.Key.Space)
                 {
                     InstructionValue = string.Empty;
                 }
@@ -468,7 +468,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // API block mode.
             var InstructionWizardInitialData = InstructionValue.Split(' ');
             if (ShowInstructionWizardEvent != null)
-                ShowInstructionWizardEvent?.Invoke(this, string.Empty, INSTRUCTION_TYPE.API_BLOCK, InstructionWizardInitialData);
+                ShowInstructionWizardEvent?.Invoke(this, string.Empty, INSTRUCTION_TYPE.INSTR_API_BLOCK, InstructionWizardInitialData);
         }
 
         public void ParseInstruction(ref string Instruction, ref INSTRUCTION_TYPE type, out BlockInfo block, ref bool isOrBlock,
@@ -625,7 +625,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     // The return value is added as an extra in-out variable named after the POU,
                     // so the built block gets a pin for it next to the declared outputs.
-                    Variable retVar = new Variable(ppou.Name, ppou.ReturnType, VarScope.InOut);
+                    Variable retVar = new Variable(ppou.Name, ppou.ReturnType, VarScope.VAR_IN_OUT);
                     ret.Add(retVar);
 
                     isDefapi = false;
@@ -668,7 +668,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
                 else if (LibraryFunction.ApiLibraryManager.TryGetProgrammingApiByName(Instruction, out api))
                 {
-                    type = INSTRUCTION_TYPE.API_BLOCK;
+                    type = INSTRUCTION_TYPE.INSTR_API_BLOCK;
                     block = InstructionUIUtility.GetBlockInfo(api, parseString, InstructionValue?.Split(' '));
                 }
                 else if (isCompareInstruction)

@@ -66,7 +66,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         {
                             break;
                         }
-                        this.ActiveEditor.EditValue = ((ObjectSymbolBase)blockPart).text;
+                        this.ActiveEditor.EditValue = ((ObjectSymbolBase)blockPart).Text;
                         break;
                     }
                 }

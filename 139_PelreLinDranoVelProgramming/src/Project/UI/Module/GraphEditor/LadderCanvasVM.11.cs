@@ -188,7 +188,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                     // Outside function blocks, plain symbol editors and editors on
                                     // an FB block allow a single click to show the parameter
                                     // block.
-                                    if (type == OBJECT_TYPE.SYMBOL_EDITOR || ActiveShape.ObjectType == OBJECT_TYPE.FB_BLOCK)
+                                    if (type == OBJECT_TYPE.SYMBOL_EDITOR || ActiveShape.ObjectType == OBJECT_TYPE.OBJ_FB_BLOCK)
                                     {
                                         showParameterBlockBySingleClick = true;
                                     }
@@ -312,8 +312,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         if (e != null)
                         {
                             string result = string.Empty;
-                            DisplayFormat format = DisplayFormat.None;
-                            WriteRegValueAdaptor.ConvertToNewFormat(sValue, DisplayFormat.Hex, out result, out format);
+                            DisplayFormat format = DisplayFormat.Undefined;
+                            WriteRegValueAdaptor.ConvertToNewFormat(sValue, DisplayFormat.Hexadecimal, out result, out format);
                             if (Conversion.Utilities.IsConstantsExpression(result, format))
                             {
                                 e.IsValid = true;

@@ -28,6 +28,7 @@ using Caliburn.Micro;
 using System.Diagnostics.Eventing;
 using PelreLin.DranoVel.Programming.LadderEditor.Interface;
 using PelreLin.DranoVel.Programming.TextEditor.View;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -49,7 +50,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             Keyboard.Focus(this);
             HideActiveAreaSelection();
 
-            if (OnlineMode == ProgrammingDef.ONLINE_MODE.MONITOR ||
+            if (OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR ||
                 ((OnlineMode == ProgrammingDef.ONLINE_MODE.READ) && !IsReadOnlyMode()))
             {
                 // This is queued before the synchronous Invoke below. On the UI thread, Invoke
@@ -200,7 +201,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             IBoundary boundarySender = sender as IBoundary;
             // Only symbol editors and symbol comments scroll the view to their network, using the
             // editor's own bounds as the target rectangle.
-            if (objSender.ObjectType == OBJECT_TYPE.SYMBOLEDITOR || objSender.ObjectType == OBJECT_TYPE.SYMBOLCOMMENT)
+            if (objSender.ObjectType == OBJECT_TYPE.SYMBOLEDITOR || objSender.ObjectType == OBJECT_TYPE.SYMBOL_COMMENT)
             {
                 int networkIndex = GraphicCanvasData.FindNetworkIndexByID(editorSender.NetworkID);
                 OnScrollToNetworkHandler(networkIndex, boundarySender.X, boundarySender.Y, boundarySender.Width, boundarySender.Height);
@@ -230,7 +231,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             for (int i = 0; i < 10000; i++)
             {
-                AddNetwork(INSERT_DIRECTION.END);
+                AddNetwork(INSERT_DIRECTION.INSERT_END);
             }
             
             if (OnContentChangedEvent != null)
@@ -245,9 +246,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             for (int i = 0; i < 5000; i++)
             {
-                AddNetwork(INSERT_DIRECTION.END);
-                InsertSeriesSwitch(CONTACT_TYPE.NORMALLY_OPEN, "", HIT_TYPE.HT_NONE, 0);
-                InsertCoil(COIL_TYPE.NORMAL, "", HIT_TYPE.HT_NONE, false, 0);
+                AddNetwork(INSERT_DIRECTION.INSERT_END);
+                InsertSeriesSwitch(CONTACT_TYPE.ST_OPEN, "", HIT_TYPE.HT_NONE, 0);
+                InsertCoil(COIL_TYPE.CT_OUT, "", HIT_TYPE.HT_NONE, false, 0);
             }
         }
 
@@ -419,7 +420,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
             else
             {
-                currNetwork = GraphicCanvasData.AddNetwork(currNetwork.ID, INSERT_DIRECTION.END, Guid.Empty);
+                currNetwork = GraphicCanvasData.AddNetwork(currNetwork.ID, INSERT_DIRECTION.INSERT_END, Guid.Empty);
             }
             return currNetwork;
         }
@@ -432,7 +433,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
             else
             {
-                currNetwork = GraphicCanvasData.AddNetwork(currNetwork.ID, INSERT_DIRECTION.END, Guid.Empty);
+                currNetwork = GraphicCanvasData.AddNetwork(currNetwork.ID, INSERT_DIRECTION.INSERT_END, Guid.Empty);
             }
             return currNetwork;
         }
@@ -478,7 +479,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             {
                 if (ActiveEditor.GotoSource == HandlerSource.ERROR_HANDLER)
                 {
-                    ActiveEditor.GotoSource = HandlerSource.NONE;
+                    ActiveEditor.GotoSource = HandlerSource.None;
                     if (ActiveEditorInstructionWizard.Visibility == Visibility.Visible)
                         ActiveEditorInstructionWizard.Visibility = Visibility.Hidden;
                 }

@@ -99,7 +99,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 case DisplayScope.SymbolTag:
                     changeDispFormatHandler = DelegateCommandFactory.Create(() => { ChangeTagDispalyFormat(sender, dispFormat); });
                     break;
-                case DisplayScope.Block:
+                case DisplayScope.BLOCK:
                     changeDispFormatHandler = DelegateCommandFactory.Create(() => { ChangeBlockDispalyFormat(dispFormat); });
                     break;
             }
@@ -108,7 +108,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // eight formats even if DisplayFormat has more values.
             switch (dispFormat)
             {
-                case DisplayFormat.Automatic:
+                case DisplayFormat.Auto:
                     var sAitemDispFormat = new CommandViewModel("DispalyAutomatic", changeDispFormatHandler)
                     {
                         Key = "PRG_DisplayFormatAutomatic",
@@ -126,7 +126,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     };
                     formatCmds.Add(sDitemDispFormat);
                     break;
-                case DisplayFormat.UnsignedDecimal:
+                case DisplayFormat.UnsignDecimal:
                     var sUitemDispFormat = new CommandViewModel("DispalyUnsignedDecimal", changeDispFormatHandler)
                     {
                         Key = "PRG_DisplayFormatUnsignDecimal",
@@ -153,7 +153,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     };
                     formatCmds.Add(sHitemDispFormat);
                     break;
-                case DisplayFormat.FloatingPoint:
+                case DisplayFormat.GeneralFloating:
                     var sFitemDispFormat = new CommandViewModel("DispalyFloatingPoint", changeDispFormatHandler)
                     {
                         Key = "PRG_DisplayFormatFloatingPoint",
@@ -171,7 +171,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     };
                     formatCmds.Add(sEitemDispFormat);
                     break;
-                case DisplayFormat.Ascii:
+                case DisplayFormat.ASCII:
                     var sCitemDispFormat = new CommandViewModel("DispalyASCII", changeDispFormatHandler)
                     {
                         Key = "PRG_DisplayFormatASCII",
@@ -361,7 +361,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             switch (operation)
             {
-                case DebugAdaptor.DEBUG_OPERATION.Start:
+                case DebugAdaptor.DEBUG_OPERATION.DBG_START:
                     this.DebugAdaptor.StartDebug();
                     break;
                 case DebugAdaptor.DEBUG_OPERATION.SetUnsetBreakPoint:
@@ -372,16 +372,16 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 case DebugAdaptor.DEBUG_OPERATION.ClearAllBreakPoints:
                     this.DebugAdaptor.ClearAllBreakPoints();
                     break;
-                case DebugAdaptor.DEBUG_OPERATION.NextBreakPoint:
+                case DebugAdaptor.DEBUG_OPERATION.DBG_NEXT_BREAKPOINT:
                     this.DebugAdaptor.NextBreakPoint();
                     break;
-                case DebugAdaptor.DEBUG_OPERATION.StepOver:
+                case DebugAdaptor.DEBUG_OPERATION.DBG_STEPOVER:
                     this.DebugAdaptor.StepOver();
                     break;
-                case DebugAdaptor.DEBUG_OPERATION.TraceInto:
+                case DebugAdaptor.DEBUG_OPERATION.DBG_TRACEINTO:
                     this.DebugAdaptor.TraceInto();
                     break;
-                case DebugAdaptor.DEBUG_OPERATION.StepOut:
+                case DebugAdaptor.DEBUG_OPERATION.DBG_STEPOUT:
                     this.DebugAdaptor.StepOut();
                     break;
                 case DebugAdaptor.DEBUG_OPERATION.GotoCurrentPos:
@@ -502,28 +502,28 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         public void OnCoilOutput(long networkID, long objID)
         {
-            if (GraphicCanvasData.GetCoilType(networkID, objID) == COIL_TYPE.COIL_OUTPUT)
+            if (GraphicCanvasData.GetCoilType(networkID, objID) == COIL_TYPE.CT_OUT)
             {
                 return;
             }
 
-            GraphicCanvasData.ChangeCoilTypeUseUndoRedo(networkID, objID, COIL_TYPE.COIL_OUTPUT);
+            GraphicCanvasData.ChangeCoilTypeUseUndoRedo(networkID, objID, COIL_TYPE.CT_OUT);
 
             // Coil condition codes used here: output is 0, set is 1, reset is 2, not is 5.
             activeShape.Condition = 0;
             // The hit action is raised for activeShape, not for networkID and objID, so the
             // element being changed must be the active shape.
-            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType), OBJECT_TYPE.CIRCLE, activeShape.Condition);
+            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType, INSERT_DIRECTION.UNKNOWN), OBJECT_TYPE.CIRCLE, activeShape.Condition);
         }
 
         private void OnCoilNot(long networkID, long objID)
         {
-            if (GraphicCanvasData.GetCoilType(networkID, objID) == COIL_TYPE.COIL_NOT)
+            if (GraphicCanvasData.GetCoilType(networkID, objID) == COIL_TYPE.CT_NOT)
             {
                 return;
             }
 
-            GraphicCanvasData.ChangeCoilTypeUseUndoRedo(networkID, objID, COIL_TYPE.COIL_NOT);
+            GraphicCanvasData.ChangeCoilTypeUseUndoRedo(networkID, objID, COIL_TYPE.CT_NOT);
 
             // Unlike the other coil options, this one raises no hit action after the change, so
             // nothing repeats the OnHitObjectActionHandler call.
@@ -532,110 +532,110 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         public void OnCoilReset(long networkID, long objID)
         {
-            if (GraphicCanvasData.GetCoilType(networkID, objID) == COIL_TYPE.COIL_RESET)
+            if (GraphicCanvasData.GetCoilType(networkID, objID) == COIL_TYPE.CT_RST)
             {
                 return;
             }
 
-            GraphicCanvasData.ChangeCoilTypeUseUndoRedo(networkID, objID, COIL_TYPE.COIL_RESET);
+            GraphicCanvasData.ChangeCoilTypeUseUndoRedo(networkID, objID, COIL_TYPE.CT_RST);
 
             activeShape.Condition = 2;
-            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType), OBJECT_TYPE.CIRCLE, activeShape.Condition);
+            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType, INSERT_DIRECTION.UNKNOWN), OBJECT_TYPE.CIRCLE, activeShape.Condition);
         }
 
         public void OnCoilSet(long networkID, long objID)
         {
-            if (GraphicCanvasData.GetCoilType(networkID, objID) == COIL_TYPE.COIL_SET)
+            if (GraphicCanvasData.GetCoilType(networkID, objID) == COIL_TYPE.CT_SET)
             {
                 return;
             }
 
-            GraphicCanvasData.ChangeCoilTypeUseUndoRedo(networkID, objID, COIL_TYPE.COIL_SET);
+            GraphicCanvasData.ChangeCoilTypeUseUndoRedo(networkID, objID, COIL_TYPE.CT_SET);
 
             activeShape.Condition = 1;
-            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType), OBJECT_TYPE.CIRCLE, activeShape.Condition);
+            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType, INSERT_DIRECTION.UNKNOWN), OBJECT_TYPE.CIRCLE, activeShape.Condition);
         }
         #endregion
 
         #region Contact related menu options
         public void OnContactNormalOpened(long networkID, long objID)
         {
-            if (GraphicCanvasData.GetContactType(networkID, objID) == CONTACT_TYPE.CONTACT_NORMAL_OPENED)
+            if (GraphicCanvasData.GetContactType(networkID, objID) == CONTACT_TYPE.ST_OPEN)
             {
                 return;
             }
 
-            GraphicCanvasData.ChangeContactTypeUseUndoRedo(networkID, objID, CONTACT_TYPE.CONTACT_NORMAL_OPENED);
+            GraphicCanvasData.ChangeContactTypeUseUndoRedo(networkID, objID, CONTACT_TYPE.ST_OPEN);
 
             // Contact condition codes used here: normally opened is 0, closed is 1, positive
             // transition is 2, negative is 3, inverse positive is 4, inverse negative is 5.
             activeShape.Condition = 0;
-            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType), OBJECT_TYPE.NO, activeShape.Condition);
+            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType, INSERT_DIRECTION.UNKNOWN), OBJECT_TYPE.NO, activeShape.Condition);
         }
 
         public void OnContactNormalClosed(long networkID, long objID)
         {
-            if (GraphicCanvasData.GetContactType(networkID, objID) == CONTACT_TYPE.CONTACT_NORMAL_CLOSED)
+            if (GraphicCanvasData.GetContactType(networkID, objID) == CONTACT_TYPE.ST_CLOSE)
             {
                 return;
             }
 
-            GraphicCanvasData.ChangeContactTypeUseUndoRedo(networkID, objID, CONTACT_TYPE.CONTACT_NORMAL_CLOSED);
+            GraphicCanvasData.ChangeContactTypeUseUndoRedo(networkID, objID, CONTACT_TYPE.ST_CLOSE);
 
             activeShape.Condition = 1;
-            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType), OBJECT_TYPE.NO, activeShape.Condition);
+            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType, INSERT_DIRECTION.UNKNOWN), OBJECT_TYPE.NO, activeShape.Condition);
         }
 
         public void OnContactPositiveTransitionSensing(long networkID, long objID)
         {
-            if (GraphicCanvasData.GetContactType(networkID, objID) == CONTACT_TYPE.CONTACT_POSITIVE_TRANSITION_SENSING)
+            if (GraphicCanvasData.GetContactType(networkID, objID) == CONTACT_TYPE.ST_ASCEND)
             {
                 return;
             }
 
-            GraphicCanvasData.ChangeContactTypeUseUndoRedo(networkID, objID, CONTACT_TYPE.CONTACT_POSITIVE_TRANSITION_SENSING);
+            GraphicCanvasData.ChangeContactTypeUseUndoRedo(networkID, objID, CONTACT_TYPE.ST_ASCEND);
 
             activeShape.Condition = 2;
-            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType), OBJECT_TYPE.NO, activeShape.Condition);
+            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType, INSERT_DIRECTION.UNKNOWN), OBJECT_TYPE.NO, activeShape.Condition);
         }
 
         public void OnContactNegativeTransitionSensing(long networkID, long objID)
         {
-            if (GraphicCanvasData.GetContactType(networkID, objID) == CONTACT_TYPE.CONTACT_NEGATIVE_TRANSITION_SENSING)
+            if (GraphicCanvasData.GetContactType(networkID, objID) == CONTACT_TYPE.ST_DESCEND)
             {
                 return;
             }
 
-            GraphicCanvasData.ChangeContactTypeUseUndoRedo(networkID, objID, CONTACT_TYPE.CONTACT_NEGATIVE_TRANSITION_SENSING);
+            GraphicCanvasData.ChangeContactTypeUseUndoRedo(networkID, objID, CONTACT_TYPE.ST_DESCEND);
 
             activeShape.Condition = 3;
-            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType), OBJECT_TYPE.NO, activeShape.Condition);
+            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType, INSERT_DIRECTION.UNKNOWN), OBJECT_TYPE.NO, activeShape.Condition);
         }
 
         public void OnContactInversePositiveTransitionSensing(long networkID, long objID)
         {
-            if (GraphicCanvasData.GetContactType(networkID, objID) == CONTACT_TYPE.CONTACT_INVERSE_POSITIVE_TRANSITION_SENSING)
+            if (GraphicCanvasData.GetContactType(networkID, objID) == CONTACT_TYPE.ST_ASCEND_NOT)
             {
                 return;
             }
 
-            GraphicCanvasData.ChangeContactTypeUseUndoRedo(networkID, objID, CONTACT_TYPE.CONTACT_INVERSE_POSITIVE_TRANSITION_SENSING);
+            GraphicCanvasData.ChangeContactTypeUseUndoRedo(networkID, objID, CONTACT_TYPE.ST_ASCEND_NOT);
 
             activeShape.Condition = 4;
-            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType), OBJECT_TYPE.NO, activeShape.Condition);
+            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType, INSERT_DIRECTION.UNKNOWN), OBJECT_TYPE.NO, activeShape.Condition);
         }
 
         public void OnContactInverseNegativeTransitionSensing(long networkID, long objID)
         {
-            if (GraphicCanvasData.GetContactType(networkID, objID) == CONTACT_TYPE.CONTACT_INVERSE_NEGATIVE_TRANSITION_SENSING)
+            if (GraphicCanvasData.GetContactType(networkID, objID) == CONTACT_TYPE.ST_DESCEND_NOT)
             {
                 return;
             }
 
-            GraphicCanvasData.ChangeContactTypeUseUndoRedo(networkID, objID, CONTACT_TYPE.CONTACT_INVERSE_NEGATIVE_TRANSITION_SENSING);
+            GraphicCanvasData.ChangeContactTypeUseUndoRedo(networkID, objID, CONTACT_TYPE.ST_DESCEND_NOT);
 
             activeShape.Condition = 5;
-            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType), OBJECT_TYPE.NO, activeShape.Condition);
+            OnHitObjectActionHandler(activeShape.NetworkID, activeShape.ID, Programming.Model.Utilities.GetHitType(activeShape.ObjectType, INSERT_DIRECTION.UNKNOWN), OBJECT_TYPE.NO, activeShape.Condition);
         }
         #endregion Contact related menu options
         #endregion Content menu right-click event

@@ -26,20 +26,20 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // The model change goes through undo/redo first, then the active shape's Condition is
             // synced to the same trigger type so the display matches without a redraw. The same
             // order applies to the two handlers below.
-            GraphicCanvasData.ChangeTriggerTypeUseUndoRedo(networkID, objID, TRIGGER_TYPE.NOT_TRANSITION);
-            activeShape.Condition = (int)TRIGGER_TYPE.NOT_TRANSITION;
+            GraphicCanvasData.ChangeTriggerTypeUseUndoRedo(networkID, objID, TRIGGER_TYPE.TT_NOT);
+            activeShape.Condition = (int)TRIGGER_TYPE.TT_NOT;
         }
 
         private void OnPositiveTransition(long networkID, long objID)
         {
-            GraphicCanvasData.ChangeTriggerTypeUseUndoRedo(networkID, objID, TRIGGER_TYPE.POSITIVE_TRANSITION);
-            activeShape.Condition = (int)TRIGGER_TYPE.POSITIVE_TRANSITION;
+            GraphicCanvasData.ChangeTriggerTypeUseUndoRedo(networkID, objID, TRIGGER_TYPE.TT_ASCEND);
+            activeShape.Condition = (int)TRIGGER_TYPE.TT_ASCEND;
         }
 
         private void OnNegativeTransition(long networkID, long objID)
         {
-            GraphicCanvasData.ChangeTriggerTypeUseUndoRedo(networkID, objID, TRIGGER_TYPE.NEGATIVE_TRANSITION);
-            activeShape.Condition = (int)TRIGGER_TYPE.NEGATIVE_TRANSITION;
+            GraphicCanvasData.ChangeTriggerTypeUseUndoRedo(networkID, objID, TRIGGER_TYPE.TT_DESCEND);
+            activeShape.Condition = (int)TRIGGER_TYPE.TT_DESCEND;
         }
         #endregion
 
@@ -145,7 +145,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // passes false.
                 RefreshFocusElements(obj.ID, true);
             }
-            else if (OnlineMode == ONLINE_MODE.EDIT || OnlineMode == ONLINE_MODE.ARRAY_MONITOR)
+            else if (OnlineMode == ONLINE_MODE.MODE_EDIT || OnlineMode == ONLINE_MODE.ARRAY_MONITOR)
             {
                 var isHandled = false;
                 // Ctrl-click is ignored while an undoable action is executing, so selection does
@@ -205,7 +205,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     GraphicCanvasData.SelectNetworkByUUID(tempID, true);
                 }
             }
-            else if (OnlineMode == ONLINE_MODE.MONITOR || OnlineMode == ONLINE_MODE.DEBUG_NETWORK || OnlineMode == ONLINE_MODE.DEBUG_BLOCK)
+            else if (OnlineMode == ONLINE_MODE.MODE_MONITOR || OnlineMode == ONLINE_MODE.DEBUG_NETWORK || OnlineMode == ONLINE_MODE.DEBUG_BLOCK)
             {
                 // 点击网络进行dropdown
                 GraphicCanvasData.NetworkHit(obj.ID);
@@ -363,7 +363,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <param name="hitType"></param>
         private BLOCK_TYPE GetAreaSelectionInsertionInfo(List<ObjectBase> selectedBlocks, OBJECT_TYPE insertedObjType, ref HIT_TYPE hitType, ref long hitObjsID)
         {
-            BLOCK_TYPE curBlockType = BLOCK_TYPE.EMPTY;
+            BLOCK_TYPE curBlockType = BLOCK_TYPE.BLOCK_EMPTY;
             // 如果没有字块被框选，则返回相关字块类型
             if (selectedBlocks == null) { return curBlockType; }
             // 获得被框选字块的右下角的字块
@@ -376,24 +376,24 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (wasOutlinkBlockExisted && isOutLinkBlock)
             {
                 // 插入条件点或线圈
-                hitType = (blockObj as BlockCanvasData).ObjectType.GetHitType(INSERT_DIRECTION.DOWN);
+                hitType = PelreLin.DranoVel.Programming.Model.Utilities.GetHitType((blockObj as BlockCanvasData).ObjectType, INSERT_DIRECTION.DOWN);
                 hitObjsID = blockObj.ID;
                 curBlockType = BLOCK_TYPE.CONTACT_OR_COIL;
             }
             // 如果已经存在连线字块，并且插入字块非连线字块，则不显示插入位置条
             else if (wasOutlinkBlockExisted && !isOutLinkBlock)
             {
-                curBlockType = BLOCK_TYPE.EMPTY;
+                curBlockType = BLOCK_TYPE.BLOCK_EMPTY;
             }
             else
             {
                 // The incoming hitType is read before it is overwritten; its direction seeds the
                 // direction used for the group-branch hit type below.
-                INSERT_DIRECTION insertDir = hitType.GetDirection(true);
+                INSERT_DIRECTION insertDir = PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true);
                 // 只有一个块
                 if (selectedBlocks.Count == 1)
                 {
-                    hitType = BLOCK_TYPE.GROUP_BRANCH.GetHitType(insertDir);
+                    hitType = PelreLin.DranoVel.Programming.Model.Utilities.GetHitType(BLOCK_TYPE.GROUP_BRANCH, insertDir);
                     hitObjsID = ((selectedBlocks[0] as BlockBase)).ID;
                     curBlockType = BLOCK_TYPE.GROUP_BRANCH;
                 }
@@ -402,11 +402,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     BlockBase curBlock = selectedBlocks[selectedBlocks.Count - 1] as BlockBase;
                     if (curBlock.BlockType == BLOCK_TYPE.GROUP_BRANCH)
                     {
-                        hitType = BLOCK_TYPE.GROUP_BRANCH.GetHitType(insertDir);
+                        hitType = PelreLin.DranoVel.Programming.Model.Utilities.GetHitType(BLOCK_TYPE.GROUP_BRANCH, insertDir);
                         // For vertical insertion the target is the last part inside the group
                         // branch, so the new block lands next to that part; horizontal insertion
                         // targets the whole group.
-                        if (hitType.GetDirection(true) == INSERT_DIRECTION.UP || hitType.GetDirection(true) == INSERT_DIRECTION.DOWN)
+                        if (PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.UP || PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.DOWN)
                         {
                             hitObjsID = ((curBlock.BlockParts[curBlock.BlockParts.Count - 1]) as BlockBase).ID;
                         }
@@ -418,7 +418,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     }
                     else
                     {
-                        hitType = (curBlock as BlockCanvasData).ObjectType.GetHitType(insertDir);
+                        hitType = PelreLin.DranoVel.Programming.Model.Utilities.GetHitType((curBlock as BlockCanvasData).ObjectType, insertDir);
                         hitObjsID = curBlock.ID;
                         curBlockType = BLOCK_TYPE.CONTACT_OR_COIL;
                     }
@@ -459,7 +459,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (IsShowActiveAreaSelection())
             {
                 // 判断框选的区域如果是有效的
-                if (GetAreaSelectionInsertionInfo(GetCurrentAreaSelection(), OBJECT_TYPE.CONTACT_BLOCK, ref activeBlockHitType, ref hitObjsID) == BLOCK_TYPE.EMPTY)
+                if (GetAreaSelectionInsertionInfo(GetCurrentAreaSelection(), OBJECT_TYPE.CONTACT_BLOCK, ref activeBlockHitType, ref hitObjsID) == BLOCK_TYPE.BLOCK_EMPTY)
                 {
                     HideActiveAreaSelection();
                     // 如果该区域无效将不插入图块
@@ -472,7 +472,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     var selectedBlocks = new List<ObjectBase>() { contactBlock };
                     // The direction comes from the hitType argument, not from activeBlockHitType
                     // computed above; hitObjsID from the analysis is not used on this path.
-                    InsertBlocksOnGroupBlock(network, selectedBlocks, hitType.GetDirection(true));
+                    InsertBlocksOnGroupBlock(network, selectedBlocks, PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true));
                     HideActiveAreaSelection();
                 }
             }
@@ -528,7 +528,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // 将字块插入
                 var jumpBlock = network.CreateJump(value);
                 var selectedBlocks = new List<ObjectBase>() { jumpBlock };
-                isSuccess = InsertBlocksOnGroupBlock(network, selectedBlocks, hitType.GetDirection(true));
+                isSuccess = InsertBlocksOnGroupBlock(network, selectedBlocks, PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true));
                 HideActiveAreaSelection();
             }
             // 如果是单个字块显示
@@ -590,7 +590,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // 将字块插入
                 var coilBlock = network.CreateCoil(coilType, value, false);
                 var selectedBlocks = new List<ObjectBase>() { coilBlock };
-                isSuccess = InsertBlocksOnGroupBlock(network, selectedBlocks, hitType.GetDirection(true));
+                isSuccess = InsertBlocksOnGroupBlock(network, selectedBlocks, PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true));
                 HideActiveAreaSelection();
             }
             // 如果是单个字块显示
@@ -661,7 +661,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (IsShowActiveAreaSelection())
             {
                 // 判断框选的区域如果是有效的
-                if (GetAreaSelectionInsertionInfo(GetCurrentAreaSelection(), OBJECT_TYPE.TRIGGER, ref activeBlockHitType, ref hitObjsID) == BLOCK_TYPE.EMPTY)
+                if (GetAreaSelectionInsertionInfo(GetCurrentAreaSelection(), OBJECT_TYPE.TRIGGER, ref activeBlockHitType, ref hitObjsID) == BLOCK_TYPE.BLOCK_EMPTY)
                 {
                     HideActiveAreaSelection();
                     // 如果该区域无效将不插入图块
@@ -672,7 +672,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // 将字块插入
                     var triggerBlock = network.CreateTrigger(triggerType);
                     var selectedBlocks = new List<ObjectBase>() { triggerBlock };
-                    InsertBlocksOnGroupBlock(network, selectedBlocks, hitType.GetDirection(true));
+                    InsertBlocksOnGroupBlock(network, selectedBlocks, PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true));
                     HideActiveAreaSelection();
                 }
             }
@@ -713,7 +713,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // This branch is only reached when both currHitType and nextHitType are None, so
                 // the object type and direction are derived from None values.
                 var objType = currHitType.GetObjectType();
-                var nextBlockDirection = nextHitType.GetDirection(true);
+                var nextBlockDirection = PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(nextHitType, true);
                 if (nextBlockDirection == INSERT_DIRECTION.DOWN || nextBlockDirection == INSERT_DIRECTION.UP)
                 {
                     hitType = objType.GetHitType(nextBlockDirection);
@@ -757,7 +757,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (IsShowActiveAreaSelection())
             {
                 // 判断框选的区域如果是有效的
-                if (GetAreaSelectionInsertionInfo(GetCurrentAreaSelection(), OBJECT_TYPE.TRIGGER, ref activeBlockHitType, ref hitObjsID) == BLOCK_TYPE.EMPTY)
+                if (GetAreaSelectionInsertionInfo(GetCurrentAreaSelection(), OBJECT_TYPE.TRIGGER, ref activeBlockHitType, ref hitObjsID) == BLOCK_TYPE.BLOCK_EMPTY)
                 {
                     HideActiveAreaSelection();
                     // 如果该区域无效将不插入图块
@@ -768,7 +768,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // 将字块插入
                     var triggerBlock = network.CreateTriggerFb(triggerType, "???");
                     var selectedBlocks = new List<ObjectBase>() { triggerBlock };
-                    InsertBlocksOnGroupBlock(network, selectedBlocks, hitType.GetDirection(true));
+                    InsertBlocksOnGroupBlock(network, selectedBlocks, PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true));
                     HideActiveAreaSelection();
                 }
             }

@@ -27,6 +27,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Visibility = System.Windows.Visibility;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {

@@ -35,6 +35,7 @@ using File = System.IO.File;
 using Path = System.IO.Path;
 using System.Windows.Media.Effects;
 using DevExpress.Xpf.Core;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
@@ -62,14 +63,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             string debugStartTreeNodeKey;
             if (isDebugMode)
             {
-                debugOperation = DebugAdaptor.DEBUG_OPERATION.STOP;
+                debugOperation = DebugAdaptor.DEBUG_OPERATION.DBG_STOP;
                 debugStart = "DebugStop";
                 debugStartKey = "PRG_StopDebug";
                 debugStartTreeNodeKey = @"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_StopDebug.ico";
             }
             else
             {
-                debugOperation = DebugAdaptor.DEBUG_OPERATION.START;
+                debugOperation = DebugAdaptor.DEBUG_OPERATION.DBG_START;
                 debugStart = "DebugStart";
                 debugStartKey = "PRG_StartDebug";
                 debugStartTreeNodeKey = @"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Programming/PRG_StartDebug.ico";
@@ -94,7 +95,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             ICommand debugSetUnsetBreakPointCommand = DelegateCommandFactory.Create(() =>
             {
-                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.TOGGLE_BREAK_POINT);
+                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.DBG_TOGGLE_BREAKPOINT);
             });
             ICommandModel debugSetUnsetBreakPointContextMenu = new CommandViewModel("DebugSetUnsetBreakPoint", debugSetUnsetBreakPointCommand)
             {
@@ -116,7 +117,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             ICommand debugNextBreakPointCommand = DelegateCommandFactory.Create(() =>
             {
-                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.NEXT_BREAK_POINT);
+                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.DBG_NEXT_BREAKPOINT);
             });
             ICommandModel debugNextBreakPointContextMenu = new CommandViewModel("DebugNextBreakPoint", debugNextBreakPointCommand)
             {
@@ -127,7 +128,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             ICommand debugStepOverCommand = DelegateCommandFactory.Create(() =>
             {
-                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.STEP_OVER);
+                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.DBG_STEPOVER);
             });
             ICommandModel debugStepOverContextMenu = new CommandViewModel("DebugStepOver", debugStepOverCommand)
             {
@@ -138,7 +139,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             ICommand debugStepOutCommand = DelegateCommandFactory.Create(() =>
             {
-                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.STEP_OUT);
+                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.DBG_STEPOUT);
             });
             ICommandModel debugStepOutContextMenu = new CommandViewModel("DebugStepOut", debugStepOutCommand)
             {
@@ -149,7 +150,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             ICommand goToCurrentStepCommand = DelegateCommandFactory.Create(() =>
             {
-                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.GO_TO_CURRENT_STEP);
+                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.DBG_GO_TO_CURRENT_STEP);
             });
             // Go-to-current-step reuses the step-over icon; only its text and key tell the two
             // entries apart.
@@ -162,7 +163,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             ICommand debugTraceIntoCommand = DelegateCommandFactory.Create(() =>
             {
-                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.TRACE_INTO);
+                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.DBG_TRACEINTO);
             });
             ICommandModel debugTraceIntoContextMenu = new CommandViewModel("DebugTraceInto", debugTraceIntoCommand)
             {
@@ -178,7 +179,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             ICommand debugContinueRunCommand = DelegateCommandFactory.Create(() =>
             {
-                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.CONTINUE_RUN);
+                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.DBG_CONTINUE_RUN);
             });
             ICommandModel debugContinueRunContextMenu = new CommandViewModel("DebugStartContinueRun", debugContinueRunCommand)
             {
@@ -189,7 +190,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             ICommand debugStopContinueRunCommand = DelegateCommandFactory.Create(() =>
             {
-                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.STOP_CONTINUE_RUN);
+                TriggerDebugOperation(networkID, objID, DebugAdaptor.DEBUG_OPERATION.DBG_STOP_CONTINUE_RUN);
             });
             // Continue-run and stop-continue-run use opposite values of the same flag, so while
             // debugging exactly one of the two is enabled; outside debug mode both are disabled.

@@ -78,12 +78,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         // The lookup uses Tag scope even though the resulting list also feeds the
                         // Element submenu. Element and Tag therefore always offer the same choices
                         // in this branch.
-                        if (DisplayFormatConverter.TryGetDisplayFormatSupportList(TypePattern.GetElementaryType((baseType as ArrayType).BaseType), out displayFormatSupportList, DisplayScope.Tag) == true)
+                        if (DisplayFormatConverter.TryGetDisplayFormatSupportList(PelreLin.DIAStudio.Tag.Type.TypePattern.GetElementaryType((baseType as ArrayType).BaseType), out displayFormatSupportList, DisplayScope.TAG) == true)
                         {
                             AddFinalDisplayFormats(displayFormatSupportList, displayFormatSupportList_1);
                         }
                     }
-                    else if (DisplayFormatConverter.TryGetDisplayFormatSupportList(TypePattern.GetElementaryType(baseType), out displayFormatSupportList, DisplayScope.Tag) == true)
+                    else if (DisplayFormatConverter.TryGetDisplayFormatSupportList(PelreLin.DIAStudio.Tag.Type.TypePattern.GetElementaryType(baseType), out displayFormatSupportList, DisplayScope.TAG) == true)
                     {
                         AddFinalDisplayFormats(displayFormatSupportList, displayFormatSupportList_1);
                     }
@@ -125,17 +125,17 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // submenu, in the order the list was filled.
                     foreach (DisplayFormat displayFormatItem in displayFormatSupportList_1)
                     {
-                        AppendDisplayFormatInPopupList(sender, DisplayScope.Element, displayFormatItem, displayForElementSupportDisplayFormatList);
-                        AppendDisplayFormatInPopupList(sender, DisplayScope.Tag, displayFormatItem, displayForTagSupportDisplayFormatList);
+                        AppendDisplayFormatInPopupList(sender, DisplayScope.ELEMENT, displayFormatItem, displayForElementSupportDisplayFormatList);
+                        AppendDisplayFormatInPopupList(sender, DisplayScope.TAG, displayFormatItem, displayForTagSupportDisplayFormatList);
                     }
 
                     // The Block submenu does not depend on the variable's type. Its formats always
                     // come from the DWord elementary type in Block scope, so they are the same for
                     // every element.
-                    DisplayFormatConverter.TryGetDisplayFormatSupportList(TypePattern.GetElementaryType(TypePattern.typeDWord), out displayFormatSupportList, DisplayScope.Block);
+                    DisplayFormatConverter.TryGetDisplayFormatSupportList(PelreLin.DIAStudio.Tag.Type.TypePattern.GetElementaryType(TypePattern.typeDWord), out displayFormatSupportList, DisplayScope.BLOCK);
                     foreach (DisplayFormat displayFormatItem in displayFormatSupportList)
                     {
-                        AppendDisplayFormatInPopupList(sender, DisplayScope.Block, displayFormatItem, displayForBlockSupportDisplayFormatList);
+                        AppendDisplayFormatInPopupList(sender, DisplayScope.BLOCK, displayFormatItem, displayForBlockSupportDisplayFormatList);
                     }
 
                     // In both branches the menu has the same three-level shape: DisplayFormat,
@@ -184,7 +184,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     ICommand automaticDispalyFormatCommand = DelegateCommandFactory.Create(() =>
                    {
                        // Element-level change: only this one element on the canvas is affected.
-                       this.ChangeElementDispalyFormat(sender, DisplayFormat.Automatic);
+                       this.ChangeElementDispalyFormat(sender, DisplayFormat.Auto);
                    });
                     CommandViewModel automaticDispalyFormatMenu = new CommandViewModel("DispalyAutomatic", automaticDispalyFormatCommand, null)
                     {
@@ -195,7 +195,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     ICommand decimalDispalyFormatCommand = DelegateCommandFactory.Create(() =>
                    {
-                       this.ChangeElementDispalyFormat(sender, DisplayFormat.SignDecimal);
+                       this.ChangeElementDispalyFormat(sender, DisplayFormat.Decimal);
                    });
                     CommandViewModel decimalDispalyFormatMenu = new CommandViewModel("DispalyDecimal", decimalDispalyFormatCommand, null)
                     {
@@ -217,7 +217,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     ICommand binaryDispalyFormatCommand = DelegateCommandFactory.Create(() =>
                    {
-                       this.ChangeElementDispalyFormat(sender, DisplayFormat.Bin);
+                       this.ChangeElementDispalyFormat(sender, DisplayFormat.Binary);
                    });
                     CommandViewModel binaryDispalyFormatMenu = new CommandViewModel("DispalyBinary", binaryDispalyFormatCommand, null)
                     {
@@ -228,7 +228,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     ICommand hexDispalyFormatCommand = DelegateCommandFactory.Create(() =>
                    {
-                       this.ChangeElementDispalyFormat(sender, DisplayFormat.Hex);
+                       this.ChangeElementDispalyFormat(sender, DisplayFormat.Hexadecimal);
                    });
                     CommandViewModel hexDispalyFormatMenu = new CommandViewModel("DispalyHexadecimal", hexDispalyFormatCommand, null)
                     {
@@ -250,7 +250,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     ICommand scientificFloatFormatCommand = DelegateCommandFactory.Create(() =>
                    {
-                       this.ChangeElementDispalyFormat(sender, DisplayFormat.ScientificFloat);
+                       this.ChangeElementDispalyFormat(sender, DisplayFormat.ScientificFloating);
                    });
                     CommandViewModel scientificFloatDispalyFormatMenu = new CommandViewModel("DispalyScientificFloating", scientificFloatFormatCommand, null)
                     {
@@ -275,7 +275,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // alone.
                     ICommand automaticDispalyFormatCommand_tag = DelegateCommandFactory.Create(() =>
                     {
-                        this.ChangeTagDispalyFormat(sender, DisplayFormat.Automatic);
+                        this.ChangeTagDispalyFormat(sender, DisplayFormat.Auto);
                     });
                     CommandViewModel automaticDispalyFormatMenu_tag = new CommandViewModel("DispalyAutomatic", automaticDispalyFormatCommand_tag, null)
                     {
@@ -286,7 +286,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     ICommand decimalDispalyFormatCommand_tag = DelegateCommandFactory.Create(() =>
                     {
-                        this.ChangeTagDispalyFormat(sender, DisplayFormat.SignDecimal);
+                        this.ChangeTagDispalyFormat(sender, DisplayFormat.Decimal);
                     });
                     CommandViewModel decimalDispalyFormatMenu_tag = new CommandViewModel("DispalyDecimal", decimalDispalyFormatCommand_tag, null)
                     {
@@ -308,7 +308,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     ICommand binaryDispalyFormatCommand_tag = DelegateCommandFactory.Create(() =>
                     {
-                        this.ChangeTagDispalyFormat(sender, DisplayFormat.Bin);
+                        this.ChangeTagDispalyFormat(sender, DisplayFormat.Binary);
                     });
                     CommandViewModel binaryDispalyFormatMenu_tag = new CommandViewModel("DispalyBinary", binaryDispalyFormatCommand_tag, null)
                     {
@@ -319,7 +319,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     ICommand hexDispalyFormatCommand_tag = DelegateCommandFactory.Create(() =>
                     {
-                        this.ChangeTagDispalyFormat(sender, DisplayFormat.Hex);
+                        this.ChangeTagDispalyFormat(sender, DisplayFormat.Hexadecimal);
                     });
                     CommandViewModel hexDispalyFormatMenu_tag = new CommandViewModel("DispalyHexadecimal", hexDispalyFormatCommand_tag, null)
                     {
@@ -341,7 +341,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     ICommand scientificFloatFormatCommand_tag = DelegateCommandFactory.Create(() =>
                     {
-                        this.ChangeTagDispalyFormat(sender, DisplayFormat.ScientificFloat);
+                        this.ChangeTagDispalyFormat(sender, DisplayFormat.ScientificFloating);
                     });
                     CommandViewModel scientificFloatDispalyFormatMenu_tag = new CommandViewModel("DispalyScientificFloating", scientificFloatFormatCommand_tag, null)
                     {
@@ -367,7 +367,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // block as a whole, whichever element opened the menu.
                     ICommand automaticDispalyFormatCommand_block = DelegateCommandFactory.Create(() =>
                     {
-                        this.ChangeBlockDispalyFormat(DisplayFormat.Automatic);
+                        this.ChangeBlockDispalyFormat(DisplayFormat.Auto);
                     });
                     CommandViewModel automaticDispalyFormatMenu_block = new CommandViewModel("DispalyAutomatic", automaticDispalyFormatCommand_block, null)
                     {
@@ -378,7 +378,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     ICommand decimalDispalyFormatCommand_block = DelegateCommandFactory.Create(() =>
                     {
-                        this.ChangeBlockDispalyFormat(DisplayFormat.SignDecimal);
+                        this.ChangeBlockDispalyFormat(DisplayFormat.Decimal);
                     });
                     CommandViewModel decimalDispalyFormatMenu_block = new CommandViewModel("DispalyDecimal", decimalDispalyFormatCommand_block, null)
                     {
@@ -400,7 +400,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     ICommand binaryDispalyFormatCommand_block = DelegateCommandFactory.Create(() =>
                     {
-                        this.ChangeBlockDispalyFormat(DisplayFormat.Bin);
+                        this.ChangeBlockDispalyFormat(DisplayFormat.Binary);
                     });
                     CommandViewModel binaryDispalyFormatMenu_block = new CommandViewModel("DispalyBinary", binaryDispalyFormatCommand_block, null)
                     {
@@ -411,7 +411,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     ICommand hexDispalyFormatCommand_block = DelegateCommandFactory.Create(() =>
                     {
-                        this.ChangeBlockDispalyFormat(DisplayFormat.Hex);
+                        this.ChangeBlockDispalyFormat(DisplayFormat.Hexadecimal);
                     });
                     CommandViewModel hexDispalyFormatMenu_block = new CommandViewModel("DispalyHexadecimal", hexDispalyFormatCommand_block, null)
                     {
@@ -433,7 +433,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     ICommand scientificFloatFormatCommand_block = DelegateCommandFactory.Create(() =>
                     {
-                        this.ChangeBlockDispalyFormat(DisplayFormat.ScientificFloat);
+                        this.ChangeBlockDispalyFormat(DisplayFormat.ScientificFloating);
                     });
                     CommandViewModel scientificFloatDispalyFormatMenu_block = new CommandViewModel("DispalyScientificFloating", scientificFloatFormatCommand_block, null)
                     {

@@ -15,6 +15,7 @@ using System.Windows.Input;
 using PelreLin.DranoVel.ErrorCodeDefinition;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+using ColorPattern = PelreLin.DranoVel.Programming.Model.ColorPattern;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -40,10 +41,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             {
                 // The brush is only replaced when its colour differs, so an unchanged pattern does
                 // not raise a content change.
-                if (!ColorPattern.IsSameColor(this.ActiveShape.Stroke as System.Windows.Media.SolidColorBrush, ColorPattern.Instance().Color(Colors, (int)ColorPattern.ENUM_LD_COLOR.RGB_NONE)))
+                if (!ColorPattern.IsSameColor(this.ActiveShape.Stroke as System.Windows.Media.SolidColorBrush, PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.Instance().Color(Colors, (int)PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.RGB_NONE)))
                 {
-                    this.ActiveShape.Stroke = ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.RGB_NONE);
-                    this.ActiveDefaultLine.Stroke = ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.RGB_NONE);
+                    this.ActiveShape.Stroke = ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.RGB_NONE);
+                    this.ActiveDefaultLine.Stroke = ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.RGB_NONE);
                     result = true;
                 }
             }
@@ -74,18 +75,18 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                 // Same focus-frame reset as the online branch, repeated here so the offline path
                 // also covers it.
-                if (!ColorPattern.IsSameColor(this.ActiveShape.Stroke as System.Windows.Media.SolidColorBrush, ColorPattern.Instance().Color(Colors, (int)ColorPattern.ENUM_LD_COLOR.RGB_NONE)))
+                if (!ColorPattern.IsSameColor(this.ActiveShape.Stroke as System.Windows.Media.SolidColorBrush, PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.Instance().Color(Colors, (int)PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.RGB_NONE)))
                 {
-                    this.ActiveShape.Stroke = ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.RGB_NONE);
-                    this.ActiveDefaultLine.Stroke = ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.RGB_NONE);
+                    this.ActiveShape.Stroke = ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.RGB_NONE);
+                    this.ActiveDefaultLine.Stroke = ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.RGB_NONE);
                     result = true;
                 }
 
                 // The area-selection fill follows the selection colour, not the no-colour entry
                 // the focus shapes use.
-                if (!ColorPattern.IsSameColor(this.ActiveAreaSelectionShape.Fill as System.Windows.Media.SolidColorBrush, ColorPattern.Instance().Color(Colors, (int)ColorPattern.ENUM_LD_COLOR.RGB_SELECTION)))
+                if (!ColorPattern.IsSameColor(this.ActiveAreaSelectionShape.Fill as System.Windows.Media.SolidColorBrush, PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.Instance().Color(Colors, (int)PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.RGB_SELECTION)))
                 {
-                    this.ActiveAreaSelectionShape.Fill = ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.RGB_SELECTION);
+                    this.ActiveAreaSelectionShape.Fill = ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.RGB_SELECTION);
                     result = true;
                 }
 
@@ -95,13 +96,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
 
                 // The active vertical lines take the falling-edge colour entry.
-                if (!ColorPattern.IsSameColor(this.ActiveVerticalLines.Stroke as System.Windows.Media.SolidColorBrush, ColorPattern.Instance().Color(Colors, (int)ColorPattern.ENUM_LD_COLOR.RGB_ASG_FALLING)))
+                if (!ColorPattern.IsSameColor(this.ActiveVerticalLines.Stroke as System.Windows.Media.SolidColorBrush, PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.Instance().Color(Colors, (int)PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.RGB_ASG_FALLING)))
                 {
-                    this.ActiveVerticalLines.Stroke = ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.RGB_ASG_FALLING);
+                    this.ActiveVerticalLines.Stroke = ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.RGB_ASG_FALLING);
                     result = true;
                 }
 
-                if (!GraphicCanvasData.RefreshNetworkColor(PelreLin.DranoVel.Programming.Utility.GraphicDefition.OBJECT_TYPE.LINE))
+                if (!GraphicCanvasData.RefreshNetworkColor(PelreLin.DranoVel.Programming.Utility.GraphicDefition.OBJECT_TYPE.OBJ_LINE))
                 {
                     result = true;
                 }                
@@ -125,10 +126,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // The active line and default line are always reset and invalidated, even when no
             // colour differed. This keeps them from showing a stale colour after the reload above.
-            this.activeLine.Stroke = PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ENUM_LD_COLOR.RGB_NONE);
+            this.activeLine.Stroke = PelreLin.DranoVel.Programming.Model.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.RGB_NONE);
             activeLine.InvalidateVisual();
 
-            this.activeDefaultLine.Stroke = PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Utility.GraphicDefition.ColorPattern.ENUM_LD_COLOR.RGB_NONE);
+            this.activeDefaultLine.Stroke = PelreLin.DranoVel.Programming.Model.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.RGB_NONE);
             activeDefaultLine.InvalidateVisual();
 
             if (result)
@@ -392,8 +393,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             bool result = false;
             if (edtObjType == OBJECT_TYPE.BLOCK_EDITOR ||
-                edtObjType == OBJECT_TYPE.CONTACT_EDITOR ||
-                edtObjType == OBJECT_TYPE.COIL_EDITOR ||
+                edtObjType == OBJECT_TYPE.OBJ_CONTACT_EDITOR ||
+                edtObjType == OBJECT_TYPE.OBJ_COIL_EDITOR ||
                 edtObjType == OBJECT_TYPE.BLOCK_FILTER)
             {
                 ActiveEditorInstructionWizard.ID = objID;
@@ -406,7 +407,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 ActiveEditorInstructionWizard.Y = y;
                 // Shown only when the wizard tool is present in the current tool set. Otherwise it
                 // is placed but left hidden.
-                ActiveEditorInstructionWizard.Visibility = OnIsToolExisted(LDToolPattern.INSTRUCTIONWIZARD) == true ? Visibility.Visible : Visibility.Hidden;
+                ActiveEditorInstructionWizard.Visibility = OnIsToolExisted(LDToolPattern.OP_INSTRUCTION_WIZARD) == true ? Visibility.Visible : Visibility.Hidden;
                 result = true;
             }
             else

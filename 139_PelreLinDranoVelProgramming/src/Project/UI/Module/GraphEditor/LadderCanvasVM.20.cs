@@ -64,7 +64,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
             else if (dataType is ArrayType)
             {
-                result = DisplayFormatConverter.TryGetDisplayFormatSupportList(TypePattern.GetElementaryType((dataType as ArrayType).BaseType), out supportFormatList, DisplayScope.NoneDebugLevel);
+                result = DisplayFormatConverter.TryGetDisplayFormatSupportList(PelreLin.DIAStudio.Tag.Type.TypePattern.GetElementaryType((dataType as ArrayType).BaseType), out supportFormatList, DisplayScope.NoneDebugLevel);
                 if (result)
                 {
                     AddFinalDisplayFormats(supportFormatList, finalDisplayFormats);
@@ -793,7 +793,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             this.RefreshFocusBlock();
             this.RefreshFocusLine(true);
-            this.OnFocusOnNetwork(null);
+            this.OnFocusOnNetwork();
 
             Keyboard.Focus(this);
         }
@@ -827,7 +827,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             {
                 this.RefreshFocusBlock();
                 this.RefreshFocusLine(true);
-                this.OnFocusOnNetwork(null);
+                this.OnFocusOnNetwork();
             }
         }
 
@@ -839,7 +839,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public void UpdateOnlineStatus(ProgrammingDef.ONLINE_MODE onlineMode, bool isViewLoaded = false)
         {
             this.OnlineMode = onlineMode;
-            if (this.OnlineMode == ProgrammingDef.ONLINE_MODE.OFFLINE)
+            if (this.OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_OFFLINE)
             {
                 this.SetOffline();
                 this.UpdateCanvas(isViewLoaded);

@@ -23,13 +23,14 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+using GraphicDefition = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor { 
  public partial class LadderCanvasVM : Canvas, IGraphicLangAddressUsages, IDisposable, IGraphicEventObject, ICommandRerouter, ICommonEdit, IFindReplace { 
   public void Paste() { 
    if (UndoableActionManager.ActionIsExecuting) { 
     return; 
    } 
-   if (OnlineMode == ProgrammingDef.ONLINE_MODE.EDIT || OnlineMode == ProgrammingDef.ONLINE_MODE.EXECUTE || OnlineMode == ProgrammingDef.ONLINE_MODE.MONITOR || IsReadOnlyMode()) { 
+   if (OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_EDIT || OnlineMode == ProgrammingDef.ONLINE_MODE.EXECUTE || OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR || IsReadOnlyMode()) { 
     return; 
    } 
    if (IsNoFocusOnNetwork()) { 
@@ -38,7 +39,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor {
    ClipboardType clipType = GetClipboardType(); 
    // The loading decorator is stopped at the end of the method, so every branch between here and
    // there must return normally for it to close.
-   UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Begin, "BOP_Loading")); 
+   UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading")); 
    if (clipType == ClipboardType.Network) { 
     PasteSelectedNetworksWithBookmark(); 
    } 
@@ -53,7 +54,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor {
     // vertically as an in-link.
     if (IsOutLinkBlock(PelreLin.DranoVel.Programming.Model.Utilities.GetObjectType(nw.HitObjType))) { 
      if (GraphicCanvasData.OnIsTransitionHandler()) { 
-      PasteGroupSelectionToHorizontalDirection(GraphicDefition.INSERT_DIRECTION.OutLink); 
+      PasteGroupSelectionToHorizontalDirection(GraphicDefition.INSERT_DIRECTION.INSERT_OUTLINK); 
      } 
      else PasteGroupSelectionToVerticalDirection(GraphicDefition.INSERT_DIRECTION.Inlink); 
     } 
@@ -71,7 +72,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor {
         PasteGroupSelectionToVerticalDirection(GraphicDefition.INSERT_DIRECTION.Inlink); 
        } 
        else if (GraphicCanvasData.IsOutlinkBlockExisted(nw.BlockObjs())) { 
-        PasteGroupSelectionToHorizontalDirection(GraphicDefition.INSERT_DIRECTION.OutLink); 
+        PasteGroupSelectionToHorizontalDirection(GraphicDefition.INSERT_DIRECTION.INSERT_OUTLINK); 
        } 
        else { 
         PasteGroupSelectionToHorizontalDirection(GraphicDefition.INSERT_DIRECTION.Rail); 
@@ -108,7 +109,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor {
    if (UndoableActionManager.ActionIsExecuting) { 
     return; 
    } 
-   if (OnlineMode == ProgrammingDef.ONLINE_MODE.EDIT || OnlineMode == ProgrammingDef.ONLINE_MODE.EXECUTE || OnlineMode == ProgrammingDef.ONLINE_MODE.MONITOR || IsReadOnlyMode()) { 
+   if (OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_EDIT || OnlineMode == ProgrammingDef.ONLINE_MODE.EXECUTE || OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR || IsReadOnlyMode()) { 
     return; 
    } 
    if (IsNoFocusOnNetwork()) { 
@@ -129,7 +130,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor {
    if (IsOnlyHasDefaultNetworkWithEmptyContent()) { 
     return; 
    } 
-   if (OnlineMode == ProgrammingDef.ONLINE_MODE.EDIT || OnlineMode == ProgrammingDef.ONLINE_MODE.EXECUTE || OnlineMode == ProgrammingDef.ONLINE_MODE.MONITOR || IsReadOnlyMode()) { 
+   if (OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_EDIT || OnlineMode == ProgrammingDef.ONLINE_MODE.EXECUTE || OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR || IsReadOnlyMode()) { 
     return; 
    } 
    // Delete acts on the first matching focus state in this order: area selection, vertical line,
@@ -244,7 +245,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor {
  public Guid GetCurrentNetworkUUID() { 
   var bn = GraphicCanvasData.FindNetworkByIndex(GraphicCanvasData.CurrentNetworkIndex) as NetworkCanvasData; 
   // Falls back to id 0 when no network is at the current index before converting to a Guid.
-  return (bn == null ? 0 : bn.ID).LongToGuid(); 
+  return PelreLin.DranoVel.Programming.Model.Utilities.LongToGuid((bn == null ? 0 : bn.ID)); 
  } 
  public long GetCurrentNetworkID() { 
   long retID = 0; 

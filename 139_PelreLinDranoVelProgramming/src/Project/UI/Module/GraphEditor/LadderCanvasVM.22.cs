@@ -264,7 +264,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                         , this.GraphicCanvasData
                                         , parserData
                                         , 0
-                                        , INSERT_DIRECTION.NONE
+                                        , INSERT_DIRECTION.INSERT_NONE
                                         , destNetworkCanvasData
                                         , hitParentBlock
                                         , hitBlock

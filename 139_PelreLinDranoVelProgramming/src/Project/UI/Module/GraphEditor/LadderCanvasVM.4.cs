@@ -30,6 +30,7 @@ using PelreLin.DranoVel.Programming.Project.CodeWorkSheet;
 using PelreLin.DranoVel.ErrorCodeDefinition;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Undo;
+using GraphicDefition = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -620,7 +621,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
           // IsHighlightRect distinguishes it from the area-selection shape, which has a fill and
           // no stroke.
           activeShape = new ObjActiveShape(ColorPattern.InactiveBlock,
-                                           GraphicDefition.ColorPattern.ToMediaColorBrush(GraphicDefition.ColorPattern.ENUM_LD_COLOR.C_DrawingHighlight),
+                                           PelreLin.DranoVel.Programming.Model.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.C_DrawingHighlight),
                                            DrawPattern.FocusStrokeThickness);
           activeShape.IsHighlightRect = true;
         }
@@ -638,7 +639,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
       get
       {
         if(activeAreaSelectionShape == null )
-          activeAreaSelectionShape = new ObjActiveShape(GraphicDefition.ColorPattern.ToMediaColorBrush(GraphicDefition.ColorPattern.ENUM_LD_COLOR.C_BackgroundSelection),
+          activeAreaSelectionShape = new ObjActiveShape(PelreLin.DranoVel.Programming.Model.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.C_BackgroundSelection),
                                                         ColorPattern.InactiveBlock,
                                                         0);
         return activeAreaSelectionShape;
@@ -656,7 +657,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
       {
         if(activeDefaultLine == null)
           activeDefaultLine = new ObjActiveShape(ColorPattern.InactiveBlock,
-                                                 GraphicDefition.ColorPattern.ToMediaColorBrush(GraphicDefition.ColorPattern.ENUM_LD_COLOR.C_DrawingHighlight),
+                                                 PelreLin.DranoVel.Programming.Model.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.C_DrawingHighlight),
                                                  DrawPattern.FocusStrokeThickness);
         return activeDefaultLine;
       }
@@ -689,7 +690,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
       get
       {
         if(activeVerticalLines == null)
-          activeVerticalLines = new ObjActiveLines(GraphicDefition.ColorPattern.ToMediaColorBrush(GraphicDefition.ColorPattern.ENUM_LD_COLOR.C_LineDragging),
+          activeVerticalLines = new ObjActiveLines(PelreLin.DranoVel.Programming.Model.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.C_LineDragging),
                                                    DrawPattern.FocusStrokeThickness);
         return activeVerticalLines;
       }

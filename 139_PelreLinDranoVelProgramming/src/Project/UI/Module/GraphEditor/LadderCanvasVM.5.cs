@@ -615,7 +615,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     {
                         // The cast assumes FindNetworkByUUID returns a NetworkCanvasData for any
                         // NetworkID carried by the active shape.
-                        clickedObj = (GraphicCanvasData.FindNetworkByUUID(uuid) as NetworkCanvasData).FindBackgroundObject(OBJECT_TYPE.NETWORK_COMMENT);
+                        clickedObj = (GraphicCanvasData.FindNetworkByUUID(uuid) as NetworkCanvasData).FindBackgroundObject(OBJECT_TYPE.OBJ_NETWORK_COMMENT);
                     }
                     else
                     {
@@ -634,7 +634,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     DeviceInfoObject.BreakPointCollection.IsDebugInlineST = false;
                     
                     if (   clickedObj.ObjectType == OBJECT_TYPE.NETWORK_BODY
-                        || clickedObj.ObjectType == OBJECT_TYPE.NETWORK_COMMENT)
+                        || clickedObj.ObjectType == OBJECT_TYPE.OBJ_NETWORK_COMMENT)
                     {
                         // Any visible active editor has its value written back to the text before
                         // the network selection changes.

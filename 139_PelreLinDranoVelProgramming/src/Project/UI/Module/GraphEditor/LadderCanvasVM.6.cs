@@ -577,7 +577,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     return;
                 }
             }
-            InsertSeriesSwitch(CONTACT_TYPE.A, value, hitType, targetBlockID);
+            InsertSeriesSwitch(CONTACT_TYPE.ST_OPEN, value, hitType, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -593,7 +593,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     return;
                 }
             }
-            InsertSeriesSwitch(CONTACT_TYPE.B, value, hitType, targetBlockID);
+            InsertSeriesSwitch(CONTACT_TYPE.ST_CLOSE, value, hitType, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -609,7 +609,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     return;
                 }
             }
-            InsertSeriesSwitch(CONTACT_TYPE.P, value, hitType, targetBlockID);
+            InsertSeriesSwitch(CONTACT_TYPE.ST_ASCEND, value, hitType, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -625,7 +625,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     return;
                 }
             }
-            InsertSeriesSwitch(CONTACT_TYPE.N, value, hitType, targetBlockID);
+            InsertSeriesSwitch(CONTACT_TYPE.ST_DESCEND, value, hitType, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -641,8 +641,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     return;
                 }
             }
-            // InverseP maps to CONTACT_TYPE.D.
-            InsertSeriesSwitch(CONTACT_TYPE.D, value, hitType, targetBlockID);
+            // InverseP maps to CONTACT_TYPE.ST_ASCEND_NOT.
+            InsertSeriesSwitch(CONTACT_TYPE.ST_ASCEND_NOT, value, hitType, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -658,8 +658,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     return;
                 }
             }
-            // InverseN maps to CONTACT_TYPE.F.
-            InsertSeriesSwitch(CONTACT_TYPE.F, value, hitType, targetBlockID);
+            // InverseN maps to CONTACT_TYPE.ST_DESCEND_NOT.
+            InsertSeriesSwitch(CONTACT_TYPE.ST_DESCEND_NOT, value, hitType, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
         }

@@ -24,6 +24,7 @@ using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Library.Api;
 using PelreLin.DranoVel.Programming.Utility.Option;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -80,7 +81,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             switch (api.Name)
             {
                 case "NOT":
-                    this.InsertTrigger(TRIGGER_TYPE.NOT, "");
+                    this.InsertTrigger(TRIGGER_TYPE.TT_NOT, "");
                     break;
                 case "NP":
                     this.InsertTrigger(TRIGGER_TYPE.NP, "");
@@ -501,7 +502,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // example, an FC with outputs [Q] ends up with outputs [Name, Q].
                 if (objType == INSTRUCTION_TYPE.FC)
                 {
-                    outputInfo.Insert(0, new Variable(pou.Name, pou.ReturnType, VarScope.OUTPUT));
+                    outputInfo.Insert(0, new Variable(pou.Name, pou.ReturnType, VarScope.VAR_OUTPUT));
                 }
 
                 //FB: for instance, name doesn't contain namespace. FC: name may contain no namespace, as dummy function. 
@@ -565,7 +566,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // Monitor, force and operate modes never show drop arrows. Simulation shows them only
             // when the canvas is editable and no FB-instance event answers true. A null handler
             // counts as false.
-            if (this.OnlineMode == ProgrammingDef.ONLINE_MODE.MONITOR || this.OnlineMode == ProgrammingDef.ONLINE_MODE.FORCE
+            if (this.OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR || this.OnlineMode == ProgrammingDef.ONLINE_MODE.FORCE
                 || this.OnlineMode == ProgrammingDef.ONLINE_MODE.OPERATE)
             {
                 return;

@@ -26,6 +26,7 @@ using PelreLin.DranoVel.Programming.GraphicLangModel;
 using System.Xaml;
 using PelreLin.DranoVel.Programming.Utility.Debug;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
     public partial class LadderCanvasVM : Canvas, IGraphicLangAddressUsages, IDisposable, IGraphicEventObject, ICommandRerouter, ICommonEdit, IFindReplace

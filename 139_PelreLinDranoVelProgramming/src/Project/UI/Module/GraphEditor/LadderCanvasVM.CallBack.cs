@@ -17,6 +17,7 @@ using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using Localization = PelreLin.DranoVel.Localization;
+using ColorPattern = PelreLin.DranoVel.Programming.Model.ColorPattern;
 
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
@@ -41,7 +42,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // on this canvas.
             NetworkCanvasData netCData = GraphicCanvasData.FindNetworkByUUID(networkID) as NetworkCanvasData;
             double maxHeader = netCData.MaxCommentHeight;
-            double height = TextPattern.GetFormattedTextHeight(text, TextPattern.TextHeight);
+            double height = TextPattern.GetFormattedTextHeight(text, TextPattern.TextHeight, System.Windows.TextTrimming.None);
             // Centres the editor vertically in the network's comment header. Example: a header of
             // 60 and a text height of 20 give an offset of 20. The offset is negative when the
             // text is taller than the header.
@@ -259,7 +260,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 hightlightArea.Height);
             
             srcShape.Visibility = Visibility.Visible;
-            srcShape.Stroke = ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.LD_CLR_BLACK);
+            srcShape.Stroke = ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.LD_CLR_BLACK);
             srcShape.InvalidateVisual();
 
             OnCanvasEditingNotificationEvent?.Invoke();
@@ -302,7 +303,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (isVisible)
             {
                 srcShape.Visibility = Visibility.Visible;
-                srcShape.Stroke = ColorPattern.ToMediaColorBrush(ColorPattern.ENUM_LD_COLOR.LD_CLR_BLACK);
+                srcShape.Stroke = ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.LD_CLR_BLACK);
             }
             else
             {
@@ -441,7 +442,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 Thickness padding = activeBoxEditor.Padding;
                 // The height holds the measured text plus the vertical border and padding, so the
                 // text does not clip inside the box.
-                activeBoxEditor.Height = TextPattern.GetFormattedTextHeight(text, TextPattern.TextHeight) + borderThickness.Top + borderThickness.Bottom + padding.Top + padding.Bottom;
+                activeBoxEditor.Height = TextPattern.GetFormattedTextHeight(text, TextPattern.TextHeight, System.Windows.TextTrimming.None) + borderThickness.Top + borderThickness.Bottom + padding.Top + padding.Bottom;
                 activeBoxEditor.Y = edtArea.Y;
                 activeBoxEditor.IsSynToObj = false;
                 activeBoxEditor.VerticalContentAlignment = VerticalAlignment.Top;
@@ -473,7 +474,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 if (str.Length > res.Length)
                     res = str;
             }
-            double maxWidth = TextPattern.GetFormattedTextWidth(res, TextPattern.TextHeight);
+            double maxWidth = TextPattern.GetFormattedTextWidth(res, TextPattern.TextHeight, System.Windows.TextTrimming.None);
             // The width is capped at twice ACTIVE_EDITOR_SIZE.Width. Example: a row measuring 500
             // with an editor width of 200 is capped at 400.
             if (maxWidth > (BlockSize.Instance().ACTIVE_EDITOR_SIZE.Width * 2))

@@ -1623,8 +1623,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // Library items are accepted only offline, or in monitor mode while not
                     // online. Otherwise an invalid-input notification is raised and the event is
                     // left unhandled.
-                    if (viewModel.OnlineMode == ProgrammingDef.ONLINE_MODE.OFFLINE ||
-                        (viewModel.OnlineMode == ProgrammingDef.ONLINE_MODE.MONITOR && !viewModel.OnIsOnlineHandler()))
+                    if (viewModel.OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_OFFLINE ||
+                        (viewModel.OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR && !viewModel.OnIsOnlineHandler()))
                     {
                         try
                         {

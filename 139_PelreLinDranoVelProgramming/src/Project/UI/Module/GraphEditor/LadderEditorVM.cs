@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     /// each group of editor commands (blocks, contacts, networks, jumps, triggers, ...) its function model,
     /// all working on that canvas.
     /// </summary>
-    public class LadderEditorVM : UIViewModelBase
+    public partial class LadderEditorVM : UIViewModelBase
     {
         public LadderEditorVM()
         {

@@ -18,6 +18,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -47,7 +48,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             var userControl = new LadderEditorView();
             userControl.DataContext = new LadderEditorVM();
             var viewModel = userControl.DataContext as LadderEditorVM;
-            viewModel.IsFunctionBlock = pouType == PouType.FunctionBlock;
+            viewModel.IsFunctionBlock = pouType == PouType.FUNCTION_BLOCK;
             viewModel.IsTransition = isTransition;
             viewModel.IsAction = isAction;
             viewModel.TransitionName = transitionName;

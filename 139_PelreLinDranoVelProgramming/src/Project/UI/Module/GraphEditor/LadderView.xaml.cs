@@ -423,7 +423,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // branch also requires a found block and no active area selection.
             if (findCurrentBlock && canvasVM.IsShowActiveAreaSelection() == false && (hitType == HIT_TYPE.CONTACT && (keyEventArgs.Key == Key.P
                             || keyEventArgs.Key == Key.N || LadderViewModel.IsInputKeySlash(keyConverter, keyEventArgs))) && noModifierKeys ||
-                            (hitType == HIT_TYPE.COIL && (keyEventArgs.Key == Key.S || keyEventArgs.Key == Key.R)) && noModifierKeys)
+                            (hitType == HIT_TYPE.HIT_COIL && (keyEventArgs.Key == Key.S || keyEventArgs.Key == Key.R)) && noModifierKeys)
                 return true;
 
             return false;

@@ -31,6 +31,7 @@ using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.VariableTable;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -313,21 +314,21 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // Pressing the key that matches the current modifier toggles it back off: P on a
             // rising edge, N on a falling edge, or slash on a normal-closed contact all return the
             // contact to normal open.
-            if ((contactType == CONTACT_TYPE.ConType_Positive_Transition_Sensing && e.Key == Key.P) ||
-                (contactType == CONTACT_TYPE.ConType_Negative_Transition_Sensing && e.Key == Key.N) ||
-                (contactType == CONTACT_TYPE.ConType_Normal_Closed && IsInputKeySlash(keyConverter, e)))
+            if ((contactType == CONTACT_TYPE.ST_ASCEND && e.Key == System.Windows.Input.Key.P) ||
+                (contactType == CONTACT_TYPE.ST_DESCEND && e.Key == System.Windows.Input.Key.N) ||
+                (contactType == CONTACT_TYPE.ST_CLOSE && IsInputKeySlash(keyConverter, e)))
             {
                 canvasVM.OnContactNormalOpened(networkID, blockID);
             }
-            else if ((contactType == CONTACT_TYPE.ConType_Inverse_Positive_Transition_Sensing && e.Key == Key.P) ||
-                     (contactType == CONTACT_TYPE.ConType_Inverse_Negative_Transition_Sensing && e.Key == Key.N) ||
-                     (contactType == CONTACT_TYPE.ConType_Normal_Opened && IsInputKeySlash(keyConverter, e)))
+            else if ((contactType == CONTACT_TYPE.ST_ASCEND_NOT && e.Key == System.Windows.Input.Key.P) ||
+                     (contactType == CONTACT_TYPE.ST_DESCEND_NOT && e.Key == System.Windows.Input.Key.N) ||
+                     (contactType == CONTACT_TYPE.ST_OPEN && IsInputKeySlash(keyConverter, e)))
             {
                 canvasVM.OnContactNormalClosed(networkID, blockID);
             }
-            else if ((contactType == CONTACT_TYPE.ConType_Normal_Opened && e.Key == Key.P) ||
-                     (contactType == CONTACT_TYPE.ConType_Negative_Transition_Sensing && e.Key == Key.P) ||
-                     (contactType == CONTACT_TYPE.ConType_Inverse_Positive_Transition_Sensing && IsInputKeySlash(keyConverter, e)))
+            else if ((contactType == CONTACT_TYPE.ST_OPEN && e.Key == System.Windows.Input.Key.P) ||
+                     (contactType == CONTACT_TYPE.ST_DESCEND && e.Key == System.Windows.Input.Key.P) ||
+                     (contactType == CONTACT_TYPE.ST_ASCEND_NOT && IsInputKeySlash(keyConverter, e)))
             {
                 // Edge-sensing contacts are not applied inside an FB POU on the MTPP or MHDD
                 // platforms, so the key press is ignored there.
@@ -336,27 +337,27 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     canvasVM.OnContactPositiveTransitionSensing(networkID, blockID);
                 }
             }
-            else if ((contactType == CONTACT_TYPE.ConType_Normal_Opened && e.Key == Key.N) ||
-                     (contactType == CONTACT_TYPE.ConType_Positive_Transition_Sensing && e.Key == Key.N) ||
-                     (contactType == CONTACT_TYPE.ConType_Inverse_Negative_Transition_Sensing && IsInputKeySlash(keyConverter, e)))
+            else if ((contactType == CONTACT_TYPE.ST_OPEN && e.Key == System.Windows.Input.Key.N) ||
+                     (contactType == CONTACT_TYPE.ST_ASCEND && e.Key == System.Windows.Input.Key.N) ||
+                     (contactType == CONTACT_TYPE.ST_DESCEND_NOT && IsInputKeySlash(keyConverter, e)))
             {
                 if (CheckIsFBPOUInGeneralPLC() == false)
                 {
                     canvasVM.OnContactNegativeTransitionSensing(networkID, blockID);
                 }
             }
-            else if ((contactType == CONTACT_TYPE.ConType_Normal_Closed && e.Key == Key.P) ||
-                     (contactType == CONTACT_TYPE.ConType_Inverse_Negative_Transition_Sensing && e.Key == Key.P) ||
-                     (contactType == CONTACT_TYPE.ConType_Positive_Transition_Sensing && IsInputKeySlash(keyConverter, e)))
+            else if ((contactType == CONTACT_TYPE.ST_CLOSE && e.Key == System.Windows.Input.Key.P) ||
+                     (contactType == CONTACT_TYPE.ST_DESCEND_NOT && e.Key == System.Windows.Input.Key.P) ||
+                     (contactType == CONTACT_TYPE.ST_ASCEND && IsInputKeySlash(keyConverter, e)))
             {
                 if (CheckIsFBPOUInGeneralPLC() == false)
                 {
                     canvasVM.OnContactInversePositiveTransitionSensing(networkID, blockID);
                 }
             }
-            else if ((contactType == CONTACT_TYPE.ConType_Normal_Closed && e.Key == Key.N) ||
-                     (contactType == CONTACT_TYPE.ConType_Inverse_Positive_Transition_Sensing && e.Key == Key.N) ||
-                     (contactType == CONTACT_TYPE.ConType_Negative_Transition_Sensing && IsInputKeySlash(keyConverter, e)))
+            else if ((contactType == CONTACT_TYPE.ST_CLOSE && e.Key == System.Windows.Input.Key.N) ||
+                     (contactType == CONTACT_TYPE.ST_ASCEND_NOT && e.Key == System.Windows.Input.Key.N) ||
+                     (contactType == CONTACT_TYPE.ST_DESCEND && IsInputKeySlash(keyConverter, e)))
             {
                 if (CheckIsFBPOUInGeneralPLC() == false)
                 {
@@ -374,15 +375,15 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // Pressing S on a set coil or R on a reset coil turns it back into a plain output
             // coil; this check must come before the set and reset branches or the toggle would
             // never happen.
-            if ((coilType == COIL_TYPE.Coi_Set && e.Key == Key.S) || (coilType == COIL_TYPE.Coi_Reset && e.Key == Key.R))
+            if ((coilType == COIL_TYPE.CT_SET && e.Key == System.Windows.Input.Key.S) || (coilType == COIL_TYPE.CT_RST && e.Key == System.Windows.Input.Key.R))
             {
                 canvasVM.OnCoilOutput(networkID, blockID);
             }
-            else if (e.Key == Key.S && !OnIsTransitionHandler())
+            else if (e.Key == System.Windows.Input.Key.S && !OnIsTransitionHandler())
             {
                 canvasVM.OnCoilSet(networkID, blockID);
             }
-            else if (e.Key == Key.R && !OnIsTransitionHandler())
+            else if (e.Key == System.Windows.Input.Key.R && !OnIsTransitionHandler())
             {
                 canvasVM.OnCoilReset(networkID, blockID);
             }

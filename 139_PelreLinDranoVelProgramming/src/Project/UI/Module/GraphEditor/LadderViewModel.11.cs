@@ -307,7 +307,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             var strDefaultName = "Network ";
             var displayName = string.Format("{0}({1})", strDefaultName, BookIndex.ToString());
             var bookmarkItem = new BookMarkItem(this.BookMarkParent.ContentId, displayName, BookIndex, OnMoveToBookmark);
-            bookmarkItem.ContentId = networkID == 0L ? ladderCanvasVM.GetCurrentNetworkUUID() : Utilities.LongToGuid(networkID);
+            bookmarkItem.ContentId = networkID == 0L ? ladderCanvasVM.GetCurrentNetworkUUID() : PelreLin.DranoVel.Programming.Model.Utilities.LongToGuid(networkID);
             if (ladderEditorVM.IsShowActiveInlineEditor())
             {
                 // While an inline ST editor is active, its caret line is stored too, so the
@@ -316,7 +316,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
             // Guids are compared as strings. Utilities.LongToGuid(0L) is the value that stands for
             // no network.
-            if (bookmarkItem.ContentId.ToString() == Utilities.LongToGuid(0L).ToString())
+            if (bookmarkItem.ContentId.ToString() == PelreLin.DranoVel.Programming.Model.Utilities.LongToGuid(0L).ToString())
             {
                 bookmarkItem = null;
             }
@@ -544,10 +544,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             bool bIndirectionKey = false;
             switch (e.Key)
             {
-                case Key.Left:
-                case Key.Right:
-                case Key.Up:
-                case Key.Down:
+                case System.Windows.Input.Key.Left:
+                case System.Windows.Input.Key.Right:
+                case System.Windows.Input.Key.Up:
+                case System.Windows.Input.Key.Down:
                     bIndirectionKey = true;
                     break;
             }
@@ -567,11 +567,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             var bProcessed = false;
             // Ctrl+Shift+S swaps focus between the variable table and the ladder canvas and is
             // consumed here. Every other key goes to LadderEditorVM.
-            if (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift))
+            if (Keyboard.IsKeyDown(System.Windows.Input.Key.LeftShift) || Keyboard.IsKeyDown(System.Windows.Input.Key.RightShift))
             {
-                if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
+                if (Keyboard.IsKeyDown(System.Windows.Input.Key.LeftCtrl) || Keyboard.IsKeyDown(System.Windows.Input.Key.RightCtrl))
                 {
-                    if (e.Key == Key.S)
+                    if (e.Key == System.Windows.Input.Key.S)
                     {
                         if (FocusView == VariableTableView)
                         {
@@ -673,7 +673,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             {
                 // The state goes out as "True" or "False" (bool.ToString) in bit format on bit 0.
                 // With no device connected the call is skipped through the null-conditional.
-                this.deviceInfoObject?.WriteRegAdaptor.TrySetRegisterValue_WithPrefix(address, state.ToString(), DisplayFormat.Bit, DisplayBit.Bit_0, 0, 0, false);
+                this.deviceInfoObject?.WriteRegAdaptor.TrySetRegisterValue_WithPrefix(address, state.ToString(), DisplayFormat.Bit, DisplayBit.BOOL, 0, 0, false);
             }
         }
     }

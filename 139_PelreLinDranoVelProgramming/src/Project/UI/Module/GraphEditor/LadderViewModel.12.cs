@@ -32,6 +32,7 @@ using System.Windows.Threading;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
 using PelreLin.DranoVel.Programming.Library;
 using PelreLin.DranoVel.Programming.UI.Utility.Converter;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -609,7 +610,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // POU type traces nothing.
                     if (POUType == PouType.TheProgram)
                         OnTraceIntoFBInstancebyPathEvent?.Invoke(FBInstancePrefix, item.DataType.ToString(), FBinstanceName);
-                    else if (POUType == PouType.FunctionBlock)//if current is FB, the Prefix = programname.ladderdiagram1.FBname.
+                    else if (POUType == PouType.FUNCTION_BLOCK)//if current is FB, the Prefix = programname.ladderdiagram1.FBname.
                         OnTraceIntoFBInstancebyPathEvent?.Invoke(this.POUName, item.DataType.ToString(), FBinstanceName);
                 }
                 else

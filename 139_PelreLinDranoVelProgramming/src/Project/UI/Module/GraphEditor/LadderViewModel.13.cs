@@ -26,6 +26,7 @@ using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using PelreLin.DranoVel.Programming.LadderEditor;
 using PelreLin.DranoVel.Localization;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -251,11 +252,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (!IsOnline)
             {
                 if (deviceInfoObject != null && deviceInfoObject.CanNotEdit) { OnlineMode = ProgrammingDef.ONLINE_MODE.ROODONLY; }
-                else OnlineMode = ProgrammingDef.ONLINE_MODE.OFFLINE;
+                else OnlineMode = ProgrammingDef.ONLINE_MODE.MODE_OFFLINE;
             }
-            else if (IsOnline && IsReadyOnlyWithNoMonitorable() && this.POUType != PouType.FunctionBlock) { OnlineMode = ProgrammingDef.ONLINE_MODE.ROODONLY; }
+            else if (IsOnline && IsReadyOnlyWithNoMonitorable() && this.POUType != PouType.FUNCTION_BLOCK) { OnlineMode = ProgrammingDef.ONLINE_MODE.ROODONLY; }
             else if (IsOnline && !IsDebugMode && !IsOnlineEditMode) { OnlineMode = ProgrammingDef.ONLINE_MODE.ONLINE; }
-            else if (IsOnline && IsDebugMode) { OnlineMode = ProgrammingDef.ONLINE_MODE.DEBUG; }
+            else if (IsOnline && IsDebugMode) { OnlineMode = ProgrammingDef.ONLINE_MODE.MODE_DEBUG; }
             else if (IsOnline && IsOnlineEditMode) { OnlineMode = ProgrammingDef.ONLINE_MODE.ONLINEEDIT; }
 
             LadderEditorVM ldEditVM = (this.LadderEditorView as FrameworkElement)?.DataContext as LadderEditorVM;
@@ -294,7 +295,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             {
                 isReadyOnlyWithNoMonitorable = true;
             }
-            else if (IsOnline && POUType == PouType.FunctionBlock && !IsFbInstance) { isReadyOnlyWithNoMonitorable = true; }
+            else if (IsOnline && POUType == PouType.FUNCTION_BLOCK && !IsFbInstance) { isReadyOnlyWithNoMonitorable = true; }
             return isReadyOnlyWithNoMonitorable;
         }
 
@@ -373,7 +374,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                        UpdateNextRoundMonitorRegisters();
                    }));
             }
-            else if (OnlineMode == ProgrammingDef.ONLINE_MODE.DEBUG)
+            else if (OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_DEBUG)
             {
                 DeviceInfoObject?.DebugAdaptor.ReloadBreakPoints();
             }
@@ -519,14 +520,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 string type = acceptVarTypes[0].ToString();
                 if (type == DisplayBit.Default.ToString())
                     tmpBit = DisplayBit.Default;
-                else if (type == DisplayBit.Bit.ToString())
-                    tmpBit = DisplayBit.Bit;
-                else if (type == DisplayBit.Word.ToString())
-                    tmpBit = DisplayBit.Word;
-                else if (type == DisplayBit.DoubleWordType.ToString())
-                    tmpBit = DisplayBit.DoubleWordType;
-                else if (type == DisplayBit.LongWord.ToString())
-                    tmpBit = DisplayBit.LongWord;
+                else if (type == DisplayBit.BOOL.ToString())
+                    tmpBit = DisplayBit.BOOL;
+                else if (type == DisplayBit.WORD.ToString())
+                    tmpBit = DisplayBit.WORD;
+                else if (type == DisplayBit.DWORD.ToString())
+                    tmpBit = DisplayBit.DWORD;
+                else if (type == DisplayBit.LWORD.ToString())
+                    tmpBit = DisplayBit.LWORD;
             }
             return tmpBit;
         }
@@ -538,9 +539,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (value is ObjOnlineValue)
                 stringLength = (value as ObjOnlineValue).StringTypeLength;
             //CT target value use d unit
-            Utility.Conversion.DisplayFormat DispFormat = value.DispFormat == Utility.Conversion.DisplayFormat.Unknown?
+            Utility.Conversion.DisplayFormat DispFormat = value.DispFormat == Utility.Conversion.DisplayFormat.Undefined?
                                                  value.DefaultDispFormat: value.DispFormat;
-            Utility.Conversion.DisplayBit DispBit = value.DispFormat == Utility.Conversion.DisplayFormat.Unknown ?
+            Utility.Conversion.DisplayBit DispBit = value.DispFormat == Utility.Conversion.DisplayFormat.Undefined ?
                                                  value.DefaultDispSize : value.DispSize;
             // A Default size on a numeric, non-waveform, non-string object is widened by address
             // prefix. T and C addresses are read as Word, and HC addresses as DoubleWordType.
@@ -551,7 +552,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 DispBit == Utility.Conversion.DisplayBit.Default)
             {
                 if (address.StartsWith("T") || address.StartsWith("C"))
-                    DispBit = Utility.Conversion.DisplayBit.Word;
+                    DispBit = Utility.Conversion.DisplayBit.WORD;
                 else if (address.StartsWith("HC"))
                     DispBit = Utility.Conversion.DisplayBit.DoubleWordType;
             }
@@ -566,7 +567,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // String objects are always updated, even with an empty value. Other objects are
             // updated only when a value was read.
-            if (DispFormat == Utility.Conversion.DisplayFormat.String || monitorValue != "")
+            if (DispFormat == Utility.Conversion.DisplayFormat.ASCII || monitorValue != "")
             {
                 vm.GraphicCanvasModel().UpdateAddressValueByObject(obj, monitorValue);
             }
@@ -661,7 +662,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // Boolean edits are passed to the set-register pane as the text "True" or "False" with
             // BOOL type.
             string value = state ? "True" : "False";
-            ISetRegisterModel m = new SetRegisterModel(DisplayBit.Default, DisplayFormat.Unknown, DisplayFormat.Unknown,
+            ISetRegisterModel m = new SetRegisterModel(DisplayBit.Default, DisplayFormat.Undefined, DisplayFormat.Undefined,
                 value, valueSetting.Address, valueSetting.TagName, new ElementaryType(ElementaryDataType.BOOL));
             SetRegisterPaneEvent?.Invoke(m);
         }
@@ -675,14 +676,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // A boolean setting is written straight to the device with its address prefix, after
             // its panel is folded.
             if (valueSetting != null)
-                deviceInfoObject?.WriteRegAdaptor.TrySetRegisterValue_WithPrefix(valueSetting?.Address, state.ToString(), DisplayFormat.Unknown, DisplayBit.Default, 0, 0, false);
+                deviceInfoObject?.WriteRegAdaptor.TrySetRegisterValue_WithPrefix(valueSetting?.Address, state.ToString(), DisplayFormat.Undefined, DisplayBit.Default, 0, 0, false);
 
             // An online value shape is written to its own address as well. Anything that is not an
             // online value is handled as a contact toggle instead.
             ObjOnlineValue value = (sender as ShapeOnlineObjBase)?.RenderingObj as ObjOnlineValue;
             if (value != null)
             {
-                deviceInfoObject?.WriteRegAdaptor.TrySetRegisterValue_WithPrefix(value?.Address, state.ToString(), DisplayFormat.Unknown, DisplayBit.Default, 0, 0, false);
+                deviceInfoObject?.WriteRegAdaptor.TrySetRegisterValue_WithPrefix(value?.Address, state.ToString(), DisplayFormat.Undefined, DisplayBit.Default, 0, 0, false);
             }
             else
             {

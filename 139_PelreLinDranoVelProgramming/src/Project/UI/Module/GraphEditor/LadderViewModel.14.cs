@@ -45,6 +45,7 @@ using PelreLin.DranoVel.Programming.UI.Utility.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using ProgrammingLibraryManager = PelreLin.DranoVel.Programming.Library.LibraryManager.ProgrammingLibraryManager;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -77,7 +78,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // always uses a valid display format; Invalid_Format falls back to the default format.
             objValueSetting.FoldingInSetting();
 
-            if(objValueSetting.DispFormat == DisplayFormat.Invalid_Format)
+            if(objValueSetting.DispFormat == DisplayFormat.Undefined)
             {
                 objValueSetting.DispFormat = objValueSetting.DefaultDispFormat;
             }
@@ -384,7 +385,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             // On the AS firmware platform, pulse instructions are refused inside an FB POU; on
             // other platforms or POU types every instruction passes this check.
-            if(DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) == DeviceOption.E_FW_PLATFORM.AS &&
+            if(DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) == DeviceOption.E_FW_PLATFORM.E_AS &&
                 POUType == PouType.FB &&
                 ApiCategoryManager.Instance.IsPulseApi(instruction) == true)
             {

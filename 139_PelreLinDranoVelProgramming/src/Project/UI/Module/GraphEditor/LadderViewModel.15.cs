@@ -38,6 +38,7 @@ using DevExpress.Mvvm.Native;
 using ClipboardK = System.Windows.Clipboard;
 using ModifierKeysK = System.Windows.Input.ModifierKeys;
 using KeyK = System.Windows.Input.Key;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -77,7 +78,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
 
             // Add Block前判斷是否為原生FB分類裡的API (非Program(Normal/Interrupt)或Function), 能否Add Block
-            if (POUType != PouType.FunctionBlock && LibraryFunction.ApiCategoryManager.IsFbOnlyApi(apiName))
+            if (POUType != PouType.FUNCTION_BLOCK && LibraryFunction.ApiCategoryManager.IsFbOnlyApi(apiName))
             {
                 UIFramework.Modules.MessageBox.MessageBoxService.Show(UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_ONLY_ALLOW_ADD_API_IN_FB"), UIFramework.UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
@@ -132,7 +133,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // Pulse APIs inside a function block are refused unless the tool that makes all
                 // following networks constant is present; the name is upper-cased for the category
                 // lookup.
-                if (sheetVM.IsFunctionBlock && POUType == PouType.FunctionBlock && ApiCategoryManager.Instance.IsPulseApi(apiName.ToUpper()))
+                if (sheetVM.IsFunctionBlock && POUType == PouType.FUNCTION_BLOCK && ApiCategoryManager.Instance.IsPulseApi(apiName.ToUpper()))
                 {
                     if (canvasVM != null)
                     {
@@ -245,7 +246,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // The symbol prompt appears only when the block was actually inserted.
             if (isInsertSuccess)
             {
-                if (type == INSTRUCTION_TYPE.FunctionBlock)
+                if (type == INSTRUCTION_TYPE.INSTR_FUNCTION_BLOCK)
                 {
                     canvasVM.PopupAddSymbolWindow(info.Name, string.Empty);
                     return;
@@ -496,7 +497,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // Programs cannot be called from a ladder network, so they are dropped without a
             // message.
-            if (pou.PouType == PouType.Program)
+            if (pou.PouType == PouType.PROGRAM)
             {
                 return;
             }
@@ -609,11 +610,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 //Add FB with complete (vairable is ture, FB is false) or incomplete (vairable is false, FB is false) or undefined(vairable is false, FB is true)
                 //Invoke FB is for checking insert success or double insert
 
-                if (pou.PouType == PouType.FunctionBlock)
+                if (pou.PouType == PouType.FUNCTION_BLOCK)
                 {
                     functionBlockAddSuccess = InsertFB(pou, funcName, hitType, targetBlockID, ref isInvokedPou);
                 }
-                else if (pou.PouType == PouType.Function)
+                else if (pou.PouType == PouType.FUNCTION)
                 {
                     // Functions written in this language are never treated as invoked instances,
                     // so no instance symbol prompt follows.
@@ -658,7 +659,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         public bool IsFbDef()
         {
-            return POUType == PouType.FunctionBlock && !IsFbInstance;
+            return POUType == PouType.FUNCTION_BLOCK && !IsFbInstance;
         }
 
         public void DragDropInsertFB(string FBName, HIT_TYPE hitType, long targetBlockID)

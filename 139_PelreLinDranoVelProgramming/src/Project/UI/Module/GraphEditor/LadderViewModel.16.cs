@@ -32,6 +32,7 @@ using PelreLin.DranoVel.VariableTable;
 
 using DXWindow = DevExpress.Xpf.Core.DXWindow;
 using ToolItemEventArgs = PelreLin.DranoVel.Programming.Library.ToolboxManager.ToolItemEventArgs;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 #pragma warning disable 0067
 
@@ -678,11 +679,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 					// command uses the common one.
 					if (e.API.Name == InstructionPattern.TRIGGER_NOT)
 					{
-						this.InsetLogicINV(e.API.Name);
+						this.InsetLogicINV(e.API.Name, HIT_TYPE.Auto);
 					}
 					else
 					{
-						this.InsertLogicCommand(e.API.Name);
+						this.InsertLogicCommand(e.API.Name, HIT_TYPE.Auto);
 					}
 				}
 				else
@@ -720,7 +721,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 			// double-click is silently ignored.
 			if (!this.IsOnlineEditMode && !this.IsOnline)
 			{
-				this.DragDropInsertLibraryFB(pouItem, hitType);
+				this.DragDropInsertLibraryFB(pouItem, hitType, 0);
 			}
 		}
 
@@ -730,7 +731,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 			{
 				switch (e.Key)
 				{
-					case Key.F1:
+					case System.Windows.Input.Key.F1:
 						{
 							// The product suffix selects the manual set for the device. For the
 							// API toolbox the topic key is looked up by API name, while logic
@@ -750,7 +751,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 			{
 				switch (e.Key)
 				{
-					case Key.F1:
+					case System.Windows.Input.Key.F1:
 						{
 							string suffix = ManualUtility.GetProductSuffix(this.deviceInfoObject?.ProductType);
 							ManualUtility.OpenManulByTopic(ResourcePath.Manual, ResourcePath.InstructionManual, suffix, e.API.ManualKey, UIFrameworkManager.LanguageManager.CurrentCulture);

@@ -51,6 +51,7 @@ using MessageBox = System.Windows.MessageBox;
 using Point = System.Windows.Point;
 using TextBlock = System.Windows.Controls.TextBlock;
 using UIElement = System.Windows.UIElement;
+using ONLINE_MODE = PelreLin.DranoVel.Programming.Model.ProgrammingDef.ONLINE_MODE;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {

@@ -30,6 +30,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using AddSymbolView = PelreLin.DranoVel.VariableTable.AddSymbolView;
 using AddSymbolViewModel = PelreLin.DranoVel.VariableTable.AddSymbolViewModel;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -95,7 +96,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 					string labelName = parseString.Length <= 1 ? null : parseString[1];
 					if (ladderEditorVM != null && (ladderCanvasVM?.IsFocusOnNetworkOnly() ?? false))
 					{
-						result = ladderEditorVM.OnInsertCommand(instruction, HIT_TYPE.RIGHT, labelName, 0L);
+						result = ladderEditorVM.OnInsertCommand(instruction, HIT_TYPE.HIT_RIGHT, labelName, 0L);
 					}
 					else if (ladderEditorVM != null && (ladderCanvasVM?.IsFocusedBlockLineOnly() ?? false))
 					{
@@ -115,7 +116,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 				}
 				else if (instruction == InstructionPattern.TRIGGER_NOT)
 				{
-					InsetLogicINV(instruction);
+					InsetLogicINV(instruction, HIT_TYPE.Auto);
 				}
 				else
 				{
@@ -136,7 +137,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 					}
 					if (ladderEditorVM?.IsFunctionBlock == true)
 					{
-						if (type == INSTRUCTION_TYPE.TRIGGER && POUType == PouType.FunctionBlock && ApiCategoryManager.Instance.IsPulseApi(instruction.ToUpper()) && ladderCanvasVM != null && !ladderCanvasVM.OnIsToolExisted(LDToolPattern.X86_ENABLE_COMMAND_P_IN_FB))
+						if (type == INSTRUCTION_TYPE.TRIGGER && POUType == PouType.FUNCTION_BLOCK && ApiCategoryManager.Instance.IsPulseApi(instruction.ToUpper()) && ladderCanvasVM != null && !ladderCanvasVM.OnIsToolExisted(LDToolPattern.X86_ENABLE_COMMAND_P_IN_FB))
 						{
 							isPopupErrorMessage = false;
 							MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DONT_ALLOW_ADD_PULSE_API_IN_FB"), UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OK_CANCEL);
@@ -155,7 +156,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 							break;
 						}
 					}
-					if (POUType != PouType.FunctionBlock && LibraryFunction.ApiCategoryManager.IsFbOnlyApi(instruction))
+					if (POUType != PouType.FUNCTION_BLOCK && LibraryFunction.ApiCategoryManager.IsFbOnlyApi(instruction))
 					{
 						isPopupErrorMessage = false;
 						MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_ONLY_ALLOW_ADD_API_IN_FB"), UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OK_CANCEL);
@@ -174,7 +175,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 							{
 								if (type == INSTRUCTION_TYPE.INLINE_DUT)
 								{
-									result = ladderEditorVM.OnInsertInlineBlock(blockInfo, HIT_TYPE.RIGHT);
+									result = ladderEditorVM.OnInsertInlineBlock(blockInfo, HIT_TYPE.HIT_RIGHT);
 								}
 								else
 								{
@@ -217,7 +218,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 									// opens after it.
 									Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)delegate
 									{
-										ladderCanvasVM.OnFocusOnNetworkCurrentBlockEditor(OBJECT_TYPE.TIMER);
+										ladderCanvasVM.OnFocusOnNetworkCurrentBlockEditor(OBJECT_TYPE.OBJ_TIMER);
 									});
 									Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)delegate
 									{
@@ -265,7 +266,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 				}
 				else if (ladderEditorVM != null && (ladderCanvasVM?.IsFocusOnNetworkOnly() ?? false))
 				{
-					result = ladderEditorVM.OnInsertCommand(instruction, HIT_TYPE.RIGHT, operandName, 0L);
+					result = ladderEditorVM.OnInsertCommand(instruction, HIT_TYPE.HIT_RIGHT, operandName, 0L);
 				}
 				else if (ladderEditorVM != null && (ladderCanvasVM?.IsFocusedBlockLineOnly() ?? false))
 				{
@@ -306,7 +307,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 			{
 				ladderCanvasVM?.OnFocusOnNetworkCurrentBlock(true);
 			}
-			if (OnlineMode == ProgrammingDef.ONLINE_MODE.MONITOR)
+			if (OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR)
             {
                 (ladderEditorVM.LadderCanvasView as LadderCanvasView).RefreshMonitorListHandler();
             }

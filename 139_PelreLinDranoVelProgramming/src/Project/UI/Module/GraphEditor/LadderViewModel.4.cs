@@ -123,8 +123,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 if (type is ElementaryType) {
                                     ElementaryDataType eleType = (type as ElementaryType).DataType;
                                     if (eleType == ElementaryDataType.TimerStruct) {
-                                        type = new ElementaryType(ElementaryDataType.Timer);
-                                        varClass = V.VarScope.Temp;
+                                        type = new ElementaryType(ElementaryDataType.TIMER);
+                                        varClass = V.VarScope.VAR_TEMP;
                                     } else if (eleType == ElementaryDataType.CounterStruct) {
                                         // A counter requested for the block named DCNT becomes
                                         // CTUD; any other block name, or none, gives a plain
@@ -132,14 +132,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                         if (!string.IsNullOrEmpty(blockName)) {
                                             if (blockName == "DCNT") {
                                                 type = new ElementaryType(ElementaryDataType.CTUD);
-                                                varClass = V.VarScope.Temp;
+                                                varClass = V.VarScope.VAR_TEMP;
                                             } else {
-                                                type = new ElementaryType(ElementaryDataType.Counter);
-                                                varClass = V.VarScope.Temp;
+                                                type = new ElementaryType(ElementaryDataType.COUNTER);
+                                                varClass = V.VarScope.VAR_TEMP;
                                             }
                                         } else {
-                                            type = new ElementaryType(ElementaryDataType.Counter);
-                                            varClass = V.VarScope.Temp;
+                                            type = new ElementaryType(ElementaryDataType.COUNTER);
+                                            varClass = V.VarScope.VAR_TEMP;
                                         }
                                     }
                                 }
@@ -150,10 +150,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 if (type is ElementaryType) {
                                     ElementaryDataType eleType = (type as ElementaryType).DataType;
                                     if (eleType == ElementaryDataType.STEP) {
-                                        type = new ElementaryType(ElementaryDataType.Bool);
-                                    } else if (eleType == ElementaryDataType.Timer) {
+                                        type = new ElementaryType(ElementaryDataType.BOOL);
+                                    } else if (eleType == ElementaryDataType.TIMER) {
                                         type = new ElementaryType(ElementaryDataType.TimerStruct);
-                                    } else if (eleType == ElementaryDataType.Counter) {
+                                    } else if (eleType == ElementaryDataType.COUNTER) {
                                         type = new ElementaryType(ElementaryDataType.CounterStruct);
                                     } else if (eleType == ElementaryDataType.CTUD) {
                                         type = new ElementaryType(ElementaryDataType.CounterStruct);

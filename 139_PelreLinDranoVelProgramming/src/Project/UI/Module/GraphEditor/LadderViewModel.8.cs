@@ -439,7 +439,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             bool isOrBlock = false;
             // A missing subscriber counts as failure. In that case the list is left untouched.
             isSucceed = OnGraphicLangTryGetCompareCommandByNameEvent != null
-                ? OnGraphicLangTryGetCompareCommandByNameEvent.Invoke(name, out cnt, out pinName, out varTypes, out isOrBlock)
+                ? OnGraphicLangTryGetCompareCommandByNameEvent.Invoke(name, ref cnt, ref pinName, ref varTypes, ref isOrBlock)
                 : false;
 
             // varTypes.Count > 0 is the only guard. cnt must not exceed the sizes of pinName and

@@ -24,6 +24,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using static PelreLin.DranoVel.Programming.Utility.Conversion.Utilities;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -196,7 +197,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         private bool OnIsProgramHandler()
         {
-            return POUType == PouType.Program;
+            return POUType == PouType.PROGRAM;
         }
 
         /// <summary>
@@ -204,7 +205,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         private bool OnIsFunctionBlockHandler()
         {
-            return POUType == PouType.FunctionBlock;
+            return POUType == PouType.FUNCTION_BLOCK;
         }
 
         /// <summary>
@@ -430,13 +431,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     {
                         switch (POUType)
                         {
-                            case PouType.Program:
+                            case PouType.PROGRAM:
                                 varName = POUName + "." + varName;
                                 break;
-                            case PouType.FunctionBlock:
+                            case PouType.FUNCTION_BLOCK:
                                 varName = FBInstancePrefix + "." + varName;
                                 break;
-                            case PouType.Function:
+                            case PouType.FUNCTION:
                                 varName = POUName + "." + varName;
                                 break;
                         }
@@ -672,7 +673,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         public bool IsReadOnlyMode()
         {
-            if (OnlineMode == ProgrammingDef.ONLINE_MODE.MONITOR || OnlineMode == ProgrammingDef.ONLINE_MODE.EXECUTING)
+            if (OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR || OnlineMode == ProgrammingDef.ONLINE_MODE.EXECUTING)
                 return false;
 
             return true;
@@ -737,7 +738,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             if (displayNameObj != null)
             {
-                displayName = displayNameObj.text;
+                displayName = displayNameObj.Text;
             }
             
             return networkData.GetBlockName(blockData);
@@ -936,7 +937,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
             #endregion
             #region Coil類型切換
-            else if (hitType == HIT_TYPE.COIL)
+            else if (hitType == HIT_TYPE.HIT_COIL)
             {
                 ChangeCoilType(blockID, networkID, e, vm);
             }

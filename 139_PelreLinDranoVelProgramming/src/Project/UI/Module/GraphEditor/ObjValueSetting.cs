@@ -19,10 +19,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public Rect SettingArea;
         public string TagName = string.Empty;
         public string Address = string.Empty;
-        public DisplayFormat DefaultDispFormat = DisplayFormat.DISP_DEFAULT;
-        public DisplayBit DefaultDispSize = DisplayBit.BIT_DEFAULT;
-        public DisplayFormat DispFormat = DisplayFormat.DISP_DEFAULT;
-        public DisplayBit DispSize = DisplayBit.BIT_DEFAULT;
+        public DisplayFormat DefaultDispFormat = DisplayFormat.DEFAULT;
+        public DisplayBit DefaultDispSize = DisplayBit.Default;
+        public DisplayFormat DispFormat = DisplayFormat.DEFAULT;
+        public DisplayBit DispSize = DisplayBit.Default;
         public BaseType DataType = TypePattern.typeBoolean;
 
         public ObjEditorBase EditingValue

@@ -272,9 +272,9 @@ namespace PelreLin.DranoVel.Programming.Monitor.GUI
             menuCollection.Add(new BarButtonItem() { Content = UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatBinary"), Command = SetDisplayFormatMultipleRowsCommand, CommandParameter = DisplayFormat.Binary });
             menuCollection.Add(new BarButtonItem() { Content = UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatHexadecimal"), Command = SetDisplayFormatMultipleRowsCommand, CommandParameter = DisplayFormat.Hexadecimal });
             menuCollection.Add(new BarButtonItem() { Content = UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatASCII"), Command = SetDisplayFormatMultipleRowsCommand, CommandParameter = DisplayFormat.ASCII });
-            menuCollection.Add(new BarButtonItem() { Content = UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatFloatingPoint"), Command = SetDisplayFormatMultipleRowsCommand, CommandParameter = DisplayFormat.FloatingPoint });
-            menuCollection.Add(new BarButtonItem() { Content = UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatScientificFloatingPoint"), Command = SetDisplayFormatMultipleRowsCommand, CommandParameter = DisplayFormat.ScientificFloatingPoint });
-            menuCollection.Add(new BarButtonItem() { Content = UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatAutomatic"), Command = SetDisplayFormatMultipleRowsCommand, CommandParameter = DisplayFormat.Automatic });
+            menuCollection.Add(new BarButtonItem() { Content = UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatFloatingPoint"), Command = SetDisplayFormatMultipleRowsCommand, CommandParameter = DisplayFormat.GeneralFloating });
+            menuCollection.Add(new BarButtonItem() { Content = UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatScientificFloatingPoint"), Command = SetDisplayFormatMultipleRowsCommand, CommandParameter = DisplayFormat.ScientificFloating });
+            menuCollection.Add(new BarButtonItem() { Content = UIFrameworkManager.LanguageManager.GetString("PRG_DisplayFormatAutomatic"), Command = SetDisplayFormatMultipleRowsCommand, CommandParameter = DisplayFormat.Auto });
             SetDisplayFormatMultipleRowsCollection = menuCollection;
 
             // Set ProgrammingEditMode

@@ -341,6 +341,22 @@ namespace PelreLin.DranoVel.Programming.Project.Type
             return results;
         }
 
+        /// <summary>Replaces in the POU's variables, then in its code; returns what was replaced.</summary>
+        public IEnumerable<PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindResultInfo> ReplaceAll(PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindReplaceInfo info)
+        {
+            var results = new List<PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindResultInfo>();
+            var varResults = GetVarWorkSheet()?.ReplaceAll(info);
+            if (varResults != null)
+            {
+                results.AddRange(varResults);
+            }
+            if (CodeWorkSheet is PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindReplace code)
+            {
+                results.AddRange(code.ReplaceAll(info));
+            }
+            return results;
+        }
+
         public virtual void AppendCompileXml(XElement source)
         {
             XElement pou = CreatePouElement();

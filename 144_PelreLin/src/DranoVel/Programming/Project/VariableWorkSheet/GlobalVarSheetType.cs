@@ -18,6 +18,12 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
         C,
         Opcua,
         // The global sheet of the CFC program's variables (096 compiles it when EtherCAT is on).
-        CFC
+        CFC,
+        SYNC,
+        // Tables the IDE defines (system and user-group variable tables): not imported or exported.
+        SystemDefined,
+        SystemVarUseContent,
+        IDEUserGroupGlobalVariableTable,
+        IDEUserGroupVariableSubTable,
     }
 }

@@ -109,6 +109,9 @@ namespace PelreLin.DranoVel.Programming.Model
         public static SolidColorBrush ActiveToolTipBorder = new SolidColorBrush(Colors.LightGray);
 
         public static SolidColorBrush ActiveBlock = new SolidColorBrush(Colors.LightYellow);
+        // The ladder's active (selected) shape: an online-coloured outline over a light fill.
+        public static SolidColorBrush OnlineStroke = new SolidColorBrush(Colors.DodgerBlue);
+        public static SolidColorBrush ActiveShape = new SolidColorBrush(Color.FromArgb(64, 30, 144, 255));
         public static SolidColorBrush InactiveBlock = new SolidColorBrush(Colors.Transparent);
         public static SolidColorBrush ActiveText = new SolidColorBrush(Colors.Black);
         public static SolidColorBrush ActiveCommentText = new SolidColorBrush(Colors.DarkGreen);

@@ -41,6 +41,9 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
         /// <summary>
         /// An information or question box: focused like Default.
         /// </summary>
-        Info
+        Info,
+        NoButtonMapping = 13,
+        OK_CANCEL,
+        OkCancel,
     }
 }

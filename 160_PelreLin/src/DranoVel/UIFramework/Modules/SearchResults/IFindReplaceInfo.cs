@@ -195,5 +195,6 @@ namespace PelreLin.DranoVel.UIFramework.Modules.SearchResults
         CurrentWorkSheet = 13,
         AssociatedWorkSheets = 14,
         OnlyAddress = 15,
+        InstructionName = 16,
     }
 }

@@ -1,4 +1,3 @@
-using PelreLin.DIAStudio.Communication.Modules.Utility;
 using PelreLin.DIAStudio.Resources;
 using DevExpress.Xpf.Editors;
 using System.Windows;

@@ -4,9 +4,13 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using System.Linq;
 using PelreLin.DIAStudio.BribeLor.RegInfo;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.UIFramework.Modules.Option;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.BribeLor;
+using PelreLin.DranoVel.BribeLor.Modules.Option;
+using PelreLin.DranoVel.Common.Utility.Extension;
+using PelreLin.DranoVel.UIFramework.Modules.Option;
 using DevExpress.Mvvm;
 using System.Xml.Linq;
 using System.Windows;
@@ -31,7 +35,7 @@ namespace PelreLin.DIAStudio.BribeLor.Modules.Option
 
         #region Language
         // 暫存的語系設定。
-        private CultureInfo currentLanguage = new CultureInfo(LanguageType.zh_TW.GetDescription());
+        private CultureInfo currentLanguage = new CultureInfo(LanguageType.TraditionalChinese.GetDescription());
         /// <summary>
         /// Not read or written by any code in this class.
         /// </summary>
@@ -293,6 +297,21 @@ namespace PelreLin.DIAStudio.BribeLor.Modules.Option
         public void SaveChanges()
         {
             SetEnviromentOption();
+        }
+
+        /// <summary>
+        /// Puts the page back to the settings last applied.
+        /// </summary>
+        public void CancelChanges()
+        {
+            IEnumerable<LanguageOwner> owner = this.supportCultures.Where(item => item.CultureInfo.Equals(this.optionModel.CurrentLanguage));
+            if (owner.Any())
+            {
+                CurrentLanguageOwner = owner.First();
+            }
+            SelectedIndex = Math.Max(0, MaxTabWindowNumbers.IndexOf(this.optionModel.MaxTabWindowNumber));
+            ViewStatus = this.optionModel.ViewStatus;
+            IsProductRatingReminder = this.optionModel.IsProductRatingReminder;
         }
 
         public void SetDefault()

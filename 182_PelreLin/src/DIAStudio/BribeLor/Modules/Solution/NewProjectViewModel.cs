@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.BribeLor.Modules.Solution;
 using System;
 using System.IO;
 using System.Windows;
@@ -8,9 +9,9 @@ using System.Windows.Forms;
 using PelreLin.DIAStudio.IO;
 
 using PelreLin.DIAStudio.DIAStudio.Common.IO;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 
 namespace PelreLin.DIAStudio.BribeLor.Modules.Solution
 {

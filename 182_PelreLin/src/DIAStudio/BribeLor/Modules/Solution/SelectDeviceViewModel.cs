@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.UIFramework.Globalization;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -5,21 +6,21 @@ using System.Linq.Expressions;
 using System.Windows.Data;
 using System.Windows.Input;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.Communication.Commgr;
-using PelreLin.DIAStudio.Configuration.CommonModel;
+using PelreLin.DranoVel.Communication.Commgr;
+using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DIAStudio.DIAStudio.Common.Device;
 using PelreLin.DIAStudio.DIAStudio.Common.IO;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Project;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Project;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.UIFramework.Modules;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.BribeLor.Modules.Solution;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System.Collections.ObjectModel;
-using CheckResult = PelreLin.DIAStudio.UIFramework.CheckResult;
+using CheckResult = PelreLin.DranoVel.UIFramework.CheckResult;
 using System.Windows.Media.Imaging;
 
 namespace PelreLin.DIAStudio.BribeLor.Modules.Solution

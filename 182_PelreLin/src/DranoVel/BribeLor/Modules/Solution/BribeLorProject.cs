@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.DIAStudio.Common.Device;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -8,15 +9,14 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using Caliburn.Micro;
 using PelreLin.DranoVel.BribeLor.Modules.Option;
-using PelreLin.DranoVel.DranoVel.Common;
+using PelreLin.DIAStudio.DIAStudio.Common;
 using PelreLin.DranoVel.DranoVel.Common.Device;
 using PelreLin.DranoVel.DranoVel.Common.Modules.TreeNodes;
-using PelreLin.DranoVel.DranoVel.Common.Project;
+using PelreLin.DIAStudio.DIAStudio.Common.Project;
 using PelreLin.DranoVel.EventArg;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Plc.Function.SystemErrInfo;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;
-using PelreLin.DranoVel.Product.Projects;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.Project;
 using PelreLin.DranoVel.Security.Zip;
@@ -25,8 +25,10 @@ using PelreLin.DranoVel.UIFramework.Modules.BookMark;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.Interface;
+using PelreLin.DIAStudio.Interface;
+using PelreLin.DIAStudio.IO;
 using Path = System.IO.Path;
+using File = System.IO.File;
 
 namespace PelreLin.DranoVel.BribeLor.Modules.Solution
 {
@@ -212,7 +214,13 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
             oXDocument.Add(newElement);
             AppendXml(newElement);
             oXDocument.Save(fullPath);
-            RecentlyProjectHelper.UpdateRecentProjects(fullPath);
+            RecentlyProjectHelper.UpdateRecentProjects(fullPath, string.Empty);
+        }
+
+        bool IFileInfo.Save()
+        {
+            Save();
+            return true;
         }
 
         public void Save(string fullPath)
@@ -474,7 +482,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
                 IoC.Get<IBookMarkManager>().Load(exportElement);
             }
 
-            RecentlyProjectHelper.UpdateRecentProjects(fullPath);
+            RecentlyProjectHelper.UpdateRecentProjects(fullPath, string.Empty);
             return true;
         }
 

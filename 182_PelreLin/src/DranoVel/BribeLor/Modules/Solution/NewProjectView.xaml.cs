@@ -1,3 +1,5 @@
+using PelreLin.DIAStudio.BribeLor.Modules.Solution;
+using PelreLin.DIAStudio.IO;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.UIFramework;
 using System;

@@ -12,8 +12,6 @@ using System.Windows.Forms;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using System.IO;
-using PelreLin.DranoVel.CommonUtility.Log;
-using PelreLin.DranoVel.DranoVel.Common.Xml;
 
 namespace PelreLin.DranoVel.BribeLor.Modules.Solution
 {

@@ -234,7 +234,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
                     string title = UIFrameworkManager.LanguageManager.GetString("BOP_HINT");
                     string str1 = UIFrameworkManager.LanguageManager.GetString("BOP_MSG_ALREADY_EXISTS");
                     string str2 = UIFrameworkManager.LanguageManager.GetString("BOP_MSG_REPLACE");
-                    string name = DranoVel.Common.IO.BribeLorProject.GetNameWithExtension((string)Name);
+                    string name = BribeLorProject.GetNameWithExtension((string)Name);
                     result = MessageBoxService.Show(string.Format("{0} {1}\r\n{2}", name, str1, str2), title, null,
                          MessageBoxButton.OKCancel, MessageBoxImage.Exclamation);
                 }
@@ -304,8 +304,8 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
         {
             // GetFullPath throws on an empty or invalid Directory, so callers should validate
             // first.
-            string projectPath = Path.Combine(Path.GetFullPath(Directory), DranoVel.Common.IO.BribeLorProject.GetNameWithoutExtension((string)Name));
-            string projectFileName = DranoVel.Common.IO.BribeLorProject.GetNameWithExtension((string)Name);
+            string projectPath = Path.Combine(Path.GetFullPath(Directory), BribeLorProject.GetNameWithoutExtension((string)Name));
+            string projectFileName = BribeLorProject.GetNameWithExtension((string)Name);
             return File.Exists(System.IO.Path.Combine(projectPath, projectFileName));
         }
 
@@ -380,8 +380,8 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
             try
             {
                 // Change path
-                string projectPath = Path.Combine(Path.GetFullPath(Directory), DranoVel.Common.IO.BribeLorProject.GetNameWithoutExtension((string)Name));
-                string projectFileName = DranoVel.Common.IO.BribeLorProject.GetNameWithExtension((string)Name);
+                string projectPath = Path.Combine(Path.GetFullPath(Directory), BribeLorProject.GetNameWithoutExtension((string)Name));
+                string projectFileName = BribeLorProject.GetNameWithExtension((string)Name);
                 string path = Path.Combine(projectPath, projectFileName);
 
                 currentProject.ChangePath(path);

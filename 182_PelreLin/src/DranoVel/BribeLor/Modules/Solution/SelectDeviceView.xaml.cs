@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.BribeLor.Modules.Solution;
 using PelreLin.DranoVel.Project;
 using System;
 using System.Windows;

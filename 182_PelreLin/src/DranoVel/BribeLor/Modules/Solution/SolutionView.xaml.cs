@@ -2,12 +2,11 @@ using Caliburn.Micro;
 using PelreLin.DranoVel.Communication.UI;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.Layout;
 using PelreLin.DranoVel.Plc;
 using PelreLin.DranoVel.Product;
-using PelreLin.DranoVel.Programming.UI.Modules;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using TreeView = PelreLin.DranoVel.UIFramework.Modules.TreeView.TreeView;
 using DevExpress.Data;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
@@ -102,7 +101,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
             var targetItem = e.TargetNode?.Content as ITreeNodeItem;
             // Only dropping into a node is considered; any other drop position, or a row whose
             // content is not an ITreeNodeItem, hides the drag hint and refuses the drop.
-            if (targetItem != null && e.DropTargetType == DropTargetType.InsertRowsIntoNode)
+            if (targetItem != null && TreeView.ChangeTargetType(e.DropTargetType) == DropTargetType.InsertRowsIntoNode)
             {
                 var draggedNodes = TreeView.GetNodes(e.DraggedRows, e.Manager);
                 var dragInfos = new DragInfo(GetNodeDragInfo(draggedNodes), TreeView.ChangeTargetType(e.DropTargetType));

@@ -1,7 +1,8 @@
 using PelreLin.DranoVel.DranoVel.Common.Modules.Enum;
-using PelreLin.DranoVel.DranoVel.Common.Modules.EventArgs;
+using PelreLin.DIAStudio.DIAStudio.Common.Modules.EventArgs;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Network.Configuration;
+using PelreLin.DIAStudio.Network.Configuration;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Communication;
@@ -518,7 +519,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
 
                                     Application.Current.Dispatcher.Invoke(() =>
                                     {
-                                        UIFrameworkManager.LoadingDecoratorManager.Start(null, new DranoVelLoadStateEventArgs(LoadState.Start, LoadType.Upload));
+                                        UIFrameworkManager.LoadingDecoratorManager.Start(null, new DIAStudioLoadStateEventArgs(LoadState.LoadBegin, LoadType.Uploading));
                                     });
 
                                     // Progress and description are reset before the transfer
@@ -557,7 +558,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
 
                                         Application.Current.Dispatcher.Invoke(() =>
                                         {
-                                            UIFrameworkManager.LoadingDecoratorManager.Start(null, new DranoVelLoadStateEventArgs(LoadState.Start, LoadType.Download));
+                                            UIFrameworkManager.LoadingDecoratorManager.Start(null, new DIAStudioLoadStateEventArgs(LoadState.LoadBegin, LoadType.Downloading));
                                         });
 
                                         // Clears the wrong-status mark left on this item by an
@@ -652,7 +653,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
                                 }
                             }
 
-                            var uploadItemS = (this.uploadManagerView.DataContext as UploadManagerViewModel).UploadItems.Where(item => (item.IsSelected == true || item.IsSelected == null) && item.CheckStatus != CheckStatus.Fail && item.IsEnabled);
+                            var uploadItemS = (this.uploadManagerView.DataContext as UploadManagerViewModel).UploadItems.Where(item => (item.IsSelected == true || item.IsSelected == null) && item.CheckStatus != CheckStatus.Failure && item.IsEnabled);
                             // The count must be above zero so that an empty selection never ends
                             // the transfer. The transfer ends only when every selected, enabled,
                             // non-failed item has reached the done state.
@@ -675,7 +676,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
                             {
                                 if (obj.IsSelected == true || obj.IsSelected == null)
                                 {
-                                    if (obj.CheckStatus != CheckStatus.Fail && obj.IsEnabled)
+                                    if (obj.CheckStatus != CheckStatus.Failure && obj.IsEnabled)
                                     {
                                         // For download, items whose check ended in Warning are
                                         // also counted, which matches the Success or Warning rule
@@ -692,7 +693,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
                                 }
                             }
 
-                            var downloadItemS = (this.downloadManagerView.DataContext as DownloadManagerViewModel).DownloadItems.Where(item => (item.IsSelected == true || item.IsSelected == null) && item.CheckStatus != CheckStatus.Fail && item.IsEnabled);
+                            var downloadItemS = (this.downloadManagerView.DataContext as DownloadManagerViewModel).DownloadItems.Where(item => (item.IsSelected == true || item.IsSelected == null) && item.CheckStatus != CheckStatus.Failure && item.IsEnabled);
 
                             if (this.doneDeviceCount > 0 && this.doneDeviceCount == downloadItemS.Count())
                             {

@@ -1,14 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Tag;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Tag;
 using PelreLin.DIAStudio.Tag.Type;
 using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Checker.Option;
-using PelreLin.DIAStudio.VariableTable;
+using PelreLin.DranoVel.Programming.Checker.Option;
+using PelreLin.DranoVel.VariableTable;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Tag.Type;
 
-namespace PelreLin.DIAStudio.Plc.Devices.AS.Options
+namespace PelreLin.DranoVel.Plc.Devices.AS.Options
 {
     [System.Runtime.InteropServices.Guid("4D15F106-BF57-49BE-82EE-A109FD8D375E")]
     public class As200VarOptionManager : IVariableOptionManager, IVariableOption

@@ -1,18 +1,20 @@
-using PelreLin.DIAStudio.Common.Utility;
+using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DIAStudio.Programming.Address;
-using PelreLin.DIAStudio.Programming.Checker;
-using PelreLin.DIAStudio.Programming.Checker.Option;
-using PelreLin.DIAStudio.Programming.Checker.Tag;
-using PelreLin.DIAStudio.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Tag;
+using PelreLin.DranoVel.Programming.Checker;
+using PelreLin.DranoVel.Programming.Checker.Option;
+using PelreLin.DranoVel.Programming.Checker.Tag;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
+using PelreLin.DranoVel.Tag;
 using PelreLin.DIAStudio.Tag.Type;
-using PelreLin.DIAStudio.VariableTable;
+using PelreLin.DranoVel.VariableTable;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
+using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DranoVel.Tag.Type;
 
 
-namespace PelreLin.DIAStudio.Plc.Devices.DVP_15MC.Options
+namespace PelreLin.DranoVel.Plc.Devices.DVP_15MC.Options
 {
     // 註冊變數表視窗的OptionManager
     [Export(typeof(Dvp_15MCVarOptionManager))]

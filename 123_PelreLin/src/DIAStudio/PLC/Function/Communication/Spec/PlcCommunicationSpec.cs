@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Resources;
-using PelreLin.DIAStudio.Communication.Setup;
-using PelreLin.DIAStudio.Communication.Setup.Modbus;
-using PelreLin.DIAStudio.Communication.Setup.ModbusEthernet;
-using PelreLin.DIAStudio.Plc.Product;
-using PelreLin.DIAStudio.Product.DDF.Parser;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.Function.Communication.Spec;
-using PelreLin.DIAStudio.Product.Resource;
+using PelreLin.DranoVel.Communication.Setup;
+using PelreLin.DranoVel.Communication.Setup.Modbus;
+using PelreLin.DranoVel.Communication.Setup.ModbusEthernet;
+using PelreLin.DranoVel.Plc.Product;
+using PelreLin.DranoVel.Product.DDF.Parser;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Function.Communication.Spec;
+using PelreLin.DranoVel.Plc.Function.Communication.Spec;
 
-namespace PelreLin.DIAStudio.Plc.Function.Communication.Spec
+namespace PelreLin.DranoVel.Plc.Function.Communication.Spec
 {
     /// <summary>
     /// Port specs are built from communication info. The Has*Port flags are true only if at least
@@ -76,7 +76,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Communication.Spec
                 {
                     // Every Ethernet port gets its spec from the same DefaultEthernetPortItem.
                     // DefaultEthernetSpec ends up being the spec of the last Ethernet port.
-                    IModbusEthernetSpec spec = PelreLin.DIAStudio.Product.Function.Communication.Spec.ModbusEthernetSpec.CreateWithPortItem(communicationInfo.DefaultEthernetPortItem);
+                    IModbusEthernetSpec spec = PelreLin.DranoVel.Product.Function.Communication.Spec.ModbusEthernetSpec.CreateWithPortItem(communicationInfo.DefaultEthernetPortItem);
                     this.DefaultEthernetSpec = spec;
                     this.HasEthernetPort = true;
                     this.EthernetSpecs.Add(spec);
@@ -94,7 +94,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Communication.Spec
                 if (port.HasSerialPortItem())
                 {
                     PortItem portItem = port.DefaultPortItem;
-                    IModbusSerialPortSpec spec = PelreLin.DIAStudio.Product.Function.Communication.Spec.ModbusSerialPortSpec.CreateWithCommunicationInfoAndPort(
+                    IModbusSerialPortSpec spec = PelreLin.DranoVel.Product.Function.Communication.Spec.ModbusSerialPortSpec.CreateWithCommunicationInfoAndPort(
                         communicationInfo,
                         portItem);
 
@@ -107,7 +107,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Communication.Spec
                 if (port.HasUsbPortItem())
                 {
                     PortItem portItem = port.DefaultPortItem;
-                    IModbusSerialPortSpec spec = PelreLin.DIAStudio.Product.Function.Communication.Spec.ModbusSerialPortSpec.CreateWithCommunicationInfoAndPort(
+                    IModbusSerialPortSpec spec = PelreLin.DranoVel.Product.Function.Communication.Spec.ModbusSerialPortSpec.CreateWithCommunicationInfoAndPort(
                         communicationInfo,
                         portItem);
                     // A USB port counts only with IA_Protocol. Otherwise the spec built above is
@@ -144,7 +144,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Communication.Spec
         /// <summary>
         /// The communication info is always read in English, whatever the UI language.
         /// </summary>
-        public ScmCommunicationSpec(PelreLin.DIAStudio.Product.DDF.DeviceDescription ddf) : base(ddf.ReadCommunicationInfo(LanguageType.English))
+        public ScmCommunicationSpec(PelreLin.DranoVel.Product.DDF.DeviceDescription ddf) : base(ddf.ReadCommunicationInfo(LanguageType.English))
         {
         }
     }

@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings.LogTable
+namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
 {
     /// <summary>
     /// Flat row shape read from an imported CSV file; the numeric RegisterType and DataType are

@@ -1,9 +1,9 @@
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings.LogTable
+namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
 {
     /// <summary>
     /// ImportSettingView.xaml 的互動邏輯

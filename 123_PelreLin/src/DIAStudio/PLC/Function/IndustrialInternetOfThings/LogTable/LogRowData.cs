@@ -1,13 +1,16 @@
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable;
+using SolsaVel.ProjectFile.V0008;
 
-namespace PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings.LogTable
+namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
 {
     /// <summary>
     /// One editable row of a log table; rows named "Date" or "Time" hide their register settings
@@ -31,10 +34,10 @@ namespace PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings.LogTable
             // Range 0..0 because the default data type has no decimal places; DataTypeChanging
             // widens it for float types.
             DecimalPlaces = new UshortModel(0, 0, 0);
-            RegisterType = DIAStudio.ProjectFile.Latest.RegisterType.HoldingRegister.ToString();
-            DataType = DIAStudio.ProjectFile.Latest.Format.Signed_16b_abcd.ToString();
-            SetIsEnableDecimalPlaces(DIAStudio.ProjectFile.Latest.Format.Signed_16b_abcd);
-            SetDataTypeComboBoxItemSource(DIAStudio.ProjectFile.Latest.RegisterType.HoldingRegister);
+            RegisterType = PelreLin.DranoVel.ProjectFile.Latest.RegisterType.HoldingRegister.ToString();
+            DataType = PelreLin.DranoVel.ProjectFile.Latest.Format.Signed_16b_abcd.ToString();
+            SetIsEnableDecimalPlaces(PelreLin.DranoVel.ProjectFile.Latest.Format.Signed_16b_abcd);
+            SetDataTypeComboBoxItemSource(PelreLin.DranoVel.ProjectFile.Latest.RegisterType.HoldingRegister);
             // Must run after both UshortModel fields exist, since it reads their limits.
             SetRangeMessage();
         }
@@ -129,7 +132,7 @@ namespace PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings.LogTable
                 // Stored before the side effects so the combo source, address rule and data type
                 // follow the new type.
                 SetProperty(() => RegisterType, value);
-                RegisterType type = value.GetEnumFromDescription<DIAStudio.ProjectFile.Latest.RegisterType>();
+                RegisterType type = value.GetEnumFromDescription<PelreLin.DranoVel.ProjectFile.Latest.RegisterType>();
                 SetDataTypeComboBoxItemSource(type);
                 // This also resets the address to its default and forces the data type, so any
                 // previous address is lost.
@@ -213,8 +216,8 @@ namespace PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings.LogTable
                 // assignment both stay Signed_16b_abcd and decimal rules are not changed.
                 if (!string.IsNullOrWhiteSpace(DataType))
                 {
-                    oldDataType = DataType.GetEnumFromDescription<DIAStudio.ProjectFile.Latest.Format>();
-                    newDataType = value.GetEnumFromDescription<DIAStudio.ProjectFile.Latest.Format>();
+                    oldDataType = DataType.GetEnumFromDescription<PelreLin.DranoVel.ProjectFile.Latest.Format>();
+                    newDataType = value.GetEnumFromDescription<PelreLin.DranoVel.ProjectFile.Latest.Format>();
                 }
 
                 // Called before the value is stored so the decimal rule switches from the old
@@ -323,18 +326,18 @@ namespace PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings.LogTable
         {
             switch (registerType)
             {
-                case DIAStudio.ProjectFile.Latest.RegisterType.HoldingRegister:
+                case PelreLin.DranoVel.ProjectFile.Latest.RegisterType.HoldingRegister:
                     // Holding registers allow addresses 0..29999; the address goes back to the
                     // default 0.
                     RegisterAddress.ChangeValueRule(0, 0, 29999);
                     RegisterAddress.SetDefaultValueToValue();
-                    DataType = DIAStudio.ProjectFile.Latest.Format.Signed_16b_abcd.ToString();
+                    DataType = PelreLin.DranoVel.ProjectFile.Latest.Format.Signed_16b_abcd.ToString();
                     break;
-                case DIAStudio.ProjectFile.Latest.RegisterType.Flag:
+                case PelreLin.DranoVel.ProjectFile.Latest.RegisterType.Flag:
                     // Flags allow addresses 0..8191 and only the Flag data type.
                     RegisterAddress.ChangeValueRule(0, 0, 8191);
                     RegisterAddress.SetDefaultValueToValue();
-                    DataType = DIAStudio.ProjectFile.Latest.Format.Flag.ToString();
+                    DataType = PelreLin.DranoVel.ProjectFile.Latest.Format.Flag.ToString();
                     break;
             }
         }
@@ -373,7 +376,7 @@ namespace PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings.LogTable
         private void SetDataTypeComboBoxItemSource(RegisterType type)
         {
             List<Format> list = new List<Format>();
-            if (type == DIAStudio.ProjectFile.Latest.RegisterType.Flag)
+            if (type == PelreLin.DranoVel.ProjectFile.Latest.RegisterType.Flag)
             {
                 list.Add(Format.Flag);
             }

@@ -1,8 +1,8 @@
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace PelreLin.DIAStudio.Plc.Function.IndustrialInternetOfThings.LogTable
+namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
 {
     /// <summary>
     /// In-memory set of log tables with conversion to and from the project file structure.

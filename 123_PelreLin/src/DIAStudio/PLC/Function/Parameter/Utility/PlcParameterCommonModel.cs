@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.Plc.Function.Parameter.Utility
+namespace PelreLin.DranoVel.Plc.Function.Parameter.Utility
 {
     /// <summary>
     /// 用來儲存PlcParameterSetting或由Common.Utility相關物件傳來的Data。

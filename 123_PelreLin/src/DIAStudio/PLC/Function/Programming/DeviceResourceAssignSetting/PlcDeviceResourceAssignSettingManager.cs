@@ -1,14 +1,13 @@
-using PelreLin.DIAStudio.IspProgramming.Project;
-using PelreLin.DIAStudio.Programming.Compilation.Function.Allocation;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.IspProgramming.Project;
+using PelreLin.DranoVel.Programming.Compilation.Function.Allocation;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using DevExpress.Xpf.Core;
 using System;
 using System.Windows;
-using static PelreLin.DIAStudio.UIFramework.UIFrameworkManager;
 
-namespace PelreLin.DIAStudio.Plc.Function.Programming.DeviceResourceAssignSetting
+namespace PelreLin.DranoVel.Plc.Function.Programming.DeviceResourceAssignSetting
 {
     /// <summary>
     /// Adds the device resource allocation node to the tree and opens its settings dialog on

@@ -1,11 +1,11 @@
-using PelreLin.DIAStudio.IspProgramming.Project;
-using PelreLin.DIAStudio.Plc.Function.Programming;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.Function;
+using PelreLin.DranoVel.IspProgramming.Project;
+using PelreLin.DranoVel.Plc.Function.Programming;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DIAStudio.Programming.Utility.Conversion;
-using PelreLin.DIAStudio.Tag;
-using PelreLin.DIAStudio.Tag.InitialValue;
+using PelreLin.DranoVel.Tag;
+using PelreLin.DranoVel.Tag.InitialValue;
 using PelreLin.DIAStudio.Tag.Type;
 using System;
 using System.Collections.Generic;
@@ -13,10 +13,10 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using static PelreLin.DIAStudio.UIFramework.UIFrameworkManager;
 
-namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
+namespace PelreLin.DranoVel.Plc.Function.Programming.InitialValue
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Writes project variable initial values to the controller in two passes: bit registers first,
     /// then word registers once the bit pass reports success. The three lists are filled on every
@@ -24,17 +24,17 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
     /// </summary>
     public class OldDownloadInitialValue
     {
-        PelreLin.DIAStudio.Product.Function.DownloadItem downloadItem = null;
+        PelreLin.DranoVel.Product.Function.DownloadItem downloadItem = null;
         IspVarTypeSizer ispVarTypeSizer = null;
-        PelreLin.DIAStudio.Programming.Project.ProgrammingProject programmingProject = null;
-        PelreLin.DIAStudio.Communication.CommProcessMgr.CommProcessManager communicationProcessMgr = null;
-        PelreLin.DIAStudio.Programming.Project.Function.VarAddressManager varAddressManager = null;
+        PelreLin.DranoVel.Programming.Project.ProgrammingProject programmingProject = null;
+        PelreLin.DranoVel.Communication.CommProcessMgr.CommProcessManager communicationProcessMgr = null;
+        PelreLin.DranoVel.Programming.Project.Function.VarAddressManager varAddressManager = null;
 
         List<Variable> variableBoolList = new List<Variable>();
         List<Variable> variable16BitsList = new List<Variable>();
         List<Variable> variable32BitsList = new List<Variable>();
 
-        public OldDownloadInitialValue(IspVarTypeSizer ispVarTypeSizer, PelreLin.DIAStudio.Programming.Project.ProgrammingProject programmingProject, PelreLin.DIAStudio.Communication.CommProcessMgr.CommProcessManager communicationProcessMgr, PelreLin.DIAStudio.Programming.Project.Function.VarAddressManager varAddressManager)
+        public OldDownloadInitialValue(IspVarTypeSizer ispVarTypeSizer, PelreLin.DranoVel.Programming.Project.ProgrammingProject programmingProject, PelreLin.DranoVel.Communication.CommProcessMgr.CommProcessManager communicationProcessMgr, PelreLin.DranoVel.Programming.Project.Function.VarAddressManager varAddressManager)
         {
             this.ispVarTypeSizer = ispVarTypeSizer;
             this.programmingProject = programmingProject;
@@ -47,7 +47,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
         /// when the bit pass finishes or is cancelled, not when the word pass ends. The final
         /// outcome of the word pass reaches the caller only through downloadItem status.
         /// </summary>
-        public Task DownloadInitialValueAsync(PelreLin.DIAStudio.Product.Function.DownloadItem downloadItem, CancellationToken cancellationToken = default)
+        public Task DownloadInitialValueAsync(PelreLin.DranoVel.Product.Function.DownloadItem downloadItem, CancellationToken cancellationToken = default)
         {
             this.downloadItem = downloadItem;
             AddGlobalVariableToList();
@@ -57,7 +57,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
 
         private async Task WriteBitRegisterAsync(CancellationToken cancellationToken = default)
         {
-            List<PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo> registerList = new List<PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo>();
+            List<PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo> registerList = new List<PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo>();
 
             foreach (Variable variable in variableBoolList)
             {
@@ -76,7 +76,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
                         {
                             if (!string.IsNullOrEmpty(addressList.ElementAt(i)))
                             {
-                                PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo()
+                                PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo()
                                 {
                                     RegisterName = addressList.ElementAt(i),
                                 };
@@ -96,7 +96,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
                     {
                         if (!string.IsNullOrEmpty(variable.Address))
                         {
-                            PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo()
+                            PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo()
                             {
                                 RegisterName = variable.Address,
                             };
@@ -115,12 +115,12 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
             // is removed only in the finally block, after the await resumes.
             var tcs = new TaskCompletionSource<bool>();
             var onCancelled = cancellationToken.Register(() => tcs.TrySetResult(false));
-            Action<string, PelreLin.DIAStudio.Communication.CommProcessMgr.ResultStatus> onFinished = (data, resultStatus) =>
+            Action<string, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus> onFinished = (data, resultStatus) =>
             {
                 FinishSetBitValueEvent(data, resultStatus);
                 // TrySetResult is used so that a finish event arriving after cancellation, or a
                 // second finish event, does not throw.
-                tcs.TrySetResult(resultStatus == PelreLin.DIAStudio.Communication.CommProcessMgr.ResultStatus.Sucess);
+                tcs.TrySetResult(resultStatus == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Sucess);
             };
 
             try
@@ -155,15 +155,15 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
             }
         }
 
-        void FinishSetBitValueEvent(string data, PelreLin.DIAStudio.Communication.CommProcessMgr.ResultStatus status)
+        void FinishSetBitValueEvent(string data, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus status)
         {
-            if (status == PelreLin.DIAStudio.Communication.CommProcessMgr.ResultStatus.Sucess)
+            if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Sucess)
             {
                 // The word pass starts from inside the bit pass's finish callback, so the two
                 // passes never overlap on the connection.
                 WriteWordRegister();
             }
-            else if (status == PelreLin.DIAStudio.Communication.CommProcessMgr.ResultStatus.Fail)
+            else if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Fail)
             {
                 downloadItem.Description = LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
                 downloadItem.SetStatus(DownloadStatus.Error);
@@ -175,7 +175,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
             }
         }
 
-        private void OnProgressSetBitValueMethod1Event(PelreLin.DIAStudio.Communication.CommProcessMgr.ProgressStatus arg1, int count, int total)
+        private void OnProgressSetBitValueMethod1Event(PelreLin.DranoVel.Communication.CommProcessMgr.ProgressStatus arg1, int count, int total)
         {
             // The bit pass fills progress from 0 to 50%. For example, count 3 of total 12 gives
             // 12.5, reported as 12. A total of 0 gives NaN or infinity before Convert.ToInt32.
@@ -249,7 +249,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
             communicationProcessMgr.OnFinishSetWordValueMethod1Event += FinishSetWordValueEvent;
             communicationProcessMgr.OnProgressSetWordValueMethod1Event += OnProgressSetWordValueMethod1Event;
 
-            List<PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo> registerList = new List<PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo>();
+            List<PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo> registerList = new List<PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo>();
 
             foreach (Variable variable in variable16BitsList)
             {
@@ -263,7 +263,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
                         {
                             if (!string.IsNullOrEmpty(addressList.ElementAt(i)))
                             {
-                                PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo();
+                                PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo();
                                 registerDataInfo.RegisterName = addressList.ElementAt(i);
                                 short outputShort;
                                 if (short.TryParse(CheckFor16bitsInitialValueString(value.ArrayValueList[i].ToString()), out outputShort))
@@ -278,7 +278,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
                     {
                         if (!string.IsNullOrEmpty(variable.Address))
                         {
-                            PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo();
+                            PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo();
                             registerDataInfo.RegisterName = variable.Address;
                             short outputShort;
                             if (short.TryParse(CheckFor16bitsInitialValueString(variable.InitialValue.ToString()), out outputShort))
@@ -306,7 +306,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
                         {
                             if (!string.IsNullOrEmpty(addressList.ElementAt(i)))
                             {
-                                PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo();
+                                PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo();
                                 registerDataInfo.RegisterName = addressList.ElementAt(i);
                                 string outputString = CheckFor32bitsInitialValueString(value.ArrayValueList[i].ToString());
                                 // float.TryParse uses the current culture. In a culture that uses
@@ -337,7 +337,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
                     {
                         if (!string.IsNullOrEmpty(variable.Address))
                         {
-                            PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DIAStudio.Communication.CommProcessMgr.RegisterDataInfo();
+                            PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo registerDataInfo = new PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo();
                             registerDataInfo.RegisterName = variable.Address;
                             ElementaryType type = variable.DataType as ElementaryType;
                             string outputString = CheckFor32bitsInitialValueString(variable.InitialValue.ToString());
@@ -376,13 +376,13 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
             communicationProcessMgr.ExeSetWordValueMethod1(registerList);
         }
 
-        void FinishSetWordValueEvent(string arg1, PelreLin.DIAStudio.Communication.CommProcessMgr.ResultStatus status)
+        void FinishSetWordValueEvent(string arg1, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus status)
         {
-            if (status == PelreLin.DIAStudio.Communication.CommProcessMgr.ResultStatus.Sucess)
+            if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Sucess)
             {
                 downloadItem.SetStatus(DownloadStatus.Success);
             }
-            else if (status == PelreLin.DIAStudio.Communication.CommProcessMgr.ResultStatus.Fail)
+            else if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Fail)
             {
                 downloadItem.Description = LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
                 downloadItem.SetStatus(DownloadStatus.Error);
@@ -399,7 +399,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
             communicationProcessMgr.OnProgressSetWordValueMethod1Event -= OnProgressSetWordValueMethod1Event;
         }
 
-        private void OnProgressSetWordValueMethod1Event(PelreLin.DIAStudio.Communication.CommProcessMgr.ProgressStatus arg1, int count, int total)
+        private void OnProgressSetWordValueMethod1Event(PelreLin.DranoVel.Communication.CommProcessMgr.ProgressStatus arg1, int count, int total)
         {
             // The word pass fills progress from 50 to 100%. For example, 6 of 8 gives 37.5,
             // reported as 50 + 38 = 88 under midpoint-to-even rounding.
@@ -409,7 +409,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
 
         void AddGlobalVariableToList()
         {
-            foreach (PelreLin.DIAStudio.Programming.Project.VariableWorkSheet.VarWorkSheet varWorkSheet in programmingProject.GlobalVarManager.GlobalVarWorkSheetList)
+            foreach (PelreLin.DranoVel.Programming.Project.VariableWorkSheet.VarWorkSheet varWorkSheet in programmingProject.GlobalVarManager.GlobalVarWorkSheetList)
             {
                 // Variables on these three communication tag tables are never sent as initial
                 // values.
@@ -420,9 +420,9 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
             }
         }
         
-        void AddVariableToList(PelreLin.DIAStudio.Programming.Project.VariableWorkSheet.VarWorkSheet varWorkSheet)
+        void AddVariableToList(PelreLin.DranoVel.Programming.Project.VariableWorkSheet.VarWorkSheet varWorkSheet)
         {
-            foreach (PelreLin.DIAStudio.Tag.Variable variable in varWorkSheet.VariableWorkSheet)
+            foreach (PelreLin.DranoVel.Tag.Variable variable in varWorkSheet.VariableWorkSheet)
             {
                 // Derived and string types are skipped, so only elementary and array variables
                 // reach the size lists.
@@ -446,7 +446,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
             }
         }
 
-        void AddElementaryTypeToList(PelreLin.DIAStudio.Tag.Variable variable)
+        void AddElementaryTypeToList(PelreLin.DranoVel.Tag.Variable variable)
         {
             if ((variable.DataType as ElementaryType).DataType == ElementaryDataType.BOOL)
             { variableBoolList.Add(variable); }
@@ -466,7 +466,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
             }
         }
 
-        void AddArrayTypeToList(PelreLin.DIAStudio.Tag.Variable variable)
+        void AddArrayTypeToList(PelreLin.DranoVel.Tag.Variable variable)
         {
             ArrayType variableType = (variable.DataType as ArrayType);
             // The cast assumes the array base type is elementary. An array of derived types would
@@ -488,7 +488,7 @@ namespace PelreLin.DIAStudio.Plc.Function.Programming.InitialValue
 
         void AddProgramVariableToList()
         {
-            foreach (PelreLin.DIAStudio.Programming.Project.Type.POU pou in programmingProject.TaskManager.GetAllProgramPouInTask())
+            foreach (PelreLin.DranoVel.Programming.Project.Type.POU pou in programmingProject.TaskManager.GetAllProgramPouInTask())
             {
                 // Programs in inactive POUs are skipped, so their variables keep whatever the
                 // controller already holds.

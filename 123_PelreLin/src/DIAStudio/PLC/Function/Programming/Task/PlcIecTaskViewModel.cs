@@ -1,17 +1,16 @@
-using PelreLin.DIAStudio.Plc.Award;
-using PelreLin.DIAStudio.Plc.Function.Parameter;
-using PelreLin.DIAStudio.Plc.Product;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.Programming.Project.Instance;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.Task;
-using PelreLin.DIAStudio.Programming.Project.UI.Option;
+using PelreLin.DranoVel.Plc.Function.Parameter;
+using PelreLin.DranoVel.Plc.Product;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.UI.Module.Task;
+using PelreLin.DranoVel.Programming.Project.UI.Option;
 using PelreLin.DIAStudio.Programming.UI.Utility.Device;
 using PelreLin.DIAStudio.Undo.UndoableAction;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
-namespace PelreLin.DIAStudio.Plc.Function.Programming.Task
+namespace PelreLin.DranoVel.Plc.Function.Programming.Task
 {
     /// <summary>
     /// Task view model whose cycle time for priorities 601 to 604 follows a controller parameter in

@@ -1,15 +1,15 @@
-using PelreLin.DIAStudio.Plc.Product;
-using PelreLin.DIAStudio.Programming.Project.Instance;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.Task;
-using PelreLin.DIAStudio.Programming.Project.UI.Option;
+using PelreLin.DranoVel.Plc.Product;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.UI.Module.Task;
+using PelreLin.DranoVel.Programming.Project.UI.Option;
 using PelreLin.DIAStudio.Programming.UI.Utility.Device;
-using PelreLin.DIAStudio.Programming.UI.Utility.Function;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Programming.UI.Utility.Function;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
 
-namespace PelreLin.DIAStudio.Plc.Function.Programming.Task
+namespace PelreLin.DranoVel.Plc.Function.Programming.Task
 {
     public class PlcTaskManagerViewModel : TaskManagerViewModel
     {

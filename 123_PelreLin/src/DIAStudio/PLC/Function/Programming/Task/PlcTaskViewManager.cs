@@ -1,14 +1,13 @@
-using PelreLin.DIAStudio.Plc.Product;
-using PelreLin.DIAStudio.Programming.Project.Instance;
-using PelreLin.DIAStudio.Programming.Project.UI.Function;
-using PelreLin.DIAStudio.Programming.Project.UI.Module.Task;
-using PelreLin.DIAStudio.Programming.Project.UI.ViewManager;
-using PelreLin.DIAStudio.Programming.Utility.Custom;
-using PelreLin.DIAStudio.Programming.Utility.Function;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.Plc.Product;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.Project.UI.Module.Task;
+using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
+using PelreLin.DranoVel.Programming.Utility.Function;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System.Windows;
 
-namespace PelreLin.DIAStudio.Plc.Function.Programming.Task
+namespace PelreLin.DranoVel.Plc.Function.Programming.Task
 {
     public class PlcTaskViewManager : TaskViewManager
     {

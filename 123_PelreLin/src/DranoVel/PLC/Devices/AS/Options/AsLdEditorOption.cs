@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using PelreLin.DranoVel.Programming.LadderEditor.Interface;
 using PelreLin.DranoVel.Programming.Utility.Pattern;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
-using PelreLin.DranoVel.Programming.Utility.PatternXml;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Programming.Model;
 

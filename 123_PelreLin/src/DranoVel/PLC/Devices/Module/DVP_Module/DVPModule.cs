@@ -1,27 +1,14 @@
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using PelreLin.DranoVel.Configuration.Diag.Update.Models.DdfInfo;
-using PelreLin.DranoVel.Configuration.Diag.Update.service;
-using PelreLin.DranoVel.Core.Framework;
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Network.BaseModule;
 using PelreLin.DranoVel.PLC.Product;
 using PelreLin.DranoVel.Plc.Function.Parameter;
-using PelreLin.DranoVel.Plc.Function.Parameter.HelperClasses;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function;
-using Obledex.Diagram.ECAT.NetworkView.Adapter;
-using PelreLin.DranoVel.Common.Constants.Network;
 using PelreLin.DranoVel.Plc.Devices;
-using PelreLin.DranoVel.Plc.Devices.Option;
-using PelreLin.DranoVel.Plc.Devices.Option.Base;
-using PelreLin.DranoVel.Plc.Function.Parameter.HelperClasses.CPUParameter_Unit;
-using PelreLin.DranoVel.Plc.Function.Parameter.HelperClasses.ParameterSettingUnit;
 using PelreLin.DranoVel.PLC.Devices;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using Delta.Core.Diagrams.Serializer;
-using PelreLin.DranoVel.PlcNetwork;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;
 
 namespace PelreLin.DranoVel.Plc.Devices.Module.DVP_Module

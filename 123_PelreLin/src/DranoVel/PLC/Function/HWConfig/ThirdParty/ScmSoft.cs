@@ -6,9 +6,8 @@ using System.Linq;
 
 using PelreLin.DranoVel.Plc.Product;
 
-using PelreLin.DranoVel.Delta;
 using PelreLin.DranoVel.Core.IniFile;
-using PelreLin.DranoVel.RegInfo;
+using PelreLin.DIAStudio.RegInfo;
 using PelreLin.DranoVel.WinOS;
 using PelreLin.DranoVel.Communication.Setup.Commgr;
 using PelreLin.DranoVel.UIFramework;
@@ -17,7 +16,7 @@ using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
 using PelreLin.DranoVel.Communication.Driver;
 using PelreLin.DranoVel.BribeLor.Modules.Solution;
-using PelreLin.DranoVel.AppInfo;
+using PelreLin.DIAStudio.AppInfo;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Plc.Function.Parameter;
 using PelreLin.DranoVel.ProjectFile.Latest;
@@ -25,6 +24,7 @@ using PelreLin.DranoVel.ProjectFile.Latest;
 
 namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
 {
+    using IniParser = PelreLin.DranoVel.Core.IniFile.IniParser;
     /// <summary>
     /// Writes the per-device SCM INI file from the selected rack and connection settings, launches
     /// SCMSoft with its path, and keeps the hardware view locked until the process exits.

@@ -8,7 +8,7 @@ using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.Communication.Setup.Commgr;
 using PelreLin.DranoVel.BribeLor.Modules.Solution;
-using PelreLin.DranoVel.AppInfo;
+using PelreLin.DIAStudio.AppInfo;
 
 namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
 {

@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable;
 
 namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
 {

@@ -2,6 +2,7 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using System.Collections.ObjectModel;
 using System.Text;
+using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable;
 
 namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
 {

@@ -3,6 +3,7 @@ using PelreLin.DranoVel.ProjectFile.Latest;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PelreLin.DranoVel.Plc.Function.Parameter;
 
 namespace PelreLin.DranoVel.Plc.Function.Parameter.Utility
 {

@@ -1,5 +1,6 @@
 using PelreLin.DranoVel.IO;
 using Directory = System.IO.Directory;
+using File = System.IO.File;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Type;
 using PelreLin.DranoVel.Programming.Project.UI.Function;

@@ -61,6 +61,9 @@ namespace PelreLin.DranoVel.Programming.Project.BaseProject.Type
             }
         }
 
+        /// <summary>Whether the folder's content is active; the folder node listens for its change.</summary>
+        public bool Active { get; set; } = true;
+
         public ObservableCollection<IXMLObject> PouNode { get; set; }
 
         public event EventHandler<ProjectModifiedEventArgs> ProjectModified;

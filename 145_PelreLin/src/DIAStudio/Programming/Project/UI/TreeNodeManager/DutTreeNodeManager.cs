@@ -337,7 +337,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager
                 {
                     // A library item whose series does not fit the device's product type and
                     // series is refused before its kind is checked.
-                    if (!PelreLin.DranoVel.Programming.UI.Utility.Device.DeviceOption.libraryCompatiableCheck(deviceInfoObject.ProductType, deviceInfoObject.ProductSeries, (libNode as ILibraryNodeItem).Series))
+                    if (!PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption.libraryCompatiableCheck(deviceInfoObject.ProductType, deviceInfoObject.ProductSeries, (libNode as ILibraryNodeItem).Series))
                     {
                         return false;
                     }

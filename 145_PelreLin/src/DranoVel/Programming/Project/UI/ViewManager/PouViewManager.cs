@@ -51,7 +51,7 @@ using VariableTableViewFactory = PelreLin.DranoVel.VariableTable.VariableTableVi
 
 namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 {
-	public class PouViewManager : IErrorMessageHandler, IDisposable
+	public partial class PouViewManager : IErrorMessageHandler, IDisposable
 	{
 		private ViewCacheSystem viewCache = new ViewCacheSystem();
 		private readonly object syncPouViewLock = new object();

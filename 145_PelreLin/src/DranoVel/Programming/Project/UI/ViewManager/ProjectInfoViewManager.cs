@@ -48,7 +48,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
         {
             if (projectInfoView != null)
             {
-                ((LayoutViewModel)(projectInfoView.DataContext as DocumentPanelViewModel)).Close();
+                (projectInfoView.DataContext as DocumentPanelViewModel).Close();
             }
             // Unlike CloseAllView, this drops the cached panel so it is rebuilt on next use.
             this.projectInfoView = null;
@@ -61,7 +61,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
         {
             if (projectInfoView != null)
             {
-                ((LayoutViewModel)(projectInfoView.DataContext as DocumentPanelViewModel)).Close();
+                (projectInfoView.DataContext as DocumentPanelViewModel).Close();
             }
         }
 

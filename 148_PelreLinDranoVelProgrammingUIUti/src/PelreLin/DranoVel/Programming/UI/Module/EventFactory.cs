@@ -271,7 +271,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
 
                                 if (objBase.IsEnabledNetworkEventCount == 0)
                                 {
-                                    objBase.OnIsEnabledNetworkEvent += new System.Func<bool>(nw.OnIsEnabledHandler);
+                                    objBase.OnIsEnabledNetworkEvent += new IsOnlineHandler(nw.OnIsEnabledHandler);
                                 }
 
                                 ShapeOnlineObjBase onlineObjBase = baseItem as ShapeOnlineObjBase;
@@ -383,7 +383,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
 
                                     if (hitRect.HideAllDraggingArrowCount == 0)
                                     {
-                                        hitRect.OnHideAllDraggingArrowEvent += new System.EventHandler(nw.OnHideAllDraggingArrowHandler);
+                                        hitRect.OnHideAllDraggingArrowEvent += new HideAllDraggingArrowHandler(nw.OnHideAllDraggingArrowHandler);
                                     }
 
                                     if (hitRect.StartVerticalLineEventCount == 0)
@@ -663,7 +663,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
 
                         if (shapeOnlineObj.IsEnabledNetworkEventCount == 0)
                         {
-                            shapeOnlineObj.OnIsEnabledNetworkEvent += new System.Func<bool>(nw.OnIsEnabledHandler);
+                            shapeOnlineObj.OnIsEnabledNetworkEvent += new IsOnlineHandler(nw.OnIsEnabledHandler);
                         }
 
                         if (shapeOnlineObj.TryGetDefaultDisplayFormatEventCount == 0)
@@ -975,7 +975,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
 
                             if (objBase.IsEnabledNetworkEventCount > 0)
                             {
-                                objBase.OnIsEnabledNetworkEvent -= new System.Func<bool>(nw.OnIsEnabledHandler);
+                                objBase.OnIsEnabledNetworkEvent -= new IsOnlineHandler(nw.OnIsEnabledHandler);
                             }
 
                             ShapeOnlineObjBase onlineObjBase = baseItem as ShapeOnlineObjBase;
@@ -1083,7 +1083,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
 
                                     if (hitRect.HideAllDraggingArrowCount > 0)
                                     {
-                                        hitRect.OnHideAllDraggingArrowEvent -= new System.EventHandler(nw.OnHideAllDraggingArrowHandler);
+                                        hitRect.OnHideAllDraggingArrowEvent -= new HideAllDraggingArrowHandler(nw.OnHideAllDraggingArrowHandler);
                                     }
 
                                     if (hitRect.StartVerticalLineEventCount > 0)
@@ -1331,7 +1331,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
 
                         if (onlineObj.IsEnabledNetworkEventCount > 0)
                         {
-                            onlineObj.OnIsEnabledNetworkEvent -= new System.Func<bool>(nw.OnIsEnabledHandler);
+                            onlineObj.OnIsEnabledNetworkEvent -= new IsOnlineHandler(nw.OnIsEnabledHandler);
                         }
 
                         if (onlineObj.TryGetDefaultDisplayFormatEventCount > 0)

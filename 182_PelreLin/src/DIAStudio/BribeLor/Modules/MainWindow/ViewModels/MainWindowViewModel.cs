@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
+using PelreLin.DIAStudio.BribeLor.Modules.Option;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -41,6 +42,13 @@ namespace PelreLin.DIAStudio.BribeLor.Modules.MainWindow.ViewModels
         public event EventHandler CloseEvent;
 
         public event Action DXWindowsClosingResetEvent;
+
+        /// <summary>Takes the view status of the applied options and tells the listeners to show it.</summary>
+        public void OnViewChange()
+        {
+            viewStatus = EnvironmentGeneralSettingOption.Instance().ViewStatus;
+            ViewChanged?.Invoke(this, EventArgs.Empty);
+        }
 
         public void Close()
         {

@@ -6,7 +6,6 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking.Base;
-using DevExpress.Xpf.Docking.Platform;
 using DevExpress.Xpf.Docking.VisualElements;
 using DevExpress.Xpf.NavBar;
 using System;
@@ -78,7 +77,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.Views
                 model.DockLayoutManager.FloatGroups.CollectionChanged += FloatGroups_CollectionChanged;
 
                 model.InitCommand.Execute(null);
-                model.WorkspaceManager = WorkspaceManager.GetWorkspaceManager(this.barManager);
+                model.WorkspaceManager = DevExpress.Xpf.Core.WorkspaceManager.GetWorkspaceManager(this.barManager);
 
                 // The splash screen is closed only after the initial layout has been built.
                 if (DXSplashScreen.IsActive)

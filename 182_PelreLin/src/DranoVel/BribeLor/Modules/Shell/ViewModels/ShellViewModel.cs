@@ -1,3 +1,7 @@
+using PelreLin.DIAStudio.DIAStudio.Common.Device;
+using PelreLin.DIAStudio.UIFramework.Commands;
+using PelreLin.DIAStudio.BribeLor.Modules.Option;
+using PelreLin.DIAStudio.BribeLor.Modules.Solution;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -12,17 +16,15 @@ using System.Linq;
 using Caliburn.Micro;
 using PelreLin.DranoVel.DranoVel.Common.Device;
 using PelreLin.DranoVel.DranoVel.Common.Modules.Interface;
-using PelreLin.DranoVel.DranoVel.Common.Modules.EventArgs;
+using PelreLin.DIAStudio.DIAStudio.Common.Modules.EventArgs;
 using PelreLin.DranoVel.DranoVel.Common.Modules.Enum;
 using PelreLin.DranoVel.BribeLor.Commands;
 using PelreLin.DIAStudio.BribeLor.Commands;
 using PelreLin.DranoVel.BribeLor.Modules.Option;
 using PelreLin.DranoVel.BribeLor.Modules.Solution;
 using PelreLin.DranoVel.BribeLor.Modules.WorkspaceManager;
-using PelreLin.DranoVel.BribeLor.Modules.OutputPanel;
-using PelreLin.DranoVel.BribeLor.Modules.About;
-using PelreLin.DranoVel.BribeLor.Modules.Package;
-using PelreLin.DranoVel.BribeLor.RegInfo;
+using PelreLin.DIAStudio.BribeLor.Modules.About;
+using PelreLin.DIAStudio.BribeLor.RegInfo;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Globalization;
@@ -30,7 +32,7 @@ using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.Output;
-using PelreLin.DranoVel.UIFramework.Modules.Properties;
+using PelreLin.DranoVel.BribeLor.Modules.Shell.Views;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.UIFramework.Modules.Bar;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
@@ -63,6 +65,7 @@ using PelreLin.DranoVel.Communication.UI.Scan;
 using DevExpress.Xpf.Docking;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Resources;
+using PelreLin.DranoVel.Common.Utility.Extension;
 using System.Text;
 using System.Threading;
 using System.IO;
@@ -297,7 +300,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
             OnStatusBarChange();
         }
 
-        private void SolutionManager_SolutionClosed(object sender, PelreLin.DranoVel.EventArg.ItemChangedEventArgs e)
+        private void SolutionManager_SolutionClosed(object sender, PelreLin.DranoVel.UIFramework.ItemChangedEventArgs e)
         {
             layoutManager.ResetAllLayoutPanel();
         }
@@ -446,9 +449,9 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
                     {
                         AutoSaveProjectTimer.Enabled = true;
                     }
-                    UpdateLoadState(this, new DranoVelLoadStateEventArgs(LoadState.Start, LoadType.Save));
+                    UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.LoadBegin, LoadType.Saving));
                     SaveProjectCommandHandler.SaveProject();
-                    UpdateLoadState(this, new DranoVelLoadStateEventArgs(LoadState.Finish, LoadType.Save));
+                    UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.LoadComplete, LoadType.Saving));
                 }
             }
             else
@@ -464,20 +467,20 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
 
         protected virtual void InitStatusBar()
         {
-            StatusBar scanTimeBar = new StatusBar { Alignment = BarAlignment.Right, MinWidth = 120 };
-            StatusBar usageBar = new StatusBar { Alignment = BarAlignment.Right, MinWidth = 200 };
-            StatusBar onlineBar = new StatusBar { Alignment = BarAlignment.Left, MinWidth = 120 };
+            StatusBar scanTimeBar = new StatusBar { Alignment = BarAlignment.Far, MinWidth = 120 };
+            StatusBar usageBar = new StatusBar { Alignment = BarAlignment.Far, MinWidth = 200 };
+            StatusBar onlineBar = new StatusBar { Alignment = BarAlignment.Near, MinWidth = 120 };
             LightStatusBar lightBar = new LightStatusBar
             {
-                Alignment = BarAlignment.Left,
+                Alignment = BarAlignment.Near,
                 MinWidth = 45,
                 ImagePath = "pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Communication/Off.png",
                 IsVisible = false
             };
-            StatusBar stateBar = new StatusBar { Alignment = BarAlignment.Left, MinWidth = 120 };
-            StatusBar communicationBar = new StatusBar { Alignment = BarAlignment.Left, MinWidth = 250 };
-            StatusBar productBar = new StatusBar { Alignment = BarAlignment.Left, MinWidth = 120 };
-            BlankStatusBar blankBar = new BlankStatusBar { Alignment = BarAlignment.Right, IsSeparator = true };
+            StatusBar stateBar = new StatusBar { Alignment = BarAlignment.Near, MinWidth = 120 };
+            StatusBar communicationBar = new StatusBar { Alignment = BarAlignment.Near, MinWidth = 250 };
+            StatusBar productBar = new StatusBar { Alignment = BarAlignment.Near, MinWidth = 120 };
+            BlankStatusBar blankBar = new BlankStatusBar { Alignment = BarAlignment.Far, IsSeparator = true };
             // This order defines the indexes used later. scanTime=0, blank=1, usage=2, online=4,
             // light=6, state=8, communication=10, product=12. Add any new field at the end, or
             // update every fields[n] lookup.
@@ -502,7 +505,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
         private StatusBarItem AddSeparator()
         {
             BlankStatusBar separator = new BlankStatusBar();
-            separator.Alignment = BarAlignment.Left;
+            separator.Alignment = BarAlignment.Near;
             separator.IsSeparator = true;
             return separator;
         }
@@ -2248,9 +2251,9 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
         /// </summary>
         public void OpenProject(string fullPath)
         {
-            UpdateLoadState(this, new DranoVelLoadStateEventArgs(LoadState.Start, LoadType.Open));
+            UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.LoadBegin, LoadType.Loading));
             BribeLorProject.OpenProject(fullPath);
-            UpdateLoadState(this, new DranoVelLoadStateEventArgs(LoadState.Finish, LoadType.Open));
+            UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.LoadComplete, LoadType.Loading));
         }
 
         private static void OnNewDevice(object sender = null)
@@ -2314,7 +2317,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
         /// </summary>
         private void OnProjectCompile(object sender)
         {
-            UpdateLoadState(this, new DranoVelLoadStateEventArgs(LoadState.Start, LoadType.Compile) { IsLockFull = true });
+            UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.LoadBegin, LoadType.Compiling) { IsLockFull = true });
             IEnumerable<IProgrammingDevice> devices = ProjectDevices.OfType<IProgrammingDevice>();
             if (devices != null)
             {
@@ -2322,7 +2325,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
                 {
                     SaveProjectCommandHandler.SaveProject();
                 }
-                UIFrameworkManager.ErrorListManager.ClearItems(ErrorListType.Compile);
+                UIFrameworkManager.ErrorListManager.ClearItems(ErrorListType.Compiler);
                 Task compileTask = new Task(() =>
                 {
                     foreach (IProgrammingDevice device in devices)
@@ -2359,7 +2362,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
 
         private void OnDeviceCompile(object sender)
         {
-            UpdateLoadState(this, new DranoVelLoadStateEventArgs(LoadState.Start, LoadType.Compile));
+            UpdateLoadState(this, new DIAStudioLoadStateEventArgs(LoadState.LoadBegin, LoadType.Compiling));
             IController controller = (SolutionViewModel as SolutionExplorerViewModel).SelectedDevice as IController;
             if (controller != null)
             {
@@ -2956,7 +2959,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
                 {
                     SaveProjectCommandHandler.SaveProject();
                 }
-                UIFrameworkManager.ErrorListManager.ClearItems(ErrorListType.Compile);
+                UIFrameworkManager.ErrorListManager.ClearItems(ErrorListType.Compiler);
                 Task compileTask = new Task(() =>
                 {
                     foreach (IProgrammingDevice device in devices)

@@ -374,7 +374,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution.OnlineManager
                                 }
                                 else
                                 {
-                                    currentNode.ResultStatus = ResultStatus.Fail;
+                                    currentNode.ResultStatus = ResultStatus.Failure;
                                 }
                             }
                         }
@@ -425,7 +425,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution.OnlineManager
                                 }
                                 else
                                 {
-                                    currentNode.ResultStatus = ResultStatus.Fail;
+                                    currentNode.ResultStatus = ResultStatus.Failure;
                                 }
                             }
                         }
@@ -445,7 +445,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution.OnlineManager
 
         public void OnBackupCommand()
         {
-            LoadStateEvent?.Invoke(this, new LoadStateEventArgs(LoadState.Start, "BOP_Loading"));
+            LoadStateEvent?.Invoke(this, new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading"));
             // ExecuteBackup catches every exception itself, so End is always posted after the
             // loop. Each item's result was queued earlier on the same dispatcher at the same
             // priority, so End runs after all results are shown.
@@ -454,7 +454,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution.OnlineManager
                 ExecuteBackup(BackupRestoreItemsList.ToList());
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    LoadStateEvent?.Invoke(this, new LoadStateEventArgs(LoadState.End, "BOP_Loading"));
+                    LoadStateEvent?.Invoke(this, new LoadStateEventArgs(LoadState.LoadComplete, "BOP_Loading"));
                 }));
             })
             { IsBackground = true }.Start();
@@ -501,7 +501,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution.OnlineManager
                                         }
                                         else
                                         {
-                                            backupItem.ResultStatus = ResultStatus.Fail;
+                                            backupItem.ResultStatus = ResultStatus.Failure;
                                             backupItem.Description = errorMessage;
                                         }
                                     }));
@@ -510,7 +510,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution.OnlineManager
                                 {
                                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                     {
-                                        backupItem.ResultStatus = ResultStatus.Fail;
+                                        backupItem.ResultStatus = ResultStatus.Failure;
                                         // Only the online case gets a text. A selected device that
                                         // is not a VfdDevice, or that has no
                                         // ParameterBackupRestore, shows Fail with an empty
@@ -539,7 +539,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution.OnlineManager
 
         public void OnRestoreCommand()
         {
-            LoadStateEvent?.Invoke(this, new LoadStateEventArgs(LoadState.Start, "BOP_Loading"));
+            LoadStateEvent?.Invoke(this, new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading"));
             // The restore work runs on a background thread so the UI keeps drawing. IsBackground
             // lets the process exit while a restore is still running. End is posted after all
             // queued result updates, as in OnBackupCommand.
@@ -548,7 +548,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution.OnlineManager
                 ExecuteRestore(BackupRestoreItemsList.ToList());
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    LoadStateEvent?.Invoke(this, new LoadStateEventArgs(LoadState.End, "BOP_Loading"));
+                    LoadStateEvent?.Invoke(this, new LoadStateEventArgs(LoadState.LoadComplete, "BOP_Loading"));
                 }));
             })
             { IsBackground = true }.Start();
@@ -592,7 +592,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution.OnlineManager
                                         }
                                         else
                                         {
-                                            backupItem.ResultStatus = ResultStatus.Fail;
+                                            backupItem.ResultStatus = ResultStatus.Failure;
                                             backupItem.Description = errorMessage;
                                         }
                                     }));
@@ -601,7 +601,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution.OnlineManager
                                 {
                                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                     {
-                                        backupItem.ResultStatus = ResultStatus.Fail;
+                                        backupItem.ResultStatus = ResultStatus.Failure;
                                         if (device != null && device.IsOnLine)
                                         {
                                             backupItem.Description = UIFrameworkManager.LanguageManager.GetString("CMS_DEVICE_ONLINE_INFO");

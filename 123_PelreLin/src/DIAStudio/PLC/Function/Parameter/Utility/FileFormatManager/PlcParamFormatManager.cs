@@ -1,10 +1,11 @@
-using PelreLin.DIAStudio.Product.Function.Parameter;
+using PelreLin.DranoVel.Product.Function.Parameter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using PelreLin.DranoVel.Plc.Function.Parameter.Utility.FileFormatManager;
 
-namespace PelreLin.DIAStudio.Plc.Function.Parameter.Utility.FileFormatManager
+namespace PelreLin.DranoVel.Plc.Function.Parameter.Utility.FileFormatManager
 {
     public static class PlcParamFormatManager
     {

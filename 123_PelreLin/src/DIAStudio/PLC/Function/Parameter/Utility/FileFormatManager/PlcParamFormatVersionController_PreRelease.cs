@@ -1,12 +1,13 @@
 using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Product.Function.Parameter;
+using PelreLin.DranoVel.Product.Function.Parameter;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
+using PelreLin.DranoVel.Plc.Function.Parameter.Utility.FileFormatManager;
 
-namespace PelreLin.DIAStudio.Plc.Function.Parameter.Utility.FileFormatManager
+namespace PelreLin.DranoVel.Plc.Function.Parameter.Utility.FileFormatManager
 {
     /// <summary>
     /// Reads and writes parameter settings in the pre-release XML layout: a DeviceName attribute,

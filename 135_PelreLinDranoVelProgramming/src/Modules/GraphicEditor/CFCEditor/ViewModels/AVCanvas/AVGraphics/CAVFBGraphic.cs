@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas.Commands;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
 using PelreLin.DranoVel.Programming.Project.GraphObject.FBD;
 using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas.UndoManager;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
-using PelreLin.DranoVel.Programming.Project.GraphObject.ELD;
 
 namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas.AVGraphics
 {
@@ -325,7 +323,7 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
                 {
                     color = CAVParameters.UNKNOWNSTR_COLOR;
                 }
-                else if (m_VarColorCtrl == ColorType.VAR_DEFAULT_TYPE)
+                else if (m_VarColorCtrl == ColorType.VAR_DEFAULT_COLOR_TYPE)
                 {
                     // canvas is dereferenced without a null check here, so drawing with an
                     // instance name assumes the block is already on a canvas.

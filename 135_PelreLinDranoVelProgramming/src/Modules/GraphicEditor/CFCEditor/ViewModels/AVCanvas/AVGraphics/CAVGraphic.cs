@@ -3,8 +3,6 @@
 using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas.UndoManager;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
 using PelreLin.DranoVel.Programming.Project.GraphObject;
-using PelreLin.DranoVel.Programming.Project.Manager;
-using PelreLin.DranoVel.Programming.Project.Common;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.Utility;
 using System;

@@ -73,8 +73,8 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
 		{
 			base.DrawReally(ref graphics);
 
-			ElementaryType maker          = new ElementaryType(ElementaryDataType.ELEMENT_MAKER);//开始标示符的类型为BIT,此时为变量的开关量类型
-			ElementaryType elementaryType = new ElementaryType(ElementaryDataType.ELEMENT_BOOL);//经典指令的类型为BOOL
+			ElementaryType maker          = new ElementaryType(ElementaryDataType.ANY_BIT);//开始标示符的类型为BIT,此时为变量的开关量类型
+			ElementaryType elementaryType = new ElementaryType(ElementaryDataType.BOOL);//经典指令的类型为BOOL
 
 			if (Type == null || Type.Equals(elementaryType))
 				graphics.DrawLine(new Pen(CAVParameters.BOX_BACKGROUND_COLOR), (float)(width * 0.75), height / 2, (float)(width - 1.5), height / 2);
@@ -100,11 +100,11 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
 			// block's frame.
 			graphics.DrawString(name, font, new SolidBrush(titleColor), new RectangleF(16, 0, m_pSupergraphic.GetFrame().Width, height), sf);
 
-			if (EdgeModifier != EdgeModifierType.EMOD_NONE)
+			if (EdgeModifier != EdgeModifierType.none)
 			{
-				if (EdgeModifier == EdgeModifierType.EMOD_POSEDGE)
+				if (EdgeModifier == EdgeModifierType.rising)
 					name = "P";
-				else if (EdgeModifier == EdgeModifierType.EMOD_NEGEDGE)
+				else if (EdgeModifier == EdgeModifierType.falling)
 					name = "F";
 				sf.Alignment = StringAlignment.Far;
 				Font  arialFont = new Font("Times New Roman", 9, FontStyle.Regular, GraphicsUnit.Pixel);
@@ -113,11 +113,11 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
 			}
 			// Edge and storage letters share one rectangle, so if both are set, S or R is drawn
 			// over P or F.
-			if (StorageModifier != StorageModifierType.SMOD_NONE)
+			if (StorageModifier != StorageModifierType.none)
 			{
-				if (StorageModifier == StorageModifierType.SMOD_SET)
+				if (StorageModifier == StorageModifierType.set)
 					name = "S";
-				else if (StorageModifier == StorageModifierType.SMOD_RESET)
+				else if (StorageModifier == StorageModifierType.reset)
 					name = "R";
 				sf.Alignment = StringAlignment.Far;
 				Font  arialFont = new Font("Times New Roman", 9, FontStyle.Regular, GraphicsUnit.Pixel);

@@ -5,8 +5,6 @@ using PelreLin.DranoVel.Programming.Project.GraphObject;
 using PelreLin.DranoVel.Programming.Project.GraphObject.FBD;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Programming.Project.Definition;
-using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.Utility;
 using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas.UndoManager;
 
 namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas.AVGraphics

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.UIFramework.Directives;
 using PelreLin.DranoVel.VariableTable;
 using System.Collections.Specialized;
 using PelreLin.DranoVel.Programming.Project.GraphObject;

@@ -35,8 +35,8 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
 		{
 			base.DrawReally(ref graphics);
 
-			ElementaryType maker          = new ElementaryType(ElementaryDataType.ELEMENT_MAKER);//开始标示符的类型为BIT,此时为变量的开关量类型
-			ElementaryType elementaryType = new ElementaryType(ElementaryDataType.ELEMENT_BOOL);//经典指令的类型为BOOL
+			ElementaryType maker          = new ElementaryType(ElementaryDataType.ANY_BIT);//开始标示符的类型为BIT,此时为变量的开关量类型
+			ElementaryType elementaryType = new ElementaryType(ElementaryDataType.BOOL);//经典指令的类型为BOOL
 
 			if (Type == null || Type.Equals(elementaryType))
 				graphics.DrawLine(new Pen(CAVParameters.BOX_BACKGROUND_COLOR), (float)(width * 0.25 - 1), (float)(height / 2), 1, height / 2);

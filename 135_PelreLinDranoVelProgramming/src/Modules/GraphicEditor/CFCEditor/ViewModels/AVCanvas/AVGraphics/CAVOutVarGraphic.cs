@@ -9,8 +9,6 @@ using PelreLin.DranoVel.Programming.Project.GraphObject;
 using PelreLin.DranoVel.Programming.Project.GraphObject.FBD;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Common;
 using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas.UndoManager;
-using PelreLin.DranoVel.Programming.Project.Definition;
-using PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.Utility;
 
 namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas.AVGraphics
 {

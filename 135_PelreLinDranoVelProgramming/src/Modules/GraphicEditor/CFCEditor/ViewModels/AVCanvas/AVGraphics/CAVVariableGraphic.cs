@@ -1,11 +1,6 @@
 using System.Drawing;
 using System.Linq;
-using PelreLin.DranoVel.Programming.Project.GraphObject.Graphic;
-using PelreLin.DranoVel.Tag.Const;
-using PelreLin.DranoVel.Tag.ReservedWord;
 using PelreLin.DranoVel.Tag.Type;
-using PelreLin.DranoVel.Tag.Type.Derived;
-using PelreLin.DranoVel.Tag.Type.Elementary;
 
 namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewModels.AVCanvas.AVGraphics
 {
@@ -53,7 +48,7 @@ namespace PelreLin.DranoVel.Programming.Modules.GraphicEditor.CFCEditor.ViewMode
             {
                 penColor = CAVParameters.UNRESOLVED_COLOR;
             }
-            else if (m_VarColorCtrl == ColorType.VAR_IO_COLOR_TYPE)
+            else if (m_VarColorCtrl == ColorType.VAR_DEFAULT_COLOR_TYPE)
             {
                 penColor = canvas.GetDefaultVarColor();
             }

@@ -20,6 +20,21 @@ namespace PelreLin.DIAStudio.Programming.UI.Utility.Device
             // FBs); GetFwPlatform returns neither yet.
             App43 = 7,
             POWER = 8,
+            COMPACT = 9,
+            EXTERNAL,
+            FW2,
+            FWNONE,
+            FWPLATFORMC,
+            FWPLAT_705,
+            MBD,
+            MC_TB,
+            MHDD,
+            MTPP,
+            Runtime,
+            STANDARD,
+            UNKNOWN,
+            // The PLC platform the new-POU dialog sorts tasks for; GetFwPlatform returns it not yet.
+            isPLC,
         }
 
         /// <summary>

@@ -177,8 +177,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 if (dut.BaseType is EnumType)
                 {
                     toReturn = true;
-                    displayBit = DisplayBit.DIGIT_32BIT;
-                    displayFormat = DisplayFormat.DEC;
+                    displayBit = DisplayBit.DWORD;
+                    displayFormat = DisplayFormat.GeneralFloating;
                 }
             }
 
@@ -193,7 +193,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public Boolean OnGetDisplayStringHandler(string value, BaseType dataType, ref DisplayFormat defaultDispFormat, ref DisplayBit defaultDispSize, DisplayFormat dispFormat, DisplayBit dispSize, int floatCount, ref string displayString)
         {
             bool toReturn = false;
-            int theDispBitSize = Utilities.GetDisplaySize(dispSize);
+            int theDispBitSize = PelreLin.DranoVel.Programming.Utility.Conversion.Utilities.GetDisplaySize(dispSize);
             // The LD format means "use the type's default". The defaults are resolved here, and
             // both ref parameters are overwritten so the caller also receives the resolved values.
             if (defaultDispFormat == DisplayFormat.LD)
@@ -208,11 +208,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     {
                         // The four pointer types are always shown as 32-bit decimal, bypassing the
                         // elementary-type lookup.
-                        if (dataType.ToString() == TypePattern.typePointer.ToString() || dataType.ToString() == TypePattern.typeTPointer.ToString() ||
-                            dataType.ToString() == TypePattern.typeCPointer.ToString() || dataType.ToString() == TypePattern.typeHCPointer.ToString())
+                        if (dataType.ToString() == PelreLin.DIAStudio.Tag.Type.TypePattern.typePointer.ToString() || dataType.ToString() == TypePattern.typeTPointer.ToString() ||
+                            dataType.ToString() == TypePattern.typeCPointer.ToString() || dataType.ToString() == PelreLin.DIAStudio.Tag.Type.TypePattern.typeHCPointer.ToString())
                         {
-                            defaultDispFormat = DisplayFormat.DEC;
-                            defaultDispSize = DisplayBit.DIGIT_32BIT;
+                            defaultDispFormat = DisplayFormat.GeneralFloating;
+                            defaultDispSize = DisplayBit.DWORD;
                         }
                         else
                         {
@@ -234,13 +234,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
                 else
                 {
-                    toReturn = Utilities.TryGetDisplayString(value, defaultDispFormat, defaultDispSize, floatCount, ref displayString, this.isIecDecimalPlace);
+                    toReturn = PelreLin.DranoVel.Programming.Utility.Conversion.Utilities.TryGetDisplayString(value, defaultDispFormat, defaultDispSize, floatCount, ref displayString, this.isIecDecimalPlace);
                 }
             }
             else
             {
                 // An explicit display format overrides the defaults, using the caller's own size.
-                toReturn = Utilities.TryGetDisplayString(value, dispFormat, dispSize, floatCount, ref displayString, this.isIecDecimalPlace);
+                toReturn = PelreLin.DranoVel.Programming.Utility.Conversion.Utilities.TryGetDisplayString(value, dispFormat, dispSize, floatCount, ref displayString, this.isIecDecimalPlace);
             }
             return toReturn;
         }
@@ -267,7 +267,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
             else
             {
-                toReturn = Utilities.TryGetDisplayString(value, dispFormat, dispSize, floatCount, ref displayString, isIecDecimalPlace);
+                toReturn = PelreLin.DranoVel.Programming.Utility.Conversion.Utilities.TryGetDisplayString(value, dispFormat, dispSize, floatCount, ref displayString, isIecDecimalPlace);
             }
 
             return toReturn;
@@ -343,7 +343,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // A double-click on a DCNT block while offline or simulating edits its two input
                 // operands in the high-speed counter dialog. This only happens when the block has
                 // exactly two input editors.
-                if ((this.OnlineMode == ONLINE_MODE.OFFLINE
+                if ((this.OnlineMode == ONLINE_MODE.MODE_OFFLINE
                         || this.OnlineMode == ONLINE_MODE.ONLINE_SIM)
                     && activeShape.ReferenceName == "DCNT")
                 {
@@ -354,18 +354,18 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 .ToList();
                     if (parts.Count == 2)
                     {
-                        String rawValue1 = parts[0].text;
-                        String rawValue2 = parts[1].text;
-                        if (ProjectEventObject.ShowHighSpeedCounterDialog(parts[0].text, parts[1].text, out rawValue1, out rawValue2))
+                        String rawValue1 = parts[0].Text;
+                        String rawValue2 = parts[1].Text;
+                        if (ProjectEventObject.ShowHighSpeedCounterDialog(parts[0].Text, parts[1].Text, out rawValue1, out rawValue2))
                         {
                             // The content is flagged as modified only when a value actually
                             // changed, but the texts are reassigned and redrawn either way.
-                            if (parts[0].text != rawValue1 || parts[1].text != rawValue2)
+                            if (parts[0].Text != rawValue1 || parts[1].Text != rawValue2)
                             {
                                 this.OnContentModifiedByOperationHandler();
                             }
-                            parts[0].text = rawValue1;
-                            parts[1].text = rawValue2;
+                            parts[0].Text = rawValue1;
+                            parts[1].Text = rawValue2;
                             parts[0].InvalidateVisual();
                             parts[1].InvalidateVisual();
                         }
@@ -392,7 +392,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     ObjActiveShape objActiveShape = this.ActiveShape;
                     // Any other double-click opens instruction key-in to the right of the active
                     // shape.
-                    OnKeyinInstructionEvent?.Invoke(objActiveShape.ID, Utilities.GetHitType(objActiveShape.ObjectType, INSERT_DIRECTION.RIGHT), null);
+                    OnKeyinInstructionEvent?.Invoke(objActiveShape.ID, PelreLin.DranoVel.Programming.Model.Utilities.GetHitType(objActiveShape.ObjectType, INSERT_DIRECTION.RIGHT), null);
                 }
             }
             else if (e.ClickCount == 1 && e.Handled == false)

@@ -50,7 +50,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // No value editor is shown in LadderDiagram mode, or while editing a function block
             // that is not an instance, because there is no live value to edit there.
             if ((OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) ||
-                (OnGetPOUTypeEvent != null && OnGetPOUTypeEvent?.Invoke() == PouType.FunctionBlock && OnIsFBInstanceEvent != null && !OnIsFBInstanceEvent.Invoke()))
+                (OnGetPOUTypeEvent != null && OnGetPOUTypeEvent?.Invoke() == PouType.FUNCTION_BLOCK && OnIsFBInstanceEvent != null && !OnIsFBInstanceEvent.Invoke()))
                 return;
 
             // Addresses that cannot be monitored get no editor.
@@ -387,7 +387,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             string prefix = ManualUtility.GetProductSuffix(DeviceInfoObject?.ProductType);
             // 使用者指令
-            if ((shape.ObjectType == OBJECT_TYPE.INSTRUCTION) && (shape.Visibility == Visibility.Visible))
+            if ((shape.ObjectType == OBJECT_TYPE.OBJ_INSTRUCTION) && (shape.Visibility == Visibility.Visible))
             {
                 string helpTopicFile = OnTryGetApiManualKeyByNameEvent?.Invoke(activeShape.ReferenceName);
                 ManualUtility.OpenManulByTopic(ResourcePath.Manual, ResourcePath.InstructionManual, prefix, helpTopicFile, UIFrameworkManager.LanguageManager.CurrentCulture, true);
@@ -540,7 +540,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 return;
             }
 
-            if ((OnlineMode == ProgrammingDef.ONLINE_MODE.Monitor) || (OnlineMode == ProgrammingDef.ONLINE_MODE.OnlineEdit) || (OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) || IsReadOnlyMode())
+            if ((OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR) || (OnlineMode == ProgrammingDef.ONLINE_MODE.OnlineEdit) || (OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) || IsReadOnlyMode())
             {
                 return;
             }
@@ -570,7 +570,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 return;
             }
 
-            if ((OnlineMode == ProgrammingDef.ONLINE_MODE.Monitor) || (OnlineMode == ProgrammingDef.ONLINE_MODE.OnlineEdit) || (OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) || IsReadOnlyMode())
+            if ((OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR) || (OnlineMode == ProgrammingDef.ONLINE_MODE.OnlineEdit) || (OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) || IsReadOnlyMode())
             {
                 return;
             }
@@ -611,7 +611,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         public bool CanDelete()
         {
-            if (IsShowActiveFocusLine() && (ActiveLine.HitType != HIT_TYPE.COMMENT))
+            if (IsShowActiveFocusLine() && (ActiveLine.HitType != HIT_TYPE.HIT_COMMENT))
                 return false;
             return true;
         }
@@ -626,7 +626,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (IsOnlyHasDefaultNetworkWithEmptyContent())
                 return;
 
-            if ((OnlineMode == ProgrammingDef.ONLINE_MODE.Monitor) || (OnlineMode == ProgrammingDef.ONLINE_MODE.OnlineEdit) || (OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) || IsReadOnlyMode())
+            if ((OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR) || (OnlineMode == ProgrammingDef.ONLINE_MODE.OnlineEdit) || (OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) || IsReadOnlyMode())
                 return;
 
             // For an area selection, the area is copied first and then its blocks are deleted.
@@ -814,7 +814,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         var element = XElement.Load(temp);
 
                         //檢查函數是否為PULSE類 (POU為FB時不能貼入)
-                        if (this.OnGetPOUTypeEvent?.Invoke() == PouType.FunctionBlock &&
+                        if (this.OnGetPOUTypeEvent?.Invoke() == PouType.FUNCTION_BLOCK &&
                             IsPulseApiExisted(element) &&
                             !OnIsToolExisted(PelreLin.DranoVel.Programming.Utility.Pattern.LDToolPattern.ALLOW_ADD_PULSE_API_IN_FB))
                         {

@@ -113,7 +113,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 if (destBlockID != 0)
                                 {
                                     isNeedRecordAction = true;
-                                    isDestParentExisted = GraphicCanvasModel().PasteBlocksUseUndoRedo(network, destBlockID, direction, hitType, blocks, out networkID, networkXML, srcNetworkID);
+                                    isDestParentExisted = GraphicCanvasModel().PasteBlocksUseUndoRedo(network, destBlockID, direction, hitType, blocks, ref networkID, networkXML, srcNetworkID);
                                 }
                                 else
                                 {
@@ -125,7 +125,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                         if (network.IsEmptyContent())
                                         {
                                             isNeedRecordAction = true;
-                                            isDestParentExisted = GraphicCanvasModel().PasteBlocksUseUndoRedo(network, 0, direction, hitType, blocks, out networkID, networkXML);
+                                            isDestParentExisted = GraphicCanvasModel().PasteBlocksUseUndoRedo(network, 0, direction, hitType, blocks, ref networkID, networkXML);
                                         }
                                         else if (areaSelections.Count == 1)
                                         {
@@ -151,7 +151,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                             }
                                             else
                                             {
-                                                isDestParentExisted = GraphicCanvasModel().PasteBlocksUseUndoRedo(network, (areaSelections[0] as BlockBase).ID, direction, hitType, blocks, out networkID, networkXML);
+                                                isDestParentExisted = GraphicCanvasModel().PasteBlocksUseUndoRedo(network, (areaSelections[0] as BlockBase).ID, direction, hitType, blocks, ref networkID, networkXML);
                                             }
                                         }
                                         else
@@ -205,7 +205,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                         }
 
                                         isNeedRecordAction = true;
-                                        isDestParentExisted = GraphicCanvasModel().PasteBlocksUseUndoRedo(network, id, direction, hitType, blocks, out networkID, networkXML);
+                                        isDestParentExisted = GraphicCanvasModel().PasteBlocksUseUndoRedo(network, id, direction, hitType, blocks, ref networkID, networkXML);
 
                                     }
                                 }
@@ -412,7 +412,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 string funcMsg = string.Empty;
                 string paramMsg = string.Empty;
 
-                retValue = (children.FirstOrDefault() as ObjBlock).IsAllowEnEnoToggled(out funcMsg, out paramMsg);
+                retValue = (children.FirstOrDefault() as ObjBlock).IsAllowEnEnoToggled(ref funcMsg, ref paramMsg);
             }
 
             return retValue;
@@ -585,7 +585,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (!success)
             {
                 GraphicCanvasData.UnSelectAllNetworks();
-                OnFocusOnNetwork(null);
+                OnFocusOnNetwork();
             }
 
             IsRunFindNext = false;
@@ -621,7 +621,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (!success)
             {
                 GraphicCanvasData.UnSelectAllNetworks(true);
-                OnFocusOnNetwork(null);
+                OnFocusOnNetwork();
             }
             else
             {

@@ -18,6 +18,7 @@ using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using Caliburn.Micro;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -46,7 +47,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // A parallel contact is a series-switch insert at a vertical hit position; the hit
             // type alone decides that it goes below.
-            InsertSeriesSwitch(CONTACT_TYPE.kContactStandard, "", ht);
+            InsertSeriesSwitch(CONTACT_TYPE.ST_OPEN, "", ht);
             // The editors and area selection are cleared after the insert so they do not keep
             // showing the pre-insert position.
             HideActiveEditors();
@@ -68,7 +69,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 ht = Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.kToUp);
 
             // Same insert as the lower variant; only the kToUp hit type places it above.
-            InsertSeriesSwitch(CONTACT_TYPE.kContactStandard, "", ht);
+            InsertSeriesSwitch(CONTACT_TYPE.ST_OPEN, "", ht);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -99,7 +100,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // The result is returned so callers such as paste or drag logic can tell whether the
             // coil went in; the editors are hidden either way.
-            bool ret = InsertCoil(COIL_TYPE.kCoilStandard, value, hitType, isReadOnly, targetBlockID);
+            bool ret = InsertCoil(COIL_TYPE.CT_OUT, value, hitType, isReadOnly, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
             return ret;
@@ -119,7 +120,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             Keyboard.Focus(this);
             // No transition checks here: this is the path that creates the transition output
             // itself.
-            InsertCoil(COIL_TYPE.kCoilTransition, value, hitType, isReadOnly);
+            InsertCoil(COIL_TYPE.CT_OUT_TRANSITION, value, hitType, isReadOnly);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -140,7 +141,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
             }
 
-            bool ret = InsertCoil(COIL_TYPE.kCoilSet, value, hitType, false, targetBlockID);
+            bool ret = InsertCoil(COIL_TYPE.CT_SET, value, hitType, false, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
             return ret;
@@ -160,7 +161,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
             }
 
-            bool ret = InsertCoil(COIL_TYPE.kCoilReset, value, hitType, false, targetBlockID);
+            bool ret = InsertCoil(COIL_TYPE.CT_RST, value, hitType, false, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
             return ret;
@@ -180,7 +181,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
             }
 
-            InsertCoil(COIL_TYPE.kCoilNot, value, hitType, false, targetBlockID);
+            InsertCoil(COIL_TYPE.CT_NOT, value, hitType, false, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -199,7 +200,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 ActiveLine.Visibility == Visibility.Visible || IsShowActiveAreaSelection())
                 ht = Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.kToDown);
 
-            InsertCoil(COIL_TYPE.kCoilStandard, "", ht, false);
+            InsertCoil(COIL_TYPE.CT_OUT, "", ht, false);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -218,7 +219,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 ActiveLine.Visibility == Visibility.Visible || IsShowActiveAreaSelection())
                 ht = Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.kToUp);
 
-            InsertCoil(COIL_TYPE.kCoilStandard, "", ht);
+            InsertCoil(COIL_TYPE.CT_OUT, "", ht);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -300,10 +301,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 string tmpB;
                 // The texts change only when the dialog reports acceptance; a cancelled dialog
                 // leaves both inputs untouched.
-                if (ProjectEventObject.ShowHighSpeedCounterDialog(inVars[0].text, inVars[1].text, out tmpA, out tmpB))
+                if (ProjectEventObject.ShowHighSpeedCounterDialog(inVars[0].Text, inVars[1].Text, out tmpA, out tmpB))
                 {
-                    inVars[0].text = tmpA;
-                    inVars[1].text = tmpB;
+                    inVars[0].Text = tmpA;
+                    inVars[1].Text = tmpB;
 
                     // Setting the text alone does not repaint these editors, so each one is
                     // invalidated so the new operand shows at once.
@@ -435,7 +436,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
             }
 
-            InsertTrigger(TRIGGER_TYPE.kTriggerR, value, hitType, targetBlockID);
+            InsertTrigger(TRIGGER_TYPE.TT_ASCEND, value, hitType, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -454,7 +455,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
             }
 
-            InsertTrigger(TRIGGER_TYPE.kTriggerF, value, hitType, targetBlockID);
+            InsertTrigger(TRIGGER_TYPE.TT_DESCEND, value, hitType, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -507,7 +508,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (OnIsToolExisted(LDToolPattern.TRIGGER_TYPE)
                 && DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) != DeviceOption.E_FW_PLATFORM.FWPLAT_705)
             {
-                InsertTrigger(TRIGGER_TYPE.kTriggerR, "", ht);
+                InsertTrigger(TRIGGER_TYPE.TT_ASCEND, "", ht);
             }
             else
             {
@@ -535,7 +536,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (OnIsToolExisted(LDToolPattern.TRIGGER_TYPE)
                 && DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) != DeviceOption.E_FW_PLATFORM.FWPLAT_705)
             {
-                InsertTrigger(TRIGGER_TYPE.kTriggerR, "", ht);
+                InsertTrigger(TRIGGER_TYPE.TT_ASCEND, "", ht);
             }
             else
             {
@@ -551,7 +552,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public void OnTriggerFbR()
         {
             Keyboard.Focus(this);
-            InsertTriggerFb(TRIGGER_TYPE.kTriggerR, "");
+            InsertTriggerFb(TRIGGER_TYPE.TT_ASCEND, "");
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -571,14 +572,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     return;
                 }
             }
-            InsertTriggerFb(TRIGGER_TYPE.kTriggerR, value, hitType, targetBlockID);
+            InsertTriggerFb(TRIGGER_TYPE.TT_ASCEND, value, hitType, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
         }
         public void OnTriggerFbF()
         {
             Keyboard.Focus(this);
-            InsertTriggerFb(TRIGGER_TYPE.kTriggerF, "");
+            InsertTriggerFb(TRIGGER_TYPE.TT_DESCEND, "");
             HideActiveEditors();
             HideActiveAreaSelection();
         }
@@ -594,7 +595,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     return;
                 }
             }
-            InsertTriggerFb(TRIGGER_TYPE.kTriggerF, value, hitType, targetBlockID);
+            InsertTriggerFb(TRIGGER_TYPE.TT_DESCEND, value, hitType, targetBlockID);
             HideActiveEditors();
         }
         /// <summary>
@@ -613,7 +614,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (OnIsToolExisted(LDToolPattern.TRIGGER_TYPE)
                 && DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) != DeviceOption.E_FW_PLATFORM.FWPLAT_705)
             {
-                InsertTriggerFb(TRIGGER_TYPE.kTriggerR, "", ht);
+                InsertTriggerFb(TRIGGER_TYPE.TT_ASCEND, "", ht);
             }
             else
             {

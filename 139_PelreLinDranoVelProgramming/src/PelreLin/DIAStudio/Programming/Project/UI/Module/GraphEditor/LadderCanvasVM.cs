@@ -25,6 +25,8 @@ using PelreLin.DranoVel.UIFramework.Mvvm;
 using Caliburn.Micro;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+using GraphicDefition = PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DIAStudio.UIFramework.Commands;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -384,10 +386,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // hit. The switch below therefore branches on the type, not on any format the user
             // picked earlier. Sizes other than BIT16, BIT32 and BIT64 add nothing, so the menu
             // stays empty.
-            renderObj.DispSize = PelreLin.DranoVel.Tag.Type.TypePattern.GetDefaultDisplaySize(renderObj?.DataType, renderObj?.Address);
+            renderObj.DispSize = PelreLin.DIAStudio.Tag.Type.TypePattern.GetDefaultDisplaySize(renderObj?.DataType, renderObj?.Address);
             switch (renderObj.DispSize)
             {
-                case DisplayBit.BIT16:
+                case DisplayBit.WORD:
                     #region Numeric
                     if (OnIsToolExisted(LDToolPattern.Setting))
                     {
@@ -405,8 +407,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     }
                     #endregion
                     break;
-                case DisplayBit.BIT32:
-                case DisplayBit.BIT64:
+                case DisplayBit.DWORD:
+                case DisplayBit.LWORD:
                     #region BitOperation
                     var bitObj = renderObj as ObjOnlineValue;
                     if (bitObj.IsShowForceEnumValue)
@@ -456,7 +458,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                     // Booleans get force and trigger entries. Every other 32- or 64-bit value gets
                     // the display-format submenu instead.
-                    if ((bitObj.DataType != null && bitObj.DataType.ToString() == PelreLin.DranoVel.Tag.Type.TypePattern.typeBoolean.ToString())) {
+                    if ((bitObj.DataType != null && bitObj.DataType.ToString() == PelreLin.DIAStudio.Tag.Type.TypePattern.typeBoolean.ToString())) {
                         if (OnIsToolExisted(LDToolPattern.Setting)) {
                             if (OnCanAddressBeForceOnAndOffEvent?.Invoke(bitObj.Address) ?? false) {
                                 operationsContextMenu.Add(this.GetForceLockSettingContextMenu(sender, false));

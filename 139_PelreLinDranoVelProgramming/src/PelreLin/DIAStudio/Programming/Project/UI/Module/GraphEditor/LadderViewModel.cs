@@ -23,6 +23,7 @@ using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
 using PelreLin.DranoVel.Undo.UndoableAction;
 using PelreLin.DranoVel.VariableTable;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 {
@@ -313,7 +314,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             List<List<BaseType>> argTypList = new List<List<BaseType>>();
             bool bIsContainFlag = false;
             if (OnGraphicLangTryGetCompareCommandByInstructionEvent != null)
-                OnGraphicLangTryGetCompareCommandByInstructionEvent(Instruction, out cmd, out paramCnt, out argList, out argTypList, out bIsContainFlag);
+                OnGraphicLangTryGetCompareCommandByInstructionEvent(Instruction, ref cmd, ref paramCnt, ref argList, ref argTypList, ref bIsContainFlag);
 
             return IsLogicCommandExistByInstructionName(cmd);
         }
@@ -529,7 +530,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     var netLabel = ((NetworkCanvasData)id).FindBackgroundObject(OBJECT_TYPE.OT_NETWORK_LABEL_EDITOR) as ObjNetworkLabelEditor;
                     if (netLabel != null)
                     {
-                        netLabel.text = string.Empty;
+                        netLabel.Text = string.Empty;
                     }
                 }
             }

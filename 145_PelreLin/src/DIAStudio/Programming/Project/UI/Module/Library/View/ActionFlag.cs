@@ -8,5 +8,6 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View
         Default,
         Other,
         ReDirection,
+        Install,
     };
 }

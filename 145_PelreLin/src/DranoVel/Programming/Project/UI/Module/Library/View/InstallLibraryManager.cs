@@ -18,6 +18,7 @@ using System.Xml.Serialization;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using SevenZip;
 using PelreLin.DranoVel.Programming.Library.Function;
+using PelreLin.DranoVel.Delta;
 using File = PelreLin.DranoVel.IO.File;
 
 namespace PelreLin.DranoVel.Programming.Project.UI.Module.Library.View

@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Controls;
+using System.Windows.Data;
+using PelreLin.DranoVel.Programming.UI.Utility.Module;
+using PelreLin.DranoVel.Programming.UI.Utility.View;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.UIFramework.Modules.Option;
+using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
+
+namespace PelreLin.DranoVel.BribeLor.Modules.Shell.Views
+{
+    /// <summary>A docked panel of the shell around its view model; a list when given the path of its items.</summary>
+    public abstract class PanelView : UserControl
+    {
+        protected PanelView(object viewModel, string itemsPath)
+        {
+            DataContext = viewModel;
+            if (itemsPath != null)
+            {
+                ListBox list = new ListBox();
+                list.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(itemsPath));
+                Content = list;
+            }
+        }
+    }
+
+    public class ErrorListView : PanelView
+    {
+        public ErrorListView(IErrorListManager errorListManager, ILanguageManager languageManager)
+            : base(new ErrorListViewModel(errorListManager, languageManager), "FilteredItems")
+        {
+        }
+    }
+
+    /// <summary>The search results panel; the shell fills it through ISearchResult.</summary>
+    public class SearchResultsView : PanelView, ISearchResult
+    {
+        private readonly SearchResultsViewModel viewModel;
+
+        public SearchResultsView(ILanguageManager languageManager)
+            : base(new SearchResultsViewModel(languageManager), "ResultItems")
+        {
+            viewModel = (SearchResultsViewModel)DataContext;
+        }
+
+        public string FindText { get { return viewModel.FindText; } set { viewModel.FindText = value; } }
+
+        public string ReplaceText { get { return viewModel.ReplaceText; } set { viewModel.ReplaceText = value; } }
+
+        public FindReplaceActionMode ActionMode { get { return viewModel.ActionMode; } set { viewModel.ActionMode = value; } }
+
+        public IFindResultInfo SelectedItem => viewModel.SelectedItem;
+
+        public IEnumerable<IFindResultInfo> ResultItems => viewModel.ResultItems;
+
+        public void AddItems(IEnumerable<IFindResultInfo> items)
+        {
+            viewModel.ResultItems.AddRange(items);
+        }
+
+        public void Clear()
+        {
+            viewModel.ResultItems.Clear();
+        }
+    }
+
+    /// <summary>The find and replace panel; its buttons run the view model's commands, which call the shell's actions.</summary>
+    public class FindReplaceView : PanelView
+    {
+        private readonly FindReplaceViewModel viewModel;
+
+        public FindReplaceView(ILanguageManager languageManager)
+            : base(new FindReplaceViewModel(), null)
+        {
+            viewModel = (FindReplaceViewModel)DataContext;
+            StackPanel panel = new StackPanel();
+            foreach (string path in new[] { "FindAllCommand", "ReplaceCommand", "ReplaceAllCommand" })
+            {
+                Button button = new Button { Content = path.Replace("Command", string.Empty) };
+                button.SetBinding(Button.CommandProperty, new Binding(path));
+                panel.Children.Add(button);
+            }
+            Content = panel;
+        }
+
+        public Action<IFindReplaceInfo> OnFindAllClick { get { return viewModel.OnFindAllClick; } set { viewModel.OnFindAllClick = value; } }
+
+        public Action<IFindReplaceInfo> OnFindNextClick { get { return viewModel.OnFindNextClick; } set { viewModel.OnFindNextClick = value; } }
+
+        public Action<IFindReplaceInfo> OnReplaceAllClick { get { return viewModel.OnReplaceAllClick; } set { viewModel.OnReplaceAllClick = value; } }
+
+        public Action<IFindReplaceInfo> OnReplaceClick { get { return viewModel.OnReplaceClick; } set { viewModel.OnReplaceClick = value; } }
+    }
+
+    /// <summary>The options dialog: the option pages of the option manager.</summary>
+    public class OptionView : PanelView
+    {
+        private readonly OptionViewModel viewModel;
+
+        public OptionView(IEnumerable<IOptionEditorViewModel> options)
+            : base(new OptionViewModel(options), null)
+        {
+            viewModel = (OptionViewModel)DataContext;
+            DockPanel panel = new DockPanel();
+            StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal };
+            foreach (string path in new[] { "OkCommand", "CancelCommand", "DefaultCommand" })
+            {
+                Button button = new Button { Content = path.Replace("Command", string.Empty) };
+                button.SetBinding(Button.CommandProperty, new Binding(path));
+                buttons.Children.Add(button);
+            }
+            DockPanel.SetDock(buttons, Dock.Bottom);
+            panel.Children.Add(buttons);
+            TreeView pages = new TreeView();
+            pages.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("Pages"));
+            panel.Children.Add(pages);
+            Content = panel;
+        }
+
+        public event EventHandler OkClicked
+        {
+            add { viewModel.OkClicked += value; }
+            remove { viewModel.OkClicked -= value; }
+        }
+
+        public event EventHandler Canceled
+        {
+            add { viewModel.Canceled += value; }
+            remove { viewModel.Canceled -= value; }
+        }
+    }
+
+    /// <summary>The view model of a panel that shows one object (SelectedObject).</summary>
+    public class ObjectPanelViewModel : LayoutPanelViewModel
+    {
+        private readonly LayoutPanelPosition position;
+        private object selectedObject;
+
+        public ObjectPanelViewModel(string key, LayoutPanelPosition position)
+        {
+            Key = key;
+            this.position = position;
+        }
+
+        public object SelectedObject
+        {
+            get { return selectedObject; }
+            set { selectedObject = value; RaisePropertyChanged(nameof(SelectedObject)); }
+        }
+
+        protected override LayoutPanelPosition WorkspaceName => position;
+    }
+
+    public class PropertiesView : PanelView
+    {
+        public PropertiesView()
+            : base(new ObjectPanelViewModel("BOP_PROPERTIES", LayoutPanelPosition.Right), null)
+        {
+            ContentControl content = new ContentControl();
+            content.SetBinding(ContentControl.ContentProperty, new Binding("SelectedObject"));
+            Content = content;
+        }
+    }
+
+    public class OnlineStatusView : PanelView
+    {
+        public OnlineStatusView()
+            : base(new ObjectPanelViewModel("BOP_ONLINESTATUS", LayoutPanelPosition.Bottom), null)
+        {
+        }
+    }
+
+    public class SetRegisterValueView : PanelView
+    {
+        public SetRegisterValueView(SetRegisterWrappedModel model)
+            : base(new SetRegisterValueViewModel { Model = model }, null)
+        {
+        }
+    }
+
+    public class BreakPointView : PanelView
+    {
+        public BreakPointView()
+            : base(new BreakPointViewModel(), null)
+        {
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Linq;
+using HWCONFIG;
+using HWCONFIG.Project;
+using Obledex.Diagram.EIP.NetworkView;
+using Obledex.Diagram.Shared;
+using SolsaVel.Common.Interface.DescriptionFile;
+using SolsaVel.DescriptionFile.Manager;
+using SolsaVel.Define.Enum;
+using SolsaVel.ProjectFile.V0008;
+using Xunit;
+using EipNetwork = SolsaVel.Network.EtherNetIP.Network;
+
+namespace HardwareConfig.Tests
+{
+    /// <summary>
+    /// The configurator's network views as the main form opens them (209's CreateNetworkViewTab):
+    /// an EtherNet/IP network of an AS station opens in its view and takes an adapter node.
+    /// </summary>
+    public class HwConfigNetworkViewTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "HwConfigNetworkViewTests", Guid.NewGuid().ToString("N"));
+
+        public HwConfigNetworkViewTests() => Directory.CreateDirectory(folder);
+
+        public void Dispose() => Directory.Delete(folder, true);
+
+        private int Import(FileTypeCode type, string name, string text)
+        {
+            var path = Path.Combine(folder, name);
+            File.WriteAllText(path, text);
+            Assert.True(DiaReader.ImportDescriptionFromFilePath(type, path).Result);
+            return 0;
+        }
+
+        [Fact]
+        public void OpensTheEtherNetIpNetworkViewAndAddsAnAdapterNode()
+        {
+            using (var form = HwConfigToolTests.Start())
+            {
+
+                var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(EipProjectTreeTests.CpuDdf));
+                var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
+                Import(FileTypeCode.DDF, "00013E71.ddf", "0.6\n" + xml.Insert(count, count.ToString()));
+                int cpu = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = "0x3E71" }).ReturnValue;
+                var general = EipProjectTreeTests.AdapterEds.Replace("ProdType = 12;", "ProdType = 0;").Replace("ProdCode = 5;", "ProdCode = 1;").Replace("MinRev = 2;", "MinRev = 1;");
+                Import(FileTypeCode.EDS, "general.eds", general);
+                Import(FileTypeCode.EDS, "adapter.eds", EipProjectTreeTests.AdapterEds);
+                int adapter = DiaReader.GetDiaDeviceIdByEipIdentity(799, 12, 5, 1, 2).ReturnValue;
+
+                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
+                var stationId = UserProject.Station.AddStation(cpu);
+                var station = UserProject.Station.GetStationBases().Single(x => x.Id == stationId);
+                var network = Assert.IsType<EipNetwork>(station.AddNetwork(new BuildingBlock { NodeId = station.MasterNodeId }, ProtocolType.EtherNetIp));
+
+                var document = form.CreateNetworkViewTab(network);
+                var container = Assert.IsType<UserControl_EIP_NetworkViewContainer>(document.Tag);
+                Assert.Same(container.GetDiagramViewBase(), form.DiagramControlManager.GetActiveDiagramView());
+
+                var node = network.AddNode(adapter);
+                Assert.Contains(node, network.AdapterNodes);
+                UserProject.Station.RemoveStation(stationId);
+            }
+        }
+    }
+}

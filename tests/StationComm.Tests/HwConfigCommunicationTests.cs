@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Linq;
+using DeviceSim;
+using HWCONFIG;
+using HWCONFIG.Project;
+using SolsaVel.Common.Communication.ConnectorSource;
+using SolsaVel.Common.Interface.DescriptionFile;
+using SolsaVel.Common.Utility;
+using SolsaVel.DescriptionFile.Manager;
+using SolsaVel.Define.Enum;
+using SolsaVel.Network.Structure;
+using Xunit;
+
+namespace StationComm.Tests
+{
+    /// <summary>
+    /// The configurator (209) reaches an AS controller stand-in over Modbus TCP on 127.0.0.1 as its
+    /// scan, download and upload do: through the hardware communication of the station's master node
+    /// (UserProject.GetHwCommunication, as the main form's scan and the action dialog take it).
+    /// </summary>
+    public class HwConfigCommunicationTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "HwConfigCommunicationTests", Guid.NewGuid().ToString("N"));
+
+        static HwConfigCommunicationTests()
+        {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ProgramData")))
+                Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "HwConfigCommunicationTests", Guid.NewGuid().ToString("N"), "ProgramData"));
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+        }
+
+        /// <summary>Installs the DDF of an AS device with its machine code as the file manager does.</summary>
+        private int Install(string prodCode, string type, string function, string machineCode)
+        {
+            string ddf = $@"<DDF>
+  <Product>
+    <OrigVersion FWVer=""01.00.00"">
+      <ProdIdent VendorCode=""0x01"" ProdClass=""PLC"" ProdSeries=""AS"" ProdType=""{type}"" ProdCode=""{prodCode}"" CheckUnit=""0"" ProdaliasLen=""0"" />
+      <ProdDescr ProdFuncName=""{function}"" ProdDescrName=""{type}"" ProdBriefName=""{type}"" />
+      <ProdAppear ProdWidth=""1"" />
+      <DataExch MaxParamToD=""0"" />
+    </OrigVersion>
+  </Product>
+  <Parameter><OrigVersion FWVer=""01.00.00""><Param><Param-1 Name=""PLC label"" Type=""u8"" Size=""8"" Field=""28"" Max=""0x0000"" Min=""0x0000"" Default=""0x504C4331"" Address=""0x0002"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-4 Name=""I/O allocation at power on"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0002"" Min=""0x0000"" Default=""0x0000"" Address=""0x0001"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-500 Name=""Card 500"" Type=""u16"" Size=""1"" Field=""3"" Max=""0xFFFF"" Min=""0x0000"" Default=""0x0000"" Address=""0x0003"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-501 Name=""Card 501"" Type=""u16"" Size=""1"" Field=""3"" Max=""0xFFFF"" Min=""0x0000"" Default=""0x0000"" Address=""0x0004"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-600 Name=""Card 600"" Type=""u16"" Size=""1"" Field=""3"" Max=""0xFFFF"" Min=""0x0000"" Default=""0x0000"" Address=""0x0005"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-601 Name=""Card 601"" Type=""u16"" Size=""1"" Field=""3"" Max=""0xFFFF"" Min=""0x0000"" Default=""0x0000"" Address=""0x0006"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-615 Name=""CAN port working mode"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0003"" Min=""0x0000"" Default=""0x0000"" Address=""0x0000"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /></Param></OrigVersion></Parameter>
+  <UserDefine><PLC><OrigVersion FWVer=""01.00.00""><InstallRestrictions><Module Position=""2"" SupportGroup=""0"" /><CPU RSlotCount=""8"" LSlotCount=""0"" /></InstallRestrictions><MachineCode><Module Code=""{machineCode}"" /><CPU Code=""{machineCode}"" /></MachineCode><ParamComm><Display Label=""1"" /></ParamComm><Mode><Item Id=""1"" Name=""MainModuleOnAS200"" GroupAttr="""" /><Item Id=""2"" Name=""NormalModuleOnAHBasedBoard"" GroupAttr="""" /><Item Id=""3"" Name=""NormalModule"" GroupAttr="""" /></Mode></OrigVersion></PLC></UserDefine>
+</DDF>";
+            var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(ddf));
+            var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
+            var path = Path.Combine(folder, "0001" + prodCode.Substring(2) + ".ddf");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(path, "0.6\n" + xml.Insert(count, count.ToString()));
+            Assert.True(DiaReader.ImportDescriptionFromFilePath(FileTypeCode.DDF, path).Result);
+            var id = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = prodCode });
+            Assert.True(id.Result, id.ErrorMessage);
+            return id.ReturnValue;
+        }
+
+        private static AsStation.Module Module(ushort id, byte xStart)
+        {
+            var record = new byte[24];
+            record[0] = (byte)(id >> 8);
+            record[1] = (byte)id;
+            record[3] = 0x01; // version 01.00.00
+            record[6] = xStart;
+            record[7] = 16;
+            return new AsStation.Module { Record = record };
+        }
+
+        [Fact]
+        public void ScanDownloadAndUploadOfAnAsStation()
+        {
+            using (var form = new Form_Main(AppStartupMethod.NO_PROJECT_LOADED))
+            using (var controller = new AsStation { CpuCode = 0x5A20, Firmware = 0x1000 })
+            {
+                var cpuId = Install("0x010032E8", "AS332T", "CPU", "5A20");
+                Install("0x01006201", "AS16AM10N", "DI", "6201");
+                var rack = new AsStation.Rack();
+                rack.Modules.Add(Module(0x6201, 0));
+                controller.Installed.Racks[1] = rack;
+                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
+                var stationId = UserProject.Station.AddStation(cpuId);
+                var nodeId = UserProject.Station.GetMasterNodeId(stationId);
+                var node = UserProject.Node.GetNodeOperatorAS(nodeId);
+                node.ConnectorSetting.DataSource = new TcpConnectorSource("127.0.0.1") { Port = controller.Port, TimeoutMs = 2000 };
+                var cpuRack = ((NodeInfoBase)node.NodeInfoShell).GetRackInfoList().First();
+                Assert.Single(cpuRack.GetModuleBaseList());
+
+                var hw = UserProject.GetHwCommunication(stationId, nodeId);
+                var scan = hw.Scan(null, out var applyScan, new ReferenceBool(), false, false);
+                Assert.True(scan.Result, scan.ErrorMessage);
+                Assert.True(applyScan());
+                Assert.Equal(2, cpuRack.GetModuleBaseList().Count());
+
+                // Going online first compares the I/O table code of the project with the controller's.
+                var online = node.GetAsSeriesBusinessLogic();
+                short slave = (short)node.ConnectorSetting.SlaveID;
+                bool NeedsDownload()
+                {
+                    Assert.True(online.CheckNeedToDownloadBeforeOnlineCompare(slave, node.GetAsStructureDeviceDataAndCheck(node.GetMainModuleBase()), node.AsPacketHWCONFIGDownload(), out bool needed, false), online.LastErrorMessage);
+                    return needed;
+                }
+                Assert.True(NeedsDownload());
+
+                var download = hw.Download(null, node.AsPacketHWCONFIGDownload(), new ReferenceBool(), false, true, true);
+                Assert.True(download.Result, download.ErrorMessage);
+                Assert.Equal(new ushort[] { 0x6201 }, controller.Written.Racks[1].Modules.Select(m => (ushort)(m.Record[0] << 8 | m.Record[1])));
+                Assert.False(NeedsDownload());
+                // Online, the controller is polled until the view stops it.
+                var stop = new ReferenceBool();
+                SolsaVel.Common.Communication.Protocol.AS.AsSeriesInfo seen = null;
+                online.OnlineCompare(slave, node.AsPacketHWCONFIGDownload().IOTableCode, info => { seen = info; stop.Value = true; }, stop);
+                Assert.Equal(1, seen.MpuModuleAmount);
+
+                var upload = hw.Upload(null, out var applyUpload, new ReferenceBool(), false);
+                Assert.True(upload.Result, upload.ErrorMessage);
+                node.ClearAllModule(false);
+                Assert.True(applyUpload());
+                Assert.Equal(2, cpuRack.GetModuleBaseList().Count());
+                UserProject.Station.RemoveStation(stationId);
+            }
+        }
+    }
+}
