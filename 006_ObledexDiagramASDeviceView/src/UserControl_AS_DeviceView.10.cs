@@ -32,7 +32,8 @@ namespace Obledex.Diagram.AS.DeviceView
         {
             this.SafeInvoke(new MethodInvoker(() =>
             {
-                this.UiState = uiState;
+                // The form passes its editable state Normal to every view; this view names it Edit.
+                this.UiState = uiState == UiState.Normal ? UiState.Edit : uiState;
                 switch (uiState)
                 {
                     case UiState.Online:
@@ -43,6 +44,7 @@ namespace Obledex.Diagram.AS.DeviceView
                         this.OnlineUiUpdate();
                         this.OnlineUi();
                         break;
+                    case UiState.Normal:
                     case UiState.Edit:
                         this.SetBarEnable();
                         this.NormalUi();
@@ -56,9 +58,9 @@ namespace Obledex.Diagram.AS.DeviceView
                 // The child controls take the new state after this view's own bars are set. The
                 // UiStateChanged notification follows, and the dynamic bar items are refreshed
                 // last.
-                this.userControl_DdfRackInfo.SetUiState(UiState);
-                this._userControl_EditArea.SetUiState(UiState);
-                this._userControl_ProductList.SetUiState(UiState);
+                this.userControl_DdfRackInfo.SetUiState(uiState);
+                this._userControl_EditArea.SetUiState(uiState);
+                this._userControl_ProductList.SetUiState(uiState);
 
                 this.OnUiStateChanged(uiState, raiseNotify);
 

@@ -266,7 +266,7 @@ namespace Obledex.Diagram.AS.DeviceView
         /// </summary>
         public override bool CanClose()
         {
-            return UiState == UiState.Normal;
+            return UiState == UiState.Edit;
         }
 
         /// <summary>

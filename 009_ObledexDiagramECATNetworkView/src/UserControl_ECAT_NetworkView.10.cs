@@ -70,7 +70,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             if (_dispatcher is null)
                 Method();
             else
-                _dispatcher.Invoke(new Action(Method));
+                _dispatcher.Invoke((Delegate)new Action(Method)); // the Delegate overload: Mono's WindowsBase has no Invoke(Action)
         }
 
         private void DiagramControl_SelectionChanged()
@@ -204,7 +204,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             if (_dispatcher is null)
                 RealPartialRedraw();
             else
-                _dispatcher.Invoke(new Action(RealPartialRedraw));
+                _dispatcher.Invoke((Delegate)new Action(RealPartialRedraw));
         }
 
         /// <summary>

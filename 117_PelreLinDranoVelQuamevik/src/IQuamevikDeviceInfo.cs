@@ -4,12 +4,9 @@ using PelreLin.DranoVel.Quamevik.Function.Communication.Download;
 
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Function.Communication;
-using PelreLin.DranoVel.Product.Function.Upload;
-using PelreLin.DranoVel.Product.Function.Download;
-using PelreLin.DranoVel.Product.Function.Compile;
-using PelreLin.DranoVel.Product.Function.Simulate;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 
 using CORNER.DEVICETYPE;
 
@@ -76,7 +73,7 @@ namespace PelreLin.DranoVel.Quamevik
         /// Creates the variables for a module on the given global variable sheet and returns them
         /// as a list.
         /// </summary>
-        List<Variable> SetModuleVariables(string qipCode, string varName, VariableWorkSheet.GlobalVarSheetType varSheetType);
+        List<Variable> SetModuleVariables(string qipCode, string varName, GlobalVarSheetType varSheetType);
 
 
         #region Message

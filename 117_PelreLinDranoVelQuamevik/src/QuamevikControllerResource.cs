@@ -39,6 +39,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml.Linq;
 using DeviceFileInfoType = PelreLin.DranoVel.Product.DDF.DeviceDescription;
+using PelreLin.DIAStudio.Quamevik.Function.Communication.Download;
 
 
 namespace PelreLin.DranoVel.Quamevik

@@ -3,6 +3,7 @@ using PelreLin.DranoVel.QUAMEVIK.Device;
 using PelreLin.DranoVel.Product.Device;
 using System;
 using System.IO;
+using PelreLin.DIAStudio.IO;
 
 namespace PelreLin.DranoVel.Quamevik
 {

@@ -613,6 +613,49 @@ namespace PelreLin.DranoVel.Programming.Model
             return info;
         }
 
+        /// <summary>
+        /// The instruction that heads the block's IL text: the name of what the block calls.
+        /// </summary>
+        public string GetNetworkBlockInstruction()
+        {
+            return BlockName();
+        }
+
+        /// <summary>
+        /// The instance name that follows a function block's instruction in its IL text.
+        /// </summary>
+        public string GetNetworkBlockInstanceName()
+        {
+            return FBInstanceName();
+        }
+
+        /// <summary>
+        /// The operands of the block's IL text, each after a space: the IL parameters given, else the
+        /// values of the pins in their declared order, inputs before outputs.
+        /// </summary>
+        public string GetNetworkBlockParameterValues(string[] ilCode = null)
+        {
+            IEnumerable<string> values = ilCode;
+            if (values == null)
+            {
+                BlockInfo info = GetBlockInfo();
+                values = info.InputVariableList.Concat(info.OutputVariableList).Select(param => param.Value);
+            }
+            return string.Concat(values.Select(value => " " + value));
+        }
+
+        /// <summary>
+        /// The value written at the pin named pinName; empty when the block has no such pin.
+        /// </summary>
+        public string GetPinValue(string pinName)
+        {
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            PinsNameInputValue(values);
+            PinsNameOutputValue(values);
+            string value;
+            return values.TryGetValue(pinName, out value) ? value : string.Empty;
+        }
+
         public void ChangeContactType(CONTACT_TYPE contactType)
         {
             ObjContact contact = FindBlockShapePart() as ObjContact;

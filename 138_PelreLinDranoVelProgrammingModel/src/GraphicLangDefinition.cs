@@ -74,7 +74,6 @@ namespace PelreLin.DranoVel.Programming.Model
         INS_INC_BOX = 4608,
         INVALID_BLOCK = 4864,
         LOGIC = 5120,
-        Logic = 5376,
         MC = 5632,
         NONE = 5888,
         OPERATOR = 6144,

@@ -412,7 +412,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     // that is not a high-speed counter; other objects are left alone.
                     if (format == DisplayFormat.GeneralFloating)
                     {
-                        if (obj.DispSize == DisplayBit.FLOAT && obj.Address != string.Empty &&
+                        if (obj.DispSize == DisplayBit.DWORD && obj.Address != string.Empty &&
                             !AddressUtility.IsHCounter(obj.Address))
                         {
                             obj.DispFormat = format;
@@ -421,7 +421,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     }
                     else if (format == DisplayFormat.ScientificFloating)
                     {
-                        if (obj.DispSize == DisplayBit.FLOAT && obj.Address != string.Empty &&
+                        if (obj.DispSize == DisplayBit.DWORD && obj.Address != string.Empty &&
                             !AddressUtility.IsHCounter(obj.Address))
                         {
                             obj.DispFormat = format;

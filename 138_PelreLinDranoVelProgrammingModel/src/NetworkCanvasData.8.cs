@@ -175,7 +175,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
                             #region disp Format
 
-                            DisplayBit defaultDispSize = DisplayBit.D16_BIT;
+                            DisplayBit defaultDispSize = DisplayBit.WORD;
                             DisplayFormat defaultDispFormat = DisplayFormat.Binary;
 
                             ElementaryType eleType = objValue?.DataType as ElementaryType;
@@ -194,7 +194,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             {
                                 if (PelreLin.DranoVel.Programming.Address.AddressUtility.IsHCounter(objValue?.Address))
                                 {
-                                    objValue.DispSize = DisplayBit.D32_CNT_BIT;
+                                    objValue.DispSize = DisplayBit.DWORD;
                                 }
                             }
 
@@ -210,7 +210,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                 if (objValue.AcceptVarTypeList != null && objValue.AcceptVarTypeList.Count > 0)
                                 {
                                     PelreLin.DranoVel.Tag.Type.BaseType baseType = objValue.AcceptVarTypeList[0];
-                                    if (objValue.DispSize == DisplayBit.D_BOOL || baseType.ToString().ToUpper() == ElementaryDataType.BOOL.ToString())
+                                    if (objValue.DispSize == DisplayBit.BOOL || baseType.ToString().ToUpper() == ElementaryDataType.BOOL.ToString())
                                         isAllow = true;
                                     else
                                     {
@@ -251,7 +251,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             // is set.
                             if (isAllow)
                             {
-                                objValue.DefaultDispSize = objValue.DispSize = DisplayBit.D_BOOL;
+                                objValue.DefaultDispSize = objValue.DispSize = DisplayBit.BOOL;
                                 if (objValue.DataType == null)
                                 {
                                     objValue.DataType = new ElementaryType(ElementaryDataType.BOOL);

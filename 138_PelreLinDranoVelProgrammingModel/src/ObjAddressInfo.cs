@@ -41,6 +41,8 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         public string ReferencePinName { get; set; }
 
+        public IProjectEventObject ProjectEventObject { get; set; }
+
         /// <summary>
         /// The pin among the pins of the block's declaration.
         /// </summary>

@@ -38,6 +38,23 @@ namespace PelreLin.DranoVel.Programming.Model
         public string SourceEnumString { get; set; }
 
         /// <summary>
+        /// Hidden whatever the mode: the value of a network inside a function-block definition.
+        /// </summary>
+        public bool IsForceHidden { get; set; }
+
+        public IProjectEventObject ProjectEventObject { get; set; }
+
+        /// <summary>
+        /// The timer that the value shows has reached its preset.
+        /// </summary>
+        public bool TimeEnd { get; set; }
+
+        /// <summary>
+        /// Length of the value's STRING type; 0 when it is not a string.
+        /// </summary>
+        public int StringTypeLength { get; set; }
+
+        /// <summary>
         /// The text without the radix prefix of its display format (16#, 2#).
         /// </summary>
         public string NonPrefixText

@@ -23,5 +23,12 @@ namespace PelreLin.DranoVel.Programming.Model
         public int IsFunctionBlockEventCount => OnIsFunctionBlockEvent?.GetInvocationList().Length ?? 0;
         public int IsTransitionEventCount => OnIsTransitionEvent?.GetInvocationList().Length ?? 0;
         public int GetSymbolModeEventCount => OnGetSymbolModeEvent?.GetInvocationList().Length ?? 0;
+        /// <summary>
+        /// Hands the symbol name to the rendering object, which may rewrite it through the ref.
+        /// </summary>
+        public void OnSyncSymbolAndAddressHandler(ref string symbolName)
+        {
+            (RenderingObj as ObjAddressInfo).OnSyncSymbolAndAddressHandler(ref symbolName);
+        }
     }
 }

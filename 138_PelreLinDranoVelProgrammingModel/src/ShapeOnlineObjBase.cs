@@ -40,5 +40,12 @@ namespace PelreLin.DranoVel.Programming.Model
         public int GetEnumValueEventCount => OnGetEnumValueEvent?.GetInvocationList().Length ?? 0;
         public int IsEnumDefinedEventCount => OnIsEnumDefinedEvent?.GetInvocationList().Length ?? 0;
         public int TryGetVarAddressTypeInLocalAndGlobalScopeEventCount => OnTryGetVarAddressTypeInLocalAndGlobalScopeEvent?.GetInvocationList().Length ?? 0;
+        /// <summary>
+        /// Hands the symbol name to the rendering object, which may rewrite it through the ref.
+        /// </summary>
+        public void OnSyncSymbolAndAddressHandler(ref string symbolName)
+        {
+            (RenderingObj as ObjOnlineObjBase).OnSyncSymbolAndAddressHandler(ref symbolName);
+        }
     }
 }

@@ -88,15 +88,15 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             // Unlisted types, including REAL48, TIME, DATE, TOD, DT, STEP and the pointer types,
             // stay at one bit.
-            DisplayBit   dispBit = DisplayBit.Display_X1;
+            DisplayBit   dispBit = DisplayBit.BOOL;
             string          typeType = type.ToString();
 
             // Each branch is exclusive, so a type listed in two groups would only ever get the
             // first width it matches.
             if ( typeType == typeBoolean.ToString() )
-                dispBit = DisplayBit.Display_X1;
+                dispBit = DisplayBit.BOOL;
             else if ( typeType == typeByte.ToString() )
-                dispBit = DisplayBit.Display_X8;
+                dispBit = DisplayBit.BYTE;
             else if ( ( typeType == typeWord.ToString() )
                 || ( typeType == typeSInt.ToString() )
                 || ( typeType == typeInt.ToString() )
@@ -104,19 +104,19 @@ namespace PelreLin.DranoVel.Programming.Model
                 || ( typeType == typeUInt.ToString() )
                 || ( typeType == typeTimer.ToString() )
                 || ( typeType == typeCounter.ToString() ) )
-                dispBit = DisplayBit.Display_X16;
+                dispBit = DisplayBit.WORD;
             else if ( ( typeType == typeDWord.ToString() )
                 || ( typeType == typeDInt.ToString() )
                 || ( typeType == typeUDInt.ToString() )
                 || ( typeType == typeReal.ToString() ) )
-                dispBit = DisplayBit.Display_X32;
+                dispBit = DisplayBit.DWORD;
             else if ( ( typeType == typeLWord.ToString() )
                 || ( typeType == typeLInt.ToString() )
                 || ( typeType == typeULInt.ToString() )
                 || ( typeType == typeLReal.ToString() )
                 || ( typeType == typeString.ToString() )
                 || ( typeType == typeWString.ToString() ) )
-                dispBit = DisplayBit.Display_X64;
+                dispBit = DisplayBit.LWORD;
             // STRING and WSTRING report 64 bits here, and TIMER and COUNTER report 16, so this
             // width is a display size and not necessarily the storage size of the value.
             return dispBit;

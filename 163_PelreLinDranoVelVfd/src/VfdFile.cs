@@ -1,6 +1,6 @@
 namespace PelreLin.DranoVel.Vfd
 {
-    using PelreLin.DranoVel.IO;
+    using PelreLin.DIAStudio.IO;
     using PelreLin.DranoVel.Vfd.Device;
 
     /// <summary>

@@ -514,7 +514,7 @@ namespace PelreLin.DranoVel.Vfd
         /// Read communication data.
         /// </summary>
         /// <returns>XmlRoot.</returns>
-        public Product.DDF.Parser.CommunicationInfo  ReadCommunicationInfo()
+        public PelreLin.DranoVel.Product.DDF.Parser.CommunicationInfo  ReadCommunicationInfo()
         {
             return this.device.DDF.ReadCommunicationInfo(LanguageType.LANG_EN_US);
         }

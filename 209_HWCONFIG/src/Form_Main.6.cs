@@ -478,7 +478,7 @@ namespace HWCONFIG
         private void BarButtonItem_eniDownload_ItemClick(object sender, ItemClickEventArgs e)
         {
             // Download is only offered while a device is open.
-            if (_uiState != UiState.OpenDevice)
+            if (_uiState != UiState.Normal)   // SetUiState keeps an open device as Normal
             {
                 return;
             }

@@ -345,7 +345,7 @@ public class SolradexDriveTests : IDisposable
     /// The drive's description file, with the parameters the jobs use, in the device data folder
     /// beside the tests, as the program finds it.
     /// </summary>
-    private static string InstallDdf(string productCode, bool customPort = false)
+    internal static string InstallDdf(string productCode, bool customPort = false)
     {
         string folder = Path.Combine(DdfManager.GetDdfFolder(), "0003");
         Directory.CreateDirectory(folder);

@@ -143,7 +143,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage
             }
             else
             {
-                _dispatcher.Invoke(() => RealUpdateFocus(focus));
+                _dispatcher.Invoke((Delegate)new Action(() => RealUpdateFocus(focus))); // Mono's WindowsBase has no Invoke(Action)
             }
         }
 

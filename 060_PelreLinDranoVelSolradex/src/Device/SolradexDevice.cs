@@ -26,6 +26,7 @@ using PelreLin.DranoVel.Solradex.Function.Pr;
 using PelreLin.DranoVel.Solradex.Function.SystemErrInfo;
 using PelreLin.DranoVel.Solradex.Function.Tuning;
 using PelreLin.DranoVel.Solradex.GUI;
+using PelreLin.DranoVel.Solradex.Module;
 using PelreLin.DranoVel.Solradex.Product;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Localization.Resources;
@@ -588,6 +589,19 @@ namespace PelreLin.DranoVel.Solradex.Device
                 {// Log
                     WriteErrorLogMessage(needWriteToLogFile: true, needWriteToDebug: true, ownTitle: ERROR_TITLE_NAME, otherMessage: "solradexResource is null");
                     return;
+                }
+
+                // The drive module's own tools (digital I/O, PR, E-CAM) join the device's tools under its keys.
+                try
+                {
+                    SolradexDriver driver = new SolradexDriver(this.solradexResource);
+                    this.AddToolNode("DigitalIOControl", driver.IoControl);
+                    this.AddToolNode("Pr", driver.PrMode);
+                    this.AddToolNode("E-CAM", driver.ECam);
+                }
+                catch (Exception)
+                {
+                    WriteErrorLogMessage(needWriteToLogFile: true, needWriteToDebug: true, ownTitle: ERROR_TITLE_NAME, otherMessage: "SolradexDriver Initial Error.");
                 }
             }
             else

@@ -46,7 +46,6 @@ using PelreLin.DranoVel.Quamevik.Function.Communication.Online;
 using PelreLin.DranoVel.Quamevik.Function.Programming;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
-using PelreLin.DranoVel.Programming.UI.Utility.Module.BreakPointCollection;
 using PelreLin.DranoVel.Quamevik;
 using PelreLin.DranoVel.Programming.UI.Utility.Function;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
@@ -75,7 +74,8 @@ using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Motion.Definition;
 using AxisType = PelreLin.DranoVel.Motion.Definition.AxesType;
 using PelreLin.DranoVel.Motion.Project.BaseProject.AxesVar;
-using PelreLin.DranoVel.EtherCATComponentAdapter.Database;
+using PelreLin.DIAStudio.EtherCATComponentAdapter.Database;
+using PelreLin.DIAStudio.Quamevik.Function.Communication.Download;
 
 namespace PelreLin.DranoVel.QUAMEVIK.Device
 {

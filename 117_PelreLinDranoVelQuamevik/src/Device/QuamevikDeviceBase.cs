@@ -3,18 +3,15 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Device;
-using PelreLin.DranoVel.Product.Modules.Files.Export;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
-using PelreLin.DranoVel.Programming.UI.Utility.Subviews;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Quamevik.GUI;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.UIFramework.UIViewModelBase;
 using Caliburn.Micro;
 using System;
 using System.Collections.Generic;
@@ -133,7 +130,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
 
         public List<KeyValuePair<string, string>> DataExchangeTableInfoList { get; protected set; }
 
-        public override IO.IFileInfo File
+        public override PelreLin.DIAStudio.IO.IFileInfo File
         {
             get
             {

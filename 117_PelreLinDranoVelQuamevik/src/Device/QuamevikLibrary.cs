@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Product.Modules.ApplicationData;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
@@ -14,7 +13,6 @@ using PelreLin.DranoVel.Quamevik.GUI;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.UIFramework.UIViewModelBase;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

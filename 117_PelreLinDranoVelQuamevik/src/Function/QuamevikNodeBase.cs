@@ -342,5 +342,10 @@ namespace PelreLin.DranoVel.Quamevik.Function
         {
 
         }
+
+        public virtual object GetLatestProjectStructure()
+        {
+            return null;
+        }
     }
 }

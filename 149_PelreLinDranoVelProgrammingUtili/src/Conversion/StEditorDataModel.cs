@@ -12,16 +12,6 @@ namespace PelreLin.DranoVel.Programming.Utility.Conversion
         LWORD = 4,
         // An object that shows no value size (a boolean state).
         NONE = 5,
-        // Names that the ladder model uses for the sizes above.
-        D_BOOL = BOOL,
-        Display_X1 = BOOL,
-        Display_X8 = BYTE,
-        Display_X16 = WORD,
-        D16_BIT = WORD,
-        Display_X32 = DWORD,
-        D32_CNT_BIT = DWORD,
-        FLOAT = DWORD,
-        Display_X64 = LWORD,
         // Names that the monitor table uses: a bit string shown in binary, the size taken from the
         // address, and a row whose size is not chosen yet.
         BIN = 6,

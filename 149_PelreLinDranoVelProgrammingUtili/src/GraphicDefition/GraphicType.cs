@@ -99,7 +99,6 @@ namespace PelreLin.DranoVel.Programming.Utility.GraphicDefition
         PARALLEL_UNDER = 20736,
         SYMBOL_HORIZONTAL = 20992,
         UNDER = 21248,
-        UP = 21504,
         kToDown = 21760,
         kToUp = 22016,
         Inlink = 22272,

@@ -882,7 +882,6 @@ namespace PelreLin.DranoVel.Programming.Utility.GraphicDefition
         SWITCH_DI_SENSOR,
         SWITCH_DO_BUZZER,
         SWITCH_DO_LAMP,
-        SYMBOLEDITOR,
         SYMBOL_EDITOR,
         SYM_TAG_DESC,
         TIMER_CIRCLE,

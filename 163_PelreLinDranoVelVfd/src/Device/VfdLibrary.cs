@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;
-using PelreLin.DranoVel.Product.Programming;
 using PelreLin.DranoVel.Programming.Project.Library;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
 using PelreLin.DranoVel.Programming.Project.UI.ViewManager;
@@ -18,7 +17,6 @@ using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.IspProgramming.Project.UI;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
-using PelreLin.DranoVel.Programming.ProgrammingBase;
 
 namespace PelreLin.DranoVel.Vfd.Device
 {

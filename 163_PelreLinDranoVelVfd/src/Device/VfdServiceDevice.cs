@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Communication.Application;
-using PelreLin.DranoVel.DevExpressExtension.GridView.Editors;
-using PelreLin.DranoVel.Interface;
+using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;

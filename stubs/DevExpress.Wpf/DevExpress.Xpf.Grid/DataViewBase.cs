@@ -168,6 +168,7 @@ namespace DevExpress.Xpf.Grid
 
     public class TableView : DataViewBase
     {
+        public event CustomRowAppearanceEventHandler CustomRowAppearance;
         public bool AllowEditing { get; set; } = true;
         public bool AutoWidth { get; set; }
         public bool ShowGroupPanel { get; set; } = true;

@@ -14,6 +14,16 @@ namespace DevExpress.Xpf.Grid
         public object Result { get; set; }
     }
 
+    public delegate void CustomRowAppearanceEventHandler(object sender, CustomRowAppearanceEventArgs e);
+
+    /// <summary>Asks for the value of an appearance property (Property) of a row; a handler sets Result and Handled.</summary>
+    public class CustomRowAppearanceEventArgs : RoutedEventArgs
+    {
+        public int RowHandle { get; set; }
+        public DependencyProperty Property { get; set; }
+        public object Result { get; set; }
+    }
+
     public delegate void ShowingEditorEventHandler(object sender, ShowingEditorEventArgs e);
 
     /// <summary>Raised before a cell's editor opens; Cancel keeps it closed.</summary>

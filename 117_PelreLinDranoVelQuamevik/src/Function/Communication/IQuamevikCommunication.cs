@@ -2,11 +2,11 @@ using System.ComponentModel;
 
 using PelreLin.DranoVel.Quamevik.Communication.Protocol;
 using PelreLin.DranoVel.Product.Function.Communication;
-using PelreLin.DranoVel.Quamevik.Communication.Protocol.QuamevikProtocolLib;
+using static PelreLin.DIAStudio.Quamevik.Communication.Protocol.QuamevikProtocolLib;
 using System;
-using PelreLin.DranoVel.Quamevik.Communication.Protocol.SCADAProtocol;
 
 using Corner;
+using PelreLin.DIAStudio.Quamevik.Communication.Protocol;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Communication
 {

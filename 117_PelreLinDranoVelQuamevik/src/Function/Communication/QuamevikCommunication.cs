@@ -17,15 +17,14 @@ using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-using PelreLin.DranoVel.Product.DDF.Ethernet;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CornerCommProcessMgr;
 using PelreLin.DranoVel.Communication.Connector;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using System.ComponentModel;
-using PelreLin.DranoVel.Communication.Common;
 using PelreLin.DranoVel.Quamevik.Communication;
+using PelreLin.DIAStudio.Quamevik.Communication.Protocol;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Communication
 {

@@ -4,17 +4,14 @@ using PelreLin.DranoVel.EtherCATComponentAdapter.Model;
 
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Product.DescriptionFile;
-using PelreLin.DranoVel.Product.Function.Compile;
-using PelreLin.DranoVel.Product.Function.Download;
 
 using PelreLin.DranoVel.Product.Function.Parameter;
-using PelreLin.DranoVel.Product.Function.Simulate;
-using PelreLin.DranoVel.Product.Option;
 using PelreLin.DranoVel.Programming.Project.Instance;
 
 using Corner;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Quamevik.Function.Communication.Upload;
+using PelreLin.DIAStudio.Quamevik.Function.Communication.Download;
 
 namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
 {

@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.Quamevik.Function.Communication.Download;
 using PelreLin.DranoVel.EtherCATComponentAdapter.Model;
 using PelreLin.DranoVel.Quamevik.Function.Communication.Upload;
+using PelreLin.DIAStudio.Quamevik.Function.Communication.Download;
 
 namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
 {

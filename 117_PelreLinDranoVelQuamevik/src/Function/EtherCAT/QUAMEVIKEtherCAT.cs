@@ -15,14 +15,12 @@ using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Adapter;
 using PelreLin.DranoVel.EtherCATComponentAdapter;
 using PelreLin.DranoVel.EtherCATComponentAdapter.Model;
 using PelreLin.DranoVel.Quamevik.Function.EtherCAT.Utility;
-using PelreLin.DranoVel.Quamevik.Function.Virtual;
 using PelreLin.DranoVel.Quamevik.Function.Communication.Download;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.UIFramework.UserControls;
 using System.Xml.Linq;
 using System.IO;
 

@@ -4,6 +4,7 @@ using PelreLin.DranoVel.Product.Function;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using PelreLin.DIAStudio.Quamevik.Function.Communication.Download;
 
 namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
 {

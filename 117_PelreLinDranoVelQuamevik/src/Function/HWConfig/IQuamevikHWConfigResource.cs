@@ -1,8 +1,5 @@
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Product.Function.Compile;
-using PelreLin.DranoVel.Product.Function.Download;
 using PelreLin.DranoVel.Product.Function.Parameter;
-using PelreLin.DranoVel.Product.Function.Simulate;
 using PelreLin.DranoVel.Tag;
 
 using PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter;

@@ -2,7 +2,6 @@ using PelreLin.DranoVel.Configuration.ModuleSetting.BaseQUAMEVIK;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK.Definitions;
 using PelreLin.DranoVel.Quamevik.Communication;
 using PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter;
-using PelreLin.DranoVel.Quamevik.Function.HWConfig.Singleton;
 using PelreLin.DranoVel.Programming.UI.Utility.TreeNode;
 using PelreLin.DranoVel.Product.Modules.Layouts;
 using PelreLin.DranoVel.UIFramework;

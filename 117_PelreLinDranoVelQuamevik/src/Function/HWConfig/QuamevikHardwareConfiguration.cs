@@ -5,7 +5,6 @@ using PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.Model;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK.Definitions;
 using PelreLin.DranoVel.Motion.Definition;
-using PelreLin.DranoVel.Quamevik.Communication.Resource;
 using Corner;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;

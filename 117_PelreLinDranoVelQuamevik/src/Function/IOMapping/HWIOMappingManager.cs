@@ -2,13 +2,13 @@ using System;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Configuration.IOMapping.Definitions;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK.Definitions;
 using PelreLin.DranoVel.Configuration.ModuleSetting.BaseQUAMEVIK;
 using PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.EtherCATComponentAdapter;
 using PelreLin.DranoVel.Quamevik.Communication;
+using PelreLin.DIAStudio.Quamevik.Function.IOMapping;
 
 namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
 {

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using PelreLin.DranoVel.Tag.Helper;
-using PelreLin.DranoVel.UIFramework.UIFrameworkInterface;
 
 namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
 {

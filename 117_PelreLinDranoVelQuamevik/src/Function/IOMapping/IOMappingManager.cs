@@ -3,6 +3,7 @@ using PelreLin.DranoVel.Quamevik.Function.EtherCAT;
 using PelreLin.DranoVel.IntelliSense.MarkupGenerator.PLCLanguages.Project.Interface;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
+using PelreLin.DIAStudio.Quamevik.Function.IOMapping;
 
 namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
 {

@@ -9,6 +9,7 @@ using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DIAStudio.Quamevik.Function.IOMapping;
 
 namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
 {

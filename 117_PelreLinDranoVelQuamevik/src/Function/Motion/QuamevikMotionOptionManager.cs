@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Quamevik.Function.Project;
 using PelreLin.DranoVel.Motion.Definition;
 using PelreLin.DranoVel.Motion.Option;
 using PelreLin.DranoVel.Motion.Project.BaseProject.AxesVar;

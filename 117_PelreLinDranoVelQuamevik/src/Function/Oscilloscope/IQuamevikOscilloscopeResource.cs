@@ -2,6 +2,7 @@ using PelreLin.DranoVel.Quamevik.Function.Communication.Download;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DIAStudio.Quamevik.Function.Communication.Download;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
 {

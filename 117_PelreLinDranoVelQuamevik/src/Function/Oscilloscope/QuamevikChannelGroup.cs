@@ -6,25 +6,14 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 
-using PelreLin.DranoVel.Quamevik.Function.MemberValueStore;
-using PelreLin.DranoVel.Quamevik.Compiling;
 
-using PelreLin.DranoVel.Communication.Commget.Helper;
-using PelreLin.DranoVel.Quamevik.Compiler;
 using PelreLin.DranoVel.SignalIO.Sequence;
-using PelreLin.DranoVel.ProjModel.CornerC.Engin;
 using PelreLin.DranoVel.Programming.Monitor;
-using PelreLin.DranoVel.Quamevik.Model;
-using PelreLin.DranoVel.Communication.Address.Struct;
-using PelreLin.DranoVel.Communication.Commget;
-using PelreLin.DranoVel.Communication.Address;
-using PelreLin.DranoVel.Core.Variable;
 using PelreLin.DranoVel.Product;
 using System.Windows;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Quamevik.Loading;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using System.Xml.Linq;
-using PelreLin.DranoVel.UIFramework.Applications.UserControls.Configuration.Blocks;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
 {

@@ -6,6 +6,7 @@ using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.SignalIO;
 using PelreLin.DranoVel.SignalIO.Sequence;
 using System.Windows.Media;
+using DeviceChannelType = PelreLin.DranoVel.ProjectFile.Latest.DeviceChannelType;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
 {

@@ -11,14 +11,13 @@ using PelreLin.DranoVel.IntelliSense.Module;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Quamevik.Communication.Protocol;
 using PelreLin.DranoVel.Quamevik.Function.Communication.Download;
-using PelreLin.DranoVel.Quamevik.Function.Communication.FTPLib;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.Product.Function.Oscilloscope;
 using PelreLin.DranoVel.Product.Function.XYChart;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Function;
-using PelreLin.DranoVel.RegInfo;
+using PelreLin.DIAStudio.RegInfo;
 using PelreLin.DranoVel.SignalIO;
 using PelreLin.DranoVel.SignalIO.Channel;
 using PelreLin.DranoVel.SignalIO.Oscilloscope;
@@ -33,6 +32,7 @@ using System.IO;
 using System.Threading;
 using System.ComponentModel;
 using System.Reflection;
+using IOscilloscope = PelreLin.DranoVel.Product.Function.Oscilloscope.IOscilloscope;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
 {

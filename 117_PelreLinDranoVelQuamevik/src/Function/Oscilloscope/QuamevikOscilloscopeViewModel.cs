@@ -24,7 +24,6 @@ using ICSharpCode.AvalonEdit.CodeCompletion;
 using PelreLin.DranoVel.Tag.Type;
 
 using PelreLin.DranoVel.SignalIO.Sequence;
-using PelreLin.DranoVel.SignalIO.Marker;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
 {

@@ -1,21 +1,12 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.CornerProgramming;
 using PelreLin.DranoVel.CornerProgramming.Project.UI;
-using PelreLin.DranoVel.Quamevik.Core.Function;
-using PelreLin.DranoVel.Quamevik.Core.Module;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.ProjectGenerate.Navigation;
-using PelreLin.DranoVel.Programming.Project.ProjectInfo;
 using PelreLin.DranoVel.Programming.Project.UI;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNodeManager;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Menu;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;
 using PelreLin.DranoVel.Security.Models;
-using PelreLin.DranoVel.Tag.Model.Root;
-using PelreLin.DranoVel.Tag.Model.Subroot;
-using PelreLin.DranoVel.UIFramework.Modules.GridViewDataSource;
-using PelreLin.DranoVel.VariableTable.DataGridData;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Programming
 {

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Xml.Linq;
 using Caliburn.Micro;
 
-using PelreLin.DranoVel.Interface;
+using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.Product.Function;

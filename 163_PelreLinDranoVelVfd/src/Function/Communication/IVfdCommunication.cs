@@ -50,7 +50,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
     /// <summary>
     /// Builds the card spec from the card's DDF; false means the card could not be added.
     /// </summary>
-    bool AddAndReplaceVfdCommunicationCardByDdf(DranoVel.Product.DDF.DeviceDescription ddf);
+    bool AddAndReplaceVfdCommunicationCardByDdf(PelreLin.DranoVel.Product.DDF.DeviceDescription ddf);
     /// <summary>
     /// 卸除通訊卡
     /// </summary>
@@ -169,7 +169,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
     /// <summary>
     /// Serial overload; the Ethernet overload below takes the same result codes.
     /// </summary>
-    bool ReconnectWithNewConfiguration(DranoVel.Communication.Setup.Modbus.IModbusSerialPortSetupData newSetupData, out VerifyDeviceResultType result);
+    bool ReconnectWithNewConfiguration(PelreLin.DranoVel.Communication.Setup.Modbus.IModbusSerialPortSetupData newSetupData, out VerifyDeviceResultType result);
 
     /// <summary>
     /// Reconnect with new configuration(ModbusEthernet)
@@ -177,7 +177,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
     /// <param name="newSetupData">New connection parameters</param>
     /// <param name="result">Result</param>
     /// <returns>true: success /false: fail</returns>
-    bool ReconnectWithNewConfiguration(DranoVel.Communication.Setup.ModbusEthernet.IModbusEthernetSetupData newSetupData, out VerifyDeviceResultType result);
+    bool ReconnectWithNewConfiguration(PelreLin.DranoVel.Communication.Setup.ModbusEthernet.IModbusEthernetSetupData newSetupData, out VerifyDeviceResultType result);
 
     /// <summary>
     /// 檢查DO Ethernet

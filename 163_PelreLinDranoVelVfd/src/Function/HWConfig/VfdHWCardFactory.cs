@@ -2,7 +2,6 @@ using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.Product.DescriptionFile.PPC;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelVFD;
 using PelreLin.DranoVel.Configuration.CommonModelVFD.Definition;
 

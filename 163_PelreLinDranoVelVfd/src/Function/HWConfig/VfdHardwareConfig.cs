@@ -16,7 +16,7 @@ using PelreLin.DranoVel.Configuration.ModuleSetting.BaseVFD.View;
 using PelreLin.DranoVel.Configuration.ModuleSetting.BaseVFD.ViewModel;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelVFD;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelVFD.Definition;
-using PelreLin.DranoVel.Interface;
+using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Communication.UI;
 
 namespace PelreLin.DranoVel.Vfd.Function.HWConfig
 {

@@ -1,7 +1,5 @@
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.Function.Communication;
-using PelreLin.DranoVel.Product.Function.DeviceResource.Communicate;
-using PelreLin.DranoVel.Product.Function.Keypad;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;

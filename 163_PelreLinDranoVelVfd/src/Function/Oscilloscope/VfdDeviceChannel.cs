@@ -4,7 +4,7 @@ using System.Xml.Linq;
 using PelreLin.DranoVel.Product.Function.Oscilloscope;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.SignalIO.Sequence;
-using PelreLin.DranoVel.Vfd.Function.Monitor.UI;
+using DeviceChannelType = PelreLin.DranoVel.ProjectFile.Latest.DeviceChannelType;
 
 namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 {

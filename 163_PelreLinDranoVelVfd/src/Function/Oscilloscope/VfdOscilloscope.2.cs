@@ -9,7 +9,6 @@ using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.SignalIO;
 using PelreLin.DranoVel.SignalIO.Oscilloscope;
 using PelreLin.DranoVel.SignalIO.Sequence;
-using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.Vfd;
 using PelreLin.DranoVel.Vfd.Product;

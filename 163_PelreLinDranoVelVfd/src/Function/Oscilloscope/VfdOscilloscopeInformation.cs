@@ -1,7 +1,5 @@
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Vfd.Function.Communication.General;
-using PelreLin.DranoVel.Vfd.Utility;
 using MNTR_Library;
 using System;
 using System.Collections.Generic;

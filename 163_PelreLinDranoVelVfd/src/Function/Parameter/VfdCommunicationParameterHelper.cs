@@ -158,13 +158,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
         /// object, so currentSetupData is never changed. Fields the code does not cover, such as
         /// the baud rate, keep the values passed in.
         /// </summary>
-        public DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData SerialPortConfiguration(DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData currentSetupData, short paramValue)
+        public PelreLin.DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData SerialPortConfiguration(PelreLin.DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData currentSetupData, short paramValue)
         {
             // With no current settings there is nothing to copy, so a default setup is returned
             // and paramValue is ignored.
             if (currentSetupData == null)
             {
-                return new DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData();
+                return new PelreLin.DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData();
             }
 
             if (resource.SeriesIdCode == Product.VfdSeriesIdCode.EL)
@@ -178,7 +178,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
             // Codes for the other series run from 1 to 17, one higher than the VP3000 table, which
             // starts at 0. Code 1 here gives the same settings as VP3000 code 0.
-            DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData data = currentSetupData.Clone();
+            PelreLin.DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData data = currentSetupData.Clone();
 
             // A code outside the table returns an unchanged copy rather than a guess, so unknown
             // codes leave the existing port settings in place.
@@ -302,7 +302,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
         /// </summary>
         private PelreLin.DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData ELSerialPortConfiguration(PelreLin.DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData currentSetupData, short paramValue)
         {
-            DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData data = currentSetupData.Clone();
+            PelreLin.DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData data = currentSetupData.Clone();
 
             // A code outside 0 to 11 returns an unchanged copy of the current settings.
             if (paramValue < 0 || paramValue > 11)
@@ -396,7 +396,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
         /// </summary>
         private PelreLin.DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData VP3000SerialPortConfiguration(PelreLin.DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData currentSetupData, short paramValue)
         {
-            DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData data = currentSetupData.Clone();
+            PelreLin.DranoVel.Communication.Setup.Modbus.ModbusSerialPortSetupData data = currentSetupData.Clone();
 
             // This range check already returns for any code outside 0 to 16, so the default case
             // below is never reached.

@@ -9,9 +9,6 @@ using System.Dynamic;
 
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
-using PelreLin.DranoVel.UIFramework.Modules.PropertyDisplay;
-using PelreLin.DranoVel.UIFramework.Interfaces;
-using PelreLin.DranoVel.UIFramework.Themes;
 
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DDF.Parser;
@@ -19,13 +16,8 @@ using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.Product.Function.Parameter;
-using PelreLin.DranoVel.Product.Function.FDT;
-using PelreLin.DranoVel.Product.Function.FDT.Data;
-using PelreLin.DranoVel.Product.Tree;
-using PelreLin.DranoVel.Product.Tree.View;
 
 using PelreLin.DranoVel.Security.Cryption;
-using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.Setup.Modbus;
 using PelreLin.DranoVel.Communication.Setup.ModbusEthernet;
 using PelreLin.DranoVel.Communication.Commgr;
@@ -34,7 +26,6 @@ using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Vfd.Device;
 using PelreLin.DranoVel.Vfd.Function.Parameter;
 using PelreLin.DranoVel.Vfd.Product;
-using PelreLin.DranoVel.Product.Function.FDT.Core;
 using System.Windows.Controls;
 using System.Text;
 

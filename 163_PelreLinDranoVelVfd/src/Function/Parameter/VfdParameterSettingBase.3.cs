@@ -1,7 +1,3 @@
-using PelreLin.DranoVel.Auxiliary;
-using PelreLin.DranoVel.Core.DataExchangeFormat.Csv;
-using PelreLin.DranoVel.Core.DataExchangeFormat.Xml;
-using PelreLin.DranoVel.Core.DataExchangeFormat.Xml.Extension;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Security.Cryption;

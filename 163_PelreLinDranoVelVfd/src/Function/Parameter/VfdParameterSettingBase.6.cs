@@ -4,18 +4,14 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Product.Function.Communication;
-using PelreLin.DranoVel.Product.Function.Preference;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Product.DDF;
 using ModuleDDF=PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Vfd.Function;
 using System.ComponentModel;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Events;
-using PelreLin.DranoVel.UIFramework.Modules;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-using PelreLin.DranoVel.Auxiliary;
 using System.Windows;
 
 namespace PelreLin.DranoVel.Vfd.Function.Parameter

@@ -12,6 +12,7 @@ using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Core.Extension;
 using PelreLin.DranoVel.IO;
+using Obledex.IO;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.ErrorCodeDefinition.DDF;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System;

@@ -1,11 +1,4 @@
 using PelreLin.DranoVel.IO;
-using PelreLin.DranoVel.Product.Function.ParameterCard;
-using PelreLin.DranoVel.Product.Module;
-using PelreLin.DranoVel.UIFramework.Resource;
-using PelreLin.DranoVel.UIFramework.Resource.View;
-using PelreLin.DranoVel.UIFramework.Style;
-using PelreLin.DranoVel.Vfd.Resource;
-using PelreLin.DranoVel.Vfd.Resource.View;
 using System.Windows;
 using System.Windows.Controls;
 using Output = PelreLin.DranoVel.Product.Function.ParameterCard.ParameterDescriptionOutput;

@@ -11,7 +11,7 @@ using System.Xml.Linq;
 using Caliburn.Micro;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
-using PelreLin.DranoVel.Interface;
+using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.IntelliSense.Function;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.IspProgramming.Address;

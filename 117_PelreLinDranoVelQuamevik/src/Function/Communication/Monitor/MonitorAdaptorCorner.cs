@@ -6,15 +6,9 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Programming.Address;
-using PelreLin.DranoVel.Programming.Exception;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Tag.Type;
 using System.Text;
-using PelreLin.DranoVel.Quamevik.Communication.Model;
-using PelreLin.DranoVel.Quamevik.ObjectChannelProtocol;
-using PelreLin.DranoVel.Quamevik.Studio.CornerC.Compile;
-using PelreLin.DranoVel.Quamevik.Studio.CornerC.Document;
-using PelreLin.DranoVel.Quamevik.Studio.CornerC.Document.DocumentCompilerSetting;
 using CommunicationRegisterInfo = PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Communication.Monitor

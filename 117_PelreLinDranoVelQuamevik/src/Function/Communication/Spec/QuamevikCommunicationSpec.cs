@@ -7,8 +7,6 @@ using PelreLin.DranoVel.Communication.Setup.ModbusEthernet;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.Product.Function.Communication.Spec;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.UIFramework.Form.Element;
-using PelreLin.DranoVel.UIFramework.Form.General;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Communication.Spec
 {

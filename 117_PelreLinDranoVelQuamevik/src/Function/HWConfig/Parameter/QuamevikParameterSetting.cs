@@ -125,7 +125,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 
 		private SelectedParameterGroup selectedParameterGroup;
 
-		private IO.Csv csv = null;
+		private Obledex.IO.Csv csv = null;
 
 		private bool isUpdateContinuouslyCommandExecute;
 
@@ -146,7 +146,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 			this.EnableHiddenParameter = false;
 			ErrorListManager = UIFrameworkManager.ErrorListManager;
 
-			this.csv = new IO.Csv();
+			this.csv = new Obledex.IO.Csv();
 
 			this.registerList = QuamevikResource.GetDeviceRegisterData();
 

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.UIFramework.Mvvm.Behavior;
 
 namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 {

@@ -782,6 +782,16 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 
         }
 
+        public void Module_AppendXml(XElement source)
+        {
+            AppendXml(source);
+        }
+
+        public void Module_ParserXml(XElement source)
+        {
+            ParserXml(source);
+        }
+
 
         /// <summary>
         /// 解析DDF的XML，將DDF的資料轉換為module內容。

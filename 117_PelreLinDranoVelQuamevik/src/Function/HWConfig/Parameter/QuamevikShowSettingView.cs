@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.UIFramework.Helpers;
-using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.Editors.Validation;
 using DevExpress.XtraEditors.DXErrorProvider;
 using System;

@@ -399,7 +399,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
         /// </summary>
         /// <param name="axSetting"></param>
         /// <param name="dtypes"></param>
-        private void ShowDataTypeIdentifierSelectedViewEvent(AxisSetting axSetting, IEnumerable<DataTypeDef> dtypes, string symbolFullName)
+        private void ShowDataTypeIdentifierSelectedViewEvent(PelreLin.Component.Motion.Axis.Model.AxisSetting axSetting, IEnumerable<DataTypeDef> dtypes, string symbolFullName)
         {
         }
 

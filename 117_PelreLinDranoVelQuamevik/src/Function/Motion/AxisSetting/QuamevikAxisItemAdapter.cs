@@ -1,7 +1,6 @@
 using PelreLin.Component.Common.UI;
 using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.DranoVel.AxisComponentAdapter;
-using PelreLin.DranoVel.Common.UI;
 using PelreLin.DranoVel.CommonComponentAdapter;
 using PelreLin.Designer.Application.Package.Axis;
 using System;

@@ -1,4 +1,4 @@
-using PelreLin.DranoVel.Quamevik.Function.Motion.ContextMenuCommand;
+using PelreLin.DIAStudio.Quamevik.Function.Motion.ContextMenuCommand;
 using System;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting

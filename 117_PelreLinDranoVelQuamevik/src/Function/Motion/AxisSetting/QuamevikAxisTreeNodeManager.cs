@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using PelreLin.DranoVel.UIFramework.DranoVelDialog;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 
 namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting

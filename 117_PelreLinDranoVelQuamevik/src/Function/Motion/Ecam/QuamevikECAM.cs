@@ -1,7 +1,6 @@
 #region The namespace that this class used
 using PelreLin.DranoVel.CommonComponentAdapter;
 using PelreLin.DranoVel.Quamevik.Function.Motion.Ecam.Definition;
-using PelreLin.DranoVel.Quamevik.Function.Motion.Ecam.ECAM;
 using PelreLin.DranoVel.Quamevik.Function.Motion.Ecam.Model;
 using System;
 using System.Collections.Generic;

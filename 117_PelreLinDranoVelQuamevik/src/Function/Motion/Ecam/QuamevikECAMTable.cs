@@ -11,7 +11,6 @@ using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Quamevik.Function.Motion.Ecam.Definition;
 using PelreLin.DranoVel.Quamevik.Function.Motion.Ecam.Model;
-using PelreLin.DranoVel.Quamevik.Function.Motion.Ecam.ViewModel;
 using PelreLin.DranoVel.ECAMComponentAdapter;
 using PelreLin.DranoVel.ComponentContainer.View;
 using PelreLin.DranoVel.ComponentContainer.ViewModel;

@@ -1,6 +1,6 @@
 using PelreLin.Component.Motion.ECam.Model;
 using PelreLin.Component.Motion.ECam.UI.ViewModel;
-using PelreLin.DranoVel.Quamevik.Function.Motion.ContextMenuCommand;
+using PelreLin.DIAStudio.Quamevik.Function.Motion.ContextMenuCommand;
 using PelreLin.Designer.Application.Package.ECam;
 using SolsaVel.Common.Utility;
 using System;

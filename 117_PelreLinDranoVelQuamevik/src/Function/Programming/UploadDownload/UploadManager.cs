@@ -5,10 +5,11 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.UploadDownload
     using PelreLin.DranoVel.Communication.CommProcessMgr;
     using PelreLin.DranoVel.Product.Function;
     using PelreLin.DranoVel.UIFramework;
-    using PelreLin.DranoVel.UIFramework.Common;
     using System;
     using System.Collections.Generic;
     using System.Linq;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
+using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressStatus;
 
     #endregion
 

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.Protocol;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.ProjectFile.Latest;
@@ -9,6 +8,7 @@ using PelreLin.DranoVel.Communication.Connector;
 using PelreLin.DranoVel.Communication.Setup.Modbus;
 using PelreLin.DranoVel.Communication.Setup;
 using MNTR_Library;
+using ProtocolType = PelreLin.DranoVel.Communication.Protocol.ProtocolType;
 
 namespace PelreLin.DranoVel.Vfd.Function.Communication.Setup
 {

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.UIFramework.Controls;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Windows;

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Configuration.ModuleSetting.VFD;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using DevExpress.Xpf.Core;

@@ -7,7 +7,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Windows;
 using System.Windows.Input;
-using PelreLin.DranoVel.Configuration;
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Product.Modules.Layouts;
 using PelreLin.DranoVel.Project;

@@ -2,11 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using PelreLin.DranoVel.Product.Module;
-using PelreLin.DranoVel.UIFramework.Resource;
 using PelreLin.DranoVel.Resources;
-using PelreLin.DranoVel.Resources.View;
-using PelreLin.DranoVel.Vfd.TagAddressEdit;
 using PelreLin.DranoVel.Programming.Address.Option;
 using PelreLin.DranoVel.Programming.Address;
 

@@ -24,6 +24,8 @@ using PelreLin.DranoVel.Localization.Resources;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Vfd.Function.Security;
 using PelreLin.DranoVel.Vfd.Product;
+using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressStatus;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 
 namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 {
@@ -52,11 +54,11 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
         private readonly IECamService _eCamService;
         private bool _isDisposed;
 
-        private Product.Function.DownloadItem _eCamDownloadItem;
-        private Product.Function.DownloadItem _objectCodeDownloadItem;
-        private Product.Function.DownloadItem _synchronizeProjectAndPlcPasswordDownloadItem;
+        private PelreLin.DranoVel.Product.Function.DownloadItem _eCamDownloadItem;
+        private PelreLin.DranoVel.Product.Function.DownloadItem _objectCodeDownloadItem;
+        private PelreLin.DranoVel.Product.Function.DownloadItem _synchronizeProjectAndPlcPasswordDownloadItem;
 
-        private Product.Function.DownloadItem downloadItem;
+        private PelreLin.DranoVel.Product.Function.DownloadItem downloadItem;
         private CommProcessManager communicationProcessMgr;
         private IVfdResource vfdResource;
         private IspCompilationFunction ispCompilationFunction;
@@ -79,12 +81,12 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
         /// added only when the cam service is supported, so code touching _eCamDownloadItem must
         /// check IsSupported or null first.
         /// </summary>
-        public Product.Function.DownloadItem GetDownloadItem()
+        public PelreLin.DranoVel.Product.Function.DownloadItem GetDownloadItem()
         {
             if (this.downloadItem != null)
                 return downloadItem;
 
-            downloadItem = new Product.Function.DownloadItem(Language.PRG_Programming, string.Empty, true, "PRG_Programming")
+            downloadItem = new PelreLin.DranoVel.Product.Function.DownloadItem(Language.PRG_Programming, string.Empty, true, "PRG_Programming")
             {
                 PasswordPageType = PasswordPageType.PrjPwdInputType,
                 DeviceSettingVisible = true
@@ -716,7 +718,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
         private void DownloadItem_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            Product.Function.DownloadItem downloadItem = sender as Product.Function.DownloadItem;
+            PelreLin.DranoVel.Product.Function.DownloadItem downloadItem = sender as PelreLin.DranoVel.Product.Function.DownloadItem;
 
             if (string.Compare(e.PropertyName, "Progress") == 0)
             {
@@ -749,7 +751,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
         private void DownloadProgramEventHandler(string result, ResultStatus status)
         {
-            Product.Function.DownloadItem objectCodeDownloadItem = _objectCodeDownloadItem;
+            PelreLin.DranoVel.Product.Function.DownloadItem objectCodeDownloadItem = _objectCodeDownloadItem;
             if (objectCodeDownloadItem == null)
                 return;
 
@@ -779,7 +781,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
         private void OnProgressPasswordChangeEvent(string result, ResultStatus status)
         {
-            Product.Function.DownloadItem synchronizeProjectAndPlcPasswordDownloadItem = _synchronizeProjectAndPlcPasswordDownloadItem;
+            PelreLin.DranoVel.Product.Function.DownloadItem synchronizeProjectAndPlcPasswordDownloadItem = _synchronizeProjectAndPlcPasswordDownloadItem;
             if (synchronizeProjectAndPlcPasswordDownloadItem == null)
                 return;
 
@@ -806,7 +808,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
         private void OnProgressProgramByteCodeWriteToMemEvent(ProgressStatus arg1, int count, int total)
         {
-            Product.Function.DownloadItem objectCodeDownloadItem = _objectCodeDownloadItem;
+            PelreLin.DranoVel.Product.Function.DownloadItem objectCodeDownloadItem = _objectCodeDownloadItem;
             if (objectCodeDownloadItem == null)
                 return;
 
@@ -817,7 +819,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
         private void OnProgressProgramByteCodeWriteToFlashEvent(ProgressStatus arg1, int count, int total)
         {
-            Product.Function.DownloadItem objectCodeDownloadItem = _objectCodeDownloadItem;
+            PelreLin.DranoVel.Product.Function.DownloadItem objectCodeDownloadItem = _objectCodeDownloadItem;
             if (objectCodeDownloadItem == null)
                 return;
 

@@ -19,6 +19,8 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.Vfd.Function.Security;
 using MessageBox = PelreLin.DranoVel.UIFramework.Modules.MessageBox.MessageBoxService;
+using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressStatus;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 
 namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 {

@@ -1,4 +1,3 @@
-using PelreLin.Component.Common.Define;
 using PelreLin.Component.Common.Utils.Interface;
 using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.Model.AppImpInterface;

@@ -619,7 +619,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
                 #endregion
 
-                if (isHandleAddSymbol || this.CanAddSymbolIfLostFocus(edt))
+                if (isHandleAddSymbol || CanAddSymbolIfLostFocus(edt))
                 {
                     if (CanAddSymbolProcess(edt, this.OnlineMode))
                     {

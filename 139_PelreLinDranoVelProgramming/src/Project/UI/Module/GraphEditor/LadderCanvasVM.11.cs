@@ -271,7 +271,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 else
                 {
                     //常量值
-                    if (Conversion.Utilities.IsConstants(sValue) || Model.Utilities.IsFloatingPoint(sValue) || Model.Utilities.IsString(sValue))
+                    if (PelreLin.DranoVel.Programming.Utility.Conversion.Utilities.IsConstants(sValue) || Model.Utilities.IsFloatingPoint(sValue) || Model.Utilities.IsString(sValue))
                     {
                         if (e != null)
                         {
@@ -314,7 +314,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             string result = string.Empty;
                             DisplayFormat format = DisplayFormat.Undefined;
                             WriteRegValueAdaptor.ConvertToNewFormat(sValue, DisplayFormat.Hexadecimal, out result, out format);
-                            if (Conversion.Utilities.IsConstantsExpression(result, format))
+                            if (PelreLin.DranoVel.Programming.Utility.Conversion.Utilities.IsConstantsExpression(result, format))
                             {
                                 e.IsValid = true;
                                 isValid = true;

@@ -201,7 +201,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             IBoundary boundarySender = sender as IBoundary;
             // Only symbol editors and symbol comments scroll the view to their network, using the
             // editor's own bounds as the target rectangle.
-            if (objSender.ObjectType == OBJECT_TYPE.SYMBOLEDITOR || objSender.ObjectType == OBJECT_TYPE.SYMBOL_COMMENT)
+            if (objSender.ObjectType == OBJECT_TYPE.SYMBOL_EDITOR || objSender.ObjectType == OBJECT_TYPE.SYMBOL_COMMENT)
             {
                 int networkIndex = GraphicCanvasData.FindNetworkIndexByID(editorSender.NetworkID);
                 OnScrollToNetworkHandler(networkIndex, boundarySender.X, boundarySender.Y, boundarySender.Width, boundarySender.Height);

@@ -406,7 +406,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         // For vertical insertion the target is the last part inside the group
                         // branch, so the new block lands next to that part; horizontal insertion
                         // targets the whole group.
-                        if (PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.UP || PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.DOWN)
+                        if (PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.Up || PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.DOWN)
                         {
                             hitObjsID = ((curBlock.BlockParts[curBlock.BlockParts.Count - 1]) as BlockBase).ID;
                         }
@@ -714,7 +714,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // the object type and direction are derived from None values.
                 var objType = currHitType.GetObjectType();
                 var nextBlockDirection = PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(nextHitType, true);
-                if (nextBlockDirection == INSERT_DIRECTION.DOWN || nextBlockDirection == INSERT_DIRECTION.UP)
+                if (nextBlockDirection == INSERT_DIRECTION.DOWN || nextBlockDirection == INSERT_DIRECTION.Up)
                 {
                     hitType = objType.GetHitType(nextBlockDirection);
                 }

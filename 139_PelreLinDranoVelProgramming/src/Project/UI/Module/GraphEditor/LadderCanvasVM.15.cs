@@ -707,7 +707,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         private static bool CanAddSymbol(object editor)
         {
-            var varTableSettings = Option.VariableTableSettingOption.Instance();
+            var varTableSettings = PelreLin.DranoVel.Programming.UI.Utility.Option.VariableTableSettingOption.Instance();
             return varTableSettings.IsVariableTableAutoDeclare && editor is ObjSymbolEditor;
         }
 

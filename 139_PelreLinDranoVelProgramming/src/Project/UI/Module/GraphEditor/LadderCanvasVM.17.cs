@@ -77,7 +77,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // Editing entries are offered only in F2F communication and online edit modes; the
             // later OPC UA/preview block handles the monitoring-only modes.
             if((this.OnlineMode == ProgrammingDef.ONLINE_MODE.F2FCOMMUNICATION)
-            || (this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_EDIT))
+            || (this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT))
             {
                 if(!IsReadOnlyMode())
                 {
@@ -562,7 +562,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                 // Online edit adds live entries after the editing menu; F2F communication does not
                 // reach this block.
-                if (this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_EDIT)
+                if (this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT)
                 {
                     switch (hitType)
                     {
@@ -757,7 +757,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     break;
             }
             // add Browse
-            if((this.OnlineMode == ProgrammingDef.ONLINE_MODE.F2FCOMMUNICATION) || (this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_EDIT))
+            if((this.OnlineMode == ProgrammingDef.ONLINE_MODE.F2FCOMMUNICATION) || (this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT))
             {
                 // The Browse entry is offered only for block and connection-point hits in edit
                 // modes.

@@ -33,8 +33,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // In any online mode, and in Unknown, only the focus frame is reset here. Network
             // element colours are not refreshed per object type in these modes; the shared
             // reselect-and-reload steps below still run.
-            if (OnlineMode == ProgrammingDef.ONLINE_MODE.Online ||
-                OnlineMode == ProgrammingDef.ONLINE_MODE.OnlineMonitor ||
+            if (OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE ||
+                OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_MONITOR ||
                 OnlineMode == ProgrammingDef.ONLINE_MODE.OnlineMonitorEditing ||
                 OnlineMode == ProgrammingDef.ONLINE_MODE.OnlineMonitorEditingForcinging ||
                 OnlineMode == ProgrammingDef.ONLINE_MODE.Unknown)

@@ -818,7 +818,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // Online edit clears breakpoints; system pause instead resets focus. The other online
             // modes change only the editing state.
-            if (onlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_EDIT)
+            if (onlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT)
             {
                 // Clear all BP
                 this.GraphicCanvasData.ClearAllBreakPoints();
@@ -844,7 +844,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 this.SetOffline();
                 this.UpdateCanvas(isViewLoaded);
             }
-            else if (this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_EDIT ||
+            else if (this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT ||
                 this.OnlineMode == ProgrammingDef.ONLINE_MODE.YONLINE_EDIT ||
                 this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_SYSTEM_PAUSE ||
                 this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_SIMULATION)
@@ -854,7 +854,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
 
             // Online Edit and Online Simulation Need Sync and hide editors
-            if (this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_EDIT ||
+            if (this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT ||
                 this.OnlineMode == ProgrammingDef.ONLINE_MODE.YONLINE_EDIT ||
                 this.OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_SIMULATION)
             {

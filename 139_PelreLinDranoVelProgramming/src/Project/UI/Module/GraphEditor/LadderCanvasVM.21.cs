@@ -157,7 +157,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor {
    } 
    else if (IsOnActiveEditorMode()) { 
     ActiveEditor.Delete(); 
-    UpdateIntelliSenseContentEvent?.Invoke(ActiveEditor); 
+    UpdateIntelliSenseContentEvent(ActiveEditor); 
     operationsContextMenu.Clear(); 
    } 
    else { 

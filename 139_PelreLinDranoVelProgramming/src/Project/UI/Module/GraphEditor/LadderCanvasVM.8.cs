@@ -301,7 +301,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (OnlineMode == ProgrammingDef.ONLINE_MODE.NORMAL)
                 return false;
 
-            if (OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_EDIT && isOnlineEditTarget)
+            if (OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT && isOnlineEditTarget)
                 return false;
 
             return true;
@@ -580,14 +580,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (IsInitializationReady)
             {
                 if (OnlineMode == ProgrammingDef.ONLINE_MODE.NORMAL 
-                    || OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_EDIT)
+                    || OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT)
                 {
                     LDWorkSheet.IsProjectModified = true;
                 }
             }
             // The visible device list is refreshed in online edit even before initialization is
             // ready.
-            if (OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_EDIT)
+            if (OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT)
             {
                 OnUpdateVisibleDeviceListHandler();
             }

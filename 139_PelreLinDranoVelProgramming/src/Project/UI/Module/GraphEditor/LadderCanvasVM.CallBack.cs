@@ -426,7 +426,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // The box editor opens only in online edit mode, or in online monitor mode when the
             // canvas is not read-only. In every mode the area selection is hidden and editing
             // listeners are notified.
-            if (this.OnlineMode == Model.ProgrammingDef.ONLINE_MODE.ONLINE_EDIT ||
+            if (this.OnlineMode == Model.ProgrammingDef.ONLINE_MODE.ONLINEEDIT ||
                 (this.OnlineMode == Model.ProgrammingDef.ONLINE_MODE.ONLINE_MONITOR && !this.IsReadOnlyMode()))
             {
                 activeBoxEditor.NetworkID = networkID;

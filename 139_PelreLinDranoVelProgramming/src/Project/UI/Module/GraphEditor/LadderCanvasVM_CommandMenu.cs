@@ -48,7 +48,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // Edit menus are offered only offline or during online edit and outside read-only
                 // mode. If OnIsFBInstanceEvent has no subscriber, the null-conditional call yields
                 // null, which is not equal to false, so no menu is built.
-                if ((OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_OFFLINE || OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINE_EDIT)
+                if ((OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_OFFLINE || OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT)
                     && !IsReadOnlyMode()
                     && OnIsFBInstanceEvent?.Invoke() == false)
                 {

@@ -554,7 +554,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 if (address.StartsWith("T") || address.StartsWith("C"))
                     DispBit = Utility.Conversion.DisplayBit.WORD;
                 else if (address.StartsWith("HC"))
-                    DispBit = Utility.Conversion.DisplayBit.DoubleWordType;
+                    DispBit = Utility.Conversion.DisplayBit.DWORD;
             }
 
             string monitorValue = string.Empty;

@@ -109,13 +109,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // This check and the next apply to APIs as well as logic commands, and both are tested
             // as Logic instructions.
-            if (!IsInstructionAllowedUsedInFBOnly(INSTRUCTION_TYPE.Logic, apiName))
+            if (!IsInstructionAllowedUsedInFBOnly(INSTRUCTION_TYPE.LOGIC, apiName))
             {
                 isAddBlockValid = false;
             }
 
             //** 檢查是否為Program且為INT格式**
-            if (Option.OnIsToolExisted(LDToolPattern.TOOL_INT_API_VISIBLE) && !IsInstructionAllowedUsedInProgramOnly(INSTRUCTION_TYPE.Logic, apiName))
+            if (Option.OnIsToolExisted(LDToolPattern.TOOL_INT_API_VISIBLE) && !IsInstructionAllowedUsedInProgramOnly(INSTRUCTION_TYPE.LOGIC, apiName))
             {
                 isAddBlockValid = false;
             }
@@ -224,10 +224,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // The type is fixed to Logic, so the FunctionBlock branch after insertion is never
             // taken from this method.
-            INSTRUCTION_TYPE type = INSTRUCTION_TYPE.Logic;
+            INSTRUCTION_TYPE type = INSTRUCTION_TYPE.LOGIC;
 
             // 預設為logic
-            type = INSTRUCTION_TYPE.Logic;
+            type = INSTRUCTION_TYPE.LOGIC;
 
             BlockInfo info = InstructionUtility.GetLogicBlockInfo(instructionName, operatorCount, ts, null);
 
@@ -411,14 +411,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // command; an unknown name is ignored silently.
             if (OnGraphicLangTryGetCompareCommandByNameEvent(instructionName, ref operatorCount, ref operatorName, ref ts, ref isSupportabel))
             {
-                if (!IsInstructionAllowedUsedInFBOnly(INSTRUCTION_TYPE.Logic, instructionName))
+                if (!IsInstructionAllowedUsedInFBOnly(INSTRUCTION_TYPE.LOGIC, instructionName))
                 {
                     ShowInvalidErrorMessge();
                     return;
                 }
 
                 //** 檢查是否為Program且為INT格式**
-                if (Option.OnIsToolExisted(LDToolPattern.TOOL_INT_API_VISIBLE) && !IsInstructionAllowedUsedInProgramOnly(INSTRUCTION_TYPE.Logic, instructionName))
+                if (Option.OnIsToolExisted(LDToolPattern.TOOL_INT_API_VISIBLE) && !IsInstructionAllowedUsedInProgramOnly(INSTRUCTION_TYPE.LOGIC, instructionName))
                 {
                     ShowInvalidErrorMessge();
                     return;
@@ -433,7 +433,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
                 var info = InstructionUtility.GetLogicBlockInfo(instructionName, operatorCount, ts, null);
 
-                sheetVM.OnInsertBlock(info, hitType, INSTRUCTION_TYPE.Logic, targetBlockID);
+                sheetVM.OnInsertBlock(info, hitType, INSTRUCTION_TYPE.LOGIC, targetBlockID);
             }
         }
 

@@ -52,7 +52,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 				// refused.
 				Application.Current.Dispatcher.BeginInvoke((Action)delegate
 				{
-					MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_E_COMMON_FUNCTION_BLOCK_RECURSIVE"), UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OK_CANCEL);
+					MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_E_COMMON_FUNCTION_BLOCK_RECURSIVE"), UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OkCancel);
 				});
 				return result;
 			}
@@ -140,7 +140,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 						if (type == INSTRUCTION_TYPE.TRIGGER && POUType == PouType.FUNCTION_BLOCK && ApiCategoryManager.Instance.IsPulseApi(instruction.ToUpper()) && ladderCanvasVM != null && !ladderCanvasVM.OnIsToolExisted(LDToolPattern.X86_ENABLE_COMMAND_P_IN_FB))
 						{
 							isPopupErrorMessage = false;
-							MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DONT_ALLOW_ADD_PULSE_API_IN_FB"), UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OK_CANCEL);
+							MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DONT_ALLOW_ADD_PULSE_API_IN_FB"), UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OkCancel);
 						}
 					}
 					else if (ladderEditorVM?.IsTransition == true)
@@ -152,14 +152,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 						case INSTRUCTION_TYPE.OPERATOR:
 						case INSTRUCTION_TYPE.INLINE_DUT:
 							isPopupErrorMessage = false;
-							MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DONT_ALLOW_ADD_API_OR_FB_IN_TRANSITION"), UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OK_CANCEL);
+							MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DONT_ALLOW_ADD_API_OR_FB_IN_TRANSITION"), UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OkCancel);
 							break;
 						}
 					}
 					if (POUType != PouType.FUNCTION_BLOCK && LibraryFunction.ApiCategoryManager.IsFbOnlyApi(instruction))
 					{
 						isPopupErrorMessage = false;
-						MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_ONLY_ALLOW_ADD_API_IN_FB"), UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OK_CANCEL);
+						MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_ONLY_ALLOW_ADD_API_IN_FB"), UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OkCancel);
 					}
 					if (isPopupErrorMessage)
 					{
@@ -280,7 +280,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 					// the user why the entry did nothing.
 					if (!result)
 					{
-						MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_OVERWRITE_MODE_NO_ACTION"), UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OK_CANCEL);
+						MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_OVERWRITE_MODE_NO_ACTION"), UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), null, MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OkCancel);
 					}
 				}
 				else if (ladderEditorVM != null)

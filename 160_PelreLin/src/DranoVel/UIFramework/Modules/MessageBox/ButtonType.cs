@@ -43,7 +43,6 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
         /// </summary>
         Info,
         NoButtonMapping = 13,
-        OK_CANCEL,
         OkCancel,
     }
 }

@@ -1,7 +1,7 @@
 using PelreLin.DranoVel.Communication.Application;
 using PelreLin.DranoVel.Communication.Protocol;
 using PelreLin.DranoVel.Communication.Protocol.Exceptions;
-using PelreLin.DranoVel.Communication.Protocol.QipLib;
+using static PelreLin.DranoVel.Communication.Protocol.QipLib;
 using PelreLin.DranoVel.Communication.Setup.ModbusEthernet;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;
 using PelreLin.DranoVel.Vfd.Device.Module.Spec;

@@ -1,5 +1,3 @@
-using PelreLin.DranoVel.UIFramework.Prism;
-using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using System;
 using System.Collections.Generic;
@@ -8,7 +6,6 @@ using System.Text;
 using System.Xml.Linq;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.DescriptionFile;
-using PelreLin.DranoVel.Vfd.Management;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 
 namespace PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager

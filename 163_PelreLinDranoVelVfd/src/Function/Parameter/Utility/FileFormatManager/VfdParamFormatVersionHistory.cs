@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Core.Utility.Diagnostics;
 using PelreLin.DranoVel.Vfd.Function.Parameter;
 using System;
 using System.Xml.Linq;

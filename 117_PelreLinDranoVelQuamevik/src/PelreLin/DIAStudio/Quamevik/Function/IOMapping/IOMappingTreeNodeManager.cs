@@ -1,5 +1,5 @@
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
 using System.Text;
 using System.Windows.Media.Imaging;

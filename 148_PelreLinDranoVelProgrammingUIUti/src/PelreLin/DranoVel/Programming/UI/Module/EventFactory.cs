@@ -474,7 +474,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
                     {
                         ShapeHitDirection direction = shapeItem as ShapeHitDirection;
                         INSERT_DIRECTION dir = Utilities.GetDirection((direction.RenderingObj as ObjHitDirection).HitType, true);
-                        if (dir == INSERT_DIRECTION.UP || dir == INSERT_DIRECTION.DOWN || dir == INSERT_DIRECTION.LEFT || dir == INSERT_DIRECTION.RIGHT)
+                        if (dir == INSERT_DIRECTION.Up || dir == INSERT_DIRECTION.DOWN || dir == INSERT_DIRECTION.LEFT || dir == INSERT_DIRECTION.RIGHT)
                         {
                             direction.PreviewDrop += new System.Windows.DragEventHandler(nw.OnObjArrowHitDropHandler);
 
@@ -1165,7 +1165,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
                     {
                         ShapeHitDirection direction = shapeItem as ShapeHitDirection;
                         INSERT_DIRECTION dir = Utilities.GetDirection((direction.RenderingObj as ObjHitDirection).HitType, true);
-                        if (dir == INSERT_DIRECTION.UP || dir == INSERT_DIRECTION.DOWN || dir == INSERT_DIRECTION.LEFT || dir == INSERT_DIRECTION.RIGHT)
+                        if (dir == INSERT_DIRECTION.Up || dir == INSERT_DIRECTION.DOWN || dir == INSERT_DIRECTION.LEFT || dir == INSERT_DIRECTION.RIGHT)
                         {
                             direction.PreviewDrop -= new System.Windows.DragEventHandler(nw.OnObjArrowHitDropHandler);
 
@@ -1758,7 +1758,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
                     {
                         ShapeHitDirection direction = shapeItem as ShapeHitDirection;
                         INSERT_DIRECTION dir = Utilities.GetDirection((direction.RenderingObj as ObjHitDirection).HitType, true);
-                        if (dir == INSERT_DIRECTION.UP || dir == INSERT_DIRECTION.DOWN || dir == INSERT_DIRECTION.LEFT || dir == INSERT_DIRECTION.RIGHT)
+                        if (dir == INSERT_DIRECTION.Up || dir == INSERT_DIRECTION.DOWN || dir == INSERT_DIRECTION.LEFT || dir == INSERT_DIRECTION.RIGHT)
                         {
                             direction.PreviewDrop -= new System.Windows.DragEventHandler(nw.OnObjArrowHitDropHandler);
                         }

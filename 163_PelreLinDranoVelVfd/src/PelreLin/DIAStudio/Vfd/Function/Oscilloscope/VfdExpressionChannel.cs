@@ -1,7 +1,6 @@
-using PelreLin.DIAStudio.Product.Function.Oscilloscope;
-using PelreLin.DIAStudio.Product.Function.OperationStep;
-using PelreLin.DIAStudio.Product.Utility;
-using PelreLin.DIAStudio.SignalIO.Process;
+using PelreLin.DranoVel.Product.Function.Oscilloscope;
+using PelreLin.DranoVel.SignalIO.Process;
+using DeviceChannelType = PelreLin.DranoVel.ProjectFile.Latest.DeviceChannelType;
 
 namespace PelreLin.DIAStudio.Vfd.Function.Oscilloscope
 {

@@ -4,17 +4,17 @@ using System.Linq;
 using System.ComponentModel;
 using System.Windows;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.Vfd.Function.Parameter.Utility.FileFormatManager;
-using PelreLin.DIAStudio.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager;
+using PelreLin.DranoVel.Product.DescriptionFile;
 using DevExpress.Export.Xl;
 using System.Text;
 using System.Globalization;
-using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 
 
 
-namespace PelreLin.DIAStudio.Vfd.Function.Parameter
+namespace PelreLin.DranoVel.Vfd.Function.Parameter
 {
     public abstract partial class VfdParameterSettingBase : VfdNodeBase, IVfdParameterSetting, IDisposable, IParametersUnit, INotifyPropertyChanged
     {

@@ -1,15 +1,17 @@
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.Setup;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.Setup;
 
 using PelreLin.DIAStudio.Interface;
-using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.Product.Function.SystemErrorInfo;
-using PelreLin.DIAStudio.Product.Function.SysInformation;
-using PelreLin.DIAStudio.Product.DDF;
+using PelreLin.DranoVel.Vfd;
+using PelreLin.DranoVel.Vfd.Function;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Product.Function.SystemErrorInfo;
+using PelreLin.DranoVel.Product.Function.SysInformation;
+using PelreLin.DranoVel.Product.DDF;
 using System.Linq;
 using System.Xml.Linq;
 using PelreLin.DIAStudio.Vfd.Core;
@@ -18,8 +20,8 @@ using PelreLin.DIAStudio.Core.Devices;
 using System.Collections.Generic;
 using System;
 using System.Threading;
-using PelreLin.DIAStudio.Product.DescriptionFile.Models;
-using PelreLin.DIAStudio.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.DescriptionFile.Models;
+using PelreLin.DranoVel.Product.DescriptionFile;
 
 
 namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo

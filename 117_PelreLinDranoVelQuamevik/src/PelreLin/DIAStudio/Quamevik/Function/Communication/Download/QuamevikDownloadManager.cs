@@ -7,13 +7,15 @@ using System.ComponentModel;
 using System.IO;
 using PelreLin.DIAStudio.UIFramework;
 using SolsaVel.Common.Utility.Extension;
-using PelreLin.DIAStudio.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DIAStudio.Communication.CommProcessMgr.Datas;
 using PelreLin.DIAStudio.Quamevik.Communication.Protocol;
-using PelreLin.DIAStudio.Delta;
+using PelreLin.DranoVel.Delta;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.CornerProgramming.Compilation;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.CornerProgramming.Compilation;
+using PelreLin.DranoVel.Quamevik.Function.Communication;
+using PelreLin.DranoVel.Quamevik.Function.Communication.Download;
 
 
 namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download

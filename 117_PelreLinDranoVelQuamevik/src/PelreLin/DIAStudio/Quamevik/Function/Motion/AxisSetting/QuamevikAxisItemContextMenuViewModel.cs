@@ -1,8 +1,9 @@
-using PelreLin.DIAStudio.CommonComponentAdapter;
-using PelreLin.DIAStudio.ComponentContainer;
+using PelreLin.DranoVel.CommonComponentAdapter;
+using PelreLin.DranoVel.ComponentContainer;
 using PelreLin.DIAStudio.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 
 namespace PelreLin.DIAStudio.Quamevik.Function.Motion.AxisSetting
 {

@@ -1,7 +1,9 @@
-using PelreLin.DIAStudio.CommonComponentAdapter;
+using PelreLin.DranoVel.CommonComponentAdapter;
 using PelreLin.DIAStudio.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting;
 
 namespace PelreLin.DIAStudio.Quamevik.Function.Motion.AxisSetting
 {

@@ -1,4 +1,4 @@
-using PelreLin.DIAStudio.CommonComponentAdapter;
+using PelreLin.DranoVel.CommonComponentAdapter;
 
 namespace PelreLin.DIAStudio.Quamevik.Function.Motion.ContextMenuCommand
 {

@@ -485,7 +485,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // The boolean pop-up is never offered during online edit. It is also withheld inside a
             // function block POU unless an instance is being viewed. When either POU-type callback
             // is unset, only the online-edit check applies.
-            if (this.OnlineMode == ONLINE_MODE.ONLINE_EDIT
+            if (this.OnlineMode == ONLINE_MODE.ONLINEEDIT
                 || (this.OnGetPOUTypeEvent != null && this.OnGetPOUTypeEvent() == PouType.FUNCTION_BLOCK_TYPE
                     && this.OnIsFBInstanceEvent != null && !this.OnIsFBInstanceEvent()))
             {

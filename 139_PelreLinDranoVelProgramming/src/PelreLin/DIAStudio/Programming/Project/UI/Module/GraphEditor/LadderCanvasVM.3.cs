@@ -540,7 +540,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 return;
             }
 
-            if ((OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR) || (OnlineMode == ProgrammingDef.ONLINE_MODE.OnlineEdit) || (OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) || IsReadOnlyMode())
+            if ((OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR) || (OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT) || (OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) || IsReadOnlyMode())
             {
                 return;
             }
@@ -570,7 +570,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 return;
             }
 
-            if ((OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR) || (OnlineMode == ProgrammingDef.ONLINE_MODE.OnlineEdit) || (OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) || IsReadOnlyMode())
+            if ((OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR) || (OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT) || (OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) || IsReadOnlyMode())
             {
                 return;
             }
@@ -626,7 +626,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (IsOnlyHasDefaultNetworkWithEmptyContent())
                 return;
 
-            if ((OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR) || (OnlineMode == ProgrammingDef.ONLINE_MODE.OnlineEdit) || (OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) || IsReadOnlyMode())
+            if ((OnlineMode == ProgrammingDef.ONLINE_MODE.MODE_MONITOR) || (OnlineMode == ProgrammingDef.ONLINE_MODE.ONLINEEDIT) || (OnlineMode == ProgrammingDef.ONLINE_MODE.LadderDiagram) || IsReadOnlyMode())
                 return;
 
             // For an area selection, the area is copied first and then its blocks are deleted.

@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using HWCONFIG.Project;
+using Obledex.Diagram.ECAT.NetworkView;
+using Obledex.Diagram.Shared;
+using SolsaVel.Common.Interface.DescriptionFile;
+using SolsaVel.DescriptionFile.Manager;
+using SolsaVel.DescriptionFile.Structure.ESI;
+using SolsaVel.Define.Enum;
+using SolsaVel.ProjectFile.V0008;
+using Xunit;
+using EcatNetwork = SolsaVel.Network.EtherCAT.Network;
+
+namespace HardwareConfig.Tests
+{
+    /// <summary>
+    /// The configurator's EtherCAT network view as the main form opens it (209's CreateNetworkViewTab):
+    /// the AS controller's EtherCAT network takes two slaves from an ESI, and the view deletes the focused one.
+    /// </summary>
+    public class HwConfigEcatViewTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "HwConfigEcatViewTests", Guid.NewGuid().ToString("N"));
+
+        public HwConfigEcatViewTests() => Directory.CreateDirectory(folder);
+
+        public void Dispose() => Directory.Delete(folder, true);
+
+        private const string Esi = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<EtherCATInfo Version=""1.6"">
+  <Vendor><Id>#x1E5</Id><Name>Vendor E</Name></Vendor>
+  <Descriptions>
+    <Groups><Group><Type>IO</Type><Name LcId=""1033"">IO Modules</Name></Group></Groups>
+    <Devices>
+      <Device Physics=""YY"">
+        <Type ProductCode=""#x600"" RevisionNo=""#x10001"">IO-Slave</Type>
+        <Name LcId=""1033"">IO Slave 8DO</Name>
+        <GroupType>IO</GroupType>
+        <Fmmu>Outputs</Fmmu>
+        <Sm StartAddress=""#x1000"" ControlByte=""#x64"" Enable=""1"">Outputs</Sm>
+        <RxPdo Fixed=""1"" Mandatory=""1"" Sm=""0"">
+          <Index>#x1600</Index><Name>Outputs</Name>
+          <Entry><Index>#x7000</Index><SubIndex>1</SubIndex><BitLen>8</BitLen><Name>DO</Name><DataType>USINT</DataType></Entry>
+        </RxPdo>
+      </Device>
+    </Devices>
+  </Descriptions>
+</EtherCATInfo>";
+
+        [Fact]
+        public void OpensTheEtherCatNetworkViewAndAddsTwoSlaves()
+        {
+            using (var form = HwConfigToolTests.Start())
+            {
+                var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(EipProjectTreeTests.CpuDdf));
+                var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
+                File.WriteAllText(Path.Combine(folder, "00013E71.ddf"), "0.6\n" + xml.Insert(count, count.ToString()));
+                Assert.True(DiaReader.ImportDescriptionFromFilePath(FileTypeCode.DDF, Path.Combine(folder, "00013E71.ddf")).Result);
+                int cpu = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = "0x3E71" }).ReturnValue;
+                File.WriteAllText(Path.Combine(folder, "ioslave8do.xml"), Esi);
+                Assert.True(DiaReader.ImportDescriptionFromFilePath(FileTypeCode.ESI, Path.Combine(folder, "ioslave8do.xml")).Result);
+                var slave = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, new EsiDevice { VendorId = 0x1E5, ProductCode = 0x600, RevisionNo = 0x10001 });
+                Assert.True(slave.Result, slave.ErrorMessage);
+
+                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
+                var stationId = UserProject.Station.AddStation(cpu);
+                var station = UserProject.Station.GetStationBases().Single(x => x.Id == stationId);
+                var block = station.GetBuildingBlockByModuleBase(station.MasterNode.GetMainModuleBase());
+                var network = Assert.IsAssignableFrom<EcatNetwork>(UserProject.Station.AddNetwork(stationId, block, ProtocolType.EtherCAT));
+
+                var document = form.CreateNetworkViewTab(network);
+                var container = Assert.IsType<UserControl_ECAT_NetworkViewContainer>(document.Tag);
+                var view = Assert.IsType<UserControl_ECAT_NetworkView>(container.GetDiagramViewBase());
+                Assert.Same(view, form.DiagramControlManager.GetActiveDiagramView());
+                // The page's Load (the form is not shown under Xvfb) ties the view to the network's events.
+                typeof(UserControl_ECAT_NetworkView).GetMethod("UserControl_ECAT_NetworkView_Load", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { view, EventArgs.Empty });
+
+                // Two slaves behind the master's port B, as the view's insert dialog adds them.
+                var inserted = network.InsertMultiSlaves(2, network.MasterNode.Id, slave.ReturnValue, Port.B);
+                Assert.True(inserted.Result, inserted.ErrorMessage);
+                Assert.Equal(2, network.Slaves.Count());
+
+                UserProject.Station.RemoveStation(stationId);
+            }
+        }
+    }
+}

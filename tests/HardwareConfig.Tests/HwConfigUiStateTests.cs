@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using HWCONFIG;
+using HWCONFIG.Project;
+using Obledex.Diagram.AS.DeviceView;
+using Obledex.Diagram.Shared;
+using SolsaVel.Common.Utility;
+using Xunit;
+
+namespace HardwareConfig.Tests
+{
+    /// <summary>
+    /// The form's states reach its views: after the form changes state, an AS station's device
+    /// view still takes module edits.
+    /// </summary>
+    public class HwConfigUiStateTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "HwConfigUiStateTests", Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void TheAsDeviceViewStillEditsModulesAfterTheFormsStateChange()
+        {
+            using (var form = HwConfigToolTests.Start())
+            {
+                var cpuId = AsDescriptionFiles.Install(folder, "0x3208", "AS332T", "CPU");
+                var moduleId = AsDescriptionFiles.Install(folder, "0x3282", "AS16AM10N", "DI");
+
+                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
+                var stationId = UserProject.Station.AddStation(cpuId);
+                var document = form.CreateDeviceViewTab(UserProject.Station.GetMasterNodeId(stationId));
+                var view = Assert.IsType<UserControl_AS_DeviceView>(((IDiagramViewContainer)document.Tag).GetDiagramViewBase());
+
+                // A loaded project with no active view (209's LoadProject) is the form's Normal, which
+                // the form passes to every view.
+                form.SetUiState(UiState.OpenDevice);
+                Assert.Equal(UiState.Normal, form.GetUiState());
+                Assert.Equal(UiState.Edit, view.UiState);
+
+                // The view's own module actions check its edit state: a module put on the controller's
+                // rack (the diagram that offers drop spots is drawn only on a shown form) is deleted
+                // through the view.
+                var node = UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(stationId));
+                var rackId = node.GetRackIdByRackIndex(0);
+                var added = Operator.GetNodeOperatorAS(node.NodeInfoShell).AddModuleToTail(rackId, moduleId, false);
+                Assert.True(added.Result, added.ErrorMessage);
+                // The removal confirmation is skipped as the form's batch adds skip their dialogs.
+                SolsaVel.Common.CustomUI.MyRestrictMessageBox.IsSkipDialogAsk = true;
+                try { Assert.True(view.DeleteModule(rackId, added.ReturnValue)); }
+                finally { SolsaVel.Common.CustomUI.MyRestrictMessageBox.IsSkipDialogAsk = false; }
+                Assert.Null(node.GetModuleBase(rackId, added.ReturnValue));
+                UserProject.Station.RemoveStation(stationId);
+            }
+        }
+    }
+}
