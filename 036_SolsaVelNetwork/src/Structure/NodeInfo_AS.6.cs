@@ -182,11 +182,11 @@ namespace SolsaVel.Network.Structure
                             var ioLink = (IOLinkDeviceIsUnknown)iOLinkDevice;
                             if (rackIndex == 0)
                             {
-                                errorMessage = string.Format(Message.MainPortNotMappingIoddFile, slotIndex, item.PortIndex + 1, item.ProductId, item.ProductId, ioLink.Version, ioLink.VendorId, ioLink.DeviceId);
+                                errorMessage = string.Format(Message.MainPortNotMappingIoddFile, slotIndex, item.PortIndex + 1, item.ProductId, ioLink.Version, ioLink.VendorId, ioLink.DeviceId);
                             }
                             else
                             {
-                                errorMessage = string.Format(Message.RTUPortNotMappingIoddFile, rackIndex, slotIndex, item.PortIndex + 1, item.ProductId, item.ProductId, ioLink.Version, ioLink.VendorId, ioLink.DeviceId);
+                                errorMessage = string.Format(Message.RTUPortNotMappingIoddFile, rackIndex, slotIndex, item.PortIndex + 1, item.ProductId, ioLink.Version, ioLink.VendorId, ioLink.DeviceId);
                             }
 
                             messageList.Add(errorMessage);
