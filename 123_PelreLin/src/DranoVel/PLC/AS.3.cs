@@ -400,7 +400,7 @@ namespace PelreLin.DranoVel.PLC
 
             List<(string name, string message)> errorMessageList = new List<(string name, string message)>();
 
-            deviceNotCompileEnum = DeviceNotCompileEnum.NONE;
+            deviceNotCompileEnum = DeviceNotCompileEnum.None;
             // Going online needs a live connection. A failed device match or no connection stops
             // the loading indicator and returns before any other check runs.
             if (Communication.IsConnected)
@@ -539,7 +539,7 @@ namespace PelreLin.DranoVel.PLC
                 switch (plcOnlineChecker.SelectAction)
                 {
                     case PlcOnlineChecker.ONLINE_CHECK_ACTION_RESULT.None:
-                        deviceNotCompileEnum = DeviceNotCompileEnum.NONE; break;
+                        deviceNotCompileEnum = DeviceNotCompileEnum.None; break;
                     case PlcOnlineChecker.ONLINE_CHECK_ACTION_RESULT.Upload:
                         deviceNotCompileEnum = DeviceNotCompileEnum.UPDATE_MODE; break;
                     case PlcOnlineChecker.ONLINE_CHECK_ACTION_RESULT.AutoCompileAndDownload:
