@@ -10,6 +10,31 @@ namespace Obledex.IO
     public class Csv
     {
         private readonly List<string> fields = new List<string>();
+        private readonly Encoding encoding = Encoding.UTF8;
+
+        public Csv()
+        {
+        }
+
+        /// <summary>A reader of files in the given encoding.</summary>
+        public Csv(Encoding encoding)
+        {
+            this.encoding = encoding ?? Encoding.UTF8;
+        }
+
+        /// <summary>Reads every line of the file into data, by line number from 0.</summary>
+        public void Read(string path, IDictionary<int, IList<string>> data)
+        {
+            int row = 0;
+            foreach (string line in System.IO.File.ReadAllLines(path, encoding))
+            {
+                int count = getline(line);
+                var values = new List<string>(count);
+                for (int i = 0; i < count; i++)
+                    values.Add(getfield(i));
+                data[row++] = values;
+            }
+        }
 
         /// <summary>Takes the line apart and returns the number of fields.</summary>
         public int getline(string line)

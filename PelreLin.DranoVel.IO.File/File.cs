@@ -28,6 +28,14 @@ namespace PelreLin.DranoVel.IO
             System.IO.File.Copy(source, target, overwrite);
         }
 
+        /// <summary>The path with the extension (".csv") added when it does not end with it.</summary>
+        public static string FileExtensionCheck(string path, string extension)
+        {
+            if (string.IsNullOrEmpty(path) || string.IsNullOrEmpty(extension))
+                return path;
+            return path.EndsWith(extension, System.StringComparison.OrdinalIgnoreCase) ? path : path + extension;
+        }
+
         public static bool IsExist_File(string path)
         {
             return System.IO.File.Exists(path);

@@ -653,15 +653,15 @@ namespace Prj_DataTracer.Model
                 OscilloscopeBase.Model.GeneralValueTypes type = GeneralValueTypes.None;
                 if (item == ParamTableItems.Get_MaxDeviceCnt)
                 {
-                    type = GeneralValueTypes.Int16;
+                    type = GeneralValueTypes.ShortInteger;
                 }
                 else if (item == ParamTableItems.Get_TriggeredDotCnt)
                 {
-                    type = GeneralValueTypes.Int32;
+                    type = GeneralValueTypes.Integer;
                 }
                 else if (item == ParamTableItems.Get_Support64BitDataType)
                 {
-                    type = GeneralValueTypes.Int16;
+                    type = GeneralValueTypes.ShortInteger;
                 }
                 return type;
             }
@@ -734,7 +734,7 @@ namespace Prj_DataTracer.Model
                 ParamTableItems item = (ParamTableItems)comMgrLib.ReverseBytes(reader.ReadUInt16());
                 OscilloscopeBase.Model.GeneralValueTypes type = (OscilloscopeBase.Model.GeneralValueTypes)comMgrLib.ReverseBytes(reader.ReadUInt16());
 
-                if (type == GeneralValueTypes.Int16)
+                if (type == GeneralValueTypes.ShortInteger)
                 {
                     Int16 value = (Int16)comMgrLib.ReverseBytes(reader.ReadUInt16());
 
@@ -749,7 +749,7 @@ namespace Prj_DataTracer.Model
                         tableDef.Support64BitDataType = (value == 1);
                     }
                 }
-                else if (type == GeneralValueTypes.Int32)
+                else if (type == GeneralValueTypes.Integer)
                 {
                     Int32 value = (Int32)comMgrLib.ReverseBytes(reader.ReadUInt32());
 
@@ -826,13 +826,13 @@ namespace Prj_DataTracer.Model
         /// </summary>
         private void BinaryWriterHelper(byte[] valueInBytes, GeneralValueTypes valueType, BinaryWriter writer, COMMGRLib comMgrLib)
         {
-            if (valueType == GeneralValueTypes.Int16)
+            if (valueType == GeneralValueTypes.ShortInteger)
                 writer.Write(comMgrLib.ReverseBytes(BitConverter.ToUInt16(valueInBytes, 0)));
-            else if (valueType == GeneralValueTypes.Int32 ||
-                     valueType == GeneralValueTypes.Float)
+            else if (valueType == GeneralValueTypes.Integer ||
+                     valueType == GeneralValueTypes.Real)
                 writer.Write(comMgrLib.ReverseBytes(BitConverter.ToUInt32(valueInBytes, 0)));
-            else if (valueType == GeneralValueTypes.Int64 ||
-                     valueType == GeneralValueTypes.Double)
+            else if (valueType == GeneralValueTypes.LongInteger ||
+                     valueType == GeneralValueTypes.LongReal)
                 writer.Write(comMgrLib.ReverseBytes(BitConverter.ToUInt64(valueInBytes, 0)));
         }
         /// <summary>
@@ -937,31 +937,31 @@ namespace Prj_DataTracer.Model
                 { // 01: INT16
                     word1InBytes = BitConverter.GetBytes((Int16)samplingConfig.TriggerCondition.Word1);
                     word2InBytes = BitConverter.GetBytes((Int16)samplingConfig.TriggerCondition.Word2);
-                    type = GeneralValueTypes.Int16;
+                    type = GeneralValueTypes.ShortInteger;
                 }
                 else if (trigConfigDataType == DeviceInfo.DeviceDataType.Int32)
                 { // 02: INT32
                     word1InBytes = BitConverter.GetBytes((Int32)samplingConfig.TriggerCondition.Word1);
                     word2InBytes = BitConverter.GetBytes((Int32)samplingConfig.TriggerCondition.Word2);
-                    type = GeneralValueTypes.Int32;
+                    type = GeneralValueTypes.Integer;
                 }
                 else if (trigConfigDataType == DeviceInfo.DeviceDataType.Float)
                 { // 03: Float
                     word1InBytes = BitConverter.GetBytes((Single)samplingConfig.TriggerCondition.Word1);
                     word2InBytes = BitConverter.GetBytes((Single)samplingConfig.TriggerCondition.Word2);
-                    type = GeneralValueTypes.Float;
+                    type = GeneralValueTypes.Real;
                 }
                 else if (trigConfigDataType == DeviceInfo.DeviceDataType.Int64)
                 { // 04: INT64
                     word1InBytes = BitConverter.GetBytes((Int64)samplingConfig.TriggerCondition.Word1);
                     word2InBytes = BitConverter.GetBytes((Int64)samplingConfig.TriggerCondition.Word2);
-                    type = GeneralValueTypes.Int64;
+                    type = GeneralValueTypes.LongInteger;
                 }
                 else if (trigConfigDataType == DeviceInfo.DeviceDataType.Double)
                 { // 05: Double
                     word1InBytes = BitConverter.GetBytes((Double)samplingConfig.TriggerCondition.Word1);
                     word2InBytes = BitConverter.GetBytes((Double)samplingConfig.TriggerCondition.Word2);
-                    type = GeneralValueTypes.Double;
+                    type = GeneralValueTypes.LongReal;
                 }
 
                 // One more parameter if the comparison operator requires two operands.
@@ -1114,7 +1114,7 @@ namespace Prj_DataTracer.Model
                 SampleParamItems item = (SampleParamItems)comMgrLib.ReverseBytes(reader.ReadUInt16());
                 var type = (GeneralValueTypes)comMgrLib.ReverseBytes(reader.ReadUInt16());
 
-                if (type == GeneralValueTypes.Int16)
+                if (type == GeneralValueTypes.ShortInteger)
                 {
                     Int16 value = (Int16)comMgrLib.ReverseBytes(reader.ReadUInt16());
 
@@ -1149,7 +1149,7 @@ namespace Prj_DataTracer.Model
                         triggering_CompareVal2 = value;
                     }
                 }
-                else if (type == GeneralValueTypes.Int32)
+                else if (type == GeneralValueTypes.Integer)
                 {
                     Int32 value = (Int32)comMgrLib.ReverseBytes(reader.ReadUInt32());
 
@@ -1166,7 +1166,7 @@ namespace Prj_DataTracer.Model
                         triggering_CompareVal2 = value;
                     }
                 }
-                else if (type == GeneralValueTypes.Int64)
+                else if (type == GeneralValueTypes.LongInteger)
                 {
                     Int64 value = (Int64)comMgrLib.ReverseBytes(reader.ReadUInt64());
 
@@ -1179,7 +1179,7 @@ namespace Prj_DataTracer.Model
                         triggering_CompareVal2 = value;
                     }
                 }
-                else if (type == GeneralValueTypes.Float)
+                else if (type == GeneralValueTypes.Real)
                 {
                     // Float and double comparison values arrive as raw IEEE bits and are
                     // reinterpreted, not converted numerically.
@@ -1195,7 +1195,7 @@ namespace Prj_DataTracer.Model
                         triggering_CompareVal2 = BitConverter.ToSingle(tempFloatInByte, 0);
                     }
                 }
-                else if (type == GeneralValueTypes.Double)
+                else if (type == GeneralValueTypes.LongReal)
                 {
                     Int64 tempDouble = (Int64)comMgrLib.ReverseBytes(reader.ReadUInt64());
                     byte[] tempDoubleInByte = BitConverter.GetBytes(tempDouble);

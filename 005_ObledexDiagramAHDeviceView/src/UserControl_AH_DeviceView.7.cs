@@ -639,11 +639,11 @@ namespace Obledex.Diagram.AH.DeviceView
             // EMC hardware needs its own command here too, matching the Run path.
             if (module.FieldBus.HardwareConfiguration is AhXxEmc)
             {
-                result = ahSeries.SetAhEmcModuleOperationStatus(slaveID, OperationStatus.Stop, rackNo, slotNo, false);
+                result = ahSeries.SetAhEmcModuleOperationStatus(slaveID, OperationStatus.STOP, rackNo, slotNo, false);
             }
             else
             {
-                result = ahSeries.SetOperationStatus(slaveID, OperationStatus.Stop, rackNo, slotNo, false);
+                result = ahSeries.SetOperationStatus(slaveID, OperationStatus.STOP, rackNo, slotNo, false);
             }
 
             // A failure is reported the same way as in the Run path, with the CPU using its own

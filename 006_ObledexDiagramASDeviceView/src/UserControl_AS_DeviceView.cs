@@ -628,7 +628,7 @@ namespace Obledex.Diagram.AS.DeviceView
             var asSeries = this._nodeOperatorAS.GetAsSeriesBusinessLogic();
             var moduleBase = this._nodeOperatorAS.GetMainModuleBase();
 
-            var setStpResult = asSeries.SetCpuOperationStatus(slaveId, OperationStatus.Stop);
+            var setStpResult = asSeries.SetCpuOperationStatus(slaveId, OperationStatus.STOP);
             if (setStpResult == false)
             {
                 var sb = $"{Message.SetCpuStopFail}" +

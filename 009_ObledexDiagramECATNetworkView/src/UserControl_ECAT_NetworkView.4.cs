@@ -149,6 +149,15 @@ namespace Obledex.Diagram.ECAT.NetworkView
                     }
 
                     break;
+                // AddRange and RemoveRange give one reset: the drawn slaves gone and the slaves not drawn go through Remove and Add.
+                case NotifyCollectionChangedAction.Reset:
+                    var gone = _diagramContainerNodeCacheList.Select(x => x.NodeInfo).OfType<NodeInfo_ECAT_DeviceBase>().Distinct().Where(x => !_network.Slaves.Contains(x)).ToList();
+                    if (gone.Count > 0)
+                        EcatSlavesNode_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, gone));
+                    var added = _network.Slaves.Where(x => !_diagramContainerNodeCacheList.Any(c => c.NodeId == x.Id)).ToList();
+                    if (added.Count > 0)
+                        EcatSlavesNode_CollectionChanged(sender, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, added));
+                    break;
             }
         }
 

@@ -713,11 +713,11 @@ namespace Obledex.Diagram.ECAT.NetworkView
                     }
 
                     var accessType = String.Empty;
-                    if (this.ParameterInfo.FlagAccess == ESI.AccessType.ReadOnly)
+                    if (this.ParameterInfo.FlagAccess == ESI.AccessType.RO)
                     {
                         accessType = "(RO)";
                     }
-                    else if (this.ParameterInfo.FlagAccess == ESI.AccessType.WriteOnly)
+                    else if (this.ParameterInfo.FlagAccess == ESI.AccessType.WO)
                     {
                         accessType = "(WO)";
                     }
@@ -974,7 +974,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             {
                 get
                 {
-                    return this.ParameterInfo.FlagAccess == ESI.AccessType.ReadOnly;
+                    return this.ParameterInfo.FlagAccess == ESI.AccessType.RO;
                 }
             }
 
@@ -982,7 +982,7 @@ namespace Obledex.Diagram.ECAT.NetworkView
             {
                 get
                 {
-                    return this.ParameterInfo.FlagAccess == ESI.AccessType.WriteOnly;
+                    return this.ParameterInfo.FlagAccess == ESI.AccessType.WO;
                 }
             }
 

@@ -624,11 +624,11 @@ namespace Obledex.Diagram.ECAT.NetworkView
                     }
 
                     string accessFlag = string.Empty;
-                    if (ParameterInfo.FlagAccess == AccessType.READ_ONLY)
+                    if (ParameterInfo.FlagAccess == AccessType.RO)
                     {
                         accessFlag = "(RO)";
                     }
-                    else if (ParameterInfo.FlagAccess == AccessType.WRITE_ONLY)
+                    else if (ParameterInfo.FlagAccess == AccessType.WO)
                     {
                         accessFlag = "(WO)";
                     }
@@ -861,14 +861,14 @@ namespace Obledex.Diagram.ECAT.NetworkView
 
             public bool IsReadOnly
             {
-                get { return ParameterInfo.FlagAccess == AccessType.READ_ONLY; }
+                get { return ParameterInfo.FlagAccess == AccessType.RO; }
             }
 
             public bool IsWriteOnly
             {
                 get
                 {
-                    return ParameterInfo.FlagAccess == AccessType.WRITE_ONLY;
+                    return ParameterInfo.FlagAccess == AccessType.WO;
                 }
             }
 

@@ -406,12 +406,12 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 		// or the index throws.
 		if (masterNode.CommunicationModuleBaseList[0].FieldBus.EtherNetIp == null)
 		{
-			Log.Write(Level.ERROR, "Master node does not support EtherNet/IP field bus");
+			Log.Write(Level.Error, "Master node does not support EtherNet/IP field bus");
 			return false;
 		}
 		if (checkIsSimulator && masterNode.ConnectorSetting.IsSimulator)
 		{
-			Log.Write(Level.ERROR, Message.SimulatorNotSupport);
+			Log.Write(Level.Error, Message.SimulatorNotSupport);
 			return false;
 		}
 		if (!CheckIsEthernetDriver())
@@ -447,7 +447,7 @@ public sealed partial class UserControl_EIP_NetworkView : NetworkViewBase, ICapt
 		}
 		if (connectorSetting.DataSource is CommgrConnectorSource commgrConnectorSource && !CommgrSetInfo.IsEthernetDriver(commgrConnectorSource.DriverName))
 		{
-			Log.Write(Level.ERROR, Message.SelectEthernetDriverToCommunication);
+			Log.Write(Level.Error, Message.SelectEthernetDriverToCommunication);
 			return false;
 		}
 		return true;

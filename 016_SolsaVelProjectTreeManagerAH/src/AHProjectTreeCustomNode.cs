@@ -624,7 +624,7 @@ namespace SolsaVel.ProjectTreeManager.AH
                         BarButtonItem deviceNetBuilderItem = CreateBarButtonItemWithTag(supportBuilder.ShowName, BarButtonItem_ItemClick, BarButtonActionType.Open_ExtSoft_DeviceNetBuilder);
                         subMenu.AddItem(deviceNetBuilderItem);
                         break;
-                    case Soft.CANopenBuilder:
+                    case Soft.CANOPEN_BUILDER:
                         BarButtonItem canOpenBuilderItem = CreateBarButtonItemWithTag(supportBuilder.ShowName, BarButtonItem_ItemClick, BarButtonActionType.Open_ExtSoft_CANopenBuilder);
                         subMenu.AddItem(canOpenBuilderItem);
                         break;

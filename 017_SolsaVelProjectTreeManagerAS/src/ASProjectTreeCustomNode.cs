@@ -410,7 +410,7 @@ namespace SolsaVel.ProjectTreeManager.AS
         private static bool IsModuleStateReportEnable(ModuleBase moduleBase)
         {
             return
-                moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.NONE ||
+                moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.Unknown ||
                 moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.MixNone ||
                 moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.PowerOnlyNone;
         }

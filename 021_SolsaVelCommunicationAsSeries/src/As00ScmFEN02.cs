@@ -192,7 +192,7 @@ namespace SolsaVel.Communication.AsSeries
                             br.ReadUInt16(); //ERROR Code內包含所有的Module Error Code, 因此可以忽略ModuleStatus
                             asSeriesSlotInfo.AsSlotConfigData.ModuleStatus = ModuleStatus.RUN; //因此這邊把所有裝置的模組狀態都給預設為Active(違反模組畫面)
                             br.ReadUInt16(); //已取得所有的Module Error Code, 因此忽略這部分
-                            asSeriesSlotInfo.AsSlotConfigData.ModuleErrorCode = ModuleErrorCode.None; //強制讓所有裝置拿到的模組狀態都是沒有錯誤的
+                            asSeriesSlotInfo.AsSlotConfigData.ModuleErrorCode = ModuleErrorCode.NONE; //強制讓所有裝置拿到的模組狀態都是沒有錯誤的
                             asSeriesScanInfo.RackInfoList[0].SlotInfoList.Add(asSeriesSlotInfo);
                         }
                     }
@@ -699,11 +699,11 @@ namespace SolsaVel.Communication.AsSeries
                                 // exact code is not kept for live polling.
                                 if (br.ReadUInt16().ReverseBytes() > 0)
                                 {//模組錯誤代碼
-                                    asSeriesSlotInfo.AsSlotConfigData.ModuleErrorCode = ModuleErrorCode.Error;
+                                    asSeriesSlotInfo.AsSlotConfigData.ModuleErrorCode = ModuleErrorCode.ERROR;
                                 }
                                 else
                                 {
-                                    asSeriesSlotInfo.AsSlotConfigData.ModuleErrorCode = ModuleErrorCode.None;
+                                    asSeriesSlotInfo.AsSlotConfigData.ModuleErrorCode = ModuleErrorCode.NONE;
                                 }
 
                                 info.RackInfoList[0].SlotInfoList.Add(asSeriesSlotInfo);

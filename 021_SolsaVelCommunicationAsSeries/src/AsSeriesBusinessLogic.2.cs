@@ -744,7 +744,7 @@ namespace SolsaVel.Communication.AsSeries
                     }
                     else
                     {
-                        if (!SetCpuOperationStatus(slaveID, OperationStatus.Stop, false))
+                        if (!SetCpuOperationStatus(slaveID, OperationStatus.STOP, false))
                         {
                             return false;
                         }
@@ -818,7 +818,7 @@ namespace SolsaVel.Communication.AsSeries
                     {
                         return CommunicationFailedOrCancelled(Language.Cancel);
                     }
-                    else if (!SetCpuOperationStatus(slaveID, OperationStatus.Stop, false))
+                    else if (!SetCpuOperationStatus(slaveID, OperationStatus.STOP, false))
                     {//如果使用者要選擇 Stop，形成 Stop on network 狀態才繼續
                         return false;
                     }

@@ -765,7 +765,7 @@ namespace SolsaVel.Communication.AsSeries
                         }
 
                         // modbus, 特殊處理.
-                        if (!SetCpuOperationStatus(slaveID, OperationStatus.Stop, false))
+                        if (!SetCpuOperationStatus(slaveID, OperationStatus.STOP, false))
                         {
                             return false;
                         }

@@ -375,7 +375,7 @@ namespace SolsaVel.Communication.AsSeries
                            == DialogResult.No)
                             return CommunicationFailedOrCancelled(Language.Cancel);
 
-                        if (!SetCpuOperationStatus(slaveID, Define.Enum.OperationStatus.Stop, false))
+                        if (!SetCpuOperationStatus(slaveID, Define.Enum.OperationStatus.STOP, false))
                             return false;
 
                         isStopPlc.Value = true;
@@ -449,7 +449,7 @@ namespace SolsaVel.Communication.AsSeries
                        == DialogResult.No)
                         return CommunicationFailedOrCancelled(Language.Cancel);
 
-                    if (!SetCpuOperationStatus(slaveID, Define.Enum.OperationStatus.Stop, false))
+                    if (!SetCpuOperationStatus(slaveID, Define.Enum.OperationStatus.STOP, false))
                         return false;
 
                     isStopPlc.Value = true;

@@ -61,7 +61,7 @@ namespace SolsaVel.Communication.AsSeries
                         return CommunicationFailedOrCancelled(Language.CancelDownload);
                     }
 
-                    if (!SetCpuOperationStatus(slaveID, OperationStatus.Stop, false))
+                    if (!SetCpuOperationStatus(slaveID, OperationStatus.STOP, false))
                     {
                         return false;
                     }

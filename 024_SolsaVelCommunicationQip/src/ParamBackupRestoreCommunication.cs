@@ -2045,7 +2045,7 @@ namespace SolsaVel.Communication.Qip
                                         break;
                                 }
                             }
-                            Log.Write(Level.INFO, show);
+                            Log.Write(Level.Info, show);
                         }
                     }
                     return true;

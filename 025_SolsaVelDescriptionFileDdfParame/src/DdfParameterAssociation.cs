@@ -139,25 +139,25 @@ namespace SolsaVel.DescriptionFile.DdfParameter
                         continue;
                     }
 
-                    if (assocPar.Control == Control.HIDDEN)
+                    if (assocPar.Control == Control.Hide)
                     {
                         ddfParameterValueDestinationList.ForEach(x => finallyVisible[x] = false);
                         continue;
                     }
 
-                    if (assocPar.Control == Control.SHOW)
+                    if (assocPar.Control == Control.Show)
                     {
                         ddfParameterValueDestinationList.ForEach(x => finallyVisible[x] = true);
                         continue;
                     }
 
-                    if (assocPar.Control == Control.DISABLE)
+                    if (assocPar.Control == Control.Disable)
                     {
                         ddfParameterValueDestinationList.ForEach(x => finallyEnable[x] = false);
                         continue;
                     }
 
-                    if (assocPar.Control == Control.ENABLE)
+                    if (assocPar.Control == Control.Enable)
                     {
                         ddfParameterValueDestinationList.ForEach(x => finallyEnable[x] = true);
                         continue;
@@ -207,32 +207,32 @@ namespace SolsaVel.DescriptionFile.DdfParameter
 
             switch (assocPar.Condition)
             {
-                case Condition.BETWEEN:
+                case Condition.Between:
                     // Matches only when SrcValue2 <= value <= SrcValue1, so SrcValue1 acts as the
                     // upper bound here.
                     return srcHexValue <= assocPar.SrcValue1 && srcHexValue >= assocPar.SrcValue2;
 
-                case Condition.NOT_BETWEEN:
+                case Condition.NotBetween:
                     // Matches when value < SrcValue1 or value > SrcValue2, so here SrcValue1 acts
                     // as the lower bound.
                     return srcHexValue < assocPar.SrcValue1 || srcHexValue > assocPar.SrcValue2;
 
-                case Condition.EQUAL:
+                case Condition.Equal:
                     return srcHexValue == assocPar.SrcValue1;
 
-                case Condition.NOT_EQUAL:
+                case Condition.NotEqual:
                     return srcHexValue != assocPar.SrcValue1;
 
-                case Condition.GREAT_THAN:
+                case Condition.Greater:
                     return srcHexValue > assocPar.SrcValue1;
 
-                case Condition.LESS_THAN:
+                case Condition.Less:
                     return srcHexValue < assocPar.SrcValue1;
 
-                case Condition.GREAT_EQUAL:
+                case Condition.GreaterOrEqual:
                     return srcHexValue >= assocPar.SrcValue1;
 
-                case Condition.LESS_EQUAL:
+                case Condition.LessOrEqual:
                     return srcHexValue <= assocPar.SrcValue1;
 
                 default:
@@ -374,19 +374,19 @@ namespace SolsaVel.DescriptionFile.DdfParameter
 
                     break;
 
-                case Control.DISABLE:
+                case Control.Disable:
                     parameterList.ToList().ForEach(x => x.Enabled = false);
                     break;
 
-                case Control.ENABLE:
+                case Control.Enable:
                     parameterList.ToList().ForEach(x => x.Enabled = true);
                     break;
 
-                case Control.HIDDEN:
+                case Control.Hide:
                     parameterList.ToList().ForEach(x => x.Visible = false);
                     break;
 
-                case Control.SHOW:
+                case Control.Show:
                     parameterList.ToList().ForEach(x => x.Visible = true);
                     break;
 

@@ -31,7 +31,7 @@ namespace SolsaVel.DescriptionFile.DdfParameter
             // Enum.Parse throws if Field is not a FieldType name, so a description entry with an
             // unknown field type fails construction here.
             FieldType fieldType = (FieldType)Enum.Parse(typeof(FieldType), parameter.Field);
-            if (fieldType == FieldType.Unicode)
+            if (fieldType == FieldType.TextEdit_UnicodeString)
             {
                 // Unicode and StringLan defaults are text in the description, but Value always
                 // holds hex. They are converted to hex bytes first so SetValue(_default) treats
@@ -155,11 +155,11 @@ namespace SolsaVel.DescriptionFile.DdfParameter
             get
             {
                 var minHexValue = Parameter.Min.Replace("0x", String.Empty).Replace("0X", String.Empty);
-                if (FieldType == FieldType.String)
+                if (FieldType == FieldType.TextEdit_String)
                     return minHexValue;
-                if (FieldType == FieldType.Ipv4Address || (int)FieldType == 132 || (int)FieldType == 133)
+                if (FieldType == FieldType.TextEdit_Ip || (int)FieldType == 132 || (int)FieldType == 133)
                     return minHexValue.ConvertHexStringToIpAddress();
-                if (FieldType == FieldType.MacAddress)
+                if (FieldType == FieldType.TextEdit_Mac)
                     return minHexValue.ConvertHexStringToMacAddress();
                 if (Type == "u8")
                 {
@@ -226,11 +226,11 @@ namespace SolsaVel.DescriptionFile.DdfParameter
             get
             {
                 var maxHexValue = Parameter.Max.Replace("0x", String.Empty).Replace("0X", String.Empty);
-                if (FieldType == FieldType.String)
+                if (FieldType == FieldType.TextEdit_String)
                     return maxHexValue;
-                if (FieldType == FieldType.Ipv4Address || (int)FieldType == 132 || (int)FieldType == 133)
+                if (FieldType == FieldType.TextEdit_Ip || (int)FieldType == 132 || (int)FieldType == 133)
                     return maxHexValue.ConvertHexStringToIpAddress();
-                if (FieldType == FieldType.MacAddress)
+                if (FieldType == FieldType.TextEdit_Mac)
                     return maxHexValue.ConvertHexStringToMacAddress();
                 if (Type == "u8")
                 {
@@ -293,15 +293,15 @@ namespace SolsaVel.DescriptionFile.DdfParameter
             get
             {
                 var hexValue = _default.Replace("0x", String.Empty).Replace("0X", String.Empty);
-                if (FieldType == FieldType.String)
+                if (FieldType == FieldType.TextEdit_String)
                     return hexValue;
                 if (FieldType == FieldType.StringLan)
                     return hexValue.ConvertHexStringToAnsiString();
-                if (FieldType == FieldType.Ipv4Address || (int)FieldType == 132 || (int)FieldType == 133)
+                if (FieldType == FieldType.TextEdit_Ip || (int)FieldType == 132 || (int)FieldType == 133)
                     return hexValue.ConvertHexStringToIpAddress();
-                if (FieldType == FieldType.MacAddress)
+                if (FieldType == FieldType.TextEdit_Mac)
                     return hexValue.ConvertHexStringToMacAddress();
-                if (FieldType == FieldType.Unicode)
+                if (FieldType == FieldType.TextEdit_UnicodeString)
                     return hexValue.ConvertHexStringToUnicodeString();
                 if (Type == "u8")
                 {
@@ -559,17 +559,17 @@ namespace SolsaVel.DescriptionFile.DdfParameter
         public string GetValue()
         {
             var hexValue = Value.Replace("0x", String.Empty).Replace("0X", String.Empty);
-            if (FieldType == FieldType.String)
+            if (FieldType == FieldType.TextEdit_String)
                 return hexValue;
-            if (FieldType == FieldType.StringLan || FieldType == FieldType.Text || (int)FieldType == 140)
+            if (FieldType == FieldType.StringLan || FieldType == FieldType.Memo_String || (int)FieldType == 140)
             {
                 return hexValue.ConvertHexStringToAnsiString().TrimEnd('\0');
             }
-            if (FieldType == FieldType.Ipv4Address || (int)FieldType == 132 || (int)FieldType == 133)
+            if (FieldType == FieldType.TextEdit_Ip || (int)FieldType == 132 || (int)FieldType == 133)
                 return hexValue.ConvertHexStringToIpAddress();
-            if (FieldType == FieldType.MacAddress)
+            if (FieldType == FieldType.TextEdit_Mac)
                 return hexValue.ConvertHexStringToMacAddress();
-            if (FieldType == FieldType.BASE64)
+            if (FieldType == FieldType.TextEdit_Password_Base64)
             {
                 //因為使用者如果不輸入任何字串 ,在web UI 上會是空字串 ,這時候回去按照規則轉base64 會是ABC string.
                 //按照base64規則 當空字串不做轉換的時候 會是一個0的byte[] 造成在方法ByteArrayToHexString
@@ -590,7 +590,7 @@ namespace SolsaVel.DescriptionFile.DdfParameter
                 }
                 return asss;
             }
-            if (FieldType == FieldType.Unicode)
+            if (FieldType == FieldType.TextEdit_UnicodeString)
             {
                 return hexValue.ConvertHexStringToUnicodeString().TrimEnd('\0');
             }
@@ -890,7 +890,7 @@ namespace SolsaVel.DescriptionFile.DdfParameter
                     hexValue = hexValue.Substring((int)(size - ByteSize) * 2, (int)Size * 2);
                 }
 
-                if (FieldType == FieldType.String)
+                if (FieldType == FieldType.TextEdit_String)
                 {
                     if (Type == "s16")
                     {
@@ -955,7 +955,7 @@ namespace SolsaVel.DescriptionFile.DdfParameter
                     return DoNotCheckRange;
                 }
 
-                if (FieldType == FieldType.Ipv4Address || (int)FieldType == 132 || (int)FieldType == 133)
+                if (FieldType == FieldType.TextEdit_Ip || (int)FieldType == 132 || (int)FieldType == 133)
                 {
                     var minIpValue = Min.IpAddressStringToUint();
                     var maxIpValue = Max.IpAddressStringToUint();
@@ -968,7 +968,7 @@ namespace SolsaVel.DescriptionFile.DdfParameter
                     return true;
                 }
 
-                if (FieldType == FieldType.DropDownList || FieldType == FieldType.HWConfigDropDownList)
+                if (FieldType == FieldType.Combobox || FieldType == FieldType.Combobox_NoRepeat)
                 {
                     string tmpHexValue = hexValue;
                     // The value is accepted when it equals the Index of a combo entry. Otherwise
@@ -984,13 +984,13 @@ namespace SolsaVel.DescriptionFile.DdfParameter
                 }
 
                 // These field types have no range rule, so any value is accepted.
-                if (FieldType == FieldType.Group || FieldType == FieldType.MacAddress || FieldType == FieldType.Text ||
-                    FieldType == FieldType.BASE64 || (int)FieldType == 29 ||
+                if (FieldType == FieldType.Group || FieldType == FieldType.TextEdit_Mac || FieldType == FieldType.Memo_String ||
+                    FieldType == FieldType.TextEdit_Password_Base64 || (int)FieldType == 29 ||
                     FieldType == FieldType.ObjectReference || FieldType == FieldType.DiscoverDevice ||
                     FieldType == FieldType.PortmappingButton || FieldType == FieldType.PortmappingButtonEX ||
                     FieldType == FieldType.LookUpEDS_Button || FieldType == FieldType.upButton)
                     return true;
-                if (FieldType == FieldType.timezone)
+                if (FieldType == FieldType.Combobox_TimeZone)
                 {
                     // The upper limit is the length of the time-zone table. The log shows the
                     // combo count as the maximum.

@@ -342,7 +342,7 @@ namespace SolsaVel.DescriptionFile.Manager
                     {
                         // A missing object for an init command is logged only at the
                         // MultistepAuthorization level and never fails the check.
-                        if (overwriteInitCmd.Deletable == ModifiableLevel.MultistepAuthorization)
+                        if (overwriteInitCmd.Deletable == ModifiableLevel.Internal)
                             Log.Debug(string.Format("{0} not found CoE:index({1:X4}) for init cmd.",
                             esiFirstRevision.DisplayName, overwriteInitCmd.Index));
                     }
@@ -353,7 +353,7 @@ namespace SolsaVel.DescriptionFile.Manager
                             var subObject1 = object1.ObjectSubItem.FirstOrDefault(x => x.SubIndex == overwriteInitCmd.SubIndex);
                             if (subObject1 == null)
                             {
-                                if (overwriteInitCmd.Deletable == ModifiableLevel.MultistepAuthorization)
+                                if (overwriteInitCmd.Deletable == ModifiableLevel.Internal)
                                     Log.Debug(string.Format("{0}  CoE:index({1:X4}) Not found  SubIndex({2:X2}) for init cmd.",
                                     esiFirstRevision.DisplayName, overwriteInitCmd.Index, overwriteInitCmd.SubIndex));
                             }

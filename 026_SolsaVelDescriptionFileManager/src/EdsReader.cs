@@ -70,11 +70,11 @@ namespace SolsaVel.DescriptionFile.Manager
                 }
                 // For a connection path, the first point segment is read as the O->T instance and
                 // the second as the T->O instance.
-                var o2tInstValue = GetLogicSegmentValue(masterConn.Path, LogicalType.PointWithElectricKey, paramList, 1);
-                var t2oInstValue = GetLogicSegmentValue(masterConn.Path, LogicalType.PointWithElectricKey, paramList, 2);
+                var o2tInstValue = GetLogicSegmentValue(masterConn.Path, LogicalType.ConnectionPoint, paramList, 1);
+                var t2oInstValue = GetLogicSegmentValue(masterConn.Path, LogicalType.ConnectionPoint, paramList, 2);
                 // A missing configuration segment counts as a match for any requested
                 // configuration instance, as set below.
-                var cfgInstValue = GetLogicSegmentValue(masterConn.Path, LogicalType.Symbol, paramList, 1);
+                var cfgInstValue = GetLogicSegmentValue(masterConn.Path, LogicalType.MemberID, paramList, 1);
                 bool t2oInstResult = false;
                 if (t2oInstValue.ReturnValue.min <= t2oInst && t2oInst <= t2oInstValue.ReturnValue.max)
                 {
@@ -284,13 +284,11 @@ namespace SolsaVel.DescriptionFile.Manager
             // target, for example, the second point segment by its specificMatchNumber.
             var accumulateTable = new Dictionary<LogicalType, int>
             {
-                [LogicalType.Member] = 0,
+                [LogicalType.MemberID] = 0,
                 [LogicalType.ClassID] = 0,
-                [LogicalType.Symbol] = 0,
-                [LogicalType.PointWithElectricKey] = 0,
-                [LogicalType.Attribute] = 0,
-                [LogicalType.Service] = 0,
-                [LogicalType.SpecificPoint] = 0,
+                [LogicalType.AttributeID] = 0,
+                [LogicalType.ServiceID] = 0,
+                [LogicalType.Special] = 0,
                 [LogicalType.ConnectionPoint] = 0,
             };
             for (int i = 0; i < epathValue.Count; i++)

@@ -53,7 +53,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(byteResult.ErrorMessage);
                     }
                     byte byteVal = byteResult.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         // Produces lower-case digits with no prefix and no zero padding: 10 gives
                         // "a" and 255 gives "ff".
@@ -71,7 +71,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(wordResult.ErrorMessage);
                     }
                     ushort wordVal = wordResult.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         // The ushort widens to int for Convert.ToString, so the value stays
                         // non-negative and 0xABCD gives "abcd".
@@ -89,7 +89,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(dwordResult.ErrorMessage);
                     }
                     uint dwordVal = dwordResult.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         // The uint widens to long, so values above int.MaxValue stay positive:
                         // 0xFFFFFFFF gives "ffffffff" rather than a sign-extended form.
@@ -109,7 +109,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit1Result.ErrorMessage);
                     }
                     byte bit1Val = bit1Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit1Val, 16).ToString());
                     }
@@ -125,7 +125,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit2Result.ErrorMessage);
                     }
                     byte bit2Val = bit2Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit2Val, 16).ToString());
                     }
@@ -141,7 +141,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit3Result.ErrorMessage);
                     }
                     byte bit3Val = bit3Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit3Val, 16).ToString());
                     }
@@ -157,7 +157,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit4Result.ErrorMessage);
                     }
                     byte bit4Val = bit4Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit4Val, 16).ToString());
                     }
@@ -173,7 +173,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit5Result.ErrorMessage);
                     }
                     byte bit5Val = bit5Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit5Val, 16).ToString());
                     }
@@ -189,7 +189,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit6Result.ErrorMessage);
                     }
                     byte bit6Val = bit6Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit6Val, 16).ToString());
                     }
@@ -205,7 +205,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit7Result.ErrorMessage);
                     }
                     byte bit7Val = bit7Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit7Val, 16).ToString());
                     }
@@ -221,7 +221,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit8Result.ErrorMessage);
                     }
                     byte bit8Val = bit8Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit8Val, 16).ToString());
                     }
@@ -239,7 +239,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit9Result.ErrorMessage);
                     }
                     ushort bit9Val = bit9Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit9Val, 16).ToString());
                     }
@@ -255,7 +255,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit10Result.ErrorMessage);
                     }
                     ushort bit10Val = bit10Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit10Val, 16).ToString());
                     }
@@ -271,7 +271,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit11Result.ErrorMessage);
                     }
                     ushort bit11Val = bit11Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit11Val, 16).ToString());
                     }
@@ -287,7 +287,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit12Result.ErrorMessage);
                     }
                     ushort bit12Val = bit12Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit12Val, 16).ToString());
                     }
@@ -303,7 +303,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit13Result.ErrorMessage);
                     }
                     ushort bit13Val = bit13Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit13Val, 16).ToString());
                     }
@@ -319,7 +319,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit14Result.ErrorMessage);
                     }
                     ushort bit14Val = bit14Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit14Val, 16).ToString());
                     }
@@ -335,7 +335,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit15Result.ErrorMessage);
                     }
                     ushort bit15Val = bit15Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit15Val, 16).ToString());
                     }
@@ -351,7 +351,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(bit16Result.ErrorMessage);
                     }
                     ushort bit16Val = bit16Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(bit16Val, 16).ToString());
                     }
@@ -368,7 +368,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(sbyteResult.ErrorMessage);
                     }
                     sbyte sbyteVal = sbyteResult.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(sbyteVal, 16).ToString());
                     }
@@ -384,7 +384,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(shortResult.ErrorMessage);
                     }
                     short shortVal = shortResult.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         // Negative values print as 16-bit two's complement, so -1 gives "ffff".
                         return MyResult<string>.OK(Convert.ToString(shortVal, 16).ToString());
@@ -401,7 +401,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(int24Result.ErrorMessage);
                     }
                     int int24Val = int24Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(int24Val, 16).ToString());
                     }
@@ -417,7 +417,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(intResult.ErrorMessage);
                     }
                     int intVal = intResult.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         // Negative values print as 32-bit two's complement, so -1 gives
                         // "ffffffff".
@@ -435,7 +435,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(int40Result.ErrorMessage);
                     }
                     long int40Val = int40Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(int40Val, 16).ToString());
                     }
@@ -451,7 +451,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(int48Result.ErrorMessage);
                     }
                     long int48Val = int48Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(int48Val, 16).ToString());
                     }
@@ -467,7 +467,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(int56Result.ErrorMessage);
                     }
                     long int56Val = int56Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(int56Val, 16).ToString());
                     }
@@ -483,7 +483,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(lintResult.ErrorMessage);
                     }
                     long lintVal = lintResult.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         // Negative values print as 64-bit two's complement, so -1 gives
                         // "ffffffffffffffff".
@@ -503,7 +503,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(usintResult.ErrorMessage);
                     }
                     byte usintVal = usintResult.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(usintVal, 16).ToString());
                     }
@@ -519,7 +519,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(uintResult.ErrorMessage);
                     }
                     ushort uintVal = uintResult.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(uintVal, 16).ToString());
                     }
@@ -537,7 +537,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(uint24Result.ErrorMessage);
                     }
                     uint uint24Val = uint24Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(uint24Val, 16).ToString());
                     }
@@ -553,7 +553,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(udintResult.ErrorMessage);
                     }
                     uint udintVal = udintResult.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(Convert.ToString(udintVal, 16).ToString());
                     }
@@ -569,7 +569,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(uint40Result.ErrorMessage);
                     }
                     ulong uint40Val = uint40Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         // Convert.ToString has no base overload for ulong, and ulong does not
                         // convert implicitly to long, so the 64-bit unsigned cases use the "X"
@@ -591,7 +591,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(uint48Result.ErrorMessage);
                     }
                     ulong uint48Val = uint48Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         // Uses the same "0x"-prefixed upper-case form as UINT40, without zero
                         // padding; 4096 gives "0x1000".
@@ -609,7 +609,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(uint56Result.ErrorMessage);
                     }
                     ulong uint56Val = uint56Result.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK($"0x{uint56Val:X}");
                     }
@@ -625,7 +625,7 @@ namespace SolsaVel.DescriptionFile.Manager
                         return MyResult<string>.Failure(ulintResult.ErrorMessage);
                     }
                     ulong ulintVal = ulintResult.ReturnValue;
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK($"0x{ulintVal:X}");
                     }
@@ -642,7 +642,7 @@ namespace SolsaVel.DescriptionFile.Manager
                     }
                     float floatVal = floatResult.ReturnValue;
                     long floatLongValue = BitConverter.DoubleToInt64Bits(floatVal);
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         return MyResult<string>.OK(floatLongValue.ToString("X"));
                     }
@@ -664,7 +664,7 @@ namespace SolsaVel.DescriptionFile.Manager
                     // number, so the hexadecimal text is the raw bit pattern. 1.0 gives
                     // "3FF0000000000000" and -1.0 gives "BFF0000000000000".
                     long doubleLongValue = BitConverter.DoubleToInt64Bits(doubleVal);
-                    if (valueType == ValueType.Hexadecimal)
+                    if (valueType == ValueType.Hex)
                     {
                         // Upper-case with no prefix. Leading zeros are dropped, so 0.0 gives "0",
                         // while any value with the sign bit set always shows all 16 digits.

@@ -403,12 +403,12 @@ namespace SolsaVel.DescriptionFile.Manager
                     {
                         switch (objItem.Info.InfoType.ObjectInfoType)
                         {
-                            case ObjectInfoType.Default:
+                            case ObjectInfoType.DefaultString:
                                 // "#x" hex notation from the file is rewritten to "0x", e.g.
                                 // "#x10" becomes "0x10".
                                 objectBase.Info.DefaultValue = objItem.Info.InfoType.DefaultString?.Replace("#x", "0x");
                                 break;
-                            case ObjectInfoType.Sequence:
+                            case ObjectInfoType.SequenceData:
 
                                 if (objItem.Info.InfoType.DefaultData != null)
                                 {
@@ -460,7 +460,7 @@ namespace SolsaVel.DescriptionFile.Manager
                                 }
 
                                 break;
-                            case ObjectInfoType.Range:
+                            case ObjectInfoType.SequenceValue:
                                 // A blank maximum does not replace a maximum already taken from
                                 // the base data type, but the minimum and the default are always
                                 // overwritten, even with null.
@@ -538,14 +538,14 @@ namespace SolsaVel.DescriptionFile.Manager
                                             {
                                                 switch (subItem.Info.InfoType.ObjectInfoType)
                                                 {
-                                                    case ObjectInfoType.Default:
+                                                    case ObjectInfoType.DefaultString:
                                                         objInfo.DefaultValue = subItem.Info.InfoType.DefaultString.Replace("#x", "0x");
                                                         break;
-                                                    case ObjectInfoType.Sequence:
+                                                    case ObjectInfoType.SequenceData:
 
                                                         SetObjectInfoWhenInfoIsSequenceData(subItem, objInfo, bIsArray);
                                                         break;
-                                                    case ObjectInfoType.Range:
+                                                    case ObjectInfoType.SequenceValue:
                                                         // Unlike the object-level Range case, blank subitem
                                                         // values keep whatever limit or default was already
                                                         // there.

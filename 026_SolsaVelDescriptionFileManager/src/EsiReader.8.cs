@@ -20,7 +20,7 @@ namespace SolsaVel.DescriptionFile.Manager
         {
             // Info is reset before the sub-items are read. A SubIdx 0 item that is processed later
             // replaces it.
-            objectBase.Info = new ObjectBaseInfo(ObjectDataType.NormalType);
+            objectBase.Info = new ObjectBaseInfo(ObjectDataType.Normal);
             List<ObjectBase> subObjects = new List<ObjectBase>();
 
             uint simpleSubIdx = 1;
@@ -129,7 +129,7 @@ namespace SolsaVel.DescriptionFile.Manager
                                 if (flagAccess != null) tempSubObject2.FlagAccess = flagAccess.Value;
                             }
 
-                            ObjectBaseInfo objectBaseInfo = new ObjectBaseInfo(ObjectDataType.NormalType);
+                            ObjectBaseInfo objectBaseInfo = new ObjectBaseInfo(ObjectDataType.Normal);
 
                             // If the type name has no known limits, MinValue and MaxValue stay at
                             // their defaults.
@@ -157,7 +157,7 @@ namespace SolsaVel.DescriptionFile.Manager
                 }
                 else
                 {
-                    ObjectBaseInfo objectBaseInfo = new ObjectBaseInfo(ObjectDataType.NormalType);
+                    ObjectBaseInfo objectBaseInfo = new ObjectBaseInfo(ObjectDataType.Normal);
 
                     var baseDataTypeRange = GetLimitByBaseDataType(item.Type.Name);
                     if (baseDataTypeRange.Result)

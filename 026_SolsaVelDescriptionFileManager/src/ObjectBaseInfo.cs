@@ -129,7 +129,7 @@ namespace SolsaVel.DescriptionFile.Manager
                                                        ValueType valueType = ValueType.Decimal)
         {
             // Non-array objects show "-" here, just as array objects show "-" in GetDisplayValue.
-            if (InfoType != ObjectDataType.ARRAY) return MyResult<string>.OK("-");
+            if (InfoType != ObjectDataType.Array) return MyResult<string>.OK("-");
 
             if (!ArrayIndexInfo.ContainsKey(arrayIndex)) return MyResult<string>.Failure("Array index is error.");
 
@@ -160,7 +160,7 @@ namespace SolsaVel.DescriptionFile.Manager
                                                   int bitsize,
                                                   ValueType valueType = ValueType.Decimal)
         {
-            if (InfoType == ObjectDataType.ARRAY) return MyResult<string>.OK("-");
+            if (InfoType == ObjectDataType.Array) return MyResult<string>.OK("-");
 
             if (string.IsNullOrEmpty(inputValue)) return MyResult<string>.OK("-");
 
@@ -224,7 +224,7 @@ namespace SolsaVel.DescriptionFile.Manager
                                                         string dataType,
                                                         bool isLittleEndian)
         {
-            if (InfoType == ObjectDataType.ARRAY) return MyResult<byte[]>.Failure("Array value cannot use this method.");
+            if (InfoType == ObjectDataType.Array) return MyResult<byte[]>.Failure("Array value cannot use this method.");
 
             if (string.IsNullOrEmpty(inputValue)) return MyResult<byte[]>.Failure("Value cannot null or empty.");
 
@@ -298,7 +298,7 @@ namespace SolsaVel.DescriptionFile.Manager
                                                                bool isLittleEndian,
                                                                ValueType valueType = ValueType.Decimal)
         {
-            if (InfoType == ObjectDataType.ARRAY) return MyResult<string>.Failure("Not supported ARRAY of data type.");
+            if (InfoType == ObjectDataType.Array) return MyResult<string>.Failure("Not supported ARRAY of data type.");
 
             // Strings are decoded as ASCII and cut at the first NUL, so padding bytes in the
             // buffer are dropped.

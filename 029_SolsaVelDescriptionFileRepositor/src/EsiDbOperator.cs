@@ -84,8 +84,8 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
 
             if (vendorType != null)
             {
-                const ItemChoiceType vendorImageType = ItemChoiceType.Image;
-                const ItemChoiceType vendorImageDataType = ItemChoiceType.ImageData;
+                const ItemChoiceType vendorImageType = ItemChoiceType.ImageFile16x14;
+                const ItemChoiceType vendorImageDataType = ItemChoiceType.ImageData16x14;
                 if (vendorType.ItemElementName == vendorImageType && vendorType.Item is string fileName)
                 {
                     currentDevice.VendorImageFile = fileName;
@@ -136,11 +136,11 @@ namespace SolsaVel.DescriptionFile.RepositoryOperator
             // be bytes; any other pairing leaves both image fields unset.
             if (deviceType.Item != null && deviceType.ItemElementName != ItemChoiceType6.Type)
             {
-                if (deviceType.ItemElementName == ItemChoiceType6.Image && deviceType.Item is string fileName)
+                if (deviceType.ItemElementName == ItemChoiceType6.ImageFile16x14 && deviceType.Item is string fileName)
                 {
                     currentDevice.DeviceImageFile = fileName;
                 }
-                else if (deviceType.ItemElementName == ItemChoiceType6.ImageData &&
+                else if (deviceType.ItemElementName == ItemChoiceType6.ImageData16x14 &&
                          deviceType.Item is byte[] imageData)
                 {
                     currentDevice.DeviceImageData = imageData;

@@ -240,7 +240,7 @@ namespace SolsaVel.Network.DeviceBase
                     (item as DdfParameterValue).SetCommunicationValue(wordSwapStr, needWordSwap);
                 }
 
-                else if (item.FieldType == FieldType.String)
+                else if (item.FieldType == FieldType.TextEdit_String)
                 {
                     strSet = strSet.ConvertHexStringToAnsiString();
                     // Encoding.Default is the machine's ANSI code page, so the stored bytes depend

@@ -31,7 +31,7 @@ namespace SolsaVel.Network.DeviceBase
             {
                 return new Builder[]
                 {
-                    new Builder(ExternalExecute.Soft.DEVNET_BUILDER, ExternalExecute.Soft.DEVNET_BUILDER.GetDisplayName())
+                    new Builder(ExternalExecute.Soft.DEVICENET_BUILDER, ExternalExecute.Soft.DEVICENET_BUILDER.GetDisplayName())
                 };
             }
         }

@@ -624,7 +624,7 @@ namespace SolsaVel.Network.DeviceBase
                 var dataExchangeInfoRow = new DdfDataExchangeInfoRow
                 {
                     RowType = isRead ?
-                        DataExchangeInfoRowTypeOptions.ModuleToRemoteDevice : DataExchangeInfoRowTypeOptions.RemoteDeviceToModule,
+                        DataExchangeInfoRowTypeOptions.Write : DataExchangeInfoRowTypeOptions.Read,
                     Quantity = quantity,
                     FunctionCode = functionCode,
                 };

@@ -67,7 +67,7 @@ namespace SolsaVel.Network.DeviceBase
                     // a hex string. If no parameter carries that number, FirstOrDefault yields
                     // null and the access throws despite the null-forgiving operator.
                     var canPortWorkingMode = (Define.Enum.ASCanPortWorkingMode) (ParameterBehavior.DdfParameterValueList.FirstOrDefault(x => x.Param_N == workingModeParameterNo)!.Value).ConvertHexStringToInt32();
-                    if (canPortWorkingMode == Define.Enum.ASCanPortWorkingMode.CANopenMaster || canPortWorkingMode == Define.Enum.ASCanPortWorkingMode.CANopenDS301)
+                    if (canPortWorkingMode == Define.Enum.ASCanPortWorkingMode.CANopenMaster || canPortWorkingMode == Define.Enum.ASCanPortWorkingMode.CANopen_DS301)
                         supportedBuilder.Add(As300VariantCpuBase.BUILDER_CANOPEN_BUILDER);
                 }
 

@@ -23,7 +23,7 @@ namespace SolsaVel.Network.DeviceBase
     public class As524cVariantCpuBase : HardwareConfigurationImp,
         IDeviceRangeRule, IExternalBuilderSupport, IAhCpuParameter, IProductCatalog, IParameterBehavior
     {
-        private static readonly Builder[] SupportedBuilders = new[] { new Builder(ExternalExecute.Soft.CANopenBuilder, "CANopen Builder") };
+        private static readonly Builder[] SupportedBuilders = new[] { new Builder(ExternalExecute.Soft.CANOPEN_BUILDER, "CANopen Builder") };
 
         /// <summary>
         /// The read range of D devices ends where the write range begins, at 10500.
@@ -182,7 +182,7 @@ namespace SolsaVel.Network.DeviceBase
                 var value = data.Substring((int)index, (int)size * 2);
                 switch (ddfParameterValue.FieldType)
                 {
-                    case FieldType.String:
+                    case FieldType.TextEdit_String:
                         // Text values are decoded from the incoming hex and then encoded again as
                         // UTF-16 hex before they are stored, so the stored form always goes
                         // through the Unicode encoder.

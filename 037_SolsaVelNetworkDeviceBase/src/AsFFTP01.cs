@@ -288,7 +288,7 @@ namespace SolsaVel.Network.DeviceBase
                     var parameterValue = ddfParameterValueList.FirstOrDefault(x => x.Param_N == paramNo);
 
                     // Only enabled, visible text fields are treated as user names.
-                    if (parameterValue.FieldType != Define.Enum.FieldType.Text || !parameterValue.Enabled || !parameterValue.Visible)
+                    if (parameterValue.FieldType != Define.Enum.FieldType.Memo_String || !parameterValue.Enabled || !parameterValue.Visible)
                         continue;
 
                     usernames.Add(parameterValue.GetValue());
@@ -332,7 +332,7 @@ namespace SolsaVel.Network.DeviceBase
                 {
                     var parameterValue = ddfParameterValueList.FirstOrDefault(x => x.Param_N == paramNo);
 
-                    if (parameterValue.FieldType != Define.Enum.FieldType.Text || !parameterValue.Enabled || !parameterValue.Visible)
+                    if (parameterValue.FieldType != Define.Enum.FieldType.Memo_String || !parameterValue.Enabled || !parameterValue.Visible)
                         continue;
 
                     usernames.Add(parameterValue.GetValue());

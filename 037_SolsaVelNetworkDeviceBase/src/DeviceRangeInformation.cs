@@ -106,7 +106,7 @@ namespace SolsaVel.Network.DeviceBase
                         break;
 
                     case DataType.D:
-                    case DataType.Null:
+                    case DataType.NONE:
                         break;
 
                     default:
@@ -130,7 +130,7 @@ namespace SolsaVel.Network.DeviceBase
         /// </summary>
         public uint GetRegisterAddress(DeviceType deviceType, DataUnit dataUnit)
         {
-            if (this.DataType == DataType.Null)
+            if (this.DataType == DataType.NONE)
             {
                 return 0;
             }
@@ -177,7 +177,7 @@ namespace SolsaVel.Network.DeviceBase
             }
             else
             {
-                this.DataType = DataType.Null;
+                this.DataType = DataType.NONE;
                 this.Size = 0;
                 this.FillSize = 0;
                 this.StartValue = 0;

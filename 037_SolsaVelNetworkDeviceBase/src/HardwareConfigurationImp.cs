@@ -1533,7 +1533,7 @@ namespace SolsaVel.Network.DeviceBase
                         // An out-of-range value is logged and replaced with a fixed default, so
                         // one bad row does not stop the whole table from loading.
                         Log.Write(Level.Warning, string.Format(message, nameof(item.RemoteDataType), "0 - 9", item.RemoteDataType));
-                        remoteDataType = RemoteDataType.AnalogInput;
+                        remoteDataType = RemoteDataType.AnalogInput16bit;
                     }
 
                     RemoteDataFormat remoteDataFormat;
@@ -1544,7 +1544,7 @@ namespace SolsaVel.Network.DeviceBase
                     catch (OverflowException)
                     {
                         Log.Write(Level.Warning, string.Format(message, nameof(item.RemoteDataFormat), "0 - 3", item.RemoteDataFormat));
-                        remoteDataFormat = RemoteDataFormat.BaseBinary;
+                        remoteDataFormat = RemoteDataFormat.None;
                     }
 
                     // A row is enabled only when the Enable field is exactly 1. Any other value
@@ -1630,7 +1630,7 @@ namespace SolsaVel.Network.DeviceBase
                 row.LocalStartAddressDecimalPoint = 0;
 
                 // 2015/05/19 將來換成 byte Model, enum RegisterType 去掉, 直接 GetTotalAddress() 反推算回來, 再丟到 GetRegisterType() 才對, 偏移量是小數點的意思
-                row.RemoteStartAddressType = deviceType.IsAh5x0() ? RegisterType.Unknow : RegisterType.HR;
+                row.RemoteStartAddressType = deviceType.IsAh5x0() ? RegisterType.Unknown : RegisterType.HR;
                 row.RemoteStartAddressDecimalPoint = 0;
 
                 row.Quantity = 1;
@@ -2245,7 +2245,7 @@ namespace SolsaVel.Network.DeviceBase
         /// <returns>功能卡偵測模式</returns>
         public virtual CardDetectMode GetFunctionCardDetectionMode(int? functionCardPhysicalPortId)
         {
-            return CardDetectMode.Auto;
+            return CardDetectMode.AutoDetect;
         }
 
         #endregion IFunctionCard

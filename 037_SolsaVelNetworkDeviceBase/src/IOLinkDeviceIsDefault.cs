@@ -415,10 +415,10 @@ namespace SolsaVel.Network.DeviceBase
 
             switch (_operatingMode)
             {
-                case OperatingMode.DI:
+                case OperatingMode.DigitalInput:
                     Input.ProcessDataList.Add(new ProcessDataItem (UserInterface.DigitalInput, DeviceRangeInOut.Input));
                 break;
-                case OperatingMode.DO:
+                case OperatingMode.DigitalOutput:
                     Output.ProcessDataList.Add(new ProcessDataItem (UserInterface.DigitalOutput, DeviceRangeInOut.Output));
                 break;
                 case OperatingMode.None:
@@ -586,11 +586,11 @@ namespace SolsaVel.Network.DeviceBase
             // value outside DI, DO and None throws here.
             switch (OperatingMode)
             {
-                case OperatingMode.DI: 
+                case OperatingMode.DigitalInput: 
                     result += (ushort)(PortId * Input.AddressWordFromPlc.StartValue);
                     result += (ushort)(PortId * Input.AddressWordFromPlc.Length);
                 break;
-                case OperatingMode.DO:
+                case OperatingMode.DigitalOutput:
                     result += (ushort)(PortId * Output.AddressWordFromPlc.StartValue);
                     result += (ushort)(PortId * Output.AddressWordFromPlc.Length);
                 break;

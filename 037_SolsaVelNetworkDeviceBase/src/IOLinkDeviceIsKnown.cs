@@ -1249,7 +1249,7 @@ namespace SolsaVel.Network.DeviceBase
             _diDoType = DIDOType.Input;
             _operatingMode = OperatingMode.SIO;
             _portCycle = PortCycle.TM1;
-            _inspectionLevel = InspectionLevel.NoDeviceCheck;
+            _inspectionLevel = InspectionLevel.NoCheck;
             _dataStorage = DataStorage.Deactivate;
             _cycleTimeUs = IoddModel.DeviceBasicInfo.MinCycleTime;
 

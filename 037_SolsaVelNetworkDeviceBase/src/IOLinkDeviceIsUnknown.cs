@@ -132,7 +132,7 @@ namespace SolsaVel.Network.DeviceBase
             _diDoType = DIDOType.DA;
             _operatingMode = OperatingMode.Standard_IO_mode_DO;
             _portCycle = PortCycle.A;
-            _inspectionLevel = InspectionLevel.TypeCompatibility;
+            _inspectionLevel = InspectionLevel.TypeCompatible;
             _dataStorage = DataStorage.None;
             _cycleTimeUs = 0;
             // Every instance gets a fresh Guid, so the Guid identifies the object, not the

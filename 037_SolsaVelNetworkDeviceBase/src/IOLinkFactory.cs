@@ -63,9 +63,9 @@ namespace SolsaVel.Network.DeviceBase
                 }
 
                 // 2019-10-06, 增加 V1.1 的資料
-                if (sptIoddVersion == IoddVersion.Version1_1)
+                if (sptIoddVersion == IoddVersion.V11)
                 {
-                    var ioddDevice1 = new IoddDevice(IoddVersion.Version1_0, scanInfo.VendorId, scanInfo.DeviceId, productId);
+                    var ioddDevice1 = new IoddDevice(IoddVersion.V10, scanInfo.VendorId, scanInfo.DeviceId, productId);
                     var returnResult1 = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IODD, ioddDevice1);
                     if (returnResult1.Result)
                     {
@@ -150,9 +150,9 @@ namespace SolsaVel.Network.DeviceBase
                     {
                         // Falls back to v1.0 in the same way as the scan path. The unknown device
                         // still records the original version.
-                        if (ioddDevice.Version == IoddVersion.Version1_1)
+                        if (ioddDevice.Version == IoddVersion.V11)
                         {
-                            ioddDevice = new IoddDevice(IoddVersion.Version1_0, (uint) deviceSetting.VendorId, deviceSetting.DeviceId, deviceSetting.ProductId);
+                            ioddDevice = new IoddDevice(IoddVersion.V10, (uint) deviceSetting.VendorId, deviceSetting.DeviceId, deviceSetting.ProductId);
                             deviceIdResult = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.IODD, ioddDevice);
 
                             if (deviceIdResult.Result)

@@ -780,7 +780,7 @@ namespace SolsaVel.Network.DeviceBase
 
             try
             {
-                if (parameterValue.FieldType == FieldType.String || parameterValue.FieldType == FieldType.Mail || parameterValue.FieldType == FieldType.HEX_B256)
+                if (parameterValue.FieldType == FieldType.TextEdit_String || parameterValue.FieldType == FieldType.Mail || parameterValue.FieldType == FieldType.HEX_B256)
                 {
                     byte[] byteArray = Encoding.Default.GetBytes(text);
                     hexString = byteArray.ByteArrayToHexString();
@@ -815,7 +815,7 @@ namespace SolsaVel.Network.DeviceBase
                     byte[] byteArray = Encoding.Default.GetBytes(text);
                     hexString = byteArray.ByteArrayToHexString();
                 }
-                else if (parameterValue.FieldType == FieldType.BASE64)
+                else if (parameterValue.FieldType == FieldType.TextEdit_Password_Base64)
                 {
                     try
                     {

@@ -190,7 +190,7 @@ namespace SolsaVel.Network.EtherCAT
 
                 // The port on the previous node is found by the port type that this slave's PortA
                 // records, so this clears the previous node's side of the link.
-                removeSlave.PortA.ConnectTo.Node.Ports.FirstOrDefault(x => x.Port == removeSlave.PortA.Port)
+                removeSlave.PortA.ConnectTo.Node.Ports.FirstOrDefault(x => x.Port == removeSlave.PortA.ConnectTo.Port)
                     .ConnectTo = null;
                 Slaves.RemoveRange(beRemovedDeviceList);
                 OnECatTagChanged();
@@ -208,7 +208,7 @@ namespace SolsaVel.Network.EtherCAT
                 {
                     return MyResult.OK();
                 }
-                removeSlave.PortA.ConnectTo.Node.Ports.FirstOrDefault(x => x.Port == removeSlave.PortA.Port)
+                removeSlave.PortA.ConnectTo.Node.Ports.FirstOrDefault(x => x.Port == removeSlave.PortA.ConnectTo.Port)
                     .ConnectTo = null;
                 Slaves.RemoveRange(beRemovedDeviceList);
                 OnECatTagChanged();
@@ -248,7 +248,7 @@ namespace SolsaVel.Network.EtherCAT
 
                 // The link from the previous device is cut only after confirmation, so cancelling
                 // leaves the network unchanged.
-                previousDevice.Ports.FirstOrDefault(x => x.Port == removeSlave.PortA.Port).ConnectTo = null;
+                previousDevice.Ports.FirstOrDefault(x => x.Port == removeSlave.PortA.ConnectTo.Port).ConnectTo = null;
                 foreach (var cRp in canReconnectedPorts)
                 {
                     var externalPort = cRp.Key;
@@ -297,7 +297,7 @@ namespace SolsaVel.Network.EtherCAT
 
             // The walk starts at the previous node's port, so the slave itself is the first entry
             // in the list it returns.
-            var portEtherCAT = removeSlave.PortA.ConnectTo.Node.Ports.FirstOrDefault(x => x.Port == removeSlave.PortA.Port);
+            var portEtherCAT = removeSlave.PortA.ConnectTo.Node.Ports.FirstOrDefault(x => x.Port == removeSlave.PortA.ConnectTo.Port);
 
             var toBeRemovedSlaves = GetAllSlaveConnectedToSpecificPort(portEtherCAT);
             beRemovedDeviceList.AddRange(toBeRemovedSlaves);

@@ -175,10 +175,10 @@ namespace SolsaVel.Network.EtherNetIP
             // pick different logic segments of the path.
             if (info.RemoteRowType == DataExchangeRemoteRowType.Selection)
             {
-                var value = EdsReader.GetLogicSegmentValue(info.SelectConnection.Path, Common.Interface.DescriptionFile.EDS.LogicalType.Instance, info.EdsInfo.Params.ParameterList, 2);
+                var value = EdsReader.GetLogicSegmentValue(info.SelectConnection.Path, Common.Interface.DescriptionFile.EDS.LogicalType.ConnectionPoint, info.EdsInfo.Params.ParameterList, 2);
                 info.InputInstance.UpdateValueAndRange(value.ReturnValue.min, value.ReturnValue.max, value.ReturnValue.pirDefaultValue);
 
-                value = EdsReader.GetLogicSegmentValue(info.SelectConnection.Path, Common.Interface.DescriptionFile.EDS.LogicalType.Instance, info.EdsInfo.Params.ParameterList, 1);
+                value = EdsReader.GetLogicSegmentValue(info.SelectConnection.Path, Common.Interface.DescriptionFile.EDS.LogicalType.ConnectionPoint, info.EdsInfo.Params.ParameterList, 1);
                 info.OutputInstance.UpdateValueAndRange(value.ReturnValue.min, value.ReturnValue.max, value.ReturnValue.pirDefaultValue);
 
                 value = EdsReader.GetLogicSegmentValue(info.SelectConnection.Path, Common.Interface.DescriptionFile.EDS.LogicalType.ClassID, info.EdsInfo.Params.ParameterList, 1);

@@ -10,7 +10,7 @@ namespace SolsaVel.ViewModel
         {
             _parameter = ddfParameterValue.Parameter;
             this.ControlType = SolsaVel.Define.Enum.ControlType.TextEdit;
-            this.FieldType = SolsaVel.Define.Enum.FieldType.Text;
+            this.FieldType = SolsaVel.Define.Enum.FieldType.Memo_String;
         }
 
         public override string Name { get { return _parameter.Name; } }

@@ -38,7 +38,7 @@ namespace SolsaVel.ViewModel
             _moduleBase = moduleBase;
             _parameter = ddfParameterValue.Parameter;
             ControlType = ControlType.TextEdit;
-            FieldType = FieldType.String;
+            FieldType = FieldType.TextEdit_String;
         }
 
         public override string Name

@@ -74,12 +74,12 @@ public abstract partial class VM_ParameterSetting
                     RepositoryItemTextEdit? repositoryItemTextEdit = null;
                     switch (parameterSetting.FieldType)
                     {
-                        case FieldType.Unicode:
+                        case FieldType.TextEdit_UnicodeString:
                             // Size is taken as a count of UTF-16 characters, so the byte cap is
                             // two per character; Size 16 allows 32 bytes.
                             repositoryItemTextEdit = new PasteHandlerRepositoryItemTextEdit() { Encoding = Encoding.Unicode, MaxByteLength = parameterSetting.DdfParameterValue.Size * 2 };
                             break;
-                        case FieldType.String:
+                        case FieldType.TextEdit_String:
                         case FieldType.String2:
                             // Encoding.Default is the system ANSI code page, where a character can
                             // take one or two bytes, so the cap is doubled as for Unicode.
@@ -345,10 +345,10 @@ public abstract partial class VM_ParameterSetting
                     RepositoryItemTextEdit? repositoryItemTextEdit = null;
                     switch (parameterSetting.FieldType)
                     {
-                        case FieldType.Unicode:
+                        case FieldType.TextEdit_UnicodeString:
                             repositoryItemTextEdit = new PasteHandlerRepositoryItemTextEdit() { Encoding = Encoding.Unicode, MaxByteLength = parameterSetting.DdfParameterValue.Size * 2 };
                             break;
-                        case FieldType.String:
+                        case FieldType.TextEdit_String:
                         case FieldType.String2:
                             repositoryItemTextEdit = new PasteHandlerRepositoryItemTextEdit() { Encoding = Encoding.Default, MaxByteLength = parameterSetting.DdfParameterValue.Size * 2 };
                             break;

@@ -6,6 +6,5 @@ namespace PelreLin.DranoVel.CommonComponentAdapter
         Information,
         Warning,
         Error,
-        Info = Information,
     }
 }

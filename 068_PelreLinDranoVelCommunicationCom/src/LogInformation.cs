@@ -14,6 +14,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
 
         public ushort ErrorCode { get; set; }
 
+        /// <summary>The program step at which the error was logged (0 when the log gives none).</summary>
+        public int ErrorStep { get; set; }
+
         public DownloadLog DownloadLog { get; set; }
 
         public StatusLog StatusLog { get; set; }

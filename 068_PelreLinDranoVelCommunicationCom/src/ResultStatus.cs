@@ -15,5 +15,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         LastPass = 6,
         LastFail = 7,
         Timeout,
+        // used by the ISP (VFD) programming (106)
+        ERROR_BY_INS,
     }
 }

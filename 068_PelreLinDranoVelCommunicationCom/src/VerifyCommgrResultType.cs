@@ -10,5 +10,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         Find_Another_Device,
         Commgr_Not_Started,
         Comm_Setup_Error,
+        // used by the ISP (VFD) programming (106)
+        UnreadableSettingFile,
     }
 }

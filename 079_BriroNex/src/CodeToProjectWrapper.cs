@@ -13,6 +13,28 @@ namespace BriroNex
     {
         private unsafe IlCodeToProjectConverter* converter;
         public List<string> ProjectResult;
+        private readonly string resourceFilePath;
+        private readonly string tempFilePath;
+        private readonly string decimalSeparator;
+        private readonly string device;
+
+        public CodeToProjectWrapper(string resourceFilePath, string tempFilePath, string decimalSeparator, string device)
+        {
+            this.resourceFilePath = resourceFilePath;
+            this.tempFilePath = tempFilePath;
+            this.decimalSeparator = decimalSeparator;
+            this.device = device;
+        }
+
+        /// <summary>
+        /// Turns a DVP controller's execution code back into project lines. The native converter this
+        /// mixed assembly wraps is not in the tree, so the translation fails and ProjectResult stays null.
+        /// </summary>
+        public bool TranslateDVPFromPLC(byte[] code, uint length, int offset)
+        {
+            this.ProjectResult = null;
+            return false;
+        }
 
         private unsafe void ReleaseConverter()
         {

@@ -102,7 +102,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         DT3,
         //add DT series end
         Generic,
-        Unknown
+        Unknown,
+        // used by the network topology (094)
+        CANopenSlave
     }
 
     public static class DLRSupervisorCapable
@@ -612,6 +614,47 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         TC_SERIES_RS485_DATABIT = 0x1074,
         TC_SERIES_RS485_PARITYBIT = 0x1075,
         TC_SERIES_RS485_STOPBIT = 0x1076,
+        // Used by the network topology (094); no parameter table in the tree gives their addresses:
+        // the numbers from 0xF000 on are this tree's own.
+        ASDA2MODBUSIP1 = 0xF000,
+        ASDA2MODBUSIP2 = 0xF001,
+        ASDA2MODBUSIP3 = 0xF002,
+        ASDA2MODBUSIP4 = 0xF003,
+        VFDCOM2IP1 = 0xF004,
+        VFDCOM2IP2 = 0xF005,
+        VFDCOM2IP3 = 0xF006,
+        VFDCOM2IP4 = 0xF007,
+        VFDCOM3IP1 = 0xF008,
+        VFDCOM3IP2 = 0xF009,
+        VFDCOM3IP3 = 0xF00A,
+        VFDCOM3IP4 = 0xF00B,
+        B2MODBUSBaudRate = 0xF00C,
+        B2MODBUSDataBits = 0xF00D,
+        B2MODBUSParityBit = 0xF00E,
+        B2MODBUSStopBit = 0xF00F,
+        CommunicationAddress = 0xF010,
+        Baud_Rate = 0xF011,
+        Data_Bit_Length = 0xF012,
+        Parity_Bit = 0xF013,
+        Stop_Bit = 0xF014,
+        Communication_Format = 0xF015,
+        SCMCardCanStationaddress = 0xF016,
+        SCMCardCanBaudrate = 0xF017,
+        SCMCardRs485StationNumber1 = 0xF018,
+        SCMCardRs485BaudRate1 = 0xF019,
+        SCMCardRs485Mode1 = 0xF01A,
+        SCMCardRs485Diseq1 = 0xF01B,
+        SCMCardRs485StationNumber2 = 0xF01C,
+        SCMCardRs485BaudRate2 = 0xF01D,
+        SCMCardRs485Mode2 = 0xF01E,
+        SCMCardRs485Diseq2 = 0xF01F,
+        IpConfigIP = 0xF020,
+        IpConfigMask = 0xF021,
+        IpConfigGateway = 0xF022,
+        IpConfigModel = 0xF023,
+        IP2_gws = 0xF024,
+        VFD_IP_ADDR = 0xF025,
+        ETH_IPConfig = 0xF026,
     }
 
     /// <summary>
@@ -641,7 +684,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         /// </summary>
         PLC_CANOPEN = PLC_ASFEN02,
         PLC_ETHERNET2 = 6,
-        PLC_ASFEN02 = 5
+        PLC_ASFEN02 = 5,
+        // used by the network topology (094)
+        PLC_DEVICENET = 7
     }
 
     /// <summary>

@@ -18,6 +18,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         public string ProductCode { get; set; }
         public string LastestVersion { get; set; }
         public string EDSName { get; set; }
+        public DeviceProduct DeviceProductType { get; set; }
         public string ProdFuncName { get; set; }
         public SetupPosition SetupPosition { get; set; }
         public Dictionary<LanguageType, string> ProductDescriptionLangDict { get; set; }

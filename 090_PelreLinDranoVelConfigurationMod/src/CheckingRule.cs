@@ -42,7 +42,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
         /// <returns></returns>
         public CheckRuleInfo AllowAddModule(IModule module, IRack rack, int index)
         {
-            CheckRuleInfo checkRule = CheckRuleInfo.Ok;
+            CheckRuleInfo checkRule = CheckRuleInfo.VALID;
 
             // Common rules stop at the first failure and leave its code in checkRule; the slot
             // check runs only after all of them pass.
@@ -53,7 +53,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
 
             // The slot limit is enforced only on the main rack; the extension rack gets just the
             // common rules.
-            if (rack.RackType == DevRackType.Main)
+            if (rack.RackType == DevRackType.MAINRACK)
             {
                 MainRackCheckRule(module, ref checkRule);
                 return checkRule;
@@ -74,14 +74,14 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
         /// <returns>true if all common rules pass; otherwise, false.</returns>
         private bool CommonCheckRule(IModule selectModule, IRack rack, int index, ref CheckRuleInfo checkRule)
         {
-            if (selectModule.ModuleType == ModuleType.PowerLoadMonitor)
+            if (selectModule.ModuleType == ModuleType.POWER_MODULE)
             {
                 // Only one power load monitor is allowed across both racks together, not one per
                 // rack.
-                if (mainRack.ModuleList.Any((IModule module) => module.ModuleType == ModuleType.PowerLoadMonitor) ||
-                    extensionRack.ModuleList.Any((IModule module) => module.ModuleType == ModuleType.PowerLoadMonitor))
+                if (mainRack.ModuleList.Any((IModule module) => module.ModuleType == ModuleType.POWER_MODULE) ||
+                    extensionRack.ModuleList.Any((IModule module) => module.ModuleType == ModuleType.POWER_MODULE))
                 {
-                    checkRule = CheckRuleInfo.IsExistPowerLoadMonitor;
+                    checkRule = CheckRuleInfo.POWER_IS_ALREADY_EXIST;
                     return false;
                 }
             }
@@ -89,31 +89,31 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
             // check insert index is Allow.
             if (IsModuleNotInOrder(selectModule, rack, index))
             {
-                checkRule = CheckRuleInfo.IsNotInOrder;
+                checkRule = CheckRuleInfo.MODULE_IS_NOT_IN_ORDER;
                 return false;
             }
 
             // The phase, power and axis checks apply only to power load monitors and servo drives;
             // every other type skips them. They run in this order, so the first failure decides
             // the reported result.
-            if (selectModule.ModuleType == ModuleType.PowerLoadMonitor ||
-                selectModule.ModuleType == ModuleType.ServoDrirve)
+            if (selectModule.ModuleType == ModuleType.POWER_MODULE ||
+                selectModule.ModuleType == ModuleType.SERVO_MODULE)
             {
                 if (IsVoltagePhaseCover(selectModule))
                 {
-                    checkRule = CheckRuleInfo.AlarmVoltagePhaseCover;
+                    checkRule = CheckRuleInfo.VOLTAGE_CAN_NOT_COVER;
                     return false;
                 }
 
                 if (IsConsumptionOverPower(selectModule))
                 {
-                    checkRule = CheckRuleInfo.AlarmConsumptionOverPower;
+                    checkRule = CheckRuleInfo.CONSUMPTION_IS_OVER_LIMIT;
                     return false;
                 }
 
                 if (IsTotalAxisOverCPUSupportAxis(selectModule))
                 {
-                    checkRule = CheckRuleInfo.IsTotalAxisOverCPUSupportAxis;
+                    checkRule = CheckRuleInfo.TOTAL_AXIS_IS_OVER_LIMIT;
                     return false;
                 }
             }
@@ -130,10 +130,10 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
         private bool MainRackCheckRule(IModule module, ref CheckRuleInfo checkRule)
         {
             // The result is reset to Ok here, so a pass leaves Ok.
-            checkRule = CheckRuleInfo.Ok;
+            checkRule = CheckRuleInfo.VALID;
             if (IsModuleSlotOverLimit(module))
             {
-                checkRule = CheckRuleInfo.AlarmModuleSlotOverLimit;
+                checkRule = CheckRuleInfo.SLOT_IS_OVER_LIMIT;
                 return false;
             }
 
@@ -165,10 +165,10 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
         /// <returns><c>true</c> if [is voltage phase cover] [the specified select module]; otherwise, <c>false</c>.</returns>
         private bool IsVoltagePhaseCover(IModule selectModule)
         {
-            if (selectModule.ModuleType == ModuleType.PowerLoadMonitor)
+            if (selectModule.ModuleType == ModuleType.POWER_MODULE)
             {
-                var mainPowers = mainRack.ModuleList.Where(module => module.ModuleType == ModuleType.ServoDrirve);
-                var extensionPowers = extensionRack.ModuleList.Where(module => module.ModuleType == ModuleType.ServoDrirve);
+                var mainPowers = mainRack.ModuleList.Where(module => module.ModuleType == ModuleType.SERVO_MODULE);
+                var extensionPowers = extensionRack.ModuleList.Where(module => module.ModuleType == ModuleType.SERVO_MODULE);
 
                 // A monitor must have a voltage phase at least as high as every servo drive
                 // already placed in either rack; for example, a monitor with phase 1 is refused if
@@ -179,19 +179,19 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
                     return true;
                 }
             }
-            else if (selectModule.ModuleType == ModuleType.ServoDrirve)
+            else if (selectModule.ModuleType == ModuleType.SERVO_MODULE)
             {
                 // With no monitor anywhere, a servo drive has nothing to be compared with and
                 // always passes the phase check.
-                if (!mainRack.ModuleList.Any(module => module.ModuleType == ModuleType.PowerLoadMonitor))
+                if (!mainRack.ModuleList.Any(module => module.ModuleType == ModuleType.POWER_MODULE))
                 {
-                    if (!extensionRack.ModuleList.Any(module => module.ModuleType == ModuleType.PowerLoadMonitor))
+                    if (!extensionRack.ModuleList.Any(module => module.ModuleType == ModuleType.POWER_MODULE))
                     {
                         return false;
                     }
                 }
 
-                var mainModule = mainRack.ModuleList.FirstOrDefault(x => x.ModuleType == ModuleType.PowerLoadMonitor);
+                var mainModule = mainRack.ModuleList.FirstOrDefault(x => x.ModuleType == ModuleType.POWER_MODULE);
                 if (mainModule != null)
                 {
                     if (mainModule.VoltPhase < selectModule.VoltPhase)
@@ -200,7 +200,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
                     }
                 }
 
-                var extensionModule = extensionRack.ModuleList.FirstOrDefault(x => x.ModuleType == ModuleType.PowerLoadMonitor);
+                var extensionModule = extensionRack.ModuleList.FirstOrDefault(x => x.ModuleType == ModuleType.POWER_MODULE);
                 if (extensionModule != null)
                 {
                     if (extensionModule.VoltPhase < selectModule.VoltPhase)
@@ -220,8 +220,8 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
         /// <returns><c>true</c> if [is consumption over power] [the specified select module]; otherwise, <c>false</c>.</returns>
         private bool IsConsumptionOverPower(IModule selectModule)
         {
-            var mainModule = mainRack.ModuleList.Where(module => module.ModuleType == ModuleType.ServoDrirve);
-            var extensionModule = extensionRack.ModuleList.Where(module => module.ModuleType == ModuleType.ServoDrirve);
+            var mainModule = mainRack.ModuleList.Where(module => module.ModuleType == ModuleType.SERVO_MODULE);
+            var extensionModule = extensionRack.ModuleList.Where(module => module.ModuleType == ModuleType.SERVO_MODULE);
             // Sums only servo drive consumption from both racks; the monitor's own
             // PowerComsumption is used as the capacity it can supply, not as a load. The sum is
             // unsigned and not checked for overflow.
@@ -236,7 +236,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
                 currentPower += module.PowerComsumption;
             }
 
-            if (selectModule.ModuleType == ModuleType.PowerLoadMonitor)
+            if (selectModule.ModuleType == ModuleType.POWER_MODULE)
             {
                 // A monitor is refused when the drives already placed need more than it provides,
                 // e.g. drives of 40 and 70 give 110, so a monitor rated 100 fails.
@@ -245,10 +245,10 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
                     return true;
                 }
             }
-            else if (selectModule.ModuleType == ModuleType.ServoDrirve)
+            else if (selectModule.ModuleType == ModuleType.SERVO_MODULE)
             {
-                var mainPLM = mainRack.ModuleList.FirstOrDefault(module => module.ModuleType == ModuleType.PowerLoadMonitor);
-                var extensionPLM = extensionRack.ModuleList.FirstOrDefault(module => module.ModuleType == ModuleType.PowerLoadMonitor);
+                var mainPLM = mainRack.ModuleList.FirstOrDefault(module => module.ModuleType == ModuleType.POWER_MODULE);
+                var extensionPLM = extensionRack.ModuleList.FirstOrDefault(module => module.ModuleType == ModuleType.POWER_MODULE);
                 // The new drive is counted before comparing, e.g. 110 already placed plus 30 new
                 // gives 140, which fails against a monitor rated 120.
                 currentPower += selectModule.PowerComsumption;
@@ -280,13 +280,13 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
         /// <returns><c>true</c> if [is total axis over cpu support axis] [the specified select module]; otherwise, <c>false</c>.</returns>
         private bool IsTotalAxisOverCPUSupportAxis(IModule selectModule)
         {
-            var cpu = mainRack.ModuleList.FirstOrDefault(module => module.ModuleType == ModuleType.CPU);
+            var cpu = mainRack.ModuleList.FirstOrDefault(module => module.ModuleType == ModuleType.CPU_MODULE);
             // Without a CPU on the main rack, or for a module that does not support axes, there is
             // no axis limit to enforce.
             if (cpu != null && selectModule.IsSupportAxis)
             {
-                var mainModules = mainRack.ModuleList.Where(x => x.ModuleType == ModuleType.ServoDrirve);
-                var extensionModule = extensionRack.ModuleList.Where(x => x.ModuleType == ModuleType.ServoDrirve);
+                var mainModules = mainRack.ModuleList.Where(x => x.ModuleType == ModuleType.SERVO_MODULE);
+                var extensionModule = extensionRack.ModuleList.Where(x => x.ModuleType == ModuleType.SERVO_MODULE);
                 var currentAxisCount = 0;
                 foreach (var module in mainModules)
                 {
@@ -330,7 +330,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
             // module can only go at a position that is already filled. Index 0 of the main rack is
             // always rejected; only the extension rack may start at 0.
             if (index < 0 ||
-                (rack.RackType == DevRackType.Main && index == 0) ||
+                (rack.RackType == DevRackType.MAINRACK && index == 0) ||
                 rack.ModuleList.Count <= index)
             {
                 return true;
@@ -339,17 +339,17 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
             // On the main rack the index is at least 1 here, so leftModule is never null in that
             // branch; it is null only for extension index 0 until replaced below.
             IModule leftModule = index > 0 ? rack.ModuleList[index - 1] : null;
-            if (rack.RackType == DevRackType.Main)
+            if (rack.RackType == DevRackType.MAINRACK)
             {
                 /// A PowerSupply or CPU after a dummy is allowed.
                 if (leftModule.IsDummyModule &&
                     (module.ModuleType == ModuleType.PowerSupply ||
-                    module.ModuleType == ModuleType.CPU))
+                    module.ModuleType == ModuleType.CPU_MODULE))
                 {
                     return false;
                 }
             }
-            else if (rack.RackType == DevRackType.Extension)
+            else if (rack.RackType == DevRackType.EXTENSIONRACK)
             {
                 if (index == 0)
                 {
@@ -376,7 +376,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
             bool checkResult = true;
             switch (beAddModule.ModuleType)
             {
-                case ModuleType.CPU:
+                case ModuleType.CPU_MODULE:
                     /// CPU insert function:
                     /// Left must be PowerSupply or Dummy Module.
                     if (leftModule.ModuleType == ModuleType.PowerSupply ||
@@ -399,11 +399,11 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
 
                     break;
 
-                case ModuleType.ServoDrirve:
+                case ModuleType.SERVO_MODULE:
                     /// ServoDrive insert function:
                     /// Left must be CPU or ServoDrive
-                    if (leftModule.ModuleType == ModuleType.CPU ||
-                        leftModule.ModuleType == ModuleType.ServoDrirve)
+                    if (leftModule.ModuleType == ModuleType.CPU_MODULE ||
+                        leftModule.ModuleType == ModuleType.SERVO_MODULE)
                     {
                         checkResult = false;
                         break;
@@ -411,11 +411,11 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
 
                     break;
 
-                case ModuleType.SIO:
+                case ModuleType.IO_MODULE:
                     /// SIO insert function:
                     /// Left must be CPU or ServoDrive
-                    if (leftModule.ModuleType == ModuleType.CPU ||
-                        leftModule.ModuleType == ModuleType.ServoDrirve)
+                    if (leftModule.ModuleType == ModuleType.CPU_MODULE ||
+                        leftModule.ModuleType == ModuleType.SERVO_MODULE)
                     {
                         checkResult = false;
                         break;
@@ -423,12 +423,12 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
 
                     break;
 
-                case ModuleType.PowerLoadMonitor:
+                case ModuleType.POWER_MODULE:
                     /// PowerLoadMonitor insert function:
                     /// Left must be CPU, ServoDrive or SIO
-                    if (leftModule.ModuleType == ModuleType.CPU ||
-                        leftModule.ModuleType == ModuleType.ServoDrirve ||
-                        leftModule.ModuleType == ModuleType.SIO)
+                    if (leftModule.ModuleType == ModuleType.CPU_MODULE ||
+                        leftModule.ModuleType == ModuleType.SERVO_MODULE ||
+                        leftModule.ModuleType == ModuleType.IO_MODULE)
                     {
                         checkResult = false;
                         break;

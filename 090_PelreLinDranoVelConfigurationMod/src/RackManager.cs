@@ -80,11 +80,11 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
 
       // First throws if the main rack has no MOCC module; the MOCC always sits at code 0, apart
       // from both counters.
-      MainRack.ModuleList.First(module => module.ModuleType == ModuleType.MOCC).PosistionCode = 0;
+      MainRack.ModuleList.First(module => module.ModuleType == ModuleType.CPU_MODULE).PosistionCode = 0;
 
       // Reversed so the automation module nearest the MOCC gets the lowest code; with three of
       // them, codes run 2064, 2080, 2096 walking back from the MOCC.
-      foreach (var posmod in MainRack.ModuleList.Where(module => module.ModuleType == ModuleType.AutomationDefault).Reverse())
+      foreach (var posmod in MainRack.ModuleList.Where(module => module.ModuleType == ModuleType.IO_MODULE).Reverse())
       {
         posmod.PosistionCode = AssignIOModulePosistionCode(ref moduleCurrentLeftPosistionCode);
       }
@@ -92,7 +92,7 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
       // Main rack physical, EtherCAT and QMOT modules take the right-hand series first, so
       // extension rack codes always follow them: two main modules get 16 and 32, the first
       // extension module 48.
-      foreach (var physicalFeature in MainRack.ModuleList.Where(module => module.ModuleType == ModuleType.Physical || module.ModuleType == ModuleType.EtherCAT || module.ModuleType == ModuleType.QMOT))
+      foreach (var physicalFeature in MainRack.ModuleList.Where(module => module.ModuleType == ModuleType.SERVO_MODULE || module.ModuleType == ModuleType.AXIS_MODULE || module.ModuleType == ModuleType.QMOT))
       {
         physicalFeature.PosistionCode = AssignOtherModulePosistionCode(ref moduleCurrentRightPosistionCode);
       }
@@ -127,18 +127,18 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
     {
       // Automation modules are numbered from 1 in reverse list order, separately from the hardware
       // modules below.
-      IEnumerable<IModule> automationDefault = MainRack.ModuleList.Where(x => x.ModuleType == ModuleType.AutomationDefault).Reverse();
+      IEnumerable<IModule> automationDefault = MainRack.ModuleList.Where(x => x.ModuleType == ModuleType.IO_MODULE).Reverse();
 
       AssignIndexToModule(automationDefault, MODULE_INDEX_INITIAL);
 
       var selfMainRackHWConfigModuleList =
         MainRack
         .ModuleList
-        .Where(x => x.ModuleType == ModuleType.Physical || x.ModuleType == ModuleType.EtherCAT || x.ModuleType == ModuleType.QMOT);
+        .Where(x => x.ModuleType == ModuleType.SERVO_MODULE || x.ModuleType == ModuleType.AXIS_MODULE || x.ModuleType == ModuleType.QMOT);
 
       var selfExistRackHWConfigModuleList = ExtensionRack
         .ModuleList
-        .Where(x => x.ModuleType == ModuleType.Physical || x.ModuleType == ModuleType.QMOT);
+        .Where(x => x.ModuleType == ModuleType.SERVO_MODULE || x.ModuleType == ModuleType.QMOT);
 
       // Main rack modules are numbered before extension rack modules in one shared sequence
       // starting at 1.
@@ -177,11 +177,11 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
       {
         IModule module = HWCommonAPI.CreateModuleByPartNumber(moduleStruct.PartNumber, moduleStruct.DDFVersion);
 
-        if (module.ModuleType == ModuleType.AutomationDefault)
+        if (module.ModuleType == ModuleType.IO_MODULE)
         {
           // Automation modules go just before the MOCC, so each later one lands nearer it; if the
           // rack has no MOCC the module is dropped.
-          var originModule = rack.ModuleList.Where(x => x.ModuleType == ModuleType.MOCC).FirstOrDefault();
+          var originModule = rack.ModuleList.Where(x => x.ModuleType == ModuleType.CPU_MODULE).FirstOrDefault();
           if (originModule != null)
           {
             int index = rack.ModuleList.IndexOf(originModule);
@@ -193,9 +193,9 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK
 
         // The rack's existing MOCC is kept and only its axis names restored; the newly created one
         // is discarded.
-        if (module.ModuleType == ModuleType.MOCC)
+        if (module.ModuleType == ModuleType.CPU_MODULE)
         {
-          var originModule = rack.ModuleList.Where(x => x.ModuleType == ModuleType.MOCC).FirstOrDefault();
+          var originModule = rack.ModuleList.Where(x => x.ModuleType == ModuleType.CPU_MODULE).FirstOrDefault();
 
           if (originModule != null)
           {

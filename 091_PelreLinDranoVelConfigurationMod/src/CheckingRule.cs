@@ -29,11 +29,11 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.ModelVFD
         public CheckRuleInfo AllowAddModule(IModule module, IRack rack, int index)
         {
             // Discards mark the parameters as deliberately unused; every request currently returns
-            // DroppingSuccess.
+            // VALID.
             _ = module;
             _ = rack;
             _ = index;
-            return CheckRuleInfo.DroppingSuccess;
+            return CheckRuleInfo.VALID;
         }
 
         private bool IsModulePositionOverSlot()

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

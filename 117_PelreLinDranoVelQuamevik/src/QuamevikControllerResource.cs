@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK;
+using LanguageType = PelreLin.DranoVel.Product.DescriptionFile.LanguageType;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK.Definitions;
 using PelreLin.DranoVel.IntelliSense.Function;
 using PelreLin.DranoVel.IO;
@@ -23,7 +24,6 @@ using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Programming.Address;
-using PelreLin.DranoVel.Programming.Address.Variable;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Checker.Tag;
 using PelreLin.DranoVel.Programming.Project;
@@ -418,12 +418,12 @@ namespace PelreLin.DranoVel.Quamevik
         /// </summary>
         public CommunicationInfo ReadCommunicationInfo()
         {
-            return ((DeviceFileInfoType)device.DDF).ReadCommunicationInfo(LanguageType.Default);
+            return ((DeviceFileInfoType)device.DDF).ReadCommunicationInfo(LanguageType.ab);
         }
 
         public XElement ReadParameterData()
         {
-            LanguageType a = LanguageType.Default;
+            LanguageType a = LanguageType.ab;
             return ((DeviceFileInfoType)device.DDF).ReadParameterData(a);
         }
 
@@ -476,9 +476,9 @@ namespace PelreLin.DranoVel.Quamevik
                 }
                 else
                 {
-                    transmissionItem.CheckStatus = CheckStatus.Failed;
+                    transmissionItem.CheckStatus = CheckStatus.Failure;
                     transmissionItem.IsEnabled = false;
-                    transmissionItem.Description = DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("COM_DEVICE_COMMUNICATION_FAIL");
+                    transmissionItem.Description = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("COM_DEVICE_COMMUNICATION_FAIL");
                 }
             }
 
@@ -507,9 +507,9 @@ namespace PelreLin.DranoVel.Quamevik
                 else
                 {
                     //compile failed..
-                    transmissionItem.CheckStatus = CheckStatus.Failed;
+                    transmissionItem.CheckStatus = CheckStatus.Failure;
                     transmissionItem.IsEnabled = false;
-                    transmissionItem.Description = DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_DEVICE_NOT_COMPILED");
+                    transmissionItem.Description = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_DEVICE_NOT_COMPILED");
                 }
             }
 

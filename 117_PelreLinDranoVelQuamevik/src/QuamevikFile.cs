@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.IO;
+using Path = System.IO.Path;
 using PelreLin.DranoVel.QUAMEVIK.Device;
 using PelreLin.DranoVel.Product.Device;
 using System;

@@ -108,6 +108,13 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         SpecialIOStatus = 9,
         // The servo drive's auxiliary port (its custom protocol on CN3).
         Auxiliary = 10,
+        // used by the network topology (094)
+        [DescriptionAttribute("RJ45")]
+        RJ45 = 11,
+        [DescriptionAttribute("Internal485")]
+        Internal485_PLC485 = 12,
+        [DescriptionAttribute("EtherNet/IP")]
+        EthernetIP = 13,
     }
 
     /// <summary>

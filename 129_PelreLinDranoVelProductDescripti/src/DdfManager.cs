@@ -77,6 +77,16 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
             return File.Exists(path) ? new BitmapImage(new Uri(path)) : null;
         }
 
+        /// <summary>
+        /// The picture a product class shows in the network topology when its device has none of
+        /// its own (DDF\Image\NetworkTopology_&lt;class&gt;.png); null when there is none.
+        /// </summary>
+        public static BitmapImage GetNetworkTopologyImage(ProductClassCode productClass)
+        {
+            var path = Path.Combine(GetDdfFolder(), "Image", "NetworkTopology_" + productClass + ".png");
+            return File.Exists(path) ? new BitmapImage(new Uri(path)) : null;
+        }
+
         #endregion
 
         #region Names

@@ -183,6 +183,19 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         FieldTypeName, FieldTypePassword, FieldTypeSigned, FieldTypeString, FieldTypeString32, FieldTypeString64, FieldTypeTime, FieldTypeUInt64, FieldTypeUnsigned, FunctionCodeCombobox, HexNumberInput, Hidden, Icon, LinkComboBox, LinkText, Monitor,
         MultipleCheckBox, PasswordBox, PasswordTextBox, PasswordTextBoxLongSize, RegStateComboBox, RegisterBitEnumCombobox, RegisterBitEnumStateCombobox, RegisterEnumCombobox, RegisterItemEnumCombobox, RegisterItemEnumStateCombobox, SbaRegisterBitMask, SbaSymbolEditor, TextBox, TextBoxLongSize, TriStateCheckBox,
         // Field type of the servo drive's bit-mapped parameters (shown in hexadecimal).
-        Bitmap
+        Bitmap,
+        // Field types of the drive's (VFD) parameters.
+        decimalData, decimalDataWithDotNumber, decimalDataWithSpace, BitParentParam, IEEE754, MacAddress,
+        VFD_USR_String, Value,
+        // Field types of the motion controller's (117) parameter description files, read by name.
+        AlphaPanel, Ascii_p, AutoLenString128, Combo2, ComboCheckbox, ComboboxImage, ComboboxText, Decnum, Degree, DeviceAddress, Directional, DoubleLongIntegerFloat,
+        DoubleLongSignedInteger, DoubleLongUnsignedInteger, Event, FileLocation, HardwareSelect, HexASCII, HexName, HexNumeric, HexNumericPanelAxis, HexNumericWindowAxis, HexascII,
+        Hexascii, HideMode, ImportExportFilePath, ItemSelective, LadderFourLatterValue, LocalDeviceAddress, LocalDeviceAddressRange, LongIntegerFloat, MachineMotionProject,
+        ModuleAddressRange, Month, MotionAxisRange, ProductFunctionComboBox, ProductFunctionSwitch, RadioButton, RegisterBitDeviceOnlyBit17XX, RegisterBitDeviceReadOnly,
+        RegisterBitDeviceReadWrite, RegisterWordDeviceOnlyBit17XX, RegisterWordDeviceReadOnly, RegisterWordDeviceReadWrite, RegisterWordDeviceStatusReadOnly, RemoteDeviceAddress,
+        RemoteDeviceAddressRange, Selectable, Signed7, Signed8, SignedDecimalComboBox, StationRange, String128, String16, String32, String64, StringAndASCII,
+        StringLongPasswordReadOnly, StringLongPasswordReadWite, StringName, StringNumberOnlyReadOnly, StringNumberOnlyReadWite, StringShortPasswordReadOnly,
+        StringShortPasswordReadWite, Switch, Texts, TimeType, UIntIPEnCode, UIntIPString, UnicodeComboBox, UnitRange, Unknow, UnsignedDecimal, UnsignedDecimalComboBox,
+        UnsignedNumeric, UnsignedNumericAbsolute, UnsignedNumericNoUnit, UnsignedNumericSoftware, UserPassword, WordRegister, ZipFile, epcuurl, ipgateway, ipmask, ipvalue
     }
 }

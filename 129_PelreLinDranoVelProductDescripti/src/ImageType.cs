@@ -20,6 +20,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         Unit1,
         Small,
         HW,
-        ProdIcon
+        ProdIcon,
+        // used by the network topology (094)
+        Picture
     }
 }

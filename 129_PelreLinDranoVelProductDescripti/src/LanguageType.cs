@@ -26,6 +26,5 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// No language matched: the texts without a language suffix.
         /// </summary>
         ab = 3,
-        Default = ab
     }
 }

@@ -39,6 +39,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         Short, UShort, Int, UInt, Float,
         Int32_W,
         // String value of the temperature controller's parameters.
-        PdpString
+        PdpString,
+        // Value types of the motion controller's (117) parameters, read by name.
+        Bit, I8, UInt8, Int16, UInt16, I32, Int32, UInt32, Float32, Double, Double64, String
     }
 }

@@ -23,6 +23,11 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// Unknown is 99 rather than -1 as in the other enums here.
         /// </summary>
         [Description("Unknown")]
-        Unknown = 99
+        Unknown = 99,
+        // used by the network topology (094)
+        [Description("OnBoardMaster")]
+        OnBoardMaster = 3,
+        [Description("SendData")]
+        SendData = 4
     }
 }

@@ -32,6 +32,21 @@ namespace PelreLin.DranoVel.Programming.Checker
 
         protected TextWorkSheetAddressUsageMgr textWorkSheetAddressUsageMgr;
 
+        public AddressUsageScanManager()
+        {
+        }
+
+        /// <summary>Sets the managers the scans read and the usage manager they fill (the device scan managers pass them).</summary>
+        public AddressUsageScanManager(AddressUsageManager addressUsageManager, ProgrammingProject programmingProject, AddressManager addressManager,
+            VarAddressManager varAddressManager, TextWorkSheetAddressUsageMgr textWorkSheetAddressUsageMgr)
+        {
+            this.AddressUsageManager = addressUsageManager;
+            this.ProgrammingProject = programmingProject;
+            this.AddressManager = addressManager;
+            this.VarAddressManager = varAddressManager;
+            this.textWorkSheetAddressUsageMgr = textWorkSheetAddressUsageMgr;
+        }
+
         /// <summary>
         /// The interface sheet writes into the caller's args directly, while the body sheets go
         /// into a separate argsOfPou. Only argsOfPou is filtered by

@@ -242,12 +242,12 @@ namespace PelreLin.DranoVel.Programming.Model
 
         public bool IsExistedEditor()
         {
-            return BlockParts.Any(part => part is ObjEditorBase);
+            return BlockParts.Any(part => part is ObjEditorPartBase);
         }
 
         public IObject FindFirstEditableBlockPart()
         {
-            return BlockParts.FirstOrDefault(part => part is ObjEditorBase && !part.IsReadOnly);
+            return BlockParts.FirstOrDefault(part => part is ObjEditorPartBase && !part.IsReadOnly);
         }
 
         /// <summary>
@@ -504,7 +504,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         public string FindSymbolName()
         {
-            return BlockParts.OfType<ObjSymbolEditor>().FirstOrDefault()?.FullText ?? string.Empty;
+            return BlockParts.OfType<ObjEditorPartBase>().FirstOrDefault(part => !(part is ObjBlockNameEditor || part is ObjNetworkTitleEditor || part is ObjNetworkLabelEditor || part is ObjNetworkCommentEditor))?.FullText ?? string.Empty;
         }
 
         /// <summary>

@@ -179,7 +179,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                 item is ObjBlockNameEditor)
                                 continue;
                             if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.ProgrammingEditor ||
-                                info.ProgrammingLookAtMode == ProgrammingLookAtMode.Variable)
+                                info.ProgrammingLookAtMode == ProgrammingLookAtMode.VariableName)
                             {
                                 results = this.FindAll(info, index, item, editorObj.Text);
                             }

@@ -446,12 +446,12 @@ namespace PelreLin.DranoVel.Programming.Model
                         // Transition coils are never searched.
                         if (!((obj as ObjCoilEditor)?.IsTransition == true))
                         {
-                            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.OnlyVariable || info.ProgrammingLookAtMode == ProgrammingLookAtMode.All)
+                            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.VariableName || info.ProgrammingLookAtMode == ProgrammingLookAtMode.All)
                             {
                                 var belongedObj = this.FindBlockByUUID(obj.ID);
                                 // When only variables are searched, jump blocks (JMP, CJ) are
                                 // excluded, and the method returns no match for them.
-                                if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.OnlyVariable && belongedObj != null && belongedObj is BlockCanvasData && (belongedObj as BlockCanvasData).BlockParts.First().ObjectType == OBJECT_TYPE.GRAPHIC_PROG_BLOCK_NAME_EDITOR)
+                                if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.VariableName && belongedObj != null && belongedObj is BlockCanvasData && (belongedObj as BlockCanvasData).BlockParts.First().ObjectType == OBJECT_TYPE.GRAPHIC_PROG_BLOCK_NAME_EDITOR)
                                 {
                                     if (((belongedObj as BlockCanvasData).BlockParts.First() as ObjBlock).BlockName == "JMP" || ((belongedObj as BlockCanvasData).BlockParts.First() as ObjBlock).BlockName == "CJ")
                                         return false;
@@ -480,7 +480,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 case OBJECT_TYPE.GRAPHIC_PROG_SUB_NETWORK_INFO_EDITOR:
                     if (!((obj as ObjBlockInstEditor)?.IsInstanceDecalreExist == false))
                     {
-                        if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.All || info.ProgrammingLookAtMode == ProgrammingLookAtMode.OnlyVariable)
+                        if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.All || info.ProgrammingLookAtMode == ProgrammingLookAtMode.VariableName)
                         {
                             hasMatch = this.Find(obj, info, index, selectedPartID, ref isFirstFound, (obj as ObjectTextBase).Text);
                         }
@@ -492,9 +492,9 @@ namespace PelreLin.DranoVel.Programming.Model
                 case OBJECT_TYPE.GRAPHIC_PROG_NETWORK_BLOCK_LINE_EDITOR:
                     // A block-line part that is a block name editor is left out of variable-only
                     // searches.
-                    if (info.ProgrammingLookAtMode != ProgrammingLookAtMode.OnlyVariable || !(obj is ObjBlockNameEditor))
+                    if (info.ProgrammingLookAtMode != ProgrammingLookAtMode.VariableName || !(obj is ObjBlockNameEditor))
                     {
-                        if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.All || info.ProgrammingLookAtMode == ProgrammingLookAtMode.OnlyBlock)
+                        if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.All || info.ProgrammingLookAtMode == ProgrammingLookAtMode.Instructions)
                         {
                             hasMatch = this.Find(obj, info, index, selectedPartID, ref isFirstFound, (obj as ObjectTextBase).Text);
                         }
@@ -509,10 +509,10 @@ namespace PelreLin.DranoVel.Programming.Model
                         // Transition address infos are never searched.
                         if (!((obj as ObjAddressInfo)?.IsTransition == true))
                         {
-                            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.OnlyVariable || info.ProgrammingLookAtMode == ProgrammingLookAtMode.All)
+                            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.VariableName || info.ProgrammingLookAtMode == ProgrammingLookAtMode.All)
                             {
                                 var belongedObj = this.FindBlockByUUID(obj.ID);
-                                if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.OnlyVariable && belongedObj != null && belongedObj is BlockCanvasData && (belongedObj as BlockCanvasData).BlockParts.First().ObjectType == OBJECT_TYPE.GRAPHIC_PROG_BLOCK_NAME_EDITOR)
+                                if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.VariableName && belongedObj != null && belongedObj is BlockCanvasData && (belongedObj as BlockCanvasData).BlockParts.First().ObjectType == OBJECT_TYPE.GRAPHIC_PROG_BLOCK_NAME_EDITOR)
                                 {
                                     if (((belongedObj as BlockCanvasData).BlockParts.First() as ObjBlock).BlockName == "JMP" || ((belongedObj as BlockCanvasData).BlockParts.First() as ObjBlock).BlockName == "CJ")
                                         return false;

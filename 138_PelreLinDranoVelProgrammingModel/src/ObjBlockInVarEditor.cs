@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// Editor of an input pin of a block.
     /// </summary>
-    public class ObjBlockInVarEditor : ObjSymbolEditor, ITabOrder
+    public class ObjBlockInVarEditor : ObjEditorPartBase, ITabOrder
     {
         /// <summary>
         /// The pin among the pins of the block's declaration.

@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// Editor of the instance name of a function block.
     /// </summary>
-    public class ObjBlockInstEditor : ObjSymbolEditor, ITabOrder
+    public class ObjBlockInstEditor : ObjEditorPartBase, ITabOrder
     {
         public string BlockName { get; set; }
         public INSTRUCTION_TYPE InstructionType { get; set; }

@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// Editor of the name of a block.
     /// </summary>
-    public class ObjBlockNameEditor : ObjCommonEditor
+    public class ObjBlockNameEditor : ObjEditorPartBase
     {
         public INSTRUCTION_TYPE InstructionType { get; set; }
 

@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// Editor of an output pin of a block.
     /// </summary>
-    public class ObjBlockOutVarEditor : ObjSymbolEditor, ITabOrder
+    public class ObjBlockOutVarEditor : ObjEditorPartBase, ITabOrder
     {
         /// <summary>
         /// The pin among the pins of the block's declaration.

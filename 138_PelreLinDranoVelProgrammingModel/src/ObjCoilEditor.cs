@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// Editor of the variable of a coil.
     /// </summary>
-    public class ObjCoilEditor : ObjSymbolEditor
+    public class ObjCoilEditor : ObjEditorPartBase
     {
         public bool IsTransition { get; set; }
 

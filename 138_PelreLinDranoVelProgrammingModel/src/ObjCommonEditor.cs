@@ -1,77 +1,50 @@
-using System;
 using System.Collections.Generic;
 using System.Windows;
-using System.Windows.Media;
-using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
-using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.Model
 {
     /// <summary>
-    /// In-place text editor of a network.
+    /// In-place text editor of a network (comments, names, symbols).
     /// </summary>
     public class ObjCommonEditor : ObjEditorBase, IActiveEditor
     {
+        public ObjCommonEditor(long id, TextWrapping textWrapping)
+            : base(id, 0, 0, 0, 0)
+        {
+            TextWrapping = textWrapping;
+        }
+
         /// <summary>
-        /// A click on the editor of the network's label, title or comment.
+        /// The network that the editor stands on.
         /// </summary>
-        public event OnHitNetworkBgEditorHandler OnHitNetworkBgEditorEvent;
+        public long NetworkID { get; set; }
 
         /// <summary>
         /// The symbol that the editor stood on before.
         /// </summary>
         public long PreSymbolID { get; set; }
 
-        public void OnHitNetworkBgEditor(object sender, System.Windows.Input.MouseButtonEventArgs e)
-        {
-            OnHitNetworkBgEditorEvent?.Invoke(ID, sender, e);
-        }
-
-        private long? networkID;
-
-        /// <summary>
-        /// The network that the editor stands on: its parent network unless set otherwise.
-        /// </summary>
-        public long NetworkID
-        {
-            get { return networkID ?? ParentNetwork?.ID ?? 0; }
-            set { networkID = value; }
-        }
+        public string FullText => Text;
 
         public string OriginalText { get; set; }
 
-        /// <summary>
-        /// The value being edited is the editor's text.
-        /// </summary>
-        public object EditValue
-        {
-            get { return Text; }
-            set { Text = value?.ToString(); }
-        }
+        public string ReferenceName { get; set; }
 
-        public int SelectionStart { get; set; }
+        public int DecimalPlace { private get; set; }
 
-        public int SelectionLength { get; set; }
+        /// <summary>When true, text changes are written back to the edited object as they are typed.</summary>
+        public bool IsSynToObj { get; set; }
 
-        public void SelectAll()
-        {
-            Select(0, Text?.Length ?? 0);
-        }
+        /// <summary>The editor was opened by the user's click rather than by the program.</summary>
+        public bool IsUserHit { get; set; }
 
-        public void Select(int start, int length)
-        {
-            SelectionStart = start;
-            SelectionLength = length;
-        }
+        public string SecondaryCmtAddress { get; set; }
 
         /// <summary>
-        /// The editor draws its whole text, so there is no line to scroll to.
+        /// The addresses that the edited part accepts.
         /// </summary>
-        public void ScrollToLine(int line)
-        {
-        }
+        public List<string> AcceptAddressList { get; set; }
 
         public string RemoveText(int startIndex, int count)
         {
@@ -83,16 +56,6 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             Text = (Text ?? string.Empty).Insert(startIndex, value);
             return Text;
-        }
-
-        public ObjCommonEditor(long id, string text, bool isEnable)
-            : base(id, text, isEnable)
-        {
-        }
-
-        public ObjCommonEditor(Dictionary<int, System.Drawing.Color> colors, long id, string text, bool isEnable)
-            : base(colors, id, text, isEnable)
-        {
         }
     }
 }

@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// Editor of the variable of a contact.
     /// </summary>
-    public class ObjContactEditor : ObjSymbolEditor
+    public class ObjContactEditor : ObjEditorPartBase
     {
         public ObjContactEditor(long id, string text, bool isEnable)
             : base(id, text, isEnable)

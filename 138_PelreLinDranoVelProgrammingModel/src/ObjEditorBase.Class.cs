@@ -1,35 +1,63 @@
-using System;
 using System.Collections.Generic;
-using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media;
-using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
-using PelreLin.DranoVel.Programming.Utility;
+using DevExpress.Xpf.Editors;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.Tag.Type;
 
 namespace PelreLin.DranoVel.Programming.Model
 {
     /// <summary>
-    /// Base of the in-place editors of a network.
+    /// Base of the in-place editor controls that the canvas lays over a part of a network while it is edited.
     /// </summary>
-    public class ObjEditorBase : ObjectSymbolBase
+    public class ObjEditorBase : TextEdit, IObject
     {
-        public ObjEditorBase(long id, string text, bool isEnable)
-            : base(id, text, isEnable)
+        public ObjEditorBase(long id, double x, double y, double width, double height)
         {
+            ID = id;
+            X = x;
+            Y = y;
+            Width = width;
+            Height = height;
         }
 
-        public ObjEditorBase(Dictionary<int, System.Drawing.Color> colors, long id, string text, bool isEnable)
-            : base(id, text, isEnable)
+        public long ID { get; set; }
+
+        public long UID { get; } = Utilities.GetUUID();
+
+        public virtual OBJECT_TYPE ObjectType { get; set; }
+
+        public SolidColorBrush SelectedBrush { get; set; }
+
+        public SolidColorBrush UnSelectedBrush { get; set; }
+
+        public SolidColorBrush EnabledForegroundBrush { get; set; }
+
+        public SolidColorBrush DisabledForegroundBrush { get; set; }
+
+        /// <summary>
+        /// The editor's place on the canvas.
+        /// </summary>
+        public double X
         {
-            this.colors = colors;
+            get { return Canvas.GetLeft(this); }
+            set { Canvas.SetLeft(this, value); }
+        }
+
+        public double Y
+        {
+            get { return Canvas.GetTop(this); }
+            set { Canvas.SetTop(this, value); }
         }
 
         /// <summary>
-        /// Keys the hosting view passes on while the editor has the focus; editors that act on keys override it.
+        /// The text is checked against the edited part's rules when the editor is left.
         /// </summary>
-        protected virtual void OnPreviewKeyDown(System.Windows.Input.KeyEventArgs e)
-        {
-        }
+        public bool IsExecuteValidation { get; set; }
+
+        /// <summary>
+        /// The data types that the edited part accepts.
+        /// </summary>
+        public List<BaseType> AcceptVarTypeList { get; set; }
     }
 }

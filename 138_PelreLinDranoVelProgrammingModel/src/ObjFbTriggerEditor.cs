@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// Editor of the instance of a function block trigger.
     /// </summary>
-    public class ObjFbTriggerEditor : ObjSymbolEditor
+    public class ObjFbTriggerEditor : ObjEditorPartBase
     {
         public ObjFbTriggerEditor(long id, string text, bool isEnable)
             : base(id, text, isEnable)

@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// Editor of the label that a jump goes to.
     /// </summary>
-    public class ObjJumpEditor : ObjSymbolEditor
+    public class ObjJumpEditor : ObjEditorPartBase
     {
         public string DefaultText { get; set; }
 

@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// Editor of the comment of a network.
     /// </summary>
-    public class ObjNetworkCommentEditor : ObjCommonEditor
+    public class ObjNetworkCommentEditor : ObjEditorPartBase
     {
         public ObjNetworkCommentEditor(Dictionary<int, System.Drawing.Color> colors, long id, double x, double y, double width, double height, bool isEnable)
             : base(colors, id, string.Empty, isEnable)

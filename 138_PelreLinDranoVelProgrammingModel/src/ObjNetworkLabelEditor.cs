@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// Editor of the label of a network.
     /// </summary>
-    public class ObjNetworkLabelEditor : ObjCommonEditor
+    public class ObjNetworkLabelEditor : ObjEditorPartBase
     {
         public event EventHandler OnEmptyLabelEvent;
 

@@ -12,7 +12,7 @@ namespace PelreLin.DranoVel.Programming.Model
     /// <summary>
     /// Editor of the title of a network.
     /// </summary>
-    public class ObjNetworkTitleEditor : ObjCommonEditor
+    public class ObjNetworkTitleEditor : ObjEditorPartBase
     {
         public ObjNetworkTitleEditor(Dictionary<int, System.Drawing.Color> colors, long id, double x, double y, double width, double height, bool isEnable)
             : base(colors, id, string.Empty, isEnable)

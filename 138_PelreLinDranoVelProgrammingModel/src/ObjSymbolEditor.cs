@@ -1,11 +1,6 @@
-using System;
-using System.Collections.Generic;
 using System.Windows;
-using System.Windows.Media;
-using PelreLin.DranoVel.Programming.GraphicLangModel;
-using PelreLin.DranoVel.Programming.GraphicLangModel.Definition;
-using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
+using PelreLin.DranoVel.Programming.Utility.Debug;
+using PelreLin.DranoVel.Tag;
 
 namespace PelreLin.DranoVel.Programming.Model
 {
@@ -14,9 +9,26 @@ namespace PelreLin.DranoVel.Programming.Model
     /// </summary>
     public class ObjSymbolEditor : ObjCommonEditor
     {
-        public ObjSymbolEditor(long id, string text, bool isEnable)
-            : base(id, text, isEnable)
+        public ObjSymbolEditor(long id)
+            : base(id, TextWrapping.NoWrap)
         {
         }
+
+        /// <summary>
+        /// Who opened the editor (the error list opens it on the part in error).
+        /// </summary>
+        public HandlerSource GotoSource { get; set; }
+
+        /// <summary>
+        /// The variable that the edited symbol names, and its ID.
+        /// </summary>
+        public Variable VarInstance { get; set; }
+
+        public long VarID { get; set; }
+
+        /// <summary>
+        /// The edited part takes a variable or an address (not a constant).
+        /// </summary>
+        public bool IsVarOrAddr { get; set; }
     }
 }

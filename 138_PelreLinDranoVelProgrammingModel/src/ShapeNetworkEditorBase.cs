@@ -43,7 +43,7 @@ namespace PelreLin.DranoVel.Programming.Model
             {
                 OnHitNetworkBgEditorEvent(ID, this, e);
             }
-            (RenderingObj as ObjCommonEditor)?.OnHitNetworkBgEditor(this, e);
+            (RenderingObj as ObjEditorPartBase)?.OnHitNetworkBgEditor(this, e);
         }
     }
 }

@@ -65,6 +65,28 @@ namespace PelreLin.DranoVel.Programming.Model
             return OBJECT_TYPE.OBJECT_API_BLOCK;
         }
 
+        /// <summary>
+        /// The object type of the block whose area a hit of this kind falls in (HT_<kind>_...); OT_NONE for a hit
+        /// outside the blocks.
+        /// </summary>
+        public static OBJECT_TYPE GetObjectType(this HIT_TYPE hitType)
+        {
+            string name = hitType.ToString();
+            if (name.StartsWith("HT_SWITCH")) return OBJECT_TYPE.OT_CONTACT;
+            if (name.StartsWith("HT_COIL")) return OBJECT_TYPE.OT_COIL;
+            if (name.StartsWith("HT_JUMP")) return OBJECT_TYPE.OT_JUMP;
+            if (name.StartsWith("HT_TRIGGER_FB")) return OBJECT_TYPE.OT_FB_TRIGGER;
+            if (name.StartsWith("HT_TRIGGER")) return OBJECT_TYPE.OT_FBTRIGGERIN;
+            if (name.StartsWith("HT_INLINE")) return OBJECT_TYPE.OT_INLINE_BLOCK;
+            if (name.StartsWith("HT_FB")) return OBJECT_TYPE.OT_FUNCTION_BLOCK;
+            if (name.StartsWith("HT_FC")) return OBJECT_TYPE.OT_FUNCTION;
+            if (name.StartsWith("HT_LOGIC_CMD") || name.StartsWith("HT_CMD")) return OBJECT_TYPE.OT_COMMAND;
+            if (name.StartsWith("HT_INST") || name.StartsWith("HT_BLOCK")) return OBJECT_TYPE.API;
+            if (name.StartsWith("HT_BRANCH")) return OBJECT_TYPE.OT_BRANCH_LINE;
+            if (name.StartsWith("HT_NETWORK")) return OBJECT_TYPE.OT_NETWORK;
+            return OBJECT_TYPE.OT_NONE;
+        }
+
         #endregion
 
         #region Variable name
@@ -141,6 +163,28 @@ namespace PelreLin.DranoVel.Programming.Model
         /// own, such as a function block, uses the block value area. The area is chosen by the
         /// block, whatever text part (objType) of it was hit.
         /// </summary>
+        /// <summary>
+        /// The kind of value that an object of objType shows: contacts, coils, triggers and edges show the state of
+        /// a bit (INT64), other objects none.
+        /// </summary>
+        public static VALUE_TYPE GetHitValueType(OBJECT_TYPE objType)
+        {
+            string name = objType.ToString();
+            string kind = GetHitKind(objType);
+            if (kind == "SWITCH" || kind == "COIL" || kind == "TRIGGER" || name.Contains("EDGE") || name.StartsWith("NET_"))
+                return VALUE_TYPE.INT64;
+            return VALUE_TYPE.NONE;
+        }
+
+        /// <summary>
+        /// The object type that a tool or command is named after; OBJECT_NULL when none is.
+        /// </summary>
+        public static OBJECT_TYPE GetObjectType(string name)
+        {
+            OBJECT_TYPE objType;
+            return Enum.TryParse(name, out objType) ? objType : OBJECT_TYPE.OBJECT_NULL;
+        }
+
         public static HIT_TYPE GetHitValueType(OBJECT_TYPE blockType, OBJECT_TYPE objType)
         {
             HIT_TYPE hitType = ParseHitType("HT_" + GetHitKind(blockType) + "_VALUE");
@@ -182,6 +226,22 @@ namespace PelreLin.DranoVel.Programming.Model
         public static bool CheckIsJumpRelatedAPI(List<BlockParameter> inputs)
         {
             return inputs != null && inputs.Exists(input => (input?.DataType as ElementaryType)?.DataType == ElementaryDataType.POINTER);
+        }
+
+        /// <summary>
+        /// The pin of a jump instruction that takes the place to jump to (a pointer).
+        /// </summary>
+        public static bool CheckIsJumpRelatedAPIPin(BlockParameter pin)
+        {
+            return (pin?.DataType as ElementaryType)?.DataType == ElementaryDataType.POINTER;
+        }
+
+        /// <summary>
+        /// The block whose shape this is is a jump instruction.
+        /// </summary>
+        public static bool CheckBlockIsJumpRelatedAPI(IObject blockShape)
+        {
+            return (blockShape as ObjBlock)?.IsJumpRelatedAPI == true;
         }
 
         /// <summary>
@@ -384,5 +444,17 @@ namespace PelreLin.DranoVel.Programming.Model
         public static bool IsString(string text)
             => text != null && text.Length >= 2
                && ((text.StartsWith("'") && text.EndsWith("'")) || (text.StartsWith("\"") && text.EndsWith("\"")));
+    }
+}
+
+namespace PelreLin.DranoVel.Programming.Model
+{
+    /// <summary>
+    /// The kind of value an object shows.
+    /// </summary>
+    public enum VALUE_TYPE
+    {
+        NONE,
+        INT64,
     }
 }

@@ -92,11 +92,11 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                         DiffContext context;
                         if (lineTag.Equals("+"))
                         {
-                            context = DiffContext.Add;
+                            context = DiffContext.Added;
                         }
                         else if (lineTag.Equals("-"))
                         {
-                            context = DiffContext.Remove;
+                            context = DiffContext.Deleted;
                         }
                         else if (lineTag.Equals("#"))
                         {
@@ -104,7 +104,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                         }
                         else
                         {
-                            context = DiffContext.None;
+                            context = DiffContext.Context;
                         }
                         brush = this.GetLineBackgroundDiffBrush(context);
                     }
@@ -132,8 +132,8 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
             switch (context)
             {
-                case DiffContext.Add:
-                case DiffContext.Remove:
+                case DiffContext.Added:
+                case DiffContext.Deleted:
                 case DiffContext.Modify:
                     brush = new SolidColorBrush
                     {
@@ -142,7 +142,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     };
                     break;
 
-                case DiffContext.None:
+                case DiffContext.Context:
                     brush = new SolidColorBrush
                     {
                         Color = Colors.Transparent,

@@ -167,7 +167,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     {
                         // Only entries that are accepted or are not ADD lines are copied back; an
                         // ADD line that is still unaccepted is dropped from the merged text.
-                        if (DiffContent[i].IsAccept || DiffContent[i].lineContext != DiffContext.ADD)
+                        if (DiffContent[i].IsAccept || DiffContent[i].lineContext != DiffContext.Added)
                         {
                             // Splitting text that ends in '\n' leaves a trailing "" element;
                             // skipping it keeps a stray newline out of the result.
@@ -219,7 +219,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             // matching what GetNextDiffPosition will find.
             for (int rowNumber = _position.Line; rowNumber < DiffContent.Count; rowNumber++)
             {
-                if (DiffContent[rowNumber].lineContext != DiffContext.UNCHANGE)
+                if (DiffContent[rowNumber].lineContext != DiffContext.Context)
                 {
                     return true;
                 }
@@ -242,7 +242,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             {
                 if (rowNumber < DiffContent.Count)
                 {
-                    if (DiffContent[rowNumber].lineContext != DiffContext.UNCHANGE)
+                    if (DiffContent[rowNumber].lineContext != DiffContext.Context)
                     {
                         return false;
                     }
@@ -262,7 +262,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                 // The test _position.Line <= rowNumber compares a 1-based line with a 0-based
                 // index, so the search starts at the entry just after the current line. For
                 // example, at line 5 the search begins at index 5, which is line 6.
-                if (DiffContent[rowNumber].lineContext != DiffContext.UNCHANGE && _position.Line <= rowNumber)
+                if (DiffContent[rowNumber].lineContext != DiffContext.Context && _position.Line <= rowNumber)
                 {
                     return new DiffViewPosition(rowNumber, _position.Column);
                 }
@@ -280,7 +280,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
             {
                 // _position.Line - 1 is the current entry, so only entries strictly above it are
                 // considered. For example, at line 6 the search covers indexes 4 down to 0.
-                if (DiffContent[rowNumber].lineContext != DiffContext.UNCHANGE && _position.Line - 1 > rowNumber)
+                if (DiffContent[rowNumber].lineContext != DiffContext.Context && _position.Line - 1 > rowNumber)
                 {
                     return new DiffViewPosition(rowNumber + 1, _position.Column);
                 }

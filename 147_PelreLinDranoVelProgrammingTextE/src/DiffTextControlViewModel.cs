@@ -192,7 +192,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     {
                         // A left-only line is kept only after it has been accepted; every other
                         // kind is always kept.
-                        if (DiffContent[i].IsAccept || DiffContent[i].lineContext != DiffContext.LeftOnly)
+                        if (DiffContent[i].IsAccept || DiffContent[i].lineContext != DiffContext.Deleted)
                         {
                             // Skips the empty piece that Split yields after a trailing line break,
                             // so the joined text gets no extra newline.

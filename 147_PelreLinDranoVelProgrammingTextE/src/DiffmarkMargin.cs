@@ -67,7 +67,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                             // else is cleared.
                             if (lineTag.Equals("+"))
                             {
-                                brush = this.GetLineBackgroundDiffBrush(DiffContext.Add);
+                                brush = this.GetLineBackgroundDiffBrush(DiffContext.Added);
                             }
                             else { 
                                 brush = new SolidColorBrush
@@ -83,13 +83,13 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                             DiffContext context;
                             // Add is marked only on the new side and Remove only on the old side,
                             // so each pane shows just its own change; Modify shows on both.
-                            if (lineTag.Equals("+") && (textView.DataContext as IDiff).DiffSide == DiffSide.New)
+                            if (lineTag.Equals("+") && (textView.DataContext as IDiff).DiffSide == DiffSide.Right)
                             {
-                                context = DiffContext.Add;
+                                context = DiffContext.Added;
                             }
-                            else if (lineTag.Equals("-") && (textView.DataContext as IDiff).DiffSide == DiffSide.Old)
+                            else if (lineTag.Equals("-") && (textView.DataContext as IDiff).DiffSide == DiffSide.Left)
                             {
-                                context = DiffContext.Remove;
+                                context = DiffContext.Deleted;
                             }
                             else if (lineTag.Equals("#"))
                             {
@@ -97,7 +97,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                             }
                             else
                             {
-                                context = DiffContext.None;
+                                context = DiffContext.Context;
                             }
 
                             brush = this.GetLineBackgroundDiffBrush(context);
@@ -123,7 +123,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
 
             switch (context)
             {
-                case DiffContext.Add:
+                case DiffContext.Added:
                     brush = new SolidColorBrush
                     {
                         Color = Colors.Blue,
@@ -131,7 +131,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     };
                     break;
 
-                case DiffContext.Remove:
+                case DiffContext.Deleted:
                     brush = new SolidColorBrush
                     {
                         Color = Colors.Red,
@@ -147,7 +147,7 @@ namespace PelreLin.DranoVel.Programming.TextEditor
                     };
                     break;
 
-                case DiffContext.None:
+                case DiffContext.Context:
                     brush = new SolidColorBrush
                     {
                         Color = Colors.Transparent

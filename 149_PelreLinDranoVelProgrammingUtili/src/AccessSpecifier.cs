@@ -9,10 +9,6 @@ namespace PelreLin.DranoVel.Programming.Utility
         PRIVATE,
         PROTECTED,
         INTERNAL,
-        Public = PUBLIC,
-        Private = PRIVATE,
-        Protected = PROTECTED,
-        Internal = INTERNAL,
         Global,
         Local
     }

@@ -26,7 +26,14 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         ADMIXTURE_MODULE = 18,
         SethEMDREntry = 19,
         Controller,
-        DCP
+        DCP,
+        // used by the network topology (094)
+        CommCard,
+        DCMotor,
+        HMI_PLC,
+        AIOT,
+        ASDB,
+        Servo
     }
 
     public enum HWProductFunction
@@ -112,7 +119,9 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         SCM,
         Controller,
         VC_VM32_TG,
-        CleanSlot
+        CleanSlot,
+        // used by the network topology (094)
+        RTU
     }
 
     public enum DUMMY_MODULE_TYPE
@@ -163,7 +172,15 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         RES,
         SIL,
         Tableview,
-        DLink
+        DLink,
+        // used by the network topology (094)
+        EIP_Client,
+        CC_Link,
+        Ethernet,
+        RS485,
+        ProfibusDP_Master,
+        InterBus,
+        Ethernet_Standard
     }
 
     public enum InterfaceType

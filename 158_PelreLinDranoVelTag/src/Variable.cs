@@ -263,6 +263,11 @@ namespace PelreLin.DranoVel.Tag
         public string OldName { get; set; } = string.Empty;
 
         /// <summary>
+        /// The variable is a resource of a communication module (simulation resources only).
+        /// </summary>
+        public bool IsComRsc { get; set; }
+
+        /// <summary>
         /// Only RETAIN counts here; PERSISTENT alone gives false.
         /// </summary>
         public bool IsRetain

@@ -122,6 +122,14 @@ namespace PelreLin.DranoVel.VariableTable
             get { return this.DataContext as VariableTableViewModel; }
         }
 
+        /// <summary>
+        /// The global id of the POU whose variables the table shows; null for a table of no POU.
+        /// </summary>
+        public object GetCurrentPouId()
+        {
+            return this.ViewModel?.GetPOU?.GlobalId;
+        }
+
         private void OnPrintPreview()
         {
             string reportHeader = UIFrameworkManager.LanguageManager.GetString("PRG_SET_VARIABLE_TABLE"); //"Variable Table";

@@ -14,6 +14,8 @@ namespace PelreLin.DranoVel.Vfd
     using PelreLin.DranoVel.UIFramework.Mvvm;
     using PelreLin.DranoVel.Vfd.Device;
     using PelreLin.DranoVel.Vfd.Product;
+    using PelreLin.DranoVel.Vfd.Function.SystemErrInfo;
+    using LanguageType = PelreLin.DranoVel.Product.DescriptionFile.LanguageType;
     using VfdCommunicationInterface = PelreLin.DranoVel.Vfd.Function.Communication.IVfdCommunication;
     using VfdKeypadInterface = PelreLin.DranoVel.Vfd.Function.Keypad.IVfdKeypad;
     using VfdParameterInterface = PelreLin.DranoVel.Vfd.Function.Parameter.IVfdParameterSetting;
@@ -376,7 +378,7 @@ namespace PelreLin.DranoVel.Vfd
             }
             else
             {
-                DeviceStatus deviceStatus = DeviceStatus.Stop;
+                DeviceStatus deviceStatus = DeviceStatus.STOP;
                 bool faultAlarmSign;
                 bool faultAlarmBlink = false;
 
@@ -390,7 +392,7 @@ namespace PelreLin.DranoVel.Vfd
                         out faultAlarmBlink, out lastRequestTime, out lastResponeTime);
                 }
 
-                isRunning = deviceStatus == DeviceStatus.Run;
+                isRunning = deviceStatus == DeviceStatus.RUN;
             }
 
             return result;
@@ -507,7 +509,7 @@ namespace PelreLin.DranoVel.Vfd
         /// <returns>XmlRoot.</returns>
         public virtual XElement ReadCommunicationData()
         {
-            return this.device.DDF.ReadCommunicationData(LanguageType.LANG_EN_US);
+            return this.device.DDF.ReadCommunicationData(LanguageType.EN_US);
         }
 
         /// <summary>
@@ -516,7 +518,7 @@ namespace PelreLin.DranoVel.Vfd
         /// <returns>XmlRoot.</returns>
         public PelreLin.DranoVel.Product.DDF.Parser.CommunicationInfo  ReadCommunicationInfo()
         {
-            return this.device.DDF.ReadCommunicationInfo(LanguageType.LANG_EN_US);
+            return this.device.DDF.ReadCommunicationInfo(LanguageType.EN_US);
         }
 
         /// <summary>
@@ -525,7 +527,7 @@ namespace PelreLin.DranoVel.Vfd
         /// <returns>XmlRoot.</returns>
         public virtual XElement ReadOscilloscopeData()
         {
-            return this.device.DDF.ReadOscilloscopeData(LanguageType.LANG_EN_US);
+            return this.device.DDF.ReadOscilloscopeData(LanguageType.EN_US);
         }
 
         /// <summary>

@@ -82,8 +82,6 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     {
         ImageData16x14,
         ImageFile16x14,
-        // The name the parser uses for ImageFile16x14.
-        ImageFile = ImageFile16x14,
     }
 
     [Serializable]
@@ -92,8 +90,6 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     {
         ImageData16x14,
         ImageFile16x14,
-        // The name the parser uses for ImageFile16x14.
-        ImageFile = ImageFile16x14,
     }
 
     [Serializable]

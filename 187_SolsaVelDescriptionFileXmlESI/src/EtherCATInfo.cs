@@ -65,9 +65,6 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
         ImageFile16x14,
         // The names the parser (ImageFile) and the database operator (Image, ImageData, Type) use.
         Type,
-        ImageFile = ImageFile16x14,
-        Image = ImageFile16x14,
-        ImageData = ImageData16x14,
     }
 
     [Serializable()]
@@ -120,9 +117,6 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
         ImageFile16x14,
         // The names the parser (ImageFile) and the database operator (Image, ImageData, Type) use.
         Type,
-        ImageFile = ImageFile16x14,
-        Image = ImageFile16x14,
-        ImageData = ImageData16x14,
     }
 
     [Serializable()]
@@ -215,9 +209,6 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
         ImageFile16x14,
         // The names the parser (ImageFile) and the database operator (Image, ImageData, Type) use.
         Type,
-        ImageFile = ImageFile16x14,
-        Image = ImageFile16x14,
-        ImageData = ImageData16x14,
     }
 
     [Serializable()]
@@ -304,8 +295,6 @@ namespace SolsaVel.DescriptionFile.Xml.ESI
     {
         ImageData16x14,
         ImageFile16x14,
-        // The name the parser uses for ImageFile16x14.
-        ImageFile = ImageFile16x14,
     }
 
     /// <summary>

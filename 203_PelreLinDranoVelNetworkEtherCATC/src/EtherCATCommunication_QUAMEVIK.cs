@@ -442,13 +442,13 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
                 {
                     // Write-only entries cannot be read and arrays are skipped; sub-entries are
                     // checked on their own even when the parent is excluded.
-                    if (parameter.IsEnabled && parameter.FlagAccess != AccessType.wo && !parameter.Type.Contains("ARRAY"))
+                    if (parameter.IsEnabled && parameter.FlagAccess != AccessType.WO && !parameter.Type.Contains("ARRAY"))
                     {
                         IrtObjList.Add(irtObj);
                     }
                     foreach (var subParameter in parameter.ParameterSubInfo)
                     {
-                        if (subParameter.IsEnabled && subParameter.FlagAccess != AccessType.wo && !subParameter.Type.Contains("ARRAY"))
+                        if (subParameter.IsEnabled && subParameter.FlagAccess != AccessType.WO && !subParameter.Type.Contains("ARRAY"))
                         {
                             var subJsonObjectDictionary = new ObjectDictionary();
                             subJsonObjectDictionary.Name = subParameter.Name;
@@ -464,7 +464,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
                 {
                     // Read-only, array, string and empty-valued entries are left out, so a blank
                     // project value is never sent.
-                    if (parameter.IsEnabled && parameter.FlagAccess != AccessType.ro && !parameter.Type.Contains("ARRAY") && !parameter.Type.Contains("STRING") && !string.IsNullOrEmpty(parameter.Value))
+                    if (parameter.IsEnabled && parameter.FlagAccess != AccessType.RO && !parameter.Type.Contains("ARRAY") && !parameter.Type.Contains("STRING") && !string.IsNullOrEmpty(parameter.Value))
                     {
                         var getDataResult = parameter.GetCommunicationValue(parameter.Value, false);
                         if (!getDataResult.Result)
@@ -482,7 +482,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Communication
 
                     foreach (var subParameter in parameter.ParameterSubInfo)
                     {
-                        if (subParameter.IsEnabled && subParameter.FlagAccess != AccessType.ro && !subParameter.Type.Contains("ARRAY") && !subParameter.Type.Contains("STRING") && !string.IsNullOrEmpty(subParameter.Value))
+                        if (subParameter.IsEnabled && subParameter.FlagAccess != AccessType.RO && !subParameter.Type.Contains("ARRAY") && !subParameter.Type.Contains("STRING") && !string.IsNullOrEmpty(subParameter.Value))
                         {
                             var subJsonObjectDictionary = new ObjectDictionary();
                             subJsonObjectDictionary.Name = subParameter.Name;

@@ -221,7 +221,7 @@ namespace FirmwareUpdateTool
                     // so 81 tries give roughly two minutes before giving up.
                     while (!_isDownloadCancelledByOthers)
                     {
-                        success = _ahSeries.SetOperationStatusOnAllModules(SlaveId, OperationStatus.Stop);
+                        success = _ahSeries.SetOperationStatusOnAllModules(SlaveId, OperationStatus.STOP);
                         if (!success)
                         {
                             LastErrorMessage = _ahSeries.LastErrorMessage;

@@ -7,12 +7,9 @@ namespace SolsaVel.Define.Enum
     {
         Debug,
         Info,
-        INFO = Info,
         Warn,
         Warning,
         Error,
-        // Name that the EtherCAT network (120) uses for the same level.
-        ERROR = Error,
         Exception,
         Fatal,
         // Members that the network device model names.

@@ -20,8 +20,6 @@ namespace SolsaVel.ProjectFile.V0008
             AnalogInput32bit = 7,
             AnalogOutput16bit = 8,
             AnalogOutput32bit = 9,
-            BinaryInputs = BinaryInput16bit,
-            AnalogInput = AnalogInput16bit,
         }
 
         /// <summary>
@@ -33,8 +31,6 @@ namespace SolsaVel.ProjectFile.V0008
             TimeStamp24bit = 1,
             TimeStamp48bit = 2,
             PackedFlag8bit = 3,
-            BaseBinary = None,
-            U32_with_Time_Quality = TimeStamp48bit,
         }
 
         /// <summary>

@@ -17,10 +17,6 @@ namespace SolsaVel.ProjectFile.V0008
         // A port B link and an FN link, that the EtherCAT network view (009) lays out without a gap.
         PortB = 1 << 4,
         FN = 1 << 5,
-        // The letters of an ESI Physics attribute: Y (MII), H (MII, fast hot connect), K (E-Bus), none.
-        B = MII,
-        W = MII_FastHotConnect,
-        Word = EBUS,
         // A port whose physical layer is not known, and a pseudo MII port that the EtherCAT
         // network view of the main application (098) does not draw.
         Unknown = 1 << 6,

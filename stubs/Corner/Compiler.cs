@@ -36,6 +36,36 @@ namespace Corner
         public string Name { get; set; }
         public string PlcVariableName { get; set; }
         public List<Device> SubDevices { get; } = new List<Device>();
+        /// <summary>The device's position code or id.</summary>
+        public uint Id { get; set; }
+        public string ProductCode { get; set; }
+        public string PlcVariableType { get; set; }
+        public List<Parameter> Parameters { get; } = new List<Parameter>();
+        public List<Channel> InputChannels { get; } = new List<Channel>();
+        public List<Channel> OutputChannels { get; } = new List<Channel>();
+        /// <summary>Files (e.g. the EtherCAT ENI) the device's configuration carries along.</summary>
+        public List<AdditionalFile> AdditionalFiles { get; } = new List<AdditionalFile>();
+    }
+
+    public class Parameter
+    {
+        public uint Id { get; set; }
+        public string Value { get; set; }
+    }
+
+    /// <summary>A process-data channel of a device, mapped to a PLC variable.</summary>
+    public class Channel
+    {
+        public uint Id { get; set; }
+        public string Address { get; set; }
+        public string MappingVariable { get; set; }
+        public uint BitSize { get; set; }
+    }
+
+    public class AdditionalFile
+    {
+        public AdditionalFile(string path) { Path = path; }
+        public string Path { get; }
     }
 
     public class Library
@@ -252,6 +282,38 @@ namespace Corner
         }
 
         /// <summary>The device configuration of the devices the project names.</summary>
+        /// <summary>
+        /// Which tasks use each variable of the last compile: columns Variable, Type, Count, then one
+        /// column per task holding "V" where a program the task runs is that variable or names it in
+        /// its text (the stand-in's own layout).
+        /// </summary>
+        public System.Data.DataTable GetVariableUsageTable()
+        {
+            var table = new System.Data.DataTable("VariableUsage");
+            table.Columns.Add("Variable");
+            table.Columns.Add("Type");
+            table.Columns.Add("Count", typeof(int));
+            var tasks = IecTaskTable.Tasks.Where(t => !table.Columns.Contains(t.Name)).ToList();
+            foreach (var task in tasks) table.Columns.Add(task.Name);
+            foreach (var v in ScopeSymbolTableWithNamespace<IecVar>.Symbols.Where(v => !v.IsSkipGen))
+            {
+                var row = table.NewRow();
+                row["Variable"] = v.Name;
+                row["Type"] = v.Type?.Name;
+                int count = 0;
+                var word = new System.Text.RegularExpressions.Regex(@"\b" + System.Text.RegularExpressions.Regex.Escape(v.Name) + @"\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                foreach (var task in tasks)
+                {
+                    bool used = task.ProgInstances.Any(p => p.Name == v.Name || ((p.Type as IecPou)?.Text is string text && word.IsMatch(text)));
+                    row[task.Name] = used ? "V" : "";
+                    if (used) count++;
+                }
+                row["Count"] = count;
+                table.Rows.Add(row);
+            }
+            return table;
+        }
+
         public void GenerateDeviceConfig(PrjSettings settings, string outputPath)
         {
             Directory.CreateDirectory(outputPath);

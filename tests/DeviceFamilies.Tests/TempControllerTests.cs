@@ -8,6 +8,7 @@ using DeviceSim;
 using PelreLin.DranoVel.Communication.Setup.Modbus;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DDF.Parser;
+using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.Device.General.Communication.Spec;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Communication;
@@ -17,6 +18,7 @@ using PelreLin.DranoVel.Tc.Function.Communication;
 using PelreLin.DranoVel.Tc.Function.Parameter;
 using PelreLin.DranoVel.Tc.Function.Tool;
 using PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor;
+using PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Tc.Product;
 using PelreLin.DranoVel.UIFramework;
@@ -38,12 +40,12 @@ namespace DeviceFamilies.Tests
             public IModbusSerialPortSpec StandardSpec => null;
         }
 
-        private class Resource : ITcToolsResource, ITcCommunicationResource
+        private class Resource : ITcToolsResource, ITcCommunicationResource, ITcParameterSettingResource
         {
             public object DeviceID => "TC1";
             public string DeviceName => "TC1";
             public string FirmwareVersion => string.Empty;
-            public IDeviceDescription DeviceDescription => null;
+            public IDeviceDescription DeviceDescription { get; set; }
             public string DeviceDirectory => string.Empty;
             public ITcParameterSetting ParameterSetting { get; set; }
             public ITcCommunication Communication { get; set; }
@@ -57,6 +59,14 @@ namespace DeviceFamilies.Tests
             public event EventHandler DeviceNameChanged { add { } remove { } }
             public event EventHandler OnlineChanged { add { } remove { } }
             public CommunicationInfo ReadCommunicationInfo() => null;
+            public System.Xml.Linq.XElement ReadParameterData() => DeviceDescription.ReadParameterData();
+        }
+
+        /// <summary>The controller's description file, found as the program finds it in its device data folder.</summary>
+        private static IDeviceDescription Description()
+        {
+            Assert.True(DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0"));
+            return DeviceDescription.CreateDDFByFullProductCode("02", "0x000000041000", "1.00");
         }
 
         /// <summary>The DDF parameter (a decimal word) at the address, as TcParameterSetting builds it.</summary>
@@ -99,12 +109,13 @@ namespace DeviceFamilies.Tests
             languageManager.AddResource(new NoTexts());
             languageManager.ChangeLanguage("en-US", false);
             UIFrameworkManager.LanguageManager = languageManager;
+            UIFrameworkManager.ErrorListManager = new PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListManager();
             MessageBoxService.InitialMessageBoxService((IMessageBoxService)User.Instance.GetTransparentProxy());
         }
 
-        private static Resource Connect(TempController controller)
+        private static Resource Connect(TempController controller, IDeviceDescription description = null)
         {
-            var resource = new Resource();
+            var resource = new Resource { DeviceDescription = description };
             var communication = new TcCommunication(resource, new EthernetSpec(controller.Port));
             // What the communication settings window does when the user applies the Ethernet setup.
             Assert.True(communication.Setup.EthernetSetup.Apply());
@@ -192,6 +203,75 @@ namespace DeviceFamilies.Tests
                 Assert.Equal("1", autoTuning.UploadValue(resource));
                 // As the monitor's tuning task does: poll until the controller ends the tuning.
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => autoTuning.UploadValue(resource) == "0", 5000));
+                resource.Communication.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void Parameters_TheSettingReadsTheControllersValuesAndWritesTheEditedOne()
+        {
+            using (var controller = new TempController())
+            {
+                controller[TempController.SetValue] = 300;
+                var resource = Connect(controller, Description());
+                Assert.Equal(VerifyDeviceResultType.Matched, resource.Communication.VerifyConnectedDevice());
+                var setting = new TcParameterSetting(resource);
+                var sv = setting.GetParameterByAddress(TempController.SetValue);
+
+                Assert.True(setting.GetValue(new[] { sv })[sv]);
+                Assert.Equal("300", sv.ValueText);
+                sv.BufferValueText = "275";
+                Assert.True(setting.SetValue(new[] { sv })[sv]);
+                Assert.Equal(275, controller[TempController.SetValue]);
+                resource.Communication.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void Parameters_AReadOnlyParameterIsNotWritten()
+        {
+            using (var controller = new TempController())
+            {
+                var resource = Connect(controller, Description());
+                resource.Communication.VerifyConnectedDevice();
+                var setting = new TcParameterSetting(resource);
+                var pv = setting.GetParameterByAddress(TempController.PresentValue);
+
+                pv.BufferValueText = "1";
+                Assert.False(setting.SetValue(new[] { pv })[pv]);
+                Assert.Equal(0, controller[TempController.PresentValue]);
+                resource.Communication.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void ProgramPlan_ThePlanDrawsThePatternReadFromTheControllerAndItsEditIsWritten()
+        {
+            using (var controller = new TempController())
+            {
+                // Pattern 0 runs steps 0 and 1 once (100 for 60 s, then 200 for 120 s) and ends.
+                controller[0x1040] = 1;
+                controller[0x1060] = 8;
+                controller[0x2000] = 100;
+                controller[0x2080] = 60;
+                controller[0x2001] = 200;
+                controller[0x2081] = 120;
+                var resource = Connect(controller, Description());
+                resource.Communication.VerifyConnectedDevice();
+                var setting = new TcParameterSetting(resource);
+                resource.ParameterSetting = setting;
+                Assert.All(setting.GetValue(setting.GetAllParameters(setting)).Values, Assert.True);
+
+                var plan = new TcProgramPlanManager(resource);
+                string[] Chart() => plan.DataSource.Rows.Cast<System.Data.DataRow>()
+                    .Select(r => ((DateTime)r[0]).TimeOfDay.TotalSeconds + ":" + r[1]).ToArray();
+                Assert.Equal(new[] { "0:100", "60:100", "180:200", "182:200" }, Chart());
+
+                plan.Items.First().StepItems[1].GoalTemperture = "250";
+                Assert.Equal(new[] { "0:100", "60:100", "180:250", "182:250" }, Chart());
+                var temperature = setting.GetParameterByAddress(0x2001);
+                Assert.True(setting.SetValue(new[] { temperature })[temperature]);
+                Assert.Equal(250, controller[0x2001]);
                 resource.Communication.Disconnect();
             }
         }

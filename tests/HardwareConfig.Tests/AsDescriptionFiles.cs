@@ -20,7 +20,7 @@ namespace HardwareConfig.Tests
                 Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "HardwareConfigTests", Guid.NewGuid().ToString("N"), "ProgramData"));
         }
 
-        private static string Ddf(string code, string type, string function, string machineCode) => $@"<DDF>
+        private static string Ddf(string code, string type, string function, string machineCode, string groups) => $@"<DDF>
   <Product>
     <OrigVersion FWVer=""1.00"">
       <ProdIdent VendorCode=""0x01"" ProdClass=""PLC"" ProdSeries=""AS"" ProdType=""{type}"" ProdCode=""{code}"" CheckUnit=""0"" ProdaliasLen=""0"" />
@@ -29,14 +29,14 @@ namespace HardwareConfig.Tests
       <DataExch MaxParamToD=""0"" />
     </OrigVersion>
   </Product>
-  <Parameter><OrigVersion FWVer=""1.00""><Param><Param-4 Name=""I/O allocation at power on"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0002"" Min=""0x0000"" Default=""0x0000"" Address=""0x0001"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-615 Name=""CAN port working mode"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0003"" Min=""0x0000"" Default=""0x0000"" Address=""0x0000"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /></Param></OrigVersion></Parameter>
+  <Parameter><OrigVersion FWVer=""1.00""><Param><Param-4 Name=""I/O allocation at power on"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0002"" Min=""0x0000"" Default=""0x0000"" Address=""0x0001"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /><Param-615 Name=""CAN port working mode"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0003"" Min=""0x0000"" Default=""0x0000"" Address=""0x0000"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /></Param>{groups}</OrigVersion></Parameter>
   <UserDefine><PLC><OrigVersion FWVer=""1.00""><InstallRestrictions><Module Position=""2"" SupportGroup=""0"" /><CPU RSlotCount=""8"" LSlotCount=""0"" /></InstallRestrictions>{machineCode}<Mode><Item Id=""1"" Name=""MainModuleOnAS200"" GroupAttr="""" /><Item Id=""2"" Name=""NormalModuleOnAHBasedBoard"" GroupAttr="""" /><Item Id=""3"" Name=""NormalModule"" GroupAttr="""" /></Mode></OrigVersion></PLC></UserDefine>
 </DDF>";
 
         /// <summary>Installs a DDF as the file manager does and gives its device id.</summary>
-        public static int Install(string folder, string code, string type, string function, string machineCode = "<MachineCode />")
+        public static int Install(string folder, string code, string type, string function, string machineCode = "<MachineCode />", string groups = "")
         {
-            var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Ddf(code, type, function, machineCode)));
+            var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Ddf(code, type, function, machineCode, groups)));
             var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
             var path = Path.Combine(folder, "0001" + code.Substring(2) + ".ddf");
             Directory.CreateDirectory(folder);

@@ -99,12 +99,71 @@ namespace HardwareConfig.Tests
         [Fact]
         public void EnvironmentSettingsOpen()
         {
-            // (The device file manager's handler counts the processes of the entry assembly,
-            // which the test host has none of, so it is not run here.)
             using (var form = Start())
             {
                 Assert.Contains("Form_EnvironmentSettings", Opens(form, "BarButtonEnvironmentSetting_ItemClick"));
             }
+        }
+
+        [Fact]
+        public void DeviceFileManagerOpensFromTheRibbonInTheSameProcess()
+        {
+            // The handler refuses only while more than one process of the entry assembly runs, so the
+            // program is started as the entry assembly of a domain of its own (Main, as mono runs it).
+            var domain = AppDomain.CreateDomain("HWCONFIG", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(ClickDevManagerOnceIdle);
+                domain.ExecuteAssemblyByName(typeof(Form_Main).Assembly.FullName, new string[0]);
+                Assert.Contains("FileManagerForm", (string[])domain.GetData("opened"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>Once the started form is idle (the new-project prompt closed), clicks the device
+        /// manager button, closes the manager (answering Yes to its close question) and the program.</summary>
+        private static void ClickDevManagerOnceIdle()
+        {
+            EventHandler idle = null;
+            idle = (s, e) =>
+            {
+                var form = Application.OpenForms.OfType<Form_Main>().FirstOrDefault();
+                if (form == null || !form.Visible)
+                    return;
+                var prompts = Application.OpenForms.Cast<Form>().Where(x => x != form && x.Visible).ToList();
+                if (prompts.Any())
+                {
+                    prompts.ForEach(x => x.Close());
+                    return;
+                }
+                Application.Idle -= idle;
+                var opened = new System.Collections.Generic.List<string>();
+                using (var timer = new Timer { Interval = 100 })
+                {
+                    timer.Tick += (a, b) =>
+                    {
+                        var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(x => x != form && x.Visible);
+                        if (dialog?.GetType().Name == "MessageBoxForm")
+                            dialog.DialogResult = DialogResult.Yes;
+                        else if (dialog != null)
+                        {
+                            opened.Add(dialog.GetType().Name);
+                            // Posted: the manager asks before it closes, and a timer does not tick
+                            // again while its own handler waits in that question's loop.
+                            dialog.BeginInvoke(new Action(dialog.Close));
+                        }
+                    };
+                    timer.Start();
+                    Invoke(form, "BarButtonDevManager_ItemClick", null, null);
+                }
+                AppDomain.CurrentDomain.SetData("opened", opened.ToArray());
+                form.Dispose();
+                Application.ExitThread();
+            };
+            Application.Idle += idle;
         }
 
         [Fact]

@@ -36,8 +36,6 @@ namespace Programming.Tests
             DataType dut = CreateReader().ReadDataType(element);
 
             Assert.Equal("Recipe", dut.Name);
-            // Callers compare against either spelling of the public specifier.
-            Assert.Equal(AccessSpecifier.Public, dut.AccessSpecifier);
             Assert.Equal(AccessSpecifier.PUBLIC, dut.AccessSpecifier);
             var body = ((StructType)dut.BaseType).StructBody;
             Assert.Equal(new[] { "Speed", "Values" }, body.Select(v => v.Name));

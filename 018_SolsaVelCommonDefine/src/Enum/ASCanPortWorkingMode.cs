@@ -11,7 +11,6 @@ namespace SolsaVel.Define.Enum
         Obledex_Special_Driver_And_CANopen_DS301_mode,
         // Members that the network device model names.
         CANopen = 4,
-        CANopenDS301 = CANopen_DS301,
         CANopenMaster = 5,
         Canopen_FcOPM = 6,
         Canopen_Speed_Optimize = 7,

@@ -8,7 +8,6 @@ namespace SolsaVel.Define.Enum
         AutoDetect = 0,
         Manual,
         // Members that the network device model names.
-        Auto = AutoDetect,
         DetectCardAfterModuleTypeSetting = 2,
         // Members that the device views (007) name.
         None = 3,

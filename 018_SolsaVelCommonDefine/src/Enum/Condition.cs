@@ -13,15 +13,6 @@ namespace SolsaVel.Define.Enum
         Less,
         GreaterOrEqual,
         LessOrEqual,
-        // Names that the DDF parameter associations use for the same conditions.
-        BETWEEN = Between,
-        NOT_BETWEEN = NotBetween,
-        EQUAL = Equal,
-        NOT_EQUAL = NotEqual,
-        GREAT_THAN = Greater,
-        LESS_THAN = Less,
-        GREAT_EQUAL = GreaterOrEqual,
-        LESS_EQUAL = LessOrEqual,
         // Members that the network device model names.
         GraterThan = 8,
         LessThan = 9,

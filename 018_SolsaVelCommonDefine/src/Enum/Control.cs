@@ -10,11 +10,7 @@ namespace SolsaVel.Define.Enum
         Enable,
         Hide,
         Show,
-        // Names that the DDF parameter associations use; COMBO switches a combo group.
-        DISABLE = Disable,
-        ENABLE = Enable,
-        HIDDEN = Hide,
-        SHOW = Show,
+        // COMBO switches a combo group (DDF parameter associations).
         COMBO,
     }
 }

@@ -7,8 +7,5 @@ namespace SolsaVel.Define.Enum
         /// </summary>
         Read,
         Write,
-        // Names that the network device model uses for the two directions.
-        ModuleToRemoteDevice = Write,
-        RemoteDeviceToModule = Read,
     }
 }

@@ -85,7 +85,6 @@ namespace SolsaVel.Define.Enum
         DT = 65537,
         DataBlock = 65538,
         F = 65539,
-        Null = NONE,
         UWORD = 65540,
         WORD = 65541,
         // Members that the AS device view (006) names.

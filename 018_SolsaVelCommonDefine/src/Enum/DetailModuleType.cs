@@ -54,9 +54,6 @@ namespace SolsaVel.Define.Enum
         MBD_XD,
         MBD_Network,
         IO_12Din_4Door_Ext,
-        // Names that the DDF parser uses.
-        NONE = Unknown,
-        PWR = Power,
         // Members that the network device model names.
         AH_DidiCpu = 18,
         AH_DidiIo = 19,

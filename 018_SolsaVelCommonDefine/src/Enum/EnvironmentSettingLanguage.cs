@@ -19,8 +19,5 @@ namespace SolsaVel.Define.Enum
 
         [Display(Name = nameof(UserInterface.ChineseSimplified), ResourceType = typeof(UserInterface)), PrimaryKeywordAttribute("zh-CN")]
         ChineseSimplified = 2,
-        // Names that the IODD parser uses for the same languages.
-        TraditionalChinese = ChineseTraditional,
-        SimplifiedChinese = ChineseSimplified
     }
 }

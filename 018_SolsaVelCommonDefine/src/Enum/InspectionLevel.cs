@@ -15,8 +15,5 @@ namespace SolsaVel.Define.Enum
 
         [Display(Name = nameof(UserInterface.TypeCompatible), ResourceType = typeof(UserInterface))]
         TypeCompatible = 1,
-        // Members that the network device model names.
-        NoDeviceCheck = NoCheck,
-        TypeCompatibility = TypeCompatible,
     }
 }

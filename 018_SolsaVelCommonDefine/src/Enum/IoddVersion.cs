@@ -17,8 +17,5 @@ namespace SolsaVel.Define.Enum
         [Display(Name = "V11")]
         [PrimaryKeywordAttribute("V11")]
         V11 = 0x11,
-        // Members that the network device model names.
-        Version1_0 = V10,
-        Version1_1 = V11,
     }
 }

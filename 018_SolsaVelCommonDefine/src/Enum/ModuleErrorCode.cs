@@ -10,7 +10,5 @@ namespace SolsaVel.Define.Enum
         NONE = 0,
         WARNING = 1,
         ERROR = 2,
-        None = NONE,
-        Error = ERROR,
     }
 }

@@ -30,8 +30,6 @@ namespace SolsaVel.Define.Enum
         [Display(Name = "FixMode", ResourceType = typeof(UserInterface))]
         FixedMode = 3,
         // Members that the network device model names.
-        DI = DigitalInput,
-        DO = DigitalOutput,
         IOLink_mode = 4,
         None = 5,
         SIO = 6,

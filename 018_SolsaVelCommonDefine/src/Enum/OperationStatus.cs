@@ -12,6 +12,5 @@ namespace SolsaVel.Define.Enum
         /// 0xFFFF is 65535. It sits outside the 0-2 range used for the known states.
         /// </summary>
         UNKNOWN = 0xFFFF,
-        Stop = STOP,
     }
 }

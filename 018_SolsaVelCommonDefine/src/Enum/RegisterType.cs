@@ -150,7 +150,6 @@ namespace SolsaVel.Define.Enum
         HR = 42,
         Io = 43,
         MW = 44,
-        Unknow = Unknown,
         _Y_0x38 = 45,
     }
 }

@@ -124,7 +124,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF {
                                 }
                                 // Falls back to the first listed entry, so a list holding only CPU
                                 // resolves to CPU. An empty list leaves the default, NONE.
-                                if (ddfProduct.ProdFuncName == DetailModuleType.NONE) {
+                                if (ddfProduct.ProdFuncName == DetailModuleType.Unknown) {
                                     ddfProduct.ProdFuncName = prodFuncNameList.FirstOrDefault();
                                 }
                             } else {
@@ -137,7 +137,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF {
                                         ddfProduct.ProdFuncName = prodFuncActulalName.GetEnumValueFromPrimaryKeyword<DetailModuleType>();
                                     } catch (ArgumentException e) {
                                         if (_isForAmbd) {
-                                            ddfProduct.ProdFuncName = DetailModuleType.NONE;
+                                            ddfProduct.ProdFuncName = DetailModuleType.Unknown;
                                         } else {
                                             throw new ArgumentException(e.Message);
                                         }

@@ -307,7 +307,7 @@ namespace SolsaVel.DescriptionFile.Parser.DDF
                                         machineCode.ExtensionRackCode = xAttr.Value;
                                         break;
                                     }
-                                case DetailModuleType.PWR:
+                                case DetailModuleType.Power:
                                     // For the AH series, the power module's code is not read or
                                     // required.
                                     if (deviceType != RoughProductSeries.AH)

@@ -1125,18 +1125,18 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
             {
                 // Writable and deletable default to Deny, which is kept for any level not matched
                 // below.
-                SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel writable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Deny;
-                SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel deletable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Deny;
+                SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel writable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.No;
+                SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel deletable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.No;
                 switch (cmd.Writable)
                 {
                     case ObledexEtherCAT_Library.ModifiableLevel.Allow:
-                        writable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Allow;
+                        writable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.User;
                         break;
                     case ObledexEtherCAT_Library.ModifiableLevel.AllowWithNotication:
-                        writable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.AllowWithNotication;
+                        writable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Internal;
                         break;
                     case ObledexEtherCAT_Library.ModifiableLevel.Deny:
-                        writable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Deny;
+                        writable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.No;
                         break;
                     default:
                         break;
@@ -1144,13 +1144,13 @@ namespace SolsaVel.DescriptionFile.Parser.DeltaECAt
                 switch (cmd.Deletable)
                 {
                     case ObledexEtherCAT_Library.ModifiableLevel.Allow:
-                        deletable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Allow;
+                        deletable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.User;
                         break;
                     case ObledexEtherCAT_Library.ModifiableLevel.AllowWithNotication:
-                        deletable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.AllowWithNotication;
+                        deletable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Internal;
                         break;
                     case ObledexEtherCAT_Library.ModifiableLevel.Deny:
-                        deletable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.Deny;
+                        deletable = SolsaVel.Common.Interface.DescriptionFile.GarriRa.ModifiableLevel.No;
                         break;
                     default:
                         break;

@@ -1082,7 +1082,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                 // Any text that is not listed, including a misspelled one, is accepted as
                 // ETHERNET. The result is OK, not a failure.
                 default:
-                    return MyResult<Port_PortN_PortType>.OK(Port_PortN_PortType.ETHERNET);
+                    return MyResult<Port_PortN_PortType>.OK(Port_PortN_PortType.TCP);
             }
         }
 
@@ -1136,7 +1136,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                     result = 2;
                     break;
                 case DataType.EPATH:
-                case DataType.VOID:
+                case DataType.Empty:
                     result = 0;
                     break;
                 default:
@@ -1228,7 +1228,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                 case DataType.Struct_SHORT_STRING2:
                 case DataType.STRINGN:
                 case DataType.Struct_STRINGN:
-                case DataType.VOID:
+                case DataType.Empty:
                     if (string.IsNullOrWhiteSpace(value?.Trim()))
                     {
                         errorMessage = $"Data Type {dataType}: The required field is empty.";
@@ -1469,7 +1469,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                     }
                     result = tmpResult15.ReturnValue;
                     break;
-                case DataType.Time_OfDay:
+                case DataType.TIME_OF_DAY:
                 case DataType.Struct_Time_OfDay:
                     if (string.IsNullOrWhiteSpace(value?.Trim()))
                     {
@@ -1635,7 +1635,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                 case DataType.Struct_SHORT_STRING2:
                 case DataType.STRINGN:
                 case DataType.Struct_STRINGN:
-                case DataType.VOID:
+                case DataType.Empty:
                     if (string.IsNullOrWhiteSpace(value?.Trim()))
                     {
                         errorMessage = $"Data Type {dataType}: The required field is empty.";
@@ -1877,7 +1877,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                     }
                     result = tmpResult15.ReturnValue;
                     break;
-                case DataType.Time_OfDay:
+                case DataType.TIME_OF_DAY:
                 case DataType.Struct_Time_OfDay:
                     if (string.IsNullOrWhiteSpace(value?.Trim()))
                     {
@@ -2166,7 +2166,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                     }
                     result = tmpResult12.ReturnValue;
                     break;
-                case DataType.Time_OfDay:
+                case DataType.TIME_OF_DAY:
                 case DataType.Struct_Time_OfDay:
                     MyResult<uint> tmpResult13 = ToEdsTimeOfDay(value);
                     if (!tmpResult13.Result)
@@ -2323,7 +2323,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                     result = tmpResult26.ReturnValue;
                     break;
                 // VOID keeps the raw text.
-                case DataType.VOID:
+                case DataType.Empty:
                     result = value;
                     break;
                 default:
@@ -2347,7 +2347,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                 case DataType.SHORT_STRING2:
                 case DataType.STRINGN:
                 case DataType.DATE_AND_TIME:
-                case DataType.VOID:
+                case DataType.Empty:
                 case DataType.Struct_STRING:
                 case DataType.Struct_SHORT_STRING:
                 case DataType.Struct_SHORT_STRING2:
@@ -2368,7 +2368,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                 case DataType.LREAL:
                 case DataType.STIME:
                 case DataType.DATE:
-                case DataType.Time_OfDay:
+                case DataType.TIME_OF_DAY:
                 case DataType.BYTE:
                 case DataType.WORD:
                 case DataType.DWORD:
@@ -2597,19 +2597,19 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             switch (value >> 2 & 7)
             {
                 case 4:
-                    return MyResult<LogicalType>.OK(LogicalType.Constant);
+                    return MyResult<LogicalType>.OK(LogicalType.ExtendedLogical);
                 case 0:
                     return MyResult<LogicalType>.OK(LogicalType.ClassID);
                 case 3:
-                    return MyResult<LogicalType>.OK(LogicalType.Instance);
+                    return MyResult<LogicalType>.OK(LogicalType.ConnectionPoint);
                 case 7:
                     return MyResult<LogicalType>.OK(LogicalType.Special);
                 case 1:
                     return MyResult<LogicalType>.OK(LogicalType.MemberID);
                 case 2:
-                    return MyResult<LogicalType>.OK(LogicalType.InstanceProp);
+                    return MyResult<LogicalType>.OK(LogicalType.InstanceID);
                 case 6:
-                    return MyResult<LogicalType>.OK(LogicalType.InstanceMember);
+                    return MyResult<LogicalType>.OK(LogicalType.ServiceID);
                 case 5:
                     return MyResult<LogicalType>.OK(LogicalType.AttributeID);
             }

@@ -375,7 +375,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                                 strEntryName = strMemberReference;
                             }
 
-                            MyResult<IParamNBase> myResult = FindParamEntry(strEntryName, ParamType.Param, edsInfoParams, false);
+                            MyResult<IParamNBase> myResult = FindParamEntry(strEntryName, ParamType.ParamN, edsInfoParams, false);
                             if (!myResult.Result) { return MyResult<AssemExaNBase>.Failure($"Field {i + 2} - Member Reference ({strMemberReference}): {myResult.ErrorMessage}"); }
 
                             member.ReferenceField = Assembly_AssemExa_MemberReference.ParamN;
@@ -407,7 +407,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                                 strEntryName = strMemberReference;
                             }
 
-                            MyResult<IParamNBase> myResult = FindParamEntry(strEntryName, ParamType.ProxyParam, edsInfoParams, false);
+                            MyResult<IParamNBase> myResult = FindParamEntry(strEntryName, ParamType.ProxyParamN, edsInfoParams, false);
                             if (!myResult.Result) { return MyResult<AssemExaNBase>.Failure($"Field {i + 2} - Member Reference ({strMemberReference}): {myResult.ErrorMessage}"); }
 
                             member.ReferenceField = Assembly_AssemExa_MemberReference.ProxyParamN;
@@ -439,7 +439,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                                 strEntryName = strMemberReference;
                             }
 
-                            MyResult<IParamNBase> myResult = FindParamEntry(strEntryName, ParamType.ConstructedParam, edsInfoParams, false);
+                            MyResult<IParamNBase> myResult = FindParamEntry(strEntryName, ParamType.ConstructedParamN, edsInfoParams, false);
                             if (!myResult.Result) { return MyResult<AssemExaNBase>.Failure($"Field {i + 2} - Member Reference ({strMemberReference}): {myResult.ErrorMessage}"); }
 
                             member.ReferenceField = Assembly_AssemExa_MemberReference.ConstructedParamN;
@@ -453,7 +453,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                         {
                             // Variant, bit string variant and array references take no bit suffix.
                             // The full text goes to the lookup as it is.
-                            MyResult<VariantNBase> myResult = FindVariantEntry(strMemberReference, VariantType.VariantExa, variantList);
+                            MyResult<VariantNBase> myResult = FindVariantEntry(strMemberReference, VariantType.VariantExaN, variantList);
                             if (!myResult.Result) { return MyResult<AssemExaNBase>.Failure($"Field {i + 2} - Member Reference ({strMemberReference}): {myResult.ErrorMessage}"); }
 
                             member.ReferenceField = Assembly_AssemExa_MemberReference.VariantExaN;
@@ -465,7 +465,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                         //Check Variant(X)
                         if (!tempBool && (strMemberReference.StartsWith("Variant")))
                         {
-                            MyResult<VariantNBase> myResult = FindVariantEntry(strMemberReference, VariantType.Variant, variantList);
+                            MyResult<VariantNBase> myResult = FindVariantEntry(strMemberReference, VariantType.VariantN, variantList);
                             if (!myResult.Result) { return MyResult<AssemExaNBase>.Failure($"Field {i + 2} - Member Reference ({strMemberReference}): {myResult.ErrorMessage}"); }
 
                             member.ReferenceField = Assembly_AssemExa_MemberReference.VariantN;

@@ -136,7 +136,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                             {
                                 return Utility.MyResult<Structure.EDS.VariantN>.Failure(string.Format("Field {0} - Switch selector ({1}): {2}", i, fieldStr, findFlag.ErrorMessage));
                             }
-                            resultEntry.SwitchSelectorField = Interface.DescriptionFile.EDS.Assembly_Variant_SwitchSelector.Param;
+                            resultEntry.SwitchSelectorField = Interface.DescriptionFile.EDS.Assembly_Variant_SwitchSelector.ParamN;
                             resultEntry.SwitchSelector = findFlag.ReturnValue;
                             isFindResult = true;
                         }
@@ -153,7 +153,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                             {
                                 return Utility.MyResult<Structure.EDS.VariantN>.Failure(string.Format("Field {0} - Switch selector ({1}): {2}", i, fieldStr, findFlag.ErrorMessage));
                             }
-                            resultEntry.SwitchSelectorField = Interface.DescriptionFile.EDS.Assembly_Variant_SwitchSelector.Assem;
+                            resultEntry.SwitchSelectorField = Interface.DescriptionFile.EDS.Assembly_Variant_SwitchSelector.AssemN;
                             resultEntry.SwitchSelector = findFlag.ReturnValue;
                             isFindResult = true;
                         }

@@ -138,7 +138,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                                 return MyResult<VariantExaN>.Failure($"Field {fieldIndex} - Switch selector ({field}): {myResult1.ErrorMessage}");
                             }
 
-                            result.SwitchSelectorField = Assembly_VariantExa_SwitchSelector.Params;
+                            result.SwitchSelectorField = Assembly_VariantExa_SwitchSelector.ParamN;
                             result.SwitchSelector = myResult1.ReturnValue;
                             isFound = true;
                         }
@@ -233,12 +233,12 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
 
                             if (fieldIndex == 8)
                             {
-                                result.FirstSelectionEntryField = Assembly_VariantExa_SelectionEntry.Params;
+                                result.FirstSelectionEntryField = Assembly_VariantExa_SelectionEntry.ParamN;
                                 result.FirstSelectionEntry = myResult1.ReturnValue;
                             }
                             else
                             {
-                                result.SecondSelectionEntryField = Assembly_VariantExa_SelectionEntry.Params;
+                                result.SecondSelectionEntryField = Assembly_VariantExa_SelectionEntry.ParamN;
                                 result.SecondSelectionEntry = myResult1.ReturnValue;
                             }
 
@@ -364,7 +364,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                             return MyResult<VariantExaN>.Failure($@"Field {index + 2} - Subsequent Selection entries ({fieldEntry}): {myResult1.ErrorMessage}");
                         }
 
-                        subSequent.EntryField = Assembly_VariantExa_SelectionEntry.Params;
+                        subSequent.EntryField = Assembly_VariantExa_SelectionEntry.ParamN;
                         subSequent.Entry = myResult1.ReturnValue;
 
                         isFound = true;
@@ -417,7 +417,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                             return MyResult<VariantExaN>.Failure($@"Field {index + 2} - Subsequent Selection entries ({fieldEntry}): {myResult1.ErrorMessage}");
                         }
 
-                        subSequent.EntryField = Assembly_VariantExa_SelectionEntry.Array;
+                        subSequent.EntryField = Assembly_VariantExa_SelectionEntry.ArrayN;
                         subSequent.Entry = myResult1.ReturnValue;
 
                         isFound = true;
@@ -514,7 +514,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                 }
 
                 result.BitSwitchSelector = myResult.ReturnValue;
-                result.BitSwitchSelectorField = Assembly_BitStringVariant_BitSwitchSelector.Params;
+                result.BitSwitchSelectorField = Assembly_BitStringVariant_BitSwitchSelector.ParamN;
             }
             else if (field.StartsWith("AssemExa"))
             {

@@ -410,11 +410,11 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             VariantNBase entryVariant = null;
             switch (variantType)
             {
-                case VariantType.Variant:
+                case VariantType.VariantN:
                     // The first entry of the requested variant class with that number wins.
                     entryVariant = variantList.FirstOrDefault(x => x is VariantN && x.Number == number);
                     break;
-                case VariantType.VariantExa:
+                case VariantType.VariantExaN:
                     entryVariant = variantList.FirstOrDefault(x => x is VariantExaN && x.Number == number);
                     break;
             }
@@ -465,19 +465,19 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             IParamNBase entryParam = null;
             switch (paramType)
             {
-                case ParamType.Param:
+                case ParamType.ParamN:
                     // The first matching parameter of the requested class wins.
                     entryParam = paramList.FirstOrDefault(x => x is ParamN && x.Number == number);
                     break;
-                case ParamType.ProxyParam:
+                case ParamType.ProxyParamN:
                     entryParam = paramList.FirstOrDefault(x => x is ProxyParamN && x.Number == number);
                     break;
-                case ParamType.ProxiedParam:
+                case ParamType.ProxiedParamN:
                     entryParam = paramList.FirstOrDefault(x => x is ProxiedParamN && x.Number == number);
                     break;
-                case ParamType.ProxyParamExa:
+                case ParamType.ProxyConstructedParamN:
                     break;
-                case ParamType.ProxiedParamExa:
+                case ParamType.ProxiedConstructedParamN:
                     break;
                 case ParamType.DeviceParam:
                     break;

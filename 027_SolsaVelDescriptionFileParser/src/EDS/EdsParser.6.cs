@@ -93,7 +93,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                 // read, because each of those is parsed against it; a blank type becomes Void.
                 if(string.IsNullOrWhiteSpace(fieldList[4]))
                 {
-                    appendParameter.DataType = DataType.Void;
+                    appendParameter.DataType = DataType.Empty;
                 }
                 else
                 {

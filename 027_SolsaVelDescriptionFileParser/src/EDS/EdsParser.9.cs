@@ -128,7 +128,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             }
             else if (currField.StartsWith("VariantExa"))
             {
-                MyResult<VariantNBase> parsedVariantNExa = FindVariantEntry(currField, VariantType.VariantNExa, variantList);
+                MyResult<VariantNBase> parsedVariantNExa = FindVariantEntry(currField, VariantType.VariantExaN, variantList);
                 if (!parsedVariantNExa.Result)
                     return MyResult<ArrayN>.Failure(parsedVariantNExa.ErrorMessage ?? "");
                 result.ArrayElementType = parsedVariantNExa.ReturnValue;
@@ -152,7 +152,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             }
             else if (currField.StartsWith("ConstructedParam"))
             {
-                MyResult<IParamNBase> parsedConstructedParamN = FindParamEntry(currField, ParamType.ConstructedParam, edsInfoParams);
+                MyResult<IParamNBase> parsedConstructedParamN = FindParamEntry(currField, ParamType.ConstructedParamN, edsInfoParams);
                 if (!parsedConstructedParamN.Result)
                     return MyResult<ArrayN>.Failure(parsedConstructedParamN.ErrorMessage ?? "");
                 result.ArrayElementType = parsedConstructedParamN.ReturnValue;
@@ -160,7 +160,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             }
             else if (currField.StartsWith("Param"))
             {
-                MyResult<IParamNBase> parsedParamN = FindParamEntry(currField, ParamType.Param, edsInfoParams);
+                MyResult<IParamNBase> parsedParamN = FindParamEntry(currField, ParamType.ParamN, edsInfoParams);
                 if (!parsedParamN.Result)
                     return MyResult<ArrayN>.Failure(parsedParamN.ErrorMessage ?? "");
                 result.ArrayElementType = parsedParamN.ReturnValue;
@@ -451,7 +451,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                                     entryToFind = memberFieldRef;
                                 }
 
-                                MyResult<IParamNBase> parsedRefParam = FindParamEntry(entryToFind, ParamType.Param, edsInfoParams);
+                                MyResult<IParamNBase> parsedRefParam = FindParamEntry(entryToFind, ParamType.ParamN, edsInfoParams);
                                 if (!parsedRefParam.Result)
                                     return MyResult<AssemNBase>.Failure(String.Format("Field {0} - Member Reference ({1}): {2}", (i + 2), memberFieldRef, parsedRefParam.ErrorMessage));
                                 member.ReferenceField = Assembly_Assem_MemberReference.ParamN;
@@ -484,7 +484,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
                                     entryToFind = memberFieldRef;
                                 }
 
-                                MyResult<IParamNBase> parsedRefParam = FindParamEntry(entryToFind, ParamType.ProxyParam, edsInfoParams);
+                                MyResult<IParamNBase> parsedRefParam = FindParamEntry(entryToFind, ParamType.ProxyParamN, edsInfoParams);
                                 if (!parsedRefParam.Result)
                                     return MyResult<AssemNBase>.Failure(String.Format("Field {0} - Member Reference ({1}): {2}", (i + 2), memberFieldRef, parsedRefParam.ErrorMessage));
                                 member.ReferenceField = Assembly_Assem_MemberReference.ProxyParamN;

@@ -72,7 +72,7 @@ namespace SolsaVel.DescriptionFile.Parser.EDS
             }
             if (field.StartsWith("Param"))
             {
-                var param = FindParamEntry(field, ParamType.Param, edsInfoParams);
+                var param = FindParamEntry(field, ParamType.ParamN, edsInfoParams);
                 return param.Result
                     ? MyResult<(object, Assembly_BitStringVariant_BitSelectionEntry)>.OK((param.ReturnValue, Assembly_BitStringVariant_BitSelectionEntry.ParamN))
                     : MyResult<(object, Assembly_BitStringVariant_BitSelectionEntry)>.Failure(param.ErrorMessage);

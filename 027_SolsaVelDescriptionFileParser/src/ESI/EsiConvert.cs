@@ -94,11 +94,11 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
             switch (str.Substring(0, 1))
             {
                 case "Y":
-                    return PhysicsType.B;
+                    return PhysicsType.MII;
                 case "H":
-                    return PhysicsType.W;
+                    return PhysicsType.MII_FastHotConnect;
                 case "K":
-                    return PhysicsType.Word;
+                    return PhysicsType.EBUS;
                 default:
                     return PhysicsType.None;
             }
@@ -167,11 +167,11 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
             switch (swapData)
             {
                 case EntryTypeDataTypeSwapData.BYTE:
-                    return PdoSwapData.BYTE;
+                    return PdoSwapData.Swap_HB_LB;
                 case EntryTypeDataTypeSwapData.WORD:
-                    return PdoSwapData.WORD;
+                    return PdoSwapData.Swap_HW_LW;
                 case EntryTypeDataTypeSwapData.DWORD:
-                    return PdoSwapData.DWORD;
+                    return PdoSwapData.Swap_HB_LB_HW_LW;
                 default:
                     throw new ArgumentException("Unknown SwapData: " + swapData.ToString());
             }
@@ -188,11 +188,11 @@ namespace SolsaVel.DescriptionFile.Parser.ESI
             switch (accessType)
             {
                 case "ro":
-                    return AccessType.ro;
+                    return AccessType.RO;
                 case "rw":
-                    return AccessType.rw;
+                    return AccessType.RW;
                 case "wo":
-                    return AccessType.wo;
+                    return AccessType.WO;
                 default:
                     throw new ArgumentException("Unknown AccessType: " + accessType);
             }

@@ -399,7 +399,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI {
                 // ItemElementName says whether Item holds a file name or image bytes. The type
                 // checks guard against a mismatch between the two.
                 switch (xsdDevice.ItemElementName) {
-                    case ItemChoiceType6.ImageFile:
+                    case ItemChoiceType6.ImageFile16x14:
                         if (xsdDevice.Item is string imageFile) {
                             device.ImageFile = imageFile;
                         }
@@ -531,7 +531,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI {
             
             if (xsdSlotType.Item != null) {
                 switch (xsdSlotType.ItemElementName) {
-                    case ItemChoiceType4.ImageFile:
+                    case ItemChoiceType4.ImageFile16x14:
                         if (xsdSlotType.Item is string imageFile) {
                             item.ImageFile = imageFile;
                         }
@@ -570,7 +570,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI {
 
             if (xsdSlotTypeModuleClass.Item != null) {
                 switch (xsdSlotTypeModuleClass.ItemElementName) {
-                    case ItemChoiceType3.ImageFile:
+                    case ItemChoiceType3.ImageFile16x14:
                         if (xsdSlotTypeModuleClass.Item is string imageFile) {
                             moduleClass.ImageFile = imageFile;
                         }
@@ -842,7 +842,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI {
 
             if (xsdGroup.Item != null) {
                 switch (xsdGroup.ItemElementName) {
-                    case ItemChoiceType2.ImageFile:
+                    case ItemChoiceType2.ImageFile16x14:
                         if (xsdGroup.Item is string imageFile) {
                             group.ImageFile = imageFile;
                         }
@@ -931,7 +931,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI {
             if (xsdDeviceTypeType.CheckRevisionNoSpecified) {
                 switch (xsdDeviceTypeType.CheckRevisionNo) {
                     case DeviceTypeTypeCheckRevisionNo.NONE:
-                        deviceType.CheckRevisionNo = CheckRevisionNo.None;
+                        deviceType.CheckRevisionNo = CheckRevisionNo.NONE;
                         break;
                     
                     case DeviceTypeTypeCheckRevisionNo.EQUALORGREATER:
@@ -1288,7 +1288,7 @@ namespace SolsaVel.DescriptionFile.Parser.ESI {
             // This runs without checking Item for null. When Item is null, the type tests below
             // simply fail and no image is set.
             switch (xsdModule.ItemElementName) {
-                case ItemChoiceType1.ImageFile:
+                case ItemChoiceType1.ImageFile16x14:
                     if (xsdModule.Item is string imageFile) {
                         moduleInfo.ImageFile = imageFile;
                     }
@@ -2072,12 +2072,12 @@ namespace SolsaVel.DescriptionFile.Parser.ESI {
                     case ItemsChoiceType1.DefaultData:
                     case ItemsChoiceType1.MaxData:
                     case ItemsChoiceType1.MinData:
-                        type = new Structure.ESI.ObjectInfoTypeType(ObjectInfoType.DefaultData);        
+                        type = new Structure.ESI.ObjectInfoTypeType(ObjectInfoType.SequenceData);        
                         break;
                     case ItemsChoiceType1.DefaultValue:
                     case ItemsChoiceType1.MaxValue:
                     case ItemsChoiceType1.MinValue:
-                        type = new Structure.ESI.ObjectInfoTypeType(ObjectInfoType.DefaultValue);        
+                        type = new Structure.ESI.ObjectInfoTypeType(ObjectInfoType.SequenceValue);        
                         break;
                     case ItemsChoiceType1.SubItem:
                         subItem = new List<IObjectInfoTypeSubItem>();

@@ -79,8 +79,8 @@ namespace SolsaVel.DescriptionFile.Parser.IODD
             // error, so the error check below must follow it.
             switch (environmentLangauge)
             {
-                case EnvironmentSettingLanguage.TraditionalChinese:
-                case EnvironmentSettingLanguage.SimplifiedChinese:
+                case EnvironmentSettingLanguage.ChineseTraditional:
+                case EnvironmentSettingLanguage.ChineseSimplified:
                     // Only switch when the parsed file carries texts in that language; otherwise
                     // the texts from the parse stay as they are.
                     if (IOLinkDeviceDescription_t.ExternalTextCollection.Languages.FirstOrDefault(x => x.Language == Languages.Chinese) != null)

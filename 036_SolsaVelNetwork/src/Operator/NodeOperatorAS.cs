@@ -1346,8 +1346,8 @@ namespace SolsaVel.Network.Operator
                         }
                         return false;
                     }, () => iiotPassword);
-                    iiotFileInfo.AddFileInfo(FileInfoType.FtpMqttLog, IndustrialInternetOfThingsFactory.UPLOAD_IOT_ZIP_PATH, zipData);
-                    iiotFileInfo.AddFileInfo(FileInfoType.OpcuaLogNow, IndustrialInternetOfThingsFactory.UPLOAD_OPCUA_NOW_ZIP_PATH, null);
+                    iiotFileInfo.AddFileInfo(FileInfoType.Iot, IndustrialInternetOfThingsFactory.UPLOAD_IOT_ZIP_PATH, zipData);
+                    iiotFileInfo.AddFileInfo(FileInfoType.OpcuaNow, IndustrialInternetOfThingsFactory.UPLOAD_OPCUA_NOW_ZIP_PATH, null);
 
                     // iiotFileInfo is passed by ref, so its file data after this call holds what
                     // was read from the card.
@@ -1594,11 +1594,11 @@ namespace SolsaVel.Network.Operator
                         {
                             switch (info.Type)
                             {
-                                case FileInfoType.FtpMqttLog:
+                                case FileInfoType.Iot:
                                     featureLogData = info.Data;
                                     break;
-                                case FileInfoType.OpcuaLog:
-                                case FileInfoType.OpcuaLogNow:
+                                case FileInfoType.Opcua:
+                                case FileInfoType.OpcuaNow:
                                     extendIpData = info.Data;
                                     break;
                             }
@@ -1999,8 +1999,8 @@ namespace SolsaVel.Network.Operator
                         }
                         return false;
                     }, () => iiotPassword);
-                    iiotFileInfo.AddFileInfo(FileInfoType.FtpMqttLog, IndustrialInternetOfThingsFactory.UPLOAD_IOT_ZIP_PATH, zipData);
-                    iiotFileInfo.AddFileInfo(FileInfoType.OpcuaLogNow, IndustrialInternetOfThingsFactory.UPLOAD_OPCUA_NOW_ZIP_PATH, null);
+                    iiotFileInfo.AddFileInfo(FileInfoType.Iot, IndustrialInternetOfThingsFactory.UPLOAD_IOT_ZIP_PATH, zipData);
+                    iiotFileInfo.AddFileInfo(FileInfoType.OpcuaNow, IndustrialInternetOfThingsFactory.UPLOAD_OPCUA_NOW_ZIP_PATH, null);
 
                     MyResult uploadResult = as300Series.AsFFTP01FileUpload(asStructureScan, progressNotify, isTaskCanceled, ref iiotFileInfo);
                     if (!uploadResult.Result)
@@ -2308,11 +2308,11 @@ namespace SolsaVel.Network.Operator
                         {
                             switch (info.Type)
                             {
-                                case FileInfoType.FtpMqttLog:
+                                case FileInfoType.Iot:
                                     featureLogData = info.Data;
                                     break;
-                                case FileInfoType.OpcuaLog:
-                                case FileInfoType.OpcuaLogNow:
+                                case FileInfoType.Opcua:
+                                case FileInfoType.OpcuaNow:
                                     extendIpData = info.Data;
                                     break;
                             }

@@ -206,7 +206,7 @@ namespace SolsaVel.Network.Structure
                         {
                             if (IsAh5x1Main || IsAhXxEmcMain)
                             {
-                                if (tmpddfParam.FieldType == FieldType.String || tmpddfParam.FieldType == FieldType.STATION_NAME)
+                                if (tmpddfParam.FieldType == FieldType.TextEdit_String || tmpddfParam.FieldType == FieldType.STATION_NAME)
                                 {
                                     // For text-like u8 fields on AH5x1 or EMC CPUs, the hex bytes
                                     // are decoded with the system code page and trailing NULs are
@@ -228,7 +228,7 @@ namespace SolsaVel.Network.Structure
                             // 若CPU模組是AH5x0 or AH5x1，並且設定從站else主機
                             // 1. 資料類型為 ul32 時，轉換出的16進位資料長度為 8 個字元
                             // 2. 其他類型，轉換後的16進位資料不以 0 補齊
-                            if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.Ipv4Address)
+                            if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.TextEdit_Ip)
                             {
                                 // ConvertHexStringToUInt32 limits the value to 32 bits. Wider hex
                                 // text overflows or throws, depending on that helper.
@@ -271,7 +271,7 @@ namespace SolsaVel.Network.Structure
                             // 若CPU模組是AH5x0 or AH5x1，並且設定從站else主機
                             // 1. 資料類型為 ul32 時，轉換出的16進位資料長度為 8 個字元
                             // 2. 其他類型，轉換後的16進位資料不以 0 補齊
-                            if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.Ipv4Address)
+                            if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.TextEdit_Ip)
                             {
                                 curValue = hexString.ConvertHexStringToUInt32().ToString("X8");
                             }
@@ -467,7 +467,7 @@ namespace SolsaVel.Network.Structure
                     {
                         if (IsAh5x1Main || IsAhXxEmcMain)
                         {
-                            if (tmpddfParam.FieldType == FieldType.String || tmpddfParam.FieldType == FieldType.STATION_NAME)
+                            if (tmpddfParam.FieldType == FieldType.TextEdit_String || tmpddfParam.FieldType == FieldType.STATION_NAME)
                             {
                                 var hexValue = Encoding.Default.GetString(hexString.ConvertHexStringToBytes()).Trim('\0');
                                 var ba = Encoding.Default.GetBytes(hexValue.ToString());
@@ -480,7 +480,7 @@ namespace SolsaVel.Network.Structure
                         else
                             curValue = tmpddfParam.GetValue();
                     }
-                    else if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.Ipv4Address)
+                    else if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.TextEdit_Ip)
                     {
                         curValue = hexString.ConvertHexStringToUInt32().ToString("X8");
                     }
@@ -500,7 +500,7 @@ namespace SolsaVel.Network.Structure
                     if (tmpddfParam.Type == "u8")
                     {
                     }
-                    else if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.Ipv4Address)
+                    else if (tmpddfParam.Type == "u32" && tmpddfParam.FieldType == FieldType.TextEdit_Ip)
                     {
                         curValue = hexString.ConvertHexStringToUInt32().ToString("X8");
                     }

@@ -80,7 +80,7 @@ namespace SolsaVel.Network.Structure
                             var ddfParam = moduleBase.FieldBus.HardwareConfiguration.ParameterBehavior.DdfParameterValueList.FirstOrDefault(x => x.Param_N == paraNo);
                             if (ddfParam != null)
                             {
-                                if (ddfParam.FieldType == FieldType.String)
+                                if (ddfParam.FieldType == FieldType.TextEdit_String)
                                 {
                                     // STRING parameters are stored as UTF-16 hex, while STRING32
                                     // and STRING10 use the system default code page.

@@ -343,7 +343,7 @@ namespace SolsaVel.Network.Structure
         {
             // A module with no detailed type passes without checking the master's catalogue.
             if (moduleBase.FieldBus.HardwareConfiguration
-                .ProductInfo.DetailModuleType == DetailModuleType.NONE)
+                .ProductInfo.DetailModuleType == DetailModuleType.Unknown)
             {
                 return MyResult.OK();
             }

@@ -9,9 +9,5 @@ namespace SolsaVel.Network.EtherCAT.Pdo
         Add,
         Remove,
         Edit,
-        // Names that the EtherCAT network view (009) uses for the same values.
-        Delete = Remove,
-        DELETE = Remove,
-        ADD = Add,
     }
 }

@@ -27,10 +27,5 @@ namespace SolsaVel.Network.EtherCAT.SlaveOptions
         EHwEq, //Only high word of the Revision must be equal (=) to the expected value.
 
         EHwEqLwEqOrG, //Only high word of the Revision must be equal or greater (=<) than the expected value.,
-        // Names that the EtherCAT network view (009) uses for the same values.
-        None = ENone,
-        Disable = ENone,
-        Equal = EEq,
-        ESI_AtLeast = EEqOrG,
     }
 }

@@ -90,7 +90,7 @@ namespace PelreLin.Component.Motion.Axis.UI.ViewModel
             // String and memo fields keep it so text can be composed.
             if ((viewModel.ControlType == ControlType.Normal) &&
                 (viewModel.FieldType != FieldType.UnicodeString) &&
-                (viewModel.FieldType != FieldType.String) &&
+                (viewModel.FieldType != FieldType.TextEdit_String) &&
                 (viewModel.FieldType != FieldType.MemoString))
             {
                 return ImeMode.Disable;
@@ -228,7 +228,7 @@ namespace PelreLin.Component.Motion.Axis.UI.ViewModel
                     return new ParameterSettingTextEditIp(ddfParameterValue);
                 case FieldType.MAC:
                     return new ParameterSettingTextEditMac(ddfParameterValue);
-                case FieldType.String: // String
+                case FieldType.TextEdit_String: // String
                     return new ParameterSettingTextEditString(ddfParameterValue);
                 case FieldType.UnicodeString: // String
                 case FieldType.UnicodeString_LimitAnsi:

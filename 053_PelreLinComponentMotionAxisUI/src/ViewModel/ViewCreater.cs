@@ -42,7 +42,7 @@ namespace PelreLin.Component.Motion.Axis.UI.ViewModel
                     return new ParameterSettingTextEditIp(ddfParameterValue);
                 case FieldType.MAC:
                     return new ParameterSettingTextEditMac(ddfParameterValue);
-                case FieldType.String: // String
+                case FieldType.TextEdit_String: // String
                     return new ParameterSettingTextEditString(ddfParameterValue);
                 case FieldType.UnicodeString: // String
                 case FieldType.UnicodeString_LimitAnsi:

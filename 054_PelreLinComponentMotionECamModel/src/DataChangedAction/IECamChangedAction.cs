@@ -139,6 +139,8 @@ namespace PelreLin.Component.Motion.ECam.Model.DataChangedAction
         /// ECam Identifier Name Changed
         /// </summary>
         ChangeIdentifierName = 26,
+        // Members the motion controller (117) uses, beside the ones above.
+        ChangeECamDataPeriod, ModifyControlPointType, ModifyControlPointValue, ModifyTappetPointType, ModifyTappetPointValue, MoveControlPoint, MoveControlPointXTimeAxis, MoveControlPointYDistanceAxis, MoveMultiControlPointMode1YDistanceAxis, MoveMultiControlPointMode2YDistanceAxis, MoveMultiControlPointMode3YDistanceAxis, MoveMultiSelectControlPointMode1YDistanceAxis, MoveMultiSelectControlPointMode1YDistanceAxisAndAddControlPoint, MoveMultiSelectControlPointMode2YDistanceAxis, MoveMultiSelectControlPointMode3YDistanceAxis, MoveMultiTappetPointXTimeAxis, MoveMultiTappetPointYDistanceAxis, MoveTappetPoint, MoveTappetPointXTimeAxis, MoveTappetPointYDistanceAxis, SmoothAllControlPoint
     }
 
     /// <summary>

@@ -8,6 +8,51 @@ namespace PelreLin.DranoVel.Communication.Connector
     /// </summary>
     public class Recorder
     {
+        /// <summary>One block as it went by, with the time it was seen.</summary>
+        public class RecordData
+        {
+            public DateTime Time { get; set; }
+            public byte[] Buffer { get; set; }
+        }
+
+        private readonly IConnectorBase connector;
+        private readonly int sendCapacity;
+        private readonly int receiveCapacity;
+
+        public Recorder()
+        {
+        }
+
+        /// <summary>Records the connector's traffic, keeping the latest blocks up to each capacity.</summary>
+        public Recorder(IConnectorBase connector, int sendCapacity, int receiveCapacity)
+        {
+            this.connector = connector;
+            this.sendCapacity = sendCapacity;
+            this.receiveCapacity = receiveCapacity;
+            if (connector != null)
+            {
+                connector.DataSended += (s, data) => Add(SendList, this.sendCapacity, data, SendChanged);
+                connector.DataReceived += (s, data) => Add(ReceiveList, this.receiveCapacity, data, ReceiveChanged);
+            }
+        }
+
+        public System.Collections.Generic.List<RecordData> SendList { get; } = new System.Collections.Generic.List<RecordData>();
+        public System.Collections.Generic.List<RecordData> ReceiveList { get; } = new System.Collections.Generic.List<RecordData>();
+
+        public event EventHandler<RecordData> SendChanged;
+        public event EventHandler<RecordData> ReceiveChanged;
+
+        private void Add(System.Collections.Generic.List<RecordData> list, int capacity, byte[] data, EventHandler<RecordData> changed)
+        {
+            var record = new RecordData { Time = DateTime.Now, Buffer = data };
+            lock (list)
+            {
+                list.Add(record);
+                if (capacity > 0 && list.Count > capacity)
+                    list.RemoveAt(0);
+            }
+            changed?.Invoke(this, record);
+        }
     }
 
     /// <summary>

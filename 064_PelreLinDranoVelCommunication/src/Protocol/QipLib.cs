@@ -79,7 +79,9 @@ namespace PelreLin.DranoVel.Communication.Protocol
             UDP = 0x02,
             MAC = 0x03,
             CANOpen = 0x04,
-            Internal = 0x05
+            Internal = 0x05,
+            // Forwarding through the drive's communication card (number is this tree's own).
+            DeltaIpet = 0x06
         }
 
         public enum PortScanProtocolType : byte

@@ -40,5 +40,13 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
 
         [LanguageKey("NWC_MODBUSCom_R8O1")]
         RTU_8_Odd_1 = 8,
+        // used by the network topology (094)
+        [LanguageKey("NWC_MODBUSCom_A7E2")]
+        ASDACOMM_7E2 = 9,
+        [LanguageKey("NWC_MODBUSCom_A7O2")]
+        ASDACOMM_7O2 = 10,
+        [LanguageKey("NWC_MODBUSCom_A8N1")]
+        ASDACOMM_8N1 = 11,
+        __NoValue = 12,
     }
 }

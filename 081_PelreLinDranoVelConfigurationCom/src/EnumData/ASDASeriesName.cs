@@ -31,6 +31,15 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
 
         [Description("SOLRADEX-A2-M")]
         SOLRADEX_A2_M,
+        // used by the network topology (094)
+        [Description("AS300")]
+        AS300,
+        [Description("Subseries2")]
+        Subseries2,
+        [Description("SOLRADEX-S")]
+        ASDA_S,
+        [Description("SOLRADEX-A")]
+        ASDA_A,
     }
 
     

@@ -69,6 +69,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
         RTU_8_Even_2 = 16,
 
         [LanguageKey("NWC_MODBUSCom_R8O2")]
-        RTU_8_Odd_2 = 17
+        RTU_8_Odd_2 = 17,
+        // used by the network topology (094)
+        __NoValue = 18
     }
 }

@@ -21,6 +21,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
 
         [Description("AFE3000")]
         VFD_AFE3000,
+        // used by the network topology (094)
+        [Description("Subseries0")]
+        Subseries0,
     }
 
     

@@ -184,7 +184,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             get
             {
                 string value = "";
-                this.DDF.Parser.GetValueofAttrByXpath(this.DDF.CurrentVersion, @"//Product//OrigVersion//InstallLimit", "SupportInReg", out value, LanguageType.Default);
+                this.DDF.Parser.GetValueofAttrByXpath(this.DDF.CurrentVersion, @"//Product//OrigVersion//InstallLimit", "SupportInReg", out value, LanguageType.ab);
                 Regex regLetters = new Regex("[a-zA-Z]");
                 if (value == null)
                 {
@@ -209,7 +209,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             get
             {
                 string value = "";
-                this.DDF.Parser.GetValueofAttrByXpath(this.DDF.CurrentVersion, @"//Product//OrigVersion//InstallLimit", "SupportOutReg", out value, LanguageType.Default);
+                this.DDF.Parser.GetValueofAttrByXpath(this.DDF.CurrentVersion, @"//Product//OrigVersion//InstallLimit", "SupportOutReg", out value, LanguageType.ab);
                 Regex regLetters = new Regex("[a-zA-Z]");
                 if (value == null)
                 {
@@ -231,7 +231,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             get
             {
                 string value = "";
-                this.DDF.Parser.GetValueofAttrByXpath(this.DDF.CurrentVersion, @"//Product//OrigVersion//InstallLimit", "ExtCardMaxInsQuan ", out value, LanguageType.Default);
+                this.DDF.Parser.GetValueofAttrByXpath(this.DDF.CurrentVersion, @"//Product//OrigVersion//InstallLimit", "ExtCardMaxInsQuan ", out value, LanguageType.ab);
                 value = "2";
                 return value;
             }
@@ -431,7 +431,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             {
                 string xpath = @"//Product//OrigVersion//InstallLimit";
                 string SupportSetupPosition;
-                this.DDF.Parser.GetValueofAttrByXpath(this.DDF.CurrentVersion, xpath, "SetupPos", out SupportSetupPosition, LanguageType.Default);
+                this.DDF.Parser.GetValueofAttrByXpath(this.DDF.CurrentVersion, xpath, "SetupPos", out SupportSetupPosition, LanguageType.ab);
                 if (SupportSetupPosition == "1")
                 {
                     return SetupPosition.LeftRight;
@@ -459,7 +459,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             {
                 XElement InDescr;
                 string xpath = @"//Product//OrigVersion//InDescr";
-                this.DDF.Parser.GetNodeContentByXpath(this.DDF.CurrentVersion, xpath, out InDescr, LanguageType.Default);
+                this.DDF.Parser.GetNodeContentByXpath(this.DDF.CurrentVersion, xpath, out InDescr, LanguageType.ab);
                 return InDescr;
             }
         }
@@ -472,7 +472,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             {
                 XElement OutDescr;
                 string xpath = @"//Product//OrigVersion//OutDescr";
-                this.DDF.Parser.GetNodeContentByXpath(this.DDF.CurrentVersion, xpath, out OutDescr, LanguageType.Default);
+                this.DDF.Parser.GetNodeContentByXpath(this.DDF.CurrentVersion, xpath, out OutDescr, LanguageType.ab);
                 return OutDescr;
             }
         }
@@ -486,7 +486,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             XElement inDescr;
             string xpath = @"//Product//OrigVersion//InDescr";
             // Reads in the current UI language, while the InDescr and OutDescr properties read
-            // with LanguageType.Default.
+            // with LanguageType.ab.
             this.DDF.Parser.GetNodeContentByXpath(this.DDF.CurrentVersion, xpath, out inDescr, this.languageType);
             if (inDescr != null)
             {
@@ -553,7 +553,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         {
             XElement SupportModels;
             string xpath = @"//Product//OrigVersion//HWDescr//Models";
-            this.DDF.Parser.GetNodeContentByXpath(this.DDF.CurrentVersion, xpath, out SupportModels, LanguageType.Default);
+            this.DDF.Parser.GetNodeContentByXpath(this.DDF.CurrentVersion, xpath, out SupportModels, LanguageType.ab);
             if (SupportModels != null)
             {
                 if (SupportModels?.Elements()?.Any() == true)

@@ -100,7 +100,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
                 string value = "";
                 int quantity;
                 DDF.DeviceDescription ddf = MainDeviceModule?.DDF;
-                ddf?.Parser.GetValueofAttrByXpath(ddf.CurrentVersion, @"//Product//OrigVersion//InstallLimit", "RSlotQuan", out value, LanguageType.Default);
+                ddf?.Parser.GetValueofAttrByXpath(ddf.CurrentVersion, @"//Product//OrigVersion//InstallLimit", "RSlotQuan", out value, LanguageType.ab);
                 return int.TryParse(value, out quantity) && quantity > 0 ? quantity : int.MaxValue;
             }
         }

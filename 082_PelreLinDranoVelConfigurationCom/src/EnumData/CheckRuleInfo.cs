@@ -34,21 +34,5 @@ namespace PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.EnumData
 
         [LanguageKey("HWC_QUAMEVIK_CONFIG_CHECKRULE_MODULE_IS_NOT_IN_ORDER")]
         MODULE_IS_NOT_IN_ORDER = 6,
-
-        // The names under which the module setting model's checking rules report these results.
-        [LanguageKey("HWC_QUAMEVIK_CONFIG_CHECKRULE_VALID")]
-        Ok = VALID,
-        [LanguageKey("HWC_QUAMEVIK_CONFIG_CHECKRULE_POWER_IS_ALREADY_EXIST")]
-        IsExistPowerLoadMonitor = POWER_IS_ALREADY_EXIST,
-        [LanguageKey("HWC_QUAMEVIK_CONFIG_CHECKRULE_SLOT_IS_OVER_LIMIT")]
-        AlarmModuleSlotOverLimit = SLOT_IS_OVER_LIMIT,
-        [LanguageKey("HWC_QUAMEVIK_CONFIG_CHECKRULE_VOLTAGE_DIFFERENT")]
-        AlarmVoltagePhaseCover = VOLTAGE_CAN_NOT_COVER,
-        [LanguageKey("HWC_QUAMEVIK_CONFIG_CHECKRULE_CONSUMPTION_IS_OVER_LIMIT")]
-        AlarmConsumptionOverPower = CONSUMPTION_IS_OVER_LIMIT,
-        [LanguageKey("HWC_QUAMEVIK_CONFIG_CHECKRULE_TOTAL_AXIS_IS_OVER_LIMIT")]
-        IsTotalAxisOverCPUSupportAxis = TOTAL_AXIS_IS_OVER_LIMIT,
-        [LanguageKey("HWC_QUAMEVIK_CONFIG_CHECKRULE_MODULE_IS_NOT_IN_ORDER")]
-        IsNotInOrder = MODULE_IS_NOT_IN_ORDER,
     }
 }

@@ -11,8 +11,5 @@ namespace PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.EnumData
         UNKNOWN = 0,
         MAINRACK = 1,
         EXTENSIONRACK = 2,
-        // The names under which the module setting model reads the rack types.
-        Main = MAINRACK,
-        Extension = EXTENSIONRACK,
     }
 }

@@ -33,23 +33,6 @@ namespace PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.EnumData
         [LanguageKey("HWC_PRODLIST_AXIS")]
         AXIS_MODULE = 6,
 
-        // The names under which the module setting model (its rack order and checking rules) reads these types.
-        [LanguageKey("HWC_PRODLIST_CPU")]
-        CPU = CPU_MODULE,
-        [LanguageKey("HWC_PRODLIST_CPU")]
-        MOCC = CPU_MODULE,
-        [LanguageKey("HWC_PRODLIST_ANALOG_I_O_MODULE")]
-        SIO = IO_MODULE,
-        [LanguageKey("HWC_PRODLIST_ANALOG_I_O_MODULE")]
-        AutomationDefault = IO_MODULE,
-        [LanguageKey("HWC_PRODLIST_ACSERVODRIVE")]
-        ServoDrirve = SERVO_MODULE,
-        [LanguageKey("HWC_PRODLIST_ACSERVODRIVE")]
-        Physical = SERVO_MODULE,
-        [LanguageKey("HWC_PRODLIST_AXIS")]
-        EtherCAT = AXIS_MODULE,
-        [LanguageKey("HWC_PRODLIST_POWER_MODULE")]
-        PowerLoadMonitor = POWER_MODULE,
         PowerSupply = 7,
         PGSetting = 8,
         QMOT = 9,

@@ -48,9 +48,5 @@ namespace PelreLin.DranoVel.Configuration.CommonModelVFD.Definition
         /// </summary>
         [LanguageKey("HWC_QUAMEVIK_CONFIG_CHECKRULE_MODULE_IS_NOT_IN_ORDER")]
         MODULE_IS_NOT_IN_ORDER,
-
-        // The name under which the module setting model's checking rule reports a valid drop.
-        [LanguageKey("HWC_QUAMEVIK_CONFIG_CHECKRULE_VALID")]
-        DroppingSuccess = VALID,
     }
 }

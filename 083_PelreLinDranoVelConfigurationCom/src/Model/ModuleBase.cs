@@ -249,7 +249,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModelVFD.Model
         {
             // Uses the default language when no language manager exists.
             var currentCulture = UIFrameworkManager.LanguageManager?.CurrentCulture;
-            var language = currentCulture != null ? TypeHelper.ToLanguage(currentCulture.Name) : LanguageType.Default;
+            var language = currentCulture != null ? TypeHelper.ToLanguage(currentCulture.Name) : LanguageType.ab;
 
             this.IsDummyModule = false;
             this.DeviceDescription = ddf;
@@ -267,7 +267,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModelVFD.Model
             // cards.
             var table = "";
             var ddf8 = ddf as DeviceDescription;	// 正常應該使用DeviceDescription裡的很多函數，然而設計為interface，先開放給Setting可執行此功能
-            ddf8?.Parser?.GetValueofAttrByXpath(ddf.CurrentVersion, "//Product//OrigVersion//InstallLimit", "ExtCard", out table, LanguageType.Default);
+            ddf8?.Parser?.GetValueofAttrByXpath(ddf.CurrentVersion, "//Product//OrigVersion//InstallLimit", "ExtCard", out table, LanguageType.ab);
 
             var val = 0u;
             if (uint.TryParse(table, out val))

@@ -134,7 +134,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModelVFD.Model
                 // changes.
                 var currentCulture = UIFrameworkManager.LanguageManager?.CurrentCulture;
 
-                var language = currentCulture != null ? TypeHelper.ToLanguage(currentCulture.Name) : LanguageType.Default;
+                var language = currentCulture != null ? TypeHelper.ToLanguage(currentCulture.Name) : LanguageType.ab;
 
                 this.ProductDescription = this.DeviceDescription.Product.GetProdDescrName(language);
                 this.ProductName = this.DeviceDescription.Product.ProdType;

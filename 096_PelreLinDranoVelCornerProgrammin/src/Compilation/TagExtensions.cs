@@ -167,19 +167,19 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
                     var accessSpecifier = IecAccessSpecifiers.Empty;
                     switch (ppPou.AccessSpecifier)
                     {
-                        case Programming.Utility.AccessSpecifier.Public:
+                        case Programming.Utility.AccessSpecifier.PUBLIC:
                             accessSpecifier = IecAccessSpecifiers.Public;
                             break;
 
-                        case Programming.Utility.AccessSpecifier.Private:
+                        case Programming.Utility.AccessSpecifier.PRIVATE:
                             accessSpecifier = IecAccessSpecifiers.Private;
                             break;
 
-                        case Programming.Utility.AccessSpecifier.Internal:
+                        case Programming.Utility.AccessSpecifier.INTERNAL:
                             accessSpecifier = IecAccessSpecifiers.Internal;
                             break;
 
-                        case Programming.Utility.AccessSpecifier.Protected:
+                        case Programming.Utility.AccessSpecifier.PROTECTED:
                             accessSpecifier = IecAccessSpecifiers.Protected;
                             break;
 
@@ -264,11 +264,11 @@ namespace PelreLin.DranoVel.CornerProgramming.Compilation
                     // leave it unchanged.
                     switch (pou.AccessSpecifier)
                     {
-                        case Programming.Utility.AccessSpecifier.Public:
+                        case Programming.Utility.AccessSpecifier.PUBLIC:
                             iecFb.NamespaceSpecifier = IecNamespaceSpecifier.Public;
                             break;
 
-                        case Programming.Utility.AccessSpecifier.Internal:
+                        case Programming.Utility.AccessSpecifier.INTERNAL:
                             iecFb.NamespaceSpecifier = IecNamespaceSpecifier.Internal;
                             break;
                     }

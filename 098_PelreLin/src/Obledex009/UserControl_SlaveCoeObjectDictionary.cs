@@ -625,11 +625,11 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
                     }
 
                     string accessFlag = string.Empty;
-                    if (ParameterInfo.FlagAccess == AccessType.READ_ONLY)
+                    if (ParameterInfo.FlagAccess == AccessType.RO)
                     {
                         accessFlag = "(RO)";
                     }
-                    else if (ParameterInfo.FlagAccess == AccessType.WRITE_ONLY)
+                    else if (ParameterInfo.FlagAccess == AccessType.WO)
                     {
                         accessFlag = "(WO)";
                     }
@@ -862,14 +862,14 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView
 
             public bool IsReadOnly
             {
-                get { return ParameterInfo.FlagAccess == AccessType.READ_ONLY; }
+                get { return ParameterInfo.FlagAccess == AccessType.RO; }
             }
 
             public bool IsWriteOnly
             {
                 get
                 {
-                    return ParameterInfo.FlagAccess == AccessType.WRITE_ONLY;
+                    return ParameterInfo.FlagAccess == AccessType.WO;
                 }
             }
 

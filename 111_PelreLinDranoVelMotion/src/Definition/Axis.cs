@@ -18,7 +18,9 @@ namespace PelreLin.DranoVel.Motion.Definition
         [LanguageKey("MOT_VirtualAxis")]
         VirtualAxis,
         [LanguageKey("MOT_AxesGroup")]
-        CouplingGroup
+        CouplingGroup,
+        // Members the motion controller (117) uses, beside the ones above.
+        None, V, Virtual, Ethercat, PTP, Gantry, Motor
     }
     /// <summary>
     /// ENABLE_AXIS is zero, so a default state means enabled.

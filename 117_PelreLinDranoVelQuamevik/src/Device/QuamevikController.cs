@@ -1,4 +1,7 @@
 using System;
+using IAxis = PelreLin.DranoVel.Motion.Definition.IAxis;
+using Directory = System.IO.Directory;
+using Path = System.IO.Path;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -555,7 +558,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             {
                 // The project kind follows the runtime type. An QuamevikLibrary instance is a library
                 // project and gets LibQuamevikProgramming.
-                ProjectType = (this is QuamevikLibrary) ? ProgrammingProjectType.LIBRARY_PROJECT : ProgrammingProjectType.STANDARD;
+                ProjectType = (this is QuamevikLibrary) ? ProgrammingProjectType.LibraryProject : ProgrammingProjectType.StandardProject;
                 string cornerConfigFilePath = this.DeviceDescription.GetCornerContent().CompilerConfigPath;
 
                 if (this is QuamevikLibrary)
@@ -581,19 +584,19 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
                         cornerConfigFilePath);
                 }
 
-                ProgrammingProjectFunction.PouViewManager.IsStandardProject = this.ProjectType == ProgrammingProjectType.STANDARD;
+                ProgrammingProjectFunction.PouViewManager.IsStandardProject = this.ProjectType == ProgrammingProjectType.StandardProject;
                 ProgrammingProjectFunction.PouViewManager.AccessSpecifierSupportList =
-                    ProgrammingProjectFunction.PouOptionManager.GetAccessSpecifierSupport(PouType.FunctionBlock);
+                    ProgrammingProjectFunction.PouOptionManager.GetAccessSpecifierSupport(PouType.FUNCTION_BLOCK);
 
-                ProgrammingProjectFunction.MethodViewManager.IsStandardProject = this.ProjectType == ProgrammingProjectType.STANDARD;
+                ProgrammingProjectFunction.MethodViewManager.IsStandardProject = this.ProjectType == ProgrammingProjectType.StandardProject;
                 ProgrammingProjectFunction.MethodViewManager.AccessSpecifierSupportList =
-                    ProgrammingProjectFunction.PouOptionManager.GetAccessSpecifierSupport(PouType.Method);
+                    ProgrammingProjectFunction.PouOptionManager.GetAccessSpecifierSupport(PouType.METHOD);
 
-                ProgrammingProjectFunction.DutViewManager.IsStandardProject = this.ProjectType == ProgrammingProjectType.STANDARD;
+                ProgrammingProjectFunction.DutViewManager.IsStandardProject = this.ProjectType == ProgrammingProjectType.StandardProject;
 
                 Programming.OnDataChanged += (s, e) =>
                 {
-                    OnDataChanged(Name, SourceId.ProgrammingFunction);
+                    OnDataChanged(Name, SourceId.Programming);
                 };
 
                 // The monitor table is registered under the key that AppendCommissionNode looks
@@ -756,12 +759,12 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
         {
             if (e.PropertyName == nameof(State))
             {
-                if (State == StateOfCreateProgrammingProject.SuccessInitProject)
+                if (State == StateOfCreateProgrammingProject.Created)
                 {
                     // Hardware configuration, IO mapping and module variables exist only for
                     // standard projects. Library projects return here, so HardwareConfiguration
                     // stays null for them.
-                    if (ProjectType != ProgrammingProjectType.STANDARD)
+                    if (ProjectType != ProgrammingProjectType.StandardProject)
                     {
                         return;
                     }
@@ -790,7 +793,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
                         LogService.Error("QuamevikHWConfig Initial Error.", ex);
                     }
                 }
-                else if (State == StateOfCreateProgrammingProject.SuccessLoadProject)
+                else if (State == StateOfCreateProgrammingProject.Loaded)
                 {
                     ReadOnlyObservableCollection<ILibraryObject> libList = null;
                     // Only the first repository is searched for default libraries. With no
@@ -804,13 +807,13 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
 
                     switch (ProjectType)
                     {
-                        case ProgrammingProjectType.STANDARD:
+                        case ProgrammingProjectType.StandardProject:
                             if (libList != null)
                             {
                                 AddStandardDefaultLibraries(libList, libraryManager);
                             }
                             break;
-                        case ProgrammingProjectType.LIBRARY_PROJECT:
+                        case ProgrammingProjectType.LibraryProject:
                             // A library project gets the "Corner" library as a dependency, unless
                             // the project itself is named "Corner", which would make it depend on
                             // itself. A library already installed under that display name is not
@@ -982,11 +985,11 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             MonitorAdaptor monitorAdaptor = sender as MonitorAdaptor;
             if (e.PropertyName.Equals("CpuStatus"))
             {
-                if (monitorAdaptor.CpuStatus == CPUStatus.Run)   //PLC_RUN
+                if (monitorAdaptor.CpuStatus == CPUStatus.RUN)   //PLC_RUN
                 {
                     this.DeviceStatus = DeviceStatus.Offline;
                 }
-                else if (monitorAdaptor.CpuStatus == CPUStatus.Stop)//PLC_STOP
+                else if (monitorAdaptor.CpuStatus == CPUStatus.STOP)//PLC_STOP
                 {
                     this.DeviceStatus = DeviceStatus.Online;
                 }
@@ -1145,7 +1148,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
         /// </summary>
         public override void Online()
         {
-            UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Start, "BOP_Loading"));
+            UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.START, "BOP_Loading"));
 
             if (this.Communication.IsConnected)
             {
@@ -1241,7 +1244,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
         private bool IsCommgrConnected()
         {
             if (this.CommunicationProcessMgr != null &&
-                this.CommunicationProcessMgr.VerifyCommgrCommunication() == VerifyCommgrResultType.SuccessInCommunication)
+                this.CommunicationProcessMgr.VerifyCommgrCommunication() == VerifyCommgrResultType.VERIFY_COMM_OK)
             {
                 return true;
             }
@@ -1363,12 +1366,12 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
                 if (IsConnected)
                 {
                     deviceUploadItem.Description = string.Empty;
-                    deviceUploadItem.CheckStatus = CheckStatus.CheckPass;
+                    deviceUploadItem.CheckStatus = CheckStatus.Success;
                 }
                 else
                 {
                     deviceUploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_DEVICE_COMMUNICATION_FAIL");
-                    deviceUploadItem.CheckStatus = CheckStatus.CheckFail;
+                    deviceUploadItem.CheckStatus = CheckStatus.Failure;
                 }
 
                 if (FunctionNode != null && FunctionNode.Count > 0)
@@ -1428,12 +1431,12 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
                         deviceDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_PROJECT_DOWLOAD_BYPASS_WARNING_MESSAGE");
                     }
 
-                    deviceDownloadItem.CheckStatus = CheckStatus.CheckPass;
+                    deviceDownloadItem.CheckStatus = CheckStatus.Success;
                 }
                 else
                 {
                     deviceDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_DEVICE_COMMUNICATION_FAIL");
-                    deviceDownloadItem.CheckStatus = CheckStatus.CheckFail;
+                    deviceDownloadItem.CheckStatus = CheckStatus.Failure;
                 }
 
                 deviceDownloadItem.IsExpanded = false;
@@ -1575,7 +1578,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
         {
             var devices = new List<Corner.Device>();
 
-            if (this.ProjectType == ProgrammingProjectType.STANDARD)
+            if (this.ProjectType == ProgrammingProjectType.StandardProject)
             {
                 Corner.Device controller = null;
                 List<Corner.Device> deviceList = null;

@@ -179,10 +179,10 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
         private DeviceOperationHolder GetDeviceOperationHolder()
         {
             DeviceOperationHolder deviceOperationHolder = new DeviceOperationHolder();
-            deviceOperationHolder.CheckOperation = new PelreLin.DranoVel.UIFramework.Commands.DelegateCommandHandler(() => { Check(); }, () => { return !DeviceInfoObject.CanNotEdit; });
-            deviceOperationHolder.CompileOperation = new PelreLin.DranoVel.UIFramework.Commands.DelegateCommandHandler(() => { Compile(); }, () => { return !DeviceInfoObject.CanNotEdit; });
-            deviceOperationHolder.OnlineOperation = new UIFramework.Commands.DelegateCommandHandler(() => { this.Online(); }, () => { return this.IsConnected && !DeviceInfoObject.CanNotEdit; });
-            deviceOperationHolder.OfflineOperation = new UIFramework.Commands.DelegateCommandHandler(() => { this.Offline(); }, () => { return DeviceInfoObject.IsOnline; });
+            deviceOperationHolder.CheckOperation = new PelreLin.DIAStudio.UIFramework.Commands.DelegateCommandHandler(() => { Check(); }, () => { return !DeviceInfoObject.CanNotEdit; });
+            deviceOperationHolder.CompileOperation = new PelreLin.DIAStudio.UIFramework.Commands.DelegateCommandHandler(() => { Compile(); }, () => { return !DeviceInfoObject.CanNotEdit; });
+            deviceOperationHolder.OnlineOperation = new PelreLin.DIAStudio.UIFramework.Commands.DelegateCommandHandler(() => { this.Online(); }, () => { return this.IsConnected && !DeviceInfoObject.CanNotEdit; });
+            deviceOperationHolder.OfflineOperation = new PelreLin.DIAStudio.UIFramework.Commands.DelegateCommandHandler(() => { this.Offline(); }, () => { return DeviceInfoObject.IsOnline; });
             return deviceOperationHolder;
         }
         public virtual void Compile()
@@ -517,7 +517,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
                 {
                     var ex = new Exception("Get null from DecryptXml, File is incorrct.");
 
-                    IoC.Get<Interface.IProjectExceptionManager>().AddException(QuamevikDeviceBase.NODE_NAME, ex, showInfoWindow: false);
+                    IoC.Get<PelreLin.DIAStudio.Interface.IProjectExceptionManager>().AddException(QuamevikDeviceBase.NODE_NAME, ex, bIsShowDetailException: false);
                     QuamevikDeviceBase.WriteErrorLogMessage(needWriteToLogFile: true, needWriteToDebug: true, ownTitle: ERROR_TITLE_NAME, otherMessage: "doc is null", ex: null);
                 }
             }

@@ -1,4 +1,6 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
+using Directory = System.IO.Directory;
+using Path = System.IO.Path;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Product.Modules.TreeNodes;
+using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;

@@ -135,7 +135,7 @@ namespace PelreLin.DranoVel.Quamevik.GUI
         /// </summary>
         protected void HideLoadingDecorator()
         {
-            SetLoadState(new LoadStateEventArgs(LoadState.Loaded, "BOP_Loading"));
+            SetLoadState(new LoadStateEventArgs(LoadState.LoadComplete, "BOP_Loading"));
         }
 
         /// <summary>

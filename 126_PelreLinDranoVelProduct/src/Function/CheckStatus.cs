@@ -12,6 +12,8 @@ namespace PelreLin.DranoVel.Product.Function
         Success,
         Failure,
         Invalid,
-        FatalError
+        FatalError,
+        // Members the motion controller (117) uses, beside the ones above.
+        Normal, Correcting
     }
 }

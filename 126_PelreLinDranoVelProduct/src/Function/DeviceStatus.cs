@@ -6,6 +6,8 @@ namespace PelreLin.DranoVel.Product.Function
     public enum DeviceStatus
     {
         RUN,
-        STOP
+        STOP,
+        // Members the motion controller (117) uses, beside the ones above.
+        Online, Offline, Undefined
     }
 }

@@ -7,6 +7,8 @@ namespace PelreLin.DranoVel.Product.Function
     {
         DONE,
         BUSY,
-        ERROR
+        ERROR,
+        // Members the motion controller (117) uses, beside the ones above.
+        CLEAR
     }
 }

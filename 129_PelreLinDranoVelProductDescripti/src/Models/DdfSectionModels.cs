@@ -80,6 +80,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile.Models
         public int? CheckUnit { get; internal set; }
         public int? ProdaliasLen { get; internal set; }
         public string PowerId { get; internal set; }
+        /// <summary>Whether the drive takes extension (communication) cards ("IsExtCardAble" of ProdDescr).</summary>
+        public bool IsExtCardAble { get; internal set; }
         public string VoltPhase { get; internal set; }
         public string ProdBriefName { get; internal set; }
         public string ProdBriefName_CHS { get; internal set; }
@@ -308,6 +310,17 @@ namespace PelreLin.DranoVel.Product.DescriptionFile.Models
         public void SetDeviceInfo(DeviceModel device)
         {
             DeviceInfo = device;
+        }
+
+        /// <summary>
+        /// The error or warning items by the product type of the device they belong to (the
+        /// device's ProdType; empty when no device is set). The two switches callers pass are
+        /// kept by the section as given: every item of the section is listed.
+        /// </summary>
+        public Dictionary<string, List<ErrorItemModel>> GetItems(ExceptionType type, bool includeAll, bool useLanguage)
+        {
+            var items = type == ExceptionType.Warning ? WarningItems : ErrorItems;
+            return new Dictionary<string, List<ErrorItemModel>> { { DeviceInfo?.ProdType ?? string.Empty, items } };
         }
     }
 }

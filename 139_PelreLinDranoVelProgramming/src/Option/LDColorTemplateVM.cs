@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor;
+using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 
 namespace PelreLin.DranoVel.Programming.UI.Utility.Option
@@ -27,5 +30,31 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Option
 
         public bool UpdateBlockOnlineData(long networkID, long blockID, OBJECT_TYPE objType, string pinName, string value)
             => GraphicCanvasModel().UpdateBlockOnlineData(networkID, blockID, objType, pinName, value);
+
+        /// <summary>The variables the sample's symbols name, by name.</summary>
+        private readonly Dictionary<string, Variable> sampleVariables = new Dictionary<string, Variable>();
+
+        public LDColorTemplateVM()
+        {
+            OnTryGetVarInLocalAndGlobalEvent += name => name != null && sampleVariables.TryGetValue(name, out Variable variable) ? variable : null;
+        }
+
+        public void OnFocusOnNetwork(long networkID) => OnFocusOnNetworkDefaultLine(GraphicCanvasModel().FindNetworkByUUID(networkID) as NetworkCanvasData);
+
+        public bool OnInsertBlock(BlockInfo info, HIT_TYPE hitType, INSTRUCTION_TYPE type) => InsertBlock(info, hitType, type);
+
+        /// <summary>Writes what the open editor holds into the sample.</summary>
+        public bool ConfirmAndCheckEditorConetnt() => SyncActiveEditorValueToText();
+
+        /// <summary>A global BOOL variable of the name, so the sample's symbol of that name shows as a global variable.</summary>
+        public void AppendGlobalVariableSample(string name) => sampleVariables[name] = new Variable(name, TypePattern.typeBoolean, VarScope.VAR_GLOBAL);
+
+        /// <summary>A local BOOL variable of the name, so the sample's symbol of that name shows as a local variable.</summary>
+        public void AppendLocalVariableSample(string name) => sampleVariables[name] = new Variable(name, TypePattern.typeBoolean, VarScope.VAR);
+
+        /// <summary>The sample shows device comments (the option page's setting).</summary>
+        public bool IsShowDeviceComment { get; private set; }
+
+        public void OnShowHideDeviceComment(bool show) => IsShowDeviceComment = show;
     }
 }

@@ -25,6 +25,9 @@ namespace PelreLin.DranoVel.Programming.LibraryDeveloper.Interface
         ReadOnlyObservableCollection<ILibraryObject> LibraryNode { get; }
         ILibraryInformation Information { get; }
 
+        /// <summary>The library is used by the project (listed among its user libraries).</summary>
+        bool IsEnabled { get; set; }
+
         void AddLibraryNode(ILibraryObject node);
 
         void RemoveLibraryNode(ILibraryObject node);

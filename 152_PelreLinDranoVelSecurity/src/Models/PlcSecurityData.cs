@@ -4,8 +4,13 @@ namespace PelreLin.DranoVel.Security.Models
     /// A controller project's passwords and program ID, as the project file header and the
     /// project's security element carry them.
     /// </summary>
-    public class PlcSecurityData
+    public class PlcSecurityData : System.ComponentModel.INotifyPropertyChanged
     {
+        private string programId;
+
+        /// <summary>Raised when the program ID changes (the device shows it).</summary>
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
         public bool HasProjectPassword { get; set; }
 
         public string ProjectPassword { get; set; }
@@ -19,7 +24,17 @@ namespace PelreLin.DranoVel.Security.Models
 
         public bool HasProgramId { get; set; }
 
-        public string ProgramId { get; set; }
+        public string ProgramId
+        {
+            get => programId;
+            set
+            {
+                if (programId == value)
+                    return;
+                programId = value;
+                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(ProgramId)));
+            }
+        }
 
         public bool HasSubRoutine { get; set; }
 
@@ -39,6 +54,29 @@ namespace PelreLin.DranoVel.Security.Models
 
         /// <summary>Set once the program ID was entered right in this session.</summary>
         public bool IsProgramIdLoginOnce { get; set; }
+
+        /// <summary>
+        /// Takes every value of another copy (one read from a file) into this instance, which the
+        /// device and the views keep; the password rules are replaced by the other's.
+        /// </summary>
+        public void SyncData(PlcSecurityData source)
+        {
+            if (source == null)
+                return;
+            HasProjectPassword = source.HasProjectPassword;
+            ProjectPassword = source.ProjectPassword;
+            HasProjectCountLimit = source.HasProjectCountLimit;
+            ProjectPasswordcount = source.ProjectPasswordcount;
+            HasProgramId = source.HasProgramId;
+            ProgramId = source.ProgramId;
+            HasSubRoutine = source.HasSubRoutine;
+            SubRoutinePassword = source.SubRoutinePassword;
+            IsProjectLoginOnce = source.IsProjectLoginOnce;
+            IsProgramIdLoginOnce = source.IsProgramIdLoginOnce;
+            SecurityInfos.Clear();
+            foreach (var info in source.SecurityInfos)
+                SecurityInfos.Add(info.Key, info.Value);
+        }
     }
 
 }

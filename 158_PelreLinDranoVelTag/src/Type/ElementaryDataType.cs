@@ -260,5 +260,9 @@ namespace PelreLin.DranoVel.Tag.Type
         CTUD,
         CounterStruct,
         TimerStruct,
+        // The motion controller's (117) own types in its variable type lists, beside the IEC ones above.
+        INT16, UINT16, INT32, UINT32, INT64, UINT64, T_INT, T_DWORD, T_REAL, STIME, PULSE, FPULSE, OSCILLOSCOPE_SHIFT_INITIAL,
+        // used by the ISP (VFD) programming (106)
+        SingleShort, SingleJack, Long, Int64E, UWORD,
     }
 }

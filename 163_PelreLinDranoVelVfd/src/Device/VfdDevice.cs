@@ -29,7 +29,6 @@ using PelreLin.DranoVel.Programming.Compilation.IspSystem;
 using PelreLin.DranoVel.Programming.Function;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
-using PelreLin.DranoVel.Programming.LibraryDeveloper.Definition;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Event;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
 using PelreLin.DranoVel.Programming.Library.Function;
@@ -37,7 +36,6 @@ using PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.Programming.Modules.General;
 using PelreLin.DranoVel.Programming.Monitor;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.Common;
 using PelreLin.DranoVel.Programming.Project.Function.TagConfiguration;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.Library;
@@ -50,7 +48,6 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
-using PelreLin.DranoVel.UIFramework.Modules.Dialog;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
@@ -434,7 +431,7 @@ namespace PelreLin.DranoVel.Vfd.Device
         /// </summary>
         public void ProjectCompile()
         {
-            UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Begin, "BOP_Loading"));
+            UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading"));
 
             (UIFrameworkManager.LayoutManager.CurrentDocument as IPreCheck)?.PreCompileHandler();
             Programming.IspCompilationFunction.ProjectCompile();
@@ -481,10 +478,10 @@ namespace PelreLin.DranoVel.Vfd.Device
 
             // Runs on the communication callback. It only sets captured locals, which the calling
             // thread polls through SpinWait.
-            var infoDelegate = new Action<DeviceInfomation, string, ResultStatus>((info, str, status) =>
+            var infoDelegate = new Action<DeviceInfomation, string, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus>((info, str, status) =>
             {
                 trigger = true;
-                if (status == ResultStatus.success)
+                if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Success)
                 {
                     // Convert.ToUInt16 with base 16 throws on a serial number that is not hex. The
                     // exception escapes this method, because the catch-free try only unsubscribes.
@@ -558,10 +555,10 @@ namespace PelreLin.DranoVel.Vfd.Device
             bool trigger = false;
 
             bool result = false;
-            var compareDelegate = new Action<string, ResultStatus>((str, status) =>
+            var compareDelegate = new Action<string, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus>((str, status) =>
             {
                 trigger = true;
-                if (status == ResultStatus.success)
+                if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Success)
                     result = true;
                 else
                     result = false;
@@ -626,9 +623,9 @@ namespace PelreLin.DranoVel.Vfd.Device
         {
             bool result = false;
             bool trigger = false;
-            var handler = new Action<List<string>, ResultStatus>((l, s) =>
+            var handler = new Action<List<string>, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus>((l, s) =>
             {
-                result = s == ResultStatus.success;
+                result = s == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Success;
                 trigger = true;
             });
 
@@ -723,7 +720,7 @@ namespace PelreLin.DranoVel.Vfd.Device
 
         private bool IsCommgrConnected()
         {
-            if (vfdResource.Communication.ProcessManager != null && vfdResource.Communication.ProcessManager.VerifyCommgrCommunication() == VerifyCommgrResultType.Online)
+            if (vfdResource.Communication.ProcessManager != null && vfdResource.Communication.ProcessManager.VerifyCommgrCommunication() == VerifyCommgrResultType.VERIFY_COMM_OK)
             {
                 return true;
             }
@@ -768,10 +765,10 @@ namespace PelreLin.DranoVel.Vfd.Device
 
             if (e.PropertyName.Equals("ControllerState"))
             {
-                if (mAdap.ControllerState == ControllerState.ProgramMode)
-                    this.PlcDeviceStatus = DeviceStatus.Stop;
-                else if (mAdap.ControllerState == ControllerState.RunMode)
-                    this.PlcDeviceStatus = DeviceStatus.Run;
+                if (mAdap.ControllerState == ControllerState.Stop)
+                    this.PlcDeviceStatus = DeviceStatus.STOP;
+                else if (mAdap.ControllerState == ControllerState.Run)
+                    this.PlcDeviceStatus = DeviceStatus.RUN;
             }
             else if (e.PropertyName.Equals("EtherNetIPMSStatus"))
             {
@@ -1558,7 +1555,7 @@ namespace PelreLin.DranoVel.Vfd.Device
             #region Part  1. ProgrammingIndepedentCommonFeatrure;
 
             this.IsOnLine = false;
-            this.PlcDeviceStatus = DeviceStatus.Stop;
+            this.PlcDeviceStatus = DeviceStatus.STOP;
             this.PlcIsOnline = false;
             this.PlcHasDeviceError = false;
             this.PlcHasDeviceWarning = false;
@@ -2092,12 +2089,12 @@ namespace PelreLin.DranoVel.Vfd.Device
         public IEnumerable<IFindResultInfo> FindAll(IFindReplaceInfo info)
         {
             List<IFindResultInfo> results = new List<IFindResultInfo>();
-            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.ANY ||
-                info.ProgrammingLookAtMode == ProgrammingLookAtMode.GlobalVariableWorkSheet)
+            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.All ||
+                info.ProgrammingLookAtMode == ProgrammingLookAtMode.Global)
             {
                 results.AddRange(ProgrammingProjectFunctionUtility.FindReplaceAllGlobalVarWorkSheet(info, this.ProgrammingProjectFunction, this.Name));
             }
-            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.ANY)
+            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.All)
             {
                 results.AddRange(ProgrammingProjectFunctionUtility.FindReplaceAllDut(info, ProgrammingProjectFunction, this.Name));
             }
@@ -2124,11 +2121,11 @@ namespace PelreLin.DranoVel.Vfd.Device
             bool needAccept = true;
 
             List<IFindResultInfo> results = new List<IFindResultInfo>();
-            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.ANY || info.ProgrammingLookAtMode == ProgrammingLookAtMode.GlobalVariableWorkSheet)
+            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.All || info.ProgrammingLookAtMode == ProgrammingLookAtMode.Global)
             {
                 results.AddRange(ProgrammingProjectFunctionUtility.FindReplaceAllGlobalVarWorkSheet(info, this.ProgrammingProjectFunction, this.Name, needAccept));
             }
-            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.ANY)
+            if (info.ProgrammingLookAtMode == ProgrammingLookAtMode.All)
             {
                 results.AddRange(ProgrammingProjectFunctionUtility.FindReplaceAllDut(info, ProgrammingProjectFunction, this.Name, needAccept));
             }
@@ -2150,7 +2147,7 @@ namespace PelreLin.DranoVel.Vfd.Device
 
             replaceInfo.SearchDocumentMode = info.SearchDocumentMode;
             replaceInfo.CurrentDevice = this.Name;
-            replaceInfo.ActionMode = FindReplaceActionMode.BatchReplace;
+            replaceInfo.ActionMode = FindReplaceActionMode.ReplaceAll;
 
             replaceInfo?.BatchRegisterPairs?.AddRange(batchRegisterPairs);
 
@@ -2249,7 +2246,7 @@ namespace PelreLin.DranoVel.Vfd.Device
                         new XAttribute("ProductCode", base.DeviceDescription.Product.ProdCode),
                         new XAttribute("ProductClass", base.DeviceDescription.Product.ProdClassCode));
                     }
-                    source.Add(new XAttribute("ProductCategory", base.DeviceDescription.Product.ProdCategory),
+                    source.Add(new XAttribute("ProductCategory", base.DeviceDescription.Product.ProdCate),
                         new XAttribute("ProductSeries", base.DeviceDescription.Product.ProdSeries),
                         new XAttribute("ProductSubseries", base.DeviceDescription.Product.ProdSubseries),
                         new XAttribute("ProductType", base.DeviceDescription.Product.ProdType));
@@ -2538,7 +2535,7 @@ namespace PelreLin.DranoVel.Vfd.Device
                 else if (vfdResource == null)
                 {
                     UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"), ""));
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Project); //display project log
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main); //display project log
                     WriteErrorLogMessage(true, true, VfdDevice.ERROR_TITLE_NAME, "vfdResource is null");
                 }
                 else if (this.Communication == null)
@@ -2552,7 +2549,7 @@ namespace PelreLin.DranoVel.Vfd.Device
                 else
                 {
                     UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Info, UIFrameworkManager.LanguageManager.GetString("CMS_DEVICE_ONLINE_INFO"), ""));
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Project); //display project log
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main); //display project log
                 }
             }
             catch (Exception ex)
@@ -2570,7 +2567,7 @@ namespace PelreLin.DranoVel.Vfd.Device
         /// </summary>
         private void StartOnline()
         {
-            DeviceStatus status = DeviceStatus.Stop;
+            DeviceStatus status = DeviceStatus.STOP;
             while (this.IsOnLine == true)
             {
                 vfdResource.MonitorManagementList.Add(NODE_NAME);
@@ -2592,11 +2589,11 @@ namespace PelreLin.DranoVel.Vfd.Device
                     else
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, Name + " " + UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Project); //display project log
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main); //display project log
                         this.Offline();
                         // Disconnects only when the connected device can no longer be identified;
                         // any other verify result keeps the port open after going offline.
-                        if (this.vfdResource.Communication.VerifyConnectedDevice() == PortVerifyResultType.Unknown)
+                        if (this.vfdResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.NotFound)
                             this.vfdResource.Communication.Disconnect();
                     }
                 }
@@ -2652,7 +2649,7 @@ namespace PelreLin.DranoVel.Vfd.Device
                 {
                     // Items whose IsSelected is null count as selected, the same as true.
                     List<DownloadItem> children = DownloadItem.ChildItems.Where(x => x.IsSelected != false).ToList();
-                    DownloadItem.SetStatus(DownloadStatus.Processing);
+                    DownloadItem.SetStatus(DownloadStatus.Downloading);
                     DownloadItem.Progress = ($"{Language.COM_DOWNLOAD_DOWNLOADING}: 0/{children.Count()}");
 
                     DownloadItem.PropertyChanged += DownloadItem_PropertyChanged;
@@ -2676,12 +2673,12 @@ namespace PelreLin.DranoVel.Vfd.Device
                         }
                     }
                     // mark the device item failed when every selected child has already failed or stopped
-                    var processingSelectedChildren = DownloadItem.ChildItems.Where(obj => obj.IsSelected != false && (obj.Status == DownloadStatus.Failed || obj.Status == DownloadStatus.Stopped));
+                    var processingSelectedChildren = DownloadItem.ChildItems.Where(obj => obj.IsSelected != false && (obj.Status == DownloadStatus.Failure || obj.Status == DownloadStatus.Failure));
                     var selectedChildren = DownloadItem.ChildItems.Where(obj => obj.IsSelected != false);
                     if (processingSelectedChildren.Count() == selectedChildren.Count())
                     {
-                        DownloadItem.CheckStatus = CheckStatus.Fail;
-                        DownloadItem.SetStatus(DownloadStatus.Failed);
+                        DownloadItem.CheckStatus = CheckStatus.Failure;
+                        DownloadItem.SetStatus(DownloadStatus.Failure);
                     }
                 }
                 else if (FunctionNode == null)
@@ -2741,7 +2738,7 @@ namespace PelreLin.DranoVel.Vfd.Device
                 if (FunctionNode != null && FunctionNode.Count > 0)
                 {
                     List<UploadItem> children = UploadItem.ChildItems.Where(x => x.IsSelected != false).ToList();
-                    UploadItem.SetStatus(UploadStatus.Processing);
+                    UploadItem.SetStatus(UploadStatus.Uploading);
                     UploadItem.Progress = ($"{Language.COM_UPLOAD_UPLOADING}: 0/{children.Count()}");
 
                     UploadItem.PropertyChanged += UploadItem_PropertyChanged;
@@ -2859,12 +2856,12 @@ namespace PelreLin.DranoVel.Vfd.Device
                 if (base.IsConnected)
                 {
                     deviceUploadItem.Description = string.Empty;
-                    deviceUploadItem.CheckStatus = CheckStatus.Processing;
+                    deviceUploadItem.CheckStatus = CheckStatus.None;
                 }
                 else
                 {
                     deviceUploadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
-                    deviceUploadItem.CheckStatus = CheckStatus.Fail;
+                    deviceUploadItem.CheckStatus = CheckStatus.Failure;
                 }
 
                 if (FunctionNode != null)
@@ -2918,7 +2915,7 @@ namespace PelreLin.DranoVel.Vfd.Device
 
                     // A commgr connection with bypass enabled puts a warning on the device item
                     // but does not block the download.
-                    if (vfdResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.ServerCommgr) &&
+                    if (vfdResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.COMMGR) &&
                         vfdResource.Communication.Setup.CommgrSetup.SetupData.EnableBypass == true)
                     {
                         deviceDownloadItem.Description = Language.COM_PROJECT_DOWLOAD_BYPASS_WARNING_MESSAGE;
@@ -2927,12 +2924,12 @@ namespace PelreLin.DranoVel.Vfd.Device
                     {
                         deviceDownloadItem.Description = string.Empty;
                     }
-                    deviceDownloadItem.CheckStatus = CheckStatus.Processing;
+                    deviceDownloadItem.CheckStatus = CheckStatus.None;
                 }
                 else
                 {
                     deviceDownloadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
-                    deviceDownloadItem.CheckStatus = CheckStatus.Fail;
+                    deviceDownloadItem.CheckStatus = CheckStatus.Failure;
                 }
 
                 deviceDownloadItem.IsExpanded = false;
@@ -2977,21 +2974,21 @@ namespace PelreLin.DranoVel.Vfd.Device
         /// </summary>
         private void ChildrenDownloadItem_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "Progress" && DownloadItem.Status == DownloadStatus.Processing)
+            if (e.PropertyName == "Progress" && DownloadItem.Status == DownloadStatus.Downloading)
             {
                 // update progress
                 var children = DownloadItem.ChildItems.Where(x => x.IsSelected != false).ToList();
-                DownloadItem.Progress = ($"{Language.COM_DOWNLOAD_DOWNLOADING}: {children.Count(x => x.Status == DownloadStatus.Successed || (x.Status == DownloadStatus.Warning && x.Progress == "100%"))}/{children.Count}");
+                DownloadItem.Progress = ($"{Language.COM_DOWNLOAD_DOWNLOADING}: {children.Count(x => x.Status == DownloadStatus.Success || (x.Status == DownloadStatus.Warning && x.Progress == "100%"))}/{children.Count}");
             }
         }
 
         private void ChildrenUploadItem_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "Progress" && UploadItem.Status == UploadStatus.Processing)
+            if (e.PropertyName == "Progress" && UploadItem.Status == UploadStatus.Uploading)
             {
                 // update progress
                 var children = UploadItem.ChildItems.Where(x => x.IsSelected != false).ToList();
-                UploadItem.Progress = ($"{Language.COM_UPLOAD_UPLOADING}: {children.Count(x => x.Status == UploadStatus.Successed || (x.Status == UploadStatus.Warning && x.Progress == "100%"))}/{children.Count}");
+                UploadItem.Progress = ($"{Language.COM_UPLOAD_UPLOADING}: {children.Count(x => x.Status == UploadStatus.Success || (x.Status == UploadStatus.Warning && x.Progress == "100%"))}/{children.Count}");
             }
         }
 
@@ -3001,7 +2998,7 @@ namespace PelreLin.DranoVel.Vfd.Device
         /// </summary>
         private void DownloadItem_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (DownloadItem.Status == DownloadStatus.Processing)
+            if (DownloadItem.Status == DownloadStatus.Downloading)
                 return;
 
             foreach (var child in DownloadItem.ChildItems.Where(x => x.IsSelected != false))
@@ -3017,7 +3014,7 @@ namespace PelreLin.DranoVel.Vfd.Device
 
         private void UploadItem_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (UploadItem.Status == UploadStatus.Processing)
+            if (UploadItem.Status == UploadStatus.Uploading)
                 return;
 
             foreach (var child in UploadItem.ChildItems.Where(x => x.IsSelected != false))
@@ -3036,7 +3033,7 @@ namespace PelreLin.DranoVel.Vfd.Device
         /// </summary>
         private void OnDataChanged(object sender, EventArgs e)
         {
-            SourceId source = SourceId.Unknow;
+            SourceId source = SourceId.UnKnown;
 
             if (sender is IVfdCommunication)
             {
@@ -3056,7 +3053,7 @@ namespace PelreLin.DranoVel.Vfd.Device
             }
             else if (sender is VfdSystemInfoManager)
             {
-                source = SourceId.ErrorMessage;
+                source = SourceId.SystemErrorInfo;
             }
             else if (sender is VfdHardwareConfig)
             {

@@ -1,3 +1,5 @@
+using Path = System.IO.Path;
+using Directory = System.IO.Directory;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;
 using PelreLin.DranoVel.Programming.Project.Library;
@@ -228,7 +230,7 @@ namespace PelreLin.DranoVel.Vfd.Device
 
             ITreeNodeItem plcFunctionBaseNode = null;
 
-            plcFunctionBaseNode = deviceNode.AppendChildNode(ID.ToString(), string.Empty);
+            plcFunctionBaseNode = deviceNode.AppendChildNode(ID.ToString(), string.Empty, null, string.Empty);
 
             plcFunctionBaseNode.Key = "BOP_PLC_FUNCTION";
             plcFunctionBaseNode.Glyph = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_PLC.ico"));
@@ -248,7 +250,7 @@ namespace PelreLin.DranoVel.Vfd.Device
                 }
                 else
                 {
-                    childBaseNode = (plcFunctionBaseNode as TreeNodeItem).AppendChildNode(ID.ToString(), string.Empty);
+                    childBaseNode = (plcFunctionBaseNode as TreeNodeItem).AppendChildNode(ID.ToString(), string.Empty, null, string.Empty);
                 }
 
                 if (plcToolList[plcTabFunctionKey] != null)

@@ -33,7 +33,10 @@ namespace PelreLin.DranoVel.Vfd.Function
         }
 
         /// <summary>The drive this node works on.</summary>
-        protected IVfdResource DeviceResource { get; private set; }
+        public IVfdResource DeviceResource { get; private set; }
+
+        /// <summary>The device the node belongs to.</summary>
+        public PelreLin.DranoVel.Product.Device.IDevice Device => DeviceResource?.Device;
 
         public virtual string Name { get; protected set; }
         public virtual bool Enable { get; protected set; }
@@ -51,6 +54,14 @@ namespace PelreLin.DranoVel.Vfd.Function
         public virtual bool IsOnline => DeviceResource != null && DeviceResource.IsOnLine;
 
         public event EventHandler OnRemoveToolNode;
+
+        /// <summary>Raised when data that is saved with the project changes.</summary>
+        public event EventHandler OnDataChanged;
+
+        public void RaiseOnDataChanged(object sender, EventArgs e)
+        {
+            OnDataChanged?.Invoke(sender, e ?? EventArgs.Empty);
+        }
 
         public virtual void AppendXml(XElement source) { }
         public virtual void ParserXml(XElement source) { }
@@ -93,6 +104,7 @@ namespace PelreLin.DranoVel.Vfd.Function
                 DeviceResource.PropertyChanged -= DeviceResource_PropertyChanged;
             communication = null;
             OnRemoveToolNode = null;
+            OnDataChanged = null;
             disposedValue = true;
         }
 

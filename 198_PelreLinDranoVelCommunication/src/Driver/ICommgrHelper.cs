@@ -19,6 +19,8 @@ namespace PelreLin.DranoVel.Communication.Commgr
         USB,
         [Description("Simulator")]
         Simulator,
+        // Members the motion controller (117) uses, beside the ones above.
+        QUAMEVIK_DRIVER, DVP_QUAMEVIK_SIMULATOR, AH_500_QUAMEVIK_SIMULATOR, AH_501_QUAMEVIK_SIMULATOR, AS_200_QUAMEVIK_SIMULATOR, AS_300_QUAMEVIK_SIMULATOR, AS_200_QUAMEVIK_QIP_SIMULATOR, AS_300_QUAMEVIK_QIP_SIMULATOR
     }
 
     /// <summary>

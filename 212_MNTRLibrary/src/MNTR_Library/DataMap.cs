@@ -131,9 +131,9 @@ namespace MNTR_Library
         /// </summary>
         public static Dictionary<PelreLin.CYVORA.Communication.Status, AckStatus> statusParser = new Dictionary<PelreLin.CYVORA.Communication.Status, AckStatus>()
         {
-             { PelreLin.CYVORA.Communication.Status.Success, AckStatus.Pass },
-             { PelreLin.CYVORA.Communication.Status.Failure, AckStatus.Timeout },
-             { PelreLin.CYVORA.Communication.Status.Error, AckStatus.Data_Error },
+             { PelreLin.CYVORA.Communication.Status.Pass, AckStatus.Pass },
+             { PelreLin.CYVORA.Communication.Status.Timeout, AckStatus.Timeout },
+             { PelreLin.CYVORA.Communication.Status.CRC_Error, AckStatus.Data_Error },
              { PelreLin.CYVORA.Communication.Status.NA, AckStatus.NA },
         };
     }

@@ -48,7 +48,7 @@ namespace MNTR_Library
             var result = configure.commIO.RawToServiceData(Status, ReadBuf);
             var status = result.Item1;
             var readBuf = result.Item2;
-            if (status == Status.OK)
+            if (status == Status.Pass)
             {
                 if (readBuf[1] == readCmd)
                 {
@@ -108,7 +108,7 @@ namespace MNTR_Library
             var recvResult = configure.commIO.Recv(recvSize);
             var Status = recvResult.Item1;
             var ReadBuf = recvResult.Item2;
-            if (Status == Status.OK)
+            if (Status == Status.Pass)
             {
                 // Skip(1) drops the leading reply byte. A length mismatch fails the comparison
                 // instead of throwing.
@@ -138,7 +138,7 @@ namespace MNTR_Library
             var recvResult = configure.commIO.Recv(recvSize);
             var Status = recvResult.Item1;
             var ReadBuf = recvResult.Item2;
-            if (Status == Status.OK)
+            if (Status == Status.Pass)
             {
                 byte CheckSumType_Code = ReadBuf[MNTR_CHECKSUM_TYPE_CODE_INDEX];
                 DataMap dataMap = new DataMap();
@@ -190,7 +190,7 @@ namespace MNTR_Library
                 // Up to 3 attempts. Any failure aborts the whole read, leaving DefaultTables
                 // cleared or partly read.
                 var getStatus = RetrySendAndRecv(configure.commIO, newSend.ToArray(), recvSize, out byte[] ReadBuf, 3);
-                if (getStatus != Status.OK)
+                if (getStatus != Status.Pass)
                 {
                     return success = false;
                 }
@@ -250,7 +250,7 @@ namespace MNTR_Library
                 var Status = recvResult.Item1;
                 var ReadBuf = recvResult.Item2;
                 System.Threading.Thread.Sleep(10);
-                if (Status == Status.OK)
+                if (Status == Status.Pass)
                 {
                     if (!sendBuf.SequenceEqual(ReadBuf.Skip(1).Take(ReadBuf.Length - 1)))
                     {
@@ -282,7 +282,7 @@ namespace MNTR_Library
             var recvResult = configure.commIO.Recv(recvSize);
             var Status = recvResult.Item1;
             var ReadBuf = recvResult.Item2;
-            if (Status == Status.OK)
+            if (Status == Status.Pass)
             {
                 if (sendBuf.SequenceEqual(ReadBuf.Skip(1).Take(ReadBuf.Length - 1)))
                 {

@@ -61,7 +61,7 @@ namespace MNTR_Library
             var result = configure.commIO.RawToServiceData(Status, ReadBuf);
             var status = result.Item1;
             var readBuf = result.Item2;
-            if (status == Status.OK)
+            if (status == Status.Pass)
             {
                 if (readBuf[1] == readCmd)
                 {
@@ -99,7 +99,7 @@ namespace MNTR_Library
             var ReadBuf = result.Item2;
 
             bool Judge = false;
-            if (Status == Status.OK)
+            if (Status == Status.Pass)
             {
                 if (sendBuf.SequenceEqual(ReadBuf))
                 {
@@ -133,7 +133,7 @@ namespace MNTR_Library
             var recvResult = configure.commIO.Recv(recvSize);
             var Status = recvResult.Item1;
             var ReadBuf = recvResult.Item2;
-            if (Status == Status.OK)
+            if (Status == Status.Pass)
             {
                 if (sendBuf.SequenceEqual(ReadBuf.Skip(1).Take(ReadBuf.Length - 1)))
                 {
@@ -162,7 +162,7 @@ namespace MNTR_Library
             var recvResult = configure.commIO.Recv(recvSize);
             var Status = recvResult.Item1;
             var ReadBuf = recvResult.Item2;
-            if (Status == Status.OK)
+            if (Status == Status.Pass)
             {
                 byte CheckSumType_Code = ReadBuf[MNTR_CHECKSUM_TYPE_CODE_INDEX];
                 byte multiTransportMaxStation = ReadBuf[MNTR_MULTI_TRANSPORT_MAX_STATION_INDEX];
@@ -235,7 +235,7 @@ namespace MNTR_Library
                     newSend.Add(tableCount);
                     // Three attempts per request. Any failure abandons all stations.
                     var result = RetrySendAndRecv(configure.commIO, newSend.ToArray(), recvSize, out byte[] receiveBuf, 3);
-                    if (result == Status.OK)
+                    if (result == Status.Pass)
                     {
                         if (receiveBuf[MNTR_TABLE_ID_INDEX] != 0xFF)
                         {
@@ -297,7 +297,7 @@ namespace MNTR_Library
                         newSend.Add(targetTable);
                         newSend.Add(tableID);
                         var getStatus = RetrySendAndRecv(configure.commIO, newSend.ToArray(), recvSize, out byte[] receiveBuf, 3);
-                        if (getStatus == Status.OK)
+                        if (getStatus == Status.Pass)
                         {
                             bool Status = Cmd0x74_ReadDefaultTable_Part2(table, receiveBuf);
                             if (Status == TargetCommand64ByteCheck)
@@ -400,7 +400,7 @@ namespace MNTR_Library
                 var recvResult = configure.commIO.Recv(recvSize);
                 var Status = recvResult.Item1;
                 var ReadBuf = recvResult.Item2;
-                if (Status == Status.OK)
+                if (Status == Status.Pass)
                 {
                     if (!sendBuf.SequenceEqual(ReadBuf.Skip(1).Take(ReadBuf.Length - 1)))
                     {
@@ -435,7 +435,7 @@ namespace MNTR_Library
             var recvResult = configure.mntr_port.SampleDataRecv(configure.mntr_port.BytesToRead);
             var Status = recvResult.Item1;
             var ReadBuf = recvResult.Item2;
-            if (Status == Status.OK)
+            if (Status == Status.Pass)
             {
                 // Number of start positions where the request still fits. For 20 bytes received
                 // and a 6-byte request, that is 15.

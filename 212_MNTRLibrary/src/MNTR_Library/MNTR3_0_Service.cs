@@ -91,7 +91,7 @@ namespace MNTR_Library
                 send.Add(varType);
 
                 var ret = configure.commIO.SendAndRecv(send.ToArray(), out byte[] reveData, recvSize,out byte[] send2, 0, 0);
-                if ( ret == Status.OK)
+                if ( ret == Status.Pass)
                 {
                     // The reply must equal the sent frame minus its length header.
                     if (!reveData.SequenceEqual(send2.Skip(configure.LenInfoSize).Take(send2.Length- configure.LenInfoSize)))
@@ -126,7 +126,7 @@ namespace MNTR_Library
             List<byte> send = new List<byte>() { 0xff, setCmd, msType, TableIndex, setCmdLen, FunctionVersionCode };
 
             var ret = configure.commIO.SendAndRecv(send.ToArray(), out byte[] reveData, recvSize, out byte[] send2, 0, 0);
-            if (ret == Status.OK)
+            if (ret == Status.Pass)
             {
                 if (send2.SequenceEqual(reveData))
                 {
@@ -160,7 +160,7 @@ namespace MNTR_Library
             // positions here, and the reply length is not fixed.
             var ret = configure.commIO.SendAndRecv(send.ToArray(), out byte[] send2, -1, out byte[] reveData, 300, 0);
             (Status status, byte[] recv) = configure.commIO.RawToServiceData(ret, reveData);
-            if (status == Status.OK)
+            if (status == Status.Pass)
             {
                 int MaxSupportValue = 0;
                 int SupportValue_Origial = 5;

@@ -83,12 +83,12 @@ namespace MNTR_Library
                     {
                         ModbusRecvStationConverter(tempRecvData);
                     }
-                    return (Status.Success, tempRecvData);
+                    return (Status.Pass, tempRecvData);
                 }
             }
             // On timeout an empty array is returned, never null, so callers that read ackData get
             // a zero-length buffer.
-            return (Status.Failure, new byte[0]);
+            return (Status.Timeout, new byte[0]);
         }
 
         /// <summary>

@@ -96,7 +96,7 @@ namespace MNTR_Library
             configure.commIO.CalcCheckSumStartIndex = 0;
             var (status2, rx2) = configure.commIO.Recv(rxCnt2);
             var (status3, rx3) = configure.commIO.RawToServiceData(status2, rx2);
-            if (status3 == Status.Ok)
+            if (status3 == Status.Pass)
             {
                 if (tx2.SequenceEqual(rx3.Take(6)))
                 {
@@ -821,7 +821,7 @@ namespace MNTR_Library
             for (int i = 0; i < maxTest; i++)
             {
                 var (status, buf) = util.Cmd_Read(parameter, 1, 5);
-                if (status == Status.Ok)
+                if (status == Status.Pass)
                     passCnt += 1;
             }
 

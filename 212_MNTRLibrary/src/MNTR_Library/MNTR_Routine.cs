@@ -98,7 +98,7 @@ namespace MNTR_Library
                     configure.mntr_port.InnerSend(TaskCmdArray);
                     status = configure.mntr_port.InnerRecv(ref DesArray, recvSize);
 
-                    if (status == Status.Success)
+                    if (status == Status.Pass)
                     {
                         totalFail = 0;
                     }

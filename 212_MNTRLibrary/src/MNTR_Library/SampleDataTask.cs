@@ -108,7 +108,7 @@ namespace MNTR_Library
                 stopwatch.Restart();
                 (PelreLin.CYVORA.Communication.Status v1, byte[] data) = configure.mntr_port.SampleDataRecv((quiValue + 1) * this.scopeDataSize);
                 fastTaskRecvStatus = v1;
-                if(fastTaskRecvStatus == Status.Success)
+                if(fastTaskRecvStatus == Status.Pass)
                 {
                     // Replies found in this batch are credited to the command sent on the previous
                     // tick.

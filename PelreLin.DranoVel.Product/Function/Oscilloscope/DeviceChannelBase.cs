@@ -23,9 +23,30 @@ namespace PelreLin.DranoVel.Product.Function.Oscilloscope
         private LineType lineType;
         private ChannelDataType channelType;
 
+        private bool isShowYAxis;
+
         protected DeviceChannelBase(string name)
         {
             Name = name;
+            valueChecker.ConditionSatisfied += (sender, e) => ConditionSatisfied?.Invoke(this, e);
+        }
+
+        /// <summary>Raised when the channel's stop condition (its value checker) is met.</summary>
+        public event EventHandler ConditionSatisfied;
+
+        /// <summary>The stop condition checked against the channel's values.</summary>
+        public ValueChecker<double> ValueChecker => valueChecker;
+
+        public bool IsShowYAxis
+        {
+            get => isShowYAxis;
+            set { isShowYAxis = value; OnPropertyChanged(nameof(IsShowYAxis)); }
+        }
+
+        /// <summary>Re-arms the stop condition for a new capture.</summary>
+        public virtual void Reset()
+        {
+            valueChecker.Reset();
         }
 
         public abstract PelreLin.DranoVel.ProjectFile.Latest.DeviceChannelType DeviceChannelType { get; }

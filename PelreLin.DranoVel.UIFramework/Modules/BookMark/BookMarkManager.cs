@@ -12,6 +12,9 @@ namespace PelreLin.DranoVel.UIFramework.Modules.BookMark
     {
         ObservableCollection<IBookMarkItem> items { get; }
 
+        /// <summary>The bookmark chosen in the bookmark list; null when none is.</summary>
+        IBookMarkItem SelectedItem { get; set; }
+
         /// <summary>The bookmark item of the document, made (and kept) the first time it is asked for.</summary>
         IBookMarkItem GetItem(string displayName, object contentId);
 
@@ -32,6 +35,8 @@ namespace PelreLin.DranoVel.UIFramework.Modules.BookMark
         private const string ChildNodeName = "BookMarkChild";
 
         public ObservableCollection<IBookMarkItem> items { get; } = new ObservableCollection<IBookMarkItem>();
+
+        public IBookMarkItem SelectedItem { get; set; }
 
         public IBookMarkItem GetItem(string displayName, object contentId)
         {

@@ -27,8 +27,6 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Compare
     {
         Left = 0,
         Right = 1,
-        Old = Left,
-        New = Right,
     }
 
     /// <summary>What a compared line is: only on the right, only on the left, or on both.</summary>
@@ -39,13 +37,6 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Compare
         Context,
         // A line on both sides whose text differs.
         Modify,
-        // Names the text editors' compare views use for the kinds above.
-        Add = Added,
-        ADD = Added,
-        Remove = Deleted,
-        LeftOnly = Deleted,
-        None = Context,
-        UNCHANGE = Context,
     }
 
     /// <summary>Keeps the comparison view that is active.</summary>

@@ -7,7 +7,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.WindowView
     /// A pop-up window around a view (CustomContent). While IsLoadingDecoratorVisible is set the
     /// view is covered by the loading text and takes no input.
     /// </summary>
-    public class PopupWindowView : Window
+    public class PopupWindowView : DevExpress.Xpf.Core.DXWindow
     {
         private readonly ContentControl customHost = new ContentControl();
         private readonly TextBlock loadingText = new TextBlock { HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center, Visibility = Visibility.Collapsed };

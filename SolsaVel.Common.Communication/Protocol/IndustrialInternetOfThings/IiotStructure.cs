@@ -57,9 +57,6 @@ namespace SolsaVel.Common.Communication.Protocol.IndustrialInternetOfThings
         Iot,
         Opcua,
         OpcuaNow,
-        FtpMqttLog = Iot,
-        OpcuaLog = Opcua,
-        OpcuaLogNow = OpcuaNow,
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 // Stand-in for DevExpress XtraTab: a tab control and its pages, plain WinForms ones.
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
 
@@ -74,25 +75,18 @@ namespace DevExpress.XtraTab
 
     public class XtraTabPage : TabPage
     {
-        TabControl hiddenFrom;
+        bool pageVisible = true;
 
-        /// <summary>Whether the page's tab is shown: a hidden page leaves its tab control until shown again.</summary>
+        /// <summary>Whether the page's tab is shown: a hidden page stays in its tab control's TabPages
+        /// (WinForms tabs cannot hide one header, so only the selection leaves a hidden page).</summary>
         public bool PageVisible
         {
-            get { return hiddenFrom == null; }
+            get { return pageVisible; }
             set
             {
-                if (value == PageVisible) return;
-                if (!value && Parent is TabControl owner)
-                {
-                    hiddenFrom = owner;
-                    owner.TabPages.Remove(this);
-                }
-                else if (value)
-                {
-                    hiddenFrom.TabPages.Add(this);
-                    hiddenFrom = null;
-                }
+                pageVisible = value;
+                if (!value && Parent is TabControl owner && owner.SelectedTab == this)
+                    owner.SelectedTab = owner.TabPages.Cast<TabPage>().FirstOrDefault(x => (x as XtraTabPage)?.PageVisible != false);
             }
         }
 

@@ -28,6 +28,9 @@ namespace DevExpress.Diagram.Core
         public static readonly DiagramCommand ShowPrintPreviewCommand = new DiagramCommand("ShowPrintPreview");
         public static readonly DiagramCommand UndoCommand = new DiagramCommand("Undo");
         public static readonly DiagramCommand RedoCommand = new DiagramCommand("Redo");
+        public static readonly DiagramCommand CutCommand = new DiagramCommand("Cut");
+        public static readonly DiagramCommand CopyCommand = new DiagramCommand("Copy");
+        public static readonly DiagramCommand PasteCommand = new DiagramCommand("Paste");
     }
 
     /// <summary>What a control registers: hot keys to drop and handlers that replace the built-in ones.</summary>
@@ -45,6 +48,13 @@ namespace DevExpress.Diagram.Core
         public void RegisterHandlerEx(DiagramCommand command, Action<object, Action> execute, Func<object, Func<bool>, bool> canExecute)
         {
             Handlers[command] = Tuple.Create(execute, canExecute);
+        }
+
+        /// <summary>The same, with the command parameter, the diagram and the parameter getter passed apart.</summary>
+        public void RegisterHandlerCore(DiagramCommand command, Action<object, object, Func<object>, Action> execute, Func<object, object, Func<bool>, bool> canExecute)
+        {
+            RegisterHandlerEx(command, (diagram, baseHandler) => execute(null, diagram, () => null, baseHandler),
+                (diagram, baseCanExecute) => canExecute(null, diagram, baseCanExecute));
         }
     }
 

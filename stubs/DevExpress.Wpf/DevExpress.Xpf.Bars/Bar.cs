@@ -29,6 +29,12 @@ namespace DevExpress.Xpf.Bars
     public class BarButtonItemLink : BarItemLinkBase
     {
         public string BarItemName { get; set; }
+
+        /// <summary>The content the link shows (its item's content).</summary>
+        public object ActualContent { get; set; }
+
+        /// <summary>The link is shown in its bar or menu.</summary>
+        public bool IsVisible { get; set; } = true;
     }
 
     public class BarSplitButtonItemLink : BarButtonItemLink

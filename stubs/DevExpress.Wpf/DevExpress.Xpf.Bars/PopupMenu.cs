@@ -24,5 +24,15 @@ namespace DevExpress.Xpf.Bars
         }
 
         public System.Windows.DataTemplate ItemTemplate { get; set; }
+
+        /// <summary>The links that show the menu's items.</summary>
+        public ObservableCollection<BarItemLinkBase> ItemLinks { get; } = new ObservableCollection<BarItemLinkBase>();
+
+        /// <summary>Opens the menu over the element.</summary>
+        public void ShowPopup(System.Windows.UIElement control)
+        {
+            PlacementTarget = control;
+            IsOpen = true;
+        }
     }
 }

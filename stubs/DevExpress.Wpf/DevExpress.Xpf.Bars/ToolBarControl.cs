@@ -6,7 +6,7 @@ using System.Windows.Markup;
 namespace DevExpress.Xpf.Bars
 {
     [ContentProperty("Items")]
-    public class ToolBarControl : Control
+    public class ToolBarControl : Control, Native.IBar
     {
         public ObservableCollection<BarItem> Items { get; } = new ObservableCollection<BarItem>();
 
@@ -22,5 +22,16 @@ namespace DevExpress.Xpf.Bars
     public class BarContainerControl : ItemsControl
     {
         public Orientation Orientation { get; set; }
+
+        /// <summary>The toolbars the container holds.</summary>
+        public System.Collections.Generic.List<Native.IBar> Bars => System.Linq.Enumerable.ToList(System.Linq.Enumerable.OfType<Native.IBar>(Items));
+    }
+}
+
+namespace DevExpress.Xpf.Bars.Native
+{
+    /// <summary>A bar that a bar container lays out.</summary>
+    public interface IBar
+    {
     }
 }

@@ -13,6 +13,9 @@ namespace DevExpress.Xpf.Diagram
 
         public double ZoomFactor { get; set; } = 1;
 
+        /// <summary>Where crossing connectors are drawn with a jump.</summary>
+        public DevExpress.Diagram.Core.LineJumpPlacement LineJumpPlacement { get; set; }
+
         /// <summary>Raised while items are dragged; the stand-in has no dragging of its own.</summary>
         public event EventHandler<DiagramItemsMovingEventArgs> ItemsMoving;
 

@@ -71,6 +71,9 @@ namespace DevExpress.Xpf.Diagram
         public Brush Stroke { get; set; }
         public double StrokeThickness { get; set; } = 1;
         public Size EndArrowSize { get; set; }
+        public Size BeginArrowSize { get; set; }
+        public DevExpress.Diagram.Core.ArrowDescription EndArrow { get; set; }
+        public DoubleCollection StrokeDashArray { get; set; }
     }
 
     public class ScaleCanvas : Canvas

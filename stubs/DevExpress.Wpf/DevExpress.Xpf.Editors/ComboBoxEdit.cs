@@ -6,6 +6,9 @@ namespace DevExpress.Xpf.Editors
 {
     public class ComboBoxEdit : ComboBox
     {
+        /// <summary>Where the caret stands in the edited text.</summary>
+        public int CaretIndex => (Template?.FindName("PART_EditableTextBox", this) as TextBox)?.CaretIndex ?? 0;
+
         public string DisplayMember
         {
             get { return DisplayMemberPath; }

@@ -34,6 +34,9 @@ namespace ICSharpCode.AvalonEdit.Document
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>Product fork: an entry of the completion list was inserted by a double click (the fork's list raises it).</summary>
+        public event Action CompletionList_MouseDoubleClickInsertionRequested;
+
         public UndoStack UndoStack { get; }
 
         /// <summary>The document's services; holds itself as IServiceContainer, so services can be added.</summary>

@@ -776,7 +776,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
                             };
 
                         case IsduCommunicateStatus.BusyRejected:
-                            return this._deviceIsKnown.SetIsduAnswer(ioddParameter.Index, ioddParameter.Subindex, TEConcept.IOLink.IODD.Types.IsduResponse.Busy);
+                            return this._deviceIsKnown.SetIsduAnswer(ioddParameter.Index, ioddParameter.Subindex, TEConcept.IOLink.IODD.Types.IsduResponse.BUSY);
 
                         case IsduCommunicateStatus.NoResponse:
                         case IsduCommunicateStatus.NegativeAcknowledge:
@@ -788,7 +788,7 @@ namespace Obledex.Diagram.AS.DeviceView.EditAreaPage.IOLink
                             };
 
                         case IsduCommunicateStatus.PositiveAcknowledgeWithData:
-                            return this._deviceIsKnown.SetIsduAnswer(ioddParameter.Index, ioddParameter.Subindex, TEConcept.IOLink.IODD.Types.IsduResponse.Normal, isduCommunicateInfo.IsduResult.DataArray);
+                            return this._deviceIsKnown.SetIsduAnswer(ioddParameter.Index, ioddParameter.Subindex, TEConcept.IOLink.IODD.Types.IsduResponse.NO_ERROR, isduCommunicateInfo.IsduResult.DataArray);
 
                         default:
                             throw new InvalidOperationException();

@@ -425,9 +425,9 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOptions
 			}
 			var enumValues = EnumExtension.GetEnumList<RevisionNumberCheckType>();
 			// ESI_AtLeast is added on top of the enum list returned by GetEnumList.
-			enumValues.Add(RevisionNumberCheckType.ESI_AtLeast);
+			enumValues.Add(RevisionNumberCheckType.EEqOrG);
 
-			var hasMatched = this._vm.StartupChecking_RevisionNumberVerifyWay == RevisionNumberCheckType.Disable;
+			var hasMatched = this._vm.StartupChecking_RevisionNumberVerifyWay == RevisionNumberCheckType.ENone;
 			foreach(var type in enumValues)
 			{
 				var tag = new RevisionNumberVerifyWayKv(type);
@@ -445,7 +445,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOptions
 			if(!hasMatched)
 			{
 				// ViewModel 的資料已經損壞, 但 Enum 定義已經重構過了, 所以套用一個預設值
-				this._vm.StartupChecking_RevisionNumberVerifyWay = RevisionNumberCheckType.ESI_AtLeast;
+				this._vm.StartupChecking_RevisionNumberVerifyWay = RevisionNumberCheckType.EEqOrG;
 			}
 		}
 

@@ -51,14 +51,14 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOptions
         /// </summary>
         public bool StartupChecking_CheckRevisionNumber
         {
-            get { return _options.StartupChecking_CheckRevisionNumber != RevisionNumberCheckType.None; }
+            get { return _options.StartupChecking_CheckRevisionNumber != RevisionNumberCheckType.ENone; }
             set
             {
                 // Returns early when the requested state already holds. Turning the check on when
                 // it is already on therefore keeps the current comparison type rather than
                 // resetting it to Equal.
-                if (value && _options.StartupChecking_CheckRevisionNumber != RevisionNumberCheckType.None
-                    || !value && _options.StartupChecking_CheckRevisionNumber == RevisionNumberCheckType.None)
+                if (value && _options.StartupChecking_CheckRevisionNumber != RevisionNumberCheckType.ENone
+                    || !value && _options.StartupChecking_CheckRevisionNumber == RevisionNumberCheckType.ENone)
                 {
                     return;
                 }
@@ -67,13 +67,13 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.AdvancedOptions
                 {
                     // Goes through the VerifyWay setter rather than the field, so that property
                     // also raises its own notification.
-                    StartupChecking_RevisionNumberVerifyWay = RevisionNumberCheckType.None;
+                    StartupChecking_RevisionNumberVerifyWay = RevisionNumberCheckType.ENone;
                 }
                 else
                 {
                     // Equal is the comparison type chosen whenever the check is switched on from
                     // off.
-                    StartupChecking_RevisionNumberVerifyWay = RevisionNumberCheckType.Equal;
+                    StartupChecking_RevisionNumberVerifyWay = RevisionNumberCheckType.EEq;
                 }
 
                 OnPropertyChanged(nameof(StartupChecking_CheckRevisionNumber));

@@ -207,7 +207,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
                 this.buttonEditValue.Text = optionalTargetModel.GetDisplayValue;
                 this.buttonEditValue.Tag = optionalTargetModel.GetRealValueFromOD;
                 this.textEditComment.Text = optionalTargetModel.Name;
-                if (optionalTargetModel.ObjectBase.FlagAccess != AccessType.rw)
+                if (optionalTargetModel.ObjectBase.FlagAccess != AccessType.RW)
                 {
                     buttonOk.Enabled = false;
                 }
@@ -909,7 +909,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             {
                 return;
             }
-            if (optionalTargetModel.ObjectBase.FlagAccess != AccessType.rw)
+            if (optionalTargetModel.ObjectBase.FlagAccess != AccessType.RW)
             {
                 buttonOk.Enabled = false;
             }
@@ -1492,7 +1492,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
 
                     if (oneInfo.ObjectSubItem.Any())
                     {
-                        if (!oneInfo.ObjectSubItem.All(x => x.FlagAccess != AccessType.rw))
+                        if (!oneInfo.ObjectSubItem.All(x => x.FlagAccess != AccessType.RW))
                         {//先判斷全部是不是全部唯讀，是的話就不放進去
                             //先細節考量subItem的狀態
                             List<ObjectBase> objectBases = new List<ObjectBase>();
@@ -1526,7 +1526,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
                     }
                     else
                     {
-                        if (oneInfo.ObjectItem.FlagAccess != AccessType.rw)
+                        if (oneInfo.ObjectItem.FlagAccess != AccessType.RW)
                         {
                             continue;
                         }

@@ -17,8 +17,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// BYTE Array[8] Exa
         /// </summary>
         AssemExaN,
-        // Names that the EDS parser uses: the same values, and the kinds it adds.
-        Params = ParamN,
+        // Kinds that the EDS parser adds.
         AssemByAddress = 100,
         AssemBySize = 101,
     }

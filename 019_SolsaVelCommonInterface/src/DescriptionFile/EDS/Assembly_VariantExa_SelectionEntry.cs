@@ -9,9 +9,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         AssemN,
         AssemExaN,
         ArrayN,
-        // Names that the EDS parser uses: the same values, and the kinds it adds.
-        Params = ParamN,
-        Array = ArrayN,
+        // Kinds that the EDS parser adds.
         AssemByAddress = 100,
         AssemBySize = 101,
     }

@@ -15,8 +15,5 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// UDINT Exa
         /// </summary>
         AssemN,
-        // Names that the EDS parser uses: the same values, and the kinds it adds.
-        Assem = AssemN,
-        Param = ParamN,
     }
 }

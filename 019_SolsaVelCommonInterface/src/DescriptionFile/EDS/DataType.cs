@@ -70,7 +70,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         DWORD_OBSOLETE = 0x19,
         LWORD_OBSOLETE = 0x1A,
         // The further data types of the EDS parameters that the readers handle, numbered from 0x40
-        // (free codes), and names that they use for the same values.
+        // (free codes).
         ABREV_STRUCT_OF = 0x40,
         BITS = 0x41,
         BOOL_ARRAY = 0x42,
@@ -146,9 +146,6 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         FLOAT = 0x88,
         DOUBLE = 0x89,
         Raw = 0x8A,
-        VOID = Empty,
-        Void = Empty,
-        Time_OfDay = TIME_OF_DAY,
         RevisionItem = 0x8B,
         RevisionStructItem = 0x8C,
     }

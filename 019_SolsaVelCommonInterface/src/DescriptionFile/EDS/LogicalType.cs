@@ -41,18 +41,5 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// 111
         /// </summary>
         ExtendedLogical = 7,
-        // Names that the parsers and readers use for the same segment types: a connection path
-        // holds the configuration instance as the segment that the parser reads as MemberID
-        // (Symbol) and the connection points as Instance (PointWithElectricKey).
-        Member = MemberID,
-        Attribute = AttributeID,
-        Service = ServiceID,
-        Symbol = MemberID,
-        Instance = ConnectionPoint,
-        PointWithElectricKey = ConnectionPoint,
-        SpecificPoint = Special,
-        InstanceProp = InstanceID,
-        InstanceMember = ServiceID,
-        Constant = ExtendedLogical
     }
 }

@@ -25,13 +25,7 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
 
         [PrimaryKeyword("ProxiedConstructedParam")]
         ProxiedConstructedParamN = 5,
-        // Names that the EDS parser uses: the same values, and the kinds it adds.
-        Param = ParamN,
-        ProxyParam = ProxyParamN,
-        ProxiedParam = ProxiedParamN,
-        ConstructedParam = ConstructedParamN,
-        ProxyParamExa = ProxyConstructedParamN,
-        ProxiedParamExa = ProxiedConstructedParamN,
+        // Kinds that the EDS parser adds.
         DeviceParam = 100,
         ParamRef = 101,
         Selector = 102,

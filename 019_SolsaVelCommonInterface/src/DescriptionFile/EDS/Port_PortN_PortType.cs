@@ -56,7 +56,5 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
         /// Catches any port type that the named values do not cover.
         /// </summary>
         OTHERS = 10,
-        // Names that the EDS parser uses: the same values, and the kinds it adds.
-        ETHERNET = TCP,
     }
 }

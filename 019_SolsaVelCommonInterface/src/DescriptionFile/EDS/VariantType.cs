@@ -12,9 +12,5 @@ namespace SolsaVel.Common.Interface.DescriptionFile.EDS
 
         [PrimaryKeyword("VariantExa")]
         VariantExaN = 1,
-        // Names that the EDS parser uses: the same values, and the kinds it adds.
-        Variant = VariantN,
-        VariantExa = VariantExaN,
-        VariantNExa = VariantExaN,
     }
 }

@@ -19,13 +19,5 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// The file gave no access value.
         /// </summary>
         Undefined = 3,
-        ro = RO,
-        rw = RW,
-        wo = WO,
-        // Names that the EtherCAT network view (009) uses for the same values.
-        ReadOnly = RO,
-        READ_ONLY = RO,
-        WriteOnly = WO,
-        WRITE_ONLY = WO,
     }
 }

@@ -39,7 +39,6 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// HiGher EQual to RevisionNo (high word) and LoWer EQual or Greater to RevisionNo (0xFFFF)
         /// </summary>
         HW_EQ_LW_EQ_OR_G = 6,
-        None = NONE,
         equalOrGreater = 7,
         equiOrGreater = 8,
         greaterOrEqual = 9,

@@ -58,9 +58,6 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// swap alone.
         /// </summary>
         Swap_HB_LB_HW_LW = 3,
-        BYTE = Swap_HB_LB,
-        WORD = Swap_HW_LW,
-        DWORD = Swap_HB_LB_HW_LW,
     }
 
 
@@ -92,8 +89,6 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
     {
         Hex = 0,
         Decimal = 1,
-        // Names that the readers use for the same values.
-        Hexadecimal = Hex,
     }
 
 
@@ -140,12 +135,6 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// Sub-Item Name Information.
         /// </summary>
         SubItem = 3,
-        // Names that the readers use for the same values.
-        Default = DefaultString,
-        Sequence = SequenceData,
-        Range = SequenceValue,
-        DefaultData = SequenceData,
-        DefaultValue = SequenceValue,
     }
 
 
@@ -168,9 +157,6 @@ namespace SolsaVel.Common.Interface.DescriptionFile.ESI
         /// Defines the Array object.
         /// </summary>
         Array,
-        // Names that the readers use for the same values.
-        NormalType = Normal,
-        ARRAY = Array,
     }
 
 

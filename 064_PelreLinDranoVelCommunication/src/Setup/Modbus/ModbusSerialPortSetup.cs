@@ -64,7 +64,7 @@ namespace PelreLin.DranoVel.Communication.Setup.Modbus
         private ModbusSerialPortSetupData appliedData;
         private ModbusSerialPortSetupData savedData;
 
-        private ModbusSerialPortSetup(IModbusSerialPortSpec spec)
+        protected ModbusSerialPortSetup(IModbusSerialPortSpec spec)
         {
             ReloadDataBySpec(spec);
             ReloadSupportedPortNames();
@@ -112,9 +112,32 @@ namespace PelreLin.DranoVel.Communication.Setup.Modbus
                 spec.DefaultStationNumber, SupportedPortNames?.FirstOrDefault(), spec.DefaultProtocol);
         }
 
-        public bool IsComPortConnected(string portName)
+        public virtual bool IsComPortConnected(string portName)
         {
             return SerialPort.GetPortNames().Contains(portName);
+        }
+
+        /// <summary>The settings being edited (a device's setup reads them before the first Apply).</summary>
+        protected IModbusSerialPortSetupData tmpSetupData => SetupData;
+
+        /// <summary>The settings of the last Apply.</summary>
+        protected ModbusSerialPortSetupData appliedSetupData => appliedData;
+
+        /// <summary>The connectors already open on a port; a device's setup may keep its own.</summary>
+        public virtual List<IConnector> GetUartByPortName(string portName)
+        {
+            return new List<IConnector>();
+        }
+
+        /// <summary>The connector that Apply uses for the settings.</summary>
+        public virtual IConnector GetUartBySetupData(IModbusSerialPortSetupData setupData)
+        {
+            return new UartConnector(setupData.PortName, setupData.Baudrate, setupData.DataBits, setupData.Parity, setupData.StopBits);
+        }
+
+        /// <summary>Called by Apply once the link is made, so a device can widen the receive timeout.</summary>
+        protected virtual void AdjustReceiveTimeout(IConnector uart)
+        {
         }
 
         public void ReloadSupportedPortNames()
@@ -136,12 +159,13 @@ namespace PelreLin.DranoVel.Communication.Setup.Modbus
             {
                 return false;
             }
-            var connector = new UartConnector(SetupData.PortName, SetupData.Baudrate, SetupData.DataBits, SetupData.Parity, SetupData.StopBits);
+            var connector = GetUartBySetupData(SetupData);
             Protocol.ModbusProtocolBase protocol = CustomProtocol
                 ?? (SetupData.Protocol == ProtocolType.Modbus_ASCII ? (Protocol.ModbusProtocolBase)new Protocol.ModbusASCII(SetupData.StationNumber) : new Protocol.ModbusRTU(SetupData.StationNumber));
             protocol.StationNumber = SetupData.StationNumber;
             ModbusComm?.Dispose();
             ModbusComm = new ModbusComm(connector, protocol) { ReceiveTimeout = ReceiveTimeout };
+            AdjustReceiveTimeout(connector);
             appliedData = Copy(SetupData);
             Applied?.Invoke(ModbusComm);
             OnPropertyChanged(nameof(ModbusComm));

@@ -27,6 +27,7 @@ namespace PelreLin.DranoVel.Project
     using System.Collections.Specialized;
     using System.ComponentModel;
     using System.IO;
+    using File = System.IO.File;
     using System.Linq;
     using System.Threading;
     using System.Windows;

@@ -33,7 +33,7 @@ namespace PelreLin.DranoVel.EtherCATComponentAdapter
 			_errorTypeMap = new Dictionary<ComponentErrorListItemType, ErrorListItemType>
 			{
 				{ ComponentErrorListItemType.None, ErrorListItemType.None },
-				{ ComponentErrorListItemType.Info, ErrorListItemType.Information },
+				{ ComponentErrorListItemType.Information, ErrorListItemType.Information },
 				{ ComponentErrorListItemType.Error, ErrorListItemType.Error },
 			};
 

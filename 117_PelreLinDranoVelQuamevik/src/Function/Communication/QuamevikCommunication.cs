@@ -1,4 +1,6 @@
 using System;
+using PelreLin.DranoVel.Communication.Commgr;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
@@ -168,7 +170,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication
 
                 // With a Commgr simulator driver selected, the driver's fixed serial replaces the
                 // one from the description.
-                if (Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.Commgr) &&
+                if (Setup.ConnectorInterface.Equals(ProjectFile.Latest.ConnectorInterfaceType.COMMGR) &&
                         (Setup.CommgrSetup.SetupData.DriverName != null) &&
                             Setup.CommgrHelper.IsSimulator(Setup.CommgrSetup.SetupData.DriverName))
                 {
@@ -335,7 +337,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication
             // Requires ProcessManager to be the CornerCommProcessMgr created in the constructor.
             // The error description is not passed on.
             ResultStatus commret = ((CornerCommProcessMgr)this.ProcessManager).DoGetAccessCode(ref accessCode, ref comm_err_desc);
-            if (commret != ResultStatus.CommThreadExecuteMsgOK)
+            if (commret != ResultStatus.Success)
                 return false;
             return true;
         }
@@ -349,7 +351,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication
         {
             string comm_err_desc = string.Empty;
             ResultStatus commret = ((CornerCommProcessMgr)this.ProcessManager).DoReleaseAccessCode(accessCode, ref comm_err_desc);
-            if (commret != ResultStatus.CommThreadExecuteMsgOK)
+            if (commret != ResultStatus.Success)
                 return false;
             return true;
         }
@@ -782,7 +784,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication
             if (CanConnect == false)
                 return false;
 
-            return VerifyConnectedDevice() == VerifyDeviceResultType.MATCHED;
+            return VerifyConnectedDevice() == VerifyDeviceResultType.Matched;
         }
 
         private UInt16 SimulatorSerialNumberByDriverName(string driverName)
@@ -792,7 +794,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication
 
             // An unresolved driver name, or a type not listed below (including the QIP
             // simulators), yields 0.
-            if (this.Setup.CommgrHelper.GetDriverType(driverName, ref driverType))
+            if (this.Setup.CommgrHelper.GetDriverType(driverName, out driverType))
             {
                 switch (driverType)
                 {
@@ -838,7 +840,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication
 
             // If the driver name cannot be resolved, driverType stays QUAMEVIK_DRIVER and no simulator
             // match is assumed.
-            this.Setup.CommgrHelper.GetDriverType(this.Setup.CommgrSetup.SetupData.DriverName, ref driverType);
+            this.Setup.CommgrHelper.GetDriverType(this.Setup.CommgrSetup.SetupData.DriverName, out driverType);
             bool simulatorDriverIsSelected = false;
             if (driverType == CommgrDriverType.AS_200_QUAMEVIK_QIP_SIMULATOR || driverType == CommgrDriverType.AS_300_QUAMEVIK_QIP_SIMULATOR)
                 simulatorDriverIsSelected = true;
@@ -849,16 +851,16 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication
             // productCode and softwareVersion are not compared.
             if (ReadDeviceId(out productCode, out loaderID, out softwareVersion))
             {
-                result = VerifyDeviceResultType.DIFFERENT;
+                result = VerifyDeviceResultType.NotMatched;
 
                 //A selected Simulator Driver is always matched
                 if (simulatorDriverIsSelected)
                 {
-                    result = VerifyDeviceResultType.MATCHED;
+                    result = VerifyDeviceResultType.Matched;
                 }
                 else if (loaderID == "000A000005110010")
                 {
-                    result = VerifyDeviceResultType.MATCHED;
+                    result = VerifyDeviceResultType.Matched;
                 }
             }
 
@@ -880,38 +882,38 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication
                 InvokeDisconnected();
                 this.ChangeTreeNodeIcon(IsConnected);
 
-                return VerifyCommgrResultType.COMMGR_NOT_START;
+                return VerifyCommgrResultType.Commgr_Not_Started;
             }
 
             if (!IsConnected)
             {
                 InvokeDisconnected();
                 this.ChangeTreeNodeIcon(IsConnected);
-                return VerifyCommgrResultType.NOT_CONNECT;
+                return VerifyCommgrResultType.Without_ConnectVM;
             }
 
             string errorMsg;
             if (!this.Setup.CommgrSetup.ValidateSetupData(this.Setup.CommgrSetup.SetupData, out errorMsg))
             {
-                return VerifyCommgrResultType.COMMGR_SETTING_ERROR;
+                return VerifyCommgrResultType.Comm_Setup_Error;
             }
 
             VerifyDeviceResultType verifyResult = VerifyConnectedDevice();
 
             // IsDeviceMatched changes only when all earlier checks pass. The early returns leave
             // the previous value, and with it the event, untouched.
-            IsDeviceMatched = verifyResult == VerifyDeviceResultType.MATCHED ? true : false;
+            IsDeviceMatched = verifyResult == VerifyDeviceResultType.Matched ? true : false;
 
             switch (verifyResult)
             {
                 case VerifyDeviceResultType.SUSPECT:
                     return VerifyCommgrResultType.SUSPECT;
 
-                case VerifyDeviceResultType.DIFFERENT:
-                    return VerifyCommgrResultType.DIFFERENT;
+                case VerifyDeviceResultType.NotMatched:
+                    return VerifyCommgrResultType.Find_Another_Device;
 
-                case VerifyDeviceResultType.MATCHED:
-                    return VerifyCommgrResultType.MATCHED;
+                case VerifyDeviceResultType.Matched:
+                    return VerifyCommgrResultType.VERIFY_COMM_OK;
 
                 default:
                     return VerifyCommgrResultType.SUSPECT;
@@ -929,7 +931,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication
             {
                 CommgrDriverType driverType = CommgrDriverType.QUAMEVIK_DRIVER;
 
-                this.Setup.CommgrHelper.GetDriverType(this.Setup.CommgrSetup.SetupData.DriverName, ref driverType);
+                this.Setup.CommgrHelper.GetDriverType(this.Setup.CommgrSetup.SetupData.DriverName, out driverType);
 
                 // Only the QIP simulator drivers count here. The other simulator drivers in
                 // SimulatorSerialNumberByDriverName do not switch IP to the loopback address.
@@ -956,7 +958,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication
             // NO_ERROR gives an empty string. Any code not listed maps to 0200.0018.
             if (errorCode == DownloadUploadErrorCode.NO_ERROR)
                 errorCodeDesciption = string.Empty;
-            else if (errorCode == DownloadUploadErrorCode.ACCESS_CODE_INVALID)
+            else if (errorCode == DownloadUploadErrorCode.WRONG_ACCESS_CODE)
                 errorCodeDesciption = "0200.0071";//QUAMEVIK_DIACL_ACCCESSCODE_INVALID
             else if (errorCode == DownloadUploadErrorCode.DOWNLOADING_SIZE_INVALID)
                 errorCodeDesciption = "0200.0072";//QUAMEVIK_DIACL_DWONLOAD_SIZE_INVALID

@@ -1,4 +1,5 @@
 using System;
+using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -656,11 +657,11 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
 
             // Only input and output PDOs become channels; any other mapping type is silently
             // dropped.
-            if (pdo.PdoMappingType == PdoMappingType.InputPdo)
+            if (pdo.PdoMappingType == PdoMappingType.TxPdo)
             {
                 corDev.InputChannels.Add(channel);
             }
-            else if (pdo.PdoMappingType == PdoMappingType.OutputPdo)
+            else if (pdo.PdoMappingType == PdoMappingType.RxPdo)
             {
                 corDev.OutputChannels.Add(channel);
             }

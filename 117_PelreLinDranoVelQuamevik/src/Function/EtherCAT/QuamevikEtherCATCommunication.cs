@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.CommonComponentAdapter;
+using Path = System.IO.Path;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Setup;
 using PelreLin.DranoVel.EtherCATComponentAdapter;
@@ -70,7 +71,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
             string factionCommunication = string.Empty;
             switch (obj)
             {
-                case CommunicationType.Scanning:
+                case CommunicationType.Scan:
                     factionCommunication = "ExeScanByEtherCAT";
                     this.CommunicaitonProcessManager.ExeStopSpecifyCommunicationFunction(factionCommunication);
                     break;
@@ -110,7 +111,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                         ErrorListItemType.Error,
                         message,
                         this.Program,
-                        this.Position);
+                        this.Position, null);
                     UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
 
                     #endregion Communication not connected
@@ -208,7 +209,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                                     // A read counts as a success only when the packet result is Ok
                                     // and data came back. Ok with empty or null data is recorded
                                     // as Fail.
-                                    if (item.PacketResult == PacketResult.Ok && item.Data?.Count() > 0)
+                                    if (item.PacketResult == PacketResult.SUCCESS && item.Data?.Count() > 0)
                                     {
                                         // Copies the read bytes into the caller's
                                         // ObjectDictionaryItem. The returned result refers to that
@@ -226,7 +227,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                                         parameterCommunicationResultList.Add(new ParameterCommunicationResult
                                         {
                                             ObjectDictionaryItem = result,
-                                            CommuncationResult = CommuncationResult.Fail
+                                            CommuncationResult = CommuncationResult.Failure
                                         });
 
                                         // The format arguments are the station address, the index
@@ -283,7 +284,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                             // Runs after every parameter has been handled. For exception code
                             // "0202.0015", a summary of the aborted batch is added first, then the
                             // communication error message. Other NotOK results are only logged.
-                            if (commResult.ResultStatus == ResultStatus.NotOK)
+                            if (commResult.ResultStatus == ResultStatus.Failure)
                             {
                                 if ((commResult as CommResult).ExceptionCode == "0202.0015")
                                 {
@@ -293,7 +294,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                                        ErrorListItemType.Error,
                                        (commResult as CommResult).ErrorMessage,
                                        program,
-                                       position);
+                                       position, null);
                                 }
                                 string loggerMessage = $"CoE Object Dictionary => Read Parameter Fail, Error Message: {commResult.ErrorMessage}";
                                 LogService.Error($"{ERROR_TITLE_NAME}{loggerMessage}");
@@ -327,7 +328,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                     ErrorListItemType.Message,
                     message,
                     program,
-                    position);
+                    position, null);
             }
 
             UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
@@ -393,7 +394,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                                 {
                                     // A write needs only an Ok packet result. Unlike a read, no
                                     // returned data is required.
-                                    if (item.PacketResult == PacketResult.Ok)
+                                    if (item.PacketResult == PacketResult.SUCCESS)
                                     {
                                         parameterCommunicationResultList.Add(new ParameterCommunicationResult
                                         {
@@ -406,7 +407,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                                         parameterCommunicationResultList.Add(new ParameterCommunicationResult
                                         {
                                             ObjectDictionaryItem = result,
-                                            CommuncationResult = CommuncationResult.Fail
+                                            CommuncationResult = CommuncationResult.Failure
                                         });
 
                                         string errorMessage = string.Format(message,
@@ -448,7 +449,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                                     LogService.Error($"{ERROR_TITLE_NAME}{loggerMessage}");
                                 }
                             }
-                            if (commResult.ResultStatus == ResultStatus.NotOK)
+                            if (commResult.ResultStatus == ResultStatus.Failure)
                             {
                                 // Same as the read path, except that the exception code is also
                                 // passed as the error list item's error code.
@@ -492,7 +493,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                     ErrorListItemType.Message,
                     message,
                     program,
-                    position);
+                    position, null);
             }
 
             UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
@@ -562,7 +563,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                 uint lastIndexInfo = etherCAT.TmpParameterDataList.Last().StartingDeviceAddress;
                 ulong lastIndex = (lastIndexInfo & INDEX_MASK) >> 16;
                 uint lastSubIndex = (uint)(lastIndexInfo & SUB_INDEX_MASK);
-                string successResultMessage = GetParamsByPacketResult(etherCAT.TmpParameterDataList, PacketResult.Ok);
+                string successResultMessage = GetParamsByPacketResult(etherCAT.TmpParameterDataList, PacketResult.SUCCESS);
                 string overResultMessage = GetParamsByPacketResult(etherCAT.TmpParameterDataList, PacketResult.NotOk);
                 string overRevertMessage = string.Empty;
 
@@ -603,7 +604,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                     ErrorListItemType.Error,
                     errorMessageRevert,
                     Program,
-                    Position);
+                    Position, null);
             }
         }
 
@@ -623,7 +624,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
             // link check differs from the one for object dictionary access.
             if (!scanningResource.Communication.IsConnected)
             {
-                result.CommuncationResult = CommuncationResult.Fail;
+                result.CommuncationResult = CommuncationResult.Failure;
                 result.Message = UIFrameworkManager.LanguageManager.GetString("COM_E_COMMUNICATION_SETTING_NOT_CONNECTED");
                 return result;
             }
@@ -648,7 +649,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
             // with no file path.
             if (isTimeout)
             {
-                result.CommuncationResult = CommuncationResult.Fail;
+                result.CommuncationResult = CommuncationResult.Failure;
                 result.Message = UIFrameworkManager.LanguageManager.GetString("NWC_SCAN_TIMEOUT");
                 result.FilePath = string.Empty;
             }
@@ -670,9 +671,9 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
 
         private ScanResult EtherCAT_ScanCommResultEvent(ICommResult commResult)
         {
-            if (commResult.ProcessMgrState == ProcessMgrState.FuncExecuteComplete)
+            if (commResult.ProcessMgrState == ProcessMgrState.Finish)
             {
-                if (commResult.ResultStatus == ResultStatus.OK)
+                if (commResult.ResultStatus == ResultStatus.Success)
                 {
                     string filePath = string.Empty;
                     string commonDataDirectory = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
@@ -682,7 +683,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                     bool isUpdateEsiFile = scanning.GetScanResult(scanningResource.DownloadManager, scanningResource.UploadManager, out filePath);
                     return new ScanResult()
                     {
-                        CommuncationResult = isUpdateEsiFile ? CommuncationResult.Success : CommuncationResult.Fail,
+                        CommuncationResult = isUpdateEsiFile ? CommuncationResult.Success : CommuncationResult.Failure,
                         FilePath = filePath,
                         Message = UIFrameworkManager.LanguageManager.GetString("NWC_SCAN_SCUSSFUL")
                     };
@@ -693,7 +694,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
                     // failure text.
                     return new ScanResult()
                     {
-                        CommuncationResult = CommuncationResult.Fail,
+                        CommuncationResult = CommuncationResult.Failure,
                         FilePath = string.Empty,
                         Message = UIFrameworkManager.LanguageManager.GetString("NWC_SCAN_Failed") + commResult.ErrorMessage
                     };
@@ -711,31 +712,31 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
             // and the method returns true.
             VerifyCommgrResultType? result = this.CommunicaitonProcessManager?.VerifyCommgrCommunication();
             message = string.Empty;
-            if (result == VerifyCommgrResultType.Pass)
+            if (result == VerifyCommgrResultType.VERIFY_COMM_OK)
             {
                 return true;
             }
-            if (result == VerifyCommgrResultType.NotStart)
+            if (result == VerifyCommgrResultType.Commgr_Not_Started)
             {
                 message = UIFrameworkManager.LanguageManager.GetString("COM_E_COMMGR_NOT_START");
                 return false;
             }
-            if (result == VerifyCommgrResultType.NotConnected)
+            if (result == VerifyCommgrResultType.Without_ConnectVM)
             {
                 message = UIFrameworkManager.LanguageManager.GetString("COM_E_COMMUNICATION_SETTING_NOT_CONNECTED");
                 return false;
             }
-            if (result == VerifyCommgrResultType.CommSettingMisMatch)
+            if (result == VerifyCommgrResultType.Comm_Setup_Error)
             {
                 message = UIFrameworkManager.LanguageManager.GetString("COM_ERROR_CHECK_SETTING");
                 return false;
             }
-            if (result == VerifyCommgrResultType.DeviceNotFound)
+            if (result == VerifyCommgrResultType.Find_Device_Fail)
             {
                 message = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND");
                 return false;
             }
-            if (result == VerifyCommgrResultType.DeviceNotMatched)
+            if (result == VerifyCommgrResultType.Find_Another_Device)
             {
                 message = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED");
                 return false;

@@ -33,7 +33,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
         {
             // Dashes, spaces and plus signs become underscores first, then the manager makes the
             // name unique among global variables.
-            return _resource.GlobalVarManager.GetValidRenameGlobalVarNameWithoutDuplicate(VariableUtility.NamingDashWhiteSpaceToUnderline(var));
+            return _resource.GlobalVarManager.GetVaildGlobalVarNameWithoutDuplicate(VariableUtility.NamingDashWhiteSpaceToUnderline(var));
         }
 
         private void AddVariableToGlobalVarWorkSheet(string variable, string variableType)
@@ -41,7 +41,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
             GlobalVarWorkSheet globalVarWorkSheet;
             // Empty names or types are skipped, and nothing happens when no EtherCAT sheet exists.
             if (!string.IsNullOrEmpty(variable) && !string.IsNullOrEmpty(variableType)
-                && _resource.GlobalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.Ecat, out globalVarWorkSheet))
+                && _resource.GlobalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.EtherCAT, out globalVarWorkSheet))
             {
                 // The type name is wrapped as a derived type.
                 globalVarWorkSheet.AddVariable(new Variable(variable, new DerivedType(variableType), VarScope.Local));
@@ -52,7 +52,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
         {
             GlobalVarWorkSheet globalVarWorkSheet;
             Variable variable;
-            if (_resource.GlobalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.Ecat, out globalVarWorkSheet)
+            if (_resource.GlobalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.EtherCAT, out globalVarWorkSheet)
                 && globalVarWorkSheet.TryGetVariableByName(var, out variable))
             {
                 globalVarWorkSheet.RemoveVariable(variable);
@@ -66,7 +66,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
         {
             GlobalVarWorkSheet globalVarWorkSheet;
             Variable variable;
-            if (_resource.GlobalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.Ecat, out globalVarWorkSheet)
+            if (_resource.GlobalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.EtherCAT, out globalVarWorkSheet)
                 && globalVarWorkSheet.TryGetVariableByName(oldVar, out variable))
             {
                 // Renames in place, keeping the variable's other settings; a missing old name
@@ -82,7 +82,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
         internal void RefreshECATVariableTable()
         {
             GlobalVarWorkSheet globalVarWorkSheet;
-            if (_resource.GlobalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.Ecat, out globalVarWorkSheet))
+            if (_resource.GlobalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.EtherCAT, out globalVarWorkSheet))
             {
                 if (globalVarWorkSheet?.VariableWorkSheet != null)
                 {

@@ -28,8 +28,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
         private readonly Dictionary<HwAxesType, AxesType> MappingTypeDic = new Dictionary<HwAxesType, AxesType>
         {
             {HwAxesType.None,AxesType.None },
-            {HwAxesType.V,AxesType.V },
-            {HwAxesType.A,AxesType.PTP }
+            {HwAxesType.VIRTUAL,AxesType.V },
+            {HwAxesType.REAL,AxesType.PTP }
         };
         #endregion
         #region Constructor

@@ -37,13 +37,13 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
         internal Device SyncCornerDeviceHWInfo()
         {
             Device cpuDevice = new Device();
-            var cpuQuamevikModule = hwModuleManager.QuamevikModuleList.FirstOrDefault(x => x.Module.ModuleType == ModuleType.Cpu_Module);
+            var cpuQuamevikModule = hwModuleManager.QuamevikModuleList.FirstOrDefault(x => x.Module.ModuleType == ModuleType.CPU_MODULE);
             if (cpuQuamevikModule!=null)
             {
                 SyncModuleToCornerDevice(cpuQuamevikModule, cpuDevice);
             }
             
-            var quamevikModuleList = hwModuleManager.QuamevikModuleList.Where(x => x.Module.IsDummyModule == false && x.Module.ModuleType != ModuleType.Cpu_Module);
+            var quamevikModuleList = hwModuleManager.QuamevikModuleList.Where(x => x.Module.IsDummyModule == false && x.Module.ModuleType != ModuleType.CPU_MODULE);
             foreach (var quamevikModule in quamevikModuleList)
             {
                 if (quamevikModule.Module.IsSupportAxis)

@@ -75,7 +75,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
         {
 			if(hwModuleManager.QuamevikModuleList.Count > 0)
 			{
-				var cpuModule = hwModuleManager.QuamevikModuleList.ToList().Where(x => x.Module.ModuleType == ModuleType.Cpu_Module).FirstOrDefault();				
+				var cpuModule = hwModuleManager.QuamevikModuleList.ToList().Where(x => x.Module.ModuleType == ModuleType.CPU_MODULE).FirstOrDefault();				
 				if (cpuModule != null)
 				{
 					if (string.IsNullOrEmpty(cpuModule.Module.VarName))
@@ -89,7 +89,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
 						{
 							for (int i = 0; i < cpuModule.Module.BuildInAxisVarNames.Count(); i++)
 							{
-								if (cpuModule.Module.ModuleType == ModuleType.Cpu_Module)
+								if (cpuModule.Module.ModuleType == ModuleType.CPU_MODULE)
 								{
 									var index = cpuModule.Module.BuildInAxisVarNames[i].IndexOf(STR_BuildInAxis);
 									// Built-in axis names are numbered from 1, e.g. device "PLC1"
@@ -116,7 +116,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
 			if (module.DeviceDescription != null)
 			{
 				CornerContent cornerContent = module.DeviceDescription.GetCornerContent();
-				if (module.ModuleType == ModuleType.Cpu_Module)
+				if (module.ModuleType == ModuleType.CPU_MODULE)
 				{
 					if (cornerContent != null && cornerContent.VariableList?.Item1?.Any() == true)
 					{
@@ -236,7 +236,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
 			List<Variable> resultVars = null;
 			try
 			{
-				PelreLin.DranoVel.Product.DescriptionFile.DdfManager.TryGetDdfFilePath(qipCode, out string ddfPath);
+				PelreLin.DranoVel.Product.DescriptionFile.DdfManager.TryGetDdfFilePath(qipCode, out string ddfPath, out _);
 				CornerContent cornerContent = new DeviceDescription(ddfPath)?.GetCornerContent();
 				resultVars = new List<Variable>();
 				if (cornerContent != null)

@@ -42,7 +42,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
 							// not mirrored.
 							OnModuleChanged?.Invoke();
 							IModule module = item as IModule;
-							if (module.IsDummyModule == false && module.ModuleType != ModuleType.Cpu_Module)
+							if (module.IsDummyModule == false && module.ModuleType != ModuleType.CPU_MODULE)
 							{
 								IQuamevikModule quamevikModule = new QuamevikModule(module, null);
 								QuamevikModuleList.Add(quamevikModule);

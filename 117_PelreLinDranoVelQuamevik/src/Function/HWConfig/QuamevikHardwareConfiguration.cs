@@ -184,7 +184,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
 
 
 			IModule cpuModule = moduleSettingManager.MainRack.ModuleList.ToList().
-                FirstOrDefault(x => x.ModuleType == ModuleType.Cpu_Module);
+                FirstOrDefault(x => x.ModuleType == ModuleType.CPU_MODULE);
 
             // Skipped when the CPU name is empty, already equals the device name, or the sheet has
             // no variables.

@@ -37,7 +37,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
                 string moduldeName = NamingDashToUnderline(varName);
                 if (globalVarManager.TryGetFirstVarWorkSheetByType(sheetType, out var globalVarWorkSheet))
                 {
-                    variable = new Variable(globalVarManager.GetValidRenameGlobalVarNameWithoutDuplicate(moduldeName), new DerivedType(varType), VarScope.Public);
+                    variable = new Variable(globalVarManager.GetVaildGlobalVarNameWithoutDuplicate(moduldeName), new DerivedType(varType), VarScope.Public);
                     globalVarWorkSheet.AddVariable(variable);
                 }
             }
@@ -51,7 +51,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
         {
             // Only the first HWConfigIOVarSheet is searched, and a name that is not found is
             // ignored.
-            if (globalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.HWConfigIOVarSheet, out var globalVarWorkSheet)
+            if (globalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.HwConfig, out var globalVarWorkSheet)
                 && globalVarWorkSheet.TryGetVariableByName(varName, out var variable))
                 globalVarWorkSheet.RemoveVariable(variable);
         } // RemoveVarName
@@ -64,11 +64,11 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
         {
             if (!string.IsNullOrEmpty(newName))
             {
-                if (globalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.HWConfigIOVarSheet, out var globalVarWorkSheet))
+                if (globalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.HwConfig, out var globalVarWorkSheet))
                 {
                     if (globalVarManager.TryGetVariableByName(newName, out var globalVar))
                     {
-                        globalVar.Name = globalVarManager.GetValidRenameGlobalVarNameWithoutDuplicate(newName);
+                        globalVar.Name = globalVarManager.GetVaildGlobalVarNameWithoutDuplicate(newName);
                     };
                     if (globalVarManager.TryGetVariableByName(oldName, out var oldGlobalVar) && oldGlobalVar != null)
                     {
@@ -84,7 +84,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
         /// </summary>
         public void CheckVarNameInGlobalVariable(string varName, string varType)
         {
-            if (globalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.HWConfigIOVarSheet, out var globalVarWorkSheet) && !globalVarWorkSheet.TryGetVariableByName(varName, out var variable))
+            if (globalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.HwConfig, out var globalVarWorkSheet) && !globalVarWorkSheet.TryGetVariableByName(varName, out var variable))
             {
                 globalVarWorkSheet.AddVariable(new Variable(varName, new DerivedType(varType), VarScope.Public));
             }

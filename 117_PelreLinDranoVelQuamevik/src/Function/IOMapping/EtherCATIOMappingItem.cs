@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.EtherCATComponentAdapter;
+using DataType = PelreLin.DranoVel.EtherCATComponentAdapter.DataType;
 using PelreLin.DranoVel.EtherCATComponentAdapter.Model;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
@@ -68,19 +69,19 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
         /// <summary>
         /// The list of Auto Display Format.
         /// </summary>
-        private List<DisplayFormat> displayFormatList_AUTO = new List<DisplayFormat>() { DisplayFormat.AUTO };
+        private List<DisplayFormat> displayFormatList_AUTO = new List<DisplayFormat>() { DisplayFormat.Auto };
 
         /// <summary>
         /// The list of Int Type (16 and 32bits) Display Format.
         /// </summary>
         private List<DisplayFormat> displayFormatList_INT_16_32Bits = new List<DisplayFormat>()
         {
-            DisplayFormat.BINARY,
-            DisplayFormat.HEX,
-            DisplayFormat.DEC_SIGNED,
-            DisplayFormat.DEC_UNSIGNED_16BIT,
+            DisplayFormat.Binary,
+            DisplayFormat.Hexadecimal,
+            DisplayFormat.Decimal,
+            DisplayFormat.UnsignDecimal,
             DisplayFormat.BCD,
-            DisplayFormat.AUTO
+            DisplayFormat.Auto
         };
 
         /// <summary>
@@ -88,14 +89,14 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
         /// </summary>
         private List<DisplayFormat> displayFormatList_Float_32Bits = new List<DisplayFormat>()
         {
-            DisplayFormat.BINARY,
-            DisplayFormat.HEX,
-            DisplayFormat.DEC_SIGNED,
-            DisplayFormat.DEC_UNSIGNED_16BIT,
+            DisplayFormat.Binary,
+            DisplayFormat.Hexadecimal,
+            DisplayFormat.Decimal,
+            DisplayFormat.UnsignDecimal,
             DisplayFormat.SEEEEEEEEMMMMMMMMMMMMMMMMMMMMMMM_32BITS,
             DisplayFormat.XXEEEEEEEEXMMMMMMMMXXXXXXXXXXXXXXXX_32BITS,
             DisplayFormat.BCD,
-            DisplayFormat.AUTO
+            DisplayFormat.Auto
         };
 
         /// <summary>
@@ -105,7 +106,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
         {
             DisplayFormat.SEEEEEEEEMMMMMMMMMMMMMMMMMMMMMMM_32BITS,
             DisplayFormat.XXEEEEEEEEXMMMMMMMMXXXXXXXXXXXXXXXX_32BITS,
-            DisplayFormat.AUTO
+            DisplayFormat.Auto
         };
 
         #endregion
@@ -433,7 +434,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
             this.ParentIOMappingItem = null;
             this.DeviceID = deviceId;
             this.Description = descr;
-            this.IOType = IOType.NONE;
+            this.IOType = IOType.UNKNOWN;
             this.canExpandSubList = true;
             this.CanModifyAddress = false;
         }
@@ -452,11 +453,11 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
             this.PdoModel.PropertyChanged += this.PdoModel_PropertyChanged;
             if (pdoModel.PdoMappingType == PdoMappingType.TxPdo)
             {
-                this.IOType = IOType.INPUT;
+                this.IOType = IOType.Input;
             }
             else
             {
-                this.IOType = IOType.OUTPUT;
+                this.IOType = IOType.Output;
             }
 
             // 1. 若PDO Entry 有指定Slot，表示會有唯一的Device，因此先找是否有已存在的指定Slot及名稱的Device.

@@ -33,7 +33,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
         {
             // Every instance of this class reports the Hardware mapping type, whatever devices or
             // managers are passed in.
-            this.IOMappingType = EtherCATComponentAdapter.IOMappingType.Hardware;
+            this.IOMappingType = EtherCATComponentAdapter.IOMappingType.HardwareConfiguration;
         }
         #endregion
 

@@ -41,8 +41,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
             List<IIOMappingItem> ioOutputAssignedDict = new List<IIOMappingItem>();
             // One occupancy list is kept per mapping type. The indexer lookups elsewhere assume
             // both keys exist, and any other key throws KeyNotFoundException.
-            usedAddressIOMappingItemDict.Add(IOMappingType.AxisIOType, ioInputAssignedDict);
-            usedAddressIOMappingItemDict.Add(IOMappingType.PDOType, ioOutputAssignedDict);
+            usedAddressIOMappingItemDict.Add(IOMappingType.EtherCAT, ioInputAssignedDict);
+            usedAddressIOMappingItemDict.Add(IOMappingType.HardwareConfiguration, ioOutputAssignedDict);
         }
 
         public bool IsAddressVisible(string address)
@@ -80,11 +80,11 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                     {
                         // Both occupancy lists are checked whatever the ioMappingType argument is.
                         // An address must be free in every list to be accepted.
-                        if (!IsAddressInVacancy(ioMapItem, address, bitLength, usedAddressIOMappingItemDict[IOMappingType.AxisIOType]))
+                        if (!IsAddressInVacancy(ioMapItem, address, bitLength, usedAddressIOMappingItemDict[IOMappingType.EtherCAT]))
                         {
                             rlt = -3;
                         }
-                        else if (!IsAddressInVacancy(ioMapItem, address, bitLength, usedAddressIOMappingItemDict[IOMappingType.PDOType]))
+                        else if (!IsAddressInVacancy(ioMapItem, address, bitLength, usedAddressIOMappingItemDict[IOMappingType.HardwareConfiguration]))
                         {
                             rlt = -3;
                         }
@@ -140,9 +140,9 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                     // allocated one is missing or no longer passes the availability check.
                     if (etherCATIOMapItem.AssignedVariable == null
                         && (string.IsNullOrEmpty(etherCATIOMapItem?.AllocateAddressVariable?.Address)
-                            || IsAddressAvailable(etherCATIOMapItem, etherCATIOMapItem?.AllocateAddressVariable?.Address, etherCATIOMapItem.BitLength, etherCATIOMapItem.BasicDataType, null, IOMappingType.AxisIOType, out message) != 1))
+                            || IsAddressAvailable(etherCATIOMapItem, etherCATIOMapItem?.AllocateAddressVariable?.Address, etherCATIOMapItem.BitLength, etherCATIOMapItem.BasicDataType, null, IOMappingType.EtherCAT, out message) != 1))
                     {
-                        address = GetSingleIOMapItemAddress(etherCATIOMapItem, IOMappingType.AxisIOType);
+                        address = GetSingleIOMapItemAddress(etherCATIOMapItem, IOMappingType.EtherCAT);
                         etherCATIOMapItem?.SetAddress(address);
                     }
                     else
@@ -154,8 +154,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                             // The record is removed before being added again, so the allocator
                             // holds the variable once even when this method runs repeatedly for
                             // the same entry.
-                            RemoveAddressAllocatorRecord(mappedVariable, etherCATIOMapItem.IOType, IOMappingType.AxisIOType);
-                            AddAddressAllocatorRecord(false, etherCATIOMapItem, mappedVariable, etherCATIOMapItem.IOType, IOMappingType.AxisIOType);
+                            RemoveAddressAllocatorRecord(mappedVariable, etherCATIOMapItem.IOType, IOMappingType.EtherCAT);
+                            AddAddressAllocatorRecord(false, etherCATIOMapItem, mappedVariable, etherCATIOMapItem.IOType, IOMappingType.EtherCAT);
                             address = mappedVariable.Address;
                         }
 
@@ -163,14 +163,14 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                     }
                 }
 
-                if (usedAddressIOMappingItemDict[IOMappingType.AxisIOType]?.Contains(etherCATIOMapItem) == false)
+                if (usedAddressIOMappingItemDict[IOMappingType.EtherCAT]?.Contains(etherCATIOMapItem) == false)
                 {
-                    usedAddressIOMappingItemDict[IOMappingType.AxisIOType].Add(etherCATIOMapItem);
+                    usedAddressIOMappingItemDict[IOMappingType.EtherCAT].Add(etherCATIOMapItem);
                 }
 
                 // Sub-item bit addresses are derived last, from the parent address just settled
                 // above.
-                SetSubIOMapItemAddress(etherCATIOMapItem, IOMappingType.AxisIOType);
+                SetSubIOMapItemAddress(etherCATIOMapItem, IOMappingType.EtherCAT);
             }
         }
 

@@ -21,10 +21,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
             string module = null;
             switch (ioMappingType)
             {
-                case IOMappingType.PdoMapping:
+                case IOMappingType.EtherCAT:
                     module = UIFrameworkManager.LanguageManager.GetString("HWC_IOMAP_ETHERCAT_IOMAPPING");
                     break;
-                case IOMappingType.ParameterMapping:
+                case IOMappingType.HardwareConfiguration:
                     module = UIFrameworkManager.LanguageManager.GetString("HWC_IOMAP_HARDWARE_IOMAPPING");
                     break;
                 default:
@@ -33,14 +33,14 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
             }
             // Entries go to the compile error list, and its pane is shown each time so the user
             // sees the new item.
-            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Compile, errorType, description, module, position);
-            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Compiler, errorType, description, module, position, null);
+            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
         }
 
         /// <summary>
         /// Thin wrappers around LogService so mapping code logs through one place.
         /// </summary>
-        public void WriteErrorLog(object message, Exception ex)
+        public void WriteErrorLog(object message, Exception ex = null)
         {
             LogService.Error(message, ex);
         }

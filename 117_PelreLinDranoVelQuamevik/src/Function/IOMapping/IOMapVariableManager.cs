@@ -72,8 +72,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
             beUsedVariableDict = new Dictionary<IOMappingType, Dictionary<IIOMappingItem, Variable>>();
             var ethercatVarDictionary = new Dictionary<IIOMappingItem, Variable>();
             var hardwareVarDictionary = new Dictionary<IIOMappingItem, Variable>();
-            beUsedVariableDict.Add(IOMappingType.EtherCatIOMapping, ethercatVarDictionary);
-            beUsedVariableDict.Add(IOMappingType.HardwareIOMapping, hardwareVarDictionary);
+            beUsedVariableDict.Add(IOMappingType.EtherCAT, ethercatVarDictionary);
+            beUsedVariableDict.Add(IOMappingType.HardwareConfiguration, hardwareVarDictionary);
 
             InitialRegisterEvent();
         }
@@ -97,7 +97,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
             ObservableCollection<Variable> resultList = null;
             switch (iOMappingType)
             {
-                case IOMappingType.EtherCatIOMapping:
+                case IOMappingType.EtherCAT:
                     var item = ioMapItem as EtherCATIOMappingItem;
                     if (varSheet != null)
                     {
@@ -115,7 +115,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                         }
                     }
                     break;
-                case IOMappingType.HardwareIOMapping:
+                case IOMappingType.HardwareConfiguration:
                     break;
                 default:
                     break;
@@ -218,7 +218,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                         Variable newVariable;
                         if (!ioMapItem.IsArrayType)
                         {
-                            newVariable = new Variable(varName, dataTypeItem, VarScope.Global);
+                            newVariable = new Variable(varName, dataTypeItem, VarScope.VAR_GLOBAL);
                         }
                         else
                         {
@@ -227,7 +227,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                             var deminsion = new Dimension(0, ioMapItem.ArrayCount - 1);
                             deminsionList.Add(deminsion);
                             var arrayType = new ArrayType(deminsionList, dataTypeItem);
-                            newVariable = new Variable(varName, arrayType, VarScope.Global);
+                            newVariable = new Variable(varName, arrayType, VarScope.VAR_GLOBAL);
                         }
                         newVariable.Address = address;
                         ioMapItem.AssignedVarWorkSheet.VariableWorkSheet.Add(newVariable);
@@ -256,9 +256,9 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
         {
             switch (ioMappingType)
             {
-                case IOMappingType.EtherCatIOMapping:
+                case IOMappingType.EtherCAT:
                     break;
-                case IOMappingType.HardwareIOMapping:
+                case IOMappingType.HardwareConfiguration:
                     break;
                 default:
                     break;
@@ -356,22 +356,22 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                 {
                     switch (ioMapType)
                     {
-                        case IOMappingType.EtherCatIOMapping:
+                        case IOMappingType.EtherCAT:
                             errMsg = UIFrameworkManager.LanguageManager.GetString("HWC_IOMAP_ETHERCAT_IOMAPPING");
                             break;
-                        case IOMappingType.HardwareIOMapping:
+                        case IOMappingType.HardwareConfiguration:
                             errMsg = UIFrameworkManager.LanguageManager.GetString("HWC_IOMAP_HARDWARE_IOMAPPING");
                             break;
                         default:
                             errMsg = UIFrameworkManager.LanguageManager.GetString("HWC_IOMAP_IOMAPPING");
                             break;
                     }
-                    ioMapMessage.AddErrorListItem(ErrorListItemType.ERROR, ValidationNameHelper.GetNameError(varName, ProgrammingEnums.Variable ),string.Empty, ioMapType);
+                    ioMapMessage.AddErrorListItem(ErrorListItemType.Error, ValidationNameHelper.GetNameError(varName, ProgrammingEnums.Variable ),string.Empty, ioMapType);
                 }
                 else
                 {
                     string wrongVarNameMessage = "Variable Name Error. Name Legth is too long or contains illegal letters.";
-                    ioMapMessage.AddErrorListItem(ErrorListItemType.ERROR, wrongVarNameMessage, string.Empty, ioMapType);
+                    ioMapMessage.AddErrorListItem(ErrorListItemType.Error, wrongVarNameMessage, string.Empty, ioMapType);
                 }
             }
             else
@@ -456,10 +456,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                         foreach (Variable variable in e.OldItems)
                         {
                             var ioMapItem = (beUsedVariableDict?.Values?.FirstOrDefault()?.FirstOrDefault(x => x.Value == variable).Key);
-                            IOMappingType ioMapType = IOMappingType.None;
+                            IOMappingType ioMapType = IOMappingType.UNKNOWN;
                             if (ioMapItem is EtherCATIOMappingItem)
                             {
-                                ioMapType = IOMappingType.EtherCatIOMapping;
+                                ioMapType = IOMappingType.EtherCAT;
                             }
                             if (ioMapItem != null)
                             {
@@ -467,9 +467,9 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                                 string errMsg = string.Empty;
                                 if (ioMapAddressManager.IsAddressAvailable(ioMapItem, ioMapItem.AllocateAddressVariable.Address,
                                                                             ioMapItem.BitLength, ioMapItem.BasicDataType, null,
-                                                                            IOMappingType.EtherCatIOMapping, out errMsg) != 1)
+                                                                            IOMappingType.EtherCAT, out errMsg) != 1)
                                 {
-                                    var addres = ioMapAddressManager.GetSingleIOMapItemAddress(ioMapItem, IOMappingType.EtherCatIOMapping);
+                                    var addres = ioMapAddressManager.GetSingleIOMapItemAddress(ioMapItem, IOMappingType.EtherCAT);
                                     ioMapItem.SetAddress(addres);
                                 }
                             }
@@ -493,10 +493,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
         private void AssignedVariable_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             var ioMapItem = beUsedVariableDict.Values?.FirstOrDefault()?.FirstOrDefault(x => x.Value == sender).Key;
-            IOMappingType ioMapType = IOMappingType.None;
+            IOMappingType ioMapType = IOMappingType.UNKNOWN;
             if (ioMapItem is EtherCATIOMappingItem)
             {
-                ioMapType = IOMappingType.EtherCatIOMapping;
+                ioMapType = IOMappingType.EtherCAT;
             }
 
             if (e.PropertyName == "Address")
@@ -515,9 +515,9 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                     string errMsg = string.Empty;
                     if (ioMapAddressManager.IsAddressAvailable(ioMapItem, ioMapItem.AllocateAddressVariable.Address,
                                                                ioMapItem.BitLength, ioMapItem.BasicDataType, null,
-                                                               IOMappingType.EtherCatIOMapping, out errMsg) != 1)
+                                                               IOMappingType.EtherCAT, out errMsg) != 1)
                     {
-                        var addres = ioMapAddressManager.GetSingleIOMapItemAddress(ioMapItem, IOMappingType.EtherCatIOMapping);
+                        var addres = ioMapAddressManager.GetSingleIOMapItemAddress(ioMapItem, IOMappingType.EtherCAT);
                         ioMapItem.SetAddress(addres);
                     }
                     if ((ioMapItem as EtherCATIOMappingItem) is EtherCATIOMappingItem item)

@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.CornerProgramming.Address;
 using PelreLin.DranoVel.Quamevik.Function.EtherCAT;
-using PelreLin.DranoVel.IntelliSense.MarkupGenerator.PLCLanguages.Project.Interface;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
 using PelreLin.DIAStudio.Quamevik.Function.IOMapping;

@@ -68,12 +68,12 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
             // Only EtherCAT is read. Other mapping types return without touching the devices.
             switch (this.ioMappingManager.IOMappingType)
             {
-                case IOMappingType.IOMap_EtherCAT:
+                case IOMappingType.EtherCAT:
                     EtherCATIOMappingManager manager = this.ioMappingManager as EtherCATIOMappingManager;
                     this.ParseEtherCATXml(sourceXml, manager?.EtherCATDeviceList);
                     break;
-                case IOMappingType.IOMap_CANOpen:
-                case IOMappingType.IOMap_ARTEP:
+                case IOMappingType.HardwareConfiguration:
+                case IOMappingType.UNKNOWN:
                 default:
                     break;
             }
@@ -115,7 +115,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                     if (!isSuccessReadAll)
                     {
                         string getErrorMessage = UIFrameworkManager.LanguageManager.GetString("HWC_IOMAP_STR_ETHERCAT_IOMAPPING_LOAD_ERROR");
-                        this.ioMapMsg.AddErrorListItem(ErrorListItemType.IO_MAPPING, getErrorMessage, this.ioMappingManager.ControllerName, IOMappingType.IOMap_EtherCAT);
+                        this.ioMapMsg.AddErrorListItem(ErrorListItemType.IO_MAPPING, getErrorMessage, this.ioMappingManager.ControllerName, IOMappingType.EtherCAT);
                     }
                 }
             }
@@ -161,7 +161,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                                         device.SetDeviceIOMappingItem(deviceIOMapping);
                                         // At device level only the comment is restored. Sheet,
                                         // variable and address are passed as null.
-                                        deviceIOMapping.SetItemData(refAssignedVarWSheet: null, refAssignedVar: null, assignedAddress: null, comment: userComment);
+                                        deviceIOMapping.SetItemData(varSheet: null, variable: null, address: null, comment: userComment);
                                         result = true;
                                     }
                                 }
@@ -335,7 +335,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                                 if (refAssignedVar != null)
                                 {
                                     // 記錄已使用到的變數
-                                    ioMappingManager.RecordUsedVariable(IOMappingType.IOMap_EtherCAT, SubIOMapItemList.ElementAt(Index), refAssignedVarWSheet, refAssignedVar);
+                                    ioMappingManager.RecordUsedVariable(IOMappingType.EtherCAT, SubIOMapItemList.ElementAt(Index), refAssignedVarWSheet, refAssignedVar);
                                 }
                             }
                             // 讀取下層腳位的IOMapping資訊
@@ -370,12 +370,12 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
             // Only EtherCAT is written. Other mapping types add nothing to sourceXml.
             switch (this.ioMappingManager.IOMappingType)
             {
-                case IOMappingType.IOMap_EtherCAT:
+                case IOMappingType.EtherCAT:
                     EtherCATIOMappingManager manager = this.ioMappingManager as EtherCATIOMappingManager;
                     this.AppendEtherCATXml(sourceXml, manager?.DeviceIOMapItemList);
                     break;
-                case IOMappingType.IOMap_CANOpen:
-                case IOMappingType.IOMap_ARTEP:
+                case IOMappingType.HardwareConfiguration:
+                case IOMappingType.UNKNOWN:
                 default:
                     break;
             }

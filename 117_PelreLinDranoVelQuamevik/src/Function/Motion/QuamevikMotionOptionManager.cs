@@ -33,7 +33,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion
         private static ObservableCollection<AxisUsingState> axisUsingSupportList = new ObservableCollection<AxisUsingState>()
         {
             AxisUsingState.Used,
-            AxisUsingState.Unused,
+            AxisUsingState.NotUsed,
         };
 
         private ObservableCollection<AxesVarWorkSheet> controlAxesList = new ObservableCollection<AxesVarWorkSheet>();

@@ -542,6 +542,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
         {
             Default = 0,
             Customize = 1,
+            Oscilloscope = 2,
         }
     }
 }

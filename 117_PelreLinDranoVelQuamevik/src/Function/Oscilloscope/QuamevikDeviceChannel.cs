@@ -1,4 +1,6 @@
 using System;
+using ChannelDataType = PelreLin.DranoVel.SignalIO.ChannelDataType;
+using LineType = PelreLin.DranoVel.SignalIO.LineType;
 using System.Xml.Linq;
 using System.Drawing;
 using PelreLin.DranoVel.Product.Function.Oscilloscope;
@@ -15,7 +17,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
 		public enum QuamevikDeviceDataType
 		{
 			Normal = 0,
-			PLCVariable = 1
+			PLCVariable = 1,
+			Axis = 2
 		}
 
 		public const string XML_NODE_NAME = "DeviceChannel";

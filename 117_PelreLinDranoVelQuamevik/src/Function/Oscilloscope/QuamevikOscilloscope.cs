@@ -1,4 +1,6 @@
 using System;
+using PelreLin.DIAStudio.Quamevik.Communication.Protocol;
+using Path = System.IO.Path;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

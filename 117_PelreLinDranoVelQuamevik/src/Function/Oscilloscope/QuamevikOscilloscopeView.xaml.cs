@@ -1,13 +1,7 @@
 using PelreLin.DranoVel.IntelliSense;
-using PelreLin.DranoVel.IntelliSense.Checker;
 using PelreLin.DranoVel.IntelliSense.CustomControl;
-using PelreLin.DranoVel.IntelliSense.Models;
-using PelreLin.DranoVel.IntelliSense.Utilities;
 using PelreLin.DranoVel.SignalIO;
 using PelreLin.DranoVel.SignalIO.Oscilloscope.Axis;
-using PelreLin.DranoVel.SignalIO.Oscilloscope.ChannelSetting.XDimanish.AxisSetting;
-using PelreLin.DranoVel.SignalIO.Oscilloscope.Cursor;
-using PelreLin.DranoVel.SignalIO.Oscilloscope.Cursor.Line;
 using PelreLin.DranoVel.SignalIO.Service;
 using PelreLin.DranoVel.UIFramework;
 using DevExpress.Xpf.Editors;
@@ -76,7 +70,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
             // X轴的类型为时间类型
             canvasControl.XAxisType = AxisType.TimeSpan_Number;
             // X轴范围为自动范围
-            canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Auto;
+            canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Always;
             // X轴标题 
             canvasControl.XAxisControl.Title = xAxisTitle;
             // X轴的时间格式固定为   mm:ss.fff
@@ -155,10 +149,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
             {
                 // Axes become Fixed only when a view model is present. The zoom below runs either
                 // way.
-                canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Fixed;
+                canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Never;
                 for (int i = 0; i < canvasControl.YAxesControl.Count(); i++)
                 {
-                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Fixed;
+                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
                 }
             }
             canvasControl.ZoomExtents();
@@ -175,10 +169,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
         {
             if (null != vm)
             {
-                canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Fixed;
+                canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Never;
                 for (int i = 0; i < canvasControl.YAxesControl.Count(); i++)
                 {
-                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Fixed;
+                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
                 }
             }
             canvasControl.ZoomExtentsY();
@@ -386,10 +380,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
             // Start hides the measuring lines, fixes all axes, and only then switches the canvas
             // online.
             ShowMeasuringLine(false);
-            canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Fixed;
+            canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Never;
             for (int i = 0; i < canvasControl.YAxesControl.Count(); i++)
             {
-                canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Fixed;
+                canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
             }
             canvasControl.OperatingStatus = CanvasOPState.OnLine;
         }
@@ -407,10 +401,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
         {
             // The status is set to Stop before the axes switch to Scroll.
             canvasControl.OperatingStatus = CanvasOPState.Stop;
-            canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Scroll;
+            canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoRoll;
             for (int i = 0; i < canvasControl.YAxesControl.Count(); i++)
             {
-                canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Scroll;
+                canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoRoll;
             }
         }
         #endregion
@@ -424,10 +418,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
         /// <param name="e"></param>
         private void OscilloscopeToolbar_OpenClick(object sender, EventArgs e)
         {
-            canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Scroll;
+            canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoRoll;
             for (int i = 0; i < canvasControl.YAxesControl.Count(); i++)
             {
-                canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Scroll;
+                canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoRoll;
             }
         }
 
@@ -464,10 +458,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
             // Same dispatcher rule: off the UI thread the call is posted and repeated.
             if (Application.Current.Dispatcher.CheckAccess())
             {
-                canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Scroll;
+                canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoRoll;
                 for (int i = 0; i < canvasControl.YAxesControl.Count(); i++)
                 {
-                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Scroll;
+                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoRoll;
                 }
             }
             else
@@ -535,7 +529,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
         /// <param name="isMultiAxis">多轴标志</param>
         private void iniYAxis(bool isMultiAxis)
         {
-            canvasControl.YAxisType = AxisType.Number;
+            canvasControl.YAxisType = AxisType.Numerical;
 
             if (isMultiAxis)
             {
@@ -544,14 +538,14 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
                 canvasControl.YAxisNumber = yAxisNumber;
                 for (int i = 0; i < canvasControl.YAxesControl.Count(); i++)
                 {
-                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Fixed;
+                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
                     canvasControl.YAxesControl[i].Title = yAxisTitle;
                 }
             }
             else
             {
                 // Only the first axis is configured here, so at least one Y axis must exist.
-                canvasControl.YAxesControl[0].AxisAutoRangeType = AutoRangeType.Fixed;
+                canvasControl.YAxesControl[0].AxisAutoRangeType = AutoRangeType.Never;
                 canvasControl.YAxesControl[0].Title = yAxisTitle;
             }
 
@@ -616,10 +610,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
             // case.
             if (null != vm && vm.CanOpen)
             {
-                canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Fixed;
+                canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Never;
                 for (int i = 0; i < canvasControl.YAxesControl.Count(); i++)
                 {
-                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Fixed;
+                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
                 }
             }
             canvasControl.ZoomExtents();

@@ -1,4 +1,5 @@
 using System;
+using PelreLin.DIAStudio.Programming.Address.Comment;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
@@ -483,7 +484,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming
             string apiFileFullPathName = Path.Combine(Directory.GetCurrentDirectory(),"Programming\\Resource\\QUAMEVIK_Series", productType,productType + "_API.xml");//API檔路徑及檔名
             string apiIndexFilePath = Path.Combine(Directory.GetCurrentDirectory(), "Programming\\Resource\\QUAMEVIK_Series", "APIIndex_QUAMEVIK.txt");
             if(File.Exists(apiIndexFilePath))
-                libraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndexFilePath, libraryFunction.ApiLibraryManager, LanguageType.English);
+                libraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndexFilePath, libraryFunction.ApiLibraryManager, LanguageType.EN_US);
 
             libraryFunction.LibraryToolboxManager = new ProgrammingToolboxManager(libraryFunction.ApiLibraryManager, DeviceInfoObject );
             libraryFunction.CompareCommandManager = new CompareCommandManager(DeviceInfoObject);
@@ -708,19 +709,19 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming
         /// </summary>
         public void AddDriverFb()
         {
-            var mkdriver = programmingProjectFunction.ProgrammingProject.ProgrammingFactory.GetPOU("MkDriver", PouType.Function, ProgrammingLanguage.STL);
+            var mkdriver = programmingProjectFunction.ProgrammingProject.ProgrammingFactory.GetPOU("MkDriver", PouType.FUNCTION, ProgrammingLanguage.STL);
             mkdriver.IsDeltaLib = true;
             mkdriver.IsEnableRename = false;
             mkdriver.ForeverLock = true;
             mkdriver.IsSystemDefault = true;
             programmingProjectFunction.ProgrammingProject.PouManager.AddPou(mkdriver);
-            var msdriver = programmingProjectFunction.ProgrammingProject.ProgrammingFactory.GetPOU("QuamevikDriver", PouType.Function, ProgrammingLanguage.STL);
+            var msdriver = programmingProjectFunction.ProgrammingProject.ProgrammingFactory.GetPOU("QuamevikDriver", PouType.FUNCTION, ProgrammingLanguage.STL);
             msdriver.IsDeltaLib = true;
             msdriver.IsEnableRename = false;
             msdriver.ForeverLock = true;
             msdriver.IsSystemDefault = true;
             programmingProjectFunction.ProgrammingProject.PouManager.AddPou(msdriver);
-            var singledriver = programmingProjectFunction.ProgrammingProject.ProgrammingFactory.GetPOU("PhysicalLocalAxisDriver", PouType.Function, ProgrammingLanguage.STL);
+            var singledriver = programmingProjectFunction.ProgrammingProject.ProgrammingFactory.GetPOU("PhysicalLocalAxisDriver", PouType.FUNCTION, ProgrammingLanguage.STL);
             singledriver.IsDeltaLib = true;
             singledriver.IsEnableRename = false;
             singledriver.ForeverLock = true;

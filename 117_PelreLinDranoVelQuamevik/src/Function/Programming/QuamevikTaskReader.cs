@@ -66,7 +66,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming
 
             // Only one free-run task and one startup task are kept; before this one is returned,
             // the first task of the same type already in the manager's list is removed.
-            if (task.Type == TaskMode.Freerun || task.Type == TaskMode.Startup)
+            if (task.Type == TaskMode.Freewheeling || task.Type == TaskMode.Initial)
             {
                 this.RemoveRepeatItem(task.Type);
             }

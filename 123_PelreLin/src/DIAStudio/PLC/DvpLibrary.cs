@@ -39,6 +39,9 @@ namespace PelreLin.DranoVel.PLC
 
         public bool HasPlcFunction => true;
 
+        /// <summary>A library made on a DVP model carries the DVP family's code.</summary>
+        public override PelreLin.DranoVel.PLC.Product.PlcDeviceTypeCode DeviceTypeCode => PelreLin.DranoVel.PLC.Product.PlcDeviceTypeCode.DVP;
+
         public ILibraryInformation LibraryInfomation => information;
 
         public override bool EnableBackupRestore => false;

@@ -72,7 +72,7 @@ namespace PelreLin.DranoVel.PLC
       // Because IsSystemDefault and IsHidden are both set, STEP is registered as a built-in type
       // that users do not see. The name string "STEP" is the key for this type, so renaming it
       // changes which type anything referring to "STEP" finds.
-      DataType sysType_STEP = new DataType("STEP", typeSamplingTrigger, AccessSpecifier.Public, false) { IsSystemDefault = true, IsHidden = true, IsValid= true };
+      DataType sysType_STEP = new DataType("STEP", typeSamplingTrigger, AccessSpecifier.PUBLIC, false) { IsSystemDefault = true, IsHidden = true, IsValid= true };
       dutManager.AddDataType(sysType_STEP);
 
       // State record for a chart action. There are sixteen status BOOLs, then sixteen qualifier
@@ -125,7 +125,7 @@ namespace PelreLin.DranoVel.PLC
       typeSrmTrigger.AddVariable(new Variable("activeTimer", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL) { IsHidden = true });
       typeSrmTrigger.AddVariable(new Variable("reserved1", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
       typeSrmTrigger.AddVariable(new Variable("reserved2", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
-      DataType sysType_ACTION = new DataType("ACTION", typeSrmTrigger, AccessSpecifier.Public, false) { IsSystemDefault = true, IsHidden = true, IsValid = true };
+      DataType sysType_ACTION = new DataType("ACTION", typeSrmTrigger, AccessSpecifier.PUBLIC, false) { IsSystemDefault = true, IsHidden = true, IsValid = true };
       dutManager.AddDataType(sysType_ACTION);
 
       // State record for a chart transition. transOut is the only visible member. It is followed
@@ -159,7 +159,7 @@ namespace PelreLin.DranoVel.PLC
       typeCpoTrigger.AddVariable(new Variable("reserved8", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
       typeCpoTrigger.AddVariable(new Variable("reserved9", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
       // Like STEP and ACTION, TRANSITION is hidden and registered as a system default.
-      DataType sysType_TRANSITION = new DataType("TRANSITION", typeCpoTrigger, AccessSpecifier.Public, false) { IsSystemDefault = true, IsHidden = true, IsValid = true };
+      DataType sysType_TRANSITION = new DataType("TRANSITION", typeCpoTrigger, AccessSpecifier.PUBLIC, false) { IsSystemDefault = true, IsHidden = true, IsValid = true };
       dutManager.AddDataType(sysType_TRANSITION);
 
       // Overlay type in which every member views the same 16 bits. Dimension(0, 15) has inclusive
@@ -174,7 +174,7 @@ namespace PelreLin.DranoVel.PLC
       typeUnion16.AddVariable(new Variable("uI", new ElementaryType(ElementaryDataType.INT), VarScope.INTERNAL));
       // IsHidden is not set here, unlike the three state records, so Union16 is offered to users
       // as a type they can choose.
-      DataType sysType_Union16 = new DataType("Union16", typeUnion16, AccessSpecifier.Public, false) { IsSystemDefault = true, IsValid= true} ;
+      DataType sysType_Union16 = new DataType("Union16", typeUnion16, AccessSpecifier.PUBLIC, false) { IsSystemDefault = true, IsValid= true} ;
       dutManager.AddDataType(sysType_Union16);
 
 
@@ -195,7 +195,7 @@ namespace PelreLin.DranoVel.PLC
       typeUnion32.AddVariable(new Variable("uDI", new ElementaryType(ElementaryDataType.DINT), VarScope.INTERNAL));
       typeUnion32.AddVariable(new Variable("uR", new ElementaryType(ElementaryDataType.REAL), VarScope.INTERNAL));
       // Union32 is also left visible, and it is the last type registered by this method.
-      DataType sysType_Union32 = new DataType("Union32", typeUnion32, AccessSpecifier.Public, false) { IsSystemDefault = true, IsValid= true} ;
+      DataType sysType_Union32 = new DataType("Union32", typeUnion32, AccessSpecifier.PUBLIC, false) { IsSystemDefault = true, IsValid= true} ;
       dutManager.AddDataType(sysType_Union32);
     }
   }

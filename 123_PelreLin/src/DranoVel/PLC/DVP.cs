@@ -110,7 +110,7 @@ namespace PelreLin.DranoVel.PLC
         protected void test()
         {
             LibraryItem libraryDataTypeItem = ProgrammingProjectFunction.ProgrammingProject.LibraryManager.Libraries[0].Nodes[0] as LibraryItem;
-            libraryDataTypeItem.DoubleClick += () => ProgrammingProjectFunction.DutViewManager.OnOpenDutEditor(new DataType("dut1", new StructType(), AccessSpecifier.Public, false));
+            libraryDataTypeItem.DoubleClick += () => ProgrammingProjectFunction.DutViewManager.OnOpenDutEditor(new DataType("dut1", new StructType(), AccessSpecifier.PUBLIC, false));
 
 
             POU fb1 = ProgrammingProjectFunction.ProgrammingProject.ProgrammingFactory.GetPOU("fb1", PouType.FB, ProgrammingLanguage.FBD);

@@ -29,5 +29,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
         DeviceAndProject = 6, // 此參數與廠端設備值及專案值不同
         [LanguageKey(nameof(LanguageKeyConstant.COM_MODIFIED_TYPE_ALL))]
         All = 7, // 此參數與預設值及廠端設備值及專案值不同
+        // Members the motion controller (117) uses, beside the ones above.
+        Unknown, Unmodifen, ValueModified, PageModified, BufferData, RealtimeData, ParameterSetting, Clear
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using ICSharpCode.AvalonEdit;
+using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Programming.Utility.GraphicDefition;
 using PelreLin.DranoVel.UIFramework.Commands;
@@ -19,6 +20,28 @@ namespace PelreLin.DranoVel.Programming.TextEditor.View
         public STView()
         {
             Content = editor;
+        }
+
+        /// <summary>
+        /// The ST editor of a POU (or, with IsInlineEditor, of an inline ST body): an STViewModel with the
+        /// keyword manager is its DataContext and the model's text editor is the editor shown.
+        /// </summary>
+        public STView(KeyWordManager keywordManager)
+        {
+            var vm = new STViewModel(keywordManager);
+            DataContext = vm;
+            editor = vm.TextEditorView ?? editor;
+            Content = editor;
+        }
+
+        /// <summary>The view edits an inline ST body inside another editor.</summary>
+        public bool IsInlineEditor { get; set; }
+
+        /// <summary>Whether items may be dropped onto the editor.</summary>
+        public bool CanDrop
+        {
+            get { return AllowDrop; }
+            set { AllowDrop = value; }
         }
 
         public long ID { get; set; }
@@ -58,6 +81,13 @@ namespace PelreLin.DranoVel.Programming.TextEditor.View
         }
 
         public int CurrentLineNumber => editor.TextArea.Caret.Line;
+
+        /// <summary>Typing replaces the character at the caret instead of inserting.</summary>
+        public bool OverstrikeMode
+        {
+            get { return editor.TextArea.OverstrikeMode; }
+            set { editor.TextArea.OverstrikeMode = value; }
+        }
 
         public void InitializeTools(double toolsHeight)
         {

@@ -60,32 +60,32 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
 
     /// <summary>
     /// Every overload returns false on failure and reports the Modbus exception in exceptionType;
-    /// enableDelay asks for a pause around the transfer.
+    /// isChecksum asks the drive to check the transfer (callers pass it by that name).
     /// </summary>
-    bool SetValue(int address, int value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
+    bool SetValue(int address, int value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
     /// <summary>
     /// Wider and narrower overloads exist so callers pass values in the register width the drive
     /// expects.
     /// </summary>
-    bool SetValue(int address, uint value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
+    bool SetValue(int address, uint value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
     /// <summary>
     /// Array overloads write consecutive registers starting at address.
     /// </summary>
-    bool SetValue(int address, int[] value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
-    bool SetValue(int address, short value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
-    bool SetValue(int address, ushort value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
-    bool SetValue(int address, short[] value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
+    bool SetValue(int address, int[] value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
+    bool SetValue(int address, short value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
+    bool SetValue(int address, ushort value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
+    bool SetValue(int address, short[] value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
 
-    bool GetValue(int address, out int value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
-    bool GetValue(int address, out uint value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
+    bool GetValue(int address, out int value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
+    bool GetValue(int address, out uint value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
     /// <summary>
     /// length is the count of registers to read starting at address.
     /// </summary>
-    bool GetValue(int address, int length, out int[] value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
-    bool GetValue(int address, out short value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
-    bool GetValue(int address, out ushort value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
-    bool GetValue(int address, int length, out short[] value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
-    bool GetUValue(int address, int length, out ushort[] value, out TalmetorModbusExceptionType exceptionType, bool enableDelay = false);
+    bool GetValue(int address, int length, out int[] value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
+    bool GetValue(int address, out short value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
+    bool GetValue(int address, out ushort value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
+    bool GetValue(int address, int length, out short[] value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
+    bool GetUValue(int address, int length, out ushort[] value, out TalmetorModbusExceptionType exceptionType, bool isChecksum = false);
 
     /// <summary>
     /// Group count is read first; it bounds the group indices used by the next two calls.

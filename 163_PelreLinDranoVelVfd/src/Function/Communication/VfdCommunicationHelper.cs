@@ -22,7 +22,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
                 if (connector is VFDUartConnector &&
                     (connector as VFDUartConnector).ComPort == comPort)
                 {
-                    result.Add(connector);
+                    result.Add((IConnector)connector);
                 }
             }
 

@@ -47,7 +47,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
                 return;
 
             // The controller status is shown only once the drive itself reports as connected.
-            if (result != VerifyDeviceResultType.DEVICE_CONNECTED)
+            if (result != VerifyDeviceResultType.Matched)
                 return;
 
             DisplayPlcVerifyResult(plcResult, isSimulator);
@@ -60,13 +60,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
 
                 // A result that is not supported and a result still connecting both show the
                 // failure text.
-                case VerifyDeviceResultType.AUTO_NOT_SUPPORT:
+                case VerifyDeviceResultType.NotMatched:
                     MessageRow2 = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_VFD_PLC_CONNECTION_STATUS_FAIL");
                     break;
-                case VerifyDeviceResultType.CONNECTING:
+                case VerifyDeviceResultType.NotFound:
                     MessageRow2 = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_VFD_PLC_CONNECTION_STATUS_FAIL");
                     break;
-                case VerifyDeviceResultType.DEVICE_CONNECTED:
+                case VerifyDeviceResultType.Matched:
                     if(isSimulator)
                     {
                         string warnings = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_VFD_CONNECTED_PLC_SIMULATOR_WARNING_MESSAGE");

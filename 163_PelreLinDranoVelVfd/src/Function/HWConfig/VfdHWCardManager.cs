@@ -1,3 +1,5 @@
+using LanguageType = PelreLin.DranoVel.Product.DescriptionFile.LanguageType;
+using DeviceModel = PelreLin.DranoVel.Product.DescriptionFile.Models.DeviceModel;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Core;

@@ -4,16 +4,9 @@ using System.Linq;
 
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
-using PelreLin.DranoVel.Communication.Protocol.Lib.Function;
-using PelreLin.DranoVel.Communication.Protocol.Lib.Parameter.Detail;
-using PelreLin.DranoVel.Communication.Protocol.Lib.Parameter.Data;
-using PelreLin.DranoVel.Communication.Protocol.Lib.Util;
 using PelreLin.DranoVel.Communication.Protocol.Lib.Qip;
 
-using PelreLin.DranoVel.Vfd.Resource;
-using PelreLin.DranoVel.Vfd.Function.Monitor;
 
-using PelreLin.DranoVel.Vfd.Constant;
 
 namespace PelreLin.DranoVel.Vfd.Function.HWConfig
 {

@@ -5,7 +5,6 @@ using PelreLin.DranoVel.Configuration.ModuleSetting.BaseVFD;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelVFD;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;
-using PelreLin.DranoVel.Vfd.Function.EditorService;
 using Caliburn.Micro;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Configuration.CommonModelVFD.Definition;
@@ -75,7 +74,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
                 if (module.ModuleType != HWProductFunction.NetworkController && countNo % 2 == 0)
                 {
                     string ddfPath;
-                    DdfManager.TryGetDdfFilePath("0006000001F00007", out ddfPath);
+                    DdfManager.TryGetDdfFilePath("0006000001F00007", out ddfPath, out _);
                     IDeviceDescription ddfMDS = new DeviceDescription(ddfPath);
                     module.SetRealModule(ddfMDS);
 
@@ -89,7 +88,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
                 if (module.ModuleType == HWProductFunction.NetworkController)
                 {
                     string ddfPath;
-                    DdfManager.TryGetDdfFilePath("00060000FF000004", out ddfPath);
+                    DdfManager.TryGetDdfFilePath("00060000FF000004", out ddfPath, out _);
                     IDeviceDescription ddfDeviceNetworkController = new DeviceDescription(ddfPath);
                     // Cards are reset before the first card receives the controller description.
                     module.ResetCards();

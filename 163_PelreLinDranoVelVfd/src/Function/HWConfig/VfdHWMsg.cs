@@ -57,7 +57,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
         {
             // Items always go to the build list, and the layout is shown after each add so the
             // user sees it right away.
-            ErrorListManager.AddItem(ErrorListType.BuildList, itemType, description, program, position);
+            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.BuildOutput, itemType, description, program, position, null);
             ErrorListManager.ShowLayout();
         }
 

@@ -1,3 +1,4 @@
+using DeviceModel = PelreLin.DranoVel.Product.DescriptionFile.Models.DeviceModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -192,13 +193,13 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
             // Two children are added. The first opens the setup view on double-click, and the
             // second takes the parameter unit's card nodes when that unit is a
             // VfdParameterSettingBase.
-            ITreeNodeItem hwConfigNode = (HWTreeNode as TreeNodeItem).AppendChildNode(HWTreeNode.ContentId.ToString());
+            ITreeNodeItem hwConfigNode = (HWTreeNode as TreeNodeItem).AppendChildNode(HWTreeNode.ContentId.ToString(), string.Empty, null, string.Empty);
             hwConfigNode.Key = "HWC_ARRANGEMENT";
             hwConfigNode.DoubleClick = OnShowHWConfigView;
             hwConfigNode.Glyph =new BitmapImage(new Uri(@"pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_RIOHWConifg.ico", UriKind.Absolute));
             HWTreeNode.Nodes.Add(hwConfigNode);
 
-            ITreeNodeItem vfdCardNode = (HWTreeNode as TreeNodeItem).AppendChildNode(HWTreeNode.ContentId.ToString());
+            ITreeNodeItem vfdCardNode = (HWTreeNode as TreeNodeItem).AppendChildNode(HWTreeNode.ContentId.ToString(), string.Empty, null, string.Empty);
             HWTreeNode.Nodes.Add(vfdCardNode);
 
             if (DeviceResource != null && DeviceResource.ParameterUnit is VfdParameterSettingBase vfdParameter)
@@ -679,7 +680,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
                 return;
             }
 
-            CheckStatus status = CheckStatus.Pass;
+            CheckStatus status = CheckStatus.Success;
             string message = string.Empty;
             string warningMessage = string.Empty;
 
@@ -693,7 +694,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
             //Check Status
             if (preUploadCheckPass)
             {
-                status = CheckStatus.Pass;
+                status = CheckStatus.Success;
                 if (warning)
                 {
                     status = CheckStatus.Warning;
@@ -701,7 +702,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
             }
             else
             {
-                status = CheckStatus.Error;
+                status = CheckStatus.Failure;
 
                 #region Opetrate own item
 
@@ -723,7 +724,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
         public override void StartUploadFromDevice(object information)
         {
             this.uploadItem.SetStatus(100);
-            this.uploadItem.SetStatus(UploadStatus.Completed);
+            this.uploadItem.SetStatus(UploadStatus.Success);
         }
         public override void StopUploadFromDevice(object information)
         {
@@ -790,10 +791,10 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
                 {
                     // Verification is retried once, so a single transient failure does not fail
                     // the check.
-                    bool isConnected = this.DeviceResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.CheckDeviceSuccess;
+                    bool isConnected = this.DeviceResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.Matched;
                     if (isConnected == false)
                     {
-                        isConnected = this.DeviceResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.CheckDeviceSuccess;
+                        isConnected = this.DeviceResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.Matched;
                     }
 
                     if (isConnected == false)
@@ -912,10 +913,10 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
                 if (this.uploadThread != null && this.uploadThread.IsAlive)
                 {
                     this.uploadThread.Join();
-                    if (this.uploadItem != null && this.uploadItem.IsSelected != false && this.uploadItem.CheckStatus != CheckStatus.Error)
+                    if (this.uploadItem != null && this.uploadItem.IsSelected != false && this.uploadItem.CheckStatus != CheckStatus.Failure)
                     {
                         this.uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_UPLOAD_FAILURE");
-                        this.uploadItem.SetStatus(UploadStatus.Failed);
+                        this.uploadItem.SetStatus(UploadStatus.Failure);
                     }
                 }
             }
@@ -923,7 +924,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
             {
                 if (this.uploadItem != null)
                 {
-                    this.uploadItem.CheckStatus = CheckStatus.Error;
+                    this.uploadItem.CheckStatus = CheckStatus.Failure;
                 }
 
             }

@@ -3,17 +3,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Keypad
     using System;
     using System.Linq;
 
-    using PelreLin.DranoVel.Product.Modules.Function.ViewModelBinding;
-    using PelreLin.DranoVel.Product.Definition;
 
-    using PelreLin.DranoVel.Product.Modules.Communication.CommProcess;
-    using PelreLin.DranoVel.Product.Function.Monitor;
-    using PelreLin.DranoVel.Product.Modules.SignalProcessing;
     using PelreLin.DranoVel.Product.Modules.Layouts;
-    using PelreLin.DranoVel.Product.Modules.Payloads;
     using PelreLin.DranoVel.Product.Function;
-    using PelreLin.DranoVel.Product.Function.IO;
-    using PelreLin.DranoVel.Product.Modules.Variables;
 
     /// <summary>
     ///   VFD Keypad 畫面所需之viewModel

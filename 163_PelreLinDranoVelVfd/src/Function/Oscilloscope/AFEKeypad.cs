@@ -221,8 +221,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Module, ErrorListItemType.Error, msg, function, this.DeviceName);
-                            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Module);
+                            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.DranoVel, ErrorListItemType.Error, msg, function, this.DeviceName, null);
+                            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.DranoVel);
                         }));
                         return;
                     }
@@ -243,7 +243,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                     {
                         // Only a failure without a Modbus exception counts toward the timeout; a
                         // device exception reply means the link is still up.
-                        if (!haveMonitorData && exceptionType == TalmetorModbusExceptionType.NoException)
+                        if (!haveMonitorData && exceptionType == TalmetorModbusExceptionType.NONE)
                         {
                             this.connectCount++;
                         }
@@ -255,12 +255,12 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                     }
 
                     string errStr = string.Empty;
-                    TalmetorModbusExceptionType exception = TalmetorModbusExceptionType.NoException;
+                    TalmetorModbusExceptionType exception = TalmetorModbusExceptionType.NONE;
                     if (isThreadStart)
                     {
                         // A failed read or a Modbus exception clears the fault code, so the
                         // display falls back to the value.
-                        if (DeviceResource.Communication.GetCurrentErrorCode(out errStr, out exception) && exception == TalmetorModbusExceptionType.NoException)
+                        if (DeviceResource.Communication.GetCurrentErrorCode(out errStr, out exception) && exception == TalmetorModbusExceptionType.NONE)
                         {
                             // On a parse failure TryParse writes 0 into errorCode, which also
                             // means no fault.
@@ -305,18 +305,18 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                                 // A failed value read leaves the value and unit empty, so the
                                 // display blanks for that cycle.
                                 DeviceResource.VirtualKeyPad.GetFrequency(out value, out exceptionType_);
-                                if (exceptionType_ == TalmetorModbusExceptionType.NoException)
+                                if (exceptionType_ == TalmetorModbusExceptionType.NONE)
                                 {
                                     keypadValueStr = value.ToString();
                                     keypadUnitStr = "Hz";
                                 }
 
-                                TalmetorModbusExceptionType exceptionType_2 = TalmetorModbusExceptionType.NoException;
+                                TalmetorModbusExceptionType exceptionType_2 = TalmetorModbusExceptionType.NONE;
                                 // The frequency window is refreshed on every PLL_F poll and reset
                                 // to 0 to 60 if the read fails or reports an exception.
                                 if (DeviceResource.VirtualKeyPad.GetSettingFrequencyInformation(out this.keyPadFInfo, out exceptionType_2))
                                 {
-                                    if (exceptionType_2 != TalmetorModbusExceptionType.NoException)
+                                    if (exceptionType_2 != TalmetorModbusExceptionType.NONE)
                                     {
                                         this.keyPadFInfo.UppderBound = 60;
                                         this.keyPadFInfo.LowerBound = 0;
@@ -333,7 +333,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 
                             case AFEKeyPadDispType.Dcbus:
                                 DeviceResource.VirtualKeyPad.GetVoltage(out value, out exceptionType_);
-                                if (exceptionType_ == TalmetorModbusExceptionType.NoException)
+                                if (exceptionType_ == TalmetorModbusExceptionType.NONE)
                                 {
                                     keypadValueStr = value.ToString();
                                     keypadUnitStr = "V";
@@ -343,7 +343,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                             case AFEKeyPadDispType.Amp:
 
                                 DeviceResource.VirtualKeyPad.GetCurrent(out value, out exceptionType_);
-                                if (exceptionType_ == TalmetorModbusExceptionType.NoException)
+                                if (exceptionType_ == TalmetorModbusExceptionType.NONE)
                                 {
                                     keypadValueStr = value.ToString();
                                     keypadUnitStr = "A";
@@ -415,10 +415,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 
                 if (IsOnline)
                 {
-                    TalmetorModbusExceptionType exceptionType = TalmetorModbusExceptionType.NoException;
+                    TalmetorModbusExceptionType exceptionType = TalmetorModbusExceptionType.NONE;
                     if (this.DeviceResource.VirtualKeyPad.GetSettingFrequencyInformation(out this.keyPadFInfo, out exceptionType))
                     {
-                        if (exceptionType != TalmetorModbusExceptionType.NoException)
+                        if (exceptionType != TalmetorModbusExceptionType.NONE)
                         {
                             this.keyPadFInfo.UppderBound = 60;
                             this.keyPadFInfo.LowerBound = 0;
@@ -450,8 +450,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                     string function = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_VfdKeypad");
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Module, ErrorListItemType.Error, msg, function, this.DeviceName);
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Module);
+                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.DranoVel, ErrorListItemType.Error, msg, function, this.DeviceName, null);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.DranoVel);
                     }));
                 }
             }
@@ -462,8 +462,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                 string function = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_VfdKeypad");
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Module, ErrorListItemType.Error, msg, function, this.DeviceName);
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Module);
+                    UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.DranoVel, ErrorListItemType.Error, msg, function, this.DeviceName, null);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.DranoVel);
                 }));
             }
         }
@@ -488,8 +488,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                 function = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_VfdKeypad");
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Module, ErrorListItemType.Error, msg, function, this.DeviceName);
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Module);
+                    UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.DranoVel, ErrorListItemType.Error, msg, function, this.DeviceName, null);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.DranoVel);
                 }));
             }
         }
@@ -520,8 +520,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                 string function = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_VfdKeypad");
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Module, ErrorListItemType.Warning, UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_MSG_UnconnectOrNotTestMode"), function, this.DeviceName);
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Module);
+                    UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.DranoVel, ErrorListItemType.Warning, UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_MSG_UnconnectOrNotTestMode"), function, this.DeviceName, null);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.DranoVel);
                 }));
             });
         }
@@ -569,8 +569,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                             string function = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_VfdKeypad");
                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Module, ErrorListItemType.Warning, msg, function, this.DeviceName);
-                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Module);
+                                UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.DranoVel, ErrorListItemType.Warning, msg, function, this.DeviceName, null);
+                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.DranoVel);
                             }));
                         });
                     }
@@ -610,7 +610,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             }
 
             bool success = false;
-            TalmetorModbusExceptionType exceptionType = TalmetorModbusExceptionType.NoException;
+            TalmetorModbusExceptionType exceptionType = TalmetorModbusExceptionType.NONE;
             // Reset returns only a Modbus exception, not a KeypadErrInfo, so it cannot share
             // ExeKeypadCommand and reports a fixed message.
             Task.Run(() =>
@@ -631,8 +631,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                         string function = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_VfdKeypad");
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Module, ErrorListItemType.Warning, msg, function, this.DeviceName);
-                            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Module);
+                            UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.DranoVel, ErrorListItemType.Warning, msg, function, this.DeviceName, null);
+                            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.DranoVel);
                         }));
                     });
                 }

@@ -22,7 +22,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 
             // The table upload is supported only over a serial connector. Any other interface, or
             // no communication object, is reported and ends the call.
-            if (!(vfdCommunication != null && vfdCommunication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.Serial)))
+            if (!(vfdCommunication != null && vfdCommunication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.SERIAL_PORT)))
             {
                 // isShowDlg selects a modal dialog. Otherwise the message goes to the Output error
                 // list through the dispatcher, because this may be called off the UI thread.
@@ -40,13 +40,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(
-                            PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.Output,
+                            PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput,
                             PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Warning,
                             msg,
                             function,
                             DeviceName);
                         UIFrameworkManager.ErrorListManager.ShowLayout(
-                            PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.Output);
+                            PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput);
                     } ));
                 }
                 return;
@@ -67,13 +67,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         UIFrameworkManager.ErrorListManager.AddItem(
-                        PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.Output,
+                        PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput,
                         PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Warning,
                         executionFuncStr,
                         function,
                         DeviceName);
                         UIFrameworkManager.ErrorListManager.ShowLayout(
-                            PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.Output);
+                            PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput);
                     }));
                 }
                 return;
@@ -83,7 +83,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             // upload. It is reset only when the display is restarted at the end of this method.
             displayShutdownEvent.Set();
             UIFrameworkManager.LoadingDecoratorManager.Start(null,
-                new PelreLin.DranoVel.UIFramework.LoadStateEventArgs(PelreLin.DranoVel.UIFramework.LoadState.Begin, "BOP_UPLOADING")
+                new PelreLin.DranoVel.UIFramework.LoadStateEventArgs(PelreLin.DranoVel.UIFramework.LoadState.LoadBegin, "BOP_UPLOADING")
                 {
                     IsLockFull = true
                 });
@@ -139,13 +139,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
                             UIFrameworkManager.ErrorListManager.AddItem(
-                                PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.Output,
+                                PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput,
                                 PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Warning,
                                 msg,
                                 function,
                                 DeviceName);
                             UIFrameworkManager.ErrorListManager.ShowLayout(
-                                PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.Output);
+                                PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput);
                         }));
                     }
                 }
@@ -244,13 +244,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
                             UIFrameworkManager.ErrorListManager.AddItem(
-                                PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.Output,
+                                PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput,
                                 PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Warning,
                                 msg,
                                 function,
                                 DeviceName);
                             UIFrameworkManager.ErrorListManager.ShowLayout(
-                                PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.Output);
+                                PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput);
                         }));
                     }
 
@@ -295,13 +295,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
                             UIFrameworkManager.ErrorListManager.AddItem(
-                                PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.Output,
+                                PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput,
                                 PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Warning,
                                 msg,
                                 function,
                                 DeviceName);
                             UIFrameworkManager.ErrorListManager.ShowLayout(
-                                PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.Output);
+                                PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput);
                         }));
                     }
                 }

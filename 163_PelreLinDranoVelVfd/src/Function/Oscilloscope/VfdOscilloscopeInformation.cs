@@ -188,7 +188,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             this.addressItems = new List<AddressItem>();
             this.channelSettingParameters = new Dictionary<int, string>();
             this.defaultChannelGroups = new List<VfdChannelGroup>();
-            this.deviceDataTypes = new List<PelreLin.DranoVel.Vfd.Utility.VfdDeviceChannel.VfdDeviceDataType>();
+            this.deviceDataTypes = new List<PelreLin.DranoVel.Vfd.Function.Oscilloscope.VfdDeviceChannel.VfdDeviceDataType>();
             this.MntrDefaultItem = new MNTRDefaultItem(null);
 
             // This must run before the default channels are built, because the non-MNTR branch
@@ -199,14 +199,14 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             // the general type.
             if (this.IsMNTR)
             {
-                this.deviceDataTypes.Add(PelreLin.DranoVel.Vfd.Utility.VfdDeviceChannel.VfdDeviceDataType.MNTR_Default);
-                this.deviceDataTypes.Add(PelreLin.DranoVel.Vfd.Utility.VfdDeviceChannel.VfdDeviceDataType.Address);
+                this.deviceDataTypes.Add(PelreLin.DranoVel.Vfd.Function.Oscilloscope.VfdDeviceChannel.VfdDeviceDataType.MNTR_Default);
+                this.deviceDataTypes.Add(PelreLin.DranoVel.Vfd.Function.Oscilloscope.VfdDeviceChannel.VfdDeviceDataType.Address);
             }
             else
             {
                 #region Do not support 
 
-                this.deviceDataTypes.Add(PelreLin.DranoVel.Vfd.Utility.VfdDeviceChannel.VfdDeviceDataType.General);
+                this.deviceDataTypes.Add(PelreLin.DranoVel.Vfd.Function.Oscilloscope.VfdDeviceChannel.VfdDeviceDataType.General);
 
                 #endregion
             }
@@ -452,7 +452,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
 
         private Dictionary<int, string> channelSettingParameters;
 
-        private List<PelreLin.DranoVel.Vfd.Utility.VfdDeviceChannel.VfdDeviceDataType> deviceDataTypes;
+        private List<PelreLin.DranoVel.Vfd.Function.Oscilloscope.VfdDeviceChannel.VfdDeviceDataType> deviceDataTypes;
 
         private List<VfdChannelGroup> defaultChannelGroups;
 

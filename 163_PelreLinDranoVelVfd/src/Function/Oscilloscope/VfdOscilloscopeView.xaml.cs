@@ -209,10 +209,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             // under the current range mode.
             if (this.vm != null && this.vm.CanEdit)
             {
-                canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Manual;
+                canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Never;
                 for (int i = 0; i < canvasControl.YAxesControl.Count(); i++)
                 {
-                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Manual;
+                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
                 }
             }
 
@@ -459,10 +459,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             // Measuring lines are hidden and the axes fixed to Manual before the canvas enters
             // Run.
             this.ShowMeasuringLine(false);
-            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Manual;
+            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Never;
             for (int i = 0; i < this.canvasControl.YAxesControl.Count(); i++)
             {
-                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Manual;
+                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
             }
 
             this.canvasControl.OperatingStatus = CanvasOPState.Run;
@@ -472,20 +472,20 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
         {
             // After stopping, both axes fit the whole captured data.
             this.canvasControl.OperatingStatus = CanvasOPState.Stop;
-            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.FitWholeData;
+            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.FitToAll;
             for (int i = 0; i < this.canvasControl.YAxesControl.Count(); i++)
             {
-                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.FitWholeData;
+                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.FitToAll;
             }
         }
 
         private void OscilloscopeToolbar_OpenClick(object sender, EventArgs e)
         {
             // Opened data is shown fitted to its whole range.
-            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.FitWholeData;
+            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.FitToAll;
             for (int i = 0; i < this.canvasControl.YAxesControl.Count(); i++)
             {
-                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.FitWholeData;
+                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.FitToAll;
             }
         }
 
@@ -612,10 +612,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             // resets the axes like the Stop button but leaves OperatingStatus unchanged.
             if (Application.Current.Dispatcher.CheckAccess())
             {
-                this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.FitWholeData;
+                this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.FitToAll;
                 for (int i = 0; i < this.canvasControl.YAxesControl.Count(); i++)
                 {
-                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.FitWholeData;
+                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.FitToAll;
                 }
             }
             else
@@ -799,14 +799,14 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                 this.canvasControl.YAxisNumber = this.channelNumber;
                 for (int i = 0; i < this.canvasControl.YAxesControl.Count(); i++)
                 {
-                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Manual;
+                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
                     this.canvasControl.YAxesControl[i].Title = this.yAxisTitle;
                 }
             }
             else
             {
                 // Single-axis mode configures only axis 0, which must exist.
-                this.canvasControl.YAxesControl[0].AxisAutoRangeType = AutoRangeType.Manual;
+                this.canvasControl.YAxesControl[0].AxisAutoRangeType = AutoRangeType.Never;
                 this.canvasControl.YAxesControl[0].Title = this.yAxisTitle;
             }
 
@@ -1053,10 +1053,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             // Axes switch to Manual only while CanOpen is true. ZoomExtents runs in either case.
             if (this.vm != null && this.vm.CanOpen)
             {
-                canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Manual;
+                canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Never;
                 for (int i = 0; i < canvasControl.YAxesControl.Count(); i++)
                 {
-                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Manual;
+                    canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
                 }
             }
 

@@ -193,103 +193,103 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     data.DataBits = 7;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 2:
                     data.DataBits = 7;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 3:
                     data.DataBits = 7;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 4:
                     data.DataBits = 7;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 5:
                     data.DataBits = 7;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 6:
                     data.DataBits = 8;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 7:
                     data.DataBits = 8;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 8:
                     data.DataBits = 8;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 9:
                     data.DataBits = 8;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 10:
                     data.DataBits = 8;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 11:
                     data.DataBits = 8;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 12:
                     data.DataBits = 8;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 13:
                     data.DataBits = 8;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 14:
                     data.DataBits = 8;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 15:
                     data.DataBits = 8;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 16:
                     data.DataBits = 8;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 17:
                     data.DataBits = 8;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
             }
             return data;
@@ -315,37 +315,37 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     data.DataBits = 7;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 1:
                     data.DataBits = 7;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 2:
                     data.DataBits = 7;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 3:
                     data.DataBits = 8;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 4:
                     data.DataBits = 8;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 5:
                     data.DataBits = 8;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 // Code 6 gives 8N1 RTU, which appears after the parity entries in this table
                 // rather than first among them.
@@ -353,38 +353,38 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     data.DataBits = 8;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 7:
                     data.DataBits = 8;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 8:
                     data.DataBits = 8;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 // Codes 9 to 11 fill in the 7-bit ASCII combinations not covered by 0 to 2.
                 case 9:
                     data.DataBits = 7;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 10:
                     data.DataBits = 7;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 11:
                     data.DataBits = 7;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
             }
             return data;
@@ -410,109 +410,109 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     data.DataBits = 7;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 1:
                     data.DataBits = 7;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 2:
                     data.DataBits = 7;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 3:
                     data.DataBits = 7;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 4:
                     data.DataBits = 7;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 5:
                     data.DataBits = 8;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 6:
                     data.DataBits = 8;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 7:
                     data.DataBits = 8;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 8:
                     data.DataBits = 8;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 9:
                     data.DataBits = 8;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 10:
                     data.DataBits = 8;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
                 case 11:
                     data.DataBits = 8;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 12:
                     data.DataBits = 8;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 13:
                     data.DataBits = 8;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 14:
                     data.DataBits = 8;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.One;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 15:
                     data.DataBits = 8;
                     data.Parity = Parity.Even;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 case 16:
                     data.DataBits = 8;
                     data.Parity = Parity.Odd;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Rtu;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_RTU;
                     break;
                 default:
                     data.DataBits = 7;
                     data.Parity = Parity.None;
                     data.StopBits = StopBits.Two;
-                    data.Protocol = ProjectFile.Latest.ProtocolType.Ascii;
+                    data.Protocol = ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                     break;
             }
             return data;

@@ -97,19 +97,19 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 #region Check    
                 if (!bResult)
                 {
-                    this.downloadItem.CheckStatus = CheckStatus.FAIL;
+                    this.downloadItem.CheckStatus = CheckStatus.Failure;
                     this.downloadItem.Description = precheckMsg;
                     this.downloadItem.IsEnabled = false;
-                    this.downloadItem.SetStatus(DownloadStatus.FAIL);
+                    this.downloadItem.SetStatus(DownloadStatus.Failure);
                     this.InvokeDownloadFinish(false);
                     return;
                 }
                 #endregion
                 this.IsParamterDownloading = true;
-                this.downloadItem.CheckStatus = CheckStatus.PASS;
+                this.downloadItem.CheckStatus = CheckStatus.Success;
                 if (isDownloadWarning)
                 {
-                    this.downloadItem.CheckStatus = CheckStatus.WARNING;
+                    this.downloadItem.CheckStatus = CheckStatus.Warning;
                     this.downloadItem.Description = downloadWarning;
                 }
 
@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                         {                                                                            
                                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                             {
-                                                group.SetStatus(DownloadStatus.FAIL);
+                                                group.SetStatus(DownloadStatus.Failure);
                                                 // Percentage of selected leaves done so far, for
                                                 // example 30 of 120 gives Convert.ToInt32(25.0) =
                                                 // 25.
@@ -240,7 +240,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                             {
                                                 if (isParamSelected)
                                                 {                                            
-                                                    group.SetStatus(DownloadStatus.SUCCESS);
+                                                    group.SetStatus(DownloadStatus.Success);
                                                 }
                                                 downloadItem.SetStatus(Convert.ToInt32((currentCount / totalCount) * 100));
                                             }));
@@ -287,7 +287,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                 // percentage.
                                 if (currentCount == totalCount)
                                 {
-                                    DownloadStatus downloadStatus = ((isAllParmsDownIn == false) && (this.enableDownload == true)) ? DownloadStatus.FAIL : DownloadStatus.SUCCESS;
+                                    DownloadStatus downloadStatus = ((isAllParmsDownIn == false) && (this.enableDownload == true)) ? DownloadStatus.Failure : DownloadStatus.Success;
                                     this.downloadItem.SetStatus(downloadStatus);
                                 }
                                 if (failDownloadItemCount > 0)
@@ -387,7 +387,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         param.ResultStatus = ResultStatus.None;
-                        param.ProgressStatus = ProgressStatus.Indeterminate;
+                        param.ProgressStatus = ProgressStatus.Begin;
                     }));
                     bool bresult;
                     VfdParameter vfdParameter = null;
@@ -467,16 +467,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                     // Unknown types are written as Int16.
                                     switch (parentParam.ParameterType)
                                     {
-                                        case ParameterType.INT16:
+                                        case ParameterType.S16:
                                             bresult = this.vfdResource.Communication.SetValue(parentParam.Address, (Int16)parentParam.BufferValue, out TalmetorModbusExceptionType talmetorModbusExceptionType, true);
                                             break;
-                                        case ParameterType.UINT16:
+                                        case ParameterType.U16:
                                             bresult = this.vfdResource.Communication.SetValue(parentParam.Address, (UInt16)parentParam.BufferValue, out TalmetorModbusExceptionType talmetorModbusExceptionType1, true);
                                             break;
-                                        case ParameterType.INT32:
+                                        case ParameterType.S32:
                                             bresult = this.vfdResource.Communication.SetValue(parentParam.Address, (Int32)parentParam.BufferValue, out TalmetorModbusExceptionType talmetorModbusExceptionType2, true);
                                             break;
-                                        case ParameterType.UINT32:
+                                        case ParameterType.U32:
                                             bresult = this.vfdResource.Communication.SetValue(parentParam.Address, (UInt32)parentParam.BufferValue, out TalmetorModbusExceptionType talmetorModbusExceptionType3, true);
                                             break;
                                         default:
@@ -495,16 +495,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                 TalmetorModbusExceptionType exceptionType;
                                 switch (vfdParameter.ParameterType)
                                 {
-                                    case ParameterType.INT16:
+                                    case ParameterType.S16:
                                         bresult = this.vfdResource.Communication.SetValue(vfdParameter.Address, (Int16)vfdParameter.BufferValue, out exceptionType, true);
                                         break;
-                                    case ParameterType.UINT16:
+                                    case ParameterType.U16:
                                         bresult = this.vfdResource.Communication.SetValue(vfdParameter.Address, (UInt16)vfdParameter.BufferValue, out exceptionType, true);
                                         break;
-                                    case ParameterType.INT32:
+                                    case ParameterType.S32:
                                         bresult = this.vfdResource.Communication.SetValue(vfdParameter.Address, (Int32)vfdParameter.BufferValue, out exceptionType, true);
                                         break;
-                                    case ParameterType.UINT32:
+                                    case ParameterType.U32:
                                         bresult = this.vfdResource.Communication.SetValue(vfdParameter.Address, (UInt32)vfdParameter.BufferValue, out exceptionType, true);
                                         break;
                                     default:
@@ -551,7 +551,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        param.ProgressStatus = ProgressStatus.Determinate;
+                        param.ProgressStatus = ProgressStatus.Running;
                         if (vfdParameter != null && this.enableDownload == true)
                         {
                             if (bresult)
@@ -559,16 +559,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                 // The device value is updated from the buffer only after a
                                 // successful write.
                                 vfdParameter.Value = vfdParameter.BufferValue;
-                                param.ResultStatus = ResultStatus.Pass;
-                                param.SetStatus(DownloadStatus.SUCCESS);
+                                param.ResultStatus = ResultStatus.Success;
+                                param.SetStatus(DownloadStatus.Success);
                                 // The percentage uses tempCount before this item's increment, so
                                 // it trails by one item.
                                 this.downloadItem.SetStatus(Convert.ToInt32((tempCount / totalCount) * 100));
                             }
                             else
                             {
-                                param.ResultStatus = ResultStatus.Fail;
-                                param.SetStatus(DownloadStatus.FAIL);
+                                param.ResultStatus = ResultStatus.Failure;
+                                param.SetStatus(DownloadStatus.Failure);
                                 this.downloadItem.SetStatus(Convert.ToInt32((tempCount / totalCount) * 100));
                             }
                         }
@@ -601,7 +601,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 return;
             }
 
-            CheckStatus resultStatus = CheckStatus.FAIL;
+            CheckStatus resultStatus = CheckStatus.Failure;
             string precheckMsg = string.Empty;
             string downloadWarning = string.Empty;
 
@@ -609,19 +609,19 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
             bool isDownloadWarning = !string.IsNullOrEmpty(downloadWarning);
             if (bResult)
             {
-                resultStatus = CheckStatus.PASS;
+                resultStatus = CheckStatus.Success;
                
                 if (isDownloadWarning)
                 {
-                    resultStatus = CheckStatus.WARNING;
+                    resultStatus = CheckStatus.Warning;
                 }
             }
             else
             {
-                resultStatus = CheckStatus.FAIL;
+                resultStatus = CheckStatus.Failure;
                 foreach (DownloadItem item in this.downloadItem.ChildItems)
                 {
-                    item.CheckStatus = CheckStatus.FAIL;
+                    item.CheckStatus = CheckStatus.Failure;
                 }
             }
 
@@ -644,7 +644,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 return;
             }
 
-            CheckStatus resultStatus = CheckStatus.PASS;
+            CheckStatus resultStatus = CheckStatus.Success;
             string precheckMsg = string.Empty;
             string uploadWarning = string.Empty;
             bool bResult = this.PreUploadCheck(out precheckMsg, out uploadWarning);
@@ -652,15 +652,15 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
             if (bResult)
             {
-                resultStatus = CheckStatus.PASS;
+                resultStatus = CheckStatus.Success;
                 if (isDownloadWarning)
                 {
-                    resultStatus = CheckStatus.WARNING;
+                    resultStatus = CheckStatus.Warning;
                 }
             }
             else
             {
-                resultStatus = CheckStatus.FAIL;
+                resultStatus = CheckStatus.Failure;
             }
 
             this.uploadItem.CheckStatus = resultStatus;
@@ -728,7 +728,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            parItem.Key.ProgressStatus = ProgressStatus.Determinate;
+                            parItem.Key.ProgressStatus = ProgressStatus.Running;
                         }));
 
                         if (!blResult)
@@ -738,9 +738,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             par.CommunicationExceptionMessage = strException; 
                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                parItem.Key.ResultStatus = ResultStatus.Fail;
-                                parItem.Key.SetStatus(DownloadStatus.FAIL);
-                                parItem.Value.SetStatus(DownloadStatus.FAIL);
+                                parItem.Key.ResultStatus = ResultStatus.Failure;
+                                parItem.Key.SetStatus(DownloadStatus.Failure);
+                                parItem.Value.SetStatus(DownloadStatus.Failure);
                                 this.downloadItem.SetStatus(Convert.ToInt32((tempCount / totalCount) * 100));
                             }));
                         }
@@ -751,8 +751,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                             {
                                 par.Value = par.BufferValue;
-                                parItem.Key.ResultStatus = ResultStatus.Pass;
-                                parItem.Key.SetStatus(DownloadStatus.SUCCESS);
+                                parItem.Key.ResultStatus = ResultStatus.Success;
+                                parItem.Key.SetStatus(DownloadStatus.Success);
                                 this.downloadItem.SetStatus(Convert.ToInt32((tempCount / totalCount) * 100));
                             }));
                         }
@@ -773,10 +773,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 // Gives the device time to apply the new settings before the reconnect.
                 Thread.Sleep(1000);
 
-                VerifyDeviceResultType resultType = VerifyDeviceResultType.NoDevice;
+                VerifyDeviceResultType resultType = VerifyDeviceResultType.NotFound;
 
-                bool bInternalModbusInterface = this.vfdResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.Serial);
-                bool bExternalModbusInterface = this.vfdResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.Ethernet);
+                bool bInternalModbusInterface = this.vfdResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.SERIAL_PORT);
+                bool bExternalModbusInterface = this.vfdResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.ETHERNET);
                 
                 IParameterItem par2000 = null;
                 IParameterItem par2001 = null;
@@ -850,9 +850,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 else if (bExternalModbusInterface)
                 {
                     resultType = this.vfdResource.Communication.VerifyConnectedDevice();
-                    if (resultType != VerifyDeviceResultType.VerifyPass)
+                    if (resultType != VerifyDeviceResultType.Matched)
                     {
-                        ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Build, ErrorListItemType.Warning,
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Build, ErrorListItemType.Warning,
                             UIFrameworkManager.LanguageManager.GetString("COM_CHECK_COMMGR_DRIVER_SETTING"), UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting")
                             , vfdResource.DeviceName + "_Slot#" + SlotNumber.ToString(), string.Empty));
 
@@ -862,9 +862,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                 // The error entry is added only when communication settings are synchronized. On
                 // the external interface a warning was already added above.
-                if (resultType != VerifyDeviceResultType.VerifyPass && vfdResource.DoSyncCommunicationSettingParameter)
+                if (resultType != VerifyDeviceResultType.Matched && vfdResource.DoSyncCommunicationSettingParameter)
                 {
-                    ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Build, ErrorListItemType.Error,
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Build, ErrorListItemType.Error,
                          UIFrameworkManager.LanguageManager.GetString("COM_ERROR_CHECK_SETTING"), UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting")
                       , vfdResource.DeviceName + "_Slot#" + SlotNumber.ToString(), string.Empty));
                     UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
@@ -909,7 +909,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            parItem.Key.ProgressStatus = ProgressStatus.Determinate;
+                            parItem.Key.ProgressStatus = ProgressStatus.Running;
                         }));
 
                         if (!blResult)
@@ -920,9 +920,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                parItem.Key.ResultStatus = ResultStatus.Fail;
-                                parItem.Key.SetStatus(DownloadStatus.FAIL);
-                                parItem.Value.SetStatus(DownloadStatus.FAIL);
+                                parItem.Key.ResultStatus = ResultStatus.Failure;
+                                parItem.Key.SetStatus(DownloadStatus.Failure);
+                                parItem.Value.SetStatus(DownloadStatus.Failure);
                                 this.downloadItem.SetStatus(Convert.ToInt32((tempCount / totalCount) * 100));
                             }));
                         }
@@ -933,8 +933,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                             {
                                 pareach.Value = pareach.BufferValue;
-                                parItem.Key.ResultStatus = ResultStatus.Pass;
-                                parItem.Key.SetStatus(DownloadStatus.SUCCESS);
+                                parItem.Key.ResultStatus = ResultStatus.Success;
+                                parItem.Key.SetStatus(DownloadStatus.Success);
                                 this.downloadItem.SetStatus(Convert.ToInt32((tempCount / totalCount) * 100));
                             }));
                         }
@@ -959,11 +959,11 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 // verification or reconnect.
                 Thread.Sleep(3000);
 
-                VerifyDeviceResultType resultType = VerifyDeviceResultType.NoDevice;
+                VerifyDeviceResultType resultType = VerifyDeviceResultType.NotFound;
 
-                bool bInternalModbusInterface = this.vfdResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.Internal);
-                bool bSerialModbusInterface = this.vfdResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.Serial);
-                bool bExternalModbusInterface = this.vfdResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.Ethernet);
+                bool bInternalModbusInterface = this.vfdResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.SERIAL_PORT);
+                bool bSerialModbusInterface = this.vfdResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.SERIAL_PORT);
+                bool bExternalModbusInterface = this.vfdResource.Communication.Setup.ConnectorInterface.Equals(ConnectorInterfaceType.ETHERNET);
                 if (bSerialModbusInterface)
                 {
                     resultType = this.vfdResource.Communication.VerifyConnectedDevice();
@@ -992,16 +992,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     var isEthernet = CommgrHelper.SharedInstance.IsEthernetDriver(name);
                     if (isEthernet)
                     {
-                        ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Build, ErrorListItemType.Information,
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Build, ErrorListItemType.Information,
                             UIFrameworkManager.LanguageManager.GetString("COM_DRIVER_OR_NETWROK_ADAPTER_FAIL"), UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting")
                             , vfdResource.DeviceName + "_Slot#" + SlotNumber.ToString(), string.Empty));
                         UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
                     }
                 }
 
-                if (resultType != VerifyDeviceResultType.VerifyPass)
+                if (resultType != VerifyDeviceResultType.Matched)
                 {
-                    ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Build, ErrorListItemType.Error,
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Build, ErrorListItemType.Error,
                          UIFrameworkManager.LanguageManager.GetString("COM_ERROR_CHECK_SETTING"), UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting")
                       , vfdResource.DeviceName + "_Slot#" + SlotNumber.ToString(), string.Empty));
                     UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
@@ -1026,7 +1026,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     param.ResultStatus = ResultStatus.None;
-                    param.ProgressStatus = ProgressStatus.Indeterminate;
+                    param.ProgressStatus = ProgressStatus.Begin;
                 }));
                 bool isUploadCheck;
                 TalmetorModbusExceptionType talmetorModbusExceptionType = TalmetorModbusExceptionType.NONE;
@@ -1100,20 +1100,20 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    param.ProgressStatus = ProgressStatus.Determinate;
+                    param.ProgressStatus = ProgressStatus.Running;
                     if (this.enableUpload == true)
                     {
                         if (isUploadCheck && vfdParameter != null)
                         {
                             vfdParameter.Value = parameterValue;
-                            param.ResultStatus = ResultStatus.Pass;
-                            param.SetStatus(UploadStatus.SUCCESS);
+                            param.ResultStatus = ResultStatus.Success;
+                            param.SetStatus(UploadStatus.Success);
                             this.uploadItem.SetStatus(Convert.ToInt32((currentCount / totalCount) * 100));
                         }
                         else
                         {
-                            param.ResultStatus = ResultStatus.Fail;
-                            param.SetStatus(UploadStatus.FAIL);
+                            param.ResultStatus = ResultStatus.Failure;
+                            param.SetStatus(UploadStatus.Failure);
                             this.uploadItem.SetStatus(Convert.ToInt32((currentCount / totalCount) * 100));
                         }
                     }
@@ -1136,7 +1136,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 bool isParsOut = !string.IsNullOrEmpty(uploadWarning);
                 if (!isExecute)
                 {
-                    uploadItem.CheckStatus = CheckStatus.FAIL;
+                    uploadItem.CheckStatus = CheckStatus.Failure;
                     uploadItem.Description = precheckMsg;
                     uploadItem.IsEnabled = false;
                     InvokeUploadFinish(false);
@@ -1144,11 +1144,11 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 }
                 #endregion
                 IsParamterUploading = true;
-                uploadItem.CheckStatus = CheckStatus.PASS;
+                uploadItem.CheckStatus = CheckStatus.Success;
                 // This is the same as isParsOut == true.
                 if (false != isParsOut)
                 {
-                    uploadItem.CheckStatus = CheckStatus.WARNING;
+                    uploadItem.CheckStatus = CheckStatus.Warning;
                     uploadItem.Description = uploadWarning;
                 }
                 double totalCount = GetSelectedUploadItemCount(uploadItem);
@@ -1233,7 +1233,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                     {
                                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                         {
-                                            group.SetStatus(UploadStatus.FAIL);
+                                            group.SetStatus(UploadStatus.Failure);
                                             int ProgressPercentage = Convert.ToInt32((currentCount / totalCount) * 100);
                                             uploadItem.SetStatus(ProgressPercentage);
                                             if (UploadProgressRateChanged != null)
@@ -1248,7 +1248,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                     {
                                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                         {
-                                            group.SetStatus(UploadStatus.SUCCESS);
+                                            group.SetStatus(UploadStatus.Success);
                                             int progressPercentage = Convert.ToInt32((currentCount / totalCount) * 100);
                                             uploadItem.SetStatus(progressPercentage);
                                             if (UploadProgressRateChanged != null)
@@ -1286,7 +1286,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             // was processed and no stop was requested.
                             if (currentCount == totalCount)
                             {
-                                uploadItem.SetStatus(UploadStatus.SUCCESS);
+                                uploadItem.SetStatus(UploadStatus.Success);
                                 if (this.enableUpload == true)
                                 {
                                     this.InvokeUploadFinish(true);
@@ -1307,7 +1307,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             {
                                 int ProgressPosition = Convert.ToInt32((currentCount / totalCount) * 100);
                                 uploadItem.SetStatus(ProgressPosition);
-                                uploadItem.SetStatus(UploadStatus.FAIL);
+                                uploadItem.SetStatus(UploadStatus.Failure);
                                 this.InvokeUploadFinish(false);
                                 IsParamterUploading = false;
                                 if (UploadProgressRateChanged != null)
@@ -1357,7 +1357,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                         {
                             string msg = UIFrameworkManager.LanguageManager.GetString("CMS_MSG_COMMUNICATION_POOR_QUALITY");
                             string versionInfo = UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING");
-                            ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Build, ErrorListItemType.Warning, msg, versionInfo
+                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Build, ErrorListItemType.Warning, msg, versionInfo
                                 , vfdResource.DeviceName + "_Slot#" + SlotNumber.ToString(), null));
                             UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
                             ParamItemUploadFailed?.Invoke();
@@ -1457,7 +1457,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                         TalmetorModbusExceptionType talmetorModbusExceptionType;
                         switch (vfdParameter.ParameterType)
                         {
-                            case ParameterType.INT16:
+                            case ParameterType.S16:
                                 short parameterValue1;
                                 isUploadCheck = vfdResource.Communication.GetValue(vfdParameter.Address, out parameterValue1, out talmetorModbusExceptionType, false);
                                 if (isUploadCheck)
@@ -1465,7 +1465,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                     vfdParameter.Value = parameterValue1;
                                 }
                                 break;
-                            case ParameterType.UINT16:
+                            case ParameterType.U16:
                                 ushort parameterValue2;
                                 isUploadCheck = vfdResource.Communication.GetValue(vfdParameter.Address, out parameterValue2, out talmetorModbusExceptionType, false);
                                 if (isUploadCheck)
@@ -1473,7 +1473,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                     vfdParameter.Value = parameterValue2;
                                 }
                                 break;
-                            case ParameterType.INT32:
+                            case ParameterType.S32:
                                 int parameterValue3;
                                 isUploadCheck = vfdResource.Communication.GetValue(vfdParameter.Address, out parameterValue3, out talmetorModbusExceptionType, false);
                                 if (isUploadCheck)
@@ -1481,7 +1481,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                     vfdParameter.Value = parameterValue3;
                                 }
                                 break;
-                            case ParameterType.UINT32:
+                            case ParameterType.U32:
                                 uint parameterValue4;
                                 isUploadCheck = vfdResource.Communication.GetValue(vfdParameter.Address, out parameterValue4, out talmetorModbusExceptionType, false);
                                 if (isUploadCheck)
@@ -1681,7 +1681,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     {
                         if (!this.IsConnected)
                         {
-                            ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_PAR_DISCONNECT"), ""));
+                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_PAR_DISCONNECT"), ""));
                         }
                         if (this.vfdResource.Communication == null)
                         {
@@ -1767,7 +1767,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     {
                         if (!this.IsConnected)
                         {
-                            ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_PAR_DISCONNECT"), ""));
+                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_PAR_DISCONNECT"), ""));
                         }
                         if (this.vfdResource.Communication == null)
                         {
@@ -1950,14 +1950,14 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     catch (Exception ex)
                     {
                         ParametersUnitLib.WriteErrorLogMessage(true, true, "[ParameterSetting]", "", ex);
-                        ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
                         UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
                     }
 
                 }
                 else
                 {
-                    ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_ERROR_FILE_NOT_EXIT"), ""));
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_ERROR_FILE_NOT_EXIT"), ""));
                     UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
                 }
             }
@@ -2044,12 +2044,12 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                 }
                             }
 
-                            ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_SUCCESSFULLY"), ""));
+                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_SUCCESSFULLY"), ""));
                             UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
                         }
                         else
                         {
-                            ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_FAILED"), ""));
+                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_FAILED"), ""));
                             UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
                         }
                     }

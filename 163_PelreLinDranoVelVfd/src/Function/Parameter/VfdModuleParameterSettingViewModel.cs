@@ -283,12 +283,12 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                     // The default button is No, because an upload overwrites the displayed
                     // configuration with the connected drive's.
-                    if (MessageBoxService.Show(msg, title, null, MessageBoxButton.YesNo, MessageBoxImage.Asterisk, ButtonType.DefaultNo) == MessageBoxResult.Yes)
+                    if (MessageBoxService.Show(msg, title, null, MessageBoxButton.YesNo, MessageBoxImage.Asterisk, ButtonType.No) == MessageBoxResult.Yes)
                     {
                         // The UI is blocked before the worker starts. Line 294 is the only place
                         // that releases it, so that line must stay reachable after the upload
                         // returns, on success or failure.
-                        this.SetLoadState(new LoadStateEventArgs(LoadState.ProcessingAndBlockingUI, "BOP_Loading"));
+                        this.SetLoadState(new LoadStateEventArgs(LoadState.Processing, "BOP_Loading"));
 
                         var selectedItem = this.ParameterViewModel.SelectedGroup;
 
@@ -325,10 +325,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             {
                                 var failedMsg = UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_FAILED");
                                 UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, failedMsg, ""));
-                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error); 
+                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main); 
                             }
 
-                            this.SetLoadState(new LoadStateEventArgs(LoadState.Processed, "BOP_Loading"));
+                            this.SetLoadState(new LoadStateEventArgs(LoadState.LoadComplete, "BOP_Loading"));
                         })
                         { IsBackground = true };
 
@@ -339,7 +339,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 {
                     string msg = UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_NOT_SUPPORTED");
                     UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, msg, ""));
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                 }
                 else
                 {

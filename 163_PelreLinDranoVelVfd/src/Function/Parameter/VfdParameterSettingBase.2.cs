@@ -1,5 +1,6 @@
 #region NameSpace
 
+using Path = System.IO.Path;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -10,13 +11,11 @@ using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.UIFramework;
-using IUIControllable = PelreLin.DranoVel.UIFramework.Controller.IUIControllable;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System.IO;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Vfd.Function.Communication;
 using PelreLin.DranoVel.Vfd.Product;
-using ReadWrite = PelreLin.DranoVel.Product.DescriptionFile.ReadWrite;
 
 #endregion
 
@@ -188,7 +187,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                         if (vfdParameter != null && IsConnected && vfdResource.Communication != null)
                         {
-                            TalmetorModbusExceptionType exceptionType = TalmetorModbusExceptionType.NotDefined;
+                            TalmetorModbusExceptionType exceptionType = TalmetorModbusExceptionType.NONE;
                             // The test is written as "!= true" so a parameter with no Configure is
                             // read as an ordinary register rather than as a bit child.
                             if (vfdParameter.Configure?.IsBitParmeterChildren != true)
@@ -204,7 +203,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                         vfdParameter.Value = shortValue;
                                         break;
 
-                                    case ParameterType.Ushort:
+                                    case ParameterType.U16:
                                         ushort ushortValue = 0;
                                         result = vfdResource.Communication.GetValue(vfdParameter.Address, out ushortValue, out exceptionType, isChecksum: false);
                                         if (!result)
@@ -222,7 +221,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                         vfdParameter.Value = intValue1;
                                         break;
 
-                                    case ParameterType.Uint:
+                                    case ParameterType.U32:
                                         uint uintValue = 0;
                                         result = vfdResource.Communication.GetValue(vfdParameter.Address, out uintValue, out exceptionType, isChecksum: false);
                                         if (!result)
@@ -400,7 +399,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                         // as failed.
                         if (vfdParameter != null && !vfdParameter.IsReadOnly && IsConnected && vfdResource.Communication != null && !vfdParameter.IsBufferValueTextFormatErrorOrOutOfRange)
                         {
-                            TalmetorModbusExceptionType exceptionType = TalmetorModbusExceptionType.NotDefined;
+                            TalmetorModbusExceptionType exceptionType = TalmetorModbusExceptionType.NONE;
                             // Bit parents and bit children are excluded from the typed switch;
                             // they are written through the parent word below.
                             if (vfdParameter.Configure?.IsBitParmeterChildren != true && vfdParameter.FieldType != FieldType.BitParentParam)
@@ -416,7 +415,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                         result = vfdResource.Communication.SetValue(vfdParameter.Address, (short)vfdParameter.BufferValue, out exceptionType, isChecksum: false);
                                         break;
 
-                                    case ParameterType.Ushort:
+                                    case ParameterType.U16:
                                         result = vfdResource.Communication.SetValue(vfdParameter.Address, (ushort)vfdParameter.BufferValue, out exceptionType, isChecksum: false);
                                         break;
 
@@ -424,7 +423,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                         result = vfdResource.Communication.SetValue(vfdParameter.Address, (int)vfdParameter.BufferValue, out exceptionType, isChecksum: false);
                                         break;
 
-                                    case ParameterType.Uint:
+                                    case ParameterType.U32:
                                         result = vfdResource.Communication.SetValue(vfdParameter.Address, (uint)vfdParameter.BufferValue, out exceptionType, isChecksum: false);
                                         break;
 
@@ -558,8 +557,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     }
                     else
                     {
-                        ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.FunctionBottom);
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                     }
                 }
             }
@@ -569,8 +568,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                 // Any failure during import is reported to the user with the same message as a
                 // wrong file type, besides being logged.
-                ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.FunctionBottom);
+                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
             }
         }
 

@@ -1,3 +1,4 @@
+using Path = System.IO.Path;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Security.Cryption;
@@ -79,7 +80,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                         string errorMessage = UIFrameworkManager.LanguageManager.GetString("BOP_Import") + ":" +
                                             UIFrameworkManager.LanguageManager.GetString("BOP_DEVICE_TYPE_NOT_CONSISTENT");
                                         UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(
-                                            type: ErrorListType.Current, itemType: ErrorListItemType.Warning, content: errorMessage));
+                                            compilerType: ErrorListType.Main, itemType: ErrorListItemType.Warning, description: errorMessage));
                                         // The dialog defaults to Cancel. Pressing Enter or closing
                                         // it skips the load, and the warning already added to the
                                         // error list stays without any success or failure entry.
@@ -90,13 +91,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                         {
                                             if (VfdParamFormatManager.Load(this, node, vfdResource.FirmwareVersionText))
                                             {
-                                                ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Information,
-                                                    content: UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL")));
+                                                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Information,
+                                                    description: UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL")));
                                             }
                                             else
                                             {
-                                                ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                                                    content: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
+                                                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                                                    description: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
                                             }
                                             // ShowLayout is called only inside the OK branch.
                                             // After a Cancel, the warning sits in the error list
@@ -110,19 +111,19 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                         string softwareVersion = string.Format(UIFrameworkManager.LanguageManager.GetString("CMS_PAR_MSG_IMPORT_FILE_VERSION"), ddfCurrentVersion);
                                         string parameterVersion = string.Format(UIFrameworkManager.LanguageManager.GetString("CMS_PAR_MSG_SOFTWARE_VERSION"), ModuleDDF.CurrentVersion);
                                         string message = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_VERSION_INCONSISTENT") + softwareVersion + ", " + parameterVersion;
-                                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(type: ErrorListType.Current, itemType: ErrorListItemType.Warning, content: message));
+                                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.Main, itemType: ErrorListItemType.Warning, description: message));
                                         // On a version mismatch the load goes ahead without
                                         // asking. The warning is added before loading, so it stays
                                         // listed even if the load then fails.
                                         if (VfdParamFormatManager.Load(this, node, vfdResource.FirmwareVersionText))
                                         {
-                                            ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Information,
-                                                content: UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL")));
+                                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Information,
+                                                description: UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL")));
                                         }
                                         else
                                         {
-                                            ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                                                content: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
+                                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                                                description: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
                                         }
                                         UIFrameworkManager.ErrorListManager.ShowLayout();
                                     }
@@ -131,13 +132,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                         // 全部一致
                                         if (VfdParamFormatManager.Load(this, node, vfdResource.FirmwareVersionText))
                                         {
-                                            ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Information,
-                                                content: UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL")));
+                                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Information,
+                                                description: UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL")));
                                         }
                                         else
                                         {
-                                            ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                                                content: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
+                                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                                                description: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
                                         }
                                         UIFrameworkManager.ErrorListManager.ShowLayout();
                                     }
@@ -145,16 +146,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                 else
                                 {
                                     // 系列或產品類別不一致
-                                    ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                                        content: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
+                                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                                        description: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
                                     UIFrameworkManager.ErrorListManager.ShowLayout();
                                     LogService.Warn("Importing file series (" + seriesIdCode + ") is different from device series (" + vfdResource.SeriesIdCode + ").");
                                 }
                             }
                             else
                             {
-                                ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                                    content: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
+                                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                                    description: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
                                 UIFrameworkManager.ErrorListManager.ShowLayout();
                                 ParametersUnitLib.WriteErrorLogMessage(true, true, "[ParameterSetting]", "deviceInfor is null", null);
                             }
@@ -178,8 +179,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 else
                 {
                     // 檔案不存在
-                    ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                        content: UIFrameworkManager.LanguageManager.GetString("BOP_ERROR_FILE_NOT_EXIT")));
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                        description: UIFrameworkManager.LanguageManager.GetString("BOP_ERROR_FILE_NOT_EXIT")));
                     UIFrameworkManager.ErrorListManager.ShowLayout();
                 }
             }
@@ -188,8 +189,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 // Any failure during decrypting, parsing or loading ends here. The user sees only
                 // the generic inappropriate-file message, and the details go to the log.
                 ParametersUnitLib.WriteErrorLogMessage(true, true, "[ParameterSetting]", "", ex);
-                ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                    content: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
+                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                    description: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
                 UIFrameworkManager.ErrorListManager.ShowLayout();
             }
         }
@@ -230,8 +231,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     }
                     else
                     {
-                        ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                            content: UIFrameworkManager.LanguageManager.GetString("BOP_ERROR_CHOOSE_FILE_PATH")));
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                            description: UIFrameworkManager.LanguageManager.GetString("BOP_ERROR_CHOOSE_FILE_PATH")));
                         UIFrameworkManager.ErrorListManager.ShowLayout();
                     }                    
                 }
@@ -266,7 +267,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                         xElement.SetAttributeValue("CurrentVersion", ModuleDDF.CurrentVersion);
                         xElement.SetAttributeValue("ProductCode", ModuleDDF.Product.ProdCode);
                         xElement.SetAttributeValue("ProductClass", ModuleDDF.Product.ProdClassCode);
-                        xElement.SetAttributeValue("ProductCategory", ModuleDDF.Product.ProdCategory);
+                        xElement.SetAttributeValue("ProductCategory", ModuleDDF.Product.ProdCate);
                         xElement.SetAttributeValue( "ProductSeries", ModuleDDF.Product.ProdSeries);
                         xElement.SetAttributeValue("ProductSubseries", ModuleDDF.Product.ProdSubseries);
                         xElement.SetAttributeValue("ProductType", ModuleDDF.Product.ProdType);
@@ -280,8 +281,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                     CryptionService.EncryptXml(doc, fullPath);
 
-                    ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Information,
-                        content: UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXPORTSUCCESSFUL")));
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Information,
+                        description: UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXPORTSUCCESSFUL")));
                     UIFrameworkManager.ErrorListManager.ShowLayout();
                 }
                 else
@@ -336,14 +337,14 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                         ExportToXlsDeviceInfor(xlDocument, deviceInfors);
                         ExportToXlsParameter(xlDocument, totalParameter);                        
                     }                   
-                    ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Information,
-                        content: UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXPORTSUCCESSFUL")));
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Information,
+                        description: UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXPORTSUCCESSFUL")));
                     UIFrameworkManager.ErrorListManager.ShowLayout();
                 }
                 else
                 {
-                    ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                        content: UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXCELINSTALL")));
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                        description: UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXCELINSTALL")));
                     UIFrameworkManager.ErrorListManager.ShowLayout();
                 }
                 excelFile.Close();
@@ -378,7 +379,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     // The CSV is read with a fixed code page rather than the system default, so
                     // the same file decodes the same way on every machine. Export must write with
                     // a matching encoding.
-                    IO.Csv csv = new IO.Csv(Encoding.GetEncoding(950));
+                    Obledex.IO.Csv csv = new Obledex.IO.Csv(Encoding.GetEncoding(950));
                     csv.Read(strFullPath, dicImportCsv);
 
                     // Results of -1 and above are accepted, and -1 means a version mismatch that
@@ -397,7 +398,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             if (deviceCheck == -1)
                             {
                                 string message = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_VERSION_INCONSISTENT") + softwareVersion + ", " + parameterVersion;
-                                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(type: ErrorListType.Current, itemType: ErrorListItemType.Warning, content: message));
+                                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.Main, itemType: ErrorListItemType.Warning, description: message));
                             }
                             CsvVersionManager.Import(this, dicImportCsv);
                             if (_parameterSettingView != null)
@@ -418,23 +419,23 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                         }
                         else if (deviceCheck <= -2)
                         {
-                            ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                              content: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
+                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                              description: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
                             UIFrameworkManager.ErrorListManager.ShowLayout();
                         }
                     }
                     else
                     {
-                        ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                            content: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
+                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                            description: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
                         UIFrameworkManager.ErrorListManager.ShowLayout();
                     }
 
                 }
                 else
                 {
-                    ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                        content: UIFrameworkManager.LanguageManager.GetString("BOP_ERROR_FILE_NOT_EXIT")));
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                        description: UIFrameworkManager.LanguageManager.GetString("BOP_ERROR_FILE_NOT_EXIT")));
                     UIFrameworkManager.ErrorListManager.ShowLayout();
                 }
             }
@@ -446,14 +447,14 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 // exception is reported as an inappropriate file.
                 if (ex is IOException)
                 {
-                    ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                        content: UIFrameworkManager.LanguageManager.GetString("BOP_FILE_ALREADY_OPENED")));
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                        description: UIFrameworkManager.LanguageManager.GetString("BOP_FILE_ALREADY_OPENED")));
                     UIFrameworkManager.ErrorListManager.ShowLayout();
                 }
                 else
                 {
-                    ErrorListManager.AddItem(new ErrorListItem(type: ErrorListItemType.Error,
-                        content: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(compilerType: ErrorListType.DranoVel, itemType: ErrorListItemType.Error,
+                        description: UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE")));
                     UIFrameworkManager.ErrorListManager.ShowLayout();
                 }
             }

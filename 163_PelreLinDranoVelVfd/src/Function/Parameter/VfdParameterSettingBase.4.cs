@@ -1,7 +1,7 @@
+using DevExpress.Export.Xl;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
-using DevExpress.Export.Xl;
 using DevExpress.Xpf.Grid.LookUp;
 using System;
 using System.Collections.Generic;
@@ -62,7 +62,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             // one wins.
                             if (line.Value.Contains(DECIMALSEPARATOR))
                             {
-                                int decimalSeparatorIndex = line.Value.FindIndex(s => s.Contains(DECIMALSEPARATOR));
+                                int decimalSeparatorIndex = line.Value.ToList().FindIndex(s => s.Contains(DECIMALSEPARATOR));
                                 if (line.Value.Count > decimalSeparatorIndex + 1)
                                 {
                                     if (line.Value[decimalSeparatorIndex + 1] == "COMMA")
@@ -526,15 +526,15 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     }
                     // An empty or null import is reported to the user as an inappropriate file,
                     // and the alarm list is shown.
-                    ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), string.Empty));
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.AlarmList);
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), string.Empty));
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.System);
                 }
             }
             catch (Exception ex)
             {
                 ParametersUnitLib.WriteErrorLogMessage(true, true, "[ParameterSetting]", "", ex);
-                ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Err_Caption_File_Imported"), string.Empty));
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.AlarmList);
+                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Err_Caption_File_Imported"), string.Empty));
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.System);
             }
 
             return configurationsXml;
@@ -618,16 +618,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                 if (!isEqualConfigurations)
                                 {
                                     string msg = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_MSG_DIFFERENT_PARAMETER_CONFIG");
-                                    ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Warning, msg, string.Empty));
+                                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Warning, msg, string.Empty));
                                 }
-                                ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Info, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_SUCCESSFULLY"), string.Empty));
-                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.AlarmList);
+                                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Info, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_SUCCESSFULLY"), string.Empty));
+                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.System);
                                 result = true;
                             }
                             else
                             {
-                                ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Info, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_FAILED"), string.Empty));
-                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.AlarmList);
+                                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Info, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_FAILED"), string.Empty));
+                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.System);
                             }
 
                             // Customer groups are added to customerParameterGroup without clearing

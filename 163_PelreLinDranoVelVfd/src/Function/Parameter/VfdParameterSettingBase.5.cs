@@ -110,13 +110,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                             // The success message is added with type Error, so it shows up in the
                             // error list.
-                            ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_SUCCESSFULLY"), string.Empty));
-                            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Standard);
+                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_SUCCESSFULLY"), string.Empty));
+                            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                         }
                         else
                         {
-                            ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_FAILED"), string.Empty));
-                            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Standard);
+                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_FAILED"), string.Empty));
+                            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                         }
                     }
                     else

@@ -292,17 +292,17 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     // only null is also written to the log.
                     if (importFile == null)
                     {
-                        ParametersUnitLib.WriteErrorLogMessage(isLogConsole: true, isLogFile: true, loggerName: "[ParameterSetting]", message: "importFile is null", exception: null);
+                        ParametersUnitLib.WriteErrorLogMessage(needWriteToDebug: true, needWriteToLogFile: true, ownTitle: "[ParameterSetting]", otherMessage: "importFile is null", ex: null);
                     }
-                    ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), ""));
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                 }
             }
             catch (Exception ex)
             {
-                ParametersUnitLib.WriteErrorLogMessage(isLogConsole: true, isLogFile: true, loggerName: "[ParameterSetting]", message: "", exception: ex);
-                ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Err_Caption_File_Imported"), ""));
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+                ParametersUnitLib.WriteErrorLogMessage(needWriteToDebug: true, needWriteToLogFile: true, ownTitle: "[ParameterSetting]", otherMessage: "", ex: ex);
+                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("BOP_Err_Caption_File_Imported"), ""));
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
             }
             return paramsSettingXmlRet;
         }
@@ -400,13 +400,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                                     }
                                     else
                                     {
-                                        ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error,
+                                        UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error,
                                                                                    groups[groupIndex].Parameters[parameterIndex].Id +
                                                                                    " " +
                                                                                    UIFrameworkManager.LanguageManager.GetString("BOP_MENU_UPDATE") + " " +
                                                                                    UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"),
                                                                                    ""));
-                                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+                                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                                     }
                                 }
                             }
@@ -418,17 +418,17 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     ret = false;
                     if (groups == null)
                     {
-                        ParametersUnitLib.WriteErrorLogMessage(isLogConsole: true, isLogFile: true, loggerName: "[ParameterSetting]", message: "groups is null", exception: null);
+                        ParametersUnitLib.WriteErrorLogMessage(needWriteToDebug: true, needWriteToLogFile: true, ownTitle: "[ParameterSetting]", otherMessage: "groups is null", ex: null);
                     }
                     if (data == null)
                     {
-                        ParametersUnitLib.WriteErrorLogMessage(isLogConsole: true, isLogFile: true, loggerName: "[ParameterSetting]", message: "data is null", exception: null);
+                        ParametersUnitLib.WriteErrorLogMessage(needWriteToDebug: true, needWriteToLogFile: true, ownTitle: "[ParameterSetting]", otherMessage: "data is null", ex: null);
                     }
                 }
             }
             catch (Exception ex)
             {
-                ParametersUnitLib.WriteErrorLogMessage(isLogConsole: true, isLogFile: true, loggerName: "[ParameterSetting]", message: "", exception: ex);
+                ParametersUnitLib.WriteErrorLogMessage(needWriteToDebug: true, needWriteToLogFile: true, ownTitle: "[ParameterSetting]", otherMessage: "", ex: ex);
                 ret = false;
             }
             return ret;
@@ -513,13 +513,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 }
                 else
                 {
-                    ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_CUSTOMIZED_NAME_REPEAT"), ""));
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+                    UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_CUSTOMIZED_NAME_REPEAT"), ""));
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                 }
             }
             catch (Exception ex)
             {
-                ParametersUnitLib.WriteErrorLogMessage(isLogConsole: true, isLogFile: true, loggerName: "[ParameterSetting]", message: "", exception: ex);
+                ParametersUnitLib.WriteErrorLogMessage(needWriteToDebug: true, needWriteToLogFile: true, ownTitle: "[ParameterSetting]", otherMessage: "", ex: ex);
             }
             return cusGroup;
         }
@@ -539,7 +539,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
             }
             catch (Exception ex)
             {
-                ParametersUnitLib.WriteErrorLogMessage(isLogConsole: true, isLogFile: true, loggerName: "[ParameterSetting]", message: "", exception: ex);
+                ParametersUnitLib.WriteErrorLogMessage(needWriteToDebug: true, needWriteToLogFile: true, ownTitle: "[ParameterSetting]", otherMessage: "", ex: ex);
             }
         }
 
@@ -606,7 +606,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
             catch (Exception ex)
             {
                 ret = false;
-                ParametersUnitLib.WriteErrorLogMessage(isLogConsole: true, isLogFile: true, loggerName: "[ParameterSetting]", message: "", exception: ex);
+                ParametersUnitLib.WriteErrorLogMessage(needWriteToDebug: true, needWriteToLogFile: true, ownTitle: "[ParameterSetting]", otherMessage: "", ex: ex);
             }
             return ret;
         }
@@ -639,8 +639,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
 
                 // Verification is tried a second time before reporting failure, so a single failed
                 // reply does not block the read.
-                bool result = vfdResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.DeviceNormal;
-                if (!result) result = vfdResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.DeviceNormal;
+                bool result = vfdResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.Matched;
+                if (!result) result = vfdResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.Matched;
                 if (!result)
                 {
                     ret = false;
@@ -650,7 +650,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
             catch (Exception ex)
             {
                 ret = false;
-                ParametersUnitLib.WriteErrorLogMessage(isLogConsole: true, isLogFile: true, loggerName: "[ParameterSetting]", message: "", exception: ex);
+                ParametersUnitLib.WriteErrorLogMessage(needWriteToDebug: true, needWriteToLogFile: true, ownTitle: "[ParameterSetting]", otherMessage: "", ex: ex);
             }
             return ret;
         }

@@ -1,3 +1,4 @@
+using Path = System.IO.Path;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,7 +11,6 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Core;
-using PelreLin.DranoVel.Core.Extension;
 using PelreLin.DranoVel.IO;
 using Obledex.IO;
 using PelreLin.DranoVel.Product;
@@ -19,11 +19,9 @@ using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.Product.Function.Parameter;
-using PelreLin.DranoVel.Tag.ErrorCodeDefinition;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-using PelreLin.DranoVel.UIFramework.Modules.MessageView;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.Vfd.Product;
 
@@ -798,7 +796,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
         {
             // Disconnect while download communication parameters completed
             if (this.vfdResource.Communication.IsConnected &&
-                this.vfdResource.Communication.VerifyConnectedDevice() == Status.Pass)
+                this.vfdResource.Communication.VerifyConnectedDevice() == VerifyDeviceResultType.Matched)
             {
                 this.vfdResource.Communication.Disconnect();
             }

@@ -106,7 +106,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                         // output window is shown.
                         var errorCode = UIFrameworkManager.LanguageManager.GetString("COM_ERROR_CHECK_SETTING");
                         errorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, errorCode, ""));
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindows);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                     }
                 }
                 else

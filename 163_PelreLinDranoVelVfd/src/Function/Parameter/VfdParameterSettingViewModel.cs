@@ -369,7 +369,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                     if (MessageBoxService.Show(message, caption, null, MessageBoxButton.YesNo, MessageBoxImage.Asterisk, ButtonType.OkCancel) == MessageBoxResult.Yes)
                     {
                         // Display progress bar.
-                        this.SetLoadState(new LoadStateEventArgs(LoadState.Begin, "BOP_Loading"));
+                        this.SetLoadState(new LoadStateEventArgs(LoadState.LoadBegin, "BOP_Loading"));
 
                         // The selection is captured before the upload because the upload can
                         // rebuild the parameter groups; afterwards the item with the same Id is
@@ -404,10 +404,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                             if (!bResult)
                             {
                                 UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Warning, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_FAILED"), string.Empty));
-                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Warning);
+                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                             }
                             // Hide progress bar.
-                            this.SetLoadState(new LoadStateEventArgs(LoadState.End, "BOP_Loading"));
+                            this.SetLoadState(new LoadStateEventArgs(LoadState.LoadComplete, "BOP_Loading"));
                         })
                         )
                         { IsBackground = true };
@@ -417,7 +417,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 else if (this.parameterSetting?.IsSupportedParamConfigUpload != true)
                 {
                     UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Warning, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_UPDATE_CONFIGURATIONS_NOT_SUPPORTED"), string.Empty));
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Warning);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                 }
                 else
                 {

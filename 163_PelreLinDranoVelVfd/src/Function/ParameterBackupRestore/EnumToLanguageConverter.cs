@@ -1,8 +1,3 @@
-using PelreLin.DranoVel.Product.Module;
-using PelreLin.DranoVel.Product.Resource.ViewModel;
-using PelreLin.DranoVel.UIFramework.Display;
-using PelreLin.DranoVel.UIFramework.Guide;
-using PelreLin.DranoVel.UIFramework.Guide.Docking;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
@@ -14,36 +9,11 @@ using System.Windows.Data;
 using Log = PelreLin.DranoVel.IO.LogService;
 using System.Windows.Input;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.Tasks;
 using PelreLin.DranoVel.Communication.UI;
 using PelreLin.DranoVel.Communication;
-using PelreLin.DranoVel.DeviceUpdate;
 
 using System.Collections.ObjectModel;
-using PelreLin.DranoVel.UIFramework.Resource;
-using PelreLin.DranoVel.UIFramework.View.Device;
-using PelreLin.DranoVel.UIFramework.View;
-using PelreLin.DranoVel.UIFramework.Resource.View;
-using PelreLin.DranoVel.Product.FitUI.View;
-using PelreLin.DranoVel.UIFramework.Resource.View.Device.Docking;
-using PelreLin.DranoVel.UIFramework.Resource.View.Device.Contract;
-using PelreLin.DranoVel.Product.FitUI.View.ControlPanel;
-using PelreLin.DranoVel.UIFramework.Resource.View.BuildInfo;
 using PelreLin.DranoVel.UIFramework.Helpers;
-using PelreLin.DranoVel.UIFramework.Resource.View.Monitor;
-using PelreLin.DranoVel.UIFramework.Project;
-using PelreLin.DranoVel.Product.FitUI.View.Device;
-using PelreLin.DranoVel.UIFramework.Resource.View.ExternalDevice;
-using PelreLin.DranoVel.Product.View.ControlPanel;
-using PelreLin.DranoVel.UIFramework.Style;
-using PelreLin.DranoVel.Product.Function.Setting;
-using PelreLin.DranoVel.Vfd.Function.Setting;
-using PelreLin.DranoVel.Product.Function.ParameterCard;
-using PelreLin.DranoVel.Vfd.TagAddressEdit;
-using PelreLin.DranoVel.Communication.Product.CommandService;
-using PelreLin.DranoVel.Communication.Product.Exceptions;
-using PelreLin.DranoVel.Device.Properties;
-using PelreLin.DranoVel.Device.Resource;
 using PelreLin.DranoVel.Product.Function.BackupRestore;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Device;
@@ -67,7 +37,7 @@ namespace PelreLin.DranoVel.Vfd.Function.ParameterBackupRestore
 
             // The match is by member name, so a member named Normal in any other enum is also
             // blanked.
-            if (value.ToString() == ResultStatus.Normal.ToString())
+            if (value.ToString() == ResultStatus.None.ToString())
                 return string.Empty;
 
             // A non-enum value throws InvalidCastException here.
@@ -197,7 +167,7 @@ namespace PelreLin.DranoVel.Vfd.Function.ParameterBackupRestore
                             backupRestoreItem.Name = device.Name;
                             // Normal renders as blank through EnumToLanguageConverter, so new rows
                             // show no result.
-                            backupRestoreItem.ResultStatus = ResultStatus.Normal;
+                            backupRestoreItem.ResultStatus = ResultStatus.None;
                             backupRestoreItem.Description = string.Empty;
                             backupRestoreItem.Device = device;
 
@@ -242,7 +212,7 @@ namespace PelreLin.DranoVel.Vfd.Function.ParameterBackupRestore
                     if(backupRestoreItem != null)
                     {
                         backupRestoreItem.Description = string.Empty;
-                        backupRestoreItem.ResultStatus = ResultStatus.Normal;
+                        backupRestoreItem.ResultStatus = ResultStatus.None;
                         if (backupRestoreItem.IsSelected == true)
                         {
                             VfdDevice vfdDevice = backupRestoreItem.Device as VfdDevice;
@@ -257,13 +227,13 @@ namespace PelreLin.DranoVel.Vfd.Function.ParameterBackupRestore
                                 vfdDevice.ParameterBackupRestore.AllowDiffSeriesCopy = parameterBackupRestoreViewModel.ParameterBackupRestore.AllowDiffSeriesCopy;
                                 vfdDevice.ParameterBackupRestore.AllowDiffVersionsCopy = parameterBackupRestoreViewModel.ParameterBackupRestore.AllowDiffVersionsCopy;
                                 vfdDevice.ParameterBackupRestore.AllowDiffVoltagesCopy = parameterBackupRestoreViewModel.ParameterBackupRestore.AllowDiffVoltagesCopy;
-                                backupRestoreItem.ResultStatus = ResultStatus.Ok; 
+                                backupRestoreItem.ResultStatus = ResultStatus.Success; 
                             }
                             else
                             {
                                 // A selected device that is not a VfdDevice, or has no settings
                                 // object, ends here as Error.
-                                backupRestoreItem.ResultStatus = ResultStatus.Error;
+                                backupRestoreItem.ResultStatus = ResultStatus.Failure;
                             }
                         }
                     }

@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.IO;
 using System.Windows;
 using System.Windows.Controls;
-using Output = PelreLin.DranoVel.Product.Function.ParameterCard.ParameterDescriptionOutput;
 
 namespace PelreLin.DranoVel.Vfd.Function.ParameterBackupRestore
 {

@@ -1,3 +1,5 @@
+using Directory = System.IO.Directory;
+using Path = System.IO.Path;
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -33,6 +35,7 @@ using PelreLin.DranoVel.Programming.Address.View.Function;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DranoVel.Programming.Checker.Usage;
 using PelreLin.DranoVel.Programming.Compilation.Function.Allocation;
+using PelreLin.DranoVel.Programming.Project.Function.Allocation;
 using PelreLin.DranoVel.Programming.Compilation.IspSystem;
 using PelreLin.DranoVel.Programming.Library.Api;
 using PelreLin.DranoVel.Programming.Library.Function;
@@ -64,7 +67,6 @@ using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Security.Models;
 using PelreLin.DranoVel.Security.UI.Utility;
 using PelreLin.DranoVel.Security.Zip;
-using PelreLin.DranoVel.Security.Zlib;
 using PelreLin.DranoVel.Tag.Parser;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
@@ -843,7 +845,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming
         /// Errors that arrive while offline are ignored. Going offline happens before the message
         /// is logged, and the error list entry is skipped when the device has no name.
         /// </summary>
-        private void MonitorAdaptor_CommErrorEvent(PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType resultType)
+        private void MonitorAdaptor_CommErrorEvent(PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType resultType)
         {
             if (_programmingProjectBase.DeviceInfoObject.IsOnline == true)
             {
@@ -851,7 +853,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming
                 if (string.IsNullOrEmpty(DeviceResource.Device.Name) == false)
                 {
                     UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, DeviceResource.Device.Name + " " + UIFrameworkManager.LanguageManager.GetString("PRG_Programming") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED")));
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                 }
             }
         }

@@ -29,8 +29,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Security
             // The connection check runs on its own thread, so connectStatus is invoked off the
             // caller's thread and must be assigned before this call.
             Thread runThread = new Thread(() => {
-                ResultStatus commResult = ProcessManager?.VerifyCommgrCommunication() ?? ResultStatus.COMMUNICATION_SERVICE_RESPONSE_FAIL;
-                if(commResult == ResultStatus.COMMUNICATION_SERVICE_RESPONSE_SUCCESS)
+                VerifyCommgrResultType commResult = ProcessManager?.VerifyCommgrCommunication() ?? VerifyCommgrResultType.Comm_Setup_Error;
+                if(commResult == VerifyCommgrResultType.VERIFY_COMM_OK)
                 {
                     // Subscribe before requesting the information so the completion event cannot
                     // be missed; true only means the service answered, not that controller data
@@ -64,12 +64,12 @@ namespace PelreLin.DranoVel.Vfd.Function.Security
                 // in the callbacks.
                 if (retryCount < 0)
                 {
-                    ProcessManager?.ExeControllerPasswordSetting(PasswordRetry.No, 0, PasswordLockStatus.Lock_With_Verify, password);
+                    ProcessManager?.ExeControllerPasswordSetting(PasswordRetry.Disable, 0, PasswordLockStatus.NeedPassword, password);
                     RetryTime = -1;
                 }
                 else
                 {
-                    ProcessManager?.ExeControllerPasswordSetting(PasswordRetry.Yes, retryCount, PasswordLockStatus.Lock_With_Verify, password);
+                    ProcessManager?.ExeControllerPasswordSetting(PasswordRetry.Enable, retryCount, PasswordLockStatus.NeedPassword, password);
                     RetryTime = retryCount;
                 }
             }
@@ -147,7 +147,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Security
         /// </summary>
         public void ProcessManager_OnFinishPasswordSettingEvent(string responseMessage, ResultStatus status)
         {
-            if (status == ResultStatus.SUCCESS)
+            if (status == ResultStatus.Success)
             {
 
                 plcPassword.Invoke(true, RetryTime,false);
@@ -157,7 +157,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Security
 
         public void ProcessManager_OnFinishPasswordCancelEvent(string responseMessage, ResultStatus status)
         {
-            if (status == ResultStatus.SUCCESS)
+            if (status == ResultStatus.Success)
             {
                 plcPassword.Invoke(false, -1,false);
                 PLCsysData.PasswdLock = (byte)PasswdLockStatus.No_Lock;
@@ -177,7 +177,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Security
 
         public void ProcessManager_OnFinishPLCIDSettingEvent(string responseMessage, ResultStatus status)
         {
-            if (status == ResultStatus.SUCCESS)
+            if (status == ResultStatus.Success)
             {
                 plcID.Invoke(true, false);
                 PLCsysData.PLCIDLock = (byte)PlcIDStatus.LockWithVerify;
@@ -190,7 +190,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Security
 
         public void ProcessManager_OnFinishPLCIDCancelEvent(string responseMessage, ResultStatus status)
         {
-            if (status == ResultStatus.SUCCESS)
+            if (status == ResultStatus.Success)
             {
                 plcID.Invoke(false, false);
                 PLCsysData.PLCIDLock = (byte)PlcIDStatus.NoLock;

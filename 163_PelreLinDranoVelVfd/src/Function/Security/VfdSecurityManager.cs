@@ -153,8 +153,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Security
             SecurityNode = UIFramework.Modules.TreeView.TreeNodeItem.Create(
                                         NODE_NAME,
                                         iconPath2,
-                                        contextMenu: null,
-                                        subNodes: null);
+                                        contextMenuViewModel: null);
             docPanelID = SecurityNode.ContentId;
             // Node DisplayName
             SecurityNode.Key = NODE_NAME;

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using PelreLin.DranoVel.Common.Utility.Extension;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Function.SystemErrorInfo;
 using PelreLin.DranoVel.Product.Function.SysInformation;
@@ -16,7 +17,6 @@ using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
-using PelreLin.DranoVel.UIFramework.UIElements.Views;
 using PelreLin.DranoVel.Vfd.Function.Communication;
 using PelreLin.DranoVel.Vfd.Function.Configuration;
 using PelreLin.DranoVel.Vfd.Product;
@@ -368,7 +368,7 @@ namespace PelreLin.DranoVel.Vfd.Function.SystemErrInfo
 
             // A first refresh runs as ConnectChanged, so the check list, system data and errors
             // are all loaded when the view opens.
-            this.viewModel.OnRefresh(RefreshType.ConnectChanged);
+            this.viewModel.OnRefresh(RefreshType.NonMessageShow);
         }
 
         /// <inheritdoc />
@@ -425,7 +425,7 @@ namespace PelreLin.DranoVel.Vfd.Function.SystemErrInfo
                         case VerifyDeviceResultType.NotFound:
                             errorMessage = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND");
                             break;
-                        case VerifyDeviceResultType.DeviceNotMatched:
+                        case VerifyDeviceResultType.NotMatched:
                             errorMessage = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED");
                             break;
                     }
@@ -439,7 +439,7 @@ namespace PelreLin.DranoVel.Vfd.Function.SystemErrInfo
 
                 // The check list comes from the description file rather than the device, so it is
                 // reloaded only on data reload or connection change, not on every refresh.
-                if (refreshType == RefreshType.ReloadData || refreshType == RefreshType.ConnectChanged)
+                if (refreshType == RefreshType.RefreshBtn || refreshType == RefreshType.NonMessageShow)
                 {
                     this.RefreshErrorCheckList();
                 }
@@ -1155,7 +1155,7 @@ namespace PelreLin.DranoVel.Vfd.Function.SystemErrInfo
             try
             {
                 string errorCode = string.Empty;
-                DeviceStatus status = DeviceStatus.NotReady;
+                DeviceStatus status = DeviceStatus.STOP;
                 bool isEmergencyStop = false;
                 bool isError = false;
                 long errorCodeValue = 0;

@@ -8,7 +8,7 @@ namespace MNTR_Library_Framework.Utils
         {
             // A retryMaxCount of zero or less skips the loop and reports ERROR_TIMEOUT with a null
             // buffer.
-            Status status = Status.ERROR_TIMEOUT;
+            Status status = Status.Timeout;
             readBuf = null;
 
             // Every attempt sends the full request again, so with the default of 3 a failing
@@ -18,7 +18,7 @@ namespace MNTR_Library_Framework.Utils
                 // On the last failure the returned status is the one from this call, and readBuf
                 // holds whatever this call set.
                 status = commIO.SendAndRecv(sendData, readSize, out readBuf, 0, 0);
-                if (status == Status.NORMAL)
+                if (status == Status.Pass)
                     break;
 
                 //每次reetry前先清緩衝區

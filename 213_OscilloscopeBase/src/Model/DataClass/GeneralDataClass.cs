@@ -51,13 +51,6 @@ namespace OscilloscopeBase.Model
         Real,               //4 bytes
         LongReal,           //8 bytes
         String,
-
-        // The same types under the tracer's names.
-        Int16 = ShortInteger,
-        Int32 = Integer,
-        Int64 = LongInteger,
-        Float = Real,
-        Double = LongReal
     }
 
     #endregion

@@ -42,8 +42,6 @@ namespace TEConcept.IOLink.IODD.Types
         NO_ERROR,
         NO_SERVICE,
         BUSY,
-        Normal = NO_ERROR,
-        Busy = BUSY
     }
 
     /// <summary>

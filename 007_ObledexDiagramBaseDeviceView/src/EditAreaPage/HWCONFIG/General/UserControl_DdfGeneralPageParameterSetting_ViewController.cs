@@ -110,7 +110,7 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.General
                 // Any text-edit field that is not one of these string types is treated as non-text
                 // input.
                 if (viewModel.FieldType != FieldType.UnicodeString &&
-                    viewModel.FieldType != FieldType.String &&
+                    viewModel.FieldType != FieldType.TextEdit_String &&
                     viewModel.FieldType != FieldType.MemoString)
                     return ImeMode.Disable;
 
@@ -127,13 +127,13 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.General
         {
             if (ddfParameterValue == null)
                 return null;
-            if (fieldType == FieldType.Decimal)
+            if (fieldType == FieldType.TextEdit_Decimal)
                 return new ParameterSettingTextEditDecimalBitPar(parameter, ddfParameterValue);
-            if (fieldType == FieldType.ComboBox)
+            if (fieldType == FieldType.Combobox)
                 return new ParameterSettingComboBitPar(_moduleBase, parameter, ddfParameterValue);
-            if (fieldType == FieldType.Boolean)
+            if (fieldType == FieldType.CheckBox)
                 return new ParameterSettingCheckBoxBitPar(parameter, ddfParameterValue);
-            if (fieldType == FieldType.ComboBoxTimeZone)
+            if (fieldType == FieldType.Combobox_TimeZone)
                 return new ParameterSettingComboParTimeZoneBitPar(parameter, ddfParameterValue);
             throw new NotImplementedException();
         }
@@ -153,64 +153,64 @@ namespace Obledex.Diagram.Base.DeviceView.EditAreaPage.HWCONFIG.General
             // ParameterBehavior is missing fails here for every field type, not only for the types
             // that use this list.
             var deviceRuleSetting = _moduleBase.FieldBus.HardwareConfiguration.ParameterBehavior.DdfParameterValueList;
-            if (fieldType == FieldType.Decimal)
+            if (fieldType == FieldType.TextEdit_Decimal)
                 return new ParameterSettingTextEditDecimal(_moduleBase, ddfParameterValue);
-            if (fieldType == FieldType.Float)
+            if (fieldType == FieldType.TextEdit_Float)
                 return new ParameterSettingTextEditFloat(ddfParameterValue);
-            if (fieldType == FieldType.Double)
+            if (fieldType == FieldType.TextEdit_Double)
                 return new ParameterSettingTextEditDouble(ddfParameterValue);
-            if (fieldType == FieldType.Ip)
+            if (fieldType == FieldType.TextEdit_Ip)
                 return new ParameterSettingTextEditIp(_moduleBase, ddfParameterValue);
-            if (fieldType == FieldType.Mac)
+            if (fieldType == FieldType.TextEdit_Mac)
                 return new ParameterSettingTextEditMac(ddfParameterValue);
-            if (fieldType == FieldType.String)
+            if (fieldType == FieldType.TextEdit_String)
                 return new ParameterSettingTextEditString(_moduleBase, ddfParameterValue);
-            if (fieldType == FieldType.UnicodeString)
+            if (fieldType == FieldType.TextEdit_UnicodeString)
                 return new ParameterSettingTextUnicodeString(_moduleBase, ddfParameterValue);
-            if (fieldType == FieldType.MemoString)
+            if (fieldType == FieldType.Memo_String)
                 return new ParameterSettingMemoString(ddfParameterValue);
-            if (fieldType == FieldType.ComboBoxTimeZone)
+            if (fieldType == FieldType.Combobox_TimeZone)
                 return new ParameterSettingComboParTimeZone(ddfParameterValue);
-            if (fieldType == FieldType.ComboBox)
+            if (fieldType == FieldType.Combobox)
                 return new ParameterSettingComboPar(_moduleBase, ddfParameterValue, isRedundant);
-            if (fieldType == FieldType.Boolean)
+            if (fieldType == FieldType.CheckBox)
                 return new ParameterSettingCheckBoxPar(_moduleBase, ddfParameterValue);
 
-            if (fieldType == FieldType.ButtonEditLatchDeviceStartAddress)
+            if (fieldType == FieldType.ButtonEdit_LatchDeviceStartAdress)
                 return new ParameterSettingButtonEditLatchDeviceStartAddress(deviceRuleSetting, ddfParameterValue);
-            if (fieldType == FieldType.TextEditLatchDeviceEndAddress)
+            if (fieldType == FieldType.TextEdit_LatchDeviceEndAddress)
                 return new ParameterSettingTextEditLatchDeviceEndAddress(ddfParameterValue);
-            if (fieldType == FieldType.ComboNoRepeat)
+            if (fieldType == FieldType.Combobox_NoRepeat)
                 return new ParameterSettingComboboxNoRepeat(_moduleBase, ddfParameterValue);
-            if (fieldType == FieldType.ButtonEditBitValue)
+            if (fieldType == FieldType.ButtonEdit_BitValue)
                 return new ParameterSettingButtonEditBitValue(_moduleBase, ddfParameterValue);
-            if(fieldType == FieldType.TextEditBitValue)
+            if(fieldType == FieldType.TextEdit_BitValue)
                 return new ParameterSettingTextEditBitValue(ddfParameterValue);
-            if(fieldType == FieldType.ButtonEditWordAddress)
+            if(fieldType == FieldType.ButtonEdit_WordAddress)
                 return new ParameterSettingButtonEditWordAddress(_moduleBase, ddfParameterValue);
-            if (fieldType == FieldType.TextEditWordTriggerState)
+            if (fieldType == FieldType.TextEdit_WordTriggerState)
                 return new ParameterSettingTextEditWordTriggerState(ddfParameterValue);
-            if (fieldType == FieldType.TextEditWordValue)
+            if (fieldType == FieldType.TextEdit_WordValue)
                 return new ParameterSettingTextEditWordValue(ddfParameterValue);
 
-            if (fieldType == FieldType.ButtonEditSocketFunctionAddress)
+            if (fieldType == FieldType.ButtonEdit_SocketFunctionAdress)
                 return new ParameterSettingButtonEditSocketFunctionAddress(_moduleBase, ddfParameterValue);
             if (fieldType == FieldType.TextEditSocketFunctionAddress)
                 return new ParameterSettingTextEditSocketFunctionAddress(ddfParameterValue);
 
-            if (fieldType == FieldType.ButtonEditUserName)
+            if (fieldType == FieldType.ButtonEdit_UserName)
                 return new ParameterSettingButtonEditUserName(_moduleBase, ddfParameterValue);
             if (fieldType == FieldType.TextEditPasswordReadonly)
                 return new ParameterSettingTextEditPasswordReadonly(ddfParameterValue);
-            if (fieldType == FieldType.TextEditPassword)
+            if (fieldType == FieldType.TextEdit_Password)
                 return new ParameterSettingTextEditPassword(ddfParameterValue);
-            if (fieldType == FieldType.ButtonEditPLCDeviceAddress)
+            if (fieldType == FieldType.ButtonEdit_PLCDeviceAddress)
                 return new ParameterSettingButtonEditPLCDeviceAddress(_moduleBase, ddfParameterValue);
-            if (fieldType == FieldType.TextEditPLCDeviceLength)
+            if (fieldType == FieldType.TextEdit_PLCDeviceLength)
                 return new ParameterSettingTextEditPLCDeviceLength(ddfParameterValue);
-            if (fieldType == FieldType.ButtonEditRTUBitValueAddress)
+            if (fieldType == FieldType.ButtonEdit_RTUBitValueAddress)
                 return new ParameterSettingButtonEditRTUBitValueAddress(_moduleBase, ddfParameterValue);
-            if (fieldType == FieldType.TextEditRTUBitValueLength)
+            if (fieldType == FieldType.TextEdit_RTUBitValueLength)
                 return new ParameterSettingTextEditRTUBitValueLength(ddfParameterValue);
 
             //  1.一個ViewModel會有多個Edit

@@ -27,7 +27,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Forms
             // The clones are only used by the duplicate check in UpdateOkButtonState.
             foreach (PdoEntryInfo pdoEntry in pdoInfo.PdoEntries)
             {
-                if (pdoEntry.ModifySymbol != ModifySymbol.DELETE)
+                if (pdoEntry.ModifySymbol != ModifySymbol.Remove)
                 {
                     _existingPdoEntry.Add(pdoEntry.DeepClone());
                 }
@@ -380,7 +380,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Forms
                 return;
             }
             var datatype = comboBoxDatatype.Text;
-            NewEntry = new PdoEntryInfo(Guid.NewGuid(), ModifySymbol.ADD, tbName.Text, tbComment.Text, isFixed: false,
+            NewEntry = new PdoEntryInfo(Guid.NewGuid(), ModifySymbol.Add, tbName.Text, tbComment.Text, isFixed: false,
                 index, subIndex, bitLength, datatype);
         }
 

@@ -339,7 +339,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
 						foreach (PdoInfo newItem in e.NewItems)
 						{
 							// A PDO that is added while already marked Delete gets no rows.
-							if (newItem.ModifySymbol != ModifySymbol.Delete)
+							if (newItem.ModifySymbol != ModifySymbol.Remove)
 							{
 								this.AddPdoToViewModelList(newItem);
 							}
@@ -427,7 +427,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
 				{
 					foreach (PdoEntryInfo newItem in e.NewItems)
 					{
-                        if (newItem.ModifySymbol == ModifySymbol.Delete)
+                        if (newItem.ModifySymbol == ModifySymbol.Remove)
                         {
 							continue;
                         }
@@ -558,7 +558,7 @@ namespace Obledex.Diagram.ECAT.NetworkView.EditAreaPage.PdoMapping.Overview
 			foreach (PdoEntryInfo pdoEntry in info.PdoEntries)
 			{
 				// When the PDO itself is marked Delete, none of its entries get rows.
-				if (info.ModifySymbol == ModifySymbol.Delete)
+				if (info.ModifySymbol == ModifySymbol.Remove)
 				{
 					continue;
 				}

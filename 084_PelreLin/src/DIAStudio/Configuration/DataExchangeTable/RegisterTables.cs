@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
-using Type = PelreLin.DIAStudio.Product.DDF.Parser.Type;
+using Type = PelreLin.DranoVel.Product.DDF.Parser.Type;
 
 namespace PelreLin.DIAStudio.Configuration.DataExchangeTable
 {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.Configuration.DataExchangeTable;
 
 namespace PelreLin.DIAStudio.Configuration.DataExchangeTable
 {

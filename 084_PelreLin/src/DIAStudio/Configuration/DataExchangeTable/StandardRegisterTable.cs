@@ -1,7 +1,7 @@
 using PelreLin.DranoVel.Product.DDF.Parser;
 using System;
 using System.Collections.Generic;
-using Type = PelreLin.DIAStudio.Product.DDF.Parser.Type;
+using PelreLin.DranoVel.Configuration.DataExchangeTable;
 
 namespace PelreLin.DIAStudio.Configuration.DataExchangeTable
 {

@@ -1,11 +1,8 @@
-using PelreLin.DranoVel.Configuration.DataExchangeTable.Constant;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.ProjectFile.Latest.DataExchange;
-using PelreLin.DranoVel.ProjectFile.Latest.Device;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -14,6 +11,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.RegularExpressions;
+using PelreLin.DIAStudio.Configuration.DataExchangeTable;
+using Parser = PelreLin.DranoVel.Product.DDF.Parser;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable

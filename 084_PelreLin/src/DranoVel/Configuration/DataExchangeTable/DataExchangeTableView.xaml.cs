@@ -1,6 +1,7 @@
 using System.Windows.Controls;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using System.Collections.Generic;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable
 {

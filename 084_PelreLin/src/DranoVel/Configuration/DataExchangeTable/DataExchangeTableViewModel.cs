@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
-using PelreLin.DranoVel.Configuration.CommonModel.Interface;
 using PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen;
 using PelreLin.DranoVel.Configuration.DataExchangeTable.EIP;
 using PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus;
@@ -16,6 +15,7 @@ using System.Collections.ObjectModel;
 using System.Linq.Expressions;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 
 /// 每次上下线时需做ViewModel的上下线
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable

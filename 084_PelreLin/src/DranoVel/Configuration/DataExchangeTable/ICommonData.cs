@@ -3,6 +3,7 @@ using PelreLin.DranoVel.Product.DDF.Parser;
 using System;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
+using PelreLin.DIAStudio.Configuration.DataExchangeTable;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable
 {

@@ -9,6 +9,7 @@ using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Project.Instance;
+using EnumData = PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable

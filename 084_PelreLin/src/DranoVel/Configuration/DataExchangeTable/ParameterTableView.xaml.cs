@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.LookUp;
-using DevExpress.Xpf.Utils;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -13,8 +13,6 @@ using System.Collections.ObjectModel;
 using PelreLin.DranoVel.Configuration.DataExchangeTable.EIP;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Core;
-using PelreLin.DranoVel.ErrorCodeDefinition.DataExchangeTable.ErrorCode;
-using PelreLin.DranoVel.Common.Utility.Network.DataExTable.EIP;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable
 {

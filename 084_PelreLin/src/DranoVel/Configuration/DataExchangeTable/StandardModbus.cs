@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Configuration.DataExchangeTable;
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable
 {
     public enum StandardModbus

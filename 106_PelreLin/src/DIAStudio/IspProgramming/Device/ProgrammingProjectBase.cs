@@ -30,6 +30,7 @@ using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;

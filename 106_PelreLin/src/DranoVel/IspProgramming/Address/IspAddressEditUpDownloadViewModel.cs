@@ -1041,25 +1041,25 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                     return DisplayBit.BIN;
 
                 case SizeUnit.h:
-                    return DisplayBit.HEX;
+                    return DisplayBit.WORD;
 
                 case SizeUnit.w:
-                    return DisplayBit.SINT;
+                    return DisplayBit.WORD;
 
                 case SizeUnit.ud16:
-                    return DisplayBit.SINT;
+                    return DisplayBit.WORD;
 
                 case SizeUnit.dw:
-                    return DisplayBit.DINT;
+                    return DisplayBit.DWORD;
 
                 case SizeUnit.udsw8:
-                    return DisplayBit.DINT;
+                    return DisplayBit.DWORD;
 
                 case SizeUnit.X:
-                    return DisplayBit.Bit;
+                    return DisplayBit.BOOL;
 
                 default:
-                    return DisplayBit.SINT;
+                    return DisplayBit.WORD;
             }
         }
 
@@ -1105,7 +1105,8 @@ namespace PelreLin.DranoVel.IspProgramming.Address
                  ErrorListItemType.Error,
                  UIFrameworkManager.LanguageManager.GetString("COM_TIMEOUT"),
                  UIFrameworkManager.LanguageManager.GetString("PRG_Address_Edit"),
-                 DisplayName);
+                 DisplayName,
+                 null);
             errorListManager.ShowLayout(ErrorListType.ErrorList);
         }
 

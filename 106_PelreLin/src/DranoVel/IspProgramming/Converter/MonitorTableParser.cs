@@ -107,7 +107,7 @@ namespace PelreLin.DranoVel.IspProgramming.Converter
                 name = monitorItemElement.Attribute("VARNAME").Value;
             }
 
-            var result = new MonitorItem(project)
+            var result = new MonitorItem(project, null)
             {
                 Source = source,
                 Name = name,
@@ -122,7 +122,7 @@ namespace PelreLin.DranoVel.IspProgramming.Converter
 
             // Word is the default display width; the address checks and the data type below may
             // replace it.
-            result.DisplayBit = Utility.Conversion.DisplayBit.Word;
+            result.DisplayBit = Programming.Utility.Conversion.DisplayBit.WORD;
 
             // SizeUnit stays unset when the address does not validate, so the bit check below only
             // matches valid device addresses.
@@ -138,7 +138,7 @@ namespace PelreLin.DranoVel.IspProgramming.Converter
                 if ((result.SizeUnit == "X") || (result.SizeUnit == "XW" && result.Address.Contains(".")) || (result.SizeUnit == "XD" && result.Address.Contains(".")))
                 {
                     // 轉成bit
-                    result.DisplayBit = Utility.Conversion.DisplayBit.Bit;
+                    result.DisplayBit = Programming.Utility.Conversion.DisplayBit.BOOL;
                 }
             }
 
@@ -154,27 +154,27 @@ namespace PelreLin.DranoVel.IspProgramming.Converter
             {
                 if (devRad.EqualsIgnoreCase("SignedDecimal"))
                 {
-                    result.DisplayFormat = Utility.Conversion.DisplayFormat.SignedDecimal;
+                    result.DisplayFormat = Programming.Utility.Conversion.DisplayFormat.Decimal;
                 }
                 else if (devRad.EqualsIgnoreCase("UnsignedDecimal"))
                 {
-                    result.DisplayFormat = Utility.Conversion.DisplayFormat.UnsignedDecimal;
+                    result.DisplayFormat = Programming.Utility.Conversion.DisplayFormat.UnsignDecimal;
                 }
                 else if (devRad.EqualsIgnoreCase("Hexadecimal"))
                 {
-                    result.DisplayFormat = Utility.Conversion.DisplayFormat.Hexadecimal;
+                    result.DisplayFormat = Programming.Utility.Conversion.DisplayFormat.Hexadecimal;
                 }
                 else if (devRad.EqualsIgnoreCase("Binary"))
                 {
-                    result.DisplayFormat = Utility.Conversion.DisplayFormat.Binary;
+                    result.DisplayFormat = Programming.Utility.Conversion.DisplayFormat.Binary;
                 }
                 else if (devRad.EqualsIgnoreCase("ASCII"))
                 {
-                    result.DisplayFormat = Utility.Conversion.DisplayFormat.ASCII;
+                    result.DisplayFormat = Programming.Utility.Conversion.DisplayFormat.ASCII;
                 }
                 else if (devRad.EqualsIgnoreCase("Automatically"))
                 {
-                    result.DisplayFormat = Utility.Conversion.DisplayFormat.Auto;
+                    result.DisplayFormat = Programming.Utility.Conversion.DisplayFormat.Auto;
                 }
             }
 
@@ -196,24 +196,24 @@ namespace PelreLin.DranoVel.IspProgramming.Converter
             switch (monitorItem.DataType.ToString())
             {
                 case "BOOL":
-                    monitorItem.DisplayBit = Utility.Conversion.DisplayBit.Bit;
+                    monitorItem.DisplayBit = Programming.Utility.Conversion.DisplayBit.BOOL;
                     monitorItem.SizeUnit = "X";
                     break;
                 case "INT":
                 case "WORD":
-                    monitorItem.DisplayBit = Utility.Conversion.DisplayBit.Word;
+                    monitorItem.DisplayBit = Programming.Utility.Conversion.DisplayBit.WORD;
                     monitorItem.SizeUnit = "W";
                     break;
                 case "DINT":
                 case "DWORD":
                 case "REAL":
-                    monitorItem.DisplayBit = Utility.Conversion.DisplayBit.DWord;
+                    monitorItem.DisplayBit = Programming.Utility.Conversion.DisplayBit.DWORD;
                     monitorItem.SizeUnit = "D";
                     break;
                 case "LINT":
                 case "LREAL":
                 case "LWORD":
-                    monitorItem.DisplayBit = Utility.Conversion.DisplayBit.LWord;
+                    monitorItem.DisplayBit = Programming.Utility.Conversion.DisplayBit.LWORD;
                     monitorItem.SizeUnit = "L";
                     break;
             }

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Compilation.Function.Allocation;
+using PelreLin.DranoVel.Programming.Project.Function.Allocation;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;

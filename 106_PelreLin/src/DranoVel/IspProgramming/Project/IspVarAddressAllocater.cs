@@ -73,7 +73,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
             {
                 // Only program units not written in ST are looked at further; the loop currently
                 // assigns nothing.
-                if (pou.CodeLanguage != Tag.Enum.EnumMember.CodeLanguage.ST)
+                if (pou.CodeLanguage != Programming.Utility.Language.ProgrammingLanguage.ST)
                 {
                     continue;
                 }
@@ -177,7 +177,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project
             {
                 foreach (Tag.Variable v in pou.GetVarWorkSheet().VariableWorkSheet)
                 {
-                    if (v.VariableClass == Tag.VarScope.IN)
+                    if (v.VariableClass == Tag.VarScope.VAR_INPUT)
                     {
                         v.Address = string.Empty;
                     }

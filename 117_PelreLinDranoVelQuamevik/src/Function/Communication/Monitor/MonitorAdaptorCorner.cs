@@ -1,4 +1,5 @@
 using System;
+using Addressing = PelreLin.DranoVel.Programming.Address.Addressing;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -219,7 +220,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication.Monitor
                             var data = registerRecordList[currRegister];
                             if (data != null)
                             {
-                                if (size == DisplayBit.Byte)
+                                if (size == DisplayBit.BYTE)
                                 {
                                     var buffer = data.GetByteByDisplayBit(size);
 
@@ -327,7 +328,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication.Monitor
 
             // Only byte-display text shorter than stringLength is accepted, which leaves at least
             // one zero byte to end the string.
-            if (type == DisplayBit.Byte && format == DisplayFormat.String && stringLength > 0 &&
+            if (type == DisplayBit.BYTE && format == DisplayFormat.String && stringLength > 0 &&
                 (inputValueLength) < stringLength)
             {
                 byte[] stringZeroFilledBytes = Enumerable.Repeat((byte)0, stringLength).ToArray();

@@ -730,7 +730,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                 // need Configure before the texts are compared.
                 if (this.FieldType == FieldType.Hexascii ||
                     this.FieldType == FieldType.HexascII ||
-                    this.FieldType == FieldType.Ascii ||
+                    this.FieldType == FieldType.ASCII ||
                     this.FieldType == FieldType.AlphaPanel)
                 {
                     if (this.BufferValueText != this.DefaultValueText)
@@ -1562,7 +1562,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                     this.IsBufferValueTextFormatErrorOrOutOfRange = false;
                 }
             }
-            else if (this.FieldType == FieldType.Ascii ||
+            else if (this.FieldType == FieldType.ASCII ||
                 this.FieldType == FieldType.Ascii_p ||
                 this.FieldType == FieldType.Hexascii ||
                 this.FieldType == FieldType.String ||

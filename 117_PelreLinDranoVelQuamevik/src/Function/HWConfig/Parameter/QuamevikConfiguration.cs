@@ -510,13 +510,13 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                     if (FieldType == FieldType.RegisterWordDeviceReadWrite ||
                         FieldType == FieldType.RegisterWordDeviceReadOnly)
                     {
-                        matchDevices = registerList.Where(x => x.Type == RegisterType.Word).ToList();
+                        matchDevices = registerList.Where(x => x.Type == RegisterType.WORD).ToList();
                     }
                     else if (FieldType == FieldType.RegisterBitDeviceReadWrite ||
                              FieldType == FieldType.RegisterWordDeviceOnlyBit17XX ||
                              FieldType == FieldType.RegisterBitDeviceOnlyBit17XX)
                     {
-                        matchDevices = registerList.Where(x => x.Type == RegisterType.Bit).ToList();
+                        matchDevices = registerList.Where(x => x.Type == RegisterType.BIT).ToList();
                     }
 
                     RegisterUnit.ConvertToUserAddress(matchDevices, temp, out result);
@@ -1176,11 +1176,11 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                 FieldType == FieldType.RegisterWordDeviceReadOnly ||
                 FieldType == FieldType.RegisterBitDeviceReadOnly)
             {
-                regType = RegisterType.Word;
+                regType = RegisterType.WORD;
             }
             else
             {
-                regType = RegisterType.Bit;
+                regType = RegisterType.BIT;
             }
 
             return registerList.Find(regUnt => { return (regUnt.DeviceName.Equals(deviceName) && regUnt.Type == regType); });
@@ -1197,11 +1197,11 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                 FieldType == FieldType.RegisterWordDeviceReadOnly ||
                 FieldType == FieldType.RegisterBitDeviceReadOnly)
             {
-                regType = RegisterType.Word;
+                regType = RegisterType.WORD;
             }
             else
             {
-                regType = RegisterType.Bit;
+                regType = RegisterType.BIT;
             }
 
             return registerList.Find(regUnt => { return (regUnt.DeviceName.Equals(deviceName) && regUnt.Type == regType && regUnt.CanDot == canDot); });

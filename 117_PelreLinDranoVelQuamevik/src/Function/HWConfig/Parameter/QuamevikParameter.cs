@@ -754,7 +754,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                     return this.Configure.FieldType;
                 }
 
-                return FieldType.ComboBox;
+                return FieldType.Combobox;
             }
         }
 
@@ -1238,7 +1238,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
             
             //// 1, Check range： Check range： [MaximumText range] + "\r\n" +
             if (this.FieldType == FieldType.Decimal || /* Decimal    */
-                this.FieldType == FieldType.Integer || /* Integer    */
+                this.FieldType == FieldType.INTEGER || /* Integer    */
                 this.FieldType == FieldType.UnsignedDecimal || /* Unsigned Integer*/
                 this.FieldType == FieldType.DoubleLongIntegerFloat || /* Double Long Float  */
                 this.FieldType == FieldType.DoubleLongSignedInteger || /* Double Long Signed Int*/
@@ -1248,7 +1248,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
                 this.FieldType == FieldType.UnsignedDecimalComboBox || /* Combo Box   */
                 this.FieldType == FieldType.Degree || /* Degree    */
                 this.FieldType == FieldType.UIntIPEnCode || /* IP EnCode    */
-                this.FieldType == FieldType.ComboBox) /* Combo Box    */
+                this.FieldType == FieldType.Combobox) /* Combo Box    */
             {
                 double valueResult;
                 string formatString = string.Empty;

@@ -37,7 +37,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 
         private List<QuamevikParameter> parameters = new List<QuamevikParameter>();
 
-        private List<DranoVel.Product.DDF.Parser.RegisterUnit> registerList;
+        private List<PelreLin.DranoVel.Product.DDF.Parser.RegisterUnit> registerList;
 
         public string Name { get; internal set; }
         public string Id { get; internal set; }
@@ -68,7 +68,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
             }
         }
 
-        public List<DranoVel.Product.DDF.Parser.RegisterUnit> RegisterList
+        public List<PelreLin.DranoVel.Product.DDF.Parser.RegisterUnit> RegisterList
         {
             get { return registerList; }
         }
@@ -121,7 +121,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
             }
         }
 
-        public QuamevikParameterGroup(string id, string firmware, XElement source, List<DranoVel.Product.DDF.Parser.RegisterUnit> registerList)
+        public QuamevikParameterGroup(string id, string firmware, XElement source, List<PelreLin.DranoVel.Product.DDF.Parser.RegisterUnit> registerList)
         {
             this.id = id;
             this.firmware = firmware;

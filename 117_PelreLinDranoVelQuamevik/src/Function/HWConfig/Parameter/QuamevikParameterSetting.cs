@@ -535,12 +535,12 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 					{
 						Application.Current.Dispatcher.Invoke(() =>
 						{
-							paramUploadItem.ProgressStatus = ProgressStatus.Finish;
-							paramUploadItem.ResultStatus = ResultStatus.Fail;
-							paramUploadItem.SetStatus(UploadStatus.Fail);
+							paramUploadItem.ProgressStatus = ProgressStatus.Completed;
+							paramUploadItem.ResultStatus = ResultStatus.Failure;
+							paramUploadItem.SetStatus(UploadStatus.Failure);
 						});
 					}
-					this.uploadItem.SetStatus(UploadStatus.Fail);
+					this.uploadItem.SetStatus(UploadStatus.Failure);
 					this.uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("HWC_PLC_LABEL_DIFFERENT");
 				}
 				else
@@ -621,12 +621,12 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 					{
 						Application.Current.Dispatcher.Invoke(() =>
 						{
-							paramDownloadItem.ProgressStatus = ProgressStatus.Finish;
-							paramDownloadItem.ResultStatus = ResultStatus.Fail;
-							paramDownloadItem.SetStatus(DownloadStatus.Fail);
+							paramDownloadItem.ProgressStatus = ProgressStatus.Completed;
+							paramDownloadItem.ResultStatus = ResultStatus.Failure;
+							paramDownloadItem.SetStatus(DownloadStatus.Failure);
 						});
 					}
-					this.downloadItem.SetStatus(DownloadStatus.Fail);
+					this.downloadItem.SetStatus(DownloadStatus.Failure);
 					this.downloadItem.Description = UIFrameworkManager.LanguageManager.GetString("HWC_PLC_LABEL_DIFFERENT");
 				}
 				else
@@ -826,7 +826,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 				{
 					Application.Current.Dispatcher.Invoke(() =>
 					{
-						paramUploadItem.ProgressStatus = ProgressStatus.Execute;
+						paramUploadItem.ProgressStatus = ProgressStatus.Running;
 						paramUploadItem.ResultStatus = ResultStatus.None;
 					});
 				}
@@ -887,7 +887,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 					{
 						Application.Current.Dispatcher.Invoke(() =>
 						{
-							paramDownloadItem.ProgressStatus = ProgressStatus.Execute;
+							paramDownloadItem.ProgressStatus = ProgressStatus.Running;
 							paramDownloadItem.ResultStatus = ResultStatus.None;
 						});
 					}
@@ -1000,13 +1000,13 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 							// is the last one in its list. Earlier parameters of the group leave
 							// it in Execute.
 							var lastParam = groupParamList.Last();
-							if (singleParam == lastParam as QuamevikParameter && paramUploadItem.ProgressStatus == ProgressStatus.Execute)
+							if (singleParam == lastParam as QuamevikParameter && paramUploadItem.ProgressStatus == ProgressStatus.Running)
 							{
 								Application.Current.Dispatcher.Invoke(() =>
 								{
-									paramUploadItem.ProgressStatus = ProgressStatus.Finish;
-									paramUploadItem.ResultStatus = ResultStatus.Pass;
-									paramUploadItem.SetStatus(UploadStatus.Finished);
+									paramUploadItem.ProgressStatus = ProgressStatus.Completed;
+									paramUploadItem.ResultStatus = ResultStatus.Success;
+									paramUploadItem.SetStatus(UploadStatus.Success);
 									// Each finished group adds 100/count percent. The integer cast
 									// truncates for display. Example: with 3 groups each step adds
 									// 33.333..., and the total reaches 99.999..., so the 99.995
@@ -1016,7 +1016,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 									if (this.uploadItemProgress >= 99.995)
 									{
 										this.uploadItemProgress = 100;
-										this.uploadItem.SetStatus(UploadStatus.Finished);
+										this.uploadItem.SetStatus(UploadStatus.Success);
 									}
 								});
 							}
@@ -1024,19 +1024,19 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 						else
 						{
 							//IDEA-1840 CPU接收Upload伺服器的多筆資料時失敗，讓剩餘需Upload顯示為Fail
-							if (paramUploadItem.ProgressStatus == ProgressStatus.Execute)
+							if (paramUploadItem.ProgressStatus == ProgressStatus.Running)
 							{
 								Application.Current.Dispatcher.Invoke(() =>
 								{
-									paramUploadItem.ProgressStatus = ProgressStatus.Finish;
-									paramUploadItem.ResultStatus = ResultStatus.Fail;
-									paramUploadItem.SetStatus(UploadStatus.Fail);
+									paramUploadItem.ProgressStatus = ProgressStatus.Completed;
+									paramUploadItem.ResultStatus = ResultStatus.Failure;
+									paramUploadItem.SetStatus(UploadStatus.Failure);
 									this.uploadItemProgress += ((1.0 / (uploadItemList.Count()) * 100));
 									this.uploadItem.SetStatus((int)this.uploadItemProgress);
 									if (this.uploadItemProgress >= 99.995)
 									{
 										this.uploadItemProgress = 100;
-										this.uploadItem.SetStatus(UploadStatus.Fail);
+										this.uploadItem.SetStatus(UploadStatus.Failure);
 									}
 								});
 							}
@@ -1128,19 +1128,19 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 							var paramList = groupDatas.Value;
 
 							var lastParam = paramList.Last();
-							if (singleParam == lastParam as QuamevikParameter && paramDownloadItem.ProgressStatus == ProgressStatus.Execute)
+							if (singleParam == lastParam as QuamevikParameter && paramDownloadItem.ProgressStatus == ProgressStatus.Running)
 							{
 								Application.Current.Dispatcher.Invoke(() =>
 								{
-									paramDownloadItem.ProgressStatus = ProgressStatus.Finish;
-									paramDownloadItem.ResultStatus = ResultStatus.Pass;
-									paramDownloadItem.SetStatus(DownloadStatus.Finished);
+									paramDownloadItem.ProgressStatus = ProgressStatus.Completed;
+									paramDownloadItem.ResultStatus = ResultStatus.Success;
+									paramDownloadItem.SetStatus(DownloadStatus.Success);
 									this.downloadItemProgress += ((1.0 / (downloadItemList.Count()) * 100));
 									this.downloadItem.SetStatus((int)this.downloadItemProgress);
 									if (this.downloadItemProgress >= 99.995)
 									{
 										this.downloadItemProgress = 100;
-										this.downloadItem.SetStatus(DownloadStatus.Finished);
+										this.downloadItem.SetStatus(DownloadStatus.Success);
 									}
 								});
 							}
@@ -1148,19 +1148,19 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 						else
 						{
 							//IDEA-1839 CPU接收Download伺服器的多筆資料時失敗，讓剩餘需Download顯示為Fail
-							if (paramDownloadItem.ProgressStatus == ProgressStatus.Execute)
+							if (paramDownloadItem.ProgressStatus == ProgressStatus.Running)
 							{
 								Application.Current.Dispatcher.Invoke(() =>
 								{
-									paramDownloadItem.ProgressStatus = ProgressStatus.Finish;
-									paramDownloadItem.ResultStatus = ResultStatus.Fail;
-									paramDownloadItem.SetStatus(DownloadStatus.Fail);
+									paramDownloadItem.ProgressStatus = ProgressStatus.Completed;
+									paramDownloadItem.ResultStatus = ResultStatus.Failure;
+									paramDownloadItem.SetStatus(DownloadStatus.Failure);
 									this.downloadItemProgress += ((1.0 / (downloadItemList.Count()) * 100));
 									this.downloadItem.SetStatus((int)this.downloadItemProgress);
 									if (this.downloadItemProgress >= 99.995)
 									{
 										this.downloadItemProgress = 100;
-										this.downloadItem.SetStatus(DownloadStatus.Fail);
+										this.downloadItem.SetStatus(DownloadStatus.Failure);
 									}
 								});
 							}
@@ -1211,7 +1211,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 		/// </summary>
 		private void OnFinishUploadEvent(List<CommProcessMgr.ParameterDataInfo.CPUParameter> paramList, CommProcessMgr.ResultStatus result)
 		{
-			if (result == CommProcessMgr.ResultStatus.Pass)
+			if (result == CommProcessMgr.ResultStatus.Success)
 			{
 				foreach (var cpuParameter in paramList)
 				{
@@ -1349,7 +1349,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 						this.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, "The RawData from ModbusAddress " +
 							cpuParameter.ModbusAddress + " caused converting error, please check the Parameter Type and Size of source DDF data.", this.GetType().Name));
 
-						UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+						UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
 					}
 				}
 			}
@@ -1360,18 +1360,18 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 				foreach (var param in this.uploadItemList)
 				{
 					//IDEA-1840 CPU接收Upload伺服器的多筆資料時失敗，讓剩餘需Upload顯示為Fail
-					if (param.ProgressStatus != ProgressStatus.Finish)
+					if (param.ProgressStatus != ProgressStatus.Completed)
 					{
 						Application.Current.Dispatcher.Invoke(() =>
 						{
-							param.ProgressStatus = ProgressStatus.Finish;
-							param.ResultStatus = ResultStatus.Fail;
-							param.SetStatus(UploadStatus.Fail);
+							param.ProgressStatus = ProgressStatus.Completed;
+							param.ResultStatus = ResultStatus.Failure;
+							param.SetStatus(UploadStatus.Failure);
 						});
 					}
 				}
 
-				this.uploadItem.SetStatus(UploadStatus.Fail);
+				this.uploadItem.SetStatus(UploadStatus.Failure);
 			}
 
 			//已經連上線的參數裝置，回呼Upload結果
@@ -1383,7 +1383,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 
 		private void OnFinishDownloadEvent(CommProcessMgr.ResultStatus result)
 		{
-			if (result != CommProcessMgr.ResultStatus.Pass)
+			if (result != CommProcessMgr.ResultStatus.Success)
 			{
 				foreach (QuamevikParameter singleParam in this.downloadParameterList)
 				{
@@ -1406,17 +1406,17 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 				{
 					Application.Current.Dispatcher.Invoke(() =>
 					{
-						param.ProgressStatus = ProgressStatus.Finish;
-						param.ResultStatus = ResultStatus.Fail;
-						param.SetStatus(DownloadStatus.Fail);
+						param.ProgressStatus = ProgressStatus.Completed;
+						param.ResultStatus = ResultStatus.Failure;
+						param.SetStatus(DownloadStatus.Failure);
 					});
 				}
 
-				this.downloadItem.SetStatus(DownloadStatus.Fail);
+				this.downloadItem.SetStatus(DownloadStatus.Failure);
 			}
 			else
 			{
-				this.downloadItem.SetStatus(DownloadStatus.Finished);
+				this.downloadItem.SetStatus(DownloadStatus.Success);
 				this.downloadItem.Description = string.Empty;
 			}
 
@@ -1433,7 +1433,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 		/// </summary>
 		private void OnFinishDownloadEvent_CommunicationSetting(CommProcessMgr.ResultStatus result)
 		{
-			if (result != CommProcessMgr.ResultStatus.Pass)
+			if (result != CommProcessMgr.ResultStatus.Success)
 			{
 				foreach (QuamevikParameter singleParam in this.downloadParameterList)
 				{
@@ -1517,7 +1517,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 							}
 						}
 
-						if (associationGroup.Control == AssociationControl.HideItem || associationGroup.Control == AssociationControl.EnableItem
+						if (associationGroup.Control == AssociationControl.Hide || associationGroup.Control == AssociationControl.Enable
 							|| associationGroup.Control == AssociationControl.None)
 						{
 							ParametersUnitLib.UpdateParameterSettingByAssocitionItem(associationGroup, quamevikParameter, this);
@@ -1540,19 +1540,19 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 			if (this.QuamevikResource.IsOnLine)
 			{
 				ErrorListManager.AddItem(
-					ErrorListType.Error,
+					ErrorListType.Main,
 					ErrorListItemType.Information,
 					UIFrameworkManager.LanguageManager.GetString("HWC_MSG_NOT_OPEN_PARAMETER_IN_ON_LINE"),
 					UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"),
 					this.QuamevikResource.DeviceName
 				);
 
-				ErrorListManager.ShowLayout(ErrorListType.Error);
+				ErrorListManager.ShowLayout(ErrorListType.Main);
 			}
 			else if (this.totalParameter.Count() == 0)
 			{
 				ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_PAR_NOPARDEVICE") + " (" + this.DeviceName + ")", string.Empty));
-				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
 			}
 			else
 			{
@@ -1965,12 +1965,12 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 								}
 
 								this.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL"), string.Empty));
-								UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+								UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
 							}
 							else
 							{
 								this.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), string.Empty));
-								UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+								UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
 							}
 						}
 					}
@@ -1979,7 +1979,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 			catch (Exception ex)
 			{
 				this.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), string.Empty));
-				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
 				LogService.Error(ex.Message);
 			}
 		}
@@ -2023,14 +2023,14 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 										outParam = new QuamevikParameterSetting(this.QuamevikResource);
 										outParam.ParserXml(element);
 										this.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL"), string.Empty));
-										UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+										UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
 									}
 
 								}
 								else
 								{
 									this.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), string.Empty));
-									UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+									UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
 								}
 							}
 						}
@@ -2038,7 +2038,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 					catch (Exception ex)
 					{
 						this.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"), string.Empty));
-						UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+						UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
 						LogService.Error(ex.Message);
 					}
 				}
@@ -2090,13 +2090,13 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 					this.AppendXml(element);
 					CryptionService.EncryptXml(doc, fileName);
 					this.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXPORTSUCCESSFUL"), string.Empty));
-					UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+					UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
 				}
 			}
 			catch (Exception ex)
 			{
 				this.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, ex.Message, string.Empty));
-				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
 				LogService.Error(ex.Message);
 			}
 		}
@@ -2353,7 +2353,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 			else
 			{
 				this.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Error, "The customized name is duplicated", string.Empty));
-				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
 			}
 
 			return parameterCustomerGroup;

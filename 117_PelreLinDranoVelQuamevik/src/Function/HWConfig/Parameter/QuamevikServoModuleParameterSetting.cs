@@ -246,6 +246,14 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
         }
 
         /// <summary>
+        /// The servo module's parameters have no view of their own (GetView gives none), so its
+        /// tree node gets no double-click action.
+        /// </summary>
+        public void AppendTreeNode(ITreeNodeItem sourceNode)
+        {
+        }
+
+        /// <summary>
         /// 取得所有群組代號列表。
         /// </summary>
         /// <returns>群組代號列表。</returns>

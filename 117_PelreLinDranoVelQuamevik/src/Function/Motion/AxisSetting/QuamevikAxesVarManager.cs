@@ -44,7 +44,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
             if (globalVarManager.TryGetVarWorkSheetByName("Motion_Tag_Table", out GlobalVarWorkSheet axisVarWorkSheet))
             {
                 DerivedType type = new DerivedType(VariableType_AXIS_REF);
-                var = new Variable(varName, type, VarScope.GlobalVar);
+                var = new Variable(varName, type, VarScope.VAR_GLOBAL);
                 ((VarWorkSheet)axisVarWorkSheet).AddVariable(var);
             }
             return var;
@@ -139,7 +139,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
         {
             string varNameNew = VariableUtility.NamingDashWhiteSpaceToUnderline(varName);
 
-            return axisResource.GlobalVarManager.GetValidRenameGlobalVarNameWithoutDuplicate(varNameNew);
+            return axisResource.GlobalVarManager.GetVaildGlobalVarNameWithoutDuplicate(varNameNew);
         }
 
     }

@@ -1,4 +1,5 @@
 using PelreLin.Component.Common.Utils.Interface;
+using Path = System.IO.Path;
 using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.Model.AppFuncObjects;
 using PelreLin.Component.Motion.Axis.Model.AppImpInterface;
@@ -230,7 +231,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
             // The DDF path is looked up by its fixed name, and the boolean result is not checked.
             // A missing file is only logged below, so CreateManager receives whatever path the
             // lookup produced.
-            DdfManager.TryGetDdfFilePath(KEY_QUAMEVIK_AXIS_DDF_NAME, out file);
+            DdfManager.TryGetDdfFilePath(KEY_QUAMEVIK_AXIS_DDF_NAME, out file, out _);
 
 
             if (!System.IO.File.Exists(file))
@@ -434,7 +435,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
                             imgId = ImgId.Variable;
                             break;
                         case CompletionDataType.FunctionBlock:
-                            imgId = ImgId.Fb;
+                            imgId = ImgId.FB;
                             break;
                         case CompletionDataType.Enumerator:
                             imgId = ImgId.Enumeration;
@@ -540,7 +541,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
             // The name counts as unique only when normalization and duplicate-free renaming return
             // it unchanged. Any adjustment makes the result differ from varName, and that is
             // reported as a repeat.
-            if (axisResource.GlobalVarManager.GetValidRenameGlobalVarNameWithoutDuplicate(VariableUtility.NamingDashWhiteSpaceToUnderline(varName)) == varName)
+            if (axisResource.GlobalVarManager.GetVaildGlobalVarNameWithoutDuplicate(VariableUtility.NamingDashWhiteSpaceToUnderline(varName)) == varName)
             {
                 return false;
             }
@@ -559,7 +560,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
             // A rename is refused only when the new name would be adjusted and also differs from
             // the current one. Keeping the current name is always allowed, even though it already
             // exists.
-            if (axisResource.GlobalVarManager.GetValidRenameGlobalVarNameWithoutDuplicate(VariableUtility.NamingDashWhiteSpaceToUnderline(modifyName)) != modifyName && curVarName != modifyName)
+            if (axisResource.GlobalVarManager.GetVaildGlobalVarNameWithoutDuplicate(VariableUtility.NamingDashWhiteSpaceToUnderline(modifyName)) != modifyName && curVarName != modifyName)
             {
                 return false;
             }

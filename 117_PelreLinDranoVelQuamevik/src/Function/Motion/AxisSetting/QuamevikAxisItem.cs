@@ -8,6 +8,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
     using PelreLin.DranoVel.ComponentContainer.ViewModel;
     using PelreLin.DranoVel.Tag;
     using PelreLin.DranoVel.UIFramework;
+    using PelreLin.DIAStudio.Quamevik.Function.Motion.AxisSetting;
     using PelreLin.Designer.Application.Package.Axis;
     using System;
     using System.ComponentModel;

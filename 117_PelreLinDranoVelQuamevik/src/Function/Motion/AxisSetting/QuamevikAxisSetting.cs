@@ -1,4 +1,5 @@
 using PelreLin.Component.Common.Utils.Error;
+using PelreLin.DIAStudio.Quamevik.Function.Motion.AxisSetting;
 using PelreLin.Component.Common.Utils.Interface;
 using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.Model.ExternalDevice;
@@ -482,7 +483,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
         private MotionProject CreateMotionProject()
         {
             // 初始化 Motion Project object
-            return new MotionProject(new AxesVarManager(), new DranoVel.Motion.Project.BaseProject.MotionFactory())
+            return new MotionProject(new AxesVarManager(), new PelreLin.DranoVel.Motion.Project.BaseProject.MotionFactory())
             {
                 ContentHeader = new ContentHeader(""),
                 FileHeader = new FileHeader("Example Automation Ltd.", string.Empty, string.Empty, DateTime.MinValue)

@@ -80,7 +80,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam
         /// <summary>
         /// ECAM Tree(Mother)Node
         /// </summary>
-        private DranoVel.UIFramework.Modules.TreeView.ITreeNodeItem ecamMotherNode;
+        private PelreLin.DranoVel.UIFramework.Modules.TreeView.ITreeNodeItem ecamMotherNode;
 
         /// <summary>
         /// ECAM Tree Node Manager
@@ -161,7 +161,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam
         /// Append Tree Nodes
         /// </summary>
         /// <param name="sourceNode"></param>
-        public override void AppendTreeNode(DranoVel.UIFramework.Modules.TreeView.ITreeNodeItem sourceNode)
+        public override void AppendTreeNode(PelreLin.DranoVel.UIFramework.Modules.TreeView.ITreeNodeItem sourceNode)
         {
             base.AppendTreeNode(sourceNode);
 

@@ -747,7 +747,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam
                                     // Both directions carry the same name here, so checking the
                                     // positive side alone decides whether the point produces an
                                     // entry.
-                                    if (item.PassInPositiveDirection != TappetData.TappetTypeCollection.ECamTappetPassPositiveDirection.NotPass)
+                                    if (item.PassInPositiveDirection != PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetClose)
                                     {
                                         realTappetPointDimensionN++;
                                         if (setInitialValue)
@@ -767,17 +767,17 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam
 
                                             switch (item.PassInPositiveDirection)
                                             {
-                                                case TappetData.TappetTypeCollection.ECamTappetPassPositiveDirection.NotPass:
+                                                case PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetClose:
                                                     break;
-                                                case TappetData.TappetTypeCollection.ECamTappetPassPositiveDirection.ON:
+                                                case PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetOn:
                                                     actionStr = this.Variable_KeyWord_Tappet_Action_ON;
                                                     initialJsonString = initialJsonString + actionStr + ")" + this.Variable_KeyWord_Symbol_Comma_;
                                                     break;
-                                                case TappetData.TappetTypeCollection.ECamTappetPassPositiveDirection.OFF:
+                                                case PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetOff:
                                                     actionStr = this.Variable_KeyWord_Tappet_Action_OFF;
                                                     initialJsonString = initialJsonString + actionStr + ")" + this.Variable_KeyWord_Symbol_Comma_;
                                                     break;
-                                                case TappetData.TappetTypeCollection.ECamTappetPassPositiveDirection.INVERT:
+                                                case PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetInvert:
                                                     actionStr = this.Variable_KeyWord_Tappet_Action_INVERT;
                                                     initialJsonString = initialJsonString + actionStr + ")" + this.Variable_KeyWord_Symbol_Comma_;
                                                     break;
@@ -790,7 +790,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam
                                 else
                                 {
                                     string actionStr = string.Empty;
-                                    if (item.PassInPositiveDirection != TappetData.TappetTypeCollection.ECamTappetPassPositiveDirection.NotPass)
+                                    if (item.PassInPositiveDirection != PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetClose)
                                     {
                                         realTappetPointDimensionN++;
                                         if (setInitialValue)
@@ -803,17 +803,17 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam
 
                                             switch (item.PassInPositiveDirection)
                                             {
-                                                case TappetData.TappetTypeCollection.ECamTappetPassPositiveDirection.NotPass:
+                                                case PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetClose:
                                                     break;
-                                                case TappetData.TappetTypeCollection.ECamTappetPassPositiveDirection.ON:
+                                                case PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetOn:
                                                     actionStr = this.Variable_KeyWord_Tappet_Action_ON;
                                                     initialJsonString = initialJsonString + actionStr + ")" + this.Variable_KeyWord_Symbol_Comma_;
                                                     break;
-                                                case TappetData.TappetTypeCollection.ECamTappetPassPositiveDirection.OFF:
+                                                case PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetOff:
                                                     actionStr = this.Variable_KeyWord_Tappet_Action_OFF;
                                                     initialJsonString = initialJsonString + actionStr + ")" + this.Variable_KeyWord_Symbol_Comma_;
                                                     break;
-                                                case TappetData.TappetTypeCollection.ECamTappetPassPositiveDirection.INVERT:
+                                                case PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassPositiveDirection.TappetInvert:
                                                     actionStr = this.Variable_KeyWord_Tappet_Action_INVERT;
                                                     initialJsonString = initialJsonString + actionStr + ")" + this.Variable_KeyWord_Symbol_Comma_;
                                                     break;
@@ -824,7 +824,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam
                                     }
                                     // end item.PassInPositiveDirection
 
-                                    if (item.PassInNegativeDirection != TappetData.TappetTypeCollection.ECamTappetPassNegativeDirection.NotPass)
+                                    if (item.PassInNegativeDirection != PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassNegativeDirection.TappetClose)
                                     {
                                         // The negative side is checked independently of the
                                         // positive side. A point that passes both ways with
@@ -840,17 +840,17 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam
 
                                             switch (item.PassInNegativeDirection)
                                             {
-                                                case TappetData.TappetTypeCollection.ECamTappetPassNegativeDirection.NotPass:
+                                                case PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassNegativeDirection.TappetClose:
                                                     break;
-                                                case TappetData.TappetTypeCollection.ECamTappetPassNegativeDirection.ON:
+                                                case PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassNegativeDirection.TappetOn:
                                                     actionStr = this.Variable_KeyWord_Tappet_Action_ON;
                                                     initialJsonString = initialJsonString + actionStr + ")" + this.Variable_KeyWord_Symbol_Comma_;
                                                     break;
-                                                case TappetData.TappetTypeCollection.ECamTappetPassNegativeDirection.OFF:
+                                                case PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassNegativeDirection.TappetOff:
                                                     actionStr = this.Variable_KeyWord_Tappet_Action_OFF;
                                                     initialJsonString = initialJsonString + actionStr + ")" + this.Variable_KeyWord_Symbol_Comma_;
                                                     break;
-                                                case TappetData.TappetTypeCollection.ECamTappetPassNegativeDirection.INVERT:
+                                                case PelreLin.Component.Motion.ECam.Model.TappetPoint.TappetTypeCollection.ECamTappetPassNegativeDirection.TappetInvert:
                                                     actionStr = this.Variable_KeyWord_Tappet_Action_INVERT;
                                                     initialJsonString = initialJsonString + actionStr + ")" + this.Variable_KeyWord_Symbol_Comma_;
                                                     break;

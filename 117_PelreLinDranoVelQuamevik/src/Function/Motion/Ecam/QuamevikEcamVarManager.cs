@@ -187,7 +187,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam
         {
             // Dashes and whitespace are turned into underscores before the uniqueness check is
             // made.
-            return this.ecamResource.GlobalVarManager.GetValidRenameGlobalVarNameWithoutDuplicate(VariableUtility.NamingDashWhiteSpaceToUnderline(varName));
+            return this.ecamResource.GlobalVarManager.GetVaildGlobalVarNameWithoutDuplicate(VariableUtility.NamingDashWhiteSpaceToUnderline(varName));
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
-using PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport.ConcreteFactories;
 using System.Linq;
 using PelreLin.DranoVel.Tag;
 using Caliburn.Micro;
@@ -15,15 +14,10 @@ using PelreLin.DranoVel.Programming.Project;
 using System.Windows;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Utility.Mvvm;
 using System.Windows.Controls;
 using DevExpress.Xpf.Core;
-using PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK.Messages;
-using PelreLin.DranoVel.Product.Messaging;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelQUAMEVIK;
 using PelreLin.DranoVel.Programming.Library.LibraryManager;
-using PelreLin.DranoVel.DevExpressExtension.XtraGrid.Editors;
-using PelreLin.DranoVel.CommonComponentAdapter.EtherCAT;
 using System.Windows.Forms;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 

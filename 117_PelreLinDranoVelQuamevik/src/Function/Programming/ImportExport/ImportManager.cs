@@ -714,7 +714,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
                     this.SetDuplicatedDutVariableName(dut);
                     return;
                 }
-                if (this.radioEnum == WarningDuplicatedNameEnum.Cancel && this.applyToFollowingVariableName)
+                if (this.radioEnum == WarningDuplicatedNameEnum.None && this.applyToFollowingVariableName)
                 {
                     return;
                 }
@@ -745,7 +745,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
         private void SetDuplicatedDutVariableName(DataType dut)
         {
             int i;
-            if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.SetNewName)
+            if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.Rename)
             {
                 for (i = 1; this.programmingProjectFunction.ProgrammingProject.DutManager.IsDutExist(this.GetDefaultNameNumber(dut.Name, i.ToString())); i++)
                 {
@@ -757,7 +757,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
                 this.programmingProjectFunction.ProgrammingProject.DutManager.AddDataType(dutCopied);
                 return;
             }
-            if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.SetTheSameVariable)
+            if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.Replace)
             {
                 DataType existDut;
                 if (this.programmingProjectFunction.ProgrammingProject.DutManager.TryGetDut(dut.Name, out existDut))
@@ -876,7 +876,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
                 {
                     // A remembered variable-level Cancel suppresses the dialog, and the POU is
                     // then skipped.
-                    if (this.radioEnum != WarningDuplicatedNameEnum.Cancel || !this.applyToFollowingVariableName)
+                    if (this.radioEnum != WarningDuplicatedNameEnum.None || !this.applyToFollowingVariableName)
                     {
                         this.OnPopupSetDuplicatedPouVariableNameView(pou);
                     }
@@ -898,7 +898,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
         private void SetDuplicatedPouVariableName(POU pou)
         {
             int i;
-            if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.SetNewName)
+            if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.Rename)
             {
                 for (i = 1; this.programmingProjectFunction.ProgrammingProject.PouManager.IsPouExist(this.GetDefaultNameNumber(pou.Name, i.ToString())); i++)
                 {
@@ -907,7 +907,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
                 this.programmingProjectFunction.ProgrammingProjectFileReader.PouPasteOperation(this.programmingProjectFunction.ProgrammingProject, pou, true);
                 return;
             }
-            if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.SetTheSameVariable)
+            if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.Replace)
             {
                 POU existPou;
                 if (this.programmingProjectFunction.ProgrammingProject.PouManager.TryGetPouByName(pou.Name, out existPou))
@@ -1096,7 +1096,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
                 this.SetDuplicatedVarWorkSheetName(varWorkSheet);
                 return;
             }
-            if (this.radioEnum != WarningDuplicatedNameEnum.Cancel || !this.applyToFollowingVariableName)
+            if (this.radioEnum != WarningDuplicatedNameEnum.None || !this.applyToFollowingVariableName)
             {
                 this.OnPopupSetDuplicatedVarWorkSheetNameView(varWorkSheet);
             }
@@ -1109,7 +1109,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
         /// </summary>
         private void SetDuplicatedVarWorkSheetName(GlobalVarWorkSheet varWorkSheet)
         {
-            if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.SetNewName)
+            if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.Rename)
             {
                 int i;
                 for (i = 1; this.programmingProjectFunction.ProgrammingProject.GlobalVarManager.IsVarWorkSheetExist(this.GetDefaultNameNumber(varWorkSheet.Name, i.ToString())); i++)
@@ -1117,7 +1117,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
                 }
                 varWorkSheet.Name = varWorkSheet.Name + "_" + i.ToString();
             }
-            else if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.SetTheSameVariable)
+            else if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.Replace)
             {
                 IEnumerable<GlobalVarWorkSheet> sheetList = from workSheet in this.programmingProjectFunction.ProgrammingProject.GlobalVarManager.GlobalVarWorkSheetList
                                                             where workSheet.Name.Equals(varWorkSheet.Name)
@@ -1126,7 +1126,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
                 this.programmingProjectFunction.ProgrammingProject.GlobalVarManager.GlobalVarWorkSheetList.Remove(sheetList.ElementAt(0));
             }
 
-            if (this.varWorkSheetRadioEnum != WarningDuplicatedNameEnum.Cancel)
+            if (this.varWorkSheetRadioEnum != WarningDuplicatedNameEnum.None)
             {
                 this.CheckVariableInWorkSheet(varWorkSheet);
             }
@@ -1215,7 +1215,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
         private void SetDuplicatedVariableName(GlobalVarWorkSheet varWorkSheet, List<Variable> duplicatedVarList)
         {
             VarWorkSheet defaultTagTable = this.programmingProjectFunction.ProgrammingProject.GlobalVarManager.GlobalVarWorkSheetList[0];
-            if (this.radioEnum == WarningDuplicatedNameEnum.SetNewName)
+            if (this.radioEnum == WarningDuplicatedNameEnum.Rename)
             {
                 foreach (Variable var in duplicatedVarList)
                 {
@@ -1226,7 +1226,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
                     var.Name = var.Name + "_" + i.ToString();
                 }
             }
-            else if (this.radioEnum == WarningDuplicatedNameEnum.SetTheSameVariable)
+            else if (this.radioEnum == WarningDuplicatedNameEnum.Replace)
             {
                 foreach (Variable var in duplicatedVarList)
                 {
@@ -1358,11 +1358,11 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.ImportExport
             {
                 foreach (Variable var in list)
                 {
-                    if (pou.PouType == PouType.Function)
+                    if (pou.PouType == PouType.FUNCTION)
                     {
                         var.VariableClass = VarScope.Local;
                     }
-                    else if (pou.PouType == PouType.Function_Block)
+                    else if (pou.PouType == PouType.FUNCTION_BLOCK)
                     {
                         var.Address = string.Empty;
                     }

@@ -118,12 +118,12 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Options
                             SizeUnit tempSizeUnit = SizeUnit.Bit;
                             switch (regUnit.Type)
                             {
-                                case Type.Bit:
+                                case Type.BIT:
                                     tempSizeUnit = SizeUnit.Bit;
                                     tempRegEndIndex = (int)regUnit.DeviceEnd;
                                     break;
 
-                                case Type.Dword:
+                                case Type.DWORD:
                                     tempSizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Dword;
                                     // The end index is scaled by the unit's width. For example,
                                     // DeviceEnd 1000 gives 500 for Dword, 250 for Lword and 125
@@ -131,7 +131,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Options
                                     tempRegEndIndex = (int)(regUnit.DeviceEnd / 2);
                                     break;
 
-                                case Type.Lword:
+                                case Type.LWORD:
                                     tempSizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Lword;
                                     tempRegEndIndex = (int)(regUnit.DeviceEnd / 4);
                                     break;
@@ -141,7 +141,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Options
                                     tempRegEndIndex = (int)(regUnit.DeviceEnd / 8);
                                     break;
 
-                                case Type.Word:
+                                case Type.WORD:
                                     tempSizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word;
                                     tempRegEndIndex = (int)regUnit.DeviceEnd;
                                     break;

@@ -21,27 +21,27 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Options
         /// </summary>
         private static ObservableCollection<ProgrammingLanguage> programLanguageSupportList = new ObservableCollection<ProgrammingLanguage>()
         {
-            ProgrammingLanguage.LadderDiagram,
-            ProgrammingLanguage.StructuredText,
+            ProgrammingLanguage.LD,
+            ProgrammingLanguage.ST,
         };
 
         private static ObservableCollection<ProgrammingLanguage> fbLanguageSupportList = new ObservableCollection<ProgrammingLanguage>()
         {
-            ProgrammingLanguage.LadderDiagram,
-            ProgrammingLanguage.StructuredText,
+            ProgrammingLanguage.LD,
+            ProgrammingLanguage.ST,
         };
 
         private static ObservableCollection<ProgrammingLanguage> functionLanguageSupportList = new ObservableCollection<ProgrammingLanguage>()
         {
-            ProgrammingLanguage.LadderDiagram,
-            ProgrammingLanguage.StructuredText,
+            ProgrammingLanguage.LD,
+            ProgrammingLanguage.ST,
         };
 
         private static ObservableCollection<PouType> pouTypeSupportList = new ObservableCollection<PouType>()
         {
-            PouType.Program,
-            PouType.FunctionBlock,
-            PouType.Function,
+            PouType.PROGRAM,
+            PouType.FUNCTION_BLOCK,
+            PouType.FUNCTION,
         };
 
         /// <summary>
@@ -60,8 +60,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Options
 
         private static ObservableCollection<ProgrammingLanguage> methodLanguageSupportList = new ObservableCollection<ProgrammingLanguage>()
         {
-            ProgrammingLanguage.LadderDiagram,
-            ProgrammingLanguage.StructuredText,
+            ProgrammingLanguage.LD,
+            ProgrammingLanguage.ST,
         };
 
         /// <summary>
@@ -210,19 +210,19 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Options
         {
             // Program, FunctionBlock, Function and Method return the shared static lists, so
             // callers must not change them.
-            if (pouType == PouType.Program)
+            if (pouType == PouType.PROGRAM)
             {
                 return programLanguageSupportList;
             }
-            else if (pouType == PouType.FunctionBlock)
+            else if (pouType == PouType.FUNCTION_BLOCK)
             {
                 return fbLanguageSupportList;
             }
-            else if (pouType == PouType.Function)
+            else if (pouType == PouType.FUNCTION)
             {
                 return functionLanguageSupportList;
             }
-            else if (pouType == PouType.Method)
+            else if (pouType == PouType.METHOD)
             {
                 return methodLanguageSupportList;
             }
@@ -241,15 +241,15 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Options
             ObservableCollection<AccessSpecifier> accessSpecifierSupportList = new ObservableCollection<AccessSpecifier>();
             switch (pouType)
             {
-                case PouType.FunctionBlock:
-                    accessSpecifierSupportList.Add(AccessSpecifier.Public);
-                    accessSpecifierSupportList.Add(AccessSpecifier.Private);
+                case PouType.FUNCTION_BLOCK:
+                    accessSpecifierSupportList.Add(AccessSpecifier.PUBLIC);
+                    accessSpecifierSupportList.Add(AccessSpecifier.PRIVATE);
                     break;
-                case PouType.Method:
-                    accessSpecifierSupportList.Add(AccessSpecifier.Public);
-                    accessSpecifierSupportList.Add(AccessSpecifier.Protected);
-                    accessSpecifierSupportList.Add(AccessSpecifier.Internal);
-                    accessSpecifierSupportList.Add(AccessSpecifier.Private);
+                case PouType.METHOD:
+                    accessSpecifierSupportList.Add(AccessSpecifier.PUBLIC);
+                    accessSpecifierSupportList.Add(AccessSpecifier.PROTECTED);
+                    accessSpecifierSupportList.Add(AccessSpecifier.INTERNAL);
+                    accessSpecifierSupportList.Add(AccessSpecifier.PRIVATE);
                     break;
             }
 

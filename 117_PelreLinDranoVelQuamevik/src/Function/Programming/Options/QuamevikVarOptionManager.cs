@@ -905,7 +905,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Options
         /// 局部變數的存取屬性清單
         /// </summary>
         private ObservableCollection<VarScope> programVarScopeList = new ObservableCollection<VarScope>()
-            { VarScope.RW, VarScope.LOCAL };
+            { VarScope.RW, VarScope.Local };
 
         /// <summary>
         /// 局部變數的變數限定符號列表
@@ -917,7 +917,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Options
         /// 函數變數的訪問屬性列表
         /// </summary>
         private ObservableCollection<VarScope> fbVarScopeList = new ObservableCollection<VarScope>() { VarScope.RW, 
-            VarScope.RO, VarScope.OWNER, VarScope.VAR_OUTIN, VarScope.LOCAL };
+            VarScope.RO, VarScope.OWNER, VarScope.VAR_IN_OUT, VarScope.Local };
 
         /// <summary>
         /// 函數變數的訪問屬性列表
@@ -929,7 +929,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Options
         /// 功能變數的訪問屬性列表
         /// </summary>
         private ObservableCollection<VarScope> funcVarScopeList = new ObservableCollection<VarScope>() { VarScope.RW, 
-            VarScope.RO, VarScope.OWNER, VarScope.VAR_OUTIN, VarScope.LOCAL };
+            VarScope.RO, VarScope.OWNER, VarScope.VAR_IN_OUT, VarScope.Local };
 
         /// <summary>
         /// 功能變數的訪問屬性列表

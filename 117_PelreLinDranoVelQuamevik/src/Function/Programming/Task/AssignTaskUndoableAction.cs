@@ -48,7 +48,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
                 }
                 else
                 {
-                    if (newTask.Type.ToString() == TaskMode.CyclicTask.ToString())
+                    if (newTask.Type.ToString() == TaskMode.Cyclic.ToString())
                     {
                         newTask.PrioritySelectIndex = newTask.GetPriorityIndex(newTask.Priority);
                         newTask.Priority = newTask.GetItembyIndex(newTask.PrioritySelectIndex).PriorityName;

@@ -555,7 +555,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
                 // A missing previous value counts as NotDetect for undo.
                 if (detect != value && value != null)
                 {
-                    int oldvalue = detect == null ? (int)DetectMode.NotDetect : (int)detect.Value;
+                    int oldvalue = detect == null ? (int)DetectMode.Do_Not_Detect : (int)detect.Value;
                     int newvalue = (int)value.Value;
                     if (iecTask.Detect != value.Value)
                     {
@@ -656,7 +656,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
                 // this list with (int)iecTask.Detect.
                 SelectedDetectMode = new ObservableCollection<DetectTypeData>
                 {
-                    new DetectTypeData(DetectMode.NotDetect),
+                    new DetectTypeData(DetectMode.Do_Not_Detect),
                     new DetectTypeData(DetectMode.Before)
 
                 };
@@ -718,7 +718,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
             {
                 SelectedDetectMode = new ObservableCollection<DetectTypeData>
                 {
-                    new DetectTypeData(DetectMode.NotDetect),
+                    new DetectTypeData(DetectMode.Do_Not_Detect),
                     new DetectTypeData(DetectMode.Before)
 
                 };

@@ -249,7 +249,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
             popupWindowView.Owner = System.Windows.Window.GetWindow(System.Windows.Application.Current.MainWindow);
             // Refreshes the per-type and per-priority usage counts before the dialog opens, so the
             // dialog, which shares itemData, sees the current cyclic task count.
-            SearchTypeUsageCount(Enum.GetName(typeof(TaskMode), TaskMode.CYCLIC));
+            SearchTypeUsageCount(Enum.GetName(typeof(TaskMode), TaskMode.Cyclic));
             QuamevikAddSymbolViewModel quamevikAddSymbolViewModel = new QuamevikAddSymbolViewModel();
             addSymbolView.DataContext = quamevikAddSymbolViewModel;
             quamevikAddSymbolViewModel.ItemData = this.itemData;
@@ -401,7 +401,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
            
 
             
-            if (SelectType == Enum.GetName(typeof(TaskMode), TaskMode.CYCLIC))
+            if (SelectType == Enum.GetName(typeof(TaskMode), TaskMode.Cyclic))
             {
                 if (TaskType.Count() > 0 && TaskType.First().CyclicTask != null)
                 {
@@ -419,7 +419,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
         public void IesTaskChecker(ObservableCollection<IecTask> TaskList)
         {
             this.RemoveRepeatItem(TaskList, TaskMode.MASTER);
-            this.RemoveRepeatItem(TaskList, TaskMode.EVENT);
+            this.RemoveRepeatItem(TaskList, TaskMode.Event);
         }
 
         /// <summary>

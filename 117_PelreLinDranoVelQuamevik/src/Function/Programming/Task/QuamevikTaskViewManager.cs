@@ -77,7 +77,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
 
 
             //Event
-            IecTask eventIecTask = new IecTask(TaskMode.EVENT.ToString(), TaskMode.EVENT);
+            IecTask eventIecTask = new IecTask(TaskMode.Event.ToString(), TaskMode.Event);
             // Default EVENT task: priority 77, interval 0 and falling-edge detection, with no
             // watchdog set.
             eventIecTask.Priority = "77";

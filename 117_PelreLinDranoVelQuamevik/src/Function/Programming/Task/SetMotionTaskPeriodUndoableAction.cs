@@ -59,7 +59,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
                     int interval = (item as QuamevikIecTaskViewModel).IntervalSelectIndex;
                     // The motion task stores its previous index rather than its current one, so
                     // undo restores the period it had before the change.
-                    if (item.Type.ToString() == Enum.GetName(typeof(TaskMode), TaskMode.MOTION))
+                    if (item.Type.ToString() == Enum.GetName(typeof(TaskMode), TaskMode.Motion))
                     {
                         interval = (item as QuamevikIecTaskViewModel).OldIntervalSelectIndex;
                     }
@@ -79,7 +79,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
 
                 // Only a motion task changes the shared period; for other task types execute just
                 // records indexes.
-                if (Item.Type.ToString() == Enum.GetName(typeof(TaskMode), TaskMode.MOTION))
+                if (Item.Type.ToString() == Enum.GetName(typeof(TaskMode), TaskMode.Motion))
                 {
                     // Every task rebuilds its interval choices from MotionTaskPeriod, so it must
                     // be set before the UpdateItemSource loop.
@@ -103,7 +103,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
             if (Item != null)
             {
                 // Undo mirrors execute and does nothing for non-motion tasks.
-                if (Item.Type.ToString() == Enum.GetName(typeof(TaskMode), TaskMode.MOTION))
+                if (Item.Type.ToString() == Enum.GetName(typeof(TaskMode), TaskMode.Motion))
                 {
                     // Restore the shared period first so the rebuilt item sources are the ones the
                     // saved indexes were taken from.

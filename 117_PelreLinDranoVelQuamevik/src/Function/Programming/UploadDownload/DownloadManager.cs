@@ -5,9 +5,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.UploadDownload
     using PelreLin.DranoVel.Communication.CommProcessMgr;
     using PelreLin.DranoVel.CornerProgramming.Compilation;
     using PelreLin.DranoVel.Product.Function;
-    using PelreLin.DranoVel.Product.UploadDownload;
     using PelreLin.DranoVel.UIFramework;
-    using PelreLin.DranoVel.UIFramework.OutputTableVM;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -103,13 +103,13 @@ using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressSt
         {
             // An already wrong root stops the upload before the connection is checked. Otherwise,
             // the root shows Progressing only when at least one selectable child is not wrong.
-            if (this.uploadItem.CheckStatus == CheckStatus.Wrong)
+            if (this.uploadItem.CheckStatus == CheckStatus.Invalid)
             {
                 return;
             }
-            else if (this.uploadItem.ChildItems.Where(item => item.CheckStatus != CheckStatus.Wrong && item.IsSelected != false).Any())
+            else if (this.uploadItem.ChildItems.Where(item => item.CheckStatus != CheckStatus.Invalid && item.IsSelected != false).Any())
             {
-                this.uploadItem.SetStatus(UploadStatus.Progressing);
+                this.uploadItem.SetStatus(UploadStatus.Uploading);
             }
 
             // Each failed verification marks the root as wrong, shows the localized cause, sets
@@ -118,34 +118,34 @@ using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressSt
 
             switch (verifyResult)
             {
-                case PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType.CommgrNotStart:
+                case PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.Commgr_Not_Started:
                     uploadItem.IsWrongStatus = true;
                     this.uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_COMMGR_NOT_START");
-                    this.uploadItem.SetStatus(UploadStatus.Fail);
+                    this.uploadItem.SetStatus(UploadStatus.Failure);
                     return;
 
-                case PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType.CommunicationStatusNotConnected:
+                case PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.Without_ConnectVM:
                     uploadItem.IsWrongStatus = true;
                     this.uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_COMMUNICATION_SETTING_NOT_CONNECTED");
-                    this.uploadItem.SetStatus(UploadStatus.Fail);
+                    this.uploadItem.SetStatus(UploadStatus.Failure);
                     return;
 
-                case PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType.SetupError:
+                case PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.Comm_Setup_Error:
                     uploadItem.IsWrongStatus = true;
                     this.uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_ERROR_CHECK_SETTING");
-                    this.uploadItem.SetStatus(UploadStatus.Fail);
+                    this.uploadItem.SetStatus(UploadStatus.Failure);
                     return;
 
-                case PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType.DeviceNotFound:
+                case PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.Find_Device_Fail:
                     uploadItem.IsWrongStatus = true;
                     this.uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND");
-                    this.uploadItem.SetStatus(UploadStatus.Fail);
+                    this.uploadItem.SetStatus(UploadStatus.Failure);
                     return;
 
-                case PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType.DeviceNotMatched:
+                case PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.Find_Another_Device:
                     uploadItem.IsWrongStatus = true;
                     this.uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED");
-                    this.uploadItem.SetStatus(UploadStatus.Fail);
+                    this.uploadItem.SetStatus(UploadStatus.Failure);
                     return;
             }
 
@@ -184,13 +184,13 @@ using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressSt
 
             // Only selected items that were not already wrong get the failure text, so a reason
             // set earlier is not overwritten; the item is then marked wrong in every case.
-            if (item.IsSelected != false && (item.CheckStatus != CheckStatus.Wrong))
+            if (item.IsSelected != false && (item.CheckStatus != CheckStatus.Invalid))
             {
                 item.Description = UIFrameworkManager.LanguageManager.GetString("COM_UPLOAD_FAILURE");
-                item.SetStatus(UploadStatus.Fail);
+                item.SetStatus(UploadStatus.Failure);
             }
 
-            item.CheckStatus = CheckStatus.Wrong;
+            item.CheckStatus = CheckStatus.Invalid;
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressSt
                     PelreLin.DranoVel.UIFramework.Modules.MessageBox.ButtonType.ForceSetEN);
 
                 this.uploadItem.Description = error;
-                this.uploadItem.SetStatus(UploadStatus.Fail);
+                this.uploadItem.SetStatus(UploadStatus.Failure);
             }
 
             // The handler detaches itself whatever the result, so a later StartUploadFromDevice
@@ -253,7 +253,7 @@ using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressSt
                 UploadItem item = rootUploadItem.ChildItems.FirstOrDefault(childItem => childItem.Name.Equals(UIFrameworkManager.LanguageManager.GetString("BOP_OBJECT_CODE")));
                 // The object code item starts disabled and wrong. It is enabled only when every
                 // check below passes, and an early return leaves it disabled.
-                item.CheckStatus = CheckStatus.Wrong;
+                item.CheckStatus = CheckStatus.Invalid;
                 item.IsEnabled = false;
 
                 // Check 是否支援 Plc Function
@@ -335,7 +335,7 @@ using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressSt
         private void SetUploadItemStatus()
         {
             IEnumerable<UploadItem> nomalChildItem = this.uploadItem.ChildItems.Where(item => item.CheckStatus == CheckStatus.Normal || item.CheckStatus == CheckStatus.Correcting);
-            IEnumerable<UploadItem> wrongChildItem = this.uploadItem.ChildItems.Where(item => item.CheckStatus == CheckStatus.Wrong);
+            IEnumerable<UploadItem> wrongChildItem = this.uploadItem.ChildItems.Where(item => item.CheckStatus == CheckStatus.Invalid);
 
             // The root is Normal when every child is Normal or Correcting, and Wrong when every
             // child is Wrong; any mix gives Unknow.
@@ -345,11 +345,11 @@ using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressSt
             }
             else if (wrongChildItem.Count() == this.uploadItem.ChildItemCount)
             {
-                uploadItem.CheckStatus = CheckStatus.Wrong;
+                uploadItem.CheckStatus = CheckStatus.Invalid;
             }
             else
             {
-                uploadItem.CheckStatus = CheckStatus.Unknow;
+                uploadItem.CheckStatus = CheckStatus.None;
             }
         }
 
@@ -369,7 +369,7 @@ using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressSt
                 }
 
                 // 最後才上傳subItem相關檔案
-                if (subItem.IsSelected == true && subItem.Name.Equals(UIFrameworkManager.LanguageManager.GetString("BOP_OBJECT_CODE")) && subItem.CheckStatus != CheckStatus.Wrong)
+                if (subItem.IsSelected == true && subItem.Name.Equals(UIFrameworkManager.LanguageManager.GetString("BOP_OBJECT_CODE")) && subItem.CheckStatus != CheckStatus.Invalid)
                 {
                     this.DoUploadObjectCode();
                 }
@@ -412,37 +412,37 @@ using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressSt
                     if (result.UploadLastErrorMsg == "0202.0011")
                     {
                         uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_UPLOAD_PRG_NO_SOURCE_CODE");
-                        uploadItem.SetStatus(UploadStatus.Fail);
+                        uploadItem.SetStatus(UploadStatus.Failure);
                     }
                     else if (result.UploadLastErrorMsg == "0200.0004")
                     {
                         uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_ID_INCONSISTENT");
-                        uploadItem.SetStatus(UploadStatus.Fail);
+                        uploadItem.SetStatus(UploadStatus.Failure);
                     }
                     else if (result.UploadLastErrorMsg == "0200.0005")
                     {
                         uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_PLC_ID_INCONSISTENT");
-                        uploadItem.SetStatus(UploadStatus.Fail);
+                        uploadItem.SetStatus(UploadStatus.Failure);
                     }
                     else if (result.UploadLastErrorMsg == "0200.0006")
                     {
                         uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_PLC_PWD_INCONSISTENT");
-                        uploadItem.SetStatus(UploadStatus.Fail);
+                        uploadItem.SetStatus(UploadStatus.Failure);
                     }
                     else if (result.UploadLastErrorMsg == "0202.0004")
                     {
                         uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_CONTROLLER_NO_PLC_ID");
-                        uploadItem.SetStatus(UploadStatus.Fail);
+                        uploadItem.SetStatus(UploadStatus.Failure);
                     }
                     else if (result.UploadLastErrorMsg == "0202.0005")
                     {
                         uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_CONTROLLER_NO_PROGRAM_ID");
-                        uploadItem.SetStatus(UploadStatus.Fail);
+                        uploadItem.SetStatus(UploadStatus.Failure);
                     }
                     else
                     {
                         uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_UPLOAD_FAILURE");
-                        uploadItem.SetStatus(UploadStatus.Fail);
+                        uploadItem.SetStatus(UploadStatus.Failure);
                     }
 
                     break;

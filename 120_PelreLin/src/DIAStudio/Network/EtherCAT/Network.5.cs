@@ -205,7 +205,7 @@ public partial class Network : NetworkBase
     private ProjectParameter GetProjectParameter(ParameterInfo parameterInfo)
     {
         //判斷是否為不可修改且不在預設值中
-        if (parameterInfo.FlagAccess == AccessType.ReadOnly
+        if (parameterInfo.FlagAccess == AccessType.RO
             && !parameterInfo.IsEnabled)
         {
             return null;
@@ -218,7 +218,7 @@ public partial class Network : NetworkBase
         projectParameter.SlotIndex = parameterInfo.IsSlotParameter ? (int)parameterInfo.SlotIndex : -1;
         projectParameter.IsEnabled = parameterInfo.IsEnabled ? 1 : 0;
 
-        if (parameterInfo.FlagAccess == AccessType.ReadOnly)
+        if (parameterInfo.FlagAccess == AccessType.RO)
         {
             // Read-only parameters store no value, only their enabled state and address.
             projectParameter.Value = null;

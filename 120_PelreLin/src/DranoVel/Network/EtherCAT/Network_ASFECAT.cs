@@ -793,14 +793,14 @@ namespace PelreLin.DranoVel.Network.EtherCAT
 			MyResult messageShow(IEnumerable<string> msgs, out Func<MyResult> implResult)
 			{
 				implResult = null;
-				messages.AddRange(msgs.Select(msg => (Level.ERROR, msg)));
+				messages.AddRange(msgs.Select(msg => (Level.Error, msg)));
 				return MyResult.Failure(string.Join(Environment.NewLine, msgs));
 			}
 
 			MyResult messageShow2(string msg, out Func<MyResult> implResult)
 			{
 				implResult = null;
-				messages.Add((Level.ERROR, msg));
+				messages.Add((Level.Error, msg));
 				return MyResult.Failure(msg);
 			}
 

@@ -91,7 +91,7 @@ namespace PelreLin.DranoVel.Plc.Devices
         {
             get
             {
-                if (ModuleType == HWProductFunction.PLC_Unit)
+                if (ModuleType == HWProductFunction.CPU)
                 {
                     return _cpuParameterSetting;
                 }
@@ -105,7 +105,7 @@ namespace PelreLin.DranoVel.Plc.Devices
                 {
                     Method_RegisterParameterItemValueChange(false);
                 }
-                if (ModuleType == HWProductFunction.PLC_Unit)
+                if (ModuleType == HWProductFunction.CPU)
                 {
                     _cpuParameterSetting = value;
                 }
@@ -189,7 +189,7 @@ namespace PelreLin.DranoVel.Plc.Devices
             this.plcResource = new PlcModuleResource(this);
             // PLC_Unit modules get no settings here; their settings come in through the
             // ParameterSetting setter, as DVPModule does.
-            if (DDF != null && DDF.Product.ProductFunction != HWProductFunction.PLC_Unit)
+            if (DDF != null && DDF.Product.ProductFunction != HWProductFunction.CPU)
             {
                 try
                 {
@@ -245,6 +245,28 @@ namespace PelreLin.DranoVel.Plc.Devices
         {
         }
 
+        /// <summary>
+        /// A module goes online and offline with its controller; it keeps the state only.
+        /// </summary>
+        public override void Online()
+        {
+            this.IsOnLine = true;
+        }
+
+        public override void Offline()
+        {
+            this.IsOnLine = false;
+        }
+
+        /// <summary>
+        /// A module is shown under its controller's hardware configuration: its own node is a
+        /// plain device node with no children.
+        /// </summary>
+        protected override DeviceTreeNode ConfigureTreeNodes()
+        {
+            return new DeviceTreeNode(this);
+        }
+
         #endregion
         public HWProductFunction ModuleType { get; set; }
 
@@ -278,7 +300,7 @@ namespace PelreLin.DranoVel.Plc.Devices
                 this.plcDdf = null;
                 this.plcResource = null;
                 // Settings held as a tool node are left for the base class to handle.
-                if (ModuleType == HWProductFunction.PLC_Unit)
+                if (ModuleType == HWProductFunction.CPU)
                 {
                     this._cpuParameterSetting = null;
                 }

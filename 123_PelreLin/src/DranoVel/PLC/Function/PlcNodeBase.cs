@@ -233,5 +233,13 @@ namespace PelreLin.DranoVel.Plc.Function
         public virtual void LoadProjectStructure(Project_Device projectDevice)
         {
         }
+
+        /// <summary>
+        /// 取得 ProjectStructure; a node that saves nothing into the project structure returns null.
+        /// </summary>
+        public virtual object GetLatestProjectStructure()
+        {
+            return null;
+        }
     }
 }

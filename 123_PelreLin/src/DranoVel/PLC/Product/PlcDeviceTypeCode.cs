@@ -25,6 +25,12 @@ namespace PelreLin.DranoVel.PLC.Product
         AS_MODULE = 10,
         AH_MODULE = 11,
 
+        // The DVP-ES1 (its system information shows no logs).
+        DVP_ES1 = 12,
+
+        // An IS controller (subroutine passwords instead of project passwords).
+        IS = 13,
+
         /// <summary>
         /// -1 marks an unidentified model. It stays apart from the non-negative codes, and the
         /// short base type allows it.

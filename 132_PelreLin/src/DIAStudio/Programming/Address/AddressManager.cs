@@ -62,6 +62,8 @@ namespace PelreLin.DIAStudio.Programming.Address
         Unknown = 10,
         Change = 11,
         Cpu_32Bit = 12,
-        Invalid = 13
+        Invalid = 13,
+        // used by the ISP (VFD) programming (106)
+        h, w, ud16, dw, udsw8, BitImdiate,
     }
 }

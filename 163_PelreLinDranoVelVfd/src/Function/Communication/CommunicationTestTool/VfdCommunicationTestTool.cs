@@ -54,7 +54,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication.CommunicationTestTool
         public bool IsOnline => DeviceResource.IsOnLine;
         public bool IsOscilloscopeCapturing => DeviceResource.IsOscilloscopeCapturing;
         public bool IsPLCOnline => DeviceResource.IsPlcOnLine;
-        public bool IsUseCommgr => DeviceResource.Communication.Setup.ConnectorInterface == ConnectorInterfaceType.CommgrRTU;
+        public bool IsUseCommgr => DeviceResource.Communication.Setup.ConnectorInterface == ConnectorInterfaceType.COMMGR;
 
         public VfdCommunicationTestTool(IVfdResource deviceResource) : base(deviceResource)
         {

@@ -10,7 +10,6 @@ using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Configuration.ModuleSetting.ModelVFD;
 using System.Windows;
-using PelreLin.DranoVel.Product.Modules.Documents;
 using System.Windows.Threading;
 using PelreLin.DranoVel.Product.Modules.Layouts;
 using System.ComponentModel;
@@ -708,7 +707,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication.CommunicationTestTool
             if (LogMessageList.Any())
             {
                 var checkIsSpecialConnectType = IsUsingEthernetPort;
-                var checkIsAscii = vfdCommunicationTestTool.DeviceResource.Communication.Setup.SerialPortSetup.SetupData.Protocol == ProtocolType.ASCII;
+                var checkIsAscii = vfdCommunicationTestTool.DeviceResource.Communication.Setup.SerialPortSetup.SetupData.Protocol == PelreLin.DranoVel.ProjectFile.Latest.ProtocolType.Modbus_ASCII;
                 var checkIsCommgr = vfdCommunicationTestTool.IsUseCommgr;
                 var enableBypass = vfdCommunicationTestTool.DeviceResource.Communication.Setup.CommgrSetup.SetupData.EnableBypass;
 
@@ -779,7 +778,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication.CommunicationTestTool
             if (LogMessageList.Any())
             {
                 var checkIsSpecialConnectType = IsUsingEthernetPort;
-                var checkIsAscii = vfdCommunicationTestTool.DeviceResource.Communication.Setup.SerialPortSetup.SetupData.Protocol == ProtocolType.ASCII;
+                var checkIsAscii = vfdCommunicationTestTool.DeviceResource.Communication.Setup.SerialPortSetup.SetupData.Protocol == PelreLin.DranoVel.ProjectFile.Latest.ProtocolType.Modbus_ASCII;
 
                 if (vfdCommunicationTestTool.IsUseCommgr)
                 {

@@ -8,7 +8,7 @@ using PelreLin.DranoVel.Communication.Connector;
 using PelreLin.DranoVel.Communication.Setup.Modbus;
 using PelreLin.DranoVel.Communication.Setup;
 using MNTR_Library;
-using ProtocolType = PelreLin.DranoVel.Communication.Protocol.ProtocolType;
+using ProtocolType = PelreLin.DranoVel.ProjectFile.Latest.ProtocolType;
 
 namespace PelreLin.DranoVel.Vfd.Function.Communication.Setup
 {
@@ -41,7 +41,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication.Setup
         /// Holds the protocol in use before ChangeProtocolToRTU so that RestoreProtocol can put it
         /// back.
         /// </summary>
-        private IProtocol recoverProtocol=null;
+        private ModbusProtocolBase recoverProtocol=null;
         private ProtocolType recoverProtocolType;
         public static new VfdSerialPortSetup CreateWithSpec(IModbusSerialPortSpec spec)
         {
@@ -169,7 +169,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication.Setup
 
             if (appliedSetupData.Protocol == ProtocolType.Modbus_ASCII)
             {
-                ModbusRTU rtu = CommunicationHelper.CreateModbusRTU(appliedSetupData.StationNumber) as ModbusRTU;
+                ModbusRTU rtu = new ModbusRTU(appliedSetupData.StationNumber);
                 ModbusComm.Protocol = rtu;
                 appliedSetupData.Protocol = ProtocolType.Modbus_RTU;
                 result = true;

@@ -407,7 +407,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig.GUI
         /// <summary>
         /// Executes the invoked instance of this view model was not shown to the user and displayed for the first time.
         /// </summary>
-        protected override void OnOpened()
+        protected virtual void OnOpened()
         {
             SyncBackComboBoxSetting();
         }

@@ -46,7 +46,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig.GUI
         ///   Handle open event.
         /// </summary>
         /// 
-        protected override void OnOpened()
+        protected virtual void OnOpened()
         {
             /// Sync the comboBox setting back to init setting(using card), while open the view.
             cardViewModel?.SyncBackComboBoxSetting();

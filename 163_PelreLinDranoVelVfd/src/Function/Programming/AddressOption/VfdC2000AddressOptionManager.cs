@@ -84,9 +84,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
             AddressInfo xAddress = new AddressInfo()
             {
                 Location = "X",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                          // X is numbered in groups of eight that end in 7, so numbers ending in 8
                          // or 9 are never valid. There are 16 groups from 0 to 177, giving 16 × 8
@@ -94,86 +94,86 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                          LowerBound = 0,
                          UpperBound = 7,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=10,
                         UpperBound=17,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 20,
                         UpperBound = 27,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=30,
                         UpperBound=37,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 40,
                         UpperBound = 47,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 50,
                         UpperBound = 57,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 60,
                         UpperBound = 67,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 70,
                         UpperBound = 77,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 100,
                         UpperBound = 107,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound =110,
                         UpperBound =117,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound =120 ,
                         UpperBound = 127,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 130,
                         UpperBound = 137,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 140,
                         UpperBound = 147,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 150,
                         UpperBound = 157,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 160,
                         UpperBound =167,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 170,
                         UpperBound = 177,
                     }
                 },
                 CanDot = false,
-                DotRangeCollection = new List<Programming.Address.Range>()
+                DotRangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // The dot range is 0 to 15, which is 16 bit positions, but CanDot is false
                         // for this area.
@@ -198,95 +198,95 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
             AddressInfo yAddress = new AddressInfo()
             {
                 Location = "Y",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                          // Y uses the same eight-per-group layout as X: 0 to 7, 10 to 17, up to
                          // 170 to 177, giving 128 outputs.
                          LowerBound = 0,
                          UpperBound = 7,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=10,
                         UpperBound=17,
                     },
-                   new Programming.Address.Range()
+                   new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 20,
                         UpperBound = 27,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                          LowerBound=30,
                         UpperBound=37,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 40,
                         UpperBound = 47,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 50,
                         UpperBound = 57,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                          LowerBound = 60,
                         UpperBound = 67,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 70,
                         UpperBound = 77,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 100,
                         UpperBound = 107,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=110,
                         UpperBound=117,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=120 ,
                         UpperBound=127,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=130,
                         UpperBound=137,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=140,
                         UpperBound=147,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=150,
                         UpperBound=157,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=160,
                         UpperBound=167,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=170,
                         UpperBound=177,
                     }
                 },
                 CanDot = false,
-                DotRangeCollection = new List<Programming.Address.Range>()
+                DotRangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // This is the same 0 to 15 dot range as X, and dot access is turned off
                         // here too.
@@ -312,16 +312,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
             AddressInfo mAddress = new AddressInfo()
             {
                 Location = "M",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // General M is 0 to 799, which is 800 bits. The special block 1000 to 1359
                         // is 360 bits. Numbers 800 to 999 belong to neither range.
                         LowerBound=0,
                         UpperBound=799,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=1000,
                         UpperBound=1359,
@@ -352,20 +352,20 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
             AddressInfo dAddress = new AddressInfo()
             {
                 Location = "D",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                          LowerBound = 0,
                         UpperBound = 999,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                        LowerBound = 1000,
                         UpperBound = 1619,
                         IsSpecialRegister = true,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 2000,
                         UpperBound = 2799,
@@ -373,9 +373,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                     }
                 },
                 CanDot = false,
-                DotRangeCollection = new List<Programming.Address.Range>()
+                DotRangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // The bank list is not the same as the range list. It covers 0 to 999,
                         // only 1070 to 1099 of the first special block, and all of 2000 to 2799.
@@ -401,16 +401,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = Programming.Address.SizeUnit.Word,
+                SizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word,
                 IsReferenceAddressInEipTable = true,
             };
 
             AddressInfo tnAddress = new AddressInfo()
             {
                 Location = "N",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // N has only eight words, 0 to 7. Users cannot pick it, it cannot be
                         // edited and it is not monitored.
@@ -425,16 +425,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress=false,
-                SizeUnit = Programming.Address.SizeUnit.Word,
+                SizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word,
                 IsReferenceAddressInEipTable = false,
             };
 
             AddressInfo tdAddress = new AddressInfo()
             {
                 Location = "P",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // P is 0 to 255, which is 256 words. Like N, it is hidden from users and
                         // from the variable table. It is the only area here that does not set
@@ -449,16 +449,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = Programming.Address.SizeUnit.Word,
+                SizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word,
                 IsReferenceAddressInEipTable = false,
             };
 
             AddressInfo tAddress = new AddressInfo()
             {
                 Location = "T",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // There are 160 timers, 0 to 159, and the bank range covers all of them.
                         LowerBound=0,
@@ -486,9 +486,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
             AddressInfo cAddress = new AddressInfo()
             {
                 Location = "C",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // There are 80 counters, 0 to 79. The size unit is SizeUnit.Timer, the
                         // same as for T.

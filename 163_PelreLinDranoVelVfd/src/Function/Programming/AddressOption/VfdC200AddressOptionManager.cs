@@ -84,9 +84,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
             AddressInfo xAddress = new AddressInfo()
             {
                 Location = "X",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                          // X is numbered in groups of eight that end in 7, so numbers ending in 8
                          // or 9 are never valid. There are 16 groups from 0 to 177, giving 128
@@ -94,86 +94,86 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                          LowerBound = 0,
                          UpperBound = 7,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=10,
                         UpperBound=17,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 20,
                         UpperBound = 27,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=30,
                         UpperBound=37,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 40,
                         UpperBound = 47,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 50,
                         UpperBound = 57,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 60,
                         UpperBound = 67,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 70,
                         UpperBound = 77,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 100,
                         UpperBound = 107,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound =110,
                         UpperBound =117,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound =120 ,
                         UpperBound = 127,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 130,
                         UpperBound = 137,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 140,
                         UpperBound = 147,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 150,
                         UpperBound = 157,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 160,
                         UpperBound =167,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 170,
                         UpperBound = 177,
                     }
                 },
                 CanDot = false,
-                DotRangeCollection = new List<Programming.Address.Range>()
+                DotRangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // The dot range is 0 to 15, which is 16 bit positions, but CanDot is false
                         // for this area.
@@ -198,95 +198,95 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
             AddressInfo yAddress = new AddressInfo()
             {
                 Location = "Y",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                          // Y uses the same eight-per-group layout as X, giving 128 outputs from 0
                          // to 177.
                          LowerBound = 0,
                          UpperBound = 7,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=10,
                         UpperBound=17,
                     },
-                   new Programming.Address.Range()
+                   new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 20,
                         UpperBound = 27,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                          LowerBound=30,
                         UpperBound=37,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 40,
                         UpperBound = 47,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 50,
                         UpperBound = 57,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                          LowerBound = 60,
                         UpperBound = 67,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 70,
                         UpperBound = 77,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound = 100,
                         UpperBound = 107,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=110,
                         UpperBound=117,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=120 ,
                         UpperBound=127,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=130,
                         UpperBound=137,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=140,
                         UpperBound=147,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=150,
                         UpperBound=157,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=160,
                         UpperBound=167,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=170,
                         UpperBound=177,
                     }
                 },
                 CanDot = false,
-                DotRangeCollection = new List<Programming.Address.Range>()
+                DotRangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // This is the same 0 to 15 dot range as X, and dot access is turned off
                         // here too.
@@ -311,16 +311,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
             AddressInfo mAddress = new AddressInfo()
             {
                 Location = "M",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // General M is 0 to 799, which is 800 bits. The special block here is 1000
                         // to 1079, only 80 bits. Only 0 to 799 is banked.
                         LowerBound=0,
                         UpperBound=799,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         LowerBound=1000,
                         UpperBound=1079,
@@ -349,9 +349,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
             AddressInfo dAddress = new AddressInfo()
             {
                 Location = "D",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                          // General D is 0 to 399, which is 400 words. The special block is 1000 to
                          // 1199, which is 200 words. There is no range from 2000 and no bank entry
@@ -359,7 +359,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                          LowerBound = 0,
                          UpperBound = 399,
                     },
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                        LowerBound = 1000,
                         UpperBound = 1199,
@@ -367,9 +367,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                     }
                 },
                 CanDot = false,
-                DotRangeCollection = new List<Programming.Address.Range>()
+                DotRangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // The dot range is 0 to 15, one position per bit of a word, but CanDot is
                         // false.
@@ -392,16 +392,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = Programming.Address.SizeUnit.Word,
+                SizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word,
                 IsReferenceAddressInEipTable = true,
             };
 
             AddressInfo tnAddress = new AddressInfo()
             {
                 Location = "N",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // N has only eight words, 0 to 7. Users cannot pick it, it cannot be
                         // edited and it is not monitored.
@@ -416,16 +416,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = Programming.Address.SizeUnit.Word,
+                SizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word,
                 IsReferenceAddressInEipTable = false,
             };
 
             AddressInfo tdAddress = new AddressInfo()
             {
                 Location = "P",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // P is 0 to 255, which is 256 words. It is hidden from users and from the
                         // variable table, and it does not set UsageAvailable.
@@ -439,16 +439,16 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = Programming.Address.SizeUnit.Word,
+                SizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word,
                 IsReferenceAddressInEipTable = false,
             };
 
             AddressInfo tAddress = new AddressInfo()
             {
                 Location = "T",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // There are 160 timers, 0 to 159, and all of them are banked.
                         LowerBound=0,
@@ -476,9 +476,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
             AddressInfo cAddress = new AddressInfo()
             {
                 Location = "C",
-                RangeCollection = new List<Programming.Address.Range>()
+                RangeCollection = new List<PelreLin.DranoVel.Programming.Address.Range>()
                 {
-                    new Programming.Address.Range()
+                    new PelreLin.DranoVel.Programming.Address.Range()
                     {
                         // There are 80 counters, 0 to 79. The size unit is SizeUnit.Timer, the
                         // same as for T.

@@ -1,12 +1,9 @@
 using PelreLin.DranoVel.Programming.Compilation.Function.Allocation;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.IO;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
-using PelreLin.DranoVel.UIFramework.Modules.DockManager;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
-using PelreLin.DranoVel.UIFramework.Services.Language;
 using PelreLin.DranoVel.IspProgramming.Project;
 using System;
 using System.Text;

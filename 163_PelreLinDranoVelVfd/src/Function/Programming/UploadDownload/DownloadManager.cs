@@ -130,12 +130,12 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
         public async Task StartDownloadToDeviceAsync(CancellationToken cancellationToken = default(CancellationToken))
         {
-            if (this.downloadItem.CheckStatus == CheckStatus.Fail)
+            if (this.downloadItem.CheckStatus == CheckStatus.Failure)
                 return;
 
             // Nothing to do unless at least one child passed its check, is not deselected and has
             // not run yet; the parent status is left untouched in that case.
-            if (!this.downloadItem.ChildItems.Any(x => x.CheckStatus != CheckStatus.Fail && x.IsSelected != false && x.Status == DownloadStatus.None))
+            if (!this.downloadItem.ChildItems.Any(x => x.CheckStatus != CheckStatus.Failure && x.IsSelected != false && x.Status == DownloadStatus.None))
             {
                 return;
             }
@@ -174,10 +174,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                                 this.communicationProcessMgr.ExeControllerInformation();
                                 await tcs.Task;
                                 var result = tcs.Task.Result;
-                                if (result.status != ResultStatus.OK)
+                                if (result.status != ResultStatus.Success)
                                 {
                                     this.downloadItem.Description = result.description;
-                                    this.downloadItem.SetStatus(DownloadStatus.Fail);
+                                    this.downloadItem.SetStatus(DownloadStatus.Failure);
                                     return;
                                 }
                                 this.controllerState = result.informations.AH_PLC_State;
@@ -192,7 +192,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                                     {
                                         this.downloadItem.IsWrongStatus = true;
                                         this.downloadItem.Description = Language.COM_CONTROLLER_IS_RUNNING;
-                                        this.downloadItem.SetStatus(DownloadStatus.Fail);
+                                        this.downloadItem.SetStatus(DownloadStatus.Failure);
                                         return;
                                     }
 
@@ -213,27 +213,27 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                     case VerifyCommgrResultType.DeviceNotFound:
                         this.downloadItem.Description = Language.COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND;
                         this.downloadItem.IsWrongStatus = true;
-                        this.downloadItem.SetStatus(DownloadStatus.Fail);
+                        this.downloadItem.SetStatus(DownloadStatus.Failure);
                         break;
                     case VerifyCommgrResultType.DeviceNotMatched:
                         this.downloadItem.Description = Language.COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED;
                         this.downloadItem.IsWrongStatus = true;
-                        this.downloadItem.SetStatus(DownloadStatus.Fail);
+                        this.downloadItem.SetStatus(DownloadStatus.Failure);
                         break;
                     case VerifyCommgrResultType.NotConnected:
                         this.downloadItem.Description = Language.COM_E_COMMUNICATION_SETTING_NOT_CONNECTED;
                         this.downloadItem.IsWrongStatus = true;
-                        this.downloadItem.SetStatus(DownloadStatus.Fail);
+                        this.downloadItem.SetStatus(DownloadStatus.Failure);
                         break;
                     case VerifyCommgrResultType.NotStart:
                         this.downloadItem.Description = Language.COM_E_COMMGR_NOT_START;
                         this.downloadItem.IsWrongStatus = true;
-                        this.downloadItem.SetStatus(DownloadStatus.Fail);
+                        this.downloadItem.SetStatus(DownloadStatus.Failure);
                         break;
                     case VerifyCommgrResultType.Other:
                         this.downloadItem.Description = Language.COM_ERROR_CHECK_SETTING;
                         this.downloadItem.IsWrongStatus = true;
-                        this.downloadItem.SetStatus(DownloadStatus.Fail);
+                        this.downloadItem.SetStatus(DownloadStatus.Failure);
                         break;
                 }
             }
@@ -264,13 +264,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                 }
             }
 
-            if (item.IsSelected != false && item.CheckStatus != CheckStatus.Fail)
+            if (item.IsSelected != false && item.CheckStatus != CheckStatus.Failure)
             {
                 item.Description = UIFrameworkManager.LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-                item.SetStatus(DownloadStatus.Fail);
+                item.SetStatus(DownloadStatus.Failure);
             }
 
-            item.CheckStatus = CheckStatus.Fail;
+            item.CheckStatus = CheckStatus.Failure;
         }
 
         private async Task DoDownloadItemAsync(DownloadItem item, CancellationToken cancellationToken = default(CancellationToken))
@@ -298,7 +298,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
         private void DoDownloadECam(DownloadItem item, string password, CancellationToken cancellationToken = default(CancellationToken))
         {
-            if (item == null || item.IsSelected != true || item.CheckStatus == CheckStatus.Fail)
+            if (item == null || item.IsSelected != true || item.CheckStatus == CheckStatus.Failure)
                 return;
 
             if (_eCamService.IsSupported)
@@ -323,18 +323,18 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                 catch (InvalidDataException ex)
                 {
                     item.Description = ex.Message;
-                    item.SetStatus(DownloadStatus.Fail);
+                    item.SetStatus(DownloadStatus.Failure);
                 }
                 catch (Exception ex)
                 {
                     item.Description = ex.Message;
-                    item.SetStatus(DownloadStatus.Fail);
+                    item.SetStatus(DownloadStatus.Failure);
                 }
             }
             else
             {
                 item.Description = Language.CMS_SystemErrorInfo_NotSupport;
-                item.SetStatus(DownloadStatus.Fail);
+                item.SetStatus(DownloadStatus.Failure);
             }
         }
 
@@ -343,7 +343,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             if (item.IsSelected != true)
                 return;
 
-            if (item.CheckStatus == CheckStatus.Fail)
+            if (item.CheckStatus == CheckStatus.Failure)
             {
                 item.Description = Language.BOP_COMPILE_ERROR_OR_CONNECTION_ERROR;
                 return;
@@ -413,7 +413,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             if (downloadItem.IsSelected != true)
                 return originalPassword;
 
-            if (downloadItem.CheckStatus == CheckStatus.Fail)
+            if (downloadItem.CheckStatus == CheckStatus.Failure)
             {
                 downloadItem.Description = Language.BOP_COMPILE_ERROR_OR_CONNECTION_ERROR;
                 return originalPassword;
@@ -424,7 +424,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             // device, and the entered password is kept for the later steps.
             if (vfdSecurityManager.SecurityData.ProjectPassword.Count() < 4)
             {
-                downloadItem.SetStatus(DownloadStatus.Fail);
+                downloadItem.SetStatus(DownloadStatus.Failure);
                 downloadItem.Description = Language.SEC_PLC_SOFTWARE_PASSWORD_SHOULDBESET;
                 return originalPassword;
             }
@@ -458,7 +458,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
                     // Returns the password the device should now hold, so the cam step uses the
                     // matching one.
-                    if (res.status == ResultStatus.OK)
+                    if (res.status == ResultStatus.Success)
                         return newPassword;
                     else
                         return originalPassword;
@@ -487,8 +487,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             if (downloadItem == null)
                 return;
 
-            this._objectCodeDownloadItem.CheckStatus = CheckStatus.Fail;
-            this._synchronizeProjectAndPlcPasswordDownloadItem.CheckStatus = CheckStatus.Fail;
+            this._objectCodeDownloadItem.CheckStatus = CheckStatus.Failure;
+            this._synchronizeProjectAndPlcPasswordDownloadItem.CheckStatus = CheckStatus.Failure;
             if (_eCamService.IsSupported)
             {
                 this._eCamDownloadItem.Description = string.Empty;
@@ -511,9 +511,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             // Bypass mode over Ethernet only adds a warning text and does not block the download.
             this.CheckCommunicationIsByPassMode(this.downloadItem);
 
-            this._objectCodeDownloadItem.CheckStatus = CheckStatus.OK;
+            this._objectCodeDownloadItem.CheckStatus = CheckStatus.Success;
             this._objectCodeDownloadItem.IsEnabled = true;
-            this._synchronizeProjectAndPlcPasswordDownloadItem.CheckStatus = CheckStatus.OK;
+            this._synchronizeProjectAndPlcPasswordDownloadItem.CheckStatus = CheckStatus.Success;
             this._synchronizeProjectAndPlcPasswordDownloadItem.IsEnabled = true;
 
             // Must run after the children get their check status, because the parent status is
@@ -538,7 +538,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                         {
                             _eCamDownloadItem.IsProgressShownWhileCheckWarning = false;
                             _eCamDownloadItem.Description = Language.COM_Synchronized;
-                            _eCamDownloadItem.CheckStatus = CheckStatus.OK;
+                            _eCamDownloadItem.CheckStatus = CheckStatus.Success;
                             _eCamDownloadItem.IsSelected = false;
                             _eCamDownloadItem.CanIndeterminateParentSetSelected = false;
                             _eCamDownloadItem.CanParentSetSelectedOrIndeterminate = false;
@@ -547,7 +547,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                         {
                             _eCamDownloadItem.IsProgressShownWhileCheckWarning = true;
                             _eCamDownloadItem.Description = Language.COM_Not_Synchornized;
-                            _eCamDownloadItem.CheckStatus = CheckStatus.ExecutedWithWarnings;
+                            _eCamDownloadItem.CheckStatus = CheckStatus.Warning;
                             _eCamDownloadItem.IsSelected = true;
                             _eCamDownloadItem.CanIndeterminateParentSetSelected = true;
                             _eCamDownloadItem.CanParentSetSelectedOrIndeterminate = true;
@@ -561,12 +561,12 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                         if (e is NotSupportedException)
                         {
                             _eCamDownloadItem.IsProgressShownWhileCheckWarning = true;
-                            _eCamDownloadItem.CheckStatus = CheckStatus.ExecutedWithWarnings;
+                            _eCamDownloadItem.CheckStatus = CheckStatus.Warning;
                         }
                         else
                         {
                             _eCamDownloadItem.IsProgressShownWhileCheckWarning = false;
-                            _eCamDownloadItem.CheckStatus = CheckStatus.Fail;
+                            _eCamDownloadItem.CheckStatus = CheckStatus.Failure;
                         }
 
                         _eCamDownloadItem.IsSelected = false;
@@ -581,7 +581,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                 if (_eCamService.IsSupported)
                 {
                     _eCamDownloadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
-                    _eCamDownloadItem.CheckStatus = CheckStatus.Fail;
+                    _eCamDownloadItem.CheckStatus = CheckStatus.Failure;
                     _eCamDownloadItem.IsSelected = false;
                     _eCamDownloadItem.CanIndeterminateParentSetSelected = false;
                     _eCamDownloadItem.CanParentSetSelectedOrIndeterminate = false;
@@ -594,13 +594,13 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             if (vfdResource.Communication.EnablePlcCommunicationFunction)
                 return true;
 
-            programmingDownloadItem.CheckStatus = CheckStatus.Fail;
+            programmingDownloadItem.CheckStatus = CheckStatus.Failure;
             programmingDownloadItem.Description = Language.PRG_PLEASE_CONFIRM_PLC_ENABLED;
 
             if (_eCamService.IsSupported)
             {
                 _eCamDownloadItem.IsProgressShownWhileCheckWarning = false;
-                _eCamDownloadItem.CheckStatus = CheckStatus.Fail;
+                _eCamDownloadItem.CheckStatus = CheckStatus.Failure;
                 _eCamDownloadItem.IsSelected = false;
                 _eCamDownloadItem.CanIndeterminateParentSetSelected = false;
                 _eCamDownloadItem.CanParentSetSelectedOrIndeterminate = false;
@@ -614,7 +614,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                 vfdResource.Communication.IsConnected)
                 return true;
 
-            programmingDownloadItem.CheckStatus = CheckStatus.Fail;
+            programmingDownloadItem.CheckStatus = CheckStatus.Failure;
             programmingDownloadItem.IsEnabled = false;
             programmingDownloadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
             return false;
@@ -625,7 +625,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             if (!vfdResource.IsOscilloscopeCapturing)
                 return false;
 
-            programmingDownloadItem.CheckStatus = CheckStatus.Fail;
+            programmingDownloadItem.CheckStatus = CheckStatus.Failure;
             programmingDownloadItem.IsEnabled = false;
             programmingDownloadItem.Description = Language.CMS_OSCILLOSCOPE_MSG_SamplingNoDownload;
             return true;
@@ -636,7 +636,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             if (vfdResource.Communication.LastPlcVerifyResult == VerifyDeviceResultType.Success)
                 return true;
 
-            programmingDownloadItem.CheckStatus = CheckStatus.Fail;
+            programmingDownloadItem.CheckStatus = CheckStatus.Failure;
             programmingDownloadItem.IsEnabled = false;
             programmingDownloadItem.Description = Language.COM_SETUP_VFD_PLC_CONNECTION_STATUS_FAIL;
             return false;
@@ -657,7 +657,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                 return true;
             }
 
-            programmingDownloadItem.CheckStatus = CheckStatus.Fail;
+            programmingDownloadItem.CheckStatus = CheckStatus.Failure;
             programmingDownloadItem.IsEnabled = false;
             programmingDownloadItem.Description = Language.BOP_DEVICE_NOT_COMPILED;
             return false;
@@ -672,7 +672,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
             // An empty main task is a warning rather than a failure, but the item is still
             // disabled and checking stops.
-            programmingDownloadItem.CheckStatus = CheckStatus.ExecutedWithWarnings;
+            programmingDownloadItem.CheckStatus = CheckStatus.Warning;
             programmingDownloadItem.IsEnabled = false;
             programmingDownloadItem.Description = Language.PRG_E_MAIN_TASK_EMPTY;
             return false;
@@ -680,7 +680,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
         private bool CheckCommunicationIsByPassMode(DownloadItem programmingDownloadItem)
         {
-            if (vfdResource.Communication.Setup.ConnectorInterface.Equals(PelreLin.DranoVel.ProjectFile.Latest.ConnectorInterfaceType.Ethernet) &&
+            if (vfdResource.Communication.Setup.ConnectorInterface.Equals(PelreLin.DranoVel.ProjectFile.Latest.ConnectorInterfaceType.ETHERNET) &&
                 vfdResource.Communication.Setup.CommgrSetup.SetupData.EnableBypass)
             {
                 programmingDownloadItem.Description = Language.COM_PROJECT_DOWLOAD_BYPASS_WARNING_MESSAGE;
@@ -695,24 +695,24 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
         /// </summary>
         private void SetDownloadItemStatus()
         {
-            IEnumerable<DownloadItem> okItems = this.downloadItem.ChildItems.Where(item => item.CheckStatus == CheckStatus.OK || item.CheckStatus == CheckStatus.None);
-            IEnumerable<DownloadItem> failItems = this.downloadItem.ChildItems.Where(item => item.CheckStatus == CheckStatus.Fail);
+            IEnumerable<DownloadItem> okItems = this.downloadItem.ChildItems.Where(item => item.CheckStatus == CheckStatus.Success || item.CheckStatus == CheckStatus.None);
+            IEnumerable<DownloadItem> failItems = this.downloadItem.ChildItems.Where(item => item.CheckStatus == CheckStatus.Failure);
 
             if (okItems.Count() == downloadItem.ChildItemCount)
             {
-                downloadItem.CheckStatus = CheckStatus.OK;
+                downloadItem.CheckStatus = CheckStatus.Success;
                 downloadItem.IsEnabled = true;
                 return;
             }
 
             if (failItems.Count() == downloadItem.ChildItemCount)
             {
-                downloadItem.CheckStatus = CheckStatus.Fail;
+                downloadItem.CheckStatus = CheckStatus.Failure;
                 downloadItem.IsEnabled = false;
                 return;
             }
 
-            downloadItem.CheckStatus = CheckStatus.ExecutedWithWarnings;
+            downloadItem.CheckStatus = CheckStatus.Warning;
             downloadItem.IsEnabled = true;
         }
 
@@ -725,7 +725,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                 // Only reacts once Progress shows the localized Success or Fail text, so
                 // intermediate percentage updates never send a run or stop command to the
                 // controller.
-                if (downloadItem.Progress.Equals(EnumHelper.GetLanguageDescription(DownloadStatus.Success)) || downloadItem.Progress.Equals(EnumHelper.GetLanguageDescription(DownloadStatus.Fail)))
+                if (downloadItem.Progress.Equals(EnumHelper.GetLanguageDescription(DownloadStatus.Success)) || downloadItem.Progress.Equals(EnumHelper.GetLanguageDescription(DownloadStatus.Failure)))
                 {
                     // Run or stop is sent only when the parent item ended in Success, so a failed
                     // download leaves the controller stopped by StopAsync.
@@ -755,7 +755,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             if (objectCodeDownloadItem == null)
                 return;
 
-            if (status == ResultStatus.OK)
+            if (status == ResultStatus.Success)
             {
                 objectCodeDownloadItem.SetStatus(DownloadStatus.Success);
             }
@@ -775,7 +775,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                 else
                     objectCodeDownloadItem.Description = Language.COM_DOWNLOAD_FAILURE;
 
-                objectCodeDownloadItem.SetStatus(DownloadStatus.Fail);
+                objectCodeDownloadItem.SetStatus(DownloadStatus.Failure);
             }
         }
 
@@ -785,7 +785,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             if (synchronizeProjectAndPlcPasswordDownloadItem == null)
                 return;
 
-            if (status == ResultStatus.OK)
+            if (status == ResultStatus.Success)
             {
                 synchronizeProjectAndPlcPasswordDownloadItem.SetStatus(DownloadStatus.Success);
             }
@@ -796,12 +796,12 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                 if (result == "0200.0006")
                 {
                     synchronizeProjectAndPlcPasswordDownloadItem.Description = Language.COM_E_CONTROLLER_PLC_PWD_INCONSISTENT;
-                    synchronizeProjectAndPlcPasswordDownloadItem.SetStatus(DownloadStatus.Fail);
+                    synchronizeProjectAndPlcPasswordDownloadItem.SetStatus(DownloadStatus.Failure);
                 }
                 else
                 {
                     synchronizeProjectAndPlcPasswordDownloadItem.Description = Language.COM_DOWNLOAD_FAILURE;
-                    synchronizeProjectAndPlcPasswordDownloadItem.SetStatus(DownloadStatus.Fail);
+                    synchronizeProjectAndPlcPasswordDownloadItem.SetStatus(DownloadStatus.Failure);
                 }
             }
         }
@@ -866,7 +866,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             var tcs = new TaskCompletionSource<bool>();
             Action<string, ResultStatus> onFinished = (_, resultStatus) =>
             {
-                tcs.TrySetResult(resultStatus == ResultStatus.OK);
+                tcs.TrySetResult(resultStatus == ResultStatus.Success);
             };
             using (cancellationToken.Register(() =>
             {

@@ -107,7 +107,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
         {
             // Requires GetUploadItem to have run first, since uploadItem is dereferenced without a
             // null check.
-            if (uploadItem.CheckStatus == CheckStatus.NG)
+            if (uploadItem.CheckStatus == CheckStatus.Failure)
             {
                 return;
             }
@@ -115,7 +115,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             // (null counts as selected) and still Waiting.
             if (!uploadItem.ChildItems.Any(x =>
             {
-                return x.CheckStatus != CheckStatus.NG
+                return x.CheckStatus != CheckStatus.Failure
                     && x.IsSelected != false
                     && x.Status == UploadStatus.Waiting;
             })) // 只有所有的子節點都被標示為不執行，才會認為不用執行
@@ -146,7 +146,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                                 this.communicationProcessMgr.ExeControllerInformation();
                                 await tcs.Task;
                                 (DeviceInfomation, string, ResultStatus) result = tcs.Task.Result;
-                                if (result.Item3 != ResultStatus.OK)
+                                if (result.Item3 != ResultStatus.Success)
                                 {
                                     // This device error code is replaced with the localized
                                     // communication-failure text before it is shown and stored.
@@ -224,12 +224,12 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             // Only items that were going to run get the failure text and status; every item ends
             // as NG, so a later start call does nothing until InitialUploadItem runs again.
             if (item.IsSelected != false &&
-                item.CheckStatus != CheckStatus.NG)
+                item.CheckStatus != CheckStatus.Failure)
             {
                 item.Description = Language.COM_UPLOAD_FAILURE;
                 item.SetStatus(UploadStatus.Failure);
             }
-            item.CheckStatus = CheckStatus.NG;
+            item.CheckStatus = CheckStatus.Failure;
         }
 
         public void StopUploadFromDevice()
@@ -247,7 +247,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             {
                 return;
             }
-            _objectCodeUploadItem.CheckStatus = CheckStatus.NG;
+            _objectCodeUploadItem.CheckStatus = CheckStatus.Failure;
             _objectCodeUploadItem.IsEnabled = false;
             if (_eCamService.IsSupported)
             {
@@ -276,7 +276,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             }
             // Object code becomes available only after every check passes, and the root status is
             // derived from the children right after.
-            _objectCodeUploadItem.CheckStatus = CheckStatus.YES;
+            _objectCodeUploadItem.CheckStatus = CheckStatus.Success;
             _objectCodeUploadItem.IsEnabled = true;
             SetUploadItemStatus();
             if (vfdResource.Device.IsConnected)
@@ -288,7 +288,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                         // Only the absence of an exception is used as success; the return value is
                         // ignored.
                         _eCamService.IsSynchronized();
-                        _eCamUploadItem.CheckStatus = CheckStatus.YES;
+                        _eCamUploadItem.CheckStatus = CheckStatus.Success;
                         _eCamUploadItem.CanBeSelectedByParent = true;
                         // The e-cam item passes the checks but starts deselected, so the user must
                         // opt in.
@@ -306,7 +306,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                         }
                         else
                         {
-                            _eCamUploadItem.CheckStatus = CheckStatus.NG;
+                            _eCamUploadItem.CheckStatus = CheckStatus.Failure;
                         }
                         _eCamUploadItem.IsSelected = false;
                     }
@@ -315,7 +315,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             else if (_eCamService.IsSupported)
             {
                 _eCamUploadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
-                _eCamUploadItem.CheckStatus = CheckStatus.NG;
+                _eCamUploadItem.CheckStatus = CheckStatus.Failure;
                 _eCamUploadItem.IsSelected = false;
             }
         }
@@ -332,12 +332,12 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             }
             else
             {
-                uploadItem.CheckStatus = CheckStatus.NG;
+                uploadItem.CheckStatus = CheckStatus.Failure;
                 uploadItem.IsEnabled = false;
                 uploadItem.Description = Language.PRG_PLEASE_CONFIRM_PLC_ENABLED;
                 if (_eCamService.IsSupported)
                 {
-                    _eCamUploadItem.CheckStatus = CheckStatus.NG;
+                    _eCamUploadItem.CheckStatus = CheckStatus.Failure;
                     _eCamUploadItem.IsSelected = false;
                 }
                 return false;
@@ -353,7 +353,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             {
                 return true;
             }
-            uploadItem.CheckStatus = CheckStatus.NG;
+            uploadItem.CheckStatus = CheckStatus.Failure;
             uploadItem.IsEnabled = false;
             uploadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
             return false;
@@ -367,7 +367,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
         {
             if (vfdResource.IsOscilloscopeCapturing)
             {
-                uploadItem.CheckStatus = CheckStatus.NG;
+                uploadItem.CheckStatus = CheckStatus.Failure;
                 uploadItem.IsEnabled = false;
                 uploadItem.Description = Language.CMS_OSCILLOSCOPE_MSG_SamplingNoDownload;
                 return true;
@@ -379,7 +379,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
         {
             if (vfdResource.Communication.LastPlcVerifyResult != VerifyDeviceResultType.OK)
             {
-                uploadItem.CheckStatus = CheckStatus.NG;
+                uploadItem.CheckStatus = CheckStatus.Failure;
                 uploadItem.IsEnabled = false;
                 uploadItem.Description = Language.COM_SETUP_VFD_PLC_CONNECTION_STATUS_FAIL;
                 return false;
@@ -394,20 +394,20 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
         private void SetUploadItemStatus()
         {
             var successItems = from item in uploadItem.ChildItems
-                               where item.CheckStatus == CheckStatus.YES
+                               where item.CheckStatus == CheckStatus.Success
                                || item.CheckStatus == CheckStatus.Ready
                                select item;
             var failItems = from item in uploadItem.ChildItems
-                            where item.CheckStatus == CheckStatus.NG
+                            where item.CheckStatus == CheckStatus.Failure
                             select item;
             // This assumes ChildItemCount matches the number of items in ChildItems.
             if (successItems.Count() == uploadItem.ChildItemCount)
             {
-                uploadItem.CheckStatus = CheckStatus.YES;
+                uploadItem.CheckStatus = CheckStatus.Success;
             }
             else if (failItems.Count() == uploadItem.ChildItemCount)
             {
-                uploadItem.CheckStatus = CheckStatus.NG;
+                uploadItem.CheckStatus = CheckStatus.Failure;
             }
             else
             {
@@ -427,7 +427,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
         {
             // Unlike object code, e-cam needs an explicit true selection; a null selection skips
             // it.
-            if (item?.IsSelected != true || item.CheckStatus == CheckStatus.NG)
+            if (item?.IsSelected != true || item.CheckStatus == CheckStatus.Failure)
             {
                 return;
             }
@@ -467,7 +467,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
         /// </summary>
         private async Task DoUploadObjectCodeAsync(UploadItem item, CancellationToken cancellationToken = default)
         {
-            if (item.IsSelected != true || item.CheckStatus == CheckStatus.NG)
+            if (item.IsSelected != true || item.CheckStatus == CheckStatus.Failure)
             {
                 return;
             }
@@ -505,7 +505,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             }
             // On success the subroutine password is stored before the project is rebuilt, and both
             // use the same device password.
-            if (status == ResultStatus.OK)
+            if (status == ResultStatus.Success)
             {
                 UploadSubroutinePassword(result.PLCSubPassword);
                 UploadObjectCode(result.UploadByteCode, result.PLCSubPassword);
@@ -640,7 +640,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
         private async Task StopCommunicationAsync(CancellationToken cancellationToken = default)
         {
             var tcs = new TaskCompletionSource<bool>();
-            Action<string, ResultStatus> onStopAllCommunication = (_, resultStatus) => tcs.TrySetResult(resultStatus == ResultStatus.OK);
+            Action<string, ResultStatus> onStopAllCommunication = (_, resultStatus) => tcs.TrySetResult(resultStatus == ResultStatus.Success);
             using var onCancelled = cancellationToken.Register(() => tcs.TrySetResult(false));
             communicationProcessMgr.OnStopAllCommunicationFunction += onStopAllCommunication;
             try

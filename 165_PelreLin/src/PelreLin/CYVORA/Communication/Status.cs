@@ -12,15 +12,6 @@ namespace PelreLin.CYVORA.Communication
         CRC_Error = 2,
         Exception = 3,
         NA = 4,
-
-        // The names that the monitor library (MNTR_Library) reads the same results under.
-        OK = Pass,
-        Ok = Pass,
-        Success = Pass,
-        NORMAL = Pass,
-        Failure = Timeout,
-        ERROR_TIMEOUT = Timeout,
-        Error = CRC_Error
     }
     
 }

@@ -21,8 +21,8 @@ namespace SolsaVel.Network.DeviceBase.Protocols.HWCONFIG.DataExchange.Dnp3
             RemoteSessionNumber = 0;
             LocalDeviceType = RegisterType.MW;
             LocalStartAddress = 0;
-            RemoteDataType = RemoteDataType.BinaryInputs;
-            RemoteDataFormat = RemoteDataFormat.U32_with_Time_Quality;
+            RemoteDataType = RemoteDataType.BinaryInput16bit;
+            RemoteDataFormat = RemoteDataFormat.TimeStamp48bit;
             RemoteNodeNumber = 0;
             // Defaults to one point starting at point 0 of session 0, so a new entry always covers
             // a non-empty range.

@@ -8,110 +8,31 @@ using System.Windows;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.Configuration.CommonModel;
-using PelreLin.DIAStudio.Programming.Common.Helpers;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System.Xaml;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.EipMasterFolder;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using IEditableObject = System.ComponentModel.IEditableObject;
-using Type = PelreLin.DIAStudio.Product.DDF.Parser.Type;
 
-namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP
+namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 {
-    public class EIPData : CommonData, ICommonData, IEditableObject, ICloneable, INetworkFileInfo
+    public partial class EIPData : CommonData, ICommonData, IEditableObject, ICloneable, INetworkFileInfo
     {
-        /// <summary>
-        /// 從站的eds名稱
-        /// </summary>
-        internal string SlaveEdsName { get; set; } = string.Empty;
-        /// <summary>
-        /// Connection Key的字典
-        /// </summary>
-        internal Dictionary<string, string> ConnKeyDictionary { get; set; } = new Dictionary<string, string>();
 
-        /// <summary>
-        /// 錯誤訊息視窗Manager
-        /// </summary>
-        public IErrorListManager ErrorListManager => UIFrameworkManager.ErrorListManager;
 
-        /// <summary>
-        /// 虛擬機架
-        /// </summary>
-        public IVirtualRack VirtualRack { get; set; } = null;
 
-        /// <summary>
-        /// 通用裝置
-        /// </summary>
-        public GeneralDevice GeneralDevice { get; set; } = null;
 
-        /// <summary>
-        /// 顯示模式(標準/一般/虛擬機架)
-        /// </summary>
-        public DisplayModeEnum DisplayMode { get; set; }
 
-        /// <summary>
-        /// 是否啟用Tag
-        /// </summary>
-        public bool IsTagEnable { get; set; }
-        /// <summary>
-        /// 產生Data的Tag屬性列表
-        /// </summary>
-        public string ProducedTag { get; set; }
 
-        /// <summary>
-        /// EIP的DataGridView的工廠方法
-        /// </summary>
-        public EIPTableViewFactory EIPTableViewFactory { get; set; }
 
-        /// <summary>
-        /// 吃Data的Tag屬性列表
-        /// </summary>
-        public ObservableCollection<string> ConsumedTagList { get; set; }
 
-        /// <summary>
-        /// 以Tag為key，Data的Byte的長度為值的字典
-        /// </summary>
-        public Dictionary<string, int> ConsumedTagByteLengthList { get; set; }
-        /// <summary>
-        /// 生產Data的Tag屬性列表
-        /// </summary>
-        public ObservableCollection<string> ProducedTagList { get; set; }
-        /// <summary>
-        /// 產生Data的選擇的Tag屬性
-        /// </summary>
-        public string SelectedProducedTag { get; set; } = string.Empty;
 
-        /// <summary>
-        /// 連線模式列表
-        /// </summary>
-        public ObservableCollection<ConnectionMode> ConnectionModeList { get; set; }
-        /// <summary>
-        /// 連線模式
-        /// </summary>
-        public ConnectionMode SelectedConnectionMode { get; set; }
 
-        /// <summary>
-        /// 電子Key模式列表
-        /// </summary>
-        public ObservableCollection<EnumToMultiLanguage<ElectronicKeying>> ElectronicKeyingList { get; set; } = new ObservableCollection<EnumToMultiLanguage<ElectronicKeying>>();
-        /// <summary>
-        /// 電子Key模式
-        /// </summary>
-        public int SelectedElectronicKeyingIndex { get; set; } = -1;
 
-        /// <summary>
-        /// 傳輸類型列表
-        /// </summary>
-        public ObservableCollection<EnumToMultiLanguage<TransportType>> TransportTypeList { get; set; } = new ObservableCollection<EnumToMultiLanguage<TransportType>>();
 
-        /// <summary>
-        /// 傳輸類型
-        /// </summary>
-        public int SelectedTransportTypeIndex { get; set; } = -1;
 
         /// <summary>
         /// 更新電子Key的設定值

@@ -4,50 +4,18 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.DeviceDef;
-using PelreLin.DIAStudio.Configuration.CommonModel.Global;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network;
+using PelreLin.DranoVel.Configuration.CommonModel.Network;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.EthernetNetwork;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.EtherNetIP;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.RTUTable;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.TagNetworkModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.TagNetworkModel.Connections;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.TagNetworkModel.Devices;
-using PelreLin.DIAStudio.Configuration.CommonModel.Tasks;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.DataExchange;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.EIPCommand.Add;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.EIPCommand.DataCopy;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.EIPCommand.Delete;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.EIPCommand.Import;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.EIPCommand.Insert;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.EIPCommand.SetRpi;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.AddConfigData;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.AddParameter;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.DeleteConfigData;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.DeleteParameter;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.EditConfigData;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.EditParameter;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.ImportConfigData;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.ImportParameter;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.InsertConfigData;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.InsertParameter;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.SettingConnection;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.SettingParameterMode;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.SettingRackSize;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.Msg.SettingRpi;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.Resource;
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.Mgr.SRS;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework.Helpers;
 
-namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP
+namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 {
-    public partial class EIPData : CommonData, ICommonData, IEditableObject, ICloneable, PelreLin.DIAStudio.Configuration.CommonModel.INetworkFileInfo
+    public partial class EIPData : CommonData, ICommonData, IEditableObject, ICloneable, PelreLin.DranoVel.Configuration.CommonModel.INetworkFileInfo
     {
         private ObservableCollection<Parameter> readParaDataList;
 
@@ -135,7 +103,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP
         /// <summary>
         /// Forwards to the application-wide manager, so every instance returns the same object.
         /// </summary>
-        public PelreLin.DIAStudio.UIFramework.Modules.ErrorList.IErrorListManager ErrorListManager
+        public PelreLin.DranoVel.UIFramework.Modules.ErrorList.IErrorListManager ErrorListManager
         {
             get
             {
@@ -143,10 +111,10 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP
             }
         }
 
-        public PelreLin.DIAStudio.Configuration.CommonModel.Hardware.IControllerModuleBase ControllerModule { get;
+        public PelreLin.DranoVel.Configuration.CommonModel.Hardware.IControllerModuleBase ControllerModule { get;
             set; }
 
-        public PelreLin.DIAStudio.Configuration.CommonModel.Hardware.IVirtualRack VirtualRack { get; set; }
+        public PelreLin.DranoVel.Configuration.CommonModel.Hardware.IVirtualRack VirtualRack { get; set; }
 
         public bool IsRpiSetToAll
         {

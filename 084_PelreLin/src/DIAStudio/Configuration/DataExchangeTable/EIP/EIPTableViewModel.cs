@@ -4,45 +4,27 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using PelreLin.DIAStudio.Communication;
+using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.DataExTableInfo;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.DataExTableInfo.EIPInfo;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware.DE.Common;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware.Ethernet;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware.EtherNetIP;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware.PRP;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware.Service;
-using PelreLin.DIAStudio.Configuration.CommonModel.Service;
 using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP.UIInterface;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.Util.Utility;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DIAStudio.ProjectFile.Latest.DataExchange;
-using PelreLin.DIAStudio.ProjectFile.Latest.Network;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DIAStudio.Programming.Project.Util;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Utility;
-using PelreLin.DIAStudio.Programming.Utility.Utility;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DIAStudio.Tag.IOList;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Command;
 using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
-using PelreLin.DIAStudio.UIFramework.TransferDocument;
-using PelreLin.DIAStudio.Programming.UI.Utility.TagHelper;
-using DDLOMControlID = PelreLin.DIAStudio.Product.DDF.OMControlID;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware.PROFINET.Common;
+using PelreLin.DranoVel.Communication.MonitorAdaptor;
+using PelreLin.DranoVel.UIFramework.Commands;
 
-namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP
+namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 {
-    public partial class EIPTableViewModel : DocumentPanelViewModel, IDataExchangeTableManager, INetworkFileInfo, ICommandRerouter, IDataExCommand, MonitorAdaptor.IObserver
+    public partial class EIPTableViewModel : DocumentPanelViewModel, IDataExchangeTableManager, INetworkFileInfo, ICommandRerouter, IDataExCommand, IObserver
     {
         protected override void OnLanguageChanged()
         {

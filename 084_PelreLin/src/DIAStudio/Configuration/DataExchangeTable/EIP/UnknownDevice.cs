@@ -5,6 +5,7 @@ using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using System.Collections.Generic;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
+using PelreLin.DranoVel.Configuration.DataExchangeTable.EIP;
 
 
 namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP

@@ -4,9 +4,10 @@ using System.Collections.Generic;
 
 namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
 {
-    using PelreLin.DIAStudio.ProjectFile.Latest;
-    using PelreLin.DIAStudio.Configuration.CommonModel;
+    using PelreLin.DranoVel.ProjectFile.Latest;
+    using PelreLin.DranoVel.Configuration.CommonModel;
     using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus;
 
     /// <summary>
     /// This is the register map of the AH series. SetSlaveDeviceModbusAddress must run before the

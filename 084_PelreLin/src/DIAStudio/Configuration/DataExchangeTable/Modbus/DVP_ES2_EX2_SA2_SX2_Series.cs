@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
 {
-    using PelreLin.DIAStudio.ProjectFile.Latest;
-    using PelreLin.DIAStudio.Configuration.CommonModel;
+    using PelreLin.DranoVel.ProjectFile.Latest;
+    using PelreLin.DranoVel.Configuration.CommonModel;
     using PelreLin.DIAStudio.UIFramework;
 
     /// <summary>

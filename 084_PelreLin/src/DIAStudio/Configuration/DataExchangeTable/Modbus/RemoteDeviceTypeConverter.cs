@@ -1,6 +1,8 @@
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using System;
+using PelreLin.DranoVel.Configuration.DataExchangeTable;
+using PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus;
 
 namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
 {

@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DranoVel.Programming.Project.VariableWorkSheet.EventArgs;
 using PelreLin.DranoVel.Tag.Helper;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
@@ -13,6 +12,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
 {

@@ -1,4 +1,3 @@
-using PelreLin.DranoVel.Tag.CAN;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework.Mvvm;

@@ -1,4 +1,3 @@
-using DevExpress.Data.TreeList;
 using DevExpress.Xpf.Grid.TreeList;
 using System;
 using System.Windows.Controls;

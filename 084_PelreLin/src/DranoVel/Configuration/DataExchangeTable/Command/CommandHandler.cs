@@ -1,7 +1,6 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Modules.Contract;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using System.Runtime.CompilerServices;
 

@@ -1,21 +1,12 @@
 using System.Collections.Generic;
-using DDFLibrary;
-using DDF.Parameter;
 using PelreLin.DranoVel.UIFramework.Globalization;
-using PelreLin.DranoVel.CommProcessMgrInterface;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Localization;
 using System.Windows;
-using PelreLin.DranoVel.Configuration.Utility;
-using PelreLin.DranoVel.Configuration.NetworkTopology.UIModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.Parser.MacFileParser;
-using PelreLin.DranoVel.CommProcessMgrInterface.Parser;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Parser.MacFileCreate;
-using PelreLin.DranoVel.Common.Refresh.Definition;
-using Delta.DranoVel.Product.MacFile;
 using System.ComponentModel.Design;
 using DevExpress.Mvvm.Native;
+using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
+using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 {

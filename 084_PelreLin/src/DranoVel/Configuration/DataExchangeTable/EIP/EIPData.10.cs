@@ -4,7 +4,6 @@ using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.CommonModel.Network;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
-using PelreLin.DranoVel.Configuration.CommonModel.ValueChecker;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DDF.Parser;

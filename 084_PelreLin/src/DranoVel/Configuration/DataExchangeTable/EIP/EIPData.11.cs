@@ -4,21 +4,12 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.CommProcessMgr.MessageHandler;
-using PelreLin.DranoVel.Communication.CommProcessMgr.MessageHandler.SF;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using PelreLin.DranoVel.Configuration.CommonModel.Interface;
-using PelreLin.DranoVel.Configuration.DataExchangeTable.Util;
 using PelreLin.DranoVel.Configuration.NetworkTopology;
-using PelreLin.DranoVel.Configuration.NetworkTopology.ViewModel;
 using PelreLin.DranoVel.Product;
-using PelreLin.DranoVel.Product.Info;
-using PelreLin.DranoVel.Product.Version;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Services;
-using EDSParser.Model;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 {

@@ -4,8 +4,6 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
     using PelreLin.DranoVel.Configuration.CommonModel;
     using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
-    using PelreLin.DranoVel.Configuration.DataExchangeTable.Model;
-    using PelreLin.DranoVel.Configuration.DataExchangeTable.Support;
     using PelreLin.DranoVel.IO;
     using PelreLin.DranoVel.ProjectFile.Latest;
     using PelreLin.DranoVel.UIFramework;

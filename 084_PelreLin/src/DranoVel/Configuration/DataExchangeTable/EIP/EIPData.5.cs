@@ -15,87 +15,55 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
     /// the connection settings, connection path, configuration data and read/write register or tag
     /// selections held here.
     /// </summary>
-    public class EIPData : CommonData, ICommonData, System.ComponentModel.IEditableObject, ICloneable, INetworkFileInfo
+    public partial class EIPData : CommonData, ICommonData, System.ComponentModel.IEditableObject, ICloneable, INetworkFileInfo
     {
         #region Properties
 
-        public ObservableCollection<Parameter> ReadParaDataList { get; set; }
 
-        public ObservableCollection<Parameter> WriteParaDataList { get; set; }
 
-        public DisplayModeEnum DisplayMode { get; set; }
 
-        public bool IsTagEnable { get; set; }
 
-        public string ProducedTag { get; set; }
 
-        public EIPTableViewFactory EIPTableViewFactory { get; set; }
 
         #endregion Properties
 
         #region ConsumeTag, ProduceTag, RPI, Multicast, TimeOut, TriggerMode, ElectronicKeying, InputInstance, OutputInstance
 
-        public string SelectedConsumedTag { get; set; }
 
-        public string SelectedProducedTag { get; set; }
 
-        public ConnectionMode SelectedConnectionMode { get; set; }
 
-        public uint SelectedRPI { get; set; }
 
-        public ObservableCollection<EnumToMultiLanguage<Multicast>> MulticastList { get; set; }
 
-        public int SelectedMulticastIndex { get; set; }
 
-        public string SelectedTimeOut { get; set; }
 
-        public ObservableCollection<EnumToMultiLanguage<TriggerMode>> TriggerModeList { get; set; }
 
-        public int SelectedTriggerModeIndex { get; set; }
 
-        public ObservableCollection<EnumToMultiLanguage<ElectronicKeying>> ElectronicKeyingList { get; set; }
 
-        public int SelectedElectronicKeyingIndex { get; set; }
 
-        public ObservableCollection<EnumToMultiLanguage<TransportType>> TransportTypeList { get; set; }
 
-        public int SelectedTransportTypeIndex { get; set; }
 
-        public int InputInstance { get; set; }
 
-        public int OutputInstance { get; set; }
 
-        public int ConfigureInstance { get; set; }
 
-        public ObservableCollection<EnumToMultiLanguage<PortSegmentStatus>> PortSegementEnableList { get; set; }
 
-        public int SelectedPortSegementEnableIndex { get; set; }
 
-        public int PortNumber { get; set; }
 
-        public int LinkAddress { get; set; }
 
         #endregion ConsumeTag, ProduceTag, RPI, Multicast, TimeOut, TriggerMode, ElectronicKeying, InputInstance, OutputInstance
 
         #region ConfigureSize, ConfigureDatal
 
-        public decimal ConfigureSize { get; set; }
 
-        public ObservableCollection<Configure> ConfigDataList { get; set; }
 
         #endregion ConfigureSize, ConfigureDatal
 
         #region Input TransferFormat list
 
-        public ObservableCollection<EnumToMultiLanguage<TransferFormat>> InputTransferFormatList { get; set; }
 
-        public int SelectedInputTransferFormatIndex { get; set; }
 
         #endregion Input TransferFormat list
 
         #region Output TransferFormat list
-        public ObservableCollection<EnumToMultiLanguage<TransferFormat>> OutputTransferFormatList { get; set; }
-        public int SelectedOutputTransferFormatIndex { get; set; }
         #endregion Output TransferFormat list
 
         #region Get EIP Data

@@ -9,14 +9,9 @@ using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.DevExpressExtension;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Programming.UI.Utility;
-using PelreLin.DranoVel.Product.DDF.Latest;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.UIFramework.IO;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
-using IDS.Core.Peripheral;
-using NWCMainModule.IO;
-using Project_ex = PelreLin.DranoVel.ProjectFile.Latest.Project_ex;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 {

@@ -1,67 +1,20 @@
-using PelreLin.DranoVel.Communication.CommProcessMgr.Model;
-using PelreLin.DranoVel.CommonUtility;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.Product.CommAdapter.Shared;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml.Linq;
-using PelreLin.DranoVel.TOPUIUtility.Model;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 {
-    public class EIPData : CommonData
+    public partial class EIPData : CommonData
     {
-        /// <summary>
-        /// 連線模式
-        /// </summary>
-        public ObservableCollection<ConnectionMode> ConnectionModeList { get; set; }
 
-        /// <summary>
-        /// 所選的連線模式
-        /// </summary>
-        public ConnectionMode SelectedConnectionMode { get; set; }
-        /// <summary>
-        /// RPI
-        /// </summary>
-        public uint SelectedRPI { get; set; }
-        /// <summary>
-        /// Multicast
-        /// </summary>
-        public ObservableCollection<EnumToMultiLanguage<Multicast>> MulticastList { get; set; }
-        /// <summary>
-        /// 所選的Multicast
-        /// </summary>
-        public int SelectedMulticastIndex { get; set; }
-        /// <summary>
-        /// TimeOut
-        /// </summary>
-        public string SelectedTimeOut { get; set; }
-        /// <summary>
-        /// 觸發模式
-        /// </summary>
-        public ObservableCollection<EnumToMultiLanguage<TriggerMode>> TriggerModeList { get; set; }
-        /// <summary>
-        /// 所選的觸發模式
-        /// </summary>
-        public int SelectedTriggerModeIndex { get; set; }
 
-        /// <summary>
-        /// 電子識別
-        /// </summary>
-        public ObservableCollection<EnumToMultiLanguage<ElectronicKeying>> ElectronicKeyingList { get; set; }
-        /// <summary>
-        /// 所選的電子識別
-        /// </summary>
-        public int SelectedElectronicKeyingIndex { get; set; }
 
-        public int InputInstance { get; set; }
-        public int OutputInstance { get; set; }
 
-        public int ConfigureInstance { get; set; }
 
 
         /// <summary>
@@ -194,13 +147,9 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             this.IsDataFormatSupport = true;
         }
 
-        public ObservableCollection<Parameter> ReadParaDataList { get; set; }
-        public ObservableCollection<Parameter> WriteParaDataList { get; set; }
 
         /// <summary>
         /// Label text used when the read side has no parameters.
         /// </summary>
-        public string ShowInput => Properties.Resources.Project_Manager_Network_Beckhoff_Show_Input;
-        public string ShowOutput => Properties.Resources.Project_Manager_Network_Beckhoff_Show_Output;
     }
 }

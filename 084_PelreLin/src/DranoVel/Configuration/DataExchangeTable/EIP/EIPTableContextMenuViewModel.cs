@@ -1,8 +1,6 @@
 using PelreLin.DranoVel.Configuration.DataExchangeTable.Command;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.DataModel;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
-using PelreLin.DranoVel.UIFramework.Services;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 {

@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 {

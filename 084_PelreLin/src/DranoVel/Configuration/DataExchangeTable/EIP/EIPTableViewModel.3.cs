@@ -26,8 +26,9 @@ using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Tag.Helper;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.Communication.CommProcessMgr.DataExTableInfo.EIPInfo;
+using static PelreLin.DranoVel.Communication.CommProcessMgr.DataExTableInfo.EIPInfo;
 using PelreLin.DranoVel.Programming.Utility;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
     public partial class EIPTableViewModel : DocumentPanelViewModel, IDataExchangeTableManager, INetworkFileInfo, ICommandRerouter, IDataExCommand, IObserver {

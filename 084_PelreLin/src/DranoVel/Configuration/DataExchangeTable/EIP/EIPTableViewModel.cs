@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using FieldbusType = PelreLin.DranoVel.ProjectFile.Latest.FieldbusType;
 using GlobalVarWorkSheet = PelreLin.DranoVel.Programming.Project.VariableWorkSheet.GlobalVarWorkSheet;
-using DataHandling = PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.DataHandling;
 using DataType = PelreLin.DranoVel.Tag.Type;
 
 using System;
@@ -18,7 +17,6 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
-using PelreLin.DranoVel.Configuration.DataExchangeTable.Interface;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.DescriptionFile;
@@ -28,13 +26,10 @@ using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.Utility.EventArg;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Modules.Communication;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
-using PelreLin.DranoVel.UIFramework.Modules.MainMenu;
 using PelreLin.DranoVel.UIFramework.Mvvm;
-using PelreLin.DranoVel.UIFramework.Service;
 
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
@@ -194,7 +189,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
         #region events
         public event Action<string, FieldbusType> RefreshTableRowNumberEvent;
         public event Func<string, string, FieldbusType, List<object>> GetAllTableEvent;
-        public event Action<KeyValuePair<(string deviceId, int portNum, FieldbusType fieldbusType), ObservableCollection<OnlineData>>> OnlineStatusEvent;
+        public event Action<KeyValuePair<(string DeviceID, int PortID, FieldbusType FbType), ObservableCollection<OnlineData>>> OnlineStatusEvent;
         public event Action OnDataChangedEvent;
 
         public event Func<string, string> GetCPUNameOfTheModuleEvent;
@@ -699,7 +694,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
         #region old methods
         private const string DELTA_VENDOR_CODE = "799";
 
-        private PelreLin.DranoVel.Configuration.NetworkTopology.Model.DataExNetworkInfo _dataExNetworkInfo;
+        private PelreLin.DIAStudio.Configuration.NetworkTopology.Model.DataExNetworkInfo _dataExNetworkInfo;
 
         #endregion
 

@@ -11,6 +11,7 @@ using System.Linq.Expressions;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;
+using Type = PelreLin.DranoVel.Product.DDF.Parser.Type;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 {

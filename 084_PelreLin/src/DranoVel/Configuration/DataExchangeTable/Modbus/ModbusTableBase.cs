@@ -8,21 +8,19 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
     using System.Collections.ObjectModel;
     using System.Runtime.CompilerServices;
     using CommonModel.Hardware;
-    using CommProcessMgr;
+    using Communication.CommProcessMgr;
     using Communication.MonitorAdaptor;
     using ErrorCodeDefinition;
     using NetworkTopology.Model;
-    using Product.External;
-    using Programming.Project.ModuleInfo.ModbusModuleInfo.MasterModuleInfo.MasterDevice;
     using Product.DDF;
     using Product.DDF.Parser;
     using UIFramework.Modules.Layout;
     using UIFramework.Modules.ContextMenu;
     using PelreLin.DranoVel.Product.Function;
-    using PelreLin.DranoVel.Configuration.DataExchangeTable.External.DataExchange;
     using PelreLin.DranoVel.Programming.Utility.Conversion;
     using PelreLin.DranoVel.Product.DescriptionFile;
     using System.Globalization;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
 
     /// <summary>
     /// Modbus 数据交换表页面的ViewModel基类，封装通用功能

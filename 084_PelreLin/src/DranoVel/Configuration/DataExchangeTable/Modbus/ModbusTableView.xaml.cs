@@ -29,7 +29,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
         /// </summary>
         /// <param name="dataExNetworkInfo"></param>
         /// <param name="connectedDevModels"></param>
-        public void InitialDataExchangeTable(PelreLin.DranoVel.Configuration.NetworkTopology.Model.DataExNetworkInfo dataExNetworkInfo, List<NetworkNodeInfo> connectedDevModels)
+        public void InitialDataExchangeTable(PelreLin.DIAStudio.Configuration.NetworkTopology.Model.DataExNetworkInfo dataExNetworkInfo, List<NetworkNodeInfo> connectedDevModels)
         {
             //控制器只能當Modbus表格數據的Master,所以和各個連線的裝置都是一對多
             NetworkNodeInfo _masterNetNodeInfo = connectedDevModels.FirstOrDefault((masterNetNodeInfo) => { return masterNetNodeInfo.IsMaster; });

@@ -3,7 +3,6 @@ using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using Localization;
 using System;
 using System.ComponentModel;
 using System.Linq;

@@ -3,6 +3,7 @@ using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus;
 
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 {

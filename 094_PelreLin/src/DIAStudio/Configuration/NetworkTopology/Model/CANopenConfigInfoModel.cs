@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using FieldbusType = PelreLin.DranoVel.ProjectFile.Latest.FieldbusType;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 
 namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
 {

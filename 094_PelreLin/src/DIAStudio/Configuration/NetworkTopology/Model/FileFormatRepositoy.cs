@@ -22,7 +22,8 @@ using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.Product.DDF;
 using EnumData = PelreLin.DranoVel.Configuration.CommonModel.EnumData;
-using ProductClassCode = PelreLin.DranoVel.Product.DDF.ProductClassCode;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 
 #endregion
 
@@ -436,7 +437,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                             {
                                 // Only the first entry of each port decides whether that port
                                 // counts as EIP.
-                                var smcList = devModel.NetworkInfoCollectionDict.Where(x => x.Value.FirstOrDefault().FieldbusType == FieldbusType.EIP).ToList();
+                                var smcList = devModel.NetworkInfoCollectionDict.Where(x => x.Value.FirstOrDefault().FieldbusType == FieldbusType.EtherNetIP).ToList();
                                 string ip = "";//SCM是可以有兩個IP
                                 for (int tmp = 0; tmp < smcList.Count; tmp++)
                                 {
@@ -455,7 +456,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
 
                             List<FieldbusType> fieldbusTypes = NetworkDataAPI.GetSupportedFieldbus(devModel);
 
-                            if (fieldbusTypes.Contains(FieldbusType.EIP))
+                            if (fieldbusTypes.Contains(FieldbusType.EtherNetIP))
                             {
                                 // EIPParameterGroup
                                 XElement xmlEIPDevPara = new XElement(EIP_DEV_PARA);
@@ -937,7 +938,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                                 ProductType = nwDevXml.PartNumber,
                                 ProductClassCode = nwDevXml.ProductClassCode,
                                 ProductCode = nwDevXml.ProductCode,
-                                ProductClass = ProductClassCode.NA,
+                                ProductClass = ProductClassCode.Unknown,
                                 Comment = nwDevXml.Annotation,
                                 CanMove = true,
                                 LightImageVisible = Visibility.Hidden,
@@ -959,7 +960,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
 
                             if (nwDevXml.EIPEdsName != null)
                             {
-                                networkNodeInfo.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(nwDevXml.EIPEdsName, FieldbusType.EIP)));
+                                networkNodeInfo.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(nwDevXml.EIPEdsName, FieldbusType.EtherNetIP)));
                                 networkNodeInfo.EDSNetworkNodeInfo = NetworkDataAPI.GetEIPEDSNetworkNodeInfo(nwDevXml.EIPEdsName);
 								// A device with no cards gets its port table built from the EDS.
 								// The EIP address comes from the saved AddressIP. A device with
@@ -967,7 +968,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
 								// RecoverFunctionCardInformation fills from the saved cards.
 								if(nwDevXml.FunctionCardNetworkInfoCollection.Count <= 0)//A3沒卡匣所以NetworkModel要另外建
 								{
-									networkNodeInfo.NetworkInfoCollectionDict = new NetworkInfoManager(nwDevXml.EIPEdsName, FieldbusType.EIP, string.Empty, nwDevXml.AddressIP).NetworkInfoCollectionDict;
+									networkNodeInfo.NetworkInfoCollectionDict = new NetworkInfoManager(nwDevXml.EIPEdsName, FieldbusType.EtherNetIP, string.Empty, nwDevXml.AddressIP).NetworkInfoCollectionDict;
 								}
 								else
 								{
@@ -1231,7 +1232,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                     // EIP透過客戶端進來時來當作TCPIP
                     if (lineXml.FieldbusType == FieldbusType.EIP_Client)
                     {
-                        nwLineModel.FieldbusType = FieldbusType.EIP;
+                        nwLineModel.FieldbusType = FieldbusType.EtherNetIP;
                     }
                     else
                     {
@@ -1284,7 +1285,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                         // EIP透過客戶端進來時來當作TCPIP
                         if (lineXml.FieldbusType == FieldbusType.EIP_Client)
                         {
-                            nwLineModel.FieldbusType = FieldbusType.EIP;
+                            nwLineModel.FieldbusType = FieldbusType.EtherNetIP;
                         }
                         else
                         {
@@ -1344,7 +1345,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                                     nwLineModel.DeviceIndexDictionary.Add(devXml.ConnectedDeviceID, 4);
                                 }
                                 else if (tarDev.NetworkInfoCollectionDict.ContainsKey(portId) &&
-                                         tarDev.NetworkInfoCollectionDict[portId].Any(o => o.FieldbusType == nwLineModel.FieldbusType || (o.FieldbusType == FieldbusType.EIP_Client && nwLineModel.FieldbusType == FieldbusType.EIP)))
+                                         tarDev.NetworkInfoCollectionDict[portId].Any(o => o.FieldbusType == nwLineModel.FieldbusType || (o.FieldbusType == FieldbusType.EIP_Client && nwLineModel.FieldbusType == FieldbusType.EtherNetIP)))
                                 {
                                     nwLineModel.DeviceIndexDictionary.Add(devXml.ConnectedDeviceID, portId);
                                 }
@@ -1467,7 +1468,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                                 ProductType = nwDev.PartNumber,
                                 ProductClassCode = nwDev.ProductClassCode,
                                 ProductCode = nwDev.ProductCode,
-                                ProductClass = ProductClassCode.NA,// reloadFix
+                                ProductClass = ProductClassCode.Unknown,// reloadFix
                                 Comment = nwDev.Annotation,
                                 CanMove = true,
                                 LightImageVisible = Visibility.Hidden,
@@ -1489,11 +1490,11 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
 
                             if (nwDev.EIPEdsName != null)
                             {
-                                networkNodeInfo.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(nwDev.EIPEdsName, FieldbusType.EIP)));
+                                networkNodeInfo.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(nwDev.EIPEdsName, FieldbusType.EtherNetIP)));
                                 networkNodeInfo.EDSNetworkNodeInfo = NetworkDataAPI.GetEIPEDSNetworkNodeInfo(nwDev.EIPEdsName);
                                 if(nwDev.FunctionCardNetworkInfoList.Count <= 0)//A3沒卡匣所以NetworkModel要另外建
 								{
-									networkNodeInfo.NetworkInfoCollectionDict = new NetworkInfoManager(nwDev.EIPEdsName, FieldbusType.EIP, string.Empty, nwDev.AddressIP).NetworkInfoCollectionDict;
+									networkNodeInfo.NetworkInfoCollectionDict = new NetworkInfoManager(nwDev.EIPEdsName, FieldbusType.EtherNetIP, string.Empty, nwDev.AddressIP).NetworkInfoCollectionDict;
 								}
 								else
 								{
@@ -1856,14 +1857,14 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
                 {
                     NetworkLineID = line.NetworkLineID,
                     NetworkLineName = line.NetworkLineName,
-                    InterfaceType = line.InterfaceType
+                    InterfaceType = line.InterfaceType.HasValue && Enum.TryParse(line.InterfaceType.ToString(), true, out InterfaceType lineInterface) ? lineInterface : (InterfaceType?)null
                 };
                 if (line.FieldbusType != FieldbusType.NONE)
                 {
                     // EIP透過客戶端進來時來當作TCPIP
                     if (line.FieldbusType == FieldbusType.EIP_Client)
                     {
-                        nwLineModel.FieldbusType = FieldbusType.EIP;
+                        nwLineModel.FieldbusType = FieldbusType.EtherNetIP;
                     }
                     else
                     {
@@ -2334,7 +2335,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
 
                         NetworkInfo networkInfo = new NetworkInfo()
                         {
-                            InterfaceType = funcCardNwInfo.InterfaceType,
+                            InterfaceType = (InterfaceType)Enum.Parse(typeof(InterfaceType), funcCardNwInfo.InterfaceType.ToString(), true),
                             FieldbusType = funcCardNwInfo.FieldbusType,
                             IsMaster = funcCardNwInfo.IsMaster,
                             // 不讓值為null
@@ -2365,7 +2366,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
             List<FieldbusType> fieldbusTypes = NetworkDataAPI.GetSupportedFieldbus(devModel);
 
             // EIP_Client devices also restore their parameters.
-            if (fieldbusTypes.Contains(FieldbusType.EIP) || fieldbusTypes.Contains(FieldbusType.EIP_Client))
+            if (fieldbusTypes.Contains(FieldbusType.EtherNetIP) || fieldbusTypes.Contains(FieldbusType.EIP_Client))
             {
                 // Only a non-empty saved group replaces the device's parameters. An empty or
                 // missing one leaves them unchanged.
@@ -2396,7 +2397,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Model
         {
             List<FieldbusType> fieldbusTypes = NetworkDataAPI.GetSupportedFieldbus(devModel);
 
-            if (fieldbusTypes.Contains(FieldbusType.EIP) || fieldbusTypes.Contains(FieldbusType.EIP_Client))
+            if (fieldbusTypes.Contains(FieldbusType.EtherNetIP) || fieldbusTypes.Contains(FieldbusType.EIP_Client))
             {
                 // An empty saved parameter list leaves the device's current parameters in place.
                 if ((nwDev.EIPParaGroup != null) && (nwDev.EIPParaGroup.EIPParameterList.Count > 0))

@@ -25,6 +25,7 @@ using System.Windows.Media.Imaging;
 using System.Xml.Linq;
 using DeviceCommon = PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
 using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 
 public static class NetworkDataAPI
@@ -500,7 +501,7 @@ public static class NetworkDataAPI
                                         // Ethernet lines store the saved value as an IP address,
                                         // and every other interface stores it as a station number.
                                         // An empty station becomes "0".
-                                        if (networkLineModel.InterfaceType != null && networkLineModel.InterfaceType == InterfaceType.ETH)
+                                        if (networkLineModel.InterfaceType != null && networkLineModel.InterfaceType == InterfaceType.Ethernet)
                                         {
                                             connPortInfo.IPAddress = connDevXml.NetworkInfo;
                                             continue;
@@ -557,7 +558,7 @@ public static class NetworkDataAPI
             var extFileProt = Enum.Parse(typeof(ExtFileProtocolType), fieldbusType.ToString());
 
             List<string> titles;
-            if ((ExtFileProtocolType)extFileProt == ExtFileProtocolType.EIP)
+            if ((ExtFileProtocolType)extFileProt == ExtFileProtocolType.EtherNetIP)
             {
                 titles = NetworkInfoManager.GetEIPEdsNameList(currentDDF, masterDDF).ToList();
 
@@ -1538,7 +1539,7 @@ public static class NetworkDataAPI
             }
             else if (actualValue == 1)
             {
-                result = InterfaceType.RS485;
+                result = InterfaceType.Rs485;
             }
         }
 
@@ -1868,11 +1869,11 @@ public static class NetworkDataAPI
     {
         switch (asCANopenMode)
         {
-            case DeviceCommon.ASCANopenMode.Speed:
-            case DeviceCommon.ASCANopenMode.Position:
-            case DeviceCommon.ASCANopenMode.StandardDS301CANopenDier301:
+            case DeviceCommon.ASCANopenMode.RemoteMode:
+            case DeviceCommon.ASCANopenMode.RemoteAndSpecialMode:
+            case DeviceCommon.ASCANopenMode.DS301AndSpecialAndRemoteMode:
                 return true;
-            case DeviceCommon.ASCANopenMode.StandardDS301CANopenDier402:
+            case DeviceCommon.ASCANopenMode.DS301Mode:
             default:
                 return false;
         }
@@ -1899,8 +1900,8 @@ public static class NetworkDataAPI
     {
         switch (asCANopenMode)
         {
-            case DeviceCommon.ASCANopenMode.StandardDS301CANopenDier402:
-            case DeviceCommon.ASCANopenMode.StandardDS301CANopenDier301:
+            case DeviceCommon.ASCANopenMode.DS301Mode:
+            case DeviceCommon.ASCANopenMode.DS301AndSpecialAndRemoteMode:
                 return true;
             default:
                 return false;

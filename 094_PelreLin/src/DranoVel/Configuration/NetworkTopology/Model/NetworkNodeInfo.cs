@@ -8,8 +8,8 @@ using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using FieldbusType = PelreLin.DranoVel.ProjectFile.Latest.FieldbusType;
-using InterfaceType = PelreLin.DranoVel.ProjectFile.Latest.InterfaceType;
-using ProductClassCode = PelreLin.DranoVel.Product.DDF.ProductClassCode;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
 {

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using EnumData = PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
 {
@@ -30,11 +31,11 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
         /// or mode setting. CheckNwAddressIsIPStation consults this list. An address added for a
         /// new port only counts as a station/IP field once it is listed here.
         /// </summary>
-        private static readonly List<NwRelatedParasAddress> isIPStationAddressList = new List<NwRelatedParasAddress> { NwRelatedParasAddress.IPaddress, NwRelatedParasAddress.CanOpenStation, NwRelatedParasAddress.ETHERNET_Addr, NwRelatedParasAddress.IpConfigIP, NwRelatedParasAddress.RTU_1_STATIONNUM, NwRelatedParasAddress.RTU_2_STATIONNUM,
-            NwRelatedParasAddress.COM2_STATIONNUM, NwRelatedParasAddress.COM3_STATIONNUM, NwRelatedParasAddress.ETH1_StationIP, NwRelatedParasAddress.CommunicationAddress, NwRelatedParasAddress.VFD_IP_ADDR,
-            NwRelatedParasAddress.VFD_IP_ADDR_1, NwRelatedParasAddress.VFD_IP_ADDR_2, NwRelatedParasAddress.VFD_IP_ADDR_3, NwRelatedParasAddress.VFD_IP_ADDR_4, NwRelatedParasAddress.VFD_ADDR_RS485,
-            NwRelatedParasAddress.VP3000_ETHERNET_IP_ADDR_1, NwRelatedParasAddress.VP3000_ETHERNET_IP_ADDR_2, NwRelatedParasAddress.VP3000_ETHERNET_IP_ADDR_3, NwRelatedParasAddress.VP3000_ETHERNET_IP_ADDR_4,
-            NwRelatedParasAddress.AFE3000_ETHERNET_IP_ADDR_1, NwRelatedParasAddress.AFE3000_ETHERNET_IP_ADDR_2, NwRelatedParasAddress.AFE3000_ETHERNET_IP_ADDR_3, NwRelatedParasAddress.AFE3000_ETHERNET_IP_ADDR_4 };
+        private static readonly List<NwRelatedParasAddress> isIPStationAddressList = new List<NwRelatedParasAddress> { NwRelatedParasAddress.A2B2_STATIONID_ADDR, NwRelatedParasAddress.PLC_CAN_STATIONID, NwRelatedParasAddress.PLC_IP_ADDR, NwRelatedParasAddress.IpConfigIP, NwRelatedParasAddress.PLC_STATIONID1_ADDR, NwRelatedParasAddress.PLC_STATIONID2_ADDR,
+            NwRelatedParasAddress.AS300_FC1_MODBUS_ADDR, NwRelatedParasAddress.AS300_FC2_MODBUS_ADDR, NwRelatedParasAddress.AS300_FEN02_IP_ADDR, NwRelatedParasAddress.CommunicationAddress, NwRelatedParasAddress.VFD_IP_ADDR,
+            NwRelatedParasAddress.VFD_COMM_CARD_IP_ADS1, NwRelatedParasAddress.VFD_COMM_CARD_IP_ADS2, NwRelatedParasAddress.VFD_COMM_CARD_IP_ADS3, NwRelatedParasAddress.VFD_COMM_CARD_IP_ADS4, NwRelatedParasAddress.VFD_STATIONID_ADDR,
+            NwRelatedParasAddress.VFD_VP3000_CARD_IP_ADS1, NwRelatedParasAddress.VFD_VP3000_CARD_IP_ADS2, NwRelatedParasAddress.VFD_VP3000_CARD_IP_ADS3, NwRelatedParasAddress.VFD_VP3000_CARD_IP_ADS4,
+            NwRelatedParasAddress.VFD_AFE3000_CARD_IP_ADS1, NwRelatedParasAddress.VFD_AFE3000_CARD_IP_ADS2, NwRelatedParasAddress.VFD_AFE3000_CARD_IP_ADS3, NwRelatedParasAddress.VFD_AFE3000_CARD_IP_ADS4 };
 
         /// <summary>
         /// Separator GetSCMModbusModeText uses to split the communication-mode text. The mode name
@@ -76,7 +77,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
             if (localParamSetUnit != null)
             {
                 devParaInfo = new DeviceParameterInfo();
-                ProductClassCode productClass = ProductClassCode.Other;
+                ProductClassCode productClass = ProductClassCode.Unknown;
                 // With no device, the product class comes from devModel. In that case devModel
                 // must be non-null or this throws.
                 if (device == null)
@@ -114,41 +115,41 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                             // branch.
                             switch ((Plc_PortId)Enum.Parse(typeof(Plc_PortId), portId))
                             {
-                                case Plc_PortId.RTU_1:
-                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_1_STATIONNUM);
-                                    devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_1_BAUDRATE);
-                                    devParaInfo.CustomBaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_1_NONSTARBAUDRATE);
-                                    devParaInfo.DataBit = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_1_DATABIT);
-                                    devParaInfo.ParityBit = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_1_PARITYBIT);
-                                    devParaInfo.StopBit = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_1_STOPBIT);
-                                    devParaInfo.CommMode = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU1CommunicationMode);
+                                case Plc_PortId.PLC_COM1:
+                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID1_ADDR);
+                                    devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID1_BAUDRATE);
+                                    devParaInfo.CustomBaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID1_CUSTOM_BAUDRATE);
+                                    devParaInfo.DataBit = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID1_DATABIT);
+                                    devParaInfo.ParityBit = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID1_PARITYBIT);
+                                    devParaInfo.StopBit = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID1_STOPBIT);
+                                    devParaInfo.CommMode = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID1_COMM_MODE);
                                     break;
-                                case Plc_PortId.RTU_2:
-                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_2_STATIONNUM);
-                                    devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_2_BAUDRATE);
-                                    devParaInfo.CustomBaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_2_NONSTARBAUDRATE);
-                                    devParaInfo.DataBit = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_2_DATABIT);
-                                    devParaInfo.ParityBit = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_2_PARITYBIT);
-                                    devParaInfo.StopBit = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_2_STOPBIT);
-                                    devParaInfo.CommMode = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU2CommunicationMode);
+                                case Plc_PortId.PLC_COM2:
+                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID2_ADDR);
+                                    devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID2_BAUDRATE);
+                                    devParaInfo.CustomBaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID2_CUSTOM_BAUDRATE);
+                                    devParaInfo.DataBit = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID2_DATABIT);
+                                    devParaInfo.ParityBit = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID2_PARITYBIT);
+                                    devParaInfo.StopBit = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID2_STOPBIT);
+                                    devParaInfo.CommMode = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID2_COMM_MODE);
                                     break;
-                                case Plc_PortId.ETHERNET:
-                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.ETHERNET_Addr);
+                                case Plc_PortId.PLC_ETHERNET1:
+                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_IP_ADDR);
                                     break;
-                                case Plc_PortId.CAN_OPEN:
-                                case Plc_PortId.DEVICE_NET:
-                                    devParaInfo.CANopenMode = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.CanType);
-                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.CanOpenStation);
-                                    devParaInfo.BitRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.CanOpenBaudRate);
+                                case Plc_PortId.PLC_CANOPEN:
+                                case Plc_PortId.PLC_DEVICENET:
+                                    devParaInfo.CANopenMode = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_FCOPM_CAN_WORKMODE);
+                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_CAN_STATIONID);
+                                    devParaInfo.BitRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_CAN_BITRATE);
                                     break;
-                                case Plc_PortId.IP2:
+                                case Plc_PortId.PLC_ETHERNET2:
                                     // The IP2 address is per device model, so it comes from the
                                     // PLC device instead of NwRelatedParasAddress. This cast needs
                                     // device to be a PLCDeviceBase.
                                     devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress(((PLCDeviceBase)device).IP2_ipAddress);
                                     break;
                                 default:
-                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_1_STATIONNUM);
+                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID1_ADDR);
                                     break;
                             }
                         }
@@ -177,12 +178,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                             return null;
                     }
                 }
-                else if (productClass == ProductClassCode.ASDA)
+                else if (productClass == ProductClassCode.Solradex)
                 {
-                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.IPaddress);
-                    devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.BaudRate);
-                    devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.Protocol);
-                    devParaInfo.MODBUSInterface = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.ModbusInterface);
+                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.A2B2_STATIONID_ADDR);
+                    devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.A2B2_STATIONID_BAUDRATE);
+                    devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.A2B2_STATIONID_PROTOCOL);
+                    devParaInfo.MODBUSInterface = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.A2B2_SERIES_MODBUS_INTERFACE);
                 }
                 else if (productClass == ProductClassCode.Vfd)
                 {
@@ -199,19 +200,19 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                         }
                         else
                         {
-                            devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_ADDR_RS485);
+                            devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_STATIONID_ADDR);
                             // For this subseries the values come from the Ethernet-mode transfer
                             // speed and protocol parameters, yet are still stored in BaudRate and
                             // Protocol.
-                            devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VfdMpdETHERNETModeFarmTransferSpeed);
-                            devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VfdMpdETHERNETModeFarmCommProtocol);
+                            devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_MPD_MODBUS2_BAUDRATE);
+                            devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_MPD_MODBUS2_PROTOCOL);
                         }
                     }
                     else if (prodSubseries == EnumHelper.GetDescription(EnumData.VFDSeriesName.VFD_EB3000))
                     {
-                        devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_ADDR_RS485);
-                        devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_MD_RS485);
-                        devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VfdEb3000CommProtocol);
+                        devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_STATIONID_ADDR);
+                        devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_MODBUS_BAUDRATE);
+                        devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_EB_MODBUS_PROTOCOL);
                     }
                     else if (prodSubseries == EnumHelper.GetDescription(EnumData.VFDSeriesName.VFD_VP3000))
                     {
@@ -222,9 +223,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                         }
                         else
                         {
-                            devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VP3000_ETHERNET_Addr);
-                            devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VP3000_ETHERNET_TransferSpeed);
-                            devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VP3000_ETHERNET_CommProtocol);
+                            devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_VP3000_STATIONID_ADDR);
+                            devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_VP3000_MODBUS_BAUDRATE);
+                            devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_VP3000_MODBUS_PROTOCOL);
                         }
                     }
                     else if (prodSubseries == EnumHelper.GetDescription(EnumData.VFDSeriesName.VFD_AFE3000))
@@ -236,9 +237,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                         }
                         else
                         {
-                            devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.AFE3000_ETHERNET_Addr);
-                            devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.AFE3000_ETHERNET_TransferSpeed);
-                            devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.AFE3000_ETHERNET_CommProtocol);
+                            devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_AFE3000_STATIONID_ADDR);
+                            devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_AFE3000_MODBUS_BAUDRATE);
+                            devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_AFE3000_MODBUS_PROTOCOL);
                         }
                     }
                     else
@@ -257,9 +258,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                             {
                                 case "1"://RJ45
                                 case "2"://RS485
-                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_ADDR_RS485);
-                                    devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_MD_RS485);
-                                    devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_COM1_Connection);
+                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_STATIONID_ADDR);
+                                    devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_MODBUS_BAUDRATE);
+                                    devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_MODBUS_PROTOCOL);
                                     break;
                                 case "3"://ETHERNET
                                     devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_IP_ADDR);
@@ -268,9 +269,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                                     devParaInfo.BitRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.ETH_IPConfig);
                                     break;
                                 default:
-                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_ADDR_RS485);
-                                    devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_MD_RS485);
-                                    devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_COM1_Connection);
+                                    devParaInfo.StationIP = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_STATIONID_ADDR);
+                                    devParaInfo.BaudRate = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_MODBUS_BAUDRATE);
+                                    devParaInfo.Protocol = localParamSetUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_MODBUS_PROTOCOL);
                                     break;
                             }
                         }
@@ -325,7 +326,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                 // stays null on ports that do not set it. Either case throws here.
                 return devParaInfo.CommMode.BufferValueText;
             }
-            else if (productClass == ProductClassCode.ASDA)
+            else if (productClass == ProductClassCode.Solradex)
             {
                 DeviceParameterInfo devParaInfo = GetNWNeedParameter(device, portId, devModel);
                 string sub = string.Empty;
@@ -367,7 +368,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
             else if (productClass == ProductClassCode.Vfd)
             {
                 DeviceParameterInfo devParaInfo = GetNWNeedParameter(device, portId, devModel);
-                if (device.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(EnumData.VFDSeriesName.VFD_ELU))
+                if (device.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(EnumData.VFDSeriesName.VFD_EL))
                 {
                     if (Enum.TryParse<EnumData.VFDELCommunication>(devParaInfo.Protocol.BufferValueText, out EnumData.VFDELCommunication vfdmode)
                         && Enum.IsDefined(typeof(EnumData.VFDELCommunication), vfdmode))
@@ -422,41 +423,41 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                 // several fieldbus types, only the first match is used.
                 if (networkInfoList.Any(nwinfo => nwinfo.FieldbusType == FieldbusType.CANopen))
                 {
-                    devParaInfo.CANopenMode = GetNetworkParameter(device, NwRelatedParasAddress.CanType);
-                    devParaInfo.StationIP = GetNetworkParameter(device, NwRelatedParasAddress.CanOpenStation);
-                    devParaInfo.BitRate = GetNetworkParameter(device, NwRelatedParasAddress.CanOpenBaudRate);
+                    devParaInfo.CANopenMode = GetNetworkParameter(device, NwRelatedParasAddress.PLC_FCOPM_CAN_WORKMODE);
+                    devParaInfo.StationIP = GetNetworkParameter(device, NwRelatedParasAddress.PLC_CAN_STATIONID);
+                    devParaInfo.BitRate = GetNetworkParameter(device, NwRelatedParasAddress.PLC_CAN_BITRATE);
                 }
                 else if (networkInfoList.Any(nwinfo => nwinfo.FieldbusType == FieldbusType.Ethernet))
                 {
-                    devParaInfo.StationIP = GetNetworkParameter(device, NwRelatedParasAddress.ETH1_StationIP);
+                    devParaInfo.StationIP = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FEN02_IP_ADDR);
                 }
                 else if (networkInfoList.Any(nwinfo => nwinfo.FieldbusType == FieldbusType.RS485))
                 {
                     //GMC 的 2Port
                     if (devModel.NetworkFunctionCardInfoList.Single(fcInfo => fcInfo.PortId.ToString() == portId).SlotId == 0)
                     {
-                        devParaInfo.StationIP = GetNetworkParameter(device, NwRelatedParasAddress.COM2_STATIONNUM);
-                        devParaInfo.BaudRate = GetNetworkParameter(device, NwRelatedParasAddress.COM2_BAUDRATE);
-                        devParaInfo.DataBit = GetNetworkParameter(device, NwRelatedParasAddress.COM2_DATABIT);
-                        devParaInfo.ParityBit = GetNetworkParameter(device, NwRelatedParasAddress.COM2_PARITYBIT);
-                        devParaInfo.StopBit = GetNetworkParameter(device, NwRelatedParasAddress.COM2_STOPBIT);
-                        devParaInfo.CommMode = GetNetworkParameter(device, NwRelatedParasAddress.COM2CommunicationMode);
+                        devParaInfo.StationIP = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FC1_MODBUS_ADDR);
+                        devParaInfo.BaudRate = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FC1_MODBUS_BAUDRATE);
+                        devParaInfo.DataBit = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FC1_MODBUS_DATABIT);
+                        devParaInfo.ParityBit = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FC1_MODBUS_PARITYBIT);
+                        devParaInfo.StopBit = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FC1_MODBUS_STOPBIT);
+                        devParaInfo.CommMode = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FC1_MODBUS_COMM_MODE);
                     }
                     //GMC 的 3Port
                     else if (devModel.NetworkFunctionCardInfoList.Single(fcInfo => fcInfo.PortId.ToString() == portId).SlotId == 1)
                     {
-                        devParaInfo.StationIP = GetNetworkParameter(device, NwRelatedParasAddress.COM3_STATIONNUM);
-                        devParaInfo.BaudRate = GetNetworkParameter(device, NwRelatedParasAddress.COM3_BAUDRATE);
-                        devParaInfo.DataBit = GetNetworkParameter(device, NwRelatedParasAddress.COM3_DATABIT);
-                        devParaInfo.ParityBit = GetNetworkParameter(device, NwRelatedParasAddress.COM3_PARITYBIT);
-                        devParaInfo.StopBit = GetNetworkParameter(device, NwRelatedParasAddress.COM3_STOPBIT);
-                        devParaInfo.CommMode = GetNetworkParameter(device, NwRelatedParasAddress.COM3CommunicationMode);
+                        devParaInfo.StationIP = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FC2_MODBUS_ADDR);
+                        devParaInfo.BaudRate = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FC2_MODBUS_BAUDRATE);
+                        devParaInfo.DataBit = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FC2_MODBUS_DATABIT);
+                        devParaInfo.ParityBit = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FC2_MODBUS_PARITYBIT);
+                        devParaInfo.StopBit = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FC2_MODBUS_STOPBIT);
+                        devParaInfo.CommMode = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FC2_MODBUS_COMM_MODE);
                     }
                 }
                 else if (networkInfoList.Any(nwinfo => nwinfo.FieldbusType == FieldbusType.Profinet))
                 {
                     // PN is read from the same station-IP parameter as the Ethernet card.
-                    devParaInfo.StationIP = GetNetworkParameter(device, NwRelatedParasAddress.ETH1_StationIP);
+                    devParaInfo.StationIP = GetNetworkParameter(device, NwRelatedParasAddress.AS300_FEN02_IP_ADDR);
                 }
             }
 
@@ -552,34 +553,34 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                     // to the built-in port handling in the else branch.
                     if (fcInfo != null && devModel.NetworkInfoCollectionDict.ContainsKey(fcInfo.PortId))
                     {
-                        if (devModel.NetworkInfoCollectionDict[fcInfo.PortId].Any(nwInfo => nwInfo.InterfaceType == InterfaceType.ETHERNET))
+                        if (devModel.NetworkInfoCollectionDict[fcInfo.PortId].Any(nwInfo => nwInfo.InterfaceType == InterfaceType.Ethernet))
                         {
-                            retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.SHS_IP_CONF);
+                            retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.AS300_FEN02_IP_CONF);
                         }
                         else
                         {
                             // The IP2 mode address is per model, so device must be a PLCDeviceBase
                             // when the port is IP2.
-                            if (curPortIdStr == ((int)Plc_PortId.IP2).ToString())
+                            if (curPortIdStr == ((int)Plc_PortId.PLC_ETHERNET2).ToString())
                             {
                                 retParaItem = paraSettingUnit.GetParameterByAddress(((PLCDeviceBase)device).IP2_modeAddress);
                             }
                             else
                             {
-                                retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.Eth_IP_CONF);
+                                retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_IP_CONF);
                             }
                         }
                     }
                     else
                     {
                         //didn't find NetworkFunctionCardInfo so use NetworkInfo
-                        if (curPortIdStr == ((int)Plc_PortId.IP2).ToString())
+                        if (curPortIdStr == ((int)Plc_PortId.PLC_ETHERNET2).ToString())
                         {
                             retParaItem = paraSettingUnit.GetParameterByAddress(((PLCDeviceBase)device).IP2_modeAddress);
                         }
                         else
                         {
-                            retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.Eth_IP_CONF);
+                            retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_IP_CONF);
                         }
                     }
                 }
@@ -593,16 +594,16 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                     if (device.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(EnumData.VFDSeriesName.VFD_VP3000))
                     {
                         //VFD-VP3000
-                        retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.VP3000_ETHERNET_IP_Cfg);
+                        retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_VP3000_CARD_IP_CONF);
                     }
                     else if (device.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(EnumData.VFDSeriesName.VFD_AFE3000))
                     {
                         //VFD-AFE3000
-                        retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.AFE3000_ETHERNET_IP_Cfg);
+                        retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_AFE3000_CARD_IP_CONF);
                     }
                     else
                     {
-                        retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_IP_Cfg);
+                        retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.VFD_COMM_CARD_IP_CONF);
                     }
                 }
             }
@@ -616,7 +617,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                 }
                 else if (devModel.ControllerModule?.IsDVPEN02SLModule ?? false)
                 {
-                    retParaItem = rtuParaUnit.GetParameterByAddress((int)NwRelatedParasAddress.GM2_IPMode);
+                    retParaItem = rtuParaUnit.GetParameterByAddress((int)NwRelatedParasAddress.DVP_EN02_IP_CONF);
                 }
             }
             return retParaItem;
@@ -647,9 +648,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                 else if (devModel.ControllerModule?.IsDVPEN02SLModule ?? false)
                 {
                     devParaInfo = new DeviceParameterInfo();
-                    devParaInfo.StationIP = rtuParaUnit.GetParameterByAddress((int)NwRelatedParasAddress.GM2_IP);
-                    devParaInfo.Mask = rtuParaUnit.GetParameterByAddress((int)NwRelatedParasAddress.GM2_Mask);
-                    devParaInfo.GateWay = rtuParaUnit.GetParameterByAddress((int)NwRelatedParasAddress.GM2_GW);
+                    devParaInfo.StationIP = rtuParaUnit.GetParameterByAddress((int)NwRelatedParasAddress.DVP_EN02_IP_ADDR);
+                    devParaInfo.Mask = rtuParaUnit.GetParameterByAddress((int)NwRelatedParasAddress.DVP_EN02_IP_MASK);
+                    devParaInfo.GateWay = rtuParaUnit.GetParameterByAddress((int)NwRelatedParasAddress.DVP_EN02_GATEWAY);
                 }
             }
             else
@@ -664,13 +665,13 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                     // An Ethernet function card uses the ETH1 address set. Otherwise port IP2 uses
                     // the model's IP2 set, and any other port the built-in Ethernet set.
                     if (fcInfo != null && devModel.NetworkInfoCollectionDict.ContainsKey(fcInfo.PortId)
-                        && devModel.NetworkInfoCollectionDict[fcInfo.PortId].Any(nwInfo => nwInfo.InterfaceType == InterfaceType.ETHERNET))
+                        && devModel.NetworkInfoCollectionDict[fcInfo.PortId].Any(nwInfo => nwInfo.InterfaceType == InterfaceType.Ethernet))
                     {
-                        devParaInfo.StationIP = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.ETH1_StationIP);
-                        devParaInfo.Mask = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.ETH1_Mask);
-                        devParaInfo.GateWay = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.ETH1_GateWay);
+                        devParaInfo.StationIP = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.AS300_FEN02_IP_ADDR);
+                        devParaInfo.Mask = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.AS300_FEN02_IP_MASK);
+                        devParaInfo.GateWay = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.AS300_FEN02_IP_GATEWAY);
                     }
-                    else if (curPortIdStr == ((int)Plc_PortId.IP2).ToString())
+                    else if (curPortIdStr == ((int)Plc_PortId.PLC_ETHERNET2).ToString())
                     {
                         devParaInfo.StationIP = paraSettingUnit.GetParameterByAddress(((PLCDeviceBase)device).IP2_ipAddress);
                         devParaInfo.Mask = paraSettingUnit.GetParameterByAddress(((PLCDeviceBase)device).IP2_maskAddress);
@@ -680,9 +681,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                     }
                     else
                     {
-                        devParaInfo.StationIP = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.ETHERNET_Addr);
-                        devParaInfo.Mask = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.ETHERNET_Mask);
-                        devParaInfo.GateWay = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.ETHERNET_GateWay);
+                        devParaInfo.StationIP = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_IP_ADDR);
+                        devParaInfo.Mask = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_IP_MASK);
+                        devParaInfo.GateWay = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_GATEWAY);
                     }
                 }
             }
@@ -724,11 +725,11 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                 // null.
                 if (curPortIdStr == "1")
                 {
-                    retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_1_NONSTARBAUDRATE);
+                    retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID1_CUSTOM_BAUDRATE);
                 }
                 else if (curPortIdStr == "2")
                 {
-                    retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.RTU_2_NONSTARBAUDRATE);
+                    retParaItem = paraSettingUnit.GetParameterByAddress((int)NwRelatedParasAddress.PLC_STATIONID2_CUSTOM_BAUDRATE);
                 }
             }
             return retParaItem;

@@ -1,7 +1,9 @@
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.Common.Utility.Extension;
 using System;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
 {

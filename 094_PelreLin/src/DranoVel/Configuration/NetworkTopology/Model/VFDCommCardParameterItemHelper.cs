@@ -37,24 +37,24 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                 {
                     deviceParameterInfo = new DeviceParameterInfo
                     {
-                        StationIP = NetworkParameterItemHelper.GetNetworkParameter(device, Configuration.CommonModel.NwRelatedParasAddress.StationIPAddress_EthernetStandard_5521),
-                        BitRate = NetworkParameterItemHelper.GetNetworkParameter(device, Configuration.CommonModel.NwRelatedParasAddress.EthernetStandard_5522)
+                        StationIP = NetworkParameterItemHelper.GetNetworkParameter(device, Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CAN_ADDR),
+                        BitRate = NetworkParameterItemHelper.GetNetworkParameter(device, Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CAN_BITRATE)
                     };
                 }
                 else if (NetworkParameterItemHelper.IsVfdAFE3000(devModel))
                 {
                     deviceParameterInfo = new DeviceParameterInfo
                     {
-                        StationIP = NetworkParameterItemHelper.GetNetworkParameter(device, Configuration.CommonModel.NwRelatedParasAddress.StationIPAddress_EthernetStandard_776),
-                        BitRate = NetworkParameterItemHelper.GetNetworkParameter(device, Configuration.CommonModel.NwRelatedParasAddress.EthernetStandard_775)
+                        StationIP = NetworkParameterItemHelper.GetNetworkParameter(device, Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CAN_ADDR),
+                        BitRate = NetworkParameterItemHelper.GetNetworkParameter(device, Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CAN_BITRATE)
                     };
                 }
                 else
                 {
                     deviceParameterInfo = new DeviceParameterInfo
                     {
-                        StationIP = NetworkParameterItemHelper.GetNetworkParameter(device, Configuration.CommonModel.NwRelatedParasAddress.StationIPAddress_EthernetStandard_2340),
-                        BitRate = NetworkParameterItemHelper.GetNetworkParameter(device, Configuration.CommonModel.NwRelatedParasAddress.EthernetStandard_2341)
+                        StationIP = NetworkParameterItemHelper.GetNetworkParameter(device, Configuration.CommonModel.NwRelatedParasAddress.VFD_CAN_ADDR),
+                        BitRate = NetworkParameterItemHelper.GetNetworkParameter(device, Configuration.CommonModel.NwRelatedParasAddress.VFD_CAN_BITRATE)
                     };
                 }
             }
@@ -204,26 +204,26 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
             {
                 // The four octets of the card IP are listed in order, so index 0 is the first
                 // octet. Callers such as GetVFDFunctionCardInfo depend on this order.
-                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.EthIP1_5570,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthIP2_5571,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthIP3_5572,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthIP4_5573};
+                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_ADS1,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_ADS2,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_ADS3,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_ADS4};
                 return GetParameterItemsByAddresses(device, paramAddressList);
             }
             else if (NetworkParameterItemHelper.IsVfdAFE3000(device))
             {
-                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.EthIP1_786,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthIP2_787,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthIP3_788,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthIP4_789};
+                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_ADS1,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_ADS2,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_ADS3,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_ADS4};
                 return GetParameterItemsByAddresses(device, paramAddressList);
             }
             else
             {
-                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.EthIP1_2380,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthIP2_2381,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthIP3_2382,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthIP4_2383};
+                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_ADS1,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_ADS2,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_ADS3,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_ADS4};
                 return GetParameterItemsByAddresses(device, paramAddressList);
             }
         }
@@ -239,26 +239,26 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
             {
                 // The subnet mask octets follow the same four-item, in-order layout as the IP
                 // group.
-                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask1_5574,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask2_5575,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask3_5576,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask4_5577};
+                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_MASK1,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_MASK2,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_MASK3,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_MASK4};
                 return GetParameterItemsByAddresses(device, paramAddressList);
             }
             else if (NetworkParameterItemHelper.IsVfdAFE3000(device))
             {
-                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask1_790,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask2_791,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask3_792,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask4_793};
+                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_MASK1,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_MASK2,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_MASK3,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_MASK4};
                 return GetParameterItemsByAddresses(device, paramAddressList);
             }
             else
             {
-                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask1_2384,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask2_2385,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask3_2386,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask4_2387};
+                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_MASK1,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_MASK2,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_MASK3,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_MASK4};
                 return GetParameterItemsByAddresses(device, paramAddressList);
             }
         }
@@ -274,26 +274,26 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
             if (NetworkParameterItemHelper.IsVfdVP3000(device))
             {
                 // The gateway octets follow the same four-item, in-order layout as the IP group.
-                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay1_5578,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay2_5579,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay3_5580,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay4_5581};
+                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_GWAY1,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_GWAY2,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_GWAY3,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_VP3000_CARD_IP_GWAY4};
                 return GetParameterItemsByAddresses(device, paramAddressList);
             }
             else if (NetworkParameterItemHelper.IsVfdAFE3000(device))
             {
-                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay1_794,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay2_795,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay3_796,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay4_797};
+                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_GWAY1,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_GWAY2,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_GWAY3,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_AFE3000_CARD_IP_GWAY4};
                 return GetParameterItemsByAddresses(device, paramAddressList);
             }
             else
             {
-                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay1_2388,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay2_2389,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay3_2390,
-                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay4_2391};
+                var paramAddressList = new List<int>() { (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_GWAY1,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_GWAY2,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_GWAY3,
+                                                         (int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_GWAY4};
                 return GetParameterItemsByAddresses(device, paramAddressList);
             }
         }
@@ -314,43 +314,43 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
                 var tmpParameter = currentParametersUnit.GetParameterByAddress(2395);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.DeviceType_2379);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_CONF);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.EthIP1_2380);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_ADS1);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.EthIP2_2381);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_ADS2);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.EthIP3_2382);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_ADS3);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.EthIP4_2383);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_ADS4);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask1_2384);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_MASK1);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask2_2385);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_MASK2);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask3_2386);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_MASK3);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.EthNetMask4_2387);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_MASK4);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay1_2388);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_GWAY1);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay2_2389);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_GWAY2);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay3_2390);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_GWAY3);
                 commCardRelatedParameterList.Add(tmpParameter);
 
-                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.EthGWay4_2391);
+                tmpParameter = currentParametersUnit.GetParameterByAddress((int)Configuration.CommonModel.NwRelatedParasAddress.VFD_COMM_CARD_IP_GWAY4);
                 commCardRelatedParameterList.Add(tmpParameter);
             }
             return commCardRelatedParameterList;

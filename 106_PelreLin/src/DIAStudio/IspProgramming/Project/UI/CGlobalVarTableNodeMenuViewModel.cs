@@ -15,6 +15,7 @@ using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
@@ -204,7 +205,7 @@ namespace PelreLin.DranoVel.IspProgramming.Project.UI
         {
             // Only the first allocation unit is used, and its LowerBound becomes the exchange
             // start address. An empty or null list leaves the sheet unchanged.
-            Programming.UI.Utility.Module.AllocationUnit allocationUnit = allocationResourceManager?.AllocationUnitList?.FirstOrDefault();
+            Programming.Project.Function.Allocation.AllocationUnit allocationUnit = allocationResourceManager?.AllocationUnitList?.FirstOrDefault();
             if (allocationUnit != null)
             {
                 cGlobalVarWorkSheet.UpdateCDataExchangeAddressInfo(allocationUnit.LowerBound);

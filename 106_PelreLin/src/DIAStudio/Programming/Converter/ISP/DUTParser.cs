@@ -81,7 +81,7 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             {
                 var structType = new StructType();
                 // If no DutContent line was seen, dutElement is null, and string.Join then throws.
-                return new DataType(nodeName, structType, AccessSpecifier.Public, false)
+                return new DataType(nodeName, structType, AccessSpecifier.PUBLIC, false)
                 {
                     CodeSection = string.Join("\r\n", dutElement),
                 };
@@ -90,13 +90,13 @@ namespace PelreLin.DranoVel.Programming.Converter.ISP
             {
                 var unionType = new UnionType();
 
-                return new DataType(nodeName, unionType, AccessSpecifier.Public, false)
+                return new DataType(nodeName, unionType, AccessSpecifier.PUBLIC, false)
                 {
                     CodeSection = string.Join("\r\n", dutElement),
                 };
             }
             var enumType = new EnumType();
-            return new DataType(nodeName, enumType, AccessSpecifier.Public, false)
+            return new DataType(nodeName, enumType, AccessSpecifier.PUBLIC, false)
             {
                 CodeSection = string.Join("\r\n", dutElement),
             };

@@ -2,6 +2,8 @@ using PelreLin.DranoVel.Programming.Compilation;
 using System;
 using System.IO;
 
+using IspSystem = PelreLin.DranoVel.Programming.Compilation.IspSystem;
+
 namespace PelreLin.DranoVel.IspProgramming.Converter.ISP
 {
     /// <summary>ISP file 格式轉為其他格式</summary>

@@ -1,4 +1,6 @@
 using PelreLin.Component.Common.Utils.Interface;
+using File = System.IO.File;
+using Path = System.IO.Path;
 using PelreLin.Component.Motion.Axis.Model;
 using PelreLin.Component.Motion.Axis.Model.AppImpInterface;
 using PelreLin.Component.Motion.Axis.Model.ExternalDevice;
@@ -346,7 +348,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam.Model
         {
             // The helper's result is compared with the unconverted name, so any change made by the
             // conversion or by the de-duplication counts as a repeat.
-            if (this.ecamResource.GlobalVarManager.GetValidRenameGlobalVarNameWithoutDuplicate(VariableUtility.NamingDashWhiteSpaceToUnderline(varName)) == varName)
+            if (this.ecamResource.GlobalVarManager.GetVaildGlobalVarNameWithoutDuplicate(VariableUtility.NamingDashWhiteSpaceToUnderline(varName)) == varName)
             {
                 return false;
             }
@@ -363,7 +365,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam.Model
         {
             // Keeping the old name is always allowed, even though that name already exists.
             // Otherwise the new name must come back from the helper unchanged.
-            if (this.ecamResource.GlobalVarManager.GetValidRenameGlobalVarNameWithoutDuplicate(VariableUtility.NamingDashWhiteSpaceToUnderline(modifyName)) == modifyName
+            if (this.ecamResource.GlobalVarManager.GetVaildGlobalVarNameWithoutDuplicate(VariableUtility.NamingDashWhiteSpaceToUnderline(modifyName)) == modifyName
                 || oldName == modifyName)
             {
                 return true;

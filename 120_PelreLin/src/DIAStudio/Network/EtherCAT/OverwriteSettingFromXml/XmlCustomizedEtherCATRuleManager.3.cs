@@ -33,7 +33,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 
             // Splits the rules by Deletable: true holds the modifiable ones that are matched in
             // order, false holds the rest.
-            var groups = cmdToOverwrite.ToLookup(x => x.Deletable == ModifiableLevel.Modifiable);
+            var groups = cmdToOverwrite.ToLookup(x => x.Deletable == ModifiableLevel.User);
 
             List<InitCommand.InitCommand> remainingInitCmds = new List<InitCommand.InitCommand>();
 
@@ -78,7 +78,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 
                     // Rules that are not writable only need a matching position; their value and
                     // transitions are not compared.
-                    if (overwriteInitCmd.Writable == ModifiableLevel.Modifiable)
+                    if (overwriteInitCmd.Writable == ModifiableLevel.User)
                     {
                         resultOverwrite = CompareInitCommandValue(slave, resultOverwrite, overwriteInitCmd, firstInit);
 
@@ -117,7 +117,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 
             // Non-deletable writable rules may be skipped when their value and transitions are
             // unchanged.
-            var nonReadonlyOverwriteCmds = groups[false].Where(x => x.Writable == ModifiableLevel.Modifiable);//那些已經存在於unprocessed裡面的，而且有設為可編輯的cmd，只要數值一樣，就可以略過
+            var nonReadonlyOverwriteCmds = groups[false].Where(x => x.Writable == ModifiableLevel.User);//那些已經存在於unprocessed裡面的，而且有設為可編輯的cmd，只要數值一樣，就可以略過
 
             foreach (var overwriteInitCmd in nonReadonlyOverwriteCmds)
             {

@@ -196,8 +196,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                     // A comment already filled in from the object description takes precedence
                     // over the rule comment here.
                     initialCommand.Comment = string.IsNullOrWhiteSpace(initialCommand.Comment) ? deltaInitCmd.Comment : initialCommand.Comment;
-                    initialCommand.IsEditable = deltaInitCmd.Writable == ModifiableLevel.Modifiable;
-                    initialCommand.IsRemovable = deltaInitCmd.Deletable == ModifiableLevel.Modifiable;
+                    initialCommand.IsEditable = deltaInitCmd.Writable == ModifiableLevel.User;
+                    initialCommand.IsRemovable = deltaInitCmd.Deletable == ModifiableLevel.User;
 
                     // Every transition named in the rule must exist in the command's transition
                     // list, otherwise FirstOrDefault yields null and setting Checked throws.
@@ -307,8 +307,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
 
                 // Only Modifiable grants editing or removal; AdditionAllowed and any other level
                 // leave the command fixed.
-                initialCommand.IsEditable = deltaInitCmd.Writable == ModifiableLevel.Modifiable;
-                initialCommand.IsRemovable = deltaInitCmd.Deletable == ModifiableLevel.Modifiable;
+                initialCommand.IsEditable = deltaInitCmd.Writable == ModifiableLevel.User;
+                initialCommand.IsRemovable = deltaInitCmd.Deletable == ModifiableLevel.User;
 
                 foreach (var item in deltaInitCmd.TransitionList)
                 {

@@ -21,7 +21,5 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
         /// 使用者編輯過
         /// </summary>
         Edit,
-        // Name that the PDO mapping uses for the same value.
-        Native = NativeNoChange
     }
 }

@@ -89,7 +89,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.OverwriteSettingFromXml
                             // removable rule entry are treated as coming from the rules; every
                             // other active command counts as user-added and is rebuilt after the
                             // reset.
-                            var initCmdSettingLookup = initCmdSetting.InitCmds.ToLookup(x => x.Deletable == ModifiableLevel.Removable);
+                            var initCmdSettingLookup = initCmdSetting.InitCmds.ToLookup(x => x.Deletable == ModifiableLevel.User);
                             foreach (var initCmd in initCmds)
                             {
                                 if (!initCmdSettingLookup[true].Any(x => x.Index == initCmd.Index && x.SubIndex == initCmd.SubIndex))

@@ -79,8 +79,8 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
 
             // Native, edited and removed PDOs are those that came from the description; only they
             // are checked against a fresh rebuild of description plus module PDOs.
-            var originRxPdoNatives = RxPdosInternal.Where(x => ModifySymbol.Native == x.ModifySymbol || ModifySymbol.Edit == x.ModifySymbol || ModifySymbol.Remove == x.ModifySymbol);
-            var originTxPdoNatives = TxPdosInternal.Where(x => ModifySymbol.Native == x.ModifySymbol || ModifySymbol.Edit == x.ModifySymbol || ModifySymbol.Remove == x.ModifySymbol);
+            var originRxPdoNatives = RxPdosInternal.Where(x => ModifySymbol.NativeNoChange == x.ModifySymbol || ModifySymbol.Edit == x.ModifySymbol || ModifySymbol.Remove == x.ModifySymbol);
+            var originTxPdoNatives = TxPdosInternal.Where(x => ModifySymbol.NativeNoChange == x.ModifySymbol || ModifySymbol.Edit == x.ModifySymbol || ModifySymbol.Remove == x.ModifySymbol);
 
             var actualRxPdos = new ObservableCollectionEx<PdoInfo>();
             var actualTxPdos = new ObservableCollectionEx<PdoInfo>();
@@ -240,7 +240,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Pdo
 
                 // Only entries that came from the device description (native, edited or removed)
                 // take part; user-added entries are ignored for the comparison.
-                var entryNatives = pdoNative.PdoEntries.Where(x => ModifySymbol.Native == x.ModifySymbol || ModifySymbol.Remove == x.ModifySymbol || ModifySymbol.Edit == x.ModifySymbol).ToList();
+                var entryNatives = pdoNative.PdoEntries.Where(x => ModifySymbol.NativeNoChange == x.ModifySymbol || ModifySymbol.Remove == x.ModifySymbol || ModifySymbol.Edit == x.ModifySymbol).ToList();
                 // Description entries are matched in order against the native entries: the first
                 // remaining native entry must have the same Index and Subindex, then it is
                 // consumed. Extra native entries beyond the description's are not checked.

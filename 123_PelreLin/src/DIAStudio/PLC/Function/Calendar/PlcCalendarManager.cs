@@ -75,7 +75,7 @@ namespace PelreLin.DranoVel.Plc.Function.Calendar
             // Expects the sender to be a PopupWindowView whose content holds a
             // PlcCalendarViewModel. Otherwise this throws NullReferenceException.
             var dxWindow = sender as PopupWindowView;
-            PlcCalendarViewModel viewModel = dxWindow.CustomContent.DataContext as PlcCalendarViewModel;
+            PlcCalendarViewModel viewModel = (dxWindow.CustomContent as System.Windows.FrameworkElement)?.DataContext as PlcCalendarViewModel;
             if (e.Key == Key.Escape)
             {
                 // Escape goes through OnCancel, the same path as the Cancel button.

@@ -9,6 +9,8 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DIAStudio.Resources;
+using PelreLin.DranoVel.Resources;
+using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.Driver;
 using System.Windows;
 using PelreLin.DranoVel.WinOS;
@@ -61,7 +63,7 @@ namespace PelreLin.DranoVel.Plc.Function.CardUtility
             if (ProcessHelper.CheckExist(AppDescription))
             {
                 // 将应用程序直接显示在前端
-                TaskManager.BringApplicationToFrontByAppName(AppDescription);
+                PelreLin.DIAStudio.DIAStudio.TaskManager.TaskManager.BringApplicationToFrontByAppName(AppDescription);
             }
             else
             {
@@ -264,7 +266,7 @@ namespace PelreLin.DranoVel.Plc.Function.CardUtility
                     string driverIdString;
                     ushort driverID = 0;
                     // A failed lookup writes DRIVER_ID=0 instead of leaving the key out.
-                    if (this.PlcResource.Communication.Setup.CommgrSetup.CommgrHelper.GetDriverId(driverName, ref driverID))
+                    if (this.PlcResource.Communication.Setup.CommgrSetup.CommgrHelper.GetDriverId(driverName, out driverID))
                     {
                         driverIdString = "DRIVER_ID=" + driverID.ToString();
                     }
@@ -298,10 +300,9 @@ namespace PelreLin.DranoVel.Plc.Function.CardUtility
                         }
                     }
                     // 接口形式
-                    CommgrDriverType driverType = CommgrDriverType.FieldBus;
-                    // The return value is ignored. If the lookup leaves the ref untouched, the
-                    // FieldBus value stays and is written.
-                    this.PlcResource.Communication.Setup.CommgrSetup.CommgrHelper.GetDriverType(driverName, ref driverType);
+                    CommgrDriverType driverType = CommgrDriverType.Unknow;
+                    // The return value is ignored: an unknown driver gives the lookup's default.
+                    this.PlcResource.Communication.Setup.CommgrSetup.CommgrHelper.GetDriverType(driverName, out driverType);
                     // Writes the enum's underlying integer, so renumbering CommgrDriverType
                     // changes what the utility receives.
                     int driverTypeID = (int)driverType;

@@ -73,6 +73,8 @@ namespace PelreLin.DranoVel.Plc.Function.Communication
             }
         }
         public CommProcessManager ProcessManager { get; }
+        /// <summary>Extended monitor data type lengths; null until set for the device.</summary>
+        public PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor.ExtMonDataTypeConfig ExtMonDataTypeConfig { get; set; }
         public int SlaveID
         {
             get

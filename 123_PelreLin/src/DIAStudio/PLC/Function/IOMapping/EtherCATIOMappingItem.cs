@@ -1,7 +1,7 @@
 using PelreLin.DranoVel.EtherCATComponentAdapter;
 using PelreLin.DranoVel.Plc.Function.EtherCAT;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
-using PelreLin.DIAStudio.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -408,7 +408,7 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping
 
                 // Unslotted rows count as slot -1 here, so they come before module rows of the
                 // same IOType.
-                if (etherCATItems.SequenceEqual(etherCATItems.OrderBy(x => x.IOType).ThenBy(x => x.ModuleSlot ?? -1)))
+                if (etherCATItems.SequenceEqual(etherCATItems.OrderBy(x => x.IOType).ThenBy(x => (long?)x.ModuleSlot ?? -1)))
                     return;
 
                 for (int inputCount = 0; inputCount < subIOMapItemList.Count; inputCount++)

@@ -1,3 +1,4 @@
+using static PelreLin.DranoVel.UIFramework.UIFrameworkManager;
 using PelreLin.DranoVel.Auxiliary.Function;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel;

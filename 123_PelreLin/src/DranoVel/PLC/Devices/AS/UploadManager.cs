@@ -1263,7 +1263,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             }
             return xml;
         }
-        private void ISPFileConvert(IProjectConverter ispConvert, ProgrammingProject programmingProject, ProgrammingRootNodeManager programmingRootNodeManager, Monitor.Model.MonitorTableManager monitorTableManager, Programming.Address.AddressManager addressManager, Programming.Address.Comment.AddressCommentManager addressCommentManager, Programming.Checker.KeyWord.KeyWordManager keyWordManager, ProgrammingProjectFileReader programmingProjectFileReader, ICompilationManager iCompilationManager, PlcSecurityData PlcSecurityData, PouVarsDiffManager matchPouInitialCheckManager)
+        private void ISPFileConvert(IProjectConverter ispConvert, ProgrammingProject programmingProject, ProgrammingRootNodeManager programmingRootNodeManager, Monitor.Model.MonitorTableManager monitorTableManager, Programming.Address.AddressManager addressManager, PelreLin.DIAStudio.Programming.Address.Comment.AddressCommentManager addressCommentManager, Programming.Checker.KeyWord.KeyWordManager keyWordManager, ProgrammingProjectFileReader programmingProjectFileReader, ICompilationManager iCompilationManager, PlcSecurityData PlcSecurityData, PouVarsDiffManager matchPouInitialCheckManager)
         {
             var lastConvertXmlcode = (ispConvert as ISPProjectConverter).UnicodeString;
             ispConvert.StartConverting(lastConvertXmlcode, programmingProject, programmingRootNodeManager, monitorTableManager, addressManager, addressCommentManager, keyWordManager, programmingProjectFileReader, iCompilationManager, PlcSecurityData);

@@ -155,7 +155,7 @@ namespace PelreLin.DranoVel.Plc.Function.Calendar
         /// </summary>
         internal bool IsCommunicationConnect(Product.IPlcResource deviceResource)
         {
-            if (deviceResource.Communication.ProcessManager.VerifyCommgrCommunication() == VerifyCommgrResultType.DeviceNormal)
+            if (deviceResource.Communication.ProcessManager.VerifyCommgrCommunication() == VerifyCommgrResultType.VERIFY_COMM_OK)
             {
                 return true;
             }
@@ -172,7 +172,7 @@ namespace PelreLin.DranoVel.Plc.Function.Calendar
         private void CommunicationProcessMgr_ShowReadSystemFinishedEvent(string responseMessage, SystemTimeInfo timeInfo, ResultStatus status)
         {
             // A failure keeps the previous PLC row and only shows a communication error.
-            if (status == ResultStatus.SUCCESS)
+            if (status == ResultStatus.Success)
             {
                 this.CommandStatus = string.Empty;
                 this.UpdatePLCTimeField(timeInfo);
@@ -188,7 +188,7 @@ namespace PelreLin.DranoVel.Plc.Function.Calendar
         /// </summary>
         private void CommunicationProcessMgr_ShowSetSystemFinishedEvent(string responseMessage, ResultStatus status)
         {
-            if (status == ResultStatus.SUCCESS)
+            if (status == ResultStatus.Success)
             {
                 // On success the PLC row shows the values that were sent instead of reading the
                 // controller again. Custom values are formatted like the timer strings.
@@ -558,7 +558,7 @@ namespace PelreLin.DranoVel.Plc.Function.Calendar
             // The connection is checked again at send time, because the result of CheckConnection
             // may be out of date by now.
             var connection = this.deviceResource.Communication.ProcessManager.VerifyCommgrCommunication();
-            if (connection == VerifyCommgrResultType.DeviceNormal)
+            if (connection == VerifyCommgrResultType.VERIFY_COMM_OK)
             {
                 if (this.TimeSelect == TimeSelect.Custom)
                 {
@@ -666,22 +666,22 @@ namespace PelreLin.DranoVel.Plc.Function.Calendar
             string exceptionMessage = string.Empty;
             switch (ConnStatus)
             {
-                case VerifyCommgrResultType.CommgrNotStarted:
+                case VerifyCommgrResultType.Commgr_Not_Started:
                     exceptionMessage = UIFrameworkManager.LanguageManager.GetString("COM_E_COMMGR_NOT_START");
                     break;
-                case VerifyCommgrResultType.CommunicationSettingNotCorrect:
+                case VerifyCommgrResultType.Without_ConnectVM:
                     exceptionMessage = UIFrameworkManager.LanguageManager.GetString("COM_E_COMMUNICATION_SETTING_NOT_CONNECTED");
                     break;
-                case VerifyCommgrResultType.CheckSetting:
+                case VerifyCommgrResultType.Comm_Setup_Error:
                     exceptionMessage = UIFrameworkManager.LanguageManager.GetString("COM_ERROR_CHECK_SETTING");
                     break;
-                case VerifyCommgrResultType.DeviceNotFound:
+                case VerifyCommgrResultType.Find_Device_Fail:
                     exceptionMessage = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND");
                     break;
-                case VerifyCommgrResultType.DeviceNotMatchSetting:
+                case VerifyCommgrResultType.Find_Another_Device:
                     exceptionMessage = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED");
                     break;
-                case VerifyCommgrResultType.DeviceNormal:
+                case VerifyCommgrResultType.VERIFY_COMM_OK:
                     // nothing to do
                     break;
             }

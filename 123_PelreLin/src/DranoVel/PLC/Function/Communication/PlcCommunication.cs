@@ -125,6 +125,12 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
         public CommProcessManager ProcessManager { get; private set; }
 
         /// <summary>
+        /// Data type lengths of the extended monitor (DIAScope) for this device; set from
+        /// ExtMonDataTypeConfigHelper once the device type is known, null until then.
+        /// </summary>
+        public PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor.ExtMonDataTypeConfig ExtMonDataTypeConfig { get; set; }
+
+        /// <summary>
         /// Query if device can connect, depend spec setting.
         /// </summary>
         public override bool CanConnect

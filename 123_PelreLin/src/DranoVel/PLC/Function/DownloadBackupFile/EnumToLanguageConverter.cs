@@ -25,9 +25,9 @@ namespace PelreLin.DranoVel.Plc.Function.DownloadBackupFile
             if (value == null)
                 return DependencyProperty.UnsetValue;
 
-            // OTHER_ERROR displays as blank. The match compares names, so any enum member named
-            // OTHER_ERROR also shows blank.
-            if (value.ToString() == ResultStatus.OTHER_ERROR.ToString())
+            // Unknown displays as blank. The match compares names, so any enum member named
+            // Unknown also shows blank.
+            if (value.ToString() == ResultStatus.Unknown.ToString())
                 return string.Empty;
 
 

@@ -1,3 +1,4 @@
+using static PelreLin.DranoVel.UIFramework.UIFrameworkManager;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using System.Linq;
 using System;

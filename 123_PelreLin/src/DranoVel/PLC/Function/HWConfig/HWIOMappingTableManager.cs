@@ -62,7 +62,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         public HWIOMappingTableManager(IPlcResource plcResource, ModuleSettingManager msManager,
             HWModuleManager hwModuleMgr, ExtraToolGenerator extraToolGenerator)
         {
-            NotifyHWchange = new NotifyHWCfgChange(HWFuncList.HW_IOMapping);
+            NotifyHWchange = new NotifyHWCfgChange(HWFuncList.IO_MAPPING_TABLE_MGR);
             _plcResource = plcResource;
             _moduleSettingManager = msManager;
             _hwModuleManager = hwModuleMgr;
@@ -266,7 +266,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// </summary>
         private void InitIOMapping(IPlcResource plcResource, IControllerModuleBase module)
         {
-            if (module != null && !module.IsDummyModule && module.ModuleType != HWProductFunction.Nothing)
+            if (module != null && !module.IsDummyModule && module.ModuleType != HWProductFunction.None)
                 if (!_ioMappingTableModelDict.ContainsKey(module))
                     _ioMappingTableModelDict.Add(module,
                         new IOMappingTableModel(plcResource, module, this._hwModuleManager));
@@ -477,7 +477,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// </summary>
         private void Event_HW_OpenIOMappingTable(IControllerModuleBase module)
         {
-            if (module != null && !module.IsDummyModule && module.ModuleType != HWProductFunction.Nothing &&
+            if (module != null && !module.IsDummyModule && module.ModuleType != HWProductFunction.None &&
                 module.ModuleType != HWProductFunction.Delta_Ethercat_Slave) //Controller不打開IOMaping配置頁面
             {
                 IOMappingTableViewModel ioMappingTableVM;

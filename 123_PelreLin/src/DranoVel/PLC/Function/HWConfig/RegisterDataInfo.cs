@@ -160,7 +160,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// <summary>
         /// Description
         /// </summary>
-        public override string Description
+        public new string Description
         {
             get => _description;
             set => 

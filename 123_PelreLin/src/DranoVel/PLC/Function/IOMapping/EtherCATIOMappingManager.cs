@@ -214,7 +214,7 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping {
 
                 newName = newName.TrimEnd( '_' );
                 newName = Regex.Replace( newName, @"_+", "_" );
-                if ( !this._globalVarManager.CheckNameLengthValid( newName ) ) {
+                if ( ValidationNameHelper.IsNameLengthUnderLimit( newName, 42 ) ) {
                   globalVariable.Name = this._globalVarManager.GetVaildGlobalVarNameWithoutDuplicate( newName );
                 }
 
@@ -359,7 +359,7 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping {
     /// </summary>
     private void EventManager_OnDeviceInfoChanged( IEnumerable<DeviceInfoChangedArgs> obj ) {
       foreach ( DeviceInfoChangedArgs item in obj ) {
-        if ( item.DeviceInfoChangedAction == DeviceInfoChangeAction.Update ) {
+        if ( item.DeviceInfoChangedAction == DeviceInfoChangeAction.UPDATE ) {
           foreach ( IIOMappingItem item1 in this.DeviceIOMapItemList ) {
             if ( item1.IsDevice ) {
               if ( item1.DeviceID == item.Id.ToString() ) {
@@ -389,10 +389,10 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping {
       foreach ( PdoEntriesChangedArgs arg in pdoItems ) {
         PdoEntriesChangedType eventType = arg.ChangedType;
         switch ( eventType ) {
-          case PdoEntriesChangedType.Add:
+          case PdoEntriesChangedType.AddEntries:
             this.OnPdoEntriesAdded( arg );
             break;
-          case PdoEntriesChangedType.Removed: {
+          case PdoEntriesChangedType.RemoveEntries: {
               foreach ( PdoEntriesChangedArgs.PdoEntryInformation item in arg.PdoEntryInformations ) {
                 // Find IO mapping item
                 IIOMappingItem pdoItem = this.FindIOMappingItemByPdoIndex( arg.Device.Id, arg.Pdo.Index, item.Index, item.Subindex, this.DeviceIOMapItemList );
@@ -406,7 +406,7 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping {
             }
             break;
 
-          case PdoEntriesChangedType.ReplacedAllEntries:
+          case PdoEntriesChangedType.ReplacePdoAllEntries:
             this.OnPdoAllEntriesReplaced( arg );
             break;
 
@@ -414,7 +414,7 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping {
             }
             break;
 
-          case PdoEntriesChangedType.Modified: {
+          case PdoEntriesChangedType.RenameEntries: {
             }
             break;
         }
@@ -423,7 +423,7 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping {
     }
 
     /// <summary>
-    /// 在 <see cref="PdoEntriesChangedType.ReplacedAllEntries"/> 時，先將原本 <see cref="EtherCATIOMappingItem"/>
+    /// 在 <see cref="PdoEntriesChangedType.ReplacePdoAllEntries"/> 時，先將原本 <see cref="EtherCATIOMappingItem"/>
     /// 有而新的 <see cref="PdoEntriesChangedArgs.PdoEntryInformations"/> 沒有的刪掉，剩下的 <see cref="PdoEntriesChangedArgs.PdoEntryInformations"/>
     /// 有新增的一律加到最後面，重排序到正確的位置。
     /// </summary>
@@ -679,7 +679,7 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping {
 
     protected override void ReloadDisplayName() {
       // Both halves touch UI-bound objects, so they run on the dispatcher thread.
-      Application.Current.Dispatcher.SafeInvoke( () => {
+      Application.Current.Dispatcher.Invoke( () => {
         if ( this.EtherCATIOMappingView != null ) {
           if ( this.EtherCATIOMappingView.DataContext is IOMappingViewModel ethercatIoMappingViewModel ) {
             ethercatIoMappingViewModel.DisplayName = this._resource.DeviceName + " " + UIFrameworkManager.LanguageManager.GetString( NODE_NAME );

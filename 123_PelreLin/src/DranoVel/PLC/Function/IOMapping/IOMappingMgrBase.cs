@@ -23,7 +23,7 @@ using PelreLin.DranoVel.Programming.UI.Utility;
 using Caliburn.Micro;
 using PelreLin.DranoVel.Programming.UI.Utility.Option;
 using PelreLin.DranoVel.UIFramework.Modules.Option.Interface;
-using PelreLin.DranoVel.Quamevik.Function.IOMapping;
+
 
 namespace PelreLin.DranoVel.Plc.Function.IOMapping
 {
@@ -149,7 +149,7 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping
         {
             // A name that is too long or already taken is replaced by a generated valid unique
             // name instead of being rejected. The check below then applies to the replacement.
-            if (!_globalVarManager.CheckNameLengthValid(varName) || _globalVarManager.CheckNameDuplicated(varName))
+            if (ValidationNameHelper.IsNameLengthUnderLimit(varName, 42) || _globalVarManager.CheckNameDuplicated(varName))
             {
                 //修改為預設型態
                 varName = _globalVarManager.GetVaildGlobalVarNameWithoutDuplicate(varName);
@@ -167,7 +167,7 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping
 
                 if (!ioMapItem.IsArrayType)
                 {
-                    newVariable = new Variable(varName, t_elementryType, VarScope.GlobalVar);
+                    newVariable = new Variable(varName, t_elementryType, VarScope.VAR_GLOBAL);
                 }
                 else
                 {
@@ -179,7 +179,7 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping
                     dimension.Add(d);
 
                     ArrayType t_arrayType = new ArrayType(dimension, t_elementryType);
-                    newVariable = new Variable(varName, t_arrayType, VarScope.GlobalVar);
+                    newVariable = new Variable(varName, t_arrayType, VarScope.VAR_GLOBAL);
                 }
 
                 newVariable.Address = address;
@@ -271,11 +271,11 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping
             }
             else//手動重構確認
             {
-                var t_windowService = IoC.Get<UIFramework.IShell>();
+                var t_windowService = IoC.Get<UIFramework.IShell>() as IVarRefactoringRenameFunc;
                 // If the shell service is null, this goes to the else branch, which reads
                 // t_windowService and fails with a null reference.
                 if (t_windowService != null &&
-                    t_windowService.DoNotAskRefactoringRename == VarRefactoringRenameState.Ask)
+                    t_windowService.DoNotAskRefactoringRename == VarRefactoringRenameState.AskEveryTime)
                 {
                     bool isVariableChange = false;
                     bool isNeedChangeAll = false;
@@ -337,7 +337,7 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping
                 {
                     // A remembered answer stands in for the dialog: Yes renames references, any
                     // other stored answer does not.
-                    ioMapItem.AssignedVariable.IsNeedRefactoringRename = t_windowService.DoNotAskRefactoringRename == VarRefactoringRenameState.Yes;
+                    ioMapItem.AssignedVariable.IsNeedRefactoringRename = t_windowService.DoNotAskRefactoringRename == VarRefactoringRenameState.DonotAskAndAutoRefactoring;
                 }
             }
             ioMapItem.AssignedVariable.Name = newName;
@@ -372,10 +372,10 @@ namespace PelreLin.DranoVel.Plc.Function.IOMapping
             }
 
             string ErrorMsg = string.Empty;
-            ErrorMsg = ValidationNameHelper.GetNameError(varName, ValidationProcess.all);
+            ErrorMsg = ValidationNameHelper.GetNameError(varName);
             if (!String.IsNullOrEmpty(ErrorMsg))
             {
-                _ioMapMessage.AddErrorListItem(ErrorListItemType.Error, ValidationNameHelper.GetNameError(varName, ValidationProcess.all), _resource.Device.Name, iOMappingType);
+                _ioMapMessage.AddErrorListItem(ErrorListItemType.Error, ValidationNameHelper.GetNameError(varName), _resource.Device.Name, iOMappingType);
                 return false;
             }
             else if (_keyWordManager != null && !_keyWordManager.IsValidObjectName(varName))

@@ -526,9 +526,9 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                     return false;
                 }
 
-                // In Cycle mode, zoom-fit is also allowed while capturing with no data yet. In
+                // In Auto mode, zoom-fit is also allowed while capturing with no data yet. In
                 // other modes, it requires captured data.
-                if (this.OscilloscopeMode == PlcDataTracerMode.Cycle)
+                if (this.OscilloscopeMode == PlcDataTracerMode.Auto)
                 {
                     return (this.plcOscilloscope.IsContainData || this.plcOscilloscope.IsCapturing);
                 }

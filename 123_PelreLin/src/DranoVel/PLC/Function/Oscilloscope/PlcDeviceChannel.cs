@@ -60,7 +60,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
         public override PelreLin.DranoVel.ProjectFile.Latest.DeviceChannelType DeviceChannelType
         {
-            get { return PelreLin.DranoVel.ProjectFile.Latest.DeviceChannelType.DevicePlcVariable; }
+            get { return PelreLin.DranoVel.ProjectFile.Latest.DeviceChannelType.DeviceData; }
         }
 
         public int MonitorItem

@@ -22,10 +22,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         private DeviceChannelBase[] InputXyChannels { get; set; }
 
         /// <summary>
-        /// Identifies this as PLC_EXPRESSION_CHANNEL, so callers can tell it apart from other
+        /// Identifies this as an Expression channel, so callers can tell it apart from other
         /// DeviceChannelBase kinds.
         /// </summary>
-        public override DeviceChannelType DeviceChannelType => DeviceChannelType.PLC_EXPRESSION_CHANNEL;
+        public override PelreLin.DranoVel.ProjectFile.Latest.DeviceChannelType DeviceChannelType => PelreLin.DranoVel.ProjectFile.Latest.DeviceChannelType.Expression;
 
         /// <summary>
         /// Only the name is passed on. SequenceExpression stays null until it is assigned.

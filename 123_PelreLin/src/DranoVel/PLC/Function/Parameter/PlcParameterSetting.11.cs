@@ -240,7 +240,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                 // if ZIO33_1608_2M/ZIO33_1608_3H is paired with VGROUP/ZIO4TC.
                                 if (Enumerable.Any(modules, s => s.Item2 != null))
                                 {
-                                    this.ErrorListManager.AddItem(ErrorListType.Compile,
+                                    this.ErrorListManager.AddItem(ErrorListType.Compiler,
                                                                   ErrorListItemType.Warning,
                                                                   UIFrameworkManager.LanguageManager.GetString("HWC_DVP_IO_MODULE_CONFIG_SELECT_PARAMETER_CHECK_INFO"),
                                                                   UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"),

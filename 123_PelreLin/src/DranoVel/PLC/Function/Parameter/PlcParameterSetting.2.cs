@@ -112,14 +112,14 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 				foreach (var x in erroredParameters)
 				{
 					ErrorListManager.AddItem(
-							ErrorListType.Output,
+							ErrorListType.OutputMessages,
 							ErrorListItemType.Fail,
 							Language.BOP_DOWNLOAD_FAIL,
 							Language.CMS_PARAMETER_SETTING,
 							x.ParameterGroup.Name + @"\" + x.Description + " : " + x.BufferValueTextVerifyErrorMessage,
 							string.Empty);
 
-					UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+					UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
 				}
 
                 return Task.CompletedTask;
@@ -208,13 +208,13 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 						constrainCheckPassFlag = false;
 						text = plcParameter.ParameterGroup.Name + @"\" + plcParameter.Description + " : " + plcParameter.BufferValueTextVerifyErrorMessage;
 						ErrorListManager.AddItem(
-							ErrorListType.Output,
+							ErrorListType.OutputMessages,
 							ErrorListItemType.Fail,
 							UIFrameworkManager.LanguageManager.GetString("BOP_DOWNLOAD_FAIL"),
 							UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
 							text,
 							"");
-						UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+						UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
 					}
 					// An empty text means this parameter passed the check; failed ones are
 					// reported but still let the loop go on, so every error is listed before the
@@ -529,13 +529,13 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 							flag = false;
 							text = plcParameter.ParameterGroup.Name + @"\" + plcParameter.Description + " : " + plcParameter.BufferValueTextVerifyErrorMessage;
 							ErrorListManager.AddItem(
-								ErrorListType.Output,
+								ErrorListType.OutputMessages,
 								ErrorListItemType.Fail,
 								UIFrameworkManager.LanguageManager.GetString("BOP_DOWNLOAD_FAIL"),
 								UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
 								text,
 								"");
-							UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+							UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
 						}
 					}
 				}
@@ -570,13 +570,13 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 			if (!short.TryParse(PlcResource.DeviceDescription.Product.SerialNumber.Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out orderIndex))
 			{
 				this.ErrorListManager.AddItem(
-					ErrorListType.Output,
+					ErrorListType.OutputMessages,
 					ErrorListItemType.Fail,
 					Language.BOP_DOWNLOAD_FAIL,
 					Language.CMS_PARAMETER_SETTING,
 					this.DeviceName,
 					string.Empty);
-				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
 				return;
 			}
 			int moduleIndex;
@@ -587,13 +587,13 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 			catch (InvalidOperationException ex)
 			{
 				this.ErrorListManager.AddItem(
-					ErrorListType.Output,
+					ErrorListType.OutputMessages,
 					ErrorListItemType.Fail,
 					Language.BOP_DOWNLOAD_FAIL,
 					Language.CMS_PARAMETER_SETTING,
 					this.DeviceName,
 					string.Empty);
-				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
 				LogService.Error("Invalid operation.", ex);
 				return;
 			}
@@ -621,26 +621,26 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 				if (this.totalParameter.Count != 0)
 				{
 					this.ErrorListManager.AddItem(
-						ErrorListType.Output,
+						ErrorListType.OutputMessages,
 						ErrorListItemType.Success,
 						UIFrameworkManager.LanguageManager.GetString("BOP_DOWNLOAD_SUCCESS"),
 						UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
 						this.DeviceName,
 						"");
-					UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+					UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
 					await this.DVPUploadFromModuleAsync(false);
 				}
 			}
 			else
 			{
 				this.ErrorListManager.AddItem(
-					ErrorListType.Output,
+					ErrorListType.OutputMessages,
 					ErrorListItemType.Fail,
 					UIFrameworkManager.LanguageManager.GetString("BOP_DOWNLOAD_FAIL"),
 					UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
 					this.DeviceName,
 					"");
-				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
 			}
             LogService.Info($"[{this.DeviceName}] - {nameof(PlcParameterSetting)}.{nameof(this.DVPModuleDownload)}(): End");
             UIFrameworkManager.LoadingDecoratorManager.Stop();

@@ -456,13 +456,13 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                     );
                     // Success is only reported once every group has been read without an
                     // exception.
-                    ErrorListManager.AddItem(ErrorListType.Output, ErrorListItemType.Message, Language.BOP_UPLOAD_SUCCESS, Language.CMS_PARAMETER_SETTING, DeviceName, string.Empty, null, null, null, null);
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+                    ErrorListManager.AddItem(ErrorListType.OutputMessages, ErrorListItemType.Message, Language.BOP_UPLOAD_SUCCESS, Language.CMS_PARAMETER_SETTING, DeviceName, string.Empty, null, null, null, null);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
                 }
                 catch (Exception ex)
                 {
-                    ErrorListManager.AddItem(ErrorListType.Output, ErrorListItemType.Error, ex.Message, Language.CMS_PARAMETER_SETTING, DeviceName, string.Empty, null, null, null, null);
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+                    ErrorListManager.AddItem(ErrorListType.OutputMessages, ErrorListItemType.Error, ex.Message, Language.CMS_PARAMETER_SETTING, DeviceName, string.Empty, null, null, null, null);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
                 }
                 finally
                 {
@@ -487,8 +487,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 }
                 catch (InvalidOperationException e)
                 {
-                    ErrorListManager.AddItem(ErrorListType.Output, ErrorListItemType.Error, Language.BOP_UPLOAD_FAIL, Language.CMS_PARAMETER_SETTING, DeviceName, string.Empty, null, null, null, null);
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+                    ErrorListManager.AddItem(ErrorListType.OutputMessages, ErrorListItemType.Error, Language.BOP_UPLOAD_FAIL, Language.CMS_PARAMETER_SETTING, DeviceName, string.Empty, null, null, null, null);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
                     LogService.Error("Invalid operation.", e);
                     return;
                 }
@@ -533,8 +533,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             }
             else if (totalParameter.Count != 0)
             {
-                ErrorListManager.AddItem(ErrorListType.Output, ErrorListItemType.Error, Language.BOP_UPLOAD_FAIL, Language.CMS_PARAMETER_SETTING, DeviceName, string.Empty, null, null, null, null);
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+                ErrorListManager.AddItem(ErrorListType.OutputMessages, ErrorListItemType.Error, Language.BOP_UPLOAD_FAIL, Language.CMS_PARAMETER_SETTING, DeviceName, string.Empty, null, null, null, null);
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
             }
         }
     }

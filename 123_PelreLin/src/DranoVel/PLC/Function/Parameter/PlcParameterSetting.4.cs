@@ -179,7 +179,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
         #endregion
 
         #region Constructor
-        public PlcParameterSetting(IPlcResource resource, bool isRTU = false, FieldbusType remoteFieldbus = FieldbusType.NA) : base(resource)
+        public PlcParameterSetting(IPlcResource resource, bool isRTU = false, FieldbusType remoteFieldbus = FieldbusType.NONE) : base(resource)
         {
             var lastTime = DateTime.Now;
 

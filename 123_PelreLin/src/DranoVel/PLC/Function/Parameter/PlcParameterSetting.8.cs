@@ -86,14 +86,14 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             else
             {
                 ErrorListManager.AddItem(
-                    ErrorListType.Complie,
+                    ErrorListType.Compiler,
                     ErrorListItemType.Error,
                     $"The customized name is repeated",
                     $"{UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING")}",
                     DeviceName,
                     "",
                     null, null, null);
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Complie);
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
             }
 
             return result;
@@ -231,14 +231,14 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 if (!string.IsNullOrEmpty(errorMessage))
                 {
                     ErrorListManager.AddItem(
-                        ErrorListType.Complie,
+                        ErrorListType.Compiler,
                         ErrorListItemType.Error,
                         errorMessage,
                         $"{UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING")}",
                         PlcResource.DeviceName,
                         "",
                         null, null, null);
-                    ErrorListManager.ShowLayout(ErrorListType.Complie);
+                    ErrorListManager.ShowLayout(ErrorListType.Compiler);
                 }
 
                 return false;

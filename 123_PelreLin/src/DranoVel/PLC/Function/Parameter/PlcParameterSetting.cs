@@ -56,7 +56,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
         private bool IsRTU = false;
 
-        private PelreLin.DranoVel.ProjectFile.Latest.FieldbusType RemoteFieldbus = PelreLin.DranoVel.ProjectFile.Latest.FieldbusType.Undefined;
+        private PelreLin.DranoVel.ProjectFile.Latest.FieldbusType RemoteFieldbus = PelreLin.DranoVel.ProjectFile.Latest.FieldbusType.NONE;
 
         private PhysicalModule ModuleDataInfo;
         public Func<PlcParameterSetting, int> EventGetModuleIndex;

@@ -2,6 +2,7 @@ using PelreLin.DranoVel.Plc.Function;
 using PelreLin.DranoVel.Plc.Function.Parameter;
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
@@ -114,7 +115,7 @@ namespace PelreLin.DranoVel.Plc.Function.PlcReset
         {
             // sender is the PopupWindowView subscribed above, and the view model is taken from its
             // content's DataContext.
-            var viewmodel = ((PopupWindowView)sender).CustomContent.DataContext as PlcResetViewModel;
+            var viewmodel = (((PopupWindowView)sender).CustomContent as FrameworkElement)?.DataContext as PlcResetViewModel;
             if (e.Key == Key.Escape)
             {
                 viewmodel.OnCancel();

@@ -124,7 +124,7 @@ namespace PelreLin.DranoVel.Plc.Function.PlcReset
 
             switch (result)
             {
-                case Communication.Setup.VerifyCommgrResultType.Success:
+                case PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.VERIFY_COMM_OK:
                     // Any Name other than the HWC_INITIAL_PLC string runs a program clear, so an
                     // unrecognised selection falls back to the less drastic action.
                     if (Name == UIFrameworkManager.LanguageManager.GetString("HWC_INITIAL_PLC"))
@@ -164,19 +164,19 @@ namespace PelreLin.DranoVel.Plc.Function.PlcReset
             string ErrorCode = string.Empty;
             switch (ConnStatus)
             {
-                case Communication.Setup.VerifyCommgrResultType.CommgrNotStart:
+                case PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.Commgr_Not_Started:
                     ErrorCode = UIFrameworkManager.LanguageManager.GetString("COM_E_COMMGR_NOT_START");
                     break;
-                case Communication.Setup.VerifyCommgrResultType.ConnectionNotStart:
+                case PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.Without_ConnectVM:
                     ErrorCode = UIFrameworkManager.LanguageManager.GetString("COM_E_COMMUNICATION_SETTING_NOT_CONNECTED");
                     break;
-                case Communication.Setup.VerifyCommgrResultType.ConnectionVerifyTimeout:
+                case PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.Comm_Setup_Error:
                     ErrorCode = UIFrameworkManager.LanguageManager.GetString("COM_ERROR_CHECK_SETTING");
                     break;
-                case Communication.Setup.VerifyCommgrResultType.DeviceNotFound:
+                case PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.Find_Device_Fail:
                     ErrorCode = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND");
                     break;
-                case Communication.Setup.VerifyCommgrResultType.DeviceNotMatched:
+                case PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.Find_Another_Device:
                     ErrorCode = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED");
                     break;
             }
@@ -215,7 +215,7 @@ namespace PelreLin.DranoVel.Plc.Function.PlcReset
         {
             // Only Success counts as a completed clear. Known controller response codes get
             // specific texts, and any other code shows the generic communication failure.
-            if (status == Communication.CommProcessMgr.ResultStatus.Success)
+            if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Success)
             {
                 this.CommandStatus = UIFrameworkManager.LanguageManager.GetString("COM_PLC_PROGRAM_CLEAR");
             }
@@ -247,7 +247,7 @@ namespace PelreLin.DranoVel.Plc.Function.PlcReset
         private void CommunicationProcessMgr_OnFinishPLCResetEvent(string responseMessage, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus status)
         {
             // Unlike program clean, Abort is reported here the same way as Success.
-            if (status == Communication.CommProcessMgr.ResultStatus.Success || status == Communication.CommProcessMgr.ResultStatus.Abort)
+            if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Success || status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Aborted)
             {
                 this.CommandStatus = UIFrameworkManager.LanguageManager.GetString("COM_PLC_INITIAL");
             }

@@ -34,7 +34,7 @@ namespace PelreLin.DranoVel.Plc.Function.Security
         {
             Thread conntecThread = new Thread(() =>
             {
-                if (deviceResource.Communication.ProcessManager.VerifyCommgrCommunication() == PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType.Pass)
+                if (deviceResource.Communication.ProcessManager.VerifyCommgrCommunication() == PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.VERIFY_COMM_OK)
                 {
                     // The handler is added before the information request so the reply is not
                     // missed. connectStatus and later callbacks run off the thread that called
@@ -160,7 +160,7 @@ namespace PelreLin.DranoVel.Plc.Function.Security
         /// </summary>
         public void ProcessManager_OnFinishPasswordSettingEvent(string responseMessage, ResultStatus status)
         {
-            if (status == ResultStatus.Successed)
+            if (status == ResultStatus.Success)
             {
                 plcPassword(true, RetryTime, false);
                 PLCsysData.PasswdLock = (byte)16;
@@ -168,7 +168,7 @@ namespace PelreLin.DranoVel.Plc.Function.Security
         }
         public void ProcessManager_OnFinishPasswordCancelEvent(string responseMessage, ResultStatus status)
         {
-            if (status == ResultStatus.Successed)
+            if (status == ResultStatus.Success)
             {
                 plcPassword(false, -1, false);
                 PLCsysData.PasswdLock = (byte)0;
@@ -183,7 +183,7 @@ namespace PelreLin.DranoVel.Plc.Function.Security
         }
         public void ProcessManager_OnFinishPLCIDSettingEvent(string responseMessage, ResultStatus status)
         {
-            if (status == ResultStatus.Successed)
+            if (status == ResultStatus.Success)
             {
                 plcID(true, false);
                 PLCsysData.PLCIDLock = (byte)1;
@@ -195,7 +195,7 @@ namespace PelreLin.DranoVel.Plc.Function.Security
         }
         public void ProcessManager_OnFinishPLCIDCancelEvent(string responseMessage, ResultStatus status)
         {
-            if (status == ResultStatus.Successed)
+            if (status == ResultStatus.Success)
             {
                 plcID(false, false);
                 PLCsysData.PLCIDLock = (byte)0;

@@ -118,13 +118,13 @@ namespace PelreLin.DranoVel.Plc.Function.Security
                     securityView = new MainSecurityView();
                     // Only IS devices pass the four flags. SubroutinePasswordSecurityViewModel may
                     // be null, so every later use of it is null-checked.
-                    if (deviceResource.DeviceTypeCode == DeviceType.IS)
+                    if (deviceResource.DeviceTypeCode == PelreLin.DranoVel.PLC.Product.PlcDeviceTypeCode.IS)
                     {
                         securityVM = new MainSecurityViewModel(true, true, true, true);
                     }
                     else
                     {
-                        securityVM = new MainSecurityViewModel();
+                        securityVM = new MainSecurityViewModel(true, true, false, false);
                     }
 
                     securityView.DataContext = securityVM;
@@ -328,7 +328,7 @@ namespace PelreLin.DranoVel.Plc.Function.Security
         private void InitialPasswordLengthRange(PlcSecurityData plcSecurityData)
         {
             plcSecurityData.SecurityInfos.Clear();
-            if (this.deviceResource.DeviceTypeCode == DeviceType.IS)
+            if (this.deviceResource.DeviceTypeCode == PelreLin.DranoVel.PLC.Product.PlcDeviceTypeCode.IS)
             {
                 //IS:SEC_Pwd -> SEC_SUBROUTINE_PASSWORD
                 plcSecurityData.SecurityInfos.Add("SEC_SUBROUTINE_PASSWORD", new SecurityInfo { PasswordMinLength = 4, PasswordMaxLength = 8 });

@@ -51,9 +51,9 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
             switch (resultStatus)
             {
                 case ResultStatus.Unknown:
-                case ResultStatus.Fail:
+                case ResultStatus.Failure:
                     {
-                        if (logType == LogType.ErrList)
+                        if (logType == LogType.Error)
                         {
                             // Cleared before each failed error-list read, so a module list from an
                             // earlier read is not shown again.
@@ -72,7 +72,7 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
                                         // with whatever the list holds at that moment, which may
                                         // still be empty. In this branch the callbacks run on a
                                         // thread-pool thread.
-                                        Task.WaitAll(modelErrorTask, 7000);
+                                        modelErrorTask.Wait(7000);
 
                                         ExeLogFlow(logType, logInfo);
                                     });
@@ -105,7 +105,7 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
             {
                 case ResultStatus.Unknown:
                     {
-                        ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Normal, ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_COMMUNICATION_FAIL"), UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_TAB_NAME"), deviceResource.DeviceName, string.Empty, null, null, null));
+                        ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Main, ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_COMMUNICATION_FAIL"), UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_TAB_NAME"), deviceResource.DeviceName, string.Empty, null, null, null));
                     }
                     break;
 
@@ -113,26 +113,26 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
                     {
                         switch (logType)
                         {
-                            case LogType.ErrList:
+                            case LogType.Error:
                                 {
                                     // Null lists tell the view to empty the cleared log.
                                     plcErrLogInfo(true, null, null);
 
-                                    ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Normal, ErrorListItemType.Note, UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_ErrorLogClear"), UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_TAB_NAME"), deviceResource.DeviceName, string.Empty, null, null, null));
+                                    ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Main, ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_ErrorLogClear"), UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_TAB_NAME"), deviceResource.DeviceName, string.Empty, null, null, null));
                                 }
                                 break;
-                            case LogType.DownLoadLog:
+                            case LogType.Download:
                                 {
                                     plcProgramLogInfo(true, null);
 
-                                    ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Normal, ErrorListItemType.Note, UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_DownloadLogClear"), UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_TAB_NAME"), deviceResource.DeviceName, string.Empty, null, null, null));
+                                    ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Main, ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_DownloadLogClear"), UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_TAB_NAME"), deviceResource.DeviceName, string.Empty, null, null, null));
                                 }
                                 break;
-                            case LogType.LogStatus:
+                            case LogType.PLC_Status:
                                 {
                                     plcStatusLogInfo(true, null);
 
-                                    ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Normal, ErrorListItemType.Note, UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_StatusLogClear"), UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_TAB_NAME"), deviceResource.DeviceName, string.Empty, null, null, null));
+                                    ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Main, ErrorListItemType.Information, UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_StatusLogClear"), UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_TAB_NAME"), deviceResource.DeviceName, string.Empty, null, null, null));
                                 }
                                 break;
                         }
@@ -140,7 +140,7 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
                     break;
             }
 
-            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Normal);
+            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
         {
             if (isConnect)
             {
-                deviceResource.Communication.ProcessManager.ExeControllerReadLog(LogType.ErrList);
+                deviceResource.Communication.ProcessManager.ExeControllerReadLog(LogType.Error);
             }
             else
             {
@@ -200,7 +200,7 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
             foreach (var item in logInfo)
             {
                 LogItem tempItem = new LogItem();
-                if (logType == LogType.DownLoadLog)
+                if (logType == LogType.Download)
                 {
                     // The enum's Description is used as a language key, not as display text.
                     tempItem.Entry = UIFrameworkManager.LanguageManager.GetString(GetDescription(item.DownloadLog));
@@ -229,23 +229,23 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
         {
             switch (logType)
             {
-                case LogType.ErrList:
+                case LogType.Error:
                     {
                         plcErrLogInfo(true, ParseErrLogInfo(logInfo), modelErrorList);
 
                         // Each step requests the next log only after the current one has been
                         // handed to the view; LogStatus ends the chain.
-                        deviceResource.Communication.ProcessManager.ExeControllerReadLog(LogType.DownLoadLog);
+                        deviceResource.Communication.ProcessManager.ExeControllerReadLog(LogType.Download);
                     }
                     break;
-                case LogType.DownLoadLog:
+                case LogType.Download:
                     {
                         plcProgramLogInfo(true, ParseLogInfo(logInfo, logType));
 
-                        deviceResource.Communication.ProcessManager.ExeControllerReadLog(LogType.LogStatus);
+                        deviceResource.Communication.ProcessManager.ExeControllerReadLog(LogType.PLC_Status);
                     }
                     break;
-                case LogType.LogStatus:
+                case LogType.PLC_Status:
                     {
                         plcStatusLogInfo(true, ParseLogInfo(logInfo, logType));
                     }

@@ -60,7 +60,7 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
                         }
                         break;
                     // On Fail the view keeps the blank values sent by GetPLCInfo.
-                    case ResultStatus.Fail:
+                    case ResultStatus.Failure:
                         {
                         }
                         break;

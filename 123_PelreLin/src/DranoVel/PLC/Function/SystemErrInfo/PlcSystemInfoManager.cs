@@ -184,7 +184,7 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
             };
 
             // 執行首次取值
-            systemErrorPanelVM.OnRefresh(RefreshType.All);
+            systemErrorPanelVM.OnRefresh(RefreshType.FirstOpen);
         }
 
         public override FrameworkElement GetView()
@@ -224,27 +224,27 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
         {
             //重設Manger是為了只刷新目前頁籤內容
             VerifyCommgrResultType verfyResult = deviceResource.Communication.ProcessManager.VerifyCommgrCommunication();
-            if (verfyResult == VerifyCommgrResultType.Pass)
+            if (verfyResult == VerifyCommgrResultType.VERIFY_COMM_OK)
             {
                 switch ((SystemErrorInfoDataContext)tabIndex)
                 {
-                    case SystemErrorInfoDataContext.SystemInfo:
+                    case SystemErrorInfoDataContext.SystemInformation:
                     case SystemErrorInfoDataContext.ErrorCheckList:
                         break;
-                    case SystemErrorInfoDataContext.ErrorInfo:
-                        plcLogInfo?.ResetPLCInfo(LogType.ErrorLog);
+                    case SystemErrorInfoDataContext.ErrorInformation:
+                        plcLogInfo?.ResetPLCInfo(LogType.Error);
                         break;
                     case SystemErrorInfoDataContext.ProgramChangeLog:
-                        plcLogInfo?.ResetPLCInfo(LogType.ProgramChangeLog);
+                        plcLogInfo?.ResetPLCInfo(LogType.Download);
                         break;
                     case SystemErrorInfoDataContext.StatusChangeLog:
-                        plcLogInfo?.ResetPLCInfo(LogType.SwitchChangeLog);
+                        plcLogInfo?.ResetPLCInfo(LogType.PLC_Status);
                         break;
                 }
             }
             else //20220310 指定UI流程
             {
-                ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Main_Body,
+                ErrorListManager.AddItem(new ErrorListItem(ErrorListType.Main,
                         ErrorListItemType.Error, CommunicationFailMessage(verfyResult),
                         UIFrameworkManager.LanguageManager.GetString("CMS_SystemErrorInfo_TAB_NAME"), deviceResource.DeviceName));
             }
@@ -261,7 +261,7 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
         private Dictionary<string, List<AlarmMethodDescribe>> getErrorCheckList()
         {
             Dictionary<string, List<AlarmMethodDescribe>> errCheckList = new Dictionary<string, List<AlarmMethodDescribe>>();
-            var exceptionDic = deviceResource.DeviceDescription.Exception.GetItems(ExceptionType.Error);
+            var exceptionDic = deviceResource.DeviceDescription.Exception.GetItems(ExceptionType.Error, true, true);
             if (exceptionDic == null) { return errCheckList; }
             foreach (var item in exceptionDic)
             {
@@ -298,13 +298,13 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
             Dictionary<string, Tuple<ErrorMappingType, List<ProductErrorDescribe>>> productErrList =
                 new Dictionary<string, Tuple<ErrorMappingType, List<ProductErrorDescribe>>>();
 
-            var errDic = deviceResource.DeviceDescription.Exception.GetItems(ExceptionType.Error);
+            var errDic = deviceResource.DeviceDescription.Exception.GetItems(ExceptionType.Error, true, true);
             if (errDic == null) { return productErrList; }
 
             //20241018 更換模型時就會讀取
             foreach (var errItem in errDic)
             {
-                ErrorMappingType mappingErr = ErrorMappingType.Error;
+                ErrorMappingType mappingErr = ErrorMappingType.Number;
                 LanguageType language = CommonUtility.GetCurrentLanguage();
                 var errList = errItem.Value.Select(el => new ProductErrorDescribe()
                 {
@@ -321,26 +321,26 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
         }
 
         /// <summary>
-        /// Any result without a case here, including Pass, yields an empty string.
+        /// Any result without a case here, including VERIFY_COMM_OK, yields an empty string.
         /// </summary>
         private string CommunicationFailMessage(VerifyCommgrResultType ConnStatus)
         {
             string DisplayMessage = string.Empty;
             switch (ConnStatus)
             {
-                case VerifyCommgrResultType.Fail:
+                case VerifyCommgrResultType.Commgr_Not_Started:
                     DisplayMessage = UIFrameworkManager.LanguageManager.GetString("COM_E_COMMGR_NOT_START");
                     break;
-                case VerifyCommgrResultType.Fail_Port:
+                case VerifyCommgrResultType.Without_ConnectVM:
                     DisplayMessage = UIFrameworkManager.LanguageManager.GetString("COM_E_COMMUNICATION_SETTING_NOT_CONNECTED");
                     break;
-                case VerifyCommgrResultType.Fail_Baudrate:
+                case VerifyCommgrResultType.Comm_Setup_Error:
                     DisplayMessage = UIFrameworkManager.LanguageManager.GetString("COM_ERROR_CHECK_SETTING");
                     break;
-                case VerifyCommgrResultType.Fail_DeviceVerifyDevNotFound:
+                case VerifyCommgrResultType.Find_Device_Fail:
                     DisplayMessage = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND");
                     break;
-                case VerifyCommgrResultType.Fail_DeviceVerifyDevNotMatch:
+                case VerifyCommgrResultType.Find_Another_Device:
                     DisplayMessage = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED");
                     break;
             }
@@ -348,12 +348,12 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
         }
 
         /// <summary>
-        /// All and KeepRunning also rebuild the troubleshooting data. Other refresh types only
+        /// FirstOpen and RefreshBtn also rebuild the troubleshooting data. Other refresh types only
         /// reread the controller.
         /// </summary>
         private void Refresh(RefreshType refreshType)
         {
-            if (refreshType == RefreshType.All || refreshType == RefreshType.KeepRunning)
+            if (refreshType == RefreshType.FirstOpen || refreshType == RefreshType.RefreshBtn)
             {
                 //20230207 抓取錯誤排除到UI端
                 var errCheckList = getErrorCheckList();
@@ -374,8 +374,8 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
             }
 
             //單次取值
-            plcSystemInfo?.GetPLCInfo();
-            plcLogInfo?.GetPLCInfo();
+            plcSystemInfo?.GetPLCInfo(false);
+            plcLogInfo?.GetPLCInfo(false);
 
             //檢查通訊是否正常並更新介面
             Thread t = new Thread(() => { CheckConnectionAndUpdateUI(refreshType); });
@@ -394,7 +394,7 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
             if (MainView != null)
             {
                 // Reached only while the pane is open, since the Closed handler clears MainView.
-                if (verfyResult == VerifyCommgrResultType.Pass)
+                if (verfyResult == VerifyCommgrResultType.VERIFY_COMM_OK)
                 {   //取得通訊結果,判斷是否執行通訊以及通知UI正常顯示
                     plcSystemInfo?.GetPLCInfo(true);
                     plcLogInfo?.GetPLCInfo(true);

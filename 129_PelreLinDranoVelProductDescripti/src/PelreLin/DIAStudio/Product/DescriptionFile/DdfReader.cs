@@ -845,6 +845,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
             if (elemProdDescr != null)
             {
                 model.PowerId = elemProdDescr.Attribute("PowerId")?.Value;
+                string extCard = elemProdDescr.Attribute("IsExtCardAble")?.Value;
+                model.IsExtCardAble = extCard == "1" || string.Equals(extCard, "true", System.StringComparison.OrdinalIgnoreCase);
                 model.VoltPhase = elemProdDescr.Attribute("VoltPhase")?.Value;
                 model.ProdBriefName = elemProdDescr.Attribute("ProdBriefName")?.Value;
                 model.ProdBriefName_CHS = elemProdDescr.Attribute("ProdBriefName_CHS")?.Value;

@@ -567,7 +567,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 networkNo++;
             }
 
-            if (info.SearchDocumentMode == SearchDocumentMode.NORMAL)
+            if (info.SearchDocumentMode == SearchDocumentMode.CurrentDocument)
             {
                 foreach (IFindResultInfo ret in findResultInfoList)
                 {
@@ -900,7 +900,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 networkNo++;
             }
 
-            if (info.SearchDocumentMode == SearchDocumentMode.NORMAL)
+            if (info.SearchDocumentMode == SearchDocumentMode.CurrentDocument)
             {
                 foreach (IFindResultInfo ret in findResultInfoList)
                 {

@@ -22,7 +22,7 @@ using PelreLin.DranoVel.UIFramework;
 using static PelreLin.DranoVel.Programming.Utility.Access;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Tag.Type;
-using DeviceOption = PelreLin.DranoVel.Programming.UI.Utility.Device.DeviceOption;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using DevExpress.Xpf.Editors;
@@ -388,7 +388,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         private bool TryGetNormalizeAddress(string text, out string normalizeAddr)
         {
-            string convertedText = NormalizeUtility.NormalizeIspAddress(text);
+            string convertedText = PelreLin.DranoVel.Programming.Utility.Function.NormalizeUtility.NormalizeIspAddress(text);
 
             // With no handler attached, no token counts as an address and nothing is converted.
             bool result = OnGraphicLangIsValidUserKeyinVarAddressEvent?.Invoke(convertedText) ?? false;

@@ -13,6 +13,7 @@ using System.Reflection;
 
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.Type;
+using PelreLin.DranoVel.Programming.Model.STNode;
 using PelreLin.DranoVel.Programming.Model;
 using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DranoVel.Programming.GraphicLangModel;
@@ -74,7 +75,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // displayErrorMessageBox is false because this runs inside the chained auto-add loop,
             // where a modal box would stall it.
-            this.SyncActiveEditorValueToText(this.ActiveEditor, displayErrorMessageBox: false, isCalculateSelectionRange: true);
+            this.SyncActiveEditorValueToText(this.ActiveEditor);
             this.HideActiveEditor();
             this.OnHideIntelliSensePopupEvent?.Invoke();
         }
@@ -211,7 +212,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                }
             }
 
-            this.SyncActiveEditorValueToText(this.ActiveEditor, displayErrorMessageBox: true, isCalculateSelectionRange: true);
+            this.SyncActiveEditorValueToText(this.ActiveEditor);
             this.HideActiveEditor();
         }
 
@@ -267,7 +268,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 AddSymbolProcess(this.ActiveEditor, ref isCancelToAddSymbol);
             }
 
-            this.SyncActiveEditorValueToText(this.ActiveEditor, displayErrorMessageBox: true, isCalculateSelectionRange: true);
+            this.SyncActiveEditorValueToText(this.ActiveEditor);
         }
 
         /// <summary>
@@ -411,11 +412,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
             }
             var variable = this.OnCheckAddSymbolEvent?.Invoke(
-                symbol: edt.Text,
-                type: acceptType, //使用指标也需要传入，不写逻辑了
-                usage: edt.ReferenceName,
-                blockName: blockName,
-                cancelToAddSymbol: ref isCancelToAddSymbol);
+                edt.Text,
+                acceptType, //使用指标也需要传入，不写逻辑了
+                edt.ReferenceName,
+                blockName,
+                ref isCancelToAddSymbol);
             if (variable != null)
             {
                 edt.Text = variable.Name;
@@ -453,11 +454,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             this.TryGetBlockName(edt, out blockName);
 
             var variable = this.OnCheckAddSymbolForFbInstanceEvent?.Invoke(
-                symbol: edt.Text,
-                type: acceptType, //使用指标也需要传入，不写逻辑了
-                usage: edt.ReferenceName,
-                blockName: blockName,
-                cancelToAddSymbol: ref isCancelToAddSymbol);
+                edt.Text,
+                acceptType, //使用指标也需要传入，不写逻辑了
+                edt.ReferenceName,
+                blockName,
+                ref isCancelToAddSymbol);
             if (variable != null)
             {
                 edt.Text = variable.Name;

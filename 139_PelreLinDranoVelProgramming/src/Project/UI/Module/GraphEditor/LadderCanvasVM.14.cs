@@ -212,7 +212,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
             if (isUserOperation == false)
             {
-                SetActiveEditorFlag(obj);
+                SetActiveEditorFlag(obj, false);
                 HideActiveEditors();
                 // Content-changed is not raised for the description object types (device, symbol
                 // tag, data block), presumably because they open their own editors; for null or
@@ -716,7 +716,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 var nextBlockDirection = PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(nextHitType, true);
                 if (nextBlockDirection == INSERT_DIRECTION.DOWN || nextBlockDirection == INSERT_DIRECTION.Up)
                 {
-                    hitType = objType.GetHitType(nextBlockDirection);
+                    hitType = PelreLin.DranoVel.Programming.Model.Utilities.GetHitType(objType, nextBlockDirection);
                 }
                 else
                 {

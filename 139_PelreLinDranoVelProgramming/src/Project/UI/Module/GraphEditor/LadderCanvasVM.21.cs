@@ -380,7 +380,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor {
   
   // The application id is stamped on the XML only when the main window implements ISecurityInfo;
   // paste code can compare it with the running application.
-  var appSecurityID = (System.Windows.Application.Current.MainWindow as ISecurityInfo)?.ApplicationId.ToString(); 
+  var appSecurityID = (System.Windows.Application.Current.MainWindow as PelreLin.DIAStudio.Security.ISecurityInfo)?.ApplicationId.ToString(); 
   if (appSecurityID != null) 
    nwEle.Add(new XAttribute(PLCopenXMLTag.ApplicationSecurityID, appSecurityID)); 
   

@@ -50,7 +50,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // The in-memory copy and the clipboard data are set together, so both describe the
             // same selection.
             LdOperationData.Instance().CopiedNetworks = GraphicCanvasData.CopyNetworks(selectedNetworks);
-            SetClipboardData(selectedNetworks, CLIPBOARD_IMPORT_MODE.XML);
+            SetClipboardData(selectedNetworks);
             // Block-level cut and selection are reset so a later paste works on networks, not
             // stale blocks.
             cutBlocks.Clear();
@@ -412,15 +412,15 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 // With HIT_TYPE.HT_UNKNOWN, the network's own last hit type decides
                                 // the insert direction.
                                 INSERT_DIRECTION direction = Utilities.GetDirection(hitType == HIT_TYPE.HT_UNKNOWN ? networkCanvasData.HitObjType : hitType, true);
-                                ldWorkSheet.ProgrammingDataLoader.PaserXmlData(isUseHoldProcessCompleteEvent: true
-                                    , graphicCanvasData: ldWorkSheet.GraphicCanvasData
-                                    , parserData: parserData
-                                    , networkId: 0
-                                    , direction: direction
-                                    , destNetwork: networkCanvasData
-                                    , destParentBlock: parentBlock
-                                    , destBlock: hitBlock
-                                    , deleteOriginalCircuit: false);
+                                ldWorkSheet.ProgrammingDataLoader.PaserXmlData(false
+                                    , ldWorkSheet.GraphicCanvasData
+                                    , parserData
+                                    , 0
+                                    , direction
+                                    , networkCanvasData
+                                    , parentBlock
+                                    , hitBlock
+                                    , false);
 
                                 // Success is reported only when the loader ends with a current
                                 // block. newBlockID stays 0 otherwise.

@@ -165,7 +165,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
              selectIndex, selectLength);
             }));
             UIElement content = null;
-            return IsFindReplacingContent(info, ref content);
+            return IsFindReplacingContent(info, out content);
         }
        /// <summary>
        /// to search the content by finding the text in inlineST.
@@ -231,7 +231,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             UIElement content = null;
             // The content being searched is made visible before focusing, so the selection can be
             // seen.
-            if (IsFindReplacingContent(info, ref content))
+            if (IsFindReplacingContent(info, out content))
             {
                 content.Visibility = Visibility.Visible;
             }

@@ -248,7 +248,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         public int TryGetVarInLocalCount => OnTryGetVarInLocalEvent?.GetInvocationList().Length ?? 0;
 
-        public event TryGetLogicCommandInfoByNameHandler OnTryGetLogicCommandInfoByNameEvent;
+        public event GraphicLangTryGetCompareCommandByNameHandler OnTryGetLogicCommandInfoByNameEvent;
 
         public int TryGetLogicCommandInfoByNameEventCount => OnTryGetLogicCommandInfoByNameEvent?.GetInvocationList().Length ?? 0;
 

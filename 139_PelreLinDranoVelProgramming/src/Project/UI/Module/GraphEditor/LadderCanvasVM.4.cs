@@ -721,7 +721,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
       get
       {
         if(activeValueEditor == null)
+        {
           activeValueEditor = new ObjValueSetting();
+          activeValueEditor.OnGetDisplayStringEvent += OnGetDisplayStringHandler;
+          activeValueEditor.OnGetNumberOfDecimalPlaceEvent += OnGetNumberOfDecimalPlaceHandler;
+        }
         return activeValueEditor;
       }
     }

@@ -610,7 +610,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // When the area selection ends over the active shape, the selection is
                     // attributed to that shape's network and its comment background object stands
                     // in for the clicked object.
-                    uuid = (clickedObj is Programming.UI.Utility.Option.ObjActiveShape) ? (clickedObj as Programming.UI.Utility.Option.ObjActiveShape).NetworkID : 0 ;
+                    uuid = (clickedObj is ObjActiveShape) ? (clickedObj as ObjActiveShape).NetworkID : 0 ;
                     if(uuid != 0)
                     {
                         // The cast assumes FindNetworkByUUID returns a NetworkCanvasData for any

@@ -58,7 +58,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // PN is used only when the address tool pattern exists and the firmware platform is
             // not EXTERNAL. In every other case NP is inserted.
-            if (OnIsToolExisted(LDToolPattern.TS_INSERT_ADR_TP) && PelreLin.DranoVel.Programming.UI.Utility.Device.DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) != DeviceOption.E_FW_PLATFORM.EXTERNAL)
+            if (OnIsToolExisted(LDToolPattern.TS_INSERT_ADR_TP) && DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) != DeviceOption.E_FW_PLATFORM.EXTERNAL)
             {
                 this.InsertTriggerFb(TRIGGER_TYPE.FB_PN, "", hitType);
             }

@@ -326,7 +326,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             activeEditor.PreviewKeyUp += new KeyEventHandler(CheckNextOperationsHandler);
             activeEditor.PreviewKeyDown += new KeyEventHandler(CheckContentHandler);
             activeEditor.LostFocus += new RoutedEventHandler(ContentEditorLostFocusHandler);
-            activeEditor.Validate += new DevExpress.Xpf.Editors.Validation.ValidateEventHandler(DataTypeValueValidateHandler);
+            activeEditor.Validate += DataTypeValueValidateHandler;
 
             ObjBoxEditor activeBoxEditor = ActiveBoxEditor;
             activeBoxEditor.PreviewKeyDown += new KeyEventHandler(CheckContentHandler);
@@ -423,7 +423,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             activeEditor.PreviewKeyUp -= new KeyEventHandler(CheckNextOperationsHandler);
             activeEditor.PreviewKeyDown -= new KeyEventHandler(CheckContentHandler);
             activeEditor.LostFocus -= new RoutedEventHandler(ContentEditorLostFocusHandler);
-            activeEditor.Validate -= new DevExpress.Xpf.Editors.Validation.ValidateEventHandler(DataTypeValueValidateHandler);
+            activeEditor.Validate -= DataTypeValueValidateHandler;
 
             // This handler is not attached in BindingActiveEditor. It is detached here because
             // VarInstance can be null.

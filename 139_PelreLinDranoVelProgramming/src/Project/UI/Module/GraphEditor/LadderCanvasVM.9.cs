@@ -1002,7 +1002,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         private void UpdateFunctionBlocksInfoWithDlg()
 		{
 			// true makes the update ask the user before changing function block info.
-			GraphicCanvasData.UpdateFunctionBlocksInfo(true);
+			GraphicCanvasData.UpdateFunctionBlocksInfo();
 		}
 
 		/// <summary>
@@ -1042,7 +1042,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 		{
 			foreach (var network in GraphicCanvasData.networks)
 			{
-				SearchVariableSymbolandAddress(network.BlockObjs());
+				SearchVariableSymbolandAddress(((NetworkCanvasData)network).BlockObjs());
 			}
 		}
 

@@ -145,7 +145,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 }
             }
 
-            BlockInfo inlineBlock = new BlockInfo(value, true);
+            BlockInfo inlineBlock = new BlockInfo(true) { Value = value };
             InsertInlineBlock(inlineBlock, hitType, INLINE_BLOCK_TYPE.ST, targetBlockID);
             HideActiveEditors();
             HideActiveAreaSelection();
@@ -476,13 +476,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)delegate ()
                         {
                             //Only for Inline ST
-                            (activeInlineEditor.DataContext as SimulationPropertyModel).ReadCache();
+                            (activeInlineEditor.DataContext as SimulationPropertyModel)?.ReadCache();
                         });
                     else //ONLINEEDIT
                         Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)delegate ()
                         {
                             //Only for Inline ST
-                            (activeInlineEditor.DataContext as SimulationPropertyModel).ReadCacheCommandMode();
+                            (activeInlineEditor.DataContext as SimulationPropertyModel)?.ReadCacheCommandMode();
 
                         });
                 }
@@ -539,7 +539,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             // The text is synced from the sender itself (useActiveView: false), not from the
             // currently active view.
-            SyncActiveEditorValueToText(sender, useActiveView: false);
+            SyncActiveEditorValueToText(sender);
         }
 
         /// <summary>

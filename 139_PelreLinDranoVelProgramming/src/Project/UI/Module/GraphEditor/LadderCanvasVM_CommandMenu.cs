@@ -206,7 +206,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 var findNetwork = GraphicCanvasData.FindNetworkByUUID(networkID) as NetworkCanvasData;
                 var findBlock = findNetwork.FindBlockByUUID(objID) as BlockCanvasData;
                 // The coil is taken as block part 0 of its block.
-                var findObj = findBlock.FindBlockPart(OBJECT_TYPE.COIL, 0) as ObjCoil;
+                var findObj = findBlock.FindBlockPart(OBJECT_TYPE.COIL) as ObjCoil;
                 if (findObj?.IsReadOnly == true)
                 {
                     return false;

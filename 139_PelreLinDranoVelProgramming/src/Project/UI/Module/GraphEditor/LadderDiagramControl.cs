@@ -168,18 +168,30 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             });
         }
 
+        /// <summary>
+        /// The handlers of a routed event on the element, read through WPF's non-public EventHandlersStore.
+        /// </summary>
+        private static RoutedEventHandlerInfo[] GetRoutedEventHandlers(UIElement element, RoutedEvent routedEvent)
+        {
+            var store = typeof(UIElement).GetProperty("EventHandlersStore", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(element, null);
+            if (store == null)
+                return new RoutedEventHandlerInfo[0];
+            var method = store.GetType().GetMethod("GetRoutedEventHandlers", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            return (RoutedEventHandlerInfo[])method.Invoke(store, new object[] { routedEvent }) ?? new RoutedEventHandlerInfo[0];
+        }
+
         private void RemoveKeyDownEvent(ScrollViewer b)
         {
             // Every KeyDown handler found on the scroll viewer is cast to KeyEventHandler and
             // removed, so the diagram's own key handling is not pre-empted there.
-            foreach (var iter in b.GetRoutedEventHandlers(UIElement.KeyDownEvent))
+            foreach (var iter in GetRoutedEventHandlers(b, UIElement.KeyDownEvent))
             {
                 b.KeyDown -= (KeyEventHandler)iter.Handler;
             }
         }
         private void RemoveKeyUpEvent(ScrollViewer b)
         {
-            foreach (var iter in b.GetRoutedEventHandlers(UIElement.KeyUpEvent))
+            foreach (var iter in GetRoutedEventHandlers(b, UIElement.KeyUpEvent))
             {
                 b.KeyUp -= (KeyEventHandler)iter.Handler;
             }

@@ -65,6 +65,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public bool IsOutLinkBlock(OBJECT_TYPE type) => CanvasVM?.IsOutLinkBlock(type) ?? false;
         public bool IsProgrammingOverwriteMode() => IsProgrammingOverwrite;
         public void OnToggleProgrammingEditMode() => IsProgrammingOverwrite = !IsProgrammingOverwrite;
+        /// <summary>The inline ST editor types over (or inserts) as the programming mode says.</summary>
+        public void UpdateInlineStOverstrikeMode()
+        {
+            if (CanvasVM?.InlineSTView is PelreLin.DranoVel.Programming.TextEditor.View.STView view)
+                view.OverstrikeMode = IsProgrammingOverwrite;
+        }
         public void OnFocus() => CanvasVM?.OnFocus();
         public bool OnIsTransitionHandler() => IsTransition;
         public bool OnFbCanInvokeFbHandler() => true;
@@ -96,6 +102,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public bool OnInsertBlock(ProgrammingApi api) => CanvasVM?.InsertAPIBlock(api) ?? false;
         public bool OnInsertInlineBlock(BlockInfo info, HIT_TYPE hitType) => CanvasVM?.InsertInlineBlock(info, hitType) ?? false;
         public void OnUpdateBlock(long networkID, long blockID, ProgrammingApi api) => CanvasVM?.OnUpdateBlock(networkID, blockID, api);
+        public void OnUpdateBlock(long networkID, long blockID, PelreLin.DranoVel.Programming.Project.Type.POU pou, BlockInfo blkInfo, bool isSetValue = true, bool isCalcuateCanvas = true) => CanvasVM?.OnUpdateBlock(networkID, blockID, pou, blkInfo, isSetValue, isCalcuateCanvas);
 
         public void ShowAllowedDraggingArrow(OBJECT_TYPE commandType, INSERT_DIRECTION direction = 0)
             => (LadderCanvasView as LadderCanvasView)?.ShowAllowedDraggingArrow(commandType, direction);
@@ -144,6 +151,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public bool OnOverwriteCommand(string instruction, string operand) => OnInsertCommand(instruction, GetCurrentHitType(), operand);
         public bool OnOverwriteBlock(BlockInfo info, INSTRUCTION_TYPE type) => OnInsertBlock(info, GetCurrentHitType(), type);
         public void HideIntellisensePopup(System.Windows.Controls.Control control) => (LadderCanvasView as LadderCanvasView)?.HideIntellisensePopup(control);
+        public void ShowIntellisensePopup(Rect edtArea, System.Windows.Controls.Control control) => (LadderCanvasView as LadderCanvasView)?.ShowIntellisensePopup(edtArea, control);
 
         public void EnableStopContinueRunStatus(bool enable) => LdDebugFunction.Debug_StopContinueRunEnabled = enable;
 

@@ -18,6 +18,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             Func<ProgrammingDef.ONLINE_MODE> online = () => OnlineMode;
             LdBlockFunction = new LadderEditorVMBlockFunction(canvas, online);
             LdContactFunction = new LadderEditorVMContactFunction(canvas, online);
+            LdCoilFunction = new LadderEditorVMCoilFunction();
             LdNetworkFunction = new LadderEditorVMNetworkFunction(canvas, online);
             LdSymbolAddressFunction = new LadderEditorVMSymbolAddressFunction(canvas, online);
             LdDebugFunction = new LadderEditorVMDebugFunction(canvas, online);
@@ -41,6 +42,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         public LadderEditorVMBlockFunction LdBlockFunction { get; }
         public LadderEditorVMContactFunction LdContactFunction { get; }
+        public LadderEditorVMCoilFunction LdCoilFunction { get; }
         public LadderEditorVMNetworkFunction LdNetworkFunction { get; }
         public LadderEditorVMSymbolAddressFunction LdSymbolAddressFunction { get; }
         public LadderEditorVMDebugFunction LdDebugFunction { get; }

@@ -449,7 +449,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public ITreeNodeItem GetNodeByKeyNameAndDeviceName(String keyName, String deviceName)
         {
             foreach (var tn in (from n in IoC.Get<ITreeViewManager>().TreeNodeItems
-                                where n.KeyName == keyName
+                                where n.Key == keyName
                                 select n))
             {
                 if ((tn as TreeNodeItem).NodePath.Contains("." + deviceName + " ("))

@@ -359,8 +359,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                                                 this.Option.OnIsToolExisted,
                                                                 this.InstructionUtility,
                                                                 this.LibraryFunction,
-                                                                this.InstructionUIUtility,
-                                                                skipFunctionLimit: true);
+                                                                this.InstructionUIUtility);
 
                 HIT_TYPE currentHitType = (((this.LadderEditorView as UserControl)?.DataContext as LadderEditorVM)).GetCurrentHitType();
 

@@ -693,5 +693,18 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 			}
 			return retValue;
 		}
-	}
+	
+        /// <summary>
+        /// A symbol added from a block of a function block POU is declared in the POU's VAR section; its type stays as
+        /// the pin takes it.
+        /// </summary>
+        private BaseType CheckDataTypeBaseOnPou(string pouName, string blockName, BaseType dataType, ref VarScope scope)
+        {
+            if (this.POUType == PouType.FUNCTION_BLOCK)
+            {
+                scope = VarScope.VAR;
+            }
+            return dataType;
+        }
+    }
 }

@@ -471,7 +471,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// <param name="insPinsType">此指令的輸入腳位列表與腳位類型</param>
         /// <param name="isOrBlock">是否為OR型態指令</param>
         /// <returns>是否可成功取得邏輯命令</returns>
-        public bool OnTryGetLogicCommandInfoByName(string instructionName, out int inputAmount, out List<string> pinsName, out List<List<BaseType>> inputTypes, out bool isOrBlock)
+        public bool OnTryGetLogicCommandInfoByName(string instructionName, ref int inputAmount, ref List<string> pinsName, ref List<List<BaseType>> inputTypes, ref bool isOrBlock)
         {
             // When the built-in compare command tool is absent, the pin outputs are null rather
             // than empty lists. Callers must handle both shapes.
@@ -496,7 +496,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         // Values returned by the subscriber are passed through. Its own return
                         // value is ignored, so the result still depends only on the name checks
                         // above.
-                        OnGraphicLangTryGetCompareCommandByNameEvent.Invoke(instructionName, out inputAmount, out pinsName, out inputTypes, out isOrBlock);
+                        OnGraphicLangTryGetCompareCommandByNameEvent.Invoke(instructionName, ref inputAmount, ref pinsName, ref inputTypes, ref isOrBlock);
                     }
                 }
                 else

@@ -20,6 +20,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         public event ConnectVerticalLineHandler OnConnectVerticalLineEvent;
         public string ReferenceName = string.Empty;
+        /// <summary>The shape is the focus highlight (a stroke round the focused block), not the area selection.</summary>
+        public bool IsHighlightRect { get; set; }
         public int ConnectVerticalLineCount
         {
             get
@@ -49,6 +51,17 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             base.Stroke = ColorPattern.OnlineStroke;
             base.Fill = ColorPattern.ActiveShape;
             this.Thickness = Thickness;
+        }
+
+        /// <summary>
+        /// The active line, drawn in the line-dragging colour of the editor's colour settings.
+        /// </summary>
+        public ObjActiveShape(System.Collections.Generic.Dictionary<int, System.Drawing.Color> colors, double Thickness) : this(Thickness)
+        {
+            System.Drawing.Color color;
+            base.Stroke = colors != null && colors.TryGetValue((int)PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.C_LineDragging, out color)
+                ? new SolidColorBrush(Color.FromArgb(color.A, color.R, color.G, color.B))
+                : PelreLin.DranoVel.Programming.Model.ColorPattern.ToMediaColorBrush(PelreLin.DranoVel.Programming.Model.ColorPattern.ENUM_LD_COLOR.C_LineDragging);
         }
 
         public ObjActiveShape(SolidColorBrush fillColor, double Thickness) : base(null)

@@ -12,6 +12,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public Rect SettingArea;
         public string TagName = string.Empty;
         public string Address = string.Empty;
+        public long ID;
+        public PelreLin.DranoVel.Programming.Utility.GraphicDefition.OBJECT_TYPE ObjectType;
+        public string ReferenceName = string.Empty;
 
         public ObjBooleanSetting() : base(false)
         {

@@ -8,7 +8,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     /// The text box the ladder canvas lays over a box (function block) parameter while it is edited:
     /// it carries the edited object's ID, network and type, sits at X/Y on the canvas and keeps the text as loaded.
     /// </summary>
-    public class ObjBoxEditor : TextBox
+    public class ObjBoxEditor : TextBox, IActiveEditor
     {
         public long ID { get; set; }
 
@@ -17,6 +17,29 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public OBJECT_TYPE ObjectType { get; set; }
 
         public string OriginalText { get; set; }
+
+        public string FullText => Text;
+
+        /// <summary>The value being edited is the box's text.</summary>
+        public object EditValue
+        {
+            get { return Text; }
+            set { Text = value?.ToString(); }
+        }
+
+        public string ReferenceName { get; set; }
+
+        public int DecimalPlace { private get; set; }
+
+        public string RemoveText(int startIndex, int count)
+        {
+            return Text.Remove(startIndex, count);
+        }
+
+        public string InsertText(int startIndex, string value)
+        {
+            return (Text ?? string.Empty).Insert(startIndex, value);
+        }
 
         /// <summary>When true, text changes are written back to the edited object as they are typed.</summary>
         public bool IsSynToObj { get; set; }

@@ -15,6 +15,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
     {
         public event ValueChangedHandler OnValueChangedEvent;
         public event GetNumberOfDecimalPlace OnGetNumberOfDecimalPlaceEvent;
+        /// <summary>Formats the monitored value as the value's data type and display settings say.</summary>
+        public event TryGetDisplayString OnGetDisplayStringEvent;
         public long NetworkID = 0;
         public Rect SettingArea;
         public string TagName = string.Empty;
@@ -24,6 +26,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public DisplayFormat DispFormat = DisplayFormat.DEFAULT;
         public DisplayBit DispSize = DisplayBit.Default;
         public BaseType DataType = TypePattern.typeBoolean;
+        public PelreLin.DranoVel.Programming.Utility.GraphicDefition.OBJECT_TYPE ObjectType;
+        public string ReferenceName = string.Empty;
+
+        /// <summary>The popup is folded in (hidden setting area).</summary>
+        public new bool isFoldingIn => base.isFoldingIn;
 
         public ObjEditorBase EditingValue
         {
@@ -106,7 +113,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // DefaultDispFormat and DefaultDispSize are passed by ref, so this call can change the
             // stored defaults.
-            if (Utilities.GetDisplayString(currValue, DataType, ref DefaultDispFormat, ref DefaultDispSize, DispFormat, DispSize, numberOfDecimalPlace, ref value))
+            if (OnGetDisplayStringEvent?.Invoke(currValue, DataType, ref DefaultDispFormat, ref DefaultDispSize, DispFormat, DispSize, numberOfDecimalPlace, ref value) == true)
             {
                 base.SetValueTitle(value);
             }
@@ -128,7 +135,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             editingValue.X = X - valueDistance;
             editingValue.Y = Y + Height;
             editingValue.Width = Width + valueDistance * 2;
-            editingValue.Height = BlockSize.ACTIVE_EDITOR_SIZE.Height;
+            editingValue.Height = BlockSize.Instance().ACTIVE_EDITOR_SIZE.Height;
 
             editingValue.Visibility = Visibility.Visible;
             // Focus and SelectAll run after the box is made visible, so typing replaces the

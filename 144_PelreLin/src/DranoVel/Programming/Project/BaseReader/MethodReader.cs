@@ -94,7 +94,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
         {
             // Public is the default whenever the attribute is missing or its value is not a known
             // mapping.
-            method.AccessSpecifier = AccessSpecifier.Public;
+            method.AccessSpecifier = AccessSpecifier.PUBLIC;
             var accessSpecifier = pouElement.Attribute(PLCopenXMLTag.AccessSpecifier);
             // The value must appear in XMLTagMapping before SpecifierMapping is indexed, so
             // unknown values never cause a KeyNotFoundException.

@@ -285,7 +285,7 @@ namespace PelreLin.DranoVel.Programming.Project.BaseReader
         private void ReadAccessSpecifier(XElement pouElement, Type.POU pou)
         {
             // Public is the default when the attribute is absent or unknown.
-            pou.AccessSpecifier = AccessSpecifier.Public;
+            pou.AccessSpecifier = AccessSpecifier.PUBLIC;
             var specifierString = pouElement.Attribute(PLCopenXMLTag.AccessSpecifier);
             if (specifierString?.Value != null)
             {

@@ -2256,7 +2256,7 @@ namespace PelreLin.DranoVel.Programming.Project.CodeWorkSheet
                     }
                 }
             }
-            else if (mode == SearchValueType.OnlyVariable)
+            else if (mode == SearchValueType.VariableName)
             {
 
                 foreach (var item in result)

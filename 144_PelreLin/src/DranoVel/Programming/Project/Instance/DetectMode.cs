@@ -13,7 +13,9 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
         Detect = 0,
         [Description("Do Not Detect")]
         [LanguageKey("QUAMEVIK_TASK_UI_ITEM_DO_NOT_DETECT")]
-        Do_Not_Detect    = 1,    
+        Do_Not_Detect    = 1,
+        // Members the motion controller (117) uses, beside the ones above.
+        NONE, Before, FALLINGEDGE    
     }
 
 }

@@ -98,6 +98,15 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
                    && string.Equals(varWorkSheet.Name, name, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// The first global variable table of the given type (for example the EtherCAT table).
+        /// </summary>
+        public bool TryGetFirstVarWorkSheetByType(GlobalVarSheetType type, out GlobalVarWorkSheet varWorkSheet)
+        {
+            varWorkSheet = globalVarWorkSheetList.FirstOrDefault(s => s.Type == type);
+            return varWorkSheet != null;
+        }
+
         public bool TryGetVarWorkSheetByName(string name, out GlobalVarWorkSheet varWorkSheet)
         {
             varWorkSheet = globalVarWorkSheetList.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));

@@ -31,6 +31,8 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
         /// </summary>
         [Description("RootCyclic")]
         [LanguageKey("PRG_TaskRootCyclic")]
-        RootCyclic
+        RootCyclic,
+        // Members the motion controller (117) uses, beside the ones above.
+        Iec, MASTER, MotionMonitoring, Pos, TIME_INTERVAL
     }
 }

@@ -218,7 +218,7 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         public bool IsDeltaLib { get; set; }
         public bool IsSystemDefault { get; set; }
         public bool IsHidden { get; set; }
-        public AccessSpecifier AccessSpecifier { get; set; } = AccessSpecifier.Public;
+        public AccessSpecifier AccessSpecifier { get; set; } = AccessSpecifier.PUBLIC;
         public bool IsAbstract { get; set; }
         public bool IsFinal { get; set; }
         public bool UseExtends { get; set; }

@@ -25,5 +25,7 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
         SystemVarUseContent,
         IDEUserGroupGlobalVariableTable,
         IDEUserGroupVariableSubTable,
+        // Members the motion controller (117) uses, beside the ones above.
+        Local, MC, VariableDefinition, VariablesWorkSheet_AxesVariables
     }
 }

@@ -29,6 +29,10 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         /// <summary>
         /// Items of the C compiler list, where the EtherCAT adapter (101) files its messages.
         /// </summary>
-        CCompiler
+        CCompiler,
+        // used by the network topology (094)
+        WorkingSpace,
+        // used by the ISP (VFD) programming (106)
+        ErrorList, NonFunctional,
     }
 }

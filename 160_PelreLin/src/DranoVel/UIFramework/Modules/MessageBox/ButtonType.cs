@@ -44,5 +44,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
         Info,
         NoButtonMapping = 13,
         OkCancel,
+        // used by the ISP (VFD) programming (106)
+        Ignorable,
     }
 }

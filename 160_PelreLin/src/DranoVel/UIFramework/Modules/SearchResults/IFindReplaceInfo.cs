@@ -148,8 +148,6 @@ namespace PelreLin.DranoVel.UIFramework.Modules.SearchResults
         /// </summary>
         [LanguageKey("BOP_CURRENTPROJECT")]
         CurrentProject = 2,
-
-        NORMAL = CurrentDocument
     }
 
     /// <summary>
@@ -178,12 +176,6 @@ namespace PelreLin.DranoVel.UIFramework.Modules.SearchResults
         ProgrammingEditor = 3,
 
         IODeclaration = 4,
-
-        Variable = VariableName,
-
-        OnlyVariable = VariableName,
-
-        OnlyBlock = Instructions,
         Expession = 5,
         InstanceName = 6,
         TypeName = 7,

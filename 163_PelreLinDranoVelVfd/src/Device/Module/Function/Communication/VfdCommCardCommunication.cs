@@ -1,6 +1,5 @@
 using PelreLin.DranoVel.Communication.Application;
 using PelreLin.DranoVel.Communication.Protocol;
-using PelreLin.DranoVel.Communication.Protocol.Exceptions;
 using static PelreLin.DranoVel.Communication.Protocol.QipLib;
 using PelreLin.DranoVel.Communication.Setup.ModbusEthernet;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;

@@ -353,11 +353,11 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager
                             string displayMessage =
                                 UIFramework.UIFrameworkManager.LanguageManager.GetString("VFD 韌體版本不同 參數有異");
 
-                            UIFramework.UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Output,
+                            UIFramework.UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.BuildOutput,
                                 ErrorListItemType.Information,
-                                displayMessage, null);
+                                displayMessage, null, null, null);
 
-                            UIFramework.UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Output);
+                            UIFramework.UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                         }
 
                         // TotalParameter is rebuilt from Groups, keyed by group name. Listeners
@@ -448,7 +448,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager
             var idAry = id.Split('.');
             if (idAry.Count() == 2)// like 1.1 of old, need transfer as the new format: .01
             {
-                idAry[1] = ExtensionMethod.Right(idAry[1], 2);// like 1.01
+                idAry[1] = idAry[1].Right(2);// like 1.01
                 id = string.Join(".", idAry);
             }
             return id;

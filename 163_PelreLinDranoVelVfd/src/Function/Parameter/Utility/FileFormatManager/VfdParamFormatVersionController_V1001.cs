@@ -420,7 +420,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager
             string[] total = id.Split('.');
             if (total.Count()==2)
             {
-                total[1] = ExtensionMethod.Right(total[1], 2);
+                total[1] = total[1].Right(2);
                 id = string.Join(".", total);
             }
             return id;

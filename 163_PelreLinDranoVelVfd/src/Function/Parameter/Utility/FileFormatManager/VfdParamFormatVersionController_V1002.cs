@@ -104,7 +104,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager
                                 // String-type parameters store the raw buffer and default values,
                                 // formatted with the invariant culture. All other types store
                                 // their display text.
-                                if (paramItem.FieldType == DranoVel.Product.DescriptionFile.FieldType.VFD_USR_String)
+                                if (paramItem.FieldType == PelreLin.DranoVel.Product.DescriptionFile.FieldType.VFD_USR_String)
                                 {
                                     bufferValueText = paramItem.BufferValue.ToString(CultureInfo.InvariantCulture);
                                     defaultValueText = paramItem.Configure.Default.ToString(CultureInfo.InvariantCulture);
@@ -209,7 +209,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager
                             {
                                 var comment = UIFrameworkManager.LanguageManager.GetString("CMS_PAR_MSG_DIFFERENT_PARAMETER_CONFIG");
                                 UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Warning, comment, ""));
-                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Main);
                             }
                             else
                                 ParameterSettingUnit.ChangeParametersDescription();

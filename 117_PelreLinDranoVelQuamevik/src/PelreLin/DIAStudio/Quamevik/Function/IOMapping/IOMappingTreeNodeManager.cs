@@ -1,4 +1,5 @@
 using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
 using System.Text;

@@ -1,3 +1,4 @@
+using static PelreLin.DranoVel.UIFramework.UIFrameworkManager;
 using PelreLin.DranoVel.IspProgramming.Project;
 using PelreLin.DranoVel.Programming.Compilation.Function.Allocation;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;

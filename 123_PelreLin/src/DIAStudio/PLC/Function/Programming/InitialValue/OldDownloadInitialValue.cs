@@ -1,3 +1,4 @@
+using static PelreLin.DranoVel.UIFramework.UIFrameworkManager;
 using PelreLin.DranoVel.IspProgramming.Project;
 using PelreLin.DranoVel.Plc.Function.Programming;
 using PelreLin.DranoVel.Product.Function;

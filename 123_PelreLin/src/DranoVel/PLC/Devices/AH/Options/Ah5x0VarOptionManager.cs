@@ -403,6 +403,14 @@ namespace PelreLin.DranoVel.Plc.Devices.AH.Options
             }
         }
 
+        /// <summary>
+        /// True when the in-out list built in the constructor holds the type.
+        /// </summary>
+        public bool IsVarInOutBaseTypeExist(ElementaryDataType type)
+        {
+            return PelreLin.DranoVel.Programming.Checker.Tag.VariableChecker.IsVarBaseTypeExist(varInOutBaseTypeList, type);
+        }
+
         public ObservableCollection<BaseType> GetProgArrayBaseTypeList
         {
             get

@@ -90,13 +90,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
 
             switch (ThirdPartyItem)
             {
-                case ThirdPartyItem.SCM: multilanguageKey = "HWC_COMMUNICATION_MODULE_SCM_CLOSE"; break;
-                case ThirdPartyItem.WPLSoft: break;
-                case ThirdPartyItem.ISPSoft: break;
-                case ThirdPartyItem.TAP_CPROG: break;
-                case ThirdPartyItem.TAP_DOCUW: break;
-                case ThirdPartyItem.PLCJob: break;
-                case ThirdPartyItem.PLCPgoram: break;
+                case ThirdPartyItem.SCMSoft: multilanguageKey = "HWC_COMMUNICATION_MODULE_SCM_CLOSE"; break;
                 default: break;
             }
 

@@ -203,14 +203,14 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
                 // The success message is a fixed localized string.
                 if (ViewModel.Import(importView.FilePathTextEdit.Text, importView.appenAndReplaceCheck.IsChecked.Value, ref errorMessage))     //解析檔案，顯示匯入匯出錯誤訊息
                 {
-                    this.ErrorListManager.AddItem(ErrorListType.Compile, ErrorListItemType.Message, UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL"),
+                    this.ErrorListManager.AddItem(ErrorListType.Compiler, ErrorListItemType.Message, UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL"),
                                                                         UIFramework.UIFrameworkManager.LanguageManager.GetString( "CMS_PARAMETER_SETTING"), _deviceName, string.Empty, null, null, null, null);
                 }
                 else
                 {
-                    this.ErrorListManager.AddItem(ErrorListType.Compile, ErrorListItemType.Error, errorMessage, UIFramework.UIFrameworkManager.LanguageManager.GetString( "CMS_PARAMETER_SETTING"), _deviceName, string.Empty, null, null, null, null);
+                    this.ErrorListManager.AddItem(ErrorListType.Compiler, ErrorListItemType.Error, errorMessage, UIFramework.UIFrameworkManager.LanguageManager.GetString( "CMS_PARAMETER_SETTING"), _deviceName, string.Empty, null, null, null, null);
                 }
-                UIFramework.UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                UIFramework.UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
                 LogTableGrid.RefreshData();
                 LogTableGrid.EndDataUpdate();
             }
@@ -225,14 +225,14 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
                 string errMsg = string.Empty;
                 if (ViewModel.Export(saveCsvFileDialog.FileName, ref errMsg))
                 {
-                    this.ErrorListManager.AddItem(ErrorListType.Compile, ErrorListItemType.Message, UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXPORTSUCCESSFUL"),
+                    this.ErrorListManager.AddItem(ErrorListType.Compiler, ErrorListItemType.Message, UIFramework.UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXPORTSUCCESSFUL"),
                                                                        UIFramework.UIFrameworkManager.LanguageManager.GetString( "CMS_PARAMETER_SETTING"), _deviceName, string.Empty, null, null, null, null);
                 }
                 else
                 {
-                    this.ErrorListManager.AddItem(ErrorListType.Compile, ErrorListItemType.Error, errMsg, UIFramework.UIFrameworkManager.LanguageManager.GetString( "CMS_PARAMETER_SETTING"), _deviceName, string.Empty, null, null, null, null);
+                    this.ErrorListManager.AddItem(ErrorListType.Compiler, ErrorListItemType.Error, errMsg, UIFramework.UIFrameworkManager.LanguageManager.GetString( "CMS_PARAMETER_SETTING"), _deviceName, string.Empty, null, null, null, null);
                 }
-                UIFramework.UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                UIFramework.UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
             }
         }
 
@@ -314,9 +314,9 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
             catch (Exception)
             {
                 string error = UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_EXPORT") + UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_FAILED");
-                this.ErrorListManager.AddItem(ErrorListType.Compile, ErrorListItemType.Error, error, UIFramework.UIFrameworkManager.LanguageManager.GetString( "CMS_PARAMETER_SETTING"),
+                this.ErrorListManager.AddItem(ErrorListType.Compiler, ErrorListItemType.Error, error, UIFramework.UIFrameworkManager.LanguageManager.GetString( "CMS_PARAMETER_SETTING"),
                                                                        _deviceName, string.Empty, null, null, null, null);
-                UIFramework.UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                UIFramework.UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
             }
         }
 

@@ -18,6 +18,20 @@ namespace PelreLin.DranoVel.Programming.Project.Function.Allocation
         {
         }
 
+        /// <summary>A unit of the area location whose allowed and current bounds are lower and upper.</summary>
+        public AllocationUnit(string location, int lower, int upper)
+        {
+            this.location = location;
+            LowerBound = lowerBound = lower;
+            UpperBound = upperBound = upper;
+        }
+
+        /// <summary>First address number the area allows; the current bounds are set within it.</summary>
+        public int LowerBound { get; set; }
+
+        /// <summary>Last address number the area allows.</summary>
+        public int UpperBound { get; set; }
+
         /// <summary>The memory area that the unit hands addresses out of (D, M, T, C, ...).</summary>
         public string Location
         {

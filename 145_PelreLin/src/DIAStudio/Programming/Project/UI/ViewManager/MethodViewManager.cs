@@ -548,34 +548,22 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
         /// </summary>
         private UserControl GetLadderView(Method method)
         {
-            LadderView view = new LadderView(this.programmingFunction.KeyWordManager);
+            // 139's ladder editor: LadderView() builds its LadderViewModel; the work sheet is loaded by
+            // ReInitialization and the method is its EditableObject (as PouViewManager.GetLadderView does).
+            // Its view model has no namespace IntelliSense switch, combo provider, reader/notify/address-comment/
+            // var-address/driver managers or duplicate check hook: those settings of this caller are left out.
+            LadderView view = new LadderView();
             LadderViewModel vm = view.DataContext as LadderViewModel;
-            vm.CanShowNamespaceIntelliSense = this.CanShowNamespaceIntelliSense;
             vm.ContentId = method.GlobalId;
-            vm.GraphWorkSheet = method.CodeWorkSheet as LDWorkSheet;
 
-            vm.PouOrDut = method;
+            vm.EditableObject = method;
             vm.LocalVarWorkSheet = method?.PouInterface?.GetVarWorkSheet();
 
-            if (method?.PouInterface != null)
-            {
-                // Ladder checks duplicates against the whole POU interface. ST uses
-                // CheckVarNameDuplicated.
-                vm.CheckLocalVariableNameDuplicated = method.CheckPouInterfaceDuplicated;
-            }
-
-            vm.ComboProvider.IOType = Utility.UI.Combo.IOType.IO;
-            vm.ComboProvider.VarSort = VarSort.Public;
             vm.ProgrammingProject = this.programmingFunction.ProgrammingProject;
-            vm.ProjectReader = this.programmingFunction.ProgrammingProjectFileReader;
-            vm.ProjectNotifyCenter = this.programmingFunction.ProjectNotifyCenter;
             vm.IntelliSenseFunction = this.intelliSenseFunction;
             vm.AddressManager = this.addressFunction.AddressManager;
-            vm.AddressCommentManager = this.addressFunction.AddressCommentManager;
-            vm.VarAddressManager = this.programmingFunction.VarAddressManager;
             vm.LibraryFunction = this.libraryFunction;
             vm.DeviceInfoObject = this.programmingFunction.DeviceInfoObject;
-            vm.DriverManager = this.programmingFunction.DriverManager;
 
             VariableTableView variableTableView = VariableTableViewFactory.Create(
                 this.programmingFunction.IsLibraryProject,
@@ -605,18 +593,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
             vtvm.AddVariableToDataLoggerDelegate = this.AddVariableToDataLoggerDelegate;
 
 
-            vm.AddVariableView = AddVariableViewFactory.Create(this.programmingFunction.VariableOptionManager,
-                                                              this.programmingFunction.ProgrammingProject.PouManager,
-                                                              this.programmingFunction.ProgrammingProject.DutManager,
-                                                              this.addressFunction.AddressManager,
-                                                              method,
-                                                              this.programmingFunction.VarTypeChecker,
-                                                              this.programmingFunction.KeyWordManager,
-                                                              this.programmingFunction.ProgrammingProject.GlobalVarManager,
-                                                              this.programmingFunction.ProgrammingProject.ProgrammingFactory.VarTypeParser,
-                                                              this.programmingFunction.ProgrammingProject.LibraryManager,
-                                                              this.programmingFunction.ProgrammingProject,
-                                                              this.programmingFunction.VarAddressManager);
+            vm.ReInitialization(method.CodeWorkSheet as LDWorkSheet);
 
             // The handler is kept in a local so the exact same delegate instance can be removed in
             // Closed. A new lambda there would not match it, and nothing would be removed.

@@ -218,12 +218,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
         {
             bool result = true;
             if (libraryItem is LibraryItem && (libraryItem as LibraryItem).Content is POU
-                && ((libraryItem as LibraryItem).Content as POU).AccessSpecifier != Utility.AccessSpecifier.Public)
+                && ((libraryItem as LibraryItem).Content as POU).AccessSpecifier != Utility.AccessSpecifier.PUBLIC)
             {
                 result = false;
             }
             else if (libraryItem is LibraryItem && (libraryItem as LibraryItem).Content is Tag.DataType
-              && ((libraryItem as LibraryItem).Content as Tag.DataType).AccessSpecifier != Utility.AccessSpecifier.Public)
+              && ((libraryItem as LibraryItem).Content as Tag.DataType).AccessSpecifier != Utility.AccessSpecifier.PUBLIC)
             {
                 result = false;
             }
@@ -319,7 +319,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.TreeNode
                     object content = (item as LibraryItem).Content;
                     // Any non-null content is cast to POU; content of another type gives null and
                     // the member access throws.
-                    if (content != null && (content as POU).AccessSpecifier == Utility.AccessSpecifier.Public)
+                    if (content != null && (content as POU).AccessSpecifier == Utility.AccessSpecifier.PUBLIC)
                     {
                         AddNode(new LibraryItemLayout(item.Name, item));
                     }

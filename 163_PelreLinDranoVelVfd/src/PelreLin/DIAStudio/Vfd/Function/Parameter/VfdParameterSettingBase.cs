@@ -1,3 +1,4 @@
+using DevExpress.Export.Xl;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +8,6 @@ using System.Xml.Linq;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager;
 using PelreLin.DranoVel.Product.DescriptionFile;
-using DevExpress.Export.Xl;
 using System.Text;
 using System.Globalization;
 using PelreLin.DranoVel.UIFramework;

@@ -14,9 +14,7 @@ using PelreLin.DranoVel.Product.Function.SysInformation;
 using PelreLin.DranoVel.Product.DDF;
 using System.Linq;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Vfd.Core;
 using System.Windows;
-using PelreLin.DIAStudio.Core.Devices;
 using System.Collections.Generic;
 using System;
 using System.Threading;
@@ -271,7 +269,7 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
 
             // Runs the first refresh as part of creating the view, so opening the panel loads data
             // straight away.
-            this._systemErrorPanelVM.OnRefresh(RefreshType.Initial);
+            this._systemErrorPanelVM.OnRefresh(RefreshType.FirstOpen);
         }
 
 
@@ -352,11 +350,11 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
             {
                 // Failures go to the shared error list under this node's display name and the
                 // device name, so the user can tell which device failed.
-                ErrorListManager.AddItem(new ErrorListItem(
-                      ErrorListType.Others
+                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(
+                      ErrorListType.Main
                     , ErrorListItemType.Error
                     , this.CommunicationFailMessage(ConnStatus)
-                    , UIFrameworkManager.LanguageManager.GetString(intlKeyOrRawString: NODE_NAME)
+                    , UIFrameworkManager.LanguageManager.GetString(name: NODE_NAME)
                     , this.DeviceResource.DeviceName
                 ));
             }
@@ -461,23 +459,23 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
             switch (ConnStatus)
             {
                 case VerifyCommgrResultType.CommgrIsNotRunning:
-                    message = UIFrameworkManager.LanguageManager.GetString(intlKeyOrRawString: "COM_E_COMMGR_NOT_START");
+                    message = UIFrameworkManager.LanguageManager.GetString(name: "COM_E_COMMGR_NOT_START");
                     break;
 
                 case VerifyCommgrResultType.NetCommunicationSettingIsNotCompleted:
-                    message = UIFrameworkManager.LanguageManager.GetString(intlKeyOrRawString: "COM_E_COMMUNICATION_SETTING_NOT_CONNECTED");
+                    message = UIFrameworkManager.LanguageManager.GetString(name: "COM_E_COMMUNICATION_SETTING_NOT_CONNECTED");
                     break;
 
                 case VerifyCommgrResultType.GatewayCommunicationSettingIsNotCompleted:
-                    message = UIFrameworkManager.LanguageManager.GetString(intlKeyOrRawString: "COM_ERROR_CHECK_SETTING");
+                    message = UIFrameworkManager.LanguageManager.GetString(name: "COM_ERROR_CHECK_SETTING");
                     break;
 
                 case VerifyCommgrResultType.ConnectionIsNotCompleted:
-                    message = UIFrameworkManager.LanguageManager.GetString(intlKeyOrRawString: "COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND");
+                    message = UIFrameworkManager.LanguageManager.GetString(name: "COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND");
                     break;
 
                 case VerifyCommgrResultType.DeviceSettingIsNotMatched:
-                    message = UIFrameworkManager.LanguageManager.GetString(intlKeyOrRawString: "COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED");
+                    message = UIFrameworkManager.LanguageManager.GetString(name: "COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED");
                     break;
 
                 default:
@@ -498,8 +496,8 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
             // device connection. The user gets an information box instead.
             if ((this.DeviceResource?.FunctionExecutionStatus?.IsAvailble == true) && DeviceResource.FunctionExecutionStatus.GetFunctionExecutionStatus(FuncExe.OscilloscopeCapturing))
             {
-                string message_Info = UIFrameworkManager.LanguageManager.GetString(intlKeyOrRawString: "BOP_INFORMATION");
-                MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString(intlKeyOrRawString: "CMS_MSG_DEVICEINFOUPDATE_SCOPECAPTURING"), message_Info, MessageBoxImage.Information);
+                string message_Info = UIFrameworkManager.LanguageManager.GetString(name: "BOP_INFORMATION");
+                MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString(name: "CMS_MSG_DEVICEINFOUPDATE_SCOPECAPTURING"), message_Info, MessageBoxImage.Information);
 
                 return;
             }
@@ -511,7 +509,7 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
             #region 重新驗證與設定 異常判斷表
 
             // 當類型為初始 或 整個畫面刷新 時，重新取得 異常判斷表
-            if ((refreshType == RefreshType.Initial) || (refreshType == RefreshType.Entire))
+            if ((refreshType == RefreshType.FirstOpen) || (refreshType == RefreshType.RefreshBtn))
             {
                 // 從 Device Description 取得錯誤列表
                 Dictionary<string, List<AlarmMethodDescribe>> errorCheckDict;

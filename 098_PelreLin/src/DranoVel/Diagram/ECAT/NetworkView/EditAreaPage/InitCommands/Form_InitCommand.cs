@@ -217,7 +217,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
 
                 // OK is enabled only for read-write objects. FocusedNodeChanged applies the same
                 // rule when the selection moves.
-                if (model.ObjectBase.FlagAccess != AccessType.rw)
+                if (model.ObjectBase.FlagAccess != AccessType.RW)
                 {
                     buttonOk.Enabled = false;
                 }
@@ -1055,7 +1055,7 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
             }
 
 
-            if (viewModel.ObjectBase.FlagAccess != AccessType.rw)
+            if (viewModel.ObjectBase.FlagAccess != AccessType.RW)
             {
                 buttonOk.Enabled = false;
             }
@@ -1110,14 +1110,14 @@ namespace PelreLin.DranoVel.Diagram.ECAT.NetworkView.EditAreaPage.InitCommands
                         {
                             // An entry is skipped when nothing in it is read-write. For entries
                             // with subitems, that means all of the subitems.
-                            if (oneInfo.ObjectSubItem.All(x => x.FlagAccess != AccessType.rw))
+                            if (oneInfo.ObjectSubItem.All(x => x.FlagAccess != AccessType.RW))
                             {
                                 continue;
                             }
                         }
                         else
                         {
-                            if (oneInfo.ObjectItem.FlagAccess != AccessType.rw)
+                            if (oneInfo.ObjectItem.FlagAccess != AccessType.RW)
                             {
                                 continue;
                             }

@@ -1,4 +1,5 @@
 using System;
+using PelreLin.DranoVel.Quamevik.Communication.Protocol;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows;
@@ -6,9 +7,9 @@ using System.Linq;
 using System.ComponentModel;
 using System.IO;
 using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using SolsaVel.Common.Utility.Extension;
 using PelreLin.DranoVel.UIFramework.Helpers;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.Datas;
 using PelreLin.DIAStudio.Quamevik.Communication.Protocol;
 using PelreLin.DranoVel.Delta;
 using PelreLin.DIAStudio.Product;
@@ -178,7 +179,7 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
         {
             if (resource.Communication.IsConnected)
             {
-                SetDownloadItemStatus(DownloadStatus.Execute);
+                SetDownloadItemStatus(DownloadStatus.Downloading);
 
                 if (resource.Communication.ReadDeviceStatus(out DeviceStatus status, out bool isForce, out bool hasNewProgram,
                         out long programVersion, out long functionVersion))
@@ -190,13 +191,13 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
                     // A running controller is stopped only when the user allowed it. A controller
                     // that is not running still gets an explicit stop. A running controller
                     // without permission fails the download.
-                    if (status == DeviceStatus.Run && quamevikDownloadItem.SetControllerStatusRunToStopIsChecked)
+                    if (status == DeviceStatus.RUN && quamevikDownloadItem.SetControllerStatusRunToStopIsChecked)
                     {
                         SetPlcStop();
                     }
                     else
                     {
-                        if(status != DeviceStatus.Run)
+                        if(status != DeviceStatus.RUN)
                         {
                             SetPlcStop();
                         }
@@ -431,7 +432,7 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
                         {
                             quamevikDownloadItem.Description =
                                 UIFrameworkManager.LanguageManager.GetString(
-                                    ErrorCodeDefinition.EC_CommonComm.
+                                    PelreLin.DranoVel.ErrorCodeDefinition.EC_CommonComm.
                                         GetLanguageKey(errorCodeDefinition));
                         }
                     }));
@@ -459,7 +460,7 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
 
             // The archive is looked for at the given name plus ".zip".
             string GZipPath = filePath + COMPORESSED_FILE_EXTENSION_NAME;
-            if (!DIAStudio.IO.File.IsExist_File(GZipPath))
+            if (!PelreLin.DranoVel.IO.File.IsExist_File(GZipPath))
             {
                 return false;
             }
@@ -541,20 +542,20 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
         {
             // This only creates missing folders. Files left from an earlier run stay unless
             // ClearDownloadFolder has removed them.
-            if (DIAStudio.IO.Directory.CheckExistAndCreateDirectory(DownloadFileTempPath) == false)
+            if (PelreLin.DranoVel.IO.Directory.CheckExistAndCreateDirectory(DownloadFileTempPath) == false)
             {
                 ErrorDump.WriteErrorLogMessage(true, true, ERROR_TITLE_NAME,
                     "Create temp folder fail");
                 return false;
             }
 
-            if (DIAStudio.IO.Directory.CheckExistAndCreateDirectory(ContentPath) == false)
+            if (PelreLin.DranoVel.IO.Directory.CheckExistAndCreateDirectory(ContentPath) == false)
             {
                 ErrorDump.WriteErrorLogMessage(true, true, ERROR_TITLE_NAME,
                     "Create content folder fail");
                 return false;
             }
-            if (DIAStudio.IO.Directory.CheckExistAndCreateDirectory(quamevik_Simulator_Path) == false)
+            if (PelreLin.DranoVel.IO.Directory.CheckExistAndCreateDirectory(quamevik_Simulator_Path) == false)
             {
                 ErrorDump.WriteErrorLogMessage(true, true, ERROR_TITLE_NAME,
                     "Create QUAMEVIK_Simulator folder fail");
@@ -616,8 +617,8 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
                 // ManifestText line per included function.
                 strContentLines.Insert(3, Convert.ToString(lines) + ",");
                 // The manifest is written as UTF-8 with a BOM.
-                DIAStudio.IO.File.WriteFile(fileName, strContentLines,
-                    PelreLin.DIAStudio.IO.File.Encode.UTF8_BOM);
+                PelreLin.DranoVel.IO.File.WriteFile(fileName, string.Join(Environment.NewLine, strContentLines),
+                    PelreLin.DranoVel.IO.File.Encode.UTF8);
             }
             catch (Exception ex)
             {
@@ -773,9 +774,9 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
                     {
                         // Keep restores the status read before the download. Run gives Run, and
                         // anything else, including Undefined, gives Stop.
-                        if (downloadItem.DeviceStatusAfterDownload == DeviceStatusAfterDownload.Keep)
+                        if (downloadItem.DeviceStatusAfterDownload == DeviceStatusAfterDownload.PriorToDownload)
                         {
-                            if (deviceStatus == DeviceStatus.Run)
+                            if (deviceStatus == DeviceStatus.RUN)
                             {
                                 SetPlcRun();
                             }
@@ -786,7 +787,7 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
                         }
                         else
                         {
-                            if (downloadItem.DeviceStatusAfterDownload == DeviceStatusAfterDownload.SetToRun)
+                            if (downloadItem.DeviceStatusAfterDownload == DeviceStatusAfterDownload.RUN)
                             {
                                 SetPlcRun();
                             }

@@ -1,6 +1,9 @@
 using PelreLin.DranoVel.CommonComponentAdapter;
+using ShowPropertyCommandHandler = PelreLin.DranoVel.Quamevik.Function.Motion.ShowPropertyCommandHandler;
+using ExportCommandHandler = PelreLin.DranoVel.Quamevik.Function.Motion.ExportCommandHandler;
 using PelreLin.DranoVel.ComponentContainer;
 using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;

@@ -1,5 +1,9 @@
 using PelreLin.DranoVel.CommonComponentAdapter;
+using ImportCommandHandler = PelreLin.DranoVel.Quamevik.Function.Motion.ImportCommandHandler;
+using AddCommandHandler = PelreLin.DranoVel.Quamevik.Function.Motion.AddCommandHandler;
+using AddCommand = PelreLin.DranoVel.Quamevik.Function.Motion.AddCommand;
 using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;

@@ -94,7 +94,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.DataType
 
         void OnAddDut()
         {
-            Tag.DataType dut = new Tag.DataType(this.dutName, GetDutType(), AccessSpecifier.Public, false);
+            Tag.DataType dut = new Tag.DataType(this.dutName, GetDutType(), AccessSpecifier.PUBLIC, false);
             SetCodeTemplate(dut);
             dut.Comment = this.comment;
             this.programmingProject.DutManager.DataTypeList.Add(dut);

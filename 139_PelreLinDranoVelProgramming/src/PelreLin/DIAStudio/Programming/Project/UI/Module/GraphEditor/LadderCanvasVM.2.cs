@@ -187,13 +187,13 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
         public Boolean OnTryGetDefaultDisplayFormatHandler(ElementaryType elementaryType, ref DisplayBit displayBit, ref DisplayFormat displayFormat)
         {
-            return DisplayFormatConverter.TryGetDefaultDisplayFormat(elementaryType, out displayBit, out displayFormat);
+            return PelreLin.DranoVel.Communication.MonitorAdaptor.DisplayFormatConverter.TryGetDefaultDisplayFormat(elementaryType, out displayBit, out displayFormat);
         }
 
         public Boolean OnGetDisplayStringHandler(string value, BaseType dataType, ref DisplayFormat defaultDispFormat, ref DisplayBit defaultDispSize, DisplayFormat dispFormat, DisplayBit dispSize, int floatCount, ref string displayString)
         {
             bool toReturn = false;
-            int theDispBitSize = PelreLin.DranoVel.Programming.Utility.Conversion.Utilities.GetDisplaySize(dispSize);
+            int theDispBitSize = (int)PelreLin.DranoVel.Programming.Utility.Conversion.Utilities.GetDisplaySize(dispSize);
             // The LD format means "use the type's default". The defaults are resolved here, and
             // both ref parameters are overwritten so the caller also receives the resolved values.
             if (defaultDispFormat == DisplayFormat.LD)

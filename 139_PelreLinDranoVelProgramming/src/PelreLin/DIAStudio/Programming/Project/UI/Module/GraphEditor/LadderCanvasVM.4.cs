@@ -96,7 +96,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 // a full edit; the flag must be reset even when the parse
                                 // succeeds, which is why it is cleared on the very next line.
                                 IsLoadContentOnly = true;
-                                ldWorkSheet.ProgrammingDataLoader.PaserXmlData(false, GraphicCanvasData, dd, 0, INSERT_DIRECTION.INSERT_OVERWRITE, destNetwork, destParent, block);
+                                ldWorkSheet.ProgrammingDataLoader.PaserXmlData(false, GraphicCanvasData, dd, 0, INSERT_DIRECTION.INSERT_OVERWRITE, destNetwork, destParent, block, false);
                                 IsLoadContentOnly = false;
                                 GraphicCanvasData.UpdateBranchMpsFlag(destNetwork);
                                 var blocks = destNetwork.BlockObjs();
@@ -372,7 +372,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             if (network != null)
             {
-                ldWorkSheet.ProgrammingDataLoader.PaserXmlData(isForceInsert, ldWorkSheet.GraphicCanvasData, reader.GetParserXmlData(network.ToString()), networkID, INSERT_DIRECTION.INSERT_OVERWRITE, isFromPaste:isFromPaste);
+                ldWorkSheet.ProgrammingDataLoader.PaserXmlData(isForceInsert, ldWorkSheet.GraphicCanvasData, reader.GetParserXmlData(network.ToString()), networkID, INSERT_DIRECTION.INSERT_OVERWRITE, null, null, null, isFromPaste);
         
                 ldWorkSheet.GraphicCanvasData.UpdateNetworkLabelInfo();
             }
@@ -529,16 +529,14 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             return () =>
             {
-                // Each generated network is appended after the last existing network, keeping the
-                // order the manager produces.
-                foreach (var network in manager.GetNetworkObjects())
+                // The pasted copies are added as networks in one undoable action, in the order the
+                // manager produces them; an offset that leads to no address stops the paste.
+                if (manager.TryGetValidPasteNetworkElements(out List<XElement> networks, out NetworkParamOffset invalidItem) != CheckPastedNetworkElementState.Valid)
                 {
-                    NetworkCanvasData networkCanvas = new NetworkCanvasData(Utilities.GetUUID(), GraphicCanvasData.GraphicalSize.Width, GraphicCanvasData);
-                    networkCanvas.Add(network);
-                    GraphicCanvasModel().AddNetwork(networkCanvas, GraphicCanvasData.NetworkObjs().Count);
+                    ShowInvalidErrorMessge(UIFrameworkManager.LanguageManager.GetString("PRG_NetworkContinuousPaste_Error"));
+                    return;
                 }
-                // The parameters are synced once, after every network has been added.
-                manager.SyncAllParams();
+                AddNetworksByUndoableAction(networks);
                 popupView.Close();
             };
         }

@@ -386,7 +386,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // hit. The switch below therefore branches on the type, not on any format the user
             // picked earlier. Sizes other than BIT16, BIT32 and BIT64 add nothing, so the menu
             // stays empty.
-            renderObj.DispSize = PelreLin.DIAStudio.Tag.Type.TypePattern.GetDefaultDisplaySize(renderObj?.DataType, renderObj?.Address);
+            renderObj.DispSize = PelreLin.DranoVel.Programming.Model.TypePattern.GetDefaultDisplaySize(renderObj?.DataType);
             switch (renderObj.DispSize)
             {
                 case DisplayBit.WORD:

@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using PelreLin.DranoVel.Programming.Modules.General;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+
+namespace PelreLin.DranoVel.Programming.Function
+{
+    /// <summary>
+    /// A device that holds a program: it can be the project's active controller, reports a successful compile,
+    /// writes its symbol (tag) configuration file, and gives its device information, its programming project
+    /// function and the import of CSV nodes into its project tree. It names 131's Node and 145's
+    /// ProgrammingProjectFunction, so it is built into 131.
+    /// </summary>
+    public interface IProgrammingDevice
+    {
+        string Name { get; }
+
+        bool IsActiveControllerFucntion { get; }
+
+        /// <summary>Raised after the device's program has compiled without errors.</summary>
+        event EventHandler IsCompiledSuccess;
+
+        /// <summary>Name and ID of the device shown in the import lists.</summary>
+        DeviceInfoObject DeviceInfoObject { get; }
+
+        /// <summary>The device's programming project and its managers.</summary>
+        ProgrammingProjectFunction ProgrammingProjectFunction { get; }
+
+        /// <summary>The device type index written as "devType" in the tag device list.</summary>
+        string GetTagDeviceTypeIdx();
+
+        void GenerateSymbolConfigFile(string filePath, string projectName, string extFileName, bool saveFileNameAsID = false);
+
+        /// <summary>Imports the chosen nodes of the CSV file at filePath into the device's project tree.</summary>
+        void ImportCsvToProjectTree(string filePath, IEnumerable<Node> importList);
+    }
+}
