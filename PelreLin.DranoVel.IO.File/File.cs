@@ -5,6 +5,12 @@ namespace PelreLin.DranoVel.IO
     /// </summary>
     public static class File
     {
+        /// <summary>Deletes the file (added for 117's oscilloscope).</summary>
+        public static void Delete(string path)
+        {
+            System.IO.File.Delete(path);
+        }
+
         /// <summary>Text encodings WriteFile writes in.</summary>
         public enum Encode
         {

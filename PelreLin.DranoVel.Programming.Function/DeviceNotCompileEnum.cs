@@ -17,5 +17,12 @@ namespace PelreLin.DranoVel.Programming.Function
         DownloadOnly,
         CompileAfterOnlineBeforeDownload,
         CompileAfterTransferBeforeDownload,
+        // added for 117 (motion controller)
+        NotHaveMCPS05HMI,
+        // added for 163 (VFD): the outcomes of the VFD's online check
+        AddressesContinuous,
+        NoProjectAndNotCompiled,
+        NoModifyProject,
+        NoDownloadProject
     }
 }

@@ -11,6 +11,21 @@ namespace PelreLin.Component.Common.UI
     public static class MultiLanguage
     {
         /// <summary>
+        /// The culture name of a Windows language ID (1033 gives "en-US"); English when the ID is unknown (added for 117).
+        /// </summary>
+        public static string GetLanguageStr(uint languageSysID)
+        {
+            try
+            {
+                return new CultureInfo((int)languageSysID).Name;
+            }
+            catch (CultureNotFoundException)
+            {
+                return "en-US";
+            }
+        }
+
+        /// <summary>
         /// Applies the page's localized resources of the culture to the control and to each of its
         /// children (by name), and the same to each child page.
         /// </summary>

@@ -8,5 +8,7 @@ namespace PelreLin.DranoVel.CommonComponentAdapter
         None,
         Success,
         Failure,
+        // added for 117 (motion controller)
+        Timeout
     }
 }

@@ -13,5 +13,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         ParaFailed = 1, //I/O module data (0x4653/0x4654) entry result: not handled yet, sent again
         IAFailed = 2, //entry result: the address is invalid
         MachineSateError = 3, //entry result: the state of the device does not allow it
+        // added for 117 (motion controller)
+        NotOk, ParameterError, Timeout
     }
 }

@@ -17,5 +17,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         Timeout,
         // used by the ISP (VFD) programming (106)
         ERROR_BY_INS,
+        // added for 117 (motion controller)
+        Complete
     }
 }

@@ -17,5 +17,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         Overwrite = 9,
         PollingMode = 10,
         Retry = 11,
+        // added for 117 (motion controller)
+        Execute
     }
 }

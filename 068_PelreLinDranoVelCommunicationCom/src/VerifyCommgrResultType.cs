@@ -12,5 +12,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         Comm_Setup_Error,
         // used by the ISP (VFD) programming (106)
         UnreadableSettingFile,
+        // added for 117 (motion controller)
+        SUSPECT
     }
 }

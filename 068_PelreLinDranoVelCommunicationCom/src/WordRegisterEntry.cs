@@ -29,6 +29,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             this.registerValue = value;
         }
 
+        /// <summary>The bytes as read (added for 117).</summary>
+        public byte[] RawData => this.registerValue;
+
+        /// <summary>The bytes in reverse order (added for 117).</summary>
+        public byte[] ReverseRawData { get { var bytes = (byte[])this.registerValue.Clone(); Array.Reverse(bytes); return bytes; } }
+
         public short getIntValue()
         {
             return BitConverter.ToInt16(this.Pad(2), 0);

@@ -105,6 +105,20 @@ namespace PelreLin.DranoVel.Communication.CommProcessUtility
             }
             PositionPlanTableByteCodeChkSum = sum;
         }
+        /// <summary>Whether the C language source code goes down with the program (part 123).</summary>
+        public bool IsDownloadCLangSC { get; set; }
+
+        public byte[] PrjCByteCode { get; set; }
+        public byte[] PrjCDataCode { get; set; }
+        public byte[] PrjCSourceCode { get; set; }
+
+        /// <summary>Takes the C program's execution code, data code and source code (part 123).</summary>
+        public void SetProgramCByteCode(ref byte[] exeCode, ref byte[] dataCode, ref byte[] sourceCode)
+        {
+            PrjCByteCode = exeCode;
+            PrjCDataCode = dataCode;
+            PrjCSourceCode = sourceCode;
+        }
         /// <summary>
         /// Whether the controller takes an initial value table with the program, and the table.
         /// </summary>

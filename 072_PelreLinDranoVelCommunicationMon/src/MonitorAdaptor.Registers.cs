@@ -31,6 +31,10 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
             lock (registerLock)
             {
                 monitoredRegisters = registers?.Distinct().ToList() ?? new List<string>();
+                foreach (var register in monitoredRegisters)
+                {
+                    registerRecordList.TryAdd(register, null);
+                }
             }
         }
 
@@ -49,7 +53,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
         /// The last value read of the register in the given format: "True"/"False" for a bit, the
         /// text of a word (stringLength characters for ASCII); empty when nothing was read yet.
         /// </summary>
-        public string GetRegisterValue(string register, DisplayFormat format, DisplayBit displayBit, int floatCount, int stringLength, bool isIecDecimalPlace)
+        public virtual string GetRegisterValue(string register, DisplayFormat format, DisplayBit displayBit, int floatCount, int stringLength, bool isIecDecimalPlace)
         {
             if (string.IsNullOrEmpty(register))
             {
@@ -112,6 +116,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                     wordValues[pair.Key] = pair.Value;
                 }
             }
+            ShowWordRegisterData(values, status);
             NotifyObservers();
         }
 

@@ -16,7 +16,9 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         RealAxis,
         VirtualAxis,
         EncoderAxis,
-        None
+        None,
+        // added for 117 (motion controller)
+        大變數, 陣列變數
     }
 
     /// <summary>

@@ -38,6 +38,8 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// Value 2 is unused, so INVAILD takes the next value after BYTE, which is 6.
         /// </summary>
         INVAILD,
+        // added for 117 (motion controller)
+        IndexRegister, LocalRegister, Qword
     };
 
     /// <summary>

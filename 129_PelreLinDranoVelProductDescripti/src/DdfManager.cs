@@ -176,6 +176,13 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
             device.ProdSeries = prodSeries;
         }
 
+        /// <summary>The VFD function cards whose product type begins with the card name (used by 163).</summary>
+        public static List<DeviceModel> GetDevicesByVfdFunctionCardName(string cardName)
+        {
+            return GetDevices().Where(d => d.ProductFunction == HWProductFunction.VFD_CARD && d.ProdType != null
+                && d.ProdType.StartsWith(cardName, StringComparison.OrdinalIgnoreCase)).ToList();
+        }
+
         /// <summary>Whether the device of the product code (its serial number or product code) has the product function.</summary>
         public static bool IsType(string productCode, HWProductFunction productFunction)
         {

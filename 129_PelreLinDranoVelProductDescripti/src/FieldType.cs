@@ -196,6 +196,13 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         RemoteDeviceAddressRange, Selectable, Signed7, Signed8, SignedDecimalComboBox, StationRange, String128, String16, String32, String64, StringAndASCII,
         StringLongPasswordReadOnly, StringLongPasswordReadWite, StringName, StringNumberOnlyReadOnly, StringNumberOnlyReadWite, StringShortPasswordReadOnly,
         StringShortPasswordReadWite, Switch, Texts, TimeType, UIntIPEnCode, UIntIPString, UnicodeComboBox, UnitRange, Unknow, UnsignedDecimal, UnsignedDecimalComboBox,
-        UnsignedNumeric, UnsignedNumericAbsolute, UnsignedNumericNoUnit, UnsignedNumericSoftware, UserPassword, WordRegister, ZipFile, epcuurl, ipgateway, ipmask, ipvalue
+        UnsignedNumeric, UnsignedNumericAbsolute, UnsignedNumericNoUnit, UnsignedNumericSoftware, UserPassword, WordRegister, ZipFile, epcuurl, ipgateway, ipmask, ipvalue,
+        // Field types of the PLC parameter setting and IIoT pages (123).
+        CH2_0_IpAddress, C_HtmlFile0, DColorPath, DPW_MachineIP, DataTime, Ethernet4Bytes, FILE_NAME, FILE_TO_RAM, FileName, FormulaClientIP, FormulaIPAddr,
+        FormulaRequestIPaddr, FormulaResponseIPaddr, FormulaUdpIP, GalaxyStyle, HardwareMQTopic, MULTI_BIT_BOOL, NC, OpAlarmField, OpBitCheckBoxField,
+        OpBitPatchCheckBoxField, OpBitPatchConstCheckBoxField, OpCheckBoxField, OpComboBoxField, OpDateTimeField, OpExpressionText, OpFileField, OpHMIText,
+        OpHalfText, OpLoginCheckBoxField, OpLoginPasswordField, OpLoginUserNameField, OpMessageField, OpMessageField1, OpNetBlockEnableField, OpNetworkAddress,
+        OpNodeBlockEnableField, OpRegAlarmField, OpRunTimeField, OpRuntimeStateField, OpSignedAddress, OpTextField, OpTextish, PLCBindingString,
+        PLCHiddenString, TEXT, UPLOAD_JS, 列举型, 证书,
     }
 }

@@ -121,7 +121,9 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         VC_VM32_TG,
         CleanSlot,
         // used by the network topology (094)
-        RTU
+        RTU,
+        // used by the PLC device (123)
+        CommunicationController, MainCPU, PLC, SUPPORT_ECP_01
     }
 
     public enum DUMMY_MODULE_TYPE
@@ -180,7 +182,12 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         RS485,
         ProfibusDP_Master,
         InterBus,
-        Ethernet_Standard
+        Ethernet_Standard,
+        // fieldbus roles a VFD communication card supports (163)
+        Master,
+        EtherNetIP_Client,
+        MODBUS_RTU_MASTER1,
+        BACnet_Client
     }
 
     public enum InterfaceType
@@ -198,7 +205,9 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
     {
         ETHERNET = 0,
         SERIAL_PORT = 1,
-        COMMGR = 2
+        COMMGR = 2,
+        // added for 117 (motion controller)
+        DNET
     }
 
     public enum ProtocolType
@@ -208,7 +217,9 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         Modbus_TCP,
         EthernetIP,
         Custom_Protocol,
-        COMMGR_RTU
+        COMMGR_RTU,
+        // added for 117 (motion controller)
+        ModbusRTUOverTCP
     }
 
     public enum ElectronicKeying
@@ -274,7 +285,9 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         Expression,
         // A drive's own scope channel, and a channel of no device type.
         Scope,
-        Undefined
+        Undefined,
+        // added for 117 (motion controller)
+        Source
     }
 
     public enum LineType

@@ -39,7 +39,9 @@ namespace PelreLin.DranoVel.SignalIO
         Numerical,
         DateTime,
         TimeSpan,
-        AutoRange, LinearAxis
+        AutoRange, LinearAxis,
+        // added for 117 (motion controller)
+        TimeSpan_Number
     }
 
     /// <summary>
@@ -51,7 +53,9 @@ namespace PelreLin.DranoVel.SignalIO
         /// Stop has value 0, so an uninitialised state reads as stopped.
         /// </summary>
         Stop,
-        Start
+        Start,
+        // added for 117 (motion controller)
+        OnLine
     }
 
     public enum CurveMode

@@ -26,6 +26,10 @@ namespace PelreLin.DranoVel.Tag
         LocalVar,
         VAR_IN,
         VAR_OUT,
+        // added for 117 (motion controller)
+        OWNER, Public, RO, RW,
+        // the scope the DVP-15MC variable options offer for a plain variable (123)
+        Default
     }
 
     /// <summary>
@@ -38,7 +42,9 @@ namespace PelreLin.DranoVel.Tag
         // may not stand (function and FB tables, EIP and OPC UA sheets).
         InOut = 5,
         // The input qualifier that the Corner compilation (096) makes read-only.
-        Input = 6
+        Input = 6,
+        // the qualifiers the AS and DVP-15MC variable options offer for a plain variable (123)
+        Normal, None
     }
 
     /// <summary>

@@ -129,7 +129,9 @@ namespace PelreLin.Plc.Corner.Motion.ECam.Model
         {
             PolynomialStyle = 0,
             OneDimensionalPointArrayStyle = 1,
-            TwoDimensionalPointArrayStyle = 2
+            TwoDimensionalPointArrayStyle = 2,
+            // added for 117 (motion controller)
+            MakeEquiSpace, MakeTwoDimArray, MakeVDIConfig
         }
 
         public CompileOption()

@@ -14,6 +14,9 @@ namespace PelreLin.DranoVel.Core.IniFile
     {
         private readonly string filePath;
 
+        /// <summary>The ini file read and written.</summary>
+        public string Path => filePath;
+
         public IniParser(string filePath)
         {
             this.filePath = filePath;

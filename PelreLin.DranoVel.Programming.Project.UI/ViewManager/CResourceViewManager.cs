@@ -27,6 +27,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
 
         public Func<Guid, object> GetNodeLayerName { set { getNodeLayerName = value; } }
 
+        /// <summary>Adds variables to the monitor table, as the other editors' managers offer it (set by the device; added for 117).</summary>
+        public Action<System.Collections.Generic.List<PelreLin.DranoVel.VariableTable.VariableModel>> AddVariableToMonitorTableDelegate { get; set; }
+
         public void OnCResourceEditor(POU resource)
         {
             var view = GetEditor(resource);

@@ -32,6 +32,9 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
 
         public DeviceInfoObject DeviceInfoObject { get; private set; }
 
+        /// <summary>Finds a POU of the debugged project by name (set by the device; added for 117).</summary>
+        public PelreLin.DranoVel.Programming.UI.Utility.Device.TryGetPouHandler<string, PelreLin.DranoVel.Programming.Project.Type.POU> PouManager_TryGetPouByName { get; set; }
+
         public ObservableCollection<BreakPointItem> SourceItems { get; } = new ObservableCollection<BreakPointItem>();
 
         public BreakPointItem SelectedItem

@@ -31,7 +31,9 @@ namespace PelreLin.Component.Motion.Axis.Model.AppFuncObjects
         StPou,
         SfcPou,
         CfcPou,
-        PouType
+        PouType,
+        // added for 117 (motion controller)
+        Enumeration, Udt, UdtArray, Variable
     }
 
     /// <summary>

@@ -14,7 +14,9 @@ namespace PelreLin.Component.Motion.Axis.Model.DataChangedAction
         AxisSettingParamChanged = 5,
         Paste = 6,
         Cut = 7,
-        DeletePartialNode = 8
+        DeletePartialNode = 8,
+        // added for 117 (motion controller)
+        Update
     }
 
     public interface IAxisChangedAction : IDataChangeAction

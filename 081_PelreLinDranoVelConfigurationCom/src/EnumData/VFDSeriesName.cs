@@ -24,6 +24,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
         // used by the network topology (094)
         [Description("Subseries0")]
         Subseries0,
+        // used by the VFD hardware configuration (163)
+        [Description("MS300")]
+        MS300Series,
+        [Description("H1")]
+        H1Series,
     }
 
     

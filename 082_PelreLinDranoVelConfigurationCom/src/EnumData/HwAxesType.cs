@@ -11,5 +11,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.EnumData
         VIRTUAL = 0,
         REAL = 1,
         REAL_ENCODER = 2,
+        // added for 117 (motion controller)
+        None
     }
 }

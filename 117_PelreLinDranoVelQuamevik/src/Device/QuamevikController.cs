@@ -119,12 +119,12 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
 
         public event System.Action CompileFinish;
 
-        AddressFunction IProgrammingDevice.AddressFunction
+        public AddressFunction AddressFunction
         {
             get { return this.Programming.AddressFunction; }
         }
 
-        string IProgrammingDevice.AvgScanTime
+        public string AvgScanTime
         {
             get { return "0"; }
         }
@@ -142,7 +142,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             get { return this.Programming.DeviceInfoObject; }
         }
 
-        DeviceNotCompileEnum IProgrammingDevice.DeviceNotCompileEnum
+        public DeviceNotCompileEnum DeviceNotCompileEnum
         {
             get
             {
@@ -150,7 +150,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             }
         }
 
-        ushort IProgrammingDevice.ErrInfor { get { return 0; } }
+        public ushort ErrInfor { get { return 0; } }
 
         public bool IsActiveControllerFucntion
         {
@@ -160,7 +160,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
         /// <summary>
         /// Counts as compiled only when both the program and EtherCAT are compiled.
         /// </summary>
-        bool IProgrammingDevice.IsCompiled
+        public override bool IsCompiled
         {
             get
             {
@@ -174,7 +174,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             get { return this.Programming.DeviceInfoObject.IsOnline; }
         }
 
-        LibraryFunction IProgrammingDevice.LibraryFunction
+        public LibraryFunction LibraryFunction
         {
             get { return this.Programming.LibraryFunction; }
         }
@@ -192,7 +192,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             get { return this.Name; }
         }
 
-        string IProgrammingDevice.ProductType
+        public override string ProductType
         {
             get { return null; }
         }
@@ -202,8 +202,8 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             get { return this.Programming.ProgrammingProjectFunction; }
         }
 
-        IEnumerable<PelreLin.DranoVel.Programming.Compilation.Function.Resource.ProgResourceItem>
-            IProgrammingDevice.ProgResourceList
+        public IEnumerable<PelreLin.DranoVel.Programming.Compilation.Function.Resource.ProgResourceItem>
+            ProgResourceList
         {
             get { return Enumerable.Empty<PelreLin.DranoVel.Programming.Compilation.Function.Resource.ProgResourceItem>(); }
         }
@@ -930,7 +930,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             MonitorAdaptor monitorAdaptor = new MonitorAdaptorCorner();
             monitorAdaptor.PropertyChanged += MonitorAdaptor_PropertyChanged;
             monitorAdaptor.CommErrorEvent += MonitorAdaptor_CommErrorEvent;
-            monitorAdaptor.OnTryGetIecAddressToAhAddressEvent +=
+            monitorAdaptor.OnGetIecAddressToAhAddressEvent +=
                 MonitorAdaptor_TryGetIecAddressToAhAddress;
 
             this.DeviceInfoObject.MonitorAdaptor = monitorAdaptor;
@@ -1762,7 +1762,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
         /// This interface path always compiles with an empty device list, whatever the project
         /// type, and passes continueWith on to the compiler.
         /// </summary>
-        void IProgrammingDevice.Compile(Action continueWith)
+        public void Compile(Action continueWith)
         {
             this.Programming.CompileFunction.Compile(new List<Corner.Device>(), continueWith);
 
@@ -1811,11 +1811,11 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
         {
         }
 
-        void IProgrammingDevice.ImportToProjectTree(XDocument doc, IEnumerable<Programming.Modules.General.Node> importList)
+        public void ImportToProjectTree(XDocument doc, IEnumerable<Programming.Modules.General.Node> importList)
         {
         }
 
-        void IProgrammingDevice.ImportIspToProjectTree(XDocument doc, IEnumerable<Programming.Modules.General.Node> importList)
+        public void ImportIspToProjectTree(XDocument doc, IEnumerable<Programming.Modules.General.Node> importList)
         {
         }
 
@@ -1824,7 +1824,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
         /// fits inside a larger project build. The finally block always puts all three flags back
         /// to true, whatever they were before, even when Compile throws.
         /// </summary>
-        void IProgrammingDevice.ProjectCompile()
+        public void ProjectCompile()
         {
             try
             {

@@ -415,7 +415,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
                 source.Add( new XAttribute("CurrentVersion", this.DeviceDescription.CurrentVersion),
                             new XAttribute("ProductCode", this.DeviceDescription.Product.ProdCode),
                             new XAttribute("ProductClass", this.DeviceDescription.Product.ProdClassCode),
-                            new XAttribute("ProductCategory", this.DeviceDescription.Product.ProdCategory),
+                            new XAttribute("ProductCategory", this.DeviceDescription.Product.ProdCate),
                             new XAttribute("ProductSeries", this.DeviceDescription.Product.ProdSeries),
                             new XAttribute("ProductType", this.DeviceDescription.Product.ProdType));
             }

@@ -67,7 +67,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             if (this.DeviceDescription != null)
             {
                 source.Add(
-                            new XAttribute("ProductCategory", this.DeviceDescription.Product.ProdCategory),
+                            new XAttribute("ProductCategory", this.DeviceDescription.Product.ProdCate),
                             new XAttribute("ProductSeries", this.DeviceDescription.Product.ProdSeries),
                             new XAttribute("ProductType", this.DeviceDescription.Product.ProdType));
 
@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
             this.ProgrammingProjectFunction.DeviceInfoObject.ID = this.ID;
             this.DeviceTreeNode.ChangeContentID(this.ID);
 
-            this.ParseProgrammingProject(source.Element("project"));
+            this.Programming.ParserXml(source);
             this.programmingLibrary.ParseXml(source.Element("library"));
         }
 

@@ -8,5 +8,7 @@ namespace PelreLin.DranoVel.Product.Device
         IOMappingReleaseAll,
         None,
         SaveAsWordFileForInfomationFromDevice,
+        // used by the PLC device (123)
+        ForceStatusCheck
     }
 }

@@ -16,5 +16,7 @@ namespace PelreLin.DranoVel.Product.Function
 
         [LanguageKey("COM_DOWNLOAD_STOP")]
         STOP,
+        // added for 117 (motion controller)
+        None
     }
 }

@@ -36,5 +36,7 @@ namespace PelreLin.DranoVel.Product.Function
 		/// </summary>
 		[LanguageKey("")]
         None,
+        // used by the PLC download (123)
+        Dependency
     }
 }

@@ -18,7 +18,9 @@ namespace PelreLin.DranoVel.Product.Function
         HardwareConfig,
         Motion,
         Self,
-        Project
+        Project,
+        // added for 117 (motion controller)
+        Networking
     }
 
     /// <summary>
@@ -70,7 +72,9 @@ namespace PelreLin.DranoVel.Product.Function
         /// <summary>
         /// None has no LanguageKey, so it has no localised text.
         /// </summary>
-        None = -1
+        None = -1,
+        // used by the PLC hardware communication (123)
+        Processing = 2
     }
 
     /// <summary>

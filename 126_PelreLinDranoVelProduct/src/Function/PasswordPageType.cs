@@ -7,5 +7,7 @@ namespace PelreLin.DranoVel.Product.Function
     {
         PWD_PAGE_PROG = 0, // programing
         PWD_PAGE_NORMAL = 1, // normal operation
+        // added for 117 (motion controller)
+        None
     }
 }

@@ -38,6 +38,8 @@ public enum DisplayFormat
 	Bool = 16,
 	Bit,
 	LD,
+	// added for 117 (motion controller)
+	SEEEEEEEEMMMMMMMMMMMMMMMMMMMMMMM_32BITS, String, XXEEEEEEEEXMMMMMMMMXXXXXXXXXXXXXXXX_32BITS
 }
 
 }

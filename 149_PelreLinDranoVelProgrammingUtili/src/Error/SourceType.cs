@@ -24,6 +24,10 @@ namespace PelreLin.DranoVel.Programming.Utility.Error
         // The ISP compiler's (137) messages: of a global variable table, a local variable table, a program body.
         GlobalVarTable,
         VarTable,
-        Program
+        Program,
+        // added for 117 (motion controller)
+        MotionResource_AxisComponent,
+        // the C compiler's messages in the AS device's build (123)
+        CompilerMessage, CompilerInConsistency
     }
 }

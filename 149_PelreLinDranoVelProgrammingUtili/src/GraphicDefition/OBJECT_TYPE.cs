@@ -905,5 +905,7 @@ namespace PelreLin.DranoVel.Programming.Utility.GraphicDefition
         OBJECT_TYPE_METHOD,
         OBJECT_TYPE_UNKNOWN,
         OutLinkBlock,
+        // added for 117 (motion controller)
+        CONTACT_N, CONTACT_P, CONVERGENCE, PARALLEL, PARALLEL_N, PARALLEL_P, QUOTE_COIL
     };
 }

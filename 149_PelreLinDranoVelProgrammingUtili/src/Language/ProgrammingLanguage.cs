@@ -46,5 +46,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Language
         STRU,
         // The PLCopen XML form of a POU, searched for first when pasting.
         PLCopen,
+        // a C function block of the AS device (123)
+        GNU_C_FB
     }
 }

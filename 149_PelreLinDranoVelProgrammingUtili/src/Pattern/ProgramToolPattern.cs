@@ -111,5 +111,7 @@ namespace PelreLin.DranoVel.Programming.Utility.Pattern
         X86_ENABLE_BIT_WITHOUT_BRACKET = 23089744183296,
         X86_ENABLE_COMMAND_P_IN_FB = 23639499997184,
         FUNCTION_INPUT_GRAPH = 24189255811072,
+        // added for 117 (motion controller)
+        Ascend, CMP_O_AND, CMP_O_LOAD, CMP_O_OR, CMP_S_LOAD, COMP_S_AND, COMP_S_OR, COMP_T_AND, COMP_T_LOAD, COMP_T_OR, Comment, Descend, FUNCTION, FUNCTION_BLOCK, Move, Out, OutN, Reset, Set
     }
 }

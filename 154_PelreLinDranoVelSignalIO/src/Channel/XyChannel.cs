@@ -72,6 +72,15 @@ namespace PelreLin.DranoVel.SignalIO.Channel
             set { if (lineThickness != value) { lineThickness = value; OnPropertyChanged("LineThickness"); } }
         }
 
+        private LineType lineType;
+
+        // added for 117 (the oscilloscope's line style per channel)
+        public LineType LineType
+        {
+            get => lineType;
+            set { if (lineType != value) { lineType = value; OnPropertyChanged("LineType"); } }
+        }
+
         public bool IsSelected
         {
             get => isSelected;

@@ -264,5 +264,9 @@ namespace PelreLin.DranoVel.Tag.Type
         INT16, UINT16, INT32, UINT32, INT64, UINT64, T_INT, T_DWORD, T_REAL, STIME, PULSE, FPULSE, OSCILLOSCOPE_SHIFT_INITIAL,
         // used by the ISP (VFD) programming (106)
         SingleShort, SingleJack, Long, Int64E, UWORD,
+        // the AS motion types and a single bit, in the AS variable options (123)
+        BIT, MC_AXIS_REF, MC_CAM_REF, MC_CAM_ID, MC_GEAR_IN_PARA_SET, MC_GEARPOSPARASET, MC_REFERENCE_PARA, MC_REFERENCING_SET,
+        // the AH EMC and DVP variable option types (123, DranoVel half)
+        EF, EFTYPE, ANY_ARRAY, BCD,
     }
 }

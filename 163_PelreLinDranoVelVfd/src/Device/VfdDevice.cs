@@ -24,7 +24,6 @@ using PelreLin.DranoVel.Product.Modules.TreeNodes;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Programming.Address.View.Function;
 using PelreLin.DranoVel.Programming.Compilation.Function.Resource;
-using PelreLin.DranoVel.Programming.Compilation.Function.Symbol;
 using PelreLin.DranoVel.Programming.Compilation.IspSystem;
 using PelreLin.DranoVel.Programming.Function;
 using PelreLin.DranoVel.Programming.GraphicLangModel;

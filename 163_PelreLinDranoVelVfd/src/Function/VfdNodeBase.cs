@@ -94,6 +94,12 @@ namespace PelreLin.DranoVel.Vfd.Function
                 RaisePropertyChanged(nameof(IsOnline));
         }
 
+        /// <summary>The drive's functions raise their property changes under this name.</summary>
+        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            RaisePropertyChanged(propertyName);
+        }
+
         protected virtual void Dispose(bool disposing)
         {
             if (disposedValue)

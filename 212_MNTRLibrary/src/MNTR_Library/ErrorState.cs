@@ -25,6 +25,8 @@ namespace MNTR_Library
         /// Set when the sampling timer catches an exception.
         /// </summary>
         Exception = 16,
-        OutRange = 17
+        OutRange = 17,
+        // named by the VFD oscilloscope (163); the library does not set it yet
+        BaudRateMisMatch = 18
     }
 }

@@ -37,6 +37,21 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
 
         public ParameterGroup Parent { get; set; }
 
+        /// <summary>This group or the first group beneath it (depth first) with the name; null when none (added for 117).</summary>
+        public ParameterGroup GetChildItemByRecursive(string name)
+        {
+            if (Name == name)
+                return this;
+            foreach (var child in Children)
+            {
+                var found = child.GetChildItemByRecursive(name);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+
         public bool IsExpanded
         {
             get { return GetProperty(() => IsExpanded); }

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.ComponentModel;
 using System.Linq;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.UI.Option;
@@ -11,15 +12,20 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
     /// <summary>
     /// A task of the task manager tree, with a view model for each POU instance the task runs.
     /// </summary>
-    public class IecTaskViewModel : ViewModelBase
+    public class IecTaskViewModel : ViewModelBase, ITaskExtendObject
     {
         private UndoableActionManager undoActionManager;
 
+        /// <summary>The task edited; a copy's view model replaces it with its own copy of the task.</summary>
+        protected IecTask iecTask;
+
+        protected ObservableCollection<PouInstanceViewModel> pouInstanceViewModels;
+
         public IecTaskViewModel(IecTask iecTask, ITaskOptionManager taskOptionManager)
         {
-            IecTask = iecTask;
+            this.iecTask = iecTask;
             TaskOptionManager = taskOptionManager;
-            POUInstanceViewModels = new ObservableCollection<PouInstanceViewModel>(
+            pouInstanceViewModels = new ObservableCollection<PouInstanceViewModel>(
                 iecTask.POUInstances.Select(p => new PouInstanceViewModel(p, this)));
             iecTask.POUInstances.CollectionChanged += POUInstancesChanged;
         }
@@ -33,11 +39,49 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
             UndoActionManager = copy.UndoActionManager;
         }
 
-        public IecTask IecTask { get; }
+        public IecTask IecTask => iecTask;
+
+        /// <summary>Releases what a derived view model subscribed to (part 123's PlcIecTaskViewModel).</summary>
+        public void Dispose()
+        {
+            OnDispose();
+        }
+
+        protected virtual void OnDispose()
+        {
+        }
 
         public ITaskOptionManager TaskOptionManager { get; }
 
-        public ObservableCollection<PouInstanceViewModel> POUInstanceViewModels { get; }
+        public ObservableCollection<PouInstanceViewModel> POUInstanceViewModels => pouInstanceViewModels;
+
+        /// <summary>An undo or redo is being replayed: edits are not recorded again.</summary>
+        public bool IsExecuteUndoRedo { get; set; }
+
+        /// <summary>Edits of this task are recorded for undo.</summary>
+        public bool IsEanbleUndoRedo { get; set; }
+
+        /// <summary>The next change is recorded once (set by the view before a user edit).</summary>
+        public bool IsRecordUndoAction { get; set; }
+
+        public virtual Interval Interval => IecTask.Interval;
+
+        public virtual double? IntervalTime
+        {
+            get => IecTask.Interval?.Time;
+            set { if (IecTask.Interval != null) { IecTask.Interval.Time = value ?? 0; RaisePropertyChanged(nameof(IntervalTime)); } }
+        }
+
+        /// <summary>Fills the lists the view offers for the task type; the plain task has none.</summary>
+        public virtual void UpdateItemSource(string SelectType, bool IsInitial = false)
+        {
+        }
+
+        /// <summary>A change of the task is shown as a change of the same-named property here.</summary>
+        protected virtual void IecTask_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            RaisePropertyChanged(e.PropertyName);
+        }
 
         public ItemViewModel ItemData { get; set; }
 

@@ -11,6 +11,8 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         Failed,
         Success,
         // A message without severity (the EtherCAT adapter's ComponentErrorListItemType.None maps to it).
-        None
+        None,
+        // added for 117 (motion controller)
+        IO_MAPPING
     }
 }

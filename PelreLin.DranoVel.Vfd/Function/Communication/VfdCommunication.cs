@@ -566,5 +566,65 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
             }
             base.Dispose(disposing);
         }
+            #region MNTR (oscilloscope monitor over the serial link)
+
+        private MNTR_Library.MNTR_Service mntrService;
+
+        /// <summary>The monitor service on the connector of the applied serial port; built on first use.</summary>
+        private MNTR_Library.MNTR_Service MntrService
+        {
+            get
+            {
+                if (mntrService == null)
+                {
+                    var data = Setup.SerialPortSetup?.SetupData;
+                    if (data == null)
+                    {
+                        return null;
+                    }
+                    var uart = VfdCommunicationHelper.CreateUart(data.PortName, data.Baudrate, data.DataBits, data.Parity, data.StopBits) as MNTR_Library.VFDUartConnector;
+                    mntrService = new MNTR_Library.MNTR_Service(uart,
+                        data.Protocol == ProtocolType.Modbus_ASCII ? PelreLin.CYVORA.Communication.ModbusType.ASCII : PelreLin.CYVORA.Communication.ModbusType.RTU);
+                }
+                return mntrService;
+            }
+        }
+
+        public bool GetOscilloscopeDefaultTables(out List<MNTR_Library.DefaultTable> defaultTables, out MNTR_Library.MNTR_Info info, out MNTR_Library.ErrorState errorState)
+        {
+            defaultTables = null;
+            info = new MNTR_Library.MNTR_Info();
+            var service = MntrService;
+            if (service == null)
+            {
+                errorState = MNTR_Library.ErrorState.Exception;
+                return false;
+            }
+            return service.GetMNTRInfo(out info, out errorState) && service.GetDefaultTables(out defaultTables, out errorState);
+        }
+
+        public bool StartOscilloscopeMonitor(out MNTR_Library.ErrorState errorState)
+        {
+            var service = MntrService;
+            errorState = MNTR_Library.ErrorState.Exception;
+            return service != null && service.StartMonitor(out errorState);
+        }
+
+        public bool GetOscilloscopeChannelData(out List<MNTR_Library.PCSampleOnceScopeData> channelDatas, out MNTR_Library.ErrorState errorState)
+        {
+            channelDatas = null;
+            var service = MntrService;
+            errorState = MNTR_Library.ErrorState.Exception;
+            return service != null && service.GetChannelData(out channelDatas, out errorState);
+        }
+
+        public bool StopOscilloscopeMonitor(out MNTR_Library.ErrorState errorState)
+        {
+            var service = MntrService;
+            errorState = MNTR_Library.ErrorState.Exception;
+            return service != null && service.QuitMNTR(out errorState);
+        }
+
+        #endregion
     }
 }

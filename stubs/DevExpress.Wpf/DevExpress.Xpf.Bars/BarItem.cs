@@ -32,6 +32,8 @@ namespace DevExpress.Xpf.Bars
 
     public class BarButtonItem : BarItem
     {
+        /// <summary>Whether the item's screen tip shows on hover; the stand-in shows none.</summary>
+        public bool ShowScreenTip { get; set; }
     }
 
     /// <summary>A button with a drop-down part.</summary>

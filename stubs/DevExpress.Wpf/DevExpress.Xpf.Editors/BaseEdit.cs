@@ -25,6 +25,9 @@ namespace DevExpress.Xpf.Editors
             set { Text = value?.ToString(); }
         }
 
+        /// <summary>False while the owner sets the value itself; the editor then raises no Validate.</summary>
+        public bool CausesValidation { get; set; } = true;
+
         public virtual bool DoValidate()
         {
             return true;

@@ -60,6 +60,13 @@ namespace DevExpress.Xpf.Editors
         /// <summary>True while the last validation refused the text.</summary>
         public bool HasValidationError { get; private set; }
 
+        /// <summary>Drops the error of the last validation.</summary>
+        public void ClearError()
+        {
+            ToolTip = null;
+            HasValidationError = false;
+        }
+
         /// <summary>Raised for the Up and Down keys; unless handled, a number in the text steps by one.</summary>
         public event SpinEventHandler Spin;
 
@@ -68,6 +75,7 @@ namespace DevExpress.Xpf.Editors
         /// <summary>Raises Validate for the typed text; an accepted text becomes the edit value.</summary>
         public override bool DoValidate()
         {
+            if (!CausesValidation) return true;
             var args = new ValidationEventArgs(Text);
             Validate?.Invoke(this, args);
             if (args.IsValid)

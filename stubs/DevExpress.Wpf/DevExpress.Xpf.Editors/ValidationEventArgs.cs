@@ -17,6 +17,14 @@ namespace DevExpress.Xpf.Editors
         public bool IsValid { get; set; } = true;
         public ErrorType ErrorType { get; set; }
         public object ErrorContent { get; set; }
+
+        /// <summary>Refuses the value with the given message.</summary>
+        public void SetError(object errorContent, ErrorType errorType)
+        {
+            IsValid = false;
+            ErrorContent = errorContent;
+            ErrorType = errorType;
+        }
     }
 
     public delegate void CustomDisplayTextEventHandler(object sender, CustomDisplayTextEventArgs e);

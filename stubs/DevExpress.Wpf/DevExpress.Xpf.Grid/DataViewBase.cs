@@ -55,6 +55,21 @@ namespace DevExpress.Xpf.Grid
             if (DataControl != null && FocusedRowHandle + 1 < DataControl.VisibleRowCount) FocusedRowHandle = FocusedRowHandle + 1;
         }
 
+        /// <summary>Moves the current cell one column on; from the last column to the next row's first.</summary>
+        public void MoveNextCell()
+        {
+            var control = DataControl;
+            if (control == null || control.Columns.Count == 0) return;
+            int index = control.Columns.IndexOf(control.CurrentColumn);
+            if (index + 1 < control.Columns.Count)
+            {
+                control.CurrentColumn = control.Columns[index + 1];
+                return;
+            }
+            MoveNextRow();
+            control.CurrentColumn = control.Columns[0];
+        }
+
         public void MovePrevRow()
         {
             if (FocusedRowHandle > 0) FocusedRowHandle = FocusedRowHandle - 1;

@@ -43,6 +43,21 @@ namespace DevExpress.Xpf.Grid
         public System.Collections.ObjectModel.ObservableCollection<GridSummaryItem> TotalSummary { get; } = new System.Collections.ObjectModel.ObservableCollection<GridSummaryItem>();
 
         /// <summary>Redraws the row; the stand-in draws no cells, so there is nothing to redraw.</summary>
+        /// <summary>Handles of the selected rows (the rows of SelectedItems, else the focused row).</summary>
+        public int[] GetSelectedRowHandles()
+        {
+            if (SelectedItems != null && SelectedItems.Count > 0)
+            {
+                var handles = new System.Collections.Generic.List<int>();
+                for (int handle = 0; handle < VisibleRowCount; handle++)
+                {
+                    if (SelectedItems.Contains(GetRow(handle))) handles.Add(handle);
+                }
+                return handles.ToArray();
+            }
+            return View != null && IsValidRowHandle(View.FocusedRowHandle) ? new[] { View.FocusedRowHandle } : new int[0];
+        }
+
         public void RefreshRow(int rowHandle)
         {
         }

@@ -66,6 +66,8 @@ namespace ICSharpCode.AvalonEdit.CodeCompletion
         elementaryType,
         // Kinds the CFC editor's completion list names.
         StartofVariable, Generic, Label, Keyword1, Attribute, Property, Field, Rtc, Event, Class, Macro,
+        // added for 117 (motion controller)
+        Enumerator, UDTExteneded, UDTextenededArray
     }
 
     /// <summary>

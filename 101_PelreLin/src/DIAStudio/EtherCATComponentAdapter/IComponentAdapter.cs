@@ -421,6 +421,8 @@ namespace PelreLin.DranoVel.EtherCATComponentAdapter
         None,
         Scan,
         ObjectDictionary,
+        // added for 117 (motion controller)
+        DataExchanged
     }
 
     #region ParameterAction
@@ -717,6 +719,8 @@ namespace PelreLin.DranoVel.EtherCATComponentAdapter
         REAL = 32,
         [Description("LREAL")]
         LREAL = 64,
+        // added for 117 (motion controller)
+        BIT32, BIT64
     }
     #endregion
     #endregion

@@ -110,7 +110,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
         /// </summary>
         private void InitialModuleOnRack(HWInfo hwInfo)
         {
-            IModule cpuModule = new GeneralModule();
+            IModule cpuModule = new GeneralModule(null);
 
             IModule extensionModule = new GeneralModule(hwInfo.DDF);
             extensionModule.DoubleClick = () => { quamevikHWResource.ParameterSetting?.GetView(); };
@@ -118,13 +118,13 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig
             // makes QuamevikHWModuleManager add its own entry if this module is neither dummy nor CPU.
             hwModuleManager.QuamevikModuleList.Add(new QuamevikModule(extensionModule, quamevikHWResource.ParameterSetting));
 
-            IModule dummyModule = new GeneralModule();
+            IModule dummyModule = new GeneralModule(null);
 
             moduleSettingManager.MainRack.AddModule(cpuModule);
             moduleSettingManager.MainRack.AddModule(extensionModule);
             moduleSettingManager.MainRack.AddModule(dummyModule);
 
-            IModule backRackModule1 = new GeneralModule();
+            IModule backRackModule1 = new GeneralModule(null);
             moduleSettingManager.ExtensionRack.AddModule(backRackModule1);
         }
 

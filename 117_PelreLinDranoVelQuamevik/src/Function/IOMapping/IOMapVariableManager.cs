@@ -349,10 +349,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
             bool result = false;
             int validNameLength = 256;
             string errMsg = string.Empty;
-            if ((ValidationNameHelper.GetNameError(varName, ProgrammingEnums.Variable) != null || varName.Length > validNameLength ||  keyWordManager.IsValidObjectName(varName) == false))
+            if ((ValidationNameHelper.GetNameError(varName, validNameLength) != null || varName.Length > validNameLength ||  keyWordManager.IsValidObjectName(varName) == false))
             {
                 result = false;
-                if (ValidationNameHelper.GetNameError(varName, ProgrammingEnums.Variable )!= null)
+                if (ValidationNameHelper.GetNameError(varName, validNameLength)!= null)
                 {
                     switch (ioMapType)
                     {
@@ -366,7 +366,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.IOMapping
                             errMsg = UIFrameworkManager.LanguageManager.GetString("HWC_IOMAP_IOMAPPING");
                             break;
                     }
-                    ioMapMessage.AddErrorListItem(ErrorListItemType.Error, ValidationNameHelper.GetNameError(varName, ProgrammingEnums.Variable ),string.Empty, ioMapType);
+                    ioMapMessage.AddErrorListItem(ErrorListItemType.Error, ValidationNameHelper.GetNameError(varName, validNameLength),string.Empty, ioMapType);
                 }
                 else
                 {

@@ -1713,6 +1713,39 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
         /// Prepares the scope temporary configuration folder.
         /// </summary>
         /// <returns></returns>
+        /// <summary>
+        /// Sends the channel setting straight to the controller, with the same channels, axes and
+        /// sampling as WriteCfgFile writes: an axis channel by its monitor item, a PLC variable by
+        /// its address.
+        /// </summary>
+        private bool DownloadChannelSetting(out QuamevikProtocolLib.ScopeCommunicationError errorCode)
+        {
+            var channels = new List<ScopeChannel>();
+            short index = 1;
+            foreach (var deviceChannel in channelGroup.DeviceChannels.Take(channelGroup.ChannelNumber))
+            {
+                bool isAxis = deviceChannel.DeivceDataType == QuamevikDeviceChannel.QuamevikDeviceDataType.Axis;
+                channels.Add(new ScopeChannel
+                {
+                    Index = index,
+                    Type = isAxis ? ScopeMonitoringType.SERVO_NORMAL : ScopeMonitoringType.PLC_ADDRESS,
+                    Axis = (short)(index % 2 == 0 ? AXIS_FIRST_ID : AXIS_SECOND_ID),
+                    Item = isAxis ? deviceChannel.MonitorItem : deviceChannel.PlcVarAddress,
+                    Length = (short)deviceChannel.CaptureLength
+                });
+                index++;
+            }
+
+            var configuration = new ScopeConfiguration
+            {
+                ChannelCount = (short)channels.Count,
+                SamplingFrequency = short.Parse(oscilloscopeInformation.GetSamplingFrequencySettingValue(samplingFrequency)),
+                CycleTime = FW_CYCLING_TIME,
+                Channels = channels
+            };
+            return resource.Communication.DownloadScopeSetting(configuration, out errorCode);
+        }
+
         private bool PrepareScopeConfigTempFolder()
         {
             if (!PelreLin.DranoVel.IO.Directory.CheckExistAndCreateDirectory(scopeConfigTempPath))

@@ -83,7 +83,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Oscilloscope
                     // MaxChannelNumber before the view-model value is stored.
                     for (int i = 0; i < this.quamevikOscilloscope.deviceDataXyOscilloscope.MaxChannelNumber; i++)
                     {
-                        ((ChannelBase)this.quamevikOscilloscope.deviceDataXyOscilloscope.GetChannel(i)).IsPointMarker = value;
+                        ((XyChannel)this.quamevikOscilloscope.deviceDataXyOscilloscope.GetChannel(i)).IsPointMarker = value;
                     }
 
                     SetProperty(() => IsEnablePointMarker, value);

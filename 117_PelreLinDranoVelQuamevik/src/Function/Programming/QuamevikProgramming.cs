@@ -438,10 +438,10 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming
             {
                 DeviceInfo = deviceInfoObject,
                 ProgramDataPath = Path.Combine(FileUtility.GetProgramDataPath(), "Quamevik"),
-                CMakeInstallationPath = FileUtility.GetZalvaLinProgramDataPath(),
-                ToolChainPath = Path.Combine(FileUtility.GetZalvaLinProgramDataPath(), "MinGW"),
+                CMakeInstallationPath = FileUtility.GetDeltaIndustrialAutomationProgramDataPath(),
+                ToolChainPath = Path.Combine(FileUtility.GetDeltaIndustrialAutomationProgramDataPath(), "MinGW"),
                 CornerPlatform = Corner.TargetPlatforms.Linux,
-                CcAdvJsonPath = Path.Combine(FileUtility.GetZalvaLinProgramDataPath(), "Corner", compilerConfigPath),
+                CcAdvJsonPath = Path.Combine(FileUtility.GetDeltaIndustrialAutomationProgramDataPath(), "Corner", compilerConfigPath),
                 
             };
 

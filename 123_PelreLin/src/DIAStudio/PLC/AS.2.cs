@@ -317,11 +317,11 @@ namespace PelreLin.DranoVel.PLC
                 //Need to delete exist file first , since SicPou/DycPou won't be changed;
                 foreach (String resourceName in GetCResourceNameList())
                 {
-                    if (File.Exists(folder + resourceName + ".h"))
-                        File.Delete(folder + resourceName + ".h");
+                    if (System.IO.File.Exists(folder + resourceName + ".h"))
+                        System.IO.File.Delete(folder + resourceName + ".h");
 
-                    if (File.Exists(folder + resourceName + ".c"))
-                        File.Delete(folder + resourceName + ".c");
+                    if (System.IO.File.Exists(folder + resourceName + ".c"))
+                        System.IO.File.Delete(folder + resourceName + ".c");
                 }
             }
 
@@ -363,7 +363,7 @@ namespace PelreLin.DranoVel.PLC
         private void AppendCompilerInfo(string title, long usage, long max, string unit, ref List<ErrorMessage> pInfoMsgList)
         {
             ErrorMessage msg = new ErrorMessage();
-            msg.ItemType = ErrorListItemType.Infomation;
+            msg.ItemType = ErrorListItemType.Information;
             msg.SourceType = SourceType.CompilerMessage;
             msg.CompilerType = ErrorListType.Compiler;
 
@@ -414,7 +414,7 @@ namespace PelreLin.DranoVel.PLC
             for (int i = 0; i < pouList.Count; i++)
             {
                 pou = pouList[i];
-                if (pou.CodeLanguage == ProgrammingLanguage.GnuC)
+                if (pou.CodeLanguage == ProgrammingLanguage.C)
                 {
                     functionName2AddressMapList.Add(pou.Name);
                 }
@@ -470,7 +470,7 @@ namespace PelreLin.DranoVel.PLC
             {
                 var pou = pouList[i];
                 if (pou.PouType == PouType.FUNCTION_BLOCK &&
-                    pou.CodeLanguage == ProgrammingLanguage.GnuC)
+                    pou.CodeLanguage == ProgrammingLanguage.C)
                 {
                     // The index reaches the 0x7FFF check only after every lower suffix has been
                     // rejected.
@@ -521,7 +521,7 @@ namespace PelreLin.DranoVel.PLC
             }
             if (!exist)
             {
-                Variable var = new Variable(FBInsName, new PelreLin.DranoVel.Tag.Type.DerivedType(FBName), VarScope.Global);
+                Variable var = new Variable(FBInsName, new PelreLin.DranoVel.Tag.Type.DerivedType(FBName), VarScope.VAR_GLOBAL);
                 var.Address = string.Empty;
                 var.InitialValue = new SimpleValue { Value = string.Empty };
                 var.Comment = string.Empty;
@@ -534,7 +534,7 @@ namespace PelreLin.DranoVel.PLC
             var pouList = GetPouListHandler(false);
             for (int i = 0; i < pouList.Count; i++)
             {
-                if (pouList[i].CodeLanguage == ProgrammingLanguage.GnuC)
+                if (pouList[i].CodeLanguage == ProgrammingLanguage.C)
                 {
                     return true;
                 }
@@ -667,6 +667,12 @@ namespace PelreLin.DranoVel.PLC
         {
             get { return this.GetToolNode<Plc.Function.IOMapping.IOMappingManager>("HWC_IOMAP_IOMAPPING"); }
             internal set { this.AddToolNode("HWC_IOMAP_IOMAPPING", value); }
+        }
+
+        /// <summary>The resource rows of the compiler; index 1 is the source memory.</summary>
+        public override IEnumerable<PelreLin.DranoVel.Programming.Compilation.Function.Resource.ProgResourceItem> ProgResourceList
+        {
+            get { return ispCompilationFunction?.ProgResourceFunction?.ProgResourceList; }
         }
 
         private string FilePath { get; set; }

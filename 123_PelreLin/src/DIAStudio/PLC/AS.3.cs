@@ -6,6 +6,7 @@ using PelreLin.DIAStudio.Programming.Compilation;
 using PelreLin.DranoVel.Programming.Compilation.Function.Compile;
 using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Programming.Compilation;
 using PelreLin.DranoVel.PLC;

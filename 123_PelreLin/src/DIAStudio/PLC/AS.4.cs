@@ -5,6 +5,7 @@ using PelreLin.DranoVel.Communication.MonitorAdaptor;
 using PelreLin.DranoVel.Configuration.CommonModel.Network;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DIAStudio.Configuration.ModuleSetting.Model;
+using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
 using PelreLin.DranoVel.DevExpressExtension;
 using PelreLin.DranoVel.EtherCATComponentAdapter;
 using PelreLin.DIAStudio.Interface;
@@ -14,6 +15,7 @@ using PelreLin.DranoVel.PositionPlanTable.Function;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Device.Options;
 using PelreLin.DIAStudio.Programming.Address;
+using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
 using PelreLin.DIAStudio.Programming.Compilation;
 using PelreLin.DranoVel.Programming.Compilation.Function.Compile;
@@ -34,6 +36,7 @@ using PelreLin.DranoVel.Programming.Utility.Error;
 using PelreLin.DranoVel.Programming.Utility.Function;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DIAStudio.Security;
+using PelreLin.DranoVel.Security;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Security.Zip;
 using PelreLin.DranoVel.Tag.Parser;
@@ -64,10 +67,10 @@ namespace PelreLin.DranoVel.PLC
                 byte[] fileContent = null;
                 List<string> ilCodeForUser;
 
-                if (File.Exists(progFile))
+                if (System.IO.File.Exists(progFile))
                 {
                     int codeSize = 0;
-                    using (FileStream fileStream = File.OpenRead(progFile))
+                    using (FileStream fileStream = System.IO.File.OpenRead(progFile))
                     {
                         byte[] result = new byte[fileStream.Length];
                         if (fileStream.Read(result, 0, result.Length) > 0)
@@ -110,7 +113,7 @@ namespace PelreLin.DranoVel.PLC
                             // The extraction folder is keyed by this device's ID so several
                             // devices loading at once do not overwrite each other's temporary
                             // files.
-                            string extractFolder = System.IO.Path.Combine(Utility.Function.FileUtility.GetTempFilePath(), "Load", this.ID.ToString());
+                            string extractFolder = System.IO.Path.Combine(PelreLin.DranoVel.Programming.Utility.Function.FileUtility.GetTempFilePath(), "Load", this.ID.ToString());
                             System.IO.Directory.CreateDirectory(extractFolder);
                             string extractZipFilePath = System.IO.Path.Combine(extractFolder, "LoadTemp.zip");
                             string extractFilePath = System.IO.Path.Combine(extractFolder, this.Name + ".xml");
@@ -120,7 +123,7 @@ namespace PelreLin.DranoVel.PLC
                             unzipConfig.SelectFile = extractZipFilePath;
                             // Leftover files from an earlier load in the same folder are
                             // overwritten rather than causing the unzip to fail.
-                            unzipConfig.ExtractExisting = ExtractExistingFileAction.OverwriteSilently;
+                            unzipConfig.ExtractExisting = Ionic.Zip.ExtractExistingFileAction.OverwriteSilently;
                             try
                             {
                                 ZipService.UnzipOnce(unzipConfig, "");
@@ -130,7 +133,7 @@ namespace PelreLin.DranoVel.PLC
                                 // A failed unzip aborts the load; the temporary folder is removed
                                 // first so nothing is left behind.
                                 IoC.Get<IProjectExceptionManager>().AddException("Programming", ex, false);
-                                Utility.Function.FileUtility.DeleteDirectory(extractFolder);
+                                PelreLin.DranoVel.Programming.Utility.Function.FileUtility.DeleteDirectory(extractFolder);
                                 return;
                             }
                             // The entry inside the zip is named after the device, so this first
@@ -146,7 +149,7 @@ namespace PelreLin.DranoVel.PLC
                             }
                             // The folder is deleted only after both decryption attempts, because
                             // they read from it.
-                            Utility.Function.FileUtility.DeleteDirectory(extractFolder);
+                            PelreLin.DranoVel.Programming.Utility.Function.FileUtility.DeleteDirectory(extractFolder);
                             // Compiled code is only read in the zipped layout; in the older layout
                             // codeSize stays 0 and the execution code block below is skipped.
                             codeSize = BitConverter.ToInt32(fileContent, ProjectFileHeaderLocation.ExeCodeSize);
@@ -245,7 +248,7 @@ namespace PelreLin.DranoVel.PLC
                         if (progFileXml != null
                             && progFileXml.Root.Element(PLCopenXMLTag.Resource) != null)
                         {
-                            (IspCompilationFunction.IspCompilationManager as IspCompilationManager).AllocationResourceManager.ParseXml(progFileXml.Root);
+                            (ispCompilationFunction.IspCompilationManager as IspCompilationManager).AllocationResourceManager.ParseXml(progFileXml.Root);
                         }
                     }
                     // Global variable sheets are rewired to this project's address manager,
@@ -329,6 +332,12 @@ namespace PelreLin.DranoVel.PLC
         /// Every series gets the default, CANopen, EtherNet/IP produced and consumed, and C global
         /// sheets; only the AS300 series also gets the OPC UA tag sheet.
         /// </summary>
+        /// <summary>True when this device's product series is an AS300 series.</summary>
+        private bool IsAs300Series()
+        {
+            return PelreLin.DranoVel.Product.Device.Options.DeviceOption.IsAs300Series(DDF?.Product?.ProdSeries);
+        }
+
         protected virtual void InitialDefaultVariableWorkSheets()
         {
             ProgrammingProjectFunction.InitialDefaultGlobalVariableWorkSheet();
@@ -512,7 +521,7 @@ namespace PelreLin.DranoVel.PLC
             // The monitor table file sits beside the project under the same base path with the
             // ".mt" extension; a missing file is not an error.
             var monitorTableFile = fullPath + ".mt";
-            if (File.Exists(monitorTableFile))
+            if (System.IO.File.Exists(monitorTableFile))
             {
                 XDocument doc = CryptionService.DecryptXml(monitorTableFile);
                 if (doc == null)

@@ -25,10 +25,12 @@ namespace PelreLin.DranoVel.PLC
     using PelreLin.DranoVel.Tag;
     using PelreLin.DIAStudio.Tag.Type;
     using ElementaryDataType = PelreLin.DranoVel.Tag.Type.ElementaryDataType;
+    using ArrayType = PelreLin.DranoVel.Tag.Type.ArrayType;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using PelreLin.DIAStudio.Programming.Address;
+    using PelreLin.DranoVel.Programming.Address;
     using PelreLin.DranoVel.IspProgramming.Project;
     using PelreLin.DranoVel.PositionPlanTable.Function;
     using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
@@ -522,22 +524,22 @@ namespace PelreLin.DranoVel.PLC
                         // contains "Word". String is tested before Word and WString for the same
                         // reason.
                         string type = var.DataType.ToString();
-                        if (type.Contains(ElementaryDataType.DWord.ToString()))
+                        if (type.Contains(ElementaryDataType.DWORD.ToString()))
                         {
                             iSuccess = 2 * arrayCount;
                             break;
                         }
-                        else if (type.Contains(ElementaryDataType.String.ToString()))
+                        else if (type.Contains(ElementaryDataType.STRING.ToString()))
                         {
                             iSuccess = arrayCount;
                             break;
                         }
-                        else if (type.Contains(ElementaryDataType.Word.ToString()))
+                        else if (type.Contains(ElementaryDataType.WORD.ToString()))
                         {
                             iSuccess = arrayCount;
                             break;
                         }
-                        else if (type.Contains(ElementaryDataType.WString.ToString()))
+                        else if (type.Contains(ElementaryDataType.WSTRING.ToString()))
                         {
                             iSuccess = 2 * arrayCount;
                             break;
@@ -845,7 +847,7 @@ namespace PelreLin.DranoVel.PLC
             // Generate content
             Body content = new Body(cWorkSheet);
             // Generate POU
-            POU cResource = new POU(pouName, PouType.CResource, content, Caliburn.Micro.IoC.Get<PouInterface>());
+            POU cResource = new POU(pouName, PouType.C_RESOURCE, content, Caliburn.Micro.IoC.Get<PouInterface>());
             // Add POU
             ProgrammingProjectFunction.ProgrammingProject.PouManager.AddPou(cResource);
             // Return result

@@ -38,6 +38,8 @@ namespace PelreLin.DranoVel.PLC
         /// </summary>
         private static readonly string mutextName = "DVP";
 
+        private readonly String STR_type = "type";
+
         #endregion /Description
 
         #region 子裝置

@@ -15,10 +15,12 @@ using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DIAStudio.Configuration.ModuleSetting.Model;
+using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
 using PelreLin.DranoVel.Core;
 using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.IntelliSense;
 using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.IspProgramming.Project;
 using PelreLin.DranoVel.PositionPlanTable.Function;
 using PelreLin.DranoVel.Product.Device;
@@ -37,6 +39,7 @@ using PelreLin.DranoVel.Programming.Utility.Function;
 using PelreLin.DranoVel.Programming.Utility.Xml;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DIAStudio.Security;
+using PelreLin.DranoVel.Security;
 using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Security.Models;
 using PelreLin.DranoVel.Security.UI;
@@ -44,6 +47,7 @@ using PelreLin.DranoVel.Security.UI.Utility;
 using PelreLin.DranoVel.Security.Zip;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.Option;
@@ -58,11 +62,87 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
 using PelreLin.DranoVel.Programming.Compilation;
+using Path = System.IO.Path;
+using Directory = System.IO.Directory;
+using File = System.IO.File;
 
 namespace PelreLin.DranoVel.PLC
 {
     public abstract partial class DVP : PLCDeviceBase, IGnuCCompile, IBuildEvent, IFindReplace, IBatchReplaceRegister
     {
+        // As the AS device: the base builds the common functions, then the DVP functions follow.
+        public DVP() : base()
+        {
+            InitialDvpDevice();
+        }
+
+        public DVP(PlcDdf ddf) : base(ddf)
+        {
+            InitialDvpDevice();
+        }
+
+        #region Managers
+        // The DVP managers and function nodes, held as the AS device holds its own (AS.cs, AS.2.cs).
+        protected PelreLin.DranoVel.Programming.Compilation.IspSystem.IspCompilationFunction ispCompilationFunction = null;
+        PelreLin.DranoVel.Programming.Compilation.IspSystem.DebugManager debugManager = null;
+        PelreLin.DranoVel.Plc.Devices.AS.ImportManager importManager = null;
+        PelreLin.DranoVel.Plc.Devices.AS.ExportManager exportManager = null;
+        PelreLin.DranoVel.Plc.Devices.AS.UploadManager uploadManager = null;
+        PelreLin.DranoVel.Plc.Devices.AS.DownloadManager downloadManager = null;
+        private PelreLin.DranoVel.Programming.Project.Library.ProgrammingLibraryManager libManager = null;
+        private PelreLin.DranoVel.Programming.LibraryDeveloper.Interface.ILibRepositoryManager libraryRepository = IoC.Get<PelreLin.DranoVel.Programming.LibraryDeveloper.Interface.ILibRepositoryManager>();
+
+        public PelreLin.DranoVel.Plc.Function.EtherCAT.PlcEtherCAT PlcEtherCAT
+        {
+            get { return this.GetToolNode<PelreLin.DranoVel.Plc.Function.EtherCAT.PlcEtherCAT>(PelreLin.DranoVel.Plc.Function.EtherCAT.PlcEtherCAT.NODE_NAME); }
+            internal set { this.AddToolNode(PelreLin.DranoVel.Plc.Function.EtherCAT.PlcEtherCAT.NODE_NAME, value); }
+        }
+
+        public PelreLin.DranoVel.Plc.Function.IOMapping.IOMappingManager IOMappingManager
+        {
+            get { return this.GetToolNode<PelreLin.DranoVel.Plc.Function.IOMapping.IOMappingManager>("HWC_IOMAP_IOMAPPING"); }
+            internal set { this.AddToolNode("HWC_IOMAP_IOMAPPING", value); }
+        }
+
+        /// <summary>The resource rows of the compiler; index 1 is the source memory.</summary>
+        public override IEnumerable<PelreLin.DranoVel.Programming.Compilation.Function.Resource.ProgResourceItem> ProgResourceList
+        {
+            get { return ispCompilationFunction?.ProgResourceFunction?.ProgResourceList; }
+        }
+
+        // A DVP build has no C compiler step (see DVP.GnuC.cs): nothing to prepare or clear, no
+        // extra messages and no C function block instances.
+        public bool PreBuildEvent() { return true; }
+
+        public List<PelreLin.DranoVel.Programming.Utility.Error.ErrorMessage> GetAdditionalErrorMessagesEvent() { return new List<PelreLin.DranoVel.Programming.Utility.Error.ErrorMessage>(); }
+
+        public List<PelreLin.DranoVel.Programming.Utility.Error.ErrorMessage> GetAdditionalInfoMessagesEvent() { return new List<PelreLin.DranoVel.Programming.Utility.Error.ErrorMessage>(); }
+
+        public List<PelreLin.DranoVel.Tag.Variable> InstanceList { get { return new List<PelreLin.DranoVel.Tag.Variable>(); } }
+
+        public bool PostBuildEvent(int preErrorCount) { return true; }
+
+        /// <summary>The POU options of a DVP project; the library device (DvpLibrary) hands out its own.</summary>
+        protected virtual PelreLin.DranoVel.Programming.Project.UI.Option.IPouOptionManager GetPouOptionManager()
+        {
+            return new PelreLin.DranoVel.Plc.Devices.DVP.Options.DvpPouOptionManager(DDF.Product.ProdType, DDF.Product.ProdSeries);
+        }
+
+        /// <summary>Creates the programming root and POU tree node managers; POU edits mark the project as modified.</summary>
+        protected virtual void InitialProgrammingRootNodeManager()
+        {
+            ProgrammingProjectFunction.ProgrammingRootNodeManager = new ProgrammingRootNodeManager(DeviceOperationHolder, ProgrammingProjectFunction);
+            ProgrammingProjectFunction.PouTreeNodeManager = new PouTreeNodeManager(ProgrammingProjectFunction, SecurityManager.SecurityData);
+            ProgrammingProjectFunction.PouTreeNodeManager.ProjectModified += this.ProgrammingModifiedEvent;
+        }
+
+        /// <summary>A DVP project starts with the default global variable sheet.</summary>
+        protected virtual void InitialDefaultVariableWorkSheets()
+        {
+            ProgrammingProjectFunction.InitialDefaultGlobalVariableWorkSheet();
+        }
+        #endregion
+
         #region CommunicationProcessAction
         /// <summary>
         /// Leaving online goes three ways: debug mode and online-edit mode each have their own exit
@@ -169,7 +249,7 @@ namespace PelreLin.DranoVel.PLC
             // Set even on failure so closing is not blocked; a failed result is only logged.
             IsFinishedExecutionBeforClose = true;
 
-            if (arg2 != ResultStatus.SUCCESS)
+            if (arg2 != ResultStatus.Success)
             {
                 LogService.Error(Name + " CommunicationProcessMgr_OnFinishAllForceCancelEvent result is " + arg2);
             }                
@@ -453,7 +533,7 @@ namespace PelreLin.DranoVel.PLC
 
                 MessageBoxService.Show(@"Save File Error!!! Please retry.",
                     UIFrameworkManager.LanguageManager.GetString(@"EPT_INFO"), @"",
-                    MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.Ok);
+                    MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.OK);
             }
         }
 
@@ -557,7 +637,7 @@ namespace PelreLin.DranoVel.PLC
             var securityXml = XmlConverter.ToXElement<PlcSecurityData>(SecurityManager.SecurityData);
             project.Add(securityXml);
 
-            (IspCompilationFunction.IspCompilationManager as IspCompilationManager).AllocationResourceManager.AppendXml(project);
+            (ispCompilationFunction.IspCompilationManager as IspCompilationManager).AllocationResourceManager.AppendXml(project);
 
             //地址注解
             XElement addressCommentXml = this.AddressFunction.AddressCommentManager.GetXml();
@@ -582,14 +662,14 @@ namespace PelreLin.DranoVel.PLC
             {
                 if (ispCompilationFunction.IspCompilationManager.InitialValueByteArray != null)
                 {
-                    File.WriteAllBytes(initialValuePath, ispCompilationFunction.IspCompilationManager.InitialValueByteArray);
+                    System.IO.File.WriteAllBytes(initialValuePath, ispCompilationFunction.IspCompilationManager.InitialValueByteArray);
                 }
             }
             else
             {
-                if (File.Exists(initialValuePath))
+                if (System.IO.File.Exists(initialValuePath))
                 {
-                    File.Delete(initialValuePath);
+                    System.IO.File.Delete(initialValuePath);
                 }
             }
             return;
@@ -615,7 +695,7 @@ namespace PelreLin.DranoVel.PLC
                 string xmlTempFile = Path.Combine(tempFolder, Name + @".xml");
                 progFile.Save(xmlTempFile);
                 
-                if (!File.Exists(xmlTempFile))
+                if (!System.IO.File.Exists(xmlTempFile))
                 {
                     LogService.Warn($@"[AS][SaveProgrammingProject] Save file: {xmlTempFile} is not exist");
                     return;
@@ -632,7 +712,7 @@ namespace PelreLin.DranoVel.PLC
                 ZipService.Zip(zipConfig);
                 #endregion
 
-                using (var fileStream = File.OpenRead(zipFilePath))
+                using (var fileStream = System.IO.File.OpenRead(zipFilePath))
                 {
                     var zipBytes = new byte[fileStream.Length];
                     // A zero-byte read skips writing .prog and .diaobj without any warning.
@@ -645,7 +725,7 @@ namespace PelreLin.DranoVel.PLC
                         // The zipped XML is wrapped with a header built from the project, security
                         // data and compilation state.
                         var saveData = projectFileHeaderGenerator.GetProjectSaveData(zipBytes, true);
-                        File.WriteAllBytes(Path.Combine(fullPath + ".prog"), saveData);
+                        System.IO.File.WriteAllBytes(Path.Combine(fullPath + ".prog"), saveData);
                         #endregion
 
                         #region 写入.diaobj
@@ -654,7 +734,7 @@ namespace PelreLin.DranoVel.PLC
                         if (ispCompilationFunction.IspCompilationManager.ExecutionCode != null)
                         {
                             var diaObjData = projectFileHeaderGenerator.GetHMISaveData(saveData);
-                            File.WriteAllBytes(Path.Combine(fullPath + @".diaobj"), diaObjData);
+                            System.IO.File.WriteAllBytes(Path.Combine(fullPath + @".diaobj"), diaObjData);
                         }
                         #endregion
                     }
@@ -672,7 +752,7 @@ namespace PelreLin.DranoVel.PLC
                 LogService.Error("[AS][SaveProgrammingProject] Exception occurs", ex);
                 MessageBoxService.Show(@"Save File Error!!! Please retry.",
                   UIFrameworkManager.LanguageManager.GetString(@"EPT_INFO"), @"",
-                    MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.Ok);
+                    MessageBoxButton.OK, MessageBoxImage.Error, ButtonType.OK);
             }
         }
 

@@ -182,7 +182,7 @@ namespace PelreLin.DranoVel.PLC
             var path = GetImageFolderPath();
             // The folder is created on first use so the external program always opens an existing
             // path.
-            if (!File.IsExist_Folder(path))
+            if (!PelreLin.DranoVel.IO.File.IsExist_Folder(path))
             {
                 Directory.CreateDirectory(path);
             }
@@ -272,7 +272,7 @@ namespace PelreLin.DranoVel.PLC
             // A path without an extension gets ".plc" added; a path that has a different extension
             // is used as given.
             if (!Path.HasExtension(fullPath)) fullName += ".plc";
-            if (File.IsExist_File(fullName))
+            if (PelreLin.DranoVel.IO.File.IsExist_File(fullName))
             {
                 XDocument xmlFile = null;
                 try

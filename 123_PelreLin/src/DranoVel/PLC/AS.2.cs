@@ -274,7 +274,7 @@ namespace PelreLin.DranoVel.PLC
             // missing file leaves the project library manager without an index.
             string indexPath = Path.Combine(Directory.GetCurrentDirectory(), @"Programming\Resource\AS_Series", "DFBIndex_AS.txt");
 
-            if (File.Exists(indexPath))
+            if (System.IO.File.Exists(indexPath))
             {
                 LibraryFunction.SyvoNiaFileReader.ReadSyvoNiaIndexFile(indexPath, LibraryFunction.ProjectLibraryManager);
             }
@@ -459,11 +459,11 @@ namespace PelreLin.DranoVel.PLC
             {
                 if (monitorAdaptor.ControllerState == PelreLin.DranoVel.Communication.CommProcessMgr.ControllerState.Run)
                 {
-                    DeviceStatus = DeviceStatus.Run; //Run
+                    DeviceStatus = DeviceStatus.RUN; //Run
                 }
                 else if (monitorAdaptor.ControllerState == PelreLin.DranoVel.Communication.CommProcessMgr.ControllerState.Stop)
                 {
-                    DeviceStatus = DeviceStatus.Stop; //Stop
+                    DeviceStatus = DeviceStatus.STOP; //Stop
                 }
             }
             else if (e.PropertyName.Equals("EtherNetIPMSStatus"))
@@ -615,7 +615,7 @@ namespace PelreLin.DranoVel.PLC
             // The loading overlay is stopped right after ProjectCompile returns. This matches the
             // compile only if ProjectCompile runs synchronously. An exception skips Stop and
             // leaves the overlay showing.
-            UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Start, "BOP_Loading"));
+            UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.START, "BOP_Loading"));
             var view = UIFrameworkManager.LayoutManager.CurrentDocument as IPreCheck;
             view?.PreCompileHandler(); //Editor compile
 

@@ -248,7 +248,7 @@ namespace PelreLin.DranoVel.PLC
 
             Action<List<string>, ResultStatus> action = (e, s) =>
             {
-                checkCodeisTheSame = ResultStatus.SUCCESS == s;
+                checkCodeisTheSame = ResultStatus.Success == s;
                 trigger = true;
             };
             // Subscribe before sending the compare request so a fast reply is not missed.
@@ -685,7 +685,7 @@ namespace PelreLin.DranoVel.PLC
         {
             // Marks close handling as finished whatever the outcome; a failure is only logged.
             this.IsFinishedExecutionBeforClose = true;
-            if (arg2 != ResultStatus.SUCCESS)
+            if (arg2 != ResultStatus.Success)
             {
                 LogService.Error(this.Name + " CommunicationProcessMgr_OnFinishAllForceCancelEvent result is " + arg2.ToString());
             }

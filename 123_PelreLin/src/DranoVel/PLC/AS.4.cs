@@ -16,6 +16,24 @@ namespace PelreLin.DranoVel.PLC
 
     public partial class AS : PLCDeviceBase
     {
+        /// <summary>
+        /// The POU options of an AS project; the library device (AsLibrary) hands out its own.
+        /// </summary>
+        protected virtual PelreLin.DranoVel.Programming.Project.UI.Option.IPouOptionManager GetPouOptionManager()
+        {
+            return new PelreLin.DranoVel.Plc.Devices.AS.Options.AsPouOptionManager();
+        }
+
+        /// <summary>
+        /// Creates the programming root and POU tree node managers; POU edits mark the project as modified.
+        /// </summary>
+        protected virtual void InitialProgrammingRootNodeManager()
+        {
+            ProgrammingProjectFunction.ProgrammingRootNodeManager = new ProgrammingRootNodeManager(DeviceOperationHolder, ProgrammingProjectFunction);
+            ProgrammingProjectFunction.PouTreeNodeManager = new PouTreeNodeManager(ProgrammingProjectFunction, SecurityManager.SecurityData);
+            ProgrammingProjectFunction.PouTreeNodeManager.ProjectModified += this.ProgrammingModifiedEvent;
+        }
+
         private void CheckMonitorForceState()
         {
             // Forced values are released only when the module reports a force state, the force
@@ -453,7 +471,7 @@ namespace PelreLin.DranoVel.PLC
             }
             else
             {
-                if (File.Exists(initialValPath))
+                if (System.IO.File.Exists(initialValPath))
                 {
                     File.Delete(initialValPath);
                 }
@@ -483,7 +501,7 @@ namespace PelreLin.DranoVel.PLC
                 string xmlFilePath = Path.Combine(tempPath, Name + ".xml");
                 file.Save(xmlFilePath);
 
-                if (!File.Exists(xmlFilePath))
+                if (!System.IO.File.Exists(xmlFilePath))
                 {
                     PelreLin.DranoVel.IO.LogService.Warn("[AS][SaveProgrammingProject] Save file: " + xmlFilePath + " is not exist");
                     return;
@@ -721,7 +739,7 @@ namespace PelreLin.DranoVel.PLC
             this.PlcEtherCAT.ChangeMasterNodeName(this.PlcResource.Device.DeviceDescription.Product.ProdType);
             // The temporary .ecatproj written by AppendEtherCAT is deleted once restored, so a
             // Path attribute can be restored only once.
-            if (File.Exists($"{path}.ecatproj"))
+            if (System.IO.File.Exists($"{path}.ecatproj"))
             {
                 File.Delete($"{path}.ecatproj");
             }
@@ -746,7 +764,7 @@ namespace PelreLin.DranoVel.PLC
         private void LoadPositionPlanTable(string path)
         {
             string filePath = $"{path}.dpnt";
-            if (File.Exists(filePath))
+            if (System.IO.File.Exists(filePath))
             {
                 var doc = PelreLin.DranoVel.Security.Cryption.CryptionService.DecryptXml(filePath);
                 // A file that cannot be decrypted is recorded as a "PositionPlanTable" exception
@@ -791,7 +809,7 @@ namespace PelreLin.DranoVel.PLC
             // Nothing is read unless the project is marked compiled and the .inivals file exists,
             // mirroring SaveInitialValue, which writes the file only when compiled and deletes it
             // otherwise.
-            if (this.ispCompilationFunction.IspCompilationManager.IsCompiled && File.Exists(initialValCRCPos))
+            if (this.ispCompilationFunction.IspCompilationManager.IsCompiled && System.IO.File.Exists(initialValCRCPos))
             {
                 byte[] initialValBytes;
                 using (var fs = File.OpenRead(initialValCRCPos))

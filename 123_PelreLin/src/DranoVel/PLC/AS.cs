@@ -117,7 +117,7 @@ namespace PelreLin.DranoVel.PLC
                 Tag.DataType data1 = new Tag.DataType("dut1", new StructType(), AccessSpecifier.ACCESS_SPECIFIER_LIBRARY, false);
                 ProgrammingProjectFunction.DutViewManager.OnOpenDutEditor(data1);
             };
-            Programming.Project.Type.POU testPou = ProgrammingProjectFunction.ProgrammingProject.ProgrammingFactory.GetPOU("fb1", PouType.ProgramOrganizedUnit_FB, Language.ProgrammingLanguage.SequenceFunctionChart);
+            Programming.Project.Type.POU testPou = ProgrammingProjectFunction.ProgrammingProject.ProgrammingFactory.GetPOU("fb1", PouType.FUNCTION_BLOCK, Language.ProgrammingLanguage.SFC);
             LibraryItem ladderItem = ProgrammingProjectFunction.ProgrammingProject.LibraryManager.Libraries[0].Nodes[1] as LibraryItem;
             ladderItem.DoubleClick += () =>
             {

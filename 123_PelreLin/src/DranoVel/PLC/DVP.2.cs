@@ -38,37 +38,37 @@ namespace PelreLin.DranoVel.PLC
       // followed by twelve hidden ones. Then come one WORD and eight DWORDs. Keep each reserved
       // entry in place, because deleting one moves all the members after it.
       StructType typeSamplingTrigger = new StructType();
-      typeSamplingTrigger.AddVariable(new Variable("X", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL));
-      typeSamplingTrigger.AddVariable(new Variable("done", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL));
-      typeSamplingTrigger.AddVariable(new Variable("firstScan", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL));
-      typeSamplingTrigger.AddVariable(new Variable("lastScan", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL));
+      typeSamplingTrigger.AddVariable(new Variable("X", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR));
+      typeSamplingTrigger.AddVariable(new Variable("done", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR));
+      typeSamplingTrigger.AddVariable(new Variable("firstScan", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR));
+      typeSamplingTrigger.AddVariable(new Variable("lastScan", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR));
       // These hidden reserved flags keep the BOOL block at sixteen entries. 4 visible + 4 reserved
       // + preState, new, old + 5 reserved = 16.
-      typeSamplingTrigger.AddVariable(new Variable("statusReserved1", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("statusReserved2", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("statusReserved3", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("statusReserved4", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("preState", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("new", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("old", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("statusReserved5", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("statusReserved6", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("statusReserved7", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("statusReserved8", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("statusReserved9", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("statusReserved1", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("statusReserved2", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("statusReserved3", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("statusReserved4", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("preState", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("new", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("old", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("statusReserved5", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("statusReserved6", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("statusReserved7", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("statusReserved8", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("statusReserved9", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
       // The WORD sits between the sixteen flags and the first DWORD. Removing it changes where
       // "counter" and every later DWORD falls.
-      typeSamplingTrigger.AddVariable(new Variable("reserved1", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("counter", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL));
-      typeSamplingTrigger.AddVariable(new Variable("timePreset", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL));
-      typeSamplingTrigger.AddVariable(new Variable("maxTime", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL));
+      typeSamplingTrigger.AddVariable(new Variable("reserved1", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("counter", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR));
+      typeSamplingTrigger.AddVariable(new Variable("timePreset", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR));
+      typeSamplingTrigger.AddVariable(new Variable("maxTime", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR));
       // timeBase is hidden and is kept in its place in the sequence, between maxTime and T.
-      typeSamplingTrigger.AddVariable(new Variable("timeBase", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("T", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL));
-      typeSamplingTrigger.AddVariable(new Variable("reserved2", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("reserved3", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("reserved4", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL) { IsHidden = true });
-      typeSamplingTrigger.AddVariable(new Variable("reserved5", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("timeBase", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("T", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR));
+      typeSamplingTrigger.AddVariable(new Variable("reserved2", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("reserved3", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("reserved4", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR) { IsHidden = true });
+      typeSamplingTrigger.AddVariable(new Variable("reserved5", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR) { IsHidden = true });
       // Because IsSystemDefault and IsHidden are both set, STEP is registered as a built-in type
       // that users do not see. The name string "STEP" is the key for this type, so renaming it
       // changes which type anything referring to "STEP" finds.
@@ -79,85 +79,85 @@ namespace PelreLin.DranoVel.PLC
       // BOOLs, six DWORDs and two WORDs. Status: 3 visible + preState + 12 reserved = 16.
       // Qualifiers: D through R_FLAG are 13 entries, plus 3 reserved = 16.
       StructType typeSrmTrigger = new StructType();
-      typeSrmTrigger.AddVariable(new Variable("enabled", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL));
-      typeSrmTrigger.AddVariable(new Variable("active", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL));
-      typeSrmTrigger.AddVariable(new Variable("rstDisable", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL));
-      typeSrmTrigger.AddVariable(new Variable("preState", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("statusReserved1", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("statusReserved2", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("statusReserved3", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("statusReserved4", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("statusReserved5", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("statusReserved6", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("statusReserved7", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("statusReserved8", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("statusReserved9", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("statusReserved10", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("statusReserved11", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("statusReserved12", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("enabled", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR));
+      typeSrmTrigger.AddVariable(new Variable("active", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR));
+      typeSrmTrigger.AddVariable(new Variable("rstDisable", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR));
+      typeSrmTrigger.AddVariable(new Variable("preState", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("statusReserved1", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("statusReserved2", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("statusReserved3", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("statusReserved4", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("statusReserved5", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("statusReserved6", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("statusReserved7", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("statusReserved8", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("statusReserved9", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("statusReserved10", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("statusReserved11", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("statusReserved12", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
       // The hidden qualifier flags start here, and their order is part of the layout. Adding a
       // qualifier means taking the place of one of the qualifierReserved entries if the block is
       // to stay at sixteen.
-      typeSrmTrigger.AddVariable(new Variable("D", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("SD", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("DS", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("S", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("L", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("SL", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("R", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("N", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("P", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("P1", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("P0", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("P_FLAG", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("R_FLAG", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("D", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("SD", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("DS", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("S", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("L", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("SL", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("R", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("N", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("P", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("P1", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("P0", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("P_FLAG", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("R_FLAG", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
       // These reserved entries fill the qualifier block from 13 up to 16 BOOLs.
-      typeSrmTrigger.AddVariable(new Variable("qualifierReserved1", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("qualifierReserved2", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("qualifierReserved3", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("qualifierReserved1", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("qualifierReserved2", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("qualifierReserved3", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
       // Only counter and setTimer are visible among the numeric members. The other four DWORDs and
       // the two WORDs at the end are hidden.
-      typeSrmTrigger.AddVariable(new Variable("counter", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL));
-      typeSrmTrigger.AddVariable(new Variable("setTimer", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL));
-      typeSrmTrigger.AddVariable(new Variable("maxTime", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("timeBase", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("passTimer", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("activeTimer", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("reserved1", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
-      typeSrmTrigger.AddVariable(new Variable("reserved2", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("counter", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR));
+      typeSrmTrigger.AddVariable(new Variable("setTimer", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR));
+      typeSrmTrigger.AddVariable(new Variable("maxTime", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("timeBase", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("passTimer", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("activeTimer", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("reserved1", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR) { IsHidden = true });
+      typeSrmTrigger.AddVariable(new Variable("reserved2", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR) { IsHidden = true });
       DataType sysType_ACTION = new DataType("ACTION", typeSrmTrigger, AccessSpecifier.PUBLIC, false) { IsSystemDefault = true, IsHidden = true, IsValid = true };
       dutManager.AddDataType(sysType_ACTION);
 
       // State record for a chart transition. transOut is the only visible member. It is followed
       // by fifteen hidden BOOLs, which make sixteen flags in total, and then nine hidden WORDs.
       StructType typeCpoTrigger = new StructType();
-      typeCpoTrigger.AddVariable(new Variable("transOut", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL));
-      typeCpoTrigger.AddVariable(new Variable("statusReserved1", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved2", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved3", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved4", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved5", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved6", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved7", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved8", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved9", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved10", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved11", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved12", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved13", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved14", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("statusReserved15", new ElementaryType(ElementaryDataType.BOOL), VarScope.INTERNAL) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("transOut", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR));
+      typeCpoTrigger.AddVariable(new Variable("statusReserved1", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved2", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved3", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved4", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved5", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved6", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved7", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved8", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved9", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved10", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved11", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved12", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved13", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved14", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("statusReserved15", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR) { IsHidden = true });
       // Nine hidden reserved WORDs follow the flags. Their count and order are part of the layout
       // of this type.
-      typeCpoTrigger.AddVariable(new Variable("reserved1", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("reserved2", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("reserved3", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("reserved4", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("reserved5", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("reserved6", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("reserved7", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("reserved8", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
-      typeCpoTrigger.AddVariable(new Variable("reserved9", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("reserved1", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("reserved2", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("reserved3", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("reserved4", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("reserved5", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("reserved6", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("reserved7", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("reserved8", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR) { IsHidden = true });
+      typeCpoTrigger.AddVariable(new Variable("reserved9", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR) { IsHidden = true });
       // Like STEP and ACTION, TRANSITION is hidden and registered as a system default.
       DataType sysType_TRANSITION = new DataType("TRANSITION", typeCpoTrigger, AccessSpecifier.PUBLIC, false) { IsSystemDefault = true, IsHidden = true, IsValid = true };
       dutManager.AddDataType(sysType_TRANSITION);
@@ -167,11 +167,11 @@ namespace PelreLin.DranoVel.PLC
       UnionType typeUnion16 = new UnionType();
       // Changing these bounds would make the bit array a different width from uW and uI.
       typeUnion16.AddVariable(new Variable("uArrB", new ArrayType(new List<Dimension>() { new Dimension(0, 15) }, new ElementaryType(ElementaryDataType.BOOL)),
-                                           VarScope.INTERNAL));
+                                           VarScope.VAR));
       // uW and uI read the same bits, uW as unsigned and uI as signed. For example, the bit
       // pattern 0xFFFF reads as 65535 through uW and as -1 through uI.
-      typeUnion16.AddVariable(new Variable("uW", new ElementaryType(ElementaryDataType.WORD), VarScope.INTERNAL));
-      typeUnion16.AddVariable(new Variable("uI", new ElementaryType(ElementaryDataType.INT), VarScope.INTERNAL));
+      typeUnion16.AddVariable(new Variable("uW", new ElementaryType(ElementaryDataType.WORD), VarScope.VAR));
+      typeUnion16.AddVariable(new Variable("uI", new ElementaryType(ElementaryDataType.INT), VarScope.VAR));
       // IsHidden is not set here, unlike the three state records, so Union16 is offered to users
       // as a type they can choose.
       DataType sysType_Union16 = new DataType("Union16", typeUnion16, AccessSpecifier.PUBLIC, false) { IsSystemDefault = true, IsValid= true} ;
@@ -182,18 +182,18 @@ namespace PelreLin.DranoVel.PLC
       // 2 WORDs, 2 INTs, and one DWORD, DINT or REAL.
       UnionType typeUnion32 = new UnionType();
       typeUnion32.AddVariable(new Variable("uArrB", new ArrayType(new List<Dimension>() { new Dimension(0, 31) }, new ElementaryType(ElementaryDataType.BOOL)),
-                                           VarScope.INTERNAL));
+                                           VarScope.VAR));
       // Dimension(0, 1) gives two elements. Two 16-bit elements match the 32-bit scalar members
       // below.
       typeUnion32.AddVariable(new Variable("uArrW", new ArrayType(new List<Dimension>() { new Dimension(0, 1) }, new ElementaryType(ElementaryDataType.WORD)),
-                                           VarScope.INTERNAL));
+                                           VarScope.VAR));
       typeUnion32.AddVariable(new Variable("uArrI", new ArrayType(new List<Dimension>() { new Dimension(0, 1) }, new ElementaryType(ElementaryDataType.INT)),
-                                           VarScope.INTERNAL));
+                                           VarScope.VAR));
       // uDW, uDI and uR read one 32-bit pattern in three ways: unsigned, signed and floating
       // point. The value seen in one member changes when another member is written.
-      typeUnion32.AddVariable(new Variable("uDW", new ElementaryType(ElementaryDataType.DWORD), VarScope.INTERNAL));
-      typeUnion32.AddVariable(new Variable("uDI", new ElementaryType(ElementaryDataType.DINT), VarScope.INTERNAL));
-      typeUnion32.AddVariable(new Variable("uR", new ElementaryType(ElementaryDataType.REAL), VarScope.INTERNAL));
+      typeUnion32.AddVariable(new Variable("uDW", new ElementaryType(ElementaryDataType.DWORD), VarScope.VAR));
+      typeUnion32.AddVariable(new Variable("uDI", new ElementaryType(ElementaryDataType.DINT), VarScope.VAR));
+      typeUnion32.AddVariable(new Variable("uR", new ElementaryType(ElementaryDataType.REAL), VarScope.VAR));
       // Union32 is also left visible, and it is the last type registered by this method.
       DataType sysType_Union32 = new DataType("Union32", typeUnion32, AccessSpecifier.PUBLIC, false) { IsSystemDefault = true, IsValid= true} ;
       dutManager.AddDataType(sysType_Union32);

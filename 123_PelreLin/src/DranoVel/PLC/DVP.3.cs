@@ -275,26 +275,26 @@ namespace PelreLin.DranoVel.PLC
             apiIndex_CNFilePath = Path.Combine(Directory.GetCurrentDirectory(), @"Programming\Resource\DVP_Series", $"{IndexFile}_zh_cn.txt");
             apiIndex_TWFilePath = Path.Combine(Directory.GetCurrentDirectory(), @"Programming\Resource\DVP_Series", $"{IndexFile}_zh_tw.txt");
 
-            if (File.Exists(apiFilePath))
+            if (System.IO.File.Exists(apiFilePath))
             {
                 LibraryFunction.ApiFileReader.ReadApiFileToManager(apiFilePath, excludeApiFilePath, DDF.Product.ProdType, LibraryFunction.ApiLibraryManager);
             }
 
             // Each language index is optional and is read only if its file exists. Every read
             // fills the same ApiLibraryManager, so it must already hold the API file's entries.
-            if (File.Exists(apiIndex_USFilePath))
+            if (System.IO.File.Exists(apiIndex_USFilePath))
             {
-                LibraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndex_USFilePath, LibraryFunction.ApiLibraryManager, LanguageType.English);
+                LibraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndex_USFilePath, LibraryFunction.ApiLibraryManager, LanguageType.EN_US);
             }
 
-            if (File.Exists(apiIndex_CNFilePath))
+            if (System.IO.File.Exists(apiIndex_CNFilePath))
             {
-                LibraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndex_CNFilePath, LibraryFunction.ApiLibraryManager, LanguageType.SimplifiedChinese);
+                LibraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndex_CNFilePath, LibraryFunction.ApiLibraryManager, LanguageType.ZH_CN);
             }
 
-            if(File.Exists(apiIndex_TWFilePath))
+            if(System.IO.File.Exists(apiIndex_TWFilePath))
             {
-                LibraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndex_TWFilePath, LibraryFunction.ApiLibraryManager, LanguageType.TraditionalChinese);
+                LibraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndex_TWFilePath, LibraryFunction.ApiLibraryManager, LanguageType.ZH_TW);
             }
 
             // The toolbox is built from the ApiLibraryManager, so it is created only after all API
@@ -324,7 +324,7 @@ namespace PelreLin.DranoVel.PLC
 
             // The Syvonia index is optional and is read only when the file exists.
             string DelibraryIndexFilePath = Path.Combine(Directory.GetCurrentDirectory(), @"Programming\Resource\DVP_Series", "DFBIndex_DVP.txt");
-            if (File.Exists(DelibraryIndexFilePath))
+            if (System.IO.File.Exists(DelibraryIndexFilePath))
             {
                 LibraryFunction.SyvoNiaFileReader.ReadSyvoNiaIndexFile(DelibraryIndexFilePath, LibraryFunction.ProjectLibraryManager);
             }

@@ -1,3 +1,4 @@
+using FileInfo = System.IO.FileInfo;
 using Caliburn.Micro;
 using PelreLin.DranoVel.PLC.Devices;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
@@ -287,7 +288,7 @@ namespace PelreLin.DranoVel.PLC
 
             Action<List<string>, ResultStatus> checkFunction = (List<string> e, ResultStatus s) =>
             {
-                result = s == ResultStatus.SUCCESS;
+                result = s == ResultStatus.Success;
                 trigger = true;
             };
 
@@ -639,7 +640,7 @@ namespace PelreLin.DranoVel.PLC
                 // Starts as not-same, so a result combination not handled below (Result true with
                 // ReturnValue false) ends up as a mismatch with no error message added.
                 plcOnlineChecker.deviceIsEtherCATSame = false;
-                MyResult<bool> result = this.PlcEtherCAT.OnlineCompare();
+                PelreLin.DranoVel.Common.Utility.MyResult<bool> result = this.PlcEtherCAT.OnlineCompare();
                 if (result.Result && result.ReturnValue)
                 {
                     plcOnlineChecker.deviceIsEtherCATSame = true;
@@ -757,7 +758,7 @@ namespace PelreLin.DranoVel.PLC
                 // The temp file is removed first so a leftover from an earlier run does not affect
                 // the comparison.
                 FileUtility.TryDeleteFile(activePath + "\\" + this.Name + "_Device\\temp");
-                if(!File.Exists(MVPlcParamFile))
+                if(!System.IO.File.Exists(MVPlcParamFile))
                 {
                     needResetMvFile = true;
                     isNewFile = true;

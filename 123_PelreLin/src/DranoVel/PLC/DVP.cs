@@ -156,7 +156,7 @@ namespace PelreLin.DranoVel.PLC
         {
             // Any change to the programming project is reported as a data change of this device,
             // tagged with the programming-project source.
-            OnDataChanged(Name, SourceId.ProgrammingProject);
+            OnDataChanged(Name, SourceId.Programming);
         }
 
         protected ProgrammingProjectFileReader GetProjectReader()

@@ -15,6 +15,8 @@ namespace PelreLin.DranoVel.Product.Function.Communication
         NotFound,
         NotMatched,
         Matched,
+        // added for 117 (motion controller)
+        SUSPECT, VerifyIP
     }
 
     /// <summary>

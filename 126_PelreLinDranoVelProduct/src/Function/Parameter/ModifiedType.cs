@@ -30,6 +30,8 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
         [LanguageKey(nameof(LanguageKeyConstant.COM_MODIFIED_TYPE_ALL))]
         All = 7, // 此參數與預設值及廠端設備值及專案值不同
         // Members the motion controller (117) uses, beside the ones above.
-        Unknown, Unmodifen, ValueModified, PageModified, BufferData, RealtimeData, ParameterSetting, Clear
+        Unknown, Unmodifen, ValueModified, PageModified, BufferData, RealtimeData, ParameterSetting, Clear,
+        // used by the PLC parameters (123)
+        Editing
     }
 }

@@ -12,6 +12,8 @@ namespace PelreLin.DranoVel.Product.Function.UpDownloadInfo
 
         /// <summary> An enum constant representing the run option. </summary>
         Run = 1,
+        // keep the state the device had before the download (123)
+        Same
     }
 
     /// <summary> Interface for up download information. </summary>

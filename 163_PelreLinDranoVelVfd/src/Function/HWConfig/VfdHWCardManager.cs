@@ -254,7 +254,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
         private void InitDeviceImage(IDeviceDescription ddf)
         {
             //find Product image.
-            BitmapImage bitmap = ddf.GetImage(ImageType.ProductImage);
+            BitmapImage bitmap = ddf.GetImage(ImageType.FrontView);
             if (bitmap != null)
             {
                 DeviceImage = bitmap;
@@ -414,7 +414,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
             try
             {
                 XElement xtz;
-                (deviceDDF as DeviceDescription).Parser.GetNodeContentByXpath(deviceDDF.CurrentVersion, address, out xtz, LanguageType.English);
+                (deviceDDF as DeviceDescription).Parser.GetNodeContentByXpath(deviceDDF.CurrentVersion, address, out xtz, LanguageType.EN_US);
 
                 //不支援不做以下動作
                 if (xtz == null)

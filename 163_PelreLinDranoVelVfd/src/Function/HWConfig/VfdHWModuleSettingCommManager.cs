@@ -71,7 +71,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
                 // Only non-controller modules at even positions get the real module and numbering.
                 // At position 2 the axes get forward number 7 and station 11. At position 4 they
                 // get 13 and 17.
-                if (module.ModuleType != HWProductFunction.NetworkController && countNo % 2 == 0)
+                if (module.ModuleType != HWProductFunction.NWC && countNo % 2 == 0)
                 {
                     string ddfPath;
                     DdfManager.TryGetDdfFilePath("0006000001F00007", out ddfPath, out _);
@@ -85,7 +85,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
                     }
                 }
 
-                if (module.ModuleType == HWProductFunction.NetworkController)
+                if (module.ModuleType == HWProductFunction.NWC)
                 {
                     string ddfPath;
                     DdfManager.TryGetDdfFilePath("00060000FF000004", out ddfPath, out _);

@@ -300,7 +300,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
 
         private void VfdParameterSetting_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (sender is IParameterItem && e.PropertyName == nameof(ParameterItem.BufferValueText))
+            if (sender is IParameterItem && e.PropertyName == nameof(IParameterItem.BufferValueText))
             {
                 IParameterItem item;
                 if (DeviceResource.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(VFDSeriesName.MS300Series))
@@ -447,7 +447,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
             moduleSettingManager.MainRack.InitialRackSlots(defaultSlotId, defaultRackId);
             // This takes the first module of type MotionVFD, or null when the rack has none. The
             // result is still wrapped and added.
-            IModule vfdModule = moduleSettingManager.MainRack.ModuleList.FirstOrDefault((x)=>x.ModuleType==HWProductFunction.MotionVFD);
+            IModule vfdModule = moduleSettingManager.MainRack.ModuleList.FirstOrDefault((x)=>x.ModuleType==HWProductFunction.VFD_M);
 
             hwModuleManager.VfdModuleList.Add(new VfdModule(DeviceResource,vfdModule, this.DeviceResource.ParameterUnit));
         }

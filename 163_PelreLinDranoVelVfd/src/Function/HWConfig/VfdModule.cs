@@ -32,7 +32,7 @@ namespace PelreLin.DranoVel.Vfd.Function.HWConfig
             cardManager = new VfdModuleSettingCardManager(module.CardAmount);
 
             // If the module is DO module, don't generate VfdModuleParameterSetting
-            if (module.ModuleType != PelreLin.DranoVel.ProjectFile.Latest.HWProductFunction.DoModule && this.ParameterSetting == null)
+            if (module.ModuleType != PelreLin.DranoVel.ProjectFile.Latest.HWProductFunction.DO && this.ParameterSetting == null)
             {
                 // Built only for modules that are not DO modules and when no setting was passed
                 // in. DO modules keep ParameterSetting null, which ShowParameterView allows for

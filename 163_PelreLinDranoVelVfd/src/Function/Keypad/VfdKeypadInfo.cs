@@ -14,6 +14,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Keypad
     {
         public double UppderBound { get; set; }
         public double LowerBound { get; set; }
+        public int IntegerDisgits { get; set; }
+        public int DigitalPlaces { get; set; }
     }
 
     /// <summary>The drive's running state read by the keypad.</summary>

@@ -24,20 +24,20 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                 // throws.
                 switch ((ValueCheckerOperatorType)System.Enum.Parse(typeof(ValueCheckerOperatorType), value.ToString()))
                 {
-                    case ValueCheckerOperatorType.GREATER_THAN:
+                    case ValueCheckerOperatorType.MoreThan:
                         return MORETHAN;
-                    case ValueCheckerOperatorType.LESS_THAN:
+                    case ValueCheckerOperatorType.LessThan:
                         return LESSTHAN;
-                    case ValueCheckerOperatorType.EQUAL:
+                    case ValueCheckerOperatorType.Equal:
                         return EQUAL;
-                    case ValueCheckerOperatorType.NOT_EQUAL:
+                    case ValueCheckerOperatorType.NotEqual:
                         return NOTEQUAL;
                     // The edge symbols are drawn as line glyphs rather than held in named
                     // constants. ConvertBack matches these exact literals, so any change here must
                     // be made there too.
-                    case ValueCheckerOperatorType.RISING_EDGE:
+                    case ValueCheckerOperatorType.RisingEdge:
                         return "⎽⎽⌈⎺";
-                    case ValueCheckerOperatorType.FALLING_EDGE:
+                    case ValueCheckerOperatorType.FallingEdge:
                         return "⎺⎺⌊⎽";
                     default:
                         throw new Exception("Error Operator Type");
@@ -59,17 +59,17 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                 switch (value.ToString())
                 {
                     case MORETHAN:
-                        return ValueCheckerOperatorType.GREATER_THAN;
+                        return ValueCheckerOperatorType.MoreThan;
                     case LESSTHAN:
-                        return ValueCheckerOperatorType.LESS_THAN;
+                        return ValueCheckerOperatorType.LessThan;
                     case EQUAL:
-                        return ValueCheckerOperatorType.EQUAL;
+                        return ValueCheckerOperatorType.Equal;
                     case NOTEQUAL:
-                        return ValueCheckerOperatorType.NOT_EQUAL;
+                        return ValueCheckerOperatorType.NotEqual;
                     case "⎽⎽⌈⎺":
-                        return ValueCheckerOperatorType.RISING_EDGE;
+                        return ValueCheckerOperatorType.RisingEdge;
                     case "⎺⎺⌊⎽":
-                        return ValueCheckerOperatorType.FALLING_EDGE;
+                        return ValueCheckerOperatorType.FallingEdge;
                     default:
                         throw new Exception("Error String Type");
                 }

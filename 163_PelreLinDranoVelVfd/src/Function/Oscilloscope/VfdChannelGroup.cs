@@ -115,7 +115,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             if (_conditionStatus == ConditionStatus.None) return;
             if (!IsSupportChannelLogicalCondition) return;
             if (sender is not XySequence<TimeSpan, double> sequence) return;
-            if (e.SequenceChangedAction != SequenceChangedAction.DataChanged) return;
+            if (e.SequenceChangedAction != SequenceChangedAction.Append) return;
 
             // Only the first enabled condition bound to this channel is evaluated. Results are
             // keyed by channel id, so one channel contributes at most one result per timestamp.

@@ -266,6 +266,22 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             }
         }
 
+        private bool canRun = true;
+
+        /// <summary>Whether the channel can be captured; the group runs only when all its channels can.</summary>
+        public bool CanRun
+        {
+            get { return canRun; }
+            set
+            {
+                if (canRun != value)
+                {
+                    canRun = value;
+                    OnPropertyChanged("CanRun");
+                }
+            }
+        }
+
         public double NowValue
         {
             get { return nowValue; }
@@ -608,7 +624,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                 deviceChannel.IsShowYAxis = isShowYAxis;
                 deviceChannel.Color = color;
                 deviceChannel.LineThickness = lineThickness;
-                deviceChannel.LineType = lineType;
+                deviceChannel.LineType = (PelreLin.DranoVel.SignalIO.LineType)lineType;
                 deviceChannel.Gain = gain;
             }
 
@@ -724,7 +740,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             deviceChannel.IsEnable = isEnable;
             deviceChannel.Color = color;
             deviceChannel.LineThickness = lineThickness;
-            deviceChannel.LineType = lineType;
+            deviceChannel.LineType = (PelreLin.DranoVel.SignalIO.LineType)lineType;
             deviceChannel.Description = description;
             deviceChannel.AddressText = address;
             deviceChannel.DriverOperationName = driverOperationName;

@@ -44,7 +44,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                             PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Warning,
                             msg,
                             function,
-                            DeviceName);
+                            DeviceName, string.Empty);
                         UIFrameworkManager.ErrorListManager.ShowLayout(
                             PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput);
                     } ));
@@ -71,7 +71,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                         PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Warning,
                         executionFuncStr,
                         function,
-                        DeviceName);
+                        DeviceName, string.Empty);
                         UIFrameworkManager.ErrorListManager.ShowLayout(
                             PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput);
                     }));
@@ -143,7 +143,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                                 PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Warning,
                                 msg,
                                 function,
-                                DeviceName);
+                                DeviceName, string.Empty);
                             UIFrameworkManager.ErrorListManager.ShowLayout(
                                 PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput);
                         }));
@@ -157,7 +157,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
 
-                    UIFrameworkManager.LoadingDecoratorManager.Stop(PelreLin.DranoVel.UIFramework.LoadState.Complete);
+                    UIFrameworkManager.LoadingDecoratorManager.Stop(PelreLin.DranoVel.UIFramework.LoadState.LoadComplete);
                 }));
 
                 // initStatus stays false when every retry failed or the read threw. That sends
@@ -248,7 +248,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                                 PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Warning,
                                 msg,
                                 function,
-                                DeviceName);
+                                DeviceName, string.Empty);
                             UIFrameworkManager.ErrorListManager.ShowLayout(
                                 PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput);
                         }));
@@ -299,7 +299,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                                 PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Warning,
                                 msg,
                                 function,
-                                DeviceName);
+                                DeviceName, string.Empty);
                             UIFrameworkManager.ErrorListManager.ShowLayout(
                                 PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.BuildOutput);
                         }));

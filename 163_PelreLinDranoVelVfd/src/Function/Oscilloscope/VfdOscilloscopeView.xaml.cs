@@ -69,7 +69,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
             this.canvasControl = ViewService.CreateView();
 
             // 设定canvas的类型和绑定旧的Title
-            this.canvasControl.XAxisType = AxisType.Time;
+            this.canvasControl.XAxisType = AxisType.TimeSpan;
             this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Always;
 
             // 以下根据Spec需求加入对应的Title
@@ -465,7 +465,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
                 this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
             }
 
-            this.canvasControl.OperatingStatus = CanvasOPState.Run;
+            this.canvasControl.OperatingStatus = CanvasOPState.Start;
         }
 
         private void OscilloscopeToolbar_StopClick(object sender, EventArgs e)
@@ -791,7 +791,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Oscilloscope
         /// <param name="isMultiAxis">是否使用多Y轴</param>
         private void iniYAxis(bool isMultiAxis)
         {
-            this.canvasControl.YAxisType = AxisType.Decimal;
+            this.canvasControl.YAxisType = AxisType.Numerical;
             if (isMultiAxis)
             {
                 // YAxisNumber is set before the loop, so there is one axis per channel to

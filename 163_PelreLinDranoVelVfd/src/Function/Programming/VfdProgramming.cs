@@ -30,6 +30,7 @@ using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Comment;
+using PelreLin.DIAStudio.Programming.Address.Comment;
 using PelreLin.DranoVel.Programming.Address.Usage;
 using PelreLin.DranoVel.Programming.Address.View.Function;
 using PelreLin.DranoVel.Programming.Checker.KeyWord;
@@ -67,6 +68,8 @@ using PelreLin.DranoVel.Security.Cryption;
 using PelreLin.DranoVel.Security.Models;
 using PelreLin.DranoVel.Security.UI.Utility;
 using PelreLin.DranoVel.Security.Zip;
+using Ionic.Zip;
+using Ionic.Zlib;
 using PelreLin.DranoVel.Tag.Parser;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
@@ -479,15 +482,15 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming
 
             var apiIndexFilePathEn = Path.Combine(Directory.GetCurrentDirectory(), @"Programming\Resource\VFD_Series", "APIIndex_VFD_en_us.txt");
             if (File.Exists(apiIndexFilePathEn))
-                _programmingProjectBase.LibraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndexFilePathEn, _programmingProjectBase.LibraryFunction.ApiLibraryManager, LanguageType.English);
+                _programmingProjectBase.LibraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndexFilePathEn, _programmingProjectBase.LibraryFunction.ApiLibraryManager, PelreLin.DranoVel.Product.DescriptionFile.LanguageType.EN_US);
 
             var apiIndexFilePathCN_S = Path.Combine(Directory.GetCurrentDirectory(), @"Programming\Resource\VFD_Series", "APIIndex_VFD_zh_cn.txt");
             if (File.Exists(apiIndexFilePathCN_S))
-                _programmingProjectBase.LibraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndexFilePathCN_S, _programmingProjectBase.LibraryFunction.ApiLibraryManager, LanguageType.ChineseSimple);
+                _programmingProjectBase.LibraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndexFilePathCN_S, _programmingProjectBase.LibraryFunction.ApiLibraryManager, PelreLin.DranoVel.Product.DescriptionFile.LanguageType.ZH_CN);
 
             var apiIndexFilePathCN_T = Path.Combine(Directory.GetCurrentDirectory(), @"Programming\Resource\VFD_Series", "APIIndex_VFD_zh_tw.txt");
             if (File.Exists(apiIndexFilePathCN_T))
-                _programmingProjectBase.LibraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndexFilePathCN_T, _programmingProjectBase.LibraryFunction.ApiLibraryManager, LanguageType.ChineseTraditional);
+                _programmingProjectBase.LibraryFunction.ApiFileReader.ReadAPIIndexFile(apiIndexFilePathCN_T, _programmingProjectBase.LibraryFunction.ApiLibraryManager, PelreLin.DranoVel.Product.DescriptionFile.LanguageType.ZH_TW);
 
             // The toolbox and compare managers are built from ApiLibraryManager after all API
             // files are read. Reading more API files later will not refresh them.
@@ -838,7 +841,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming
         {
             if (e.PropertyName == "Usage")
             {
-                _onDataChanged?.Invoke("Usage", SourceId.ProgramResource);
+                _onDataChanged?.Invoke("Usage", SourceId.Programming);
             }
         }
         /// <summary>

@@ -173,11 +173,10 @@ namespace PelreLin.DranoVel.Vfd.Function.Security
                     SubscribeMethod();
                     securityView = new PelreLin.DranoVel.Security.UI.Views.MainSecurityView();
                     var vm = new PelreLin.DranoVel.Security.UI.ViewModels.MainSecurityViewModel(
-                        hasProjectPasswordProtectDeviceSink: true,
-                        hasPlcPasswordProtectDeviceSink: true,
-                        hasIDPasswordProtectDeviceSink: true,
-                        hasSubroutinePasswordProtectDeviceSink: false,
-                        dataTransmitTimeOut: 10);
+                        isEnablePassword: true,
+                        isEnableID: true,
+                        isEnableSubroutinePassword: false,
+                        isEnableProgramUploadDisable: false);
                     securityView.DataContext = vm;
 
                     // Sync DeviceInfo to VM

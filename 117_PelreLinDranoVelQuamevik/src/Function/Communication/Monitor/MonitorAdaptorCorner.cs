@@ -1,5 +1,6 @@
 using System;
 using Addressing = PelreLin.DranoVel.Programming.Address.Addressing;
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,12 +48,12 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication.Monitor
                 {
                     // Word-sized units are always accepted; String and StringEx only when the base
                     // address has no dot.
-                    if (currAddressing.SizeUnit == PelreLin.DranoVel.Programming.Address.SizeUnit.Word
-                        || currAddressing.SizeUnit == PelreLin.DranoVel.Programming.Address.SizeUnit.Byte
-                        || currAddressing.SizeUnit == PelreLin.DranoVel.Programming.Address.SizeUnit.DWord
-                        || currAddressing.SizeUnit == PelreLin.DranoVel.Programming.Address.SizeUnit.Long
-                        || (currAddressing.SizeUnit == PelreLin.DranoVel.Programming.Address.SizeUnit.String && varAddress.IndexOf(".") == -1)
-                        || (currAddressing.SizeUnit == PelreLin.DranoVel.Programming.Address.SizeUnit.StringEx && varAddress.IndexOf(".") == -1))
+                    if (currAddressing.SizeUnit == PelreLin.DIAStudio.Programming.Address.SizeUnit.W
+                        || currAddressing.SizeUnit == PelreLin.DIAStudio.Programming.Address.SizeUnit.B
+                        || currAddressing.SizeUnit == PelreLin.DIAStudio.Programming.Address.SizeUnit.D
+                        || currAddressing.SizeUnit == PelreLin.DIAStudio.Programming.Address.SizeUnit.L
+                        || (currAddressing.SizeUnit == PelreLin.DIAStudio.Programming.Address.SizeUnit.ASCII && varAddress.IndexOf(".") == -1)
+                        || (currAddressing.SizeUnit == PelreLin.DIAStudio.Programming.Address.SizeUnit.StringEx && varAddress.IndexOf(".") == -1))
                     {
                         CommunicationRegisterInfo registerInfo = new CommunicationRegisterInfo();
                         var iecRegister = GetIecAddressToAhAddressEvent(varAddress);
@@ -165,7 +166,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication.Monitor
                             {
                                 record.SetWord(data.ReverseRawData);
                             }
-                            else if (registerAddress != null && registerAddress.SizeUnit == SizeUnit.Byte)
+                            else if (registerAddress != null && registerAddress.SizeUnit == SizeUnit.B)
                             {
                                 record.SetByte(_byte, registerAddress.SizeUnit);
                             }
@@ -376,7 +377,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Communication.Monitor
 
                         // If any register in the range is not a valid tag address, the whole write
                         // is rejected with false; the list may already hold earlier registers.
-                        if (addressManager.IsValidVarAddressInTag(currRegister))
+                        if (addressManager.IsValidVarAddressInTag(currRegister, false))
                         {
                             if (i != 0)
                             {

@@ -1544,7 +1544,8 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
 					ErrorListItemType.Information,
 					UIFrameworkManager.LanguageManager.GetString("HWC_MSG_NOT_OPEN_PARAMETER_IN_ON_LINE"),
 					UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"),
-					this.QuamevikResource.DeviceName
+					this.QuamevikResource.DeviceName,
+					string.Empty
 				);
 
 				ErrorListManager.ShowLayout(ErrorListType.Main);

@@ -212,24 +212,24 @@ namespace PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter
         private ICommand _okCommand;
         public ICommand OKCommand
         {
-            get { return _okCommand ?? (_okCommand = DelegateCommandFactory.Create(OnOK, enabled: true)); }
+            get { return _okCommand ?? (_okCommand = DelegateCommandFactory.Create(OnOK)); }
         }
 
         private ICommand _cancelCommand;
         public ICommand CancelCommand
         {
-            get { return _cancelCommand ?? (_cancelCommand = DelegateCommandFactory.Create(OnCancel, enabled: true)); }
+            get { return _cancelCommand ?? (_cancelCommand = DelegateCommandFactory.Create(OnCancel)); }
         }
 
         private ICommand _defaultCommand;
         public ICommand DefaultCommand
         {
-            get { return _defaultCommand ?? (_defaultCommand = DelegateCommandFactory.Create(OnDefault, enabled: true)); }
+            get { return _defaultCommand ?? (_defaultCommand = DelegateCommandFactory.Create(OnDefault)); }
         }
         private ICommand _clearallCommand;
         public ICommand ClearAllCommand
         {
-            get { return _clearallCommand ?? (_clearallCommand = DelegateCommandFactory.Create(OnClearAll, enabled: true)); }
+            get { return _clearallCommand ?? (_clearallCommand = DelegateCommandFactory.Create(OnClearAll)); }
         }
         #endregion
 

@@ -95,7 +95,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
 
             // A true result from IsValidObjectName marks the name invalid here. The null or empty
             // test comes last, so a null name reaches Length first.
-            if (ValidationNameHelper.GetNameError(varName, ValidationNameHelper.VaribleExpression) != null
+            if (ValidationNameHelper.GetNameError(varName, maxVarLength) != null
                 || varName.Length > maxVarLength
                 || keyWordManager.IsValidObjectName(varName)
                 || string.IsNullOrEmpty(varName))

@@ -649,14 +649,14 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
 
                     ErrorMessage errorMessage = new ErrorMessage();
                     // Error types other than Error or Warning leave ItemType at its default.
-                    if (error.ErrType == ErrorType.Error)
+                    if (error.Type == ErrorType.Error)
                         errorMessage.ItemType = ErrorListItemType.Error;
-                    else if (error.ErrType == ErrorType.Warning)
+                    else if (error.Type == ErrorType.Warning)
                         errorMessage.ItemType = ErrorListItemType.Warning;
                     errorMessage.Description = error.Description;
                     errorMessage.CompilerType = ErrorListType.MotionResource_AxisComponent;
                     errorMessage.Guid = errorMessageGuid;
-                    errorMessage.Source = error.Area;
+                    errorMessage.Source = error.Identifier;
                     errorMessage.SourceType = SourceType.MotionResource_AxisComponent;
                     LstOtherResourceErrorMessage.Add(errorMessage);
                 }

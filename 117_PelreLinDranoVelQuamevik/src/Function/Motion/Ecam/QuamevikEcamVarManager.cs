@@ -44,7 +44,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam
             {
                 DerivedType derivedType = new DerivedType(ecamVarType.ToString());
                 ArrayType arrayType = new ArrayType(new List<Dimension>() { new Dimension(0, amount - 1) }, derivedType);
-                variable = new Variable(varName, arrayType);
+                variable = new Variable(varName, arrayType, VarScope.VAR_GLOBAL);
                 globalVarWorkSheet.AddVariable(variable);
             }
             return variable;
@@ -64,7 +64,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam
             {
                 DerivedType derivedType = new DerivedType(ecamVarType.ToString());
                 ArrayType arrayType = new ArrayType(new List<Dimension>() { new Dimension(0, amount - 1) }, derivedType);
-                variable = new Variable(varName, arrayType);
+                variable = new Variable(varName, arrayType, VarScope.VAR_GLOBAL);
                 
                 // Matches by reference, not by name.
                 int index = globalVarWorkSheet.VariableWorkSheet.FindIndex(x => x == tableVar);

@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.Programming.Address;
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
 using PelreLin.DranoVel.Programming.Address.Option;
 using System;
 using System.Collections.Generic;
@@ -115,16 +116,16 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Options
                         int tempRegEndIndex = 0;
                         if (regUnit != null)
                         {
-                            SizeUnit tempSizeUnit = SizeUnit.Bit;
+                            SizeUnit tempSizeUnit = SizeUnit.X;
                             switch (regUnit.Type)
                             {
                                 case Type.BIT:
-                                    tempSizeUnit = SizeUnit.Bit;
+                                    tempSizeUnit = SizeUnit.X;
                                     tempRegEndIndex = (int)regUnit.DeviceEnd;
                                     break;
 
                                 case Type.DWORD:
-                                    tempSizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Dword;
+                                    tempSizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.D;
                                     // The end index is scaled by the unit's width. For example,
                                     // DeviceEnd 1000 gives 500 for Dword, 250 for Lword and 125
                                     // for Qword. Bit and Word keep DeviceEnd unchanged.
@@ -132,17 +133,17 @@ namespace PelreLin.DranoVel.Quamevik.Function.Programming.Options
                                     break;
 
                                 case Type.LWORD:
-                                    tempSizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Lword;
+                                    tempSizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.L;
                                     tempRegEndIndex = (int)(regUnit.DeviceEnd / 4);
                                     break;
 
                                 case Type.Qword:
-                                    tempSizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Qword;
+                                    tempSizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.Q;
                                     tempRegEndIndex = (int)(regUnit.DeviceEnd / 8);
                                     break;
 
                                 case Type.WORD:
-                                    tempSizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word;
+                                    tempSizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.W;
                                     tempRegEndIndex = (int)regUnit.DeviceEnd;
                                     break;
                             }

@@ -69,7 +69,7 @@ namespace PelreLin.DranoVel.Plc.Devices
 
             // 本身也是有卡的 RTU
             if (IsRTU == true &&
-                UIModule.ModuleType == HWProductFunction.AS_SCM &&
+                UIModule.ModuleType == HWProductFunction.SCM &&
                 UIModule.IsSupportExtenCard == true &&
                 UIModule.CardSlotQuan == 2)
             {
@@ -116,7 +116,7 @@ namespace PelreLin.DranoVel.Plc.Devices
             if (!(frequency == "" || frequency == null))
             {
                 if (IsRTU == true &&
-                              UIModuleInstane.ModuleType == HWProductFunction.AS_SCM &&
+                              UIModuleInstane.ModuleType == HWProductFunction.SCM &&
                               UIModuleInstane.IsSupportExtenCard == true &&
                               UIModuleInstane.CardSlotQuan == 2)
                 {
@@ -294,7 +294,7 @@ namespace PelreLin.DranoVel.Plc.Devices
                 }
                 Parameter_SetUsingFunctionCard(ModuleType, slotIndex, functionCard);
             }
-            else if (ModuleType == HWProductFunction.AS_SCM)
+            else if (ModuleType == HWProductFunction.SCM)
             {
                 Parameter_SetUsingFunctionCard(ModuleType, slotIndex, functionCard);
             }
@@ -400,7 +400,7 @@ namespace PelreLin.DranoVel.Plc.Devices
                     if (slotIndex == 0) id = "Param-501";
                     else if (slotIndex == 1) id = "Param-601";
                     break;
-                case HWProductFunction.AS_SCM:
+                case HWProductFunction.SCM:
                     if (isRTU == true)
                     {
                         if (slotIndex == 0) id = "Param-0";
@@ -1022,7 +1022,7 @@ namespace PelreLin.DranoVel.Plc.Devices
         /// </summary>
         public void Parameter_Set_AS_SCM_UsingFunctionCard(bool isInRTU, int idx_card1, int idx_card2)
         {
-            if (ModuleType == HWProductFunction.AS_SCM &&
+            if (ModuleType == HWProductFunction.SCM &&
                 UIModuleInstane != null && UIModuleInstane.IsSupportExtenCard)
             {
                 //插槽 1 的 功能卡設定 
@@ -1041,8 +1041,8 @@ namespace PelreLin.DranoVel.Plc.Devices
         /// <returns></returns>
         public FieldbusType GetIsWhichFieldbusFrom_AS_SCM_RTU()
         {
-            FieldbusType isWhichFieldbus = FieldbusType.FIELDBUSTYPE_Unknown;
-            if (ModuleType == HWProductFunction.AS_SCM &&
+            FieldbusType isWhichFieldbus = FieldbusType.UnKnown;
+            if (ModuleType == HWProductFunction.SCM &&
                 UIModuleInstane != null && UIModuleInstane.IsSupportExtenCard)
             {
                 //插槽 2 的 功能卡設定

@@ -1,3 +1,5 @@
+using Path = System.IO.Path;
+using Directory = System.IO.Directory;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -826,7 +828,7 @@ namespace PelreLin.DranoVel.PLC.Devices
                 {
 
 
-                    if (status != ResultStatus.Comm_Success)
+                    if (status != ResultStatus.Success)
                     {
                         LogService.Error($"{nameof(CommProcessManager.ExeControllerInformation)} Result: {status}.");
                         Volatile.Write(ref isCommunicationFailed, true);
@@ -921,7 +923,7 @@ namespace PelreLin.DranoVel.PLC.Devices
                (str, status) =>
                {
                    trigger = true;
-                   if (status == ResultStatus.Comm_Success)
+                   if (status == ResultStatus.Success)
                    {
                        result = true;
 
@@ -1104,15 +1106,15 @@ namespace PelreLin.DranoVel.PLC.Devices
             }
             if(System.IO.File.Exists(IndexFile_EN))
             {
-                this.LibraryFunction.ApiFileReader.ReadAPIIndexFile(IndexFile_EN, this.LibraryFunction.ApiLibraryManager, LanguageType.English_US);
+                this.LibraryFunction.ApiFileReader.ReadAPIIndexFile(IndexFile_EN, this.LibraryFunction.ApiLibraryManager, LanguageType.EN_US);
             }
             if(System.IO.File.Exists(IndexFile_CN))
             {
-                this.LibraryFunction.ApiFileReader.ReadAPIIndexFile(IndexFile_CN, this.LibraryFunction.ApiLibraryManager, LanguageType.Chinese_CN);
+                this.LibraryFunction.ApiFileReader.ReadAPIIndexFile(IndexFile_CN, this.LibraryFunction.ApiLibraryManager, LanguageType.ZH_CN);
             }
             if(System.IO.File.Exists(IndexFile_TW))
             {
-                this.LibraryFunction.ApiFileReader.ReadAPIIndexFile(IndexFile_TW, this.LibraryFunction.ApiLibraryManager, LanguageType.Chinese_TW);
+                this.LibraryFunction.ApiFileReader.ReadAPIIndexFile(IndexFile_TW, this.LibraryFunction.ApiLibraryManager, LanguageType.ZH_TW);
             }
 
             #endregion
@@ -1592,7 +1594,7 @@ namespace PelreLin.DranoVel.PLC.Devices
             {
                 dataExchangeTable.ProgressStatus = ProgressStatus.Completed;
                 dataExchangeTable.ResultStatus = PelreLin.DranoVel.Product.Function.ResultStatus.Success;
-                dataExchangeTable.SetStatus(UploadStatus.SuccessfullyUploaded);
+                dataExchangeTable.SetStatus(UploadStatus.Success);
             }
         }
 

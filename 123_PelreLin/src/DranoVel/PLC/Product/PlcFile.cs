@@ -2,6 +2,7 @@ using PelreLin.DIAStudio.IO;
 namespace PelreLin.DranoVel.Plc.Product
 {
     using System.IO;
+    using Path = System.IO.Path;
     using PelreLin.DranoVel.IO;
     using PelreLin.DranoVel.PLC.Devices;
 

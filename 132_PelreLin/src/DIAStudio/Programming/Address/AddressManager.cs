@@ -65,5 +65,7 @@ namespace PelreLin.DIAStudio.Programming.Address
         Invalid = 13,
         // used by the ISP (VFD) programming (106)
         h, w, ud16, dw, udsw8, BitImdiate,
+        // used by the motion controller (117): a 128-bit unit and the extended text area
+        Q, StringEx,
     }
 }

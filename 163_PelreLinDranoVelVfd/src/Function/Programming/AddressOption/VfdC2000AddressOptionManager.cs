@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Option;
 using System;
 using System.Collections.Generic;
@@ -191,7 +192,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -304,7 +305,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -343,7 +344,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = true,
             };
 
@@ -401,7 +402,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word,
+                SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.W,
                 IsReferenceAddressInEipTable = true,
             };
 
@@ -425,7 +426,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress=false,
-                SizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word,
+                SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.W,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -449,7 +450,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word,
+                SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.W,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -479,7 +480,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Timer,
+                SizeUnit = SizeUnit.Unknown,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -490,7 +491,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 {
                     new PelreLin.DranoVel.Programming.Address.Range()
                     {
-                        // There are 80 counters, 0 to 79. The size unit is SizeUnit.Timer, the
+                        // There are 80 counters, 0 to 79. The size unit is SizeUnit.Unknown, the
                         // same as for T.
                         LowerBound = 0,
                         UpperBound = 79,
@@ -511,7 +512,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Timer,
+                SizeUnit = SizeUnit.Unknown,
                 IsReferenceAddressInEipTable = false,
             };
 

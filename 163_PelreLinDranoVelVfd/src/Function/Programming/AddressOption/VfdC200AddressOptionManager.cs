@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Option;
 using System;
 using System.Collections.Generic;
@@ -191,7 +192,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -304,7 +305,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -342,7 +343,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = true,
             };
 
@@ -392,7 +393,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word,
+                SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.W,
                 IsReferenceAddressInEipTable = true,
             };
 
@@ -416,7 +417,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word,
+                SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.W,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -439,7 +440,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = PelreLin.DranoVel.Programming.Address.SizeUnit.Word,
+                SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.W,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -469,7 +470,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Timer,
+                SizeUnit = SizeUnit.Unknown,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -480,7 +481,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 {
                     new PelreLin.DranoVel.Programming.Address.Range()
                     {
-                        // There are 80 counters, 0 to 79. The size unit is SizeUnit.Timer, the
+                        // There are 80 counters, 0 to 79. The size unit is SizeUnit.Unknown, the
                         // same as for T.
                         LowerBound = 0,
                         UpperBound = 79,
@@ -501,7 +502,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Timer,
+                SizeUnit = SizeUnit.Unknown,
                 IsReferenceAddressInEipTable = false,
             };
 

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Option;
 using PelreLin.DranoVel.Vfd;
 using System;
@@ -101,7 +102,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -122,7 +123,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -142,7 +143,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = true
             };
 
@@ -164,7 +165,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = true
             };
 
@@ -183,7 +184,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -198,7 +199,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -219,7 +220,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Dword,
+                SizeUnit = SizeUnit.D,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -240,7 +241,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Dword,
+                SizeUnit = SizeUnit.D,
                 IsReferenceAddressInEipTable = false
             };
 

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Option;
 using System;
 using System.Collections.Generic;
@@ -122,7 +123,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.NONE,
+                SizeUnit = SizeUnit.None,
                 IsReferenceAddressInEipTable = false
 
             };
@@ -168,7 +169,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.NONE,
+                SizeUnit = SizeUnit.None,
                 IsReferenceAddressInEipTable = false
 
             };
@@ -200,7 +201,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.NONE,
+                SizeUnit = SizeUnit.None,
                 IsReferenceAddressInEipTable = true
 
             };
@@ -237,7 +238,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.WORD,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = true
 
             };
@@ -260,7 +261,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.WORD,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
             #endregion
@@ -281,7 +282,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.WORD,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
             #endregion
@@ -311,7 +312,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.BIT,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false
 
             };
@@ -341,7 +342,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.BIT,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false
 
             };

@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Option;
 using System;
 using System.Collections.Generic;
@@ -117,7 +118,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.NONE,
+                SizeUnit = SizeUnit.None,
                 IsReferenceAddressInEipTable = false
             };
             #endregion
@@ -161,7 +162,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.NONE,
+                SizeUnit = SizeUnit.None,
                 IsReferenceAddressInEipTable = false
             };
             #endregion
@@ -192,7 +193,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.NONE,
+                SizeUnit = SizeUnit.None,
                 IsReferenceAddressInEipTable = true
             };
             #endregion
@@ -229,7 +230,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.WORD,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = true
             };
             #endregion
@@ -250,7 +251,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.WORD,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
             #endregion
@@ -270,7 +271,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.WORD,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
             #endregion
@@ -300,7 +301,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.BIT,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false
             };
             #endregion
@@ -330,7 +331,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.BIT,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false
             };
             #endregion

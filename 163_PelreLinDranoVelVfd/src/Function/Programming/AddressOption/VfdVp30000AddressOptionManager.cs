@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using PelreLin.DranoVel.Resources;
 using PelreLin.DranoVel.Programming.Address.Option;
 using PelreLin.DranoVel.Programming.Address;
+using PelreLin.DIAStudio.Programming.Address;
 
 namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
 {
@@ -101,7 +102,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Size8bits,
+                SizeUnit = SizeUnit.B,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -144,7 +145,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Size8bits,
+                SizeUnit = SizeUnit.B,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -169,7 +170,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Size8bits,
+                SizeUnit = SizeUnit.B,
                 IsReferenceAddressInEipTable = true
             };
 
@@ -206,7 +207,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Size16bits,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = true
             };
         #endregion
@@ -224,7 +225,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Size16bits,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -240,7 +241,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Size16bits,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -264,7 +265,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Size32bits,
+                SizeUnit = SizeUnit.D,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -286,7 +287,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.AddressOption
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Size32bits,
+                SizeUnit = SizeUnit.D,
                 IsReferenceAddressInEipTable = false
             };
             #endregion

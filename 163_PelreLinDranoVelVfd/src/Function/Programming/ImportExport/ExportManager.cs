@@ -373,11 +373,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.ImportExport
             var projectElement = projectData.GetXml();
             document.Add(projectElement);
 
-            PasswordDialogExtView view = new PasswordDialogExtView();
-            PasswordDialogViewModel viewModel = new PasswordDialogViewModel();
+            PasswordDialogView view = new PasswordDialogView();
             // Passwords for library exports are capped at 12 characters by the dialog.
-            viewModel.PasswordVM.PasswordMaxLength = 12;
-            viewModel.PasswordVM.PasswordType = EPasswordType.PasswordCreation;
+            PasswordDialogViewModel viewModel = new PasswordDialogViewModel(maxLength: 12);
 
             view.DataContext = viewModel;
 
@@ -400,7 +398,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.ImportExport
             // Any result other than OK ends the export without writing a file.
             if (viewModel.DialogResult == System.Windows.MessageBoxResult.OK)
             {
-                password = viewModel.PasswordVM.Password;
+                password = viewModel.Password;
             }
             else
                 return;

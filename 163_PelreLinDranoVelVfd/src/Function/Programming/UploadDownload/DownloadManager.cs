@@ -88,7 +88,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
             downloadItem = new PelreLin.DranoVel.Product.Function.DownloadItem(Language.PRG_Programming, string.Empty, true, "PRG_Programming")
             {
-                PasswordPageType = PasswordPageType.PrjPwdInputType,
+                PasswordPageType = PasswordPageType.PWD_PAGE_PROG,
                 DeviceSettingVisible = true
             };
 
@@ -150,7 +150,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             {
                 switch (communicationProcessMgr.VerifyCommgrCommunication())
                 {
-                    case VerifyCommgrResultType.Success:
+                    case VerifyCommgrResultType.VERIFY_COMM_OK:
                         // The controller information arrives through an event, so a
                         // TaskCompletionSource turns the callback into an awaitable result;
                         // cancellation completes it as Failure instead of leaving the await
@@ -210,27 +210,27 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                             }
                         }
                         break;
-                    case VerifyCommgrResultType.DeviceNotFound:
+                    case VerifyCommgrResultType.Find_Device_Fail:
                         this.downloadItem.Description = Language.COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND;
                         this.downloadItem.IsWrongStatus = true;
                         this.downloadItem.SetStatus(DownloadStatus.Failure);
                         break;
-                    case VerifyCommgrResultType.DeviceNotMatched:
+                    case VerifyCommgrResultType.Find_Another_Device:
                         this.downloadItem.Description = Language.COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED;
                         this.downloadItem.IsWrongStatus = true;
                         this.downloadItem.SetStatus(DownloadStatus.Failure);
                         break;
-                    case VerifyCommgrResultType.NotConnected:
+                    case VerifyCommgrResultType.Without_ConnectVM:
                         this.downloadItem.Description = Language.COM_E_COMMUNICATION_SETTING_NOT_CONNECTED;
                         this.downloadItem.IsWrongStatus = true;
                         this.downloadItem.SetStatus(DownloadStatus.Failure);
                         break;
-                    case VerifyCommgrResultType.NotStart:
+                    case VerifyCommgrResultType.Commgr_Not_Started:
                         this.downloadItem.Description = Language.COM_E_COMMGR_NOT_START;
                         this.downloadItem.IsWrongStatus = true;
                         this.downloadItem.SetStatus(DownloadStatus.Failure);
                         break;
-                    case VerifyCommgrResultType.Other:
+                    case VerifyCommgrResultType.Others:
                         this.downloadItem.Description = Language.COM_ERROR_CHECK_SETTING;
                         this.downloadItem.IsWrongStatus = true;
                         this.downloadItem.SetStatus(DownloadStatus.Failure);
@@ -610,7 +610,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
         private bool CheckCommunicationIsConnected(DownloadItem programmingDownloadItem)
         {
-            if (vfdResource?.Communication?.LastVerifyResult == VerifyDeviceResultType.Success &&
+            if (vfdResource?.Communication?.LastVerifyResult == VerifyDeviceResultType.Matched &&
                 vfdResource.Communication.IsConnected)
                 return true;
 
@@ -633,7 +633,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
         private bool CheckPlcCommunicationIsConnected(DownloadItem programmingDownloadItem)
         {
-            if (vfdResource.Communication.LastPlcVerifyResult == VerifyDeviceResultType.Success)
+            if (vfdResource.Communication.LastPlcVerifyResult == VerifyDeviceResultType.Matched)
                 return true;
 
             programmingDownloadItem.CheckStatus = CheckStatus.Failure;
@@ -732,7 +732,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                     if (downloadItem.Status == DownloadStatus.Success)
                     {
                         // 設定當前狀態
-                        if (downloadItem.DeviceStatusAfterDownload == DeviceStatusAfterDownload.Unchanged)
+                        if (downloadItem.DeviceStatusAfterDownload == DeviceStatusAfterDownload.PriorToDownload)
                         {
                             // 把原本的執行邏輯帶下來
                             if (this.controllerState == ControllerState.Run)
@@ -740,7 +740,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                             else
                                 communicationProcessMgr.ExeControllerStop();
                         }
-                        else if (downloadItem.DeviceStatusAfterDownload == DeviceStatusAfterDownload.Run)
+                        else if (downloadItem.DeviceStatusAfterDownload == DeviceStatusAfterDownload.RUN)
                             communicationProcessMgr.ExeControllerRun();
                         else
                             communicationProcessMgr.ExeControllerStop();
@@ -898,7 +898,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             };
             using (cancellationToken.Register(() =>
             {
-                tcs.TrySetResult((CPUStatus.CPUSTATUS_UNDEFINED, ResultStatus.Failure));
+                tcs.TrySetResult((CPUStatus.UNKNOWN, ResultStatus.Failure));
             }))
             {
                 this.communicationProcessMgr.OnFinishSetPLCStopEvent += onFinished;

@@ -62,19 +62,19 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             {
                 uploadItem = new UploadItem(
                     Language.PRG_Programming,
-                    greyImageSource: string.Empty,
-                    isReadOnly: true,
-                    nativeName: "PRG_Programming");
-                uploadItem.PasswordPageType = PasswordPageType.Operation;
+                    description: string.Empty,
+                    isSupportPassword: true,
+                    key: "PRG_Programming");
+                uploadItem.PasswordPageType = PasswordPageType.PWD_PAGE_NORMAL;
                 uploadItem.DeviceSettingVisible = true;
                 // Any earlier child is disposed before being replaced, so a rebuilt tree leaves no
                 // orphaned item behind.
                 _objectCodeUploadItem?.Dispose();
                 _objectCodeUploadItem = new UploadItem(
                     Language.BOP_OBJECT_CODE,
-                    greyImageSource: string.Empty,
-                    isReadOnly: false,
-                    nativeName: "BOP_OBJECT_CODE")
+                    description: string.Empty,
+                    isSupportPassword: false,
+                    key: "BOP_OBJECT_CODE")
                 { ParentNode = uploadItem };
                 uploadItem.SetChildItem(_objectCodeUploadItem);
                 // The e-cam child exists only when the service reports support, so every later use
@@ -84,9 +84,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                     _eCamUploadItem?.Dispose();
                     _eCamUploadItem = new UploadItem(
                         Language.MOT_ECAM,
-                        greyImageSource: string.Empty,
-                        isReadOnly: false,
-                        nativeName: "MOT_ECAM")
+                        description: string.Empty,
+                        isSupportPassword: false,
+                        key: "MOT_ECAM")
                     { ParentNode = uploadItem, RetainDisabled = true };
                     uploadItem.SetChildItem(_eCamUploadItem);
                 }
@@ -117,7 +117,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             {
                 return x.CheckStatus != CheckStatus.Failure
                     && x.IsSelected != false
-                    && x.Status == UploadStatus.Waiting;
+                    && x.Status == UploadStatus.ReadyForUpload;
             })) // 只有所有的子節點都被標示為不執行，才會認為不用執行
             {
                 return;
@@ -130,7 +130,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             {
                 switch (this.communicationProcessMgr.VerifyCommgrCommunication())
                 {
-                    case VerifyCommgrResultType.Ready:
+                    case VerifyCommgrResultType.VERIFY_COMM_OK:
                         {
                             var tcs = new TaskCompletionSource<(DeviceInfomation, string, ResultStatus)>();
                             Action<DeviceInfomation, string, ResultStatus> onFinished = (information, description, status) => tcs.TrySetResult((information, description, status));
@@ -175,19 +175,19 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                     // Each verification failure only sets a description; all of them fall through
                     // to the shared failure marking below. An unlisted result keeps the old
                     // description.
-                    case VerifyCommgrResultType.DeviceNotFound:
+                    case VerifyCommgrResultType.Find_Device_Fail:
                         uploadItem.Description = Language.COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND;
                         break;
-                    case VerifyCommgrResultType.ModelNotFound:
+                    case VerifyCommgrResultType.Find_Another_Device:
                         uploadItem.Description = Language.COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED;
                         break;
-                    case VerifyCommgrResultType.PortNotSettup:
+                    case VerifyCommgrResultType.Without_ConnectVM:
                         uploadItem.Description = Language.COM_E_COMMUNICATION_SETTING_NOT_CONNECTED;
                         break;
-                    case VerifyCommgrResultType.CommgrNotRun:
+                    case VerifyCommgrResultType.Commgr_Not_Started:
                         uploadItem.Description = Language.COM_E_COMMGR_NOT_START;
                         break;
-                    case VerifyCommgrResultType.SettingMiss:
+                    case VerifyCommgrResultType.Comm_Setup_Error:
                         uploadItem.Description = Language.COM_ERROR_CHECK_SETTING;
                         break;
                 }
@@ -293,7 +293,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                         // The e-cam item passes the checks but starts deselected, so the user must
                         // opt in.
                         _eCamUploadItem.IsSelected = false;
-                        _eCamUploadItem.SetStatus(UploadStatus.Waiting);
+                        _eCamUploadItem.SetStatus(UploadStatus.ReadyForUpload);
                     }
                     catch (Exception ex)
                     {
@@ -302,7 +302,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
                         // any other exception gives NG with the message shown.
                         if (ex is NotSupportedException)
                         {
-                            _eCamUploadItem.CheckStatus = CheckStatus.NO; // 沒支援的時候就隱藏，不用顯示錯誤訊息
+                            _eCamUploadItem.CheckStatus = CheckStatus.None; // 沒支援的時候就隱藏，不用顯示錯誤訊息
                         }
                         else
                         {
@@ -348,7 +348,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
         {
             // Both a successful last verify and a live connection are required; a null resource or
             // communication object fails the check.
-            if (vfdResource?.Communication?.LastVerifyResult == VerifyDeviceResultType.OK
+            if (vfdResource?.Communication?.LastVerifyResult == VerifyDeviceResultType.Matched
                 && vfdResource.Communication.IsConnected)
             {
                 return true;
@@ -377,7 +377,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
 
         private bool CheckPlcCommunicationIsConnected(UploadItem uploadItem)
         {
-            if (vfdResource.Communication.LastPlcVerifyResult != VerifyDeviceResultType.OK)
+            if (vfdResource.Communication.LastPlcVerifyResult != VerifyDeviceResultType.Matched)
             {
                 uploadItem.CheckStatus = CheckStatus.Failure;
                 uploadItem.IsEnabled = false;
@@ -395,7 +395,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
         {
             var successItems = from item in uploadItem.ChildItems
                                where item.CheckStatus == CheckStatus.Success
-                               || item.CheckStatus == CheckStatus.Ready
+                               || item.CheckStatus == CheckStatus.Normal
                                select item;
             var failItems = from item in uploadItem.ChildItems
                             where item.CheckStatus == CheckStatus.Failure
@@ -411,7 +411,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload
             }
             else
             {
-                uploadItem.CheckStatus = CheckStatus.NO;
+                uploadItem.CheckStatus = CheckStatus.None;
             }
         }
         /// <summary>

@@ -328,7 +328,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.Ecam.Model
             // and the keyword manager's object name check.
             var maximumIdentifierLength = 256;
             //return true if validate ok
-            if (ValidationNameHelper.GetNameError(varName, PelreLin.DranoVel.Tag.NameValidationType.VariableName) != null ||
+            if (ValidationNameHelper.GetNameError(varName, maximumIdentifierLength) != null ||
                 varName.Length > maximumIdentifierLength ||
                 !this.ecamResource.KeyWordManager.IsValidObjectName(varName) ||
                 string.IsNullOrEmpty(varName))

@@ -10,6 +10,9 @@ namespace PelreLin.DIAStudio.Quamevik.Communication.Protocol
     {
         public const string SOLRADEX_SCOPE_DLL_FILE = "SOLRADEX_SCOPE.dll";
 
+        /// <summary>Most samples of one channel read in one poll (the size of its buffer; added for 117).</summary>
+        public const int MAX_MYSCOPE_DW_LIST = 40960;
+
         /// <summary>
         /// This is the only binding here that marshals a string. CharSet.Unicode passes it as
         /// UTF-16.

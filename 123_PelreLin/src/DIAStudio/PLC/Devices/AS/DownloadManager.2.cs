@@ -14,6 +14,7 @@ using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DIAStudio.Programming.Compilation;
+using PelreLin.DranoVel.Programming.Compilation;
 using PelreLin.DranoVel.Programming.Compilation.IspSystem;
 using PelreLin.DranoVel.Programming.Project.Function.Eip;
 using PelreLin.DranoVel.Programming.Project.Function.Opcua;
@@ -44,14 +45,14 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             // the device reported, and leaves the description unchanged.
             if (downloadWarningState.Where(x => x.Key == Language.BOP_OBJECT_CODE && x.Value).Count() > 0)
             {
-                _positionPlanningTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _positionPlanningTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
             // The position table reports success with 0202.0007. The OPC UA and EtherNet/IP tables
             // use 0202.0006.
             if (result == "0202.0007")
             {
-                _positionPlanningTableDownloadItem.SetStatus(DownloadStatus.Succeeded);
+                _positionPlanningTableDownloadItem.SetStatus(DownloadStatus.Success);
                 return;
             }
             if (result == "0202.0003")
@@ -88,7 +89,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             }
             // Every code other than the success code ends as an error. Unknown codes get the
             // generic failure text.
-            _positionPlanningTableDownloadItem.SetStatus(DownloadStatus.Error);
+            _positionPlanningTableDownloadItem.SetStatus(DownloadStatus.Failure);
         }
 
         private void OnProgressPositionTableWriteToFlashEvent(ProgressStatus arg1, int count, int total)
@@ -115,7 +116,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
         /// </summary>
         private async Task DoDownloadOpcUaTableAsync(DownloadItem downloadItem, DownloadProgOption downloadProgOption, CancellationToken cancellationToken = default(CancellationToken))
         {
-            if (!CheckDownloadItem(downloadItem) || downloadItem.IsSelected != true || downloadItem.CheckStatus == CheckStatus.Error)
+            if (!CheckDownloadItem(downloadItem) || downloadItem.IsSelected != true || downloadItem.CheckStatus == CheckStatus.Failure)
             {
                 return;
             }
@@ -184,7 +185,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
         /// </summary>
         private async Task DoDownloadEipTableAsync(DownloadItem downloadItem, DownloadProgOption downloadProgOption, CancellationToken cancellationToken = default(CancellationToken))
         {
-            if (!CheckDownloadItem(downloadItem) || downloadItem.IsSelected != true || downloadItem.CheckStatus == CheckStatus.Error)
+            if (!CheckDownloadItem(downloadItem) || downloadItem.IsSelected != true || downloadItem.CheckStatus == CheckStatus.Failure)
             {
                 return;
             }
@@ -246,7 +247,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             // used when the warning was recorded.
             if (downloadWarningState.Where(item => item.Key == UIFrameworkManager.LanguageManager.GetString("BOP_OBJECT_CODE") && item.Value).Count() > 0)
             {
-                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
 
@@ -254,42 +255,42 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             // for the position table.
             if (string.Equals(result, "0202.0006"))
             {
-                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Succeeded);
+                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Success);
                 return;
             }
 
             if (string.Equals(result, "0200.0004"))
             {
                 _etherNetIPTableDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
             if (string.Equals(result, "0200.0005"))
             {
                 _etherNetIPTableDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_PLC_ID_INCONSISTENT");
-                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
             if (string.Equals(result, "0200.0006"))
             {
                 _etherNetIPTableDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_PLC_PWD_INCONSISTENT");
-                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
             if (string.Equals(result, "0202.0004"))
             {
                 _etherNetIPTableDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_CONTROLLER_NO_PLC_ID");
-                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
             if (string.Equals(result, "0202.0005"))
             {
                 _etherNetIPTableDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_CONTROLLER_NO_PROGRAM_ID");
-                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
             _etherNetIPTableDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-            _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Error);
+            _etherNetIPTableDownloadItem.SetStatus(DownloadStatus.Failure);
         }
 
         private void OnFinishDownloadOPCUADataEvent(string result, ResultStatus arg2)
@@ -301,48 +302,48 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 
             if (downloadWarningState.Where(item => item.Key == UIFrameworkManager.LanguageManager.GetString("BOP_OBJECT_CODE") && item.Value).Count() > 0)
             {
-                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
 
             if (string.Equals(result, "0202.0006"))
             {
-                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Succeeded);
+                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Success);
                 return;
             }
 
             if (string.Equals(result, "0200.0004"))
             {
                 _opcUaTableDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
             if (string.Equals(result, "0200.0005"))
             {
                 _opcUaTableDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_PLC_ID_INCONSISTENT");
-                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
             if (string.Equals(result, "0200.0006"))
             {
                 _opcUaTableDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_PLC_PWD_INCONSISTENT");
-                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
             if (string.Equals(result, "0202.0004"))
             {
                 _opcUaTableDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_CONTROLLER_NO_PLC_ID");
-                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
             if (string.Equals(result, "0202.0005"))
             {
                 _opcUaTableDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_CONTROLLER_NO_PROGRAM_ID");
-                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Error);
+                _opcUaTableDownloadItem.SetStatus(DownloadStatus.Failure);
                 return;
             }
             _opcUaTableDownloadItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-            _opcUaTableDownloadItem.SetStatus(DownloadStatus.Error);
+            _opcUaTableDownloadItem.SetStatus(DownloadStatus.Failure);
         }
 
         private void OnProgressEIPTagDataWriteToFlashEvent(ProgressStatus arg1, int count, int total)
@@ -390,7 +391,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
         {
             if (parameterSetting != null && parameterSetting.DownloadItem.IsSelected == true)
             {
-                if (_configurationDownloadItem.Status != DownloadStatus.Error)
+                if (_configurationDownloadItem.Status != DownloadStatus.Failure)
                 {
                     await parameterSetting.SpecifyDownloadToDeviceCommunicationSettingAsync(() => DoDownloadCommunicationConfigurationEndAsync(downloadItem, cancellationToken), cancellationToken);
                     return;
@@ -399,9 +400,9 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 {
                     // Only children still waiting are marked failed. Items that already finished
                     // keep their status.
-                    foreach (var downloadItemConfiguration in parameterSetting.DownloadItem.ChildItems.Where(x => x.Status == DownloadStatus.Waiting))
+                    foreach (var downloadItemConfiguration in parameterSetting.DownloadItem.ChildItems.Where(x => x.Status == DownloadStatus.ReadyForDownload))
                     {
-                        downloadItemConfiguration.SetStatus(DownloadStatus.Error);
+                        downloadItemConfiguration.SetStatus(DownloadStatus.Failure);
                     }
                 }
             }
@@ -416,22 +417,22 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             var verifyResult = this.communication.VerifyConnectedDevice();
             switch (verifyResult)
             {
-                case VerifyDeviceResultType.SameDevice:
+                case VerifyDeviceResultType.Matched:
                     // After an error the controller's run state is left untouched.
-                    if (downloadItem.Status == DownloadStatus.Succeeded || downloadItem.Status == DownloadStatus.Waiting)
+                    if (downloadItem.Status == DownloadStatus.Success || downloadItem.Status == DownloadStatus.ReadyForDownload)
                     {
                         DeviceStatus state;
                         switch (downloadItem.DeviceStatusAfterDownload)
                         {
                             case DeviceStatusAfterDownload.Same:
                                 // Any prior state other than Run is restored as Stop.
-                                state = statePriorToDownload == ControllerState.Run ? DeviceStatus.Run : DeviceStatus.Stop;
+                                state = statePriorToDownload == ControllerState.Run ? DeviceStatus.RUN : DeviceStatus.STOP;
                                 break;
-                            case DeviceStatusAfterDownload.Stop:
-                                state = DeviceStatus.Stop;
+                            case DeviceStatusAfterDownload.STOP:
+                                state = DeviceStatus.STOP;
                                 break;
-                            case DeviceStatusAfterDownload.Run:
-                                state = DeviceStatus.Run;
+                            case DeviceStatusAfterDownload.RUN:
+                                state = DeviceStatus.RUN;
                                 break;
                             default:
                                 // A new DeviceStatusAfterDownload value must be added here, or the
@@ -444,7 +445,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     }
                     break;
                 case VerifyDeviceResultType.Failed:
-                case VerifyDeviceResultType.DifferentDevice:
+                case VerifyDeviceResultType.NotMatched:
                     communication.Disconnect();
                     downloadItem.Description = Language.COM_SETTING_FAILED_AFTER_DOWNLOAD;
                     UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(
@@ -466,7 +467,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
         /// </summary>
         private async Task DoDownloadPasswordSettingAsync(DownloadItem downloadItem, object password, DownloadProgOption downloadProgOption, CancellationToken cancellationToken = default(CancellationToken))
         {
-            if (!CheckDownloadItem(downloadItem) || downloadItem.IsSelected != true || downloadItem.CheckStatus == CheckStatus.Error)
+            if (!CheckDownloadItem(downloadItem) || downloadItem.IsSelected != true || downloadItem.CheckStatus == CheckStatus.Failure)
             {
                 return;
             }
@@ -475,7 +476,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             downloadItem.SetStatus(DownloadStatus.Downloading);
             if (securityManager.SecurityData.ProjectPassword.Count() < 4)
             {
-                downloadItem.SetStatus(DownloadStatus.Error);
+                downloadItem.SetStatus(DownloadStatus.Failure);
 
                 downloadItem.Description = Language.SEC_PLC_SOFTWARE_PASSWORD_SHOULDBESET;
                 return;

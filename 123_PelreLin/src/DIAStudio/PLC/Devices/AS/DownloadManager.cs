@@ -9,6 +9,7 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.Communication.CommProcessUtility.Structure;
 using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Programming.Compilation.IspSystem;
 using PelreLin.DranoVel.Programming.Function;
@@ -20,6 +21,9 @@ using PelreLin.DranoVel.Security.UI.Utility;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.Localization.Resources;
+using Path = System.IO.Path;
+using Directory = System.IO.Directory;
+using File = System.IO.File;
 using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 
 namespace PelreLin.DranoVel.Plc.Devices.AS
@@ -268,7 +272,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             {
                 return;
             }
-            if (downloadItem.CheckStatus == CheckStatus.Error)
+            if (downloadItem.CheckStatus == CheckStatus.Failure)
             {
                 return;
             }
@@ -335,7 +339,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             // ChildItems is read by position: index 0 is program source and index 1 is C source,
             // so the item order must not change.
             if (programAndSourceCodeDownloadItem.ChildItems.ElementAt(0).IsSelected != false &&
-                programAndSourceCodeDownloadItem.ChildItems.ElementAt(0).CheckStatus == CheckStatus.Passed)
+                programAndSourceCodeDownloadItem.ChildItems.ElementAt(0).CheckStatus == CheckStatus.Success)
             {
                 DownloadProgrammingOption.IsDownloadSC = true;
             }
@@ -346,7 +350,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             if (IsSupportCLanguage == true)
             {
                 if (programAndSourceCodeDownloadItem.ChildItems.ElementAt(1).IsSelected != false &&
-                    programAndSourceCodeDownloadItem.ChildItems.ElementAt(1).CheckStatus == CheckStatus.Passed)
+                    programAndSourceCodeDownloadItem.ChildItems.ElementAt(1).CheckStatus == CheckStatus.Success)
                 {
                     DownloadProgrammingOption.IsDownloadCLangSC = true;
                 }
@@ -370,10 +374,10 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 // if that selection is null.
                 DownloadProgrammingOption.IsDownloadCLangSC = cSourceCodeDownloadItem.IsSelected.Value;
             }
-            DownloadProgrammingOption.IsDownloadPouCmt = pouCommentsDownloadItem.IsSelected != false && pouCommentsDownloadItem.CheckStatus == CheckStatus.Passed;
-            DownloadProgrammingOption.IsDownloadSectionCmt = sectionCommentsDownloadItem.IsSelected != false && sectionCommentsDownloadItem.CheckStatus == CheckStatus.Passed;
-            DownloadProgrammingOption.IsDownloadVarCmt = variableCommentsDownloadItem.IsSelected != false && variableCommentsDownloadItem.CheckStatus == CheckStatus.Passed;
-            DownloadProgrammingOption.IsDownloadRegCmt = registerCommentsDownloadItem.IsSelected != false && registerCommentsDownloadItem.CheckStatus == CheckStatus.Passed;
+            DownloadProgrammingOption.IsDownloadPouCmt = pouCommentsDownloadItem.IsSelected != false && pouCommentsDownloadItem.CheckStatus == CheckStatus.Success;
+            DownloadProgrammingOption.IsDownloadSectionCmt = sectionCommentsDownloadItem.IsSelected != false && sectionCommentsDownloadItem.CheckStatus == CheckStatus.Success;
+            DownloadProgrammingOption.IsDownloadVarCmt = variableCommentsDownloadItem.IsSelected != false && variableCommentsDownloadItem.CheckStatus == CheckStatus.Success;
+            DownloadProgrammingOption.IsDownloadRegCmt = registerCommentsDownloadItem.IsSelected != false && registerCommentsDownloadItem.CheckStatus == CheckStatus.Success;
             if (CheckIsSupportInitialValue())
             {
                 DownloadProgrammingOption.IsSupportInitialTable = true;

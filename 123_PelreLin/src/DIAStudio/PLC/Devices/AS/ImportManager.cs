@@ -28,9 +28,11 @@ using PelreLin.DranoVel.Programming.LibraryDeveloper.Interface;
 using PelreLin.DranoVel.Programming.Project.UI.TreeNode;
 using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.IspProgramming.Function;
 using PelreLin.DIAStudio.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.Project.Type;
 using Caliburn.Micro;
 using PelreLin.DranoVel.Programming.LibraryDeveloper.Base;
@@ -1134,7 +1136,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 DataType temDataType = dut.DeepCopy();
                 this.programmingProjectFunction.ProgrammingProject.DutManager.AddDataType(temDataType);
             }
-            else if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.Overwrite)
+            else if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.Replace)
             {
                 DataType oldDut;
                 // Overwrite removes the existing type only when it can be found by name. If it
@@ -1380,7 +1382,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 pou.Name = pou.Name + "_" + countNumber.ToString();
                 this.programmingProjectFunction.ProgrammingProjectFileReader.PouPasteOperation(this.programmingProjectFunction.ProgrammingProject, pou, true);
             }
-            else if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.Overwrite)
+            else if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.Replace)
             {
                 //將原本的Pou刪除
                 POU tempPou;
@@ -1718,7 +1720,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 }
                 varWorkSheet.Name = varWorkSheet.Name + "_" + countNumber.ToString();
             }
-            else if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.Overwrite)
+            else if (this.varWorkSheetRadioEnum == WarningDuplicatedNameEnum.Replace)
             {
                 //將原本的GlobalTable刪除
                 IEnumerable<GlobalVarWorkSheet> globalWorkSheetList = this.programmingProjectFunction.ProgrammingProject.GlobalVarManager.GlobalVarWorkSheetList.Where(
@@ -1846,7 +1848,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     variable.Name = variable.Name + "_" + countNumber.ToString();
                 }
             }
-            else if (this.radioEnum == WarningDuplicatedNameEnum.Overwrite)
+            else if (this.radioEnum == WarningDuplicatedNameEnum.Replace)
             {
                 //將原本重複的Variable刪除
                 foreach (Variable variable in duplicatedVarList)
@@ -1942,11 +1944,11 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         // Program locals are turned into Temp variables. Function block locals
                         // lose their address. Both changes are applied before the variable is
                         // added to the POU's own sheet.
-                        if (pou.PouType == PouType.Program)
+                        if (pou.PouType == PouType.PROGRAM)
                         {
-                            variable.VariableClass = VarScope.Temp;
+                            variable.VariableClass = VarScope.VAR_TEMP;
                         }
-                        else if (pou.PouType == PouType.FunctionBlock)
+                        else if (pou.PouType == PouType.FUNCTION_BLOCK)
                         {
                             variable.Address = string.Empty;
                         }

@@ -148,7 +148,7 @@ namespace PelreLin.DranoVel.Plc.Function.Communication
             // Without an Ethernet port, EthernetSetup stays null, so SetIpAddress returns false.
             if (this.Spec.HasEthernetPort)
             {
-                this.Setup.ConnectorInterface = ConnectorInterfaceType.Ethernet;
+                this.Setup.ConnectorInterface = ConnectorInterfaceType.ETHERNET;
 
                 var modbusTCPData = this.Setup.EthernetSetup.SetupData;
 
@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.Plc.Function.Communication
                 // a device answered but is not the expected one.
                 if (productCode == this.QIPProductCode)
                 {
-                    result = VerifyDeviceResultType.Match;
+                    result = VerifyDeviceResultType.Matched;
                 }
             }
             else
@@ -238,12 +238,12 @@ namespace PelreLin.DranoVel.Plc.Function.Communication
                     string currentSerialNumber = ddf?.Product?.SerialNumber;
                     if (readSerialNumber == currentSerialNumber)
                     {
-                        result = VerifyDeviceResultType.Match;
+                        result = VerifyDeviceResultType.Matched;
                     }
                 }
             }
             this.LastVerifyResult = result;
-            this.IsDeviceMatched = this.LastVerifyResult == VerifyDeviceResultType.Match;
+            this.IsDeviceMatched = this.LastVerifyResult == VerifyDeviceResultType.Matched;
             return result;
         }
 
@@ -258,16 +258,16 @@ namespace PelreLin.DranoVel.Plc.Function.Communication
 
             if (!this.IsConnected)
             {
-               return VerifyCommgrResultType.CommgrNotConnect;
+               return VerifyCommgrResultType.Commgr_Not_Started;
             }
 
             if (!this.Setup.EthernetSetup.ValidateSetupData(this.Setup.EthernetSetup.SetupData))
             {
-               return VerifyCommgrResultType.AbnormalCommunicationSetting;
+               return VerifyCommgrResultType.Comm_Setup_Error;
             }
 
             var deviceMatchResult = this.VerifyConnectedDevice();
-            this.IsDeviceMatched = deviceMatchResult == VerifyDeviceResultType.Match;
+            this.IsDeviceMatched = deviceMatchResult == VerifyDeviceResultType.Matched;
 
             switch (deviceMatchResult)
             {
@@ -275,9 +275,9 @@ namespace PelreLin.DranoVel.Plc.Function.Communication
                     // None also covers the case where no Modbus setup exists.
                     return VerifyCommgrResultType.PhysicalPortOccupied;
                 case VerifyDeviceResultType.Success:
-                    return VerifyCommgrResultType.VerifyWrongDevice;
-                case VerifyDeviceResultType.Match:
-                    return VerifyCommgrResultType.VerifySuccess;
+                    return VerifyCommgrResultType.Find_Another_Device;
+                case VerifyDeviceResultType.Matched:
+                    return VerifyCommgrResultType.VERIFY_COMM_OK;
             }
 
             return VerifyCommgrResultType.PhysicalPortOccupied;

@@ -16,12 +16,14 @@ using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DIAStudio.Security;
+using PelreLin.DranoVel.Security;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.Plc.Resources;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.IspProgramming;
 using PelreLin.DranoVel.Threading;
 using PelreLin.DranoVel.Product.Function;
+using ResultStatus = PelreLin.DranoVel.Product.Function.ResultStatus;
 using CommProcessMgr = PelreLin.DranoVel.Communication.CommProcessMgr;
 using DIAModel = PelreLin.DranoVel.Configuration.CommonModel;
 
@@ -114,7 +116,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     // silently.
                     SpinWait.SpinUntil(() => !(tempUploadItem.ResultStatus == ResultStatus.Processing), 150000);
 
-                    if (tempUploadItem.ResultStatus == ResultStatus.Failed)
+                    if (tempUploadItem.ResultStatus == ResultStatus.Failure)
                     {
                         MessageBoxService.Show(tempUploadItem.Description + "\r\n" + "AS-FFTP01" + UIFrameworkManager.LanguageManager.GetString("CMS_NTC_LOAD_DEFAULT"),
                             UIFrameworkManager.LanguageManager.GetString("BOP_Warning"), ""
@@ -156,7 +158,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             }
 
             //Dummy Module
-            IControllerModuleBase lastDummyModule = new ControllerModule(DUMMY_MODULE_TYPE.Right);
+            IControllerModuleBase lastDummyModule = new ControllerModule(DUMMY_MODULE_TYPE.DUMMY_RIGHT);
             CalV.AddModuleToLast(lastDummyModule);
 
             return CalV;
@@ -180,7 +182,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             // first position so the CPU always sits second.
             if (ModuleSettingManager.VirtualRackList.CanConfigLeftSideModuleOfCPU == false)
             {
-                IControllerModuleBase bridgeModule = new ControllerModule(DUMMY_MODULE_TYPE.Left);
+                IControllerModuleBase bridgeModule = new ControllerModule(DUMMY_MODULE_TYPE.DUMMY_LEFT);
                 vRack.AddModuleToLast(bridgeModule);
 
                 if (PlcResource.Device.DeviceDescription.Product.ProdSeries == ProductSeries_AS100)
@@ -214,7 +216,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             }
 
             //Dummy Module
-            IControllerModuleBase lastDummyModule = new ControllerModule(DUMMY_MODULE_TYPE.Right);
+            IControllerModuleBase lastDummyModule = new ControllerModule(DUMMY_MODULE_TYPE.DUMMY_RIGHT);
             vRack.AddModuleToLast(lastDummyModule);
 
             return vRack;
@@ -356,7 +358,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 }
 
                 //Dummy Module
-                IControllerModuleBase lastDummyModule = new ControllerModule(DUMMY_MODULE_TYPE.Right);
+                IControllerModuleBase lastDummyModule = new ControllerModule(DUMMY_MODULE_TYPE.DUMMY_RIGHT);
                 remoteRack.AddModuleToLast(lastDummyModule);
                 
             }
@@ -500,7 +502,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
             // Defaults to DeviceNotFound, so a null manager gives the not-found message. Result
             // types not listed below return false with an empty message.
-            VerifyCommgrResultType resultType = VerifyCommgrResultType.DeviceNotFound;
+            VerifyCommgrResultType resultType = VerifyCommgrResultType.Find_Device_Fail;
             if (commProcessMgr != null)
             {
                 resultType = commProcessMgr.VerifyCommgrCommunication();
@@ -510,7 +512,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 errorMsg = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND");
             }
 
-            if (resultType == VerifyCommgrResultType.Success)
+            if (resultType == VerifyCommgrResultType.VERIFY_COMM_OK)
             {
                 result = true;
             }
@@ -518,11 +520,11 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             {
                 errorMsg = UIFrameworkManager.LanguageManager.GetString("COM_DEVICE_COMMUNICATION_FAIL");
             }
-            else if (resultType == VerifyCommgrResultType.DeviceNotFound)
+            else if (resultType == VerifyCommgrResultType.Find_Device_Fail)
             {
                 errorMsg = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND");
             }
-            else if (resultType == VerifyCommgrResultType.DeviceNotMatched)
+            else if (resultType == VerifyCommgrResultType.Find_Another_Device)
             {
                 errorMsg = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED");
             }

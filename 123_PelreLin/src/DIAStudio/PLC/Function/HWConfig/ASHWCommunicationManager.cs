@@ -128,7 +128,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                 // GetASModuleInstanceByModuleID returns null for anything that is
                                 // not an ASModule, and this line dereferences the result.
                                 var scmInstance = GetASModuleInstanceByModuleID(lcItemCommDataInfo.ModuleID);
-                                if (scmInstance.RTUFieldbusType == FieldbusType.EIP)
+                                if (scmInstance.RTUFieldbusType == FieldbusType.EtherNetIP)
                                 {
                                     // For EIP the load-cell table is addressed on the RTU itself,
                                     // which sees its own rack as rack 0.
@@ -215,7 +215,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                     }
                                     #endregion
                                 }
-                                else if (scmInstance.RTUFieldbusType == FieldbusType.MODBUS)
+                                else if (scmInstance.RTUFieldbusType == FieldbusType.Modbus)
                                 {
                                     // Modbus remote racks are reached through the controller's own
                                     // process manager. They are numbered from 1 after the wizard's
@@ -255,7 +255,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
                         // After an EIP download, the data exchange table is also pushed to the
                         // device.
-                        if (lcModuleInstance != null && lcModuleInstance.RTUFieldbusType == FieldbusType.EIP)
+                        if (lcModuleInstance != null && lcModuleInstance.RTUFieldbusType == FieldbusType.EtherNetIP)
                         {
                             if (PlcResource.Device is PLCDeviceBase plcDevice && plcDevice.DataExTableDownloadToDevice_EIP())
                             {
@@ -442,7 +442,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         private void Get_EIP_RTU_InfoByModuleID(object moduleID, out ASModule RTU_Instance, out IVirtualRack RTU_rack, out string RTU_IP, out string RTU_COMM_IP)
         {
             RTU_Instance = GetASModuleInstanceByModuleID(moduleID);
-            RTU_rack = ModuleSettingManager.VirtualRackList.FindRackByUIModule(FieldbusType.EIP, RTU_Instance.UIModuleInstane);
+            RTU_rack = ModuleSettingManager.VirtualRackList.FindRackByUIModule(FieldbusType.EtherNetIP, RTU_Instance.UIModuleInstane);
             RTU_IP = RTU_Instance.Parameter_GetIP_From_AS_SCM_RTU_with_FEN02();
             RTU_COMM_IP = GetRTUCommunicationIPAddress?.Invoke(moduleID.ToString()) ?? RTU_IP;
         }
@@ -477,13 +477,13 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             {
                 var moduleInstance = GetASModuleInstanceByModuleID(lcCommDataInfo.ModuleID);
 
-                if (moduleInstance.RTUFieldbusType == FieldbusType.EIP)//EIP
+                if (moduleInstance.RTUFieldbusType == FieldbusType.EtherNetIP)//EIP
                 {
                     commRackNo = 0; //0之後作為起始rack出現
                     // The RTU is found from the main module of the remote rack that contains this
                     // module, not from the module itself. If no main module is found, the ID is
                     // null and ToString inside Get_EIP_RTU_InfoByModuleID throws.
-                    object rtuRackID = ModuleSettingManager.VirtualRackList.GetRemoteRackMainUIModuleByUIModule(FieldbusType.EIP, moduleInstance.UIModuleInstane)?.ID;
+                    object rtuRackID = ModuleSettingManager.VirtualRackList.GetRemoteRackMainUIModuleByUIModule(FieldbusType.EtherNetIP, moduleInstance.UIModuleInstane)?.ID;
                     Get_EIP_RTU_InfoByModuleID(rtuRackID, out ASModule scmRTU_Instance, out IVirtualRack rtuRack, out string RTU_IP, out string RTU_COMM_IP);
                     if (scmRTU_Instance?.scmCommunicationInstance != null && !string.IsNullOrEmpty(RTU_COMM_IP))
                     {
@@ -500,7 +500,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     }
 
                 }
-                else if (moduleInstance.RTUFieldbusType == FieldbusType.MODBUS)//ModubsTCP
+                else if (moduleInstance.RTUFieldbusType == FieldbusType.Modbus)//ModubsTCP
                 {
                     commRackNo = (int)lcCommDataInfo.RackNo + 1; //1之後作為起始rack出現
                     commProcessMgr = PlcResource.Communication.ProcessManager;

@@ -178,7 +178,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 			if (CommunicationProcessMgr != null)
 			{
 				var isCommrWork = CommunicationProcessMgr.VerifyCommgrCommunication();
-				if (isCommrWork == VerifyCommgrResultType.CommgrVerifyPass)
+				if (isCommrWork == VerifyCommgrResultType.VERIFY_COMM_OK)
 				{
 					rlt = true;
 				}
@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 		public FieldbusType GetCurrentFieldbusType()
 		{
 			// Falls back to LocalBus when no remote network is configured.
-			FieldbusType fieldType = FieldbusType.LocalBus;
+			FieldbusType fieldType = FieldbusType.Local;
 
 			if (ModuleSettingManager != null && ModuleSettingManager.ModuleRemoteNetwork != null)
 			{
@@ -542,7 +542,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 				moduleId = ushort.Parse(srcModule.DDF.Product.ProdCode.Substring(10, 4), NumberStyles.HexNumber);
 				physicalModule.ConfigData.moduleID = moduleId;
 
-				if (fieldbusType == FieldbusType.EtherNet_IP)
+				if (fieldbusType == FieldbusType.EtherNetIP)
 				{
 					// The version text loses its dots and leading zeros, drops its last character,
 					// and keeps the last four hex digits, padded on the left. For example,

@@ -1,5 +1,6 @@
 using CsvHelper.Configuration;
 using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
 using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.Certification;
 using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable;

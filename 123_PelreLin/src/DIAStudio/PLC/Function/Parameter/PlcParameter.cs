@@ -287,7 +287,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 if (!IsBufferValueTextFormatErrorOrOutOfRange && IsNumericType())
                 {
                     // PLC數值型態轉換
-                    if (Configure?.ParameterType != ParameterType.Real && Configure?.ParameterType != ParameterType.LReal)
+                    if (Configure?.ParameterType != ParameterType.Float && Configure?.ParameterType != ParameterType.Double)
                     {
                         bufferValueText = Configure.ConvertBufferValueToString(bufferValue);
                     }
@@ -408,15 +408,15 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                     // and USint, 4 for Int, UInt and Real, and 8 for LReal.
                     switch (ParameterType)
                     {
-                        case ParameterType.BIT:
+                        case ParameterType.Bit:
                             // Casting to byte first keeps only the low 8 bits of the value. The
                             // 16-bit conversion then always yields a high byte of zero.
                             result = BitConverter.GetBytes((Int16)(byte)BufferValue);
                             break;
-                        case ParameterType.SInt:
+                        case ParameterType.Int16:
                             result = BitConverter.GetBytes((Int16)BufferValue);
                             break;
-                        case ParameterType.USint:
+                        case ParameterType.UInt16:
                             result = BitConverter.GetBytes((UInt16)BufferValue);
                             break;
                         case ParameterType.Int:
@@ -425,10 +425,10 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         case ParameterType.UInt:
                             result = BitConverter.GetBytes((UInt32)BufferValue);
                             break;
-                        case ParameterType.Real:
+                        case ParameterType.Float:
                             result = BitConverter.GetBytes((float)BufferValue);
                             break;
-                        case ParameterType.LReal:
+                        case ParameterType.Double:
                             result = BitConverter.GetBytes((Double)BufferValue);
                             break;
                     }
@@ -510,13 +510,13 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         // marks the parameter as edited and fires the change events.
                         switch (ParameterType)
                         {
-                            case ParameterType.BIT:
+                            case ParameterType.Bit:
                                 BufferValue = BitConverter.ToUInt16(bufferValByteArrayValue, 0);
                                 break;
-                            case ParameterType.SInt:
+                            case ParameterType.Int16:
                                 BufferValue = BitConverter.ToInt16(bufferValByteArrayValue, 0);
                                 break;
-                            case ParameterType.USint:
+                            case ParameterType.UInt16:
                                 BufferValue = BitConverter.ToUInt16(bufferValByteArrayValue, 0);
                                 break;
                             case ParameterType.Int:
@@ -525,10 +525,10 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                             case ParameterType.UInt:
                                 BufferValue = BitConverter.ToUInt32(bufferValByteArrayValue, 0);
                                 break;
-                            case ParameterType.Real:
+                            case ParameterType.Float:
                                 BufferValue = (long)BitConverter.ToDouble(bufferValByteArrayValue, 0);
                                 break;
-                            case ParameterType.LReal:
+                            case ParameterType.Double:
                                 BufferValue = (long)BitConverter.ToDouble(bufferValByteArrayValue, 0);
                                 break;
                         }
@@ -579,13 +579,13 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 {
                     switch (ParameterType)
                     {
-                        case ParameterType.BIT:
+                        case ParameterType.Bit:
                             result = BitConverter.GetBytes((Int16)(byte)Value);
                             break;
-                        case ParameterType.SInt:
+                        case ParameterType.Int16:
                             result = BitConverter.GetBytes((Int16)Value);
                             break;
-                        case ParameterType.USint:
+                        case ParameterType.UInt16:
                             result = BitConverter.GetBytes((UInt16)Value);
                             break;
                         case ParameterType.Int:
@@ -594,10 +594,10 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         case ParameterType.UInt:
                             result = BitConverter.GetBytes((UInt32)Value);
                             break;
-                        case ParameterType.Real:
+                        case ParameterType.Float:
                             result = BitConverter.GetBytes((float)Value);
                             break;
-                        case ParameterType.LReal:
+                        case ParameterType.Double:
                             result = BitConverter.GetBytes((Double)Value);
                             break;
                     }
@@ -664,13 +664,13 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                     {
                         switch (ParameterType)
                         {
-                            case ParameterType.BIT:
+                            case ParameterType.Bit:
                                 Value = BitConverter.ToUInt16(deviceValByteArrayValue, 0);
                                 break;
-                            case ParameterType.SInt:
+                            case ParameterType.Int16:
                                 Value = BitConverter.ToInt16(deviceValByteArrayValue, 0);
                                 break;
-                            case ParameterType.USint:
+                            case ParameterType.UInt16:
                                 Value = BitConverter.ToUInt16(deviceValByteArrayValue, 0);
                                 break;
                             case ParameterType.Int:
@@ -679,10 +679,10 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                             case ParameterType.UInt:
                                 Value = BitConverter.ToUInt32(deviceValByteArrayValue, 0);
                                 break;
-                            case ParameterType.Real:
+                            case ParameterType.Float:
                                 Value = (long)BitConverter.ToDouble(deviceValByteArrayValue, 0);
                                 break;
-                            case ParameterType.LReal:
+                            case ParameterType.Double:
                                 Value = (long)BitConverter.ToDouble(deviceValByteArrayValue, 0);
                                 break;
                         }

@@ -28,7 +28,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
         {
             // Unsubscribe first so that the handler runs only once for each upload request.
             PlcResource.Communication.ProcessManager.OnFinishParameterUploadEvent -= OnFinishUploadEvent_DVP;
-            if (result == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Successful)
+            if (result == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Success)
             {
                 foreach (PelreLin.DranoVel.Communication.CommProcessMgr.ParameterDataInfo.CPUParameter cpuParameter in paramList)
                 {
@@ -147,20 +147,20 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 uploadItem.SetStatus(UploadStatus.Success);
                 uploadItem.Description = string.Empty;
             }
-            else if (result != PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Successful)
+            else if (result != PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Success)
             {
                 foreach (UploadItem uploadItem in uploadItemList)
                 {
                     // Items that are already in error keep their original status. Only the others
                     // are switched to failed.
-                    if (uploadItem.ProgressStatus != ProgressStatus.Error)
+                    if (uploadItem.ProgressStatus != ProgressStatus.Aborted)
                     {
-                        uploadItem.ProgressStatus = ProgressStatus.Error;
-                        uploadItem.ResultStatus = ResultStatus.Unspecified;
-                        uploadItem.SetStatus(UploadStatus.Failed);
+                        uploadItem.ProgressStatus = ProgressStatus.Aborted;
+                        uploadItem.ResultStatus = ResultStatus.None;
+                        uploadItem.SetStatus(UploadStatus.Failure);
                     }
                 }
-                this.uploadItem.SetStatus(UploadStatus.Failed);
+                this.uploadItem.SetStatus(UploadStatus.Failure);
             }
             if (OnFinishCPUParameterRecover != null)
                 OnFinishCPUParameterRecover(result);

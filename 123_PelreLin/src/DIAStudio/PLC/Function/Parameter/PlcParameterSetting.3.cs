@@ -5,6 +5,7 @@ using PelreLin.DranoVel.DevExpressExtension.Grid;
 using PelreLin.DIAStudio.Diagram;
 using PelreLin.DranoVel.EtherCATComponentAdapter;
 using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.IO;
 using PelreLin.DIAStudio.Network;
 using PelreLin.DranoVel.Plc.Function.Parameter.Utility;
 using PelreLin.DranoVel.Product.DDF;
@@ -35,6 +36,9 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using PelreLin.DranoVel.Plc.Function;
 using PelreLin.DranoVel.Plc.Function.Parameter;
+using Path = System.IO.Path;
+using Directory = System.IO.Directory;
+using File = System.IO.File;
 
 namespace PelreLin.DranoVel.Plc.Function.Parameter
 {
@@ -279,22 +283,22 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         }
 
                         break;
-                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.USHORT:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.UShort:
                         parameterData.Add(__p.Address, (ushort)__p.BufferValue, isFromModule);
                         break;
-                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.SHORT:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Short:
                         parameterData.Add(__p.Address, (short)__p.BufferValue, isFromModule);
                         break;
-                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.UINT:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.UInt:
                         parameterData.Add(__p.Address, (uint)__p.BufferValue, isFromModule);
                         break;
-                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.INT:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Int:
                         parameterData.Add(__p.Address, (int)__p.BufferValue, isFromModule);
                         break;
-                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.FLOAT:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Float:
                         parameterData.Add(__p.Address, (float)__p.BufferValue, isFromModule);
                         break;
-                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.DOUBLE:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Double:
                         parameterData.Add(__p.Address, (double)__p.BufferValue, isFromModule);
                         break;
                     // Any ParameterType not listed here stops the whole download build with

@@ -445,7 +445,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                             throw new FormatException();
                                         }
                                         break;
-                                    case ParameterType.Signed16:
+                                    case ParameterType.Int16:
                                         {
                                             // A 16-bit value is one register, high byte first. For
                                             // example, -2 becomes FF FE.
@@ -455,7 +455,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                             ++currentAddress;
                                         }
                                         break;
-                                    case ParameterType.Unsigned16:
+                                    case ParameterType.UInt16:
                                         {
                                             var value = (UInt16)item.BufferValue;
                                             list.Add((byte)(value >> 8));
@@ -463,7 +463,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                             ++currentAddress;
                                         }
                                         break;
-                                    case ParameterType.Signed32:
+                                    case ParameterType.Int32:
                                         {
                                             // A 32-bit value is two registers, low word first,
                                             // each word high byte first. For example, 0x12345678
@@ -476,7 +476,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                             currentAddress += 2;
                                         }
                                         break;
-                                    case ParameterType.Unsigned32:
+                                    case ParameterType.UInt32:
                                         {
                                             var value = (UInt32)item.BufferValue;
                                             switch (item.FieldType)

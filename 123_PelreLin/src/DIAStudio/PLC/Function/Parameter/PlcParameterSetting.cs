@@ -25,11 +25,13 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Xml.Serialization;
 using PelreLin.DIAStudio.Resources;
+using PelreLin.DranoVel.Resources;
 using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
 using PelreLin.DranoVel.Plc.Function;
 using PelreLin.DranoVel.Plc.Function.HWConfig;
 using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings;
 using PelreLin.DranoVel.Plc.Function.Parameter;
+using ProgressStatus = PelreLin.DranoVel.Product.Function.ProgressStatus;
 using ResultStatus = PelreLin.DranoVel.Product.Function.ResultStatus;
 using CommResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 using FailureType = PelreLin.DranoVel.Communication.CommProcessMgr.FailureType;
@@ -69,7 +71,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         {
                             groupItem.ParentNode = uploadItem;
                             uploadItem.SetChildItem(groupItem);
-                            groupItem.SetStatus(UploadStatus.Wait);
+                            groupItem.SetStatus(UploadStatus.ReadyForUpload);
                             tempGroup.Add(groupItem.Name);
                             // Every parameter whose key contains the node name is collected,
                             // wherever that name appears in the key. The result is stored as a
@@ -140,7 +142,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                 downloadItem.SetChildItem(groupDownloadItem);
                                 groupDownloadItem.CheckStatus = CheckStatus.None;
                                 groupDownloadItem.DeviceStatusAfterDownload= DeviceStatusAfterDownload.None;
-                                groupDownloadItem.SetStatus(DownloadStatus.Wait);
+                                groupDownloadItem.SetStatus(DownloadStatus.ReadyForDownload);
                                 communicationSettingParamGroupList.Add(currentPlcParameterGroup);
 
                                 var even = totalParameter.Where(paramListe => paramListe.Key.Contains(groupDownloadItem.Name)).Select(paramListe => new List<IParameterItem>(paramListe.Value));
@@ -169,7 +171,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                 downloadItem.SetChildItem(groupDownloadItem);
                                 groupDownloadItem.CheckStatus = CheckStatus.None;
                                 groupDownloadItem.DeviceStatusAfterDownload = DeviceStatusAfterDownload.None;
-                                groupDownloadItem.SetStatus(DownloadStatus.Wait);
+                                groupDownloadItem.SetStatus(DownloadStatus.ReadyForDownload);
                                 tempGroup.Add(groupDownloadItem.Name);
                                 var even = totalParameter.Where(paramListe => paramListe.Key.Contains(groupDownloadItem.Name)).Select(paramListe => new List<IParameterItem>(paramListe.Value));
                                 List<IParameterItem> value = new List<IParameterItem>();
@@ -203,9 +205,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             {
                 uploadItem.Description = string.Empty;
                 uploadItem.ProgressStatus = ProgressStatus.None;
-                uploadItem.ResultStatus = ResultStatus.Unknown;
+                uploadItem.ResultStatus = ResultStatus.None;
                 uploadItem.CheckStatus = CheckStatus.None;
-                uploadItem.SetStatus(UploadStatus.Wait);
+                uploadItem.SetStatus(UploadStatus.ReadyForUpload);
                 if (uploadItem.ChildItemCount > 0)
                 {
                     foreach (UploadItem item in uploadItem.ChildItems)
@@ -222,10 +224,10 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             {
                 downloadItem.Description = string.Empty;
                 downloadItem.ProgressStatus = ProgressStatus.None;
-                downloadItem.ResultStatus = ResultStatus.Unknown;
+                downloadItem.ResultStatus = ResultStatus.None;
                 downloadItem.CheckStatus = CheckStatus.None;
                 downloadItem.DeviceStatusAfterDownload= DeviceStatusAfterDownload.None;
-                downloadItem.SetStatus(DownloadStatus.Wait);
+                downloadItem.SetStatus(DownloadStatus.ReadyForDownload);
                 if (downloadItem.ChildItemCount > 0)
                 {
                     foreach (DownloadItem item in downloadItem.ChildItems)
@@ -263,8 +265,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 if (uploadItem != null && uploadItem.IsSelected == true)
                 {
                     uploadItem.ProgressStatus = ProgressStatus.None;
-                    uploadItem.ResultStatus = ResultStatus.Unknown;
-                    uploadItem.SetStatus(UploadStatus.Ready);
+                    uploadItem.ResultStatus = ResultStatus.None;
+                    uploadItem.SetStatus(UploadStatus.ReadyForUpload);
                     uploadItemList.Add(uploadItem);
                     var even = firstLevelGroupUploadParam.Find(x => x.Key.Name == uploadItem.Name);
                     var items = even.Value;
@@ -274,7 +276,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                     {
                         if ((parameter.Editable == true))
                         {
-                            if (parameter.FieldType == FieldType.BIT)
+                            if (parameter.FieldType == FieldType.Bit)
                             {
                                 // Packs the bit sub-parameters into the parent's buffer before the
                                 // parent is added to the list.
@@ -324,12 +326,12 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             {
                 foreach (UploadItem item in uploadItemList)
                 {
-                    item.ProgressStatus = ProgressStatus.Failed;
-                    item.ResultStatus = ResultStatus.Failed;
-                    item.SetStatus(UploadStatus.Failed);
+                    item.ProgressStatus = ProgressStatus.Aborted;
+                    item.ResultStatus = ResultStatus.Failure;
+                    item.SetStatus(UploadStatus.Failure);
                 }
                 
-                uploadItem.SetStatus(UploadStatus.Failed);
+                uploadItem.SetStatus(UploadStatus.Failure);
                 uploadItem.Description = Language.HWC_PLC_LABEL_DIFFERENT;
                 return;
             }
@@ -347,11 +349,11 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
             foreach (var item in uploadItemList)
             {
-                item.ProgressStatus = ProgressStatus.Finished;
+                item.ProgressStatus = ProgressStatus.Completed;
 
                 if (isEsiParameterValueChanged)
                 {
-                    item.ResultStatus = ResultStatus.Passed;
+                    item.ResultStatus = ResultStatus.Success;
                 }
             }
 
@@ -363,7 +365,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 }
             }
 
-            uploadItem.SetStatus(UploadStatus.Finished);
+            uploadItem.SetStatus(UploadStatus.Success);
         }
 
 
@@ -393,8 +395,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             foreach (DownloadItem paramDownloadItem in downloadItem.ChildItems.Where(x => x != null && x.IsSelected == true))
             {
                 paramDownloadItem.ProgressStatus = ProgressStatus.None;
-                paramDownloadItem.ResultStatus = ResultStatus.Unknown;
-                paramDownloadItem.SetStatus(DownloadStatus.Ready);
+                paramDownloadItem.ResultStatus = ResultStatus.None;
+                paramDownloadItem.SetStatus(DownloadStatus.ReadyForDownload);
                 downloadItemList.Add(paramDownloadItem);
 
                 var items = firstLevelGroupDownloadParam.Find(x => x.Key.Name == paramDownloadItem.Name).Value;
@@ -403,7 +405,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 {
                     // The bit children are merged into the parent even for parameters that are
                     // then skipped, so the parent buffers stay consistent.
-                    if (parameter.FieldType == FieldType.BIT)
+                    if (parameter.FieldType == FieldType.Bit)
                     {
                         SetAllBitParamToParentParamData(parameter, this);
                     }
@@ -433,17 +435,17 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             {
                 foreach (DownloadItem item in downloadItemList)
                 {
-                    item.ProgressStatus = ProgressStatus.Failed;
-                    item.ResultStatus = ResultStatus.Failed;
-                    item.SetStatus(DownloadStatus.Failed);
+                    item.ProgressStatus = ProgressStatus.Aborted;
+                    item.ResultStatus = ResultStatus.Failure;
+                    item.SetStatus(DownloadStatus.Failure);
                 }
                 
-                downloadItem.SetStatus(DownloadStatus.Failed);
+                downloadItem.SetStatus(DownloadStatus.Failure);
                 downloadItem.Description = Language.HWC_PLC_LABEL_DIFFERENT;
                 return;
             }
 
-            downloadItem.SetStatus(DownloadStatus.Ready);
+            downloadItem.SetStatus(DownloadStatus.ReadyForDownload);
 
             SetCPUDownloadParameterDataInfo(out ParameterDataInfo parameterDataInfo);
             downloadParameterDataInfo = parameterDataInfo;

@@ -1,3 +1,4 @@
+using Language = PelreLin.DranoVel.Plc.Resources.Language;
 using System;
 using System.Text;
 using System.Runtime.CompilerServices;
@@ -78,7 +79,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             {
                 this.device.DownloadItem.IsWrongStatus = true;
                 this.device.DownloadItem.Description = description;
-                this.device.DownloadItem.SetStatus(DownloadStatus.Failed);
+                this.device.DownloadItem.SetStatus(DownloadStatus.Failure);
             }
             else
             {
@@ -120,7 +121,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 {
                     this.device.DownloadItem.IsWrongStatus = true;
                     this.device.DownloadItem.Description = Language.COM_CONTROLLER_IS_RUNNING;
-                    this.device.DownloadItem.SetStatus(DownloadStatus.Failed);
+                    this.device.DownloadItem.SetStatus(DownloadStatus.Failure);
                 }
             }
         }
@@ -134,7 +135,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             var tcs = new TaskCompletionSource<(CPUStatus cpuStatus, ResultStatus resultStatus)>();
 
             // Use CancellationToken as users are given the opportunity to cancel the current task.
-            var onCancelled = cancellationToken.Register(() => tcs.TrySetResult((CPUStatus.Canceled, ResultStatus.Failed)));
+            var onCancelled = cancellationToken.Register(() => tcs.TrySetResult((CPUStatus.Canceled, ResultStatus.Failure)));
 
             Action<CPUStatus, ResultStatus> onFinished = (cpuStatus, resultStatus) => tcs.TrySetResult((cpuStatus, resultStatus));
 
@@ -186,7 +187,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             {
                 this.device.DownloadItem.IsWrongStatus = true;
                 this.device.DownloadItem.Description = Language.COM_DOWNLOAD_FAILURE;
-                this.device.DownloadItem.SetStatus(DownloadStatus.Failed);
+                this.device.DownloadItem.SetStatus(DownloadStatus.Failure);
             }
         }
         #endregion

@@ -129,9 +129,9 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 			if (!this.communication.IsConnected)
 			{
 				this._axisDownloadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
-				this._axisDownloadItem.CheckStatus = CheckStatus.NoPass;
+				this._axisDownloadItem.CheckStatus = CheckStatus.Failure;
 				this._eCamDownloadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
-				this._eCamDownloadItem.CheckStatus = CheckStatus.NoPass;
+				this._eCamDownloadItem.CheckStatus = CheckStatus.Failure;
 				return;
 			}
 			PlcParameter plcParameter = this.parameterSetting.GetParameterByAddress(8) as PlcParameter;
@@ -177,7 +177,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 					// Only the axis item is settled here. The ECAM item's state is decided by the
 					// synchronization check in the second try block.
 					this._axisDownloadItem.CheckStatus = CheckStatus.NoCheckSize;
-					this._axisDownloadItem.SetStatus(DownloadStatus.Download);
+					this._axisDownloadItem.SetStatus(DownloadStatus.Downloading);
 					this._axisDownloadItem.IsSelected = new bool?(true);
 					this._axisDownloadItem.CanIndeterminateParentSetSelected = true;
 					break;
@@ -206,17 +206,17 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 			catch (InvalidDataException ex)
 			{
 				this._axisDownloadItem.Description = ex.Message;
-				this._axisDownloadItem.CheckStatus = CheckStatus.NoPass;
+				this._axisDownloadItem.CheckStatus = CheckStatus.Failure;
 				this._eCamDownloadItem.Description = ex.Message;
-				this._eCamDownloadItem.CheckStatus = CheckStatus.NoPass;
+				this._eCamDownloadItem.CheckStatus = CheckStatus.Failure;
 				return;
 			}
 			catch (Exception ex)
 			{
 				this._axisDownloadItem.Description = ex.Message;
-				this._axisDownloadItem.CheckStatus = CheckStatus.NoPass;
+				this._axisDownloadItem.CheckStatus = CheckStatus.Failure;
 				this._eCamDownloadItem.Description = ex.Message;
-				this._eCamDownloadItem.CheckStatus = CheckStatus.NoPass;
+				this._eCamDownloadItem.CheckStatus = CheckStatus.Failure;
 				return;
 			}
 			try
@@ -243,17 +243,17 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 				}
 				// The status is set after either branch, but an exception thrown by IsSynchronized
 				// skips it and leaves the item as NoPass.
-				this._eCamDownloadItem.SetStatus(DownloadStatus.Download);
+				this._eCamDownloadItem.SetStatus(DownloadStatus.Downloading);
 			}
 			catch (InvalidDataException ex)
 			{
 				this._eCamDownloadItem.Description = ex.Message;
-				this._eCamDownloadItem.CheckStatus = CheckStatus.NoPass;
+				this._eCamDownloadItem.CheckStatus = CheckStatus.Failure;
 			}
 			catch (Exception ex)
 			{
 				this._eCamDownloadItem.Description = ex.Message;
-				this._eCamDownloadItem.CheckStatus = CheckStatus.NoPass;
+				this._eCamDownloadItem.CheckStatus = CheckStatus.Failure;
 			}
 		}
 
@@ -461,7 +461,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 			{
 				return;
 			}
-			IProgrammingDevice progDevice = this.device as IProgrammingDevice;
+			PelreLin.DranoVel.PLC.Devices.PLCDeviceBase progDevice = this.device as PelreLin.DranoVel.PLC.Devices.PLCDeviceBase;
 			if (progDevice != null)
 			{
 				// Resource slot 1 holds the source code memory. Its used size is set to the packed
@@ -479,8 +479,8 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 				// items fail. The comment items keep their earlier status.
 				if (progDevice.ProgResourceList.ElementAt(1).Used > progDevice.ProgResourceList.ElementAt(1).Total)
 				{
-					programAndSourceCodeItem.CheckStatus = CheckStatus.NoPass;
-					iecSourceCodeItem.CheckStatus = CheckStatus.NoPass;
+					programAndSourceCodeItem.CheckStatus = CheckStatus.Failure;
+					iecSourceCodeItem.CheckStatus = CheckStatus.Failure;
 					iecSourceCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_MEM_SOURCECODE_EXCEED");
 				}
 				else
@@ -508,17 +508,17 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 				description = UIFrameworkManager.LanguageManager.GetString("BOP_DEVICE_NOT_COMPILED");
 			}
 			programAndSourceCodeItem.Description = description;
-			programAndSourceCodeItem.CheckStatus = CheckStatus.NoPass;
+			programAndSourceCodeItem.CheckStatus = CheckStatus.Failure;
 			iecSourceCodeItem.Description = description;
-			iecSourceCodeItem.CheckStatus = CheckStatus.NoPass;
+			iecSourceCodeItem.CheckStatus = CheckStatus.Failure;
 			foreach (DownloadItem commentItem in commentItems)
 			{
 				commentItem.Description = description;
-				commentItem.CheckStatus = CheckStatus.NoPass;
+				commentItem.CheckStatus = CheckStatus.Failure;
 			}
 		}
 
-		private static void UpdateSourceCodeUsage(IProgrammingDevice asSeries, DownloadItem programAndSourceCode)
+		private static void UpdateSourceCodeUsage(PelreLin.DranoVel.PLC.Devices.PLCDeviceBase asSeries, DownloadItem programAndSourceCode)
 		{
 			programAndSourceCode.Description = asSeries.ProgResourceList.ElementAt(1).Usage;
 		}

@@ -415,9 +415,9 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             }
             else
             {
-                etherCATProjectItem.ProgressStatus = PelreLin.DranoVel.Product.Function.ProgressStatus.Unknown;
-                etherCATProjectItem.ResultStatus = PelreLin.DranoVel.Product.Function.ResultStatus.Failed;
-                etherCATProjectItem.SetStatus(DownloadStatus.Finished);
+                etherCATProjectItem.ProgressStatus = PelreLin.DranoVel.Product.Function.ProgressStatus.None;
+                etherCATProjectItem.ResultStatus = PelreLin.DranoVel.Product.Function.ResultStatus.Failure;
+                etherCATProjectItem.SetStatus(DownloadStatus.Success);
                 LogService.Error("[" + etherCATProjectItem.Name + "] - DoDownloadConfiguration(): The etherCATProjectItem is null.");
             }
         }
@@ -461,7 +461,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 return;
             }
 
-            downloadItem.SetStatus(DownloadStatus.IsDownloading);
+            downloadItem.SetStatus(DownloadStatus.Downloading);
             // The local PC time is split into fields. The year keeps only its last two digits, so
             // 2024 is sent as 24. Day is the DayOfWeek value, 0 for Sunday to 6 for Saturday.
             // DateTime.Now is read twice, so Day can come from the next day right at midnight.

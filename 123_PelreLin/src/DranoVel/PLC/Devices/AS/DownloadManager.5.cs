@@ -36,7 +36,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             // IsSelected is compared with "!= false", so an unset (null) selection counts as
             // selected here, while the branches further down use "== true" and treat null as not
             // selected.
-            if (downloadItemComments.IsSelected != false && downloadItemComments.CheckStatus == CheckStatus.NotSuccess)
+            if (downloadItemComments.IsSelected != false && downloadItemComments.CheckStatus == CheckStatus.Failure)
             {
                 // Only an item that is selected and still NotSuccess moves to Success; every
                 // comment item that fails this test routes its reset to the register-comments
@@ -48,7 +48,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 downloadItemRegisterComments.SetStatus(DownloadStatus.Normal);
             }
 
-            if (downloadItemSectionComments.IsSelected != false && downloadItemSectionComments.CheckStatus == CheckStatus.NotSuccess)
+            if (downloadItemSectionComments.IsSelected != false && downloadItemSectionComments.CheckStatus == CheckStatus.Failure)
             {
                 downloadItemSectionComments.SetStatus(DownloadStatus.Success);
             }
@@ -57,7 +57,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 downloadItemRegisterComments.SetStatus(DownloadStatus.Normal);
             }
 
-            if (downloadItemVaribalComments.IsSelected != false && downloadItemVaribalComments.CheckStatus == CheckStatus.NotSuccess)
+            if (downloadItemVaribalComments.IsSelected != false && downloadItemVaribalComments.CheckStatus == CheckStatus.Failure)
             {
                 downloadItemVaribalComments.SetStatus(DownloadStatus.Success);
             }
@@ -66,7 +66,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 downloadItemRegisterComments.SetStatus(DownloadStatus.Normal);
             }
 
-            if (downloadItemRegisterComments.IsSelected != false && downloadItemRegisterComments.CheckStatus == CheckStatus.NotSuccess)
+            if (downloadItemRegisterComments.IsSelected != false && downloadItemRegisterComments.CheckStatus == CheckStatus.Failure)
             {
                 downloadItemRegisterComments.SetStatus(DownloadStatus.Success);
             }

@@ -1,3 +1,4 @@
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessUtility;
 using PelreLin.DranoVel.IO;
@@ -37,8 +38,8 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             // subscribed.
             var isRun = status switch
             {
-                DeviceStatus.Run => true,
-                DeviceStatus.Stop => false,
+                DeviceStatus.RUN => true,
+                DeviceStatus.STOP => false,
                 _ => throw new NotImplementedException($"`{nameof(DeviceStatus)}.{status}` is not implemented.")
             };
 

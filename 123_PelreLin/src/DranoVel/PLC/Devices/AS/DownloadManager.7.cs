@@ -53,7 +53,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
         {
             // IsSelected is a nullable bool, so "!= false" also lets a partly selected (null) item
             // through.
-            if (CheckDownloadItem(downloadItem) && (downloadItem.IsSelected != false) && (downloadItem.CheckStatus != CheckStatus.Error))
+            if (CheckDownloadItem(downloadItem) && (downloadItem.IsSelected != false) && (downloadItem.CheckStatus != CheckStatus.Failure))
             {
                 if (parameterSetting != null)
                 {
@@ -88,7 +88,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                                 }
                                 catch (Exception ex)
                                 {
-                                    downloadItem.SetStatus(DownloadStatus.Failed);
+                                    downloadItem.SetStatus(DownloadStatus.Failure);
                                     downloadItem.Description = ex.Message;
                                 }
                             }
@@ -113,7 +113,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 dataExTransferDownloadItem = downloadItem.GetChildItemByRecursive(UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"));
                 // Only a selected child whose check status is exactly OK is downloaded. Warning or
                 // Error skips it without any log entry.
-                if (dataExTransferDownloadItem != null && dataExTransferDownloadItem.IsSelected != false && dataExTransferDownloadItem.CheckStatus == CheckStatus.OK)
+                if (dataExTransferDownloadItem != null && dataExTransferDownloadItem.IsSelected != false && dataExTransferDownloadItem.CheckStatus == CheckStatus.Success)
                 {
                     await dataExTableDownloadToDevice(dataExTransferDownloadItem, device.DownloadItem.LabelDifferentStillExecuteIsChecked, cancellationToken);
                 }
@@ -146,8 +146,8 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                             // With no FFTP setting available, the child is marked done but failed,
                             // and its status is set to partially done so that the result is
                             // visible.
-                            childItem.ProgressStatus = ProgressStatus.Done;
-                            childItem.ResultStatus = ResultStatus.Fail;
+                            childItem.ProgressStatus = ProgressStatus.Completed;
+                            childItem.ResultStatus = ResultStatus.Failure;
                             childItem.SetStatus(DownloadStatus.Partially_Done);
                             LogService.Error($"[{downloadItem.ParentNode.Name}] - DoDownloadConfiguration(): The fftpParameterSetting is null.");
                         }

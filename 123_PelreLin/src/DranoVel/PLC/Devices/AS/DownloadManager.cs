@@ -303,7 +303,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
         /// 密碼比較結果
         /// </summary>
         private ResultStatus _comparePasswordResult
-                        = ResultStatus.Unknow;
+                        = ResultStatus.Unknown;
         #endregion
 
         #region AutoResetEvent
@@ -342,7 +342,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
                 return;
             }
 
-            device.DownloadItem.SetStatus(DownloadStatus.DOWNLOADING);
+            device.DownloadItem.SetStatus(DownloadStatus.Downloading);
             // The count includes children whose IsSelected is null as well as true. With one true,
             // one null and one false child the text ends in "0/2".
             device.DownloadItem.Progress = string.Format(
@@ -362,7 +362,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
                 cancellationToken: cancellationToken);
 
                 switch (result) {
-                    case VerifyCommgrResultType.OK:
+                    case VerifyCommgrResultType.VERIFY_COMM_OK:
                         // 進行密碼/程式比較流程
                         await Task.Run(async () => {
                             var (resultStatus, information, description) = await GetControllerInformationAsync(cancellationToken);
@@ -377,7 +377,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
                         // leaves the description as it was.
                         device.DownloadItem.IsWrongStatus = true;
                         switch (result) {
-                            case VerifyCommgrResultType.NOT_START:
+                            case VerifyCommgrResultType.Commgr_Not_Started:
                                 device.DownloadItem.Description = Resources.COM_E_COMMGR_NOT_START;
                                 break;
                             case VerifyCommgrResultType.NOT_CONNECTED:
@@ -395,7 +395,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
                                 device.DownloadItem.Description = Resources.COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED;
                                 break;
                         }
-                        device.DownloadItem.SetStatus(DownloadStatus.FAILED);
+                        device.DownloadItem.SetStatus(DownloadStatus.Failure);
                         break;
                 }
             }
@@ -424,7 +424,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
             // NOT_LINK_WITH_DEVICE with null information and description, so callers must not
             // assume the information is set.
             var onCancelled = cancellationToken.Register(() => {
-                tcs.TrySetResult((ResultStatus.NOT_LINK_WITH_DEVICE, null, null));
+                tcs.TrySetResult((ResultStatus.Connection, null, null));
             });
 
             Action<DeviceInfomation, string, ResultStatus> onFinished = (information, description, resultStatus) => {
@@ -448,7 +448,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
             TaskCompletionSource<(ResultStatus, DeviceInfomation, string)> tcs = new TaskCompletionSource<(ResultStatus, DeviceInfomation, string)>();
 
             var onCancelled = cancellationToken.Register(() => {
-                tcs.TrySetResult((ResultStatus.NOT_LINK_WITH_DEVICE, null, null));
+                tcs.TrySetResult((ResultStatus.Connection, null, null));
             });
 
             Action<DeviceInfomation, string, ResultStatus> onFinished = (information, description, resultStatus) => {
@@ -516,7 +516,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
                             }
                             else {
                                 _axisDownloadItem.Description = Resources.CMS_SystemErrorInfo_NotSupport;
-                                _axisDownloadItem.SetStatus(DownloadStatus.FAILED);
+                                _axisDownloadItem.SetStatus(DownloadStatus.Failure);
                             }
                         }
 
@@ -558,7 +558,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
                             }
                             else {
                                 _eCamDownloadItem.Description = Resources.CMS_SystemErrorInfo_NotSupport;
-                                _eCamDownloadItem.SetStatus(DownloadStatus.FAILED);
+                                _eCamDownloadItem.SetStatus(DownloadStatus.Failure);
                             }
                         }
 
@@ -579,15 +579,15 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
                                                    _axisDownloadItem.SetStatus((int) progress);
                                                },
                                                cancellationToken);
-                                _axisDownloadItem.SetStatus(DownloadStatus.FINISH);
+                                _axisDownloadItem.SetStatus(DownloadStatus.Success);
                             }
                             catch(InvalidDataException e) {
                                 _axisDownloadItem.Description = e.Message;
-                                _axisDownloadItem.SetStatus(DownloadStatus.FAILED);
+                                _axisDownloadItem.SetStatus(DownloadStatus.Failure);
                             }
                             catch(Exception e) {
                                 _axisDownloadItem.Description = e.Message;
-                                _axisDownloadItem.SetStatus(DownloadStatus.FAILED);
+                                _axisDownloadItem.SetStatus(DownloadStatus.Failure);
                             }
                         }
 
@@ -610,12 +610,12 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
                             }
                             catch(InvalidDataException e) {
                                 _eCamDownloadItem.Description = e.Message;
-                                _eCamDownloadItem.SetStatus(DownloadStatus.FAILED);
+                                _eCamDownloadItem.SetStatus(DownloadStatus.Failure);
                                 return true;
                             }
                             catch(Exception e) {
                                 _eCamDownloadItem.Description = e.Message;
-                                _eCamDownloadItem.SetStatus(DownloadStatus.FAILED);
+                                _eCamDownloadItem.SetStatus(DownloadStatus.Failure);
                                 return true;
                             }
                         finally {
@@ -638,16 +638,16 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
                                                    _eCamDownloadItem.SetStatus((int) progress);
                                                },
                                                cancellationToken);
-                                _eCamDownloadItem.SetStatus(DownloadStatus.FINISH);
+                                _eCamDownloadItem.SetStatus(DownloadStatus.Success);
                             }
                             catch(InvalidDataException e) {
                                 _eCamDownloadItem.Description = e.Message;
-                                _eCamDownloadItem.SetStatus(DownloadStatus.FAILED);
+                                _eCamDownloadItem.SetStatus(DownloadStatus.Failure);
                             }
                             catch (Exception e)
                             {
                                 _eCamDownloadItem.Description = e.Message;
-                                _eCamDownloadItem.SetStatus(DownloadStatus.FAILED);
+                                _eCamDownloadItem.SetStatus(DownloadStatus.Failure);
                             }
                         }
 
@@ -665,21 +665,21 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
                     case 85:
                     if(_axisDownloadItem.IsSelected == true) {
                         _axisDownloadItem.Description = Resources.COM_Not_Supporterd_By_Simulator;
-                        _axisDownloadItem.SetStatus(DownloadStatus.FAILED);
+                        _axisDownloadItem.SetStatus(DownloadStatus.Failure);
                     }
                     if(_eCamDownloadItem.IsSelected == true) {
                         _eCamDownloadItem.Description = Resources.COM_Not_Supporterd_By_Simulator;
-                        _eCamDownloadItem.SetStatus(DownloadStatus.FAILED);
+                        _eCamDownloadItem.SetStatus(DownloadStatus.Failure);
                     }
                     break;
                     default:
                     if(_axisDownloadItem.IsSelected == true) {
                         _axisDownloadItem.Description = Resources.CMS_SystemErrorInfo_NotSupport;
-                        _axisDownloadItem.SetStatus(DownloadStatus.FAILED);
+                        _axisDownloadItem.SetStatus(DownloadStatus.Failure);
                     }
                     if(_eCamDownloadItem.IsSelected == true) {
                         _eCamDownloadItem.Description = Resources.CMS_SystemErrorInfo_NotSupport;
-                        _eCamDownloadItem.SetStatus(DownloadStatus.FAILED);
+                        _eCamDownloadItem.SetStatus(DownloadStatus.Failure);
                     }
                     break;
                 }
@@ -708,7 +708,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
             if (item.IsSelected != false && item.CheckStatus != CheckStatus.Cancel)
             {
                 item.Description = UIFrameworkManager.LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-                item.SetStatus(DownloadStatus.FAILED);
+                item.SetStatus(DownloadStatus.Failure);
             }
             // Every visited item becomes cancelled, selected or not, so a later
             // StartDownloadToDeviceAsync on the same tree returns at once.

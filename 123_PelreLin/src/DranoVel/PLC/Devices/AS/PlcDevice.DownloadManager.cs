@@ -41,7 +41,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             try
             {
 
-                var iProgrammingDevice = device as IProgrammingDevice;
+                var iProgrammingDevice = device as PLCDeviceBase;
 
                 // Root description priority is data capture first, then no connection, then not
                 // compiled, then the Ethernet bypass warning. Only one message is shown.
@@ -63,7 +63,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     {
                         //當Comm connector interface 是以太網路，且有使用BYPASS時，要顯示警告訊息。
                         var connectorType = device.Communication.Setup.ConnectorInterface;
-                        if (connectorType.Equals(ConnectorInterfaceType.Ethernet))
+                        if (connectorType.Equals(ConnectorInterfaceType.ETHERNET))
                         {
                             if (device.Communication.Setup.CommgrSetup.SetupData.EnableBypass == true)
                             {
@@ -86,7 +86,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 // and compilation are fine but a capture is running, the description is empty.
                 if (iProgrammingDevice.IsCompiled && communication.IsConnected && !dataTracer.IsCapturing && !dataLogger.IsCapturing)
                 {
-                    _initialValueDownloadItem.CheckStatus = CheckStatus.ForceDownload;
+                    _initialValueDownloadItem.CheckStatus = CheckStatus.Success;
                 }
                 else
                 {
@@ -100,7 +100,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     }
                     else
                         _initialValueDownloadItem.Description = String.Empty;
-                    _initialValueDownloadItem.CheckStatus = CheckStatus.Disabled;
+                    _initialValueDownloadItem.CheckStatus = CheckStatus.Invalid;
                 }
                 device.DownloadItem.SetChildItem(_initialValueDownloadItem);
 
@@ -122,7 +122,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 
                 if (iProgrammingDevice.IsCompiled && communication.IsConnected && !dataTracer.IsCapturing && !dataLogger.IsCapturing)
                 {
-                    _objectCodeDownloadItem.CheckStatus = CheckStatus.ForceDownload;
+                    _objectCodeDownloadItem.CheckStatus = CheckStatus.Success;
                     // The description shows the Usage of the first program resource only.
                     if (iProgrammingDevice.ProgResourceList.Count() != 0)
                     {
@@ -141,7 +141,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     }
                     else
                         _objectCodeDownloadItem.Description = String.Empty;
-                    _objectCodeDownloadItem.CheckStatus = CheckStatus.Disabled;
+                    _objectCodeDownloadItem.CheckStatus = CheckStatus.Invalid;
                 }
                 device.DownloadItem.SetChildItem(_objectCodeDownloadItem);
 
@@ -213,7 +213,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     if (iProgrammingDevice.IsCompiled && communication.IsConnected &&
                         !dataTracer.IsCapturing && !dataLogger.IsCapturing)
                     {
-                        _cSourceCodeDownloadItem.CheckStatus = CheckStatus.ForceDownload;
+                        _cSourceCodeDownloadItem.CheckStatus = CheckStatus.Success;
                     }
                     else
                     {
@@ -227,7 +227,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         }
                         else
                             _cSourceCodeDownloadItem.Description = String.Empty;
-                        _cSourceCodeDownloadItem.CheckStatus = CheckStatus.Disabled;
+                        _cSourceCodeDownloadItem.CheckStatus = CheckStatus.Invalid;
                     }
 
                 }
@@ -260,12 +260,12 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 // communication failure text, even when a capture is the reason.
                 if (communication.IsConnected && !dataTracer.IsCapturing && !dataLogger.IsCapturing)
                 {
-                    _realTimeCalendarDownloadItem.CheckStatus = CheckStatus.ForceDownload;
+                    _realTimeCalendarDownloadItem.CheckStatus = CheckStatus.Success;
                 }
                 else
                 {
                     _realTimeCalendarDownloadItem.Description = Localization.Resources.Language.COM_DEVICE_COMMUNICATION_FAIL;
-                    _realTimeCalendarDownloadItem.CheckStatus = CheckStatus.Disabled;
+                    _realTimeCalendarDownloadItem.CheckStatus = CheckStatus.Invalid;
                 }
                 device.DownloadItem.SetChildItem(_realTimeCalendarDownloadItem);
                 #endregion
@@ -283,7 +283,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 if (iProgrammingDevice.IsCompiled && communication.IsConnected &&
                     !dataTracer.IsCapturing && !dataLogger.IsCapturing)
                 {
-                    _positionPlanningTableDownloadItem.CheckStatus = CheckStatus.ForceDownload;
+                    _positionPlanningTableDownloadItem.CheckStatus = CheckStatus.Success;
                 }
                 else
                 {
@@ -297,7 +297,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     }
                     else
                         _positionPlanningTableDownloadItem.Description = String.Empty;
-                    _positionPlanningTableDownloadItem.CheckStatus = CheckStatus.Disabled;
+                    _positionPlanningTableDownloadItem.CheckStatus = CheckStatus.Invalid;
                 }
                 device.DownloadItem.SetChildItem(_positionPlanningTableDownloadItem);
                 #endregion
@@ -316,7 +316,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 if (iProgrammingDevice.IsCompiled && communication.IsConnected &&
                     !dataTracer.IsCapturing && !dataLogger.IsCapturing)
                 {
-                    _etherNetIPTableDownloadItem.CheckStatus = CheckStatus.ForceDownload;
+                    _etherNetIPTableDownloadItem.CheckStatus = CheckStatus.Success;
                 }
                 else
                 {
@@ -330,7 +330,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     }
                     else
                         _etherNetIPTableDownloadItem.Description = String.Empty;
-                    _etherNetIPTableDownloadItem.CheckStatus = CheckStatus.Disabled;
+                    _etherNetIPTableDownloadItem.CheckStatus = CheckStatus.Invalid;
                 }
                 device.DownloadItem.SetChildItem(_etherNetIPTableDownloadItem);
                 #endregion
@@ -355,7 +355,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     if (iProgrammingDevice.IsCompiled && communication.IsConnected &&
                         !dataTracer.IsCapturing && !dataLogger.IsCapturing)
                     {
-                        _opcUaTableDownloadItem.CheckStatus = CheckStatus.ForceDownload;
+                        _opcUaTableDownloadItem.CheckStatus = CheckStatus.Success;
                     }
                     else
                     {
@@ -369,7 +369,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         }
                         else
                             _opcUaTableDownloadItem.Description = String.Empty;
-                        _opcUaTableDownloadItem.CheckStatus = CheckStatus.Disabled;
+                        _opcUaTableDownloadItem.CheckStatus = CheckStatus.Invalid;
                     }
                     #endregion
                     // The OPC UA item is created and given a status even when it is not attached,
@@ -389,12 +389,12 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 };
                 if (communication.IsConnected && !dataTracer.IsCapturing && !dataLogger.IsCapturing)
                 {
-                    _synchronizeProjectAndPlcPasswordDownloadItem.CheckStatus = CheckStatus.ForceDownload;
+                    _synchronizeProjectAndPlcPasswordDownloadItem.CheckStatus = CheckStatus.Success;
                 }
                 else
                 {
                     _synchronizeProjectAndPlcPasswordDownloadItem.Description = Localization.Resources.Language.COM_DEVICE_COMMUNICATION_FAIL;
-                    _synchronizeProjectAndPlcPasswordDownloadItem.CheckStatus = CheckStatus.Disabled;
+                    _synchronizeProjectAndPlcPasswordDownloadItem.CheckStatus = CheckStatus.Invalid;
                 }
                 device.DownloadItem.SetChildItem(_synchronizeProjectAndPlcPasswordDownloadItem);
 
@@ -405,7 +405,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 };
                 if (communication.IsConnected && !dataTracer.IsCapturing && !dataLogger.IsCapturing)
                 {
-                    _configurationDownloadItem.CheckStatus = CheckStatus.ForceDownload;
+                    _configurationDownloadItem.CheckStatus = CheckStatus.Success;
                     // An LC module adds an informational description only. The item is still
                     // forced.
                     if (hardwareConfiguration.IsContainsLCModule())
@@ -415,7 +415,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 }
                 else
                 {
-                    _configurationDownloadItem.CheckStatus = CheckStatus.Disabled;
+                    _configurationDownloadItem.CheckStatus = CheckStatus.Invalid;
                     _configurationDownloadItem.Description = Localization.Resources.Language.COM_DEVICE_COMMUNICATION_FAIL;
                 }
                 device.DownloadItem.SetChildItem(_configurationDownloadItem);
@@ -449,21 +449,21 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         PreCheckPlcParameterSettingDownload(parameterSetting, out errorMessage, out alertMessage)
                         && string.IsNullOrEmpty(errorMessage) && string.IsNullOrEmpty(alertMessage))
                     {
-                        paramSetDi.CheckStatus = CheckStatus.ForceDownload;
+                        paramSetDi.CheckStatus = CheckStatus.Success;
                         // The children take the same status as their parent in every branch, so
                         // the parent and child checkboxes never disagree after this point.
                         foreach (var item in paramSetDi.ChildItems)
                         {
-                            item.CheckStatus = CheckStatus.ForceDownload;
+                            item.CheckStatus = CheckStatus.Success;
                         }
                     }
                     else if (!string.IsNullOrEmpty(errorMessage))
                     {
-                        paramSetDi.CheckStatus = CheckStatus.NotMatch;
+                        paramSetDi.CheckStatus = CheckStatus.Failure;
                         paramSetDi.Description = errorMessage;
                         foreach (var item in paramSetDi.ChildItems)
                         {
-                            item.CheckStatus = CheckStatus.NotMatch;
+                            item.CheckStatus = CheckStatus.Failure;
                         }
                     }
                     else if (!string.IsNullOrEmpty(alertMessage))
@@ -477,10 +477,10 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     }
                     else
                     {
-                        paramSetDi.CheckStatus = CheckStatus.Disabled;
+                        paramSetDi.CheckStatus = CheckStatus.Invalid;
                         foreach (var item in paramSetDi.ChildItems)
                         {
-                            item.CheckStatus = CheckStatus.Disabled;
+                            item.CheckStatus = CheckStatus.Invalid;
                         }
                     }
 
@@ -508,11 +508,11 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 
                     if (communication.IsConnected && !dataTracer.IsCapturing && !dataLogger.IsCapturing)
                     {
-                        downloadItemDataExTable.CheckStatus = CheckStatus.ForceDownload;
+                        downloadItemDataExTable.CheckStatus = CheckStatus.Success;
                     }
                     else
                     {
-                        downloadItemDataExTable.CheckStatus = CheckStatus.Disabled;
+                        downloadItemDataExTable.CheckStatus = CheckStatus.Invalid;
                     }
                     _configurationDownloadItem.SetChildItem(downloadItemDataExTable);
                 }
@@ -524,7 +524,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         RetainDisabled = true,
                         IsEnabled = false
                     };
-                    downloadItemDataExTable.CheckStatus = CheckStatus.Disabled;
+                    downloadItemDataExTable.CheckStatus = CheckStatus.Invalid;
                     downloadItemDataExTable.Description = getResult?.Item2;
                     _configurationDownloadItem.SetChildItem(downloadItemDataExTable);
                 }
@@ -558,12 +558,12 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         if (communication.IsConnected && 
                             PreCheckFftp01Download(fftpSetting, out errorMessage, out alertMessage))
                         {
-                            fftParamSetDI.CheckStatus = CheckStatus.ForceDownload;
+                            fftParamSetDI.CheckStatus = CheckStatus.Success;
                             fftParamSetDI.Description = string.Empty;
                         }
                         else if (!string.IsNullOrEmpty(errorMessage))
                         {
-                            fftParamSetDI.CheckStatus = CheckStatus.NotMatch;
+                            fftParamSetDI.CheckStatus = CheckStatus.Failure;
                             fftParamSetDI.Description = errorMessage;
                         }
                         else if (!string.IsNullOrEmpty(alertMessage))
@@ -573,7 +573,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         }
                         else
                         {
-                            fftParamSetDI.CheckStatus = CheckStatus.Disabled;
+                            fftParamSetDI.CheckStatus = CheckStatus.Invalid;
                             fftParamSetDI.Description = string.Empty;
                         }
                         _configurationDownloadItem.SetChildItem(fftParamSetDI);
@@ -584,7 +584,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 // This must run after every configuration child (parameter setting, data exchange
                 // table, FFT-P01) is attached, because it counts the children present at this
                 // point.
-                int passCount = _configurationDownloadItem.ChildItems.Where(s => s.CheckStatus == CheckStatus.NotMatch).Count();
+                int passCount = _configurationDownloadItem.ChildItems.Where(s => s.CheckStatus == CheckStatus.Failure).Count();
                 #region Setting configurationDownloadItem status
 
                 // passCount is the number of configuration children in NotMatch. If all of them
@@ -594,7 +594,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 // parent becomes NotMatch.
                 if (passCount == _configurationDownloadItem.ChildItemCount)
                 {
-                    _configurationDownloadItem.CheckStatus = CheckStatus.NotMatch;
+                    _configurationDownloadItem.CheckStatus = CheckStatus.Failure;
                 }
                 else if (passCount > 0 && passCount < _configurationDownloadItem.ChildItemCount)
                 {
@@ -602,7 +602,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 }
                 else
                 {
-                    _configurationDownloadItem.CheckStatus = CheckStatus.ForceDownload;
+                    _configurationDownloadItem.CheckStatus = CheckStatus.Success;
                 }
 
                 #endregion
@@ -627,7 +627,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     if (!communication.IsConnected)
                     {
                         _etherCATDownloadItem.Description = Localization.Resources.Language.COM_DEVICE_COMMUNICATION_FAIL;
-                        _etherCATDownloadItem.CheckStatus = CheckStatus.Disabled;
+                        _etherCATDownloadItem.CheckStatus = CheckStatus.Invalid;
                     }
 
                     _etherCATDownloadItem.IsEnabled = false;
@@ -644,7 +644,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 InitialMotionDownloadItems(device.DownloadItem, uploadResult);
 
                 //Check CPU version. 
-                if (communicationProcessMgr.VerifyCommgrCommunication() == VerifyCommgrResultType.Success)
+                if (communicationProcessMgr.VerifyCommgrCommunication() == VerifyCommgrResultType.VERIFY_COMM_OK)
                 {
                     var (resultStatus, deviceInfo, detailMessage) = GetControllerInformation();
                     OnFinishGetControllerInformationForCpuVersion(resultStatus, deviceInfo, detailMessage);
@@ -786,7 +786,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 // only partly built, so later code must not assume every field set above is
                 // non-null.
                 device.Communication.Disconnect();
-                device.DownloadItem.CheckStatus = CheckStatus.NotMatch;
+                device.DownloadItem.CheckStatus = CheckStatus.Failure;
                 device.DownloadItem.Description = exp.Message;
             }
         }

@@ -183,10 +183,10 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 this.communication.UnpredictedFailOccurred += Communication_UnpredictedFailOccurred;
                 //驗證這個連線是否有效
                 VerifyCommgrResultType verifyResult = await Task.Run(() => this.communicationProcessMgr.VerifyCommgrCommunication(), cancellationToken);
-                if (verifyResult == VerifyCommgrResultType.Success)
+                if (verifyResult == VerifyCommgrResultType.VERIFY_COMM_OK)
                 {
                     var tcs = new TaskCompletionSource<(ResultStatus, DeviceInfomation, string)>();
-                    var onCancelled = cancellationToken.Register(() => tcs.TrySetResult((ResultStatus.Error, null, null)));
+                    var onCancelled = cancellationToken.Register(() => tcs.TrySetResult((ResultStatus.Failure, null, null)));
                     void onFinished(DeviceInfomation information, string description, ResultStatus resultStatus) => tcs.TrySetResult((resultStatus, information, description));
 
                     this.communicationProcessMgr.OnFinishGetControllerInformation += onFinished;
@@ -212,27 +212,27 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 switch (verifyResult)
                 {
 
-                    case VerifyCommgrResultType.CommgrNotStart:
+                    case VerifyCommgrResultType.Commgr_Not_Started:
                         device.UploadItem.Description = Language.COM_E_COMMGR_NOT_START;
                         break;
                     case VerifyCommgrResultType.CommgrSettingIsNotConnected:
                         device.UploadItem.Description = Language.COM_E_COMMUNICATION_SETTING_NOT_CONNECTED;
                         break;
-                    case VerifyCommgrResultType.CheckSetting:
+                    case VerifyCommgrResultType.Comm_Setup_Error:
                         device.UploadItem.Description = Language.COM_ERROR_CHECK_SETTING;
                         break;
-                    case VerifyCommgrResultType.DeviceNotFound:
+                    case VerifyCommgrResultType.Find_Device_Fail:
                         device.UploadItem.Description = Language.COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND;
                         this.device.Communication.Disconnect();
                         break;
-                    case VerifyCommgrResultType.DeviceNotMatched:
+                    case VerifyCommgrResultType.Find_Another_Device:
                         device.UploadItem.Description = Language.COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED;
                         break;
                     default:
                         throw new NotImplementedException();
                 }
 
-                device.UploadItem.SetStatus(UploadStatus.WrongState);
+                device.UploadItem.SetStatus(UploadStatus.Failure);
             }
 
 
@@ -265,12 +265,12 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     this.SetUploadFailure(childItem);
                 }
             }
-            if (item.IsSelected != false && item.CheckStatus != CheckStatus.Error)
+            if (item.IsSelected != false && item.CheckStatus != CheckStatus.Failure)
             {
                 item.Description = Language.COM_UPLOAD_FAILURE;
-                item.SetStatus(UploadStatus.WrongState);
+                item.SetStatus(UploadStatus.Failure);
             }
-            item.CheckStatus = CheckStatus.Error;
+            item.CheckStatus = CheckStatus.Failure;
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 MessageBoxService.Show(decsription, Language.CMS_SystemErrorInfo_Error_Message, string.Empty, MessageBoxButton.OK, MessageBoxImage.Information);
                 device.UploadItem.IsWrongStatus = true;
                 device.UploadItem.Description = decsription;
-                device.UploadItem.SetStatus(UploadStatus.WrongState);
+                device.UploadItem.SetStatus(UploadStatus.Failure);
             }
         }
 
@@ -355,7 +355,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 else
                 {
                     objectCodeItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
-                    objectCodeItem.CheckStatus = CheckStatus.Error;
+                    objectCodeItem.CheckStatus = CheckStatus.Failure;
                 }
                 device.UploadItem.SetChildItem(objectCodeItem);
 
@@ -367,7 +367,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 else
                 {
                     sourceCodeItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
-                    sourceCodeItem.CheckStatus = CheckStatus.Error;
+                    sourceCodeItem.CheckStatus = CheckStatus.Failure;
                 }
                 device.UploadItem.SetChildItem(sourceCodeItem);
 
@@ -381,7 +381,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 else
                 {
                     _positionPlanningTableUploadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
-                    _positionPlanningTableUploadItem.CheckStatus = CheckStatus.Error;
+                    _positionPlanningTableUploadItem.CheckStatus = CheckStatus.Failure;
                 }
                 device.UploadItem.SetChildItem(_positionPlanningTableUploadItem);
                 #endregion
@@ -401,7 +401,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 }
                 else//不正常則設置為錯誤
                 {
-                    this._configurationUploadItem.CheckStatus = CheckStatus.Error;
+                    this._configurationUploadItem.CheckStatus = CheckStatus.Failure;
                     this._configurationUploadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
                 }
                 device.UploadItem.SetChildItem(this._configurationUploadItem);
@@ -419,7 +419,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     }
                     else
                     {
-                        originalUploadItem.SetSelfAndChildCheckStatus(CheckStatus.Error);
+                        originalUploadItem.SetSelfAndChildCheckStatus(CheckStatus.Failure);
                     }
 
                     this._configurationUploadItem.SetChildItem(originalUploadItem);
@@ -432,7 +432,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 }
                 else//如果與設備連線有問題則錯誤處理
                 {
-                    dataExTableUploadItem.CheckStatus = CheckStatus.Error;
+                    dataExTableUploadItem.CheckStatus = CheckStatus.Failure;
                 }
                 this._configurationUploadItem.SetChildItem(dataExTableUploadItem);
 
@@ -470,17 +470,17 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         #region Check Fftp
                         if (!string.IsNullOrEmpty(hardwareConnfigResult))
                         {
-                            originalUploadItem.CheckStatus = CheckStatus.Error;
+                            originalUploadItem.CheckStatus = CheckStatus.Failure;
                             originalUploadItem.Description = hardwareConnfigResult;
                         }
                         else if (!string.IsNullOrEmpty(hardwareConnfigWarning))
                         {
-                            originalUploadItem.CheckStatus = CheckStatus.Offline;
+                            originalUploadItem.CheckStatus = CheckStatus.Invalid;
                             originalUploadItem.Description = hardwareConnfigWarning;
                         }
                         else
                         {
-                            originalUploadItem.CheckStatus = CheckStatus.Error;
+                            originalUploadItem.CheckStatus = CheckStatus.Failure;
                             originalUploadItem.Description = string.Empty;
                         }
                         #endregion
@@ -505,7 +505,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     {
                         if (communication.Setup.CommgrHelper.IsSimulator(communication.Setup.CommgrSetup.SetupData.DriverName))
                         {
-                            _etherCATUploadItem.CheckStatus = CheckStatus.Offline;
+                            _etherCATUploadItem.CheckStatus = CheckStatus.Invalid;
                             _etherCATUploadItem.IsSelected = false;
                             _etherCATUploadItem.IsEnabled = false;
                             _etherCATUploadItem.Description = Language.COM_E_SIMULATOR_NOT_SUPPORT_ECAT_UPLOADING;
@@ -514,7 +514,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     else
                     {
                         _etherCATUploadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
-                        _etherCATUploadItem.CheckStatus = CheckStatus.Error;
+                        _etherCATUploadItem.CheckStatus = CheckStatus.Failure;
                     }
 
                     device.UploadItem.SetChildItem(_etherCATUploadItem);
@@ -527,7 +527,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             catch (Exception ex)
             {
                 device.Communication.Disconnect();
-                device.UploadItem.CheckStatus = CheckStatus.Error;
+                device.UploadItem.CheckStatus = CheckStatus.Failure;
                 device.UploadItem.Description = ex.Message;
             }
         }
@@ -543,7 +543,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 {
                     if (item.Status == UploadStatus.Uploading)
                     {
-                        item.Progress = $"{Language.COM_UPLOAD_UPLOADING}: {childItems.Count(x => x.Status == UploadStatus.Uploaded || x.Status == UploadStatus.Finish && x.Progress == "100%")}/{childItems.Count}";
+                        item.Progress = $"{Language.COM_UPLOAD_UPLOADING}: {childItems.Count(x => x.Status == UploadStatus.Success || x.Status == UploadStatus.Success && x.Progress == "100%")}/{childItems.Count}";
                     }
                 }
             }
@@ -604,23 +604,23 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                                         {
                                             _axisUploadItem.SetStatus(UploadStatus.Uploading);
                                             as300.AxisService.Upload(plcId, pwd, deviceInformation, progress => _axisUploadItem.SetStatus((int)progress), cancellationToken);
-                                            _axisUploadItem.SetStatus(UploadStatus.Uploaded);
+                                            _axisUploadItem.SetStatus(UploadStatus.Success);
                                         }
                                         catch (InvalidDataException ex)
                                         {
                                             _axisUploadItem.Description = ex.Message;
-                                            _axisUploadItem.SetStatus(UploadStatus.WrongState);
+                                            _axisUploadItem.SetStatus(UploadStatus.Failure);
                                         }
                                         catch (Exception ex)
                                         {
                                             _axisUploadItem.Description = ex.Message;
-                                            _axisUploadItem.SetStatus(UploadStatus.WrongState);
+                                            _axisUploadItem.SetStatus(UploadStatus.Failure);
                                         }
                                     }
                                     else
                                     {
                                         _axisUploadItem.Description = Language.CMS_SystemErrorInfo_NotSupport;
-                                        _axisUploadItem.SetStatus(UploadStatus.WrongState);
+                                        _axisUploadItem.SetStatus(UploadStatus.Failure);
                                     }
                                 }
 
@@ -632,23 +632,23 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                                         {
                                             _eCamUploadItem.SetStatus(UploadStatus.Uploading);
                                             as300.ECamService.Upload(plcId, pwd, deviceInformation, progress => _eCamUploadItem.SetStatus((int)progress), cancellationToken);
-                                            _eCamUploadItem.SetStatus(UploadStatus.Uploaded);
+                                            _eCamUploadItem.SetStatus(UploadStatus.Success);
                                         }
                                         catch (InvalidDataException ex)
                                         {
                                             _eCamUploadItem.Description = ex.Message;
-                                            _eCamUploadItem.SetStatus(UploadStatus.WrongState);
+                                            _eCamUploadItem.SetStatus(UploadStatus.Failure);
                                         }
                                         catch (Exception ex)
                                         {
                                             _eCamUploadItem.Description = ex.Message;
-                                            _eCamUploadItem.SetStatus(UploadStatus.WrongState);
+                                            _eCamUploadItem.SetStatus(UploadStatus.Failure);
                                         }
                                     }
                                     else
                                     {
                                         _eCamUploadItem.Description = Language.CMS_SystemErrorInfo_NotSupport;
-                                        _eCamUploadItem.SetStatus(UploadStatus.WrongState);
+                                        _eCamUploadItem.SetStatus(UploadStatus.Failure);
                                     }
                                 }
                             }
@@ -656,9 +656,9 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                             {
                                 var fwNeedUpgradeString = string.Format(Language.MOT_FW_Need_To_Upgrade_To, "1.08.20");
                                 _axisUploadItem.Description = fwNeedUpgradeString;
-                                _axisUploadItem.SetStatus(UploadStatus.NeedToUpgradeFirmware);
+                                _axisUploadItem.SetStatus(UploadStatus.NotAvailable);
                                 _eCamUploadItem.Description = fwNeedUpgradeString;
-                                _eCamUploadItem.SetStatus(UploadStatus.NeedToUpgradeFirmware);
+                                _eCamUploadItem.SetStatus(UploadStatus.NotAvailable);
                             }
 
                         }
@@ -668,13 +668,13 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                             if (_axisUploadItem.IsSelected == true)
                             {
                                 _axisUploadItem.Description = Language.COM_Not_Supporterd_By_Simulator;
-                                _axisUploadItem.SetStatus(UploadStatus.WrongState);
+                                _axisUploadItem.SetStatus(UploadStatus.Failure);
                             }
 
                             if (_eCamUploadItem.IsSelected == true)
                             {
                                 _eCamUploadItem.Description = Language.COM_Not_Supporterd_By_Simulator;
-                                _eCamUploadItem.SetStatus(UploadStatus.WrongState);
+                                _eCamUploadItem.SetStatus(UploadStatus.Failure);
                             }
                         }
                         break;
@@ -683,13 +683,13 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                             if (_axisUploadItem.IsSelected == true)
                             {
                                 _axisUploadItem.Description = Language.CMS_SystemErrorInfo_NotSupport;
-                                _axisUploadItem.SetStatus(UploadStatus.WrongState);
+                                _axisUploadItem.SetStatus(UploadStatus.Failure);
                             }
 
                             if (_eCamUploadItem.IsSelected == true)
                             {
                                 _eCamUploadItem.Description = Language.CMS_SystemErrorInfo_NotSupport;
-                                _eCamUploadItem.SetStatus(UploadStatus.WrongState);
+                                _eCamUploadItem.SetStatus(UploadStatus.Failure);
                             }
                         }
                         break;
@@ -712,7 +712,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             this.communicationProcessMgr.OnProgressUploadProgramSourceCodeEvent += sourceCodeUploaded;
             this.communicationProcessMgr.OnFinishUploadProgramEvent += finished;
             var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
-            var cancelled = cts.Token.Register(() => tcs.TrySetResult(ResultStatus.Cancel));
+            var cancelled = cts.Token.Register(() => tcs.TrySetResult(ResultStatus.Aborted));
             try
             {
                 var option = new UploadProgOption() { PrjPLCID = device.UploadItem.PlcIdPassword, PrjPLCPWD = device.UploadItem.Password.ToString() };
@@ -752,10 +752,10 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             if (!this.communication.IsConnected)
             {
                 this._axisUploadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
-                this._axisUploadItem.CheckStatus = CheckStatus.Error;
+                this._axisUploadItem.CheckStatus = CheckStatus.Failure;
 
                 this._eCamUploadItem.Description = Language.COM_DEVICE_COMMUNICATION_FAIL;
-                this._eCamUploadItem.CheckStatus = CheckStatus.Error;
+                this._eCamUploadItem.CheckStatus = CheckStatus.Failure;
 
                 return;
             }
@@ -763,12 +763,12 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             if (!plc.AxisService.IsSupported || !plc.ECamService.IsSupported)
             {
                 this._axisUploadItem.Description = Language.CMS_SystemErrorInfo_NotSupport;
-                this._axisUploadItem.CheckStatus = CheckStatus.Offline;
+                this._axisUploadItem.CheckStatus = CheckStatus.Invalid;
                 this._axisUploadItem.IsSelected = false;
                 this._axisUploadItem.CanBeSelectedByParent = false;
 
                 this._eCamUploadItem.Description = Language.CMS_SystemErrorInfo_NotSupport;
-                this._eCamUploadItem.CheckStatus = CheckStatus.Offline;
+                this._eCamUploadItem.CheckStatus = CheckStatus.Invalid;
                 this._eCamUploadItem.IsSelected = false;
                 this._eCamUploadItem.CanBeSelectedByParent = false;
 
@@ -783,22 +783,22 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         if (deviceInformation.CPUModuleVer >= 4226)
                         {
                             this._axisUploadItem.CheckStatus = CheckStatus.Warning;
-                            this._axisUploadItem.SetStatus(UploadStatus.NotUploaded);
+                            this._axisUploadItem.SetStatus(UploadStatus.ReadyForUpload);
                             this._axisUploadItem.IsSelected = true;
                             this._eCamUploadItem.CheckStatus = CheckStatus.Warning;
-                            this._eCamUploadItem.SetStatus(UploadStatus.NotUploaded);
+                            this._eCamUploadItem.SetStatus(UploadStatus.ReadyForUpload);
                             this._eCamUploadItem.IsSelected = true;
                         }
                         else
                         {
                             var fwNeedUpgradeString = string.Format(Language.MOT_FW_Need_To_Upgrade_To, "1.08.20");
                             this._axisUploadItem.Description = fwNeedUpgradeString;
-                            this._axisUploadItem.CheckStatus = CheckStatus.Offline;
+                            this._axisUploadItem.CheckStatus = CheckStatus.Invalid;
                             this._axisUploadItem.IsSelected = false;
                             this._axisUploadItem.CanBeSelectedByParent = false;
 
                             this._eCamUploadItem.Description = fwNeedUpgradeString;
-                            this._eCamUploadItem.CheckStatus = CheckStatus.Offline;
+                            this._eCamUploadItem.CheckStatus = CheckStatus.Invalid;
                             this._eCamUploadItem.IsSelected = false;
                             this._eCamUploadItem.CanBeSelectedByParent = false;
                         }
@@ -806,23 +806,23 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         break;
                     case 85:
                         this._axisUploadItem.Description = Language.COM_Not_Supporterd_By_Simulator;
-                        this._axisUploadItem.CheckStatus = CheckStatus.Offline;
+                        this._axisUploadItem.CheckStatus = CheckStatus.Invalid;
                         this._axisUploadItem.IsSelected = false;
                         this._axisUploadItem.CanBeSelectedByParent = false;
 
                         this._eCamUploadItem.Description = Language.COM_Not_Supporterd_By_Simulator;
-                        this._eCamUploadItem.CheckStatus = CheckStatus.Offline;
+                        this._eCamUploadItem.CheckStatus = CheckStatus.Invalid;
                         this._eCamUploadItem.IsSelected = false;
                         this._eCamUploadItem.CanBeSelectedByParent = false;
                         break;
                     default:
                         this._axisUploadItem.Description = Language.CMS_SystemErrorInfo_NotSupport;
-                        this._axisUploadItem.CheckStatus = CheckStatus.Offline;
+                        this._axisUploadItem.CheckStatus = CheckStatus.Invalid;
                         this._axisUploadItem.IsSelected = false;
                         this._axisUploadItem.CanBeSelectedByParent = false;
 
                         this._eCamUploadItem.Description = Language.CMS_SystemErrorInfo_NotSupport;
-                        this._eCamUploadItem.CheckStatus = CheckStatus.Offline;
+                        this._eCamUploadItem.CheckStatus = CheckStatus.Invalid;
                         this._eCamUploadItem.IsSelected = false;
                         this._eCamUploadItem.CanBeSelectedByParent = false;
                         break;
@@ -831,18 +831,18 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             catch (InvalidDataException ex)
             {
                 this._axisUploadItem.Description = ex.Message;
-                this._axisUploadItem.CheckStatus = CheckStatus.Error;
+                this._axisUploadItem.CheckStatus = CheckStatus.Failure;
 
                 this._eCamUploadItem.Description = ex.Message;
-                this._eCamUploadItem.CheckStatus = CheckStatus.Error;
+                this._eCamUploadItem.CheckStatus = CheckStatus.Failure;
             }
             catch (Exception ex)
             {
                 this._axisUploadItem.Description = ex.Message;
-                this._axisUploadItem.CheckStatus = CheckStatus.Error;
+                this._axisUploadItem.CheckStatus = CheckStatus.Failure;
 
                 this._eCamUploadItem.Description = ex.Message;
-                this._eCamUploadItem.CheckStatus = CheckStatus.Error;
+                this._eCamUploadItem.CheckStatus = CheckStatus.Failure;
             }
         }
 
@@ -869,51 +869,51 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             else if (result.UploadLastErrorMsg == "0202.0011")
             {
                 objectCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_UPLOAD_PRG_NO_SOURCE_CODE");
-                objectCodeItem.SetStatus(UploadStatus.WrongState);
+                objectCodeItem.SetStatus(UploadStatus.Failure);
                 sourceCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_UPLOAD_PRG_NO_SOURCE_CODE");
-                sourceCodeItem.SetStatus(UploadStatus.WrongState);
+                sourceCodeItem.SetStatus(UploadStatus.Failure);
             }
             else if (result.UploadLastErrorMsg == "0200.0004")
             {
                 objectCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_ID_INCONSISTENT");
-                objectCodeItem.SetStatus(UploadStatus.WrongState);
+                objectCodeItem.SetStatus(UploadStatus.Failure);
                 sourceCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_ID_INCONSISTENT");
-                sourceCodeItem.SetStatus(UploadStatus.WrongState);
+                sourceCodeItem.SetStatus(UploadStatus.Failure);
             }
             else if (result.UploadLastErrorMsg == "0200.0005")
             {
                 objectCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_PLC_ID_INCONSISTENT");
-                objectCodeItem.SetStatus(UploadStatus.WrongState);
+                objectCodeItem.SetStatus(UploadStatus.Failure);
                 sourceCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_PLC_ID_INCONSISTENT");
-                sourceCodeItem.SetStatus(UploadStatus.WrongState);
+                sourceCodeItem.SetStatus(UploadStatus.Failure);
             }
             else if (result.UploadLastErrorMsg == "0200.0006")
             {
                 objectCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_PLC_PWD_INCONSISTENT");
-                objectCodeItem.SetStatus(UploadStatus.WrongState);
+                objectCodeItem.SetStatus(UploadStatus.Failure);
                 sourceCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_PLC_PWD_INCONSISTENT");
-                sourceCodeItem.SetStatus(UploadStatus.WrongState);
+                sourceCodeItem.SetStatus(UploadStatus.Failure);
             }
             else if (result.UploadLastErrorMsg == "0202.0004")
             {
                 objectCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_CONTROLLER_NO_PLC_ID");
-                objectCodeItem.SetStatus(UploadStatus.WrongState);
+                objectCodeItem.SetStatus(UploadStatus.Failure);
                 sourceCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_CONTROLLER_NO_PLC_ID");
-                sourceCodeItem.SetStatus(UploadStatus.WrongState);
+                sourceCodeItem.SetStatus(UploadStatus.Failure);
             }
             else if (result.UploadLastErrorMsg == "0202.0005")
             {
                 objectCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_CONTROLLER_NO_PROGRAM_ID");
-                objectCodeItem.SetStatus(UploadStatus.WrongState);
+                objectCodeItem.SetStatus(UploadStatus.Failure);
                 sourceCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_CONTROLLER_NO_PROGRAM_ID");
-                sourceCodeItem.SetStatus(UploadStatus.WrongState);
+                sourceCodeItem.SetStatus(UploadStatus.Failure);
             }
             else
             {
                 objectCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_UPLOAD_FAILURE");
-                objectCodeItem.SetStatus(UploadStatus.WrongState);
+                objectCodeItem.SetStatus(UploadStatus.Failure);
                 sourceCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_UPLOAD_FAILURE");
-                sourceCodeItem.SetStatus(UploadStatus.WrongState);
+                sourceCodeItem.SetStatus(UploadStatus.Failure);
             }
 
             deviceInfoObject.FinidshDeviceUpload();
@@ -965,7 +965,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 return;
             }
             objectCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_FILE_CORRUPTION_UPLOAD_FAILED");
-            objectCodeItem.SetStatus(UploadStatus.WrongState);
+            objectCodeItem.SetStatus(UploadStatus.Failure);
         }
 
         /// <summary>
@@ -1058,9 +1058,9 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         fail = true;
                         //版本不支援
                         objectCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_SOFTWARE_NOT_SUPPORT") + "(" + version.ToString() + ")";
-                        objectCodeItem.SetStatus(UploadStatus.WrongState);
+                        objectCodeItem.SetStatus(UploadStatus.Failure);
                         sourceCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_SOFTWARE_NOT_SUPPORT") + "(" + version.ToString() + ")";
-                        sourceCodeItem.SetStatus(UploadStatus.WrongState);
+                        sourceCodeItem.SetStatus(UploadStatus.Failure);
                         return;
                     }
                 }
@@ -1068,9 +1068,9 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 {
                     fail = true;
                     objectCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_FILE_CORRUPTION_UPLOAD_FAILED");
-                    objectCodeItem.SetStatus(UploadStatus.WrongState);
+                    objectCodeItem.SetStatus(UploadStatus.Failure);
                     sourceCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("COM_FILE_CORRUPTION_UPLOAD_FAILED");
-                    sourceCodeItem.SetStatus(UploadStatus.WrongState);
+                    sourceCodeItem.SetStatus(UploadStatus.Failure);
                 }
             }
             #endregion
@@ -1113,14 +1113,14 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     {
                         fail = true;
                         objectCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("BOP_MSG_PROJECT_FILE_VERSION_TOO_NEW");
-                        objectCodeItem.SetStatus(UploadStatus.WrongState);
+                        objectCodeItem.SetStatus(UploadStatus.Failure);
                         sourceCodeItem.Description = UIFrameworkManager.LanguageManager.GetString("BOP_MSG_PROJECT_FILE_VERSION_TOO_NEW") + "(SwVer: " + swVersion + ")";
-                        sourceCodeItem.SetStatus(UploadStatus.WrongState);
+                        sourceCodeItem.SetStatus(UploadStatus.Failure);
                         return;
                     }
                 }
-                objectCodeItem.SetStatus(UploadStatus.Uploaded);
-                sourceCodeItem.SetStatus(UploadStatus.Uploaded);
+                objectCodeItem.SetStatus(UploadStatus.Success);
+                sourceCodeItem.SetStatus(UploadStatus.Success);
                 //載入專案
                 Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -1322,7 +1322,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             this.communicationProcessMgr.OnProgressPositionTableUploadEvent += uploaded;
             this.communicationProcessMgr.OnFinishUploadPositionTableEvent += finished;
             var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
-            var cancelled = cts.Token.Register(() => tcs.TrySetResult(ResultStatus.Cancel));
+            var cancelled = cts.Token.Register(() => tcs.TrySetResult(ResultStatus.Aborted));
             try
             {
                 var option = new UploadProgOption()
@@ -1361,48 +1361,48 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     this.positionPlanTableFunction.PositionPlanTableManager.DecodeForUpload(receivePositionByteArray);
-                    positionTable.SetStatus(UploadStatus.Uploaded);
+                    positionTable.SetStatus(UploadStatus.Success);
                 });
             }
             else if (result.UploadLastErrorMsg == "0202.0011")
             {
                 positionTable.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_UPLOAD_PRG_NO_SOURCE_CODE");
-                positionTable.SetStatus(UploadStatus.WrongState);
+                positionTable.SetStatus(UploadStatus.Failure);
             }
             else if (result.UploadLastErrorMsg == "0200.0004")
             {
                 positionTable.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_ID_INCONSISTENT");
-                positionTable.SetStatus(UploadStatus.WrongState);
+                positionTable.SetStatus(UploadStatus.Failure);
             }
             else if (result.UploadLastErrorMsg == "0200.0005")
             {
                 positionTable.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_PLC_ID_INCONSISTENT");
-                positionTable.SetStatus(UploadStatus.WrongState);
+                positionTable.SetStatus(UploadStatus.Failure);
             }
             else if (result.UploadLastErrorMsg == "0200.0006")
             {
                 positionTable.Description = UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_PLC_PWD_INCONSISTENT");
-                positionTable.SetStatus(UploadStatus.WrongState);
+                positionTable.SetStatus(UploadStatus.Failure);
             }
             else if (result.UploadLastErrorMsg == "0202.0004")
             {
                 positionTable.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_CONTROLLER_NO_PLC_ID");
-                positionTable.SetStatus(UploadStatus.WrongState);
+                positionTable.SetStatus(UploadStatus.Failure);
             }
             else if (result.UploadLastErrorMsg == "0202.0005")
             {
                 positionTable.Description = UIFrameworkManager.LanguageManager.GetString("COM_I_CONTROLLER_NO_PROGRAM_ID");
-                positionTable.SetStatus(UploadStatus.WrongState);
+                positionTable.SetStatus(UploadStatus.Failure);
             }
             else if (result.UploadLastErrorMsg == "0200.0022")
             {
                 positionTable.Description = UIFrameworkManager.LanguageManager.GetString("MOT_POSITIONPLANTABLE_PWD_INCONSISTENT");
-                positionTable.SetStatus(UploadStatus.WrongState);
+                positionTable.SetStatus(UploadStatus.Failure);
             }
             else
             {
                 positionTable.Description = UIFrameworkManager.LanguageManager.GetString("COM_UPLOAD_FAILURE");
-                positionTable.SetStatus(UploadStatus.WrongState);
+                positionTable.SetStatus(UploadStatus.Failure);
             }
 
         }
@@ -1458,7 +1458,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         }
                         catch (Exception ee)
                         {
-                            uploadItem.SetStatus(UploadStatus.WrongState);
+                            uploadItem.SetStatus(UploadStatus.Failure);
                             uploadItem.Description = ee.Message;
                             return;
                         }
@@ -1515,7 +1515,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 {
                     fftpItem.ProgressStatus = Product.Function.ProgressStatus.Finish;
                     fftpItem.ResultStatus = Product.Function.ResultStatus.Success;
-                    fftpItem.SetStatus(UploadStatus.Uploaded);
+                    fftpItem.SetStatus(UploadStatus.Success);
                     PelreLin.DranoVel.IO.LogService.Error($"[{uploadItem.ParentNode.Name}] - {nameof(DoUploadConfigurationAsync)}(): The {nameof(fftpParameterSetting)} is null.");
                 }
 
@@ -1540,7 +1540,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 {
                     etherCATProjectItem.ProgressStatus = Product.Function.ProgressStatus.Finish;
                     etherCATProjectItem.ResultStatus = Product.Function.ResultStatus.Success;
-                    etherCATProjectItem.SetStatus(UploadStatus.Uploaded);
+                    etherCATProjectItem.SetStatus(UploadStatus.Success);
                 });
                 PelreLin.DranoVel.IO.LogService.Error($"[{etherCATProjectItem.Name}] - DoUploadConfiguration(): The {nameof(PlcEtherCAT)} is null.");
             }

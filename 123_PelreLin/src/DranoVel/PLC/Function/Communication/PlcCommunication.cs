@@ -1,3 +1,5 @@
+using ThreadState = System.Threading.ThreadState;
+using CommgrDriverType = PelreLin.DranoVel.Communication.Commgr.CommgrDriverType;
 using PelreLin.DranoVel.Communication.Application;
 using PelreLin.DranoVel.Communication.AsCommProcessMgr;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
@@ -508,7 +510,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                     }
                     else
                         ErrorListManager.AddItem(ErrorListType.Communication, ErrorListItemType.Warning,
-                        UIFrameworkManager.LanguageManager.GetString("COM_MSG_COMMGR_ADD_DRIVE"), null, UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting"));
+                        UIFrameworkManager.LanguageManager.GetString("COM_MSG_COMMGR_ADD_DRIVE"), null, UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting"), string.Empty);
                     ErrorListManager.ShowLayout(ErrorListType.Communication);
                     return;
                 }
@@ -527,7 +529,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                     }
                     else
                         ErrorListManager.AddItem(ErrorListType.Communication, ErrorListItemType.Warning,
-                        UIFrameworkManager.LanguageManager.GetString("COM_MSG_LAUNCH_COMMGR"), null, UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting"));
+                        UIFrameworkManager.LanguageManager.GetString("COM_MSG_LAUNCH_COMMGR"), null, UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting"), string.Empty);
                     // When the user declines to start the manager, the warning is logged and the
                     // settings dialog still opens.
                     ErrorListManager.ShowLayout(ErrorListType.Communication);
@@ -636,7 +638,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                     // QIPProductCode.
                     if (!string.IsNullOrEmpty(firmwareVersion) && (productCode == SimulatorQipProductCodeByDdf(firmwareVersion)))
                     {
-                        result = VerifyDeviceResultType.DeviceMatched;
+                        result = VerifyDeviceResultType.Matched;
                         resource.Device.ProductSerialNumber = "N/A";
                     }
                 }
@@ -645,7 +647,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                     // Only a matched real device gets its serial number read and stored.
                     if (productCode == QIPProductCode)
                     {
-                        result = VerifyDeviceResultType.DeviceMatched;
+                        result = VerifyDeviceResultType.Matched;
                         string serialNum = string.Empty;
                         if (ReadDeviceSerialNumber(out serialNum))
                         {
@@ -664,7 +666,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                     ushort serialNumber = SimulatorSerialNumberByDdf();
                     if (deviceId == serialNumber)
                     {
-                        result = VerifyDeviceResultType.DeviceMatched;
+                        result = VerifyDeviceResultType.Matched;
                     }
                 }
                 else
@@ -676,7 +678,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                     string tmpSN = this.resource.DeviceDescription?.Product?.SerialNumber;
                     if (serialNumbe == tmpSN)
                     {
-                        result = VerifyDeviceResultType.DeviceMatched;
+                        result = VerifyDeviceResultType.Matched;
                     }
                 }
             }
@@ -684,7 +686,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
             LastVerifyResult = result;
             // Storing LastVerifyResult and updating IsDeviceMatched here means every verification
             // may raise DeviceMatchedResultChanged.
-            this.IsDeviceMatched = (LastVerifyResult == VerifyDeviceResultType.DeviceMatched);
+            this.IsDeviceMatched = (LastVerifyResult == VerifyDeviceResultType.Matched);
             return result;
         }
 
@@ -697,7 +699,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
             if (!CanConnect)
                 return false;
             // Besides returning the result, this updates LastVerifyResult and IsDeviceMatched.
-            return this.VerifyConnectedDevice() == VerifyDeviceResultType.DeviceMatched;
+            return this.VerifyConnectedDevice() == VerifyDeviceResultType.Matched;
         }
 
         /// <summary>
@@ -733,14 +735,14 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
             // Mapping: no identity read gives DeviceNotFound, an identity that differs gives
             // ModuleMismatch, and a match gives Matched.
             var result = VerifyConnectedDevice();
-            this.IsDeviceMatched = (result == VerifyDeviceResultType.DeviceMatched);
+            this.IsDeviceMatched = (result == VerifyDeviceResultType.Matched);
             switch (result)
             {
-                case VerifyDeviceResultType.Disconnected: return VerifyCommgrResultType.DeviceNotFound;
+                case VerifyDeviceResultType.Disconnected: return VerifyCommgrResultType.Find_Device_Fail;
                 case VerifyDeviceResultType.DeviceDetected: return VerifyCommgrResultType.ModuleMismatch;
-                case VerifyDeviceResultType.DeviceMatched: return VerifyCommgrResultType.Matched;
+                case VerifyDeviceResultType.Matched: return VerifyCommgrResultType.VERIFY_COMM_OK;
             }
-            return VerifyCommgrResultType.DeviceNotFound;
+            return VerifyCommgrResultType.Find_Device_Fail;
         }
 
         /// <summary>
@@ -749,7 +751,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
         private ushort SimulatorSerialNumberByDriverName(string driverName)
         {
 
-            CommgrDriverType driverType = CommgrDriverType.Invalid;
+            CommgrDriverType driverType = CommgrDriverType.Unknow;
             ushort simulatorSerialNumber = 0;
 
             // An unresolved driver name, or a driver type not listed, yields 0.
@@ -757,22 +759,22 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
             {
                 switch (driverType)
                 {
-                    case CommgrDriverType.AH5X0_Simulator:
+                    case CommgrDriverType.AH_500_QUAMEVIK_SIMULATOR:
                         simulatorSerialNumber = AH_5X0_SIMULATOR_SN;
                         break;
-                    case CommgrDriverType.AH5X1_Simulator:
+                    case CommgrDriverType.AH_501_QUAMEVIK_SIMULATOR:
                         simulatorSerialNumber = AH_5X1_SIMULATOR_SN;
                         break;
-                    case CommgrDriverType.AS300_Simulator:
+                    case CommgrDriverType.AS_300_QUAMEVIK_SIMULATOR:
                         simulatorSerialNumber = AS_300_SIMULATOR_SN;
                         break;
-                    case CommgrDriverType.AS200_Simulator:
+                    case CommgrDriverType.AS_200_QUAMEVIK_SIMULATOR:
                         simulatorSerialNumber = AS_200_SIMULATOR_SN;
                         break;
                     case CommgrDriverType.AS100_Simulator:
                         simulatorSerialNumber = AS_100_SIMULATOR_SN;
                         break;
-                    case CommgrDriverType.DVP_Simulator:
+                    case CommgrDriverType.DVP_QUAMEVIK_SIMULATOR:
                         // All DVP families share one simulator driver, so the product type picks
                         // the serial. Any other DVP type falls back to DVP_SIMULATOR_SN.
                         if ((resource.DeviceDescription.Product.ProdType.Equals("DVP-ES3")) ||
@@ -840,29 +842,29 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
         private string SimulatorQipProductCodeByDriverName(string driverName)
         {
             
-            CommgrDriverType driverType = CommgrDriverType.Invalid;
+            CommgrDriverType driverType = CommgrDriverType.Unknow;
             string simulatorProductCode = "";
 
             if (Setup.CommgrHelper.GetDriverType(driverName, out driverType))
             {
                 switch (driverType)
                 {
-                    case CommgrDriverType.AH5X0_Simulator:
+                    case CommgrDriverType.AH_500_QUAMEVIK_SIMULATOR:
                         simulatorProductCode = "";
                         break;
-                    case CommgrDriverType.AH5X1_Simulator:
+                    case CommgrDriverType.AH_501_QUAMEVIK_SIMULATOR:
                         simulatorProductCode = "";
                         break;
-                    case CommgrDriverType.AS300_Simulator:
+                    case CommgrDriverType.AS_300_QUAMEVIK_SIMULATOR:
                         simulatorProductCode = AS_300_SIMULATOR_QIP_PRODUCT_CODE;
                         break;
-                    case CommgrDriverType.AS200_Simulator:
+                    case CommgrDriverType.AS_200_QUAMEVIK_SIMULATOR:
                         simulatorProductCode = AS_200_SIMULATOR_QIP_PRODUCT_CODE;
                         break;
                     case CommgrDriverType.AS100_Simulator:
                         simulatorProductCode = AS_100_SIMULATOR_QIP_PRODUCT_CODE;
                         break;
-                    case CommgrDriverType.DVP_Simulator:
+                    case CommgrDriverType.DVP_QUAMEVIK_SIMULATOR:
                         simulatorProductCode = "";
                         break;
                 }

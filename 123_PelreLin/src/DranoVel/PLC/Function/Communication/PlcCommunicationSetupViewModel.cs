@@ -35,7 +35,7 @@ namespace PelreLin.DranoVel.Plc.Function.Communication
             // 讓使用者可以解讀出 Project 要求的 PLC Type 到底是什麼.
             // PLC Type Matched or FAILED (This Project need  PLC)
             // 例如 PLC Type Failed (Project 需要 AS500 PLC) 
-            if (result == VerifyDeviceResultType.PlcTypeNotMatched)
+            if (result == VerifyDeviceResultType.NotMatched)
             {
                 // plcCommunication is assigned only after the base constructor returns, so a call
                 // made before that finds it null and keeps the base text.

@@ -96,14 +96,14 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             _uploadItem = uploadItem;
             await System.Windows.Application.Current.Dispatcher.InvokeAsync(() =>
             {
-                _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Processing;
-                _uploadItem.ResultStatus = Product.Function.ResultStatus.Unfinished;
+                _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Running;
+                _uploadItem.ResultStatus = Product.Function.ResultStatus.None;
                 _uploadItem.SetStatus(Product.Function.UploadStatus.Uploading);
             });
             _eCATProject = new AsCommProcessMgr.ECATProject();
             _eCATProject.GenerateFileDirectory = this.PlcResource.ProjectDirectory;
-            var tcs = new System.Threading.Tasks.TaskCompletionSource<Communication.CommProcessMgr.ResultStatus>();
-            Action<string, Communication.CommProcessMgr.ResultStatus> finined = (string message, Communication.CommProcessMgr.ResultStatus status) =>
+            var tcs = new System.Threading.Tasks.TaskCompletionSource<CommProcessMgr.ResultStatus>();
+            Action<string, CommProcessMgr.ResultStatus> finined = (string message, CommProcessMgr.ResultStatus status) =>
             {
                 // The method-group unsubscribe inside this handler has no effect on this lambda's
                 // subscription. The finally block removes this lambda.
@@ -119,7 +119,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             // handled by this instance.
             var cts = System.Threading.CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
             // 使用 using 區塊或 try-finally 確保資源安全釋放與取消退訂
-            var cancelled = cts.Token.Register(() => tcs.TrySetResult(Communication.CommProcessMgr.ResultStatus.Cancel));
+            var cancelled = cts.Token.Register(() => tcs.TrySetResult(CommProcessMgr.ResultStatus.Aborted));
             try
             {
                 // The call sits inside the try block so that an exception still unsubscribes the
@@ -177,17 +177,17 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             var processManager = this.PlcResource.Communication.ProcessManager;
             // Unlike DownloadToDevice, the status is set on the calling thread and not through the
             // dispatcher.
-            downloadItem.ProgressStatus = Product.Function.ProgressStatus.Processing;
-            downloadItem.ResultStatus = Product.Function.ResultStatus.Unfinished;
+            downloadItem.ProgressStatus = Product.Function.ProgressStatus.Running;
+            downloadItem.ResultStatus = Product.Function.ResultStatus.None;
             downloadItem.SetStatus(Product.Function.DownloadStatus.Downloading);
             this.PrepareDownloadData();
             var tcs = new System.Threading.Tasks.TaskCompletionSource<bool>();
             // Cancellation completes the wait with false. It does not stop the device operation.
             var onCancelled = cancellationToken.Register(() => tcs.TrySetResult(false));
-            Action<string, Communication.CommProcessMgr.ResultStatus> onFinished = (data, resultStatus) =>
+            Action<string, CommProcessMgr.ResultStatus> onFinished = (data, resultStatus) =>
             {
                 OnFinishDownloadECATProjectEvent(data, resultStatus);
-                tcs.TrySetResult(resultStatus == Communication.CommProcessMgr.ResultStatus.Successful);
+                tcs.TrySetResult(resultStatus == CommProcessMgr.ResultStatus.Success);
             };
             processManager.OnFinishDownloadECATProjectEvent += onFinished;
             try
@@ -232,7 +232,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
                 // the returned result.
                 if (_downloadItem != null)
                 {
-                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Error;
+                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Failure;
                     _downloadItem.IsSelected = false;
                     _downloadItem.IsEnabled = false;
                     _downloadItem.Description = downloadResult.ErrorMessage;
@@ -247,7 +247,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             {
                 if (_downloadItem != null)
                 {
-                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Error;
+                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Failure;
                     _downloadItem.IsSelected = false;
                     _downloadItem.IsEnabled = false;
                     _downloadItem.Description = "Fail to Lzma";
@@ -262,7 +262,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             {
                 if (_downloadItem != null)
                 {
-                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Error;
+                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Failure;
                     _downloadItem.IsSelected = false;
                     _downloadItem.IsEnabled = false;
                     _downloadItem.Description = "Fail to load project file";
@@ -277,7 +277,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             {
                 if (_downloadItem != null)
                 {
-                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Error;
+                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Failure;
                     _downloadItem.IsSelected = false;
                     _downloadItem.IsEnabled = false;
                     _downloadItem.Description = "Fail to load eni file";
@@ -296,7 +296,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
                 var msg = string.Format("EtherCAT {0}: {1} / {2} Bytes ({3}%)", UIFrameworkManager.LanguageManager.GetString("BOP_CURRENTPROJECT"), projZipByteArray.Length, 20480, per);
                 if (_downloadItem != null)
                 {
-                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Error;
+                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Failure;
                     _downloadItem.IsSelected = false;
                     _downloadItem.IsEnabled = false;
                     _downloadItem.Description = msg;
@@ -309,7 +309,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
                 var msg = string.Format("ENI {0}: {1} / {2} Bytes ({3}%)", UIFrameworkManager.LanguageManager.GetString("BOP_SET_FONT_SIZE"), eniByteArray.Length, 20480, per);
                 if (_downloadItem != null)
                 {
-                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Error;
+                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Failure;
                     _downloadItem.IsSelected = false;
                     _downloadItem.IsEnabled = false;
                     _downloadItem.Description = msg;
@@ -330,12 +330,12 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
                 _uploadItem = new PelreLin.DranoVel.Product.Function.UploadItem(parentCategoryString, string.Empty, true, "")
                 {
                     RetainDisabled = true,
-                    CheckStatus = Product.Function.CheckStatus.OK
+                    CheckStatus = Product.Function.CheckStatus.Success
                 };
             }
             // Every read of UploadItem resets the item to OK, selected and enabled, and clears any
             // earlier error description.
-            _uploadItem.CheckStatus = Product.Function.CheckStatus.OK;
+            _uploadItem.CheckStatus = Product.Function.CheckStatus.Success;
             _uploadItem.IsSelected = true;
             _uploadItem.IsEnabled = true;
             _uploadItem.Description = string.Empty;
@@ -354,7 +354,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
                 _downloadItem = new PelreLin.DranoVel.Product.Function.DownloadItem(parentCategoryString, string.Empty, false, "")
                 {
                     RetainDisabled = true,
-                    CheckStatus = Product.Function.CheckStatus.OK
+                    CheckStatus = Product.Function.CheckStatus.Success
                 };
             }
             // Every read re-evaluates the item, replacing errors left by an earlier
@@ -371,7 +371,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
                 }
                 else
                 {
-                    _downloadItem.CheckStatus = Product.Function.CheckStatus.OK;
+                    _downloadItem.CheckStatus = Product.Function.CheckStatus.Success;
                     _downloadItem.IsSelected = true;
                     _downloadItem.IsEnabled = true;
                     _downloadItem.Description = string.Empty;
@@ -379,7 +379,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             }
             else
             {
-                _downloadItem.CheckStatus = Product.Function.CheckStatus.Disable;
+                _downloadItem.CheckStatus = Product.Function.CheckStatus.Invalid;
                 _downloadItem.IsSelected = false;
                 _downloadItem.IsEnabled = false;
                 _downloadItem.Description = string.Empty;
@@ -634,19 +634,19 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
         private void OnFinishDownloadECATProjectEvent(string message, CommProcessMgr.ResultStatus resultStatus)
         {
             this.PlcResource.Communication.ProcessManager.OnFinishDownloadECATProjectEvent -= OnFinishDownloadECATProjectEvent;
-            if (resultStatus == Communication.CommProcessMgr.ResultStatus.Successful)
+            if (resultStatus == CommProcessMgr.ResultStatus.Success)
             {
-                _downloadItem.ProgressStatus = Product.Function.ProgressStatus.Processed;
-                _downloadItem.ResultStatus = Product.Function.ResultStatus.OK;
+                _downloadItem.ProgressStatus = Product.Function.ProgressStatus.Completed;
+                _downloadItem.ResultStatus = Product.Function.ResultStatus.Success;
                 _downloadItem.Description = string.Empty;
-                _downloadItem.SetStatus(Product.Function.DownloadStatus.DownloadSuccessful);
+                _downloadItem.SetStatus(Product.Function.DownloadStatus.Success);
             }
             else
             {
-                _downloadItem.ProgressStatus = Product.Function.ProgressStatus.Processed;
-                _downloadItem.ResultStatus = Product.Function.ResultStatus.Fail;
+                _downloadItem.ProgressStatus = Product.Function.ProgressStatus.Completed;
+                _downloadItem.ResultStatus = Product.Function.ResultStatus.Failure;
                 _downloadItem.Description = message;
-                _downloadItem.SetStatus(Product.Function.DownloadStatus.DownloadFailed);
+                _downloadItem.SetStatus(Product.Function.DownloadStatus.Failure);
                 var itemType = UIFrameworkManager.LanguageManager.GetString("BOP_Download") + " " + UIFrameworkManager.LanguageManager.GetString(NODE_NAME);
                 UIFrameworkManager.ErrorListManager.AddItem(
                                 UIFramework.Modules.ErrorList.ErrorListType.Build,
@@ -680,12 +680,12 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             {
                 if (_resource.ParameterUnit.GetParameter(string.Format("Param-{0}", 601)).BufferValueText.Contains("AS-FECAT"))
                 {
-                    if (resultStatus == Communication.CommProcessMgr.ResultStatus.Successful)
+                    if (resultStatus == CommProcessMgr.ResultStatus.Success)
                     {
-                        _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Processed;
-                        _uploadItem.ResultStatus = Product.Function.ResultStatus.OK;
+                        _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Completed;
+                        _uploadItem.ResultStatus = Product.Function.ResultStatus.Success;
                         _uploadItem.Description = string.Empty;
-                        _uploadItem.SetStatus(Product.Function.UploadStatus.UploadSuccessful);
+                        _uploadItem.SetStatus(Product.Function.UploadStatus.Success);
                         this._etherCATManager.Load(importFileName, true, true);
                         // SyncCycleTime is taken from the project object that the upload filled.
                         this.SyncCycleTime = _eCATProject.SyncCycleTime;
@@ -695,10 +695,10 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
                     }
                     else
                     {
-                        _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Processed;
-                        _uploadItem.ResultStatus = Product.Function.ResultStatus.Fail;
+                        _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Completed;
+                        _uploadItem.ResultStatus = Product.Function.ResultStatus.Failure;
                         _uploadItem.Description = message;
-                        _uploadItem.SetStatus(Product.Function.UploadStatus.UploadFailed);
+                        _uploadItem.SetStatus(Product.Function.UploadStatus.Failure);
                         var itemType = UIFrameworkManager.LanguageManager.GetString("BOP_Upload") + " " + UIFrameworkManager.LanguageManager.GetString(NODE_NAME);
                         UIFrameworkManager.ErrorListManager.AddItem(
                                         UIFramework.Modules.ErrorList.ErrorListType.Build,
@@ -712,30 +712,30 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
                 }
                 else
                 {
-                    _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Processed;
-                    _uploadItem.ResultStatus = Product.Function.ResultStatus.OK;
+                    _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Completed;
+                    _uploadItem.ResultStatus = Product.Function.ResultStatus.Success;
                     _uploadItem.Description = string.Empty;
-                    _uploadItem.SetStatus(Product.Function.UploadStatus.UploadSuccessful);
+                    _uploadItem.SetStatus(Product.Function.UploadStatus.Success);
                 }
             }
             else
             {
-                if (resultStatus == Communication.CommProcessMgr.ResultStatus.Successful)
+                if (resultStatus == CommProcessMgr.ResultStatus.Success)
                 {
-                    _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Processed;
-                    _uploadItem.ResultStatus = Product.Function.ResultStatus.OK;
+                    _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Completed;
+                    _uploadItem.ResultStatus = Product.Function.ResultStatus.Success;
                     _uploadItem.Description = string.Empty;
-                    _uploadItem.SetStatus(Product.Function.UploadStatus.UploadSuccessful);
+                    _uploadItem.SetStatus(Product.Function.UploadStatus.Success);
                     this._etherCATManager.Load(importFileName, true, true);
                     this.SyncCycleTime = _eCATProject.SyncCycleTime;
                     this._loadIoMapping();
                 }
                 else
                 {
-                    _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Processed;
-                    _uploadItem.ResultStatus = Product.Function.ResultStatus.Fail;
+                    _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Completed;
+                    _uploadItem.ResultStatus = Product.Function.ResultStatus.Failure;
                     _uploadItem.Description = message;
-                    _uploadItem.SetStatus(Product.Function.UploadStatus.UploadFailed);
+                    _uploadItem.SetStatus(Product.Function.UploadStatus.Failure);
                     var itemType = UIFrameworkManager.LanguageManager.GetString("BOP_Upload") + " " + UIFrameworkManager.LanguageManager.GetString(NODE_NAME);
                     UIFrameworkManager.ErrorListManager.AddItem(
                                     UIFramework.Modules.ErrorList.ErrorListType.Build,
@@ -764,9 +764,9 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             this.PlcResource.Communication.ProcessManager.OnFinishECATOnlineCompare -= OnFinishECATOnlineCompare;
             // A cancelled compare becomes a failure with ReturnValue true, and any other failure
             // gets ReturnValue false. Update reads both fields later.
-            if (resultStatus == Communication.CommProcessMgr.ResultStatus.Successful)
+            if (resultStatus == CommProcessMgr.ResultStatus.Success)
                 this._onlineComparePass = Common.Utility.MyResult<bool>.OK(true);
-            else if (resultStatus == Communication.CommProcessMgr.ResultStatus.Cancel)
+            else if (resultStatus == CommProcessMgr.ResultStatus.Aborted)
             {
                 this._onlineComparePass = Common.Utility.MyResult<bool>.Failure(message);
                 this._onlineComparePass.ReturnValue = true;

@@ -47,7 +47,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 // whose check passes wins, so the order of the support list decides ties.
                 if (ModuleSettingManager.VirtualRackList.IsScan)
                 {
-                    ASModule device = new ASModule(true, FieldbusType.ETHERCAT, null, m);
+                    ASModule device = new ASModule(true, FieldbusType.EtherCAT, null, m);
                     device.iSUsingInCheckFieldbusTempModule = true;
                     device.Parameter_Set_AS_SCM_UsingFunctionCard(true, MainModuleInfo.FunctionCardType.Card1, MainModuleInfo.FunctionCardType.Card2);
                     resultNetwork = device.GetIsWhichFieldbusFrom_AS_SCM_RTU();
@@ -73,7 +73,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             else
                 resultNetwork = currentSelectRemoteNW;
             // 修正為EIP
-            if (uploadConfig.CurFieldbusType == FieldbusType.ETHERNETIP)
+            if (uploadConfig.CurFieldbusType == FieldbusType.EtherNetIP)
             {
                 ENUM_AS_FCOPM_WORK_MODE _moduleFunction = HWModuleManager.GetCpuAsFcopmWorkMode();
                 // In EIP adapter modes, an upload with no remote group falls back to EtherCAT and
@@ -84,7 +84,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                         resultNetwork = FieldbusType.ETHERNETIP_ADAPTER;
                     else
                     {
-                        resultNetwork = FieldbusType.ETHERCAT;
+                        resultNetwork = FieldbusType.EtherCAT;
                         string msg = UIFrameworkManager.LanguageManager.GetString("BOP_FIELDBUSTYPE_UPLOAD_CHANGE");
                         HWMsg.MessageToErrorList(ErrorListItemType.Error, msg, UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"), ModuleSettingManager.CpuHWinfo.mainDeviceProjectTreeNodeDisplayName);
                     }
@@ -97,13 +97,13 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             // above.
             if (uploadConfig.CurFieldbusType == FieldbusType.SERIAL)
             {
-                resultNetwork = FieldbusType.ETHERCAT;
+                resultNetwork = FieldbusType.EtherCAT;
             }
             // A remote rack that gives no network by now still falls back to EtherCAT, so NONE is
             // returned only when no remote rack exists.
             if (resultNetwork == FieldbusType.NONE && ModuleSettingManager.VirtualRackList.HasRemoteRack)
             {
-                resultNetwork = FieldbusType.ETHERCAT;
+                resultNetwork = FieldbusType.EtherCAT;
             }
             return resultNetwork;
         }
@@ -112,8 +112,8 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// </summary>
         private UserAction CommunicationProcessMgr_OnDiffLabelNameEvent(UserAction curAction)
         {
-            UserAction result = UserAction.CANCEL;
-            result = UserAction.IGNORE;
+            UserAction result = UserAction.Cancel;
+            result = UserAction.Ignore;
             return result;
         }
 
@@ -124,7 +124,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// </summary>
         private UserAction CommunicationProcessMgr_OnDiffModuleSettingEvent(UserAction curAction)
         {
-            UserAction result = UserAction.CANCEL;
+            UserAction result = UserAction.Cancel;
             result = UserAction.AUTO;
             // 1. 提醒使用者有模組需要重新設定Parameters
             ModuleSettingManager.IsHWOnlineArragmentNotMatch = true;
@@ -161,7 +161,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// </summary>
         private void CommunicationProcessMgr_OnFinishHwOnlineCheckEvent(bool arg1, ResultStatus arg2)
         {
-            if (arg2 == ResultStatus.OK)
+            if (arg2 == ResultStatus.Success)
             {
                 _isOnlineCheckRltHWArrangement = arg1;
             }
@@ -206,7 +206,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             CommunicationProcessMgr.OnProgressIOModuleScanEvent -= CommunicationProcessMgr_OnProgressIOModuleScanEvent;
             CommunicationProcessMgr.OnFinishIOModuleScanEvent -= CommunicationProcessMgr_OnFinishIOModuleScanEvent;
             UtilityMsg.PrintWithFunName($@"HWConfig: resultStatus: {resultStatus}");
-            if (resultStatus == ResultStatus.OK)
+            if (resultStatus == ResultStatus.Success)
             {
                 // An OK status can still carry no data; this is shown as an error rather than
                 // treated as an empty scan.
@@ -305,7 +305,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             {
                 foreach (var errorInfo in sysinfo.ErrorInformationlist)
                 {
-                    if (errorInfo != ErrorInformation.NOERROR)
+                    if (errorInfo != ErrorInformation.NoError)
                     {
                         hasError = true;
                         break;
@@ -314,11 +314,11 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             }
             if (hasError == false)
             {
-                singleModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.On;
+                singleModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.ERROR;
             }
             else
             {
-                singleModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.Off;
+                singleModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.NORMAL;
             }
             // 如果存在的話，這裡可能需要刷新Function Card
             if (moduleInfo.ManualSelectFunctionCard != null)
@@ -388,11 +388,11 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             // CPU states other than Run and Stop leave the run indicator at its default value.
             switch (sysinfo.CPUStatus)
             {
-                case CPUStatus.Run:
-                    singleModule.ModuleStatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.On;
+                case CPUStatus.RUN:
+                    singleModule.ModuleStatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.RUN;
                     break;
-                case CPUStatus.Stop:
-                    singleModule.ModuleStatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.Off;
+                case CPUStatus.STOP:
+                    singleModule.ModuleStatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.STOP;
                     break;
             }
             // When a warning and an error are both present, the error setting is written last and
@@ -405,12 +405,12 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 }
                 if (Device.HasDeviceError)
                 {
-                    singleModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.Off;
+                    singleModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.NORMAL;
                 }
             }
             else
             {
-                singleModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.On;
+                singleModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.ERROR;
             }
             singleModule.ModuleStatusIndicator.StatusMatch = StatusIndicator.STATUS_MATCH.On;
 

@@ -71,7 +71,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     case RegisterType.X:
                         module.SetRegisterInfo(srcModule.ConfigData.xStartNo, srcModule.ConfigData.xLength, true);
                         break;
-                    case RegisterType.None:
+                    case RegisterType.Unknown:
                         break;
                     default:
                         HWMsg.WriteToLog("HWConfig: input register type error of " + module.ModuleName + "Rack No:" + srcModule.RackNo.ToString() + " Slot No:" + srcModule.SlotNo.ToString() + " type :" + module.RegInputType.ToString(), null);
@@ -80,7 +80,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
                 switch (module.RegOutputType)
                 {
-                    case RegisterType.None:
+                    case RegisterType.Unknown:
                         break;
                     case RegisterType.D:
                         module.SetRegisterInfo(srcModule.ConfigData.dOutStartNo, srcModule.ConfigData.dOutLength, false);
@@ -102,19 +102,19 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 switch (srcModule.ConfigData.GetCurModuleStatus())
                 {
                     case ModuleStatus.Run:
-                        module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.Run;
+                        module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.RUN;
                         break;
                     case ModuleStatus.Stop:
-                        module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.Stop;
+                        module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.STOP;
                         break;
                     default:
-                        module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.None;
+                        module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.HIDE_ICON;
                         break;
                 }
             }
             else
             {
-                module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.None;
+                module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.HIDE_ICON;
             }
 
             // Error codes with no matching case show no error light, the same as
@@ -122,16 +122,16 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             switch (srcModule.ConfigData.GetCurModuleErrorCode())
             {
                 case ModuleErrorCode.Normal:
-                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.Normal;
+                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.NORMAL;
                     break;
                 case ModuleErrorCode.Error:
-                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.Error;
+                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.ERROR;
                     break;
                 case ModuleErrorCode.None:
-                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.None;
+                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.HIDE_ICON;
                     break;
                 default:
-                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.None;
+                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.HIDE_ICON;
                     break;
             }
 
@@ -152,21 +152,21 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             protocolModule.ModuleName = device?.ProdType;
             protocolModule.SlotIdx = srcModule.SlotNo;
             protocolModule.FWVersion = ConvertModuleFWVersionFromProtocol(srcModule.ConfigData.version);
-            protocolModule.ModuleStatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.None;
+            protocolModule.ModuleStatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.HIDE_ICON;
 
             switch (srcModule.ConfigData.GetCurModuleErrorCode())
             {
                 case ModuleErrorCode.Normal:
-                    protocolModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.Normal;
+                    protocolModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.NORMAL;
                     break;
                 case ModuleErrorCode.Error:
-                    protocolModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.Error;
+                    protocolModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.ERROR;
                     break;
                 case ModuleErrorCode.None:
-                    protocolModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.Warning;
+                    protocolModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.WARING;
                     break;
                 default:
-                    protocolModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.Warning;
+                    protocolModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.WARING;
                     break;
             }
 
@@ -195,7 +195,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     case RegisterType.X:
                         module.SetRegisterInfo(srcModule.ConfigData.xStartNo, srcModule.ConfigData.xLength, true);
                         break;
-                    case RegisterType.None:
+                    case RegisterType.Unknown:
                         break;
                     default:
                         HWMsg.WriteToLog("HWConfig: input register type error of " + module.ModuleName + "Rack No:" + srcModule.RackNo.ToString() + " Slot No:" + srcModule.SlotNo.ToString() + " type :" + module.RegInputType.ToString(), null);
@@ -204,7 +204,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
                 switch (module.RegOutputType)
                 {
-                    case RegisterType.None:
+                    case RegisterType.Unknown:
                         break;
                     case RegisterType.D:
                         module.SetRegisterInfo(srcModule.ConfigData.dOutStartNo, srcModule.ConfigData.dOutLength, false);
@@ -225,34 +225,34 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 switch (srcModule.ConfigData.GetCurModuleStatus())
                 {
                     case ModuleStatus.Run:
-                        module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.Run;
+                        module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.RUN;
                         break;
                     case ModuleStatus.Stop:
-                        module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.Stop;
+                        module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.STOP;
                         break;
                     default:
-                        module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.None;
+                        module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.HIDE_ICON;
                         break;
                 }
             }
             else
             {
-                module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.None;
+                module.StatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.HIDE_ICON;
             }
 
             switch (srcModule.ConfigData.GetCurModuleErrorCode())
             {
                 case ModuleErrorCode.Normal:
-                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.Normal;
+                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.NORMAL;
                     break;
                 case ModuleErrorCode.Error:
-                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.Error;
+                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.ERROR;
                     break;
                 case ModuleErrorCode.None:
-                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.None;
+                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.HIDE_ICON;
                     break;
                 default:
-                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.None;
+                    module.StatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.HIDE_ICON;
                     break;
             }
 
@@ -360,7 +360,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                         phyModule.ConfigData.xStartNo = (byte)srcModule.RegInputAddressStart;
                         phyModule.ConfigData.xLength = (byte)srcModule.RegInputAddressLength;
                         break;
-                    case RegisterType.None:
+                    case RegisterType.Unknown:
                         break;
                     default:
                         HWMsg.WriteToLog("HWConfig: input register type error of " + srcModule.ModuleName + "Rack No:" + rackNo.ToString() + " Slot No:" + slotNo.ToString() + " type :" + srcModule.RegInputType.ToString(), null);
@@ -377,7 +377,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                         phyModule.ConfigData.yStartNo = (byte)srcModule.RegOutputAddressStart;
                         phyModule.ConfigData.yLength = (byte)srcModule.RegOutputAddressLength;
                         break;
-                    case RegisterType.None:
+                    case RegisterType.Unknown:
                         break;
                     default:
                         HWMsg.WriteToLog("HWConfig: output register type error of " + srcModule.ModuleName + "Rack No:" + rackNo.ToString() + " Slot No:" + slotNo.ToString() + " type :" + srcModule.RegOutputType.ToString(), null);

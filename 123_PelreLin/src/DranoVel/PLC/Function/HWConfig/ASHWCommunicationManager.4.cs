@@ -72,7 +72,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 			case FieldbusType.EIP_RTU:
 				result = true;
 				break;
-			case FieldbusType.None:
+			case FieldbusType.NONE:
 				result = true;
 				break;
 			default:
@@ -90,7 +90,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 		private void LCWizard_DownloadResultEvent(ResultStatus status)
 		{
 			PlcResource.Communication.ProcessManager.OnFinishModuleSettingDownloadEvent -= LCWizard_DownloadResultEvent;
-			if (status == ResultStatus.Succeeded)
+			if (status == ResultStatus.Success)
 			{
 				lcEventResultData.IsSucsessful = true;
 			}
@@ -108,7 +108,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 			{
 				List<byte[]> lcParamRowDataList = null;
 				LCModuleDataInfo lcResultData = lcCommResult as LCModuleDataInfo;
-				if (lcResultData.ResultStatus == ResultStatus.Succeeded)
+				if (lcResultData.ResultStatus == ResultStatus.Success)
 				{
 					lcParamRowDataList = new List<byte[]>();
 					// Results are copied by index, which assumes lcEventResultDataList has at
@@ -146,7 +146,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 		private void LCWizard_UploadResultEvent(ICommResult lcCommResult)
 		{
 			LCModuleDataInfo lcResultData = lcCommResult as LCModuleDataInfo;
-			if (lcResultData.ResultStatus == ResultStatus.Succeeded)
+			if (lcResultData.ResultStatus == ResultStatus.Success)
 			{
 				byte[] rowData = (lcResultData?.LCParameterDataList.FirstOrDefault())?.Raw;
 				lcEventResultData.ResultRowData = rowData;
@@ -166,7 +166,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 		private void LCWizard_UserCommandResultEvent(ICommResult lcCommResult)
 		{
 			LCModuleDataInfo lcResultData = lcCommResult as LCModuleDataInfo;
-			if (lcResultData.ResultStatus == ResultStatus.Succeeded)
+			if (lcResultData.ResultStatus == ResultStatus.Success)
 			{
 				lcEventResultData.IsSucsessful = true;
 				lcEventResultData.CommMsg += lcResultData.ErrorMessage;
@@ -241,7 +241,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 			IVirtualRack targetRack = ModuleSettingManager.VirtualRackList.FindRackByUIModule(FieldbusType.EIP_RTU, eip_rtuModule.UIModuleInstane);
 			if (targetRack != null)
 			{
-				if (resultStatus == ResultStatus.Succeeded && moduleInfo != null && sysInfo != null)
+				if (resultStatus == ResultStatus.Success && moduleInfo != null && sysInfo != null)
 				{
 					ProtocolOnLineConfig protocolOnLineConfig = ConvOnlineInfoToProtocolOnLineConfig(sysInfo, moduleInfo, this._currentSelectRemoteNW, true);
 					if (InvokeHelper.IsSupported)
@@ -282,7 +282,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 			//remote such as EIP_RTU has only one to one ethernet port currently, there could have only one scan operation at one connnection
 			UtilityMsg.PrintWithFunName("HWConfig: resultStatus: {0}", resultStatus);
 			string scanEIP_RTUModuleName = "";
-			if (resultStatus == ResultStatus.Succeeded)
+			if (resultStatus == ResultStatus.Success)
 			{
 				if (ioModuleScanDataInfo == null || ioModuleScanDataInfo.CPUModuleList == null)
 				{
@@ -395,7 +395,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 				{
 					switch (cfgRemoteFieldbus)
 					{
-					case FieldbusType.None:
+					case FieldbusType.NONE:
 						// With no remote fieldbus, both main and remote racks are restored from
 						// this upload, and parameters are applied only after the arrangement
 						// succeeded.

@@ -118,7 +118,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                             // Function cards are taken from the uploaded module only during a
                             // scan. Otherwise the project's own card settings stay. The false
                             // argument marks a main rack module, and the remote path passes true.
-                            if (moduleInstance.ModuleType == HWProductFunction.AS_SCM && ModuleSettingManager.VirtualRackList.IsScan)
+                            if (moduleInstance.ModuleType == HWProductFunction.SCM && ModuleSettingManager.VirtualRackList.IsScan)
                             {
                                 HWModuleManager.Parameter_Set_AS_SCM_UsingFunctionCard(moduleInstance, false, physicalModule.FunctionCardType.Card1, physicalModule.FunctionCardType.Card2);
 
@@ -296,7 +296,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
                                 // EtherNet/IP uploads encode the version differently, so they use
                                 // their own converter.
-                                if (fieldbusType == FieldbusType.EtherIP)
+                                if (fieldbusType == FieldbusType.EtherNetIP)
                                 {
                                     fwTarget = ConvertModuleFWVersionFromProtocolEIPUpload(physicalModule.ConfigData.version);
                                 }
@@ -347,7 +347,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                         {
                                             plcParameterInstance.RecoverDataInfoFromCommunicationUpload(physicalModule);
                                         }
-                                        if (moduleInstance.ModuleType == HWProductFunction.AS_SCM && ModuleSettingManager.VirtualRackList.IsScan)
+                                        if (moduleInstance.ModuleType == HWProductFunction.SCM && ModuleSettingManager.VirtualRackList.IsScan)
                                         {
                                             HWModuleManager.Parameter_Set_AS_SCM_UsingFunctionCard(moduleInstance, true, physicalModule.FunctionCardType.Card1, physicalModule.FunctionCardType.Card2);
                                         }
@@ -368,7 +368,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                     // Other fieldbus types keep the uploaded cards.
                                     if (moduleInstance.IsASSCMModule)
                                     {
-                                        if (fieldbusType == FieldbusType.EtherIP)
+                                        if (fieldbusType == FieldbusType.EtherNetIP)
                                         {
                                             HWModuleManager.Parameter_Set_AS_SCM_UsingFunctionCard(moduleInstance, true, 0, 8);
                                         }
@@ -529,7 +529,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// </summary>
         private void Sync_Method2_1_CommunicationProcessMgr_OnFinishHwOnlineModeEvent(SystemInformation sysinfo, IOModuleDataInfo moduleInfo, ResultStatus status)
         {
-            if (status == ResultStatus.StatusOk && sysinfo != null && moduleInfo != null)
+            if (status == ResultStatus.Success && sysinfo != null && moduleInfo != null)
             {
                 ProtocolOnLineConfig pOnlineConfig = ConvOnlineInfoToProtocolOnLineConfig(sysinfo, moduleInfo, _currentSelectRemoteNW, false);
                 if (ModuleSettingManager != null && ModuleSettingManager.VirtualRackList != null)
@@ -573,7 +573,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         private void Sync_ProcessManager_EIP_RTU_IOModuleScanEvent_OnFinishEIP_RTU_IOModuleScanEvent(IOModuleDataInfo rlt, object moduleID)
         {
             FieldbusType cfgRemoteFieldbus;
-            cfgRemoteFieldbus = FieldbusType.EtherIP;
+            cfgRemoteFieldbus = FieldbusType.EtherNetIP;
             try
             {
                 if (rlt != null)
@@ -637,7 +637,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
                     // With FieldbusType.None the selected network is left unchanged, but the
                     // restore still runs with None.
-                    if (remoteFieldbusType != FieldbusType.None &&
+                    if (remoteFieldbusType != FieldbusType.NONE &&
                         ModuleSettingManager != null &&
                         ModuleSettingManager.ModuleRemoteNetwork !=null)
                     { 

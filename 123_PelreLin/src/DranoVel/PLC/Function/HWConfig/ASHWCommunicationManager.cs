@@ -59,11 +59,11 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         {
             // Remote parameter download only applies to the EtherNet/IP scanner network; other
             // fieldbus types return with no work.
-            if (GetCurrentFieldbusType() != FieldbusType.EtherNetIP_IO_Scanner)
+            if (GetCurrentFieldbusType() != FieldbusType.EtherNetIP)
                 return;
 
             bool hasRack;
-            var rtuRacks = ModuleSettingManager.VirtualRackList.RetRemoteRackInstaceByType(FieldbusType.EtherNetIP_IO_Scanner, out hasRack);
+            var rtuRacks = ModuleSettingManager.VirtualRackList.RetRemoteRackInstaceByType(FieldbusType.EtherNetIP, out hasRack);
             foreach (var rtuRack in rtuRacks)
             {
                 if (rtuRack.IsDummyRack)
@@ -90,7 +90,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                 string moduleName = Language.HWC_MODULE_REMOTE + ": " + scmModule.UIModuleInstane.ModuleName +
                                                     " " + Language.NWC_IP + ": " + rtuCommIP + Environment.NewLine +
                                                     Language.HWC_MSG_DOWNLOAD_FAIL_CONNECT_IP_EIP_RTU;
-                                HWMsg.MessageToErrorList(ErrorListItemType.Exception, moduleName, Language.BOP_HWconfig,
+                                HWMsg.MessageToErrorList(ErrorListItemType.Error, moduleName, Language.BOP_HWconfig,
                                     ModuleSettingManager.CpuHWinfo.mainDeviceProjectTreeNodeDisplayName + " - " + rack.Name);
                                 // A unit that cannot be reached is reported and skipped, and the
                                 // remaining racks are still downloaded.
@@ -110,7 +110,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                             Action<object, string, ResultStatus> onFinished = (scmID, commMsg, resultStatus) =>
                             {
                                 // Any status other than DONE counts as a failed download.
-                                tcs.TrySetResult(resultStatus == ResultStatus.DONE);
+                                tcs.TrySetResult(resultStatus == ResultStatus.Success);
                             };
 
                             var processManager = scmModule.scmCommunicationInstance.ProcessManager;
@@ -139,7 +139,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                                         + Language.HWC_MODULE_REMOTE + ": " + scmModule.UIModuleInstane.ModuleName +
                                                         " " + Language.NWC_IP + ": " + rtuCommIP + Environment.NewLine +
                                                         Language.HWC_MSG_FAIL_CONNECT_IP;
-                                    HWMsg.MessageToErrorList(ErrorListItemType.Exception, moduleName, Language.BOP_HWconfig,
+                                    HWMsg.MessageToErrorList(ErrorListItemType.Error, moduleName, Language.BOP_HWconfig,
                                                         ModuleSettingManager.CpuHWinfo.mainDeviceProjectTreeNodeDisplayName + " - " + rack.Name);
                                 }
                             }
@@ -223,12 +223,12 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         public override void UploadAllEIPRtuParamters()
         {
             // Upload, like download, is limited to the EtherNet/IP scanner network.
-            if (GetCurrentFieldbusType() != FieldbusType.EtherNetIP_IO_Scanner)
+            if (GetCurrentFieldbusType() != FieldbusType.EtherNetIP)
                 return;
 
             ObservableCollection<IVirtualRack> rtuRacks;
             bool hasRack;
-            rtuRacks = ModuleSettingManager.VirtualRackList.RetRemoteRackInstaceByType(FieldbusType.EtherNetIP_IO_Scanner, out hasRack);
+            rtuRacks = ModuleSettingManager.VirtualRackList.RetRemoteRackInstaceByType(FieldbusType.EtherNetIP, out hasRack);
 
             // Nothing is uploaded when no rack of this fieldbus type exists.
             if (hasRack == false)
@@ -251,10 +251,10 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             // Also caches the fieldbus type for later scan and online handling. Any type other
             // than the EtherNet/IP scanner is sent to the PLC as EtherCAT master.
             _currentSelectRemoteNW = GetCurrentFieldbusType();
-            if (_currentSelectRemoteNW == FieldbusType.EtherNetIP_IO_Scanner)
+            if (_currentSelectRemoteNW == FieldbusType.EtherNetIP)
             {
                 ioModuleDataInfo.CurFieldbusType =
-                    IOModuleDataInfo.FieldbusType.EtherNetIP_IO_Scanner;
+                    IOModuleDataInfo.FieldbusType.EtherNetIP;
             }
             else
             {
@@ -396,7 +396,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                             UIFrameworkManager.LanguageManager.GetString("HWC_MODULE_REMOTE") +": " + scmModule.UIModuleInstane.ModuleName + "  " +
                             UIFrameworkManager.LanguageManager.GetString("NWC_IP") + ": " + rtuCommIP + "\r\n" + 
                             UIFrameworkManager.LanguageManager.GetString("HWC_MSG_FAIL_CONNECT_IP");
-                        HWMsg.MessageToErrorList(ErrorListItemType.Exception, moduleName, UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"),
+                        HWMsg.MessageToErrorList(ErrorListItemType.Error, moduleName, UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"),
                             ModuleSettingManager.CpuHWinfo.mainDeviceProjectTreeNodeDisplayName + " - " + rtuRack.Name);
                     }
                 }

@@ -663,7 +663,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             LogService.Info($"HWConfig: HW_IOScan_DVP - ExeScanRightAIOModule End");
             try
             {
-                if (resultStatus == ResultStatus.Pass)
+                if (resultStatus == ResultStatus.Success)
                 {
                     if (moduleNumbers == null)
                     {
@@ -782,7 +782,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             LogService.Info($"HWConfig: HW_IOScan_DVP - ExeScanLefAIOModule End");
             try
             {
-                if (resultStatus == ResultStatus.Pass)
+                if (resultStatus == ResultStatus.Success)
                 {
                     if (moduleNumbers == null)
                     {
@@ -986,7 +986,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// <returns></returns>
         private async Task<bool> FinishScanDVPLeftAioModuleAsync(List<ushort> moduleNumbers, ResultStatus resultStatus, CancellationToken cancellationToken = default)
         {
-            if (resultStatus != ResultStatus.Pass)
+            if (resultStatus != ResultStatus.Success)
             {
                 return false;
             }
@@ -1011,7 +1011,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// <returns></returns>
         private async Task<bool> FinishScanDVPRightAioModuleAsync(List<ushort> moduleNumbers, ResultStatus resultStatus, bool isOnlineFirstloop, CancellationToken cancellationToken = default)
         {
-            if (resultStatus != ResultStatus.Pass)
+            if (resultStatus != ResultStatus.Success)
             {
                 return false;
             }
@@ -1186,7 +1186,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                 cancellationToken);
 
                             // 如果不需要左側模組，就終止
-                            if (tcs.Task.Result.resultStatus == ResultStatus.Pass && !ModuleSettingManager.VirtualRackList.CanConfigLeftSideModuleOfCPU)
+                            if (tcs.Task.Result.resultStatus == ResultStatus.Success && !ModuleSettingManager.VirtualRackList.CanConfigLeftSideModuleOfCPU)
                             {
                                 return true;
                             }
@@ -1234,7 +1234,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                     tcs.Task.Result.moduleNumbers,
                                     tcs.Task.Result.resultStatus,
                                     cancellationToken);
-                                if (tcs.Task.Result.resultStatus == ResultStatus.Pass)
+                                if (tcs.Task.Result.resultStatus == ResultStatus.Success)
                                 {
                                     return true;
                                 }
@@ -1371,7 +1371,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             if (DdfManager.TryGetDeviceBySerialNumber(moduleID, out deviceModel))
             {
                 protocolModule.ModuleName = deviceModel.ProdType;
-                protocolModule.ModuleStatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.NONE;
+                protocolModule.ModuleStatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.HIDE_ICON;
             }
             else
             {
@@ -1398,7 +1398,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     case CPUStatus.Normal:
                         protocolModule.ModuleStatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.RUN;
                         break;
-                    case CPUStatus.Stop:
+                    case CPUStatus.STOP:
                         protocolModule.ModuleStatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.STOP;
                         break;
                 }
@@ -1409,7 +1409,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             {
                 if (Device.HasDeviceWarning)
                 {
-                    protocolModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.WARN;
+                    protocolModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.WARING;
                 }
                 if (Device.HasDeviceError)
                 {
@@ -1418,7 +1418,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             }
             else
             {
-                protocolModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.OK;
+                protocolModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.NORMAL;
             }
             return protocolModule;
         }
@@ -1429,7 +1429,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             bool isLeft,
             CancellationToken cancellationToken = default)
         {
-            var sendRegisters = new List<RegisterDataInfo>();
+            var sendRegisters = new List<PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo>();
             var fwVerRegister = GetFWVerCRRegisterByModuleName(moduleName);
             var errCodeCRRegister = GetErrorCodeCRRegisterByModuleName(moduleName);
             // Only registers that a name lookup resolved to "CR" are sent. The error-code lookup
@@ -1454,10 +1454,10 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
             using (var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken))
             {
-                var tcs = new TaskCompletionSource<(int commModuleIdx, List<RegisterDataInfo> regList, ResultStatus rlt)>();
+                var tcs = new TaskCompletionSource<(int commModuleIdx, List<PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo> regList, ResultStatus rlt)>();
                 using (var _ = cts.Token.Register(() => tcs.TrySetCanceled()))
                 {
-                    void OnFinished(string _, int moduleIndex, List<RegisterDataInfo> informations, ResultStatus status)
+                    void OnFinished(string _, int moduleIndex, List<PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo> informations, ResultStatus status)
                     {
                         tcs.TrySetResult((moduleIndex, informations, status));
                     }
@@ -1503,9 +1503,9 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// </summary>
         /// <param name="moduleName"></param>
         /// <returns></returns>
-        private RegisterDataInfo GetErrorCodeCRRegisterByModuleName(string moduleName)
+        private PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo GetErrorCodeCRRegisterByModuleName(string moduleName)
         {
-            var cr1 = new RegisterDataInfo();
+            var cr1 = new PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo();
             if (moduleName is not null)
             {
                 // Matching uses substring Contains, and the first matching list wins. The order of
@@ -1568,9 +1568,9 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// </summary>
         /// <param name="moduleName"></param>
         /// <returns></returns>
-        private RegisterDataInfo GetFWVerCRRegisterByModuleName(string moduleName)
+        private PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo GetFWVerCRRegisterByModuleName(string moduleName)
         {
-            var cr1 = new RegisterDataInfo();
+            var cr1 = new PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo();
             if (moduleName is not null)
             {
                 if (DVP_Module_FWVersion_CR01.Any(keyword => moduleName.Contains(keyword)))
@@ -1607,7 +1607,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// <summary>
         /// 取EC模組的軟體版本和錯誤代碼的回傳值
         /// </summary>
-        private void DVPModule_OnFinishGetCRErrorCodeAndFWVerValueEvent(int commModuleIdx, List<RegisterDataInfo> regList, ResultStatus rlt)
+        private void DVPModule_OnFinishGetCRErrorCodeAndFWVerValueEvent(int commModuleIdx, List<PelreLin.DranoVel.Communication.CommProcessMgr.RegisterDataInfo> regList, ResultStatus rlt)
         {
             try
             {
@@ -1615,7 +1615,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 // its previous error state.
                 bool isLeftSide = false;
                 int moduleIdxRevSide = 0;
-                if (rlt == ResultStatus.Pass)
+                if (rlt == ResultStatus.Success)
                 {
                     uint errorCode = 0;
                     List<uint> errorCodes = new List<uint>();
@@ -1685,7 +1685,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
                         if (errorCode != 0)
                         {
-                            module.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.CRITICAL;  // 顯示錯誤圖示
+                            module.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.ERROR;  // 顯示錯誤圖示
                             errorCodes.Add(errorCode);
 
                             // 清除旧数据
@@ -1698,7 +1698,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                         }
                         else
                         {
-                            module.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.OK; // 顯示成功圖示
+                            module.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.NORMAL; // 顯示成功圖示
                         }
                     }
                 }
@@ -1728,7 +1728,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
                     if (module != null)
                     {
-                        module.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.OK; // 顯示成功圖示
+                        module.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.NORMAL; // 顯示成功圖示
                     }
                 }
             }

@@ -387,7 +387,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 int index = 0;
                 foreach (KeyValuePair<object, PLCModuleBase> kv in moduleInstanceList)
                 {
-                    if (kv.Value.DDF.Product.ProductFunction != HWProductFunction.TypeCPUBase)
+                    if (kv.Value.DDF.Product.ProductFunction != HWProductFunction.CPU)
                     {
                         XElement PlcModuleParameterData = ConvPlcModuleAndParameterIntoXml(kv.Key.ToString(), kv.Value, index);
                         index++;
@@ -409,7 +409,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     for (int i = 0; i < mainRackModuleAmount; i++)
                     {
                         IControllerModuleBase controllerModuleBase = moduleSettingManager.VirtualRackList.MainRack.ModuleLists[i];
-                        if (controllerModuleBase != null && controllerModuleBase.IsDummyModule == false && controllerModuleBase.ModuleType != HWProductFunction.TypeCPUBase && controllerModuleBase.ModuleType != HWProductFunction.TypeMotionControllerBase)
+                        if (controllerModuleBase != null && controllerModuleBase.IsDummyModule == false && controllerModuleBase.ModuleType != HWProductFunction.CPU && controllerModuleBase.ModuleType != HWProductFunction.TypeMotionControllerBase)
                         {
                             PLCModuleBase phyModule = GetModuleInstanceByModuleID(controllerModuleBase.ID);
                             XElement PlcModuleParameterData = ConvPlcModuleAndParameterIntoXml(controllerModuleBase.ID.ToString(), phyModule, index);
@@ -500,7 +500,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     PLCModuleBase moduleIns = kv.Value;
 
                     //排除left-most cpu，因為parameterData那部分有寫到
-                    if (moduleIns.DDF.Product.ProductFunction != HWProductFunction.TypeCPUBase)
+                    if (moduleIns.DDF.Product.ProductFunction != HWProductFunction.CPU)
                     {
                         //模仿ConvPlcModuleAndParameterIntoXml寫法
                         XElement moudleInstanceSaveXml = new XElement("Module");
@@ -537,7 +537,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             List<Project_CfgModule> moudleList = GetAllModuleList(projectVirtualRack);
             foreach (var module in moudleList)
             {
-                if (module.ModuleType != HWProductFunction.TypeCPUBase)
+                if (module.ModuleType != HWProductFunction.CPU)
                 {
                     // Modules are matched by the string form of the key, so a key's ToString must
                     // equal the stored ModuleID.
@@ -605,7 +605,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             {
                 // Dummy and CPU modules are skipped here. CPU parameters are not handled by this
                 // method.
-                if (module.IsDummy == false && module.ModuleType != HWProductFunction.TypeCPUBase)
+                if (module.IsDummy == false && module.ModuleType != HWProductFunction.CPU)
                 {
                     PLCModuleBase phyModule = GetModuleInstanceByModuleID(module.ModuleID);
                     if (phyModule != null)
@@ -689,12 +689,12 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         public PLCModuleBase InitNewHWModule_MainRack(IControllerModuleBase UIModule)
         {
             PLCModuleBase plumbModule = null;
-            if (UIModule.ModuleType == HWProductFunction.TypeCPUBase)
+            if (UIModule.ModuleType == HWProductFunction.CPU)
             {
                 // Only the CPU instance receives the shared CPU parameter setting and the
                 // rack-amount, frequency and function-card hooks. These are undone in
                 // RemvoePhyModuleInstance.
-                plumbModule = GeneratePLCModule(false, FieldbusType.None, plcResource.Communication, UIModule, cpuParameterInstance);
+                plumbModule = GeneratePLCModule(false, FieldbusType.NONE, plcResource.Communication, UIModule, cpuParameterInstance);
                 ASModule asModule = plumbModule as ASModule;
                 if (asModule != null)
                 {
@@ -710,7 +710,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             }
             else
             {
-                plumbModule = GeneratePLCModule(false, FieldbusType.None, plcResource.Communication, UIModule);
+                plumbModule = GeneratePLCModule(false, FieldbusType.NONE, plcResource.Communication, UIModule);
                 PhyModuleInstanceList_Add(UIModule.ID, plumbModule);
             }
             return plumbModule;
@@ -786,9 +786,9 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         {
             // Only a CPU may change the CANopen remote rack limit. The new limit is applied to the
             // rack list first and then written back as the rack amount.
-            if (module != null && module.ModuleType == HWProductFunction.TypeCPUBase && moduleSettingManager != null && moduleSettingManager.VirtualRackList != null)
+            if (module != null && module.ModuleType == HWProductFunction.CPU && moduleSettingManager != null && moduleSettingManager.VirtualRackList != null)
             {
-                FieldbusType fieldbusType = FieldbusType.CANOpenBase;
+                FieldbusType fieldbusType = FieldbusType.CANopen;
                 moduleSettingManager.VirtualRackList.SetMaxRemoteRackAmountByFieldbus(fieldbusType, maxAmount);
                 Update_Parameter_RackAmount(fieldbusType);
             }
@@ -799,7 +799,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             if (UImodule != null)
             {
                 PLCModuleBase phyModule = GetModuleInstanceByModuleID(UImodule.ID);
-                if (UImodule.ModuleType == HWProductFunction.TypeCPUBase)
+                if (UImodule.ModuleType == HWProductFunction.CPU)
                 {
                     ASModule cpuModule = phyModule as ASModule;
                     if (cpuModule != null)
@@ -861,7 +861,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                 PLCModuleBase createIntance = InitNewHWModule_MainRack(uiModule);
 
                                 // 特別針對ASFS00X_A特別去觸發與AutoSelectProtocol之間的Sync事件
-                                if (uiModule.ModuleType == HWProductFunction.TypeNetworkBase)
+                                if (uiModule.ModuleType == HWProductFunction.NETWORK)
                                 {
                                     // The instance exists before this event is raised, so
                                     // subscribers receive its live parameter setting. Only
@@ -883,7 +883,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                 if (moduleInstanceList.ContainsKey(uiModule.ID))
                                 {
                                     // 特別針對ASFS00X_A, AS00SCM-A中的FCOPM mode特別去觸發與AutoSelectProtocol之間的Sync事件
-                                    if (uiModule.ModuleType == HWProductFunction.TypeNetworkBase)
+                                    if (uiModule.ModuleType == HWProductFunction.NETWORK)
                                     {
                                         // The sync event is raised before RemvoePhyModuleInstance,
                                         // while the parameter setting is still attached and not
@@ -897,7 +897,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                 {
                                     // A missing instance is logged only for module types other
                                     // than the CPU and the motion controller.
-                                    if (uiModule.ModuleType != HWProductFunction.TypeCPUBase &&
+                                    if (uiModule.ModuleType != HWProductFunction.CPU &&
                                         uiModule.ModuleType != HWProductFunction.TypeMotionControllerBase)
                                     {
                                         HWMsg.WriteToLog("HWConfig: Don't find the PLCModule instance :" + uiModule.ModuleName, null);
@@ -927,7 +927,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                             {
                                 PLCModuleBase plumbModule = null;
                                 //特別針對AS-SCM04進行差異化的module instane設定，用來額外擷取AS-FS1/2的parameter data
-                                if (uiModule.ModuleType == HWProductFunction.TypeNetworkBase &&
+                                if (uiModule.ModuleType == HWProductFunction.NETWORK &&
                                     uiModule.ModuleName == MODULE_NAME_AS00SCM_A)
                                 {
                                     plumbModule = GeneratePLCModule(true, fieldbusType, plcResource.Communication, uiModule);
@@ -942,12 +942,12 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                 PhyModuleInstanceList_Add(uiModule.ID, plumbModule);
 
                                 // 雙網合一改寫, 方便存取Left-most CPU的oart數是否有超過, 所以須傳左邊的cpu to AS00SCM
-                                if (uiModule.ModuleType == HWProductFunction.TypeNetworkBase &&
+                                if (uiModule.ModuleType == HWProductFunction.NETWORK &&
                                      uiModule.ModuleName == MODULE_NAME_AS00SCM_A)
                                 {
                                     if (plumbModule is ASModule scmModule)
                                     {
-                                        if (fieldbusType == FieldbusType.CANOpenBase)
+                                        if (fieldbusType == FieldbusType.CANopen)
                                         {
                                             scmModule.Event_GetCPU_FCOPM_WorkFrequency += Method_Event_GetCPU_FCOPM_WorkFrequency;
                                             // The SCM receives the current CPU CANopen bit rate as
@@ -979,7 +979,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                             if (uiModule != null && uiModule.DDF != null)
                             {
                                 // AS-SCM04特別有事件來同步attach IO tags
-                                if (uiModule.ModuleType == HWProductFunction.TypeNetworkBase)
+                                if (uiModule.ModuleType == HWProductFunction.NETWORK)
                                 {
                                     var removingRackInstane = moduleSettingManager.VirtualRackList.FindRackByUIModule(fieldbusType, uiModule);
                                     Event_SyncNW_RemoteRack_RTU_Module_Change?.Invoke(e, fieldbusType, uiModule, null, removingRackInstane);
@@ -994,10 +994,10 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             }
         }
 
-        private void DeviceNetRack_ModuleLists_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => RemoteRack_ModuleLists_CollectionChanged(FieldbusType.DeviceNetBase, sender, e);
-        private void ModBusTCPRack_ModuleLists_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => RemoteRack_ModuleLists_CollectionChanged(FieldbusType.ModbusBase, sender, e);
-        private void CANopenRack_ModuleLists_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => RemoteRack_ModuleLists_CollectionChanged(FieldbusType.CANOpenBase, sender, e);
-        private void EIPRack_ModuleLists_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => RemoteRack_ModuleLists_CollectionChanged(FieldbusType.EIPBase, sender, e);
+        private void DeviceNetRack_ModuleLists_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => RemoteRack_ModuleLists_CollectionChanged(FieldbusType.DeviceNet, sender, e);
+        private void ModBusTCPRack_ModuleLists_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => RemoteRack_ModuleLists_CollectionChanged(FieldbusType.Modbus, sender, e);
+        private void CANopenRack_ModuleLists_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => RemoteRack_ModuleLists_CollectionChanged(FieldbusType.CANopen, sender, e);
+        private void EIPRack_ModuleLists_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => RemoteRack_ModuleLists_CollectionChanged(FieldbusType.EtherNetIP, sender, e);
         private Dictionary<int, IParameterItem> GetNetworkItemListFromParameter(PLCModuleBase phyModule, FieldbusType fieldbusType)
         {
             Dictionary<int, IParameterItem> result = null;
@@ -1005,7 +1005,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             {
                 // Network items are returned only for an AS module on EtherNet/IP. Every other
                 // case yields null.
-                if (fieldbusType == FieldbusType.EIPBase)
+                if (fieldbusType == FieldbusType.EtherNetIP)
                 {
                     result = asInstance.GetNetworkItemListFromParameter();
                 }
@@ -1031,20 +1031,20 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
                 // A CANopen change writes the counted rack amount, and an EtherNet/IP change
                 // writes 0. Other fieldbus types change no parameter.
-                if (fieldbusType == FieldbusType.CANOpenBase)
+                if (fieldbusType == FieldbusType.CANopen)
                 {
                     Parameter_SetASRemoteAmount(rackAmount);
                 }
-                else if (fieldbusType == FieldbusType.EIPBase)
+                else if (fieldbusType == FieldbusType.EtherNetIP)
                 {
                     Parameter_SetASRemoteAmount(0);
                 }
             }
         }
         private void Method_RemoteRackList_CollectionChanged(FieldbusType fieldbusType, object sender, NotifyCollectionChangedEventArgs e) => Update_Parameter_RackAmount(fieldbusType);
-        private void Method_Event_DeviceNetRackList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Method_RemoteRackList_CollectionChanged(FieldbusType.DeviceNetBase, sender, e);
-        private void Method_Event_CanopenRackList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Method_RemoteRackList_CollectionChanged(FieldbusType.CANOpenBase, sender, e);
-        private void Method_Event_EipRackList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Method_RemoteRackList_CollectionChanged(FieldbusType.EIPBase, sender, e);
+        private void Method_Event_DeviceNetRackList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Method_RemoteRackList_CollectionChanged(FieldbusType.DeviceNet, sender, e);
+        private void Method_Event_CanopenRackList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Method_RemoteRackList_CollectionChanged(FieldbusType.CANopen, sender, e);
+        private void Method_Event_EipRackList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => Method_RemoteRackList_CollectionChanged(FieldbusType.EtherNetIP, sender, e);
 
 
         public void Event_CPU_ChangeFunctionCard(IControllerModuleBase controllerModule)
@@ -1082,7 +1082,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             {
                 // The CPU opens its editor through the CPU tree node. Other modules open their own
                 // parameter view as a document panel.
-                if (clickedModule.ModuleType == HWProductFunction.TypeCPUBase)
+                if (clickedModule.ModuleType == HWProductFunction.CPU)
                 {
                     //觸發CPU node的double click事件
                     cpuNode.DoubleClick();
@@ -1386,11 +1386,11 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     // RemoveLCWizardInstance.
                     lcModule.UIModuleInstane.PropertyChanged += LCModuleUIInfo_PropertyChanged;
                     lcModuleInfoIns = new LCModuleInfo(productID, UID, ModuleName, BID, SID, LCModule_ParameterImportAndReload, LCModule_ParameterExport);
-                    if (lcModule.RTUFieldbusType == FieldbusType.EIPBase)
+                    if (lcModule.RTUFieldbusType == FieldbusType.EtherNetIP)
                     {
                         // An LC module in an EtherNet/IP remote rack is told the ID of its rack's
                         // main module. In other racks, ScmModuleID is left unset.
-                        object scmId = moduleSettingManager.VirtualRackList.GetRemoteRackMainUIModuleByUIModule(FieldbusType.EIPBase, lcModule.UIModuleInstane)?.ID;
+                        object scmId = moduleSettingManager.VirtualRackList.GetRemoteRackMainUIModuleByUIModule(FieldbusType.EtherNetIP, lcModule.UIModuleInstane)?.ID;
                         lcModuleInfoIns.ScmModuleID = scmId;
                     }
                     #endregion
@@ -1771,7 +1771,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             // The asking module is found by reference equality on its parameter setting, so each
             // DVP instance must keep its own setting object.
             PLCModuleBase module = moduleInstanceList.Values.FirstOrDefault((x) => x.ParameterSetting == plcParameterSetting);
-            int cpuIndex = moduleSettingManager.VirtualRackList.MainRack.ModuleLists.FindIndex(x => x.ModuleType == HWProductFunction.TypeCPUBase);
+            int cpuIndex = moduleSettingManager.VirtualRackList.MainRack.ModuleLists.FindIndex(x => x.ModuleType == HWProductFunction.CPU);
             int moduleLogicIndex = moduleSettingManager.VirtualRackList.MainRack.ModuleLists.FindIndex(x => x == module.UIModuleInstane);
 
 

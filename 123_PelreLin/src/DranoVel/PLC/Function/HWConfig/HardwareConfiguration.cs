@@ -1,4 +1,5 @@
 using static PelreLin.DranoVel.Configuration.CommonModel.Hardware.ConfigFormat;
+using FuncCardBaseView = PelreLin.DIAStudio.Configuration.ModuleSetting.Base.FuncCardBaseView;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -385,7 +386,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         {
             if (!IsInInitProcess)
             {
-                eventArgs.SourceId = SourceId.HardwareConfiguration;
+                eventArgs.SourceId = SourceId.HardwareConfig;
                 Event_DataChange?.Invoke(eventArgs);
             }
         }

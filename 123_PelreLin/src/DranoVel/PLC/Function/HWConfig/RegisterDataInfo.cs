@@ -772,7 +772,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                         {
                             _displayFormatList.Add(new EnumToMultiLanguage<DisplayFormat>(item));
                         }
-                        DisplayFormat = DisplayFormat.FLOATDEC;
+                        DisplayFormat = DisplayFormat.GeneralFloating;
                         MultiLanguage_DisplayFormat = _displayFormatList.First(x => x.Value == DisplayFormat);
                         break;
                     }
@@ -782,7 +782,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                         {
                             _displayFormatList.Add(new EnumToMultiLanguage<DisplayFormat>(item));
                         }
-                        DisplayFormat = DisplayFormat.SIGNED;
+                        DisplayFormat = DisplayFormat.Decimal;
                         MultiLanguage_DisplayFormat = _displayFormatList.First(x => x.Value == DisplayFormat);
                         break;
                     }
@@ -792,22 +792,22 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                         {
                             _displayFormatList.Add(new EnumToMultiLanguage<DisplayFormat>(item));
                         }
-                        DisplayFormat = DisplayFormat.SIGNED;
+                        DisplayFormat = DisplayFormat.Decimal;
                         MultiLanguage_DisplayFormat = DisplayFormatList.First(x => x.Value == DisplayFormat);
                         break;
                     }
                 case REG_DATATYPE_BOOL:
                     {
-                        _displayFormatList.Add(new EnumToMultiLanguage<DisplayFormat>(DisplayFormat.BIT));
-                        DisplayFormat = DisplayFormat.BIT;
-                        MultiLanguage_DisplayFormat = DisplayFormatList.First(x => x.Value == DisplayFormat.BIT);
+                        _displayFormatList.Add(new EnumToMultiLanguage<DisplayFormat>(DisplayFormat.Bit));
+                        DisplayFormat = DisplayFormat.Bit;
+                        MultiLanguage_DisplayFormat = DisplayFormatList.First(x => x.Value == DisplayFormat.Bit);
                         break;
                     }
                 default:
                     {
                         CanSetValue = false;
-                        _displayFormatList.Add(new EnumToMultiLanguage<DisplayFormat>(DisplayFormat.BIT));
-                        DisplayFormat = DisplayFormat.BIT;
+                        _displayFormatList.Add(new EnumToMultiLanguage<DisplayFormat>(DisplayFormat.Bit));
+                        DisplayFormat = DisplayFormat.Bit;
                         MultiLanguage_DisplayFormat = _displayFormatList.First(x => x.Value == DisplayFormat);
                         break;
                     }
@@ -882,12 +882,12 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// </summary>
         private static readonly IList<DisplayFormat> _displayFormatList_DWORD = new List<DisplayFormat>
         {
-            DisplayFormat.SIGNED,
-            DisplayFormat.UNSIGNED,
-            DisplayFormat.OCTAL,
-            DisplayFormat.HEXA,
-            DisplayFormat.FLOATDEC,
-            DisplayFormat.FLOATSCI,
+            DisplayFormat.Decimal,
+            DisplayFormat.UnsignDecimal,
+            DisplayFormat.OCT,
+            DisplayFormat.Hexadecimal,
+            DisplayFormat.GeneralFloating,
+            DisplayFormat.ScientificFloating,
             DisplayFormat.ASCII,
         };
         /// <summary>
@@ -895,19 +895,19 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// </summary>
         private static readonly IList<DisplayFormat> _displayFormatList_REAL = new List<DisplayFormat>
         {
-            DisplayFormat.FLOATDEC,
-            DisplayFormat.FLOATSCI,
-            DisplayFormat.BIT,
+            DisplayFormat.GeneralFloating,
+            DisplayFormat.ScientificFloating,
+            DisplayFormat.Bit,
         };
         /// <summary>
         /// 可用显示格式列表_WORD
         /// </summary>
         private static readonly IList<DisplayFormat> _displayFormatList_WORD = new List<DisplayFormat>
         {
-            DisplayFormat.SIGNED,
-            DisplayFormat.UNSIGNED,
-            DisplayFormat.OCTAL,
-            DisplayFormat.HEXA,
+            DisplayFormat.Decimal,
+            DisplayFormat.UnsignDecimal,
+            DisplayFormat.OCT,
+            DisplayFormat.Hexadecimal,
             DisplayFormat.ASCII,
         };
         private GlobalVarManager _globalVariableManager;

@@ -567,7 +567,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         string strItemName = item.VariableItem.TotalPath + " => " + UIFrameworkManager.LanguageManager.GetString("NWC_EIP_PARAM_VALUE_SUPERVISORSTATUS_NOTSUPPORTED") + " " + item.VariableItem.DataTypeText + " " + UIFrameworkManager.LanguageManager.GetString("BOP_Monitor");
                         string strFilePath = this.oscilloscopeInformation.DeviceName + " " + UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_PLC_DATA_TRACER");
 
-                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Result, ErrorListItemType.warning, strItemName, UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_PLC_DATA_TRACER"), strFilePath);
+                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Result, ErrorListItemType.Warning, strItemName, UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_PLC_DATA_TRACER"), strFilePath);
                     }
                     UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Result);
 
@@ -667,7 +667,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 {
                     string strItemName = item.VariableItem.TotalPath + " => " + UIFrameworkManager.LanguageManager.GetString("NWC_EIP_PARAM_VALUE_SUPERVISORSTATUS_NOTSUPPORTED") + " " + item.VariableItem.DataTypeText + " " + UIFrameworkManager.LanguageManager.GetString("BOP_Monitor");
                     string strFilePath = this.oscilloscopeInformation.DeviceName + " " + UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_PLC_DATA_TRACER");
-                    UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Result, ErrorListItemType.warning, strItemName, UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_PLC_DATA_TRACER"), strFilePath);
+                    UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Result, ErrorListItemType.Warning, strItemName, UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_PLC_DATA_TRACER"), strFilePath);
                 }
                 UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Result);
 

@@ -1,4 +1,5 @@
 using static PelreLin.DranoVel.Communication.ScopeProtocol.LoggerProtocolHandler;
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.ScopeProtocol;
@@ -397,7 +398,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         private void SetDriverStop()
         {
             PlcResource.Communication.ProcessManager.OnFinishLoggerStateSettingEvent += OnFinishLoggerStateSettingAct;
-            PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.Stop);
+            PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.ActSt_Stop);
         }
 
         /// <summary>
@@ -409,13 +410,13 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         /// </summary>
         private void OnFinishWriteSDCardAct(ActionOrState reqState, ActionOrState respState, ResultStatus result)
         {
-            if (result == ResultStatus.OK)
+            if (result == ResultStatus.Success)
             {
-                if (respState == ActionOrState.WriteSDCard)
+                if (respState == ActionOrState.ActSt_WriteToMemoryCard)
                 {
                     isSDThreadWork = true;
                 }
-                else if (respState == ActionOrState.Stop)
+                else if (respState == ActionOrState.ActSt_Stop)
                 {
                     isSDThreadWork = false;
                     SDCardThread.Stop();
@@ -432,7 +433,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         if (MessageBoxResult.Yes == MessageBoxService.Show(msgCon, UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_MSG_Confirmation"), "", MessageBoxButton.YesNo, ButtonType.OK))
                         {
                             //keep logging activity
-                            commInfo.LoggerState = ActionOrState.CheckState;
+                            commInfo.LoggerState = ActionOrState.Act_GetLoggerState;
                             commInfo.UploadIndex = 0;
                             for (int index = 0; index < deviceBuffer.Count; index++)
                             {
@@ -504,9 +505,9 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         /// </summary>
         private void OnFinishLoggerStateSettingAct(ActionOrState reqState, ActionOrState respState, ResultStatus result)
         {
-            if (result == ResultStatus.OK)
+            if (result == ResultStatus.Success)
             {
-                if (respState == ActionOrState.CheckState)
+                if (respState == ActionOrState.Act_GetLoggerState)
                 {
                     lock (lockObj)
                     {
@@ -516,7 +517,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         }
                     }
                 }
-                else if (respState == ActionOrState.Stop)
+                else if (respState == ActionOrState.ActSt_Stop)
                 {
                     switch (reqState)
                     {
@@ -546,7 +547,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         // This is the reply to the Stop sent by SetDriverStop, where every
                         // non-recording stop ends. ScopeStoped sets IsCapturing false and
                         // IsContainData true, and AutoModeStoped clears IsAutoModeRunning.
-                        case ActionOrState.Stop:
+                        case ActionOrState.ActSt_Stop:
                             {
                                 lock (lockObj)
                                 {
@@ -595,42 +596,42 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
             switch (regDataType)
             {
-                case RegisterDataTypes.Bit:
+                case RegisterDataTypes.Type_Bit:
                     for (int index = 0; index < bitRecords.Count(); index++)
                     {
                         deviceBuffer[regIndex].bitBuffer.Add(bitRecords[index]);
                     }
                     break;
 
-                case RegisterDataTypes.Word:
+                case RegisterDataTypes.Type_Word:
                     for (int index = 0; index < wordRecords.Count(); index++)
                     {
                         deviceBuffer[regIndex].wordBuffer.Add(wordRecords[index]);
                     }
                     break;
 
-                case RegisterDataTypes.Dword:
+                case RegisterDataTypes.Type_DWord:
                     for (int index = 0; index < dwordRecords.Count(); index++)
                     {
                         deviceBuffer[regIndex].dwordBuffer.Add(dwordRecords[index]);
                     }
                     break;
 
-                case RegisterDataTypes.Real:
+                case RegisterDataTypes.Type_Real:
                     for (int index = 0; index < realRecords.Count(); index++)
                     {
                         deviceBuffer[regIndex].realBuffer.Add(realRecords[index]);
                     }
                     break;
 
-                case RegisterDataTypes.Lword:
+                case RegisterDataTypes.Type_LWord:
                     for (int index = 0; index < lwordRecords.Count(); index++)
                     {
                         deviceBuffer[regIndex].lwordBuffer.Add(lwordRecords[index]);
                     }
                     break;
 
-                case RegisterDataTypes.Lreal:
+                case RegisterDataTypes.Type_LReal:
                     for (int index = 0; index < lrealRecords.Count(); index++)
                     {
                         deviceBuffer[regIndex].lrealBuffer.Add(lrealRecords[index]);
@@ -668,7 +669,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             {
                 try
                 {
-                    if (result == ResultStatus.OK)
+                    if (result == ResultStatus.Success)
                     {
                         int decreseIndex = values.Length < deviceBuffer.Count ? values.Length : deviceBuffer.Count;
                         for (int index = 0; index < decreseIndex; index++)
@@ -689,11 +690,11 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
                                 switch (regDataType)
                                 {
-                                    case RegisterDataTypes.Bit:
+                                    case RegisterDataTypes.Type_Bit:
                                         deviceBuffer[index].MonSequence.Append(DateTime.Now - beginDateTime, (double)values[index].Value);
                                         break;
 
-                                    case RegisterDataTypes.Word:
+                                    case RegisterDataTypes.Type_Word:
                                         // Signed and floating types are recovered by
                                         // reinterpreting the leading bytes of
                                         // BitConverter.GetBytes of the raw value. A word register
@@ -704,21 +705,21 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                         deviceBuffer[index].MonSequence.Append(DateTime.Now - beginDateTime, (double)wordValue);
                                         break;
 
-                                    case RegisterDataTypes.Dword:
+                                    case RegisterDataTypes.Type_DWord:
                                         int dwordValue = BitConverter.ToInt32(BitConverter.GetBytes(values[index].Value), 0);
                                         deviceBuffer[index].MonSequence.Append(DateTime.Now - beginDateTime, (double)dwordValue);
                                         break;
 
-                                    case RegisterDataTypes.Real:
+                                    case RegisterDataTypes.Type_Real:
                                         float realValue = BitConverter.ToSingle(BitConverter.GetBytes(values[index].Value), 0);
                                         deviceBuffer[index].MonSequence.Append(DateTime.Now - beginDateTime, (double)realValue);
                                         break;
 
-                                    case RegisterDataTypes.Lword:
+                                    case RegisterDataTypes.Type_LWord:
                                         deviceBuffer[index].MonSequence.Append(DateTime.Now - beginDateTime, (double)values[index].Value);
                                         break;
 
-                                    case RegisterDataTypes.Lreal:
+                                    case RegisterDataTypes.Type_LReal:
                                         double lrealValue = BitConverter.ToDouble(BitConverter.GetBytes(values[index].Value), 0);
                                         deviceBuffer[index].MonSequence.Append(DateTime.Now - beginDateTime, lrealValue);
                                         break;
@@ -792,7 +793,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                     // whenever the lookup runs, and a missing varAddrManager counts as a failed
                     // lookup.
                     string addr = "D0";
-                    BaseType baseType = new ElementaryType(ElementaryDataType.Int);
+                    BaseType baseType = new ElementaryType(ElementaryDataType.INT);
                     if (varAddrManager?.TryGetVarAddressAndTypeWithSourceAndVarName(device.VariableItem.TotalPath, out addr, out baseType) == true)
                     {
                         device.VariableItem.Address = addr;
@@ -1094,7 +1095,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         d.MonSequence = deviceSequences.FirstOrDefault(s => s.Name == device.SourceSequence?.Name);
                         deviceBuffer.Add(d);
                     }
-                    commInfo.LoggerState = ActionOrState.AutoMode;
+                    commInfo.LoggerState = ActionOrState.ActSt_AutoMode;
 
                     PlcResource.Communication.ProcessManager.OnFinishLoggerAutoModeSettingEvent += OnFinishLoggerAutoModeSettingAct;
                     PlcResource.Communication.ProcessManager.ExeLoggerAutoModeSetting(commInfo);
@@ -1151,7 +1152,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                     AddressConversion("M" + LoggerData.TriggerAddress.ToString(), out trigDeviceAddr);
                     commInfo.LoggerSampConf.TriggeredSamplingRegister = trigDeviceAddr; //PLC sample target, range: 0~8191
 
-                    commInfo.LoggerState = ActionOrState.CheckState; //不做logger類別及開始或停止的設定, 只檢查state是否ok
+                    commInfo.LoggerState = ActionOrState.Act_GetLoggerState; //不做logger類別及開始或停止的設定, 只檢查state是否ok
                     commInfo.UploadIndex = 0;
                     // Start chain for triggered mode: record-mode setting, then controller time
                     // read, then ScopeStarted and SetDriverStart. Each step's handler removes
@@ -1333,7 +1334,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         isSDThreadWork = false;
                         currentSDCardAct = SDCardAction.Check_Completed;
                         PlcResource.Communication.ProcessManager.OnFinishLoggerStateSettingEvent += OnFinishWriteSDCardAct;
-                        PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.WriteSDCard);
+                        PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.ActSt_WriteToMemoryCard);
                         break;
 
                     case SDCardAction.Check_Completed:
@@ -1359,7 +1360,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             IsEnableUIChanged?.Invoke(false);
             if (isRecording)
             {
-                PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.Stop);
+                PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.ActSt_Stop);
             }
             // The step is set before isSDThreadWork and Start, so the first tick cannot act on the
             // step left over from a previous write.
@@ -1376,7 +1377,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         private void OnFinishLoggerAutoModeSettingAct(ResultStatus result)
         {
             PlcResource.Communication.ProcessManager.OnFinishLoggerAutoModeSettingEvent -= OnFinishLoggerAutoModeSettingAct;
-            if (result == ResultStatus.OK)
+            if (result == ResultStatus.Success)
             {
                 ScopeStarted?.Invoke(this, null);
                 SetDriverStart();
@@ -1397,7 +1398,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         private void OnFinishLoggerRecordModeSettingAct(ResultStatus result)
         {
             PlcResource.Communication.ProcessManager.OnFinishLoggerRecordModeSettingEvent -= OnFinishLoggerRecordModeSettingAct;
-            if (result == ResultStatus.OK)
+            if (result == ResultStatus.Success)
             {
                 PlcResource.Communication.ProcessManager.OnFinishSystemTimeReadEvent += OnFinishSystemTimeReadAct;
                 PlcResource.Communication.ProcessManager.ExeControllerReadSystemTime();//先做PLC時間讀取, 再觸發LoggerState = ActionOrState.Start;
@@ -1416,7 +1417,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         private void OnFinishSystemTimeReadAct(string responseMessage, SystemTimeInfo timeInfo, ResultStatus status)
         {
             PlcResource.Communication.ProcessManager.OnFinishSystemTimeReadEvent -= OnFinishSystemTimeReadAct;
-            if (status == ResultStatus.OK)
+            if (status == ResultStatus.Success)
             {
                 // Each time field is read as BCD: the byte is printed as two hex digits and parsed
                 // as decimal, so a minute byte 0x59 becomes 59. The year gets a "20" prefix, so
@@ -2160,7 +2161,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 // Entries read from the bit key are always Bool, whatever type they name.
                 if (bitWord == true)
                 {
-                    dataType = new ElementaryType(ElementaryDataType.Bool);
+                    dataType = new ElementaryType(ElementaryDataType.BOOL);
                 }
 
                 //Address
@@ -2176,44 +2177,44 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                     //SFC B has no differences between bit type and bitword type.
                     switch (addrInfo.SizeUnit)
                     {
-                        case SizeUnit.Bit:
+                        case SizeUnit.X:
                             deviceAddr = "X";
                             break;
 
-                        case SizeUnit.BitWord:
+                        case SizeUnit.XW:
                             switch (dataType.DataType)
                             {
-                                case ElementaryDataType.Bool:
+                                case ElementaryDataType.BOOL:
                                     bitWordType = BitWordType.Bit16; break;
 
-                                case ElementaryDataType.Int:
+                                case ElementaryDataType.INT:
                                     bitWordType = BitWordType.Bit16_32; break;
                             }
                             deviceAddr = "XW";
                             break;
 
-                        case SizeUnit.BitDword:
+                        case SizeUnit.XD:
                             switch (dataType.DataType)
                             {
-                                case ElementaryDataType.Bool:
+                                case ElementaryDataType.BOOL:
                                     bitDwordType = BitDwordType.Bit32; break;
 
-                                case ElementaryDataType.Real:
+                                case ElementaryDataType.REAL:
                                     bitDwordType = BitDwordType.Bit32_64; break;
                             }
                             deviceAddr = "XD";
                             break;
 
-                        case SizeUnit.Word:
+                        case SizeUnit.W:
                             switch (dataType.DataType)
                             {
-                                case ElementaryDataType.Int:
+                                case ElementaryDataType.INT:
                                     wordType = WordType.Int; break;
 
-                                case ElementaryDataType.Real:
+                                case ElementaryDataType.REAL:
                                     wordType = WordType.Real; break;
 
-                                case ElementaryDataType.Dint:
+                                case ElementaryDataType.DINT:
                                     wordType = WordType.Dint; break;
                             }
                             deviceAddr = "W";
@@ -2456,7 +2457,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             if (isInitialized)
             {
                 DeviceEventArgs eventArgs = new DeviceEventArgs();
-                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.ModifyProject;
+                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.Project;
                 Event_DataChange?.Invoke(eventArgs);
             }
         }
@@ -2803,7 +2804,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         /// </summary>
         private void OnFinishLoggerTriggeredUploadAct(ResultStatus status)
         {
-            if (status != ResultStatus.OK)
+            if (status != ResultStatus.Success)
             {
                 // A failed upload removes the upload handlers and drops the buffers without
                 // plotting anything, and returns before Stop is called.
@@ -2842,7 +2843,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
                         switch (regDataType)
                         {
-                            case RegisterDataTypes.Bit:
+                            case RegisterDataTypes.Type_Bit:
                                 if (LoggerData.SamplingType == LoggerSamplingType.Scan)
                                 {
                                     // Scan mode pairs sample k with time stamp k of channel 0, so
@@ -2889,7 +2890,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 }
                                 break;
 
-                            case RegisterDataTypes.Word:
+                            case RegisterDataTypes.Type_Word:
                                 if (LoggerData.SamplingType == LoggerSamplingType.Scan)
                                 {
                                     int wordCount = deviceBuffer[index].wordBuffer.Count() < deviceBuffer[0].timeBuffer.Count() ? deviceBuffer[index].wordBuffer.Count() : deviceBuffer[0].timeBuffer.Count();
@@ -2912,7 +2913,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 }
                                 break;
 
-                            case RegisterDataTypes.Dword:
+                            case RegisterDataTypes.Type_DWord:
                                 if (LoggerData.SamplingType == LoggerSamplingType.Scan)
                                 {
                                     int dwordCount = deviceBuffer[index].dwordBuffer.Count() < deviceBuffer[0].timeBuffer.Count() ? deviceBuffer[index].dwordBuffer.Count() : deviceBuffer[0].timeBuffer.Count();
@@ -2935,7 +2936,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 }
                                 break;
 
-                            case RegisterDataTypes.Real:
+                            case RegisterDataTypes.Type_Real:
                                 if (LoggerData.SamplingType == LoggerSamplingType.Scan)
                                 {
                                     int realCount = deviceBuffer[index].realBuffer.Count() < deviceBuffer[0].timeBuffer.Count() ? deviceBuffer[index].realBuffer.Count() : deviceBuffer[0].timeBuffer.Count();
@@ -2958,7 +2959,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 }
                                 break;
 
-                            case RegisterDataTypes.Lword:
+                            case RegisterDataTypes.Type_LWord:
                                 if (LoggerData.SamplingType == LoggerSamplingType.Scan)
                                 {
                                     int lwordCount = deviceBuffer[index].lwordBuffer.Count() < deviceBuffer[0].timeBuffer.Count() ? deviceBuffer[index].lwordBuffer.Count() : deviceBuffer[0].timeBuffer.Count();
@@ -2981,7 +2982,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 }
                                 break;
 
-                            case RegisterDataTypes.Lreal:
+                            case RegisterDataTypes.Type_LReal:
                                 if (LoggerData.SamplingType == LoggerSamplingType.Scan)
                                 {
                                     int lrealCount = deviceBuffer[index].lrealBuffer.Count() < deviceBuffer[0].timeBuffer.Count() ? deviceBuffer[index].lrealBuffer.Count() : deviceBuffer[0].timeBuffer.Count();
@@ -3032,7 +3033,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             if (sender is PlcLoggerData && isInitialized)
             {
                 DeviceEventArgs eventArgs = new DeviceEventArgs();
-                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.ModifyProject;
+                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.Project;
                 Event_DataChange?.Invoke(eventArgs);
             }
         }
@@ -3042,7 +3043,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             if (isInitialized)
             {
                 DeviceEventArgs eventArgs = new DeviceEventArgs();
-                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.ModifyProject;
+                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.Project;
                 Event_DataChange?.Invoke(eventArgs);
             }
         }
@@ -3052,7 +3053,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             if (isInitialized)
             {
                 DeviceEventArgs eventArgs = new DeviceEventArgs();
-                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.ModifyProject;
+                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.Project;
                 Event_DataChange?.Invoke(eventArgs);
             }
         }
@@ -3090,7 +3091,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 if (isInitialized)
                 {
                     DeviceEventArgs eventArgs = new DeviceEventArgs();
-                    eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.ModifyProject;
+                    eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.Project;
                     Event_DataChange?.Invoke(eventArgs);
                 }
             }
@@ -3104,7 +3105,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             if (isInitialized)
             {
                 DeviceEventArgs eventArgs = new DeviceEventArgs();
-                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.ModifyProject;
+                eventArgs.SourceId = PelreLin.DranoVel.Product.Function.SourceId.Project;
                 Event_DataChange?.Invoke(eventArgs);
             }
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -504,7 +504,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             SaveFileDialog dlgt = this.CreateFileDialog(filter);
 
             path = null;
-            imageType = ImageType.PNG;
+            imageType = ImageType.Png;
 
             // Keeps reopening the dialog until a writable path is picked or the user cancels. On
             // cancel this returns false and path stays null.
@@ -520,7 +520,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         // ImageType is chosen.
                         if (dlgt.FilterIndex == 1)
                         {
-                            imageType = ImageType.PNG;
+                            imageType = ImageType.Png;
                         }
                         else if (dlgt.FilterIndex == 2)
                         {
@@ -528,7 +528,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         }
                         else if (dlgt.FilterIndex == 3)
                         {
-                            imageType = ImageType.BMP;
+                            imageType = ImageType.Bmp;
                         }
 
                         path = dlgt.FileName;

@@ -263,11 +263,11 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             // always has an instance to fill.
             if (varElement == null)
             {
-                variableItem = new VariableItem("", null, PelreLin.DranoVel.Tag.VarScope.Variable, false, PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.PLC);
+                variableItem = new VariableItem("", null, PelreLin.DranoVel.Tag.VarScope.Variable, false, PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.Plc);
             }
             else
             {
-                variableItem = new VariableItem(varReader.ReadVariable(varElement), false, PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.PLC);
+                variableItem = new VariableItem(varReader.ReadVariable(varElement), false, PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.Plc);
             }
             // Called on the channel element itself, not on the "variable" child, so it reads
             // values stored beside the channel attributes.
@@ -334,11 +334,11 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             // of throwing.
             if (projectChannel.ProjectVariable?.Variable == null)
             {
-                variableItem = new VariableItem("", null, PelreLin.DranoVel.Tag.VarScope.Variable, false, PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.PLC);
+                variableItem = new VariableItem("", null, PelreLin.DranoVel.Tag.VarScope.Variable, false, PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.Plc);
             }
             else
             {
-                variableItem = new VariableItem(varReader.ReadVariable(projectChannel.ProjectVariable.Variable), false, PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.PLC);
+                variableItem = new VariableItem(varReader.ReadVariable(projectChannel.ProjectVariable.Variable), false, PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.Plc);
             }
             variableItem.LoadFromProjectStructure(projectChannel);
 

@@ -60,16 +60,16 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             switch (type)
             {
                 case PelreLin.DranoVel.ProjectFile.Latest.OscilloscopeCompareValueType.BOOL:
-                    regType = RegisterDataTypes.INT;
+                    regType = RegisterDataTypes.Type_Word;
                     break;
                 case PelreLin.DranoVel.ProjectFile.Latest.OscilloscopeCompareValueType.INT:
-                    regType = RegisterDataTypes.DINT;
+                    regType = RegisterDataTypes.Type_DWord;
                     break;
                 case PelreLin.DranoVel.ProjectFile.Latest.OscilloscopeCompareValueType.DINT:
-                    regType = RegisterDataTypes.REAL;
+                    regType = RegisterDataTypes.Type_Real;
                     break;
                 default:
-                    regType = RegisterDataTypes.INT;
+                    regType = RegisterDataTypes.Type_Word;
                     break;
             }
             return regType;
@@ -81,14 +81,14 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         /// </summary>
         public RegisterDataTypes getRegDataType(VariableItem item)
         {
-            RegisterDataTypes regType = RegisterDataTypes.INT;
+            RegisterDataTypes regType = RegisterDataTypes.Type_Word;
             if (item.MainWorkSheetType == PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.GVL)
             {
                 switch (item.SizeUnit)
                 {
                     case "X":
                         {
-                            regType = RegisterDataTypes.BOOL;
+                            regType = RegisterDataTypes.Type_Bit;
                             break;
                         }
 
@@ -99,16 +99,16 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 // Each word type maps to a wider register type, e.g. UInt16 to
                                 // DINT, so the full unsigned range fits.
                                 case PelreLin.DranoVel.ProjectFile.Latest.WordType.Int16:
-                                    regType = RegisterDataTypes.INT;
+                                    regType = RegisterDataTypes.Type_Word;
                                     break;
                                 case PelreLin.DranoVel.ProjectFile.Latest.WordType.UInt16:
-                                    regType = RegisterDataTypes.DINT;
+                                    regType = RegisterDataTypes.Type_DWord;
                                     break;
                                 case PelreLin.DranoVel.ProjectFile.Latest.WordType.Int32:
-                                    regType = RegisterDataTypes.REAL;
+                                    regType = RegisterDataTypes.Type_Real;
                                     break;
                                 default:
-                                    regType = RegisterDataTypes.INT;
+                                    regType = RegisterDataTypes.Type_Word;
                                     break;
                             }
                             break;
@@ -118,14 +118,14 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         {
                             switch (item.BitWordType)
                             {
-                                case PelreLin.DranoVel.ProjectFile.Latest.BitWordType.Bool:
-                                    regType = RegisterDataTypes.BOOL;
+                                case PelreLin.DranoVel.ProjectFile.Latest.BitWordType.BOOL:
+                                    regType = RegisterDataTypes.Type_Bit;
                                     break;
                                 case PelreLin.DranoVel.ProjectFile.Latest.BitWordType.Int16:
-                                    regType = RegisterDataTypes.INT;
+                                    regType = RegisterDataTypes.Type_Word;
                                     break;
                                 default:
-                                    regType = RegisterDataTypes.INT;
+                                    regType = RegisterDataTypes.Type_Word;
                                     break;
                             }
                             break;
@@ -135,14 +135,14 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         {
                             switch (item.BitDwordType)
                             {
-                                case PelreLin.DranoVel.ProjectFile.Latest.BitDwordType.Bool:
-                                    regType = RegisterDataTypes.BOOL;
+                                case PelreLin.DranoVel.ProjectFile.Latest.BitDwordType.BOOL:
+                                    regType = RegisterDataTypes.Type_Bit;
                                     break;
                                 case PelreLin.DranoVel.ProjectFile.Latest.BitDwordType.Int32:
-                                    regType = RegisterDataTypes.DINT;
+                                    regType = RegisterDataTypes.Type_DWord;
                                     break;
                                 default:
-                                    regType = RegisterDataTypes.DINT;
+                                    regType = RegisterDataTypes.Type_DWord;
                                     break;
                             }
                             break;
@@ -150,7 +150,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
                     default:
                         {
-                            regType = RegisterDataTypes.INT;
+                            regType = RegisterDataTypes.Type_Word;
                             break;
                         }
                 }
@@ -160,30 +160,30 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 switch (item.DataTypeText)
                 {
                     case "BOOL":
-                        regType = RegisterDataTypes.BOOL;
+                        regType = RegisterDataTypes.Type_Bit;
                         break;
                     case "INT":
                     // TIMER and COUNTER are read as 16-bit INT registers, the same as WORD.
                     case "TIMER":
                     case "COUNTER":
                     case "WORD":
-                        regType = RegisterDataTypes.INT;
+                        regType = RegisterDataTypes.Type_Word;
                         break;
                     case "DINT":
                     case "DWORD":
-                        regType = RegisterDataTypes.DINT;
+                        regType = RegisterDataTypes.Type_DWord;
                         break;
                     case "REAL":
-                        regType = RegisterDataTypes.REAL;
+                        regType = RegisterDataTypes.Type_Real;
                         break;
                     case "LWORD":
-                        regType = RegisterDataTypes.LWORD;
+                        regType = RegisterDataTypes.Type_LWord;
                         break;
                     case "LREAL":
-                        regType = RegisterDataTypes.LREAL;
+                        regType = RegisterDataTypes.Type_LReal;
                         break;
                     default:
-                        regType = RegisterDataTypes.INT;
+                        regType = RegisterDataTypes.Type_Word;
                         break;
                 }
             }

@@ -1,3 +1,4 @@
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
@@ -351,7 +352,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                     {
                                         string txt = UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_MSG_InputIllegal");
                                         string txt2 = UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning");
-                                        MessageBoxService.Show(txt, txt2, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.Ok);
+                                        MessageBoxService.Show(txt, txt2, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.OK);
                                         break;
                                     }
 
@@ -359,27 +360,27 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                     // and which type flag is set. Any unit other than Bit, Word or
                                     // DWord becomes an Int16 "W" item.
                                     VariableItem item = null;
-                                    if (addressInfo.SizeUnit == SizeUnit.Bit)
+                                    if (addressInfo.SizeUnit == SizeUnit.X)
                                     {
-                                        item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.Bit), VarScope.Input, true, MainWorkSheetType.LD);
+                                        item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_INPUT, true, MainWorkSheetType.LD);
                                         item.SizeUnit = "X";
                                         item.BitType = BitType.Input;
                                     }
-                                    else if (addressInfo.SizeUnit == SizeUnit.Word)
+                                    else if (addressInfo.SizeUnit == SizeUnit.W)
                                     {
-                                        item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.Bit), VarScope.Input, true, MainWorkSheetType.LD);
+                                        item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_INPUT, true, MainWorkSheetType.LD);
                                         item.SizeUnit = "XW";
                                         item.BitWordType = BitWordType.Input;
                                     }
-                                    else if (addressInfo.SizeUnit == SizeUnit.DWord)
+                                    else if (addressInfo.SizeUnit == SizeUnit.D)
                                     {
-                                        item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.Bit), VarScope.Input, true, MainWorkSheetType.LD);
+                                        item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_INPUT, true, MainWorkSheetType.LD);
                                         item.SizeUnit = "XD";
                                         item.BitDwordType = BitDwordType.Input;
                                     }
                                     else
                                     {
-                                        item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.Int16), VarScope.Input, true, MainWorkSheetType.LD);
+                                        item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.INT16), VarScope.VAR_INPUT, true, MainWorkSheetType.LD);
                                         item.SizeUnit = "W";
                                         item.WordType = WordType.Input;
                                     }
@@ -391,7 +392,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 {
                                     string txt = UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_MSG_OutOfRange");
                                     string txt2 = UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning");
-                                    MessageBoxService.Show(txt, txt2, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.Ok);
+                                    MessageBoxService.Show(txt, txt2, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.OK);
                                     break;
                                 }
                             }
@@ -417,7 +418,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
                                 if (this.AddressManager.IsValidAddress(newAddress))
                                 {
-                                    VariableItem item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.Bit), VarScope.Input, true, MainWorkSheetType.LD);
+                                    VariableItem item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_INPUT, true, MainWorkSheetType.LD);
                                     item.Address = newAddress;
                                     item.SizeUnit = "X";
                                     item.BitType = BitType.Input;
@@ -427,7 +428,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 {
                                     string txt = UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_MSG_OutOfRange");
                                     string txt2 = UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning");
-                                    MessageBoxService.Show(txt, txt2, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.Ok);
+                                    MessageBoxService.Show(txt, txt2, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.OK);
                                     break;
                                 }
                             }
@@ -438,7 +439,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 {
                     string txt = UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_MSG_InputIllegal");
                     string txt2 = UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning");
-                    MessageBoxService.Show(txt, txt2, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.Ok);
+                    MessageBoxService.Show(txt, txt2, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.OK);
                 }
             }
 
@@ -557,7 +558,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 // carrying the full exception text instead of propagating.
                 string txt = ex.ToString();
                 string txt2 = UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning");
-                MessageBoxService.Show(txt, txt2, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.Ok);
+                MessageBoxService.Show(txt, txt2, string.Empty, MessageBoxButton.OK, MessageBoxImage.Warning, ButtonType.OK);
             }
         }
     }

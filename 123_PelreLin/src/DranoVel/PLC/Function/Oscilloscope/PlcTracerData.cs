@@ -139,8 +139,8 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             {
                 XElement variable = trigger.Element("variable");
                 VariableItem item = variable == null
-                    ? new VariableItem("", null, PelreLin.DranoVel.Tag.VarScope.Variable, false, Latest.MainWorkSheetType.PLC)
-                    : new VariableItem(CreateVariableReader().ReadVariable(variable), false, Latest.MainWorkSheetType.PLC);
+                    ? new VariableItem("", null, PelreLin.DranoVel.Tag.VarScope.Variable, false, Latest.MainWorkSheetType.Plc)
+                    : new VariableItem(CreateVariableReader().ReadVariable(variable), false, Latest.MainWorkSheetType.Plc);
                 item.ParseXml(trigger);
                 result.TriggerVariableItem = checkAddress == null || checkAddress(item.Address) ? item : null;
             }
@@ -185,7 +185,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             result.SourceValue = source.SourceValue;
             if (source.ProjectVariable?.Variable != null)
             {
-                var item = new VariableItem(CreateVariableReader().ReadVariable(source.ProjectVariable.Variable), false, Latest.MainWorkSheetType.PLC);
+                var item = new VariableItem(CreateVariableReader().ReadVariable(source.ProjectVariable.Variable), false, Latest.MainWorkSheetType.Plc);
                 item.LoadFromProjectStructure(source);
                 result.TriggerVariableItem = checkAddress == null || checkAddress(item.Address) ? item : null;
             }

@@ -1,3 +1,5 @@
+using TextEdit = DevExpress.Xpf.Editors.TextEdit;
+using DXErrorProvider = DevExpress.XtraEditors.DXErrorProvider;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -97,7 +99,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         
                         switch (TracerData.CompareValueType)
                         {
-                            case OscilloscopeCompareValueType.WORD:
+                            case OscilloscopeCompareValueType.Word:
                                 // WORD and DWORD accept integers only, so any text containing a
                                 // period is rejected before Convert.ToInt64 is tried.
                                 if (str.IndexOf(".") != -1)
@@ -140,7 +142,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                     }
                                 }
                                 break;
-                            case OscilloscopeCompareValueType.DWORD:
+                            case OscilloscopeCompareValueType.DWord:
                                 if (str.IndexOf(".") != -1)
                                 {
                                     e.IsValid = false;
@@ -176,7 +178,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                     }
                                 }
                                 break;
-                            case OscilloscopeCompareValueType.REAL:
+                            case OscilloscopeCompareValueType.Real:
                                 // The limits are the largest magnitude a single-precision float
                                 // can hold, so REAL accepts decimals but nothing beyond that range
                                 // in either sign.

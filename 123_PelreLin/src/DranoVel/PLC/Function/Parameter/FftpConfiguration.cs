@@ -165,7 +165,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                     IsFieldTypePassword = true;
                 }
                 else if (
-                    FieldType == FieldType.ComboBox ||
+                    FieldType == FieldType.Combobox ||
                     FieldType == FieldType.OnOffMC ||
                     FieldType == FieldType.BitMC ||
                     FieldType == FieldType.Enable)

@@ -209,8 +209,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             System.Windows.Application.Current.Dispatcher.SafeInvoke(
                     new Action(() =>
                     {
-                        _uploadItem.ProgressStatus = ProgressStatus._EMPTY;
-                        _uploadItem.ResultStatus = ResultStatus._EMPTY;
+                        _uploadItem.ProgressStatus = ProgressStatus.None;
+                        _uploadItem.ResultStatus = ResultStatus.None;
                         _uploadItem.SetStatus(UploadStatus.Uploading);
                     }));
 
@@ -227,8 +227,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
         public async Task UploadFromDeviceAsync(UploadItem uploadItem, CancellationToken cancellationToken = default)
         {
             _uploadItem = uploadItem;
-            uploadItem.ProgressStatus = ProgressStatus._EMPTY;
-            uploadItem.ResultStatus = ResultStatus._EMPTY;
+            uploadItem.ProgressStatus = ProgressStatus.None;
+            uploadItem.ResultStatus = ResultStatus.None;
             uploadItem.SetStatus(UploadStatus.Uploading);
 
             // 設定 obj 值
@@ -249,7 +249,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             void onFinished(string key, CommResultStatus resultStatus)
             {
                 OnFinishUploadFftpSettingEvent(key, resultStatus);
-                tcs.TrySetResult(resultStatus == CommResultStatus.Complete);
+                tcs.TrySetResult(resultStatus == CommResultStatus.Success);
             }
 
             var processManager = this.PlcResource.Communication.ProcessManager;
@@ -280,8 +280,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             System.Windows.Application.Current.Dispatcher.SafeInvoke(
                     new Action(() =>
                     {
-                        _downloadItem.ProgressStatus = ProgressStatus._EMPTY;
-                        _downloadItem.ResultStatus = ResultStatus._EMPTY;
+                        _downloadItem.ProgressStatus = ProgressStatus.None;
+                        _downloadItem.ResultStatus = ResultStatus.None;
                         _downloadItem.SetStatus(DownloadStatus.Downloading);
                     }));
 
@@ -313,8 +313,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
         public async Task DownloadToDeviceAsync(DownloadItem downloadItem, CancellationToken cancellationToken = default)
         {
             _downloadItem = downloadItem;
-            downloadItem.ProgressStatus = ProgressStatus._EMPTY;
-            downloadItem.ResultStatus = ResultStatus._EMPTY;
+            downloadItem.ProgressStatus = ProgressStatus.None;
+            downloadItem.ResultStatus = ResultStatus.None;
             downloadItem.SetStatus(DownloadStatus.Downloading);
 
             // 設定 obj 值
@@ -343,7 +343,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             void onFinished(string data, CommResultStatus resultStatus)
             {
                 OnFinishDownloadFftpSettingEvent(data, resultStatus);
-                tcs.TrySetResult(resultStatus == CommResultStatus.Complete);
+                tcs.TrySetResult(resultStatus == CommResultStatus.Success);
             }
 
             var processManager = this.PlcResource.Communication.ProcessManager;
@@ -626,7 +626,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
             // The CSV layout is always read with the en_US language, whatever the current culture
             // is. If several CSV elements appear, the last one wins.
-            if (_deviceDescription.Parser.GetFFTP01UserDefineContent(_deviceDescription.CurrentVersion, out XElement csv, LanguageType.en_US))
+            if (_deviceDescription.Parser.GetFFTP01UserDefineContent(_deviceDescription.CurrentVersion, out XElement csv, LanguageType.EN_US))
             {
                 foreach (XElement userDefinedItem in csv.Elements())
                 {
@@ -999,12 +999,12 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
         public void OnFinishUploadFftpSettingEvent(string messageKey, CommResultStatus resultStatus)
         {
 
-            if (resultStatus != CommResultStatus.Complete)
+            if (resultStatus != CommResultStatus.Success)
             {
-                _uploadItem.ProgressStatus = ProgressStatus.Done;
-                _uploadItem.ResultStatus = ResultStatus.Failed;
+                _uploadItem.ProgressStatus = ProgressStatus.Completed;
+                _uploadItem.ResultStatus = ResultStatus.Failure;
                 _uploadItem.Description = UIFrameworkManager.LanguageManager.GetString(messageKey);
-                _uploadItem.SetStatus(UploadStatus.Failed);
+                _uploadItem.SetStatus(UploadStatus.Failure);
             }
             else
             {
@@ -1031,7 +1031,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 //匯出 Log, Mqtt, FTP, Opc type
                 PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.IndustrialInternetOfThingsFactory.SetParameter(this, ftpMqttLogData, opcuaData);
 
-                _uploadItem.ProgressStatus = ProgressStatus.Done;
+                _uploadItem.ProgressStatus = ProgressStatus.Completed;
                 _uploadItem.ResultStatus = ResultStatus.Success;
                 _uploadItem.Description = string.Empty;
                 _uploadItem.SetStatus(UploadStatus.Success);
@@ -1051,17 +1051,17 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 return functioncardVersionText;
             }
 
-            if (resultStatus != CommResultStatus.Complete)
+            if (resultStatus != CommResultStatus.Success)
             {
-                _downloadItem.ProgressStatus = ProgressStatus.Done;
-                _downloadItem.ResultStatus = ResultStatus.Failed;
+                _downloadItem.ProgressStatus = ProgressStatus.Completed;
+                _downloadItem.ResultStatus = ResultStatus.Failure;
                 _downloadItem.Description = UIFrameworkManager.LanguageManager.GetString(messageKey);
-                _downloadItem.SetStatus(DownloadStatus.Failed);
+                _downloadItem.SetStatus(DownloadStatus.Failure);
             }
             else
             {
                 this.Secret = _downloadItem.Password.ToString();
-                _downloadItem.ProgressStatus = ProgressStatus.Done;
+                _downloadItem.ProgressStatus = ProgressStatus.Completed;
                 _downloadItem.ResultStatus = ResultStatus.Success;
                 _downloadItem.Description = string.Empty;
                 _downloadItem.SetStatus(DownloadStatus.Success);

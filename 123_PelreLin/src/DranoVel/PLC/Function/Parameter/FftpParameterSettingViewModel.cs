@@ -228,7 +228,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             void OnFinishIotPasswordChangeEvent(string messageKey, ResultStatus resultStatus)
             {
                 this._parameterSetting.PlcResource.Communication.ProcessManager.OnFinishIotPasswordChangeEvent -= OnFinishIotPasswordChangeEvent;
-                if (resultStatus != ResultStatus.ACT_Success)
+                if (resultStatus != ResultStatus.Success)
                 {
                     MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString(messageKey), UIFrameworkManager.LanguageManager.GetString(UIFrameworkResx.BOP_Warning), "", MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.Default);
                 }
@@ -280,7 +280,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
         {
             _parameterSetting.PlcResource.Communication.ProcessManager.OnFinishIotFactoryResetEvent -= OnFinishFftpFactoryResetEvent;
 
-            if (resultStatus != ResultStatus.ACT_Success)
+            if (resultStatus != ResultStatus.Success)
             {
                 MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString(messageKey), UIFrameworkManager.LanguageManager.GetString(UIFrameworkResx.BOP_Warning), "", MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.Default);
                 return;
@@ -327,7 +327,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
         {
             _parameterSetting.PlcResource.Communication.ProcessManager.OnFinishFftpOpcuaClearCertificateEvent -= OnFinishFftpOpcuaClearCertificateEvent;
 
-            if (resultStatus != ResultStatus.ACT_Success)
+            if (resultStatus != ResultStatus.Success)
             {
                 MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString(messageKey), UIFrameworkManager.LanguageManager.GetString(UIFrameworkResx.BOP_Warning), "", MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.Default);
             }
@@ -353,7 +353,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             {
                 _parameterSetting.PlcResource.Communication.ProcessManager.OnFinishUploadFftpSettingEvent -= OnFinishUploadFftpSettingEvent;
 
-                if (resultStatus != ResultStatus.ACT_Success)
+                if (resultStatus != ResultStatus.Success)
                 {
                     MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString(messageKey), UIFrameworkManager.LanguageManager.GetString(UIFrameworkResx.BOP_Warning), "", MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.Default);
                 }
@@ -398,7 +398,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             {
                 _parameterSetting.PlcResource.Communication.ProcessManager.OnFinishDownloadFftpSettingEvent -= OnFinishDownloadFftpSettingEvent;
 
-                if (resultStatus != ResultStatus.ACT_Success)
+                if (resultStatus != ResultStatus.Success)
                 {
                     MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString(messageKey), UIFrameworkManager.LanguageManager.GetString(UIFrameworkResx.BOP_Warning), "", MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.Default);
                 }

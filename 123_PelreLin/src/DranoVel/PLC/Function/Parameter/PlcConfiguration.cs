@@ -129,7 +129,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                             {
                                 parameter.IsFieldTypePassword = true;
                             }
-                            else if (parameter.FieldType == FieldType.ComboBox ||
+                            else if (parameter.FieldType == FieldType.Combobox ||
                                 parameter.FieldType == FieldType.Date ||
                                 parameter.FieldType == FieldType.ComboBoxList ||
                                 parameter.FieldType == FieldType.TimeZone)

@@ -302,7 +302,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
         {
             // Only these three unsigned kinds count. DWORD is not among them, even though its hex
             // form is parsed through Int64.
-            get { return (this.ParameterType == ParameterType.UBYTE) || (this.ParameterType == ParameterType.USHORT) || (this.ParameterType == ParameterType.UINT); }
+            get { return (this.ParameterType == ParameterType.UBYTE) || (this.ParameterType == ParameterType.UShort) || (this.ParameterType == ParameterType.UInt); }
         }
 
         /// <summary>
@@ -405,30 +405,30 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                             value = Byte.Parse(hexText, NumberStyles.HexNumber);
                             break;
 
-                        case ParameterType.USHORT:
+                        case ParameterType.UShort:
                             value = UInt16.Parse(hexText, NumberStyles.HexNumber);
                             break;
 
                         // With HexNumber the digits are read as two's complement at the type's
                         // width, so "FFFF" gives -1 here rather than 65535.
-                        case ParameterType.SHORT:
+                        case ParameterType.Short:
                             value = Int16.Parse(hexText, NumberStyles.HexNumber);
                             break;
 
-                        case ParameterType.UINT:
+                        case ParameterType.UInt:
                             value = UInt32.Parse(hexText, NumberStyles.HexNumber);
                             break;
 
-                        case ParameterType.INT:
+                        case ParameterType.Int:
                             value = Int32.Parse(hexText, NumberStyles.HexNumber);
                             break;
 
                         // FLOAT and DOUBLE hex text is the IEEE bit pattern, not a number:
                         // 0x3F800000 means 1.0.
-                        case ParameterType.FLOAT:
+                        case ParameterType.Float:
                             value = ConvertHexStringToFloat(hexText);
                             break;
-                        case ParameterType.DOUBLE:
+                        case ParameterType.Double:
                             value = ConvertHexStringToDouble(hexText);
                             // Parameter types not listed here leave the value at 0.
                             break;

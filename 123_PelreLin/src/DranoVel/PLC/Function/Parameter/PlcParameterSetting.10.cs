@@ -1,3 +1,5 @@
+using ProgressStatus = PelreLin.DranoVel.Product.Function.ProgressStatus;
+using ResultStatus = PelreLin.DranoVel.Product.Function.ResultStatus;
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.CommonComponentAdapter;
 using PelreLin.DranoVel.Communication;
@@ -61,7 +63,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         {
                             switch (parameter.FieldType)
                             {
-                                case FieldType.STRING:
+                                case FieldType.String:
                                     // Size counts bytes, so a UTF-16 string of Size bytes holds
                                     // Size/2 characters.
                                     parameter.ValueText = Encoding.Unicode.GetString(data, index, parameter.Size).TrimEnd('\0');
@@ -114,7 +116,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                             case FieldType.GATEWAY:
                             case FieldType.DNS:
                             case FieldType.VERSION:
-                            case FieldType.DATE:
+                            case FieldType.Date:
                                 // These field types read the four bytes straight in order, with no
                                 // word swap, so byte 0 ends up as the most significant byte.
                                 parameter.Value = ((uint)(data[index + 0] << 24 | data[index + 1] << 16 | data[index + 2] << 8 | data[index + 3]));
@@ -187,16 +189,16 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 {
                     paramUploadItem.ProgressStatus = ProgressStatus.None;
                     paramUploadItem.ResultStatus = ResultStatus.None;
-                    paramUploadItem.SetStatus(UploadStatus.Waiting);
+                    paramUploadItem.SetStatus(UploadStatus.ReadyForUpload);
                 });
 
                 // Items that have a matching parameter are marked as executing; all the others
                 // stay in the waiting state.
                 if (this.parameterDict.Any(x => x.Key.Name == paramUploadItem.Name))
                 {
-                    paramUploadItem.ProgressStatus = ProgressStatus.Uploading;
-                    paramUploadItem.ResultStatus = ResultStatus.ExecuteSuccess;
-                    paramUploadItem.SetStatus(UploadStatus.Executing);
+                    paramUploadItem.ProgressStatus = ProgressStatus.Running;
+                    paramUploadItem.ResultStatus = ResultStatus.Success;
+                    paramUploadItem.SetStatus(UploadStatus.Uploading);
                 }
             }
 
@@ -366,9 +368,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             {
                 await Application.Current.Dispatcher.InvokeAsync(() =>
                 {
-                    paramUploadItem.ProgressStatus = ProgressStatus.Finished;
-                    paramUploadItem.ResultStatus = ResultStatus.ExecuteSuccess;
-                    paramUploadItem.SetStatus(UploadStatus.Done);
+                    paramUploadItem.ProgressStatus = ProgressStatus.Completed;
+                    paramUploadItem.ResultStatus = ResultStatus.Success;
+                    paramUploadItem.SetStatus(UploadStatus.Success);
                 });
             }
         }

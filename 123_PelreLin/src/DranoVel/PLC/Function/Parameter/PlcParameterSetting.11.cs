@@ -1,3 +1,4 @@
+using ProgressStatus = PelreLin.DranoVel.Product.Function.ProgressStatus;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.ModuleSetting.Model;
@@ -244,7 +245,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                                                   ErrorListItemType.Warning,
                                                                   UIFrameworkManager.LanguageManager.GetString("HWC_DVP_IO_MODULE_CONFIG_SELECT_PARAMETER_CHECK_INFO"),
                                                                   UIFrameworkManager.LanguageManager.GetString("BOP_HWconfig"),
-                                                                  this.DeviceName);
+                                                                  this.DeviceName, string.Empty);
                                 }
                             }
                         }
@@ -311,19 +312,19 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                     {
                         await System.Windows.Application.Current.Dispatcher.InvokeAsync(() =>
                         {
-                            paramUploadItem.ProgressStatus = ProgressStatus.Finished;
+                            paramUploadItem.ProgressStatus = ProgressStatus.Completed;
                             paramUploadItem.ResultStatus = ResultStatus.Success;
-                            paramUploadItem.SetStatus(UploadStatus.CriticalError);
+                            paramUploadItem.SetStatus(UploadStatus.Failure);
                         }
                         );
                     }
 
-                    this.uploadItem.SetStatus(UploadStatus.CriticalError);
+                    this.uploadItem.SetStatus(UploadStatus.Failure);
                     this.uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("HWC_PLC_LABEL_DIFFERENT");
                     return;
                 }
 
-                this.uploadItem.SetStatus(UploadStatus.Ready);
+                this.uploadItem.SetStatus(UploadStatus.ReadyForUpload);
                 ParameterDataInfo parameterInfo;
                 this.SetCPUUploadParameterDataInfo(out parameterInfo);
                 this.uploadParameterDataInfo = parameterInfo;

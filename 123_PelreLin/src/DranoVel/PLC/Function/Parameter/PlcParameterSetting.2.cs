@@ -113,7 +113,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 				{
 					ErrorListManager.AddItem(
 							ErrorListType.OutputMessages,
-							ErrorListItemType.Fail,
+							ErrorListItemType.Failed,
 							Language.BOP_DOWNLOAD_FAIL,
 							Language.CMS_PARAMETER_SETTING,
 							x.ParameterGroup.Name + @"\" + x.Description + " : " + x.BufferValueTextVerifyErrorMessage,
@@ -209,7 +209,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 						text = plcParameter.ParameterGroup.Name + @"\" + plcParameter.Description + " : " + plcParameter.BufferValueTextVerifyErrorMessage;
 						ErrorListManager.AddItem(
 							ErrorListType.OutputMessages,
-							ErrorListItemType.Fail,
+							ErrorListItemType.Failed,
 							UIFrameworkManager.LanguageManager.GetString("BOP_DOWNLOAD_FAIL"),
 							UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
 							text,
@@ -530,7 +530,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 							text = plcParameter.ParameterGroup.Name + @"\" + plcParameter.Description + " : " + plcParameter.BufferValueTextVerifyErrorMessage;
 							ErrorListManager.AddItem(
 								ErrorListType.OutputMessages,
-								ErrorListItemType.Fail,
+								ErrorListItemType.Failed,
 								UIFrameworkManager.LanguageManager.GetString("BOP_DOWNLOAD_FAIL"),
 								UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
 								text,
@@ -571,7 +571,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 			{
 				this.ErrorListManager.AddItem(
 					ErrorListType.OutputMessages,
-					ErrorListItemType.Fail,
+					ErrorListItemType.Failed,
 					Language.BOP_DOWNLOAD_FAIL,
 					Language.CMS_PARAMETER_SETTING,
 					this.DeviceName,
@@ -588,7 +588,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 			{
 				this.ErrorListManager.AddItem(
 					ErrorListType.OutputMessages,
-					ErrorListItemType.Fail,
+					ErrorListItemType.Failed,
 					Language.BOP_DOWNLOAD_FAIL,
 					Language.CMS_PARAMETER_SETTING,
 					this.DeviceName,
@@ -635,7 +635,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 			{
 				this.ErrorListManager.AddItem(
 					ErrorListType.OutputMessages,
-					ErrorListItemType.Fail,
+					ErrorListItemType.Failed,
 					UIFrameworkManager.LanguageManager.GetString("BOP_DOWNLOAD_FAIL"),
 					UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
 					this.DeviceName,

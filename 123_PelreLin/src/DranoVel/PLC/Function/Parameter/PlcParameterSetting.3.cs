@@ -1,3 +1,4 @@
+using ResultStatus = PelreLin.DranoVel.Product.Function.ResultStatus;
 using CsvHelper;
 using CsvHelper.Configuration;
 using PelreLin.DranoVel.Communication.AsCommProcessMgr;
@@ -136,7 +137,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                     };
                                     break;
                                 }
-                            case ParameterType.Ushort:
+                            case ParameterType.UShort:
                                 {
                                     ushort ushortValue = (ushort)plcParameter.BufferValue;
                                     bytes = new byte[2]
@@ -416,7 +417,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                                     }
                                                     throw new FormatException();
                                                 case ParameterType.Short:
-                                                case ParameterType.Ushort:
+                                                case ParameterType.UShort:
                                                     endAddress++;
                                                     break;
                                                 case ParameterType.Integer:

@@ -257,7 +257,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
         private void DVPModule_OnFinishGetCRValueEvent(string errorMsg, int moduleIdx, List<RegisterDataInfo> regList, ResultStatus rlt, bool isUpdateBufferValue)
         {
             string lgMsg = string.Empty;
-            if (rlt == ResultStatus.Ok)
+            if (rlt == ResultStatus.Success)
             {
                 if (regList != null)
                 {

@@ -119,14 +119,14 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 if (index >= 0)
                 {
                     var uploadItem = firstLevelGroupUploadParam[index].Key;
-                    if (uploadItem.ProgressStatus == ProgressStatus.Default)
+                    if (uploadItem.ProgressStatus == ProgressStatus.None)
                     {
                         // The progress properties are bound to the WPF view, so they are changed
                         // on the UI thread through a blocking Invoke.
                         System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            uploadItem.ProgressStatus = ProgressStatus.Waiting;
-                            uploadItem.ResultStatus = ResultStatus.Default;
+                            uploadItem.ProgressStatus = ProgressStatus.Begin;
+                            uploadItem.ResultStatus = ResultStatus.None;
                         }));
                     }
                 }
@@ -173,12 +173,12 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 if (curIndex >= 0)
                 {
                     var downloadItem = firstLevelGroupDownloadParam[curIndex].Key;
-                    if (downloadItem.ProgressStatus == ProgressStatus.Default)
+                    if (downloadItem.ProgressStatus == ProgressStatus.None)
                     {
                         System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            downloadItem.ProgressStatus = ProgressStatus.Waiting;
-                            downloadItem.ResultStatus = ResultStatus.Default;
+                            downloadItem.ProgressStatus = ProgressStatus.Begin;
+                            downloadItem.ResultStatus = ResultStatus.None;
                         }));
                     }
                 }
@@ -414,7 +414,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                 // A group counts as done only when its highest-address parameter
                                 // comes back. This relies on chunks arriving in address order.
                                 var uploadContainsLastPlcParam = curGroupParam.Value.OrderBy(x => x.Address).Last() as PlcParameter;
-                                if (curParameter == uploadContainsLastPlcParam && curParamUploadItem.ProgressStatus == ProgressStatus.Waiting)
+                                if (curParameter == uploadContainsLastPlcParam && curParamUploadItem.ProgressStatus == ProgressStatus.Begin)
                                 {
                                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                                     {
@@ -427,9 +427,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                         }
                                         else
                                         {
-                                            curParamUploadItem.ProgressStatus = ProgressStatus.Complete;
-                                            curParamUploadItem.ResultStatus = ResultStatus.Completed;
-                                            curParamUploadItem.SetStatus(UploadStatus.Complete);
+                                            curParamUploadItem.ProgressStatus = ProgressStatus.Completed;
+                                            curParamUploadItem.ResultStatus = ResultStatus.Success;
+                                            curParamUploadItem.SetStatus(UploadStatus.Success);
 
                                             // Each group adds an equal share. Example: with 4
                                             // items, each adds 25, giving 25, 50, 75, 100.
@@ -443,7 +443,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                         if (this.uploadItemProgress >= (100 - 0.005))
                                         {
                                             this.uploadItemProgress = 100;
-                                            this.uploadItem.SetStatus(UploadStatus.Complete);
+                                            this.uploadItem.SetStatus(UploadStatus.Success);
                                         }
                                     }));
                                 }
@@ -452,11 +452,11 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                             {
                                 // On failure, any group still Waiting is closed as a failure, so
                                 // the progress still moves on and the overall item ends at 100.
-                                if (curParamUploadItem.ProgressStatus == ProgressStatus.Waiting)
+                                if (curParamUploadItem.ProgressStatus == ProgressStatus.Begin)
                                 {
                                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                                     {
-                                        curParamUploadItem.ProgressStatus = ProgressStatus.Complete;
+                                        curParamUploadItem.ProgressStatus = ProgressStatus.Completed;
                                         curParamUploadItem.ResultStatus = ResultStatus.Failure;
                                         curParamUploadItem.SetStatus(UploadStatus.Failure);
 
@@ -542,13 +542,13 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                 }
 
                                 var downloadContainsLastPlcParam = curGroupParam.Value.OrderBy(y => y.Address).Last() as PlcParameter;
-                                if (curParameter == downloadContainsLastPlcParam && curParamDownloadItem.ProgressStatus == ProgressStatus.Waiting)
+                                if (curParameter == downloadContainsLastPlcParam && curParamDownloadItem.ProgressStatus == ProgressStatus.Begin)
                                 {
                                     // Here the status is set directly on the calling thread,
                                     // unlike upload, which goes through the Dispatcher.
-                                    curParamDownloadItem.ProgressStatus = ProgressStatus.Complete;
-                                    curParamDownloadItem.ResultStatus = ResultStatus.Completed;
-                                    curParamDownloadItem.SetStatus(DownloadStatus.Complete);
+                                    curParamDownloadItem.ProgressStatus = ProgressStatus.Completed;
+                                    curParamDownloadItem.ResultStatus = ResultStatus.Success;
+                                    curParamDownloadItem.SetStatus(DownloadStatus.Success);
 
                                     this.downloadItemProgress += 1.0 / this.downloadItemList.Count() * 100;
                                     this.downloadItem.SetStatus((int)this.downloadItemProgress);
@@ -558,18 +558,18 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                         this.downloadItemProgress = 100;
                                         // The overall item is marked Complete only if every child
                                         // item completed; otherwise its status is left as it is.
-                                        if (this.downloadItem.ChildItems.All(y => y.Status == DownloadStatus.Complete))
+                                        if (this.downloadItem.ChildItems.All(y => y.Status == DownloadStatus.Success))
                                         {
-                                            this.downloadItem.SetStatus(DownloadStatus.Complete);
+                                            this.downloadItem.SetStatus(DownloadStatus.Success);
                                         }
                                     }
                                 }
                             }
                             else
                             {
-                                if (curParamDownloadItem.ProgressStatus == ProgressStatus.Waiting)
+                                if (curParamDownloadItem.ProgressStatus == ProgressStatus.Begin)
                                 {
-                                    curParamDownloadItem.ProgressStatus = ProgressStatus.Complete;
+                                    curParamDownloadItem.ProgressStatus = ProgressStatus.Completed;
                                     curParamDownloadItem.ResultStatus = ResultStatus.Failure;
                                     curParamDownloadItem.SetStatus(DownloadStatus.Failure);
 

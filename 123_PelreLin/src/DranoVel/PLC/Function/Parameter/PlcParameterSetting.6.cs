@@ -1,3 +1,4 @@
+using ProgressStatus = PelreLin.DranoVel.Product.Function.ProgressStatus;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Localization.Resources;
@@ -58,11 +59,11 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 							// confirmed. The Unknown check keeps a group from being counted twice
 							// when several blocks report on it.
 							var lastParameter = curParameter.ParameterGroup.Parameters.OrderBy(x => x.Address).Last() as PlcParameter;
-							if (curParameter == lastParameter && curParamDownloadItem.ProgressStatus == ProgressStatus.Unknown)
+							if (curParameter == lastParameter && curParamDownloadItem.ProgressStatus == ProgressStatus.None)
 							{
-								curParamDownloadItem.ProgressStatus = ProgressStatus.Done;
+								curParamDownloadItem.ProgressStatus = ProgressStatus.Completed;
 								curParamDownloadItem.ResultStatus = ResultStatus.Success;
-								curParamDownloadItem.SetStatus(DownloadStatus.Pass);
+								curParamDownloadItem.SetStatus(DownloadStatus.Success);
 
 								// Each finished group adds an equal share of 100. With 4 items,
 								// each adds 25. The total is capped at 99, so this handler never
@@ -79,11 +80,11 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 						{
 							// On failure every parameter in the block hits this branch. The
 							// Unknown check makes sure each group is failed and counted only once.
-							if (curParamDownloadItem.ProgressStatus == ProgressStatus.Unknown)
+							if (curParamDownloadItem.ProgressStatus == ProgressStatus.None)
 							{
-								curParamDownloadItem.ProgressStatus = ProgressStatus.Done;
-								curParamDownloadItem.ResultStatus = ResultStatus.Failed;
-								curParamDownloadItem.SetStatus(DownloadStatus.Fail);
+								curParamDownloadItem.ProgressStatus = ProgressStatus.Completed;
+								curParamDownloadItem.ResultStatus = ResultStatus.Failure;
+								curParamDownloadItem.SetStatus(DownloadStatus.Failure);
 								this.downloadItemProgress += (1.00 / downloadItemList.Count() * 100.00);
 								if (downloadItemProgress > 99)
 								{
@@ -153,7 +154,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 						{
 							if (cpuParam.ValueType.ToString() == "System.String")
 							{
-								if (curParameter.FieldType == FieldType.COMBOBOX)
+								if (curParameter.FieldType == FieldType.Combobox)
 								{
 									Application.Current.Dispatcher.Invoke(new Action(() =>
 									{
@@ -286,9 +287,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
 				// Only the last first-level group gets an explicit pass here. Earlier groups keep
 				// whatever status the per-block callback gave them.
-				firstLevelGroupUploadParam.Last().Key.SetStatus(UploadStatus.Pass);
-				this.uploadItem.SetStatus(UploadStatus.Pass);
-				this.uploadItem.ProgressStatus = ProgressStatus.Done;
+				firstLevelGroupUploadParam.Last().Key.SetStatus(UploadStatus.Success);
+				this.uploadItem.SetStatus(UploadStatus.Success);
+				this.uploadItem.ProgressStatus = ProgressStatus.Completed;
 				this.uploadItem.ResultStatus = ResultStatus.Success;
 				this.uploadItem.Description = String.Empty;
 			}
@@ -298,17 +299,17 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 				// keep their result.
 				foreach (var paramUploaditem in uploadItemList)
 				{
-					if (paramUploaditem.ProgressStatus != ProgressStatus.Done)
+					if (paramUploaditem.ProgressStatus != ProgressStatus.Completed)
 					{
 						Application.Current.Dispatcher.Invoke(new Action(() =>
 						{
-							paramUploaditem.ProgressStatus = ProgressStatus.Done;
-							paramUploaditem.ResultStatus = ResultStatus.Failed;
-							paramUploaditem.SetStatus(UploadStatus.Fail);
+							paramUploaditem.ProgressStatus = ProgressStatus.Completed;
+							paramUploaditem.ResultStatus = ResultStatus.Failure;
+							paramUploaditem.SetStatus(UploadStatus.Failure);
 						}));
 					}
 				}
-				this.uploadItem.SetStatus(UploadStatus.Fail);
+				this.uploadItem.SetStatus(UploadStatus.Failure);
 			}
 
 			if (OnFinishCPUParameterRecover != null)
@@ -347,9 +348,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 							continue;
 						}
 
-						downloadItem.ProgressStatus = ProgressStatus.Done;
-						downloadItem.ResultStatus = ResultStatus.Failed;
-						downloadItem.SetStatus(DownloadStatus.Fail);
+						downloadItem.ProgressStatus = ProgressStatus.Completed;
+						downloadItem.ResultStatus = ResultStatus.Failure;
+						downloadItem.SetStatus(DownloadStatus.Failure);
 					}
 
 					if (exceptionCode != null)
@@ -358,7 +359,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 						this.downloadItem.Description = EnumHelper.GetLanguageDescription(exceptionCode);
 					}
 
-					this.downloadItem.SetStatus(DownloadStatus.Fail);
+					this.downloadItem.SetStatus(DownloadStatus.Failure);
 
 					// This description overwrites any exception-code text set above.
 					if (type == FailureType.DownloadFailByNaN)
@@ -398,14 +399,14 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 			{
 				// Success here only means the write finished, not that values were read back. The
 				// overall item still fails if any child failed.
-				var dwonloadItemFailed = this.downloadItem.ChildItems.Any(x => x.Status == DownloadStatus.Fail);
+				var dwonloadItemFailed = this.downloadItem.ChildItems.Any(x => x.Status == DownloadStatus.Failure);
 				if (dwonloadItemFailed)
 				{
-					this.downloadItem.SetStatus(DownloadStatus.Fail);
+					this.downloadItem.SetStatus(DownloadStatus.Failure);
 				}
 				else
 				{
-					this.downloadItem.SetStatus(DownloadStatus.Pass);
+					this.downloadItem.SetStatus(DownloadStatus.Success);
 					this.downloadItem.Description = String.Empty;
 				}
 			}
@@ -414,12 +415,12 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 				var paramUploadItemList = this.downloadItemList.Skip(1).Take(3);
 				foreach (DownloadItem downloadItem in paramUploadItemList)
 				{
-					downloadItem.ProgressStatus = ProgressStatus.Done;
-					downloadItem.ResultStatus = ResultStatus.Failed;
-					downloadItem.SetStatus(DownloadStatus.Fail);
+					downloadItem.ProgressStatus = ProgressStatus.Completed;
+					downloadItem.ResultStatus = ResultStatus.Failure;
+					downloadItem.SetStatus(DownloadStatus.Failure);
 				}
 
-				this.downloadItem.SetStatus(DownloadStatus.Fail);
+				this.downloadItem.SetStatus(DownloadStatus.Failure);
 
 				if (exceptionCode != null)
 				{
@@ -480,13 +481,13 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 				// elsewhere while the list was being built.
 				if (isCancelCommunicate)
 				{
-					this.uploadItem.SetStatus(UploadStatus.Fail);
+					this.uploadItem.SetStatus(UploadStatus.Failure);
 					this.uploadItem.Description = UIFrameworkManager.LanguageManager.GetString("HWC_PLC_LABEL_DIFFERENT");
 					return;
 				}
 				else
 				{
-					this.uploadItem.SetStatus(UploadStatus.Wait);
+					this.uploadItem.SetStatus(UploadStatus.ReadyForUpload);
 				}
 
 				ParameterDataInfo paramDataInfo = null;

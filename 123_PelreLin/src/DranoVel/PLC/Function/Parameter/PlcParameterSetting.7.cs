@@ -81,7 +81,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                             ErrorListItemType.Information,
                                             UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_IMPORTSUCCESSFUL"),
                                             UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
-                                            DeviceName);
+                                            DeviceName, string.Empty);
                                         UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
                                     }
                                         
@@ -93,7 +93,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                         ErrorListItemType.Error,
                                         UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"),
                                         UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
-                                        DeviceName);
+                                        DeviceName, string.Empty);
                                     UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
                                 }
                             }
@@ -106,7 +106,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                     ErrorListItemType.Error,
                                     UIFrameworkManager.LanguageManager.GetString("CMS_ERROR_PAR_IMPORTINAPPROPRIATEFILE"),
                                     UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
-                                    DeviceName);
+                                    DeviceName, string.Empty);
                         UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
 
                         LogService.Error(ex.Message);
@@ -162,7 +162,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                             ErrorListItemType.Information,
                             UIFrameworkManager.LanguageManager.GetString("CMS_INFO_PAR_EXPORTSUCCESSFUL"),
                             UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
-                            DeviceName);
+                            DeviceName, string.Empty);
                     UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
                 }
             }
@@ -173,7 +173,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                             ErrorListItemType.Error,
                             ex.Message,
                             UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
-                            DeviceName);
+                            DeviceName, string.Empty);
                 UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
 
                 LogService.Error(ex.Message);
@@ -224,7 +224,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                             ErrorListItemType.Error,
                             ex.Message,
                             UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
-                            DeviceName);
+                            DeviceName, string.Empty);
                 UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
 
                 LogService.Error(ex.Message);

@@ -170,7 +170,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 																byte[] text;
 																switch (parameter.FieldType)
 																{
-																	case FieldType.Text:
+																	case FieldType.TEXT:
 																		text = Encoding.Unicode.GetBytes(parameter.BufferValueText);
 																		break;
 																	case FieldType.Base64Text:
@@ -323,7 +323,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 			catch (Exception ex)
 			{
 				isSuccess = false;
-				ErrorListManager.AddItem(ErrorListType.Build, ErrorListItemType.Fatal, ex.Message,
+				ErrorListManager.AddItem(ErrorListType.Build, ErrorListItemType.Error, ex.Message,
 					Language.CMS_PARAMETER_SETTING, DeviceName, string.Empty, null, null, null, null);
 				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
 			}

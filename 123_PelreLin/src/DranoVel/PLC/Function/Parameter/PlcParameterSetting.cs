@@ -317,22 +317,22 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                     case ParameterType.INT8:
                                         n = param.Size;
                                         break;
-                                    case ParameterType.INT16:
+                                    case ParameterType.Int16:
                                         n = param.Size * 2;
                                         break;
-                                    case ParameterType.UINT16:
+                                    case ParameterType.UInt16:
                                         n = param.Size * 2;
                                         break;
-                                    case ParameterType.INT32:
+                                    case ParameterType.Int32:
                                         n = param.Size * 4;
                                         break;
-                                    case ParameterType.UINT32:
+                                    case ParameterType.UInt32:
                                         n = param.Size * 4;
                                         break;
-                                    case ParameterType.FLOAT:
+                                    case ParameterType.Float:
                                         n = param.Size * 4;
                                         break;
-                                    case ParameterType.DOUBLE:
+                                    case ParameterType.Double:
                                         n = param.Size * 8;
                                         break;
                                 }
@@ -387,27 +387,27 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                             param.Value = (byte)BitConverter.ToChar(tmpByte, 0);
                                             param.BufferValue = (byte)BitConverter.ToChar(tmpByte, 0);
                                             break;
-                                        case ParameterType.INT16:
+                                        case ParameterType.Int16:
                                             param.Value = Convert.ToInt16(BitConverter.ToInt16(tmpByte, 0));
                                             param.BufferValue = Convert.ToInt16(BitConverter.ToInt16(tmpByte, 0));
                                             break;
-                                        case ParameterType.UINT16:
+                                        case ParameterType.UInt16:
                                             param.Value = Convert.ToUInt16(BitConverter.ToUInt16(tmpByte, 0));
                                             param.BufferValue = Convert.ToUInt16(BitConverter.ToUInt16(tmpByte, 0));
                                             break;
-                                        case ParameterType.INT32:
+                                        case ParameterType.Int32:
                                             param.Value = Convert.ToInt32(BitConverter.ToInt32(tmpByte, 0));
                                             param.BufferValue = Convert.ToInt32(BitConverter.ToInt32(tmpByte, 0));
                                             break;
-                                        case ParameterType.UINT32:
+                                        case ParameterType.UInt32:
                                             param.Value = Convert.ToUInt32(BitConverter.ToUInt32(tmpByte, 0));
                                             param.BufferValue = Convert.ToUInt32(BitConverter.ToUInt32(tmpByte, 0));
                                             break;
-                                        case ParameterType.FLOAT:
+                                        case ParameterType.Float:
                                             param.Value = Convert.ToSingle(BitConverter.ToSingle(tmpByte, 0));
                                             param.BufferValue = Convert.ToSingle(BitConverter.ToSingle(tmpByte, 0));
                                             break;
-                                        case ParameterType.DOUBLE:
+                                        case ParameterType.Double:
                                             param.Value = Convert.ToDouble(BitConverter.ToDouble(tmpByte, 0));
                                             param.BufferValue = Convert.ToDouble(BitConverter.ToDouble(tmpByte, 0));
                                             break;
@@ -486,22 +486,22 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                     case ParameterType.INT8:
                                         n = param.Size;
                                         break;
-                                    case ParameterType.INT16:
+                                    case ParameterType.Int16:
                                         n = param.Size * 2;
                                         break;
-                                    case ParameterType.UINT16:
+                                    case ParameterType.UInt16:
                                         n = param.Size * 2;
                                         break;
-                                    case ParameterType.INT32:
+                                    case ParameterType.Int32:
                                         n = param.Size * 4;
                                         break;
-                                    case ParameterType.UINT32:
+                                    case ParameterType.UInt32:
                                         n = param.Size * 4;
                                         break;
-                                    case ParameterType.FLOAT:
+                                    case ParameterType.Float:
                                         n = param.Size * 4;
                                         break;
-                                    case ParameterType.DOUBLE:
+                                    case ParameterType.Double:
                                         n = param.Size * 8;
                                         break;
                                 }
@@ -534,27 +534,27 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                             param.Value = (byte)BitConverter.ToChar(tmpByte, 0);
                                             param.BufferValue = (byte)BitConverter.ToChar(tmpByte, 0);
                                             break;
-                                        case ParameterType.INT16:
+                                        case ParameterType.Int16:
                                             param.Value = Convert.ToInt16(BitConverter.ToInt16(tmpByte, 0));
                                             param.BufferValue = Convert.ToInt16(BitConverter.ToInt16(tmpByte, 0));
                                             break;
-                                        case ParameterType.UINT16:
+                                        case ParameterType.UInt16:
                                             param.Value = Convert.ToUInt16(BitConverter.ToUInt16(tmpByte, 0));
                                             param.BufferValue = Convert.ToUInt16(BitConverter.ToUInt16(tmpByte, 0));
                                             break;
-                                        case ParameterType.INT32:
+                                        case ParameterType.Int32:
                                             param.Value = Convert.ToInt32(BitConverter.ToInt32(tmpByte, 0));
                                             param.BufferValue = Convert.ToInt32(BitConverter.ToInt32(tmpByte, 0));
                                             break;
-                                        case ParameterType.UINT32:
+                                        case ParameterType.UInt32:
                                             param.Value = Convert.ToUInt32(BitConverter.ToUInt32(tmpByte, 0));
                                             param.BufferValue = Convert.ToUInt32(BitConverter.ToUInt32(tmpByte, 0));
                                             break;
-                                        case ParameterType.FLOAT:
+                                        case ParameterType.Float:
                                             param.Value = Convert.ToSingle(BitConverter.ToSingle(tmpByte, 0));
                                             param.BufferValue = Convert.ToSingle(BitConverter.ToSingle(tmpByte, 0));
                                             break;
-                                        case ParameterType.DOUBLE:
+                                        case ParameterType.Double:
                                             param.Value = Convert.ToDouble(BitConverter.ToDouble(tmpByte, 0));
                                             param.BufferValue = Convert.ToDouble(BitConverter.ToDouble(tmpByte, 0));
                                             break;

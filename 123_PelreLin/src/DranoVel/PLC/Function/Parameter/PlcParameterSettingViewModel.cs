@@ -371,7 +371,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             void ProcessManager_OnFinishIotPasswordChangeEvent(string messageKey, ResultStatus resultStatus)
             {
                 _parameterSetting.PlcResource.Communication.ProcessManager.OnFinishIotPasswordChangeEvent -= ProcessManager_OnFinishIotPasswordChangeEvent;
-                if (resultStatus != ResultStatus.Successful)
+                if (resultStatus != ResultStatus.Success)
                 {
                     MessageBoxService.Show(message: UIFrameworkManager.LanguageManager.GetString(messageKey),
                         caption: UIFrameworkManager.LanguageManager.GetString("BOP_Warning"),
@@ -443,7 +443,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             void ProcessManager_OnFinishIotFactoryResetEvent(string messageKey, ResultStatus resultStatus)
             {
                 _parameterSetting.PlcResource.Communication.ProcessManager.OnFinishIotFactoryResetEvent -= ProcessManager_OnFinishIotFactoryResetEvent;
-                if (resultStatus != ResultStatus.Successful)
+                if (resultStatus != ResultStatus.Success)
                 {
                     MessageBoxService.Show(message: UIFrameworkManager.LanguageManager.GetString(messageKey),
                         caption: UIFrameworkManager.LanguageManager.GetString("BOP_Warning"),

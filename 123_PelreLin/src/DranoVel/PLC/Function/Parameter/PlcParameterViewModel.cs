@@ -47,7 +47,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 // Writing requires a PlcDdf description with a real PLC function; otherwise the
                 // method returns and the finally still releases the lock.
                 if (!(parametersetting.resource.DeviceDescription is PlcDdf ddf) ||
-                    ddf.Product.ProductFunction == HWProductFunction.PLCFunctionNone)
+                    ddf.Product.ProductFunction == HWProductFunction.None)
                     return;
 
                 // For these two CPU models the controller state is queried first, and parameters
@@ -143,7 +143,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 // Reading checks PlcResource.DeviceDescription, whereas writing checks
                 // resource.DeviceDescription.
                 if (!(parametersetting.PlcResource.DeviceDescription is PlcDdf ddf) ||
-                    ddf.Product.ProductFunction == HWProductFunction.PLCFunctionNone)
+                    ddf.Product.ProductFunction == HWProductFunction.None)
                     return;
                 // Same running-state check as for writing: reading from these CPU models is
                 // refused while they are running.

@@ -828,11 +828,11 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             // registers; every other type looks up Word registers.
             if (FieldType == FieldType.DiaPlcBitAddress || FieldType == FieldType.DiaPlcBitAddressCounter || FieldType == FieldType.DiaPlcBitAddressInput)
             {
-                regType = Type.Bit;
+                regType = Type.BIT;
             }
             else
             {
-                regType = Type.Word;
+                regType = Type.WORD;
             }
             // The lookup reads SelectedDeviceNameIndex, not SelectedDeviceName. The index must
             // already point at the wanted name, and deviceNameList must not be empty or the

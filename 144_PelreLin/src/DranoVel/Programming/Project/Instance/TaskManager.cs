@@ -60,6 +60,12 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
             taskList.Insert(index, task);
         }
 
+        // added for 117 (undo of a task add)
+        public void RemoveTask(IecTask task)
+        {
+            taskList.Remove(task);
+        }
+
         /// <summary>
         /// A program is compiled when a task runs an instance of it.
         /// </summary>
@@ -71,6 +77,12 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
         public IEnumerable<POU> GetAllProgramPouInTask()
         {
             return taskList.SelectMany(t => t.GetAllProgramPouInTask());
+        }
+
+        /// <summary>Whether any task runs a program POU (used by the VFD, 163).</summary>
+        public bool HasProgramPouInTask()
+        {
+            return GetAllProgramPouInTask().Any();
         }
 
         /// <summary>

@@ -26,6 +26,8 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
         IDEUserGroupGlobalVariableTable,
         IDEUserGroupVariableSubTable,
         // Members the motion controller (117) uses, beside the ones above.
-        Local, MC, VariableDefinition, VariablesWorkSheet_AxesVariables
+        Local, MC, VariableDefinition, VariablesWorkSheet_AxesVariables,
+        // sheets of the PLC device (123)
+        NormalGlobal, RetainGlobal, ConstantGlobal, ExternalGlobal, T_VAR, System, C_Global, ConstGlobalVar, InputEtube, OutputEtube
     }
 }

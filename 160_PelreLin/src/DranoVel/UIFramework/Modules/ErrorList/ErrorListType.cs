@@ -34,5 +34,9 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         WorkingSpace,
         // used by the ISP (VFD) programming (106)
         ErrorList, NonFunctional,
+        // added for 117 (motion controller)
+        Information, MotionResource_AxisComponent,
+        // used by the PLC device (123)
+        CheckResult, Communication, MessageIndicator
     }
 }

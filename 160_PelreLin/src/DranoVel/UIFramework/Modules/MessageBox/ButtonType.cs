@@ -46,5 +46,7 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
         OkCancel,
         // used by the ISP (VFD) programming (106)
         Ignorable,
+        // added for 117 (motion controller)
+        Delete, ForceSetEN, IDevMoreInfor
     }
 }

@@ -23,6 +23,8 @@ namespace PelreLin.DranoVel.UIFramework.Modules.SearchResults
         /// <summary>
         /// 取代全部。
         /// </summary>
-        ReplaceAll = 3
+        ReplaceAll = 3,
+        // added for 117 (motion controller)
+        BatchReplace
     }
 }

@@ -188,5 +188,9 @@ namespace PelreLin.DranoVel.UIFramework.Modules.SearchResults
         AssociatedWorkSheets = 14,
         OnlyAddress = 15,
         InstructionName = 16,
+        // added for 117 (motion controller)
+        LocalGlobal,
+        // used by the PLC device (123)
+        Usage, VariableAndProgram
     }
 }

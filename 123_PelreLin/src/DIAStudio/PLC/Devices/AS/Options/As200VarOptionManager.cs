@@ -120,18 +120,18 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
         };
         private ObservableCollection<VarScope> fbVarScopeList = new ObservableCollection<VarScope>()
         {
-             VarScope.Var,
-             VarScope.VarInput,
-             VarScope.VarInOut,
-             VarScope.VarOutput
+             VarScope.VAR,
+             VarScope.VAR_INPUT,
+             VarScope.VAR_IN_OUT,
+             VarScope.VAR_OUTPUT
         };
         private ObservableCollection<VarScope> globalVarScopeList = new ObservableCollection<VarScope>()
         {
-             VarScope.Var
+             VarScope.VAR
         };
         private ObservableCollection<VarScope> programVarScopeList = new ObservableCollection<VarScope>()
         {
-             VarScope.Var
+             VarScope.VAR
         };
         private ObservableCollection<VarQualifier> programVarQualifierList = new ObservableCollection<VarQualifier>()
         {

@@ -132,7 +132,7 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP_15MC.Options
             new ElementaryType(ElementaryDataType.ULINT), new ElementaryType(ElementaryDataType.BYTE), new ElementaryType(ElementaryDataType.WORD), new ElementaryType(ElementaryDataType.DWORD),
             new ElementaryType(ElementaryDataType.LWORD), new ElementaryType(ElementaryDataType.REAL), new ElementaryType(ElementaryDataType.LREAL),
             new ElementaryType(ElementaryDataType.TIME), new ElementaryType(ElementaryDataType.DATE),
-            new ElementaryType(ElementaryDataType.TOD), new ElementaryType(ElementaryDataType.DT), new ElementaryType(ElementaryDataType.REFERENCE)
+            new ElementaryType(ElementaryDataType.TOD), new ElementaryType(ElementaryDataType.DT), new ElementaryType(ElementaryDataType.Reference)
         };
 
         /// <summary>

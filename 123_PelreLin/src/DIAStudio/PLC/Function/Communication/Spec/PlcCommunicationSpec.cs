@@ -9,6 +9,7 @@ using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.Function.Communication.Spec;
 using PelreLin.DranoVel.Plc.Function.Communication.Spec;
+using LanguageType = PelreLin.DranoVel.Product.DescriptionFile.LanguageType;
 
 namespace PelreLin.DranoVel.Plc.Function.Communication.Spec
 {
@@ -144,7 +145,7 @@ namespace PelreLin.DranoVel.Plc.Function.Communication.Spec
         /// <summary>
         /// The communication info is always read in English, whatever the UI language.
         /// </summary>
-        public ScmCommunicationSpec(PelreLin.DranoVel.Product.DDF.DeviceDescription ddf) : base(ddf.ReadCommunicationInfo(LanguageType.English))
+        public ScmCommunicationSpec(PelreLin.DranoVel.Product.DDF.DeviceDescription ddf) : base(ddf.ReadCommunicationInfo(LanguageType.EN_US))
         {
         }
     }

@@ -5,9 +5,11 @@ using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.Programming.Project.Function;
 using PelreLin.DIAStudio.Programming.Utility.Conversion;
+using PelreLin.DranoVel.Programming.Utility.Conversion;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.Tag.InitialValue;
 using PelreLin.DIAStudio.Tag.Type;
+using PelreLin.DranoVel.Tag.Type;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -121,7 +123,7 @@ namespace PelreLin.DranoVel.Plc.Function.Programming.InitialValue
                 FinishSetBitValueEvent(data, resultStatus);
                 // TrySetResult is used so that a finish event arriving after cancellation, or a
                 // second finish event, does not throw.
-                tcs.TrySetResult(resultStatus == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Sucess);
+                tcs.TrySetResult(resultStatus == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Success);
             };
 
             try
@@ -158,21 +160,21 @@ namespace PelreLin.DranoVel.Plc.Function.Programming.InitialValue
 
         void FinishSetBitValueEvent(string data, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus status)
         {
-            if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Sucess)
+            if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Success)
             {
                 // The word pass starts from inside the bit pass's finish callback, so the two
                 // passes never overlap on the connection.
                 WriteWordRegister();
             }
-            else if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Fail)
+            else if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Failure)
             {
                 downloadItem.Description = LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-                downloadItem.SetStatus(DownloadStatus.Error);
+                downloadItem.SetStatus(DownloadStatus.Failure);
             }
             else
             {
                 downloadItem.Description = LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-                downloadItem.SetStatus(DownloadStatus.Error);
+                downloadItem.SetStatus(DownloadStatus.Failure);
             }
         }
 
@@ -379,19 +381,19 @@ namespace PelreLin.DranoVel.Plc.Function.Programming.InitialValue
 
         void FinishSetWordValueEvent(string arg1, PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus status)
         {
-            if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Sucess)
+            if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Success)
             {
                 downloadItem.SetStatus(DownloadStatus.Success);
             }
-            else if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Fail)
+            else if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Failure)
             {
                 downloadItem.Description = LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-                downloadItem.SetStatus(DownloadStatus.Error);
+                downloadItem.SetStatus(DownloadStatus.Failure);
             }
             else
             {
                 downloadItem.Description = LanguageManager.GetString("COM_DOWNLOAD_FAILURE");
-                downloadItem.SetStatus(DownloadStatus.Error);
+                downloadItem.SetStatus(DownloadStatus.Failure);
             }
 
             // The handlers are detached after every outcome, so a later download does not receive

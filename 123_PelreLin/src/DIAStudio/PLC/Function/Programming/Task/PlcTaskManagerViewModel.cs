@@ -3,6 +3,7 @@ using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.Programming.Project.UI.Module.Task;
 using PelreLin.DranoVel.Programming.Project.UI.Option;
 using PelreLin.DIAStudio.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
 using PelreLin.DranoVel.Programming.UI.Utility.Function;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System.Collections.ObjectModel;

@@ -44,7 +44,7 @@ namespace PelreLin.DranoVel.Plc.Function.Programming.Task
                     // model.
                     viewModel.Closed += (s, e) => { taskManagerView = null; };
                     
-                    foreach (var iecTaskViewModel in viewModel.IecTaskViewModels)
+                    foreach (var iecTaskViewModel in viewModel.IecTaskViewModelList)
                     {
                         foreach (var pouInstance in iecTaskViewModel.POUInstanceViewModels)
                         {

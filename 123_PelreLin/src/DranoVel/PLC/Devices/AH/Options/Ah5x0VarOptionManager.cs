@@ -178,9 +178,9 @@ namespace PelreLin.DranoVel.Plc.Devices.AH.Options
         ObservableCollection<VarScope> fbVarScopeList = new ObservableCollection<VarScope>()
         {
             VarScope.Local,
-            VarScope.Input,
-            VarScope.Output,
-            VarScope.InOut
+            VarScope.VAR_INPUT,
+            VarScope.VAR_OUTPUT,
+            VarScope.VAR_IN_OUT
         };
 
         ObservableCollection<VarScope> globalVarScopeList = new ObservableCollection<VarScope>

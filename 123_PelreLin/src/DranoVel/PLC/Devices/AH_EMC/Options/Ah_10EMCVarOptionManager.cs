@@ -156,9 +156,9 @@ namespace PelreLin.DranoVel.Plc.Devices.AH_EMC.Options
         private ObservableCollection<VarScope> fbVarScopeList = new ObservableCollection<VarScope>
         {
             VarScope.VarTable,
-            VarScope.VarInput,
-            VarScope.VarOutput,
-            VarScope.VarInOut
+            VarScope.VAR_INPUT,
+            VarScope.VAR_OUTPUT,
+            VarScope.VAR_IN_OUT
         };
 
         /// <summary>

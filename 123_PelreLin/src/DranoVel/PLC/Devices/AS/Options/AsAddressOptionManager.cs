@@ -1,3 +1,4 @@
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
 using System.Collections.Generic;
 using System.Linq;
 using PelreLin.DranoVel.Programming.Address;
@@ -114,7 +115,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = HasEIP_TAG_XYWEnable.GetValueOrDefault(),
                 IsReferenceAddressInOpcuaTable = true
             };
@@ -136,7 +137,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = false, //強制開(ON)與強制關(OFF)等需求在此不開放
                 CanTrigger = true,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false,
                 AliasAddressInfo = XAddressInfo
             };
@@ -158,7 +159,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = HasEIP_TAG_XYWEnable.GetValueOrDefault(),
                 IsReferenceAddressInOpcuaTable = true
             };
@@ -178,7 +179,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = false, //強制開(ON)與強制關(OFF)等需求在此不開放
                 CanTrigger = true,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false,
                 AliasAddressInfo = YAddressInfo
             };
@@ -199,7 +200,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = true,
                 IsReferenceAddressInOpcuaTable = true
             };
@@ -221,7 +222,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -242,7 +243,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = true,
                 VarTableEditAvailable = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -264,7 +265,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = true,
                 IsReferenceAddressInOpcuaTable = true,
 
@@ -292,7 +293,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff=false,
                 CanTrigger=true,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false,
                 AutoAssignAddress=true,
             };
@@ -315,7 +316,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff=false,
                 CanTrigger=true,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false,
                 AutoAssignAddress = true,
             };
@@ -336,7 +337,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -353,7 +354,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = true,
                 VarTableEditAvailable = true,
                 VariableReferenceAddress = true,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -367,7 +368,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = false,
                 VarTableEditAvailable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -383,7 +384,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = false,
                 VarTableEditAvailable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -402,7 +403,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false,
                 AutoAssignAddress = true,
             };
@@ -418,7 +419,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = false,
                 VarTableEditAvailable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -432,7 +433,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -446,7 +447,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -462,7 +463,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = true,
                 VarTableEditAvailable = true,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -476,7 +477,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false,
             };
 
@@ -490,7 +491,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false,
             };
 

@@ -55,8 +55,8 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
         private static ObservableCollection<PouType> pouTypeSupportList = new ObservableCollection<PouType>(
            new List<PouType>()
             {
-              PouType.POU_PROGRAM,
-              PouType.POU_FUNCITON_BLOCK,
+              PouType.PROGRAM,
+              PouType.FUNCTION_BLOCK,
            });
 
         private static ObservableCollection<ProgrammingLanguage> actionLanguageSupportList = new ObservableCollection<ProgrammingLanguage>(
@@ -149,11 +149,11 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
         /// </summary>
         public ObservableCollection<ProgrammingLanguage> GetPouLanguageSupport(PouType pouType)
         {
-            if (pouType == PouType.POU_PROGRAM)
+            if (pouType == PouType.PROGRAM)
                 return programLanguageSupportList;
-            else if (pouType == PouType.POU_FUNCITON_BLOCK)
+            else if (pouType == PouType.FUNCTION_BLOCK)
                 return fbLanguageSupportList;
-            else if (pouType == PouType.POU_FUNCTION)
+            else if (pouType == PouType.FUNCTION)
                 return functionLanguageSupportList;
             else
                 return new ObservableCollection<ProgrammingLanguage>();

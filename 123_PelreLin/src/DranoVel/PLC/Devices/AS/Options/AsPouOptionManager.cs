@@ -59,8 +59,8 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
         private static ObservableCollection<PouType> pouTypeSupportList = new ObservableCollection<PouType>(
            new List<PouType>()
             {
-              PouType.POU_PROGRAM,
-              PouType.POU_FUNCITON_BLOCK,
+              PouType.PROGRAM,
+              PouType.FUNCTION_BLOCK,
            });
 
         /// <summary>
@@ -154,11 +154,11 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
         /// </summary>
         public ObservableCollection<ProgrammingLanguage> GetPouLanguageSupport(PouType pouType)
         {
-            if (pouType == PouType.POU_PROGRAM)
+            if (pouType == PouType.PROGRAM)
                 return programLanguageSupportList;
-            else if (pouType == PouType.POU_FUNCITON_BLOCK)
+            else if (pouType == PouType.FUNCTION_BLOCK)
                 return fbLanguageSupportList;
-            else if (pouType == PouType.POU_FUNCTION)
+            else if (pouType == PouType.FUNCTION)
                 return functionLanguageSupportList;
             else
                 return new ObservableCollection<ProgrammingLanguage>();

@@ -46,7 +46,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
             new ElementaryType(ElementaryDataType.LREAL),
             new ElementaryType(ElementaryDataType.STRING),
             new ElementaryType(ElementaryDataType.TIME),
-            new ElementaryType(ElementaryDataType.TIME_OF_DAY)
+            new ElementaryType(ElementaryDataType.TOD)
         };
 
         private ObservableCollection<BaseType> fbArrayBaseTypeList = new ObservableCollection<BaseType>
@@ -70,7 +70,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
             new ElementaryType(ElementaryDataType.LREAL),
             new ElementaryType(ElementaryDataType.STRING),
             new ElementaryType(ElementaryDataType.TIME),
-            new ElementaryType(ElementaryDataType.TIME_OF_DAY)
+            new ElementaryType(ElementaryDataType.TOD)
         };
 
         private ObservableCollection<BaseType> eipArrayBaseTypeList = new ObservableCollection<BaseType>
@@ -190,7 +190,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 new ElementaryType(ElementaryDataType.STRING),
                 new StringType(),
                 new ElementaryType(ElementaryDataType.TIME),
-                new ElementaryType(ElementaryDataType.TIME_OF_DAY),
+                new ElementaryType(ElementaryDataType.TOD),
                 new ArrayType(dimensionList,new ElementaryType(ElementaryDataType.BOOL))
             };
 
@@ -229,7 +229,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 new ElementaryType(ElementaryDataType.STRING),
                 new StringType(),
                 new ElementaryType(ElementaryDataType.TIME),
-                new ElementaryType(ElementaryDataType.TIME_OF_DAY),
+                new ElementaryType(ElementaryDataType.TOD),
                 new DerivedType("STEP"),
                 new ArrayType(dimensionList,new ElementaryType(ElementaryDataType.BOOL))
             };
@@ -283,8 +283,8 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 new StringType(),
                 new ElementaryType(ElementaryDataType.REFERENCE_TO),
                 new ElementaryType(ElementaryDataType.LTIME),
-                new ElementaryType(ElementaryDataType.LTIME_OF_DAY),
-                new ElementaryType(ElementaryDataType.LDATE_AND_TIME),
+                new ElementaryType(ElementaryDataType.LTOD),
+                new ElementaryType(ElementaryDataType.LDT),
                 new ArrayType(dimensionList,new ElementaryType(ElementaryDataType.BOOL))
             };
 

@@ -1,3 +1,4 @@
+using SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit;
 using PelreLin.DranoVel.Programming.Address;
 using PelreLin.DranoVel.Programming.Address.Option;
 using PelreLin.DranoVel.Programming.Utility.Function;
@@ -138,7 +139,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Byte,
+                SizeUnit = SizeUnit.B,
                 IsReferenceAddressInEipTable = (bool)HasEIP_TAG_XYWEnable,  // 是否要參照過去過去 EIP Table 的值
                 IsReferenceAddressInOpcuaTable = true,
                 IsDeviceDisplayOct = true, // 是否要用 8 進位表示
@@ -161,7 +162,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = false, // 我們整個 image read/write 只有吃 X，Y，DX，DY 故 force 的動作只有針對這兩個  .
                 CanTrigger = true,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Byte,
+                SizeUnit = SizeUnit.B,
                 IsReferenceAddressInEipTable = false,  // 是否要參照過去過去 EIP Table 的值
                 IsDeviceDisplayOct = true, // 是否要用 8 進位表示
                 AliasAddressInfo = XAddressInfo,  // 輸出常用別名 on
@@ -186,7 +187,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Byte,
+                SizeUnit = SizeUnit.B,
                 IsReferenceAddressInEipTable = (bool)HasEIP_TAG_XYWEnable,  // 是否要參照過去過去 EIP Table 的值
                 IsReferenceAddressInOpcuaTable = true,
                 IsDeviceDisplayOct = true, // 是否要用 8 進位表示
@@ -209,7 +210,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = false, // 我們整個 image read/write 只有吃 X，Y，DX，DY 故 force 的動作只有針對這兩個  .
                 CanTrigger = true,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Byte,
+                SizeUnit = SizeUnit.B,
                 IsReferenceAddressInEipTable = false,  // 是否要參照過去過去 EIP Table 的值
                 IsDeviceDisplayOct = true, // 是否要用 8 進位表示
                 AliasAddressInfo = YAddressInfo,  // 輸出常用別名 on
@@ -232,7 +233,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Byte,
+                SizeUnit = SizeUnit.B,
                 IsReferenceAddressInEipTable = true,  // 是否要參照過去過去 EIP Table 的值
                 IsReferenceAddressInOpcuaTable = true
             };
@@ -255,7 +256,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Byte,
+                SizeUnit = SizeUnit.B,
                 IsReferenceAddressInEipTable = false
             };
             // 全域 SR
@@ -280,7 +281,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = true,
                 VarTableEditAvailable = true, // 是否可以修改變數表的值
                 VariableReferenceAddress = true,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
             // 全域 D
@@ -306,7 +307,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = false, // 因為 32 & 64bit 所使用 BypassFunctionID，force 功能會與其衝突，故針對 32 & 64bit 將 force 重新進行分配
                 CanTrigger = true,
                 VariableReferenceAddress = true,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = true,  // 是否要參照過去過去 EIP Table 的值
                 IsReferenceAddressInOpcuaTable = true,
                 IsAllowDut = true, //更改D的property 是否是UDT 若為INT時，會將選取之UDT屬性的IsAllowDut屬性暫時設成False
@@ -333,7 +334,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false,  // 是否要參照過去過去 EIP Table 的值
                 AutoAssignAddress = true
             };
@@ -354,7 +355,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false,  // 是否要參照過去過去 EIP Table 的值
                 AutoAssignAddress = true
             };
@@ -376,7 +377,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Byte,
+                SizeUnit = SizeUnit.B,
                 IsReferenceAddressInEipTable = false
             };
             // 全域 E
@@ -395,7 +396,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = true,
                 VarTableEditAvailable = true,
                 VariableReferenceAddress = true,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
             // 全域 TK
@@ -411,7 +412,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = false,
                 VarTableEditAvailable = false,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Byte,
+                SizeUnit = SizeUnit.B,
                 IsReferenceAddressInEipTable = false
             };
             // 全域 L
@@ -431,7 +432,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = false,
                 VarTableEditAvailable = false,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
             // 全域 AR
@@ -454,7 +455,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanForceOnAndOff = false,
                 CanTrigger = true,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false,  // 是否要參照過去過去 EIP Table 的值
                 AutoAssignAddress = true
             };
@@ -475,7 +476,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = false,
                 VarTableEditAvailable = false,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false  // 是否要參照過去過去 EIP Table 的值
             };
             // 全域 P
@@ -492,7 +493,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
             // 全域 N
@@ -509,7 +510,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -529,7 +530,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = true,
                 VarTableEditAvailable = true, // 是否可以修改變數表的值
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -547,7 +548,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -565,7 +566,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -583,7 +584,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -601,7 +602,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false
             };
             // HCR is a DWord area with addresses 0..7. Its flags make it non-editable, not
@@ -619,7 +620,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 VarTableEditAvailable = false,
                 Monitorable = false,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.DWord,
+                SizeUnit = SizeUnit.D,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -640,7 +641,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 UserAvailable = false,
                 VarTableEditAvailable = false,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Word,
+                SizeUnit = SizeUnit.W,
                 IsReferenceAddressInEipTable = false
             };
             // 全域 T
@@ -658,7 +659,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false
             };
             // ST shares T's address range instance and points to T through AliasAddressInfo.
@@ -677,7 +678,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = false,  // 是否可為 Variable
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false,  // 是否要參照過去過去 EIP Table 的值
                 AliasAddressInfo = TAddressInfo,  // 輸出常用別名 on
             };
@@ -699,7 +700,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,  // 是否可為 Variable，不論任何 HC 與機種 都要可宣告
-                SizeUnit = SizeUnit.Bit,
+                SizeUnit = SizeUnit.X,
                 IsReferenceAddressInEipTable = false
             };
 
@@ -722,7 +723,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
                 CanSetOnAndOff = true,
                 CanTrigger = true,
                 VariableReferenceAddress = true,  // 是否可為 Variable
-                SizeUnit = SizeUnit.DWord,
+                SizeUnit = SizeUnit.D,
                 IsReferenceAddressInEipTable = false
             };
 

@@ -51,17 +51,17 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
                 Compiler 對 FBD 相關支援尚未就緒，不能開放使用      */
             programLanguageSupportList.Clear();
             programLanguageSupportList.Add(ProgrammingLanguage.InLineST);
-            programLanguageSupportList.Add(ProgrammingLanguage.LadderDiagram);
-            programLanguageSupportList.Add(ProgrammingLanguage.SequentialFunctionChart);
+            programLanguageSupportList.Add(ProgrammingLanguage.LD);
+            programLanguageSupportList.Add(ProgrammingLanguage.SFC);
 
             // Instruction List goes in only for the ES3 series and before Structured Text, so
             // Structured Text always stays last in the list.
             if (IsES3Series)
             {
-                programLanguageSupportList.Add(ProgrammingLanguage.InstructionList);
+                programLanguageSupportList.Add(ProgrammingLanguage.IL);
             }
 
-            programLanguageSupportList.Add(ProgrammingLanguage.StructuredText);
+            programLanguageSupportList.Add(ProgrammingLanguage.ST);
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
         /// </summary>
         public ObservableCollection<ProgrammingLanguage> GetPouLanguageSupport(PouType pouType)
         {
-            if (pouType == PouType.Program)
+            if (pouType == PouType.PROGRAM)
             {
                 return programLanguageSupportList;
             }
@@ -157,7 +157,7 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
             {
                 return fbLanguageSupportList;
             }
-            else if (pouType == PouType.Function)
+            else if (pouType == PouType.FUNCTION)
             {
                 return functionLanguageSupportList;
             }
@@ -183,8 +183,8 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
         private static ObservableCollection<ProgrammingLanguage> fbLanguageSupportList = new ObservableCollection<ProgrammingLanguage>()
         {
             ProgrammingLanguage.InLineST,
-            ProgrammingLanguage.LadderDiagram,
-            ProgrammingLanguage.StructuredText
+            ProgrammingLanguage.LD,
+            ProgrammingLanguage.ST
         };
         private static ObservableCollection<ProgrammingLanguage> functionLanguageSupportList = new ObservableCollection<ProgrammingLanguage>();
         /// <summary>
@@ -193,18 +193,18 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
         /// </summary>
         private static ObservableCollection<PouType> pouTypeSupportList = new ObservableCollection<PouType>()
         {
-            PouType.Program,
+            PouType.PROGRAM,
             PouType.FB
         };
         private static ObservableCollection<ProgrammingLanguage> actionLanguageSupportList = new ObservableCollection<ProgrammingLanguage>()
         {
             ProgrammingLanguage.InLineST,
-            ProgrammingLanguage.LadderDiagram,
+            ProgrammingLanguage.LD,
         };
         private static ObservableCollection<ProgrammingLanguage> transitionLanguageSupportList = new ObservableCollection<ProgrammingLanguage>()
         {
             ProgrammingLanguage.InLineST,
-            ProgrammingLanguage.LadderDiagram,
+            ProgrammingLanguage.LD,
         };
         private static ObservableCollection<ProgrammingLanguage> methodLanguageSupportList = new ObservableCollection<ProgrammingLanguage>();
         /// <summary>

@@ -52,17 +52,17 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
                 Compiler 對 FBD 相關支援尚未就緒，不能開放使用                  */
             programLanguageSupportList.Clear();
             programLanguageSupportList.Add(ProgrammingLanguage.InLineST);
-            programLanguageSupportList.Add(ProgrammingLanguage.LadderDiagram);
-            programLanguageSupportList.Add(ProgrammingLanguage.SequentialFunctionChart);
+            programLanguageSupportList.Add(ProgrammingLanguage.LD);
+            programLanguageSupportList.Add(ProgrammingLanguage.SFC);
 
             // Only the ES3 series gets Instruction List; it is added before Structured Text so
             // Structured Text stays last.
             if (IsES3Series)
             {
-                programLanguageSupportList.Add(ProgrammingLanguage.InstructionList);
+                programLanguageSupportList.Add(ProgrammingLanguage.IL);
             }
 
-            programLanguageSupportList.Add(ProgrammingLanguage.StructuredText);
+            programLanguageSupportList.Add(ProgrammingLanguage.ST);
         }
 
         /// <summary>
@@ -74,16 +74,16 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
             // library variant this list starts empty and depends on the series.
             fbLanguageSupportList.Clear();
             fbLanguageSupportList.Add(ProgrammingLanguage.InLineST);
-            fbLanguageSupportList.Add(ProgrammingLanguage.LadderDiagram);
+            fbLanguageSupportList.Add(ProgrammingLanguage.LD);
 
             // Same series test as the program list, so programs and function blocks always offer
             // Instruction List together or not at all.
             if (IsES3Series)
             {
-                fbLanguageSupportList.Add(ProgrammingLanguage.InstructionList);
+                fbLanguageSupportList.Add(ProgrammingLanguage.IL);
             }
 
-            fbLanguageSupportList.Add(ProgrammingLanguage.StructuredText);
+            fbLanguageSupportList.Add(ProgrammingLanguage.ST);
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
         /// </summary>
         public ObservableCollection<ProgrammingLanguage> GetPouLanguageSupport(PouType pouType)
         {
-            if (pouType == PouType.Program)
+            if (pouType == PouType.PROGRAM)
             {
                 return programLanguageSupportList;
             }
@@ -179,7 +179,7 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
             {
                 return fbLanguageSupportList;
             }
-            else if (pouType == PouType.Function)
+            else if (pouType == PouType.FUNCTION)
             {
                 return functionLanguageSupportList;
             }
@@ -205,7 +205,7 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
         /// </summary>
         private static ObservableCollection<PouType> pouTypeSupportList = new ObservableCollection<PouType>()
         {
-            PouType.Program,
+            PouType.PROGRAM,
             PouType.FB
         };
         /// <summary>
@@ -215,12 +215,12 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
         private static ObservableCollection<ProgrammingLanguage> actionLanguageSupportList = new ObservableCollection<ProgrammingLanguage>()
         {
             ProgrammingLanguage.InLineST,
-            ProgrammingLanguage.LadderDiagram,
+            ProgrammingLanguage.LD,
         };
         private static ObservableCollection<ProgrammingLanguage> transitionLanguageSupportList = new ObservableCollection<ProgrammingLanguage>()
         {
             ProgrammingLanguage.InLineST,
-            ProgrammingLanguage.LadderDiagram,
+            ProgrammingLanguage.LD,
         };
         private static ObservableCollection<ProgrammingLanguage> methodLanguageSupportList = new ObservableCollection<ProgrammingLanguage>();
         /// <summary>

@@ -91,14 +91,14 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
 
         ObservableCollection<VarScope> fbVarScopeList = new ObservableCollection<VarScope>()
         {
-            VarScope.INPUT,VarScope.OUTPUT,VarScope.IO,VarScope.VAR
+            VarScope.VAR_INPUT,VarScope.VAR_OUTPUT,VarScope.IO,VarScope.VAR
         };
         /// <summary>
         /// Global and program scopes each allow only INPUT, while function blocks allow INPUT,
         /// OUTPUT, IO and VAR.
         /// </summary>
-        ObservableCollection<VarScope> globalVarScopeList = new ObservableCollection<VarScope>() { VarScope.INPUT };
-        ObservableCollection<VarScope> programVarScopeList = new ObservableCollection<VarScope>() { VarScope.INPUT };
+        ObservableCollection<VarScope> globalVarScopeList = new ObservableCollection<VarScope>() { VarScope.VAR_INPUT };
+        ObservableCollection<VarScope> programVarScopeList = new ObservableCollection<VarScope>() { VarScope.VAR_INPUT };
         ObservableCollection<VarQualifier> programVarQualifierList = new ObservableCollection<VarQualifier>() { VarQualifier.NONE };
         /// <summary>
         /// Function block and function qualifier lists stay empty, whereas program and global lists
@@ -232,8 +232,8 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
                 new StringType(),
                 new ElementaryType(ElementaryDataType.WORD),
                 new ElementaryType(ElementaryDataType.DWORD),
-                new ElementaryType(ElementaryDataType.REAL32),
-                new ElementaryType(ElementaryDataType.REAL64),
+                new ElementaryType(ElementaryDataType.REAL),
+                new ElementaryType(ElementaryDataType.LREAL),
                 new ArrayType(dimensionList,new ElementaryType(ElementaryDataType.BOOL))
             };
         }

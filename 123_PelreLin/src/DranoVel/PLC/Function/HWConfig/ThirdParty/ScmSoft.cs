@@ -1,3 +1,4 @@
+using CommgrDriverType = PelreLin.DranoVel.Communication.Commgr.CommgrDriverType;
 using System;
 using System.IO;
 using System.Diagnostics;
@@ -167,8 +168,8 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
         {
             if (commgrSetup.CommgrHelper.GetDriver(commgrSetup.SetupData.DriverName, out CommgrDriver driver))
             {
-                if (driver.Type == CommgrDriverType.SerialCon || driver.Type == CommgrDriverType.VirtualCOM ||
-                    driver.Type == CommgrDriverType.EthCon)
+                if (driver.DriverType == CommgrDriverType.Serial || driver.DriverType == CommgrDriverType.VirtualCOM ||
+                    driver.DriverType == CommgrDriverType.Ethernet)
                 {
                     return true;
                 }
@@ -215,7 +216,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
 
                 foreach (var module in virtualRack.ModuleLists)
                 {
-                    if (module.ModuleType == HWProductFunction.CommunicationModule &&
+                    if (module.ModuleType == HWProductFunction.Communication &&
                         module.ModuleName.Contains(SCM_FOLDER_NAME))
                     {
                         GenerateModuleInfoINI(module);
@@ -232,9 +233,9 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
         {
             var mSetupData = commgrSetup.SetupData;
 
-            iniParser.WriteIniFile("COM_MAN", "DRIVER_ID", commgr.Id);
-            iniParser.WriteIniFile("COM_MAN", "DRIVER_NAME", commgr.Name);
-            iniParser.WriteIniFile("COM_MAN", "CON_INTERFACE", (int)commgr.Type);
+            iniParser.WriteIniFile("COM_MAN", "DRIVER_ID", commgr.DriverId);
+            iniParser.WriteIniFile("COM_MAN", "DRIVER_NAME", commgr.DriverName);
+            iniParser.WriteIniFile("COM_MAN", "CON_INTERFACE", (int)commgr.DriverType);
             // The network and gateway keys are always written empty first, so the keys exist even
             // when the driver type fills neither pair.
             iniParser.WriteIniFile("HW_CFG", "RACK_ID1", 1);
@@ -247,12 +248,12 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
             iniParser.WriteIniFile("COM_MAN", "TARGET_STATION", string.Empty);
             iniParser.WriteIniFile("COM_MAN", "COM_NUM", string.Empty);
 
-            if (commgr.Type == CommgrDriverType.EthCon)
+            if (commgr.DriverType == CommgrDriverType.Ethernet)
             {
                 iniParser.WriteIniFile("COM_MAN", "TARGET_IP", mSetupData.IP);
                 iniParser.WriteIniFile("COM_MAN", "TARGET_PORT", mSetupData.Port);
             }
-            else if (commgr.Type == CommgrDriverType.SerialCon)
+            else if (commgr.DriverType == CommgrDriverType.Serial)
             {
                 iniParser.WriteIniFile("COM_MAN", "TARGET_STATION", mSetupData.StationNumber);
                 // Assumes a port name such as "COM3", which gives "3".
@@ -373,11 +374,11 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
                     // The interface code is SCMSoft's third argument in AS mode. Drivers of any
                     // other type return without starting the tool.
                     int mInterface;
-                    if (driver.Type == CommgrDriverType.SerialCon || driver.Type == CommgrDriverType.VirtualCOM)
+                    if (driver.DriverType == CommgrDriverType.Serial || driver.DriverType == CommgrDriverType.VirtualCOM)
                     {
                         mInterface = 0; // 設備透過GateWay(WiFi、BlueTooth)連線直連方式
                     }
-                    else if (driver.Type == CommgrDriverType.EthCon)
+                    else if (driver.DriverType == CommgrDriverType.Ethernet)
                     {
                         mInterface = 1; //透過內建網卡連線複合式
                     }

@@ -1,6 +1,6 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Setup;
-
+using PelreLin.DranoVel.Plc.Function.SystemErrInfo;
 using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.Vfd;
 using PelreLin.DranoVel.Vfd.Function;
@@ -325,22 +325,22 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
         {
             // Without a process manager the status is reported as an incomplete gateway setting,
             // so the user sees a setting message instead of an exception.
-            VerifyCommgrResultType ConnStatus = this._processManager != null ? this._processManager.VerifyCommgrCommunication() : VerifyCommgrResultType.GatewayCommunicationSettingIsNotCompleted;
+            VerifyCommgrResultType ConnStatus = this._processManager != null ? this._processManager.VerifyCommgrCommunication() : VerifyCommgrResultType.Comm_Setup_Error;
 
-            if (ConnStatus == VerifyCommgrResultType.Correct)
+            if (ConnStatus == VerifyCommgrResultType.VERIFY_COMM_OK)
             {
                 // Only the log tabs trigger a reload. The system info tab and other indexes fall
                 // through with no action.
                 switch ((SystemErrorInfoDataContext)tabIndex)
                 {
-                    case SystemErrorInfoDataContext.ErrorInfoVM:
-                        this._plcLogInfo?.ResetPLCInfo(logType: LogType.ErrorLog);
+                    case SystemErrorInfoDataContext.ErrorInformation:
+                        this._plcLogInfo?.ResetPLCInfo(logType: LogType.Error);
                         break;
-                    case SystemErrorInfoDataContext.ProgramChangeLogVM:
-                        this._plcLogInfo?.ResetPLCInfo(logType: LogType.ProgramLog);
+                    case SystemErrorInfoDataContext.ProgramChangeLog:
+                        this._plcLogInfo?.ResetPLCInfo(logType: LogType.Download);
                         break;
-                    case SystemErrorInfoDataContext.StatusChangeLogVM:
-                        this._plcLogInfo?.ResetPLCInfo(logType: LogType.StatusLog);
+                    case SystemErrorInfoDataContext.StatusChangeLog:
+                        this._plcLogInfo?.ResetPLCInfo(logType: LogType.PLC_Status);
                         break;
                     default:
                         break;
@@ -458,23 +458,23 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
             string message = string.Empty;
             switch (ConnStatus)
             {
-                case VerifyCommgrResultType.CommgrIsNotRunning:
+                case VerifyCommgrResultType.Commgr_Not_Started:
                     message = UIFrameworkManager.LanguageManager.GetString(name: "COM_E_COMMGR_NOT_START");
                     break;
 
-                case VerifyCommgrResultType.NetCommunicationSettingIsNotCompleted:
+                case VerifyCommgrResultType.Without_ConnectVM:
                     message = UIFrameworkManager.LanguageManager.GetString(name: "COM_E_COMMUNICATION_SETTING_NOT_CONNECTED");
                     break;
 
-                case VerifyCommgrResultType.GatewayCommunicationSettingIsNotCompleted:
+                case VerifyCommgrResultType.Comm_Setup_Error:
                     message = UIFrameworkManager.LanguageManager.GetString(name: "COM_ERROR_CHECK_SETTING");
                     break;
 
-                case VerifyCommgrResultType.ConnectionIsNotCompleted:
+                case VerifyCommgrResultType.Find_Device_Fail:
                     message = UIFrameworkManager.LanguageManager.GetString(name: "COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND");
                     break;
 
-                case VerifyCommgrResultType.DeviceSettingIsNotMatched:
+                case VerifyCommgrResultType.Find_Another_Device:
                     message = UIFrameworkManager.LanguageManager.GetString(name: "COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED");
                     break;
 
@@ -554,13 +554,13 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
             // exists. If the panel closes meanwhile, Closed has already hidden it and nulled the
             // view model.
             this._systemErrorPanelVM.IsLoadingDecoratorVisible = true;
-            VerifyCommgrResultType ConnStatus = this._processManager != null ? this._processManager.VerifyCommgrCommunication() : VerifyCommgrResultType.GatewayCommunicationSettingIsNotCompleted;
+            VerifyCommgrResultType ConnStatus = this._processManager != null ? this._processManager.VerifyCommgrCommunication() : VerifyCommgrResultType.Comm_Setup_Error;
 
             // _mainView is set to null by the Closed handler, so a panel closed while the check
             // was running gets no message and no auto-update.
             if (_mainView != null)
             {
-                if (ConnStatus == VerifyCommgrResultType.Correct)
+                if (ConnStatus == VerifyCommgrResultType.VERIFY_COMM_OK)
                 {
                     // Auto-update is started only after the connection checks out. The earlier
                     // calls in Refresh use autoUpdate false.

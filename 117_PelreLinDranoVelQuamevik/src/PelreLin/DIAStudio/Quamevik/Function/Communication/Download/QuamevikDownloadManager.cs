@@ -500,7 +500,7 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
         {
             var comException = QuamevikCommunicationExceptionType.NONE;
             var result =
-                resource.Communication.SetOperationStatus(OperationStatusType.Run, out comException);
+                resource.Communication.SetOperationStatus(OperationStatusType.RUN, out comException);
             if (result == false && quamevikDownloadItem != null)
             {
                 quamevikDownloadItem.Description = $"PLC Run Fail";
@@ -520,7 +520,7 @@ namespace PelreLin.DIAStudio.Quamevik.Function.Communication.Download
         private bool SetPlcStop()
         {
             var comException = QuamevikCommunicationExceptionType.NONE;
-            var result = resource.Communication.SetOperationStatus(OperationStatusType.Stop,
+            var result = resource.Communication.SetOperationStatus(OperationStatusType.STOP,
                 out comException);
             if (result == false && quamevikDownloadItem != null)
             {

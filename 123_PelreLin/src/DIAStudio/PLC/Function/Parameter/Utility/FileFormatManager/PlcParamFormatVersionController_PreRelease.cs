@@ -1,4 +1,5 @@
 using PelreLin.DIAStudio.IO;
+using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using System;
 using System.Collections.Generic;

@@ -35,6 +35,8 @@ namespace PelreLin.DIAStudio.Programming.UI.Utility.Device
             UNKNOWN,
             // The PLC platform the new-POU dialog sorts tasks for; GetFwPlatform returns it not yet.
             isPLC,
+            // the motion controller platform the PLC task manager sorts tasks for (123)
+            MOTION_CONTROLLER
         }
 
         /// <summary>

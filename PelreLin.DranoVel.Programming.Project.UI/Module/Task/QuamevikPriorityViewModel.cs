@@ -1,4 +1,4 @@
-namespace PelreLin.DranoVel.Quamevik.Function.Programming.Task
+namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
 {
     /// <summary>
     /// One choice of a task's priority: the name stored in the task and the key shown for it.
