@@ -226,7 +226,7 @@ public class InitialValueEffect : PlcNodeBase
     {
         // Anything other than Pass counts as not connected and shows the settings error before
         // returning false.
-        if (deviceResource.Communication.ProcessManager.VerifyCommgrCommunication() == PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType.Pass)
+        if (deviceResource.Communication.ProcessManager.VerifyCommgrCommunication() == PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.VERIFY_COMM_OK)
         {
             return true;
         }

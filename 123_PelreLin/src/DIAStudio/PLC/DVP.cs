@@ -708,7 +708,7 @@ namespace PelreLin.DranoVel.PLC
                 zipConfig.Selection = tempFolder;
                 zipConfig.ZipType = ZipType.ZipFile;
                 zipConfig.ZipFiles.Add(xmlTempFile);
-                zipConfig.CompressionLevel = CompressionLevel.BestCompression;
+                zipConfig.CompressionLevel = Ionic.Zlib.CompressionLevel.BestCompression;
                 ZipService.Zip(zipConfig);
                 #endregion
 

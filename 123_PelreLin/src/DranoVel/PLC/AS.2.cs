@@ -626,7 +626,7 @@ namespace PelreLin.DranoVel.PLC
 
         public override List<string> GetILCodeForUser()
         {
-            return IspCompilationFunction?.IspCompilationManager?.IlCodeForUser;
+            return ispCompilationFunction?.IspCompilationManager?.IlCodeForUser;
         }
 
         /// <summary>

@@ -37,6 +37,7 @@ using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using DevExpress.Xpf.Core;
 using System;
+using CheckItem = PelreLin.DranoVel.Product.Device.CheckItem;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -577,7 +578,7 @@ namespace PelreLin.DranoVel.PLC
             // True only when a process manager exists and reports an existing connection.
             if (CommunicationProcessMgr!=null)
             {
-                if (CommunicationProcessMgr.VerifyCommgrCommunication() == VerifyCommgrResultType.AlreadyConnected)
+                if (CommunicationProcessMgr.VerifyCommgrCommunication() == VerifyCommgrResultType.VERIFY_COMM_OK)
                 {
                     return true;
                 }

@@ -271,7 +271,7 @@ namespace PelreLin.DranoVel.PLC
             {
                 System.Xml.Linq.XDocument xdoc = new System.Xml.Linq.XDocument(
                 new System.Xml.Linq.XDeclaration("1.0", "utf-8", "yes"), new System.Xml.Linq.XComment("Plc device file"));
-                System.Xml.Linq.XElement source = new System.Xml.Linq.XElement(this.NodeName);
+                System.Xml.Linq.XElement source = new System.Xml.Linq.XElement(NodeName);
                 xdoc.Add(source);
                 this.AppendDeviceXml(source);
 
@@ -436,7 +436,7 @@ namespace PelreLin.DranoVel.PLC
             this.ProgrammingProjectFunction.ProgrammingProject.CheckAndRemoveXMLAttribute(PelreLin.DranoVel.Programming.Utility.Xml.PLCopenXMLTag.CFC_IgnoreXMLAttributes, document, PelreLin.DranoVel.Programming.Utility.Xml.PLCopenXMLTag.CFC);
             System.Xml.Linq.XElement xElement = PelreLin.DranoVel.Security.UI.Utility.XmlConverter.ToXElement(this.SecurityManager.SecurityData);
             document.Add(xElement);
-            (this.IspCompilationFunction.IspCompilationManager as PelreLin.DranoVel.Programming.Compilation.IspSystem.IspCompilationManager).AllocationResourceManager.AppendXml(document);
+            (this.ispCompilationFunction.IspCompilationManager as PelreLin.DranoVel.Programming.Compilation.IspSystem.IspCompilationManager).AllocationResourceManager.AppendXml(document);
             System.Xml.Linq.XElement xml = this.AddressFunction.AddressCommentManager.GetXml();
             document.Add(xml);
             System.Xml.Linq.XElement compilerOptionXml = this.ProgrammingProjectFunction.GetCompilerOptionXml();

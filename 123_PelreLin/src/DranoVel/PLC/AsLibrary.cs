@@ -2,6 +2,7 @@ using PelreLin.DranoVel.Plc.Devices.AS.Options;
 using PelreLin.DranoVel.Plc.Modules.Menu;
 using PelreLin.DranoVel.Product.DDF;
 using System;
+using PelreLin.DranoVel.UIFramework;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -252,7 +253,7 @@ namespace PelreLin.DranoVel.PLC
                 {
                     // Every element with this device's node name is loaded in turn, so if several
                     // match, the last one's values are the ones that remain.
-                    foreach (XElement element in doc.Descendants(this.NodeName))
+                    foreach (XElement element in doc.Descendants(NodeName))
                     {
                         this.LoadDeviceXml(element);
                     }

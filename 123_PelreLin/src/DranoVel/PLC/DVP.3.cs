@@ -51,6 +51,7 @@ using PelreLin.DranoVel.UIFramework.Modules.SearchResults;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.VariableTable;
 using System;
+using ProgrammingLibraryManager = PelreLin.DranoVel.Programming.Library.LibraryManager.ProgrammingLibraryManager;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
@@ -135,7 +136,7 @@ namespace PelreLin.DranoVel.PLC
                 // Save and load of the I/O mapping go through IOMappingManager with
                 // null-conditionals, because that manager is only created for EtherCAT-capable
                 // products.
-                PlcEtherCAT = new PlcEtherCAT(EtherCATMasterModuleType.PLC, null, saveAction: () => IOMappingManager.EtherCATIOMappingManager?.SaveIoMapping(), loadAction: () => IOMappingManager.EtherCATIOMappingManager?.LoadIoMapping(), PlcResource, CommunicationProcessMgr, this.ProgrammingProjectFunction.DeviceInfoObject.MonitorAdaptor);
+                PlcEtherCAT = new PlcEtherCAT(EtherCATMasterModuleType.PLC, null, saveIoMapping: () => IOMappingManager.EtherCATIOMappingManager?.SaveIoMapping(), loadIoMapping: () => IOMappingManager.EtherCATIOMappingManager?.LoadIoMapping(), PlcResource, CommunicationProcessMgr, this.ProgrammingProjectFunction.DeviceInfoObject.MonitorAdaptor);
                 ParameterSetting.GetParameterById(string.Format("Param-{0}", 601), false);
 
                 // This needs the PlcEtherCAT created above, so it must stay after that line.
@@ -651,7 +652,7 @@ namespace PelreLin.DranoVel.PLC
         public override List<string> GetILCodeForUser()
         {
             // Returns null when the compilation function or its manager is not available.
-            return IspCompilationFunction?.IspCompilationManager?.IlCodeForUser;
+            return ispCompilationFunction?.IspCompilationManager?.IlCodeForUser;
         }
     }
 }

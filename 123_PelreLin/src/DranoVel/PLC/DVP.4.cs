@@ -17,6 +17,7 @@ using PelreLin.DranoVel.UIFramework.Modules.Option;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
@@ -820,7 +821,7 @@ namespace PelreLin.DranoVel.PLC
         /// </summary>
         protected bool IsCommgrConnected()
         {
-            if ((CommunicationProcessMgr != null) && (CommunicationProcessMgr.VerifyCommgrCommunication() == PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType.CheckConnectionSucceessed))
+            if ((CommunicationProcessMgr != null) && (CommunicationProcessMgr.VerifyCommgrCommunication() == PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.VERIFY_COMM_OK))
             {
                 return true;
             }

@@ -13,6 +13,7 @@ using PelreLin.DranoVel.Programming.Utility.Language;
 using PelreLin.DranoVel.Tag.Parser;
 using PelreLin.DranoVel.UIFramework;
 using System;
+using StructType = PelreLin.DranoVel.Tag.Type.StructType;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;

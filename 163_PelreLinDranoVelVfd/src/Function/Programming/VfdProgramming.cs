@@ -84,6 +84,7 @@ using PelreLin.DranoVel.Vfd.Function.Programming.ImportExport;
 using PelreLin.DranoVel.Vfd.Function.Programming.UploadDownload;
 using PelreLin.DranoVel.Vfd.Function.Security;
 using File = System.IO.File;
+using ImportManager = PelreLin.DranoVel.Plc.Devices.AS.ImportManager;
 
 namespace PelreLin.DranoVel.Vfd.Function.Programming
 {

@@ -1,6 +1,9 @@
 using Path = System.IO.Path;
 using Directory = System.IO.Directory;
 using System;
+using DelegateCommandHandler = PelreLin.DIAStudio.UIFramework.Commands.DelegateCommandHandler;
+using ExtractExistingFileAction = Ionic.Zip.ExtractExistingFileAction;
+using ProgressStatus = PelreLin.DranoVel.Product.Function.ProgressStatus;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

@@ -1,6 +1,7 @@
 namespace PelreLin.DranoVel.Plc.Product
 {
     using System;
+    using LanguageType = PelreLin.DranoVel.Product.DescriptionFile.LanguageType;
     using System.Collections.Generic;
     using System.Xml.Linq;
     using PelreLin.DranoVel.PLC.Devices;

@@ -424,7 +424,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         DeviceStatus state;
                         switch (downloadItem.DeviceStatusAfterDownload)
                         {
-                            case DeviceStatusAfterDownload.Same:
+                            case DeviceStatusAfterDownload.PriorToDownload:
                                 // Any prior state other than Run is restored as Stop.
                                 state = statePriorToDownload == ControllerState.Run ? DeviceStatus.RUN : DeviceStatus.STOP;
                                 break;
@@ -444,7 +444,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                         await SetControllerAsync(state, cancellationToken);
                     }
                     break;
-                case VerifyDeviceResultType.Failed:
+                case VerifyDeviceResultType.NotFound:
                 case VerifyDeviceResultType.NotMatched:
                     communication.Disconnect();
                     downloadItem.Description = Language.COM_SETTING_FAILED_AFTER_DOWNLOAD;
@@ -500,9 +500,9 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 if (securityManager.SecurityData.HasProjectCountLimit)
                 {
                     communicationProcessMgr.ExeControllerPasswordSetting(
-                        PasswordRetry.MachineChange,
+                        PasswordRetry.Enable,
                         securityManager.SecurityData.ProjectPasswordcount,
-                        PasswordLockStatus.Disable,
+                        PasswordLockStatus.Unlock,
                         password.ToString(),
                         securityManager.SecurityData.ProjectPassword,
                         downloadProgOption);
@@ -510,9 +510,9 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 else
                 {
                     communicationProcessMgr.ExeControllerPasswordSetting(
-                        PasswordRetry.Forever,
+                        PasswordRetry.Disable,
                         0,
-                        PasswordLockStatus.Disable,
+                        PasswordLockStatus.Unlock,
                         password.ToString(),
                         securityManager.SecurityData.ProjectPassword,
                         downloadProgOption);

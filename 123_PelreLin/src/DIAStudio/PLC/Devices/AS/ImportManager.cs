@@ -831,9 +831,8 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 doc = CryptionService.DecryptXml(filePath, () =>
                 {
                     PasswordDialogView passwordDialogView = new PasswordDialogView();
-                    PasswordDialogViewModel passwordDialogViewModel = new PasswordDialogViewModel();
+                    PasswordDialogViewModel passwordDialogViewModel = new PasswordDialogViewModel(maxLength: 12);
                     // The password box accepts at most 12 characters.
-                    passwordDialogViewModel.PasswordVM.PasswordMaxLength = 12;
                     passwordDialogView.DataContext = passwordDialogViewModel;
                     PopupWindowView view = new PopupWindowView
                     {
@@ -869,7 +868,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     view.ShowDialog();
                     if (passwordDialogViewModel.DialogResult == MessageBoxResult.OK)
                     {
-                        return passwordDialogViewModel.PasswordVM.Password;
+                        return passwordDialogViewModel.Password;
                     }
                     else
                     {
@@ -1086,7 +1085,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     SetDuplicatedDutVariableName(dut);
                 }
                 ///如果沒有勾選的時候就重新詢問是否要修改
-                else if (!(this.radioEnum == WarningDuplicatedNameEnum.Skip && this.applyToFollowingVariableName))
+                else if (!(this.radioEnum == WarningDuplicatedNameEnum.None && this.applyToFollowingVariableName))
                 {
                     this.OnPopupSetDuplicatedDutVariableNameView(dut);
                 }
@@ -1335,7 +1334,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 SetDuplicatedPouVariableName(pou);
             }
             //如果沒有勾選的時候就重新詢問是否要修改
-            else if (!(this.radioEnum == WarningDuplicatedNameEnum.Skip && this.applyToFollowingVariableName))
+            else if (!(this.radioEnum == WarningDuplicatedNameEnum.None && this.applyToFollowingVariableName))
             {
                 this.OnPopupSetDuplicatedPouVariableNameView(pou);
             }
@@ -1697,7 +1696,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             {
                 SetDuplicatedVarWorkSheetName(varWorkSheet);
             }
-            else if (!(this.radioEnum == WarningDuplicatedNameEnum.Skip && this.applyToFollowingVariableName))
+            else if (!(this.radioEnum == WarningDuplicatedNameEnum.None && this.applyToFollowingVariableName))
             {
                 this.OnPopupSetDuplicatedVarWorkSheetNameView(varWorkSheet);
             }
@@ -1733,7 +1732,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 
             // Rename and Overwrite both continue by checking each variable. Skip leaves the
             // worksheet out entirely.
-            if (this.varWorkSheetRadioEnum != WarningDuplicatedNameEnum.Skip)
+            if (this.varWorkSheetRadioEnum != WarningDuplicatedNameEnum.None)
             {
                 //逐項檢查
                 CheckVariableInWorkSheet(varWorkSheet);

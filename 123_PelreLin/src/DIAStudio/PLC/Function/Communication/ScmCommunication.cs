@@ -201,7 +201,7 @@ namespace PelreLin.DranoVel.Plc.Function.Communication
 
         public override VerifyDeviceResultType VerifyConnectedDevice()
         {
-            VerifyDeviceResultType result = VerifyDeviceResultType.None;
+            VerifyDeviceResultType result = VerifyDeviceResultType.NotFound;
 
             // Returning here skips the updates below, so LastVerifyResult and IsDeviceMatched keep
             // their previous values.
@@ -214,7 +214,7 @@ namespace PelreLin.DranoVel.Plc.Function.Communication
 
             if (readSuccess)
             {
-                result = VerifyDeviceResultType.Success;
+                result = VerifyDeviceResultType.NotMatched;
 
                 // If the read succeeds but the code differs, the result stays Success, which means
                 // a device answered but is not the expected one.
@@ -230,7 +230,7 @@ namespace PelreLin.DranoVel.Plc.Function.Communication
 
                 if (readSuccess)
                 {
-                    result = VerifyDeviceResultType.Success;
+                    result = VerifyDeviceResultType.NotMatched;
                     // Two-digit uppercase hex, so 10 gives "0x0A". A negative value gives four
                     // digits, such as "0xFFF6". The string comparison is exact, so "0x0a" in the
                     // description never matches.
@@ -271,10 +271,10 @@ namespace PelreLin.DranoVel.Plc.Function.Communication
 
             switch (deviceMatchResult)
             {
-                case VerifyDeviceResultType.None:
+                case VerifyDeviceResultType.NotFound:
                     // None also covers the case where no Modbus setup exists.
                     return VerifyCommgrResultType.PhysicalPortOccupied;
-                case VerifyDeviceResultType.Success:
+                case VerifyDeviceResultType.NotMatched:
                     return VerifyCommgrResultType.Find_Another_Device;
                 case VerifyDeviceResultType.Matched:
                     return VerifyCommgrResultType.VERIFY_COMM_OK;

@@ -69,7 +69,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                         // key and value.
                                         lcDeviceInfo.LoadCellDataInfo.SetBlockerInfo((ushort)lcCommDataInfo.BlockerFlagInfo.Key, (int)lcCommDataInfo.BlockerFlagInfo.Value);
                                         var result = commProcessMgr.ExeSyncSetLoadCellBlockerClose(lcDeviceInfo.LoadCellDataInfo);
-                                        if (result.ResultStatus != ResultStatus.Normal)
+                                        if (result.ResultStatus != ResultStatus.Success)
                                         {
                                             // lcCommDataInfo.RackNo is compared with BID, not with
                                             // modelRackNo, because the wizard's RackNo is
@@ -160,7 +160,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                                 // repeated event be ignored instead of throwing.
                                                 finishHandler = (scmID, commMsg, resultStatus) =>
                                                 {
-                                                    tcs.TrySetResult(resultStatus == ResultStatus.Normal); // 通常情況下結果應該是成功的
+                                                    tcs.TrySetResult(resultStatus == ResultStatus.Success); // 通常情況下結果應該是成功的
                                                 };
                                                 scmRTU_CommProcessMgr.OnFinishEipRtuParameterDownloadEvent += finishHandler;
                                                 try
@@ -187,7 +187,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                             lcDeviceInfo.SetBlockerInfo((ushort)lcItemCommDataInfo.BlockerFlagInfo.Key, (int)lcItemCommDataInfo.BlockerFlagInfo.Value);
                                             var result = scmRTU_CommProcessMgr.ExeSyncSetLoadCellBlockerClose(lcDeviceInfo);
 
-                                            if (result.ResultStatus != ResultStatus.Normal)
+                                            if (result.ResultStatus != ResultStatus.Success)
                                             {
                                                 if (lcCommDataInfo.RackNo == lcItemCommDataInfo.RackNo && lcCommDataInfo.SlotNo == lcItemCommDataInfo.SlotNo)
                                                 {
@@ -225,7 +225,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                     var lcDeviceInfo = new LCModuleDataInfo(serialNumber, serialNumAddress, fwVerAddress, modelRackNo, modelSlotNo);
                                     lcDeviceInfo.SetBlockerInfo((ushort)lcItemCommDataInfo.BlockerFlagInfo.Key, (int)lcItemCommDataInfo.BlockerFlagInfo.Value);
                                     var result = commProcessMgr.ExeSyncSetLoadCellBlockerClose(lcDeviceInfo);
-                                    if (result.ResultStatus != ResultStatus.Normal)
+                                    if (result.ResultStatus != ResultStatus.Success)
                                     {
                                         if (lcCommDataInfo.RackNo == lcItemCommDataInfo.RackNo && lcCommDataInfo.SlotNo == lcItemCommDataInfo.SlotNo)
                                         {

@@ -313,7 +313,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 			// collection.
 			int moduleCount = srcRack.ModuleLists.Count;
 			//Main Rack
-			if (srcRack.RackType == EnumRackType.MainRack)
+			if (srcRack.RackType == EnumRackType.VIRTUAL_MAIN)
 			{
 				var cpuIdx = srcRack.RetIndexOfCPUModule();
 				// A main rack must contain a MainCPU module, or the Index read on the next line
@@ -362,7 +362,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 				}
 			}
 			//Remote Rack
-			else if (srcRack.RackType == EnumRackType.Remote)
+			else if (srcRack.RackType == EnumRackType.VIRTUAL_REMOTE)
 			{
 				// The main rack is rack 1, so remote racks are numbered from 2. rackIndex 0
 				// becomes rack 2.

@@ -130,7 +130,7 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings
             }
 
             
-            var zipResult = ZipUtility.Zip(entries);
+            var zipResult = ZipUtility.Zip(entries, System.IO.Compression.CompressionLevel.Optimal);
             if (!zipResult.Result)
             {
                 LogService.Error("Cannot compress data from IOT: " + zipResult.ErrorMessage);
@@ -281,7 +281,7 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings
                 var zipResult = ZipUtility.Zip(new Dictionary<string, byte[]>()
                 {
                     { "configuration/uaconfiguration.xml", buffer }
-                });
+                }, System.IO.Compression.CompressionLevel.Optimal);
                 if (!zipResult.Result)
                 {
                     LogService.Error("Cannot compress data from OPC UA: " + zipResult.ErrorMessage);

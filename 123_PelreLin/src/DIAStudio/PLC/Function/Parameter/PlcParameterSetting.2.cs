@@ -135,8 +135,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                             // A conversion error on one address is logged and the loop continues
                             // with the remaining parameters. One bad entry therefore does not fail
                             // the whole upload.
-                            ErrorListManager.AddItem(ErrorListType.MessageIndicator, ErrorListItemType.Message, ex.Message, UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), DeviceName);
-                            ErrorListManager.AddItem(ErrorListType.MessageIndicator, ErrorListItemType.Message, "The RawData from ModbusAddress " + cpuParameter.ModbusAddress.ToString() + " caused converting error, please check the Parameter Type and Size of source DDF data.", UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), DeviceName);
+                            ErrorListManager.AddItem(ErrorListType.MessageIndicator, ErrorListItemType.Message, ex.Message, UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), DeviceName, string.Empty);
+                            ErrorListManager.AddItem(ErrorListType.MessageIndicator, ErrorListItemType.Message, "The RawData from ModbusAddress " + cpuParameter.ModbusAddress.ToString() + " caused converting error, please check the Parameter Type and Size of source DDF data.", UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), DeviceName, string.Empty);
                             UIFrameworkManager.ErrorListManager.ShowLayout();
                         }
                     }
@@ -249,7 +249,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             // open.
             if (totalParameter.Count() == 0)
             {
-                ErrorListManager.AddItem(ErrorListType.MessageIndicator, ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_PAR_NOPARDEVICE"), UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), DeviceName);
+                ErrorListManager.AddItem(ErrorListType.MessageIndicator, ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_PAR_NOPARDEVICE"), UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), DeviceName, string.Empty);
                 UIFrameworkManager.ErrorListManager.ShowLayout();
             }
             else

@@ -37,10 +37,10 @@ using PelreLin.DranoVel.PLC;
 using PelreLin.DranoVel.Programming.Compilation;
 using PelreLin.DranoVel.Programming.Address.View.Function;
 using PelreLin.DranoVel.Programming.Address;
-using Resources = PelreLin.DranoVel.Localization.Resources.Language;
 using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 
 namespace PelreLin.DranoVel.Plc.Devices.AS {
+    using Resources = PelreLin.DranoVel.Localization.Resources.Language;
     /// <summary>
     /// 下載管理
     /// </summary>
@@ -380,18 +380,18 @@ namespace PelreLin.DranoVel.Plc.Devices.AS {
                             case VerifyCommgrResultType.Commgr_Not_Started:
                                 device.DownloadItem.Description = Resources.COM_E_COMMGR_NOT_START;
                                 break;
-                            case VerifyCommgrResultType.NOT_CONNECTED:
+                            case VerifyCommgrResultType.Without_ConnectVM:
                                 device.DownloadItem.Description = Resources.COM_E_COMMUNICATION_SETTING_NOT_CONNECTED;
                                 break;
-                            case VerifyCommgrResultType.OTHER_ERROR:
+                            case VerifyCommgrResultType.Comm_Setup_Error:
                                 device.DownloadItem.Description = Resources.COM_ERROR_CHECK_SETTING;
                                 break;
-                            case VerifyCommgrResultType.NOT_FIND_DEVICE:
+                            case VerifyCommgrResultType.Find_Device_Fail:
                                 device.DownloadItem.Description = Resources.COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_FOUND;
                                 // Only a missing device also drops the connection.
                                 this.device.Communication.Disconnect();
                                 break;
-                            case VerifyCommgrResultType.DEVICE_NOT_MATCH:
+                            case VerifyCommgrResultType.Find_Another_Device:
                                 device.DownloadItem.Description = Resources.COM_SETUP_CONNECTION_STATUS_DEVICE_NOT_MATCHED;
                                 break;
                         }

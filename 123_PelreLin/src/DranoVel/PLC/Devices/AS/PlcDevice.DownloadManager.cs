@@ -15,6 +15,7 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Plc.Function.Parameter;
 using PelreLin.DranoVel.Plc.Function;
 using System;
+using PLCDeviceBase = PelreLin.DranoVel.PLC.Devices.PLCDeviceBase;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;

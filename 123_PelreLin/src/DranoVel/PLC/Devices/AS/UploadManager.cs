@@ -35,6 +35,7 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 
 using System;
+using ExtractExistingFileAction = Ionic.Zip.ExtractExistingFileAction;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
@@ -215,7 +216,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     case VerifyCommgrResultType.Commgr_Not_Started:
                         device.UploadItem.Description = Language.COM_E_COMMGR_NOT_START;
                         break;
-                    case VerifyCommgrResultType.CommgrSettingIsNotConnected:
+                    case VerifyCommgrResultType.Without_ConnectVM:
                         device.UploadItem.Description = Language.COM_E_COMMUNICATION_SETTING_NOT_CONNECTED;
                         break;
                     case VerifyCommgrResultType.Comm_Setup_Error:
@@ -412,7 +413,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     this.parameterSetting.RefreshUploadItem(originalUploadItem);
 
                     originalUploadItem.ParentNode = this._configurationUploadItem;
-                    Product.Function.Parameter.ParametersUnitLib.ResetAllUploadItemIsSelected(originalUploadItem, false);
+                    PelreLin.DranoVel.Product.Function.Parameter.ParametersUnitLib.ResetAllUploadItemIsSelected(originalUploadItem, false);
                     if (this.communication.IsConnected && this._configurationUploadItem.CheckStatus == CheckStatus.Warning)
                     {
                         originalUploadItem.SetSelfAndChildCheckStatus(CheckStatus.Warning);
@@ -1513,8 +1514,8 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 }
                 else
                 {
-                    fftpItem.ProgressStatus = Product.Function.ProgressStatus.Finish;
-                    fftpItem.ResultStatus = Product.Function.ResultStatus.Success;
+                    fftpItem.ProgressStatus = PelreLin.DranoVel.Product.Function.ProgressStatus.Completed;
+                    fftpItem.ResultStatus = PelreLin.DranoVel.Product.Function.ResultStatus.Success;
                     fftpItem.SetStatus(UploadStatus.Success);
                     PelreLin.DranoVel.IO.LogService.Error($"[{uploadItem.ParentNode.Name}] - {nameof(DoUploadConfigurationAsync)}(): The {nameof(fftpParameterSetting)} is null.");
                 }
@@ -1538,8 +1539,8 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    etherCATProjectItem.ProgressStatus = Product.Function.ProgressStatus.Finish;
-                    etherCATProjectItem.ResultStatus = Product.Function.ResultStatus.Success;
+                    etherCATProjectItem.ProgressStatus = PelreLin.DranoVel.Product.Function.ProgressStatus.Completed;
+                    etherCATProjectItem.ResultStatus = PelreLin.DranoVel.Product.Function.ResultStatus.Success;
                     etherCATProjectItem.SetStatus(UploadStatus.Success);
                 });
                 PelreLin.DranoVel.IO.LogService.Error($"[{etherCATProjectItem.Name}] - DoUploadConfiguration(): The {nameof(PlcEtherCAT)} is null.");

@@ -22,6 +22,7 @@ using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using System;
+using ConnectorInterfaceType = PelreLin.DranoVel.ProjectFile.Latest.ConnectorInterfaceType;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -170,7 +171,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                 }
                 // Over Ethernet with a simulator driver, the DDF serial is replaced by the
                 // simulator's serial. An unrecognised driver yields 0.
-                if (Setup.ConnectorInterface.Equals(ConnectorInterfaceType.Ethernet))
+                if (Setup.ConnectorInterface.Equals(ConnectorInterfaceType.ETHERNET))
                 {
                     if ((Setup.CommgrSetup.SetupData.DriverName != null) && Setup.CommgrHelper.IsSimulator(Setup.CommgrSetup.SetupData.DriverName))
                     {
@@ -341,7 +342,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
             // without a message.
             if (Setup.HasCommgrInstalled)
             {
-                Setup.ConnectorInterface = ConnectorInterfaceType.Ethernet;
+                Setup.ConnectorInterface = ConnectorInterfaceType.ETHERNET;
                 var currentSetup = Setup.CommgrSetup.SetupData;
                 string message;
                 if (Setup.CommgrSetup.ValidateSetupData(currentSetup, out message))
@@ -509,9 +510,9 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                         return;
                     }
                     else
-                        ErrorListManager.AddItem(ErrorListType.Communication, ErrorListItemType.Warning,
+                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Communication, ErrorListItemType.Warning,
                         UIFrameworkManager.LanguageManager.GetString("COM_MSG_COMMGR_ADD_DRIVE"), null, UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting"), string.Empty);
-                    ErrorListManager.ShowLayout(ErrorListType.Communication);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Communication);
                     return;
                 }
                 else if (!Setup.IsCommgrRunning) // commgr not running
@@ -528,11 +529,11 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                         return;
                     }
                     else
-                        ErrorListManager.AddItem(ErrorListType.Communication, ErrorListItemType.Warning,
+                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Communication, ErrorListItemType.Warning,
                         UIFrameworkManager.LanguageManager.GetString("COM_MSG_LAUNCH_COMMGR"), null, UIFrameworkManager.LanguageManager.GetString("COM_CommunicationSetting"), string.Empty);
                     // When the user declines to start the manager, the warning is logged and the
                     // settings dialog still opens.
-                    ErrorListManager.ShowLayout(ErrorListType.Communication);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Communication);
                 }
             }
             Setup.ReloadCommgrSetup();
@@ -716,20 +717,20 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                 Disconnect();
                 this.InvokeDisconnected();
                 this.ChangeTreeNodeIcon(this.IsConnected);
-                return VerifyCommgrResultType.NotRunning;
+                return VerifyCommgrResultType.Commgr_Not_Started;
             }
 
             if (!IsConnected)
             {
                 this.InvokeDisconnected();
                 this.ChangeTreeNodeIcon(this.IsConnected);
-                return VerifyCommgrResultType.CommunicationDisconnected;
+                return VerifyCommgrResultType.Without_ConnectVM;
             }
 
             string message;
             if (!Setup.CommgrSetup.ValidateSetupData(Setup.CommgrSetup.SetupData, out message))
             {
-                return VerifyCommgrResultType.NoDriverFound;
+                return VerifyCommgrResultType.Comm_Setup_Error;
             }
 
             // Mapping: no identity read gives DeviceNotFound, an identity that differs gives
@@ -739,7 +740,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
             switch (result)
             {
                 case VerifyDeviceResultType.Disconnected: return VerifyCommgrResultType.Find_Device_Fail;
-                case VerifyDeviceResultType.DeviceDetected: return VerifyCommgrResultType.ModuleMismatch;
+                case VerifyDeviceResultType.DeviceDetected: return VerifyCommgrResultType.Find_Another_Device;
                 case VerifyDeviceResultType.Matched: return VerifyCommgrResultType.VERIFY_COMM_OK;
             }
             return VerifyCommgrResultType.Find_Device_Fail;

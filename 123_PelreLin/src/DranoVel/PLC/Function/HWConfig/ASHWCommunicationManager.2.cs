@@ -1,5 +1,6 @@
 using static PelreLin.DranoVel.Configuration.CommonModel.Hardware.HWinfo;
 using System;
+using DeviceModel = PelreLin.DranoVel.Product.DescriptionFile.Models.DeviceModel;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

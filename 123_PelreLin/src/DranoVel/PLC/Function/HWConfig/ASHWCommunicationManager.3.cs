@@ -1,4 +1,5 @@
 using System;
+using DeviceModel = PelreLin.DranoVel.Product.DescriptionFile.Models.DeviceModel;
 using System.Linq;
 using System.Net.Sockets;
 using System.Globalization;

@@ -399,7 +399,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 						// With no remote fieldbus, both main and remote racks are restored from
 						// this upload, and parameters are applied only after the arrangement
 						// succeeded.
-						isArrangementRestored = RestoreModuleArrangementFromUploadConfig(ioModuleDataInfo, cfgRemoteFieldbus, isRestoreRemoteRack: true);
+						isArrangementRestored = RestoreModuleArrangementFromUploadConfig(ioModuleDataInfo, cfgRemoteFieldbus, IsRestoreRemoteRack: true);
 						if (isArrangementRestored)
 						{
 							isParameterRestored = RestoreAllModuleParameterFromUploadConfig(ioModuleDataInfo, cfgRemoteFieldbus, isRestoreRemoteRack: true, isInScanMode);
@@ -410,7 +410,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 						// For an EIP_RTU network only the main rack is restored from this upload.
 						// The remote racks are filled in by the per-RTU I/O scan started below,
 						// which runs even if the arrangement restore failed.
-						isArrangementRestored = RestoreModuleArrangementFromUploadConfig(ioModuleDataInfo, cfgRemoteFieldbus, isRestoreRemoteRack: false);
+						isArrangementRestored = RestoreModuleArrangementFromUploadConfig(ioModuleDataInfo, cfgRemoteFieldbus, IsRestoreRemoteRack: false);
 						if (isArrangementRestored)
 						{
 							isParameterRestored = RestoreAllModuleParameterFromUploadConfig(ioModuleDataInfo, cfgRemoteFieldbus, isRestoreRemoteRack: false, isInScanMode: true);

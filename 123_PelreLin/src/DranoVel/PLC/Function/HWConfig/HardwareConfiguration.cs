@@ -1,6 +1,7 @@
 using static PelreLin.DranoVel.Configuration.CommonModel.Hardware.ConfigFormat;
 using FuncCardBaseView = PelreLin.DIAStudio.Configuration.ModuleSetting.Base.FuncCardBaseView;
 using System;
+using DataType = PelreLin.DranoVel.Tag.DataType;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -1067,7 +1068,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             // selection parameter exists, is not orphaned, and its buffered value is not the
             // manual option.
             if (
-                PelreLin.DranoVel.Programming.UI.Utility.Device.DeviceOption.IsDvpDevice(this.commonHWinfo.Ddf.Product.ProdType, this.commonHWinfo.Ddf.Product.ProdSeries)
+                PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption.IsDvpDevice(this.commonHWinfo.Ddf.Product.ProdType, this.commonHWinfo.Ddf.Product.ProdSeries)
             )
             {
                 var parameter = this.plcResource.ParameterUnit.GetParameterByAddress(this.plcResource.IOModuleConfigSelectionAddress);

@@ -1300,7 +1300,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             else
             {
                 var result = PlcResource.Communication.ProcessManager.VerifyCommgrCommunication();
-                isOnline = result == PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType.Successed;
+                isOnline = result == PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.VERIFY_COMM_OK;
             }
             OnPropertyChanged("IsOnline");
         }
@@ -3184,7 +3184,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             {
                 isOnline = false;
                 var result = PlcResource.Communication.ProcessManager.VerifyCommgrCommunication();
-                isOnline = result == PelreLin.DranoVel.Communication.Setup.VerifyCommgrResultType.Successed;
+                isOnline = result == PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.VERIFY_COMM_OK;
             }
             if (isOnline)
             {

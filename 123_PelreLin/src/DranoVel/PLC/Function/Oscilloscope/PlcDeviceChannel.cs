@@ -298,7 +298,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         {
             PelreLin.DranoVel.ProjectFile.Latest.Project_Channel result = new PelreLin.DranoVel.ProjectFile.Latest.Project_Channel();
             result.DeviceChannelType = plcDeviceChannel.DeviceChannelType;
-            result.Name = plcDeviceChannel.name;
+            result.Name = plcDeviceChannel.Name;
             result.IsEnable = plcDeviceChannel.IsEnable;
             result.IsShowYAxis = plcDeviceChannel.IsShowYAxis;
             result.Color = plcDeviceChannel.Color;

@@ -10,6 +10,7 @@ using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
+using PlcDdf = PelreLin.DranoVel.Product.DDF.PlcDdf;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
@@ -373,9 +374,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 _parameterSetting.PlcResource.Communication.ProcessManager.OnFinishIotPasswordChangeEvent -= ProcessManager_OnFinishIotPasswordChangeEvent;
                 if (resultStatus != ResultStatus.Success)
                 {
-                    MessageBoxService.Show(message: UIFrameworkManager.LanguageManager.GetString(messageKey),
+                    MessageBoxService.Show(messageBoxText: UIFrameworkManager.LanguageManager.GetString(messageKey),
                         caption: UIFrameworkManager.LanguageManager.GetString("BOP_Warning"),
-                        helpButtonId: "",
+                        topic: "",
                         button: MessageBoxButton.OK,
                         icon: MessageBoxImage.Warning);
                 }
@@ -384,9 +385,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                     // Later requests such as factory reset send this stored secret, so it must
                     // only change after the device confirms the new password.
                     _parameterSetting.Secret = newPassword;
-                    MessageBoxService.Show(message: UIFrameworkManager.LanguageManager.GetString("BOP_UPDATE_SUCCESSFUL"),
+                    MessageBoxService.Show(messageBoxText: UIFrameworkManager.LanguageManager.GetString("BOP_UPDATE_SUCCESSFUL"),
                         caption: UIFrameworkManager.LanguageManager.GetString("BOP_INFORMATION"),
-                        helpButtonId: "",
+                        topic: "",
                         button: MessageBoxButton.OK,
                         icon: MessageBoxImage.Asterisk);
                 }
@@ -445,9 +446,9 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 _parameterSetting.PlcResource.Communication.ProcessManager.OnFinishIotFactoryResetEvent -= ProcessManager_OnFinishIotFactoryResetEvent;
                 if (resultStatus != ResultStatus.Success)
                 {
-                    MessageBoxService.Show(message: UIFrameworkManager.LanguageManager.GetString(messageKey),
+                    MessageBoxService.Show(messageBoxText: UIFrameworkManager.LanguageManager.GetString(messageKey),
                         caption: UIFrameworkManager.LanguageManager.GetString("BOP_Warning"),
-                        helpButtonId: "",
+                        topic: "",
                         button: MessageBoxButton.OK,
                         icon: MessageBoxImage.Warning);
                 }

@@ -93,8 +93,8 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
                     {
                         // A duplicate is reported in the compile error list and the old name is
                         // kept.
-                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Compiler, ErrorListItemType.Error, message: UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_MSG_NamedDuplicate"),
-                        columnOne: string.Empty, columnTwo: UIFrameworkManager.LanguageManager.GetString("BOP_COLUMN_NAME"));
+                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Compiler, ErrorListItemType.Error, description: UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_MSG_NamedDuplicate"),
+                        program: string.Empty, position: UIFrameworkManager.LanguageManager.GetString("BOP_COLUMN_NAME"), errorCode: string.Empty);
                         UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
                         return;
                     }

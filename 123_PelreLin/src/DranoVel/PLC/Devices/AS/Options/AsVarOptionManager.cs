@@ -131,17 +131,17 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
 
         private ObservableCollection<VarScope> programVarScopeList = new ObservableCollection<VarScope> { VarScope.VAR };
 
-        private ObservableCollection<VarQualifier> programVarQualifierList = new ObservableCollection<VarQualifier> { VarQualifier.NONE };
+        private ObservableCollection<VarQualifier> programVarQualifierList = new ObservableCollection<VarQualifier> { VarQualifier.None };
 
         /// <summary>
         /// Both this list and funcVarQualifierList are left empty. Program and global variables
-        /// offer only VarQualifier.NONE.
+        /// offer only VarQualifier.None.
         /// </summary>
         private ObservableCollection<VarQualifier> fbVarQualifierList = new ObservableCollection<VarQualifier>();
 
         private ObservableCollection<VarQualifier> funcVarQualifierList = new ObservableCollection<VarQualifier>();
 
-        private ObservableCollection<VarQualifier> globalVarQualifierList = new ObservableCollection<VarQualifier> { VarQualifier.NONE };
+        private ObservableCollection<VarQualifier> globalVarQualifierList = new ObservableCollection<VarQualifier> { VarQualifier.None };
 
         /// <summary>
         /// Plain STRING and StringType are listed as separate entries. Both must be present for

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using DeviceOption = PelreLin.DIAStudio.Programming.UI.Utility.Device.DeviceOption;
 using System.ComponentModel.Composition;
 using PelreLin.DranoVel.Programming.Project.GraphObject.Element;
 using PelreLin.DranoVel.Programming.Project.Type;

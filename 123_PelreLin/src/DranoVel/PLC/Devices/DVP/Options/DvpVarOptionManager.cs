@@ -99,14 +99,14 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
         /// </summary>
         ObservableCollection<VarScope> globalVarScopeList = new ObservableCollection<VarScope>() { VarScope.VAR_INPUT };
         ObservableCollection<VarScope> programVarScopeList = new ObservableCollection<VarScope>() { VarScope.VAR_INPUT };
-        ObservableCollection<VarQualifier> programVarQualifierList = new ObservableCollection<VarQualifier>() { VarQualifier.NONE };
+        ObservableCollection<VarQualifier> programVarQualifierList = new ObservableCollection<VarQualifier>() { VarQualifier.None };
         /// <summary>
         /// Function block and function qualifier lists stay empty, whereas program and global lists
         /// hold only NONE.
         /// </summary>
         ObservableCollection<VarQualifier> fbVarQualifierList = new ObservableCollection<VarQualifier>();
         ObservableCollection<VarQualifier> funcVarQualifierList = new ObservableCollection<VarQualifier>();
-        ObservableCollection<VarQualifier> globalVarQualifierList = new ObservableCollection<VarQualifier>() { VarQualifier.NONE };
+        ObservableCollection<VarQualifier> globalVarQualifierList = new ObservableCollection<VarQualifier>() { VarQualifier.None };
         /// <summary>
         /// STRING is the only non-elementary type that may be retained; no array type is in this
         /// list.

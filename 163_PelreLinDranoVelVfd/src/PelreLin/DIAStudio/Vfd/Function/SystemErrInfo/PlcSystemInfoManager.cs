@@ -521,7 +521,7 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
 
 
                 // 異常判斷表
-                this._systemErrorPanelVM.MultiTabVM.ErrorCheckListVM?.updateErrorCheckList(updateData: errorCheckDict_Dec);
+                this._systemErrorPanelVM.MultiTabVM.ErrorCheckListVM?.updateErrorCheckList(errorCheckDict_Dec);
                 
                 if (this._systemErrorPanelVM.MultiTabVM.ErrorInfoVM != null)
                 {
