@@ -2,6 +2,7 @@ using PelreLin.DranoVel.Product.Function.Parameter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SolsaVel.Common.Utility.Extension;
 using System.Text;
 using System.Xml.Linq;
 using PelreLin.DranoVel.IO;

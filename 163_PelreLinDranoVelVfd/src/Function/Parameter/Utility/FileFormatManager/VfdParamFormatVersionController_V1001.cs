@@ -5,6 +5,7 @@ using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.IO;
 using System.Linq;
+using SolsaVel.Common.Utility.Extension;
 using PelreLin.DranoVel.UIFramework;
 
 namespace PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager

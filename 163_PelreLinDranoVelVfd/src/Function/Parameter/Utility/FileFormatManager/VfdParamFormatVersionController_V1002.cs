@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using SolsaVel.Common.Utility.Extension;
 using System.Xml.Linq;
 
 namespace PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager
