@@ -34,6 +34,12 @@ namespace PelreLin.DranoVel.IO
             Trace.WriteLine(message, "WARN");
         }
 
+        // with the exception, as the PLC data logger (123) writes it
+        public static void Warn(object message, Exception exception)
+        {
+            Trace.WriteLine(message + Environment.NewLine + exception, "WARN");
+        }
+
         public static void Error(object message)
         {
             Trace.WriteLine(message, "ERROR");

@@ -30,6 +30,8 @@ namespace PelreLin.DranoVel.UIFramework
         Loading,
         START,
         SourceUpdated,
+        // used by the PLC parameter setting (123)
+        Wait,
     }
 
     /// <summary>Something that reports the steps of its long loads.</summary>

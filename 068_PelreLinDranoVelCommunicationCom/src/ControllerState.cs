@@ -11,5 +11,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         Reset,
         RunWithOutExecution,
         Debug,
+        // used by the PLC device (123)
+        Program
     }
 }

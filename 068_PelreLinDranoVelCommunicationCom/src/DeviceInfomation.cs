@@ -13,6 +13,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
 
         public string CPUVersion { get; set; } = string.Empty;
 
+        /// <summary>The firmware version word of 0x4229, as the PLC device (123) compares it.</summary>
+        public int CPUModuleVer { get; set; }
+
         public string FirmWareDate { get; set; } = string.Empty;
 
         public string PLCLabel { get; set; } = string.Empty;
@@ -71,6 +74,12 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         /// </summary>
         public uint newILCodeChkSum { get; set; }
 
+        /// <summary>
+        /// Checksum of the axis (motion) data in the controller, which the PLC device (123) compares
+        /// with its own axis settings; 0 until a read fills it.
+        /// </summary>
+        public uint AxisCheckSum { get; set; }
+
         public string MacAddress { get; set; } = string.Empty;
 
         /// <summary>
@@ -113,6 +122,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             // "E X.XX": edition letter (high byte), version digits in BCD.
             byte edition = data[head + 2], digits = data[head + 3];
             CPUVersion = string.Format("{0:X1}.{1:X2}", edition & 0x0F, digits);
+            CPUModuleVer = Word(data, head + 2);
             AH_PLC_State = Word(data, head + 4) == 1 ? ControllerState.Run : ControllerState.Stop;
             newILCodeChkSum = (uint)Word(data, head + 20);
             PLCIDLock = data[head + 54];

@@ -8,5 +8,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         None = 0,
         Warning = 1,
         Error = 2,
+        // used by the PLC device (123)
+        Normal
     }
 }

@@ -18,5 +18,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         LockPLCIDAndPassword = 9,
         FailureLock = 10,
         NeedPassword = 11,
+        // 163: the lock mode the user set on the device, kept by a password change.
+        USER_MODE = 12,
+        // added for 123: a password set with the lock disabled by the user.
+        DisableByUser = 13,
     }
 }

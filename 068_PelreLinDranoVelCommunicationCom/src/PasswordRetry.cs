@@ -7,5 +7,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
     {
         Disable = 0,
         Enable = 1,
+        // 163: a password change that keeps the retry limit the user set on the device.
+        UserRetry = 2,
     }
 }

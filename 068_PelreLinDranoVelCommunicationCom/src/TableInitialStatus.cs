@@ -24,5 +24,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         Factory = 4099,
         Default = 4100,
         All = 4101,
+        // added for 123: the PLC's "initial values take effect" table command (next code after All).
+        Ins_10009 = 4102,
     }
 }

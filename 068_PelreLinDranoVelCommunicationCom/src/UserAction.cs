@@ -18,6 +18,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         PollingMode = 10,
         Retry = 11,
         // added for 117 (motion controller)
-        Execute
+        Execute,
+        // used by the PLC device (123)
+        AUTO,
+        // used by the PLC parameter setting (123)
+        Yes
     }
 }

@@ -13,6 +13,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         // used by the ISP (VFD) programming (106)
         UnreadableSettingFile,
         // added for 117 (motion controller)
-        SUSPECT
+        SUSPECT,
+        // used by the PLC device (123)
+        ConnectFail,
+        LostCommgrConnection,
+        PhysicalPortOccupied
     }
 }

@@ -142,6 +142,25 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
             {
                 forceTable = table != null ? new Dictionary<string, bool>(table) : new Dictionary<string, bool>();
             }
+            forceTableReadEvent.Set();
+        }
+
+        /// <summary>Set each time a force table is read from the device (used by the PLC device, 123).</summary>
+        private readonly System.Threading.ManualResetEvent forceTableReadEvent = new System.Threading.ManualResetEvent(false);
+
+        /// <summary>Arms the wait below: a later force-table read signals it.</summary>
+        public void ResetFinishForceTableEvent()
+        {
+            forceTableReadEvent.Reset();
+        }
+
+        /// <summary>
+        /// Waits until the force table was read since ResetFinishForceTableEvent, at most
+        /// timeoutMilliseconds; false when no read came in that time.
+        /// </summary>
+        public bool WaitForResetFinishForceTabeleEvent(int timeoutMilliseconds = 3000)
+        {
+            return forceTableReadEvent.WaitOne(timeoutMilliseconds);
         }
     }
 }

@@ -4,6 +4,8 @@ using PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.Model;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.ProjectFile.Latest;
+// ProjectFile.Latest also declares a RegisterType (log rows of 123); this file means the module's.
+using RegisterType = PelreLin.DranoVel.Configuration.CommonModelQUAMEVIK.EnumData.RegisterType;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Mvvm;

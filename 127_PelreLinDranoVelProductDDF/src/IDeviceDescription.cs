@@ -90,8 +90,12 @@ namespace PelreLin.DranoVel.Product.DDF
         ManualFlagsContainRemote = 3,
 
         EnableDisableState_AllDevice = 4,
-        EnableDisableState_WithoutRemoteSlaves = 5
+        EnableDisableState_WithoutRemoteSlaves = 5,
 
         #endregion IoAllocationSettingMode
+        // used by the PLC device (123)
+        AllowAutoCheck,
+        ManuallyOption,
+        ArrangementWithCurrentRevision
     }
 }

@@ -46,7 +46,9 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
 
         [Description("HCTL")]
         Hctl = 9,
-        CustomIP1, CustomIP2, Public
+        CustomIP1, CustomIP2, Public,
+        // used by the PLC device (123)
+        IA_Protocol
     }
 
     /// <summary>

@@ -39,7 +39,11 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         /// </summary>
         INVAILD,
         // added for 117 (motion controller)
-        IndexRegister, LocalRegister, Qword
+        IndexRegister, LocalRegister, Qword,
+        // added for 123 (PLC parameter register combo boxes: output / input register kinds)
+        Outgoing, Incoming,
+        // used by the data exchange tables (084): types of the exchanged data and register units
+        INT, UINT16, UDINT, UNSIGNED8, Text, DeviceNative, BYTESARRAY, Endcode, DEC, A
     };
 
     /// <summary>

@@ -152,6 +152,18 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
                 .ToDictionary(g => g.Key, g => g.ToList());
         }
 
+        /// <summary>
+        /// The series names of a category (its ProdCate name) and series: the series itself, then the
+        /// sub-series of its devices, each once (used by the PLC device, 123, for library compatibility).
+        /// </summary>
+        public static IEnumerable<string> GetSeriesNames(string prodCategory, string prodSeries)
+        {
+            var subseries = DeviceDb.DeviceList
+                .Where(d => d.ProdCategory.ToString() == prodCategory && d.ProdSeries == prodSeries && !string.IsNullOrEmpty(d.ProdSubseries))
+                .Select(d => d.ProdSubseries);
+            return new[] { prodSeries }.Concat(subseries).Distinct();
+        }
+
         public static bool TryGetDeviceByProdType(string prodType, out DeviceModel device)
         {
             device = DeviceDb.DeviceList.Find(f => string.Equals(f.ProdType, prodType, StringComparison.OrdinalIgnoreCase));

@@ -204,5 +204,27 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         OpHalfText, OpLoginCheckBoxField, OpLoginPasswordField, OpLoginUserNameField, OpMessageField, OpMessageField1, OpNetBlockEnableField, OpNetworkAddress,
         OpNodeBlockEnableField, OpRegAlarmField, OpRunTimeField, OpRuntimeStateField, OpSignedAddress, OpTextField, OpTextish, PLCBindingString,
         PLCHiddenString, TEXT, UPLOAD_JS, 列举型, 证书,
+        // Field types of the module parameter setting pages of the AS/DVP/remote-IO modules (123).
+        DOTBASED, MAC, REFNUM, IPv4, GATEWAY, DNS, VERSION, MOTIONPARAMEOPTION, ENCODE, SubnetMask, ENCRYPT_STRING, Type_10, Type_17, Type_1b,
+        Type_1e, Type_7b, BitType, ComList, CustomCanChange, CustomIPList, ErrorLog, BinaryData, CustomList, CustomDecimalList, UInt64Digital,
+        Integer64Digital, RawDigital, Unicode, VisibleString, BASE64, OctetString, Ipv4Addr, MacAddr, TimeOfDayAndDate, MacInterpretation,
+        IecTimeDate, x10_evoASCIIType, x11_NAType, x17_bitType, x1B_unicodeASCIIType, x1E_unicodeType, x6E_NAType, x71_NAType, x74_NAType, x78_NAType,
+        x7B_evoUnicodeASCIIType, x7D_NAType, x84_NAType, x85_NAType, PlcBitEnum, BIT_MASKING, Index, Base64Text, ExtensionPath, UDTPath, Label,
+        Logical, IPv4Mask, IPv4Gateway, Syslabel, BitFieldArray16,
+        // used by the PLC device (123)
+        RegisterStateComboBox,
+        // Field types of the PLC parameter, show-setting and FFTP (IIoT) pages (123)
+        AccountParm, Address, BitMC, ComboBoxList, Data_11, Data_13, Data_15, Data_17, Data_61, Data_62, Data_64,
+        DiaPlcAddressRange, DiaPlcBitAddress, DiaPlcBitAddressCounter, DiaPlcBitAddressDictate, DiaPlcBitAddressInput,
+        DiaPlcBitAddressOutput, DiaPlcBitAddressSelect, DiaPlcDecimalList, DiaPlcDecimalListDualMode,
+        DiaPlcDecimalListDualModeFuncIntvl, DiaPlcDecimalListDualModeIntvlIOInput, DiaPlcSpecial500, DiaPlcSpecial501,
+        DiaPlcUserPwdLockMessage, Enable, IPAddressMC, IPPort, IPPortMC, ItemPassword, ItemText, LicenseFile, LoginToken,
+        MACAddressMC, MultiValue, MultiValueMC, MultiValuePassword, OnOffMC, ReadonlyItemText, RegieterStateNode, RegieterValueNode,
+        RegisterBit, RegisterComboBox, RegisterDescription, RegisterEnumStateNode, RegisterEnumStringNode, RegisterHex16Title,
+        RegisterHex4Title, RegisterHex8Title, RegisterNameTitle, RegisterStateBit, RegisterStateComboBoxEx,
+        RegisterStateHex4Title, RegisterStateTitle, RegisterStateTypeAbsoluteComboBox, RegisterStateTypeComboBox,
+        RegisterTypeAbsoluteComboBox, RegisterTypeComboBox, RegisterTypeOffAbsoluteComboBox, RegisterTypeOffComboBox,
+        ScopeSignal2ValueNode, ScopeSignalCaptureMethodNode, ScopeSignalValueNode, StringMC, String_10, String_30,
+        String_CreateAddrBankCode, TextAll, TimeText, TimeZone,
     }
 }

@@ -48,6 +48,10 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// <summary>
         /// -1 - Unknown
         /// </summary>
-        Unknown = -1
+        Unknown = -1,
+        // Areas that the module parameter setting pages (123) read and write; numbered after 17.
+        Parameter = 18,
+        HoldingRegister = 19,
+        Pcode = 20
     }
 }

@@ -10,6 +10,8 @@ namespace PelreLin.DranoVel.Programming.Utility
         PROTECTED,
         INTERNAL,
         Global,
-        Local
+        Local,
+        // added for 123 (a data type of a library, opened read-only)
+        ACCESS_SPECIFIER_LIBRARY
     }
 }

@@ -33,7 +33,9 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         HMI_PLC,
         AIOT,
         ASDB,
-        Servo
+        Servo,
+        // used by the data exchange tables (084): classes of the slave devices
+        CANopen, DVP_SERIES, IndustryMaintenanceData, SlaveStandard, NON_SPECIFIC_PRODUCT_CLASS, SA100
     }
 
     public enum HWProductFunction
@@ -123,7 +125,18 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         // used by the network topology (094)
         RTU,
         // used by the PLC device (123)
-        CommunicationController, MainCPU, PLC, SUPPORT_ECP_01
+        CommunicationController, MainCPU, PLC, SUPPORT_ECP_01,
+        // used by the PLC device (123)
+        Tmp,
+        Delta_Ethercat_Slave,
+        TypeMotionControllerBase,
+        MainSCM,
+        // used by the PLC parameter setting (123)
+        General, Normal, All,
+        // used by the PLC devices (123) module types
+        AS, PLC_Unit,
+        // used by the PLC parameter SCM helper (123)
+        SafetyControl
     }
 
     public enum DUMMY_MODULE_TYPE
@@ -187,7 +200,16 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         Master,
         EtherNetIP_Client,
         MODBUS_RTU_MASTER1,
-        BACnet_Client
+        BACnet_Client,
+        // used by the PLC device (123)
+        ETHERNETIP_ADAPTER,
+        EIP_RTU,
+        DVP,
+        AS_Remote_RTU,
+        // used by the PLC parameter setting (123)
+        Network,
+        // used by the PLC devices (123): AS-FCOPM CANopen and AS-FEN02 remote RTU
+        FIELDBUSTYPE_NC_CANOPEN, FIELDBUSTYPE_RTU_ASDA_B
     }
 
     public enum InterfaceType
@@ -260,7 +282,9 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
     public enum PlcDataLoggerMode
     {
         Auto,
-        Record
+        Record,
+        // the logger mode of the PLC data logger (123)
+        Manual
     }
 
     public enum ChannelGroupType
@@ -372,7 +396,9 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         BYTE,
         SINT,
         INT,
-        LINT
+        LINT,
+        // the compare type the PLC oscilloscope (123) maps to a word register
+        BOOL
     }
 
     public enum LoggerSamplingType

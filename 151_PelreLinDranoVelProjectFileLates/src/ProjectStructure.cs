@@ -100,6 +100,8 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
     public class Project_HardwareConfiguration
     {
         public Project_VirtualRack VirtualRack { get; set; }
+        // The IIoT card's settings (123).
+        public Project_IOT IOT { get; set; }
     }
 
     public class Project_VirtualRack
@@ -197,6 +199,8 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         public string Id { get; set; }
         public string BufferValue { get; set; }
         public string BufferValueText { get; set; }
+        // used by the FFTP parameter setting (123): content of a file-type parameter
+        public byte[] FileContentByteArray { get; set; }
     }
     #endregion
 
@@ -496,6 +500,11 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         public string ConfigValue { get; set; }
         public string ConfigValueByteNumber { get; set; }
         public ConfigureDataType ConfigureType { get; set; }
+        // used by the data exchange tables (084): the item's id and, for a parameter item, the
+        // parameter address value and the name of the chosen value
+        public int Id { get; set; }
+        public string ConfigName_Value { get; set; }
+        public string ConfigValue_Name { get; set; }
     }
     #endregion
 

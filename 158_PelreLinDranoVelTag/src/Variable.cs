@@ -29,7 +29,9 @@ namespace PelreLin.DranoVel.Tag
         // added for 117 (motion controller)
         OWNER, Public, RO, RW,
         // the scope the DVP-15MC variable options offer for a plain variable (123)
-        Default
+        Default,
+        // used by the PLC devices (123): the scope of a variable-table entry
+        VarTable
     }
 
     /// <summary>

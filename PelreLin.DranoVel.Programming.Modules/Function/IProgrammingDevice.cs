@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using PelreLin.DranoVel.Programming.Compilation.Function.Resource;
 using PelreLin.DranoVel.Programming.Modules.General;
 using PelreLin.DranoVel.Programming.Project.UI.Function;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
@@ -17,6 +18,12 @@ namespace PelreLin.DranoVel.Programming.Function
         string Name { get; }
 
         bool IsActiveControllerFucntion { get; }
+
+        /// <summary>True once the device's program has compiled without errors.</summary>
+        bool IsCompiled { get; }
+
+        /// <summary>The controller's resource usage rows (program steps, memory ...) of the last compile.</summary>
+        IEnumerable<ProgResourceItem> ProgResourceList { get; }
 
         /// <summary>Raised after the device's program has compiled without errors.</summary>
         event EventHandler IsCompiledSuccess;

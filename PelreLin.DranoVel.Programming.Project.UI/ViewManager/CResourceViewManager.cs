@@ -30,6 +30,10 @@ namespace PelreLin.DranoVel.Programming.Project.UI.ViewManager
         /// <summary>Adds variables to the monitor table, as the other editors' managers offer it (set by the device; added for 117).</summary>
         public Action<System.Collections.Generic.List<PelreLin.DranoVel.VariableTable.VariableModel>> AddVariableToMonitorTableDelegate { get; set; }
 
+        /// <summary>Adds variables to the data tracer / data logger, as the other editors' managers offer it (set by the PLC device, 123).</summary>
+        public Action<System.Collections.Generic.List<PelreLin.DranoVel.VariableTable.VariableModel>> AddVariableToDataTracerDelegate { get; set; }
+        public Action<System.Collections.Generic.List<PelreLin.DranoVel.VariableTable.VariableModel>> AddVariableToDataLoggerDelegate { get; set; }
+
         public void OnCResourceEditor(POU resource)
         {
             var view = GetEditor(resource);

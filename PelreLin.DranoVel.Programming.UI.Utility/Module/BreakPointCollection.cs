@@ -271,7 +271,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
         {
             if (item?.ProgramLocation != null)
             {
-                PouViewManager_OpenEditorAtProgramLocation?.Invoke(item.ProgramLocation);
+                // A location with a member name is an SFC element; it opens through the SFC handler when one is set (123).
+                if (!string.IsNullOrEmpty(item.ProgramLocation.MemberName) && SfcElementViewManager_OpenEditorAtProgramLocation != null)
+                    SfcElementViewManager_OpenEditorAtProgramLocation(item.ProgramLocation);
+                else
+                    PouViewManager_OpenEditorAtProgramLocation?.Invoke(item.ProgramLocation);
             }
         }
 
@@ -279,6 +283,11 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
         /// Set by the programming project: opens the editor at a location.
         /// </summary>
         public Action<ProgramLocation> PouViewManager_OpenEditorAtProgramLocation { get; set; }
+
+        /// <summary>
+        /// Set by the PLC device (123): opens the SFC element editor at a location.
+        /// </summary>
+        public Action<ProgramLocation> SfcElementViewManager_OpenEditorAtProgramLocation { get; set; }
 
         /// <summary>
         /// The language changed: the tool bar commands are built again by their readers.
@@ -299,6 +308,7 @@ namespace PelreLin.DranoVel.Programming.UI.Utility.Module
             IsContinueRun = false;
             TaskManager = null;
             PouViewManager_OpenEditorAtProgramLocation = null;
+            SfcElementViewManager_OpenEditorAtProgramLocation = null;
         }
 
         private BreakPointItem Find(ProgramLocation location)

@@ -12,27 +12,47 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
     {
         private string password = string.Empty;
         private string message = string.Empty;
+        private readonly int minLength, maxLength;
+        private PasswordViewModel passwordVM;
 
         public PasswordDialogViewModel(int minLength = 4, int maxLength = 16)
         {
-            MinLength = minLength;
-            MaxLength = maxLength;
+            this.minLength = minLength;
+            this.maxLength = maxLength;
         }
 
-        public int MinLength { get; }
+        /// <summary>
+        /// The password entry with its length range, type and error text, made on first use (callers set them before
+        /// showing); once made, the dialog's password and length range are the entry's.
+        /// </summary>
+        public PasswordViewModel PasswordVM
+        {
+            get { return passwordVM ?? (passwordVM = new PasswordViewModel(minLength, maxLength) { Password = password }); }
+        }
 
-        public int MaxLength { get; }
+        public int MinLength { get { return passwordVM?.PasswordMinLength ?? minLength; } }
+
+        public int MaxLength { get { return passwordVM?.PasswordMaxLength ?? maxLength; } }
 
         public string Password
         {
-            get { return password; }
-            set { password = value ?? string.Empty; NotifyOfPropertyChange(() => Password); }
+            get { return passwordVM?.Password ?? password; }
+            set
+            {
+                password = value ?? string.Empty;
+                if (passwordVM != null)
+                {
+                    passwordVM.Password = password;
+                }
+                NotifyOfPropertyChange(() => Password);
+            }
         }
 
         /// <summary>Why the last OK was refused.</summary>
         public string Message
         {
-            get { return message; }
+            // Before any refused OK, the error text the caller put on the entry (e.g. a wrong password on retry).
+            get { return string.IsNullOrEmpty(message) && passwordVM != null ? passwordVM.ErrorMessage : message; }
             private set { message = value; NotifyOfPropertyChange(() => Message); }
         }
 

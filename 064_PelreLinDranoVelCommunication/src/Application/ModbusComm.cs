@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using PelreLin.DranoVel.Communication.Connector;
 using PelreLin.DranoVel.Communication.Protocol;
+using PelreLin.DranoVel.Communication.Protocol.EthenetIP;
 using static PelreLin.DranoVel.Communication.Protocol.QipLib;
 
 namespace PelreLin.DranoVel.Communication.Application
@@ -365,6 +366,94 @@ namespace PelreLin.DranoVel.Communication.Application
                 return false;
             }
             return QipLib.TryCheckDeviceCompatibility(reply, out _, out checkResult, out exceptionCode);
+        }
+
+        /// <summary>
+        /// Forwards forwardData through the module and port of this station to forwardAddress (QIP
+        /// 0x47 07) and gives the forwarded reply.
+        /// </summary>
+        public bool TryForwardCommand(ushort forwardTimeoutMs, ushort moduleAddress, byte portNumber, ForwardType forwardType, byte[] forwardAddress, byte[] forwardData, out byte[] result, out byte exceptionCode)
+        {
+            result = null;
+            exceptionCode = 0;
+            int length = ForwardCommandRequest((byte)Protocol.StationNumber, forwardTimeoutMs, moduleAddress, portNumber, forwardType, forwardAddress, forwardData, out byte[] request);
+            if (SendAndReceive(request, length, out byte[] reply) == 0)
+            {
+                return false;
+            }
+            return TryForwardCommandResponse(reply, out _, out _, out _, out _, out _, out result, out _, out exceptionCode);
+        }
+
+        /// <summary>
+        /// Starts the EtherNet/IP scan of a port of the module (QIP port scan); scanTime is the
+        /// scan time number the device gives back, which grows with the nodes it looks for. Used
+        /// by the PLC device (123).
+        /// </summary>
+        public bool TryEthernetIPPortScan(ushort moduleAddress, byte portNumber, out ushort scanTime, out byte exceptionCode)
+        {
+            scanTime = 0;
+            exceptionCode = 0;
+            int length = PortScanRequest((byte)Protocol.StationNumber, moduleAddress, portNumber, PortScanProtocolType.EtherNetIP, out byte[] request);
+            return SendAndReceive(request, length, out byte[] reply) != 0
+                && TryPortScanResponse(reply, out _, out scanTime, out exceptionCode);
+        }
+
+        /// <summary>
+        /// Reads the head of the port's scan table: the number of nodes found and the length of
+        /// one node's entry, in words (table words 0 and 1).
+        /// </summary>
+        public bool TryReadPortScanTableLength(ushort moduleAddress, byte portNumber, out ushort itemCount, out ushort itemLength, out byte exceptionCode)
+        {
+            itemCount = itemLength = 0;
+            if (!TryReadPortScanTable(moduleAddress, portNumber, (int)PortScanTableAddressType.ItemCount, 2, out byte[] data, out exceptionCode) || data.Length < 4)
+            {
+                return false;
+            }
+            itemCount = BitConverter.ToUInt16(data, 0);
+            itemLength = BitConverter.ToUInt16(data, 2);
+            return true;
+        }
+
+        /// <summary>
+        /// Reads count node entries of itemLength words from the port's scan table, from entry
+        /// startIndex on. An entry holds, word by word: the IP address (two words, first octet
+        /// high), vendor code, product type, product code, major (high byte) and minor revision,
+        /// and the product name in ASCII, two characters a word, ended by a zero.
+        /// </summary>
+        public bool TryEthernetIPReadPortScanTableData(ushort moduleAddress, byte portNumber, int startIndex, ushort count, ushort itemLength, out List<EipNode> nodes, out byte exceptionCode)
+        {
+            nodes = new List<EipNode>();
+            exceptionCode = 0;
+            for (int i = startIndex; i < startIndex + count; i++)
+            {
+                int address = (int)PortScanTableAddressType.FirstItemStartAddress + i * itemLength;
+                if (!TryReadPortScanTable(moduleAddress, portNumber, address, itemLength, out byte[] d, out exceptionCode) || d.Length < 12)
+                {
+                    return false;
+                }
+                var name = new System.Text.StringBuilder();
+                for (int k = 12; k + 1 < d.Length && d[k + 1] != 0; k += 2)
+                {
+                    name.Append((char)d[k + 1]);
+                    if (d[k] == 0)
+                    {
+                        break;
+                    }
+                    name.Append((char)d[k]);
+                }
+                string ip = string.Format("{0}.{1}.{2}.{3}", d[1], d[0], d[3], d[2]);
+                nodes.Add(new EipNode(name.ToString(), BitConverter.ToUInt16(d, 4), BitConverter.ToUInt16(d, 6), BitConverter.ToUInt16(d, 8), d[11], d[10], ip));
+            }
+            return true;
+        }
+
+        private bool TryReadPortScanTable(ushort moduleAddress, byte portNumber, int address, int words, out byte[] data, out byte exceptionCode)
+        {
+            data = null;
+            exceptionCode = 0;
+            int length = ReadPortScanTableRequest((byte)Protocol.StationNumber, moduleAddress, portNumber, address, words, out byte[] request);
+            return SendAndReceive(request, length, out byte[] reply) != 0
+                && TryPortScanTableResponse(reply, out _, out data, out _, out exceptionCode);
         }
 
         private bool TryRequest(byte[] request, out byte[] reply, out byte exceptionCode)

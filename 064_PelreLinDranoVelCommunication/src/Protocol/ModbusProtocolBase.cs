@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace PelreLin.DranoVel.Communication.Protocol
 {
     /// <summary>
@@ -92,6 +94,69 @@ namespace PelreLin.DranoVel.Communication.Protocol
         {
             StationNumber = stationNumber;
             decodeBuffer = new byte[256];
+        }
+
+        /// <summary>
+        /// A framing whose requests built here carry the CRC-16 when withCheckSum is true (a frame
+        /// that is forwarded whole to a serial line, e.g. through a drive's communication card).
+        /// </summary>
+        public ModbusRTU(int stationNumber, bool withCheckSum) : this(stationNumber)
+        {
+            WithCheckSum = withCheckSum;
+        }
+
+        public bool WithCheckSum { get; }
+
+        /// <summary>
+        /// The read device identification request (0x2B / 0x0E) of this station, with the CRC-16
+        /// when WithCheckSum; returns its length.
+        /// </summary>
+        public int ReadDeviceIdentifyRequest(QipLib.DeviceIdCode deviceId, QipLib.ObjectIdCode objectId, out byte[] requestData)
+        {
+            int length = QipLib.ReadDeviceIdentifyRequest((byte)StationNumber, deviceId, objectId, out requestData);
+            if (WithCheckSum)
+            {
+                length = Encode(requestData, length, out requestData);
+            }
+            return length;
+        }
+
+        /// <summary>
+        /// Reads a read device identification reply of length bytes (station number first). With
+        /// WithCheckSum the last two bytes are its CRC-16: validCheckSum tells whether it checks, and
+        /// a reply whose CRC fails is not read.
+        /// </summary>
+        public bool TryDeviceIdentifyResponse(byte[] response, int length, ref Dictionary<string, string> deviceResult, out bool done,
+                        out bool validCheckSum, out int nextObjId, out byte exceptionCode)
+        {
+            done = false;
+            nextObjId = 0;
+            exceptionCode = 0;
+            validCheckSum = false;
+            if (response == null || length > response.Length)
+            {
+                return false;
+            }
+            if (WithCheckSum)
+            {
+                if (length < 4)
+                {
+                    return false;
+                }
+                length -= 2;
+                validCheckSum = Crc16(response, length) == (response[length] | (response[length + 1] << 8));
+                if (!validCheckSum)
+                {
+                    return false;
+                }
+            }
+            else
+            {
+                validCheckSum = true;
+            }
+            var frame = new byte[length];
+            System.Array.Copy(response, frame, length);
+            return QipLib.TryDeviceIdentifyResponse(frame, out _, ref deviceResult, out _, out done, out nextObjId, out exceptionCode);
         }
 
         public override string Type => ProtocolType.Modbus_RTU.ToString();

@@ -99,6 +99,8 @@ namespace PelreLin.DranoVel.Communication.Protocol
             ReadNormalInformation = 0x2,
             ReadExtraInformation = 0x3,
             ReadSingleInformation = 0x4,
+            // 163: the drive's communication card reads its host's private objects with this code (number is this tree's own).
+            BasicLevelAnotherOrder = 0x5,
         }
         public enum ObjectIdCode
         {
@@ -131,6 +133,9 @@ namespace PelreLin.DranoVel.Communication.Protocol
             MAC = 0x89,
             PortLocationInformation = 0x8A,
             AccumulatedTimeOfPowerOn = 0x8B,
+            // 163: first object of the host read through the communication card, which answers it and the
+            // objects after it up to its address (0x87); the number is this tree's own.
+            VendorProductCode = 0x0A,
         }
 
         #endregion ObjectIdCode(readDeviceIdentifyRequestObjectId)
@@ -1212,6 +1217,7 @@ namespace PelreLin.DranoVel.Communication.Protocol
                     {
                         case ForwardType.Serial:
                         case ForwardType.Internal:
+                        case ForwardType.DeltaIpet: // 163: the card forwards to a station number, as Serial
                             forwardAddrLen = 0x1;
                             break;
                         case ForwardType.TCP:

@@ -18,6 +18,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
 
         BYTE,
 
-        UNKNOWN
+        UNKNOWN,
+        // used by the PLC device (123)
+        LREAL,
+        STRING
     }
 }

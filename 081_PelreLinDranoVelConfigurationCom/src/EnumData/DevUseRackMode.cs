@@ -10,5 +10,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
         /// </summary>
         ENUM_ENTITY_RACK_MODE,
         ENUM_VIRTUAL_RACK_MODE,
+        // used by the PLC device (123)
+        SingleRack
     }
 }

@@ -44,6 +44,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
         /// <summary>
         /// 無對應功能
         /// </summary>
-        NULL
+        NULL,
+        // used by the PLC device (123)
+        Parameter
     }
 }

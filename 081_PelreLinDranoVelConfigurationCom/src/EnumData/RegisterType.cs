@@ -37,7 +37,13 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
 
         OutModule,
 
-        DinModule
+        DinModule,
+        // used by the PLC device (123)
+        Register,
+        DiscreteInput,
+        Coil,
+        None,
+        Union
     }
 
    

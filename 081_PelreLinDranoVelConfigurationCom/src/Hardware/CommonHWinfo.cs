@@ -23,5 +23,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         /// The hardware configuration reads only the virtual rack mode.
         /// </summary>
         public DevUseRackMode DevRackMode { get; set; } = DevUseRackMode.ENUM_VIRTUAL_RACK_MODE;
+
+        /// <summary>Lets go of the main device's description file (the PLC device, 123, calls it on close).</summary>
+        public void Dispose()
+        {
+            Ddf = null;
+        }
     }
 }

@@ -13,6 +13,8 @@ using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using DDF = PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.ProjectFile.Latest;
+// ProjectFile.Latest also declares a RegisterType (log rows of 123); this file means the module's.
+using RegisterType = PelreLin.DranoVel.Configuration.CommonModel.EnumData.RegisterType;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 

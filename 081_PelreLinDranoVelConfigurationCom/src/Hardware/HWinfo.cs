@@ -28,7 +28,14 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             PARAM_AS_FCOPM_WORKING_MODE_VALUE_DELTA_SPECIAL_DRIVER_AND_CANOPEN_DS30,
             None,
             APPLICATIONMODE,
-            MAINTENANCEMODE
+            MAINTENANCEMODE,
+            // used by the PLC device (123)
+            AS_SCANNER,
+            AUTOSELECT_PROTOCOL,
+            EIP_ADAPTER,
+            EIP_ADAPTER_EXPLICIT,
+            // AS-FCOPM CANopen work modes read by the AS module (123)
+            General_Automation, CNC_Automation, Temp_Automation, Big_Chuckle_Automation
         }
         #region parameter index
         /// <summary>

@@ -14,7 +14,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             ERROR,
             WARING,
             NORMAL,
-            HIDE_ICON
+            HIDE_ICON,
+            // used by the PLC device (123)
+            Flash
         }
 
         /// <summary>
@@ -25,7 +27,10 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         {
             MISMATCH,
             NORMAL,
-            HIDE_ICON
+            HIDE_ICON,
+            // used by the PLC device (123)
+            On,
+            MODULE_MODEL_DIFF
         }
 
         private STATUS_MATCH _statusMatch;
@@ -33,7 +38,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         {
             RUN,
             STOP,
-            HIDE_ICON
+            HIDE_ICON,
+            // used by the PLC device (123)
+            Flash
         }
 
         private STATUS_RUN _statusRun;

@@ -238,6 +238,20 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         }
 
         /// <summary>
+        /// Puts the module first in the list, left of all others (the PLC device, 123, rebuilds
+        /// the left side of a scanned rack this way, from the CPU outward).
+        /// </summary>
+        public void AddModuleToLeftmost(IControllerModuleBase insertModule)
+        {
+            ModuleLists.Insert(0, insertModule);
+        }
+
+        /// <summary>The digital input and output points of the rack's modules, as a scan counted them (123).</summary>
+        public int ModulesDigitalInputTotalPoints { get; set; }
+
+        public int ModulesDigitalOutputTotalPoints { get; set; }
+
+        /// <summary>
         /// Creates the module of the product list item and puts it into the slot of targetModule;
         /// on the add-module icon it is added at the end.
         /// </summary>

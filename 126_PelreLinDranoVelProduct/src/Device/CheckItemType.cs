@@ -9,6 +9,8 @@ namespace PelreLin.DranoVel.Product.Device
         None,
         SaveAsWordFileForInfomationFromDevice,
         // used by the PLC device (123)
-        ForceStatusCheck
+        ForceStatusCheck,
+        // added for 123 (a close-check item carrying its own action)
+        CustomAction
     }
 }

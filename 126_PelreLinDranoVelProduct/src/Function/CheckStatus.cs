@@ -14,6 +14,10 @@ namespace PelreLin.DranoVel.Product.Function
         Invalid,
         FatalError,
         // Members the motion controller (117) uses, beside the ones above.
-        Normal, Correcting
+        Normal, Correcting,
+        // used by the PLC devices (123) download/upload item checks
+        Cancel, DoubleConfirm, FatherItemNoCheckbox, HaveOtherChecks, NoCheckSize,
+        // used by the data exchange tables (084): online state of a slave
+        Coding, Connected, LinkingFailed
     }
 }

@@ -37,6 +37,8 @@ namespace PelreLin.DranoVel.Product.Function
 		[LanguageKey("")]
         None,
         // used by the PLC download (123)
-        Dependency
+        Dependency,
+        // used by the PLC devices (123) download items
+        Normal, Partially_Done, X_UPGRADE
     }
 }

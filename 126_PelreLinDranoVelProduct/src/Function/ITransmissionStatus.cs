@@ -20,7 +20,12 @@ namespace PelreLin.DranoVel.Product.Function
         Self,
         Project,
         // added for 117 (motion controller)
-        Networking
+        Networking,
+        // added for 123 (PLC: system info such as the average scan time, memory/debug-mode changes)
+        System,
+        Memory,
+        // used by the PLC devices (123): a change made by the user
+        ModifyByUserOperation
     }
 
     /// <summary>
@@ -55,7 +60,9 @@ namespace PelreLin.DranoVel.Product.Function
         Running = 1,
         Aborted = 2,
         Completed = 3,
-        None = -1
+        None = -1,
+        // used by the PLC parameter setting (123)
+        Block = 4
     }
 
     /// <summary>
@@ -103,6 +110,8 @@ namespace PelreLin.DranoVel.Product.Function
         [LanguageKey("BOP_Warning")]
         Warning,
         [LanguageKey("")]
-        None
+        None,
+        // used by the PLC parameter setting (123)
+        Last
     }
 }

@@ -8,6 +8,8 @@ namespace PelreLin.DranoVel.Product.Function
         PWD_PAGE_PROG = 0, // programing
         PWD_PAGE_NORMAL = 1, // normal operation
         // added for 117 (motion controller)
-        None
+        None,
+        // used by the PLC devices (123) download and upload password pages
+        Enable, ProgramSecurity
     }
 }

@@ -62,6 +62,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile.Models
         public bool IsOrigVersion { get; }
 
         public string ProdCate { get; internal set; }
+        /// <summary>The product category as its enum (used by the PLC device, 123).</summary>
+        public ProdCate ProdCategory => TypeHelper.ToProdCate(ProdCate);
         public string ProdClass { get; internal set; }
 
         /// <summary>The product class as its four-digit code.</summary>
@@ -321,6 +323,15 @@ namespace PelreLin.DranoVel.Product.DescriptionFile.Models
         {
             var items = type == ExceptionType.Warning ? WarningItems : ErrorItems;
             return new Dictionary<string, List<ErrorItemModel>> { { DeviceInfo?.ProdType ?? string.Empty, items } };
+        }
+
+        /// <summary>
+        /// The error items of the section with the product type of their device (as GetItems keys
+        /// them); the system error information of a controller lists these.
+        /// </summary>
+        public KeyValuePair<string, List<ErrorItemModel>> GetPlcErrorItems()
+        {
+            return new KeyValuePair<string, List<ErrorItemModel>>(DeviceInfo?.ProdType ?? string.Empty, ErrorItems);
         }
     }
 }

@@ -27,7 +27,10 @@ namespace PelreLin.DranoVel.Programming.Utility.Conversion
         Bit8= 0,
         Bit16,
         Bit32,
-        Bit64
+        Bit64,
+        // used by the PLC device (123)
+        XW,
+        XL
     };
 
     /// <summary>

@@ -78,6 +78,35 @@ namespace PelreLin.DranoVel.Programming.Utility.Function
         }
 
         /// <summary>
+        /// Deletes the file or, when the path is a folder, the folder with its content; a missing path
+        /// counts as success, a failure returns false (used by the PLC device, 123).
+        /// </summary>
+        public static bool TryDeleteFile(string path)
+        {
+            try
+            {
+                if (File.Exists(path))
+                    File.Delete(path);
+                else if (Directory.Exists(path))
+                    Directory.Delete(path, true);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The text of a project file (UTF-8 unless the file marks another encoding); empty when the
+        /// file does not exist (used by the PLC device, 123).
+        /// </summary>
+        public static string ReadProjectString(string path)
+        {
+            return File.Exists(path) ? File.ReadAllText(path) : string.Empty;
+        }
+
+        /// <summary>
         /// Get User File Directory Path
         /// </summary>
         /// <returns>User File Directory Path</returns>

@@ -47,6 +47,8 @@ namespace PelreLin.DranoVel.Programming.Utility.Language
         // The PLCopen XML form of a POU, searched for first when pasting.
         PLCopen,
         // a C function block of the AS device (123)
-        GNU_C_FB
+        GNU_C_FB,
+        // used by the PLC devices (123) POU options and import
+        InLineST, FLOWCHART, CSharp
     }
 }

@@ -26,6 +26,16 @@ namespace PelreLin.DranoVel.Security.Zip
             return new UnzipConfig() { };
         }
 
+        // the source-code pack of the AS download and upload (123)
+        public static SevenZipConfig CreateSevenZipConfig()
+        {
+            return new SevenZipConfig();
+        }
+        public static UnsevenzipConfig CreateUnsevenzipConfig()
+        {
+            return new UnsevenzipConfig();
+        }
+
         public static void Zip(ZipConfig cfg)
         {
             try

@@ -8,6 +8,8 @@ namespace PelreLin.DranoVel.Security.UI.ViewModels
         Set,
         Check,
         // An entered password with its confirmation (PasswordViewModel's default).
-        Password
+        Password,
+        // used by the PLC devices (123): the project export password
+        ExportPassword
     }
 }

@@ -268,5 +268,7 @@ namespace PelreLin.DranoVel.Tag.Type
         BIT, MC_AXIS_REF, MC_CAM_REF, MC_CAM_ID, MC_GEAR_IN_PARA_SET, MC_GEARPOSPARASET, MC_REFERENCE_PARA, MC_REFERENCING_SET,
         // the AH EMC and DVP variable option types (123, DranoVel half)
         EF, EFTYPE, ANY_ARRAY, BCD,
+        // used by the PLC devices (123) var options
+        REFERENCE_TO, REFERENCE_TO_CONSTANT, INTERFACE_, EnumEFTYPE, BIT_32
     }
 }

@@ -37,5 +37,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.Task
         }
 
         public UndoableActionManager UndoActionManager { get; set; }
+
+        /// <summary>Gives the tooltip of the instance (the node layer name; set by the PLC task view manager, 123).</summary>
+        public System.Func<object> GetToolTip { get; set; }
     }
 }

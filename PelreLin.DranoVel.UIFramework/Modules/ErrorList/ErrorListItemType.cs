@@ -13,6 +13,10 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         // A message without severity (the EtherCAT adapter's ComponentErrorListItemType.None maps to it).
         None,
         // added for 117 (motion controller)
-        IO_MAPPING
+        IO_MAPPING,
+        // used by the PLC parameter setting (123)
+        Normal,
+        // used by the data exchange tables (084)
+        CUSTOM_DIALOG, Level0, UnknowError
     }
 }

@@ -15,14 +15,15 @@ namespace DevExpress.Diagram.Core
 
         bool IsSelected { get; }
     }
-
-    public enum DiagramActionStage { Start, Continue, Finished, Canceled }
 }
 
 namespace DevExpress.XtraDiagram
 {
     // Here, not in DevExpress.Diagram.Core: the WPF stand-in declares ConnectorType there, and parts reference both.
     public enum ConnectorType { Straight, Curved, RightAngle }
+
+    // Here too, for the same reason: the WPF stand-in declares DiagramActionStage in DevExpress.Diagram.Core.
+    public enum DiagramActionStage { Start, Continue, Finished, Canceled }
 
     public partial class DiagramItem : IDiagramItem { }
 

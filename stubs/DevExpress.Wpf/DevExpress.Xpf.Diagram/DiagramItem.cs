@@ -19,6 +19,10 @@ namespace DevExpress.Xpf.Diagram
         public bool CanDeleteWithoutParent { get; set; }
         public Point Position { get; set; }
         public CollapseButtonVisibilityMode CollapseButtonVisibilityMode { get; set; }
+        /// <summary>The id of the style (from the diagram's theme) the item is drawn with.</summary>
+        public string CustomStyleId { get; set; }
+        /// <summary>Where connectors attach, relative to the item's bounds ((0,0) top left, (1,1) bottom right).</summary>
+        public DiagramPointCollection ConnectionPoints { get; set; }
     }
 
     public class DiagramShape : DiagramItem
@@ -45,10 +49,13 @@ namespace DevExpress.Xpf.Diagram
 
     public class DiagramImage : DiagramItem
     {
+        public ImageSource Image { get; set; }
     }
 
     public class DiagramContainer : DiagramItem
     {
+        /// <summary>The items the container holds; their positions are relative to it.</summary>
+        public System.Collections.ObjectModel.ObservableCollection<DiagramItem> Items { get; } = new System.Collections.ObjectModel.ObservableCollection<DiagramItem>();
     }
 
     public class DiagramContentItem : DiagramItem

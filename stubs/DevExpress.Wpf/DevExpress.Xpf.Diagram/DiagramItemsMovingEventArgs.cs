@@ -30,6 +30,12 @@ namespace DevExpress.Xpf.Diagram
         public DiagramItem Item { get; }
 
         public Point NewDiagramPosition { get; set; }
+
+        /// <summary>The container the item is dropped into, or null for the diagram itself.</summary>
+        public DiagramItem NewParent { get; set; }
+
+        /// <summary>The container the item is taken out of, or null for the diagram itself.</summary>
+        public DiagramItem OldParent { get; set; }
     }
 
     public class DiagramItemsMovingEventArgs : EventArgs

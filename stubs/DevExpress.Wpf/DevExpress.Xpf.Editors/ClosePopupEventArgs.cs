@@ -10,5 +10,8 @@ namespace DevExpress.Xpf.Editors
     {
         /// <summary>The editor's value as the popup closed.</summary>
         public object EditValue { get; set; }
+
+        /// <summary>How the popup closed: Normal when a value was taken.</summary>
+        public PopupCloseMode CloseMode { get; set; }
     }
 }

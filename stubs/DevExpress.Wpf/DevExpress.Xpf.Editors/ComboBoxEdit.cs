@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 namespace DevExpress.Xpf.Editors
 {
-    public class ComboBoxEdit : ComboBox
+    public class ComboBoxEdit : ComboBox, IPopupContentOwner
     {
         /// <summary>Where the caret stands in the edited text.</summary>
         public int CaretIndex => (Template?.FindName("PART_EditableTextBox", this) as TextBox)?.CaretIndex ?? 0;
@@ -67,6 +67,21 @@ namespace DevExpress.Xpf.Editors
         {
             IsDropDownOpen = false;
         }
+
+        /// <summary>The length of the selected part of the editable box's text.</summary>
+        public int SelectionLength => (GetTemplateChild("PART_EditableTextBox") as TextBox)?.SelectionLength ?? 0;
+
+        /// <summary>The element that edits the text: the editable box, else the combo box itself.</summary>
+        public UIElement EditCore => GetTemplateChild("PART_EditableTextBox") as UIElement ?? this;
+
+        /// <summary>Selects the whole text of the editable box.</summary>
+        public void SelectAll()
+        {
+            (GetTemplateChild("PART_EditableTextBox") as TextBox)?.SelectAll();
+        }
+
+        /// <summary>The content of the drop-down popup.</summary>
+        FrameworkElement IPopupContentOwner.Child => (GetTemplateChild("PART_Popup") as System.Windows.Controls.Primitives.Popup)?.Child as FrameworkElement;
 
         /// <summary>Selects text of the editable box.</summary>
         public void Select(int start, int length)

@@ -15,6 +15,9 @@ namespace DevExpress.Xpf.Editors
 
         public object Value { get; }
         public bool IsValid { get; set; } = true;
+
+        /// <summary>What made the editor validate; DoValidate when it was asked to.</summary>
+        public UpdateEditorSource UpdateSource { get; set; }
         public ErrorType ErrorType { get; set; }
         public object ErrorContent { get; set; }
 

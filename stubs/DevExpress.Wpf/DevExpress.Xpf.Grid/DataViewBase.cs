@@ -22,6 +22,12 @@ namespace DevExpress.Xpf.Grid
 
         public DataControlBase DataControl { get; internal set; }
 
+        /// <summary>The row shown at the top; the stand-in does not scroll, so the first.</summary>
+        public int TopRowIndex { get; set; }
+
+        /// <summary>The number of rows (tree nodes) of the control.</summary>
+        public int TotalNodesCount => DataControl?.VisibleRowCount ?? 0;
+
         /// <summary>The editor open in the focused cell; the stand-in draws no cells, so none is open.
         /// Dynamic because the stand-in's editors stand on different WPF bases (BaseEdit on TextBox,
         /// ComboBoxEdit on ComboBox), while callers cast it to either.</summary>
@@ -41,6 +47,11 @@ namespace DevExpress.Xpf.Grid
 
         /// <summary>Closes the cell editor, keeping its value; none is open in the stand-in.</summary>
         public void CloseEditor()
+        {
+        }
+
+        /// <summary>Writes the open editor's value to the cell; none is open in the stand-in.</summary>
+        public void PostEditor()
         {
         }
 
@@ -212,6 +223,9 @@ namespace DevExpress.Xpf.Grid
         public bool AllowSorting { get; set; } = true;
         public event CellValueChangedEventHandler CellValueChanging;
 
+        /// <summary>The column of the focused cell (084's data exchange tables).</summary>
+        public GridColumn FocusedColumn { get; set; }
+
         /// <summary>Sizes the columns to their content; the stand-in draws no cells, so the widths stay.</summary>
         public void BestFitColumns()
         {
@@ -311,6 +325,8 @@ namespace DevExpress.Xpf.Grid
                 if (!nodes.TryGetValue(FocusedRow, out TreeListNode node)) nodes[FocusedRow] = node = new TreeListNode { Content = FocusedRow };
                 return node;
             }
+            // Focusing a node focuses its row (084's PDO setting view refocuses a node after sorting).
+            set { FocusedRow = value?.Content; }
         }
 
         /// <summary>The items added to a cell's context menu.</summary>

@@ -84,6 +84,9 @@ namespace DevExpress.Xpf.Grid
     {
         public MultiSelectMode SelectionMode { get; set; }
 
+        /// <summary>The rows selected.</summary>
+        public System.Collections.IList SelectedItems { get; } = new System.Collections.ObjectModel.ObservableCollection<object>();
+
         /// <summary>Rereads the nodes; the stand-in draws no cells, so there is nothing to redraw.</summary>
         public void RefreshData()
         {

@@ -11,5 +11,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData
         SingleEipPort,
 
         DoubleEipPort,
+        // used by the PLC parameter setting (123): no mode read
+        None,
+        // used by the PLC devices (123): no parameter setting to read the mode from
+        Undefined,
+        // used by the PLC parameter setting (123): the second port is switched off
+        Disable
     }
 }

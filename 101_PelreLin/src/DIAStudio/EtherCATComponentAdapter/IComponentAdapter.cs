@@ -537,6 +537,8 @@ namespace PelreLin.DranoVel.EtherCATComponentAdapter
         /// </summary>
         ReplacePdoAllEntries,
         RenameEntries,
+        // added for 123: entries inserted into a PDO (the PLC I/O mapping has a case for it)
+        Insert,
     }
     #endregion
 
@@ -751,6 +753,8 @@ namespace PelreLin.DranoVel.EtherCATComponentAdapter
         /// it without renumbering.
         /// </summary>
         GENERAL = 1000,
+        // used by the PLC device (123)
+        EtherCAT_CAL_3110
     }
     #endregion
 

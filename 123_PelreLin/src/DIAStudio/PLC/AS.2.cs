@@ -49,7 +49,6 @@ namespace PelreLin.DranoVel.PLC
         private bool EnableCPouActiveFunction { get; set; } = true;
         private List<Variable> AllVariablesUsageExceptCVar = new List<Variable>();
         #region -device:CreateAllCPouFile()
-        private readonly String STR_globalVars = "globalVars";
         private readonly String STR_type = "type";
         #endregion
         #endregion

@@ -359,8 +359,6 @@ namespace PelreLin.DranoVel.PLC
         VarModifiedUpateCenter varModifiedUpateCenter = null;
         FunctionModifiedUpateCenter functionModifiedUpateCenter = null;
         DebugManager debugManager = null;
-        PositionPlanTableFunction positionPlanTableFunction = null;
-        protected IspCompilationFunction ispCompilationFunction = null;
         GNU_C_Compiler gnuCcompiler = null;
         InitialValueEffect initialValueEffect = null;
         PlcCalendarManager plcCalendar = null;
@@ -375,7 +373,6 @@ namespace PelreLin.DranoVel.PLC
 
         PlcDeviceResourceAssignSettingManager plcDRAS = null;
 
-        int initialValueCRCInProgFile = 0;
 
         private bool Allocate_C_GlobalTable(List<Variable> pCGlobalVarList, int cDataExchangeAreaStartNumber, int cDataExchangeAreaEndNumber, ref List<ErrorMessage> pErrorMsgList, ref Dictionary<string, string> allocatedVarAddress)
         {

@@ -83,7 +83,6 @@ namespace PelreLin.DranoVel.PLC
 
         #region Managers
         // The DVP managers and function nodes, held as the AS device holds its own (AS.cs, AS.2.cs).
-        protected PelreLin.DranoVel.Programming.Compilation.IspSystem.IspCompilationFunction ispCompilationFunction = null;
         PelreLin.DranoVel.Programming.Compilation.IspSystem.DebugManager debugManager = null;
         PelreLin.DranoVel.Plc.Devices.AS.ImportManager importManager = null;
         PelreLin.DranoVel.Plc.Devices.AS.ExportManager exportManager = null;
@@ -109,6 +108,9 @@ namespace PelreLin.DranoVel.PLC
         {
             get { return ispCompilationFunction?.ProgResourceFunction?.ProgResourceList; }
         }
+
+        /// <summary>Raised once a compile started by Compile() has finished.</summary>
+        public override event Action CompileFinish;
 
         // A DVP build has no C compiler step (see DVP.GnuC.cs): nothing to prepare or clear, no
         // extra messages and no C function block instances.
@@ -137,7 +139,7 @@ namespace PelreLin.DranoVel.PLC
         }
 
         /// <summary>A DVP project starts with the default global variable sheet.</summary>
-        protected virtual void InitialDefaultVariableWorkSheets()
+        protected override void InitialDefaultVariableWorkSheets()
         {
             ProgrammingProjectFunction.InitialDefaultGlobalVariableWorkSheet();
         }
@@ -448,6 +450,49 @@ namespace PelreLin.DranoVel.PLC
             LoadHardwareConfig();
         }
 
+        /// <summary>
+        /// Returns true only when the data comes from an AS series device and was converted in place to
+        /// the DVP-ES3 notation (AS word.bit X/Y registers become octal ones); any other series returns
+        /// false and leaves the data untouched.
+        /// </summary>
+        private bool TryUpdateASSeriesToDVPES3Series(XElement cloneData, out IUpdateDeviceProgrammingManager manager)
+        {
+            manager = null;
+            if (!PelreLin.DranoVel.Product.Device.Options.DeviceOption.IsAsSeries(cloneData.Attribute("ProductSeries")?.Value))
+                return false;
+
+            // Matches AS register notation such as X0.0, Y1.15 or DX2.3@E1.
+            manager = new UpdateDeviceProgrammingManager(cloneData, ProgrammingProjectFunction.ProgrammingProject, @"[D]?[XY][\d]{1,2}\.[\d]{1,2}(@E)?[\d]{0,2}", ConvertRegisterNotationType.DecimalToOct);
+            var pouElements = cloneData.Element(PLCopenXMLTag.Project).Element(PLCopenXMLTag.Types).Element(PLCopenXMLTag.POUs).Elements(PLCopenXMLTag.POU as string);
+            manager.ConvertRegisterNotationInPOUs(pouElements);
+            manager.ConvertRegisterNotationInGlobarVars();
+            manager.ConvertTaskConfig(ProgrammingProjectFunction.TaskFileReader);
+            manager.ConvertRegisterNotationInRegisterComments(new string[] { "X", "Y" });
+            manager.ConvertRegisterNotationInMonitorTables();
+            manager.RemoveLibraries();
+            return true;
+        }
+
+        /// <summary>
+        /// Restores the EtherCAT data a clone saved under the "Path" attribute; data converted from an
+        /// AS device switches the master to the DVP-ES3(TEC) one first. The temporary project is deleted.
+        /// </summary>
+        private void LoadTempEtherCAT(XElement data, bool diffProductSeries = false)
+        {
+            if (data?.Attribute("Path") == null || PlcEtherCAT == null)
+                return;
+
+            if (diffProductSeries)
+                PlcEtherCAT.ChangeMasterModuleType(PelreLin.DranoVel.EtherCATComponentAdapter.EtherCATMasterModuleType.RESTRICTED_DVP_TEC);
+
+            var path = data.Attribute("Path").Value;
+            PlcEtherCAT.Load(path, true, false);
+            IOMappingManager?.EtherCATIOMappingManager?.LoadIoMapping();
+            PlcEtherCAT.ChangeMasterNodeName(PlcResource.Device.DeviceDescription.Product.ProdType);
+            if (System.IO.File.Exists($"{path}.ecatproj"))
+                System.IO.File.Delete($"{path}.ecatproj");
+        }
+
         public override IEnumerable<(string device, string path)> GetAllEsiInstallPath()
             => PlcEtherCAT?.GetAllEsiInstallPath() ?? Enumerable.Empty<(string device, string path)>();
 
@@ -637,7 +682,7 @@ namespace PelreLin.DranoVel.PLC
             var securityXml = XmlConverter.ToXElement<PlcSecurityData>(SecurityManager.SecurityData);
             project.Add(securityXml);
 
-            (ispCompilationFunction.IspCompilationManager as IspCompilationManager).AllocationResourceManager.AppendXml(project);
+            ispCompilationFunction.IspCompilationManager.AllocationResourceManager.AppendXml(project);
 
             //地址注解
             XElement addressCommentXml = this.AddressFunction.AddressCommentManager.GetXml();
@@ -894,7 +939,7 @@ namespace PelreLin.DranoVel.PLC
         private void LoadEtherCAT(string fullPath)
         {
             // The IO mapping is reloaded only when the EtherCAT load reports success.
-            if (PlcEtherCAT.Load(fullPath))
+            if (PlcEtherCAT.Load(fullPath, false, false))
             {
                 IOMappingManager.EtherCATIOMappingManager.LoadIoMapping();
             }

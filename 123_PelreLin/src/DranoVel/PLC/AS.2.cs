@@ -114,7 +114,7 @@ namespace PelreLin.DranoVel.PLC
                 // The three callbacks, in order, install an AS-FECAT card with no slot index
                 // given, save the EtherCAT I/O mapping, and load it again. The save and load
                 // callbacks do nothing while no EtherCAT mapping manager exists.
-                PlcEtherCAT = new Plc.Function.EtherCAT.PlcEtherCAT(EtherCATMasterModuleType.AS300, () =>
+                PlcEtherCAT = new Plc.Function.EtherCAT.PlcEtherCAT(EtherCATMasterModuleType.RESTRICTED_AS_FECAT, () =>
                 {
                     bool alreadyConfigFunctionCard;
                     bool wantToKeepCurrConfig;
@@ -198,7 +198,8 @@ namespace PelreLin.DranoVel.PLC
                             ErrorListItemType.Message,
                             message,
                             String.Empty,
-                            Name);
+                            Name,
+                            String.Empty);
                         UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Device);
                         PlcEtherCAT.Disable();
                         IOMappingManager.RemoveEtherCATIOMapping();
@@ -486,7 +487,7 @@ namespace PelreLin.DranoVel.PLC
             }
             else if (e.PropertyName.Equals("AvgScanTime"))
             {
-                OnDataChanged("AvgScanTime", SourceId.AvgScanTime);
+                OnDataChanged("AvgScanTime", SourceId.System);
             }
         }
         #endregion

@@ -183,11 +183,11 @@ namespace PelreLin.DranoVel.PLC
         {
             if (e.PropertyName == "IsDebugMode")
             {
-                this.OnDataChanged("IsDebugMode");
+                this.OnDataChanged("IsDebugMode", PelreLin.DranoVel.Product.Function.SourceId.Memory);
             }
             else if (e.PropertyName == "IsOnlineEditMode")
             {
-                this.OnDataChanged("IsOnlineEditMode");
+                this.OnDataChanged("IsOnlineEditMode", PelreLin.DranoVel.Product.Function.SourceId.Memory);
             }
         }
 
@@ -206,7 +206,7 @@ namespace PelreLin.DranoVel.PLC
         {
             if (e.PropertyName == "Usage")
             {
-                this.OnDataChanged("Usage");
+                this.OnDataChanged("Usage", PelreLin.DranoVel.Product.Function.SourceId.Memory);
             }
         }
         private void ChangeToOnlineIcon()
@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.PLC
                 ITreeNodeItem treeNode = DeviceTreeNode;
                 if (treeNode != null)
                 {
-                    ((IDisplayModel)treeNode).Glyph = imgSource;
+                    treeNode.Glyph = imgSource;
                 }
             });
         }
@@ -233,7 +233,7 @@ namespace PelreLin.DranoVel.PLC
                 ITreeNodeItem treeNode = DeviceTreeNode;
                 if (treeNode != null)
                 {
-                    ((IDisplayModel)treeNode).Glyph = imgSource;
+                    treeNode.Glyph = imgSource;
                 }
             });
         }
@@ -663,7 +663,7 @@ namespace PelreLin.DranoVel.PLC
                     {
                         switch (key.CheckItemType)
                         {
-                            case CheckItemType.ReleaseALLForce:
+                            case CheckItemType.ForceStatusCheck:
                                 {
                                     // Subscribe before the release request so the completion sets
                                     // IsFinishedExecutionBeforClose. Each call adds another
@@ -703,7 +703,7 @@ namespace PelreLin.DranoVel.PLC
                 if (deviceInfoObject?.IsOnline ?? false)
                 {
                     string mag = UIFrameworkManager.LanguageManager.GetString("CMS_MONITOR_MSG_CONFIRM_RELEASE_ALL_FORCE_STATUS");
-                    checkItem = new CheckItem(CheckItemType.ReleaseALLForce, mag);
+                    checkItem = new CheckItem(CheckItemType.ForceStatusCheck, mag);
                     isSave = true;
                 }
             }

@@ -40,11 +40,11 @@ namespace PelreLin.DranoVel.PLC
             // table is non-empty, and the user answers Yes.
             if (this.IsModuleInForceStatus(out ICheckItem checkItem))
             {
-                ConcurrentDictionary<string, bool> value = deviceInfoObject?.MonitorAdaptor?.GetForceTable();
+                Dictionary<string, bool> value = deviceInfoObject?.MonitorAdaptor?.GetForceTable();
                 string @string = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("BOP_Warning");
 
                 if ((value?.Any() ?? false) && PelreLin.DranoVel.UIFramework.Modules.MessageBox.MessageBoxService.Show(checkItem.Message, @string,
-                    null, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Exclamation, PelreLin.DranoVel.UIFramework.Modules.MessageBox.ButtonType.CancelNone)
+                    null, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Exclamation, PelreLin.DranoVel.UIFramework.Modules.MessageBox.ButtonType.OkCancel)
                     == System.Windows.MessageBoxResult.Yes)
                 {
                     this.CommunicationProcessMgr?.ExeReleaseAllForceBitValue();
@@ -334,7 +334,7 @@ namespace PelreLin.DranoVel.PLC
             var treeNodeItem = DeviceTreeNode;
             var path = projectDevice.AbsolutePath;
             // The file explorer path is switched to the device path before loading starts.
-            PelreLin.DranoVel.UIFramework.Modules.FileExplorer.File.ChangePath(path);
+            this.File.ChangePath(path);
 
             try
             {
@@ -370,7 +370,7 @@ namespace PelreLin.DranoVel.PLC
             }
             catch (Exception e)
             {
-                PelreLin.DIAStudio.Interface.IProjectExceptionManager projectExceptionManager = Caliburn.Micro.IoC.Get<Interface.IProjectExceptionManager>();
+                PelreLin.DIAStudio.Interface.IProjectExceptionManager projectExceptionManager = Caliburn.Micro.IoC.Get<PelreLin.DIAStudio.Interface.IProjectExceptionManager>();
                 projectExceptionManager.AddException("PLC", e);
             }
         }
@@ -404,7 +404,7 @@ namespace PelreLin.DranoVel.PLC
             }
             catch (Exception e)
             {
-                PelreLin.DIAStudio.Interface.IProjectExceptionManager projectExceptionManager = Caliburn.Micro.IoC.Get<Interface.IProjectExceptionManager>();
+                PelreLin.DIAStudio.Interface.IProjectExceptionManager projectExceptionManager = Caliburn.Micro.IoC.Get<PelreLin.DIAStudio.Interface.IProjectExceptionManager>();
                 projectExceptionManager.AddException("PLC", e);
             }
         }
@@ -434,9 +434,9 @@ namespace PelreLin.DranoVel.PLC
             // project.
             this.ProgrammingProjectFunction.ProgrammingProject.CheckAndRemoveGlobalID(PelreLin.DranoVel.Programming.Utility.Xml.PLCopenXMLTag.KeyObjNames, document);
             this.ProgrammingProjectFunction.ProgrammingProject.CheckAndRemoveXMLAttribute(PelreLin.DranoVel.Programming.Utility.Xml.PLCopenXMLTag.CFC_IgnoreXMLAttributes, document, PelreLin.DranoVel.Programming.Utility.Xml.PLCopenXMLTag.CFC);
-            System.Xml.Linq.XElement xElement = PelreLin.DranoVel.Security.UI.Utility.XmlConverter.ToXElement(this.SecurityManager.SecurityData);
+            System.Xml.Linq.XElement xElement = PelreLin.DranoVel.Security.UI.Utility.XmlConverter.ToXElement<PelreLin.DranoVel.Security.Models.PlcSecurityData>(this.SecurityManager.SecurityData);
             document.Add(xElement);
-            (this.ispCompilationFunction.IspCompilationManager as PelreLin.DranoVel.Programming.Compilation.IspSystem.IspCompilationManager).AllocationResourceManager.AppendXml(document);
+            this.ispCompilationFunction.IspCompilationManager.AllocationResourceManager.AppendXml(document);
             System.Xml.Linq.XElement xml = this.AddressFunction.AddressCommentManager.GetXml();
             document.Add(xml);
             System.Xml.Linq.XElement compilerOptionXml = this.ProgrammingProjectFunction.GetCompilerOptionXml();
@@ -466,14 +466,14 @@ namespace PelreLin.DranoVel.PLC
             {
                 if (this.ispCompilationFunction.IspCompilationManager.InitialValueByteArray != null)
                 {
-                    File.WriteAllBytes(initialValPath, this.ispCompilationFunction.IspCompilationManager.InitialValueByteArray);
+                    System.IO.File.WriteAllBytes(initialValPath, this.ispCompilationFunction.IspCompilationManager.InitialValueByteArray);
                 }
             }
             else
             {
                 if (System.IO.File.Exists(initialValPath))
                 {
-                    File.Delete(initialValPath);
+                    System.IO.File.Delete(initialValPath);
                 }
             }
 
@@ -512,10 +512,10 @@ namespace PelreLin.DranoVel.PLC
                 zipModel.Selection = tempPath;
                 zipModel.ZipType = PelreLin.DranoVel.Security.Zip.ZipType.File;
                 zipModel.ZipFiles.Add(xmlFilePath);
-                zipModel.CompressionLevel = PelreLin.DranoVel.Security.Zlib.CompressionLevel.BestCompression;
+                zipModel.CompressionLevel = Ionic.Zlib.CompressionLevel.BestCompression;
                 PelreLin.DranoVel.Security.Zip.ZipService.Zip(zipModel);
                 #endregion
-                using (FileStream fs = File.OpenRead(tempZip))
+                using (FileStream fs = System.IO.File.OpenRead(tempZip))
                 {
                     byte[] array = new byte[fs.Length];
                     // The header and .prog file are written only when the zip read returned data;
@@ -527,13 +527,13 @@ namespace PelreLin.DranoVel.PLC
                         // The initial-value CRC is added to the project save data so a later load
                         // can check the .inivals file against it.
                         projectfileHeaderGenerator.AddInitialValCRC(projSaveData);
-                        File.WriteAllBytes(Path.Combine(new string[] { fullPath + ".prog" }), projSaveData);
+                        System.IO.File.WriteAllBytes(Path.Combine(new string[] { fullPath + ".prog" }), projSaveData);
                         // The .diaobj file is written only when execution code exists, that is
                         // after compilation.
                         if (this.ispCompilationFunction.IspCompilationManager.ExecutionCode != null)
                         {
                             byte[] bArray = projectfileHeaderGenerator.GetHMISaveData(projSaveData);
-                            File.WriteAllBytes(Path.Combine(new string[] { fullPath + ".diaobj" }), bArray);
+                            System.IO.File.WriteAllBytes(Path.Combine(new string[] { fullPath + ".diaobj" }), bArray);
                         }
                     }
                 }
@@ -598,7 +598,7 @@ namespace PelreLin.DranoVel.PLC
                 (this.ProgrammingProjectFunction.PouTreeNodeManager as LibProjPouTreeNodeManager).AppendXml(xml);
             }
 
-            System.Xml.Linq.XElement xElement = PelreLin.DranoVel.Security.UI.Utility.XmlConverter.ToXElement(this.SecurityManager.SecurityData);
+            System.Xml.Linq.XElement xElement = PelreLin.DranoVel.Security.UI.Utility.XmlConverter.ToXElement<PelreLin.DranoVel.Security.Models.PlcSecurityData>(this.SecurityManager.SecurityData);
             xml.Add(xElement);
             this.ispCompilationFunction.IspCompilationManager.AppendXml(xml);
             System.Xml.Linq.XElement xmlComment = this.AddressFunction.AddressCommentManager.GetXml();
@@ -720,7 +720,7 @@ namespace PelreLin.DranoVel.PLC
                 this.HardwareConfiguration.SetFunctionCardBySlotIdx(null, out canDelete, "AS-FECAT", out canInsert);
                 // This call is not guarded by the null check below, so PlcEtherCAT must be
                 // non-null whenever diffProductSeries is true.
-                this.PlcEtherCAT.ChangeMasterModuleType(PelreLin.DranoVel.EtherCATComponentAdapter.EtherCATMasterModuleType.AS);
+                this.PlcEtherCAT.ChangeMasterModuleType(PelreLin.DranoVel.EtherCATComponentAdapter.EtherCATMasterModuleType.RESTRICTED_AS_FECAT);
             }
 
             var path = data.Attribute("Path").Value;
@@ -741,21 +741,8 @@ namespace PelreLin.DranoVel.PLC
             // Path attribute can be restored only once.
             if (System.IO.File.Exists($"{path}.ecatproj"))
             {
-                File.Delete($"{path}.ecatproj");
+                System.IO.File.Delete($"{path}.ecatproj");
             }
-        }
-
-        private void SaveMonitorTable(string fullPath)
-        {
-            var file = new System.Xml.Linq.XDocument(new System.Xml.Linq.XDeclaration("1.0", "utf-8", "yes"));
-            file.Add(this.MonitorFunction.MonitorTableManager.GetXml());
-            // The monitor table is written encrypted to .mt.
-            PelreLin.DranoVel.Security.Cryption.CryptionService.EncryptXml(file, $"{fullPath}.mt");
-        }
-
-        private System.Xml.Linq.XElement AppendMonitorTable()
-        {
-            return this.MonitorFunction.MonitorTableManager.GetXml();
         }
 
         /// <summary>
@@ -771,63 +758,12 @@ namespace PelreLin.DranoVel.PLC
                 // and the table is left unchanged, with nothing thrown to the caller.
                 if (doc == null)
                 {
-                    PelreLin.DIAStudio.Interface.IProjectExceptionManager projectExceptionManager = Caliburn.Micro.IoC.Get<Interface.IProjectExceptionManager>();
+                    PelreLin.DIAStudio.Interface.IProjectExceptionManager projectExceptionManager = Caliburn.Micro.IoC.Get<PelreLin.DIAStudio.Interface.IProjectExceptionManager>();
                     projectExceptionManager.AddException("PositionPlanTable", new Exception("PositionPlanTable file error"));
                     return;
                 }
 
                 this.positionPlanTableFunction.PositionPlanTableManager.LoadFile(doc);
-            }
-        }
-
-        /// <summary>
-        /// Parse PositionPlanTable
-        /// </summary>
-        private void ParsePositionPlanTable(System.Xml.Linq.XElement data)
-        {
-            if (data != null)
-            {
-                // The parsed element is wrapped in a document so it can share LoadFile with the
-                // file-based load.
-                var doc = new System.Xml.Linq.XDocument(new System.Xml.Linq.XDeclaration("1.0", "utf-8", null), data);
-                this.positionPlanTableFunction.PositionPlanTableManager.LoadFile(doc);
-            }
-        }
-
-        /// <summary>
-        /// Load InitialValue
-        /// </summary>
-        /// <param name="fullPath"></param>
-        private void LoadInitialValue(string fullPath)
-        {
-            // The initial-value CRC is read as a 32-bit integer at byte offset 30, so the file
-            // must be at least 34 bytes; a shorter file makes BitConverter throw, which the Load
-            // callers catch and record as a "PLC" exception.
-            var initialValOffptIdx = 30;
-            var initialValCRCPos = fullPath + ".inivals";
-
-            // Nothing is read unless the project is marked compiled and the .inivals file exists,
-            // mirroring SaveInitialValue, which writes the file only when compiled and deletes it
-            // otherwise.
-            if (this.ispCompilationFunction.IspCompilationManager.IsCompiled && System.IO.File.Exists(initialValCRCPos))
-            {
-                byte[] initialValBytes;
-                using (var fs = File.OpenRead(initialValCRCPos))
-                {
-                    initialValBytes = new byte[fs.Length];
-                    if (fs.Read(initialValBytes, 0, initialValBytes.Length) > 0)
-                    {
-                        var initialValueCRC = BitConverter.ToInt32(initialValBytes, initialValOffptIdx);
-
-                        // Initial values are adopted only when their CRC matches the one recorded
-                        // from the program file; on a mismatch the existing InitialValueByteArray
-                        // is kept, so stale values from another program build are never loaded.
-                        if (this.initialValueCRCInProgFile == initialValueCRC)
-                        {
-                            this.ispCompilationFunction.IspCompilationManager.InitialValueByteArray = initialValBytes;
-                        }
-                    }
-                }
             }
         }
 

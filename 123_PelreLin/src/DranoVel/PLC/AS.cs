@@ -162,7 +162,7 @@ namespace PelreLin.DranoVel.PLC
         {
             // Every change to the programming project is reported as a data change of this device,
             // tagged as coming from the PLC source.
-            OnDataChanged(this.Name, SourceId.SOURCE_ID_PLC);
+            OnDataChanged(this.Name, SourceId.Device);
         }
         ProgrammingProjectFileReader GetProjectReader()
         {

@@ -136,7 +136,7 @@ namespace PelreLin.DranoVel.PLC
                 // Save and load of the I/O mapping go through IOMappingManager with
                 // null-conditionals, because that manager is only created for EtherCAT-capable
                 // products.
-                PlcEtherCAT = new PlcEtherCAT(EtherCATMasterModuleType.PLC, null, saveIoMapping: () => IOMappingManager.EtherCATIOMappingManager?.SaveIoMapping(), loadIoMapping: () => IOMappingManager.EtherCATIOMappingManager?.LoadIoMapping(), PlcResource, CommunicationProcessMgr, this.ProgrammingProjectFunction.DeviceInfoObject.MonitorAdaptor);
+                PlcEtherCAT = new PlcEtherCAT(EtherCATMasterModuleType.RESTRICTED_DVP_TEC, null, saveIoMapping: () => IOMappingManager.EtherCATIOMappingManager?.SaveIoMapping(), loadIoMapping: () => IOMappingManager.EtherCATIOMappingManager?.LoadIoMapping(), PlcResource, CommunicationProcessMgr, this.ProgrammingProjectFunction.DeviceInfoObject.MonitorAdaptor);
                 ParameterSetting.GetParameterById(string.Format("Param-{0}", 601), false);
 
                 // This needs the PlcEtherCAT created above, so it must stay after that line.
@@ -479,7 +479,7 @@ namespace PelreLin.DranoVel.PLC
             {
                 this.Offline();
                 UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Information, Name + " " + UIFrameworkManager.LanguageManager.GetString("BOP_Online") + " " + UIFrameworkManager.LanguageManager.GetString("BOP_FAILED"), ""));
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildError);
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
             }
         }
 
@@ -639,7 +639,7 @@ namespace PelreLin.DranoVel.PLC
 
             // The loading indicator wraps the whole project compile, and the compile runs in
             // between on the same call.
-            UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.LOADCM, "BOP_Loading"));
+            UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Loading, "BOP_Loading"));
             (UIFrameworkManager.LayoutManager.CurrentDocument as IPreCheck)?.PreCompileHandler();
             ispCompilationFunction.ProjectCompile();
             UIFrameworkManager.LoadingDecoratorManager.Stop();

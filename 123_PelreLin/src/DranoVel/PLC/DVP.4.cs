@@ -254,7 +254,7 @@ namespace PelreLin.DranoVel.PLC
                          ITreeNodeItem treeNode = DeviceTreeNode;
                          if (treeNode != null)
                          {
-                             ((IDisplayModel)treeNode).Glyph = bitmapImage;
+                             treeNode.Glyph = bitmapImage;
                          }
 
                      }));
@@ -271,7 +271,7 @@ namespace PelreLin.DranoVel.PLC
                          ITreeNodeItem treeNode = DeviceTreeNode;
                          if (treeNode != null)
                          {
-                             ((IDisplayModel)treeNode).Glyph = bitmapImage;
+                             treeNode.Glyph = bitmapImage;
                          }
 
                      }));
@@ -531,7 +531,7 @@ namespace PelreLin.DranoVel.PLC
         /// </summary>
         public override void Online()
         {
-            UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Load, "BOP_Loading"));
+            UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Loading, "BOP_Loading"));
             this.DeviceInfoObject?.MonitorAdaptor?.ResetFinishForceTableEvent();
             (UIFrameworkManager.LayoutManager.CurrentDocument as IPreCheck)?.PreCompileHandler();
 
@@ -752,7 +752,7 @@ namespace PelreLin.DranoVel.PLC
         {
             try
             {
-                var activePath = this.CurrentApplication.ActiveProject.ProjectPath;
+                var activePath = this.PlcResource.ProjectDirectory;
                 var MVPlcParamFile = activePath+"\\"+this.Name + "_Device\\PLCParam.mv";
                 bool needResetMvFile = false;
                 bool isNewFile = false;

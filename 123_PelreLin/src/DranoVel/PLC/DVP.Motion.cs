@@ -5,8 +5,6 @@ namespace PelreLin.DranoVel.PLC
 {
     public abstract partial class DVP
     {
-        /// <summary>The position plan table the motion configuration saves (".dpnt").</summary>
-        protected PelreLin.DranoVel.PositionPlanTable.Function.PositionPlanTableFunction positionPlanTableFunction;
 
         /// <summary>
         /// Loads what SaveMotionConfiguration wrote: the position plan table from the encrypted

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using System;
 using System.Collections.Generic;
@@ -220,7 +221,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable
             {
                 // Standard entries give bare uppercase hex with no device name. For example,
                 // DeviceStart 255 gives "FF".
-                if (reg.InputBase == InputBase.Hex16)
+                if (reg.InputBase == InputBase.HEXADECIMAL)
                 {
                     registerAddress.Append(string.Format("{0:X}", reg.DeviceStart));
                     return registerAddress.ToString();

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.IO;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -40,7 +41,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable
                     .GetCustomAttribute<StandardModbusDescription>();
                 // Only Readonly picks the read caption; every other RWAttribute value gets the
                 // write caption.
-                if (rw == RWAttribute.Readonly)
+                if (rw == RWAttribute.Read)
                 {
                     result = attribute.ReadItemDescription;
                 }

@@ -1,3 +1,4 @@
+using Type = PelreLin.DranoVel.Product.DDF.Parser.Type;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using System;
 using System.Collections.Generic;
@@ -21,16 +22,16 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable
         /// <param name="writeRemoteRegTableList"></param>
         public void GetSlaveStandardRegisterUnitList(ref List<RegisterUnit> readRemoteRegTableList, ref List<RegisterUnit> writeRemoteRegTableList)
         {
-            RegisterUnit reg1 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_Coil_Hex), Type.Bool, InputBase.Hex16, false, 0, 0, 65536, false, 0, 15);//0x 16進位 因為沒有08 所以顯示也是沒有寫08(16進位-->08)
-            RegisterUnit reg2 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_Input_Coil_Hex), Type.Bool, InputBase.Hex16, false, 0, 0, 65536, false, 0, 15);
-            RegisterUnit reg3 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_Register_Hex), Type.Short, InputBase.Hex16, false, 0, 0, 65536, false, 0, 15);
-            RegisterUnit reg4 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_Input_Register_Hex), Type.Short, InputBase.Hex16, false, 0, 0, 65536, false, 0, 15);
+            RegisterUnit reg1 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_Coil_Hex), Type.BIT, InputBase.HEXADECIMAL, false, 0, 0, 65536, false, 0, 15);//0x 16進位 因為沒有08 所以顯示也是沒有寫08(16進位-->08)
+            RegisterUnit reg2 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_Input_Coil_Hex), Type.BIT, InputBase.HEXADECIMAL, false, 0, 0, 65536, false, 0, 15);
+            RegisterUnit reg3 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_Register_Hex), Type.WORD, InputBase.HEXADECIMAL, false, 0, 0, 65536, false, 0, 15);
+            RegisterUnit reg4 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_Input_Register_Hex), Type.WORD, InputBase.HEXADECIMAL, false, 0, 0, 65536, false, 0, 15);
             // reg5 and reg6 share the MODBUS_6_Digit name and differ only in Type and InputBase.
             // Lookups by Type alone find the Short one first because it is added first.
-            RegisterUnit reg5 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_6_Digit), Type.Short, InputBase.Decimal10, false, 1, 0, 65536, false, 0, 15);
-            RegisterUnit reg6 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_6_Digit), Type.Bool, InputBase.Decimal10, false, 1, 0, 65536, false, 0, 15);
-            RegisterUnit reg7 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_Single_Register_Hex), Type.Short, InputBase.Hex16, false, 0, 0, 65536, false, 0, 15);
-            RegisterUnit reg8 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_Single_Coil_Hex), Type.Bool, InputBase.Hex16, false, 0, 0, 65536, false, 0, 15);
+            RegisterUnit reg5 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_6_Digit), Type.WORD, InputBase.DECIMAL, false, 1, 0, 65536, false, 0, 15);
+            RegisterUnit reg6 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_6_Digit), Type.BIT, InputBase.DECIMAL, false, 1, 0, 65536, false, 0, 15);
+            RegisterUnit reg7 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_Single_Register_Hex), Type.WORD, InputBase.HEXADECIMAL, false, 0, 0, 65536, false, 0, 15);
+            RegisterUnit reg8 = RegisterUnit.NewRegisterUnit(DataHandling.EnumNameToString(StandardModbus.MODBUS_Single_Coil_Hex), Type.BIT, InputBase.HEXADECIMAL, false, 0, 0, 65536, false, 0, 15);
 
             readRemoteRegTableList.Add(reg1);
             readRemoteRegTableList.Add(reg2);
@@ -53,26 +54,26 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable
         /// </summary>
         public void GetSlaveAHCommonRegisterUnitList(ref List<RegisterUnit> readRemoteRegTableList, ref List<RegisterUnit> writeRemoteRegTableList)
         {
-            RegisterUnit reg1 = RegisterUnit.NewRegisterUnit("X", Type.Bool, InputBase.Decimal10, true, 0, 24576, 2048, false, 0, 15);//從0x6000開始，0x6000-0x67FF,共2048個Bit
-            RegisterUnit reg2 = RegisterUnit.NewRegisterUnit("X", Type.Short, InputBase.Decimal10, false, 0, 32768, 128, false, 0, 15);//從0x8000開始，共128個Reg
+            RegisterUnit reg1 = RegisterUnit.NewRegisterUnit("X", Type.BIT, InputBase.DECIMAL, true, 0, 24576, 2048, false, 0, 15);//從0x6000開始，0x6000-0x67FF,共2048個Bit
+            RegisterUnit reg2 = RegisterUnit.NewRegisterUnit("X", Type.WORD, InputBase.DECIMAL, false, 0, 32768, 128, false, 0, 15);//從0x8000開始，共128個Reg
             // Y bits and Y registers both start at 40960 (0xA000). They are told apart only by
             // Type, so bit and word views overlap the same range.
-            RegisterUnit reg3 = RegisterUnit.NewRegisterUnit("Y", Type.Bool, InputBase.Decimal10, true, 0, 40960, 2048, false, 0, 15);//從0xA000開始，0xA000-0xA7FF,共2048個Bit
-            RegisterUnit reg4 = RegisterUnit.NewRegisterUnit("Y", Type.Short, InputBase.Decimal10, false, 0, 40960, 128, false, 0, 15);//從0xA000開始，共128個Reg   
+            RegisterUnit reg3 = RegisterUnit.NewRegisterUnit("Y", Type.BIT, InputBase.DECIMAL, true, 0, 40960, 2048, false, 0, 15);//從0xA000開始，0xA000-0xA7FF,共2048個Bit
+            RegisterUnit reg4 = RegisterUnit.NewRegisterUnit("Y", Type.WORD, InputBase.DECIMAL, false, 0, 40960, 128, false, 0, 15);//從0xA000開始，共128個Reg   
             // M and D both start at 0 but are separate devices, each with its own name.
-            RegisterUnit reg5 = RegisterUnit.NewRegisterUnit("M", Type.Bool, InputBase.Decimal10, false, 0, 0, 8192, false, 0, 15);//從0開始，0-8191,共8192Bit
-            RegisterUnit reg6 = RegisterUnit.NewRegisterUnit("SM", Type.Bool, InputBase.Decimal10, false, 0, 16384, 2048, false, 0, 15);//從0x4000開始，0x4000-0x47FF,共2048個Bit
-            RegisterUnit reg7 = RegisterUnit.NewRegisterUnit("SR", Type.Short, InputBase.Decimal10, false, 0, 49152, 2048, false, 0, 15);//從0xC000開始，共2048個Reg
-            RegisterUnit reg8 = RegisterUnit.NewRegisterUnit("D", Type.Short, InputBase.Decimal10, false, 0, 0, 16384, false, 0, 15);//從0開始，0-16383,共16384Reg
-            RegisterUnit reg9 = RegisterUnit.NewRegisterUnit("S", Type.Bool, InputBase.Decimal10, false, 0, 20480, 2048, false, 0, 15);//從0x5000開始，0x5000-0x57FF,共2048個Bit
+            RegisterUnit reg5 = RegisterUnit.NewRegisterUnit("M", Type.BIT, InputBase.DECIMAL, false, 0, 0, 8192, false, 0, 15);//從0開始，0-8191,共8192Bit
+            RegisterUnit reg6 = RegisterUnit.NewRegisterUnit("SM", Type.BIT, InputBase.DECIMAL, false, 0, 16384, 2048, false, 0, 15);//從0x4000開始，0x4000-0x47FF,共2048個Bit
+            RegisterUnit reg7 = RegisterUnit.NewRegisterUnit("SR", Type.WORD, InputBase.DECIMAL, false, 0, 49152, 2048, false, 0, 15);//從0xC000開始，共2048個Reg
+            RegisterUnit reg8 = RegisterUnit.NewRegisterUnit("D", Type.WORD, InputBase.DECIMAL, false, 0, 0, 16384, false, 0, 15);//從0開始，0-16383,共16384Reg
+            RegisterUnit reg9 = RegisterUnit.NewRegisterUnit("S", Type.BIT, InputBase.DECIMAL, false, 0, 20480, 2048, false, 0, 15);//從0x5000開始，0x5000-0x57FF,共2048個Bit
             // T and C each have a bit entry and a word entry at the same start (57344 = 0xE000,
             // 61440 = 0xF000). Order matters for first-by-Type lookups.
-            RegisterUnit reg10 = RegisterUnit.NewRegisterUnit("T", Type.Bool, InputBase.Decimal10, false, 0, 57344, 2048, false, 0, 15);//從0xE000開始，0xE000-0xE7FF,共2048個Bit
-            RegisterUnit reg11 = RegisterUnit.NewRegisterUnit("T", Type.Short, InputBase.Decimal10, false, 0, 57344, 2048, false, 0, 15);//從0xE000開始，共2048個Reg
-            RegisterUnit reg12 = RegisterUnit.NewRegisterUnit("C", Type.Bool, InputBase.Decimal10, false, 0, 61440, 2048, false, 0, 15);//從0xF000開始，0xF000-0xF7ff,共2048個Bit
-            RegisterUnit reg13 = RegisterUnit.NewRegisterUnit("C", Type.Short, InputBase.Decimal10, false, 0, 61440, 2048, false, 0, 15);//從0xF000開始，共2048個Reg
+            RegisterUnit reg10 = RegisterUnit.NewRegisterUnit("T", Type.BIT, InputBase.DECIMAL, false, 0, 57344, 2048, false, 0, 15);//從0xE000開始，0xE000-0xE7FF,共2048個Bit
+            RegisterUnit reg11 = RegisterUnit.NewRegisterUnit("T", Type.WORD, InputBase.DECIMAL, false, 0, 57344, 2048, false, 0, 15);//從0xE000開始，共2048個Reg
+            RegisterUnit reg12 = RegisterUnit.NewRegisterUnit("C", Type.BIT, InputBase.DECIMAL, false, 0, 61440, 2048, false, 0, 15);//從0xF000開始，0xF000-0xF7ff,共2048個Bit
+            RegisterUnit reg13 = RegisterUnit.NewRegisterUnit("C", Type.WORD, InputBase.DECIMAL, false, 0, 61440, 2048, false, 0, 15);//從0xF000開始，共2048個Reg
             // 65024 is 0xFE00; 65024 + 32 = 65056 stays below 65536.
-            RegisterUnit reg14 = RegisterUnit.NewRegisterUnit("E", Type.Short, InputBase.Decimal10, false, 0, 65024, 32, false, 0, 15);//從0xFE00開始，共32個Reg
+            RegisterUnit reg14 = RegisterUnit.NewRegisterUnit("E", Type.WORD, InputBase.DECIMAL, false, 0, 65024, 32, false, 0, 15);//從0xFE00開始，共32個Reg
 
             // Add order fixes which entry ReadRemoteFirstReg returns for a given Type, because
             // Find takes the first match.

@@ -118,7 +118,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
 
         public Parser.Type ParseDataTypeFromIEC_Format(string input)
         {
-            Parser.Type type = Parser.Type.None;
+            Parser.Type type = Parser.Type.INVAILD;
 
             if (!string.IsNullOrEmpty(input))
             {
@@ -468,7 +468,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
         public Parser.Type GetSelectedReadDataType()
         {
             // A null selection defaults to Register.
-            Parser.Type type = Parser.Type.Register;
+            Parser.Type type = Parser.Type.WORD;
             if (SelectedReadDataType == null)
             {
                 return type;
@@ -481,7 +481,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
 
         public Parser.Type GetSelectedWriteDataType()
         {
-            Parser.Type type = Parser.Type.Register;
+            Parser.Type type = Parser.Type.WORD;
             if (SelectedWriteDataType == null)
             {
                 return type;
@@ -517,18 +517,18 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
                 // Unlike GetSelectedReadDataType, Enum.Parse here is case-sensitive and throws on
                 // a null or unknown name. Bit selections are checked against Register tables.
                 Parser.Type selectedType = (Parser.Type)Enum.Parse(typeof(Parser.Type), SelectedReadDataType);
-                if (selectedType == Parser.Type.Bit)
+                if (selectedType == Parser.Type.BIT)
                 {
-                    selectedType = Parser.Type.Register;
+                    selectedType = Parser.Type.WORD;
                 }
                 isCorrect = CheckPLCDeviceTextFormat(registerTableList, ref register, selectedType, ref errContent);
             }
             else
             {
                 Parser.Type selectedType = (Parser.Type)Enum.Parse(typeof(Parser.Type), SelectedWriteDataType);
-                if (selectedType == Parser.Type.Bit)
+                if (selectedType == Parser.Type.BIT)
                 {
-                    selectedType = Parser.Type.Register;
+                    selectedType = Parser.Type.WORD;
                 }
                 isCorrect = CheckPLCDeviceTextFormat(registerTableList, ref register, selectedType, ref errContent);
             }
@@ -663,7 +663,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
 
                         // The text was already read as decimal digits above. For base-eight tables
                         // any 8 or 9 is rejected here, so "17" passes and "18" fails.
-                        if (registerTable.InputBase == InputBase.BaseEight && !RegexHelper.IsValidValuesOnlyForOctalDigits(value))
+                        if (registerTable.InputBase == InputBase.OCTAL && !RegexHelper.IsValidValuesOnlyForOctalDigits(value))
                         {
                             isCorrect = false;
                             errContent = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_PLEASE_ENTER_THE_VALUE_IN_OCTAL_DATA_FORMAT");
@@ -679,7 +679,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
                         return isCorrect;
                     }
 
-                    if (registerTable.InputBase == InputBase.BaseEight)
+                    if (registerTable.InputBase == InputBase.OCTAL)
                     {
                         // Octal tables compare octal spellings read as decimal numbers. A
                         // DeviceEnd of 511 becomes "777" and then 777, so input "777" passes and

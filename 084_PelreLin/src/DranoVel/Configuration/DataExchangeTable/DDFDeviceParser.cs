@@ -42,19 +42,19 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
             // registers.
             if (PelreLin.DranoVel.Programming.Utility.Function.FileUtility.HasFwTestOptionEnable("EIP_TAG_XYW"))
             {
-                readList = registerList.FindAll(regUnit => { return (regUnit.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && regUnit.Type == Type.AnalogRead_ReadWrite) || (regUnit.DeviceName.Equals(EnumRegisterDevices.M.ToString()) && regUnit.Type == Type.DigitalStatus_ReadWrite) || (regUnit.DeviceName.Equals(EnumRegisterDevices.Y.ToString()) && regUnit.Type == Type.AnalogRead_ReadWrite); });
-                writeList = registerList.FindAll(regUnit => { return (regUnit.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && regUnit.Type == Type.AnalogRead_ReadWrite) || (regUnit.DeviceName.Equals(EnumRegisterDevices.M.ToString()) && regUnit.Type == Type.DigitalStatus_ReadWrite) || (regUnit.DeviceName.Equals(EnumRegisterDevices.X.ToString()) && regUnit.Type == Type.AnalogRead_ReadWrite) || (regUnit.DeviceName.Equals(EnumRegisterDevices.Y.ToString()) && regUnit.Type == Type.AnalogRead_ReadWrite); });
+                readList = registerList.FindAll(regUnit => { return (regUnit.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && regUnit.Type == Type.WORD) || (regUnit.DeviceName.Equals(EnumRegisterDevices.M.ToString()) && regUnit.Type == Type.BIT) || (regUnit.DeviceName.Equals(EnumRegisterDevices.Y.ToString()) && regUnit.Type == Type.WORD); });
+                writeList = registerList.FindAll(regUnit => { return (regUnit.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && regUnit.Type == Type.WORD) || (regUnit.DeviceName.Equals(EnumRegisterDevices.M.ToString()) && regUnit.Type == Type.BIT) || (regUnit.DeviceName.Equals(EnumRegisterDevices.X.ToString()) && regUnit.Type == Type.WORD) || (regUnit.DeviceName.Equals(EnumRegisterDevices.Y.ToString()) && regUnit.Type == Type.WORD); });
             }
             else
             {
-                readList = registerList.FindAll(regUnit => { return (regUnit.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && regUnit.Type == Type.AnalogRead_ReadWrite) || (regUnit.DeviceName.Equals(EnumRegisterDevices.M.ToString()) && regUnit.Type == Type.DigitalStatus_ReadWrite); });
-                writeList = registerList.FindAll(regUnit => { return (regUnit.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && regUnit.Type == Type.AnalogRead_ReadWrite) || (regUnit.DeviceName.Equals(EnumRegisterDevices.M.ToString()) && regUnit.Type == Type.DigitalStatus_ReadWrite); });
+                readList = registerList.FindAll(regUnit => { return (regUnit.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && regUnit.Type == Type.WORD) || (regUnit.DeviceName.Equals(EnumRegisterDevices.M.ToString()) && regUnit.Type == Type.BIT); });
+                writeList = registerList.FindAll(regUnit => { return (regUnit.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && regUnit.Type == Type.WORD) || (regUnit.DeviceName.Equals(EnumRegisterDevices.M.ToString()) && regUnit.Type == Type.BIT); });
             }
             // OrderBy is stable, so registers keep their parser order within each device name.
             // Select changes Type on the RegisterUnit objects themselves rather than on copies. A
             // unit in both lists is set twice to the same value.
-            List<RegisterUnit> finalReadList = readList.OrderBy(item => item.DeviceName).Select(item => { item.Type = Type.RegisterUIntAndInt; return item; }).ToList();
-            List<RegisterUnit> finalWriteList = writeList.OrderBy(item => item.DeviceName).Select(item => { item.Type = Type.RegisterUIntAndInt; return item; }).ToList();
+            List<RegisterUnit> finalReadList = readList.OrderBy(item => item.DeviceName).Select(item => { item.Type = Type.WORD; return item; }).ToList();
+            List<RegisterUnit> finalWriteList = writeList.OrderBy(item => item.DeviceName).Select(item => { item.Type = Type.WORD; return item; }).ToList();
             return Tuple.Create(finalReadList, finalWriteList);
         }
 
@@ -69,8 +69,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
 
             // CANopen master offers only D registers of type AnalogRead_ReadWrite, and read and
             // write use the same filter.
-            readList = registerList.FindAll(regUnit => { return regUnit.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && regUnit.Type == Type.AnalogRead_ReadWrite; });
-            writeList = registerList.FindAll(regUnit => { return regUnit.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && regUnit.Type == Type.AnalogRead_ReadWrite; });
+            readList = registerList.FindAll(regUnit => { return regUnit.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && regUnit.Type == Type.WORD; });
+            writeList = registerList.FindAll(regUnit => { return regUnit.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && regUnit.Type == Type.WORD; });
 
             return Tuple.Create(readList, writeList);
         }
@@ -81,7 +81,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
             // both slave lists.
             Predicate<RegisterUnit> predicate = (item) =>
             {
-                return (item.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && item.Type == Type.DigitalStatus_ReadWrite) ||
+                return (item.DeviceName.Equals(EnumRegisterDevices.D.ToString()) && item.Type == Type.BIT) ||
                        (item.DeviceName.Equals(EnumRegisterDevices.E.ToString()));
             };
             List<RegisterUnit> registerList_status = new List<RegisterUnit>();
@@ -105,7 +105,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
                 // When the device has E registers, they are replaced by one hex
                 // AnalogRead_ReadWrite block that starts at user address 0 and Modbus address
                 // 65024, with a length of 10. The same instance goes into both lists.
-                RegisterUnit registerUnit = NewRegisterUnit(EnumRegisterDevices.E.ToString(), Type.AnalogRead_ReadWrite, InputBase.Hex_H, false, 0, Convert.ToUInt64(65024), 10);
+                RegisterUnit registerUnit = NewRegisterUnit(EnumRegisterDevices.E.ToString(), Type.WORD, InputBase.HEXADECIMAL, false, 0, Convert.ToUInt64(65024), 10);
                 readList.Add(registerUnit);
                 writeList.Add(registerUnit);
             }

@@ -56,7 +56,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
                     return (ContentView as EIPTableView).ViewModel.GlobalVarManagerDic;
                 else if (DataExNetworkInfo.FieldbusType == FieldbusType.CANopen)
                     return (ContentView as CANopenTableView).ViewModel.GlobalVarManagerDic;
-                else if (DataExNetworkInfo.FieldbusType == FieldbusType.ModbusTCP)
+                else if (DataExNetworkInfo.FieldbusType == FieldbusType.ModbusTcp)
                     return (ContentView as ModbusTcpTableView_V2)?.ViewModel.IModbusTableManager.GlobalVarManagerDic;
                 else
                     return null;
@@ -67,7 +67,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
                     (ContentView as EIPTableView).ViewModel.GlobalVarManagerDic = value;
                 else if (DataExNetworkInfo.FieldbusType == FieldbusType.CANopen)
                     (ContentView as CANopenTableView).ViewModel.GlobalVarManagerDic = value;
-                else if (DataExNetworkInfo.FieldbusType == FieldbusType.ModbusTCP && ContentView is ModbusTcpTableView_V2 modbusTcpTableView)
+                else if (DataExNetworkInfo.FieldbusType == FieldbusType.ModbusTcp && ContentView is ModbusTcpTableView_V2 modbusTcpTableView)
                     modbusTcpTableView.ViewModel.IModbusTableManager.GlobalVarManagerDic = value;
             }
         }
@@ -119,7 +119,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
 
             switch (DataExNetworkInfo.FieldbusType)
             {
-                case FieldbusType.ModbusTCP:
+                case FieldbusType.ModbusTcp:
 
                     // Only a Modbus TCP network whose stored structure version matches the V2
                     // table gets the V2 view. Any other version falls through to the older
@@ -143,7 +143,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
                     this.IDataExchangeTableManager.GetAllTableEvent += ViewModel_GetAllTableEvent;
                     this.IDataExchangeTableManager.GetEthernet2OperatingModeEvent += ViewModel_GetEthernet2OperatingMode;
                     break;
-                case FieldbusType.ModbusRTU:
+                case FieldbusType.Modbus:
                     ContentView = Modbus.ModbusTableView.Create();
                     this.IDataExchangeTableManager = (ContentView as Modbus.ModbusTableView).ViewModel;
                     this.IDataExchangeTableManager.OnDataChangedEvent += ViewModel_OnDataChangedEvent;
@@ -183,8 +183,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
             // ContentView to the view type created there.
             switch (DataExNetworkInfo.FieldbusType)
             {
-                case FieldbusType.ModbusTCP:
-                case FieldbusType.ModbusRTU:
+                case FieldbusType.ModbusTcp:
+                case FieldbusType.Modbus:
                     // A table at the V2 structure version returns here before the start-mode sync
                     // subscription below. That subscription therefore exists only for the older
                     // ModbusTableView, and Dispose looks for it only there.
@@ -288,7 +288,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
         public void LoadXmlForSCM_ChangeRackCase(object source)
         {
             // 此Func的功能與LoadXml()相同，但此Func為SCM變更插槽數量且轉移既有資料的特殊case要求特別訂定的
-            if (DataExNetworkInfo.FieldbusType == FieldbusType.ModbusRTU)
+            if (DataExNetworkInfo.FieldbusType == FieldbusType.Modbus)
             {
                 (ContentView as ModbusTableView).ViewModel.LoadXmlForSCM_ChangeRackCase(source);
             }
@@ -412,7 +412,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
             {
                 if (disposing)
                 {
-                    if (DataExNetworkInfo.FieldbusType == FieldbusType.ModbusRTU || DataExNetworkInfo.FieldbusType == FieldbusType.ModbusTCP)
+                    if (DataExNetworkInfo.FieldbusType == FieldbusType.Modbus || DataExNetworkInfo.FieldbusType == FieldbusType.ModbusTcp)
                     {
                         // The as-cast yields null for the V2 view, so only the older Modbus table,
                         // which got this subscription, is unsubscribed.

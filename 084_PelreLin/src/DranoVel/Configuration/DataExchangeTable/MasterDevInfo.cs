@@ -21,9 +21,9 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
             // index.
             StartModeList = new ObservableCollection<EnumToMultiLanguage<StartMode>>()
             {
-                new EnumToMultiLanguage<StartMode>(StartMode.AUTO),
-                new EnumToMultiLanguage<StartMode>(StartMode.MONITOR),
-                new EnumToMultiLanguage<StartMode>(StartMode.FORCE)
+                new EnumToMultiLanguage<StartMode>(PelreLin.DranoVel.ProjectFile.Latest.StartMode.PROGRAM_CONTROL),
+                new EnumToMultiLanguage<StartMode>(PelreLin.DranoVel.ProjectFile.Latest.StartMode.PLC_RUN),
+                new EnumToMultiLanguage<StartMode>(PelreLin.DranoVel.ProjectFile.Latest.StartMode.ALWAYS_ENABLE)
             };
             // Index 1 is MONITOR, so the default start mode depends on the order of the list
             // above.

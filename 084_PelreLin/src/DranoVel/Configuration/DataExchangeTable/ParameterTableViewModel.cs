@@ -1,3 +1,4 @@
+using ConnectionEds = PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.ConnectionEds;
 using System;
 using System.ComponentModel;
 using System.Linq;

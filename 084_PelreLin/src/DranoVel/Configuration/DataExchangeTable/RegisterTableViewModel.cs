@@ -348,7 +348,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
             {
                 int startAddr = Convert.ToInt32(selectedRegUnit.DeviceStart);
                 int endAddr = Convert.ToInt32(selectedRegUnit.DeviceEnd);
-                if (selectedRegUnit.InputBase == InputBase.Value_10)
+                if (selectedRegUnit.InputBase == InputBase.DECIMAL)
                 {
                     if (this.CanDot())
                     {
@@ -387,7 +387,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
                         addressRange = valueRange.ShowValueRangeStyle2();
                     }
                 }
-                else if (selectedRegUnit.InputBase == InputBase.Value_8)
+                else if (selectedRegUnit.InputBase == InputBase.OCTAL)
                 {
                     // Addresses are shown in octal. For example, start 8 and end 15 show as "10"
                     // to "17".
@@ -408,7 +408,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
 
             // This is checked outside the type match, so even a fallback octal unit gets the
             // "(Octal)" tag, with an empty range.
-            if (selectedRegUnit?.InputBase == InputBase.Value_8)
+            if (selectedRegUnit?.InputBase == InputBase.OCTAL)
             {
                 this.GroupBoxTitle = this.backupGroupBoxTitle + " (Octal) " + addressRange;
             }
@@ -460,14 +460,14 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
             {
                 int startAddr = Convert.ToInt32(selectedRegUnit.DeviceStart);
                 int endAddr = Convert.ToInt32(selectedRegUnit.DeviceEnd);
-                if (selectedRegUnit.InputBase == InputBase.Value_10)
+                if (selectedRegUnit.InputBase == InputBase.DECIMAL)
                 {
                     this.InputBaseFormat = DisplayBaseFormat.DECIMAL;
                     this.addrLengthLowerBound = startAddr;
                     this.addrLengthUpperBound = endAddr;
                     this.SelectedLength = this.addrLengthLowerBound.ToString();
                 }
-                else if (selectedRegUnit.InputBase == InputBase.Value_8)
+                else if (selectedRegUnit.InputBase == InputBase.OCTAL)
                 {
                     this.InputBaseFormat = DisplayBaseFormat.OCTAL;
                     string addr = Convert.ToString(startAddr, 8);
@@ -516,7 +516,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
         {
             string registerName = null;
             // This type is used only when no valid location index is selected.
-            Type dataType = Type.Value_6;
+            Type dataType = Type.INVAILD;
 
             // Without a valid index, registerName stays null.
             if (this.addressLocationList?.Count > 0 &&
@@ -778,7 +778,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
             {
                 this.SelectedLength = value;
                 //改成中括號編輯之後，將value保存起來，暫時不需判斷是否爲空，否則又不見了
-                if (this.GetSelectedAddressInfo()?.InputBase == InputBase.Value_8)
+                if (this.GetSelectedAddressInfo()?.InputBase == InputBase.OCTAL)
                 {
                     retValue = RegexHelper.IsValidValuesOnlyForOctalDigits(value?.ToString());
                 }

@@ -74,6 +74,7 @@ using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DranoVel.Tag.Type;
 using PelreLin.DranoVel.Programming.Address.Comment;
+using PelreLin.DIAStudio.Programming.Address.Comment;
 using ManagerLibrary = PelreLin.DranoVel.Programming.Library.LibraryManager;
 using PelreLin.DranoVel.Programming.Library.Operator;
 using PelreLin.DranoVel.Programming.Library.Parser;
@@ -89,7 +90,7 @@ namespace PelreLin.DranoVel.PLC.Devices
     /// <summary>
     /// PLC Device Base.
     /// </summary>
-    public abstract class PLCDeviceBase : DeviceBase, IController, IProgrammingDevice
+    public abstract partial class PLCDeviceBase : DeviceBase, IController, IProgrammingDevice
     {
         #region Field
 
@@ -842,7 +843,7 @@ namespace PelreLin.DranoVel.PLC.Devices
 
                     ushort _ = 0;
                     ushort[] mob5DirectPlcTypes = { 0x55, 0x56, 0x3050, 0x3051, 0x3053 };
-                    if (!mob5DirectPlcTypes.Contains(info.CPUModuleNo))
+                    if (!mob5DirectPlcTypes.Contains((ushort)info.CPUModuleNo))
                     {
                         if (!ushort.TryParse(DDF.Product.SerialNumber.StartsWith("0x") ? DDF.Product.SerialNumber.Substring(2) : DDF.Product.SerialNumber, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out _)
                         || info.CPUModuleNo != _)
@@ -1301,7 +1302,7 @@ namespace PelreLin.DranoVel.PLC.Devices
                         zipConfig.ZipType = ZipType.Flat;
                         zipConfig.ZipFiles.Add(illPath);
                         zipConfig.Password = "ZIP_PASSWORD_PLACEHOLDER";
-                        zipConfig.CompressionLevel = PelreLin.DranoVel.Security.Zlib.CompressionLevel.BestCompression;
+                        zipConfig.CompressionLevel = Ionic.Zlib.CompressionLevel.BestCompression;
 
                         ZipService.Zip(zipConfig);
                     }
@@ -1609,8 +1610,8 @@ namespace PelreLin.DranoVel.PLC.Devices
         protected Task DataExTableDownloadToDeviceAsync(DownloadItem dataExchangeTable, bool labelDifferentStillExecuteIsChecked, CancellationToken cancellationToken = default)
         {
             return GetNetworkTreeNodeManagerResource()?.NetworkTreeNodeManager_DataExTableDownloadToDeviceEventForProjectDownloadAsync(
-                device: this,
-                dataExTable: dataExchangeTable,
+                inTargetDevice: this,
+                dataExchangeTable: dataExchangeTable,
                 labelDifferentStillExecuteIsChecked: labelDifferentStillExecuteIsChecked,
                 cancellationToken: cancellationToken)
                 ?? Task.CompletedTask;

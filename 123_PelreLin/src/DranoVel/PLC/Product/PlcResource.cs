@@ -404,7 +404,7 @@ namespace PelreLin.DranoVel.Plc.Product
         {
             // Only a DeviceSetting change whose message is exactly "Name" counts as a rename; all
             // other data changes are ignored.
-            if (this.DeviceNameChanged != null && args.SourceId == SourceId.DeviceSetting && args.Message == "Name")
+            if (this.DeviceNameChanged != null && args.SourceId == SourceId.Device && args.Message == "Name")
             {
                 DeviceNameChanged(this, EventArgs.Empty);
             }

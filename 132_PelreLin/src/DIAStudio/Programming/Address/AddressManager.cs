@@ -67,5 +67,7 @@ namespace PelreLin.DIAStudio.Programming.Address
         h, w, ud16, dw, udsw8, BitImdiate,
         // used by the motion controller (117): a 128-bit unit and the extended text area
         Q, StringEx,
+        // used by the AS address options (123): bit-string address units
+        BitString8, BitString32
     }
 }

@@ -253,7 +253,11 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             [System.ComponentModel.Description("EtherNet/IP")]
             EtherNetIP = 0x3344,
             [System.ComponentModel.Description("EtherNet/IP")]
-            SD_CARD_RECOVER = 0x5566
+            SD_CARD_RECOVER = 0x5566,
+            // used by the PLC device (123)
+            EtherCAT_Master,
+            DVP,
+            SERIAL
         }
 
         private ObservableCollection<MainRackGroup> mainRackGroupList;

@@ -1,3 +1,4 @@
+using Type = PelreLin.DranoVel.Product.DDF.Parser.Type;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -57,7 +58,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     if (valueZeroIndex != -1)
                         SelectedElectronicKeyingIndex = valueZeroIndex;
                     else
-                        ErrorListManager.AddItem(ErrorListType.Configure, ErrorListItemType.WARNING, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_DISABLE_KEYING_MODE_NOT_FOUND"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"));
+                        ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Warning, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_DISABLE_KEYING_MODE_NOT_FOUND"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"), string.Empty, string.Empty);
                     break;
 
                 case 1:
@@ -65,7 +66,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     if (valueOneIndex != -1)
                         SelectedElectronicKeyingIndex = valueOneIndex;
                     else
-                        ErrorListManager.AddItem(ErrorListType.Configure, ErrorListItemType.WARNING, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_COMPATIABLE_KEYING_MODE_NOT_FOUND"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"));
+                        ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Warning, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_COMPATIABLE_KEYING_MODE_NOT_FOUND"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"), string.Empty, string.Empty);
                     break;
 
                 case 2:
@@ -73,11 +74,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     if (valueTwoIndex != -1)
                         SelectedElectronicKeyingIndex = valueTwoIndex;
                     else
-                        ErrorListManager.AddItem(ErrorListType.Configure, ErrorListItemType.WARNING, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_EXACT_MATCH_MODE_NOT_FOUND"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"));
+                        ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Warning, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_EXACT_MATCH_MODE_NOT_FOUND"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"), string.Empty, string.Empty);
                     break;
 
                 default:
-                    ErrorListManager.AddItem(ErrorListType.Configure, ErrorListItemType.WARNING, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_FAILED_TO_GET_ELECTRONIC_KEY"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"));
+                    ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Warning, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_FAILED_TO_GET_ELECTRONIC_KEY"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"), string.Empty, string.Empty);
                     break;
             }
         }
@@ -188,7 +189,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         if (value0Index != -1)
                             SelectedTransportTypeIndex = value0Index;
                         else
-                            ErrorListManager.AddItem(ErrorListType.Configure, ErrorListItemType.WARNING, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_EXCLUSIVE_OWNER_MODE_NOT_FOUND"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"));
+                            ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Warning, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_EXCLUSIVE_OWNER_MODE_NOT_FOUND"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"), string.Empty, string.Empty);
                         break;
 
                     case 0x01:
@@ -196,7 +197,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         if (value1Index != -1)
                             SelectedTransportTypeIndex = value1Index;
                         else
-                            ErrorListManager.AddItem(ErrorListType.Configure, ErrorListItemType.WARNING, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_INPUT_ONLY_MODE_NOT_FOUND"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"));
+                            ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Warning, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_INPUT_ONLY_MODE_NOT_FOUND"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"), string.Empty, string.Empty);
                         break;
 
                     case 0x02:
@@ -204,11 +205,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         if (value2Index != -1)
                             SelectedTransportTypeIndex = value2Index;
                         else
-                            ErrorListManager.AddItem(ErrorListType.Configure, ErrorListItemType.WARNING, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_LISTEN_ONLY_MODE_NOT_FOUND"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"));
+                            ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Warning, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_LISTEN_ONLY_MODE_NOT_FOUND"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"), string.Empty, string.Empty);
                         break;
 
                     default:
-                        ErrorListManager.AddItem(ErrorListType.Configure, ErrorListItemType.WARNING, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_FAILED_TO_GET_TRANSPORT_TYPE"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"));
+                        ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Warning, UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_FAILED_TO_GET_TRANSPORT_TYPE"), UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"), string.Empty, string.Empty);
                         break;
                 }
             }

@@ -107,7 +107,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
         {
             get
             {
-                return PelreLin.DIAStudio.UIFramework.UIFrameworkManager.ErrorListManager;
+                return PelreLin.DranoVel.UIFramework.UIFrameworkManager.ErrorListManager;
             }
         }
 

@@ -1,3 +1,4 @@
+using ASData = PelreLin.DranoVel.Communication.CommProcessMgr.DataExTableInfo.EIPInfo.ASData;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using System;
 using System.IO;
 
@@ -45,7 +46,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.EIP
                     EDSNetworkNodeInfo eDSNetworkNodeInfo = NetworkDataAPI.GetEIPEDSNetworkNodeInfo(edsResourceID);
                     // Only a CIPDeviceType of UnknowDevice marks the device as unknown. Any other
                     // type leaves the result false.
-                    if (eDSNetworkNodeInfo.CIPDeviceType == CIPDeviceType.UnknowDevice)
+                    if (eDSNetworkNodeInfo.CIPDeviceType == CIPDeviceType.Unknown)
                     {
                         isUnknown = true;
                     }

@@ -1,3 +1,4 @@
+using Type = PelreLin.DranoVel.Product.DDF.Parser.Type;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using System;
 using System.Collections.Generic;
@@ -6,7 +7,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
 {
     using PelreLin.DranoVel.ProjectFile.Latest;
     using PelreLin.DranoVel.Configuration.CommonModel;
-    using PelreLin.DIAStudio.UIFramework;
+    using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus;
 
     /// <summary>
@@ -15,7 +16,7 @@ using PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus;
     /// </summary>
     public class AHSeries : ISlaveDevice
     {
-        public ProductClassCode SlaveProductClass => ProductClassCode.DVP;
+        public ProductClassCode SlaveProductClass => ProductClassCode.DVP_SERIES;
 
         /// <summary>
         /// KeyID is a fixed string rather than the type name, so it does not follow a class rename.
@@ -27,7 +28,7 @@ using PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus;
         public List<RegisterUnit> ReadRemoteRegTableList { get; set; }
         public List<RegisterUnit> WriteRemoteRegTableList { get; set; }
 
-        public RemoteDevTypeCode RemoteDeviceTypeCode => RemoteDevTypeCode.AHSeries;
+        public RemoteDevTypeCode RemoteDeviceTypeCode => RemoteDevTypeCode.AH_SERIES;
 
         public AHSeries()
         {

@@ -14,7 +14,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
     /// </summary>
     public class DVP_ES2_EX2_SA2_SX2_Series : ISlaveDevice
     {
-        public ProductClassCode SlaveProductClass => ProductClassCode.DVP;
+        public ProductClassCode SlaveProductClass => ProductClassCode.DVP_SERIES;
 
         /// <summary>
         /// KeyID follows the class name, so renaming the class changes the stored key.

@@ -14,7 +14,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
     /// </summary>
     public class DVP_ES3_Series : ISlaveDevice
     {
-        public ProductClassCode SlaveProductClass => ProductClassCode.DVP;
+        public ProductClassCode SlaveProductClass => ProductClassCode.DVP_SERIES;
 
         public String KeyID => this.GetType().Name;
 

@@ -55,7 +55,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
         {
             switch (remoteDev)
             {
-                case RemoteDevTypeCode.None:
+                case RemoteDevTypeCode.UNKNOWN_DEVICE:
                     return 0xFFFF88880000FF00;
 
                 case RemoteDevTypeCode.DVPXSeries:
@@ -67,7 +67,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
                 case RemoteDevTypeCode.DVPMC100Series:
                     return (0x0E10000100000100);
 
-                case RemoteDevTypeCode.AHSeries:
+                case RemoteDevTypeCode.AH_SERIES:
                     return 0xEEEE000000000100;
 
                 case RemoteDevTypeCode.AS100:
@@ -127,7 +127,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
         {
             switch (remoteDev)
             {
-                case RemoteDevTypeCode.None:
+                case RemoteDevTypeCode.UNKNOWN_DEVICE:
                     return 0;
 
                 case RemoteDevTypeCode.DVPXSeries:
@@ -139,7 +139,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
                 case RemoteDevTypeCode.DVPMC100Series:
                     return 3;
 
-                case RemoteDevTypeCode.AHSeries:
+                case RemoteDevTypeCode.AH_SERIES:
                     return 4;
 
                 case RemoteDevTypeCode.AS100:

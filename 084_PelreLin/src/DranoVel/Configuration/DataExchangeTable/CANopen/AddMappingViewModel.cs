@@ -643,11 +643,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
         /// </summary>
         public void OnKeyDown(KeyEventArgs e)
         {
-            if (e.Key == Key.Escape)
+            if (e.Key == System.Windows.Input.Key.Escape)
             {
                 Cancel?.Invoke(this, new EventArgs());
             }
-            else if (e.Key == Key.Return)
+            else if (e.Key == System.Windows.Input.Key.Return)
             {
                 ConfirmExecute();
             }

@@ -429,7 +429,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
             }
             newTagName = GlobalVarManager.GetVaildGlobalVarNameWithoutDuplicate(tagNamePrefix);
             ElementaryDataType tempDataType = devMappingTable.GetElementaryDataType();
-            workSheetVar = new Variable(newTagName, new ElementaryType(tempDataType), VarScope.Global);
+            workSheetVar = new Variable(newTagName, new ElementaryType(tempDataType), VarScope.VAR_GLOBAL);
             workSheetVar.Address = devMappingTable.Address;
             workSheetVar.Comment = $@"[Node ID: {StationAddress}] {devMappingTable.ParameterName}";
             workSheetVar.ByteType = (devMappingTable.ByteType == ByteType.HighByte) ? 1 : 0;
@@ -521,7 +521,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
                     string objectName = GetVaildVarNameWithoutDuplicate(newPdoDataListForTag, preFixName);
                     devMappingTable.TagName = objectName;
                 }
-                workSheetVar = new Variable(devMappingTable.TagName, new ElementaryType(tempDataType), VarScope.Global);
+                workSheetVar = new Variable(devMappingTable.TagName, new ElementaryType(tempDataType), VarScope.VAR_GLOBAL);
                 workSheetVar.Address = devMappingTable.Address;
                 workSheetVar.Comment = $@"[Node ID: {StationAddress}] {devMappingTable.ParameterName}";
                 if (devMappingTable?.ByteType == ByteType.HighByte)
@@ -802,14 +802,14 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
                             }
                             propInfo.SetValue(objCopy, tmpList, null);
                         }
-                        else if (propInfo.PropertyType.Equals(typeof(PelreLin.DranoVel.Product.DDF.Parser.RegisterTables)))
+                        else if (propInfo.PropertyType.Equals(typeof(PelreLin.DIAStudio.Configuration.DataExchangeTable.RegisterTables)))
                         {
-                            object RegisterTables = (propInfo.GetValue(original, null) as PelreLin.DranoVel.Product.DDF.Parser.RegisterTables).Clone();
+                            object RegisterTables = (propInfo.GetValue(original, null) as PelreLin.DIAStudio.Configuration.DataExchangeTable.RegisterTables).Clone();
                             propInfo.SetValue(objCopy, RegisterTables, null);
                         }
-                        else if (propInfo.PropertyType.Equals(typeof(PelreLin.DranoVel.Product.DDF.Parser.ValueRange)))
+                        else if (propInfo.PropertyType.Equals(typeof(PelreLin.DranoVel.Configuration.DataExchangeTable.ValueRange)))
                         {
-                            object ValueRange = (propInfo.GetValue(original, null) as PelreLin.DranoVel.Product.DDF.Parser.ValueRange).Clone();
+                            object ValueRange = (propInfo.GetValue(original, null) as PelreLin.DranoVel.Configuration.DataExchangeTable.ValueRange).Clone();
                             propInfo.SetValue(objCopy, ValueRange, null);
                         }
                         else

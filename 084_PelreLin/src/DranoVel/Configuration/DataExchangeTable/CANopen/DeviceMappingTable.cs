@@ -45,7 +45,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
                 string extra = null;
                 if (IsDisplayHighLowByte && !string.IsNullOrEmpty(address))
                 {
-                    extra = this.ByteType == ByteType.LoByte ? "_L" : "_H";
+                    extra = this.ByteType == ByteType.LowByte ? "_L" : "_H";
                     return address + extra;
                 }
 

@@ -1,3 +1,4 @@
+using ExtFileProtocolType = PelreLin.DranoVel.Product.DescriptionFile.ExtFileProtocolType;
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
@@ -72,7 +73,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                                 string prodClassCode = "0001";
                                 string prodCode1 = "0x000002000001";
                                 string latestVer = string.Empty;
-                                ddf = DeviceDescription
+                                ddf = PelreLin.DranoVel.Product.DDF.DeviceDescription
                                 .CreateDDFByFullProductCode(prodClassCode, prodCode1, latestVer)
                                 as DeviceDescription;
                             }
@@ -81,7 +82,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                                 string prodClassCode = "0001";
                                 string prodCode1 = "0x000002000011";
                                 string latestVer = string.Empty;
-                                ddf = DeviceDescription
+                                ddf = PelreLin.DranoVel.Product.DDF.DeviceDescription
                                 .CreateDDFByFullProductCode(prodClassCode, prodCode1, latestVer)
                                 as DeviceDescription;
                             }
@@ -90,7 +91,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                                 string prodClassCode = "0001";
                                 string prodCode1 = "0x000002000001";
                                 string latestVer = string.Empty;
-                                ddf = DeviceDescription
+                                ddf = PelreLin.DranoVel.Product.DDF.DeviceDescription
                                 .CreateDDFByFullProductCode(prodClassCode, prodCode1, latestVer)
                                 as DeviceDescription;
                             }
@@ -102,7 +103,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                                 IReadOnlyList<PelreLin.DranoVel.Product.DescriptionFile.Models.DeviceModel> deviceModels = DdfManager.GetDevices(fileType, Path.GetFileNameWithoutExtension(SlaveEdsName), out isIns, out var mode);
                                 if (deviceModels.Count > 0)
                                 {
-                                    ddf = DeviceDescription.CreateDDFByFullProductCode(deviceModels[0].ProdClassCode, deviceModels[0].ProdCode, deviceModels[0].LatestVer) as DeviceDescription;
+                                    ddf = PelreLin.DranoVel.Product.DDF.DeviceDescription.CreateDDFByFullProductCode(deviceModels[0].ProdClassCode, deviceModels[0].ProdCode, deviceModels[0].LatestVer) as DeviceDescription;
                                 }
                                 // When neither a known product code nor the description library
                                 // yields a description, the register tables are built from the PLC
@@ -124,14 +125,14 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                                             // UpperBound + 1 of the device-index range; for an
                                             // upper bound of 9999 the unit spans 10000 addresses.
                                             var registerName = RegisterUnit.NewRegisterUnit(name, Type.INT,
-                                                  InputBase.HEX, false, 0, 0, (ulong)readDeviceIndex.CfgValueRange.UpperBound + 1);
+                                                  InputBase.HEXADECIMAL, false, 0, 0, (ulong)readDeviceIndex.CfgValueRange.UpperBound + 1);
                                             readRegisterList.Add(registerName);
                                         }
 
                                         foreach (string name in writeType.CfgValueDictionary.Values)
                                         {
                                             var registerName = RegisterUnit.NewRegisterUnit(name, Type.INT,
-                                                InputBase.HEX, false, 0, 0, (ulong)writeDeviceIndex.CfgValueRange.UpperBound + 1);
+                                                InputBase.HEXADECIMAL, false, 0, 0, (ulong)writeDeviceIndex.CfgValueRange.UpperBound + 1);
                                             writeRegisterList.Add(registerName);
                                         }
 
@@ -432,27 +433,27 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             {
                 InputTransferFormatList = new ObservableCollection<EnumToMultiLanguage<TransferFormat>>
                 {
-                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.Bit),
-                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.Byte),
-                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.Word),
-                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.DWord),
+                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.PURE_DATA),
+                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.ZERO_DATA_LENGTH_IN_IDLE_MODE),
+                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.HEARTBEAT),
+                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.BIT_RUN_IDLE_HEADER),
                        };
 
 
                 // Input defaults to Bit and output to DWord; the selected index relies on the list
                 // order matching the enum's numeric values.
-                SelectedInputTransferFormatIndex = (int)TransferFormat.Bit;
+                SelectedInputTransferFormatIndex = (int)TransferFormat.PURE_DATA;
 
                 OutputTransferFormatList = new ObservableCollection<EnumToMultiLanguage<TransferFormat>>
                 {
-                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.Bit),
-                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.Byte),
-                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.Word),
-                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.DWord),
+                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.PURE_DATA),
+                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.ZERO_DATA_LENGTH_IN_IDLE_MODE),
+                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.HEARTBEAT),
+                        new EnumToMultiLanguage<TransferFormat>(TransferFormat.BIT_RUN_IDLE_HEADER),
                        };
 
 
-                SelectedOutputTransferFormatIndex = (int)TransferFormat.DWord;
+                SelectedOutputTransferFormatIndex = (int)TransferFormat.BIT_RUN_IDLE_HEADER;
                 EIPTableViewFactory.IsDisplayTransferFormat = true;
             }
             else
@@ -503,14 +504,14 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             {
                 string readStart = ControllerModule.RegInputType.ToString();
                 ulong readStartValue = Convert.ToUInt64(ControllerModule.RegInputAddressStart);
-                var readRegisterList = DDFDeviceParser.NewRegisterUnit(readStart, ByteType, InputBase.HEX, 
+                var readRegisterList = DDFDeviceParser.NewRegisterUnit(readStart, ByteType, InputBase.HEXADECIMAL, 
                     false, readStartValue, readStartValue, 1);  //RTU模式长度只有1
                 RegisterTables.ReadLocalRegTableList = new List<RegisterUnit>() { readRegisterList };
 
 
                 string writeStart = ControllerModule.RegOutputType.ToString();
                 ulong writeStartValue = Convert.ToUInt64(ControllerModule.RegOutputAddressStart);
-                var writeRegisterList = DDFDeviceParser.NewRegisterUnit(writeStart, ByteType, InputBase.HEX, 
+                var writeRegisterList = DDFDeviceParser.NewRegisterUnit(writeStart, ByteType, InputBase.HEXADECIMAL, 
                     false, writeStartValue, writeStartValue, 1);
                 RegisterTables.WriteLocalRegTableList = new List<RegisterUnit>() { writeRegisterList };
 

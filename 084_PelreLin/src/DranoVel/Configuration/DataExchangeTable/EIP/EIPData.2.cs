@@ -476,7 +476,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 							CfgValue = configData[count].ToString(), 
 							ByteNumber = 1, 
 							CfgDataTypeItemList = this.GeneralDevice.CfgDataTypeItemList, 
-							CfgDataType = this.GeneralDevice.CfgDataTypeItemList.FirstOrDefault(item => item.CurDataType == PelreLin.DranoVel.ProjectFile.Latest.ConfigureDataType.U8) 
+							CfgDataType = this.GeneralDevice.CfgDataTypeItemList.FirstOrDefault(item => item.CurDataType == PelreLin.DranoVel.ProjectFile.Latest.ConfigureDataType.Byte) 
 						};
 						this.ConfigDataList.Add(data);
 					}
@@ -541,38 +541,38 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 			{
 				if (rwAttribute == RWAttribute.Read)
 				{
-					if (this.InputTransferFormatList[this.SelectedInputTransferFormatIndex].Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.Write32Byte)
+					if (this.InputTransferFormatList[this.SelectedInputTransferFormatIndex].Value == PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.TransferFormat.PURE_DATA)
 					{
 						value = 0;
 					}
-					else if (this.InputTransferFormatList[this.SelectedInputTransferFormatIndex].Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.Read8Byte)
+					else if (this.InputTransferFormatList[this.SelectedInputTransferFormatIndex].Value == PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.TransferFormat.ZERO_DATA_LENGTH_IN_IDLE_MODE)
 					{
 						value = 1;
 					}
-					else if (this.InputTransferFormatList[this.SelectedInputTransferFormatIndex].Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.Read16Byte)
+					else if (this.InputTransferFormatList[this.SelectedInputTransferFormatIndex].Value == PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.TransferFormat.HEARTBEAT)
 					{
 						value = 3;
 					}
-					else if (this.InputTransferFormatList[this.SelectedInputTransferFormatIndex].Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.Read32Byte)
+					else if (this.InputTransferFormatList[this.SelectedInputTransferFormatIndex].Value == PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.TransferFormat.BIT_RUN_IDLE_HEADER)
 					{
 						value = 4;
 					}
 				}
 				else
 				{
-					if (this.OutputTransferFormatList[this.SelectedOutputTransferFormatIndex].Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.Write32Byte)
+					if (this.OutputTransferFormatList[this.SelectedOutputTransferFormatIndex].Value == PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.TransferFormat.PURE_DATA)
 					{
 						value = 0;
 					}
-					else if (this.OutputTransferFormatList[this.SelectedOutputTransferFormatIndex].Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.Read8Byte)
+					else if (this.OutputTransferFormatList[this.SelectedOutputTransferFormatIndex].Value == PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.TransferFormat.ZERO_DATA_LENGTH_IN_IDLE_MODE)
 					{
 						value = 1;
 					}
-					else if (this.OutputTransferFormatList[this.SelectedOutputTransferFormatIndex].Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.Read16Byte)
+					else if (this.OutputTransferFormatList[this.SelectedOutputTransferFormatIndex].Value == PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.TransferFormat.HEARTBEAT)
 					{
 						value = 3;
 					}
-					else if (this.OutputTransferFormatList[this.SelectedOutputTransferFormatIndex].Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.Read32Byte)
+					else if (this.OutputTransferFormatList[this.SelectedOutputTransferFormatIndex].Value == PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.TransferFormat.BIT_RUN_IDLE_HEADER)
 					{
 						value = 4;
 					}
@@ -605,16 +605,16 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 				switch (value)
 				{
 					case 0:
-						index = TransferFormatList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.Write32Byte);
+						index = TransferFormatList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.PURE_DATA);
 						break;
 					case 1:
-						index = TransferFormatList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.Read8Byte);
+						index = TransferFormatList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.ZERO_DATA_LENGTH_IN_IDLE_MODE);
 						break;
 					case 3:
-						index = TransferFormatList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.Read16Byte);
+						index = TransferFormatList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.HEARTBEAT);
 						break;
 					case 4:
-						index = TransferFormatList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.Read32Byte);
+						index = TransferFormatList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.BIT_RUN_IDLE_HEADER);
 						break;
 				}
 
@@ -646,10 +646,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
 			switch(this.MulticastList[this.SelectedMulticastIndex].Value)
 			{
-				case PelreLin.DranoVel.ProjectFile.Latest.Multicast.MultiCast:
+				case PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.Multicast.MULTICAST:
 					value = 32;
 					break;
-				case PelreLin.DranoVel.ProjectFile.Latest.Multicast.PointToPoint:
+				case PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.Multicast.POINT_TO_POINT:
 					value = 64;
 					break;
 				default:
@@ -668,35 +668,35 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 			switch(value)
 			{
 				case 32:
-					int index = this.MulticastList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.Multicast.MultiCast);
+					int index = this.MulticastList.FindIndex(item => item.Value == PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.Multicast.MULTICAST);
 					if (index != -1)
 					{
 						this.SelectedMulticastIndex = index;
 					}
 					else
 					{
-						var text = DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_MULICAST_MODE_NOT_FOUND");
-						var prefix = DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-						this.ErrorListManager.AddItem(DranoVel.UIFramework.Modules.ErrorList.ErrorListType.System, DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Error, text, prefix);
+						var text = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_MULICAST_MODE_NOT_FOUND");
+						var prefix = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
+						this.ErrorListManager.AddItem(PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.System, PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Error, text, prefix, string.Empty, string.Empty);
 					}
 					break;
 				case 64:
-					index = this.MulticastList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.Multicast.PointToPoint);
+					index = this.MulticastList.FindIndex(item => item.Value == PelreLin.DranoVel.Configuration.DataExchangeTable.EIP.Multicast.POINT_TO_POINT);
 					if (index != -1)
 					{
 						this.SelectedMulticastIndex = index;
 					}
 					else
 					{
-						var text = DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_POINT_TO_POINT_MODE_NOT_FOUND");
-						var prefix = DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-						this.ErrorListManager.AddItem(DranoVel.UIFramework.Modules.ErrorList.ErrorListType.System, DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Error, text, prefix);
+						var text = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_POINT_TO_POINT_MODE_NOT_FOUND");
+						var prefix = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
+						this.ErrorListManager.AddItem(PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.System, PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Error, text, prefix, string.Empty, string.Empty);
 					}
 					break;
 				default:
-					var errorText = DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_MULICAST_VALUE_NOT_FOUND");
-					var errorPrefix = DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-					this.ErrorListManager.AddItem(DranoVel.UIFramework.Modules.ErrorList.ErrorListType.System, DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Error, errorText, errorPrefix);
+					var errorText = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_MULICAST_VALUE_NOT_FOUND");
+					var errorPrefix = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
+					this.ErrorListManager.AddItem(PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListType.System, PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListItemType.Error, errorText, errorPrefix, string.Empty, string.Empty);
 					break;
 			}
 		}

@@ -36,15 +36,15 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
             if (this.DisplayMode == DisplayModeEnum.GENERAL_MODE)
             {
-                connectionEds.GetMajor(slaveEdsName: this.SlaveEdsName,
+                connectionEds.GetMajor(edsName: this.SlaveEdsName,
                     major: ref major);
             }
             else
             {
                 ushort ElectronicKey = this.GetElectronicKey();
 
-                connectionEds.GetMajor(slaveEdsName: this.SlaveEdsName,
-                major: ref major, electronicKey: ElectronicKey);
+                connectionEds.GetMajor(edsName: this.SlaveEdsName,
+                major: ref major, elecKey: ElectronicKey);
             }
 
             return major;
@@ -66,14 +66,14 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
             if (this.DisplayMode == DisplayModeEnum.GENERAL_MODE)
             {
-                connectionEds.GetMinor(slaveEdsName: this.SlaveEdsName,
+                connectionEds.GetMinor(edsName: this.SlaveEdsName,
                     minor: ref minor);
             }
             else
             {
                 ushort ElectronicKey = this.GetElectronicKey();
 
-                connectionEds.GetMinor(slaveEdsName: this.SlaveEdsName,
+                connectionEds.GetMinor(edsName: this.SlaveEdsName,
                     minor: ref minor);
             }
 
@@ -99,7 +99,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             }
             else
             {
-                configSize = connectionEds.GetConfigSize(slaveEdsName: this.SlaveEdsName, connectionMode: connectionMode);
+                configSize = connectionEds.GetConfigSize(edsName: this.SlaveEdsName, connectionKey: connectionMode);
             }
 
             return configSize;
@@ -129,11 +129,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 // passed in.
                 switch (this.PortSegementEnableList[this.SelectedPortSegementEnableIndex].Value)
                 {
-                    case PortSegmentStatus.使用:
+                    case PortSegmentStatus.IsPortSegment:
                         port_used = (ushort)1;
                         break;
 
-                    case PortSegmentStatus.不使用:
+                    case PortSegmentStatus.IsNotPortSegment:
                         port_used = (ushort)0;
                         break;
                 }
@@ -158,10 +158,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             }
             else
             {
-                if (connectionEds.PortUsed(slaveEdsName: this.SlaveEdsName, connectionMode: connectionMode))
+                if (connectionEds.PortUsed(edsName: this.SlaveEdsName, connectionKey: connectionMode))
                 {
                     port_used = 0x01;
-                    port_port = connectionEds.PortPort(slaveEdsName: this.SlaveEdsName);
+                    port_port = connectionEds.PortPort(edsName: this.SlaveEdsName);
                     port_addr = 0x00;
                 }
                 else
@@ -185,7 +185,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 switch (port_used)
                 {
                     case 0x01:
-                        int index = this.PortSegementEnableList.FindIndex(item => item.Value == PortSegmentStatus.使用);
+                        int index = this.PortSegementEnableList.FindIndex(item => item.Value == PortSegmentStatus.IsPortSegment);
 
                         if (index != -1)
                         {
@@ -195,16 +195,16 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         {
                             string msg = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_PORT_SEGEMENT_ENABLE_NOT_FOUND");
                             string header = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(type: ErrorListType.Error,
+                            this.ErrorListManager.AddItem(compilerType: ErrorListType.Error,
                                 itemType: ErrorListItemType.CUSTOM_DIALOG,
                                 description: msg,
-                                source: header);
+                                program: header, position: string.Empty, errorCode: string.Empty);
                         }
 
                         break;
 
                     case 0x00:
-                        int index2 = this.PortSegementEnableList.FindIndex(item => item.Value == PortSegmentStatus.不使用);
+                        int index2 = this.PortSegementEnableList.FindIndex(item => item.Value == PortSegmentStatus.IsNotPortSegment);
 
                         if (index2 != -1)
                         {
@@ -214,10 +214,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         {
                             string msg = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_PORT_SEGEMENT_ENABLE_NOT_FOUND");
                             string header = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(type: ErrorListType.Error,
+                            this.ErrorListManager.AddItem(compilerType: ErrorListType.Error,
                                 itemType: ErrorListItemType.CUSTOM_DIALOG,
                                 description: msg,
-                                source: header);
+                                program: header, position: string.Empty, errorCode: string.Empty);
                         }
 
                         break;
@@ -226,10 +226,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         {
                             string msg = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_PORT_USED_VALUE_NOT_FOUND");
                             string header = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(type: ErrorListType.Error,
+                            this.ErrorListManager.AddItem(compilerType: ErrorListType.Error,
                                 itemType: ErrorListItemType.CUSTOM_DIALOG,
                                 description: msg,
-                                source: header);
+                                program: header, position: string.Empty, errorCode: string.Empty);
                         }
 
                         break;
@@ -379,15 +379,15 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 {
                     switch (this.TriggerModeList[this.SelectedTriggerModeIndex].Value)
                     {
-                        case TriggerMode.做循环_Cyclic:
+                        case TriggerMode.TRIGGER_CYCLIC:
                             value = 0x00;
                             break;
 
-                        case TriggerMode.更改状态_Change_of_Sate:
+                        case TriggerMode.TRIGGER_CHANGE:
                             value = 0x01;
                             break;
 
-                        case TriggerMode.做循环_I_O_应用常式_Cyclic_IO_Event:
+                        case TriggerMode.TRIGGER_APPLICATION:
                             value = 0x02;
                             break;
 
@@ -419,7 +419,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 switch (value)
                 {
                     case 0x00:
-                        int index = this.TriggerModeList.FindIndex(item => item.Value == TriggerMode.做循环_Cyclic);
+                        int index = this.TriggerModeList.FindIndex(item => item.Value == TriggerMode.TRIGGER_CYCLIC);
 
                         if (index != -1)
                         {
@@ -432,16 +432,16 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
                             string msg = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_CYCLIC_MODE_NOT_FOUND");
                             string header = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(type: ErrorListType.Error,
+                            this.ErrorListManager.AddItem(compilerType: ErrorListType.Error,
                                 itemType: ErrorListItemType.CUSTOM_DIALOG,
                                 description: msg,
-                                source: header);
+                                program: header, position: string.Empty, errorCode: string.Empty);
                         }
 
                         break;
 
                     case 0x01:
-                        int index2 = this.TriggerModeList.FindIndex(item => item.Value == TriggerMode.更改状态_Change_of_Sate);
+                        int index2 = this.TriggerModeList.FindIndex(item => item.Value == TriggerMode.TRIGGER_CHANGE);
 
                         if (index2 != -1)
                         {
@@ -454,16 +454,16 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
                             string msg = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_CHANGE_OF_STATE_MODE_NOT_FOUND");
                             string header = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(type: ErrorListType.Error,
+                            this.ErrorListManager.AddItem(compilerType: ErrorListType.Error,
                                 itemType: ErrorListItemType.CUSTOM_DIALOG,
                                 description: msg,
-                                source: header);
+                                program: header, position: string.Empty, errorCode: string.Empty);
                         }
 
                         break;
 
                     case 0x02:
-                        int index3 = this.TriggerModeList.FindIndex(item => item.Value == TriggerMode.做循环_I_O_应用常式_Cyclic_IO_Event);
+                        int index3 = this.TriggerModeList.FindIndex(item => item.Value == TriggerMode.TRIGGER_APPLICATION);
 
                         if (index3 != -1)
                         {
@@ -476,10 +476,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
                             string msg = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_APPLICATION_MODE_NOT_FOUND");
                             string header = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(type: ErrorListType.Error,
+                            this.ErrorListManager.AddItem(compilerType: ErrorListType.Error,
                                 itemType: ErrorListItemType.CUSTOM_DIALOG,
                                 description: msg,
-                                source: header);
+                                program: header, position: string.Empty, errorCode: string.Empty);
                         }
 
                         break;
@@ -785,11 +785,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
             if (rw == RWAttribute.Read)
             {
-                connectionEds.GetConfigData_SlaveDevTypeAndValue(this.SlaveEdsName, connectionMode, isRead: true, SlaveDevValueCollection: ref dic);
+                connectionEds.GetConfigData_SlaveDevTypeAndValue(this.SlaveEdsName, connectionMode, read: true, devTypeAndValue: ref dic);
             }
             else
             {
-                connectionEds.GetConfigData_SlaveDevTypeAndValue(this.SlaveEdsName, connectionMode, isRead: false, SlaveDevValueCollection: ref dic);
+                connectionEds.GetConfigData_SlaveDevTypeAndValue(this.SlaveEdsName, connectionMode, read: false, devTypeAndValue: ref dic);
             }
 
             // dic is whatever GetConfigData_SlaveDevTypeAndValue stored through the ref argument.
@@ -816,11 +816,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
             if (rw == RWAttribute.Read)
             {
-                connectionEds.GetConfigData_SlaveDevTypeAndValue(slaveEdsName: this.SlaveEdsName, connectionMode: connectionMode, isRead: true, SlaveDevValueCollection: ref dic);
+                connectionEds.GetConfigData_SlaveDevTypeAndValue(edsName: this.SlaveEdsName, connectionKey: connectionMode, read: true, devTypeAndValue: ref dic);
             }
             else
             {
-                connectionEds.GetConfigData_SlaveDevTypeAndValue(slaveEdsName: this.SlaveEdsName, connectionMode: connectionMode, isRead: false, SlaveDevValueCollection: ref dic);
+                connectionEds.GetConfigData_SlaveDevTypeAndValue(edsName: this.SlaveEdsName, connectionKey: connectionMode, read: false, devTypeAndValue: ref dic);
             }
 
             // The match is by substring, so a short name such as "D" can match an entry like "DW".

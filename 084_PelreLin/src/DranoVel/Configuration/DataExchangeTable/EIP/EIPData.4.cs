@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Configuration.DataExchangeTable;
 using System;
 using System.IO;
 using System.Reflection;
@@ -461,7 +462,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
             // Exactly one of the product-class writers runs, chosen by DisplayMode. For any other
             // mode, an empty SlaveProductClass element is still added.
-            if (this.DisplayMode == DisplayModeEnum.PLC_MODE)
+            if (this.DisplayMode == DisplayModeEnum.REGISTER_MODE)
             {
                 AppendXmlForPLC(subItem1);
             }
@@ -593,7 +594,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
             Project_exSlaveProductClass projSubItem = new Project_exSlaveProductClass();
 
-            if (this.DisplayMode == DisplayModeEnum.PLC_MODE)
+            if (this.DisplayMode == DisplayModeEnum.REGISTER_MODE)
             {
                 GetPlcStructure(projSubItem);
             }

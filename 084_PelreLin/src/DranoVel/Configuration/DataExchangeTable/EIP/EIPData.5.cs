@@ -85,10 +85,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             ioParameterSetting.PRI = SelectedRPI;
             // The selected indexes must lie within their lists. An index of -1 or one past the end
             // throws ArgumentOutOfRangeException.
-            ioParameterSetting.Multicast = MulticastList[SelectedMulticastIndex].Value;
+            ioParameterSetting.Multicast = (PelreLin.DranoVel.ProjectFile.Latest.Multicast)MulticastList[SelectedMulticastIndex].Value;
             ioParameterSetting.TimeOut = SelectedTimeOut;
-            ioParameterSetting.TriggerMode = TriggerModeList[SelectedTriggerModeIndex].Value;
-            ioParameterSetting.ElectronicKeying = ElectronicKeyingList[SelectedElectronicKeyingIndex].Value;
+            ioParameterSetting.TriggerMode = (PelreLin.DranoVel.ProjectFile.Latest.TriggerMode)TriggerModeList[SelectedTriggerModeIndex].Value;
+            ioParameterSetting.ElectronicKeying = (PelreLin.DranoVel.ProjectFile.Latest.ElectronicKeying)ElectronicKeyingList[SelectedElectronicKeyingIndex].Value;
             #endregion Get product class IO_ParameterSetting value
 
             #region Get product class ConnectionPathParameter value
@@ -372,10 +372,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             #region Get product class IO_ParameterSetting value
             Project_exIO_ParameterSetting ioParameterSetting = new Project_exIO_ParameterSetting();
             ioParameterSetting.PRI = SelectedRPI;
-            ioParameterSetting.Multicast = MulticastList[SelectedMulticastIndex].Value;
+            ioParameterSetting.Multicast = (PelreLin.DranoVel.ProjectFile.Latest.Multicast)MulticastList[SelectedMulticastIndex].Value;
             ioParameterSetting.TimeOut = SelectedTimeOut;
-            ioParameterSetting.TriggerMode = TriggerModeList[SelectedTriggerModeIndex].Value;
-            ioParameterSetting.ElectronicKeying = ElectronicKeyingList[SelectedElectronicKeyingIndex].Value;
+            ioParameterSetting.TriggerMode = (PelreLin.DranoVel.ProjectFile.Latest.TriggerMode)TriggerModeList[SelectedTriggerModeIndex].Value;
+            ioParameterSetting.ElectronicKeying = (PelreLin.DranoVel.ProjectFile.Latest.ElectronicKeying)ElectronicKeyingList[SelectedElectronicKeyingIndex].Value;
             #endregion Get product class IO_ParameterSetting value
 
             #region Get product class ConnectionPathParameter value

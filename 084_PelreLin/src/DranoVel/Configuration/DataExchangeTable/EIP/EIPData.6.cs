@@ -1,3 +1,7 @@
+using Type = PelreLin.DranoVel.Product.DDF.Parser.Type;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using RegisterUnit = PelreLin.DranoVel.Product.DDF.Parser.RegisterUnit;
+using PelreLin.DranoVel.UIFramework;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -33,15 +37,15 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             // The selected indexes are used directly on their lists, so each one must be a valid
             // position in its list. Loading sets an index to 0 when a stored value does not parse,
             // but an index of -1 from a failed FindIndex would throw here.
-            io.Multicast = MulticastList[SelectedMulticastIndex].Value;
+            io.Multicast = (PelreLin.DranoVel.ProjectFile.Latest.Multicast)MulticastList[SelectedMulticastIndex].Value;
             io.TimeOut = SelectedTimeOut;
-            io.TriggerMode = TriggerModeList[SelectedTriggerModeIndex].Value;
-            io.ElectronicKeying = ElectronicKeyingList[SelectedElectronicKeyingIndex].Value;
+            io.TriggerMode = (PelreLin.DranoVel.ProjectFile.Latest.TriggerMode)TriggerModeList[SelectedTriggerModeIndex].Value;
+            io.ElectronicKeying = (PelreLin.DranoVel.ProjectFile.Latest.ElectronicKeying)ElectronicKeyingList[SelectedElectronicKeyingIndex].Value;
             // The transfer type and transfer format lists can be null, so they are read only when
             // present. Otherwise the generated default stays in place.
             if (!IsTagEnable && TransportTypeList != null)
             {
-                io.TransportType = TransportTypeList[SelectedTransportTypeIndex].Value;
+                io.TransportType = (PelreLin.DranoVel.ProjectFile.Latest.TransportType)TransportTypeList[SelectedTransportTypeIndex].Value;
             }
 
             Project_exConnectionPathParameter con = new Project_exConnectionPathParameter();
@@ -62,7 +66,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             Project_exConfigure configure = new Project_exConfigure();
             if (!IsTagEnable)
             {
-                configure.ConfigureSize = ConfigureSize;
+                configure.ConfigureSize = (int)ConfigureSize;
                 foreach (Configure item in ConfigDataList)
                 {
                     configure.ConfigItemList.Add(item.GetProjectstructure() as Project_exConfigItem);
@@ -72,20 +76,20 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             Project_exReadWrite read = new Project_exReadWrite();
             read.Length = ReadLength;
             // Both the read and write register types are always written as W.
-            read.Type = Type.W.ToString();
+            read.Type = Type.WORD.ToString();
             if (!IsTagEnable && InputTransferFormatList != null)
             {
-                read.TransferFormat = InputTransferFormatList[SelectedInputTransferFormatIndex].Value;
+                read.TransferFormat = (PelreLin.DranoVel.ProjectFile.Latest.TransferFormat)InputTransferFormatList[SelectedInputTransferFormatIndex].Value;
             }
 
             Project_exReadWrite write = new Project_exReadWrite();
             if (!IsTagEnable)
             {
                 write.Length = WriteLength;
-                write.Type = Type.W.ToString();
+                write.Type = Type.WORD.ToString();
                 if (OutputTransferFormatList != null)
                 {
-                    write.TransferFormat = OutputTransferFormatList[SelectedOutputTransferFormatIndex].Value;
+                    write.TransferFormat = (PelreLin.DranoVel.ProjectFile.Latest.TransferFormat)OutputTransferFormatList[SelectedOutputTransferFormatIndex].Value;
                 }
             }           
  
@@ -162,7 +166,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             }
             else
             {
-                string tmp = EDSManager.GetEdsPathByName(slaveEdsFileName, FieldbusType.FBT_EIP);
+                string tmp = EDSManager.GetEdsPathByName(slaveEdsFileName, FieldbusType.EtherNetIP);
                 SlaveEdsName = tmp;
             }
 
@@ -179,7 +183,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             // other mode leaves the mode-specific fields untouched.
             switch (DisplayMode)
             {
-                case DisplayModeEnum.PLC_MODE:
+                case DisplayModeEnum.REGISTER_MODE:
                     LoadXmlForPLC(subItem1);
                     break;
                 case DisplayModeEnum.PARAMETER_MODE:
@@ -211,14 +215,14 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             string slaveEdsFileName = projestructureItem.SlaveEdsFileName;
             // The EDS path is used only when it resolves to a non-blank path, so an unknown file
             // keeps the previous SlaveEdsName.
-            if (!string.IsNullOrWhiteSpace(EDSManager.GetEdsPathByName(slaveEdsFileName, FieldbusType.FBT_EIP)))
-                SlaveEdsName = EDSManager.GetEdsPathByName(slaveEdsFileName, FieldbusType.FBT_EIP);
+            if (!string.IsNullOrWhiteSpace(EDSManager.GetEdsPathByName(slaveEdsFileName, FieldbusType.EtherNetIP)))
+                SlaveEdsName = EDSManager.GetEdsPathByName(slaveEdsFileName, FieldbusType.EtherNetIP);
 
             Project_exSlaveProductClass subItem1 = projestructureItem.SlaveProductClass;
             SlaveProductClass = subItem1.ProductClass;
             switch (DisplayMode)
             {
-                case DisplayModeEnum.PLC_MODE:
+                case DisplayModeEnum.REGISTER_MODE:
                     LoadPlcStructure(subItem1);
                     break;
                 case DisplayModeEnum.PARAMETER_MODE:
@@ -338,7 +342,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     string content = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_CONNECTION_NOT_SUPPORT_MASTER_REGISTER_TYPE"), SelectedSlaveDeviceName.DisplayName);
                     string sourceModuleName = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string targetTopologyName = GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                    ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Level0, content, sourceModuleName, targetTopologyName);
+                    ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Level0, content, sourceModuleName, targetTopologyName, string.Empty);
                     return;
                 }
             }
@@ -362,7 +366,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 // it fails, or nothing is stored, the read remote register shows the placeholder
                 // ShowInput.
                 if (string.IsNullOrEmpty(tempRdRemoteReg) ||
-                    (DisplayMode == DisplayModeEnum.PLC_MODE && 
+                    (DisplayMode == DisplayModeEnum.REGISTER_MODE && 
                      !SetSlaveDeviceModbusAddress(this.DeviceDescription)))
                 {
                     ReadRemoteReg = ShowInput;
@@ -388,14 +392,14 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     string content = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_CONNECTION_NOT_SUPPORT_MASTER_REGISTER_TYPE"), SelectedSlaveDeviceName.DisplayName);
                     string sourceModuleName = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string targetTopologyName = GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                    ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Level0, content, sourceModuleName, targetTopologyName);
+                    ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Level0, content, sourceModuleName, targetTopologyName, string.Empty);
                     return;
                 }
                 WriteRemoteReg = write.Element(DataExchangeTableOpenXMLTag.RemoteRegister)?.Attribute(DataExchangeTableOpenXMLTag.Name)?.Value +
                                  write.Element(DataExchangeTableOpenXMLTag.RemoteRegister)?.Attribute(DataExchangeTableOpenXMLTag.Address)?.Value;
                 // The same placeholder rule applies to the write side, using ShowOutput.
                 if (string.IsNullOrEmpty(WriteRemoteReg) ||
-                    (DisplayMode == DisplayModeEnum.PLC_MODE &&
+                    (DisplayMode == DisplayModeEnum.REGISTER_MODE &&
                     !SetSlaveDeviceModbusAddress(this.DeviceDescription)))
                 {
                     WriteRemoteReg = ShowOutput;

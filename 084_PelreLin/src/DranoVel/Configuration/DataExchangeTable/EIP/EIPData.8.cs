@@ -220,7 +220,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                             CanEditCfgValue = true,
                             ByteNumber = 1,
                             CfgDataTypeItemList = this.GeneralDevice.CfgDataTypeItemList,
-                            CfgDataType = this.GeneralDevice.CfgDataTypeItemList.FirstOrDefault(x => x.CurDataType == ConfigureDataType.BYTE),
+                            CfgDataType = this.GeneralDevice.CfgDataTypeItemList.FirstOrDefault(x => x.CurDataType == ConfigureDataType.Byte),
                         };
                         cfgData.LoadXml(cfgXe);
                         if (hasArrayConfig)

@@ -118,7 +118,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 // gives the lower bound of the range, the second the upper bound, and the first
                 // the field value. For example, 100, 150 and 120 give range 100..150 and value
                 // 120.
-                if (eds.ConnectionPath(SlaveEdsName, connPathList.ToArray(), Pointer.ForInputInstance, ref connectionPathForInputInstance, ref connectionPathForOutputInstance, ref connectionPathForConfigureInstance))
+                if (eds.ConnectionPath(SlaveEdsName, connPathList.ToArray(), Pointer.T2OPoint, ref connectionPathForInputInstance, ref connectionPathForOutputInstance, ref connectionPathForConfigureInstance))
                 {
                     ValueRange valueRange = new ValueRange(connectionPathForConfigureInstance, connectionPathForOutputInstance);
                     this.InputInstanceTitle = valueRange.ShowValueRangeStyle1();
@@ -144,7 +144,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
                 // Same pattern for the output instance. The first ref value is again used as the
                 // field value, now taken from this second call.
-                if (eds.ConnectionPath(SlaveEdsName, connPathList.ToArray(), Pointer.ForOutputInstance, ref connectionPathForInputInstance, ref connectionPathForOutputInstance, ref connectionPathForConfigureInstance))
+                if (eds.ConnectionPath(SlaveEdsName, connPathList.ToArray(), Pointer.O2TPoint, ref connectionPathForInputInstance, ref connectionPathForOutputInstance, ref connectionPathForConfigureInstance))
                 {
                     ValueRange valueRange = new ValueRange(connectionPathForConfigureInstance, connectionPathForOutputInstance);
                     this.OutputInstanceTitle = valueRange.ShowValueRangeStyle1();
@@ -167,7 +167,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
                 // Same pattern for the configuration instance, using the values left by the two
                 // earlier calls when this call fails.
-                if (eds.ConnectionPath(SlaveEdsName, connPathList.ToArray(), Pointer.ForConfigureInstance, ref connectionPathForInputInstance, ref connectionPathForOutputInstance, ref connectionPathForConfigureInstance))
+                if (eds.ConnectionPath(SlaveEdsName, connPathList.ToArray(), Pointer.Instance, ref connectionPathForInputInstance, ref connectionPathForOutputInstance, ref connectionPathForConfigureInstance))
                 {
                     ValueRange valueRange = new ValueRange(connectionPathForConfigureInstance, connectionPathForOutputInstance);
                     this.ConfigureInstanceTitle = valueRange.ShowValueRangeStyle1();

@@ -477,9 +477,9 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                             string portName = UIFrameworkManager.LanguageManager.GetString("COM_SETUP_ETHERNET_PORT");
                             string message = UIFrameworkManager.LanguageManager.GetString("NWC_EIP_DatatEx_NeedToCompileByAutoRegister");
                             string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(ErrorListType.Compile, ErrorListItemType.Error, message, title, masterProductName,
+                            this.ErrorListManager.AddItem(ErrorListType.Compiler, ErrorListItemType.Error, message, title, masterProductName,
                                 "", null, null, null, null);
-                            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compile);
+                            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Compiler);
                             result = false;
                             return result;
                         }
@@ -663,7 +663,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     string message = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_CONNECTION_NOT_SUPPORT_MASTER_REGISTER_TYPE"), SelectedSlaveDeviceName.DisplayName);
                     string commonTitleInfo = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string title = this.GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                    this.ErrorListManager.AddItem(ErrorListType.Compile, ErrorListItemType.Warning, message, commonTitleInfo, title, "");
+                    this.ErrorListManager.AddItem(ErrorListType.Compiler, ErrorListItemType.Warning, message, commonTitleInfo, title, "");
                     return result;
                 }
                 else

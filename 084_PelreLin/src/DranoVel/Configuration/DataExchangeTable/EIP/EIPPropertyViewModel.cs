@@ -322,7 +322,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                                                                     false);
             }
 
-            if (this.EIPData.DisplayMode == DisplayModeEnum.TRADITIONAL_MODE)
+            if (this.EIPData.DisplayMode == DisplayModeEnum.REGISTER_MODE)
             {
                 // Both remote lists must be non-empty. If either is empty, both remote views stay
                 // null.
@@ -392,7 +392,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 // Cached remote register views were built without this view model as
                 // IRegisterTableData, so they are subscribed here. Views built in the else branch
                 // already get it through CreateSlaveReadWriteTableView.
-                if (this.EIPData.DisplayMode == DisplayModeEnum.TRADITIONAL_MODE)
+                if (this.EIPData.DisplayMode == DisplayModeEnum.REGISTER_MODE)
                 {
                     (this.ReadRemoteTableView as RegisterTableView)?.ViewModel.SubscribeRegisterTableDataEvent(this);
                     (this.WriteRemoteTableView as RegisterTableView)?.ViewModel.SubscribeRegisterTableDataEvent(this);
@@ -558,7 +558,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             flag3 = ((this.ReadLocalTableView as RegisterTableView).DataContext as RegisterTableViewModel).GetDeviceResult(ref readLocalStr);
             flag4 = ((this.WriteLocalTableView as RegisterTableView).DataContext as RegisterTableViewModel).GetDeviceResult(ref writeLocalStr);
 
-            if (this.EIPData.DisplayMode == DisplayModeEnum.TRADITIONAL_MODE)
+            if (this.EIPData.DisplayMode == DisplayModeEnum.REGISTER_MODE)
             {
                 var connDic = new Configuration.CommonModel.Network.DataExTable.ConnectionEds();
                 // Reverse lookup by value: takes the first key whose value equals the current
@@ -721,7 +721,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
         /// </summary>
         public void SubscribePropertyChangedEvent()
         {
-            if (this.EIPData.DisplayMode == DisplayModeEnum.TRADITIONAL_MODE)
+            if (this.EIPData.DisplayMode == DisplayModeEnum.REGISTER_MODE)
             {
                 IEnumerable<Configure> configDataList = this.EIPData.ConfigDataList;
 
@@ -738,7 +738,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
         /// </summary>
         public void UnsubscribePropertyChangedEvent()
         {
-            if (this.EIPData.DisplayMode == DisplayModeEnum.TRADITIONAL_MODE)
+            if (this.EIPData.DisplayMode == DisplayModeEnum.REGISTER_MODE)
             {
                 IEnumerable<Configure> configDataList = this.EIPData.ConfigDataList;
 
@@ -755,7 +755,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
         /// </summary>
         public void SlaveAddressChanged(RWAttribute rw, string curAddress)
         {
-            if (this.EIPData.DisplayMode == DisplayModeEnum.TRADITIONAL_MODE)
+            if (this.EIPData.DisplayMode == DisplayModeEnum.REGISTER_MODE)
             {
                 if (rw == RWAttribute.Read)
                 {
@@ -782,7 +782,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
         /// </summary>
         public void SlaveRegisterChanged(RWAttribute rw, string curRegister)
         {
-            if (this.EIPData.DisplayMode == DisplayModeEnum.TRADITIONAL_MODE)
+            if (this.EIPData.DisplayMode == DisplayModeEnum.REGISTER_MODE)
             {
                 if (rw == RWAttribute.Read)
                 {

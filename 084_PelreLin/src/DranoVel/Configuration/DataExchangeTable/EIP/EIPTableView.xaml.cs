@@ -95,7 +95,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         string input = e.Value?.ToString();
                         string errorMessage = null;
 
-                        if (!rowData.CheckIPAddressTextFormat(input, out errorMessage))
+                        if (!rowData.CheckIPAddressTextFormat(input, ref errorMessage))
                         {
                             e.IsValid = false;
                             e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
@@ -116,7 +116,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                             // The check rewrites the input through its out parameter, and that
                             // rewritten text is stored on the row before the result is tested, so
                             // it is kept even when validation fails.
-                            isValid = rowData.CheckMasterTextFormat(rowData.RegisterTables.ReadLocalRegTableList, RWAttribute.Read, out input, out errorMessage);
+                            isValid = rowData.CheckMasterTextFormat(rowData.RegisterTables.ReadLocalRegTableList, RWAttribute.Read, ref input, ref errorMessage);
                             rowData.ReadLocalContent = input;
                         }
                         else
@@ -139,7 +139,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
                         // As with the local read column, the normalized text is written to the row
                         // whether or not it passes.
-                        bool isValid = rowData.CheckMasterTextFormat(rowData.RegisterTables.WriteLocalRegTableList, RWAttribute.Write, out input, out errorMessage);
+                        bool isValid = rowData.CheckMasterTextFormat(rowData.RegisterTables.WriteLocalRegTableList, RWAttribute.Write, ref input, ref errorMessage);
                         rowData.WriteLocalReg = input;
                         
                         if (!isValid)
@@ -160,7 +160,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         {
                             case OperationModeEnum.REGISTER_MODE:
                                 {
-                                    isValid = rowData.CheckSlaveTextFormat(rowData.RegisterTables.ReadRemoteRegTableList, RWAttribute.Read, out input, out errorMessage);
+                                    isValid = rowData.CheckSlaveTextFormat(rowData.RegisterTables.ReadRemoteRegTableList, RWAttribute.Read, ref input, ref errorMessage);
                                     rowData.ReadRemoteContent = input;
                                     break;
                                 }
@@ -226,7 +226,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         string input = e.Value as string;
                         string errorMessage = null;
 
-                        if (rowData.CheckSlaveTextFormat(rowData.RegisterTables.WriteRemoteRegTableList, RWAttribute.Write, out input, out errorMessage))
+                        if (rowData.CheckSlaveTextFormat(rowData.RegisterTables.WriteRemoteRegTableList, RWAttribute.Write, ref input, ref errorMessage))
                         {
                             rowData.WriteRemoteReg = input;
                         }
@@ -243,7 +243,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         string input = e.Value?.ToString();
                         string errorMessage = null;
 
-                        if (!rowData.CheckReadLengthTextFormat(input, out errorMessage))
+                        if (!rowData.CheckReadLengthTextFormat(input, ref errorMessage))
                         {
                             e.IsValid = false;
                             e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
@@ -256,7 +256,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         string input = e.Value?.ToString();
                         string errorMessage = null;
 
-                        if (!rowData.CheckWriteLengthTextFormat(input, out errorMessage))
+                        if (!rowData.CheckWriteLengthTextFormat(input, ref errorMessage))
                         {
                             e.IsValid = false;
                             e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
@@ -391,7 +391,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 return;
             }
 
-            if(!rowData.CheckIPAddressTextFormat(input, out errorMessage))
+            if(!rowData.CheckIPAddressTextFormat(input, ref errorMessage))
             {
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
@@ -438,15 +438,15 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     EIPData tempControlData = rowData;
                     // Both checks run before either result is tested, so the user sees the error
                     // for the consumed and the produced list together rather than only the first.
-                    bool isConsumedTagCanBeUsed = ViewModel.TryParseCanbeUsedTag(tempControlData.RowNumber, tempControlData?.ConsumedTagList, EipModel.SCANNER, isShowErrorMessage: true, out consumedErrorMessage);
-                    bool isProducedTagCanBeUsed = ViewModel.TryParseCanbeUsedTag(tempControlData.RowNumber, tempControlData?.ProducedTagList, EipModel.ADAPTER, isShowErrorMessage: true, out producedErrorMessage);
+                    bool isConsumedTagCanBeUsed = ViewModel.TryParseCanbeUsedTag(tempControlData.RowNumber, tempControlData?.ConsumedTagList, EipModel.Scanner, showErrorMessage: true, out consumedErrorMessage);
+                    bool isProducedTagCanBeUsed = ViewModel.TryParseCanbeUsedTag(tempControlData.RowNumber, tempControlData?.ProducedTagList, EipModel.Target, showErrorMessage: true, out producedErrorMessage);
                     if (!isConsumedTagCanBeUsed)
                     {
-                        ViewModel.ShowTagErrorMessage(tempControlData.RowNumber, EipModel.SCANNER, consumedErrorMessage);
+                        ViewModel.ShowTagErrorMessage(tempControlData.RowNumber, EipModel.Scanner, consumedErrorMessage);
                     }
                     if (!isProducedTagCanBeUsed)
                     {
-                        ViewModel.ShowTagErrorMessage(tempControlData.RowNumber, EipModel.ADAPTER, producedErrorMessage);
+                        ViewModel.ShowTagErrorMessage(tempControlData.RowNumber, EipModel.Target, producedErrorMessage);
                     }
                     if (!isConsumedTagCanBeUsed || !isProducedTagCanBeUsed)
                     {

@@ -202,7 +202,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         string message = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_DOES_NOT_EXIST_IN_THE_EIP_VARIABLE_WORKSHEET_CONSUMED_TAG");
                         string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                         string deviceName = MasterDevInfo.DeviceName;
-                        ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Warning, curVariable.Name + " "  + message, title, deviceName);
+                        ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Warning, curVariable.Name + " "  + message, title, deviceName, string.Empty);
 
                     }
                 }
@@ -345,7 +345,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         message = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_NO_CONSUMED_TAG_AVAILABLE");
                         string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                         string deviceName = MasterDevInfo.DeviceName + " (" + consumedVarWorkSheet?.Name + ")";
-                        ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Error, message, title, deviceName);
+                        ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Error, message, title, deviceName, string.Empty);
                     }
                 }
                 else
@@ -356,7 +356,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         message = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_NO_PRODUCED_TAG_AVAILABLE");
                         string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                         string deviceName = curData?.SelectedSlaveDeviceName.DisplayName + " (" + producedVarWorkSheet?.Name + ")";
-                        ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Error, message, title, deviceName);
+                        ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Error, message, title, deviceName, string.Empty);
                     }
                 }
             }
@@ -392,7 +392,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     string message2 = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_IN_THE_NO");
                     string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string deviceName = MasterDevInfo.DeviceName + " (" + consumedVarWorkSheet.Name + ")";
-                    ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Error, newValue + " " + message1 + " " + message2 + effectData.RowNumber.ToString(), title, deviceName);
+                    ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Error, newValue + " " + message1 + " " + message2 + effectData.RowNumber.ToString(), title, deviceName, string.Empty);
                 }
             }
             else
@@ -432,7 +432,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     string message2 = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_IN_THE_NO");
                     string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string deviceName = effectData.SelectedSlaveDeviceName.DisplayName + " (" + producedVarWorkSheet.Name + ")";
-                    ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Error, newValue + " " + message1 + " " + message2 + effectData.RowNumber.ToString(), title, deviceName);
+                    ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Error, newValue + " " + message1 + " " + message2 + effectData.RowNumber.ToString(), title, deviceName, string.Empty);
                 }
             }
             else
@@ -476,7 +476,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     string message = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_EDS_FILE_CANNOT_FIND_MAX_CIP_CONNECTIONS");
                     string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string deviceName = MasterDevInfo.DeviceName;
-                    ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Warning, networkNodeInfo.DeviceName + "'s " + message, title, deviceName);
+                    ErrorListManager.AddItem(ErrorListType.Configuration, ErrorListItemType.Warning, networkNodeInfo.DeviceName + "'s " + message, title, deviceName, string.Empty);
                     UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Configuration);
                     return result;
                 }

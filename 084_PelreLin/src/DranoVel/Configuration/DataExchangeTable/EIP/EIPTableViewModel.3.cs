@@ -49,7 +49,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
             }
             // An ORIGINATOR tag goes into the master's consumed worksheet, using the row's local
             // read register as its address.
-            if (eipModel == EipModel.ORIGINATOR) {//如果是內建的，找Master底下的Workshhet進行新建
+            if (eipModel == EipModel.Scanner) {//如果是內建的，找Master底下的Workshhet進行新建
                 if (GlobalVarManagerDic.ContainsKey(MasterDevInfo.MasterDeviceId)) {
                     globalVarManager = GlobalVarManagerDic[MasterDevInfo.MasterDeviceId];
                 } else {
@@ -60,14 +60,14 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                 if (globalVarManager.CheckNameDuplicated(autoEipTagName)) {
                     autoEipTagName = globalVarManager.GetVaildGlobalVarNameWithoutDuplicate(autoEipTagName);
                 }
-                ElementaryType type = new ElementaryType(ElementaryDataType.ETYPE_INT);
-                newVariable = new Variable(autoEipTagName, type, VarScope.Global);
+                ElementaryType type = new ElementaryType(ElementaryDataType.INT);
+                newVariable = new Variable(autoEipTagName, type, VarScope.VAR_GLOBAL);
                 // If the address is already used by any worksheet, the tag is still created
                 // without an address, and an error is logged.
                 if (globalVarManager.CheckIsAddressUsedByAnyWorksheet(eipItem.ReadLocalReg)) {
                     string errorMsg = eipItem.ReadLocalReg + ": " + UIFrameworkManager.LanguageManager.GetString("NWC_EIP_DatatEX_Tag_AutoAddress");
                     string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                    ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Error, errorMsg, source, MasterDevInfo.DeviceName);
+                    ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Error, errorMsg, source, MasterDevInfo.DeviceName, string.Empty);
                 } else {
                     newVariable.Address = eipItem.ReadLocalReg;
                 }
@@ -81,19 +81,19 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                 if (globalVarManager.CheckNameDuplicated(autoEipTagName)) {
                     autoEipTagName = globalVarManager.GetVaildGlobalVarNameWithoutDuplicate(autoEipTagName);
                 }
-                ElementaryType type = new ElementaryType(ElementaryDataType.ETYPE_INT);
-                newVariable = new Variable(autoEipTagName, type, VarScope.Global);
+                ElementaryType type = new ElementaryType(ElementaryDataType.INT);
+                newVariable = new Variable(autoEipTagName, type, VarScope.VAR_GLOBAL);
                 if (globalVarManager.CheckIsAddressUsedByAnyWorksheet(eipItem.ReadRemoteReg)) {
                     string errorMsg = eipItem.ReadRemoteReg + ": " + UIFrameworkManager.LanguageManager.GetString("NWC_EIP_DatatEX_Tag_AutoAddress");
                     string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                    ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Error, errorMsg, source, MasterDevInfo.DeviceName);
+                    ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Error, errorMsg, source, MasterDevInfo.DeviceName, string.Empty);
                 } else {
                     newVariable.Address = eipItem.ReadRemoteReg;
                 }
                 // This assumes that the slave has a TARGET EIP worksheet; FirstOrDefault returning
                 // null would throw here.
                 globalVarManager.GlobalVarWorkSheetList
-                   .FirstOrDefault(item => (item is EipGlobalVarWorkSheet) && ((item as EipGlobalVarWorkSheet).EipModel == EipModel.TARGET))
+                   .FirstOrDefault(item => (item is EipGlobalVarWorkSheet) && ((item as EipGlobalVarWorkSheet).EipModel == EipModel.Target))
                    .VariableWorkSheet.Add(newVariable);
             }
             return MyResult<string>.OK(newVariable.Name);
@@ -102,7 +102,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
         //EIPData取得當前DataGrid的Variable
         private Variable EipData_GetCurVariableEvent(string value, VariableTableEnum type) {
             Variable curVar = null;
-            if (type == VariableTableEnum.Name) {
+            if (type == VariableTableEnum.TagName) {
                 consumedVarWorkSheet.TryGetVariableByName(value, out curVar);
             } else if (type == VariableTableEnum.Address) {
                 consumedVarWorkSheet.TryGetVariableByAddress(value, out curVar);
@@ -118,22 +118,22 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                     EIPData curItem = sender as EIPData;
                     // Existing usable tags are kept; a new tag is created only for the side that
                     // has none.
-                    bool consumedTagCanBeUsed = TryParseCanbeUsedTag(curItem.RowNumber, curItem?.ConsumedTagList, EipModel.ORIGINATOR, true, out consumedTag);
-                    bool producedTagCanBeUsed = TryParseCanbeUsedTag(curItem.RowNumber, curItem?.ProducedTagList, EipModel.TARGET, true, out producedTag);
+                    bool consumedTagCanBeUsed = TryParseCanbeUsedTag(curItem.RowNumber, curItem?.ConsumedTagList, EipModel.Scanner, true, out consumedTag);
+                    bool producedTagCanBeUsed = TryParseCanbeUsedTag(curItem.RowNumber, curItem?.ProducedTagList, EipModel.Target, true, out producedTag);
                     if (!consumedTagCanBeUsed) {
-                        MyResult<string> autoEipTag = AutoCreateTag(curItem.RowNumber, EipModel.ORIGINATOR);
+                        MyResult<string> autoEipTag = AutoCreateTag(curItem.RowNumber, EipModel.Scanner);
                         if (autoEipTag.Result) {
                             consumedTag = autoEipTag.ReturnValue;
                         } else {
-                            ShowTagErrorMessage(curItem.RowNumber, EipModel.ORIGINATOR, consumedTag);
+                            ShowTagErrorMessage(curItem.RowNumber, EipModel.Scanner, consumedTag);
                         }
                     }
                     if (!producedTagCanBeUsed) {
-                        MyResult<string> autoEipTag = AutoCreateTag(curItem.RowNumber, EipModel.TARGET);
+                        MyResult<string> autoEipTag = AutoCreateTag(curItem.RowNumber, EipModel.Target);
                         if (autoEipTag.Result) {
                             producedTag = autoEipTag.ReturnValue;
                         } else {
-                            ShowTagErrorMessage(curItem.RowNumber, EipModel.TARGET, producedTag);
+                            ShowTagErrorMessage(curItem.RowNumber, EipModel.Target, producedTag);
                         }
                     }
                     // Both selected tags are assigned even when creation failed; in that case they
@@ -218,7 +218,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                      * 3. 如該ini資料的IP是目前使用或是還沒存在table中，且IP數量未滿最大值(目前是32CIP or 16TCP)則繼續挑選選
                      * 4. 反之，該筆ini資料PASS挑選下一筆資料
                      */
-                    if ((GetEthernet2OperatingModeEvent?.Invoke(this.MasterDevInfo.MasterDeviceId) == Ethernet2_OperatingMode.DoublePort) == true) {
+                    if ((GetEthernet2OperatingModeEvent?.Invoke(this.MasterDevInfo.MasterDeviceId) == Ethernet2_OperatingMode.DoubleEipPort) == true) {
                         // In double-port mode the IP set is rebuilt from both port tables, so the
                         // limit counts IPs across both ports and not only this table.
                         ipGroup.Clear();
@@ -262,7 +262,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                         errorMessage = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_DEVICE_CAN_ONLY_EXIST_ONE_IN_THE_TABLE");
                         string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                         string deviceName = curDataIO.SelectedSlaveDeviceName.DisplayName;
-                        ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Warning, "AS00SCM " + errorMessage, source, deviceName);
+                        ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Warning, "AS00SCM " + errorMessage, source, deviceName, string.Empty);
                         UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputEror);
                     }
                     backupModuleDataList.Clear();
@@ -270,7 +270,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
             } else {
                 if (this.BackupDataList.Count > 0) {
                     EIPData backupData = null;
-                    if (GetEthernet2OperatingModeEvent?.Invoke(this.MasterDevInfo.MasterDeviceId) == Ethernet2_OperatingMode.DoublePort) {
+                    if (GetEthernet2OperatingModeEvent?.Invoke(this.MasterDevInfo.MasterDeviceId) == Ethernet2_OperatingMode.DoubleEipPort) {
                         List<string> ipGroup = new List<string>();
                         List<ASData> asData = new List<ASData>();
                         DoubleEipPortGetAllTable(ref ipGroup, ref asData);
@@ -357,7 +357,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                 if (!(tmpData.DisplayMode == DisplayModeEnum.GENERAL_MODE)) {
                     string errorMessage = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_DEVICE_HAS_RUN_OUT_OF_CONNECTION");
                     string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                    ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Warning, tmpData.SelectedSlaveDeviceName.DisplayName + " " + errorMessage, source);
+                    ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Warning, tmpData.SelectedSlaveDeviceName.DisplayName + " " + errorMessage, source, string.Empty, string.Empty);
                     UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputEror);
                 }
             }

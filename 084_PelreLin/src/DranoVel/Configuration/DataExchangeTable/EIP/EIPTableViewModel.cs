@@ -265,7 +265,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 var dict = sender as CustomDictionary<string, GlobalVarManager>;
                 // Only the first EIP worksheet marked CONSUMED is used. Any later one is ignored
                 // and replaces nothing already held.
-                this.consumedVarWorkSheet = dict[e.Key].GlobalVarWorkSheetList.FirstOrDefault(item => item is EipGlobalVarWorkSheet && (item as EipGlobalVarWorkSheet).EipModel == EipModel.CONSUMED);
+                this.consumedVarWorkSheet = dict[e.Key].GlobalVarWorkSheetList.FirstOrDefault(item => item is EipGlobalVarWorkSheet && (item as EipGlobalVarWorkSheet).EipModel == EipModel.Consumed);
 
                 if (this.consumedVarWorkSheet != null)
                 {
@@ -288,16 +288,16 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                             // On failure canUsedTag may still be empty. In that case the error is
                             // shown and the selected tag is set to that value, so the row stays
                             // visibly unassigned.
-                            if (!this.TryParseCanbeUsedTag(eipModelData.RowNumber, eipModelData?.ConsumedTagList, EipModel.CONSUMED, true, out canUsedTag))
+                            if (!this.TryParseCanbeUsedTag(eipModelData.RowNumber, eipModelData?.ConsumedTagList, EipModel.Consumed, true, out canUsedTag))
                             {
-                                MyResult<string> result = AutoCreateTag(eipModelData.RowNumber, EipModel.CONSUMED);
+                                MyResult<string> result = AutoCreateTag(eipModelData.RowNumber, EipModel.Consumed);
                                 if (result.Result)
                                 {
                                     canUsedTag = result.ReturnValue;
                                 }
                                 else
                                 {
-                                    this.ShowTagErrorMessage(eipModelData.RowNumber, EipModel.CONSUMED, canUsedTag);
+                                    this.ShowTagErrorMessage(eipModelData.RowNumber, EipModel.Consumed, canUsedTag);
                                 }
                             }
                             eipModelData.SelectedConsumedTag = canUsedTag;
@@ -311,7 +311,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 // Only one produced worksheet field is kept. A later slave entry replaces it, so
                 // unsubscribing detaches the stored handlers from the most recently seen produced
                 // worksheet only.
-                this.producedVarWorkSheet = dict[e.Key].GlobalVarWorkSheetList.FirstOrDefault(item => item is EipGlobalVarWorkSheet && (item as EipGlobalVarWorkSheet).EipModel == EipModel.PRODUCED);
+                this.producedVarWorkSheet = dict[e.Key].GlobalVarWorkSheetList.FirstOrDefault(item => item is EipGlobalVarWorkSheet && (item as EipGlobalVarWorkSheet).EipModel == EipModel.Produced);
 
                 if (this.producedVarWorkSheet != null)
                 {
@@ -643,13 +643,13 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 if (beingSelected)//影響
                 {
                     string canUsedTag = string.Empty;
-                    if (this.TryParseCanbeUsedTag(item.RowNumber, item.ConsumedTagList, EipModel.CONSUMED, true, out canUsedTag))
+                    if (this.TryParseCanbeUsedTag(item.RowNumber, item.ConsumedTagList, EipModel.Consumed, true, out canUsedTag))
                     {
                         item.SelectedConsumedTag = canUsedTag;
                     }
                     else
                     {
-                        this.ShowTagErrorMessage(item.RowNumber, EipModel.CONSUMED, canUsedTag);
+                        this.ShowTagErrorMessage(item.RowNumber, EipModel.Consumed, canUsedTag);
                         item.SelectedConsumedTag = canUsedTag;
                         // Tag mode is turned off only when the row can fall back to another
                         // connection mode. A row whose only mode is a tag mode keeps tag mode and
@@ -676,13 +676,13 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 if (beingSelected)//影響
                 {
                     string canUsedTag = string.Empty;
-                    if (this.TryParseCanbeUsedTag(item.RowNumber, item.ConsumedTagList, EipModel.CONSUMED, true, out canUsedTag))
+                    if (this.TryParseCanbeUsedTag(item.RowNumber, item.ConsumedTagList, EipModel.Consumed, true, out canUsedTag))
                     {
                         item.SelectedConsumedTag = canUsedTag;
                     }
                     else
                     {
-                        this.ShowTagErrorMessage(item.RowNumber, EipModel.CONSUMED, canUsedTag);
+                        this.ShowTagErrorMessage(item.RowNumber, EipModel.Consumed, canUsedTag);
                         item.SelectedConsumedTag = canUsedTag;
                         // Unlike the live rows, backup rows always turn tag mode off when no
                         // replacement is found, whatever their connection modes.

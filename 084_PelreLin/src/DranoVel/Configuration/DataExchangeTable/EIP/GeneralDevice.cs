@@ -192,7 +192,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 {
                     // Looked up by file name without its extension, so a full path and a bare name
                     // give the same result.
-                    if (EIPModel.NetworkDataAPI.GetEIPEDSNetworkNodeInfo(System.IO.Path.GetFileNameWithoutExtension(edsName)).CIPDeviceType == CIPDeviceType.General)
+                    if (EIPModel.NetworkDataAPI.GetEIPEDSNetworkNodeInfo(System.IO.Path.GetFileNameWithoutExtension(edsName)).CIPDeviceType == CIPDeviceType.GenericDevice)
                     {
                         isGeneralDevice = true;
                     }

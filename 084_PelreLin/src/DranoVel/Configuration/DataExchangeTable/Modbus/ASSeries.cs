@@ -55,7 +55,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
         /// </summary>
         public RemoteDevTypeCode RemoteDeviceTypeCode
         {
-            get { return RemoteDevTypeCode.A_SERIES; }
+            get { return RemoteDevTypeCode.AS_SERIES; }
         }
         #endregion
 
@@ -70,23 +70,23 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 
             // X is reachable as 0x400 coils from 0x6000, and as 0x40 registers from 0x8000. 0x40
             // words times 16 bits equals 0x400 bits.
-            RegisterUnit xOffsetTable = RegisterUnit.NewRegisterUnit("X", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, true, 0x00000, 0x06000, 0x400, false);
-            RegisterUnit xOffsetNumberTable = RegisterUnit.NewRegisterUnit("X", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false, 0x00000, 0x8000, 0x40, false);
+            RegisterUnit xOffsetTable = RegisterUnit.NewRegisterUnit("X", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, true, 0x00000, 0x06000, 0x400, false);
+            RegisterUnit xOffsetNumberTable = RegisterUnit.NewRegisterUnit("X", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false, 0x00000, 0x8000, 0x40, false);
             // Y coil and register views share start 0xA000, with 0x400 bits and 0x40 words, the
             // same ratio as X.
-            RegisterUnit yOffsetTable = RegisterUnit.NewRegisterUnit("Y", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, true, 0x00000, 0xA000, 0x400, false);
-            RegisterUnit yOffsetNumberTable = RegisterUnit.NewRegisterUnit("Y", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false, 0x00000, 0xA000, 0x40, false);
+            RegisterUnit yOffsetTable = RegisterUnit.NewRegisterUnit("Y", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, true, 0x00000, 0xA000, 0x400, false);
+            RegisterUnit yOffsetNumberTable = RegisterUnit.NewRegisterUnit("Y", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false, 0x00000, 0xA000, 0x40, false);
             // M is a single contiguous block of 0x2000 coils from address 0.
-            RegisterUnit mTable = RegisterUnit.NewRegisterUnit("M", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false, 0x0000, 0x0000, 0x2000, false);
+            RegisterUnit mTable = RegisterUnit.NewRegisterUnit("M", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false, 0x0000, 0x0000, 0x2000, false);
             // D covers 0x7530 registers (30000) from address 0 in one block.
-            RegisterUnit dOffsetTable = RegisterUnit.NewRegisterUnit("D", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false, 0x0000, 0x0000, 0x7530, false);
-            RegisterUnit sTable = RegisterUnit.NewRegisterUnit("S", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false, 0x0000, 0x5000, 0x800, false);
+            RegisterUnit dOffsetTable = RegisterUnit.NewRegisterUnit("D", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false, 0x0000, 0x0000, 0x7530, false);
+            RegisterUnit sTable = RegisterUnit.NewRegisterUnit("S", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false, 0x0000, 0x5000, 0x800, false);
             // T and C each have a coil view and a register view with identical start and length.
             // They differ only by Type.
-            RegisterUnit tTable = RegisterUnit.NewRegisterUnit("T", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false, 0x0000, 0xE000, 0x200, false);
-            RegisterUnit twTable = RegisterUnit.NewRegisterUnit("T", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false, 0x0000, 0xE000, 0x200, false);
-            RegisterUnit cTable = RegisterUnit.NewRegisterUnit("C", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false, 0x0000, 0xF000, 0x200, false);
-            RegisterUnit cwTable = RegisterUnit.NewRegisterUnit("C", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false, 0x0000, 0xF000, 0x200, false);
+            RegisterUnit tTable = RegisterUnit.NewRegisterUnit("T", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false, 0x0000, 0xE000, 0x200, false);
+            RegisterUnit twTable = RegisterUnit.NewRegisterUnit("T", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false, 0x0000, 0xE000, 0x200, false);
+            RegisterUnit cTable = RegisterUnit.NewRegisterUnit("C", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false, 0x0000, 0xF000, 0x200, false);
+            RegisterUnit cwTable = RegisterUnit.NewRegisterUnit("C", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false, 0x0000, 0xF000, 0x200, false);
 
             // Read entries are added in pairs: each X/Y coil view is followed by its register
             // view.

@@ -43,7 +43,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 
         public RemoteDevTypeCode RemoteDeviceTypeCode
         {
-            get { return RemoteDevTypeCode.DVP_MC50_15_MC_SERIES; }
+            get { return RemoteDevTypeCode.DVP_MC_SERIES; }
         }
         #endregion
 
@@ -56,17 +56,17 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
             List<RegisterUnit> writeRemoteRegTable = new List<RegisterUnit>();
 
             // %IX and %QX each span 0x80 entries. %IW and %QW each span 0x40.
-            RegisterUnit xTable = RegisterUnit.NewRegisterUnit("%IX", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, true, 0x0000, 0x6000, 0x80, true, 0, 7);
-            RegisterUnit yTable = RegisterUnit.NewRegisterUnit("%QX", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, true, 0x0000, 0xA000, 0x80, true, 0, 7);
-            RegisterUnit xwTable = RegisterUnit.NewRegisterUnit("%IW", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false, 0x0000, 0x8000, 0x40, true, 0, 7);
+            RegisterUnit xTable = RegisterUnit.NewRegisterUnit("%IX", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, true, 0x0000, 0x6000, 0x80, true, 0, 7);
+            RegisterUnit yTable = RegisterUnit.NewRegisterUnit("%QX", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, true, 0x0000, 0xA000, 0x80, true, 0, 7);
+            RegisterUnit xwTable = RegisterUnit.NewRegisterUnit("%IW", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false, 0x0000, 0x8000, 0x40, true, 0, 7);
             // %QW shares start value 0xA000 with %QX, but one is a register table and the other a
             // coil table.
-            RegisterUnit ywTable = RegisterUnit.NewRegisterUnit("%QW", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false, 0x0000, 0xA000, 0x40, true, 0, 7);
+            RegisterUnit ywTable = RegisterUnit.NewRegisterUnit("%QW", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false, 0x0000, 0xA000, 0x40, true, 0, 7);
             // %MX has a start value above 16 bits (0x10000000).
-            RegisterUnit mTable = RegisterUnit.NewRegisterUnit("%MX", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, true, 0x0000, 0x10000000, 0x20000, true, 0, 7);
+            RegisterUnit mTable = RegisterUnit.NewRegisterUnit("%MX", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, true, 0x0000, 0x10000000, 0x20000, true, 0, 7);
             // The first %MW segment covers device 0 to 0x7FFF at memory 0. The second covers
             // device 0x8000 to 0xFFFF from 0x20008000. That gives 0x10000 words in total.
-            RegisterUnit mwTable = RegisterUnit.NewRegisterUnit("%MW", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false,
+            RegisterUnit mwTable = RegisterUnit.NewRegisterUnit("%MW", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false,
                           new List<RegisterUnit.AddressInfo>()
                           {
                              new RegisterUnit.AddressInfo(null)

@@ -44,7 +44,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 
         public RemoteDevTypeCode RemoteDeviceTypeCode
         {
-            get { return RemoteDevTypeCode.EH3_SV2_SE_SERIES; }
+            get { return RemoteDevTypeCode.DVP_EH3_SV2_SE; }
         }
         #endregion
 
@@ -58,12 +58,12 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
             List<RegisterUnit> writeRemoteRegTable = new List<RegisterUnit>();
 
             // X and Y use octal input (InputBase.OCT). The other tables use decimal.
-            RegisterUnit xTable = RegisterUnit.NewRegisterUnit("X", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.OCT, false, 0x0000, 0x400, 0x100, false);
-            RegisterUnit yTable = RegisterUnit.NewRegisterUnit("Y", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.OCT, false, 0x0000, 0x500, 0x100, false);
+            RegisterUnit xTable = RegisterUnit.NewRegisterUnit("X", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.OCTAL, false, 0x0000, 0x400, 0x100, false);
+            RegisterUnit yTable = RegisterUnit.NewRegisterUnit("Y", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.OCTAL, false, 0x0000, 0x500, 0x100, false);
             // M is split into two segments. The second DeviceStart (0x600) equals the first
             // AddressLength, so device numbers run on without a gap: 0x600 + 0xA00 = 0x1000 M
             // points in all.
-            RegisterUnit mTable = RegisterUnit.NewRegisterUnit("M", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false,
+            RegisterUnit mTable = RegisterUnit.NewRegisterUnit("M", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false,
                           new List<RegisterUnit.AddressInfo>()
                           {
                              new RegisterUnit.AddressInfo(null)
@@ -81,7 +81,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                           }, false);
             // D has two segments as well: 0x1000 + 0x1EE0 = 0x2EE0 registers (12000). Registers
             // from 0x1000 up map from 0x9000 onward.
-            RegisterUnit dTable = RegisterUnit.NewRegisterUnit("D", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false,
+            RegisterUnit dTable = RegisterUnit.NewRegisterUnit("D", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false,
                           new List<RegisterUnit.AddressInfo>()
                           {
                              new RegisterUnit.AddressInfo(null)

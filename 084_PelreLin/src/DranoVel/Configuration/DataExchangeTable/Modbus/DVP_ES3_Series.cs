@@ -42,7 +42,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 
         public RemoteDevTypeCode RemoteDeviceTypeCode
         {
-            get { return RemoteDevTypeCode.DVP_ES3_EX3_SA3_SX3_SC3_SERIES; }
+            get { return RemoteDevTypeCode.DVP_ES3_SERIES; }
         }
         #endregion
 
@@ -52,11 +52,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
             List<RegisterUnit> writeRemoteRegTable = new List<RegisterUnit>();
 
             // X and Y each span 0x200 coils, twice the 0x100 of the other DVP tables.
-            RegisterUnit xTable = RegisterUnit.NewRegisterUnit("X", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false, 0x0000, 0x400, 0x200, false);
-            RegisterUnit yTable = RegisterUnit.NewRegisterUnit("Y", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false, 0x0000, 0x600, 0x200, false);
+            RegisterUnit xTable = RegisterUnit.NewRegisterUnit("X", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false, 0x0000, 0x400, 0x200, false);
+            RegisterUnit yTable = RegisterUnit.NewRegisterUnit("Y", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false, 0x0000, 0x600, 0x200, false);
             // M segments: 0xF00 points from 0x1000, then 0xA00 from 0xB600. Device numbering
             // continues at 0xF00, giving 0x1900 points in total (6400).
-            RegisterUnit mTable = RegisterUnit.NewRegisterUnit("M", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false,
+            RegisterUnit mTable = RegisterUnit.NewRegisterUnit("M", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false,
                           new List<RegisterUnit.AddressInfo>()
                           {
                              new RegisterUnit.AddressInfo(null)
@@ -74,7 +74,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                           }, false);
             // D segments: 0x1000 registers from 0x2000, then 0x2000 from 0x9000. That gives 0x3000
             // registers in all (12288).
-            RegisterUnit dTable = RegisterUnit.NewRegisterUnit("D", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false,
+            RegisterUnit dTable = RegisterUnit.NewRegisterUnit("D", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false,
                           new List<RegisterUnit.AddressInfo>()
                           {
                              new RegisterUnit.AddressInfo(null)
@@ -91,14 +91,14 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                              }
                           }, false);
             // S starts at Modbus address 0 and covers 0x400 coils.
-            RegisterUnit sTable = RegisterUnit.NewRegisterUnit("S", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false, 0x0000, 0x0000, 0x400, false);
-            RegisterUnit tTable = RegisterUnit.NewRegisterUnit("T", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false, 0x0000, 0x800, 0x100, false);
+            RegisterUnit sTable = RegisterUnit.NewRegisterUnit("S", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false, 0x0000, 0x0000, 0x400, false);
+            RegisterUnit tTable = RegisterUnit.NewRegisterUnit("T", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false, 0x0000, 0x800, 0x100, false);
             // The T register view repeats the T coil view's start 0x800 and length 0x100. Only
             // Type differs.
-            RegisterUnit twTable = RegisterUnit.NewRegisterUnit("T", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false, 0x0000, 0x800, 0x100, false);
-            RegisterUnit cTable = RegisterUnit.NewRegisterUnit("C", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false, 0x0000, 0xF00, 0x100, false);
+            RegisterUnit twTable = RegisterUnit.NewRegisterUnit("T", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false, 0x0000, 0x800, 0x100, false);
+            RegisterUnit cTable = RegisterUnit.NewRegisterUnit("C", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false, 0x0000, 0xF00, 0x100, false);
             // C coil and register views both start at 0xF00, with 0x100 entries each.
-            RegisterUnit cwTable = RegisterUnit.NewRegisterUnit("C", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false, 0x0000, 0xF00, 0x100, false);
+            RegisterUnit cwTable = RegisterUnit.NewRegisterUnit("C", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false, 0x0000, 0xF00, 0x100, false);
 
             readRemoteRegTable.Add(xTable);
             readRemoteRegTable.Add(yTable);

@@ -41,7 +41,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 
         public RemoteDevTypeCode RemoteDeviceTypeCode
         {
-            get { return RemoteDevTypeCode.SS2_EC3K_SERIES; }
+            get { return RemoteDevTypeCode.DVP_SS2_EC38K; }
         }
 
 
@@ -54,11 +54,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
             List<RegisterUnit> writeRemoteRegTable = new List<RegisterUnit>();
             
             // X and Y take octal input, and the other units take decimal.
-            RegisterUnit xTable = RegisterUnit.NewRegisterUnit("X", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.OCT, false, 0x0000, 0x400, 0x100, false);
-            RegisterUnit yTable = RegisterUnit.NewRegisterUnit("Y", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.OCT, false, 0x0000, 0x500, 0x100, false);
+            RegisterUnit xTable = RegisterUnit.NewRegisterUnit("X", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.OCTAL, false, 0x0000, 0x400, 0x100, false);
+            RegisterUnit yTable = RegisterUnit.NewRegisterUnit("Y", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.OCTAL, false, 0x0000, 0x500, 0x100, false);
             // M segments: 0x600 points from 0x0800, then 0xA00 points from 0xB000. Device
             // numbering stays contiguous, since the second DeviceStart equals the first length.
-            RegisterUnit mTable = RegisterUnit.NewRegisterUnit("M", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false,
+            RegisterUnit mTable = RegisterUnit.NewRegisterUnit("M", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false,
                           new List<RegisterUnit.AddressInfo>()
                           {
                              new RegisterUnit.AddressInfo(null)
@@ -76,7 +76,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                           }, false);
             // D segments: 0x1000 registers from 0x1000, then 0x388 from 0x9000. That gives 0x1388
             // registers in all (5000), fewer than the EH3 table's 12000.
-            RegisterUnit dTable = RegisterUnit.NewRegisterUnit("D", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false,
+            RegisterUnit dTable = RegisterUnit.NewRegisterUnit("D", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false,
                           new List<RegisterUnit.AddressInfo>()
                           {
                              new RegisterUnit.AddressInfo(null)
@@ -93,15 +93,15 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                              }
                           }, false);
             // S starts at address 0 and covers 0x400 coils.
-            RegisterUnit sTable = RegisterUnit.NewRegisterUnit("S", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false, 0x0000, 0x0000, 0x400, false);
-            RegisterUnit tTable = RegisterUnit.NewRegisterUnit("T", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false, 0x0000, 0x600, 0x100, false);
+            RegisterUnit sTable = RegisterUnit.NewRegisterUnit("S", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false, 0x0000, 0x0000, 0x400, false);
+            RegisterUnit tTable = RegisterUnit.NewRegisterUnit("T", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false, 0x0000, 0x600, 0x100, false);
             // T is listed twice with the same start and length: once as coils (status bits) and
             // once as registers (values). The two differ only by Type.
-            RegisterUnit twTable = RegisterUnit.NewRegisterUnit("T", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false, 0x0000, 0x600, 0x100, false);
-            RegisterUnit cTable = RegisterUnit.NewRegisterUnit("C", PelreLin.DranoVel.Product.DDF.Parser.Type.COIL, InputBase.DEC, false, 0x0000, 0xE00, 0x100, false);
+            RegisterUnit twTable = RegisterUnit.NewRegisterUnit("T", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false, 0x0000, 0x600, 0x100, false);
+            RegisterUnit cTable = RegisterUnit.NewRegisterUnit("C", PelreLin.DranoVel.Product.DDF.Parser.Type.BIT, InputBase.DECIMAL, false, 0x0000, 0xE00, 0x100, false);
             // C follows the same pattern as T: coil and register views over the same 0xE00 start
             // and 0x100 length.
-            RegisterUnit cwTable = RegisterUnit.NewRegisterUnit("C", PelreLin.DranoVel.Product.DDF.Parser.Type.REGISTER, InputBase.DEC, false, 0x0000, 0xE00, 0x100, false);
+            RegisterUnit cwTable = RegisterUnit.NewRegisterUnit("C", PelreLin.DranoVel.Product.DDF.Parser.Type.WORD, InputBase.DECIMAL, false, 0x0000, 0xE00, 0x100, false);
 
             readRemoteRegTable.Add(xTable);
             readRemoteRegTable.Add(yTable);

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Configuration.DataExchangeTable;
 using System.Collections.Generic;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.ProjectFile.Latest;
@@ -54,7 +55,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
         /// </summary>
         public RemoteDevTypeCode RemoteDeviceTypeCode
         {
-            get { return RemoteDevTypeCode.DELTA_ROBOT_SERIES; }
+            get { return RemoteDevTypeCode.DELTAROBOT_GENERAL; }
         }
         #endregion
 

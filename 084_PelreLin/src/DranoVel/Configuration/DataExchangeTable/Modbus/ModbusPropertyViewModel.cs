@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.ProjectFile.Latest;
@@ -450,7 +451,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 
                 // In sync mode both directions must use Word; anything else, including DWord,
                 // falls to the else branch.
-                if (rType == Type.Word && wType == Type.Word)
+                if (rType == Type.WORD && wType == Type.WORD)
                 {
                     //若勾選Sync Read/Write, 當IDM類型為Standard Modbus && 設定模式為Single Register_Hex(只支援Read) 需顯示警告訊息
                     if (this.dataExTblRowInfo.SlaveProductClass != ProductClassCode.IndustryMaintenanceData && this.dataExTblRowInfo as ModbusData != null)
@@ -464,7 +465,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                             string info = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_SINGLE_REGISTER_CANNOT_BE_SELECTED"), modbusName);
                             string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                             string location = this.dataExTblRowInfo?.GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                            this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Normal, info, title, location);
+                            this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Normal, info, title, location, string.Empty);
                             UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
                             isSyncReadWriteFormatError = true;
                         }
@@ -475,7 +476,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     string info = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MODBUS_MSG_READ_AND_WRITE_MUST_BE_WORD_TYPE");
                     string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string location = this.dataExTblRowInfo?.GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                    this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Normal, info, title, location);
+                    this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Normal, info, title, location, string.Empty);
                     UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
                     isSyncReadWriteFormatError = true;
                 }
@@ -486,7 +487,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     string info = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MODBUS_MSG_READ_LENGTH_MUST_BE_BIGGER_THAN_0");
                     string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string location = this.dataExTblRowInfo?.GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                    this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Normal, info, title, location);
+                    this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Normal, info, title, location, string.Empty);
                     UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
                     isSyncReadWriteFormatError = true;
                 }
@@ -497,7 +498,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     string info = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MODBUS_MSG_WRITE_LENGTH_MUST_BE_BIGGER_THAN_0");
                     string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string location = this.dataExTblRowInfo?.GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                    this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Normal, info, title, location);
+                    this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Normal, info, title, location, string.Empty);
                     UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
                     isSyncReadWriteFormatError = true;
                 }
@@ -530,9 +531,9 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                 // The local table treats DWord as Word, while the remote table below still uses
                 // the original rType.
                 Type tmpRType = rType;
-                if (tmpRType == Type.DWord)
+                if (tmpRType == Type.DWORD)
                 {
-                    tmpRType = Type.Word;
+                    tmpRType = Type.WORD;
                 }
 
                 string rLocalRegReg = this.dataExTblRowInfo.RegisterTables.ReadLocalFirstReg(tmpRType);
@@ -584,9 +585,9 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                 // The local write table treats DWord as Word, while the remote table still uses
                 // the original wType.
                 Type tmpwType = wType;
-                if (tmpwType == Type.DWord)
+                if (tmpwType == Type.DWORD)
                 {
-                    tmpwType = Type.Word;
+                    tmpwType = Type.WORD;
                 }
 
                 // The local view model is cleared first so it reports two changes, one to null and

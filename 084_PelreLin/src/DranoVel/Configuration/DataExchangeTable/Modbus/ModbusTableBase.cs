@@ -209,9 +209,9 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
                     const ulong OFFSET = 0x00;
                     // The A-type and W-type units share the same start address, offset 0 and
                     // length, so both describe the same register range.
-                    RegisterUnit readARegisterUnit = DDFDeviceParser.NewRegisterUnit(regType, Type.A, InputBase.Decimal, false, addrStart, OFFSET, addrLength);
+                    RegisterUnit readARegisterUnit = DDFDeviceParser.NewRegisterUnit(regType, Type.A, InputBase.DECIMAL, false, addrStart, OFFSET, addrLength);
 
-                    RegisterUnit readWFirstRegisterUnit = DDFDeviceParser.NewRegisterUnit(regType, Type.W, InputBase.Decimal, false, addrStart, OFFSET, addrLength);
+                    RegisterUnit readWFirstRegisterUnit = DDFDeviceParser.NewRegisterUnit(regType, Type.WORD, InputBase.DECIMAL, false, addrStart, OFFSET, addrLength);
                     List<RegisterUnit> readRegTbl = new List<RegisterUnit> { readARegisterUnit, readWFirstRegisterUnit };
 
 
@@ -221,10 +221,10 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
                     const ulong writeOffset = 0x00;
 
                     RegisterUnit writeARegisterUnit = DDFDeviceParser.NewRegisterUnit(writeRegType,
-                        Type.A, InputBase.Decimal, false, writeAddrStart, writeOffset, writeAddrLength);
+                        Type.A, InputBase.DECIMAL, false, writeAddrStart, writeOffset, writeAddrLength);
 
                     RegisterUnit writeWFirstRegisterUnit = DDFDeviceParser.NewRegisterUnit(writeRegType,
-                        Type.W, InputBase.Decimal, false, writeAddrStart, writeOffset, writeAddrLength);
+                        Type.WORD, InputBase.DECIMAL, false, writeAddrStart, writeOffset, writeAddrLength);
 
                     List<RegisterUnit> writeRegTbl = new List<RegisterUnit> { writeARegisterUnit, writeWFirstRegisterUnit };
 
@@ -276,12 +276,12 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
                             if (registerData < 16)
                             {
                                 monitorData = this.MonitorAdaptor.GetRegisterValue(this.MonitorStatus.AddressList[i],
-                                     DisplayFormat.Binary, DisplayBit.Digit16, 0);
+                                     DisplayFormat.Binary, DisplayBit.WORD, 0, false);
                             }
                             else if (registerData >= 16)
                             {
                                 monitorData = this.MonitorAdaptor.GetRegisterValue(this.MonitorStatus.AddressList[i + 1],
-                                     DisplayFormat.Binary, DisplayBit.Digit16, 0);
+                                     DisplayFormat.Binary, DisplayBit.WORD, 0, false);
                             }
                             var tmpResult = ushort.TryParse(monitorData, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out tmp);
 
@@ -313,7 +313,7 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
                             if (!string.IsNullOrEmpty(statusAddress) && !string.IsNullOrEmpty(errorCodeAddress))
                             {
                                 var statusValue = this.MonitorAdaptor.GetRegisterValue(statusAddress);
-                                var errorCodeValue = this.MonitorAdaptor.GetRegisterValue(errorCodeAddress, DisplayFormat.Binary, DisplayBit.Digit16, 0);
+                                var errorCodeValue = this.MonitorAdaptor.GetRegisterValue(errorCodeAddress, DisplayFormat.Binary, DisplayBit.WORD, 0, false);
 
                                 (DataList[i] as ICommonData).UpdateMonitorData(statusValue, errorCodeValue);
                             }

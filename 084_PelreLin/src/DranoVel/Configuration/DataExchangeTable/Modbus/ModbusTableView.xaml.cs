@@ -115,7 +115,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     string _validationValue = e.Value?.ToString();
                     string _errorInfo = null;
 
-                    if (!selectedRowData.CheckIPAddressTextFormat(_validationValue, out _errorInfo))
+                    if (!selectedRowData.CheckIPAddressTextFormat(_validationValue, ref _errorInfo))
                     {
                         e.IsValid = false;
                         e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
@@ -129,7 +129,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 
                     // The station address check exists only on ModbusData, so this branch relies
                     // on the row being that type.
-                    if (!(selectedRowData as ModbusData).CheckStationAddressTextFormat(_validationValue, out _errorInfo))
+                    if (!(selectedRowData as ModbusData).CheckStationAddressTextFormat(_validationValue, ref _errorInfo))
                     {
                         e.IsValid = false;
                         e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;
@@ -144,7 +144,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     // The check receives the text by ref and may rewrite it, and the result is
                     // written back to ReadLocalReg whether or not the check passed. The cell error
                     // is raised only afterwards.
-                    bool _isCheckSuccess = selectedRowData.CheckMasterTextFormat(selectedRowData.RegisterTables.ReadLocalRegTableList, RWAttribute.Read, ref _validationValue, out _errorInfo);
+                    bool _isCheckSuccess = selectedRowData.CheckMasterTextFormat(selectedRowData.RegisterTables.ReadLocalRegTableList, RWAttribute.Read, ref _validationValue, ref _errorInfo);
                     selectedRowData.ReadLocalReg = _validationValue;
 
                     if (!_isCheckSuccess)
@@ -161,7 +161,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 
                     // This mirrors the read-side branch. WriteLocalReg takes whatever text the
                     // check leaves behind, even when the check reports a failure.
-                    bool _isCheckSuccess = selectedRowData.CheckMasterTextFormat(selectedRowData.RegisterTables.WriteLocalRegTableList, RWAttribute.Write, ref _validationValue, out _errorInfo);
+                    bool _isCheckSuccess = selectedRowData.CheckMasterTextFormat(selectedRowData.RegisterTables.WriteLocalRegTableList, RWAttribute.Write, ref _validationValue, ref _errorInfo);
                     selectedRowData.WriteLocalReg = _validationValue;
                     if (!_isCheckSuccess)
                     {
@@ -178,7 +178,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     // Unlike the local registers, ReadRemoteReg is assigned only when the check
                     // succeeds. The hex conversion then runs with true, which sets it apart from
                     // the per-keystroke call that passes false.
-                    if (selectedRowData.CheckSlaveTextFormat(selectedRowData.RegisterTables.ReadRemoteRegTableList, RWAttribute.Read, ref _validationValue, out _errorInfo))
+                    if (selectedRowData.CheckSlaveTextFormat(selectedRowData.RegisterTables.ReadRemoteRegTableList, RWAttribute.Read, ref _validationValue, ref _errorInfo))
                     {
                         selectedRowData.ReadRemoteReg = _validationValue;
                         (selectedRowData as ModbusData).ToHexTextFormatConverter(RWAttribute.Read, _validationValue, true);
@@ -197,7 +197,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 
                     // Here WriteRemoteReg is assigned and hex-converted only on success. A failed
                     // entry leaves the stored value untouched.
-                    if (selectedRowData.CheckSlaveTextFormat(selectedRowData.RegisterTables.WriteRemoteRegTableList, RWAttribute.Write, ref _validationValue, out _errorInfo))
+                    if (selectedRowData.CheckSlaveTextFormat(selectedRowData.RegisterTables.WriteRemoteRegTableList, RWAttribute.Write, ref _validationValue, ref _errorInfo))
                     {
                         selectedRowData.WriteRemoteReg = _validationValue;
                         (selectedRowData as ModbusData).ToHexTextFormatConverter(RWAttribute.Write, _validationValue, true);
@@ -215,9 +215,9 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     bool _isCheckSuccess = false;
                     string _validationValue = e.Value?.ToString();
                     string _errorInfo = null;
-                    _isCheckSuccess = selectedRowData.CheckReadLengthTextFormat(_validationValue, out _errorInfo);
+                    _isCheckSuccess = selectedRowData.CheckReadLengthTextFormat(_validationValue, ref _errorInfo);
                     //檢查位址+長度是否超出範圍
-                    _isCheckSuccess = (_isCheckSuccess) ? selectedRowData.CheckSlaveAddressAndLengthOutOfRange(RWAttribute.Read, _validationValue, out _errorInfo) : _isCheckSuccess;
+                    _isCheckSuccess = (_isCheckSuccess) ? selectedRowData.CheckSlaveAddressAndLengthOutOfRange(RWAttribute.Read, _validationValue, ref _errorInfo) : _isCheckSuccess;
 
                     if (!_isCheckSuccess)
                     {
@@ -233,9 +233,9 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     string _validationValue = e.Value?.ToString();
                     string _errorInfo = null;
                     
-                    _isCheckSuccess = selectedRowData.CheckWriteLengthTextFormat(_validationValue, out _errorInfo);
+                    _isCheckSuccess = selectedRowData.CheckWriteLengthTextFormat(_validationValue, ref _errorInfo);
                     //檢查位址+長度是否超出範圍
-                    _isCheckSuccess = (_isCheckSuccess) ? selectedRowData.CheckSlaveAddressAndLengthOutOfRange(RWAttribute.Write, _validationValue, out _errorInfo) : _isCheckSuccess;
+                    _isCheckSuccess = (_isCheckSuccess) ? selectedRowData.CheckSlaveAddressAndLengthOutOfRange(RWAttribute.Write, _validationValue, ref _errorInfo) : _isCheckSuccess;
                     if (!_isCheckSuccess)
                     {
                         e.IsValid = false;

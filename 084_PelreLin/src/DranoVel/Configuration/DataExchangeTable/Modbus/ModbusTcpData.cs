@@ -1,3 +1,5 @@
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
+using PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Product.DDF;

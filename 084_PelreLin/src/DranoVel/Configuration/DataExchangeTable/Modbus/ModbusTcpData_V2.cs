@@ -1,6 +1,7 @@
 namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 {
     using System;
+    using PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus;
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Net;
@@ -27,8 +28,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
             // The list order matters: index 1 is Run, which becomes the default start mode.
             StartModeList = new ObservableCollection<EnumToMultiLanguage<StartMode>>
             {
-                new EnumToMultiLanguage<StartMode>(StartMode.Stop),
-                new EnumToMultiLanguage<StartMode>(StartMode.Run)
+                new EnumToMultiLanguage<StartMode>(PelreLin.DranoVel.ProjectFile.Latest.StartMode.PROGRAM_CONTROL),
+                new EnumToMultiLanguage<StartMode>(PelreLin.DranoVel.ProjectFile.Latest.StartMode.PLC_RUN)
             };
             StartMode = StartModeList[1];
 

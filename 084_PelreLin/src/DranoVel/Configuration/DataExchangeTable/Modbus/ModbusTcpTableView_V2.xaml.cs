@@ -100,7 +100,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
             var row = grid.GetRow(e.RowHandle) as ICommonData;
             if (row == null)
                 return;
-            if (e.Column.FieldName == nameof(row.IPAddress))
+            if (e.Column.FieldName == nameof(ModbusTcpData_V2.IPAddress))
             {
                 string data = e.Value?.ToString();
                 string errorContent = null;
@@ -209,12 +209,12 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                 bool isInputOK = false;
                 string data = e.Value?.ToString();
                 string errorContent = null;
-                isInputOK = row.CheckReadLengthTextFormat(data, out errorContent);
+                isInputOK = row.CheckReadLengthTextFormat(data, ref errorContent);
                 if (isInputOK)
                 {
                     // Length is checked against the remote address range only after its own format
                     // passes, so errorContent always reports the first failing check.
-                    isInputOK = row.CheckSlaveAddressAndLengthOutOfRange(RWAttribute.Read, data, out errorContent, false);
+                    isInputOK = row.CheckSlaveAddressAndLengthOutOfRange(RWAttribute.Read, data, ref errorContent, false);
                 }
 
                 if (isInputOK == false)
@@ -231,10 +231,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                 bool isInputOK = false;
                 string data = e.Value?.ToString();
                 string errorContent = null;
-                isInputOK = row.CheckWriteLengthTextFormat(data, out errorContent);
+                isInputOK = row.CheckWriteLengthTextFormat(data, ref errorContent);
                 if (isInputOK)
                 {
-                    isInputOK = row.CheckSlaveAddressAndLengthOutOfRange(RWAttribute.Write, data, out errorContent, false);
+                    isInputOK = row.CheckSlaveAddressAndLengthOutOfRange(RWAttribute.Write, data, ref errorContent, false);
                 }
 
                 if (isInputOK == false)

@@ -1,3 +1,4 @@
+using PelreLin.DIAStudio.Configuration.DataExchangeTable;
 using System.Collections.Generic;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using PelreLin.DranoVel.ProjectFile.Latest;
@@ -43,7 +44,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
 
         public RemoteDevTypeCode RemoteDeviceTypeCode
         {
-            get { return RemoteDevTypeCode.NON_SPECIFIC_SERIES; }
+            get { return RemoteDevTypeCode.UNKNOWN_DEVICE; }
         }
         #endregion
 

@@ -1,6 +1,8 @@
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.ProjectFile.Latest;
+// ProjectFile.Latest also declares a RegisterType (log rows of 123); this file means the module's.
+using RegisterType = PelreLin.DranoVel.Configuration.CommonModel.EnumData.RegisterType;
 using System;
 using System.Collections.ObjectModel;
 

@@ -3,6 +3,8 @@ using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.ProjectFile.Latest;
+// ProjectFile.Latest also declares a RegisterType (log rows of 123); this file means the module's.
+using RegisterType = PelreLin.DranoVel.Configuration.CommonModel.EnumData.RegisterType;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -25,6 +25,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
 
         public string DeviceName { get; set; }
 
+        /// <summary>Whether the node is the master of the data exchange being set up (the topology designer marks it).</summary>
+        public bool IsMaster { get; set; }
+
         /// <summary>Same text as the product class (the topology file does not store it).</summary>
         public string DeviceType { get; set; }
 

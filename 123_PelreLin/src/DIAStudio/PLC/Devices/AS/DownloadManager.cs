@@ -405,7 +405,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                     // When C source is not wanted, the C tag is added to the remove list so the
                     // packed XML leaves it out; PackProgramSourceCode clears this list again after
                     // use.
-                    programmingProjectFunction.ProgrammingProject.PouManager.XmlRemoveOptions.Tags.Add(PLCopenXMLTag.C);
+                    programmingProjectFunction.ProgrammingProject.PouManager.XmlRemoveOptions.Tags.Add(PLCopenXMLTag.CLanguageTag);
                 }
             }
             #endregion
@@ -472,7 +472,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 
             // The message box is modal, so the thread raising the event blocks until the user
             // closes it.
-            MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString(msgKey), button: MessageBoxButton.OK, image: MessageBoxImage.Exclamation);
+            MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString(msgKey), string.Empty, string.Empty, MessageBoxButton.OK, MessageBoxImage.Exclamation);
         }
         #endregion
     }

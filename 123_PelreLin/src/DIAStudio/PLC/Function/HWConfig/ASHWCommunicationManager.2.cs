@@ -375,7 +375,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             ObservableCollection<IVirtualRack> PRackList = null;
 
             if( SelectedRemoteNetwork == FieldbusType.EtherNetIP && 
-                ModuleSettingManager.DevRackMode == EnumData.DevUseRackMode.Standalone &&
+                ModuleSettingManager.DevRackMode == DIAModel.EnumData.DevUseRackMode.SingleRack &&
                 ModuleSettingManager != null && ModuleSettingManager.VirtualRackList != null)
             {
                 PRackList = ModuleSettingManager.VirtualRackList.RetRemoteRackInstaceByType(SelectedRemoteNetwork, 

@@ -9,6 +9,7 @@ using PelreLin.DranoVel.Plc.Function.Parameter;
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using RegisterType = PelreLin.DranoVel.Configuration.CommonModel.EnumData.RegisterType; // Latest also has one (log rows)
 using PelreLin.DranoVel.Localization.Resources;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
@@ -702,6 +703,15 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 		{
 			public int RackNo { get; set; }
 			public int SlotNo { get; set; }
+		}
+
+		/// <summary>
+		/// Parameter groups of the PLC that the module conversion looks up by name ("Param-" + name).
+		/// DigChOutput is the PLC's digital output channel group, no longer supported since code 1.47.
+		/// </summary>
+		private enum ParameterGroup
+		{
+			DigChOutput
 		}
 		#endregion IDisposable
 	}

@@ -149,7 +149,7 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings
 
             try
             {
-                XElement uaConfig = XElement.Parse(Resources.uaconfiguration);
+                XElement uaConfig = XElement.Parse(Properties.Resources.uaconfiguration);
                 if (uaConfig == null)
                 {
                     LogService.Error("uaconfiguration.xml load fail.");

@@ -235,7 +235,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 bool isFromModule = moduleParamsID.Contains(__p.Id);
                 switch (__p.ParameterType)
                 {
-                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.BYTE:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Byte:
                         // For BYTE, a size of 1 is a single byte. Any other size must be even and
                         // greater than zero, or a FormatException is thrown. A size of 0, or an
                         // odd size such as 3, is rejected.

@@ -652,7 +652,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 // When Ethernet 2 is disabled, only IP1 and the gateway are validated. Otherwise
                 // both interfaces are checked together, so rules spanning the two interfaces can
                 // apply.
-                if (GetEthernet2OpMode() == DeviceData.Ethernet2_OperatingMode.Disable)
+                if (GetEthernet2OpMode() == PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData.Ethernet2_OperatingMode.Disable)
                 {
                     Validate_EthernetAddress(
                         resource.IP1_modeAddress,

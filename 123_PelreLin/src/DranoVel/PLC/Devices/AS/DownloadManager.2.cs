@@ -1,4 +1,4 @@
-using Language = PelreLin.DranoVel.Plc.Resources.Language;
+using Language = PelreLin.DranoVel.Localization.Resources.Language;
 using System;
 using System.Text;
 using System.Runtime.CompilerServices;
@@ -86,7 +86,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
                 // Kept for the download that follows a stop, which no longer has the event's
                 // information argument.
                 _deviceInfo = information;
-                CPUModuleNo = information.CPUModuleNo;
+                CPUModuleNo = (ushort)information.CPUModuleNo;
                 // Records the state before download so it can be referred to after the transfer.
                 this.statePriorToDownload = information.AH_PLC_State;
 
@@ -214,6 +214,29 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             // False when the compilation manager does not implement IsSupportSRBit, and also when
             // the property is false or null.
             return (ispCompilationFunction.IspCompilationManager as IsSupportSRBit)?.CodeHasSRBit == true;
+        }
+        /// <summary>
+        /// Downloads the selected items: the initial values first (newer firmware sends them in the program header),
+        /// then program and source code, configuration (parameters, hardware, data exchange), EtherCAT, position plan
+        /// table, real-time calendar and the motion axis/eCam data; the password is compared once beforehand for the
+        /// items that need it. Afterwards the controller is set to run when the item asks for RUN, or for the state
+        /// prior to the download and the controller was running then.
+        /// </summary>
+        private async Task DoDownloadItemAsync(DownloadItem item, DeviceInfomation information, CancellationToken cancellationToken)
+        {
+            PelreLin.DranoVel.Communication.CommProcessUtility.DownloadProgOption downloadProgOption = GetPLCPWDDownloadProgOption(item);
+            await DoDownloadInitialValueAsync(_initialValueDownloadItem, cancellationToken);
+            await DoDownloadProgramAndSourceCodeAsync(item, downloadProgOption, cancellationToken);
+            await DoDownloadConfigurationAsync(_configurationDownloadItem, cancellationToken);
+            await DoDownloadEtherCATAsync(_etherCATDownloadItem, cancellationToken);
+            await DoDownloadPositionPlanTableAsync(_positionPlanningTableDownloadItem, downloadProgOption, cancellationToken);
+            await DoDownloadCalendarAsync(_realTimeCalendarDownloadItem, downloadProgOption, cancellationToken);
+            await DownloadMotionAsync(information, cancellationToken);
+            if (item.DeviceStatusAfterDownload == DeviceStatusAfterDownload.RUN ||
+                (item.DeviceStatusAfterDownload == DeviceStatusAfterDownload.PriorToDownload && statePriorToDownload == ControllerState.Run))
+            {
+                await SetControllerAsync(DeviceStatus.RUN, cancellationToken);
+            }
         }
         #endregion
     }

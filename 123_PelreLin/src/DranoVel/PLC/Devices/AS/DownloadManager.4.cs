@@ -27,7 +27,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             if (status == PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus.Success)
             {
                 _deviceInfo = information;
-                ushort cpuModuleNo = information.CPUModuleNo;
+                ushort cpuModuleNo = (ushort)information.CPUModuleNo;
                 // System.Version needs two to four numeric parts. The same parse is used below for
                 // OPC UA limits, where "1.08.90" compares its third part as 90.
                 System.Version _CpuVersion = new System.Version(information.CPUVersion);

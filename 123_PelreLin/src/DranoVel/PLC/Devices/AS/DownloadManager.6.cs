@@ -45,9 +45,9 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
 
             var setStatusTcs = new TaskCompletionSource<bool>();
             var getInformationTcs = new TaskCompletionSource<bool>();
-            Action<CPUStatus, ResultStatus> onFinishSetStatusEvent = (_, resultStatus) => setStatusTcs.TrySetResult(resultStatus == ResultStatus.CommSucceeded);
+            Action<CPUStatus, ResultStatus> onFinishSetStatusEvent = (_, resultStatus) => setStatusTcs.TrySetResult(resultStatus == ResultStatus.Success);
             Action<DeviceInfomation, string, ResultStatus> onFinishGetControllerInformation =
-                (_, __, resultStatus) => getInformationTcs.TrySetResult(resultStatus == ResultStatus.CommSucceeded);
+                (_, __, resultStatus) => getInformationTcs.TrySetResult(resultStatus == ResultStatus.Success);
             var cts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
             // On timeout or caller cancellation, both sources resolve to false so the await below
             // never hangs. TrySetResult lets a late event or this callback lose the race without

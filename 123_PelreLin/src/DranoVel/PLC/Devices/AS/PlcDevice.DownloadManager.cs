@@ -36,7 +36,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             // appear in the tree.
             device.DownloadItem = new DownloadItem(device.Name, String.Empty, true, "")
             {
-                DeviceStatusAfterDownload = DeviceStatusAfterDownload.GoToStop,
+                DeviceStatusAfterDownload = DeviceStatusAfterDownload.STOP,
                 PasswordPageType = PasswordPageType.Enable
             };
             try

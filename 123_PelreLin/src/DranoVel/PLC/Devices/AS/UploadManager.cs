@@ -1487,7 +1487,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             #region 設定 host和device的EIP RTU param
 
             var _hwCommunicationManager = this.hardwareConfiguration.HWCommunicationManager;
-            if (_hwCommunicationManager.GetCurrentFieldbusType() == FieldbusType.EIPRTU)
+            if (_hwCommunicationManager.GetCurrentFieldbusType() == FieldbusType.EIP_RTU)
             {
                 _hwCommunicationManager.UploadAllEIPRtuParamters();
             }

@@ -21,5 +21,8 @@ namespace PelreLin.DranoVel.Plc.Function.Communication
         /// 取得通訊處理管理器
         /// </summary>
         CommProcessManager ProcessManager { get; }
+
+        /// <summary>The PLC type that the project's device needs.</summary>
+        PelreLin.DranoVel.PLC.Product.PlcDeviceTypeCode ProjectPlcType { get; }
     }
 }

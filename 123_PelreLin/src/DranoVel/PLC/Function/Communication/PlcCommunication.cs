@@ -34,12 +34,32 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
     /// <summary>
     /// Implementation of software module IDeviceCommunication interface , it will be instance in product class that install software module.
     /// </summary>
-    public class PlcCommunication : DeviceCommunicationBase, IPlcCommunication, IDisposable, IProcessManagerConfiguration, IEthernetIPScan
+    public class PlcCommunication : DeviceCommunicationBase, IPlcCommunication, IDisposable, IProcessManagerConfiguration, IEthernetIPScan, PelreLin.DranoVel.Product.Function.IToolNode
     {
         /// <summary>
         /// tree node name
         /// </summary>
         public new const string NODE_NAME = "PLCCommunication";
+
+        // IToolNode (123 G4): the device keeps its communication among its tool nodes under NODE_NAME, as the other
+        // devices do; the node has no transfer, retain data or search of its own.
+        public string Name => NODE_NAME;
+        public bool Enable => true;
+        public object PasswordWindows => null;
+        public bool IsOnline => this.IsConnected;
+        public bool HasToBeRetainData => false;
+        public PelreLin.DranoVel.Product.Function.DownloadItem DownloadItem => null;
+        public PelreLin.DranoVel.Product.Function.UploadItem UploadItem => null;
+        public PelreLin.DranoVel.UIFramework.Modules.SearchResults.IFindReplace FindReplace => null;
+        public object GetLatestProjectStructure() => null;
+        public void LoadProjectStructure(Project_Device projectDevice) { }
+        public void DownloadToDevice(object information) { }
+        public void UploadFromDevice(object information) { }
+        public void StartDownloadToDevice(object information) { }
+        public void StopDownloadToDevice(object information) { }
+        public void StartUploadFromDevice(object information) { }
+        public void StopUploadFromDevice(object information) { }
+        public void CleanBeforeRemoveToolNode() { }
         /// <summary>  PLC->DVP simulator serial number  </summary>
         public const ushort DVP_SIMULATOR_SN = 0x50;
         /// <summary>  PLC->DVP->DVP-E3 simulator serial number  </summary>
@@ -83,6 +103,28 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
         /// Plc Resource
         /// </summary>
         private IPlcResource resource;
+
+        /// <summary>The communication setting view while its window is open.</summary>
+        private DeviceCommunicationSetupView deviceCommunicationSetupView;
+
+        /// <summary>The PLC type that the project's device needs.</summary>
+        public PelreLin.DranoVel.PLC.Product.PlcDeviceTypeCode ProjectPlcType => resource.DeviceTypeCode;
+
+        private void ShowErrorMessage(string message, string caption)
+        {
+            DIMessageBox.Show(message, caption, MessageBoxImage.Error);
+        }
+
+        /// <summary>The product serial number of the device's extra identification (QIP object 0x84).</summary>
+        private bool ReadDeviceSerialNumber(out string serialNumber)
+        {
+            serialNumber = null;
+            Dictionary<string, string> ids;
+            byte status;
+            return ModbusComm != null
+                && ModbusComm.TryDeviceIdentify(PelreLin.DranoVel.Communication.Protocol.QipLib.DeviceIdCode.ReadSingleInformation, PelreLin.DranoVel.Communication.Protocol.QipLib.ObjectIdCode.ProductSerialNumber, out ids, out status)
+                && ids.TryGetValue(((int)PelreLin.DranoVel.Communication.Protocol.QipLib.ObjectIdCode.ProductSerialNumber).ToString(), out serialNumber);
+        }
         /// <summary>
         /// Indicate object has released all managed and unmanaged resources.
         /// </summary>
@@ -423,7 +465,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                 {
                     // Here the result is whether the manager application launched. No connection
                     // attempt is made in this path.
-                    return AppHandler.Instance().RunApplication(PelreLin.DIAStudio.AppInfo.APPTag.COMMGR);
+                    return AppHandler.Instance().RunApplication(AppInfo.APPTag.Commgr);
                 }
                 return false;
             }
@@ -506,7 +548,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                     if (DIMessageBox.Show(UIFrameworkManager.LanguageManager.GetString("COM_MSG_COMMGR_NO_DRIVER"),
                         UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), "", MessageBoxButton.YesNo, MessageBoxImage.Warning, ButtonType.Yes) == MessageBoxResult.Yes)
                     {
-                        AppHandler.Instance().RunApplication(PelreLin.DIAStudio.AppInfo.APPTag.COMMGR);
+                        AppHandler.Instance().RunApplication(AppInfo.APPTag.Commgr);
                         return;
                     }
                     else
@@ -525,7 +567,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
                     if (DIMessageBox.Show(UIFrameworkManager.LanguageManager.GetString("COM_E_COMMGR_NOT_START_SHOULD_OPEN_COMMGR"),
                         UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), "", MessageBoxButton.YesNo, MessageBoxImage.Warning, ButtonType.Yes) == MessageBoxResult.Yes)
                     {
-                        AppHandler.Instance().RunApplication(PelreLin.DIAStudio.AppInfo.APPTag.COMMGR);
+                        AppHandler.Instance().RunApplication(AppInfo.APPTag.Commgr);
                         return;
                     }
                     else
@@ -615,7 +657,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
         public override VerifyDeviceResultType VerifyConnectedDevice()
         {
             // Disconnected is returned when CanConnect is false or neither identity read succeeds.
-            VerifyDeviceResultType result = VerifyDeviceResultType.Disconnected;
+            VerifyDeviceResultType result = VerifyDeviceResultType.NotFound;
 
             if (CanConnect == false)
                 return result;
@@ -631,7 +673,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
             // read used as a fallback.
             if (ReadDeviceId(out productClass, out productCode, out firmwareVersion))
             {
-                result = VerifyDeviceResultType.DeviceDetected;
+                result = VerifyDeviceResultType.NotMatched;
                 if (isSimulator)
                 {
                     // A simulator reports a product code that depends on its firmware version, so
@@ -659,7 +701,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
             }
             else if (base.ReadEmbuDeviceId(out mode, out com_mode, out statusA, out deviceId, out status))
             {
-                result = VerifyDeviceResultType.DeviceDetected;
+                result = VerifyDeviceResultType.NotMatched;
                 if (isSimulator)
                 {
                     // A series or type without a simulator mapping yields 0, so it matches only a
@@ -739,8 +781,8 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
             this.IsDeviceMatched = (result == VerifyDeviceResultType.Matched);
             switch (result)
             {
-                case VerifyDeviceResultType.Disconnected: return VerifyCommgrResultType.Find_Device_Fail;
-                case VerifyDeviceResultType.DeviceDetected: return VerifyCommgrResultType.Find_Another_Device;
+                case VerifyDeviceResultType.NotFound: return VerifyCommgrResultType.Find_Device_Fail;
+                case VerifyDeviceResultType.NotMatched: return VerifyCommgrResultType.Find_Another_Device;
                 case VerifyDeviceResultType.Matched: return VerifyCommgrResultType.VERIFY_COMM_OK;
             }
             return VerifyCommgrResultType.Find_Device_Fail;

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Common.Utility.Extension;
 using PelreLin.DranoVel.Plc.Product;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.UIFramework.Globalization;

@@ -74,8 +74,8 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             _uploadItem = uploadItem as PelreLin.DranoVel.Product.Function.UploadItem;
             DispatcherExtension.SafeInvoke(System.Windows.Application.Current.Dispatcher, () =>
                  {
-                     _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Processing;
-                     _uploadItem.ResultStatus = Product.Function.ResultStatus.Unfinished;
+                     _uploadItem.ProgressStatus = Product.Function.ProgressStatus.Running;
+                     _uploadItem.ResultStatus = Product.Function.ResultStatus.Processing;
                      _uploadItem.SetStatus(Product.Function.UploadStatus.Uploading);
                  });
             _eCATProject = new AsCommProcessMgr.ECATProject();
@@ -155,8 +155,8 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             _downloadItem = downloadItem as PelreLin.DranoVel.Product.Function.DownloadItem;
             DispatcherExtension.SafeInvoke(System.Windows.Application.Current.Dispatcher, () =>
             {
-                _downloadItem.ProgressStatus = Product.Function.ProgressStatus.Processing;
-                _downloadItem.ResultStatus = Product.Function.ResultStatus.Unfinished;
+                _downloadItem.ProgressStatus = Product.Function.ProgressStatus.Running;
+                _downloadItem.ResultStatus = Product.Function.ResultStatus.Processing;
                 _downloadItem.SetStatus(Product.Function.DownloadStatus.Downloading);
             });
             this.PrepareDownloadData();
@@ -491,7 +491,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
                         {
                             val = this._monitorAdaptor.GetRegisterValue(name,
                                 PelreLin.DranoVel.Programming.Utility.Conversion.DisplayFormat.Decimal,
-                                PelreLin.DranoVel.Programming.Utility.Conversion.DisplayBit.Bit,
+                                PelreLin.DranoVel.Programming.Utility.Conversion.DisplayBit.BOOL,
                                 0, false);
                         }
                         break;
@@ -499,7 +499,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
                         {
                             val = this._monitorAdaptor.GetRegisterValue(name,
                                 PelreLin.DranoVel.Programming.Utility.Conversion.DisplayFormat.Decimal,
-                                PelreLin.DranoVel.Programming.Utility.Conversion.DisplayBit.Bit_16,
+                                PelreLin.DranoVel.Programming.Utility.Conversion.DisplayBit.WORD,
                                 0, false);
                         }
                         break;
@@ -865,7 +865,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             try
             {
                 // The database is initialized before the manager is constructed.
-                EtherCATComponentAdapter.Database.DatabaseEnvironmentManager.InitializeDatabase();
+                PelreLin.DIAStudio.EtherCATComponentAdapter.Database.DatabaseEnvironmentManager.InitializeDatabase();
                 // PlcOpenEtherCATView holds this instance only weakly.
                 this._etherCATManager = new PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter.EtherCATManager(new PlcEtherCATComponentResource(this._masterModuleType, this.resource, new PlcOpenEtherCATView(this)));
                 this._etherCATManager.EventManager.ArAddressesChanged += EventManager_ArAddressesChanged;
@@ -1033,7 +1033,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             Guid networkId = errorMessage.Guid;
             // Only EtherCAT errors for this network open the view, and only while the device
             // exists.
-            if (errorMessage.SourceType != PelreLin.DranoVel.Programming.Utility.Error.SourceType.EtherCAT)
+            if (errorMessage.SourceType != PelreLin.DranoVel.Programming.Utility.Error.SourceType.EtherCatTopology)
                 return;
             if (this._resource.IsDeviceExist && this._etherCATManager.NetworkId == networkId)
             {
@@ -1664,7 +1664,7 @@ namespace PelreLin.DranoVel.Plc.Function.EtherCAT
             {
                 string token;
                 // Auto-test mode is set again on every open, from whether a test token is present.
-                EtherCATComponentAdapter.Database.Project.ProjectInfo.SetAutoTestMode(EtherCATComponentAdapter.Database.Project.ProjectInfo.HasAutoTestToken(out token));
+                PelreLin.DIAStudio.EtherCATComponentAdapter.Database.Project.ProjectInfo.SetAutoTestMode(PelreLin.DIAStudio.EtherCATComponentAdapter.Database.Project.ProjectInfo.HasAutoTestToken(out token));
                 UIFrameworkManager.LoadingDecoratorManager.Start(null, null);
                 UIFrameworkManager.LayoutManager.AddDocumentPanel(this.EtherCATView, true);
                 // The display name can only be applied once the view exists, and EtherCATView

@@ -74,7 +74,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             else
                 resultNetwork = currentSelectRemoteNW;
             // 修正為EIP
-            if (uploadConfig.CurFieldbusType == FieldbusType.EtherNetIP)
+            if (uploadConfig.CurFieldbusType == IOModuleDataInfo.FieldbusType.EtherNetIP)
             {
                 ENUM_AS_FCOPM_WORK_MODE _moduleFunction = HWModuleManager.GetCpuAsFcopmWorkMode();
                 // In EIP adapter modes, an upload with no remote group falls back to EtherCAT and
@@ -96,7 +96,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             }
             // Serial uploads are always treated as EtherCAT, and this overrides any result found
             // above.
-            if (uploadConfig.CurFieldbusType == FieldbusType.SERIAL)
+            if (uploadConfig.CurFieldbusType == IOModuleDataInfo.FieldbusType.SERIAL)
             {
                 resultNetwork = FieldbusType.EtherCAT;
             }
@@ -130,7 +130,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             // 1. 提醒使用者有模組需要重新設定Parameters
             ModuleSettingManager.IsHWOnlineArragmentNotMatch = true;
             // 2. 需要把所有不能對應的模組旁邊的IO Mapping禁用
-            var moduleLists = ((VirtualRackBase)ModuleSettingManager.VirtualRackList.MainRack).ModuleLists.Where(x=>x.ModuleType!= ModuleType.Tmp).Select(x => x);
+            var moduleLists = ((VirtualRackBase)ModuleSettingManager.VirtualRackList.MainRack).ModuleLists.Where(x=>x.ModuleType!= HWProductFunction.Tmp).Select(x => x);
             if (moduleLists!=null && moduleLists.Count()>0)
             {
                 foreach (IControllerModuleBase item in moduleLists)

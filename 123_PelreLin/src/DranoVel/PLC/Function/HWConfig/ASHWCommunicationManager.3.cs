@@ -11,6 +11,7 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using RegisterType = PelreLin.DranoVel.Configuration.CommonModel.EnumData.RegisterType; // Latest also has one (log rows)
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.Product.DDF;

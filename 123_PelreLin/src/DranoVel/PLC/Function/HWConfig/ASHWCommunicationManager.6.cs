@@ -153,7 +153,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 Action<List<ParameterDataInfo.CPUParameter>, object, string, ResultStatus> act =
                     (paramList, scmID, commMsg, resultStatus) =>
                     {
-                        if (resultStatus == ResultStatus.Fit)
+                        if (resultStatus == ResultStatus.Success)
                         {
                             foreach (ParameterDataInfo.CPUParameter cpuParam in paramList)
                             {
@@ -288,7 +288,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                         }
                         // The wait is released on success and on failure alike. It never completes
                         // if the event does not fire.
-                        isFinishTcs.TrySetResult(resultStatus == ResultStatus.Fit);
+                        isFinishTcs.TrySetResult(resultStatus == ResultStatus.Success);
                     };
                 pm.OnFinishEipRtuParameterUploadEvent += act;
                 try

@@ -245,7 +245,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             // Cleared first because the conversion refills this list; leftovers from an earlier
             // call would be sent along again.
             ModuleParameterList.Clear();
-            IOModuleDataInfo ioModuleDataInfo = new IOModuleDataInfo(IsOnlineModule: false);
+            IOModuleDataInfo ioModuleDataInfo = new IOModuleDataInfo(scanParameter: false);
             ioModuleDataInfo.CPUModuleList = ConvVirtualRackToPhyModule(rackList.MainRack, 0);
 
             // Also caches the fieldbus type for later scan and online handling. Any type other

@@ -388,7 +388,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     if (!IsHWRealGoOnLine)
                     {
                         HWOnlineScanModuleArrangementAsync().Wait();
-                        CommunicationProcessMgr.ExeControllerHwOnlineMode(isOn: false, iOModuleDataInfo: null, resetRefreshTime: true, 0, isOnlineFirstloop: true, onlyModuleError: true);
+                        CommunicationProcessMgr.ExeControllerHwOnlineMode(false, null, true, 0, true, true);
                         OnLine_RemoveSyncBackModuleList(false, FieldbusType.DVP);
                     }
                 }
@@ -853,7 +853,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
                     // A dummy module closes the right end of the rack. A left dummy closes the
                     // left end in the left branch.
-                    var dummyModule = new ControllerModule(DUMMY_MODULE_TYPE.RIGHT_DUMMY_MODULE);
+                    var dummyModule = new ControllerModule(DUMMY_MODULE_TYPE.DUMMY_RIGHT);
                     cfgTempMainRack.AddModuleToLast(dummyModule);
 
                     // The rack is loaded after the right scan only when no left side exists.
@@ -890,7 +890,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                             cfgTempMainRack.AddModuleToLeftmost(eachModuleEntry);
                     }
 
-                    var dummyModule = new ControllerModule(DUMMY_MODULE_TYPE.LEFT_DUMMY_MODULE);
+                    var dummyModule = new ControllerModule(DUMMY_MODULE_TYPE.DUMMY_LEFT);
                     cfgTempMainRack.AddModuleToLeftmost(dummyModule);
 
                     if (cfgTempMainRack != null && ModuleSettingManager.VirtualRackList.CanConfigLeftSideModuleOfCPU)
@@ -947,9 +947,9 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             // The parameter list is cleared before each conversion, so repeated polling does not
             // accumulate entries.
             ModuleParameterList.Clear();
-            var protocolList = new IOModuleDataInfo(projectOfflineMode: false)
+            var protocolList = new IOModuleDataInfo(scanParameter: false)
             {
-                CPUModuleList = ConvVirtualRackToPhyModule(rackList.MainRack, ModuleAttachType.Internal),
+                CPUModuleList = ConvVirtualRackToPhyModule(rackList.MainRack, 0),
                 CurFieldbusType = IOModuleDataInfo.FieldbusType.DVP,
                 CPUParameter = (PlcResource.ParameterUnit as PlcParameterSetting).GetAllPLCandFFTP01Parameters()
             };
@@ -1106,7 +1106,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                             ConvVirtualRackListToProtocolFormat(ModuleSettingManager.VirtualRackList),
                             false, 0,
                             isOnlineFirstloop,
-                            onlyModuleError: false);
+                            false);
                         // The timeout is armed after the request, so it bounds only the wait for
                         // the finish event.
                         cts.CancelAfter(PlcResource.Communication.ReceiveTimeout);

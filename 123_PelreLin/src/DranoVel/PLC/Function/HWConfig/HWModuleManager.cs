@@ -478,7 +478,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             {
                 return asModule.AS_CANOPEN_WORK_MODE;
             }
-            return ENUM_AS_FCOPM_WORK_MODE.AS_NONE;
+            return ENUM_AS_FCOPM_WORK_MODE.None;
         }
         /// <summary>
         /// 為project history 紀錄所有模組的Xml parameter data
@@ -1174,7 +1174,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     // AUTOSELECT_PROTOCOL write "Param-625".
                     switch (asModule.AS_CANOPEN_WORK_MODE)
                     {
-                        case ENUM_AS_FCOPM_WORK_MODE.AS_REMOTE: //Work Mode = 0
+                        case ENUM_AS_FCOPM_WORK_MODE.PARAM_AS_FCOPM_WORKING_MODE_VALUE_AS_REMOTE: //Work Mode = 0
                             valueString = string.Format("Param-{0}", 617);
                             break;
                         case ENUM_AS_FCOPM_WORK_MODE.AS_SCANNER: //Work Mode = 1
@@ -1583,7 +1583,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             ObservableCollection<PelreLin.DranoVel.LCWizard.Interface.IAssociationGroup> associationItemsList = new ObservableCollection<PelreLin.DranoVel.LCWizard.Interface.IAssociationGroup>();
             foreach (var group in param.AssociationItemsList)
             {
-                AssociationGroup groupTemp = new AssociationGroup();
+                PelreLin.DranoVel.LCWizard.AssociationGroup groupTemp = new PelreLin.DranoVel.LCWizard.AssociationGroup();
                 groupTemp.SrcParamNo = group.SrcParamNo;
                 groupTemp.SrcBitNo = group.SrcBitNo;
                 groupTemp.SrcValueText1 = group.SrcValueText1;
@@ -1594,7 +1594,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 groupTemp.AssociationItemsList = new List<PelreLin.DranoVel.LCWizard.Interface.IAssociationItem>();
                 foreach (var item in group.AssociationItemsList)
                 {
-                    AssociationItem itemTemp = new AssociationItem();
+                    PelreLin.DranoVel.LCWizard.AssociationItem itemTemp = new PelreLin.DranoVel.LCWizard.AssociationItem();
                     itemTemp.DstGroupNo = item.DstGroupNo;
                     itemTemp.DstParamNo = item.DstParamNo;
                     itemTemp.DstBitNo = item.DstBitNo;

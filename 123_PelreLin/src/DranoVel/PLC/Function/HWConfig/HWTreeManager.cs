@@ -110,15 +110,15 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             parentNode.Key = HWCONFIG_NODE_KEY;
             parentNode.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Hardware/HWC_HWConfig.ico"));
 
-            nodeLay1 = Programming.UI.Utility.TreeNode.GeneralMotherNode.Create(MODULE_SETTING_NODE_NAME, null);
+            nodeLay1 = TreeNode.GeneralMotherNode.Create(MODULE_SETTING_NODE_NAME, null);
             nodeLay1.Key = MODULE_SETTING_NODE_KEY;
             nodeLay1.DoubleClick = OnShowHWConfigView;
             nodeLay1.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_RIOHWConifg.ico"));
 
-            nodeLay2 = Programming.UI.Utility.TreeNode.GeneralMotherNode.Create(MODULE_GROUP_NODE_NAME, null);
+            nodeLay2 = TreeNode.GeneralMotherNode.Create(MODULE_GROUP_NODE_NAME, null);
             nodeLay2.Key = MODULE_GROUP_NODE_KEY;
 
-            parameterSettingNode = Programming.UI.Utility.TreeNode.GeneralMotherNode.Create(PARAMETER_SETTING_NODE_NAME, null);
+            parameterSettingNode = TreeNode.GeneralMotherNode.Create(PARAMETER_SETTING_NODE_NAME, null);
             parameterSettingNode.Key = PARAMETER_SETTING_NODE_KEY;
             parameterSettingNode.Glyph = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Commission/ParameterSetting/CMS_ParameterSetting.ico"));
 

@@ -411,7 +411,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
             try
             {
-                if ((UImodule != null) && UImodule.IsASSCMModule && (moduleRack != null) && moduleRack.RackType == EnumRackType.MainRack)
+                if ((UImodule != null) && UImodule.IsASSCMModule && (moduleRack != null) && moduleRack.RackType == EnumRackType.VIRTUAL_MAIN)
                 {
                     this.Backup_NW_DataExchange_ConnectionInfo = this.Event_NW_Backup_Module_DataExchange_And_NW_Connection_Info?.Invoke(UImodule);
                 }
@@ -438,7 +438,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
             try
             {
-                if ((UImodule != null) && UImodule.IsASSCMModule && (moduleRack != null) && moduleRack.RackType == EnumRackType.MainRack)
+                if ((UImodule != null) && UImodule.IsASSCMModule && (moduleRack != null) && moduleRack.RackType == EnumRackType.VIRTUAL_MAIN)
                 {
                     result = this.Event_NW_Restore_Module_DataExchange_And_NW_Connection_Info?.Invoke(UImodule, this.Backup_NW_DataExchange_ConnectionInfo);
                 }
@@ -637,7 +637,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                     dataExchangeMaxItem - 1)
                                 },
                                 new ElementaryType(ElementaryDataType.BOOL)
-                            )
+                            ), VarScope.VAR
                         )
                     );
                     dataType_Definition.AddVariable(
@@ -649,7 +649,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                     dataExchangeMaxItem - 1)
                                 },
                                 new ElementaryType(ElementaryDataType.BOOL)
-                            )
+                            ), VarScope.VAR
                         )
                     );
                     dataType_Definition.AddVariable(
@@ -661,7 +661,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                     dataExchangeMaxItem - 1)
                                 },
                                 new ElementaryType(ElementaryDataType.UINT)
-                            )
+                            ), VarScope.VAR
                         )
                     );
                     dataType_Definition.AddVariable(
@@ -673,7 +673,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                     dataExchangeMaxItem - 1)
                                 },
                                 new ElementaryType(ElementaryDataType.UINT)
-                            )
+                            ), VarScope.VAR
                         )
                     );
 
@@ -846,7 +846,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             if (moduleSettingManager != null && moduleSettingManager.VirtualRackList != null)
             {
                 ret = moduleSettingManager.VirtualRackList.RemoteRack_Add_with_AutoInsertFunctionCard(
-                    EnumRackType.RemoteRack, fieldbusType, RTUpartNumber, true
+                    EnumRackType.VIRTUAL_REMOTE, fieldbusType, RTUpartNumber, true
                 );
 
                 moduleSettingManager.ModuleRemoteNetwork?.Set_SelectedNetwork(fieldbusType);
@@ -1174,14 +1174,14 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 // renaming it breaks recovery of saved projects. Module parameter data goes
                 // straight under element, beside this node, while the FFTP settings go inside it.
                 XElement HWArrangmentElement = new XElement(XName.Get("HWConfigArrangment"));
-                this.moduleSettingManager.AppendConfigToXml(HWArrangmentElement, CFG_TYPE.HWConfig);
+                this.moduleSettingManager.AppendConfigToXml(HWArrangmentElement, CFG_TYPE.HW_CONFIG);
                 element.Add(HWArrangmentElement);
                 this.hwModuleManager.CloneModulesParameterData(element);
 
                 var fftpParameterSetting = hwModuleManager.GetFftpParameterSetting();
                 if (fftpParameterSetting != null)
                 {
-                    fftpParameterSetting.AppendConfigToXml(HWArrangmentElement, CFG_TYPE.HWConfig);
+                    fftpParameterSetting.AppendConfigToXml(HWArrangmentElement, CFG_TYPE.HW_CONFIG);
                 }
             }
 
@@ -1260,7 +1260,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         public XElement SaveHWCfgToXML(string fullPath)
         {
             var content = new XDocument(new XDeclaration("1.0", "utf-8", "yes"));
-            var XmlInfo = GetAppendXml(CFG_TYPE.HWConfig);
+            var XmlInfo = GetAppendXml(CFG_TYPE.HW_CONFIG);
 
             content.Add(XmlInfo);
 
@@ -1334,7 +1334,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// </summary>
         public XElement GetHWConfigCurrentCfgXML(bool NeedRviseMainSCMModuleID)
         {
-            return GetAppendXml(CFG_TYPE.HWConfig, NeedRviseMainSCMModuleID);
+            return GetAppendXml(CFG_TYPE.HW_CONFIG, NeedRviseMainSCMModuleID);
         }
 
         /// <summary>
@@ -1342,7 +1342,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
         /// </summary>
         public void AppendXml(XElement source)
         {
-            var resultXMlInfo = GetAppendXml(CFG_TYPE.HWConfig);
+            var resultXMlInfo = GetAppendXml(CFG_TYPE.HW_CONFIG);
             source.Add(resultXMlInfo);
         }
 

@@ -39,7 +39,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             // Only normal local and global variable sheets are offered for binding. The
             // collection-changed handler applies the same filter so this list stays a filtered
             // mirror of the manager's list.
-            GlobalVarWorkSheetList = new ObservableCollection<GlobalVarWorkSheet>(globalVariableManager.GlobalVarWorkSheetList.Where(x => x.Type == GlobalVarSheetType.Normal_LocalVar || x.Type == GlobalVarSheetType.Global_Var));
+            GlobalVarWorkSheetList = new ObservableCollection<GlobalVarWorkSheet>(globalVariableManager.GlobalVarWorkSheetList.Where(x => x.Type == GlobalVarSheetType.Normal_LocalVar || x.Type == GlobalVarSheetType.Global));
             _globalVariableManager = globalVariableManager;
             // This subscription keeps the row alive as long as the manager lives. OnDispose
             // removes it.
@@ -694,7 +694,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     {
                         if (e.NewItems != null)
                         {
-                            foreach (var obj in e.NewItems.OfType<GlobalVarWorkSheet>().Where(x => x.Type == GlobalVarSheetType.Normal_LocalVar || x.Type == GlobalVarSheetType.Global_Var))
+                            foreach (var obj in e.NewItems.OfType<GlobalVarWorkSheet>().Where(x => x.Type == GlobalVarSheetType.Normal_LocalVar || x.Type == GlobalVarSheetType.Global))
                             {
                                 GlobalVarWorkSheetList.Add(obj);
                             }
@@ -710,7 +710,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                     {
                         if (e.OldItems != null)
                         {
-                            foreach (var obj in e.OldItems.OfType<GlobalVarWorkSheet>().Where(x => x.Type == GlobalVarSheetType.Normal_LocalVar || x.Type == GlobalVarSheetType.Global_Var))
+                            foreach (var obj in e.OldItems.OfType<GlobalVarWorkSheet>().Where(x => x.Type == GlobalVarSheetType.Normal_LocalVar || x.Type == GlobalVarSheetType.Global))
                             {
                                 GlobalVarWorkSheetList.Remove(obj);
                             }

@@ -567,9 +567,9 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         string strItemName = item.VariableItem.TotalPath + " => " + UIFrameworkManager.LanguageManager.GetString("NWC_EIP_PARAM_VALUE_SUPERVISORSTATUS_NOTSUPPORTED") + " " + item.VariableItem.DataTypeText + " " + UIFrameworkManager.LanguageManager.GetString("BOP_Monitor");
                         string strFilePath = this.oscilloscopeInformation.DeviceName + " " + UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_PLC_DATA_TRACER");
 
-                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Result, ErrorListItemType.Warning, strItemName, UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_PLC_DATA_TRACER"), strFilePath);
+                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.CheckResult, ErrorListItemType.Warning, strItemName, UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_PLC_DATA_TRACER"), strFilePath, string.Empty);
                     }
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Result);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.CheckResult);
 
                     // Replacing keeps the existing data entry; it is overwritten below only when
                     // the element carries its own data.
@@ -667,9 +667,9 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 {
                     string strItemName = item.VariableItem.TotalPath + " => " + UIFrameworkManager.LanguageManager.GetString("NWC_EIP_PARAM_VALUE_SUPERVISORSTATUS_NOTSUPPORTED") + " " + item.VariableItem.DataTypeText + " " + UIFrameworkManager.LanguageManager.GetString("BOP_Monitor");
                     string strFilePath = this.oscilloscopeInformation.DeviceName + " " + UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_PLC_DATA_TRACER");
-                    UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.Result, ErrorListItemType.Warning, strItemName, UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_PLC_DATA_TRACER"), strFilePath);
+                    UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.CheckResult, ErrorListItemType.Warning, strItemName, UIFrameworkManager.LanguageManager.GetString("CMS_OSCILLOSCOPE_PLC_DATA_TRACER"), strFilePath, string.Empty);
                 }
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Result);
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.CheckResult);
 
                 // Same merge rule as the XML load: a name matching a default replaces that group
                 // but keeps its data unless the project supplies its own.

@@ -354,7 +354,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             DeviceChannelCollectionChanged += OnDeviceChannelCollectionChanged;
 
             PlcResource.Communication.ProcessManager.OnTimeOutEvent += OnProcMgrTimeOut;
-            deviceResource.Communication.Connected += OnConnected;
+            ((PelreLin.DranoVel.Product.Function.Communication.IDeviceCommunication)deviceResource.Communication).Connected += OnConnected;
             deviceResource.Communication.Disconnecting += OnDisconnecting;
             deviceResource.Communication.UnpredictedFailOccurred += OnUnpredictedFailOccurred;
 
@@ -368,13 +368,13 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 // Triggered mode only arms here: this handler becomes the receiver of state
                 // replies and isRecording is set. Start is sent from here only in Fill mode; in
                 // OverWrite mode no Start request leaves this method.
-                if (oscilloscopeMode == PlcDataLoggerMode.TriggeredSampling)
+                if (oscilloscopeMode == PlcDataLoggerMode.Record)
                 {
                     PlcResource.Communication.ProcessManager.OnFinishLoggerStateSettingEvent += OnFinishLoggerStateSettingAct;
                     isRecording = true;
-                    if (LoggerData.SampledMode == LoggerSampledMode.Fill)
+                    if (LoggerData.SampledMode == LoggerSampledMode.Stop)
                     {
-                        PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.Start);
+                        PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.ActSt_RecordingMode);
                     }
                 }
                 else
@@ -513,7 +513,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                     {
                         if (isRecording)
                         {
-                            PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.Start);
+                            PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.ActSt_RecordingMode);
                         }
                     }
                 }
@@ -524,17 +524,17 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         // The controller stopped after a Start, so recording is over. The flag is
                         // cleared before CheckCompleted is requested, and the next Stop reply then
                         // arrives with reqState CheckCompleted.
-                        case ActionOrState.Start:
+                        case ActionOrState.ActSt_RecordingMode:
                             lock (lockObj)
                             {
                                 isRecording = false;
-                                PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.CheckCompleted);
+                                PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.Act_StartToUploadRecords);
                             }
                             break;
                         // This handler removes itself before the upload starts, so later state
                         // replies no longer reach it. The three upload handlers fill deviceBuffer,
                         // and OnFinishLoggerTriggeredUploadAct plots it when the upload ends.
-                        case ActionOrState.CheckCompleted:
+                        case ActionOrState.Act_StartToUploadRecords:
                             lock (lockObj)
                             {
                                 PlcResource.Communication.ProcessManager.OnFinishLoggerStateSettingEvent -= OnFinishLoggerStateSettingAct;
@@ -1001,7 +1001,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 MessageBoxService.Show(msg, function, "", MessageBoxButton.OK, MessageBoxImage.Exclamation, ButtonType.OK);
                 return;
             }
-            else if (oscilloscopeMode == PlcDataLoggerMode.TriggeredSampling
+            else if (oscilloscopeMode == PlcDataLoggerMode.Record
                 && ((LoggerData.SamplingNumber * this.channelGroup.ChannelNumber) > SAMP_POINT_COUNT)) //PLC 範例選32768
             {
                 // Triggered sampling budget: points per channel × channel count may not exceed
@@ -1067,7 +1067,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             }
             else
             {
-                if (oscilloscopeMode == PlcDataLoggerMode.AutoMode)
+                if (oscilloscopeMode == PlcDataLoggerMode.Auto)
                 {
                     // commInfo.Devices and deviceBuffer are filled in the same loop, so register k
                     // in replies matches deviceBuffer[k] and channel k. Disabled channels are
@@ -1100,7 +1100,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                     PlcResource.Communication.ProcessManager.OnFinishLoggerAutoModeSettingEvent += OnFinishLoggerAutoModeSettingAct;
                     PlcResource.Communication.ProcessManager.ExeLoggerAutoModeSetting(commInfo);
                 }
-                else if (oscilloscopeMode == PlcDataLoggerMode.TriggeredSampling)
+                else if (oscilloscopeMode == PlcDataLoggerMode.Record)
                 {
                     commInfo = null;
                     commInfo = new PelreLin.DranoVel.Communication.CommProcessMgr.OscilloscopeDataInfo();
@@ -1125,7 +1125,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
                     //SamplingPeriod (0:Sample every scan; 1~65535:sample with period of time in ms)
                     //SamplingDotCount (0~65535(表示uint16數)， which is the sampling points of each device value before disk writing)
-                    if (LoggerData.SamplingType == LoggerSamplingType.Scan)
+                    if (LoggerData.SamplingType == LoggerSamplingType.Trigger)
                     {
                         commInfo.LoggerSampConf.SamplingPeriod = 0;
                     }
@@ -1136,13 +1136,13 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                     commInfo.LoggerSampConf.SamplingDotCount = (uint)LoggerData.SamplingNumber;
 
                     //uint16: 16bits|index:(0/1 =fill/ringBuffer); [bit15:bit1]=rev, [bit0]= use Ring Buffer flag   //0 = use device area,  1 = use Ring buffer (Both could only select one)
-                    if (LoggerData.SampledMode == LoggerSampledMode.OverWrite)
+                    if (LoggerData.SampledMode == LoggerSampledMode.Continue)
                     {
-                        commInfo.LoggerSampConf.RingBufferConfig = LoggerSamplingConfig.UseRingBuffer.UseYes;
+                        commInfo.LoggerSampConf.RingBufferConfig = LoggerSamplingConfig.UseRingBuffer.KeepOnSamplingEvenIfMemoryCardFull;
                     }
                     else
                     {
-                        commInfo.LoggerSampConf.RingBufferConfig = LoggerSamplingConfig.UseRingBuffer.UseNo;
+                        commInfo.LoggerSampConf.RingBufferConfig = LoggerSamplingConfig.UseRingBuffer.StopSamplingWhenMemoryCardFull;
                     }
 
                     //Trig Device address for triggered sampling mode (0xFFFFFFFF:diable Trig device)
@@ -1186,7 +1186,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 lock (lockObj)
                 {
                     isRecording = false;
-                    PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.CheckCompleted);
+                    PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.Act_StartToUploadRecords);
                 }
             }
             else
@@ -1231,7 +1231,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 }
                 else
                 {
-                    if (oscilloscopeMode == PlcDataLoggerMode.AutoMode)
+                    if (oscilloscopeMode == PlcDataLoggerMode.Auto)
                     {
                         // Polling is switched off before the handler is removed, so a poll reply
                         // arriving in between is still processed by
@@ -1339,7 +1339,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
                     case SDCardAction.Check_Completed:
                         isSDThreadWork = false;
-                        PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.Start);
+                        PlcResource.Communication.ProcessManager.ExeLoggerStateSetting(ActionOrState.ActSt_RecordingMode);
                         break;
 
                     case SDCardAction.NoAction:
@@ -1768,7 +1768,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             try
             {
                 ModifyChannelGroup();
-                dataLogger.OscilloscopeMode = OscilloscopeMode;
+                dataLogger.OscilloscopeMode = (PelreLin.DranoVel.ProjectFile.Latest.PlcDataLoggerMode)(int)OscilloscopeMode;
                 dataLogger.ChannelGroupName = ChannelGroup.Name;
 
                 foreach (var group in ChannelGroups)
@@ -1815,7 +1815,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                     projectChannelGroup = channelGroups.FirstOrDefault(s => s.Name == projectDevice.DataLogger.ChannelGroupName);
                 }
 
-                OscilloscopeMode = projectDevice.DataLogger.OscilloscopeMode;
+                OscilloscopeMode = (PlcDataLoggerMode)(int)projectDevice.DataLogger.OscilloscopeMode;
 
                 PlcChannelGroup channelGroup = PlcChannelGroup.LoadProjectStructure(projectChannelGroup, out List<PlcDeviceChannel> emptyDevices);
                 channelGroup.UpdateShowAddress(CheckDispAddress);
@@ -1957,8 +1957,8 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             LoadChannelGroup("Default_1");
             savingSetting = new LoggerCaptureSetting();
             savingSetting.ChannelGroup = channelGroup;
-            OscilloscopeMode = PlcDataLoggerMode.AutoMode;
-            savingSetting.LoggerMode = PlcDataLoggerMode.AutoMode;
+            OscilloscopeMode = PlcDataLoggerMode.Auto;
+            savingSetting.LoggerMode = PlcDataLoggerMode.Auto;
 
             //SteFile data
             int period = 1;
@@ -2026,17 +2026,17 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             // anything else falls back to period 1.
             if (period == 0)
             {
-                tempData.SamplingType = LoggerSamplingType.Scan;
+                tempData.SamplingType = LoggerSamplingType.Trigger;
                 tempData.SamplingPeriod = 1;
             }
             else if (period >= 1 && period <= 65535)
             {
-                tempData.SamplingType = LoggerSamplingType.Period;
+                tempData.SamplingType = LoggerSamplingType.Timing;
                 tempData.SamplingPeriod = period;
             }
             else
             {
-                tempData.SamplingType = LoggerSamplingType.Period;
+                tempData.SamplingType = LoggerSamplingType.Timing;
                 tempData.SamplingPeriod = 1;
             }
 
@@ -2112,11 +2112,11 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             //UseRingBuffer
             if (useRingBuffer == 0)
             {
-                tempData.SampledMode = LoggerSampledMode.Fill;
+                tempData.SampledMode = LoggerSampledMode.Stop;
             }
             else
             {
-                tempData.SampledMode = LoggerSampledMode.OverWrite;
+                tempData.SampledMode = LoggerSampledMode.Continue;
             }
 
             LoggerData.Load(tempData);
@@ -2168,8 +2168,8 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 string deviceAddr = "";
                 BitType bitType = new BitType();
                 WordType wordType = new WordType();
-                BitWordType bitWordType = BitWordType.Bit16_32;
-                BitDwordType bitDwordType = BitDwordType.Bit32_64;
+                BitWordType bitWordType = BitWordType.WORD;
+                BitDwordType bitDwordType = BitDwordType.DWORD;
 
                 AddressInfo addrInfo;
                 if (addressManager.TryGetAddressInfoInTag(devInfo[1], out addrInfo) == true)
@@ -2185,10 +2185,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                             switch (dataType.DataType)
                             {
                                 case ElementaryDataType.BOOL:
-                                    bitWordType = BitWordType.Bit16; break;
+                                    bitWordType = BitWordType.BOOL; break;
 
                                 case ElementaryDataType.INT:
-                                    bitWordType = BitWordType.Bit16_32; break;
+                                    bitWordType = BitWordType.WORD; break;
                             }
                             deviceAddr = "XW";
                             break;
@@ -2197,10 +2197,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                             switch (dataType.DataType)
                             {
                                 case ElementaryDataType.BOOL:
-                                    bitDwordType = BitDwordType.Bit32; break;
+                                    bitDwordType = BitDwordType.BOOL; break;
 
                                 case ElementaryDataType.REAL:
-                                    bitDwordType = BitDwordType.Bit32_64; break;
+                                    bitDwordType = BitDwordType.DWORD; break;
                             }
                             deviceAddr = "XD";
                             break;
@@ -2209,13 +2209,13 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                             switch (dataType.DataType)
                             {
                                 case ElementaryDataType.INT:
-                                    wordType = WordType.Int; break;
+                                    wordType = WordType.WORD; break;
 
                                 case ElementaryDataType.REAL:
-                                    wordType = WordType.Real; break;
+                                    wordType = WordType.REAL; break;
 
                                 case ElementaryDataType.DINT:
-                                    wordType = WordType.Dint; break;
+                                    wordType = WordType.DWORD; break;
                             }
                             deviceAddr = "W";
                             break;
@@ -2832,7 +2832,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                     // and then advances by a fixed step. In Scan mode each sample takes the
                     // matching time stamp of channel 0.
                     DateTime tempDT = beginDateTime;
-                    if (LoggerData.SamplingType == LoggerSamplingType.Period)
+                    if (LoggerData.SamplingType == LoggerSamplingType.Timing)
                     {
                         tempDT = deviceBuffer[0].timeBuffer[0];
                     }
@@ -2844,7 +2844,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         switch (regDataType)
                         {
                             case RegisterDataTypes.Type_Bit:
-                                if (LoggerData.SamplingType == LoggerSamplingType.Scan)
+                                if (LoggerData.SamplingType == LoggerSamplingType.Trigger)
                                 {
                                     // Scan mode pairs sample k with time stamp k of channel 0, so
                                     // only as many points as both lists hold are plotted. For
@@ -2891,7 +2891,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 break;
 
                             case RegisterDataTypes.Type_Word:
-                                if (LoggerData.SamplingType == LoggerSamplingType.Scan)
+                                if (LoggerData.SamplingType == LoggerSamplingType.Trigger)
                                 {
                                     int wordCount = deviceBuffer[index].wordBuffer.Count() < deviceBuffer[0].timeBuffer.Count() ? deviceBuffer[index].wordBuffer.Count() : deviceBuffer[0].timeBuffer.Count();
                                     for (int wordData = 0; wordData < wordCount; wordData++)
@@ -2914,7 +2914,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 break;
 
                             case RegisterDataTypes.Type_DWord:
-                                if (LoggerData.SamplingType == LoggerSamplingType.Scan)
+                                if (LoggerData.SamplingType == LoggerSamplingType.Trigger)
                                 {
                                     int dwordCount = deviceBuffer[index].dwordBuffer.Count() < deviceBuffer[0].timeBuffer.Count() ? deviceBuffer[index].dwordBuffer.Count() : deviceBuffer[0].timeBuffer.Count();
                                     for (int dwordData = 0; dwordData < dwordCount; dwordData++)
@@ -2937,7 +2937,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 break;
 
                             case RegisterDataTypes.Type_Real:
-                                if (LoggerData.SamplingType == LoggerSamplingType.Scan)
+                                if (LoggerData.SamplingType == LoggerSamplingType.Trigger)
                                 {
                                     int realCount = deviceBuffer[index].realBuffer.Count() < deviceBuffer[0].timeBuffer.Count() ? deviceBuffer[index].realBuffer.Count() : deviceBuffer[0].timeBuffer.Count();
                                     for (int realData = 0; realData < realCount; realData++)
@@ -2960,7 +2960,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 break;
 
                             case RegisterDataTypes.Type_LWord:
-                                if (LoggerData.SamplingType == LoggerSamplingType.Scan)
+                                if (LoggerData.SamplingType == LoggerSamplingType.Trigger)
                                 {
                                     int lwordCount = deviceBuffer[index].lwordBuffer.Count() < deviceBuffer[0].timeBuffer.Count() ? deviceBuffer[index].lwordBuffer.Count() : deviceBuffer[0].timeBuffer.Count();
                                     for (int lwordData = 0; lwordData < lwordCount; lwordData++)
@@ -2983,7 +2983,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                 break;
 
                             case RegisterDataTypes.Type_LReal:
-                                if (LoggerData.SamplingType == LoggerSamplingType.Scan)
+                                if (LoggerData.SamplingType == LoggerSamplingType.Trigger)
                                 {
                                     int lrealCount = deviceBuffer[index].lrealBuffer.Count() < deviceBuffer[0].timeBuffer.Count() ? deviceBuffer[index].lrealBuffer.Count() : deviceBuffer[0].timeBuffer.Count();
                                     for (int lrealData = 0; lrealData < lrealCount; lrealData++)
@@ -3366,7 +3366,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 if (deviceResource != null
                  && deviceResource.Communication != null)
                 {
-                    deviceResource.Communication.Connected -= OnConnected;
+                    ((PelreLin.DranoVel.Product.Function.Communication.IDeviceCommunication)deviceResource.Communication).Connected -= OnConnected;
                     deviceResource.Communication.Disconnecting -= OnDisconnecting;
                     deviceResource.Communication.UnpredictedFailOccurred -= OnUnpredictedFailOccurred;
                     deviceResource = null;

@@ -78,7 +78,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
             this.canvasControl = ViewService.CreateView();
             this.canvasControl.XAxisType = AxisType.DateTime;
-            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.IncreaseData;
+            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoMaximum;
             this.canvasControl.XAxisControl.Title = xAxisTitle;
             // The colon and dot are escaped because they are literals in a custom TimeSpan or
             // DateTime format.
@@ -132,10 +132,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             // runs in every case.
             if (vm != null && vm.CanOpen)
             {
-                this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Fitting;
+                this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.FitToAll;
                 for (int i = 0; i < this.canvasControl.YAxesControl.Count(); ++i)
                 {
-                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Fitting;
+                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.FitToAll;
                 }
             }
 
@@ -408,13 +408,13 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             // Cursors are hidden and all axes switched to fitting before monitoring starts, so the
             // live trace is drawn without an active measurement.
             ShowMeasuringLine(false);
-            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Fitting;
+            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.FitToAll;
             for (int i = 0; i < this.canvasControl.YAxesControl.Count(); ++i)
             {
-                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Fitting;
+                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.FitToAll;
             }
 
-            this.canvasControl.OperatingStatus = CanvasOPState.MonitorLogger;
+            this.canvasControl.OperatingStatus = CanvasOPState.Start;
         }
 
         /// <summary>
@@ -424,11 +424,11 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         {
             // The canvas is frozen first, and then every axis switches to tracking the end of the
             // data.
-            this.canvasControl.OperatingStatus = CanvasOPState.Fixed;
-            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.DataEndTrack;
+            this.canvasControl.OperatingStatus = CanvasOPState.Stop;
+            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoRoll;
             for (int i = 0; i < this.canvasControl.YAxesControl.Count(); ++i)
             {
-                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.DataEndTrack;
+                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoRoll;
             }
         }
 
@@ -437,10 +437,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         /// </summary>
         private void OscilloscopeToolbar_OpenClick(object sender, EventArgs e)
         {
-            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.DataEndTrack;
+            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoRoll;
             for (int i = 0; i < this.canvasControl.YAxesControl.Count(); ++i)
             {
-                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.DataEndTrack;
+                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoRoll;
             }
         }
 
@@ -469,7 +469,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             var saveDialog = CreateFileDialog(filter);
 
             path = null;
-            imageType = ImageType.PNGImage;
+            imageType = ImageType.Png;
             // The dialog reopens after each path that cannot be written. The loop ends only on a
             // writable file or on cancel. Cancel returns false, leaves path null and leaves
             // imageType as PNG.
@@ -485,15 +485,15 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         // changed to match.
                         if (saveDialog.FilterIndex == 1)
                         {
-                            imageType = ImageType.PNGImage;
+                            imageType = ImageType.Png;
                         }
                         else if (saveDialog.FilterIndex == 2)
                         {
-                            imageType = ImageType.JPGImage;
+                            imageType = ImageType.Jpeg;
                         }
                         else if (saveDialog.FilterIndex == 3)
                         {
-                            imageType = ImageType.BMPImage;
+                            imageType = ImageType.Bmp;
                         }
 
                         path = saveDialog.FileName;
@@ -567,10 +567,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             {
                 if (this.canvasControl != null)
                 {
-                    this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.DataEndTrack;
+                    this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoRoll;
                     for (int i = 0, length = this.canvasControl.YAxesControl.Count(); i < length; ++i)
                     {
-                        this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.DataEndTrack;
+                        this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoRoll;
                     }
                 }
             }
@@ -609,7 +609,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         /// <param name="isMultiAxis">是否是多轴</param>
         private void iniYAxis(bool isMultiAxis)
         {
-            this.canvasControl.YAxisType = AxisType.Double;
+            this.canvasControl.YAxisType = AxisType.Numerical;
             
 
             if (isMultiAxis)
@@ -620,14 +620,14 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
                 for (int i = 0, length = this.canvasControl.YAxesControl.Count(); i < length; ++i)
                 {
-                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Fitting;
+                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.FitToAll;
                     this.canvasControl.YAxesControl[i].Title = yAxisTitle;
                 }
             }
             else
             {
                 // The single-axis path needs at least one y-axis to exist already.
-                this.canvasControl.YAxesControl[0].AxisAutoRangeType = AutoRangeType.Fitting;
+                this.canvasControl.YAxesControl[0].AxisAutoRangeType = AutoRangeType.FitToAll;
                 this.canvasControl.YAxesControl[0].Title = yAxisTitle;
             }
 
@@ -714,10 +714,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         {
             if (vm != null && vm.CanOpen)
             {
-                this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Fitting;
+                this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.FitToAll;
                 for (int i = 0; i < this.canvasControl.YAxesControl.Count(); ++i)
                 {
-                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Fitting;
+                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.FitToAll;
                 }
             }
 

@@ -68,7 +68,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             canvasControl.XAxisType = AxisType.TimeSpan;
             // The X axis holds TimeSpan values, and its label format matches the one used for the
             // measuring-line text.
-            canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoRange;
+            canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Always;
             canvasControl.XAxisControl.Title = xAxisTitle;
             canvasControl.XAxisControl.TextFormatting = @"mm\:ss\.fff";
 
@@ -137,11 +137,11 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             // in every case.
             if (vm != null && vm.CanOpen)
             {
-                this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoAppear;
+                this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Always;
 
                 for (int i = 0; i < this.canvasControl.YAxesControl.Count(); ++i)
                 {
-                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoAppear;
+                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Always;
                 }
             }
 
@@ -434,13 +434,13 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             this.ShowMeasuringLine(false);
 
 
-            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoAppear;
+            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Always;
             for (int i = 0; i < this.canvasControl.YAxesControl.Count(); ++i)
             {
-                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoAppear;
+                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Always;
             }
 
-            this.canvasControl.OperatingStatus = CanvasOPState.Recording;
+            this.canvasControl.OperatingStatus = CanvasOPState.Start;
         }
 
         /// <summary>
@@ -452,11 +452,11 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         {
             // The canvas is put on hold first. After that, the axes stop auto-ranging, so the last
             // view stays in place.
-            this.canvasControl.OperatingStatus = CanvasOPState.Holding;
-            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoDisappear;
+            this.canvasControl.OperatingStatus = CanvasOPState.Stop;
+            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Never;
             for (int i = 0; i < this.canvasControl.YAxesControl.Count(); ++i)
             {
-                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoDisappear;
+                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
             }
         }
 
@@ -467,10 +467,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         /// <param name="e"></param>
         private void OscilloscopeToolbar_OpenClick(object sender, EventArgs e)
         {
-            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoDisappear;
+            this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Never;
             for (int i = 0; i < this.canvasControl.YAxesControl.Count(); ++i)
             {
-                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoDisappear;
+                this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
             }
         }
 
@@ -524,7 +524,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         }
                         else if (dlgt.FilterIndex == 2)
                         {
-                            imageType = ImageType.JPG;
+                            imageType = ImageType.Jpeg;
                         }
                         else if (dlgt.FilterIndex == 3)
                         {
@@ -606,10 +606,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             {
                 if (this.canvasControl != null)
                 {
-                    this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoDisappear;
+                    this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Never;
                     for (int i = 0; i < this.canvasControl.YAxesControl.Count(); ++i)
                     {
-                        this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoDisappear;
+                        this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Never;
                     }
                 }
             }
@@ -652,7 +652,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         /// <param name="isMultiAxis"></param>
         private void iniYAxis(bool isMultiAxis)
         {
-            this.canvasControl.YAxisType = AxisType.Double;
+            this.canvasControl.YAxisType = AxisType.Numerical;
             if (isMultiAxis)
             {
                 // YAxisNumber has to be set before the loop so that YAxesControl already holds
@@ -661,7 +661,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
                 for (int i = 0; i < this.canvasControl.YAxesControl.Count(); ++i)
                 {
-                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoAppear;
+                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Always;
                     this.canvasControl.YAxesControl[i].Title = yAxisTitle;
                 }
             }
@@ -669,7 +669,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             {
                 // The single-axis path only configures the first Y axis, so at least one axis must
                 // exist.
-                this.canvasControl.YAxesControl[0].AxisAutoRangeType = AutoRangeType.AutoAppear;
+                this.canvasControl.YAxesControl[0].AxisAutoRangeType = AutoRangeType.Always;
                 this.canvasControl.YAxesControl[0].Title = yAxisTitle;
             }
 
@@ -753,11 +753,11 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         {
             if (vm != null && vm.CanOpen)
             {
-                this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.AutoAppear;
+                this.canvasControl.XAxisControl.AxisAutoRangeType = AutoRangeType.Always;
 
                 for (int i = 0; i < this.canvasControl.YAxesControl.Count(); ++i)
                 {
-                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.AutoAppear;
+                    this.canvasControl.YAxesControl[i].AxisAutoRangeType = AutoRangeType.Always;
                 }
             }
 

@@ -236,7 +236,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             color = System.Drawing.Color.FromArgb(Convert.ToInt32(colorAttr?.Value));
             int lineThickness = 0;
             lineThickness = Convert.ToInt32(lineThicknessAttr?.Value);
-            PelreLin.DranoVel.ProjectFile.Latest.LineType lineType = PelreLin.DranoVel.ProjectFile.Latest.LineType.Line;
+            PelreLin.DranoVel.ProjectFile.Latest.LineType lineType = PelreLin.DranoVel.ProjectFile.Latest.LineType.SolidLine;
             // Enum.Parse throws when LineType or ChannelType is missing or unknown, so both
             // attributes are required.
             lineType = (PelreLin.DranoVel.ProjectFile.Latest.LineType)Enum.Parse(typeof(PelreLin.DranoVel.ProjectFile.Latest.LineType), lineTypeAttr?.Value);
@@ -263,7 +263,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             // always has an instance to fill.
             if (varElement == null)
             {
-                variableItem = new VariableItem("", null, PelreLin.DranoVel.Tag.VarScope.Variable, false, PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.Plc);
+                variableItem = new VariableItem("", null, PelreLin.DranoVel.Tag.VarScope.VAR, false, PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.Plc);
             }
             else
             {
@@ -279,7 +279,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 IsShowYAxis = isShowYAxis,
                 Color = color,
                 LineThickness = lineThickness,
-                LineType = lineType,
+                LineType = (PelreLin.DranoVel.SignalIO.LineType)lineType,
                 Description = description,
                 MonitorIndex = monitorIndex
             };
@@ -303,9 +303,9 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             result.IsShowYAxis = plcDeviceChannel.IsShowYAxis;
             result.Color = plcDeviceChannel.Color;
             result.LineThickness = plcDeviceChannel.LineThickness;
-            result.LineType = plcDeviceChannel.LineType;
+            result.LineType = (PelreLin.DranoVel.ProjectFile.Latest.LineType)plcDeviceChannel.LineType;
             result.Description = plcDeviceChannel.Description;
-            result.ChannelType = plcDeviceChannel.ChannelType;
+            result.ChannelType = (PelreLin.DranoVel.ProjectFile.Latest.ChannelDataType)plcDeviceChannel.ChannelType;
 
             result.Index = plcDeviceChannel.Index;
             result.MonitorItem = plcDeviceChannel.MonitorItem;
@@ -334,7 +334,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             // of throwing.
             if (projectChannel.ProjectVariable?.Variable == null)
             {
-                variableItem = new VariableItem("", null, PelreLin.DranoVel.Tag.VarScope.Variable, false, PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.Plc);
+                variableItem = new VariableItem("", null, PelreLin.DranoVel.Tag.VarScope.VAR, false, PelreLin.DranoVel.ProjectFile.Latest.MainWorkSheetType.Plc);
             }
             else
             {
@@ -344,11 +344,11 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
 
             PlcDeviceChannel plcDeviceChannel = new PlcDeviceChannel(projectChannel.Index, projectChannel.Name, projectChannel.MonitorItem, projectChannel.MonitorSubItem, variableItem)
             {
-                isEnable = projectChannel.IsEnable,
+                IsEnable = projectChannel.IsEnable,
                 IsShowYAxis = projectChannel.IsShowYAxis,
                 Color = projectChannel.Color,
                 LineThickness = projectChannel.LineThickness,
-                LineType = projectChannel.LineType,
+                LineType = (PelreLin.DranoVel.SignalIO.LineType)projectChannel.LineType,
                 Description = projectChannel.Description,
                 MonitorIndex = projectChannel.MonitorIndex
             };

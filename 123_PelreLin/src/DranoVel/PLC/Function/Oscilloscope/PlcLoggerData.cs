@@ -17,6 +17,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         private int samplingPeriod;
         private int samplingNumber;
         private int perChannelMaxSamplingNumber;
+        private string samplingNumberRangeText;
         private int triggerAddress;
 
         public PlcLoggerData(PlcOscilloscopeInformation information)
@@ -54,7 +55,13 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         public int MaxTriggerAddress { get; }
         public int MinTriggerAddress { get; }
 
-        public string SamplingNumberRangeText => $"{MinSamplingNumber}~{PerChannelMaxSamplingNumber}";
+        /// <summary>The range the sampling number may take; a text set here (the logger clears it when
+        /// no channel can record) stands until the per-channel maximum changes.</summary>
+        public string SamplingNumberRangeText
+        {
+            get => samplingNumberRangeText ?? $"{MinSamplingNumber}~{PerChannelMaxSamplingNumber}";
+            set => Set(ref samplingNumberRangeText, value);
+        }
         public string SamplingPeriodRangeText => $"{MinSamplingPeriod}~{MaxSamplingPeriod}";
         public string TriggerAddressRangeText => $"{MinTriggerAddress}~{MaxTriggerAddress}";
 
@@ -74,6 +81,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             {
                 if (Set(ref perChannelMaxSamplingNumber, value))
                 {
+                    samplingNumberRangeText = null;
                     OnPropertyChanged(nameof(SamplingNumberRangeText));
                 }
             }

@@ -98,13 +98,13 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                             {
                                 // Each word type maps to a wider register type, e.g. UInt16 to
                                 // DINT, so the full unsigned range fits.
-                                case PelreLin.DranoVel.ProjectFile.Latest.WordType.Int16:
+                                case WordType.WORD:
                                     regType = RegisterDataTypes.Type_Word;
                                     break;
-                                case PelreLin.DranoVel.ProjectFile.Latest.WordType.UInt16:
+                                case WordType.DWORD:
                                     regType = RegisterDataTypes.Type_DWord;
                                     break;
-                                case PelreLin.DranoVel.ProjectFile.Latest.WordType.Int32:
+                                case WordType.REAL:
                                     regType = RegisterDataTypes.Type_Real;
                                     break;
                                 default:
@@ -118,10 +118,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         {
                             switch (item.BitWordType)
                             {
-                                case PelreLin.DranoVel.ProjectFile.Latest.BitWordType.BOOL:
+                                case BitWordType.BOOL:
                                     regType = RegisterDataTypes.Type_Bit;
                                     break;
-                                case PelreLin.DranoVel.ProjectFile.Latest.BitWordType.Int16:
+                                case BitWordType.WORD:
                                     regType = RegisterDataTypes.Type_Word;
                                     break;
                                 default:
@@ -135,10 +135,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                         {
                             switch (item.BitDwordType)
                             {
-                                case PelreLin.DranoVel.ProjectFile.Latest.BitDwordType.BOOL:
+                                case BitDwordType.BOOL:
                                     regType = RegisterDataTypes.Type_Bit;
                                     break;
-                                case PelreLin.DranoVel.ProjectFile.Latest.BitDwordType.Int32:
+                                case BitDwordType.DWORD:
                                     regType = RegisterDataTypes.Type_DWord;
                                     break;
                                 default:

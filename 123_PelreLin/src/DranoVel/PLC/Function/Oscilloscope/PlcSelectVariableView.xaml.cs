@@ -364,25 +364,25 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                     {
                                         item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_INPUT, true, MainWorkSheetType.LD);
                                         item.SizeUnit = "X";
-                                        item.BitType = BitType.Input;
+                                        item.BitType = BitType.BOOL;
                                     }
                                     else if (addressInfo.SizeUnit == SizeUnit.W)
                                     {
                                         item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_INPUT, true, MainWorkSheetType.LD);
                                         item.SizeUnit = "XW";
-                                        item.BitWordType = BitWordType.Input;
+                                        item.BitWordType = BitWordType.BOOL;
                                     }
                                     else if (addressInfo.SizeUnit == SizeUnit.D)
                                     {
                                         item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_INPUT, true, MainWorkSheetType.LD);
                                         item.SizeUnit = "XD";
-                                        item.BitDwordType = BitDwordType.Input;
+                                        item.BitDwordType = BitDwordType.BOOL;
                                     }
                                     else
                                     {
                                         item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.INT16), VarScope.VAR_INPUT, true, MainWorkSheetType.LD);
                                         item.SizeUnit = "W";
-                                        item.WordType = WordType.Input;
+                                        item.WordType = WordType.WORD;
                                     }
 
                                     item.Address = newAddress;
@@ -421,7 +421,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                                     VariableItem item = new VariableItem(string.Empty, new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_INPUT, true, MainWorkSheetType.LD);
                                     item.Address = newAddress;
                                     item.SizeUnit = "X";
-                                    item.BitType = BitType.Input;
+                                    item.BitType = BitType.BOOL;
                                     regList.Add(item);
                                 }
                                 else

@@ -139,7 +139,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             {
                 XElement variable = trigger.Element("variable");
                 VariableItem item = variable == null
-                    ? new VariableItem("", null, PelreLin.DranoVel.Tag.VarScope.Variable, false, Latest.MainWorkSheetType.Plc)
+                    ? new VariableItem("", null, PelreLin.DranoVel.Tag.VarScope.VAR, false, Latest.MainWorkSheetType.Plc)
                     : new VariableItem(CreateVariableReader().ReadVariable(variable), false, Latest.MainWorkSheetType.Plc);
                 item.ParseXml(trigger);
                 result.TriggerVariableItem = checkAddress == null || checkAddress(item.Address) ? item : null;

@@ -45,7 +45,9 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
     public enum WordType
     {
         WORD,
-        DWORD
+        DWORD,
+        // The REAL format of a word register, as the project file's WordType has it.
+        REAL
     }
 
     /// <summary>
@@ -104,7 +106,11 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         Auto,
 
         //记录
-        Record
+        Record,
+
+        // Neither polled nor recorded by the controller: the logger view offers no memory-card
+        // writing in it.
+        Manual
     }
 
     public enum LoggerSamplingType : short

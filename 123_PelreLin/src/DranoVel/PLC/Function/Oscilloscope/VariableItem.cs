@@ -214,7 +214,7 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
         /// Maps the size unit and the sub-type that matches it to an elementary type. Any unit that
         /// is not listed, empty included, falls back to WORD. The sub-type must already be set
         /// before this runs, because only the unit change triggers it. For example, "W" with
-        /// WordType.UInt gives DWORD, and "XD" with BitDwordType.X gives BOOL.
+        /// WordType.DWORD gives DWORD, and "XD" with BitDwordType.BOOL gives BOOL.
         /// </summary>
         public void convertSizeUnitToDataType(string sizeUnit)
         {
@@ -224,17 +224,17 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 case "X":
                     type = new ElementaryType(ElementaryDataType.BOOL);
                     break;
-                // Under "W", WordType.Byte and the default case both give WORD.
+                // Under "W", WordType.WORD and the default case both give WORD.
                 case "W":
                     switch (WordType)
                     {
-                        case WordType.Byte:
+                        case WordType.WORD:
                             type = new ElementaryType(ElementaryDataType.WORD);
                             break;
-                        case WordType.UInt:
+                        case WordType.DWORD:
                             type = new ElementaryType(ElementaryDataType.DWORD);
                             break;
-                        case WordType.DInt:
+                        case WordType.REAL:
                             type = new ElementaryType(ElementaryDataType.REAL);
                             break;
                         default:
@@ -245,10 +245,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 case "XW":
                     switch(BitWordType)
                     {
-                        case BitWordType.X:
+                        case BitWordType.BOOL:
                             type = new ElementaryType(ElementaryDataType.BOOL);
                             break;
-                        case BitWordType.W:
+                        case BitWordType.WORD:
                             type = new ElementaryType(ElementaryDataType.WORD);
                             break;
                         default:
@@ -259,10 +259,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 case "XD":
                     switch (BitDwordType)
                     {
-                        case BitDwordType.X:
+                        case BitDwordType.BOOL:
                             type = new ElementaryType(ElementaryDataType.BOOL);
                             break;
-                        case BitDwordType.D:
+                        case BitDwordType.DWORD:
                             type = new ElementaryType(ElementaryDataType.DWORD);
                             break;
                         default:
@@ -339,10 +339,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             projectChannel.MainWorkSheetType = MainWorkSheetType;
             projectChannel.SourcePath = SourcePath;
             projectChannel.SizeUnit = SizeUnit;
-            projectChannel.BitType = BitType;
-            projectChannel.WordType = WordType;
-            projectChannel.BitWordType = BitWordType;
-            projectChannel.BitDwordType = BitDwordType;
+            projectChannel.BitType = (PelreLin.DranoVel.ProjectFile.Latest.BitType)(int)BitType;
+            projectChannel.WordType = (PelreLin.DranoVel.ProjectFile.Latest.WordType)(int)WordType;
+            projectChannel.BitWordType = (PelreLin.DranoVel.ProjectFile.Latest.BitWordType)(int)BitWordType;
+            projectChannel.BitDwordType = (PelreLin.DranoVel.ProjectFile.Latest.BitDwordType)(int)BitDwordType;
         }
 
         public void GetLatestProjectStructure(Project_TracerData projectTracerData)
@@ -355,10 +355,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             projectTracerData.MainWorkSheetType = MainWorkSheetType;
             projectTracerData.SourcePath = SourcePath;
             projectTracerData.SizeUnit = SizeUnit;
-            projectTracerData.BitType = BitType;
-            projectTracerData.WordType = WordType;
-            projectTracerData.BitWordType = BitWordType;
-            projectTracerData.BitDwordType = BitDwordType;
+            projectTracerData.BitType = (PelreLin.DranoVel.ProjectFile.Latest.BitType)(int)BitType;
+            projectTracerData.WordType = (PelreLin.DranoVel.ProjectFile.Latest.WordType)(int)WordType;
+            projectTracerData.BitWordType = (PelreLin.DranoVel.ProjectFile.Latest.BitWordType)(int)BitWordType;
+            projectTracerData.BitDwordType = (PelreLin.DranoVel.ProjectFile.Latest.BitDwordType)(int)BitDwordType;
         }
 
         public void LoadFromProjectStructure(Project_Channel projectChannel)
@@ -366,10 +366,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             IsSelected = projectChannel.IsSelected;
             MainWorkSheetType = projectChannel.MainWorkSheetType;
             SourcePath = projectChannel.SourcePath;
-            BitType = projectChannel.BitType;
-            WordType = projectChannel.WordType;
-            BitWordType = projectChannel.BitWordType;
-            BitDwordType = projectChannel.BitDwordType;
+            BitType = (BitType)(int)projectChannel.BitType;
+            WordType = (WordType)(int)projectChannel.WordType;
+            BitWordType = (BitWordType)(int)projectChannel.BitWordType;
+            BitDwordType = (BitDwordType)(int)projectChannel.BitDwordType;
             // SizeUnit comes last for the same reason as in ParseXml: it depends on the sub-types
             // and the sheet type being loaded first.
             SizeUnit = projectChannel.SizeUnit;
@@ -380,10 +380,10 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
             IsSelected = projectTracerData.IsSelected;
             MainWorkSheetType = projectTracerData.MainWorkSheetType;
             SourcePath = projectTracerData.SourcePath;
-            BitType = projectTracerData.BitType;
-            WordType = projectTracerData.WordType;
-            BitWordType = projectTracerData.BitWordType;
-            BitDwordType = projectTracerData.BitDwordType;
+            BitType = (BitType)(int)projectTracerData.BitType;
+            WordType = (WordType)(int)projectTracerData.WordType;
+            BitWordType = (BitWordType)(int)projectTracerData.BitWordType;
+            BitDwordType = (BitDwordType)(int)projectTracerData.BitDwordType;
             // SizeUnit comes last so that the DataType it derives uses the sub-types that were
             // just loaded.
             SizeUnit = projectTracerData.SizeUnit;

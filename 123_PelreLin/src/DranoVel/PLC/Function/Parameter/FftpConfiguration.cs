@@ -224,7 +224,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         ParameterType = ParameterType.Float32;
                         break;
                     case "fl64":
-                        ParameterType = ParameterType.Float64;
+                        ParameterType = ParameterType.Fl64;
                         break;
                 }
             }
@@ -276,7 +276,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         case ParameterType.Float32:
                             Minimum = float.MinValue;
                             break;
-                        case ParameterType.Float64:
+                        case ParameterType.Fl64:
                             Minimum = double.MinValue;
                             break;
                     }
@@ -328,7 +328,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         case ParameterType.Float32:
                             Maximum = float.MaxValue;
                             break;
-                        case ParameterType.Float64:
+                        case ParameterType.Fl64:
                             Maximum = double.MaxValue;
                             break;
                     }

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using PelreLin.DranoVel.Plc.Function.Parameter;
+using ResXKeyDefine = PelreLin.DranoVel.Localization.Resources.Language;
 
 namespace PelreLin.DranoVel.Plc.Function.Parameter
 {

@@ -49,6 +49,12 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             InitialAttributeProperties();
         }
 
+        public override void Dispose()
+        {
+            _parameters.Clear();
+            base.Dispose();
+        }
+
         /// <summary>
         /// Shallow copy: the clone shares the same parameter list and IIoT object.
         /// </summary>

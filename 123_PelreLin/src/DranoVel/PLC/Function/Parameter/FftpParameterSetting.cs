@@ -1120,7 +1120,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             // With no parameters parsed, only an error is reported and no view is opened.
             if (this.TotalParameter.Count == 0)
             {
-                ErrorListManager.AddItem(ErrorListType.ToolOutput, ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_PAR_NOPARDEVICE"), UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), this.Name);
+                ErrorListManager.AddItem(ErrorListType.ToolOutput, ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("CMS_PAR_NOPARDEVICE"), UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), this.Name, string.Empty);
                 UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.ToolOutput);
             }
             else

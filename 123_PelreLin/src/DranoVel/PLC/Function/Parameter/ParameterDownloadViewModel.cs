@@ -69,7 +69,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             IsDownloadModeSettingParameters = false;
             IsDownloadNoneModeSettingParameters = false;
 
-            if (parameterDownloadType == ParameterDownloadEnum.DownloadType.DvpAioDownload)
+            if (parameterDownloadType == ParameterDownloadEnum.DownloadType.DvpAioModule)
             {
                 IsDvpAioModule = true;
                 IsDownloadModeSettingParameters = true;

@@ -57,7 +57,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             InitialAttributeProperties();
         }
 
-        public string Name { get; protected set; }
+        public string Name { get; set; }
 
         public string Id { get; protected set; }
 
@@ -67,9 +67,10 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
         public virtual IParameterItem[] Parameters => parameters.ToArray();
 
-        public bool IsHiddenParameterGroup => (Attribute & HIDE) != 0;
+        /// <summary>Set from Attribute when the group is read; the parameter setting may change it after.</summary>
+        public bool IsHiddenParameterGroup { get; set; }
 
-        public bool IsHalfHiddenParameterGroup => (Attribute & HALF_HIDE) != 0;
+        public bool IsHalfHiddenParameterGroup { get; set; }
 
         public bool IsOrphanParameterGroup => string.IsNullOrEmpty(Id);
 
@@ -78,6 +79,12 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
         /// <summary>Read/write groups of parameter numbers (ParamNo lists of the description), by position.</summary>
         public Dictionary<int, List<int>> ParamRW_Dic { get; protected set; }
+
+        /// <summary>Empties the group's parameter list; the parameters themselves are disposed by the parameter setting.</summary>
+        public virtual void Dispose()
+        {
+            parameters.Clear();
+        }
 
         /// <summary>The clone shares the parameter list.</summary>
         public PlcParameterGroup ShallowCopy()
@@ -113,10 +120,12 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             }
         }
 
-        /// <summary>The name shown is the group's name.</summary>
+        /// <summary>The name shown is the group's name; the hidden flags follow Attribute.</summary>
         protected void InitialAttributeProperties()
         {
             DisplayName = Name;
+            IsHiddenParameterGroup = (Attribute & HIDE) != 0;
+            IsHalfHiddenParameterGroup = (Attribute & HALF_HIDE) != 0;
         }
     }
 }

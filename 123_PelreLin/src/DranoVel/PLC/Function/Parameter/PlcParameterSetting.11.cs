@@ -37,7 +37,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                        IParametersUnit,
                                        INotifyPropertyChanged
     {
-          public async Task UploadController(ModuleSettingManager moduleSettingManager, bool? isLabelDifferentStillExecute, bool isUploadModule, CancellationToken cancellationToken, HWModuleManager hwModuleManager)
+          public async Task UploadFromDeviceAsync(HWModuleManager hwModuleManager, ModuleSettingManager moduleSettingManager, bool isUploadModule, bool? isLabelDifferentStillExecute, CancellationToken cancellationToken = default)
         {
             this.LabelDifferentStillExecuteIsChecked = isLabelDifferentStillExecute;
 
@@ -255,7 +255,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         // Runs off the UI thread so the module upload does not block the
                         // dispatcher.
                         await Task.Run(() =>
-                        this.UploadModuleParameter()
+                        this.UploadToModuleDevice()
                         );
                     }
                 }
@@ -282,7 +282,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
                         // Find returns a default pair when no group matches, so Value is null and
                         // the group adds nothing.
-                        var groupParam = this.firstLevelGroupUploadParam.Find(a => (uint)a.Key.GroupNumber == paramUploadItem.GroupNumber);
+                        var groupParam = this.firstLevelGroupUploadParam.Find(a => a.Key.Name == paramUploadItem.Name);
 
                         var paramList = groupParam.Value;
 

@@ -126,13 +126,13 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 			}
 		
 
-			LogService.Info($"[{DeviceName}] - {nameof(PlcParameterSetting)}.{nameof(this.DVPModuleDownload)}(): Start");
+			LogService.Info($"[{DeviceName}] - {nameof(PlcParameterSetting)}.{nameof(this.DVPModuleDownloadAsync)}(): Start");
 
 			// Devices with this QIP code take the async download path; all others build the
 			// register list and send it directly.
 			if (PlcResource.DeviceDescription.QIPCode == "0001000002003402")
 			{
-				return DVPDownloadToModuleAsync();
+				return DownloadParameterAsync();
 			}
 
 			this.DVPDownloadToModule(this.GetDownloadDVPModuleRegisterList());
@@ -223,7 +223,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 					{
 						if (plcParameter.FieldType == FieldType.BitType)
 						{
-							base.SetAllBitParamToParentParamData(plcParameter, this);
+							SetAllBitParamToParentParamData(plcParameter, this);
 						}
 						// Only writable parameters whose Id is in the module's register number
 						// list become registers.
@@ -414,7 +414,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 							}
 							RegisterDataInfo registerDataInfo = new()
 							{
-								RegisterAddress = plcParameter.Address,
+								RegisterAddress = (uint)plcParameter.Address,
 								RegisterName = string.Format("CR{0}", plcParameter.Address)
 							};
 							registerDataInfo.setRegisterValueHex(buffer, buffer.Length);
@@ -599,7 +599,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 			}
 			// The loading overlay started here is stopped only in the completion handler, so every
 			// path after this point must reach that handler.
-			UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.Begin, "BOP_DOWNLOADING") { IsLockFull = true });
+			UIFrameworkManager.LoadingDecoratorManager.Start(null, new LoadStateEventArgs(LoadState.LoadBegin, "BOP_DOWNLOADING") { IsLockFull = true });
 			this.decoratorTimer.Start();
 			// Removing before adding keeps exactly one subscription, so a repeated download does
 			// not get the completion twice.
@@ -642,7 +642,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 					"");
 				UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
 			}
-            LogService.Info($"[{this.DeviceName}] - {nameof(PlcParameterSetting)}.{nameof(this.DVPModuleDownload)}(): End");
+            LogService.Info($"[{this.DeviceName}] - {nameof(PlcParameterSetting)}.{nameof(this.DVPModuleDownloadAsync)}(): End");
             UIFrameworkManager.LoadingDecoratorManager.Stop();
         }
     }

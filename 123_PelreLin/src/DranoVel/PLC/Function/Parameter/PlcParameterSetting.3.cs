@@ -1,4 +1,4 @@
-using ResultStatus = PelreLin.DranoVel.Product.Function.ResultStatus;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 using CsvHelper;
 using CsvHelper.Configuration;
 using PelreLin.DranoVel.Communication.AsCommProcessMgr;
@@ -41,7 +41,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
         {
             List<RegisterDataInfo> registers = new List<RegisterDataInfo>();
             HashSet<string> parameterTableNO = this.GetModuleParamNoInfo().ToHashSet();
-            List<IParameterItem> parameters = PlcParameterSetting.GetAllParameters(this.TotalParameter);
+            List<IParameterItem> parameters = GetAllParameters(this.TotalParameter);
             // Sorts on the numeric part after the first '-', so "X-10" follows "X-9" instead of
             // preceding it as in a text sort. An Id without '-' throws IndexOutOfRangeException;
             // an unparsable number sorts as 0.
@@ -70,7 +70,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                     // parent is encoded, or the written word would lack the current bit settings.
                     if (plcParameter.FieldType == FieldType.Bit)
                     {
-                        PlcParameterSetting.SetAllBitParamToParentParamData(plcParameter, this);
+                        SetAllBitParamToParentParamData(plcParameter, this);
                     }
                     // Parameters not in the module's parameter table produce no register, even
                     // though bit merging above still ran for them.
@@ -174,7 +174,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                         case FieldType.Date:
                                         case FieldType.Time:
                                         case FieldType.TimeOfDayAndDate:
-                                        case FieldType.IpAddress:
+                                        case FieldType.IPAddress:
                                         case FieldType.MacInterpretation:
                                         case FieldType.IecTimeDate:
                                             bytes = new byte[4]
@@ -378,7 +378,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                             switch (paramRWItem.ReadFunc)
                             {
                                 case 16980:
-                                    if (paramRWItem.AreaCode == PlcAreaCode.Holding)
+                                    if (paramRWItem.AreaCode == PlcAreaCode.HoldingRegister)
                                     {
                                         ASCommProcessMgr asProcessManager = PlcResource.Communication.ProcessManager as ASCommProcessMgr;
                                         int startAddress = 0;

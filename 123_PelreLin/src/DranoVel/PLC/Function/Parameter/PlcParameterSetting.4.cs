@@ -198,7 +198,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             this.RemoteFieldbus = remoteFieldbus;
             EnableHiddenParameter = false;
             ErrorListManager = UIFrameworkManager.ErrorListManager;
-            csv = new PelreLin.DranoVel.IO.Csv();
+            csv = new Obledex.IO.Csv();
             registerList = PlcResource.GetDeviceRegisterData();
             // The DDF is parsed first because the association update and the upload and download
             // items are built from it.
@@ -533,7 +533,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             // through the WPF dispatcher.
             System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                UIFrameworkManager.LoadingDecoratorManager.Stop(LoadState.Loaded);
+                UIFrameworkManager.LoadingDecoratorManager.Stop(LoadState.LoadComplete);
             }));
         }
 

@@ -242,7 +242,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 																case FieldType.IPv4Mask:
 																case FieldType.IPv4Gateway:
 																case FieldType.Date:
-																case FieldType.DateTime:
+																case FieldType.DataTime:
 																	data.Add((byte)(value >> 24));
 																	data.Add((byte)(value >> 16));
 																	data.Add((byte)(value >> 8));

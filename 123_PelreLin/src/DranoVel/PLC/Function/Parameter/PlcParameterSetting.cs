@@ -208,8 +208,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                     ErrorListType.Build,
                     ErrorListItemType.Error,
                     "The User Range of Modules Parameters is 0, please check the DDF source data.",
-                    fileName: UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
-                    projectName: this.DeviceName);
+                    program: UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"),
+                    position: this.DeviceName, errorCode: string.Empty);
                 UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Build);
             }
 
@@ -665,8 +665,8 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 throw new NotImplementedException();
             }
 
-            IOModuleDataInfo outIOModuleDataInfo = new PelreLin.DranoVel.Communication.CommProcessMgr.IOModuleDataInfo(isAll: false);
-            outIOModuleDataInfo.CPUModuleList = hwCommunicationManager.ConvVirtualRackToPhyModule(rack, PelreLin.DranoVel.Configuration.CommonModel.Hardware.ModuleDomain.CPUModule);
+            IOModuleDataInfo outIOModuleDataInfo = new PelreLin.DranoVel.Communication.CommProcessMgr.IOModuleDataInfo(scanParameter: false);
+            outIOModuleDataInfo.CPUModuleList = hwCommunicationManager.ConvVirtualRackToPhyModule(rack, 0);
             // This requires PlcResource.ParameterUnit to be a PlcParameterSetting, or the cast
             // gives null and the call throws.
             outIOModuleDataInfo.CPUParameter = (PlcResource.ParameterUnit as PlcParameterSetting).GetAllPLCandFFTP01Parameters();

@@ -57,7 +57,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 {
                     var uploadData = parametersetting.PlcResource.Communication.ProcessManager.UploadSystemData();
                     //check running state, if running, show warning
-                    if (uploadData.AH_PLC_State == ControllerState.Running)
+                    if (uploadData.AH_PLC_State == ControllerState.Run)
                     {
                         _hwMsg.MessageToErrorList(ErrorListItemType.Information,
                             UIFrameworkManager.LanguageManager.GetString("HWC_MODULE_PARAMETER_WRITE_FROM_DVP_CPU_CHECK_LIMIT"),
@@ -152,7 +152,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 {
                     var uploadData = parametersetting.PlcResource.Communication.ProcessManager.UploadSystemData();
                     //check running state, if running, show warning
-                    if (uploadData.AH_PLC_State == ControllerState.Running)
+                    if (uploadData.AH_PLC_State == ControllerState.Run)
                     {
                         _hwMsg.MessageToErrorList(ErrorListItemType.Information,
                             UIFrameworkManager.LanguageManager.GetString("HWC_MODULE_PARAMETER_READ_FROM_DVP_CPU_CHECK_LIMIT"),

@@ -90,7 +90,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                                 e.ErrorContent = errorInfo;
                             }
                         }
-                        else if (item.FieldType != PelreLin.DranoVel.Product.DescriptionFile.FieldType.IpAddress &&
+                        else if (item.FieldType != PelreLin.DranoVel.Product.DescriptionFile.FieldType.IPAddress &&
                                     item.FieldType != PelreLin.DranoVel.Product.DescriptionFile.FieldType.SubnetMask &&
                                     item.FieldType != PelreLin.DranoVel.Product.DescriptionFile.FieldType.MacAddress &&
                                     item.FieldType != PelreLin.DranoVel.Product.DescriptionFile.FieldType.Data_17 &&

@@ -5,6 +5,7 @@ namespace PelreLin.DranoVel.Plc.Modules.Menu
     using PelreLin.DranoVel.Programming.UI.Utility.Device;
     using PelreLin.DranoVel.UIFramework;
     using PelreLin.DranoVel.UIFramework.Commands;
+    using PelreLin.DIAStudio.UIFramework.Commands;
     using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 
     /// <summary>

@@ -308,6 +308,18 @@ namespace PelreLin.DranoVel.Product.Function
             }
         }
 
+        /// <summary>
+        /// Clears what the last transfer left on the item (progress, result, description and status)
+        /// before a new one; unlike ResetStatus the selection stays (used by the PLC parameter setting, 123).
+        /// </summary>
+        public void ClearLastValueInfo()
+        {
+            ProgressStatus = ProgressStatus.None;
+            ResultStatus = ResultStatus.None;
+            Description = string.Empty;
+            SetStatus(UploadStatus.ReadyForUpload);
+        }
+
         public void ResetStatus()
         {
             Initial();

@@ -33,6 +33,8 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
         [LanguageKey("PRG_TaskRootCyclic")]
         RootCyclic,
         // Members the motion controller (117) uses, beside the ones above.
-        Iec, MASTER, MotionMonitoring, Pos, TIME_INTERVAL
+        Iec, MASTER, MotionMonitoring, Pos, TIME_INTERVAL,
+        // used by the PLC devices (123) task options
+        Servo, Freeze, Synchronous
     }
 }

@@ -6,6 +6,8 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
     public enum EipModel
     {
         Produced,
-        Consumed
+        Consumed,
+        // used by the data exchange tables (084): the EtherNet/IP roles (scanner = originator, target = adapter)
+        Scanner, Target
     }
 }

@@ -37,6 +37,18 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         // added for 117 (motion controller)
         Information, MotionResource_AxisComponent,
         // used by the PLC device (123)
-        CheckResult, Communication, MessageIndicator
+        CheckResult, Communication, MessageIndicator,
+        // used by the PLC device (123)
+        OutputWindow,
+        // added for 123 (PLC device messages)
+        Device,
+        // used by the PLC parameter setting (123)
+        TalneRex, DranoVelWindow,
+        // used by the PLC devices (123): hardware configuration messages
+        HwConfiguration,
+        // used by the FFTP parameter setting (123): tool output messages
+        ToolOutput,
+        // used by the data exchange tables (084)
+        Configuration, Error, OutputEror
     }
 }

@@ -47,6 +47,14 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
         // used by the ISP (VFD) programming (106)
         Ignorable,
         // added for 117 (motion controller)
-        Delete, ForceSetEN, IDevMoreInfor
+        Delete, ForceSetEN, IDevMoreInfor,
+        // used by the PLC device (123)
+        Right,
+        ConfirmYNC,
+        AosoLab,
+        // used by the PLC parameter setting (123)
+        KeepHideTimeSecond,
+        // used by the data exchange tables (084)
+        Unknown
     }
 }

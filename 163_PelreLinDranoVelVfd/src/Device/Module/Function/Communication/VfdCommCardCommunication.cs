@@ -102,7 +102,7 @@ namespace PelreLin.DranoVel.Vfd.Device.Module.Function.Communication
 
 
             if (this.EthernetSetup.ModbusComm != null &&
-                this.EthernetSetup.ModbusComm.TryDeviceIdentify(DeviceIdCode.ReadBasicLevelObjects, ObjectIdCode.VendorName, out var result, out _))
+                this.EthernetSetup.ModbusComm.TryDeviceIdentify(DeviceIdCode.ReadBasicInformation, ObjectIdCode.VendorName, out var result, out _))
             {
                 // Object 1 holds the class and code together: the first four characters are the
                 // class and the rest the code, e.g. "ABCD12" gives "ABCD" and "0x12".
@@ -237,7 +237,7 @@ namespace PelreLin.DranoVel.Vfd.Device.Module.Function.Communication
             }
 
             ModbusRTU requsetPacket = new ModbusRTU(stationNumber, true);
-            requsetPacket.ReadDeviceIdentifyRequest(DeviceIdCode.ReadBasicLevelObjects, ObjectIdCode.VendorName, out byte[] requestData);
+            requsetPacket.ReadDeviceIdentifyRequest(DeviceIdCode.ReadBasicInformation, ObjectIdCode.VendorName, out byte[] requestData);
             List <byte> requestDataList = requestData.ToList();
             requestDataList.RemoveAt(0);
             requestData = requestDataList.ToArray();

@@ -61,7 +61,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
         /// Which part of the configuration a caller asks for: the whole file or the main rack
         /// alone.
         /// </summary>
-        public enum CFG_TYPE { CFG_FULL, CFG_MAIN_RACK, SAVE, VALIDATE }
+        public enum CFG_TYPE { CFG_FULL, CFG_MAIN_RACK, SAVE, VALIDATE, PROJECT_CONFIG, HW_CONFIG } // the last two: used by the PLC device (123)
 
         /// <summary>
         /// This enum is separate from the CfgFieldbusType in the project file namespace;

@@ -6,9 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
-using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable;
-using SolsaVel.ProjectFile.V0008;
 
 namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
 {
@@ -132,7 +130,7 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
                 // Stored before the side effects so the combo source, address rule and data type
                 // follow the new type.
                 SetProperty(() => RegisterType, value);
-                RegisterType type = value.GetEnumFromDescription<PelreLin.DranoVel.ProjectFile.Latest.RegisterType>();
+                RegisterType type = EnumHelper.GetEnumFromDescription<PelreLin.DranoVel.ProjectFile.Latest.RegisterType>(value);
                 SetDataTypeComboBoxItemSource(type);
                 // This also resets the address to its default and forces the data type, so any
                 // previous address is lost.
@@ -216,8 +214,8 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
                 // assignment both stay Signed_16b_abcd and decimal rules are not changed.
                 if (!string.IsNullOrWhiteSpace(DataType))
                 {
-                    oldDataType = DataType.GetEnumFromDescription<PelreLin.DranoVel.ProjectFile.Latest.Format>();
-                    newDataType = value.GetEnumFromDescription<PelreLin.DranoVel.ProjectFile.Latest.Format>();
+                    oldDataType = EnumHelper.GetEnumFromDescription<PelreLin.DranoVel.ProjectFile.Latest.Format>(DataType);
+                    newDataType = EnumHelper.GetEnumFromDescription<PelreLin.DranoVel.ProjectFile.Latest.Format>(value);
                 }
 
                 // Called before the value is stored so the decimal rule switches from the old

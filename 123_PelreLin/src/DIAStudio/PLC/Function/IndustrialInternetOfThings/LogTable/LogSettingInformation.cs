@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework.Helpers;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -61,8 +62,8 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
 
                     // Date and Time rows give an empty type string here, which is what gets
                     // parsed.
-                    projectLogRowData.RegisterType = logRowData.RegisterType.GetEnumFromDescription<RegisterType>();
-                    projectLogRowData.DataType = logRowData.DataType.GetEnumFromDescription<Format>();
+                    projectLogRowData.RegisterType = EnumHelper.GetEnumFromDescription<RegisterType>(logRowData.RegisterType);
+                    projectLogRowData.DataType = EnumHelper.GetEnumFromDescription<Format>(logRowData.DataType);
                     if (logRowData.DecimalPlaces != null)
                     {
                         projectLogRowData.DecimalPlaces = logRowData.DecimalPlaces.Value;

@@ -162,15 +162,7 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
                 using (var writer = new StreamWriter(path, false, Encoding.UTF8))
                 using (var csv = new CsvHelper.CsvWriter(writer, new CsvConfiguration(CultureInfo.InvariantCulture) { HasHeaderRecord = false }))
                 {
-                    csv.WriteRecords(LogRowDataList.Select(x => new CsvLogTable
-                    {
-                        ID = x.ID,
-                        Name = x.Name,
-                        RegisterType = x.RegisterType == null ? 0 : (int)System.Enum.Parse(typeof(ProjectFile.Latest.RegisterType), x.RegisterType),
-                        RegisterAddress = x.RegisterAddress?.Value ?? 0,
-                        DataType = x.DataType == null ? 0 : (int)System.Enum.Parse(typeof(ProjectFile.Latest.Format), x.DataType),
-                        DecimalPlaces = x.DecimalPlaces?.Value ?? 0,
-                    }));
+                    csv.WriteRecords(ToCsvRecords());
                 }
 
                 return true;
@@ -181,6 +173,30 @@ namespace PelreLin.DranoVel.Plc.Function.IndustrialInternetOfThings.LogTable
                 return false;
             }
         }
+
+        /// <summary>The CSV text that Export writes, for a preview.</summary>
+        public StringBuilder CsvFilePreView()
+        {
+            var text = new StringBuilder();
+            using (var writer = new StringWriter(text))
+            using (var csv = new CsvHelper.CsvWriter(writer, new CsvConfiguration(CultureInfo.InvariantCulture) { HasHeaderRecord = false }))
+            {
+                csv.WriteRecords(ToCsvRecords());
+            }
+
+            return text;
+        }
+
+        // Date and Time rows give empty type strings: they are written as 0.
+        private IEnumerable<CsvLogTable> ToCsvRecords() => LogRowDataList.Select(x => new CsvLogTable
+        {
+            ID = x.ID,
+            Name = x.Name,
+            RegisterType = string.IsNullOrEmpty(x.RegisterType) ? 0 : (int)System.Enum.Parse(typeof(ProjectFile.Latest.RegisterType), x.RegisterType),
+            RegisterAddress = x.RegisterAddress?.Value ?? 0,
+            DataType = string.IsNullOrEmpty(x.DataType) ? 0 : (int)System.Enum.Parse(typeof(ProjectFile.Latest.Format), x.DataType),
+            DecimalPlaces = x.DecimalPlaces?.Value ?? 0,
+        }).ToList();
 
         private bool Swap(int idSource, int idTarget)
         {

@@ -182,7 +182,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AH_EMC.Options
         /// </summary>
         private ObservableCollection<VarQualifier> programVarQualifierList = new ObservableCollection<VarQualifier>
         {
-            VarQualifier.Non,
+            VarQualifier.None,
         };
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AH_EMC.Options
         /// </summary>
         private ObservableCollection<VarQualifier> globalVarQualifierList = new ObservableCollection<VarQualifier>
         {
-            VarQualifier.Non,
+            VarQualifier.None,
         };
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
         /// </summary>
         private static ObservableCollection<ActionQualifier> actionQualifierList = new ObservableCollection<ActionQualifier>(new List<ActionQualifier>()
             {
-                ActionQualifier.Null,				// ""
+                ActionQualifier.None,				// ""
                 ActionQualifier.N,           // "N"
                 ActionQualifier.R,               // "R"
                 ActionQualifier.S,               // "S"

@@ -91,7 +91,7 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
 
         ObservableCollection<VarScope> fbVarScopeList = new ObservableCollection<VarScope>()
         {
-            VarScope.VAR_INPUT,VarScope.VAR_OUTPUT,VarScope.IO,VarScope.VAR
+            VarScope.VAR_INPUT,VarScope.VAR_OUTPUT,VarScope.VAR_IN_OUT,VarScope.VAR
         };
         /// <summary>
         /// Global and program scopes each allow only INPUT, while function blocks allow INPUT,

@@ -156,7 +156,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
                 MessageBoxService.Show(GetMultilanguage("HWC_COMMUNICATION_MODULE_SCM_LAUNCH_FAIL") + "\n" +
                     GetMultilanguage("HWC_COMMUNICATION_CARD_DCI_NOT_INSTALL"),
                     GetMultilanguage("BOP_Error"), System.Windows.MessageBoxImage.Hand);
-                ErrorDump.WriteErrorLogMessage(true, true, "Launch SCM Fail", "Parse ini file may go wrong !!", ex);
+                PelreLin.DranoVel.Delta.ErrorDump.WriteErrorLogMessage(true, true, "Launch SCM Fail", "Parse ini file may go wrong !!", ex);
             }
         }
 

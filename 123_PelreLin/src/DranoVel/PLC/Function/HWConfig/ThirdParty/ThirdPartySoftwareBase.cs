@@ -62,7 +62,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
                 if (MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("COM_E_COMMGR_NOT_START_SHOULD_OPEN_COMMGR"),
                   UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"), "", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Exclamation, ButtonType.AosoLab) == System.Windows.MessageBoxResult.Yes)
                 {
-                    AppHandler.Instance().RunApplication(APPTag.COMMGR);
+                    AppHandler.Instance().RunApplication(AppInfo.APPTag.Commgr);
                 }
 
                 result=false;

@@ -39,5 +39,7 @@ namespace PelreLin.DranoVel.Programming.Project.GraphObject.Element
         Add,
         // A qualifier other than those above, shown by its own description.
         Others,
+        // used by the PLC POU options (123): no qualifier, LD, P1R
+        None, LD, P1R
     }
 }

@@ -72,7 +72,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter.Utility.FileFormatManager
                                         );
                             this.XmlSource.Add(he);
 
-                            foreach (var param in group.Parameters)
+                            foreach (PlcParameter param in group.Parameters)
                             {
                                 var pt = new XElement("Param", new XAttribute("Id", param.Id));
                                 he.Add(pt);
