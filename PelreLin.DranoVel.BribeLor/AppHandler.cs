@@ -10,7 +10,9 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
     {
         public enum APPTag
         {
-            Commgr
+            Commgr,
+            // the programs the shell (182) starts from its tools menu
+            PriteRix, DIAScreen
         }
 
         /// <summary>The program of the tag: the application setting "App.&lt;tag&gt;" of the running program's .config.</summary>

@@ -31,5 +31,15 @@ namespace PelreLin.DranoVel.Handler
             }
             _method.Invoke(target, new[] { sender, e });
         }
+
+        /// <summary>
+        /// Subscribes a listener weakly to a source's EventHandler&lt;TEventArgs&gt; event (see GenericWeakEventHandler; used by 119).
+        /// </summary>
+        public static void Register<TSource, TListener>(TSource source,
+            Action<TSource, EventHandler<TEventArgs>> subscribe,
+            Action<TSource, EventHandler<TEventArgs>> unsubscribe,
+            TListener listener,
+            Action<TListener, object, TEventArgs> handler) where TListener : class
+            => GenericWeakEventHandler.Register(source, subscribe, unsubscribe, listener, handler);
     }
 }

@@ -31,6 +31,12 @@ namespace PelreLin.DranoVel.Resources
             }
         }
 
+        /// <summary>The topic of a manual that is not a programming manual (the shell's help, 182).</summary>
+        public static void OpenManulByTopic(string resourcePath, string filename, string keyword, CultureInfo culture)
+        {
+            OpenManulByTopic(resourcePath, filename, keyword, culture, false);
+        }
+
         public static void OpenManulByTopic(string resourcePath, string filename, string keyword, CultureInfo culture, bool isPrograming)
         {
             var path = GetCombineExistManualPath(resourcePath, filename, culture);

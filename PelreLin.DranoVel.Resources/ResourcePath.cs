@@ -19,5 +19,7 @@ namespace PelreLin.DranoVel.Resources
         public static readonly string Manual = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Manual");
         public const string InstructionManual = "InstructionManual";
         public const string DfbUserManual = "DfbUserManual";
+        // the software's own manual, opened from the shell's help menu (182)
+        public const string SoftwareManual = "SoftwareManual";
     }
 }

@@ -32,6 +32,8 @@ namespace PelreLin.DranoVel.UIFramework
         SourceUpdated,
         // used by the PLC parameter setting (123)
         Wait,
+        // used by 119 (network configuration)
+        NetworkTopology
     }
 
     /// <summary>Something that reports the steps of its long loads.</summary>

@@ -72,6 +72,9 @@ namespace PelreLin.DranoVel.UIFramework
         /// <summary>The shell's main window (the application's), null before the shell starts.</summary>
         public static System.Windows.Window MainWindow => System.Windows.Application.Current?.MainWindow;
 
+        // dispatcher of the running application (used by 119)
+        public static System.Windows.Threading.Dispatcher Dispatcher => System.Windows.Application.Current?.Dispatcher;
+
         /// <summary>
         /// Any other manager that the shell has registered in its container.
         /// </summary>

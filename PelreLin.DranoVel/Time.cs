@@ -26,5 +26,14 @@ namespace PelreLin.DranoVel
                 Thread.Sleep(1);
             }
         }
+        /// <summary>
+        /// Runs the action and writes its duration under the given label to the trace output (used by 119/093).
+        /// </summary>
+        public static void Measure(System.Action action, string label)
+        {
+            var watch = Stopwatch.StartNew();
+            action();
+            Trace.WriteLine($"{label}: {watch.ElapsedMilliseconds} ms");
+        }
     }
 }

@@ -8,8 +8,6 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         DVP_Unknown,
         DVP_Running,
         DVP_Stopped,
-        // used by the PLC device (123)
-        Normal,
         // used by the PLC devices (123): a status request cancelled by the user
         Canceled
     }

@@ -56,7 +56,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             [Description("EtherCAT")]
             EtherCAT,
             [Description("EthernetModbusSerial")]
-            EthernetModbusSerial
+            EthernetModbusSerial,
+        // used by 119 (network configuration)
+        RTU
         }
         public enum DeviceType
         {
@@ -86,7 +88,9 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             /// 主機
             /// </summary>
             None,
-            AS
+            AS,
+        // used by 119 (network configuration)
+        SlotA, SlotB, Slot0, Slot1, Ethernet, DVPCOPM, Embeeded
         }
 
         /// <summary>

@@ -18,6 +18,8 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         // used by the ISP (VFD) programming (106)
         ERROR_BY_INS,
         // added for 117 (motion controller)
-        Complete
+        Complete,
+        // appended for 093 (SDO result cancelled)
+        Cancelled
     }
 }

@@ -22,6 +22,8 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         // used by the PLC device (123)
         AUTO,
         // used by the PLC parameter setting (123)
-        Yes
+        Yes,
+        // used by 119 (network configuration)
+        IgnoreAndContinue, IgnoreAndExit
     }
 }

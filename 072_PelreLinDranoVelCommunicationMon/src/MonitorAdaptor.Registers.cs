@@ -93,6 +93,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                 monitorResultSource.OnFinishWordMonitorRegisterListEvent -= WordMonitorFinished;
                 monitorResultSource.OnFinishBitMonitorRegisterEvent -= BitMonitorFinished;
                 monitorResultSource.OnFinishForceTableEvent -= ForceTableFinished;
+                DetachMonitorScan(monitorResultSource);
             }
             monitorResultSource = manager;
             if (manager != null)
@@ -100,6 +101,7 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                 manager.OnFinishWordMonitorRegisterListEvent += WordMonitorFinished;
                 manager.OnFinishBitMonitorRegisterEvent += BitMonitorFinished;
                 manager.OnFinishForceTableEvent += ForceTableFinished;
+                AttachMonitorScan(manager);
             }
         }
 

@@ -73,6 +73,8 @@ namespace PelreLin.DranoVel.Communication.MonitorAdaptor
                 if (this.isOnline != value)
                 {
                     this.isOnline = value;
+                    // Online the manager's monitor rounds run (they ask this adaptor for the registers); offline they stop.
+                    this.communicationProcessMgr?.ExeControllerStartMonit(value);
                     this.OnLineStatusChanged?.Invoke();
                 }
             }

@@ -17,6 +17,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         public string ProductClassCode { get; set; }
         public string ProductCode { get; set; }
         public string LastestVersion { get; set; }
+        // the product's catalogue name, the default device name (set by 119, read by 182)
+        public string ProductCatelog { get; set; }
         public string EDSName { get; set; }
         public DeviceProduct DeviceProductType { get; set; }
         public string ProdFuncName { get; set; }

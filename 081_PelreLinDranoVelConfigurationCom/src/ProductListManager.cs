@@ -50,6 +50,20 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         /// <summary>
         /// Attaches the handler to the modules of the list built last; group headers get none.
         /// </summary>
+        /// <summary>
+        /// The default device name of a drive's catalogue name (the shell's new device, 182, and the
+        /// network scan, 119): the "VFD-" prefix dropped and dashes turned into underscores, so
+        /// "VFD-MH300-HS" gives "MH300_HS", as the drive's series name is read; other names stay.
+        /// </summary>
+        public static string SimplifyVfdDefaultName(string prodCatalog)
+        {
+            if (prodCatalog == null || !prodCatalog.StartsWith("VFD-", StringComparison.OrdinalIgnoreCase))
+            {
+                return prodCatalog;
+            }
+            return prodCatalog.Substring(4).Replace("-", "_");
+        }
+
         public static void SetDoubleClickEventForHW(EventHandler<ProductListEventArgs> method)
         {
             foreach (var group in ProductListNodes)

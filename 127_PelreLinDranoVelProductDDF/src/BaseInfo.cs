@@ -28,7 +28,9 @@ namespace PelreLin.DranoVel.Product.DDF
         Gmc = 10,//设备档“GMC”关键字“GMC”
         Dpm = 11,//设备档“DPM”关键字“DPM”
         Pac = 12,//设备档“PAC”关键字“PAC”
-        Unknown = 255
+        Unknown = 255,
+        // used by the data exchange tables (084): EtherNet/IP server devices
+        Server = 254
     }
 
     /// <summary>

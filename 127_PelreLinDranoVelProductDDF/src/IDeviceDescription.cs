@@ -18,6 +18,9 @@ namespace PelreLin.DranoVel.Product.DDF
     {
         string QIPCode { get; }
 
+        /// <summary>The product type name (shown in the shell's status bar, 182).</summary>
+        string ProductType { get; }
+
         /// <summary>
         /// The version used by every read method; it can differ from the version whose sections
         /// were loaded.
@@ -94,8 +97,6 @@ namespace PelreLin.DranoVel.Product.DDF
 
         #endregion IoAllocationSettingMode
         // used by the PLC device (123)
-        AllowAutoCheck,
-        ManuallyOption,
         ArrangementWithCurrentRevision
     }
 }

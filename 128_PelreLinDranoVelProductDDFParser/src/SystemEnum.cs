@@ -115,6 +115,10 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         Internal485_PLC485 = 12,
         [DescriptionAttribute("EtherNet/IP")]
         EthernetIP = 13,
+        // used by the network topology designer (093)
+        BUSBar, Port1, None, MODBUS_RTU, CIP, TCPIP, Slave, Null, Master, Both, Undefined, Port3, Port2, Modbus, MODBUS_ASCII, MCi, DeltaMMCSlave, DXCAT_UBITE_10, Attribute,
+        // used by 119 (network configuration)
+        DB9, EcatPort
     }
 
     /// <summary>

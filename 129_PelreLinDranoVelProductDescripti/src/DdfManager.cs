@@ -188,6 +188,26 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
             device.ProdSeries = prodSeries;
         }
 
+        /// <summary>
+        /// The devices whose document of the protocol is the external file (EDS) of that name (used by 084);
+        /// isInstalled tells whether any was found, mode is the working mode of the first one's document.
+        /// </summary>
+        public static IReadOnlyList<DeviceModel> GetDevices(ExtFileProtocolType protocolType, string extFileName, out bool isInstalled, out WorkingMode mode)
+        {
+            mode = WorkingMode.Master;
+            var devices = new List<DeviceModel>();
+            foreach (var device in DeviceDb.DeviceList)
+            {
+                var doc = device.DocumentList.FirstOrDefault(d => d.ExtFileProtocolType == protocolType
+                    && string.Equals(Path.GetFileNameWithoutExtension(d.Title ?? string.Empty), extFileName, StringComparison.OrdinalIgnoreCase));
+                if (doc == null) continue;
+                if (devices.Count == 0) mode = doc.WorkingMode;
+                devices.Add(device);
+            }
+            isInstalled = devices.Count > 0;
+            return devices;
+        }
+
         /// <summary>The VFD function cards whose product type begins with the card name (used by 163).</summary>
         public static List<DeviceModel> GetDevicesByVfdFunctionCardName(string cardName)
         {

@@ -16,6 +16,10 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// <summary>
         /// CAN open
         /// </summary>
-        CANopen
+        CANopen,
+        // used by the network topology designer (093)
+        Modbus,
+        // used by 119 (network configuration)
+        EDS
     }
 }

@@ -226,5 +226,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         RegisterTypeAbsoluteComboBox, RegisterTypeComboBox, RegisterTypeOffAbsoluteComboBox, RegisterTypeOffComboBox,
         ScopeSignal2ValueNode, ScopeSignalCaptureMethodNode, ScopeSignalValueNode, StringMC, String_10, String_30,
         String_CreateAddrBankCode, TextAll, TimeText, TimeZone,
+        // used by the network topology designer (093)
+        Hex16
     }
 }

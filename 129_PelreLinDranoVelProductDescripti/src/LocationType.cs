@@ -16,6 +16,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// <summary>
         /// Others.
         /// </summary>
-        Others
+        Others,
+        // used by the network topology designer (093)
+        Main, Master, Slave
     }
 }

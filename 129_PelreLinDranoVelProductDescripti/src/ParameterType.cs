@@ -44,12 +44,11 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         Bit, I8, UInt8, Int16, UInt16, I32, Int32, UInt32, Float32, Double, Double64, String,
         // Value types of the module parameter setting pages of the AS/DVP/remote-IO modules (123).
         Character, Integer, Unsigned, Double_Precision_Integer, Double_Precision_Unsigned, Double_Precision_Float, Single, Real, Lreal, Udint, Byte, INT8, SInt, USInt, Text, BitField, Void, SignedInteger, UnsignedInteger,
-        // used by the PLC device (123)
-        DoubleWordU,
-        DoubleWord,
         // Value types of the PLC parameter configuration pages (123).
         UInt8Array, UBYTE, DWORD,
         // used by the PLC devices (123) parameter checks
-        DataWordWithList32, Retain
+        DataWordWithList32, Retain,
+        // used by the network topology designer (093)
+        SInt16, SInt32, Real32, Real64
     }
 }

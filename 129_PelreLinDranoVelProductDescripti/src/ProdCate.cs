@@ -48,6 +48,10 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         [Description("Unknown")]
         Unknown = 7,
         [Description("General")]
-        General = 8
+        General = 8,
+        // used by the network topology designer (093)
+        CPL, ASDA_O,
+        // used by 119 (network configuration)
+        PLC
     }
 }

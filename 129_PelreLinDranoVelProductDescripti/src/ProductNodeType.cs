@@ -29,6 +29,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// Simulator
         /// </summary>
         Simulator = 9,
-        Unit = 4
+        Unit = 4,
+        // used by 119 (network configuration)
+        NetworkDevice
     }
 }

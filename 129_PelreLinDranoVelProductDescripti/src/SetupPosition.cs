@@ -26,6 +26,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         right_Only = 8,
         NoSetup = 9,
         Module = 10,
-        Special = 11
+        Special = 11,
+        // used by the network topology designer (093)
+        INVALID_POSITION
     }
 }

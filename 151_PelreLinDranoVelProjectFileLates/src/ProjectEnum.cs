@@ -35,7 +35,11 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         ASDB,
         Servo,
         // used by the data exchange tables (084): classes of the slave devices
-        CANopen, DVP_SERIES, IndustryMaintenanceData, SlaveStandard, NON_SPECIFIC_PRODUCT_CLASS, SA100
+        CANopen, DVP_SERIES, IndustryMaintenanceData, SlaveStandard, NON_SPECIFIC_PRODUCT_CLASS, SA100,
+        // used by the network topology designer (093)
+        Coupler, MasterModel, TSLP, ASDA_A3, EtherCatSlave, MMC, RTU, QUAMEVIK, UPS, BA, SC, ServoDrive, Uncheckable, Gateway, FieldbusCoupler,
+        // used by 119 (network configuration)
+        MMS, Motor, NotDeviceProduct
     }
 
     public enum HWProductFunction
@@ -136,7 +140,13 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         // used by the PLC devices (123) module types
         AS, PLC_Unit,
         // used by the PLC parameter SCM helper (123)
-        SafetyControl
+        SafetyControl,
+        // used by the data exchange tables (084): bus coupler module of a remote rack
+        BCM,
+        // used by the network topology designer (093)
+        EIP, Slave, SingleStationCommunicationProcessor, DeltaCPUEIPMaster,
+        // used by 119 (network configuration)
+        Motor
     }
 
     public enum DUMMY_MODULE_TYPE
@@ -203,13 +213,14 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         BACnet_Client,
         // used by the PLC device (123)
         ETHERNETIP_ADAPTER,
-        EIP_RTU,
         DVP,
         AS_Remote_RTU,
         // used by the PLC parameter setting (123)
         Network,
-        // used by the PLC devices (123): AS-FCOPM CANopen and AS-FEN02 remote RTU
-        FIELDBUSTYPE_NC_CANOPEN, FIELDBUSTYPE_RTU_ASDA_B
+        // used by the network topology designer (093)
+        TextFieldbus, FieldBus0, CANopenSDO, Mdlncu, CANOpen_Communication, ASCII, UpperLevelModbus, TCPIP, StnSlave, COM2, PN, FieldBus4, DeltaI, CommCard, Tag, SCM, RTU, RS485Modbus, ModbusTCPScanner, ModbusRtu, MP2200NetworkSlave, MP2200NetworkMaster, MC, HSSync, FieldbusEncoder, EtherNetIPScanner, DeviceNetSlave, DeviceNetMaster, DeltaMMC, CoreMcLink, CoE, COM,
+        // used by 119 (network configuration)
+        AS00COM, CPU, Common, EIPMaster, ETHERCAT_RTU, ModbusSerial, ModbusTCPMaster, Modbus_Master, RTUMaster
     }
 
     public enum InterfaceType

@@ -41,5 +41,24 @@ namespace PelreLin.DranoVel.Programming.Function
 
         /// <summary>Imports the chosen nodes of the CSV file at filePath into the device's project tree.</summary>
         void ImportCsvToProjectTree(string filePath, IEnumerable<Node> importList);
+
+        /// <summary>Imports the chosen nodes of an exported (.export) document into the device's project tree (182's import).</summary>
+        void ImportToProjectTree(System.Xml.Linq.XDocument doc, IEnumerable<Node> importList);
+
+        // Members the shell (182) calls on every programming device (123, 117 and 163 have them).
+        /// <summary>False while the device's program may not be compiled.</summary>
+        bool CanCompile { get; }
+
+        /// <summary>Compiles the device's whole program.</summary>
+        void ProjectCompile();
+
+        /// <summary>The controller's error code; 0 when it reports none.</summary>
+        ushort ErrInfor { get; }
+
+        /// <summary>The controller's average scan time as shown (ms), empty while unknown.</summary>
+        string AvgScanTime { get; }
+
+        /// <summary>The device's function-block library.</summary>
+        PelreLin.DranoVel.Programming.Library.Function.LibraryFunction LibraryFunction { get; }
     }
 }

@@ -52,6 +52,13 @@ namespace PelreLin.DranoVel.UIFramework.Commands
             }
         }
 
+        /// <summary>An entry named by the owner (a language, a bar group item, a panel), run with the parameter (182's shell).</summary>
+        public CommandViewModel(IDisplayModel owner, ICommand command, object commandParameter)
+            : this(owner?.DisplayName, command, commandParameter)
+        {
+            Owner = owner;
+        }
+
         public CommandViewModel(string displayName, IList<ICommandModel> commands)
         {
             DisplayName = displayName;

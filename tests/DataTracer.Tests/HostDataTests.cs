@@ -68,7 +68,7 @@ namespace DataTracer.Tests
         }
 
         /// <summary>The host's end of the pipe: takes one request and answers in one chunk.</summary>
-        private static Thread ServeHost(string pipe, string reply)
+        internal static Thread ServeHost(string pipe, string reply)
         {
             var server = new NamedPipeServerStream(pipe, PipeDirection.InOut);
             var thread = new Thread(() =>

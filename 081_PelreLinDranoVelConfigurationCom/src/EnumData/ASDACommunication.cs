@@ -48,5 +48,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
         [LanguageKey("NWC_MODBUSCom_A8N1")]
         ASDACOMM_8N1 = 11,
         __NoValue = 12,
+        // used by the network topology designer (093)
+        UseCNMaster, None
     }
 }

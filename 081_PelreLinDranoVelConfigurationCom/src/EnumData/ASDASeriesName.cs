@@ -40,6 +40,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
         ASDA_S,
         [Description("SOLRADEX-A")]
         ASDA_A,
+        // used by the network topology designer (093)
+        ASDA_A3_SERIES_Code, B2B, ADC, ASDA2, ASDB2, AC_A2, SOLRADEX_A2A2M, AC500M
     }
 
     

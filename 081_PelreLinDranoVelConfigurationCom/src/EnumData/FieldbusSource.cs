@@ -15,8 +15,6 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
         /// <summary>
         /// NULL is an ordinary enum member meaning no source, not a null reference.
         /// </summary>
-        NULL = 3,
-        // used by the PLC devices (123): the CPU's own fieldbus or a function card's
-        CPU, FunctionCard
+        NULL = 3
     }
 }

@@ -71,6 +71,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
         [LanguageKey("NWC_MODBUSCom_R8O2")]
         RTU_8_Odd_2 = 17,
         // used by the network topology (094)
-        __NoValue = 18
+        __NoValue = 18,
+        // used by the network topology designer (093)
+        VFDE_9600vN81
     }
 }

@@ -29,6 +29,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData
         MS300Series,
         [Description("H1")]
         H1Series,
+        // used by the network topology designer (093)
+        VFD_E, VFD_EL_S, VFD_E_S, F, FD600, FD600F, VFD_CP2000, VFD_CC100, VFD_C2000
     }
 
     

@@ -16,7 +16,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             NORMAL,
             HIDE_ICON,
             // used by the PLC device (123)
-            Flash
+            Flash,
+        // used by the network topology designer (093)
+        SOLID_RED, OFF, FLASHING_ONCE_RED, NO_RESPONSE
         }
 
         /// <summary>
@@ -28,9 +30,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             MISMATCH,
             NORMAL,
             HIDE_ICON,
-            // used by the PLC device (123)
-            On,
-            MODULE_MODEL_DIFF
+        // used by the network topology designer (093)
+        NO_CHECK
         }
 
         private STATUS_MATCH _statusMatch;
@@ -40,7 +41,9 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.Hardware
             STOP,
             HIDE_ICON,
             // used by the PLC device (123)
-            Flash
+            Flash,
+        // used by the network topology designer (093)
+        OFF, FAST_FLASH, SOLID
         }
 
         private STATUS_RUN _statusRun;

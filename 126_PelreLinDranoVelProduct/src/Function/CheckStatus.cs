@@ -18,6 +18,8 @@ namespace PelreLin.DranoVel.Product.Function
         // used by the PLC devices (123) download/upload item checks
         Cancel, DoubleConfirm, FatherItemNoCheckbox, HaveOtherChecks, NoCheckSize,
         // used by the data exchange tables (084): online state of a slave
-        Coding, Connected, LinkingFailed
+        Coding, Connected, LinkingFailed,
+        // used by the shell's download manager (182): check state of a download item and its children
+        HasData, HasNoData, Checked, PartialChecked
     }
 }

@@ -8,6 +8,8 @@ namespace PelreLin.DranoVel.Product.Function
         RUN,
         STOP,
         // Members the motion controller (117) uses, beside the ones above.
-        Online, Offline, Undefined
+        Online, Offline, Undefined,
+        // used by the network topology designer (093)
+        OFF, Auto_Idle
     }
 }

@@ -10,6 +10,6 @@ namespace PelreLin.DranoVel.Product.Function
         // added for 117 (motion controller)
         None,
         // used by the PLC devices (123) download and upload password pages
-        Enable, ProgramSecurity
+        Enable
     }
 }

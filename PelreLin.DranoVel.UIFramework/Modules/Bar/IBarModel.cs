@@ -60,5 +60,22 @@ namespace PelreLin.DranoVel.UIFramework.Modules.Bar
     public interface IBarManager
     {
         void Refresh();
+
+        // members BarManager has and the shell (182) calls through the interface
+        IEnumerable<IBarModel> Bars { get; }
+
+        IBarModel MenuBar { get; }
+
+        IEnumerable<IBarModel> ToolBars { get; }
+
+        IEnumerable<IMenuBarModel> MenuBarExs { get; }
+
+        IList<ICommandModel> DefaultMenuBarCommand { get; set; }
+
+        IList<IBarModel> DefaultToolBarCommand { get; set; }
+
+        void ReloadToolBar();
+
+        void ExtendToolBars(IEnumerable<IBarModel> extensions);
     }
 }

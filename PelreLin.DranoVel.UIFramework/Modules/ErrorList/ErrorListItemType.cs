@@ -17,6 +17,10 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         // used by the PLC parameter setting (123)
         Normal,
         // used by the data exchange tables (084)
-        CUSTOM_DIALOG, Level0, UnknowError
+        CUSTOM_DIALOG, Level0,
+        // used by the network topology designer (093)
+        Output, Warnings_PS001,
+        // used by 119 (network configuration)
+        DataView, Exception
     }
 }

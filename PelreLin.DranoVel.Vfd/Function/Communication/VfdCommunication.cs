@@ -25,7 +25,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
     /// (the command, frequency and status words follow the usual drive layout), and the device
     /// stand-in answers on the same map.
     /// </summary>
-    public class VfdCommunication : DeviceCommunicationBase, IVfdCommunication, IToolNode
+    public class VfdCommunication : DeviceCommunicationBase, IVfdCommunication, PelreLin.DranoVel.Plc.Function.Communication.IPlcCommunication, IToolNode
     {
         public const string NODE_NAME = "VFDCommunication";
 
@@ -566,6 +566,32 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
             }
             base.Dispose(disposing);
         }
+
+        #region IPlcCommunication (the drive's built-in PLC is read through ProcessManager only)
+
+        PelreLin.DranoVel.Plc.Function.Communication.Spec.IPlcCommunicationSpec PelreLin.DranoVel.Plc.Function.Communication.IPlcCommunication.Spec => throw new NotSupportedException();
+        PelreLin.DranoVel.PLC.Product.PlcDeviceTypeCode PelreLin.DranoVel.Plc.Function.Communication.IPlcCommunication.ProjectPlcType => PelreLin.DranoVel.PLC.Product.PlcDeviceTypeCode.PLC_Unknown;
+        event Action<PelreLin.DranoVel.Communication.Application.IEthernetIPScan, List<PelreLin.DranoVel.Communication.Protocol.EthenetIP.EipNode>> PelreLin.DranoVel.Communication.Application.IEthernetIPScan.OnScanFinished { add { } remove { } }
+        event Action<PelreLin.DranoVel.Communication.Application.IEthernetIPScan> PelreLin.DranoVel.Communication.Application.IEthernetIPScan.OnScanFailed { add { } remove { } }
+        event Action<PelreLin.DranoVel.Communication.Application.IEthernetIPScan> PelreLin.DranoVel.Communication.Application.IEthernetIPScan.OnScanAborted { add { } remove { } }
+        List<PelreLin.DranoVel.Communication.Protocol.EthenetIP.EipNode> PelreLin.DranoVel.Communication.Application.IEthernetIPScan.ScanResult => throw new NotSupportedException();
+        bool PelreLin.DranoVel.Communication.Application.IEthernetIPScan.IsScanRunning => false;
+        void PelreLin.DranoVel.Communication.Application.IEthernetIPScan.StartScanEipNode(int retryCount, int timeout) => throw new NotSupportedException();
+        void PelreLin.DranoVel.Communication.Application.IEthernetIPScan.StopScanEipNode() { }
+        int IProcessManagerConfiguration.SlaveID => StationNumber;
+        ushort IProcessManagerConfiguration.SerialNumber => throw new NotSupportedException();
+        PelreLin.DranoVel.Communication.Setup.IModbusSetup IProcessManagerConfiguration.ModbusSetup => throw new NotSupportedException();
+        bool IProcessManagerConfiguration.IsCommgrInstalled => false;
+        bool IProcessManagerConfiguration.IsCommgrRunning => false;
+        bool IProcessManagerConfiguration.IsDeviceMatched => LastVerifyResult == VerifyDeviceResultType.Matched;
+        PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor.ExtMonDataTypeConfig IProcessManagerConfiguration.ExtMonDataTypeConfig => throw new NotSupportedException();
+        event Action IProcessManagerConfiguration.CommgrConnected { add { } remove { } }
+        event Action IProcessManagerConfiguration.CommgrDisconnected { add { } remove { } }
+        event Action<bool> IProcessManagerConfiguration.DeviceMatchedResultChanged { add { } remove { } }
+        bool IProcessManagerConfiguration.CheckDeviceMatched() => VerifyConnectedDevice() == VerifyDeviceResultType.Matched;
+        VerifyCommgrResultType IProcessManagerConfiguration.VerifyCommgrCommunication() => ProcessManager.VerifyCommgrCommunication();
+
+        #endregion
             #region MNTR (oscilloscope monitor over the serial link)
 
         private MNTR_Library.MNTR_Service mntrService;

@@ -14,5 +14,18 @@ namespace DevExpress.Mvvm.Native
                 action(item);
             }
         }
+
+        /// <summary>Position of the first item matching the predicate, else -1 (added for 093).</summary>
+        public static int IndexOf<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            int index = 0;
+            foreach (T item in source)
+            {
+                if (predicate(item))
+                    return index;
+                index++;
+            }
+            return -1;
+        }
     }
 }

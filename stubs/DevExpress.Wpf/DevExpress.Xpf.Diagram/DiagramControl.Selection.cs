@@ -54,6 +54,7 @@ namespace DevExpress.Xpf.Diagram
         }
 
         public void BringSelectionIntoView(BringIntoViewMode mode) { }
+        public void BringSelectionIntoView() { } // no-mode form called by 093
 
         /// <summary>Moves the items to the end of the item list, which is drawn last (on top).</summary>
         public void BringItemsToFront(IEnumerable<DiagramItem> items)
@@ -95,6 +96,13 @@ namespace DevExpress.Xpf.Diagram
         {
             RoutingStrategies[type] = strategy;
         }
+
+        /// <summary>Whether the text of the selected item is being edited in place.</summary>
+        public bool IsInplaceEditing { get; private set; }
+
+        public void StartInplaceEditing() { IsInplaceEditing = true; }
+
+        public void FinishInplaceEditing() { IsInplaceEditing = false; }
     }
 
     public partial class DiagramItem

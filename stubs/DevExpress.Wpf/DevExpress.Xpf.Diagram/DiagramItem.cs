@@ -56,6 +56,16 @@ namespace DevExpress.Xpf.Diagram
     {
         /// <summary>The items the container holds; their positions are relative to it.</summary>
         public System.Collections.ObjectModel.ObservableCollection<DiagramItem> Items { get; } = new System.Collections.ObjectModel.ObservableCollection<DiagramItem>();
+
+        /// <summary>The items put into the container get it as their ParentItem; removed ones lose it.</summary>
+        public DiagramContainer()
+        {
+            Items.CollectionChanged += (sender, e) =>
+            {
+                foreach (DiagramItem item in e.OldItems ?? new DiagramItem[0]) { if (item.ParentItem == this) item.ParentItem = null; }
+                foreach (DiagramItem item in e.NewItems ?? new DiagramItem[0]) { item.ParentItem = this; }
+            };
+        }
     }
 
     public class DiagramContentItem : DiagramItem
@@ -63,6 +73,8 @@ namespace DevExpress.Xpf.Diagram
         public object Content { get; set; }
 
         public System.Windows.DataTemplate ContentTemplate { get; set; }
+
+        public System.Windows.Controls.DataTemplateSelector ContentTemplateSelector { get; set; }
     }
 
     public partial class DiagramConnector : DiagramItem

@@ -11,6 +11,7 @@ namespace DevExpress.Xpf.Grid
         public string FieldName { get; set; }
         public object Header { get; set; }
         public DataTemplate CellTemplate { get; set; }
+        public System.Windows.Controls.DataTemplateSelector CellTemplateSelector { get; set; }
         public bool ReadOnly { get; set; }
         public bool Visible { get; set; } = true;
         public double Width { get; set; }

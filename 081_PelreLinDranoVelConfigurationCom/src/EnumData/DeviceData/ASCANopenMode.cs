@@ -16,5 +16,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData
         DS301Mode,
 
         DS301AndSpecialAndRemoteMode,
+        // used by the network topology designer (093)
+        SPECIAL, MASTER, Disable
     }
 }

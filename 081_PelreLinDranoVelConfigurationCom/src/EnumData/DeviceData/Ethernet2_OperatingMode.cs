@@ -13,9 +13,11 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData
         DoubleEipPort,
         // used by the PLC parameter setting (123): no mode read
         None,
-        // used by the PLC devices (123): no parameter setting to read the mode from
-        Undefined,
         // used by the PLC parameter setting (123): the second port is switched off
-        Disable
+        Disable,
+        // used by the network topology designer (093)
+        Adapt,
+        // used by 119 (network configuration)
+        Bypass, Dual, EC, Ethernet1_For_Both, Ethernet2_FallBack, Single_IP, Standard, TCP_RTU
     }
 }

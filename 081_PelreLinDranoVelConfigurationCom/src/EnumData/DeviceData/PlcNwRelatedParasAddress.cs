@@ -35,5 +35,37 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData
         /// </summary>
         AS00SCM_MODBUS_SLOT1_PROTOCOL = AS00SCM_MODBUS_SLOT1_BAUDRATE - 4,
 
+        // Parameters the network topology designer (093) reads; no table in the tree gives their addresses:
+        // the numbers from 0xF000 on are this tree's own.
+        CAN_NO_SAME_STATION_ID = 0xF000,
+        CAN_STATION_ID = 0xF001,
+        CC2Protocol = 0xF002,
+        CCProtocol = 0xF003,
+        Commport2Format = 0xF004,
+        CommportFormat = 0xF005,
+        FunctionCard1Protocol = 0xF006,
+        FunctionCard2Protocol = 0xF007,
+        IPAddress = 0xF008,
+        MODBUS_BAUD_RATE = 0xF009,
+        MODBUS_PRITY = 0xF00A,
+        MODBUS_RJ45_BAUD_RATE = 0xF00B,
+        MODBUS_RJ45_PRITY = 0xF00C,
+        MODBUS_RJ45_STATION_ID = 0xF00D,
+        MODBUS_RJ45_STOP_BITS = 0xF00E,
+        MODBUS_STOP_BITS = 0xF00F,
+        MODBUS_S_STATION_ID = 0xF010,
+        RTUSalveID = 0xF011,
+        SC_SI1_EtherNetIP_Apply = 0xF012,
+        SC_SI1_EtherNetIP_Mode = 0xF013,
+        SC_SI1_EtherNetIP_Rst = 0xF014,
+        SC_SI2_EtherNetIP_Apply = 0xF015,
+        SC_SI2_EtherNetIP_Mode = 0xF016,
+        SC_SI2_EtherNetIP_Rst = 0xF017,
+        SC_SI_DNETMaster_Mode = 0xF018,
+        SC_SI_DNETMaster_StrDTAddr = 0xF019,
+        TCPSlaveID = 0xF01A,
+        eScmPort0BaudRate = 0xF01B,
+        eScmPort1BaudRate = 0xF01C,
+
     }
 }

@@ -12,5 +12,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData
 
         [Description("MODBUS RTU")]
         MODBUS_RTU = 2,
+        // used by the network topology designer (093)
+        Master, Slave
     }
 }

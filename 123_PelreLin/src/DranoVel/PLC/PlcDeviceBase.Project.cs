@@ -116,6 +116,7 @@ namespace PelreLin.DranoVel.PLC.Devices
             ppf.TaskTreeNodeManager = new TaskTreeNodeManager(ppf);
             ppf.GlobalVarTreeNodeManager = new GlobalVarTreeNodeManager(ppf, AddressFunction.AddressManager);
             ppf.DutTreeNodeManager = new DutTreeNodeManager(ppf);
+            ppf.LibraryViewManager = new LibraryViewManager(ppf, CreateProgrammingProject, PelreLin.DranoVel.Product.DescriptionFile.DdfManager.GetSeriesNames(DDF.Product.ProdCategory.ToString(), DDF.Product.ProdSeries).ToList(), false);
             ppf.LibraryTreeNodeManager = new LibraryTreeNodeManager(ppf);
             ppf.ExtraToolManager = new ExtraToolManager();
             ppf.VarNameChecker = new VarNameChecker(project);

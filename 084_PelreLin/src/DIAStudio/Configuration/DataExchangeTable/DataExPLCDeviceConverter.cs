@@ -22,7 +22,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable
 			// Every branch below assigns returnValue, so this zero is never returned.
 			UInt64 returnValue = 0;
 
-			if (productClass == ProductClassCode.AC_Servo_Drive)
+			if (productClass == ProductClassCode.Plc)
 			{
 				//SOLRADEX-A3-0121-M AS3系列的宣告表使用AH500的Device Type
 				bool isAS3Master = Regex.IsMatch(masterProductType, "AS3"); //修正 有些 AS3 master type為 AS302U MOD 導致無法判別

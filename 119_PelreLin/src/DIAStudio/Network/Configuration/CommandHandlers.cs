@@ -1,8 +1,10 @@
 using System.Linq;
 using PelreLin.DIAStudio.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Globalization;
 
-namespace PelreLin.DIAStudio.Network.Configuration
+namespace PelreLin.DranoVel.Network.Configuration
 {
     /// <summary>
     /// Upload scope depends on the node key. A key containing "topology" uploads every device under

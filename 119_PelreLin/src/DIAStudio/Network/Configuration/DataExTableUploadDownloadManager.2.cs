@@ -1,37 +1,29 @@
-using PelreLin.DIAStudio.Common.Utility;
-using PelreLin.DIAStudio.Common.Utility.Extension;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Common.Utility;
+using PelreLin.DranoVel.Common.Utility.Extension;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DIAStudio.Configuration.DataExchangeTable;
+using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Common;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.DataContracts;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.Views;
+using PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Model.Interfaces;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Properties;
-using PelreLin.DIAStudio.Core;
-using PelreLin.DIAStudio.Core.DirectionalLinks;
-using PelreLin.DIAStudio.Core.Windows;
-using PelreLin.DIAStudio.ErrorCodeDefinition;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.ErrorCodeDefinition;
 using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Plc;
-using PelreLin.DIAStudio.Plc.Function.HWConfig;
-using PelreLin.DIAStudio.PLC.Devices;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.Plc;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
+using PelreLin.DranoVel.PLC.Devices;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.Communication;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.Devices;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Declarations;
-using PelreLin.DIAStudio.UIFramework.Dialogs;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.UIFramework.Parameters;
-using PelreLin.DIAStudio.UIFramework.ViewModels;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,11 +32,13 @@ using System.Windows;
 using System.Threading;
 using System.Threading.Tasks;
 
-using PelreLin.DIAStudio.Network.Configuration.Interface;
 using PelreLin.DIAStudio.Programming.UI.Utility;
+using PelreLin.DranoVel.Programming.UI.Utility;
 using PelreLin.DIAStudio.Vfd;
+using PelreLin.DranoVel.Vfd;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 
-namespace PelreLin.DIAStudio.Network.Configuration
+namespace PelreLin.DranoVel.Network.Configuration
 {
     internal partial class DataExTableUploadDownloadManager
     {
@@ -87,7 +81,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                 List<DataExTableInfo> dataExTableInfoList = new List<DataExTableInfo>();
                 // With no fieldbus given, the clear covers CANopen, CoE, CPU, EtherNet/IP and
                 // Modbus together as one flag set.
-                InitSpecificDataExchangeTableItem(ref dataExTableInfoList, fieldbusType == null ? FieldbusType.CANOpen | FieldbusType.CoE | FieldbusType.CPU | FieldbusType.EIP | FieldbusType.Modbus : fieldbusType.Value, upDownMapInfo.ProjectDevice, false);
+                InitSpecificDataExchangeTableItem(ref dataExTableInfoList, fieldbusType == null ? FieldbusType.CANopen | FieldbusType.CoE | FieldbusType.CPU | FieldbusType.EtherNetIP | FieldbusType.Modbus : fieldbusType.Value, upDownMapInfo.ProjectDevice, false);
                 // The CPU step drops function card slot entries that do not apply to the
                 // configured cards. The NIO step adds entries for serial cards and DVPEN02-SL
                 // modules, so the loop below sees the adjusted list.
@@ -95,7 +89,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                 CheckAndSetDataExchangeTableForNIOFunctionCardCase(upDownMapInfo, ref dataExTableInfoList);
                 foreach (DataExTableInfo item in dataExTableInfoList)
                 {
-                    if(item.Fieldbus == DataExTableInfo.FieldbusType.CANOpen)
+                    if(item.Fieldbus == DataExTableInfo.FieldbusType.CANopen)
                     {
                         if (cancellationToken.IsCancellationRequested)
                             return;
@@ -182,7 +176,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                                     int dataExIndex = dataExTableInfoList.FindIndex((DataExTableInfo item) => item.FunCard == DataExTableInfo.FunCardType.SlotB && item.Fieldbus == DataExTableInfo.FieldbusType.Modbus && item.IsCPUorNIO);
                                     if (dataExIndex != -1)
                                         dataExTableInfoList?.RemoveAt(dataExIndex);
-                                    dataExIndex = dataExTableInfoList.FindIndex((DataExTableInfo item) => item.FunCard == DataExTableInfo.FunCardType.SlotB && item.Fieldbus == DataExTableInfo.FieldbusType.CANOpen && item.IsCPUorNIO);
+                                    dataExIndex = dataExTableInfoList.FindIndex((DataExTableInfo item) => item.FunCard == DataExTableInfo.FunCardType.SlotB && item.Fieldbus == DataExTableInfo.FieldbusType.CANopen && item.IsCPUorNIO);
                                     if (dataExIndex != -1)
                                         dataExTableInfoList?.RemoveAt(dataExIndex);
                                 }
@@ -194,7 +188,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                                 }    
                                 else
                                 {
-                                    int dataExIndex = dataExTableInfoList.FindIndex((DataExTableInfo item) => item.FunCard == DataExTableInfo.FunCardType.SlotB && item.Fieldbus == DataExTableInfo.FieldbusType.CANOpen && item.IsCPUorNIO);
+                                    int dataExIndex = dataExTableInfoList.FindIndex((DataExTableInfo item) => item.FunCard == DataExTableInfo.FunCardType.SlotB && item.Fieldbus == DataExTableInfo.FieldbusType.CANopen && item.IsCPUorNIO);
                                     if (dataExIndex != -1)
                                         dataExTableInfoList?.RemoveAt(dataExIndex);
                                 }    
@@ -215,7 +209,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                                 int dataExIndex = dataExTableInfoList.FindIndex((DataExTableInfo item) => item.FunCard == DataExTableInfo.FunCardType.SlotB && item.Fieldbus == DataExTableInfo.FieldbusType.Modbus && item.IsCPUorNIO);
                                 if (dataExIndex != -1)
                                     dataExTableInfoList.RemoveAt(dataExIndex);
-                                dataExIndex = dataExTableInfoList.FindIndex((DataExTableInfo item) => item.FunCard == DataExTableInfo.FunCardType.SlotB && item.Fieldbus == DataExTableInfo.FieldbusType.CANOpen && item.IsCPUorNIO);
+                                dataExIndex = dataExTableInfoList.FindIndex((DataExTableInfo item) => item.FunCard == DataExTableInfo.FunCardType.SlotB && item.Fieldbus == DataExTableInfo.FieldbusType.CANopen && item.IsCPUorNIO);
                                 if (dataExIndex != -1)
                                     dataExTableInfoList.RemoveAt(dataExIndex);
                             }    
@@ -271,7 +265,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                         {
                             // A DVPEN02-SL module gets a Modbus TCP entry at its own rack and
                             // slot, using the fixed DVPEN02-SL port ID.
-                            dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.ModbusTCP, false, DataExTableInfo.FunCardType.Embeeded, true));
+                            dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.ModbusTcp, false, DataExTableInfo.FunCardType.Embeeded, true));
                             item.GetModuleLocation(out int rackNo, out int slotNo);
                             dataExTableInfoList.Last().RackNo = rackNo;
                             dataExTableInfoList.Last().SlotNo = slotNo;
@@ -301,14 +295,14 @@ namespace PelreLin.DIAStudio.Network.Configuration
                 {
                     // A running controller is stopped before the download. Stop is the only other
                     // state that proceeds, and any other status ends the wait without a download.
-                    if (cpuStatus == CPUStatus.Run)
+                    if (cpuStatus == CPUStatus.RUN)
                     {
                         isRun = true;
                         reqeustPlcStop = true;
                         (curSelectedDevice as PLCDeviceBase).CommunicationProcessMgr.OnFinishSetPLCStopEvent += FinishSetPLCStopEvent;
                         (curSelectedDevice as PLCDeviceBase).CommunicationProcessMgr.ExeControllerStop();
                     }
-                    else if (cpuStatus == CPUStatus.Stop)
+                    else if (cpuStatus == CPUStatus.STOP)
                     {
                         isNeedDownloadEIP = true;
                         deRegister = true;
@@ -367,7 +361,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                 {
                     foreach (NetworkInfo portInfo in (item as ConnectionInfo).ConnectedPortInfoCollection)
                     {
-                        if (portInfo.FieldbusType == FieldbusType.EIP)
+                        if (portInfo.FieldbusType == FieldbusType.EtherNetIP)
                         {
                             // The table view model is keyed by device ID, port ID and fieldbus
                             // type. The download call runs on the UI dispatcher because it works
@@ -396,7 +390,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                     {
                         List<DataExTableInfo> dataExTableDownloadInfoList = new List<DataExTableInfo> { dataExTableDownlaodInfo as DataExTableInfo };
                         List<DataExTableInfo> dataExTableFromDevice = null;
-                        InitSpecificDataExchangeTableItem(ref dataExTableFromDevice, FieldbusType.EIP, curSelectedDevice, true);
+                        InitSpecificDataExchangeTableItem(ref dataExTableFromDevice, FieldbusType.EtherNetIP, curSelectedDevice, true);
                         List<DataExTableInfo> dataExTableInfoList = ApplyCurDataExTableInfoList(dataExTableFromDevice, dataExTableDownloadInfoList, curSelectedDevice);
                         return DoDownloadDataExchangeTableForEthernetIP(curSelectedDevice, dataExTableInfoList);
                     }
@@ -414,14 +408,14 @@ namespace PelreLin.DIAStudio.Network.Configuration
                     // If no view model produced download data, the device's own EtherNet/IP table
                     // is downloaded as is.
                     List<DataExTableInfo> dataExTableFromDevice = null;
-                    InitSpecificDataExchangeTableItem(ref dataExTableFromDevice, FieldbusType.EIP, curSelectedDevice, true);
+                    InitSpecificDataExchangeTableItem(ref dataExTableFromDevice, FieldbusType.EtherNetIP, curSelectedDevice, true);
                     return DoDownloadDataExchangeTableForEthernetIP(curSelectedDevice, dataExTableFromDevice);
                 }
             }
             else
             {
                 List<DataExTableInfo> dataExTableFromDevice = null;
-                InitSpecificDataExchangeTableItem(ref dataExTableFromDevice, FieldbusType.EIP, curSelectedDevice, true);
+                InitSpecificDataExchangeTableItem(ref dataExTableFromDevice, FieldbusType.EtherNetIP, curSelectedDevice, true);
                 return DoDownloadDataExchangeTableForEthernetIP(curSelectedDevice, dataExTableFromDevice);
             }
         }
@@ -495,11 +489,11 @@ namespace PelreLin.DIAStudio.Network.Configuration
                 string errMsg;
                 if (IsAllResultsSuccess(out errMsg, upDownMapInfo))
                 {
-                    dataExchangeTable.SetStatus(DownloadStatus.Done);
+                    dataExchangeTable.SetStatus(DownloadStatus.Success);
                 }
                 else
                 {
-                    dataExchangeTable.SetStatus(DownloadStatus.Error);
+                    dataExchangeTable.SetStatus(DownloadStatus.Failure);
                     dataExchangeTable.Description = errMsg;
                 }
                 UIFrameworkManager.LoadingDecoratorManager.Stop(null);

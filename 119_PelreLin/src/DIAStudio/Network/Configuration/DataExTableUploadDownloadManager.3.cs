@@ -1,25 +1,31 @@
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DIAStudio.Configuration.DataExchangeTable;
+using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.PLC.Devices;
-using PelreLin.DIAStudio.Plc.Function.HWConfig;
-using PelreLin.DIAStudio.Plc.Function.Parameter;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.PLC.Devices;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
+using PelreLin.DranoVel.Plc.Function.Parameter;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Product.Function.Parameter;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
+using ProgressStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ProgressStatus;
 
-namespace PelreLin.DIAStudio.Network.Configuration
+namespace PelreLin.DranoVel.Network.Configuration
 {
     /// <summary>
     /// 負責處理data exchange table upload, download
@@ -342,7 +348,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
             {
                 mappedDeviceDict.UploadItem = dataExchangeTable;
 
-                dataExchangeTable.SetStatus(UploadStatus.Ongoing);
+                dataExchangeTable.SetStatus(UploadStatus.Uploading);
                 dataExchangeTable.Description = string.Empty;
                 await UploadDeviceEventAsync(device, mappedDeviceDict, cancellationToken);
                 string desc;
@@ -355,7 +361,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                 }
                 else
                 {
-                    dataExchangeTable.SetStatus(UploadStatus.Fail);
+                    dataExchangeTable.SetStatus(UploadStatus.Failure);
                     dataExchangeTable.Description = desc;
                 }
                 UIFrameworkManager.LoadingDecoratorManager.Stop();

@@ -2,21 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData.DeviceData;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.DataExTable;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DIAStudio.Configuration.DataExchangeTable;
+using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Model.Export;
-using PelreLin.DIAStudio.PLC.Devices;
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.Product.DDF.Parser;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.PLC.Devices;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Product.DDF.Parser;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.ProjectFile.Latest;
 
-namespace PelreLin.DIAStudio.Network.Configuration
+namespace PelreLin.DranoVel.Network.Configuration
 {
     /// <summary>
     /// 管理 DataExTable 上傳和下載邏輯的類別。
@@ -57,7 +58,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                     // On single-IP controllers, Modbus TCP and EtherNet/IP match any existing
                     // entry of the same fieldbus on port 3 or 6, so those ports count as one
                     // entry. Convert.ToInt32 throws if a stored PortID is not numeric.
-                    if (plc != null && plc.Ethernet2OpMode == Ethernet2_OperatingMode.Single_IP && (dataInfo.Fieldbus == DataExTableInfo.FieldbusType.Modbus_TCP || dataInfo.Fieldbus == DataExTableInfo.FieldbusType.EtherNet_IP))
+                    if (plc != null && plc.Ethernet2OpMode == Ethernet2_OperatingMode.Single_IP && (dataInfo.Fieldbus == DataExTableInfo.FieldbusType.ModbusTcp || dataInfo.Fieldbus == DataExTableInfo.FieldbusType.EtherNetIP))
                     {
                         //兩種通訊協議合併為一、有相同主方通訊埠再合併為一
                         hasSameMasterPort = onlineCheckInfo?.CheckList.Where(x => x.FieldbusType == dataInfo.Fieldbus.ToString())

@@ -4,27 +4,26 @@ using System.Linq;
 using System.Windows;
 
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.DataExTable;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData.DeviceData;
-using PelreLin.DIAStudio.Localization.Resources;
-using PelreLin.DIAStudio.Plc.ERRC;
-using PelreLin.DIAStudio.Plc;
-using PelreLin.DIAStudio.Plc.Function.HWConfig;
-using PelreLin.DIAStudio.PLC.Devices;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using static PelreLin.DIAStudio.Network.Configuration.NetworkTreeNodeManager;
-using PelreLin.DIAStudio.Product.DDF.Parser;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Configuration.CommonModel.Network;
+using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
+using PelreLin.DranoVel.Localization.Resources;
+using PelreLin.DranoVel.Plc;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
+using PelreLin.DranoVel.PLC.Devices;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using static PelreLin.DranoVel.Network.Configuration.NetworkTreeNodeManager;
+using PelreLin.DranoVel.Product.DDF.Parser;
 using System.Collections.Generic;
-using PelreLin.DIAStudio.Plc.Communication;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.ProjectFile.Latest;
 
-namespace PelreLin.DIAStudio.Network.Configuration
+namespace PelreLin.DranoVel.Network.Configuration
 {
     /// <summary>
     /// This is the manager class for DataExchangeTable Upload/Download/Check.
@@ -140,9 +139,9 @@ namespace PelreLin.DIAStudio.Network.Configuration
             // The calls run in a fixed order, so the list always holds CANOpen entries first, then
             // ModbusTCP, then EIP.
             List<DataExTableInfo> dataExTableInfoList = new List<DataExTableInfo>();
-            InitSpecificDataExchangeTableItem(ref dataExTableInfoList, FieldbusType.CANOpen, curDevice);
-            InitSpecificDataExchangeTableItem(ref dataExTableInfoList, FieldbusType.ModbusTCP, curDevice);
-            InitSpecificDataExchangeTableItem(ref dataExTableInfoList, FieldbusType.EIP, curDevice);
+            InitSpecificDataExchangeTableItem(ref dataExTableInfoList, FieldbusType.CANopen, curDevice);
+            InitSpecificDataExchangeTableItem(ref dataExTableInfoList, FieldbusType.ModbusTcp, curDevice);
+            InitSpecificDataExchangeTableItem(ref dataExTableInfoList, FieldbusType.EtherNetIP, curDevice);
             return dataExTableInfoList;
         }
 
@@ -176,13 +175,13 @@ namespace PelreLin.DIAStudio.Network.Configuration
 
             #region 【Add all SetId】
 
-            if (fieldbusType == FieldbusType.CANOpen)
+            if (fieldbusType == FieldbusType.CANopen)
             {
                 // CANOpen always gets two CPU entries, on ports 1 and 2, whatever cards are
                 // installed.
-                dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.CANOpen, true, DataExTableInfo.FunCardType.None));
+                dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.CANopen, true, DataExTableInfo.FunCardType.None));
                 dataExTableInfoList.Last().DataExInfo.SetPortNumber(1);
-                dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.CANOpen, true, DataExTableInfo.FunCardType.None));
+                dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.CANopen, true, DataExTableInfo.FunCardType.None));
                 dataExTableInfoList.Last().DataExInfo.SetPortNumber(2);
 
                 if (isExistUserInterface)
@@ -199,7 +198,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                         // any other card in the slot is ignored.
                         if (virtualPosition1.UserSelectItem.ModuleName == "AS-F232" || virtualPosition1.UserSelectItem.ModuleName == "AS-F422" || virtualPosition1.UserSelectItem.ModuleName == "AS-F485")
                         {
-                            dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.CANOpen, true, DataExTableInfo.FunCardType.Slot0));
+                            dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.CANopen, true, DataExTableInfo.FunCardType.Slot0));
                             dataExTableInfoList.Last().DataExInfo.SetPortNumber(baseIndex + virtualPosition1.SlotIndex + 1);
                         }
                     }
@@ -207,15 +206,15 @@ namespace PelreLin.DIAStudio.Network.Configuration
                     {
                         if (virtualPosition2.UserSelectItem.ModuleName == "AS-F232" || virtualPosition2.UserSelectItem.ModuleName == "AS-F422" || virtualPosition2.UserSelectItem.ModuleName == "AS-F485")
                         {
-                            dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.CANOpen, true, DataExTableInfo.FunCardType.Slot1));
+                            dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.CANopen, true, DataExTableInfo.FunCardType.Slot1));
                             dataExTableInfoList.Last().DataExInfo.SetPortNumber(baseIndex + virtualPosition2.SlotIndex + 1);
                         }
                     }
                 }
             }
-            else if (fieldbusType == FieldbusType.ModbusTCP)
+            else if (fieldbusType == FieldbusType.ModbusTcp)
             {
-                dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.ModbusTCP, true, DataExTableInfo.FunCardType.None));
+                dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.ModbusTcp, true, DataExTableInfo.FunCardType.None));
                 // The CPU entry for ModbusTCP uses port 3, the same number the EIP CPU entry uses
                 // below.
                 dataExTableInfoList.Last().DataExInfo.SetPortNumber(3);
@@ -231,15 +230,15 @@ namespace PelreLin.DIAStudio.Network.Configuration
                     {
                         if (virtualPosition2.UserSelectItem.ModuleName == "AS-FEN02")
                         {
-                            dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.ModbusTCP, true, DataExTableInfo.FunCardType.FEN02));
+                            dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.ModbusTcp, true, DataExTableInfo.FunCardType.FEN02));
                             dataExTableInfoList.Last().DataExInfo.SetPortNumber(baseIndex + virtualPosition2.SlotIndex + 1);
                         }
                     }
                 }
             }
-            else if (fieldbusType == FieldbusType.EIP)
+            else if (fieldbusType == FieldbusType.EtherNetIP)
             {
-                dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.EIP, true, DataExTableInfo.FunCardType.None));
+                dataExTableInfoList.Add(new DataExTableInfo(DataExTableInfo.FieldbusType.EtherNetIP, true, DataExTableInfo.FunCardType.None));
                 dataExTableInfoList.Last().DataExInfo.SetPortNumber(3);
                 // The force-download flag is set only on the EIP CPU entry. Every other entry
                 // keeps its default.
@@ -271,18 +270,18 @@ namespace PelreLin.DIAStudio.Network.Configuration
                     DeviceDescription tmpDevcDesc = (dev as PLC.Devices.PLCDeviceBase).DeviceDescription as DeviceDescription;
 
                     CommunicationInfo communicationInfo;
-                    tmpDevcDesc.Parser.GetCommunicationInfo(tmpDevcDesc.CurrentVersion, out communicationInfo, LanguageType.English);
+                    tmpDevcDesc.Parser.GetCommunicationInfo(tmpDevcDesc.CurrentVersion, out communicationInfo, Product.DescriptionFile.LanguageType.EN_US);
 
 
                     switch (dataExTableInfo.Fieldbus)
                     {
-                        case DataExTableInfo.FieldbusType.CANOpen:
+                        case DataExTableInfo.FieldbusType.CANopen:
                             // The first port whose default protocol matches is used. If there is
                             // none, or no communication info, the count is 0.
-                            maxItem = communicationInfo?.Ports.FirstOrDefault(item => item.DefaultPortItem.Protocol == IAProtocolType.CANOpen)?.DefaultPortItem.DataExchangeMaxItem ?? 0;
+                            maxItem = communicationInfo?.Ports.FirstOrDefault(item => item.DefaultPortItem.Protocol == IAProtocolType.CanOpen)?.DefaultPortItem.DataExchangeMaxItem ?? 0;
                             break;
-                        case DataExTableInfo.FieldbusType.ModbusTCP:
-                            maxItem = communicationInfo?.Ports.FirstOrDefault(item => item.DefaultPortItem.Protocol == IAProtocolType.ModbusTCP)?.DefaultPortItem.DataExchangeMaxItem ?? 0;
+                        case DataExTableInfo.FieldbusType.ModbusTcp:
+                            maxItem = communicationInfo?.Ports.FirstOrDefault(item => item.DefaultPortItem.Protocol == IAProtocolType.ModbusTcp)?.DefaultPortItem.DataExchangeMaxItem ?? 0;
                             // An FEN02 function-card entry is limited to 8, replacing the value
                             // read from the description.
                             if (dataExTableInfo.IsCPUorNIO && dataExTableInfo.FunCard == DataExTableInfo.FunCardType.FEN02)
@@ -290,10 +289,10 @@ namespace PelreLin.DIAStudio.Network.Configuration
                                 maxItem = 8;
                             }
                             break;
-                        case DataExTableInfo.FieldbusType.ModbusTCP_V2:
-                            maxItem = communicationInfo?.Ports.FirstOrDefault(item => item.DefaultPortItem.Protocol == IAProtocolType.ModbusTCP)?.DefaultPortItem.DataExchangeMaxItem ?? 0;
+                        case DataExTableInfo.FieldbusType.ModbusTcp_V2:
+                            maxItem = communicationInfo?.Ports.FirstOrDefault(item => item.DefaultPortItem.Protocol == IAProtocolType.ModbusTcp)?.DefaultPortItem.DataExchangeMaxItem ?? 0;
                             break;
-                        case DataExTableInfo.FieldbusType.EIP:
+                        case DataExTableInfo.FieldbusType.EtherNetIP:
                             // EIP always allows 32 entries and does not read the device
                             // description.
                             maxItem = 32;
@@ -326,7 +325,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
             {
                 switch (dataExTableInfo.Fieldbus)
                 {
-                    case DataExTableInfo.FieldbusType.CANOpen:
+                    case DataExTableInfo.FieldbusType.CANopen:
                         // CANOpen entries are read through the ModbusInfo cast. If that cast
                         // yields null, reading ID throws.
                         var curModbusInfo = dataExTableInfo.DataExInfo as DataExTableInfo.ModbusInfo;
@@ -338,7 +337,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                             dataExTableInfo.DataExInfo = commonDataExTableInfo.DataExInfo;
                         }
                         break;
-                    case DataExTableInfo.FieldbusType.ModbusTCP:
+                    case DataExTableInfo.FieldbusType.ModbusTcp:
                         var curModbusTCPInfo = dataExTableInfo.DataExInfo as DataExTableInfo.ModbusTCPInfo;
                         DataExTableInfo modbusTCPDataExTableInfo = null;
                         var plcDev = curDevice as PLCDeviceBase;
@@ -356,7 +355,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                             dataExTableInfo.DataExInfo = modbusTCPDataExTableInfo.DataExInfo;
                         }
                         break;
-                    case DataExTableInfo.FieldbusType.ModbusTCP_V2:
+                    case DataExTableInfo.FieldbusType.ModbusTcp_V2:
                         var curModbusTCPInfoV2 = dataExTableInfo.DataExInfo as DataExTableInfo.ModbusTCPInfo_V2;
                         var modbusTCPV2DataExTableInfo = curDataExTableInfoList.Find(hw => hw.DataExInfo.ID == curModbusTCPInfoV2.ID);
                         if (modbusTCPV2DataExTableInfo != null)
@@ -364,7 +363,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                             dataExTableInfo.DataExInfo = modbusTCPV2DataExTableInfo.DataExInfo;
                         }
                         break;
-                    case DataExTableInfo.FieldbusType.EIP:
+                    case DataExTableInfo.FieldbusType.EtherNetIP:
                         var curEIPInfo = dataExTableInfo.DataExInfo as DataExTableInfo.EIPInfo;
                         DataExTableInfo eipDataExTableInfo = null;
                         var plcDev2 = curDevice as PLCDeviceBase;

@@ -5,42 +5,34 @@ using System.Diagnostics;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Programming.Project.UI;
-using PelreLin.DIAStudio.Command;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.DataExTable;
-using PelreLin.DIAStudio.Configuration.DataExChangeTable;
-using PelreLin.DIAStudio.Configuration.DataExChangeTable.ViewModel;
-using PelreLin.DIAStudio.Configuration.DataExChangeTable.Views;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Programming.Project.UI;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Model.Ethernet;
-using PelreLin.DIAStudio.Configuration.Vfd.AddDevice;
-using PelreLin.DIAStudio.Configuration.Vfd.AddDevice.ViewModel;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DIAStudio.Handler;
-using PelreLin.DIAStudio.Plc;
-using PelreLin.DIAStudio.Plc.Function.HWConfig;
-using PelreLin.DIAStudio.PLC.Devices;
+using PelreLin.DranoVel.Handler;
+using PelreLin.DranoVel.Plc;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
+using PelreLin.DranoVel.PLC.Devices;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.Common;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.Product.Protocol.CANopen;
-using PelreLin.DIAStudio.Project;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.Project;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Controls;
-using PelreLin.DIAStudio.UIFramework.Logging;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Utility;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DIAStudio.Vfd;
-using PelreLin.DIAStudio.Vfd.Function.Parameters;
+using PelreLin.DranoVel.Vfd;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 
-namespace PelreLin.DIAStudio.Network.Configuration
+namespace PelreLin.DranoVel.Network.Configuration
 {
     public partial class NetworkTreeNodeManager : IDisposable, INetworkTreeNodeManager, IDataExTableInfo
     {
@@ -308,7 +300,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
             if (device.DeviceDescription.Product.ProdCategory == ProdCate.PLC)
             {
                 var prodClassCode = device.DeviceDescription.Product.ProductClass;
-                if (prodClassCode == ProductClassCode.PLC)
+                if (prodClassCode == ProductClassCode.Plc)
                 {
                     var tmpPlc = device as PLCDeviceBase;
                     if (tmpPlc != null)
@@ -337,7 +329,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
             if (device.DeviceDescription.Product.ProdCategory == ProdCate.PLC)
             {
                 var prodClassCode = device.DeviceDescription.Product.ProductClass;
-                if (prodClassCode == ProductClassCode.PLC)
+                if (prodClassCode == ProductClassCode.Plc)
                 {
                     var tmpPlc = device as PLCDeviceBase;
                     if (tmpPlc != null)

@@ -6,59 +6,38 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using System.Windows;
 using System.Windows.Controls;
-using PelreLin.DeltaGlobalization.CustomExceptions;
-using PelreLin.DIAStudio.CCLink;
-using PelreLin.DIAStudio.CCLink.Device;
-using PelreLin.DIAStudio.Communication;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.Commgr;
-using PelreLin.DIAStudio.Communication.Setup;
-using PelreLin.DIAStudio.Communication.Setup.ModbusSerial;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.DataExTable;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.NetworkOP;
+using PelreLin.DranoVel.Communication;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.Commgr;
+using PelreLin.DranoVel.Communication.Setup;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.Network;
+using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Core;
-using PelreLin.DIAStudio.DeviceLayerConfigTool.ProtocolMappingTool.AppModel;
-using PelreLin.DIAStudio.Editor.Controls;
-using PelreLin.DIAStudio.ErrorCodeDefinition;
-using PelreLin.DIAStudio.Ethernet;
-using PelreLin.DIAStudio.Ethernet.Config;
-using PelreLin.DIAStudio.Ethernet.Device;
-using PelreLin.DIAStudio.Ethernet.Device.Macro;
-using PelreLin.DIAStudio.EtherNetIP;
-using PelreLin.DIAStudio.Firmware;
-using PelreLin.DIAStudio.Firmware.Model;
-using PelreLin.DIAStudio.Focas;
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.Plc;
-using PelreLin.DIAStudio.Plc.Device;
-using PelreLin.DIAStudio.Plc.Function.Commgr;
-using PelreLin.DIAStudio.Plc.Function.HWConfig;
-using PelreLin.DIAStudio.Plc.Function.IPAddressConfig;
-using PelreLin.DIAStudio.Plc.Function.Selector;
-using PelreLin.DIAStudio.Plc.Function.VarTable;
-using PelreLin.DIAStudio.Productmodel;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.ErrorCodeDefinition;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Plc;
+using PelreLin.DranoVel.Plc.Function.HWConfig;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.DescriptionFile.Models;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Telnet;
-using PelreLin.DIAStudio.Telnet.Device;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.DescriptionFile.Models;
+using PelreLin.DranoVel.Product.Function;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Modules.Window.MainWindow;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DIAStudio.Vfd;
-using PelreLin.DIAStudio.Vfd.Device.Module;
-using PelreLin.DIAStudio.Vfd.Function.HWConfig;
-using PelreLin.DIAStudio.Vfdm;
+using PelreLin.DranoVel.Vfd;
+using PelreLin.DranoVel.Vfd.Device.Module;
+using PelreLin.DranoVel.Vfd.Function.HWConfig;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 
-namespace PelreLin.DIAStudio.Network.Configuration
+namespace PelreLin.DranoVel.Network.Configuration
 {
     public partial class NetworkTreeNodeManager : IDisposable, INetworkTreeNodeManager, IDataExTableInfo
     {
@@ -354,7 +333,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                 ProductClassCode? newConvertedProdClassCode = null;
                 if (addScannedDevModel != null)
                 {
-                    newConvertedProdClassCode = addScannedDevModel.AddDeviceInfo.ProdClassCode.ToProdClass();
+                    newConvertedProdClassCode = TypeHelper.ToProdClass(addScannedDevModel.AddDeviceInfo.ProdClassCode);
                 }
                 // update node
                 SyncNewUnconnectedDevIntoTreeNode(device, newNetworkNode);
@@ -424,12 +403,12 @@ namespace PelreLin.DIAStudio.Network.Configuration
                             if (addScannedDevModel.CommgrSetupData != null)
                             {
                                 // Modbus tcp model,when cable is auto scanned ,chang the connector interface to Ethernet or RS-485
-                                device.Communication.Setup.ConnectorInterface = ConnectorInterfaceType.Serial_RS485;
+                                device.Communication.Setup.ConnectorInterface = ConnectorInterfaceType.SERIAL_PORT;
                                 device.Communication.Setup.CommgrSetup.SetupData = addScannedDevModel.CommgrSetupData;
                                 device.Communication.Setup.CommgrSetup.Save();
                             }
 
-                            if (newConvertedProdClassCode == ProductClassCode.PLC)
+                            if (newConvertedProdClassCode == ProductClassCode.Plc)
                             {
                                 // A card goes into the main rack only when the device itself does
                                 // not support the scanned fieldbus. Native support counts as
@@ -451,7 +430,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                                 }
 
                             }
-                            else if (newConvertedProdClassCode == ProductClassCode.VFD)
+                            else if (newConvertedProdClassCode == ProductClassCode.Vfd)
                             {
                                 if (!networkInfoManager.IsSupportFieldbusType(addScannedDevModel.FieldbusType))
                                 {
@@ -461,7 +440,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                                     // On a VFD only Ethernet/IP and CANopen can fit a card. Any
                                     // other unsupported fieldbus leaves
                                     // haveSetHWConfigProtocolCard false.
-                                    if (addScannedDevModel.FieldbusType == FieldbusType.Ethernet_IP)
+                                    if (addScannedDevModel.FieldbusType == FieldbusType.EtherNetIP)
                                     {
                                         if (addScannedDevModel.NeedAddExternalModule)
                                         {
@@ -481,7 +460,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                                             var comm = device.Communication;
                                             // After the card is fitted, the drive is reached over
                                             // TCP at the scanned address on port 502.
-                                            comm.Setup.ConnectorInterface = ConnectorInterfaceType.Network_TCP;
+                                            comm.Setup.ConnectorInterface = ConnectorInterfaceType.ETHERNET;
                                             var etherSetup = comm.Setup.EthernetSetup;
                                             if (etherSetup != null)
                                             {
@@ -536,7 +515,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
                             {
                                 // Only Ethernet/IP and CANopen description files are loaded. Any
                                 // other fieldbus keeps the node without description info.
-                                if (addScannedDevModel.FieldbusType == FieldbusType.Ethernet_IP )
+                                if (addScannedDevModel.FieldbusType == FieldbusType.EtherNetIP )
                                 {
                                     newNetworkNode.EDSNetworkNodeInfo = NetworkDataAPI.GetEIPEDSNetworkNodeInfo(addScannedDevModel.EdsName);
                                 }

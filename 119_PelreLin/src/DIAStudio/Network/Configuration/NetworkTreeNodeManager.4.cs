@@ -1,23 +1,20 @@
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.DataExTable;
-using PelreLin.DIAStudio.Configuration.DataExchangeTable.Models;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Configuration.CommonModel.Network;
+using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Properties.HardwareDescription;
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.Plc;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Plc;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Modules.Framework;
-using PelreLin.DIAStudio.UIFramework.Modules.Layout;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageDisplay;
-using PelreLin.DIAStudio.UIFramework.Modules.OutputView;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.UIFramework.Services.Common;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -26,11 +23,9 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
 using Caliburn.Micro;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.CommProxy.CommUnit;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Model.Commands;
-using PelreLin.DIAStudio.Product.DDF;
+using PelreLin.DranoVel.Product.DDF;
 
-namespace PelreLin.DIAStudio.Network.Configuration
+namespace PelreLin.DranoVel.Network.Configuration
 {
     public partial class NetworkTreeNodeManager : IDisposable, INetworkTreeNodeManager, IDataExTableInfo
     {

@@ -1,39 +1,24 @@
-using PelreLin.DIAStudio.Alarm;
-using PelreLin.DIAStudio.AppHost;
-using PelreLin.DIAStudio.Common.Commands;
-using PelreLin.DIAStudio.Common.Devices;
-using PelreLin.DIAStudio.Common.DB.Model;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData.DeviceData;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network;
-using PelreLin.DIAStudio.Configuration.CommonModel.Network.DataExTable;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Configuration.CommonModel.Network;
+using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DIAStudio.Configuration.DataExchangeTable;
-using PelreLin.DIAStudio.Configuration.Interface;
-using PelreLin.DIAStudio.Configuration.Interface.DataExTable;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer;
+using PelreLin.DranoVel.Configuration.DataExchangeTable;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.CONFModel.Types;
-using PelreLin.DIAStudio.Core;
-using PelreLin.DIAStudio.Core.BlockDiagram.Conveter;
-using PelreLin.DIAStudio.Core.Common;
-using PelreLin.DIAStudio.Core.Common.Extenstions;
-using PelreLin.DIAStudio.ErrorCodeDefinition;
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.PLC.Devices;
-using PelreLin.DIAStudio.PLC.HwOperation;
-using PelreLin.DIAStudio.PLC.Templates.IOMapping.Model.NET16;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.ErrorCodeDefinition;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.PLC.Devices;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.DDF.Parser;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.Shell;
-using PelreLin.DIAStudio.Services.Model;
-using PelreLin.DIAStudio.UIFramework.Dialogs;
-using PelreLin.DIAStudio.UIFramework.Dialogs.MsgBox;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Product.DDF.Parser;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 using PelreLin.DIAStudio.Vfd;
-using HardwareInfo = PelreLin.DIAStudio.PLC.HwOperation.HardwareInfo;
+using PelreLin.DranoVel.Vfd;
 using DevExprezz = DevExpress.Xpf.Diagram;
 
 using System;
@@ -43,18 +28,13 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.DescriptionFile.Entity;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication;
 using Caliburn.Micro;
-using static PelreLin.DIAStudio.PLC.HwOperation.HardwareInfo;
-using static PelreLin.DIAStudio.PLC.Templates.IOMapping.Model.IOMappingBaseModel;
-using PelreLin.DIAStudio.PLCIEC;
-using PelreLin.DIAStudio.Configuration.CommonModel.ElectronicListPlate;
 
-namespace PelreLin.DIAStudio.Network.Configuration
+namespace PelreLin.DranoVel.Network.Configuration
 {
     public partial class NetworkTreeNodeManager : IDisposable, INetworkTreeNodeManager, IDataExTableInfo
     {
@@ -67,8 +47,8 @@ namespace PelreLin.DIAStudio.Network.Configuration
         private readonly string ROOT = "Root";
 
         private NetworkConfigurationView nwconfigView = null;
-        private PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.NetworkTopologyView nwTopologyView = null;
-        private PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.NetworkTableView networkTableView = null;
+        private PelreLin.DranoVel.Configuration.NetworkTopology.Designer.NetworkTopologyView nwTopologyView = null;
+        private PelreLin.DranoVel.Configuration.NetworkTopology.Designer.NetworkTableView networkTableView = null;
         private DataExTableUploadDownloadManager dataExTableUploadDownloadManager = null;
         private DataExTableSaveLoadManager dataExTableSaveLoadManager = null;
 
@@ -443,7 +423,7 @@ namespace PelreLin.DIAStudio.Network.Configuration
             // InitialToolboxItems label.
             Time.Measure(() =>
             {
-                toolboxItems = ProductListManager.GetAllNodes(ProductNodeType.Network);
+                toolboxItems = ProductListManager.GetAllNodes(ProductNodeType.NetworkDevice);
             }, "InitialToolboxItems");
         }
     }

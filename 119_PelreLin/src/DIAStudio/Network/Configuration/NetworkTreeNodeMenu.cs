@@ -1,20 +1,23 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PelreLin.DIAStudio.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.UIFramework.Modules;
-using PelreLin.DIAStudio.UIFramework.Modules.ContextMenu;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.UIFramework.Modules;
+using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
+using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.Core;
-using PelreLin.DIAStudio.Product.DDF;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.Product.DDF;
 
-namespace PelreLin.DIAStudio.Network.Configuration
+namespace PelreLin.DranoVel.Network.Configuration
 {
     /// <summary>
     /// 网络树节点右键菜单

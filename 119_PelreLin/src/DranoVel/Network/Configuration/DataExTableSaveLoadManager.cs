@@ -1,8 +1,9 @@
 using PelreLin.DranoVel.Common.Utility;
+using PelreLin.DIAStudio.Interface;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.Interface;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
 using System;
@@ -118,7 +119,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 string deviceId = string.Empty, portID = string.Empty, deviceName = string.Empty, fieldbusType = string.Empty;
                 // This looks the value up again by key; instance.Value holds the same entry.
                 DataExchangeTableViewModel item = this.networkTreeNodeManager.DicDataExchangeInstances[instance.Key];
-                item?.GetMasterDeviceInfo(out deviceId, out portID, out deviceName, out fieldbusType);
+                item?.GetMasterDeviceInfo(ref deviceId, ref portID, ref deviceName, ref fieldbusType);
                 IEnumerable<XElement> xe = null;
                 // Only direct children of root are checked, unlike
                 // GetDataExchangeTableTotalAmount, which searches all descendants. If several
@@ -152,7 +153,7 @@ namespace PelreLin.DranoVel.Network.Configuration
             {
                 string oldDeviceID = string.Empty, portID = string.Empty, deviceName = string.Empty, fieldbusType = string.Empty;
                 DataExchangeTableViewModel item = this.networkTreeNodeManager.DicDataExchangeInstances[instance.Key];
-                item?.GetMasterDeviceInfo(out oldDeviceID, out portID, out deviceName, out fieldbusType);
+                item?.GetMasterDeviceInfo(ref oldDeviceID, ref portID, ref deviceName, ref fieldbusType);
                 IEnumerable<XElement> xe = null;
                 foreach (var subElement in root.Elements())
                 {
@@ -215,7 +216,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                         DataExchangeTableViewModel item = instance;
                         if (item != null)
                         {
-                            item.GetMasterDeviceInfo(out deviceId, out portID, out deviceName, out fieldbusType);
+                            item.GetMasterDeviceInfo(ref deviceId, ref portID, ref deviceName, ref fieldbusType);
                             IEnumerable<XElement> determineNetworkDevice = from subElement in root.Elements()
                                                                            where (subElement.Name.ToString().Equals(DataExchangeTableOpenXMLTag.NetworkDevice)) &&
                                                                            (subElement.Attribute(DataExchangeTableOpenXMLTag.DeviceId).Value.Equals(deviceId)) &&
@@ -242,7 +243,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 DataExchangeTableViewModel item = instance;
                 if (item != null)
                 {
-                    item.GetMasterDeviceInfo(out deviceId, out portID, out deviceName, out fieldbusType);
+                    item.GetMasterDeviceInfo(ref deviceId, ref portID, ref deviceName, ref fieldbusType);
                     Project_exNetworkDevice determineSNetwork = prjDataEx.NetworkDeviceList.Find(o =>
                     o.DeviceId == deviceId && o.PortID == portID && o.FieldbusType.ToString() == fieldbusType);
                     // Find returns the first match. If the list holds duplicate keys, the later

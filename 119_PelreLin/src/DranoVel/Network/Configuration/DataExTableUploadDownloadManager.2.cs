@@ -5,8 +5,10 @@ using System.Linq;
 using System.Text;
 
 using PelreLin.DranoVel.Communication.CommProcessMgr;
+
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using System.Windows;
@@ -14,9 +16,7 @@ using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus;
 using PelreLin.DranoVel.Configuration.DataExchangeTable.EIP;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using NetworkTopologyConfigurationDesigner;
 using PelreLin.DranoVel.Common.Utility.Extension;
-using PelreLin.DranoVel.PLC.Definition;
 using PelreLin.DranoVel.PLC.Devices;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
 using PelreLin.DranoVel.Configuration.CommonModel;
@@ -87,7 +87,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 }
                 else if (curNetworkNodeInfo.ControllerModule.IsDVPEN02SLModule) // DVP-EN02 use Modbus TCP port2
                 {
-                    downloadList.Add((FieldbusType.ModbusTCP, DataExTableInfo.FieldbusType.ModbusTCP, DataExTableInfo.FunCardType.Ethernet, ModbusTableBase.DVPEN02_SL_PORT_ID));
+                    downloadList.Add((FieldbusType.ModbusTcp, DataExTableInfo.FieldbusType.ModbusTcp, DataExTableInfo.FunCardType.Ethernet, ModbusTableBase.DVPEN02_SL_PORT_ID));
                 }
 
                 foreach (var downloadItem in downloadList)
@@ -125,7 +125,7 @@ namespace PelreLin.DranoVel.Network.Configuration
             PLCDeviceBase plc = upDownMapInfo.ProjectDevice as PLCDeviceBase;
             foreach (var item in fieldbusGroup)
             {
-                if (item.Key == FieldbusType.ModbusTCP) // filter and merge
+                if (item.Key == FieldbusType.ModbusTcp) // filter and merge
                 {
                     List<DataExTableInfo.ModbusTCPInfo.Data> matchedEthernet2Item = new List<DataExTableInfo.ModbusTCPInfo.Data>();
                     // Tables are walked in ascending master port order, so merged data and the
@@ -178,7 +178,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                         // connections from the first table in insertion order. That first table is
                         // not the one with the lowest port, so its settings decide for the whole
                         // merge.
-                        var ethernetAsModbusTcpTable = new DataExTableInfo(DataExTableInfo.FieldbusType.ModbusTCP, true, DataExTableInfo.FunCardType.Ethernet, false);
+                        var ethernetAsModbusTcpTable = new DataExTableInfo(DataExTableInfo.FieldbusType.ModbusTcp, true, DataExTableInfo.FunCardType.Ethernet, false);
                         DataExTableInfo.ModbusTCPInfo ethernetAsModbusTcp = fieldbusGroup[item.Key][0].DataExInfo as DataExTableInfo.ModbusTCPInfo;
                         DataExTableInfo.ModbusTCPInfo downloadItem = ethernetAsModbusTcpTable.DataExInfo as DataExTableInfo.ModbusTCPInfo;
                         downloadItem.SetData(matchedEthernet2Item, ethernetAsModbusTcp.StartMode, ethernetAsModbusTcp.MasterPortNumber);
@@ -355,24 +355,24 @@ namespace PelreLin.DranoVel.Network.Configuration
                 {
                     string fieldBusType = v.Fieldbus.ToString();
 
-                    if (v.ResultStatus != ResultStatus.Succeed)
+                    if (v.ResultStatus != ResultStatus.Success)
                     {
                         fieldBusTypeList.Add(fieldBusType);
                     }
                     // An EtherNetIP failure caused by an IP mismatch also gets a dedicated error
                     // list entry, and the error panel is brought forward.
-                    if (v.ResultStatus != ResultStatus.Succeed && v.Fieldbus == DataExTableInfo.FieldbusType.EtherNetIP && v.ErrorType == FailureType.IPMisMatchForStation)
+                    if (v.ResultStatus != ResultStatus.Success && v.Fieldbus == DataExTableInfo.FieldbusType.EtherNetIP && v.ErrorType == FailureType.IPMisMatchForStation)
                     {
                         string errorList = UIFrameworkManager.LanguageManager.GetString("COM_E_SIMULATOR_NOT_SUPPORT_EIP_DOWNLOADING");
-                        this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Message, UIFrameworkManager.LanguageManager.GetString("NWC_EIP_DOWNLOAD_FAILED") + errorList, UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"), info.ProjectDevice.Name, "0200.0093");
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+                        this.ErrorListManager.AddItem(ErrorListType.ErrorList, ErrorListItemType.Message, UIFrameworkManager.LanguageManager.GetString("NWC_EIP_DOWNLOAD_FAILED") + errorList, UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"), info.ProjectDevice.Name, "0200.0093");
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.ErrorList);
                     }
                 }
             }
 
             // Maps the result to a nullable flag: true for success, false for failure, and null
             // for any other status, such as cancelled.
-            if (resultStatus == ResultStatus.Succeed)
+            if (resultStatus == ResultStatus.Success)
             {
                 info.OnFinishResults_Common = new KeyValuePair<bool?, List<string>>(true, fieldBusTypeList);
             }

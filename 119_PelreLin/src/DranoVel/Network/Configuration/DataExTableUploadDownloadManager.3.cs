@@ -1,12 +1,11 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Modules.BLManger;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-using PelreLin.DranoVel.UIFramework.Modules.WatchList.WatchListClient;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +15,7 @@ using PelreLin.DranoVel.IO;
 using System.Windows;
 using PelreLin.DranoVel.Plc;
 using System.Threading;
+using EnumData = PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 
 namespace PelreLin.DranoVel.Network.Configuration
 {
@@ -43,7 +43,7 @@ namespace PelreLin.DranoVel.Network.Configuration
             if ((upDownInfo.ProjectDevice as PLC.Devices.PLCDeviceBase).Ethernet2OpMode == EnumData.DeviceData.Ethernet2_OperatingMode.Dual)
             {
                 //ModbusTCP
-                var modbusTcpInfo = dataExTableInfoList.FirstOrDefault(x => x.Fieldbus == DataExTableInfo.FieldbusType.ModbusTCP);
+                var modbusTcpInfo = dataExTableInfoList.FirstOrDefault(x => x.Fieldbus == DataExTableInfo.FieldbusType.ModbusTcp);
                 // FirstOrDefault returns null when no ModbusTCP table came back, so this pattern
                 // test is reached only when the table is present.
                 if (modbusTcpInfo.DataExInfo is DataExTableInfo.ModbusTCPInfo modbusTCP)
@@ -82,7 +82,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 }
 
                 //EIP
-                var eipInfo = dataExTableInfoList.FirstOrDefault(x => x.Fieldbus == DataExTableInfo.FieldbusType.EIP);
+                var eipInfo = dataExTableInfoList.FirstOrDefault(x => x.Fieldbus == DataExTableInfo.FieldbusType.EtherNetIP);
                 if (eipInfo.DataExInfo is DataExTableInfo.EIPInfo eip)
                 {
                     Dictionary<int, List<DataExTableInfo.EIPInfo.ASData>> eipDataExInfoList = new Dictionary<int, List<DataExTableInfo.EIPInfo.ASData>>();
@@ -126,21 +126,21 @@ namespace PelreLin.DranoVel.Network.Configuration
                 switch (item.Fieldbus)
                 {
 
-                    case DataExTableInfo.FieldbusType.Ethernet:
+                    case DataExTableInfo.FieldbusType.EtherNet:
                         networkFieldbus = FieldbusType.Ethernet;
                         break;
-                    case DataExTableInfo.FieldbusType.ModbusTCP:
+                    case DataExTableInfo.FieldbusType.ModbusTcp:
                     case DataExTableInfo.FieldbusType.RTU:
-                        networkFieldbus = FieldbusType.ModbusRTU;
+                        networkFieldbus = FieldbusType.ModbusRtu;
                         break;
-                    case DataExTableInfo.FieldbusType.EIP:
-                        networkFieldbus = FieldbusType.EIP;
+                    case DataExTableInfo.FieldbusType.EtherNetIP:
+                        networkFieldbus = FieldbusType.EtherNetIP;
                         break;
                     default:
                         break;
                 }
 
-                if (item.ResultStatus == ResultStatus.SUCCESS)
+                if (item.ResultStatus == ResultStatus.Success)
                 {
                     //Set MappedDevices Info. 
                     SetSlaveDevicesInfo(deviceID, networkFieldbus, item);
@@ -154,7 +154,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                     // This extra message is added only for an EIP table that failed as
                     // Incompatible. Other failures are just collected by name.
-                    if (item.Fieldbus == DataExTableInfo.FieldbusType.EIP && item.ErrorType == FailureType.Incompatible)
+                    if (item.Fieldbus == DataExTableInfo.FieldbusType.EtherNetIP && item.ErrorType == FailureType.Incompatible)
                     {
                         string addErrorMsg = UIFrameworkManager.LanguageManager.GetString("COM_E_SIMULATOR_NOT_SUPPORT_EIP_UPLOADING");
                         ErrorListManager.AddItem(ErrorListType.Real
@@ -233,7 +233,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
             // The success flag comes from the overall resultStatus and not from the per-table
             // results, so it can be true even when portTypeNames lists failed tables.
-            upDownInfo.OnFinishResults_Common = new KeyValuePair<Nullable<bool>, List<string>>(resultStatus == ResultStatus.SUCCESS, portTypeNames);
+            upDownInfo.OnFinishResults_Common = new KeyValuePair<Nullable<bool>, List<string>>(resultStatus == ResultStatus.Success, portTypeNames);
 
             // A recovery warning is logged only when recovery ran and reported false. Null means
             // recovery was not attempted.

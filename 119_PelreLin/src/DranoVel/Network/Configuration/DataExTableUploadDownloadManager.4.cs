@@ -2,6 +2,7 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Plc;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
@@ -166,7 +167,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                         UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildOutput);
                     }
                 }
-                else if (result == ResultStatus.Fail)
+                else if (result == ResultStatus.Failure)
                 {
                     // This code marks a slave that cannot upload its table: the configuration is
                     // still restored and the outcome is reported as a warning instead of an error.

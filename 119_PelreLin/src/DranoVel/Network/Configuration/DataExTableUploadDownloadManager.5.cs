@@ -32,7 +32,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
             // A null fieldbus type also takes this branch, so only an explicit CANopen request
             // sends the node index settings instead of the common tables.
-            if (fieldbusType != FieldbusType.CANOPEN)
+            if (fieldbusType != FieldbusType.CANopen)
             {
                 upDownMapInfo.IsExistCommonTable = true;
                 // Resetting to a default pair leaves the result key null until the finish event
@@ -50,8 +50,8 @@ namespace PelreLin.DranoVel.Network.Configuration
                 void OnFinish(string deviceId, List<DataExTableInfo> dataExFinishItem, ResultStatus result, FailureType failureType)
                 {
                     upDownMapInfo.OnFinishResults_Common = new KeyValuePair<bool?, List<string>>(
-                                                             result == ResultStatus.ExecSucc,
-                                                             dataExFinishItem.Select(f => $"[{f.FieldbusType.ToString()}].[{f.DataExInfo.MasterPortNumber}].[{f.DataExInfo.SlaveNodeDescription}]")
+                                                             result == ResultStatus.Success,
+                                                             dataExFinishItem.Select(f => $"[{f.Fieldbus.ToString()}].[{f.DataExInfo.MasterPortNumber}].[{f.DataExInfo.SlaveNodeDescription}]")
                                                                              .ToList());
 
                     // TrySetResult rather than SetResult, because the finish event may arrive
@@ -151,7 +151,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                         // Simulators have no device to answer, so success is
                                         // reported directly and the method returns without
                                         // awaiting any event.
-                                        FinishCANopenDownloadBySimulator(canOpenNetwork?.Master?.DeviceId, "0200.0093", ResultStatus.ExecSucc);
+                                        FinishCANopenDownloadBySimulator(canOpenNetwork?.Master?.DeviceId, "0200.0093", ResultStatus.Success);
                                         return;
                                     }
 
@@ -160,7 +160,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                                     void OnFinish(object deviceId, string key, ResultStatus result)
                                     {
-                                        upDownMapInfo.OnFinishResults_CANOpen = new KeyValuePair<bool?, List<string>>((result == ResultStatus.ExecSucc),
+                                        upDownMapInfo.OnFinishResults_CANOpen = new KeyValuePair<bool?, List<string>>((result == ResultStatus.Success),
                                                                                                                             new List<string>() { $"[{CANopenConfigSettingsInfo.REMODE}]" });
                                         tcs.TrySetResult(true);
                                     }
@@ -191,7 +191,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                 // 應聯機存在實體設備時，進行 Toolbox/Uploaddownload_LineControl else _CommMng OnFinish 做法一致
                                 if (IsSimulator(plcDevice))
                                 {
-                                    FinishCANopenDownloadBySimulator(canOpenNetwork?.Master?.DeviceId, "0200.0093", ResultStatus.ExecSucc);
+                                    FinishCANopenDownloadBySimulator(canOpenNetwork?.Master?.DeviceId, "0200.0093", ResultStatus.Success);
                                     return;
                                 }
 
@@ -200,7 +200,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                                 void OnFinish(object deviceId, string key, ResultStatus result)
                                 {
-                                    upDownMapInfo.OnFinishResults_CANOpen = new KeyValuePair<bool?, List<string>>((result == ResultStatus.ExecSucc),
+                                    upDownMapInfo.OnFinishResults_CANOpen = new KeyValuePair<bool?, List<string>>((result == ResultStatus.Success),
                                                                                                                         new List<string>() { $"[{CANopenConfigSettingsInfo.REMODE}]" });
                                     tcs.TrySetResult(true);
                                 }

@@ -1,22 +1,16 @@
 using Caliburn.Micro;
-using PelreLin.DranoVel.Common.Utility.Helper;
-using PelreLin.DranoVel.CommonExtLib.Messages;
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Setup.Commgr;
-using PelreLin.DranoVel.Communication.Setup.Data;
-using PelreLin.DranoVel.Communication.UIFramework;
-using PelreLin.DranoVel.Configuration.Common.NetworkInfo.Interfaces;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Designer.ViewModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Localization.Resources;
 using PelreLin.DranoVel.Plc;
 using PelreLin.DranoVel.PLC.Function.Communication;
 using PelreLin.DranoVel.Plc.Function.HWConfig;
-using PelreLin.DranoVel.Plc.LogicProject.Model.ProjectDBSchema;
 using PelreLin.DranoVel.PLC.Devices;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
@@ -48,7 +42,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 if (curDevice.FunctionNode.ContainsKey("HWCONFIG"))
                 {
                     HardwareConfiguration hardwareConfiguration = curDevice.FunctionNode["HWCONFIG"] as HardwareConfiguration;
-                    IVirtualRackInfo virtualRackInfo = hardwareConfiguration.NW_GetVirtualRackInfo_MainRack();
+                    IVirtualRack virtualRackInfo = hardwareConfiguration.NW_GetVirtualRackInfo_MainRack();
                     // Only real (non-dummy) ASSCM and DVPEN02SL modules are searched, because
                     // their tables are downloaded through this device.
                     var nw_IControllerModuleBaseList = virtualRackInfo.ModuleLists.Where(x =>

@@ -1,8 +1,10 @@
 using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Plc.Function.HWConfig;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Device;
@@ -58,7 +60,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                     {
                         if (device.FunctionNode["HWCONFIG"] is HardwareConfiguration hardware)
                         {
-                            topology.VirtualRack = hardware.NW_GetVirtualRackInfo_MainRack();
+                            topology.VirtualRack = hardware.NW_GetVirtualRackInfo_MainRack() as VirtualRack;
                         }
                     }
 
@@ -116,7 +118,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                     UIFrameworkManager.ErrorListManager.AddItem(
                         ErrorListType.Regular, ErrorListItemType.Warning,
-                        networkInfoListItemText, listItemCategory);
+                        networkInfoListItemText, listItemCategory, string.Empty, string.Empty);
                     UIFrameworkManager.ErrorListManager.ShowLayout();
                 }
                 // The value is null when no device has a matching ID. Nodes act as dictionary

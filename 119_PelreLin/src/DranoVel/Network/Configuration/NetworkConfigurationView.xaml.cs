@@ -18,6 +18,8 @@ namespace PelreLin.DranoVel.Network.Configuration
             this.DataContext = new NetworkConfigurationViewModel(topologyNodeItem, toolboxItems);
         }
 
+        public NetworkConfigurationViewModel NetworkConfigurationViewModel => this.DataContext as NetworkConfigurationViewModel;
+
         private void NetworkTopology_DragOver(object sender, DragEventArgs e)
         {
             // Only toolbox items may be dropped; any other payload shows a no-drop cursor, and

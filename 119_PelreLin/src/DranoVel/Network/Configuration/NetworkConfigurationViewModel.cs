@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.Modules.Layouts;
 using PelreLin.DranoVel.UIFramework;
@@ -272,7 +273,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 else
                 {
                     // If it is a "normal" EIP device
-                    viewModel.SetEDSDeviceNameAndAddIntoTopology(prod.EDSName, productTypeName: null);
+                    viewModel.SetEDSDeviceNameAndAddIntoTopology(prod.EDSName, newProdType: null);
                 }
             }
             UIFrameworkManager.LoadingDecoratorManager.Stop();
@@ -301,11 +302,11 @@ namespace PelreLin.DranoVel.Network.Configuration
         {
             if (isDisplay)
             {
-                SetLoadState(new LoadStateEventArgs(LoadState.IsLoading, "BOP_Loading"));
+                SetLoadState(new LoadStateEventArgs(LoadState.Loading, "BOP_Loading"));
             }
             else
             {
-                SetLoadState(new LoadStateEventArgs(LoadState.IsLoadCompleted, "BOP_Loading"));
+                SetLoadState(new LoadStateEventArgs(LoadState.LoadComplete, "BOP_Loading"));
             }
         }
 

@@ -1,26 +1,21 @@
 using PelreLin.DranoVel.Communication;
-using PelreLin.DranoVel.Communication.CommManager;
-using PelreLin.DranoVel.Communication.CommProcessManager;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
-using PelreLin.DranoVel.Configuration.NetworkTopology.ViewModel;
 using PelreLin.DranoVel.PLC;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Product.DDF.Interface;
-using PelreLin.DranoVel.Product.DDF.Parser.Interface;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Plc;
 using PelreLin.DranoVel.Plc.Function.HWConfig;
-using PelreLin.DranoVel.Programming.UI.Utility.ViewConsl;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Utility;
 using PelreLin.DranoVel.Common.Utility;
@@ -38,6 +33,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 
 namespace PelreLin.DranoVel.Network.Configuration
 {
@@ -82,7 +78,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 }
 
                 DataGrid dataGrid = item.Value.GetDataGrid();
-                var temps = dataGrid.Items.OfType<DataExchangeDataProfile>().Where(p => p.ProtocolType == (int)FieldbusType.EIP);
+                var temps = dataGrid.Items.OfType<DataExchangeDataProfile>().Where(p => p.ProtocolType == (int)FieldbusType.EtherNetIP);
 
                 if (temps != null)
                 {
@@ -246,7 +242,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                             IConnectionInfo slaveConnInfo = slaveModel.ConnectionStatus.Connections.Find((conn) => conn.ID == nwLineModel.NetworkLineID);
                             UploadSlaveDevModel uploadSlaveDevModel = null;
 
-                            if (uploadPair.Key.FieldbusType == FieldbusType.EIP)
+                            if (uploadPair.Key.FieldbusType == FieldbusType.EtherNetIP)
                             {
                                 if (slaveModel.DeviceDescription != null)
                                 {
@@ -476,7 +472,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                             // Both Ethernet-based fieldbuses word the notice with IP addresses.
                             // All others word it with station numbers.
-                            if (uploadPair.Key?.FieldbusType == FieldbusType.EIP || uploadPair.Key?.FieldbusType == FieldbusType.EtherNetIP)
+                            if (uploadPair.Key?.FieldbusType == FieldbusType.EtherNetIP || uploadPair.Key?.FieldbusType == FieldbusType.EtherNetIP)
                             {
                                 tuple = Tuple.Create(overwriteTopologyInfoStr, string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_UPLOAD_DEVICE_MERGE_INFO_IPADDRESS"), overwriteDevInfoStr));
                             }
@@ -562,12 +558,12 @@ namespace PelreLin.DranoVel.Network.Configuration
                         string message = string.Format(UIFrameworkManager.LanguageManager.GetString("EIP_CPU_NOT_SUPPORT_SLAVE"), uploadModel.LabelName);
                         string topologyInfo = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
 
-                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.BuildResult, ErrorListItemType.Message, message, topologyInfo);
+                        UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.BuildResult, ErrorListItemType.Message, message, topologyInfo, string.Empty, string.Empty);
                         UIFrameworkManager.ErrorListManager.ShowLayout();
                     }
                     else
                     {
-                        if (uploadPair.Key.FieldbusType == FieldbusType.EIP)
+                        if (uploadPair.Key.FieldbusType == FieldbusType.EtherNetIP)
                         {
                             var slaveDDFList = DdfManager.GetDevices(ExtFileProtocolType.EDS, uploadModel.SlaveQIPCode).ToList();
 
@@ -699,7 +695,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                             // The code then enables it by setting a function card
                                             // on an AS unit, or by switching a DVP from Standard
                                             // to EC mode.
-                                            if (needToRecoverSlave.ProductClass == ProductClassCode.PLC && !portResult.Result)
+                                            if (needToRecoverSlave.ProductClass == ProductClassCode.Plc && !portResult.Result)
                                             {
                                                 IDevice plcDevice = this._projectDevices.Find(x => string.Equals(x.ID.ToString(), needToRecoverSlave.DeviceId));
 
@@ -718,7 +714,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                                     bool isCommandSluesSupported = false;
                                                     // Only slot index 1 is assigned a card. Slot 0 is
                                                     // passed as null.
-                                                    hwConfig.SetFunctionCardBySlotIdx(slotIdx0_functionCardName: null, out isSuccess, slotIdx1_functionCardName: "AS-FEN02",
+                                                    hwConfig.SetFunctionCardBySlotIdx(slot0_CardModuleName: null, out isSuccess, slot1_CardModuleName: "AS-FEN02",
                                                         out isCommandSluesSupported);
 
                                                 }
@@ -771,7 +767,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                             bool isExistingPlcReused = false;
 
-                            if (deviceModel != null && deviceModel.ProductClass == ProductClassCode.PLC)
+                            if (deviceModel != null && deviceModel.ProductClass == ProductClassCode.Plc)
                             {
                                 // An existing PLC from this upload is reused only when the
                                 // uploaded port index does not resolve on it. In every other case
@@ -817,7 +813,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                         out IToolNode toolNode))
                                     {
                                         (toolNode as VfdHardwareConfig)
-                                            .SetCommunicationUsingCardByFieldbus(FieldbusType.EIP);
+                                            .SetCommunicationUsingCardByFieldbus(FieldbusType.EtherNetIP);
                                     }
 
                                     var scannedDevModel = new AddScannedDevModel 
@@ -830,7 +826,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                     // replace the node that is stored in the recovery map below.
                                     this.NetworkTopologyView.NetworkTopologyViewModel.SetScannedInfoToNewDevModel(scannedDevModel, ref needToRecoverSlave);
                                 }
-                                else if (needToRecoverSlave.ProductClass == ProductClassCode.PLC && !portResult.Result)
+                                else if (needToRecoverSlave.ProductClass == ProductClassCode.Plc && !portResult.Result)
                                 {
                                     IDevice plcDevice = this._projectDevices.Find(x => string.Equals(x.ID.ToString(), needToRecoverSlave.DeviceId));
 
@@ -843,7 +839,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                         HardwareConfiguration hwConfig = deviceDescription.FunctionNode["HWCONFIG"] as HardwareConfiguration;
                                         bool isSuccess = false;
                                         bool isCommandSluesSupported = false;
-                                        hwConfig.SetFunctionCardBySlotIdx(slotIdx0_functionCardName: null, out isSuccess, slotIdx1_functionCardName: "AS-FEN02",
+                                        hwConfig.SetFunctionCardBySlotIdx(slot0_CardModuleName: null, out isSuccess, slot1_CardModuleName: "AS-FEN02",
                                             out isCommandSluesSupported);
 
                                     }
@@ -885,7 +881,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                             if (this.NetworkTopologyView.NetworkTopologyViewModel.NetworkModelMappedIDeviceDic
                                 .ContainsKey(needToRecoverSlave)
-                                && needToRecoverSlave.ProductClass == ProductClassCode.PLC
+                                && needToRecoverSlave.ProductClass == ProductClassCode.Plc
                                 && (!needToRecoverSlave.NetworkInfoCollectionDict.ContainsKey(uploadModel.ConnectedPortId)))
                             {
                                 HardwareConfiguration hwConfig = this.NetworkTopologyView.NetworkTopologyViewModel
@@ -893,7 +889,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                 bool isSuccess = false;
                                 bool isCommandSluesSupported = false;
 
-                                hwConfig.SetFunctionCardBySlotIdx(slotIdx0_functionCardName: null, out isSuccess, slotIdx1_functionCardName: "AS-F485",
+                                hwConfig.SetFunctionCardBySlotIdx(slot0_CardModuleName: null, out isSuccess, slot1_CardModuleName: "AS-F485",
                                     out isCommandSluesSupported);
                             }
                         }
@@ -938,7 +934,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
             foreach (var pair in this.dataExLists)
             {
-                if (pair.Key.FieldbusType != FieldbusType.EIP)
+                if (pair.Key.FieldbusType != FieldbusType.EtherNetIP)
                 {
                     continue;
                 }
@@ -980,7 +976,7 @@ namespace PelreLin.DranoVel.Network.Configuration
             {
                 if (tuple != null)
                 {
-                    UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.BuildResult, ErrorListItemType.Warning, tuple.Item2, UIFrameworkManager.LanguageManager.GetString("NWC_NetworkConfiguration_Topology"), tuple.Item1);
+                    UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.BuildResult, ErrorListItemType.Warning, tuple.Item2, UIFrameworkManager.LanguageManager.GetString("NWC_NetworkConfiguration_Topology"), tuple.Item1, string.Empty);
                     UIFrameworkManager.ErrorListManager.ShowLayout();
                 }
             }

@@ -1,13 +1,16 @@
 using Caliburn.Micro;
+using PelreLin.DranoVel.Common.Utility.Extension;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Core;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using System;
@@ -184,7 +187,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                                 var msg = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_THE_EDS_OF_ADAPTER_DOES_NOT_SUPPORT_DATA_EXCHANGE_CONNECTION"), newDevInDataExchange.DeviceName);
                                                 var validationSource = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
 
-                                                UIFrameworkManager.ErrorListManager.AddItem(UiFramework.Modules.ErrorList.ErrorListType.Warning, UiFramework.Modules.ErrorList.ErrorListItemType.DataView, msg, validationSource);
+                                                UIFrameworkManager.ErrorListManager.AddItem(UiFramework.Modules.ErrorList.ErrorListType.Warning, UiFramework.Modules.ErrorList.ErrorListItemType.DataView, msg, validationSource, string.Empty, string.Empty);
                                                 UIFrameworkManager.ErrorListManager.ShowLayout();
                                             }
                                         }
@@ -230,7 +233,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                                 var msg = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_THE_EDS_OF_ADAPTER_DOES_NOT_SUPPORT_DATA_EXCHANGE_CONNECTION"), newDevInDataExchange.DeviceName);
                                                 var validationSource = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
 
-                                                UIFrameworkManager.ErrorListManager.AddItem(UiFramework.Modules.ErrorList.ErrorListType.Warning, UiFramework.Modules.ErrorList.ErrorListItemType.DataView, msg, validationSource);
+                                                UIFrameworkManager.ErrorListManager.AddItem(UiFramework.Modules.ErrorList.ErrorListType.Warning, UiFramework.Modules.ErrorList.ErrorListItemType.DataView, msg, validationSource, string.Empty, string.Empty);
                                                 UIFrameworkManager.ErrorListManager.ShowLayout();
                                             }
                                         }

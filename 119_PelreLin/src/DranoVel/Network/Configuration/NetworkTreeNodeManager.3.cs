@@ -12,28 +12,21 @@ namespace PelreLin.DranoVel.Network.Configuration
     using PelreLin.DranoVel.Common.Utility;
     using PelreLin.DranoVel.Communication.CommProcessMgr;
     using PelreLin.DranoVel.Configuration.CommonModel;
-    using PelreLin.DranoVel.Configuration.CommonModel.EIP;
     using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
     using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
-    using PelreLin.DranoVel.Configuration.CommonModel.EnumData.NetworkData;
-    using PelreLin.DranoVel.Configuration.CommonModel.NetworkData;
     using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
-    using PelreLin.DranoVel.Configuration.CommonModel.NetworkInfoModel;
     using PelreLin.DranoVel.Configuration.DataExchangeTable;
     using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
     using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-    using PelreLin.DranoVel.ErrorCode;
+    using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
     using PelreLin.DranoVel.PLC;
     using PelreLin.DranoVel.PLC.Devices;
     using PelreLin.DranoVel.ProjectFile.Latest;
     using PelreLin.DranoVel.Product;
     using PelreLin.DranoVel.Product.Device;
-    using PelreLin.DranoVel.Product.DeviceDescription;
-    using PelreLin.DranoVel.Product.ModuleGroup;
     using PelreLin.DranoVel.Programming.UI.Utility.Device;
     using PelreLin.DranoVel.UIFramework;
     using PelreLin.DranoVel.UIFramework.Commands;
-    using PelreLin.DranoVel.UIFramework.Shared;
 using System.Xml.Linq;
 
     public partial class NetworkTreeNodeManager : IDisposable, INetworkTreeNodeManager, IDataExTableInfo

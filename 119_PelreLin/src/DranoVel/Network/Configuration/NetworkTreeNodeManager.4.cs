@@ -16,27 +16,17 @@ using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.Network.Configuration.Common.Utility;
-using PelreLin.DranoVel.Network.Configuration.Helper;
-using PelreLin.DranoVel.Network.Configuration.Properties;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.PLC.Devices;
-using PelreLin.DranoVel.Product.CommonDefine;
-using PelreLin.DranoVel.Product.Communication.CommonDefinition;
 using PelreLin.DranoVel.Product.Device;
-using PelreLin.DranoVel.Product.DevicePackageInterface;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.Programming.Project.UI.DataExchangeTable;
 using PelreLin.DranoVel.Programming.UI.Utility.Device;
-using PelreLin.DranoVel.Programming.UI.Variable;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Modules.Caliburn;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using DevExpress.Diagram.Core;
 using DevExpress.Xpf.Diagram;
 using Caliburn.Micro;
-using PelreLin.DranoVel.Network.Configuration.Common;
-using PelreLin.DranoVel.PLC.EIPAdapter;
 
 #endregion
 
@@ -306,7 +296,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                             string sourceSection = UIFrameworkManager.LanguageManager.GetString($"NWC_DataExTable");
                             string sourceDevice = sourceDeviceName;
                             UIFrameworkManager.ErrorListManager.AddItem(
-                                ErrorListType.NetWork,
+                                ErrorListType.Network,
                                 ErrorListItemType.Warning,
                                 message,
                                 sourceSection,
@@ -315,7 +305,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                     }
 
                     // The error list is shown only when at least one mismatch was found.
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.NetWork);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Network);
                 }
                 #endregion
                 // A device found in the topology returns this object as the IDataExTableInfo
@@ -400,6 +390,15 @@ namespace PelreLin.DranoVel.Network.Configuration
             }
 
             return xml;
+        }
+
+        /// <summary>
+        /// ParseDataExchangeTable: the counterpart of AppendDataExchangeTable; the saved tables are loaded
+        /// into the instances. The device ID argument does not filter, as in AppendDataExchangeTable.
+        /// </summary>
+        public void ParseDataExchangeTable(object inTargetDeviceID, XElement xElement)
+        {
+            dataExTableSaveLoadManager.LoadDataExchangeTable(xElement);
         }
 
         /// <summary>

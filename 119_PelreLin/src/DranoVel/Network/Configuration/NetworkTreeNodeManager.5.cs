@@ -5,6 +5,7 @@ using PelreLin.DranoVel.Configuration.CommonModel.Network;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.ErrorCodeDefinition;
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Plc;
@@ -48,8 +49,8 @@ namespace PelreLin.DranoVel.Network.Configuration
 								// this path, even with several CPU modules in the rack.
 								if (networkNodeInfo != null && networkNodeInfo.ControllerModule == null)
 								{
-									networkNodeInfo.ControllerModule = controllerModuleBase;
-									networkNodeInfo.VirtualRack = HWconfig.NW_GetVirtualRackInfo_MainRack();
+									networkNodeInfo.ControllerModule = controllerModuleBase as ControllerModuleBase;
+									networkNodeInfo.VirtualRack = HWconfig.NW_GetVirtualRackInfo_MainRack() as VirtualRack;
 									IControllerModuleBase controllerModule = networkNodeInfo.ControllerModule;
 									controllerModule.Event_ChangeFunctionCard = (Action<IControllerModuleBase>)Delegate.Combine(controllerModule.Event_ChangeFunctionCard, new Action<IControllerModuleBase>(this.NetworkTopologyView.NetworkTopologyViewModel.CheckAndUpdateCPUFunctionCard));
 								}
@@ -70,7 +71,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 					HWconfig.Event_SyncNW_MainRack_NIO_Module_Change = (Action<object, NotifyCollectionChangedEventArgs, IControllerModuleBase, IParametersUnit>)Delegate.Combine(HWconfig.Event_SyncNW_MainRack_NIO_Module_Change, new Action<object, NotifyCollectionChangedEventArgs, IControllerModuleBase, IParametersUnit>(this.Event_SyncNW_MainRack_NIO_Module_Changed));
 					// IO scan and upload status handlers are attached only for devices whose
 					// product class is PLC.
-					if (iDevice?.DeviceDescription?.Product?.ProductClass == ProductClassCode.PLC)
+					if (iDevice?.DeviceDescription?.Product?.ProductClass == ProductClassCode.Plc)
 					{
 						HWconfig.Event_HWIOScanStatus_Changed = (Action<object, IControllerModuleBase, bool>)Delegate.Combine(HWconfig.Event_HWIOScanStatus_Changed, new Action<object, IControllerModuleBase, bool>(Event_HWIOScanStatus_Changed));
 						HWconfig.Event_HWUploadStatus_Changed = (Action<object, IControllerModuleBase, bool>)Delegate.Combine(HWconfig.Event_HWUploadStatus_Changed, new Action<object, IControllerModuleBase, bool>(Event_HWUploadStatus_Changed));

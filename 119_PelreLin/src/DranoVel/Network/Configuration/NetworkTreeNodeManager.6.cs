@@ -10,6 +10,7 @@ using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;
@@ -24,6 +25,7 @@ using PelreLin.DranoVel.Vfd.Function.HWConfig;
 using PelreLin.DranoVel.Vfd.Product;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.Setup.Commgr;
+using DeviceModel = PelreLin.DranoVel.Product.DescriptionFile.Models.DeviceModel;
 
 namespace PelreLin.DranoVel.Network.Configuration
 {
@@ -42,7 +44,7 @@ namespace PelreLin.DranoVel.Network.Configuration
         {
             // Auto-assign of network info is forwarded only for EtherNet/IP adapters. Other
             // fieldbus types are ignored.
-            if (fieldbusType == FieldbusType.EtherNetIPAdapter)
+            if (fieldbusType == FieldbusType.ETHERNETIP_ADAPTER)
             {
                 this.NetworkTopologyView.NetworkTopologyViewModel.SetEIPRTUAutoAssignNwinfo(needAutoAssign);
             }
@@ -136,13 +138,13 @@ namespace PelreLin.DranoVel.Network.Configuration
                     // exists, or no table was created for it, the topology view is shown.
                     var connInfo = node.ConnectionStatus.Connections.Find(
                             conn => conn.ConnectedPortInfoCollection.Any(
-                                        nwInfo => nwInfo.FieldbusType == FieldbusType.EtherNetIPAdapter)
+                                        nwInfo => nwInfo.FieldbusType == FieldbusType.ETHERNETIP_ADAPTER)
                                     && conn.ConnectedPortInfoCollection.All(nwInfo => nwInfo.IsMaster));
                     if (connInfo != null)
                     {
                         // The key must match how DicDataExchangeViewCreated is filled: device id
                         // string, port id, and EtherNet/IP adapter type.
-                        var key = (selectedDevice.ID.ToString(), connInfo.PortID, FieldbusType.EtherNetIPAdapter);
+                        var key = (selectedDevice.ID.ToString(), connInfo.PortID, FieldbusType.ETHERNETIP_ADAPTER);
                         if (DicDataExchangeViewCreated.ContainsKey(key))
                         {
                             show = false;
@@ -168,7 +170,7 @@ namespace PelreLin.DranoVel.Network.Configuration
             {
                 // The rebuild runs only for EtherNet/IP adapters and only when no data exchange
                 // view exists for the master port. In every other case nothing happens.
-                if (fieldbusType == FieldbusType.EtherNetIPAdapter
+                if (fieldbusType == FieldbusType.ETHERNETIP_ADAPTER
                     && Is_TopologyView_Or_EtherNetIP_DataEx_Null(selectedDevice, fieldbusType) == true)
                 {
                     // The rebuild runs on a worker task. The surrounding catch cannot see its
@@ -236,7 +238,7 @@ namespace PelreLin.DranoVel.Network.Configuration
         {
             Tuple<string, DeviceModel> result = null;
             IDeviceCommunication commgr = currentDevice.Communication;
-            commgr.Setup.ConnectorInterface = ConnectorInterfaceType.RS485;
+            commgr.Setup.ConnectorInterface = ConnectorInterfaceType.SERIAL_PORT;
 
             IModbusCommgrSetupData setupData = commgr.Setup.CommgrSetup.SetupData;
 

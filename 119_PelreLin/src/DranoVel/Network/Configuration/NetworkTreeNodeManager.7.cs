@@ -5,7 +5,6 @@ using System.Text;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using System.Windows;
 using PelreLin.DranoVel.Product;
-using PelreLin.DranoVel.Product.Device.Network;
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using Caliburn.Micro;
@@ -13,10 +12,10 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.UIFramework.Modules.Message;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.ProjectFile.Latest.Network;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
 
 
@@ -183,7 +182,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 // read it.
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    nwLineModel = networkModle.NetworkTopologyViewModel.GetOrSetHorizontalLineForNetworkNodeInfo(deviceID, FieldbusType.Canopen, InterfaceType.DB9);
+                    nwLineModel = networkModle.NetworkTopologyViewModel.GetOrSetHorizontalLineForNetworkNodeInfo(deviceID, FieldbusType.CANopen, InterfaceType.DB9);
                 });
 
                 if (string.Equals(networkModle.NetworkTopologyViewModel.CANopenMasterNodeId, deviceID))
@@ -193,7 +192,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                     // restored.
                     if (errorCode == "0200.0017")
                     {
-                        var targetConnectionInfo = devNetworkNode.ConnectionStatus.Connections.Find(s => s?.FieldbusType == FieldbusType.Canopen);
+                        var targetConnectionInfo = devNetworkNode.ConnectionStatus.Connections.Find(s => s?.FieldbusType == FieldbusType.CANopen);
                         Application.Current.Dispatcher.Invoke(() =>
                         {
                             isSuccessful &= networkModle.NetworkTopologyViewModel.RecoverCANopenInfoAfterCANopenUpload(true, false, network, devNetworkNode, nwLineModel);
@@ -223,7 +222,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                 // fetched again only when slaves are going to be placed on it.
                                 if (nwLineModel == null || nwLineModel.DeviceIndexDictionary.Count == 0)
                                 {
-                                    nwLineModel = networkModle.NetworkTopologyViewModel.GetOrSetHorizontalLineForNetworkNodeInfo(deviceID, FieldbusType.Canopen, InterfaceType.DB9);
+                                    nwLineModel = networkModle.NetworkTopologyViewModel.GetOrSetHorizontalLineForNetworkNodeInfo(deviceID, FieldbusType.CANopen, InterfaceType.DB9);
                                 }
                             }
                             isSuccessful &= networkModle.NetworkTopologyViewModel.RecoverCANopenInfoAfterCANopenUpload(true, true, network, devNetworkNode, nwLineModel);
@@ -231,14 +230,14 @@ namespace PelreLin.DranoVel.Network.Configuration
                     }
                     else
                     {
-                        var targetConnectionInfo = devNetworkNode.ConnectionStatus.Connections.Find(s => s?.FieldbusType == FieldbusType.Canopen);
+                        var targetConnectionInfo = devNetworkNode.ConnectionStatus.Connections.Find(s => s?.FieldbusType == FieldbusType.CANopen);
                         Application.Current.Dispatcher.Invoke(() =>
                         {
                             networkModle.NetworkTopologyViewModel.DeleteSingleVerticalConnectorAndUpdateModel(devNetworkNode, targetConnectionInfo);
-                            nwLineModel = networkModle.NetworkTopologyViewModel.GetOrSetHorizontalLineForNetworkNodeInfo(deviceID, FieldbusType.Canopen, InterfaceType.DB9);
+                            nwLineModel = networkModle.NetworkTopologyViewModel.GetOrSetHorizontalLineForNetworkNodeInfo(deviceID, FieldbusType.CANopen, InterfaceType.DB9);
                             isSuccessful &= networkModle.NetworkTopologyViewModel.RecoverCANopenInfoAfterCANopenUpload(true, true, network, devNetworkNode, nwLineModel);
                             // overriding for RTU situation.
-                            isSuccessful &= networkModle.NetworkTopologyViewModel.ChangeConnectedLineForRTU(devNetworkNode, nwLineModel, FieldbusType.Canopen);
+                            isSuccessful &= networkModle.NetworkTopologyViewModel.ChangeConnectedLineForRTU(devNetworkNode, nwLineModel, FieldbusType.CANopen);
                         });
                     }
 
@@ -254,14 +253,14 @@ namespace PelreLin.DranoVel.Network.Configuration
                     }
 
                     #region Refresh connections and search DataExchange, do not prompt the message box
-                    var targetConnectionInfo = devNetworkNode.ConnectionStatus.Connections.Find(s => s?.FieldbusType == FieldbusType.Canopen);
+                    var targetConnectionInfo = devNetworkNode.ConnectionStatus.Connections.Find(s => s?.FieldbusType == FieldbusType.CANopen);
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         networkModle.NetworkTopologyViewModel.DeleteSingleVerticalConnectorAndUpdateModel(devNetworkNode, targetConnectionInfo);
-                        nwLineModel = networkModle.NetworkTopologyViewModel.GetOrSetHorizontalLineForNetworkNodeInfo(deviceID, FieldbusType.Canopen, InterfaceType.DB9);
+                        nwLineModel = networkModle.NetworkTopologyViewModel.GetOrSetHorizontalLineForNetworkNodeInfo(deviceID, FieldbusType.CANopen, InterfaceType.DB9);
                         isSuccessful &= networkModle.NetworkTopologyViewModel.RecoverCANopenInfoAfterCANopenUpload(false, true, network, devNetworkNode, nwLineModel);
                         // overriding for RTU situation.
-                        isSuccessful &= networkModle.NetworkTopologyViewModel.ChangeConnectedLineForRTU(devNetworkNode, nwLineModel, FieldbusType.Canopen);
+                        isSuccessful &= networkModle.NetworkTopologyViewModel.ChangeConnectedLineForRTU(devNetworkNode, nwLineModel, FieldbusType.CANopen);
                     });
                     #endregion
                 }
@@ -278,7 +277,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                         // The port is the key of the first interface entry carrying CANopen. If no
                         // entry matches, FirstOrDefault yields the default key, 0.
                         int port = devNetworkNode.NetworkInfoCollectionDict.FirstOrDefault(
-                            s => s.Value.Any(a => a.FieldbusType == FieldbusType.Canopen)).Key;
+                            s => s.Value.Any(a => a.FieldbusType == FieldbusType.CANopen)).Key;
                         NetworkDataAPI.SetConnectionStatus(port, nwLineModel, devNetworkNode);
                         if (nwLineModel != null)
                         {
@@ -312,14 +311,14 @@ namespace PelreLin.DranoVel.Network.Configuration
                         networkModle.NetworkTopologyViewModel.AutoConnectNetworkLines();
 
                         //ここに来る場合は　CANOpen MasterのDataEx Tableがなくで、 Slaveが持つDataEx Tableを追加する場合、　即ち、　Plusボタン。
-                        var dex = (deviceId: deviceID, portId: port, fdieldbusType: FieldbusType.Canopen);
+                        var dex = (deviceId: deviceID, portId: port, fdieldbusType: FieldbusType.CANopen);
                         // A table is created here only if the master port has none yet. This keeps
                         // an existing table and its connections intact.
                         if (!this.DicDataExchangeInstances.ContainsKey(dex))
                         {
                             var networkModels = networkModle.NetworkTopologyViewModel.GetConnectedDeviceModel(nwLineModel).ToList();
-                            RestoreDataExchangeInstance(FieldbusType.Canopen, networkModels, port, nwLineModel, network);
-                            NetworkTopologyView.NetworkTopologyViewModel.HighlightCreateDataExchangeTablePort(EnumHelper.GetDescription(FieldbusType.Canopen), port, deviceID);
+                            RestoreDataExchangeInstance(FieldbusType.CANopen, networkModels, port, nwLineModel, network);
+                            NetworkTopologyView.NetworkTopologyViewModel.HighlightCreateDataExchangeTablePort(EnumHelper.GetDescription(FieldbusType.CANopen), port, deviceID);
                         }
                     });
                     // This runs after the synchronous Invoke, so the flag is set once the slaves
@@ -372,7 +371,7 @@ namespace PelreLin.DranoVel.Network.Configuration
             //except CPU main
             foreach(var dataExInstance in 
                 this.DicDataExchangeInstances.Where(pair=>(pair.Key.deviceId != cpuMasterDevId) && 
-                pair.Key.fieldbustype == FieldbusType.EtherNetIP && pair.Value.Connections.Count() > 0))
+                pair.Key.fieldbusType == FieldbusType.EtherNetIP && pair.Value.Connections.Count() > 0))
             {
                 dataExInstance.Value.DeleteAllConnectionsInSpecifyDataExchangeTable();
             }

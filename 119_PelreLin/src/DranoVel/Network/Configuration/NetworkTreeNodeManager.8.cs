@@ -1,30 +1,22 @@
 using PelreLin.DranoVel.Common.Utility.Extension;
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Configuration.CommonModel;
-using PelreLin.DranoVel.Configuration.CommonModel.CoDeSysFunction;
-using PelreLin.DranoVel.Configuration.CommonModel.Controller;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
 using PelreLin.DranoVel.Configuration.CommonModel.Network;
-using PelreLin.DranoVel.Configuration.CommonModel.Parameter;
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.Configuration.NetworkTopology.ViewModel;
-using PelreLin.DranoVel.DDF;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.ErrorCodeDefinition;
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Plc.Function.HWConfig;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function;
-using PelreLin.DranoVel.Product.Function.CoDeSys;
 using PelreLin.DranoVel.Product.Function.Parameter;
-using PelreLin.DranoVel.Product.Function.PLCOpen;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Base;
-using PelreLin.DranoVel.UIFramework.Dialog;
 using PelreLin.DranoVel.Vfd.Function;
 using PelreLin.DranoVel.Vfd.Function.HWConfig;
 using System;
@@ -56,7 +48,7 @@ namespace PelreLin.DranoVel.Network.Configuration
             this.NetworkTreeNodeManager_UnSubscribeHwConfigEvent(device);
             switch (device.DeviceDescription.Product.ProductClass)
             {
-                case ProductClassCode.CONTROLLER:
+                case ProductClassCode.Controller:
                     // A controller is expected to always hold a HardwareConfiguration under
                     // "HWCONFIG"; this lookup is not guarded, unlike the VFD branch below.
                     HardwareConfiguration functionNode1 = device.FunctionNode["HWCONFIG"] as HardwareConfiguration;
@@ -76,7 +68,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                     functionNode1.HWCommunicationManager.GetRTUCommunicationIPAddress = null;
                     functionNode1.HWCommunicationManager.DownloadRTUParameterCompleted -= this.Event_OnDownloadRTUParameterCompleted;
                     break;
-                case ProductClassCode.VFD:
+                case ProductClassCode.Vfd:
                     IToolNode functionNode2;
                     // A VFD may have no hardware configuration node; then there are no handlers to
                     // remove.

@@ -1,19 +1,17 @@
+using PelreLin.DranoVel.Common.Utility.Extension;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel;
-using PelreLin.DranoVel.Configuration.CommonModel.Network.DataEx;
 using PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable;
-using PelreLin.DranoVel.Configuration.CommonModel.Network.FieldbusConfig;
 using PelreLin.DranoVel.Configuration.DataExchangeTable;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Designer;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.Network.Configuration.Services;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.Device;
-using PelreLin.DranoVel.Programming.Project.Fieldbus;
 using PelreLin.DranoVel.Programming.Project.Instance;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Behaviors;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Modules;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
@@ -287,10 +285,10 @@ namespace PelreLin.DranoVel.Network.Configuration
                 {
                     // On an Ethernet line, tables of either Ethernet master type are checked, so
                     // filterType lists both names separated by commas.
-                    if (nwLineModel.InterfaceType != InterfaceType.ETHERNET)
+                    if (nwLineModel.InterfaceType != InterfaceType.Ethernet)
                         filterType = nwLineModel.FieldbusType.Value.ToString();
                     else
-                        filterType = $"{FieldbusType.EIPMaster},{FieldbusType.MODBUSTCPMaster}";
+                        filterType = $"{FieldbusType.EIPMaster},{FieldbusType.ModbusTCPMaster}";
                     IEnumerable<(string deviceId, int controlID, FieldbusType FieldbusType)> dataExCheckDict;
                     if (filteredDataExDict == null)
                     {
@@ -392,7 +390,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                             // On Ethernet lines the slave stays in the table's
                                             // topology device list. Only its device mapping is
                                             // removed.
-                                            if (nwLineModel.InterfaceType != InterfaceType.ETHERNET)
+                                            if (nwLineModel.InterfaceType != InterfaceType.Ethernet)
                                             {
                                                 dataExchangeTopologyViewModel.NetworkDevices.Remove(deleteModel);
                                             }
@@ -417,7 +415,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 }
                 else
                 {
-                    foreach (var key in DicDataExchangeInstances.Keys.Where(k => k.controlID == nwNodeModel.PortId).ToArray())
+                    foreach (var key in DicDataExchangeInstances.Keys.Where(k => k.portId == nwNodeModel.PortId).ToArray())
                     {
                         DeleteMasterDataExchangeTable(key);
                         removeDataExList.Add(key);

@@ -1,5 +1,6 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.ProjectFile.Latest;

@@ -94,7 +94,7 @@ namespace PelreLin.DranoVel.Plc.Devices
                     {
                         foreach (var email in firstOne.Value)
                         {
-                            if (email.FieldbusType == FieldbusType.FIELDBUSTYPE_NC_CANOPEN)
+                            if (email.FieldbusType == FieldbusType.CANopen)
                             {
                                 email.StationSubInfo = cpu_FreSet;
                             }
@@ -130,7 +130,7 @@ namespace PelreLin.DranoVel.Plc.Devices
                         {
                             foreach (var email in firstOne.Value)
                             {
-                                if (email.FieldbusType == FieldbusType.FIELDBUSTYPE_NC_CANOPEN)
+                                if (email.FieldbusType == FieldbusType.CANopen)
                                 {
                                     email.StationSubInfo = frequency;
                                 }
@@ -184,7 +184,7 @@ namespace PelreLin.DranoVel.Plc.Devices
                 //添加至AMC CANOpen
                 if (UIModule.NetworkInfoManager.IsSupportFieldbusType(fieldbus) == true)
                 {
-                    result = Parameter_GetMaxRemoteRackAmountFromParameterItemMaxValue(fieldbus, FieldbusSource.CPU);
+                    result = Parameter_GetMaxRemoteRackAmountFromParameterItemMaxValue(fieldbus, FieldbusSource.MODULE_EMBEDDED);
                 }
                 //添加至FC CANOpen
                 else if (UIModule.IsSupportExtenCard == true &&
@@ -197,7 +197,7 @@ namespace PelreLin.DranoVel.Plc.Devices
                     if (fcBase.NetworkInfoManager != null &&
                         fcBase.NetworkInfoManager.IsSupportFieldbusType(fieldbus) == true)
                     {
-                        result = this.Parameter_GetMaxRemoteRackAmountFromParameterItemMaxValue(fieldbus, FieldbusSource.FunctionCard);
+                        result = this.Parameter_GetMaxRemoteRackAmountFromParameterItemMaxValue(fieldbus, FieldbusSource.FUNCTION_CARD_SLOT2);
                     }
                 }
             }
@@ -236,14 +236,14 @@ namespace PelreLin.DranoVel.Plc.Devices
             {
                 // Custom CANOpen
                 //預設 FCOPM 卡只會在擴充卡的 Slot 2 在 Slot 0 不考慮
-                case FieldbusType.FIELDBUSTYPE_NC_CANOPEN:
+                case FieldbusType.CANopen:
                     //添加至AMC CANOpen
-                    if (fieldbusSrc == FieldbusSource.CPU)
+                    if (fieldbusSrc == FieldbusSource.MODULE_EMBEDDED)
                     {
                         MaxSlaveCount = 15;
                     }
                     //添加至FC CANOpen
-                    else if (fieldbusSrc == FieldbusSource.FunctionCard)
+                    else if (fieldbusSrc == FieldbusSource.FUNCTION_CARD_SLOT2)
                     {
                         // 針對 615 CANOpen 連線模式進行判斷
                         #region 取得 ParameterItem 與 Value
@@ -253,7 +253,7 @@ namespace PelreLin.DranoVel.Plc.Devices
                         MaxSlaveCount = this.Parameter_GetMaxRemoteRackAmountFromSetting_AS_FCOPM_WORKING_MODE(tempItem);
                     }
                     break;
-                case FieldbusType.FIELDBUSTYPE_RTU_ASDA_B:
+                case FieldbusType.EtherNetIP:
                     MaxSlaveCount = 15;
                     break;
             }
@@ -267,7 +267,7 @@ namespace PelreLin.DranoVel.Plc.Devices
 
             if (UIModuleInstane != null && UIModuleInstane.IsInRemoteRack && !UIModuleInstane.IsDummyModule)
             {
-                if (UIModuleInstane.FieldBusType == FieldbusType.FIELDBUSTYPE_RTU_ASDA_B)
+                if (UIModuleInstane.FieldBusType == FieldbusType.EtherNetIP)
                 {
                     //如果使用者選RTU , 而且擴卡有支援而且不是DummyModule(RTU Skip Module )所加入的模組
                     if (UIModuleInstane.IsSupportExtenCard &&
@@ -1068,11 +1068,11 @@ namespace PelreLin.DranoVel.Plc.Devices
                         }
                         if (bufferStr == "AS-FEN02")
                         {
-                            isWhichFieldbus = FieldbusType.FIELDBUSTYPE_RTU_ASDA_B;
+                            isWhichFieldbus = FieldbusType.EtherNetIP;
                         }
                         else if (bufferStr == "AS-FCOPM")
                         {
-                            isWhichFieldbus = FieldbusType.FIELDBUSTYPE_NC_CANOPEN;
+                            isWhichFieldbus = FieldbusType.CANopen;
                         }
                     }
                 }
@@ -1090,7 +1090,7 @@ namespace PelreLin.DranoVel.Plc.Devices
             {
                 return result;
             }
-            if (this.GetIsWhichFieldbusFrom_AS_SCM_RTU() == FieldbusType.FIELDBUSTYPE_RTU_ASDA_B)
+            if (this.GetIsWhichFieldbusFrom_AS_SCM_RTU() == FieldbusType.EtherNetIP)
             {
                 var Parameter_NO_2_IP_COUNT_1 = this.ParameterSetting.GetParameterById(64.ToString(), true);
                 if (Parameter_NO_2_IP_COUNT_1 != null)

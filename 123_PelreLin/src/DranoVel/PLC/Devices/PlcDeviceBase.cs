@@ -526,7 +526,7 @@ namespace PelreLin.DranoVel.PLC.Devices
             {
                 if (null == ParameterSetting)
                 {
-                    return Configuration.CommonModel.EnumData.DeviceData.Ethernet2_OperatingMode.Undefined;
+                    return Configuration.CommonModel.EnumData.DeviceData.Ethernet2_OperatingMode.None;
                 }
 
                 return ParameterSetting.GetEthernet2OpMode();
@@ -653,6 +653,7 @@ namespace PelreLin.DranoVel.PLC.Devices
         {
             this.plcFile = new PlcFile(this);
             this.DeviceInfoObject = new DeviceInfoObject();
+            this.DeviceInfoObject.BreakPointCollection = new PelreLin.DranoVel.Programming.UI.Utility.Module.BreakPointCollection(this.DeviceInfoObject);
             this.deviceInfoObject.DeviceOperationHolder = DeviceOperationHolder;
             this.DeviceInfoObject.ID = this.ID;
             this.deviceInfoObject.ProductType = this.DDF.Product.ProdType;
@@ -676,6 +677,7 @@ namespace PelreLin.DranoVel.PLC.Devices
                 {
                     LogService.Error("PlcParameterSetting Initial Error.", ex);
                 }
+                InitialDownloadBackupParameter();
             }
 
             this.extraToolGenerator.DeviceInfoObject = this.deviceInfoObject;

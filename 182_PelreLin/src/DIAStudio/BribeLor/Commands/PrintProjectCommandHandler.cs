@@ -33,7 +33,7 @@ namespace PelreLin.DIAStudio.BribeLor.Commands
         public void Run(CommandViewModel command)
         {
             // The print dialog is modal over the main window and sized to its content.
-            var projectPrintView = new UIFramework.Modules.Print.PrinterView();
+            var projectPrintView = new PelreLin.DranoVel.UIFramework.Modules.Print.PrinterView();
             var projectPrintPopupView = new PopupWindowView();
              projectPrintPopupView.Title = IoC.Get<ILanguageManager>().GetString("BOP_BASICDESIGNER_FAV_PRINT_ALL_PROJ");
             projectPrintPopupView.Content = projectPrintView;
@@ -44,7 +44,7 @@ namespace PelreLin.DIAStudio.BribeLor.Commands
 
             // Assumes the print view's DataContext is a PrinterViewModel; otherwise this is null
             // and the next line throws.
-            var printCtxView = projectPrintView.DataContext as UIFramework.Modules.Print.PrinterViewModel ;
+            var printCtxView = projectPrintView.DataContext as PelreLin.DranoVel.UIFramework.Modules.Print.PrinterViewModel ;
             //Judge whether to open print preview
             printCtxView.Preview += (s, e) => { OnPopupPreview(); };
             //Judge whether to close popupwindow
@@ -79,7 +79,7 @@ namespace PelreLin.DIAStudio.BribeLor.Commands
         private void OnPopupPreview()
         {
             // The preview fills the screen, unlike the content-sized print dialog.
-            var projectPreViewView = new UIFramework.Modules.Print.PrintPreview();
+            var projectPreViewView = new PelreLin.DranoVel.UIFramework.Modules.Print.PrintPreview();
             var projectPrintPreviewPopupView = new PopupWindowView();
             projectPrintPreviewPopupView.Title = IoC.Get<ILanguageManager>().GetString("BOP_BASICDESIGNER_FAV_PRINT_ALL_PROJ");
             projectPrintPreviewPopupView.Content = projectPreViewView;

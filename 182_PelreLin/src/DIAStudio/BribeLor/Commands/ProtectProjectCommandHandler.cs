@@ -2,6 +2,7 @@ using PelreLin.DranoVel.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DIAStudio.BribeLor.Modules.Solution;
 using PelreLin.DranoVel.Project;
+using PelreLin.DranoVel.BribeLor.Modules.Solution;
 using PelreLin.DIAStudio.UIFramework.Commands;
 using PelreLin.DIAStudio.UIFramework.Globalization;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;

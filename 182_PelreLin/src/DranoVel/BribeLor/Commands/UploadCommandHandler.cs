@@ -4,7 +4,6 @@ using Caliburn.Micro;
 using PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels;
 using PelreLin.DranoVel.BribeLor.Modules.Solution;
 using PelreLin.DranoVel.Network.Configuration;
-using PelreLin.DIAStudio.Network.Configuration;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Project;
 using PelreLin.DranoVel.UIFramework;

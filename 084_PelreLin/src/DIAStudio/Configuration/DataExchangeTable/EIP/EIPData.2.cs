@@ -234,7 +234,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 return true;
             }
 
-            ConnectionEds connectionEds = new ConnectionEds();
+            var connectionEds = new PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable.ConnectionEds();
             string connKey = ConnKeyDictionary.FirstOrDefault((conn) => conn.Value == SelectedConnectionMode.CurConnectionMode).Key;
             result = connectionEds.GetConnectionPath(SlaveEdsName, connKey, inputInst, outputInst, confInst);
 

@@ -149,7 +149,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
             string objName = e.Value.ToString();
             // Checked against global variable naming rules; an error here rejects the value
             // immediately.
-            string error = ValidationNameHelper.GetNameError(objName, (int)WorkSheetType.GlobalVariable);
+            string error = ValidationNameHelper.GetNameError(objName, 40);
             if (!string.IsNullOrWhiteSpace(error))
             {
                 e.IsValid = false;

@@ -68,7 +68,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.CANopen
                 // The prefix is added on read: RoWo gives "TxPDo-", and every other attribute
                 // gives "RxPDo-". A null or empty name comes back without a prefix. As with
                 // Address, writing a read value back doubles the prefix.
-                string extra = (this.RWAttribute == RWAttribute.RoWo) ? "TxPDo-" : "RxPDo-";
+                string extra = (this.RWAttribute == RWAttribute.Read) ? "TxPDo-" : "RxPDo-";
                 if (string.IsNullOrEmpty(this.parameterName))
                 {
                     return parameterName;

@@ -310,7 +310,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
             // Local and remote read content is checked only for read commands, and its results do
             // not decide the return value.
-            if(this.OperationMode == OperationModeEnum.READ_CMD)//读命令执行才会检查本地和远程实例
+            if(this.OperationMode == OperationModeEnum.REGISTER_MODE)//读命令执行才会检查本地和远程实例
             {
                 //检查本地内容
                 var readLocalContent = this.ReadLocalContent.ToString();

@@ -19,7 +19,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 				// If no entry matches the current connection mode, connKey is the default value of
 				// the key type.
 				var connKey = ConnKeyDictionary.FirstOrDefault(conn => conn.Value == this.SelectedConnectionMode.CurConnectionMode).Key;
-				if (this.DisplayMode == DisplayModeEnum.DeviceType)
+				if (this.DisplayMode == DisplayModeEnum.REGISTER_MODE)
 				{
 					// This module needs no config bytes, so the call reports success without
 					// writing configData.
@@ -319,7 +319,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 			{
 				var edsParser = new PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable.ConnectionEds();
 				var connKey = this.ConnKeyDictionary.FirstOrDefault(conn => conn.Value == this.SelectedConnectionMode.CurConnectionMode).Key;
-				if (this.DisplayMode == DisplayModeEnum.DeviceType)
+				if (this.DisplayMode == DisplayModeEnum.REGISTER_MODE)
 				{
 					string readRegType = "";
 					string writeRegType = "";
@@ -597,7 +597,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 		/// Inverse of GetRunIdle, and only in GENERAL_MODE. An unknown code, or a format missing
 		/// from the list, selects index 0.
 		/// </summary>
-		private void SetRunIdle(System.UInt16 value, RWAttribute rwAttribute, System.Collections.ObjectModel.ObservableCollection<PelreLin.DranoVel.UIFramework.Helpers.EnumToMultiLanguage<PelreLin.DranoVel.ProjectFile.Latest.TransferFormat>> TransferFormatList)
+		private void SetRunIdle(System.UInt16 value, RWAttribute rwAttribute, System.Collections.ObjectModel.ObservableCollection<PelreLin.DranoVel.UIFramework.Helpers.EnumToMultiLanguage<TransferFormat>> TransferFormatList)
 		{
 			int index = 0;
 			if (this.DisplayMode == DisplayModeEnum.GENERAL_MODE)
@@ -605,16 +605,16 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 				switch (value)
 				{
 					case 0:
-						index = TransferFormatList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.PURE_DATA);
+						index = TransferFormatList.FindIndex(item => item.Value == TransferFormat.PURE_DATA);
 						break;
 					case 1:
-						index = TransferFormatList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.ZERO_DATA_LENGTH_IN_IDLE_MODE);
+						index = TransferFormatList.FindIndex(item => item.Value == TransferFormat.ZERO_DATA_LENGTH_IN_IDLE_MODE);
 						break;
 					case 3:
-						index = TransferFormatList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.HEARTBEAT);
+						index = TransferFormatList.FindIndex(item => item.Value == TransferFormat.HEARTBEAT);
 						break;
 					case 4:
-						index = TransferFormatList.FindIndex(item => item.Value == PelreLin.DranoVel.ProjectFile.Latest.TransferFormat.BIT_RUN_IDLE_HEADER);
+						index = TransferFormatList.FindIndex(item => item.Value == TransferFormat.BIT_RUN_IDLE_HEADER);
 						break;
 				}
 
@@ -740,15 +740,15 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 			var connKey = this.ConnKeyDictionary.FirstOrDefault(conn => conn.Value == this.SelectedConnectionMode.CurConnectionMode).Key;
 			if (this.DisplayMode == DisplayModeEnum.GENERAL_MODE)
 			{
-				if (this.TransportTypeList[this.SelectedTransportTypeIndex].Value == PelreLin.DranoVel.ProjectFile.Latest.TransportType.ServerClassTypeOne)
+				if (this.TransportTypeList[this.SelectedTransportTypeIndex].Value == TransportType.EXCLUSIVE_OWNER)
 				{
 					value = 0;
 				}
-				else if (this.TransportTypeList[this.SelectedTransportTypeIndex].Value == PelreLin.DranoVel.ProjectFile.Latest.TransportType.ServerClassTypeThree)
+				else if (this.TransportTypeList[this.SelectedTransportTypeIndex].Value == TransportType.INPUT_ONLY)
 				{
 					value = 1;
 				}
-				else if (this.TransportTypeList[this.SelectedTransportTypeIndex].Value == PelreLin.DranoVel.ProjectFile.Latest.TransportType.Client)
+				else if (this.TransportTypeList[this.SelectedTransportTypeIndex].Value == TransportType.LISTEN_ONLY)
 				{
 					value = 2;
 				}

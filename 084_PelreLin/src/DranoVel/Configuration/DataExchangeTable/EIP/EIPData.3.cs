@@ -195,7 +195,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         {
                             string msg = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_PORT_SEGEMENT_ENABLE_NOT_FOUND");
                             string header = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(compilerType: ErrorListType.Error,
+                            this.ErrorListManager.AddItem(compilerType: ErrorListType.ErrorList,
                                 itemType: ErrorListItemType.CUSTOM_DIALOG,
                                 description: msg,
                                 program: header, position: string.Empty, errorCode: string.Empty);
@@ -214,7 +214,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         {
                             string msg = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_PORT_SEGEMENT_ENABLE_NOT_FOUND");
                             string header = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(compilerType: ErrorListType.Error,
+                            this.ErrorListManager.AddItem(compilerType: ErrorListType.ErrorList,
                                 itemType: ErrorListItemType.CUSTOM_DIALOG,
                                 description: msg,
                                 program: header, position: string.Empty, errorCode: string.Empty);
@@ -226,7 +226,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         {
                             string msg = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_PORT_USED_VALUE_NOT_FOUND");
                             string header = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(compilerType: ErrorListType.Error,
+                            this.ErrorListManager.AddItem(compilerType: ErrorListType.ErrorList,
                                 itemType: ErrorListItemType.CUSTOM_DIALOG,
                                 description: msg,
                                 program: header, position: string.Empty, errorCode: string.Empty);
@@ -432,7 +432,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
                             string msg = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_CYCLIC_MODE_NOT_FOUND");
                             string header = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(compilerType: ErrorListType.Error,
+                            this.ErrorListManager.AddItem(compilerType: ErrorListType.ErrorList,
                                 itemType: ErrorListItemType.CUSTOM_DIALOG,
                                 description: msg,
                                 program: header, position: string.Empty, errorCode: string.Empty);
@@ -454,7 +454,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
                             string msg = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_CHANGE_OF_STATE_MODE_NOT_FOUND");
                             string header = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(compilerType: ErrorListType.Error,
+                            this.ErrorListManager.AddItem(compilerType: ErrorListType.ErrorList,
                                 itemType: ErrorListItemType.CUSTOM_DIALOG,
                                 description: msg,
                                 program: header, position: string.Empty, errorCode: string.Empty);
@@ -476,7 +476,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
                             string msg = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_APPLICATION_MODE_NOT_FOUND");
                             string header = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                            this.ErrorListManager.AddItem(compilerType: ErrorListType.Error,
+                            this.ErrorListManager.AddItem(compilerType: ErrorListType.ErrorList,
                                 itemType: ErrorListItemType.CUSTOM_DIALOG,
                                 description: msg,
                                 program: header, position: string.Empty, errorCode: string.Empty);
@@ -866,15 +866,15 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
             switch (this.ElectronicKeyingList[SelectedElectronicKeyingIndex].Value)
             {
-                case ElectronicKeying.相符_Compatible:
+                case ElectronicKeying.DISABLE_KEYING:
                     retValue = 0x00;
                     break;
 
-                case ElectronicKeying.厂商_Vendor:
+                case ElectronicKeying.COMPATIABLE_KEYING:
                     retValue = 0x01;
                     break;
 
-                case ElectronicKeying.型号_Product:
+                case ElectronicKeying.EXACT_MATCH:
                     retValue = 0x02;
                     break;
             }

@@ -342,7 +342,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     string content = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_CONNECTION_NOT_SUPPORT_MASTER_REGISTER_TYPE"), SelectedSlaveDeviceName.DisplayName);
                     string sourceModuleName = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string targetTopologyName = GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                    ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Level0, content, sourceModuleName, targetTopologyName, string.Empty);
+                    ErrorListManager.AddItem(ErrorListType.ErrorList, ErrorListItemType.Level0, content, sourceModuleName, targetTopologyName, string.Empty);
                     return;
                 }
             }
@@ -392,7 +392,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     string content = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_CONNECTION_NOT_SUPPORT_MASTER_REGISTER_TYPE"), SelectedSlaveDeviceName.DisplayName);
                     string sourceModuleName = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string targetTopologyName = GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                    ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Level0, content, sourceModuleName, targetTopologyName, string.Empty);
+                    ErrorListManager.AddItem(ErrorListType.ErrorList, ErrorListItemType.Level0, content, sourceModuleName, targetTopologyName, string.Empty);
                     return;
                 }
                 WriteRemoteReg = write.Element(DataExchangeTableOpenXMLTag.RemoteRegister)?.Attribute(DataExchangeTableOpenXMLTag.Name)?.Value +

@@ -640,7 +640,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 string errorMessage = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_FAIL_TO_FIND_PARAMETER_DATA");
                 string errorSource = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                 ErrorListManager.AddItem(
-                       ErrorListType.Error, ErrorListItemType.UnknowError,
+                       ErrorListType.ErrorList, ErrorListItemType.Error,
                        errorMessage,
                        errorSource,
                        string.Empty, string.Empty, null, null, null, null);
@@ -708,7 +708,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 else
                 {
                     ErrorListManager.AddItem(
-                        ErrorListType.Error, ErrorListItemType.UnknowError,
+                        ErrorListType.ErrorList, ErrorListItemType.Error,
                         UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_FAIL_TO_FIND_PARAMETER_DATA"),
                         UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable"),
                         string.Empty, string.Empty, null, null, null, null);

@@ -114,7 +114,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     return;
                 }
 
-                ConnectionEds connEds = new ConnectionEds();
+                var connEds = new PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable.ConnectionEds();
                 // If no key maps to the current mode, FirstOrDefault yields a default pair, so
                 // connkey is null.
                 string connkey = this.ConnKeyDictionary.Where(conn => conn.Value == this.SelectedConnectionMode.CurConnectionMode).FirstOrDefault().Key;
@@ -320,7 +320,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             bool result = false;
             try
             {
-                ConnectionEds connEds = new ConnectionEds();
+                var connEds = new PelreLin.DranoVel.Configuration.CommonModel.Network.DataExTable.ConnectionEds();
                 string connkey = this.ConnKeyDictionary.Where(conn => conn.Value == this.SelectedConnectionMode.CurConnectionMode).FirstOrDefault().Key;
                 
                 // The configuration data is written first. If it fails, nothing else in the block

@@ -67,7 +67,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                 if (globalVarManager.CheckIsAddressUsedByAnyWorksheet(eipItem.ReadLocalReg)) {
                     string errorMsg = eipItem.ReadLocalReg + ": " + UIFrameworkManager.LanguageManager.GetString("NWC_EIP_DatatEX_Tag_AutoAddress");
                     string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                    ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Error, errorMsg, source, MasterDevInfo.DeviceName, string.Empty);
+                    ErrorListManager.AddItem(ErrorListType.OutputWindow, ErrorListItemType.Error, errorMsg, source, MasterDevInfo.DeviceName, string.Empty);
                 } else {
                     newVariable.Address = eipItem.ReadLocalReg;
                 }
@@ -86,7 +86,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                 if (globalVarManager.CheckIsAddressUsedByAnyWorksheet(eipItem.ReadRemoteReg)) {
                     string errorMsg = eipItem.ReadRemoteReg + ": " + UIFrameworkManager.LanguageManager.GetString("NWC_EIP_DatatEX_Tag_AutoAddress");
                     string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                    ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Error, errorMsg, source, MasterDevInfo.DeviceName, string.Empty);
+                    ErrorListManager.AddItem(ErrorListType.OutputWindow, ErrorListItemType.Error, errorMsg, source, MasterDevInfo.DeviceName, string.Empty);
                 } else {
                     newVariable.Address = eipItem.ReadRemoteReg;
                 }
@@ -262,8 +262,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                         errorMessage = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_DEVICE_CAN_ONLY_EXIST_ONE_IN_THE_TABLE");
                         string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                         string deviceName = curDataIO.SelectedSlaveDeviceName.DisplayName;
-                        ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Warning, "AS00SCM " + errorMessage, source, deviceName, string.Empty);
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputEror);
+                        ErrorListManager.AddItem(ErrorListType.OutputWindow, ErrorListItemType.Warning, "AS00SCM " + errorMessage, source, deviceName, string.Empty);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
                     }
                     backupModuleDataList.Clear();
                 }
@@ -312,10 +312,10 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
             if ((BackupDataList.Count == 0) || (SelectRow == null)) {
                 string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                 errorMessage = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_NO_SLAVE");
-                ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Warning, errorMessage, source, string.Empty, string.Empty);
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputEror);
+                ErrorListManager.AddItem(ErrorListType.OutputWindow, ErrorListItemType.Warning, errorMessage, source, string.Empty, string.Empty);
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
             }
-            RefreshTableRowNumberEvent?.Invoke(MasterDevInfo.MasterDeviceId, FieldbusType.EtherNetIP_0);
+            RefreshTableRowNumberEvent?.Invoke(MasterDevInfo.MasterDeviceId, FieldbusType.EtherNetIP);
             ViewModel_OnDataChangedEvent();
         }
 
@@ -357,8 +357,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                 if (!(tmpData.DisplayMode == DisplayModeEnum.GENERAL_MODE)) {
                     string errorMessage = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_DEVICE_HAS_RUN_OUT_OF_CONNECTION");
                     string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                    ErrorListManager.AddItem(ErrorListType.OutputEror, ErrorListItemType.Warning, tmpData.SelectedSlaveDeviceName.DisplayName + " " + errorMessage, source, string.Empty, string.Empty);
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputEror);
+                    ErrorListManager.AddItem(ErrorListType.OutputWindow, ErrorListItemType.Warning, tmpData.SelectedSlaveDeviceName.DisplayName + " " + errorMessage, source, string.Empty, string.Empty);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
                 }
             }
             return modeChanged;

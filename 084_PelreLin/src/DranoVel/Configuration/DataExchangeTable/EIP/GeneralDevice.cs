@@ -231,8 +231,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
         public ObservableCollection<EnumToMultiLanguage<Multicast>> GetMulticastList()
         {
             ObservableCollection<EnumToMultiLanguage<Multicast>> lists = new ObservableCollection<EnumToMultiLanguage<Multicast>>();
-            lists.Add(new EnumToMultiLanguage<Multicast>(Multicast.Off));
-            lists.Add(new EnumToMultiLanguage<Multicast>(Multicast.Client));
+            lists.Add(new EnumToMultiLanguage<Multicast>(Multicast.POINT_TO_POINT));
+            lists.Add(new EnumToMultiLanguage<Multicast>(Multicast.MULTICAST));
 
             return lists;
         }

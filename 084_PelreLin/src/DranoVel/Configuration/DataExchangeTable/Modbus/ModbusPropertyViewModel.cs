@@ -465,8 +465,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                             string info = string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MSG_SINGLE_REGISTER_CANNOT_BE_SELECTED"), modbusName);
                             string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                             string location = this.dataExTblRowInfo?.GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                            this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Normal, info, title, location, string.Empty);
-                            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+                            this.ErrorListManager.AddItem(ErrorListType.ErrorList, ErrorListItemType.Normal, info, title, location, string.Empty);
+                            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.ErrorList);
                             isSyncReadWriteFormatError = true;
                         }
                     }
@@ -476,8 +476,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     string info = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MODBUS_MSG_READ_AND_WRITE_MUST_BE_WORD_TYPE");
                     string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string location = this.dataExTblRowInfo?.GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                    this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Normal, info, title, location, string.Empty);
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+                    this.ErrorListManager.AddItem(ErrorListType.ErrorList, ErrorListItemType.Normal, info, title, location, string.Empty);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.ErrorList);
                     isSyncReadWriteFormatError = true;
                 }
 
@@ -487,8 +487,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     string info = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MODBUS_MSG_READ_LENGTH_MUST_BE_BIGGER_THAN_0");
                     string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string location = this.dataExTblRowInfo?.GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                    this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Normal, info, title, location, string.Empty);
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+                    this.ErrorListManager.AddItem(ErrorListType.ErrorList, ErrorListItemType.Normal, info, title, location, string.Empty);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.ErrorList);
                     isSyncReadWriteFormatError = true;
                 }
 
@@ -498,8 +498,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.Modbus
                     string info = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_MODBUS_MSG_WRITE_LENGTH_MUST_BE_BIGGER_THAN_0");
                     string title = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                     string location = this.dataExTblRowInfo?.GetMasterDeviceInformation()?.DeviceName ?? string.Empty;
-                    this.ErrorListManager.AddItem(ErrorListType.Error, ErrorListItemType.Normal, info, title, location, string.Empty);
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+                    this.ErrorListManager.AddItem(ErrorListType.ErrorList, ErrorListItemType.Normal, info, title, location, string.Empty);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.ErrorList);
                     isSyncReadWriteFormatError = true;
                 }
 

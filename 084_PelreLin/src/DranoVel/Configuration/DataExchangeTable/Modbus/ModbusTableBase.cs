@@ -312,7 +312,7 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
                             string errorCodeAddress = this.MonitorErrorCode?.AddressList[i];
                             if (!string.IsNullOrEmpty(statusAddress) && !string.IsNullOrEmpty(errorCodeAddress))
                             {
-                                var statusValue = this.MonitorAdaptor.GetRegisterValue(statusAddress);
+                                var statusValue = this.MonitorAdaptor.GetRegisterValue(statusAddress, DisplayFormat.Decimal, DisplayBit.WORD, 0, false);
                                 var errorCodeValue = this.MonitorAdaptor.GetRegisterValue(errorCodeAddress, DisplayFormat.Binary, DisplayBit.WORD, 0, false);
 
                                 (DataList[i] as ICommonData).UpdateMonitorData(statusValue, errorCodeValue);

@@ -1,9 +1,11 @@
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.TabView;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.TabView;
 using System;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     /// <summary>
     /// Read-only tab showing product data for an Ethernet/IP device, taken once from its

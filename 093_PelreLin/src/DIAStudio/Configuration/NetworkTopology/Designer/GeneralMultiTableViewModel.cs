@@ -1,13 +1,15 @@
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.Function.Parameter;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.TabView;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.TabView;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     /// <summary>
     /// General tab holding a nested tab control whose single page lists network devices and their

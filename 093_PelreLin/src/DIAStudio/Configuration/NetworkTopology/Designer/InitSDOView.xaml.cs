@@ -1,8 +1,7 @@
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.Document.ViewModels.CANopen;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Designer.Document.ViewModels.CANopen;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Validation.Native;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.LookUp;
 using System;
@@ -11,7 +10,7 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Text.RegularExpressions;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     /// <summary>
     /// InitSDOView.xaml 的互動邏輯

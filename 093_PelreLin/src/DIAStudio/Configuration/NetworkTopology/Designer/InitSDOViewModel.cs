@@ -1,12 +1,14 @@
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.Document.ViewModels.CANopen;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.Document.Views.CANopen;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Designer.Document.ViewModels.CANopen;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Designer.Document.Views.CANopen;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.TabView;
-using PelreLin.DIAStudio.UIFramework.Modules.WindowView;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.TabView;
+using PelreLin.DranoVel.UIFramework.Modules.WindowView;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -15,7 +17,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     public class InitSDOViewModel : UIViewModelBase, ITabItemViewModel
     {
@@ -255,7 +257,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
             var w = sender as PopupWindowView;
             var v = w.CustomContent.DataContext;
             // Escape closes the popup without raising Confirm, so nothing is added.
-            if (e.Key == Key.Escape)
+            if (e.Key == System.Windows.Input.Key.Escape)
             {
                 w.Close();
             }

@@ -1,14 +1,16 @@
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using DevExpress.XtraEditors;
 using System;
 using System.Linq;
 using System.Text;
 using System.Windows.Controls;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     /// <summary>
     /// MasterPropertyView.xaml 的互動邏輯

@@ -3,18 +3,19 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Product.DescriptionFile;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.OutputView;
-using PelreLin.DIAStudio.UIFramework.Modules.TabView;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
-using PelreLin.DIAStudio.Threading;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.TabView;
+using PelreLin.DranoVel.UIFramework.Mvvm;
+using PelreLin.DranoVel.Threading;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
 	public class MasterPropertyViewModel : UIViewModelBase, ITabItemViewModel
 	{
@@ -339,7 +340,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
 							this.CurrentCANopenMode = UIFrameworkManager.LanguageManager.GetString("NWC_Canopen_WorkMode_Slave");
 						}
 						break;
-					case ResultStatus.Fail:
+					case ResultStatus.Failure:
 						this.CurrentCANopenMode = string.Empty;
 						// On a failed read, only this code is logged. Any other failure just
 						// leaves the mode label empty.
@@ -347,13 +348,13 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
 						{
 							UIFrameworkManager.ErrorListManager.AddItem(
 								new ErrorListItem(
-									ErrorListType.Error,
+									ErrorListType.ErrorList,
 									ErrorListItemType.Output,
 									UIFrameworkManager.LanguageManager.GetString("COM_E_CONTROLLER_COMMUNICATION_FAIL"),
 									"CANopen DS301",
 									this.master.Name));
 
-							UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+							UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.ErrorList);
 						}
 						break;
 				}
@@ -366,7 +367,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
 
 			switch (result)
 			{
-				case ResultStatus.Fail:
+				case ResultStatus.Failure:
 					string errorMsg = string.Empty;
 					if (exception == "0200.0007")
 					{
@@ -384,10 +385,10 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
 					// Codes not matched above still produce an error entry, with an empty message.
 					UIFrameworkManager.ErrorListManager.AddItem(
 						new ErrorListItem(
-							 ErrorListType.Error,
+							 ErrorListType.ErrorList,
 							 ErrorListItemType.Output,
 							errorMsg, "CANopen DS301", this.master.Name));
-					UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.Error);
+					UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.ErrorList);
 					break;
 				case ResultStatus.Success:
 					{

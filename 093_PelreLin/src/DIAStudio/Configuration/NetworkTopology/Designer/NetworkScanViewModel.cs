@@ -1,4 +1,4 @@
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     using System;
     using System.Collections.Generic;
@@ -8,28 +8,31 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using PelreLin.DIAStudio.Communication.Application;
-    using PelreLin.DIAStudio.Communication.CommProcessMgr;
-    using PelreLin.DIAStudio.Communication.Commgr;
-    using PelreLin.DIAStudio.Communication.Driver;
-    using PelreLin.DIAStudio.Communication.Eip;
-    using PelreLin.DIAStudio.Communication.Protocol.EthenetIP;
-    using PelreLin.DIAStudio.Communication.Setup.Commgr;
-    using PelreLin.DIAStudio.Communication.Setup.EthernetIP;
-    using PelreLin.DIAStudio.Communication.UI.Setup;
-    using PelreLin.DIAStudio.Configuration.CommonModel;
+    using PelreLin.DranoVel.Communication.Application;
+    using PelreLin.DranoVel.Communication.CommProcessMgr;
+    using PelreLin.DranoVel.Communication.Commgr;
+    using PelreLin.DranoVel.Communication.Driver;
+    using PelreLin.DranoVel.Communication.Eip;
+    using PelreLin.DranoVel.Communication.Protocol.EthenetIP;
+    using PelreLin.DranoVel.Communication.Setup.Commgr;
+    using PelreLin.DranoVel.Communication.Setup.EthernetIP;
+    using PelreLin.DranoVel.Communication.UI.Setup;
+    using PelreLin.DranoVel.Configuration.CommonModel;
     using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-    using PelreLin.DIAStudio.Product.DDF;
-    using PelreLin.DIAStudio.Product.Device;
-    using PelreLin.DIAStudio.Product.DescriptionFile;
-    using PelreLin.DIAStudio.Product.DescriptionFile.Models;
-    using PelreLin.DIAStudio.ProjectFile.Latest;
+    using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+    using PelreLin.DranoVel.Product.DDF;
+    using PelreLin.DranoVel.Product.Device;
+    using PelreLin.DranoVel.Product.DescriptionFile;
+    using PelreLin.DranoVel.Product.DescriptionFile.Models;
+    using PelreLin.DranoVel.ProjectFile.Latest;
     using PelreLin.DIAStudio.UIFramework;
-    using PelreLin.DIAStudio.UIFramework.Helpers;
-    using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-    using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-    using PelreLin.DIAStudio.UIFramework.Mvvm;
-    using PelreLin.DIAStudio.Threading;
+    using PelreLin.DranoVel.UIFramework;
+    using PelreLin.DranoVel.UIFramework.Helpers;
+    using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+    using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+    using PelreLin.DranoVel.UIFramework.Mvvm;
+    using PelreLin.DranoVel.Threading;
+    using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 
     public class NetworkScanViewModel : UIViewModelBase
     {
@@ -340,7 +343,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
         {
             switch (resultStatus)
             {
-                case ResultStatus.Succeeded:
+                case ResultStatus.Success:
                     if (canopenMaster != null)
                     {
                         CurrentCANopenMasterScanResultData = canopenMaster;
@@ -357,7 +360,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
         {
             switch (resultStatus)
             {
-                case ResultStatus.Succeeded:
+                case ResultStatus.Success:
                     if (slaveInfo != null)
                     {
                         this.CANopenDataMapToView(nodeID, slaveInfo, slaveInfoExistence);
@@ -385,7 +388,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
         {
             switch (resultStatus)
             {
-                case ResultStatus.Failed: // error
+                case ResultStatus.Failure: // error
                     {
                         string error = string.Empty;
 
@@ -427,7 +430,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
 
                     break;
 
-                case ResultStatus.Succeeded: // Succeeded
+                case ResultStatus.Success: // Succeeded
                     ErrorListManager.AddItem(new ErrorListItem(ErrorListItemType.Info, UIFrameworkManager.LanguageManager.GetString("NWC_CANopen_SCAN_Successfully"), string.Empty));
                     break;
 
@@ -502,7 +505,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                 }
 
                 var commgrDriver = new CommgrDriver();
-                eipScanCommgrSetup.CommgrHelper.GetDriver(eipScanCommgrSetup.DriverName, ref commgrDriver);
+                eipScanCommgrSetup.CommgrHelper.GetDriver(eipScanCommgrSetup.DriverName, out commgrDriver);
                 retry = commgrDriver.RetryCount;
                 timeout = commgrDriver.TimeOutInterval;
             }
@@ -645,7 +648,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
             var carrierEdsName = identityObj.GetEdsPath(false);
             bool isCaseSmGroupConfig;
             WorkingMode workingMode;
-            var partNumbers = PelreLin.DIAStudio.Product.DescriptionFile.DdfManager.GetDevices( ExtFileProtocolType.Canopen, carrierEdsName, out isCaseSmGroupConfig, out workingMode);
+            var partNumbers = PelreLin.DranoVel.Product.DescriptionFile.DdfManager.GetDevices( ExtFileProtocolType.CANopen, carrierEdsName, out isCaseSmGroupConfig, out workingMode);
             var series = string.Empty;
 
             // if Slave EDS is not included in DIAStudio, Product,prodSeries will be null
@@ -855,7 +858,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
             }
 
             FieldbusType fieldbusType = EnumHelper.GetEnumFromDescription<FieldbusType>(CurrentFieldbus);
-            var edsPath = PelreLin.DIAStudio.Configuration.CommonModel.EDSManager.GetEdsPathByName(scannedModel.EdsName, fieldbusType);
+            var edsPath = PelreLin.DranoVel.Configuration.CommonModel.EDSManager.GetEdsPathByName(scannedModel.EdsName, fieldbusType);
 
             if (scannedModel.PartNumber != null)
             {
@@ -988,25 +991,25 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                             commgrSetupData = this.CurrentProjDevice.Communication.Setup.CommgrSetup.SetupData;
                         }
 
-                        var tmpDev = PelreLin.DIAStudio.Product.DescriptionFile.DdfManager.GetDevices(ExtFileProtocolType.Modbus, model.EdsName).FirstOrDefault();
+                        var tmpDev = PelreLin.DranoVel.Product.DescriptionFile.DdfManager.GetDevices(ExtFileProtocolType.Modbus, model.EdsName, out _, out _).FirstOrDefault();
                         // True for every device except a VFD whose function is Inverter. Those
                         // inverters take the branch below, which asks the handlers for the actual
                         // drive model and firmware.
-                        if (tmpDev != null && ((tmpDev.ProductClass == ProductClassCode.VFD && tmpDev.ProductFunction != HWProductFunction.Inverter) || tmpDev.ProductClass != ProductClassCode.VFD))
+                        if (tmpDev != null && ((tmpDev.ProductClass == ProductClassCode.Vfd && tmpDev.ProductFunction != HWProductFunction.Inverter) || tmpDev.ProductClass != ProductClassCode.Vfd))
                         {
                             var isFileBroken = false;
-                            deviceInfoModelList = PelreLin.DIAStudio.Product.DescriptionFile.DdfManager.GetDevices(ExtFileProtocolType.Modbus, model.EdsName, out isFileBroken, out var workingMode)
+                            deviceInfoModelList = PelreLin.DranoVel.Product.DescriptionFile.DdfManager.GetDevices(ExtFileProtocolType.Modbus, model.EdsName, out isFileBroken, out var workingMode)
                                 .ToList();
                         }
                         else
                         {
-                            var ddfDevices = PelreLin.DIAStudio.Product.DescriptionFile.DdfManager.GetDevices(ExtFileProtocolType.Modbus, model.EdsName);
+                            var ddfDevices = PelreLin.DranoVel.Product.DescriptionFile.DdfManager.GetDevices(ExtFileProtocolType.Modbus, model.EdsName, out _, out _);
 
                             // if cover ahead, add device from catalog which is no need to put into deviceInfoModelList, must have value
                             if (ddfDevices.Count > 0)
                             {
                                 var deviceInfo = ddfDevices[0];
-                                if (deviceInfo.ProductClass.Equals(ProductClassCode.VFD) && deviceInfo.ProductFunction.Equals(HWProductFunction.Inverter))
+                                if (deviceInfo.ProductClass.Equals(ProductClassCode.Vfd) && deviceInfo.ProductFunction.Equals(HWProductFunction.Inverter))
                                 {
                                     // The inverter is recorded as a module at address 0, using the
                                     // latest firmware from its description.
@@ -1062,7 +1065,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                     else if (CurrentFieldbus == EnumHelper.GetDescription(FieldbusType.CANopenSDO))
                     {
                         var isFileBroken = false;
-                        deviceInfoModelList = PelreLin.DIAStudio.Product.DescriptionFile.DdfManager.GetDevices(ExtFileProtocolType.Canopen, model.EdsName, out isFileBroken, out var workingMode)
+                        deviceInfoModelList = PelreLin.DranoVel.Product.DescriptionFile.DdfManager.GetDevices(ExtFileProtocolType.CANopen, model.EdsName, out isFileBroken, out var workingMode)
                             .ToList();
                         // CANopen rows never have a PartNumber set, so the first part-number key
                         // stands in. An explicit SelectedDevice takes precedence over it.

@@ -5,20 +5,21 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base.Actions;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Localization;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Localization;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DIAStudio.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Commands;
 using DevExpress.Diagram.Core;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Diagram;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     /// <summary>
     /// Defines the <see cref="NetworkTopologyViewModel"/> class.
@@ -125,7 +126,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
         /// Update/modify device name of module (extension module,General module) which can be available in NetworkDevice list.
         /// </summary>
         /// <param name="controllerModuleBase">specified module which needs to be changed device name,it can't be null.</param>
-        public new void UpdateDeviceNameOfExistedModule(PelreLin.DIAStudio.Configuration.CommonModel.Hardware.IControllerModuleBase controllerModuleBase)
+        public new void UpdateDeviceNameOfExistedModule(PelreLin.DranoVel.Configuration.CommonModel.Hardware.IControllerModuleBase controllerModuleBase)
         {
             #region function implement
 
@@ -286,7 +287,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
         /// if load from file, set  IsLoadFromFile of DDFTagInfo to true, else set IsLoadFromFile to false.
         /// it's called in  function card .
         /// </param>
-        private void Module_Event_ChangeFunctionCard(PelreLin.DIAStudio.Configuration.CommonModel.Hardware.IControllerModuleBase controllerModule, bool isLoadFile)
+        private void Module_Event_ChangeFunctionCard(PelreLin.DranoVel.Configuration.CommonModel.Hardware.IControllerModuleBase controllerModule, bool isLoadFile)
         {
             if (controllerModule != null && controllerModule.FunctionCardManager != null)
             {
@@ -300,7 +301,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                     // IsSupportExtenCard below is read from it.
                     if (networkNodeInfo.ControllerModule == null)
                     {
-                        networkNodeInfo.ControllerModule = controllerModule;
+                        networkNodeInfo.ControllerModule = (ControllerModuleBase)controllerModule;
                     }
 
                     #region Function Card Editor
@@ -447,7 +448,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
         /// Method for deal with function card changed event, it's supposed to be called when user select new function card in hardware config page.
         /// </summary>
         /// <param name="controllerModule">the object which control change.</param>
-        private void Module_Event_ChangeFunctionCard(PelreLin.DIAStudio.Configuration.CommonModel.Hardware.IControllerModuleBase controllerModule)
+        private void Module_Event_ChangeFunctionCard(PelreLin.DranoVel.Configuration.CommonModel.Hardware.IControllerModuleBase controllerModule)
         {
         	// Plain hardware-config changes are treated as not loaded from file.
         	Module_Event_ChangeFunctionCard(controllerModule, false);

@@ -1,15 +1,16 @@
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     using DevExpress.Xpf.Diagram;
     using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-    using PelreLin.DIAStudio.Product.Function.Parameter;
+    using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+    using PelreLin.DranoVel.Product.Function.Parameter;
+    using PelreLin.DranoVel.UIFramework.Helpers;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.IO.Ports;
     using System.Linq;
-    using UIFramework.Helpers;
-    using FieldbusType = PelreLin.DIAStudio.ProjectFile.Latest.FieldbusType;
+    using FieldbusType = PelreLin.DranoVel.ProjectFile.Latest.FieldbusType;
 
     /// <summary>
     /// The NetworkTopologyViewModel defines methods (commands) and properties (Config files) that are used in Design-Time.

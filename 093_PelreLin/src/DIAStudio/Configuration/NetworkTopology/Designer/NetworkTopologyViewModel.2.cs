@@ -1,19 +1,22 @@
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.Document.ViewModels.CANopen;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Designer.Document.ViewModels.CANopen;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.UIFramework.Modules.DocumentManager;
-using PelreLin.DIAStudio.UIFramework.Modules.MessageBox;
-using PelreLin.DIAStudio.UIFramework.Modules.TreeView;
-using PelreLin.DIAStudio.Utility;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using PelreLin.DranoVel.Utility;
 using DevExpress.Xpf.Diagram;
 using System;
 using System.Collections.Generic;
@@ -21,7 +24,7 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     /// <summary>
     /// NetworkTopologyViewModel
@@ -101,7 +104,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
         /// <param name="selectDeviceModel">select Device Model</param>
         /// <param name="fieldbusType">fieldbus Type</param>
         /// <param name="isUpdateIP">is Update IP</param>
-        private void UpdateNetworkDeviceTableRowDatas(NetworkNodeInfo selectDeviceModel, FieldbusType fieldbusType, bool? isUpdateIP = null)
+        private void UpdateNetworkDeviceTableRowDatas(NetworkNodeInfo selectDeviceModel, FieldbusType? fieldbusType = null, bool? isUpdateIP = null)
         {
             if (NetworkTableViewModel != null && NetworkTableViewModel.DeviceMultiTableViewDict.TryGetValue(selectDeviceModel.DeviceId, out DeviceMultiTableView deviceMultiTableView))
             {
@@ -181,7 +184,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
         /// <param name="para">當前Network節點資訊</param>
         /// <param name="fieldbusType">現場總線類型</param>
         /// <returns>該裝置所連線的port</returns>
-        private List<KeyValuePair<string, int>> GetDevicePortListByNetworkNodeInfo(NetworkNodeInfo para, FieldbusType fieldbusType = FieldbusType.None)
+        private List<KeyValuePair<string, int>> GetDevicePortListByNetworkNodeInfo(NetworkNodeInfo para, FieldbusType fieldbusType = FieldbusType.NONE)
         {
             List<KeyValuePair<string, int>> result = new List<KeyValuePair<string, int>>();
 
@@ -194,7 +197,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
             {
                 networkLines = NetworkLines.Where(x => x.FieldbusType == FieldbusType.EtherNetIP || x.FieldbusType == FieldbusType.Modbus);
             }
-            else if (fieldbusType == FieldbusType.None)
+            else if (fieldbusType == FieldbusType.NONE)
             {
                 // None means every line, whatever its fieldbus type.
                 networkLines = NetworkLines.ToList();

@@ -1,13 +1,16 @@
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Helpers;
 using DevExpress.Xpf.Diagram;
 using System;
 using System.Collections.Generic;
@@ -15,9 +18,9 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
-  public partial class NetworkTopologyViewModel : PelreLin.DIAStudio.Configuration.NetworkTopology.Base.NetworkTopologyViewModel, INetworkFileInfo
+  public partial class NetworkTopologyViewModel : PelreLin.DranoVel.Configuration.NetworkTopology.Base.NetworkTopologyViewModel, INetworkFileInfo
   {
     public void Load(object source)
     {
@@ -45,7 +48,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
           this.RTUMasterRelationDict = this.DesignerNetworkData.RTUMasterRelationDict;
           this.RecoverPLCHwconfigInfoWhenInit();
           this.RecoverVfdHwconfigInfoWhenInit();
-          this.SubscribeHwconfigAndParaSettingEvents((IDevice) null, new bool?(false));
+          this.SubscribeHwconfigAndParaSettingEvents((NetworkNodeInfo) null, new bool?(false));
           // This query is lazy: each ToList below re-runs it against NetworkModelMappedIDeviceDic
           // as it stands at that moment, so the restore steps in between can change which nodes
           // count as unconnected.
@@ -208,17 +211,17 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
             if (networkInfos.Any<NetworkInfo>((Func<NetworkInfo, bool>) (nwInfo => nwInfo.FieldbusType == FieldbusType.EtherNetIP)))
             {
               this.UpdateNetworkDeviceTableRowDatas(devModel, FieldbusType.EtherNetIP, new bool?(true));
-              diagramShape.Content = (object) newNetworkInfo.Split('.').LastOrDefault<string>();
+              diagramShape.Content = newNetworkInfo.Split('.').LastOrDefault<string>();
             }
             else if (networkInfos.Any<NetworkInfo>((Func<NetworkInfo, bool>) (nwInfo => nwInfo.FieldbusType == FieldbusType.CANopen)))
             {
               this.UpdateCANopenMultiTabNodeId(devModel.DeviceId, newNetworkInfo);
-              diagramShape.Content = (object) newNetworkInfo;
+              diagramShape.Content = newNetworkInfo;
             }
             this.UpdatePortShapeFontSize(diagramShape);
           }
           else
-            diagramShape.Content = (object) NetworkDataAPI.GetErrorNwInfoTemplateStr();
+            diagramShape.Content = NetworkDataAPI.GetErrorNwInfoTemplateStr();
           if (networkInfos.Any<NetworkInfo>((Func<NetworkInfo, bool>) (nwInfo => nwInfo.FieldbusType == FieldbusType.EtherNetIP)))
           {
             PortListTableRowModel portRowModel = this.GetPortRowModel(devModel.DeviceId, portId, new FieldbusType?(FieldbusType.EtherNetIP));
@@ -280,7 +283,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
           // a format or range error.
           if (newNwInfo.IndexOf('.') > 0)
           {
-            diagramShape.Content = (object) newNwInfo.Split('.').LastOrDefault<string>();
+            diagramShape.Content = newNwInfo.Split('.').LastOrDefault<string>();
           }
           else
           {
@@ -294,12 +297,12 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
               {
                 DeviceParameterInfo nwNeedParameter = NetworkParameterItemHelper.GetNWNeedParameter(this.NetworkModelMappedIDeviceDic[(NetworkNodeInfo) diagramContainer.DataContext], portId, (NetworkNodeInfo) diagramContainer.DataContext, (IParametersUnit) null);
                 if (nwNeedParameter != null && nwNeedParameter.StationIP != null)
-                  diagramShape.Content = nwNeedParameter.StationIP.IsBufferValueTextFormatErrorOrOutOfRange ? (object) NetworkDataAPI.GetErrorNwInfoTemplateStr() : (object) newNwInfo;
+                  diagramShape.Content = nwNeedParameter.StationIP.IsBufferValueTextFormatErrorOrOutOfRange ? NetworkDataAPI.GetErrorNwInfoTemplateStr() : newNwInfo;
                 else
-                  diagramShape.Content = (object) newNwInfo;
+                  diagramShape.Content = newNwInfo;
               }
               else
-                diagramShape.Content = (object) newNwInfo;
+                diagramShape.Content = newNwInfo;
             }
           }
           this.UpdatePortShapeFontSize(diagramShape);
@@ -344,20 +347,20 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
         {
           // A lamp whose status is Off is left as it was, not hidden. Lamps are hidden only when
           // the node goes offline.
-          if (((IDeviceFeatureToggle) projDev).EIPMSLedStatus != EIPMSLedStatus.Off)
+          if (((IDeviceFeatureToggle) projDev).EIPMSLedStatus != EIPMSLedStatus.AllLightOff)
           {
             networkNodeInfo.MSLampImageVisible = Visibility.Visible;
             networkNodeInfo.MSLampImageSource = NetworkDataAPI.GetMSLampImage(((IDeviceFeatureToggle) projDev).EIPMSLedStatus);
-            if (((IDeviceFeatureToggle) projDev).EIPMSLedStatus == EIPMSLedStatus.GreenFlashing || ((IDeviceFeatureToggle) projDev).EIPMSLedStatus == EIPMSLedStatus.RedFlashing)
+            if (((IDeviceFeatureToggle) projDev).EIPMSLedStatus == EIPMSLedStatus.GreenLightBlink || ((IDeviceFeatureToggle) projDev).EIPMSLedStatus == EIPMSLedStatus.RedLightBlink)
               networkNodeInfo.MSLampImageBlink = true;
             else
               networkNodeInfo.MSLampImageBlink = false;
           }
-          if (((IDeviceFeatureToggle) projDev).EIPNSLedStatus != EIPNSLedStatus.Off)
+          if (((IDeviceFeatureToggle) projDev).EIPNSLedStatus != EIPNSLedStatus.AllLightOff)
           {
             networkNodeInfo.NSLampImageVisible = Visibility.Visible;
             networkNodeInfo.NSLampImageSource = NetworkDataAPI.GetNSLampImage(((IDeviceFeatureToggle) projDev).EIPNSLedStatus);
-            if (((IDeviceFeatureToggle) projDev).EIPNSLedStatus == EIPNSLedStatus.GreenFlashing || ((IDeviceFeatureToggle) projDev).EIPNSLedStatus == EIPNSLedStatus.RedFlashing)
+            if (((IDeviceFeatureToggle) projDev).EIPNSLedStatus == EIPNSLedStatus.GreenLightBlink || ((IDeviceFeatureToggle) projDev).EIPNSLedStatus == EIPNSLedStatus.RedLightBlink)
             {
               networkNodeInfo.NSLampImageBlink = true;
               // The method ends here, so nothing follows the NS lamp update in the online branch.

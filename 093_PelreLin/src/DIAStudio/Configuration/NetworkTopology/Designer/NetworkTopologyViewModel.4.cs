@@ -1,51 +1,32 @@
-using PelreLin.DIAStudio.Solradex;
-using PelreLin.DIAStudio.Common.Utility;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base.Commands;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base.Entity;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base.Service;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.Commands;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.DataCenter;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.MessageControl;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.Properties;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.Service;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.View;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.ViewMode;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.ViewMode.Impact;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.WPFControl;
+using PelreLin.DranoVel.Solradex;
+using PelreLin.DranoVel.Common.Utility;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.UI.Services;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.UI.Views;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.UI.Wizard;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.UIIService;
-using PelreLin.DIAStudio.Core;
-using PelreLin.DIAStudio.DevExpressExtension;
-using PelreLin.DIAStudio.DevExpressExtension.Services;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.DevExpressExtension;
 using PelreLin.DIAStudio.IO;
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.Plc;
+using PelreLin.DranoVel.IO;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Plc;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.Product.IODM;
-using PelreLin.DIAStudio.ProjectFile;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.ProjectFile.Project;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.ProjectFile;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DIAStudio.Tag;
+using PelreLin.DranoVel.Tag;
 using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.DesignerService;
-using PelreLin.DIAStudio.UIFramework.DevExpress;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Services;
-using PelreLin.DIAStudio.UIFramework.ViewModel;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Helpers;
 using DevExpress.Diagram.Core;
 using DevExpress.Xpf.Diagram;
-using Refactor.SyncOnlineAndOfflineTopology;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -57,16 +38,16 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using SolsaVel.Common.Utility.Interface.CommonInfoBus;
 using SolsaVel.Network.EtherNetIP.Structure;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     /// <summary>
     /// NetworkTopologyViewModel model.
     /// </summary>
-    public partial class NetworkTopologyViewModel : PelreLin.DIAStudio.Configuration.NetworkTopology.Base.NetworkTopologyViewModel, INetworkFileInfo
+    public partial class NetworkTopologyViewModel : PelreLin.DranoVel.Configuration.NetworkTopology.Base.NetworkTopologyViewModel, INetworkFileInfo
     {
         /// <summary>
         /// Set EDS device name and add into topologu.
@@ -106,12 +87,12 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                     newDevModel.StatusImageVisible = Visibility.Hidden;
                     newDevModel.MSLampImageVisible = Visibility.Hidden;
                     newDevModel.NSLampImageVisible = Visibility.Hidden;
-                    newDevModel.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(canOpenDeviceInfo.EDSName, FieldbusType.Unknown)));
+                    newDevModel.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(canOpenDeviceInfo.EDSName, FieldbusType.UnKnown)));
                     newDevModel.CanMove = GetIfDeviceCanMove(newDevModel);
                     newDevModel.IsCopyPaste = isCopyPaste;
                     // Every port's station starts at stationId. The given address is used as the
                     // initial address when the port collections are built.
-                    newDevModel.NetworkInfoCollectionDict = new NetworkInfoManager(canOpenDeviceInfo.EDSName, FieldbusType.Unknown, stationId, "192.168.1.1").NetworkInfoCollectionDict;
+                    newDevModel.NetworkInfoCollectionDict = new NetworkInfoManager(canOpenDeviceInfo.EDSName, FieldbusType.UnKnown, stationId, "192.168.1.1").NetworkInfoCollectionDict;
                     newDevModel.IsAddByScan = isAddByScan;
                     // On copy-paste, each new port takes the station of the old port with the same
                     // key. The first entry of each collection is read and written, so every key
@@ -240,7 +221,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                             addScannedDevModel.ScannedStationNumber, null, false);
                     }
                 }
-                if (networkInfoCollection.Value.Any(p => p.FieldbusType == FieldbusType.ModbusTCP))
+                if (networkInfoCollection.Value.Any(p => p.FieldbusType == FieldbusType.ModbusTcp))
                 {
                     foreach (var item in networkInfoCollection.Value)
                     {

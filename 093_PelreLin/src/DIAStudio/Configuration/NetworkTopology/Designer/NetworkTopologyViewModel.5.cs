@@ -2,78 +2,48 @@ using DevExpress.Diagram.Core;
 using DevExpress.Xpf.Core;
 using DevExpress.Utils;
 using DevExpress.Xpf.Diagram;
-using PelreLin.DIAStudio.Common.Utility;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.Commgr;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.Commgr.Command;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.Structure;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.EIP;
-using PelreLin.DIAStudio.Configuration.CommonModel.EIP.EDS;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.CommonModel.Parameter;
-using PelreLin.DIAStudio.Configuration.CommonModel.Response;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base.UserControls;
+using PelreLin.DranoVel.Common.Utility;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Model.DTO.DeviceDescription;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Model.DTO.Hardware;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Model.DTO.NetworkLine;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Model.DTO.Node;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Model.DTO.Point;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Model.EIPCreateIDDeviceModel.Parameters;
-using PelreLin.DIAStudio.Core;
-using PelreLin.DIAStudio.Core.Model.Components;
-using PelreLin.DIAStudio.DevExpressExtension.Diagram.Service.DataLinking;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.Tag.Service;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Core;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Controls;
-using PelreLin.DIAStudio.UIFramework.Extensions;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Views;
-using PelreLin.DIAStudio.UIFramework.WinForms;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Helpers;
 using DevExpress.Xpf.Grid;
-using Localization;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.Commgr.CommandCategory;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.Generic;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.Structure.EipSocketData.Request;
-using SolsaVel.Common.Utility.Tagger;
-using PelreLin.DIAStudio.Product.Function;
-using PelreLin.DIAStudio.Product.Function.EIP;
-using PelreLin.DIAStudio.Programming.Project;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using SolsaVel.Common.Utility.StructureClass;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.DescriptionFile;
 using System.ComponentModel;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Model.Helpers;
 using System.ComponentModel.DataAnnotations;
 using static PelreLin.DIAStudio.Product.Function.Parameter.ParametersUnit;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base.Helpers.Diagram;
-using PelreLin.DIAStudio.UIFramework.Converters;
-using Import = PelreLin.DIAStudio.Configuration.CommonModel.ImportFileFormat;
-using PelreLin.DIAStudio.Configuration.CommonModel.CancOpen;
-using PelreLin.DIAStudio.Configuration.CommonModel.CancOpen.PDODability;
 using System.Media;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
-    public partial class NetworkTopologyViewModel : PelreLin.DIAStudio.Configuration.NetworkTopology.Base.NetworkTopologyViewModel, INetworkFileInfo, IDisposable, ICommandRerouter, INotifyPropertyChanged
+    public partial class NetworkTopologyViewModel : PelreLin.DranoVel.Configuration.NetworkTopology.Base.NetworkTopologyViewModel, INetworkFileInfo, IDisposable, ICommandRerouter, INotifyPropertyChanged
     {
         #region Upload Functions
 
-        public void RecoverTopologyAfterUploadSuccessed(string cpuMasterDevId, PelreLin.DIAStudio.Configuration.NetworkTopology.Model.UploadKeyModel masterPairKey, Dictionary<UploadSlaveDevModel, NetworkNodeInfo> slaveDevModelDict)
+        public void RecoverTopologyAfterUploadSuccessed(string cpuMasterDevId, PelreLin.DranoVel.Configuration.NetworkTopology.Model.UploadKeyModel masterPairKey, Dictionary<UploadSlaveDevModel, NetworkNodeInfo> slaveDevModelDict)
         {
             NetworkNodeInfo targetNetworkNode = null;
             NetworkLineInfo nwLineModel = null;
@@ -140,7 +110,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                     DeviceParameterInfo dpinfo = NetworkParameterItemHelper.GetNWNeedParameter(NetworkModelMappedIDeviceDic[slaveDevModel], model.ConnectedPortId.ToString());
                     // Only ASDA-B3 drives that expose a MODBUS interface parameter have its buffer
                     // forced to "1" after upload.
-                    if (dpinfo.MODBUSInterface != null && slaveDevModel.DeviceDescription.Product.ProdSeries == EnumHelper.GetDescription(ASDASeriesName.ASDA_B3))
+                    if (dpinfo.MODBUSInterface != null && slaveDevModel.DeviceDescription.Product.ProdSeries == EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_B3))
                     {
                         dpinfo.MODBUSInterface.BufferValueText = "1";
                     }
@@ -202,7 +172,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
         /// RecoverTopologyAfterUploadSuccessed has already restored in the model. Any exception is
         /// logged and not rethrown.
         /// </summary>
-        public void RecoverTopologyConnectionAfterUploadSuccessed(string cpuMasterDevId, KeyValuePair<PelreLin.DIAStudio.Configuration.NetworkTopology.Model.UploadKeyModel, PelreLin.DIAStudio.Configuration.NetworkTopology.Model.UploadInfoModel> masterPair)
+        public void RecoverTopologyConnectionAfterUploadSuccessed(string cpuMasterDevId, KeyValuePair<PelreLin.DranoVel.Configuration.NetworkTopology.Model.UploadKeyModel, PelreLin.DranoVel.Configuration.NetworkTopology.Model.UploadInfoModel> masterPair)
         {
             try
             {
@@ -405,11 +375,11 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
             int index = 0;
             foreach (NetworkNodeInfo networkNode in networkDevices)
             {
-                (int portId, NetworkInfo networkInfo) = networkNode.GetNetworkInfoList(FieldbusType.TCIP).FirstOrDefault();
+                (int portId, NetworkInfo networkInfo) = networkNode.GetNetworkInfoList(FieldbusType.TCPIP).FirstOrDefault();
                 if (networkInfo != null)
                 {
                     UploadSlaveDevModel slaveDevModel = eipRTUSlaveList[index];
-                    PortListTableRowModel portModel = GetPortRowModel(networkNode.DeviceId, portId.ToString(), FieldbusType.TCIP);
+                    PortListTableRowModel portModel = GetPortRowModel(networkNode.DeviceId, portId.ToString(), FieldbusType.TCPIP);
                     if (portModel != null)
                     {
                         portModel.IPAddress = slaveDevModel.NetworkInfo;
@@ -465,13 +435,13 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
             }
 
             parameterItem = NetworkParameterItemHelper.GetNetworkParameter(rtuParameterUnit, NwRelatedParasAddress.EtnEIPIp);
-            (int portId, NetworkInfo networkInfo) = networkNode.GetNetworkInfoList(FieldbusType.TCIP).FirstOrDefault();
+            (int portId, NetworkInfo networkInfo) = networkNode.GetNetworkInfoList(FieldbusType.TCPIP).FirstOrDefault();
             if (networkInfo == null)
             {
                 return;
             }
 
-            PortListTableRowModel portModel = GetPortRowModel(networkNode.DeviceId, portId.ToString(), FieldbusType.TCIP);
+            PortListTableRowModel portModel = GetPortRowModel(networkNode.DeviceId, portId.ToString(), FieldbusType.TCPIP);
             if (portModel != null)
             {
                 portModel.IPAddress = parameterItem.BufferValueText;

@@ -1,36 +1,24 @@
-using PelreLin.DIAStudio.Solradex.Model.Parameter;
-using PelreLin.DIAStudio.Solradex.Model.Parameter.Data.Packet;
-using PelreLin.DIAStudio.Solradex.Model.Parameter.Definition;
-using PelreLin.DIAStudio.Communication;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.Commgr;
-using PelreLin.DIAStudio.Communication.Common;
-using PelreLin.DIAStudio.Communication.CommWorker;
-using PelreLin.DIAStudio.Communication.Eip;
-using PelreLin.DIAStudio.Communication.Eip.Data;
-using PelreLin.DIAStudio.Communication.Engine;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData.DeviceData;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.CommonModel.InputData;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base;
+using PelreLin.DranoVel.Communication;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.Commgr;
+using PelreLin.DranoVel.Communication.Eip;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.DevExpressExtension.Grid;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.Devices;
-using PelreLin.DIAStudio.Product.DDF;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.ProjectFile.Latest.ProjectPath;
-using PelreLin.DIAStudio.ProjectFile.Latest.ProjectPath.Implement;
-using PelreLin.DIAStudio.ProjectFile.Latest.Protocol;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.DevExpressExtension.Grid;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DIAStudio.UIFramework;
-using PelreLin.DIAStudio.UIFramework.Controls;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Windows;
-using PelreLin.DiaStudio.Programming.Project.Helpers;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Helpers;
 using DevExpress.Mvvm.Native;
 using DevExpress.Xpf.Diagram;
 using DevExpress.Xpf.Grid;
@@ -40,8 +28,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Resources;
 using System.Windows;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
+using EnumData = PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     public partial class NetworkTopologyViewModel : Base.NetworkTopologyViewModel, INetworkFileInfo
     {
@@ -404,13 +394,13 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
             }
 
             // DS301 is also the value returned in out on every false result.
-            asCANopenMode = ASCANopenMode.DS301;
+            asCANopenMode = ASCANopenMode.DS301Mode;
             if (!this.NetworkModelMappedIDeviceDic.TryGetValue(networkNodeInfo, out IDevice device))
             {
                 return false;
             }
 
-            if (networkNodeInfo.ProductClass == ProductClassCode.PLC)
+            if (networkNodeInfo.ProductClass == ProductClassCode.Plc)
             {
                 // Only a PLC that has a controller module or is an ASDA_O product holds the
                 // working mode parameter.

@@ -1,30 +1,20 @@
-using PelreLin.DIAStudio.Common.Utility.Debug;
-using PelreLin.DIAStudio.Common.Utility.Extension;
-using PelreLin.DIAStudio.Common.Utility.Logs;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.Commands;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.Move;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Designer.Report;
+using PelreLin.DranoVel.Common.Utility.Extension;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Core.Utility.Design;
-using PelreLin.DIAStudio.DevExpressExtension.Diagram.MenuItemData;
-using PelreLin.DIAStudio.Plc.Adapter;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.ProjectFile.Latest;
-using PelreLin.DIAStudio.ProjectFile.Latest.Base;
-using PelreLin.DIAStudio.ProjectFile.Latest.Communication;
-using PelreLin.DIAStudio.Tc.Base;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Documents;
-using PelreLin.DIAStudio.UIFramework.Modules.DeviceSelector;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using DevExpress.Diagram.Core;
 using DevExpress.Xpf.Diagram;
-using DevExpress.Xpf.Grid.Themes;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -39,7 +29,7 @@ using System.Windows.Threading;
 using System.Xaml;
 using System.Xml.Linq;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     /// <summary>
     ///  一個"網路拓樸" 的ViewModel
@@ -151,8 +141,8 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                         // being attached twice.
                         if (devModel.ControllerModule == null)
                         {
-                            devModel.ControllerModule = controllerModule;
-                            devModel.VirtualRack = virtualRack;
+                            devModel.ControllerModule = (ControllerModuleBase)controllerModule;
+                            devModel.VirtualRack = (VirtualRack)virtualRack;
                             devModel.ControllerModule.Event_ChangeFunctionCard = devModel.ControllerModule.Event_ChangeFunctionCard + CheckAndUpdateCPUFunctionCard;
                         }
                     }

@@ -1,24 +1,22 @@
-using CommunicationUALib;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.FileFormat;
-using PelreLin.DIAStudio.Communication.CommProcessMgr.SignalManager;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData.DeviceData;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base;
+using PelreLin.DranoVel.Common.Utility.Extension;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Model.Interface;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.DDF.Parser;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Product.DDF.Parser;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Helpers;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.UIFramework.Modules.Output;
-using PelreLin.DIAStudio.UIFramework.Modules.Properties;
-using PelreLin.DIAStudio.UIFramework.Modules.SolutionExplorer;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Modules.Output;
 using DevExpress.Diagram.Core;
 using DevExpress.Mvvm.Native;
 using DevExpress.Utils;
@@ -34,10 +32,11 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
-    public partial class NetworkTopologyViewModel : DIAStudio.Configuration.NetworkTopology.Base.NetworkTopologyViewModel, INetworkFileInfo, IDisposable, ICommandRerouter, INotifyPropertyChanged
+    public partial class NetworkTopologyViewModel : PelreLin.DranoVel.Configuration.NetworkTopology.Base.NetworkTopologyViewModel, INetworkFileInfo, IDisposable, ICommandRerouter, INotifyPropertyChanged
     {
         /// <summary>
         /// Switches the extra Ethernet port between single and double EIP mode. Whether Port_6 is
@@ -52,7 +51,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
             this.CreateDataExchangeToolBarItem();
             IConnectionInfo devConnInfo;
             NetworkLineInfo syncToBeDeletedConnectionLine;
-            if (ethernet2_OperatingMode == Ethernet2_OperatingMode.SingleEIP_Port && networkNodeInfo.NetworkInfoCollectionDict.ContainsKey((int)Plc_PortId.Port_6))
+            if (ethernet2_OperatingMode == Ethernet2_OperatingMode.SingleEipPort && networkNodeInfo.NetworkInfoCollectionDict.ContainsKey((int)Plc_PortId.Port_6))
             {
                 devConnInfo = networkNodeInfo.ConnectionStatus.Connections.Find(conn => conn != null && conn.PortID == (int)Plc_PortId.Port_6);
                 if (devConnInfo != null)
@@ -82,19 +81,19 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                 message = UIFrameworkManager.LanguageManager.GetString("NWC_PLC_DOUBLE_EIP_PORT_SWITCH_TO_SINGLE_EIP_PORT");
 
             }
-            else if (ethernet2_OperatingMode == Ethernet2_OperatingMode.DoubleEIP_Port && !networkNodeInfo.NetworkInfoCollectionDict.ContainsKey((int)Plc_PortId.Port_6))
+            else if (ethernet2_OperatingMode == Ethernet2_OperatingMode.DoubleEipPort && !networkNodeInfo.NetworkInfoCollectionDict.ContainsKey((int)Plc_PortId.Port_6))
             {
                 // commInfo stays null when the description is not a DDF description, and then the
                 // double-port branch does nothing.
                 CommunicationInfo commInfo = null;
-                (networkNodeInfo.DeviceDescription as PelreLin.DIAStudio.Product.DDF.DeviceDescription)?.Parser.GetCommunicationInfo(networkNodeInfo.DeviceDescription.CurrentVersion, out commInfo);
+                (networkNodeInfo.DeviceDescription as PelreLin.DranoVel.Product.DDF.DeviceDescription)?.Parser.GetCommunicationInfo(networkNodeInfo.DeviceDescription.CurrentVersion, out commInfo);
                 if (commInfo != null)
                 {
                     NetworkInfoCollection dvpEX3NetworkInfoCollection = new NetworkInfoCollection();
-                    PelreLin.DIAStudio.Product.DDF.Parser.Port port6 = commInfo.Ports.Find(s => s.Id == (int)Plc_PortId.Port_6);
+                    PelreLin.DranoVel.Product.DDF.Parser.Port port6 = commInfo.Ports.Find(s => s.Id == (int)Plc_PortId.Port_6);
                     if (port6 != null)
                     {
-                        foreach (PelreLin.DIAStudio.Product.DDF.Parser.PortItem portItem in port6.PortItems)
+                        foreach (PelreLin.DranoVel.Product.DDF.Parser.PortItem portItem in port6.PortItems)
                         {
                             FieldbusType fieldbusType;
                             // Protocol names match FieldbusType members regardless of case, and a
@@ -102,7 +101,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                             // failing.
                             if (!Enum.TryParse(portItem.Protocol?.ToString(), true, out fieldbusType))
                             {
-                                fieldbusType = FieldbusType.Unknown;
+                                fieldbusType = FieldbusType.UnKnown;
                             }
 
                             var networkInfo = new NetworkInfo
@@ -201,11 +200,11 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                 {
                     // The RS485 entry copies the first entry's settings, and it is added only if
                     // none exists, so switching to USB twice never creates two RS485 entries.
-                    if (!nwInfoCollection.Any(nwInfo => nwInfo.InterfaceType == InterfaceType.RS485))
+                    if (!nwInfoCollection.Any(nwInfo => nwInfo.InterfaceType == InterfaceType.Rs485))
                     {
                         NetworkInfo rs485NwInfo = new NetworkInfo
                         {
-                            InterfaceType = InterfaceType.RS485,
+                            InterfaceType = InterfaceType.Rs485,
                             FieldbusType = usbNwInfo.FieldbusType,
                             StationInfo = usbNwInfo.StationInfo,
                             DefaultStationInfo = usbNwInfo.DefaultStationInfo,
@@ -224,7 +223,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                 // The port type is taken from the first entry before the RS485 entry is removed.
                 portRowModel.PortType = nwInfoCollection.FirstOrDefault()?.InterfaceType.GetDescription();
 
-                NetworkInfo rs485NwInfo = nwInfoCollection.FirstOrDefault(nwInfo => nwInfo.InterfaceType == InterfaceType.RS485);
+                NetworkInfo rs485NwInfo = nwInfoCollection.FirstOrDefault(nwInfo => nwInfo.InterfaceType == InterfaceType.Rs485);
                 if (rs485NwInfo != null)
                 {
                     nwInfoCollection.Remove(rs485NwInfo);
@@ -234,7 +233,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                 // remaining interface survive the switch, and the user gets a warning.
                 if (recoverConnInfo != null)
                 {
-                    if (this.NetworkLines.FirstOrDefault(line => line.NetworkLineID == recoverConnInfo.ID).InterfaceType == InterfaceType.RS485)
+                    if (this.NetworkLines.FirstOrDefault(line => line.NetworkLineID == recoverConnInfo.ID).InterfaceType == InterfaceType.Rs485)
                     {
                         this.fileFormatRepositoy.ShowMessageInErrorListLayout(
                             ErrorListItemType.Warning,
@@ -346,7 +345,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
             return devRowModel;
         }
 
-        private PortListTableRowModel GetPortRowModel(string deviceId, string portId, FieldbusType? fieldbusType)
+        private PortListTableRowModel GetPortRowModel(string deviceId, string portId, FieldbusType? fieldbusType = null)
         {
             // Returns null when no multi-table view is open for this device.
             if (this.NetworkTableViewModel.DeviceMultiTableViewDict.Count > 0 && this.NetworkTableViewModel.DeviceMultiTableViewDict.ContainsKey(deviceId))

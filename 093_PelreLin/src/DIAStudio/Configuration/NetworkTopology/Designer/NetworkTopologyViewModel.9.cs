@@ -8,40 +8,36 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Effects;
-using PelreLin.DIAStudio.Common.Utility.ToolTip;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Helpers;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Helpers;
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Diagram;
-using DevExpress.Xpf.Diagram.Core;
-using PelreLin.DIAStudio.Common.Utility.ProcessExecuter;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.DescriptionFile;
-using PelreLin.DIAStudio.ProjectFile;
-using PelreLin.DIAStudio.Communication;
-using PelreLin.DIAStudio.Communication.EtherCAT;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.ProjectFile;
+using PelreLin.DranoVel.Communication;
 using System.Net;
-using PelreLin.DIAStudio.Localization;
-using PelreLin.DIAStudio.Product.Function.Communication;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData;
-using PelreLin.DIAStudio.Configuration.CommonModel.EnumData.DeviceData;
-using PelreLin.DIAStudio.Communication.Modbus;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.Communication.Eip.StructuresDefine;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.PLC.Devices;
-using SolsaVel.Common.Utility.Conversion;
-using SolsaVel.Common.Utility.GlobalUtility;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.Localization;
+using PelreLin.DranoVel.Product.Function.Communication;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
+using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.PLC.Devices;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using static SolsaVel.Common.Utility.GlobalUtility.PlcGlobalUtility;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     public partial class NetworkTopologyViewModel
     {
@@ -236,7 +232,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                                              s.DeviceIndexDictionary.ContainsKey(curSelectedDeviceModel.DeviceId));
 
                                         //20231027 Model ASDA_A3-A/B Modbus - TCP's dependency on parameter ports is translated into one-to-many should not use Port1/2 to update Modbus group, because Modbus 1/2/3 can have Modbus - RTU function at the same time
-                                        if (devModelSeries == EnumHelper.GetDescription(ASDASeriesName.ASDA_A3) && connectLine != null && connectLine.InterfaceType != null)
+                                        if (devModelSeries == EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_A3) && connectLine != null && connectLine.InterfaceType != null)
                                         {
                                             // For ASDA-A3, only entries on the connected line's
                                             // interface are updated. The other Modbus ports may
@@ -254,7 +250,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                                         networkInfo1.StationInfo = newStationInfo;
 
                                         string[] subInfo = networkInfo1.StationSubInfo.Split(COMMA);
-                                        if (devModelSeries == EnumHelper.GetDescription(ASDASeriesName.ASDA_A3) && networkInfo1 != null)
+                                        if (devModelSeries == EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_A3) && networkInfo1 != null)
                                         {
                                             if (networkInfo1.InterfaceType == InterfaceType.Modbus)
                                             {
@@ -279,7 +275,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                                         //10：4_Wire, E, 8, 1
                                         //11：4_Wire, N, 8, 1
                                         string transferMode = string.Empty;
-                                        if (devModelSeries == EnumHelper.GetDescription(ASDASeriesName.ASDA_A3))
+                                        if (devModelSeries == EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_A3))
                                         {
                                             // ASDA-A3 takes the format digit from the
                                             // second-to-last character of the protocol text, and
@@ -331,7 +327,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                                             var connInfo = devModel.ConnectionStatus.Connections.FirstOrDefault((IConnectionInfo info) => info.PortID.ToString() == currentPort);
                                             // ASDA-A2 is matched on ProdSeries and ASDA-B2 on
                                             // ProdSubseries.
-                                            if (devModel.DeviceDescription.Product.ProdSeries == EnumHelper.GetDescription(ASDASeriesName.ASDA_A2))
+                                            if (devModel.DeviceDescription.Product.ProdSeries == EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_A2))
                                             {
                                                 InterfaceType? interfaceType = NetworkDataAPI.GetASDA2MODBUSInterface(passToNetworkCapacitorInterface);
 
@@ -357,7 +353,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                                                     }
                                                 }
                                             }
-                                            else if (devModel.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(ASDASeriesName.ASDA_B2) && deviceMultiTableViewModel != null)
+                                            else if (devModel.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_B2) && deviceMultiTableViewModel != null)
                                             {
                                                 var portRowModel = GetPortRowModel(devModel.DeviceId, currentPort);
                                                 UpdateASDB2MODBUSInterface(devModel, connInfo, networkInfoCollection, passToNetworkCapacitorInterface, ref portRowModel);
@@ -515,8 +511,8 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                                     // The four octets are joined into one address. That address
                                     // replaces the station text, so the disabled-port check and
                                     // the shape updates below use the IP.
-                                    string ipValue = NetworkDataAPI.CombineIPFormate(updateParaInstance.StationIP.BufferValueText, updateParaInstance.StationIP2.BufferValueText,
-                                        updateParaInstance.StationIP3.BufferValueText, updateParaInstance.StationIP4.BufferValueText);
+                                    string ipValue = NetworkDataAPI.CombineIPFormate(new[] { updateParaInstance.StationIP.BufferValueText, updateParaInstance.StationIP2.BufferValueText,
+                                        updateParaInstance.StationIP3.BufferValueText, updateParaInstance.StationIP4.BufferValueText });
                                     foreach (var networkInfo1 in networkInfoCollection)
                                     {
                                         networkInfo1.IPAddress = ipValue;

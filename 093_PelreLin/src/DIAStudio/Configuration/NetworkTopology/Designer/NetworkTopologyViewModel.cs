@@ -5,22 +5,25 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Input;
-using PelreLin.DIAStudio.Communication.CommProcessMgr;
-using PelreLin.DIAStudio.Configuration.NetworkTopology.Base;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
-using PelreLin.DIAStudio.Configuration.CommonModel;
-using PelreLin.DIAStudio.Configuration.CommonModel.Hardware;
+using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DranoVel.Configuration.CommonModel;
+using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DIAStudio.Product;
-using PelreLin.DIAStudio.Product.Device;
-using PelreLin.DIAStudio.Product.Function.Parameter;
-using PelreLin.DIAStudio.ProjectFile.Latest;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DIAStudio.UIFramework;
+using PelreLin.DranoVel.UIFramework;
 using PelreLin.DIAStudio.UIFramework.Commands;
-using PelreLin.DIAStudio.UIFramework.Modules.ErrorList;
-using PelreLin.DIAStudio.UIFramework.Mvvm;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
+using PelreLin.DranoVel.UIFramework.Mvvm;
 using DevExpress.Xpf.Diagram;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     public partial class NetworkTopologyViewModel : Base.NetworkTopologyViewModel, INetworkFileInfo, IDisposable, ICommandRerouter, INotifyPropertyChanged
     {
@@ -62,7 +65,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
 
             // ASDA and TSLP open the hardware configuration when mapped; an unmapped RTU node
             // opens RTU parameters through its master device instead.
-            if (CurSelectedDeviceModel?.ProductClass == ProductClassCode.ASDA ||
+            if (CurSelectedDeviceModel?.ProductClass == ProductClassCode.Solradex ||
                 CurSelectedDeviceModel?.ProductClass == ProductClassCode.TSLP)
             {
                 if (NetworkModelMappedIDeviceDic.ContainsKey(CurSelectedDeviceModel))
@@ -124,7 +127,7 @@ namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
                     this.InitCANopenConfigInfoModel();
                 }
 
-                if (usingFieldbusTypeList.Contains(FieldbusType.EIP))
+                if (usingFieldbusTypeList.Contains(FieldbusType.EtherNetIP))
                 {
                     CurSelectedDeviceModel.FieldbusConfigInfoModel.InitialEIPConfigInfoModel(CurSelectedDeviceModel);
                 }

@@ -1,6 +1,7 @@
 using PelreLin.DIAStudio.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Commands;
 
-namespace PelreLin.DIAStudio.Configuration.NetworkTopology.Designer
+namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
     /// <summary>
     /// Forwards the shell's Paste command to the topology view model; the view model's CanExecute

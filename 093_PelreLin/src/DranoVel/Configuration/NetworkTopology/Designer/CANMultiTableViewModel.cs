@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.TabView;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -86,7 +87,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             else
             {
                 SlavePropertyVM = new SlavePropertyViewModel(canopenConfigInfo);
-                if (curSelectedDeviceModel.ProductClass == ProductClassCode.PLC)
+                if (curSelectedDeviceModel.ProductClass == ProductClassCode.Plc)
                 {
                     SlavePropertyVM.IsWorkingModeVisibility = true;
                 }

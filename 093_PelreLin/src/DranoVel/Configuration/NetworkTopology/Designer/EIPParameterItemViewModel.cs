@@ -10,14 +10,6 @@ using System.Text;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
-    public enum SelectTemplateType
-    {
-        TextReadonly,
-        TextEditable,
-        Combobox,
-        CheckBox
-    }
-
     /// <summary>
     /// One row of the EtherNet/IP parameter tree. Which constructor is used decides the row kind: a
     /// named value, a named value with an index suffix, or a port-status row.

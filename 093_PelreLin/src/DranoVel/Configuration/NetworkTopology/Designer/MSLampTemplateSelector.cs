@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
 using System.ComponentModel;

@@ -263,7 +263,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             return Tuple.Create<string, string>(max, min);
         }
 
-        private void MonitorGrid_SelectedItemChanged(object sender, SelectedItemChangedEventArgs e)
+        private void MonitorGrid_SelectedItemChanged(object sender, DevExpress.Xpf.Grid.SelectedItemChangedEventArgs e)
         {
             // Both the tree view and the new item may be null here, so the null-conditional
             // operators are used.

@@ -1,10 +1,11 @@
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
 	using PelreLin.DranoVel.Communication.CommProcessMgr;
-	using PelreLin.DranoVel.Communication.CommProcessMgr.SDO;
+	using static PelreLin.DranoVel.Communication.CommProcessMgr.SDO;
 	using PelreLin.DranoVel.Configuration.CommonModel;
 	using PelreLin.DranoVel.Configuration.NetworkTopology.Designer.Document.ViewModels.CANopen;
 	using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+	using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 	using PelreLin.DranoVel.UIFramework;
 	using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 	using PelreLin.DranoVel.UIFramework.Modules.TabView;
@@ -465,7 +466,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 						{
 							IndexAndSubIndex = this.section[i],
 							ObjectName = this.value[i + 4],
-							DataType = this.GetDataType(this.value[i + 2]),
+							DataType = GetDataType(this.value[i + 2]),
 							AccessType = this.value[i + 3].ToUpperInvariant()
 						};
 						item.Data = this.TransFromParse(item.DataType, this.value[i + 5]).ToString();
@@ -477,7 +478,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 							StringBuilder sb = new StringBuilder();
 							sb.AppendFormat("[{0}] {1} - ", item.IndexAndSubIndex, this.key[i + 6])
 								.AppendFormat(UIFrameworkManager.LanguageManager.GetString("NWC_CONVERT_STRING_TO_NUMBER_ERROR"), this.value[i + 6], item.DataType);
-							UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.BuildResult, ErrorListItemType.Warning, sb.ToString(), System.IO.Path.GetFileName(this.CANopenConfigInfoModel.EdsFilePath));
+							UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.BuildResult, ErrorListItemType.Warning, sb.ToString(), System.IO.Path.GetFileName(this.CANopenConfigInfoModel.EdsFilePath), string.Empty, string.Empty);
 							UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildResult);
 						}
 
@@ -488,7 +489,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 							StringBuilder sb = new StringBuilder();
 							sb.AppendFormat("[{0}] {1} - ", item.IndexAndSubIndex, this.key[i + 7])
 								.AppendFormat(UIFrameworkManager.LanguageManager.GetString("NWC_CONVERT_STRING_TO_NUMBER_ERROR"), this.value[i + 7], item.DataType);
-							UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.BuildResult, ErrorListItemType.Warning, sb.ToString(), System.IO.Path.GetFileName(this.CANopenConfigInfoModel.EdsFilePath));
+							UIFrameworkManager.ErrorListManager.AddItem(ErrorListType.BuildResult, ErrorListItemType.Warning, sb.ToString(), System.IO.Path.GetFileName(this.CANopenConfigInfoModel.EdsFilePath), string.Empty, string.Empty);
 							UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.BuildResult);
 						}
 
@@ -537,7 +538,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 								ParentName = this.section[i],
 								IndexAndSubIndex = subIndex.ToString(),
 								ObjectName = arrayValue[j + 4],
-								DataType = this.GetDataType(arrayValue[j + 2]),
+								DataType = GetDataType(arrayValue[j + 2]),
 								AccessType = arrayValue[j + 3].ToUpperInvariant(),
 							};
 							subItem.Data = this.TransFromParse(subItem.DataType, arrayValue[j + 5]).ToString();
@@ -660,7 +661,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 		/// </summary>
 		/// <param name="dataType">original data type</param>
 		/// <returns>the trueful data type</returns>
-		private string GetDataType(string dataType)
+		internal static string GetDataType(string dataType)
 		{
 			string Value = dataType.ToUpper();
 			string newDataType = string.Empty;

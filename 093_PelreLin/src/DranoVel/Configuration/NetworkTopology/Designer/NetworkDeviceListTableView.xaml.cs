@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using DevExpress.Xpf.Grid;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework;
 using System;
@@ -64,7 +65,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     // Station info is checked only for DeviceNet ports, and IP address only for
                     // EtherNet/IP ports. The same columns on other fieldbus types are not checked.
                     if ((e.Column.FieldName == "RowData.Row.StationInfo" && (fieldBusList.Contains(FieldbusType.DeviceNetSlave) || fieldBusList.Contains(FieldbusType.DeviceNetMaster))) ||
-                        (e.Column.FieldName == "RowData.Row.IPAddress" && (fieldBusList.Contains(FieldbusType.EtherNetIPScaner) || fieldBusList.Contains(FieldbusType.EtherNetIPAdapter))))
+                        (e.Column.FieldName == "RowData.Row.IPAddress" && (fieldBusList.Contains(FieldbusType.EtherNetIPScanner) || fieldBusList.Contains(FieldbusType.ETHERNETIP_ADAPTER))))
                     {
                         string portID = lineData.PortID;
                         var deviceModel = lineData.DeviceModel;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Product.Device;
@@ -108,7 +109,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     SetProperty(() => SelectedIPConfigTypeItem, value);
                     // Only that one IPConfiguredType member enables address editing. Every other
                     // type, and null, disables it.
-                    IsIPSettingEnable = value.Value == IPConfiguredType.手動設定IP位置;
+                    IsIPSettingEnable = value.Value == IPConfiguredType.Static;
                 }
                 else
                 {
@@ -139,7 +140,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         {
             switch (devModel.ProductClass)
             {
-                case ProductClassCode.PLC:
+                case ProductClassCode.Plc:
                     // A PLC whose controller module reports IsDVPEN02SLModule gets its own
                     // component. A missing ControllerModule falls through to the generic PLC
                     // component.
@@ -155,7 +156,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 case ProductClassCode.MMC:
                     _component = new NetworkIPSettingViewModelComponent_Gmc(devModel, projDev, curPortIdStr, rtuParaUnit);
                     break;
-                case ProductClassCode.VFD:
+                case ProductClassCode.Vfd:
                     _component = new NetworkIPSettingViewModelComponent_Vfd(devModel, projDev, curPortIdStr, rtuParaUnit);
                     break;
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.Product.Function.Parameter;
@@ -314,7 +315,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             var items = Enum.GetValues(typeof(IPConfiguredType)).Cast<IPConfiguredType>();
             foreach (var item in items)
             {
-                if (item == IPConfiguredType.PwBootp)
+                if (item == IPConfiguredType.BOOTP)
                 {
                     continue;
                 }

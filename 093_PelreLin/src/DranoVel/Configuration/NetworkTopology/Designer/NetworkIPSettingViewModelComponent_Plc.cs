@@ -2,6 +2,7 @@ using System.Linq;
 using PelreLin.DranoVel.Common.Utility.Extension;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.UIFramework;

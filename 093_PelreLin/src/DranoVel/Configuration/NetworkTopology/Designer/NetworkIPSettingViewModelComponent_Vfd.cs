@@ -5,6 +5,7 @@ using System.Linq;
 using PelreLin.DranoVel.Common.Utility.Extension;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.Function.Parameter;
@@ -45,7 +46,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             uint currentIpConfType = 0;
             
             // 因選單不是線性值(Static = 0, DHCP = 1, BOOTP = 2)，所以自動產生的GetValue會有問題，只能強制指定
-            if (IPConfiguration.FieldType == FieldType.ComboBox && IPConfiguration.ComboboxItem.IsAny())
+            if (IPConfiguration.FieldType == FieldType.Combobox && IPConfiguration.ComboboxItem.IsAny())
             {
                 // 因選單不是線性值(Static = 0, DHCP = 1, BOOTP = 2)，所以自動產生的GetValue會有問題，只能強制指定
                 if (IPConfiguration.ComboboxItem.ContainsKey(IPConfiguration.BufferValueText))
@@ -157,7 +158,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 LogService.Warn("SyncParameter_IPConfiguration(): parameterItem is null.");
                 return false;
             }
-            if (IPConfiguration.FieldType == FieldType.ComboBox && IPConfiguration.ComboboxItem.IsAny())
+            if (IPConfiguration.FieldType == FieldType.Combobox && IPConfiguration.ComboboxItem.IsAny())
             {
                 // 因選單不是線性值(Static = 0, DHCP = 1, BOOTP = 2)，所以自動產生的GetValue會有問題，只能強制指定
                 var ipConfTypeStr = (ipConfType == IPConfiguredType.DHCP ? (uint)IPConfiguredType.BOOTP

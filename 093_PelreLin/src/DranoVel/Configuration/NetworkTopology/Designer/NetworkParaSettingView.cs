@@ -1,16 +1,11 @@
 #region
-using PelreLin.DranoVel.Configuration.CommonModel.Interface;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Presenter;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product;
-using PelreLin.DranoVel.Product.DDF.DataModel;
-using PelreLin.DranoVel.UIFramework.LayoutManager.Panel;
-using PelreLin.DranoVel.UIFramework.LayoutManager.View;
 using DevExpress.Xpf.Grid;
 using System.Data;
 using System.Windows;
 using System.Windows.Threading;
-using PelreLin.DranoVel.Common.Utility.Base;
 using System.Windows.Controls;
 
 #endregion

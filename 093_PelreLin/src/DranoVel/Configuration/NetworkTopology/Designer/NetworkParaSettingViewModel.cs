@@ -1,23 +1,14 @@
-using PelreLin.DranoVel.Common.Utility.Exceptions;
 using PelreLin.DranoVel.Common.Utility.Extension;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Base.Helpers;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Designer.Controls;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.Interface;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.Logical.Device;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.Logical.Port;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.NetworkConnectionLines;
-using PelreLin.DranoVel.Plc.Model;
-using PelreLin.DranoVel.Plc.Model.ProfinetIO;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.DescriptionFile;
-using PelreLin.DranoVel.Product.DescriptionFile.Object.Nodes;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Product.DDF.Tasks;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -32,6 +23,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
@@ -109,7 +101,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
         private NetworkNodeInfo _devModel;
         private DeviceParameterInfo _deviceParameterInfo;
-        private FieldbusType _fieldbusType = FieldbusType.None;
+        private FieldbusType _fieldbusType = FieldbusType.NONE;
         private InterfaceType _curNwLineInterface = InterfaceType.RJ45;
         private LatestNwParameterValues _latestNwParaValues;
         private readonly char UNDERSCORE = Convert.ToChar(0x5F);
@@ -204,7 +196,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     CustomBaudRate_Visibility = !isParseSuccess &&
                                                 selectedItemIndex.HasValue &&
                                                 selectedItemIndex == (BaudRateItemSources.Count() - 1) &&
-                                                _fieldbusType == FieldbusType.MODBUS;
+                                                _fieldbusType == FieldbusType.Modbus;
 
                 }
             }
@@ -476,15 +468,15 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
                 // PLC, GMC and TC are treated alike. Both flags are false for any fieldbus other
                 // than MODBUS.
-                IsPLCMODBUSCase = (_devModel.ProductClass == ProductClassCode.PLC || 
-                                   _devModel.ProductClass == ProductClassCode.GMC ||
-                                   _devModel.ProductClass == ProductClassCode.TC) &&
-                                    _fieldbusType == FieldbusType.MODBUS;
+                IsPLCMODBUSCase = (_devModel.ProductClass == ProductClassCode.Plc || 
+                                   _devModel.ProductClass == ProductClassCode.Gmc ||
+                                   _devModel.ProductClass == ProductClassCode.Tc) &&
+                                    _fieldbusType == FieldbusType.Modbus;
 
-                NonPLCMODBUSCase = (_devModel.ProductClass != ProductClassCode.PLC && 
-                                    _devModel.ProductClass != ProductClassCode.GMC &&
-                                    _devModel.ProductClass != ProductClassCode.TC) &&
-                                    _fieldbusType == FieldbusType.MODBUS;
+                NonPLCMODBUSCase = (_devModel.ProductClass != ProductClassCode.Plc && 
+                                    _devModel.ProductClass != ProductClassCode.Gmc &&
+                                    _devModel.ProductClass != ProductClassCode.Tc) &&
+                                    _fieldbusType == FieldbusType.Modbus;
 
 #region Get Solradex Project Info
 
@@ -493,7 +485,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 #endregion
 
 #region Get UI Data
-                if (_fieldbusType == FieldbusType.MODBUS)
+                if (_fieldbusType == FieldbusType.Modbus)
                 {
                     // For MODBUS, the baud list comes from the descriptor's own combobox when it
                     // has items, then from fixed tables for SOLRADEX, then from the VFD lists. Other
@@ -501,17 +493,17 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     if (_deviceParameterInfo != null && _deviceParameterInfo.BaudRate != null)
                     {
                         BaudRateHeader = _deviceParameterInfo.BaudRate.Description;
-                        if (_deviceParameterInfo.BaudRate.FieldType == FieldType.ComboBoxText && _deviceParameterInfo.BaudRate.ComboboxItem.IsAny())
+                        if (_deviceParameterInfo.BaudRate.FieldType == FieldType.ComboboxText && _deviceParameterInfo.BaudRate.ComboboxItem.IsAny())
                         {
                             BaudRateItemSources = new ObservableCollection<string>(_deviceParameterInfo.BaudRate.ComboboxItem.Keys);
                             SelectedBaudRateItem = _deviceParameterInfo.BaudRate.BufferValueText;
                         }
-                        else if (_devModel.ProductClass == ProductClassCode.SOLRADEX)
+                        else if (_devModel.ProductClass == ProductClassCode.Solradex)
                         {
                             BaudRateItemSources = new ObservableCollection<string>(NetworkDataAPI.Dict_A2B2_MODBUS_BitRate.Values);
                             // A B2 drive on busbar reads its rate through the RS485 table; the
                             // offered list is the same for all SOLRADEX drives.
-                            if (_devModel.DeviceDescription.Product.ProdSeries == EnumHelper.GetDescription(ASDASeriesName.B2))
+                            if (_devModel.DeviceDescription.Product.ProdSeries == EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_B2))
                             {
                                 if (_curNwLineInterface == InterfaceType.BUSBar)
                                 {
@@ -534,9 +526,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             }
 
                         }
-                        else if (_devModel.ProductClass == ProductClassCode.VFD)
+                        else if (_devModel.ProductClass == ProductClassCode.Vfd)
                         {
-                            if (_devModel.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(VFDSeriesName.EL))
+                            if (_devModel.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(VFDSeriesName.VFD_EL))
                             {
                                 BaudRateItemSources = new ObservableCollection<string>(NetworkDataAPI.Dict_VFDEL_MODBUS_BitRate.Values);
                                 // A stored value that is malformed or out of range leaves no rate
@@ -584,22 +576,22 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 {
                     // For CANopen, PLC and VFD read BitRate while SOLRADEX reads BaudRate. TC and GMC
                     // get no rate list.
-                    if (_devModel.ProductClass == ProductClassCode.PLC && _deviceParameterInfo != null && _deviceParameterInfo.BitRate != null)
+                    if (_devModel.ProductClass == ProductClassCode.Plc && _deviceParameterInfo != null && _deviceParameterInfo.BitRate != null)
                     {
                         BaudRateHeader = _deviceParameterInfo.BitRate.Description;
                         BaudRateItemSources = new ObservableCollection<string>(_deviceParameterInfo.BitRate.ComboboxItem.Keys);
                         SelectedBaudRateItem = _deviceParameterInfo.BitRate.BufferValueText;
                     }
-                    else if (_devModel.ProductClass == ProductClassCode.SOLRADEX && _deviceParameterInfo.BaudRate != null)
+                    else if (_devModel.ProductClass == ProductClassCode.Solradex && _deviceParameterInfo.BaudRate != null)
                     {
                         BaudRateHeader = _deviceParameterInfo.BaudRate.Description;
                         BaudRateItemSources = new ObservableCollection<string>(NetworkDataAPI.Dict_A2B2_CANopen_BitRate.Values);
                         SelectedBaudRateItem = NetworkDataAPI.GetA2B2_CANopen_BitRate(_deviceParameterInfo.BaudRate.BufferValueText);
                     }
-                    else if (_devModel.ProductClass == ProductClassCode.VFD && _deviceParameterInfo.BitRate != null)
+                    else if (_devModel.ProductClass == ProductClassCode.Vfd && _deviceParameterInfo.BitRate != null)
                     {
                         BaudRateHeader = _deviceParameterInfo.BitRate.Description;
-                        if (_deviceParameterInfo.BitRate.FieldType == FieldType.ComboBoxText && _deviceParameterInfo.BitRate.ComboboxItem.IsAny())
+                        if (_deviceParameterInfo.BitRate.FieldType == FieldType.ComboboxText && _deviceParameterInfo.BitRate.ComboboxItem.IsAny())
                         {
                             BaudRateItemSources = new ObservableCollection<string>(_deviceParameterInfo.BitRate.ComboboxItem.Keys);
                             SelectedBaudRateItem = _deviceParameterInfo.BitRate.BufferValueText;
@@ -637,12 +629,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     _deviceParameterInfo.Protocol != null)
                 {
                     CommProtocolHeader = _deviceParameterInfo.Protocol.Description;
-                    if (_deviceParameterInfo.Protocol.FieldType == FieldType.ComboBoxText && _deviceParameterInfo.Protocol.ComboboxItem.IsAny())
+                    if (_deviceParameterInfo.Protocol.FieldType == FieldType.ComboboxText && _deviceParameterInfo.Protocol.ComboboxItem.IsAny())
                     {
                         CommProtocolItemSources = new ObservableCollection<string>(_deviceParameterInfo.Protocol.ComboboxItem.Keys);
                         SelectedCommProtocolItem = _deviceParameterInfo.Protocol.BufferValueText;
                     }
-                    else if (_devModel.ProductClass == ProductClassCode.SOLRADEX)
+                    else if (_devModel.ProductClass == ProductClassCode.Solradex)
                     {
                         var knownList =
                             (ASDACommunication[]) Enum.GetValues(typeof(ASDACommunication));
@@ -663,9 +655,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             string commProtocolValue = _deviceParameterInfo.Protocol.BufferValueText;
                             int commModelPos = 0;
                             if (_devModel.DeviceDescription.Product.ProdSeries ==
-                                EnumHelper.GetDescription(ASDASeriesName.A3) ||
+                                EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_A3) ||
                                 _devModel.DeviceDescription.Product.ProdSeries ==
-                                EnumHelper.GetDescription(ASDASeriesName.A2) ||
+                                EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_A2) ||
                                 _devModel.DeviceDescription.Product.ProdSeries ==
                                 EnumHelper.GetDescription(ASDASeriesName.ADC))
                             {
@@ -700,7 +692,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         // MODBUS_Interface_Visibility.
                         if (MODBUS_Interface_Visibility)
                         {
-                            this.MODBUSInterfaceHeader = $"{EnumHelper.GetDescription(FieldbusType.MODBUS)} {UIFrameworkManager.LanguageManager.GetString("COM_SETUP_SOLRADEX_CONNECTOR")}";
+                            this.MODBUSInterfaceHeader = $"{EnumHelper.GetDescription(FieldbusType.Modbus)} {UIFrameworkManager.LanguageManager.GetString("COM_SETUP_SOLRADEX_CONNECTOR")}";
 
                             this.MODBUSInterfaceItemSources = new List<string>()
                             {
@@ -709,10 +701,10 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             };
                         }
                     }
-                    else if (_devModel.ProductClass == ProductClassCode.VFD)
+                    else if (_devModel.ProductClass == ProductClassCode.Vfd)
                     {
                         var commProtocolValues = new List<string>();
-                        if (_devModel.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(VFDSeriesName.EL))
+                        if (_devModel.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(VFDSeriesName.VFD_EL))
                         {
                             var knownList = (VFDELCommunication[])Enum.GetValues(typeof(VFDELCommunication));
                             foreach (var vfdItem in knownList)
@@ -738,7 +730,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             var knownList = (VFDCom1Communication[])Enum.GetValues(typeof(VFDCom1Communication));
                             foreach (var vfdItem in knownList)
                             {
-                                if (vfdItem == VFDCom1Communication.Unknow)
+                                if (vfdItem == VFDCom1Communication.Unknown)
                                 {
                                     continue;
                                 }
@@ -749,7 +741,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             CommProtocolItemSources = commProtocolValues;
 
                             var paseSuccess = Enum.TryParse(_deviceParameterInfo.Protocol.BufferValueText, out VFDCom1Communication selectedMode);
-                            if (paseSuccess && Enum.IsDefined(typeof(VFDCom1Communication), selectedMode) == true && selectedMode != VFDCom1Communication.Unknow)
+                            if (paseSuccess && Enum.IsDefined(typeof(VFDCom1Communication), selectedMode) == true && selectedMode != VFDCom1Communication.Unknown)
                             {
                                 this.SelectedCommProtocolItem = EnumHelper.GetLanguageDescription(selectedMode);
                             }
@@ -806,8 +798,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         {
             if (CustomBaudRate_Visibility == true)
             {
-                if (_devModel.ProductClass == ProductClassCode.PLC ||
-                    _devModel.ProductClass == ProductClassCode.GMC)
+                if (_devModel.ProductClass == ProductClassCode.Plc ||
+                    _devModel.ProductClass == ProductClassCode.Gmc)
                 {
                     var selectedItemIndex = _deviceParameterInfo.BaudRate.ComboboxItem.IndexOf(pair => pair.Key == SelectedBaudRateItem);
                     var tmp = -1;
@@ -832,7 +824,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         CustomBaudRateUnit = _deviceParameterInfo.CustomBaudRate.Unit;
                     }
                 }
-                else if (_devModel.ProductClass == ProductClassCode.VFD)
+                else if (_devModel.ProductClass == ProductClassCode.Vfd)
                 {
                     double valueDoubleTryParseResult = 0.0;
                     if (_deviceParameterInfo.BaudRate.IsBufferValueTextFormatErrorOrOutOfRange == false &&
@@ -867,13 +859,13 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             string errorMessage = String.Empty;
             if (CustomBaudRate_Visibility == true)
             {
-                if ((_devModel.ProductClass == ProductClassCode.PLC ||
-                     _devModel.ProductClass == ProductClassCode.GMC) &&
+                if ((_devModel.ProductClass == ProductClassCode.Plc ||
+                     _devModel.ProductClass == ProductClassCode.Gmc) &&
                      _deviceParameterInfo.CustomBaudRate != null )
                 {
                     _deviceParameterInfo.CustomBaudRate.BufferValueTextPreCheck(currentValue, out errorMessage);
                 }
-                else if (_devModel.ProductClass == ProductClassCode.VFD)
+                else if (_devModel.ProductClass == ProductClassCode.Vfd)
                 {
                     _deviceParameterInfo.BaudRate.BufferValueTextPreCheck(currentValue, out errorMessage);
                 }
@@ -900,19 +892,19 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 _latestNwParaValues = GetLatestNwParameterValues_SCM();
                 return;
             }
-            if (this._devModel.ProductClass == ProductClassCode.PLC)
+            if (this._devModel.ProductClass == ProductClassCode.Plc)
             {
                 _latestNwParaValues = GetLatestNwParameterValues_PLC();
             }
-            else if (_devModel.ProductClass == ProductClassCode.TC)
+            else if (_devModel.ProductClass == ProductClassCode.Tc)
             {
                 _latestNwParaValues = GetLatestNwParameterValues_TC();
             }
-            else if (_devModel.ProductClass == ProductClassCode.VFD)
+            else if (_devModel.ProductClass == ProductClassCode.Vfd)
             {
                 _latestNwParaValues = GetLatestNwParameterValues_VFD();
             }
-            else if (_devModel.ProductClass == ProductClassCode.GMC)
+            else if (_devModel.ProductClass == ProductClassCode.Gmc)
             {
                 _latestNwParaValues = GetLatestNwParameterValues_GMC();
             }
@@ -945,23 +937,23 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 {
                     UpdateToParameterSetting_SCM(deviceParameterInfo);
                 }
-                else if (devModel.ProductClass == ProductClassCode.PLC)
+                else if (devModel.ProductClass == ProductClassCode.Plc)
                 {
                     UpdateToParameterSetting_PLC(deviceParameterInfo);
                 }
-                else if (devModel.ProductClass == ProductClassCode.TC)
+                else if (devModel.ProductClass == ProductClassCode.Tc)
                 {
                     UpdateToParameterSetting_TC(deviceParameterInfo);
                 }
-                else if (devModel.ProductClass == ProductClassCode.SOLRADEX)
+                else if (devModel.ProductClass == ProductClassCode.Solradex)
                 {
                     UpdateToParameterSetting_SOLRADEX(devModel, deviceParameterInfo);
                 }
-                else if (devModel.ProductClass == ProductClassCode.VFD)
+                else if (devModel.ProductClass == ProductClassCode.Vfd)
                 {
                     UpdateToParameterSetting_VFD(devModel, deviceParameterInfo);
                 }
-                else if (devModel.ProductClass == ProductClassCode.GMC)
+                else if (devModel.ProductClass == ProductClassCode.Gmc)
                 {
                     UpdateToParameterSetting_GMC(deviceParameterInfo);
                 }
@@ -975,7 +967,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
         private void UpdateToParameterSetting_PLC(DeviceParameterInfo deviceParameterInfo)
         {
-            if (_fieldbusType == FieldbusType.MODBUS)
+            if (_fieldbusType == FieldbusType.Modbus)
             {
                 // A baud parameter without items stops the whole MODBUS update, so the comm mode
                 // and bit fields are not written either.
@@ -1010,7 +1002,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
         private void UpdateToParameterSetting_TC(DeviceParameterInfo deviceParameterInfo)
         {
-            if (_fieldbusType == FieldbusType.MODBUS)
+            if (_fieldbusType == FieldbusType.Modbus)
             {
                 if (deviceParameterInfo.BaudRate.ComboboxItem == null)
                 {
@@ -1045,9 +1037,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
         private void UpdateToParameterSetting_VFD(NetworkNodeInfo networkNodeInfo, DeviceParameterInfo deviceParameterInfo)
         {
-            if (_fieldbusType == FieldbusType.MODBUS)
+            if (_fieldbusType == FieldbusType.Modbus)
             {
-                if (string.Equals(networkNodeInfo.DeviceDescription.Product.ProdSubseries, EnumHelper.GetDescription(VFDSeriesName.EL)))
+                if (string.Equals(networkNodeInfo.DeviceDescription.Product.ProdSubseries, EnumHelper.GetDescription(VFDSeriesName.VFD_EL)))
                 {
                     if (CustomBaudRate_Visibility == true)
                     {
@@ -1116,7 +1108,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
                 // A descriptor that has protocol items takes precedence over the enum-based lists
                 // below.
-                if (deviceParameterInfo.Protocol.FieldType == FieldType.ComboBoxText && deviceParameterInfo.Protocol.ComboboxItem.IsAny())
+                if (deviceParameterInfo.Protocol.FieldType == FieldType.ComboboxText && deviceParameterInfo.Protocol.ComboboxItem.IsAny())
                 {
                     foreach (string itemKey in deviceParameterInfo.Protocol.ComboboxItem.Keys)
                     {
@@ -1139,7 +1131,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         }
                     }
                 }
-                else if (string.Equals(networkNodeInfo.DeviceDescription.Product.ProdSubseries, EnumHelper.GetDescription(VFDSeriesName.EL)))
+                else if (string.Equals(networkNodeInfo.DeviceDescription.Product.ProdSubseries, EnumHelper.GetDescription(VFDSeriesName.VFD_EL)))
                 {
                     // The localized text is mapped back to the enum and written as its number, so
                     // a member with value 3 is written as "3".
@@ -1158,7 +1150,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     {
                         var commProtocolValue = EnumHelper.GetEnumFromLanguage<VFDCom1Communication>(_latestNwParaValues.CommProtocolValue);
                         if (Enum.IsDefined(typeof(VFDCom1Communication), commProtocolValue) == true && 
-                            commProtocolValue != VFDCom1Communication.Unknow)
+                            commProtocolValue != VFDCom1Communication.Unknown)
                         {
                             UpdateNewNwParameter(deviceParameterInfo.Protocol, ((int)commProtocolValue).ToString());
                         }
@@ -1193,7 +1185,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
         private void UpdateToParameterSetting_GMC(DeviceParameterInfo deviceParameterInfo)
         {
-            if (_fieldbusType == FieldbusType.MODBUS)
+            if (_fieldbusType == FieldbusType.Modbus)
             {
                 if (deviceParameterInfo.BaudRate.ComboboxItem == null)
                 {
@@ -1294,7 +1286,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 var commModelPos = 0;
                 if (_devModel != null &&
                     _devModel.DeviceDescription != null &&
-                    _devModel.DeviceDescription.Product.ProdSeries == EnumHelper.GetDescription(ASDASeriesName.B2))
+                    _devModel.DeviceDescription.Product.ProdSeries == EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_B2))
                 {
                     if (SelectedMODBUSInterface == EnumHelper.GetDescription(InterfaceType.BUSBar))
                     {
@@ -1342,7 +1334,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             {
                 switch (selectedMode)
                 {
-                    case ProtocolType.MODBUS_RTU:
+                    case ProtocolType.Modbus_RTU:
 
                         //internal logical by description file define
                         List<string> defaultDataBit = new List<string>();
@@ -1356,7 +1348,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         DataBitItemSources = defaultDataBit;
                         SelectedDataBitItem = DataBitItemSources.FirstOrDefault();
                         break;
-                    case ProtocolType.MODBUS_ASCII:
+                    case ProtocolType.Modbus_ASCII:
 
                         //internal logical by description file define
                         DataBitItemSources = _deviceParameterInfo.DataBit?.ComboboxItem.Keys;
@@ -1388,7 +1380,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             // For MODBUS, a selected protocol text is split into the mode and bit fields. Without
             // one, those fields are joined into a protocol text. A protocol text that does not
             // split into four fields keeps the dialog's own fields.
-            if (_fieldbusType == FieldbusType.MODBUS)
+            if (_fieldbusType == FieldbusType.Modbus)
             {
                 if (latestNwParaValues.CommProtocolValue != null)
                 {
@@ -1422,7 +1414,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             var latestNwParaValues = GenerateLatestNwParameterValues();
 
             var latestCustomRateValueDouble = 0.0;
-            if (_fieldbusType == FieldbusType.MODBUS && double.TryParse(latestNwParaValues.CustomBaudRateValue, out latestCustomRateValueDouble))
+            if (_fieldbusType == FieldbusType.Modbus && double.TryParse(latestNwParaValues.CustomBaudRateValue, out latestCustomRateValueDouble))
             {
                 // The value is scaled by 100 here and divided by 100 again in
                 // UpdateToParameterSetting_PLC/TC/GMC, so the entered number reaches
@@ -1438,7 +1430,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             var latestNwParaValues = GenerateLatestNwParameterValues();
 
             var latestCustomRateValueDouble = 0.0;
-            if (_fieldbusType == FieldbusType.MODBUS && double.TryParse(latestNwParaValues.CustomBaudRateValue, out latestCustomRateValueDouble))
+            if (_fieldbusType == FieldbusType.Modbus && double.TryParse(latestNwParaValues.CustomBaudRateValue, out latestCustomRateValueDouble))
             {
                 latestNwParaValues.CustomBaudRateValue = (latestCustomRateValueDouble * 100).ToString();
             }
@@ -1454,7 +1446,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         {
             var latestNwParaValues = GenerateLatestNwParameterValues();
 
-            if (_fieldbusType == FieldbusType.MODBUS)
+            if (_fieldbusType == FieldbusType.Modbus)
             {
                 var latestCustomRateValueDouble = 0.0;
                 if (double.TryParse(latestNwParaValues.CustomBaudRateValue, out latestCustomRateValueDouble))
@@ -1484,7 +1476,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         {
             var latestNwParaValues = GenerateLatestNwParameterValues();
 
-            if (_fieldbusType == FieldbusType.MODBUS)
+            if (_fieldbusType == FieldbusType.Modbus)
             {
                 // For the F series, the protocol text is split into its parts and rebuilt in
                 // joined form, so it can be compared with parsed combobox keys.
@@ -1757,7 +1749,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     // When opened from the line table, the connector comes from the line's
                     // interface rather than from the device parameter.
                     rtnVal = devModel_arg.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(ASDASeriesName.B2B) &&
-                             _fieldbusType == FieldbusType.MODBUS &&
+                             _fieldbusType == FieldbusType.Modbus &&
                              _curNwLineInterface == InterfaceType.BUSBar;
                 }
                 else
@@ -1766,7 +1758,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     // Text that is not valid hex throws, which InitUIData catches and logs.
                     int pNull = Convert.ToInt32(deviceParameterInfo_arg.MODBUSInterface.BufferValueText, 16);
                     rtnVal = devModel_arg.DeviceDescription.Product.ProdSubseries == EnumHelper.GetDescription(ASDASeriesName.B2B) &&
-                             _fieldbusType == FieldbusType.MODBUS &&
+                             _fieldbusType == FieldbusType.Modbus &&
                              pNull == 0;
                 }
             }
@@ -1780,8 +1772,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
             if (devModel_arg != null)
             {
-                rtnVal = devModel_arg.DeviceDescription.Product.ProdSeries == EnumHelper.GetDescription(ASDASeriesName.A2) &&
-                         fieldbusType == FieldbusType.MODBUS;
+                rtnVal = devModel_arg.DeviceDescription.Product.ProdSeries == EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_A2) &&
+                         fieldbusType == FieldbusType.Modbus;
             }
 
             return rtnVal;
@@ -1789,7 +1781,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
         private void UpdateToParameterSetting_SOLRADEX(NetworkNodeInfo networkNodeInfo, DeviceParameterInfo deviceParameterInfo)
         {
-            if (_fieldbusType == FieldbusType.MODBUS)
+            if (_fieldbusType == FieldbusType.Modbus)
             {
                 // When opened from the line table, the check is repeated for the device passed in,
                 // which may differ from the dialog's device. Otherwise the detected case and the
@@ -1814,7 +1806,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     if (double.TryParse(_latestNwParaValues.BaudRateValue, out double curValue))
                     {
                         var itemValue = string.Empty;
-                        if (string.Equals(networkNodeInfo.DeviceDescription.Product.ProdSeries, EnumHelper.GetDescription(ASDASeriesName.B2)))
+                        if (string.Equals(networkNodeInfo.DeviceDescription.Product.ProdSeries, EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_B2)))
                         {
                             if (isASDB2B_MODBUS_RS485Case == true)
                             {
@@ -1872,7 +1864,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 }
 
                 // Only A2 drives get the connector written to MODBUSInterface.
-                if (string.Equals(networkNodeInfo.DeviceDescription.Product.ProdSeries, EnumHelper.GetDescription(ASDASeriesName.A2)))
+                if (string.Equals(networkNodeInfo.DeviceDescription.Product.ProdSeries, EnumHelper.GetDescription(ASDASeriesName.SOLRADEX_A2)))
                 {
                     UpdateASDA2ModbusInterfaceToParameterSetting(SelectedMODBUSInterface, networkNodeInfo, deviceParameterInfo);
                 }
@@ -1945,7 +1937,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 NwParaSettingHeader = $"{EnumHelper.GetDescription(fieldbusType)} {UIFrameworkManager.LanguageManager.GetString("NWC_NetworkPara")}";
 
                 // Only MODBUS is set up here; for CANopen every field stays empty.
-                if (_fieldbusType == FieldbusType.MODBUS)
+                if (_fieldbusType == FieldbusType.Modbus)
                 {
                     if (deviceParameterInfo.CommMode != null)
                     {
@@ -2016,7 +2008,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         private LatestNwParameterValues GetLatestNwParameterValues_SCM()
         {
             var latestNwParaValues = GenerateLatestNwParameterValues();
-            if (_fieldbusType == FieldbusType.MODBUS)
+            if (_fieldbusType == FieldbusType.Modbus)
             {
                 if (TryFromScmCommModeString(latestNwParaValues.CommModeValue,
                                             out string mode))
@@ -2042,7 +2034,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
         private void UpdateToParameterSetting_SCM(DeviceParameterInfo deviceParameterInfo)
         {
-            if (_fieldbusType == FieldbusType.MODBUS)
+            if (_fieldbusType == FieldbusType.Modbus)
             {
                 // This is written without checking it against the combobox keys.
                 UpdateNewNwParameter(deviceParameterInfo.BaudRate, _latestNwParaValues.BaudRateValue);

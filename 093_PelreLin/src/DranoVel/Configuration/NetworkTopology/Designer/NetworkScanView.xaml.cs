@@ -1,15 +1,10 @@
-using PelreLin.DranoVel.Solradex.MachineLanguage;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Commgr;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Base.Module;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.Command;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.Controller;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Core;
-using PelreLin.DranoVel.Core.Modularization;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.UIFramework.UserControls.Base;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,10 +1,5 @@
-using PelreLin.DranoVel.Configuration.NetworkTopology.Base.Module;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Base.NetworkTableViewDocument;
 using PelreLin.DranoVel.Core;
-using PelreLin.DranoVel.Core.Modularization;
-using PelreLin.DranoVel.DevExpressExtension.Controls.Grid;
 using PelreLin.DranoVel.Product.Device;
-using PelreLin.DranoVel.Product.TreeObject;
 using System;
 using System.Windows.Controls;
 

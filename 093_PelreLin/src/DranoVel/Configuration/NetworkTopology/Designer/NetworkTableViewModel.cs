@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function.Parameter;

@@ -1,7 +1,5 @@
-using PelreLin.DranoVel.Configuration.NetworkTopology.Base.Module;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Base.Module.Document;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.Product.Document;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
 using System.Windows.Controls;

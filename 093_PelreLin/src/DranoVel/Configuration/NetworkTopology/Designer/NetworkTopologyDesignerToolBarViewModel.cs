@@ -1,12 +1,12 @@
-using PelreLin.DranoVel.AppInfo;
 using PelreLin.DranoVel.Solradex;
-using PelreLin.DranoVel.Common.Utility.Network;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.UI.Setup;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.BribeLor.Modules.Solution;
+using static PelreLin.DranoVel.BribeLor.Modules.Solution.AppInfo;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;
@@ -14,6 +14,7 @@ using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Device.Options;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
@@ -247,7 +248,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     MessageBoxButton.YesNo, MessageBoxImage.Warning, ButtonType.YesNo);
                 if (result == MessageBoxResult.Yes)
                 {
-                    AppHandler.Instance().RunApplication(APPTag.CMGR);
+                    AppHandler.Instance().RunApplication(APPTag.Commgr);
                 }
                 
                 return;
@@ -396,11 +397,11 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     // A CANopen device in REMOTE or SPECIAL working mode is left out of the
                     // duplicate check. Any other mode, or a mode that cannot be read, keeps the
                     // device in.
-                    if (x.FieldBusType == FieldbusType.CANOPEN &&
+                    if (x.FieldBusType == FieldbusType.CANopen &&
                         networkTopologyViewModel != null &&
                         networkTopologyViewModel.TryGetCANopenWorkingMode(x.DeviceModel, out ASCANopenMode cANopenMode))
                     {
-                        if (cANopenMode == ASCANopenMode.REMOTE ||
+                        if (cANopenMode == ASCANopenMode.RemoteMode ||
                             cANopenMode == ASCANopenMode.SPECIAL)
                         {
                             deviceNetworkInfoList.Remove(x);
@@ -449,7 +450,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         {
                             if (s.DeviceModel != null &&
                                 s.FieldBusType != null &&
-                                s.FieldBusType == FieldbusType.CANOPEN)
+                                s.FieldBusType == FieldbusType.CANopen)
                             {
                                 return s.ProductType.Contains("AS00SCM-A") || string.IsNullOrEmpty(s.StationSubInfo);
                             }
@@ -468,9 +469,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     DeviceListTableRowModel editViewModel = pair.Value.FirstOrDefault();
                     // The first remaining row decides the line's fieldbus. An empty line, or a
                     // first row with no fieldbus, is treated as MODBUS.
-                    FieldbusType fieldBusType = editViewModel != null && editViewModel.FieldBusType.HasValue ? editViewModel.FieldBusType.Value : FieldbusType.MODBUS;
+                    FieldbusType fieldBusType = editViewModel != null && editViewModel.FieldBusType.HasValue ? editViewModel.FieldBusType.Value : FieldbusType.Modbus;
 
-                    if (fieldBusType == FieldbusType.MODBUS)
+                    if (fieldBusType == FieldbusType.Modbus)
                     {
                         // The line's interface type is passed on when reading each device's Modbus
                         // mode. It is null if the line is not found.
@@ -509,9 +510,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     {
                         // The mismatch message follows the line's fieldbus. For any fieldbus other
                         // than MODBUS or CANopen the line is highlighted, but no text is added.
-                        if (fieldBusType == FieldbusType.MODBUS)
+                        if (fieldBusType == FieldbusType.Modbus)
                             lstErrorResult.Add(UIFrameworkManager.LanguageManager.GetString("NWC_MODBUS_PROTOCAL_NOTMATCH"));
-                        else if (fieldBusType == FieldbusType.CANOPEN)
+                        else if (fieldBusType == FieldbusType.CANopen)
                             lstErrorResult.Add(UIFrameworkManager.LanguageManager.GetString("NWC_CANOPEN_PROTOCAL_NOTMATCH"));
                         networkTopologyViewModel?.HighlightErrorCommLine(networkTopologyViewModel.NetworkLines.FirstOrDefault(line => line.NetworkLineID == pair.Key)?.NetworkLineName);
                     }
@@ -545,7 +546,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 {
                     if (line != null)
                     {
-                        if (line.InterfaceType != null && line.InterfaceType == InterfaceType.RS232)
+                        if (line.InterfaceType != null && line.InterfaceType == InterfaceType.Rs232)
                         {
                             // The RS232 check gives back a language key rather than translated
                             // text, and that key is stored as the message as it is.
@@ -580,7 +581,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             }
                         }
 
-                        if (line.FieldbusType != null && line.FieldbusType == FieldbusType.CANOPEN)
+                        if (line.FieldbusType != null && line.FieldbusType == FieldbusType.CANopen)
                         {
                             string cANopenErrorKey = string.Empty;
                             bool isWarning = false;
@@ -659,7 +660,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 {
                     pair.Value.ForEach(desc => errorListManager.AddItem(ErrorListType.Validation, ErrorListItemType.Error, desc
                         , UIFrameworkManager.LanguageManager.GetString("NWC_NetworkConfiguration_Topology")
-                        , networkTopologyViewModel.NetworkLines.FirstOrDefault(line => line.NetworkLineID == pair.Key)?.NetworkLineName));
+                        , networkTopologyViewModel.NetworkLines.FirstOrDefault(line => line.NetworkLineID == pair.Key)?.NetworkLineName, string.Empty));
                     errorListManager.ShowLayout();
                 }
             }
@@ -672,7 +673,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 {
                     pair.Value.ForEach(desc => errorListManager.AddItem(ErrorListType.Validation, ErrorListItemType.Info, desc
                         , UIFrameworkManager.LanguageManager.GetString("NWC_NetworkConfiguration_Topology")
-                        , networkTopologyViewModel.NetworkLines.FirstOrDefault(line => line.NetworkLineID == pair.Key)?.NetworkLineName));
+                        , networkTopologyViewModel.NetworkLines.FirstOrDefault(line => line.NetworkLineID == pair.Key)?.NetworkLineName, string.Empty));
                     errorListManager.ShowLayout();
                 }
             }
@@ -955,7 +956,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     NetworkNodeInfo networkNodeInfo = networkTopologyViewModel.NetworkDevices.FirstOrDefault(s => s.DeviceId == device.Key);
                     if (networkNodeInfo != null)
                     {
-                        IEnumerable<NetworkInfo> lstNetworkInfo = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, device.Value, FieldbusType.CANOPEN);
+                        IEnumerable<NetworkInfo> lstNetworkInfo = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, device.Value, FieldbusType.CANopen);
                         if (networkNodeInfo.DeviceDescription != null)
                         {
                             // The master must be an AS-series controller module of type Master,
@@ -969,11 +970,11 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             {
                                 masterDevice = networkNodeInfo;
                             }
-                            else if (networkNodeInfo.DeviceDescription.Product.ProdCategory == ProdCate.Servo)
+                            else if (networkNodeInfo.DeviceDescription.Product.ProdCategory == ProdCate.ServoDrive)
                             {
                                 solradexNetworkInfoList.AddRange(lstNetworkInfo);
                             }
-                            else if (networkNodeInfo.DeviceDescription.Product.ProdCategory == ProdCate.Drive)
+                            else if (networkNodeInfo.DeviceDescription.Product.ProdCategory == ProdCate.InverterDrive)
                             {
                                 vfdNetworkInfoList.AddRange(lstNetworkInfo);
                             }
@@ -1016,7 +1017,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     NetworkNodeInfo networkNodeInfo = networkTopologyViewModel.NetworkDevices.FirstOrDefault(s => s.DeviceId == device.Key);
                     if (networkNodeInfo != null)
                     {
-                        IEnumerable<NetworkInfo> lstNetworkInfo = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, device.Value, FieldbusType.CANOPEN);
+                        IEnumerable<NetworkInfo> lstNetworkInfo = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, device.Value, FieldbusType.CANopen);
                         if (networkNodeInfo.DeviceDescription != null)
                         {
                             if (!DeviceOption.IsPlcController(networkNodeInfo.DeviceDescription.Product.ProdSeries) || networkNodeInfo.DeviceId != networkTopologyViewModel.CANopenMasterNodeId)
@@ -1080,7 +1081,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 {
                     if (!networkTopologyViewModel.CheckIsValidSCMConnect(networkLine.FieldbusType.Value, device, networkLine)) // 檢查距主機Model是否有連接其他的SCM
                     {
-                        if (networkLine.FieldbusType == FieldbusType.CANOPEN)
+                        if (networkLine.FieldbusType == FieldbusType.CANopen)
                         {
                             errorMessageKey = "NWC_WANING_MESSAGE_SCM_CONNECT_LIMIT";
                         }

@@ -3,6 +3,8 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Diagram;
 
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.Device.Options;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.DevExpressExtention.Diagram;

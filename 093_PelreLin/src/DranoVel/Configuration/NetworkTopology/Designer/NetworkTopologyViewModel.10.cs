@@ -7,11 +7,11 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
     using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
     using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
     using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+    using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
     using PelreLin.DranoVel.Product;
     using PelreLin.DranoVel.Product.DDF;
     using PelreLin.DranoVel.Product.Device.Options;
     using PelreLin.DranoVel.Product.Function;
-    using PelreLin.DranoVel.Product.Lan;
     using PelreLin.DranoVel.ProjectFile.Latest;
     using PelreLin.DranoVel.UIFramework;
     using PelreLin.DranoVel.UIFramework.Helpers;
@@ -25,6 +25,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
     using System.Windows.Controls;
     using System.Windows.Input;
     using System.Windows.Media.Imaging;
+    using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
     
     public partial class NetworkTopologyViewModel : PelreLin.DranoVel.Configuration.NetworkTopology.Base.NetworkTopologyViewModel, PelreLin.DranoVel.Configuration.CommonModel.INetworkFileInfo {
         
@@ -96,7 +97,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
                 itemData = new NetworkNodeInfo() {
                     DeviceId = Guid.NewGuid().ToString(),
                     EDSNetworkNodeInfo = NetworkDataAPI.GetEIPEDSNetworkNodeInfo(edsName),
-                    ProductClass = ProductClassCode.UNKNOWN,
+                    ProductClass = ProductClassCode.Unknown,
                     IsAddByScan = addScannedDevModel != null
                 };
 
@@ -116,12 +117,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
                 itemData.StatusImageVisible = Visibility.Hidden;
                 itemData.MSLampImageVisible = Visibility.Hidden;
                 itemData.NSLampImageVisible = Visibility.Hidden;
-                itemData.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(edsName, FieldbusType.ETHERNET_IP)));
+                itemData.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(edsName, FieldbusType.EtherNetIP)));
                 itemData.CanMove = GetIfDeviceCanMove(itemData);
 
                 itemData.IsCopyPaste = isCopyPaste;
 
-                itemData.NetworkInfoCollectionDict = new NetworkInfoManager(edsName, FieldbusType.ETHERNET_IP, "1", "192.168.1.1").NetworkInfoCollectionDict;
+                itemData.NetworkInfoCollectionDict = new NetworkInfoManager(edsName, FieldbusType.EtherNetIP, "1", "192.168.1.1").NetworkInfoCollectionDict;
 
                 // For a paste, only the first entry per port in the source dictionary is used, and
                 // only its IP address is carried over; ports missing in oldPortsDict keep the
@@ -186,7 +187,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
             return itemData;
         }
     
-        public void SelectPLCMaster(System.Collections.Generic.IEnumerable<PelreLin.DranoVel.Configuration.NetworkTopology.Model.NetworkNodeInfo> allCPU, PelreLin.DranoVel.Configuration.NetworkTopology.Model.NetworkNodeInfo networkNodeInfo, PelreLin.DranoVel.Configuration.NetworkTopology.Model.AddScannedDevModel addScannedDevModel = null) {
+        public void SelectPLCMaster(System.Collections.Generic.IEnumerable<PelreLin.DranoVel.Configuration.NetworkTopology.Model.NetworkNodeInfo> allCPU, PelreLin.DranoVel.Configuration.NetworkTopology.Model.NetworkNodeInfo networkNodeInfo, PelreLin.DIAStudio.Configuration.NetworkTopology.Model.AddScannedDevModel addScannedDevModel = null) {
             var items = new List<Item>();
 
             foreach (var cpu in allCPU) {
@@ -303,9 +304,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
                 newDevModel.StatusImageVisible = Visibility.Hidden;
                 newDevModel.MSLampImageVisible = Visibility.Hidden;
                 newDevModel.NSLampImageVisible = Visibility.Hidden;
-                newDevModel.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(edsName, FieldbusType.ETHERNET_IP)));
+                newDevModel.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(edsName, FieldbusType.EtherNetIP)));
                 newDevModel.CanMove = GetIfDeviceCanMove(newDevModel);
-                newDevModel.NetworkInfoCollectionDict = new NetworkInfoManager(edsName, FieldbusType.ETHERNET_IP, "1", "192.168.1.1").NetworkInfoCollectionDict;
+                newDevModel.NetworkInfoCollectionDict = new NetworkInfoManager(edsName, FieldbusType.EtherNetIP, "1", "192.168.1.1").NetworkInfoCollectionDict;
                 
                 //若掃描到的設備，需在此處設值
                 if (addScannedDevModel != null) {
@@ -337,7 +338,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
                 if (!this.IsUsedForDataExchange) {
                     NetworkNodeInfo itemData = new NetworkNodeInfo() {
                         DeviceId = Guid.NewGuid().ToString(),
-                        ProductClass = ProductClassCode.UNKNOWN,
+                        ProductClass = ProductClassCode.Unknown,
                         EDSNetworkNodeCANopenInfo = NetworkDataAPI.GetCANopenEDSNetworkNodeInfo(canOpenDeviceInfo)
                     };
                     // 如果是Master，設為RTU
@@ -352,12 +353,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
                     itemData.StatusImageVisible = Visibility.Hidden;
                     itemData.MSLampImageVisible = Visibility.Hidden;
                     itemData.NSLampImageVisible = Visibility.Hidden;
-                    itemData.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(canOpenDeviceInfo.EDSName, FieldbusType.CANOPEN)));
+                    itemData.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(canOpenDeviceInfo.EDSName, FieldbusType.CANopen)));
                     itemData.CanMove = GetIfDeviceCanMove(itemData);
 
                     itemData.IsCopyPaste = isCopyPaste;
 
-                    itemData.NetworkInfoCollectionDict = new NetworkInfoManager(canOpenDeviceInfo.EDSName, FieldbusType.CANOPEN, stationId, "192.168.1.1").NetworkInfoCollectionDict;
+                    itemData.NetworkInfoCollectionDict = new NetworkInfoManager(canOpenDeviceInfo.EDSName, FieldbusType.CANopen, stationId, "192.168.1.1").NetworkInfoCollectionDict;
                     itemData.IsAddByScan = isAddByScan;
 
                     // For a paste, only the station info of the first entry per matching port is
@@ -428,12 +429,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
                     itemData.StatusImageVisible = Visibility.Hidden;
                     itemData.MSLampImageVisible = Visibility.Hidden;
                     itemData.NSLampImageVisible = Visibility.Hidden;
-                    itemData.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(addScannedDevModel.EdsName, FieldbusType.CANOPEN)));
+                    itemData.DeviceImageSource = new BitmapImage(new Uri(EDSManager.GetEdsDevImageByName(addScannedDevModel.EdsName, FieldbusType.CANopen)));
                     itemData.CanMove = GetIfDeviceCanMove(itemData);
 
                     itemData.IsCopyPaste = isCopyPaste;
 
-                    itemData.NetworkInfoCollectionDict = new NetworkInfoManager(addScannedDevModel.EdsName, FieldbusType.CANOPEN, 
+                    itemData.NetworkInfoCollectionDict = new NetworkInfoManager(addScannedDevModel.EdsName, FieldbusType.CANopen, 
                                                                                 addScannedDevModel.ScannedAddress, "192.168.1.1").NetworkInfoCollectionDict;
                     
                     if (isCopyPaste && oldPortsDict != null) {                        

@@ -10,7 +10,6 @@ using PelreLin.DranoVel.Solradex;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Tag;
-using DevExpress.Mvvm.POCO;
 using PelreLin.DranoVel.PLC.Devices;
 using PelreLin.DranoVel.Product.Device;
 using DevExpress.Diagram.Core;
@@ -19,9 +18,11 @@ using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using DevExpress.Xpf.Core;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 using Net = PelreLin.DranoVel.Configuration.NetworkTopology.Base.NetworkTopologyViewModel;
 
 #endregion
@@ -74,7 +75,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         switch (deviceModel.ProductClass)
                         {
                             #region 訂閱PLC裝置需要用到的參數
-                            case ProductClassCode.PLC:
+                            case ProductClassCode.Plc:
 
                                 // The port 3 entries read their addresses from the PLC device
                                 // object rather than from the shared address list. They therefore
@@ -111,7 +112,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                 var slavePorts1 = NetworkDataAPI.GetNetworkInfoList(deviceModel, FieldbusType.StnSlave);
                                 if (slavePorts1.Any())
                                 {
-                                    var portId = slavePorts1.FirstOrDefault().Port;
+                                    var portId = slavePorts1.FirstOrDefault().portId;
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.CANopenSlave_NodeId, deviceId, portId);
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.CANopenSlave_BaudRate, deviceId, portId);
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.CANopenSlave_StartCondition, deviceId, portId);
@@ -159,21 +160,21 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             #endregion
 
                             #region 訂閱MPD/VFD裝置需要用到的參數
-                            case ProductClassCode.VFD:
+                            case ProductClassCode.Vfd:
                                 // The comm-card port list is fetched before the variant checks.
                                 // The MPD, VP3000, EB3000 and AFE3000 branches bind to the port of
                                 // its first entry.
                                 var vfdports = NetworkDataAPI.GetNetworkInfoList(deviceModel, FieldbusType.CommCard);
                                 if (NetworkParameterItemHelper.IsVfdMpd(deviceModel))
                                 {
-                                    var portId = vfdports.FirstOrDefault().Port;                               
+                                    var portId = vfdports.FirstOrDefault().portId;                               
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.RS485_CommunicationAddress, deviceId, portId);
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.RS485_BaudRate, deviceId, portId);
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.CANOpen_NodeAddress, deviceId, portId);
                                 }
                                 else if (NetworkParameterItemHelper.IsVfdVP3000(deviceModel))
                                 {
-                                    var portId = vfdports.FirstOrDefault().Port;
+                                    var portId = vfdports.FirstOrDefault().portId;
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.CANOpen_Vp3000_NodeAddress, deviceId, portId);
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.RS232_Vp3000_BaudRate_GroupSet, deviceId, portId);
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.RS485_Vp3000_BaudRate_GroupSet, deviceId, portId);
@@ -181,7 +182,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                 }
                                 else if(NetworkParameterItemHelper.IsVfdEB3000(deviceModel))
                                 {
-                                    var portId = vfdports.FirstOrDefault().Port;
+                                    var portId = vfdports.FirstOrDefault().portId;
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.EB3000_RS485_CommunicationAddress, deviceId, portId);
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.EB3000_BaudRate, deviceId, portId);
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.EB3000_ModbusExchangeRTUASCII, deviceId, portId);
@@ -189,7 +190,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                 }
                                 else if (NetworkParameterItemHelper.IsVfdAFE3000(deviceModel))
                                 {
-                                    var portId = vfdports.FirstOrDefault().Port;
+                                    var portId = vfdports.FirstOrDefault().portId;
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.AFE3000_RS485_ADDR, deviceId, portId);
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.AFE3000_RS485_BAUDRATE, deviceId, portId);
                                     SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.AFE3000_RS232_BAUDRATE, deviceId, portId);
@@ -201,7 +202,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                     vfdports = NetworkDataAPI.GetNetworkInfoList(deviceModel, FieldbusType.StnSlave);
                                     if (vfdports.Any())
                                     {
-                                        var vfdProts = vfdports.FirstOrDefault().Port;
+                                        var vfdProts = vfdports.FirstOrDefault().portId;
                                         SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.CANOpenSlave_NodeId, deviceId, vfdProts);
                                         SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.CANOpenSlave_BaudRate, deviceId, vfdProts);
                                     }
@@ -209,7 +210,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                     vfdports = NetworkDataAPI.GetNetworkInfoList(deviceModel, FieldbusType.CommCard);
                                     if (vfdports.Any())
                                     {
-                                        var vfdProts = vfdports.FirstOrDefault().Port;
+                                        var vfdProts = vfdports.FirstOrDefault().portId;
                                         SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.RS485_CommunicationAddress, deviceId, vfdProts);
                                         SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.RS485_BaudRate, deviceId, vfdProts);
                                         SubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.RS485_Format, deviceId, vfdProts);
@@ -229,12 +230,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     {
                         // Only PLCs whose product function is Slave raise the hwconfig sync event.
                         // Every VFD raises the comm-card sync event, whatever its variant.
-                        if (deviceModel.ProductClass == ProductClassCode.PLC
+                        if (deviceModel.ProductClass == ProductClassCode.Plc
                             && (deviceModel.DeviceDescription as DeviceDescription).Product.ProductFunction == HWProductFunction.Slave)
                         {
                             this.SubscribeHwconfigSyncEvent?.Invoke(this.NetworkModelMappedIDeviceDic[deviceModel]);
                         }
-                        else if(deviceModel.ProductClass == ProductClassCode.VFD)
+                        else if(deviceModel.ProductClass == ProductClassCode.Vfd)
                         {
                             this.SubscribeVFDCommCardSyncEvent?.Invoke(this.NetworkModelMappedIDeviceDic[deviceModel]);
                         }
@@ -277,7 +278,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         switch (deviceModel.ProductClass)
                         {
                             #region 反註冊PLC裝置需要用到的參數
-                            case ProductClassCode.PLC:
+                            case ProductClassCode.Plc:
 
                                 var plcDev = this.NetworkModelMappedIDeviceDic[deviceModel] as PLCDeviceBase;
 
@@ -308,7 +309,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                 var slavePorts1 = NetworkDataAPI.GetNetworkInfoList(deviceModel, FieldbusType.StnSlave);
                                 if (slavePorts1.Any())
                                 {
-                                    var portId = slavePorts1.FirstOrDefault().Port;
+                                    var portId = slavePorts1.FirstOrDefault().portId;
                                     UnSubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.CANopenSlave_NodeId);
                                     UnSubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.CANopenSlave_BaudRate);
                                     UnSubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.CANopenSlave_StartCondition);
@@ -353,7 +354,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             #endregion
 
                             #region 反註冊MPD/VFD裝置需要用到的參數
-                            case ProductClassCode.VFD:
+                            case ProductClassCode.Vfd:
                                 if (NetworkParameterItemHelper.IsVfdMpd(deviceModel))
                                 {                                   
                                     UnSubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.RS485_CommunicationAddress);
@@ -389,7 +390,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                     var vfdports = NetworkDataAPI.GetNetworkInfoList(deviceModel, FieldbusType.StnSlave);
                                     if (vfdports.Any())
                                     {
-                                        var vfdProts = vfdports.FirstOrDefault().Port;
+                                        var vfdProts = vfdports.FirstOrDefault().portId;
                                         UnSubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.CANOpenSlave_NodeId);
                                         UnSubscribeParaByAddress(paraSettingUnit, NwRelatedParasAddress.CANOpenSlave_BaudRate);
                                     }

@@ -10,22 +10,18 @@ using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Eip;
-using PelreLin.DranoVel.Communication.Interface;
 
 using PelreLin.DranoVel.Configuration.CommonModel;
-using PelreLin.DranoVel.Configuration.CommonModel.EnumData.ControllerData;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.Configuration.NetworkTopology.UI;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 
-using PelreLin.DranoVel.DevExpressExtension.PropertyGridDataEditors;
 using PelreLin.DranoVel.Localization;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Device;
-using PelreLin.DranoVel.Product.EIP.Device;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.UIFramework;
@@ -33,21 +29,13 @@ using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using static PelreLin.DranoVel.Configuration.CommonModel.CAN_NODE_STATE;
 using DevExpress.Xpf.Diagram;
 using PelreLin.DranoVel.Product.DDF.Parser;
-using PelreLin.DranoVel.Configuration.CommonModel.EIP.Eds;
-using PelreLin.DranoVel.Configuration.CommonModel.OPC;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.EIP.ScannerService;
 using Microsoft.Win32;
-using PelreLin.DranoVel.Configuration.CommonModel.EIP;
 using System.Windows.Input;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.EIP;
 using System.Diagnostics.Eventing.Reader;
-using SolsaVel.Common.Utility.Types;
 using DevExpress.Mvvm.Native;
 using DevExpress.Utils;
 using DevExpress.Xpf.Core;
 using SolsaVel.Network.EtherNetIP.Structure;
-using PelreLin.DranoVel.Product.DDF.EIP;
-using PelreLin.DranoVel.Programming.Project.UI.Devices;
 using PelreLin.DranoVel.Plc;
 using FieldbusType = PelreLin.DranoVel.ProjectFile.Latest.FieldbusType;
 using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
@@ -147,15 +135,15 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         }
                     }
                 }
-                else if (curCPU.ProductClass == ProductClassCode.VFD)
+                else if (curCPU.ProductClass == ProductClassCode.Vfd)
                 {
                     // PN and ModbusTCP cards share the IP address, gateway and mask subscriptions.
                     // Only ModbusTCP also refreshes its table rows.
-                    if (removePair.Value.LastOrDefault().FieldbusType == FieldbusType.PN || removePair.Value.LastOrDefault().FieldbusType == FieldbusType.ModbusTCP)
+                    if (removePair.Value.LastOrDefault().FieldbusType == FieldbusType.PN || removePair.Value.LastOrDefault().FieldbusType == FieldbusType.ModbusTcp)
                     {
-                        if (removePair.Value.LastOrDefault().FieldbusType == FieldbusType.ModbusTCP)
+                        if (removePair.Value.LastOrDefault().FieldbusType == FieldbusType.ModbusTcp)
                         {
-                            UpdateNetworkDeviceTableRowDatas(curCPU, FieldbusType.ModbusTCP);
+                            UpdateNetworkDeviceTableRowDatas(curCPU, FieldbusType.ModbusTcp);
                         }
 
                         // Each VFD family has its own parameter addresses. Any drive that is

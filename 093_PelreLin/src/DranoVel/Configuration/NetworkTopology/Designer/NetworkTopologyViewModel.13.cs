@@ -1,5 +1,6 @@
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.Device;
 using DevExpress.Xpf.Diagram;
 using System;

@@ -5,8 +5,10 @@ using System.Linq;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.PLC.Devices;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Tc.Function.Parameter;
@@ -16,6 +18,7 @@ using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using DevExpress.Mvvm.Native;
 using DevExpress.Xpf.Diagram;
+using EnumData = PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
@@ -153,7 +156,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         // RS485 address, temperature controller address, and the listed drive and
                         // IO slave addresses. They all share the same station-id update.
                         if (((recoverModel.ProductClass == ProductClassCode.Servo) && (paraItem.Id == NwRelatedParasId.QUAMEVIK_RS485_ADDR))
-                            || ((recoverModel.ProductClass == ProductClassCode.TemperatureController) && (paraAddress == NwRelatedParasAddress.TC_Slave_Address))
+                            || ((recoverModel.ProductClass == ProductClassCode.Tc) && (paraAddress == NwRelatedParasAddress.TC_Slave_Address))
                             || (paraAddress == NwRelatedParasAddress.ASDA2_Slave_Address) || (paraAddress == NwRelatedParasAddress.ASDB2_Slave_Address)
                             || (paraAddress == NwRelatedParasAddress.CIMR_SV_Slave_Address) || (paraAddress == NwRelatedParasAddress.PIO_Slave_Address)
                             || (paraAddress == NwRelatedParasAddress.MS300_SerSlaveAdd) || (paraAddress == NwRelatedParasAddress.CH2000_MODBUS_Slave_Address)

@@ -3,58 +3,34 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.CommProcessMgr.Helper;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
-using PelreLin.DranoVel.Configuration.CommonModel.EnumData.ControllerData;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Localization;
-using PelreLin.DranoVel.Plc.Function.PlcMemory;
 using PelreLin.DranoVel.PLC.Devices;
-using PelreLin.DranoVel.Product.Communication;
-using PelreLin.DranoVel.Product.Description;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Product.Device.AvailabilityInfo;
 using PelreLin.DranoVel.Product.Device.Ethernet;
 using PelreLin.DranoVel.Product.Device.Options;
-using PelreLin.DranoVel.Product.Device.Parameter;
-using PelreLin.DranoVel.Product.Device.Parameter.Options;
-using PelreLin.DranoVel.Product.Device.Protocol.Options;
 using PelreLin.DranoVel.Product.Function.Communication.Data;
-using PelreLin.DranoVel.Product.Function.Communication.Option;
-using PelreLin.DranoVel.Product.Function.Monitor;
 using PelreLin.DranoVel.Product.Function.Parameter;
-using PelreLin.DranoVel.Product.InformationService.OMC.DataCenter;
 using DevExpress.Xpf.Diagram;
 using DevExpress.Xpf.Grid;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.Programming.Project;
-using PelreLin.DranoVel.Programming.Project.ConditionValidation;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Widget.EIPScanner.ViewModel;
-using SolsaVel.Network.EtherNetIP.Structure.AssemblyObject;
-using PelreLin.DranoVel.Communication.Commgr.NewEthernetConnection;
 using PelreLin.DranoVel.Communication.Eip;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Widget.EIPScanner.Config;
-using PelreLin.DranoVel.Product.Device.Options.EnumDatas;
-using DevExpress.Mvvm.UI.Interactivity.Helpers;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Widget.CANopen.ViewModel;
-using PelreLin.DranoVel.Programming.Project.UI.View.TagMapping;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.Communication.UI.Module.CANopenControl;
-using PelreLin.DranoVel.Communication.Eip.MasterEIP;
 using System.IO;
 using PelreLin.DranoVel.Product.DDF.Parser;
-using PelreLin.DranoVel.UIFramework.Controls.Progress;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using static PelreLin.DranoVel.Common.Utility.NativeMethods;
-using DomainObject = PelreLin.DranoVel.DomainModel.Objects.Generic.DomainObject;
-using PelreLin.DranoVel.Solradex.Solradex3;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
@@ -285,7 +261,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         private void UpdateIpViaMappingPortId(NetworkNodeInfo networkNodeInfo, string ipAddress, int portId)
         {
             IEnumerable<NetworkInfo> matchNws = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, portId)
-                                                        .Where(x => x.InterfaceType == InterfaceType.TCP_IP);
+                                                        .Where(x => x.InterfaceType == InterfaceType.TCPIP);
             foreach (var item in matchNws)
             {
                 // No IP setting string is passed, so only the port's address is written. The call

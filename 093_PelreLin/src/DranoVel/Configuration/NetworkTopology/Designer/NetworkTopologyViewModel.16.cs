@@ -5,6 +5,7 @@ using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Programming.Function;
 using PelreLin.DranoVel.UIFramework.Commands;
@@ -489,7 +490,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     {
                         // A module that is already present is kept; the scanned module is written
                         // only when the device has none.
-                        if (device.ControllerModule == null) device.ControllerModule = controllerModule; // 傳入並寫入最新的 硬體掃瞄進來結果
+                        if (device.ControllerModule == null) device.ControllerModule = (ControllerModuleBase)controllerModule; // 傳入並寫入最新的 硬體掃瞄進來結果
                         if (device.ControllerModule?.IsSupportExtenCard ?? false)
                         {
                             // 有支援擴充卡才處理

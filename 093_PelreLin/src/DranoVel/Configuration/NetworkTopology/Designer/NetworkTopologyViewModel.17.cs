@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Common.Utility.Extension;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -6,43 +7,26 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.Core.Project;
-using PelreLin.DranoVel.Core.Project.ProjectComponent;
-using PelreLin.DranoVel.Core.Designer;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.Product.Function.Diagnostic;
-using PelreLin.DranoVel.UIFramework.Log;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.Communication.UI;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Solradex;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.Port;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using DevExpress.Xpf.Diagram;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Base.Helper;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Product;
-using PelreLin.DranoVel.UIFramework.CheckBoxRadioButtonUserControl;
 using PelreLin.DranoVel.Product.Function.Communication;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using DevExpress.Xpf.Grid;
 using PelreLin.DranoVel.DevExpressExtension;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.Tag;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.MemoryDataExchange;
-using PelreLin.DranoVel.Common.Utility.FileHandling;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Designer.ConnectionAdorner;
 using PelreLin.DranoVel.Plc;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.Fqbn.Compare;
-using PelreLin.DranoVel.Product.DescriptionFile.Product.Function;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.Diagram.Shape;
-using PelreLin.DranoVel.Common.Utility.IO;
-using PelreLin.DranoVel.UIFramework.CheckBoxRadioButtonUserControl.Command;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.SpecialDevice;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.FqbnCompare;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DranoVel.Programming.Function;
 using PelreLin.DranoVel.Programming.Project.VariableWorkSheet;
@@ -293,8 +277,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             string modbusInterfaceErrorMsg = string.Empty;
             // Product must be non-null whenever DeviceDescription is set. Only that description is
             // checked for null.
-            bool isBeginDeviceA2 = devModel_Begin != null && devModel_Begin.DeviceDescription != null && devModel_Begin.DeviceDescription.Product.ProdSeries == ASDASeriesName.A2.GetDescription();
-            bool isEndDeviceA2 = devModel_End != null && devModel_End.DeviceDescription != null && devModel_End.DeviceDescription.Product.ProdSeries == ASDASeriesName.A2.GetDescription();
+            bool isBeginDeviceA2 = devModel_Begin != null && devModel_Begin.DeviceDescription != null && devModel_Begin.DeviceDescription.Product.ProdSeries == ASDASeriesName.SOLRADEX_A2.GetDescription();
+            bool isEndDeviceA2 = devModel_End != null && devModel_End.DeviceDescription != null && devModel_End.DeviceDescription.Product.ProdSeries == ASDASeriesName.SOLRADEX_A2.GetDescription();
 
             // The begin device is checked first. When both ends are A2, the message comes from the
             // begin device.
@@ -321,7 +305,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         private string GetDiffModbusInterfaceErrorMessage(NetworkNodeInfo devModel)
         {
             string modbusInterfaceErrorMsg = string.Empty;
-            bool isBeginDeviceA2 = devModel != null && devModel.DeviceDescription != null && devModel.DeviceDescription.Product.ProdSeries == ASDASeriesName.A2.GetDescription();
+            bool isBeginDeviceA2 = devModel != null && devModel.DeviceDescription != null && devModel.DeviceDescription.Product.ProdSeries == ASDASeriesName.SOLRADEX_A2.GetDescription();
 
             if (isBeginDeviceA2)
             {

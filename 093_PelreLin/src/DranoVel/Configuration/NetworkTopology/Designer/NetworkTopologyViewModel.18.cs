@@ -1,15 +1,13 @@
 using PelreLin.DranoVel.Solradex;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
-using PelreLin.DranoVel.Configuration.CommonModel.Interfaces;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Designer.Dockings;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.Function.Parameter;
-using PelreLin.DranoVel.Product.Function.Parameter.EIP;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.ModelBase;
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Diagram;
 using DevExpress.Xpf.Editors;
@@ -102,7 +100,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
                 // The first network info entry of any fieldbus type is used as the device's index
                 // on the new line. An empty list throws here.
-                int networkInfoIndex = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, FieldbusType.Undefined).FirstOrDefault().Item1;
+                int networkInfoIndex = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, FieldbusType.UnKnown).FirstOrDefault().Item1;
 
                 // The line is created with InterfaceType.Undefined. The requested interface type
                 // is applied below to both new and reused lines.
@@ -484,9 +482,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     // later overwrites this with the bare module name.
                     newModuleNetworkNodeInfo.DeviceName = newModule.ModuleName + UNDERSCORE.ToString() + newModule.Index.ToString();//module name + "_" + index
                     newModuleNetworkNodeInfo.MasterIdOfModule = masterId;
-                    newModuleNetworkNodeInfo.ControllerModule = newModule;
+                    newModuleNetworkNodeInfo.ControllerModule = (ControllerModuleBase)newModule;
                     newModuleNetworkNodeInfo.IsModelRightLeftSideOfMainRack = true;
-                    newModuleNetworkNodeInfo.VirtualRack = virtualRack;
+                    newModuleNetworkNodeInfo.VirtualRack = (VirtualRack)virtualRack;
 
                     returnValue = true;
                 }
@@ -541,7 +539,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     // when none is set yet.
                     if (existedModuleNetworkNodeInfo.ControllerModule == null)
                     {
-                        existedModuleNetworkNodeInfo.ControllerModule = newModule;
+                        existedModuleNetworkNodeInfo.ControllerModule = (ControllerModuleBase)newModule;
                     }
 
                     if (string.IsNullOrEmpty(newModule.ModuleName) == false)

@@ -6,12 +6,11 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DevExpress.Xpf.Diagram;
-using PelreLin.DranoVel.Communication.Eip.Structs;
 using PelreLin.DranoVel.Configuration.CommonModel;
-using PelreLin.DranoVel.Configuration.CommonModel.VeltaTra;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Plc;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Product.Function.Parameter;
@@ -112,11 +111,11 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 									if (refrNetworkInfo == null)
 									 	return true;
 
-									if(refrNetworkInfo.FieldbusType == FieldbusType.CANOPEN)
+									if(refrNetworkInfo.FieldbusType == FieldbusType.CANopen)
 									{
 										initFlag = InitialPortForCANopen(networkNodeInfo, parameterSetting, portId, targetContainer, isLoadFile);
 									}
-									else if(refrNetworkInfo.FieldbusType == FieldbusType.MODBUS)
+									else if(refrNetworkInfo.FieldbusType == FieldbusType.Modbus)
 									{
 										initFlag = InitialPortForModbus(networkNodeInfo, parameterSetting, portId, slotIndex, targetContainer);
 									}
@@ -227,7 +226,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 			{
 				if (networkNodeInfo != null && parameterSetting != null && networkNodeInfo.NetworkInfoCollectionDict != null && networkNodeInfo.ControllerModule != null)
 				{
-					NetworkInfo networkInfo = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, portId, FieldbusType.CANOPEN).FirstOrDefault();
+					NetworkInfo networkInfo = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, portId, FieldbusType.CANopen).FirstOrDefault();
 					if (networkInfo != null)
 					{
 						bool isNonDuplicateStationIdObtained = false;
@@ -237,7 +236,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 						// already settled.
 						if (FirstOpenAfterLoadedFile)
 						{
-							CheckAndGetNonDuplicateStationId(networkNodeInfo, FieldbusType.CANOPEN, portId);
+							CheckAndGetNonDuplicateStationId(networkNodeInfo, FieldbusType.CANopen, portId);
 
 							isNonDuplicateStationIdObtained = true;
 						}
@@ -283,7 +282,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
 						InitCANopenNetworkInfos(networkNodeInfo, FirstOpenAfterLoadedFile);
 
-						UpdateNetworkDeviceTableRowDatas(networkNodeInfo, FieldbusType.CANOPEN, null);
+						UpdateNetworkDeviceTableRowDatas(networkNodeInfo, FieldbusType.CANopen, null);
 
 						DeviceMultiTableView deviceMultiTableView = null;
 
@@ -377,7 +376,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 			{
 				if (networkNodeInfo != null && parameterSetting != null && networkNodeInfo.NetworkInfoCollectionDict != null && networkNodeInfo.ControllerModule != null)
 				{
-					NetworkInfo networkInfo = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, portId, FieldbusType.MODBUS).FirstOrDefault();
+					NetworkInfo networkInfo = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo, portId, FieldbusType.Modbus).FirstOrDefault();
 					if (networkInfo != null)
 					{
 						bool isNonDuplicateStationIdObtained = false;
@@ -386,7 +385,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 						// the existing station ids are kept.
 						if (FirstOpenAfterLoadedFile && !changeDeviceModelProcess)
 						{
-							CheckAndGetNonDuplicateStationId(networkNodeInfo, FieldbusType.MODBUS, portId);
+							CheckAndGetNonDuplicateStationId(networkNodeInfo, FieldbusType.Modbus, portId);
 
 							isNonDuplicateStationIdObtained = true;
 						}

@@ -8,43 +8,26 @@ using System.Linq;
 using System.Timers;
 using System.Windows;
 using System.Windows.Input;
-using PelreLin.DranoVel.AppInfo;
 using PelreLin.DranoVel.Common.Utility;
-using PelreLin.DranoVel.Common.Utility.File;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.Setup.EtherCAT;
 using PelreLin.DranoVel.Communication.Setup.ModbusEthernet;
-using PelreLin.DranoVel.Communication.Setup.SerialRTU;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Core;
-using PelreLin.DranoVel.BribeLor.Core.ValdaNex.Controls;
 using PelreLin.DranoVel.BribeLor.Modules.Solution;
-using PelreLin.DranoVel.BribeLor.Operation.CommandControl;
-using PelreLin.DranoVel.BribeLor.Operation.Devices;
-using PelreLin.DranoVel.BribeLor.Operation.Devices.General;
-using PelreLin.DranoVel.BribeLor.Operation.ModificationTracking;
-using PelreLin.DranoVel.BribeLor.Operation.ServiceReset;
-using PelreLin.DranoVel.Localization.Extension;
+using static PelreLin.DranoVel.BribeLor.Modules.Solution.AppInfo;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Product.DescriptionFile.File.ModbusTCP;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
-using PelreLin.DranoVel.Product.DescriptionFile.Parser.ModbusTCP;
-using PelreLin.DranoVel.Product.DescriptionFile.Properties;
 using PelreLin.DranoVel.Product.Device;
-using PelreLin.DranoVel.Product.Device.Contracts.FieldbusDevice;
-using PelreLin.DranoVel.Product.Device.Contracts.General;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.Tag.Controls;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Controls.WindowView;
 using PelreLin.DranoVel.UIFramework.Modules.Layout;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
-using HwcUICommon;
 
 #endregion
 
@@ -91,7 +74,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
           MessageBoxImage.Exclamation,
           ButtonType.YesNo) == MessageBoxResult.Yes)
         {
-          AppHandler.Instance().RunApplication(APPTag.Communication);
+          AppHandler.Instance().RunApplication(APPTag.Commgr);
         }
         return;
       }
@@ -381,7 +364,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
       byte stationId = 255;
       // FirstOrDefault().NetworkInfo assumes at least one Modbus entry; an empty list would make
       // this dereference fail.
-      var net = NetworkDataAPI.GetNetworkInfoList(para, FieldbusType.Modbus).FirstOrDefault().NetworkInfo;
+      var net = NetworkDataAPI.GetNetworkInfoList(para, FieldbusType.Modbus).FirstOrDefault().networkInfo;
       if (net != null)
       {
         if (!string.IsNullOrEmpty(net.StationInfo))

@@ -1,16 +1,14 @@
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.DevExpressExtension;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Programming.Project;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Tag;
 using PelreLin.DranoVel.UIFramework;
-using PelreLin.DranoVel.UIFramework.Dialogs.Views;
-using PelreLin.DranoVel.UIFramework.DevExpressExtension;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-using PelreLin.DranoVel.UIFramework.Modules.WPFFrame;
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Diagram;
@@ -26,11 +24,6 @@ using System.Xml.Linq;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
-using PelreLin.DranoVel.UIFramework.Services;
-using BitmapType = PelreLin.DranoVel.UIFramework.BitmapType;
-using PelreLin.DranoVel.UIFramework.Commands.Handlers;
-using PelreLin.DranoVel.UIFramework.DockManager;
-using PelreLin.DranoVel.Commgr.CommService;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
@@ -218,7 +211,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             {
                 if (from.IsModelRightLeftSideOfMainRack && from.ControllerModule != null)
                 {
-                    if (fieldbusType == FieldbusType.Unknow)
+                    if (fieldbusType == FieldbusType.UnKnown)
                     {
                         return false;
                     }
@@ -278,7 +271,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
             // A rack side node needs a known fieldbus type even when the line has no other
             // devices.
-            if (networkNodeInfo.IsModelRightLeftSideOfMainRack && fieldbusType == FieldbusType.Unknow)
+            if (networkNodeInfo.IsModelRightLeftSideOfMainRack && fieldbusType == FieldbusType.UnKnown)
             {
                 return false;
             }

@@ -1,7 +1,7 @@
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Base.Helpers;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Plc;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
@@ -144,7 +144,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     }
                     else if (curModel.EDSNetworkNodeCANopenInfo != null)
                     {
-                        devices = DdfManager.GetDevices(extFileProtocolType, curModel.EDSNetworkNodeCANopenInfo.EdsName).ToList();
+                        devices = DdfManager.GetDevices(extFileProtocolType, curModel.EDSNetworkNodeCANopenInfo.EdsName, out _, out _).ToList();
                         scannedAddress = networkInfo?.StationInfo;
                     }
                     if (devices != null && devices.Count > 0)
@@ -210,7 +210,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             // Scan-related state is copied from the old model onto the replacement
                             // before the old model is disposed.
                             newRTU.IsAddByScan = curModel.IsAddByScan;
-                            if (curFieldbusType == FieldbusType.ETHERNETIP && curModel != null)
+                            if (curFieldbusType == FieldbusType.EtherNetIP && curModel != null)
                             {
                                 newRTU.EDSNetworkNodeInfo = NetworkDataAPI.GetEIPEDSNetworkNodeInfo(curModel.EDSNetworkNodeInfo?.EdsName);
                                 UpdateNetworkDeviceEIPTableRowDatas(newRTU);
@@ -353,7 +353,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         networkInfo.StationInfo = (value + 1).ToString();
 
                         /* check if there are same number stationId in the network device,if there are same number, increase 1 of the network stationId until no same number stationId */
-                        updateResult = this.CheckAndGetNonDuplicateStationId(networkNodeInfo, FieldbusType.CANOPEN, null);
+                        updateResult = this.CheckAndGetNonDuplicateStationId(networkNodeInfo, FieldbusType.CANopen, null);
                     }
                     else
                     {

@@ -13,15 +13,13 @@ using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
-using PelreLin.DranoVel.Product.DescriptionFile.Models.EDSParamModels;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Core;
-using PelreLin.DranoVel.UIFramework.LanguageManagement;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
 
@@ -80,7 +78,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             }
             else if (networkNodeInfo.EDSNetworkNodeCANopenInfo != null)
             {
-                deviceProdNames = DdfManager.GetDevices(extFileProtocolType, networkNodeInfo.EDSNetworkNodeCANopenInfo.EdsName).ToList();
+                deviceProdNames = DdfManager.GetDevices(extFileProtocolType, networkNodeInfo.EDSNetworkNodeCANopenInfo.EdsName, out _, out _).ToList();
                 ipAddress = NetworkDataAPI.GetNetworkInfoList(networkNodeInfo).FirstOrDefault().Item2?.StationInfo;
             }
 
@@ -154,7 +152,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 // Carries the scan flag over from the temporary node so the new device keeps its
                 // scanned origin.
                 newRTU.IsAddByScan = networkNodeInfo.IsAddByScan;
-                if (fieldbusType == FieldbusType.EtherNetIp)
+                if (fieldbusType == FieldbusType.EtherNetIP)
                 {
                     newRTU.EDSNetworkNodeInfo = NetworkDataAPI.GetEIPEDSNetworkNodeInfo(networkNodeInfo.EDSNetworkNodeInfo?.EdsName);
                     UpdateNetworkDeviceEIPTableRowDatas(newRTU);
@@ -201,11 +199,11 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             #endregion
 
             #region Create DEX with RTU
-            if (fieldbusType == FieldbusType.EtherNetIp)
+            if (fieldbusType == FieldbusType.EtherNetIP)
             {
                 // Checked before the table is created so the notice appears only when no
                 // EtherNet/IP exchange exists yet.
-                var dataExchangeExisted = IsCurrentDataExchangeExist(NetworkModelMappedIDeviceDic[masterModel], FieldbusType.EtherNetIp);
+                var dataExchangeExisted = IsCurrentDataExchangeExist(NetworkModelMappedIDeviceDic[masterModel], FieldbusType.EtherNetIP);
                 if (!dataExchangeExisted)
                 {
                     var message = UIFrameworkManager.LanguageManager.GetString("NWC_MSG_Open_DataExchangeTable");
@@ -217,7 +215,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 }
 
                 // Called whether or not an exchange already exists.
-                CreateSpecifiedDataExchangeTable(NetworkModelMappedIDeviceDic[masterModel], FieldbusType.EtherNetIp);
+                CreateSpecifiedDataExchangeTable(NetworkModelMappedIDeviceDic[masterModel], FieldbusType.EtherNetIP);
             }
             #endregion
 

@@ -1,3 +1,4 @@
+using PelreLin.DranoVel.Common.Utility.Extension;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -7,12 +8,15 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using DevExpress.Xpf.Diagram;
 using PelreLin.DranoVel.UIFramework;
+using ProductClassCode = PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
@@ -178,7 +182,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         // between the two devices.
                         return isValid && CheckIsValidCANopenConnect(curDev, destDev);
                     }
-                    else if (isNameValid && !isTagValid && ((FrameworkElement)dropShape).Name == FieldbusType.ModbusTCP.ToString())
+                    else if (isNameValid && !isTagValid && ((FrameworkElement)dropShape).Name == FieldbusType.ModbusTcp.ToString())
                     {
                         // This applies to ModbusTCP ports with the same fieldbus but different
                         // interface tags. Here the SOLRADEX_A2A2M subseries decides whether the pair is
@@ -191,7 +195,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         {
                             // The pair is allowed when the SOLRADEX device has any ModbusTCP info over
                             // Ethernet. The source device is checked first when both are SOLRADEX.
-                            isValid = NetworkDataAPI.GetNetworkInfoList(isCurDevSolradex ? curDev : destDev, FieldbusType.ModbusTCP, InterfaceType.Ethernet).Any();
+                            isValid = NetworkDataAPI.GetNetworkInfoList(isCurDevSolradex ? curDev : destDev, FieldbusType.ModbusTcp, InterfaceType.Ethernet).Any();
                         }
                     }
 
@@ -254,11 +258,11 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     if (this.IsUsedForDataExchange == false)
                     {
                         if (NetworkDataAPI.GetNetworkInfoList(newItem,
-                                FieldbusType.ModbusTCP).FirstOrDefault().Item2 != null &&
+                                FieldbusType.ModbusTcp).FirstOrDefault().Item2 != null &&
                             FirstOpenAfterLoadedFile)
                         {
                             //This Case is deal For  遠端裝置(開啟工程檔案) 
-                            CheckAndGetNonDuplicateStationId(newItem, FieldbusType.ModbusTCP);
+                            CheckAndGetNonDuplicateStationId(newItem, FieldbusType.ModbusTcp);
                         }
 
                         // Issue#: #31546 / #32286 設定CANopen can以及device port都是Productclass 0，protocol和product class 都必須對應起來
@@ -326,7 +330,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 deviceNode.ProductClassCode = deviceNode.ProductClassCode ?? deviceNode.DeviceDescription.Product.ProdClassCode;
                 deviceNode.ProductCode = deviceNode.ProductCode ?? deviceNode.DeviceDescription.Product.ProdCode;
                 deviceNode.ProductType = deviceNode.ProductType ?? NetworkDataAPI.GetDeviceProductType(deviceNode);
-                var prodClass = deviceNode.ProductClassCode.ToProdClass();
+                var prodClass = TypeHelper.ToProdClass(deviceNode.ProductClassCode);
                 deviceNode.ProductClass = prodClass;
 
                 //設定設備的圖片
@@ -457,12 +461,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         controllerPosition_X += 80;
                     }
                     else if (lastSet == Product.DescriptionFile.SetupPosition.INVALID_POSITION
-                             && curSet == Product.DescriptionFile.SetupPosition.RIGHT)
+                             && curSet == Product.DescriptionFile.SetupPosition.Right)
                     {
                         //201488 確保順序
                         controllerPosition_X += 0;
                     }
-                    else if (lastSet == Product.DescriptionFile.SetupPosition.LEFT
+                    else if (lastSet == Product.DescriptionFile.SetupPosition.Left
                              && curSet == Product.DescriptionFile.SetupPosition.INVALID_POSITION)
                     {
                         controllerPosition_X += 0;

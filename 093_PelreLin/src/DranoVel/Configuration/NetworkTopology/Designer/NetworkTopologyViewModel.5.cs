@@ -5,15 +5,11 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using PelreLin.DranoVel.ProjectFile.Latest;
-using PelreLin.DranoVel.Product.DescriptionFile.Model;
 using DevExpress.Xpf.Diagram;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Services;
-using PelreLin.DranoVel.Programming.Project.ProjectCompiler;
-using PelreLin.DranoVel.Programming.Project.ProjectCompiler.CompileModel;
-using PelreLin.DranoVel.Programming.Project.ProjectCompiler.CommonLib;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
@@ -29,13 +25,13 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             // The map is rebuilt on every call. Each value is an opaque #AARRGGBB string, and Add
             // throws if a fieldbus type is listed twice.
             Dictionary<FieldbusType, string> dict = new Dictionary<FieldbusType, string>();
-            dict.Add(FieldbusType.None, "#FF000000");//黑色0
+            dict.Add(FieldbusType.NONE, "#FF000000");//黑色0
             dict.Add(FieldbusType.EtherCAT, "#FFFFFF00");//黄色1
             dict.Add(FieldbusType.Modbus, "#FFFFA500");//橙色2
             dict.Add(FieldbusType.HSSync, "#FFE6B800");//橙色3
             // The EtherNet/IP adapter and scanner, Modbus TCP scanner and CANopen all share white,
             // so the colour alone cannot tell these buses apart.
-            dict.Add(FieldbusType.EtherNetIPAdapter, "#FFFFFFFF");//白色4
+            dict.Add(FieldbusType.ETHERNETIP_ADAPTER, "#FFFFFFFF");//白色4
             dict.Add(FieldbusType.EtherNetIPScanner, "#FFFFFFFF");//白色5
             dict.Add(FieldbusType.ModbusTCPScanner, "#FFFFFFFF");//白色6
             dict.Add(FieldbusType.Tag, "#FF800080");//紫色

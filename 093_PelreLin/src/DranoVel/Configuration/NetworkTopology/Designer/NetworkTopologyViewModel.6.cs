@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
@@ -15,6 +16,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using UIHelper = PelreLin.DranoVel.UIFramework.Helpers.EnumHelper;
+using EnumData = PelreLin.DranoVel.Configuration.CommonModel.EnumData;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
@@ -116,7 +118,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 // A device with a description file is placed above the line when it is a panel
                 // device. Otherwise the EDS types decide, EtherNet/IP first and then CANopen. If
                 // neither is present, the device is below the line.
-                isAboveLine = deviceDescription.Product.IsLocationType(DranoVel.Product.DescriptionFile.LocationType.PANEL_DEVICE);
+                isAboveLine = deviceDescription.Product.IsLocationType(PelreLin.DranoVel.Product.DescriptionFile.LocationType.PANEL_DEVICE);
             }
             else
             {
@@ -141,7 +143,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         private bool CheckIgnoreToAddPort(int portId, NetworkInfo nwPortInfo, dynamic deviceContainer, NetworkNodeInfo devModel)
         {
             // EthernetC ports are always skipped, whatever the container holds.
-            if (nwPortInfo.FieldbusType == DranoVel.ProjectFile.Latest.FieldbusType.EthernetC)
+            if (nwPortInfo.FieldbusType == PelreLin.DranoVel.ProjectFile.Latest.FieldbusType.EthernetC)
                 return true;
 
             List<DiagramItem> existDevices = (deviceContainer as DiagramContainer).Items.ToList().FindAll(item => item.Tag != null);
@@ -152,12 +154,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             }
 
             // CAN ports of this interface type skip the duplicate check and are always added.
-            if (nwPortInfo.InterfaceType == DranoVel.ProjectFile.Latest.InterfaceType.IT_CMM_NWK
-                && nwPortInfo.FieldbusType != DranoVel.ProjectFile.Latest.FieldbusType.CAN)
+            if (nwPortInfo.InterfaceType == PelreLin.DranoVel.ProjectFile.Latest.InterfaceType.IT_CMM_NWK
+                && nwPortInfo.FieldbusType != PelreLin.DranoVel.ProjectFile.Latest.FieldbusType.CAN)
             {
                 // The port is matched by a Uid containing "deviceId/portId". Tag must hold an
                 // InterfaceType, otherwise .Value throws.
-                DiagramItem port = existDevices.FirstOrDefault(existDevice => existDevice.Uid.Contains($"{devModel.DeviceId}{SLASH}{portId.ToString()}") && (existDevice.Tag as DranoVel.ProjectFile.Latest.InterfaceType?).Value == DranoVel.ProjectFile.Latest.InterfaceType.IT_CMM_NWK);
+                DiagramItem port = existDevices.FirstOrDefault(existDevice => existDevice.Uid.Contains($"{devModel.DeviceId}{SLASH}{portId.ToString()}") && (existDevice.Tag as PelreLin.DranoVel.ProjectFile.Latest.InterfaceType?).Value == PelreLin.DranoVel.ProjectFile.Latest.InterfaceType.IT_CMM_NWK);
                 if (port != null)
                 {
                     // A matching network port is reused, and the extra fieldbus is appended to its
@@ -167,8 +169,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
                 return port != null;
             }
-            else if (nwPortInfo.InterfaceType == DranoVel.ProjectFile.Latest.InterfaceType.IT_SIO
-                && devModel.ProductClass == DranoVel.ProjectFile.Latest.ProductClassCode.PC_VFD
+            else if (nwPortInfo.InterfaceType == PelreLin.DranoVel.ProjectFile.Latest.InterfaceType.COM
+                && devModel.ProductClass == PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Vfd
                 && devModel.DeviceDescription != null && devModel.DeviceDescription.Product.ProdSubseries == UIHelper.GetDescription(EnumData.ASDASeriesName.AC500M))
             {
                 return true;
@@ -366,7 +368,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                 {
                                     if (deviceNode.DeviceDescription != null)
                                     {
-                                        isAboveLines.Add(deviceNode.DeviceDescription.Product.IsLocationType(DranoVel.Product.DescriptionFile.LocationType.PANEL_DEVICE).ToString() == currentShape.Tag.ToString());
+                                        isAboveLines.Add(deviceNode.DeviceDescription.Product.IsLocationType(PelreLin.DranoVel.Product.DescriptionFile.LocationType.PANEL_DEVICE).ToString() == currentShape.Tag.ToString());
                                     }
                                     else if (deviceNode.EDSNetworkNodeInfo != null)
                                     {

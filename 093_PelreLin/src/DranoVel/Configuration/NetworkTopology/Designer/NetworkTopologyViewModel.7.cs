@@ -1,22 +1,18 @@
 using DevExpress.Diagram.Core;
 using DevExpress.Mvvm;
-using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.Diagram;
-using DevExpress.Xpf.Diagram.ExtensionControls;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.Product.DDF.Parser.DDFParserUtility;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.CommonControls;
 using PelreLin.DranoVel.UIFramework.Helpers;
-using PelreLin.DranoVel.UIFramework.Modules.CompanionDataFlow.DataSource;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
-using PelreLin.DranoVel.UIFramework.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,7 +24,6 @@ using System.Collections;
 using System.Linq.Expressions;
 using System.Numerics;
 using PelreLin.DranoVel.Communication;
-using DevExpress.Data.Filtering.Exceptions;
 using Direction = DevExpress.Diagram.Core.Direction;
 using TreeNode = DevExpress.Xpf.Grid.TreeListNode;
 
@@ -467,7 +462,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         {
             // In data-exchange mode no fieldbus counts as Ethernet, so EIP and DeviceNet lines are
             // then named and typed like other fieldbuses.
-            return !this.IsUsedForDataExchange && (currentFieldbusType == FieldbusType.EIP || currentFieldbusType == FieldbusType.DeviceNet);
+            return !this.IsUsedForDataExchange && (currentFieldbusType == FieldbusType.EtherNetIP || currentFieldbusType == FieldbusType.DeviceNet);
         }
     }
 }

@@ -15,26 +15,18 @@ using PelreLin.DranoVel.UIFramework;
 
 
 using SolsaVel.Common.Utility;
-using PelreLin.DranoVel.UIFramework.RecentFile;
-using PelreLin.DranoVel.UIFramework.Resources;
 using PelreLin.DranoVel.Product;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.UIFramework.Commands;
-using PelreLin.DranoVel.UIFramework.Controls;
-using PelreLin.DranoVel.UIFramework.Navigation;
-using PelreLin.DranoVel.UIFramework.Events;
 using PelreLin.DranoVel.Localization;
-using PelreLin.DranoVel.UIFramework.MultiDoc;
-using PelreLin.DranoVel.UIFramework.NavigationView;
-using PelreLin.DranoVel.UIFramework.CustomizeUI;
-using PelreLin.DranoVel.UIFramework.Manager;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DranoVel.DevExpressExtention.Diagram;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using System.Windows.Automation;
-using PelreLin.DranoVel.UIFramework.Input;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
@@ -99,7 +91,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 // unchanged.
                 if (unconnectedLineModel.FieldbusType.HasValue)
                 {
-                    if (unconnectedLineModel.FieldbusType.Value != FieldbusType.None)
+                    if (unconnectedLineModel.FieldbusType.Value != FieldbusType.NONE)
                     {
                         // Every Ethernet-family fieldbus is named by the interface "Ethernet". The
                         // SOLRADEX port lookup compares shape names against this value.
@@ -128,7 +120,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         /// <param name="selectDeviceModel">主設備(Master)之network model</param>
         /// <param name="networkLineModelOfSelectedDevice">水平NW Line network model</param>
         /// <param name="selectedPortId">依照所選擇的portId作為過濾來連線該網路裝置</param>
-        private void ConnectVerticalLineWithPortId(DiagramConnector unconnectedLine, NetworkNodeInfo selectDeviceModel, NetworkLineInfo networkLineModelOfSelectedDevice, int? selectedPortId)
+        private void ConnectVerticalLineWithPortId(DiagramConnector unconnectedLine, NetworkNodeInfo selectDeviceModel, NetworkLineInfo networkLineModelOfSelectedDevice, int? selectedPortId = null)
         {
             try
             {

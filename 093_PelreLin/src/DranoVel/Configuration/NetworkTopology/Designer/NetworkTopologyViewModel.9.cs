@@ -4,10 +4,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
     using PelreLin.DranoVel.Communication.CommProcessMgr;
     using PelreLin.DranoVel.Configuration.CommonModel;
     using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+    using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
     using PelreLin.DranoVel.DevExpressExtention.Diagram;
     using PelreLin.DranoVel.Product.DDF;
     using PelreLin.DranoVel.Product.DescriptionFile;
     using PelreLin.DranoVel.ProjectFile.Latest;
+    using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
     using PelreLin.DranoVel.UIFramework;
     using PelreLin.DranoVel.UIFramework.Commands;
     using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
@@ -60,7 +62,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             CurSelectedDeviceModel.FieldbusConfigInfoModel.CANopenConfigInfos.CurCANopenSlave.Name = destName;
 
             NetworkNodeInfo src_model = CurSelectedDeviceModel;
-            var curNetworkInfo = NetworkDataAPI.GetNetworkInfoList(CurSelectedDeviceModel, FieldbusType.CANOPEN).FirstOrDefault();
+            var curNetworkInfo = NetworkDataAPI.GetNetworkInfoList(CurSelectedDeviceModel, FieldbusType.CANopen).FirstOrDefault();
             // The first CANopen network entry of the selected device is used; this needs at least
             // one to exist.
             UpdateNetworkInfoToParaSetting(src_model, curNetworkInfo.Item1.ToString(), destCANopenSlaveDev.NodeId.ToString(), null);
@@ -206,7 +208,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 }
 
                 // EIP
-                if (model.EDSNetworkNodeInfo is not null && model.EDSNetworkNodeInfo.CIPDeviceType != CIPDeviceType.Programmable_Logic_Controller)
+                if (model.EDSNetworkNodeInfo is not null && model.EDSNetworkNodeInfo.CIPDeviceType != CIPDeviceType.ProgrammableLogicController)
                 {
                     filteredCollection.Add(model);
                     continue;
@@ -267,12 +269,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 if (string.IsNullOrEmpty(newHorLine.Name) || newHorLine.Name == beginItem.Name)
                 {
                     NetworkLineInfo curHorLineModel = GetHorizontalNWLineModel(newHorizontalLineConnectorUid);
-                    if (newHorLine.Name == beginItem.Name && beginItem.Name == FieldbusType.MODBUS.ToString() && CheckDifferentInterfaceTypeInModbus(newHorLine.Uid, (InterfaceType)beginItem.Tag, curDevModel))
+                    if (newHorLine.Name == beginItem.Name && beginItem.Name == FieldbusType.Modbus.ToString() && CheckDifferentInterfaceTypeInModbus(newHorLine.Uid, (InterfaceType)beginItem.Tag, curDevModel))
                     {
                         string diffModbusInterfaceErrMsg = GetDiffModbusInterfaceErrorMessage(curDevModel);
                         fileFormatRepositoy.ShowMessageInErrorListLayout(ErrorListItemType.Error, diffModbusInterfaceErrMsg, UIFrameworkManager.LanguageManager.GetString("NWC_NetworkConfiguration_Topology"), curDevModel.DeviceName);
                     }
-                    else if (newHorLine.Name == beginItem.Name && beginItem.Name == FieldbusType.CANOPEN.ToString() && !CheckIsValidCANopenConnect(curDevModel, curHorLineModel))
+                    else if (newHorLine.Name == beginItem.Name && beginItem.Name == FieldbusType.CANopen.ToString() && !CheckIsValidCANopenConnect(curDevModel, curHorLineModel))
                     {
                         fileFormatRepositoy.ShowMessageInErrorListLayout(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("NWC_CANOPEN_MODE_ERROR"), UIFrameworkManager.LanguageManager.GetString("NWC_NetworkConfiguration_Topology"), curDevModel.DeviceName);
                     }
@@ -287,7 +289,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                 // type; the message differs for CANopen and other buses.
                                 if (!CheckIsValidSCMConnect((FieldbusType)curHorLineModel.FieldbusType, curDevModel, curHorLineModel))
                                 {
-                                    if (curHorLineModel.FieldbusType == FieldbusType.CANOPEN)
+                                    if (curHorLineModel.FieldbusType == FieldbusType.CANopen)
                                     {
                                         fileFormatRepositoy.ShowMessageInErrorListLayout(ErrorListItemType.Error, UIFrameworkManager.LanguageManager.GetString("NWC_WANING_MESSAGE_SCM_CONNECT_LIMIT"), UIFrameworkManager.LanguageManager.GetString("NWC_NetworkConfiguration_Topology"), curDevModel.DeviceName);
                                     }

@@ -4,7 +4,7 @@ using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.DevExpressExtension.Diagram;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework.Mvvm;
@@ -24,9 +24,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             if (curCPU is not null)
             {
                 DiagramContainer containerOfCurCPU = Items.OfType<DiagramContainer>().FirstOrDefault(diagram => diagram.IsCPUContainer()
-                                                                                                             && (diagram.UID == curCPU.DeviceId));
+                                                                                                             && (diagram.Uid == curCPU.DeviceId));
 
-                curCPU.ControllerModule ??= controllerModule;
+                curCPU.ControllerModule ??= (ControllerModuleBase)controllerModule;
 
                 if (curCPU.ControllerModule.IsSupportExtenCard)
                 {
@@ -127,7 +127,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
                                         if (containerOfCurCPU is not null)
                                         {
-                                            if ((singletonNetworkInfoCollection.Value.FirstOrDefault()).FieldbusType is FieldbusType.Modbus_TCP)
+                                            if ((singletonNetworkInfoCollection.Value.FirstOrDefault()).FieldbusType is FieldbusType.ModbusTcp)
                                             {
                                                 NetworkInfo eipNwInfo = funcCardPortInfo.UserSelectItem.NetworkInfoManager.NetworkInfoCollectionDict.LastOrDefault().Value.FirstOrDefault();
                                                 eipNwInfo.Name = funcCardPortInfo?.UserSelectItem?.ExtensionNo;
@@ -142,7 +142,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                             UpdatePortsInCPUContainers(curCPU, containerOfCurCPU, 
                                                                       ((KeyValuePair<int, NetworkInfoCollection>)(
                                                                         curCPU.NetworkInfoCollectionDict.FirstOrDefault(
-                                                                            dict => dict.Value.FirstOrDefault().FieldbusType == FieldbusType.EIP))), true);
+                                                                            dict => dict.Value.FirstOrDefault().FieldbusType == FieldbusType.EtherNetIP))), true);
                                         }
 
                                         // 新功能卡插入或更换功能卡 UploadPLC發現CANopen Master/Slave參數設定與網路拓譜模型不同 Sync後模型參數須同步
@@ -203,7 +203,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                                 UpdatePortUIAndParaSetting(curFuncPortShape, networkInfo.StationInfo);
                                             }
                                         }
-                                        else if (singletonNetworkInfoCollection.Value.FirstOrDefault().FieldbusType == FieldbusType.Modbus_TCP)
+                                        else if (singletonNetworkInfoCollection.Value.FirstOrDefault().FieldbusType == FieldbusType.ModbusTcp)
                                         {
                                             NetworkInfo eipNwInfo = funcCardPortInfo.UserSelectItem.NetworkInfoManager.NetworkInfoCollectionDict.LastOrDefault().Value.FirstOrDefault();
                                             eipNwInfo.Name = funcCardPortInfo?.UserSelectItem?.ExtensionNo;
@@ -230,7 +230,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
                                             if (containerOfCurCPU is not null)
                                             {
-                                                NetworkInfo networkInfo = NetworkDataAPI.GetNetworkInfoList(curCPU, newPortId, FieldbusType.Modbus_TCP).FirstOrDefault();
+                                                NetworkInfo networkInfo = NetworkDataAPI.GetNetworkInfoList(curCPU, newPortId, FieldbusType.ModbusTcp).FirstOrDefault();
                                                 DiagramShape curFuncPortShape = containerOfCurCPU.Items.OfType<DiagramShape>()
                                                                                                        .FirstOrDefault(shape => shape.Uid.Contains($"{curCPU.DeviceId}{SLASH}{newPortId}"));
                                                 UpdatePortUIAndParaSetting(curFuncPortShape, networkInfo.IPAddress);

@@ -5,14 +5,12 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Xml.Linq;
 using DevExpress.Xpf.Diagram;
-using PelreLin.DranoVel.Solradex.ViewModel;
 using PelreLin.DranoVel.Common.Utility;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Base;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
-using PelreLin.DranoVel.DevExpressExtension.Converter;
-using PelreLin.DranoVel.DevExpressExtension.ViewModel;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.ProjectFile.Latest;
@@ -20,17 +18,13 @@ using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.UIFramework.Commands;
 using PelreLin.DranoVel.Configuration.CommonModel.Hardware;
 using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Configuration.NetworkTopology.Model.Common.Common;
-using PelreLin.DranoVel.ProjectFile.Latest.Parameter;
 using PelreLin.DranoVel.Tag;
-using PelreLin.DranoVel.Tag.DataContract;
 using PelreLin.DranoVel.UIFramework;
 using SolsaVel.Network.EtherNetIP.Structure;
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Communication.Eip;
-using PelreLin.DranoVel.Communication.Fieldbus;
-using PelreLin.DranoVel.Core.Utility;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
+using DeviceModel = PelreLin.DranoVel.Product.DescriptionFile.Models.DeviceModel;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
     public partial class NetworkTopologyViewModel : Base.NetworkTopologyViewModel, INetworkFileInfo, IDisposable, ICommandRerouter, System.ComponentModel.INotifyPropertyChanged {
@@ -97,7 +91,6 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
             }
         }
 
-        public bool IsUsedForDataExchange { get; set; }
 
         public NetworkLineInfo NetworkLineModelOfSelectedDevice { get; set; }
 
@@ -375,6 +368,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
             this.ParaMappedNwModelDict = new Dictionary<IParameterItem, string>();
             this.RTUMasterRelationDict = new Dictionary<string, string>();
             this.CurHighlightedDevices = new HashSet<NetworkNodeInfo>();
+            this.Items.CollectionChanged += RecordItemsChange;
         }
         #endregion
 

@@ -1,10 +1,11 @@
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.ProjectFile.Latest;
+using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Helpers;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
-using PelreLin.DranoVel.UIFramework.Modules.MessageManager;
 using PelreLin.DranoVel.UIFramework.Modules.WindowView;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using System;
@@ -198,7 +199,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 _allFieldbus.Add((EnumHelper.GetDescription(FieldbusType.EtherNetIP) + " (" + EnumHelper.GetDescription(InterfaceType.Port1) + ")"));
                 _allFieldbus.Add((EnumHelper.GetDescription(FieldbusType.EtherNetIP) + " (" + EnumHelper.GetDescription(InterfaceType.Port2) + ")"));
                 _allFieldbus.Add((EnumHelper.GetDescription(FieldbusType.EtherNetIP) + " (" + EnumHelper.GetDescription(InterfaceType.Port3) + ")"));
-                _allFieldbus.Add((EnumHelper.GetDescription(FieldbusType.ModbusTCP)));
+                _allFieldbus.Add((EnumHelper.GetDescription(FieldbusType.ModbusTcp)));
                 _allFieldbus.Add((EnumHelper.GetDescription(FieldbusType.CANopen)));
                 _allFieldbus.Add((EnumHelper.GetDescription(FieldbusType.DeviceNet)));
             }
@@ -336,7 +337,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 int cnt = 0;
                 foreach (var portItem in nwInfoCollectionDictPair.Value)
                 {
-                    if (portItem.FieldbusType == FieldbusType.None)
+                    if (portItem.FieldbusType == FieldbusType.NONE)
                     {
                         isSlave = true;
                     }
@@ -487,7 +488,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
         internal void QuickConnectionViewKeyDown(object sender, KeyEventArgs e)
         {
-            if (sender is PopupWindowView && e.Key == Key.Escape)
+            if (sender is PopupWindowView && e.Key == System.Windows.Input.Key.Escape)
                 RaiseClosed();
         }
 
@@ -511,7 +512,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 return;
             }
 
-            FieldbusType fieldbusType = FieldbusType.None;
+            FieldbusType fieldbusType = FieldbusType.NONE;
 
             InterfaceType interfaceType = InterfaceType.Port1;
             if (currentFieldbus.IndexOf(LEFT_PARENTHESES) > 0)
@@ -590,7 +591,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             }
 
             // 需求：MTCP主站則不能連接FOPC
-            if (currentFieldbus.Contains(EnumHelper.GetDescription(FieldbusType.ModbusTCP)))
+            if (currentFieldbus.Contains(EnumHelper.GetDescription(FieldbusType.ModbusTcp)))
             {
                 foreach (QuickConnectionNetworkDevice item in SelectedMasterItems)
                 {

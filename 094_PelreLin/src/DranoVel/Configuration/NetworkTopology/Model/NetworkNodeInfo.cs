@@ -66,6 +66,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
         /// <summary>Function cards of the device with their ports.</summary>
         public List<NetworkFunctionCardInfo> NetworkFunctionCardInfoList { get; set; } = new List<NetworkFunctionCardInfo>();
 
+        /// <summary>The connections of the function cards kept while the CPU's cards are re-read (hardware scan or upload; 093).</summary>
+        public Dictionary<NetworkFunctionCardInfo, ConnectionInfo> ClonedFunctionCardConnectionInfos { get; } = new Dictionary<NetworkFunctionCardInfo, ConnectionInfo>();
+
         /// <summary>Controller module of a PLC whose rack carries network modules.</summary>
         public ControllerModuleBase ControllerModule { get; set; }
 
@@ -87,6 +90,68 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
         public Visibility MSLampImageVisible { get; set; }
 
         public Visibility NSLampImageVisible { get; set; }
+
+        // Members below added for the network designer (093) and tree (119).
+        /// <summary>Fieldbus settings of the node (EIP connections, CANopen master node id and slave settings).</summary>
+        public FieldbusConfigInfoModel FieldbusConfigInfoModel { get; set; } = new FieldbusConfigInfoModel();
+
+        /// <summary>Device id of the node this module node belongs to; null for a device of its own.</summary>
+        public string MasterIdOfModule { get; set; }
+
+        public bool IsOnline { get; set; }
+
+        /// <summary>True for a node rebuilt from the data of an upload.</summary>
+        public bool IsAddByUploadRecovered { get; set; }
+
+        public bool IsCopyPaste { get; set; }
+
+        public VirtualRack VirtualRack { get; set; }
+
+        public string SerialNumber { get; set; }
+
+        public string ToolTip { get; set; }
+
+        public double Opacity { get; set; } = 1d;
+
+        public ImageSource StatusImageSource { get; set; }
+
+        public ImageSource LightImageSource { get; set; }
+
+        public ImageSource MSLampImageSource { get; set; }
+
+        public ImageSource NSLampImageSource { get; set; }
+
+        public bool MSLampImageBlink { get; set; }
+
+        public bool NSLampImageBlink { get; set; }
+
+        public ImageSource DeviceNotSupportIconSource { get; set; }
+
+        public Visibility WarningIconVisible { get; set; } = Visibility.Collapsed;
+
+        /// <summary>The opacity and tool tip the node is drawn with.</summary>
+        public void GetOpacityAndToolTipInfo(out double opacity, out string toolTip)
+        {
+            opacity = Opacity;
+            toolTip = ToolTip;
+        }
+
+        /// <summary>The node's network settings of the fieldbus, with the port each stands on.</summary>
+        public List<(int portId, NetworkInfo networkInfo)> GetNetworkInfoList(FieldbusType fieldbusType)
+        {
+            var list = new List<(int portId, NetworkInfo networkInfo)>();
+            foreach (KeyValuePair<int, NetworkInfoCollection> pair in NetworkInfoCollectionDict)
+            {
+                foreach (NetworkInfo info in pair.Value)
+                {
+                    if (info.FieldbusType == fieldbusType)
+                    {
+                        list.Add((pair.Key, info));
+                    }
+                }
+            }
+            return list;
+        }
 
         public void Dispose()
         {
@@ -124,6 +189,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
 
         /// <summary>Connected device id to the port id it is connected by.</summary>
         public Dictionary<string, int> DeviceIndexDictionary { get; set; } = new Dictionary<string, int>();
+
+        /// <summary>The master device id and its port on this line (093); default when the line has no master.</summary>
+        public KeyValuePair<string, int> MasterDevicePort { get; set; }
+
+        /// <summary>Whether the baud rates of the devices on this line are still to be checked against each other (093, 119).</summary>
+        public bool IsNeedCheckBaudRateSetting { get; set; }
 
         public void Dispose()
         {

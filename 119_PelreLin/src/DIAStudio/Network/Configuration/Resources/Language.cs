@@ -1,5 +1,6 @@
 using PelreLin.DIAStudio.UIFramework.Globalization;
-using PelreLin.DIAStudio.Localization.Resources;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.Localization.Resources;
 using System.Diagnostics.CodeAnalysis;
 
 namespace PelreLin.DIAStudio.Network.Configuration.Resources
@@ -27,7 +28,7 @@ namespace PelreLin.DIAStudio.Network.Configuration.Resources
         {
             // The resources are looked up in the assembly that holds UnifiedLanguage, under that
             // base name, not in this assembly.
-            this.stringResource = new System.Resources.ResourceManager("PelreLin.DIAStudio.Localization.Resources.Language", typeof(UnifiedLanguage).Assembly);
+            this.stringResource = new System.Resources.ResourceManager("PelreLin.DranoVel.Localization.Resources.Language", typeof(UnifiedLanguage).Assembly);
          }
         #endregion Constructors
 

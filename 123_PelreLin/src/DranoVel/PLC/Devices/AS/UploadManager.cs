@@ -337,7 +337,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
         public void InitialUploadItem()
         {
             device.UploadItem = new UploadItem(device.Name, "", true);
-            device.UploadItem.PasswordPageType = PasswordPageType.ProgramSecurity;
+            device.UploadItem.PasswordPageType = PasswordPageType.PWD_PAGE_PROG;
             try
             {
                 //先確認是否與設備有連線，沒有的話Description設置為設備通訊失敗
@@ -1487,7 +1487,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             #region 設定 host和device的EIP RTU param
 
             var _hwCommunicationManager = this.hardwareConfiguration.HWCommunicationManager;
-            if (_hwCommunicationManager.GetCurrentFieldbusType() == FieldbusType.EIP_RTU)
+            if (_hwCommunicationManager.GetCurrentFieldbusType() == FieldbusType.EtherNetIP)
             {
                 _hwCommunicationManager.UploadAllEIPRtuParamters();
             }

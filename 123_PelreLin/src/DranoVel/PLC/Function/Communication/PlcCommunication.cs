@@ -659,7 +659,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
             // Disconnected is returned when CanConnect is false or neither identity read succeeds.
             VerifyDeviceResultType result = VerifyDeviceResultType.NotFound;
 
-            if (CanConnect == false)
+            if (CanConnect == false && !IsConnected)
                 return result;
 
             string productClass, productCode, firmwareVersion;
@@ -739,7 +739,7 @@ namespace PelreLin.DranoVel.PLC.Function.Communication
         /// <returns></returns>
         public bool CheckDeviceMatched()
         {
-            if (!CanConnect)
+            if (!CanConnect && !IsConnected)
                 return false;
             // Besides returning the result, this updates LastVerifyResult and IsDeviceMatched.
             return this.VerifyConnectedDevice() == VerifyDeviceResultType.Matched;

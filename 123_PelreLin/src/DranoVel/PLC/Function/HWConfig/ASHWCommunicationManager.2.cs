@@ -373,7 +373,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             }
 
             // The EIP RTU main device always reports a flashing run state and a matched status.
-            singleModule.ModuleStatusIndicator.StatusMatch = StatusIndicator.STATUS_MATCH.On;
+            singleModule.ModuleStatusIndicator.StatusMatch = StatusIndicator.STATUS_MATCH.NORMAL;
 
             return singleModule;
         }
@@ -413,7 +413,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             {
                 singleModule.ModuleStatusIndicator.StatusError = StatusIndicator.STATUS_ERROR.ERROR;
             }
-            singleModule.ModuleStatusIndicator.StatusMatch = StatusIndicator.STATUS_MATCH.On;
+            singleModule.ModuleStatusIndicator.StatusMatch = StatusIndicator.STATUS_MATCH.NORMAL;
 
             return singleModule;
         }

@@ -69,7 +69,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 			bool result = false;
 			switch (selectedRemoteNetworkView)
 			{
-			case FieldbusType.EIP_RTU:
+			case FieldbusType.EtherNetIP:
 				result = true;
 				break;
 			case FieldbusType.NONE:
@@ -217,7 +217,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 
 					IsNeedReadBackRegisterRangeInfo = true;
 					ModuleSettingManager.VirtualRackList.IsScan = false;
-					ModuleSettingManager.ModuleRegisterAllocator.ResetIO(FieldbusType.EIP_RTU);
+					ModuleSettingManager.ModuleRegisterAllocator.ResetIO(FieldbusType.EtherNetIP);
 					ModuleSettingManager.VirtualRackList.AllowAutoAllocate = true;
 					ModuleSettingManager.PopLoadingIcon = false;
 				}, true, false);
@@ -238,7 +238,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 				return;
 			}
 			eip_rtuModule.scmCommunicationInstance.ProcessManager.OnFinishEIP_RTU_HwOnlineModeEvent -= ProcessManager_OnFinishEIP_RTU_HwOnlineModeEvent;
-			IVirtualRack targetRack = ModuleSettingManager.VirtualRackList.FindRackByUIModule(FieldbusType.EIP_RTU, eip_rtuModule.UIModuleInstane);
+			IVirtualRack targetRack = ModuleSettingManager.VirtualRackList.FindRackByUIModule(FieldbusType.EtherNetIP, eip_rtuModule.UIModuleInstane);
 			if (targetRack != null)
 			{
 				if (resultStatus == ResultStatus.Success && moduleInfo != null && sysInfo != null)
@@ -406,7 +406,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
 						}
 						result = (isArrangementRestored && isParameterRestored);
 						break;
-					case FieldbusType.EIP_RTU:
+					case FieldbusType.EtherNetIP:
 						// For an EIP_RTU network only the main rack is restored from this upload.
 						// The remote racks are filled in by the per-RTU I/O scan started below,
 						// which runs even if the arrangement restore failed.

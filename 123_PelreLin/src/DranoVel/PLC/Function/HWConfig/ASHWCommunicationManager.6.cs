@@ -47,7 +47,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 var state = module.StatusIndicator.StatusMatch;
                 // The mismatching module itself keeps its current I/O mapping setting. Only the
                 // modules after it are disabled.
-                if (state == StatusIndicator.STATUS_MATCH.MODULE_MODEL_DIFF)
+                if (state == StatusIndicator.STATUS_MATCH.MISMATCH)
                 {
                     // The format string takes the extension number and then the rack name.
                     ModuleSettingManager.Str_HWOnlineDisMatchDesc = string.Format(stationErorr, module.ExtensionNo, ((VirtualRackBase)ModuleSettingManager.VirtualRackList.MainRack).Name);
@@ -74,7 +74,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                         }
 
                         var state = module.StatusIndicator.StatusMatch;
-                        if (state == StatusIndicator.STATUS_MATCH.MODULE_MODEL_DIFF)
+                        if (state == StatusIndicator.STATUS_MATCH.MISMATCH)
                         {
                             ModuleSettingManager.Str_HWOnlineDisMatchDesc = string.Format(stationErorr, module.ExtensionNo, rack.Name);
                             conflict = true;
@@ -235,11 +235,11 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                                 bitPlcParameter = scmModule.ParameterSetting.GetParameterById($"{plcParameter.Id}.{bitIndex}", false) as PlcParameter;
                                             }
                                         }
-                                        else if ((plcParameter.ParameterType == PelreLin.DranoVel.Product.DescriptionFile.ParameterType.DoubleWordU
+                                        else if ((plcParameter.ParameterType == PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Double_Precision_Unsigned
                                                   && !plcParameter.Configure.IsFieldTypeIPAddress
                                                   && !plcParameter.Configure.IsFieldTypeRegisterComboBox
                                                   && !plcParameter.Configure.IsFieldTypeRegisterStateComboBox)
-                                                 || plcParameter.ParameterType == PelreLin.DranoVel.Product.DescriptionFile.ParameterType.DoubleWord)
+                                                 || plcParameter.ParameterType == PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Double_Precision_Integer)
                                         {
                                             // Each 16-bit half of the raw value has its two bytes
                                             // reversed in place before BitConverter reads it.
@@ -255,7 +255,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                                             Array.Copy(tmpU16Byte2Swap, 0, tmpBytes, 2, 2);
 
                                             double transValue = 0d;
-                                            if (plcParameter.ParameterType == PelreLin.DranoVel.Product.DescriptionFile.ParameterType.DoubleWordU)
+                                            if (plcParameter.ParameterType == PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Double_Precision_Unsigned)
                                             {
                                                 transValue = BitConverter.ToUInt32(tmpBytes, 0);
                                             }

@@ -276,8 +276,8 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
             // Module enable flags are only sent when the power-on allocation mode is automatic
             // check or manual; in other modes the flag stays unset and the PLC gets no enable
             // list.
-            if (rackList.IoAllocationMode == IoAllocationSettingWhenPowerOnMode.AllowAutoCheck ||
-                rackList.IoAllocationMode == IoAllocationSettingWhenPowerOnMode.ManuallyOption)
+            if (rackList.IoAllocationMode == IoAllocationSettingWhenPowerOnMode.Auto ||
+                rackList.IoAllocationMode == IoAllocationSettingWhenPowerOnMode.Manual)
             {
                 ioModuleDataInfo.ModuleEnable.HasModuleConfigurationEnable = true;
                 // The enable array has a fixed size of 32; every visible module, on the main rack
@@ -296,7 +296,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 }
                 // Remote rack modules are appended after the main rack ones only in manual mode,
                 // so their order follows the main rack first, then each remote rack in list order.
-                if (rackList.IoAllocationMode == IoAllocationSettingWhenPowerOnMode.ManuallyOption)
+                if (rackList.IoAllocationMode == IoAllocationSettingWhenPowerOnMode.Manual)
                 {
                     foreach (IVirtualRack rack in rackList.RemoteRackList)
                     {

@@ -1395,7 +1395,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig
                 // CPU states other than Normal and Stop leave the run indicator at its default.
                 switch (sysinfo.CPUStatus)
                 {
-                    case CPUStatus.Normal:
+                    case CPUStatus.RUN:
                         protocolModule.ModuleStatusIndicator.StatusRun = StatusIndicator.STATUS_RUN.RUN;
                         break;
                     case CPUStatus.STOP:

@@ -386,6 +386,9 @@ namespace PelreLin.DranoVel.Plc.Function.Oscilloscope
                 panel.IsActive = true;
         }
 
+        /// <summary>Opens (or activates) the data tracer's document, as a double click on its node does (the shell, 182).</summary>
+        public void ShowOscilloscopeView() => OnShowOscilloscopeView();
+
         public void OnAddVariableToDataTracer(List<VariableModel> selectedVars)
         {
             OnShowOscilloscopeView();

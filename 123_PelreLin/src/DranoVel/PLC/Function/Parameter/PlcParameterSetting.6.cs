@@ -275,12 +275,12 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 						}
 						catch (Exception ex)
 						{
-							ErrorListManager.AddItem(ErrorListType.DranoVelWindow, ErrorListItemType.Error,
+							ErrorListManager.AddItem(ErrorListType.DranoVel, ErrorListItemType.Error,
 								ex.Message, UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), this.DeviceName, string.Empty);
-							this.ErrorListManager.AddItem(ErrorListType.DranoVelWindow, ErrorListItemType.Error,
+							this.ErrorListManager.AddItem(ErrorListType.DranoVel, ErrorListItemType.Error,
 								"The RawData from ModbusAddress " + cpuParam.ModbusAddress + " caused converting error, please check the Parameter Type and Size of source DDF data.",
 								UIFrameworkManager.LanguageManager.GetString("CMS_PARAMETER_SETTING"), this.DeviceName, string.Empty);
-							UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.DranoVelWindow);
+							UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.DranoVel);
 						}
 					}
 				}

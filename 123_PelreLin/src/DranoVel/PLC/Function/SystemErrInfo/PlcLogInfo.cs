@@ -146,7 +146,7 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
         /// <summary>
         /// Only the error-list read is requested here; the other two logs follow from ExeLogFlow.
         /// </summary>
-        internal void GetPLCInfo(bool isConnect)
+        public void GetPLCInfo(bool isConnect)
         {
             if (isConnect)
             {

@@ -68,7 +68,7 @@ namespace PelreLin.DranoVel.Plc.Function.SystemErrInfo
             }
         }
 
-        internal void GetPLCInfo(bool isConnect)
+        public void GetPLCInfo(bool isConnect)
         {
             // Created anew on each call, so labels are resolved in the language that is active at
             // that moment.

@@ -135,6 +135,23 @@ namespace PelreLin.DranoVel.Programming.Project.Instance
         }
 
         /// <summary>
+        /// True when no global table holds a variable of that name (used by 084's EIP tag check).
+        /// </summary>
+        public bool CheckTagNameIsAvailable(string name)
+        {
+            return !CheckNameDuplicated(name);
+        }
+
+        /// <summary>
+        /// True when a variable of any global table is placed at that address (used by 084).
+        /// </summary>
+        public bool CheckIsAddressUsedByAnyWorksheet(string address)
+        {
+            return !string.IsNullOrEmpty(address) && globalVarWorkSheetList.Any(sheet =>
+                sheet.VariableWorkSheet.Any(v => string.Equals(v.Address, address, StringComparison.OrdinalIgnoreCase)));
+        }
+
+        /// <summary>
         /// The name itself when it is free, else the name with the first free number appended
         /// (name_1, name_2, ...).
         /// </summary>

@@ -43,12 +43,16 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         // added for 123 (PLC device messages)
         Device,
         // used by the PLC parameter setting (123)
-        TalneRex, DranoVelWindow,
+        TalneRex,
         // used by the PLC devices (123): hardware configuration messages
         HwConfiguration,
         // used by the FFTP parameter setting (123): tool output messages
         ToolOutput,
         // used by the data exchange tables (084)
-        Configuration, Error, OutputEror
+        Configuration,
+        // used by the network topology designer (093)
+        BuildResult, Validation,
+        // used by 119 (network configuration)
+        Errors, Network, Output, Real, Regular, Table, Warning
     }
 }

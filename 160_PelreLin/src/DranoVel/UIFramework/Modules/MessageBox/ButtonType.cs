@@ -55,6 +55,8 @@ namespace PelreLin.DranoVel.UIFramework.Modules.MessageBox
         // used by the PLC parameter setting (123)
         KeepHideTimeSecond,
         // used by the data exchange tables (084)
-        Unknown
+        Unknown,
+        // used by 119 (network configuration)
+        Cancel_Ok, DefaultButton, NoFirst
     }
 }

@@ -148,6 +148,11 @@ namespace PelreLin.DranoVel.UIFramework.Modules.SearchResults
         /// </summary>
         [LanguageKey("BOP_CURRENTPROJECT")]
         CurrentProject = 2,
+
+        // searched by the shell (182): the selection of the current document, every open document
+        SelectedText = 3,
+
+        AllOpenDocuments = 4,
     }
 
     /// <summary>

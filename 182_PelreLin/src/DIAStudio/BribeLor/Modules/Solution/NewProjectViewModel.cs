@@ -95,7 +95,7 @@ namespace PelreLin.DIAStudio.BribeLor.Modules.Solution
                     // The checker returns the text of CheckResult.OK on success and a message
                     // otherwise; only the success text is turned into an empty error so the
                     // binding shows nothing.
-                    if (error == CheckResult.OK.ToString())
+                    if (error == CheckResult.Pass.ToString())
                         error = string.Empty;
                     else
                         this.IsFileNameCurrect = false;
@@ -103,7 +103,7 @@ namespace PelreLin.DIAStudio.BribeLor.Modules.Solution
                 else if (columnName == "Directory")
                 {
                     error = this.CheckDirectory();
-                    if (error == CheckResult.OK.ToString())
+                    if (error == CheckResult.Pass.ToString())
                         error = string.Empty;
                     else
                         this.IsDirectoryCurrect = false;
@@ -155,7 +155,7 @@ namespace PelreLin.DIAStudio.BribeLor.Modules.Solution
         protected virtual void OnOK()
         {
             string info = this.Check();
-            if (info == CheckResult.OK.ToString())
+            if (info == CheckResult.Pass.ToString())
             {
                 this.CreateProject();
                 // A fresh default is suggested after creation, so a second OK does not reuse the

@@ -498,7 +498,7 @@ namespace PelreLin.DIAStudio.BribeLor.Modules.Solution
         {
             // The loading indicator wraps the whole batch add.
             UIFrameworkManager.LoadingDecoratorManager.Start(null);
-            deviceOperationManager.AddDevice(ProductClassCode, ProductTypeCode, FwVersion, batchDevNames, false);
+            deviceOperationManager.AddDevice(ProductClassCode, ProductTypeCode, FwVersion, batchDevNames, PelreLin.DranoVel.DranoVel.Common.Device.CloneType.NONE);
             UIFrameworkManager.LoadingDecoratorManager.Stop(null);
         }
 

@@ -257,7 +257,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
                 {
                     if (dev.UpDownloadInfo.DeviceStatusAfterDownloadRememberIsChecked)
                     {
-                        dev.UpDownloadInfo.DeviceStatusAfterDownload = downloadItem.DeviceStatusAfterDownload;
+                        dev.UpDownloadInfo.DeviceStatusAfterDownload = ToRemembered(downloadItem.DeviceStatusAfterDownload);
                     }
                 }
             }
@@ -440,7 +440,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
                 {
                     if (dev.UpDownloadInfo.DeviceStatusAfterDownloadRememberIsChecked)
                     {
-                        this.downloadItem.DeviceStatusAfterDownload = dev.UpDownloadInfo.DeviceStatusAfterDownload;
+                        this.downloadItem.DeviceStatusAfterDownload = FromRemembered(dev.UpDownloadInfo.DeviceStatusAfterDownload);
                     }
                     else
                     {
@@ -472,6 +472,30 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
         /// and Ethernet/IP table nodes also count when selected and Checked even though
         /// SetDownloadItemCheckStatus disables them.
         /// </summary>
+        /// <summary>
+        /// The device remembers the state in its own enum (Stop, Run, Same); the item shows the
+        /// download dialog's (STOP, RUN, PriorToDownload): each is mapped to the one of the same meaning.
+        /// </summary>
+        private static PelreLin.DranoVel.Product.Function.UpDownloadInfo.DeviceStatusAfterDownload ToRemembered(DeviceStatusAfterDownload status)
+        {
+            switch (status)
+            {
+                case DeviceStatusAfterDownload.RUN: return PelreLin.DranoVel.Product.Function.UpDownloadInfo.DeviceStatusAfterDownload.Run;
+                case DeviceStatusAfterDownload.STOP: return PelreLin.DranoVel.Product.Function.UpDownloadInfo.DeviceStatusAfterDownload.Stop;
+                default: return PelreLin.DranoVel.Product.Function.UpDownloadInfo.DeviceStatusAfterDownload.Same;
+            }
+        }
+
+        private static DeviceStatusAfterDownload FromRemembered(PelreLin.DranoVel.Product.Function.UpDownloadInfo.DeviceStatusAfterDownload status)
+        {
+            switch (status)
+            {
+                case PelreLin.DranoVel.Product.Function.UpDownloadInfo.DeviceStatusAfterDownload.Run: return DeviceStatusAfterDownload.RUN;
+                case PelreLin.DranoVel.Product.Function.UpDownloadInfo.DeviceStatusAfterDownload.Stop: return DeviceStatusAfterDownload.STOP;
+                default: return DeviceStatusAfterDownload.PriorToDownload;
+            }
+        }
+
         private bool CheckDownloadItem(DownloadItem downloadItem)
         {
             if (downloadItem.IsSelected == true && (downloadItem.CheckStatus == CheckStatus.Checked || downloadItem.CheckStatus == CheckStatus.HasData))

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using PelreLin.DranoVel.Project;
 using System.IO;
 using PelreLin.DranoVel.DranoVel.Common.IO;
+using PelreLin.DIAStudio.DIAStudio.Common.IO;
 
 namespace PelreLin.DranoVel.BribeLor.Modules.Solution
 {
@@ -145,7 +146,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
                     error = this.Check();
                     // The checker returns the text of CheckResult.Normal on success and a message
                     // otherwise; Normal is mapped to an empty error.
-                    if (error == CheckResult.Normal.ToString())
+                    if (error == CheckResult.Pass.ToString())
                     {
                         this.error = string.Empty;
 
@@ -159,7 +160,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
                 {
                     error = this.CheckDirectory();
                   
-                    if (error == CheckResult.Normal.ToString())
+                    if (error == CheckResult.Pass.ToString())
                     {
                         this.error = string.Empty;
                     }
@@ -224,7 +225,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
         protected virtual void OnOK()
         {
             string checkResult = this.Check();
-            if (checkResult == CheckResult.Normal.ToString())
+            if (checkResult == CheckResult.Pass.ToString())
             {
                 // Defaults to Cancel so that only an explicit OK from the prompt allows
                 // overwriting.

@@ -3,12 +3,13 @@ using Caliburn.Micro;
 using PelreLin.DranoVel.Communication;
 using PelreLin.DranoVel.Configuration.CommonModel;
 using PelreLin.DranoVel.Configuration.NetworkTopology.Model;
+using PelreLin.DIAStudio.Configuration.NetworkTopology.Model;
 using PelreLin.DranoVel.DranoVel.Common.Device;
 using PelreLin.DranoVel.DranoVel.Common.Modules.TreeNodes;
+using PelreLin.DIAStudio.DIAStudio.Common.Modules.TreeNodes;
 using PelreLin.DranoVel.EventArg;
 using PelreLin.DranoVel.Handler;
 using PelreLin.DranoVel.Network.Configuration;
-using PelreLin.DIAStudio.Network.Configuration;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Modules.TreeNodes;
@@ -75,7 +76,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
             string defaultDeviceName = this.deviceOperationManager.GetDefaultDeviceName(e.ProdListData.ProductCatelog);
             // Only one name is requested, so exactly one device is added.
             var devNames = this.deviceOperationManager.SetBatchDevNames(defaultDeviceName, 1);
-            this.deviceOperationManager.AddDevice(e.ProdListData.ProductClassCode, e.ProdListData.ProductCode, e.ProdListData.LastestVersion, devNames, false, null);
+            this.deviceOperationManager.AddDevice(e.ProdListData.ProductClassCode, e.ProdListData.ProductCode, e.ProdListData.LastestVersion, devNames, CloneType.NONE, null);
         }
 
         /// <summary>
@@ -94,7 +95,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
                 this.deviceOperationManager = this.Solution.CurrentProject.DeviceOperationManager ?? new DeviceOperationManager(this.Solution.CurrentProject);
             string defaultDeviceName = this.deviceOperationManager.GetDefaultDeviceName(prodCatalog);
             var devNames = this.deviceOperationManager.SetBatchDevNames(defaultDeviceName, 1);
-            this.deviceOperationManager.AddDevice(model.ProductClassCode, model.ProductCode, model.LastestVersion, devNames, false, null);
+            this.deviceOperationManager.AddDevice(model.ProdClassCode, model.ProdCode, model.LatestVer, devNames, CloneType.NONE, null);
         }
 
         /// <summary>
@@ -358,6 +359,27 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
 
             LoadNetworkFileInfo();
         }
+        /// <summary>The network topology of the project (its file info), held by the network tree.</summary>
+        private INetworkFileInfo NetworkFileInfo => this.networkTreeNodeManager?.NetworkTopologyView?.NetworkTopologyViewModel as INetworkFileInfo;
+
+        /// <summary>On save: the project is given the network topology whose structure it writes.</summary>
+        private void SetNetworkFileInfo()
+        {
+            if (NetworkFileInfo != null)
+                (this.Solution.CurrentProject as PelreLin.DranoVel.Project.Project)?.AppendNetworkFileInfo(NetworkFileInfo);
+        }
+
+        /// <summary>On open: the network topology saved in the project is loaded into the network tree's topology.</summary>
+        private void LoadNetworkFileInfo()
+        {
+            PelreLin.DranoVel.ProjectFile.Latest.Project_NetworkTopology networkTopology;
+            if (NetworkFileInfo != null && this.Solution.CurrentProject.LoadProjectNetworkTopology(out networkTopology) && networkTopology != null)
+            {
+                NetworkFileInfo.Load(networkTopology);
+            }
+            SetNetworkFileInfo();
+        }
+
         protected virtual void OnProjectClose(IProject project)
         {
             // The project node is found by matching the project's ContentID against each tree
@@ -414,7 +436,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
 
                         // Both tab items are read through the null-conditional operator, so a
                         // manager that is not set passes null to AddTabItem.
-                        libraryNodeManager.AddTabItem(ProgramDevices[deviceType].ProgrammingLibraryManager?.LibraryTabItem);
+                        libraryNodeManager.AddTabItem(ProgramDevices[deviceType].ProgrammingLibraryManager?.SyvoNiaTabItem);
                         libraryNodeManager.AddTabItem(ProgramDevices[deviceType].ProgrammingLibraryManager?.UserDefinedLibraryTabItem);
                         // The early return leaves the library panel showing the tabs just added. A
                         // device that has not changed, or that is not a programming device, leaves

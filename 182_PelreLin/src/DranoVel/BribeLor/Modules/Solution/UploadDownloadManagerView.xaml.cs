@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using PelreLin.DranoVel.Network.Configuration;
-using PelreLin.DIAStudio.Network.Configuration;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Project;
 

@@ -2,7 +2,6 @@ using PelreLin.DranoVel.DranoVel.Common.Modules.Enum;
 using PelreLin.DIAStudio.DIAStudio.Common.Modules.EventArgs;
 using PelreLin.DranoVel.IO;
 using PelreLin.DranoVel.Network.Configuration;
-using PelreLin.DIAStudio.Network.Configuration;
 using PelreLin.DranoVel.Product.Device;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Communication;
@@ -737,7 +736,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
             // Only items whose text is not already the localized ready text are set to Ready.
             if (uploadItem.Progress != UIFrameworkManager.LanguageManager.GetString("COM_UPLOAD_READY_FOR_UPLOAD"))
             {
-                uploadItem.SetStatus(UploadStatus.Ready);
+                uploadItem.SetStatus(UploadStatus.ReadyForUpload);
             }
         }
 
@@ -758,7 +757,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
             // Only items whose text is not already the localized ready text are set to Ready.
             if (downloadItem.Progress != UIFrameworkManager.LanguageManager.GetString("COM_DOWNLOAD_READY_FOR_DOWNLOAD"))
             {
-                downloadItem.SetStatus(DownloadStatus.Ready);
+                downloadItem.SetStatus(DownloadStatus.ReadyForDownload);
             }
         }
 

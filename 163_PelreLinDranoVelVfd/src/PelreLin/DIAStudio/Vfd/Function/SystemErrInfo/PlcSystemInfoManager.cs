@@ -187,7 +187,7 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
             // the null checks.
             if (initialList[MultiTabViewModel.GetSystemInfoVM_PropertyName()] == true)
             {
-                this._plcSystemInfo = new PlcSystemInfo(this._processManager);
+                this._plcSystemInfo = new PlcSystemInfo(new VfdPlcResource(this.DeviceResource));
             }
 
 
@@ -195,7 +195,7 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
                 (initialList[MultiTabViewModel.GetProgramChangeLogVM_PropertyName()] == true) ||
                 (initialList[MultiTabViewModel.GetStatusChangeLogVM_PropertyName()] == true))
             {
-                this._plcLogInfo = new PlcLogInfo(this._processManager);
+                this._plcLogInfo = new PlcLogInfo(new VfdPlcResource(this.DeviceResource));
             }
 
 
@@ -224,7 +224,7 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
             
             if ((this._plcLogInfo != null) && (this._systemErrorPanelVM.MultiTabVM.ErrorInfoVM != null))
             {
-                this._plcLogInfo.plcErrLogInfo = this._systemErrorPanelVM.MultiTabVM.ErrorInfoVM.PLCErrorLog;
+                this._plcLogInfo.plcErrLogInfo = this._systemErrorPanelVM.MultiTabVM.ErrorInfoVM.PLCErrorLogWithModel;
             }
 
             if ((this._plcLogInfo != null) && (this._systemErrorPanelVM.MultiTabVM.ProgramChangeLogVM != null))
@@ -533,8 +533,8 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
 
 
             // Log 資料
-            this._plcSystemInfo?.GetPLCInfo(autoUpdate: false);
-            this._plcLogInfo?.GetPLCInfo(autoUpdate: false);
+            this._plcSystemInfo?.GetPLCInfo(isConnect: false);
+            this._plcLogInfo?.GetPLCInfo(isConnect: false);
 
 
             // The connection check runs on its own thread so the UI is not blocked while
@@ -564,8 +564,8 @@ namespace PelreLin.DIAStudio.Vfd.Function.SystemErrInfo
                 {
                     // Auto-update is started only after the connection checks out. The earlier
                     // calls in Refresh use autoUpdate false.
-                    this._plcSystemInfo?.GetPLCInfo(autoUpdate: true);
-                    this._plcLogInfo?.GetPLCInfo(autoUpdate: true);
+                    this._plcSystemInfo?.GetPLCInfo(isConnect: true);
+                    this._plcLogInfo?.GetPLCInfo(isConnect: true);
 
                     // 元件更新，狀態為成功
                     this._systemErrorPanelVM.ShowCommunicationMessage(isSuccess: true, refreshType: refreshType, deviceName: this.DeviceResource.DeviceName);

@@ -46,7 +46,7 @@ using PelreLin.DranoVel.UIFramework.Modules.ContextMenu;
 using PelreLin.DranoVel.UIFramework.Modules.BookMark;
 using PelreLin.DranoVel.UIFramework.Mvvm;
 using PelreLin.DranoVel.Project;
-using PelreLin.DranoVel.Network.Configuration;
+using NetworkConfigurationViewModel = PelreLin.DranoVel.Network.Configuration.NetworkConfigurationViewModel;
 using PelreLin.DranoVel.Threading;
 using PelreLin.DranoVel.PLC.Function.Communication;
 using PelreLin.DranoVel.Plc.Function.Oscilloscope;
@@ -65,6 +65,7 @@ using PelreLin.DranoVel.Communication.UI.Scan;
 using DevExpress.Xpf.Docking;
 using PelreLin.DranoVel.Programming.Utility;
 using PelreLin.DranoVel.Resources;
+using PelreLin.DIAStudio.Resources;
 using PelreLin.DranoVel.Common.Utility.Extension;
 using System.Text;
 using System.Threading;
@@ -241,7 +242,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
             {
                 // The language switch is reached only when the first device exposes a
                 // PLC_DATA_TRACER node.
-                new DeviceOperationManager(project).AddDevice("0001", "0x000002000001", "01.04.00", new ObservableCollection<string> { "Controller_1" }, false, null);
+                new DeviceOperationManager(project).AddDevice("0001", "0x000002000001", "01.04.00", new ObservableCollection<string> { "Controller_1" }, CloneType.NONE, null);
                 IDevice device = project.Devices.FirstOrDefault();
                 if (device != null)
                 {
@@ -249,7 +250,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
                     device.FunctionNode.TryGetValue("PLC_DATA_TRACER", out toolNode);
                     if (toolNode != null)
                     {
-                        (toolNode as PlcDataTracer).OnShowOscilloscopeView();
+                        (toolNode as PlcDataTracer).ShowOscilloscopeView();
                         LanguageType languageType;
                         GetLanguageTypeSettingByIPC(out languageType);
                         UIFrameworkManager.LanguageManager.ChangeLanguage(languageType.GetDescription());
@@ -1137,11 +1138,11 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
         {
             CommandViewModel selector = new CommandViewModel("PriteRix", DelegateCommandFactory.Create(() =>
             {
-                AppHandler.Instance().RunApplication(APPTag.PriteRix);
+                AppHandler.Instance().RunApplication(AppInfo.APPTag.PriteRix);
             }), null) { IsEnabled = false };
             CommandViewModel screen = new CommandViewModel("DIAScreen", DelegateCommandFactory.Create(() =>
             {
-                AppHandler.Instance().RunApplication(APPTag.DIAScreen);
+                AppHandler.Instance().RunApplication(AppInfo.APPTag.DIAScreen);
             }), null);
             return new CommandViewModel[] { selector, screen };
         }
@@ -2011,7 +2012,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
                         }
                         break;
                     }
-                case SearchDocumentMode.EntireProject:
+                case SearchDocumentMode.CurrentProject:
                     {
                         foreach (IDevice device in ProjectDevices)
                         {

@@ -346,7 +346,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer.Document.View
                 section.Add(type);
                 key.Add(i.ToString());
             }
-            EDSManager.GetMultiKey(fileName, FieldbusType.CanOpen, ref section, ref key, ref value);
+            EDSManager.GetMultiKey(fileName, FieldbusType.CANopen, ref section, ref key, ref value);
             return maxIndex;
         }
 

@@ -1,0 +1,27 @@
+// Stand-in for WPF's panels and plain controls (PresentationFramework), at run time under Mono only:
+// the types that views hold fields of, so classes holding such a view (the drive's oscilloscope) load.
+// Nothing is drawn.
+namespace System.Windows.Controls
+{
+    public class Grid : Panel { }
+    public class StackPanel : Panel { }
+    public class ScrollViewer : ContentControl { }
+    public class HeaderedContentControl : ContentControl { }
+    public class GroupBox : HeaderedContentControl { }
+    public class ItemsControl : Control { }
+    public class ComboBox : Primitives.Selector { }
+}
+
+namespace System.Windows.Controls.Primitives
+{
+    public class Selector : ItemsControl { }
+    public class ButtonBase : ContentControl { }
+    public class ToggleButton : ButtonBase { }
+}
+
+namespace System.Windows.Controls
+{
+    public class Button : Primitives.ButtonBase { }
+    public class CheckBox : Primitives.ToggleButton { }
+    public class RadioButton : Primitives.ToggleButton { }
+}
