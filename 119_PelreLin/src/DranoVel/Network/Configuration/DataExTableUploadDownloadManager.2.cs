@@ -94,7 +94,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                 {
                     // Each implicit table carries only its port number and the controller's rack
                     // and slot, so it is sent with default content.
-                    DataExTableInfo downCANopenTable = new DataExTableInfo(downloadItem.port);
+                    DataExTableInfo downCANopenTable = new DataExTableInfo(downloadItem.downFieldType);
                     downCANopenTable.IsRightLeftSide = false;
                     downCANopenTable.FunCard = DataExTableInfo.FunCardType.Ethernet;
                     curNetworkNodeInfo.ControllerModule.GetModuleLocation(out int downRackNo, out int downSlotNo);

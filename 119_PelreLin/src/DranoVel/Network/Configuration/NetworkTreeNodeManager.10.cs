@@ -130,6 +130,19 @@ namespace PelreLin.DranoVel.Network.Configuration
 
     public partial class NetworkTreeNodeManager
     {
+        // QIP codes of the CPU's EIP producing/consuming rule read by IsUploadProducingAndConsumingDataAreSame.
+        private enum CPUProducingAndConsumintType { Node0 = 0, Node1 = 1, Node3 = 3 }
+
+        // Upload state kept by RecoverNetworkConfigAfterUpload for RecoverNetworkCfgAfterUploadSuccessed.
+        private string cpuMasterDevId;
+        private Dictionary<UploadKeyModel, UploadInfoModel> dataExLists = new Dictionary<UploadKeyModel, UploadInfoModel>();
+        private int dataExCounts;
+        private List<Tuple<string, string>> matchInfoMessageList = new List<Tuple<string, string>>();
+
+        // The data-exchange table view models paired with the device id of their key.
+        private List<KeyValuePair<string, DataExchangeTableViewModel>> DataExInstanceList
+            => this.DicDataExchangeInstances.Select(p => new KeyValuePair<string, DataExchangeTableViewModel>(p.Key.deviceId, p.Value)).ToList();
+
         /// <summary>
         /// Returns the CPU's first connection line ID and the port index of the device at the other
         /// end of it. The line is assumed to hold exactly two devices. When the CPU is at neither
@@ -565,7 +578,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                     {
                         if (uploadPair.Key.FieldbusType == FieldbusType.EtherNetIP)
                         {
-                            var slaveDDFList = DdfManager.GetDevices(ExtFileProtocolType.EDS, uploadModel.SlaveQIPCode).ToList();
+                            var slaveDDFList = DdfManager.GetDevices(ExtFileProtocolType.EDS, uploadModel.SlaveQIPCode, out _, out _).ToList();
 
                             #region 唯一對應時添加
 

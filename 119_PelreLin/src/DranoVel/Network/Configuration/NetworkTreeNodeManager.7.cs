@@ -112,6 +112,16 @@ namespace PelreLin.DranoVel.Network.Configuration
 
         }
 
+        // Closes every data-exchange table and drops its view, so an upload restores into an empty set.
+        private void ClearAllDataExchangeTables()
+        {
+            foreach (var key in this.DicDataExchangeInstances.Keys.Union(this.DicDataExchangeViewCreated.Keys).ToList())
+            {
+                DeleteMasterDataExchangeTable(key);
+                this._dataExchangeViewDict.Remove(key);
+            }
+        }
+
         internal void RecoverNetworkConfigAfterUpload(string cpuMasterDevId, Dictionary<UploadKeyModel, UploadInfoModel> uploadSlaveDeviceDict, out bool? recoverSuccess)
         {
             try
@@ -121,6 +131,8 @@ namespace PelreLin.DranoVel.Network.Configuration
                 var dataExLists = uploadSlaveDeviceDict.Where(pair => pair.Value != null).ToDictionary(p => p.Key, p => p.Value);
                 int dataExCounts = dataExLists.Count;
                 List<Tuple<string, string>> matchInfoMessageList = new List<Tuple<string, string>>();
+                // Kept for RecoverNetworkCfgAfterUploadSuccessed, which reads them from the fields.
+                this.cpuMasterDevId = cpuMasterDevId; this.dataExLists = dataExLists; this.dataExCounts = dataExCounts; this.matchInfoMessageList = matchInfoMessageList;
 
                 // The clear is waited on so that the tables queued for restore below are added to
                 // an empty set. Restoring over old tables would hit the ContainsKey check in

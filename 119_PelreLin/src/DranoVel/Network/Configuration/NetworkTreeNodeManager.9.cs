@@ -250,7 +250,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                 // IDs are compared as strings because deviceId arrives as object. This holds
                 // whatever boxed type the caller passes.
-                var device = NetworkTopologyView?.NetworkTopologyViewModel?.NetworkDevices.FirstOrDefault(x => x.ID.ToString() == deviceId.ToString());
+                var device = NetworkTopologyView?.NetworkTopologyViewModel?.NetworkDevices.FirstOrDefault(x => x.DeviceId == deviceId.ToString());
                 if (DicDataExchangeViewCreated.Count > 0 && device != null)
                 {
                     // Marshalled to the UI thread because it writes bound row values. The scan
@@ -260,7 +260,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                         foreach (var view in DicDataExchangeViewCreated.Values)
                         {
                             NetworkConfigurationView dataExchangeView = view as NetworkConfigurationView;
-                            DataExchangeTableView dataExchangeTableView = dataExchangeView.NetworkConfigurationViewModel.DataExchangeTableView;
+                            DataExchangeTableView dataExchangeTableView = dataExchangeView.NetworkConfigurationViewModel.NetworkTableView as DataExchangeTableView;
                             DataExchangeTableViewModel dataExchangeTableViewModel = dataExchangeTableView.DataContext as DataExchangeTableViewModel;
                             // Only visible tables bound to this device are updated. The break
                             // below stops after the first match, so at most one table is refreshed

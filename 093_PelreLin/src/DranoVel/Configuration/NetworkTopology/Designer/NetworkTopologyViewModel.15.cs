@@ -266,8 +266,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             {
                 // No IP setting string is passed, so only the port's address is written. The call
                 // repeats once for each TCP/IP entry on the port, with the same arguments.
-                string ipSetting = null;
-                UpdateNetworkInfoToParaSetting(networkNodeInfo, portId.ToString(), ipAddress, ipSetting, false);
+                UpdateNetworkInfoToParaSetting(networkNodeInfo, portId.ToString(), ipAddress, null, false);
             }
         }
         #endregion ScanAddProgress
