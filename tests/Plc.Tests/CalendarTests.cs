@@ -20,7 +20,8 @@ namespace Plc.Tests
                 var calendar = (PlcCalendarManager)online.Plc.FunctionNode["PlcCalendar"];
                 var viewModel = new PlcCalendarViewModel(calendar.PlcResource);
 
-                Assert.True(SpinWait.SpinUntil(() => viewModel.ChangePlcClock != string.Empty, 10000), viewModel.CommandStatus);
+                // The reply sets date, clock and day in that order, on the communication thread.
+                Assert.True(SpinWait.SpinUntil(() => viewModel.ChangePlcDay != string.Empty, 10000), viewModel.CommandStatus);
                 Assert.Equal("2024-02-29", viewModel.ChangePlcDate);
                 Assert.Equal("13:45:30", viewModel.ChangePlcClock);
                 Assert.Equal("Thursday", viewModel.ChangePlcDay);
