@@ -39,9 +39,9 @@ namespace Plc.Tests
 
                 page.Password = page.PasswordValidation = "abcd1234";
                 page.SendPassword();
-                Assert.True(SpinWait.SpinUntil(() => page.StatusMessage == "SEC_IsSet", 10000), page.StatusMessage);
+                // The page's state is written after its message, on the communication thread.
+                Assert.True(SpinWait.SpinUntil(() => page.StatusMessage == "SEC_IsSet" && page.IsSetting, 10000), page.StatusMessage);
                 Assert.Equal("abcd1234", online.Controller.Password);
-                Assert.True(page.IsSetting);
 
                 // A wrong password is refused by the controller; the password stays.
                 page.Password = "wxyz";
