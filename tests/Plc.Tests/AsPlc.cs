@@ -155,6 +155,12 @@ namespace Plc.Tests
             installed = true;
         }
 
+        /// <summary>The digital module's I/O: one word of inputs (X) and one of outputs (Y), its first input named.</summary>
+        private const string DigitalIO = @"
+    <InstallLimit NodeType=""2"" SupportInReg=""X"" SupportOutReg=""Y"" />
+    <ModuleIO DEReadLen=""1"" DEWriteLen=""1"" />
+    <InDescr><Item-1 Name=""Start"" Length=""1"" /></InDescr>";
+
         private static string Ddf(string code, string type, string func)
         {
             return $@"<DDF>
@@ -162,7 +168,7 @@ namespace Plc.Tests
   <Product><OrigVersion FWVer=""{Version}"">
     <ProdIdent VendorCode=""0x01"" ProdCate=""Controller"" ProdClass=""PLC"" ProdSeries=""AS300"" ProdType=""{type}"" ProdCode=""{code}"" />
     <ProdDescr ProdFuncName=""{func}"" ProdDescrName=""{type} module"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" SlotNumber=""1"" />
-    <ProdAppear ProdWidth=""1"" CurrentConsumption=""0"" />
+    <ProdAppear ProdWidth=""1"" CurrentConsumption=""0"" />{(func == "DIO" ? DigitalIO : "")}
   </OrigVersion></Product>
   <Parameter><OrigVersion FWVer=""{Version}"">
     <Group><Grp-0 Name=""System"" GroupAttr=""0000"" ParamNo=""100|601"" /></Group>

@@ -2808,7 +2808,8 @@ namespace PelreLin.DranoVel.Configuration.ModuleSetting.Model
                     // The maximum comes from moduleList. For a replace, that list already excludes
                     // the replaced module.
                     maxBeforeRegDict = FindMaxRegisterAddress(moduleList, 0, moduleList.Count - 1, null);
-                    minAfterRegDict = FindMinRegisterAddress(srcRackList, 0, 0, null);
+                    if (srcRackList != null) // no remote racks on the selected network (Local): none after the main rack
+                        minAfterRegDict = FindMinRegisterAddress(srcRackList, 0, 0, null);
 
                     CalculateModuleRegisterLength(module, slotIdx, module.IsInRemoteRack);
                     cntInput = module.RegInputAddressLength;
