@@ -2,11 +2,14 @@
 // answers List Identity, opens and closes class 3 connections (Forward_Open, Forward_Close) and
 // answers over them Get Attribute All of the identity object and Set_Attribute_Single of the
 // Configuration Control attribute of its TCP/IP Interface objects (instances 1 and 2, one per
-// Ethernet port), which it keeps as written; on UDP it answers the List Identity broadcast of a
-// network scan. Words are little-endian, as in the encapsulation.
+// Ethernet port), which it keeps as written; Get_Attribute_Single and Set_Attribute_Single of
+// other attributes (the interface configuration and host name of those ports, the parameters of
+// an EDS link path) read and keep the bytes written under their path; on UDP it answers the List
+// Identity broadcast of a network scan. Words are little-endian, as in the encapsulation.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -23,11 +26,18 @@ namespace DeviceSim
         private readonly UdpClient udp;
         private readonly Dictionary<int, uint> configurationControl = new Dictionary<int, uint> { { 1, 0 }, { 2, 0 } };
         private readonly Dictionary<uint, uint> connections = new Dictionary<uint, uint>();
+        private readonly Dictionary<string, byte[]> attributes = new Dictionary<string, byte[]>();
         private readonly Random random = new Random();
         private int nextSession;
 
         public EipDevice(int port = DefaultPort)
         {
+            // Each port starts at 127.0.0.1/255.0.0.0 without gateway, name servers, domain and host name.
+            for (byte instance = 1; instance <= 2; instance++)
+            {
+                attributes[Key(new byte[] { 0x20, 0xF5, 0x24, instance, 0x30, 5 }, 0, 6)] = new byte[] { 127, 0, 0, 1, 255, 0, 0, 0 }.Concat(new byte[14]).ToArray();
+                attributes[Key(new byte[] { 0x20, 0xF5, 0x24, instance, 0x30, 6 }, 0, 6)] = new byte[2];
+            }
             listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             new Thread(AcceptLoop) { IsBackground = true }.Start();
@@ -260,11 +270,32 @@ namespace DeviceSim
                 response.AddRange(Identity());
                 response.Add(3);
             }
+            else if (service == 0x0E && request[pathAt + 1] == 0xF5 && request[pathAt + 5] == 3 && configurationControl.ContainsKey(request[pathAt + 3]))
+            {
+                response.AddRange(BitConverter.GetBytes(ConfigurationControl(request[pathAt + 3])));
+            }
+            else if (service == 0x0E) // Get_Attribute_Single: the bytes last written under the path
+            {
+                byte[] value;
+                lock (attributes)
+                    if (attributes.TryGetValue(Key(request, pathAt, pathEnd), out value))
+                        response.AddRange(value);
+                    else
+                        status = StatusPathUnknown;
+            }
             else if (service != 0x10) // only Set_Attribute_Single besides
             {
                 status = StatusServiceNotSupported;
             }
-            else if (request[pathAt + 1] != 0xF5 || !configurationControl.ContainsKey(request[pathAt + 3]))
+            else if (request[pathAt + 1] != 0xF5 || request[pathAt + 5] == 5 || request[pathAt + 5] == 6)
+            {
+                if (request[pathAt + 1] == 0xF5 && !configurationControl.ContainsKey(request[pathAt + 3]))
+                    status = StatusPathUnknown;
+                else
+                    lock (attributes)
+                        attributes[Key(request, pathAt, pathEnd)] = request.Skip(pathEnd).ToArray();
+            }
+            else if (!configurationControl.ContainsKey(request[pathAt + 3]))
             {
                 status = StatusPathUnknown;
             }
@@ -284,6 +315,11 @@ namespace DeviceSim
             answer.AddRange(new byte[] { status, 0 });
             answer.AddRange(response);
             return Cpf(data, 0xA1, BitConverter.GetBytes(toId), 0xB1, answer.ToArray());
+        }
+
+        private static string Key(byte[] request, int from, int to)
+        {
+            return BitConverter.ToString(request, from, to - from);
         }
 
         private static byte[] Cpf(byte[] request, ushort addressType, byte[] address, ushort dataType, byte[] payload)
