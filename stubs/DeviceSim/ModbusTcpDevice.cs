@@ -94,7 +94,7 @@ namespace DeviceSim
             }
         }
 
-        private byte[] Answer(byte[] pdu)
+        protected virtual byte[] Answer(byte[] pdu)
         {
             if (pdu.Length < 5)
             {

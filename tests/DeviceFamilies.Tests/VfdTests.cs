@@ -11,6 +11,8 @@ using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.Vfd.Device;
 using PelreLin.DranoVel.Vfd.Function.Communication;
 using PelreLin.DranoVel.Vfd.Function.Keypad;
+using PelreLin.DranoVel.Vfd.Function.Parameter;
+using PelreLin.DranoVel.Product.Function.Parameter;
 using Xunit;
 
 namespace DeviceFamilies.Tests
@@ -43,6 +45,18 @@ namespace DeviceFamilies.Tests
             UIFrameworkManager.ErrorListManager = new PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListManager();
         }
 
+        // The drive's parameters in its description file (Pg-ii at g << 8 | ii): group, item, attribute
+        // (0x0002: read-only), minimum, maximum, default, decimals.
+        private static readonly (int Group, int Item, string Attr, int Min, int Max, int Def, int Dot)[] Parameters =
+        {
+            (0, 6, "0x0002", 0, 65535, 0, 2),      // P0-06 firmware version
+            (0, 16, "0x0000", 0, 1, 0, 0),         // P0-16 load select
+            (1, 1, "0x0000", 0, 60000, 1000, 2),   // P1-01 acceleration time, s
+            (6, 17, "0x0002", 0, 65535, 0, 0), (6, 18, "0x0002", 0, 65535, 0, 0), (6, 19, "0x0002", 0, 65535, 0, 0),
+            (6, 20, "0x0002", 0, 65535, 0, 0), (6, 21, "0x0002", 0, 65535, 0, 0), (6, 22, "0x0002", 0, 65535, 0, 0),   // P6-17..22 fault records
+            (9, 0, "0x0000", 1, 254, 1, 0),        // P9-00 communication address
+        };
+
         /// <summary>A C2000 drive's description file with an Ethernet port, in the device data folder as the program finds it.</summary>
         private static string InstallDdf()
         {
@@ -51,20 +65,31 @@ namespace DeviceFamilies.Tests
             string path = Path.Combine(folder, DdfManager.GetDdfName(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Vfd, "0x00002342") + ".ddf");
             // As the parser reads a DDF file: the "0.6" header line, then the Base64 of the XML with
             // the count of its 'I', 'a' and 'n' characters written into it at the index of that count.
-            string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(@"<DDF>
+            var groups = new System.Text.StringBuilder();
+            var parameters = new System.Text.StringBuilder();
+            foreach (var group in Parameters.GroupBy(p => p.Group))
+            {
+                groups.Append($"<Grp-{group.Key} Name=\"P{group.Key}\" GroupAttr=\"0000\" ParamNo=\"{string.Join("|", group.Select(p => p.Group * 1000 + p.Item))}\" />");
+                foreach (var p in group)
+                {
+                    parameters.Append($"<Param-{p.Group * 1000 + p.Item} Name=\"P{p.Group}-{p.Item:D2}\" UnitName=\"\" Address=\"0x{(p.Group << 8) | p.Item:X4}\" " +
+                        $"CmdAttr=\"{p.Attr}\" Min=\"{p.Min}\" Max=\"{p.Max}\" Default=\"{p.Def}\" DotNumber=\"{p.Dot}\" />");
+                }
+            }
+            string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes($@"<DDF>
   <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
   <Product><OrigVersion FWVer=""1.00"">
     <ProdIdent VendorCode=""0x01"" ProdCate=""Drive"" ProdClass=""VFD"" ProdSeries=""C"" ProdSubseries=""VFD-C2000"" ProdType=""VFD-C2000"" ProdCode=""0x00002342"" />
     <ProdDescr ProdFuncName=""VFD"" ProdDescrName=""C2000 drive"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" />
   </OrigVersion></Product>
-  <Parameter><OrigVersion FWVer=""1.00""><Group /></OrigVersion></Parameter>
+  <Parameter><OrigVersion FWVer=""1.00""><Group>{groups}</Group><Param>{parameters}</Param></OrigVersion></Parameter>
   <Communication><OrigVersion FWVer=""1.00"">
     <Port DefPCCommPortId=""1""><Port-1 Id=""1"" Name=""LAN"" DefItemNum=""1"" IsFwdEnb=""0"" IsPortScanEnb=""0"">
       <Item-1 InterfaceType=""Ethernet"" ProtocolType=""ModbusTcp"" DefIPNum=""127.0.0.1"" DefPortNum=""502"" DefStationNum=""1"" /></Port-1></Port>
     <Baudrate><Baud-1 bps=""38400"" /></Baudrate><Format><Format-1 Type=""8,E,1"" /></Format><ProtocolMode><Mode-1 Mode=""RTU"" /></ProtocolMode>
   </OrigVersion></Communication>
   <Register><OrigVersion FWVer=""1.00"" /></Register>
-  <Exception><OrigVersion FWVer=""1.00"" /></Exception>
+  <Exception><OrigVersion FWVer=""1.00""><Error><Item-1 Code=""0x0007"" DescrName=""Over-voltage during acceleration"" /></Error></OrigVersion></Exception>
 </DDF>"));
             int count = System.Linq.Enumerable.Count(text, c => c == 'I' || c == 'a' || c == 'n');
             File.WriteAllText(path, "0.6\n" + text.Insert(count, count.ToString()));
@@ -173,6 +198,123 @@ namespace DeviceFamilies.Tests
                 Assert.Equal(VerifyDeviceResultType.NotMatched, result);
                 // The drive's function nodes count as connected only with a matched drive on the link.
                 Assert.False(((PelreLin.DranoVel.Vfd.Function.VfdNodeBase)device.VirtualKeyPad).IsConnected);
+            }
+        }
+
+        [Fact]
+        public void Parameters_TheParameterNodeReadsAndWritesTheDrivesRegisters()
+        {
+            using (var drive = new ModbusTcpDevice())
+            {
+                drive[VfdCommunication.SERIES_ADDRESS] = C2000;
+                drive[0x0101] = 1250;
+                var device = Connect(drive, out _);
+                var setting = device.ParameterSetting;   // the "ParameterSetting" node
+                var acceleration = (VfdParameter)setting.GetParameter(1, 1);
+
+                Assert.True(setting.GetValue(new IParameterItem[] { acceleration })[acceleration]);
+                Assert.Equal("12.50", acceleration.ValueText);
+
+                acceleration.BufferValueText = "30.00";
+                Assert.True(setting.SetValue(new IParameterItem[] { acceleration })[acceleration]);
+                Assert.Equal(3000, drive[0x0101]);
+                Assert.Equal("30.00", acceleration.ValueText);
+
+                // A value out of range is not sent, nor is a read-only parameter.
+                acceleration.BufferValueText = "700.00";
+                var firmware = (VfdParameter)setting.GetParameter(0, 6);
+                firmware.BufferValue = 9;
+                var results = setting.SetValue(new IParameterItem[] { acceleration, firmware });
+                Assert.False(results[acceleration]);
+                Assert.False(results[firmware]);
+                Assert.Equal(3000, drive[0x0101]);
+                Assert.Equal(0, drive[0x0006]);
+            }
+        }
+
+        [Fact]
+        public void SystemErrorInfo_TheDrivesDataAndFaultsComeFromItsStatusWordsAndFaultRecords()
+        {
+            using (var drive = new ModbusTcpDevice())
+            {
+                drive[VfdCommunication.SERIES_ADDRESS] = C2000;
+                drive[VfdCommunication.KW_ADDRESS] = 750;
+                drive[VfdCommunication.RATED_VOLTAGE_ADDRESS] = 460;
+                drive[VfdCommunication.RATED_CURRENT_ADDRESS] = 1800;
+                drive[0x0006] = 105;   // P0-06 firmware 1.05
+                drive[0x0900] = 3;     // P9-00 station 3
+                drive[VfdCommunication.ERROR_CODE_ADDRESS] = 7;
+                drive[0x0611] = 7;     // P6-17, the latest fault record
+                drive[0x0612] = 2;
+                var device = Connect(drive, out _);
+                var info = device.SystemInfoManager;   // the "ErrorMessage" node
+
+                info.RefreshSystemInformation();
+                var data = info.SystemData.Single().Value;
+                Assert.Equal("1.05", data["CMS_SystemErrorInfo_FIRMWAREVERSION"]);
+                Assert.Equal("7.5", data["CMS_SystemErrorInfo_RATEDPOWER"]);
+                Assert.Equal("460", data["CMS_SystemErrorInfo_RATEDVOLTAGE"]);
+                Assert.Equal("18", data["CMS_SystemErrorInfo_RATEDCURRENT"]);
+                Assert.Equal("3", data["CMS_SystemErrorInfo_COMMUNICATIONADDRESS"]);
+
+                info.RefreshErrorInformation(false);
+                var current = info.CurrentErrorList.Single();
+                Assert.Equal("0007", current.ErrorCode);
+                Assert.Equal("Over-voltage during acceleration", current.ErrorName);
+                Assert.Equal(new[] { "0007", "0002" }, info.HistoryErrorList.Select(e => e.ErrorCode));
+
+                // Reset with a fault still present keeps only the latest record.
+                info.RefreshErrorInformation(true);
+                Assert.Equal(new[] { "0007" }, info.HistoryErrorList.Select(e => e.ErrorCode));
+            }
+        }
+
+        [Fact]
+        public void Security_APasswordSetOnTheSecurityPageLocksTheDrivesPlcAndOnlyItUnlocksIt()
+        {
+            using (var drive = new VfdPlcDrive())
+            {
+                drive[VfdCommunication.SERIES_ADDRESS] = C2000;
+                var device = Connect(drive, out _);
+                Assert.NotNull(device.VfdSecurityManager);   // the "SEC_Security" node
+                // What the security page joins: a connector on the drive's communication, its
+                // callbacks set as the page's view models set them, and the process manager's
+                // results handed to it as the security node subscribes them.
+                var communication = (IVfdCommunication)device.Communication;
+                var connector = new PelreLin.DranoVel.Vfd.Function.Security.VfdConnector(communication);
+                var passwordStates = new System.Collections.Concurrent.BlockingCollection<bool>();
+                connector.connectStatus = connected => { };
+                connector.plcPassword = (isLocked, tries, initial) => passwordStates.Add(isLocked);
+                connector.plcID = (isLocked, initial) => { };
+                var manager = communication.ProcessManager;
+                manager.OnFinishPasswordSettingEvent += connector.ProcessManager_OnFinishPasswordSettingEvent;
+                manager.OnFinishPasswordCancelEvent += connector.ProcessManager_OnFinishPasswordCancelEvent;
+                // Each result is awaited after the connector has taken it (handlers run in order).
+                var results = new System.Collections.Concurrent.BlockingCollection<PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus>();
+                manager.OnFinishPasswordSettingEvent += (message, status) => results.Add(status);
+                manager.OnFinishPasswordCancelEvent += (message, status) => results.Add(status);
+                bool Locked()
+                {
+                    Assert.True(results.TryTake(out _, 10000));
+                    Assert.True(passwordStates.TryTake(out bool isLocked, 1000));
+                    return isLocked;
+                }
+
+                connector.ConntectPlc(null, EventArgs.Empty);
+                Assert.True(passwordStates.TryTake(out bool locked, 10000));
+                Assert.False(locked);
+
+                connector.CheckPassword("1234");
+                Assert.True(Locked());
+                Assert.Equal("1234", drive.Password);
+
+                // A wrong password leaves the PLC locked; the right one opens it.
+                connector.CheckPassword("4321");
+                Assert.True(Locked());
+                Assert.Equal("1234", drive.Password);
+                connector.CheckPassword("1234");
+                Assert.False(Locked());
+                Assert.Null(drive.Password);
             }
         }
     }

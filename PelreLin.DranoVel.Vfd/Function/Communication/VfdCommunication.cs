@@ -100,7 +100,22 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
 
         public bool IsNotSupportedQip => true;
 
-        public CommProcessManager ProcessManager => processManager ?? (processManager = new CommProcessManager());
+        /// <summary>
+        /// The drive's built-in PLC is reached through the VFD process manager (070) on this link,
+        /// as the PLC and motion families do with theirs; its thread runs until Dispose.
+        /// </summary>
+        public CommProcessManager ProcessManager
+        {
+            get
+            {
+                if (processManager == null)
+                {
+                    processManager = new PelreLin.DranoVel.Communication.CommProcessVFD.Process.VFDCommProcessMgr(this);
+                    processManager.StartCommthread();
+                }
+                return processManager;
+            }
+        }
 
         public VerifyDeviceResultType LastPlcVerifyResult { get; private set; } = VerifyDeviceResultType.NotFound;
 
@@ -580,7 +595,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
         void PelreLin.DranoVel.Communication.Application.IEthernetIPScan.StopScanEipNode() { }
         int IProcessManagerConfiguration.SlaveID => StationNumber;
         ushort IProcessManagerConfiguration.SerialNumber => throw new NotSupportedException();
-        PelreLin.DranoVel.Communication.Setup.IModbusSetup IProcessManagerConfiguration.ModbusSetup => throw new NotSupportedException();
+        PelreLin.DranoVel.Communication.Setup.IModbusSetup IProcessManagerConfiguration.ModbusSetup => Setup.ModbusSetup;
         bool IProcessManagerConfiguration.IsCommgrInstalled => false;
         bool IProcessManagerConfiguration.IsCommgrRunning => false;
         bool IProcessManagerConfiguration.IsDeviceMatched => LastVerifyResult == VerifyDeviceResultType.Matched;
@@ -589,7 +604,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Communication
         event Action IProcessManagerConfiguration.CommgrDisconnected { add { } remove { } }
         event Action<bool> IProcessManagerConfiguration.DeviceMatchedResultChanged { add { } remove { } }
         bool IProcessManagerConfiguration.CheckDeviceMatched() => VerifyConnectedDevice() == VerifyDeviceResultType.Matched;
-        VerifyCommgrResultType IProcessManagerConfiguration.VerifyCommgrCommunication() => ProcessManager.VerifyCommgrCommunication();
+        // The process manager asks back here (CommProcessManager.VerifyCommgrCommunication): the drive on the link is checked.
+        VerifyCommgrResultType IProcessManagerConfiguration.VerifyCommgrCommunication() => !IsConnected ? VerifyCommgrResultType.Without_ConnectVM
+            : VerifyConnectedDevice() == VerifyDeviceResultType.Matched ? VerifyCommgrResultType.VERIFY_COMM_OK : VerifyCommgrResultType.Find_Another_Device;
 
         #endregion
             #region MNTR (oscilloscope monitor over the serial link)

@@ -28,6 +28,24 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
         public static Dictionary<string, Dictionary<string, Dictionary<string, Dictionary<VfdParameterGroup, List<VfdConfiguration>>>>> TotalConfiguration { get; }
             = new Dictionary<string, Dictionary<string, Dictionary<string, Dictionary<VfdParameterGroup, List<VfdConfiguration>>>>>();
 
+        /// <summary>
+        /// Keeps a configuration read from the description file under its group (culture, device id,
+        /// firmware), where VfdParameterGroup.DeepCopy and the setting's reload find it.
+        /// </summary>
+        public static void Register(string id, string firmware, VfdParameterGroup group, VfdConfiguration configuration)
+        {
+            string culture = PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.CurrentCulture.ToString();
+            if (!TotalConfiguration.TryGetValue(culture, out var byId))
+                TotalConfiguration[culture] = byId = new Dictionary<string, Dictionary<string, Dictionary<VfdParameterGroup, List<VfdConfiguration>>>>();
+            if (!byId.TryGetValue(id, out var byFirmware))
+                byId[id] = byFirmware = new Dictionary<string, Dictionary<VfdParameterGroup, List<VfdConfiguration>>>();
+            if (!byFirmware.TryGetValue(firmware, out var groups))
+                byFirmware[firmware] = groups = new Dictionary<VfdParameterGroup, List<VfdConfiguration>>();
+            if (!groups.TryGetValue(group, out var list))
+                groups[group] = list = new List<VfdConfiguration>();
+            list.Add(configuration);
+        }
+
         public string Id { get; set; }
         public int Index { get; set; }
         public string Description { get; set; } = string.Empty;

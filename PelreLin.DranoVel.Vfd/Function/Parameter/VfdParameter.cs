@@ -34,6 +34,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
         {
             DeviceId = id;
             Firmware = firmware;
+            VfdConfiguration.Register(id, firmware, group, Configure);
             if (doWidestRange)
             {
                 // The widest range of the parameter's width: the editor accepts every value the

@@ -76,7 +76,11 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
         /// <summary>A group (or a customer group's collection) changed: the setting's data changed.</summary>
         public void VfdParameterGroup_OnDataChanged(object sender, EventArgs e) => RaiseOnDataChanged(sender, e);
 
-        private void LanguageManager_LanguageChanged(object sender, EventArgs e) => ReloadParserDdfXml();
+        private void LanguageManager_LanguageChanged(object sender, EventArgs e)
+        {
+            RefreshLanguageType();
+            ReloadParserDdfXml();
+        }
 
         private void VfdResource_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -114,7 +118,8 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter
                 parameter.BufferValue = parameter.Value;
         }
 
-        public void RefreshLanguageType() => ReloadParserDdfXml();
+        /// <summary>Takes the UI language as the language the description file's texts are read in.</summary>
+        public void RefreshLanguageType() => _languageType = PelreLin.DranoVel.Product.Function.SystemErrorInfo.CommonUtility.GetCurrentLanguage();
 
         /// <summary>Raised when a download to (or upload from) the drive ends, with whether it succeeded.</summary>
         public event Action<IToolNode, bool> OnDownloadToDeviceFinished;
