@@ -33,7 +33,9 @@ namespace PelreLin.DranoVel.UIFramework
         // used by the PLC parameter setting (123)
         Wait,
         // used by 119 (network configuration)
-        NetworkTopology
+        NetworkTopology,
+        // the drawing of the network topology (093)
+        Render
     }
 
     /// <summary>Something that reports the steps of its long loads.</summary>

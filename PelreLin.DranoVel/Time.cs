@@ -27,13 +27,11 @@ namespace PelreLin.DranoVel
             }
         }
         /// <summary>
-        /// Runs the action and writes its duration under the given label to the trace output (used by 119/093).
+        /// Runs the action and times it under the given label through the performance evaluation (used by 119/093).
         /// </summary>
         public static void Measure(System.Action action, string label)
         {
-            var watch = Stopwatch.StartNew();
-            action();
-            Trace.WriteLine($"{label}: {watch.ElapsedMilliseconds} ms");
+            PelreLin.DIAStudio.Performance.Evaluate.Measure(action, label);
         }
     }
 }

@@ -21,14 +21,15 @@ namespace SolsaVel.Common.Utility
         }
 
         /// <summary>
-        /// The version word of a "MM.mm.pp" text (see GetDdfVersionFromLast2Bytes).
+        /// The version word of a "MM.mm.pp" text (see GetDdfVersionFromLast2Bytes); a description
+        /// file's "MM.mm" (FWVer) has patch 0.
         /// </summary>
         public static int GetDdfVersionFromString(string version)
         {
             var parts = version.Split('.');
             return ((int.Parse(parts[0], NumberStyles.HexNumber) & 0xF) << 12)
                 | ((int.Parse(parts[1], NumberStyles.HexNumber) & 0xFF) << 4)
-                | (int.Parse(parts[2], NumberStyles.HexNumber) & 0xF);
+                | (parts.Length > 2 ? int.Parse(parts[2], NumberStyles.HexNumber) & 0xF : 0);
         }
 
         /// <summary>

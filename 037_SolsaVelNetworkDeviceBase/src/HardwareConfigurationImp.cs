@@ -1616,7 +1616,7 @@ namespace SolsaVel.Network.DeviceBase
                 IsEnabled = false,
                 IsSupportReadWriteSynchronization = false,
                 SlaveAddress = 1,
-                RemoteDeviceType = DeviceType.AS300
+                RemoteDeviceType = DeviceType.AS_Series
             };
 
             void SetDataExchangeRow(DdfDataExchangeInfoRow row)
@@ -1626,11 +1626,11 @@ namespace SolsaVel.Network.DeviceBase
                 var deviceType = ushort.Parse(DdfInfo.UserDefine.PLC.MachineCode.ModuleCode, NumberStyles.HexNumber);
                 DdfMappingTable.GetDeviceType(DeviceType, deviceType);
 
-                row.LocalStartAddressType = RegisterType.HR;
+                row.LocalStartAddressType = RegisterType.D_Register;
                 row.LocalStartAddressDecimalPoint = 0;
 
                 // 2015/05/19 將來換成 byte Model, enum RegisterType 去掉, 直接 GetTotalAddress() 反推算回來, 再丟到 GetRegisterType() 才對, 偏移量是小數點的意思
-                row.RemoteStartAddressType = deviceType.IsAh5x0() ? RegisterType.Unknown : RegisterType.HR;
+                row.RemoteStartAddressType = deviceType.IsAh5x0() ? RegisterType.Unknown : RegisterType.D_Register;
                 row.RemoteStartAddressDecimalPoint = 0;
 
                 row.Quantity = 1;

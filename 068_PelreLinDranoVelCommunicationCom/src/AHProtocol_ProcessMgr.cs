@@ -6,7 +6,7 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
     /// Base for managers speaking this protocol; the constructor sets up the communication thread
     /// before any upload can run.
     /// </summary>
-    public abstract class AHProtocol_ProcessMgr : CommProcessManager
+    public abstract class AHProtocol_ProcessMgr : PLCDeviceCommunicationProcessManagerBase
     {
         protected DeviceInfomation SystemData = new DeviceInfomation();
         // unpack

@@ -971,6 +971,8 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
             throw new NotImplementedException();
         }
         public virtual void ExeControllerDownloadDataExchangeTable(String deviceID, List<DataExTableInfo> dataExTableInfoBaseList) { }
+        // used by 119: clears one port of a Modbus data exchange table on the device; false where the manager cannot
+        public virtual bool ExeClearDataExchangeTable_SingleItem(PelreLin.DranoVel.Modbus.ModbusBinaryPort modbusBinaryPort) { return false; }
         public virtual void ExeControllerUploadDataExchangeTable(String deviceID, List<DataExTableInfo> curDataExTableInfoList) { }
         public virtual void ExeControllerDataExchangeTableOnlineMode(List<DataExTableInfo> dataExTableInfoList) { }
         public virtual void ExeDownloadProgramAndSourceCode(DownloadProgOption DLProgOption) { }

@@ -142,6 +142,13 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         /// </summary>
         public bool IsForceDownloadEIP { get; set; }
 
+        // used by 119 (network configuration): the module the table belongs to, the left/right side of a
+        // side-mounted module, and the outcome of clearing the table on the device
+        public string ModuleName { get; set; }
+        public bool IsRightLeftSide { get; set; }
+        public bool? IsClear { get; set; }
+        public bool? IsSuccess { get; set; }
+
         /// <summary>
         /// 建構函式
         /// </summary>
@@ -450,6 +457,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         #region CANopen
         public class CANopenInfo : IDataExInfo
         {
+            // the table's key among a device's tables (its kind and master port) and its slaves, read by 119
+            public string ID => $"{nameof(CANopenInfo)}.{MasterPortNumber}";
+            public string SlaveNodeDescription => string.Join(",", Tags.Select(t => t.Name));
+
             public int MasterPortNumber { get; set; }
             public int MaxIOConnections { get; set; }
             public List<CANopenTag> Tags { get; set; } = new List<CANopenTag>();
@@ -486,6 +497,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         #region EIP
         public class EIPInfo : IDataExInfo
         {
+            // the table's key among a device's tables (its kind and master port) and its slaves, read by 119
+            public string ID => $"{nameof(EIPInfo)}.{MasterPortNumber}";
+            public string SlaveNodeDescription => string.Join(",", GetSlaveDevicesConnectionInfo().Select(d => d.NetworkInfo));
+
             object dataList;
             int portNumber;
             public object DataList
@@ -856,6 +871,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         /// </summary>
         public class ModbusInfo : IDataExInfo
         {
+            // the table's key among a device's tables (its kind and master port) and its slaves, read by 119
+            public string ID => $"{nameof(ModbusInfo)}.{MasterPortNumber}";
+            public string SlaveNodeDescription => string.Join(",", GetSlaveDevicesConnectionInfo().Select(d => d.NetworkInfo));
+
             private List<Data> dataList;
 
             private byte startMode;
@@ -1021,6 +1040,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         /// </summary>
         public class ModbusTCPInfo : IDataExInfo
         {
+            // the table's key among a device's tables (its kind and master port) and its slaves, read by 119
+            public string ID => $"{nameof(ModbusTCPInfo)}.{MasterPortNumber}";
+            public string SlaveNodeDescription => string.Join(",", GetSlaveDevicesConnectionInfo().Select(d => d.NetworkInfo));
+
             private List<Data> dataList;
 
             private byte startMode;
@@ -1195,6 +1218,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         public class ModbusTCPInfo_V2 : IDataExInfo
 
         {
+            // the table's key among a device's tables (its kind and master port) and its slaves, read by 119
+            public string ID => $"{nameof(ModbusTCPInfo_V2)}.{MasterPortNumber}";
+            public string SlaveNodeDescription => string.Join(",", GetSlaveDevicesConnectionInfo().Select(d => d.NetworkInfo));
+
             /// <summary>
             /// Must equal the 16 header bytes written by AddAdditionalDataInfo. Readers that skip
             /// the header rely on this value.

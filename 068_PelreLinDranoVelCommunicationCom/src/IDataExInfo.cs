@@ -16,5 +16,8 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         void SetPortNumber(int portNumber);
 
         List<SlaveDevicesInfo> GetSlaveDevicesConnectionInfo();
+        // used by 119: the table's key among a device's tables, and its slave nodes for the result list
+        string ID { get; }
+        string SlaveNodeDescription { get; }
     }
 }

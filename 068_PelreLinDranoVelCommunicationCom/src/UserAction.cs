@@ -17,12 +17,10 @@ namespace PelreLin.DranoVel.Communication.CommProcessMgr
         Overwrite = 9,
         PollingMode = 10,
         Retry = 11,
-        // added for 117 (motion controller)
+        // added for 117 (motion controller); also 123 (PLC parameter setting)
         Execute,
         // used by the PLC device (123)
         AUTO,
-        // used by the PLC parameter setting (123)
-        Yes,
         // used by 119 (network configuration)
         IgnoreAndContinue, IgnoreAndExit
     }

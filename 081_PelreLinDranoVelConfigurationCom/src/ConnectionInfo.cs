@@ -26,6 +26,19 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         public NetworkInfoCollection ConnectedPortInfoCollection { get; set; }
 
         public ObservableCollection<ClonedNetworkInfo> ClonedNetworkInfos { get; set; }
+
+        /// <summary>
+        /// A connection is valid while it names its line and the port information it is connected to.
+        /// </summary>
+        public bool IsValid => !string.IsNullOrEmpty(ID) && ConnectedPortInfoCollection != null;
+    }
+
+    /// <summary>
+    /// A connection a node holds on behalf of another device (the slave is reached through it, 119);
+    /// deleting the delegate's connector does not delete it.
+    /// </summary>
+    public class DelegateConnectionInfo : ConnectionInfo
+    {
     }
 
     public class ConnectionStatus

@@ -214,6 +214,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         int PortID { set; get; }
         FieldbusType? FieldbusType { set; get; }
         NetworkInfoCollection ConnectedPortInfoCollection { set; get; }
+        // whether the connection still reaches a line port (read by 119)
+        bool IsValid { get; }
     }
 
     /// <summary>

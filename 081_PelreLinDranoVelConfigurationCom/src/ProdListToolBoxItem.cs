@@ -1,4 +1,5 @@
 using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using System;
 using System.Collections.Generic;
 using PelreLin.DranoVel.UIFramework.Modules.ToolBox;
@@ -21,6 +22,8 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         public string ProductCatelog { get; set; }
         public string EDSName { get; set; }
         public DeviceProduct DeviceProductType { get; set; }
+        // the fieldbus of a standard fieldbus (EDS) entry, null for the products of the description files (read by 119)
+        public FieldbusType? FieldBusType { get; set; }
         public string ProdFuncName { get; set; }
         public SetupPosition SetupPosition { get; set; }
         public Dictionary<LanguageType, string> ProductDescriptionLangDict { get; set; }

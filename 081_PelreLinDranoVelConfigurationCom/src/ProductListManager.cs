@@ -40,6 +40,110 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
             return ProductListNodes;
         }
 
+        /// <summary>
+        /// The product list of the network configuration (119): every device of the node type, one group
+        /// per product function; the catalogue name, as the scan names a new device, is the default name.
+        /// </summary>
+        public static List<ProdListToolBoxItem> GetAllNodes(ProductNodeType nodeType)
+        {
+            var devDictionary = DdfManager.FilterWith(DdfManager.GetDevices(), nodeType)
+                .GroupBy(d => d.ProductFunction).ToDictionary(g => g.Key, g => g.ToList());
+            ProductListNodes = TransferDevDictionaryToToolBoxItem(devDictionary, SetupPosition.All);
+            foreach (var node in ProductListNodes.SelectMany(g => g.Nodes.OfType<ProdListToolBoxItem>()))
+            {
+                node.ProductCatelog = SimplifyVfdDefaultName(node.DisplayName);
+            }
+            return ProductListNodes;
+        }
+
+        public static void SetDoubleClickEvent(EventHandler<ProductListEventArgs> method)
+        {
+            SetDoubleClickEventForHW(method);
+        }
+
+        /// <summary>
+        /// Gives the modules of the list built last the handler their drop onto the view calls.
+        /// </summary>
+        public static void SetDragDropEvent(EventHandler<ProductListEventArgs> method)
+        {
+            SetDragDropEvent(ProductListNodes, method);
+        }
+
+        private static void SetDragDropEvent(IEnumerable<ProdListToolBoxItem> groups, EventHandler<ProductListEventArgs> method)
+        {
+            foreach (var node in groups.SelectMany(g => g.Nodes.OfType<ProdListToolBoxItem>()))
+            {
+                node.DragDrop = () => method(node, new ProductListEventArgs(node));
+            }
+        }
+
+        private static List<ProdListToolBoxItem> StandardFieldbusNodes = new List<ProdListToolBoxItem>();
+
+        /// <summary>
+        /// The standard fieldbus list (third-party EDS devices) from the EtherNet/IP and CANopen index
+        /// tables (ProdCatalog.edsit): one group per fieldbus and vendor, an item per EDS file.
+        /// </summary>
+        public static List<ProdListToolBoxItem> GetStandardFieldbusDevices(EventHandler<ProductListEventArgs> doubleClick, EventHandler<ProductListEventArgs> dragDrop)
+        {
+            var groups = new List<ProdListToolBoxItem>();
+            AddStandardFieldbusGroups(groups, PelreLin.DranoVel.Product.DDF.DeviceFileReader.LoadEIPEdsit, FieldbusType.EtherNetIP);
+            AddStandardFieldbusGroups(groups, PelreLin.DranoVel.Product.DDF.DeviceFileReader.LoadCANopenEdsit, FieldbusType.CANopen);
+            foreach (var node in groups.SelectMany(g => g.Nodes.OfType<ProdListToolBoxItem>()))
+            {
+                node.ClickEventTrigger += new WeakEventHandler<ProductListEventArgs>(doubleClick).Handler;
+            }
+            SetDragDropEvent(groups, dragDrop);
+            StandardFieldbusNodes = groups;
+            return groups;
+        }
+
+        /// <summary>
+        /// The CANopen item of the standard list of that EDS file name, null when it has none.
+        /// </summary>
+        public static ProdListToolBoxItem GetThirdPartyProdListToolBoxItemViaEDSName(string edsName)
+        {
+            if (StandardFieldbusNodes.Count == 0)
+            {
+                AddStandardFieldbusGroups(StandardFieldbusNodes, PelreLin.DranoVel.Product.DDF.DeviceFileReader.LoadCANopenEdsit, FieldbusType.CANopen);
+            }
+            return StandardFieldbusNodes.SelectMany(g => g.Nodes.OfType<ProdListToolBoxItem>())
+                .FirstOrDefault(n => n.FieldBusType == FieldbusType.CANopen && string.Equals(n.EDSName, edsName, StringComparison.OrdinalIgnoreCase));
+        }
+
+        private static void AddStandardFieldbusGroups(List<ProdListToolBoxItem> groups, System.Xml.Linq.XElement index, FieldbusType fieldbusType)
+        {
+            if (index == null)
+            {
+                return;
+            }
+            foreach (var vendor in index.Elements("ProdVendor"))
+            {
+                var group = new ProdListToolBoxItem() { ItemType = typeof(string), AllowDrag = false, IsEnableToolTip = false, FieldBusType = fieldbusType };
+                group.DisplayName = fieldbusType + " " + ((string)vendor.Attribute("VendorName") ?? (string)vendor.Attribute("ProdVendorCode"));
+                foreach (var eds in vendor.Descendants("Eds"))
+                {
+                    string version = fieldbusType == FieldbusType.EtherNetIP
+                        ? EDSManager.CombineEIPVersion((string)eds.Attribute("MajRev"), (string)eds.Attribute("MinRev"))
+                        : (string)eds.Attribute("Version");
+                    var item = new ProdListToolBoxItem()
+                    {
+                        ItemType = typeof(IDeviceDescription),
+                        // the EtherNet/IP table keeps the file name with ".eds", the CANopen one without
+                        EDSName = fieldbusType == FieldbusType.EtherNetIP ? System.IO.Path.GetFileNameWithoutExtension((string)eds.Attribute("FileName")) : (string)eds.Attribute("FileName"),
+                        FieldBusType = fieldbusType,
+                        DeviceProductType = fieldbusType == FieldbusType.CANopen ? DeviceProduct.CANopen : DeviceProduct.Generic,
+                        AllowDrag = true,
+                        IsEnableToolTip = false,
+                    };
+                    item.DisplayName = (string)eds.Attribute("ProdName") ?? item.EDSName;
+                    item.Description = item.DisplayName;
+                    item.DisplayContent = $"{item.DisplayName} Version: {version}";
+                    group.AddChildItem(item);
+                }
+                groups.Add(group);
+            }
+        }
+
         public static List<ProdListToolBoxItem> GetSpecifiedFunctionDevices(DeviceModel mainDevice, List<HWProductFunction> specifiedProdFunctionsList, ProductNodeType nodeType, SetupPosition setupPosition)
         {
             var devDictionary = DdfManager.GetRelatedModules(mainDevice, mainDevice.ProdCategory, nodeType, setupPosition, specifiedProdFunctionsList, null);

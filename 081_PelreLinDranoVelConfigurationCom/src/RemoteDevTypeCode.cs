@@ -52,7 +52,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
         DELTAROBOT_GENERAL = 18,
 
         // used by the data exchange tables (084): the remote device types of the Modbus data exchange codes
-        DVPXSeries, DVPESAS2SASEXEXXSeries, DVPMC100Series, AS100, DVPPM2000MH10, ASDAM, RMCSeries, DRV_HMI_9AJ, TP04S, C2000,
+        DVPESAS2SASEXEXXSeries, DVPMC100Series, AS100, DVPPM2000MH10, ASDAM, RMCSeries, DRV_HMI_9AJ, TP04S, C2000,
         DVPMC50, FLUID, MH3G15, DVPMH2, Others, MS500, DVPDRVSeries,
     }
 }

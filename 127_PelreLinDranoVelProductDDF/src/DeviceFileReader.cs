@@ -77,6 +77,20 @@ namespace PelreLin.DranoVel.Product.DDF
             eipEdsit = LoadEdsit(PelreLin.DranoVel.Product.DescriptionFile.EdsManager.GetEIPIndexPath());
         }
 
+        /// <summary>
+        /// The product name of each EDS file of the CANopen index table, by file name (093 names a scanned
+        /// device whose EDS no description file carries); null while the table is missing.
+        /// </summary>
+        public static Dictionary<string, string> DeviceNameList
+        {
+            get
+            {
+                return LoadCANopenEdsit?.Descendants("Eds").Where(eds => eds.Attribute("FileName") != null)
+                    .GroupBy(eds => (string)eds.Attribute("FileName"), StringComparer.OrdinalIgnoreCase)
+                    .ToDictionary(g => g.Key, g => (string)g.First().Attribute("ProdName") ?? g.Key, StringComparer.OrdinalIgnoreCase);
+            }
+        }
+
         private static XElement LoadEdsit(string path)
         {
             return File.Exists(path) ? XElement.Load(path) : null;

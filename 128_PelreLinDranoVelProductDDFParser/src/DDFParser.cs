@@ -48,7 +48,9 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         Hctl = 9,
         CustomIP1, CustomIP2, Public,
         // used by the PLC device (123)
-        IA_Protocol
+        IA_Protocol,
+        // port protocols of the network topology designer (093): station number and IP address, or IP address only
+        ServerClient, TCP
     }
 
     /// <summary>

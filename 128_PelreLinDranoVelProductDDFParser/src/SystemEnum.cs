@@ -118,7 +118,9 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         // used by the network topology designer (093)
         BUSBar, Port1, None, MODBUS_RTU, CIP, TCPIP, Slave, Null, Master, Both, Undefined, Port3, Port2, Modbus, MODBUS_ASCII, MCi, DeltaMMCSlave, DXCAT_UBITE_10, Attribute,
         // used by 119 (network configuration)
-        DB9, EcatPort
+        DB9, EcatPort,
+        // used by the network topology designer (093): a communication module's network port, a COM port
+        IT_CMM_NWK, COM
     }
 
     /// <summary>

@@ -36,8 +36,6 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// <summary>
         /// ≤
         /// </summary>
-        SmallThanOrEqualTo,
-        // Conditions of the load-cell module's associations (LC wizard).
-        EG, NEG, EQ, NE, GT, ST, GE, SE
+        SmallThanOrEqualTo
     }
 }

@@ -25,8 +25,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// Show the parameter in the form
         /// </summary>
         Show,
-        // Actions of the load-cell module's associations (LC wizard).
-        READONLY, READWRITE, INVISIBLE, VISIBLE, GROUP,
+        // Actions of the product parameter associations (126).
         Normal, Value,
         // Actions of the temperature controller's associations.
         None, Access, Upper, Lower

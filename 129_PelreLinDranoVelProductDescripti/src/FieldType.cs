@@ -171,7 +171,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         ADCPoint, ADCTable, Any, AnyString, AsciiStr, BCD, BXM, Bit, Boolean, Byte, CMDDataExport, DWord, DeviceID,
         Enum16_B, Enum32_B, Enum8, EnumString, EthernetMACAddress, FTPConnect, FTPFileManagement,
         FTPFileZillaConnect, FileTransfer, FunctionButton, GroupName, GroupName4, HexBCD, HexBit, HexByte, HexWord,
-        Hid_Double, Hid_EnumString, Hid_Float, Hid_String_64, HiddenString, HiddenString_Dec, IP_Address,
+        Hid_Double, Hid_EnumString, Hid_Float, Hid_String_64, HiddenString, HiddenString_Dec,
         IP_Class_B, IP_Class_C, Int16, Int16_B, Int24, Int32, Int32_B, Int32_W, Int64, Int8, IntegerString,
         IntelliDrawName, Long, NFSDirectory, NFSDirectoryFile, NvMemory, ParameterName, PasswordSpecific,
         PasswordVerify, PieChart, RIOMonitorData, Record, RemoteIO, RingBuffer, SDWord, SLong, SafetyValidationpeed,
@@ -185,7 +185,7 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         // Field type of the servo drive's bit-mapped parameters (shown in hexadecimal).
         Bitmap,
         // Field types of the drive's (VFD) parameters.
-        decimalData, decimalDataWithDotNumber, decimalDataWithSpace, BitParentParam, IEEE754, MacAddress,
+        decimalData, decimalDataWithDotNumber, decimalDataWithSpace, BitParentParam, IEEE754,
         VFD_USR_String, Value,
         // Field types of the motion controller's (117) parameter description files, read by name.
         AlphaPanel, Ascii_p, AutoLenString128, Combo2, ComboCheckbox, ComboboxImage, ComboboxText, Decnum, Degree, DeviceAddress, Directional, DoubleLongIntegerFloat,

@@ -18,6 +18,8 @@ namespace PelreLin.DranoVel.Product.DescriptionFile
         /// </summary>
         Others,
         // used by the network topology designer (093)
-        Main, Master, Slave
+        Main, Master, Slave,
+        // a panel device, drawn above the network line (093)
+        PANEL_DEVICE
     }
 }

@@ -412,8 +412,8 @@ namespace PelreLin.DranoVel.Programming.Model
 
                                 if (isLeaveDragging)
                                 {
-                                    IObject upHitbranchObj = branchBlock.FindBranchObject(OBJECT_TYPE.OBJ_HITRECT, HIT_TYPE.Object2Top);
-                                    IObject downHitbranchObj = branchBlock.FindBranchObject(OBJECT_TYPE.OBJ_HITRECT, HIT_TYPE.Object2Bottom);
+                                    IObject upHitbranchObj = branchBlock.FindBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.Object2Top);
+                                    IObject downHitbranchObj = branchBlock.FindBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.Object2Bottom);
 
                                     // While dragging ends: if the next part is also a closed
                                     // branch, the branch's bottom hit area stays visible and the
@@ -559,7 +559,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
         public void HideAllDraggingVerticalArrow(BlockBranchData branchBlock)
         {
-            IObject upHitbranchObj = branchBlock.FindBranchObject(OBJECT_TYPE.OBJ_HITRECT, HIT_TYPE.Object2Top);
+            IObject upHitbranchObj = branchBlock.FindBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.Object2Top);
             if (upHitbranchObj != null)
             {
                 ObjHitRect upHitRectObj = (upHitbranchObj as ObjHitRect);
@@ -574,7 +574,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 }
             }
 
-            IObject downHitbranchObj = branchBlock.FindBranchObject(OBJECT_TYPE.OBJ_HITRECT, HIT_TYPE.Object2Bottom);
+            IObject downHitbranchObj = branchBlock.FindBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.Object2Bottom);
             if (downHitbranchObj != null)
             {
                 ObjHitRect downHitRectObj = (downHitbranchObj as ObjHitRect);
@@ -1074,7 +1074,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                 shapeText?.Dispose();
                             }
                             break;
-                        case OBJECT_TYPE.OBJ_HITRECT:
+                        case OBJECT_TYPE.OBJECT_HIT_RECT:
                             {
                                 ShapeHitRect shapeHitRect = item.Value as ShapeHitRect;
                                 shapeHitRect?.Dispose();
@@ -1259,7 +1259,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                 this.BlockUIPartsMap.Add(obj.UID, shapeObj);
                                 break;
                             }
-                        case OBJECT_TYPE.OBJ_HITRECT:
+                        case OBJECT_TYPE.OBJECT_HIT_RECT:
                             {
                                 ShapeHitRect shapeObj = new ShapeHitRect(obj as IRendering);
                                 DynamicCopy.CopyProperties<IObject>(obj, shapeObj);
@@ -1334,7 +1334,7 @@ namespace PelreLin.DranoVel.Programming.Model
                         obj.ObjectType == OBJECT_TYPE.OBJ_ONLINE_REG ||
                         obj.ObjectType == OBJECT_TYPE.OBJ_ADDRESS_COMMENT ||
                         obj.ObjectType == OBJECT_TYPE.OBJ_TEXT_INST ||
-                        obj.ObjectType == OBJECT_TYPE.OBJ_HITRECT ||
+                        obj.ObjectType == OBJECT_TYPE.OBJECT_HIT_RECT ||
                         obj.ObjectType == OBJECT_TYPE.OBJ_HIT_DIRECTION)
                     {
                         // Refresh path: only shapes already in the map are updated, so a part

@@ -243,7 +243,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
         switch (item.ObjectType)
         {
-          case OBJECT_TYPE.OBJ_HIT_RECT:
+          case OBJECT_TYPE.OBJECT_HIT_RECT:
               ObjHitRect hitRect = item as ObjHitRect;
               if (hitRect.HitType == hitType)
               {
@@ -303,7 +303,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
         switch (item.ObjectType)
         {
-          case OBJECT_TYPE.OBJ_HIT_RECT:
+          case OBJECT_TYPE.OBJECT_HIT_RECT:
               ObjHitRect hitRect = item as ObjHitRect;
               if (hitRect.HitType == hitType)
               {
@@ -356,7 +356,7 @@ namespace PelreLin.DranoVel.Programming.Model
         if (objType != item.ObjectType) continue;
         switch (item.ObjectType)
         {
-          case OBJECT_TYPE.OBJ_HIT_RECT:
+          case OBJECT_TYPE.OBJECT_HIT_RECT:
               ObjHitRect hitRect = item as ObjHitRect;
               if (hitRect.HitType == hitType)
               {
@@ -524,7 +524,7 @@ namespace PelreLin.DranoVel.Programming.Model
           if ((prevBlock as BlockBranchData).IsExistCloseBranch)
           {
             List<ObjHitRect> objects = new List<ObjHitRect>();
-            objects.Add(FindBranchObject(GraphicDefition.OBJECT_TYPE.OBJ_HIT_RECT, GraphicDefition.HIT_TYPE.HIT_BRANCH_BOTTOM_INLINK) as ObjHitRect);
+            objects.Add(FindBranchObject(GraphicDefition.OBJECT_TYPE.OBJECT_HIT_RECT, GraphicDefition.HIT_TYPE.HIT_BRANCH_BOTTOM_INLINK) as ObjHitRect);
 
             // The nested inlink counts only when there are at least two parts and the last is a
             // continuous block starting with a branch.
@@ -538,7 +538,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 {
                   if ((contFirstObj as BlockBase)?.BlockType == BLOCK_TYPE.BLOCK_BRANCH)
                   {
-                    objects.Add((contFirstObj as BlockBranchData).FindBranchObject(GraphicDefition.OBJECT_TYPE.OBJ_HIT_RECT, GraphicDefition.HIT_TYPE.HIT_BRANCH_BOTTOM_INLINK) as ObjHitRect);
+                    objects.Add((contFirstObj as BlockBranchData).FindBranchObject(GraphicDefition.OBJECT_TYPE.OBJECT_HIT_RECT, GraphicDefition.HIT_TYPE.HIT_BRANCH_BOTTOM_INLINK) as ObjHitRect);
                   }
                 }
               }
@@ -548,7 +548,7 @@ namespace PelreLin.DranoVel.Programming.Model
             // inlink, plus the bottom inlink of a branch that starts the last continuous part; a
             // null entry from a failed find would throw here.
             double height = objects.Sum(r => r.Height);
-            ObjHitRect branchOutLink = (prevBlock as BlockBranchData).FindBranchObject(GraphicDefition.OBJECT_TYPE.OBJ_HIT_RECT, GraphicDefition.HIT_TYPE.HIT_BRANCH_OUTLINK) as ObjHitRect;
+            ObjHitRect branchOutLink = (prevBlock as BlockBranchData).FindBranchObject(GraphicDefition.OBJECT_TYPE.OBJECT_HIT_RECT, GraphicDefition.HIT_TYPE.HIT_BRANCH_OUTLINK) as ObjHitRect;
             // The outlink only ever grows, never shrinks; true tells the caller that a height
             // changed.
             if (branchOutLink.Height < height)
@@ -590,7 +590,7 @@ namespace PelreLin.DranoVel.Programming.Model
       {
         switch (item.ObjectType)
         {
-          case OBJECT_TYPE.OBJ_HIT_RECT:
+          case OBJECT_TYPE.OBJECT_HIT_RECT:
             ShapeHitRect shapeHitRect = new ShapeHitRect(item as IRendering);
             DynamicCopy.CopyProperties(item, shapeHitRect);
             DynamicCopy.CopyProperties(item as IBoundary, shapeHitRect);
@@ -629,7 +629,7 @@ namespace PelreLin.DranoVel.Programming.Model
           switch (pi.ObjectType)
           {
             // Hit shapes are skipped and only other shapes are disposed.
-            case OBJECT_TYPE.OBJ_HIT_RECT:
+            case OBJECT_TYPE.OBJECT_HIT_RECT:
             case OBJECT_TYPE.OBJ_HIT_LINE:
               break;
             default:

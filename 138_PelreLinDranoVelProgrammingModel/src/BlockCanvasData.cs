@@ -174,7 +174,7 @@ namespace PelreLin.DranoVel.Programming.Model
             ObjectSymbolBase symbol = part as ObjectSymbolBase;
             if (symbol == null)
                 return part.Text;
-            if ((mode == SYMBOL_MODE.ADDRESS || mode == SYMBOL_MODE.Address) && !string.IsNullOrEmpty(symbol.AddressInfo?.Address))
+            if ((mode == SYMBOL_MODE.SM_ADDRESS || mode == SYMBOL_MODE.SM_ADDRESS) && !string.IsNullOrEmpty(symbol.AddressInfo?.Address))
                 return symbol.AddressInfo.Address;
             return symbol.FullText;
         }

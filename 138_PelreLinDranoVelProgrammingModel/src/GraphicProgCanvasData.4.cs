@@ -849,7 +849,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// </summary>
         private bool CheckIsSameVariableWithAddressMode(string editorText, string currentText)
         {
-            if (OnGetSymbolModeHandler() != SYMBOL_MODE.ADDRESS || string.IsNullOrEmpty(editorText) || string.IsNullOrEmpty(currentText))
+            if (OnGetSymbolModeHandler() != SYMBOL_MODE.SM_ADDRESS || string.IsNullOrEmpty(editorText) || string.IsNullOrEmpty(currentText))
                 return false;
             string address = string.Empty;
             return OnTryGetVarAddressInLocalAndGlobalScopeHandler(currentText, ref address)

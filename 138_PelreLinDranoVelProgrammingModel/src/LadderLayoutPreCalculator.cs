@@ -58,7 +58,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// <param name="mode">註解顯示模式</param>
         /// <returns></returns>
         public Size GetObjectSize(GraphicDefition.OBJECT_TYPE objType, bool isShowNetwork = true
-            , bool isShowRegisterComment = false, SYMBOL_MODE mode = SYMBOL_MODE.SYMBOL)
+            , bool isShowRegisterComment = false, SYMBOL_MODE mode = SYMBOL_MODE.SM_SYMBOL)
         {
             // Any type with no case keeps this zero size, so an unlisted element takes no layout
             // space.

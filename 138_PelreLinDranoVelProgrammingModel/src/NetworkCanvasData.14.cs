@@ -622,7 +622,7 @@ namespace PelreLin.DranoVel.Programming.Model
                         eventObject.OnUpdateActiveShapeHandler(this.ID, symbolAddrCmnt.ID, objType, blockRegion, string.Empty, false, 0);
                         SYMBOL_MODE mode = eventObject.OnGetSymbolModeHandler();
 
-                        if (mode == SYMBOL_MODE.ADDRESS)
+                        if (mode == SYMBOL_MODE.SM_ADDRESS)
                         {
                             eventObject.OnUpdateActiveCmntEditorHandler(this.ID, symbolAddrCmnt.ID, objType,
                                  symbolAddrCmnt.Text, symbolAddrCmnt.Address,
@@ -630,7 +630,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             symbolAddrCmnt.VerticalAlignment, symbolAddrCmnt.HorizontalAlignment, null, null,
                             symbolAddrCmnt.IsForAddress ? symbolAddrCmnt.Address : string.Empty);
                         }
-                        else if (mode == SYMBOL_MODE.SYMBOL)
+                        else if (mode == SYMBOL_MODE.SM_SYMBOL)
                         {
                             eventObject.OnUpdateActiveCmntEditorHandler(this.ID, symbolAddrCmnt.ID, objType,
                                  symbolAddrCmnt.Text, symbolAddrCmnt.SymbolName,
@@ -638,7 +638,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             symbolAddrCmnt.VerticalAlignment, symbolAddrCmnt.HorizontalAlignment, null, null,
                             symbolAddrCmnt.IsForAddress ? symbolAddrCmnt.Address : string.Empty);
                         }
-                        else if (mode == SYMBOL_MODE.BOTH)
+                        else if (mode == SYMBOL_MODE.SM_SYMBOL_ADDRESS)
                         {
                             string changeTitle = string.Empty;
                             // In BOTH mode the symbol name is the title when it exists, otherwise
@@ -673,7 +673,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
                     // In address mode the editor is still filled with the symbol form of the text,
                     // so the user edits names rather than raw addresses.
-                    if (this.eventObject.OnGetSymbolModeHandler() == SYMBOL_MODE.ADDRESS)
+                    if (this.eventObject.OnGetSymbolModeHandler() == SYMBOL_MODE.SM_ADDRESS)
                     {
                         object groupIndex = null;
 
@@ -686,7 +686,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             groupIndex = (text as ObjBlockOutVarEditor).CompilerRefGuid;
                         }
 
-                        changeText = blockBase?.GetBlockTextWithMode(text.ObjectType, groupIndex, SYMBOL_MODE.SYMBOL);
+                        changeText = blockBase?.GetBlockTextWithMode(text.ObjectType, groupIndex, SYMBOL_MODE.SM_SYMBOL);
                     }
 
                     para = new ActiveEditorParameter()
@@ -717,13 +717,13 @@ namespace PelreLin.DranoVel.Programming.Model
                             // text. An empty or default address falls back to the text, which
                             // address mode then resolves to an address through the local and
                             // global variable scopes when possible.
-                            str = this.eventObject.OnGetSymbolModeHandler() != SYMBOL_MODE.ADDRESS ? ((text as ObjAddressInfo).GetText()) : (text as ObjAddressInfo).Address;
+                            str = this.eventObject.OnGetSymbolModeHandler() != SYMBOL_MODE.SM_ADDRESS ? ((text as ObjAddressInfo).GetText()) : (text as ObjAddressInfo).Address;
 
                             if (str == string.Empty || str == GraphicProgCommon.ADDRESS_DEFAULT_STR)
                             {
                                 str = (text as ObjAddressInfo).GetText();
 
-                                if (this.eventObject.OnGetSymbolModeHandler() == SYMBOL_MODE.ADDRESS)
+                                if (this.eventObject.OnGetSymbolModeHandler() == SYMBOL_MODE.SM_ADDRESS)
                                 {
                                     string tmpAddr = string.Empty;
 
@@ -740,7 +740,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
                             // Text that is not a valid user-entered address in address mode falls
                             // back to the display text for add/sub, MCR and FOR blocks.
-                            if (this.eventObject.OnGetSymbolModeHandler() == SYMBOL_MODE.ADDRESS && !this.eventObject.OnIsValidUserKeyinVarAddressHandler(str))
+                            if (this.eventObject.OnGetSymbolModeHandler() == SYMBOL_MODE.SM_ADDRESS && !this.eventObject.OnIsValidUserKeyinVarAddressHandler(str))
                             {
                                 str = (text as ObjAddressInfo).GetText();
                             }
@@ -774,13 +774,13 @@ namespace PelreLin.DranoVel.Programming.Model
                             // position. A plain click keeps the display text.
                             if (isGotoPosition)
                             {
-                                str = this.eventObject.OnGetSymbolModeHandler() != SYMBOL_MODE.ADDRESS ? ((text as ObjAddressInfo).GetText()) : (text as ObjAddressInfo).Address;
+                                str = this.eventObject.OnGetSymbolModeHandler() != SYMBOL_MODE.SM_ADDRESS ? ((text as ObjAddressInfo).GetText()) : (text as ObjAddressInfo).Address;
 
                                 if (str == string.Empty || str == GraphicProgCommon.ADDRESS_DEFAULT_STR)
                                 {
                                     str = (text as ObjAddressInfo).GetText();
 
-                                    if (this.eventObject.OnGetSymbolModeHandler() == SYMBOL_MODE.ADDRESS)
+                                    if (this.eventObject.OnGetSymbolModeHandler() == SYMBOL_MODE.SM_ADDRESS)
                                     {
                                         string tmpAddr = string.Empty;
 
@@ -796,7 +796,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                 }
                             }
 
-                            if (this.eventObject.OnGetSymbolModeHandler() == SYMBOL_MODE.ADDRESS && !this.eventObject.OnIsValidUserKeyinVarAddressHandler(str))
+                            if (this.eventObject.OnGetSymbolModeHandler() == SYMBOL_MODE.SM_ADDRESS && !this.eventObject.OnIsValidUserKeyinVarAddressHandler(str))
                             {
                                 // Unlike the branch above, the fallback for jump and call blocks
                                 // is the symbol name.
@@ -845,7 +845,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
                         // The editor text is always the symbol form of the parameter, whatever the
                         // current display mode.
-                        changeText101 = blockBase?.GetBlockTextWithMode(text.ObjectType, groupIndex, SYMBOL_MODE.SYMBOL);
+                        changeText101 = blockBase?.GetBlockTextWithMode(text.ObjectType, groupIndex, SYMBOL_MODE.SM_SYMBOL);
 
                         if (blockParas != null)
                         {
@@ -1036,7 +1036,7 @@ namespace PelreLin.DranoVel.Programming.Model
             IObject objArea = sender as IObject;
 
             // Block input addresses open no editor in BOTH symbol mode.
-            if (objArea == null || (objArea.ObjectType == OBJECT_TYPE.OBJ_BLOCK_IN_ADDR && this.OnGetSymbolModeHandler() == SYMBOL_MODE.BOTH))
+            if (objArea == null || (objArea.ObjectType == OBJECT_TYPE.OBJ_BLOCK_IN_ADDR && this.OnGetSymbolModeHandler() == SYMBOL_MODE.SM_SYMBOL_ADDRESS))
             {
                 return;
             }

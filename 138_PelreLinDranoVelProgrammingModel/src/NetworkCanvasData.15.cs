@@ -223,7 +223,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 ShapeHitRect s_hit_rect = obj as ShapeHitRect;
                 ObjHitRect o_hit_rect = s_hit_rect != null ? s_hit_rect.RenderingObj as ObjHitRect : sender as ObjHitRect;
 
-                if (obj.ObjectType == OBJECT_TYPE.OBJ_HIT_RECT)
+                if (obj.ObjectType == OBJECT_TYPE.OBJECT_HIT_RECT)
                 {
                     // Active and data branch hits that do not resolve to a branch block return
                     // without selecting anything.
@@ -248,7 +248,7 @@ namespace PelreLin.DranoVel.Programming.Model
                         return;
                     }
                 }
-                if (obj.ObjectType == OBJECT_TYPE.OBJ_HIT_RECT)
+                if (obj.ObjectType == OBJECT_TYPE.OBJECT_HIT_RECT)
                 {
                     if (o_hit_rect.HitType == HIT_TYPE.OBJ_BRANCH_POWER_BOTTOM ||
                         o_hit_rect.HitType == HIT_TYPE.OBJ_BRANCH_POWER_ACTIVE)

@@ -110,7 +110,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             var apParts = addrParts.FirstOrDefault(x => x.SymbolName.Equals(symbolName));
                             var symMode = OnGetSymbolModeHandler();
                             //非符號模式時,search by address
-                            if (symMode == SYMBOL_MODE.NO_SYMBOL || symMode == SYMBOL_MODE.SYMBOL_W_ADDRESS)
+                            if (symMode == SYMBOL_MODE.NO_SYMBOL || symMode == SYMBOL_MODE.SM_SYMBOL_ADDRESS)
                             {
                                 var address = objAddress.Address;
                                 apParts = addrParts.FirstOrDefault(x => x.Address.Equals(address));
@@ -642,7 +642,7 @@ namespace PelreLin.DranoVel.Programming.Model
             // Vertical and bridge lines also take library drag-drop, arrow hit tests and drops.
             foreach (IObject obj in block.BranchParts)
             {
-                if (obj.ObjectType == OBJECT_TYPE.OBJ_HIT_RECT)
+                if (obj.ObjectType == OBJECT_TYPE.OBJECT_HIT_RECT)
                 {
                     ObjHitRect objHit = obj as ObjHitRect;
                     if (objHit.HitType == HIT_TYPE.HIT_RIGHT || objHit.HitType == HIT_TYPE.HIT_BOTTOM_RIGHT)
@@ -684,7 +684,7 @@ namespace PelreLin.DranoVel.Programming.Model
             // the same method and target detaches the one added there.
             foreach (IObject obj in block.BranchParts)
             {
-                if (obj.ObjectType == OBJECT_TYPE.OBJ_HIT_RECT)
+                if (obj.ObjectType == OBJECT_TYPE.OBJECT_HIT_RECT)
                 {
                     ObjHitRect objHit = obj as ObjHitRect;
                     if (objHit.HitType == HIT_TYPE.HIT_RIGHT || objHit.HitType == HIT_TYPE.HIT_BOTTOM_RIGHT)

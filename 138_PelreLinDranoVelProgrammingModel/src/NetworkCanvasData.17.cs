@@ -127,7 +127,7 @@ namespace PelreLin.DranoVel.Programming.Model
 					INSERT_DIRECTION direction = Utilities.GetDirection(objHitDirection.HitType, true);
 					// Only the four plain arrow directions are wired for drop and hit, so other
 					// direction kinds are skipped.
-					if (direction == INSERT_DIRECTION.Left || direction == INSERT_DIRECTION.Right || direction == INSERT_DIRECTION.Up || direction == INSERT_DIRECTION.Down)
+					if (direction == INSERT_DIRECTION.IDIR_LEFT || direction == INSERT_DIRECTION.IDIR_RIGHT || direction == INSERT_DIRECTION.IDIR_UP || direction == INSERT_DIRECTION.IDIR_DOWN)
 					{
 						objHitDirection.PreviewDrop -= OnObjArrowHitDropHandler;
 						objHitDirection.OnIsDragDropLibraryDataEvent -= OnIsDragDropLibraryDataHandler;

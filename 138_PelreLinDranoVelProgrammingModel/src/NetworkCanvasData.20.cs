@@ -166,11 +166,11 @@ namespace PelreLin.DranoVel.Programming.Model
         private bool InsertBlockInBranchHorizontalDirection(
             BlockBranchData currBranchBlock,
             BlockCanvasData insertBlock,
-            INSERT_DIRECTION direction = INSERT_DIRECTION.RIGHT)
+            INSERT_DIRECTION direction = INSERT_DIRECTION.IDIR_RIGHT)
         {
             List<ObjectBase> blocks = new List<ObjectBase>() { currBranchBlock };
             //判斷是否為外聯方塊，若為外聯方塊，則不可插入
-            if(IsOutlinkBlockExisted(blocks, INSERT_DIRECTION.RIGHT))
+            if(IsOutlinkBlockExisted(blocks, INSERT_DIRECTION.IDIR_RIGHT))
             {
                 eventObject.OnSendInvalidInputNotificationHandler(string.Empty);
                 return false;
@@ -189,7 +189,7 @@ namespace PelreLin.DranoVel.Programming.Model
         private bool InsertBlocksInBranchRight(
             BlockBranchData currBranchBlock,
             List<ObjectBase> insertBlocks,
-            INSERT_DIRECTION direction = INSERT_DIRECTION.RIGHT)
+            INSERT_DIRECTION direction = INSERT_DIRECTION.IDIR_RIGHT)
         {
             // An empty paste returns false without a notification.
             if (insertBlocks.Count == 0)
@@ -207,13 +207,13 @@ namespace PelreLin.DranoVel.Programming.Model
             List<ObjectBase> blockList = GetCurrentBlockList(parentOfBranchBlock);
 
             //判斷是否為外聯方塊，若為外聯方塊，則不可插入
-            bool isExistInserOutlinktBlock = IsOutlinkBlockExisted(insertBlocks, INSERT_DIRECTION.RIGHT);
-            bool isExistCurrOutlinktBlock = IsOutlinkBlockExisted(currBranchBlock.BlockParts, INSERT_DIRECTION.RIGHT);
+            bool isExistInserOutlinktBlock = IsOutlinkBlockExisted(insertBlocks, INSERT_DIRECTION.IDIR_RIGHT);
+            bool isExistCurrOutlinktBlock = IsOutlinkBlockExisted(currBranchBlock.BlockParts, INSERT_DIRECTION.IDIR_RIGHT);
             // Pasting beside a branch is allowed only when neither the pasted blocks nor the
             // branch parts contain an outlink block.
             if (!isExistInserOutlinktBlock && !isExistCurrOutlinktBlock)
             {
-                if (direction == INSERT_DIRECTION.LEFT)
+                if (direction == INSERT_DIRECTION.IDIR_LEFT)
                 {
                     //插入方塊左側
                     blockList.InsertRange(branchBlockIndex - 1, insertBlocks);
@@ -285,8 +285,8 @@ namespace PelreLin.DranoVel.Programming.Model
             bool isNeedNotification = false;
 
             //判斷是否為外聯方塊，若為外聯方塊，則不可插入
-            bool isExistInserOutlinktBlock = IsOutlinkBlockExisted(insertBlocks, INSERT_DIRECTION.RIGHT);
-            bool isExistCurrOutlinktBlock = IsOutlinkBlockExisted(currBranchBlock.BlockParts, INSERT_DIRECTION.RIGHT);
+            bool isExistInserOutlinktBlock = IsOutlinkBlockExisted(insertBlocks, INSERT_DIRECTION.IDIR_RIGHT);
+            bool isExistCurrOutlinktBlock = IsOutlinkBlockExisted(currBranchBlock.BlockParts, INSERT_DIRECTION.IDIR_RIGHT);
 
             // This accepts every case except an outlink insert into a branch with no outlink
             // parts. That case takes the next branch, where it is chained behind the branch
@@ -421,8 +421,8 @@ namespace PelreLin.DranoVel.Programming.Model
             bool isNeedNotification = false;
 
             //判斷是否為外聯方塊，若為外聯方塊，則不可插入
-            bool isExistInserOutlinktBlock = IsOutlinkBlockExisted(insertBlocks, INSERT_DIRECTION.RIGHT);
-            bool isExistCurrOutlinktBlock = IsOutlinkBlockExisted(currBranchBlock.BlockParts, INSERT_DIRECTION.RIGHT);
+            bool isExistInserOutlinktBlock = IsOutlinkBlockExisted(insertBlocks, INSERT_DIRECTION.IDIR_RIGHT);
+            bool isExistCurrOutlinktBlock = IsOutlinkBlockExisted(currBranchBlock.BlockParts, INSERT_DIRECTION.IDIR_RIGHT);
 
             if (((isExistInserOutlinktBlock && isExistCurrOutlinktBlock) ||
                 (!isExistInserOutlinktBlock && !isExistCurrOutlinktBlock) ||
@@ -560,7 +560,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 if (insertBlocks.Count == 1 && 
                     (insertBlocks[0] as BlockBase).BlockType == BLOCK_TYPE.BLOCK_NORMAL)
                 {
-                    if (direction == INSERT_DIRECTION.RIGHT)
+                    if (direction == INSERT_DIRECTION.IDIR_RIGHT)
                     {
                         if (objEndBlock.BlockType == BLOCK_TYPE.BLOCK_NORMAL)
                         {
@@ -580,14 +580,14 @@ namespace PelreLin.DranoVel.Programming.Model
                         isSucceeded = InsertBlockInBlocksVerticalDirection(objStartBlock, objEndBlock, insertBlocks[0] as BlockCanvasData, direction);
                     }
                 }
-                else if (direction == INSERT_DIRECTION.RIGHT)
+                else if (direction == INSERT_DIRECTION.IDIR_RIGHT)
                 {
                     if (objEndBlock.BlockType == BLOCK_TYPE.BLOCK_NORMAL)
                     {
                         isSucceeded = InsertBlocksInBlockHorizontalDirection(
                             objEndBlock as BlockCanvasData,
                             insertBlocks,
-                            INSERT_DIRECTION.RIGHT);
+                            INSERT_DIRECTION.IDIR_RIGHT);
                     }
                     else if (objEndBlock.BlockType == BLOCK_TYPE.BLOCK_BRANCH)
                     {
@@ -677,7 +677,7 @@ namespace PelreLin.DranoVel.Programming.Model
             //● 判斷是否為外聯方塊，若為外聯方塊，則不可插入
             bool isExistInserOutlinktBlock = IsOutlinkBlockExisted(insertBlocks, INSERT_DIRECTION.BOTTOM);
             List<ObjectBase> targetBlocks = GetTargetBlockList(blockList, startBlockIndex, endBlockIndex);
-            bool isExistCurrOutlinktBlock = IsOutlinkBlockExisted(targetBlocks, INSERT_DIRECTION.RIGHT);
+            bool isExistCurrOutlinktBlock = IsOutlinkBlockExisted(targetBlocks, INSERT_DIRECTION.IDIR_RIGHT);
 
             // A branch is built with closing lines only when neither side holds an outlink block.
             // When both sides hold outlink blocks, the new branch is left open.
@@ -813,7 +813,7 @@ namespace PelreLin.DranoVel.Programming.Model
             //● 判斷是否為外聯方塊，若為外聯方塊，則不可插入
             bool isExistInserOutlinktBlock = IsOutlinkBlockExisted(insertBlocks, INSERT_DIRECTION.BOTTOM);
             List<ObjectBase> targetBlocks = GetTargetBlockList(blockList, startBlockIndex, endBlockIndex);
-            bool isExistCurrOutlinktBlock = IsOutlinkBlockExisted(targetBlocks, INSERT_DIRECTION.RIGHT);
+            bool isExistCurrOutlinktBlock = IsOutlinkBlockExisted(targetBlocks, INSERT_DIRECTION.IDIR_RIGHT);
 
             bool isInCloseBranch = ((!isExistInserOutlinktBlock && !isExistCurrOutlinktBlock));
 
@@ -987,7 +987,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     // When an outlink block is dropped beside another outlink block, the hit is
                     // redirected to the bottom of the current block. Because currHitType is passed
                     // by ref, the caller sees the changed hit type.
-                    if(Utilities.GetDirection(currHitType, true) == INSERT_DIRECTION.RIGHT || Utilities.GetDirection(currHitType, true) == INSERT_DIRECTION.LEFT)
+                    if(Utilities.GetDirection(currHitType, true) == INSERT_DIRECTION.IDIR_RIGHT || Utilities.GetDirection(currHitType, true) == INSERT_DIRECTION.IDIR_LEFT)
                     {
                         currHitType = Utilities.GetHitType((currBlock as BlockCanvasData).ObjectType, INSERT_DIRECTION.BOTTOM);
                     }
@@ -1010,7 +1010,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     res = true;
                 }
                 else if(eventObject.IsOutLinkBlockHandler((currBlock as BlockCanvasData).ObjectType) &&
-                        Utilities.GetDirection(currHitType, true) == INSERT_DIRECTION.RIGHT)
+                        Utilities.GetDirection(currHitType, true) == INSERT_DIRECTION.IDIR_RIGHT)
                 {
                     //若無法插入至非outlink時，則嘗試插入至下方
                     currHitType = Utilities.GetHitType((currBlock as BlockCanvasData).ObjectType, INSERT_DIRECTION.BOTTOM);

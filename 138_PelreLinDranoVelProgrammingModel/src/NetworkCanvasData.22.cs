@@ -807,7 +807,7 @@ namespace PelreLin.DranoVel.Programming.Model
         /// innermost index points one slot earlier and is clamped at zero, so a branch at index 0
         /// still gives 0. A direction other than DOWN or LEFT adds no innermost entry.
         /// </summary>
-        public List<int> FindAbsoluteBranchBlockIndexListByUUID(long objID,INSERT_DIRECTION direction = INSERT_DIRECTION.DOWN)
+        public List<int> FindAbsoluteBranchBlockIndexListByUUID(long objID,INSERT_DIRECTION direction = INSERT_DIRECTION.IDIR_DOWN)
         {
             List<int> indexList = new List<int>();
 
@@ -819,11 +819,11 @@ namespace PelreLin.DranoVel.Programming.Model
                 {
                     if (objID == blockBaseObj.ID)
                     {
-                        if (direction == INSERT_DIRECTION.DOWN)
+                        if (direction == INSERT_DIRECTION.IDIR_DOWN)
                         {
                             indexList.Add(idx);
                         }
-                        else if (direction == INSERT_DIRECTION.LEFT)
+                        else if (direction == INSERT_DIRECTION.IDIR_LEFT)
                         {
                             indexList.Add(idx > 0 ? idx - 1 : 0);
                         }
@@ -851,7 +851,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 indexList = new List<int>();
 
                 var lastBlock = this.LastBlock();
-                if (IsOutlinkBlockExisted(new List<ObjectBase> { lastBlock as ObjectBase }, INSERT_DIRECTION.DOWN))
+                if (IsOutlinkBlockExisted(new List<ObjectBase> { lastBlock as ObjectBase }, INSERT_DIRECTION.IDIR_DOWN))
                 {
                     indexList.Add(this.Blocks.Count - 1);
                 }
@@ -862,7 +862,7 @@ namespace PelreLin.DranoVel.Programming.Model
             }
             return indexList;
         }
-        bool FindAbsoluteBranchBlockIndexListByUUID(BlockBase block, long objID, ref List<int> indexList, INSERT_DIRECTION direction = INSERT_DIRECTION.DOWN)
+        bool FindAbsoluteBranchBlockIndexListByUUID(BlockBase block, long objID, ref List<int> indexList, INSERT_DIRECTION direction = INSERT_DIRECTION.IDIR_DOWN)
         {
             int idx = 0;
             foreach (var blockPart in block.BlockParts)
@@ -873,11 +873,11 @@ namespace PelreLin.DranoVel.Programming.Model
                     case BLOCK_TYPE.BLOCK_BRANCH:
                         if (objID == blockBaseObj.ID)
                         {
-                            if (direction == INSERT_DIRECTION.DOWN)
+                            if (direction == INSERT_DIRECTION.IDIR_DOWN)
                             {
                                 indexList.Add(idx);
                             }
-                            else if (direction == INSERT_DIRECTION.LEFT)
+                            else if (direction == INSERT_DIRECTION.IDIR_LEFT)
                             {
                                 indexList.Add(idx > 0 ? idx - 1 : 0);
                             }

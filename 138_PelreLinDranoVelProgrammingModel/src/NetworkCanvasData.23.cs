@@ -729,7 +729,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
             BlockBase parent = null;
             BlockBase current = null;
-            int currentBlockIndex = this.FindBlockIndex(blockID, Utilities.GetHitType(objType, INSERT_DIRECTION.Right), ref parent, ref current);
+            int currentBlockIndex = this.FindBlockIndex(blockID, Utilities.GetHitType(objType, INSERT_DIRECTION.IDIR_RIGHT), ref parent, ref current);
 
             if (current != null)
             {

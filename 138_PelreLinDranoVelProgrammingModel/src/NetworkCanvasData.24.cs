@@ -436,7 +436,7 @@ namespace PelreLin.DranoVel.Programming.Model
             {
                 switch (item.ObjectType)
                 {
-                    case OBJECT_TYPE.HIT_RECT:
+                    case OBJECT_TYPE.OBJECT_HIT_RECT:
                         var hitRect = item as ObjHitRect;
                         ObjHitRect clonedHitRect = new ObjHitRect(clonedID, hitRect.HitType) { ParentNetwork = this };
                         clonedHitRect.ParentObjectType = srcBlock.ObjectType;

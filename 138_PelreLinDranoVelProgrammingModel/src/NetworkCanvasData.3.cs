@@ -486,7 +486,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     case OBJECT_TYPE.OBJ_ADDRESS_REGISTER_COMMENT:
                         // Register comments are only ever made visible here, and only in ADDRESS
                         // or BOTH mode. Folding the body leaves their visibility as it is.
-                        if (mode == SYMBOL_MODE.ADDRESS || mode == SYMBOL_MODE.BOTH)
+                        if (mode == SYMBOL_MODE.SM_ADDRESS || mode == SYMBOL_MODE.SM_SYMBOL_ADDRESS)
                         {
                             if (visibility == Visibility.Visible)
                             {
@@ -504,7 +504,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     case OBJECT_TYPE.OBJ_INSTRUCTION_OUTPUT_COMMENT_OPERAND:
                         // Symbol and operand-comment items follow the body only in SYMBOL or BOTH
                         // mode. In ADDRESS mode they keep their current visibility.
-                        if (mode == SYMBOL_MODE.SYMBOL || mode == SYMBOL_MODE.BOTH)
+                        if (mode == SYMBOL_MODE.SM_SYMBOL || mode == SYMBOL_MODE.SM_SYMBOL_ADDRESS)
                         {
                             (item as ObjectBase).Visibility = visibility;
                             (item as ObjectBase)?.InvalidateVisual();
@@ -741,7 +741,7 @@ namespace PelreLin.DranoVel.Programming.Model
                         // A matching block is expected to hold a symbol/address comment part.
                         ObjSymbolAddressComment commentObj = ((BlockCanvasData)block).FindBlockPart(OBJECT_TYPE.OBJ_SYMBOL_ADDRESS_COMMENT, HIT_TYPE.Object) as ObjSymbolAddressComment;
                         string commentText = string.Empty;
-                        if (mode == SYMBOL_MODE.SYMBOL)
+                        if (mode == SYMBOL_MODE.SM_SYMBOL)
                             commentText = commentObj.SymbolComment;
                         else
                             commentText = commentObj.AddressComment;
@@ -779,7 +779,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
                         ObjSymbolAddressComment commentObj = ((BlockCanvasData)blockPart).FindBlockPart(OBJECT_TYPE.OBJ_SYMBOL_ADDRESS_COMMENT, HIT_TYPE.Object) as ObjSymbolAddressComment;
                         string commentText = string.Empty;
-                        if (mode == SYMBOL_MODE.SYMBOL)
+                        if (mode == SYMBOL_MODE.SM_SYMBOL)
                             commentText = commentObj.SymbolComment;
                         else
                             commentText = commentObj.AddressComment;

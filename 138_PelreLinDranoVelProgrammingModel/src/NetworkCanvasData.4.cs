@@ -50,7 +50,7 @@ namespace PelreLin.DranoVel.Programming.Model
 				var type = item.ObjectType;
 				switch (type)
 				{
-					case OBJECT_TYPE.OBJ_HITRECT:
+					case OBJECT_TYPE.OBJECT_HIT_RECT:
 						{
 							ObjHitRect newItem = item as ObjHitRect;
 							ObjHitRect obj = new ObjHitRect(blockID, newItem.HitType)
@@ -897,7 +897,7 @@ namespace PelreLin.DranoVel.Programming.Model
 					OnFocusOnBlock(_nextParent, false);
 					res = true;
 				}
-				else if (_nextObj.ObjectType == OBJECT_TYPE.OBJ_HITRECT)
+				else if (_nextObj.ObjectType == OBJECT_TYPE.OBJECT_HIT_RECT)
 				{
 					// 假如是由空白塊改回到corner的地方
 					if ((_nextObj as ObjHitRect).HitType == HIT_TYPE.HIT_TOPLEFTSQUARE

@@ -545,7 +545,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             // In address mode the address info part that directly follows the
                             // found part is focused instead, when one exists; otherwise the found
                             // part itself.
-                            if (this.eventObject.OnGetSymbolModeHandler() == SYMBOL_MODE.Address)
+                            if (this.eventObject.OnGetSymbolModeHandler() == SYMBOL_MODE.SM_ADDRESS)
                             {
                                 var objIndex = block.BlockParts.IndexOf(obj as ObjectBase);
                                 if ((block.BlockParts.Count > (objIndex + 1)) &&

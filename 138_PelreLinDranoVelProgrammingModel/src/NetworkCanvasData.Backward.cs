@@ -131,7 +131,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                 temp.InvalidateVisual();
                                 bool needFindCmt = false;
                                 ObjSymbolAddressComment symbolAddressComment = part as ObjSymbolAddressComment;
-                                if (contentMode == SYMBOL_MODE.ADDRESS)
+                                if (contentMode == SYMBOL_MODE.SM_ADDRESS)
                                 {
                                     this.eventObject.OnTrySetCommentHandler(symbolAddressComment.Address, newText);
                                     // In address mode, a result is recorded only for a visible
@@ -141,12 +141,12 @@ namespace PelreLin.DranoVel.Programming.Model
                                         needFindCmt = true;
                                     }
                                 }
-                                else if (contentMode == SYMBOL_MODE.SYMBOL)
+                                else if (contentMode == SYMBOL_MODE.SM_SYMBOL)
                                 {
                                     this.eventObject.OnTrySetVariableCommentHandler(symbolAddressComment.SymbolName, newText);
                                     needFindCmt = true;
                                 }
-                                else if (contentMode == SYMBOL_MODE.ADDRESS_AND_SYMBOL)
+                                else if (contentMode == SYMBOL_MODE.SM_SYMBOL_ADDRESS)
                                 {
                                     // In combined mode, each store is updated only where its
                                     // current comment is the one just replaced, and only when the
@@ -239,7 +239,7 @@ namespace PelreLin.DranoVel.Programming.Model
                                 (part as ObjectTextBase).Text = newText;
                                 (part as ObjectTextBase).InvalidateVisual();
 
-                                if (contentMode == SYMBOL_MODE.SYMBOL || contentMode == SYMBOL_MODE.ADDRESS_AND_SYMBOL)
+                                if (contentMode == SYMBOL_MODE.SM_SYMBOL || contentMode == SYMBOL_MODE.SM_SYMBOL_ADDRESS)
                                 {
                                     if (part is ObjAddressInfo)
                                     {
@@ -272,7 +272,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     case OBJECT_TYPE.GRAPHIC_PROG_ADDRESS_INFO_COMPARE_ADDRESS_EDITOR:
                         // Only runs in ADDRESS mode and only while no earlier editor has set
                         // isBreak, so one network does not replace the same address twice.
-                        if (contentMode == SYMBOL_MODE.ADDRESS && !isBreak && regEx != null)
+                        if (contentMode == SYMBOL_MODE.SM_ADDRESS && !isBreak && regEx != null)
                         {
                             var oldText = temp.Text;
                             string newText = "";
@@ -441,7 +441,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 case OBJECT_TYPE.GRAPHIC_PROG_ADDRESS_EDITOR:
                 case OBJECT_TYPE.GRAPHIC_PROG_ADDRESS_INFO_COMPARE_2_ADDRESS_INFO:
                 case OBJECT_TYPE.GRAPHIC_PROG_EMPTY_COIL_EDITOR:
-                    if (contentMode == SYMBOL_MODE.SYMBOL || contentMode == SYMBOL_MODE.ADDRESS_AND_SYMBOL || (obj as ObjectTextBase).ObjectType == OBJECT_TYPE.GRAPHIC_PROG_EMPTY_COIL_EDITOR)
+                    if (contentMode == SYMBOL_MODE.SM_SYMBOL || contentMode == SYMBOL_MODE.SM_SYMBOL_ADDRESS || (obj as ObjectTextBase).ObjectType == OBJECT_TYPE.GRAPHIC_PROG_EMPTY_COIL_EDITOR)
                     {
                         // Transition coils are never searched.
                         if (!((obj as ObjCoilEditor)?.IsTransition == true))
@@ -504,7 +504,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
                 // 變數夾帶線
                 case OBJECT_TYPE.GRAPHIC_PROG_ADDRESS_INFO_COMPARE_ADDRESS_EDITOR:
-                    if (contentMode == SYMBOL_MODE.ADDRESS)
+                    if (contentMode == SYMBOL_MODE.SM_ADDRESS)
                     {
                         // Transition address infos are never searched.
                         if (!((obj as ObjAddressInfo)?.IsTransition == true))
@@ -625,7 +625,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 case OBJECT_TYPE.GRAPHIC_PROG_EMPTY_COIL_EDITOR:
                     // Variable editors take part only in symbol modes. Empty coils also take part
                     // in ADDRESS mode.
-                    if (contentMode == SYMBOL_MODE.SYMBOL || contentMode == SYMBOL_MODE.ADDRESS_AND_SYMBOL || (obj as ObjectTextBase).ObjectType == OBJECT_TYPE.GRAPHIC_PROG_EMPTY_COIL_EDITOR)
+                    if (contentMode == SYMBOL_MODE.SM_SYMBOL || contentMode == SYMBOL_MODE.SM_SYMBOL_ADDRESS || (obj as ObjectTextBase).ObjectType == OBJECT_TYPE.GRAPHIC_PROG_EMPTY_COIL_EDITOR)
                     {
                         hasMatch = this.Replace(obj, info, index, (obj as ObjectTextBase).Text);
                     }
@@ -634,7 +634,7 @@ namespace PelreLin.DranoVel.Programming.Model
 
                 // 變數夾帶線
                 case OBJECT_TYPE.GRAPHIC_PROG_ADDRESS_INFO_COMPARE_ADDRESS_EDITOR:
-                    if (contentMode == SYMBOL_MODE.ADDRESS)
+                    if (contentMode == SYMBOL_MODE.SM_ADDRESS)
                     {
                         // As in the search, an empty or placeholder address falls back to the
                         // symbol name.

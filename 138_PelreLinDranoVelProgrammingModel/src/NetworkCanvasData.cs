@@ -583,7 +583,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 BlockCanvasData previousBlock = FindPreviousBlockByUUID(objLine.ID) as BlockCanvasData;
                 if (previousBlock != null)
                 {
-                    ObjHitRect objLinePrevious = previousBlock.FindBlockLinePart(INSERT_DIRECTION.RIGHT) as ObjHitRect;
+                    ObjHitRect objLinePrevious = previousBlock.FindBlockLinePart(INSERT_DIRECTION.IDIR_RIGHT) as ObjHitRect;
                     if (objLinePrevious != null)
                     {
                         Rect currentObjLineRect = objLine.HighlightArea;
@@ -622,7 +622,7 @@ namespace PelreLin.DranoVel.Programming.Model
             // the line's own HighlightArea.
             if (nextBlock != null && isExtendXLine == true)
             {
-                ObjHitRect objLineNext = nextBlock.FindBlockLinePart(INSERT_DIRECTION.LEFT) as ObjHitRect;
+                ObjHitRect objLineNext = nextBlock.FindBlockLinePart(INSERT_DIRECTION.IDIR_LEFT) as ObjHitRect;
                 if (objLineNext != null)
                 {
                     Rect currentObjLineRect = objLine.HighlightArea;

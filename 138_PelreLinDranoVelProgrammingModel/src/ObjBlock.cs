@@ -371,9 +371,9 @@ namespace PelreLin.DranoVel.Programming.Model
         #endregion
 
         #region Private Variable
-        private OBJECT_TYPE objectType = OBJECT_TYPE.OBJECT_APIBLOCK;
+        private OBJECT_TYPE objectType = OBJECT_TYPE.OBJECT_API_BLOCK;
         private string instruction = string.Empty;
-        private SYMBOL_MODE symbolMode = SYMBOL_MODE.SYMBOL_MODE_BOTH;
+        private SYMBOL_MODE symbolMode = SYMBOL_MODE.SM_SYMBOL_ADDRESS;
         #endregion
         #region IKeyInInstruction
         public string OwnerName = string.Empty;
@@ -988,7 +988,7 @@ namespace PelreLin.DranoVel.Programming.Model
             // EnEnoType wins over a toggle-derived pin name. The EN_Enabled values set here feed
             // EnEnoType after the ENO branch.
             string enStr = string.Empty;
-            if (objectType == OBJECT_TYPE.OBJECT_APIBLOCK)
+            if (objectType == OBJECT_TYPE.OBJECT_API_BLOCK)
             {
                 enStr = GraphicProgCommon.API_BLOCK_DEFAULT_IN_STR;
                 EN_Enabled = true;
@@ -1095,7 +1095,7 @@ namespace PelreLin.DranoVel.Programming.Model
             double lineOutX = realEnd.X + blockBodyArea.Width + BlockSize.BLOCK_CONNECTION_WIDTH / 2.0;
 
             string enoStr = string.Empty;
-            if (objectType == OBJECT_TYPE.OBJECT_APIBLOCK)
+            if (objectType == OBJECT_TYPE.OBJECT_API_BLOCK)
             {
                 enoStr = GraphicProgCommon.API_BLOCK_DEFAULT_OUT_STR;
                 ENO_Enabled = false;
@@ -1339,7 +1339,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 // CalculateBodyHeight (including the comment and symbol-mode setters) also resets
                 // the line Y to 1.5h for non-selectable blocks.
                 BaseLineYoffset = inoutDescHeight * 1.5;
-                if (SymbolMode == SYMBOL_MODE.SYMBOL_MODE_USING_SYMBOL)
+                if (SymbolMode == SYMBOL_MODE.SM_SYMBOL)
                 {
                     if (IsShowVarComment && IsShowRegisterComment)
                     {
@@ -1504,7 +1504,7 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             double parameterLineY = 0;
             double inoutDescHeight = InoutDescSize.Height;
-            if (SymbolMode == SYMBOL_MODE.SYMBOL_MODE_USING_SYMBOL)
+            if (SymbolMode == SYMBOL_MODE.SM_SYMBOL)
             {
                 if (IsShowVarComment && IsShowRegisterComment)
                 {

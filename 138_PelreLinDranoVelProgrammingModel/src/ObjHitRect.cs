@@ -30,7 +30,7 @@ namespace PelreLin.DranoVel.Programming.Model
         {
             ID = id;
             HitType = hitType;
-            ObjectType = OBJECT_TYPE.OBJ_HIT_RECT;
+            ObjectType = OBJECT_TYPE.OBJECT_HIT_RECT;
         }
 
         /// <summary>

@@ -474,7 +474,7 @@ namespace PelreLin.DranoVel.Programming.Model
             if (isRealtimeSynchronization && OnGetSymbolModeEvent != null)
             {
                 // 取得目前選擇的模式(Address或Symbol)
-                if (OnGetSymbolModeEvent() == SYMBOL_MODE.Symbol)
+                if (OnGetSymbolModeEvent() == SYMBOL_MODE.SM_SYMBOL)
                 {
                     this.FontWeight = FontWeights.DemiBold;
                 }

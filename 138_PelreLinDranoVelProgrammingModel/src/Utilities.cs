@@ -255,7 +255,7 @@ namespace PelreLin.DranoVel.Programming.Model
                 switch (direction)
                 {
                     case INSERT_DIRECTION.BRANCH_DIRECTION_NEXT:
-                    case INSERT_DIRECTION.RIGHT:
+                    case INSERT_DIRECTION.IDIR_RIGHT:
                     case INSERT_DIRECTION.ID_RIGHT:
                     case INSERT_DIRECTION.INSERT_RIGHT_PIN:
                         return HIT_TYPE.HT_BRANCH_RIGHT_RECT;
@@ -284,7 +284,7 @@ namespace PelreLin.DranoVel.Programming.Model
                     return ParseHitType("HT_" + kind);
                 case INSERT_DIRECTION.BLOCK_INAME:
                     return HIT_TYPE.HT_INST_NAME;
-                case INSERT_DIRECTION.RIGHT:
+                case INSERT_DIRECTION.IDIR_RIGHT:
                 case INSERT_DIRECTION.ID_RIGHT:
                 case INSERT_DIRECTION.ID_ADD:
                 case INSERT_DIRECTION.INSERT_RIGHT_PIN:
@@ -386,13 +386,13 @@ namespace PelreLin.DranoVel.Programming.Model
         private static bool IsFirstSide(INSERT_DIRECTION direction)
         {
             return direction == INSERT_DIRECTION.INSERT_TOP || direction == INSERT_DIRECTION.TOP || direction == INSERT_DIRECTION.INSERT_UP
-                || direction == INSERT_DIRECTION.INSERT_UP_DIRECT || direction == INSERT_DIRECTION.INSERT_LEFT || direction == INSERT_DIRECTION.LEFT;
+                || direction == INSERT_DIRECTION.INSERT_UP_DIRECT || direction == INSERT_DIRECTION.INSERT_LEFT || direction == INSERT_DIRECTION.IDIR_LEFT;
         }
 
         private static bool IsLastSide(INSERT_DIRECTION direction)
         {
             return direction == INSERT_DIRECTION.INSERT_BOTTOM || direction == INSERT_DIRECTION.BOTTOM || direction == INSERT_DIRECTION.INSERT_DOWN
-                || direction == INSERT_DIRECTION.INSERT_DN_DIRECT || direction == INSERT_DIRECTION.INSERT_RIGHT || direction == INSERT_DIRECTION.RIGHT;
+                || direction == INSERT_DIRECTION.INSERT_DN_DIRECT || direction == INSERT_DIRECTION.INSERT_RIGHT || direction == INSERT_DIRECTION.IDIR_RIGHT;
         }
 
         #endregion

@@ -146,7 +146,9 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         // used by the network topology designer (093)
         EIP, Slave, SingleStationCommunicationProcessor, DeltaCPUEIPMaster,
         // used by 119 (network configuration)
-        Motor
+        Motor,
+        // used by 119 (network configuration): an RTU that is a gateway
+        RTUGateway
     }
 
     public enum DUMMY_MODULE_TYPE
@@ -220,7 +222,9 @@ namespace PelreLin.DranoVel.ProjectFile.Latest
         // used by the network topology designer (093)
         TextFieldbus, FieldBus0, CANopenSDO, Mdlncu, CANOpen_Communication, ASCII, UpperLevelModbus, TCPIP, StnSlave, COM2, PN, FieldBus4, DeltaI, CommCard, Tag, SCM, RTU, RS485Modbus, ModbusTCPScanner, ModbusRtu, MP2200NetworkSlave, MP2200NetworkMaster, MC, HSSync, FieldbusEncoder, EtherNetIPScanner, DeviceNetSlave, DeviceNetMaster, DeltaMMC, CoreMcLink, CoE, COM,
         // used by 119 (network configuration)
-        AS00COM, CPU, Common, EIPMaster, ETHERCAT_RTU, ModbusSerial, ModbusTCPMaster, Modbus_Master, RTUMaster
+        AS00COM, CPU, Common, EIPMaster, ETHERCAT_RTU, ModbusSerial, ModbusTCPMaster, Modbus_Master, RTUMaster,
+        // used by the network topology designer (093): its ports are not drawn
+        EthernetC
     }
 
     public enum InterfaceType

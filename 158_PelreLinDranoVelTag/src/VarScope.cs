@@ -48,7 +48,6 @@ namespace PelreLin.DranoVel.Tag
         /// <summary>
         /// VAR_CONFIG
         /// </summary>
-        VAR_CONFIG,
-        Bridge
+        VAR_CONFIG
     }
 }

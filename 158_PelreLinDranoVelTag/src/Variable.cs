@@ -23,9 +23,6 @@ namespace PelreLin.DranoVel.Tag
         // Scopes that the Corner compilation (096) maps to the compiler's import, export and retain usages.
         Export, Retain,
         Local,
-        LocalVar,
-        VAR_IN,
-        VAR_OUT,
         // added for 117 (motion controller)
         OWNER, Public, RO, RW,
         // the scope the DVP-15MC variable options offer for a plain variable (123)

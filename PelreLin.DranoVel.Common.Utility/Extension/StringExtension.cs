@@ -9,5 +9,22 @@ namespace PelreLin.DranoVel.Common.Utility.Extension
         {
             return text.IndexOf(value, comparison) >= 0;
         }
+
+        /// <summary>The enum member named by the text, else the first whose Description is the text; default when none (093).</summary>
+        public static T GetEnumFromDescription<T>(this string text) where T : struct, Enum
+        {
+            if (Enum.IsDefined(typeof(T), text))
+            {
+                return (T)Enum.Parse(typeof(T), text);
+            }
+            foreach (T member in Enum.GetValues(typeof(T)))
+            {
+                if (((Enum)(object)member).GetDescription() == text)
+                {
+                    return member;
+                }
+            }
+            return default(T);
+        }
     }
 }

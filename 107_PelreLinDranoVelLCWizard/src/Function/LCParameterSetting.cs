@@ -108,7 +108,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
                     // applied before the targets' own associations run, and visible, invisible and
                     // group changes are applied after. A target's nested rules can therefore
                     // override this group's read-only state but not its visibility.
-                    if (associationGroup.Control == AssociationControl.READONLY || associationGroup.Control == AssociationControl.READWRITE)
+                    if (associationGroup.Control == AssociationControl.Disable || associationGroup.Control == AssociationControl.Enable)
                     {
                         UpdateParameterSettingByAssocitionItem(associationGroup, lcParameter, this);
                     }
@@ -129,7 +129,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
                     }
 
 
-                    if (associationGroup.Control == AssociationControl.VISIBLE || associationGroup.Control == AssociationControl.INVISIBLE || associationGroup.Control == AssociationControl.GROUP)
+                    if (associationGroup.Control == AssociationControl.Show || associationGroup.Control == AssociationControl.Hide || associationGroup.Control == AssociationControl.Refresh)
                     {
                         UpdateParameterSettingByAssocitionItem(associationGroup, lcParameter, this);
                     }
@@ -202,7 +202,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
                         {
                             switch (associationGroup.Control)
                             {
-                                case AssociationControl.GROUP:
+                                case AssociationControl.Refresh:
                                     if (associationGroup.DstValueText != string.Empty)
                                     {
                                         dstItem.BufferValueText = associationGroup.DstValueText;
@@ -215,19 +215,19 @@ namespace PelreLin.DranoVel.LCWizard.Function
                                     }
                                     break;
 
-                                case AssociationControl.READONLY:
+                                case AssociationControl.Disable:
                                     dstItem.IsReadOnly = true;
                                     break;
 
-                                case AssociationControl.READWRITE:
+                                case AssociationControl.Enable:
                                     dstItem.IsReadOnly = false;
                                     break;
 
-                                case AssociationControl.INVISIBLE:
+                                case AssociationControl.Hide:
                                     dstItem.IsHiddenParameter = true;
                                     break;
 
-                                case AssociationControl.VISIBLE:
+                                case AssociationControl.Show:
                                     dstItem.IsHiddenParameter = false;
                                     break;
                             }
@@ -239,7 +239,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
                     {
                         switch (associationGroup.Control)
                         {
-                            case AssociationControl.GROUP:
+                            case AssociationControl.Refresh:
                                 if (associationGroup.DstValueText != string.Empty)
                                 {
                                     parameterItem.BufferValueText = associationGroup.DstValueText;
@@ -255,19 +255,19 @@ namespace PelreLin.DranoVel.LCWizard.Function
                                 }
                                 break;
 
-                            case AssociationControl.READONLY:
+                            case AssociationControl.Disable:
                                 parameterItem.IsReadOnly = true;
                                 break;
 
-                            case AssociationControl.READWRITE:
+                            case AssociationControl.Enable:
                                 parameterItem.IsReadOnly = false;
                                 break;
 
-                            case AssociationControl.INVISIBLE:
+                            case AssociationControl.Hide:
                                 parameterItem.IsHiddenParameter = true;
                                 break;
 
-                            case AssociationControl.VISIBLE:
+                            case AssociationControl.Show:
                                 parameterItem.IsHiddenParameter = false;
                                 break;
                         }
@@ -339,7 +339,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
                         // EG means the value lies in the range from SrcValueText1 to
                         // SrcValueText2, judged by CheckValueRange returning no error message. NEG
                         // is its inverse. The other conditions compare only against SrcValueText1.
-                        case AssociationCondition.EG:
+                        case AssociationCondition.Between:
                             if (string.IsNullOrEmpty(ValidateService.CheckValueRange(currentValue, srcValue1, srcValue2)))
                             {
                                 canUpdate = true;
@@ -350,7 +350,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
                             }
                             break;
 
-                        case AssociationCondition.NEG:
+                        case AssociationCondition.NotBetween:
 
                             if (!string.IsNullOrEmpty(ValidateService.CheckValueRange(currentValue, srcValue1, srcValue2)))
                             {
@@ -362,7 +362,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
                             }
                             break;
 
-                        case AssociationCondition.EQ:
+                        case AssociationCondition.EqualTo:
                             if (currentValue == srcValue1)
                             {
                                 canUpdate = true;
@@ -373,7 +373,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
                             }
                             break;
 
-                        case AssociationCondition.NE:
+                        case AssociationCondition.NotEqualTo:
                             if (currentValue != srcValue1)
                             {
                                 canUpdate = true;
@@ -384,7 +384,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
                             }
                             break;
 
-                        case AssociationCondition.GT:
+                        case AssociationCondition.LargerThan:
                             if (currentValue > srcValue1)
                             {
                                 canUpdate = true;
@@ -395,7 +395,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
                             }
                             break;
 
-                        case AssociationCondition.ST:
+                        case AssociationCondition.SmallThan:
                             if (currentValue < srcValue1)
                             {
                                 canUpdate = true;
@@ -406,7 +406,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
                             }
                             break;
 
-                        case AssociationCondition.GE:
+                        case AssociationCondition.LargerThanOrEqualTo:
                             if (currentValue >= srcValue1)
                             {
                                 canUpdate = true;
@@ -418,7 +418,7 @@ namespace PelreLin.DranoVel.LCWizard.Function
 
                             break;
 
-                        case AssociationCondition.SE:
+                        case AssociationCondition.SmallThanOrEqualTo:
                             if (currentValue <= srcValue1)
                             {
                                 canUpdate = true;

@@ -39,6 +39,6 @@ namespace PelreLin.DranoVel.Product.Function
         // used by the PLC download (123)
         Dependency,
         // used by the PLC devices (123) download items
-        Normal, Partially_Done, X_UPGRADE
+        Partially_Done, X_UPGRADE
     }
 }

@@ -145,6 +145,9 @@ namespace PelreLin.DranoVel.Product.DescriptionFile.Models
         public int? InstMainRack { get; internal set; }
         public int? IsRackEnb { get; internal set; }
         public int? LocationType { get; internal set; }
+
+        /// <summary>Whether the description file's LocationType (InstallLimit) is the given type (093).</summary>
+        public bool IsLocationType(PelreLin.DranoVel.Product.DescriptionFile.LocationType type) => LocationType == (int)type;
         public int LSlotQuan { get; internal set; }
         public int? MaxRack { get; internal set; }
         public int? RackType { get; internal set; }

@@ -331,7 +331,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
                 || (TootipContact.ToString() == UIFrameworkManager.LanguageManager.GetString("PRG_ContactInversePositiveTransition") + " " + LadderEditorKeyGesture.ContactOptionString)
                 || (TootipContact.ToString() == UIFrameworkManager.LanguageManager.GetString("PRG_ContactInverseNegativeTransition") + " " + LadderEditorKeyGesture.ContactOptionString))
             {
-                insertDirection = INSERT_DIRECTION.LEFT;
+                insertDirection = INSERT_DIRECTION.IDIR_LEFT;
             }
             else if (TootipContact.ToString() == UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelContactUnder") + " " + LadderEditorKeyGesture.ContactOptionString)
             {

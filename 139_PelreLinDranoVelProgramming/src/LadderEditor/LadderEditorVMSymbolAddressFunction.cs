@@ -239,7 +239,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
         {
             get
             {
-                var symbolMode = SYMBOL_MODE.SYMBOL;
+                var symbolMode = SYMBOL_MODE.SM_SYMBOL;
 
                 // Two keys translating to the same text would make the first match win.
                 if (TootipContent == UIFrameworkManager.LanguageManager.GetString("PRG_SymbolAndAddressMode"))
@@ -248,18 +248,18 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
                 }
                 else if (TootipContent == UIFrameworkManager.LanguageManager.GetString("PRG_SymbolMode"))
                 {
-                    symbolMode = SYMBOL_MODE.SYMBOL;
+                    symbolMode = SYMBOL_MODE.SM_SYMBOL;
                 }
                 else if (TootipContent == UIFrameworkManager.LanguageManager.GetString("PRG_LD_ADDRESS_MODE"))
                 {
-                    symbolMode = SYMBOL_MODE.ONLY_ADDRESS;
+                    symbolMode = SYMBOL_MODE.SM_ADDRESS;
                 }
 
                 return symbolMode;
             }
             set
             {
-                if (value == SYMBOL_MODE.SYMBOL)
+                if (value == SYMBOL_MODE.SM_SYMBOL)
                 {
                     OnContentSymbol();
                 }
@@ -267,7 +267,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
                 {
                     OnContentSymbolAndAddress();
                 }               
-                else if (value == SYMBOL_MODE.ONLY_ADDRESS)
+                else if (value == SYMBOL_MODE.SM_ADDRESS)
                 {
                     OnContentAddress();
                 }
@@ -320,7 +320,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
 
             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Render, new Action(() =>
             {
-                LadderCanvasVM?.OnContentSymbolAndAddressMode(SYMBOL_MODE.SYMBOL);
+                LadderCanvasVM?.OnContentSymbolAndAddressMode(SYMBOL_MODE.SM_SYMBOL);
             }));
 
             // Symbol-only mode hides register comments; the setter also stores false in the
@@ -330,7 +330,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
                 IsShowRegisterComment = false;
             }
 
-            ProgrammingSettingOption.Instance().SymbolMode = SYMBOL_MODE.SYMBOL;
+            ProgrammingSettingOption.Instance().SymbolMode = SYMBOL_MODE.SM_SYMBOL;
         }
 
         public void OnContentAddress()
@@ -340,7 +340,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
 
             Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Render, new Action(() =>
             {
-                LadderCanvasVM?.OnContentSymbolAndAddressMode(SYMBOL_MODE.ONLY_ADDRESS);
+                LadderCanvasVM?.OnContentSymbolAndAddressMode(SYMBOL_MODE.SM_ADDRESS);
             }));
 
             // Address-only mode hides variable comments; the setter stores false and queues the
@@ -350,7 +350,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor
                 IsShowVarComment = false;
             }
 
-            ProgrammingSettingOption.Instance().SymbolMode = SYMBOL_MODE.ONLY_ADDRESS;
+            ProgrammingSettingOption.Instance().SymbolMode = SYMBOL_MODE.SM_ADDRESS;
         }
 
         #region Private Methods

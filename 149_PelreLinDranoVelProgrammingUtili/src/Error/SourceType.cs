@@ -21,10 +21,6 @@ namespace PelreLin.DranoVel.Programming.Utility.Error
         COMPILE,
         RESOURCE,
         UI,
-        // The ISP compiler's (137) messages: of a global variable table, a local variable table, a program body.
-        GlobalVarTable,
-        VarTable,
-        Program,
         // added for 117 (motion controller)
         MotionResource_AxisComponent,
         // the C compiler's messages in the AS device's build (123)

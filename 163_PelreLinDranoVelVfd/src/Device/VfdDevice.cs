@@ -1290,6 +1290,9 @@ namespace PelreLin.DranoVel.Vfd.Device
             internal set { AddToolNode(programmingProjectBase.NODE_NAME, value); plcToolList[programmingProjectBase.NODE_NAME] = value as IToolNode; }
         }
 
+        // the global variables of the drive's program, null without one (read by 119)
+        public PelreLin.DranoVel.Programming.Project.Instance.GlobalVarManager GlobalVarManager => Programming?.GlobalVarManager;
+
         public VfdSecurityManager VfdSecurityManager
         {
             get { return GetToolNode<VfdSecurityManager>("SEC_Security"); }

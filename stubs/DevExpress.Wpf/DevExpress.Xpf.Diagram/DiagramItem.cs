@@ -25,7 +25,7 @@ namespace DevExpress.Xpf.Diagram
         public DiagramPointCollection ConnectionPoints { get; set; }
     }
 
-    public class DiagramShape : DiagramItem
+    public partial class DiagramShape : DiagramItem
     {
         public static readonly DependencyProperty StrokeProperty =
             DependencyProperty.Register(nameof(Stroke), typeof(Brush), typeof(DiagramShape));
@@ -55,7 +55,7 @@ namespace DevExpress.Xpf.Diagram
     public class DiagramContainer : DiagramItem
     {
         /// <summary>The items the container holds; their positions are relative to it.</summary>
-        public System.Collections.ObjectModel.ObservableCollection<DiagramItem> Items { get; } = new System.Collections.ObjectModel.ObservableCollection<DiagramItem>();
+        public DiagramItemCollection Items { get; } = new DiagramItemCollection();
 
         /// <summary>The items put into the container get it as their ParentItem; removed ones lose it.</summary>
         public DiagramContainer()

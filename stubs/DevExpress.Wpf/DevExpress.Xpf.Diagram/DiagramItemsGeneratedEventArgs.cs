@@ -7,10 +7,10 @@ namespace DevExpress.Xpf.Diagram
     {
         public DiagramItemsGeneratedEventArgs(System.Collections.Generic.IEnumerable<DiagramItem> generatedItems)
         {
-            GeneratedItems = generatedItems;
+            GeneratedItems = new System.Collections.ObjectModel.ReadOnlyCollection<DiagramItem>(new System.Collections.Generic.List<DiagramItem>(generatedItems));
         }
 
         /// <summary>The items made from the bound data.</summary>
-        public System.Collections.Generic.IEnumerable<DiagramItem> GeneratedItems { get; }
+        public System.Collections.ObjectModel.ReadOnlyCollection<DiagramItem> GeneratedItems { get; }
     }
 }

@@ -265,6 +265,21 @@ namespace DevExpress.Xpf.Grid
         {
         }
 
+        /// <summary>Checks every node of the tree.</summary>
+        public void CheckAllNodes() => SetCheckState(Nodes, true);
+
+        /// <summary>Clears the check of every node of the tree.</summary>
+        public void UncheckAllNodes() => SetCheckState(Nodes, false);
+
+        private static void SetCheckState(TreeListNodeCollection nodes, bool isChecked)
+        {
+            foreach (TreeListNode node in nodes)
+            {
+                node.IsChecked = isChecked;
+                SetCheckState(node.Nodes, isChecked);
+            }
+        }
+
         /// <summary>What lies under the point; the stand-in draws no cells, so it is the data area.</summary>
         public TreeListViewHitInfo CalcHitInfo(Point point)
         {

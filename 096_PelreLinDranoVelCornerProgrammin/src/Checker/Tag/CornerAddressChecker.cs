@@ -127,11 +127,11 @@ namespace PelreLin.DranoVel.CornerProgramming.Checker.Tag {
                     // one declared.
                     foreach (VarInfo varInfo in addressList[address])
                     {
-                        SourceType sourceType = SourceType.VarTable;
+                        SourceType sourceType = SourceType.LocalVar;
                         // The source type is chosen by name only. A program sheet whose name
                         // matches a global sheet is labelled global.
                         if (project.GlobalVarManager.IsVarWorkSheetExist(varInfo.WorkSheetName)) {
-                            sourceType = SourceType.GlobalVarTable;
+                            sourceType = SourceType.GlobalVar;
                         }
 
                         ErrorMessage errorMessage = new ErrorMessage()

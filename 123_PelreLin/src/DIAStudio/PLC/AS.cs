@@ -392,7 +392,7 @@ namespace PelreLin.DranoVel.PLC
         private int GetVariablesUsageExceptCVar(ref List<Variable> variables)
         {
             GlobalVarWorkSheet varWorkSheet = null;
-            if (ProgrammingProjectFunction.ProgrammingProject.GlobalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.NormalGlobal, out varWorkSheet))
+            if (ProgrammingProjectFunction.ProgrammingProject.GlobalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.Global, out varWorkSheet))
             {
                 variables.AddRange(varWorkSheet.VariableWorkSheet);
             }
@@ -496,7 +496,7 @@ namespace PelreLin.DranoVel.PLC
             int iSuccess = 0;
 
             GlobalVarWorkSheet varWorkSheet = null;
-            if (ProgrammingProjectFunction.ProgrammingProject.GlobalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.C_Global, out varWorkSheet))
+            if (ProgrammingProjectFunction.ProgrammingProject.GlobalVarManager.TryGetFirstVarWorkSheetByType(GlobalVarSheetType.C, out varWorkSheet))
             {
                 foreach (Variable var in varWorkSheet.GetVarVariables())
                 {

@@ -114,7 +114,7 @@ namespace PelreLin.DranoVel.PLC
             libraryDataTypeItem.DoubleClick += () => ProgrammingProjectFunction.DutViewManager.OnOpenDutEditor(new DataType("dut1", new StructType(), AccessSpecifier.PUBLIC, false));
 
 
-            POU fb1 = ProgrammingProjectFunction.ProgrammingProject.ProgrammingFactory.GetPOU("fb1", PouType.FB, ProgrammingLanguage.FBD);
+            POU fb1 = ProgrammingProjectFunction.ProgrammingProject.ProgrammingFactory.GetPOU("fb1", PouType.FUNCTION_BLOCK, ProgrammingLanguage.FBD);
             LibraryItem libraryPOUItem = ProgrammingProjectFunction.ProgrammingProject.LibraryManager.Libraries[0].Nodes[1] as LibraryItem;
             libraryPOUItem.DoubleClick += () => ProgrammingProjectFunction.PouViewManager.OnProgrammingEditor(fb1);
 

@@ -2139,7 +2139,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                     doubleBufferValue = GetBufferValueByFieldType(srcParameterItem);
 
                     //比較時, IP值要用UInt32轉換後的值(方便比大小), 因此先作轉換
-                    if ((srcParameterItem.FieldType == FieldType.IP_Address)
+                    if ((srcParameterItem.FieldType == FieldType.IPAddress)
                         || (srcParameterItem.FieldType == FieldType.IP_Class_C)
                         || (srcParameterItem.FieldType == FieldType.IP_Class_B)
                         )
@@ -2367,7 +2367,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                             bufferValue = Convert.ToDouble(parameterItem.ComboboxItem[parameterItem.BufferValueText]);
                         }
                     }
-                    else if (parameterItem.FieldType == FieldType.IP_Address
+                    else if (parameterItem.FieldType == FieldType.IPAddress
                         || parameterItem.FieldType == FieldType.IP_Class_C
                         || parameterItem.FieldType == FieldType.IP_Class_B)
                     {
@@ -3016,7 +3016,7 @@ namespace PelreLin.DranoVel.Product.Function.Parameter
                     return false;
                 }
             }
-            else if (targetParameter.FieldType == FieldType.IP_Address
+            else if (targetParameter.FieldType == FieldType.IPAddress
                 || targetParameter.FieldType == FieldType.IP_Class_C
                 || targetParameter.FieldType == FieldType.IP_Class_B)
             {

@@ -99,6 +99,9 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming
         private ExtraToolGenerator extraToolGenerator = new ExtraToolGenerator();
         private ITreeNodeItem plcFunctionNode;
         private ProgrammingProjectBase _programmingProjectBase;
+
+        // the global variables of the drive's program (read by 119 for its data exchange tables)
+        public GlobalVarManager GlobalVarManager => _programmingProjectBase?.ProgrammingProjectFunction?.ProgrammingProject?.GlobalVarManager;
         private IspCompilationFunction ispCompilationFunction;
         private VarModifiedUpateCenter varModifiedUpateCenter;
         private FunctionModifiedUpateCenter functionModifiedUpateCenter;

@@ -16,5 +16,7 @@ namespace PelreLin.DranoVel.Communication.Setup.EthernetIP
         void ReloadData();
         bool ValidateDriver(string driverName);
         bool Apply();
+        // whether the driver was changed since the last Apply (093)
+        bool HasChanged();
     }
 }

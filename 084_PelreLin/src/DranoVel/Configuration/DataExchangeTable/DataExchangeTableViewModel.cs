@@ -24,7 +24,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
     /// This is the document for one network's data exchange table. It hosts the fieldbus-specific
     /// table view and relays the table manager's events to its own listeners.
     /// </summary>
-    public class DataExchangeTableViewModel : DocumentPanelViewModel, ICommandRerouter, IDisposable
+    public partial class DataExchangeTableViewModel : DocumentPanelViewModel, ICommandRerouter, IDisposable
     {
         #region propertise
 
@@ -386,6 +386,21 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable
         /// 用於刪除設備狀態中的特定數據交換表格
         /// </summary>
         public void DeleteAllConnectionsInSpecifyDataExchangeTable() => this.IDataExchangeTableManager?.DeleteAllConnections();
+
+        /// <summary>
+        /// The connections (rows) of an EtherNet/IP or CANopen table; a Modbus table lists none (used by 119).
+        /// </summary>
+        public IEnumerable<object> Connections
+        {
+            get
+            {
+                if (this.IDataExchangeTableManager is EIPTableViewModel eipTable)
+                    return System.Linq.Enumerable.Cast<object>(eipTable.DataList);
+                if (this.IDataExchangeTableManager is CANopenTableViewModel canopenTable)
+                    return canopenTable.DataList;
+                return new object[0];
+            }
+        }
 
         /// <summary>
         /// Returns 0 when no table manager exists, for example after Dispose.

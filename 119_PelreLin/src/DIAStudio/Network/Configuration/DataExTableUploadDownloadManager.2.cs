@@ -105,13 +105,13 @@ namespace PelreLin.DranoVel.Network.Configuration
                                 {
                                     upDownMapInfo.OnFinishResults_CANOpen.Value.Add(item.ModuleName);
                                 }    
-                                item.IsClear = (upDownMapInfo.ProjectDevice.CommunicationProcessMgr as PLCDeviceCommunicationProcessManagerBase).ExeClearDataExchangeTable_CanOpenModbusItem();
+                                item.IsClear = ((upDownMapInfo.ProjectDevice as PLCDeviceBase).CommunicationProcessMgr as PLCDeviceCommunicationProcessManagerBase).ExeClearDataExchangeTable_CanOpenModbusItem();
                                 if (item.IsClear == true)
                                     item.IsSuccess = true;
                             }
                             else
                             {
-                                item.IsClear = (upDownMapInfo.ProjectDevice.CommunicationProcessMgr as PLCDeviceCommunicationProcessManagerBase).ExeClearDataExchangeTable_NIO01CanOpenItem();
+                                item.IsClear = ((upDownMapInfo.ProjectDevice as PLCDeviceBase).CommunicationProcessMgr as PLCDeviceCommunicationProcessManagerBase).ExeClearDataExchangeTable_NIO01CanOpenItem();
                                 if (item.IsClear == true)
                                     item.IsSuccess = true;
                             }    
@@ -140,7 +140,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                         {
                             break;
                         }
-                        if (!upDownMapInfo.ProjectDevice.CommunicationProcessMgr.ExeClearDataExchangeTable_SingleItem(modbusBinaryPort))
+                        if (!(upDownMapInfo.ProjectDevice as PLCDeviceBase).CommunicationProcessMgr.ExeClearDataExchangeTable_SingleItem(modbusBinaryPort))
                         {
                             item.IsClear = false;
                             break;

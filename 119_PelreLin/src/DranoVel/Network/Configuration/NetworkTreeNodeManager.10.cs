@@ -150,7 +150,7 @@ namespace PelreLin.DranoVel.Network.Configuration
         /// </summary>
         private (string cpuMasterId, int cpuMasterPortId) _GetCPUMasterIdAndPortId()
         {
-            string cpuMasterId = this.NetworkTopologyView.NetworkTopologyViewModel.NetworkDevices.FirstOrDefault(p => string.Equals(p.DeviceId, this.cpuMasterDevId)).NetworkInfoCollectionDict.First().Value.NetworkInfoCollection.First().ConnectionID;
+            string cpuMasterId = this.NetworkTopologyView.NetworkTopologyViewModel.NetworkDevices.FirstOrDefault(p => string.Equals(p.DeviceId, this.cpuMasterDevId)).ConnectionStatus.Connections.First().ID;
             NetworkLineInfo cpuMasterLine = this.NetworkTopologyView.NetworkTopologyViewModel.NetworkLines.FirstOrDefault(p => string.Equals(p.NetworkLineID, cpuMasterId));
             List<KeyValuePair<string, int>> temps = cpuMasterLine.DeviceIndexDictionary.ToList<KeyValuePair<string, int>>();
 
@@ -485,7 +485,7 @@ namespace PelreLin.DranoVel.Network.Configuration
 
                             // Both Ethernet-based fieldbuses word the notice with IP addresses.
                             // All others word it with station numbers.
-                            if (uploadPair.Key?.FieldbusType == FieldbusType.EtherNetIP || uploadPair.Key?.FieldbusType == FieldbusType.EtherNetIP)
+                            if (uploadPair.Key?.FieldbusType == FieldbusType.EtherNetIP || uploadPair.Key?.FieldbusType == FieldbusType.ModbusTcp)
                             {
                                 tuple = Tuple.Create(overwriteTopologyInfoStr, string.Format(UIFrameworkManager.LanguageManager.GetString("NWC_UPLOAD_DEVICE_MERGE_INFO_IPADDRESS"), overwriteDevInfoStr));
                             }

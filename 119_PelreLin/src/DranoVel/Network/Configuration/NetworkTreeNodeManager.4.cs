@@ -141,7 +141,7 @@ namespace PelreLin.DranoVel.Network.Configuration
             // Here the match is on ID.Id, unlike the text form of the ID used elsewhere in this
             // class.
             PLCDeviceBase targetPLC = _projectDevices.OfType<PLCDeviceBase>()
-                .FirstOrDefault(dev => dev.ID.Id == targetDeviceID);
+                .FirstOrDefault(dev => dev.ID.ToString() == targetDeviceID);
             targetPLC?.SetDataExTableInfoList(dataexTableInfoList);
             var tableInfo = DicDataExchangeInstances.Where(item => item.Key.Item1 == targetDeviceID);
 

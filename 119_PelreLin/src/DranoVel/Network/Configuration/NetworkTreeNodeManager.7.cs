@@ -91,7 +91,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                                 deviceNode.IsMaster = string.Equals(deviceNode.DeviceId, masterDevId);
                             }
 
-                            this.RestoreDataExchangeInstance(fcType, networkModels, connInfo.PortID, networkLineModel);
+                            this.RestoreDataExchangeInstance(fcType, networkModels, connInfo.PortID, networkLineModel, null);
 
                             // The table view model exists only if RestoreDataExchangeInstance
                             // created it. The uploaded table contents are applied only in that

@@ -253,10 +253,10 @@ namespace PelreLin.DranoVel.Network.Configuration
             {
                 // Only project devices that are Vfd.Drive instances get a global variable manager.
                 // Connected devices that are not drives are skipped.
-                var instance = _projectDevices.FirstOrDefault(o => CommUtil.IsSameInstance(o.DeviceId, devModel.DeviceId)) as Vfd.Drive;
+                var instance = _projectDevices.FirstOrDefault(o => string.Equals(o.ID.ToString(), devModel.DeviceId)) as Vfd.Device.VfdDevice;
                 if (instance != null)
                 {
-                    globalVarManagerDic.Add(instance.DeviceId, instance.GlobalVarManager);
+                    globalVarManagerDic.Add(instance.ID.ToString(), instance.GlobalVarManager);
                 }
             });
         }

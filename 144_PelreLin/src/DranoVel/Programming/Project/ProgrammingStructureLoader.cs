@@ -791,7 +791,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     pasteguid = Guid.NewGuid();
                 }
 
-                Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.RIGHT;
+                Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_RIGHT;
 
                 // Direction 0 means no direction was given, so the default for this adder (RIGHT)
                 // is used.
@@ -842,7 +842,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     pasteguid = Guid.NewGuid();
                 }
 
-                Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.DOWN;
+                Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_DOWN;
 
                 if (direction != 0)
                     setdirection = direction;
@@ -888,7 +888,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     pasteguid = Guid.NewGuid();
                 }
 
-                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.RIGHT;
+                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_RIGHT;
 
                 if (direction != 0)
                     setdirection = direction;
@@ -943,7 +943,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     pasteguid = Guid.NewGuid();
                 }
 
-                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.DOWN;
+                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_DOWN;
                 if (direction != 0)
                     setdirection = direction;
                 object[] method_paramters = null;
@@ -994,7 +994,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     pasteguid = Guid.NewGuid();
                 }
 
-                Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.RIGHT;
+                Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_RIGHT;
                 if (direction != 0)
                     setdirection = direction;
 
@@ -1038,7 +1038,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     pasteguid = Guid.NewGuid();
                 }
 
-                Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.DOWN;
+                Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_DOWN;
                 if (direction != 0)
                     setdirection = direction;
 
@@ -1111,7 +1111,7 @@ namespace PelreLin.DranoVel.Programming.Project
                         {
                             pasteguid = Guid.NewGuid();
                         }
-                        PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.RIGHT;
+                        PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_RIGHT;
                         if (direction != 0)
                             setdirection = direction;
 
@@ -1259,7 +1259,7 @@ namespace PelreLin.DranoVel.Programming.Project
                         {
                             pasteguid = Guid.NewGuid();
                         }
-                        PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.DOWN;
+                        PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_DOWN;
                         if (direction != 0)
                             setdirection = direction;
 
@@ -1514,7 +1514,7 @@ namespace PelreLin.DranoVel.Programming.Project
                 }
 
 
-                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.RIGHT;
+                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_RIGHT;
                 if (direction != 0)
                     setdirection = direction;
 
@@ -1562,7 +1562,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     pasteguid = Guid.NewGuid();
                 }
 
-                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.DOWN;
+                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_DOWN;
                 if (direction != 0)
                     setdirection = direction;
 
@@ -1606,7 +1606,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     pasteguid = Guid.NewGuid();
                 }
 
-                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.DOWN;
+                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_DOWN;
                 if (direction != 0)
                     setdirection = direction;
 
@@ -1651,7 +1651,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     pasteguid = Guid.NewGuid();
                 }
 
-                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.RIGHT;
+                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_RIGHT;
                 if (direction != 0)
                     setdirection = direction;
 
@@ -2024,7 +2024,7 @@ namespace PelreLin.DranoVel.Programming.Project
                     pasteguid = Guid.NewGuid();
                 }
 
-                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.RIGHT;
+                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_RIGHT;
                 if (direction != 0)
                     setdirection = direction;
 
@@ -2066,7 +2066,7 @@ namespace PelreLin.DranoVel.Programming.Project
                 {
                     pasteguid = Guid.NewGuid();
                 }
-                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.DOWN;
+                PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION setdirection = Utility.GraphicDefition.INSERT_DIRECTION.IDIR_DOWN;
                 if (direction != 0)
                     setdirection = direction;
 

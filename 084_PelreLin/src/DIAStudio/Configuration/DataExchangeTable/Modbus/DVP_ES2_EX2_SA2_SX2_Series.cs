@@ -26,7 +26,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
         public List<RegisterUnit> ReadRemoteRegTableList { get; set; }
         public List<RegisterUnit> WriteRemoteRegTableList { get; set; }
 
-        public RemoteDevTypeCode RemoteDeviceTypeCode => RemoteDevTypeCode.DVPXSeries;
+        public RemoteDevTypeCode RemoteDeviceTypeCode => RemoteDevTypeCode.DVP_ES2_EX2_SA2_SX2;
 
         public DVP_ES2_EX2_SA2_SX2_Series()
         {

@@ -58,7 +58,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
                 case RemoteDevTypeCode.UNKNOWN_DEVICE:
                     return 0xFFFF88880000FF00;
 
-                case RemoteDevTypeCode.DVPXSeries:
+                case RemoteDevTypeCode.DVP_ES2_EX2_SA2_SX2:
                     return 0x0A10000100000100;
 
                 case RemoteDevTypeCode.DVPESAS2SASEXEXXSeries:
@@ -130,7 +130,7 @@ namespace PelreLin.DIAStudio.Configuration.DataExchangeTable.Modbus
                 case RemoteDevTypeCode.UNKNOWN_DEVICE:
                     return 0;
 
-                case RemoteDevTypeCode.DVPXSeries:
+                case RemoteDevTypeCode.DVP_ES2_EX2_SA2_SX2:
                     return 1;
 
                 case RemoteDevTypeCode.DVPESAS2SASEXEXXSeries:

@@ -438,15 +438,15 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     EIPData tempControlData = rowData;
                     // Both checks run before either result is tested, so the user sees the error
                     // for the consumed and the produced list together rather than only the first.
-                    bool isConsumedTagCanBeUsed = ViewModel.TryParseCanbeUsedTag(tempControlData.RowNumber, tempControlData?.ConsumedTagList, EipModel.Scanner, showErrorMessage: true, out consumedErrorMessage);
-                    bool isProducedTagCanBeUsed = ViewModel.TryParseCanbeUsedTag(tempControlData.RowNumber, tempControlData?.ProducedTagList, EipModel.Target, showErrorMessage: true, out producedErrorMessage);
+                    bool isConsumedTagCanBeUsed = ViewModel.TryParseCanbeUsedTag(tempControlData.RowNumber, tempControlData?.ConsumedTagList, EipModel.Consumed, showErrorMessage: true, out consumedErrorMessage);
+                    bool isProducedTagCanBeUsed = ViewModel.TryParseCanbeUsedTag(tempControlData.RowNumber, tempControlData?.ProducedTagList, EipModel.Produced, showErrorMessage: true, out producedErrorMessage);
                     if (!isConsumedTagCanBeUsed)
                     {
-                        ViewModel.ShowTagErrorMessage(tempControlData.RowNumber, EipModel.Scanner, consumedErrorMessage);
+                        ViewModel.ShowTagErrorMessage(tempControlData.RowNumber, EipModel.Consumed, consumedErrorMessage);
                     }
                     if (!isProducedTagCanBeUsed)
                     {
-                        ViewModel.ShowTagErrorMessage(tempControlData.RowNumber, EipModel.Target, producedErrorMessage);
+                        ViewModel.ShowTagErrorMessage(tempControlData.RowNumber, EipModel.Produced, producedErrorMessage);
                     }
                     if (!isConsumedTagCanBeUsed || !isProducedTagCanBeUsed)
                     {

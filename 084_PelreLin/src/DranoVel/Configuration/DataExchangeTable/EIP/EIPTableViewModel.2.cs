@@ -53,7 +53,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 {
                     // Falls back to the first remaining produced tag that is not taken by another
                     // enabled row of the same device.
-                    if (TryParseCanbeUsedTag(eipData.RowNumber, eipData.ProducedTagList, EipModel.Scanner, true, out string tag))
+                    if (TryParseCanbeUsedTag(eipData.RowNumber, eipData.ProducedTagList, EipModel.Produced, true, out string tag))
                     {
                         eipData.SelectedProducedTag = tag;
                     }
@@ -62,7 +62,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         // When no tag is free, tag is empty, so the selection is cleared and the
                         // row is disabled. A disabled row is not counted as a user in the
                         // duplicate checks.
-                        ShowTagErrorMessage(eipData.RowNumber, EipModel.Scanner, tag);
+                        ShowTagErrorMessage(eipData.RowNumber, EipModel.Produced, tag);
                         eipData.SelectedProducedTag = tag;
                         eipData.IsTagEnable = false;
                     }
@@ -82,13 +82,13 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
 
                 if (isCurrentTagBeRemoved)
                 {
-                    if (TryParseCanbeUsedTag(eipData.RowNumber, eipData.ProducedTagList, EipModel.Scanner, true, out string tag))
+                    if (TryParseCanbeUsedTag(eipData.RowNumber, eipData.ProducedTagList, EipModel.Produced, true, out string tag))
                     {
                         eipData.SelectedProducedTag = tag;
                     }
                     else
                     {
-                        ShowTagErrorMessage(eipData.RowNumber, EipModel.Scanner, tag);
+                        ShowTagErrorMessage(eipData.RowNumber, EipModel.Produced, tag);
                         eipData.SelectedProducedTag = tag;
                         eipData.IsTagEnable = false;
                     }
@@ -179,11 +179,11 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                     bool isConsumedTagCanbeUsed = IsConsumedTagCanbeUsed(DataList[selectRowIndex].RowNumber, curVariable.Name, true);
                     // The produced side is checked too, so the row is enabled only if both
                     // directions have a usable tag.
-                    bool isProducedTagCanbeUsed = TryParseCanbeUsedTag(DataList[selectRowIndex].RowNumber, DataList[selectRowIndex]?.ProducedTagList, EipModel.Scanner, true, out string tag);
+                    bool isProducedTagCanbeUsed = TryParseCanbeUsedTag(DataList[selectRowIndex].RowNumber, DataList[selectRowIndex]?.ProducedTagList, EipModel.Produced, true, out string tag);
 
                     if (!isProducedTagCanbeUsed)
                     {
-                        ShowTagErrorMessage(DataList[selectRowIndex].RowNumber, EipModel.Scanner, tag);
+                        ShowTagErrorMessage(DataList[selectRowIndex].RowNumber, EipModel.Produced, tag);
                     }
 
                     // Nothing changes unless both checks pass. The method still returns, so a tag
@@ -210,12 +210,12 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                 {
                     // On this branch the roles are reversed. The consumed list is checked as
                     // Target, and the picked variable is checked against the produced list.
-                    bool isProducedTagCanbeUsed = TryParseCanbeUsedTag(DataList[selectRowIndex].RowNumber, DataList[selectRowIndex]?.ConsumedTagList, EipModel.Target, true, out string tag);
+                    bool isProducedTagCanbeUsed = TryParseCanbeUsedTag(DataList[selectRowIndex].RowNumber, DataList[selectRowIndex]?.ConsumedTagList, EipModel.Consumed, true, out string tag);
                     bool isConsumedTagCanbeUsed = IsProducedTagCanbeUsed(DataList[selectRowIndex].RowNumber, curVariable.Name, true);
 
                     if (!isProducedTagCanbeUsed)
                     {
-                        ShowTagErrorMessage(DataList[selectRowIndex].RowNumber, EipModel.Target, tag);
+                        ShowTagErrorMessage(DataList[selectRowIndex].RowNumber, EipModel.Consumed, tag);
                     }
 
                     if (isProducedTagCanbeUsed && isConsumedTagCanbeUsed)
@@ -257,12 +257,12 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
                         // Row numbers are refreshed before the checks below, because those checks
                         // look rows up by RowNumber.
                         this.RefreshDataExTblListRowNumber(DataList);
-                        bool isProducedTagCanbeUsed = TryParseCanbeUsedTag(DataList[selectRowIndex].RowNumber, DataList[selectRowIndex]?.ConsumedTagList, EipModel.Target, true, out string tag);
+                        bool isProducedTagCanbeUsed = TryParseCanbeUsedTag(DataList[selectRowIndex].RowNumber, DataList[selectRowIndex]?.ConsumedTagList, EipModel.Consumed, true, out string tag);
                         bool isConsumedTagCanbeUsed = IsProducedTagCanbeUsed(DataList[selectRowIndex].RowNumber, curVariable.Name, true);
 
                         if (!isProducedTagCanbeUsed)
                         {
-                            ShowTagErrorMessage(DataList[selectRowIndex].RowNumber, EipModel.Target, tag);
+                            ShowTagErrorMessage(DataList[selectRowIndex].RowNumber, EipModel.Consumed, tag);
                         }
 
                         if (isConsumedTagCanbeUsed && isProducedTagCanbeUsed)
@@ -298,7 +298,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             EIPData currentData = DataList.FirstOrDefault(item => item.RowNumber == curRowNumber);
             // The Scanner check passes at once for a row with no DeviceDescription, and tag stays
             // empty. Callers that assign tag to SelectedProducedTag will then clear the selection.
-            if(eipModel == EipModel.Scanner && currentData != null && currentData.DeviceDescription == null) //在Master EIP的狀態下，第一行Master並沒有設備，因此不能去判斷Tag
+            if(eipModel == EipModel.Produced && currentData != null && currentData.DeviceDescription == null) //在Master EIP的狀態下，第一行Master並沒有設備，因此不能去判斷Tag
             {
                 result = true; //直接設定過，讓Tag不會跳紅錯誤訊息
                 return result;
@@ -308,7 +308,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             foreach(string item in tagList)
             {
                 bool isTagCanbeUsed = false;
-                if (eipModel == EipModel.Target)
+                if (eipModel == EipModel.Consumed)
                 {
                     isTagCanbeUsed =  IsConsumedTagCanbeUsed(curRowNumber, item, false);
                 }
@@ -338,7 +338,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             if (string.IsNullOrEmpty(tag))
             {
                 string message = string.Empty;
-                if (eipModel == EipModel.Target)
+                if (eipModel == EipModel.Consumed)
                 {
                     if (consumedVarWorkSheet != null)
                     {
@@ -607,32 +607,32 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP
             bool result1;
             bool result2;
 
-            result1 = TryParseCanbeUsedTag(rowNumber, item?.ConsumedTagList, EipModel.Target, showErrorMessage, out string resultTag1);
-            result2 = TryParseCanbeUsedTag(rowNumber, item?.ProducedTagList, EipModel.Scanner, showErrorMessage, out string resultTag2);
+            result1 = TryParseCanbeUsedTag(rowNumber, item?.ConsumedTagList, EipModel.Consumed, showErrorMessage, out string resultTag1);
+            result2 = TryParseCanbeUsedTag(rowNumber, item?.ProducedTagList, EipModel.Produced, showErrorMessage, out string resultTag2);
 
 
             if (!result1 && showErrorMessage)
             {
                 // .Result blocks the calling thread until the auto-create task finishes.
-                if(AutoCreateTag(rowNumber, EipModel.Target).Result == true)
+                if(AutoCreateTag(rowNumber, EipModel.Consumed).Result == true)
                 {
                     result1 = true;
                 }
                 else
                 {
-                    ShowTagErrorMessage(rowNumber, EipModel.Target, resultTag1);
+                    ShowTagErrorMessage(rowNumber, EipModel.Consumed, resultTag1);
                 }
             }
 
             if (!result2 && showErrorMessage)
             {
-                if(AutoCreateTag(rowNumber, EipModel.Scanner).Result == true)
+                if(AutoCreateTag(rowNumber, EipModel.Produced).Result == true)
                 {
                     result2 = true;
                 }
                 else
                 {
-                    ShowTagErrorMessage(rowNumber, EipModel.Scanner, resultTag2);
+                    ShowTagErrorMessage(rowNumber, EipModel.Produced, resultTag2);
                 }
                 
             }

@@ -49,7 +49,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
             }
             // An ORIGINATOR tag goes into the master's consumed worksheet, using the row's local
             // read register as its address.
-            if (eipModel == EipModel.Scanner) {//如果是內建的，找Master底下的Workshhet進行新建
+            if (eipModel == EipModel.Consumed) {//如果是內建的，找Master底下的Workshhet進行新建
                 if (GlobalVarManagerDic.ContainsKey(MasterDevInfo.MasterDeviceId)) {
                     globalVarManager = GlobalVarManagerDic[MasterDevInfo.MasterDeviceId];
                 } else {
@@ -67,7 +67,7 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                 if (globalVarManager.CheckIsAddressUsedByAnyWorksheet(eipItem.ReadLocalReg)) {
                     string errorMsg = eipItem.ReadLocalReg + ": " + UIFrameworkManager.LanguageManager.GetString("NWC_EIP_DatatEX_Tag_AutoAddress");
                     string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                    ErrorListManager.AddItem(ErrorListType.OutputWindow, ErrorListItemType.Error, errorMsg, source, MasterDevInfo.DeviceName, string.Empty);
+                    ErrorListManager.AddItem(ErrorListType.OutputMessages, ErrorListItemType.Error, errorMsg, source, MasterDevInfo.DeviceName, string.Empty);
                 } else {
                     newVariable.Address = eipItem.ReadLocalReg;
                 }
@@ -86,14 +86,14 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                 if (globalVarManager.CheckIsAddressUsedByAnyWorksheet(eipItem.ReadRemoteReg)) {
                     string errorMsg = eipItem.ReadRemoteReg + ": " + UIFrameworkManager.LanguageManager.GetString("NWC_EIP_DatatEX_Tag_AutoAddress");
                     string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                    ErrorListManager.AddItem(ErrorListType.OutputWindow, ErrorListItemType.Error, errorMsg, source, MasterDevInfo.DeviceName, string.Empty);
+                    ErrorListManager.AddItem(ErrorListType.OutputMessages, ErrorListItemType.Error, errorMsg, source, MasterDevInfo.DeviceName, string.Empty);
                 } else {
                     newVariable.Address = eipItem.ReadRemoteReg;
                 }
                 // This assumes that the slave has a TARGET EIP worksheet; FirstOrDefault returning
                 // null would throw here.
                 globalVarManager.GlobalVarWorkSheetList
-                   .FirstOrDefault(item => (item is EipGlobalVarWorkSheet) && ((item as EipGlobalVarWorkSheet).EipModel == EipModel.Target))
+                   .FirstOrDefault(item => (item is EipGlobalVarWorkSheet) && ((item as EipGlobalVarWorkSheet).EipModel == EipModel.Produced))
                    .VariableWorkSheet.Add(newVariable);
             }
             return MyResult<string>.OK(newVariable.Name);
@@ -118,22 +118,22 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                     EIPData curItem = sender as EIPData;
                     // Existing usable tags are kept; a new tag is created only for the side that
                     // has none.
-                    bool consumedTagCanBeUsed = TryParseCanbeUsedTag(curItem.RowNumber, curItem?.ConsumedTagList, EipModel.Scanner, true, out consumedTag);
-                    bool producedTagCanBeUsed = TryParseCanbeUsedTag(curItem.RowNumber, curItem?.ProducedTagList, EipModel.Target, true, out producedTag);
+                    bool consumedTagCanBeUsed = TryParseCanbeUsedTag(curItem.RowNumber, curItem?.ConsumedTagList, EipModel.Consumed, true, out consumedTag);
+                    bool producedTagCanBeUsed = TryParseCanbeUsedTag(curItem.RowNumber, curItem?.ProducedTagList, EipModel.Produced, true, out producedTag);
                     if (!consumedTagCanBeUsed) {
-                        MyResult<string> autoEipTag = AutoCreateTag(curItem.RowNumber, EipModel.Scanner);
+                        MyResult<string> autoEipTag = AutoCreateTag(curItem.RowNumber, EipModel.Consumed);
                         if (autoEipTag.Result) {
                             consumedTag = autoEipTag.ReturnValue;
                         } else {
-                            ShowTagErrorMessage(curItem.RowNumber, EipModel.Scanner, consumedTag);
+                            ShowTagErrorMessage(curItem.RowNumber, EipModel.Consumed, consumedTag);
                         }
                     }
                     if (!producedTagCanBeUsed) {
-                        MyResult<string> autoEipTag = AutoCreateTag(curItem.RowNumber, EipModel.Target);
+                        MyResult<string> autoEipTag = AutoCreateTag(curItem.RowNumber, EipModel.Produced);
                         if (autoEipTag.Result) {
                             producedTag = autoEipTag.ReturnValue;
                         } else {
-                            ShowTagErrorMessage(curItem.RowNumber, EipModel.Target, producedTag);
+                            ShowTagErrorMessage(curItem.RowNumber, EipModel.Produced, producedTag);
                         }
                     }
                     // Both selected tags are assigned even when creation failed; in that case they
@@ -262,8 +262,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                         errorMessage = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_DEVICE_CAN_ONLY_EXIST_ONE_IN_THE_TABLE");
                         string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                         string deviceName = curDataIO.SelectedSlaveDeviceName.DisplayName;
-                        ErrorListManager.AddItem(ErrorListType.OutputWindow, ErrorListItemType.Warning, "AS00SCM " + errorMessage, source, deviceName, string.Empty);
-                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                        ErrorListManager.AddItem(ErrorListType.OutputMessages, ErrorListItemType.Warning, "AS00SCM " + errorMessage, source, deviceName, string.Empty);
+                        UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
                     }
                     backupModuleDataList.Clear();
                 }
@@ -312,8 +312,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
             if ((BackupDataList.Count == 0) || (SelectRow == null)) {
                 string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
                 errorMessage = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_NO_SLAVE");
-                ErrorListManager.AddItem(ErrorListType.OutputWindow, ErrorListItemType.Warning, errorMessage, source, string.Empty, string.Empty);
-                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                ErrorListManager.AddItem(ErrorListType.OutputMessages, ErrorListItemType.Warning, errorMessage, source, string.Empty, string.Empty);
+                UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
             }
             RefreshTableRowNumberEvent?.Invoke(MasterDevInfo.MasterDeviceId, FieldbusType.EtherNetIP);
             ViewModel_OnDataChangedEvent();
@@ -357,8 +357,8 @@ namespace PelreLin.DranoVel.Configuration.DataExchangeTable.EIP {
                 if (!(tmpData.DisplayMode == DisplayModeEnum.GENERAL_MODE)) {
                     string errorMessage = UIFrameworkManager.LanguageManager.GetString("NWC_DATAEX_EIP_MSG_DEVICE_HAS_RUN_OUT_OF_CONNECTION");
                     string source = UIFrameworkManager.LanguageManager.GetString("NWC_DataExTable");
-                    ErrorListManager.AddItem(ErrorListType.OutputWindow, ErrorListItemType.Warning, tmpData.SelectedSlaveDeviceName.DisplayName + " " + errorMessage, source, string.Empty, string.Empty);
-                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+                    ErrorListManager.AddItem(ErrorListType.OutputMessages, ErrorListItemType.Warning, tmpData.SelectedSlaveDeviceName.DisplayName + " " + errorMessage, source, string.Empty, string.Empty);
+                    UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
                 }
             }
             return modeChanged;

@@ -255,7 +255,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         private void D_KeyDown(object sender, KeyEventArgs e)
         {
             var w = sender as PopupWindowView;
-            var v = w.CustomContent.DataContext;
+            var v = (w.CustomContent as FrameworkElement)?.DataContext;
             // Escape closes the popup without raising Confirm, so nothing is added.
             if (e.Key == System.Windows.Input.Key.Escape)
             {

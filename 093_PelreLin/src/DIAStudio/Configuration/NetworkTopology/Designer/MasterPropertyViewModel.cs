@@ -264,7 +264,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 			// The busy decorator stays visible for the whole exchange, including the wait for the
 			// reply, and is cleared only at the end.
 			this.IsLoadingDecoratorVisible = true;
-			if (this.CANopenConfigInfoModel.PlcCommProcMgr.VerifyCommgrCommunication() == Communication.Setup.VerifyCommgrResultType.Success)
+			if (this.CANopenConfigInfoModel.PlcCommProcMgr.VerifyCommgrCommunication() == Communication.CommProcessMgr.VerifyCommgrResultType.VERIFY_COMM_OK)
 			{
 				// Cleared before each exchange. The completion handlers set it to true, and the
 				// SpinUntil waits in SetWorkMode and GetWorkMode poll it.

@@ -32,7 +32,6 @@ using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
-using static PelreLin.DIAStudio.Product.Function.Parameter.ParametersUnit;
 using System.Media;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
@@ -364,7 +363,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     return false;
                 }
 
-                if (!(networkDevice.FieldbusConfigInfoModel?.EIPConfigInfos?.EdsFileName).IsAS00SCM_RTU_Module())
+                if (!NetworkDataAPI.IsAS00SCM_RTU_Module(networkDevice.FieldbusConfigInfoModel?.EIPConfigInfos?.EdsFileName))
                 {
                     return false;
                 }

@@ -35,7 +35,6 @@ using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
 using PelreLin.DranoVel.PLC.Devices;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
-using static SolsaVel.Common.Utility.GlobalUtility.PlcGlobalUtility;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {

@@ -29,6 +29,27 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
         public NetworkLineInfo NwLineModel { get; private set; }
 
+        /// <summary>The message of the last check; empty when the value was taken.</summary>
+        public string ErrorMessage { get; set; }
+
+        /// <summary>Checks the station or IP address typed into a row and, when valid, writes it to the device's port.</summary>
+        public string CheckAndUpdateInputValueForParameter(NetworkNodeInfo deviceModel, string portID, string inputValue, PelreLin.DranoVel.ProjectFile.Latest.FieldbusType? fieldbusType)
+        {
+            return PortInputRule.CheckAndUpdate(deviceModel, portID, inputValue, fieldbusType.HasValue ? new[] { fieldbusType.Value } : null);
+        }
+
+        /// <summary>
+        /// The baud rate check of a serial line: the devices on it must use one baud rate (the first field of their
+        /// communication settings). Returns whether they do; ErrorMessage names the line otherwise.
+        /// </summary>
+        public bool CheckNetworkParaInfo()
+        {
+            bool isSame = DeviceInfos.Select(row => row.StationSubInfo?.Split(',')[0].Trim())
+                .Where(baudRate => !string.IsNullOrEmpty(baudRate)).Distinct().Count() <= 1;
+            ErrorMessage = isSame ? string.Empty : UIFrameworkManager.LanguageManager.GetString("NWC_INVALID_NETWORKINFO") + " " + NwLineModel?.NetworkLineName;
+            return isSame;
+        }
+
         /// <summary>Builds the rows of the devices connected to the line; online, the rows are read-only.</summary>
         public void GenerateDeviceData(NetworkLineInfo networkLineInfo, List<NetworkNodeInfo> connectedDevList, bool isTopologyOnline)
         {

@@ -635,21 +635,21 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     }
                     else
                     {
-                        NWMessageLog.WriteErrorLogMessage(isShowMsgbox: true, true, "line is null");
+                        NWMessageLog.WriteErrorLogMessage(true, true, "line is null");
                     }
                 }
             }
             else if (this.networkTopologyViewModel == null)
             {
-                NWMessageLog.WriteErrorLogMessage(isShowMsgbox: true, true, "networkTopologyViewModel is null");
+                NWMessageLog.WriteErrorLogMessage(true, true, "networkTopologyViewModel is null");
             }
             else if (this.networkTopologyViewModel.NetworkLines == null)
             {
-                NWMessageLog.WriteErrorLogMessage(isShowMsgbox: true, true, "networkTopologyViewModel.NetworkLines is null");
+                NWMessageLog.WriteErrorLogMessage(true, true, "networkTopologyViewModel.NetworkLines is null");
             }
             else if (this.networkTopologyViewModel.NetworkDevices == null)
             {
-                NWMessageLog.WriteErrorLogMessage(isShowMsgbox: true, true, "networkTopologyViewModel.NetworkDevices is null");
+                NWMessageLog.WriteErrorLogMessage(true, true, "networkTopologyViewModel.NetworkDevices is null");
             }
 
             // Errors are written to the error list with the line name as their location. The

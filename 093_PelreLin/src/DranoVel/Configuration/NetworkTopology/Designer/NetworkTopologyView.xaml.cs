@@ -156,7 +156,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         // current layout pass.
                         if (e.GeneratedItems.Count > 1)
                         {
-                            UIFrameworkManager.LoadingDecoratorManager.Start(LoadState.Load);
+                            UIFrameworkManager.LoadingDecoratorManager.Start(LoadState.Loading);
                             // if more than 1 item refresh all items,don't need to move.
                             this.NetworkTopologyViewModel.GeneratePortsAndUpdatePositions();
                             Dispatcher.BeginInvoke(new Action(() =>
@@ -179,7 +179,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                             }
                             else
                             {
-                                UIFrameworkManager.LoadingDecoratorManager.Start(LoadState.Load);
+                                UIFrameworkManager.LoadingDecoratorManager.Start(LoadState.Loading);
                                 // generate 1 item
                                 this.NetworkTopologyViewModel.GeneratePortsAndUpdatePositions(e.GeneratedItems.FirstOrDefault());
                             }

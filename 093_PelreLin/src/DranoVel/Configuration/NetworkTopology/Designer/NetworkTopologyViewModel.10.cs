@@ -266,7 +266,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer {
                     // The master mapping is applied only after the device is in NetworkDevices and
                     // the dialog is closed, so the link targets a node that already exists in the
                     // diagram.
-                    SetMappedMasterExecute(FieldbusType.ETHERNET_IP, mastNetworkNodeInfo, networkNodeInfo);
+                    SetMappedMasterExecute(FieldbusType.EtherNetIP, mastNetworkNodeInfo, networkNodeInfo);
                 }
             };
 

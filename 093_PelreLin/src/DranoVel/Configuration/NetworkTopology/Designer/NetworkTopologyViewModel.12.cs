@@ -26,7 +26,6 @@ using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Parameter;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
-using static PelreLin.DranoVel.Configuration.CommonModel.CAN_NODE_STATE;
 using DevExpress.Xpf.Diagram;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using Microsoft.Win32;

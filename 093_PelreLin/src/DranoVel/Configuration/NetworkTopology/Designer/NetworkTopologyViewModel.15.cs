@@ -30,7 +30,6 @@ using PelreLin.DranoVel.ProjectFile.Latest;
 using System.IO;
 using PelreLin.DranoVel.Product.DDF.Parser;
 using InterfaceType = PelreLin.DranoVel.Product.DDF.Parser.InterfaceType;
-using static PelreLin.DranoVel.Common.Utility.NativeMethods;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 {
@@ -396,7 +395,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                     var prodItem = ProductListManager.GetThirdPartyProdListToolBoxItemViaEDSName(firstFileName);
                     // The node id becomes the station of the new node. Because of &&, the call is
                     // skipped when result is already false.
-                    result = result && SetEDSDeviceNameAndAddIntoTopology(prodItem, out NetworkNodeInfo addNetworkNodeInfo, false, null, canopenSlave.NodeId.ToString(), true);
+                    result = SetEDSDeviceNameAndAddIntoTopology(prodItem, out NetworkNodeInfo addNetworkNodeInfo, false, null, canopenSlave.NodeId.ToString(), true);
                     // If no node was created, the slave's name and id are set to null.
                     canopenSlave.Name = addNetworkNodeInfo?.DeviceName;
                     canopenSlave.DeviceId = addNetworkNodeInfo?.DeviceId;

@@ -537,7 +537,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                             // default pair when nothing matches, so Key is null
                                             // then and the null check below covers the no-match
                                             // case.
-                                            var tempCopyConn = device.ClonedFunctionCardConnectionInfos?.Where((x) => index == x.Key.Index)
+                                            var tempCopyConn = device.ClonedFunctionCardConnectionInfos?.Where((x) => index == x.Key.SlotId)
                                                                                                         .FirstOrDefault().Key;
                                             // The flag was set to false at the top of this branch,
                                             // so the second condition always holds here.

@@ -472,7 +472,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                 {
                     IParameterItem parameterItem = NetworkParameterItemHelper.GetNetworkParameter(this.NetworkModelMappedIDeviceDic[masterModel], NwRelatedParasAddress.CANopen_StationId);
 
-                    if (parameterItem != null && this.TryGetCANopenWorkingMode(masterModel, out DeviceData.ASCANopenMode workingMode))
+                    if (parameterItem != null && this.TryGetCANopenWorkingMode(masterModel, out PelreLin.DranoVel.Configuration.CommonModel.EnumData.DeviceData.ASCANopenMode workingMode))
                     {
                         // Buffer text that is malformed or out of range shows the error template
                         // instead of a station ID.

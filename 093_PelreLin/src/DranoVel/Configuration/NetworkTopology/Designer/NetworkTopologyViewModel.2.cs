@@ -22,6 +22,7 @@ using static PelreLin.DranoVel.BribeLor.Modules.Solution.AppInfo;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile.Models;
 using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Device.General;
 using PelreLin.DranoVel.ProjectFile.Latest;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Commands;

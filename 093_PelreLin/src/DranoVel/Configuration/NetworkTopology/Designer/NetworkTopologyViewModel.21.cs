@@ -240,7 +240,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                         string.Empty,
                         MessageBoxButton.OK,
                         MessageBoxImage.Exclamation,
-                        ButtonType.Invalid);
+                        ButtonType.None);
                 }
             }
 

@@ -133,7 +133,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         /// <summary>
         /// The devices standing on the line, in the order of its device dictionary.
         /// </summary>
-        private IEnumerable<NetworkNodeInfo> GetConnectedDeviceModel(NetworkLineInfo nwLineModel)
+        public IEnumerable<NetworkNodeInfo> GetConnectedDeviceModel(NetworkLineInfo nwLineModel)
         {
             return nwLineModel.DeviceIndexDictionary.Keys
                 .Select(id => this.NetworkDevices.FirstOrDefault(dev => dev != null && dev.DeviceId == id))
@@ -204,7 +204,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         /// <summary>
         /// Parameter unit of a remote (RTU) node: its mapped device and controller module, answered by the subscriber.
         /// </summary>
-        private IParametersUnit GetRTUParameterUnitByModel(NetworkNodeInfo networkNode)
+        public IParametersUnit GetRTUParameterUnitByModel(NetworkNodeInfo networkNode)
         {
             NetworkModelMappedIDeviceDic.TryGetValue(networkNode, out IDevice device);
             return GetRTUParameterUnitEvent?.Invoke(device, networkNode.ControllerModule);

@@ -154,12 +154,12 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
             }
 
             // CAN ports of this interface type skip the duplicate check and are always added.
-            if (nwPortInfo.InterfaceType == PelreLin.DranoVel.ProjectFile.Latest.InterfaceType.IT_CMM_NWK
-                && nwPortInfo.FieldbusType != PelreLin.DranoVel.ProjectFile.Latest.FieldbusType.CAN)
+            if (nwPortInfo.InterfaceType == PelreLin.DranoVel.Product.DDF.Parser.InterfaceType.IT_CMM_NWK
+                && nwPortInfo.FieldbusType != PelreLin.DranoVel.ProjectFile.Latest.FieldbusType.CANopen)
             {
                 // The port is matched by a Uid containing "deviceId/portId". Tag must hold an
                 // InterfaceType, otherwise .Value throws.
-                DiagramItem port = existDevices.FirstOrDefault(existDevice => existDevice.Uid.Contains($"{devModel.DeviceId}{SLASH}{portId.ToString()}") && (existDevice.Tag as PelreLin.DranoVel.ProjectFile.Latest.InterfaceType?).Value == PelreLin.DranoVel.ProjectFile.Latest.InterfaceType.IT_CMM_NWK);
+                DiagramItem port = existDevices.FirstOrDefault(existDevice => existDevice.Uid.Contains($"{devModel.DeviceId}{SLASH}{portId.ToString()}") && (existDevice.Tag as PelreLin.DranoVel.Product.DDF.Parser.InterfaceType?).Value == PelreLin.DranoVel.Product.DDF.Parser.InterfaceType.IT_CMM_NWK);
                 if (port != null)
                 {
                     // A matching network port is reused, and the extra fieldbus is appended to its
@@ -169,7 +169,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
 
                 return port != null;
             }
-            else if (nwPortInfo.InterfaceType == PelreLin.DranoVel.ProjectFile.Latest.InterfaceType.COM
+            else if (nwPortInfo.InterfaceType == PelreLin.DranoVel.Product.DDF.Parser.InterfaceType.COM
                 && devModel.ProductClass == PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Vfd
                 && devModel.DeviceDescription != null && devModel.DeviceDescription.Product.ProdSubseries == UIHelper.GetDescription(EnumData.ASDASeriesName.AC500M))
             {

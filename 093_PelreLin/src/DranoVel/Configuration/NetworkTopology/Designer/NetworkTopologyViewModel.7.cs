@@ -24,7 +24,6 @@ using System.Collections;
 using System.Linq.Expressions;
 using System.Numerics;
 using PelreLin.DranoVel.Communication;
-using Direction = DevExpress.Diagram.Core.Direction;
 using TreeNode = DevExpress.Xpf.Grid.TreeListNode;
 
 namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer

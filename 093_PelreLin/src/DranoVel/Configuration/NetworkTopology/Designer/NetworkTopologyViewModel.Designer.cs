@@ -132,7 +132,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                                 NetworkInfo eipNwInfo = funcCardPortInfo.UserSelectItem.NetworkInfoManager.NetworkInfoCollectionDict.LastOrDefault().Value.FirstOrDefault();
                                                 eipNwInfo.Name = funcCardPortInfo?.UserSelectItem?.ExtensionNo;
 
-                                                if (!curCPU.NetworkInfoCollectionDict[newPortId].Any(info => info is EtherNetIPNetworkInfo))
+                                                if (!curCPU.NetworkInfoCollectionDict[newPortId].Any(info => info.FieldbusType == FieldbusType.EtherNetIP))
                                                 {
                                                     curCPU.NetworkInfoCollectionDict[newPortId].FirstOrDefault().DefaultIPAddress = eipNwInfo.DefaultIPAddress;
                                                     curCPU.NetworkInfoCollectionDict[newPortId].Add(eipNwInfo);
@@ -208,7 +208,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
                                             NetworkInfo eipNwInfo = funcCardPortInfo.UserSelectItem.NetworkInfoManager.NetworkInfoCollectionDict.LastOrDefault().Value.FirstOrDefault();
                                             eipNwInfo.Name = funcCardPortInfo?.UserSelectItem?.ExtensionNo;
 
-                                            if (!curCPU.NetworkInfoCollectionDict[newPortId].Any(info => info is EtherNetIPNetworkInfo))
+                                            if (!curCPU.NetworkInfoCollectionDict[newPortId].Any(info => info.FieldbusType == FieldbusType.EtherNetIP))
                                             {
                                                 curCPU.NetworkInfoCollectionDict[newPortId].FirstOrDefault().DefaultIPAddress = eipNwInfo.DefaultIPAddress;
                                                 curCPU.NetworkInfoCollectionDict[newPortId].Add(eipNwInfo);

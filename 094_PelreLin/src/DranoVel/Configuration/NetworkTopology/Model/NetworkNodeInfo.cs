@@ -17,9 +17,48 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
     /// One device (node) of the network topology: what the topology file stores of it
     /// (FileFormatRepositoy writes and reads these members) and what the diagram shows.
     /// </summary>
-    public class NetworkNodeInfo : IDisposable
+    public class NetworkNodeInfo : PelreLin.DranoVel.UIFramework.Mvvm.NotifyPropertyChanged, IDisposable
     {
         private bool isDisposed;
+
+        public NetworkNodeInfo()
+        {
+        }
+
+        /// <summary>
+        /// A copy of the node (the data exchange page and the designer's own collection show copies, 093/119):
+        /// the same settings, with a connection list of its own.
+        /// </summary>
+        public NetworkNodeInfo(NetworkNodeInfo source)
+        {
+            foreach (var property in typeof(NetworkNodeInfo).GetProperties())
+            {
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+                {
+                    property.SetValue(this, property.GetValue(source));
+                }
+            }
+            ConnectionStatus = new ConnectionStatus { OnlineStatus = source.ConnectionStatus?.OnlineStatus };
+            if (source.ConnectionStatus != null)
+            {
+                ConnectionStatus.Connections.AddRange(source.ConnectionStatus.Connections);
+            }
+        }
+
+        /// <summary>Set while the node's diagram item is not yet generated; the view selects it once (093).</summary>
+        public bool IsFirstCreated { get; set; }
+
+        /// <summary>The communication card of a drive (slot 0); null while none is known (093, 119).</summary>
+        public IHWModuleBase VfdCard { get; set; }
+
+        /// <summary>Whether the drive carries a real communication card.</summary>
+        public bool HasVfdCommCard => VfdCard != null && !VfdCard.IsDummyModule;
+
+        /// <summary>Port of the master device (MasterIdOfModule) that this module node stands for (119).</summary>
+        public int PortId { get; set; }
+
+        /// <summary>Whether the comment of the node may not be edited, as on the data exchange page (119).</summary>
+        public bool IsCommentReadOnly { get; set; }
 
         public string DeviceId { get; set; }
 
@@ -121,9 +160,13 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
 
         public ImageSource NSLampImageSource { get; set; }
 
-        public bool MSLampImageBlink { get; set; }
+        private bool msLampImageBlink;
+        private bool nsLampImageBlink;
 
-        public bool NSLampImageBlink { get; set; }
+        /// <summary>The lamp template selectors choose the template again when these change.</summary>
+        public bool MSLampImageBlink { get => msLampImageBlink; set => Set(ref msLampImageBlink, value); }
+
+        public bool NSLampImageBlink { get => nsLampImageBlink; set => Set(ref nsLampImageBlink, value); }
 
         public ImageSource DeviceNotSupportIconSource { get; set; }
 
@@ -214,6 +257,9 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Model
         }
 
         private NetworkNodeInfo networkNodeInfo;
+
+        /// <summary>Name of the EtherNet/IP EDS of the device (093).</summary>
+        public string EdsFileName => networkNodeInfo?.EDSNetworkNodeInfo?.EdsName;
 
         public void Dispose()
         {

@@ -45,7 +45,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             }
             else
             {
-                downloadItemRegisterComments.SetStatus(DownloadStatus.Normal);
+                downloadItemRegisterComments.SetStatus(DownloadStatus.ReadyForDownload);
             }
 
             if (downloadItemSectionComments.IsSelected != false && downloadItemSectionComments.CheckStatus == CheckStatus.Failure)
@@ -54,7 +54,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             }
             else
             {
-                downloadItemRegisterComments.SetStatus(DownloadStatus.Normal);
+                downloadItemRegisterComments.SetStatus(DownloadStatus.ReadyForDownload);
             }
 
             if (downloadItemVaribalComments.IsSelected != false && downloadItemVaribalComments.CheckStatus == CheckStatus.Failure)
@@ -63,7 +63,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             }
             else
             {
-                downloadItemRegisterComments.SetStatus(DownloadStatus.Normal);
+                downloadItemRegisterComments.SetStatus(DownloadStatus.ReadyForDownload);
             }
 
             if (downloadItemRegisterComments.IsSelected != false && downloadItemRegisterComments.CheckStatus == CheckStatus.Failure)
@@ -72,7 +72,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS
             }
             else
             {
-                downloadItemRegisterComments.SetStatus(DownloadStatus.Normal);
+                downloadItemRegisterComments.SetStatus(DownloadStatus.ReadyForDownload);
             }
 
             // The comment items above are updated even when the object-code or program-source item

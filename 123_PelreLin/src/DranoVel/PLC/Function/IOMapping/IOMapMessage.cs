@@ -7,8 +7,8 @@ using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 namespace PelreLin.DranoVel.Plc.Function.IOMapping
 {
     /// <summary>
-    /// Error list entries and log lines of the I/O mappings (the same class as 117's, which
-    /// references this part: 123 cannot use 117's).
+    /// Error list entries and log lines of the I/O mappings (the same class as 117's; neither part
+    /// references the other, so each keeps its own).
     /// </summary>
     public class IOMapMessage
     {

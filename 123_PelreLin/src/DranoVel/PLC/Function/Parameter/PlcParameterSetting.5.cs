@@ -354,7 +354,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
             // always cancels, and null asks the user each time.
             if (this.LabelDifferentStillExecuteIsChecked == true)
             {
-                userAction = UserAction.Yes;
+                userAction = UserAction.Execute;
             }
             else if (this.LabelDifferentStillExecuteIsChecked == false)
             {
@@ -376,7 +376,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                 }
                 else
                 {
-                    userAction = UserAction.Yes;
+                    userAction = UserAction.Execute;
                 }
             }
             return userAction;

@@ -92,7 +92,7 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
                         }
                         else if (item.FieldType != PelreLin.DranoVel.Product.DescriptionFile.FieldType.IPAddress &&
                                     item.FieldType != PelreLin.DranoVel.Product.DescriptionFile.FieldType.SubnetMask &&
-                                    item.FieldType != PelreLin.DranoVel.Product.DescriptionFile.FieldType.MacAddress &&
+                                    item.FieldType != PelreLin.DranoVel.Product.DescriptionFile.FieldType.MACAddress &&
                                     item.FieldType != PelreLin.DranoVel.Product.DescriptionFile.FieldType.Data_17 &&
                                     item.FieldType != PelreLin.DranoVel.Product.DescriptionFile.FieldType.Data_64 &&
                                     item.FieldType != PelreLin.DranoVel.Product.DescriptionFile.FieldType.Data_11 &&

@@ -289,7 +289,7 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                 // as 5.
                 if (item.IsGlobalVarTable)
                 {
-                    errMsg.SourceType = SourceType.GlobalVarTable;
+                    errMsg.SourceType = SourceType.GlobalVar;
                     errMsg.Line = item.line + 1;
                 }
                 else if (item.IsDut)
@@ -298,12 +298,12 @@ namespace PelreLin.DranoVel.Programming.Compilation.IspSystem
                 }
                 else if (item.IsLocalVarTable)
                 {
-                    errMsg.SourceType = SourceType.VarTable;
+                    errMsg.SourceType = SourceType.LocalVar;
                     errMsg.Line = item.line + 1;
                 }
                 else
                 {
-                    errMsg.SourceType = SourceType.Program;
+                    errMsg.SourceType = SourceType.Pou;
                 }
                 if (item.ErrorMessageArgv != null && item.ErrorMessageArgv.Count > 0)
                 {

@@ -416,7 +416,7 @@ namespace PelreLin.DranoVel.Programming.Model
             // bottom side.
             if (eventObject.IsOutLinkBlockHandler(obj.ObjectType))
             {
-                ObjHitSelect(obj.ID, Utilities.GetHitType(obj.ObjectType, INSERT_DIRECTION.RIGHT));
+                ObjHitSelect(obj.ID, Utilities.GetHitType(obj.ObjectType, INSERT_DIRECTION.IDIR_RIGHT));
             }
             else
             {
@@ -479,7 +479,7 @@ namespace PelreLin.DranoVel.Programming.Model
                         if (Blocks.Count == 1)
                         {
                             // Block(Outlink) - Right Line Position
-                            HIT_TYPE hitType = Utilities.GetHitType(objType, INSERT_DIRECTION.RIGHT);
+                            HIT_TYPE hitType = Utilities.GetHitType(objType, INSERT_DIRECTION.IDIR_RIGHT);
                             ObjHitRect objLineR = ((block as BlockCanvasData).FindBlockPart(OBJECT_TYPE.LADDER_RAIL, hitType)) as ObjHitRect;
                             // objLineR is used without a null check, so out-link blocks must have
                             // a right rail part.
@@ -496,7 +496,7 @@ namespace PelreLin.DranoVel.Programming.Model
                             else
                             {
                                 // Block(Outlink) - Right Line Position
-                                HIT_TYPE hitType = Utilities.GetHitType(objType, INSERT_DIRECTION.RIGHT);
+                                HIT_TYPE hitType = Utilities.GetHitType(objType, INSERT_DIRECTION.IDIR_RIGHT);
                                 ObjHitRect objLineR = ((block as BlockCanvasData).FindBlockPart(OBJECT_TYPE.LADDER_RAIL, hitType)) as ObjHitRect;
                                 eventObject.OnUpdateActiveDefaultLineHandler(ID, block.ID, block.ObjectType, hitType, objLineR.HighlightArea, isVisible);
                             }

@@ -487,7 +487,7 @@ namespace PelreLin.DranoVel.Programming.LadderEditor {
                 || TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_FBTriggerNormallyTransitionNegative")) {
                 // Series inserts (R, F, Not and their FB forms) go to the right of the active
                 // cell.
-                insertDirectionType = INSERT_DIRECTION.RIGHT;
+                insertDirectionType = INSERT_DIRECTION.IDIR_RIGHT;
             }
             else if (TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelTriggerUnder")
                 || TootipTrigger == PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager.GetString("PRG_InsertParallelFBTriggerUnder")) {

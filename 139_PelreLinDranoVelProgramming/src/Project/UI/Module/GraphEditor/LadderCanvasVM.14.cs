@@ -376,7 +376,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (wasOutlinkBlockExisted && isOutLinkBlock)
             {
                 // 插入条件点或线圈
-                hitType = PelreLin.DranoVel.Programming.Model.Utilities.GetHitType((blockObj as BlockCanvasData).ObjectType, INSERT_DIRECTION.DOWN);
+                hitType = PelreLin.DranoVel.Programming.Model.Utilities.GetHitType((blockObj as BlockCanvasData).ObjectType, INSERT_DIRECTION.IDIR_DOWN);
                 hitObjsID = blockObj.ID;
                 curBlockType = BLOCK_TYPE.CONTACT_OR_COIL;
             }
@@ -406,7 +406,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         // For vertical insertion the target is the last part inside the group
                         // branch, so the new block lands next to that part; horizontal insertion
                         // targets the whole group.
-                        if (PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.Up || PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.DOWN)
+                        if (PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.IDIR_UP || PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.IDIR_DOWN)
                         {
                             hitObjsID = ((curBlock.BlockParts[curBlock.BlockParts.Count - 1]) as BlockBase).ID;
                         }
@@ -439,7 +439,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // 如果网络为空，则先创建一个空network
             if (GraphicCanvasModel().IsNetworkExist() == false)
             {
-                AddNetwork(INSERT_DIRECTION.DOWN);
+                AddNetwork(INSERT_DIRECTION.IDIR_DOWN);
             }
 
             var network = GraphicCanvasData.GetFirstSelectedNetwork() as NetworkCanvasData;
@@ -504,7 +504,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             var isSuccess = false;
             if (GraphicCanvasModel().IsNetworkExist() == false)
             {
-                AddNetwork(INSERT_DIRECTION.DOWN);
+                AddNetwork(INSERT_DIRECTION.IDIR_DOWN);
             }
 
             var network = GraphicCanvasData.GetFirstSelectedNetwork() as NetworkCanvasData;
@@ -559,7 +559,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // 如果网络为空，则先创建一个空network
             if (GraphicCanvasModel().IsNetworkExist() == false)
             {
-                AddNetwork(INSERT_DIRECTION.DOWN);
+                AddNetwork(INSERT_DIRECTION.IDIR_DOWN);
             }
 
             var network = GraphicCanvasData.GetFirstSelectedNetwork() as NetworkCanvasData;
@@ -642,7 +642,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // 如果网络为空，则先创建一个空network
             if (GraphicCanvasModel().IsNetworkExist() == false)
             {
-                AddNetwork(INSERT_DIRECTION.DOWN);
+                AddNetwork(INSERT_DIRECTION.IDIR_DOWN);
             }
 
             var network = GraphicCanvasData.GetFirstSelectedNetwork() as NetworkCanvasData;
@@ -714,7 +714,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // the object type and direction are derived from None values.
                 var objType = currHitType.GetObjectType();
                 var nextBlockDirection = PelreLin.DranoVel.Programming.Model.Utilities.GetDirection(nextHitType, true);
-                if (nextBlockDirection == INSERT_DIRECTION.DOWN || nextBlockDirection == INSERT_DIRECTION.Up)
+                if (nextBlockDirection == INSERT_DIRECTION.IDIR_DOWN || nextBlockDirection == INSERT_DIRECTION.IDIR_UP)
                 {
                     hitType = PelreLin.DranoVel.Programming.Model.Utilities.GetHitType(objType, nextBlockDirection);
                 }
@@ -738,7 +738,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // 如果网络为空，则先创建一个空network
             if (GraphicCanvasModel().IsNetworkExist() == false)
             {
-                AddNetwork(INSERT_DIRECTION.DOWN);
+                AddNetwork(INSERT_DIRECTION.IDIR_DOWN);
             }
 
             var network = GraphicCanvasData.GetFirstSelectedNetwork() as NetworkCanvasData;

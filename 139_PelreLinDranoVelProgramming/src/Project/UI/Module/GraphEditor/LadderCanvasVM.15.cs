@@ -190,7 +190,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     blockID = block.ID;
                     // The hit type is worked out as if the insert would go to the right of the
                     // last block.
-                    hitType = Utilities.GetHitType(block.ObjectType, PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION.RIGHT);
+                    hitType = Utilities.GetHitType(block.ObjectType, PelreLin.DranoVel.Programming.Utility.GraphicDefition.INSERT_DIRECTION.IDIR_RIGHT);
                     PelreLin.DranoVel.Programming.Utility.GraphicDefition.IObject iobj = block.FindBlockPart(block.ObjectType, PelreLin.DranoVel.Programming.Utility.GraphicDefition.HIT_TYPE.HT_NONE);
                     // This selects the block's main part in the network as a side effect, so later
                     // commands act on that last block.

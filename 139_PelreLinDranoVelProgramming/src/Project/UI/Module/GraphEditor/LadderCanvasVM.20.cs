@@ -417,12 +417,12 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // may see several sheets.
                     if (pouName == variable.VarWorkSheetName)
                     {
-                        if (variable.VariableClass == VarScope.VAR_IN || variable.VariableClass == VarScope.VAR_OUT || variable.VariableClass == VarScope.VAR_IN_OUT)
+                        if (variable.VariableClass == VarScope.VAR_INPUT || variable.VariableClass == VarScope.VAR_OUTPUT || variable.VariableClass == VarScope.VAR_IN_OUT)
                         {
                             // Only the group flag is passed on: true for the VAR_IN/VAR_OUT group,
                             // false for VAR_IN_OUT. It has to match the grouping used in
                             // check_varScope_type, or the index and the group would disagree.
-                            bool isInOrOutScope = variable.VariableClass == VarScope.VAR_IN || variable.VariableClass == VarScope.VAR_OUT ? true : false;
+                            bool isInOrOutScope = variable.VariableClass == VarScope.VAR_INPUT || variable.VariableClass == VarScope.VAR_OUTPUT ? true : false;
 
                             //update
                             pouManager.UpdateFunctionBlockPinData(pouName, isInOrOutScope, e.Action, getPinIndex(variable, null, sender as ObservableCollection<Variable>));
@@ -442,9 +442,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // to the sheet it left.
                     if(pouName == variable.OldVarWorkSheetName)
                     {
-                        if (variable.VariableClass == VarScope.VAR_IN || variable.VariableClass == VarScope.VAR_OUT || variable.VariableClass == VarScope.VAR_IN_OUT)
+                        if (variable.VariableClass == VarScope.VAR_INPUT || variable.VariableClass == VarScope.VAR_OUTPUT || variable.VariableClass == VarScope.VAR_IN_OUT)
                         {
-                            bool isInOrOutScope = variable.VariableClass == VarScope.VAR_IN || variable.VariableClass == VarScope.VAR_OUT ? true : false;
+                            bool isInOrOutScope = variable.VariableClass == VarScope.VAR_INPUT || variable.VariableClass == VarScope.VAR_OUTPUT ? true : false;
 
                             //lastVariable for find the index
                             Variable lastVariable = null;
@@ -519,9 +519,9 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         /// </summary>
         private bool check_varScope_type(VarScope source, VarScope compare)
         {
-            if(source == VarScope.VAR_IN || source == VarScope.VAR_OUT)
+            if(source == VarScope.VAR_INPUT || source == VarScope.VAR_OUTPUT)
             {
-                if(compare == VarScope.VAR_IN || compare == VarScope.VAR_OUT)
+                if(compare == VarScope.VAR_INPUT || compare == VarScope.VAR_OUTPUT)
                 {
                     return true;
                 }

@@ -218,7 +218,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             }
         }
 
-        public bool PasteSelectedBlockOnGroupBlock(INSERT_DIRECTION direction = INSERT_DIRECTION.RIGHT)
+        public bool PasteSelectedBlockOnGroupBlock(INSERT_DIRECTION direction = INSERT_DIRECTION.IDIR_RIGHT)
         {
             bool isSuccess = false;
             IDataObject iData = TryGetClipboardDataObject();
@@ -466,7 +466,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             // Only left and right are handled here. Other directions return immediately, before
             // the loading indicator starts.
-            if (direction != INSERT_DIRECTION.LEFT && direction != INSERT_DIRECTION.RIGHT) return;
+            if (direction != INSERT_DIRECTION.IDIR_LEFT && direction != INSERT_DIRECTION.IDIR_RIGHT) return;
             // Pasting is skipped while an undo or redo action is running, to avoid nesting
             // undoable actions.
             if (UndoableActionManager.ActionIsExecuting) return;
@@ -501,7 +501,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             if (UndoableActionManager.ActionIsExecuting) return;
             if (ActiveAreaSelectionShape.Visibility == Visibility.Visible)
             {
-                PasteSelectedBlockOnGroupBlock(INSERT_DIRECTION.RIGHT);
+                PasteSelectedBlockOnGroupBlock(INSERT_DIRECTION.IDIR_RIGHT);
             }
         }
         //V3.3

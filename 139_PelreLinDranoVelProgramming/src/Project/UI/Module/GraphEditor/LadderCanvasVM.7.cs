@@ -53,7 +53,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // area selection is visible.
             if (ActiveShape.Visibility == Visibility.Visible || ActiveLine.Visibility == Visibility.Visible || IsShowActiveAreaSelection())
             {
-                hitType = Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.DOWN);
+                hitType = Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.IDIR_DOWN);
             }
 
             // PN is used only when the address tool pattern exists and the firmware platform is
@@ -316,7 +316,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // With no focused shape the hit type stays NONE, and the else branch below then falls
             // back to the network's own HitObjType.
-            HIT_TYPE hitType = this.IsShowActiveFocusShape() ? Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.LEFT) : HIT_TYPE.HT_NONE;
+            HIT_TYPE hitType = this.IsShowActiveFocusShape() ? Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.IDIR_LEFT) : HIT_TYPE.HT_NONE;
             long hitObjID = 0;
             if (IsShowActiveAreaSelection())
             {
@@ -362,7 +362,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             // Only a downward or branch-down insert is refused on a transition output. Left and
             // right inserts go through.
-            if (Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.DOWN || Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.BRANCH_DOWN)
+            if (Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.IDIR_DOWN || Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.BRANCH_DOWN)
             {
                 if (IsOnTransitionOutput())
                 {
@@ -391,7 +391,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 this.GraphicCanvasData.ToggleNetworkFolding(firstSelectedNetwork.ID);
             }
 
-            HIT_TYPE blockHitType = this.IsShowActiveFocusShape() ? Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.LEFT) : HIT_TYPE.HT_NONE;
+            HIT_TYPE blockHitType = this.IsShowActiveFocusShape() ? Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.IDIR_LEFT) : HIT_TYPE.HT_NONE;
             long hitObjID = 0;
             if (IsShowActiveAreaSelection())
             {
@@ -538,11 +538,11 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             // Any POU type other than FC maps to FB, including types that are neither FB nor FC.
             INSTRUCTION_TYPE objType = INSTRUCTION_TYPE.FB;
-            if (pouType == PouType.TYPE_FB)
+            if (pouType == PouType.FUNCTION_BLOCK)
             {
                 objType = INSTRUCTION_TYPE.FB;
             }
-            else if (pouType == PouType.TYPE_FC)
+            else if (pouType == PouType.FUNCTION)
             {
                 objType = INSTRUCTION_TYPE.FC;
             }
@@ -871,7 +871,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         public void OnInsertBlock(bool enEno, HIT_TYPE hitType = HIT_TYPE.HT_NONE, long targetBlockID = 0)
         {
             Keyboard.Focus(this);
-            if (Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.DOWN || Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.BRANCH_DOWN)
+            if (Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.IDIR_DOWN || Utilities.GetDirection(hitType, true) == INSERT_DIRECTION.BRANCH_DOWN)
             {
                 if (IsOnTransitionOutput())
                 {

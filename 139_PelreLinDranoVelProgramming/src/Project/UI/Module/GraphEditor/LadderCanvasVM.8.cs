@@ -53,7 +53,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             if (ActiveShape.Visibility == System.Windows.Visibility.Visible || ActiveLine.Visibility == System.Windows.Visibility.Visible || ActiveDefaultLine.Visibility == System.Windows.Visibility.Visible
                 || IsShowActiveAreaSelection())
-                hitTypeToInsert = Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.Up);
+                hitTypeToInsert = Utilities.GetHitType(ActiveShape.ObjectType, INSERT_DIRECTION.IDIR_UP);
 
             BlockInfo blockInfo = new BlockInfo(false, false);
             InsertBlock(blockInfo, hitTypeToInsert, INSTRUCTION_TYPE.BLOCK_FUN, 0);
@@ -675,7 +675,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 // type makes this line throw.
                 string buttonItemName = (e.Data.GetData("ProgrammingCommand") as DevExpress.Xpf.Bars.BarButtonItem).BarItemName.ToString();
                 INSERT_DIRECTION insertPosition = GetToolButtonInsertDirection(buttonItemName);
-                if (insertPosition == INSERT_DIRECTION.Up || insertPosition == INSERT_DIRECTION.Down)
+                if (insertPosition == INSERT_DIRECTION.IDIR_UP || insertPosition == INSERT_DIRECTION.IDIR_DOWN)
                 {
                     isAllow = false;
                 }

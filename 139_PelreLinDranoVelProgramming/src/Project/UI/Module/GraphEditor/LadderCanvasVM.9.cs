@@ -1072,7 +1072,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 					// address, the canvas is not in address-only mode and the object is not inline
 					// text. Inline text keeps the text as typed.
 					if (OnTryGetVarInLocalAndGlobalByAddressEvent != null && OnTryGetVarInLocalAndGlobalByAddressEvent(((block as ObjectTextBase).Text), ref tempString) &&
-						GraphicCanvasData.SymbolMode != SYMBOL_MODE.Address &&
+						GraphicCanvasData.SymbolMode != SYMBOL_MODE.SM_ADDRESS &&
 						(!(block is ObjInlineText)))
 					{
 						(block as ObjectTextBase).Text = tempString;

@@ -497,7 +497,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
             var cmdAdvPasteRight = DelegateCommandFactory.Create(() =>
             {
-                PasteGroupSelectionToHorizontalDirection(INSERT_DIRECTION.RIGHT);
+                PasteGroupSelectionToHorizontalDirection(INSERT_DIRECTION.IDIR_RIGHT);
             });
             var cmdModelAdvPasteRight = new CommandViewModel("PasteRight", cmdAdvPasteRight)
             {
@@ -508,7 +508,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
             var cmdAdvPasteLeft = DelegateCommandFactory.Create(() =>
             {
-                PasteGroupSelectionToHorizontalDirection(INSERT_DIRECTION.LEFT);
+                PasteGroupSelectionToHorizontalDirection(INSERT_DIRECTION.IDIR_LEFT);
             });
             var cmdModelAdvPasteLeft = new CommandViewModel("PasteLeft", cmdAdvPasteLeft)
             {

@@ -393,7 +393,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
         {
            // The platform is looked up twice with the same arguments; both calls must use the same
            // product type and series for the result to hold.
-           return POUType == PouType.FB && (DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) == DeviceOption.E_FW_PLATFORM.MTPP || DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) == DeviceOption.E_FW_PLATFORM.MHDD);
+           return POUType == PouType.FUNCTION_BLOCK && (DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) == DeviceOption.E_FW_PLATFORM.MTPP || DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) == DeviceOption.E_FW_PLATFORM.MHDD);
         }
 
         private bool TryGetVarSubCmtInLocalAndGlobalHandler(string varName, out string subCmt, bool isAllSubCmt = false)
@@ -706,7 +706,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 
                         foreach (POU p in e.NewItems)
                         {
-                            if (p.PouType == PouType.FB)
+                            if (p.PouType == PouType.FUNCTION_BLOCK)
                             {
                                 // Only FB POUs are watched for renames, because only FB names
                                 // appear as block types in the diagram.
@@ -744,7 +744,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             var newName = e.NewItem;
 
             // A blank new name or a POU that is not an FB causes no refresh.
-            if (!string.IsNullOrWhiteSpace(newName) && p.PouType == PouType.FB)
+            if (!string.IsNullOrWhiteSpace(newName) && p.PouType == PouType.FUNCTION_BLOCK)
             {
                 ((((LadderEditorView as UserControl)?.DataContext as LadderEditorVM).LadderCanvasView as LadderCanvasView).DataContext as LadderCanvasVM).RefreshFBusage(newName, p.IsReplace);
             }

@@ -608,7 +608,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     // The prefix depends on the current POU type: a program passes
                     // FBInstancePrefix, a function block passes its own POU name, and any other
                     // POU type traces nothing.
-                    if (POUType == PouType.TheProgram)
+                    if (POUType == PouType.PROGRAM)
                         OnTraceIntoFBInstancebyPathEvent?.Invoke(FBInstancePrefix, item.DataType.ToString(), FBinstanceName);
                     else if (POUType == PouType.FUNCTION_BLOCK)//if current is FB, the Prefix = programname.ladderdiagram1.FBname.
                         OnTraceIntoFBInstancebyPathEvent?.Invoke(this.POUName, item.DataType.ToString(), FBinstanceName);

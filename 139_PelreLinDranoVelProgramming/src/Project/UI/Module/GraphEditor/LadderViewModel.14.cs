@@ -386,7 +386,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // On the AS firmware platform, pulse instructions are refused inside an FB POU; on
             // other platforms or POU types every instruction passes this check.
             if(DeviceOption.GetFwPlatform(DeviceInfoObject.ProductType, DeviceInfoObject.ProductSeries) == DeviceOption.E_FW_PLATFORM.E_AS &&
-                POUType == PouType.FB &&
+                POUType == PouType.FUNCTION_BLOCK &&
                 ApiCategoryManager.Instance.IsPulseApi(instruction) == true)
             {
                 return false;
@@ -751,7 +751,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             bool isValidPulseApi = true;
             // The name is upper-cased for the pulse test, so the check ignores case; it also
             // requires the editor to be an FB view.
-            if (ladderEditor.IsFunctionBlock && POUType == PouType.FB && ApiCategoryManager.Instance.IsPulseApi(apiName.ToUpper()))
+            if (ladderEditor.IsFunctionBlock && POUType == PouType.FUNCTION_BLOCK && ApiCategoryManager.Instance.IsPulseApi(apiName.ToUpper()))
             {
                 LadderCanvasVM ladderCanvasVm = (((this.LadderEditorView as UserControl)?.DataContext as LadderEditorVM)?.LadderCanvasView as LadderCanvasView)?.DataContext as LadderCanvasVM;
                 if (ladderCanvasVm != null)

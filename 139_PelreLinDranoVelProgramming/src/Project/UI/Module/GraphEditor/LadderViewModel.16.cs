@@ -118,7 +118,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 			{
 				isShow = true;
 			}
-			else if (POUType == PouType.FB)
+			else if (POUType == PouType.FUNCTION_BLOCK)
 			{
 				if (isSelfFbDeclaration)
 					isShow = false;
@@ -519,7 +519,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 			var datastr = Regex.Split(output, @"\s+");
 			// Only the first whitespace-separated token, the API name, is checked against the
 			// FB-only list, and the rest is passed on as typed.
-			if (ApiCategoryManager.Instance.IsFbOnlyApi(datastr[0]) && this.POUType != PouType.FB)
+			if (ApiCategoryManager.Instance.IsFbOnlyApi(datastr[0]) && this.POUType != PouType.FUNCTION_BLOCK)
 			{
 				MessageBoxService.Show(
 				UIFrameworkManager.LanguageManager.GetString("PRG_ONLY_ALLOW_ADD_API_IN_FB"),
@@ -593,7 +593,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 									   MessageBoxImage.Warning);
 					return;
 				}
-				else if (this.POUType == PouType.FB
+				else if (this.POUType == PouType.FUNCTION_BLOCK
 						 && ApiCategoryManager.Instance.IsPulseApi(e.API.Name.ToUpper()) && ladderCanvasVM?.OnIsToolExisted(LDToolPattern.FBSymbol_R) == false)
 				{
 					MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_DONT_ALLOW_ADD_PULSE_API_IN_FB"),
@@ -603,7 +603,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
 										   MessageBoxImage.Warning);
 					return;
 				}
-				else if (this.POUType != PouType.FB && LibraryFunction.ApiCategoryManager.IsFbOnlyApi(e.API.Name))
+				else if (this.POUType != PouType.FUNCTION_BLOCK && LibraryFunction.ApiCategoryManager.IsFbOnlyApi(e.API.Name))
 				{
 					MessageBoxService.Show(UIFrameworkManager.LanguageManager.GetString("PRG_ONLY_ALLOW_ADD_API_IN_FB"),
 						UIFrameworkManager.LanguageManager.GetString("EPT_DialogBoxWarning"),

@@ -512,7 +512,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // null is returned.
             if (null != acceptVarTypeList && acceptVarTypeList.Count > 0)
             {
-                VarScope scope = VarScope.LocalVar;
+                VarScope scope = VarScope.Local;
                 BaseType type = CheckDataTypeBaseOnPou(this.pouName, blockName, acceptVarTypeList[0], ref scope);
                 pVM.VariableModel.Variable.VariableClass = scope;
                 pVM.VariableModel.Variable.DataType = type == null ? null : type.DeepCopy();
@@ -625,7 +625,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             pVM.VariableModel.Variable.Name = varName;
                         }
                     }
-                    VarScope scope = VarScope.LocalVar;
+                    VarScope scope = VarScope.Local;
                     if (isFBInstance)
                     {
                         // FB instances are typed by the FB's name. Other variables take a type and

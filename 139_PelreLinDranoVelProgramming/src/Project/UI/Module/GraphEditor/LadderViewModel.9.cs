@@ -365,7 +365,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 if (PLC_Pou == null)
                     PLC_Pou = (guid as ProgrammingUserDefinedLibraryPouItem)?.Pou;
 
-                if (PLC_Pou != null && PLC_Pou.PouType == PouType.StandardFiveMethod)
+                if (PLC_Pou != null && PLC_Pou.PouType == PouType.METHOD)
                 {
                     method = PLC_Pou as Method;
                     return true;

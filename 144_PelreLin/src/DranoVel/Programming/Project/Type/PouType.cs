@@ -48,11 +48,5 @@ namespace PelreLin.DranoVel.Programming.Project.Type
         DataBlock = 14,
         // A legacy project's data type unit (type code 5 of the ISP file), which the import (106) reads as a POU kind.
         DATATYPE = 15,
-        FB = 16,
-        FUNCTION_BLOCK_TYPE,
-        StandardFiveMethod,
-        TYPE_FB,
-        TYPE_FC,
-        TheProgram,
     }
 }

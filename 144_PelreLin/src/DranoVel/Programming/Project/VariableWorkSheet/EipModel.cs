@@ -6,8 +6,6 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
     public enum EipModel
     {
         Produced,
-        Consumed,
-        // used by the data exchange tables (084): the EtherNet/IP roles (scanner = originator, target = adapter)
-        Scanner, Target
+        Consumed
     }
 }

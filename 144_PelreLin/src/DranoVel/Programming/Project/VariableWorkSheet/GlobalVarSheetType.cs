@@ -28,12 +28,14 @@ namespace PelreLin.DranoVel.Programming.Project.VariableWorkSheet
         // Members the motion controller (117) uses, beside the ones above.
         Local, MC, VariableDefinition, VariablesWorkSheet_AxesVariables,
         // sheets of the PLC device (123)
-        NormalGlobal, RetainGlobal, ConstantGlobal, ExternalGlobal, T_VAR, System, C_Global, ConstGlobalVar, InputEtube, OutputEtube,
+        RetainGlobal, ConstantGlobal, ExternalGlobal, T_VAR, System, InputEtube, OutputEtube,
         // used by the PLC device (123)
         UDC,
         Normal_LocalVar,
         Dedicated_AIO,
         // used by the PLC devices (123) var options: sheets removed before upload
-        AS, IO_TAG
+        AS, IO_TAG,
+        // the built-in worksheet the network topology designer (093) reads tag names from
+        BuildIn
     }
 }

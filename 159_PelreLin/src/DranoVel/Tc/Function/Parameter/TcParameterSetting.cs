@@ -2130,7 +2130,7 @@ namespace PelreLin.DranoVel.Tc.Function.Parameter
                 */
                 foreach (var associationGroup in tcParameter.AssociationItemsList)
                 {
-                    if (associationGroup.Control == AssociationControl.READONLY || associationGroup.Control == AssociationControl.Access)
+                    if (associationGroup.Control == AssociationControl.Disable || associationGroup.Control == AssociationControl.Access)
                     {
                         ParametersUnitLib.UpdateParameterSettingByAssocitionItem(associationGroup, tcParameter, this);
                     }

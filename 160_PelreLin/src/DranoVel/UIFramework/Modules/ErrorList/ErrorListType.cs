@@ -38,8 +38,6 @@ namespace PelreLin.DranoVel.UIFramework.Modules.ErrorList
         Information, MotionResource_AxisComponent,
         // used by the PLC device (123)
         CheckResult, Communication, MessageIndicator,
-        // used by the PLC device (123)
-        OutputWindow,
         // added for 123 (PLC device messages)
         Device,
         // used by the PLC parameter setting (123)

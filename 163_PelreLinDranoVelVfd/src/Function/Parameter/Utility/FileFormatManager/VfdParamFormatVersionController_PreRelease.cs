@@ -278,7 +278,7 @@ namespace PelreLin.DranoVel.Vfd.Function.Parameter.Utility.FileFormatManager
                                                             // A MAC address is stored as a number. Text that
                                                             // does not parse as a long leaves the current value
                                                             // as it is.
-                                                            if (param.FieldType == FieldType.MacAddress)
+                                                            if (param.FieldType == FieldType.MACAddress)
                                                             {
                                                                 long macId = 0;
                                                                 if(long.TryParse(bufferValueText.Value, out macId))

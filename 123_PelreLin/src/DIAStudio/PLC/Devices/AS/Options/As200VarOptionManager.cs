@@ -680,7 +680,7 @@ namespace PelreLin.DranoVel.Plc.Devices.AS.Options
         /// </summary>
         public List<GlobalVarSheetType> PreUploadRemoveGlobalVarSheetTypeList
         {
-            get { return new List<GlobalVarSheetType>() { GlobalVarSheetType.ConstGlobalVar }; }
+            get { return new List<GlobalVarSheetType>() { GlobalVarSheetType.ConstantGlobal }; }
         }
 
         #endregion

@@ -154,7 +154,7 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
             {
                 return programLanguageSupportList;
             }
-            else if (pouType == PouType.FB)
+            else if (pouType == PouType.FUNCTION_BLOCK)
             {
                 return fbLanguageSupportList;
             }
@@ -195,7 +195,7 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
         private static ObservableCollection<PouType> pouTypeSupportList = new ObservableCollection<PouType>()
         {
             PouType.PROGRAM,
-            PouType.FB
+            PouType.FUNCTION_BLOCK
         };
         private static ObservableCollection<ProgrammingLanguage> actionLanguageSupportList = new ObservableCollection<ProgrammingLanguage>()
         {

@@ -176,7 +176,7 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
             {
                 return programLanguageSupportList;
             }
-            else if (pouType == PouType.FB)
+            else if (pouType == PouType.FUNCTION_BLOCK)
             {
                 return fbLanguageSupportList;
             }
@@ -207,7 +207,7 @@ namespace PelreLin.DranoVel.Plc.Devices.DVP.Options
         private static ObservableCollection<PouType> pouTypeSupportList = new ObservableCollection<PouType>()
         {
             PouType.PROGRAM,
-            PouType.FB
+            PouType.FUNCTION_BLOCK
         };
         /// <summary>
         /// Action and transition bodies stay limited to inline ST and ladder whatever the series,

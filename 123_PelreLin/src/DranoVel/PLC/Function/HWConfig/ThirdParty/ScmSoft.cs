@@ -424,7 +424,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
                         System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
                             System.Windows.Application.Current.MainWindow.IsEnabled = true;
-                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.OutputWindow,
+                            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.OutputMessages,
                             ErrorListItemType.Information, GetMultilanguage("HWC_COMMUNICATION_MODULE_SCM_LAUNCH"),
                             GetMultilanguage("HWC_HWconfig"), _deviceName, string.Empty));
 

@@ -99,7 +99,7 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
                 System.Windows.Application.Current.MainWindow.IsEnabled = true;
                 moduleSettingManager.IsHwBaseViewEnable = true;
 
-                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.OutputWindow,
+                UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.OutputMessages,
                               ErrorListItemType.Information, GetMultilanguage(multilanguageKey),
                               GetMultilanguage("HWC_HWconfig"), _deviceName, string.Empty));
             }));
@@ -112,11 +112,11 @@ namespace PelreLin.DranoVel.Plc.Function.HWConfig.ThirdParty
         protected void DisableHWConfigView()
         {
             moduleSettingManager.IsHwBaseViewEnable = false;
-            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.OutputWindow,
+            UIFrameworkManager.ErrorListManager.AddItem(new ErrorListItem(ErrorListType.OutputMessages,
                 ErrorListItemType.Information, GetMultilanguage("HWC_COMMUNICATION_MODULE_SCM_LAUNCH"),
                 GetMultilanguage("HWC_HWconfig"), plcResource.DeviceName, string.Empty));
 
-            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputWindow);
+            UIFrameworkManager.ErrorListManager.ShowLayout(ErrorListType.OutputMessages);
         }
 
         protected string GetMultilanguage(string key)

@@ -349,7 +349,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
                     break;
                 // Hit rectangles are invisible handles around other objects. The callbacks they
                 // receive depend on the type of the parent object they belong to.
-                case OBJECT_TYPE.OBJ_HIT_RECT:
+                case OBJECT_TYPE.OBJECT_HIT_RECT:
                     {
                         ShapeHitRect hitRect = shapeItem as ShapeHitRect;
                         hitRect.GetColorsEvent += new GetColorsHandler(nw.GetColorsHandler);
@@ -474,7 +474,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
                     {
                         ShapeHitDirection direction = shapeItem as ShapeHitDirection;
                         INSERT_DIRECTION dir = Utilities.GetDirection((direction.RenderingObj as ObjHitDirection).HitType, true);
-                        if (dir == INSERT_DIRECTION.Up || dir == INSERT_DIRECTION.DOWN || dir == INSERT_DIRECTION.LEFT || dir == INSERT_DIRECTION.RIGHT)
+                        if (dir == INSERT_DIRECTION.IDIR_UP || dir == INSERT_DIRECTION.IDIR_DOWN || dir == INSERT_DIRECTION.IDIR_LEFT || dir == INSERT_DIRECTION.IDIR_RIGHT)
                         {
                             direction.PreviewDrop += new System.Windows.DragEventHandler(nw.OnObjArrowHitDropHandler);
 
@@ -1049,7 +1049,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
                     break;
                 // Hit rectangles are disposed as soon as their handlers are removed, so they are
                 // not reused after an unbind.
-                case OBJECT_TYPE.OBJ_HIT_RECT:
+                case OBJECT_TYPE.OBJECT_HIT_RECT:
                     {
                         ShapeHitRect hitRect = shapeItem as ShapeHitRect;
 
@@ -1165,7 +1165,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
                     {
                         ShapeHitDirection direction = shapeItem as ShapeHitDirection;
                         INSERT_DIRECTION dir = Utilities.GetDirection((direction.RenderingObj as ObjHitDirection).HitType, true);
-                        if (dir == INSERT_DIRECTION.Up || dir == INSERT_DIRECTION.DOWN || dir == INSERT_DIRECTION.LEFT || dir == INSERT_DIRECTION.RIGHT)
+                        if (dir == INSERT_DIRECTION.IDIR_UP || dir == INSERT_DIRECTION.IDIR_DOWN || dir == INSERT_DIRECTION.IDIR_LEFT || dir == INSERT_DIRECTION.IDIR_RIGHT)
                         {
                             direction.PreviewDrop -= new System.Windows.DragEventHandler(nw.OnObjArrowHitDropHandler);
 
@@ -1723,7 +1723,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
                     break;
                 // Only hit rects on a vertical line had plain WPF handlers. Other parents' hit
                 // rects are disposed without removing anything here.
-                case OBJECT_TYPE.OBJ_HIT_RECT:
+                case OBJECT_TYPE.OBJECT_HIT_RECT:
                     {
                         ShapeHitRect hitRect = shapeItem as ShapeHitRect;
                         ObjHitRect objHitRect = (hitRect.RenderingObj as ObjHitRect);
@@ -1758,7 +1758,7 @@ namespace PelreLin.DranoVel.Programming.UI.Module
                     {
                         ShapeHitDirection direction = shapeItem as ShapeHitDirection;
                         INSERT_DIRECTION dir = Utilities.GetDirection((direction.RenderingObj as ObjHitDirection).HitType, true);
-                        if (dir == INSERT_DIRECTION.Up || dir == INSERT_DIRECTION.DOWN || dir == INSERT_DIRECTION.LEFT || dir == INSERT_DIRECTION.RIGHT)
+                        if (dir == INSERT_DIRECTION.IDIR_UP || dir == INSERT_DIRECTION.IDIR_DOWN || dir == INSERT_DIRECTION.IDIR_LEFT || dir == INSERT_DIRECTION.IDIR_RIGHT)
                         {
                             direction.PreviewDrop -= new System.Windows.DragEventHandler(nw.OnObjArrowHitDropHandler);
                         }

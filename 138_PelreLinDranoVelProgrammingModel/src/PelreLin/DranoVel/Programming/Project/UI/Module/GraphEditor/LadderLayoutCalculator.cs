@@ -675,7 +675,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 OBJECT_TYPE objType = ((IObject)branchObj).ObjectType;
                 switch (objType)
                 {
-                    case OBJECT_TYPE.OBJ_HIT_RECT:
+                    case OBJECT_TYPE.OBJECT_HIT_RECT:
                     case OBJECT_TYPE.OBJ_BRANCH_LINE:
                         branchObj.Y = branchObj.Y + Yoffset;
                         branchObj.InvalidateVisual();
@@ -947,7 +947,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         (obj as ObjectTextBase).Y = (obj as ObjectTextBase).Y + Yoffset;
                         (obj as ObjectTextBase).InvalidateVisual();
                         break;
-                    case OBJECT_TYPE.OBJ_HIT_RECT:
+                    case OBJECT_TYPE.OBJECT_HIT_RECT:
                     case OBJECT_TYPE.OBJ_OPERAND:
                     case OBJECT_TYPE.OBJ_CONTACT:
                     case OBJECT_TYPE.OBJ_COIL:
@@ -1155,7 +1155,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 OBJECT_TYPE objType = ((IObject)branchObj).ObjectType;
                 switch (objType)
                 {
-                    case OBJECT_TYPE.OBJ_HIT_RECT:
+                    case OBJECT_TYPE.OBJECT_HIT_RECT:
                         {
                             ObjHitRect tobj = branchObj as ObjHitRect;
                             switch (tobj.HitType)
@@ -1340,7 +1340,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                 OBJECT_TYPE objType = ((IObject)branchObj).ObjectType;
                 switch (objType)
                 {
-                    case OBJECT_TYPE.OBJ_HIT_RECT:
+                    case OBJECT_TYPE.OBJECT_HIT_RECT:
                         {
                             ObjHitRect tobj = branchObj as ObjHitRect;
                             if (tobj.HitType == HIT_TYPE.HIT_SINGLE_OUTLINE_RIGHT)
@@ -1497,7 +1497,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                         }
                         break;
 
-                    case OBJECT_TYPE.OBJ_HIT_RECT:
+                    case OBJECT_TYPE.OBJECT_HIT_RECT:
                         ObjHitRect tobj1 = branchObj as ObjHitRect;
                         switch (tobj1.HitType)
                         {
@@ -1833,7 +1833,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             RecordConnectionBoundary(block, objContact.ConnectStart, objContact.ConnectEnd);
                         }
                         break;
-                    case OBJECT_TYPE.OBJ_HIT_RECT:
+                    case OBJECT_TYPE.OBJECT_HIT_RECT:
                         {
                             ObjHitRect tobj = branchObj as ObjHitRect;
                             switch (tobj.HitType)
@@ -2776,8 +2776,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 branch.RemoveBranchObject(OBJECT_TYPE.OBJ_BRANCH_LINE, HIT_TYPE.HIT_SINGLE_CLOSE_ID_SUFFIX);
 
                                 //Note: [UI-042] Display 'prefix-button' in the case which branch is out-link branch.
-                                branch.AppendBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_PREFIX);
-                                branch.RemoveBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_CLOSE_ID_SUFFIX);
+                                branch.AppendBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_PREFIX);
+                                branch.RemoveBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_CLOSE_ID_SUFFIX);
 
                                 // An out-link branch starts one prefix-line width further right,
                                 // to leave room for the prefix line.
@@ -2790,8 +2790,8 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 branch.AppendBranchObject(OBJECT_TYPE.OBJ_BRANCH_LINE, HIT_TYPE.HIT_SINGLE_CLOSE_ID_SUFFIX);
 
                                 //Note: [UI-042] Hide 'prefix-button' in the case which block is a in-link block at the last column position.
-                                branch.RemoveBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_PREFIX);
-                                branch.AppendBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_CLOSE_ID_SUFFIX);
+                                branch.RemoveBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_PREFIX);
+                                branch.AppendBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_CLOSE_ID_SUFFIX);
                             }
                             else
                             {
@@ -2799,20 +2799,20 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 branch.RemoveBranchObject(OBJECT_TYPE.OBJ_BRANCH_LINE, HIT_TYPE.HIT_SINGLE_OUTLINE_PREFIX);
                                 branch.RemoveBranchObject(OBJECT_TYPE.OBJ_BRANCH_LINE, HIT_TYPE.HIT_SINGLE_CLOSE_ID_SUFFIX);
 
-                                branch.RemoveBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_PREFIX);
-                                branch.RemoveBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_CLOSE_ID_SUFFIX);
+                                branch.RemoveBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_PREFIX);
+                                branch.RemoveBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_CLOSE_ID_SUFFIX);
                             }
 
                             //Note: [UI-042] Always Hide 'vertical-line - 2' in the case which block is a in-link block.
-                            branch.RemoveBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_LEFT);
+                            branch.RemoveBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_LEFT);
 
                             if (branch.IsDeletableCloseBranch)
                             {
-                                branch.AppendBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_RIGHT);
+                                branch.AppendBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_RIGHT);
                             }
                             else
                             {
-                                branch.RemoveBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_RIGHT);
+                                branch.RemoveBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_RIGHT);
                             }
                             CalculateBranchBlockCanvasData(networkIndex, block as BlockBranchData,
                                                      ref inlineBlockIndex, ref updPt, ref basePt,
@@ -2832,7 +2832,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                     //Note: 該block的存在代表需要收合branch網路的設計, 所以線條隱藏
                                     if (prev.BlockType == BLOCK_TYPE.BLOCK_BRANCH)
                                     {
-                                        (prev as BlockBranchData).RemoveBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_RIGHT);
+                                        (prev as BlockBranchData).RemoveBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_RIGHT);
                                     }
                                 }
                             }
@@ -3187,7 +3187,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                                 blkBranchData.RemoveBranchObject(OBJECT_TYPE.OBJ_BRANCH_LINE, HIT_TYPE.HIT_SINGLE_OUTLINE_PREFIX);
 
                                 //Note: [UI-042] Hide 'prefix-button' in the case which block is a in-link block in continuous layout.
-                                blkBranchData.RemoveBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_PREFIX);
+                                blkBranchData.RemoveBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_PREFIX);
                             }
 
                             if (blkBranchData.IsInlinkBranchOnLastPosision && blkBranchData.IsExistCloseBranch == true)
@@ -3203,18 +3203,18 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                             }
 
                             //Note: [UI-042] Always Hide 'vertical-line - 1' in the case which block is a in-link block.
-                            blkBranchData.RemoveBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_CLOSE_ID_SUFFIX);
+                            blkBranchData.RemoveBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_CLOSE_ID_SUFFIX);
 
                             //Note: [UI-042] Always Hide 'vertical-line - 2' in the case which block is a in-link block.
-                            blkBranchData.RemoveBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_LEFT);
+                            blkBranchData.RemoveBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_LEFT);
 
                             if (blkBranchData.IsDeletableCloseBranch)
                             {
-                                blkBranchData.AppendBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_RIGHT);
+                                blkBranchData.AppendBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_RIGHT);
                             }
                             else
                             {
-                                blkBranchData.RemoveBranchObject(OBJECT_TYPE.OBJ_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_RIGHT);
+                                blkBranchData.RemoveBranchObject(OBJECT_TYPE.OBJECT_HIT_RECT, HIT_TYPE.HIT_SINGLE_OUTLINE_RIGHT);
                             }
                             CalculateBranchBlockCanvasData(networkIndex, blk as BlockBranchData,
                                                            ref inlineBlockIndex, ref  nwBoundaryPt, ref basePt,

@@ -392,7 +392,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
                     ObjActiveShape objActiveShape = this.ActiveShape;
                     // Any other double-click opens instruction key-in to the right of the active
                     // shape.
-                    OnKeyinInstructionEvent?.Invoke(objActiveShape.ID, PelreLin.DranoVel.Programming.Model.Utilities.GetHitType(objActiveShape.ObjectType, INSERT_DIRECTION.RIGHT), null);
+                    OnKeyinInstructionEvent?.Invoke(objActiveShape.ID, PelreLin.DranoVel.Programming.Model.Utilities.GetHitType(objActiveShape.ObjectType, INSERT_DIRECTION.IDIR_RIGHT), null);
                 }
             }
             else if (e.ClickCount == 1 && e.Handled == false)
@@ -486,7 +486,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             // function block POU unless an instance is being viewed. When either POU-type callback
             // is unset, only the online-edit check applies.
             if (this.OnlineMode == ONLINE_MODE.ONLINEEDIT
-                || (this.OnGetPOUTypeEvent != null && this.OnGetPOUTypeEvent() == PouType.FUNCTION_BLOCK_TYPE
+                || (this.OnGetPOUTypeEvent != null && this.OnGetPOUTypeEvent() == PouType.FUNCTION_BLOCK
                     && this.OnIsFBInstanceEvent != null && !this.OnIsFBInstanceEvent()))
             {
                 return;

@@ -479,7 +479,7 @@ namespace PelreLin.DranoVel.Programming.Project.UI.Module.GraphEditor
             {
                 // Only index 0 is inserted UP. Every later network is inserted DOWN, relative to
                 // the index the previous insert left current.
-                var mode = index == 0 ? INSERT_DIRECTION.Up : INSERT_DIRECTION.DOWN;
+                var mode = index == 0 ? INSERT_DIRECTION.IDIR_UP : INSERT_DIRECTION.IDIR_DOWN;
                     mainGraphicProgCanvas.InsertNetwork(nw, mode, tmpCurrentNetworkIndex, true, false, false, true);//paste nw need to reConnect
                 index++;
                 // Records the state right after insertion and before parsing. UnExecuteCore
