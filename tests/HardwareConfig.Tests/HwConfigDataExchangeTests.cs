@@ -19,8 +19,9 @@ namespace HardwareConfig.Tests
     /// <summary>
     /// The data-exchange page of the AS controller's edit area, as the form's new-project path opens it:
     /// the controller's Modbus table (from its DDF) is listed, the table's page shows its connections,
-    /// a connection is added and set there, and the project's module holds it. (Saving a station fails before
-    /// its tables: the station's device-range rule, DeviceRangeRuleNotSupport, throws in SaveIniFile.)
+    /// a connection is added and set there, and the project's module holds it. (Saving this station stops in
+    /// SaveIniFile: the test DDF's controller has a 4-digit ProdCode and none of the CPU parameters, 80, 95, 106 ...,
+    /// that the .ini export reads.)
     /// </summary>
     public class HwConfigDataExchangeTests : IDisposable
     {

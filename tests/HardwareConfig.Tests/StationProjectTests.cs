@@ -60,14 +60,15 @@ namespace HardwareConfig.Tests
   </Descriptions>
 </EtherCATInfo>";
 
-        /// <summary>The CPU (another product code) with eight slots on its right for modules.</summary>
-        private static readonly string CpuDdf = EipProjectTreeTests.CpuDdf.Replace("0x3E71", "0x3E72").Replace("<MachineCode />", @"<InstallRestrictions><Module Position=""2"" SupportGroup=""0"" /><CPU RSlotCount=""8"" LSlotCount=""0"" /></InstallRestrictions><MachineCode />");
+        /// <summary>The CPU (another product code, its machine codes and the parameters the save reads) with eight slots on its right for modules.</summary>
+        private static readonly string CpuDdf = EipProjectTreeTests.CpuDdf.Replace("0x3E71", "0x00003E72").Replace("<MachineCode />", @"<InstallRestrictions><Module Position=""2"" SupportGroup=""0"" /><CPU RSlotCount=""8"" LSlotCount=""0"" /></InstallRestrictions><MachineCode><Module Code=""3E72"" /><CPU Code=""3E72"" /></MachineCode>")
+            .Replace("<Param>", @"<Param><Param-4 Name=""I/O allocation at power on"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0002"" Min=""0x0000"" Default=""0x0000"" Address=""0x0001"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" />" + string.Concat(new[] { 80, 88, 89, 95, 103, 104, 107, 110, 616, 623 }.Select(n => $@"<Param-{n} Name=""P{n}"" Type=""u32"" Size=""2"" Field=""3"" Max=""0xFFFFFFFF"" Min=""0x00000000"" Default=""0x00000001"" Address=""0x{n:X4}"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" />")));
 
         private int InstallCpu(string ddf = null)
         {
             var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(ddf ?? EipProjectTreeTests.CpuDdf));
             var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
-            var code = ddf == null ? "0x3E71" : "0x3E72";
+            var code = ddf == null ? "0x3E71" : "0x00003E72";
             var path = Path.Combine(folder, "0001" + code.Substring(2) + ".ddf");
             File.WriteAllText(path, "0.6\n" + xml.Insert(count, count.ToString()));
             Assert.True(DiaReader.ImportDescriptionFromFilePath(FileTypeCode.DDF, path).Result);
@@ -103,28 +104,6 @@ namespace HardwareConfig.Tests
             var second = network.InsertSlave(first.ReturnValue, slave, Port.B);
             Assert.True(second.Result, second.ErrorMessage);
             return (first.ReturnValue, second.ReturnValue);
-        }
-
-        /// <summary>
-        /// The project file of the configurator's stations, as its save builds it (209's
-        /// ConvertToProjectStructure): each master node's project node, its EtherNet/IP and its
-        /// EtherCAT networks. (The save also writes the older per-station files first; those refuse
-        /// an AS CPU, see the report, so the file is written here from the same classes.)
-        /// </summary>
-        private static ProjectStructure Project()
-        {
-            var project = new ProjectStructure { Name = "Plant", ProjectVersion = "1.0.0.8" };
-            foreach (var station in UserProject.Station.GetStationBases())
-            {
-                var iStation = new ProjectStation { StationUiId = station.StationUiId, Guid = station.Id, MasterNode = station.GetNodeOperator(station.MasterNodeId).GetProjectNode() };
-                foreach (var network in station.Networks.OfType<SolsaVel.Network.Structure.NetworkBusType>())
-                    if (network.GetProjectNetwork() is ProjectNetworkEtherNetIP eip)
-                        iStation.Networks.Add(eip);
-                foreach (var network in station.Networks.OfType<EcatNetwork>())
-                    iStation.EcatNetworks.Add(network.GetProjectEcatNetwork());
-                project.Stations.Add(iStation);
-            }
-            return project;
         }
 
         private (Station_AS station, BindingListEx<ProjectTreeCustomNodeBase> tree, BuildingBlock block) Station()
@@ -173,7 +152,7 @@ namespace HardwareConfig.Tests
             using (HwConfigToolTests.Start())
             {
                 int cpu = InstallCpu(CpuDdf);
-                int module = AsDescriptionFiles.Install(folder, "0x3281", "AS16AM10N", "DI");
+                int module = AsDescriptionFiles.Install(folder, "0x00003281", "AS16AM10N", "DI", @"<MachineCode><Module Code=""3281"" /></MachineCode>");
                 int adapter = InstallAdapter();
                 int slave = InstallSlave();
                 UserProject.SetNameAndDirectory("Plant", Path.Combine(folder, "Plant"));
@@ -190,21 +169,22 @@ namespace HardwareConfig.Tests
                 var ecat = Assert.IsAssignableFrom<EcatNetwork>(UserProject.Station.AddNetwork(stationId, block, ProtocolType.EtherCAT));
                 TwoSlaves(ecat, slave);
 
+                var saved = UserProject.Io.SaveToFile(false, () => { });
+                Assert.True(saved.Result, saved.ErrorMessage);
                 var file = Path.Combine(folder, "Plant", "Plant" + UserProject.PROJECT_FILE_SUFFIX);
-                var text = Project().GetSerializeProjectString();
-                File.WriteAllText(file, text);
+                var text = File.ReadAllText(file);
 
                 UserProject.Station.ClearAll();
-                var loaded = UserProject.Io.LoadHwc(file, null, out var version);
+                var loaded = UserProject.Io.LoadHwc(file, null, out _);
                 Assert.True(loaded.Result, loaded.ErrorMessage);
 
-                Assert.Equal("1.0.0.8", version);
                 var back = UserProject.Station.GetStationBases().Single();
                 Assert.Equal(stationId, back.Id);
                 Assert.Equal(new[] { "AS332T", "AS16AM10N" }, back.MasterNode.GetAllModuleInfoList().Select(x => x.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.Name));
                 Assert.Equal(3, back.Networks.OfType<EipNetwork>().Single().Nodes.Count());
                 Assert.Equal(3, back.Networks.OfType<EcatNetwork>().Single().Nodes.Count());
-                Assert.Equal(text, Project().GetSerializeProjectString());
+                Assert.True(UserProject.Io.SaveToFile(false, () => { }).Result);
+                Assert.Equal(text, File.ReadAllText(file));
             }
         }
     }

@@ -14,7 +14,7 @@ namespace SolsaVel.Network.Structure
                 case RoughProductSeries.AS:
                 case RoughProductSeries.AS200:
                 case RoughProductSeries.AS300_AH300:
-                    return DeviceType.AS300;
+                    return DeviceType.AS;
                 case RoughProductSeries.AH:
                 case RoughProductSeries.AH500:
                     return DeviceType.AH500;

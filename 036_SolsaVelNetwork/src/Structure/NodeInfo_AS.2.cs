@@ -40,7 +40,7 @@ namespace SolsaVel.Network.Structure
             }
             // Only AS-series CPUs can be exported; any other series is refused before the INI
             // object is built.
-            if (RoughProductSeriesToDeviceTypeConverter(m.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries) != DeviceType.AS)
+            if (RoughProductSeriesToDeviceTypeConverter(m.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries) != DeviceType.AS300)
             {
                 return MyResult<bool>.Failure(Message.WrongCpuValue);
             }
@@ -101,7 +101,7 @@ namespace SolsaVel.Network.Structure
                     {
                         // Modules of other device types in the rack are left out of both the slot
                         // list and the device list.
-                        if (module.FieldBus.HardwareConfiguration.ProductInfo.DeviceType == DeviceType.AS)
+                        if (module.FieldBus.HardwareConfiguration.ProductInfo.DeviceType == DeviceType.AS300)
                         {
                             GetModuleLocation(module, out int bid, out int sid);
 

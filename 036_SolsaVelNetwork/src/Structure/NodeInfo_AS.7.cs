@@ -101,7 +101,7 @@ namespace SolsaVel.Network.Structure
             switch (prodSeries)
             {
                 case RoughProductSeries.AS:
-                    return DeviceType.Plc;
+                    return DeviceType.AS300;
 
                 case RoughProductSeries.AH:
                     return DeviceType.FieldBus;

@@ -466,7 +466,7 @@ namespace SolsaVel.Network.Structure
 				return MyResult<bool>.OK(true);
 			}
 			DeviceType deviceType = RoughProductSeriesToDeviceTypeConverter(mainModuleBase.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries);
-			if (deviceType != DeviceType.As00Scm)
+			if (deviceType != DeviceType.AS300)
 			{
 				return MyResult<bool>.Failure(Language.Message.WrongCpuValue);
 			}

@@ -2483,11 +2483,14 @@ namespace HWCONFIG.Project
                         masterNodeIdFromFile);
 
                 case RoughProductSeries.AS:
-                    return new Station_AS(stationId, deviceId,
+                    var asStation = new Station_AS(stationId, deviceId,
                         MessageBoxService.Instance,
                         GetDirectoryPathForStation,
                         ProjectTreeCustomNodeList,
                         masterNodeIdFromFile);
+                    // Gives the master node the device-range rule of its CPU (PelreLin.DranoVel.Station's rules).
+                    new PelreLin.DranoVel.Station.SolsaVelStationView(asStation, MessageBoxService.Instance);
+                    return asStation;
 
                 case RoughProductSeries.IFD:
                     return new Station_IFD(stationId, deviceId,

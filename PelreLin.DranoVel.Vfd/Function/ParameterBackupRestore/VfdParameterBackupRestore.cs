@@ -57,7 +57,13 @@ namespace PelreLin.DranoVel.Vfd.Function.ParameterBackupRestore
 
         public string RestoreFileName => (DeviceResource?.DeviceName ?? "Vfd") + FILE_EXTENSION;
 
-        private string RestoreFilePath => Path.Combine(BackupRestorePath, RestoreFileName);
+        /// <summary>Folder the solution's backup/restore manager chose for backups; the project's folder when unset.</summary>
+        public string BackupPath { get; set; }
+
+        /// <summary>Backup file the solution's backup/restore manager chose to restore from.</summary>
+        public string RestorePath { get; set; }
+
+        private string RestoreFilePath => RestorePath ?? Path.Combine(BackupRestorePath, RestoreFileName);
 
         private ushort PasswordWord => ushort.TryParse(Password, out ushort value) ? value : (ushort)0;
 
@@ -76,9 +82,25 @@ namespace PelreLin.DranoVel.Vfd.Function.ParameterBackupRestore
                 errorMessage = response?.ErrorCode ?? string.Empty;
                 return false;
             }
-            Directory.CreateDirectory(BackupRestorePath);
-            File.WriteAllLines(RestoreFilePath, response.Data.Select(w => w.ToString("X4")));
+            Directory.CreateDirectory(BackupPath ?? BackupRestorePath);
+            File.WriteAllLines(Path.Combine(BackupPath ?? BackupRestorePath, RestoreFileName), response.Data.Select(w => w.ToString("X4")));
             return true;
+        }
+
+        /// <summary>The backup of the solution's backup/restore manager; the revision is the drive's firmware.</summary>
+        public bool UploadParameterBackup(out string backupFileRevision, out string errorMessage)
+        {
+            backupFileRevision = DeviceResource?.FirmwareVersionText ?? string.Empty;
+            return Backup(out errorMessage);
+        }
+
+        /// <summary>The restore of the solution's backup/restore manager, from RestorePath.</summary>
+        public bool DownloadParameterBackup(out string backupFileRevision, out string errorMessage)
+        {
+            backupFileRevision = DeviceResource?.FirmwareVersionText ?? string.Empty;
+            bool done = Restore(out DownloadParameterBackupResponse response);
+            errorMessage = done ? string.Empty : response?.ErrorCode ?? string.Empty;
+            return done;
         }
 
         /// <summary>Writes the restore file back to the drive; the drive's error log explains a refusal.</summary>

@@ -1,6 +1,7 @@
 using PelreLin.DranoVel.Station;
 using PelreLin.DIAStudio.Network.EtherCAT;
 using SolsaVel.DeviceRule;
+using SolsaVel.Network.DeviceBase;
 using SolsaVel.Network.Structure;
 
 
@@ -29,13 +30,20 @@ namespace PelreLin.DIAStudio.Station
         #region ---  Methods  ---
 
         /// <summary>
-        /// Every station currently gets the not-supported rule, whatever its master node.
+        /// An AS master node gets the rule of its CPU family (the rules read their limits from the CPU's
+        /// IDeviceRangeRule); every other station gets the not-supported rule.
         /// </summary>
         private void Dispatcher(StationBase station)
         {
             var master = station.MasterNode;
+            var cpu = (master as NodeInfo_AS)?.GetMainModuleBase().FieldBus.HardwareConfiguration;
 
-            DeviceRangeBehavior = new DeviceRangeRuleNotSupport();
+            if (cpu is As524cVariantCpuBase)
+                DeviceRangeBehavior = new DeviceRangeRuleAs524cVariant(station);
+            else if (cpu is As300VariantCpuBase)
+                DeviceRangeBehavior = new DeviceRangeRuleAs300Variant(station);
+            else
+                DeviceRangeBehavior = new DeviceRangeRuleNotSupport();
         }
 
         #endregion
