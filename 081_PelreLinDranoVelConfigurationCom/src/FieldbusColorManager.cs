@@ -30,6 +30,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
                 FieldbusMappedColorDic.Add(FieldbusType.EtherNetIP, "#FFFF0000");
                 FieldbusMappedColorDic.Add(FieldbusType.Modbus, "#FF0000FF");
                 FieldbusMappedColorDic.Add(FieldbusType.ProfiBus, "#FFFF00FF");
+                FieldbusMappedColorDic.Add(FieldbusType.Ethernet, "#FF00BFFF");
             }
 
             BrushConverter = new BrushConverter();

@@ -56,11 +56,6 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
             return ProductListNodes;
         }
 
-        public static void SetDoubleClickEvent(EventHandler<ProductListEventArgs> method)
-        {
-            SetDoubleClickEventForHW(method);
-        }
-
         /// <summary>
         /// Gives the modules of the list built last the handler their drop onto the view calls.
         /// </summary>

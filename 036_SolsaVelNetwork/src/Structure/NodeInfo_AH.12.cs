@@ -73,7 +73,7 @@ namespace SolsaVel.Network.Structure
             // stays null, so the exchange step at the end only logs a warning.
             if (!(mainModuleBase.FieldBus.HardwareConfiguration is AhCpu5x0Base))
             {
-                MyResult<HwExInfo> loadHwExResult = HwConfigConverter.LoadHwExForAh(deviceType, exFilePath);
+                MyResult<HwExInfo> loadHwExResult = HwConfigConverter.LoadHwExForAh(DeviceType.AH, exFilePath);
                 if (!loadHwExResult.Result)
                 {
                     Log.Write(Level.Warn, loadHwExResult.ErrorMessage);

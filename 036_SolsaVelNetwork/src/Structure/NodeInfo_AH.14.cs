@@ -512,7 +512,7 @@ namespace SolsaVel.Network.Structure
 
         private DeviceType GetDeviceTypeByRoughProductSeries(RoughProductSeries roughProductSeries)
         {
-            if (roughProductSeries is RoughProductSeries.AH500)
+            if (roughProductSeries is RoughProductSeries.AH500 || roughProductSeries is RoughProductSeries.AH)
             {
                 return DeviceType.AH500;
             }

@@ -36,7 +36,7 @@ namespace SolsaVel.Network.Structure
 
             var hwEx = new HwExInfo
             {
-                DeviceType = deviceType,
+                DeviceType = DeviceType.AH,
             };
 
             try

@@ -342,7 +342,7 @@ namespace SolsaVel.Network.Structure
                     mainModuleBase.FieldBus.HardwareConfiguration.RtuBehavior.SetRemoteModuleCount(rowCount);
                 }
 
-                var exMain = HwConfigConverter.LoadHwExForAs(mainModuleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType, exFile);
+                var exMain = HwConfigConverter.LoadHwExForAs(DeviceType.AS, exFile);
                 var masterTypeStr = mainModuleBase.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdCode;
                 // The last seven hex characters of the product code are the type that data
                 // exchange files are checked against.
@@ -431,7 +431,7 @@ namespace SolsaVel.Network.Structure
                             }
                             else
                             {
-                                var exSlave = HwConfigConverter.LoadHwExForAs(moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType, exFileSlave);
+                                var exSlave = HwConfigConverter.LoadHwExForAs(DeviceType.AS, exFileSlave);
 
                                 if (!exSlave.Result)
                                 {
@@ -520,7 +520,7 @@ namespace SolsaVel.Network.Structure
                         mainModuleBase.FieldBus.HardwareConfiguration.DataExchangeBehavior.SetDataExchangeTable(dlhw.AsSeriesInfo.CpuSlotInfo.DataExchangeList);
                     }
 
-                    var exMain = HwConfigConverter.LoadHwExForAs(mainModuleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType, exFile);
+                    var exMain = HwConfigConverter.LoadHwExForAs(DeviceType.AS, exFile);
 
                     var masterTypeStr = mainModuleBase.FieldBus.HardwareConfiguration.DdfInfo.UserDefine.PLC.MachineCode.CpuCode;
                     var masterType = masterTypeStr.ConvertHexStringToInt32();

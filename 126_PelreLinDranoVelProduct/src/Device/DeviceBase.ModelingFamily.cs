@@ -14,7 +14,7 @@ namespace PelreLin.DranoVel.Product.Device
             get
             {
                 return DeviceDescription != null && DdfManager.TryGetDeviceByProdType(DeviceDescription.ProductType, out DeviceModel device)
-                    ? new ModelingFamily(device.ProdSeries, string.IsNullOrEmpty(device.ProdSubseries) ? device.ProdSeries : device.ProdSubseries)
+                    ? new ModelingFamily(string.IsNullOrEmpty(device.ProdSubseries) ? device.ProdSeries : device.ProdSubseries)
                     : null;
             }
         }
@@ -22,13 +22,10 @@ namespace PelreLin.DranoVel.Product.Device
 
     public class ModelingFamily
     {
-        public ModelingFamily(string family, string subFamily)
+        public ModelingFamily(string subFamily)
         {
-            Family = family;
             SubFamily = subFamily;
         }
-
-        public string Family { get; }
 
         public string SubFamily { get; }
     }

@@ -2476,11 +2476,14 @@ namespace HWCONFIG.Project
             {
                 case RoughProductSeries.AH:
                 case RoughProductSeries.EH:
-                    return new Station_AH(stationId, deviceId,
+                    var ahStation = new Station_AH(stationId, deviceId,
                         MessageBoxService.Instance,
                         GetDirectoryPathForStation,
                         ProjectTreeCustomNodeList,
                         masterNodeIdFromFile);
+                    // Gives the master node the device-range rule of its CPU (PelreLin.DranoVel.Station's rules).
+                    new PelreLin.DranoVel.Station.SolsaVelStationView(ahStation, MessageBoxService.Instance);
+                    return ahStation;
 
                 case RoughProductSeries.AS:
                     var asStation = new Station_AS(stationId, deviceId,

@@ -30,8 +30,9 @@ namespace PelreLin.DIAStudio.Station
         #region ---  Methods  ---
 
         /// <summary>
-        /// An AS master node gets the rule of its CPU family (the rules read their limits from the CPU's
-        /// IDeviceRangeRule); every other station gets the not-supported rule.
+        /// An AS master node gets the rule of its CPU family, an AH master node whose CPU has limits the AH
+        /// rule (the rules read their limits from the CPU's IDeviceRangeRule); every other station gets the
+        /// not-supported rule.
         /// </summary>
         private void Dispatcher(StationBase station)
         {
@@ -42,6 +43,8 @@ namespace PelreLin.DIAStudio.Station
                 DeviceRangeBehavior = new DeviceRangeRuleAs524cVariant(station);
             else if (cpu is As300VariantCpuBase)
                 DeviceRangeBehavior = new DeviceRangeRuleAs300Variant(station);
+            else if (master is NodeInfo_AH && master.GetMainModuleBase()?.FieldBus.HardwareConfiguration is IDeviceRangeRule)
+                DeviceRangeBehavior = new DeviceRangeRuleAh(station);
             else
                 DeviceRangeBehavior = new DeviceRangeRuleNotSupport();
         }

@@ -37,6 +37,8 @@ namespace PelreLin.DranoVel.BribeLor
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            // The user's settings folder, where the options, layout and shortcuts are saved.
+            Directory.CreateDirectory(Path.GetDirectoryName(DesignerOptionFileName));
             new AppBootstrapper().Start();
             MainWindow = new MainWindowView { DataContext = IoC.Get<IMainWindow>() };
             MainWindow.Show();

@@ -29,6 +29,15 @@ namespace System.Windows
         public static Application Current { get; private set; }
 
         public Window MainWindow { get; set; }
+
+        protected virtual void OnStartup(StartupEventArgs e)
+        {
+        }
+    }
+
+    public class StartupEventArgs : EventArgs
+    {
+        public string[] Args { get; } = new string[0];
     }
 
     public enum WindowStartupLocation

@@ -119,7 +119,7 @@ namespace PelreLin.DranoVel.Network.Configuration
                         // RefreshToolboxItems registers again without checking them.
                         if (!isSetDoubleClickEvent)
                         {
-                            ProductListManager.SetDoubleClickEvent(DoubleClickEvent);
+                            ProductListManager.SetDoubleClickEventForHW(DoubleClickEvent);
                             isSetDoubleClickEvent = true;
                         }
                     }, "SetDoubleClickEvent");
@@ -149,7 +149,7 @@ namespace PelreLin.DranoVel.Network.Configuration
             if (!(NetworkTopologyView as NetworkTopologyView).NetworkTopologyViewModel.IsUsedForDataExchange)
             {
                 toolboxItems = ProductListManager.GetAllNodes(ProductNodeType.NetworkDevice);
-                ProductListManager.SetDoubleClickEvent(DoubleClickEvent);
+                ProductListManager.SetDoubleClickEventForHW(DoubleClickEvent);
                 ProductListManager.SetDragDropEvent(DragDropEvent);
             }
         }

@@ -77,6 +77,9 @@ namespace System.Windows.Input
     public static class Keyboard
     {
         public static bool IsKeyDown(Key key) => false;
+
+        /// <summary>Nothing has the keyboard focus: no window is shown.</summary>
+        public static IInputElement FocusedElement => null;
     }
 
     public class MouseDevice

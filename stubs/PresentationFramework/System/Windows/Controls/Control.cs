@@ -15,6 +15,8 @@ namespace System.Windows
         public object ToolTip { get; set; }
 
         public object DataContext { get; set; }
+
+        public string Name { get; set; }
     }
 }
 

@@ -4,11 +4,23 @@
 namespace System.Windows.Controls
 {
     public class Grid : Panel { }
-    public class StackPanel : Panel { }
+    public class StackPanel : Panel { public static readonly DependencyProperty OrientationProperty = DependencyProperty.Register(nameof(Orientation), typeof(Orientation), typeof(StackPanel)); }
     public class ScrollViewer : ContentControl { }
     public class HeaderedContentControl : ContentControl { }
     public class GroupBox : HeaderedContentControl { }
-    public class ItemsControl : Control { }
+    public class ItemsControl : Control
+    {
+        public System.Collections.IEnumerable ItemsSource { get; set; }
+
+        public ItemsPanelTemplate ItemsPanel { get; set; }
+    }
+
+    public class ItemsPanelTemplate
+    {
+        public ItemsPanelTemplate(FrameworkElementFactory root) { VisualTree = root; }
+
+        public FrameworkElementFactory VisualTree { get; }
+    }
     public class ComboBox : Primitives.Selector { }
 }
 

@@ -27,7 +27,6 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
             DeviceList = deviceList.ToList();
             SelectedDevice = DeviceList.FirstOrDefault();
             fileViewModel = new ImportLibraryFileViewNodel(document, false);
-            ContentView = new ImportFileView { DataContext = fileViewModel };
             ConfirmCommand = DelegateCommandFactory.Create(OnConfirm, () => SelectedDevice != null && fileViewModel.CheckState);
             CancelCommand = DelegateCommandFactory.Create(() => Cancel?.Invoke(this, EventArgs.Empty), true);
         }
@@ -40,7 +39,13 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
 
         public IProgrammingDevice SelectedDevice { get; set; }
 
-        public object ContentView { get; }
+        /// <summary>The picker of the file's global variables, data types and function blocks.</summary>
+        public ImportFileViewModel Picker => fileViewModel;
+
+        /// <summary>The picker's page, made when the dialog first shows it.</summary>
+        public object ContentView => contentView ?? (contentView = new ImportFileView { DataContext = fileViewModel });
+
+        private object contentView;
 
         public ICommand ConfirmCommand { get; }
 

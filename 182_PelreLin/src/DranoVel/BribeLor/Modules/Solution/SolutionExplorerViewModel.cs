@@ -57,6 +57,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
             this.Key = "EPT_PROJECTEXPLORER";
 
             this.solutionManager = solutionManager;
+            this.networkTreeNodeManager = new NetworkTreeNodeManager();
             this.solutionManager.SolutionCreated += SolutionManager_SolutionCreated;
             this.solutionManager.SolutionClosed += SolutionManager_SolutionClosed;
 

@@ -1058,6 +1058,39 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
 
         public void MigrateProject()
         {
+            // An old (ISP) project is converted into the programming device of the project, a new
+            // project being made first when none is open.
+            OpenFileDialog dialog = new OpenFileDialog { Filter = "ISP (*.isp)|*.isp" };
+            if (dialog.ShowDialog() != DialogResult.OK || (!IoC.Get<ISolutionManager>().IsExistProject && !CreateNewProject()))
+            {
+                return;
+            }
+            IProgrammingDevice device = ProjectDevices.OfType<IProgrammingDevice>().FirstOrDefault();
+            if (device != null)
+            {
+                MigrateProject(dialog.FileName, device.Name, device.ProgrammingProjectFunction);
+            }
+        }
+
+        /// <summary>
+        /// Converts the old project file through the program's project converter (as the upload of
+        /// a controller's source code does): read in the code page its header gives, then its data
+        /// types, POUs and folders go into the device's programming project. False when nothing
+        /// could be read from the file.
+        /// </summary>
+        public bool MigrateProject(string ispFilePath, string deviceName, PelreLin.DranoVel.Programming.Project.UI.Function.ProgrammingProjectFunction target)
+        {
+            int codePage;
+            Encoding encoding = PelreLin.DranoVel.IspProgramming.Converter.ISP.IspFileUtility.TryGetAnsiCodePage(ispFilePath, out codePage) && codePage != 0 ? Encoding.GetEncoding(codePage) : null;
+            var converter = IoC.Get<PelreLin.DranoVel.Programming.Converter.IProjectConverter>() as PelreLin.DranoVel.Programming.Converter.ISP.ISPProjectConverter;
+            converter.DeviceName = deviceName;
+            converter.UnZipISPProject(ispFilePath, encoding);
+            if (string.IsNullOrWhiteSpace(converter.UnicodeString))
+            {
+                return false;
+            }
+            converter.StartConverting(converter.UnicodeString, target.ProgrammingProject, target.ProgrammingRootNodeManager, null, null, null, target.KeyWordManager, target.ProgrammingProjectFileReader, null, null);
+            return true;
         }
 
         private void OnShowCardUtilityBackupWizard()

@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using Caliburn.Micro;
+using PelreLin.DIAStudio.BribeLor.Commands;
+using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels;
+using PelreLin.DranoVel.BribeLor.Modules.Solution;
+using PelreLin.DranoVel.Programming.Compilation.Function.Resource;
+using PelreLin.DranoVel.Programming.Converter;
+using PelreLin.DranoVel.Programming.Converter.ISP;
+using PelreLin.DranoVel.Programming.Function;
+using PelreLin.DranoVel.Programming.Modules.General;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.UI.Function;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Project;
+using PelreLin.DranoVel.Security.Cryption;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using Xunit;
+
+namespace Shell.Tests
+{
+    /// <summary>
+    /// The shell's (182) project protection command, the import of an exported (.export) file and
+    /// the conversion of an old (ISP) project, each from the shell's command or method.
+    /// </summary>
+    public class ProtectImportConvertTests
+    {
+        private class NoTexts : ILanguageResource
+        {
+            public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
+            public string BaseName => "Common";
+            public string GetString(string name) => null;
+        }
+
+        private readonly SolutionManager solutions = new SolutionManager();
+        private readonly string root = Path.Combine(Path.GetTempPath(), "ProtectImportConvertTests", Guid.NewGuid().ToString("N"));
+
+        public ProtectImportConvertTests()
+        {
+            // The commands' images are pack:// addresses, whose scheme the application registers.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(System.Windows.Application).TypeHandle);
+            var languageManager = new LanguageManager();
+            languageManager.AddResource(new NoTexts());
+            UIFrameworkManager.LanguageManager = languageManager;
+            var converter = new ISPProjectConverter();
+            IoC.GetInstance = (type, key) => type == typeof(ISolutionManager) ? solutions
+                : type == typeof(ILanguageManager) ? languageManager
+                : type == typeof(IProjectConverter) ? (object)converter : null;
+            Directory.CreateDirectory(root);
+        }
+
+        /// <summary>The device that the import dialog hands the chosen nodes to.</summary>
+        private class ProgrammingDevice : IProgrammingDevice
+        {
+            public readonly List<(XDocument, string[])> Imports = new List<(XDocument, string[])>();
+            public string Name => "PLC1";
+            public bool IsActiveControllerFucntion => true;
+            public bool IsCompiled => false;
+            public IEnumerable<ProgResourceItem> ProgResourceList => null;
+            public event EventHandler IsCompiledSuccess { add { } remove { } }
+            public DeviceInfoObject DeviceInfoObject => null;
+            public ProgrammingProjectFunction ProgrammingProjectFunction => null;
+            public string GetTagDeviceTypeIdx() => null;
+            public void GenerateSymbolConfigFile(string filePath, string projectName, string extFileName, bool saveFileNameAsID = false) { }
+            public void ImportCsvToProjectTree(string filePath, IEnumerable<Node> importList) { }
+            public void ImportToProjectTree(XDocument doc, IEnumerable<Node> importList)
+            {
+                Imports.Add((doc, importList.SelectMany(Checked).ToArray()));
+            }
+            private static IEnumerable<string> Checked(Node node) =>
+                (node.NodeIsChecked ? new[] { node.DisplayName } : new string[0]).Concat(node.ChildNodes.SelectMany(Checked));
+            public bool CanCompile => false;
+            public void ProjectCompile() { }
+            public ushort ErrInfor => 0;
+            public string AvgScanTime => "";
+            public PelreLin.DranoVel.Programming.Library.Function.LibraryFunction LibraryFunction => null;
+        }
+
+        // The shell hands the protect command to its handler, which is on only while a project is
+        // open; its dialog's view model is given the current project.
+        [Fact]
+        public void ProtectCommandIsOnOnlyWithAProject()
+        {
+            var shell = new ShellViewModel();
+            var command = new ProtectProjectCommand();
+            ICommandHandler handler = shell.GetCommandHandler(command);
+            Assert.IsType<ProtectProjectCommandHandler>(handler);
+
+            handler.Update(command);
+            Assert.False(command.IsEnabled);
+
+            solutions.Solution = new Solution(Path.Combine(root, "Line1.diade"));
+            solutions.AddProject(new Project(Path.Combine(root, "Line1.diade")));
+            handler.Update(command);
+            Assert.True(command.IsEnabled);
+        }
+
+        // An exported file (written with a password, as the devices' export does) read back with its
+        // password is offered in the import dialog; only the checked function block goes to the
+        // chosen device.
+        [Fact]
+        public void AnExportedFileImportsTheCheckedBlocksIntoTheDevice()
+        {
+            string path = Path.Combine(root, "Conveyor" + BribeLorProject.ExportExtension);
+            var exported = new XDocument(new XElement("project",
+                new XElement("pou", new XAttribute("name", "Counter"), new XAttribute("pouType", "functionBlock")),
+                new XElement("pou", new XAttribute("name", "Timer"), new XAttribute("pouType", "functionBlock"))));
+            Assert.True(CryptionService.EncryptXml(exported, path, "abcd1234"));
+            XDocument document = CryptionService.DecryptXml(path, () => "abcd1234");
+
+            var device = new ProgrammingDevice();
+            var import = new ImportViewModel(new[] { device }, document);
+            Assert.False(import.ConfirmCommand.CanExecute(null));
+            Node blocks = import.Picker.Nodes.Last();
+            Assert.Equal(new[] { "Counter", "Timer" }, blocks.ChildNodes.Select(x => x.DisplayName));
+            blocks.ChildNodes.First().NodeIsChecked = true;
+
+            Assert.True(import.ConfirmCommand.CanExecute(null));
+            import.ConfirmCommand.Execute(null);
+            Assert.Equal("Counter", device.Imports.Single().Item1.Root.Element("pou").Attribute("name").Value);
+            Assert.Equal(new[] { "Counter" }, device.Imports.Single().Item2);
+        }
+
+        /// <summary>An old project as the project unpacker reads it: machine type, password, gzip stream of its text.</summary>
+        private static byte[] OldProject(string text)
+        {
+            var packed = new MemoryStream();
+            using (var zip = new GZipStream(packed, CompressionMode.Compress, true))
+            {
+                byte[] raw = Encoding.GetEncoding(28591).GetBytes(text);
+                zip.Write(raw, 0, raw.Length);
+            }
+            // The password field is long enough to hold the header's ANSI code page (28591) at 0x78.
+            byte[] password = new byte[120];
+            BitConverter.GetBytes(28591).CopyTo(password, 0x78 - 5);
+            return BitConverter.GetBytes(20).Concat(new[] { (byte)password.Length }).Concat(password).Concat(packed.ToArray()).ToArray();
+        }
+
+        // The convert command runs the shell's migration: the old project's POUs, read in the code
+        // page of its header, go into the device's programming project; a file with nothing in it
+        // converts nothing.
+        [Fact]
+        public void AnOldProjectIsConvertedIntoTheDevicesProgram()
+        {
+            var shell = new ShellViewModel();
+            Assert.IsType<ConvertOldProjectCommandHandler>(shell.GetCommandHandler(new PelreLin.DIAStudio.UIFramework.Commands.ConvertOldProjectCommand()));
+
+            string path = Path.Combine(root, "Old.isp");
+            File.WriteAllBytes(path, OldProject("<POU>\r\nP_Name=Zähler\r\nP_Version=1.0\r\nP_En_Eno=false\r\nP_type=1\r\nP_Lang=1\r\nP_Active=TRUE\r\nP_Security=\r\nP_DeltaFB=FALSE\r\n(*\r\ncounts pulses\r\n*)\r\n" +
+                "<IL_ST_CODE>\r\nLD X0\r\nOUT Y0\r\n</IL_ST_CODE>\r\n</POU>\r\n"));
+            var factory = new PelreLin.DranoVel.IspProgramming.Project.IspProgrammingFactory { VarTypeParser = new PelreLin.DranoVel.Tag.Parser.VarTypeParser() };
+            var target = new ProgrammingProjectFunction
+            {
+                ProgrammingProject = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), factory, null),
+            };
+
+            Assert.True(shell.MigrateProject(path, "PLC1", target));
+            Assert.Equal("Zähler", target.ProgrammingProject.PouManager.GetFbPouList().Single().Name);
+
+            File.WriteAllBytes(path, OldProject(""));
+            Assert.False(shell.MigrateProject(path, "PLC1", target));
+        }
+    }
+}
