@@ -47,7 +47,7 @@ namespace Prj_DataTracer.View
                 System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(tracer.IspConfig.ScopeAppLang);
                 deviceTable.ItemsSource = tracer.IspConfig.DeviceTable;
             }
-            tracer.DevAddrConverter = GetDevAddrConverter(tracer.IspConfig);
+            tracer.DevAddrConverter = SeriesDevAddrConverter.Get(tracer.IspConfig);
 
             online.Click += (s, e) => tracer.ToDo = online.IsChecked == true ? DataTracer.TracerToDo.TracerToDo_Online : DataTracer.TracerToDo.TracerToDo_Offline;
             autoMode.Click += (s, e) => tracer.ToDo = autoMode.IsChecked == true ? DataTracer.TracerToDo.TracerToDo_SwitchToAutoMode : DataTracer.TracerToDo.TracerToDo_Stop;
@@ -78,17 +78,6 @@ namespace Prj_DataTracer.View
             panel.Children.Add(plotter);
             Content = panel;
             OnOfflineUIBehavior();
-        }
-
-        /// <summary>The address converter of the controller's series.</summary>
-        public static IDevAddrConverter GetDevAddrConverter(ConfigFromISP config)
-        {
-            PLC_MACHINE_SERIES series = config == null ? PLC_MACHINE_SERIES.NotDefined : config.PlcMachineSeries;
-            if (series == PLC_MACHINE_SERIES.AHMotionSeries || series == PLC_MACHINE_SERIES.AH5X1Series)
-                return new AHMotionDevAddrConverter();
-            if (series == PLC_MACHINE_SERIES.ES3Series)
-                return new ES3DevAddrConverter();
-            return new AS300DevAddrConverter();
         }
 
         private static Button NewButton(string text, Action action)

@@ -39,12 +39,19 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
         }
 
         /// <summary>
-        /// Writes the ENI of the network to the path that the host downloads to the controller.
+        /// Writes the files that the host downloads to the controller into its folder: the network's ENI (eni.xml) and
+        /// the packed project (proj.ecatproj), the names the hosts read back from that folder.
         /// </summary>
         public PelreLin.DranoVel.Common.Utility.MyResult Download(string path)
         {
-            var result = _network.OutputEniToFile(path);
-            return result.Result ? PelreLin.DranoVel.Common.Utility.MyResult.OK() : PelreLin.DranoVel.Common.Utility.MyResult.Failure(result.ErrorMessage);
+            var result = _network.OutputEniToFile(System.IO.Path.Combine(path, "eni.xml"));
+            if (!result.Result)
+                return PelreLin.DranoVel.Common.Utility.MyResult.Failure(result.ErrorMessage);
+            var project = _network.GetCompressedProjectNetwork(System.IO.Path.Combine(path, "proj.ecatproj"));
+            if (!project.Result)
+                return PelreLin.DranoVel.Common.Utility.MyResult.Failure(project.ErrorMessage);
+            System.IO.File.WriteAllBytes(System.IO.Path.Combine(path, "proj.ecatproj"), project.ReturnValue);
+            return PelreLin.DranoVel.Common.Utility.MyResult.OK();
         }
 
         /// <summary>

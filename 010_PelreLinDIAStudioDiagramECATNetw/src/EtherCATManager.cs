@@ -67,7 +67,7 @@ namespace PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter
 
             // The ENI builder is expected under ThirdPartyExe\ENIBuilder next to the host
             // executable, not next to this assembly.
-            var dir = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+            var dir = AppDomain.CurrentDomain.BaseDirectory;
             var fullName = Path.Combine(dir, "ThirdPartyExe", "ENIBuilder", "EniBuilder.exe");
             _ecatModel.Network.SetEniBUilderExePath(fullName);
 

@@ -322,6 +322,7 @@ namespace PelreLin.DranoVel.Configuration.CommonModel
                     break;
                 // Only the IP is defaulted here. Station info is not set, so DefaultStationInfo
                 // stays null.
+                case FieldbusType.Ethernet:
                 case FieldbusType.EtherNetIP:
                     eachNetworkInfo.IPAddress = portItem.DefaultIPNumber ?? string.Empty;
                     eachNetworkInfo.DefaultIPAddress = eachNetworkInfo.IPAddress;

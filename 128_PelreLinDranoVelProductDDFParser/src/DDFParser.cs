@@ -50,7 +50,10 @@ namespace PelreLin.DranoVel.Product.DDF.Parser
         // used by the PLC device (123)
         IA_Protocol,
         // port protocols of the network topology designer (093): station number and IP address, or IP address only
-        ServerClient, TCP
+        ServerClient, TCP,
+        // an Ethernet port's own item (the EtherNet/IP scanner line of 093 and 094): its fieldbus is FieldbusType.Ethernet
+        [Description("Ethernet")]
+        Ethernet
     }
 
     /// <summary>

@@ -46,9 +46,7 @@ namespace Prj_DataLogger.View
                 System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(logger.IspConfig.ScopeAppLang);
                 deviceTable.ItemsSource = logger.IspConfig.DeviceTable;
             }
-            PLC_MACHINE_SERIES series = logger.IspConfig == null ? PLC_MACHINE_SERIES.NotDefined : logger.IspConfig.PlcMachineSeries;
-            logger.DevAddrConverter = series == PLC_MACHINE_SERIES.AHMotionSeries || series == PLC_MACHINE_SERIES.AH5X1Series ? new AHMotionDevAddrConverter()
-                : series == PLC_MACHINE_SERIES.ES3Series ? (IDevAddrConverter)new ES3DevAddrConverter() : new AS300DevAddrConverter();
+            logger.DevAddrConverter = SeriesDevAddrConverter.Get(logger.IspConfig);
 
             online.Click += (s, e) => logger.ToDo = online.IsChecked == true ? DataLogger.LoggerToDo.LoggerToDo_Online : DataLogger.LoggerToDo.LoggerToDo_Offline;
             recording.Click += (s, e) => logger.ToDo = recording.IsChecked == true ? DataLogger.LoggerToDo.LoggerToDo_SwitchToRecordingMode : DataLogger.LoggerToDo.LoggerToDo_SwitchToStop;
@@ -147,11 +145,12 @@ namespace Prj_DataLogger.View
             return samplingConfig;
         }
 
+        /// <summary>The logger's callers all pass (onOffline, autoMode, recordingMode): filled in that order.</summary>
         public void GetBtnIsPressedValues(ref bool onOffline, ref bool recordingMode, ref bool autoMode)
         {
             onOffline = online.IsChecked == true;
-            recordingMode = recording.IsChecked == true;
-            autoMode = this.autoMode.IsChecked == true;
+            recordingMode = this.autoMode.IsChecked == true;
+            autoMode = recording.IsChecked == true;
         }
 
         public void UpdateMeasurementValues()

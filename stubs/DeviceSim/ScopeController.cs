@@ -206,7 +206,11 @@ namespace DeviceSim
             Put(reply, 0);
             Put(reply, (ushort)RecordCount);
             Put(reply, recordType ?? (ushort)Size(device.Key));
-            if (device.Key == 0)
+            if (recordType == 1)
+                // The logger's times of triggered sampling: one a second, the last one now.
+                for (int r = 0; r < RecordCount; r++)
+                    Time(reply, DateTime.Now.AddSeconds(r - RecordCount + 1));
+            else if (device.Key == 0)
                 Value(reply, 2, BitMask(device.Value), false);
             else
                 for (int r = 0; r < RecordCount; r++)

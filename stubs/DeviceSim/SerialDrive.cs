@@ -165,7 +165,7 @@ namespace DeviceSim
         {
             if (data != null)
             {
-                if (m.Length == 4 && m[0] == 0x19 && m[1] == 0x76)
+                if (m.Length >= 4 && m.Length <= 8 && m[0] == 0x19 && m[1] == 0x76)   // E3 adds a 0 (not FPGA), E3L four
                     return Crc(m);
                 data.AddRange(m);
                 return new[] { Ack };
@@ -189,6 +189,7 @@ namespace DeviceSim
                 case 0x00014341: return BitConverter.GetBytes(0xA2DFA2DF).Concat(BitConverter.GetBytes(DeviceId)).ToArray();
                 case 0x00084341: return new byte[] { 1, 0 };                            // DFU2 version
                 case 0x000B4341: return BitConverter.GetBytes(SeriesId);
+                case 0x000A4341: return new byte[] { 1, 0 };                            // FPGA type
                 case 0x00024341:                                                         // SetCommPsw
                 case 0x00034341:                                                         // CPU1
                 case 0x00074341:                                                         // FPGA

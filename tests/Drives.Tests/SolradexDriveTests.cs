@@ -211,6 +211,7 @@ public class SolradexDriveTests : IDisposable
             PelreLin.DranoVel.Solradex.Function.Configuration.ConfigCommunication.TOOL_NAME,
             PelreLin.DranoVel.Solradex.Function.Configuration.ConfigAnalogMonitoringOutput.TOOL_NAME,
             PelreLin.DranoVel.Solradex.Function.Tuning.SolradexGainTuning.NODE_NAME,
+            PelreLin.DranoVel.Solradex.Function.ECam.SolradexECam.NODE_NAME,
         })
         {
             var plugin = PelreLin.DranoVel.Solradex.Plugin.SolradexPluginService.CreatePluginInstance(

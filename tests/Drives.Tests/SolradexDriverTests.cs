@@ -24,9 +24,10 @@ public class SolradexDriverTests
         languageManager.ChangeLanguage("en-US", false);
         UIFrameworkManager.LanguageManager = languageManager;
         UIFrameworkManager.CommandManager = new CommandList();   // the device node's context menu takes its entries from it
-        // The B2 drive's description file, as SolradexDriveTests installs it.
-        string ddf = SolradexDriveTests.InstallDdf("0x05A003");
-        var device = new SolradexDevice(new SolradexDdf(ddf));
+        // The B2 drive's description file, as SolradexDriveTests installs it; the device made as the
+        // main application's "add device" makes it: the product class names the device type.
+        SolradexDriveTests.InstallDdf("0x05A003");
+        var device = Assert.IsType<SolradexDevice>(PelreLin.DranoVel.DranoVel.Common.Device.DeviceCommonFunctionManager.CreateDeviceByDDF("0003", "0x05A003", "1.00"));
         try
         {
             var tree = device.DeviceTreeNode;

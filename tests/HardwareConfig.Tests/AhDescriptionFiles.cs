@@ -22,7 +22,7 @@ namespace HardwareConfig.Tests
                 Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "HardwareConfigTests", Guid.NewGuid().ToString("N"), "ProgramData"));
         }
 
-        private static int Install(string folder, string code, string type, string function, string userDefine)
+        internal static int Install(string folder, string code, string type, string function, string userDefine)
         {
             string ddf = $@"<DDF>
   <Product>

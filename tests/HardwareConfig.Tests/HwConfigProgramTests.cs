@@ -24,6 +24,7 @@ namespace HardwareConfig.Tests
 
                 using (var form = new Form_Main(mode))
                 {
+                    UserProject.Station.ClearAll(); // the stations another test class left open
                     UserProject.SetNameAndDirectory("Demo", Path.Combine(root, "Demo"));
                     var saved = UserProject.Io.SaveToFile(false, () => { });
                     Assert.True(saved.Result, saved.ErrorMessage);

@@ -40,6 +40,8 @@ namespace HardwareConfig.Tests
         /// <summary>The main form as Show loads it (Show itself blocks under Xvfb).</summary>
         internal static Form_Main Start()
         {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ProgramData")))
+                Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "HardwareConfigTests", Guid.NewGuid().ToString("N"), "ProgramData"));
             var form = new Form_Main(AppStartupMethod.NO_PROJECT_LOADED);
             // No project is open at this start (an earlier test may have left one in the program's state).
             HWCONFIG.Project.UserProject.Station.ClearAll();

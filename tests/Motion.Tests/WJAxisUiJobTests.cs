@@ -35,16 +35,21 @@ namespace Motion.Tests
             public override IEnumerable<uint> GetCommunicationParameterNoList() => Parameters().Select(x => x.Param_N);
         }
 
+        /// <summary>The system data of the servos the axes can be bound to (read once per run).</summary>
+        internal static void WriteServoData()
+        {
+            string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "WJAxisUiJobTests");
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "Data", "Sys", "Axis"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(root, "Data", "Sys", "Axis", "ServoDeviceInformation.xml"),
+                "<SupportDevice><Device Name=\"ASDA-A3\"><Properties VendorCode=\"0x000001DD\" DeviceType=\"0x00000402\" ProductCode=\"0x00006010\" ProductVersion=\"0x00000001\" MaxResolution=\"16777216\"/></Device></SupportDevice>");
+            AxisSysDataPath.ApplicationPath = root;
+        }
+
         private class PoolWJ : AxisPoolManagerWJ
         {
             public PoolWJ() : base("DVP15MC")
             {
-                // The system data of the servos the axes can be bound to.
-                string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "WJAxisUiJobTests");
-                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "Data", "Sys", "Axis"));
-                System.IO.File.WriteAllText(System.IO.Path.Combine(root, "Data", "Sys", "Axis", "ServoDeviceInformation.xml"),
-                    "<SupportDevice><Device Name=\"ASDA-A3\"><Properties VendorCode=\"0x000001DD\" DeviceType=\"0x00000402\" ProductCode=\"0x00006010\" ProductVersion=\"0x00000001\"/></Device></SupportDevice>");
-                AxisSysDataPath.ApplicationPath = root;
+                WriteServoData();
                 Configuration.ParsingXmlStr("<DeviceInformation><Properties IsEtherCatMachine=\"1\" SupportMaxGroupNumber=\"8\"/></DeviceInformation>");
                 var servo = new EtherCATServoDevice("Servo1", "ASDA-A3", Guid.NewGuid(), 1001);
                 ((AxisAppImpFuncObject)AppImpFuncObj).ServoDeviceInfoHelper.GetServoDeviceIoMappingEvt = () => new IServoDevice[] { servo };

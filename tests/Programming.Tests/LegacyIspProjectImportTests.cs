@@ -17,8 +17,9 @@ using Xunit;
 namespace Programming.Tests
 {
     /// <summary>
-    /// A legacy ISP project (106 with 205's code-page reader): its unpacked text, saved in an ANSI code
-    /// page, is read and converted into the programming project; a single POU of it is imported alone.
+    /// A legacy ISP project (106 with 205's code-page reader): the packed file is unpacked (ISPProjectUnZipper
+    /// stand-in), its text, in an ANSI code page, read and converted into the programming project; a single
+    /// POU of it is imported alone.
     /// </summary>
     public class LegacyIspProjectImportTests
     {
@@ -45,13 +46,26 @@ namespace Programming.Tests
         {
             var factory = new IspProgrammingFactory { VarTypeParser = new PelreLin.DranoVel.Tag.Parser.VarTypeParser() };
             var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), factory, null);
-            string path = Path.Combine(Path.GetTempPath(), "legacy_isp_" + System.Guid.NewGuid().ToString("N") + ".txt");
+            string path = Path.Combine(Path.GetTempPath(), "legacy_isp_" + System.Guid.NewGuid().ToString("N") + ".isp");
             Encoding latin1 = Encoding.GetEncoding(28591);
-            File.WriteAllBytes(path, latin1.GetBytes(PouText));
+            // A packed project as the program saves one (137's header generator: its header, the gzip stream of the
+            // text at ProjectStartPos), the machine type in the int32 before the header's version, no password.
+            var gzip = new MemoryStream();
+            using (var zip = new System.IO.Compression.GZipStream(gzip, System.IO.Compression.CompressionMode.Compress, true))
+            {
+                byte[] text = latin1.GetBytes(PouText);
+                zip.Write(text, 0, text.Length);
+            }
+            var compiler = new PelreLin.DranoVel.IspProgramming.Compilation.Vfd.VfdCompilationManager(null, null, null, null, null, null, null, null, null, null, null);
+            byte[] packed = new PelreLin.DranoVel.Programming.Compilation.IspSystem.ProjectFileHeaderGenerator(project,
+                new PelreLin.DranoVel.Programming.UI.Utility.Device.DeviceInfoObject(), new PelreLin.DranoVel.Security.Models.PlcSecurityData(), compiler).GetProjectSaveData(gzip.ToArray());
+            System.BitConverter.GetBytes(20).CopyTo(packed, 0);
+            File.WriteAllBytes(path, packed);
             var converter = new ISPProjectConverter();
             try
             {
-                converter.ReadWPLOutFile(path, latin1);
+                // As the shell's MigrateProject: unpacked through ISPProjectUnZipper, read in the file's code page.
+                converter.UnZipISPProject(path, latin1);
             }
             finally
             {

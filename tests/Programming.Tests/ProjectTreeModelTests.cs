@@ -12,9 +12,10 @@ using Xunit;
 namespace Programming.Tests
 {
     /// <summary>
-    /// Issue 11 job 1 through the project model that the programming tree's commands call (145 does
-    /// not build yet): "Add POU" ends in NewProgramViewModel.OnAddPOU, which adds the new POU to the
-    /// PouManager; the default name comes from GetVaildNameWithoutDuplicate; "Delete" removes it again.
+    /// Issue 11 job 1 through the project model that the programming tree's commands call: "Add POU"
+    /// ends in NewProgramViewModel.OnAddPOU, which adds the new POU to the PouManager; the default name
+    /// comes from GetVaildNameWithoutDuplicate; "Delete" removes it again. "Add DUT" opens 145's
+    /// AddDUTViewModel (DutViewManager), which adds the data type with its code template.
     /// </summary>
     public class ProjectTreeModelTests
     {
@@ -36,13 +37,15 @@ namespace Programming.Tests
         [Fact]
         public void ProgramFunctionBlockAndFunctionAreAddedWithGlobalAndLocalVariables()
         {
-            var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), null, new InterfaceManager(), null, null);
+            var factory = new PelreLin.DranoVel.IspProgramming.Project.IspProgrammingFactory();
+            var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), null, new InterfaceManager(), factory, null);
 
-            var fbLocals = new LocalVarWorkSheet();
-            fbLocals.AddVariable(new Variable("Count", new ElementaryType(ElementaryDataType.INT), VarScope.VAR));
-            project.PouManager.AddPou(new POU("Main", PouType.PROGRAM, new Body(new LDWorkSheet()), new PouInterface(new LocalVarWorkSheet())));
-            project.PouManager.AddPou(new POU("Counter", PouType.FUNCTION_BLOCK, new Body(new STWorkSheet()), new PouInterface(fbLocals)));
-            project.PouManager.AddPou(new POU("Scale", PouType.FUNCTION, new Body(new ILWorkSheet()), new PouInterface(new LocalVarWorkSheet())));
+            // OnAddPOU takes the new POU from the device's factory, in the language chosen.
+            var counter = project.ProgrammingFactory.GetPOU("Counter", PouType.FUNCTION_BLOCK, ProgrammingLanguage.ST);
+            counter.PouInterface.GetVarWorkSheet().AddVariable(new Variable("Count", new ElementaryType(ElementaryDataType.INT), VarScope.VAR));
+            project.PouManager.AddPou(project.ProgrammingFactory.GetPOU("Main", PouType.PROGRAM, ProgrammingLanguage.LD));
+            project.PouManager.AddPou(counter);
+            project.PouManager.AddPou(project.ProgrammingFactory.GetPOU("Scale", PouType.FUNCTION, ProgrammingLanguage.IL));
 
             project.GlobalVarManager.InitialGlobalVariableWorkSheet("GlobalVariable", GlobalVarSheetType.Default);
             project.GlobalVarManager.GlobalVarWorkSheetList.Single().AddVariable(new Variable("Start", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_GLOBAL));
@@ -62,6 +65,27 @@ namespace Programming.Tests
             // Delete on a POU node removes it from its list and frees the name.
             project.PouManager.GetFbPouList().Remove(project.PouManager.GetFbPouList().First(p => p.Name == "Counter"));
             Assert.False(project.CheckIsObjectNameDuplicated("Counter"));
+        }
+
+        [Fact]
+        public void DutIsAddedThroughTheTreeDialogAndItsNameIsThenRefused()
+        {
+            var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), null, new InterfaceManager(), null, null);
+            var keyWords = new PelreLin.DranoVel.Programming.Checker.KeyWord.KeyWordManager();
+
+            var dialog = new PelreLin.DranoVel.Programming.Project.UI.Module.DataType.AddDUTViewModel(project, keyWords);
+            Assert.Equal("DUT_1", dialog.DutName);
+            dialog.DutName = "MotorData";
+            dialog.Type = PelreLin.DranoVel.Programming.Project.UI.Module.DataType.DutType.Struct;
+            Assert.True(dialog.AddDutCommand.CanExecute(null));
+            dialog.AddDutCommand.Execute(null);
+
+            var dut = Assert.Single(project.DutManager.DataTypeList);
+            Assert.IsType<StructType>(dut.BaseType);
+            Assert.Contains("MotorData", dut.CodeSection);
+            // The name is taken now: the next DUT may not have it.
+            var again = new PelreLin.DranoVel.Programming.Project.UI.Module.DataType.AddDUTViewModel(project, keyWords) { DutName = "MotorData" };
+            Assert.False(again.IsValid);
         }
     }
 }

@@ -58,7 +58,8 @@ namespace Shell.Tests
         {
             var container = new CompositionContainer(new TypeCatalog(typeof(ShellViewModel), typeof(MainWindowViewModel), typeof(PelreLin.DranoVel.UIFramework.Modules.Layout.LayoutManager),
                 typeof(StatusBarManager), typeof(OptionManager), typeof(BarManager), typeof(BookMarkManager), typeof(PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager),
-                Type.GetType("PelreLin.DIAStudio.BribeLor.Modules.Option.EnvironmentGeneralSettingViewModel, BribeLor", true)));
+                Type.GetType("PelreLin.DIAStudio.BribeLor.Modules.Option.EnvironmentGeneralSettingViewModel, BribeLor", true),
+                typeof(PelreLin.DIAStudio.UIFramework.Commands.CommandManager), typeof(CopyCommand), typeof(PasteCommand)));
             container.ComposeExportedValue<IEventAggregator>(new EventAggregator());
             return container;
         }
@@ -75,13 +76,15 @@ namespace Shell.Tests
             Join();
             ILayoutManager layouts = IoC.Get<ILayoutManager>();
 
-            var copy = new CopyCommand();
+            // The menu's commands, as the shell takes them from the command manager.
+            var commands = IoC.Get<ICommandManager>();
+            var copy = commands.GetCommand(typeof(CopyCommand));
             var document = new Document();
             layouts.ActiveLayoutPanel = document;
 
             Assert.True(copy.Command.CanExecute(null));
             copy.Command.Execute(null);
-            new PasteCommand().Command.Execute(null);
+            commands.GetCommand(typeof(PasteCommand)).Command.Execute(null);
             Assert.Equal(new[] { "CopyCommand", "PasteCommand" }, document.Runs);
         }
 

@@ -11,6 +11,7 @@ using PelreLin.DIAStudio.UIFramework.Globalization;
 using PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels;
 using PelreLin.DranoVel.BribeLor.Modules.Solution;
 using PelreLin.DranoVel.Programming.Compilation.Function.Resource;
+using PelreLin.DranoVel.Programming.Compilation.IspSystem;
 using PelreLin.DranoVel.Programming.Converter;
 using PelreLin.DranoVel.Programming.Converter.ISP;
 using PelreLin.DranoVel.Programming.Function;
@@ -131,8 +132,11 @@ namespace Shell.Tests
             Assert.Equal(new[] { "Counter" }, device.Imports.Single().Item2);
         }
 
-        /// <summary>An old project as the project unpacker reads it: machine type, password, gzip stream of its text.</summary>
-        private static byte[] OldProject(string text)
+        /// <summary>
+        /// An old project as the program saves one (137's header generator: its header, the gzip stream of its text
+        /// at ProjectStartPos), the machine type in the int32 before the header's version, the code page at AnsiCodePage.
+        /// </summary>
+        private static byte[] OldProject(string text, ProgrammingProject project)
         {
             var packed = new MemoryStream();
             using (var zip = new GZipStream(packed, CompressionMode.Compress, true))
@@ -140,10 +144,11 @@ namespace Shell.Tests
                 byte[] raw = Encoding.GetEncoding(28591).GetBytes(text);
                 zip.Write(raw, 0, raw.Length);
             }
-            // The password field is long enough to hold the header's ANSI code page (28591) at 0x78.
-            byte[] password = new byte[120];
-            BitConverter.GetBytes(28591).CopyTo(password, 0x78 - 5);
-            return BitConverter.GetBytes(20).Concat(new[] { (byte)password.Length }).Concat(password).Concat(packed.ToArray()).ToArray();
+            var compiler = new PelreLin.DranoVel.IspProgramming.Compilation.Vfd.VfdCompilationManager(null, null, null, null, null, null, null, null, null, null, null);
+            byte[] file = new ProjectFileHeaderGenerator(project, new DeviceInfoObject(), new PelreLin.DranoVel.Security.Models.PlcSecurityData(), compiler).GetProjectSaveData(packed.ToArray());
+            BitConverter.GetBytes(20).CopyTo(file, 0);
+            BitConverter.GetBytes(28591).CopyTo(file, ProjectFileHeaderLocation.AnsiCodePage);
+            return file;
         }
 
         // The convert command runs the shell's migration: the old project's POUs, read in the code
@@ -155,19 +160,20 @@ namespace Shell.Tests
             var shell = new ShellViewModel();
             Assert.IsType<ConvertOldProjectCommandHandler>(shell.GetCommandHandler(new PelreLin.DIAStudio.UIFramework.Commands.ConvertOldProjectCommand()));
 
-            string path = Path.Combine(root, "Old.isp");
-            File.WriteAllBytes(path, OldProject("<POU>\r\nP_Name=Zähler\r\nP_Version=1.0\r\nP_En_Eno=false\r\nP_type=1\r\nP_Lang=1\r\nP_Active=TRUE\r\nP_Security=\r\nP_DeltaFB=FALSE\r\n(*\r\ncounts pulses\r\n*)\r\n" +
-                "<IL_ST_CODE>\r\nLD X0\r\nOUT Y0\r\n</IL_ST_CODE>\r\n</POU>\r\n"));
             var factory = new PelreLin.DranoVel.IspProgramming.Project.IspProgrammingFactory { VarTypeParser = new PelreLin.DranoVel.Tag.Parser.VarTypeParser() };
             var target = new ProgrammingProjectFunction
             {
                 ProgrammingProject = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), factory, null),
             };
 
+            string path = Path.Combine(root, "Old.isp");
+            File.WriteAllBytes(path, OldProject("<POU>\r\nP_Name=Zähler\r\nP_Version=1.0\r\nP_En_Eno=false\r\nP_type=1\r\nP_Lang=1\r\nP_Active=TRUE\r\nP_Security=\r\nP_DeltaFB=FALSE\r\n(*\r\ncounts pulses\r\n*)\r\n" +
+                "<IL_ST_CODE>\r\nLD X0\r\nOUT Y0\r\n</IL_ST_CODE>\r\n</POU>\r\n", target.ProgrammingProject));
+
             Assert.True(shell.MigrateProject(path, "PLC1", target));
             Assert.Equal("Zähler", target.ProgrammingProject.PouManager.GetFbPouList().Single().Name);
 
-            File.WriteAllBytes(path, OldProject(""));
+            File.WriteAllBytes(path, OldProject("", target.ProgrammingProject));
             Assert.False(shell.MigrateProject(path, "PLC1", target));
         }
     }

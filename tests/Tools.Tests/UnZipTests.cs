@@ -3,6 +3,13 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using PelreLin.DranoVel.IspProgramming.Compilation.Vfd;
+using PelreLin.DranoVel.Programming.Compilation.IspSystem;
+using PelreLin.DranoVel.Programming.Project;
+using PelreLin.DranoVel.Programming.Project.Instance;
+using PelreLin.DranoVel.Programming.Project.Type;
+using PelreLin.DranoVel.Programming.UI.Utility.Device;
+using PelreLin.DranoVel.Security.Models;
 using Xunit;
 
 public class UnZipTests
@@ -20,10 +27,19 @@ public class UnZipTests
         return packed.ToArray();
     }
 
-    /// <summary>A packed project or unit as the unpacker reads it: machine type, password, gzip stream.</summary>
-    static byte[] Packed(int machineType, string password, string text) =>
-        BitConverter.GetBytes(machineType).Concat(new[] { (byte)password.Length })
-            .Concat(Encoding.ASCII.GetBytes(password)).Concat(Gzip(text)).ToArray();
+    /// <summary>
+    /// A packed project or unit as the program saves one (137's header generator: its header with the project
+    /// password, the gzip stream at ProjectStartPos), the machine type in the int32 before the header's version.
+    /// </summary>
+    static byte[] Packed(int machineType, string password, string text)
+    {
+        var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), null, null);
+        var security = new PlcSecurityData { HasProjectPassword = password != "", ProjectPassword = password };
+        var compiler = new VfdCompilationManager(null, null, null, null, null, null, null, null, null, null, null);
+        byte[] file = new ProjectFileHeaderGenerator(project, new DeviceInfoObject(), security, compiler).GetProjectSaveData(Gzip(text));
+        BitConverter.GetBytes(machineType).CopyTo(file, 0);
+        return file;
+    }
 
     [Fact]
     public void ModesUnpackThroughTheUnZipper()

@@ -133,7 +133,7 @@ namespace SolsaVel.Network.Structure
         {
             // Blocks are built only for AH network modules. DLHW modules are skipped here, and
             // GetModuleBlockForHw skips them as well.
-            if (moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType != DeviceType.AHNetworkModule)
+            if (moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType != DeviceType.AH500)
                 return null;
 
             if (moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.DLHW)
@@ -420,7 +420,7 @@ namespace SolsaVel.Network.Structure
         /// </summary>
         private ModuleBlock GetModuleBlockForHw(ModuleBase moduleBase)
         {
-            if (moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType != DeviceType.AHNetworkModule)
+            if (moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DeviceType != DeviceType.AH500)
                 return null;
 
             if (moduleBase.FieldBus.HardwareConfiguration.ProductInfo.DetailModuleType == DetailModuleType.IFD)

@@ -374,7 +374,7 @@ namespace SolsaVel.Network.Structure
             RoughProductSeries prodSeries = _module.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries;
             if (prodSeries == RoughProductSeries.AH)
             {
-                deviceType = DeviceType.AH_Series;
+                deviceType = DeviceType.AH500;
             }
             else if (prodSeries == RoughProductSeries.IFD)
             {
@@ -385,7 +385,7 @@ namespace SolsaVel.Network.Structure
                 deviceType = DeviceType.AS_Series;
             }
 
-            if (deviceType != DeviceType.AH_Series)
+            if (deviceType != DeviceType.AH500)
                 return MyResult<bool>.Failure(Message.WrongCpuValue);
 
             // The module code is parsed as hex outside the try block, so a malformed code throws

@@ -484,6 +484,7 @@ namespace SolsaVel.Network.Structure
                     Guid = entityRackInfo.Id,
                     Name = entityRackInfo.Name,
                     SlotInfoList = moduleList,
+                    ProdClass = entityRackInfo.DdfInfo.Basic.Device.ProdClass,
                     ProdCode = entityRackInfo.DdfInfo.Basic.Device.ProdCode
                 };
                 rackList.Add(item);

@@ -33,7 +33,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
 
             MyResult<HwParaInfo> result = null;
 
-            if (deviceType == DeviceType.x4MK4)
+            if (deviceType == DeviceType.AH500)
             {
                 result = LoadPara_Ah(filePath);
             }
@@ -87,7 +87,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
 
             result = null;
 
-            if (hwParaInfo.DeviceType == DeviceType.x4MK4)
+            if (hwParaInfo.DeviceType == DeviceType.AH500)
             {
                 result = SaveParaInfo_Ah(hwParaInfo, path);
             }
@@ -240,7 +240,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
 
             MyResult<HwHwInfo> result = null;
 
-            if (deviceType == DeviceType.x4MK4)
+            if (deviceType == DeviceType.AH500)
             {
                 result = LoadHw_Ah(ini);
             }
@@ -284,7 +284,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
 
             result = null;
 
-            if (hwHwInfo.DeviceType == DeviceType.x4MK4)
+            if (hwHwInfo.DeviceType == DeviceType.AH500)
             {
                 result = SaveHwInfo_Ah(hwHwInfo, path);
             }

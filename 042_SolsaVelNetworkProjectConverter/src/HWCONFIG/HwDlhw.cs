@@ -793,6 +793,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 case DeviceType.AS300RTU_RS:
                     result = LoadDlhw_AsRtu(ini);
                     break;
+                case DeviceType.AHCPU5x0: // the AH5x0 CPUs (DdfMappingTable.GetDeviceType) are of the AH500 family
                 case DeviceType.AH500:
                 case DeviceType.AH500PDMC:
                 case DeviceType.AH500EthernetIP:
@@ -850,6 +851,7 @@ namespace SolsaVel.Network.ProjectConverter.HWCONFIG
                 case DeviceType.AS300:
                     result = SaveDlhw_As(hwDlhwInfo, path);
                     break;
+                case DeviceType.AHCPU5x0:
                 case DeviceType.AH500:
                 case DeviceType.AH503:
                 case DeviceType.AH504:

@@ -16,6 +16,7 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Base.Resources
         /// </summary>
         private Language()
         {
+            stringResource = new ResourceManager("PelreLin.DranoVel.Localization.Resources.Language", typeof(PelreLin.DranoVel.Localization.Resources.UnifiedLanguage).Assembly);
         }
     }
 }

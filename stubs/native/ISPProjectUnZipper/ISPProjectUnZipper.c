@@ -1,9 +1,12 @@
 /* Stand-in for ISPProjectUnZipper.dll: the unpacker that UnZip.exe calls, written from its callers.
  *
  * UnZip unpacks a gzip stream, the packed source of a positioning plan table, into a text file.
- * The other entries read a packed project or unit, laid out as
- *   int32 little-endian machine type | uint8 password length n | n password bytes | gzip stream,
- * and unpack the stream only when the password given matches (none given: n must be 0).
+ * The other entries read a packed project or unit: the 0xA4-byte project file header that
+ * ProjectFileHeaderGenerator writes (ProjectFileHeaderLocation), the gzip stream at its ProjectStartPos
+ * (0x98). The machine type is the int32 at 0, before Version (0x0C), where no header field lies; the
+ * password is the project password, its length at 0x2D and its bytes, encrypted as the generator's
+ * Encrypt does, at 0x2E. The stream is unpacked only when the password given matches (none given:
+ * the length must be 0).
  * UnZip takes ANSI paths; the other entries take UTF-16 paths (CharSet.Unicode).
  * Under MONO_IOMAP, as in Mono's own file calls, a backslash in a path is a separator.
  */
@@ -71,11 +74,15 @@ static int open_packed(const char *path, int32_t *machineType, char *password)
 {
     int fd = open(path, O_RDONLY);
     if (fd < 0) return -1;
-    unsigned char head[5];
-    if (read(fd, head, 5) != 5) { close(fd); return -1; }
+    unsigned char head[0xA4];
+    if (read(fd, head, sizeof head) != sizeof head) { close(fd); return -1; }
     *machineType = (int32_t)(head[0] | head[1] << 8 | head[2] << 16 | (uint32_t)head[3] << 24);
-    if (read(fd, password, head[4]) != head[4]) { close(fd); return -1; }
-    password[head[4]] = 0;
+    unsigned n = head[0x2D] < 0x10 ? head[0x2D] : 0x10;
+    for (unsigned i = 0; i < n; i++)
+        password[i] = (char)~(head[0x2E + i] - (i + 1)); /* the generator's Decrypt */
+    password[n] = 0;
+    uint32_t start = head[0x98] | head[0x99] << 8 | head[0x9A] << 16 | (uint32_t)head[0x9B] << 24;
+    if (lseek(fd, start, SEEK_SET) != (off_t)start) { close(fd); return -1; }
     return fd;
 }
 

@@ -133,6 +133,7 @@ namespace PelreLin.DranoVel.PLC
                         IOMappingManager.EtherCATIOMappingManager.LoadIoMapping();
                     }
                 }, PlcResource, CommunicationProcessMgr, ProgrammingProjectFunction.DeviceInfoObject.MonitorAdaptor);
+                PlcEtherCAT.Initial();
                 ((INotifyPropertyChanged)ParameterSetting.GetParameterById(string.Format("Param-{0}", 601), false)).PropertyChanged += FunctionCard2Param_PropertyChanged;
                 // InitialIOMappingManager also creates IOMappingManager only on AS300. If it has
                 // not run yet, no EtherCAT mapping is made here.

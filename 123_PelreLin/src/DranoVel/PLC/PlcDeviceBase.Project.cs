@@ -124,6 +124,11 @@ namespace PelreLin.DranoVel.PLC.Devices
             ppf.VarInitialValueChecker = new VarInitialValueChecker(ppf.VariableOptionManager, project);
             ppf.VarAddressManager = new IspVarAddressManager(project, AddressFunction.AddressManager, new IspVarTypeSizer());
             project.VarAddressManager = ppf.VarAddressManager;
+            // The register usage view's scan (AddressUsageManager.ScanAllUsageInfo) is filled by the ISP usage scan of the project.
+            var usageScan = new PelreLin.DranoVel.IspProgramming.Checker.Usage.VfdAddressUsageScanManager(AddressFunction.AddressUsageManager, project, AddressFunction.AddressManager,
+                ppf.VarAddressManager, new PelreLin.DranoVel.Programming.Checker.TextWorkSheetAddressUsageMgr(project.PouManager, AddressFunction.AddressManager, ppf.VarAddressManager));
+            ppf.AddressUsageScanManager = usageScan;
+            AddressFunction.AddressUsageManager.ScanEventTrigger += usageScan.ScanUsingInfoEvent;
             ppf.ProjectNotifyCenter.VarModified += project.PouManager.VarModifiedEvent;
             ppf.PouVarsDiffManager = new PouVarsDiffManager(ppf.ProjectNotifyCenter, project);
             ppf.PlcSecurityData = sec;

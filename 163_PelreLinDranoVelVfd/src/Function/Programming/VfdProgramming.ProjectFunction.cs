@@ -63,6 +63,11 @@ namespace PelreLin.DranoVel.Vfd.Function.Programming
             ppf.VarInitialValueChecker = new VarInitialValueChecker(ppf.VariableOptionManager, ppf.ProgrammingProject);
             ppf.VarAddressManager = new IspVarAddressManager(ppf.ProgrammingProject, pb.AddressFunction.AddressManager, new IspVarTypeSizer());
             ppf.ProgrammingProject.VarAddressManager = ppf.VarAddressManager;
+            // The register usage view's scan (AddressUsageManager.ScanAllUsageInfo) is filled by the ISP usage scan of the project.
+            var usageScan = new PelreLin.DranoVel.IspProgramming.Checker.Usage.VfdAddressUsageScanManager(pb.AddressFunction.AddressUsageManager, ppf.ProgrammingProject, pb.AddressFunction.AddressManager,
+                ppf.VarAddressManager, new PelreLin.DranoVel.Programming.Checker.TextWorkSheetAddressUsageMgr(ppf.ProgrammingProject.PouManager, pb.AddressFunction.AddressManager, ppf.VarAddressManager));
+            ppf.AddressUsageScanManager = usageScan;
+            pb.AddressFunction.AddressUsageManager.ScanEventTrigger += usageScan.ScanUsingInfoEvent;
             varModifiedUpateCenter = new VarModifiedUpateCenter(ppf.ProgrammingProject, ppf.ProjectNotifyCenter, ppf.PouViewManager.CheckIsViewExisted);
             functionModifiedUpateCenter = new FunctionModifiedUpateCenter(ppf.ProgrammingProject, ppf.ProjectNotifyCenter, ppf.PouViewManager.CheckIsViewExisted);
             ppf.ProjectNotifyCenter.ProjectModified += ProgrammingModifiedEvent;

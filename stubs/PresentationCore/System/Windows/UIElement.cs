@@ -13,12 +13,49 @@ namespace System.Windows
     {
         public Visibility Visibility { get; set; }
 
+        public string Uid { get; set; }
+
         public double Opacity { get; set; } = 1;
 
         public bool IsHitTestVisible { get; set; } = true;
 
         public void InvalidateVisual()
         {
+        }
+
+        /// <summary>Raised by no input under Mono; the handlers are kept.</summary>
+        public event System.Windows.Input.MouseEventHandler MouseEnter;
+
+        public event System.Windows.Input.MouseEventHandler MouseLeave;
+
+        public event System.Windows.Input.MouseButtonEventHandler MouseUp;
+
+        public event System.Windows.Input.MouseButtonEventHandler MouseDown;
+
+        public event System.Windows.Input.MouseEventHandler MouseMove;
+
+        public event System.Windows.Input.KeyEventHandler KeyDown;
+
+        public event System.Windows.Input.KeyEventHandler PreviewKeyDown;
+
+        public event DragEventHandler Drop;
+
+        public event DragEventHandler DragOver;
+
+        public event DragEventHandler DragLeave;
+
+        public bool IsEnabled { get; set; } = true;
+
+        public bool IsVisible => Visibility == Visibility.Visible;
+
+        public bool AllowDrop { get; set; }
+
+        /// <summary>No element takes the keyboard under Mono.</summary>
+        public bool Focus() => false;
+
+        protected virtual System.Windows.Automation.Peers.AutomationPeer OnCreateAutomationPeer()
+        {
+            return null;
         }
 
         protected virtual void OnRender(System.Windows.Media.DrawingContext drawingContext)
@@ -57,4 +94,18 @@ namespace System.Windows
         {
         }
     }
+
+    public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
+
+    public class UIPropertyMetadata : PropertyMetadata
+    {
+        public UIPropertyMetadata() { }
+
+        public UIPropertyMetadata(object defaultValue) : base(defaultValue) { }
+    }
+}
+
+namespace System.Windows.Input
+{
+    public delegate void KeyEventHandler(object sender, KeyEventArgs e);
 }

@@ -28,6 +28,11 @@ namespace System.Windows
 
         public static Application Current { get; private set; }
 
+        /// <summary>No XAML is read under Mono: a page keeps only what its own code sets (its named parts stay null).</summary>
+        public static void LoadComponent(object component, Uri resourceLocator)
+        {
+        }
+
         public Window MainWindow { get; set; }
 
         protected virtual void OnStartup(StartupEventArgs e)

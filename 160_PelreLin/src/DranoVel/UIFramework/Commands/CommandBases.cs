@@ -7,6 +7,7 @@ namespace PelreLin.DranoVel.UIFramework.Commands
     /// Base for menu commands; running and enabling go to the handler the main window returns for
     /// this command.
     /// </summary>
+    [System.ComponentModel.Composition.InheritedExport(typeof(CommandViewModel))]
     public abstract class CommandBases : CommandViewModel
     {
         public abstract string GroupKey { get; }

@@ -227,6 +227,8 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         public void InitViewModel(CommonNetworkData commonNetworkData, bool isUploadingDataExchangeStatus)
         {
             InitViewModel(commonNetworkData);
+            this.IsUsedForDataExchange = commonNetworkData.IsUsedForDataExchange;
+            InitNetworkNodesAndDic(commonNetworkData);
             this.IsUploadingDataExchangeStatus = isUploadingDataExchangeStatus;
         }
 

@@ -24,7 +24,7 @@ namespace PelreLin.DIAStudio.DIAStudio.Common.Resources
             // Strings come from the Language resources in the assembly that defines
             // UnifiedLanguage, not from this assembly.
             this.stringResource = new ResourceManager(
-                baseName: "PelreLin.DIAStudio.Localization.Resources.Language",
+                baseName: "PelreLin.DranoVel.Localization.Resources.Language",
                 assembly: typeof(UnifiedLanguage).Assembly);
         }
 

@@ -128,7 +128,7 @@ namespace PelreLin.DranoVel.DranoVel.Common.Device
         #region private methods
         /// <summary>
         /// Fills the table only once; after that it does nothing. Keys are the class name, or for
-        /// PLC, Controller and DCP, the class name plus a suffix; values are assembly-qualified
+        /// PLC, Controller, DCP and Gmc, the class name plus a suffix; values are assembly-qualified
         /// type names for Type.GetType.
         /// </summary>
         private static void SetDicProdClassMappedDeviceType()
@@ -158,7 +158,7 @@ namespace PelreLin.DranoVel.DranoVel.Common.Device
                             ListProdClassMappedDeviceType.Add(string.Format("{0}_{1}", tt, QUAMEVIK_SERVO_STRING), string.Format("PelreLin.DranoVel.QUAMEVIK.Device.{0}, PelreLin.DranoVel.Quamevik", QUAMEVIK_SERVO_STRING));
                             ListProdClassMappedDeviceType.Add(v.ToString(), string.Format("PelreLin.DranoVel.{0}.Device.{1}Device, PelreLin.DranoVel.{2}", tt, tt, tt));
                         }
-                        else if (v == ProductClassCode.DCP)
+                        else if (v == ProductClassCode.DCP || v == ProductClassCode.Gmc)
                         {
                             ListProdClassMappedDeviceType.Add(string.Format("{0}_{1}", tt, QUAMEVIK_CONTROLLER_STRING), string.Format("PelreLin.DranoVel.QUAMEVIK.Device.{0}, PelreLin.DranoVel.Quamevik", QUAMEVIK_CONTROLLER_STRING));
                             ListProdClassMappedDeviceType.Add(v.ToString(), string.Format("PelreLin.DranoVel.{0}.Device.{1}Device, PelreLin.DranoVel.{2}", tt, tt, tt));
@@ -384,7 +384,7 @@ namespace PelreLin.DranoVel.DranoVel.Common.Device
                     if (currentDdf != null && currentDdf.IsCornerBaseDevice())
                     {
                         // Corner-base devices are looked up with the Controller-style suffix key;
-                        // only the Controller and DCP classes have such a key, so other classes
+                        // only the Controller, DCP and Gmc classes have such a key, so other classes
                         // throw here.
                         t = Type.GetType(ListProdClassMappedDeviceType[string.Format("{0}_{1}", prodClass.ToString(), QUAMEVIK_CONTROLLER_STRING)]);
                     }

@@ -24,6 +24,8 @@ namespace PelreLin.DranoVel.IspProgramming.Checker.Usage
 
         public virtual void ScanUsingInfoEvent(object sender, ScanUsageEventArgs args)
         {
+            // The range expansion (AddressManager.TryGetRangeList) sizes each type by the project's sizer.
+            args.GetTypeSizeInWordsFunc = args.GetTypeSizeInWordsFunc ?? ProgrammingProject.TagTypeSizer.GetTypeSizeInWords;
             foreach (POU program in ProgrammingProject.PouManager.GetProgramPouList())
             {
                 base.ScanUsingInfoInPOU(program, args);

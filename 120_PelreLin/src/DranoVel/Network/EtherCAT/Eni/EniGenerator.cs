@@ -31,7 +31,7 @@ namespace PelreLin.DranoVel.Network.EtherCAT.Eni
 
         // 以下 _eniBuilderExePath = ... 是 "EniBuilder.exe"
         internal static string _eniBuilderExePath = Path.Combine(
-            Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName), "Tools",
+            AppDomain.CurrentDomain.BaseDirectory, "Tools",
             "ENIBuilder", "EniBuilder.exe");
 
         internal static void SetEniBuilderExePath(string newPath)

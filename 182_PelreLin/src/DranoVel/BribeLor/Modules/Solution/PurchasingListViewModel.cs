@@ -121,6 +121,9 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
             foreach (IDevice dif in DevicesInfo)
             {
                 List<String> devContent = new List<string>();
+                // One row per device: its node name, then category, model and description from its description file.
+                var product = dif.DeviceDescription?.Product;
+                devContent.AddRange(new[] { dif.Name, product?.ProdCate, product?.ProdType, product?.ProdDescrName });
                 csvFile.AddRowItem(devContent);
             }
 

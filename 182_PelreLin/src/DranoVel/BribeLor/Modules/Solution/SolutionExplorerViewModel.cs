@@ -400,6 +400,8 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
 
         protected virtual void OnDeviceCreate(IDevice device, IProject project)
         {
+            // A device added to an open project gets its node under the project's node, as at the project's creation.
+            SetDeviceTreeNode(device, treeViewManager.TreeNodeItems.First(item => project.ContentID.Equals(item.ContentId)));
         }
         protected virtual void OnDeviceClose(IDevice device)
         {

@@ -20,7 +20,7 @@ namespace PelreLin.DIAStudio.Configuration.ModuleSetting.Base.Resources
         /// </summary>
         private Language()
         {
-            stringResource = new ResourceManager("PelreLin.DIAStudio.Localization.Resources.Language",
+            stringResource = new ResourceManager("PelreLin.DranoVel.Localization.Resources.Language",
                 typeof(UnifiedLanguage).Assembly);
         }
     }

@@ -1,0 +1,125 @@
+using System;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Caliburn.Micro;
+using PelreLin.DIAStudio.BribeLor.Modules.Solution;
+using PelreLin.DIAStudio.UIFramework.Globalization;
+using PelreLin.DranoVel.BribeLor.Modules.Option;
+using PelreLin.DranoVel.BribeLor.Modules.Solution;
+using PelreLin.DIAStudio.DIAStudio.Common.Project;
+using PelreLin.DranoVel.Product;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Project;
+using PelreLin.DranoVel.UIFramework.Commands;
+using PelreLin.DranoVel.UIFramework.Globalization;
+using PelreLin.DranoVel.UIFramework.Modules.BookMark;
+using PelreLin.DranoVel.UIFramework.Modules.Layout;
+using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using Xunit;
+
+namespace ShellDevice.Tests
+{
+    /// <summary>
+    /// A new project with its device (182): the new-project dialog's OK, then the project tree's
+    /// add-device dialog (SelectDeviceViewModel) given a model of the device catalogue, which the
+    /// description files installed in the device data folder make.
+    /// </summary>
+    public class NewProjectDeviceTests
+    {
+        private class NoTexts : ILanguageResource
+        {
+            public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
+            public string BaseName => "Common";
+            public string GetString(string name) => null;
+        }
+
+        private readonly string root = Path.Combine(Path.GetTempPath(), "NewProjectDeviceTests", Guid.NewGuid().ToString("N"));
+
+        public NewProjectDeviceTests()
+        {
+            if (!UriParser.IsKnownScheme("pack"))
+            {
+                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
+            }
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(root, "config"));
+            var container = new CompositionContainer(new TypeCatalog(typeof(SolutionManager), typeof(TreeViewManager), typeof(BookMarkManager),
+                typeof(ProjectExceptionManager), typeof(LanguageManager), typeof(LayoutManager), typeof(PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels.ShellViewModel),
+                typeof(PelreLin.DranoVel.UIFramework.Modules.StatusBar.StatusBarManager), typeof(PelreLin.DranoVel.UIFramework.Modules.Option.OptionManager),
+                typeof(PelreLin.DranoVel.UIFramework.Modules.Bar.BarManager), typeof(PelreLin.DIAStudio.UIFramework.Commands.CommandManager),
+                // The project and device nodes' context menus take these from the command manager, which imports every command (CommandBases' InheritedExport).
+                typeof(CopyCommand), typeof(PasteCommand), typeof(DeleteCommand), typeof(UploadCommand), typeof(DownloadCommand), typeof(OnlineCommand), typeof(OfflineCommand), typeof(UpdateDeviceCommand), typeof(PropertyCommand)));
+            ((LanguageManager)container.GetExportedValue<ILanguageManager>()).AddResource(new NoTexts());
+            IoC.GetInstance = (service, key) => container.GetExportedValues<object>(string.IsNullOrEmpty(key) ? AttributedModelServices.GetContractName(service) : key).FirstOrDefault();
+            IoC.GetAllInstances = service => container.GetExportedValues<object>(AttributedModelServices.GetContractName(service));
+            new System.Windows.Application();
+            ProjectGeneralSettingOption.Instance().IsProjectBackup = false;
+            InstallDriveDdf();
+        }
+
+        /// <summary>A drive's description file in the device data folder, as the repository installs it, and the catalogue rebuilt.</summary>
+        private static void InstallDriveDdf()
+        {
+            // The installed program's resource folder of the model (its default comment files are not in the tree).
+            string comments = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Programming", "Resource", "VFD_Series", "C2000");
+            Directory.CreateDirectory(comments);
+            foreach (string language in new[] { "ENG", "CHT", "CHS" })
+            {
+                File.WriteAllText(Path.Combine(comments, "C2000_CMT_" + language + ".xml"), "<AddressComments />");
+            }
+            string folder = Path.Combine(DdfManager.GetDdfFolder(), "0006");
+            Directory.CreateDirectory(folder);
+            WriteDriveDdf(Path.Combine(folder, DdfManager.GetDdfName(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Vfd, "0x00002342") + ".ddf"));
+            Assert.True(DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0"));
+            PelreLin.DranoVel.Product.DDF.DeviceFileReader.ReloadDeviceXml();
+        }
+
+        /// <summary>The description file of a C2000 drive (product class 0006, code 0x00002342).</summary>
+        internal static void WriteDriveDdf(string path, string code = "0x00002342")
+        {
+            // As the parser reads a DDF file: the "0.6" header line, then the Base64 of the XML with
+            // the count of its 'I', 'a' and 'n' characters written into it at the index of that count.
+            string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(@"<DDF>
+  <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
+  <Product><OrigVersion FWVer=""1.00"">
+    <ProdIdent VendorCode=""0x01"" ProdCate=""Drive"" ProdClass=""VFD"" ProdSeries=""C"" ProdSubseries=""VFD-C2000"" ProdType=""VFD-C2000"" ProdCode=""" + code + @""" />
+    <ProdDescr ProdFuncName=""Inverter"" ProdDescrName=""C2000 drive"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" />
+  </OrigVersion></Product>
+  <Parameter><OrigVersion FWVer=""1.00""><Group><Grp-0 Name=""P0"" GroupAttr=""0000"" ParamNo=""1"" /></Group>
+    <Param><Param-1 Name=""P0-01"" UnitName="""" Address=""0x0001"" CmdAttr=""0"" Min=""0"" Max=""100"" Default=""0"" DotNumber=""0"" /></Param></OrigVersion></Parameter>
+  <Communication><OrigVersion FWVer=""1.00"">
+    <Port DefPCCommPortId=""1""><Port-1 Id=""1"" Name=""LAN"" DefItemNum=""1"" IsFwdEnb=""0"" IsPortScanEnb=""0"">
+      <Item-1 InterfaceType=""Ethernet"" ProtocolType=""ModbusTcp"" DefIPNum=""127.0.0.1"" DefPortNum=""502"" DefStationNum=""1"" /></Port-1></Port>
+    <Baudrate><Baud-1 bps=""38400"" /></Baudrate><Format><Format-1 Type=""8,E,1"" /></Format><ProtocolMode><Mode-1 Mode=""RTU"" /></ProtocolMode>
+  </OrigVersion></Communication>
+  <Register><OrigVersion FWVer=""1.00"" /></Register>
+  <Exception><OrigVersion FWVer=""1.00"" /></Exception>
+</DDF>"));
+            int count = text.Count(c => c == 'I' || c == 'a' || c == 'n');
+            File.WriteAllText(path, "0.6\n" + text.Insert(count, count.ToString()));
+        }
+
+        [Fact]
+        public void ANewProjectGetsTheChosenDeviceInItsTree()
+        {
+            var explorer = new SolutionExplorerViewModel(IoC.Get<ITreeViewManager>(), IoC.Get<ISolutionManager>());
+            var dialog = new NewProjectViewModel(BribeLorProject.SollaNia) { Directory = root, Name = "Line6" };
+            dialog.OKCommand.Execute(null);
+            IProject project = IoC.Get<ISolutionManager>().Solution.CurrentProject;
+
+            // The add-device dialog of the project node, the drive picked in the catalogue.
+            var select = new SelectDeviceViewModel(project);
+            var model = (XmlElement)PelreLin.DranoVel.Product.DDF.DeviceFileReader.LoadXmlDocument.SelectSingleNode("//*[@ProdCode='0x00002342']");
+            select.DeviceSelectionChanged(model);
+            select.DeviceName = "Drive1";
+            select.OKCommand.Execute(null);
+
+            var device = project.Devices.Single();
+            Assert.Equal("Drive1", device.Name);
+            ITreeNodeItem projectNode = IoC.Get<ITreeViewManager>().TreeNodeItems.Single(n => project.ContentID.Equals(n.ContentId));
+            Assert.Contains(device.DeviceTreeNode, projectNode.Nodes);
+        }
+    }
+}
