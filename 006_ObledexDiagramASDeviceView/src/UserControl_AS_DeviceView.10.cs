@@ -32,8 +32,8 @@ namespace Obledex.Diagram.AS.DeviceView
         {
             this.SafeInvoke(new MethodInvoker(() =>
             {
-                // The form passes its editable state Normal to every view; this view names it Edit.
-                this.UiState = uiState == UiState.Normal ? UiState.Edit : uiState;
+                // The form passes its editable state Normal to every view; this view names it Edit (Offline when it goes back offline).
+                this.UiState = uiState == UiState.Normal || uiState == UiState.Offline ? UiState.Edit : uiState;
                 switch (uiState)
                 {
                     case UiState.Online:
@@ -46,6 +46,7 @@ namespace Obledex.Diagram.AS.DeviceView
                         break;
                     case UiState.Normal:
                     case UiState.Edit:
+                    case UiState.Offline:
                         this.SetBarEnable();
                         this.NormalUi();
                         break;

@@ -63,7 +63,7 @@ namespace Obledex.Diagram.AS.DeviceView
         /// <returns>Upload functional block parameter status.</returns>
         private bool UploadClickEvent()
         {
-            if (UiState != UiState.View)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -99,7 +99,7 @@ namespace Obledex.Diagram.AS.DeviceView
         /// <returns>Download functional block parameter status.</returns>
         private bool DownloadClickEvent()
         {
-            if (UiState != UiState.View)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }
@@ -125,7 +125,7 @@ namespace Obledex.Diagram.AS.DeviceView
         }
         private bool ScanClickEvent()
         {
-            if (UiState != UiState.View)
+            if (UiState != UiState.Edit)
             {
                 return false;
             }

@@ -133,6 +133,7 @@ using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Adapter;
                     }
                 case EtherCATMasterModuleType.AS_EtherCAT_LowClass:
                 case EtherCATMasterModuleType.RESTRICTED_AS_FECAT:
+                case EtherCATMasterModuleType.RESTRICTED_DVP_TEC:
                     {
                         // AS master modules always use a fixed product code, firmware version and
                         // module id, rather than values from the resource. This gives every AS
@@ -147,7 +148,7 @@ using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Adapter;
                            ecatProjectStyleParameters,
                            moduleReference);
 
-                        var network = new Network_ASFECAT(moduleReference, new Guid(NETWORK_ID), this._staion.MasterNodeId, SolsaVel.Common.CustomUI.MessageBoxService.Instance, null, PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.IoMappingResetMessageBox.Instance);
+                        var network = resource.EtherCATMasterModuleType == EtherCATMasterModuleType.RESTRICTED_DVP_TEC ? new Network_DVPTEC(moduleReference, new Guid(NETWORK_ID), this._staion.MasterNodeId, SolsaVel.Common.CustomUI.MessageBoxService.Instance, null, PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.IoMappingResetMessageBox.Instance) : new Network_ASFECAT(moduleReference, new Guid(NETWORK_ID), this._staion.MasterNodeId, SolsaVel.Common.CustomUI.MessageBoxService.Instance, null, PelreLin.DranoVel.Diagram.ECAT.NetworkView.Forms.IoMappingResetMessageBox.Instance);
                         this.Network = network;
                         this._staion.AddMockNetwork(this.Network);
 

@@ -19,7 +19,7 @@ namespace PelreLin.Component.Motion.Axis.Model
     /// <summary>
     /// 定義Axis產品的Axis群組管理器基礎類別。
     /// </summary>
-    public abstract class AxisPoolManager : IAxisPoolManager
+    public abstract class AxisPoolManager : IAxisPoolManager, IManagerFile
     {
         /// <summary>
         /// 創建AxisConfiguration物件的抽象方法，由子Setting類別實作。

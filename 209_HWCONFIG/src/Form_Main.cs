@@ -134,10 +134,10 @@ namespace HWCONFIG {
             // Setting the same state again is a no-op. The diagram views, project tree and output
             // panel are only updated on a real change.
             // The external-software helper locks the UI with Down and frees it with Up; the AS
-            // device view names its editable state Edit, which is the form's Normal. A loaded project
+            // device view names its editable state Edit (Offline when it goes back offline), which is the form's Normal. A loaded project
             // (OpenDevice) or a station just added (SoftwareFrame) is Normal; no project (waiting
             // for one, or a failed load) is NewProject.
-            uiState = uiState == UiState.Down ? UiState.ExternalSoftwareOpened : uiState == UiState.Up || uiState == UiState.Edit || uiState == UiState.OpenDevice || uiState == UiState.SoftwareFrame ? UiState.Normal : uiState == UiState.WaitUserCreateProject || uiState == UiState.NoOpenDevice ? UiState.NewProject : uiState;
+            uiState = uiState == UiState.Down ? UiState.ExternalSoftwareOpened : uiState == UiState.Up || uiState == UiState.Edit || uiState == UiState.Offline || uiState == UiState.OpenDevice || uiState == UiState.SoftwareFrame ? UiState.Normal : uiState == UiState.WaitUserCreateProject || uiState == UiState.NoOpenDevice ? UiState.NewProject : uiState;
             if (_uiState == uiState)
                 return;
 

@@ -14,7 +14,7 @@ using PelreLin.DranoVel.Communication.Driver;
 
 namespace DeviceSim
 {
-    public class CommgrHost : ICommgrHelper, IDisposable
+    public partial class CommgrHost : ICommgrHelper, IDisposable
     {
         public const int ManagerPort = 8895;
         private readonly TcpListener listener;
@@ -35,6 +35,7 @@ namespace DeviceSim
         {
             drivers.Add(driver);
             completeIPs[driver.DriverName] = deviceAddresses;
+            WriteDriverFile();
             DriverInfoChanged?.Invoke(this, EventArgs.Empty);
         }
 
@@ -80,6 +81,7 @@ namespace DeviceSim
         public void Dispose()
         {
             listener.Stop();
+            File.Delete(PelreLin.DranoVel.Communication.Commgr.CommgrHelper.DriverInfoPath);
         }
 
         private void AcceptLoop()

@@ -6,6 +6,8 @@
 // parameters (Pg-ii at g * 0x100 + ii * 2); writing P5-01 = 0x21 (or 0x20) starts the DFU loader.
 // SCI boot port: 0x41 is echoed and the boot ROM takes what follows as the DFU loader, which runs
 // (the tool closes the port right after sending the loader, which may cut it off unread).
+// USB boot port (the boot ROM's bulk pipe, reached through the lmusbdll stand-in): what comes is
+// the DFU loader, which runs; no autobaud.
 // DFU loader: 4-byte commands (little-endian, then 16-bit arguments) answered from its state;
 // SetCommPsw's random array gives the XOR key of the data; Program_Write takes data chunks
 // (each acknowledged) until the 0x19 0x76 CRC frame, checked against the chunks received; the
@@ -47,7 +49,8 @@ namespace DeviceSim
 
         /// <param name="usbLink">Path of the link to the drive's USB serial port.</param>
         /// <param name="sciLink">Path of the link to its SCI boot port, or null.</param>
-        public SerialDrive(ushort deviceId, ushort seriesId, string usbLink, string sciLink = null)
+        /// <param name="usbBootLink">Path of the link to its USB boot pipe, or null.</param>
+        public SerialDrive(ushort deviceId, ushort seriesId, string usbLink, string sciLink = null, string usbBootLink = null)
         {
             DeviceId = deviceId;
             SeriesId = seriesId;
@@ -55,6 +58,8 @@ namespace DeviceSim
             Open(usbLink, false);
             if (sciLink != null)
                 Open(sciLink, true);
+            if (usbBootLink != null)
+                Open(usbBootLink, true, true);
         }
 
         public ushort this[int address]
@@ -69,7 +74,7 @@ namespace DeviceSim
             lock (sync) return Enumerable.Range(0, length).Select(i => fpga.TryGetValue(start + (uint)i, out byte b) ? b : (byte)0xFF).ToArray();
         }
 
-        private void Open(string link, bool sci)
+        private void Open(string link, bool sci, bool usbBoot = false)
         {
             int master = posix_openpt(2 | 0x100);   // O_RDWR | O_NOCTTY
             if (master < 0 || grantpt(master) != 0 || unlockpt(master) != 0)
@@ -82,7 +87,7 @@ namespace DeviceSim
             Directory.CreateDirectory(Path.GetDirectoryName(link));
             File.Delete(link);
             System.Diagnostics.Process.Start("ln", string.Format("-s {0} \"{1}\"", slave, link)).WaitForExit();
-            new Thread(() => Serve(master, sci)) { IsBackground = true }.Start();
+            new Thread(() => Serve(master, sci, usbBoot)) { IsBackground = true }.Start();
         }
 
         public void Dispose()
@@ -92,7 +97,7 @@ namespace DeviceSim
                 close(fd);
         }
 
-        private void Serve(int fd, bool sci)
+        private void Serve(int fd, bool sci, bool usbBoot)
         {
             byte[] buffer = new byte[4096];
             while (!disposed)
@@ -109,7 +114,7 @@ namespace DeviceSim
                     continue;
                 byte[] answer;
                 lock (sync)
-                    answer = sci ? Sci(message.ToArray()) : dfu || sciBoot ? Loader(message.ToArray()) : Firmware(message.ToArray());
+                    answer = usbBoot ? UsbBoot() : sci ? Sci(message.ToArray()) : dfu || sciBoot ? Loader(message.ToArray()) : Firmware(message.ToArray());
                 if (answer != null)
                     write(fd, answer, answer.Length);
             }
@@ -121,6 +126,12 @@ namespace DeviceSim
                 return null;
             sciBoot = true;
             return message;
+        }
+
+        private byte[] UsbBoot()
+        {
+            sciBoot = true;
+            return null;
         }
 
         private byte[] Firmware(byte[] m)

@@ -3,7 +3,8 @@
 // folder, where Mono's SerialPort opens a port of that name: a link to a tty. Its PnP device ID
 // is the USB vendor and product of the tty in sysfs, or else the name of the folder the link
 // points into (a stand-in device names that folder after the device it plays, such as
-// "USB-VID_05DD&PID_0603"). Disable and Enable take the device away and back.
+// "USB-VID_05DD&PID_0603"). Disable and Enable take the device away and back. A USB device that is
+// no serial port is a link "VID_xxxx&PID_yyyy" in the working folder (Win32_PnPEntity only).
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -35,7 +36,7 @@ namespace System.Management
             string table = from.Groups[1].Value.ToUpperInvariant();
             if (table != "WIN32_SERIALPORT" && table != "WIN32_PNPENTITY")
                 throw new NotSupportedException(query);
-            IEnumerable<ManagementObject> ports = SerialPorts();
+            IEnumerable<ManagementObject> ports = table == "WIN32_PNPENTITY" ? SerialPorts().Concat(UsbDevices()) : SerialPorts();
             Match like = Regex.Match(query, @"PNPDeviceId\s+like\s+'%(.*?)%'", RegexOptions.IgnoreCase);
             if (like.Success)
                 ports = ports.Where(p => ((string)p["PNPDeviceId"]).IndexOf(like.Groups[1].Value, StringComparison.OrdinalIgnoreCase) >= 0);
@@ -65,6 +66,27 @@ namespace System.Management
                 port["ConfigManagerErrorCode"] = 0u;
                 port.Link = link;
                 yield return port;
+            }
+        }
+
+        /// <summary>
+        /// USB devices that are no serial port (a boot loader's bulk pipe): a link "VID_xxxx&amp;PID_yyyy"
+        /// in the working folder, which the lmusbdll stand-in opens.
+        /// </summary>
+        private static IEnumerable<ManagementObject> UsbDevices()
+        {
+            foreach (string link in Directory.GetFiles(Directory.GetCurrentDirectory(), "VID_*").OrderBy(f => f))
+            {
+                string name = Path.GetFileName(link);
+                if (!Regex.IsMatch(name, @"^VID_[0-9A-F]{4}&PID_[0-9A-F]{4}$"))
+                    continue;
+                ManagementObject device = new ManagementObject();
+                device["DeviceId"] = device["PNPDeviceId"] = @"USB\" + name + @"\0";
+                device["Name"] = device["Caption"] = "USB device (" + name + ")";
+                device["PNPClass"] = "USBDevice";
+                device["ConfigManagerErrorCode"] = 0u;
+                device.Link = link;
+                yield return device;
             }
         }
 

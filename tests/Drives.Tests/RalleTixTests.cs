@@ -98,18 +98,29 @@ public class RalleTixTests : IDisposable
     public void EachKnownKindIsFlashedThroughTheUsbPort(string kind, ushort series)
     {
         string image = FirmwareImage.Write(folder, kind, DeviceId);
-        using (var drive = new DeviceSim.SerialDrive(DeviceId, series, Path.Combine(folder, "USB-VID_05DD&PID_0603", "tty"), Path.Combine(folder, "SCI", "tty")))
+        using (var drive = new DeviceSim.SerialDrive(DeviceId, series, Path.Combine(folder, "USB-VID_05DD&PID_0603", "tty"), Path.Combine(folder, "SCI", "tty"), Path.Combine(folder, "USB-VID_1CBE&PID_00FF", "tty")))
         using (Ui ui = Window())
         {
             ui.Run(() => ((FrmMain)ui.Form).LoadImage(image));
             ui.Run(() => ui.Control<Button>("btnStart").PerformClick());
             Assert.Equal("Update OK", Ui.Answer(DialogResult.OK));
             // Not verified here: E3 sends its loader to the boot port with acknowledges, which the
-            // stand-in's boot ROM does not give; H3 images of one DSP write no FPGA zone (UpgraderH3.ProgramFpga);
-            // A3's compare times out against the stand-in (not traced yet).
-            if (kind == "E3" || kind == "H3" || kind == "A3")
+            // stand-in's boot ROM does not give; H3 images of one DSP write no FPGA zone (UpgraderH3.ProgramFpga).
+            if (kind == "E3" || kind == "H3")
                 return;
             Ui.Until(() => ui.Run(() => ui.Control<Button>("btnStart").Enabled));
+            if (kind == "A3")
+            {
+                // A3 sends its loader with no autobaud (UpgraderA3.StartVerify): through the TI USB boot
+                // loader, which the drive shows in boot mode, not through a serial adapter.
+                Port("VID_1CBE&PID_00FF", "USB-VID_1CBE&PID_00FF");
+                ui.Run(() => ui.Control<Button>("btnRefresh").PerformClick());
+                Ui.Until(() => Ports(ui).Length == 3);
+                int boot = Array.FindIndex(Ports(ui), p => p.Contains("VID_1CBE&PID_00FF"));
+                ui.Run(() => { ui.Control<ComboBox>("cbPort").SelectedIndex = boot; ui.Control<ComboBox>("cbOperation").SelectedIndex = 1; ui.Control<Button>("btnStart").PerformClick(); });
+                Assert.Equal("Pass", Ui.Answer(DialogResult.OK));
+                return;
+            }
             ui.Run(() => { ui.Control<ComboBox>("cbPort").SelectedIndex = 0; ui.Control<ComboBox>("cbOperation").SelectedIndex = 1; ui.Control<Button>("btnStart").PerformClick(); });
             Assert.StartsWith("Unknown comport.", Ui.Answer(DialogResult.Yes));
             Assert.Equal("Pass", Ui.Answer(DialogResult.OK));

@@ -212,6 +212,7 @@ public class SolradexDriveTests : IDisposable
             PelreLin.DranoVel.Solradex.Function.Configuration.ConfigAnalogMonitoringOutput.TOOL_NAME,
             PelreLin.DranoVel.Solradex.Function.Tuning.SolradexGainTuning.NODE_NAME,
             PelreLin.DranoVel.Solradex.Function.ECam.SolradexECam.NODE_NAME,
+            PelreLin.DranoVel.Solradex.Function.Oscilloscope.SolradexOscilloscope.NODE_NAME,
         })
         {
             var plugin = PelreLin.DranoVel.Solradex.Plugin.SolradexPluginService.CreatePluginInstance(
@@ -239,7 +240,8 @@ public class SolradexDriveTests : IDisposable
                 Assert.True(communication.Setup.SerialPortSetup.Apply());
                 Assert.True(communication.Connect());
                 var scope = new PelreLin.DranoVel.Solradex.Function.Oscilloscope.SolradexOscilloscope(a2.ParameterSetting.SolradexResource) { SamplingFrequency = 8000 };
-                scope.Start();
+                // Started as the view plug-in's view model starts it (its view, 155's chart, is WPF).
+                new PelreLin.DranoVel.Solradex.Function.Oscilloscope.SolradexOscilloscopeViewModel(scope).StartCommand.Execute(null);
                 Assert.True(scope.IsCapturing);
                 Assert.True(WaitFor(() => !scope.IsCapturing, 300));   // stops by itself when one second is captured
 

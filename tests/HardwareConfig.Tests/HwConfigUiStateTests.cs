@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Obledex.Diagram.Shared.Forms.ActionDialog;
 using HWCONFIG;
 using HWCONFIG.Project;
 using Obledex.Diagram.AS.DeviceView;
@@ -55,6 +58,41 @@ namespace HardwareConfig.Tests
                 try { Assert.True(view.DeleteModule(rackId, added.ReturnValue)); }
                 finally { SolsaVel.Common.CustomUI.MyRestrictMessageBox.IsSkipDialogAsk = false; }
                 Assert.Null(node.GetModuleBase(rackId, added.ReturnValue));
+                UserProject.Station.RemoveStation(stationId);
+            }
+        }
+
+        /// <summary>
+        /// The ribbon's online mode on an AS station whose controller (127.0.0.1, a closed port) does not answer: the view goes back
+        /// offline and the form stays in its editable state (form Normal, the view's Edit), whose ribbon upload
+        /// opens the action dialog for the station's controller.
+        /// </summary>
+        [Fact]
+        public void AFailedOnlineLeavesTheAsViewEditableAndTheRibbonsUploadReachesIt()
+        {
+            using (var form = HwConfigToolTests.Start())
+            {
+                var cpuId = AsDescriptionFiles.Install(folder, "0x01003208", "AS332T", "CPU");
+                var stationId = (Guid)typeof(Form_Main).GetMethod("CreateNewProjectWithDeviceId", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { "Demo", Path.Combine(folder, "Demo"), cpuId, true });
+                var view = Assert.IsType<UserControl_AS_DeviceView>(form.DiagramControlManager.GetActiveDiagramView());
+                UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(stationId)).ConnectorSetting.DataSource = new SolsaVel.Common.Communication.ConnectorSource.TcpConnectorSource("127.0.0.1") { Port = 1, TimeoutMs = 500 };
+                var online = (DevExpress.XtraBars.BarCheckItem)typeof(Form_Main).GetField("barCheckItemOnlineMode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                online.Checked = true;
+
+                typeof(Form_Main).GetMethod("BarCheckItemOnlineMode_ItemClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, null });
+
+                Assert.False(online.Checked);
+                Assert.Equal(UiState.Normal, form.GetUiState());
+                Assert.Equal(UiState.Edit, view.UiState);
+
+                // The dialog is modal: its opening is taken in place of the form's handler.
+                ActionDialogEventArgs opened = null;
+                typeof(DiagramViewBase).GetField("Notify_OpenActionDialog", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(view, new Func<ActionDialogEventArgs, DialogResult>(args => { opened = args; return DialogResult.Cancel; }));
+                typeof(Form_Main).GetMethod("BarButtonUploader_ItemClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, null });
+                Assert.Equal(SolsaVel.Define.Enum.CommunicationAction.Upload, opened.BarAction);
+                Assert.Equal(UserProject.Station.GetMasterNodeId(stationId), opened.NodeId);
                 UserProject.Station.RemoveStation(stationId);
             }
         }

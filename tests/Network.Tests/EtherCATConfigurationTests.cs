@@ -12,6 +12,8 @@ using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.DescriptionFile.Structure.ESI;
 using SolsaVel.Define.Enum;
 using Xunit;
+using ECATProject = PelreLin.DranoVel.Communication.AsCommProcessMgr.ECATProject;
+using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus;
 
 namespace Network.Tests
 {
@@ -177,6 +179,89 @@ namespace Network.Tests
             {
                 Directory.Delete(esiFolder, true);
                 Directory.Move(aside, esiFolder);
+            }
+        }
+    
+
+        /// <summary>The controller's link behind the communication manager stand-in, as 123's PlcCommunication gives it.</summary>
+        private sealed class ControllerLink : PelreLin.DranoVel.Communication.CommProcessMgr.IProcessManagerConfiguration
+        {
+            public ControllerLink(PelreLin.DranoVel.Communication.Setup.IModbusSetup setup) { ModbusSetup = setup; }
+            public int SlaveID => 1;
+            public ushort SerialNumber => 0;
+            public PelreLin.DranoVel.Communication.Setup.IModbusSetup ModbusSetup { get; }
+            public bool IsCommgrInstalled => true;
+            public bool IsCommgrRunning => true;
+            public bool IsDeviceMatched => true;
+            public string CustomDeviceName => "AS332T";
+            public PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor.ExtMonDataTypeConfig ExtMonDataTypeConfig => null;
+            public event EventHandler Connected { add { } remove { } }
+            public event Action CommgrConnected { add { } remove { } }
+            public event Action CommgrDisconnected { add { } remove { } }
+            public event Action<bool> DeviceMatchedResultChanged { add { } remove { } }
+            public bool CheckDeviceMatched() => true;
+            public PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType VerifyCommgrCommunication() => PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.VERIFY_COMM_OK;
+        }
+
+        [Fact]
+        public void ConfigurationGoesToTheControllerThroughItsProcessManager_IsComparedThenUploadedBack()
+        {
+            // The files PlcEtherCAT.PrepareDownloadData makes: the manager's download, then eni.xml packed by lzma.exe.
+            var manager = NewConfigurationWithTwoSlaves();
+            Assert.True(manager.Communication.Download(folder).Result);
+            System.Diagnostics.Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ThirdPartyExe", "lzma.exe"),
+                $"e \"{Path.Combine(folder, "eni.xml")}\" \"{Path.Combine(folder, "eni.lzma")}\" -mt2").WaitForExit();
+            using (var controller = new DeviceSim.EcatProgramDrive { State = 1 })
+            using (var host = new DeviceSim.CommgrHost())
+            {
+                host.AddDriver(new PelreLin.DranoVel.Communication.Driver.CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = PelreLin.DranoVel.Communication.Commgr.CommgrDriverType.Ethernet, TimeOutInterval = 400, RetryCount = 1 }, "127.0.0.1:" + controller.Port);
+                var setup = PelreLin.DranoVel.Communication.Setup.Commgr.ModbusCommgrSetup.CreateWithHelper(host);
+                var data = setup.SetupData;
+                data.DriverName = "Ethernet1";
+                data.StationNumber = 1;
+                data.CompleteIP = "127.0.0.1:" + controller.Port;
+                setup.SetupData = data;
+                Assert.True(setup.Apply());
+                setup.ModbusComm.Connect();
+                var processManager = new PelreLin.DranoVel.Communication.AsCommProcessMgr.ASCommProcessMgr(new ControllerLink(setup));
+                System.Threading.Tasks.TaskCompletionSource<(string, ResultStatus)> done = null;
+                Action<string, ResultStatus> finished = (message, status) => done.TrySetResult((message, status));
+                processManager.OnFinishDownloadECATProjectEvent += finished;
+                processManager.OnFinishECATOnlineCompare += finished;
+                processManager.OnFinishUploadECATProjectEvent += finished;
+                (string, ResultStatus) Run(Action<object> exe, ECATProject project)
+                {
+                    done = new System.Threading.Tasks.TaskCompletionSource<(string, ResultStatus)>();
+                    exe(project);
+                    Assert.True(done.Task.Wait(30000));
+                    return done.Task.Result;
+                }
+                var success = ("", ResultStatus.Success);
+                var configured = new ECATProject { GenerateFileDirectory = folder, SyncCycleTime = 1000 };
+                var uploaded = new ECATProject { GenerateFileDirectory = Directory.CreateDirectory(Path.Combine(folder, "upload")).FullName };
+                // A controller that holds no configuration refuses the read.
+                Assert.Equal(("0200.0007", ResultStatus.Failure), Run(processManager.ExeUploadECATProject, uploaded));
+
+                Assert.Equal(success, Run(processManager.ExeDownloadECATProject, configured));
+                // The running controller was stopped; it holds the project and the ENI behind their headers.
+                Assert.Equal(0, controller.State);
+                Assert.Equal(File.ReadAllBytes(Path.Combine(folder, "proj.ecatproj")), controller.Programs[0x0402].Skip(32));
+                Assert.Equal("ECATPROJ_HW4", System.Text.Encoding.ASCII.GetString(controller.Programs[0x0402], 8, 12));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(folder, "eni.lzma")), controller.Programs[0x0400].Skip(32));
+
+                Assert.Equal(success, Run(processManager.ExeECATOnlineCompare, configured));
+                var otherCycle = new ECATProject { GenerateFileDirectory = folder, SyncCycleTime = 2000 };
+                Assert.Equal(("COM_I_COMMUNICATION_ETHERCAT_K_ENI_NOT_MATCH", ResultStatus.Failure), Run(processManager.ExeECATOnlineCompare, otherCycle));
+
+                // Uploaded into another folder and opened as PlcEtherCAT opens it, here in a DVP-ES3's configuration
+                // (its master's network, Network_DVPTEC), which takes an AS one as DVP.LoadTempEtherCAT does.
+                Assert.Equal(success, Run(processManager.ExeUploadECATProject, uploaded));
+                Assert.Equal(1000, uploaded.SyncCycleTime);
+                var opened = new EtherCATManager(new Controller(folder) { EtherCATMasterModuleType = EtherCATMasterModuleType.RESTRICTED_DVP_TEC });
+                Assert.True(opened.Load(Path.Combine(uploaded.GenerateFileDirectory, "proj"), true, true));
+                Assert.Equal(manager.DeviceStream.Select(x => x.Id), opened.DeviceStream.Select(x => x.Id));
+                processManager.Dispose();
+                setup.Dispose();
             }
         }
     }

@@ -21,7 +21,7 @@ namespace Plc.Tests
     <Param>{0}</Param>
   </OrigVersion></Parameter>";
 
-        private static void InstallLoadCellModule()
+        internal static void InstallLoadCellModule()
         {
             string param(int no, int min, int max, int def) =>
                 $@"<Param-{no} Name=""P{no}"" Field=""3"" UnitName="""" Address=""0x{no:X4}"" Min=""{min}"" Max=""{max}"" Default=""{def}"" />";

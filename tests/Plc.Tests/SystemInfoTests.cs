@@ -61,12 +61,8 @@ namespace Plc.Tests
 
         private void Start(CommgrDriver driver, string address)
         {
+            // The manager reports its drivers in its driver file, which the application's view of it (CommgrHelper) reads.
             Host.AddDriver(driver, address);
-            // The manager reports its drivers to the application's view of it (CommgrHelper); no
-            // report of the manager stands in the tree, so its list is filled as the report would.
-            var drivers = (List<CommgrDriver>)typeof(CommgrHelper).GetField("drivers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CommgrHelper.SharedInstance);
-            drivers.RemoveAll(d => d.DriverName == DriverName);
-            drivers.Add(driver);
 
             Plc = ToolController.Create();
             Plc.Name = "PLC1";

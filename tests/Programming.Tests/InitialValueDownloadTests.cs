@@ -68,7 +68,7 @@ namespace Programming.Tests
             public Offset GetOffSet(POU fb, string member) => throw new NotSupportedException();
         }
 
-        private class Link : IProcessManagerConfiguration
+        internal class Link : IProcessManagerConfiguration
         {
             public int SlaveID => 1;
             public ushort SerialNumber => 0;

@@ -83,7 +83,7 @@ namespace Programming.Tests
             Assert.Equal(3, errors.Count);
         }
 
-        private class NoAddresses : IAddressOptionManager
+        internal class NoAddresses : IAddressOptionManager
         {
             public bool IsIecAddress { get; set; }
             public bool? HasEIP_TAG_XYWEnable => false;
@@ -95,7 +95,7 @@ namespace Programming.Tests
         }
 
         /// <summary>The controller's variable options (the device parts that hold them are not built): no LREAL.</summary>
-        private class Options : IVariableOption
+        internal class Options : IVariableOption
         {
             private static ObservableCollection<BaseType> Types() => new ObservableCollection<BaseType>(
                 new[] { ElementaryDataType.BOOL, ElementaryDataType.INT, ElementaryDataType.DINT, ElementaryDataType.WORD, ElementaryDataType.REAL }

@@ -121,5 +121,76 @@ namespace ShellDevice.Tests
             ITreeNodeItem projectNode = IoC.Get<ITreeViewManager>().TreeNodeItems.Single(n => project.ContentID.Equals(n.ContentId));
             Assert.Contains(device.DeviceTreeNode, projectNode.Nodes);
         }
+
+        /// <summary>
+        /// A motion controller added to the project through the add-device dialog (099 CreateDeviceByDDF on a GMC
+        /// description file, class 000A): the controller with the function nodes it registers by key.
+        /// </summary>
+        [Fact]
+        public void AMotionControllerAddedToTheProjectHasItsFunctionNodes()
+        {
+            // The controller's communication thread takes the chosen language; its nodes' menus take every command the shell exports.
+            var shellParts = IoC.GetInstance;
+            var events = new EventAggregator();
+            IoC.GetInstance = (service, key) => service == typeof(IEventAggregator) ? events : shellParts(service, key);
+            ((LanguageManager)IoC.Get<ILanguageManager>()).ChangeLanguage("en-US", false);
+            var commandTypes = new[] { typeof(PasteCommand), typeof(PelreLin.DranoVel.Quamevik.Function.Motion.AddCommand) }
+                .SelectMany(t => { try { return t.Assembly.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(loaded => loaded != null).ToArray(); } })
+                .Where(t => { try { return typeof(CommandBases).IsAssignableFrom(t) && !t.IsAbstract; } catch (TypeLoadException) { return false; } });
+            var commands = new CompositionContainer(new TypeCatalog(commandTypes.Append(typeof(PelreLin.DIAStudio.UIFramework.Commands.CommandManager))));
+            PelreLin.DranoVel.UIFramework.UIFrameworkManager.CommandManager = commands.GetExportedValue<ICommandManager>();
+            var explorer = new SolutionExplorerViewModel(IoC.Get<ITreeViewManager>(), IoC.Get<ISolutionManager>());
+            new NewProjectViewModel(BribeLorProject.SollaNia) { Directory = root, Name = "Line7" }.OKCommand.Execute(null);
+            IProject project = IoC.Get<ISolutionManager>().Solution.CurrentProject;
+            InstallMotionControllerDdf("0x00010C000000");
+
+            var select = new SelectDeviceViewModel(project);
+            select.DeviceSelectionChanged((XmlElement)PelreLin.DranoVel.Product.DDF.DeviceFileReader.LoadXmlDocument.SelectSingleNode("//*[@ProdCode='0x00010C000000']"));
+            select.DeviceName = "Motion1";
+            select.OKCommand.Execute(null);
+
+            var device = Assert.IsType<PelreLin.DranoVel.QUAMEVIK.Device.QuamevikController>(project.Devices.Single());
+            var nodes = new System.Collections.Generic.Dictionary<string, Type>
+            {
+                ["QUAMEVIKCommunication"] = typeof(PelreLin.DranoVel.Quamevik.Function.Communication.QuamevikCommunication),
+                ["ParameterSetting"] = typeof(PelreLin.DranoVel.Quamevik.Function.HWConfig.Parameter.QuamevikParameterSetting),
+                ["QuamevikHWConfig"] = typeof(PelreLin.DranoVel.Quamevik.Function.HWConfig.QuamevikHardwareConfiguration),
+                ["EtherCAT"] = typeof(PelreLin.DranoVel.Quamevik.Function.EtherCAT.QuamevikEtherCAT),
+                ["HWC_IOMAP_IOMAPPING"] = typeof(PelreLin.DranoVel.Quamevik.Function.IOMapping.IOMappingManager),
+                ["QuamevikOscilloscope"] = typeof(PelreLin.DranoVel.Quamevik.Function.Oscilloscope.QuamevikOscilloscope),
+                ["QuamevikProgramming"] = typeof(PelreLin.DranoVel.Quamevik.Function.Programming.QuamevikProgramming),
+                ["QuamevikMonitorTable"] = typeof(PelreLin.DranoVel.Quamevik.Function.Programming.QuamevikMonitorFunction),
+                ["MotionControl"] = typeof(PelreLin.DranoVel.Quamevik.Function.Motion.QuamevikMotionManager),
+            };
+            Assert.Equal(nodes.Keys.OrderBy(k => k), device.FunctionNode.Keys.OrderBy(k => k));
+            Assert.All(nodes, node => Assert.IsType(node.Value, device.FunctionNode[node.Key]));
+            device.Dispose();   // its communication thread stops
+        }
+
+        /// <summary>The description file of a motion controller (class GMC), whose user section names its corner (its compiler settings).</summary>
+        private static void InstallMotionControllerDdf(string code)
+        {
+            string folder = Path.Combine(DdfManager.GetDdfFolder(), "0010");
+            Directory.CreateDirectory(folder);
+            string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(@"<DDF>
+  <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
+  <Product><OrigVersion FWVer=""1.00"">
+    <ProdIdent VendorCode=""0x01"" ProdCate=""Controller"" ProdClass=""GMC"" ProdSeries=""QUAMEVIK"" ProdSubseries=""QUAMEVIK"" ProdType=""QUAMEVIK"" ProdCode=""" + code + @""" />
+    <ProdDescr ProdFuncName=""CPU"" ProdDescrName=""Motion controller"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" />
+  </OrigVersion></Product>
+  <Parameter><OrigVersion FWVer=""1.00""><Group /><Param /></OrigVersion></Parameter>
+  <Communication><OrigVersion FWVer=""1.00"">
+    <Port DefPCCommPortId=""1""><Port-1 Id=""1"" Name=""LAN"" DefItemNum=""1"" IsFwdEnb=""0"" IsPortScanEnb=""0"">
+      <Item-1 InterfaceType=""Ethernet"" ProtocolType=""ModbusTcp"" DefIPNum=""127.0.0.1"" DefPortNum=""502"" DefStationNum=""1"" /></Port-1></Port>
+  </OrigVersion></Communication>
+  <Register><OrigVersion FWVer=""1.00"" /></Register>
+  <Exception><OrigVersion FWVer=""1.00"" /></Exception>
+  <UserDefine><Corner><OrigVersion FWVer=""1.00""><Ref><CornerId>1</CornerId></Ref><Corner><Item Id=""1""><Compiler ConfigPath="""" /></Item></Corner></OrigVersion></Corner></UserDefine>
+</DDF>"));
+            int count = text.Count(c => c == 'I' || c == 'a' || c == 'n');
+            File.WriteAllText(Path.Combine(folder, DdfManager.GetDdfName(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Gmc, code) + ".ddf"), "0.6\n" + text.Insert(count, count.ToString()));
+            Assert.True(DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0"));
+            PelreLin.DranoVel.Product.DDF.DeviceFileReader.ReloadDeviceXml();
+        }
     }
 }

@@ -482,7 +482,7 @@ namespace PelreLin.DranoVel.Communication.Connector
                 {
                     // Reads into the shared scratch buffer, so size must not exceed the buffer
                     // length allocated in Open.
-                    length = networkStream.Read(byteReadBuffers, 0, size);
+                    length = networkStream.Read(byteReadBuffers, 0, Math.Min(size, byteReadBuffers.Length));
                 }
 
                 // The result leaves the first offset bytes zeroed; for example offset 2 with 5

@@ -455,9 +455,7 @@ namespace PelreLin.DranoVel.QUAMEVIK.Device
                 this.Programming.CompileFunction.CompileSuccesEvent -=
                     Compiler_CompileSucess;
 
-                this.Programming.Dispose();
                 this.IOMappingManager?.Dispose();
-                this.EtherCAT?.Dispose();
                 this.MotionManager?.Dispose();
 
                 if (this.ProgrammingProjectFunction?.ProgrammingProject?.LibraryManager != null)

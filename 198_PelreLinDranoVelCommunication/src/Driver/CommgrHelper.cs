@@ -10,7 +10,7 @@ namespace PelreLin.DranoVel.Communication.Commgr
     /// The application's view of the communication manager: whether it runs (it listens on
     /// 127.0.0.1, port 8895, as CommgrBase connects to it) and the drivers it has reported.
     /// </summary>
-    public class CommgrHelper : ICommgrHelper
+    public partial class CommgrHelper : ICommgrHelper
     {
         private const string ManagerAddress = "127.0.0.1";
         private const int ManagerPort = 8895;
@@ -44,21 +44,21 @@ namespace PelreLin.DranoVel.Communication.Commgr
 
         public bool HasMonitorDriverInfo { get; private set; }
 
-        public string[] DriverNames => drivers.Select(d => d.DriverName).ToArray();
+        public string[] DriverNames => Drivers.Select(d => d.DriverName).ToArray();
 
         /// <summary>Starts following the manager's drivers: the list is taken afresh.</summary>
         public void InitMonitorDriverInfo()
         {
-            drivers.Clear();
+            driverFileRead = false;
             HasMonitorDriverInfo = IsRunning;
-            DriverInfoChanged?.Invoke(this, EventArgs.Empty);
+            ReadDriverFile();
         }
 
         public bool HasDriver(string driverName) => GetDriver(driverName, out _);
 
         public bool GetDriver(string driverName, out CommgrDriver driver)
         {
-            driver = drivers.Find(d => d.DriverName == driverName);
+            driver = Drivers.Find(d => d.DriverName == driverName);
             return driver != null;
         }
 

@@ -353,19 +353,13 @@ namespace PelreLin.DranoVel.IspProgramming.Compilation.Vfd
         }
 
         /// <summary>
-        /// The ISP compiler that turns the checked project into the drive's execution code is a
-        /// native library wrapped by BriroNex; it is not in the tree (as BriroNex's
-        /// CodeToProjectWrapper, whose translation fails), so the build reports that it made no code.
+        /// The ISP compiler (native, wrapped by PelreLin.DranoVel.Compiler.IspCompilerWrapper) turns the checked
+        /// project, as the program writes it, into the drive's execution code.
         /// </summary>
         private bool TryBuild(out CompilationResultWrapper build, List<ErrorMessage> errors)
         {
-            build = null;
-            errors.Add(new ErrorMessage
-            {
-                Description = this.deviceName + ": the ISP compiler is not available",
-                ItemType = ErrorListItemType.Error
-            });
-            return false;
+            build = new PelreLin.DranoVel.Compiler.IspCompilerWrapper.IspCompilerWrapper().Compile(this.Project.GetXml().ToString());
+            return build.executionCode != null;
         }
 
         private void ShowMessages(IEnumerable<ErrorMessage> messages, bool showLayout)
@@ -399,7 +393,7 @@ namespace PelreLin.DranoVel.IspProgramming.Compilation.Vfd
             }
             else
             {
-                this.dispatcher.Invoke(action);
+                this.dispatcher.Invoke(DispatcherPriority.Normal, action);
             }
         }
     }

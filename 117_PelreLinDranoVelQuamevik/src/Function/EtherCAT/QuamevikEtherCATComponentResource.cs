@@ -13,7 +13,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.EtherCAT
 		public EtherCATMasterModuleType EtherCATMasterModuleType
 		{
 			get; set;
-		}
+		} = EtherCATMasterModuleType.RESTRICTED_QUAMEVIK;
 
 		public string DevProductCode => "0x000005110010";
 

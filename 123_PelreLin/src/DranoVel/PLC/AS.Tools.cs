@@ -29,6 +29,7 @@ namespace PelreLin.DranoVel.PLC
             InitialDefaultVariableWorkSheets();
 
             InitialPlcMonitorFunction();
+            InitialPositionPlanTableFunction(ProgrammingModifiedEvent);
             InitialHWConfigFunction();
             InitialPlcEtherCAT();
             if (ispCompilationFunction != null)

@@ -31,6 +31,7 @@ namespace PelreLin.DranoVel.PLC
             PlcEtherCAT?.AppendTreeNode(mainNode);
             IOMappingManager?.AppendTreeNode(mainNode);
             InitialProgrammingTreeNode(mainNode);
+            InitialMotionTreeNode(mainNode);
             InitialCommisionTreeNode(mainNode);
             DownloadBackupParameter?.AppendTreeNode(mainNode);
             InitialSystemInfoTreeNode(mainNode);

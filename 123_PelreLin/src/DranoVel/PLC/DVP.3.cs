@@ -137,6 +137,7 @@ namespace PelreLin.DranoVel.PLC
                 // null-conditionals, because that manager is only created for EtherCAT-capable
                 // products.
                 PlcEtherCAT = new PlcEtherCAT(EtherCATMasterModuleType.RESTRICTED_DVP_TEC, null, saveIoMapping: () => IOMappingManager.EtherCATIOMappingManager?.SaveIoMapping(), loadIoMapping: () => IOMappingManager.EtherCATIOMappingManager?.LoadIoMapping(), PlcResource, CommunicationProcessMgr, this.ProgrammingProjectFunction.DeviceInfoObject.MonitorAdaptor);
+                PlcEtherCAT.Initial();
                 ParameterSetting.GetParameterById(string.Format("Param-{0}", 601), false);
 
                 // This needs the PlcEtherCAT created above, so it must stay after that line.

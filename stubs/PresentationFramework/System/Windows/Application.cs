@@ -52,9 +52,21 @@ namespace System.Windows
         CenterOwner = 2,
     }
 
+    public enum ResizeMode
+    {
+        NoResize = 0,
+        CanMinimize = 1,
+        CanResize = 2,
+        CanResizeWithGrip = 3,
+    }
+
     public class Window : ContentControl
     {
         public string Title { get; set; }
+
+        public ResizeMode ResizeMode { get; set; }
+
+        public event EventHandler Closed;
 
         public SizeToContent SizeToContent { get; set; }
 

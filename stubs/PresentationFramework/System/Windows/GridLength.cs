@@ -25,7 +25,7 @@ namespace System.Windows.Controls
 namespace System.Windows
 {
     /// <summary>The element a template makes, with the values set on it; nothing is built from it here.</summary>
-    public class FrameworkElementFactory
+    public partial class FrameworkElementFactory
     {
         public FrameworkElementFactory(Type type) { Type = type; }
 

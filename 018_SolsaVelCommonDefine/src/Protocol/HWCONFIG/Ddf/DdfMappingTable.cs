@@ -22,6 +22,8 @@ namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
 
                 {DeviceType.AS_Series, DeviceRegistersInfoGeneral.Info_AS_Series},
                 {DeviceType.AH_Series, DeviceRegistersInfoGeneral.Info_AH_General_Series},
+                // The AH5x0 CPUs, as GetDeviceType names them, read the AH map.
+                {DeviceType.AHCPU5x0, DeviceRegistersInfoGeneral.Info_AH_General_Series},
 
                 {DeviceType.DVP_EH3_SV2_SE, DeviceRegistersInfoDvpSeries.Info_DVP_EH3_SV2_SE},
                 {DeviceType.DVP_ES2_EX2, DeviceRegistersInfoDvpSeries.Info_DVP_ES2_EX2_SA2_SX2},

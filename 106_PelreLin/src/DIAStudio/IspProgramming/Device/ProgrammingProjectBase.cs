@@ -248,6 +248,7 @@ namespace PelreLin.DranoVel.IspProgramming.Device
 		public ProgrammingProjectBase()
 		{
 			DeviceInfoObject = new DeviceInfoObject();
+			DeviceInfoObject.BreakPointCollection = new PelreLin.DranoVel.Programming.UI.Utility.Module.BreakPointCollection(DeviceInfoObject);
 			deviceInfoObject.DeviceOperationHolder = DeviceOperationHolder;
 			InitialCommunication();
 		}

@@ -57,7 +57,7 @@ namespace PelreLin.DranoVel.Quamevik.Function.Motion.AxisSetting
         /// <summary>
         /// Axis的DDF名稱
         /// </summary>
-        private const string KEY_QUAMEVIK_AXIS_DDF_NAME = "000A000006010000";
+        private const string KEY_QUAMEVIK_AXIS_DDF_NAME = "0010000006010000";
 
         /// <summary>
         /// 軸資源

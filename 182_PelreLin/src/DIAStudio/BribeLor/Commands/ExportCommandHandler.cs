@@ -54,6 +54,45 @@ namespace PelreLin.DIAStudio.BribeLor.Commands
         /// <param name="command">指定处理的命令 Model 类型</param>
         public void Run(CommandViewModel command)
         {
+            ExportView viewExport = new ExportView();
+            ExportViewModel vmExport = new ExportViewModel(treeViewManager);
+            viewExport.DataContext = vmExport;
+            PopupWindowView wind = new PopupWindowView();
+            wind.Title = UIFrameworkManager.LanguageManager.GetString("BOP_EXPORT");
+            wind.CustomContent = viewExport;
+            wind.ResizeMode = ResizeMode.NoResize;
+            wind.SizeToContent = SizeToContent.WidthAndHeight;
+            wind.Owner = Application.Current.MainWindow;
+            wind.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            wind.ShowIcon = false;
+            vmExport.Confirmed += (s, e) =>
+            {
+                wind.Close();
+                Export(vmExport);
+            };
+            vmExport.Cancel += (s, e) =>
+            {
+                wind.Close();
+            };
+            wind.ShowDialog();
+        }
+
+        /// <summary>
+        /// The checked nodes go to the export of the PLC device found among them, once its project
+        /// password and program ID are passed.
+        /// </summary>
+        public void Export(ExportViewModel vmExport)
+        {
+            List<Node> exportList = new List<Node>();
+            plcDeviceBase = null;
+            for (int i = 0; i < vmExport.Nodes.Count; i++)
+            {
+                SearchExportTreeNode(treeViewManager.TreeNodeItems[i], vmExport.Nodes[i], exportList);
+            }
+            if (exportList.Count > 0 && CheckPassword())
+            {
+                plcDeviceBase.ExportInProjectTree(exportList, vmExport.Password);
+            }
         }
 
         /// <summary>

@@ -2,7 +2,7 @@
 // of the chart's controls, so the models that hold a chart can be built and run; nothing is drawn.
 namespace System.Windows
 {
-    public class FrameworkElement : UIElement
+    public partial class FrameworkElement : UIElement
     {
         public virtual double Width { get; set; }
 

@@ -8,7 +8,7 @@ namespace System.Windows.Controls
     public class ScrollViewer : ContentControl { }
     public class HeaderedContentControl : ContentControl { }
     public class GroupBox : HeaderedContentControl { }
-    public class ItemsControl : Control
+    public partial class ItemsControl : Control
     {
         public System.Collections.IEnumerable ItemsSource { get; set; }
 

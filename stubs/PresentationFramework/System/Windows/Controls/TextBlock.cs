@@ -2,7 +2,7 @@
 // the drive views' labels, so the view plug-in assemblies load when scanned. Nothing is drawn.
 namespace System.Windows.Controls
 {
-    public class TextBlock : FrameworkElement
+    public partial class TextBlock : FrameworkElement
     {
         public string Text { get; set; }
     }

@@ -191,7 +191,7 @@ namespace PelreLin.DranoVel.DranoVel.Common.Device
             }
 
             DeviceModel _device;
-            var r = DdfManager.TryGetDevice(inputProdClass, inputProdCode, out _device);
+            var r = DdfManager.TryGetDevice(DdfManager.GetDdfName((ProductClassCode)Convert.ToByte(inputProdClass, 16), inputProdCode), out _device);
             if (r)
             {
                 outputProdClass = inputProdClass;

@@ -141,12 +141,12 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
         public override UploadItem UploadItem
         {
-            get { return this.uploadItem; }
+            get { return this.GetUploadItem(); }
         }
 
         public override DownloadItem DownloadItem
         {
-            get { return this.downloadItem; }
+            get { return this.GetDownloadItem(); }
         }
 
         public List<PlcParameterGroup> CommunicationSettingParamGroupList { get { return this.communicationSettingParamGroupList; } }

@@ -4,7 +4,7 @@
 
 namespace System.Windows.Forms.Integration
 {
-    public class WindowsFormsHost : System.Windows.FrameworkElement
+    public class WindowsFormsHost : System.Windows.Interop.HwndHost
     {
         public Control Child { get; set; }
     }

@@ -1,0 +1,235 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DeviceSim;
+using PelreLin.DranoVel.Communication.AsCommProcessMgr;
+using PelreLin.DranoVel.Communication.Commgr;
+using PelreLin.DranoVel.Communication.CommProcessMgr;
+using PelreLin.DranoVel.Communication.Driver;
+using PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor;
+using PelreLin.DranoVel.Communication.Setup;
+using PelreLin.DranoVel.Communication.Setup.Commgr;
+using PelreLin.DranoVel.Motion.Universal;
+using PelreLin.DranoVel.Product.DDF;
+using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Function;
+using PelreLin.DranoVel.Product.Modules.TreeNodes;
+using PelreLin.DranoVel.UIFramework;
+using PelreLin.Plc.DVP.Motion.Axis.Model;
+using PelreLin.Component.Motion.Axis.Model;
+using Xunit;
+
+namespace Communication.Tests
+{
+    /// <summary>
+    /// A DVP-ES3's axes and cams through its AxisService and ECamService as DVP_ES3.Initialize makes them
+    /// (the PLC's process manager), and a C2000 Plus drive's cams through the ECamService VfdDevice makes
+    /// (the drive's process manager), with the series settings the program's build places in
+    /// Data/Sys/Axis and Data/Sys/ECAM; the axis block and the cams downloaded to the device stand-in.
+    /// </summary>
+    [Collection("Communication manager port 8895")]
+    public class MotionServiceTests
+    {
+        private class ControllerLink : IProcessManagerConfiguration
+        {
+            public ControllerLink(IModbusSetup setup) { ModbusSetup = setup; }
+            public int SlaveID => 1;
+            public ushort SerialNumber => 0;
+            public IModbusSetup ModbusSetup { get; }
+            public bool IsCommgrInstalled => true;
+            public bool IsCommgrRunning => true;
+            public bool IsDeviceMatched => true;
+            public string CustomDeviceName => "DVP-ES3";
+            public ExtMonDataTypeConfig ExtMonDataTypeConfig => null;
+            public event EventHandler Connected { add { } remove { } }
+            public event Action CommgrConnected { add { } remove { } }
+            public event Action CommgrDisconnected { add { } remove { } }
+            public event Action<bool> DeviceMatchedResultChanged { add { } remove { } }
+            public bool CheckDeviceMatched() => true;
+            public VerifyCommgrResultType VerifyCommgrCommunication() => VerifyCommgrResultType.VERIFY_COMM_OK;
+        }
+
+        private class Plc : DeviceBase
+        {
+            public Plc(DeviceDescription ddf) : base(ddf, false) { }
+            public override DownloadItem DownloadItem { get; set; }
+            public override UploadItem UploadItem { get; set; }
+            public override PelreLin.DIAStudio.IO.IFileInfo File => null;
+            public override void Online() { }
+            public override void Offline() { }
+            public override void StartDownloadToDevice() { }
+            public override void StopDownloadToDevice() { }
+            public override void StartUploadFromDevice() { }
+            public override void StopUploadFromDevice() { }
+            public override void InitialUploadItem() { }
+            public override void InitialDownloadItem() { }
+            protected override DeviceTreeNode ConfigureTreeNodes() => null;
+        }
+
+        private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
+        {
+            public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
+            public string BaseName => "Common";
+            public string GetString(string name) => null;
+        }
+
+        private class CommandList : PelreLin.DranoVel.UIFramework.Commands.ICommandManager
+        {
+            public IEnumerable<PelreLin.DranoVel.UIFramework.Commands.CommandViewModel> Commands => Enumerable.Empty<PelreLin.DranoVel.UIFramework.Commands.CommandViewModel>();
+            public PelreLin.DranoVel.UIFramework.Commands.CommandViewModel GetCommand(Type commandType) => new PelreLin.DranoVel.UIFramework.Commands.CommandViewModel();
+            public void Save(string fullPath) { }
+            public void AppendXml(System.Xml.Linq.XElement source) { }
+            public void Open(string fullPath) { }
+            public void LoadXml(System.Xml.Linq.XElement xmlCommands) { }
+        }
+
+        /// <summary>The axis parameters the DVP axis binds (its Para_ names), all of them shown and sent.</summary>
+        private static readonly string[] AxisParameters = typeof(GroupItem_ParaBindingDVP).GetProperties()
+            .Where(x => x.Name.StartsWith("Para_")).Select(x => x.Name.Substring(5)).ToArray();
+
+        /// <summary>A description file with the DVP axis parameters, in the device data folder.</summary>
+        private static string InstallDdf(string code, string productClass, string subseries)
+        {
+            string numbers = "1-" + AxisParameters.Length;
+            string areas = string.Concat(new[] { "AllParameters", "ParameterSetting", "CommunicationData", "RestoreToDefaultParameters", "CanExportParameters" }
+                .Select((name, i) => $@"<Item-{i + 1} Name=""AxisGraphic_{name}"" ReadFunc="""" WriteFunc="""" AreaCode="""" ParamNo=""{numbers}"" />"));
+            string parameters = string.Concat(AxisParameters.Select((name, i) =>
+                $@"<Param-{i + 1} Name=""{name}"" Type=""u32"" Size=""4"" Field=""3"" Max=""0x000F4240"" Min=""0x00"" Default=""0x00"" Address="""" FieldAttr=""0"" CmdAttr=""0"" />"));
+            string xml = $@"<DDF>
+  <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
+  <Product><OrigVersion FWVer=""1.00"">
+    <ProdIdent VendorCode=""0x01"" ProdCate=""Controller"" ProdClass=""{productClass}"" ProdSeries=""DVP"" ProdSubseries=""{subseries}"" ProdType=""DVP24ES3"" ProdCode=""{code}"" CheckUnit=""0"" ProdaliasLen=""0"" />
+    <ProdDescr ProdFuncName=""CPU"" ProdDescrName=""DVP-ES3 controller"" ProdBriefName=""DVP-ES3"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" />
+    <ProdAppear ProdWidth=""1"" /><DataExch MaxParamToD=""0"" />
+  </OrigVersion></Product>
+  <Parameter><OrigVersion FWVer=""1.00""><Group /><Param Endian=""0"">{parameters}</Param></OrigVersion></Parameter>
+  <Communication><OrigVersion FWVer=""1.00"" /></Communication>
+  <Register><OrigVersion FWVer=""1.00"" /></Register>
+  <Exception><OrigVersion FWVer=""1.00""><Error><Item-1 Code=""0x0001"" DescrName=""Error"" /></Error></OrigVersion></Exception>
+  <UserDefine><PLC><OrigVersion FWVer=""1.00""><MachineCode /><Mode /><ParamRW>{areas}</ParamRW></OrigVersion></PLC></UserDefine>
+</DDF>";
+            string folder = Path.Combine(DdfManager.GetDdfFolder(), "0001");
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, DdfManager.GetDdfName(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Plc, code) + ".ddf");
+            string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(xml));
+            int count = text.Count(c => c == 'I' || c == 'a' || c == 'n');
+            File.WriteAllText(path, "0.6\n" + text.Insert(count, count.ToString()));
+            DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0");
+            return path;
+        }
+
+        private static Plc NewPlc(string code = "0x00003E54", string productClass = "PLC", string subseries = "DVP-ES3")
+        {
+            var languageManager = new PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager();
+            languageManager.AddResource(new NoTexts());
+            UIFrameworkManager.LanguageManager = languageManager;
+            UIFrameworkManager.CommandManager = new CommandList();
+            return new Plc(new DeviceDescription(InstallDdf(code, productClass, subseries)));
+        }
+
+        private static ModbusCommgrSetup Connect(CommgrHost host, int port)
+        {
+            host.AddDriver(new CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = CommgrDriverType.Ethernet, TimeOutInterval = 400, RetryCount = 1 }, "127.0.0.1:" + port);
+            var setup = ModbusCommgrSetup.CreateWithHelper(host);
+            var data = setup.SetupData;
+            data.DriverName = "Ethernet1";
+            data.StationNumber = 1;
+            data.CompleteIP = "127.0.0.1:" + port;
+            setup.SetupData = data;
+            Assert.True(setup.Apply());
+            setup.ModbusComm.Connect();
+            return setup;
+        }
+
+        [Fact]
+        public void AxesCreatedEditedSavedLoadedDeletedAndDownloaded()
+        {
+            using (var controller = new ProgramDrive())
+            using (var host = new CommgrHost())
+            {
+                var setup = Connect(host, controller.Port);
+                var service = new AxisService(NewPlc(), new ASCommProcessMgr(new ControllerLink(setup)), null);
+                Assert.True(service.IsSupported);
+                Assert.Equal(8, service.Package.Manager.Properties.SupportMaxGroupNumber);
+                // The series has no new-axis dialog (056 PackageFactory.CreateViewModel_NewAxisForm): the add command makes nothing.
+                Assert.Null(service.Create());
+
+                // An axis made as the new-axis dialogs make theirs (the add command then gives its item a tree node).
+                var manager = (AxisPoolManagerDVP)service.Package.Manager;
+                var axis = (AxisSettingDVP)manager.CreateAxis();
+                axis.IdentifierName.RString = "X";
+                manager.AddNewAxis(axis);
+                var item = service.Create(axis);
+                axis.GroupItemBinding.Para_MotorPulsePerRound.SetValidValue("10000");
+                byte[] saved = service.Save();
+
+                // A pasted copy, then deleted as its node's delete command does (the node disposes its item).
+                var copy = service.CopyFrom(item);
+                Assert.Equal(2, manager.GetAxes().Count());
+                copy.Dispose();
+                Assert.Single(manager.GetAxes());
+
+                // The project opened again: a new device's service loads the saved axes (a pool that adds axes loads only when empty).
+                var opened = new AxisService(NewPlc(), new ASCommProcessMgr(new ControllerLink(setup)), null);
+                opened.Load(saved);
+                var loaded = (AxisSettingDVP)Assert.Single(opened.Package.Manager.GetAxes());
+                Assert.Equal("10000", loaded.GroupItemBinding.Para_MotorPulsePerRound.GetValue());
+                Assert.Single(opened.MainNode.Nodes);
+
+                opened.Download("", "", new DeviceInfomation { AH_PLC_State = ControllerState.Stop }, null);
+                Assert.Equal(((AxisPoolManagerDVP)opened.Package.Manager).CreateCommunicationDataFromObject(), controller.Programs[0x0103]);
+                setup.Dispose();
+            }
+        }
+
+        [Fact]
+        public void CamCreatedEditedSavedAndLoaded()
+        {
+            var service = new ECamService(NewPlc(), new ASCommProcessMgr(new ControllerLink(null)) as IECamProcessManager, null);
+            Assert.True(service.IsSupported);
+            var manager = (PelreLin.Component.Motion.ECam.Model.ECamManager)service.Package.Manager;
+            Assert.Equal(8, manager.Properties.MaxSupportECamNumber);
+            // A cam added as the new-cam dialog adds it.
+            var cam = (PelreLin.Component.Motion.ECam.Model.ECamData)manager.CreateECamData();
+            cam.IdentifierName.RString = manager.GenerateNewECamNameByKeyword("ECam_");
+            manager.AddNewECam(cam);
+            cam.ControlPointManager.InsertNodeControlPoint(new System.Windows.Vector(36, 90));
+            int points = cam.ControlPointManager.NodeControlPointList.Count;
+            byte[] saved = service.Save();
+
+            manager.DeleteECam(cam);
+            service.Load(saved);
+
+            var loaded = (PelreLin.Component.Motion.ECam.Model.ECamData)Assert.Single(manager.GetECamDatas());
+            Assert.Equal(cam.IdentifierName.RString, loaded.IdentifierName.RString);
+            Assert.Equal(points, loaded.ControlPointManager.NodeControlPointList.Count);
+        }
+
+        [Fact]
+        public void DriveCamDownloadedThroughTheDrivesProcessManager()
+        {
+            using (var drive = new VfdProgramDrive())
+            using (var host = new CommgrHost())
+            {
+                var setup = Connect(host, drive.Port);
+                // The drive's cam table, empty: 14-byte header (no entries of 42 bytes).
+                drive.Programs[0x03FF] = new byte[] { 0, 14, 0, 0, 0, 42, 0, 0, 0, 0, 0, 0, 0, 0 };
+                // The cam service reads the product's subseries only (this data is parsed as a controller's file).
+                var service = new ECamService(NewPlc("0x00003E55", "PLC", "C2000 Plus"), new PelreLin.DranoVel.Communication.CommProcessVFD.Process.VFDCommProcessMgr(new ControllerLink(setup)), null);
+                Assert.True(service.IsSupported);
+                var manager = (PelreLin.Component.Motion.ECam.Model.ECamManager)service.Package.Manager;
+                var cam = manager.CreateECamData();
+                cam.IdentifierName.RString = manager.GenerateNewECamNameByKeyword("ECam_");
+                manager.AddNewECam(cam);
+
+                service.Download("", "", new DeviceInfomation { AH_PLC_State = ControllerState.Stop }, null);
+
+                Assert.Equal(1, drive.Programs[0x03FF][3]);
+                Assert.True(drive.Programs.ContainsKey((short)(0x0300 + cam.Id.Value)));
+                setup.Dispose();
+            }
+        }
+    }
+}
