@@ -23,6 +23,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
     {
         private const short EcatEniProgramType = 0x0400, EcatProjectProgramType = 0x0402;
         private const int EcatHeaderLength = 32;
+        private const string EcatProjectName = "ECATPROJ_HW4";
 
         public override event Action<string, ResultStatus> OnFinishDownloadECATProjectEvent;
         public override event Action<string, ResultStatus> OnFinishUploadECATProjectEvent;
@@ -41,8 +42,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 }
                 DownloadPrograms((byte)SlaveID, "", "", new IProgramBuffer[]
                 {
-                    new ProgramBuffer(EcatProjectProgramType, EcatHeader(ui, Encoding.ASCII.GetBytes("ECATPROJ_HW4"))),
-                    new ProgramBuffer(EcatEniProgramType, EcatHeader(eni, new[] { (byte)(project.SyncCycleTime >> 8), (byte)project.SyncCycleTime })),
+                    new ProgramBuffer(EcatProjectProgramType, EcatHeader(ui, Encoding.ASCII.GetBytes(EcatProjectName))),
+                    new ProgramBuffer(EcatEniProgramType, EniProgram(project, eni)),
                 }, SystemData, null, default);
                 return true;
             });
@@ -54,7 +55,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             RunEcat(() => OnFinishUploadECATProjectEvent, () =>
             {
                 var ui = ReadProgram((byte)SlaveID, EcatProjectProgramType, EcatHeaderLength, EcatLength);
-                if (Encoding.ASCII.GetString(ui, 8, 18).TrimEnd('\0') != "ECATPROJ_HW4")
+                if (Encoding.ASCII.GetString(ui, 8, 18).TrimEnd('\0') != EcatProjectName)
                 {
                     throw new InvalidDataException("0200.0007");
                 }
@@ -72,8 +73,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
             RunEcat(() => OnFinishECATOnlineCompare, () =>
             {
                 var eni = File.ReadAllBytes(Path.Combine(project.GenerateFileDirectory, "eni.lzma"));
-                var local = EcatHeader(eni, new[] { (byte)(project.SyncCycleTime >> 8), (byte)project.SyncCycleTime });
-                return ReadProgram((byte)SlaveID, EcatEniProgramType, EcatHeaderLength, EcatLength).SequenceEqual(local);
+                return ReadProgram((byte)SlaveID, EcatEniProgramType, EcatHeaderLength, EcatLength).SequenceEqual(EniProgram(project, eni));
             });
         }
 
@@ -101,6 +101,9 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
                 finished()?.Invoke(message, status);
             });
         }
+
+        /// <summary>The ENI behind its header, which carries the master's cycle time.</summary>
+        private static byte[] EniProgram(ECATProject project, byte[] eni) => EcatHeader(eni, new[] { (byte)(project.SyncCycleTime >> 8), (byte)project.SyncCycleTime });
 
         private static long EcatLength(byte[] header) => header.Take(8).Aggregate(0L, (length, b) => length << 8 | b);
 

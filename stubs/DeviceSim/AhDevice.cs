@@ -94,6 +94,19 @@ namespace DeviceSim
             }
         }
 
+        /// <summary>The answer to a 0x42 command: unit, 0x42, command, byte count (2), data.</summary>
+        protected byte[] Reply(byte command, byte[] data)
+        {
+            var reply = new byte[5 + data.Length];
+            reply[0] = UnitId;
+            reply[1] = 0x42;
+            reply[2] = command;
+            reply[3] = (byte)(data.Length >> 8);
+            reply[4] = (byte)data.Length;
+            data.CopyTo(reply, 5);
+            return reply;
+        }
+
         /// <summary>body: unit, 0x42, command, byte count, fields.</summary>
         protected virtual byte[] Answer(byte[] body)
         {

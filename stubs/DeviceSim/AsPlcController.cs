@@ -149,18 +149,6 @@ namespace DeviceSim
             }
         }
 
-        private byte[] Reply(byte command, byte[] data)
-        {
-            var reply = new byte[5 + data.Length];
-            reply[0] = UnitId;
-            reply[1] = 0x42;
-            reply[2] = command;
-            reply[3] = (byte)(data.Length >> 8);
-            reply[4] = (byte)data.Length;
-            data.CopyTo(reply, 5);
-            return reply;
-        }
-
         /// <summary>body: unit, 0x2B, 0x0E, read code, object id: the objects from that id on (4: that one).</summary>
         private byte[] Identify(byte[] body)
         {

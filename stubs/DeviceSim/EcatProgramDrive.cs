@@ -21,14 +21,7 @@ namespace DeviceSim
                 data[5] = (byte)State;
             else if (body.Length > 6)
                 State = (ushort)(body[6] == 1 ? 1 : 0);
-            var reply = new byte[5 + data.Length];
-            reply[0] = UnitId;
-            reply[1] = 0x42;
-            reply[2] = body[2];
-            reply[3] = (byte)(data.Length >> 8);
-            reply[4] = (byte)data.Length;
-            data.CopyTo(reply, 5);
-            return reply;
+            return Reply(body[2], data);
         }
     }
 }

@@ -9,18 +9,13 @@ namespace DeviceSim
         {
             if (body.Length < 13 || body[1] != 0x42 || body[2] != 0x21 || body[5] != 0xFF || body[6] != 0xFF)
                 return base.Answer(body);
-            int words = body[11] << 8 | body[12], length = 4 + words * 2;
-            var reply = new byte[5 + length];
-            reply[0] = UnitId;
-            reply[1] = 0x42;
-            reply[2] = 0x21;
-            reply[3] = (byte)(length >> 8);
-            reply[4] = (byte)length;
-            reply[5] = 0xFF;
-            reply[6] = 0xFF;
-            reply[7] = (byte)(words >> 8);
-            reply[8] = (byte)words;
-            return reply;
+            int words = body[11] << 8 | body[12];
+            var data = new byte[4 + words * 2];
+            data[0] = 0xFF;
+            data[1] = 0xFF;
+            data[2] = (byte)(words >> 8);
+            data[3] = (byte)words;
+            return Reply(0x21, data);
         }
     }
 }
