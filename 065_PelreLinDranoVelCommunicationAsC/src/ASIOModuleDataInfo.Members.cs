@@ -135,13 +135,14 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
         }
 
         /// <summary>
-        /// The parameter (I/O configuration) words of a module of the CPU rack.
+        /// The parameter (I/O configuration) words of a module of the CPU rack; moduleIndex is the module number the
+        /// callers request, from 1.
         /// </summary>
         internal void SetCPUParaData(int moduleIndex, byte[] paraData)
         {
-            if (CPUModuleList != null && moduleIndex >= 0 && moduleIndex < CPUModuleList.Count)
+            if (CPUModuleList != null && moduleIndex >= 1 && moduleIndex <= CPUModuleList.Count)
             {
-                CPUModuleList[moduleIndex].ParameterData = new ParameterData { Raw = paraData };
+                CPUModuleList[moduleIndex - 1].ParameterData = new ParameterData { Raw = paraData };
             }
         }
 

@@ -4,6 +4,9 @@ using PelreLin.DranoVel.Communication.Tunnel.AS;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
+using System.Text;
+using PelreLin.DranoVel.Communication.CommProcessUtility;
  
 namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
 {  
@@ -28,8 +31,8 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
     {
       get
       {
-        // The amount is 0 for every state of this object.
-        return 0;
+        // Upper limit of modules in one MPU section.
+        return 9;
       }
     }
 
@@ -39,70 +42,54 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
     public int RTUAmount
     {
       get { 
-            // The amount is 0 for every state of this object.
-            return 0;
+            // Zero when RTUGroupList is null or empty.
+            return RTUGroupList?.Count ?? 0;
            }
     }
       
     /// <summary>
     /// Gets or sets current RTU index.
     /// </summary>
-    public int CurRTUIndex
-    {
-      get
-      {
-        // The index is always 0, so the first table is the one in use.
-        return 0;
-      }
-
-      // The assigned value is not stored, so reading CurRTUIndex afterwards still gives 0.
-      set
-      {    
-      }
-    }
+    public int CurRTUIndex { get; set; }
 
     /// <summary>
     /// Gets the MPU section amount list.
     /// </summary>
     public ObservableCollection<int> MPUSectionAmount
     {
+      // Rebuilt on every read, splitting MPUModuleAmount into sections of at most
+      // FragmentModuleAmount; e.g. 20 modules give 9, 9, 2.
       get {
-            // Callers always get null here, so enumerating the result needs a null check first.
-            return null;
+            var sections = new ObservableCollection<int>();
+            for (int amount = MPUModuleAmount; amount > 0; amount -= FragmentModuleAmount)
+            {
+                sections.Add(Math.Min(amount, FragmentModuleAmount));
+            }
+            return sections;
          }
     }
 
     /// <summary>
     /// Gets or sets the MPU Module section index cached by GUI.
     /// </summary>
-    public int MPUSectionNo
-    {
-      get
-      {
-        return 0;
-      }
-
-      // The assigned value is not stored, so reading MPUSectionNo afterwards still gives 0.
-      set
-      {    
-      }
-    }
+    public int MPUSectionNo { get; set; }
 
     /// <summary>
-    /// Gets or sets the MPU module amount modified in the CommProcess.
+    /// Gets or sets the MPU module amount modified in the CommProcess; setting it stands that many modules (their table
+    /// not read yet) in CurMPUModuleGrp, which HasMPUModule asks right after the amount is read.
     /// </summary>
-    public int MPUModuleAmount 
+    public int MPUModuleAmount
     {
-      get
-      {
-        return 0;
-      }
-
-      // The assigned value is not stored, so reading MPUModuleAmount afterwards still gives 0.
+      get { return mpuModuleAmount; }
       set
-      {    
+      {
+        mpuModuleAmount = value;
+        CurMPUModuleGrp.Clear();
+        CurMPUModuleGrp.AddRange(Enumerable.Range(0, value).Select(i => new MPUModuleEntry { ModuleType = ModuleType.Defined }));
       }
     }
+
+    private int mpuModuleAmount;
 
     /// <summary>
     /// Gets the flag indicate whether has available MPU module.
@@ -122,18 +109,7 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
     /// <summary>
     /// Gets or sets the remote module amount list.
     /// </summary>
-    public ObservableCollection<byte> RemoteModuleAmountList
-    {
-      get
-      {
-        // The getter always yields null, so a list given to the setter is not read back.
-        return null;
-      }
-
-      set
-      {
-      }
-    }
+    public ObservableCollection<byte> RemoteModuleAmountList { get; set; }
 
     /// <summary>
     /// Gets the flag indicate whether has available remote module.
@@ -262,8 +238,29 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
     /// </summary>
     public uint CalculateIOTableCode()
     {
-        // The result is always 0, whatever modules are currently loaded.
-        return 0;
+        // order grows by one for each module counted, across the main rack and all remote racks;
+        // a main-rack module counts 2 and its list position, a remote one its rack and
+        // its group and slot (slot 0 is group 1 slot 0, slot j after it group 2 slot j - 1), i.e. j + 1.
+        int sum = 0;
+        int order = 1;
+        for (int i = 0; i < CPUModuleList?.Count; i++)
+        {
+            if (CPUModuleList[i].ConfigData.moduleID != 0)
+            {
+                sum += order++ * (2 + i + ModuleCode(CPUModuleList[i]));
+            }
+        }
+        for (int i = 0; i < RTUGroupList?.Count; i++)
+        {
+            for (var j = 0; j < RTUGroupList[i].RTUModuleList?.Count; j++)
+            {
+                if (RTUGroupList[i].RTUModuleList[j].ConfigData.moduleID != 0)
+                {
+                    sum += order++ * (i + 1 + j + 1 + ModuleCode(RTUGroupList[i].RTUModuleList[j]));
+                }
+            }
+        }
+        return (uint)Convert.ToInt64(sum);
     }
 
     /// <summary>
@@ -272,8 +269,46 @@ namespace PelreLin.DranoVel.Communication.AsCommProcessMgr
     /// <param name="curRTUIndex">RTU index</param>
     public uint CalculateIOTableCodeV2(int curRTUIndex)
     {
-        // The result is 0 for every curRTUIndex, so every table yields the same code.
-        return 0;
+        // As the remote part of CalculateIOTableCode, counting only the module at position
+        // curRTUIndex inside each rack.
+        int sum = 0;
+        int order = 1;
+        for (int i = 0; i < RTUGroupList?.Count; i++)
+        {
+            var modules = RTUGroupList[i].RTUModuleList;
+            if (curRTUIndex < modules?.Count && modules[curRTUIndex].ConfigData.moduleID != 0)
+            {
+                sum += order++ * (i + 1 + curRTUIndex + 1 + ModuleCode(modules[curRTUIndex]));
+            }
+        }
+        return (uint)Convert.ToInt64(sum);
+    }
+
+    // A module's configuration terms and its parameters: text by its characters, numbers
+    // weighted by their 1-based position, floats by the bits of their host-order bytes.
+    private static int ModuleCode(PhysicalModule module)
+    {
+        var c = module.ConfigData;
+        int sum = c.ConvertModuleID() + c.ConvertVersion() + c.ConvertInputDeviceName() + c.ConvertInputStartNo() + c.ConvertInputLength()
+            + c.ConvertOutputDeviceName() + c.ConvertOutputStartNo() + c.ConvertOutputLength();
+        int index = 1;
+        foreach (var para in module.ParameterData?.AllParameterDataList.Select(x => x.Value) ?? Enumerable.Empty<object>())
+        {
+            if (para is byte[] text)
+            {
+                sum += Encoding.UTF8.GetString(text).Sum(ch => (int)ch);
+            }
+            else if (para is float || para is double)
+            {
+                sum += index * (int)Convert.ToInt64(BitConverter.ToString(CommProcessUtilies.ToByteArray(para, BitConverter.IsLittleEndian)).Replace("-", ""), 16);
+            }
+            else
+            {
+                sum += index * (int)Convert.ToInt64(para);
+            }
+            index++;
+        }
+        return sum;
     }
         
     /// <summary>

@@ -74,9 +74,10 @@ namespace SolsaVel.Common.Utility.Extension
 
         /// <summary>
         /// The text as a UTF-8 field of the given byte length, cut or padded with zeros; with
-        /// isByteSwap the two bytes of each word change places, as the controller's words hold them.
+        /// isByteSwap the two bytes of each word change places. Unswapped by default: the axis and cam
+        /// decoders (168, 174, 178) read the names back as plain UTF-8.
         /// </summary>
-        public static byte[] ConvertToUtf8Bytes(this string text, int length, bool isByteSwap = true)
+        public static byte[] ConvertToUtf8Bytes(this string text, int length, bool isByteSwap = false)
         {
             byte[] field = new byte[length];
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text ?? string.Empty);

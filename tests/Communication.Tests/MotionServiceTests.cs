@@ -144,7 +144,7 @@ namespace Communication.Tests
         }
 
         [Fact]
-        public void AxesCreatedEditedSavedLoadedDeletedAndDownloaded()
+        public void AxesCreatedEditedSavedLoadedDeletedDownloadedAndUploaded()
         {
             using (var controller = new ProgramDrive())
             using (var host = new CommgrHost())
@@ -180,6 +180,16 @@ namespace Communication.Tests
 
                 opened.Download("", "", new DeviceInfomation { AH_PLC_State = ControllerState.Stop }, null);
                 Assert.Equal(((AxisPoolManagerDVP)opened.Package.Manager).CreateCommunicationDataFromObject(), controller.Programs[0x0103]);
+
+                // A new project's axes: with no new-axis dialog, they come up from the controller (123's UploadManager calls
+                // AxisService.Upload, which restores them on the UI dispatcher through Dispatcher.Invoke with a cancellation
+                // token, a member Mono's WindowsBase lacks: the test takes that hop itself).
+                var uploaded = new AxisService(NewPlc(), new ASCommProcessMgr(new ControllerLink(setup)), null);
+                byte[] block = new ASCommProcessMgr(new ControllerLink(setup)).UploadAxis("", "", new DeviceInfomation { AH_PLC_State = ControllerState.Stop }, null);
+                ((AxisPoolManagerDVP)uploaded.Package.Manager).RestoreCommunicationDataToObject(block);
+                var up = (AxisSettingDVP)Assert.Single(uploaded.Package.Manager.GetAxes());
+                Assert.Equal("X", up.IdentifierName.RString);
+                Assert.Equal("10000", up.GroupItemBinding.Para_MotorPulsePerRound.GetValue());
                 setup.Dispose();
             }
         }

@@ -14,7 +14,13 @@ namespace HardwareConfig.Tests
     /// </summary>
     internal static class AhDescriptionFiles
     {
-        private const string Slots = @"<Slots><Slot Id=""0""><Item Type=""CPU"" /></Slot><Slot Id=""1""><Item Type=""DIO"" /></Slot><Slot Id=""2""><Item Type=""DIO"" /></Slot></Slots>";
+        // Racks of redundant power (rack code 5, slots 0 and 1 left empty), as the .dlhw save needs a
+        // power code that the parser reads for no AH power module. (The description files are kept in a
+        // folder that test runs may share: a product code is installed with the same content everywhere.)
+        private const string Slots = @"<Slots><Slot Id=""0""><Item Type=""Redundant"" /></Slot><Slot Id=""1""><Item Type=""Redundant"" /></Slot><Slot Id=""2""><Item Type=""CPU"" /></Slot><Slot Id=""3""><Item Type=""DIO"" /></Slot></Slots>";
+
+        /// <summary>The racks of the set, as a CPU names them.</summary>
+        internal const string Backplanes = @"<SupportBackplane><Item Id=""1"" BackplaneId=""00005B73"" CommunicationRackId=""0005"" IsDefault=""1"" IsMain=""1"" /><Item Id=""2"" BackplaneId=""00005B74"" CommunicationRackId=""0005"" IsDefault=""0"" IsMain=""0"" /></SupportBackplane>";
 
         static AhDescriptionFiles()
         {
@@ -47,14 +53,17 @@ namespace HardwareConfig.Tests
             return DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.DDF, new DdfDevice { ProdClass = "PLC", ProdCode = code }).ReturnValue;
         }
 
-        /// <summary>Installs the set; gives the device ids of the CPU, the expansion rack, the module and the main-group-only module.</summary>
+        /// <summary>Installs the set, as the configurator saves and opens it back (.ini, .dlhw, .hw, .hwc); gives
+        /// the device ids of the CPU, the expansion rack, the module and the main-group-only module.</summary>
         public static (int Cpu, int Rack, int Dio, int MainOnly) InstallSet(string folder)
         {
-            int cpu = Install(folder, "0x5A71", "AHCPU-T", "CPU", @"<SupportBackplane><Item Id=""1"" BackplaneId=""5B71"" IsDefault=""1"" IsMain=""1"" /><Item Id=""2"" BackplaneId=""5B72"" IsDefault=""0"" IsMain=""0"" /></SupportBackplane>");
-            Install(folder, "0x5B71", "AHBP03M-T", "CPURACK", Slots);
-            int rack = Install(folder, "0x5B72", "AHBP03E-T", "EXPRACK", Slots.Replace(@"Type=""CPU""", @"Type=""DIO"""));
-            int dio = Install(folder, "0x5C71", "AH16DI-T", "DIO", @"<InstallRestrictions><Module Position=""2"" SupportGroup=""2"" /></InstallRestrictions>");
-            int mainOnly = Install(folder, "0x5C72", "AH16DO-T", "DIO", "");
+            int dio = Install(folder, "0x00005C71", "AH16DI-T", "DIO", @"<InstallRestrictions><Module Position=""2"" SupportGroup=""2"" /></InstallRestrictions><MachineCode><Module Code=""5C71"" /></MachineCode>");
+            int mainOnly = Install(folder, "0x00005C72", "AH16DO-T", "DIO", @"<MachineCode><Module Code=""5C72"" /></MachineCode>");
+            // Product codes as long as the .ini save reads them (its last 7 digits); a CPU of a family with device-range limits (AHCPU500-EN, its real machine code E007); its racks named as 027's parser
+            // reads AH racks (MBD_XD main, EBD expansion), with the rack codes the .ini save writes.
+            int cpu = Install(folder, "0x00005A73", "AHCPU500-EN", "CPU", Backplanes + @"<MachineCode><Module Code=""E007"" /><CPU Code=""5A73"" /></MachineCode>");
+            Install(folder, "0x00005B73", "AHBP03M-C", "MBD_XD", Slots + @"<MachineCode><Module Code=""5B73"" /><MBD Code=""0005"" /></MachineCode>");
+            int rack = Install(folder, "0x00005B74", "AHBP03E-C", "EBD", Slots.Replace(@"Type=""CPU""", @"Type=""DIO""") + @"<MachineCode><Module Code=""5B74"" /><EBD Code=""0005"" /></MachineCode>");
             return (cpu, rack, dio, mainOnly);
         }
     }

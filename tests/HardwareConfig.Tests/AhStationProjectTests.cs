@@ -28,23 +28,14 @@ namespace HardwareConfig.Tests
         {
             using (HwConfigToolTests.Start())
             {
-                int dio = AhDescriptionFiles.Install(folder, "0x00005C71", "AH16DI-T", "DIO", @"<InstallRestrictions><Module Position=""2"" SupportGroup=""2"" /></InstallRestrictions><MachineCode><Module Code=""5C71"" /></MachineCode>");
-                int mainOnly = AhDescriptionFiles.Install(folder, "0x00005C72", "AH16DO-T", "DIO", @"<MachineCode><Module Code=""5C72"" /></MachineCode>");
-                // Racks of redundant power (rack code 5, slots 0 and 1 left empty), as the .dlhw save needs a
-                // power code that the parser reads for no AH power module.
-                string slots = @"<Slots><Slot Id=""0""><Item Type=""Redundant"" /></Slot><Slot Id=""1""><Item Type=""Redundant"" /></Slot><Slot Id=""2""><Item Type=""CPU"" /></Slot><Slot Id=""3""><Item Type=""DIO"" /></Slot></Slots>";
-                // Product codes as long as the .ini save reads them (its last 7 digits); a CPU of a family with device-range limits (AHCPU500-EN, its real machine code E007); its racks named as 027's parser
-                // reads AH racks (MBD_XD main, EBD expansion), with the rack codes the .ini save writes.
-                int cpu = AhDescriptionFiles.Install(folder, "0x00005A73", "AHCPU500-EN", "CPU", @"<SupportBackplane><Item Id=""1"" BackplaneId=""00005B73"" CommunicationRackId=""0005"" IsDefault=""1"" IsMain=""1"" /><Item Id=""2"" BackplaneId=""00005B74"" CommunicationRackId=""0005"" IsDefault=""0"" IsMain=""0"" /></SupportBackplane><MachineCode><Module Code=""E007"" /><CPU Code=""5A73"" /></MachineCode>");
-                AhDescriptionFiles.Install(folder, "0x00005B73", "AHBP03M-C", "MBD_XD", slots + @"<MachineCode><Module Code=""5B73"" /><MBD Code=""0005"" /></MachineCode>");
-                int expansion = AhDescriptionFiles.Install(folder, "0x00005B74", "AHBP03E-C", "EBD", slots.Replace(@"Type=""CPU""", @"Type=""DIO""") + @"<MachineCode><Module Code=""5B74"" /><EBD Code=""0005"" /></MachineCode>");
+                var ids = AhDescriptionFiles.InstallSet(folder);
                 UserProject.SetNameAndDirectory("Plant", Path.Combine(folder, "Plant"));
-                var stationId = UserProject.Station.AddStation(cpu);
+                var stationId = UserProject.Station.AddStation(ids.Cpu);
                 var station = UserProject.Station.GetStationBases().Single(x => x.Id == stationId);
                 var op = station.GetNodeOperatorAH(station.MasterNodeId);
-                Guid rack = op.AddRack(expansion);
-                Assert.True(op.AddModuleToSlot(rack, 3, dio, true).Result);
-                Assert.True(op.AddModuleToSlot(op.GetAllRackId().First(), 3, mainOnly, true).Result);
+                Guid rack = op.AddRack(ids.Rack);
+                Assert.True(op.AddModuleToSlot(rack, 3, ids.Dio, true).Result);
+                Assert.True(op.AddModuleToSlot(op.GetAllRackId().First(), 3, ids.MainOnly, true).Result);
 
                 string[] Modules(SolsaVel.Station.StationBase s) => s.MasterNode.GetAllModuleInfoList().Select(x => x.Modulebase.FieldBus.HardwareConfiguration.ProductInfo.Name).ToArray();
                 var modules = Modules(station);

@@ -43,27 +43,26 @@ namespace HardwareConfig.Tests
 
                 Guid rack = op.AddRack(ids.Rack);
                 Assert.NotEqual(Guid.Empty, rack);
-                var added = op.AddModuleToSlot(rack, 1, ids.Dio, true);
+                var added = op.AddModuleToSlot(rack, 3, ids.Dio, true);
                 Assert.True(added.Result, added.ErrorMessage);
 
                 var refused = op.AddModuleToSlot(rack, 2, ids.MainOnly, true);
                 Assert.False(refused.Result);
                 Assert.Contains("main group", refused.ErrorMessage);
-                Assert.True(op.AddModuleToSlot(mainRack, 1, ids.MainOnly, true).Result);
+                Assert.True(op.AddModuleToSlot(mainRack, 3, ids.MainOnly, true).Result);
 
-                Assert.True(view.CopyForReal(rack, added.ReturnValue, 1, false));
+                Assert.True(view.CopyForReal(rack, added.ReturnValue, 3, false));
                 Assert.True(view.PasteModule(rack, 2, true).Result);
                 var pasted = op.GetModuleBaseBySlotIndex(rack, 2);
                 Assert.NotEqual(added.ReturnValue, pasted.Id);
-
-                // A cut module moves on paste.
-                Assert.True(view.CutForReal(rack, added.ReturnValue, 1, false));
-                Assert.True(view.PasteModule(rack, 0, true).Result);
-                Assert.Null(op.GetModuleBaseBySlotIndex(rack, 1));
-                Assert.NotNull(op.GetModuleBaseBySlotIndex(rack, 0));
-
                 Assert.True(view.DeleteModule(rack, pasted.Id, 2, true));
                 Assert.Null(op.GetModuleBaseBySlotIndex(rack, 2));
+
+                // A cut module moves on paste.
+                Assert.True(view.CutForReal(rack, added.ReturnValue, 3, false));
+                Assert.True(view.PasteModule(rack, 2, true).Result);
+                Assert.Null(op.GetModuleBaseBySlotIndex(rack, 3));
+                Assert.NotNull(op.GetModuleBaseBySlotIndex(rack, 2));
 
                 UserProject.Station.RemoveStation(stationId);
             }

@@ -33,14 +33,14 @@ namespace HardwareConfig.Tests
                 var stationId = UserProject.Station.AddStation(ids.Cpu);
                 var nodeId = UserProject.Station.GetStationBases().Single(x => x.Id == stationId).MasterNodeId;
                 var op = UserProject.Node.GetNodeOperator(nodeId).NodeInfoShell.GetNodeOperatorAH();
-                Assert.True(op.AddModuleToSlot(op.GetAllRackId().First(), 1, ids.Dio, true).Result);
+                Assert.True(op.AddModuleToSlot(op.GetAllRackId().First(), 3, ids.Dio, true).Result);
 
                 using (var list = new Form_PurchasingList(nodeId))
                 {
                     var focus = typeof(Form_PurchasingList).GetField("_focusButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
                     var actions = (System.Collections.IDictionary)typeof(Form_PurchasingList).GetField("_actionDictionary", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
                     var names = ((Form_PurchasingList.ViewController)actions[focus]).ProductViewModelList.Select(x => x.Name).ToList();
-                    Assert.Contains("AHCPU-T", names);
+                    Assert.Contains("AHCPU500-EN", names);
                     Assert.Contains("AH16DI-T", names);
                 }
 

@@ -84,8 +84,8 @@ namespace Motion.Tests
             Assert.Equal(3, points.NodeControlPointList.Count);
         }
 
-        // The package's factory gives each controller series its own cam manager, and a cam made
-        // through it is saved to its XML and loaded by that series' cam classes.
+        // The package's factory gives each controller series its own cam manager and cam page (under
+        // Xvfb), and a cam made through it is saved to its XML and loaded by that series' cam classes.
         [Theory]
         [InlineData(PlcMachineNames.AH10EMC, typeof(ECamManagerAH))]
         [InlineData(PlcMachineNames.DVP15MC, typeof(ECamManagerWJ))]
@@ -100,6 +100,8 @@ namespace Motion.Tests
             Assert.IsType(managerType, manager);
             ECamData cam = NewCam(manager);
             cam.ControlPointManager.InsertNodeControlPoint(new Vector(30, 100));
+            using (var page = package.CreateUserControl(cam))
+                Assert.StartsWith(managerType.Namespace.Replace(".Model", ".UI"), ((PelreLin.Component.Common.UI.XtraUserControlBase)page).GetViewModel().GetType().Namespace);
 
             XmlElement saved = cam.ToXmlElement(new XmlDocument());
             var loaded = (ECamData)new DevicePackageECam().CreateManager(machineName, "<DeviceInformation/>").CreateECamData();

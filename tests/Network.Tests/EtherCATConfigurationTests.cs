@@ -89,6 +89,10 @@ namespace Network.Tests
           <Index>#x1a00</Index><Name>Inputs</Name>
           <Entry><Index>#x6000</Index><SubIndex>1</SubIndex><BitLen>8</BitLen><Name>DI</Name><DataType>USINT</DataType></Entry>
         </TxPdo>
+        <TxPdo Sm=""0"">
+          <Index>#x1a01</Index><Name>Extra</Name>
+          <Entry><Index>#x6010</Index><SubIndex>1</SubIndex><BitLen>8</BitLen><Name>AI</Name><DataType>USINT</DataType></Entry>
+        </TxPdo>
       </Device>
     </Devices>
   </Descriptions>
@@ -108,13 +112,15 @@ namespace Network.Tests
             Assert.True(id.Result, id.ErrorMessage);
 
             var manager = new EtherCATManager(new Controller(folder));
-            var network = (PelreLin.DranoVel.Network.EtherCAT.Network)typeof(EtherCATManager)
-                .GetMethod("GetNetwork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, null);
+            var network = NetworkOf(manager);
             var first = network.InsertSlave(network.MasterNode.Id, id.ReturnValue, SolsaVel.ProjectFile.V0008.Port.B);
             Assert.True(first.Result, first.ErrorMessage);
             Assert.True(network.InsertSlave(first.ReturnValue, id.ReturnValue, SolsaVel.ProjectFile.V0008.Port.B).Result);
             return manager;
         }
+
+        private static PelreLin.DranoVel.Network.EtherCAT.Network NetworkOf(EtherCATManager manager) => (PelreLin.DranoVel.Network.EtherCAT.Network)typeof(EtherCATManager)
+            .GetMethod("GetNetwork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, null);
 
         [Fact]
         public void SlavesGetProcessImageAddressesAndTheSavedProjectOpensOnlyWhileTheirEsiIsThere()
@@ -131,7 +137,11 @@ namespace Network.Tests
             var tags = manager.GenerateEcatTagInfosBySecName(out var message);
 
             Assert.True(tags != null, message);
-            Assert.Equal(new[] { ("Door", "AR0"), ("Lamp", "AR1") }, tags.Values.Select(x => (x.Variable, x.Address)));
+            Assert.Equal(new[] { ("Door", "AR0"), ("Lamp", "AR2") }, tags.Values.Select(x => (x.Variable, x.Address)));
+            // The first slave's optional PDO is taken out of its mapping (the PDO table's check box): the
+            // second slave's input moves up by the word that PDO took.
+            NetworkOf(manager).Slaves.Single(x => x.Id == slaves[0]).PdoMapping.TxPdos.Single(x => x.Index == 0x1A01).IsAssigned = false;
+            Assert.Equal(new[] { ("Door", "AR0"), ("Lamp", "AR1") }, manager.GenerateEcatTagInfosBySecName(out message).Values.Select(x => (x.Variable, x.Address)));
 
             // Saved with the controller project and opened in another controller's configuration.
             var project = Path.Combine(folder, "PLC0");

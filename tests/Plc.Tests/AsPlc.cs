@@ -18,9 +18,7 @@ namespace Plc.Tests
 {
     /// <summary>
     /// An AS controller of the main application: its description file installed into the device data
-    /// folder. The project creates it with DeviceCommonFunctionManager.CreateDeviceByDDF (class AS);
-    /// under Mono AS's constructor stops where the programming library builds its WPF tree
-    /// (DIATreeView : TreeView), so the tests build the PLC device base and the function nodes AS adds.
+    /// folder. The project creates it with DeviceCommonFunctionManager.CreateDeviceByDDF (class AS).
     /// </summary>
     internal static class AsPlc
     {
@@ -33,6 +31,7 @@ namespace Plc.Tests
             ("0x0C01", "AS332T-A", "RCDevice"),
             ("0x0C02", "AS16AP11T-A", "DIO"),
             ("0x0C03", "AS-FEN02", "NIO"),
+            ("0x0C05", "AS324MT-A", "MainCPU"), // the CPU module from which the module-setting download counts the slots
         };
 
         private class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource

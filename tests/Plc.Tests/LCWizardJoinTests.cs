@@ -23,10 +23,10 @@ namespace Plc.Tests
 
         internal static void InstallLoadCellModule()
         {
-            string param(int no, int min, int max, int def) =>
-                $@"<Param-{no} Name=""P{no}"" Field=""3"" UnitName="""" Address=""0x{no:X4}"" Min=""{min}"" Max=""{max}"" Default=""{def}"" />";
+            string param(int no, int min, int max, int def, string type = "u16") =>
+                $@"<Param-{no} Name=""P{no}"" Field=""3"" UnitName="""" Address=""0x{no:X4}"" Min=""{min}"" Max=""{max}"" Default=""{def}"" Type=""{type}"" Size=""{(type == "s32" ? 4 : 2)}"" />";
             string parameters = string.Concat(new[] { 0, 6 }.Select(b =>
-                param(b + 1, 1, 100, 5) + param(b + 2, 0, 3, 0) + param(b + 3, 1, 3, 2) + param(b + 4, 0, 200000, 0) + param(b + 5, 0, 200000, 0) + param(b + 6, 0, 200000, 0)));
+                param(b + 1, 1, 100, 5) + param(b + 2, 0, 3, 0, "s16") + param(b + 3, 1, 3, 2) + param(b + 4, 0, 200000, 0, "s32") + param(b + 5, 0, 200000, 0, "s32") + param(b + 6, 0, 200000, 0, "s32")));
             string xml = $@"<DDF>
   <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
   <Product><OrigVersion FWVer=""1.00"">

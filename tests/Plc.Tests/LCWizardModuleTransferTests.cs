@@ -39,7 +39,7 @@ namespace Plc.Tests
         }
 
         /// <summary>The controller's communication set to the manager's driver, applied and connected (as OnlineAs does).</summary>
-        private static void Connect(AsPlc.Controller plc, CommgrHost host, AsModuleCrController controller)
+        internal static void Connect(AsPlc.Controller plc, CommgrHost host, AsModuleCrController controller)
         {
             string address = "127.0.0.1:" + controller.Port;
             var driver = new CommgrDriver

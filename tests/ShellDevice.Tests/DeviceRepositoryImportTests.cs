@@ -34,7 +34,10 @@ namespace ShellDevice.Tests
         {
             var languageManager = new LanguageManager();
             languageManager.AddResource(new NoTexts());
-            IoC.GetInstance = (type, key) => type == typeof(ILanguageManager) ? languageManager : null;
+            var events = new EventAggregator();
+            IoC.GetInstance = (type, key) => type == typeof(ILanguageManager) ? languageManager : type == typeof(IEventAggregator) ? events : null;
+            // A language chosen, as the shell does at its start: a drive's communication thread (of the other tests) takes its culture and fails on none.
+            languageManager.ChangeLanguage("en-US", false);
             UIFrameworkManager.LanguageManager = languageManager;
             // The installed program's EtherNet/IP and CANopen index files, without entries.
             foreach (string index in new[] { EdsManager.GetEIPIndexPath(), EdsManager.GetCANIndexPath() })

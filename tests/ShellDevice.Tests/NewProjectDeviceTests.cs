@@ -51,9 +51,13 @@ namespace ShellDevice.Tests
                 typeof(PelreLin.DranoVel.UIFramework.Modules.Bar.BarManager), typeof(PelreLin.DIAStudio.UIFramework.Commands.CommandManager),
                 // The project and device nodes' context menus take these from the command manager, which imports every command (CommandBases' InheritedExport).
                 typeof(CopyCommand), typeof(PasteCommand), typeof(DeleteCommand), typeof(UploadCommand), typeof(DownloadCommand), typeof(OnlineCommand), typeof(OfflineCommand), typeof(UpdateDeviceCommand), typeof(PropertyCommand)));
+            container.ComposeExportedValue<IEventAggregator>(new EventAggregator());
             ((LanguageManager)container.GetExportedValue<ILanguageManager>()).AddResource(new NoTexts());
             IoC.GetInstance = (service, key) => container.GetExportedValues<object>(string.IsNullOrEmpty(key) ? AttributedModelServices.GetContractName(service) : key).FirstOrDefault();
             IoC.GetAllInstances = service => container.GetExportedValues<object>(AttributedModelServices.GetContractName(service));
+            // A language chosen, as the shell does at its start: the drive's communication thread (VFDCommProcessMgr.CommThreadLoop)
+            // takes its culture, and on none throws and calls itself again until its stack overflows.
+            container.GetExportedValue<ILanguageManager>().ChangeLanguage("en-US", false);
             new System.Windows.Application();
             ProjectGeneralSettingOption.Instance().IsProjectBackup = false;
             InstallDriveDdf();

@@ -189,9 +189,10 @@ namespace SolsaVel.Common.Communication.Protocol.AH
     {
         public ushort Enable { get; set; }
         public ushort StationId { get; set; }
-        public byte[] RemoteIp { get; set; }
-        public byte[] RemoteDeviceType { get; set; }
-        public byte[] RemoteDeviceFirmwareVersion { get; set; }
+        // Sized as the packet holds them (an unused item, as the download pads the table, writes zeros).
+        public byte[] RemoteIp { get; set; } = new byte[4];
+        public byte[] RemoteDeviceType { get; set; } = new byte[8];
+        public byte[] RemoteDeviceFirmwareVersion { get; set; } = new byte[4];
         public ushort Reserved1 { get; set; }
         public byte Reserved2 { get; set; }
         public byte AddressType { get; set; }

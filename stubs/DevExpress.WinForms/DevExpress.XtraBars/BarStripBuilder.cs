@@ -60,7 +60,7 @@ namespace DevExpress.XtraBars
             if (combo != null && comboItems != null)
             {
                 combo.Items.Clear();
-                foreach (object entry in comboItems.Items) combo.Items.Add(entry);
+                foreach (object entry in comboItems.Items) combo.Items.Add(entry ?? string.Empty);
                 combo.SelectedItem = edit.EditValue;
             }
             var button = stripItem as ToolStripButton;

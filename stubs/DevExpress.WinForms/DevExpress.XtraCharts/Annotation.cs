@@ -3,8 +3,10 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraCharts
 {
-    public class Annotation
+    public class Annotation : System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         public string Name { get; set; } = string.Empty;
         public bool Visible { get; set; } = true;
         public bool AutoHeight { get; set; } = true;

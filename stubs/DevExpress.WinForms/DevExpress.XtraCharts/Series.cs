@@ -34,8 +34,10 @@ namespace DevExpress.XtraCharts
         }
     }
 
-    public class Series
+    public class Series : ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         object dataSource;
         bool visible = true;
 

@@ -4,8 +4,10 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraCharts
 {
-    public abstract class SeriesViewBase
+    public abstract class SeriesViewBase : System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         public Color Color { get; set; } = Color.SteelBlue;
         public bool ColorEach { get; set; }
         public Shadow Shadow { get; } = new Shadow();

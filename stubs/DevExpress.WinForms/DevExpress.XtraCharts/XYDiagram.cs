@@ -34,8 +34,10 @@ namespace DevExpress.XtraCharts
         public PaneAutoLayoutMode AutoLayoutMode { get; set; } = PaneAutoLayoutMode.Linear;
     }
 
-    public abstract class Diagram : DevExpress.Charts.Native.IDiagram
+    public abstract class Diagram : DevExpress.Charts.Native.IDiagram, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         internal ChartControl Owner { get; set; }
 
         /// <summary>The chart's client area.</summary>

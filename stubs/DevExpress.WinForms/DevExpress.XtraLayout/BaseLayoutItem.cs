@@ -11,8 +11,10 @@ namespace DevExpress.XtraLayout
         Custom
     }
 
-    public class BaseLayoutItem : Component
+    public class BaseLayoutItem : Component, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         LayoutVisibility visibility;
 
         public string Name { get; set; } = string.Empty;
@@ -53,7 +55,7 @@ namespace DevExpress.XtraLayout
         internal virtual void OnParentChanged() { }
     }
 
-    public class EmptySpaceItem : BaseLayoutItem
+    public class EmptySpaceItem : LayoutControlItem
     {
     }
 }

@@ -6,8 +6,10 @@ using DevExpress.XtraLayout.Utils;
 
 namespace DevExpress.XtraLayout
 {
-    public class LayoutControl : Panel
+    public class LayoutControl : Panel, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         LayoutControlGroup root;
 
         public LayoutControl()

@@ -9,7 +9,7 @@ namespace DevExpress.XtraLayout
         AllControls
     }
 
-    public class SplitterItem : BaseLayoutItem
+    public class SplitterItem : EmptySpaceItem
     {
         public event EventHandler PositionChanged;
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using PelreLin.DranoVel.Plc.Devices.AS;
 using PelreLin.DranoVel.Plc.Devices.DVP.Options;
 using PelreLin.DranoVel.Plc.Function.Calendar;
@@ -14,8 +15,8 @@ namespace PelreLin.DranoVel.PLC
         /// managers, the libraries and default variable sheets, the monitor, hardware configuration,
         /// EtherCAT, online manager, I/O mapping and data tracer/logger, the export and import
         /// managers, and the calendar, card utility, reset and initial-value function nodes.
-        /// No compilation manager of the DVP series stands in the tree yet: while
-        /// ispCompilationFunction is unset, the online (debug) manager that needs it is left out.
+        /// The ISP compilation function comes right after the POU tree node manager that its online
+        /// edit takes, and before the libraries, whose manager takes its DUT builder.
         /// </summary>
         private void InitialToolFunction()
         {
@@ -25,6 +26,8 @@ namespace PelreLin.DranoVel.PLC
                 InitialIntelliSenseFunction);
             InitialProgrammingRootNodeManager();
             ProgrammingProjectFunction.ProjectNotifyCenter.ProjectModified += ProgrammingModifiedEvent;
+            InitialIspCompilationFunction();
+            ispCompilationFunction.ProgResourceFunction.ProgResourceList.First().PropertyChanged += ProgResource_PropertyChanged;
             InitialLibraryManager();
             InitialDefaultVariableWorkSheets();
 
@@ -32,10 +35,7 @@ namespace PelreLin.DranoVel.PLC
             InitialPositionPlanTableFunction(ProgrammingModifiedEvent);
             InitialHWConfigFunction();
             InitialPlcEtherCAT();
-            if (ispCompilationFunction != null)
-            {
-                InitialPlcOnlineManager();
-            }
+            InitialPlcOnlineManager();
             InitialIOMappingManager();
             InitialOscilloscopeFunction();
 

@@ -24,6 +24,10 @@ namespace SolsaVel.Define.Protocol.HWCONFIG.Ddf
                 {DeviceType.AH_Series, DeviceRegistersInfoGeneral.Info_AH_General_Series},
                 // The AH5x0 CPUs, as GetDeviceType names them, read the AH map.
                 {DeviceType.AHCPU5x0, DeviceRegistersInfoGeneral.Info_AH_General_Series},
+                // The other AH CPUs, as their configuration's DeviceType names them, and the AH CPU families a connection's remote takes.
+                {DeviceType.AH500, DeviceRegistersInfoGeneral.Info_AH_General_Series},
+                {DeviceType.AHCPU5x1, DeviceRegistersInfoGeneral.Info_AH_General_Series},
+                {DeviceType.AHCPU560, DeviceRegistersInfoGeneral.Info_AH_General_Series},
 
                 {DeviceType.DVP_EH3_SV2_SE, DeviceRegistersInfoDvpSeries.Info_DVP_EH3_SV2_SE},
                 {DeviceType.DVP_ES2_EX2, DeviceRegistersInfoDvpSeries.Info_DVP_ES2_EX2_SA2_SX2},

@@ -284,15 +284,19 @@ namespace PelreLin.DranoVel.Plc.Function.Parameter
 
                         break;
                     case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.UShort:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.UInt16:
                         parameterData.Add(__p.Address, (ushort)__p.BufferValue, isFromModule);
                         break;
                     case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Short:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Int16:
                         parameterData.Add(__p.Address, (short)__p.BufferValue, isFromModule);
                         break;
                     case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.UInt:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.UInt32:
                         parameterData.Add(__p.Address, (uint)__p.BufferValue, isFromModule);
                         break;
                     case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Int:
+                    case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Int32:
                         parameterData.Add(__p.Address, (int)__p.BufferValue, isFromModule);
                         break;
                     case PelreLin.DranoVel.Product.DescriptionFile.ParameterType.Float:

@@ -58,6 +58,8 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
 
             this.solutionManager = solutionManager;
             this.networkTreeNodeManager = new NetworkTreeNodeManager();
+            this.networkTreeNodeManager.AddDeviceTriggerEvent += AddDeviceFromProductList;
+            this.networkTreeNodeManager.AddScannedDeviceEvent += (model, prodCatalog) => { AddScannedDevice(model, prodCatalog); return null; };
             this.solutionManager.SolutionCreated += SolutionManager_SolutionCreated;
             this.solutionManager.SolutionClosed += SolutionManager_SolutionClosed;
 
@@ -402,6 +404,9 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
         {
             // A device added to an open project gets its node under the project's node, as at the project's creation.
             SetDeviceTreeNode(device, treeViewManager.TreeNodeItems.First(item => project.ContentID.Equals(item.ContentId)));
+            // and its node in the network configuration, with the scanned data when a scan added it (as OnDeviceClose removes it).
+            this.networkTreeNodeManager.SynchronizeAddDeviceInNWCONFIG(device, this.networkTreeNodeManager.IsAddByScan ? this.networkTreeNodeManager.AddScannedDevModel : null);
+            this.networkTreeNodeManager.IsAddByScan = false;
         }
         protected virtual void OnDeviceClose(IDevice device)
         {

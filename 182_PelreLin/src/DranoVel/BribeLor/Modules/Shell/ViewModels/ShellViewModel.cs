@@ -859,7 +859,10 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.ViewModels
                 Key = "BOP_LANGUAGE",
                 Glyph = new BitmapImage(new Uri("pack://application:,,,/PelreLin.DranoVel.PI;component/Resources/Images/Platform/BOP_Language.ico"))
             };
-            return new List<ICommandModel> { language };
+            CommandViewModel option = new CommandViewModel(string.Empty, DelegateCommandFactory.Create<object>(OnShowOptionPanel), null) { Key = "BOP_MENU_OPTION" };
+            CommandViewModel purchasingList = new CommandViewModel(string.Empty, DelegateCommandFactory.Create<object>(OnShowPurchasingListPanel), null) { Key = "BOP_MENU_PURCHASINGLIST" };
+            CommandViewModel deviceRepository = new CommandViewModel(string.Empty, DelegateCommandFactory.Create(OnShowDeviceRepositoryWizard), null) { Key = "BOP_DEVICE_REPOSITORY" };
+            return new List<ICommandModel> { language, option, purchasingList, deviceRepository };
         }
 
         protected virtual List<ICommandModel> CreateWindowCommands()
