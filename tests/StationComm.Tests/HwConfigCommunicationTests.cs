@@ -125,5 +125,62 @@ namespace StationComm.Tests
                 UserProject.Station.RemoveStation(stationId);
             }
         }
+
+        /// <summary>Answers every box as a user who agrees, and keeps the texts it was asked.</summary>
+        private class Agree : SolsaVel.Common.CustomUI.IMessageBoxProvider
+        {
+            public readonly System.Collections.Generic.List<string> Asked = new System.Collections.Generic.List<string>();
+            public System.Windows.Forms.DialogResult Show(string text, string caption, System.Windows.Forms.MessageBoxButtons buttons, System.Windows.Forms.MessageBoxIcon icon, System.Windows.Forms.MessageBoxDefaultButton defaultButton)
+            {
+                Asked.Add(text);
+                return buttons == System.Windows.Forms.MessageBoxButtons.YesNo ? System.Windows.Forms.DialogResult.Yes : System.Windows.Forms.DialogResult.OK;
+            }
+        }
+
+        /// <summary>
+        /// The ribbon's online mode on an AS station whose controller holds another configuration: the view asks to
+        /// download first (answered yes), downloads and goes online; the ribbon's second click takes it offline.
+        /// </summary>
+        [Fact]
+        public void TheRibbonsOnlineModeDownloadsAndGoesOnlineWithAnAsStation()
+        {
+            using (var form = new Form_Main(AppStartupMethod.NO_PROJECT_LOADED))
+            using (var controller = new AsStation { CpuCode = 0x5A20, Firmware = 0x1000 })
+            {
+                UserProject.Station.ClearAll();
+                UserProject.ResetNameAndDirectory();
+                _ = form.Handle;
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                typeof(Form_Main).GetMethod("MainForm_Load", flags).Invoke(form, new object[] { form, EventArgs.Empty });
+                var cpuId = Install("0x010032E8", "AS332T", "CPU", "5A20");
+                var stationId = (Guid)typeof(Form_Main).GetMethod("CreateNewProjectWithDeviceId", flags).Invoke(form, new object[] { "Demo", Path.Combine(folder, "Demo"), cpuId, true });
+                var view = Assert.IsType<Obledex.Diagram.AS.DeviceView.UserControl_AS_DeviceView>(form.DiagramControlManager.GetActiveDiagramView());
+                var node = UserProject.Node.GetNodeOperatorAS(UserProject.Station.GetMasterNodeId(stationId));
+                node.ConnectorSetting.DataSource = new TcpConnectorSource("127.0.0.1") { Port = controller.Port, TimeoutMs = 2000 };
+                var online = (DevExpress.XtraBars.BarCheckItem)typeof(Form_Main).GetField("barCheckItemOnlineMode", flags).GetValue(form);
+                var click = typeof(Form_Main).GetMethod("BarCheckItemOnlineMode_ItemClick", flags);
+                var agree = new Agree();
+                SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(agree);
+                try
+                {
+                    online.Checked = true;
+                    click.Invoke(form, new object[] { null, null });
+                    Assert.True(online.Checked);
+                    Assert.Equal(SolsaVel.Language.Message.OnlineNoMatchAskDownload, agree.Asked[0]);
+                    Assert.Equal(node.AsPacketHWCONFIGDownload().IOTableCode, controller.Written.IoTableCode);
+                    Assert.Equal(SolsaVel.Common.Utility.UiState.Online, view.UiState);
+                    Assert.True(node.IsOnlineMode());
+
+                    online.Checked = false;
+                    click.Invoke(form, new object[] { null, null });
+                    Assert.False(node.IsOnlineMode());
+                }
+                finally
+                {
+                    SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(null);
+                    UserProject.Station.RemoveStation(stationId);
+                }
+            }
+        }
     }
 }
