@@ -28,7 +28,7 @@ namespace HardwareConfig.Tests
                 Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "HardwareConfigTests", Guid.NewGuid().ToString("N"), "ProgramData"));
         }
 
-        internal static int Install(string folder, string code, string type, string function, string userDefine)
+        internal static int Install(string folder, string code, string type, string function, string userDefine, string param = "")
         {
             string ddf = $@"<DDF>
   <Product>
@@ -40,7 +40,7 @@ namespace HardwareConfig.Tests
       <DataExch MaxParamToD=""0"" />
     </OrigVersion>
   </Product>
-  <Parameter><OrigVersion FWVer=""1.00""><Param><Param-4 Name=""Mode"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0002"" Min=""0x0000"" Default=""0x0000"" Address=""0x0001"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" /></Param></OrigVersion></Parameter>
+  <Parameter><OrigVersion FWVer=""1.00""><Param><Param-4 Name=""Mode"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0002"" Min=""0x0000"" Default=""0x0000"" Address=""0x0001"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" />{param}</Param></OrigVersion></Parameter>
   <UserDefine><PLC><OrigVersion FWVer=""1.00"">{userDefine}<MachineCode /><Mode><Item Id=""2"" Name=""NormalModuleOnAHBasedBoard"" GroupAttr="""" /><Item Id=""3"" Name=""NormalModule"" GroupAttr="""" /></Mode></OrigVersion></PLC></UserDefine>
 </DDF>";
             var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(ddf));
@@ -61,7 +61,8 @@ namespace HardwareConfig.Tests
             int mainOnly = Install(folder, "0x00005C72", "AH16DO-T", "DIO", @"<MachineCode><Module Code=""5C72"" /></MachineCode>");
             // Product codes as long as the .ini save reads them (its last 7 digits); a CPU of a family with device-range limits (AHCPU500-EN, its real machine code E007); its racks named as 027's parser
             // reads AH racks (MBD_XD main, EBD expansion), with the rack codes the .ini save writes.
-            int cpu = Install(folder, "0x00005A73", "AHCPU500-EN", "CPU", Backplanes + @"<MachineCode><Module Code=""E007"" /><CPU Code=""5A73"" /></MachineCode>");
+            int cpu = Install(folder, "0x00005A73", "AHCPU500-EN", "CPU", Backplanes + @"<MachineCode><Module Code=""E007"" /><CPU Code=""5A73"" /></MachineCode><ParamComm><Display Label=""2"" /></ParamComm>",
+                @"<Param-2 Name=""PLC label"" Type=""u8"" Size=""8"" Field=""28"" Max=""0x0000"" Min=""0x0000"" Default=""0x504C4331"" Address=""0x0002"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" />"); // the CPU label the station's scan reads
             Install(folder, "0x00005B73", "AHBP03M-C", "MBD_XD", Slots + @"<MachineCode><Module Code=""5B73"" /><MBD Code=""0005"" /></MachineCode>");
             int rack = Install(folder, "0x00005B74", "AHBP03E-C", "EBD", Slots.Replace(@"Type=""CPU""", @"Type=""DIO""") + @"<MachineCode><Module Code=""5B74"" /><EBD Code=""0005"" /></MachineCode>");
             return (cpu, rack, dio, mainOnly);

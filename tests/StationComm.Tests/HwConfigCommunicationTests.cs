@@ -126,6 +126,40 @@ namespace StationComm.Tests
             }
         }
 
+        /// <summary>Scan and download of an AH station the same way: the CPU of the AH description-file set on its main rack,
+        /// a module in the rack's I/O slot. (No upload: the set's main rack has 4 slots under the rack code 5 that the
+        /// upload reads as 8.)</summary>
+        [Fact]
+        public void ScanAndDownloadOfAnAhStation()
+        {
+            using (var form = new Form_Main(AppStartupMethod.NO_PROJECT_LOADED))
+            using (var controller = new AhStation { CpuCode = 0x5A73, Firmware = 0x1000 })
+            {
+                var ids = HardwareConfig.Tests.AhDescriptionFiles.InstallSet(folder);
+                var rack = new AhStation.Rack { RackNo = 1, RackId = 5 };
+                for (byte sid = 1; sid <= 8; sid++) // a redundant main rack (code 5) reports 8 slots; the first I/O slot holds the module
+                    rack.Slots.Add(new AhStation.Slot { Sid = sid, ModuleId = (ushort)(sid == 1 ? 0x5C71 : 0), Version = 0x0100, Status = 1 });
+                controller.Racks.Add(rack);
+                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
+                var stationId = UserProject.Station.AddStation(ids.Cpu);
+                var nodeId = UserProject.Station.GetMasterNodeId(stationId);
+                var node = UserProject.Node.GetNodeOperatorAH(nodeId);
+                node.ConnectorSetting.DataSource = new TcpConnectorSource("127.0.0.1") { Port = controller.Port, TimeoutMs = 2000 };
+                int before = node.GetAllModuleBaseList().Count;
+
+                var hw = UserProject.GetHwCommunication(stationId, nodeId);
+                var scan = hw.Scan(null, out var applyScan, new ReferenceBool(), false, false);
+                Assert.True(scan.Result, scan.ErrorMessage);
+                Assert.True(applyScan());
+                Assert.Equal(before + 1, node.GetAllModuleBaseList().Count);
+
+                var download = hw.Download(null, node.AhPacketHWCONFIGDownload(), new ReferenceBool(), false, true, true);
+                Assert.True(download.Result, download.ErrorMessage);
+                Assert.Equal(node.AhPacketHWCONFIGDownload().IOTableCode, controller.IoTableCode);
+                UserProject.Station.RemoveStation(stationId);
+            }
+        }
+
         /// <summary>Answers every box as a user who agrees, and keeps the texts it was asked.</summary>
         private class Agree : SolsaVel.Common.CustomUI.IMessageBoxProvider
         {
