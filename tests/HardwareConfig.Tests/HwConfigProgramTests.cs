@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using HWCONFIG;
 using HWCONFIG.Project;
 using SolsaVel.Define.Enum;
@@ -43,6 +45,90 @@ namespace HardwareConfig.Tests
             }
             finally
             {
+                Directory.Delete(root, true);
+            }
+        }
+
+        /// <summary>A new project of one AS controller (the description file that its saved .ini needs), made as the form's new-project prompt makes it.</summary>
+        private static void New(Form_Main form, string root) =>
+            typeof(Form_Main).GetMethod("CreateNewProjectWithDeviceId", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(form, new object[] { "Demo", Path.Combine(root, "Demo"), StationProjectTests.InstallCpu(Directory.CreateDirectory(root).FullName, StationProjectTests.CpuDdf), true });
+
+        private static void Click(Form_Main form, string handler) =>
+            typeof(Form_Main).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, null });
+
+        // Save-as from the ribbon: the name typed in the save dialog becomes a new folder beside the
+        // project's, holding the project under that name, and the form goes on with that project.
+        [Fact]
+        public void SaveAsPutsTheProjectInANewFolderOfTheChosenName()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "hwc-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                using (var form = HwConfigToolTests.Start())
+                using (var timer = new Timer { Interval = 100 })
+                {
+                    New(form, root);
+                    timer.Tick += (s, e) =>
+                    {
+                        var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(x => x != form && x.Visible);
+                        if (dialog?.GetType().Name != "DialogForm") // not Mono's save dialog: the new-project prompt the start posts
+                        {
+                            dialog?.Close();
+                            return;
+                        }
+                        dialog.Controls.OfType<ComboBox>().Single(x => x.Text == "Demo").Text = "Line2";
+                        ((Button)dialog.AcceptButton).PerformClick();
+                    };
+                    timer.Start();
+                    Click(form, "BarButtonSaveAsFile_ItemClick");
+
+                    Assert.True(File.Exists(Path.Combine(root, "Line2", "Line2" + UserProject.PROJECT_FILE_SUFFIX)));
+                    Assert.Equal("Line2", UserProject.Name);
+                    Assert.Equal(Path.Combine(root, "Line2"), UserProject.RootDirectory);
+                    Assert.False(UserProject.State.NeedToSaveProject());
+                }
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        private class Answer : SolsaVel.Common.CustomUI.IMessageBoxProvider
+        {
+            public DialogResult Result;
+            public int Asked;
+            public DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton) { Asked++; return Result; }
+        }
+
+        // Exit from the ribbon with an unsaved project asks to save: Cancel keeps the form open, Yes
+        // saves the project in its folder and closes the form.
+        [Fact]
+        public void ExitAsksToSaveAModifiedProject()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "hwc-" + Guid.NewGuid().ToString("N"));
+            var answer = new Answer { Result = DialogResult.Cancel };
+            SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(answer);
+            try
+            {
+                using (var form = HwConfigToolTests.Start())
+                {
+                    New(form, root);
+                    Click(form, "BarButtonExit_ItemClick");
+                    Assert.Equal(1, answer.Asked);
+                    Assert.False(form.IsDisposed);
+
+                    answer.Result = DialogResult.Yes;
+                    Click(form, "BarButtonExit_ItemClick");
+                    Assert.Equal(2, answer.Asked);
+                    Assert.True(form.IsDisposed);
+                    Assert.True(File.Exists(Path.Combine(root, "Demo", "Demo" + UserProject.PROJECT_FILE_SUFFIX)));
+                }
+            }
+            finally
+            {
+                SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(null);
                 Directory.Delete(root, true);
             }
         }

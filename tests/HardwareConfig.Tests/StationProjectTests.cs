@@ -61,10 +61,10 @@ namespace HardwareConfig.Tests
 </EtherCATInfo>";
 
         /// <summary>The CPU (another product code, its machine codes and the parameters the save reads) with eight slots on its right for modules.</summary>
-        private static readonly string CpuDdf = EipProjectTreeTests.CpuDdf.Replace("0x3E71", "0x00003E72").Replace("<MachineCode />", @"<InstallRestrictions><Module Position=""2"" SupportGroup=""0"" /><CPU RSlotCount=""8"" LSlotCount=""0"" /></InstallRestrictions><MachineCode><Module Code=""3E72"" /><CPU Code=""3E72"" /></MachineCode>")
+        internal static readonly string CpuDdf = EipProjectTreeTests.CpuDdf.Replace("0x3E71", "0x00003E72").Replace("<MachineCode />", @"<InstallRestrictions><Module Position=""2"" SupportGroup=""0"" /><CPU RSlotCount=""8"" LSlotCount=""0"" /></InstallRestrictions><MachineCode><Module Code=""3E72"" /><CPU Code=""3E72"" /></MachineCode>")
             .Replace("<Param>", @"<Param><Param-4 Name=""I/O allocation at power on"" Type=""u16"" Size=""1"" Field=""3"" Max=""0x0002"" Min=""0x0000"" Default=""0x0000"" Address=""0x0001"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" />" + string.Concat(new[] { 80, 88, 89, 95, 103, 104, 107, 110, 616, 623 }.Select(n => $@"<Param-{n} Name=""P{n}"" Type=""u32"" Size=""2"" Field=""3"" Max=""0xFFFFFFFF"" Min=""0x00000000"" Default=""0x00000001"" Address=""0x{n:X4}"" FieldAttr=""0x0000"" CmdAttr=""0x0000"" />")));
 
-        private int InstallCpu(string ddf = null)
+        internal static int InstallCpu(string folder, string ddf = null)
         {
             var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(ddf ?? EipProjectTreeTests.CpuDdf));
             var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
@@ -109,7 +109,7 @@ namespace HardwareConfig.Tests
         private (Station_AS station, BindingListEx<ProjectTreeCustomNodeBase> tree, BuildingBlock block) Station()
         {
             var tree = new BindingListEx<ProjectTreeCustomNodeBase>();
-            var station = new Station_AS(Guid.NewGuid(), InstallCpu(), null, (id, buffered) => (folder, folder), tree, default);
+            var station = new Station_AS(Guid.NewGuid(), InstallCpu(folder), null, (id, buffered) => (folder, folder), tree, default);
             SolsaVel.ProjectTreeManagerFactory.ProjectTreeManagerFactory.SetProjectManager(station, new ObservableCollectionEx<StationBase> { station }, tree, () => null, null);
             Assert.IsType<EcatProjectTreeManager>(station.EcatProjectTreeManager);
             return (station, tree, station.GetBuildingBlockByModuleBase(station.MasterNode.GetMainModuleBase()));
@@ -151,7 +151,7 @@ namespace HardwareConfig.Tests
         {
             using (HwConfigToolTests.Start())
             {
-                int cpu = InstallCpu(CpuDdf);
+                int cpu = InstallCpu(folder, CpuDdf);
                 int module = AsDescriptionFiles.Install(folder, "0x00003281", "AS16AM10N", "DI", @"<MachineCode><Module Code=""3281"" /></MachineCode>");
                 int adapter = InstallAdapter();
                 int slave = InstallSlave();
