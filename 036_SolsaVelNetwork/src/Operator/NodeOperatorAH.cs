@@ -2345,9 +2345,14 @@ namespace SolsaVel.Network.Operator
                                 else
                                 {
                                     ushort hexPowerId = ahSeriesUploadInfo.RackInfoList[rackIndex].PowerInfoList[slotIndex].PowerId;
-                                    // Unlike scan, a power id of 0 or an unmapped code is not
-                                    // skipped here. The result is passed straight to
-                                    // ReplaceModule.
+                                    // As in scan, a power id of 0 means no power module is
+                                    // reported, so the slot keeps its current module. An unmapped
+                                    // code is passed straight to ReplaceModule.
+                                    if (hexPowerId == 0)
+                                    {
+                                        continue;
+                                    }
+
                                     dia_DeviceId = DiaReader.GetDiaDeviceIdByMachineCodePwr(
                                         hexPowerId.ToString("X4"),
                                         "AH");
