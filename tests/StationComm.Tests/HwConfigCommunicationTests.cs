@@ -213,6 +213,17 @@ namespace StationComm.Tests
                     Assert.Equal(node.AsPacketHWCONFIGDownload().IOTableCode, controller.Written.IoTableCode);
                     Assert.Equal(SolsaVel.Common.Utility.UiState.Online, view.UiState);
                     Assert.True(node.IsOnlineMode());
+                    // The compare hands each layout reply to the view through the form's loop, run here; the
+                    // new-project prompt that the start posted comes up first in it, and is closed.
+                    var cpu = node.GetMainModuleBase().FieldBus.HardwareConfiguration.ProductInfo.ModuleVersionInfo;
+                    using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+                    {
+                        timer.Tick += (s, e) => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.Modal)?.Close();
+                        timer.Start();
+                        for (var end = DateTime.Now.AddSeconds(20); cpu.FirmwareVersion == null && DateTime.Now < end; System.Threading.Thread.Sleep(10))
+                            System.Windows.Forms.Application.DoEvents();
+                    }
+                    Assert.Equal("01.00.00", cpu.FirmwareVersion); // read on the first reply, from the controller's system data
 
                     online.Checked = false;
                     click.Invoke(form, new object[] { null, null });
