@@ -92,6 +92,10 @@ namespace HardwareConfig.Tests
             finally
             {
                 Directory.Delete(root, true);
+                // Mono's file dialogs open next in the folder this one closed in (kept in ~/.mono/mwf_config when the
+                // process ends), and refuse a typed path while that folder is missing: point them at one that stays.
+                typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetTempPath() });
             }
         }
 
