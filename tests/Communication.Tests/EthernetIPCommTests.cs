@@ -26,5 +26,19 @@ namespace Communication.Tests
                 Assert.False(comm.IsConnected);
             }
         }
+
+        [Fact]
+        public void EtherNetIP_WritesTheInterfaceConfigurationAndReadsItBack()
+        {
+            using (new EipDevice { ProductName = "Remote IO", ProductCode = 77 })
+            {
+                var comm = new EthernetIPComm("127.0.0.1");
+                Assert.True(comm.Connect());
+                Assert.True(comm.SetInterfaceConfig("192.168.1.20", "255.255.255.0", "192.168.1.1"));
+                Assert.True(comm.GetInterfaceConfig(out string ip, out string mask, out string gateway));
+                Assert.Equal(("192.168.1.20", "255.255.255.0", "192.168.1.1"), (ip, mask, gateway));
+                comm.Disconnect();
+            }
+        }
     }
 }

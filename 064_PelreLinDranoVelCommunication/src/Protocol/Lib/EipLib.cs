@@ -432,7 +432,7 @@ namespace PelreLin.DranoVel.Communication.Protocol.Lib
         public static byte[] GetInterfaceConfigRequest(uint o2TConnectionId, byte port = 1, uint sessionHandle = 0, UInt16 sequenceCount = 1)
         {
             CommonPacketItem addressPacketItem = CommonPacketItem.CreateConnectedAddressPacketItem(o2TConnectionId);
-            byte[] path = CipCommonPaths.IPStatus;
+            byte[] path = CipCommonPaths.InterfaceConfiguration;
             path[3] = port;
             MessageRouterRequestPacket messageRouterRequestPacket = new MessageRouterRequestPacket(CipServiceType.GetAttributeSingle, path);
             CommonPacketItem requestConnectedPacketItem = CommonPacketItem.CreateConnectedDataPacketItem(sequenceCount, messageRouterRequestPacket.ToByteArray());
@@ -598,7 +598,7 @@ namespace PelreLin.DranoVel.Communication.Protocol.Lib
         public static byte[] SetInterfaceConfigRequest(uint o2TConnectionId, string ip, string mask, string gateway, byte port = 1, uint sessionHandle = 0, UInt16 sequenceCount = 1)
         {
             CommonPacketItem addressPacketItem = CommonPacketItem.CreateConnectedAddressPacketItem(o2TConnectionId);
-            byte[] path = CipCommonPaths.IPStatus;
+            byte[] path = CipCommonPaths.InterfaceConfiguration;
             path[3] = port;
 
             byte[] data = new byte[22];
