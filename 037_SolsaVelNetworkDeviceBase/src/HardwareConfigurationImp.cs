@@ -1693,7 +1693,7 @@ namespace SolsaVel.Network.DeviceBase
                     case 0xE003:
                     case 0xE005:
                     case 0xE007:
-                        dataExchangeInfo.RemoteDeviceType = DeviceType.ModbusStandard;
+                        dataExchangeInfo.RemoteDeviceType = DeviceType.Standard_ModbusTCP;
                         break;
 
                     case 0xE008:

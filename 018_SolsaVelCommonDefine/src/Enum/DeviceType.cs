@@ -65,7 +65,6 @@ namespace SolsaVel.Define.Enum
         CANopenMasterSlave20 = 29,
         EtherCAT_Slave = 30,
         L2DNPSLAVE = 31,
-        ModbusStandard = 32,
         Null = 33,
         Unknown2 = 34,
         Variable = 35,

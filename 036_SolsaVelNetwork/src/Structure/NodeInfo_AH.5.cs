@@ -470,7 +470,7 @@ namespace SolsaVel.Network.Structure
                             RegisterType remoteRegisterType = inDdfDataExchangeInfoRow.RemoteStartAddressType;
                             RegisterType remoteOutRegisterType = outDdfDataExchangeInfoRow.RemoteStartAddressType;
                             //AddressType設定(針對modbus)
-                            if(ddfDataExchangeInfo.RemoteDeviceType == DeviceType.ModbusStandard)
+                            if(ddfDataExchangeInfo.RemoteDeviceType == DeviceType.Standard_ModbusTCP)
                             {
                                 // Only Modbus remotes get an address type. For every other remote
                                 // type the field is sent as 0.
