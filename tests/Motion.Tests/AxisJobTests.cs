@@ -1,4 +1,6 @@
 using PelreLin.Component.Motion.Axis.Model;
+using PelreLin.Designer.Application.Package.Axis;
+using PelreLin.Designer.Application.Package.Common;
 using PelreLin.Component.Motion.Axis.Model.GroupViewItem;
 using PelreLin.Plc.AH.Motion.Axis.Model;
 using PelreLin.Plc.Corner.Motion.Axis.Model;
@@ -8,7 +10,9 @@ using PelreLin.Plc.WJ.Motion.Axis.Model;
 using SolsaVel.Common.Interface.DeviceBase;
 using SolsaVel.DescriptionFile.DdfParameter;
 using SolsaVel.DescriptionFile.Structure;
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -52,36 +56,35 @@ namespace Motion.Tests
             public override IEnumerable<uint> GetCommunicationParameterNoList() => Parameters<TBinding>(_Reserved, _Count).Select(x => x.Param_N);
         }
 
-        private class PoolCorner : AxisPoolManagerCorner
-        {
-            public PoolCorner() : base("W3A") { }
-
-            protected override IAxisDescriptionLoader CreateDescriptionFileLoader() => new DescriptionLoader<GroupItem_ParaBindingCorner>();
-        }
-
+        // The motion controller's axis pool as its motion node makes it (117 QuamevikAxisComponentResource): the axis
+        // description file and axis limits that 117 ships, read through 056's package, 052's loader and 025's creator.
         // Create a virtual axis, set its travel (B pulses over a pitch of 5), check it, delete it.
         [Fact]
         public void CreateEditAndDeleteCornerAxis()
         {
-            var manager = new PoolCorner();
-            var axis = (AxisSettingCorner)manager.CreateAxis();
-            axis.IdentifierName.RString = "Axis_1";
-            manager.AddNewAxis(axis);
-            axis.AxisType.Value = (int)CornerAxisType.Virtual_Axis;
-            Assert.Same(axis, manager.GetAxes().Single());
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            using (var package = new DevicePackageAxis())
+            {
+                var manager = (AxisPoolManagerCorner)package.CreateManager(PlcMachineNames.QUAMEVIK, Path.Combine(folder, "0010000006010000.ddf"), File.ReadAllText(Path.Combine(folder, "QUAMEVIK_AxisConfig.xml")));
+                var axis = (AxisSettingCorner)manager.CreateAxis();
+                axis.IdentifierName.RString = "Axis_1";
+                manager.AddNewAxis(axis);
+                axis.AxisType.Value = (int)CornerAxisType.Virtual_Axis;
+                Assert.Same(axis, manager.GetAxes().Single());
 
-            axis.Compile();
-            Assert.Contains(axis.GetCompileErrors().GetList(), e => e is MotorResolutionCalculatorError);
+                axis.Compile();
+                Assert.Contains(axis.GetCompileErrors().GetList(), e => e is MotorResolutionCalculatorError);
 
-            axis.GroupItemBinding.Para_PulseCountsOfTravelB.SetValidValue("10000");
-            axis.GroupItemBinding.Para_CircumferenceOrPitch.SetValidValue("5");
-            axis.GroupItemBinding.Para_ModuloMaxPos.SetValidValue("100");
-            Assert.Equal(2000, axis.GetStrokeValue().Item2);
-            axis.Compile();
-            Assert.Empty(axis.GetCompileErrors().GetList());
+                axis.GroupItemBinding.Para_PulseCountsOfTravelB.SetValidValue("10000");
+                axis.GroupItemBinding.Para_CircumferenceOrPitch.SetValidValue("5");
+                axis.GroupItemBinding.Para_ModuloMaxPos.SetValidValue("100");
+                Assert.Equal(2000, axis.GetStrokeValue().Item2);
+                axis.Compile();
+                Assert.Empty(axis.GetCompileErrors().GetList());
 
-            manager.DeleteAxis(axis);
-            Assert.Empty(manager.GetAxes());
+                manager.DeleteAxis(axis);
+                Assert.Empty(manager.GetAxes());
+            }
         }
 
         private class PoolDVP : AxisPoolManagerDVP
