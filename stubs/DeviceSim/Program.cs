@@ -6,7 +6,11 @@
 // the communication manager (port 8895, driver 1).
 // "DeviceSim ah [port]": an AH/AS series controller, protocol 0x42 over Modbus TCP (port 502 by default),
 // with its racks and modules for scan, upload and download of the station.
+// "DeviceSim serial-drive <folder> [device ID [series ID]]": a servo drive on pseudo-terminals whose
+// links stand in the folder as the firmware update tool finds them: COM1 a plain serial adapter on
+// the drive's SCI boot port, COM2 the drive's USB serial port (device ID 1, series ID 11 by default).
 using System;
+using System.IO;
 using System.Net;
 
 namespace DeviceSim
@@ -55,9 +59,24 @@ namespace DeviceSim
                 }
                 return 0;
             }
+            if (args.Length > 1 && args[0] == "serial-drive")
+            {
+                string folder = Path.GetFullPath(args[1]);
+                ushort deviceId = args.Length > 2 ? ushort.Parse(args[2]) : (ushort)1;
+                ushort seriesId = args.Length > 3 ? ushort.Parse(args[3]) : (ushort)11;
+                using (new SerialDrive(deviceId, seriesId, Path.Combine(folder, "USB-VID_05DD&PID_0603", "tty"), Path.Combine(folder, "SCI", "tty")))
+                {
+                    // A port is a link COM<n> to the "tty" link in the folder named after its PnP ID.
+                    Link(Path.Combine(folder, "SCI", "tty"), Path.Combine(folder, "COM1"));
+                    Link(Path.Combine(folder, "USB-VID_05DD&PID_0603", "tty"), Path.Combine(folder, "COM2"));
+                    Console.WriteLine("Servo drive (device ID " + deviceId + ", series ID " + seriesId + ") on " + folder + "/COM2, its SCI boot port on COM1");
+                    Console.ReadLine();
+                }
+                return 0;
+            }
             if (args.Length < 1 || args[0] != "modbus-tcp")
             {
-                Console.WriteLine("usage: DeviceSim modbus-tcp [port] | eip [port] | scope v1|v2 [port] | ah-motion [port] | ah [port]");
+                Console.WriteLine("usage: DeviceSim modbus-tcp [port] | eip [port] | scope v1|v2 [port] | ah-motion [port] | ah [port] | serial-drive <folder> [device ID [series ID]]");
                 return 1;
             }
             using (var device = new ModbusTcpDevice(args.Length > 1 ? int.Parse(args[1]) : 502))
@@ -66,6 +85,12 @@ namespace DeviceSim
                 Console.ReadLine();
             }
             return 0;
+        }
+
+        private static void Link(string target, string link)
+        {
+            File.Delete(link);
+            System.Diagnostics.Process.Start("ln", string.Format("-s \"{0}\" \"{1}\"", target, link)).WaitForExit();
         }
     }
 }

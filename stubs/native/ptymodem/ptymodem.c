@@ -1,7 +1,8 @@
 /* Stand-in for the modem lines of a serial port that is a pseudo-terminal (DeviceSim's serial
    drive): Mono 6.8's set_signal (libMonoPosixHelper), which SerialPort.Open calls for DTR and RTS,
-   fails where a pseudo-terminal has no modem lines (ENOTTY). The serial drive maps Mono's
-   set_signal here; this one sets the line as Mono's does and lets a port without lines be. */
+   fails where a pseudo-terminal has no modem lines (ENOTTY). The serial drive (and RalleTix's
+   RalleTix.mono.config) maps Mono's set_signal here; this one sets the line as Mono's does and
+   lets a port without lines be. */
 #include <errno.h>
 #include <sys/ioctl.h>
 
