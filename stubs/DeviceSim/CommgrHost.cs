@@ -121,7 +121,14 @@ namespace DeviceSim
                         var request = new byte[length - 10];
                         Array.Copy(buffer, 10, request, 0, request.Length);
                         var answer = new List<byte> { 0x01, 0x00 };
-                        answer.AddRange(AskDevice(ip, port, request));
+                        try
+                        {
+                            answer.AddRange(AskDevice(ip, port, request));
+                        }
+                        catch (SocketException)
+                        {
+                            // The device refused the connection: the answer carries no reply.
+                        }
                         stream.Write(answer.ToArray(), 0, answer.Count);
                     }
                 }

@@ -80,6 +80,7 @@ public class ServoAutoGainTuningTests : IDisposable
 
     [Theory]
     [InlineData("no manager", "The communication is not connected.")]
+    [InlineData("no device", "Receiving data failed.")]
     [InlineData("simulator", "The simulator mode is not supported.")]
     [InlineData("model", "This controller does not support this function.")]
     [InlineData("firmware", "Please update it to 02.00.00 or later.")]
@@ -89,6 +90,7 @@ public class ServoAutoGainTuningTests : IDisposable
         switch (failing)
         {
             case "no manager": manager.Dispose(); manager = null; break;
+            case "no device": controller.Dispose(); break;   // the manager finds the device's port closed
             case "simulator": Project("COMMMAN_INTERFACE_AH_SIMULATOR"); break;
             case "model": controller.CpuCode = 0x5881; break;
             case "firmware": controller.Firmware = new byte[] { 0x01, 0x00 }; break;
