@@ -34,6 +34,9 @@ namespace DeviceSim
         /// <summary>0 stopped, 1 running.</summary>
         public ushort State { get; set; }
 
+        /// <summary>True while the write access code is handed out.</summary>
+        public bool AccessCodeHandedOut => accessCode != 0;
+
         /// <summary>The station of the drive on the bus.</summary>
         public byte DriveStation { get; set; } = 1;
 

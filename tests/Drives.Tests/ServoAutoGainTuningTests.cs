@@ -40,8 +40,10 @@ public class ServoAutoGainTuningTests : IDisposable
 
     private string ProjectFile => Path.Combine(folder, "Line1.prj");
 
-    private static string Value(Ui ui, string parameter) => ui.Run(() =>
-        ui.Control<ListView>("listViewParameters").Items.Cast<ListViewItem>().First(i => i.Text == parameter).SubItems[1].Text);
+    private static string Value(Ui ui, string parameter, string list = "listViewParameters") => ui.Run(() =>
+        ui.Control<ListView>(list).Items.Cast<ListViewItem>().First(i => i.Text == parameter).SubItems[1].Text);
+
+    private static DevExpress.XtraEditors.SimpleButton Button(Ui ui, string name) => ui.Control<DevExpress.XtraEditors.SimpleButton>(name);
 
     [Fact]
     public void StartWithProjectInfoIniOpensTheAxisAndReadsItsGains()
@@ -107,15 +109,72 @@ public class ServoAutoGainTuningTests : IDisposable
     [Fact]
     public void GainTuningBacksUpTheDriveSettingsAndRestoresThemAfterwards()
     {
+        controller.SetDriveObject(0x200A, 0, 1234);   // P0-10, monitored while the tuning is open
         using (Ui ui = new Ui(typeof(ServoTuningA2Form), args: new[] { ProjectFile }))
         {
             Ui.Until(() => Value(ui, "P2-04") == "628");
             ui.Run(() => ui.Control<DevExpress.XtraEditors.SimpleButton>("buttonOpenGainTuning").PerformClick());
             Ui.Until(() => ui.Run(() => ui.Control<DevExpress.XtraEditors.SimpleButton>("buttonCloseGainTuning").Enabled));
             Assert.Equal(1, controller.DriveObject(0x2101, 0));     // PR mode
+            Ui.Until(() => Value(ui, "P0-10", "listViewMonitor") == "0x000004D2");
             ui.Run(() => ui.Control<DevExpress.XtraEditors.SimpleButton>("buttonCloseGainTuning").PerformClick());
             Ui.Until(() => ui.Run(() => ui.Control<DevExpress.XtraEditors.SimpleButton>("buttonOpenGainTuning").Enabled));
             Assert.Equal(2, controller.DriveObject(0x2101, 0));
+        }
+    }
+
+    [Fact]
+    public void TheSettingValueIsDownloadedToTheSelectedParametersAndReadBack()
+    {
+        using (Ui ui = new Ui(typeof(ServoTuningA2Form), args: new[] { ProjectFile }))
+        {
+            Ui.Until(() => Value(ui, "P2-04") == "628");
+            ui.Run(() =>
+            {
+                ui.Control<ListView>("listViewParameters").Items.Cast<ListViewItem>().First(i => i.Text == "P2-00").Selected = true;
+                ui.Control<TextBox>("textBoxSettingValue").Text = "35";
+                Button(ui, "buttonDownloadParameters").PerformClick();
+            });
+            Ui.Until(() => Value(ui, "P2-00") == "35");
+            Assert.Equal(35, controller.DriveObject(0x2200, 0));
+            Assert.Equal(628, controller.DriveObject(0x2204, 0));   // not selected
+        }
+    }
+
+    [Fact]
+    public void AccDecTimesAndJogSpeedAreDownloaded()
+    {
+        using (Ui ui = new Ui(typeof(ServoTuningA2Form), args: new[] { ProjectFile }))
+        {
+            ui.Run(() =>
+            {
+                ui.Control<NumericUpDown>("numericAccTo3000Time").Value = 150;
+                ui.Control<NumericUpDown>("numericJogSpeed").Value = 30;
+                Button(ui, "buttonDownloadAccDecJogSpeed").PerformClick();
+            });
+            Ui.Until(() => controller.DriveObject(0x221E, 0) == -5 && !controller.AccessCodeHandedOut);   // P2-30, written last
+            Assert.Equal(150, controller.DriveObject(0x2514, 0));       // P5-20
+            Assert.Equal(150, controller.DriveObject(0x2122, 0));       // P1-34
+            Assert.Equal(300, controller.DriveObject(0x253C, 0));       // P5-60, 0.1 r/min
+        }
+    }
+
+    [Fact]
+    public void ThePRRunStartsWithItsPositionAndIntervalAndStops()
+    {
+        using (Ui ui = new Ui(typeof(ServoTuningA2Form), args: new[] { ProjectFile }))
+        {
+            ui.Run(() =>
+            {
+                ui.Control<NumericUpDown>("numericPosition1").Value = 5000;
+                ui.Control<NumericUpDown>("numericIntervalTime").Value = 300;
+                Button(ui, "buttonStartPRRun").PerformClick();
+            });
+            Ui.Until(() => controller.DriveObject(0x2507, 0) == 1);    // P5-07: PR path 1
+            Assert.Equal(5000, controller.DriveObject(0x2603, 0));      // P6-03
+            Assert.Equal(300, controller.DriveObject(0x2529, 0));       // P5-41
+            ui.Run(() => Button(ui, "buttonStopPRRun").PerformClick());
+            Ui.Until(() => controller.DriveObject(0x2507, 0) == 1000 && !controller.AccessCodeHandedOut);
         }
     }
 

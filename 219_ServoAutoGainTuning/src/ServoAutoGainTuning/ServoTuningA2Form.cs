@@ -13,8 +13,8 @@ namespace ServoAutoGainTuning
 {
     /// <summary>
     /// The tuning window: it hands the user's requests to the background task, which talks to the
-    /// drive, and shows the inertia ratio and gain parameters read and the
-    /// bandwidth when the task reports back.
+    /// drive, and shows the inertia ratio and gain parameters read, the
+    /// bandwidth and the monitored values when the task reports back.
     /// </summary>
     public class ServoTuningA2Form : XtraForm, IObserver
     {
@@ -26,6 +26,12 @@ namespace ServoAutoGainTuning
             SolsaVelServoParameterNameDefine.P2_43, SolsaVelServoParameterNameDefine.P2_44, SolsaVelServoParameterNameDefine.P2_45,
             SolsaVelServoParameterNameDefine.P2_46, SolsaVelServoParameterNameDefine.P2_47, SolsaVelServoParameterNameDefine.P2_48,
             SolsaVelServoParameterNameDefine.P2_49
+        };
+
+        private static readonly List<string> MonitorParameterNames = new List<string>
+        {
+            SolsaVelServoParameterNameDefine.P0_01, SolsaVelServoParameterNameDefine.P0_10, SolsaVelServoParameterNameDefine.P0_11,
+            SolsaVelServoParameterNameDefine.P0_46
         };
 
         private readonly AsdaServoA2TuningManager _manager;
@@ -43,6 +49,19 @@ namespace ServoAutoGainTuning
         private readonly SimpleButton buttonJogBackward = new SimpleButton { Text = Resources.JogBackward, Width = 100 };
         private readonly SimpleButton buttonJogStop = new SimpleButton { Text = Resources.JogStop, Width = 100 };
         private readonly SimpleButton buttonJogForward = new SimpleButton { Text = Resources.JogForward, Width = 100 };
+        private readonly TextBox textBoxSettingValue = new TextBox { Width = 120 };
+        private readonly SimpleButton buttonDownloadParameters = new SimpleButton { Text = Resources.DownloadParameters, Width = 300 };
+        private readonly NumericUpDown numericAccTo3000Time = new NumericUpDown { Maximum = ushort.MaxValue, Width = 120 };
+        private readonly NumericUpDown numericDecTo0Time = new NumericUpDown { Maximum = ushort.MaxValue, Width = 120 };
+        private readonly NumericUpDown numericSCurve = new NumericUpDown { Maximum = ushort.MaxValue, Width = 120 };
+        private readonly NumericUpDown numericJogSpeed = new NumericUpDown { Maximum = 6000, Width = 120 };
+        private readonly NumericUpDown numericPosition1 = new NumericUpDown { Minimum = int.MinValue, Maximum = int.MaxValue, Width = 120 };
+        private readonly NumericUpDown numericPosition2 = new NumericUpDown { Minimum = int.MinValue, Maximum = int.MaxValue, Width = 120 };
+        private readonly NumericUpDown numericIntervalTime = new NumericUpDown { Maximum = ushort.MaxValue, Width = 120 };
+        private readonly SimpleButton buttonDownloadAccDecJogSpeed = new SimpleButton { Text = Resources.DownloadAccDecJogSpeed, Width = 300 };
+        private readonly SimpleButton buttonStartPRRun = new SimpleButton { Text = Resources.StartPRRun, Width = 120 };
+        private readonly SimpleButton buttonStopPRRun = new SimpleButton { Text = Resources.StopPRRun, Width = 120 };
+        private readonly ListView listViewMonitor = new ListView { View = View.Details, Dock = DockStyle.Fill, FullRowSelect = true };
 
         public ServoTuningA2Form(AsdaServoA2TuningManager manager, Communication communication, AsdaServoA2TuningMethod tuningMethod)
         {
@@ -52,16 +71,54 @@ namespace ServoAutoGainTuning
             _task = new BackGroundMonitoringTask(manager, tuningMethod);
             _task.RegisterObserver(this);
 
-            Width = 720;
-            Height = 520;
-            listViewParameters.Columns.Add(Resources.Parameter, 120);
-            listViewParameters.Columns.Add(Resources.Value, 160);
-            foreach (ParameterExtend parameter in _manager.EdsDataLoader.GetParameterList(GainParameterNames))
-                listViewParameters.Items.Add(new ListViewItem(new[] { parameter.ParameterName, "" }) { Tag = parameter });
+            Width = 1040;
+            Height = 640;
+            foreach (ListView list in new[] { listViewParameters, listViewMonitor })
+            {
+                list.Columns.Add(Resources.Parameter, 120);
+                list.Columns.Add(Resources.Value, 160);
+                foreach (ParameterExtend parameter in _manager.EdsDataLoader.GetParameterList(list == listViewParameters ? GainParameterNames : MonitorParameterNames))
+                    list.Items.Add(new ListViewItem(new[] { parameter.ParameterName, "" }) { Tag = parameter });
+            }
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 72 };
             buttons.Controls.AddRange(new Control[] { buttonReadParameters, buttonOpenGainTuning, buttonCloseGainTuning,
                 buttonServoOn, buttonServoOff, buttonAlarmReset, buttonJogBackward, buttonJogStop, buttonJogForward });
+            // Beside the parameters: the setting value downloaded to the selected parameters, the
+            // motion of the acc/dec and jog-speed download and of the PR run, and the monitored values.
+            var settings = new TableLayoutPanel { Dock = DockStyle.Right, Width = 320, ColumnCount = 2 };
+            settings.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 190));
+            settings.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+            void Row(Control left, Control right)
+            {
+                settings.RowStyles.Add(new RowStyle(SizeType.AutoSize));
+                settings.Controls.Add(left);
+                if (right == null)
+                    settings.SetColumnSpan(left, 2);
+                else
+                    settings.Controls.Add(right);
+            }
+            void Setting(string text, NumericUpDown numeric, int value, Action<int> set)
+            {
+                numeric.Value = value;
+                numeric.ValueChanged += (s, e) => set((int)numeric.Value);
+                Row(new Label { Text = text, AutoSize = true, Anchor = AnchorStyles.Left }, numeric);
+            }
+            Row(new Label { Text = Resources.SettingValue, AutoSize = true, Anchor = AnchorStyles.Left }, textBoxSettingValue);
+            Row(buttonDownloadParameters, null);
+            Setting(Resources.AccTo3000Time, numericAccTo3000Time, _manager.AccTo3000Time, v => _manager.AccTo3000Time = v);
+            Setting(Resources.DecTo0Time, numericDecTo0Time, _manager.DecTo0Time, v => _manager.DecTo0Time = v);
+            Setting(Resources.SCurve, numericSCurve, _manager.SCurve, v => _manager.SCurve = v);
+            Setting(Resources.JogSpeed, numericJogSpeed, _manager.JogSpeed, v => _manager.JogSpeed = v);
+            Row(buttonDownloadAccDecJogSpeed, null);
+            Setting(Resources.Position1, numericPosition1, _manager.Position1, v => _manager.Position1 = v);
+            Setting(Resources.Position2, numericPosition2, _manager.Position2, v => _manager.Position2 = v);
+            Setting(Resources.IntervalTime, numericIntervalTime, _manager.IntervalTime, v => _manager.IntervalTime = v);
+            Row(buttonStartPRRun, buttonStopPRRun);
+            settings.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
+            settings.Controls.Add(listViewMonitor);
+            settings.SetColumnSpan(listViewMonitor, 2);
             Controls.Add(listViewParameters);
+            Controls.Add(settings);
             Controls.Add(labelBandWidth);
             Controls.Add(buttons);
 
@@ -74,6 +131,21 @@ namespace ServoAutoGainTuning
             buttonJogBackward.Click += (s, e) => _task.IsJogBackwardEnabled = true;
             buttonJogStop.Click += (s, e) => _task.IsJogStopEnabled = true;
             buttonJogForward.Click += (s, e) => _task.IsJogForwardEnabled = true;
+            buttonDownloadParameters.Click += (s, e) =>
+            {
+                var names = new List<string>();
+                foreach (ListViewItem item in listViewParameters.SelectedItems)
+                {
+                    var parameter = (ParameterExtend)item.Tag;
+                    parameter.UserSettingValue = textBoxSettingValue.Text;
+                    names.Add(parameter.ParameterName);
+                }
+                _task.ParameterNameList = names;
+                _task.IsDownloadParameterEnabled = true;
+            };
+            buttonDownloadAccDecJogSpeed.Click += (s, e) => _task.IsDownloadAccDecScurveJogSpeedToPLCEnabled = true;
+            buttonStartPRRun.Click += (s, e) => _task.IsStartJoggingEnabled = true;
+            buttonStopPRRun.Click += (s, e) => _task.IsStopJoggingEnabled = true;
         }
 
         /// <summary>
@@ -102,14 +174,27 @@ namespace ServoAutoGainTuning
 
         public void OnSubjectDidChange(byte action)
         {
-            if (action != (byte)BackGroundMonitoringTask.UpdataeAction.Run && IsHandleCreated)
+            if (IsHandleCreated)
                 BeginInvoke(new Action(() => UpdateView((BackGroundMonitoringTask.UpdataeAction)action)));
+        }
+
+        private static void ShowValues(ListView list)
+        {
+            foreach (ListViewItem item in list.Items)
+            {
+                var parameter = (ParameterExtend)item.Tag;
+                item.SubItems[1].Text = parameter.CommValue;
+            }
         }
 
         private void UpdateView(BackGroundMonitoringTask.UpdataeAction action)
         {
             switch (action)
             {
+                case BackGroundMonitoringTask.UpdataeAction.Run:
+                    // A pass of the monitoring read the monitored values.
+                    ShowValues(listViewMonitor);
+                    return;
                 case BackGroundMonitoringTask.UpdataeAction.EnabledGainTunning:
                     _manager.IsEnableControlPanel = true;
                     buttonCloseGainTuning.Enabled = true;
@@ -123,11 +208,7 @@ namespace ServoAutoGainTuning
                     buttonCloseGainTuning.Enabled = _manager.IsEnableControlPanel;
                     break;
             }
-            foreach (ListViewItem item in listViewParameters.Items)
-            {
-                var parameter = (ParameterExtend)item.Tag;
-                item.SubItems[1].Text = parameter.CommValue;
-            }
+            ShowValues(listViewParameters);
             labelBandWidth.Text = Resources.BandWidth + ": " + _manager.ReadBandWidthStr + " Hz";
         }
     }

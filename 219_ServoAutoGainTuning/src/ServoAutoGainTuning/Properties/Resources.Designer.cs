@@ -79,5 +79,29 @@ namespace ServoAutoGainTuning.Properties
         internal static string JogStop => resourceManager.GetString("JogStop", Culture);
 
         internal static string JogForward => resourceManager.GetString("JogForward", Culture);
+
+        internal static string DownloadParameters => resourceManager.GetString("DownloadParameters", Culture);
+
+        internal static string SettingValue => resourceManager.GetString("SettingValue", Culture);
+
+        internal static string AccTo3000Time => resourceManager.GetString("AccTo3000Time", Culture);
+
+        internal static string DecTo0Time => resourceManager.GetString("DecTo0Time", Culture);
+
+        internal static string SCurve => resourceManager.GetString("SCurve", Culture);
+
+        internal static string JogSpeed => resourceManager.GetString("JogSpeed", Culture);
+
+        internal static string DownloadAccDecJogSpeed => resourceManager.GetString("DownloadAccDecJogSpeed", Culture);
+
+        internal static string Position1 => resourceManager.GetString("Position1", Culture);
+
+        internal static string Position2 => resourceManager.GetString("Position2", Culture);
+
+        internal static string IntervalTime => resourceManager.GetString("IntervalTime", Culture);
+
+        internal static string StartPRRun => resourceManager.GetString("StartPRRun", Culture);
+
+        internal static string StopPRRun => resourceManager.GetString("StopPRRun", Culture);
     }
 }
