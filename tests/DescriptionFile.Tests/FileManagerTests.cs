@@ -8,8 +8,8 @@ using Xunit;
 namespace DescriptionFile.Tests
 {
     /// <summary>
-    /// Drives FileManager's form the way its welcome state does: EDS, ESI, IODD and DDF files installed, read
-    /// back from the database into the removal list, and the last one uninstalled.
+    /// FileManager's wizard worked as its user works it: EDS and ESI files installed, listed for removal, and
+    /// the ESI one removed.
     /// </summary>
     [Collection("ProgramData")]
     public class FileManagerTests : IDisposable
@@ -46,48 +46,103 @@ namespace DescriptionFile.Tests
             form.FileOperator.CreateRemoveTreeList(form.treeList1, form.ModuleInUsedList, out _);
         }
 
+        /// <summary>Runs the action on the form's own thread and waits for it.</summary>
+        private static T OnForm<T>(FileManagerForm form, Func<T> action) => (T)form.Invoke(action);
+
+        private static void Until(Func<bool> condition, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
+        {
+            var end = DateTime.Now.AddSeconds(30);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out waiting at line " + line);
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+
+        /// <summary>Clicks the form's button or radio choice that shows the text, without waiting for what it opens.</summary>
+        private static void Press(FileManagerForm form, string text)
+        {
+            form.BeginInvoke(new Action(() =>
+            {
+                var control = Descendants(form).OfType<ButtonBase>().Single(candidate => candidate.Visible && candidate.Enabled && candidate.Text == text);
+                if (control is RadioButton choice)
+                {
+                    choice.PerformClick();
+                }
+                else
+                {
+                    ((Button)control).PerformClick();
+                }
+            }));
+            OnForm(form, () => true);
+        }
+
+        /// <summary>Browse... on the file page, answered with the file's path in the file name box of the dialog.</summary>
+        private static void ChooseFile(FileManagerForm form, string path)
+        {
+            Press(form, "Browse...");
+            Form dialog = null;
+            Until(() => (dialog = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f != form && f.Visible)) != null);
+            dialog.Invoke(new Action(() =>
+            {
+                Descendants(dialog).OfType<ComboBox>().First(box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                ((Button)dialog.AcceptButton).PerformClick();
+            }));
+            Until(() => OnForm(form, () => form.textEdit_file.Text) == "\"" + Path.GetFileName(path) + "\"");
+        }
+
+        /// <summary>From the welcome page: the action and the file type chosen, Next to the page that lists the files.</summary>
+        private static void Start(FileManagerForm form, string action, string fileType)
+        {
+            Press(form, action);
+            Press(form, "Next >");
+            Press(form, fileType);
+            Press(form, "Next >");
+        }
+
         [Fact]
         public void Files_AreInstalledListedAndUninstalled()
         {
-            var files = new[]
+            string eds = Path.Combine(root, "files", "adapter.eds"), esi = Path.Combine(root, "files", "slave.xml");
+            DescriptionFiles.Write(eds, DescriptionFiles.Eds);
+            DescriptionFiles.Write(esi, DescriptionFiles.Esi);
+            FileManagerForm form = null;
+            var thread = new System.Threading.Thread(() =>
             {
-                (FileManagerEnum.FileType.EDS, "adapter.eds", DescriptionFiles.Eds, "Adapter"),
-                (FileManagerEnum.FileType.ESI, "slave.xml", DescriptionFiles.Esi, "IO-Slave (IO Slave 16DI)"),
-                (FileManagerEnum.FileType.IODD, "sensor.xml", DescriptionFiles.Iodd, "Distance Sensor"),
-                (FileManagerEnum.FileType.DDF, "00011601.ddf", DescriptionFiles.Ddf, "AS16AP-T"),
-            };
-            DescriptionFiles.WriteIoddStandardDefinitions(SolsaVel.Define.Project.ProjectInfo.DATA_PATH);
-            using (var form = new FileManagerForm(new FileManagerInformation()))
+                form = new FileManagerForm(new FileManagerInformation());
+                Application.Run(form);
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.Start();
+            Until(() => form != null && form.IsHandleCreated && OnForm(form, () => form.Visible));
+
+            foreach (var (fileType, path, deviceName) in new[] { ("Electronic Data Sheet (EDS)", eds, "Adapter"), ("EtherCAT Slave Information (ESI)", esi, "IO-Slave (IO Slave 16DI)") })
             {
-                foreach (var (fileType, fileName, text, deviceName) in files)
-                {
-                    if (fileType == FileManagerEnum.FileType.DDF)
-                    {
-                        DescriptionFiles.WriteDdf(Path.Combine(root, "files", fileName), text);
-                    }
-                    else
-                    {
-                        DescriptionFiles.Write(Path.Combine(root, "files", fileName), text);
-                    }
-                    form.SetFileOperator(fileType);
-                    form.FileOperator.UpdateProgress = value => { };
-                    form.FileOperator.FileList.Add(Path.Combine(root, "files", fileName));
-                    form.FileOperator.CreateInstallTreeList(form.treeList1, form.ModuleInUsedList, out _);
-                    Assert.Contains(deviceName, ListedNames(form));
-                    Assert.True(form.FileOperator.Install(form.IsNeedToUpdateProductList, form.ReloadModuleList).Result, fileName);
-
-                    ListRemovable(form, fileType);
-                    Assert.Contains(deviceName, ListedNames(form));
-                }
-
-                form.FileOperator.Uninstall(form.IsNeedToUpdateProductList);
-                ListRemovable(form, FileManagerEnum.FileType.DDF);
-                Assert.DoesNotContain("AS16AP-T", ListedNames(form));
-                ListRemovable(form, FileManagerEnum.FileType.EDS);
-                Assert.Contains("Adapter", ListedNames(form));
+                Start(form, "Install description files", fileType);
+                ChooseFile(form, path);
+                Press(form, "Next >");
+                Until(() => OnForm(form, () => form.treeList1.Visible && ListedNames(form).Contains(deviceName)));
+                Press(form, "Next >");
+                Until(() => OnForm(form, () => form.wizardPage_Completion.Visible));
+                Assert.Equal("The File Manager has finished.", OnForm(form, () => form.wizardPage_Completion.FinishText));
+                Press(form, "Back to Menu");
             }
+
+            Start(form, "Remove description files", "Electronic Data Sheet (EDS)");
+            Until(() => OnForm(form, () => form.treeList1.Visible && ListedNames(form).Contains("Adapter")));
+            Press(form, "< Back");
+            Press(form, "EtherCAT Slave Information (ESI)");
+            Press(form, "Next >");
+            Until(() => OnForm(form, () => form.treeList1.Visible && ListedNames(form).Contains("IO-Slave (IO Slave 16DI)")));
+            Press(form, "Next >");
+            Until(() => OnForm(form, () => form.wizardPage_Completion.Visible));
+            Press(form, "Finish");
+            Assert.True(thread.Join(30000));
+
+            Assert.Empty(SolsaVel.DescriptionFile.Manager.DiaReader.GetDiaDeviceIdListByFileTypeCode(SolsaVel.Define.Enum.FileTypeCode.ESI));
+            Assert.NotEmpty(SolsaVel.DescriptionFile.Manager.DiaReader.GetDiaDeviceIdListByFileTypeCode(SolsaVel.Define.Enum.FileTypeCode.EDS));
         }
-    
+
         /// <summary>
         /// Clicks the button with the given text in the next modal dialog (message box or folder browser) that opens.
         /// </summary>

@@ -1,7 +1,8 @@
 // Stand-in for DevExpress XtraEditors: a group of radio buttons, one per choice, in a plain WinForms panel;
-// its edit value is the chosen item's value.
+// its edit value is the chosen item's value (one set before its item exists is kept, and chosen once the item is added).
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
@@ -12,6 +13,7 @@ namespace DevExpress.XtraEditors
     {
         readonly RepositoryItemRadioGroup properties = new RepositoryItemRadioGroup();
         int selectedIndex = -1;
+        object pendingValue;
         bool building;
 
         public RadioGroup()
@@ -46,6 +48,7 @@ namespace DevExpress.XtraEditors
             {
                 for (int i = 0; i < properties.Items.Count; i++)
                     if (Equals(properties.Items[i].Value, value)) { SelectedIndex = i; return; }
+                pendingValue = value;
                 SelectedIndex = -1;
             }
         }
@@ -75,6 +78,7 @@ namespace DevExpress.XtraEditors
                 y += button.PreferredSize.Height + 4;
             }
             if (selectedIndex >= properties.Items.Count) selectedIndex = -1;
+            if (selectedIndex < 0 && pendingValue != null) selectedIndex = properties.Items.IndexOf(properties.Items.FirstOrDefault(item => Equals(item.Value, pendingValue)));
             ShowSelection();
             ResumeLayout();
             building = false;

@@ -731,6 +731,8 @@ namespace DevExpress.XtraTreeList
         {
             var appearance = new AppearanceObject();
             appearance.Assign(column.AppearanceCell);
+            // As DevExpress's cell appearance, it carries the list's font where the column sets none.
+            if (appearance.Font == null) appearance.Font = Font;
             NodeCellStyle?.Invoke(this, new GetCustomNodeCellStyleEventArgs(node, column, appearance));
             return appearance;
         }

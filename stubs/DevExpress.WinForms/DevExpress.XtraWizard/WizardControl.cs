@@ -165,6 +165,7 @@ namespace DevExpress.XtraWizard
         {
             base.OnControlAdded(e);
             if (e.Control is BaseWizardPage) e.Control.Dock = DockStyle.Fill;
+            else if (e.Control != buttons && e.Control != header) e.Control.BringToFront();
         }
     }
 
