@@ -52,30 +52,6 @@ namespace DescriptionFile.Tests
   </ExternalTextCollection>
 </IODevice>";
 
-        public const string Ddf = @"<DDF>
-  <Product>
-    <OrigVersion FWVer=""1.00"">
-      <ProdIdent VendorCode=""0x01"" ProdClass=""PLC"" ProdSeries=""AS"" ProdType=""AS16AP-T"" ProdCode=""0x1601"" CheckUnit=""0"" ProdaliasLen=""0"" />
-      <ProdDescr ProdFuncName=""DIO"" ProdDescrName=""16 points I/O module"" ProdBriefName=""16 I/O"" />
-      <ProdAppear ProdWidth=""1"" />
-      <DataExch MaxParamToD=""0"" />
-    </OrigVersion>
-  </Product>
-  <Parameter><OrigVersion FWVer=""1.00"" /></Parameter>
-  <UserDefine><PLC><OrigVersion FWVer=""1.00""><MachineCode /><Mode /></OrigVersion></PLC></UserDefine>
-</DDF>";
-
-        /// <summary>
-        /// A DDF file as the parser reads it: the "0.6" header line, then the Base64 of the XML with the count
-        /// of its 'I', 'a' and 'n' characters written into it at the index of that count.
-        /// </summary>
-        public static void WriteDdf(string path, string xml)
-        {
-            var text = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(xml));
-            var count = System.Linq.Enumerable.Count(text, c => c == 'I' || c == 'a' || c == 'n');
-            Write(path, "0.6\n" + text.Insert(count, count.ToString()));
-        }
-
         /// <summary>
         /// The three IO-Link standard definition files that the IODD parser needs in the data folder.
         /// </summary>
