@@ -32,6 +32,7 @@ namespace DevExpress.XtraEditors
             get { return selectedIndex; }
             set
             {
+                pendingValue = null;
                 if (value < -1 || value >= properties.Items.Count) value = -1;
                 if (selectedIndex == value) return;
                 selectedIndex = value;
@@ -48,8 +49,8 @@ namespace DevExpress.XtraEditors
             {
                 for (int i = 0; i < properties.Items.Count; i++)
                     if (Equals(properties.Items[i].Value, value)) { SelectedIndex = i; return; }
-                pendingValue = value;
                 SelectedIndex = -1;
+                pendingValue = value;
             }
         }
 
