@@ -223,8 +223,41 @@ namespace PelreLin.DranoVel.Configuration.NetworkTopology.Designer
         }
     }
 
-    /// <summary>The EtherNet/IP information page of a device (EIPInfoViewModel).</summary>
+    /// <summary>The EtherNet/IP information page of a device (EIPInfoViewModel): the product data of its EDS, one row each.</summary>
     public class EIPInfoView : UserControl
     {
+        public EIPInfoView()
+        {
+            var rows = new Grid();
+            rows.ColumnDefinitions.Add(new ColumnDefinition { Width = System.Windows.GridLength.Auto });
+            rows.ColumnDefinitions.Add(new ColumnDefinition());
+            AddRow(rows, new Binding(nameof(EIPInfoViewModel.LabelContentProdName)), nameof(EIPInfoViewModel.ProdName));
+            AddRow(rows, new Binding(nameof(EIPInfoViewModel.LabelContentVersion)), nameof(EIPInfoViewModel.Version));
+            foreach (string path in new[] { nameof(EIPInfoViewModel.VendCode), nameof(EIPInfoViewModel.ProdType), nameof(EIPInfoViewModel.ProdCode), nameof(EIPInfoViewModel.Revision) })
+            {
+                AddRow(rows, null, path);
+            }
+            var group = new GroupBox { Content = rows };
+            group.SetBinding(HeaderedContentControl.HeaderProperty, new Binding(nameof(EIPInfoViewModel.GroupBoxHeader)));
+            Content = group;
+        }
+
+        /// <summary>A row of the label (bound to its text, else named after the value) and the value's text.</summary>
+        private static void AddRow(Grid rows, Binding labelText, string valuePath)
+        {
+            rows.RowDefinitions.Add(new RowDefinition { Height = System.Windows.GridLength.Auto });
+            var label = new Label { Content = valuePath };
+            if (labelText != null)
+            {
+                label.SetBinding(ContentControl.ContentProperty, labelText);
+            }
+            var value = new TextBlock();
+            value.SetBinding(TextBlock.TextProperty, new Binding(valuePath) { Mode = BindingMode.OneWay });
+            Grid.SetRow(label, rows.RowDefinitions.Count - 1);
+            Grid.SetRow(value, rows.RowDefinitions.Count - 1);
+            Grid.SetColumn(value, 1);
+            rows.Children.Add(label);
+            rows.Children.Add(value);
+        }
     }
 }

@@ -17,7 +17,7 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Solution
 {
     class PurchasingListViewModel : DocumentPanelViewModel
     {
-        private ObservableCollection<IDevice> DevicesInfo;
+        public ObservableCollection<IDevice> DevicesInfo { get; private set; }
 
         /// <summary>
         /// Copies the current project's devices once, so devices added later are not listed.

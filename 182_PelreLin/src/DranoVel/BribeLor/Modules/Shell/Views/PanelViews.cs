@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using PelreLin.DranoVel.Programming.UI.Utility.Module;
@@ -170,22 +171,117 @@ namespace PelreLin.DranoVel.BribeLor.Modules.Shell.Views
         public OnlineStatusView()
             : base(new ObjectPanelViewModel("BOP_ONLINESTATUS", LayoutPanelPosition.Bottom), null)
         {
+            ContentControl content = new ContentControl();
+            content.SetBinding(ContentControl.ContentProperty, new Binding("SelectedObject"));
+            Content = content;
         }
     }
 
+    /// <summary>
+    /// The set-register panel on its view model's Model: the register, its value, the data size and
+    /// display format, the history, and write, reset and cancel.
+    /// </summary>
     public class SetRegisterValueView : PanelView
     {
         public SetRegisterValueView(SetRegisterWrappedModel model)
             : base(new SetRegisterValueViewModel { Model = model }, null)
         {
+            StackPanel fields = new StackPanel { Orientation = Orientation.Horizontal };
+            fields.Children.Add(NewTextBox("Model.SetRegisterModel.RegisterDisplayName"));
+            fields.Children.Add(NewTextBox("Model.SetRegisterModel.PresentValue"));
+            fields.Children.Add(NewComboBox("Model.DisplayBitList", "Model.DisplayBitSelectedItem"));
+            fields.Children.Add(NewComboBox("Model.DisplayFormatList", "Model.DisplayFormatSelectedItem"));
+            Button write = NewButton("Write", written =>
+            {
+                if (written.TryGetInvocationListConfirmed())
+                {
+                    written.OnConfirmed(written.SetRegisterModel);
+                }
+                else
+                {
+                    written.WriteRegister(written.SetRegisterModel);
+                }
+            });
+            write.SetBinding(IsEnabledProperty, new Binding("Model.CanConfirmed"));
+            fields.Children.Add(write);
+            fields.Children.Add(NewButton("Reset", reseted => reseted.OnReseted(EventArgs.Empty)));
+            fields.Children.Add(NewButton("Cancel", canceled => canceled.OnCanceled(EventArgs.Empty)));
+            ListBox history = new ListBox();
+            history.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("Model.HistoryItemsSource"));
+            history.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedItemProperty, new Binding("Model.HistorySelectedItem"));
+            history.DisplayMemberPath = "RegisterDisplayName";
+            DockPanel panel = new DockPanel();
+            DockPanel.SetDock(fields, Dock.Top);
+            panel.Children.Add(fields);
+            panel.Children.Add(history);
+            Content = panel;
+        }
+
+        private static TextBox NewTextBox(string path)
+        {
+            TextBox text = new TextBox { Width = 120 };
+            text.SetBinding(TextBox.TextProperty, new Binding(path));
+            return text;
+        }
+
+        private static ComboBox NewComboBox(string itemsPath, string selectedPath)
+        {
+            ComboBox choice = new ComboBox { Width = 100 };
+            choice.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(itemsPath));
+            choice.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedItemProperty, new Binding(selectedPath));
+            return choice;
+        }
+
+        /// <summary>A button that runs the action on the model the panel shows at the click.</summary>
+        private Button NewButton(string text, Action<SetRegisterWrappedModel> action)
+        {
+            Button button = new Button { Content = text };
+            button.Click += (s, e) =>
+            {
+                SetRegisterWrappedModel shown = (DataContext as SetRegisterValueViewModel)?.Model;
+                if (shown != null)
+                {
+                    action(shown);
+                }
+            };
+            return button;
         }
     }
 
+    /// <summary>
+    /// The break point panel: the debug tool bar, the online task choice, the break points and
+    /// the delete of the selected one.
+    /// </summary>
     public class BreakPointView : PanelView
     {
         public BreakPointView()
             : base(new BreakPointViewModel(), null)
         {
+            FrameworkElementFactory commandButton = new FrameworkElementFactory(typeof(Button));
+            commandButton.SetBinding(ContentControl.ContentProperty, new Binding("DisplayName"));
+            commandButton.SetBinding(Button.CommandProperty, new Binding("Command"));
+            ItemsControl toolBar = new ItemsControl { ItemTemplate = new DataTemplate { VisualTree = commandButton } };
+            toolBar.ItemsPanel = new ItemsPanelTemplate(new FrameworkElementFactory(typeof(StackPanel)));
+            toolBar.ItemsPanel.VisualTree.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            toolBar.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("ToolBarCommands"));
+            ComboBox tasks = new ComboBox { Width = 120 };
+            tasks.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("TaskList"));
+            tasks.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedItemProperty, new Binding("SelectedTask"));
+            tasks.SetBinding(IsEnabledProperty, new Binding("CanTaskSwitching"));
+            Button delete = new Button { Content = "Delete" };
+            delete.SetBinding(Button.CommandProperty, new Binding("DeleteSelectedItemCommand"));
+            StackPanel bar = new StackPanel { Orientation = Orientation.Horizontal };
+            bar.Children.Add(toolBar);
+            bar.Children.Add(tasks);
+            bar.Children.Add(delete);
+            ListBox breakPoints = new ListBox();
+            breakPoints.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("BreakPointCollection.SourceItems"));
+            breakPoints.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedItemProperty, new Binding("BreakPointCollection.SelectedItem"));
+            DockPanel panel = new DockPanel();
+            DockPanel.SetDock(bar, Dock.Top);
+            panel.Children.Add(bar);
+            panel.Children.Add(breakPoints);
+            Content = panel;
         }
     }
 }
