@@ -4,7 +4,7 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraEditors
 {
-    public class PanelControl : Panel
+    public class PanelControl : Panel, System.ComponentModel.ISupportInitialize
     {
         DevExpress.LookAndFeel.UserLookAndFeel lookAndFeel;
 
@@ -16,6 +16,9 @@ namespace DevExpress.XtraEditors
         }
 
         public AppearanceObject Appearance { get; } = new AppearanceObject();
+
+        public void BeginInit() { }
+        public void EndInit() { }
 
         public new DevExpress.XtraEditors.Controls.BorderStyles BorderStyle
         {
