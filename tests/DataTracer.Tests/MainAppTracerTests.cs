@@ -11,21 +11,13 @@ namespace DataTracer.Tests
     /// </summary>
     public class MainAppTracerTests
     {
-        /// <summary>The AS controller with its tracer, as AS.InitialOscilloscopeFunction creates it and the DataTracer setter registers it.</summary>
-        private class TracerController : Plc.Tests.AsPlc.Controller
-        {
-            public TracerController()
-            {
-                AddToolNode("PLC_DATA_TRACER", new PlcDataTracer(PlcResource));
-            }
-        }
-
         [Fact]
         public void TheHostStartsTheControllersTracerAndGivesItsDataOverThePipe()
         {
-            Plc.Tests.AsPlc.NewController();
-            var device = new TracerController();
+            // A new AS controller, made from its description file, creates its tracer (AS.InitialOscilloscopeFunction).
+            var device = Plc.Tests.AsPlc.NewController();
             var tracer = (PlcDataTracer)device.FunctionNode["PLC_DATA_TRACER"];
+            Assert.Same(device.DataTracer, tracer);
             Assert.True(tracer.CheckDispAddress("D100"));
             Assert.False(tracer.CheckDispAddress("Q5"));
 

@@ -184,11 +184,10 @@ namespace Plc.Tests
         }
 
         /// <summary>
-        /// The controller without its programming project: the PLC device base (communication, address,
-        /// security, system information and parameter setting, as PLCDeviceBase.InitialDevice builds them
-        /// for every PLC) of 123's AH_EMC class, with the hardware configuration and I/O mapping tool
-        /// nodes added under the keys and from the resource that AS.InitialHWConfigFunction and
-        /// AS.InitialIOMappingManager use.
+        /// A controller for the tests that replace one of its steps (the export, the position plan
+        /// table's callback): the PLC device base of 123's AH_EMC class on the AS description file,
+        /// with the hardware configuration and I/O mapping tool nodes added under the keys and from
+        /// the resource that AS.InitialHWConfigFunction and AS.InitialIOMappingManager use.
         /// </summary>
         public class Controller : AH_EMC
         {
@@ -199,25 +198,22 @@ namespace Plc.Tests
                 var hardwareConfiguration = new HardwareConfiguration(PlcResource, extraToolGenerator);
                 HardwareConfiguration = hardwareConfiguration;
                 AddToolNode(hardwareConfiguration.Name, HardwareConfiguration);
-                IOMapping = new IOMappingManager(PlcResource, DeviceInfoObject.MonitorAdaptor);
-                AddToolNode("HWC_IOMAP_IOMAPPING", IOMapping);
+                AddToolNode("HWC_IOMAP_IOMAPPING", new IOMappingManager(PlcResource, DeviceInfoObject.MonitorAdaptor));
             }
-
-            public IOMappingManager IOMapping { get; }
 
             private PelreLin.DranoVel.Programming.Address.Option.IAddressOptionManager addressOptions;
 
             /// <summary>The AS address options, as AS gives them.</summary>
             public override PelreLin.DranoVel.Programming.Address.Option.IAddressOptionManager AddressOptionManager =>
                 addressOptions ?? (addressOptions = new PelreLin.DranoVel.Plc.Devices.AS.Options.AsAddressOptionManager());
-
-            public new PlcResource PlcResource => base.PlcResource;
         }
 
-        public static Controller NewController()
+        /// <summary>The AS controller as the project creates it from its description file (class AS).</summary>
+        public static AS NewController()
         {
             Install();
-            return new Controller();
+            var device = PelreLin.DranoVel.DranoVel.Common.Device.DeviceCommonFunctionManager.CreateDeviceByDDF("0001", Devices[0].Code, Version);
+            return Xunit.Assert.IsType<AS>(device);
         }
     }
 }

@@ -17,11 +17,11 @@ namespace Plc.Tests
     /// </summary>
     public class IOMappingTests
     {
-        private static (AsPlc.Controller Plc, Variable Button) ControllerWithVariable()
+        private static (PelreLin.DranoVel.PLC.AS Plc, Variable Button) ControllerWithVariable()
         {
             var plc = AsPlc.NewController();
             var sheet = new GlobalVarWorkSheet { Name = "Conveyor" };
-            plc.PlcResource.GlobalVariableManager.AddVarWorkSheet(sheet);
+            OnlineAs.ResourceOf(plc).GlobalVariableManager.AddVarWorkSheet(sheet);
             var button = new Variable("StartButton", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_GLOBAL);
             sheet.VariableWorkSheet.Add(button);
             return (plc, button);

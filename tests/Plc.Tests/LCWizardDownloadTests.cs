@@ -55,7 +55,7 @@ namespace Plc.Tests
                 Assert.True(new ASLCCommunicationManager(wizard.LCResource).Download(out bool matched, out string message), message);
                 Assert.Equal(module.ParameterData.PackUserData(), controller.Settings[Tuple.Create(1, 1)]);
 
-                var manager = plc.PlcResource.Communication.ProcessManager;
+                var manager = OnlineAs.ResourceOf(plc).Communication.ProcessManager;
                 var uploads = new BlockingCollection<Tuple<IOModuleDataInfo, ResultStatus>>();
                 manager.OnFinishModuleSettingUploadEvent += (info, status) => uploads.Add(Tuple.Create(info, status));
                 manager.ExeControllerUploadModuleSetting();

@@ -39,7 +39,7 @@ namespace Plc.Tests
         }
 
         /// <summary>The controller's communication set to the manager's driver, applied and connected (as OnlineAs does).</summary>
-        internal static void Connect(AsPlc.Controller plc, CommgrHost host, AsModuleCrController controller)
+        internal static void Connect(PelreLin.DranoVel.PLC.AS plc, CommgrHost host, AsModuleCrController controller)
         {
             string address = "127.0.0.1:" + controller.Port;
             var driver = new CommgrDriver
@@ -51,7 +51,7 @@ namespace Plc.Tests
             var drivers = (List<CommgrDriver>)typeof(CommgrHelper).GetField("drivers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CommgrHelper.SharedInstance);
             drivers.RemoveAll(d => d.DriverName == driver.DriverName);
             drivers.Add(driver);
-            var product = plc.PlcResource.DeviceDescription.Product;
+            var product = OnlineAs.ResourceOf(plc).DeviceDescription.Product;
             controller.Identification[1] = product.ProdClassCode + product.ProdCode.Remove(0, 2);
             var communication = (PlcCommunication)plc.Communication;
             communication.Setup.ConnectorInterface = ConnectorInterfaceType.COMMGR;
@@ -99,7 +99,7 @@ namespace Plc.Tests
 
                 // Online monitor and the blocker, as 123 calls them on the process manager (its download reaches the blocker
                 // only with a CPU module in the rack; its monitor hands each pass to WPF's dispatcher, which Mono lacks).
-                var manager = plc.PlcResource.Communication.ProcessManager;
+                var manager = OnlineAs.ResourceOf(plc).Communication.ProcessManager;
                 var info = new LCModuleDataInfo(0x1A, 1000, 1001, 1, sid);
                 info.Add(2020, 4);
                 var passes = new BlockingCollection<byte[]>();

@@ -64,7 +64,7 @@ namespace Plc.Tests
             // The manager reports its drivers in its driver file, which the application's view of it (CommgrHelper) reads.
             Host.AddDriver(driver, address);
 
-            Plc = ToolController.Create();
+            Plc = AsPlc.NewController();
             Plc.Name = "PLC1";
             var product = Resource.DeviceDescription.Product;
             Controller.Identification[1] = product.ProdClassCode + product.ProdCode.Remove(0, 2);
@@ -85,12 +85,15 @@ namespace Plc.Tests
 
         public CommgrHost Host { get; }
 
-        public ToolController Plc { get; private set; }
+        public AS Plc { get; private set; }
 
         public PlcCommunication Communication => (PlcCommunication)Plc.Communication;
 
         /// <summary>The resource the device hands its function nodes.</summary>
         public IPlcResource Resource => Plc.SystemInfoManger.PlcResource;
+
+        /// <summary>The resource a device hands its function nodes.</summary>
+        public static PlcResource ResourceOf(AS plc) => (PlcResource)plc.SystemInfoManger.PlcResource;
 
         /// <summary>The manager's port is shared with other test runs: wait for it.</summary>
         private static CommgrHost StartManager()
@@ -114,48 +117,6 @@ namespace Plc.Tests
             Communication.Dispose();
             Host.Dispose();
             Controller.Dispose();
-        }
-    }
-
-    /// <summary>
-    /// An AS controller (AsPlc's AS description file on 123's PLC device base) with the tool nodes
-    /// AS.InitialToolFunction adds for the calendar, the card utility and the reset, under its keys
-    /// and from the device's resource (the AS class stops under Mono where its programming project
-    /// builds a WPF tree).
-    /// </summary>
-    internal sealed class ToolController : AH_EMC
-    {
-        private static bool installed;
-
-        private ToolController()
-            : base((PlcDdf)PelreLin.DranoVel.Product.DDF.DeviceDescription.CreateDDFByFullProductCode("01", "0x0C01", AsPlc.Version))
-        {
-            AddToolNode("PlcCalendar", new PlcCalendarManager(PlcResource));
-            AddToolNode("CardUtility", new CardUtilityManager(PlcResource));
-            AddToolNode("PlcReset", new PlcResetManager(PlcResource, DeviceInfoObject));
-        }
-
-        private PelreLin.DranoVel.Programming.Address.Option.IAddressOptionManager addressOptions;
-
-        /// <summary>The AS address options, as AS gives them.</summary>
-        public override PelreLin.DranoVel.Programming.Address.Option.IAddressOptionManager AddressOptionManager =>
-            addressOptions ?? (addressOptions = new PelreLin.DranoVel.Plc.Devices.AS.Options.AsAddressOptionManager());
-
-        public static ToolController Create()
-        {
-            if (!installed)
-            {
-                // AsPlc installs the AS description file and the application's services first.
-                try
-                {
-                    ((PlcCommunication)AsPlc.NewController().Communication).Dispose();
-                }
-                catch (Exception)
-                {
-                }
-                installed = true;
-            }
-            return new ToolController();
         }
     }
 

@@ -22,7 +22,7 @@ namespace Plc.Tests
             Assert.Same(plc.ParameterSetting, nodes["ParameterSetting"]);
             Assert.IsAssignableFrom<IParametersUnit>(nodes["ParameterSetting"]);
             Assert.Same(plc.HardwareConfiguration, nodes["HWCONFIG"]);
-            Assert.Same(plc.IOMapping, nodes["HWC_IOMAP_IOMAPPING"]);
+            Assert.Same(plc.IOMappingManager, nodes["HWC_IOMAP_IOMAPPING"]);
             Assert.Same(plc.DownloadBackupParameter, nodes["DownloadBackupFile"]);
             Assert.Same(plc.SecurityManager, nodes[plc.SecurityManager.Name]);
             Assert.Same(plc.SystemInfoManger, nodes[plc.SystemInfoManger.Name]);
