@@ -55,8 +55,7 @@ public class SolradexDriveTests : IDisposable
 
     private SolradexDevice Open(string productCode)
     {
-        var device = new SolradexDevice(new SolradexDdf(InstallDdf(productCode)));
-        devices.Add(device);
+        var device = Create(productCode);
 
         // The drive is reached through the communication manager: the link of the drive's
         // communication goes to the manager's driver 3, which passes it on to the stand-in.
@@ -67,6 +66,15 @@ public class SolradexDriveTests : IDisposable
         communication.ModbusComm.Protocol = new CommgrRTU(1, 3, "127.0.0.1", (ushort)drive.Port);
         communication.ModbusComm.ReceiveTimeout = 2000;
         communication.Connect();
+        return device;
+    }
+
+    /// <summary>The drive as the main application's "add device" makes it from its description file (the product class names the device type).</summary>
+    private SolradexDevice Create(string productCode, bool customPort = false)
+    {
+        InstallDdf(productCode, customPort);
+        var device = Assert.IsType<SolradexDevice>(PelreLin.DranoVel.DranoVel.Common.Device.DeviceCommonFunctionManager.CreateDeviceByDDF("0003", productCode, "1.00"));
+        devices.Add(device);
         return device;
     }
 
@@ -162,7 +170,9 @@ public class SolradexDriveTests : IDisposable
     public void GainTuningComputesTheGainsFromTheBandwidthAndWritesThemToTheDrive()
     {
         // Tuning is a node of A2 drives; the tuning screen's view model over its gain tuning, as the
-        // tuning node and the plug-in join them.
+        // tuning node and the plug-in join them. The gain tuning the tuning node makes (SolradexTuning.InitResource)
+        // is handed out only by its node's double-click, which opens its WPF view (061's SolradexGainTuningView):
+        // the test makes one as InitResource does.
         SolradexDevice a2 = Open("0x04A003");   // A2L
         var gainTuning = new PelreLin.DranoVel.Solradex.Function.Tuning.SolradexGainTuning(a2.Tuning);
         var viewModel = new PelreLin.DranoVel.Solradex.View.Wpf.Function.Tuning.SolradexGainTuningViewModel(gainTuning)
@@ -232,14 +242,16 @@ public class SolradexDriveTests : IDisposable
         using (var scopeDrive = new ScopeDrive(link, 0, 8))
         {
             scopeDrive[0x0010] = 5;
-            SolradexDevice a2 = new SolradexDevice(new SolradexDdf(InstallDdf("0x04A006", true)));   // A2E
+            SolradexDevice a2 = Create("0x04A006", true);   // A2E
             var communication = (SolradexCommunication)a2.Communication;
             try
             {
                 communication.Setup.SerialPortSetup.SetupData.PortName = link;
                 Assert.True(communication.Setup.SerialPortSetup.Apply());
                 Assert.True(communication.Connect());
-                var scope = new PelreLin.DranoVel.Solradex.Function.Oscilloscope.SolradexOscilloscope(a2.ParameterSetting.SolradexResource) { SamplingFrequency = 8000 };
+                // The drive's oscilloscope, as the device makes it for A2 and B2 drives.
+                var scope = a2.Oscilloscope;
+                scope.SamplingFrequency = 8000;
                 // Started as the view plug-in's view model starts it (its view, 155's chart, is WPF).
                 new PelreLin.DranoVel.Solradex.Function.Oscilloscope.SolradexOscilloscopeViewModel(scope).StartCommand.Execute(null);
                 Assert.True(scope.IsCapturing);
@@ -303,7 +315,8 @@ public class SolradexDriveTests : IDisposable
     [Fact]
     public void ECamOfTheDriveModuleGivesTheCurveThroughItsTablePoints()
     {
-        var ecam = new PelreLin.DranoVel.Solradex.Module.SolradexDriver(device.ParameterSetting.SolradexResource).ECam.ECam;
+        // The drive module's E-CAM node, as the device adds it.
+        var ecam = ((PelreLin.DranoVel.Solradex.Function.ECam.SolradexECam)device.FunctionNode["E-CAM"]).ECam;
         ecam.Table.Insert(1, new PelreLin.DranoVel.Motion.Kinematics.Cam.ECamData(180, 300, PelreLin.DranoVel.Motion.Kinematics.Curve.CurveType.CubicSpline));
         var points = ecam.GetDigitalCurvePoints(90);
         Assert.Equal(new double[] { 0, 90, 180, 270, 360 }, points.Select(p => p.X));
