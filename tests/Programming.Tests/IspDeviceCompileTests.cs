@@ -65,12 +65,10 @@ namespace Programming.Tests
             project.GlobalVarManager.InitialGlobalVariableWorkSheet("GlobalVariable", GlobalVarSheetType.Default);
             project.GlobalVarManager.GlobalVarWorkSheetList.Single().AddVariable(new Variable("Speed", new ElementaryType(ElementaryDataType.INT), VarScope.VAR_GLOBAL) { Address = "D100", InitialValue = new SimpleValue { Value = "5" } });
 
-            var options = new IspProjectCheckTests.Options();
+            // The controller's variable and address options (123's AS ones; its data registers D hold D100).
+            var options = new PelreLin.DranoVel.Plc.Devices.AS.Options.AsVarOptionManager();
             var keyWords = new KeyWordManager();
-            // The drive's data registers D0..D9999, in words.
-            var addressOptions = new IspProjectCheckTests.NoAddresses();
-            addressOptions.AddressDictionary["D"] = new AddressInfo { Location = "D", SizeUnit = PelreLin.DIAStudio.Programming.Address.SizeUnit.W, RangeCollection = { new Range { LowerBound = 0, UpperBound = 9999 } } };
-            var addresses = new IspDvpAddressManager(addressOptions);
+            var addresses = new IspDvpAddressManager(new PelreLin.DranoVel.Plc.Devices.AS.Options.AsAddressOptionManager());
             var device = new DeviceInfoObject { Name = "Drive1", HowManyByteOneStep = 2, ProgramSize = 20000 };
             var projectFunction = new ProgrammingProjectFunction
             {

@@ -49,7 +49,7 @@ namespace Programming.Tests
             var project = new ProgrammingProject(new PouManager(), new DutManager(), new GlobalVarManager(), new TaskManager(), new FbInstanceManager(8), new InterfaceManager(), null, null);
             var locals = new LocalVarWorkSheet();
             locals.AddVariable(new Variable("Speed", new ElementaryType(ElementaryDataType.INT), VarScope.VAR));
-            locals.AddVariable(new Variable("Ratio", new ElementaryType(ElementaryDataType.LREAL), VarScope.VAR));
+            locals.AddVariable(new Variable("Ratio", new ElementaryType(ElementaryDataType.SINT), VarScope.VAR));
             locals.AddVariable(new Variable("Drive", new DerivedType("MotorData"), VarScope.VAR));
             locals.AddVariable(new Variable("Speed", new ElementaryType(ElementaryDataType.INT), VarScope.VAR));
             var body = new STWorkSheet();
@@ -63,9 +63,10 @@ namespace Programming.Tests
             project.GlobalVarManager.InitialGlobalVariableWorkSheet("GlobalVariable", GlobalVarSheetType.Default);
             project.GlobalVarManager.GlobalVarWorkSheetList.Single().AddVariable(new Variable("Start", new ElementaryType(ElementaryDataType.BOOL), VarScope.VAR_GLOBAL));
 
-            var options = new Options();
+            // The AS controller's variable and address options (123), as its programming function holds them: no SINT.
+            var options = new PelreLin.DranoVel.Plc.Devices.AS.Options.AsVarOptionManager();
             var keyWords = new KeyWordManager();
-            var addresses = new IspDvpAddressManager(new NoAddresses());
+            var addresses = new IspDvpAddressManager(new PelreLin.DranoVel.Plc.Devices.AS.Options.AsAddressOptionManager());
             var parser = new VarTypeParser();
             var dutBuilder = new DutBuilder(new AsDutSemanticAnalyzer(keyWords, options.GetDutBaseTypeList, parser, options.GetStringTypeLengthRange), new ProjectCircularChecker());
             var checker = new IspVariableChecker(addresses, new VarNameChecker(project), new IspVarTypeChecker(addresses, project), options, new VarInitialValueChecker(options, project), keyWords);
@@ -81,55 +82,6 @@ namespace Programming.Tests
             var duplicate = Assert.Single(errors, e => e.ErrorCode == "0500.0038");
             Assert.Equal((SourceType.LocalVar, 4, "Speed"), (duplicate.SourceType, duplicate.Line, duplicate.ErrorItem));
             Assert.Equal(3, errors.Count);
-        }
-
-        internal class NoAddresses : IAddressOptionManager
-        {
-            public bool IsIecAddress { get; set; }
-            public bool? HasEIP_TAG_XYWEnable => false;
-            public Dictionary<string, AddressInfo> AddressDictionary { get; } = new Dictionary<string, AddressInfo>();
-            public List<AddressInfo> AddressInfoList { get; } = new List<AddressInfo>();
-            public bool CanRegCmtImpExport => false;
-            public void InitialAddressInfo() { }
-            public void InitAddressInfoList() { }
-        }
-
-        /// <summary>The controller's variable options (the device parts that hold them are not built): no LREAL.</summary>
-        internal class Options : IVariableOption
-        {
-            private static ObservableCollection<BaseType> Types() => new ObservableCollection<BaseType>(
-                new[] { ElementaryDataType.BOOL, ElementaryDataType.INT, ElementaryDataType.DINT, ElementaryDataType.WORD, ElementaryDataType.REAL }
-                .Select(t => (BaseType)new ElementaryType(t)));
-            public ObservableCollection<BaseType> GetBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetEipBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetOpcuaBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetCBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetSfcBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetFuncBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetVarBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetVarInputOutputBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetVarInOutBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetProgArrayBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetFbArrayBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetFuncArrayBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetGlobalArrayBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetEipArrayBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetOpcuaArrayBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetCArrayBaseTypeList { get; } = Types();
-            public ObservableCollection<BaseType> GetDutBaseTypeList { get; } = Types();
-            public ObservableCollection<VarQualifier> GetProgVarQualifierList { get; } = new ObservableCollection<VarQualifier>();
-            public ObservableCollection<VarQualifier> GetFbVarQualifierList { get; } = new ObservableCollection<VarQualifier>();
-            public ObservableCollection<VarQualifier> GetGlobalVarQualifierList { get; } = new ObservableCollection<VarQualifier>();
-            public ObservableCollection<BaseType> GetRatainTypeSupportList { get; } = Types();
-            public ObservableCollection<string> GetRetainRegisterSupportList { get; } = new ObservableCollection<string>();
-            public int EipTagCountLimit => 100;
-            public int OpcuaTagCountLimit => 100;
-            public Range GetStringTypeLengthRange { get; } = new Range { LowerBound = 1, UpperBound = 255 };
-            public bool IsVarInOutBaseTypeExist(ElementaryDataType type) => true;
-            public int CommentMaxLength => 255;
-            public int ToolTipMaxLength => 255;
-            public bool CanSupportVarSubCmt => false;
-            public bool NeedCheckDupZerosAsName => false;
         }
     }
 }

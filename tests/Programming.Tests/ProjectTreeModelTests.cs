@@ -16,6 +16,9 @@ namespace Programming.Tests
     /// ends in NewProgramViewModel.OnAddPOU, which adds the new POU to the PouManager; the default name
     /// comes from GetVaildNameWithoutDuplicate; "Delete" removes it again. "Add DUT" opens 145's
     /// AddDUTViewModel (DutViewManager), which adds the data type with its code template.
+    /// The add-POU dialog's NewProgramViewModel is not made here: its constructor posts the task
+    /// selection through Dispatcher.BeginInvoke(Delegate, object[]), which Mono's WindowsBase does not
+    /// implement; the steps of its OnAddPOU (the factory's POU, PouManager.AddPou) are taken instead.
     /// </summary>
     public class ProjectTreeModelTests
     {

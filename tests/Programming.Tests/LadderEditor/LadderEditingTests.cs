@@ -12,10 +12,10 @@ using Xunit;
 namespace Programming.Tests.LadderEditor
 {
     /// <summary>
-    /// The ladder job through the model that the ladder editor's canvas (139's LadderCanvasVM) drives:
-    /// 139 does not compile yet, and its canvas is a WPF control, so the calls it makes on
-    /// GraphicProgCanvasData are made here in the same order, with the editor's callbacks answered
-    /// by a stand-in of the canvas.
+    /// The ladder job through the model that the ladder editor's canvas (139's LadderCanvasVM) drives.
+    /// LadderCanvasVM is itself a WPF control (a Canvas holding the editors, popups and their placement
+    /// types) that Mono's WPF stand-in cannot load, so the calls it makes on GraphicProgCanvasData are
+    /// made here in the same order, with the editor's callbacks answered by a stand-in of the canvas.
     /// </summary>
     public class LadderEditingTests
     {
