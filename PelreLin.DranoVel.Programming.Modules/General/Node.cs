@@ -15,8 +15,14 @@ namespace PelreLin.DranoVel.Programming.Modules.General
 
         public string DisplayName { get; set; }
 
-        /// <summary>Name of the item in the imported file, where it differs from the display name.</summary>
-        public string NodeName { get; set; }
+        private string nodeName;
+
+        /// <summary>Name of the item in the imported file, where it differs from the display name; else the display name.</summary>
+        public string NodeName
+        {
+            get { return nodeName ?? DisplayName; }
+            set { nodeName = value; }
+        }
 
         /// <summary>ContentId of the project tree node this node stands for.</summary>
         public object NodeId { get; set; }

@@ -54,11 +54,16 @@ namespace Plc.Tests
         }
 
         private static System.ComponentModel.Composition.Hosting.CompositionContainer container;
+        private static readonly Caliburn.Micro.IEventAggregator events = new Caliburn.Micro.EventAggregator();
 
         /// <summary>The application's container, as its bootstrapper composes it: the parts ([Export]) of
-        /// the program's assemblies; a contract nothing exports gives null.</summary>
+        /// the program's assemblies and the event aggregator (AppBootstrapper's batch); a contract nothing exports gives null.</summary>
         private static object Export(Type type, string key)
         {
+            if (type == typeof(Caliburn.Micro.IEventAggregator))
+            {
+                return events;
+            }
             if (type == typeof(PelreLin.DranoVel.UIFramework.Globalization.ILanguageManager))
             {
                 return UIFrameworkManager.LanguageManager;
@@ -124,11 +129,11 @@ namespace Plc.Tests
             {
                 UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
             }
+            Caliburn.Micro.IoC.GetInstance = Export;
             var languageManager = new PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager();
             languageManager.AddResource(new NoTexts());
             languageManager.ChangeLanguage("en-US", false);
             UIFrameworkManager.LanguageManager = languageManager;
-            Caliburn.Micro.IoC.GetInstance = Export;
             UIFrameworkManager.CommandManager = new CommandList();
             UIFrameworkManager.ErrorListManager = new ErrorList();
             MessageBoxService.InitialMessageBoxService((IMessageBoxService)User.Instance.GetTransparentProxy());
@@ -212,6 +217,8 @@ namespace Plc.Tests
         public static AS NewController()
         {
             Install();
+            // The application's container, which a test of another part may have replaced.
+            Caliburn.Micro.IoC.GetInstance = Export;
             var device = PelreLin.DranoVel.DranoVel.Common.Device.DeviceCommonFunctionManager.CreateDeviceByDDF("0001", Devices[0].Code, Version);
             return Xunit.Assert.IsType<AS>(device);
         }

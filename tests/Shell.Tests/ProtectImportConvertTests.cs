@@ -43,6 +43,13 @@ namespace Shell.Tests
             public string GetString(string name) => null;
         }
 
+        private class KeyTexts : ILanguageResource
+        {
+            public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
+            public string BaseName => "Common";
+            public string GetString(string name) => name;
+        }
+
         private readonly SolutionManager solutions = new SolutionManager();
         private readonly string root = Path.Combine(Path.GetTempPath(), "ProtectImportConvertTests", Guid.NewGuid().ToString("N"));
 
@@ -58,33 +65,6 @@ namespace Shell.Tests
                 : type == typeof(ILanguageManager) ? languageManager
                 : type == typeof(IProjectConverter) ? (object)converter : null;
             Directory.CreateDirectory(root);
-        }
-
-        /// <summary>The device that the import dialog hands the chosen nodes to.</summary>
-        private class ProgrammingDevice : IProgrammingDevice
-        {
-            public readonly List<(XDocument, string[])> Imports = new List<(XDocument, string[])>();
-            public string Name => "PLC1";
-            public bool IsActiveControllerFucntion => true;
-            public bool IsCompiled => false;
-            public IEnumerable<ProgResourceItem> ProgResourceList => null;
-            public event EventHandler IsCompiledSuccess { add { } remove { } }
-            public DeviceInfoObject DeviceInfoObject => null;
-            public ProgrammingProjectFunction ProgrammingProjectFunction => null;
-            public string GetTagDeviceTypeIdx() => null;
-            public void GenerateSymbolConfigFile(string filePath, string projectName, string extFileName, bool saveFileNameAsID = false) { }
-            public void ImportCsvToProjectTree(string filePath, IEnumerable<Node> importList) { }
-            public void ImportToProjectTree(XDocument doc, IEnumerable<Node> importList)
-            {
-                Imports.Add((doc, importList.SelectMany(Checked).ToArray()));
-            }
-            private static IEnumerable<string> Checked(Node node) =>
-                (node.NodeIsChecked ? new[] { node.DisplayName } : new string[0]).Concat(node.ChildNodes.SelectMany(Checked));
-            public bool CanCompile => false;
-            public void ProjectCompile() { }
-            public ushort ErrInfor => 0;
-            public string AvgScanTime => "";
-            public PelreLin.DranoVel.Programming.Library.Function.LibraryFunction LibraryFunction => null;
         }
 
         // The shell hands the protect command to its handler, which is on only while a project is
@@ -107,29 +87,40 @@ namespace Shell.Tests
         }
 
         // An exported file (written with a password, as the devices' export does) read back with its
-        // password is offered in the import dialog; only the checked function block goes to the
-        // chosen device.
+        // password is offered in the import dialog; only the checked function block goes into the
+        // chosen device, the AS controller made from its description file.
         [Fact]
         public void AnExportedFileImportsTheCheckedBlocksIntoTheDevice()
         {
+            // What an AS controller's export writes (ExportManager.ExportInProjectTree: its programming project's XML, encrypted
+            // with the password); the file is written here, as the export asks for its path in a modal save dialog.
+            var source = Plc.Tests.AsPlc.NewController();
+            foreach (string name in new[] { "Counter", "Timer" })
+            {
+                source.ProgrammingProjectFunction.ProgrammingProject.PouManager.AddPou(
+                    source.ProgrammingProjectFunction.ProgrammingProject.ProgrammingFactory.GetPOU(name, PouType.FUNCTION_BLOCK, PelreLin.DranoVel.Programming.Utility.Language.ProgrammingLanguage.ST));
+            }
             string path = Path.Combine(root, "Conveyor" + BribeLorProject.ExportExtension);
-            var exported = new XDocument(new XElement("project",
-                new XElement("pou", new XAttribute("name", "Counter"), new XAttribute("pouType", "functionBlock")),
-                new XElement("pou", new XAttribute("name", "Timer"), new XAttribute("pouType", "functionBlock"))));
+            var exported = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), source.ProgrammingProjectFunction.ProgrammingProject.GetXml());
             Assert.True(CryptionService.EncryptXml(exported, path, "abcd1234"));
             XDocument document = CryptionService.DecryptXml(path, () => "abcd1234");
 
-            var device = new ProgrammingDevice();
-            var import = new ImportViewModel(new[] { device }, document);
+            var device = Plc.Tests.AsPlc.NewController();
+            // The application's texts name the picker's groups (here by their keys).
+            var texts = new LanguageManager();
+            texts.AddResource(new KeyTexts());
+            UIFrameworkManager.LanguageManager = texts;
+            var import = new ImportViewModel(new IProgrammingDevice[] { device }, document);
             Assert.False(import.ConfirmCommand.CanExecute(null));
-            Node blocks = import.Picker.Nodes.Last();
+            Node blocks = import.Picker.Nodes.Single(n => n.ChildNodes.Any(x => x.DisplayName == "Counter"));
             Assert.Equal(new[] { "Counter", "Timer" }, blocks.ChildNodes.Select(x => x.DisplayName));
             blocks.ChildNodes.First().NodeIsChecked = true;
 
             Assert.True(import.ConfirmCommand.CanExecute(null));
             import.ConfirmCommand.Execute(null);
-            Assert.Equal("Counter", device.Imports.Single().Item1.Root.Element("pou").Attribute("name").Value);
-            Assert.Equal(new[] { "Counter" }, device.Imports.Single().Item2);
+            var pous = device.ProgrammingProjectFunction.ProgrammingProject.PouManager.GetFbPouList().Select(p => p.Name).ToList();
+            Assert.Contains("Counter", pous);
+            Assert.DoesNotContain("Timer", pous);
         }
 
         /// <summary>
