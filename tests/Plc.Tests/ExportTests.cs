@@ -11,6 +11,9 @@ namespace Plc.Tests
     /// <summary>
     /// The shell's export command (182's ExportCommandHandler) on a project tree with the
     /// controller: the nodes checked in its dialog go to the controller's export with the password.
+    /// Its Run shows the dialog as a modal WPF window (PopupWindowView.ShowDialog), so the test
+    /// calls the Export its confirm calls; and the controller's own export asks for the file in a
+    /// modal save dialog, so the test's controller takes the nodes and password in its place.
     /// </summary>
     public class ExportTests
     {

@@ -25,7 +25,12 @@ namespace Shell.Tests
     /// <summary>The shell's edit routing and window layouts (182): menu commands go to the active document; layouts are saved, applied and reset.</summary>
     public class EditLayoutTests
     {
-        /// <summary>A document that handles the edit commands itself, as the program's editors do.</summary>
+        /// <summary>
+        /// A document that handles the edit commands itself, as the program's editors do. The editors'
+        /// own documents are made by their WPF views, which do not run here (133's AddressCommentView
+        /// makes its AddressCommentViewModel in its constructor; 139's LadderViewModel holds the WPF
+        /// canvas LadderCanvasVM).
+        /// </summary>
         private class Document : DocumentPanelViewModel, ICommandRerouter, ICommandHandler
         {
             public readonly List<string> Runs = new List<string>();

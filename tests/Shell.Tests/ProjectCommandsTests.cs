@@ -111,7 +111,8 @@ namespace Shell.Tests
             string backup = Directory.GetFiles(Path.GetDirectoryName(path), "*.diabak").Single();
             Assert.StartsWith("Line2_", Path.GetFileName(backup));
 
-            // SaveAsProjectCommandHandler after its dialog: the current project, then the file, move.
+            // SaveAsProjectCommandHandler after its dialog: the current project, then the file, move. (Its Run is not
+            // called: its dialog is WPF's modal Microsoft.Win32.SaveFileDialog, which Mono's WPF stand-in does not have.)
             string newPath = Path.Combine(root, "Line3", "Line3.diade");
             IoC.Get<ISolutionManager>().Solution.CurrentProject.ChangePath(newPath);
             BribeLorProject.SollaNia.SaveAs(newPath);
