@@ -32,6 +32,8 @@ namespace HWCONFIG
             document.Caption = view.Caption;
             document.Tag = container;
             RegisterBarButtonStatus(view);
+            // Drawn as TabbedView1_QueryControl draws a page it hands over: this document comes with its page.
+            view.Redraw(false);
 
             view.Notify_Redraw += Redraw;
             view.Notify_SetUiState += SetUiState;

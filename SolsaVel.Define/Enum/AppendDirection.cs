@@ -11,7 +11,6 @@ namespace SolsaVel.Define.Enum
         Right,
         Front,
         Behind,
-        Tail,
         Bottom,
         FollowGroupMaster,
         FollowSlave,
@@ -22,5 +21,7 @@ namespace SolsaVel.Define.Enum
         Forward,
         Head,
         Insert,
+        // The rack's tail is its right end: the AS view looks up the right placeholder it draws under this name.
+        Tail = Right,
     }
 }
