@@ -32,8 +32,9 @@ namespace HWCONFIG
             document.Caption = view.Caption;
             document.Tag = container;
             RegisterBarButtonStatus(view);
-            // Drawn as TabbedView1_QueryControl draws a page it hands over: this document comes with its page.
-            view.Redraw(false);
+            // Drawn in the form's loop, as TabbedView1_QueryControl draws a page it hands over: this document comes with its page.
+            if (IsHandleCreated)
+                BeginInvoke(new Action(() => view.Redraw(false)));
 
             view.Notify_Redraw += Redraw;
             view.Notify_SetUiState += SetUiState;

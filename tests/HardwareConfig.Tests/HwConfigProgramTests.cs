@@ -5,6 +5,11 @@ using System.Reflection;
 using System.Windows.Forms;
 using HWCONFIG;
 using HWCONFIG.Project;
+using HWCONFIG.View;
+using HWCONFIG.View.MainUI;
+using Obledex.Diagram.Base.DeviceView.ProductList;
+using SolsaVel.Common.Interface.DescriptionFile;
+using SolsaVel.Network.Structure;
 using SolsaVel.Define.Enum;
 using Xunit;
 
@@ -12,42 +17,97 @@ namespace HardwareConfig.Tests
 {
     public class HwConfigProgramTests
     {
-        // The program's start with no arguments builds the main form without a project; a new
-        // project is named and saved as a .hwc, then opened back; a file that is not a project is refused.
+        // The job as its user does it, from the program's start: the new-project prompt that the start
+        // brings up makes a project of an AS controller, two 16-point I/O modules are added from the device
+        // view's product list (Enter on a product), Save on the ribbon writes the project, New closes it
+        // (the new project's prompt closed unanswered), and Open brings back the controller with its two modules.
         [Fact]
-        public void StartNewSaveAndOpenHwcProject()
+        public void NewProjectWithTwoModulesSavedClosedAndOpenedAgain()
         {
             string root = Path.Combine(Path.GetTempPath(), "hwc-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(root);
+            int cpu = StationProjectTests.InstallCpu(root, StationProjectTests.CpuDdf);
+            AsDescriptionFiles.Install(root, "0x00003281", "AS16AM10N", "DIO", @"<MachineCode><Module Code=""3281"" /></MachineCode>");
+            AsDescriptionFiles.Install(root, "0x00003282", "AS16AN01T", "DIO", @"<MachineCode><Module Code=""3282"" /></MachineCode>");
+            SolsaVel.DescriptionFile.Manager.DiaReader.SaveDb(); // as the file manager leaves them for the program's start
+            string hwc = Path.Combine(root, "Line1" + UserProject.PROJECT_FILE_SUFFIX);
+            UserProject.Station.ClearAll(); // as a new process starts: an earlier test may have left a project open
+            UserProject.ResetNameAndDirectory();
             try
             {
-                AppStartupMethod mode = Program.ReadStartupType(new string[0]);
-                Assert.Equal(AppStartupMethod.NO_PROJECT_LOADED, mode);
-
-                using (var form = new Form_Main(mode))
+                using (var program = new MainFormLoop())
                 {
-                    UserProject.Station.ClearAll(); // the stations another test class left open
-                    UserProject.SetNameAndDirectory("Demo", Path.Combine(root, "Demo"));
-                    var saved = UserProject.Io.SaveToFile(false, () => { });
-                    Assert.True(saved.Result, saved.ErrorMessage);
+                    var prompt = (Form_NewProject)program.WaitFor(x => x is Form_NewProject);
+                    program.Do(() => { prompt.ProjectName = "Line1"; prompt.ProjectRootDirectory = root; ((Button)prompt.AcceptButton).PerformClick(); });
+                    var select = program.WaitFor(x => x is Form_SelectDevice);
+                    program.Do(() =>
+                    {
+                        var list = select.Controls.OfType<ListBox>().Single();
+                        list.SelectedItem = list.Items.Cast<ICpuProductInfo>().Single(x => x.DeviceId == cpu);
+                        ((Button)select.AcceptButton).PerformClick();
+                    });
+                    program.WaitIdle(() => MainFormLoop.Descendants(program.Form).OfType<UserControl_ProductList>().Any());
 
-                    string hwc = Directory.GetFiles(root, "*" + UserProject.PROJECT_FILE_SUFFIX, SearchOption.AllDirectories).Single();
-                    var loaded = UserProject.Io.LoadHwc(hwc, null, out string version);
-                    Assert.True(loaded.Result, loaded.ErrorMessage);
-                    Assert.Equal("Demo", UserProject.Name);
+                    // Each module from the product list's menu: Add Multiple on the focused product, one of it.
+                    foreach (var product in new[] { "AS16AM10N", "AS16AN01T" })
+                    {
+                        var add = program.Do(() =>
+                        {
+                            var tree = MainFormLoop.Descendants(MainFormLoop.Descendants(program.Form).OfType<UserControl_ProductList>().Single())
+                                .OfType<DevExpress.XtraTreeList.TreeList>().Single();
+                            tree.FocusedNode = tree.FindNode(node => (tree.GetDataRecordByNode(node) as ProductListCustomNode)?.Text == product);
+                            Assert.NotNull(tree.FocusedNode);
+                            return tree.Controls.OfType<DevExpress.XtraBars.BarDockControl>().First().Manager.Items.Cast<DevExpress.XtraBars.BarItem>().Single(x => x.Name == "barButtonAddMultiple");
+                        });
+                        program.Form.BeginInvoke(new Action(add.PerformClick));
+                        var amount = program.WaitFor(x => x is Obledex.Diagram.AS.DeviceView.Forms.Form_AddMultiple);
+                        program.Do(() => MainFormLoop.Descendants(amount).OfType<Button>().Single(x => x.Text == "OK").PerformClick());
+                        program.WaitIdle();
+                    }
+                    Assert.Equal(new[] { "AS332T", "AS16AM10N", "AS16AN01T" }, Products());
 
-                    // A file that is not a project is refused and the open project stays.
-                    string notAProject = Path.Combine(root, "Other" + UserProject.PROJECT_FILE_SUFFIX);
-                    File.WriteAllText(notAProject, "not a project");
-                    Assert.False(UserProject.Io.LoadHwc(notAProject, null, out _).Result);
-                    Assert.Equal("Demo", UserProject.Name);
+                    program.Click("Save");
+                    program.WaitIdle();
+                    Assert.True(File.Exists(hwc));
+
+                    program.Click("New");
+                    program.Do(program.WaitFor(x => x is Form_NewProject).Close);
+                    program.WaitIdle();
+                    Assert.Empty(UserProject.Station.GetAllStationId());
+
+                    program.Click("Open");
+                    var dialog = program.WaitFor(x => x.GetType().Name == "DialogForm"); // Mono's file dialog
+                    program.Do(() =>
+                    {
+                        MainFormLoop.Descendants(dialog).OfType<ComboBox>().Single(x => x.DropDownStyle == ComboBoxStyle.DropDown).Text = hwc;
+                        ((Button)dialog.AcceptButton).PerformClick();
+                    });
+                    program.WaitIdle();
+                    Assert.Equal("Line1", UserProject.Name);
+                    Assert.Equal(new[] { "AS332T", "AS16AM10N", "AS16AN01T" }, Products());
+                    Assert.Empty(program.Errors);
                 }
             }
             finally
             {
                 Directory.Delete(root, true);
+                KeepFileDialogsInTemp();
             }
         }
+
+        /// <summary>The product types on the rack of the project's one controller, in rack order.</summary>
+        private static string[] Products()
+        {
+            var node = UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(UserProject.Station.GetAllStationId().Single()));
+            return ((NodeInfoBase)node.NodeInfoShell).GetRackInfoList().First().GetModuleBaseList()
+                .Select(x => x.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdType).ToArray();
+        }
+
+        /// <summary>Mono's file dialogs open next in the folder this one closed in (kept in ~/.mono/mwf_config when the
+        /// process ends), and refuse a typed path while that folder is missing: they are pointed at one that stays.</summary>
+        private static void KeepFileDialogsInTemp() =>
+            typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetTempPath() });
 
         /// <summary>A new project of one AS controller (the description file that its saved .ini needs), made as the form's new-project prompt makes it.</summary>
         private static void New(Form_Main form, string root) =>

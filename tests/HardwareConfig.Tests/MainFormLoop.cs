@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using DevExpress.XtraBars.Ribbon;
+using HWCONFIG;
+using Xunit;
+
+namespace HardwareConfig.Tests
+{
+    /// <summary>
+    /// The configurator as Main starts it: its main form on a message loop of its own STA thread.
+    /// The test drives it from outside through the ribbon's items, found by the captions the user reads.
+    /// </summary>
+    internal sealed class MainFormLoop : IDisposable
+    {
+        private readonly Thread _thread;
+        private readonly ManualResetEventSlim _shown = new ManualResetEventSlim();
+
+        public MainFormLoop()
+        {
+            _thread = new Thread(() =>
+            {
+                Application.ThreadException += (s, e) => Errors.Add(e.Exception);
+                Form = new Form_Main(Program.ReadStartupType(new string[0]));
+                Form.Shown += (s, e) => _shown.Set();
+                Application.Run(Form);
+            });
+            _thread.SetApartmentState(ApartmentState.STA);
+            _thread.IsBackground = true;
+            _thread.Start();
+            Assert.True(_shown.Wait(TimeSpan.FromMinutes(1)), "the main form was not shown");
+        }
+
+        public Form_Main Form { get; private set; }
+
+        /// <summary>The exceptions that reached the form's loop.</summary>
+        public List<Exception> Errors { get; } = new List<Exception>();
+
+        /// <summary>Whether the form's loop has ended (the form closed).</summary>
+        public bool Ended => _thread.Join(TimeSpan.FromSeconds(20));
+
+        /// <summary>Runs on the form's thread, within whatever loop (a dialog's too) it runs now.</summary>
+        public T Do<T>(Func<T> func) => (T)Form.Invoke(func);
+
+        public void Do(Action action) => Form.Invoke(action);
+
+        /// <summary>Clicks a ribbon item by its caption; posted, as the click may open a modal window.</summary>
+        public void Click(string caption)
+        {
+            var item = Do(() => Item(caption));
+            Form.BeginInvoke(new Action(item.PerformClick));
+        }
+
+        /// <summary>The item of a ribbon page's group that shows this caption.</summary>
+        public BarItem Item(string caption) => Form.Controls.OfType<RibbonControl>().Single().Pages
+            .SelectMany(page => page.Groups).SelectMany(group => group.ItemLinks.Cast<BarItemLink>())
+            .Select(link => link.Item).First(item => item.Caption == caption);
+
+        /// <summary>Waits for a shown window other than the main form that matches.</summary>
+        public Form WaitFor(Func<Form, bool> match)
+        {
+            for (var end = DateTime.Now.AddSeconds(60); DateTime.Now < end; Thread.Sleep(100))
+            {
+                var form = Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(x => x != Form && x.Visible && match(x)));
+                if (form != null)
+                    return form;
+            }
+            throw new TimeoutException("no such window came up; open: " + string.Join(", ", Do(() => Application.OpenForms.Cast<Form>().Select(x => x.GetType().Name + (x.Visible ? "" : " (hidden)")).ToArray())) + string.Join("\n", Errors));
+        }
+
+        /// <summary>Waits until the form's thread is idle in its main loop (no dialog open) and the condition holds there.</summary>
+        public void WaitIdle(Func<bool> condition = null)
+        {
+            for (var end = DateTime.Now.AddSeconds(60); DateTime.Now < end; Thread.Sleep(100))
+            {
+                if (Do(() => !Application.OpenForms.Cast<Form>().Any(x => x != Form && x.Visible) && (condition?.Invoke() ?? true)))
+                    return;
+            }
+            throw new TimeoutException("a dialog stayed open, or the form did not come to the state awaited" + string.Join("\n", Errors));
+        }
+
+        public static IEnumerable<Control> Descendants(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
+
+        public void Dispose()
+        {
+            if (_thread.IsAlive)
+            {
+                Form.BeginInvoke(new Action(() => { Form.Dispose(); Application.ExitThread(); }));
+                _thread.Join(TimeSpan.FromSeconds(20));
+            }
+        }
+    }
+}
