@@ -67,7 +67,7 @@ namespace HardwareConfig.Tests
                     Assert.Equal(new[] { "AS332T", "AS16AM10N", "AS16AN01T" }, Products());
 
                     program.Click("Save");
-                    program.WaitIdle();
+                    program.WaitIdle(() => File.Exists(hwc));
                     Assert.True(File.Exists(hwc));
 
                     program.Click("New");
@@ -82,7 +82,7 @@ namespace HardwareConfig.Tests
                         MainFormLoop.Descendants(dialog).OfType<ComboBox>().Single(x => x.DropDownStyle == ComboBoxStyle.DropDown).Text = hwc;
                         ((Button)dialog.AcceptButton).PerformClick();
                     });
-                    program.WaitIdle();
+                    program.WaitIdle(() => UserProject.Station.GetAllStationId().Any() && Products().Length == 3); // the load pumps the loop on its way
                     Assert.Equal("Line1", UserProject.Name);
                     Assert.Equal(new[] { "AS332T", "AS16AM10N", "AS16AN01T" }, Products());
                     Assert.Empty(program.Errors);
