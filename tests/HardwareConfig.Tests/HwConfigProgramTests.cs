@@ -19,34 +19,21 @@ namespace HardwareConfig.Tests
     {
         // The job as its user does it, from the program's start: the new-project prompt that the start
         // brings up makes a project of an AS controller, two 16-point I/O modules are added from the device
-        // view's product list (Enter on a product), Save on the ribbon writes the project, New closes it
+        // view's product list (its menu's Add Multiple), Save on the ribbon writes the project, New closes it
         // (the new project's prompt closed unanswered), and Open brings back the controller with its two modules.
         [Fact]
         public void NewProjectWithTwoModulesSavedClosedAndOpenedAgain()
         {
             string root = Path.Combine(Path.GetTempPath(), "hwc-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(root);
-            int cpu = StationProjectTests.InstallCpu(root, StationProjectTests.CpuDdf);
             AsDescriptionFiles.Install(root, "0x00003281", "AS16AM10N", "DIO", @"<MachineCode><Module Code=""3281"" /></MachineCode>");
             AsDescriptionFiles.Install(root, "0x00003282", "AS16AN01T", "DIO", @"<MachineCode><Module Code=""3282"" /></MachineCode>");
-            SolsaVel.DescriptionFile.Manager.DiaReader.SaveDb(); // as the file manager leaves them for the program's start
+            int cpu = Installed(root);
             string hwc = Path.Combine(root, "Line1" + UserProject.PROJECT_FILE_SUFFIX);
-            UserProject.Station.ClearAll(); // as a new process starts: an earlier test may have left a project open
-            UserProject.ResetNameAndDirectory();
             try
             {
                 using (var program = new MainFormLoop())
                 {
-                    var prompt = (Form_NewProject)program.WaitFor(x => x is Form_NewProject);
-                    program.Do(() => { prompt.ProjectName = "Line1"; prompt.ProjectRootDirectory = root; ((Button)prompt.AcceptButton).PerformClick(); });
-                    var select = program.WaitFor(x => x is Form_SelectDevice);
-                    program.Do(() =>
-                    {
-                        var list = select.Controls.OfType<ListBox>().Single();
-                        list.SelectedItem = list.Items.Cast<ICpuProductInfo>().Single(x => x.DeviceId == cpu);
-                        ((Button)select.AcceptButton).PerformClick();
-                    });
-                    program.WaitIdle(() => MainFormLoop.Descendants(program.Form).OfType<UserControl_ProductList>().Any());
+                    NewProject(program, "Line1", root, cpu);
 
                     // Each module from the product list's menu: Add Multiple on the focused product, one of it.
                     foreach (var product in new[] { "AS16AM10N", "AS16AN01T" })
@@ -109,13 +96,31 @@ namespace HardwareConfig.Tests
             typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)
                 .Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetTempPath() });
 
-        /// <summary>A new project of one AS controller (the description file that its saved .ini needs), made as the form's new-project prompt makes it.</summary>
-        private static void New(Form_Main form, string root) =>
-            typeof(Form_Main).GetMethod("CreateNewProjectWithDeviceId", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(form, new object[] { "Demo", Path.Combine(root, "Demo"), StationProjectTests.InstallCpu(Directory.CreateDirectory(root).FullName, StationProjectTests.CpuDdf), true });
+        /// <summary>Answers the new-project prompt that the program's start brings up: a project of the controller in that
+        /// folder; it comes back once the controller's device view shows.</summary>
+        private static void NewProject(MainFormLoop program, string name, string directory, int cpu)
+        {
+            var prompt = (Form_NewProject)program.WaitFor(x => x is Form_NewProject);
+            program.Do(() => { prompt.ProjectName = name; prompt.ProjectRootDirectory = directory; ((Button)prompt.AcceptButton).PerformClick(); });
+            var select = program.WaitFor(x => x is Form_SelectDevice);
+            program.Do(() =>
+            {
+                var list = select.Controls.OfType<ListBox>().Single();
+                list.SelectedItem = list.Items.Cast<ICpuProductInfo>().Single(x => x.DeviceId == cpu);
+                ((Button)select.AcceptButton).PerformClick();
+            });
+            program.WaitIdle(() => MainFormLoop.Descendants(program.Form).OfType<UserControl_ProductList>().Any());
+        }
 
-        private static void Click(Form_Main form, string handler) =>
-            typeof(Form_Main).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, null });
+        /// <summary>Installs the AS controller (whose description file serves its saved .ini) for a program started with no project open.</summary>
+        private static int Installed(string root)
+        {
+            int cpu = StationProjectTests.InstallCpu(Directory.CreateDirectory(root).FullName, StationProjectTests.CpuDdf);
+            SolsaVel.DescriptionFile.Manager.DiaReader.SaveDb(); // as the file manager leaves it for the program's start
+            UserProject.Station.ClearAll(); // as a new process starts: an earlier test may have left a project open
+            UserProject.ResetNameAndDirectory();
+            return cpu;
+        }
 
         // Save-as from the ribbon: the name typed in the save dialog becomes a new folder beside the
         // project's, holding the project under that name, and the form goes on with that project.
@@ -125,37 +130,28 @@ namespace HardwareConfig.Tests
             string root = Path.Combine(Path.GetTempPath(), "hwc-" + Guid.NewGuid().ToString("N"));
             try
             {
-                using (var form = HwConfigToolTests.Start())
-                using (var timer = new Timer { Interval = 100 })
+                int cpu = Installed(root);
+                using (var program = new MainFormLoop())
                 {
-                    New(form, root);
-                    timer.Tick += (s, e) =>
+                    NewProject(program, "Demo", Directory.CreateDirectory(Path.Combine(root, "Demo")).FullName, cpu);
+                    program.Click("Save As");
+                    var dialog = program.WaitFor(x => x.GetType().Name == "DialogForm"); // Mono's file dialog
+                    program.Do(() =>
                     {
-                        var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(x => x != form && x.Visible);
-                        if (dialog?.GetType().Name != "DialogForm") // not Mono's save dialog: the new-project prompt the start posts
-                        {
-                            dialog?.Close();
-                            return;
-                        }
                         dialog.Controls.OfType<ComboBox>().Single(x => x.Text == "Demo").Text = "Line2";
                         ((Button)dialog.AcceptButton).PerformClick();
-                    };
-                    timer.Start();
-                    Click(form, "BarButtonSaveAsFile_ItemClick");
+                    });
+                    string hwc = Path.Combine(root, "Line2", "Line2" + UserProject.PROJECT_FILE_SUFFIX);
+                    program.WaitIdle(() => File.Exists(hwc) && UserProject.Name == "Line2");
 
-                    Assert.True(File.Exists(Path.Combine(root, "Line2", "Line2" + UserProject.PROJECT_FILE_SUFFIX)));
-                    Assert.Equal("Line2", UserProject.Name);
                     Assert.Equal(Path.Combine(root, "Line2"), UserProject.RootDirectory);
-                    Assert.False(UserProject.State.NeedToSaveProject());
+                    Assert.False(program.Do(() => UserProject.State.NeedToSaveProject()));
                 }
             }
             finally
             {
                 Directory.Delete(root, true);
-                // Mono's file dialogs open next in the folder this one closed in (kept in ~/.mono/mwf_config when the
-                // process ends), and refuse a typed path while that folder is missing: point them at one that stays.
-                typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)
-                    .Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetTempPath() });
+                KeepFileDialogsInTemp();
             }
         }
 
@@ -176,17 +172,18 @@ namespace HardwareConfig.Tests
             SolsaVel.Common.CustomUI.MyRestrictMessageBox.SetProvider(answer);
             try
             {
-                using (var form = HwConfigToolTests.Start())
+                int cpu = Installed(root);
+                using (var program = new MainFormLoop())
                 {
-                    New(form, root);
-                    Click(form, "BarButtonExit_ItemClick");
+                    NewProject(program, "Demo", Directory.CreateDirectory(Path.Combine(root, "Demo")).FullName, cpu);
+                    program.Do(() => program.Item("Exit").PerformClick());
                     Assert.Equal(1, answer.Asked);
-                    Assert.False(form.IsDisposed);
+                    Assert.False(program.Do(() => program.Form.IsDisposed));
 
                     answer.Result = DialogResult.Yes;
-                    Click(form, "BarButtonExit_ItemClick");
+                    program.Do(() => program.Item("Exit").PerformClick());
                     Assert.Equal(2, answer.Asked);
-                    Assert.True(form.IsDisposed);
+                    Assert.True(program.Ended);
                     Assert.True(File.Exists(Path.Combine(root, "Demo", "Demo" + UserProject.PROJECT_FILE_SUFFIX)));
                 }
             }

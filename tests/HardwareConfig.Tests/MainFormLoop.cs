@@ -68,7 +68,7 @@ namespace HardwareConfig.Tests
                 if (form != null)
                     return form;
             }
-            throw new TimeoutException("no such window came up; open: " + string.Join(", ", Do(() => Application.OpenForms.Cast<Form>().Select(x => x.GetType().Name + (x.Visible ? "" : " (hidden)")).ToArray())) + string.Join("\n", Errors));
+            throw new TimeoutException("no such window came up; open: " + Open() + string.Join("\n", Errors));
         }
 
         /// <summary>Waits until the form's thread is idle in its main loop (no dialog open) and the condition holds there.</summary>
@@ -79,8 +79,12 @@ namespace HardwareConfig.Tests
                 if (Do(() => !Application.OpenForms.Cast<Form>().Any(x => x != Form && x.Visible) && (condition?.Invoke() ?? true)))
                     return;
             }
-            throw new TimeoutException("a dialog stayed open, or the form did not come to the state awaited" + string.Join("\n", Errors));
+            throw new TimeoutException("a dialog stayed open, or the form did not come to the state awaited; open: " + Open() + string.Join("\n", Errors));
         }
+
+        /// <summary>The program's windows now open, with the texts they show.</summary>
+        private string Open() => string.Join(", ", Do(() => Application.OpenForms.Cast<Form>()
+            .Select(x => x.GetType().Name + " '" + x.Text + "' " + string.Join(" ", Descendants(x).OfType<Label>().Select(label => label.Text)) + (x.Visible ? "" : " (hidden)")).ToArray()));
 
         public static IEnumerable<Control> Descendants(Control control) =>
             control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
