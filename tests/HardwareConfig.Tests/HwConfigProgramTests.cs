@@ -33,7 +33,7 @@ namespace HardwareConfig.Tests
             {
                 using (var program = new MainFormLoop())
                 {
-                    NewProject(program, "Line1", root, cpu);
+                    program.NewProject("Line1", root, cpu);
 
                     // Each module from the product list's menu: Add Multiple on the focused product, one of it.
                     foreach (var product in new[] { "AS16AM10N", "AS16AN01T" })
@@ -96,22 +96,6 @@ namespace HardwareConfig.Tests
             typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)
                 .Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetTempPath() });
 
-        /// <summary>Answers the new-project prompt that the program's start brings up: a project of the controller in that
-        /// folder; it comes back once the controller's device view shows.</summary>
-        private static void NewProject(MainFormLoop program, string name, string directory, int cpu)
-        {
-            var prompt = (Form_NewProject)program.WaitFor(x => x is Form_NewProject);
-            program.Do(() => { prompt.ProjectName = name; prompt.ProjectRootDirectory = directory; ((Button)prompt.AcceptButton).PerformClick(); });
-            var select = program.WaitFor(x => x is Form_SelectDevice);
-            program.Do(() =>
-            {
-                var list = select.Controls.OfType<ListBox>().Single();
-                list.SelectedItem = list.Items.Cast<ICpuProductInfo>().Single(x => x.DeviceId == cpu);
-                ((Button)select.AcceptButton).PerformClick();
-            });
-            program.WaitIdle(() => MainFormLoop.Descendants(program.Form).OfType<UserControl_ProductList>().Any());
-        }
-
         /// <summary>Installs the AS controller (whose description file serves its saved .ini) for a program started with no project open.</summary>
         private static int Installed(string root)
         {
@@ -133,7 +117,7 @@ namespace HardwareConfig.Tests
                 int cpu = Installed(root);
                 using (var program = new MainFormLoop())
                 {
-                    NewProject(program, "Demo", Directory.CreateDirectory(Path.Combine(root, "Demo")).FullName, cpu);
+                    program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(root, "Demo")).FullName, cpu);
                     program.Click("Save As");
                     var dialog = program.WaitFor(x => x.GetType().Name == "DialogForm"); // Mono's file dialog
                     program.Do(() =>
@@ -175,7 +159,7 @@ namespace HardwareConfig.Tests
                 int cpu = Installed(root);
                 using (var program = new MainFormLoop())
                 {
-                    NewProject(program, "Demo", Directory.CreateDirectory(Path.Combine(root, "Demo")).FullName, cpu);
+                    program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(root, "Demo")).FullName, cpu);
                     program.Do(() => program.Item("Exit").PerformClick());
                     Assert.Equal(1, answer.Asked);
                     Assert.False(program.Do(() => program.Form.IsDisposed));

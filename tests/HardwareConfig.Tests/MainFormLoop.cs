@@ -6,6 +6,10 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using HWCONFIG;
+using HWCONFIG.View;
+using HWCONFIG.View.MainUI;
+using Obledex.Diagram.Base.DeviceView.ProductList;
+using SolsaVel.Common.Interface.DescriptionFile;
 using Xunit;
 
 namespace HardwareConfig.Tests
@@ -58,6 +62,22 @@ namespace HardwareConfig.Tests
         public BarItem Item(string caption) => Form.Controls.OfType<RibbonControl>().Single().Pages
             .SelectMany(page => page.Groups).SelectMany(group => group.ItemLinks.Cast<BarItemLink>())
             .Select(link => link.Item).First(item => item.Caption == caption);
+
+        /// <summary>Answers the new-project prompt that the program's start brings up: a project of the controller in that
+        /// folder; it comes back once the controller's device view shows.</summary>
+        public void NewProject(string name, string directory, int cpu)
+        {
+            var prompt = (Form_NewProject)WaitFor(x => x is Form_NewProject);
+            Do(() => { prompt.ProjectName = name; prompt.ProjectRootDirectory = directory; ((Button)prompt.AcceptButton).PerformClick(); });
+            var select = WaitFor(x => x is Form_SelectDevice);
+            Do(() =>
+            {
+                var list = select.Controls.OfType<ListBox>().Single();
+                list.SelectedItem = list.Items.Cast<ICpuProductInfo>().Single(x => x.DeviceId == cpu);
+                ((Button)select.AcceptButton).PerformClick();
+            });
+            WaitIdle(() => Descendants(Form).OfType<UserControl_ProductList>().Any());
+        }
 
         /// <summary>Waits for a shown window other than the main form that matches.</summary>
         public Form WaitFor(Func<Form, bool> match)
