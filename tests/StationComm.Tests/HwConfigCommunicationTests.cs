@@ -220,7 +220,7 @@ namespace StationComm.Tests
                     {
                         timer.Tick += (s, e) => System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.Modal)?.Close();
                         timer.Start();
-                        for (var end = DateTime.Now.AddSeconds(20); (cpu.FirmwareVersion == null || cpu.FirmwareVersion == SolsaVel.Language.UserInterface.FirmwareVersionTextWhenOffline) && DateTime.Now < end; System.Threading.Thread.Sleep(10))
+                        for (var end = DateTime.Now.AddSeconds(20); cpu.FirmwareVersion != "01.00.00" && DateTime.Now < end; System.Threading.Thread.Sleep(10))
                             System.Windows.Forms.Application.DoEvents();
                     }
                     Assert.Equal("01.00.00", cpu.FirmwareVersion); // read on the first reply, from the controller's system data
