@@ -1,83 +1,44 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Sockets;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Threading;
 using System.Windows;
 using DeviceSim;
-using PelreLin.DranoVel.Communication.Setup.Modbus;
-using PelreLin.DranoVel.Product.DDF;
-using PelreLin.DranoVel.Product.DDF.Parser;
+using PelreLin.DranoVel.Communication.Commgr;
+using PelreLin.DranoVel.Communication.Driver;
 using PelreLin.DranoVel.Product.DescriptionFile;
-using PelreLin.DranoVel.Product.Device.General.Communication.Spec;
 using PelreLin.DranoVel.Product.Function;
 using PelreLin.DranoVel.Product.Function.Communication;
-using PelreLin.DranoVel.Tc;
+using PelreLin.DranoVel.Tc.Device;
 using PelreLin.DranoVel.Tc.Function;
 using PelreLin.DranoVel.Tc.Function.Communication;
 using PelreLin.DranoVel.Tc.Function.Parameter;
-using PelreLin.DranoVel.Tc.Function.Tool;
 using PelreLin.DranoVel.Tc.Function.Tool.TemperatureMonitor;
-using PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.Models;
-using PelreLin.DranoVel.Product.Function.Parameter;
+using PelreLin.DranoVel.Tc.Function.Tool.TemperatureProgramPlanning.ViewModels;
 using PelreLin.DranoVel.Tc.Product;
 using PelreLin.DranoVel.UIFramework;
 using PelreLin.DranoVel.UIFramework.Modules.MessageBox;
 using PelreLin.DranoVel.UIFramework.Modules.TreeView;
+using ConnectorInterfaceType = PelreLin.DranoVel.ProjectFile.Latest.ConnectorInterfaceType;
 using Xunit;
 
 namespace DeviceFamilies.Tests
 {
     /// <summary>
-    /// Temperature controller (159) jobs through its function nodes and TcCommunication, against a
-    /// Modbus TCP controller on 127.0.0.1 (the test's spec gives the link an Ethernet port).
+    /// The temperature controller (159) as the project creates it from its description file
+    /// (TcDevice), its function nodes and the items they make, against the controller stand-in
+    /// (Modbus TCP on 127.0.0.1) behind the communication manager stand-in: the device's serial-only
+    /// communication reaches it through the manager's Ethernet driver, as its setting window applies it.
     /// </summary>
-    public class TempControllerTests
+    public class TempControllerTests : IDisposable
     {
-        private class EthernetSpec : GeneralCommunicationSpec, ITcCommunicationSpec
-        {
-            public EthernetSpec(int port) : base(1, "127.0.0.1", port) { }
-            public IModbusSerialPortSpec StandardSpec => null;
-        }
-
-        private class Resource : ITcToolsResource, ITcCommunicationResource, ITcParameterSettingResource
-        {
-            public object DeviceID => "TC1";
-            public string DeviceName => "TC1";
-            public string FirmwareVersion => string.Empty;
-            public IDeviceDescription DeviceDescription { get; set; }
-            public string DeviceDirectory => string.Empty;
-            public ITcParameterSetting ParameterSetting { get; set; }
-            public ITcCommunication Communication { get; set; }
-            public TcDeviceType DeviceType => TcDeviceType.DTC1000;
-            public bool IsCPU => true;
-            public bool IsOnLine { get; set; }
-            public bool IsOscilloscopeCapturing => false;
-            public void ShowErrorMessage(string errorMessage, string functionName) { }
-            public void ShowWarningMessage(string warningMessage, string functionName) { }
-            public void ShowInfoMessage(string infoMessage, string functionName) { }
-            public event EventHandler DeviceNameChanged { add { } remove { } }
-            public event EventHandler OnlineChanged { add { } remove { } }
-            public CommunicationInfo ReadCommunicationInfo() => null;
-            public System.Xml.Linq.XElement ReadParameterData() => DeviceDescription.ReadParameterData();
-        }
-
-        /// <summary>The controller's description file, found as the program finds it in its device data folder.</summary>
-        private static IDeviceDescription Description()
-        {
-            Assert.True(DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0"));
-            return DeviceDescription.CreateDDFByFullProductCode("02", "0x000000041000", "1.00");
-        }
-
-        /// <summary>The DDF parameter (a decimal word) at the address, as TcParameterSetting builds it.</summary>
-        private static TcParameter Parameter(int address)
-        {
-            var source = new System.Xml.Linq.XElement("Param", new System.Xml.Linq.XAttribute("Description", "P" + address),
-                new System.Xml.Linq.XAttribute("Type", "s16"), new System.Xml.Linq.XAttribute("Size", "1"), new System.Xml.Linq.XAttribute("FieldType", "3"),
-                new System.Xml.Linq.XAttribute("Address", address.ToString("X4")), new System.Xml.Linq.XAttribute("Default", "0"),
-                new System.Xml.Linq.XAttribute("Minimum", "0"), new System.Xml.Linq.XAttribute("Maximum", "0x7FFF"));
-            return new TcParameter(0, "TC", "1.00", new TcParameterGroup("G" + address, "1.00", null), source);
-        }
+        private const string DriverName = "Ethernet1";
+        private TempController controller;
+        private CommgrHost host;
+        private TcDevice device;
 
         /// <summary>The user, who answers every message box with OK.</summary>
         private class User : RealProxy
@@ -98,193 +59,299 @@ namespace DeviceFamilies.Tests
             public string GetString(string name) => null;
         }
 
+        /// <summary>
+        /// The program's commands, each made when a menu first asks for it. Kept by the test: the shell's
+        /// CommandManager takes them from the MEF container its WPF bootstrapper composes.
+        /// </summary>
+        private class CommandList : PelreLin.DranoVel.UIFramework.Commands.ICommandManager
+        {
+            private readonly Dictionary<Type, PelreLin.DranoVel.UIFramework.Commands.CommandViewModel> commands = new Dictionary<Type, PelreLin.DranoVel.UIFramework.Commands.CommandViewModel>();
+            public IEnumerable<PelreLin.DranoVel.UIFramework.Commands.CommandViewModel> Commands => commands.Values;
+            public PelreLin.DranoVel.UIFramework.Commands.CommandViewModel GetCommand(Type commandType) =>
+                commands.TryGetValue(commandType, out var command) ? command : commands[commandType] = (PelreLin.DranoVel.UIFramework.Commands.CommandViewModel)Activator.CreateInstance(commandType, true);
+            public void Save(string fullPath) { }
+            public void AppendXml(System.Xml.Linq.XElement source) { }
+            public void Open(string fullPath) { }
+            public void LoadXml(System.Xml.Linq.XElement xmlCommands) { }
+        }
+
         static TempControllerTests()
         {
-            // WPF registers the pack scheme of the tree icons' addresses when it starts; Mono has no WPF.
-            if (!UriParser.IsKnownScheme("pack"))
+            // The application the device's online step and the monitor post their view updates to.
+            if (Application.Current == null)
             {
-                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
+                new Application();
             }
             var languageManager = new PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager();
             languageManager.AddResource(new NoTexts());
             languageManager.ChangeLanguage("en-US", false);
             UIFrameworkManager.LanguageManager = languageManager;
+            UIFrameworkManager.CommandManager = new CommandList();
             UIFrameworkManager.ErrorListManager = new PelreLin.DranoVel.UIFramework.Modules.ErrorList.ErrorListManager();
             MessageBoxService.InitialMessageBoxService((IMessageBoxService)User.Instance.GetTransparentProxy());
+            // The device index of the description files in the device data folder, as the installer builds it.
+            Assert.True(DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0"));
         }
 
-        private static Resource Connect(TempController controller, IDeviceDescription description = null)
+        /// <summary>The manager's port is fixed: wait for another run to free it.</summary>
+        private static CommgrHost StartManager()
         {
-            var resource = new Resource { DeviceDescription = description };
-            var communication = new TcCommunication(resource, new EthernetSpec(controller.Port));
-            // What the communication settings window does when the user applies the Ethernet setup.
-            Assert.True(communication.Setup.EthernetSetup.Apply());
-            resource.Communication = communication;
-            Assert.True(resource.Communication.Connect());
-            return resource;
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    return new CommgrHost();
+                }
+                catch (SocketException) when (i < 120)
+                {
+                    Thread.Sleep(500);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The controller the project's "add device" makes from its description file, its communication
+        /// set to the manager's driver that reaches the stand-in, applied, connected and verified.
+        /// </summary>
+        private TcDevice Open(TempController controller, VerifyDeviceResultType verified = VerifyDeviceResultType.Matched)
+        {
+            this.controller = controller;
+            host = StartManager();
+            string address = "127.0.0.1:" + controller.Port;
+            host.AddDriver(new CommgrDriver { DriverName = DriverName, DriverId = 3, DriverType = CommgrDriverType.Ethernet, TimeOutInterval = 400, RetryCount = 1 }, address);
+
+            device = Assert.IsType<TcDevice>(PelreLin.DranoVel.DranoVel.Common.Device.DeviceCommonFunctionManager.CreateDeviceByDDF("0002", "0x000000041000", "1.00"));
+            device.Name = "TC1";
+            // The project tree shows the device's nodes.
+            _ = device.DeviceTreeNode;
+            var communication = Assert.IsType<TcCommunication>(device.Communication);
+            communication.Setup.ConnectorInterface = ConnectorInterfaceType.COMMGR;
+            var setup = communication.Setup.CommgrSetup;
+            var data = setup.SetupData;
+            data.DriverName = DriverName;
+            data.StationNumber = 1;
+            data.CompleteIP = address;
+            setup.SetupData = data;
+            Assert.True(setup.Apply());
+            Assert.True(communication.Connect());
+            Assert.Equal(verified, communication.VerifyConnectedDevice());
+            return device;
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                device?.Dispose();
+            }
+            finally
+            {
+                host?.Dispose();
+                controller?.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// The device online, as its monitor's items ask it when they read. Kept by the test: the device's
+        /// Online posts its online icon to the WPF dispatcher, whose BeginInvoke Mono's WindowsBase does not implement.
+        /// </summary>
+        private class Online : RealProxy
+        {
+            public Online() : base(typeof(ITcTemperatureMonitorResource)) { }
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+                object result = call.MethodName == "get_IsOnLine" ? true
+                    : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+            public static ITcTemperatureMonitorResource Device => (ITcTemperatureMonitorResource)new Online().GetTransparentProxy();
+        }
+
+        private static IEnumerable<ITreeNodeItem> Nodes(ITreeNodeItem node) => new[] { node }.Concat(node.Nodes.SelectMany(Nodes));
+
+        /// <summary>
+        /// The shell's layout, which keeps the document panels it is given. Kept by the test: the
+        /// program's LayoutManager docks each panel into the DockLayoutManager of the shell's WPF window.
+        /// </summary>
+        private class Layout : RealProxy
+        {
+            public readonly List<FrameworkElement> Documents = new List<FrameworkElement>();
+            public Layout() : base(typeof(PelreLin.DranoVel.UIFramework.Modules.Layout.ILayoutManager)) { }
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+                object result = returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
+                if (call.MethodName == "AddDocumentPanel")
+                {
+                    Documents.Add((FrameworkElement)call.Args[0]);
+                    result = true;
+                }
+                else if (call.MethodName == "get_Layouts")
+                {
+                    result = new PelreLin.DranoVel.UIFramework.Modules.Layout.ILayout[0];
+                }
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        /// <summary>The program plan's chart and table, as its tree node opens them in a document panel.</summary>
+        private static (TcProgramPlanChartViewModel Chart, TcProgramPlanGridViewModel Table) ProgramPlan(TcDevice device)
+        {
+            var layout = new Layout();
+            UIFrameworkManager.LayoutManager = (PelreLin.DranoVel.UIFramework.Modules.Layout.ILayoutManager)layout.GetTransparentProxy();
+            Nodes(device.DeviceTreeNode).Single(n => n.Key == "CMS_TEMPERATURE_PROGRAM_PLAN").DoubleClick();
+            var panel = Assert.IsType<TcTemperatureProgramPlanningViewModel>(Assert.Single(layout.Documents).DataContext);
+            return ((TcProgramPlanChartViewModel)((FrameworkElement)panel.TcProgramPlanChartView).DataContext,
+                (TcProgramPlanGridViewModel)((FrameworkElement)panel.TcProgramPlanGridView).DataContext);
         }
 
         [Fact]
         public void StationNumberSync_TheToolsNodeTurnsTheControllersSyncFlagOnAndOff()
         {
-            using (var controller = new TempController())
-            {
-                var resource = Connect(controller);
-                var tools = new TcTools(resource);
-                var root = TreeNodeItem.Create("TC1");
-                tools.AppendTreeNode(root);
-                var sync = root.Nodes[0].Nodes.Single(n => n.Key == "CMS_TC_SYNC_STATION_NO");
+            var controller = new TempController();
+            var device = Open(controller);
+            var sync = Nodes(device.DeviceTreeNode).Single(n => n.Key == "CMS_TC_SYNC_STATION_NO");
 
-                sync.DoubleClick();
-                Assert.Equal(1, controller[0x1022]);
-                sync.DoubleClick();
-                Assert.Equal(0, controller[0x1022]);
-                resource.Communication.Disconnect();
-            }
+            sync.DoubleClick();
+            Assert.Equal(1, controller[0x1022]);
+            sync.DoubleClick();
+            Assert.Equal(0, controller[0x1022]);
         }
 
         [Fact]
         public void RunStop_TheControllerRunsAndItsStatusLampsReachTheCommunicationsEvents()
         {
-            using (var controller = new TempController())
-            {
-                controller[TempController.PresentValue] = 250;
-                controller[TempController.SetValue] = 300;
-                var resource = Connect(controller);
-                var communication = (TcCommunication)resource.Communication;
-                Assert.Equal(VerifyDeviceResultType.Matched, communication.VerifyConnectedDevice());
-                var lamps = new List<LEDStatus>();
-                short? lampWord = null;
-                communication.LEDStatusChange += lamps.Add;
-                communication.ValueChange += value => lampWord = value;
+            var controller = new TempController();
+            controller[TempController.PresentValue] = 250;
+            controller[TempController.SetValue] = 300;
+            var device = Open(controller);
+            var communication = (TcCommunication)device.Communication;
+            var lamps = new List<LEDStatus>();
+            short? lampWord = null;
+            communication.LEDStatusChange += lamps.Add;
+            communication.ValueChange += value => lampWord = value;
 
-                Assert.True(communication.SetRunStopCommand(ProgramStatus.RUN));
-                Assert.True(communication.ReadDeviceStatus(out DeviceStatus status, out bool hasError, out _, out _, out _));
-                Assert.Equal(DeviceStatus.RUN, status);
-                Assert.False(hasError);
-                Assert.Equal((short)9, lampWord);
+            // The device's Run and Stop commands, each confirmed by the user.
+            device.Run();
+            Assert.True(communication.ReadDeviceStatus(out DeviceStatus status, out bool hasError, out _, out _, out _));
+            Assert.Equal(DeviceStatus.RUN, status);
+            Assert.False(hasError);
+            Assert.Equal((short)9, lampWord);
 
-                Assert.True(communication.SetRunStopCommand(ProgramStatus.STOP));
-                Assert.True(communication.ReadDeviceStatus(out status, out _, out _, out _, out _));
-                Assert.Equal(DeviceStatus.STOP, status);
-                Assert.Equal(new List<LEDStatus> { LEDStatus.RUN, LEDStatus.STOP }, lamps);
-                communication.Disconnect();
-            }
+            device.Stop();
+            Assert.True(communication.ReadDeviceStatus(out status, out _, out _, out _, out _));
+            Assert.Equal(DeviceStatus.STOP, status);
+            Assert.Equal(new List<LEDStatus> { LEDStatus.RUN, LEDStatus.STOP }, lamps);
         }
+
+        /// <summary>
+        /// A monitor item on the device's parameter at the address, as the monitor's item manager makes it.
+        /// Made by the test: the manager is not made here, as the description file lacks the monitor's
+        /// device-information parameters (0x1071 station number, 0x102F firmware version) that it takes first.
+        /// </summary>
+        private static TcTemperatureMonitorItem MonitorItem(TcDevice device, int address) =>
+            new TcTemperatureMonitorItem(device.ParameterSetting.GetParameterByAddress(address), (ITcCommunication)device.Communication);
 
         [Fact]
         public void TemperatureMonitor_ItemsReadThePresentValueAndWriteTheSetValue()
         {
-            using (var controller = new TempController())
-            {
-                controller[TempController.PresentValue] = 253;
-                var resource = Connect(controller);
-                resource.IsOnLine = true;
-                var pv = new TcTemperatureMonitorItem(Parameter(TempController.PresentValue), resource.Communication);
-                var sv = new TcTemperatureMonitorItem(Parameter(TempController.SetValue), resource.Communication);
+            var controller = new TempController();
+            controller[TempController.PresentValue] = 253;
+            var device = Open(controller);
+            var pv = MonitorItem(device, TempController.PresentValue);
+            var sv = MonitorItem(device, TempController.SetValue);
 
-                Assert.Equal("253", pv.UploadValue(resource));
-                Assert.True(sv.DownloadValue(300, resource));
-                Assert.Equal(300, controller[TempController.SetValue]);
-                resource.Communication.Disconnect();
-            }
+            Assert.Equal("253", pv.UploadValue(Online.Device));
+            Assert.True(sv.DownloadValue(300, Online.Device));
+            Assert.Equal(300, controller[TempController.SetValue]);
+        }
+
+        /// <summary>The auto-tuning flag (a coil), as the monitor's tuning item reads it; the description file has no parameter for it.</summary>
+        private static TcParameter AutoTuningParameter()
+        {
+            var source = new System.Xml.Linq.XElement("Param", new System.Xml.Linq.XAttribute("Description", "AT"),
+                new System.Xml.Linq.XAttribute("Type", "s16"), new System.Xml.Linq.XAttribute("Size", "1"), new System.Xml.Linq.XAttribute("FieldType", "3"),
+                new System.Xml.Linq.XAttribute("Address", TempController.AutoTuning.ToString("X4")), new System.Xml.Linq.XAttribute("Default", "0"),
+                new System.Xml.Linq.XAttribute("Minimum", "0"), new System.Xml.Linq.XAttribute("Maximum", "1"));
+            return new TcParameter(0, "TC", "1.00", new TcParameterGroup("AT", "1.00", null), source);
         }
 
         [Fact]
         public void AutoTuning_TheMonitorsTuningItemStartsItAndReadsItsEnd()
         {
-            using (var controller = new TempController())
-            {
-                var resource = Connect(controller);
-                resource.IsOnLine = true;
-                var autoTuning = new TcTemperatureMonitorItem(Parameter(TempController.AutoTuning), resource.Communication);
+            var controller = new TempController();
+            var device = Open(controller);
+            var autoTuning = new TcTemperatureMonitorItem(AutoTuningParameter(), (ITcCommunication)device.Communication);
 
-                Assert.True(autoTuning.DownloadValue(1, resource));
-                Assert.Equal("1", autoTuning.UploadValue(resource));
-                // As the monitor's tuning task does: poll until the controller ends the tuning.
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => autoTuning.UploadValue(resource) == "0", 5000));
-                resource.Communication.Disconnect();
-            }
+            Assert.True(autoTuning.DownloadValue(1, Online.Device));
+            Assert.Equal("1", autoTuning.UploadValue(Online.Device));
+            // As the monitor's tuning task does: poll until the controller ends the tuning.
+            Assert.True(SpinWait.SpinUntil(() => autoTuning.UploadValue(Online.Device) == "0", 5000));
         }
 
         [Fact]
         public void Parameters_TheSettingReadsTheControllersValuesAndWritesTheEditedOne()
         {
-            using (var controller = new TempController())
-            {
-                controller[TempController.SetValue] = 300;
-                var resource = Connect(controller, Description());
-                Assert.Equal(VerifyDeviceResultType.Matched, resource.Communication.VerifyConnectedDevice());
-                var setting = new TcParameterSetting(resource);
-                var sv = setting.GetParameterByAddress(TempController.SetValue);
+            var controller = new TempController();
+            controller[TempController.SetValue] = 300;
+            var device = Open(controller);
+            var setting = (TcParameterSetting)device.ParameterSetting;
+            var sv = setting.GetParameterByAddress(TempController.SetValue);
 
-                Assert.True(setting.GetValue(new[] { sv })[sv]);
-                Assert.Equal("300", sv.ValueText);
-                sv.BufferValueText = "275";
-                Assert.True(setting.SetValue(new[] { sv })[sv]);
-                Assert.Equal(275, controller[TempController.SetValue]);
-                resource.Communication.Disconnect();
-            }
+            Assert.True(setting.GetValue(new[] { sv })[sv]);
+            Assert.Equal("300", sv.ValueText);
+            sv.BufferValueText = "275";
+            Assert.True(setting.SetValue(new[] { sv })[sv]);
+            Assert.Equal(275, controller[TempController.SetValue]);
         }
 
         [Fact]
         public void Parameters_AReadOnlyParameterIsNotWritten()
         {
-            using (var controller = new TempController())
-            {
-                var resource = Connect(controller, Description());
-                resource.Communication.VerifyConnectedDevice();
-                var setting = new TcParameterSetting(resource);
-                var pv = setting.GetParameterByAddress(TempController.PresentValue);
+            var controller = new TempController();
+            var device = Open(controller);
+            var setting = (TcParameterSetting)device.ParameterSetting;
+            var pv = setting.GetParameterByAddress(TempController.PresentValue);
 
-                pv.BufferValueText = "1";
-                Assert.False(setting.SetValue(new[] { pv })[pv]);
-                Assert.Equal(0, controller[TempController.PresentValue]);
-                resource.Communication.Disconnect();
-            }
+            pv.BufferValueText = "1";
+            Assert.False(setting.SetValue(new[] { pv })[pv]);
+            Assert.Equal(0, controller[TempController.PresentValue]);
         }
 
         [Fact]
         public void ProgramPlan_ThePlanDrawsThePatternReadFromTheControllerAndItsEditIsWritten()
         {
-            using (var controller = new TempController())
-            {
-                // Pattern 0 runs steps 0 and 1 once (100 for 60 s, then 200 for 120 s) and ends.
-                controller[0x1040] = 1;
-                controller[0x1060] = 8;
-                controller[0x2000] = 100;
-                controller[0x2080] = 60;
-                controller[0x2001] = 200;
-                controller[0x2081] = 120;
-                var resource = Connect(controller, Description());
-                resource.Communication.VerifyConnectedDevice();
-                var setting = new TcParameterSetting(resource);
-                resource.ParameterSetting = setting;
-                Assert.All(setting.GetValue(setting.GetAllParameters(setting)).Values, Assert.True);
+            var controller = new TempController();
+            // Pattern 0 runs steps 0 and 1 once (10.0 for 60 s, then 20.0 for 120 s: the device shows one decimal place) and ends.
+            controller[0x1040] = 1;
+            controller[0x1060] = 8;
+            controller[0x2000] = 100;
+            controller[0x2080] = 60;
+            controller[0x2001] = 200;
+            controller[0x2081] = 120;
+            var device = Open(controller);
+            var setting = (TcParameterSetting)device.ParameterSetting;
+            Assert.All(setting.GetValue(setting.GetAllParameters(setting)).Values, Assert.True);
 
-                var plan = new TcProgramPlanManager(resource);
-                string[] Chart() => plan.DataSource.Rows.Cast<System.Data.DataRow>()
-                    .Select(r => ((DateTime)r[0]).TimeOfDay.TotalSeconds + ":" + r[1]).ToArray();
-                Assert.Equal(new[] { "0:100", "60:100", "180:200", "182:200" }, Chart());
+            var plan = ProgramPlan(device);
+            string[] Chart() => plan.Chart.DataSource.Rows.Cast<System.Data.DataRow>()
+                .Select(r => ((DateTime)r[0]).TimeOfDay.TotalSeconds + ":" + r[1]).ToArray();
+            Assert.Equal(new[] { "0:10", "60:10", "180:20", "182:20" }, Chart());
 
-                plan.Items.First().StepItems[1].GoalTemperture = "250";
-                Assert.Equal(new[] { "0:100", "60:100", "180:250", "182:250" }, Chart());
-                var temperature = setting.GetParameterByAddress(0x2001);
-                Assert.True(setting.SetValue(new[] { temperature })[temperature]);
-                Assert.Equal(250, controller[0x2001]);
-                resource.Communication.Disconnect();
-            }
+            plan.Table.Items.First().StepItems[1].GoalTemperture = "25";
+            Assert.Equal(new[] { "0:10", "60:10", "180:25", "182:25" }, Chart());
+            var temperature = setting.GetParameterByAddress(0x2001);
+            Assert.True(setting.SetValue(new[] { temperature })[temperature]);
+            Assert.Equal(250, controller[0x2001]);
         }
 
         [Fact]
         public void Verify_AnotherProductOnTheLinkIsNotMatched()
         {
-            using (var controller = new TempController(productClass: 1))
-            {
-                var resource = Connect(controller);
-                Assert.Equal(VerifyDeviceResultType.NotMatched, resource.Communication.VerifyConnectedDevice());
-                resource.Communication.Disconnect();
-            }
+            Open(new TempController(productClass: 1), VerifyDeviceResultType.NotMatched);
         }
     }
 }
