@@ -6,7 +6,7 @@
 // back the write access code; 4222 writes words of a memory area under that code (else exception
 // 0x7203); 4224 sets the operation state; 4212 writes the bytes of a program type (1024 ENI,
 // 1025 EtherCAT parameters, 1026 EtherCAT project) into the link buffer under that code, type 0003
-// puts the buffer in the flash, type 0002 reports the words it restored; 4211 reads a program back.
+// puts the buffer in the flash, type 0002 reports the words it restored; 4211 reads a program back (type, byte count, the bytes).
 // Other requests go to the AH controller stand-in.
 using System;
 using System.Collections.Generic;
@@ -138,16 +138,18 @@ namespace DeviceSim
                     for (int i = 10; i + 1 < f.Length; i += 2)
                         this[Word(f, 2), Long(f, 4) + (i - 10) / 2] = (ushort)Word(f, i);
                     return o.ToArray();
-                case 0x12: // access code, program type, first byte, bytes
+                case 0x12: // access code, program type, first byte, byte count, bytes
                     if (accessCode == 0 || Word(f, 0) != accessCode)
                         return new byte[] { 0xFF, 0x03 };
-                    return WriteProgram(Word(f, 2), Long(f, 4), f.Skip(8).ToArray(), o);
+                    return WriteProgram(Word(f, 2), Long(f, 4), f.Skip(10).ToArray(), o);
                 case 0x11: // program type, first byte, byte count
                     programs.TryGetValue(Word(f, 0), out var program);
                     var read = new byte[Word(f, 6)];
                     if (program != null && Long(f, 2) < program.Length)
                         Array.Copy(program, Long(f, 2), read, 0, Math.Min(read.Length, program.Length - Long(f, 2)));
-                    return read;
+                    Write(o, Word(f, 0), read.Length);
+                    o.Write(read, 0, read.Length);
+                    return o.ToArray();
                 case 0x24: // operation state, rack, slot: RUN 1, STOP 2
                     State = (ushort)(Word(f, 0) == 1 ? 1 : 0);
                     return o.ToArray();

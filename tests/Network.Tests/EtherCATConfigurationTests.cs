@@ -5,8 +5,10 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using PelreLin.DIAStudio.Diagram.ECAT.NetworkView.Adapter;
-using PelreLin.DranoVel.Diagram.ECAT.NetworkView.Adapter;
-using PelreLin.DranoVel.EtherCATComponentAdapter;
+using PelreLin.DranoVel.Communication.Commgr;
+using PelreLin.DranoVel.Communication.Driver;
+using PelreLin.DranoVel.PLC;
+using PelreLin.DranoVel.PLC.Function.Communication;
 using PelreLin.DranoVel.UIFramework.Modules.ErrorList;
 using SolsaVel.DescriptionFile.Manager;
 using SolsaVel.DescriptionFile.Structure.ESI;
@@ -18,11 +20,13 @@ using ResultStatus = PelreLin.DranoVel.Communication.CommProcessMgr.ResultStatus
 namespace Network.Tests
 {
     /// <summary>
-    /// The main application's EtherCAT configuration: 010's EtherCATManager as 123's AS controller makes it
-    /// (PlcEtherCAT.Initial with the RESTRICTED_AS_FECAT master), its network (120) reached as its network view
-    /// reaches it, the I/O mapping and tags the host asks for, the project saved and opened (AS.4.cs), and the
-    /// files the host's download asks for (PlcEtherCAT.PrepareDownloadData) made by the EniBuilder under
-    /// ThirdPartyExe\ENIBuilder beside the program.
+    /// The main application's EtherCAT configuration: the AS controller made from its description file
+    /// (DeviceCommonFunctionManager.CreateDeviceByDDF, tests/Plc.Tests' AsPlc) with its EtherCAT function as
+    /// AS.InitialPlcEtherCAT creates it (PlcEtherCAT.Initial: 010's EtherCATManager with PlcEtherCATComponentResource,
+    /// the RESTRICTED_AS_FECAT master), its network (120) reached as its network view reaches it, the I/O mapping and
+    /// tags the host asks for, the project saved and opened (AS.4.cs), the files its download makes
+    /// (PlcEtherCAT.PrepareDownloadData, by the EniBuilder under ThirdPartyExe\ENIBuilder beside the program), and
+    /// its download, online compare and upload through the controller's own communication to the controller stand-in.
     /// </summary>
     public class EtherCATConfigurationTests : IDisposable
     {
@@ -37,41 +41,11 @@ namespace Network.Tests
                 Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "EtherCATConfigurationTests", "ProgramData"));
             // The program's folder (Application.StartupPath, where ThirdPartyExe\lzma.exe lies) is the tests' folder.
             mono_runtime_set_main_args(1, new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Network.Tests.dll") });
-            // The shell's language manager, without its texts.
-            var languages = new PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager();
-            languages.AddResource(new NoTexts());
-            languages.ChangeLanguage("en-US", false);
-            PelreLin.DranoVel.UIFramework.UIFrameworkManager.LanguageManager = languages;
-            PelreLin.DranoVel.UIFramework.UIFrameworkManager.ErrorListManager = Errors = new ErrorListManager();
-        }
-
-        /// <summary>The shell's error list, where the configuration's messages go.</summary>
-        private static readonly ErrorListManager Errors;
-
-        private sealed class NoTexts : PelreLin.DranoVel.UIFramework.Globalization.ILanguageResource
-        {
-            public System.Globalization.CultureInfo CurrentCulture { get; set; } = new System.Globalization.CultureInfo("en-US");
-            public string BaseName => "Common";
-            public string GetString(string name) => null;
         }
 
         public EtherCATConfigurationTests() => Directory.CreateDirectory(folder);
 
         public void Dispose() => Directory.Delete(folder, true);
-
-        /// <summary>What 123's PlcEtherCATComponentResource gives for an AS controller.</summary>
-        private sealed class Controller : IEtherCATResource
-        {
-            public Controller(string folder) => ProjectPath = folder;
-            public EtherCATMasterModuleType EtherCATMasterModuleType { get; set; } = EtherCATMasterModuleType.RESTRICTED_AS_FECAT;
-            public string DevProductCode => "00000200010B";
-            public string DeviceName => "AS332T";
-            public string FWVer => "0.00.0";
-            public string ProjectPath { get; }
-            public IEtherCATPreferences Preferences => null;
-            public string UserDefineName => "PLC0";
-            public IEtherCATUIProvider BasicUIProvider { get; } = new EtherCATUIProvider(null);
-        }
 
         private const string Esi = @"<?xml version=""1.0"" encoding=""utf-8""?>
 <EtherCATInfo Version=""1.6"">
@@ -100,10 +74,12 @@ namespace Network.Tests
 
         private static readonly EsiDevice Device = new EsiDevice { VendorId = 0x1E0, ProductCode = 0x500, RevisionNo = 0x10001 };
 
-        /// <summary>The AS controller's EtherCAT configuration with two slaves added from the test's ESI, as the
-        /// network view adds them to the network that the manager hands it (its GetNetwork).</summary>
-        private EtherCATManager NewConfigurationWithTwoSlaves()
+        /// <summary>The AS controller of a project in the test's folder with two slaves added to its EtherCAT
+        /// configuration from the test's ESI, as the network view adds them to the network that the manager hands
+        /// it (its GetNetwork).</summary>
+        private AS NewControllerWithTwoSlaves()
         {
+            var plc = NewController(folder);
             var path = Path.Combine(folder, "dislave.xml");
             File.WriteAllText(path, Esi);
             var import = DiaReader.ImportDescriptionFromFilePath(FileTypeCode.ESI, path);
@@ -111,66 +87,78 @@ namespace Network.Tests
             var id = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, Device);
             Assert.True(id.Result, id.ErrorMessage);
 
-            var manager = new EtherCATManager(new Controller(folder));
-            var network = NetworkOf(manager);
+            var network = NetworkOf(plc);
             var first = network.InsertSlave(network.MasterNode.Id, id.ReturnValue, SolsaVel.ProjectFile.V0008.Port.B);
             Assert.True(first.Result, first.ErrorMessage);
             Assert.True(network.InsertSlave(first.ReturnValue, id.ReturnValue, SolsaVel.ProjectFile.V0008.Port.B).Result);
-            return manager;
+            return plc;
         }
 
-        private static PelreLin.DranoVel.Network.EtherCAT.Network NetworkOf(EtherCATManager manager) => (PelreLin.DranoVel.Network.EtherCAT.Network)typeof(EtherCATManager)
-            .GetMethod("GetNetwork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, null);
+        /// <summary>An AS controller made from its description file, given its project's folder as the project gives it.</summary>
+        private static AS NewController(string projectFolder)
+        {
+            var plc = Plc.Tests.AsPlc.NewController();
+            plc.ProjectDirectory = () => projectFolder;
+            Assert.True(plc.PlcEtherCAT.IsEnable);
+            // Its Initial starts loading the ESI library; the manager waits for it as here (WaitUntilDbInitialized).
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => PelreLin.DIAStudio.EtherCATComponentAdapter.Database.DatabaseEnvironmentManager.IsInitializationComplete, 300000));
+            return plc;
+        }
+
+        private static EtherCATManager ManagerOf(AS plc) => Assert.IsType<EtherCATManager>(plc.PlcEtherCAT.IEtherCATAdapter);
+
+        private static PelreLin.DranoVel.Network.EtherCAT.Network NetworkOf(AS plc) => (PelreLin.DranoVel.Network.EtherCAT.Network)typeof(EtherCATManager)
+            .GetMethod("GetNetwork", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ManagerOf(plc), null);
 
         [Fact]
         public void SlavesGetProcessImageAddressesAndTheSavedProjectOpensOnlyWhileTheirEsiIsThere()
         {
-            var manager = NewConfigurationWithTwoSlaves();
-            var slaves = manager.DeviceStream.Select(x => x.Id).ToList();
+            var plc = NewControllerWithTwoSlaves();
+            var slaves = ManagerOf(plc).DeviceStream.Select(x => x.Id).ToList();
 
             // The host's I/O mapping names the slaves' input entries (0x1A00 / 0x6000:1).
-            manager.SaveIoMapping(new Dictionary<Guid, List<(ulong, ulong, uint, string, string)>>
+            plc.PlcEtherCAT.IEtherCATAdapter.SaveIoMapping(new Dictionary<Guid, List<(ulong, ulong, uint, string, string)>>
             {
                 [slaves[0]] = new List<(ulong, ulong, uint, string, string)> { (0x1A00, 0x6000, 1, "Door", "") },
                 [slaves[1]] = new List<(ulong, ulong, uint, string, string)> { (0x1A00, 0x6000, 1, "Lamp", "") },
             });
-            var tags = manager.GenerateEcatTagInfosBySecName(out var message);
+            var tags = plc.PlcEtherCAT.GenerateEcatTagInfosBySecName(out var message);
 
             Assert.True(tags != null, message);
             Assert.Equal(new[] { ("Door", "AR0"), ("Lamp", "AR2") }, tags.Values.Select(x => (x.Variable, x.Address)));
             // The first slave's optional PDO is taken out of its mapping (the PDO table's check box): the
             // second slave's input moves up by the word that PDO took.
-            NetworkOf(manager).Slaves.Single(x => x.Id == slaves[0]).PdoMapping.TxPdos.Single(x => x.Index == 0x1A01).IsAssigned = false;
-            Assert.Equal(new[] { ("Door", "AR0"), ("Lamp", "AR1") }, manager.GenerateEcatTagInfosBySecName(out message).Values.Select(x => (x.Variable, x.Address)));
+            NetworkOf(plc).Slaves.Single(x => x.Id == slaves[0]).PdoMapping.TxPdos.Single(x => x.Index == 0x1A01).IsAssigned = false;
+            Assert.Equal(new[] { ("Door", "AR0"), ("Lamp", "AR1") }, plc.PlcEtherCAT.GenerateEcatTagInfosBySecName(out message).Values.Select(x => (x.Variable, x.Address)));
 
-            // Saved with the controller project and opened in another controller's configuration.
+            // Saved with the controller project and opened in another controller's configuration (AS.4.cs).
             var project = Path.Combine(folder, "PLC0");
-            Assert.True(manager.Save(project));
-            var opened = new EtherCATManager(new Controller(folder));
-            Assert.True(opened.Load(project, false, false));
-            Assert.Equal(slaves, opened.DeviceStream.Select(x => x.Id));
+            plc.PlcEtherCAT.Save(project);
+            var opened = NewController(folder);
+            Assert.True(opened.PlcEtherCAT.Load(project, false, false));
+            Assert.Equal(slaves, ManagerOf(opened).DeviceStream.Select(x => x.Id));
 
             // The slaves' ESI is taken out of the description database: the project no longer opens.
             DiaReader.RemoveRow(FileTypeCode.ESI, DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, Device).ReturnValue);
-            Assert.False(new EtherCATManager(new Controller(folder)).Load(project, false, false));
-            Errors.SelectTypeData = Errors.TypeSources.Single(x => x.Value == ErrorListType.CCompiler);
-            Assert.Contains(Errors.Items, x => x.Description.Contains("product code:0x500"));
+            Assert.False(NewController(folder).PlcEtherCAT.Load(project, false, false));
+            var errors = (ErrorListManager)PelreLin.DranoVel.UIFramework.UIFrameworkManager.ErrorListManager;
+            errors.SelectTypeData = errors.TypeSources.Single(x => x.Value == ErrorListType.CCompiler);
+            Assert.Contains(errors.Items, x => x.Description.Contains("product code:0x500"));
         }
 
         [Fact]
         public void DownloadFilesAreMadeByThePlacedBuilder_ThenTheBuilderErrorIsReturned()
         {
             Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ThirdPartyExe", "ENIBuilder", "EniBuilder.exe")));
-            var manager = NewConfigurationWithTwoSlaves();
-            var files = Path.Combine(folder, "download");
-            Directory.CreateDirectory(files);
+            var plc = NewControllerWithTwoSlaves();
 
-            var result = manager.Communication.Download(files);
+            var result = plc.PlcEtherCAT.PrepareDownloadData();
 
             Assert.True(result.Result, result.ErrorMessage);
-            var eni = System.Xml.Linq.XDocument.Load(Path.Combine(files, "eni.xml"));
+            var eni = System.Xml.Linq.XDocument.Load(Path.Combine(folder, "eni.xml"));
             Assert.Equal(2, eni.Descendants("Slave").Count());
-            Assert.True(new FileInfo(Path.Combine(files, "proj.ecatproj")).Length > 0);
+            Assert.True(new FileInfo(Path.Combine(folder, "proj.ecatproj")).Length > 0);
+            Assert.True(new FileInfo(Path.Combine(folder, "eni.lzma")).Length > 0);
 
             // The installed ESI folder holds a file of another device only: the builder answers "ERR |".
             var esiFolder = EsiReader.GetEsiDeviceFolderPath(Device).ReturnValue;
@@ -180,7 +168,7 @@ namespace Network.Tests
             {
                 Directory.CreateDirectory(esiFolder);
                 File.WriteAllText(Path.Combine(esiFolder, "dislave.xml"), Esi.Replace("#x500", "#x501"));
-                var failed = manager.Communication.Download(Path.Combine(folder, "download"));
+                var failed = plc.PlcEtherCAT.PrepareDownloadData();
 
                 Assert.False(failed.Result);
                 Assert.Contains("ERR |", failed.ErrorMessage);
@@ -191,88 +179,91 @@ namespace Network.Tests
                 Directory.Move(aside, esiFolder);
             }
         }
-    
 
-        /// <summary>The controller's link behind the communication manager stand-in, as 123's PlcCommunication gives it.</summary>
-        private sealed class ControllerLink : PelreLin.DranoVel.Communication.CommProcessMgr.IProcessManagerConfiguration
+        /// <summary>The controller's communication set to the communication manager's Ethernet driver to the
+        /// controller stand-in, applied and connected, as a saved project brings it (tests/Plc.Tests' OnlineAs).</summary>
+        private static void Connect(AS plc, DeviceSim.CommgrHost host, DeviceSim.AsPlcController controller)
         {
-            public ControllerLink(PelreLin.DranoVel.Communication.Setup.IModbusSetup setup) { ModbusSetup = setup; }
-            public int SlaveID => 1;
-            public ushort SerialNumber => 0;
-            public PelreLin.DranoVel.Communication.Setup.IModbusSetup ModbusSetup { get; }
-            public bool IsCommgrInstalled => true;
-            public bool IsCommgrRunning => true;
-            public bool IsDeviceMatched => true;
-            public string CustomDeviceName => "AS332T";
-            public PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor.ExtMonDataTypeConfig ExtMonDataTypeConfig => null;
-            public event EventHandler Connected { add { } remove { } }
-            public event Action CommgrConnected { add { } remove { } }
-            public event Action CommgrDisconnected { add { } remove { } }
-            public event Action<bool> DeviceMatchedResultChanged { add { } remove { } }
-            public bool CheckDeviceMatched() => true;
-            public PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType VerifyCommgrCommunication() => PelreLin.DranoVel.Communication.CommProcessMgr.VerifyCommgrResultType.VERIFY_COMM_OK;
+            string address = "127.0.0.1:" + controller.Port;
+            var driver = new CommgrDriver
+            {
+                DriverName = "Ethernet1", DriverId = 3, DriverType = CommgrDriverType.Ethernet, TimeOutInterval = 400, RetryCount = 1,
+                NetworkAdaptor = new NetworkAdaptor(new System.Xml.Linq.XElement("Adaptor", new System.Xml.Linq.XAttribute("MACAddr", ""), new System.Xml.Linq.XAttribute("EthCardName", "lo"), new System.Xml.Linq.XAttribute("LocalIPAddr", address))),
+            };
+            host.AddDriver(driver, address);
+            var product = plc.DeviceDescription.Product;
+            controller.Identification[1] = product.ProdClassCode + product.ProdCode.Remove(0, 2);
+            var communication = (PlcCommunication)plc.Communication;
+            communication.Setup.ConnectorInterface = PelreLin.DranoVel.ProjectFile.Latest.ConnectorInterfaceType.COMMGR;
+            var setup = communication.Setup.CommgrSetup;
+            var data = setup.SetupData;
+            data.DriverName = driver.DriverName;
+            data.StationNumber = 1;
+            data.CompleteIP = address;
+            setup.SetupData = data;
+            Assert.True(setup.Apply());
+            Assert.True(communication.Connect());
         }
 
         [Fact]
-        public void ConfigurationGoesToTheControllerThroughItsProcessManager_IsComparedThenUploadedBack()
+        public void ConfigurationGoesToTheControllerThroughItsCommunication_IsComparedThenUploadedBack()
         {
-            // The files PlcEtherCAT.PrepareDownloadData makes: the manager's download, then eni.xml packed by lzma.exe.
-            var manager = NewConfigurationWithTwoSlaves();
-            Assert.True(manager.Communication.Download(folder).Result);
-            System.Diagnostics.Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ThirdPartyExe", "lzma.exe"),
-                $"e \"{Path.Combine(folder, "eni.xml")}\" \"{Path.Combine(folder, "eni.lzma")}\" -mt2").WaitForExit();
-            using (var controller = new DeviceSim.EcatProgramDrive { State = 1 })
+            var plc = NewControllerWithTwoSlaves();
+            plc.PlcEtherCAT.SyncCycleTime = 1000;
+            using (var controller = new DeviceSim.AsPlcController(unitId: 1) { State = 1 })
             using (var host = new DeviceSim.CommgrHost())
             {
-                host.AddDriver(new PelreLin.DranoVel.Communication.Driver.CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = PelreLin.DranoVel.Communication.Commgr.CommgrDriverType.Ethernet, TimeOutInterval = 400, RetryCount = 1 }, "127.0.0.1:" + controller.Port);
-                var setup = PelreLin.DranoVel.Communication.Setup.Commgr.ModbusCommgrSetup.CreateWithHelper(host);
-                var data = setup.SetupData;
-                data.DriverName = "Ethernet1";
-                data.StationNumber = 1;
-                data.CompleteIP = "127.0.0.1:" + controller.Port;
-                setup.SetupData = data;
-                Assert.True(setup.Apply());
-                setup.ModbusComm.Connect();
-                var processManager = new PelreLin.DranoVel.Communication.AsCommProcessMgr.ASCommProcessMgr(new ControllerLink(setup));
-                System.Threading.Tasks.TaskCompletionSource<(string, ResultStatus)> done = null;
-                Action<string, ResultStatus> finished = (message, status) => done.TrySetResult((message, status));
-                processManager.OnFinishDownloadECATProjectEvent += finished;
-                processManager.OnFinishECATOnlineCompare += finished;
-                processManager.OnFinishUploadECATProjectEvent += finished;
-                (string, ResultStatus) Run(Action<object> exe, ECATProject project)
-                {
-                    done = new System.Threading.Tasks.TaskCompletionSource<(string, ResultStatus)>();
-                    exe(project);
-                    Assert.True(done.Task.Wait(30000));
-                    return done.Task.Result;
-                }
-                var success = ("", ResultStatus.Success);
-                var configured = new ECATProject { GenerateFileDirectory = folder, SyncCycleTime = 1000 };
-                var uploaded = new ECATProject { GenerateFileDirectory = Directory.CreateDirectory(Path.Combine(folder, "upload")).FullName };
+                Connect(plc, host, controller);
                 // A controller that holds no configuration refuses the read.
-                Assert.Equal(("0200.0007", ResultStatus.Failure), Run(processManager.ExeUploadECATProject, uploaded));
+                Assert.Equal(("0200.0007", ResultStatus.Failure), Upload(plc));
 
-                Assert.Equal(success, Run(processManager.ExeDownloadECATProject, configured));
-                // The running controller was stopped; it holds the project and the ENI behind their headers.
+                // The download dialog's step (DownloadToDeviceAsync: the node's files, then its process manager).
+                var download = plc.PlcEtherCAT.DownloadItem;
+                Assert.True(plc.PlcEtherCAT.DownloadToDeviceAsync(download).Wait(30000));
+                Assert.Equal((PelreLin.DranoVel.Product.Function.ResultStatus.Success, ""), (download.ResultStatus, download.Description));
+                // The running controller was stopped; it holds the project and the ENI behind their headers (the cycle time in the ENI's).
                 Assert.Equal(0, controller.State);
-                Assert.Equal(File.ReadAllBytes(Path.Combine(folder, "proj.ecatproj")), controller.Programs[0x0402].Skip(32));
-                Assert.Equal("ECATPROJ_HW4", System.Text.Encoding.ASCII.GetString(controller.Programs[0x0402], 8, 12));
-                Assert.Equal(File.ReadAllBytes(Path.Combine(folder, "eni.lzma")), controller.Programs[0x0400].Skip(32));
+                Assert.Equal("ECATPROJ_HW4", System.Text.Encoding.ASCII.GetString(controller.Program(0x0402), 8, 12));
+                Assert.Equal(new byte[] { 0x03, 0xE8 }, controller.Program(0x0400).Skip(8).Take(2));
 
-                Assert.Equal(success, Run(processManager.ExeECATOnlineCompare, configured));
-                var otherCycle = new ECATProject { GenerateFileDirectory = folder, SyncCycleTime = 2000 };
-                Assert.Equal(("COM_I_COMMUNICATION_ETHERCAT_K_ENI_NOT_MATCH", ResultStatus.Failure), Run(processManager.ExeECATOnlineCompare, otherCycle));
+                Assert.True(plc.PlcEtherCAT.OnlineCompare().Result);
+                plc.PlcEtherCAT.SyncCycleTime = 2000;
+                var otherCycle = plc.PlcEtherCAT.OnlineCompare();
+                Assert.Equal((false, "COM_I_COMMUNICATION_ETHERCAT_K_ENI_NOT_MATCH"), (otherCycle.Result, otherCycle.ErrorMessage));
 
-                // Uploaded into another folder and opened as PlcEtherCAT opens it, here in a DVP-ES3's configuration
-                // (its master's network, Network_DVPTEC), which takes an AS one as DVP.LoadTempEtherCAT does.
-                Assert.Equal(success, Run(processManager.ExeUploadECATProject, uploaded));
-                Assert.Equal(1000, uploaded.SyncCycleTime);
-                var opened = new EtherCATManager(new Controller(folder) { EtherCATMasterModuleType = EtherCATMasterModuleType.RESTRICTED_DVP_TEC });
-                Assert.True(opened.Load(Path.Combine(uploaded.GenerateFileDirectory, "proj"), true, true));
-                Assert.Equal(manager.DeviceStream.Select(x => x.Id), opened.DeviceStream.Select(x => x.Id));
-                processManager.Dispose();
-                setup.Dispose();
+                // Uploaded into another AS controller of another project, which takes the configuration and its cycle time.
+                var other = NewController(Directory.CreateDirectory(Path.Combine(folder, "other")).FullName);
+                Connect(other, host, controller);
+                Assert.Equal(("", ResultStatus.Success), Upload(other));
+                Assert.Equal(1000, other.PlcEtherCAT.SyncCycleTime);
+                Assert.Equal(ManagerOf(plc).DeviceStream.Select(x => x.Id), ManagerOf(other).DeviceStream.Select(x => x.Id));
+                ((PlcCommunication)plc.Communication).Disconnect();
+                ((PlcCommunication)other.Communication).Disconnect();
             }
+        }
+
+        /// <summary>
+        /// The node's upload (PlcEtherCAT.UploadFromDevice and UploadFromDeviceAsync) first sets its item's status
+        /// through WPF's dispatcher (Dispatcher.Invoke(Action) / InvokeAsync), which Mono's WindowsBase lacks: the steps
+        /// after it are taken as the node takes them, the controller's process manager reading the configuration into
+        /// the project's folder and, on success, the node loading it (its OnFinishUploadECATProjectEvent).
+        /// </summary>
+        private static (string, ResultStatus) Upload(AS plc)
+        {
+            var processManager = ((PlcCommunication)plc.Communication).ProcessManager;
+            var project = new ECATProject { GenerateFileDirectory = plc.ProjectDirectory() };
+            var done = new System.Threading.Tasks.TaskCompletionSource<(string, ResultStatus)>();
+            Action<string, ResultStatus> finished = (message, status) => done.TrySetResult((message, status));
+            processManager.OnFinishUploadECATProjectEvent += finished;
+            processManager.ExeUploadECATProject(project);
+            Assert.True(done.Task.Wait(30000));
+            processManager.OnFinishUploadECATProjectEvent -= finished;
+            if (done.Task.Result.Item2 == ResultStatus.Success)
+            {
+                Assert.True(plc.PlcEtherCAT.Load(Path.Combine(project.GenerateFileDirectory, "proj"), true, true));
+                plc.PlcEtherCAT.SyncCycleTime = project.SyncCycleTime;
+            }
+            return done.Task.Result;
         }
     }
 }

@@ -191,6 +191,8 @@ namespace SolsaVel.Common.Communication.Protocol.AH
             var block = ResponseBlock;
             switch (_command)
             {
+                case 0x11: // the program type and byte count before the bytes
+                    return Take(4, () => { });
                 case 0x12:
                     if (_subCode == 0x0002)
                         return Take(4, () => block.RestoreQuantity = Long(block.Data, 0));

@@ -274,13 +274,20 @@ namespace SolsaVel.Common.Communication.Protocol.AS
         {
             using (var ms = new MemoryStream())
             {
-                int length = _fields.Length + count;
+                // A program write (4212) gives the byte count of its bytes before them.
+                bool counted = _command == 0x12 && count > 0;
+                int length = _fields.Length + count + (counted ? 2 : 0);
                 ms.WriteByte(_slaveId);
                 ms.WriteByte(Function);
                 ms.WriteByte(_command);
                 ms.WriteByte((byte)(length >> 8));
                 ms.WriteByte((byte)length);
                 ms.Write(_fields, 0, _fields.Length);
+                if (counted)
+                {
+                    ms.WriteByte((byte)(count >> 8));
+                    ms.WriteByte((byte)count);
+                }
                 if (count > 0)
                     ms.Write(data, 0, count);
                 return ms.ToArray();
@@ -333,6 +340,8 @@ namespace SolsaVel.Common.Communication.Protocol.AS
             var block = ResponseBlock;
             switch (_command)
             {
+                case 0x11: // the program type and byte count before the bytes
+                    return Take(4, () => { });
                 case 0x12:
                     if (_subCode == 0x0002)
                         return Take(4, () => block.RestoreQuantity = Long(block.Data, 0));
