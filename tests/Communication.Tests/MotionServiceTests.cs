@@ -28,6 +28,7 @@ namespace Communication.Tests
     /// (the PLC's process manager), and a C2000 Plus drive's cams through the ECamService VfdDevice makes
     /// (the drive's process manager), with the series settings the program's build places in
     /// Data/Sys/Axis and Data/Sys/ECAM; the axis block and the cams downloaded to the device stand-in.
+    /// The DVP-ES3 is the one the project makes from its description file, with its own communication.
     /// </summary>
     [Collection("Communication manager port 8895")]
     public class MotionServiceTests
@@ -51,6 +52,13 @@ namespace Communication.Tests
             public VerifyCommgrResultType VerifyCommgrCommunication() => VerifyCommgrResultType.VERIFY_COMM_OK;
         }
 
+        /// <summary>
+        /// The axes' device. DVP_ES3 is made only from a description file whose ProdFuncName is RCDevice (else
+        /// 089 ModuleRemoteNetwork.cs:85 leaves its networks unset and its constructor throws), and its AxisService
+        /// reads that same file through 027's parser, which takes ProdFuncName as an 018 DetailModuleType keyword and
+        /// refuses RCDevice (DdfParser.2.cs:137-142): DVP_ES3's AxisService is never supported. This device carries
+        /// the axis parameters under the CPU function; the drive's cam test takes it in place of the drive.
+        /// </summary>
         private class Plc : DeviceBase
         {
             public Plc(DeviceDescription ddf) : base(ddf, false) { }
@@ -124,6 +132,7 @@ namespace Communication.Tests
         {
             var languageManager = new PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager();
             languageManager.AddResource(new NoTexts());
+            languageManager.ChangeLanguage("en-US", false);
             UIFrameworkManager.LanguageManager = languageManager;
             UIFrameworkManager.CommandManager = new CommandList();
             return new Plc(new DeviceDescription(InstallDdf(code, productClass, subseries)));
@@ -146,11 +155,13 @@ namespace Communication.Tests
         [Fact]
         public void AxesCreatedEditedSavedLoadedDeletedDownloadedAndUploaded()
         {
+            var plc = DvpEs3.NewController();
             using (var controller = new ProgramDrive())
             using (var host = new CommgrHost())
             {
-                var setup = Connect(host, controller.Port);
-                var service = new AxisService(NewPlc(), new ASCommProcessMgr(new ControllerLink(setup)), null);
+                var communication = DvpEs3.Connect(plc, host, controller.Port);
+                var processManager = (IAxisProcessManager)plc.CommunicationProcessMgr;
+                var service = new AxisService(NewPlc(), processManager, null);
                 Assert.True(service.IsSupported);
                 Assert.Equal(8, service.Package.Manager.Properties.SupportMaxGroupNumber);
                 // The series has no new-axis dialog (056 PackageFactory.CreateViewModel_NewAxisForm): the add command makes nothing.
@@ -172,7 +183,7 @@ namespace Communication.Tests
                 Assert.Single(manager.GetAxes());
 
                 // The project opened again: a new device's service loads the saved axes (a pool that adds axes loads only when empty).
-                var opened = new AxisService(NewPlc(), new ASCommProcessMgr(new ControllerLink(setup)), null);
+                var opened = new AxisService(NewPlc(), processManager, null);
                 opened.Load(saved);
                 var loaded = (AxisSettingDVP)Assert.Single(opened.Package.Manager.GetAxes());
                 Assert.Equal("10000", loaded.GroupItemBinding.Para_MotorPulsePerRound.GetValue());
@@ -184,20 +195,20 @@ namespace Communication.Tests
                 // A new project's axes: with no new-axis dialog, they come up from the controller (123's UploadManager calls
                 // AxisService.Upload, which restores them on the UI dispatcher through Dispatcher.Invoke with a cancellation
                 // token, a member Mono's WindowsBase lacks: the test takes that hop itself).
-                var uploaded = new AxisService(NewPlc(), new ASCommProcessMgr(new ControllerLink(setup)), null);
-                byte[] block = new ASCommProcessMgr(new ControllerLink(setup)).UploadAxis("", "", new DeviceInfomation { AH_PLC_State = ControllerState.Stop }, null);
+                var uploaded = new AxisService(NewPlc(), processManager, null);
+                byte[] block = processManager.UploadAxis("", "", new DeviceInfomation { AH_PLC_State = ControllerState.Stop }, null);
                 ((AxisPoolManagerDVP)uploaded.Package.Manager).RestoreCommunicationDataToObject(block);
                 var up = (AxisSettingDVP)Assert.Single(uploaded.Package.Manager.GetAxes());
                 Assert.Equal("X", up.IdentifierName.RString);
                 Assert.Equal("10000", up.GroupItemBinding.Para_MotorPulsePerRound.GetValue());
-                setup.Dispose();
+                communication.Disconnect();
             }
         }
 
         [Fact]
         public void CamCreatedEditedSavedAndLoaded()
         {
-            var service = new ECamService(NewPlc(), new ASCommProcessMgr(new ControllerLink(null)) as IECamProcessManager, null);
+            var service = (ECamService)DvpEs3.NewController().ECamService;
             Assert.True(service.IsSupported);
             var manager = (PelreLin.Component.Motion.ECam.Model.ECamManager)service.Package.Manager;
             Assert.Equal(8, manager.Properties.MaxSupportECamNumber);

@@ -216,11 +216,17 @@ namespace Plc.Tests
         /// <summary>The AS controller as the project creates it from its description file (class AS).</summary>
         public static AS NewController()
         {
+            return Xunit.Assert.IsType<AS>(NewDevice(Devices[0].Code, Version));
+        }
+
+        /// <summary>A controller (class 0001) as the project creates it from its description file in the device
+        /// data folder (DeviceCommonFunctionManager.CreateDeviceByDDF), in the application's container.</summary>
+        public static PelreLin.DranoVel.Product.Device.IDevice NewDevice(string code, string version)
+        {
             Install();
             // The application's container, which a test of another part may have replaced.
             Caliburn.Micro.IoC.GetInstance = Export;
-            var device = PelreLin.DranoVel.DranoVel.Common.Device.DeviceCommonFunctionManager.CreateDeviceByDDF("0001", Devices[0].Code, Version);
-            return Xunit.Assert.IsType<AS>(device);
+            return PelreLin.DranoVel.DranoVel.Common.Device.DeviceCommonFunctionManager.CreateDeviceByDDF("0001", code, version);
         }
     }
 }
