@@ -5,8 +5,10 @@ using DeviceSim;
 using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.Driver;
 using PelreLin.DranoVel.PLC;
-using PelreLin.DranoVel.PLC.Function.Communication;
 using PelreLin.DranoVel.Product.DescriptionFile;
+using PelreLin.DranoVel.Product.Device;
+using PelreLin.DranoVel.Product.Function.Communication;
+using PelreLin.DranoVel.ProjectFile.Latest;
 using Xunit;
 
 namespace Communication.Tests
@@ -48,25 +50,30 @@ namespace Communication.Tests
             {
                 File.WriteAllText(Path.Combine(comments, "ES3_CMT_" + language + ".xml"), "<AddressComments />");
             }
-            // As the parser reads a DDF file: the "0.6" header line, then the Base64 of the XML with the count of
-            // its 'I', 'a' and 'n' characters written into it at the index of that count.
-            string folder = Path.Combine(DdfManager.GetDdfFolder(), "0001");
-            Directory.CreateDirectory(folder);
-            string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Ddf));
-            int count = text.Count(c => c == 'I' || c == 'a' || c == 'n');
-            File.WriteAllText(Path.Combine(folder, DdfManager.GetDdfName(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Plc, Code) + ".ddf"), "0.6\n" + text.Insert(count, count.ToString()));
-            DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0");
+            Install(ProductClassCode.Plc, Code, Ddf);
             return Assert.IsType<DVP_ES3>(Plc.Tests.AsPlc.NewDevice(Code, "1.00"));
         }
 
-        /// <summary>The controller's communication set to the manager's Ethernet driver to the stand-in on the port,
+        /// <summary>A description file in the device data folder of its class, as the parser reads one: the "0.6" header
+        /// line, then the Base64 of the XML with the count of its 'I', 'a' and 'n' characters written into it at the index of that count.</summary>
+        public static void Install(ProductClassCode productClass, string code, string ddf)
+        {
+            string folder = Path.Combine(DdfManager.GetDdfFolder(), ((byte)productClass).ToString("D4"));
+            Directory.CreateDirectory(folder);
+            string text = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(ddf));
+            int count = text.Count(c => c == 'I' || c == 'a' || c == 'n');
+            File.WriteAllText(Path.Combine(folder, DdfManager.GetDdfName(productClass, code) + ".ddf"), "0.6\n" + text.Insert(count, count.ToString()));
+            DdfManager.RefreshDeviceDbAndXml(DdfManager.GetDeviceXmlPath(), "1.0");
+        }
+
+        /// <summary>The device's communication set to the manager's Ethernet driver to the stand-in on the port,
         /// applied and connected, as its communication setting window does.</summary>
-        public static PlcCommunication Connect(DVP_ES3 plc, CommgrHost host, int port)
+        public static DeviceCommunicationBase Connect(IDevice device, CommgrHost host, int port)
         {
             string address = "127.0.0.1:" + port;
             host.AddDriver(new CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = CommgrDriverType.Ethernet, TimeOutInterval = 400, RetryCount = 1 }, address);
-            var communication = (PlcCommunication)plc.Communication;
-            communication.Setup.ConnectorInterface = PelreLin.DranoVel.ProjectFile.Latest.ConnectorInterfaceType.COMMGR;
+            var communication = (DeviceCommunicationBase)device.Communication;
+            communication.Setup.ConnectorInterface = ConnectorInterfaceType.COMMGR;
             var setup = communication.Setup.CommgrSetup;
             var data = setup.SetupData;
             data.DriverName = "Ethernet1";

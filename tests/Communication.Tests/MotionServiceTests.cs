@@ -3,13 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DeviceSim;
-using PelreLin.DranoVel.Communication.AsCommProcessMgr;
-using PelreLin.DranoVel.Communication.Commgr;
 using PelreLin.DranoVel.Communication.CommProcessMgr;
-using PelreLin.DranoVel.Communication.Driver;
-using PelreLin.DranoVel.Communication.ScopeProtocol.ExtendedMonitor;
-using PelreLin.DranoVel.Communication.Setup;
-using PelreLin.DranoVel.Communication.Setup.Commgr;
 using PelreLin.DranoVel.Motion.Universal;
 using PelreLin.DranoVel.Product.DDF;
 using PelreLin.DranoVel.Product.DescriptionFile;
@@ -28,36 +22,17 @@ namespace Communication.Tests
     /// (the PLC's process manager), and a C2000 Plus drive's cams through the ECamService VfdDevice makes
     /// (the drive's process manager), with the series settings the program's build places in
     /// Data/Sys/Axis and Data/Sys/ECAM; the axis block and the cams downloaded to the device stand-in.
-    /// The DVP-ES3 is the one the project makes from its description file, with its own communication.
+    /// The DVP-ES3 and the drive are the ones the project makes from their description files, each with its own communication.
     /// </summary>
     [Collection("Communication manager port 8895")]
     public class MotionServiceTests
     {
-        private class ControllerLink : IProcessManagerConfiguration
-        {
-            public ControllerLink(IModbusSetup setup) { ModbusSetup = setup; }
-            public int SlaveID => 1;
-            public ushort SerialNumber => 0;
-            public IModbusSetup ModbusSetup { get; }
-            public bool IsCommgrInstalled => true;
-            public bool IsCommgrRunning => true;
-            public bool IsDeviceMatched => true;
-            public string CustomDeviceName => "DVP-ES3";
-            public ExtMonDataTypeConfig ExtMonDataTypeConfig => null;
-            public event EventHandler Connected { add { } remove { } }
-            public event Action CommgrConnected { add { } remove { } }
-            public event Action CommgrDisconnected { add { } remove { } }
-            public event Action<bool> DeviceMatchedResultChanged { add { } remove { } }
-            public bool CheckDeviceMatched() => true;
-            public VerifyCommgrResultType VerifyCommgrCommunication() => VerifyCommgrResultType.VERIFY_COMM_OK;
-        }
-
         /// <summary>
         /// The axes' device. DVP_ES3 is made only from a description file whose ProdFuncName is RCDevice (else
         /// 089 ModuleRemoteNetwork.cs:85 leaves its networks unset and its constructor throws), and its AxisService
         /// reads that same file through 027's parser, which takes ProdFuncName as an 018 DetailModuleType keyword and
         /// refuses RCDevice (DdfParser.2.cs:137-142): DVP_ES3's AxisService is never supported. This device carries
-        /// the axis parameters under the CPU function; the drive's cam test takes it in place of the drive.
+        /// the axis parameters under the CPU function.
         /// </summary>
         private class Plc : DeviceBase
         {
@@ -98,7 +73,7 @@ namespace Communication.Tests
             .Where(x => x.Name.StartsWith("Para_")).Select(x => x.Name.Substring(5)).ToArray();
 
         /// <summary>A description file with the DVP axis parameters, in the device data folder.</summary>
-        private static string InstallDdf(string code, string productClass, string subseries)
+        private static string InstallDdf(string code)
         {
             string numbers = "1-" + AxisParameters.Length;
             string areas = string.Concat(new[] { "AllParameters", "ParameterSetting", "CommunicationData", "RestoreToDefaultParameters", "CanExportParameters" }
@@ -108,7 +83,7 @@ namespace Communication.Tests
             string xml = $@"<DDF>
   <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
   <Product><OrigVersion FWVer=""1.00"">
-    <ProdIdent VendorCode=""0x01"" ProdCate=""Controller"" ProdClass=""{productClass}"" ProdSeries=""DVP"" ProdSubseries=""{subseries}"" ProdType=""DVP24ES3"" ProdCode=""{code}"" CheckUnit=""0"" ProdaliasLen=""0"" />
+    <ProdIdent VendorCode=""0x01"" ProdCate=""Controller"" ProdClass=""PLC"" ProdSeries=""DVP"" ProdSubseries=""DVP-ES3"" ProdType=""DVP24ES3"" ProdCode=""{code}"" CheckUnit=""0"" ProdaliasLen=""0"" />
     <ProdDescr ProdFuncName=""CPU"" ProdDescrName=""DVP-ES3 controller"" ProdBriefName=""DVP-ES3"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" />
     <ProdAppear ProdWidth=""1"" /><DataExch MaxParamToD=""0"" />
   </OrigVersion></Product>
@@ -128,28 +103,14 @@ namespace Communication.Tests
             return path;
         }
 
-        private static Plc NewPlc(string code = "0x00003E54", string productClass = "PLC", string subseries = "DVP-ES3")
+        private static Plc NewPlc()
         {
             var languageManager = new PelreLin.DIAStudio.UIFramework.Globalization.LanguageManager();
             languageManager.AddResource(new NoTexts());
             languageManager.ChangeLanguage("en-US", false);
             UIFrameworkManager.LanguageManager = languageManager;
             UIFrameworkManager.CommandManager = new CommandList();
-            return new Plc(new DeviceDescription(InstallDdf(code, productClass, subseries)));
-        }
-
-        private static ModbusCommgrSetup Connect(CommgrHost host, int port)
-        {
-            host.AddDriver(new CommgrDriver { DriverName = "Ethernet1", DriverId = 3, DriverType = CommgrDriverType.Ethernet, TimeOutInterval = 400, RetryCount = 1 }, "127.0.0.1:" + port);
-            var setup = ModbusCommgrSetup.CreateWithHelper(host);
-            var data = setup.SetupData;
-            data.DriverName = "Ethernet1";
-            data.StationNumber = 1;
-            data.CompleteIP = "127.0.0.1:" + port;
-            setup.SetupData = data;
-            Assert.True(setup.Apply());
-            setup.ModbusComm.Connect();
-            return setup;
+            return new Plc(new DeviceDescription(InstallDdf("0x00003E54")));
         }
 
         [Fact]
@@ -228,17 +189,39 @@ namespace Communication.Tests
             Assert.Equal(points, loaded.ControlPointManager.NodeControlPointList.Count);
         }
 
+        /// <summary>A C2000 Plus drive's description file: the subseries the cam service knows; the drive finds its
+        /// series (C2000, 0x14) in characters 10-11 of the file's name, class and product code.</summary>
+        private const string DriveCode = "0x000000140000";
+        private const string DriveDdf = @"<DDF>
+  <File><Content><BuilderDescr DDFContentVer=""1"" /></Content></File>
+  <Product><OrigVersion FWVer=""1.00"">
+    <ProdIdent VendorCode=""0x01"" ProdCate=""Drive"" ProdClass=""VFD"" ProdSeries=""C"" ProdSubseries=""C2000 Plus"" ProdType=""VFD-C2000 Plus"" ProdCode=""" + DriveCode + @""" />
+    <ProdDescr ProdFuncName=""VFD"" ProdDescrName=""C2000 Plus drive"" ProdDescrName_CHS="""" ProdDescrName_CHT="""" />
+  </OrigVersion></Product>
+  <Parameter><OrigVersion FWVer=""1.00""><Group /><Param /></OrigVersion></Parameter>
+  <Communication><OrigVersion FWVer=""1.00"">
+    <Port DefPCCommPortId=""1""><Port-1 Id=""1"" Name=""LAN"" DefItemNum=""1"" IsFwdEnb=""0"" IsPortScanEnb=""0"">
+      <Item-1 InterfaceType=""Ethernet"" ProtocolType=""ModbusTcp"" DefIPNum=""127.0.0.1"" DefPortNum=""502"" DefStationNum=""1"" /></Port-1></Port>
+    <Baudrate><Baud-1 bps=""38400"" /></Baudrate><Format><Format-1 Type=""8,E,1"" /></Format><ProtocolMode><Mode-1 Mode=""RTU"" /></ProtocolMode>
+  </OrigVersion></Communication>
+  <Register><OrigVersion FWVer=""1.00"" /></Register>
+  <Exception><OrigVersion FWVer=""1.00""><Error><Item-1 Code=""0x0007"" DescrName=""Over-voltage during acceleration"" /></Error></OrigVersion></Exception>
+</DDF>";
+
         [Fact]
         public void DriveCamDownloadedThroughTheDrivesProcessManager()
         {
             using (var drive = new VfdProgramDrive())
             using (var host = new CommgrHost())
             {
-                var setup = Connect(host, drive.Port);
+                // Made while the communication manager runs, as the project makes a drive from its description file:
+                // its communication starts on the manager, and the process manager it makes the cam service on keeps that setup.
+                DvpEs3.Install(PelreLin.DranoVel.ProjectFile.Latest.ProductClassCode.Vfd, DriveCode, DriveDdf);
+                var device = Assert.IsType<PelreLin.DranoVel.Vfd.Device.VfdDevice>(global::Plc.Tests.AsPlc.NewDevice(DriveCode, "1.00", "0006"));
+                var communication = DvpEs3.Connect(device, host, drive.Port);
                 // The drive's cam table, empty: 14-byte header (no entries of 42 bytes).
                 drive.Programs[0x03FF] = new byte[] { 0, 14, 0, 0, 0, 42, 0, 0, 0, 0, 0, 0, 0, 0 };
-                // The cam service reads the product's subseries only (this data is parsed as a controller's file).
-                var service = new ECamService(NewPlc("0x00003E55", "PLC", "C2000 Plus"), new PelreLin.DranoVel.Communication.CommProcessVFD.Process.VFDCommProcessMgr(new ControllerLink(setup)), null);
+                var service = (ECamService)device.ECamService;
                 Assert.True(service.IsSupported);
                 var manager = (PelreLin.Component.Motion.ECam.Model.ECamManager)service.Package.Manager;
                 var cam = manager.CreateECamData();
@@ -249,7 +232,7 @@ namespace Communication.Tests
 
                 Assert.Equal(1, drive.Programs[0x03FF][3]);
                 Assert.True(drive.Programs.ContainsKey((short)(0x0300 + cam.Id.Value)));
-                setup.Dispose();
+                communication.Disconnect();
             }
         }
     }

@@ -219,14 +219,14 @@ namespace Plc.Tests
             return Xunit.Assert.IsType<AS>(NewDevice(Devices[0].Code, Version));
         }
 
-        /// <summary>A controller (class 0001) as the project creates it from its description file in the device
-        /// data folder (DeviceCommonFunctionManager.CreateDeviceByDDF), in the application's container.</summary>
-        public static PelreLin.DranoVel.Product.Device.IDevice NewDevice(string code, string version)
+        /// <summary>A device (a controller, class 0001, unless another class is given) as the project creates it from its
+        /// description file in the device data folder (DeviceCommonFunctionManager.CreateDeviceByDDF), in the application's container.</summary>
+        public static PelreLin.DranoVel.Product.Device.IDevice NewDevice(string code, string version, string productClass = "0001")
         {
             Install();
             // The application's container, which a test of another part may have replaced.
             Caliburn.Micro.IoC.GetInstance = Export;
-            return PelreLin.DranoVel.DranoVel.Common.Device.DeviceCommonFunctionManager.CreateDeviceByDDF("0001", code, version);
+            return PelreLin.DranoVel.DranoVel.Common.Device.DeviceCommonFunctionManager.CreateDeviceByDDF(productClass, code, version);
         }
     }
 }
