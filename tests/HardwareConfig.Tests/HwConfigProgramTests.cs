@@ -139,6 +139,39 @@ namespace HardwareConfig.Tests
             }
         }
 
+        // The packet window, for developers: with developer mode switched on in About, the status bar's communication
+        // item opens it on a thread of its own, and it tracks the communication at once (its switch offers Stop).
+        [Fact]
+        public void PacketWindowOpensFromTheStatusBarInDeveloperMode()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "hwc-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                Installed(root);
+                using (var program = new MainFormLoop())
+                {
+                    program.Do(program.WaitFor(x => x is Form_NewProject).Close);
+                    program.WaitIdle();
+                    program.Click("About");
+                    var about = program.WaitFor(x => x is Form_About);
+                    program.Do(() => { about.Controls.OfType<CheckBox>().Single().Checked = true; about.Close(); });
+                    program.WaitIdle();
+
+                    program.Do(() => program.Form.Controls.OfType<DevExpress.XtraBars.Ribbon.RibbonStatusBar>().Single().ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>()
+                        .Select(link => link.Item).OfType<DevExpress.XtraBars.BarButtonGroup>().Single().ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>().Single().Item.PerformClick());
+                    var packet = program.WaitFor(x => x is HWCONFIG.View.ToolBar.Packet.Form_Packet);
+                    Assert.Equal("Stop", (string)packet.Invoke(new Func<string>(() => MainFormLoop.Descendants(packet).OfType<DevExpress.XtraEditors.CheckButton>().Single().Text)));
+                    packet.Invoke(new Action(packet.Close));
+                    Assert.Empty(program.Errors);
+                }
+            }
+            finally
+            {
+                SolsaVel.Define.Project.ProjectInfo.IsDeveloperMode = false;
+                Directory.Delete(root, true);
+            }
+        }
+
         private class Answer : SolsaVel.Common.CustomUI.IMessageBoxProvider
         {
             public DialogResult Result;
