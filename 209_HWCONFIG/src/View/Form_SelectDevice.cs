@@ -19,6 +19,7 @@ namespace HWCONFIG.View
             StartPosition = FormStartPosition.CenterParent;
             var ok = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
             Controls.Add(_list);
+            Controls.Add(new Label { Text = "Controller", Dock = DockStyle.Top });
             Controls.Add(ok);
             AcceptButton = ok;
             _list.DataSource = DiaReader.GetStandaloneDeviceProductCatalogs().Where(x => x != null).ToList();

@@ -18,7 +18,9 @@ namespace HWCONFIG.View.MainUI
             StartPosition = FormStartPosition.CenterParent;
             var ok = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
             Controls.Add(_directory);
+            Controls.Add(new Label { Text = "Location", Dock = DockStyle.Top });
             Controls.Add(_name);
+            Controls.Add(new Label { Text = "Project name", Dock = DockStyle.Top });
             Controls.Add(ok);
             AcceptButton = ok;
             FormClosing += (s, e) =>
