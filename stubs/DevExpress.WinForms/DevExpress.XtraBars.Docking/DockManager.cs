@@ -21,7 +21,19 @@ namespace DevExpress.XtraBars.Docking
         /// <summary>Raised before an auto-hidden panel slides back; panels do not auto-hide here.</summary>
         public event DockPanelEventHandler Collapsing;
 
-        public ContainerControl Form { get; set; }
+        ContainerControl form;
+
+        /// <summary>A control docked to fill the form fills what its dock panels leave, wherever it was added among
+        /// them: it is brought to the front, which the form's layout places last.</summary>
+        public ContainerControl Form
+        {
+            get { return form; }
+            set
+            {
+                form = value;
+                if (form != null) form.ControlAdded += (s, e) => { if (e.Control.Dock == DockStyle.Fill && !(e.Control is DockPanel)) e.Control.BringToFront(); };
+            }
+        }
         public object MenuManager { get; set; }
         public DockPanelCollection RootPanels { get; } = new DockPanelCollection();
         public AutoHideContainerCollection AutoHideContainers { get; } = new AutoHideContainerCollection();

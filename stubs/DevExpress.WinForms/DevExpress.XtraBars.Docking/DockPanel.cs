@@ -58,7 +58,19 @@ namespace DevExpress.XtraBars.Docking
 
         public event DockPanelCancelEventHandler ClosingPanel;
 
-        public ControlContainer ControlContainer { get; }
+        public ControlContainer ControlContainer { get; private set; }
+
+        /// <summary>The container the designer adds to the panel is the panel's own, as in the control: it takes the
+        /// place of the one made here (which else would cover it) and fills the panel.</summary>
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            if (!(e.Control is ControlContainer container) || ControlContainer == null || container == ControlContainer) return;
+            Controls.Remove(ControlContainer);
+            ControlContainer.Dispose();
+            ControlContainer = container;
+            container.Dock = System.Windows.Forms.DockStyle.Fill;
+        }
         public Guid ID { get; set; } = Guid.NewGuid();
         public Size FloatSize { get; set; } = new Size(300, 200);
         public Point FloatLocation { get; set; }
