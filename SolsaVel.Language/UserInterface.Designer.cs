@@ -928,6 +928,12 @@ namespace SolsaVel.Language {
             }
         }
         
+        public static string LCWizard {
+            get {
+                return ResourceManager.GetString("LCWizard", resourceCulture);
+            }
+        }
+        
         public static string Popup_CommunicationSoftware {
             get {
                 return ResourceManager.GetString("Popup_CommunicationSoftware", resourceCulture);

@@ -150,9 +150,9 @@ namespace Obledex.Diagram.AS.DeviceView
         {
             get
             {
-                // Buttons are rebuilt in the Common, Online and Compare states, or whenever a
+                // Buttons are rebuilt in the Edit, Online and Compare states, or whenever a
                 // module has focus; otherwise all of them stay hidden.
-                return (UiState == UiState.Common ||
+                return (UiState == UiState.Edit ||
                         UiState == UiState.Online ||
                         UiState == UiState.Compare ||
                         CurrentFocus.ModuleId != Guid.Empty);
@@ -293,7 +293,7 @@ namespace Obledex.Diagram.AS.DeviceView
 
             barButtonItem.Visibility = BarItemVisibility.Always;
             // IO-Link stays enabled in every state that reaches here; the external builder tools
-            // are enabled only in the Common state, so in Online or Compare they appear greyed
+            // are enabled only in the Edit state, so in Online or Compare they appear greyed
             // out.
             if (barItemAction == BarItemAction.IOLink)
             {
@@ -301,7 +301,7 @@ namespace Obledex.Diagram.AS.DeviceView
             }
             else
             {
-                barButtonItem.Enabled = (UiState == UiState.Common);
+                barButtonItem.Enabled = (UiState == UiState.Edit);
             }
         }
         #endregion

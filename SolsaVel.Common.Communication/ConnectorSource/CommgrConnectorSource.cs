@@ -35,7 +35,8 @@ namespace SolsaVel.Common.Communication.ConnectorSource
 
         public override IConnector CreateConnector()
         {
-            var bytes = IPAddress.Parse(TargetIpAddressInfo.IpAddress).GetAddressBytes();
+            // A source whose address is not set yet (a new project's) makes a connector to no address (0.0.0.0).
+            var bytes = string.IsNullOrEmpty(TargetIpAddressInfo.IpAddress) ? new byte[4] : IPAddress.Parse(TargetIpAddressInfo.IpAddress).GetAddressBytes();
             uint ipAddressNumber = (uint)(bytes[0] << 24 | bytes[1] << 16 | bytes[2] << 8 | bytes[3]);
             return new COMMGR((ushort)DriverId, ipAddressNumber, (ushort)TargetIpAddressInfo.Port, TimeoutMs);
         }

@@ -17,7 +17,7 @@ using Xunit;
 namespace HardwareConfig.Tests
 {
     /// <summary>
-    /// The data-exchange page of the AS controller's edit area, as the form's new-project path opens it:
+    /// The data-exchange page of the AS controller's edit area, as the program's new-project prompt opens it:
     /// the controller's Modbus table (from its DDF) is listed, the table's page shows its connections,
     /// a connection is added and set there, and the project's module holds it. (Saving this station stops in
     /// SaveIniFile: the test DDF's controller has a 4-digit ProdCode and none of the CPU parameters, 80, 95, 106 ...,
@@ -46,12 +46,22 @@ namespace HardwareConfig.Tests
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control) =>
             control.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descendants(x)));
 
-        /// <summary>Opens a new project on the controller and its table's page, as the overview's list does.</summary>
-        private (Guid StationId, SolsaVel.Network.DeviceBase.ModuleBase Module, UserControl_ModbusDataExchangePage Page) OpenTablePage(Form_Main form)
+        /// <summary>Starts the program, makes a new project of the controller through its start's prompt.</summary>
+        private MainFormLoop NewProject()
         {
             int cpu = AsDescriptionFiles.Install(Path.Combine(folder, "ddf"), "0x32D8", "AS332DX", "CPU", Tables);
-            var stationId = (Guid)typeof(Form_Main).GetMethod("CreateNewProjectWithDeviceId", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(form, new object[] { "Demo", Path.Combine(folder, "Demo"), cpu, true });
+            SolsaVel.DescriptionFile.Manager.DiaReader.SaveDb(); // as the file manager leaves it for the program's start
+            UserProject.Station.ClearAll(); // as a new process starts: an earlier test may have left a project open
+            UserProject.ResetNameAndDirectory();
+            var program = new MainFormLoop();
+            program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, cpu);
+            return program;
+        }
+
+        /// <summary>Opens the controller's table page, as the overview's list does (on the form's thread).</summary>
+        private static (Guid StationId, SolsaVel.Network.DeviceBase.ModuleBase Module, UserControl_ModbusDataExchangePage Page) OpenTablePage(Form_Main form)
+        {
+            var stationId = UserProject.Station.GetAllStationId().Single();
             var view = Assert.IsType<UserControl_AS_DeviceView>(form.DiagramControlManager.GetActiveDiagramView());
             var protocol = Descendants(Field<Control>(view, "_userControl_EditArea")).OfType<UserControl_Protocol_HWCONFIG_AS>().Single();
             var overview = Field<UserControl_DataExchangeOverview>(protocol, "_ucDdfDataExchange");
@@ -72,17 +82,19 @@ namespace HardwareConfig.Tests
         [Fact]
         public void ConnectionAddedAndSetOnTheDataExchangePageIsHeldByTheModule()
         {
-            using (var form = HwConfigToolTests.Start())
+            using (var program = NewProject())
             {
-                var (stationId, module, page) = OpenTablePage(form);
-                var grid = Descendants(page).OfType<DataGridView>().Single();
-                // The grid's row is the connection; Mono's grid writes bound cells by column position
-                // (a type clash here), so the row's item is set as the cell's editor would.
-                ((SolsaVel.Network.DeviceBase.IDdfDataExchangeInfo)Assert.Single(grid.Rows.Cast<DataGridViewRow>()).DataBoundItem).SlaveAddress = 5u;
-                var connection = module.FieldBus.HardwareConfiguration.DataExchangeBehavior.ModbusDataExchangeList.Single().DdfDataExchangeInfoList.Single();
-                Assert.Equal(5u, connection.SlaveAddress);
-                Assert.Equal(2, connection.Rows.Count);
-                UserProject.Station.RemoveStation(stationId);
+                program.Do(() =>
+                {
+                    var (_, module, page) = OpenTablePage(program.Form);
+                    var grid = Descendants(page).OfType<DataGridView>().Single();
+                    // The grid's row is the connection; Mono's grid writes bound cells by column position
+                    // (a type clash here), so the row's item is set as the cell's editor would.
+                    ((SolsaVel.Network.DeviceBase.IDdfDataExchangeInfo)Assert.Single(grid.Rows.Cast<DataGridViewRow>()).DataBoundItem).SlaveAddress = 5u;
+                    var connection = module.FieldBus.HardwareConfiguration.DataExchangeBehavior.ModbusDataExchangeList.Single().DdfDataExchangeInfoList.Single();
+                    Assert.Equal(5u, connection.SlaveAddress);
+                    Assert.Equal(2, connection.Rows.Count);
+                });
             }
         }
 
@@ -93,21 +105,23 @@ namespace HardwareConfig.Tests
         [Fact]
         public void AnEnabledEmptyConnectionOfAnAutoScanningBlockTableFailsTheDownloadCheck()
         {
-            using (var form = HwConfigToolTests.Start())
+            using (var program = NewProject())
             {
-                var (stationId, _, page) = OpenTablePage(form);
-                var connection = page.Table.DdfDataExchangeInfoList.Single();
-                Assert.True(UserProject.Station.CompileDataExchangeTable(stationId).Result);
+                program.Do(() =>
+                {
+                    var (stationId, _, page) = OpenTablePage(program.Form);
+                    var connection = page.Table.DdfDataExchangeInfoList.Single();
+                    Assert.True(UserProject.Station.CompileDataExchangeTable(stationId).Result);
 
-                page.Table.DataExchangeMode = SolsaVel.Define.Enum.DataExchangeMode.BlockMode;
-                page.Table.AutoScanFirstTime = true;
-                connection.IsEnabled = true;
-                connection.Rows[0].Quantity = 0;
-                connection.Rows[1].Quantity = 0;
-                var result = UserProject.Station.CompileDataExchangeTable(stationId);
-                Assert.False(result.Result);
-                Assert.StartsWith("CPU: ", result.ErrorMessage);
-                UserProject.Station.RemoveStation(stationId);
+                    page.Table.DataExchangeMode = SolsaVel.Define.Enum.DataExchangeMode.BlockMode;
+                    page.Table.AutoScanFirstTime = true;
+                    connection.IsEnabled = true;
+                    connection.Rows[0].Quantity = 0;
+                    connection.Rows[1].Quantity = 0;
+                    var result = UserProject.Station.CompileDataExchangeTable(stationId);
+                    Assert.False(result.Result);
+                    Assert.StartsWith("CPU: ", result.ErrorMessage);
+                });
             }
         }
     }

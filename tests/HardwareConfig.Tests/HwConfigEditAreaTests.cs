@@ -14,7 +14,7 @@ using Xunit;
 namespace HardwareConfig.Tests
 {
     /// <summary>
-    /// The form's new-project path (a project named, a controller picked) opens the AS device view with
+    /// The program's new-project prompt (a project named, a controller picked) opens the AS device view with
     /// its edit area, whose diagnosis page is hidden offline and kept among the pages.
     /// </summary>
     public class HwConfigEditAreaTests : IDisposable
@@ -33,22 +33,32 @@ namespace HardwareConfig.Tests
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control) =>
             control.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descendants(x)));
 
+        /// <summary>The program started, a new project of the controller made through its start's prompt.</summary>
+        private MainFormLoop NewProject(int cpu)
+        {
+            SolsaVel.DescriptionFile.Manager.DiaReader.SaveDb(); // as the file manager leaves it for the program's start
+            UserProject.Station.ClearAll(); // as a new process starts: an earlier test may have left a project open
+            UserProject.ResetNameAndDirectory();
+            var program = new MainFormLoop();
+            program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, cpu);
+            return program;
+        }
+
         [Fact]
         public void NewProjectOpensTheAsDeviceViewWithItsEditAreaPages()
         {
-            using (var form = HwConfigToolTests.Start())
+            int cpu = AsDescriptionFiles.Install(Path.Combine(folder, "ddf"), "0x3208", "AS332T", "CPU");
+            using (var program = NewProject(cpu))
             {
-                int cpu = AsDescriptionFiles.Install(Path.Combine(folder, "ddf"), "0x3208", "AS332T", "CPU");
-                var stationId = (Guid)typeof(Form_Main).GetMethod("CreateNewProjectWithDeviceId", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(form, new object[] { "Demo", Path.Combine(folder, "Demo"), cpu, true });
-                var view = Assert.IsType<UserControl_AS_DeviceView>(form.DiagramControlManager.GetActiveDiagramView());
-                var editArea = Field<Control>(view, "_userControl_EditArea");
-                var protocol = Descendants(editArea).OfType<UserControl_Protocol_HWCONFIG_AS>().Single();
-                // The diagnosis page is hidden offline and stays among the pages (shown again online).
-                var settings = Field<XtraTabControl>(protocol, "SettingTabControl");
-                var diagnosis = settings.TabPages.Cast<XtraTabPage>().Single(x => x.Controls.Contains(Field<Control>(protocol, "_ucDdfDiagnosis")));
-                Assert.False(diagnosis.PageVisible);
-                UserProject.Station.RemoveStation(stationId);
+                program.Do(() =>
+                {
+                    var view = Assert.IsType<UserControl_AS_DeviceView>(program.Form.DiagramControlManager.GetActiveDiagramView());
+                    var protocol = Descendants(Field<Control>(view, "_userControl_EditArea")).OfType<UserControl_Protocol_HWCONFIG_AS>().Single();
+                    // The diagnosis page is hidden offline and stays among the pages (shown again online).
+                    var settings = Field<XtraTabControl>(protocol, "SettingTabControl");
+                    var diagnosis = settings.TabPages.Cast<XtraTabPage>().Single(x => x.Controls.Contains(Field<Control>(protocol, "_ucDdfDiagnosis")));
+                    Assert.False(diagnosis.PageVisible);
+                });
             }
         }
 
@@ -56,24 +66,25 @@ namespace HardwareConfig.Tests
         [Fact]
         public void ModuleParameterIsSetThroughTheGeneralPage()
         {
-            using (var form = HwConfigToolTests.Start())
+            int cpu = AsDescriptionFiles.Install(Path.Combine(folder, "ddf"), "0x320A", "AS324MT", "CPU", groups: @"<Group><Group-1 Name=""Basic"" ParamNo=""4"" /></Group>");
+            using (var program = NewProject(cpu))
             {
-                int cpu = AsDescriptionFiles.Install(Path.Combine(folder, "ddf"), "0x320A", "AS324MT", "CPU", groups: @"<Group><Group-1 Name=""Basic"" ParamNo=""4"" /></Group>");
-                var stationId = (Guid)typeof(Form_Main).GetMethod("CreateNewProjectWithDeviceId", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(form, new object[] { "Demo", Path.Combine(folder, "Demo"), cpu, true });
-                var view = Assert.IsType<UserControl_AS_DeviceView>(form.DiagramControlManager.GetActiveDiagramView());
-                var protocol = Descendants(Field<Control>(view, "_userControl_EditArea")).OfType<UserControl_Protocol_HWCONFIG_AS>().Single();
-                var general = Field<Control>(protocol, "_ucDdfGeneral");
-                var page = Assert.Single(Field<System.Collections.IEnumerable>(general, "_parameterPages").Cast<Control>());
-                var rows = (System.Collections.IEnumerable)Field<object>(page, "_viewController").GetType().GetProperty("ViewModelList").GetValue(Field<object>(page, "_viewController"));
-                var row = Assert.Single(rows.Cast<SolsaVel.ViewModel.VM_ParameterSetting>());
-                // The row edits the module's parameter as the page's cell editor writes it.
-                Assert.Equal("0", row.SetValue.ToString());
-                row.SetValue = "2";
-                Assert.Equal("2", row.SetValue.ToString());
-                var module = UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(stationId)).GetMainModuleBase();
-                Assert.Equal("0002", module.FieldBus.HardwareConfiguration.ParameterBehavior.DdfParameterValueList.Single(x => x.Param_N == 4).Value);
-                UserProject.Station.RemoveStation(stationId);
+                program.Do(() =>
+                {
+                    var stationId = UserProject.Station.GetAllStationId().Single();
+                    var view = Assert.IsType<UserControl_AS_DeviceView>(program.Form.DiagramControlManager.GetActiveDiagramView());
+                    var protocol = Descendants(Field<Control>(view, "_userControl_EditArea")).OfType<UserControl_Protocol_HWCONFIG_AS>().Single();
+                    var general = Field<Control>(protocol, "_ucDdfGeneral");
+                    var page = Assert.Single(Field<System.Collections.IEnumerable>(general, "_parameterPages").Cast<Control>());
+                    var rows = (System.Collections.IEnumerable)Field<object>(page, "_viewController").GetType().GetProperty("ViewModelList").GetValue(Field<object>(page, "_viewController"));
+                    var row = Assert.Single(rows.Cast<SolsaVel.ViewModel.VM_ParameterSetting>());
+                    // The row edits the module's parameter as the page's cell editor writes it.
+                    Assert.Equal("0", row.SetValue.ToString());
+                    row.SetValue = "2";
+                    Assert.Equal("2", row.SetValue.ToString());
+                    var module = UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(stationId)).GetMainModuleBase();
+                    Assert.Equal("0002", module.FieldBus.HardwareConfiguration.ParameterBehavior.DdfParameterValueList.Single(x => x.Param_N == 4).Value);
+                });
             }
         }
     }

@@ -35,22 +35,8 @@ namespace HardwareConfig.Tests
                 {
                     program.NewProject("Line1", root, cpu);
 
-                    // Each module from the product list's menu: Add Multiple on the focused product, one of it.
-                    foreach (var product in new[] { "AS16AM10N", "AS16AN01T" })
-                    {
-                        var add = program.Do(() =>
-                        {
-                            var tree = MainFormLoop.Descendants(MainFormLoop.Descendants(program.Form).OfType<UserControl_ProductList>().Single())
-                                .OfType<DevExpress.XtraTreeList.TreeList>().Single();
-                            tree.FocusedNode = tree.FindNode(node => (tree.GetDataRecordByNode(node) as ProductListCustomNode)?.Text == product);
-                            Assert.NotNull(tree.FocusedNode);
-                            return tree.Controls.OfType<DevExpress.XtraBars.BarDockControl>().First().Manager.Items.Cast<DevExpress.XtraBars.BarItem>().Single(x => x.Name == "barButtonAddMultiple");
-                        });
-                        program.Form.BeginInvoke(new Action(add.PerformClick));
-                        var amount = program.WaitFor(x => x is Obledex.Diagram.AS.DeviceView.Forms.Form_AddMultiple);
-                        program.Do(() => MainFormLoop.Descendants(amount).OfType<Button>().Single(x => x.Text == "OK").PerformClick());
-                        program.WaitIdle();
-                    }
+                    program.AddFromProductList("AS16AM10N");
+                    program.AddFromProductList("AS16AN01T");
                     Assert.Equal(new[] { "AS332T", "AS16AM10N", "AS16AN01T" }, Products());
 
                     program.Click("Save");
@@ -97,7 +83,7 @@ namespace HardwareConfig.Tests
                 .Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetTempPath() });
 
         /// <summary>Installs the AS controller (whose description file serves its saved .ini) for a program started with no project open.</summary>
-        private static int Installed(string root)
+        internal static int Installed(string root)
         {
             int cpu = StationProjectTests.InstallCpu(Directory.CreateDirectory(root).FullName, StationProjectTests.CpuDdf);
             SolsaVel.DescriptionFile.Manager.DiaReader.SaveDb(); // as the file manager leaves it for the program's start

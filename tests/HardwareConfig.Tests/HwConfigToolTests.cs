@@ -5,25 +5,30 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using HWCONFIG;
+using HWCONFIG.Project;
+using HWCONFIG.View.MainUI;
 using SolsaVel.Common.Interface.Plugin;
-using SolsaVel.Define.Enum;
+using AppStartupMethod = SolsaVel.Define.Enum.AppStartupMethod;
 using Xunit;
 
 namespace HardwareConfig.Tests
 {
-    /// <summary>A plug-in as the configurator finds them in a Plugins subfolder.</summary>
+    /// <summary>A plug-in as the configurator finds them in a Plugins subfolder: its dialog is a window of its name.</summary>
     public class SamplePlugin : IPlugin
     {
-        public static int Shown;
         public string Guid => "5a0c1f7e-0000-4000-8000-000000000001";
         public string Name => "SamplePlugin";
         public Image Icon => null;
-        public DialogResult ShowDialog(IWin32Window owner) { Shown++; return DialogResult.OK; }
+        public DialogResult ShowDialog(IWin32Window owner)
+        {
+            using (var form = new Form { Text = Name })
+                return form.ShowDialog(owner);
+        }
     }
 
     /// <summary>
-    /// The tools the configurator's ribbon reaches: each handler is run as a click runs it, and the
-    /// window it opens is found and closed.
+    /// The tools the configurator's ribbon reaches, from the program started on its own loop: each item is
+    /// clicked, and the window it opens is awaited and closed.
     /// </summary>
     public class HwConfigToolTests : IDisposable
     {
@@ -44,38 +49,33 @@ namespace HardwareConfig.Tests
                 Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "HardwareConfigTests", Guid.NewGuid().ToString("N"), "ProgramData"));
             var form = new Form_Main(AppStartupMethod.NO_PROJECT_LOADED);
             // No project is open at this start (an earlier test may have left one in the program's state).
-            HWCONFIG.Project.UserProject.Station.ClearAll();
-            HWCONFIG.Project.UserProject.ResetNameAndDirectory();
+            UserProject.Station.ClearAll();
+            UserProject.ResetNameAndDirectory();
             _ = form.Handle;
-            Invoke(form, "MainForm_Load", form, EventArgs.Empty);
+            typeof(Form_Main).GetMethod("MainForm_Load", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
             return form;
         }
 
-        private static object Invoke(Form_Main form, string method, params object[] args) =>
-            typeof(Form_Main).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
-
-        /// <summary>Runs a ribbon handler and gives the names of the windows it opened (each closed at
-        /// once; the new-project prompt the start posts comes up in the first one's loop).</summary>
-        private static string[] Opens(Form_Main form, string handler) => Opens(form, () => Invoke(form, handler, null, null));
-
-        private static string[] Opens(Form_Main form, Action click)
+        /// <summary>The program started with no project open, its start's new-project prompt closed unanswered.</summary>
+        internal static MainFormLoop Started()
         {
-            var opened = new System.Collections.Generic.List<string>();
-            using (var timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(x => x != form && x.Visible);
-                    if (dialog != null)
-                    {
-                        opened.Add(dialog.GetType().Name);
-                        dialog.Close();
-                    }
-                };
-                timer.Start();
-                click();
-            }
-            return opened.ToArray();
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ProgramData")))
+                Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "HardwareConfigTests", Guid.NewGuid().ToString("N"), "ProgramData"));
+            UserProject.Station.ClearAll(); // as a new process starts: an earlier test may have left a project open
+            UserProject.ResetNameAndDirectory();
+            var program = new MainFormLoop();
+            program.Do(program.WaitFor(x => x is Form_NewProject).Close);
+            program.WaitIdle();
+            return program;
+        }
+
+        /// <summary>Clicks the ribbon item, waits for the window of that type it opens and closes it.</summary>
+        private static void Opens(MainFormLoop program, string caption, string window)
+        {
+            program.Click(caption);
+            var opened = program.WaitFor(x => x.GetType().Name == window);
+            program.Do(opened.Close);
+            program.WaitIdle();
         }
 
         [Fact]
@@ -86,24 +86,26 @@ namespace HardwareConfig.Tests
             File.Copy(typeof(SamplePlugin).Assembly.Location, Path.Combine(folder, "Plugins", "Sample", "Sample.dll"));
             Environment.CurrentDirectory = folder;
 
-            using (var form = new Form_Main(AppStartupMethod.NO_PROJECT_LOADED))
+            using (var program = Started())
             {
-                var plugins = (System.Collections.IDictionary)typeof(Form_Main).GetField("_Plugins", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-                Assert.Equal(new[] { "SamplePlugin" }, plugins.Keys.Cast<string>());
-
-                int shown = SamplePlugin.Shown;
-                var button = new DevExpress.XtraBars.BarButtonItem { Name = "SamplePlugin" };
-                Invoke(form, "Plugin_ItemClick", button, new DevExpress.XtraBars.ItemClickEventArgs(button, null));
-                Assert.Equal(shown + 1, SamplePlugin.Shown);
+                program.Click("SamplePlugin");
+                var dialog = program.WaitFor(x => x.Text == "SamplePlugin");
+                Assert.Same(program.Form, program.Do(() => dialog.Owner));
+                program.Do(dialog.Close);
+                program.WaitIdle();
+                // One item for the one plug-in; the empty folder of ProjectFile adds none.
+                Assert.Single(program.Do(() => program.Form.Controls.OfType<DevExpress.XtraBars.Ribbon.RibbonControl>().Single().Pages
+                    .SelectMany(page => page.Groups).SelectMany(group => group.ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>())
+                    .Where(link => link.Item.Caption == "SamplePlugin").ToArray()));
             }
         }
 
         [Fact]
         public void EnvironmentSettingsOpen()
         {
-            using (var form = Start())
+            using (var program = Started())
             {
-                Assert.Contains("Form_EnvironmentSettings", Opens(form, "BarButtonEnvironmentSetting_ItemClick"));
+                Opens(program, "Environment Settings", "Form_EnvironmentSettings");
             }
         }
 
@@ -125,8 +127,8 @@ namespace HardwareConfig.Tests
             }
         }
 
-        /// <summary>Once the started form is idle (the new-project prompt closed), clicks the device
-        /// manager button, closes the manager (answering Yes to its close question) and the program.</summary>
+        /// <summary>Once the started form is idle (the new-project prompt closed), clicks the ribbon's device
+        /// manager item, closes the manager (answering Yes to its close question) and the program.</summary>
         private static void ClickDevManagerOnceIdle()
         {
             EventHandler idle = null;
@@ -159,7 +161,8 @@ namespace HardwareConfig.Tests
                         }
                     };
                     timer.Start();
-                    Invoke(form, "BarButtonDevManager_ItemClick", null, null);
+                    form.Controls.OfType<DevExpress.XtraBars.Ribbon.RibbonControl>().Single().Pages.SelectMany(page => page.Groups)
+                        .SelectMany(group => group.ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>()).Select(link => link.Item).First(item => item.Caption == "Device File Manager").PerformClick();
                 }
                 AppDomain.CurrentDomain.SetData("opened", opened.ToArray());
                 form.Dispose();
@@ -178,31 +181,56 @@ namespace HardwareConfig.Tests
             }
         }
 
-        [Fact]
-        public void FirmwareUpdateAndLcWizardOpenOnAController()
-        {
-            // The firmware update takes the CPU's machine code (its product code) of the CPUs it serves.
-            string folder = Path.Combine(this.folder, "ddf");
-            using (var form = Start())
-            {
-                int cpu = AsDescriptionFiles.Install(folder, "0xE008", "AS332P", "CPU", @"<MachineCode><Module Code=""0x10"" /><CPU Code=""0xE008"" /></MachineCode>");
-                HWCONFIG.Project.UserProject.SetNameAndDirectory("Demo", Path.Combine(this.folder, "Demo"));
-                var stationId = HWCONFIG.Project.UserProject.Station.AddStation(cpu);
-                var nodeId = HWCONFIG.Project.UserProject.Station.GetMasterNodeId(stationId);
-                var op = HWCONFIG.Project.UserProject.Node.GetNodeOperator(nodeId);
-                var focus = new SolsaVel.ProjectFile.V0008.BuildingBlock { NodeId = nodeId, RackId = op.GetRackIdByRackIndex(0), ModuleId = op.GetMainModuleBase().Id, SlotIndex = 0 };
-                ((SolsaVel.Common.Communication.ConnectorSource.CommgrConnectorSource)op.ConnectorSetting.DataSource).TargetIpAddressInfo.IpAddress = "127.0.0.1";
-                var helper = (Obledex.Diagram.Shared.IExternalSoftwareHelper)typeof(Form_Main).GetField("_externalSoftwareHelper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        /// <summary>The diagram's items and the items inside its containers.</summary>
+        private static System.Collections.Generic.IEnumerable<DevExpress.XtraDiagram.DiagramItem> Items(System.Collections.Generic.IEnumerable<DevExpress.XtraDiagram.DiagramItem> items) =>
+            items.SelectMany(x => new[] { x }.Concat(x is DevExpress.XtraDiagram.DiagramContainer container ? Items(container.Items) : new DevExpress.XtraDiagram.DiagramItem[0]));
 
-                Assert.Contains("Form_FirmwareUpdateTool", Opens(form, () => helper.OpenFirmwareUpdateTool(focus)));
-                // The LC wizard opens on a load cell module (module code 800).
-                int lc = AsDescriptionFiles.Install(folder, "0x0320", "AS02LC-A", "DI", @"<MachineCode><Module Code=""0x0320"" /></MachineCode>");
-                var asOp = Obledex.Diagram.Shared.Operator.GetNodeOperatorAS(op.NodeInfoShell);
-                var added = asOp.AddModuleToTail(focus.RackId, lc, false);
-                Assert.True(added.Result, added.ErrorMessage);
-                var lcFocus = new SolsaVel.ProjectFile.V0008.BuildingBlock { NodeId = nodeId, RackId = focus.RackId, ModuleId = added.ReturnValue };
-                Assert.Contains("MainForm", Opens(form, () => helper.OpenAsLcWizard(lcFocus)));
-                HWCONFIG.Project.UserProject.Station.RemoveStation(stationId);
+        /// <summary>Clicks an item of the active device view's bar of tools for the focused module and waits for the window of that type it opens; closes it.</summary>
+        private static void OpensFromTheDeviceView(MainFormLoop program, string item, string window)
+        {
+            var click = program.Do(() => MainFormLoop.MenuItem((Control)program.Form.DiagramControlManager.GetActiveDiagramView(), item));
+            program.Form.BeginInvoke(new Action(click.PerformClick));
+            var opened = program.WaitFor(x => x.GetType().FullName == window);
+            program.Do(opened.Close);
+            program.WaitIdle();
+        }
+
+        [Fact]
+        public void LcWizardOpensOnALoadCellModuleFromTheDeviceView()
+        {
+            // The LC wizard serves a load cell module (module code 800), added from the product list and clicked in the device view.
+            string root = Path.Combine(folder, "Line1");
+            AsDescriptionFiles.Install(root, "0x0320", "AS02LC-A", "DI", @"<MachineCode><Module Code=""0x0320"" /></MachineCode>");
+            int cpu = HwConfigProgramTests.Installed(root);
+            using (var program = new MainFormLoop())
+            {
+                program.NewProject("Line1", root, cpu);
+                program.AddFromProductList("AS02LC-A");
+                program.Do(() =>
+                {
+                    var view = (Control)program.Form.DiagramControlManager.GetActiveDiagramView();
+                    var diagram = MainFormLoop.Descendants(view).OfType<DevExpress.XtraDiagram.DiagramControl>().First();
+                    diagram.SelectItem(Items(diagram.Items).OfType<Obledex.Diagram.AS.DeviceView.DiagramContainer_Module_As>()
+                        .Single(x => x.GetModuleBase().FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdType == "AS02LC-A"));
+                });
+                OpensFromTheDeviceView(program, "LC Wizard", "SolsaVel.Tools.LCWizard.View.MainUI.MainForm");
+                Assert.Empty(program.Errors);
+            }
+        }
+
+        [Fact]
+        public void FirmwareUpdateOpensOnAnAhControllerFromTheDeviceView()
+        {
+            // The firmware update takes the CPU's machine code of the AH controllers it serves; the new project's view has the CPU in focus.
+            string root = Path.Combine(folder, "Line1");
+            AhDescriptionFiles.InstallSet(root);
+            int cpu = AhDescriptionFiles.Install(root, "0x00005A74", "AHCPU501-RS2", "CPU", AhDescriptionFiles.Backplanes + @"<MachineCode><Module Code=""E008"" /><CPU Code=""E008"" /></MachineCode>");
+            HwConfigProgramTests.Installed(root);
+            using (var program = new MainFormLoop())
+            {
+                program.NewProject("Line1", root, cpu);
+                OpensFromTheDeviceView(program, "Firmware Update Tool", "FirmwareUpdateTool.Form_FirmwareUpdateTool");
+                Assert.Empty(program.Errors);
             }
         }
     }

@@ -109,6 +109,27 @@ namespace HardwareConfig.Tests
         public static IEnumerable<Control> Descendants(Control control) =>
             control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
+        /// <summary>An item of the menus and bars of a control and the controls in it (their bar managers'), by its name or caption.</summary>
+        public static BarItem MenuItem(Control owner, string name) => Descendants(owner).OfType<BarDockControl>().Select(x => x.Manager).Distinct()
+            .SelectMany(manager => manager.Items.Cast<BarItem>().Concat(manager.Bars.Cast<Bar>().SelectMany(bar => bar.ItemLinks.Cast<BarItemLink>()).Select(link => link.Item)))
+            .First(x => x.Name == name || x.Caption == name);
+
+        /// <summary>Adds a module to the active device view from its product list's menu: Add Multiple on the focused product, one of it.</summary>
+        public void AddFromProductList(string product)
+        {
+            var add = Do(() =>
+            {
+                var tree = Descendants(Descendants(Form).OfType<UserControl_ProductList>().Single()).OfType<DevExpress.XtraTreeList.TreeList>().Single();
+                tree.FocusedNode = tree.FindNode(node => (tree.GetDataRecordByNode(node) as ProductListCustomNode)?.Text == product);
+                Assert.NotNull(tree.FocusedNode);
+                return MenuItem(tree, "barButtonAddMultiple");
+            });
+            Form.BeginInvoke(new Action(add.PerformClick));
+            var amount = WaitFor(x => x is Obledex.Diagram.AS.DeviceView.Forms.Form_AddMultiple);
+            Do(() => Descendants(amount).OfType<Button>().Single(x => x.Text == "OK").PerformClick());
+            WaitIdle();
+        }
+
         public void Dispose()
         {
             if (_thread.IsAlive)
