@@ -16,7 +16,7 @@ using EcatNetwork = SolsaVel.Network.EtherCAT.Network;
 namespace HardwareConfig.Tests
 {
     /// <summary>
-    /// The configurator's EtherCAT network view as the main form opens it (209's CreateNetworkViewTab):
+    /// The configurator's EtherCAT network view as the main form, shown on its own loop, opens it (209's CreateNetworkViewTab):
     /// the AS controller's EtherCAT network takes a slave from an ESI, drawn behind the master, and the
     /// view deletes the focused slave, leaving the master drawn alone. (A second slave chained behind the
     /// first hangs the redraw: 009's StackFuncAddNode also follows a slave's input port A back to the
@@ -54,7 +54,7 @@ namespace HardwareConfig.Tests
         [Fact]
         public void OpensTheEtherCatNetworkViewAddsASlaveAndDeletesIt()
         {
-            using (var form = HwConfigToolTests.Start())
+            using (var program = HwConfigToolTests.Started())
             {
                 var xml = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(EipProjectTreeTests.CpuDdf));
                 var count = xml.Count(c => c == 'I' || c == 'a' || c == 'n');
@@ -66,49 +66,44 @@ namespace HardwareConfig.Tests
                 var slave = DiaReader.GetDiaDeviceIdByIDevice(FileTypeCode.ESI, new EsiDevice { VendorId = 0x1E5, ProductCode = 0x600, RevisionNo = 0x10001 });
                 Assert.True(slave.Result, slave.ErrorMessage);
 
-                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
-                var stationId = UserProject.Station.AddStation(cpu);
-                var station = UserProject.Station.GetStationBases().Single(x => x.Id == stationId);
-                var block = station.GetBuildingBlockByModuleBase(station.MasterNode.GetMainModuleBase());
-                var network = Assert.IsAssignableFrom<EcatNetwork>(UserProject.Station.AddNetwork(stationId, block, ProtocolType.EtherCAT));
-
-                var document = form.CreateNetworkViewTab(network);
-                var container = Assert.IsType<UserControl_ECAT_NetworkViewContainer>(document.Tag);
-                var view = Assert.IsType<UserControl_ECAT_NetworkView>(container.GetDiagramViewBase());
-                Assert.Same(view, form.DiagramControlManager.GetActiveDiagramView());
-                // The page's Load (the form is not shown under Xvfb) ties the view to the network's events.
-                typeof(UserControl_ECAT_NetworkView).GetMethod("UserControl_ECAT_NetworkView_Load", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { view, EventArgs.Empty });
+                var (stationId, network, view) = program.Do(() =>
+                {
+                    UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
+                    var id = UserProject.Station.AddStation(cpu);
+                    var station = UserProject.Station.GetStationBases().Single(x => x.Id == id);
+                    var block = station.GetBuildingBlockByModuleBase(station.MasterNode.GetMainModuleBase());
+                    var ecat = Assert.IsAssignableFrom<EcatNetwork>(UserProject.Station.AddNetwork(id, block, ProtocolType.EtherCAT));
+                    var document = program.Form.CreateNetworkViewTab(ecat);
+                    var container = Assert.IsType<UserControl_ECAT_NetworkViewContainer>(document.Tag);
+                    var networkView = Assert.IsType<UserControl_ECAT_NetworkView>(container.GetDiagramViewBase());
+                    Assert.Same(networkView, program.Form.DiagramControlManager.GetActiveDiagramView());
+                    return (id, ecat, networkView);
+                });
+                // The view loads as the shown form shows its page, which ties it to the network's events.
+                program.WaitIdle(() => view.Created);
 
                 // A slave behind the master's port B, as the view's insert dialog adds it; the view draws it.
-                var inserted = network.InsertMultiSlaves(1, network.MasterNode.Id, slave.ReturnValue, Port.B);
+                Guid[] Drawn() => program.Do(() => ((System.Collections.IEnumerable)typeof(UserControl_ECAT_NetworkView).GetField("_diagramContainerNodeCacheList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view))
+                    .Cast<object>().Select(x => (Guid)x.GetType().GetProperty("NodeId").GetValue(x)).OrderBy(x => x).ToArray());
+                var inserted = program.Do(() => network.InsertMultiSlaves(1, network.MasterNode.Id, slave.ReturnValue, Port.B));
                 Assert.True(inserted.Result, inserted.ErrorMessage);
                 Assert.Equal(1, network.Slaves.Count());
-
-                Guid[] Drawn() => ((System.Collections.IEnumerable)typeof(UserControl_ECAT_NetworkView).GetField("_diagramContainerNodeCacheList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view))
-                    .Cast<object>().Select(x => (Guid)x.GetType().GetProperty("NodeId").GetValue(x)).OrderBy(x => x).ToArray();
                 Assert.Equal(network.Slaves.Select(x => x.Id).Concat(new[] { network.MasterNode.Id }).OrderBy(x => x), Drawn());
 
                 // The focused slave is deleted through the view (the ribbon's delete), its question
                 // answered Yes; the drawing keeps only the master.
                 var first = network.Slaves.Single().Id;
-                view.SetUiState(SolsaVel.Common.Utility.UiState.Normal, false);
-                view.UpdateFocus(new BuildingBlock { NodeId = first }, false);
-                using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+                program.Do(() =>
                 {
-                    timer.Tick += (s, e) =>
-                    {
-                        // (The new-project prompt the start posts comes up in the question's loop and is answered too.)
-                        var question = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(x => x != form && x.Visible);
-                        if (question != null)
-                            question.DialogResult = System.Windows.Forms.DialogResult.Yes;
-                    };
-                    timer.Start();
-                    Assert.True(view.Delete(true));
-                }
+                    view.SetUiState(SolsaVel.Common.Utility.UiState.Normal, false);
+                    view.UpdateFocus(new BuildingBlock { NodeId = first }, false);
+                });
+                var deleted = program.Form.BeginInvoke(new Func<bool>(() => view.Delete(true)));
+                var question = program.WaitFor(x => true);
+                program.Do(() => question.DialogResult = System.Windows.Forms.DialogResult.Yes);
+                Assert.True((bool)program.Form.EndInvoke(deleted));
                 Assert.Empty(network.Slaves);
                 Assert.Equal(new[] { network.MasterNode.Id }, Drawn());
-
-                UserProject.Station.RemoveStation(stationId);
             }
         }
     }
