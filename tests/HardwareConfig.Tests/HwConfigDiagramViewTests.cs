@@ -29,7 +29,7 @@ namespace HardwareConfig.Tests
         [Fact]
         public void OpensTheAsDeviceViewOfAStationAndAddsAModule()
         {
-            using (var form = new Form_Main(AppStartupMethod.NO_PROJECT_LOADED))
+            using (var form = HwConfigToolTests.Start()) // loaded as shown: its start's splash closes
             {
                 var cpuId = AsDescriptionFiles.Install(folder, "0x3208", "AS332T", "CPU");
                 var moduleId = AsDescriptionFiles.Install(folder, "0x3282", "AS16AM10N", "DI");

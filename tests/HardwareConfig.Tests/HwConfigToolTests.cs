@@ -185,13 +185,15 @@ namespace HardwareConfig.Tests
         private static System.Collections.Generic.IEnumerable<DevExpress.XtraDiagram.DiagramItem> Items(System.Collections.Generic.IEnumerable<DevExpress.XtraDiagram.DiagramItem> items) =>
             items.SelectMany(x => new[] { x }.Concat(x is DevExpress.XtraDiagram.DiagramContainer container ? Items(container.Items) : new DevExpress.XtraDiagram.DiagramItem[0]));
 
-        /// <summary>Clicks an item of the active device view's bar of tools for the focused module and waits for the window of that type it opens; closes it.</summary>
+        /// <summary>Clicks an item of the active device view's bar of tools for the focused module and waits for the window of that type it opens;
+        /// closes it and what it brings up over it (the firmware update's error at reaching no controller at the new project's unset address), topmost first.</summary>
         private static void OpensFromTheDeviceView(MainFormLoop program, string item, string window)
         {
             var click = program.Do(() => MainFormLoop.MenuItem((Control)program.Form.DiagramControlManager.GetActiveDiagramView(), item));
             program.Form.BeginInvoke(new Action(click.PerformClick));
-            var opened = program.WaitFor(x => x.GetType().FullName == window);
-            program.Do(opened.Close);
+            program.WaitFor(x => x.GetType().FullName == window);
+            for (int pass = 0; pass < 3; pass++, System.Threading.Thread.Sleep(1000))
+                program.Do(() => Application.OpenForms.Cast<Form>().Where(x => x != program.Form && x.Visible).Reverse().ToList().ForEach(x => x.Close()));
             program.WaitIdle();
         }
 
