@@ -32,8 +32,7 @@ namespace HardwareConfig.Tests
             using (var form = HwConfigToolTests.Start()) // loaded as shown: its start's splash closes
             {
                 var cpuId = AsDescriptionFiles.Install(folder, "0x3208", "AS332T", "CPU");
-                // The module as the program's test installs it (the same product code with the same content in every test of the run).
-                var moduleId = AsDescriptionFiles.Install(folder, "0x00003282", "AS16AN01T", "DIO", @"<MachineCode><Module Code=""3282"" /></MachineCode>");
+                var moduleId = AsDescriptionFiles.Install(folder, "0x3282", "AS16AM10N", "DI");
                 UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
                 var stationId = UserProject.Station.AddStation(cpuId);
                 var nodeId = UserProject.Station.GetStationBases().Single(x => x.Id == stationId).MasterNodeId;

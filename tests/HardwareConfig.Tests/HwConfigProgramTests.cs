@@ -18,15 +18,17 @@ namespace HardwareConfig.Tests
     public class HwConfigProgramTests
     {
         // The job as its user does it, from the program's start: the new-project prompt that the start
-        // brings up makes a project of an AS controller, two 16-point I/O modules are added from the device
+        // brings up makes a project of an AS controller, two I/O modules are added from the device
         // view's product list (its menu's Add Multiple), Save on the ribbon writes the project, New closes it
         // (the new project's prompt closed unanswered), and Open brings back the controller with its two modules.
         [Fact]
         public void NewProjectWithTwoModulesSavedClosedAndOpenedAgain()
         {
             string root = Path.Combine(Path.GetTempPath(), "hwc-" + Guid.NewGuid().ToString("N"));
-            AsDescriptionFiles.Install(root, "0x00003281", "AS16AM10N", "DIO", @"<MachineCode><Module Code=""3281"" /></MachineCode>");
-            AsDescriptionFiles.Install(root, "0x00003282", "AS16AN01T", "DIO", @"<MachineCode><Module Code=""3282"" /></MachineCode>");
+            // Modules of types and product codes that no other test installs (the run's description files are shared, and an earlier
+            // install of a code or type without a module code, as the AS device view's tests make, would be the one the list adds).
+            AsDescriptionFiles.Install(root, "0x00003283", "AS08AM10N", "DIO", @"<MachineCode><Module Code=""3283"" /></MachineCode>");
+            AsDescriptionFiles.Install(root, "0x00003284", "AS08AN01T", "DIO", @"<MachineCode><Module Code=""3284"" /></MachineCode>");
             int cpu = Installed(root);
             string hwc = Path.Combine(root, "Line1" + UserProject.PROJECT_FILE_SUFFIX);
             try
@@ -35,9 +37,9 @@ namespace HardwareConfig.Tests
                 {
                     program.NewProject("Line1", root, cpu);
 
-                    program.AddFromProductList("AS16AM10N");
-                    program.AddFromProductList("AS16AN01T");
-                    Assert.Equal(new[] { "AS332T", "AS16AM10N", "AS16AN01T" }, Products());
+                    program.AddFromProductList("AS08AM10N");
+                    program.AddFromProductList("AS08AN01T");
+                    Assert.Equal(new[] { "AS332T", "AS08AM10N", "AS08AN01T" }, Products());
 
                     program.Click("Save");
                     program.WaitIdle(() => File.Exists(hwc));
@@ -57,7 +59,7 @@ namespace HardwareConfig.Tests
                     });
                     program.WaitIdle(() => UserProject.Station.GetAllStationId().Any() && Products().Length == 3); // the load pumps the loop on its way
                     Assert.Equal("Line1", UserProject.Name);
-                    Assert.Equal(new[] { "AS332T", "AS16AM10N", "AS16AN01T" }, Products());
+                    Assert.Equal(new[] { "AS332T", "AS08AM10N", "AS08AN01T" }, Products());
                     Assert.Empty(program.Errors);
                 }
             }

@@ -69,15 +69,6 @@ namespace HardwareConfig.Tests
             return program;
         }
 
-        /// <summary>Clicks the ribbon item, waits for the window of that type it opens and closes it.</summary>
-        private static void Opens(MainFormLoop program, string caption, string window)
-        {
-            program.Click(caption);
-            var opened = program.WaitFor(x => x.GetType().Name == window);
-            program.Do(opened.Close);
-            program.WaitIdle();
-        }
-
         [Fact]
         public void PluginsOfThePluginsFolderJoinTheRibbonAndAnEmptyFolderLoadsNone()
         {
@@ -105,7 +96,9 @@ namespace HardwareConfig.Tests
         {
             using (var program = Started())
             {
-                Opens(program, "Environment Settings", "Form_EnvironmentSettings");
+                program.Click("Environment Settings");
+                program.Do(program.WaitFor(x => x.GetType().Name == "Form_EnvironmentSettings").Close);
+                program.WaitIdle();
             }
         }
 

@@ -41,7 +41,7 @@ namespace HardwareConfig.Tests
         public void RackInfoListsTheRackModulesAndAModuleAddedToTheRack()
         {
             var cpuId = AsDescriptionFiles.Install(folder, "0x3205", "AS332T", "CPU");
-            var moduleId = AsDescriptionFiles.Install(folder, "0x00003281", "AS16AM10N", "DIO", @"<MachineCode><Module Code=""3281"" /></MachineCode>"); // as the program's test installs it
+            var moduleId = AsDescriptionFiles.Install(folder, "0x3281", "AS16AM10N", "DI");
             var node = new NodeInfo_AS(Guid.NewGuid(), cpuId, null, true, RoughProductSeries.AS300_AH300, null);
             var rack = node.RackInfoList.First();
 
