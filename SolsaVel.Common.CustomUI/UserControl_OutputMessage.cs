@@ -82,6 +82,9 @@ namespace SolsaVel.Common.CustomUI
 
         private void SetText(string text)
         {
+            // A closed pane shows nothing more (Mono's disposed text box throws where .NET's keeps the text).
+            if (_text.IsDisposed)
+                return;
             if (InvokeRequired && IsHandleCreated)
                 BeginInvoke(new Action(() => _text.Text = text));
             else
