@@ -189,12 +189,14 @@ namespace HWCONFIG
                         // the EtherNet/IP and EtherCAT network tabs. An AH controller gets only
                         // EtherCAT, and an IFD controller gets only its device tabs.
                         case DeviceType.AS:
+                        case DeviceType.AS300: // what the product info of an AS main module reports (as GetDeviceViewType reads it)
                             Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.TaskTabFactory.Register();
                             Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs.TaskTabFactory_FunctionCard.Register();
                             Obledex.Diagram.EIP.NetworkView.Forms.ActionDialog.TaskTabFactory.Register();
                             Obledex.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTabs.TaskTabFactory.Register();
                             break;
                         case DeviceType.AH:
+                        case DeviceType.AH500: // what the product info of an AH main module reports
                             Obledex.Diagram.AH.DeviceView.Forms.ActionDialog.ActionTabs.TaskTabFactory.Register();
                             Obledex.Diagram.ECAT.NetworkView.Forms.ActionDialog.ActionTabs.TaskTabFactory.Register();
                             break;

@@ -38,6 +38,8 @@ namespace HWCONFIG
 
             view.Notify_Redraw += Redraw;
             view.Notify_SetUiState += SetUiState;
+            view.Notify_OpenActionDialog += DiagramView_OpenActionDialog;
+            view.Notify_OpenCommunicationSetting += DiagramView_OpenCommunicationSetting;
 
             documentManager.View.Controller.Activate(document);
             return document;

@@ -70,30 +70,29 @@ namespace HardwareConfig.Tests
         [Fact]
         public void AFailedOnlineLeavesTheAsViewEditableAndTheRibbonsUploadReachesIt()
         {
-            using (var form = HwConfigToolTests.Start())
+            var cpuId = AsDescriptionFiles.Install(folder, "0x01003208", "AS332T", "CPU");
+            MainFormLoop.AsANewProcess();
+            using (var program = new MainFormLoop())
             {
-                var cpuId = AsDescriptionFiles.Install(folder, "0x01003208", "AS332T", "CPU");
-                var stationId = (Guid)typeof(Form_Main).GetMethod("CreateNewProjectWithDeviceId", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(form, new object[] { "Demo", Path.Combine(folder, "Demo"), cpuId, true });
-                var view = Assert.IsType<UserControl_AS_DeviceView>(form.DiagramControlManager.GetActiveDiagramView());
-                UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(stationId)).ConnectorSetting.DataSource = new SolsaVel.Common.Communication.ConnectorSource.TcpConnectorSource("127.0.0.1") { Port = 1, TimeoutMs = 500 };
-                var online = (DevExpress.XtraBars.BarCheckItem)typeof(Form_Main).GetField("barCheckItemOnlineMode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-                online.Checked = true;
+                program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, cpuId);
+                var nodeId = UserProject.Station.GetMasterNodeId(UserProject.Station.GetAllStationId().Single());
+                program.Do(() => UserProject.Node.GetNodeOperator(nodeId).ConnectorSetting.DataSource = new SolsaVel.Common.Communication.ConnectorSource.TcpConnectorSource("127.0.0.1") { Port = 1, TimeoutMs = 500 });
+                var view = program.Do(() => Assert.IsType<UserControl_AS_DeviceView>(program.Form.DiagramControlManager.GetActiveDiagramView()));
 
-                typeof(Form_Main).GetMethod("BarCheckItemOnlineMode_ItemClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, null });
+                program.Click("Online Mode");
+                program.WaitIdle(() => !((DevExpress.XtraBars.BarCheckItem)program.Item("Online Mode")).Checked); // set on the click, cleared as the online fails
+                Assert.Equal(UiState.Normal, program.Do(program.Form.GetUiState));
+                Assert.Equal(UiState.Edit, program.Do(() => view.UiState));
 
-                Assert.False(online.Checked);
-                Assert.Equal(UiState.Normal, form.GetUiState());
-                Assert.Equal(UiState.Edit, view.UiState);
-
-                // The dialog is modal: its opening is taken in place of the form's handler.
-                ActionDialogEventArgs opened = null;
-                typeof(DiagramViewBase).GetField("Notify_OpenActionDialog", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .SetValue(view, new Func<ActionDialogEventArgs, DialogResult>(args => { opened = args; return DialogResult.Cancel; }));
-                typeof(Form_Main).GetMethod("BarButtonUploader_ItemClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, null });
-                Assert.Equal(SolsaVel.Define.Enum.CommunicationAction.Upload, opened.BarAction);
-                Assert.Equal(UserProject.Station.GetMasterNodeId(stationId), opened.NodeId);
-                UserProject.Station.RemoveStation(stationId);
+                // The view's upload asks the form for the action dialog (Notify_OpenActionDialog), whose tabs come from the
+                // AS factory that the form registers for the station's controller.
+                program.Click("Upload");
+                var dialog = (Form_ActionDialog)program.WaitFor(x => x is Form_ActionDialog);
+                Assert.Equal(SolsaVel.Define.Enum.CommunicationAction.Upload, dialog.Controller.BarAction);
+                Assert.Equal(nodeId, dialog.Controller.NodeId);
+                program.Do(() => ((Button)dialog.CancelButton).PerformClick());
+                program.WaitIdle();
+                Assert.Empty(program.Errors);
             }
         }
     }

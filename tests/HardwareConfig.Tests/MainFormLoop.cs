@@ -138,5 +138,13 @@ namespace HardwareConfig.Tests
                 _thread.Join(TimeSpan.FromSeconds(20));
             }
         }
+
+        /// <summary>The description files the test installed saved, and no project open, as a new process of the program finds them.</summary>
+        public static void AsANewProcess()
+        {
+            SolsaVel.DescriptionFile.Manager.DiaReader.SaveDb(); // as the file manager leaves it for the program's start
+            HWCONFIG.Project.UserProject.Station.ClearAll(); // an earlier test may have left a project open
+            HWCONFIG.Project.UserProject.ResetNameAndDirectory();
+        }
     }
 }

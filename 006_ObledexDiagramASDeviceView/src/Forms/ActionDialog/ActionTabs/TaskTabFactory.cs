@@ -15,7 +15,7 @@ namespace Obledex.Diagram.AS.DeviceView.Forms.ActionDialog.ActionTabs
         {
             // Registering here ties this factory to the AS device type, so the dialog can look it
             // up by device type and call Get.
-            TaskGroupFactory_Hwconfig.RegisterGetMethod(SolsaVel.Define.Enum.DeviceType.AS,
+            TaskGroupFactory_Hwconfig.RegisterGetMethod(SolsaVel.Define.Enum.DeviceType.AS300, // the dialog looks it up by the main module's product info
                    new TaskGroupFactory_Hwconfig.TaskGroupGenerationDelegate(Get));
         }
         /// <summary>
