@@ -7,11 +7,12 @@ namespace SolsaVel.Common.Utility
     {
         Normal,
         Online,
-        // The state that the diagram views (014, 011) name for a view that can be edited.
-        Editable,
         // States that the device views (005, 007, 012) name.
         Offline,
         Edit,
+        // The name that the diagram views (014, 011) give the same state: the AS device view's
+        // double-click adds a product when its base view reports Editable.
+        Editable = Edit,
         EvenRead,
         Operate,
         Monitoring,

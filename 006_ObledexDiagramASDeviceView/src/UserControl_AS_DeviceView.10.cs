@@ -61,7 +61,8 @@ namespace Obledex.Diagram.AS.DeviceView
                 // last.
                 this.userControl_DdfRackInfo.SetUiState(uiState);
                 this._userControl_EditArea.SetUiState(uiState);
-                this._userControl_ProductList.SetUiState(uiState);
+                // The product list names this view's editable state Disconnect (it offers its menu only then).
+                this._userControl_ProductList.SetUiState(this.UiState == UiState.Edit ? UiState.Disconnect : uiState);
 
                 this.OnUiStateChanged(uiState, raiseNotify);
 
