@@ -67,6 +67,7 @@ namespace ShellDevice.Tests
             ((LanguageManager)container.GetExportedValue<ILanguageManager>()).AddResource(new NoTexts());
             IoC.GetInstance = (service, key) => container.GetExportedValues<object>(string.IsNullOrEmpty(key) ? AttributedModelServices.GetContractName(service) : key).FirstOrDefault();
             IoC.GetAllInstances = service => container.GetExportedValues<object>(AttributedModelServices.GetContractName(service));
+            PelreLin.DranoVel.UIFramework.UIFrameworkManager.CommandManager = null; // as in a new process: the framework asks the start's container (an earlier test may have left its own)
             container.GetExportedValue<ILanguageManager>().ChangeLanguage("en-US", false);
             new System.Windows.Application();
             ProjectGeneralSettingOption.Instance().IsProjectBackup = false;
