@@ -50,9 +50,7 @@ namespace HardwareConfig.Tests
         private MainFormLoop NewProject()
         {
             int cpu = AsDescriptionFiles.Install(Path.Combine(folder, "ddf"), "0x32D8", "AS332DX", "CPU", Tables);
-            SolsaVel.DescriptionFile.Manager.DiaReader.SaveDb(); // as the file manager leaves it for the program's start
-            UserProject.Station.ClearAll(); // as a new process starts: an earlier test may have left a project open
-            UserProject.ResetNameAndDirectory();
+            MainFormLoop.AsANewProcess();
             var program = new MainFormLoop();
             program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, cpu);
             return program;

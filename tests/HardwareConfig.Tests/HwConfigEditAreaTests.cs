@@ -36,9 +36,7 @@ namespace HardwareConfig.Tests
         /// <summary>The program started, a new project of the controller made through its start's prompt.</summary>
         private MainFormLoop NewProject(int cpu)
         {
-            SolsaVel.DescriptionFile.Manager.DiaReader.SaveDb(); // as the file manager leaves it for the program's start
-            UserProject.Station.ClearAll(); // as a new process starts: an earlier test may have left a project open
-            UserProject.ResetNameAndDirectory();
+            MainFormLoop.AsANewProcess();
             var program = new MainFormLoop();
             program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, cpu);
             return program;

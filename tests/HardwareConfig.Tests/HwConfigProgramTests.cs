@@ -88,9 +88,7 @@ namespace HardwareConfig.Tests
         internal static int Installed(string root)
         {
             int cpu = StationProjectTests.InstallCpu(Directory.CreateDirectory(root).FullName, StationProjectTests.CpuDdf);
-            SolsaVel.DescriptionFile.Manager.DiaReader.SaveDb(); // as the file manager leaves it for the program's start
-            UserProject.Station.ClearAll(); // as a new process starts: an earlier test may have left a project open
-            UserProject.ResetNameAndDirectory();
+            MainFormLoop.AsANewProcess();
             return cpu;
         }
 
