@@ -64,6 +64,16 @@ namespace SolsaVel.Common.Utility
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
+        /// <summary>
+        /// Clear takes the items out one by one, so listeners that follow Add and Remove (the
+        /// diagram manager closes a station's tabs on its Remove) learn which items left.
+        /// </summary>
+        protected override void ClearItems()
+        {
+            while (Count > 0)
+                RemoveAt(Count - 1);
+        }
+
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
             if (RaiseCollectionChangedEvents)

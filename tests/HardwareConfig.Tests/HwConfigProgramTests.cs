@@ -60,6 +60,7 @@ namespace HardwareConfig.Tests
                     program.WaitIdle(() => UserProject.Station.GetAllStationId().Any() && Products().Length == 3); // the load pumps the loop on its way
                     Assert.Equal("Line1", UserProject.Name);
                     Assert.Equal(new[] { "AS332T", "AS08AM10N", "AS08AN01T" }, Products());
+                    Assert.Single(program.Do(() => program.Form.DiagramControlManager.GetAllDiagramViews())); // the closed project's tab is gone
                     Assert.Empty(program.Errors);
                 }
             }
