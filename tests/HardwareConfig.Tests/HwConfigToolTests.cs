@@ -48,6 +48,7 @@ namespace HardwareConfig.Tests
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ProgramData")))
                 Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "HardwareConfigTests", Guid.NewGuid().ToString("N"), "ProgramData"));
             var form = new Form_Main(AppStartupMethod.NO_PROJECT_LOADED);
+            form.Disposed += (s, e) => form.DiagramControlManager?.Dispose(); // as the process's end drops it: it follows the program's one station list
             // No project is open at this start (an earlier test may have left one in the program's state).
             UserProject.Station.ClearAll();
             UserProject.ResetNameAndDirectory();

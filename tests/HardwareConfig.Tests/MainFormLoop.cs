@@ -30,6 +30,7 @@ namespace HardwareConfig.Tests
                 Application.ThreadException += (s, e) => Errors.Add(e.Exception);
                 Form = new Form_Main(Program.ReadStartupType(new string[0]));
                 Form.Shown += (s, e) => _shown.Set();
+                Form.Disposed += (s, e) => Form.DiagramControlManager?.Dispose(); // as the process's end drops it: it follows the program's one station list
                 Application.Run(Form);
             });
             _thread.SetApartmentState(ApartmentState.STA);
