@@ -49,6 +49,7 @@ namespace HardwareConfig.Tests
                     program.Do(program.WaitFor(x => x is Form_NewProject).Close);
                     program.WaitIdle();
                     Assert.Empty(UserProject.Station.GetAllStationId());
+                    Assert.Empty(program.Do(() => program.Form.DiagramControlManager.GetAllDiagramViews())); // the closed project's tab is gone
 
                     program.Click("Open");
                     var dialog = program.WaitFor(x => x.GetType().Name == "DialogForm"); // Mono's file dialog
@@ -60,7 +61,6 @@ namespace HardwareConfig.Tests
                     program.WaitIdle(() => UserProject.Station.GetAllStationId().Any() && Products().Length == 3); // the load pumps the loop on its way
                     Assert.Equal("Line1", UserProject.Name);
                     Assert.Equal(new[] { "AS332T", "AS08AM10N", "AS08AN01T" }, Products());
-                    Assert.Single(program.Do(() => program.Form.DiagramControlManager.GetAllDiagramViews())); // the closed project's tab is gone
                     Assert.Empty(program.Errors);
                 }
             }
