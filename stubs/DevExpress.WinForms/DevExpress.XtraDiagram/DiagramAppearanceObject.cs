@@ -23,6 +23,13 @@ namespace DevExpress.XtraDiagram
         /// <summary>Dash and gap lengths of the border line; null draws it solid.</summary>
         public DevExpress.Diagram.Core.DiagramDoubleCollection BorderDashPattern { get; set; }
 
+        public override void Assign(AppearanceObject source)
+        {
+            var diagram = source as DiagramAppearanceObject;
+            if (diagram != null) { borderSize = diagram.BorderSize; BorderDashPattern = diagram.BorderDashPattern; }
+            base.Assign(source);
+        }
+
         /// <summary>Styles added to the font's own style (bold on the default font, for example).</summary>
         public FontStyle FontStyleDelta
         {

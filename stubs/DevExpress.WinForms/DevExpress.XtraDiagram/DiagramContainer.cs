@@ -22,14 +22,14 @@ namespace DevExpress.XtraDiagram
         /// <summary>Whether the items inside are cut at the container's edges.</summary>
         public bool ClipItemsToBounds { get; set; }
 
-        internal override void Paint(Graphics g, RectangleF bounds)
+        internal override void Paint(Graphics g, RectangleF bounds, DiagramAppearanceObject appearance)
         {
-            base.Paint(g, bounds);
+            base.Paint(g, bounds, appearance);
             foreach (DiagramItem item in Items)
             {
                 if (!item.Visible) continue;
                 if (OwnerControl != null) OwnerControl.PaintItem(g, item);
-                else item.Paint(g, item.Bounds);
+                else item.Paint(g, item.Bounds, item.Appearance);
             }
         }
 

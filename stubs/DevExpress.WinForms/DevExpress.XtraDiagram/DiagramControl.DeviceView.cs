@@ -42,7 +42,7 @@ namespace DevExpress.XtraDiagram
                 document.PrintPage += (s, e) =>
                 {
                     foreach (DiagramItem item in Items)
-                        if (item.Visible) item.Paint(e.Graphics, item.Bounds);
+                        if (item.Visible) item.Paint(e.Graphics, item.Bounds, item.Appearance);
                 };
                 dialog.ShowDialog(FindForm());
             }

@@ -16,7 +16,8 @@ namespace DevExpress.XtraDiagram
 
     /// <summary>
     /// The drawing of one item: the graphics are moved to the item's corner, so (0, 0)..Size is the
-    /// item; Handled keeps the control from drawing it as it would.
+    /// item; Handled keeps the control from drawing it as it would. Appearance is a copy of the item's
+    /// own for this drawing only: what the handler changes in it leaves the item as it is.
     /// </summary>
     public class CustomDrawItemEventArgs : EventArgs
     {
@@ -26,22 +27,23 @@ namespace DevExpress.XtraDiagram
         {
             this.graphics = graphics;
             Item = item;
+            Appearance.Assign(item.Appearance);
             GraphicsCache = new GraphicsCache(graphics);
         }
 
         public DiagramItem Item { get; }
         public GraphicsCache GraphicsCache { get; }
-        public DiagramAppearanceObject Appearance => Item.Appearance;
+        public DiagramAppearanceObject Appearance { get; } = new DiagramAppearanceObject();
         public SizeF Size => Item.Size;
         public bool Handled { get; set; }
 
-        /// <summary>Draws the item as the control draws it.</summary>
+        /// <summary>Draws the item as the control draws it, in this drawing's appearance.</summary>
         public void DefaultDraw(CustomDrawItemMode mode = CustomDrawItemMode.All)
         {
             RectangleF bounds = Item.Bounds;
             var state = graphics.Save();
             graphics.TranslateTransform(-bounds.X, -bounds.Y);
-            Item.Paint(graphics, bounds);
+            Item.Paint(graphics, bounds, Appearance);
             graphics.Restore(state);
         }
     }
@@ -95,7 +97,7 @@ namespace DevExpress.XtraDiagram
                 g.Restore(state);
                 if (e.Handled) return;
             }
-            item.Paint(g, item.Bounds);
+            item.Paint(g, item.Bounds, item.Appearance);
         }
     }
 }

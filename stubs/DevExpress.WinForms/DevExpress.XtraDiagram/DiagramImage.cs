@@ -15,9 +15,9 @@ namespace DevExpress.XtraDiagram
             set { image = value; Invalidate(); }
         }
 
-        internal override void Paint(Graphics g, RectangleF bounds)
+        internal override void Paint(Graphics g, RectangleF bounds, DiagramAppearanceObject appearance)
         {
-            base.Paint(g, bounds);
+            base.Paint(g, bounds, appearance);
             if (image == null) return;
             RectangleF target = bounds;
             if (StretchMode != DevExpress.Diagram.Core.StretchMode.Stretch && image.Width > 0 && image.Height > 0)

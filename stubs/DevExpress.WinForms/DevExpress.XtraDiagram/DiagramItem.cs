@@ -86,12 +86,13 @@ namespace DevExpress.XtraDiagram
 
         protected void Invalidate() => OwnerControl?.Invalidate();
 
-        internal virtual void Paint(Graphics g, RectangleF bounds)
+        /// <summary>Draws the item in the given look: its own, or the copy that a custom drawing changed.</summary>
+        internal virtual void Paint(Graphics g, RectangleF bounds, DiagramAppearanceObject appearance)
         {
-            if (!Appearance.BackColor.IsEmpty && Appearance.BackColor.A > 0)
-                using (var back = new SolidBrush(Appearance.BackColor)) g.FillRectangle(back, bounds);
-            if (Appearance.BorderSize > 0 && !Appearance.BorderColor.IsEmpty && Appearance.BorderColor.A > 0)
-                using (var pen = new Pen(Appearance.BorderColor, Appearance.BorderSize)) g.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            if (!appearance.BackColor.IsEmpty && appearance.BackColor.A > 0)
+                using (var back = new SolidBrush(appearance.BackColor)) g.FillRectangle(back, bounds);
+            if (appearance.BorderSize > 0 && !appearance.BorderColor.IsEmpty && appearance.BorderColor.A > 0)
+                using (var pen = new Pen(appearance.BorderColor, appearance.BorderSize)) g.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
         }
 
         /// <summary>The item's rotation in degrees (kept; the stand-in draws items unrotated).</summary>

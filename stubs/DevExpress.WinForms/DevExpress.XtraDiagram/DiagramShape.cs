@@ -27,7 +27,7 @@ namespace DevExpress.XtraDiagram
         }
 
         /// <summary>Fills and outlines the shape's outline, then draws its text.</summary>
-        internal override void Paint(Graphics g, RectangleF bounds)
+        internal override void Paint(Graphics g, RectangleF bounds, DiagramAppearanceObject appearance)
         {
             using (var path = new System.Drawing.Drawing2D.GraphicsPath())
             {
@@ -45,22 +45,22 @@ namespace DevExpress.XtraDiagram
                         break;
                     default: path.AddRectangle(bounds); break;
                 }
-                if (!Appearance.BackColor.IsEmpty && Appearance.BackColor.A > 0)
-                    using (var back = new SolidBrush(Appearance.BackColor)) g.FillPath(back, path);
-                if (Appearance.BorderSize > 0 && !Appearance.BorderColor.IsEmpty && Appearance.BorderColor.A > 0)
-                    using (var pen = new Pen(Appearance.BorderColor, Appearance.BorderSize)) g.DrawPath(pen, path);
+                if (!appearance.BackColor.IsEmpty && appearance.BackColor.A > 0)
+                    using (var back = new SolidBrush(appearance.BackColor)) g.FillPath(back, path);
+                if (appearance.BorderSize > 0 && !appearance.BorderColor.IsEmpty && appearance.BorderColor.A > 0)
+                    using (var pen = new Pen(appearance.BorderColor, appearance.BorderSize)) g.DrawPath(pen, path);
             }
             if (content.Length == 0) return;
             var format = new StringFormat
             {
-                Alignment = Appearance.TextOptions.HAlignment == HorzAlignment.Near ? StringAlignment.Near
-                    : Appearance.TextOptions.HAlignment == HorzAlignment.Far ? StringAlignment.Far : StringAlignment.Center,
-                LineAlignment = Appearance.TextOptions.VAlignment == VertAlignment.Top ? StringAlignment.Near
-                    : Appearance.TextOptions.VAlignment == VertAlignment.Bottom ? StringAlignment.Far : StringAlignment.Center
+                Alignment = appearance.TextOptions.HAlignment == HorzAlignment.Near ? StringAlignment.Near
+                    : appearance.TextOptions.HAlignment == HorzAlignment.Far ? StringAlignment.Far : StringAlignment.Center,
+                LineAlignment = appearance.TextOptions.VAlignment == VertAlignment.Top ? StringAlignment.Near
+                    : appearance.TextOptions.VAlignment == VertAlignment.Bottom ? StringAlignment.Far : StringAlignment.Center
             };
-            Color color = Appearance.ForeColor.IsEmpty ? Color.Black : Appearance.ForeColor;
+            Color color = appearance.ForeColor.IsEmpty ? Color.Black : appearance.ForeColor;
             using (var brush = new SolidBrush(color))
-                g.DrawString(content, Appearance.Font ?? SystemFonts.DefaultFont, brush, bounds, format);
+                g.DrawString(content, appearance.Font ?? SystemFonts.DefaultFont, brush, bounds, format);
         }
     }
 }
