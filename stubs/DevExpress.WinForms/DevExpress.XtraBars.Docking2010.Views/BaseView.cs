@@ -80,7 +80,8 @@ namespace DevExpress.XtraBars.Docking2010.Views
         BaseDocument Add(BaseDocument document)
         {
             documents.Add(document);
-            var page = new TabPage(document.Caption) { Tag = document };
+            // The page takes the host's page area before its control comes in, so the control loads at the size it shows at.
+            var page = new TabPage(document.Caption) { Tag = document, Bounds = Host.DisplayRectangle };
             document.Page = page;
             if (document.Control != null) Place(document);
             activating = true;
