@@ -1,20 +1,17 @@
 using System;
 using System.IO;
 using System.Linq;
-using HWCONFIG;
 using HWCONFIG.Project;
 using Obledex.Diagram.AH.DeviceView;
 using Obledex.Diagram.Shared;
-using SolsaVel.Define.Enum;
-using SolsaVel.Network.Structure;
 using Xunit;
 
 namespace HardwareConfig.Tests
 {
     /// <summary>
-    /// The configurator's AH device view as the main form opens it (209's CreateDeviceViewTab):
-    /// an AH controller station gets an expansion rack and modules; a module the rules keep to the
-    /// main group is refused on the expansion rack; a module is copied, cut, pasted and deleted.
+    /// The configurator's AH device view as the program's new-project prompt opens it: the AH controller's
+    /// station gets an expansion rack and modules; a module the rules keep to the main group is refused on the
+    /// expansion rack; a module is copied, cut, pasted and deleted through the ribbon's items.
     /// </summary>
     public class HwConfigAhViewTests : IDisposable
     {
@@ -29,42 +26,46 @@ namespace HardwareConfig.Tests
         [Fact]
         public void AddsRacksAndModulesRefusesAMisplacedOneAndCopiesPastesDeletes()
         {
-            using (var form = HwConfigToolTests.Start())
+            var ids = AhDescriptionFiles.InstallSet(folder);
+            MainFormLoop.AsANewProcess();
+            using (var program = new MainFormLoop())
             {
-                var ids = AhDescriptionFiles.InstallSet(folder);
-                UserProject.SetNameAndDirectory("Demo", Path.Combine(folder, "Demo"));
-                var stationId = UserProject.Station.AddStation(ids.Cpu);
-                var nodeId = UserProject.Station.GetStationBases().Single(x => x.Id == stationId).MasterNodeId;
+                program.NewProject("Demo", Directory.CreateDirectory(Path.Combine(folder, "Demo")).FullName, ids.Cpu);
+                var view = program.Do(() => Assert.IsType<UserControl_AH_DeviceView>(program.Form.DiagramControlManager.GetActiveDiagramView()));
+                var op = UserProject.Node.GetNodeOperator(UserProject.Station.GetMasterNodeId(UserProject.Station.GetAllStationId().Single())).NodeInfoShell.GetNodeOperatorAH();
+                var (rack, added) = program.Do(() =>
+                {
+                    Guid expansion = op.AddRack(ids.Rack);
+                    Assert.NotEqual(Guid.Empty, expansion);
+                    var dio = op.AddModuleToSlot(expansion, 3, ids.Dio, true);
+                    Assert.True(dio.Result, dio.ErrorMessage);
+                    var refused = op.AddModuleToSlot(expansion, 2, ids.MainOnly, true);
+                    Assert.False(refused.Result);
+                    Assert.Contains("main group", refused.ErrorMessage);
+                    Assert.True(op.AddModuleToSlot(op.GetAllRackId().First(), 3, ids.MainOnly, true).Result);
+                    view.Redraw(false);
+                    return (expansion, dio.ReturnValue);
+                });
 
-                var document = form.CreateDeviceViewTab(nodeId);
-                var view = Assert.IsType<UserControl_AH_DeviceView>(((IDiagramViewContainer)document.Tag).GetDiagramViewBase());
-                var op = UserProject.Node.GetNodeOperator(nodeId).NodeInfoShell.GetNodeOperatorAH();
-                var mainRack = op.GetAllRackId().First();
-
-                Guid rack = op.AddRack(ids.Rack);
-                Assert.NotEqual(Guid.Empty, rack);
-                var added = op.AddModuleToSlot(rack, 3, ids.Dio, true);
-                Assert.True(added.Result, added.ErrorMessage);
-
-                var refused = op.AddModuleToSlot(rack, 2, ids.MainOnly, true);
-                Assert.False(refused.Result);
-                Assert.Contains("main group", refused.ErrorMessage);
-                Assert.True(op.AddModuleToSlot(mainRack, 3, ids.MainOnly, true).Result);
-
-                Assert.True(view.CopyForReal(rack, added.ReturnValue, 3, false));
-                Assert.True(view.PasteModule(rack, 2, true).Result);
-                var pasted = op.GetModuleBaseBySlotIndex(rack, 2);
-                Assert.NotEqual(added.ReturnValue, pasted.Id);
-                Assert.True(view.DeleteModule(rack, pasted.Id, 2, true));
-                Assert.Null(op.GetModuleBaseBySlotIndex(rack, 2));
+                void Step(string item, Action<MainFormLoop> select)
+                {
+                    select(program);
+                    program.Click(item);
+                    program.WaitIdle();
+                }
+                Step("Copy", x => x.Select<DiagramContainer_Module_Ah>(module => module.ModuleId == added));
+                Step("Paste", x => x.Select<DiagramContainer_Slot>(slot => slot.RackId == rack && slot.SlotIndex == 2));
+                var pasted = program.Do(() => op.GetModuleBaseBySlotIndex(rack, 2));
+                Assert.NotEqual(added, pasted.Id);
+                Step("Delete", x => x.Select<DiagramContainer_Module_Ah>(module => module.ModuleId == pasted.Id));
+                Assert.Null(program.Do(() => op.GetModuleBaseBySlotIndex(rack, 2)));
 
                 // A cut module moves on paste.
-                Assert.True(view.CutForReal(rack, added.ReturnValue, 3, false));
-                Assert.True(view.PasteModule(rack, 2, true).Result);
-                Assert.Null(op.GetModuleBaseBySlotIndex(rack, 3));
-                Assert.NotNull(op.GetModuleBaseBySlotIndex(rack, 2));
-
-                UserProject.Station.RemoveStation(stationId);
+                Step("Cut", x => x.Select<DiagramContainer_Module_Ah>(module => module.ModuleId == added));
+                Step("Paste", x => x.Select<DiagramContainer_Slot>(slot => slot.RackId == rack && slot.SlotIndex == 2));
+                Assert.Null(program.Do(() => op.GetModuleBaseBySlotIndex(rack, 3)));
+                Assert.Equal(added, program.Do(() => op.GetModuleBaseBySlotIndex(rack, 2)).Id);
+                Assert.Empty(program.Errors);
             }
         }
     }

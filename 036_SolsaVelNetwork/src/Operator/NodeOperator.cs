@@ -192,12 +192,14 @@ namespace SolsaVel.Network.Operator
 
             //因為需要考量機種的卡槽分布 要透過functionCardPhysicalPortId跟FunctionCardBoxType判斷
             DeviceType functionCardBoxType = DeviceType.None;
-            // The product series picks the function card box type. A1 and AHRng share the A1 box,
+            // The product series picks the function card box type. AH (the series the parser gives
+            // AH products), A1 and AHRng share the A1 box,
             // A2 uses the A2 box and AS uses the X2 box. Any other series throws
             // NotImplementedException, so adding a series means adding a case here and in
             // DeleteEnabled.
             switch (targetModuleInfo.Modulebase.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries)
             {
+                case RoughProductSeries.AH:
                 case RoughProductSeries.A1:
                 case RoughProductSeries.AHRng:
                     functionCardBoxType = DeviceType.A1FunctionCardBox;
@@ -275,6 +277,7 @@ namespace SolsaVel.Network.Operator
             // on compact modules.
             switch (targetModuleInfo.Modulebase.FieldBus.HardwareConfiguration.DdfInfo.Product.ProductInformation.ProdSeries)
             {
+                case RoughProductSeries.AH:
                 case RoughProductSeries.A1:
                 case RoughProductSeries.AHRng:
                     functionCardBoxType = DeviceType.A1FunctionCardBox;
